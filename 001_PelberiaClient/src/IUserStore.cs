@@ -1,0 +1,10 @@
+namespace Pelberia.Client
+{
+    /// <summary>
+    /// Holds the current user's token.
+    /// </summary>
+    public interface IUserStore
+    {
+        string UserToken { get; set; }
+    }
+}

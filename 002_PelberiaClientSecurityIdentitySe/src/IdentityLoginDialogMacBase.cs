@@ -1,0 +1,9 @@
+namespace Pelberia.Client.Security.IdentityServer.Mac
+{
+    /// <summary>
+    /// Empty layer that gives the WKWebView dialog its NSWindow base.
+    /// </summary>
+    public class IdentityLoginDialogMacBase : IdentityLoginDialogMacBaseNsWnd
+    {
+    }
+}

@@ -1,0 +1,16 @@
+ 
+
+namespace Pelberia.Client.Security.IdentityServer.Mac
+{
+    /// <summary>
+    /// Logout variant whose ShowDialog does nothing, so the window is never shown.
+    /// </summary>
+    public class IdentityLogoutDialogMac : IdentityLoginDialogMac
+    {
+
+        public override void ShowDialog()
+        {
+
+        }
+    }
+}

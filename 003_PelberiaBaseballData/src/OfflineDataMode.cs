@@ -1,0 +1,12 @@
+namespace Pelberia.Baseball.Data
+{
+    /// <summary>
+    /// None is the first member, so a default OfflineDataMode value is None, not a forced mode.
+    /// </summary>
+    public enum OfflineDataMode
+    {
+        None,
+        ForcedOnline,
+        ForcedOffline
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Pelberia.Baseball.Data.Provider;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.Games;
+using LanvaLix.Assets;
+using LanvaLix.Baseball;
+using LanvaLix.Baseball.Video;
+using LanvaLix.Sport.Baseball;
+
+namespace Pelberia.Baseball.Data.Service
+{
+    /// <summary>
+    /// Common functionality used by different asset data services
+    /// </summary>
+    public abstract class AssetsDataServiceBase : IAssetsDataServiceBase
+    {
+        /// <summary>
+        /// Base class that picks the latest content group and resolves local raw video paths on top
+        /// of a data provider.
+        /// </summary>
+        private readonly IBaseballDataProvider _dataProvider;
+        public User CurrentUser { get; protected set; }
+
+        protected AssetsDataServiceBase(IBaseballDataProvider dataProvider) { _dataProvider = dataProvider; }
+
+        /// <summary>
+        /// Loads the content groups of a game
+        /// </summary>
+        /// <param name="gameId">Game identity</param>
+        /// <param name="cancellationToken">The cancellation token</param>
+        /// <returns>Most recent (highest timestamp) content group</returns>
+        public async Task<ContentGroup> LoadContentGroupsByGame(string gameId, CancellationToken cancellationToken = default)
+        {
+            if (string.IsNullOrEmpty(gameId))
+            {
+                // An empty id also throws ArgumentNullException, not ArgumentException.
+                throw new ArgumentNullException(nameof(gameId));
+            }
+
+            // Only the newest content group by Date is returned, and null when the game has none.
+            // A null collection from the provider would throw here.
+            var contentGroups = await _dataProvider.ContentGroups.GetByGame(gameId, cancellationToken);
+
+            // find the highest timestamp
+            return contentGroups.OrderByDescending(cg => cg.Date).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Loads the content groups of a practice session
+        /// </summary>
+        /// <param name="sessionId">Session identity</param>
+        /// <param name="cancellationToken">The cancellation token</param>
+        /// <returns>Most recent (highest timestamp) content group</returns>
+        public async Task<ContentGroup> LoadContentGroupsByPracticeSession(string sessionId, CancellationToken cancellationToken = default)
+        {
+            if (string.IsNullOrEmpty(sessionId))
+            {
+                throw new ArgumentNullException(nameof(sessionId));
+            }
+
+            // Same rule as for games: the newest group by Date, or null when the session has none.
+            var contentGroups = await _dataProvider.ContentGroups.GetBySession(sessionId, cancellationToken);
+
+            // find the highest timestamp
+            return contentGroups.OrderByDescending(cg => cg.Date).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Sets local file paths on video components whose AssetId has an entry in
+        /// localRawVideoFiles and whose file exists on disk. A null map leaves every asset
+        /// unchanged.
+        /// </summary>
+        public void UpdateLocalRawVideoFileAssets(IEnumerable<VideoAsset> videoAssets, IReadOnlyDictionary<string, string> localRawVideoFiles)
+        {
+            foreach (var videoAsset in videoAssets)
+            {
+                foreach (var angle in videoAsset.AngleVideos)
+                {
+                    // Only the first component of each angle can set the angle-level path. If the
+                    // first component's file is missing, the angle path is left unset even when
+                    // later components resolve.
+                    bool primaryClip = true;
+                    // check whether the subclips of this angle video exist locally
+                    foreach (var angleComp in angle.VideoComponents)
+                    {
+                        if (localRawVideoFiles != null && localRawVideoFiles.TryGetValue(angleComp.AssetId, out string localPath))
+                        {
+                            if (File.Exists(localPath))
+                            {
+                                if (primaryClip) angle.LocalRawVideoFilePath = localPath;
+                                angleComp.LocalRawVideoFilePath = localPath;
+                            }
+                        }
+
+                        // This is cleared after the first component whether or not it matched.
+                        primaryClip = false;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Saves the content group
+        /// </summary>
+        /// <param name="contentGroup">Content group to save</param>
+        /// <returns>Task</returns>
+        public Task SaveContentGroup(ContentGroup contentGroup) => _dataProvider.ContentGroups.Update(contentGroup);
+
+        /// <summary>
+        /// Only Client users fetch assets from the provider. The coding and generation roles get an
+        /// empty list, and any other role throws. CurrentUser must be set before this call.
+        /// </summary>
+        public virtual async Task<IReadOnlyList<VideoAsset>> GetAssetsByGame(Game game, CancellationToken cancellation = default)
+        {
+            System.CommonContract.RequiresArgumentNotNull(game != null, nameof(game));
+
+            var assetsTask = CurrentUser.Role switch
+            {
+                UserRole.Client => _dataProvider.Video.GetVideoAssets(game, cancellation),
+                UserRole.Coding or UserRole.AssetGeneration or UserRole.CoderLeague => Task.FromResult(Enumerable.Empty<VideoAsset>()),
+                _ => throw new NotSupportedException<UserRole>(CurrentUser.Role)
+            };
+
+            var assets = await assetsTask;
+            return assets.ToArray();
+        }
+
+        /// <summary>
+        /// Assumes asset.Angle is a DocumentRef, because the cast throws otherwise. The angle enum
+        /// is derived from the angle's name, and the path is left null for later local resolution.
+        /// </summary>
+        public static VideoAsset CreateVideoAsset(IReadOnlyGame game, Asset asset)
+        {
+            return new VideoAsset(
+                   game: game,
+                   assetId: asset.AssetId,
+                   length: asset.Length,
+                   angle: new VideoAngle(
+                       id: new EntityId(((LanvaLix.DocumentRef)asset.Angle).Id, ((LanvaLix.DocumentRef)asset.Angle).Iid),
+                       name: asset.Angle.Name,
+                       angle: VideoAngles.GetEnum(asset.Angle.Name)),
+                   path: null)
+            {
+                Title = asset.Name
+            };
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvaLix.Annotation
+{
+    /// <summary>
+    /// Game note variant; the class type alone distinguishes it from siblings.
+    /// </summary>
+    public class P15GameNoteAnnotation : GameNoteAnnotation
+    {
+    }
+}

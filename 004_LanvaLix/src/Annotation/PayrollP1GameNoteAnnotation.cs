@@ -1,0 +1,9 @@
+namespace LanvaLix.Annotation
+{
+    /// <summary>
+    /// Payroll game note variant, distinguished only by its type.
+    /// </summary>
+    public class PayrollP1GameNoteAnnotation : GameNoteAnnotation
+    {
+    }
+}

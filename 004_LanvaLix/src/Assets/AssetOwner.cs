@@ -1,0 +1,15 @@
+using System;
+using LanvaLix.Utility;
+
+namespace LanvaLix.Assets
+{
+    /// <summary>
+    /// Records who owns an asset and when that was last updated.
+    /// </summary>
+    public class AssetOwner
+    {
+        public string AssetId { get; set; }           
+        public DateTime Updated { get; set; }
+        public OwnerRef Owner { get; set; }
+    }   
+}

@@ -1,0 +1,26 @@
+namespace LanvaLix.Baseball.Consolidated.Source
+{
+    /// <summary>
+    /// Numbering starts at 1, so default(Datasource) = 0 matches no source.
+    /// </summary>
+    public enum Datasource
+    {
+        Pelberia = 1,
+        Mlbam = 2,
+        Trackman = 3,
+        Stats = 4,
+        InsideEdge = 5,
+        Bis = 6,
+        Bats = 7,
+        UserOrg = 8,
+        CollegeSplits = 9,
+        BestView = 10,
+        VideoAnalysis = 11,
+        Charts643 = 12,
+        PelberiaPitchCharts = 13, // 	Pitches logged manually from Pelberia private pitch charts
+        Rapsodo = 14, //Rapsodo metrics provided by partners
+        PelberiaPitchChartsAway = 15,
+        PelberiaPitchChartsHome = 16,
+        HawkEye = 17
+    }
+}

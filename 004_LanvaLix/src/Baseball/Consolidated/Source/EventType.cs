@@ -1,0 +1,21 @@
+namespace LanvaLix.Baseball.Consolidated.Source
+{
+    /// <summary>
+    /// Numbering starts at 1, so default(EventType) = 0 matches no event type. Values are explicit,
+    /// and new types should take 12 onward.
+    /// </summary>
+    public enum EventType
+    {
+        Pitch = 1,
+        Pickoff = 2,
+        Balk = 3,
+        Replay = 4,
+        Challenge = 5,
+        Other = 6,
+        InterruptionOfPlay = 7,
+        AutomaticIntentionalWalk = 8,
+        Action = 9,
+        InitialPlateAppearanceMovements = 10,
+        RunnerLeftEarly = 11
+    }
+}

@@ -1,0 +1,16 @@
+namespace LanvaLix.Baseball.Consolidated.Source
+{
+    /// <summary>
+    /// Other = 6 is the catch-all for results not listed.
+    /// </summary>
+    public enum PitchResult
+    {
+        None = 0,
+        Ball = 1,
+        Bip = 2,
+        Foul = 3,
+        StrikeSwinging = 4,
+        StrikeTaken = 5,
+        Other = 6
+    }
+}

@@ -1,0 +1,24 @@
+namespace LanvaLix.Baseball.Consolidated.Source
+{
+    /// <summary>
+    /// Pitcher to RightField (1 to 9) follow standard baseball scorekeeping position numbers.
+    /// Batter takes 0.
+    /// </summary>
+    public enum Position
+    {
+        Batter = 0,
+        Pitcher = 1,
+        Catcher = 2,
+        FirstBase = 3,
+        SecondBase = 4,
+        ThirdBase = 5,
+        ShortStop = 6,
+        LeftField = 7,
+        CenterField = 8,
+        RightField = 9,
+        DesignatedHitter = 10,
+        Unknown = 11,
+        DesignatedPlayer = 12,
+        ExtraHitter = 13
+    }
+}

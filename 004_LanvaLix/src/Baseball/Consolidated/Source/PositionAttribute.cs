@@ -1,0 +1,19 @@
+namespace LanvaLix.Baseball.Consolidated.Source;
+
+/// <summary>
+/// Values are implicit. CourtesyRunner = 10 was appended at the end.
+/// </summary>
+public enum PositionAttribute
+{
+    None = 0,
+    Unknown,
+    PinchRunner,
+    PinchHitter,
+    StartingPitcher,
+    ClosingPitcher,
+    ReliefPitcher,
+    Infield,
+    Outfield,
+    Utility,
+    CourtesyRunner
+}

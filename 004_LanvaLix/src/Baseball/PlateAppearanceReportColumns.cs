@@ -1,0 +1,56 @@
+namespace LanvaLix.Baseball;
+
+/// <summary>
+/// Values are implicit, from TotalPitches = 0 up to Ops = 46. Adding or reordering members
+/// renumbers every column after that point.
+/// </summary>
+public enum PlateAppearanceReportColumns
+{
+    TotalPitches = 0,
+    PlateAppearance,
+    BattersFaced,
+    Bip,
+    NonBip,
+    BipSafe,
+    Hits,
+    Single,
+    Double,
+    Triple,
+    HomeRun,
+    ReachedOnError,
+    FcSafe,
+    BipSafeOther,
+    BipOut,
+    Out,
+    FcOut,
+    Sacrifice,
+    SacrificeFly,
+    BipOutOther,
+    NonBipSafe,
+    Walks,
+    HitByPitch,
+    NonBipSafeOther,
+    NonBipOut,
+    StrikeOut,
+    NonBipOutOther,
+    Swing,
+    SwingAndMiss,
+    Chase,
+    Miss,
+    Contact,
+    Fouls,
+    FlyOut,
+    GroundOut,
+    LineOut,
+    PopOut,
+    Atbat,
+    Run,
+    Rbi,
+    IntentionalWalk,
+    SacrificeBunt,
+    Games,
+    Avg,
+    Obp,
+    Slg,
+    Ops
+}

@@ -1,0 +1,13 @@
+namespace LanvaLix.Baseball.Practice;
+
+/// <summary>
+/// Unknown = 0 is the default session type.
+/// </summary>
+public enum PracticeSessionType
+{
+    Unknown = 0,
+    SimGame = 1,
+    Bullpen = 2,
+    BattingPractice = 3,
+    TrainingWorkout = 4
+}

@@ -1,0 +1,12 @@
+using LanvaLix.Sport;
+
+namespace LanvaLix.Basketball {
+
+    /// <summary>
+    /// Adds nothing to Conference.
+    /// </summary>
+    public class BasketballConference : Conference {
+
+    }
+
+}

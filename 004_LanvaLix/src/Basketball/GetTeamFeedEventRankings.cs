@@ -1,0 +1,10 @@
+namespace LanvaLix.Basketball
+{
+    /// <summary>
+    /// Ranking request for one team.
+    /// </summary>
+    public class GetTeamFeedEventRankings : GetFeedEventRankings
+    {
+        public string TeamId { get; set; }
+    }
+}

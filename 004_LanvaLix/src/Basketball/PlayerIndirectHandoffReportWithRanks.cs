@@ -1,0 +1,9 @@
+namespace LanvaLix.Basketball
+{
+    /// <summary>
+    /// Adds nothing to the base class; it exists so player and team results have distinct types.
+    /// </summary>
+    public class PlayerIndirectHandoffReportWithRanks : IndirectHandoffReportWithRanks
+    {
+    }
+}

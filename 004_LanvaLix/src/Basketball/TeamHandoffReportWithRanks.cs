@@ -1,0 +1,9 @@
+namespace LanvaLix.Basketball
+{
+    /// <summary>
+    /// Adds nothing to the base class; it exists so team and player results have distinct types.
+    /// </summary>
+    public class TeamHandoffReportWithRanks : HandoffReportWithRanks
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace LanvaLix.Editor
+{
+    public enum EditType
+    {
+        /// <summary>
+        /// Values are explicit and sparse (0, 2, 4, 32). Storage depends on these exact numbers, so
+        /// do not renumber.
+        /// </summary>
+        CustomEdit = 0,
+        PelberiaSourceEdit = 2,
+        TeamSourceEdit = 4,
+        SourceEdit = 32
+    }
+}

@@ -1,0 +1,14 @@
+namespace LanvaLix.Editor;
+
+public enum MediaSourceType
+{
+    /// <summary>
+    /// Values are implicit, and HyperAsset is the default (0).
+    /// </summary>
+    HyperAsset,
+    MP4,
+    WMV,
+    ISM,
+    TS,
+    MP4Segment
+}

@@ -1,0 +1,12 @@
+namespace LanvaLix.Encode
+{
+    /// <summary>
+    /// Unknown is 0 and is the default.
+    /// </summary>
+    public enum UserKind
+    {
+        Unknown,
+        Application,
+        User
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanvaLix.Operations.LoggerTraining
+{
+    /// <inheritdoc cref="DummyEvent" />
+    public class BaseballDummyEvent : DummyEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvaLix.Operations
+{
+    /// <summary>
+    /// A container type with no fields of its own.
+    /// </summary>
+    public class TVContainer : Container
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanvaLix.Scraped.Core
+{
+  public class GamePlayer : ScrapedBase
+  {
+    public TeamAffiliation PlayerTeam { get; set; }
+  }
+}

@@ -1,0 +1,9 @@
+using LanvaLix.Scraped.Batball;
+
+namespace  LanvaLix.Scraped.Softball
+{
+  public class Player: Batball.Player
+  {
+
+  }
+}

@@ -1,0 +1,12 @@
+namespace LanvaLix
+{
+    /// <summary>
+    /// The values are stored by number, so new values go at the end.
+    /// </summary>
+    public enum Source
+    {
+        PelberiaIngested,
+        PelberiaLogged,
+        UserLogged
+    }
+}

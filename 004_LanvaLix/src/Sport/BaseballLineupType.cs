@@ -1,0 +1,12 @@
+namespace LanvaLix.Sport
+{
+    /// <summary>
+    /// Members match the scraped LineupType, though this enum is not serialized by name.
+    /// </summary>
+    public enum BaseballLineupType
+    {
+        Starting,
+        Bench,
+        Bullpen
+    }
+}

@@ -1,0 +1,13 @@
+namespace LanvaLix.Sport
+{
+    public enum EventAssetType
+    {
+        /// <summary>
+        /// The trailing comments give what each value covers.
+        /// </summary>
+        UntilNextEvent  = 0,    // Default. Asset from previous event until next event or until the end of game.
+        EventOnly       = 1,    // Only marked event
+        Replay          = 2
+    }
+
+}

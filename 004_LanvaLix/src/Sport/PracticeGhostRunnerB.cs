@@ -1,0 +1,12 @@
+namespace LanvaLix.Sport
+{
+    /// <summary>
+    /// Adds no members, so it exists only as a distinct player type.
+    /// </summary>
+    public class PracticeGhostRunnerB: BaseballPlayer
+    {
+        public PracticeGhostRunnerB()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace LanvaLix.Sport
+{
+    /// <summary>
+    /// Adds no members, so it exists only as a distinct player type.
+    /// </summary>
+    public class PracticeMachine: BaseballPlayer
+    {
+        
+    }
+}

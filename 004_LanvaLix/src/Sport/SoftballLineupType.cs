@@ -1,0 +1,9 @@
+namespace LanvaLix.Sport
+{
+    public enum SoftballLineupType
+    {
+        Starting,
+        Bench,
+        Bullpen
+    }
+}

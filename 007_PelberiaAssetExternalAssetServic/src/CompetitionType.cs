@@ -1,0 +1,16 @@
+namespace Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1
+{
+    /// <summary>
+    /// All is zero, so an unset value in a non-nullable field reads as All.
+    /// </summary>
+    public enum CompetitionType
+    {
+        All = 0,
+
+        Games = 1,
+
+        Practices = 2,
+
+        Tests = 3,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Pelberia.Editor.Model.Configuration;
+
+/// <summary>
+/// Removing or reordering a member changes the underlying values of every member after it.
+/// </summary>
+public enum InternalInterventionKind
+{
+    TestingInternalIntervention,
+    RemoveRightBracketAlternateKeyFromSetTrimOut,
+    SetClearCacheAfterDaysTo30,
+    PlaylistHideInOutPointsInternalIntervention,
+    PlaylistShowInOutPointsInternalIntervention,
+    ResetDefaultHotkeysInternalIntervention
+}

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Pelberia.Client.Skia.Services;
+
+namespace Pelberia.Editor.Model.Configuration;
+
+/// <summary>
+/// Default shortcut layout: seek size is chosen by modifier (Control long, Shift medium, Alt short)
+/// and an unmodified arrow steps.
+/// </summary>
+public class TeltevelLayout : AppActionLayout
+{
+    protected override List<AppAction> Actions { get; } = new()
+    {
+        new AppAction(ActionKeys.SeekForwardLong,
+            new HotKey(ModifierKeys.Control, Key.Right)),
+        new AppAction(ActionKeys.SeekForwardMedium,
+            new HotKey(ModifierKeys.Shift, Key.Right)),
+        new AppAction(ActionKeys.SeekForwardShort,
+            new HotKey(ModifierKeys.Alt, Key.Right)),
+        new AppAction(ActionKeys.StepForward, Key.Right),
+        new AppAction(ActionKeys.SeekBackwardLong,
+            new HotKey(ModifierKeys.Control, Key.Left)),
+        new AppAction(ActionKeys.SeekBackwardMedium,
+            new HotKey(ModifierKeys.Shift, Key.Left)),
+        new AppAction(ActionKeys.SeekBackwardShort,
+            new HotKey(ModifierKeys.Alt, Key.Left)),
+        new AppAction(ActionKeys.TogglePlayPause, Key.Space),
+        new AppAction(ActionKeys.StepBackward, Key.Left),
+        new AppAction(ActionKeys.SelectPreviousClip,
+            new HotKey(ModifierKeys.Shift, Key.Tab)),
+        new AppAction(ActionKeys.SelectNextClip, Key.Tab),
+        new AppAction(ActionKeys.SetMarkIn,
+            new HotKey(ModifierKeys.Alt | ModifierKeys.Shift, Key.I)),
+        new AppAction(ActionKeys.SetMarkOut,
+            new HotKey(ModifierKeys.Alt | ModifierKeys.Shift, Key.O)),
+        new AppAction(ActionKeys.ToggleWideView, new HotKey(Key.W)),
+        new AppAction(ActionKeys.DeleteSelectedClips, Key.Delete),
+        new AppAction(ActionKeys.RequestImageRotationLeft),
+        new AppAction(ActionKeys.RequestImageRotationRight),
+        new AppAction(ActionKeys.CreateManualNoGainTagging,
+            new HotKey(Key.Slash),
+            new HotKey(Key.Divide)),
+        new AppAction(ActionKeys.ToggleFullScreen,
+            new HotKey(ModifierKeys.Alt, Key.Enter)),
+        new AppAction(ActionKeys.ToggleMute,
+            new HotKey(ModifierKeys.Control, Key.M)),
+        new AppAction(ActionKeys.FindInTagLog,
+            new HotKey(ModifierKeys.Control | ModifierKeys.Shift, Key.F)),
+        new AppAction(ActionKeys.MergeSelectedClips,
+            new HotKey(ModifierKeys.Control, Key.M)),
+        new AppAction(ActionKeys.RequestVisibilityTaggingTemplatesPanel,
+            new HotKey(ModifierKeys.Control, Key.T)),
+        new AppAction(ActionKeys.Undo,
+            new HotKey(ModifierKeys.Control, Key.Z)),
+        new AppAction(ActionKeys.Redo,
+            new HotKey(ModifierKeys.Control, Key.Y)),
+        new AppAction(ActionKeys.SelectPreviousTab,
+            new HotKey(ModifierKeys.Control | ModifierKeys.Shift, Key.Tab)),
+        new AppAction(ActionKeys.SelectNextTab,
+            new HotKey(ModifierKeys.Control, Key.Tab)),
+        new AppAction(ActionKeys.RequestGoToPosition,
+            new HotKey(ModifierKeys.Shift, Key.G)),
+        new AppAction(ActionKeys.RequestVisibilityManageGamesPanel,
+            new HotKey(ModifierKeys.Control, Key.G)),
+        new AppAction(ActionKeys.RequestScreenTaggingMode, Key.OemTilde)
+    };
+}

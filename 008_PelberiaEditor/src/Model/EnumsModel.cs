@@ -1,0 +1,128 @@
+namespace Pelberia.Editor.Model;
+
+public enum TrimSyncOptions
+{
+    None,
+    SyncPosToTrimIn,
+    SyncPosToTrimOut
+}
+
+public enum MediaContentType
+{
+    StaticMedia,
+    SegmentMedia,
+    StreamClip,
+    TextSlide,
+    FullStream,
+    ImageSlide
+}
+
+public enum StreamPlaybackMode
+{
+    Clip,
+    Full
+}
+
+/// <summary>
+/// Flags values are powers of two so modes can be combined, e.g. UriHandler | Invite = 17.
+/// </summary>
+[Flags]
+public enum PlaylistOpeningModes
+{
+    None = 0,
+
+    UriHandler = 1,
+
+    FullGame = 2,
+
+    PlaylistId = 4,
+
+    LiveGame = 8,
+
+    Invite = 16,
+
+    /// <summary>
+    /// Message link, short code from invite service
+    /// </summary>
+    MessageLink = 32,
+
+    PlayAsset = 64
+}
+
+public enum InsertType
+{
+    BeforeItem,
+    AfterItem,
+    BeforeAll,
+    AfterAll
+}
+
+public enum TextAlignment
+{
+    Center,
+    Left,
+    Right,
+    Justify
+}
+
+public enum VideoPlayerMode
+{
+    None,
+    Video,
+    Slide
+}
+
+public enum SlidesPostOrder
+{
+    Before,
+    After
+}
+
+public enum EditorVideoQuality
+{
+    Low,
+
+    Medium,
+
+    High
+}
+
+/// <summary>
+/// Add returns an IHierarchy, which allows chained building.
+/// </summary>
+public interface IHierarchy : IEnumerable<IHierarchy>
+{
+    IHierarchy Add(IHierarchy item);
+}
+
+public interface ICollapsibleHierarchy : IHierarchy
+{
+    bool IsCollapsed { get; set; }
+}
+
+public enum MediaTransitionOrigin
+{
+    MarkerHit,
+
+    MediaEnded,
+
+    SeekBySeconds
+}
+
+/// <summary>
+/// Decides what happens at a clip boundary: carry leftover seek time forward, or cue the next clip
+/// and then pause or play.
+/// </summary>
+public enum MediaTransitionBehaviorMode
+{
+    MoveByComputingRemainingSeekTime,
+    CueStartOfNextClipAndPause,
+    CueStartOfNextClipAndPlay
+}
+
+public enum PlaybackRateBehaviorMode
+{
+    KeepCurrent,
+    DefaultForward,
+    DefaultBackward
+}

@@ -1,0 +1,11 @@
+using Pelberia.Editor.Infrastructure.Events;
+using System;
+
+namespace Pelberia.Editor.Model.Events;
+
+/// <summary>
+/// Plain EventArgs payload, so the message carries no data beyond its type.
+/// </summary>
+public class SacsLoginEvent : PubSubEvent<EventArgs>
+{
+}

@@ -1,0 +1,20 @@
+namespace Pelberia.Editor.Model.Model.Playlist;
+
+/// <summary>
+/// None turns custom filtering off. Flags and Segment filter on data other than tags.
+/// </summary>
+public enum PlaylistCustomFilterType
+{
+    None,
+    TagsAll,
+    TagsExcludingTeamsAndPlayers,
+    TagsSportExcludingPlayTypesAndPlayCalls,
+    TagsPlayersOnly,
+    TagsTeamsOnly,
+    TagsNonSportExcludingPlayTypesAndPlayCalls,
+    Flags,
+    TagsPlayType,
+    TagsPlayCall,
+    TagsUserTagCategory,
+    Segment
+}

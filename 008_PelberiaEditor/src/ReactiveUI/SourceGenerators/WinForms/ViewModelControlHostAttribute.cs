@@ -1,0 +1,13 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using Microsoft.CodeAnalysis;
+
+namespace ReactiveUI.SourceGenerators.WinForms;
+
+/// <summary>
+/// Code generation attribute for ViewModel-first forms composition for WinForms.
+/// </summary>
+[GeneratedCode("ReactiveUI.SourceGenerators.ViewModelControlHostGenerator", "3.0.0.0")]
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+[SuppressMessage("Microsoft.Performance", "CA1813:AvoidUnsealedAttributes", Justification = "The attribute is not intended to be sealed.")]
+internal sealed class ViewModelControlHostAttribute(string baseType) : Attribute;

@@ -1,0 +1,19 @@
+namespace Pelberia.Data;
+
+public enum ExternalTokenStatusEnum
+{
+    /// <summary>
+    /// Default (0) value, distinct from both Exists and NotExists.
+    /// </summary>
+    None,
+
+    /// <summary>
+    /// Postoji
+    /// </summary>
+    Exists,
+
+    /// <summary>
+    /// Ne postoji
+    /// </summary>
+    NotExists
+}

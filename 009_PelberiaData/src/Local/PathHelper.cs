@@ -1,0 +1,25 @@
+using System.IO;
+
+namespace Pelberia.Data.Local
+{
+    /// <summary>
+    /// Thin wrapper over System.IO so path access can be swapped out behind IPathHelper.
+    /// </summary>
+    public class PathHelper : IPathHelper
+    {
+        public string Combine(string path1, string path2)
+            => Path.Combine(path1, path2);
+
+        public string GetDirectoryName(string path)
+            => Path.GetDirectoryName(path);
+
+        public bool DirectoryExists(string directoryPath)
+            => Directory.Exists(directoryPath);
+
+        public void CreateDirectory(string directoryPath)
+            => Directory.CreateDirectory(directoryPath);
+
+        public bool FileExists(string filePath)
+            => File.Exists(filePath);
+    }
+}

@@ -1,0 +1,45 @@
+using LanvaLix.Assets;
+using LanvaLix.Config;
+using LanvaLix.Editor;
+using LanvaLix.Tagging;
+using Pelberia.Data.Entities;
+
+namespace Pelberia.Data.OfflineSupport;
+
+/// <summary>
+/// Creates one pending-changes store for each entity type that can be edited offline.
+/// </summary>
+public interface IChangesStoreFactory
+{
+    IChangesStore<CustomerEdit> CreateCustomerEditChangeStore();
+
+    IChangesStore<EditsOrderEntity> CreateEditsOrderChangesStore();
+
+    IChangesStore<EditorClipEntity> CreateEditorClipChangeStore();
+
+    IChangesStore<LocalCaptureEvent> CreateLocalCaptureEventChangesStore();
+
+    IChangesStore<SlideDataEntity> CreateSlideDataChangesStore();
+
+    IChangesStore<ClipsOrderEntity> CreateClipsOrderChangesStore();
+
+    IChangesStore<Model.Api.Editor.TextOverlay> CreateTextOverlayChangesStore();
+
+    IChangesStore<ImageOverlayEntity> CreateImageOverlayChangesStore();
+
+    IChangesStore<ApplicationDataEntity> CreateApplicationDataChangesStore();
+
+    IChangesStore<Model.Api.Assets.Asset> CreateAssetChangesStore();
+
+    IChangesStore<TaggingTemplate> CreateTaggingTemplateChangesStore();
+
+    IChangesStore<EventTag> CreateEventTagChangesStore();
+
+	IChangesStore<ClipWatchedEntity> CreateClipWatchedChangesStore();
+
+	IChangesStore<GenericItem> CreateGenericItemChangesStore();
+
+	IChangesStore<EditorFolder> CreateEditorFolderChangeStore();
+
+    IChangesStore<ChatMessage> CreateChatMessageChangesStore();
+}

@@ -1,0 +1,23 @@
+using LanvaLix.Editor;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Pelberia.Data.Queries
+{
+	/// <summary>
+	/// Clip lookups by id, by edit, or by invitation. Slides come back as raw bytes keyed by a
+	/// Guid.
+	/// </summary>
+	public interface IDataClipsProvider
+	{
+		Task<CustomerClip> GetClip(string clipId, CancellationToken cancellation = default);
+
+		Task<IEnumerable<CustomerClipState>> GetClips(string editId, CancellationToken cancellation = default);
+
+		Task<IEnumerable<CustomerClipState>> GetInvitationClips(string inviteId, CancellationToken cancellation = default);
+
+		Task<byte[]> GetSlide(Guid imageId, CancellationToken cancellation = default);
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Pelberia.Data.Utils
+{
+    class AsyncLazy<T> : Lazy<Task<T>>, IDisposable
+		where T : IDisposable
+    {
+		/// <summary>
+		/// The factory runs on a pool thread, and the inner task is unwrapped so Value completes
+		/// with the factory's result.
+		/// </summary>
+		public AsyncLazy(Func<Task<T>> taskFactory) : base(() => Task.Factory.StartNew(taskFactory).Unwrap()) { }
+
+		public Task<T> GetAwaiter() { return Value; }
+
+        public async void Dispose()
+        {
+            if (Value.Id == 0)
+            {
+                return;
+            }
+
+            (await Value).Dispose();
+        }
+    }
+}

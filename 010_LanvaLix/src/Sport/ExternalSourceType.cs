@@ -1,0 +1,19 @@
+namespace LanvaLix.Sport
+{
+	/// <summary>
+	/// Values are numbered explicitly, so stored numbers keep their meaning if the list is
+	/// reordered.
+	/// </summary>
+	public enum ExternalSourceType
+	{
+		Unknown = 0,
+		TrackMan = 1,
+		Yakkertech = 2,
+		FlightScope = 3,
+		SportRadar = 4,
+		Salesforce = 5,
+		ESPN = 6,
+		HawkEye = 7,
+		SynergyPitchCharts = 8
+	}
+}

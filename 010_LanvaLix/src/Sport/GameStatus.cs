@@ -1,0 +1,23 @@
+namespace LanvaLix.Sport
+{
+	/// <summary>
+	/// Modeled after GameDay gameaattributes, quantitity added by Synergy for postponed
+	/// and delayed games
+	/// </summary>
+	public enum GameStatus
+	{
+		None,
+		Unknown,
+		CompletedEarly,
+		Final,
+		InProgress,
+		Postponed,
+		PreGame,
+		Preview,
+		Warmup,
+		Cancelled,
+		GameOver,
+		DelayedStart,
+		Delayed
+	}
+}

@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+
+namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls
+{
+	public partial class ColorPicker : UserControl
+	{
+		public ColorPicker()
+		{
+			// Loads the XAML tabs, whose compiled bindings expect a ColorPickerViewModel
+			// DataContext.
+			InitializeComponent();
+		}
+	}
+}

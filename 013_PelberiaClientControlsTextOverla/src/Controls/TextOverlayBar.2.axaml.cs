@@ -1,0 +1,35 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using Avalonia.Markup.Xaml;
+using Avalonia.Controls;
+using Pelberia.Client.Controls.TextOverlay.ViewModels;
+
+namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls;
+
+public partial class TextOverlayBar : UserControl
+{
+    public TextOverlayBar()
+    {
+        InitializeComponent();
+    }
+
+    protected override void OnDataContextChanged(EventArgs e)
+    {
+        base.OnDataContextChanged(e);
+
+        // Only a requestor data context can open the edit flyout from code; any other leaves it to
+        // button clicks.
+        if (DataContext is IOpenEditTextOverlayFlyoutRequestor openEditTextOverlayFlyoutRequestor)
+        {
+            openEditTextOverlayFlyoutRequestor.OpenEditTextOverlayFlyoutRequested += () =>
+            {
+                // Requests are ignored while the edit button is disabled.
+                if (EditTextOverlayButton.IsEnabled)
+                {
+                    EditTextOverlayButton.Flyout?.ShowAt(EditTextOverlayButton);
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+
+namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls;
+
+public partial class TransparencyPicker : UserControl
+{
+    /// <summary>
+    /// Layout and the Transparency bindings live entirely in the XAML.
+    /// </summary>
+    public TransparencyPicker()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,17 @@
+namespace Pelberia.Client.Media;
+
+public class OnlineMediaFallbackSyncJob : OnlineMediaSyncJob
+{
+    public Uri? FallbackUri { get; set; }
+    public string? FallbackLocalPath { get; set; }
+
+    public OnlineMediaFallbackSyncJob(Guid? id = null) : base(id)
+    {
+    }
+
+    public override int GetJobIdentifier()
+    {
+        // FallbackUri is dereferenced without a null check, unlike Uri in the base.
+        return HashCode.Combine(base.GetJobIdentifier(), FallbackUri.AbsoluteUri.GetHashCode());
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections;
+using Pelberia.Client;
+
+namespace Pelberia.Editor.Infrastructure.Extensions;
+
+public static class CollectionExtensions
+{
+    public static bool TryAdd<TItem, TCompareValue>(this ICollection<TItem> collection, TItem item, Func<TItem, TCompareValue>? compareValueSelector = null)
+    {
+        var comparer = compareValueSelector is not null ? new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
+        if (collection.Contains(item, comparer))
+            return false;
+
+        collection.Add(item);
+        return true;
+    }
+    
+    public static bool TryAdd(this IList list, object? item)
+    {
+        if (list.Contains(item))
+            return false;
+
+        list.Add(item);
+        return true;
+    }
+
+    public static bool TryRemove<TItem, TCompareValue>(this ICollection<TItem> collection, TItem item, Func<TItem, TCompareValue>? compareValueSelector = null)
+    {
+        var comparer = compareValueSelector is not null ? new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
+        var collectionItem = collection.FirstOrDefault(i => comparer.Equals(i, item));
+        
+        if (Equals(collectionItem, default(TItem)))
+            return false;
+
+        collection.Remove(collectionItem);
+        return true;
+    }
+    
+    public static bool TryRemove(this IList list, object? item)
+    {
+        if (!list.Contains(item))
+            return false;
+
+        list.Remove(item);
+        return true;
+    }
+}

@@ -1,0 +1,12 @@
+using Pelberia.Editor.Model.Content.Interfaces;
+
+namespace Pelberia.Editor.Infrastructure.Interfaces
+{
+    public interface ITextOverlayContentGenerator
+    {
+        /// <summary>
+        /// Yields pairs of text and time for one overlay at the given order.
+        /// </summary>
+        Task<IEnumerable<(string, TimeSpan)>> GenerateTextOverlayContent(ITextOverlayContent content, int order, string path, TimeSpan contentEndTime);
+    }
+}

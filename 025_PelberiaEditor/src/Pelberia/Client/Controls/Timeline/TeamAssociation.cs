@@ -1,0 +1,10 @@
+namespace Pelberia.Client.Controls.Timeline;
+
+/// <summary>
+/// Stored as a byte; Home is 0 and therefore the default.
+/// </summary>
+public enum TeamAssociation : byte
+{
+    Home,
+    Away
+}

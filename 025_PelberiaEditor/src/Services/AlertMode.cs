@@ -1,0 +1,8 @@
+namespace Pelberia.Editor.Services;
+
+public enum AlertMode
+{
+    Flash,
+    On,
+    Off
+}

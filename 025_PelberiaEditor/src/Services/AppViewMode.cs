@@ -1,0 +1,9 @@
+namespace Pelberia.Editor.Services;
+
+public enum AppViewMode
+{
+    Default,
+    FullScreen,
+    TheaterWindowed,
+    TheaterFullScreen
+}

@@ -1,0 +1,7 @@
+namespace Pelberia.Editor.Services.Content.Export;
+
+public enum ContentGenerationType
+{
+    Csv,
+    Video
+}

@@ -1,0 +1,6 @@
+namespace Pelberia.Editor.Services;
+
+public interface IInvalidConversionsCleanupService
+{
+    void Cleanup();
+}

@@ -1,0 +1,8 @@
+namespace Pelberia.Editor.Services;
+
+public enum WinState
+{
+    Normal,
+    Minimized,
+    Maximized
+}

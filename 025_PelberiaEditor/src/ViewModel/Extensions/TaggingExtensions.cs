@@ -1,0 +1,182 @@
+using Pelberia.Client.Controls.Tagging.ViewModels;
+using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
+using LanvaLix.Tagging;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Pelberia.Editor.ViewModel.Extensions
+{
+    public static class TaggingExtensions
+    {
+        public static List<TagDefinition> GetAllParents(this TagDefinition tagDefinition)
+        {
+            if (tagDefinition == null || !tagDefinition.HasParent)
+            {
+                return new List<TagDefinition>();
+            }
+
+            var parents = new List<TagDefinition>();
+
+            // HasParent and ParentTag are checked separately; a tag whose HasParent is true but
+            // whose ParentTag is null yields an empty list.
+            if (tagDefinition.ParentTag != null)
+            {
+                parents.Add(tagDefinition.ParentTag);
+                // Recursion climbs one level per call, so the list runs nearest parent first up to
+                // the root. A cycle in the parent chain would recurse without end.
+                parents.AddRange(GetAllParents(tagDefinition.ParentTag));
+            }
+
+            return parents;
+        }
+
+        public static IEnumerable<TagDefinition> GetAllTags(this TagHierarchy tagHierarchy, Func<TagDefinition, bool> where = null)
+        {
+            // A null hierarchy or null Tags list gives an empty sequence instead of throwing.
+            foreach (var tagDef in (tagHierarchy?.Tags ?? Enumerable.Empty<TagDefinition>()).Flatten())
+            {
+                if (where == null || where(tagDef))
+                {
+                    yield return tagDef;
+                }
+            }
+        }
+
+        public static IEnumerable<TagDefinition> GetAllTagsThatHaveChildren(this TagHierarchy tagHierarchy)
+        {
+            // A null Tags list counts as having no children.
+            return tagHierarchy.GetAllTags(where: o => o.Tags?.Any() ?? false);
+        }
+
+        public static IEnumerable<TagDefinition> Flatten(this TagDefinition tagDefinition)
+        {
+            return Flatten(new List<TagDefinition>() { tagDefinition });
+        }
+
+        /// <summary>
+        /// Depth-first pre-order: each tag comes before its children, and a child subtree is
+        /// finished before the next sibling. Deferred, so the tree is read only while the result is
+        /// enumerated.
+        /// </summary>
+        public static IEnumerable<TagDefinition> Flatten(this IEnumerable<TagDefinition> tagDefinitions)
+        {
+            foreach (var tagDef in tagDefinitions)
+            {
+                yield return tagDef;
+                if (tagDef.Tags != null)
+                {
+                    foreach (var child in Flatten(tagDef.Tags))
+                    {
+                        yield return child;
+                    }
+                }
+            }
+        }
+
+        public static IEnumerable<TagDefinition> Flatten(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            // Distinct drops a definition reached through more than one hierarchy, using
+            // TagDefinition's equality, and keeps the first occurrence in order.
+            return tagHierarchy.SelectMany(h => Flatten(h.Tags)).Distinct();
+        }
+
+        /// <summary>
+        /// True when the tag's hierarchy id matches any hierarchy named PlayerKey.
+        /// </summary>
+        public static bool IsPlayerTag(this IEnumerable<TagHierarchy> tagHierarchy, EventTag tags)
+        {
+            return tagHierarchy.GetPlayerTags(new[] { tags }).Any();
+        }
+
+        public static IEnumerable<EventTag> GetPlayerTags(this IEnumerable<TagHierarchy> tagHierarchy, IEnumerable<EventTag> tags)
+        {
+            // Ids are captured once into an array, so later changes to the hierarchy sequence do
+            // not affect the returned filter, but the tags are still filtered lazily.
+            var playerHierarchies = tagHierarchy.GetPlayerHierarchies().Select(h => h.Id).ToArray();
+            return tags.Where(t => playerHierarchies.Contains(t.TagHierarchyId));
+        }
+
+        public static IEnumerable<TagHierarchy> GetPlayerHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.PlayerKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetBoxScoreHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            // Matched on Perspective, not Name, unlike the other lookups here.
+            return tagHierarchy.Where(h => h.Perspective == TaggingCanvasHierarchyUpdater.BoxScorePerspectiveKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetBoxStatsHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            // Box stats cover both outcome and stats hierarchies, so outcome hierarchies also
+            // appear in GetOutcomesHierarchies.
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.OutcomeKey ||
+                    h.Name == TaggingCanvasHierarchyUpdater.StatsKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetPlayTypesHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.PlayTypeKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetPlayCallsHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.PlayCallKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetOutcomesHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.OutcomeKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetOffenseCategoryHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.OffenseCategoryKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetPossessionHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.PossessionKey);
+        }
+
+        public static TagHierarchy GetOtherHierarchy(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            // Only the first match is returned; null when there is none.
+            return tagHierarchy.FirstOrDefault(h => h.Name == TaggingCanvasHierarchyUpdater.OtherKey);
+        }
+
+        public static IEnumerable<TagHierarchy> GetAllSynergySiteHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            return tagHierarchy.Where(h => h.Name == TaggingCanvasHierarchyUpdater.PossessionKey ||
+                                           h.Name == TaggingCanvasHierarchyUpdater.OffenseCategoryKey ||
+                                           h.Name == TaggingCanvasHierarchyUpdater.DefenseHierarchyName ||
+                                           h.Name == TaggingCanvasHierarchyUpdater.PlayTypeKey ||
+                                           h.Name == TaggingCanvasHierarchyUpdater.OutcomeKey);
+        }
+
+        public static bool IsTeamTag(this IEnumerable<TagHierarchy> tagHierarchy, EventTag tag)
+        {
+            return tagHierarchy.GetTeamTags(new[] { tag }).Any();
+        }
+
+        public static IEnumerable<EventTag> GetTeamTags(this IEnumerable<TagHierarchy> tagHierarchy, IEnumerable<EventTag> tags)
+        {
+            var teamHierarchies = tagHierarchy.GetTeamHierarchies().Select(h => h.Id).ToArray();
+            return tags.Where(t => teamHierarchies.Contains(t.TagHierarchyId));
+        }
+
+        public static IEnumerable<EventTag> GetPlayTypeTags(this IEnumerable<TagHierarchy> tagHierarchy, IEnumerable<EventTag> tags)
+        {
+            var playTypeHierarchies = tagHierarchy.GetPlayTypesHierarchies().Select(h => h.Id).ToArray();
+            return tags.Where(t => playTypeHierarchies.Contains(t.TagHierarchyId));
+        }
+
+        public static IEnumerable<TagHierarchy> GetTeamHierarchies(this IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            // Teams are found by their single-select group rather than by name.
+            return tagHierarchy.Where(h => h.SingleSelectGroup == TaggingCanvasHierarchyUpdater.TeamsSelectionGroup);
+        }
+    }
+}

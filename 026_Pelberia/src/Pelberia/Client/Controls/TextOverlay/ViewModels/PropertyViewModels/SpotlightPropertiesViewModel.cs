@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+
+using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
+using Pelberia.Client.Controls.Skia.ViewModels;
+using Pelberia.Client.Skia.Primitives;
+using Pelberia.Client.Skia.Shapes.Abstraction;
+using Pelberia.Client.Skia.Shapes.Interfaces;
+
+namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
+{
+    public class SpotlightPropertiesViewModel : PropertyGroupViewModel<ISpotlightConfiguration>
+    {
+        /// <summary>
+        /// Only a new Spotlight shape brings up this group.
+        /// </summary>
+        protected override IEnumerable<ShapeType> ValidNewShapeTypes => new[] { ShapeType.Spotlight };
+
+        /// <summary>
+        /// Fixed list of choices shared by all instances; a SpotlightTypes value missing here is
+        /// not offered.
+        /// </summary>
+        public static IEnumerable<SpotlightTypes> AllSpotlightTypes { get; } = new[]
+        {
+            SpotlightTypes.Circle,
+            SpotlightTypes.Cross
+        };
+
+        public ConfigPropertyViewModel<SpotlightTypes?> SpotlightType { get; }
+
+        /// <summary>
+        /// Unlike stickers, the spotlight default shape can be edited.
+        /// </summary>
+        public override bool CanEditDefaultShape => true;
+    }
+}

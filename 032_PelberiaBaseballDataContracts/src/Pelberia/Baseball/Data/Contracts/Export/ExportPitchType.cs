@@ -1,0 +1,38 @@
+namespace Pelberia.Baseball.Data.Contracts.Export
+{
+  /// <summary>
+  /// Numbers are stored, so new pitch types should take fresh numbers and existing ones must stay
+  /// as they are.
+  /// </summary>
+  public enum ExportPitchType
+  {
+    Overall = -1,
+    None = 0,
+    Unknown = 1,
+    Changeup = 2,
+    Curveball = 3,
+    Cutter = 4,
+    Eephus = 5,
+    Fastball = 6,
+    Forkball = 7,
+    FastballFourSeam = 8,
+    KnuckleCurve = 9,
+    Knuckleball = 10,
+    Screwball = 11,
+    Sinker = 12,
+    Slider = 13,
+    Splitter = 14,
+    FastballTwoSeam = 15,
+    AutomaticBall = 16,
+    IntentionalBall = 17,
+    Pitchout = 18,
+    Gyroball = 19,
+    Riseball = 20,
+    Dropball = 21,
+    BackdoorCurve = 22,
+    DropCurve = 23,
+    OffSpeed = 24,
+    Slurve = 25,
+    Sweeper = 26
+  }
+}

@@ -1,0 +1,36 @@
+using Pelberia.Api.Commands.Stats;
+using LanvaLix.Sport;
+using LanvaLix.Sport.Baseball;
+
+namespace Pelberia.Api.Commands.Scraped
+{
+    /// <summary>
+    /// Groups the scraped-data command sets; every member is settable so they can be assigned after
+    /// construction.
+    /// </summary>
+    public interface IScrapedCommandsContainer
+    {
+        IRulesCommands Rules { get; set; }
+        IEntityEndpointsCommands EntityEndpoints { get; set; }
+
+        IScrapedDataCommands<Model.Api.Scraped.Baseball.Player, BaseballPlayer> BaseballPlayers { get; set; }
+
+        /// <summary>
+        /// Softball players resolve to BaseballPlayer entities, the same type baseball players use.
+        /// </summary>
+        IScrapedDataCommands<Model.Api.Scraped.Softball.Player, BaseballPlayer> SoftballPlayers { get; set; }
+
+        IScrapedDataCommands<Model.Api.Scraped.Baseball.Game, BaseballGame> BaseballGames { get; set; }
+
+        /// <summary>
+        /// Scraped game players map to GamePlayer entities typed on BaseballPlayer.
+        /// </summary>
+        IScrapedDataCommands<Model.Api.Scraped.Baseball.GamePlayer, Model.Api.Sport.GamePlayer<BaseballPlayer>> BaseballGamePlayers { get; set; }
+
+        IScrapingAgentCommands Agents { get; set; }
+
+        IScrapingRequestCommands Requests { get; set; }
+
+        IBaseballBoxscoreCommands Boxscores { get; set; }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Globalization;
+using Avalonia.Data.Converters;
+
+namespace Pelberia.Themes.Avalonia.ValueConverters;
+
+/// <summary>
+/// True when the value equals any comma-separated enum name in the parameter, matched
+/// case-insensitively.
+/// </summary>
+public class MatchingEnumToBoolConverter : IValueConverter
+{
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+    {
+        if (value is null || parameter is null)
+        {
+            return false;
+        }
+
+        var values = parameter.ToString()!.Split(',');
+        foreach (string varParameterFrom in values)
+        {
+            // Enum.Parse throws for a name not in the enum, including names with spaces around
+            // them.
+            if (Enum.Parse(value.GetType(), varParameterFrom, true).Equals(value))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+    {
+        // Nullable enum targets use their underlying type to build the zero value.
+        var nullableType = Nullable.GetUnderlyingType(targetType);
+        if (nullableType != null)
+        {
+            // False maps to the enum member with value 0; true returns the parameter as is, which
+            // may be a string, not an enum.
+            return !(bool)value!
+                ? Enum.ToObject(nullableType, 0)
+                : parameter!;
+        }
+        
+        return !(bool)value!
+            ? Enum.ToObject(targetType, 0)
+            : parameter!;
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Globalization;
+using Avalonia.Data.Converters;
+
+namespace Pelberia.Client.Controls.Avalonia.Converters
+{
+    public class TransparencyPercentageToOpacityPercentageConverter : IValueConverter
+    {
+        /// <inheritdoc />
+        public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+        {
+            switch (value)
+            {
+                case double d:
+                    // Out-of-range input passes through unclamped, e.g. 120 gives -20.
+                    return 100.0 - d;
+                case float f:
+                    return (double)(100.0f - f);
+                case int i:
+                    return 100.0 - i;
+                default:
+                    // Unsupported input shows 0 opacity, although 0 transparency would mean 100.
+                    return 0.0;
+            }
+        }
+
+        /// <inheritdoc />
+        public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        {
+            switch (value)
+            {
+                case double d:
+                    // Always writes back a float, whatever type the source holds.
+                    return (float)(100.0 - d);
+                case float f:
+                    return 100.0f - f;
+                case int i:
+                    return 100.0f - i;
+                default:
+                    return 0.0f;
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace ReactiveUI.SourceGenerators;
+
+/// <summary>
+/// Attribute added to views to automatically register IViewFor types.
+/// </summary>
+/// <typeparam name="T">The view model type.</typeparam>
+[global::System.CodeDom.Compiler.GeneratedCodeAttribute("ReactiveUI.SourceGenerators.IViewForGenerator", "3.0.0.0")]
+[global::System.AttributeUsageAttribute(global::System.AttributeTargets.Class, AllowMultiple=false, Inherited=false)]
+internal sealed class IViewForAttribute<T> : global::System.Attribute
+{
+    /// <summary>Gets the IViewFor and IViewFor contract registration type.</summary>
+    public SplatRegistrationType RegistrationType { get; init; }
+
+    /// <summary>Gets the view model registration type.</summary>
+    public SplatRegistrationType ViewModelRegistrationType { get; init; }
+}

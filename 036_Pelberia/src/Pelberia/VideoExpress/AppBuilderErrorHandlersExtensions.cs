@@ -1,0 +1,195 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Platform;
+using Avalonia.Threading;
+using ReactiveUI;
+using Serilog;
+using Splat;
+using Pelberia.Common.Services;
+using Pelberia.VideoExpress.Core.Resources;
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Pelberia.VideoExpress
+{
+    /// <summary>
+    /// Sends exceptions from the AppDomain, unobserved tasks, Rx pipelines and the UI dispatcher
+    /// into one log-and-notify path.
+    /// </summary>
+    public static class AppBuilderErrorHandlersExtensions
+    {
+        public static TAppBuilder SetupGlobalErrorHandlers<TAppBuilder>(this TAppBuilder b)
+            where TAppBuilder : Avalonia.Controls.AppBuilderBase<TAppBuilder>, new()
+        {
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomainUnhandledException;
+            TaskScheduler.UnobservedTaskException += TaskSchedulerUnobservedTaskException;
+
+            // The Rx handler is set before the builder starts, so failures in observables during
+            // setup are caught too.
+            RxApp.DefaultExceptionHandler = new RxAppHandler();
+
+            b.AfterSetup(_ =>
+            {
+                var current = AvaloniaLocator.CurrentMutable.GetService<IPlatformThreadingInterface>();
+                // The platform threading interface is wrapped so that exceptions from dispatcher
+                // signals, timers and the run loop are reported instead of ending the loop.
+                AvaloniaLocator.CurrentMutable.Bind<IPlatformThreadingInterface>().ToConstant(new UnhandledExceptionThreadingInterface(current));
+
+                try
+                {
+                    // Calls a private Avalonia method through reflection so the dispatcher picks
+                    // up the rebound threading interface. If the method name changes, this only
+                    // logs and the wrapper goes unused.
+                    Dispatcher.UIThread.GetType()
+                        .GetMethod("UpdateServices", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(Dispatcher.UIThread, null);
+                }
+                catch (Exception e)
+                {
+                    LogUnhandledError(e);
+                }
+            });
+            return b;
+        }
+
+        private static void TaskSchedulerUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
+        {
+            RxApp.DefaultExceptionHandler.OnNext(e.Exception);
+        }
+
+        private static void CurrentDomainUnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            // ExceptionObject can be any object or null, so it is turned into an exception to keep
+            // one logging path.
+            if (!(e.ExceptionObject is Exception exception))
+                exception = new UnhandledErrorException(e.ExceptionObject?.ToString() ?? $"Unknown error: {e.ExceptionObject}");
+            
+            LogUnhandledError(exception, e.IsTerminating);
+        }
+
+        private static void LogUnhandledError(Exception exception, bool fatal = false)
+        {
+            // Only a terminating AppDomain error is logged as Fatal; everything else is logged as
+            // Error.
+            Log.Write(
+                fatal ? Serilog.Events.LogEventLevel.Fatal : Serilog.Events.LogEventLevel.Error,
+                exception,
+                "@{Time} Caught error: {Message}.", DateTime.Now, exception.ToString());
+        }
+
+        private class RxAppHandler : IObserver<Exception>
+        {
+            /// <summary>
+            /// Resolved lazily because the notification service is registered after this handler is
+            /// created.
+            /// </summary>
+            private readonly Lazy<INotificationService> _messageBoxService = new Lazy<INotificationService>(() => Locator.Current.GetService<INotificationService>());
+            public void OnCompleted()
+            {
+                // NOP
+            }
+
+            public void OnError(Exception error)
+            {
+                LogUnhandledError(error);
+            }
+
+            public void OnNext(Exception value)
+            {
+                LogUnhandledError(value);
+
+                // Shows the outer exception and its inner ones, skipping AggregateException
+                // wrappers and keeping at most five so the dialog stays readable.
+                var inner = new[] { value }.Concat(value.GetInnerExceptions()).Where(ex => !(ex is AggregateException))
+                    .Take(5);
+                var errMessage = Master.Error_GenericError + Environment.NewLine + Environment.NewLine +
+                                 string.Join(Environment.NewLine, inner.Select(e => e.GetType().Name + ": " + e.Message));
+
+                Dispatcher.UIThread.InvokeAsync(() =>
+                {
+                    // Mouse capture is released first; a control holding capture could otherwise
+                    // keep the message box from getting clicks.
+                    var mainWindow = Application.Current.MainWindow();
+                    var device = mainWindow?.PlatformImpl?.MouseDevice;
+                    if (device?.Captured != null)
+                        device.Capture(null);
+
+                    _messageBoxService.Value.ShowMessage(errMessage, Master.Error, MessageButtons.OK, MessageIcon.ERROR);
+                }, DispatcherPriority.Normal);
+            }
+        }
+
+        private class UnhandledExceptionThreadingInterface : IPlatformThreadingInterface
+        {
+            private IPlatformThreadingInterface _inner;
+
+            public UnhandledExceptionThreadingInterface(IPlatformThreadingInterface inner)
+            {
+                _inner = inner;
+                _inner.Signaled += _inner_Signaled;
+            }
+
+            private void _inner_Signaled(DispatcherPriority? obj)
+            {
+                if (Signaled != null)
+                    foreach (var d in Signaled.GetInvocationList())
+                        try
+                        {
+                            // Each subscriber is invoked on its own, so one throwing handler does
+                            // not stop the rest from running.
+                            d.DynamicInvoke(obj);
+                        }
+                        catch (Exception e)
+                        {
+                            RxApp.DefaultExceptionHandler.OnNext(e);
+                        }
+            }
+
+            public bool CurrentThreadIsLoopThread => _inner.CurrentThreadIsLoopThread;
+
+            public event Action<DispatcherPriority?> Signaled;
+
+            public void RunLoop(CancellationToken cancellationToken)
+            {
+                // Restarts the inner loop after an exception and leaves only when it returns
+                // normally, so the UI survives handler failures.
+                while (true)
+                {
+                    try
+                    {
+                        _inner.RunLoop(cancellationToken);
+                        break;
+                    }
+                    catch (Exception e)
+                    {
+                        RxApp.DefaultExceptionHandler.OnNext(e);
+                    }
+                }
+            }
+
+            public void Signal(DispatcherPriority priority)
+            {
+                _inner.Signal(priority);
+            }
+
+            public IDisposable StartTimer(DispatcherPriority priority, TimeSpan interval, Action tick)
+            {
+                return _inner.StartTimer(priority, interval, () =>
+                {
+                    try
+                    {
+                        tick();
+                    }
+                    catch (Exception e)
+                    {
+                        RxApp.DefaultExceptionHandler.OnNext(e);
+                    }
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,1 @@
+namespace Pelberia.Client.Import.TelteVel;

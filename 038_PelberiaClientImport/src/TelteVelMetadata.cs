@@ -1,0 +1,3 @@
+namespace Pelberia.Client.Import
+{
+}

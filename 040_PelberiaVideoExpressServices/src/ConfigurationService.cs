@@ -1,0 +1,80 @@
+using Serilog.Events;
+using Pelberia.VideoExpress.Model;
+using Pelberia.VideoExpress.Model.Extensions;
+using Pelberia.VideoExpress.Model.Interfaces;
+using System;
+using System.Configuration;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace Pelberia.VideoExpress.Services
+{
+    public class ConfigurationService : IConfigurationService
+    {
+        public string AppVersion { get; }
+        public string BuildVersion { get { return Assembly.GetEntryAssembly().GetName().Version.ToString(); } }
+        public string BuildAppVersion { get { return BuildVersion + "-" + AppVersion; } }
+        public string APILocation { get; }
+        public string MainAPIPath { get; }
+        public string VideoExpressAPIPath { get; }
+        public string ChunkUploadAPIPath { get; }
+        public string ChunkDownloadAPIPath { get; set; }
+        public string VideoExpressClientUrl { get; }
+        public string UploadClientUrl { get; }
+        public bool UseVideoExpressClient { get; }
+        public string MainAPIUrl { get { return APILocation + MainAPIPath; } }
+        public string VideoExpressAPIUrl { get { return APILocation + VideoExpressAPIPath; } }
+        public bool StorageHttps { get { return !APILocation.StartsWith("http://"); } }
+        public bool UploadComputeHash { get { return ConfigurationManager.AppSettings["ComputeHash"] == "1"; } }
+        public bool DownloadComputeHash { get { return ConfigurationManager.AppSettings["ComputeHash"] == "1"; } }
+        public string TransferSalt { get; set; }
+        public string TransferKey { get; set; }
+        public string PreferencesPath { get { return Path.Combine(MyDocuments, "VideoExpress", "userprefs." + AppVersion + ".json"); } }
+        public string VideoExpressRootDirectory { get; set; }
+        public string VideoExpressUploadDirectory { get; set; }
+        public string VideoExpressDownloadDirectory { get; set; }
+        public int UploadChunkTimeout { get; }
+        public int UploadChunkSize { get; }
+        public int UploadMaxThreads { get; }
+        public int UploadMaxReaders { get { return ConfigurationManager.AppSettings["UploadMaxReaders"]?.TryParseInt() ?? UploadMaxThreads * 2; } }
+        public int DownloadChunkSize { get; }
+        public int DownloadWriteSize { get; }
+        public int DownloadMaxFiles { get; }
+        public int DownloadMaxThreads { get; }
+        public int DownloadReadTimeout { get; }
+        public bool DownloadResumeChunks { get; }
+        public TimeSpan DownloadResolvedUrlMaxAge { get; }
+        public TimeSpan UploadSpeedTrackingInterval { get; }
+        public TimeSpan UploadSpeedUpdateInterval { get; }
+        public TimeSpan UploadStatusUpdateInterval { get; }
+        public StringBuilder Log { get; set; }
+        public bool LogThreadId { get { return AppVersion == "Local" || AppVersion == "Dev"; } }
+        public LogEventLevel? LogstashLogEventLevel { get { return Enum.TryParse<LogEventLevel>(ConfigurationManager.AppSettings["LogstashLogEventLevel"], out var level) ? level : (LogEventLevel?)null; } }
+        public string LogPath { get { return Path.Combine(VideoExpressRootDirectory, $"log-{AppVersion}-{BuildVersion}.txt"); } }
+        public string IdentityServerAuthorityUrl { get { return ConfigurationManager.AppSettings["IdentityServerAuthorityUrl"]; } }
+        public string Logstash { get { return ConfigurationManager.AppSettings["Logstash"]; } }
+        private static string MyDocuments
+        {
+            get
+            {
+                var result = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+                    result = Path.Combine(result, "Documents");
+                return result;
+            }
+        }
+        internal static bool IsDebugBuild
+        {
+            get
+            {
+#if DEBUG
+                return true;
+#else
+                return false;
+#endif
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Avalonia.VisualTree;
+
+namespace Pelberia.Pdf
+{
+    /// <summary>
+    /// Holds the visual whose drawing calls are currently being received.
+    /// </summary>
+    interface IVisualRenderContext
+    {
+        IVisual Context { get; set; }
+    }
+}

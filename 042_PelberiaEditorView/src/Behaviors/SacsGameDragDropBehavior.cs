@@ -1,0 +1,11 @@
+using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
+
+namespace Pelberia.Editor.View.Behaviors
+{
+    /// <summary>
+    /// Rows of SacsGameDragDropData.
+    /// </summary>
+    public class SacsGameDragDropBehavior : GridViewDragDropBehavior<SacsGameDragDropData>
+    {
+    }
+}

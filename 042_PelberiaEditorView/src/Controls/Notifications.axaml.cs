@@ -1,0 +1,15 @@
+using Avalonia.Controls;
+
+namespace Pelberia.Editor.View.Controls;
+
+public partial class Notifications : UserControl
+{
+    /// <summary>
+    /// Items come from the bound NotificationsViewModel; each is drawn as an InfoBubble, stacked
+    /// with 10px spacing.
+    /// </summary>
+    public Notifications()
+    {
+        InitializeComponent();
+    }
+}

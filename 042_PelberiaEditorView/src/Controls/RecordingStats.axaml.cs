@@ -1,0 +1,16 @@
+using Avalonia.Controls;
+using Pelberia.Themes.Avalonia.ValueConverters;
+using Pelberia.Client.Controls.Tagging.Converters;
+using Pelberia.Editor.Model.Configuration;
+
+namespace Pelberia.Editor.View.Controls;
+
+public partial class RecordingStats : UserControl
+{
+    /// <summary>
+    /// Compiled bindings expect a RecordingStatsViewModel as DataContext; other types won't bind.
+    /// </summary>
+    public RecordingStats() {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Globalization;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Avalonia.Media;
+using Pelberia.Editor.ViewModel.Media;
+
+namespace Pelberia.Editor.View.Converters;
+
+/// <summary>
+/// Maps a MeasureStopwatchViewModel.MeasureState to a brush: grey while idle, blue while awaiting
+/// or complete.
+/// </summary>
+public class MeasureStopwatchStateToBrushConverter : IValueConverter
+{
+    private static readonly IBrush Idle = new SolidColorBrush(Color.Parse("#FFB1B1B1"));
+    private static readonly IBrush Active = new SolidColorBrush(Color.Parse("#FF1E90FF"));
+
+    public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+    {
+        if (value is MeasureStopwatchViewModel.MeasureState measureState)
+        {
+            return measureState switch
+            {
+                MeasureStopwatchViewModel.MeasureState.Idle => Idle,
+                MeasureStopwatchViewModel.MeasureState.Awaiting => Active,
+                MeasureStopwatchViewModel.MeasureState.Complete => Active,
+                _ => throw new NotSupportedException($"Unsupported measureState: {measureState}")
+            };
+        }
+
+        // Any value that is not a MeasureState, including null, yields null rather than throwing.
+        return null;
+    }
+
+    public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+    {
+        throw new NotImplementedException();
+    }
+}

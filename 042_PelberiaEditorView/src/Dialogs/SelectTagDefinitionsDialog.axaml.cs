@@ -1,0 +1,24 @@
+using Pelberia.Editor.ViewModel.Dialogs;
+
+namespace Pelberia.Editor.View.Dialogs;
+
+public partial class SelectTagDefinitionsDialog : DialogBase
+{
+    /// <summary>
+    /// Parameterless constructor has no view model; the base receives none and Initialize is never
+    /// called.
+    /// </summary>
+    public SelectTagDefinitionsDialog()
+    {
+        InitializeComponent();
+    }
+    
+    public SelectTagDefinitionsDialog(SelectTagDefinitionsDialogViewModel viewModel)
+        :base(viewModel)
+    {
+        InitializeComponent();
+        // Initialize runs after InitializeComponent, so the selection list is prepared once
+        // controls exist.
+        viewModel.Initialize();
+    }
+}

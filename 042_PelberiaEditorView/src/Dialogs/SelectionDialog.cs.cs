@@ -1,0 +1,47 @@
+using Avalonia.Controls;
+using Avalonia.Reactive;
+using Avalonia.Xaml.Interactivity;
+
+namespace Pelberia.Editor.View.Dialogs;
+
+/// <summary>
+/// Removes the tab control's top padding when exactly one tab exists; zero or several tabs keep 16.
+/// </summary>
+public class ChangePaddingOnSingleTabBehavior : Behavior<TabControl>
+{
+    protected override void OnAttached()
+    {
+        base.OnAttached();
+
+        // Subscribes only if the data context is already a SelectionDialogViewModel at attach
+        // time.
+        if (AssociatedObject?.DataContext is ViewModel.Dialogs.SelectionDialogViewModel vm)
+            vm.Tabs.CollectionChanged += Tabs_CollectionChanged;
+
+        RefreshPadding();
+    }
+
+    private void Tabs_CollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+    {
+        RefreshPadding();
+    }
+
+    private void RefreshPadding()
+    {
+        var viewModel = AssociatedObject?.DataContext as ViewModel.Dialogs.SelectionDialogViewModel;
+        if (viewModel is null)
+            return;
+
+        AssociatedObject!.Padding = new Avalonia.Thickness(0, viewModel.Tabs.Count == 1 ? 0 : 16, 0, 0);
+    }
+
+    protected override void OnDetachedFromVisualTree()
+    {
+        // Unsubscribes from the view model currently in DataContext; if it changed since
+        // attaching, the original handler stays attached.
+        if (AssociatedObject?.DataContext is ViewModel.Dialogs.SelectionDialogViewModel vm)
+            vm.Tabs.CollectionChanged -= Tabs_CollectionChanged;
+
+        base.OnDetachedFromVisualTree();
+    }
+}

@@ -1,0 +1,16 @@
+using Avalonia.Controls;
+using Pelberia.Editor.ViewModel.Interfaces;
+
+namespace Pelberia.Editor.View.Panels
+{
+    public partial class OutlinePickerContextMenuItemView : UserControl, IViewOfMenuItemWithCustomView
+    {
+        /// <summary>
+        /// Menu item whose outline choices bind to the view model set as its data context.
+        /// </summary>
+        public OutlinePickerContextMenuItemView()
+        {
+            InitializeComponent();
+        }
+    }
+}

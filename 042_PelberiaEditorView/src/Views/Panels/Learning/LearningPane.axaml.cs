@@ -1,0 +1,42 @@
+using System;
+using Pelberia.Controls.Interfaces;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;
+using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.View.Controls;
+using Pelberia.Editor.ViewModel.Panels;
+
+namespace Pelberia.Editor.View.Views.Panels.Learning;
+
+public partial class LearningPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
+{
+    public LearningPaneViewModel ViewModel { get; }
+
+    public LearningPane()
+    {
+        InitializeComponent();
+        // Exclusive pane type is set in the parameterless constructor so the design-time path gets
+        // it too.
+        DockPaneType = DockPaneType.Exclusive;
+    }
+
+    public LearningPane(LearningPaneViewModel viewModel, IAppActionService appActionService) : this()
+    {
+        // Designer previews build the pane without real services, so it returns before binding a
+        // view model or registering with the action service.
+        if (Avalonia.Controls.Design.IsDesignMode)
+            return;
+        DataContext = ViewModel = viewModel;
+            
+        appActionService.Register(this);
+    }
+
+    protected override void OnInitialized()
+    {
+        base.OnInitialized();
+           
+        // The changelog loads here, after base initialization, because the named viewer from the
+        // markup exists only once InitializeComponent has run.
+        MarkdownScrollViewer.Source = new Uri("avares://Synergy.Editor.View/Views/Panels/Learning/Content/Changelog.md");
+    }
+}

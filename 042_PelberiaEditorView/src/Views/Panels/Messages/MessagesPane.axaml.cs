@@ -1,0 +1,43 @@
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.View.Controls;
+using Pelberia.Editor.ViewModel.Panels.Messaging;
+
+namespace Pelberia.Editor.View.Views.Panels.Messages
+{
+    using Avalonia;
+    using Avalonia.Controls;
+    using Avalonia.Interactivity;
+    using Avalonia.Markup.Xaml;
+    using Pelberia.Controls.Interfaces;
+    using Pelberia.Editor.Model.Configuration;
+
+    /// <summary>
+    /// Interaction logic for MessagesPane.xaml
+    /// </summary>
+    public partial class MessagesPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
+    {
+        public MessagesPaneViewModel ViewModel { get; }
+
+        public MessagesPane()
+        {
+            this.InitializeComponent();
+            this.DockPaneType = DockPaneType.Messages;
+        }
+
+        public MessagesPane(MessagesPaneViewModel viewModel, IAppActionService appActionService) : this()
+        {
+            // In the designer no view model or action service exists, so the pane keeps only its
+            // XAML and dock type and never registers.
+            if (Avalonia.Controls.Design.IsDesignMode)
+            {
+                return;
+            }
+
+            // DataContext feeds the compiled XAML bindings, so it must be set before the pane is
+            // shown.
+            this.DataContext = this.ViewModel = viewModel;
+
+            appActionService.Register(this);
+        }
+    }
+}

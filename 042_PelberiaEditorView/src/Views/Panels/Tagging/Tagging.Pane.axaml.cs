@@ -1,0 +1,64 @@
+using Avalonia.Controls;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.View.Controls;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+using Pelberia.Themes.Avalonia;
+
+namespace Pelberia.Editor.View.Views.Panels.Tagging;
+
+public partial class TaggingPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
+{
+    private readonly IAppActionService _appActionService;
+
+    protected override bool FreezeViewModel => false;
+
+    public TaggingPane()
+    {
+        InitializeComponent();
+
+        DockPaneType = Pelberia.Controls.Interfaces.DockPaneType.Document;
+    }
+
+    public TaggingPane(TaggingTemplateViewModel viewModel, IAppActionService appActionService)
+        : this()
+    {
+        // The designer calls this constructor without services, so it stops here, leaving the view
+        // model and action service unset.
+        if (Design.IsDesignMode)
+        {
+            return;
+        }
+
+        _appActionService = appActionService;
+
+        DataContext = ViewModel = viewModel;
+
+        // Register in the action service so app-level actions can target the Tagging pane
+        _appActionService.Register(this);
+
+        // The pane content is built by XAML before the view model is assigned, so it receives the
+        // data context explicitly.
+        if (Content is Control c)
+        {
+            c.DataContext = DataContext;
+        }
+    }
+
+    public TaggingTemplateViewModel ViewModel { get; }
+
+    protected override void OnViewModelClosed()
+    {
+        base.OnViewModelClosed();
+
+        // Unregister from the action service
+        _appActionService.Unregister(this);
+
+        // The view is disposed and content cleared only after unregistering, so no app-level
+        // action reaches a released view.
+        TaggingTemplateView?.Dispose();
+
+        Content = null;
+    }
+}

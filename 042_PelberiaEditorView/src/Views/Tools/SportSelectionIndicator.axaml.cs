@@ -1,0 +1,14 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Pelberia.Editor.View.Views.Tools;
+
+public partial class SportSelectionIndicator : UserControl
+{
+    public SportSelectionIndicator()
+    {
+        // Loads the axaml markup, where the button binds to SportSelectionIndicatorViewModel.
+        this.InitializeComponent();
+    }
+}

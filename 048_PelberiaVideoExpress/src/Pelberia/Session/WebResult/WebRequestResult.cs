@@ -1,0 +1,23 @@
+using System;
+using Pelberia.VideoExpress.Model.Extensions;
+
+namespace Pelberia.Session.WebResult
+{
+    public class WebRequestResult
+    {
+        public bool Success { get; set; }
+        public string Response { get; set; }
+        public WebError Error { get; set; }
+    }
+
+    public class WebError
+    {
+        public PelberiaWebErrorType ErrorType { get; set; }
+        public Exception Exception { get; set; }
+
+        public override string ToString()
+        {
+            return $"{ErrorType}: {ExceptionExtensions.FullDetails(Exception, null, 0)}";
+        }
+    }
+}

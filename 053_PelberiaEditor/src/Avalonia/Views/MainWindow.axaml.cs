@@ -1,0 +1,108 @@
+using System;
+using Avalonia;
+using Avalonia.Automation;
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using ReactiveUI;
+using Pelberia.Client.Controls.Timeline.Styles;
+using Pelberia.Editor.View.Dialogs;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Themes;
+using Pelberia.Themes.Avalonia.Controls;
+
+namespace Pelberia.Editor.Avalonia.Views
+{
+    public partial class MainWindow : WindowBase
+    {
+        public MainWindow() : base(false)
+        {
+            InitializeComponent();
+        }
+
+        public MainWindow(MainWindowViewModel viewModel) : base(viewModel, true)
+        {
+            {
+                InitializeComponent();
+                base.TitleInNativeMenu = "Synergy Editor";
+
+                var topLeftBottomContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "TopLeftBottomContent");
+                var topRightContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "TopRightContent");
+                var bottomLeftContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "BottomLeftContent");
+                var bottomRightContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "BottomRightContent");
+
+                // An empty split pane collapses its area, so a group that turns invisible frees
+                // its space. WhenAnyValue emits the current value at once, which sets the starting
+                // layout here too.
+                viewModel.WhenAnyValue(x => x.TopLeftBottomPanelGroup.IsVisible)
+                    .Subscribe(isVisible =>
+                    {
+                        topLeftBottomContent.IsEmpty = !isVisible;
+                    });
+
+                viewModel.WhenAnyValue(x => x.TopRightPanelGroup.IsVisible)
+                    .Subscribe(isVisible =>
+                    {
+                        topRightContent.IsEmpty = !isVisible;
+                    });
+
+                viewModel.WhenAnyValue(x => x.BottomLeftPanelGroup.IsVisible)
+                    .Subscribe(isVisible =>
+                    {
+                        bottomLeftContent.IsEmpty = !isVisible;
+                    });
+
+                viewModel.WhenAnyValue(x => x.BottomRightPanelGroup.IsVisible)
+                    .Subscribe(isVisible =>
+                    {
+                        bottomRightContent.IsEmpty = !isVisible;
+                    });
+            }
+
+            viewModel.ContentScale = base.ContentScale;
+            SetupAlternateRightClickHandler();
+            SetupClickTelemetryHandler();
+            DependencyResolver.CreateInstance<ThemesViewModel>(Array.Empty<object>()).Load();
+            base.LogoProvider = DependencyResolver.Get<ILogoProvider>();
+            ((App)Application.Current).SetMainWindow(this);
+            Pelberia.Editor.View.AvaloniaExtensions.AddSkiaColors(Application.Current.Resources, typeof(TimelineStyles));
+        }
+
+        private static void SetupAlternateRightClickHandler()
+        {
+            // Registered as a class handler on every Control, so it fires for any pressed element
+            // in the app, not just this window. The last argument also delivers presses that
+            // another handler has already marked handled.
+            InputElement.PointerPressedEvent.AddClassHandler<Control>((s, e) =>
+            {
+                if (Pelberia.Themes.Avalonia.AvaloniaExtensions.IsAlternateRightClick(e))
+                {
+                    // Wrapping the pointer event lets context-menu handlers run as they would for
+                    // a real right click. Copying Handled back stops the press from acting as a
+                    // normal click when a menu consumed it.
+                    var args = new ContextRequestedEventArgs(e);
+                    s.RaiseEvent(args);
+                    e.Handled = args.Handled;
+                }
+            }, RoutingStrategies.Direct | RoutingStrategies.Bubble, true);
+        }
+
+        private void SetupClickTelemetryHandler()
+        {
+            // This is also a global class handler that includes handled events, so each release
+            // bubbling through several controls may be traced once per control that has a name.
+            InputElement.PointerReleasedEvent.AddClassHandler<Control>((sender, _) =>
+            {
+                string name = AutomationProperties.GetName(sender);
+                // Controls without an automation name are skipped, so only named controls are
+                // counted in the statistics.
+                if (string.IsNullOrEmpty(name))
+                {
+                    return;
+                }
+
+                ViewModel.TraceButtonClicked(name);
+            }, RoutingStrategies.Bubble, true);
+        }
+    }
+}

@@ -1,0 +1,146 @@
+using Avalonia.Controls;
+
+using Pelberia.Asset.UploadService.Client;
+using Pelberia.Client;
+using Pelberia.Client.CowboyRemote.Interfaces;
+using Pelberia.Client.CowboyRemote.Managed;
+using Pelberia.Client.Controls.Avalonia.Controls;
+using Pelberia.Client.Media.Interfaces;
+using Pelberia.Client.Security.Authentication;
+using Pelberia.Data;
+using Pelberia.Data.Local;
+using Pelberia.Data.Local.Sqlite;
+using Pelberia.Data.Local.Storage;
+using Pelberia.Data.OfflineSupport;
+using Pelberia.Editor.Avalonia;
+using Pelberia.Editor.DataContext;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Infrastructure.Services.CowboyRemote;
+using Pelberia.Editor.Infrastructure.Services.Media.Local;
+using Pelberia.Editor.Infrastructure.Services.Syncing;
+using Pelberia.Editor.Infrastructure.Interfaces;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture.LiveCaptureProcessor;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.Services.Configuration;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.Services.LocalData;
+using Pelberia.Editor.Services.MediaSync;
+using Pelberia.Editor.Services.Security;
+using Pelberia.Editor.Services.Video;
+using Pelberia.Editor.View.Media;
+using Pelberia.Editor.ViewModel.Media;
+using Pelberia.Editor.ViewModel.Services;
+using Pelberia.Editor.ViewModel.Services.Messaging;
+using Pelberia.Editor.ViewModel.Services.ObjectMarking;
+using Pelberia.Editor.ViewModel.Services.Reporting;
+using LanvaLix.Configuration;
+using Pelberia.Reactive;
+using Pelberia.SourceManager.VMS.Services;
+using Pelberia.SourceManager.VMS.Services.Interfaces;
+using Pelberia.VideoPlayer.Core;
+using Pelberia.VideoPlayer.FFME.Avalonia;
+using Pelberia.VideoPlayer.FFME.Core;
+using Pelberia.VideoPlayer.FFME.Common;
+
+using System;
+using Pelberia.Client.Security;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services;
+using Pelberia.Editor.Infrastructure.Composition;
+namespace Pelberia.Editor.Infrastructure
+{
+    public static class DependencyInjectionExtensions
+    {
+        /// <summary>
+        /// Registers the Avalonia-specific services; most are singletons created on first use.
+        /// </summary>
+        public static void RegisterAvaloniaBase(this IDependencyInjectionContainer container)
+        {
+            // Controls
+            container.RegisterSingleton<ICustomColorPaletteStore, UserConfigurationCustomColorPaletteStore>();
+
+            container.RegisterSingleton<AppActivityMonitor>();
+            container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();
+            container.RegisterSingleton<IFileSystemWatcherFactory, FileSystemWatcherFactory>();
+            container.RegisterSingleton<IEncodeClientProvider, EncodeClientProvider>();
+            container.RegisterSingleton<IUploadManager, UploadManager>();
+            // The database factory resolves storage, user context and configuration when it is
+            // first requested, so those must be registered by then.
+            container.RegisterSingleton<ILocalDatabaseFactory>(LocalDataFactories.SetupLocalDatabaseFactory);
+            container.RegisterSingleton<LocalDatabaseConfigurator>();
+            container.RegisterSingleton<ICollectionNamer, CollectionNamer>();
+            container.RegisterSingleton<IdFactory>(() => new ObjectIdFactory());
+            container.RegisterSingleton(() => new Data.OfflineSupport.IdSelector());
+            container.RegisterSingleton<ICowboyRemote>(() => new CowboyRemoteWrapper(() => new CowboyRemoteManaged(null)));
+            container.RegisterSingleton<CowboyRemoteService>();
+            // Transient, so each request gets a new player control with its own adapter.
+            container.RegisterTransient<IVideoPlayerControlView<Control>>(() =>
+            {
+                var storageLocator = container.GetService<IStorageLocator>();
+                // Video cache and capture imports come from the storage locator, so they follow
+                // the root chosen at startup.
+                var controlView = new FFMEVideoPlayerAvalonia(true, isLogoVisible: true, cacheLocation: storageLocator.VideoCache, captureStore: storageLocator.CaptureStore);
+
+                var videoPlayerControl = new FFMEVideoPlayerAdapter(
+                  controlView,
+                  container.GetService<IEventManager>(),
+                  container.GetService<IAppConfigurationService>(),
+                  container.GetService<IDispatcher>());
+
+                controlView.EnableQuickReload = true;
+                controlView.RetrieveAuthenticationToken = GetRetrieveAuthenticationTokenFunc(container);
+                // Limits rendered video to 1080 rows.
+                videoPlayerControl.MaxVideoRenderedHeight = 1080;
+
+                return new VideoPlayerControlView<Control>(videoPlayerControl, controlView.Control);
+            });
+        }
+
+        /// <summary>
+        /// Resolving each service creates it; services listed without a Start call are started only
+        /// by being created. The order is the order they come up.
+        /// </summary>
+        public static void StartCrossPlatformServices(this IDependencyInjectionContainer container)
+        {
+            // Set before any service starts so telemetry has the user context.
+            OpenTelemetryHelper.UserContext = DependencyResolver.Container.GetService<IUserContext>();
+
+            container.GetService<ILiveCaptureMonitoringService>();
+            container.GetService<IAssetDownloadAuthenticationService>().Setup();
+            container.GetService<IMediaCacheCleanupService>().Setup();
+            container.GetService<IMediaSyncService>().Start();
+            container.GetService<RefreshCredentialsService>();
+            container.GetService<CreateNewEditService>();
+            container.GetService<UnseenEditsHandlerService>();
+            container.GetService<IReportingService>().Start();
+            container.GetService<IInvalidConversionsCleanupService>().Cleanup();
+            container.GetService<AppActivityMonitor>().Start();
+            container.GetService<IUploadedAssetsCleanupService>().Start();
+            container.GetService<CowboyRemoteService>();
+            container.GetService<IPressAndHoldHotKeyInteraction>();
+            container.GetService<LiveCaptureTaskbarNotifierService>().Start();
+            container.GetService<ITimeSpentByEditViewTrackingService>().Start();
+            container.GetService<IEditAvailableOfflineService>().Start();
+            container.GetService<IMessagingService>().Start();
+            container.GetService<ChatMessagesSyncService>().Start();
+            container.GetService<SyncJobNotificationsService>().Start();
+            container.GetService<MessagingNotificationsService>().Start();
+
+            // The HTTP client gets the same token callback as the video player.
+            PelberiaAuthenticatedHttpClient.RetrieveAuthenticationToken = GetRetrieveAuthenticationTokenFunc(container);
+        }
+
+        /// <summary>
+        /// Each call tries a token refresh first, then returns the current access token, or null
+        /// when no user or token is present.
+        /// </summary>
+        private static Func<string> GetRetrieveAuthenticationTokenFunc(IDependencyInjectionContainer container)
+        {
+            return () =>
+            {
+                container.GetService<IAccessTokenRefresher>().TryRefresh();
+                return container.GetService<IUserContext>().Current?.Tokens?.AccessToken;
+            };
+        }
+    }
+}

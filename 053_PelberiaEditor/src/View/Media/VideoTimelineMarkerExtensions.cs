@@ -1,0 +1,39 @@
+using Pelberia.Editor.Model.Playback;
+using Pelberia.VideoPlayer.Core;
+
+using System;
+
+namespace Pelberia.Editor.View.Media
+{
+    public static class VideoTimelineMarkerExtensions
+    {
+        #region Methods
+
+        /// <summary>
+        /// Player to timeline direction; an undefined enum value throws rather than defaulting.
+        /// </summary>
+        public static VideoTimelineMarkerDirection ToTimelineMarkerDirection(this VideoPlayerTimeMarkerDirection playerDirection)
+            => playerDirection switch
+            {
+                VideoPlayerTimeMarkerDirection.Both => VideoTimelineMarkerDirection.Both,
+                VideoPlayerTimeMarkerDirection.Forward => VideoTimelineMarkerDirection.Forward,
+                VideoPlayerTimeMarkerDirection.Backward => VideoTimelineMarkerDirection.Backward,
+                _ => throw new ArgumentOutOfRangeException(nameof(playerDirection), playerDirection, null)
+            };
+
+        /// <summary>
+        /// Inverse of ToTimelineMarkerDirection; keep both switches in step when a direction is
+        /// added.
+        /// </summary>
+        public static VideoPlayerTimeMarkerDirection ToPlayerMarkerDirection(this VideoTimelineMarkerDirection timelineDirection)
+            => timelineDirection switch
+            {
+                VideoTimelineMarkerDirection.Both => VideoPlayerTimeMarkerDirection.Both,
+                VideoTimelineMarkerDirection.Forward => VideoPlayerTimeMarkerDirection.Forward,
+                VideoTimelineMarkerDirection.Backward => VideoPlayerTimeMarkerDirection.Backward,
+                _ => throw new ArgumentOutOfRangeException(nameof(timelineDirection), timelineDirection, null)
+            };
+
+        #endregion
+    }
+}

@@ -1,0 +1,39 @@
+#region Using Directives
+
+using System;
+using ReactiveUI.SourceGenerators;
+using Pelberia.Client.Controls.Timeline;
+
+#endregion
+
+namespace Pelberia.Editor.ViewModel.Dialogs;
+
+public partial class SelectableItemViewModel : ViewModelWithSubscriptions
+{
+    /// <summary>
+    /// Generated change notification refreshes the view whenever this message is set or cleared.
+    /// </summary>
+    [Reactive]
+    public partial string? ErrorMessage { get; set; }
+
+    public string Description { get; }
+
+    public DateTime Date { get; }
+
+    [ObservableAsProperty]
+    public bool HasError { get; }
+
+    public object Item { get; }
+
+    /// <summary>
+    /// Item, description and date stay fixed after construction.
+    /// </summary>
+    public SelectableItemViewModel(object item, string description, DateTime date)
+    {
+        Item = item;
+
+        Description = description;
+
+        Date = date;
+    }
+}

@@ -1,0 +1,15 @@
+namespace Pelberia.Editor.ViewModel.Dialogs
+{
+    /// <summary>
+    /// Specifies how the right-hand panel column width is calculated.
+    /// </summary>
+    public enum SelectionRightPanelWidthType
+    {
+        /// <summary>
+        /// Star takes the remaining space; Auto sizes to content.
+        /// </summary>
+        Star,
+
+        Auto
+    }
+}

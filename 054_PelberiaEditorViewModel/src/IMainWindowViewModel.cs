@@ -1,0 +1,19 @@
+using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
+using Pelberia.Themes.Avalonia.ViewModels;
+
+namespace Pelberia.Editor.ViewModel;
+
+/// <summary>
+/// The panels the main window binds to. Each is exposed as a concrete view-model type, not as an
+/// interface.
+/// </summary>
+public interface IMainWindowViewModel
+{
+    TaggingViewModel Tagging { get; }
+    CustomerEditsPanelViewModel CustomEditsPanel { get; }
+    SourceEditsPanelViewModel SourceEditsPanel { get; }
+    TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; }
+    VideoAssetsPanelViewModel VideoAssetsPanel { get; }
+    ContentScaleViewModel ContentScale { get; }
+}

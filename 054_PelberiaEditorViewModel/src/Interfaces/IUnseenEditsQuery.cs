@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Pelberia.Editor.ViewModel.Interfaces
+{
+    /// <summary>
+    /// Read side of unseen edit tracking, with per-edit lookup and a change stream.
+    /// </summary>
+    public interface IUnseenEditsQuery
+    {
+        bool IsUnseen(string editId);
+
+        IObservable<UnseenChange> UnseenChanges { get; }
+        IEnumerable<string> GetAllUnseenEditIds();
+    }
+}

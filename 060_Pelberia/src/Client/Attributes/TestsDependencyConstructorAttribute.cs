@@ -1,0 +1,8 @@
+namespace Pelberia.Client.Attributes;
+
+/// <summary>
+/// Marker attribute with no members.
+/// </summary>
+public class TestsDependencyConstructorAttribute : Attribute
+{
+}

@@ -1,0 +1,9 @@
+namespace Pelberia.Client;
+
+/// <summary>
+/// Exposes a shared PropertyBag.
+/// </summary>
+public interface IPropertyBagProvider
+{
+    PropertyBag Properties { get; }
+}

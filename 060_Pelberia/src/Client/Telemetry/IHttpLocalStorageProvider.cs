@@ -1,0 +1,13 @@
+using System.Net.Http;
+
+namespace Pelberia.Client.Telemetry;
+
+/// <summary>
+/// A load returns a bookmark, and committing that bookmark marks the loaded request as handled.
+/// </summary>
+public interface IHttpLocalStorageProvider
+{
+    Task StoreRequestAsync(HttpRequestMessage request);
+    Task<(HttpRequestMessage Request, HttpLocalStorageProvider.Bookmark Bookmark)?> LoadRequestAsync();
+    Task CommitBookmarkAsync(HttpLocalStorageProvider.Bookmark bookmark);
+}

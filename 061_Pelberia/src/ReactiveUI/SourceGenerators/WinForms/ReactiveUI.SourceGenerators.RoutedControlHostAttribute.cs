@@ -1,0 +1,20 @@
+#pragma warning disable IDE0160 // Convert to file-scoped namespace
+#nullable enable
+namespace ReactiveUI.SourceGenerators.WinForms
+{
+    /// <summary>
+    /// Used to automatically generate <see cref="ReactiveUserControl{T}"/> host controls.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCode("ReactiveUI.SourceGenerators.RoutedControlHostGenerator", "3.0.0.0")]
+    [global::System.AttributeUsageAttribute(global::System.AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    internal sealed class RoutedControlHostAttribute : global::System.Attribute
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="RoutedControlHostAttribute"/> class.
+        /// </summary>
+        /// <param name="baseType">The base class.</param>
+        public RoutedControlHostAttribute(string baseType)
+        {
+        }
+    }
+}

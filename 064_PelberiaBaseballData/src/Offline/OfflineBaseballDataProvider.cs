@@ -1,0 +1,339 @@
+using System.Reactive.Disposables;
+using System.Reactive.Subjects;
+using Humanizer;
+using Pelberia.Baseball.Data.Internal.Relay.Game;
+using Pelberia.Baseball.Data.Internal.Relay.PracticeSession;
+using Pelberia.Baseball.Data.Offline.Provider;
+using Pelberia.Baseball.Data.Provider;
+using Pelberia.Baseball.DataBuilders;
+using Pelberia.Baseball.Model;
+using Pelberia.Client;
+using Pelberia.Client.Extensions.NewtonsoftJson;
+using Pelberia.Common;
+using Pelberia.Data;
+using Pelberia.Data.Local.LiteDb;
+using Pelberia.Data.Local.Storage;
+using Pelberia.Data.OfflineSupport;
+using Pelberia.Data.OfflineSupport.QueryResults;
+using Pelberia.Logger;
+using LanvaLix.Criterias;
+using LanvaLix.Criterias.GameAnnotation;
+using LanvaLix.Criterias.GamePlayer;
+using LanvaLix.Criterias.PracticeSessionAnnotation;
+using LanvaLix.Local;
+using LanvaLix.Operations;
+using LanvaLix.Policy;
+using LanvaLix.Sport;
+using LanvaLix.Videos;
+using IUserContext = Pelberia.Data.IUserContext;
+
+namespace Pelberia.Baseball.Data.Offline;
+
+/// <summary>
+/// Front for all data providers. It tracks the configured user and the Local, Online or Offline
+/// mode.
+/// </summary>
+[LogAbbr("OfflineDataProvider")]
+public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, IOfflineDataProvider, IOfflineSupportDataProviderContext
+{
+    protected readonly IUserContext _userContext;
+    protected User? _currentUser;
+    protected readonly ISynergyClient _webClient;
+    protected readonly IOfflineConfiguration _configuration;
+    protected readonly ITimeZonesProvider _timeZonesProvider;
+    protected readonly IPermanentStoreFactory _permanentStoreFactory;
+    protected readonly ObjectIdFactory _idFactory;
+    protected readonly CompositeDisposable _disposables;
+    protected readonly IChangesStoreFactory _changesStoreFactory;
+    private readonly BehaviorSubject<OfflineDataMode> _offlineModeSubject;
+    protected readonly List<Func<(Exception? ex, bool ping, CancellationToken cancellation), Task<bool?>>> _confirmRetryInterceptors;
+
+    public static readonly JobType[] InternalLoggerJobTypes =
+    [
+        JobType.GameMapping,
+        JobType.GameAnalysisComputing,
+        JobType.PracticeSessionAnalysisComputing
+    ];
+
+    protected virtual Task OnLoggedIn(User user, bool offline) => Task.CompletedTask;
+    protected virtual void OnLoggedOut() { }
+
+    /// <summary>
+    /// Usernames decide whether the user changed, so reconfiguring the same user (for example
+    /// online to offline) skips OnLoggedIn and OnLoggedOut. A null to null call calls neither.
+    /// </summary>
+    public async Task Configure(User? user, bool offline)
+    {
+        var prevUser = _currentUser;
+        var userChanged = user?.Username != _currentUser?.Username;
+
+        _currentUser = user;
+
+        if (user == null)
+        {
+            this.LogInformation("OfflineData", "User {UserName} logged out.", new object?[] { prevUser?.Username });
+
+            // Mode switches before the profile is cleared, so mode observers see Local before
+            // context listeners get Changed.
+            Mode = OfflineDataMode.Local;
+
+            _userContext.Current = null;
+
+            if (userChanged) OnLoggedOut();
+
+            return;
+        }
+
+        if (offline)
+        {
+            Mode = OfflineDataMode.Offline;
+        }
+        else
+        {
+            Mode = OfflineDataMode.Online;
+        }
+
+        // Construct IUserProfile with telemetry data (fetches team from API)
+        // _userContext.Current is only assigned once telemetry is loaded,
+        // so downstream components (HostedService) won't start prematurely in online mode.
+        _userContext.Current = await CreateConfiguredUserProfileAsync(user, offline);
+
+        // We need to send an empty token, so the security data provider won't send the
+        // access token to the web client.
+        if (offline)
+        {
+            _webClient.SetAccessToken(string.Empty);
+        }
+
+        this.LogInformation("OfflineData", "Configured for {UserName} / {Offline}.", new object?[] { user.Username, Mode });
+
+        if (userChanged)
+        {
+            await OnLoggedIn(user, offline);
+        }
+
+        return;
+    }
+
+    public void InitializeLocalDatabase(string userId, string username, bool setOfflineMode)
+    {
+        _userContext.Current = new UserProfile(userId, username);
+
+        if (setOfflineMode)
+        {
+            Mode = OfflineDataMode.Offline;
+        }
+    }
+
+    private async Task<UserProfile> CreateConfiguredUserProfileAsync(User user, bool offline)
+    {
+        // user.TeamId must be non-null. This lookup runs outside the try in the loader.
+        var team = await LoadTeamForUserProfileAsync(user.TeamId.Id, offline);
+
+        // Update existing profile in-place (same UserId) to avoid creating duplicate instances.
+        if (_userContext.Current is UserProfile existing && existing.UserId == user.Id)
+        {
+            existing.UpdateTeamTelemetry(user, team);
+            return existing;
+        }
+
+        // New profile for a different user (login)
+        return new UserProfile(user, team);
+    }
+
+    /// <summary>
+    /// Any failure is logged and becomes null, so a missing team never stops configuration.
+    /// </summary>
+    private async Task<Team?> LoadTeamForUserProfileAsync(string teamId, bool offline)
+    {
+        try
+        {
+            return offline
+                ? await Internal.OfflineState.Team.GetTeam(teamId, new TeamsCriteria()).ConfigureAwait(false)
+                : await Internal.Relay.Team.Team.GetTeam(teamId, new TeamsCriteria()).ConfigureAwait(false);
+        }
+        catch (Exception ex)
+        {
+            this.LogWarning(ex, LogCategory.OfflineData,
+                $"Could not load team {teamId} for UserProfile telemetry.");
+            return null;
+        }
+    }
+
+    protected virtual bool CheckConnectionHealth { get; }
+
+    protected virtual bool RebuildFullTextSearchIndexesOnUserChanged { get; }
+
+    /// <summary>
+    /// Copies the current user's offline folder to the same relative location under the new root.
+    /// It needs a signed-in profile.
+    /// </summary>
+    public virtual Task CopyOfflineDatabase(string newAppDataDirPath)
+    {
+        var oldDataFolderPath = GetUserOfflineFolder();
+        var newDataFolderPath = GetUserOfflineFolder(null, newAppDataDirPath);
+
+        DirectoryInfo diSource = new (oldDataFolderPath);
+        DirectoryInfo diTarget = new (newDataFolderPath);
+
+        return Task.Run(() => diSource.CopyAll(diTarget));
+    }
+
+    /// <summary>
+    /// Only raises the context's Changed event; Loaded is not raised.
+    /// </summary>
+    public virtual Task SwitchOfflineDatabase(string newAppDataDirPath)
+    {
+        _userContext.RaiseChanged();
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Does nothing if the folder is absent; otherwise deletes it recursively with everything
+    /// inside.
+    /// </summary>
+    public virtual Task DeleteOfflineDatabase(string oldAppDataDirPath)
+    {
+        var oldDataFolderPath = GetUserOfflineFolder(null, oldAppDataDirPath);
+
+        if (!Directory.Exists(oldDataFolderPath)) return Task.CompletedTask;
+
+        return Task.Run(() => Directory.Delete(oldDataFolderPath, true));
+    }
+
+    protected virtual void Dispose(bool disposing) => _disposables.Dispose();
+
+    public virtual void Dispose()
+    {
+        // Dispose of unmanaged resources.
+        Dispose(true);
+        // Suppress finalization.
+        GC.SuppressFinalize(this);
+    }
+
+    ~OfflineBaseballDataProvider()
+    {
+        Dispose(false);
+    }
+
+    public OfflineDataMode Mode
+    {
+        get => _offlineModeSubject.Value;
+        protected set
+        {
+            // Only distinct values are pushed. The BehaviorSubject replays the latest mode to each
+            // new subscriber.
+            if (_offlineModeSubject.Value == value) return;
+
+            _offlineModeSubject.OnNext(value);
+        }
+    }
+    public ISportDataProvider Sport { get; }
+    public ITeamDataProvider Teams { get; }
+    public IPlayerDataProvider Players { get; }
+    public IGameDataProvider Games { get; protected set; }
+    public IAssetDataProvider Assets { get; }
+    public IGameEventDataProvider GameEvents { get; }
+    public IPracticeSessionDataProvider PracticeSessions { get; protected set; }
+    public IPracticeSessionEventDataProvider PracticeSessionEvents { get; }
+    public IGameAnnotationDataProvider GameAnnotations { get; }
+    public IPracticeSessionAnnotationDataProvider PracticeSessionAnnotations { get; }
+    public IContentGroupDataProvider ContentGroups { get; }
+    public IReportDataProvider Reports { get; }
+    public ISecurityDataProvider Security { get; }
+    public IEntityFileDataProvider EntityFiles { get; }
+    public IOperationsDataProvider Operations { get; }
+    public ICameraDataProvider Cameras { get; }
+    public IOfflineStateDataProvider OfflineState { get; }
+    public IVideoImportsDataProvider VideoImports { get; }
+    public IDataFileDataProvider DataFiles { get; }
+    public IFileDownloadDataProvider FileDownloads { get; }
+    public ILeagueDataProvider Leagues { get; }
+    public ISeasonDataProvider Seasons { get; }
+    public ICompetitionDataProvider Competitions { get; }
+    public IRosterDataProvider Rosters { get; }
+    public IGamePlayerDataProvider GamePlayers { get; }
+    public IPracticeSessionPlayerDataProvider PracticeSessionPlayers { get; }
+    public IGameUmpireDataProvider GameUmpires { get; }
+    public ITrainingWorkoutGroupDataProvider TrainingWorkoutGroups { get; }
+    public ITrainingWorkoutLabelDataProvider TrainingWorkoutLabels { get; }
+    public IVideoDataProvider Video { get; protected set; }
+    public IEditorDataProvider Editor { get; }
+    public ISharedAssetDataProvider SharedAssets { get; }
+    public IVenueDataProvider Venues { get; }
+    public IRefereeDataProvider Referees { get; }
+    public IConnectionHealth Connection { get; }
+    public IConfigurationDataProvider Configuration { get; }
+    public ISharedGameDataProvider SharedGames { get; }
+    public ISharedPracticeSessionDataProvider SharedPracticeSessions { get; }
+    public IMetadataDataProvider Metadata { get; }
+    internal IObservable<OfflineDataMode> ModeChanged => _offlineModeSubject;
+    IObservable<OfflineDataMode> IOfflineSupportDataProviderContext.ModeChanged => _offlineModeSubject;
+
+    public virtual bool ShoudSyncToOffline(string aggRootId, AggregateRootType aggRootType) => false;
+
+    public virtual bool AggregateRootExists(string aggRootId, AggregateRootType aggRootType) => true;
+
+    public virtual Task MarkAsReadyForSync(IReadOnlyDictionary<AggregateRootType, IEnumerable<string>> rootIdsByRootType) => Task.CompletedTask;
+
+    /// <summary>
+    /// Disposing the result removes one occurrence of the callback, so a delegate registered twice
+    /// needs two disposals.
+    /// </summary>
+    public IDisposable RegisterRetryQueryConfirmation(Func<(Exception? ex, bool ping, CancellationToken cancellation), Task<bool?>> confirmation)
+    {
+        _confirmRetryInterceptors.Add(confirmation);
+
+        return Disposable.Create(() => _confirmRetryInterceptors.Remove(confirmation));
+    }
+
+    /// <summary>
+    /// With no callbacks the answer is false. Callbacks run in registration order, and the first
+    /// answer that is not true (false or null) is returned without asking the rest. If all answer
+    /// true the result is true.
+    /// </summary>
+    public async Task<bool?> ConfirmRetry(Exception ex, bool ping, CancellationToken cancellation)
+    {
+        if (_confirmRetryInterceptors.IsEmpty())
+            return false;
+
+        foreach (var confirmCallback in _confirmRetryInterceptors)
+        {
+            try
+            {
+                var answer = await confirmCallback((ex, ping, cancellation));
+
+                if (answer != true) return answer;
+            }
+            catch when (cancellation.IsCancellationRequested)
+            {
+                return false;
+            }
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Layout is appDataDirPath/EnvironmentFolderName/username/Offline. For example, user "coach1"
+    /// under "D:\Data" gives D:\Data\&lt;env&gt;\coach1\Offline.
+    /// </summary>
+    private string GetUserOfflineFolder(string? username = null, string? appDataDirPath = null)
+    {
+        if (string.IsNullOrEmpty(username))
+        {
+            // A null or empty username falls back to the current profile, which must then be set.
+            username = _userContext.Current.UserName;
+        }
+
+        if (string.IsNullOrEmpty(appDataDirPath))
+        {
+            appDataDirPath = _configuration.GetUserAppDir(username);
+        }
+
+        return Path.Combine(appDataDirPath, _configuration.EnvironmentFolderName, username, "Offline");
+    }
+
+    private string GetUserOfflineFolder(IUserContext user) => GetUserOfflineFolder(user.Current.UserName);
+}

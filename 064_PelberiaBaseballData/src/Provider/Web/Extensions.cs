@@ -1,0 +1,45 @@
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.Api.Games;
+using Pelberia.Baseball.Model.Games;
+using LanvaLix.Baseball;
+using LanvaLix.Sport;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Pelberia.Baseball.Data.Provider.Web
+{
+    internal static class Extensions
+
+    {
+        /// <summary>
+        /// Entries with no Item are dropped as well as placeholder players.
+        /// </summary>
+        internal static IEnumerable<EventPlayerReport<BaseballPlayer>> FilterOutFakePlayers(this IEnumerable<EventPlayerReport<BaseballPlayer>> players)
+        {
+            return players.Where(p =>
+            {
+                if (p.Item is null) return false;
+
+                // Only ids, sport and names are meaningful here; hands, position and the remaining
+                // fields are neutral values, so IsFakePlayer can rely only on the copied fields.
+                var player = new Player(new EntityId(p.Item.Id, p.Item.Iid),
+                    new EntityId(p.Item.Sport.Id, p.Item.Sport.Iid),
+                    p.Item.FirstName,
+                    p.Item.LastName,
+                    Hand.Unknown,
+                    Hand.Unknown,
+                    null,
+                    0,
+                    0,
+                    null,
+                    null,
+                    null,
+                    null,
+                    FieldPosition.Unknown,
+                    null);
+
+                return !player.IsFakePlayer();
+            });
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+using Pelberia.Client.Controls.Tagging.ViewModels;
+
+namespace Pelberia.Client.Controls.Tagging.Editors
+{
+    public partial class Links : UserControl
+    {
+        public Links()
+        {
+            // Loads the XAML layout; without it the panel stays empty.
+            InitializeComponent();
+        }
+    }
+}

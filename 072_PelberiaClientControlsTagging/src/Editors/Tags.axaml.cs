@@ -1,0 +1,17 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using Pelberia.Client.Controls.Tagging.Editors.Hierarchy;
+
+namespace Pelberia.Client.Controls.Tagging.Editors;
+
+public partial class Tags : UserControl
+{
+    public Tags()
+    {
+        // Loads Tags.axaml; its bindings expect a TagsViewModel as DataContext.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,24 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Avalonia.Markup.Xaml;
+using Avalonia.Styling;
+using Pelberia.Themes.Avalonia.Controls;
+using Pelberia.Themes.Avalonia.ValueConverters;
+
+namespace Pelberia.Client.Controls.Tagging.Editors
+{
+    public partial class TextStyle : UserControl
+    {
+        /// <summary>
+        /// Sets no DataContext; the bindings need one inherited or assigned, exposing Style,
+        /// TextColor and commands.
+        /// </summary>
+        public TextStyle()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using Pelberia.Baseball.App;
+using Pelberia.Baseball.Data.Contracts;
+using Pelberia.Baseball.Data.Mapper;
+using Pelberia.Baseball.Data.Service;
+using Pelberia.Baseball.DataBuilders;
+using Pelberia.Baseball.MultiGame.Services;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataFilters.Expressions;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Client;
+using LanvaLix.Baseball.Consolidated;
+using LanvaLix.Baseball.Consolidated.Request;
+using LanvaLix.Baseball.Consolidated.Source;
+using Synergy.Shared;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting
+{
+    /// <summary>
+    /// Static helpers for report players and query expression strings.
+    /// </summary>
+    internal sealed class DataReportBuilder
+    {
+        private static readonly DataMapper DataMapper = DataMapper.Instance;
+        /// <summary>
+        /// Services are resolved from the Splat locator lazily, at first use rather than at type
+        /// load.
+        /// </summary>
+        private static readonly Lazy<IDataService> DataService = new Lazy<IDataService>(() =>
+            Splat.Locator.Current.GetService<IDataService>());
+
+        private static readonly Lazy<IApplicationStateProvider> AppState = new Lazy<IApplicationStateProvider>(() =>
+            Splat.Locator.Current.GetService<IApplicationStateProvider>());
+
+        internal static Player GetOrAddDataPanelReportPlayer(Dictionary<string, Player> players, LineupEntry apiPlayer, bool isBaseball)
+        {
+            Player player;
+
+            // A missing lineup entry produces a new placeholder player with a fresh random id that
+            // is never added to the dictionary, so each call yields a distinct player.
+            if (apiPlayer == null)
+                player = new Player(
+                    new EntityId(Guid.NewGuid().ToString(), 0), 
+                    isBaseball ?
+                        DbConstants.Sports.Baseball :
+                        DbConstants.Sports.Softball, 
+                    "UNKNOWN", 
+                    "PLAYER", 
+                    Hand.Unknown, 
+                    Hand.Unknown, 
+                    null, 
+                    0, 
+                    0);
+            else if (!players.TryGetValue(apiPlayer.Id, out player))
+            {
+                // Mapped players are cached by id so repeated lineup entries share one instance.
+                player = DataMapper.Map<Pelberia.Baseball.DataContracts.Source.LineupEntry>(apiPlayer).BuildPlayer(isBaseball);
+                players.Add(player.Id, player);
+            }
+
+            return player;
+        }
+
+        internal static string GetFieldersExpression(DataFilter filter)
+        {
+            // A fielder main player yields an equality match on that single id.
+            if (filter.MainPlayerFilter.PlayerType == PlayerFilterType.Fielder)
+            {
+                return DataFilterStringExpression.Build(
+                    "fielder",
+                    filter.MainPlayerFilter.PlayerId.ToId(),
+                    CompareOptions.Equal);
+            }
+            else
+            {
+                // Otherwise only the first fielder entry is used; no entry or an empty one yields
+                // an empty string, meaning no fielder condition.
+                var opponents = filter.MultiplePlayersFilters.FirstOrDefault(f => f.PlayerType == PlayerFilterType.Fielder);
+                if (opponents == null || opponents.IsEmpty)
+                    return string.Empty;
+
+                return DataFilterStringExpression.Build(
+                    "fielder",
+                    CompareOptions.In,
+                    opponents.Selected.Select(id => id.Player.ToId()).ToArray());
+            }
+        }
+
+        internal static string GetOutOfZonesExpression()
+        {
+            // Zone numbers are sorted so the same zone set always produces the same expression
+            // text.
+            return DataFilterStringExpression.Build(
+                    "zone",
+                    CompareOptions.In,
+                    InZoneFilter.ZoneOptionMap[InZoneOption.OutOfZone]
+                        .Select(f => (int)InZoneFilter.MapZones(f))
+                        .OrderBy(o => o)
+                        .ToArray());
+        }
+    }
+}

@@ -1,0 +1,26 @@
+#nullable enable
+using Pelberia.Baseball.Core.Extensions;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Filtering;
+
+namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
+
+/// <summary>
+/// Binds the pitch-type spin-rate filter group on the shared model to a range editor over double
+/// values.
+/// </summary>
+public sealed class PitchTypeSpinRateDataFilterViewModel : RangeGroupDataFilterViewModelBase<double>
+{
+    public PitchTypeSpinRateDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider)
+    {
+    }
+
+    /// <summary>
+    /// Reads Model on each access, so it follows whatever model is current.
+    /// </summary>
+    public override ICompositeFilterFacetGroup<IMultiGameAtBatEvent> Filter => Model.PitchTypeSpinRateFilter;
+
+    internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.PitchTypeSpinRate;
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Data.Service;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataPanel;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Common.Services;
+
+namespace Pelberia.Baseball.Core.ViewModels.DataPanel;
+
+public sealed class PlateAppearanceReportLineViewModel : ReportLineViewModel<PlateAppearanceReport, PlateAppearanceReportResult>
+{
+    internal PlateAppearanceReportLineViewModel(ReportViewModel<PlateAppearanceReport> report, PlateAppearanceReportResult model) : base(report, model)
+    {
+    }
+
+    /// <summary>
+    /// Video is offered only for a cell whose column holds at least one recorded pitch.
+    /// </summary>
+    protected override bool CanShowVideo(object column) =>
+        Model != null && column != null && Model[(PlateAppearanceReportColumn)column].Count > 0;
+
+    /// <summary>
+    /// The column argument must be a PlateAppearanceReportColumn; any other type throws on the
+    /// cast.
+    /// </summary>
+    protected override Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column) =>
+        Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PlateAppearances, Model, (PlateAppearanceReportColumn)column);
+}

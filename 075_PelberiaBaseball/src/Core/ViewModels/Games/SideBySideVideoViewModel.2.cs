@@ -1,0 +1,448 @@
+using System.ComponentModel;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using ReactiveUI.Fody.Helpers;
+using Splat;
+using ReactiveUI;
+using Pelberia.Baseball.App;
+using Pelberia.Baseball.Configuration.Settings;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
+using Pelberia.Baseball.Core.Services.Telemetry;
+using Pelberia.Baseball.Core.Services.VideoPrerolls;
+using Pelberia.Baseball.Data.Contracts;
+using Pelberia.Baseball.Model.Base;
+using Pelberia.Baseball.Model.Entities;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Video;
+using Pelberia.Baseball.Video.EditorApp;
+using Pelberia.Common;
+using Pelberia.Common.Extensions.Linq;
+using Pelberia.Common.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Pelberia.Baseball.Core.Helpers;
+using Pelberia.Baseball.Core.Services.StateProvider;
+using Pelberia.Baseball.Core.ViewModels.Games.VideoPlayers;
+using Pelberia.Baseball.Data;
+using Pelberia.Baseball.Data.Builders;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.Filters;
+using Pelberia.Baseball.Resources;
+using Pelberia.Baseball.Utils;
+using Pelberia.Common.Collections;
+using Pelberia.Common.Equality;
+using Pelberia.Common.UIModel;
+
+namespace Pelberia.Baseball.Core.ViewModels.Games;
+
+/// <summary>
+/// Handles viewing of a game, practice or otherwise video assets side by side.
+/// </summary>
+public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IRootViewModel
+{
+    private readonly Dictionary<int, int> _mainFilterPerChart = [];
+    private readonly Dictionary<int, VideoCameraAngle[]> _selectedCameraAngleFilterAnglesPerChart = [];
+
+    #region Properties
+
+    /// <summary>
+    /// Two assets are treated as equal by AssetComparator, yet the hash comes from the asset's own
+    /// GetHashCode, so both must agree: assets that AssetComparator calls equal must hash alike, or
+    /// hashed lookups will treat them as distinct.
+    /// </summary>
+    private readonly FuncEqualityComparer<VideoAsset> VideoAssetComparer = new FuncEqualityComparer<VideoAsset>(AssetComparator, p => p.GetHashCode());
+
+    public ILoadableCollectionEx<NamedModel<VideoAssetType>> VideoAssetTypes { get; } = new LoadableCollectionEx<NamedModel<VideoAssetType>>();
+
+
+    public IReactiveList<Tuple<int, VideoAsset>> SelectedItemsPlayList = new ReactiveList<Tuple<int, VideoAsset>> { ChangeTrackingEnabled = true };
+
+    public string _leftPlaylistText = "";
+    public string _rightPlaylistText = "";
+
+    double _videoZoomPercentage = 100;
+    IList<IList<VideoAsset>> _dataPanelAssets = new List<IList<VideoAsset>>();
+
+    private string _sendToEditorStatus = "";
+
+    private bool _isStripVisible = true;
+
+    private bool _showPitchChart = true;
+    #endregion Properties
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SideBySideVideoViewModel"/> class. 
+    /// </summary>
+    /// <param name="stateProvider"><see cref="INavigationStateProvider"/></param>
+    /// <param name="configurationProvider"><see cref="IConfigurationProvider"/></param>
+    /// <param name="notificationService"><see cref="INotificationService"/></param>
+    /// <param name="localizationStateProvider"><see cref="ILocalizationStateProvider"/></param>
+    /// <param name="dataFilterStateProvider"><see cref="IMultiGameDataFilterStateProvider"/></param>
+    /// <param name="gameStateProvider"><see cref="IGameStateProvider"/></param>
+    /// <param name="multiGameStateProvider"><see cref="IMultiGameStateProvider"/></param>
+    /// <param name="multiPracticeStateProvider"><see cref="IMultiPracticeStateProvider"/></param>
+    /// <param name="appState"><see cref="IApplicationStateProvider"/></param>
+    /// <param name="prerollServiceLeftPlayer">Preroll service for left video player</param>
+    /// <param name="prerollServiceRightPlayer">Preroll service for right video player</param>
+    /// <param name="localizationService"><see cref="ILocalizationService"/></param>
+    /// <param name="videoTelemetry">Video telemetry tracking service for speed events</param>
+    public SideBySideVideoViewModel(
+        INavigationStateProvider stateProvider,
+        IConfigurationProvider configurationProvider,
+        IManageClipEdits clipEditsProvider,
+        ISideBySideVideoPlayer videoPlayer,
+        IEditorLauncher editorLauncher,
+        INotificationService notificationService,
+        ILocalizationStateProvider localizationStateProvider,
+        IMultiGameDataFilterStateProvider dataFilterStateProvider,
+        IGameStateProvider gameStateProvider,
+        IMultiGameStateProvider multiGameStateProvider,
+        IMultiPracticeStateProvider multiPracticeStateProvider,
+        IApplicationStateProvider appState,
+        IVideoPrerollService prerollServiceLeftPlayer,
+        IVideoPrerollService prerollServiceRightPlayer,
+        ILocalizationService localizationService,
+        IVideoTelemetry videoTelemetry
+    )
+    {
+        // All injected services except the clip edits provider and the editor launcher are
+        // required; a null one fails construction immediately.
+        ArgumentNullException.ThrowIfNull(localizationStateProvider);
+        ArgumentNullException.ThrowIfNull(appState);
+        ArgumentNullException.ThrowIfNull(stateProvider, nameof(stateProvider));
+        ArgumentNullException.ThrowIfNull(configurationProvider, nameof(configurationProvider));
+        ArgumentNullException.ThrowIfNull(notificationService, nameof(notificationService));
+        ArgumentNullException.ThrowIfNull(dataFilterStateProvider, nameof(dataFilterStateProvider));
+        ArgumentNullException.ThrowIfNull(gameStateProvider, nameof(gameStateProvider));
+        ArgumentNullException.ThrowIfNull(multiGameStateProvider, nameof(multiGameStateProvider));
+        ArgumentNullException.ThrowIfNull(multiPracticeStateProvider, nameof(multiPracticeStateProvider));
+        ArgumentNullException.ThrowIfNull(localizationService, nameof(localizationService));
+        ArgumentNullException.ThrowIfNull(prerollServiceLeftPlayer, nameof(prerollServiceLeftPlayer));
+        ArgumentNullException.ThrowIfNull(prerollServiceRightPlayer, nameof(prerollServiceRightPlayer));
+        ArgumentNullException.ThrowIfNull(videoPlayer, nameof(videoPlayer));
+        ArgumentNullException.ThrowIfNull(videoTelemetry, nameof(videoTelemetry));
+
+        _stateProvider = stateProvider;
+        ConfigurationProvider = configurationProvider;
+        _notificationService = notificationService;
+        _dataFilterStateProvider = dataFilterStateProvider;
+        _gameStateProvider = gameStateProvider;
+        _multiGameStateProvider = multiGameStateProvider;
+        _multiPracticeStateProvider = multiPracticeStateProvider;
+        _localizationService = localizationService;
+        _prerollServiceLeftPlayer = prerollServiceLeftPlayer;
+        _prerollServiceRightPlayer = prerollServiceRightPlayer;
+        _prerollServices = [_prerollServiceLeftPlayer, _prerollServiceRightPlayer];
+        _videoTelemetry = videoTelemetry;
+
+        VideoPlayer = videoPlayer;
+        // Quality and layout are set before the commands and subscriptions below are created, so
+        // their initial values already see side-by-side mode.
+        SetVideoQuality(configurationProvider.DefaultVideoQuality);
+        SetVideoPlayerMode(PlayersLayout.SideBySide);
+
+        // Return is disabled while the view is closing, so a second navigation cannot start during
+        // teardown.
+        _returnToGameCommand = ReactiveCommandFactory.Create(
+            this.WhenAnyValue(vm => vm.IsClosing).Select(value => !value),
+            ReturnToGame);
+
+        // Play-only and edit commands are mutually exclusive through IsInEditMode, so only the one
+        // that changes the current mode can execute.
+        _playbackCommand = ReactiveCommandFactory.Create(
+            this.WhenAnyValue(vm => vm.IsInEditMode),
+            SetPlayOnlyState);
+
+        _editCommand = ReactiveCommandFactory.Create(
+            this.WhenAnyValue(vm => vm.IsInEditMode).Select(value => !value),
+            SetEditState);
+
+        _hideStripCommand = ReactiveCommand.Create(HideStrip);
+        _showInfoCacheCommand = ReactiveCommand.Create(ShowInfoCache);
+        _showPlaybackCommand = ReactiveCommand.Create(GoToPlayerView);
+        _showBottomPlayListViewModeCommand = ReactiveCommand.Create(ShowBottomPlayListView);
+
+        VideoAssetTypes.InitLoad(async ct =>
+        {
+            var defaultTypes = configurationProvider.CustomVideoAssetTypes
+                .Select(x => new NamedModel<VideoAssetType>(x, x.Name, x));
+
+            return defaultTypes;
+        });
+
+        BuildDefaultVideoAssetTypes(configurationProvider);
+
+        // The last argument is the player index, 0 for left and 1 for right. It must match the
+        // order in _prerollServices and in VideoPlayer.VideoPlayers.
+        _prerollServiceLeftPlayer.Init(VideoPlayer, null, 0);
+        _prerollServiceRightPlayer.Init(VideoPlayer, null, 1);
+
+        var filterSnapshot = VideoPlayer.WhenAnyValue(
+            vm => vm.IsEnabled,
+            vm => vm.SelectedAsset)
+            .Select(s => s.Item1 && s.Item2 != null);
+
+        // This command is enabled only when the player is enabled and has a selected asset. The
+        // copy handed to the player below has no such gate.
+        _sendToNetEditorCommand = ReactiveCommand.CreateFromTask<string>(
+            SendToNetEditor,
+            filterSnapshot);
+
+        var sendToNetEditorCommand = ReactiveCommand.CreateFromTask<string>(SendToNetEditor);
+        VideoPlayer.SendToNetEditorCommand = sendToNetEditorCommand;
+
+        var sendToNetEditorFromClipListCommand = ReactiveCommand.CreateFromTask<Tuple<int, string, string>>(clipListName =>
+        {
+            return SendToNetEditorFromClipList(clipListName.Item1, clipListName.Item2, clipListName.Item3);
+        });
+
+        VideoPlayer.SendToNetEditorFromPlayerCommand = sendToNetEditorFromClipListCommand;
+        VideoPlayer.VideoPlayerViewOptionShowHeaderCommand = ReactiveCommand.Create(VideoPlayerViewsOptionShowHeader);
+        VideoPlayer.VideoPlayerViewOptionShowFooterCommand = ReactiveCommand.Create(VideoPlayerViewsOptionShowFooter);
+        VideoPlayer.VideoPlayerSetAutoplayCommand = ReactiveCommand.Create(VideoPlayerSetAutoplay);
+        VideoPlayer.VideoPlayerSetLockTimeCommand = ReactiveCommand.Create(VideoPlayerSetLockTime);
+
+        // The spray and pitch chart commands each enable only when they would change the current
+        // chart, so exactly one is available at a time.
+        _showSprayChartCommand = ReactiveCommandFactory.Create(
+            this.WhenAnyValue(vm => vm.ShowPitchChart),
+            () => ShowPitchChart = false);
+        _showPitchChartCommand = ReactiveCommandFactory.Create(
+            this.WhenAnyValue(vm => vm.ShowPitchChart).Select(value => !value),
+            () => ShowPitchChart = true);
+
+        // Culture changes re-localize every player's visible text.
+        localizationStateProvider.CurrentCultureChanged.Listen(this, RefreshAllVideoPlayerLanguage);
+
+        // Players start muted at full volume, so unmuting plays at full level without a separate
+        // volume step.
+        VideoPlayer.Volume = 1;
+        VideoPlayer.IsMuted = true;
+
+        // The per-player arrays are sized from the player count, and the later subscriptions index
+        // players 0 and 1 directly, so the side-by-side player must expose at least two players
+        // before this constructor runs.
+        var playersCount = VideoPlayer.VideoPlayers.Count();
+        _selectedPlayListVideoIndexes = new int[playersCount];
+        _playlistNames = new string[playersCount];
+        _lastSelectedVideos = new VideoAsset[playersCount];
+        // Each player gets its own empty pickoff playlist up front, so indexing by player never
+        // hits a null entry; for two players this yields two separate lists.
+        _playlistWithPickoffs = new List<IReactiveList<VideoAsset>>(Enumerable.Range(0, playersCount).Select(s => new ReactiveList<VideoAsset>()));
+        _playlists = [];
+        _filteredDataPanelAssets = [];
+
+        this.WhenAnyValue(vm => vm.SelectedPlayerIndex)
+        .Subscribe(SetLoadedSelectedTemplateData)
+        .DisposeWith(this);
+
+        // A negative index means no row is selected, so it is filtered out. A missing playlist or
+        // item yields empty text rather than null.
+        this.WhenAnyValue(vm => vm.LeftPlayListSelectedIndex)
+            .Where(selectedRow => selectedRow > -1)
+            .Subscribe(selectedRow =>
+            {
+                LeftPlaylistText = VideoPlayer.VideoPlayers[0].Playlist?.GetPlaylistItemByIndex(selectedRow)?.PlaylistText ?? "";
+            }).DisposeWith(this);
+
+        // The overlay data is applied on the main thread because it drives player UI state; the
+        // text update above runs without a scheduler.
+        this.WhenAnyValue(vm => vm.LeftPlayListSelectedIndex)
+            .Where(selectedRow => selectedRow > -1)
+            .SubscribeAsync(async selectedRow =>
+            {
+                VideoPlayer.VideoPlayers[0].SetOverPlayListData(selectedRow);
+            }, RxApp.MainThreadScheduler).DisposeWith(this);
+
+        this.WhenAnyValue(vm => vm.RightPlayListSelectedIndex)
+            .Where(selectedRow => selectedRow > -1)
+            .Subscribe(selectedRow =>
+            {
+                RightPlaylistText = VideoPlayer.VideoPlayers[1].Playlist?.GetPlaylistItemByIndex(selectedRow)?.PlaylistText ?? "";
+            }).DisposeWith(this);
+
+        this.WhenAnyValue(vm => vm.RightPlayListSelectedIndex)
+            .Where(selectedRow => selectedRow > -1)
+            .SubscribeAsync(async selectedRow =>
+            {
+                VideoPlayer.VideoPlayers[1].SetOverPlayListData(selectedRow);
+
+            }, RxApp.MainThreadScheduler).DisposeWith(this);
+
+        // Pickoff data is recalculated only when a toggle turns on. Turning it off leaves the last
+        // computed data in place, and the throttle collapses quick toggles into one recalculation.
+        this.WhenAnyValue(vm => vm.ShowPickoffLeft)
+            .Where(value => value)
+            .ThrottleOnUISmall()
+            .Subscribe(_ => CalculatePickoffData()).DisposeWith(this);
+
+        this.WhenAnyValue(vm => vm.ShowPickoffRight)
+            .Where(value => value)
+            .ThrottleOnUISmall()
+            .Subscribe(_ => CalculatePickoffData()).DisposeWith(this);
+
+        VideoPlayer.VideoPlayers.DoNow(video =>
+        {
+            video.ZoomChanged += OnZoomChanged;
+        });
+
+        // Skip(1) avoids a redundant language refresh at startup; the player text is refreshed
+        // only when the overlay mode actually changes.
+        VideoPlayer.WhenAnyValue(vm => vm.IsOverlay).Skip(1).Subscribe(x =>
+        {
+            RefreshAllVideoPlayerLanguage();
+        }).DisposeWith(this);
+
+        appState.Changed
+            .Where(x => x.Reason == ApplicationStateChangeReason.UserChanged)
+            .ObserveOnUI()
+            .Subscribe(s => { })
+            .DisposeWith(this);
+
+        _editingPlayListNameCommand = ReactiveCommand.Create<SideBySidePlayerIndex>(SetIsInRenameMode);
+        _savePlayListNameCommand = ReactiveCommand.Create<SideBySidePlayerIndex>(SavePlayListName);
+        _cancelEditPlayListNameCommand = ReactiveCommand.Create(CancelEditPlaylistName);
+        _sideBySideNextVideoCommand = ReactiveCommand.Create<string>(NavigateToNextVideo);
+        _sideBySidePreviousVideoCommand = ReactiveCommand.Create<string>(NavigateToPreviousVideo);
+        _resetAllOverlayCommand = ReactiveCommandFactory.Create(
+            this.WhenAnyValue(vm => vm.CanExecuteResetAllOverlayCommand),
+            ResetAllOverlay);
+        ShowPlaylistView();
+
+        // Every hotkey shares the same can-execute gate, so while a playlist name is being edited,
+        // keys like space and the arrows go to the text box instead of controlling playback.
+        _spaceHotKeyCommand =
+            ReactiveCommandFactory.Create(
+                InPlaylistRenameMode(),
+                SelectPausePlay
+            );
+        _leftHotKeyCommand =
+            ReactiveCommandFactory.Create<int>(
+                InPlaylistRenameMode(),
+                SelectPreviousFrame
+            );
+        _rightHotKeyCommand =
+            ReactiveCommandFactory.Create<int>(
+                InPlaylistRenameMode(),
+                SelectNextFrame
+            );
+        _upHotKeyCommand =
+            ReactiveCommandFactory.Create(
+                InPlaylistRenameMode(),
+                RowUpClickCommand);
+        _downHotKeyCommand =
+            ReactiveCommandFactory.Create(
+                InPlaylistRenameMode(),
+                RowDownClickCommand);
+        _sHotKeyCommand =
+            ReactiveCommandFactory.Create<int>(
+                InPlaylistRenameMode(),
+                ChoosePause
+            );
+        _gHotKeyCommand =
+            ReactiveCommandFactory.Create<int>(
+                InPlaylistRenameMode(),
+                ChoosePlay
+            );
+
+        _setAdjustVideoHotKeyCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex>(
+            InPlaylistRenameMode(),
+            SetAdjustVideo
+        );
+
+        _increaseVideoZoomCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(
+                this.WhenAnyValue(vm => vm.CanExecuteIncreaseZoomOverlayCommand),
+                IncreaseZoomOverlay
+                );
+
+        _decreaseVideoZoomCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(
+            this.WhenAnyValue(vm => vm.CanExecuteDecreaseZoomOverlayCommand),
+            DecreaseZoomOverlay
+        );
+
+        _increaseVideoOpacityCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(VideoPlayer.WhenAnyValue(vm => vm.IsOverlay), IncreaseVideoOpacity);
+
+        _decreaseVideoOpacityCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(VideoPlayer.WhenAnyValue(vm => vm.IsOverlay), DecreaseVideoOpacity);
+
+        // The adjust window reflects the right player's opacity and zoom only while right-side
+        // adjustment is active; changes made while it is off are not pushed until the flag turns
+        // on again.
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].OpacityOverlayVideo,
+            vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo,
+            vm => vm.IsAdjustRightVideo
+            )
+            .Where(w => w.Item3)
+            .Subscribe(_ =>
+            {
+                RefreshAdjustWindowVideoProperties();
+            });
+
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[0].ZoomOverlayVideo)
+            .Subscribe(_ =>
+            {
+                FireSetAdjustVideoCommand(SideBySidePlayerIndex.Left);
+            });
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo)
+            .Subscribe(_ =>
+            {
+                FireSetAdjustVideoCommand(SideBySidePlayerIndex.Right);
+            });
+
+        // Both selectors read the right player's ZoomOverlayVideo, so this fires only on
+        // right-side zoom changes, and only while the player is in comparison mode.
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo, vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo)
+            .Where(_ => VideoPlayer.IsPlayerComparisonMode).Subscribe(_ =>
+            {
+                TrackCompareOverlayZoomChanged();
+            });
+
+        // This toast also fires once on subscribe with the current opacity, because WhenAnyValue
+        // emits its initial value. The value is a 0 to 1 fraction shown as a percentage with two
+        // decimals; for example, 0.5 shows as "50.00".
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoOpacity)
+            .Subscribe(w =>
+            {
+                _notificationService.ShowToastNotificationWithClose(String.Format(Model.Shared.Strings.VideoOpacity, (w * 100).ToString("0.00")), TimeSpan.FromSeconds(1.3), true, ConfigurationProvider.NotificationTypeVideoLocation);
+            });
+
+        // Only the right player's overlay opacity is announced here, because the left player is
+        // the base layer of the overlay.
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].OpacityOverlayVideo)
+            .Subscribe(w =>
+            {
+                _notificationService.ShowToastNotificationWithClose(string.Format(Model.Shared.Strings.SideBySideVideoOpacity, (w * 100).ToString("0.00")), TimeSpan.FromSeconds(1.3), true, ConfigurationProvider.NotificationTypeVideoLocation);
+            });
+
+        // Left wins when both flags are set, so "Right" is reported whenever left adjustment is
+        // off. DistinctUntilChanged with Skip(1) drops the initial value and repeats, so the toast
+        // appears only when the adjusted side actually switches, and only in overlay mode with a
+        // player in editor view.
+        this.WhenAnyValue(vm => vm.IsAdjustLeftVideo, vm => vm.IsAdjustRightVideo).Select(_ =>
+        {
+            if (IsAdjustLeftVideo)
+            {
+                return SideBySidePlayerIndex.Left.ToString();
+            }
+            return SideBySidePlayerIndex.Right.ToString();
+        })
+        .DistinctUntilChanged()
+        .Skip(1)
+        .Where(_ => VideoPlayer.IsOverlay && VideoPlayer.VideoPlayers.Any(a => a.PlayerView == PlayerView.Editor))
+        .Subscribe(w =>
+        {
+            RefreshAdjustWindowVideoProperties();
+            _notificationService.ShowToastNotificationWithClose(String.Format(Model.Shared.Strings.VideoAdjustmentApplied, w), TimeSpan.FromSeconds(2.5), true, configurationProvider.NotificationTypeVideoLocation);
+        }).DisposeWith(this);
+
+        // Skip(1) ignores the initial opacity, and the throttle sends only the value that settles
+        // after a burst of changes, so dragging the opacity records one telemetry event instead of
+        // one per step.
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoOpacity)
+            .Skip(1)
+            .ThrottleOnUISmall()
+            .Subscribe(TrackCompareOverlayOpacityFinal);
+    }
+}

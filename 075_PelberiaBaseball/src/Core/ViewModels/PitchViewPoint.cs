@@ -1,0 +1,10 @@
+namespace Pelberia.Baseball.Core.ViewModels;
+
+/// <summary>
+/// Chooses whose perspective the pitch display uses.
+/// </summary>
+public enum PitchViewPoint
+{
+	Pitcher,
+	Batter
+}

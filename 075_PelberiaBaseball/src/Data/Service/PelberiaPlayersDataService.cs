@@ -1,0 +1,237 @@
+using Pelberia.Baseball.Data.Provider;
+using Pelberia.Baseball.Data.Mapper;
+
+using Pelberia.Baseball.Core.Services.Mappers;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataSources;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Logging;
+using Pelberia.Baseball.Model.Catalog;
+using Pelberia.Baseball.Model.LeagueProviders;
+using Pelberia.Common;
+using LanvaLix;
+using LanvaLix.Baseball;
+using Pelberia.Baseball.Model.Plays;
+using System.Threading;
+using Pelberia.Baseball.Core.Services;
+
+
+namespace Pelberia.Baseball.Data.Service
+{
+    /// <summary>
+    /// Player data service built on IBaseballDataProvider. Role-scoped report results are cached
+    /// per instance in a DataProviderCache, so repeated queries with the same key skip the provider
+    /// until ClearCache is called.
+    /// </summary>
+    internal class PelberiaPlayersDataService : IPlayersDataService
+    {
+        private readonly DataMapper _dataMapper;
+        private readonly IBaseballDataProvider _dataProvider;
+        private readonly Core.Services.IConfigurationProvider _configurationProvider;
+
+        private readonly DataProviderCache _cache = new DataProviderCache();
+
+        public PelberiaPlayersDataService(IBaseballDataProvider dataProvider, Core.Services.IConfigurationProvider configurationProvider, ITimeZonesProvider timeZonesProvider = null)
+        {
+            // Only the data provider is required. The configuration provider may be null, and the
+            // time zone provider is accepted but not stored.
+            _dataProvider = dataProvider ?? throw new ArgumentNullException(nameof(dataProvider));
+            _configurationProvider = configurationProvider;
+            _dataMapper = DataMapper.Instance;
+        }
+
+        public async Task<IEnumerable<Player>> GetPlayers(string seasonId, string teamId, PlayerFilterType playerType, CancellationToken cancellationToken = new CancellationToken())
+        {
+            var players = await _dataProvider.Players.GetPlayers(playerType, seasonId: seasonId, teamId: teamId, cancellationToken: cancellationToken);
+            var result = players.Select(player => _dataMapper.FromApiPlayer(player)).ToArray();
+            // The provider query is already scoped by role, but the mapped Type is filtered again
+            // so that only players whose flags include the requested role are returned.
+            return result.Where(player => player.Type.HasFlag(playerType));
+        }
+
+        public async Task<IEnumerable<Player>> GetPlayers(EntityId seasonId, EntityId leagueId, EntityId teamId, DataSourceType datasource, DataFilterMode mode, CancellationToken cancellationToken = new CancellationToken())
+        {
+            // Each role is fetched through its own cached query, and the five queries run
+            // concurrently. A player with several roles shows up in more than one list, and
+            // Distinct collapses them using Player's equality.
+            return (await Task.WhenAll(
+                    GetPlayers(seasonId, leagueId, teamId, datasource, PlayerFilterType.Baserunner, mode, cancellationToken),
+                    GetPlayers(seasonId, leagueId, teamId, datasource, PlayerFilterType.Batter, mode, cancellationToken),
+                    GetPlayers(seasonId, leagueId, teamId, datasource, PlayerFilterType.Catcher, mode, cancellationToken),
+                    GetPlayers(seasonId, leagueId, teamId, datasource, PlayerFilterType.Fielder, mode, cancellationToken),
+                    GetPlayers(seasonId, leagueId, teamId, datasource, PlayerFilterType.Pitcher, mode, cancellationToken)))
+                .SelectMany(player => player).Distinct().ToArray();
+        }
+
+        public async Task<IEnumerable<Player>> GetPlayers(EntityId seasonId, EntityId leagueId, EntityId teamId, DataSourceType datasource, PlayerFilterType playerType, DataFilterMode mode, CancellationToken cancellationToken = new CancellationToken())
+        {
+            // The key combines data source, season, league, team, role and filter mode. Two calls
+            // that differ in any of these are cached separately.
+            var cacheKey = CacheKeys.GetDataSourceId(datasource, seasonId: seasonId, leagueId: leagueId, teamId: teamId, playerType: playerType, role: playerType.ToString(), dataFilterMode: mode.ToString());
+
+            var role = GetRoles(playerType);
+            // The provider task is created before the cache lookup, so the request starts even
+            // when the cache already holds a result for this key. The cache only decides which
+            // result gets awaited.
+            var playersReport = _dataProvider.Players.GetEventNumbers(role, datasource.ToString(), seasonId?.Id, leagueId?.Id, teamId?.Id, mode, cancellationToken);
+
+            // On a cache hit the factory's task is ignored, and the rows from the earlier call are
+            // returned.
+            var reportRows = await _cache.Get("GetPlayers", cacheKey, () => playersReport);
+
+            return reportRows
+                .Select(eventPlayerReport => eventPlayerReport.Item)
+                .Select(player => _dataMapper.FromApiPlayer(player, playerType))
+                .ToArray();
+        }
+
+        public async Task<IEnumerable<Player>> GetPlayers(IEnumerable<EntityId> ids, CancellationToken cancellationToken = new CancellationToken())
+        {
+            var result = (await _dataProvider.Players.GetById(ids.Select(id => id.Id), cancellationToken)).Select(player => _dataMapper.FromApiPlayer(player)).ToArray();
+            return result;
+        }
+
+        public Task<IEnumerable<Player>> SearchBatters(string term, CancellationToken cancellationToken = default)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IEnumerable<Player>> SearchPitchers(string term, CancellationToken cancellationToken = default)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IEnumerable<Player>> SearchFielders(string term, CancellationToken cancellationToken = default)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IEnumerable<Player>> SearchBaserunners(string term, CancellationToken cancellationToken = default)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IEnumerable<Player>> SearchCatchers(string term, CancellationToken cancellationToken = default)
+        {
+            throw new NotSupportedException();
+        }
+
+        public async Task<IEnumerable<TeamOrPlayerSearchResult>> SuggestTeamsAndPlayers(DataSourceType dataSource, PlayerFilterType playerType, string leagueId, string seasonId, string teamId, string searchText, int takePlayers, int takeTeams, CancellationToken cancellationToken = default)
+        {
+            var teamResults = SuggestTeams(dataSource, playerType, leagueId, seasonId, searchText, takeTeams, cancellationToken);
+            var playerResults = SuggestPlayers(dataSource, playerType, leagueId, seasonId, teamId, searchText, takePlayers, cancellationToken);
+            // Player suggestions come before team suggestions in the merged list, whatever order
+            // the two tasks finish in.
+            return (await Task.WhenAll([playerResults, teamResults])).SelectMany(result => result).ToArray();
+        }
+
+        private async Task<IEnumerable<TeamOrPlayerSearchResult>> SuggestPlayers(DataSourceType dataSource, PlayerFilterType playerType, string leagueId, string seasonId, string teamId, string searchText, int take, CancellationToken cancellationToken = default)
+        {
+            // teamId and the cancellation token are accepted here but not forwarded, so player
+            // suggestions are not narrowed to a team and cannot be cancelled.
+            var results = await _dataProvider.Players.Suggest(searchText, take, dataSource.ToString(), leagueId: leagueId, seasonId: seasonId);
+            // Suggestions whose Type flags do not include the requested role are dropped after the
+            // provider returns. Because of this, fewer than take players can come back.
+            return results.Where(result => result.Type.HasFlag(playerType)).Select(result =>
+            {
+                var value = new TeamOrPlayerSearchResult
+                {
+                    Name = result.Playername,
+                    Id = result.Id,
+                    IsTeam = false,
+                };
+
+                return value;
+            });
+        }
+
+        private async Task<IEnumerable<TeamOrPlayerSearchResult>> SuggestTeams(DataSourceType dataSource, PlayerFilterType playerType, string leagueId, string seasonId, string searchText, int take, CancellationToken cancellationToken = default)
+        {
+            var results = await _dataProvider.Teams.Suggest(playerType, searchText, take, dataSource.ToString(), leagueId: leagueId, seasonId: seasonId);
+
+            return results.Select(result =>
+            {
+                var value = new TeamOrPlayerSearchResult
+                {
+                    Id = result.Id,
+                    Name = result.Name,
+                    IsTeam = true,
+                };
+
+                return value;
+            });
+        }
+
+        /// <summary>
+        /// Maps a role to the name the provider's report query expects. Any role without a case,
+        /// including combined flags, throws.
+        /// </summary>
+        private static string GetRoles(PlayerFilterType role) => role switch
+        {
+            PlayerFilterType.Catcher => "Catchers",
+            PlayerFilterType.Fielder => "Fielders",
+            PlayerFilterType.Pitcher => "Pitchers",
+            PlayerFilterType.Baserunner => "Baserunners",
+            PlayerFilterType.Batter => "Batters",
+            _ => throw new Pelberia.NotSupportedException<PlayerFilterType>(role)
+        };
+
+        /// <summary>
+        /// Finds which lineup entry in a report row belongs to the given role, then resolves it
+        /// through the lookup. Returns null when the entry is null or its id is not in the lookup.
+        /// </summary>
+        internal static Player GetPlayer(Dictionary<string, Player> lookup, PlayerFilterType playerType, LanvaLix.Baseball.Consolidated.Reports.EventBoxscoreReportResult reportRow)
+        {
+            LanvaLix.Baseball.Consolidated.Source.LineupEntry playerEntry = reportRow.Player;
+
+            // For baserunners, Id.Idd chooses the base: 0 is first, 1 is second, 2 is third. A
+            // baserunner row with any other Idd, and batters and pitchers, fall through and keep
+            // reportRow.Player.
+            switch (playerType)
+            {
+                case PlayerFilterType.Baserunner when reportRow.Id.Idd == 0:
+                    playerEntry = reportRow.On1B;
+                    break;
+                case PlayerFilterType.Baserunner when reportRow.Id.Idd == 1:
+                    playerEntry = reportRow.On2B;
+                    break;
+                case PlayerFilterType.Baserunner when reportRow.Id.Idd == 2:
+                    playerEntry = reportRow.On3B;
+                    break;
+                case PlayerFilterType.Fielder:
+                    playerEntry = reportRow.Fielder;
+                    break;
+                case PlayerFilterType.Catcher:
+                    playerEntry = reportRow.Catcher;
+                    break;
+            }
+
+            // A null entry or null id becomes an empty-string key, so the lookup never throws on
+            // null.
+            lookup.TryGetValue(playerEntry?.Id ?? "", out var player);
+
+            return player;
+        }
+
+        internal Task ClearCache()
+        {
+            _cache?.Clear();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Maps a role to the side that fields it. Pitchers, catchers and fielders are defensive,
+        /// batters and baserunners are offensive, and any other value throws.
+        /// </summary>
+        private static string GetOffOrDefensiveTeam(PlayerFilterType role) => role switch
+        {
+            PlayerFilterType.Fielder => "defensiveteam",
+            PlayerFilterType.Pitcher => "defensiveteam",
+            PlayerFilterType.Catcher => "defensiveteam",
+            PlayerFilterType.Batter => "offensiveteam",
+            PlayerFilterType.Baserunner => "offensiveteam",
+            _ => throw new Pelberia.NotSupportedException<PlayerFilterType>(role)
+        };
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Resources.Model.MultiGame;
+
+namespace Pelberia.Baseball.Model.DataFilters;
+
+/// <summary>
+/// Horizontal release angle filter, one facet group per pitch type, with ranges stored in
+/// HorizontalReleaseAngleRanges.
+/// </summary>
+public sealed class PitchTypeHorizontalReleaseAngleFilter : PitchTypeFilterBase<double>
+{
+    /// <summary>
+    /// The leading newline puts this metric on its own line when summaries are joined.
+    /// </summary>
+    public override string Summary => "\n" + DataFilter.HorizontalReleaseAngle + ": " + base.Summary;
+
+    protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
+        => new PitchTypeHorizontalReleaseAngleFilterFacetGroup(this, pitchType, false);
+
+    protected override IDictionary<FilterPitchTypeOptions, RangeData<double>[]> LoadFromInternal(IDataFilterSelectionSource source)
+    {
+		// Must name the same state property that SaveSelectionState writes, or saved ranges will
+		// not be restored.
+		return source.State.HorizontalReleaseAngleRanges;
+    }
+
+    protected override void SaveSelectionState(DataFilterSelectionState state,
+		IDictionary<FilterPitchTypeOptions, RangeData<double>[]> rangesToSave)
+	{
+		state.HorizontalReleaseAngleRanges = rangesToSave;
+	}
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Resources.Model.MultiGame;
+
+namespace Pelberia.Baseball.Model.DataFilters;
+
+/// <summary>
+/// Facet group for one pitch type's horizontal release angle, using ReleaseHorizontalAngle at one
+/// decimal.
+/// </summary>
+internal sealed class PitchTypeHorizontalReleaseAngleFilterFacetGroup : DoubleRoundedFilterFacetGroup
+{
+	internal PitchTypeHorizontalReleaseAngleFilterFacetGroup(
+		PitchTypeHorizontalReleaseAngleFilter parent,
+		FilterPitchTypeOptions filterPitchType,
+		bool selected = false)
+		: base(parent, filterPitchType, selected)
+	{
+	}
+
+	protected override int Precision => 1;
+
+	protected override IEnumerable<IMultiGameAtBatEvent>? GetItemsForMinMax(
+		IEnumerable<IMultiGameAtBatEvent>? items)
+	{
+		if ( items == null )
+		{
+			return null;
+		}
+		// Only readings that pass IsSet feed the min and max, so unset readings cannot stretch the
+		// range.
+		return items.Where(p => FilterMetricDoubles.IsSet(p.ReleaseHorizontalAngle));
+	}
+
+	/// <summary>
+	/// An angle that is effectively zero is left out of the metric count.
+	/// </summary>
+	protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item)
+		=> FilterMetricDoubles.IsEffectivelyZero(item.ReleaseHorizontalAngle);
+
+	internal override double SelectPitchValue(IMultiGameAtBatEvent atBatEvent)
+		=> atBatEvent.ReleaseHorizontalAngle;
+
+	internal override double CalcAverage(IEnumerable<double> values)
+		=> System.Linq.Enumerable.Average(values);
+}

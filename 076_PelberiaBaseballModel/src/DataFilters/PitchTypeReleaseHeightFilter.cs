@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Reactive.Concurrency;
+using System.Text.Json;
+using ReactiveUI.Fody.Helpers;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Resources.Model.MultiGame;
+
+namespace Pelberia.Baseball.Model.DataFilters;
+
+/// <summary>
+/// Release height filter: one facet group per pitch type over the vertical release position.
+/// Selected ranges are saved to and restored from ReleaseHeightRanges in the selection state.
+/// </summary>
+public class PitchTypeReleaseHeightFilter : PitchTypeFilterBase<double>
+{
+    /// <summary>
+    /// The leading newline puts each metric's summary on its own line when summaries are joined.
+    /// </summary>
+    public override string Summary => $"\n{DataFilter.ReleaseHeight}: " + base.Summary;
+
+    protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
+    {
+        return new PitchTypeReleaseHeightFilterFacetGroup(this, pitchType);
+    }
+
+    protected override IDictionary<FilterPitchTypeOptions, RangeData<double>[]>? LoadFromInternal(IDataFilterSelectionSource source)
+    {
+        return source.State.ReleaseHeightRanges;
+    }
+
+    protected override void SaveSelectionState(DataFilterSelectionState state, IDictionary<FilterPitchTypeOptions, RangeData<double>[]> rangesToSave)
+    {
+        state.ReleaseHeightRanges = rangesToSave;
+    }
+}

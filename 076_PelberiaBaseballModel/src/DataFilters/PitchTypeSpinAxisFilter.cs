@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Reactive.Concurrency;
+using System.Text.Json;
+using ReactiveUI.Fody.Helpers;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.DataFilters.Serializable;
+using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Resources.Model.MultiGame;
+
+namespace Pelberia.Baseball.Model.DataFilters;
+
+/// <summary>
+/// Spin axis filter: ranges over the spin axis per pitch type. Selected ranges are saved to and
+/// restored from SpinAxisRanges in the selection state.
+/// </summary>
+public sealed class PitchTypeSpinAxisFilter : PitchTypeFilterBase<double>
+{
+    public override string Summary => $"\n{DataFilter.SpinAxis}: " + base.Summary;
+
+    protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
+    {
+        return new PitchTypeSpinAxisFilterFacetGroup(this, pitchType);
+    }
+
+    protected override IDictionary<FilterPitchTypeOptions, RangeData<double>[]>? LoadFromInternal(IDataFilterSelectionSource source)
+    {
+        return source.State.SpinAxisRanges;
+    }
+
+    protected override void SaveSelectionState(DataFilterSelectionState state, IDictionary<FilterPitchTypeOptions, RangeData<double>[]> rangesToSave)
+    {
+        state.SpinAxisRanges = rangesToSave;
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Reactive.Concurrency;
+using System.Text.Json;
+using ReactiveUI.Fody.Helpers;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.DataFilters.Serializable;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Model.MultiGame.Pitching;
+using Pelberia.Baseball.Resources.Model.MultiGame;
+
+namespace Pelberia.Baseball.Model.DataFilters;
+
+/// <summary>
+/// Spin rate filter: ranges over spin rate per pitch type. Selected ranges are saved to and
+/// restored from SpinRateRanges in the selection state.
+/// </summary>
+public sealed class PitchTypeSpinRateFilter : PitchTypeFilterBase<double>
+{
+    public override string Summary => $"\n{DataFilter.SpinRate}: " + base.Summary;
+
+    protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
+    {
+        return new PitchTypeSpinRateFilterFacetGroup(this, pitchType);
+    }
+
+    protected override IDictionary<FilterPitchTypeOptions, RangeData<double>[]>? LoadFromInternal(IDataFilterSelectionSource source)
+    {
+        return source.State.SpinRateRanges;
+    }
+
+    protected override void SaveSelectionState(DataFilterSelectionState state, IDictionary<FilterPitchTypeOptions, RangeData<double>[]> rangesToSave)
+    {
+        state.SpinRateRanges = rangesToSave;
+    }
+}

@@ -1,0 +1,16 @@
+using Pelberia.Baseball.Model.DataFilters;
+
+namespace Pelberia.Baseball.Model.DataPanel
+{
+    /// <summary>
+    /// Report definition whose rows are BuntAttemptsReportResult; it only fixes the report type.
+    /// </summary>
+    public sealed class BuntAttemptsReport : DataPanelReport<BuntAttemptsReportResult>
+    {
+        public BuntAttemptsReport(DataFilter filter) : base(filter)
+        {
+        }
+
+        public override DataPanelReports ReportType => DataPanelReports.BuntAttempts;
+    }
+}

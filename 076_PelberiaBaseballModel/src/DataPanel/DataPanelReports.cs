@@ -1,0 +1,23 @@
+namespace Pelberia.Baseball.Model.DataPanel;
+public enum DataPanelReports
+{
+    None = 0,
+    Count = 1,
+    PlateAppearance = 2,
+    Averages = 3,
+    PickoffAttempt = 4,
+    Pitch = 5,
+    HittingApproach = 6,
+    PlateDiscipline = 7,
+    BallInPlay = 8,
+    Fielding = 9,
+    Throwing = 10,
+    Baserunning = 11,
+    BuntAttempts = 12,
+    BasicStats = 13,
+    PitchSummary = 14,
+    /// <summary>
+    /// Default is an alias of BasicStats, not a separate report. Both have value 13.
+    /// </summary>
+    Default = BasicStats,
+}

@@ -1,0 +1,11 @@
+namespace Pelberia.Baseball.Model.DataPanel;
+
+/// <summary>
+/// Regular is value 0, so an unset cell type is plain rather than a percentage.
+/// </summary>
+public enum ReportCellType
+{
+    Regular,
+    Percentage,
+    Fraction,
+}

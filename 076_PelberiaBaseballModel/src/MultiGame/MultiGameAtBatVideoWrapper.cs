@@ -1,0 +1,239 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+ using Pelberia.Baseball.Model.Practice;
+ using Pelberia.Common;
+
+namespace Pelberia.Baseball.Model.MultiGame
+{
+    /// <summary>
+    /// Helpers that set or clear single flags in an at-bat event's DisabledState.
+    /// </summary>
+    public static class PitchWrapperExtensions
+    {
+        public static bool IsDisabledAny(this IAtBatEventWrapper atBatEvent)
+        {
+            return atBatEvent.IsDisabled;
+        }
+
+        private static void SetDisabledState(
+            this IAtBatEventWrapper atBatEvent, AtBatEventDisabledState state, bool value)
+        {
+            // Setting or clearing one flag leaves any other flags unchanged, so visual filter and
+            // multigame stats disabling stay independent.
+            if (value)
+            {
+                atBatEvent.DisabledState |= state;
+            }
+            else
+            {
+                atBatEvent.DisabledState &= ~state;
+            }
+        }
+
+        public static void SetVisualFilterDisabledState(this IAtBatEventWrapper atBatEvent, bool value)
+        {
+            SetDisabledState(atBatEvent, AtBatEventDisabledState.VisualFilter, value);
+        }
+
+        public static void SetMultigameStatsDisabledState(this IAtBatEventWrapper atBatEvent, bool value)
+        {
+            SetDisabledState(atBatEvent, AtBatEventDisabledState.MultigameStats, value);
+        }
+    }
+
+
+    /// <summary>
+    /// Read-only view of an AtBat for views spanning several games. Most members read straight
+    /// through to the source.
+    /// </summary>
+    public sealed class MultiGameAtBatWrapper :
+        IMultiGameAtBat
+    {
+        private readonly AtBat _source;
+
+        internal MultiGameAtBatWrapper(AtBat source)
+        {
+            _source = source;
+            // Pitch i in the list maps to source index i + 1, so source indexing starts at 1 for
+            // pitches; enumeration instead wraps each pitch directly.
+            Pitches = new MultiGameCollectionWrapper<Pitch, MultiGameAtBatEventBaseWrapper>(
+                source.Pitches, i => (MultiGameAtBatEventBaseWrapper)source[i + 1], p => new MultiGameAtBatEventBaseWrapper(p));
+            
+            Id = source.Id;
+        }
+
+        // indexer by source index
+        public MultiGameAtBatEventBaseWrapper this[int pitchNumber] => new MultiGameAtBatEventBaseWrapper(_source[pitchNumber]);
+
+        
+        public IReadOnlyList<MultiGameAtBatEventBaseWrapper> Pitches { get; }
+
+        IReadOnlyInningHalf IReadOnlyAtBat.InningHalf => InningHalf;
+        /// <summary>
+        /// Each access creates a new wrapper, so the same underlying data can return different
+        /// wrapper instances.
+        /// </summary>
+        public int DisplayIndex => _source.DisplayIndex;
+
+        public HitTrajectory HitTrajectory => _source.HitTrajectory;
+
+        public HitTrajectory HitTrajectoryAuto => _source.HitTrajectoryAuto;
+
+        public AtBatResult Result => _source.Result;
+
+        public double ExitVelocity => _source.ExitVelocity;
+
+        public double HitFallPositionX => _source.HitFallPositionX;
+
+        public double HitFallPositionY => _source.HitFallPositionY;
+
+        public double FieldPositionX => _source.FieldPositionX;
+
+        public double FieldPositionY => _source.FieldPositionY;
+
+        public int RunsBattedIn => _source.RunsBattedIn;
+
+        public IMultiGameInningHalf InningHalf => new MultiGameInningHalfWrapper(_source.InningHalf);
+
+        public int PitchesCount => Pitches.Count;
+
+        /// <summary>
+        /// Counts pitches only, the same value as PitchesCount.
+        /// </summary>
+        public int EventsCount => Pitches.Count;
+
+        public string PracticeSessionGroupId => _source.PracticeSessionGroupId;
+
+        public string BatterName => _source.BatterName;
+
+        public PracticeSessionGroup GetSessionGroupById(string groupId) => _source.GetSessionGroupById(groupId);
+
+        public Player Pitcher => _source.Pitcher;
+
+        public IEnumerable<Player> InningHalfPitchers => _source.InningHalfPitchers;
+
+        public EntityId Id { get; }
+
+        /// <summary>
+        /// Never assigned in the constructor, so it stays false whatever the source holds.
+        /// </summary>
+        public bool IsBaseball { get; }
+
+        public int GetCurrentAtBatIndexInInningHalf()
+        {
+            return _source.GetCurrentAtBatIndexInInningHalf();
+        }
+
+        /// <summary>
+        /// Lets an AtBat be passed where a MultiGameAtBatWrapper is expected, building a new
+        /// wrapper each time.
+        /// </summary>
+        public static implicit operator MultiGameAtBatWrapper(AtBat source) => new MultiGameAtBatWrapper(source);
+
+        #region Comparer
+
+        public int CompareTo(IReadOnlyAtBat other) => AtBat.Comparer.Compare(this, other);
+
+        public int CompareTo(IMultiGameAtBat other) => AtBat.Comparer.Compare(this, other);
+
+
+        #endregion Comparer
+    }
+
+
+    /// <summary>
+    /// Base for wrappers of a single at-bat event; reads go through to the wrapped source event.
+    /// </summary>
+    public abstract class MultiGameAtBatEventBaseWrapper<TSource> : IMultiGameAtBatEventBase
+        where TSource : IAtBatEvent
+
+    {
+        protected readonly TSource _source;
+
+        protected MultiGameAtBatEventBaseWrapper(TSource source)
+        {
+            _source = source;
+        }
+
+        public bool IsAutomaticallyCreated
+        {
+            // Write-only and always throws, so the wrapper cannot change this flag.
+            set => throw new System.NotSupportedException();
+        }
+
+        IReadOnlyAtBat IReadOnlyAtBatEvent.AtBat => _source.AtBat;
+        public IReadOnlyGamePlayerShift PitcherShift => _source.PitcherShift;
+        public IReadOnlyGamePlayerShift BatterShift => _source.BatterShift;
+        public IReadOnlyGamePlayerShift CatcherShift => _source.CatcherShift;
+
+        public IReadOnlyCollection<IReadOnlyBaseRunning> BaseRunnings => _source.BaseRunnings;
+
+        /// <summary>
+        /// A new at-bat wrapper is built on every read.
+        /// </summary>
+        public IMultiGameAtBat AtBat => new MultiGameAtBatWrapper(_source.AtBat);
+
+        #region Comparer
+
+        public int CompareTo(IReadOnlyAtBatEvent other) => AtBatEventBase.Comparer.Compare(this, other);
+
+        public int CompareTo(IMultiGameAtBatEventBase other) => AtBatEventBase.Comparer.Compare(this, other);
+
+
+        #endregion Comparer
+    }
+
+    public abstract class MultiGameAtBatVideoEventBaseWrapper<TSource> : MultiGameAtBatEventBaseWrapper<TSource>,
+                                                                         IMultiGameAtBatVideoEventBase
+        where TSource : IAtBatVideoEvent
+
+    {
+        protected MultiGameAtBatVideoEventBaseWrapper(TSource source) : base(source)
+        {
+        }
+
+        #region Comparer
+
+        public int CompareTo(IReadOnlyAtBatVideoEvent other) => AtBatEventBase.Comparer.Compare(this, other);
+
+        public int CompareTo(IMultiGameAtBatVideoEventBase other) => AtBatEventBase.Comparer.Compare(this, other);
+
+
+        #endregion Comparer
+    }
+
+    /// <summary>
+    /// Lazily wraps a source collection. Indexing and enumeration use separate delegates, so both
+    /// must yield matching elements.
+    /// </summary>
+    [System.Obsolete("Use indexers instead.")]
+    internal sealed class MultiGameCollectionWrapper<TSource, TElement> :
+        IReadOnlyList<TElement>
+
+    {
+        private readonly IReadOnlyCollection<TSource> _collection;
+        private readonly System.Func<int, TElement> _selectorByIndex;
+        private readonly System.Func<TSource, TElement> _converter;
+
+        internal MultiGameCollectionWrapper(IReadOnlyCollection<TSource> collection,
+                                            System.Func<int, TElement> selectorByIndex,
+                                            System.Func<TSource, TElement> converter)
+        {
+            _collection = collection;
+            _selectorByIndex = selectorByIndex;
+            _converter = converter;
+        }
+
+        public TElement this[int index] => _selectorByIndex(index);
+
+        public int Count => _collection.Count;
+
+        /// <summary>
+        /// Elements are converted again on each enumeration; none are cached.
+        /// </summary>
+        public IEnumerator<TElement> GetEnumerator() => _collection.Select(_converter).GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,17 @@
+namespace Pelberia.Baseball.Model.MultiGame.VisualSettings;
+
+/// <summary>
+/// Enumeration for which efficiency type to show.
+/// </summary>
+public enum EfficiencyType
+{
+    /// <summary>
+    /// Show the average.
+    /// </summary>
+    BA,
+
+    /// <summary>
+    /// Show spray zones.
+    /// </summary>
+    SprayZones
+}

@@ -1,0 +1,32 @@
+namespace Pelberia.Baseball.Model.MultiGame;
+
+/// <summary>
+/// The type of Zone Spray Chart that will be displayed
+/// </summary>
+public enum ZoneSprayChartType
+{
+    /// <summary>
+    /// Report doesn't have a value
+    /// </summary>
+    None,
+
+    /// <summary>
+    /// With Pitches only
+    /// </summary>
+    PitchOnly,
+
+    /// <summary>
+    /// With Sprays only
+    /// </summary>
+    SprayOnly,
+
+    /// <summary>
+    /// With Pitches over Sprays
+    /// </summary>
+    EqualPitchSpray,
+
+    /// <summary>
+    ///  With Sprays over Infield Sprays
+    /// </summary>
+    EqualSprayInfieldSpray
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.Games;
+using LanvaLix.Baseball.Consolidated.Source;
+using LanvaLix.Operations.WorkflowConfigurations;
+
+namespace Pelberia.Baseball.DataBuilders
+{
+    public static class ModelExtensions
+    {
+        /// <summary>
+        /// Null items are dropped, so the collection never gains a null from this call.
+        /// </summary>
+        public static void AddIfNotNull<T>(this ICollection<T> collection, T? item) where T : class
+        {
+            if (item is null)
+                return;
+
+            collection.Add(item);
+        }
+
+        public static MeasureVelocity ToMeasureVelocity(this VelocityUnit velocityUnit)
+        {
+            // Every unit other than KilometersPerHour, including any added later, becomes
+            // MilesPerHour.
+            return velocityUnit == VelocityUnit.KilometersPerHour
+                ? MeasureVelocity.KilometersPerHour
+                : MeasureVelocity.MilesPerHour;
+        }
+
+        public static Pelberia.Baseball.Model.Games.PitchResultModifier ToModel(this LanvaLix.Baseball.Consolidated.Source.PitchResultModifier modifier)
+        {
+            // Modifiers with no mapping here become None rather than throwing.
+            return modifier switch
+            {
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.GoodVelocity => Pelberia.Baseball.Model.Games.PitchResultModifier.GoodVelocity,      //1
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.HighVelocity => Pelberia.Baseball.Model.Games.PitchResultModifier.HighVelocity,      //2
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.QuickVelocity => Pelberia.Baseball.Model.Games.PitchResultModifier.QuickVelocity,    //5
+                _ => Pelberia.Baseball.Model.Games.PitchResultModifier.None
+            };
+        }
+
+        public static DataFieldsToCopy ToModel(this IEnumerable<string> copiedDataFields)
+        {
+            DataFieldsToCopy copiedDataField = DataFieldsToCopy.None;
+
+            foreach (var value in copiedDataFields)
+            {
+                // Strings that fail to parse are skipped silently. TryParse also accepts numeric
+                // strings and comma-separated names, so "3" or "A, B" parse too.
+                if (System.Enum.TryParse<DataFieldsToCopy>(value, ignoreCase: true, out var parsedValue))
+                {
+                    // Names are OR-ed together, so duplicates have no extra effect. An empty
+                    // sequence returns None, and a null sequence throws when enumerated.
+                    copiedDataField |= parsedValue;
+                }
+            }
+
+            return copiedDataField;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>
+    /// Container type.
+    /// </summary>
+    public class IsExternalInit
+    {
+    }
+}

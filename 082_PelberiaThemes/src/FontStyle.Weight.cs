@@ -1,0 +1,13 @@
+namespace Pelberia.Themes;
+
+/// <summary>
+/// Weight stored with each FontStyle.
+/// </summary>
+public enum FontWeight
+{
+    Regular,
+
+    Bold,
+
+    Thin
+}

@@ -1,0 +1,110 @@
+namespace Pelberia.Baseball.Model
+{
+    /// <summary>
+    /// Enumerates the the types of versionable entities within the database.
+    /// </summary>
+    public enum AggregateRootType
+    {
+        /// <summary>
+        /// No type specified
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Baseball or Softball games within Pelberia.
+        /// </summary>
+        Game,
+
+        /// <summary>
+        /// Batting or Bullpen practice session within Pelberia
+        /// </summary>
+        PracticeSession,
+    }
+
+    /// <summary>
+    /// Values are implicit, so inserting a member renumbers PitchCom and anything after it.
+    /// </summary>
+    public enum DataExportType
+    {
+        JSON,
+
+        CSV,
+
+        PitchCom,
+    }
+
+    /// <summary>
+    /// None is 0 and so the value of an unset field; the rest follow declaration order.
+    /// </summary>
+    public enum EntityShareState
+    { 
+        None,
+    
+        Shared,
+
+        Copied,
+
+        NotCopied,
+
+        UpdateAvailable,
+
+        CopyInProgress,
+
+        Failed
+    }
+
+    public enum MeasureVelocity
+    {
+        /// <summary>
+        /// User selection for which unit of measure they wish to track the velocity of a pitch.
+        /// This value represents no selection was made.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Miles Per Hour
+        /// </summary>
+        MPH,
+
+        /// <summary>
+        /// Kilometer Per Hour
+        /// </summary>
+        KPH,
+    }
+
+    public enum TeamPlayerSearchError
+    { 
+        None,
+
+        Network,
+
+        SearchBasedOnSelection,
+
+        Unknown,
+    }
+
+    public enum UserRole
+    {
+        None,
+
+        ExternalCustomer,
+
+        InternalLogger,
+
+        Administrator,
+
+        NonQaAdministrator,
+    }
+
+    /// <summary>
+    /// None (0) and Unknown (4) are separate values; an unset field reads as None.
+    /// </summary>
+    public enum VideoAngleType
+    {
+        None,
+        Default,
+        Home,
+        Away,
+        Unknown,
+    }
+}

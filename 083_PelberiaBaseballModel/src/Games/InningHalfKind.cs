@@ -1,0 +1,12 @@
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// None is the default, used before the half is known.
+    /// </summary>
+    public enum InningHalfKind
+    {
+        None,
+        Top,
+        Bottom
+    }
+}

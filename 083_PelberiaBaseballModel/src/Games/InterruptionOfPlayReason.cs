@@ -1,0 +1,21 @@
+using System;
+
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// Each bit is a separate reason, so one interruption can carry several, for example
+    /// BatterStepOut | Manager = 9.
+    /// </summary>
+    [Flags]
+    public enum InterruptionOfPlayReason
+    {
+        None = 0,
+        BatterStepOut = 1 << 0,
+        PitcherStepOff = 1 << 1,
+        GameTimeout = 1 << 2,
+        Manager = 1 << 3,
+        Catcher = 1 << 4,
+        OtherPlayer = 1 << 5,
+        Trainer = 1 << 6
+    }
+}

@@ -1,0 +1,15 @@
+using Pelberia.Common.Localization;
+
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// None is the default value, meaning no alignment was recorded.
+    /// </summary>
+    public enum OutfieldAlignment
+    {
+        None,
+        StraightUp,
+        ShadeLeft,
+        ShadeRight
+    }
+}

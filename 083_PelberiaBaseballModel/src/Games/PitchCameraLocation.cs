@@ -1,0 +1,18 @@
+using Pelberia.Common.Localization;
+
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// NotSet is the zero default. Other covers any position not listed.
+    /// </summary>
+    public enum PitchCameraLocation
+    {
+        NotSet,
+        CenterField,
+        LowHome,
+        HighHome,
+        Overhead,
+        SideView,
+        Other
+    }
+}

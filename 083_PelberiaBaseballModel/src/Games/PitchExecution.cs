@@ -1,0 +1,15 @@
+using Pelberia.Common.Localization;
+
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// Unknown is the zero default, used when the result was not graded.
+    /// </summary>
+    public enum PitchExecution
+    {
+        Unknown,
+        Success,
+        Miss,
+        Location
+    }
+}

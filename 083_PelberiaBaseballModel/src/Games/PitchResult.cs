@@ -1,0 +1,35 @@
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// None and Unknown are separate values. NoData and VideoNotAvailable come last, so they mark
+    /// logging gaps rather than outcomes. Values follow declaration order, so inserting a member
+    /// renumbers every later member.
+    /// </summary>
+    public enum PitchResult
+    {
+        None,
+        Unknown,
+        AutomaticBall,
+        Ball,
+        BallInDirt,
+        CalledStrike,
+        CalledThirdStrike,
+        FoulBall,
+        FoulBallOnPitchout,
+        FoulBunt,
+        FoulTip,
+        FoulTipOnBunt,
+        HitByPitch,
+        HitIntoPlay,
+        HitIntoPlayOnPitchout,
+        IntentionalBall,
+        MissedBunt,
+        NoPitch,
+        Pitchout,
+        Strike,
+        SwingingPitchout,
+        SwingingStrike,
+        NoData,
+        VideoNotAvailable,
+    }
+}

@@ -1,0 +1,17 @@
+using Pelberia.Common.Localization;
+
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// None is the zero default, meaning the pitch result stands unmodified.
+    /// </summary>
+    public enum PitchResultModifier
+    {
+        None,
+        AutomaticBall,
+        AutomaticStrike,
+        FoulTip,
+        NoPitch,
+        IllegalPitch,
+    }
+}

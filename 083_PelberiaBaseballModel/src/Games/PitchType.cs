@@ -1,0 +1,41 @@
+using Pelberia.Common.Localization;
+using System.ComponentModel.DataAnnotations;
+
+namespace Pelberia.Baseball.Model.Games
+{
+    /// <summary>
+    /// Values follow declaration order, so new members must be appended to keep stored numbers
+    /// stable. AutomaticBall, IntentionalBall and Pitchout are listed alongside real pitch types,
+    /// so code reading this field can receive them.
+    /// </summary>
+    public enum PitchType
+    {
+        None,
+        Unknown,
+        Changeup,
+        Curveball,
+        Cutter,
+        Eephus,
+        Fastball,
+        Forkball,
+        FastballFourSeam,
+        KnuckleCurve,
+        Knuckleball,
+        Screwball,
+        Sinker,
+        Slider,
+        Splitter,
+        FastballTwoSeam,
+        AutomaticBall,
+        IntentionalBall,
+        Pitchout,
+        Gyroball,
+        Riseball,
+        DropBall,
+        BackdoorCurve,
+        DropCurve,
+        OffSpeed,
+        Slurve,
+        Sweeper
+    }
+}

@@ -1,0 +1,12 @@
+namespace Pelberia.Baseball.Model.Games
+{
+    [Flag]
+    public enum TouchAttributes
+    {
+        None = 0,
+        Assist = 1,
+        Putout = 1 << 1,
+        DoublePutout = 1 << 2,
+        TriplePutout = 1 << 3
+    }
+}

@@ -1,0 +1,18 @@
+using Pelberia.Common.Localization;
+using System;
+
+namespace Pelberia.Baseball.Model.Games
+{
+
+    /// <summary>
+    /// Any use of Replay raises a compile-time warning. Replays are recorded as their own events
+    /// instead.
+    /// </summary>
+    public enum VideoAssetType
+    {
+        UntilNextEvent,
+        EventOnly,
+        [ObsoleteAttribute("Do not use, add Replay event instead.")]
+        Replay
+    }
+}

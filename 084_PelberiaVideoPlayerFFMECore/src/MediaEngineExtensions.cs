@@ -1,0 +1,103 @@
+namespace Pelberia.VideoPlayer.FFME.Core
+{
+    using Shared;
+    using Pelberia.VideoPlayer.Core;
+    using System;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// Provides useful extension methods for the MediaEngine
+    /// </summary>
+    public static class MediaEngineExtensions
+    {
+        /// <summary>
+        /// Converts a MediaEngine media engine state to a VideoPlayer video state.
+        /// </summary>
+        /// <param name="state">The state.</param>
+        /// <returns>The matching video state.</returns>
+        /// <exception cref="NotImplementedException">The state has no matching video state.</exception>
+        public static VideoState ToVideoState(this MediaEngineState state)
+        {
+            switch (state)
+            {
+                case MediaEngineState.Playing:
+                    return VideoState.Playing;
+
+                case MediaEngineState.Opening:
+                    return VideoState.Opening;
+
+                case MediaEngineState.Paused:
+                    return VideoState.Paused;
+
+                case MediaEngineState.Manual:
+                    return VideoState.Ready;
+
+                case MediaEngineState.Closed:
+                    return VideoState.Closed;
+
+                default:
+                    throw new NotImplementedException();
+            }
+        }
+
+        /// <summary>
+        /// Returns a task that completes when the engine has opened the media,
+        /// failed to open it or cancelled the opening.
+        /// </summary>
+        /// <param name="element">The element.</param>
+        /// <returns>True if the media was opened; otherwise false.</returns>
+        public static Task<bool> OpenOrFailedOrCancelledAsync(this MediaEngine element)
+        {
+            // Media that is not opening never raises these events, so awaiting would never finish;
+            // report false at once.
+            if (element.IsOpening == false)
+                return Task.FromResult(false);
+
+            var tcs = new TaskCompletionSource<bool>();
+
+            Action<MediaEngine, Exception> failedHandler = null;
+            // Each handler detaches itself on its first call; the other two stay attached until
+            // their own event fires.
+            failedHandler = new Action<MediaEngine, Exception>(
+                (o, e) =>
+                {
+                    element.MediaFailed -= failedHandler;
+                    // TrySetResult lets the first event decide the result and later events do
+                    // nothing.
+                    tcs.TrySetResult(false);
+                });
+
+            Action<MediaEngine> openedHandler = null;
+            openedHandler = new Action<MediaEngine>(
+                (o) =>
+                {
+                    element.MediaOpened -= openedHandler;
+                    tcs.TrySetResult(true);
+                });
+
+            Action<MediaEngine, Exception> cancelledHandler = null;
+            cancelledHandler = new Action<MediaEngine, Exception>(
+                (o, e) =>
+                {
+                    element.MediaCancelled -= cancelledHandler;
+                    tcs.TrySetResult(false);
+                });
+
+            element.MediaFailed += failedHandler;
+            element.MediaOpened += openedHandler;
+            element.MediaCancelled += cancelledHandler;
+
+            // Opening may have ended between the first check and attaching handlers, missing the
+            // event; check again and detach so the task still completes, with false.
+            if (element.IsOpening == false)
+            {
+                element.MediaFailed -= failedHandler;
+                element.MediaOpened -= openedHandler;
+                element.MediaCancelled -= cancelledHandler;
+                tcs.TrySetResult(false);
+            }
+
+            return tcs.Task;
+        }
+    }
+}

@@ -1,0 +1,355 @@
+namespace Pelberia.Baseball.App;
+
+using global::System.Collections.Immutable;
+using global::System.Globalization;
+using global::Avalonia;
+using global::Avalonia.Data;
+using global::Avalonia.Data.Converters;
+using global::Avalonia.Media;
+
+/// <summary>
+/// Value converters.
+/// </summary>
+public static partial class Converters
+{
+	/// <summary>
+	/// Staff title converter.
+	/// </summary>
+	public readonly static IValueConverter StaffTitle = new FuncValueConverter<string, string>(
+		value =>
+		{
+			// Null and empty values are passed back unchanged, so a missing title never shows a
+			// lone colon.
+			if (string.IsNullOrEmpty(value))
+			{
+				return value;
+			}
+
+			// For example, "Coach" becomes "Coach:".
+			return $"{value}:";
+		});
+
+	#region Bunt Attempts
+
+	/// <summary>
+	/// Bunt attempt row name converter.
+	/// </summary>
+	public readonly static IValueConverter BuntAttemptRowNameConverter = new FuncValueConverter<Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow, string>(
+		value =>
+		{
+			// Several labels do not follow the member name: Contact shows Yes, BlankNone shows No,
+			// Blank1 and Blank2 show ball-in-play and foul-ball labels, OnGround shows the
+			// ground-ball label, and HitCategory1 to HitCategory6 show Bunt, Other, Line Drive,
+			// Fly Ball, Flare and Pop Up in that order. A value with no arm yields an empty string
+			// rather than throwing, so a row kind added to the enum but not listed here renders
+			// with a blank label.
+			return value switch
+			{
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall => Resources.Core.DataPanel.OverallUp,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp => Resources.Core.DataPanel.OutsUpper,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs0 => Resources.Core.DataPanel.Outs0,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs1 => Resources.Core.DataPanel.Out1,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs2 => Resources.Core.DataPanel.Outs2,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase => Resources.Core.DataPanel.RunnersOnBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesEmpty => Resources.Core.DataPanel.BasesEmpty,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOn => Resources.Core.DataPanel.RunnersOn,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase => Resources.Core.DataPanel.FirstBaseOnly,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseAll => Resources.Core.DataPanel.FirstBaseAll,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase2BCombo => Resources.Core.DataPanel.FirstBaseSecondBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase3BCombo => Resources.Core.DataPanel.FirstBaseThirdBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase => Resources.Core.DataPanel.SecondBaseOnly,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseAll => Resources.Core.DataPanel.SecondBaseAll,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase3BCombo => Resources.Core.DataPanel.SecondBaseThirdBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBase => Resources.Core.DataPanel.ThirdBaseOnly,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseAll => Resources.Core.DataPanel.ThirdBaseAll,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesLoaded => Resources.Core.DataPanel.BasesLoaded,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RISP => Resources.Core.DataPanel.RISP,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp => Resources.Core.DataPanel.CountUpper,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PitcherAhead => Resources.Core.DataPanel.PitcherAhead,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitterAhead => Resources.Core.DataPanel.HitterAhead,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HittersCount => Resources.Core.DataPanel.HittersCount,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.TwoStrikes => Resources.Core.DataPanel.TwoStrikes,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.TwoStrikesExcluding32 => Resources.Core.DataPanel.TwoStrikesExcluding32,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Even => Resources.Core.DataPanel.Even,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstPitch => Resources.Core.DataPanel.FirstPitch,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count01 => Resources.Core.DataPanel.Count01,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count02 => Resources.Core.DataPanel.Count02,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count10 => Resources.Core.DataPanel.Count10,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count11 => Resources.Core.DataPanel.Count11,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count12 => Resources.Core.DataPanel.Count12,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count20 => Resources.Core.DataPanel.Count20,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count21 => Resources.Core.DataPanel.Count21,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count22 => Resources.Core.DataPanel.Count22,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count30 => Resources.Core.DataPanel.Count30,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count31 => Resources.Core.DataPanel.Count31,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count32 => Resources.Core.DataPanel.Count32,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade => Resources.Core.DataPanel.ContacteMade,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Contact => Resources.Core.DataPanel.Yes,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank1 => Resources.Core.DataPanel.BallInPlay,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank2 => Resources.Core.DataPanel.FoulBall,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BlankNone => Resources.Core.DataPanel.No,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Ball => Resources.Core.DataPanel.Ball,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeTaken => Resources.Core.DataPanel.StrikeTaken,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeSwinging => Resources.Core.DataPanel.StrikeSwinging,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp => Resources.Core.DataPanel.BipTypeUp,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OnGround => Resources.Core.DataPanel.GroundBall,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory1 => Resources.Core.DataPanel.Bunt,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory2 => Resources.Core.DataPanel.OtherUpper,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory3 => Resources.Core.DataPanel.LineDrive,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory4 => Resources.Core.DataPanel.FlyBall,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory5 => Resources.Core.DataPanel.Flare,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory6 => Resources.Core.DataPanel.PopUp,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction => Resources.Core.DataPanel.Direction,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSide => Resources.Core.DataPanel.FirstBaseSide,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Middle => Resources.Core.DataPanel.Middle,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseSide => Resources.Core.DataPanel.ThirdBaseSide,
+				_ => string.Empty
+			};
+		});
+
+	/// <summary>
+	/// Bunt attempt row margin converter.
+	/// </summary>
+	public readonly static IValueConverter BuntAttemptRowMarginConverter = new FuncValueConverter<Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow, Thickness>(
+		value =>
+		{
+			// Only the second list gets the minor indent: Blank1, Blank2, Ball, StrikeTaken,
+			// StrikeSwinging and HitCategory3 to HitCategory6. Everything else, including unlisted
+			// values through the default arm, gets the major indent, so a new row kind is indented
+			// as a major row unless it is added to the minor list. The split is not by group:
+			// BlankNone, HitCategory1 and HitCategory2 sit in the same groups as minor rows but
+			// take the major indent. Both cases set only the left and right inset, with zero top
+			// and bottom.
+			return value switch
+			{
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs0 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs1 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs2 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesEmpty or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOn or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseAll or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase2BCombo or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase3BCombo or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseAll or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase3BCombo or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseAll or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesLoaded or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RISP or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PitcherAhead or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitterAhead or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HittersCount or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.TwoStrikes or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.TwoStrikesExcluding32 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Even or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstPitch or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count01 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count02 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count10 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count11 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count12 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count20 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count21 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count22 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count30 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count31 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count32 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Contact or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BlankNone or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OnGround or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory1 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory2 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSide or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Middle or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseSide => new Thickness(MarginMajorRow, 0),
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank1 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank2 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Ball or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeTaken or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeSwinging or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory3 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory4 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory5 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory6 => new Thickness(MarginMinorRow, 0),
+				_ => new Thickness(MarginMajorRow, 0)
+			};
+		});
+
+
+	/// <summary>
+	/// Bunt attempt outs converter.
+	/// </summary>
+	public readonly static IValueConverter BuntAttemptOutsConverter = new FuncValueConverter<Model.DataPanel.BuntAttemptsRowGeneral.OutsRow, string>(value =>
+	{
+		// This converter takes the separate OutsRow enum, not BuntAttemptsRow. Its three values
+		// reuse the same resources as the matching BuntAttemptsRow outs rows, so both show
+		// identical text. Any other value yields an empty string.
+		return value switch
+		{
+			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Outs0 => Resources.Core.DataPanel.Outs0,
+			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Outs1 => Resources.Core.DataPanel.Out1,
+			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Outs2 => Resources.Core.DataPanel.Outs2,
+			_ => string.Empty
+		};
+	});
+
+	/// <summary>
+	/// Bunt attempt row name slug converter.
+	/// </summary>
+	public readonly static IValueConverter BuntAttemptRowNameSlugConverter = new FuncValueConverter<Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow, bool>(value =>
+	{
+		// The false set covers the headers, the three outs rows, and every row from ContactMade
+		// through ThirdBaseSide. All base-state and count rows, and any value without an arm,
+		// return true. A new row kind therefore returns true unless it is listed here.
+		return value switch
+		{
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs2 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs1 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs0 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Contact or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank1 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank2 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BlankNone or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Ball or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeTaken or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeSwinging or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OnGround or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory1 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory2 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory3 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory4 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory5 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory6 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSide or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Middle or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseSide => false,
+			_ => true
+		};
+	});
+
+	/// <summary>
+	/// Bunt attempt row font weight converter.
+	/// </summary>
+	public readonly static IValueConverter BuntAttemptRowFontWeightConverter = new FuncValueConverter<Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow, FontWeight>(
+		value =>
+		{
+			// Bold is limited to the seven header rows: Overall, OutsUp, RunnersOnBase, CountUp,
+			// ContactMade, BipTypeUp and Direction. These also return false from the slug
+			// converter and take the major indent, so a header added here should usually be added
+			// to those lists as well. Any unlisted value, including one added to the enum later,
+			// falls to normal weight.
+			return value switch
+			{
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction => FontWeight.Bold,
+				_ => FontWeight.Normal
+			};
+		});
+
+	#endregion
+
+	#region Hitting Approach
+
+	/// <summary>
+	/// Converts <see cref="Model.DataPanel.HittingApproachRow"/> to display name.
+	/// </summary>
+	public readonly static IValueConverter HittingApproachRow = new FuncValueConverter<Model.DataPanel.HittingApproachRow, string>(value =>
+	{
+		// Overall here uses the Overall resource, while the bunt and baserunning tables use
+		// OverallUp for their first row. A value with no arm yields an empty string.
+		return value switch
+		{
+			Model.DataPanel.HittingApproachRow.Overall => Resources.Core.DataPanel.Overall,
+			Model.DataPanel.HittingApproachRow.Hands => Resources.Core.DataPanel.Hands,
+			Model.DataPanel.HittingApproachRow.Stride => Resources.Core.DataPanel.Stride,
+			Model.DataPanel.HittingApproachRow.LegKick => Resources.Core.DataPanel.LegKick,
+			Model.DataPanel.HittingApproachRow.SwingType => Resources.Core.DataPanel.SwingType,
+			_ => string.Empty
+		};
+	});
+
+	#endregion
+
+	#region Baserunning
+
+	/// <summary>
+	/// Converts <see cref="Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow"/> to display name.
+	/// </summary>
+	public readonly static IValueConverter BaserunningReportRowName = new FuncValueConverter<Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow, string>(value =>
+	{
+		// Unknown1 to Unknown4 all show the same Unknown label, so those rows can only be told
+		// apart by their position in the table. The members ending in Tap show the matching Tag
+		// resources, and Homerun shows the Home label. A value with no arm yields an empty string.
+		return value switch
+		{
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Overall => Resources.Core.DataPanel.OverallUp,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BaseUp => Resources.Core.DataPanel.BaseUpper,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.None => Resources.Core.DataPanel.None,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Base2 => Resources.Core.DataPanel.SecondBase,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Base3 => Resources.Core.DataPanel.ThirdBase,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Homerun => Resources.Core.DataPanel.Home,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OutsUp => Resources.Core.DataPanel.OutsUpper,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Outs0 => Resources.Core.DataPanel.Outs0,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Out1 => Resources.Core.DataPanel.Out1,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Outs2 => Resources.Core.DataPanel.Outs2,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StealTypeUp => Resources.Core.DataPanel.StealType,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown1 => Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StraightSteal => Resources.Core.DataPanel.StraightSteal,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DelayedSteal => Resources.Core.DataPanel.DelayedSteal,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleSteal => Resources.Core.DataPanel.DoubleSteal,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleStealLead => Resources.Core.DataPanel.DoubleStealLeadRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleStealTrail => Resources.Core.DataPanel.DoubleStealTrailRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.FirstBaseManholdingRunner => Resources.Core.DataPanel.FirstBaseManholdingRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown2 => Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OnTheBase => Resources.Core.DataPanel.OnTheBase,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.InFrontOfRunner => Resources.Core.DataPanel.InFrontOfRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BehindRunner => Resources.Core.DataPanel.BehindRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ThrowaccuracyUp => Resources.Core.DataPanel.Throwaccuracy,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown3 => Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.NoThrow => Resources.Core.DataPanel.NoThrow,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OnTarget => Resources.Core.DataPanel.OnTarget,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Left => Resources.Core.DataPanel.Left,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Right => Resources.Core.DataPanel.Right,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.High => Resources.Core.DataPanel.High,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Low => Resources.Core.DataPanel.Low,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.NotOnTarget => Resources.Core.DataPanel.NotOnTarget,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ThrowReceptionUp => Resources.Core.DataPanel.ThrowReception,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ReceivedCleanly => Resources.Core.DataPanel.ReceivedCleanly,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.CatchMissed => Resources.Core.DataPanel.CatchMissed,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown4 => Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.TagAttemptUp => Resources.Core.DataPanel.TagAttempt,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.NoneApplied => Resources.Core.DataPanel.NoneApplied,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StandardTap => Resources.Core.DataPanel.StandardTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ContinuousTap => Resources.Core.DataPanel.ContinuousTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.QuickTap => Resources.Core.DataPanel.QuickTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.SweepTap => Resources.Core.DataPanel.SweepTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.SlidingUp => Resources.Core.DataPanel.SlidingUpper,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Yes => Resources.Core.DataPanel.Yes,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.No => Resources.Core.DataPanel.No,
+			_ => string.Empty
+		};
+	});
+
+	#endregion
+}

@@ -1,0 +1,704 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Media;
+using Pelberia.Baseball.Core.ViewModels.Games;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataPanel;
+using Pelberia.Baseball.Model.DatePanel;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Practice;
+using Pelberia.Baseball.Resources.Core;
+using Pelberia.Common;
+
+namespace Pelberia.Baseball.App;
+
+public static partial class Converters
+{
+    private sealed partial class ConverterMethods
+    {
+        /// <summary>
+        /// The row kind picks which of the model's fields is shown. Values with no resource string
+        /// fall back to the enum name. A null model shows nothing.
+        /// </summary>
+        internal string FormatHittingApproach(HittingApproachReportResult model)
+        {
+            if (model == null)
+            {
+                return string.Empty;
+            }
+
+            switch (model.HittingApproachRow)
+            {
+                case HittingApproachRow.HandPosition:
+                    switch (model.HandPosition)
+                    {
+                        case HittingApproachHands.Unknown:
+                            return DataPanel.Unknown;
+                        case HittingApproachHands.Normal:
+                            return DataPanel.Normal;
+                        case HittingApproachHands.ChokedUp:
+                            return DataPanel.ChokedUp;
+                        case HittingApproachHands.OnKnob:
+                            return DataPanel.OnKnob;
+                        case HittingApproachHands.ShowingBunt:
+                            return DataPanel.ShowingBunt;
+                        default:
+                            return model.HandPosition.ToString();
+                    }
+                case HittingApproachRow.Stride:
+                    switch (model.Stride)
+                    {
+                        case HittingApproachStride.Unknown:
+                            return DataPanel.Unknown;
+                        case HittingApproachStride.Stride:
+                            return DataPanel.Stride;
+                        case HittingApproachStride.NoStride:
+                            return DataPanel.NoStride;
+                        default:
+                            return model.Stride.ToString();
+                    }
+                case HittingApproachRow.LegKick:
+                    switch (model.BatterLegKick)
+                    {
+                        case HittingApproachLegKick.NoLegKick:
+                            return DataPanel.NoLegKick;
+                        case HittingApproachLegKick.Unknown:
+                            return DataPanel.Unknown;
+                        case HittingApproachLegKick.SmallStep:
+                            return DataPanel.SmallStep;
+                        case HittingApproachLegKick.Step:
+                            return DataPanel.Step;
+                        case HittingApproachLegKick.HighStep:
+                            return DataPanel.HighStep;
+                        case HittingApproachLegKick.HeelRaise:
+                            return DataPanel.HeelRaise;
+                        case HittingApproachLegKick.ToeTap:
+                            return DataPanel.ToeTap;
+                        default:
+                            return model.BatterLegKick.ToString();
+                    }
+                case HittingApproachRow.SwingType:
+                    switch (model.SwingType)
+                    {
+                        case HittingApproachSwingType.Unknown:
+                            return DataPanel.Unknown;
+                        case HittingApproachSwingType.FullSwing:
+                            return DataPanel.FullSwing;
+                        case HittingApproachSwingType.ExcuseMeSwing:
+                            return DataPanel.ExcuseMeSwing;
+                        case HittingApproachSwingType.SlapSwing:
+                            return DataPanel.SlapSwing;
+                        case HittingApproachSwingType.FakeBunt:
+                            return DataPanel.FakeBunt;
+                        case HittingApproachSwingType.RunnerProtection:
+                            return DataPanel.RunnerProtection;
+                        case HittingApproachSwingType.CheckSwing:
+                            return DataPanel.CheckSwing;
+                        case HittingApproachSwingType.StandardBunt:
+                            return DataPanel.StandardBunt;
+                        default:
+                            return model.SwingType.ToString();
+                    }
+                default:
+                    // An unhandled row kind shows its enum name, not localized text.
+                    return model.HittingApproachRow.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Works like FormatHittingApproach. PitchDeliveryRow picks the field, and enum names are
+        /// the fallback.
+        /// </summary>
+        internal string FormatPitchDelivery(PitchReportResult model)
+        {
+            if (model == null)
+            {
+                return string.Empty;
+            }
+
+            switch (model.PitchDeliveryRow)
+            {
+                case PitchDeliveryRow.PitchDelivery:
+                    switch (model.PitchDelivery)
+                    {
+                        case PitchDelivery.Unknown:
+                            return DataPanel.Unknown;
+                        case PitchDelivery.WindUp:
+                            return DataPanel.WindUp;
+                        case PitchDelivery.Stretch:
+                            return DataPanel.Stretch;
+                        case PitchDelivery.IrregularDelivery:
+                            return DataPanel.IrregularDelivery;
+                        default:
+                            return model.PitchDelivery.ToString();
+                    }
+                case PitchDeliveryRow.MoundPosition:
+                    switch (model.MoundPosition)
+                    {
+                        case MoundPosition.Unknown:
+                            return DataPanel.Unknown;
+                        case MoundPosition.FirstBaseSide:
+                            return DataPanel.FirstBaseSide;
+                        case MoundPosition.Middle:
+                            return DataPanel.Middle;
+                        case MoundPosition.ThirdBaseSide:
+                            return DataPanel.ThirdBaseSide;
+                        default:
+                            return model.MoundPosition.ToString();
+                    }
+                case PitchDeliveryRow.SlideStepOrLegKick:
+                    switch (model.SlideStepOrLegKick)
+                    {
+                        case PitcherLegKick.Unknown:
+                            return DataPanel.Unknown;
+                        case PitcherLegKick.Slide:
+                            return DataPanel.Slide;
+                        case PitcherLegKick.LegKick:
+                            return DataPanel.LegKick;
+                        default:
+                            return model.SlideStepOrLegKick.ToString();
+                    }
+                case PitchDeliveryRow.ArmReleaseAngle:
+                    switch (model.ArmReleaseAngle)
+                    {
+                        case ArmReleaseAngle.Unknown:
+                            return DataPanel.Unknown;
+                        case ArmReleaseAngle.OverTheTop:
+                            return DataPanel.OverTheTop;
+                        case ArmReleaseAngle.ThreeFour:
+                            return DataPanel.ThreeFour;
+                        case ArmReleaseAngle.LowThreeFour:
+                            return DataPanel.LowThreeFour;
+                        case ArmReleaseAngle.Sidearm:
+                            return DataPanel.Sidearm;
+                        case ArmReleaseAngle.Submarine:
+                            return DataPanel.Submarine;
+                        default:
+                            return model.ArmReleaseAngle.ToString();
+                    }
+                default:
+                    return model.PitchDeliveryRow.ToString();
+            }
+        }
+
+        /// <summary>
+        /// A null delivery shows "-".
+        /// </summary>
+        internal string LocalizePitchDelivery(PitchDelivery? pd)
+        {
+            return pd.HasValue ? Converters.Localization.Localize(pd.Value) : "-";
+        }
+
+        internal string FormatCountAndPercent(int value, double precent)
+        {
+            return $"{value}, {precent}";
+        }
+
+        internal string FormatBrushes(SolidColorBrush strBk, SolidColorBrush strFg)
+        {
+            return $"{strBk}, {strFg}";
+        }
+
+        /// <summary>
+        /// The count rows for each base share one label, and so do the error rows. Only the attempt
+        /// rows have base-specific text. An unknown row shows nothing.
+        /// </summary>
+        internal string FormatPickoffAttemptRow(PickoffAttemptRow value)
+        {
+            switch (value)
+            {
+                case PickoffAttemptRow.Overall:
+                    return DataPanel.OverallPOA;
+                case PickoffAttemptRow.FirstBase:
+                    return DataPanel.POAFirstBase;
+                case PickoffAttemptRow.SecondBase:
+                    return DataPanel.POASecondBase;
+                case PickoffAttemptRow.ThirdBase:
+                    return DataPanel.POAThirdBase;
+                case PickoffAttemptRow.OverallPickoffs:
+                case PickoffAttemptRow.FirstBasePickoffs:
+                case PickoffAttemptRow.SecondBasePickoffs:
+                case PickoffAttemptRow.ThirdBasePickoffs:
+                    return DataPanel.Pickoffs;
+                case PickoffAttemptRow.OverallErrors:
+                case PickoffAttemptRow.FirstBaseErrors:
+                case PickoffAttemptRow.SecondBaseErrors:
+                case PickoffAttemptRow.ThirdBaseErrors:
+                    return DataPanel.POError;
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The attempt, pickoff and error variants for the same base map to the same filter label.
+        /// A null selection or an unlisted type gives an empty string.
+        /// </summary>
+        internal string FormatPickoffAttemptType(ISelectableModel<PickoffAttemptType> value)
+        {
+            PickoffAttemptType? type = value == null ? null : value.Model;
+            if (type.HasValue)
+            {
+                switch (type.Value)
+                {
+                    case PickoffAttemptType.AttemptsAll:
+                    case PickoffAttemptType.PickoffsAll:
+                    case PickoffAttemptType.ErrorsAll:
+                        return DataFilter.All;
+                    case PickoffAttemptType.AttemptsFirstBase:
+                    case PickoffAttemptType.PickoffsFirstBase:
+                    case PickoffAttemptType.ErrorsFirstBase:
+                        return DataFilter.FirstBase;
+                    case PickoffAttemptType.AttemptsSecondBase:
+                    case PickoffAttemptType.PickoffsSecondBase:
+                    case PickoffAttemptType.ErrorsSecondBase:
+                        return DataFilter.SecondBase;
+                    case PickoffAttemptType.AttemptsThirdBase:
+                    case PickoffAttemptType.PickoffsThirdBase:
+                    case PickoffAttemptType.ErrorsThirdBase:
+                        return DataFilter.ThirdBase;
+                }
+            }
+
+            return string.Empty;
+        }
+
+        internal string DescribeRunnersOnBases(IReadOnlyRunnersOnBases playersOnBases)
+        {
+            return playersOnBases.GetDescription();
+        }
+
+        /// <summary>
+        /// Zero or negative speeds mean no reading, so they show a dash instead of a converted
+        /// value.
+        /// </summary>
+        internal string FormatVelocity(double value)
+        {
+            string text = "-";
+            if (value > 0d)
+            {
+                text = Converters.Localization.GetVelocityInCurrentUnit(value, true, 0).ToString();
+            }
+
+            return text;
+        }
+
+        /// <summary>
+        /// The order of checks matters. An open upper end wins over equality, so Minimum == Maximum
+        /// == int.MaxValue prints as "2147483647 +". Equality is tested before the open lower end.
+        /// </summary>
+        internal string FormatIntRange(Range<int> value)
+        {
+            if (value.Maximum == int.MaxValue)
+            {
+                return value.Minimum + " +";
+            }
+
+            if (value.Minimum == value.Maximum)
+            {
+                return value.Minimum.ToString();
+            }
+
+            if (value.Minimum == int.MinValue)
+            {
+                return "< " + value.Maximum;
+            }
+
+            // For example, 5 to 9 gives "5-9". 10 to int.MaxValue gives "10 +". int.MinValue to 3
+            // gives "< 3".
+            return string.Concat(value.Minimum, '-', value.Maximum);
+        }
+
+        /// <summary>
+        /// The cases are checked in the same order as FormatIntRange. A maximum equal to
+        /// int.MaxValue means the range has no upper end. A minimum of 1 or less means it has no
+        /// lower end. Lower bounds are floored and upper bounds are ceiled after conversion, so the
+        /// text never looks narrower than the range.
+        /// </summary>
+        internal string FormatVelocityRange(Range<double> value)
+        {
+            if (value.Maximum == int.MaxValue)
+            {
+                return $"{Math.Floor(Converters.Localization.GetVelocityInCurrentUnit(value.Minimum, false, 0))} +";
+            }
+
+            if (value.Minimum == value.Maximum)
+            {
+                return Math.Floor(Converters.Localization.GetVelocityInCurrentUnit(value.Minimum, false, 0)).ToString();
+            }
+
+            // This check must stay after the equality check, so that a single value of 1 or less
+            // prints as that value and not as "< x".
+            if (value.Minimum <= 1d)
+            {
+                return $"< {Math.Ceiling(Converters.Localization.GetVelocityInCurrentUnit(value.Maximum, false, 0))}";
+            }
+
+            // For example, if the converted range is 84.6 to 90.2, the text is "84-91".
+            return $"{Math.Floor(Converters.Localization.GetVelocityInCurrentUnit(value.Minimum, false, 0))}-{Math.Ceiling(Converters.Localization.GetVelocityInCurrentUnit(value.Maximum, false, 0))}";
+        }
+
+        internal bool IsPitchViewModel(object value)
+        {
+            return value is PitchViewModel;
+        }
+
+        /// <summary>
+        /// Automatic balls and strikes never have a location. An intentional ball has one only if a
+        /// position was recorded. Every other modifier is treated as located. A value that is not a
+        /// PitchViewModel has no location.
+        /// </summary>
+        internal bool HasPitchLocation(object value)
+        {
+            if (value is PitchViewModel viewModel)
+            {
+                switch (viewModel.Model.Modifier)
+                {
+                    case PitchResultModifier.AutomaticBall:
+                    case PitchResultModifier.AutomaticStrike:
+                        return false;
+                    case PitchResultModifier.IntentionalBall:
+                        return viewModel.Model.HasPosition;
+                    default:
+                        return true;
+                }
+            }
+
+            return false;
+        }
+
+        internal PitchResultCategory GetPitchResultCategory(Pitch pitch)
+        {
+            // A null pitch gives the default category.
+            return pitch != null ? pitch.Result.GetCategory() : default;
+        }
+
+        internal bool IsManualModifier(VideoAsset value)
+        {
+            // This is false when the asset is null or its parent is not a pitch.
+            return value?.Parent is IReadOnlyPitch pitch && !PitchResultMapper.IsAutomaticModifier(pitch.Modifier);
+        }
+
+        /// <summary>
+        /// Practice-session type is checked before the pitch itself. Batting practice always shows
+        /// the ball-in-play type, and bullpen never does. For games it shows only on the last pitch
+        /// of an at-bat that counts.
+        /// </summary>
+        internal bool ShowBallInPlayType(VideoAsset asset, string bipType)
+        {
+            if (asset == null || bipType == null)
+            {
+                return false;
+            }
+
+            if (asset.Game.IsPracticeSessionOfType(new[] { PracticeSessionType.BattingPractice }))
+            {
+                return true;
+            }
+
+            if (asset.Game.IsPracticeSessionOfType(new[] { PracticeSessionType.Bullpen }))
+            {
+                return false;
+            }
+
+            return asset.Parent is Pitch pitch
+                && !PitchResultMapper.ShouldIgnoreForCounts(pitch.Modifier)
+                && pitch.IsLastPitchInAtBat
+                && !string.IsNullOrEmpty(bipType);
+        }
+
+        internal string LocalizeResultDescription(object value)
+        {
+            return Converters.Localization.LocalizeResultDescription(value as IReadOnlyAtBatEvent);
+        }
+
+        /// <summary>
+        /// The catcher pickoff suffix is added only to a description that is not blank, so a blank
+        /// result still becomes an em dash and not just the suffix.
+        /// </summary>
+        internal string FormatResultDescription(object value)
+        {
+            var atBatEvent = value as IReadOnlyAtBatEvent;
+            string description = Converters.Localization.LocalizeResultDescription(atBatEvent);
+            if (!string.IsNullOrWhiteSpace(description) && atBatEvent is Pitch pitch && pitch.IsCatcherPickOffEvent)
+            {
+                description = description + " (" + Master.POAC + ")";
+            }
+
+            if (!string.IsNullOrWhiteSpace(description))
+            {
+                return description;
+            }
+
+            return Converters.EmDash;
+        }
+
+        internal string LocalizeHitQuality(HitQuality value)
+        {
+            return Converters.Localization.Localize(value);
+        }
+
+        /// <summary>
+        /// The default value is treated as not set and shows an em dash without a lookup. A
+        /// localization that comes back blank also falls back to the dash.
+        /// </summary>
+        internal string FormatHitQuality(HitQuality quality)
+        {
+            if (quality == default)
+            {
+                return Converters.EmDash;
+            }
+
+            string text = Converters.Localization.Localize(quality);
+            if (!string.IsNullOrWhiteSpace(text))
+            {
+                return text;
+            }
+
+            return Converters.EmDash;
+        }
+
+        /// <summary>
+        /// This returns an empty string when there is nothing to show. FormatBaseRunnings shows an
+        /// em dash in the same cases.
+        /// </summary>
+        internal string JoinBaseRunnings(object value)
+        {
+            if (!(value is Pitch pitch))
+            {
+                return "";
+            }
+
+            HashSet<string> baseRunnings = Converters.MatchBaseRunningsToString(pitch);
+            return string.Join(",", baseRunnings);
+        }
+
+        internal string FormatBaseRunnings(object value)
+        {
+            if (!(value is Pitch pitch))
+            {
+                return Converters.EmDash;
+            }
+
+            HashSet<string> baseRunnings = Converters.MatchBaseRunningsToString(pitch);
+            if (!baseRunnings.Any())
+            {
+                return Converters.EmDash;
+            }
+
+            return string.Join(",", baseRunnings);
+        }
+
+        /// <summary>
+        /// Heights up to 340 keep a fixed 19 offset. Above that the offset grows with the height,
+        /// and the two rules meet at 340, where 340 * ratio * 0.475 is 19. For example, a height of
+        /// 400 gives about 22.35, so the top margin is about -22.35. The margin is negative so the
+        /// element is pulled upward.
+        /// </summary>
+        internal Thickness GetTopOffsetMargin(double heigth)
+        {
+            double ratio = 0.11764705882352944;
+            double factor = 0.475;
+            double offset = 19d;
+            // Use a strict greater-than so a height of exactly 340 takes the fixed 19 and not the
+            // formula. Both give the same value there.
+            if (heigth > 340d)
+            {
+                offset = heigth * ratio * factor;
+            }
+
+            return new Thickness(0d, -offset, 0d, 0d);
+        }
+
+        /// <summary>
+        /// The margin is half of height * ratio on every side. For example, a height of 340 gives
+        /// 20 on each edge.
+        /// </summary>
+        internal Thickness GetUniformMargin(double heigth)
+        {
+            double ratio = 0.11764705882352944;
+            return new Thickness(heigth * ratio / 2d);
+        }
+
+        internal string FormatDoubleHeader(DoubleHeader value)
+        {
+            switch (value)
+            {
+                case DoubleHeader.First:
+                    return Master.DH1;
+                case DoubleHeader.Second:
+                    return Master.DH2;
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// An empty array gives an empty string.
+        /// </summary>
+        internal string JoinLabels(string[] labels)
+        {
+            return labels.IsEmpty() ? string.Empty : string.Join(", ", labels);
+        }
+
+        internal string JoinLabelLines(string[] labels)
+        {
+            // Each label goes on its own line, with CRLF separators.
+            return labels.IsEmpty() ? string.Empty : string.Join("\r\n", labels);
+        }
+
+        /// <summary>
+        /// Offline data collapses the side panel to zero width. Every other source gets a fixed
+        /// 300.
+        /// </summary>
+        internal GridLength GetSidePanelWidth(DataSourceType type)
+        {
+            return type == DataSourceType.Offline ? new GridLength(0d) : new GridLength(300d);
+        }
+
+        /// <summary>
+        /// A null value is passed through as null. Otherwise the value is converted to its enum and
+        /// returned as a new localized NamedModel.
+        /// </summary>
+        internal NamedModel<VideoAssetType> LocalizeVideoAssetType(NamedModel<VideoAssetType> value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return MultiAngleVideoViewModel.VideoAssetTypeLocalize((VideoAssetType)value, Converters.Localization);
+        }
+
+        internal NamedModel<VideoAssetType> LocalizeSelectedVideoAssetType(NamedModel<VideoAssetType> value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return MultiAngleVideoViewModel.VideoAssetTypeLocalize((VideoAssetType)value, Converters.Localization);
+        }
+
+        /// <summary>
+        /// This has the same null pass-through as the asset-type converters, using the compare-mode
+        /// localizer.
+        /// </summary>
+        internal NamedModel<VideoCompareMode> LocalizeVideoCompareMode(NamedModel<VideoCompareMode> value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return SideBySideVideoViewModel.VideoCompareModesLocalize((VideoCompareMode)value, Converters.Localization);
+        }
+
+        internal NamedModel<VideoCompareMode> LocalizeSelectedVideoCompareMode(NamedModel<VideoCompareMode> value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            return SideBySideVideoViewModel.VideoCompareModesLocalize((VideoCompareMode)value, Converters.Localization);
+        }
+
+        /// <summary>
+        /// A PitchType cast to -1 stands for the overall row. It has no enum name to localize, so
+        /// it is mapped to the Overall label.
+        /// </summary>
+        internal string FormatPitchType(PitchType value)
+        {
+            return (int)value == -1 ? DataPanel.Overall : Converters.Localization.Localize(value, false);
+        }
+
+        /// <summary>
+        /// Pitch types not listed here show nothing instead of an enum name.
+        /// </summary>
+        internal string FormatReportPitchType(ReportPitchType value)
+        {
+            switch (value)
+            {
+                case ReportPitchType.Overall:
+                    return DataPanel.Overall;
+                case ReportPitchType.None:
+                    return DataPanel.None;
+                case ReportPitchType.Unknown:
+                    return DataPanel.Unknown;
+                case ReportPitchType.Changeup:
+                    return DataPanel.Changeup;
+                case ReportPitchType.Curveball:
+                    return DataPanel.Curveball;
+                case ReportPitchType.Cutter:
+                    return DataPanel.Cutter;
+                case ReportPitchType.EephusPitch:
+                    return DataPanel.EephusPitch;
+                case ReportPitchType.Fastball:
+                    return DataPanel.Fastball;
+                case ReportPitchType.Forkball:
+                    return DataPanel.Forkball;
+                case ReportPitchType.FourSeam:
+                    return DataPanel.FourSeam;
+                case ReportPitchType.KnuckleCurve:
+                    return DataPanel.KnuckleCurve;
+                case ReportPitchType.Knuckleball:
+                    return DataPanel.Knuckleball;
+                case ReportPitchType.Screwball:
+                    return DataPanel.Screwball;
+                case ReportPitchType.Sinker:
+                    return DataPanel.Sinker;
+                case ReportPitchType.Slider:
+                    return DataPanel.Slider;
+                case ReportPitchType.Splitter:
+                    return DataPanel.Splitter;
+                case ReportPitchType.TwoSeam:
+                    return DataPanel.TwoSeam;
+                case ReportPitchType.AutomaticBall:
+                    return DataPanel.AutomaticBall;
+                case ReportPitchType.IntentionalBall:
+                    return DataPanel.IntentionalBall;
+                case ReportPitchType.Pitchout:
+                    return DataPanel.Pitchout;
+                case ReportPitchType.Riseball:
+                    return DataPanel.Riseball;
+                case ReportPitchType.DropBall:
+                    return DataPanel.DropBall;
+                case ReportPitchType.BackdoorCurve:
+                    return DataPanel.BackdoorCurve;
+                case ReportPitchType.DropCurve:
+                    return DataPanel.DropCurve;
+                case ReportPitchType.OffSpeed:
+                    return DataPanel.OffSpeed;
+                case ReportPitchType.Slurve:
+                    return DataPanel.Slurve;
+                case ReportPitchType.Sweeper:
+                    return DataPanel.Sweeper;
+                default:
+                    return string.Empty;
+            }
+        }
+
+        internal string FormatReportValue(DataReportValue value)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            // Every cell type except Percentage shows the raw count.
+            if (value.ReportCellType != ReportCellType.Percentage)
+            {
+                return value.Count.ToString();
+            }
+
+            // With "#.000" a zero integer part is dropped. For example, 0.25 prints as ".250" and
+            // 0 prints as ".000". Ratios look like batting averages.
+            return $"{value.Percentage:#.000}";
+        }
+    }
+}

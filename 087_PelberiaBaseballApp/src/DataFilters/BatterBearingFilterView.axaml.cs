@@ -1,0 +1,20 @@
+using Avalonia.Input;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class BatterBearingFilterView : NavigationViewBase<BatterBearingDataFilterViewModel>
+{
+    public BatterBearingFilterView()
+    {
+        InitializeComponent();
+    }
+
+    private void InputElement_OnPointerPressed(object sender, PointerPressedEventArgs e)
+    {
+        // Pulls keyboard focus onto the view when the panel's transparent-background grid is
+        // pressed.
+        Focus();
+    }
+}

@@ -1,0 +1,15 @@
+using ReactiveUI;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class BatterExitVelocityFilterView : NavigationViewBase<BatterExitVelocityDataFilterViewModel>
+{
+    public BatterExitVelocityFilterView()
+    {
+        // Loads the .axaml markup, whose unit label reuses PitchTypeVelocityFilterView's
+        // converter.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,24 @@
+using Avalonia.Data.Converters;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Resources.Core;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public partial class CameraAngleFilterView : NavigationViewBase<CameraAngleFilterViewModel>
+{
+	public static CameraAngleFilterModeConverter CameraAngleFilterModeConverter { get; } = new();
+
+	/// <summary>
+	/// Each item binds its Model here, and any other type throws on the cast.
+	/// </summary>
+	public static IValueConverter CameraAngleFilterNameConverter { get; } = new FuncValueConverter<object?, string>(o => ((CameraAngleFilterViewModel.CameraAngleFilterItem)o!).FacetName());
+
+	/// <summary>
+	/// A count of 42 shows as the localized label followed by ": 42".
+	/// </summary>
+	public static IValueConverter TotalCountConverter { get; } = new FuncValueConverter<int, string>(i => string.Format($"{Master.TotalPitches}: {i}"));
+
+	public CameraAngleFilterView()
+		=> InitializeComponent();
+}

@@ -1,0 +1,24 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+using Pelberia.Views;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed class GameTypeFilterView : NavigationViewBase<GameTypeDataFilterViewModel>
+{
+    public GameTypeFilterView()
+    {
+        InitializeComponent();
+    }
+
+    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.20.0")]
+    [ExcludeFromCodeCoverage]
+    public void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+            AvaloniaXamlLoader.Load(this);
+    }
+}

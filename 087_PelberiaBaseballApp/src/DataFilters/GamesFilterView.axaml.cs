@@ -1,0 +1,19 @@
+using Avalonia.Controls;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Resources.Core;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class GamesFilterView : NavigationViewBase<GamesDataFilterViewModel> {
+	public GamesFilterView() {
+		InitializeComponent();
+
+		// The header-less checkbox column casts to a null header and never matches. A column is
+		// removed only if its header is Master.Progress.
+		var index = dgGames.Columns.IndexOf(f => (string)f.Header == Master.Progress);
+		if(index != -1) {
+			dgGames.Columns.RemoveAt(index);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using Avalonia.Controls;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.UIModel.UI;
+using Pelberia.Controls;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+/// <summary>
+/// Interaction logic for LabelsFilterView.xaml
+/// </summary>
+public sealed partial class LabelsFilterView : NavigationViewBase<LabelsDataFilterViewModel>
+{
+    public LabelsFilterView()
+    {
+        // Builds the controls declared in LabelsFilterView.xaml; without this call the panel stays
+        // empty.
+        InitializeComponent();
+    }
+}

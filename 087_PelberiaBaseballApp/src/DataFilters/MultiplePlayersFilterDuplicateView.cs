@@ -1,0 +1,18 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Layout;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters
+{
+    public sealed partial class MultiplePlayersFilterDuplicateView : NavigationViewBase<MultiplePlayersFilterDuplicateViewModel>
+    {
+        public MultiplePlayersFilterDuplicateView()
+        {
+            // Loads the paired markup; without it the headings, filter control and busy overlay
+            // never appear.
+            InitializeComponent();
+        }
+    }
+}

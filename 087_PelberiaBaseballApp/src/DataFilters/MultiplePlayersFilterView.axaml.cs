@@ -1,0 +1,13 @@
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class MultiplePlayersFilterView : NavigationViewBase<MultiplePlayersFilterViewModel>
+{
+    public MultiplePlayersFilterView()
+    {
+        // Loads the XAML layout, whose compiled bindings expect a MultiplePlayersFilterViewModel.
+        InitializeComponent();
+    }
+}

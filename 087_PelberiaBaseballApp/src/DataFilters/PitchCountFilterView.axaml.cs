@@ -1,0 +1,13 @@
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class PitchCountFilterView : NavigationViewBase<PitchCountDataFilterViewModel>
+{
+    public PitchCountFilterView()
+    {
+        // Loads the XAML layout; named elements stay unset until this runs.
+        this.InitializeComponent();
+    }
+}

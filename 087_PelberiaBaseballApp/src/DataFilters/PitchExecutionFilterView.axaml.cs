@@ -1,0 +1,30 @@
+using System;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Pelberia.Baseball.Controls;
+using Pelberia.Baseball.Core.Configuration.Designers.Controllers;
+using Pelberia.Baseball.Core.Controllers.Design;
+using Pelberia.Baseball.Core.Controllers.DataFilters;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Controls;
+using Synergy.Diagnostics;
+using Pelberia.Views;
+using ReactiveUI.SourceGenerators;
+using Pelberia.Baseball.Resources.Core;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class PitchExecutionFilterView : NavigationViewBase<PitchExecutionDataFilterViewModel>
+{
+	public PitchExecutionFilterView()
+	{
+		InitializeComponent();
+	}
+
+	/// <summary>
+	/// Referenced from the XAML via x:Static to show each facet's PitchExecution as localized
+	/// checkbox text; renaming it or making it non-public breaks that lookup.
+	/// </summary>
+	public static readonly IValueConverter Converter = new FuncValueConverter<PitchExecution, string>(value => Converters.Localization.Localize(value));
+}

@@ -1,0 +1,11 @@
+namespace Pelberia.Baseball.App.DataFilters
+{
+    public sealed partial class PitchSequenceFilterView : Pelberia.Views.NavigationViewBase<Pelberia.Baseball.Core.ViewModels.DataFilters.PitchSequenceDataFilterViewModel>
+    {
+        public PitchSequenceFilterView()
+        {
+            // Loads the paired XAML markup; without it the panel stays empty.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Views;
+
+namespace Pelberia.Baseball.App.DataFilters;
+
+public sealed partial class StartBaserunnerLocationFilterView : NavigationViewBase<StartBaserunnerLocationDataFilterViewModel>
+{
+    public StartBaserunnerLocationFilterView()
+    {
+        // Loads the paired .axaml layout; without it the panel stays empty.
+        InitializeComponent();
+    }
+}

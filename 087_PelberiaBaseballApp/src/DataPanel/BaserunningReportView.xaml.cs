@@ -1,0 +1,13 @@
+using Pelberia.Baseball.Core.ViewModels.DataPanel;
+
+namespace Pelberia.Baseball.App.DataPanel
+{
+    public partial class BaserunningReportView : ReportViewControl<BaserunningReportViewModel>
+    {
+        public BaserunningReportView()
+        {
+            // Builds the four tabs from the XAML; child views exist only afterwards.
+            InitializeComponent();
+        }
+    }
+}

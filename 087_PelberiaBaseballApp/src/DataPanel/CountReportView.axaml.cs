@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Pelberia.Baseball.Core.ViewModels.DataPanel.Base;
+using Pelberia.Baseball.Model.DataPanel;
+using Pelberia.Controls;
+
+namespace Pelberia.Baseball.App.DataPanel;
+
+public sealed partial class CountReportView : ReportViewControl<Core.ViewModels.DataPanel.CountReportViewModel>
+{
+    public CountReportView()
+    {
+        InitializeComponent();
+
+        var borderThickness = new Avalonia.Thickness(0, 0, 1, 0);
+
+        // The two frozen columns, player and pitch type, set no Binding, so they are skipped.
+        foreach (var column in dataGrid.Columns.Skip(dataGrid.FrozenColumnCount))
+        {
+            var segments = column.Binding.GetBindingPath().Split('.').ToArray();
+
+            column.CellCommandBinding = new Avalonia.Data.Binding(nameof(DataReportViewModelBase.VideoCommand));
+            // The last path segment must name a CountReportColumn member, e.g.
+            // Model.Counts.Count00 gives Count00; a path of any other depth throws.
+            column.CellCommandParameterBinding = segments.Count() switch
+            {
+                2 => Enum.Parse(typeof(CountReportColumn), segments[1]),
+                3 => Enum.Parse(typeof(CountReportColumn), segments[2]),
+                _ => throw new NullReferenceException()
+            };
+            column.CellBorderThickness = borderThickness;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Data;
+using Pelberia.Baseball.Core.ViewModels.DataPanel;
+using Pelberia.Baseball.Model.DataPanel;
+
+namespace Pelberia.Baseball.App.DataPanel.Fielding;
+
+public sealed partial class FieldingFlareView : ReportViewControl<FieldingReportViewModel>
+{
+    public FieldingFlareView()
+    {
+        InitializeComponent(true);
+
+        // DG column borders
+        var cellBorderThickness = new Thickness(0, 0, 1, 0);
+
+        // Skips the frozen player-name column, which has no Binding to split.
+        foreach (var column in dataGridFieldingFlare.Columns.Skip(dataGridFieldingFlare.FrozenColumnCount))
+        {
+            var names = column.Binding.GetBindingPath().Split('.');
+            column.CellCommandBinding = new Binding(nameof(ViewModel.VideoCommand));
+            // Path "Model.Flare.BIPOut" yields "FlareBIPOut"; Enum.Parse throws if no
+            // FieldingReportColumn member matches, so renaming a binding means renaming the enum.
+            column.CellCommandParameterBinding = Enum.Parse(typeof(FieldingReportColumn), names[1] + names[2]);
+            column.CellBorderThickness = cellBorderThickness;
+        }
+    }
+}

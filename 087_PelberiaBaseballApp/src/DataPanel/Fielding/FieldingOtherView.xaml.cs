@@ -1,0 +1,31 @@
+using Avalonia;
+using Avalonia.Data;
+using Pelberia.Baseball.App.Controller;
+using Pelberia.Baseball.Core.ViewModels.DataPanel;
+using Pelberia.Baseball.Data.DataItems;
+using Pelberia.Baseball.Model.DataPanel;
+using System.Linq;
+
+namespace Pelberia.Baseball.App.DataPanel.Fielding;
+
+public sealed partial class FieldingOtherView : ReportViewControl<FieldingReportViewModel>
+{
+	public FieldingOtherView()
+	{
+		InitializeComponent();
+
+		var columnThickness = new Thickness(0, 0, 1, 0);
+
+		// Skips the frozen player-name column, which has no Binding.
+		foreach (var dataGridColumn in dataGridFieldingOther.Columns.Skip(dataGridFieldingOther.FrozenColumnCount))
+		{
+			var bindingPath = dataGridColumn.Binding.GetBindingPath().Split('.').ToArray();
+			dataGridColumn.CellCommandBinding = new Binding(nameof(FieldingReportViewModel.VideoCommand));
+			// A path such as "Model.Other.Hits" parses as "OtherHits", so each path needs at least
+			// three segments whose second and third name a FieldingReportColumn member, or this
+			// throws.
+			dataGridColumn.CellCommandParameterBinding = System.Enum.Parse(typeof(FieldingReportColumn), bindingPath[1] + bindingPath[2]);
+			dataGridColumn.CellBorderThickness = columnThickness;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Avalonia.Controls;
+using Avalonia.Layout;
+using Pelberia.Baseball.Resources.Core;
+using Pelberia.Baseball.Core.ViewModels.DataPanel;
+
+namespace Pelberia.Baseball.App.DataPanel
+{
+	public sealed partial class PickoffAttemptReportView : ReportViewControl<PickoffAttemptReportViewModel>
+	{
+		/// <summary>
+		/// InitializeComponent loads both tab views declared in the XAML.
+		/// </summary>
+		public PickoffAttemptReportView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,1 @@
+namespace Pelberia.Baseball.App.DataPanel.Pitching;

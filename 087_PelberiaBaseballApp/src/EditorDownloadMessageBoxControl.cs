@@ -1,0 +1,32 @@
+using Pelberia.Baseball.Resources.Core;
+using Avalonia.Controls;
+using Avalonia.LogicalTree;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Controls;
+
+namespace Pelberia.Baseball.App
+{
+    public partial class EditorDownloadMessageBoxControl : UserControl
+    {
+        public EditorDownloadMessageBoxControl()
+        {
+            this.InitializeComponent();
+
+            // The link's visible text is the configured download URL itself.
+            var downloadeditorUrl = AppContainer.Current.GetInstance<IConfigurationProvider>().DownloadEditorUrl;
+
+            downloadEditorLinkButton.Content = downloadeditorUrl;
+
+            // XAML x:Static values are read only once at load, so this handler re-reads each
+            // resource to relabel the notice after a language change.
+            AppContainer.Current.GetInstance<ILocalizationStateProvider>().CurrentCultureChanged.Listen(this, () =>
+            {
+                this.captionTextBlock.Text = Pelberia.Baseball.Resources.Core.Errors.ConnectionFailedCaption;
+                this.unableToConnectToEditorErrorText.Text = Errors.UnableToConnectToEditorError;
+                this.pleaseDownloadEditorLinkText.Text = Master.PleaseDownloadEditorLink;
+                this.okButton.Content = Master.OK;
+            });
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Avalonia.Controls;
+using Translations = Pelberia.Baseball.Resources.Core.Master;
+
+namespace Pelberia.Baseball.App.Game;
+
+public partial class ChooseGameControl : UserControl
+{
+    public ChooseGameControl()
+    {
+        InitializeComponent();
+        // The column is matched by its translated header text, so this depends on the current
+        // Progress translation.
+        int progressColumnIndex = dataGridGames.Columns.IndexOf(f => (string)f.Header == Translations.Progress);
+        // -1 means no column matched; RemoveAt(-1) would throw.
+        if (progressColumnIndex != -1)
+        {
+            dataGridGames.Columns.RemoveAt(progressColumnIndex);
+        }
+        TempHacks.InitMaxHeightDefaultHack(this); //TEMP: These need to be set for a window at creation, so we can't wait for the view model to be created.
+    }
+}

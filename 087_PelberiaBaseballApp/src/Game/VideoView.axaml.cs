@@ -1,0 +1,17 @@
+#region
+
+using Pelberia.Baseball.Core.ViewModels.Games;
+using Pelberia.Views;
+
+#endregion
+
+namespace Pelberia.Baseball.App.Game;
+
+public sealed partial class VideoView : NavigationViewBase<VideoViewModel>
+{
+    public VideoView()
+    {
+        // Loads the tree defined in the view's markup; without it the view shows nothing.
+        InitializeComponent();
+    }
+}

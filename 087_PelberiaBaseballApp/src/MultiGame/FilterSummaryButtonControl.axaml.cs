@@ -1,0 +1,15 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Pelberia.Baseball.App.MultiGame
+{
+    public partial class FilterSummaryButtonControl : UserControl
+    {
+        public FilterSummaryButtonControl()
+        {
+            // Loads the markup; its bindings need both commands and IsFilterSummaryVisible on
+            // DataContext.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Pelberia.Baseball.App.MultiGame;
+
+public partial class HitResultsControl : UserControl
+{
+    public HitResultsControl()
+    {
+        // Loads the paired XAML; without this call the control shows nothing.
+        InitializeComponent();
+    }
+}

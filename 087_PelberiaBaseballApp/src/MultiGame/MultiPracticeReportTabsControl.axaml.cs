@@ -1,0 +1,15 @@
+namespace Pelberia.Baseball.App.MultiGame;
+
+public sealed partial class MultiPracticeReportTabsControl : ReportTabsControlBase
+{
+    public MultiPracticeReportTabsControl()
+    {
+        InitializeComponent();
+        // The designer previews layout only, so skip wiring the list box.
+        if (Avalonia.Controls.Design.IsDesignMode)
+        {
+            return;
+        }
+        Init(sprayChartReportListBox);
+    }
+}

@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+using Pelberia.Baseball.Resources.Core;
+
+namespace Pelberia.Baseball.App.MultiGame
+{
+    public partial class SaveReportDialog : UserControl
+    {
+        public SaveReportDialog()
+        {
+            // Loads the XAML layout; all actions bind to the inherited DataContext.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+using Pelberia.Baseball.Core.UIModel;
+using Pelberia.Baseball.Model.MultiGame;
+
+namespace Pelberia.Baseball.App.MultiGame;
+
+public partial class SprayView : UserControl
+{
+    public SprayView()
+    {
+        // Loads the markup, where chart height tracks width and SprayViewType toggles the pitch
+        // layers.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,15 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+using Pelberia.Baseball.UIModel.Graphing.MultiGame;
+
+namespace Pelberia.Baseball.App.MultiGame.VisualFilter
+    {
+    public sealed partial class PitchChartSettingsControl : UserControl
+    {
+        public PitchChartSettingsControl()
+        {
+            // The round check boxes and colour dots come from this control's XAML styles.
+            InitializeComponent();
+        }
+    }
+}

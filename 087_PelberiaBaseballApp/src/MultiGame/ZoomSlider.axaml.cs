@@ -1,0 +1,15 @@
+using Avalonia.Controls;
+using Avalonia.Media;
+
+namespace Pelberia.Baseball.App.MultiGame;
+
+public sealed partial class ZoomSlider : UserControl
+{
+    /// <summary>
+    /// Zoom, MaxZoom and both commands bind to the inherited DataContext.
+    /// </summary>
+    public ZoomSlider()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,13 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Pelberia.Baseball.App.Practice;
+
+public partial class AtBatCombinedViewForBattingPracticeControl : UserControl
+{
+    public AtBatCombinedViewForBattingPracticeControl()
+    {
+        // Loads the paired XAML; without this call the list never appears.
+        InitializeComponent();
+    }
+}

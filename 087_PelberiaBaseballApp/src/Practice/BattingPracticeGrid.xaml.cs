@@ -1,0 +1,26 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+using Pelberia.Baseball.Configuration;
+using Pelberia.Baseball.Configuration.Setting;
+using Pelberia.Baseball.Controls;
+using Pelberia.Baseball.Core.Model.Practice;
+using Pelberia.Baseball.Model.Constants;
+using Pelberia.Baseball.Model.Formatters_;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Practice;
+using Pelberia.Baseball.Model.Repositories;
+using Pelberia.Baseball.Security;
+using Pelberia.Baseball.UIModel.Practice_;
+
+namespace Pelberia.Baseball.App.Practice;
+
+public partial class BattingPracticeGrid : UserControl
+{
+    /// <summary>
+    /// Layout lives wholly in the XAML: a heading, a 10-unit gap row, then the shared session grid.
+    /// </summary>
+    public BattingPracticeGrid()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,32 @@
+using Avalonia.Media;
+using System.Runtime.InteropServices;
+using Avalonia.Controls;
+using Pelberia.Baseball.Core.Dependency.Initializer;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
+using Pelberia.Baseball.Resources.Core;
+
+namespace Pelberia.Baseball.App
+{
+    public partial class ReleaseNotesView : UserControl
+    {
+       public ReleaseNotesView()
+        {
+            InitializeComponent();
+
+            // The x:Static texts in the XAML are read only once at load, so this handler reassigns
+            // them when the culture changes.
+            AppContainer.Current.GetInstance<ILocalizationStateProvider>().CurrentCultureChanged.Listen(this, () =>
+            {
+                closeNotesButton.Content = Master.OK;
+                releaseNotesButton.Content = Master.ReleaseNotes;
+                includesChangesText.Text = Master.IncludesChanges;
+
+                // Only the details box gets a language-specific font, and only on macOS.
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+                {
+                    releaseDetails.FontFamily = LocalizationHelper.GetFontFamilyByLanguageForTextBoxOnMacOS();
+                }
+            });
+        }
+    }
+}

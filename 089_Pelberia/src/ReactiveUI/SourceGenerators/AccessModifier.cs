@@ -1,0 +1,42 @@
+namespace ReactiveUI.SourceGenerators;
+
+/// <summary>
+/// The symbol's access modifier.
+/// </summary>
+internal enum AccessModifier
+{
+    /// <summary>
+    /// The symbol is public.
+    /// </summary>
+    Public,
+
+    /// <summary>
+    /// The symbol is protected.
+    /// </summary>
+    Protected,
+
+    /// <summary>
+    /// The symbol is internal.
+    /// </summary>
+    Internal,
+
+    /// <summary>
+    /// The symbol is private.
+    /// </summary>
+    Private,
+
+    /// <summary>
+    /// The symbol is internal or protected.
+    /// </summary>
+    InternalProtected,
+
+    /// <summary>
+    /// The symbol is private protected.
+    /// </summary>
+    PrivateProtected,
+
+    /// <summary>
+    /// The symbol is init only.
+    /// </summary>
+    Init,
+}

@@ -1,0 +1,70 @@
+using Pelberia.Client.Skia.Interfaces;
+using Pelberia.Client.Skia.Primitives;
+using Pelberia.Client.Skia.Services;
+
+namespace Pelberia.Client.Controls.Skia.ViewModels;
+
+/// <summary>
+/// Maps mouse modifier keys to drawing-surface gestures, which differ on macOS, and maps resize
+/// handles to cursors.
+/// </summary>
+public static class AvaloniaSkiaExtensions
+{
+    /// <summary>
+    /// True only for an exact Control-only match on macOS with a left click, so Control plus
+    /// another modifier is not treated as a right click.
+    /// </summary>
+    public static bool IsAlternateRightClick(ModifierKeys keyModifiers, bool isLeftMouseClick)
+    {
+        return PlatformHelper.IsOsx && keyModifiers == ModifierKeys.Control && isLeftMouseClick;
+    }
+
+    public static bool IsMultiSelecting(MouseEventData eventData)
+    {
+        // Uses HasFlag, so extra modifiers still count: Control adds to the selection elsewhere,
+        // Meta (Command) on macOS.
+        return (eventData.ModifierKeys.HasFlag(ModifierKeys.Control) && !PlatformHelper.IsOsx)
+               || (eventData.ModifierKeys.HasFlag(ModifierKeys.Meta) && PlatformHelper.IsOsx);
+    }
+
+    public static bool IsCreatingLink(MouseEventData eventData)
+    {
+        var modifiers = eventData.ModifierKeys;
+        // Exact matches only, so Control alone or with exactly one of Alt or Shift; unlike
+        // multi-select there is no macOS branch.
+        return modifiers == ModifierKeys.Control
+               || modifiers == (ModifierKeys.Control | ModifierKeys.Alt)
+               || modifiers == (ModifierKeys.Control | ModifierKeys.Shift);
+    }
+
+    public static SkiaCursorType GetCursorFromPartHit(ShapePartHit partResized)
+    {
+        var cursor = SkiaCursorType.Default;
+        // Opposite corners share a diagonal cursor and opposite edges share an axis cursor; any
+        // part not listed keeps the default cursor.
+        switch (partResized)
+        {
+            case ShapePartHit.BottomRight:
+            case ShapePartHit.TopLeft:
+                cursor = SkiaCursorType.SizeNorthWestSouthEast;
+                break;
+            case ShapePartHit.TopRight:
+            case ShapePartHit.BottomLeft:
+                cursor = SkiaCursorType.SizeNorthEastSouthWest;
+                break;
+            case ShapePartHit.Right:
+            case ShapePartHit.Left:
+                cursor = SkiaCursorType.SizeWestEast;
+                break;
+            case ShapePartHit.Top:
+            case ShapePartHit.Bottom:
+                cursor = SkiaCursorType.SizeNorthSouth;
+                break;
+            case ShapePartHit.StartPoint:
+            case ShapePartHit.EndPoint:
+                cursor = SkiaCursorType.Hand;
+                break;
+        }
+        return cursor;
+    }
+}

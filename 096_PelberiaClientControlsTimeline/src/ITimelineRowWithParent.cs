@@ -1,0 +1,10 @@
+namespace Pelberia.Client.Controls.Timeline
+{
+    /// <summary>
+    /// Row nested under a parent row.
+    /// </summary>
+    public interface ITimelineRowWithParent
+    {
+        RowViewModel Parent { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Pelberia.Client.Controls.Timeline
+{
+    /// <summary>
+    /// Processing state of a segment.
+    /// </summary>
+    public enum SegmentState
+    {
+        NotStarted,
+        Finished,
+        OriginalVideo
+    }
+}

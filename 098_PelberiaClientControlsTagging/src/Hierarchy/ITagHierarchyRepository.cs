@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
+
+namespace Pelberia.Client.Controls.Tagging.Hierarchy;
+
+/// <summary>
+/// Reads hierarchies and calculated nodes. The node lookups take a hierarchy name and an optional
+/// tag name.
+/// </summary>
+public interface ITagHierarchyRepository
+{
+    IEnumerable<TagHierarchy> Get();
+    CalculatedNodeDefinition[] GetCalculatedNodes();
+    HierarchyModel GetOrAddSportTagNodeByConvention(string hierarchyName, string tagName);
+    HierarchyModel GetTagNodeByConvention(string hierarchyName, string tagName = null);
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.Reactive;
+using System.Reactive.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.ReactiveUI;
+using Serilog;
+using SparkleNetCore;
+using TelvaRia.App;
+using TelvaRia.App.Services;
+using TelvaRia.App.Services.CrossInstance;
+using TelvaRia.AppRuntime;
+using TelvaRia.Core.Services;
+using Pelberia.Common;
+using Pelberia.Common.Extensions;
+using Pelberia.Common.Security;
+using Pelberia.Common.Services;
+using Pelberia.Controls;
+using Pelberia.Security.IdentityServer;
+using Pelberia.Security.IdentityServer.Mac;
+
+namespace TelvaRia.DevApp
+{
+    internal static class Program
+    {
+        // Initialization code. Don't use any Avalonia, third-party APIs or any
+        // SynchronizationContext-reliant code before AppMain is called: things aren't initialized
+        // yet and stuff might break.
+        [STAThread]
+        static void Main(string[] args)
+        {
+            BuildAvaloniaApp()
+                .Start<MainWindow>();
+
+            Process.GetCurrentProcess().Kill();
+        }
+
+
+        public static AppBuilder BuildAvaloniaApp()
+        {
+            return AppBuilder.Configure<App>()
+                .UsePlatformDetectCustom()
+                .UseReactiveUI()
+                .RegisterAppPlatformServices() //for desktop platforms only
+                .RegisterMacOsSpecificServices()
+                .InitSomePlatformHacks()
+                .TryInitMacUpdates()
+                .RegisterAppServices()
+                .SetupLogging()
+                .SetupTelemetry()
+                .SetupGlobalErrorHandlers()
+                .SetupContextLaunchHandling()
+                .InitBasketballApp();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelberia.Baseball.Core.UIModel {
+    public enum BallType {
+        Fastball,
+        Curveball,
+        FastballFoul,
+        Slider
+    }
+}

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.UIModel;
+using Pelberia.Baseball.UIModel.UIModel;
+using System.Linq;
+using ReactiveUI;
+using Pelberia.Baseball.Core.UIModel;
+using Pelberia.Baseball.Model.DataPanel.BasicStats;
+using Pelberia.Baseball.Model.Base;
+using Splat.Logging;
+using System.Reactive.Linq;
+using Pelberia.Baseball.Model.Games.Rules;
+using Pelberia.Common;
+using Pelberia.Common.Utils.FinalEnum;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
+using Pelberia.Baseball.Model.Games.BipUtils;
+using Pelberia.Baseball.UIModel.HeatMap;
+using Pelberia.Baseball.Core.ReportPanel.Reports.Pitch.BasicStats;
+using Pelberia.Baseball.UIModel.PitchStats;
+using Pelberia.Baseball.UIModel.GamesDB;
+using System.Reactive;
+using Avalonia;
+using Avalonia.Media;
+
+namespace Pelberia.Baseball.Core.UIModel
+{
+    /// <summary>
+    /// One statistics row per non-BIP outcome category, plus an All row holding every at-bat that
+    /// ended without the ball in play; each row's share is taken against the All group.
+    /// </summary>
+    public class NonBipResultStat : StatsBase
+    {
+        /// <summary>
+        /// Rebuilds the list in place, reusing existing row objects matched by category so their
+        /// state survives; rows whose category no longer occurs are dropped. Null items yield only
+        /// the All row.
+        /// </summary>
+        public static void CreateOrUpdate(IReactiveList<NonBipResultStat> stats, IEnumerable<IAtBatEventEx> items)
+        {
+            items = items ?? Array.Empty<IAtBatEventEx>();
+            var nonBipResult = items
+                .Where(p => FromBipResult(p.AtBatEvent.AtBat.Result) != BasicStatsReportRows.NonBipResult.None)
+                .Select(p => FromBipResult(p.AtBatEvent.AtBat.Result))
+                .Distinct()
+                .ToList();
+
+            // All is always inserted first, even when no at-bat in the input ends in a non-BIP
+            // result.
+            var nonBipResults = nonBipResult.ToList();
+            nonBipResults.Insert(0, BasicStatsReportRows.NonBipResult.All);
+            var statsArray = stats.ToArray();
+            stats.Clear();
+            foreach (var bst in nonBipResults)
+            {
+                var item = statsArray.FirstOrDefault(v => v.NonBipResult == bst) ?? new NonBipResultStat()
+                {
+                    NonBipResult = bst
+                };
+
+                if (bst == BasicStatsReportRows.NonBipResult.All) {
+                    // Only the All row gets this fixed order value, which sets it apart from the
+                    // per-result rows.
+                    item.Order = 10000;
+                }
+
+                stats.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Maps an at-bat result to its row category; the three foul-fly kinds collapse into Foul,
+        /// and anything unlisted maps to None, so it gets no row of its own.
+        /// </summary>
+        private static BasicStatsReportRows.NonBipResult FromBipResult(AtBatResult atBatResult)
+        {
+            switch (atBatResult)
+            {
+                case AtBatResult.HRFoulFly: return BasicStatsReportRows.NonBipResult.HRFoul;
+                // CatcherIntStrikeOut has no case here, so it never creates a CatcherInt row on
+                // its own, although MatchNonBipResult counts it under CatcherInt and All.
+                case AtBatResult.BUNTFoulFly:
+                case AtBatResult.FoulFly:
+                case AtBatResult.FLYFoulFly: return BasicStatsReportRows.NonBipResult.Foul;
+                case AtBatResult.Walk: return BasicStatsReportRows.NonBipResult.Walk;
+                case AtBatResult.HitByPitch: return BasicStatsReportRows.NonBipResult.HitByPitch;
+                case AtBatResult.DroppedThird: return BasicStatsReportRows.NonBipResult.DroppedThird;
+                case AtBatResult.CatcherInt: return BasicStatsReportRows.NonBipResult.CatcherInt;
+                case AtBatResult.Umpire: return BasicStatsReportRows.NonBipResult.Umpire;
+            }
+            return BasicStatsReportRows.NonBipResult.None;
+        }
+
+        /// <summary>
+        /// Decides whether an at-bat result belongs to a row category; None and unknown categories
+        /// match nothing.
+        /// </summary>
+        private static bool MatchNonBipResult(AtBatResult bipResult, BasicStatsReportRows.NonBipResult bst)
+        {
+            switch (bst)
+            {
+                // All must cover the union of every other case, or the per-result shares would not
+                // be measured against the same total.
+                case BasicStatsReportRows.NonBipResult.All:
+                    return bipResult == AtBatResult.HRFoulFly ||
+                           bipResult == AtBatResult.BUNTFoulFly || bipResult == AtBatResult.FoulFly || bipResult == AtBatResult.FLYFoulFly ||
+                           bipResult == AtBatResult.CatcherInt || bipResult == AtBatResult.DroppedThird || bipResult == AtBatResult.HitByPitch || bipResult == AtBatResult.Walk || bipResult == AtBatResult.Umpire || bipResult == AtBatResult.CatcherInt || bipResult == AtBatResult.CatcherIntStrikeOut;
+                case BasicStatsReportRows.NonBipResult.Foul:
+                    return bipResult == AtBatResult.BUNTFoulFly || bipResult == AtBatResult.FoulFly || bipResult == AtBatResult.FLYFoulFly;
+                case BasicStatsReportRows.NonBipResult.HRFoul:
+                    return bipResult == AtBatResult.HRFoulFly;
+                case BasicStatsReportRows.NonBipResult.HitByPitch:
+                    return bipResult == AtBatResult.HitByPitch;
+                case BasicStatsReportRows.NonBipResult.Walk:
+                    return bipResult == AtBatResult.Walk;
+                case BasicStatsReportRows.NonBipResult.DroppedThird:
+                    return bipResult == AtBatResult.DroppedThird;
+                case BasicStatsReportRows.NonBipResult.CatcherInt:
+                    return bipResult == AtBatResult.CatcherInt || bipResult == AtBatResult.CatcherIntStrikeOut;
+                case BasicStatsReportRows.NonBipResult.Umpire:
+                    return bipResult == AtBatResult.Umpire;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A pitch counts for this row only when it passes the base filter, is a pitch event,
+        /// matches this row's category and ends its at-bat, so each plate appearance is counted
+        /// once.
+        /// </summary>
+        public override bool Where(IAtBatEventEx atBatEvent)
+        {
+            return base.Where(atBatEvent) &&
+                   atBatEvent.IsPitchPitch() &&
+                   MatchNonBipResult(atBatEvent.AtBatEvent.AtBat.Result, NonBipResult) &&
+                   atBatEvent.AtBatEvent.IsLastPitchInAtBat;
+        }
+
+        public NonBipResultStat() : base()
+        {
+        }
+
+        private readonly List<IMultiGameAtBatEvent> _totalInGroup = new List<IMultiGameAtBatEvent>();
+
+        /// <summary>
+        /// The base state must be updated before the group total and count are computed.
+        /// </summary>
+        public override void UpdateState(IEnumerable<IAtBatEventEx> items)
+        {
+            base.UpdateState(items);
+            
+            _totalInGroup.Clear();
+            // The denominator uses the base filter with the All category and the last-pitch rule,
+            // but not IsPitchPitch, so it is built apart from this row's own filter.
+            _totalInGroup.AddRange(
+                items.Where(pitch => base.Where(pitch) &&
+                                     MatchNonBipResult(pitch.AtBatEvent.AtBat.Result, BasicStatsReportRows.NonBipResult.All) &&
+                                     pitch.AtBatEvent.IsLastPitchInAtBat).Select(p => p.AtBatEvent));
+            var pitches = ToPitches(items, false);
+
+            Table = new BasicStatsTableAndRows()
+            {
+                Table = DistributionTable.BIPNonBip,
+                NonBipResult = NonBipResult,
+            };
+            Count = pitches.Count();
+            // Share of this row within all non-BIP at-bats, e.g. 3 walks out of 12 non-BIP at-bats
+            // gives 25%.
+            PCT = BoxScore.PCT(Count, _totalInGroup.Count());
+        }
+
+        public BasicStatsReportRows.NonBipResult NonBipResult { get; set; }
+
+        public double PCT
+        {
+            get => Get<double>();
+            // Setting PCT also raises change notification for PCTFmt, which is derived from it.
+            set => Set(value, dependents: "PCTFmt");
+        }
+        
+        public string PCTFmt => PercentageFmt(PCT);
+
+        public override Tuple<string, string> ToLoggingString()
+        {
+            return new Tuple<string, string>("Non-BIP Result Table", NonBipResult.ToString());
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelberia.Baseball.Core.UIModel
+{
+    /// <summary>
+    /// Pitch group over game at-bat event wrappers.
+    /// </summary>
+    public class PitchGroup : PitchGroupBase<IAtBatEventEx>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelberia.Baseball.Core.UIModel {
+    public enum ZoneSprayChartReloadMode {
+        None,
+        Client,
+        Server
+    }
+}

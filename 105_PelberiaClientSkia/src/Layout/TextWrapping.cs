@@ -1,0 +1,10 @@
+namespace Pelberia.Client.Skia.Layout;
+
+/// <summary>
+/// Whether text breaks across lines.
+/// </summary>
+public enum TextWrapping
+{
+    NoWrap,
+    Wrap
+}

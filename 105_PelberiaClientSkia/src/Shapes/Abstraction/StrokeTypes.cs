@@ -1,0 +1,14 @@
+namespace Pelberia.Client.Skia.Shapes.Abstraction;
+
+/// <summary>
+/// These are the dash patterns a stroke can use.
+/// </summary>
+public enum StrokeTypes
+{
+    Solid,
+    Dotted,
+    Lines,
+    LineDot,
+    LongLineDot, 
+    LongLineDoubleDot
+}

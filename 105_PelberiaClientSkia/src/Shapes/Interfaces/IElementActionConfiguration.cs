@@ -1,0 +1,11 @@
+using System.Windows.Input;
+
+namespace Pelberia.Client.Skia.Shapes.Interfaces;
+
+/// <summary>
+/// This is the command run when the element is triggered.
+/// </summary>
+public interface IElementActionConfiguration
+{
+    ICommand ElementActionCommand { get; set; }
+}

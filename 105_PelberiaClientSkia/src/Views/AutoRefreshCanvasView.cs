@@ -1,0 +1,33 @@
+using System.ComponentModel;
+using System.Timers;
+
+namespace Pelberia.Client.Skia.Views;
+
+public class AutoRefreshCanvasView<T> : SkiaCanvasViewBase<T>
+    where T : INotifyPropertyChanged
+{
+    private readonly Timer _timer = new Timer();
+
+    private int _fps = 60;
+
+    public int FPS
+    {
+        get => _fps;
+        set
+        {
+            _fps = value;
+
+            // Period in milliseconds, e.g. 60 FPS gives about 16.7 ms; zero or negative FPS is
+            // rejected by the timer.
+            _timer.Interval = 1000 / (double)FPS;
+            _timer.Start();
+        }
+    }
+
+    public AutoRefreshCanvasView()
+    {
+        _timer.Elapsed += (o, args) => InvalidateVisual();
+        _timer.Interval = 1000 / (double)FPS;
+        _timer.Start();
+    }
+}

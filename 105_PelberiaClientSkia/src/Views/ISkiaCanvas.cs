@@ -1,0 +1,12 @@
+using Pelberia.Client.Skia.Interfaces;
+using System.ComponentModel;
+
+namespace Pelberia.Client.Skia.Views;
+
+/// <summary>
+/// T has to raise property change events, because the canvas reacts to changes in its view model.
+/// </summary>
+public interface ISkiaCanvas<T> : ISkiaCanvas, ICanvasVisualControl, IMouseInteractive, ICanvasBaseControl where T : INotifyPropertyChanged
+{
+    T ViewModel { get; set; }
+}

@@ -1,0 +1,140 @@
+using System.IO;
+using System.Reactive.Disposables.Fluent;
+using System.Reactive.Linq;
+using ReactiveUI;
+using Pelberia.Baseball.Data;
+using Pelberia.Baseball.Data.Offline;
+using Pelberia.Baseball.Data.Provider;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Security;
+using Pelberia.Common;
+using Pelberia.Infrastructure.Telemetry;
+
+namespace Pelberia.Baseball.App;
+
+public sealed class ApplicationController : ApplicationControllerBase, IApplicationController
+{
+    private readonly FileSystemWatcher _modeChangedWatcher = new FileSystemWatcher { Filter = "App.Offline.json" };
+
+    public ApplicationController(
+        Lazy<IBaseballDataProvider> dataProvider,
+        IBaseballAuthenticationService bbAuthService,
+        IOfflineConfiguration offlineConfig)
+        : base(dataProvider, new Lazy<IBaseballAuthenticationService>(() => bbAuthService), offlineConfig)
+    {
+        _modeChangedWatcher.DisposeWith(_disposables);
+        ListenForOfflineStateFileChanges().DisposeWith(_disposables);
+    }
+
+    /// <summary>
+    /// accessTokenExpired is not passed to the base call.
+    /// </summary>
+    protected override async Task ConfigureDataProvider(User? user, bool offline, bool accessTokenExpired = false)
+    {
+        if (user is null)
+        {
+            // Stops file events before the base reconfigures for sign-out, so a change arriving
+            // mid-switch is not acted on.
+            _modeChangedWatcher.EnableRaisingEvents = false;
+        }
+
+        await base.ConfigureDataProvider(user, offline);
+
+        if (user is not null)
+        {
+            // The folder may not exist yet; the watcher needs an existing path before it can raise
+            // events.
+            Directory.CreateDirectory(_offlineConfig.AppOfflineStateFolder);
+            _modeChangedWatcher.Path = _offlineConfig.AppOfflineStateFolder;
+            _modeChangedWatcher.EnableRaisingEvents = true;
+        }
+    }
+
+    private IDisposable ListenForOfflineStateFileChanges()
+    {
+        // Re-reads the state file on each change event; Concat runs reads one at a time in event
+        // order, and DistinctUntilChanged drops the repeated events a single save can raise.
+        // Events are ignored while no user is signed in.
+        return Observable.FromEventPattern<FileSystemEventHandler, FileSystemEventArgs>(
+                handler => _modeChangedWatcher.Changed += handler,
+                handler => _modeChangedWatcher.Changed -= handler)
+            .Where(_ => State.Current.User is not null)
+            .Select(_ => Observable.FromAsync(cancellation =>
+                OfflineSessionState.TryReadOfflineSessionState(_offlineConfig.AppOfflineStateFolder, 10, cancellation)))
+            .Concat()
+            .Select(f => f?.Mode.ToOffline())
+            .DistinctUntilChanged()
+            .Where(offline => offline.HasValue && offline.Value != State.Current.Offline)
+            .ObserveOnUI()
+            .Select(offline => Observable.FromAsync(() => ChangeOfflineMode(offline.GetValueOrDefault()), RxApp.MainThreadScheduler))
+            .Concat()
+            .ReportErrorAndRetry()
+            .Subscribe();
+    }
+
+    /// <summary>
+    /// Does nothing without a signed-in user or when already offline, so repeated file events
+    /// cannot switch twice.
+    /// </summary>
+    private async Task SwitchToOffline()
+    {
+        if (State.Current.User is null || State.Current.Offline)
+        {
+            return;
+        }
+
+        NextAppOfflineState(exited: false, ready: true, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
+            ApplicationStateChangeReason.GoOfflineStarted);
+        await ConfigureDataProvider(State.Current.User, true);
+        NextAppOfflineState(exited: true, ready: false, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
+            ApplicationStateChangeReason.GoOfflineCompleted);
+    }
+
+    private async Task SwitchToCloud()
+    {
+        if (State.Current.User is null || State.Current.Online)
+        {
+            return;
+        }
+
+        NextAppOfflineState(exited: true, ready: false, connecting: true, logInStarted: false, logInStatus: null, logInCancelled: false,
+            ApplicationStateChangeReason.GoOnlineStarted);
+
+        User user;
+        try
+        {
+            // Going online requires a fresh sign-in; any failure reports GoOnlineFailed and leaves
+            // the client offline with the data source unchanged.
+            user = await LogInToGoOnline();
+        }
+        catch
+        {
+            NextAppOfflineState(exited: true, ready: false, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
+                ApplicationStateChangeReason.GoOnlineFailed);
+            return;
+        }
+
+        // The data source is reconfigured only with the user returned by the new sign-in, and the
+        // login is tracked only after that succeeds.
+        await ConfigureDataProvider(user, false);
+        TelemetryAuthEvents.TrackLogin();
+        NextAppOfflineState(exited: false, ready: false, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
+            ApplicationStateChangeReason.GoOnlineCompleted);
+    }
+
+    /// <summary>
+    /// Runs on the UI scheduler through the pipeline, so state updates are reported from the main
+    /// thread.
+    /// </summary>
+    private async Task ChangeOfflineMode(bool offline)
+    {
+        if (offline)
+        {
+            await SwitchToOffline();
+        }
+        else
+        {
+            await SwitchToCloud();
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using BelvoTo.ContentSystem.GenericBrowser;
+using BelvoTo.ContentSystem.GenericBrowser.UI;
+using Synergy.SynergyAppState.UI;
+
+namespace Pelberia.Common
+{
+    public class MainMenuButtonData : SingleButtonData
+    {
+        public Sprite Sprite;
+        public string Subtitle;
+        public SessionProvider SessionProvider;
+        public bool UserHasPermissions;
+
+        public virtual void Init(Vector2 size, string title, string subtitle, UnityAction callback, bool interactable, bool hasPermission, Sprite sprite, SessionProvider sessionProvider = null)
+        {
+            base.Init(size, title, callback, interactable);
+            Sprite = sprite;
+            Subtitle = subtitle;
+            SessionProvider = sessionProvider;
+            UserHasPermissions = hasPermission;
+        }
+
+        public override bool CountsAsContent
+        {
+            get { return true; }
+        }
+    }
+
+    public class MainMenuButtonDisplay : SingleElementDisplay<MainMenuButtonData>
+    {
+        [SerializeField] private Button _button;
+        [SerializeField] private Image _image;
+        [SerializeField] private TMP_Text _subtitle;
+        [SerializeField] private MainMenuButtonEffect _buttonEffect;
+        [SerializeField] private GameObject _handheldOnly;
+        [SerializeField] private TMP_Text _sessionCount;
+
+        private SessionProvider _sessionProvider;
+        
+        public override void AssignValues(MainMenuButtonData data, bool first = true)
+        {
+            base.AssignValues(data, first);
+            _button.onClick.RemoveAllListeners();
+            _button.onClick.AddListener(data.Callback);
+            _button.interactable = data.Interactable;
+            _image.sprite = data.Sprite;
+            _image.material = (data.Interactable ? null : _greyscaleMat);
+
+            if (_handheldOnly != null)
+            {
+                _handheldOnly.SetActive(!data.Interactable);
+                _handheldOnly.GetComponent<HandheldOnlyInfo>().Setup(data.UserHasPermissions);
+            }
+            _subtitle.text = data.Subtitle;
+            data.InteractableChanged += () =>
+            {
+                _button.interactable = data.Interactable;
+            };
+            _buttonEffect.InitializeEffect(_button, data);
+
+            if (data.SessionProvider != null)
+            {
+                SessionBrowser.OnLiveSessionCountUpdated += UpdateLiveEntryCount;
+                _sessionCount.gameObject.SetActive(true);
+            }
+            else
+            {
+                _sessionCount.gameObject.SetActive(false);
+            }
+        }
+
+        private void UpdateLiveEntryCount(int count)
+        {
+            _sessionCount.text = count.ToString();
+        }
+    }
+}

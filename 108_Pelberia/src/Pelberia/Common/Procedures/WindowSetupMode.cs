@@ -1,0 +1,23 @@
+using System;
+using JetBrains.Annotations;
+
+namespace Pelberia.Common.Procedures
+{
+    /// <summary>
+    /// Chooses which windows the content editor sets up.
+    /// </summary>
+    [Serializable]
+    [UsedImplicitly]
+    public enum WindowSetupMode
+    {
+        None,
+        ContentList,
+        Steps,
+        Events,
+        Misc,
+        Report,
+
+        ContentEditHierarchy,
+        ContentEditMisc,
+    }
+}

@@ -1,0 +1,13 @@
+using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.Games;
+using Pelberia.Controls.HeatMap.Specialized.MultiGame;
+using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
+using Pelberia.Filtering;
+
+namespace TelvaRia.App.Converters.CollectionView {
+    /// <summary>
+    /// Grid view of team value facets over heat-map shots. It adds nothing to the base.
+    /// </summary>
+    public class TeamsCollectionViewConverter : DataGridCollectionViewConverterBase<ValueFilterFacet<HeatMapShot, Team>, IFilterFacet<HeatMapShot>> {
+    }
+}

@@ -1,0 +1,25 @@
+using Avalonia;
+using Avalonia.VisualTree;
+using TelvaRia.Core.ViewModels.Printing.Multigame;
+using Pelberia.HeatMap.Model;
+
+namespace TelvaRia.App.Services.Printing;
+
+public interface IMultigamePdfPageContentFactory
+{
+    PdfRenderableItem[] CreateFilteringSummaryPageContent();
+    PdfRenderableItem[] CreateHeatMapPageContent(IVisual heatMapRoot, Size pageSize);
+    PdfRenderableItem[] CreateShootingZonesPageContent(IVisual heatMapRoot, Size pageSize, MultigameZonesOption zonesOption);
+    PdfRenderableItem[] CreateShotsMapPageContent(IVisual heatMapRoot, Size pageSize);
+    /// <summary>
+    /// Promise of paged player tables; the column order follows orderedColumnKeys and the team
+    /// column is optional.
+    /// </summary>
+    PagePrintPromise GetPlayersDataPagesContentPromise(
+        IEnumerable<MGFGPStatInfoBase> players,
+        IReadOnlyCollection<string> orderedColumnKeys,
+        bool showTeamColumn);
+    PagePrintPromise GetShotsDataPagesContentPromise(
+        IEnumerable<MGShotStatInfo> shotsData,
+        IReadOnlyCollection<string> orderedColumnKeys);
+}

@@ -1,0 +1,96 @@
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.VisualTree;
+using TelvaRia.Controls.HeatMap;
+using TelvaRia.Core.ViewModels;
+using TelvaRia.Core.ViewModels.HeatMap;
+using TelvaRia.Model.HeatMap.Contracts;
+using Pelberia.Controls;
+
+namespace TelvaRia.App.Utilities
+{
+    /// <summary>
+    /// Reads and restores the multi-game heat map's show type, view type, zone definition and zoom
+    /// from a visual root.
+    /// </summary>
+    public static class MultiGameHeatMapControlsHelper
+    {
+        public static MultiGameShowType GetMultiGameShowType(IVisual visualRoot)
+        {
+            var multiGameHeatMap = VisualTreeHelper.FindVisualNodeOrThrow<MultiGameHeatMapControl>(visualRoot);
+            return multiGameHeatMap.ShowType;
+        }
+
+        public static MGViewType GetMultiGameViewType(IVisual visualRoot)
+        {
+            // The root's DataContext must be a MultigameViewModel whose MGViewModel is an
+            // MGViewModel, or the cast throws.
+            var vm = (MultigameViewModel)((StyledElement)visualRoot).DataContext!;
+            return ((MGViewModel)vm.MGViewModel).ViewType;
+        }
+
+        public static void SetMultiGameShowType(IVisual visualRoot, MultiGameShowType showType)
+        {
+            var multiGameHeatMap = VisualTreeHelper.FindVisualNodeOrThrow<MultiGameHeatMapControl>(visualRoot);
+            multiGameHeatMap.ShowType = showType;
+            // Runs a layout pass at once so the change shows before the caller moves on.
+            multiGameHeatMap.GetLayoutManager().ExecuteLayoutPass();
+        }
+
+        public static void SetMultiGameViewType(IVisual visualRoot, MGViewType viewType)
+        {
+            var mgViewModel = (MultigameViewModel)((StyledElement)visualRoot).DataContext!;
+            ((MGViewModel)mgViewModel.MGViewModel).ViewType = viewType;
+        }
+
+        public static string GetSelectedZoneDefinitionName(IVisual visualRoot)
+        {
+            var zoneName = VisualTreeHelper.FindVisualNodeOrThrow<LegendLayer>(visualRoot, "LegendLayer");
+            return zoneName.GetSelectedZoneDefinitionNameOrDefault();
+        }
+
+        public static void SetSelectedZoneDefinition(IVisual visualRoot, string zonesDefinitionName)
+        {
+            var legendLayer = VisualTreeHelper.FindVisualNodeOrThrow<LegendLayer>(visualRoot, "LegendLayer");
+            legendLayer.SetSelectedZoneDefinition(zonesDefinitionName);
+            legendLayer.GetLayoutManager().ExecuteLayoutPass();
+        }
+
+        public static void ResetHeatMapZoom(IVisual visualRoot)
+        {
+            // Uses FindVisualNode rather than the OrThrow form.
+            var zoomBorder = VisualTreeHelper.FindVisualNode<ZoomBorder>(visualRoot, "zoom");
+            zoomBorder.Reset();
+            zoomBorder.GetLayoutManager().ExecuteLayoutPass();
+        }
+
+        /// <summary>
+        /// Captures the current show type now; disposing the result puts it back.
+        /// </summary>
+        public static IDisposable PreserveMultiGameShowType(IVisual visualRoot)
+        {
+            var currentShowType = GetMultiGameShowType(visualRoot);
+            return System.Reactive.Disposables.Disposable
+                .Create(() => SetMultiGameShowType(visualRoot, currentShowType));
+        }
+
+        /// <summary>
+        /// Captures the selected zone definition now; disposing the result restores it and runs a
+        /// layout pass.
+        /// </summary>
+        public static IDisposable PreserveSelectedZoneDefinition(IVisual visualRoot)
+        {
+            var currentZoneName = GetSelectedZoneDefinitionName(visualRoot);
+            return System.Reactive.Disposables.Disposable
+                .Create(() => SetSelectedZoneDefinition(visualRoot, currentZoneName));
+        }
+
+        public static IDisposable PreserveMultiGameViewType(IVisual visualRoot)
+        {
+            var currentViewType = GetMultiGameViewType(visualRoot);
+            return System.Reactive.Disposables.Disposable
+                .Create(() => SetMultiGameViewType(visualRoot, currentViewType));
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Markup.Xaml;
+
+namespace TelvaRia.App.Views.Printing
+{
+    /// <summary>
+    /// Footer for printed pages; its layout and bindings come from the XAML loaded in the
+    /// constructor.
+    /// </summary>
+    public class PageFooter : Grid
+    {
+        public PageFooter()
+        {
+            this.InitializeComponent();
+        }
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+    }
+}

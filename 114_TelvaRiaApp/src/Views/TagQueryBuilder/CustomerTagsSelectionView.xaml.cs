@@ -1,0 +1,29 @@
+using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using Pelberia.Avalonia.Controls.Extensions;
+using Pelberia.Avalonia.Controls.Utils;
+using TelvaRia.Core.ViewModels.ToolsAndFilters.TagsSelection;
+using Pelberia.Infrastructure.Dependencies;
+using TelvaRia.Core.ViewModels.Tags;
+using Pelberia.Views;
+
+namespace TelvaRia.App.Views.TagQueryBuilder;
+
+/// <summary>
+/// Customer tag selection view; the code-behind only loads the XAML, so any behaviour belongs in
+/// the markup or its view model.
+/// </summary>
+public class CustomerTagsSelectionView : UserControl
+{
+    public CustomerTagsSelectionView()
+    {
+        InitializeComponent();
+    }
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+}

@@ -1,0 +1,35 @@
+#pragma warning disable CS1591, CS0169, CS0414, CS0649
+using Avalonia;
+using Avalonia.Animation;
+using Avalonia.Animation.Easings;
+using Avalonia.Controls;
+using Avalonia.Controls.Metadata;
+using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Primitives;
+using Avalonia.Data;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using Avalonia.Media;
+using Avalonia.Styling;
+
+
+namespace TelvaRia.App.Views.TagQueryBuilder.DefenseHalfCourt
+{
+    /// <summary>
+    /// Its only code loads the paired markup, so the half-court defense selection layout and
+    /// bindings live in the XAML.
+    /// </summary>
+    public class DefenseHalfCourtSelectionTagView : UserControl
+    {
+        public DefenseHalfCourtSelectionTagView()
+        {
+            this.InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+    }
+}

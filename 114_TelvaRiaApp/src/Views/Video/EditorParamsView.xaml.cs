@@ -1,0 +1,21 @@
+using Avalonia.Markup.Xaml;
+using TelvaRia.Core.ViewModels.Video;
+using Pelberia.Views;
+
+namespace TelvaRia.App.Views.Video;
+
+/// <summary>
+/// Editor settings screen; all layout lives in the matching XAML file.
+/// </summary>
+public class EditorParamsView : NavigationViewBase<EditorParamsViewModel>
+{
+    public EditorParamsView()
+    {
+        InitializeComponent();
+    }
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+}

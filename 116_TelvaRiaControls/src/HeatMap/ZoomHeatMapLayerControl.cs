@@ -1,0 +1,163 @@
+using System;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Generators;
+using Avalonia.Controls.Presenters;
+using Avalonia.Controls.Primitives;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Avalonia.Layout;
+using DynamicData;
+using Pelberia.Controls.Extensions;
+using Pelberia.Controls.HeatMap.Contracts;
+using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
+using ReactiveUI;
+using TelvaRia.Controls.HeatMap.Converters;
+
+namespace TelvaRia.Controls.HeatMap;
+
+public class ZoomHeatMapLayerControl : HeatMapLayerControl
+{
+    private CompositeDisposable _bindingSubscriptions;
+    private readonly IValueConverter _markerOffsetConverter = new HexagonOffsetConverter();
+
+    protected override void ItemsChanged(AvaloniaPropertyChangedEventArgs e)
+    {
+        base.ItemsChanged(e);
+
+        // Bindings from the previous item set are released before new containers get theirs, so
+        // old containers stop updating their margin and visibility.
+        _bindingSubscriptions?.Dispose();
+        _bindingSubscriptions = new CompositeDisposable();
+
+        // The selection is cleared because it referred to the replaced items.
+        ClearSelection(null);
+
+        var binding = new Binding
+        {
+            Converter = _markerOffsetConverter,
+            ConverterParameter = Host.ShapeType
+        };
+
+        // Only containers that already exist at this point are bound; each gets the hexagon offset
+        // margin for the host's shape and the visibility mirror.
+        foreach (ZoomHeatMapLayerItem container in ItemContainerGenerator.Containers.Select(c => c.ContainerControl).OfType<ZoomHeatMapLayerItem>())
+        {
+            var bindingSubscription = container.Bind(MarginProperty, binding);
+            _bindingSubscriptions.Add(bindingSubscription);
+
+            var visibleBinding = BindVisibility(container);
+            _bindingSubscriptions.Add(visibleBinding);
+        }
+    }
+
+    /// <summary>
+    /// Copies the container's visibility onto its zone so the zone knows whether it is shown; the
+    /// content must be a HeatMapZone or the cast throws.
+    /// </summary>
+    private IDisposable BindVisibility(ZoomHeatMapLayerItem heatMapLayerItem)
+    {
+        return heatMapLayerItem.GetObservable(IsVisibleProperty)
+                                .Subscribe((isVisible) =>
+                                {
+                                    ((HeatMapZone)((ContentControl)heatMapLayerItem).Content).IsZoneVisible = isVisible;
+                                }
+                                );
+    }
+
+    private void UpdateZoomRect(Rect zoomRect)
+    {
+        // Shot-attempt figures appear only above a zoom scale of 3.
+        bool showFGA = ZoomPanState.Scale > 3;
+
+        bool between(double value, double min, double max)
+        {
+            return value >= min && value <= max;
+        }
+        foreach (var item in ItemContainerGenerator.Containers)
+        {
+            ZoomHeatMapLayerItem container = item.ContainerControl as ZoomHeatMapLayerItem;
+
+            HeatMapZone hexagon = item.Item as HeatMapZone;
+            HeatMapPossitionGridCell cell = container.Cell;
+
+            bool isInZoomedRect = false;
+            bool isInPartialRect = false;
+
+            // The cell is deflated by 1 so a cell whose edge just touches the zoom window still
+            // counts as fully inside.
+            if (zoomRect.Contains(cell.Rect.Deflate(1)))
+            {
+                isInZoomedRect = true;
+            }
+            else if(between(cell.Rect.X, zoomRect.X, zoomRect.Right) || between(cell.Rect.Right, zoomRect.X, zoomRect.Right))
+            {
+                if(between(cell.Rect.Y, zoomRect.Y, zoomRect.Bottom) || between(cell.Rect.Bottom, zoomRect.Y, zoomRect.Bottom))
+                {
+                    isInPartialRect = true;
+                }
+            }
+
+            hexagon.IsInHighlightRect = isInZoomedRect;
+
+            // Fully inside: full opacity, figures follow the zoom threshold. Partly inside: dimmed
+            // to 0.2. Fully outside: left at full opacity, no figures.
+            if (isInZoomedRect)
+            {
+                ((Visual)container).Opacity = 1.0;
+                container.FGAVisible = showFGA;
+            }
+            else
+            {
+                if(isInPartialRect)
+                    ((Visual)container).Opacity = 0.2;
+                else
+                    ((Visual)container).Opacity = 1.0;
+
+                container.FGAVisible = false;
+            }
+        }     
+    }
+
+    public override void InitializeUI()
+    {
+        base.InitializeUI();
+        // Zoom window changes are throttled, so cells update once per burst rather than on every
+        // pan step.
+        ZoomPanState.WhenAnyValue(v => v.ZoomRect)
+               .ThrottleOnUIBig()
+               .Subscribe((v) =>
+               {
+                   UpdateZoomRect(v);
+               });
+    }
+
+    protected override IItemContainerGenerator CreateItemContainerGenerator()
+    {
+        return new HeatMapItemContainerGenerator<ZoomHeatMapLayerItem>(this, ContentControl.ContentProperty);
+    }
+
+    private ZoomPanState ZoomPanState
+    {
+        get
+        {
+            // The host must implement IMGHeatMapHost; otherwise the cast gives null and the
+            // property access throws.
+            return (Host as IMGHeatMapHost).ZoomPanState;
+        }
+    }
+
+    protected override void OnIsVisibleChanged(bool oldValue, bool newValue)
+    {
+        base.OnIsVisibleChanged(oldValue, newValue);
+        if (newValue)
+        {
+            // Force re-evaluation of the selection when this layer becomes visible
+            InvalidateSelectionFromSelectionRects(isFiltering: false, force: true);
+        }
+    }
+}

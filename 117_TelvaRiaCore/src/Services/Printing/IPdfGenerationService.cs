@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace TelvaRia.Core.Services.Printing;
+
+public interface IPdfGenerationService<in TArgs>
+{
+    /// <summary>
+    /// Saves report to PDF
+    /// </summary>
+    Task<bool> SaveToPdf(string title, TArgs args, string path);
+}

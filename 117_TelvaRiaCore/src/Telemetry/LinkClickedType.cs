@@ -1,0 +1,8 @@
+namespace TelvaRia.Core.Telemetry;
+
+public enum LinkClickedType
+{
+    None,
+    Video,
+    Rank
+}

@@ -1,0 +1,24 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TelvaRia.Core.ViewModels.Filters.Games
+{
+    /// <summary>
+    /// None has no display name, so it is not meant to be offered as a choice.
+    /// </summary>
+    public enum GamesViewOption
+    {
+        None,
+
+        [Display(Name = "Totals")]
+        Totals,
+
+        [Display(Name = "Margin")]
+        Margin,
+
+        [Display(Name = "Play Types")]
+        PlayTypes,
+
+        [Display(Name = "Shot Types")]
+        ShotTypes,
+    }
+}

@@ -1,0 +1,119 @@
+using System.Net;
+using TelvaRia.Core.Extensions;
+using TelvaRia.Core.Services.StateProvider.Filters;
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.Persistance;
+using TelvaRia.Model.DataFilters.Team;
+using TelvaRia.Model.Extensions;
+
+namespace TelvaRia.Core.ViewModels.Filters;
+
+public abstract partial class TeamSourcedFilterViewModelBase<TFilter> : CommonFilterViewModelBase<TFilter>
+    where TFilter : ITeamDependentDataFilter
+{
+    private CancellationTokenSource _cancelSource;
+
+    protected IFilterFacetsService FilterFacetsService { get; }
+
+    public TeamSourcedFilterViewModelBase(
+        IFiltersRoutingStateProvider filtersRoutingStateProvider,
+        IAppliedFilterStateProvider appliedFilterStateProvider,
+        IDataFiltersFactory dataFiltersFactory,
+        IFilterFacetsService filterFacetsService)
+        : base(filtersRoutingStateProvider, appliedFilterStateProvider, dataFiltersFactory)
+    {
+        FilterFacetsService = filterFacetsService;
+
+        appliedFilterStateProvider.ApplyTeamFilter.AsObservable(this)
+            .SubscribeAsync(filterArgs => OnFilterStateChanged(filterArgs.Filter))
+            .DisposeWith(this);
+
+        // Starts disabled; only RefreshIsEnabled turns it on once a valid team filter is known.
+        IsEnabled = false;
+    }
+
+    public override string TooltipMessage => IsEnabled ? null : "Select a team first";
+
+    protected override async Task LoadSelection(DataFiltersSelectionState filtersState)
+    {
+        // Without a team in the saved state there is nothing to populate, so the saved selection
+        // is not restored and IsEnabled is left unchanged.
+        var teamFilter = CreateTeamFilterFromState(filtersState);
+        if (teamFilter == null)
+        {
+            return;
+        }
+
+        // Options must be loaded before the base restores the selection, otherwise the saved
+        // values would have no matching options.
+        await LoadData(teamFilter);
+        await base.LoadSelection(filtersState);
+        RefreshIsEnabled(teamFilter);
+    }
+
+    protected virtual bool CanLoadData(TeamFilter filter)
+    {
+        return base.CanLoadData();
+    }
+
+    protected async Task LoadDataIfPossible(TeamFilter filter)
+    {
+        if (!CanLoadData(filter))
+            return;
+
+        using (MakeBusy("Loading..."))
+        {
+            await LoadData(filter);
+        }
+    }
+
+    protected virtual async Task LoadData(TeamFilter teamFilter)
+    {
+        // TeamContext is set before populating so the Model carries the team even if the load
+        // fails or is canceled.
+        Model.TeamContext = new TeamSelectionAdapter(teamFilter);
+
+        try
+        {
+            // A new source is stored per load; the finally block disposes it and nulls the field.
+            _cancelSource = new CancellationTokenSource();
+            // API errors are shown as user messages here; only cancellation exceptions reach the
+            // catches below.
+            await MessageBoxService.ExecuteAndHandleApiErrors(
+                () => FilterFacetsService.PopulateFilter(Model, new TeamSelectionAdapter(teamFilter), _cancelSource.Token),
+                fallbackMessage: "An error occurred, could not populate filter.",
+                apiTimeoutMessage: "An error occurred, could not populate filter. Connection has timed out.",
+                apiBadDataMessage: "An error occurred, could not populate filter. Invalid data.");
+        }
+        catch (TaskCanceledException)
+        {
+            // Load data was canceled because user opened another filter
+        }
+        catch (WebException) when (_cancelSource.IsCancellationRequested)
+        {
+            // Load data was canceled because user opened another filter
+        }
+        finally
+        {
+            // The null-conditional call covers the field having already been cleared when loads
+            // overlap.
+            _cancelSource?.Dispose();
+            _cancelSource = null;
+        }
+    }
+
+    /// <summary>
+    /// Subclasses may tighten this; the base only requires that a team filter exists.
+    /// </summary>
+    protected virtual bool IsSourceFilterValid(TeamFilter filter)
+    {
+        return filter != null;
+    }
+
+    protected void RefreshIsEnabled(TeamFilter teamFilter)
+    {
+        IsEnabled = IsSourceFilterValid(teamFilter);
+    }
+}

@@ -1,0 +1,14 @@
+namespace TelvaRia.Core.ViewModels.HeatMap
+{
+    /// <summary>
+    /// Represents all view modes available for the multi-game reports.
+    /// </summary>
+    public enum MGViewType
+    {
+        Players,
+        Defenders,
+        PlayTypes,
+        ShotList,
+        SelectedShotList
+    }
+}

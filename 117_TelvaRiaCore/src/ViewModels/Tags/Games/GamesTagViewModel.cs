@@ -1,0 +1,15 @@
+namespace TelvaRia.Core.ViewModels.Tags.Games;
+
+/// <summary>
+/// Games tag sourced per team; the facets key "GamesFilter" must match the registration.
+/// </summary>
+public class GamesTagViewModel : TeamSourcedTagsViewModelBase<GamesFilter, BasketballGameStats>
+{
+    public GamesTagViewModel(IApplicationStateProvider appStateProvider, IAppliedFilterStateProvider appliedFilterStateProvider,
+        IDataFiltersFactory dataFiltersFactory, ITagsStateProvider tagsStateProvider, IFilterFacetsServiceFactory filterFacetsServiceFactory)
+        : base(appStateProvider, appliedFilterStateProvider, tagsStateProvider,
+            filterFacetsServiceFactory.GetFilterFacetsService("GamesFilter"), TagViewType.Games)
+    {
+        Model = dataFiltersFactory.GetDataFilter<GamesFilter>();
+    }
+}

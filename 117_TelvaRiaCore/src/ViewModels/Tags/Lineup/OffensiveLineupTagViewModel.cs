@@ -1,0 +1,22 @@
+namespace TelvaRia.Core.ViewModels.Tags.Lineup
+{
+    /// <summary>
+    /// Lineup tag for the attacking side, keyed "OffensiveLineupFilter".
+    /// </summary>
+    public class OffensiveLineupTagViewModel : LineupTagViewModel<OffensiveLineupFilter>
+    {
+        public OffensiveLineupTagViewModel(IDataFiltersFactory dataFiltersFactory,
+            IApplicationStateProvider appStateProvider,
+            IAppliedFilterStateProvider appliedFilterStateProvider, ITagsStateProvider tagsStateProvider,
+            IFilterFacetsServiceFactory filterFacetsServiceFactory)
+            : base(dataFiltersFactory, appStateProvider, appliedFilterStateProvider, tagsStateProvider,
+                filterFacetsServiceFactory.GetFilterFacetsService("OffensiveLineupFilter"), TagViewType.OffensiveLineup)
+        {
+        }
+
+        /// <summary>
+        /// True makes the players base treat this lineup as the attacking team.
+        /// </summary>
+        protected override bool IsOffensive => true;
+    }
+}

@@ -1,0 +1,17 @@
+namespace TelvaRia.Core.ViewModels.Tags.PeriodTime
+{
+    /// <summary>
+    /// Period tag whose values are sourced per team; the facets key must match the registered
+    /// "PeriodTimeFilter" name.
+    /// </summary>
+    public class PeriodTimeTagViewModel : TeamSourcedTagsViewModelBase<PeriodTimeFilter, PeriodDefinition>
+    {
+        public PeriodTimeTagViewModel(IApplicationStateProvider appStateProvider, IAppliedFilterStateProvider appliedFilterStateProvider,
+            IDataFiltersFactory dataFiltersFactory, ITagsStateProvider tagsStateProvider, IFilterFacetsServiceFactory filterFacetsServiceFactory)
+            : base(appStateProvider, appliedFilterStateProvider, tagsStateProvider,
+                filterFacetsServiceFactory.GetFilterFacetsService("PeriodTimeFilter"), TagViewType.PeriodTime)
+        {
+            Model = dataFiltersFactory.GetDataFilter<PeriodTimeFilter>();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace TelvaRia.Core.ViewModels.Tags.PrimaryDefenders
+{
+    /// <summary>
+    /// Tag for primary defenders, chosen from the defending side's players.
+    /// </summary>
+    public class PrimaryDefendersTagViewModel : PlayersTagViewModelBase<PrimaryDefendersFilter>
+    {
+        public PrimaryDefendersTagViewModel(IApplicationStateProvider appStateProvider, IAppliedFilterStateProvider appliedFilterStateProvider,
+            IDataFiltersFactory dataFiltersFactory, ITagsStateProvider tagsStateProvider, 
+            IFilterFacetsServiceFactory filterFacetsServiceFactory)
+            : base(appStateProvider, appliedFilterStateProvider, tagsStateProvider,
+                filterFacetsServiceFactory.GetFilterFacetsService("PrimaryDefendersFilter"), 
+                dataFiltersFactory, TagViewType.PrimaryDefenders)
+        {
+            Model = dataFiltersFactory.GetDataFilter<PrimaryDefendersFilter>();
+        }
+
+        /// <summary>
+        /// False makes the players base offer the defending team's players.
+        /// </summary>
+        protected override bool IsOffensive => false;
+    }
+}

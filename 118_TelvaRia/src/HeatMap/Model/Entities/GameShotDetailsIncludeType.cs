@@ -1,0 +1,19 @@
+using System;
+
+namespace HeatMap.Model.Entities
+{
+    /// <summary>
+    /// Provides max flags for load
+    /// </summary>
+    [Flags]
+    public enum GameShotDetailsIncludeType
+    {
+        Game = 1,
+        Shots = 2,
+        LineUps = 4,
+        /// <summary>
+        /// All combines the three flags, giving 7.
+        /// </summary>
+        All = Game | Shots | LineUps
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelberia.HeatMap.PivotEx
+{
+    /// <summary>
+    /// Carries no members; kept as a named builder type.
+    /// </summary>
+    public class CollectionFragmentBuilder
+    {
+
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using Pelberia.Filtering;
+using TelvaRia.Model.DataFilters.Persistance;
+
+namespace TelvaRia.Model.DataFilters.PlayTypes
+{
+    /// <summary>
+    /// The key string identifies this filter in saved state, so it must stay unchanged across
+    /// releases.
+    /// </summary>
+    [DataFilterKey("PlayTypePAndRBallHandlerSingleCoveredFilter")]
+    public class PAndRBallHandlerSingleCoveredFilter : PlayTypeFilterBase<PAndRBallHandlerSingleCoveredFilter>
+    {
+        public override string Name
+        {
+            get { return "P&R Ball Handler Single Covered"; }
+        }
+    }
+}

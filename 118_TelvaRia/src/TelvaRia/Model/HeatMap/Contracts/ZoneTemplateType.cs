@@ -1,0 +1,12 @@
+namespace TelvaRia.Model.HeatMap.Contracts;
+
+/// <summary>
+/// The LeagueAverage variants add a league average to the NoDetails and Default templates.
+/// </summary>
+public enum ZoneTemplateType
+{
+    Default,
+    NoDetails,
+    NoDetailsWithLeagueAverage,
+    DefaultWithLeagueAverage
+}
