@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Threading.Tasks;
 using System.Runtime.InteropServices;
 using System.Windows.Input;

@@ -11,7 +11,7 @@ public static class MenuItemExtensions
     /// <summary>
     /// Includes the visual itself, so a MenuItem passed in returns itself.
     /// </summary>
-    public static MenuItem GetMenuItem(this Avalonia.Visual item)
+    public static MenuItem GetMenuItem(this global::Avalonia.Visual item)
     {
         if (item == null)
         {

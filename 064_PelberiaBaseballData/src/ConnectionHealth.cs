@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Runtime.CompilerServices;
 using Pelberia.Baseball.Data.Offline;
 

@@ -20,7 +20,7 @@ namespace Pelberia.VideoExpress.App
 
     public partial class AvaloniaApp : Avalonia.Application
     {
-        private static readonly Uri AppXamlUri = new Uri("avares://Synergy.VideoExpress.App/App.xaml");
+        private static readonly Uri AppXamlUri = new Uri("avares://Pelberia/065_PelberiaVideoExpressApp/src/App.xaml");
 
         /// <summary>
         /// Fills the app resources and then the style list for the whole client. Each key must be
@@ -73,7 +73,7 @@ namespace Pelberia.VideoExpress.App
             // is the base URI each include resolves against.
             app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Avalonia.Themes.Default/DefaultTheme.xaml") });
             app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Avalonia.Themes.Default/Accents/BaseLight.xaml") });
-            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Synergy.Controls/DefaultStyles.xaml") });
+            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") });
             // The DataGrid ships its own theme. Without it the grid, header and cell types styled
             // below would have no default templates.
             app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("resm:Avalonia.Controls.DataGrid.Themes.Default.xaml?assembly=Avalonia.Controls.DataGrid") });

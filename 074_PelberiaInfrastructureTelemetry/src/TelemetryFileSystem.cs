@@ -1,6 +1,6 @@
-global using System.Collections.Generic;
-global using System.IO;
-global using System.Threading.Tasks;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 
 namespace Pelberia.Infrastructure.Telemetry;
 

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.DataFilters.Expressions;
 namespace Pelberia.Baseball.Model
 {
     using DataFilters.Expressions;

@@ -1,3 +1,6 @@
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataFilters.Expressions;
+using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model
 {
     using System;

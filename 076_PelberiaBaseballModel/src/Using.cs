@@ -1,5 +1,5 @@
 global using ReactiveUI;
-global using ReactiveUI.Fody.Helpers;
+global using ReactiveUI.SourceGenerators;
 global using Pelberia.Baseball.Model.Accessories;
 global using Pelberia.Baseball.Model.Base;
 global using Pelberia.Baseball.Model.Common;

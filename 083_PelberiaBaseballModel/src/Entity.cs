@@ -1,9 +1,9 @@
 using System;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using ReactiveUI;
 
 namespace Pelberia.Baseball.Model {
-    public abstract class Entity : ReactiveObject, IEquatable<Entity> {
+    public abstract partial class Entity : ReactiveObject, IEquatable<Entity> {
         protected Entity() {
             Id = EntityId.Empty;
         }
@@ -13,7 +13,7 @@ namespace Pelberia.Baseball.Model {
         }
 
         [Reactive]
-        public EntityId Id { get; set; }
+        public partial EntityId Id { get; set; }
 
         public virtual Boolean Equals( Entity other ) {
             if ( ReferenceEquals( other, null ) ) {

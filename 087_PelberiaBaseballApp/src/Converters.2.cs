@@ -798,7 +798,7 @@ public static partial class Converters
         }
     }
 
-    public static FuncValuesConverter<PlayerFilterType, Hand, bool, Bitmap?> PitchViewPointToBkImage { get; } = new((t, x, y) => y is true && t is PlayerFilterType.Pitcher or PlayerFilterType.FielderPitcher ? (x is Model.Games.Hand.Right ? LoadFromResource(new Uri("avares://Synergy.Baseball.App/Resources/PlayersPadding/home-plate1RHP.png")) : LoadFromResource(new Uri("avares://Synergy.Baseball.App/Resources/PlayersPadding/home-plate1LHP.png"))) : (x is Model.Games.Hand.Right ? LoadFromResource(new Uri("avares://Synergy.Baseball.App/Resources/PlayersPadding/home-plate1RHH.png")) : LoadFromResource(new Uri("avares://Synergy.Baseball.App/Resources/PlayersPadding/home-plate1LHH.png"))));
+    public static FuncValuesConverter<PlayerFilterType, Hand, bool, Bitmap?> PitchViewPointToBkImage { get; } = new((t, x, y) => y is true && t is PlayerFilterType.Pitcher or PlayerFilterType.FielderPitcher ? (x is Model.Games.Hand.Right ? LoadFromResource(new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Resources/PlayersPadding/home-plate1RHP.png")) : LoadFromResource(new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Resources/PlayersPadding/home-plate1LHP.png"))) : (x is Model.Games.Hand.Right ? LoadFromResource(new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Resources/PlayersPadding/home-plate1RHH.png")) : LoadFromResource(new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Resources/PlayersPadding/home-plate1LHH.png"))));
 
     public static FuncValueConverter<VideoAsset, IReadOnlyGame> GameIfNotNullConverter { get; } =
         new(x => x is not null ? x.Game : null);

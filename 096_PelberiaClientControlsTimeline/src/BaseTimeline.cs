@@ -9,7 +9,6 @@ using Pelberia.Client.Skia.Services;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using SkiaSharp;
 

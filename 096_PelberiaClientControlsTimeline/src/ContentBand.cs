@@ -18,7 +18,6 @@ using Pelberia.Client.Skia.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Subjects;
 
 namespace Pelberia.Client.Controls.Timeline;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
-using System.Reactive.Disposables.Fluent;
 using System.Runtime.CompilerServices;
 using ReactiveUI;
 using SkiaSharp;

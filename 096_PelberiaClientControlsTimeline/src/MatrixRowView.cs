@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
-using System.Reactive.Disposables.Fluent;
 
 namespace Pelberia.Client.Controls.Timeline
 {

@@ -2,7 +2,6 @@ using SkiaSharp;
 using ReactiveUI;
 using System;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
 

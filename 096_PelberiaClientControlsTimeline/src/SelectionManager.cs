@@ -6,7 +6,6 @@ using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Services;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 namespace Pelberia.Client.Controls.Timeline;
 /// <summary>
 /// Turns mouse presses into selection of rows, matrix columns and incidents, using platform

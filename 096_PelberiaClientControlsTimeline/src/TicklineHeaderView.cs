@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using SkiaSharp;
 using Pelberia.Client.Skia.Interfaces;

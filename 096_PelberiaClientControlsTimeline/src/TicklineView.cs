@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Disposables.Fluent;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
 using Pelberia.Client.Skia.Layout;
 using SkiaSharp;

@@ -7,7 +7,6 @@ using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Layout.Brushes;
 using Pelberia.Client.Skia.Services;
-using System.Reactive.Disposables.Fluent;
 namespace Pelberia.Client.Controls.Timeline;
 /// <summary>
 /// Top-level timeline grid: header bands in rows 0 to 3, a border line in row 4, events in row 5;

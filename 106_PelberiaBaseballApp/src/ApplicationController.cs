@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Baseball.Data;

@@ -56,7 +56,7 @@ public class App : Application
     
     private void InitializeInternal()
     {
-        IconHolder.DefaultIconUriFmt = "avares://TelvaRia.App/Styles/Icons/{0}.xaml";
+        IconHolder.DefaultIconUriFmt = "avares://Pelberia/114_TelvaRiaApp/src/Styles/Icons/{0}.xaml";
     }    
 
     private void OnAppExit(object? sender, ControlledApplicationLifetimeExitEventArgs e)

@@ -25,17 +25,17 @@ internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
     protected override void OnAttached()
     {
         base.OnAttached();
-        AssociatedObject?.AddHandler(Avalonia.Input.DragDrop.DragOverEvent, HandlePreviewDragMove, RoutingStrategies.Bubble);
-        AssociatedObject?.AddHandler(Avalonia.Input.DragDrop.DragEnterEvent, HandleDragEnter, RoutingStrategies.Bubble);
-        AssociatedObject?.AddHandler(Avalonia.Input.DragDrop.DragLeaveEvent, HandleDragLeave, RoutingStrategies.Bubble);
+        AssociatedObject?.AddHandler(global::Avalonia.Input.DragDrop.DragOverEvent, HandlePreviewDragMove, RoutingStrategies.Bubble);
+        AssociatedObject?.AddHandler(global::Avalonia.Input.DragDrop.DragEnterEvent, HandleDragEnter, RoutingStrategies.Bubble);
+        AssociatedObject?.AddHandler(global::Avalonia.Input.DragDrop.DragLeaveEvent, HandleDragLeave, RoutingStrategies.Bubble);
     }
 
     protected override void OnDetaching()
     {
         base.OnDetaching();
-        AssociatedObject?.RemoveHandler(Avalonia.Input.DragDrop.DragOverEvent, HandlePreviewDragMove);
-        AssociatedObject?.RemoveHandler(Avalonia.Input.DragDrop.DragEnterEvent, HandleDragEnter);
-        AssociatedObject?.RemoveHandler(Avalonia.Input.DragDrop.DragLeaveEvent, HandleDragLeave);
+        AssociatedObject?.RemoveHandler(global::Avalonia.Input.DragDrop.DragOverEvent, HandlePreviewDragMove);
+        AssociatedObject?.RemoveHandler(global::Avalonia.Input.DragDrop.DragEnterEvent, HandleDragEnter);
+        AssociatedObject?.RemoveHandler(global::Avalonia.Input.DragDrop.DragLeaveEvent, HandleDragLeave);
     }
 
     private void HandleDragLeave(object? sender, RoutedEventArgs e)
@@ -45,16 +45,16 @@ internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
         _cancellationReset?.CancelAfter(200);
     }
 
-    private void HandleDragEnter(object? sender, Avalonia.Input.DragEventArgs e)
+    private void HandleDragEnter(object? sender, global::Avalonia.Input.DragEventArgs e)
     {
         _cancellationReset?.Dispose();
         _cancellationReset = new CancellationTokenSource();
         _cancellationReset.Token.Register(ResetDelay);
     }
 
-    private void HandlePreviewDragMove(object? sender, Avalonia.Input.DragEventArgs e)
+    private void HandlePreviewDragMove(object? sender, global::Avalonia.Input.DragEventArgs e)
     {
-        Avalonia.Point point = e.GetPosition(AssociatedObject);
+        global::Avalonia.Point point = e.GetPosition(AssociatedObject);
 
         if (point.Y < 30)
         {

@@ -20,7 +20,7 @@ public class FolderDragDropBehavior : TreeViewDragDropBehavior<FolderViewModel>
 
     protected override bool AllowDropOutsideItem => false;
 
-    protected override void OnMouseLeftButtonDown(object? sender, Avalonia.Input.PointerPressedEventArgs e)
+    protected override void OnMouseLeftButtonDown(object? sender, global::Avalonia.Input.PointerPressedEventArgs e)
     {
         // The starting element itself counts, so pressing directly on a TreeViewItem also works.
         _pressedItem = e.Source is Visual visual ? visual.FindAncestorOfType<TreeViewItem>(true) : null;

@@ -57,7 +57,7 @@ namespace Pelberia.Editor.View.Behaviors
             base.OnDetachedFromVisualTree();
         }
 
-        private void AssociatedObject_DoubleTapped(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+        private void AssociatedObject_DoubleTapped(object sender, global::Avalonia.Interactivity.RoutedEventArgs e)
         {
             if (e.Source is Visual visual)
             {

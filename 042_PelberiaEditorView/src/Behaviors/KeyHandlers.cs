@@ -21,7 +21,7 @@ namespace Pelberia.Editor.View.Behaviors
         /// A focused menu keeps all four arrow keys for itself, so hotkeys bound to arrows do not
         /// run there.
         /// </summary>
-        public bool WillHandleKey(KeyEventArgs e, Avalonia.Controls.Control control) =>
+        public bool WillHandleKey(KeyEventArgs e, global::Avalonia.Controls.Control control) =>
             e.Key is Key.Left or Key.Up or Key.Right or Key.Down &&
             control.IsFocused;
     }

@@ -1,5 +1,5 @@
 using System.Reactive.Concurrency;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using Avalonia.Controls;
 using Pelberia.Data;

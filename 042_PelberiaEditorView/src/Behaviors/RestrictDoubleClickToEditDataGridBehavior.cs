@@ -115,7 +115,7 @@ public class RestrictDoubleClickToEditDataGridBehavior : Behavior<GridView>
         );
     }
 
-    private void AssociatedObject_DoubleTapped(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
+    private void AssociatedObject_DoubleTapped(object? sender, global::Avalonia.Interactivity.RoutedEventArgs e)
     {
         _canStartEditOnNextClick = false;
         _lastCellPointerPressedArgs = null;

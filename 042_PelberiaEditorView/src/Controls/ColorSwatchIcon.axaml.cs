@@ -47,7 +47,7 @@ namespace Pelberia.Editor.View.Controls
             }
         }
 
-        protected override void OnLoaded(Avalonia.Interactivity.RoutedEventArgs e)
+        protected override void OnLoaded(global::Avalonia.Interactivity.RoutedEventArgs e)
         {
             base.OnLoaded(e);
             UpdateVisuals();

@@ -14,7 +14,7 @@ namespace Pelberia.Editor.View.Controls
     public class DockingDragControlBehavior : Behavior<Control>
     {
         public static readonly StyledProperty<PanelBaseViewModel> PanelProperty = AvaloniaProperty.Register<DockingDragControlBehavior, PanelBaseViewModel>(
-            nameof(Panel), defaultBindingMode: Avalonia.Data.BindingMode.OneWay);
+            nameof(Panel), defaultBindingMode: global::Avalonia.Data.BindingMode.OneWay);
 
         public PanelBaseViewModel Panel
         {
@@ -26,7 +26,7 @@ namespace Pelberia.Editor.View.Controls
         /// Holds whichever element had capture at press time; the cursor is set and reset on it,
         /// not on the associated control.
         /// </summary>
-        private Avalonia.Input.IInputElement? _lastCursorControl;
+        private global::Avalonia.Input.IInputElement? _lastCursorControl;
         private readonly DockingOverlayService _dockingOverlayService = DependencyResolver.Get<DockingOverlayService>();
 
         protected override void OnAttached()

@@ -18,7 +18,7 @@ namespace Pelberia.Editor.View.Controls
         /// Registered with DockingDragControlBehavior as owner, not this type.
         /// </summary>
         public static readonly StyledProperty<PanelBaseViewModel> PanelProperty = AvaloniaProperty.Register<DockingDragControlBehavior, PanelBaseViewModel>(
-            nameof(Panel), defaultBindingMode: Avalonia.Data.BindingMode.OneWay);
+            nameof(Panel), defaultBindingMode: global::Avalonia.Data.BindingMode.OneWay);
 
         public PanelBaseViewModel Panel
         {
@@ -26,12 +26,12 @@ namespace Pelberia.Editor.View.Controls
             set => SetValue(PanelProperty, value);
         }
 
-        private Avalonia.Input.IInputElement? _lastCursorControl;
+        private global::Avalonia.Input.IInputElement? _lastCursorControl;
         /// <summary>
         /// Grab point relative to the window, kept so moves and release report the cursor's screen
         /// point instead of the window's corner.
         /// </summary>
-        private Avalonia.Point _dragStartDiff = new();
+        private global::Avalonia.Point _dragStartDiff = new();
         private readonly DockingOverlayService _dockingOverlayService = DependencyResolver.Get<DockingOverlayService>();
 
 
@@ -57,7 +57,7 @@ namespace Pelberia.Editor.View.Controls
             AssociatedObject.TitleReleased -= OnTitleReleased;
         }
 
-        private void OnTitleReleased(Avalonia.PixelPoint? position)
+        private void OnTitleReleased(global::Avalonia.PixelPoint? position)
         {
             if (AssociatedObject == null)
                 return;
@@ -71,7 +71,7 @@ namespace Pelberia.Editor.View.Controls
             _dockingOverlayService.NotifyPointerReleased(pos);
         }
 
-        private void OnTitleDragged(Avalonia.PixelPoint position)
+        private void OnTitleDragged(global::Avalonia.PixelPoint position)
         {
             if (AssociatedObject == null)
                 return;
@@ -82,7 +82,7 @@ namespace Pelberia.Editor.View.Controls
             _dockingOverlayService.NotifyPointerPressed(Panel, position);
         }
 
-        private void OnPositionChanged(object? sender, Avalonia.Controls.PixelPointEventArgs args)
+        private void OnPositionChanged(object? sender, global::Avalonia.Controls.PixelPointEventArgs args)
         {
             if (AssociatedObject == null)
                 return;

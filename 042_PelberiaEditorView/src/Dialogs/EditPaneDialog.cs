@@ -1,6 +1,5 @@
 using System;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Themes.Avalonia.Controls;
 using Avalonia;
@@ -104,7 +103,7 @@ public partial class EditPaneDialog : WindowBase
         LastPosition = e.Point;
     }
 
-    private void OnSizeChanged(Avalonia.Rect bounds)
+    private void OnSizeChanged(global::Avalonia.Rect bounds)
     {
         // Same rule as position: only the Normal size is kept, and zero sizes from layout passes
         // are skipped so they never overwrite a real size.

@@ -26,7 +26,7 @@ public partial class SelectTagDefinitionsDialog : DialogBase
         /// </summary>
         public static CompiledAvaloniaXaml.XamlIlContext.Context<SelectTagDefinitionsDialog> CreateContext(System.IServiceProvider p)
         {
-            var context = new CompiledAvaloniaXaml.XamlIlContext.Context<SelectTagDefinitionsDialog>(p, new object[] {(object)(CompiledAvaloniaXaml.gv.iv.Singleton)}, "avares://Synergy.Editor.View/Views/Dialogs/Selection/SelectTagDefinitionsDialog.axaml");
+            var context = new CompiledAvaloniaXaml.XamlIlContext.Context<SelectTagDefinitionsDialog>(p, new object[] {(object)(CompiledAvaloniaXaml.gv.iv.Singleton)}, "avares://Pelberia/042_PelberiaEditorView/src/Dialogs/SelectTagDefinitionsDialog.axaml");
             if (p != null)
             {
                 var rootProvider = p.GetService(typeof(Avalonia.Markup.Xaml.IRootObjectProvider));

@@ -133,7 +133,7 @@ namespace Pelberia.Editor.View.Dialogs
             removeButton.Bind(Button.CommandParameterProperty, new Binding());
             ToolTip.SetTip(removeButton, "Remove Selection");
 
-            var removeIcon = new Avalonia.Controls.Shapes.Path
+            var removeIcon = new global::Avalonia.Controls.Shapes.Path
             {
                 Data = (Geometry)this.FindResource("GenericRemove"),
                 Fill = (IBrush)this.FindResource("P5")

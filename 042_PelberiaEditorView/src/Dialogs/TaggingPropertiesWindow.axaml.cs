@@ -8,7 +8,6 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
 using System;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Runtime;
 

@@ -66,7 +66,7 @@ namespace Pelberia.Editor.View.Dialogs
 				return;
 			}
 
-			var iconUri = new Uri("avares://Synergy.Editor.Avalonia/Assets/appIcon.ico");
+			var iconUri = new Uri("avares://Pelberia/053_PelberiaEditor/src/Assets/appIcon.ico");
 			if (AssetLoader.Exists(iconUri))
 			{
 				Icon = new WindowIcon(AssetLoader.Open(iconUri));

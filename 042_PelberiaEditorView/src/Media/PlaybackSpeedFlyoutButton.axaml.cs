@@ -166,7 +166,7 @@ namespace Pelberia.Editor.View.Media
             _rateFillGrid.ColumnDefinitions[2].Width = new GridLength(1 - right, GridUnitType.Star);
         }
 
-        private void OnFlyoutSliderValueChanged(object? sender, Avalonia.AvaloniaPropertyChangedEventArgs e)
+        private void OnFlyoutSliderValueChanged(object? sender, global::Avalonia.AvaloniaPropertyChangedEventArgs e)
         {
             if (_isSyncingSliderFromViewModel || e.Property != Slider.ValueProperty || ViewModel is null)
             {

@@ -31,7 +31,6 @@ using System.Linq.Expressions;
 using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using Pelberia.Editor.ViewModel.Panels.Search;
 using Pelberia.Editor.Infrastructure.Mvvm;

@@ -32,7 +32,7 @@ public partial class PlaylistPanel: PanelBase<PlaylistPanelViewModel, CustomerCl
 		DismantContextMenu();
 	}
 
-	private void RowDetailsPresenter_PointerMoved(object sender, Avalonia.Input.PointerEventArgs e)
+	private void RowDetailsPresenter_PointerMoved(object sender, global::Avalonia.Input.PointerEventArgs e)
 	{
 		var presenter = sender as Control;
 

@@ -1,12 +1,12 @@
 namespace Pelberia.Editor.View.Panels {
     using Avalonia;
-    using Avalonia.Controls;
-    using Avalonia.Controls.Shapes;
-    using Avalonia.Controls.Templates;
-    using Avalonia.Data;
-    using Avalonia.Layout;
-    using Avalonia.Media;
-    using Avalonia.Xaml.Interactivity;
+    using global::Avalonia.Controls;
+    using global::Avalonia.Controls.Shapes;
+    using global::Avalonia.Controls.Templates;
+    using global::Avalonia.Data;
+    using global::Avalonia.Layout;
+    using global::Avalonia.Media;
+    using global::Avalonia.Xaml.Interactivity;
     using DynamicData.Binding;
     using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
     using Pelberia.Editor.ViewModel.Panels;
@@ -50,7 +50,7 @@ namespace Pelberia.Editor.View.Panels {
                     grid.Bind(Layoutable.MarginProperty, grid.GetResourceObservable("DataGridTextColumnCellTextBlockMargin"));
                     grid.HorizontalAlignment = HorizontalAlignment.Left;
 
-                    Avalonia.Controls.Shapes.Path videoIcon = new Avalonia.Controls.Shapes.Path();
+                    global::Avalonia.Controls.Shapes.Path videoIcon = new global::Avalonia.Controls.Shapes.Path();
                     grid.Children.Add(videoIcon);
                     Grid.SetColumn(videoIcon, 0);
                     videoIcon.Width = 16;
@@ -59,7 +59,7 @@ namespace Pelberia.Editor.View.Panels {
                     videoIcon.Height = double.NaN;
                     videoIcon.Margin = new Thickness(0, 0, 6, 0);
                     videoIcon.VerticalAlignment = VerticalAlignment.Center;
-                    videoIcon.Bind(Avalonia.Controls.Shapes.Path.DataProperty, videoIcon.GetResourceObservable("Video"));
+                    videoIcon.Bind(global::Avalonia.Controls.Shapes.Path.DataProperty, videoIcon.GetResourceObservable("Video"));
                     videoIcon.Bind(Shape.FillProperty, CreateCellForegroundBinding());
                     // Icons ignore hit testing so clicks reach the cell beneath them.
                     videoIcon.IsHitTestVisible = false;
@@ -70,14 +70,14 @@ namespace Pelberia.Editor.View.Panels {
                     Grid.SetColumn(name, 1);
                     name.Bind(TextBlock.TextProperty, new Binding("Name"));
 
-                    Avalonia.Controls.Shapes.Path playingIcon = new Avalonia.Controls.Shapes.Path();
+                    global::Avalonia.Controls.Shapes.Path playingIcon = new global::Avalonia.Controls.Shapes.Path();
                     grid.Children.Add(playingIcon);
                     playingIcon.Classes.Add("JumpInWhenVisible");
                     Grid.SetColumn(playingIcon, 2);
                     playingIcon.Width = 15;
                     playingIcon.Height = 15;
                     playingIcon.Margin = new Thickness(10, 0, 0, 0);
-                    playingIcon.Bind(Avalonia.Controls.Shapes.Path.DataProperty, playingIcon.GetResourceObservable("VideoPlaying"));
+                    playingIcon.Bind(global::Avalonia.Controls.Shapes.Path.DataProperty, playingIcon.GetResourceObservable("VideoPlaying"));
                     playingIcon.Bind(Shape.FillProperty, CreateCellForegroundBinding());
                     playingIcon.IsHitTestVisible = false;
                     // The playing marker is bound to ViewModel.IsPreviewing and shows only while

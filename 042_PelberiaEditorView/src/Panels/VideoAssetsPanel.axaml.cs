@@ -1,7 +1,7 @@
 namespace Pelberia.Editor.View.Panels
 {
-    using Avalonia.Controls;
-    using Avalonia.Interactivity;
+    using global::Avalonia.Controls;
+    using global::Avalonia.Interactivity;
 
     using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
     using Pelberia.Editor.Model;

@@ -19,7 +19,7 @@ namespace Pelberia.Editor.View.Services
 
     public class Image : IImage
     {
-        private readonly Avalonia.Media.Imaging.Bitmap _image;
+        private readonly global::Avalonia.Media.Imaging.Bitmap _image;
 
         public int Height => _image.PixelSize.Height;
         public int Width => _image.PixelSize.Width;
@@ -30,7 +30,7 @@ namespace Pelberia.Editor.View.Services
         /// </summary>
         public object Source => _image;
         
-        internal Image(Avalonia.Media.Imaging.Bitmap image)
+        internal Image(global::Avalonia.Media.Imaging.Bitmap image)
         {
             _image = image;
         }

@@ -3,7 +3,6 @@ using Avalonia.Input;
 using DynamicData.Binding;
 using ReactiveUI;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel;

@@ -2,7 +2,7 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using System.Linq.Expressions;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Windows.Input;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Editor.ViewModel;

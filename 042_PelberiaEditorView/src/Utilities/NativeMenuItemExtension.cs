@@ -8,7 +8,6 @@ using Pelberia.Client.Skia.Services;
 using System;
 using System.Linq.Expressions;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.View.Tools;

@@ -11,7 +11,7 @@ namespace Pelberia.Editor.View.ValueConverters
     public class AnnouncementImageResourceConverter : IValueConverter
     {
         private const string DefaultImageName = "announcement.png";
-        private const string ResourcePrefix = "avares://Synergy.Editor.View/Resources/";
+        private const string ResourcePrefix = "avares://Pelberia/042_PelberiaEditorView/src/Resources/";
 
         public static AnnouncementImageResourceConverter Instance { get; } = new();
 

@@ -20,5 +20,5 @@ namespace Pelberia.Editor.View.ValueConverters
 
     public class HorizontalAlignmentToDoubleConverter : BoolToValueConverter<HorizontalAlignment> { }
     public class BoolToBrushConverter : BoolToValueConverter<IBrush> { }
-    public class BoolToThicknessConverter : BoolToValueConverter<Avalonia.Thickness> { }
+    public class BoolToThicknessConverter : BoolToValueConverter<global::Avalonia.Thickness> { }
 }

@@ -1,7 +1,6 @@
 using System;
 using ReactiveUI;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;

@@ -11,7 +11,6 @@ using Pelberia.Editor.ViewModel.Tools;
 using ReactiveUI;
 using System;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Threading;
 using Pelberia.Editor.ViewModel.Extensions.KeyBinding;

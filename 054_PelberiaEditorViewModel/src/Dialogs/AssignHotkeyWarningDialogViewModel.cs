@@ -1,4 +1,4 @@
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.ViewModel.Brokers;
@@ -10,7 +10,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs;
 /// Shown when a shortcut being assigned is already bound. It keeps the action and key so the view
 /// can show the conflict.
 /// </summary>
-public class AssignHotkeyWarningDialogViewModel : DialogViewModel
+public partial class AssignHotkeyWarningDialogViewModel : DialogViewModel
 {
     public AssignHotkeyWarningDialogViewModel(InfrastructureBroker infrastructureBroker,
         AppBroker appBroker,

@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Disposables.Fluent;
 using Avalonia.Controls;
 using ReactiveUI;
 using Pelberia.Editor.Services;

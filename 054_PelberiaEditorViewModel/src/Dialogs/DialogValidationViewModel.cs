@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using ReactiveUI.Validation.Contexts;
 using Pelberia.Editor.ViewModel.Brokers;

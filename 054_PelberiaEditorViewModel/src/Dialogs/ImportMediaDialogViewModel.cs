@@ -1,5 +1,4 @@
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using DynamicData;
 using ReactiveUI;
 using Pelberia.Asset.DownloadClient;

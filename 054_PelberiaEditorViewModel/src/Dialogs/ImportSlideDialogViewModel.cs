@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO.Compression;
 using System.Reactive;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using Avalonia.Controls;
 using DynamicData;

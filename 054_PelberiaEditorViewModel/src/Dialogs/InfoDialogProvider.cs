@@ -13,7 +13,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Client.Telemetry;

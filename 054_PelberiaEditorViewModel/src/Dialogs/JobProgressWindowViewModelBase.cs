@@ -3,7 +3,6 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Tools;
 using System;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;

@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Disposables.Fluent;
 using System.Threading.Tasks;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;

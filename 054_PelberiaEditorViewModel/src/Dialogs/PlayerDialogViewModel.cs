@@ -8,7 +8,7 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Client.Skia.Services;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Threading.Tasks;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Data;
 using Pelberia.Data.Security;
 using DynamicData;

@@ -5,7 +5,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;

@@ -1,5 +1,5 @@
 using ReactiveUI.SourceGenerators;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

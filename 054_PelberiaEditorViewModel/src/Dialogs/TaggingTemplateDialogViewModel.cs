@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Controls.Base;

@@ -1,6 +1,6 @@
 using System.Collections.Specialized;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using Avalonia.Collections;

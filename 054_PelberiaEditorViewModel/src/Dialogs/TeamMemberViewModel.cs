@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
@@ -44,7 +43,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
     public bool CanShowMenu => true;
 
     public ReactiveCommand<LabelModel, Unit> ToggleLabelCommand { get; }
-    public ReactiveCommand<Avalonia.Controls.ContextMenu, Unit> ShowContextMenuCommand { get; }
+    public ReactiveCommand<global::Avalonia.Controls.ContextMenu, Unit> ShowContextMenuCommand { get; }
 
     public TeamMemberViewModel(
       UserRef user,
@@ -89,7 +88,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
       // The command can execute only while at least one label exists, so an empty menu is never
       // opened.
-      ShowContextMenuCommand = ReactiveCommand.Create((Avalonia.Controls.ContextMenu menu) => {
+      ShowContextMenuCommand = ReactiveCommand.Create((global::Avalonia.Controls.ContextMenu menu) => {
         menu.Open();
       },
         this.WhenAnyValue(x => x.AllLabels).Select(labels => labels != null && labels.Any()))

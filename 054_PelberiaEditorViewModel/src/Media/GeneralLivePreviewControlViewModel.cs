@@ -5,7 +5,6 @@ using Pelberia.Editor.Mvvm;
 using ReactiveUI;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.Media;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Editor.ViewModel.Media;

@@ -1,5 +1,5 @@
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Model;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Threading.Tasks;
 using Avalonia.Media;
 using Pelberia.Controls.Base.Interfaces;

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Reactive.Disposables.Fluent;
 using System.Windows.Input;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;

@@ -8,7 +8,6 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Services.SearchPanelFilters;
 using Pelberia.Client.Skia.Services;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using Avalonia.Threading;

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using DynamicData;
 using ReactiveUI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Client.Skia.ViewModels;

@@ -1,7 +1,6 @@
 namespace Pelberia.Editor.ViewModel.Panels
 {
     using System;
-    using System.Reactive.Disposables.Fluent;
     using System.Reactive.Linq;
     using Brokers;
     using Model;

@@ -8,7 +8,7 @@ using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.ViewModel.Extensions;
 using System.ComponentModel.DataAnnotations;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using System.Windows.Input;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.ViewModel.Abstract;

@@ -1,6 +1,5 @@
 using DynamicData;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using ReactiveUI;

@@ -17,7 +17,6 @@ using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Helpers;
 using Pelberia.Editor.ViewModel.Utilities;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using System.Reactive.Disposables.Fluent;
 using System.Threading.Tasks;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.ViewModel.Brokers;

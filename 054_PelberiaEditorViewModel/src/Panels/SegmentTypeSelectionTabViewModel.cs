@@ -13,7 +13,6 @@ using System.Reactive.Linq;
 using System.ComponentModel;
 using System.Reactive;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using Serilog;
 using System.Collections.Generic;
 using ReactiveUI;

@@ -19,7 +19,6 @@ using LanvaLix.Editor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Editor.ViewModel.Panels

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Linq.Expressions;
 using System.Reactive;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using DynamicData;
 using ReactiveUI;

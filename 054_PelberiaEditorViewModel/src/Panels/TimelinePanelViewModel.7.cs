@@ -10,7 +10,7 @@ using System.Windows.Input;
 
 using Splat;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using DynamicData;
 using DynamicData.Binding;
 using Avalonia.Collections;

@@ -1,7 +1,6 @@
 #region
 
 using System.Collections.Immutable;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using DynamicData.Kernel;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Threading.Tasks;
 
 using Pelberia.Client;

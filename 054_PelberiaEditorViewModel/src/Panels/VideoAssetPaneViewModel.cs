@@ -7,7 +7,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

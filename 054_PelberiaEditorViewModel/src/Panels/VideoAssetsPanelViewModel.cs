@@ -60,7 +60,6 @@ using System.Threading.Tasks;
 using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;

@@ -4,7 +4,6 @@ using DynamicData;
 using ReactiveUI;
 using System.Reactive;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using ReactiveUI.SourceGenerators;
 using ReactiveUI.Validation.Helpers;

@@ -1,5 +1,5 @@
 using System.Collections.Immutable;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 
 using DynamicData;

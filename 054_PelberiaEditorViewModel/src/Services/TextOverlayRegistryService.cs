@@ -3,7 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Client;

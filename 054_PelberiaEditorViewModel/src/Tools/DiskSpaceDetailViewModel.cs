@@ -1,4 +1,3 @@
-using System.Reactive.Disposables.Fluent;
 using System.Windows.Input;
 using DynamicData.Kernel;
 using ReactiveUI;

@@ -1,4 +1,3 @@
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using ReactiveUI;

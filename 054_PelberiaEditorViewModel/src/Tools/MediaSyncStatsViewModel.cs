@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 using Avalonia;

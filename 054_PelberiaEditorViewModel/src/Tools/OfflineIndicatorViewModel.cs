@@ -1,7 +1,6 @@
 using ReactiveUI;
 using System;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using Pelberia.Client.Security;
 using Pelberia.Data.Web;

@@ -4,7 +4,7 @@ namespace Pelberia.Editor.ViewModel.Utilities
    using System.Collections.Generic;
    using System.Linq;
    using System.Reactive;
-   using System.Reactive.Disposables.Fluent;
+   using ReactiveUI;
    using System.Reactive.Linq;
 
    /// <summary>

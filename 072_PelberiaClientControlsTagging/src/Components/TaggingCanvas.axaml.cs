@@ -10,7 +10,6 @@ using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Editor;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Themes.Avalonia.Controls;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Disposables;
 
 namespace Pelberia.Client.Controls.Tagging.Components;

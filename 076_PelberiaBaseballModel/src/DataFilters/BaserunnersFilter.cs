@@ -7,6 +7,7 @@ using Pelberia.Common;
 using ReactiveUI;
 using System;
 using Pelberia.Baseball.Model.Practice;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

@@ -5,6 +5,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
 using Pelberia.Filtering;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

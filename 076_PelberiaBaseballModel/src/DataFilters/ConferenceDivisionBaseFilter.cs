@@ -3,6 +3,7 @@ using Pelberia.Baseball.Model.MultiGame.AtBatEvents.Plays;
 using Pelberia.Filtering;
 using System.Reactive.Linq;
 using ReactiveUI;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

@@ -1,6 +1,7 @@
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.MultiGame.AtBatEvents.Plays;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

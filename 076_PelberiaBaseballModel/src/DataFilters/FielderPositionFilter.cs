@@ -2,6 +2,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Resources.Model;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

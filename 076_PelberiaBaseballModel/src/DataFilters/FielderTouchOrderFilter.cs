@@ -4,6 +4,8 @@ using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using System.Reactive.Linq;
 using ModelContract = System.ModelContract;
+using ReactiveUI;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

@@ -2,6 +2,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Filtering;
+using Pelberia.Common.FilteringModel;
 
 namespace Pelberia.Baseball.Model.DataFilters
 {

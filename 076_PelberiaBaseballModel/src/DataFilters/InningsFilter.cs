@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ReactiveUI;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters
 {

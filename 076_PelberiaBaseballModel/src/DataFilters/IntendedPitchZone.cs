@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataFilters
 {
     /// <summary>

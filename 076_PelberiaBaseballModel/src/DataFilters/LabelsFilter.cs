@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Filtering;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters
 {

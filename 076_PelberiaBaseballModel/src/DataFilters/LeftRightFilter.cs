@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Reactive.Linq;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Common;
 using Pelberia.Filtering;
 using Pelberia.Baseball.Model.DataFilters.Infrastructure;
@@ -16,12 +16,12 @@ using Pelberia.Baseball.Resources.Model.MultiGame;
 namespace Pelberia.Baseball.Model.DataFilters
 {
   /// <summary>Hand filter.</summary>
-  public sealed class LeftRightFilter : CompositeEditableFilterFacetGroup<IMultiGameAtBatEvent>, IDataFilter
+  public sealed partial class LeftRightFilter : CompositeEditableFilterFacetGroup<IMultiGameAtBatEvent>, IDataFilter
   { 
     #region Public
 
     /// <summary>Provides a dictionary of mappings to get the hands for pitchers and hitters.</summary>
-    public sealed class PitcherHitterHandFilter : DataFilterValueFacetGroup<HandsMixedOption>
+    public sealed partial class PitcherHitterHandFilter : DataFilterValueFacetGroup<HandsMixedOption>
     {
       #region Internal
 
@@ -127,7 +127,7 @@ namespace Pelberia.Baseball.Model.DataFilters
     }
 
     /// <summary>Filters on the pitcher's hand.</summary>
-    public sealed class PitcherHandFilter : DataFilterValueFacetGroup<Hand>
+    public sealed partial class PitcherHandFilter : DataFilterValueFacetGroup<Hand>
     {
       /// <summary>
       /// Only left and right are offered, whatever hands appear in the data.
@@ -191,7 +191,7 @@ namespace Pelberia.Baseball.Model.DataFilters
     }
 
     /// <summary>Filters on the hitter's hand.</summary>
-    public sealed class HitterHandFilter : DataFilterValueFacetGroup<Hand>
+    public sealed partial class HitterHandFilter : DataFilterValueFacetGroup<Hand>
     {
       /// <summary>
       /// Only left and right are offered, whatever hands appear in the data.

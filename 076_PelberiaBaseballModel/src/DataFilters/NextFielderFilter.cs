@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
 using static Pelberia.Helpers;
 using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

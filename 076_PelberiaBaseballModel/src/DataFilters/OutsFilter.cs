@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

@@ -2,12 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Text.Json;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -15,7 +16,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Base for one pitch type's range facets within a metric filter. A group is empty unless selected,
 /// so an unselected group never narrows the pitch list.
 /// </summary>
-public abstract class PitchTypeFilterFacetGroup<T> : SelectableRangeFilterFacetGroup<T> 
+public abstract partial class PitchTypeFilterFacetGroup<T> : SelectableRangeFilterFacetGroup<T> 
     where T : struct, IEquatable<T>, IComparable<T>
 {
     protected PitchTypeFilterFacetGroup(PitchTypeFilterBase<T> parent, FilterPitchTypeOptions filterPitchType, bool selected = false) : base(selected)

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
 using System.Text.Json;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
@@ -13,7 +13,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Release height filter: one facet group per pitch type over the vertical release position.
 /// Selected ranges are saved to and restored from ReleaseHeightRanges in the selection state.
 /// </summary>
-public class PitchTypeReleaseHeightFilter : PitchTypeFilterBase<double>
+public partial class PitchTypeReleaseHeightFilter : PitchTypeFilterBase<double>
 {
     /// <summary>
     /// The leading newline puts each metric's summary on its own line when summaries are joined.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
 using System.Text.Json;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.MultiGame;
@@ -15,7 +15,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Release side filter: ranges over the horizontal release position per pitch type. Selected ranges
 /// are saved to and restored from ReleaseSideRanges in the selection state.
 /// </summary>
-public sealed class PitchTypeReleaseSideFilter : PitchTypeFilterBase<double>
+public sealed partial class PitchTypeReleaseSideFilter : PitchTypeFilterBase<double>
 {
     public override string Summary => $"\n{DataFilter.ReleaseSide}: " + base.Summary;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
 using System.Text.Json;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.Persistance;
@@ -15,7 +15,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Spin axis filter: ranges over the spin axis per pitch type. Selected ranges are saved to and
 /// restored from SpinAxisRanges in the selection state.
 /// </summary>
-public sealed class PitchTypeSpinAxisFilter : PitchTypeFilterBase<double>
+public sealed partial class PitchTypeSpinAxisFilter : PitchTypeFilterBase<double>
 {
     public override string Summary => $"\n{DataFilter.SpinAxis}: " + base.Summary;
 

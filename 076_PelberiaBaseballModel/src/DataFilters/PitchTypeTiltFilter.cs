@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
 using System.Text.Json;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.MultiGame;
@@ -16,7 +16,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Tilt filter: tilt is held as a clock-face TimeSpan. Selected ranges are saved to and restored
 /// from TiltRanges in the selection state.
 /// </summary>
-public sealed class PitchTypeTiltFilter : PitchTypeFilterBase<TimeSpan>
+public sealed partial class PitchTypeTiltFilter : PitchTypeFilterBase<TimeSpan>
 {
     public override string Summary => $"\n{DataFilter.Tilt}: " + base.Summary;
 

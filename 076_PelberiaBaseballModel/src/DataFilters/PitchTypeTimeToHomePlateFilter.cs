@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
 using System.Text.Json;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.MultiGame;
@@ -14,7 +14,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Time to home plate filter: ranges per pitch type held as TimeSpans. Selected ranges are saved to
 /// and restored from TimeToHomePlateRanges in the selection state.
 /// </summary>
-public sealed class PitchTypeTimeToHomePlateFilter : PitchTypeFilterBase<TimeSpan>
+public sealed partial class PitchTypeTimeToHomePlateFilter : PitchTypeFilterBase<TimeSpan>
 {
     public override string Summary => $"\n{DataFilter.TimeToHomePlate}: " + base.Summary;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Base;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
@@ -15,7 +15,7 @@ using Strings = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
-public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAtBatEvent>, IDataFilter, IApplyableToPitcherOrBatter
+public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAtBatEvent>, IDataFilter, IApplyableToPitcherOrBatter
 {
     private PlayerFilterType _applyToPlayerType;
 
@@ -191,7 +191,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
         Ranges.LoadFrom(source);
     }
 
-    public sealed class TieFilter : ValueFilterFacetGroup<IMultiGameAtBatEvent, bool>, IResetable
+    public sealed partial class TieFilter : ValueFilterFacetGroup<IMultiGameAtBatEvent, bool>, IResetable
     {
         private readonly ScoreFilter _parent;
 
@@ -247,7 +247,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
     }
 
 
-    public abstract class ScoreFilterBase : DataFilterValueFacetGroup<int>
+    public abstract partial class ScoreFilterBase : DataFilterValueFacetGroup<int>
     {
         protected readonly ScoreFilter Parent;
 
@@ -309,7 +309,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
 
     }
 
-    public abstract class UpDownFilterFace : ScoreFilterBase
+    public abstract partial class UpDownFilterFace : ScoreFilterBase
     {
         protected abstract int GetDifference(IMultiGameAtBatEvent atBatEvent);
 
@@ -325,7 +325,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
 
     }
 
-    public sealed class UpsFilter : UpDownFilterFace
+    public sealed partial class UpsFilter : UpDownFilterFace
     {
         internal UpsFilter(ScoreFilter parent)
             : base(parent)
@@ -371,7 +371,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
         }
     }
 
-    public sealed class DownsFilter : UpDownFilterFace
+    public sealed partial class DownsFilter : UpDownFilterFace
     {
         internal DownsFilter(ScoreFilter parent)
             : base(parent)
@@ -416,7 +416,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
         }
     }
 
-    public sealed class WithinsFilter : ScoreFilterBase
+    public sealed partial class WithinsFilter : ScoreFilterBase
     {
         internal WithinsFilter(ScoreFilter parent)
             : base(parent)
@@ -492,7 +492,7 @@ public sealed class ScoreFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
         }
     }
 
-    public sealed class ScoreCustomRangeFilter : RangeFilterFacetGroup<int>
+    public sealed partial class ScoreCustomRangeFilter : RangeFilterFacetGroup<int>
     {
         private readonly ScoreFilter _parent;
 

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataPanel;
 /// <summary>
 /// These are flags: PlayerPitchType is both bits together, and Total is a separate bit that can be

@@ -1,4 +1,6 @@
 using System;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataPanel;
 

@@ -1,4 +1,5 @@
 using static Pelberia.Baseball.Model.DataPanel.HittingApproachRow;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataPanel;
 

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataPanel;
 public enum HittingApproachRow
 {

@@ -1,4 +1,5 @@
 using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataPanel;
 

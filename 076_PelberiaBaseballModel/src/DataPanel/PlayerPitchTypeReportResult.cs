@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataPanel;
 /// <summary>
 /// Uses the same Player and PitchType bits as CountReportResultType, but Total is 0x08 here rather

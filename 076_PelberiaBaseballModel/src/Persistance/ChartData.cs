@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.MultiGame;
 namespace Pelberia.Baseball.Model.Persistance
 {
     using DataFilters.Persistance;

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.DataFilters;
 namespace Pelberia.Baseball.Model.Persistance
 {
     using System;

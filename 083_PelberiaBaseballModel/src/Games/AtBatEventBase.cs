@@ -1,5 +1,5 @@
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
 using System;
@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Pelberia.Baseball.Model.Games
 {
-	public abstract class AtBatEventBase : ReactiveObject, IAtBatEvent
+	public abstract partial class AtBatEventBase : ReactiveObject, IAtBatEvent
 	{
 		/// <summary>
 		/// Shared empty result for events that move no runners.
@@ -648,7 +648,7 @@ namespace Pelberia.Baseball.Model.Games
 
 		public override string ToString() => Abbreviation + ". " + GetType().Name;
 
-		private static class CalculatedAdvancedTags
+		private static partial class CalculatedAdvancedTags
 		{
 			[SuppressMessage("ReSharper", "UnusedParameter.Local")]
 			internal static TValue GetValue<TEvent, TValue>(IAtBatEvent holder, Func<IAtBatEvent, Player> playerSelector, Func<TEvent, TValue> valueSelector)
@@ -680,7 +680,7 @@ namespace Pelberia.Baseball.Model.Games
 			}
 		}
 
-		private sealed class AtBatEventComparer : IComparer<IReadOnlyAtBatEvent>
+		private sealed partial class AtBatEventComparer : IComparer<IReadOnlyAtBatEvent>
 		{
 			/// <summary>
 			/// Orders by at-bat first, then by position inside it; both events need a non-null

@@ -14,11 +14,11 @@ namespace Pelberia.Baseball.Model.Games
     using Pelberia.Baseball.Model.Video;
     using Humanizer;
     using ReactiveUI;
-    using ReactiveUI.Fody.Helpers;
+    using ReactiveUI.SourceGenerators;
     using Pelberia.Common;
     
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Root aggregate shall be coupled.")]
-    public class Game : Entity, IReadOnlyGame, IAggregateRoot
+    public partial class Game : Entity, IReadOnlyGame, IAggregateRoot
     {
         public const int DefaultInningsCount = 9;
 
@@ -153,7 +153,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public DoubleHeader DoubleHeader
+        public partial DoubleHeader DoubleHeader
         {
             get
             {
@@ -176,7 +176,7 @@ namespace Pelberia.Baseball.Model.Games
         public OpsPhase OpsPhase { get; set; }
 
         [Reactive]
-        public Season Season
+        public partial Season Season
         {
             get
             {
@@ -189,7 +189,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public Competition Competition
+        public partial Competition Competition
         {
             get
             {
@@ -243,7 +243,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public GameTeam HomeTeam
+        public partial GameTeam HomeTeam
         {
             get
             {
@@ -256,7 +256,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public GameTeam AwayTeam
+        public partial GameTeam AwayTeam
         {
             get
             {
@@ -288,7 +288,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public Stadium Stadium
+        public partial Stadium Stadium
         {
             get
             {
@@ -301,7 +301,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public Umpire Umpire
+        public partial Umpire Umpire
         {
             get
             {
@@ -314,7 +314,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public DateTime? LogDate
+        public partial DateTime? LogDate
         {
             get
             {
@@ -327,7 +327,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public GameLogStatus LogStatus
+        public partial GameLogStatus LogStatus
         {
             get
             {
@@ -373,7 +373,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public InningHalf LastLoggedInningHalf
+        public partial InningHalf LastLoggedInningHalf
         {
             get
             {
@@ -397,7 +397,7 @@ namespace Pelberia.Baseball.Model.Games
         public string Name { get; set; }
 
         [Reactive]
-        public EntityId LinkedGameId
+        public partial EntityId LinkedGameId
         {
             get
             {
@@ -411,7 +411,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public OwnerInfo Owner
+        public partial OwnerInfo Owner
         {
             get
             {
@@ -424,7 +424,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public TimeZoneInfo TimeZone
+        public partial TimeZoneInfo TimeZone
         {
             get
             {
@@ -439,7 +439,7 @@ namespace Pelberia.Baseball.Model.Games
         public string JobId { get; set; }
 
         [Reactive]
-        public EntityId SportId
+        public partial EntityId SportId
         {
             get
             {

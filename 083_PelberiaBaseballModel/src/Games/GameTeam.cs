@@ -1,5 +1,5 @@
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Practice;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 namespace Pelberia.Baseball.Model.Games
 {
-    public sealed class GameTeam : ReactiveObject, IReadOnlyGameTeam
+    public sealed partial class GameTeam : ReactiveObject, IReadOnlyGameTeam
     {
         public const int DefaultBattersCount = 9;
 
@@ -53,7 +53,7 @@ namespace Pelberia.Baseball.Model.Games
         public Game Game { get; }
 
         [Reactive]
-        public Team Team { get; set; }
+        public partial Team Team { get; set; }
 
         /// <summary>
         /// Team is home team in the game
@@ -114,37 +114,37 @@ namespace Pelberia.Baseball.Model.Games
         /// Count of runs scored by this team
         /// </summary>
         [Reactive]
-        public int RunsCount { get; set; }
+        public partial int RunsCount { get; set; }
 
         /// <summary>
         /// Count of hits achieved by this team
         /// </summary>
         [Reactive]
-        public int HitsCount { get; set; }
+        public partial int HitsCount { get; set; }
 
         /// <summary>
         /// Count of errors in the fields
         /// </summary>
         [Reactive]
-        public int ErrorsCount { get; set; }
+        public partial int ErrorsCount { get; set; }
 
         /// <summary>
         /// Count of home runs
         /// </summary>
         [Reactive]
-        public int HomeRunsCount { get; set; }
+        public partial int HomeRunsCount { get; set; }
 
         /// <summary>
         /// Count of stolen bases
         /// </summary>
         [Reactive]
-        public int StolenBasesCount { get; set; }
+        public partial int StolenBasesCount { get; set; }
 
         /// <summary>
         /// Count of strikeouts
         /// </summary>
         [Reactive]
-        public int StrikeoutsCount { get; set; }
+        public partial int StrikeoutsCount { get; set; }
 
         /// <summary>
         /// Data source type of the game.

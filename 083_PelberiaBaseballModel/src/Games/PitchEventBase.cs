@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Splat;
 using Pelberia.Baseball.Model.CustomTagging;
 using Pelberia.Baseball.Model.Practice;
@@ -9,7 +9,7 @@ using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model.Games
 {
-	public abstract class PitchEventBase : AtBatVideoEventBase, IPitchEvent
+	public abstract partial class PitchEventBase : AtBatVideoEventBase, IPitchEvent
 	{
 		protected readonly List<BaseRunning> _baseRunnings = new List<BaseRunning>();
 		private readonly List<FielderAction> _fielderActions = new List<FielderAction>();

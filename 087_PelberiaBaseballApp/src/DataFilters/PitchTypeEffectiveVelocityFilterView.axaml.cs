@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Controls;

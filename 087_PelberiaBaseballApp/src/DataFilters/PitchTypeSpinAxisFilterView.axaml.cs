@@ -1,6 +1,6 @@
 using System;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Controls;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Controls.Timeline.Views;
 using Pelberia.Client.Skia;

@@ -1,5 +1,5 @@
 using System.Collections.Specialized;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Operations;
 using Pelberia.Client.Controls.Timeline.Views;
 using Pelberia.Client.Skia;

@@ -8,7 +8,6 @@ using SkiaSharp;
 
 using System;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 
 using ReactiveUI;
 

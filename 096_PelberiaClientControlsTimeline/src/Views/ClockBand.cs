@@ -9,7 +9,7 @@ using Pelberia.Client.Skia.Layout;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 
 namespace Pelberia.Client.Controls.Timeline.Views;
 

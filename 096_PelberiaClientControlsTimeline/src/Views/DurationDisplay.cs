@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive.Concurrency;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using static Pelberia.Client.Controls.Skia.ViewModels.Timelines.IntervallineViewModel;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;

@@ -1,7 +1,6 @@
 using Pelberia.Client.Skia.ViewModels.Timelines;
 using Pelberia.Client.Skia.Layout;
 using System;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using ReactiveUI;
 using System.Globalization;

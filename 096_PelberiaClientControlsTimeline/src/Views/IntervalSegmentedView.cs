@@ -9,7 +9,6 @@ using System;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 using ReactiveUI;

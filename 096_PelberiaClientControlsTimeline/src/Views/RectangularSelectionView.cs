@@ -3,7 +3,6 @@ using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.ViewModels.Timelines;
 using SkiaSharp;
 using System;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 
 namespace Pelberia.Client.Controls.Timeline.Views;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using SkiaSharp;
 using Pelberia.Client.Controls.Timeline.Styles;

@@ -5,7 +5,6 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Reactive.Disposables;
-    using System.Reactive.Disposables.Fluent;
     using System.Reactive.Linq;
 
     using DynamicData;

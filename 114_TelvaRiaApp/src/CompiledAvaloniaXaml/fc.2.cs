@@ -8,7 +8,7 @@ namespace CompiledAvaloniaXaml
             // Context carries the service provider and the resource URI, and every deferred
             // template below captures this same context, so it must exist before any style is
             // built.
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] {ft.Singleton}, "avares://TelvaRia.App/Styles/Controls/StatButtonCell.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] {ft.Singleton}, "avares://Pelberia/114_TelvaRiaApp/src/Styles/Controls/StatButtonCell.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
 

@@ -29,7 +29,7 @@ namespace CompiledAvaloniaXaml
             // The URI names this style file as the base for resource and relative-URI lookups made
             // through the context.
             XamlIlContext.Context<AvaloniaStyles> xamlIlContext =
-                new XamlIlContext.Context<AvaloniaStyles>(c, new object[] { fu.Singleton }, "avares://TelvaRia.App/Styles/Controls/TabControlStyles.xaml");
+                new XamlIlContext.Context<AvaloniaStyles>(c, new object[] { fu.Singleton }, "avares://Pelberia/114_TelvaRiaApp/src/Styles/Controls/TabControlStyles.xaml");
             // Both roots point at the passed-in object because styles are added to it rather than
             // to a new instance.
             xamlIlContext.RootObject = e;

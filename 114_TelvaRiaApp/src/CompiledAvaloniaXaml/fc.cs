@@ -46,7 +46,7 @@ namespace CompiledAvaloniaXaml
         public static void bkc(IServiceProvider serviceProvider, Styles styles)
         {
             var context = new XamlIlContext.Context<Styles>(serviceProvider,
-                new object[] { fc.fp.Singleton }, "avares://TelvaRia.App/Styles/Controls/NumberInput.xaml");
+                new object[] { fc.fp.Singleton }, "avares://Pelberia/114_TelvaRiaApp/src/Styles/Controls/NumberInput.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -157,7 +157,7 @@ namespace CompiledAvaloniaXaml
         public static void bke(IServiceProvider serviceProvider, Styles styles)
         {
             var context = new XamlIlContext.Context<Styles>(serviceProvider,
-                new object[] { fc.fq.Singleton }, "avares://TelvaRia.App/Styles/Controls/RadioButtonStyles.xaml");
+                new object[] { fc.fq.Singleton }, "avares://Pelberia/114_TelvaRiaApp/src/Styles/Controls/RadioButtonStyles.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -250,7 +250,7 @@ namespace CompiledAvaloniaXaml
         public static void bkg(IServiceProvider serviceProvider, Styles styles)
         {
             var context = new XamlIlContext.Context<Styles>(serviceProvider,
-                new object[] { fc.fr.Singleton }, "avares://TelvaRia.App/Styles/Controls/RangeSliderStyles.xaml");
+                new object[] { fc.fr.Singleton }, "avares://Pelberia/114_TelvaRiaApp/src/Styles/Controls/RangeSliderStyles.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
 
@@ -281,7 +281,7 @@ namespace CompiledAvaloniaXaml
         public static void bki(IServiceProvider serviceProvider, Styles styles)
         {
             var context = new XamlIlContext.Context<Styles>(serviceProvider,
-                new object[] { fc.fs.Singleton }, "avares://TelvaRia.App/Styles/Controls/ScrollViewerStyles.xaml");
+                new object[] { fc.fs.Singleton }, "avares://Pelberia/114_TelvaRiaApp/src/Styles/Controls/ScrollViewerStyles.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);

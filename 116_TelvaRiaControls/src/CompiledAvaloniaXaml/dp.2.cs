@@ -14,7 +14,7 @@ namespace CompiledAvaloniaXaml
             // The resource URI becomes the base for resolving relative resources and the object
             // array supplies the parent stack seed; the context must stay alive because the
             // deferred templates below capture it and run later, once per templated control.
-            var context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(param, new object[] {dp.em.Singleton}, @"avares://TelvaRia.Controls/HeatMap/Styles.xaml");
+            var context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(param, new object[] {dp.em.Singleton}, @"avares://Pelberia/116_TelvaRiaControls/src/HeatMap/Styles.xaml");
             context.RootObject = rootInstance;
             context.IntermediateRoot = rootInstance;
             var obj = rootInstance;
@@ -181,7 +181,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateMessageBoxLayer(global::System.IServiceProvider param, global::Avalonia.Styling.Styles rootInstance)
         {
-            var context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(param, new object[] {dp.eo.Singleton}, @"avares://TelvaRia.Controls/MessageBox/MessageBoxLayer.xaml");
+            var context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(param, new object[] {dp.eo.Singleton}, @"avares://Pelberia/116_TelvaRiaControls/src/MessageBox/MessageBoxLayer.xaml");
             context.RootObject = rootInstance;
             context.IntermediateRoot = rootInstance;
             var obj = rootInstance;
@@ -211,7 +211,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateModalView(global::System.IServiceProvider param, global::Avalonia.Styling.Styles rootInstance)
         {
-            var context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(param, new object[] {dp.eq.Singleton}, @"avares://TelvaRia.Controls/MessageBox/ModalView.xaml");
+            var context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(param, new object[] {dp.eq.Singleton}, @"avares://Pelberia/116_TelvaRiaControls/src/MessageBox/ModalView.xaml");
             context.RootObject = rootInstance;
             context.IntermediateRoot = rootInstance;
             var obj = rootInstance;

@@ -10,7 +10,7 @@ namespace CompiledAvaloniaXaml
         {
             // The context records the resource URI and the parent stack that markup extensions
             // use. Deferred template builds also use it later.
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dq.Singleton }, "avares://TelvaRia.Controls/CompareLegendItem.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dq.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/CompareLegendItem.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             // Each PushParent must be matched by a PopParent in reverse order. The stack has to
@@ -69,7 +69,7 @@ namespace CompiledAvaloniaXaml
         {
             // The singleton passed here differs for each document. It is the per-file provider
             // that the context uses.
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dr.Singleton }, "avares://TelvaRia.Controls/CompareSelectionPresenter.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dr.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/CompareSelectionPresenter.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -171,7 +171,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateFilterContentControl(IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.du.Singleton }, "avares://TelvaRia.Controls/FilterContentControl.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.du.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/FilterContentControl.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -211,7 +211,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateFiltrationSummary(IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dx.Singleton }, "avares://TelvaRia.Controls/FiltrationSummary.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dx.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/FiltrationSummary.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -270,7 +270,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateGameRowButtonCell(IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dy.Singleton }, "avares://TelvaRia.Controls/GameRowButtonCell.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dy.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/GameRowButtonCell.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -323,7 +323,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateGameRowTextCell(IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dz.Singleton }, "avares://TelvaRia.Controls/GameRowTextCell.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.dz.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/GameRowTextCell.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -360,7 +360,7 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateBasketballCourtResources(IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
-            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.ef.Singleton }, "avares://TelvaRia.Controls/HeatMap/Courts/Basketball/Resources.xaml");
+            XamlIlContext.Context<global::Avalonia.Styling.Styles> context = new XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { dp.ef.Singleton }, "avares://Pelberia/116_TelvaRiaControls/src/HeatMap/Courts/Basketball/Resources.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             // This style has no selector and only carries resources. That makes the brushes

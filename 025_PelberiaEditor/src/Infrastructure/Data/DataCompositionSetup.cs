@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Reactive.Disposables;
 using ReactiveUI;
 using Splat;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using Duende.IdentityModel.OidcClient.Browser;
 using Duende.IdentityModel.OidcClient.DPoP;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using Synergy.Actions;
 using Pelberia.Client.Media;

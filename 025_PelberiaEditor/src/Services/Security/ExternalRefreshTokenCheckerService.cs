@@ -7,7 +7,7 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Services.Interfaces;
 using System.Reactive;
 using System.Reactive.Concurrency;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 

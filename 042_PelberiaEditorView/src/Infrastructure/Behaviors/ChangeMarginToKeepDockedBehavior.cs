@@ -5,7 +5,6 @@ using ReactiveUI;
 using Pelberia.Themes.Avalonia;
 using System;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 
 namespace Pelberia.Editor.View.Infrastructure.Behaviors
 {

@@ -20,7 +20,7 @@ namespace Pelberia.Controls
             throw new NotSupportedException(@"This constructor not supported in avalonia 0.8+
 Use DefaultStyles in xaml like:
 
-<StyleInclude Source=""avares://Synergy.Controls/DefaultStyles.xaml"" />
+<StyleInclude Source=""avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml"" />
 
 may be you've attempted using it like:
  <StyleIncludeByType Type=""sc:DefaultStyles"" />

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using DynamicData;
@@ -78,7 +77,7 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
     public ReactiveCommand<ThreadViewModel, Unit> MarkChatAsReadCommand { get; }
     public ReactiveCommand<ThreadViewModel, Unit> PlayClipCommand { get; }
     public ReactiveCommand<Unit, Unit> UndockPanelCommand { get; set; }
-    public ReactiveCommand<Avalonia.Input.TappedEventArgs, Unit> ListDoubleTapCommand { get; set; }
+    public ReactiveCommand<global::Avalonia.Input.TappedEventArgs, Unit> ListDoubleTapCommand { get; set; }
 
     public MessagesPaneViewModel(
         PanelPlacement placement,
@@ -236,7 +235,7 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
             .DisposeWith(Disposables);
 
         ListDoubleTapCommand = ReactiveCommand
-            .Create<Avalonia.Input.TappedEventArgs>(DoListDoubleTap)
+            .Create<global::Avalonia.Input.TappedEventArgs>(DoListDoubleTap)
             .DisposeWith(Disposables);
 
         return;
@@ -308,9 +307,9 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
         }
     }
 
-    private void DoListDoubleTap(Avalonia.Input.TappedEventArgs args)
+    private void DoListDoubleTap(global::Avalonia.Input.TappedEventArgs args)
     {
-        if (args.Source is Avalonia.Controls.Presenters.ContentPresenter { DataContext: ThreadViewModel threadViewModel })
+        if (args.Source is global::Avalonia.Controls.Presenters.ContentPresenter { DataContext: ThreadViewModel threadViewModel })
         {
             HandleDoubleTap(threadViewModel);
         }

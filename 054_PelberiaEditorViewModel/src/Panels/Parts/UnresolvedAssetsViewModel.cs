@@ -1,5 +1,4 @@
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Data;

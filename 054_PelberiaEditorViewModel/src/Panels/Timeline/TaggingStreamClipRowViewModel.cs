@@ -1,5 +1,5 @@
 using System;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 
 using Pelberia.Client;

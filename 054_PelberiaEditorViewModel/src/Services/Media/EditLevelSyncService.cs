@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using ReactiveUI;

@@ -1,5 +1,5 @@
 using System.Collections.Concurrent;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Subjects;
 using Pelberia.Data;
 using Pelberia.Data.Commands;

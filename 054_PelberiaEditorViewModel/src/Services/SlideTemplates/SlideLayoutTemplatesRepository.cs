@@ -1,5 +1,5 @@
 using System.Reactive.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using DynamicData;
 using Pelberia.Editor.Infrastructure.Services.Media.Local;
 using Pelberia.Editor.Model.Configuration;

@@ -6,7 +6,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using System;
 using System.Reactive;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs;

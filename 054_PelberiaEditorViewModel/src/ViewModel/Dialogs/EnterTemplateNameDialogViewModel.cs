@@ -2,7 +2,6 @@ using ReactiveUI;
 using ReactiveUI.Validation.Extensions;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using ReactiveUI.SourceGenerators;
 

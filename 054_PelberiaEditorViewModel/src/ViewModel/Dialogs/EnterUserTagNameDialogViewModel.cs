@@ -11,7 +11,6 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.ViewModel.Projects;
-using System.Reactive.Disposables.Fluent;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
 {

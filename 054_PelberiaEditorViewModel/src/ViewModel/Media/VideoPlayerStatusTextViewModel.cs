@@ -7,7 +7,6 @@ using Pelberia.Editor.Services.Interfaces;
 using System;
 using System.Reactive;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Media;

@@ -10,7 +10,7 @@ using Pelberia.Common;
 using DynamicData;
 using Humanizer;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 
 namespace Pelberia.Baseball.Core.ViewModels;
 
@@ -18,7 +18,7 @@ namespace Pelberia.Baseball.Core.ViewModels;
 /// Shows a retry prompt while at least one caller is awaiting ConfirmRetry. Every pending caller
 /// gets the same answer.
 /// </summary>
-public sealed class ConnectionHealthViewModel : ViewModelBase
+public sealed partial class ConnectionHealthViewModel : ViewModelBase
 {
     private ApplicationState _appState;
 
@@ -41,7 +41,7 @@ public sealed class ConnectionHealthViewModel : ViewModelBase
     }
 
     private readonly SourceList<TaskCompletionSource<bool>> _awaiters = new();
-    [Reactive] public bool IsVisible { get; private set; }
+    [Reactive] public partial bool IsVisible { get; private set; }
 
     public ReactiveCommand<Unit> RetryCommand { get; }
 

@@ -7,7 +7,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Core.Services;
@@ -25,7 +25,7 @@ using Logger = System.Extensions;
 
 namespace Pelberia.Baseball.Core.ViewModels;
 
-public sealed class LoginViewModel : RoutableViewModelBase, ILoginViewModel
+public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewModel
 {
     private readonly IAppWindowService _windowService;
     private readonly IApplicationController _appController;
@@ -50,7 +50,7 @@ public sealed class LoginViewModel : RoutableViewModelBase, ILoginViewModel
 
     private string _loginError;
 
-    [Reactive] public LoginErrorMessageType MessageType { get; private set; }
+    [Reactive] public partial LoginErrorMessageType MessageType { get; private set; }
 
     public IEnumerable<NamedModel<string>> AvailableCultures { get; } =
     [

@@ -1,5 +1,5 @@
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Splat;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Configuration;
@@ -44,7 +44,7 @@ using static Pelberia.Helpers;
 
 namespace Pelberia.Baseball.Core.ViewModels
 {
-    public sealed class MainViewModel : ViewModelBase
+    public sealed partial class MainViewModel : ViewModelBase
     {
         #region Private fields
 
@@ -105,37 +105,37 @@ namespace Pelberia.Baseball.Core.ViewModels
         #region Fields
 
         [Reactive]
-        public bool IsOpenAbout { get; private set; }
+        public partial bool IsOpenAbout { get; private set; }
 
         [Reactive]
-        public bool IsEditorDownloadOpened { get; private set; }
+        public partial bool IsEditorDownloadOpened { get; private set; }
 
         [Reactive]
-        public int NewReportsCount { get; private set; }
+        public partial int NewReportsCount { get; private set; }
 
         [Reactive]
-        public bool IsClosing { get; private set; }
+        public partial bool IsClosing { get; private set; }
 
         [Reactive]
-        public bool IsInEditMode { get; private set; }
+        public partial bool IsInEditMode { get; private set; }
 
         [Reactive]
-        public bool IsPlayerBackMode { get; private set; }
+        public partial bool IsPlayerBackMode { get; private set; }
 
         [Reactive]
-        public bool IsCompareVideos { get; private set; }
+        public partial bool IsCompareVideos { get; private set; }
 
         [Reactive]
-        public bool IsPitchSprayButton { get; private set; }
+        public partial bool IsPitchSprayButton { get; private set; }
 
         [Reactive]
-        public bool IsMultiPracticeButton { get; private set; }
+        public partial bool IsMultiPracticeButton { get; private set; }
 
         [Reactive]
-        public bool IsReportsButton { get; private set; }
+        public partial bool IsReportsButton { get; private set; }
 
         [Reactive]
-        public bool IsAdmin { get; private set; }
+        public partial bool IsAdmin { get; private set; }
 
         public bool IsBaseball => _configurationProvider.IsBaseball;
 
@@ -144,9 +144,9 @@ namespace Pelberia.Baseball.Core.ViewModels
         /// </summary>
         private bool IsEditorToggleVisible => IsLoggedIn && CurrentViewModel is not Persistence.SavedReportsViewModel;
 
-        [Reactive] private User? CurrentUser { get; set; }
+        [Reactive] private partial User? CurrentUser { get; set; }
 
-        [Reactive] public bool IsLoggedIn { get; set; }
+        [Reactive] public partial bool IsLoggedIn { get; set; }
 
         /// <summary>
         /// Returns false when signed out. Otherwise the value is the external-access check for the
@@ -170,7 +170,7 @@ namespace Pelberia.Baseball.Core.ViewModels
         }
 
         [Reactive]
-        public bool IsOffline { get; private set; }
+        public partial bool IsOffline { get; private set; }
 
         #endregion Fields
 

@@ -1,5 +1,6 @@
 using Pelberia.Common;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.BaserunnerMovement;
 

@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Common.Extensions;
 using Pelberia.Filtering;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

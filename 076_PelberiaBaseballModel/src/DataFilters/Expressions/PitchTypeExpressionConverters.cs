@@ -4,6 +4,7 @@ using Pelberia.Baseball.Resources.Extensions;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataFilters.Pitching;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

@@ -3,6 +3,7 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Resources.Extensions;
 using Pelberia.Baseball.Model.DataFilters.Pitching;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

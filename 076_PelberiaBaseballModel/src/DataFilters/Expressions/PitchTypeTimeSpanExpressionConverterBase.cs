@@ -1,4 +1,5 @@
 using System.Collections;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions
 {

@@ -4,6 +4,7 @@ using Pelberia.Baseball.Resources;
 using Pelberia.Common;
 using Pelberia.Filtering;
 using static Pelberia.Baseball.Model.DataFilters.Expressions.ExpressionKeywords;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions
 {

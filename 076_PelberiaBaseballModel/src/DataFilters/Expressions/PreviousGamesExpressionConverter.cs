@@ -3,6 +3,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Filtering;
 using static Pelberia.Baseball.Model.DataFilters.Expressions.ExpressionKeywords;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions
 {

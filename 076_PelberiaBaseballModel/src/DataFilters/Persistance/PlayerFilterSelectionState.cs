@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataFilters.Persistance;
 /// <summary>
 /// DisplayMode is kept because, when a team is picked, the settings used later are not yet known,

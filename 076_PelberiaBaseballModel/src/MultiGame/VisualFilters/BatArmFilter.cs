@@ -1,5 +1,6 @@
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Model.DataFilters;
 
 namespace Pelberia.Baseball.Model.MultiGame.VisualFilters;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Filtering;
+using Pelberia.Baseball.Model.DataFilters;
 
 namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
 {

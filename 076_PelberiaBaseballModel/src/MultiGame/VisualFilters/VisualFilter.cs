@@ -3,6 +3,8 @@ using System.Linq;
 using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Filtering;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
 {

@@ -5,6 +5,7 @@ using Pelberia.Filtering;
 using System;
 using System.Linq.Expressions;
 using System.Reactive.Concurrency;
+using Pelberia.Baseball.Model.DataFilters;
 
 namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
 {

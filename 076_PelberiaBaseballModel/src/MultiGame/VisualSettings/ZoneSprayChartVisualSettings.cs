@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.MultiGame.VisualSettings
@@ -10,7 +10,7 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualSettings
     /// Properties marked Reactive raise change notifications, so each assignment in the Clean
     /// methods notifies observers separately.
     /// </summary>
-    public class ZoneSprayChartVisualSettings : ReactiveObject
+    public partial class ZoneSprayChartVisualSettings : ReactiveObject
     {
         public ZoneSprayChartVisualSettings(IZoneSprayChart chart)
         {
@@ -36,52 +36,52 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualSettings
         public IZoneSprayChart Chart { get; }
 
         [Reactive]
-        public ZoneSprayChartType ChartType { get; set; }
+        public partial ZoneSprayChartType ChartType { get; set; }
 
         [Reactive]
-        public ZoneSprayChartPitchViewType PitchViewType { get; set; }
+        public partial ZoneSprayChartPitchViewType PitchViewType { get; set; }
 
         [Reactive]
-        public ZoneSprayChartPitchViewType SprayViewType { get; set; }
+        public partial ZoneSprayChartPitchViewType SprayViewType { get; set; }
 
         [Reactive]
-        public ZoneSprayDisplayMode StrikeZoneDisplayMode { get; set; }
+        public partial ZoneSprayDisplayMode StrikeZoneDisplayMode { get; set; }
 
         [Reactive]
-        public ZoneSprayDisplayMode SprayDisplayMode { get; set; }
+        public partial ZoneSprayDisplayMode SprayDisplayMode { get; set; }
 
         [Reactive]
-        public RangeSet RangeSet { get; set; }
+        public partial RangeSet RangeSet { get; set; }
 
         [Reactive]
-        public int SprayScaleIndex { get; set; }
+        public partial int SprayScaleIndex { get; set; }
 
         [Reactive]
-        public int InfieldSprayScaleIndex { get; set; }
+        public partial int InfieldSprayScaleIndex { get; set; }
 
         [Reactive]
-        public int CurrentSizeIndex { get; set; }
+        public partial int CurrentSizeIndex { get; set; }
 
         [Reactive]
-        public double[] SavedAreaSelectionsZone { get; set; }
+        public partial double[] SavedAreaSelectionsZone { get; set; }
 
         [Reactive]
-        public double[] SavedAreaSelectionsSpray { get; set; }
+        public partial double[] SavedAreaSelectionsSpray { get; set; }
 
         [Reactive]
-        public double[] SavedAreaSelectionsInfieldSpray { get; set; }
+        public partial double[] SavedAreaSelectionsInfieldSpray { get; set; }
 
         [Reactive]
-        public IAtBatEventWrapper[] SelectedPitches { get; set; }
+        public partial IAtBatEventWrapper[] SelectedPitches { get; set; }
 
         [Reactive]
-        public string[] SelectedPitchesById { get; set; }
+        public partial string[] SelectedPitchesById { get; set; }
 
         [Reactive]
-        public SelectedRowsTableState SelectedRowsTableState { get; set; }
+        public partial SelectedRowsTableState SelectedRowsTableState { get; set; }
 
         [Reactive]
-        public bool ShowBipOutLines { get; set; }
+        public partial bool ShowBipOutLines { get; set; }
 
         /// <summary>
         /// SelectedPitches and SelectedPitchesById are not copied, so a copy starts with the empty

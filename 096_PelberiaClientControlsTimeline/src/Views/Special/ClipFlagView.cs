@@ -7,7 +7,6 @@ using Pelberia.Client.Skia.Layout.Interfaces;
 using SkiaSharp;
 using System;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using DynamicData;
 using ReactiveUI;

@@ -4,7 +4,6 @@ using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using DynamicData;
 using ReactiveUI;

@@ -12,7 +12,6 @@ using System.Reactive.Linq;
 using System.Reactive.Concurrency;
 using Pelberia.Themes;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 
 namespace Pelberia.Client.Controls.Timeline.Views.Special;
 

@@ -9,7 +9,6 @@ using ReactiveUI;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using SkiaSharp;

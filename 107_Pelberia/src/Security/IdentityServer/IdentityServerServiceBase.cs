@@ -14,7 +14,7 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using System.Security.Claims;
 using System.Threading;

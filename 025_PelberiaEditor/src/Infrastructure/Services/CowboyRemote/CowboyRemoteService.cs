@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using Serilog;
 using Pelberia.Client;

@@ -14,7 +14,7 @@ public class CreateEditWithSelectionDialog : DialogBase
 	internal Pelberia.Themes.Avalonia.Controls.GridView FilesGridView;
 
 	[GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.22.0")]
-	internal Avalonia.Controls.TextBox EditName;
+	internal global::Avalonia.Controls.TextBox EditName;
 
 	public CreateEditWithSelectionDialog()
 	{
@@ -35,6 +35,6 @@ public class CreateEditWithSelectionDialog : DialogBase
 			AvaloniaXamlLoader.Load(this);
 		var nameScope = this.FindNameScope();
 		FilesGridView = nameScope?.Find<Pelberia.Themes.Avalonia.Controls.GridView>("FilesGridView");
-		EditName = nameScope?.Find<Avalonia.Controls.TextBox>("EditName");
+		EditName = nameScope?.Find<global::Avalonia.Controls.TextBox>("EditName");
 	}
 }

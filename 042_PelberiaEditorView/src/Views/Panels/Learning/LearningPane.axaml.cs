@@ -37,6 +37,6 @@ public partial class LearningPane : DockPane, IAppActionTarget, IDockPaneSupport
            
         // The changelog loads here, after base initialization, because the named viewer from the
         // markup exists only once InitializeComponent has run.
-        MarkdownScrollViewer.Source = new Uri("avares://Synergy.Editor.View/Views/Panels/Learning/Content/Changelog.md");
+        MarkdownScrollViewer.Source = new Uri("avares://Pelberia/042_PelberiaEditorView/src/Views/Panels/Learning/Content/Changelog.md");
     }
 }

@@ -5,9 +5,9 @@ using Pelberia.Editor.ViewModel.Panels.Messaging;
 namespace Pelberia.Editor.View.Views.Panels.Messages
 {
     using Avalonia;
-    using Avalonia.Controls;
-    using Avalonia.Interactivity;
-    using Avalonia.Markup.Xaml;
+    using global::Avalonia.Controls;
+    using global::Avalonia.Interactivity;
+    using global::Avalonia.Markup.Xaml;
     using Pelberia.Controls.Interfaces;
     using Pelberia.Editor.Model.Configuration;
 
@@ -28,7 +28,7 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
         {
             // In the designer no view model or action service exists, so the pane keeps only its
             // XAML and dock type and never registers.
-            if (Avalonia.Controls.Design.IsDesignMode)
+            if (global::Avalonia.Controls.Design.IsDesignMode)
             {
                 return;
             }

@@ -6,11 +6,11 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
     using System.Reactive.Disposables;
 
     using Avalonia;
-    using Avalonia.Controls;
-    using Avalonia.Controls.Primitives.PopupPositioning;
-    using Avalonia.Markup.Xaml;
-    using Avalonia.Skia;
-    using Avalonia.VisualTree;
+    using global::Avalonia.Controls;
+    using global::Avalonia.Controls.Primitives.PopupPositioning;
+    using global::Avalonia.Markup.Xaml;
+    using global::Avalonia.Skia;
+    using global::Avalonia.VisualTree;
 
     using DynamicData;
     using DynamicData.Binding;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using Pelberia;
 using Pelberia.Client.Controls.Skia.ViewModels;

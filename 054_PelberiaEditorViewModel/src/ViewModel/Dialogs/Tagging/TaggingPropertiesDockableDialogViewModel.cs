@@ -4,7 +4,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
 

@@ -17,7 +17,6 @@ using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.Utils;
 using Pelberia.Data.Utils;
 using Pelberia.Editor.Infrastructure.Events;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.Utils;

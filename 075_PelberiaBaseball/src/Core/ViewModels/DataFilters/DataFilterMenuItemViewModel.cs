@@ -4,7 +4,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using DynamicData;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.DependencyManagement;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.DataPanel.DataFilter;
@@ -20,7 +20,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 /// ViewModel representing an item in the side menu within a data filter panel.
 /// Each item is tied to a specific filter.
 /// </summary>
-public class DataFilterMenuItemViewModel : SelectableViewModel
+public partial class DataFilterMenuItemViewModel : SelectableViewModel
 {
     private readonly IDataFilterStateProvider _stateProvider;
     private readonly ILocalizationService _localizationService;
@@ -171,7 +171,7 @@ public class DataFilterMenuItemViewModel : SelectableViewModel
     public ReadOnlyObservableCollection<DataFilterMenuItemViewModel> ChildItems { get; }
 
     [Reactive]
-    public bool HasChildItems { get; private set; }
+    public partial bool HasChildItems { get; private set; }
 
     public DataFilterMenuItem MenuItem { get; internal set; }
 

@@ -9,7 +9,7 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Avalonia.Threading;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Model;
@@ -33,7 +33,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 /// for the chosen menu item, and handles data source and event type choices, apply, reset and usage
 /// telemetry. Subclasses decide which menu items and data sources are offered.
 /// </summary>
-public abstract class DataFilterViewModel : AsyncViewModelBase<DataFilter>
+public abstract partial class DataFilterViewModel : AsyncViewModelBase<DataFilter>
 {
 	private readonly IDataFilterStateProvider _stateProvider;
 	private readonly RoutingState _router = new();
@@ -678,13 +678,13 @@ public abstract class DataFilterViewModel : AsyncViewModelBase<DataFilter>
 	public bool IsFullScreenMenu => CurrentFilterViewModel == null || CurrentFilterViewModel.IsFullScreen;
 
 	[Reactive]
-	public bool IsDataSourceFilterVisible { get; set; } = true;
+	public partial bool IsDataSourceFilterVisible { get; set; } = true;
 
 	[Reactive]
-	public string SelectionBoxHeaderForEventTypes { get; set; }
+	public partial string SelectionBoxHeaderForEventTypes { get; set; }
 
 	[Reactive]
-	public bool IsEventTypeDrowDownOpen { get; set; }
+	public partial bool IsEventTypeDrowDownOpen { get; set; }
 
 	/// <summary>
 	/// The cache owns the editor view models it created, so it is disposed with this one.

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using Pelberia.Common;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model;
@@ -14,7 +14,7 @@ using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 
-public sealed class IntendedPitchZoneDataFilterViewModel : DataFilterViewModelBase
+public sealed partial class IntendedPitchZoneDataFilterViewModel : DataFilterViewModelBase
 {
     /// <summary>
     /// Defaults to Union; this class only stores the value and raises the change.
@@ -49,7 +49,7 @@ public sealed class IntendedPitchZoneDataFilterViewModel : DataFilterViewModelBa
             });
     }
 
-    [Reactive] public bool IsBaseball { get; set; }
+    [Reactive] public partial bool IsBaseball { get; set; }
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.IntendedPitchZone;
     public IntendedPitchZoneByIdFilter InZoneById => Model.IntendedPitchZoneFilter.IntendedPitchZoneById;

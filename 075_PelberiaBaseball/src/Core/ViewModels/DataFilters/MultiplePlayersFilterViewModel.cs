@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
 using JetBrains.Annotations;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
@@ -16,7 +16,7 @@ using CoreErrors = Pelberia.Baseball.Resources.Core.Errors;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 
-public class MultiplePlayersFilterViewModel : LoadableFacetDataFilterViewModelBase
+public partial class MultiplePlayersFilterViewModel : LoadableFacetDataFilterViewModelBase
 {
     readonly IDataService _dataProvider;
     readonly INotificationService _notificationService;
@@ -24,7 +24,7 @@ public class MultiplePlayersFilterViewModel : LoadableFacetDataFilterViewModelBa
     PlayerFilterType _currentPlayerType;
 
     [Reactive]
-    public string MainPlayerName { get; [UsedImplicitly] set; }
+    public partial string MainPlayerName { get; [UsedImplicitly] set; }
 
     public MultiplePlayersSharedFilterControlViewModel MultiplePlayersSharedFilterControlViewModel { get; }
 

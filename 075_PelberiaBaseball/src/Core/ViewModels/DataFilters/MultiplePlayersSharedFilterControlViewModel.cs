@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Avalonia.Controls.Selection;
 using Avalonia.Threading;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.DataFilters.Players;
 using Pelberia.Baseball.Model;
@@ -18,7 +18,7 @@ using Pelberia.Common;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 {
-    public class MultiplePlayersSharedFilterControlViewModel : ViewModelBase
+    public partial class MultiplePlayersSharedFilterControlViewModel : ViewModelBase
     {
         private readonly ReactiveList<PlayerSeasonLineViewModelBase> _allPlayerSeasons = new ReactiveList<PlayerSeasonLineViewModelBase>()
         {
@@ -32,19 +32,19 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         public bool ShiftPressed { get; set; }
 
         [Reactive]
-        public string SearchText { get; set; }
+        public partial string SearchText { get; set; }
 
         [Reactive]
-        public string SelectedDescription { get; set; }
+        public partial string SelectedDescription { get; set; }
 
         [Reactive]
-        public PlayerFilterType PlayerType { get; set; }
+        public partial PlayerFilterType PlayerType { get; set; }
 
         [Reactive]
-        public SortOrder SortOrderByPlayerName { get; set; }
+        public partial SortOrder SortOrderByPlayerName { get; set; }
 
         [Reactive]
-        public SortOrder SortOrderByTeamName { get; set; }
+        public partial SortOrder SortOrderByTeamName { get; set; }
 
         public ReactiveCommand<Unit, Unit> SelectDeselectAllCommand { get; private set; }
         public ReactiveCommand<Unit> SortMultiplePlayersCommand { get; private set; }

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Avalonia;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
@@ -32,7 +32,7 @@ using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 {
-	public sealed class PlayerFilterViewModel : DataFilterViewModelBase
+	public sealed partial class PlayerFilterViewModel : DataFilterViewModelBase
 	{
 	    private readonly ReactiveCommand<Unit> _resetAllCommand;
         private readonly ReactiveCommand<Unit> _clearSearchCommand;
@@ -215,11 +215,11 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 
         public override IDataFilter Filter => Model?.MainPlayerFilter;
 
-        [Reactive] public string SearchTerm { get; set; }
+        [Reactive] public partial string SearchTerm { get; set; }
 
-        [Reactive] public TeamOrPlayerSearchResult SelectedSearchResult { get; set; }
+        [Reactive] public partial TeamOrPlayerSearchResult SelectedSearchResult { get; set; }
 
-        [Reactive] public bool IsDataLoading { get; set; }
+        [Reactive] public partial bool IsDataLoading { get; set; }
 
         public bool NeedChoosePlayer
         {

@@ -5,7 +5,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using Avalonia.Controls.Selection;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
 using Pelberia.Helpers;
@@ -16,7 +16,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
     /// Groups one league's seasons and keeps the Avalonia SelectionModel and each
     /// SeasonViewModel.IsSelected in step, in both directions.
     /// </summary>
-    public sealed class PlayerLeagueFilterViewModel : ViewModelBase<PlayerLeague>
+    public sealed partial class PlayerLeagueFilterViewModel : ViewModelBase<PlayerLeague>
     {
         #region Fields
 

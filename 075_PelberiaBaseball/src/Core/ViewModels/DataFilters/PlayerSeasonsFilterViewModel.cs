@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Humanizer;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model;
@@ -29,7 +29,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
     /// Full-screen filter for choosing which of the main player's seasons, grouped by league and
     /// team, to include.
     /// </summary>
-    public sealed class PlayerSeasonsFilterViewModel : DataFilterViewModelBase
+    public sealed partial class PlayerSeasonsFilterViewModel : DataFilterViewModelBase
     {
         #region Fields
 
@@ -52,7 +52,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         public IReactiveList<PlayerLeagueFilterViewModel> Leagues { get; } = new ReactiveList<PlayerLeagueFilterViewModel>();
 
         [Reactive]
-        public string PlayerName { get; set; }
+        public partial string PlayerName { get; set; }
         public ICommand ChangePlayerCommand => _changePlayerCommand;
         public ICommand CancelPlayerCommand => _cancelPlayerCommand;
 
@@ -383,7 +383,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
     /// <summary>
     /// Wraps one season facet and mirrors its IsSelected both ways.
     /// </summary>
-    public class SeasonViewModel : SelectableViewModel
+    public partial class SeasonViewModel : SelectableViewModel
     {
         #region Fields
 

@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Avalonia.Media;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.App.Reports;
 using Pelberia.Baseball.Configuration;
@@ -43,7 +43,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel;
 /// <summary>
 /// Represents data panel usable both in data filter mode.
 /// </summary>
-public abstract class DataPanelViewModel : ZoneSprayChartsViewModelBase
+public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
 {
     #region Constants and Fields
 
@@ -891,7 +891,7 @@ public abstract class DataPanelViewModel : ZoneSprayChartsViewModelBase
     /// Progress sink that discards all messages, used for the background sub-filter load, which
     /// shows no progress.
     /// </summary>
-    private class DummyReporter : IProgress<string>
+    private partial class DummyReporter : IProgress<string>
     {
         public void Report(string value)
         {

@@ -11,7 +11,7 @@ using System.Windows.Input;
 using Avalonia.Controls;
 using DynamicData;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Core.Services;
@@ -776,36 +776,36 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
     public ICommand ResetColumnsCommand { get; }
 
 
-    [Reactive] public ReactiveList<PitchViewModelWrapper> PitchesWrappers { get; private set; }
+    [Reactive] public partial ReactiveList<PitchViewModelWrapper> PitchesWrappers { get; private set; }
 
-    [Reactive] public ReactiveList<PitchViewModel> Pitches { get; private set; }
+    [Reactive] public partial ReactiveList<PitchViewModel> Pitches { get; private set; }
 
     public ReactiveList<IPitchEventViewModelBase> Events => _events;
 
     public ObservableCollection<NamedModel<SelectableColumn>>? SelectableColumns { get; set; }
 
-    [Reactive] public NamedModel<SelectableColumn>? Column1Type { get; set; }
+    [Reactive] public partial NamedModel<SelectableColumn>? Column1Type { get; set; }
 
-    [Reactive] public NamedModel<SelectableColumn>? Column2Type { get; set; }
+    [Reactive] public partial NamedModel<SelectableColumn>? Column2Type { get; set; }
 
-    [Reactive] public NamedModel<SelectableColumn>? Column3Type { get; set; }
+    [Reactive] public partial NamedModel<SelectableColumn>? Column3Type { get; set; }
 
-    [Reactive] public NamedModel<SelectableColumn>? Column4Type { get; set; }
+    [Reactive] public partial NamedModel<SelectableColumn>? Column4Type { get; set; }
 
-    [Reactive] public NamedModel<SelectableColumn>? Column5Type { get; set; }
+    [Reactive] public partial NamedModel<SelectableColumn>? Column5Type { get; set; }
 
-    [Reactive] public NamedModel<SelectableColumn>? Column6Type { get; set; }
+    [Reactive] public partial NamedModel<SelectableColumn>? Column6Type { get; set; }
 
-    [Reactive] public System.Collections.IEnumerable? DataSource { get; set; }
+    [Reactive] public partial System.Collections.IEnumerable? DataSource { get; set; }
 
-    [Reactive] public bool CanExportDataFromSingleGame { get; private set; }
+    [Reactive] public partial bool CanExportDataFromSingleGame { get; private set; }
 
-    [Reactive] public bool IsExportHomePitchComVisible { get; private set; }
+    [Reactive] public partial bool IsExportHomePitchComVisible { get; private set; }
 
-    [Reactive] public bool IsExportAwayPitchComVisible { get; private set; }
+    [Reactive] public partial bool IsExportAwayPitchComVisible { get; private set; }
 
     [Reactive]
-    public bool HideSimpleScenario { get; set; }
+    public partial bool HideSimpleScenario { get; set; }
 
     public PitchViewModelWrapper? SelectedPitchWrapper
     {
@@ -881,21 +881,21 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
                                            Model?.FirstPitchEvent;
 
     [Reactive]
-    public bool IsPitchesOrderVisible { get; set; }
+    public partial bool IsPitchesOrderVisible { get; set; }
 
     public bool IsPickOffChartVisible => SelectedPitchEvent?.Model is IPickOffEvent;
 
     [Reactive]
-    private bool IsVideoAssetId { get; set; }
+    private partial bool IsVideoAssetId { get; set; }
 
     [Reactive]
-    public PitchViewPoint PitchViewPoint { get; private set; }
+    public partial PitchViewPoint PitchViewPoint { get; private set; }
 
     [Reactive]
-    public bool IsSprayChartVisible { get; set; }
+    public partial bool IsSprayChartVisible { get; set; }
 
     [Reactive]
-    public bool DisplayPickoffAttempts { get; set; }
+    public partial bool DisplayPickoffAttempts { get; set; }
 
     public int AtBatDetailsTabStripType
     {
@@ -927,7 +927,7 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
         new(Model?.Pitches.Where(p => p.BaseRunnings.Count() > 0).SelectMany(p => p.BaseRunnings));
 
     [Reactive]
-    public bool IsPitchTypeKeyVisible { get; private set; }
+    public partial bool IsPitchTypeKeyVisible { get; private set; }
 
     /// <summary>
     /// None when there is no event to read the state from, or the at-bat has no pitches; otherwise

@@ -15,7 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Reactive;
 using System.Reactive.Linq;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using ReactiveUI;
 using Humanizer;
 using System.Threading;
@@ -30,7 +30,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
     /// opponent, and a month. Each level reloads when the one above changes, and the last choices
     /// are written back to the static LastState.
     /// </summary>
-    public sealed class ChooseGameViewModel : AsyncViewModelBase
+    public sealed partial class ChooseGameViewModel : AsyncViewModelBase
     {
         private readonly IDataService _dataProvider;
         private readonly ISingleGameTelemetry _singleGameTelemetry;
@@ -79,7 +79,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
         };
 
         [Reactive]
-        public DataSourceType SelectedDataSourceType { get; set; }
+        public partial DataSourceType SelectedDataSourceType { get; set; }
 
         private ChooseGameViewModel()
         {

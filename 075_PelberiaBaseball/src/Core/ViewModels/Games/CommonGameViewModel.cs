@@ -6,7 +6,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Splat;
 using Pelberia.Baseball.Core.Messages;
 using Pelberia.Baseball.Core.Messages.Navigation;
@@ -34,7 +34,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games;
 /// Shared base for a single game or practice view. It keeps the inning and half lists and the
 /// at-bat list of the selected halves, and publishes them through StateProvider.
 /// </summary>
-public abstract class CommonGameViewModel<T> : RoutableViewModelBase<T> where T : Game
+public abstract partial class CommonGameViewModel<T> : RoutableViewModelBase<T> where T : Game
 {
     protected User? _currentUser;
 

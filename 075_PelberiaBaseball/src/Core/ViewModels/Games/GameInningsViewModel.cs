@@ -1,5 +1,5 @@
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Model.Games;
@@ -23,7 +23,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games;
 /// Holds the inning list from the state provider and keeps two tri-state "all" boxes, one for top
 /// halves and one for bottom halves, in step with each inning's selection.
 /// </summary>
-public sealed class GameInningsViewModel<T> : ViewModelBase<IReactiveList<InningViewModel<T>>> where T : Game
+public sealed partial class GameInningsViewModel<T> : ViewModelBase<IReactiveList<InningViewModel<T>>> where T : Game
 {
     private readonly ICommonGameStateProvider<T> _stateProvider;
     private readonly ISingleGameTelemetry _singleGameTelemetry;
@@ -49,13 +49,13 @@ public sealed class GameInningsViewModel<T> : ViewModelBase<IReactiveList<Inning
     /// Checkbox logic
     /// </summary>
     [Reactive]
-    public bool? AreAllTopInningsSelected { get; set; }
+    public partial bool? AreAllTopInningsSelected { get; set; }
 
     /// <summary>
     /// Checkbox logic
     /// </summary>
     [Reactive]
-    public bool? AreAllBottomInningsSelected { get; set; }
+    public partial bool? AreAllBottomInningsSelected { get; set; }
 
     /// <summary>
     /// Runs on each new inning list; subscriptions tied to the model are disposed with it, so

@@ -1,5 +1,5 @@
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 
 using DynamicData;
 using Pelberia.Baseball.Core.Services;
@@ -24,7 +24,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games;
 /// Wraps one inning, exposing its top and bottom halves as selectable models and reporting each
 /// half toggle.
 /// </summary>
-public sealed class InningViewModel<T> : ViewModelBase<Inning> where T : Game
+public sealed partial class InningViewModel<T> : ViewModelBase<Inning> where T : Game
 {
     private readonly ICommonGameStateProvider<T> _stateProvider;
     private readonly ISingleGameTelemetry _singleGameTelemetry;
@@ -52,10 +52,10 @@ public sealed class InningViewModel<T> : ViewModelBase<Inning> where T : Game
     }
 
     [Reactive]
-    public ISelectableModel<InningHalf> Top { get; set; } = default!;
+    public partial ISelectableModel<InningHalf> Top { get; set; } = default!;
 
     [Reactive]
-    public ISelectableModel<InningHalf> Bottom { get; set; } = default!;
+    public partial ISelectableModel<InningHalf> Bottom { get; set; } = default!;
 
     public bool IsTopSelected
     {

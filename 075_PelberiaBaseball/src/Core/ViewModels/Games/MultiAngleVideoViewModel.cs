@@ -1,6 +1,6 @@
 using Avalonia.Threading;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.LocalizedTerms;
 using Pelberia.Baseball.Core.Services;
@@ -39,7 +39,7 @@ using System.Windows.Input;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 
-public sealed class MultiAngleVideoViewModel : RoutableViewModelBase, IMultiAngleVideoViewModel
+public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IMultiAngleVideoViewModel
 {
     #region Private members
     private readonly IManageClipEdits _clipEditsProvider;
@@ -1713,22 +1713,22 @@ public sealed class MultiAngleVideoViewModel : RoutableViewModelBase, IMultiAngl
     }
 
     [Reactive]
-    public bool IsPracticeGame { get; private set; }
+    public partial bool IsPracticeGame { get; private set; }
 
     [Reactive]
-    public bool IsBattingPractice { get; private set; }
+    public partial bool IsBattingPractice { get; private set; }
 
     [Reactive]
-    public bool IsTrainingWorkout { get; private set; }
+    public partial bool IsTrainingWorkout { get; private set; }
 
     [Reactive]
-    public bool IsBullpen { get; private set; }
+    public partial bool IsBullpen { get; private set; }
 
     [Reactive]
-    public bool IsBallTrackingDataVisible { get; private set; }
+    public partial bool IsBallTrackingDataVisible { get; private set; }
 
     [Reactive]
-    public PaneDetails SelectedPane { get; set; }
+    public partial PaneDetails SelectedPane { get; set; }
 
     public IReadOnlyInningHalf InningHalf
     {
@@ -2385,7 +2385,7 @@ public sealed class MultiAngleVideoViewModel : RoutableViewModelBase, IMultiAngl
     /// Snapshot of the data-panel playlist used to return from at-bat mode, plus the single-game
     /// playlist visibility.
     /// </summary>
-    internal class VideoViewState
+    internal partial class VideoViewState
     {
         public VideoViewState()
         {

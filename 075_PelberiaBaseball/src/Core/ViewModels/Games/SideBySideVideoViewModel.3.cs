@@ -1,6 +1,6 @@
 using DynamicData;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Splat;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Configuration.Shared;

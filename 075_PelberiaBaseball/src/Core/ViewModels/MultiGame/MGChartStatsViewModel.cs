@@ -2,7 +2,7 @@
 using Avalonia.Controls.Selection;
 using Avalonia.Threading;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.UIModel;
@@ -35,15 +35,15 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
     private readonly IMultiEntityStateProvider _chartsState;
     private readonly IDispatcherWrapper _dispatcher;
 
-    [Reactive] public string KStrikeout { get; set; }
-    [Reactive] public bool IsPitcher { get; set; }
-    [Reactive] public IEnumerable<PlateAppearanceStats> PlateAppearanceStats { get; set; }
-    [Reactive] public IEnumerable<PitchTypeStat> PitchTypeStats { get; set; }
-    [Reactive] public IEnumerable<PitchResultStat> PitchResultStats { get; set; }
-    [Reactive] public IEnumerable<BipTypeStat> BipTypeStats { get; set; }
-    [Reactive] public IEnumerable<BipResultStat> BipResultStats { get; set; }
-    [Reactive] public IEnumerable<NonBipResultStat> NonBipResultStats { get; set; }
-    [Reactive] public StatsBase[] SelectedStats { get; set; }
+    [Reactive] public partial string KStrikeout { get; set; }
+    [Reactive] public partial bool IsPitcher { get; set; }
+    [Reactive] public partial IEnumerable<PlateAppearanceStats> PlateAppearanceStats { get; set; }
+    [Reactive] public partial IEnumerable<PitchTypeStat> PitchTypeStats { get; set; }
+    [Reactive] public partial IEnumerable<PitchResultStat> PitchResultStats { get; set; }
+    [Reactive] public partial IEnumerable<BipTypeStat> BipTypeStats { get; set; }
+    [Reactive] public partial IEnumerable<BipResultStat> BipResultStats { get; set; }
+    [Reactive] public partial IEnumerable<NonBipResultStat> NonBipResultStats { get; set; }
+    [Reactive] public partial StatsBase[] SelectedStats { get; set; }
     public bool ShiftPressed { get; set; }
     public bool ControlPressed { get; set; }
     public int CallId { get; set; }

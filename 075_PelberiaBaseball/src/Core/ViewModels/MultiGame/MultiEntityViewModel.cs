@@ -1,6 +1,6 @@
 using System.Reactive.Linq;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Data.Service;
@@ -27,7 +27,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 /// Shared base for the multi-game and multi-practice report screens; subclasses supply the mode,
 /// default data source and how events are fetched.
 /// </summary>
-public abstract class MultiEntityViewModel : ZoneSprayChartsViewModelBase
+public abstract partial class MultiEntityViewModel : ZoneSprayChartsViewModelBase
 {
     protected MultiEntityViewModel(IDataService dataProvider,
                                     IDataFilterStateProvider dataFilterState,
@@ -97,7 +97,7 @@ public abstract class MultiEntityViewModel : ZoneSprayChartsViewModelBase
     }
 
     [Reactive]
-    public bool IsOnlineMode { get; private set; }
+    public partial bool IsOnlineMode { get; private set; }
 
     protected override bool IsChartDataNeeded => true;
 

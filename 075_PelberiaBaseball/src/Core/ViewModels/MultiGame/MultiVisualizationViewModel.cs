@@ -27,13 +27,13 @@ using Pelberia.Common.Services;
 using Pelberia.Controls.Wrappers;
 using Pelberia.Filtering;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.Model.Base.Interfaces;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 
-public abstract class MultiVisualizationViewModel : ZoneSprayVisualizationViewModelBase, IMultiVisualizationViewModel
+public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizationViewModelBase, IMultiVisualizationViewModel
 {
     #region Notifications
 
@@ -66,13 +66,13 @@ public abstract class MultiVisualizationViewModel : ZoneSprayVisualizationViewMo
     public ICommand HideFilterCommand { get; }
 
     [Reactive]
-    public bool IsFilterVisible { get; private set; }
+    public partial bool IsFilterVisible { get; private set; }
 
     [Reactive]
-    public string FilterCriteria { get; set; }
+    public partial string FilterCriteria { get; set; }
 
     [Reactive]
-    public bool IsFilterSummaryVisible { get; set; }
+    public partial bool IsFilterSummaryVisible { get; set; }
 
     private Hand _batHand;
     public Hand BatHand
@@ -91,7 +91,7 @@ public abstract class MultiVisualizationViewModel : ZoneSprayVisualizationViewMo
     public bool IsBaseball => ConfigurationProvider.IsBaseball;
 
     [Reactive]
-    public PlayerFilterType PlayerFilterType { get; set; } = PlayerFilterType.Pitcher;
+    public partial PlayerFilterType PlayerFilterType { get; set; } = PlayerFilterType.Pitcher;
     public ReactiveCommand<Unit, Unit> SwitchToPitchersViewCommandInZone { get; }
     public ReactiveCommand<Unit, Unit> SwitchToCatchersViewCommandInZone { get; }
     #endregion

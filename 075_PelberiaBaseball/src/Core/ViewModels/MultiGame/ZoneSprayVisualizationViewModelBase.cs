@@ -9,7 +9,7 @@ using System.Windows.Input;
 using Avalonia.Media;
 using CsvHelper;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Splat;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
@@ -27,7 +27,7 @@ using Pelberia.Reactive;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 
-public abstract class ZoneSprayVisualizationViewModelBase : ZoneSprayLegendChartViewModel
+public abstract partial class ZoneSprayVisualizationViewModelBase : ZoneSprayLegendChartViewModel
 {
 	#region Fields
 
@@ -334,14 +334,14 @@ public abstract class ZoneSprayVisualizationViewModelBase : ZoneSprayLegendChart
 	}
 
 	[Reactive]
-	public string SelectedSendToPDFMode { get; set; }
+	public partial string SelectedSendToPDFMode { get; set; }
 
 	[Reactive]
-	public string SelectedSendToCsvMode { get; set; }
+	public partial string SelectedSendToCsvMode { get; set; }
 
 	
 	[Reactive]
-	public bool IsEdited { get; private set; }
+	public partial bool IsEdited { get; private set; }
 
 	#endregion Properties
 

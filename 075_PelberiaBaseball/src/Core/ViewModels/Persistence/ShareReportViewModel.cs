@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Core.Data;
@@ -29,7 +29,7 @@ using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.Core.ViewModels.Persistence;
 
-public class ShareReportViewModel : ViewModelBase<ShareReportModel>
+public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 {
 	private readonly IDataService _dataProvider;
 	private readonly INotificationService _notificationService;
@@ -92,31 +92,31 @@ public class ShareReportViewModel : ViewModelBase<ShareReportModel>
 	public bool IsChanged => SavedReports.Any(a => a.IsChanged);
 
 	[Reactive]
-	public IEnumerable<User> Users { get; private set; } = [];
+	public partial IEnumerable<User> Users { get; private set; } = [];
 
 	[Reactive]
-	public SortOrder OrderByReportName { get; set; }
+	public partial SortOrder OrderByReportName { get; set; }
 
 	[Reactive]
-	public SortOrder OrderBySource { get; set; }
+	public partial SortOrder OrderBySource { get; set; }
 
 	[Reactive]
-	public SortOrder OrderByModifiedOn { get; set; }
+	public partial SortOrder OrderByModifiedOn { get; set; }
 
 	[Reactive]
-	public SortOrder OrderByUserName { get; set; }
+	public partial SortOrder OrderByUserName { get; set; }
 
 	[Reactive]
-	public User? SelectedUser { get; set; }
+	public partial User? SelectedUser { get; set; }
 
 	[Reactive]
-	public User? CurrentUser { get; private set; }
+	public partial User? CurrentUser { get; private set; }
 
 	[Reactive]
-	public bool IsOnlineMode { get; private set; }
+	public partial bool IsOnlineMode { get; private set; }
 
 	[Reactive]
-	internal IEnumerable<ReportPermissionViewModel> SavedReports { get; set; } = default!;
+	internal partial IEnumerable<ReportPermissionViewModel> SavedReports { get; set; } = default!;
 
 	/// <summary>
 	/// The previous report gets OnDeselected before the new value is stored. Assigning the same

@@ -1,7 +1,7 @@
 using System.Reactive.Linq;
 
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Export;
@@ -20,7 +20,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice;
 /// View model for a batting practice session: filters the spray chart, inning halves and at-bat
 /// list by hitting group and then by player within that group.
 /// </summary>
-public sealed class BattingPracticeViewModel :
+public sealed partial class BattingPracticeViewModel :
     CommonGameViewModel<PracticeSession>
 {
     private BattingPracticeViewModel()
@@ -93,7 +93,7 @@ public sealed class BattingPracticeViewModel :
     }
 
     [Reactive]
-    public PracticeSessionGroup SelectedPracticeSessionGroup
+    public partial PracticeSessionGroup SelectedPracticeSessionGroup
     {
         get;
         set
@@ -105,7 +105,7 @@ public sealed class BattingPracticeViewModel :
     }
 
     [Reactive]
-    public Player SelectedPlayerInGroup
+    public partial Player SelectedPlayerInGroup
     {
         get;
         set

@@ -1,7 +1,7 @@
 using System.Reactive.Linq;
 
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Export;
@@ -21,7 +21,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice;
 /// View model for a bullpen session: groups pitches by pitcher and highlights the intended zones of
 /// the selected pitch.
 /// </summary>
-public sealed class BullpenViewModel :
+public sealed partial class BullpenViewModel :
 CommonGameViewModel<PracticeSession>
 {
     public List<SelectablePitchZone> PitchZones { get; } = [];
@@ -93,7 +93,7 @@ CommonGameViewModel<PracticeSession>
     public IEnumerable<BullpenGroup>? BullpenGroups { get; private set; }
 
     [Reactive]
-    public BullpenGroup SelectedGroup
+    public partial BullpenGroup SelectedGroup
     {
         get;
         set

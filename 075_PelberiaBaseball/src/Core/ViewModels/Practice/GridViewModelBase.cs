@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
@@ -12,7 +12,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice
 	/// Shared sortable, single-selection grid over a derived session list that this view model
 	/// disposes.
 	/// </summary>
-	public abstract class GridViewModelBase : ViewModelBase
+	public abstract partial class GridViewModelBase : ViewModelBase
 	{
 		private SelectablePracticeSessionViewModel _selectedPracticeSession;
 
@@ -45,10 +45,10 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice
 		public IReactiveCommand PlayVideoCommand { get; }
 
 		[Reactive]
-		public PracticeSessionSortField SortField { get; set; }
+		public partial PracticeSessionSortField SortField { get; set; }
 
 		[Reactive]
-		public SortOrder SortOrder { get; set; }
+		public partial SortOrder SortOrder { get; set; }
 
 		public SelectablePracticeSessionViewModel SelectedPracticeSession
 		{

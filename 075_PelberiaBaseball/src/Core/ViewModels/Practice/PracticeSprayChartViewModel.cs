@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Avalonia;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Common;
 using Pelberia.Core.HeatMap;
 
 namespace Pelberia.Baseball.Core.ViewModels.Practice;
 
-public sealed class PracticeSprayChartViewModel : ViewModelBase
+public sealed partial class PracticeSprayChartViewModel : ViewModelBase
 {
     private Pelberia.Baseball.Core.UIModel.PracticeAtBatEventEx[] _model;
 
@@ -226,7 +226,7 @@ public sealed class PracticeSprayChartViewModel : ViewModelBase
     public IReadOnlyReactiveList<UIModel.HMPracticePitchGroup> Items { get { return _items; } }
     private ReactiveList<UIModel.HMPracticePitchGroup> _items = new ReactiveList<UIModel.HMPracticePitchGroup>();
 
-    [Reactive] public IEnumerable<Baseball.Model.Games.HitTrajectory> HitResults { get; set; }
+    [Reactive] public partial IEnumerable<Baseball.Model.Games.HitTrajectory> HitResults { get; set; }
 
     public IEnumerable<Baseball.Model.Games.HitTrajectory> LegendItems { get; }
 

@@ -6,7 +6,7 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
@@ -23,7 +23,7 @@ using Pelberia.Common.Services;
 
 namespace Pelberia.Baseball.Core.ViewModels.Practice;
 
-public class PracticeViewModel : AsyncViewModelBase<Model.Practice.PracticeSession>, IPracticeViewModel, IRootViewModel, IRoutableViewModel
+public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.PracticeSession>, IPracticeViewModel, IRootViewModel, IRoutableViewModel
 {
     /// <summary>
     /// Delay before a typed search term is acted on.
@@ -83,7 +83,7 @@ public class PracticeViewModel : AsyncViewModelBase<Model.Practice.PracticeSessi
     public IReactiveCommand RemoveLabelCommand { get; }
 
     [Reactive]
-    public User CurrentUser { get; private set; }
+    public partial User CurrentUser { get; private set; }
 
     public ILoadableCollectionEx<NamedModel<DataSourceType>> DataSources { get; } = new LoadableCollectionEx<NamedModel<DataSourceType>>()
     {
@@ -111,22 +111,22 @@ public class PracticeViewModel : AsyncViewModelBase<Model.Practice.PracticeSessi
     };
 
     [Reactive]
-    public string SearchTerm { get; set; }
+    public partial string SearchTerm { get; set; }
 
     [Reactive]
-    public string LabelsSearchTerm { get; set; }
+    public partial string LabelsSearchTerm { get; set; }
 
     [Reactive]
-    public PracticeSessionSearchItem SelectedSearchResult { get; set; }
+    public partial PracticeSessionSearchItem SelectedSearchResult { get; set; }
 
     [Reactive]
-    public string SelectedLabel { get; set; }
+    public partial string SelectedLabel { get; set; }
 
     [Reactive]
-    public bool IsSessionPickerOpen { get; set; } = true;
+    public partial bool IsSessionPickerOpen { get; set; } = true;
 
     [Reactive]
-    public SelectablePracticeSessionViewModel SelectedPracticeSession { get; set; }
+    public partial SelectablePracticeSessionViewModel SelectedPracticeSession { get; set; }
 
     string IRoutableViewModel.UrlPathSegment => null;
 

@@ -35,7 +35,6 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;

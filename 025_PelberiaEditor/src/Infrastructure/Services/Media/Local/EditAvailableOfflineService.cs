@@ -9,7 +9,7 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
 using LanvaLix;
 using System.Collections.Concurrent;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Pelberia.Editor.Infrastructure.Interfaces;

@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using ReactiveUI;

@@ -1,5 +1,5 @@
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
 using System.Text.Json;

@@ -3,7 +3,7 @@ using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters;
 using System.Reactive.Linq;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using DynamicData.Binding;
 
 

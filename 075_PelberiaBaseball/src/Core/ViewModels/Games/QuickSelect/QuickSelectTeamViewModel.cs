@@ -1,6 +1,6 @@
 using Humanizer;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.Control.Models;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
@@ -15,7 +15,7 @@ using Pelberia.Baseball.Resources.Core;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games.QuickSelect;
 
-public sealed class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam>
+public sealed partial class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam>
         where T : Game
 {
     private bool _isExpandedPitcher;

@@ -18,7 +18,6 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Linq;
 using System.Reactive.Concurrency;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 
 namespace Pelberia.Client.Controls.Matrix;

@@ -35,7 +35,6 @@ using SkiaSharp;
 using System.IO;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using DynamicData;

@@ -5,7 +5,7 @@ using Avalonia.Threading;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Interop;
 using Pelberia.Client.Skia.Layout;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 

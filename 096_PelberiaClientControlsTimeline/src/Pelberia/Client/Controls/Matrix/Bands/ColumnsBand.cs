@@ -1,4 +1,3 @@
-using System.Reactive.Disposables.Fluent;
 using Pelberia.Client.Controls.Matrix.Views;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Client.Controls.Timeline.Images;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
-using System.Reactive.Disposables.Fluent;
+using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
