@@ -12,7 +12,7 @@ namespace Pelberia.Client.Web
     /// Annotation reads keyed by the parent document; the subtype name becomes a path segment.
     /// </summary>
     public abstract class AnnotationCommands<ApiAnnotation> : ReadWriteCommands<ApiAnnotation>, IAnnotationCommands<ApiAnnotation>
-        where ApiAnnotation : Model.Api.Annotation.Annotation
+        where ApiAnnotation : LanvaLix.Annotation.Annotation
     {
         private readonly IWebApiClient webApiClient;
 

@@ -24,26 +24,26 @@ namespace Pelberia.Client.Web
 
         protected override string UrlPath => settings.SportBaseAddress + "/leagues";
 
-        public async Task<Model.Api.PagedResponse<League>> GetBySport(string sportId, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
+        public async Task<LanvaLix.PagedResponse<League>> GetBySport(string sportId, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
         {
-            return await webApiClient.Get<Model.Api.PagedResponse<League>>(uriBuilder.Create(settings.SportBaseAddress, new string[] { "sports", sportId, "leagues" }, skip, take), cancellationToken);
+            return await webApiClient.Get<LanvaLix.PagedResponse<League>>(uriBuilder.Create(settings.SportBaseAddress, new string[] { "sports", sportId, "leagues" }, skip, take), cancellationToken);
         }
 
         /// <summary>
         /// "userscoped" is added after the leagues segment, giving a separate route from
         /// GetBySport.
         /// </summary>
-        public async Task<Model.Api.PagedResponse<League>> GetBySportUserScoped(string sportId, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
+        public async Task<LanvaLix.PagedResponse<League>> GetBySportUserScoped(string sportId, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
         {
-            return await webApiClient.Get<Model.Api.PagedResponse<League>>(uriBuilder.Create(settings.SportBaseAddress, new string[] { "sports", sportId, "leagues", "userscoped" }, skip, take), cancellationToken);
+            return await webApiClient.Get<LanvaLix.PagedResponse<League>>(uriBuilder.Create(settings.SportBaseAddress, new string[] { "sports", sportId, "leagues", "userscoped" }, skip, take), cancellationToken);
         }
 
         /// <summary>
         /// The public route swaps the "leagues" segment for "publicleagues".
         /// </summary>
-        public async Task<Model.Api.PagedResponse<League>> GetPublicBySport(string sportId, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
+        public async Task<LanvaLix.PagedResponse<League>> GetPublicBySport(string sportId, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
         {
-            return await webApiClient.Get<Model.Api.PagedResponse<League>>(uriBuilder.Create(settings.SportBaseAddress, new string[] { "sports", sportId, "publicleagues" }, skip, take), cancellationToken);
+            return await webApiClient.Get<LanvaLix.PagedResponse<League>>(uriBuilder.Create(settings.SportBaseAddress, new string[] { "sports", sportId, "publicleagues" }, skip, take), cancellationToken);
         }
     }
 }

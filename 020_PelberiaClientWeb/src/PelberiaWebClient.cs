@@ -160,13 +160,13 @@ namespace Pelberia.Client.Web
             // entity type. Each type argument needs its own registration.
             c.Register<IBaseballConsolidatedEventsCommands<BaseballEventEntity>, BaseballConsolidatedEventsCommands<BaseballEventEntity>>();
             c.Register<IBaseballConsolidatedEventsCommands<SoftballEventEntity>, BaseballConsolidatedEventsCommands<SoftballEventEntity>>();
-            c.Register<IBaseballGamePlayersCommands<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.BaseballGamePlayer>, BaseballGamePlayerCommands<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.BaseballGamePlayer>>();
-            c.Register<IBaseballGamePlayersCommands<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.SoftballGamePlayer>, BaseballGamePlayerCommands<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.SoftballGamePlayer>>();
-            c.Register<IDeprecatedPlayersCommands<Model.Api.Sport.BaseballPlayer>, DeprecatedPlayersCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IDeprecatedPlayersCommands<Model.Api.Sport.SoftballPlayer>, DeprecatedPlayersCommands<Model.Api.Sport.SoftballPlayer>>();
+            c.Register<IBaseballGamePlayersCommands<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.BaseballGamePlayer>, BaseballGamePlayerCommands<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.BaseballGamePlayer>>();
+            c.Register<IBaseballGamePlayersCommands<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.SoftballGamePlayer>, BaseballGamePlayerCommands<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.SoftballGamePlayer>>();
+            c.Register<IDeprecatedPlayersCommands<LanvaLix.Sport.BaseballPlayer>, DeprecatedPlayersCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IDeprecatedPlayersCommands<LanvaLix.Sport.SoftballPlayer>, DeprecatedPlayersCommands<LanvaLix.Sport.SoftballPlayer>>();
             c.Register<IBaseballGameUmpiresCommands, BaseballGameUmpiresCommands>();
-            c.Register<IBaseballTeamRostersCommands<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.BaseballTeamRoster>, BaseballTeamRostersCommands<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.BaseballTeamRoster>>();
-            c.Register<IBaseballTeamRostersCommands<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.SoftballTeamRoster>, BaseballTeamRostersCommands<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.SoftballTeamRoster>>();
+            c.Register<IBaseballTeamRostersCommands<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.BaseballTeamRoster>, BaseballTeamRostersCommands<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.BaseballTeamRoster>>();
+            c.Register<IBaseballTeamRostersCommands<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.SoftballTeamRoster>, BaseballTeamRostersCommands<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.SoftballTeamRoster>>();
             c.Register<IPitchReportCommands<BaseballEventEntity>, PitchReportCommands<BaseballEventEntity>>();
             c.Register<IPitchReportCommands<SoftballEventEntity>, PitchReportCommands<SoftballEventEntity>>();
             c.Register<IPitchGameReportsCommands<LanvaLix.Sport.Baseball.BaseballGame>, PitchGameReportsCommands<LanvaLix.Sport.Baseball.BaseballGame>>();
@@ -177,33 +177,33 @@ namespace Pelberia.Client.Web
             c.Register<IEventGameReportsCommands<LanvaLix.Sport.Baseball.SoftballGame>, EventGameReportsCommands<LanvaLix.Sport.Baseball.SoftballGame>>();
             c.Register<IGameReportsCommands<LanvaLix.Sport.Baseball.BaseballGame>, GameReportsCommands<LanvaLix.Sport.Baseball.BaseballGame>>();
             c.Register<IGameReportsCommands<LanvaLix.Sport.Baseball.SoftballGame>, GameReportsCommands<LanvaLix.Sport.Baseball.SoftballGame>>();
-            c.Register<IEventBatterReportsCommands<Model.Api.Sport.BaseballPlayer>, EventBatterReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IEventBatterReportsCommands<Model.Api.Sport.SoftballPlayer>, EventBatterReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IPracticeEventBatterReportsCommands<Model.Api.Sport.BaseballPlayer>, PracticeEventBatterReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IPracticeEventBatterReportsCommands<Model.Api.Sport.SoftballPlayer>, PracticeEventBatterReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IEventPitcherReportsCommands<Model.Api.Sport.BaseballPlayer>, EventPitcherReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IEventPitcherReportsCommands<Model.Api.Sport.SoftballPlayer>, EventPitcherReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IPracticeEventPitcherReportsCommands<Model.Api.Sport.BaseballPlayer>, PracticeEventPitcherReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IPracticeEventPitcherReportsCommands<Model.Api.Sport.SoftballPlayer>, PracticeEventPitcherReportsCommands<Model.Api.Sport.SoftballPlayer>>();
+            c.Register<IEventBatterReportsCommands<LanvaLix.Sport.BaseballPlayer>, EventBatterReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IEventBatterReportsCommands<LanvaLix.Sport.SoftballPlayer>, EventBatterReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IPracticeEventBatterReportsCommands<LanvaLix.Sport.BaseballPlayer>, PracticeEventBatterReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IPracticeEventBatterReportsCommands<LanvaLix.Sport.SoftballPlayer>, PracticeEventBatterReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IEventPitcherReportsCommands<LanvaLix.Sport.BaseballPlayer>, EventPitcherReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IEventPitcherReportsCommands<LanvaLix.Sport.SoftballPlayer>, EventPitcherReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IPracticeEventPitcherReportsCommands<LanvaLix.Sport.BaseballPlayer>, PracticeEventPitcherReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IPracticeEventPitcherReportsCommands<LanvaLix.Sport.SoftballPlayer>, PracticeEventPitcherReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
             
             // The baseball and softball containers are distinct closed generic types. The Baseball
             // and Softball properties resolve each one separately.
-            c.Register<IBaseballCommandsContainer<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.Baseball.BaseballGame, Model.Api.Sport.BaseballGamePlayer, Model.Api.Sport.BaseballTeamRoster, BaseballEventEntity>, BaseballCommandsContainer<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.Baseball.BaseballGame, Model.Api.Sport.BaseballGamePlayer, Model.Api.Sport.BaseballTeamRoster, BaseballEventEntity>>();
-            c.Register<IBaseballCommandsContainer<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.Baseball.SoftballGame, Model.Api.Sport.SoftballGamePlayer, Model.Api.Sport.SoftballTeamRoster, SoftballEventEntity>, Pelberia.Api.Commands.Baseball.BaseballCommandsContainer<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.Baseball.SoftballGame, Model.Api.Sport.SoftballGamePlayer, Model.Api.Sport.SoftballTeamRoster, SoftballEventEntity>>();
+            c.Register<IBaseballCommandsContainer<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.Baseball.BaseballGame, LanvaLix.Sport.BaseballGamePlayer, LanvaLix.Sport.BaseballTeamRoster, BaseballEventEntity>, BaseballCommandsContainer<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.Baseball.BaseballGame, LanvaLix.Sport.BaseballGamePlayer, LanvaLix.Sport.BaseballTeamRoster, BaseballEventEntity>>();
+            c.Register<IBaseballCommandsContainer<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.Baseball.SoftballGame, LanvaLix.Sport.SoftballGamePlayer, LanvaLix.Sport.SoftballTeamRoster, SoftballEventEntity>, Pelberia.Api.Commands.Baseball.BaseballCommandsContainer<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.Baseball.SoftballGame, LanvaLix.Sport.SoftballGamePlayer, LanvaLix.Sport.SoftballTeamRoster, SoftballEventEntity>>();
 
 
-            c.Register<IEventBaseRunnerReportsCommands<Model.Api.Sport.BaseballPlayer>, EventBaseRunnerReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IEventBaseRunnerReportsCommands<Model.Api.Sport.SoftballPlayer>, EventBaseRunnerReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IPracticeEventBaseRunnerReportsCommands<Model.Api.Sport.BaseballPlayer>, PracticeEventBaseRunnerReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IPracticeEventBaseRunnerReportsCommands<Model.Api.Sport.SoftballPlayer>, PracticeEventBaseRunnerReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IEventFielderReportsCommands<Model.Api.Sport.BaseballPlayer>, EventFielderReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IEventFielderReportsCommands<Model.Api.Sport.SoftballPlayer>, EventFielderReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IPracticeEventFielderReportsCommands<Model.Api.Sport.BaseballPlayer>, PracticeEventFielderReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IPracticeEventFielderReportsCommands<Model.Api.Sport.SoftballPlayer>, PracticeEventFielderReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IEventCatcherReportsCommands<Model.Api.Sport.BaseballPlayer>, EventCatcherReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IEventCatcherReportsCommands<Model.Api.Sport.SoftballPlayer>, EventCatcherReportsCommands<Model.Api.Sport.SoftballPlayer>>();
-            c.Register<IPracticeEventCatcherReportsCommands<Model.Api.Sport.BaseballPlayer>, PracticeEventCatcherReportsCommands<Model.Api.Sport.BaseballPlayer>>();
-            c.Register<IPracticeEventCatcherReportsCommands<Model.Api.Sport.SoftballPlayer>, PracticeEventCatcherReportsCommands<Model.Api.Sport.SoftballPlayer>>();
+            c.Register<IEventBaseRunnerReportsCommands<LanvaLix.Sport.BaseballPlayer>, EventBaseRunnerReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IEventBaseRunnerReportsCommands<LanvaLix.Sport.SoftballPlayer>, EventBaseRunnerReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IPracticeEventBaseRunnerReportsCommands<LanvaLix.Sport.BaseballPlayer>, PracticeEventBaseRunnerReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IPracticeEventBaseRunnerReportsCommands<LanvaLix.Sport.SoftballPlayer>, PracticeEventBaseRunnerReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IEventFielderReportsCommands<LanvaLix.Sport.BaseballPlayer>, EventFielderReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IEventFielderReportsCommands<LanvaLix.Sport.SoftballPlayer>, EventFielderReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IPracticeEventFielderReportsCommands<LanvaLix.Sport.BaseballPlayer>, PracticeEventFielderReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IPracticeEventFielderReportsCommands<LanvaLix.Sport.SoftballPlayer>, PracticeEventFielderReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IEventCatcherReportsCommands<LanvaLix.Sport.BaseballPlayer>, EventCatcherReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IEventCatcherReportsCommands<LanvaLix.Sport.SoftballPlayer>, EventCatcherReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
+            c.Register<IPracticeEventCatcherReportsCommands<LanvaLix.Sport.BaseballPlayer>, PracticeEventCatcherReportsCommands<LanvaLix.Sport.BaseballPlayer>>();
+            c.Register<IPracticeEventCatcherReportsCommands<LanvaLix.Sport.SoftballPlayer>, PracticeEventCatcherReportsCommands<LanvaLix.Sport.SoftballPlayer>>();
             c.Register<IBaseballAnnotationsCommands, BaseballAnnotationsCommands>();
             c.Register<IEventAssetsCommands, EventAssetsCommands>();
             c.Register<IBaseballTeamLoggerTemporalEventAnnotationsCommands, BaseballTeamLoggerTemporalEventAnnotationsCommands>();
@@ -342,10 +342,10 @@ namespace Pelberia.Client.Web
             c.Register<IEventTagsCommands, EventTagsCommands>();
             c.Register<ITaggingCommandsContainer, TaggingCommandsContainer>();
 
-            c.Register<IScrapedDataCommands<Model.Api.Scraped.Baseball.Player, Model.Api.Sport.BaseballPlayer>, BaseballPlayerScrapedDataCommands>();
-            c.Register<IScrapedDataCommands<Model.Api.Scraped.Softball.Player, Model.Api.Sport.BaseballPlayer>, SoftballPlayerScrapedDataCommands>();
-            c.Register<IScrapedDataCommands<Model.Api.Scraped.Baseball.Game, Model.Api.Sport.Baseball.BaseballGame>, BaseballGameScrapedDataCommands>();
-            c.Register<IScrapedDataCommands<Model.Api.Scraped.Baseball.GamePlayer, Model.Api.Sport.GamePlayer<Model.Api.Sport.BaseballPlayer>>, BaseballGamePlayersScrapedDataCommands>();
+            c.Register<IScrapedDataCommands<LanvaLix.Scraped.Baseball.Player, LanvaLix.Sport.BaseballPlayer>, BaseballPlayerScrapedDataCommands>();
+            c.Register<IScrapedDataCommands<LanvaLix.Scraped.Softball.Player, LanvaLix.Sport.BaseballPlayer>, SoftballPlayerScrapedDataCommands>();
+            c.Register<IScrapedDataCommands<LanvaLix.Scraped.Baseball.Game, LanvaLix.Sport.Baseball.BaseballGame>, BaseballGameScrapedDataCommands>();
+            c.Register<IScrapedDataCommands<LanvaLix.Scraped.Baseball.GamePlayer, LanvaLix.Sport.GamePlayer<LanvaLix.Sport.BaseballPlayer>>, BaseballGamePlayersScrapedDataCommands>();
             c.Register<IRulesCommands, RulesCommands>();
             c.Register<IEntityEndpointsCommands, EntityEndpointsCommands>();
             c.Register<IScrapingAgentCommands, ScrapingAgentCommands>();
@@ -400,8 +400,8 @@ namespace Pelberia.Client.Web
             // point has no effect on these properties.
             Sport = c.Resolve<ISportCommandsContainer>();
             Basketball = c.Resolve<IBasketballCommandsContainer>();
-            Baseball = c.Resolve<IBaseballCommandsContainer<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.Baseball.BaseballGame, Model.Api.Sport.BaseballGamePlayer, Model.Api.Sport.BaseballTeamRoster, BaseballEventEntity>>();
-            Softball = c.Resolve<IBaseballCommandsContainer<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.Baseball.SoftballGame, Model.Api.Sport.SoftballGamePlayer, Model.Api.Sport.SoftballTeamRoster, SoftballEventEntity>>();
+            Baseball = c.Resolve<IBaseballCommandsContainer<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.Baseball.BaseballGame, LanvaLix.Sport.BaseballGamePlayer, LanvaLix.Sport.BaseballTeamRoster, BaseballEventEntity>>();
+            Softball = c.Resolve<IBaseballCommandsContainer<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.Baseball.SoftballGame, LanvaLix.Sport.SoftballGamePlayer, LanvaLix.Sport.SoftballTeamRoster, SoftballEventEntity>>();
             Security = c.Resolve<ISecurityCommandsContainer>();
             Editor = c.Resolve<IEditorCommandsContainer>();
             Encode = c.Resolve<IEncodeCommandsContainer>();
@@ -435,7 +435,7 @@ namespace Pelberia.Client.Web
         /// is the returned access token stored for later requests; a failed login leaves the
         /// previously stored token in place.
         /// </summary>
-        public async Task<LoginResult> Login(String userName, String password, Model.Api.PelberiaSite pelberiaSite)
+        public async Task<LoginResult> Login(String userName, String password, LanvaLix.PelberiaSite pelberiaSite)
         {
             LoginResult result = await sessions.Login(userName, password, pelberiaSite).ConfigureAwait(false);
             if (result.Success)
@@ -511,9 +511,9 @@ namespace Pelberia.Client.Web
 
         public IBasketballCommandsContainer Basketball { get; }
 
-        public IBaseballCommandsContainer<Model.Api.Sport.BaseballPlayer, Model.Api.Sport.Baseball.BaseballGame, Model.Api.Sport.BaseballGamePlayer, Model.Api.Sport.BaseballTeamRoster, BaseballEventEntity> Baseball { get; }
+        public IBaseballCommandsContainer<LanvaLix.Sport.BaseballPlayer, LanvaLix.Sport.Baseball.BaseballGame, LanvaLix.Sport.BaseballGamePlayer, LanvaLix.Sport.BaseballTeamRoster, BaseballEventEntity> Baseball { get; }
 
-        public IBaseballCommandsContainer<Model.Api.Sport.SoftballPlayer, Model.Api.Sport.Baseball.SoftballGame, Model.Api.Sport.SoftballGamePlayer, Model.Api.Sport.SoftballTeamRoster, SoftballEventEntity> Softball { get; }
+        public IBaseballCommandsContainer<LanvaLix.Sport.SoftballPlayer, LanvaLix.Sport.Baseball.SoftballGame, LanvaLix.Sport.SoftballGamePlayer, LanvaLix.Sport.SoftballTeamRoster, SoftballEventEntity> Softball { get; }
 
         public ISecurityCommandsContainer Security { get; }
 

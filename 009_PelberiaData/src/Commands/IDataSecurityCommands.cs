@@ -18,5 +18,5 @@ public interface IDataSecurityCommands
     /// <summary>
     /// The tokens come wrapped in the API response type, not as a bare list.
     /// </summary>
-    Task<Model.Api.Response<List<ExternalAccessToken>>> GetExternalAccessToken(string clientId);
+    Task<LanvaLix.Response<List<ExternalAccessToken>>> GetExternalAccessToken(string clientId);
 }

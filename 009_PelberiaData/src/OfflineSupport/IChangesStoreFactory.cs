@@ -23,13 +23,13 @@ public interface IChangesStoreFactory
 
     IChangesStore<ClipsOrderEntity> CreateClipsOrderChangesStore();
 
-    IChangesStore<Model.Api.Editor.TextOverlay> CreateTextOverlayChangesStore();
+    IChangesStore<LanvaLix.Editor.TextOverlay> CreateTextOverlayChangesStore();
 
     IChangesStore<ImageOverlayEntity> CreateImageOverlayChangesStore();
 
     IChangesStore<ApplicationDataEntity> CreateApplicationDataChangesStore();
 
-    IChangesStore<Model.Api.Assets.Asset> CreateAssetChangesStore();
+    IChangesStore<LanvaLix.Assets.Asset> CreateAssetChangesStore();
 
     IChangesStore<TaggingTemplate> CreateTaggingTemplateChangesStore();
 

@@ -48,7 +48,7 @@ public interface IPermanentStoreFactory
 
 	IPermanentStore<TeamMembersEntity> CreateTeamCustomersStore();
 
-	IPermanentStore<Model.Api.Assets.Asset> CreateAssetStore();
+	IPermanentStore<LanvaLix.Assets.Asset> CreateAssetStore();
 
 	IPermanentStore<SeasonsEntity> CreateSeasonsStore();
 

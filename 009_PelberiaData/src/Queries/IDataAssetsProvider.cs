@@ -10,7 +10,7 @@ namespace Pelberia.Data.Queries;
 /// </summary>
 public interface IDataAssetsProvider
 {
-    Task<IEnumerable<Model.Api.Assets.Asset>> GetAll(string[] assetIds = null, bool excludeEventHistory = false, bool includeUploadedOnly = false, CancellationToken cancellation = default);
+    Task<IEnumerable<LanvaLix.Assets.Asset>> GetAll(string[] assetIds = null, bool excludeEventHistory = false, bool includeUploadedOnly = false, CancellationToken cancellation = default);
 
-	Task<IEnumerable<Model.Api.Assets.Asset>> GetByCurrentUserTeam(bool excludeEventHistory = false, bool includeUploadedOnly = false, CancellationToken cancellation = default);
+	Task<IEnumerable<LanvaLix.Assets.Asset>> GetByCurrentUserTeam(bool excludeEventHistory = false, bool includeUploadedOnly = false, CancellationToken cancellation = default);
 }

@@ -17,8 +17,8 @@ namespace Pelberia.Data.Queries
     /// </summary>
     public interface IDataCommonProvider
     {
-        Task<Model.Api.Sport.Sport> GetSport(string sportId, CancellationToken cancellation = default);
-        Task<IEnumerable<Model.Api.Sport.Sport>> GetSports(CancellationToken cancellation = default);
+        Task<LanvaLix.Sport.Sport> GetSport(string sportId, CancellationToken cancellation = default);
+        Task<IEnumerable<LanvaLix.Sport.Sport>> GetSports(CancellationToken cancellation = default);
         Task<League> GetLeague(string leagueId, CancellationToken cancellation = default);
         Task<Team> GetTeam(string teamId, CancellationToken cancellation = default);
         Task<IEnumerable<League>> GetLeagues(CancellationToken cancellation = default);

@@ -129,7 +129,7 @@ namespace Pelberia.Client.Web.Baseball
             CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "save");
-            var request = new Model.Api.Baseball.Consolidated.SavePracticeSessionEventsRequest()
+            var request = new LanvaLix.Baseball.Consolidated.SavePracticeSessionEventsRequest()
             {
                 EventIdsToDelete = eventIdsToDelete.ToList(),
                 EventsToUpdate = eventsToUpdate.ToList(),
@@ -138,7 +138,7 @@ namespace Pelberia.Client.Web.Baseball
 
             // The task is returned without being awaited, so exceptions show up only when the
             // caller awaits it.
-            return webApiClient.Put<Model.Api.Baseball.Consolidated.SavePracticeSessionEventsRequest, List<string>>(url, request, cancellationToken);
+            return webApiClient.Put<LanvaLix.Baseball.Consolidated.SavePracticeSessionEventsRequest, List<string>>(url, request, cancellationToken);
         }
     }
 }

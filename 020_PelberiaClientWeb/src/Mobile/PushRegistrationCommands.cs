@@ -26,17 +26,17 @@ namespace Pelberia.Client.Web.Mobile
             get { return settings.MobileBaseAddress + "/pushregistrations"; }
         }
 
-        public async Task<Model.Api.Response> Update(PushRegistration item, CancellationToken cancellationToken = new CancellationToken())
+        public async Task<LanvaLix.Response> Update(PushRegistration item, CancellationToken cancellationToken = new CancellationToken())
         {
             // Update and Create both target the collection root; the HTTP verb alone, PUT or POST,
             // tells the two apart.
-            var response = await WebApiClient.Put<PushRegistration, Model.Api.Response>(UriBuilder.Create(UrlPath), item, cancellationToken);
+            var response = await WebApiClient.Put<PushRegistration, LanvaLix.Response>(UriBuilder.Create(UrlPath), item, cancellationToken);
             return response;
         }
 
-        public async Task<Model.Api.Response<string>> Create(PushRegistration item, CancellationToken cancellationToken = new CancellationToken())
+        public async Task<LanvaLix.Response<string>> Create(PushRegistration item, CancellationToken cancellationToken = new CancellationToken())
         {
-            var response = await WebApiClient.Post<PushRegistration, Model.Api.Response<string>>(UriBuilder.Create(UrlPath), item, cancellationToken);
+            var response = await WebApiClient.Post<PushRegistration, LanvaLix.Response<string>>(UriBuilder.Create(UrlPath), item, cancellationToken);
             return response;
         }
 

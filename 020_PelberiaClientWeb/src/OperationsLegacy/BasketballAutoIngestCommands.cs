@@ -28,13 +28,13 @@ namespace Pelberia.Client.Web.OperationsLegacy
         /// <summary>
         /// Returns the list of created ids inside the response wrapper.
         /// </summary>
-        public Task<Model.Api.Response<IList<uint>>> CreateAutoIngestScrapingJobs(uint GameIid)
+        public Task<LanvaLix.Response<IList<uint>>> CreateAutoIngestScrapingJobs(uint GameIid)
         {
             var url = uriBuilder.Create(UrlPath, "CreateAutoIngestScrapingJobs");
             // The game iid is pre-serialized, so the body is the bare JSON number, e.g. 123.
             var serialized = JsonConvert.SerializeObject(GameIid);
 
-            return webApiClient.Post<Model.Api.Response<IList<uint>>>(url, serialized, CancellationToken.None);
+            return webApiClient.Post<LanvaLix.Response<IList<uint>>>(url, serialized, CancellationToken.None);
         }
     }
 }

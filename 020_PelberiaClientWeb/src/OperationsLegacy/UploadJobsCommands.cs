@@ -28,14 +28,14 @@ namespace Pelberia.Client.Web.OperationsLegacy
         /// <summary>
         /// Returns a single uint id inside the response wrapper.
         /// </summary>
-        public Task<Model.Api.Response<uint>> AddEncodedAssets(EncodedAssets assets)
+        public Task<LanvaLix.Response<uint>> AddEncodedAssets(EncodedAssets assets)
         {
             var url = uriBuilder.Create(UrlPath, "AddEncodedAssets");
             // The assets are serialized with Newtonsoft here, and the resulting string is what
             // gets posted.
             var serialized = JsonConvert.SerializeObject(assets);
 
-            return webApiClient.Post<Model.Api.Response<uint>>(url, serialized, CancellationToken.None);
+            return webApiClient.Post<LanvaLix.Response<uint>>(url, serialized, CancellationToken.None);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Pelberia.Client.Web.OperationsLegacy
             this.uriBuilder = uriBuilder;
         }
 
-        public Task<Model.Api.Response<WebDataImporter.GameInsertResults>> FetchPlayByPlayLink(WebDataImporter.FetchPlayByPlayLinkQuery query)
+        public Task<LanvaLix.Response<WebDataImporter.GameInsertResults>> FetchPlayByPlayLink(WebDataImporter.FetchPlayByPlayLinkQuery query)
         {
             return FetchData("FetchPlayByPlayLink", UrlPath, new Dictionary<string, string>()
             {
@@ -44,7 +44,7 @@ namespace Pelberia.Client.Web.OperationsLegacy
         /// <summary>
         /// Sends the same query as FetchPlayByPlayLink, only routed to the parsers host.
         /// </summary>
-        public Task<Model.Api.Response<WebDataImporter.GameInsertResults>> ParserFetchPlayByPlayLink(WebDataImporter.FetchPlayByPlayLinkQuery query)
+        public Task<LanvaLix.Response<WebDataImporter.GameInsertResults>> ParserFetchPlayByPlayLink(WebDataImporter.FetchPlayByPlayLinkQuery query)
         {
             return FetchData("FetchPlayByPlayLink", ParsersUrlPath, new Dictionary<string, string>()
             {
@@ -57,7 +57,7 @@ namespace Pelberia.Client.Web.OperationsLegacy
         /// <summary>
         /// Shared by both hosts so their query rules stay the same.
         /// </summary>
-        private Task<Model.Api.Response<WebDataImporter.GameInsertResults>> FetchData(string endpoint, string urlPath, Dictionary<string, string> parameters)
+        private Task<LanvaLix.Response<WebDataImporter.GameInsertResults>> FetchData(string endpoint, string urlPath, Dictionary<string, string> parameters)
         {
             var url = uriBuilder.Create(urlPath, endpoint);
             foreach (var param in parameters)
@@ -71,7 +71,7 @@ namespace Pelberia.Client.Web.OperationsLegacy
                 }
             }
 
-            return webApiClient.Get<Model.Api.Response<WebDataImporter.GameInsertResults>>(url, CancellationToken.None);
+            return webApiClient.Get<LanvaLix.Response<WebDataImporter.GameInsertResults>>(url, CancellationToken.None);
         }
     }
 }

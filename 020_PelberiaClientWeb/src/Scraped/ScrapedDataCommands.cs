@@ -46,7 +46,7 @@ namespace Pelberia.Client.Web.Scraped
             return webApiClient.Get<List<Scraper>>(urlScrapers, cancellationToken);
         }
 
-        public Task<Model.Api.Response> Ignore(string dataId, string message = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<LanvaLix.Response> Ignore(string dataId, string message = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "ignore");
             // The caller's data id is sent under the query key "scrapingId", which is the name the
@@ -58,13 +58,13 @@ namespace Pelberia.Client.Web.Scraped
 
             // The operation is carried entirely by the query string; the empty string is only a
             // placeholder body for the PUT.
-            return webApiClient.Put<string, Model.Api.Response>(urlWithQuery, "", cancellationToken);
+            return webApiClient.Put<string, LanvaLix.Response>(urlWithQuery, "", cancellationToken);
         }
 
         /// <summary>
         /// Resyncs against an existing resolution record picked by its iid.
         /// </summary>
-        public Task<Model.Api.Response> Resync(string dataId, uint resolutionDataIid, bool createAutoRule = false, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<LanvaLix.Response> Resync(string dataId, uint resolutionDataIid, bool createAutoRule = false, CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "resyncBasedOn");
             var queryParams = new Dictionary<string, string>() {
@@ -74,13 +74,13 @@ namespace Pelberia.Client.Web.Scraped
             };
             var urlWithQuery = uriBuilder.AppendQueryParameters(url, queryParams.ToArray());
 
-            return webApiClient.Put<string, Model.Api.Response>(urlWithQuery, "", cancellationToken);
+            return webApiClient.Put<string, LanvaLix.Response>(urlWithQuery, "", cancellationToken);
         }
 
         /// <summary>
         /// Resyncs using caller-edited data, which travels in the body rather than the query.
         /// </summary>
-        public Task<Model.Api.Response> Resync(string dataId, ScrapedType data, bool createAutoRule = false, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<LanvaLix.Response> Resync(string dataId, ScrapedType data, bool createAutoRule = false, CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "resyncChanged");
             var queryParams = new Dictionary<string, string>() {
@@ -93,13 +93,13 @@ namespace Pelberia.Client.Web.Scraped
             // the bare object.
             var payload = new Dictionary<string, ScrapedType>() { { "data", data } };
 
-            return webApiClient.Put<Dictionary<string, ScrapedType>, Model.Api.Response>(urlWithQuery, payload, cancellationToken);
+            return webApiClient.Put<Dictionary<string, ScrapedType>, LanvaLix.Response>(urlWithQuery, payload, cancellationToken);
         }
 
         /// <summary>
         /// A null message leaves the key out entirely rather than sending an empty value.
         /// </summary>
-        public Task<Model.Api.Response> Resync(string dataId, string message = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<LanvaLix.Response> Resync(string dataId, string message = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "resync");
             var queryParams = new Dictionary<string, string>() { { "scrapingId", dataId } };
@@ -107,10 +107,10 @@ namespace Pelberia.Client.Web.Scraped
                 queryParams["message"] = message;
             var urlWithQuery = uriBuilder.AppendQueryParameters(url, queryParams.ToArray());
 
-            return webApiClient.Put<string, Model.Api.Response>(urlWithQuery, "", cancellationToken);
+            return webApiClient.Put<string, LanvaLix.Response>(urlWithQuery, "", cancellationToken);
         }
 
-        public Task<Model.Api.Response> ResyncAndCreateNew(string dataId, string message = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<LanvaLix.Response> ResyncAndCreateNew(string dataId, string message = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "resyncCreateNew");
             var queryParams = new Dictionary<string, string>() { { "scrapingId", dataId } };
@@ -118,14 +118,14 @@ namespace Pelberia.Client.Web.Scraped
                 queryParams["message"] = message;
             var urlWithQuery = uriBuilder.AppendQueryParameters(url, queryParams.ToArray());
 
-            return webApiClient.Put<string, Model.Api.Response>(urlWithQuery, "", cancellationToken);
+            return webApiClient.Put<string, LanvaLix.Response>(urlWithQuery, "", cancellationToken);
         }
 
         /// <summary>
         /// Every filter is optional and is sent only when set, so calling with no arguments
         /// searches without filters and just applies paging.
         /// </summary>
-        public Task<PagedResponse<ScrapedDataBatch<ScrapedType, EntityType>>> SearchScrapedData(uint? sportIid = null, uint? leagueIid = null, string scraperId = null, string scraperUrl = null, Model.Api.Scraped.Core.ScrapedItemStatus[] status = null,
+        public Task<PagedResponse<ScrapedDataBatch<ScrapedType, EntityType>>> SearchScrapedData(uint? sportIid = null, uint? leagueIid = null, string scraperId = null, string scraperUrl = null, LanvaLix.Scraped.Core.ScrapedItemStatus[] status = null,
                     SearchSpecification[] dss = null, int? skip = null, int? take = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var url = uriBuilder.Create(UrlPath, "search");
@@ -191,7 +191,7 @@ namespace Pelberia.Client.Web.Scraped
         /// <summary>
         /// Sport, league and scraper id are always sent; the other filters only when given.
         /// </summary>
-        public Task<Model.Api.Response> BulkResync(uint sportIid, uint leagueIid, string scraperId, string scraperUrl = null,
+        public Task<LanvaLix.Response> BulkResync(uint sportIid, uint leagueIid, string scraperId, string scraperUrl = null,
         Guid? batch = null, Guid? subBatch = null,
         string message = null,
         CancellationToken cancellationToken = default(CancellationToken))
@@ -221,7 +221,7 @@ namespace Pelberia.Client.Web.Scraped
 
             var urlWithQuery = uriBuilder.AppendQueryParameters(url, queryParams.ToArray());
 
-            return webApiClient.Put<string, Model.Api.Response>(urlWithQuery, "", cancellationToken);
+            return webApiClient.Put<string, LanvaLix.Response>(urlWithQuery, "", cancellationToken);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Pelberia.Client.Web.Sport
     /// <summary>
     /// The type name is fully qualified because this namespace also ends in "Sport".
     /// </summary>
-    public class SportsCommands : ReadWriteCommands<Model.Api.Sport.Sport>, ISportsCommands
+    public class SportsCommands : ReadWriteCommands<LanvaLix.Sport.Sport>, ISportsCommands
     {
         private readonly IWebApiClient _webApiClient;
         private readonly IWebClientSettings _settings;
@@ -25,7 +25,7 @@ namespace Pelberia.Client.Web.Sport
             _uriBuilder = uriBuilder;
         }
 
-        public Task<Response<Model.Api.Sport.Sport>> Get( string id, bool includeMetadata, CancellationToken cancellationToken = default( CancellationToken ) )
+        public Task<Response<LanvaLix.Sport.Sport>> Get( string id, bool includeMetadata, CancellationToken cancellationToken = default( CancellationToken ) )
         {
             // Without metadata this is the plain base Get, so the extra "metadata" segment is
             // added only when asked for.
@@ -34,7 +34,7 @@ namespace Pelberia.Client.Web.Sport
 
             // The id comes before "metadata", e.g. ".../sports/{id}/metadata".
             var url = _uriBuilder.Create( UrlPath, new[] { id, "metadata" } );
-            return _webApiClient.Get<Response<Model.Api.Sport.Sport>>( url, cancellationToken );
+            return _webApiClient.Get<Response<LanvaLix.Sport.Sport>>( url, cancellationToken );
         }
 
         protected override string UrlPath => _settings.SportBaseAddress+"/sports";

@@ -14,7 +14,7 @@ namespace Pelberia.Client.Web.Sport
     /// from it.
     /// </summary>
     public class TeamRostersCommands<T> : ReadOnlyCommands<TeamRoster<T>>, ITeamRostersCommands<T>
-        where T : Model.Api.Sport.Player
+        where T : LanvaLix.Sport.Player
     {
         private readonly IWebApiClient _webApiClient;
         private readonly IWebClientSettings _settings;

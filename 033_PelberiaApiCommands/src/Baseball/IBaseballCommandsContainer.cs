@@ -14,11 +14,11 @@ namespace Pelberia.Api.Commands.Baseball;
 /// event types, and the constraints keep them inside the batball model hierarchy.
 /// </summary>
 public interface IBaseballCommandsContainer<TPlayer, TGame, TGamePlayer, TTeamRoster, TEventEntity>
-    where TPlayer : Model.Api.Sport.BatballPlayer
-    where TGame : Model.Api.Sport.Baseball.BatballGame
-    where TGamePlayer : Model.Api.Sport.BatballGamePlayer<TPlayer>
-    where TTeamRoster : Model.Api.Sport.BatballTeamRoster<TPlayer>
-    where TEventEntity : Model.Api.Baseball.Consolidated.BatballEventEntity
+    where TPlayer : LanvaLix.Sport.BatballPlayer
+    where TGame : LanvaLix.Sport.Baseball.BatballGame
+    where TGamePlayer : LanvaLix.Sport.BatballGamePlayer<TPlayer>
+    where TTeamRoster : LanvaLix.Sport.BatballTeamRoster<TPlayer>
+    where TEventEntity : LanvaLix.Baseball.Consolidated.BatballEventEntity
 {
     /// <summary>
     /// Works on the per-source BaseballEntity shape keyed by Source, while ConsolidatedEvents below

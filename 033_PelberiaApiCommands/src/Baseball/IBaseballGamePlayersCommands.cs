@@ -9,8 +9,8 @@ namespace Pelberia.Api.Commands.Baseball;
 /// Game-player lineup commands, constrained so that the game player wraps the same TPlayer type.
 /// </summary>
 public interface IBaseballGamePlayersCommands<TPlayer, TGamePlayer> : IReadWriteCommands<TGamePlayer>
-	where TPlayer : Model.Api.Sport.BatballPlayer
-	where TGamePlayer : Model.Api.Sport.BatballGamePlayer<TPlayer>
+	where TPlayer : LanvaLix.Sport.BatballPlayer
+	where TGamePlayer : LanvaLix.Sport.BatballGamePlayer<TPlayer>
 {
 
     Task<PagedResponse<TGamePlayer>> GetByGame(string gameid, int? skip = null, int? take = null, CancellationToken cancellationToken = default);

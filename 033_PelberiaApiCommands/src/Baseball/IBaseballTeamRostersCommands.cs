@@ -9,7 +9,7 @@ namespace Pelberia.Api.Commands.Baseball;
 /// Temp methods below.
 /// </summary>
 public interface IBaseballTeamRostersCommands<TPlayer, TBaseTeamRoster> : IReadOnlyCommands<TBaseTeamRoster>
-    where TBaseTeamRoster : BatballTeamRoster<TPlayer> where TPlayer : Model.Api.Sport.BatballPlayer
+    where TBaseTeamRoster : BatballTeamRoster<TPlayer> where TPlayer : LanvaLix.Sport.BatballPlayer
 {
     /// <summary>
     /// A null endDate leaves the period open-ended from startDate.

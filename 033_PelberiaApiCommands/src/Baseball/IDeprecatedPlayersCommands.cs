@@ -5,7 +5,7 @@ namespace Pelberia.Api.Commands.Baseball;
 /// <summary>
 /// Lets a player be linked to a list of older player ids that were deprecated in its favour.
 /// </summary>
-public interface IDeprecatedPlayersCommands<TPlayer> where TPlayer : Model.Api.Sport.BatballPlayer
+public interface IDeprecatedPlayersCommands<TPlayer> where TPlayer : LanvaLix.Sport.BatballPlayer
 {
 	Task<List<TPlayer>> Get(string playerId, CancellationToken cancellationToken = default);
 

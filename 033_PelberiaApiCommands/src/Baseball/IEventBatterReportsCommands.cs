@@ -3,7 +3,7 @@ using LanvaLix.Baseball;
 
 namespace Pelberia.Api.Commands.Baseball;
 
-public interface IEventBatterReportsCommands<TPlayer> where TPlayer : Model.Api.Sport.BatballPlayer
+public interface IEventBatterReportsCommands<TPlayer> where TPlayer : LanvaLix.Sport.BatballPlayer
 {
     /// <summary>
     /// Takes any enumerable of expressions. The BIP and box-score reports take a List instead.

@@ -1,7 +1,7 @@
 namespace Pelberia.Api.Commands.Baseball
 {
-    using Model.Api;
-    using Model.Api.Sport;
+    using LanvaLix;
+    using LanvaLix.Sport;
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;

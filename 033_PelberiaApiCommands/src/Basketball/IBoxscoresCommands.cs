@@ -1,7 +1,7 @@
 namespace Pelberia.Api.Commands.Basketball
 {
-	using Model.Api;
-	using Model.Api.Basketball;
+	using LanvaLix;
+	using LanvaLix.Basketball;
 	using System.Threading;
 	using System.Threading.Tasks;
 

@@ -1,9 +1,9 @@
 namespace Pelberia.Api.Commands.Basketball
 {
-	using Model.Api;
-	using Model.Api.Basketball;
-	using Model.Api.Security;
-	using Model.Api.Tagging;
+	using LanvaLix;
+	using LanvaLix.Basketball;
+	using LanvaLix.Security;
+	using LanvaLix.Tagging;
 	using System.Collections.Generic;
 	using System.Threading;
 	using System.Threading.Tasks;

@@ -1,8 +1,8 @@
 namespace Pelberia.Api.Commands.Basketball
 {
-	using Model.Api;
-	using Model.Api.Assets;
-	using Model.Api.Basketball;
+	using LanvaLix;
+	using LanvaLix.Assets;
+	using LanvaLix.Basketball;
 	using System.Collections.Generic;
 	using System.Threading;
 	using System.Threading.Tasks;

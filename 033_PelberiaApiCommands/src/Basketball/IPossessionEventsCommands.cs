@@ -1,8 +1,8 @@
 using System;
 namespace Pelberia.Api.Commands.Basketball
 {
-	using Model.Api;
-	using Model.Api.Basketball;
+	using LanvaLix;
+	using LanvaLix.Basketball;
 	using System.Collections.Generic;
 	using System.Threading;
 	using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 namespace Pelberia.Api.Commands.Basketball
 {
-	using Model.Api.Basketball;
+	using LanvaLix.Basketball;
 	using System.Collections.Generic;
 	using System.Threading;
 	using System.Threading.Tasks;

@@ -2,8 +2,8 @@ namespace Pelberia.Api.Commands.Config
 {
     using System.Threading;
     using System.Threading.Tasks;
-    using Model.Api;
-    using Model.Api.Config;
+    using LanvaLix;
+    using LanvaLix.Config;
 
 	/// <summary>
 	/// Typed config values read by key.

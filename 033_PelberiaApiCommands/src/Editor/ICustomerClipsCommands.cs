@@ -5,8 +5,8 @@ namespace Pelberia.Api.Commands.Editor
     using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
-    using Model.Api;
-    using Model.Api.Editor;
+    using LanvaLix;
+    using LanvaLix.Editor;
 
     /// <summary>
     /// Edit clips, with playlist reads, ordering, slides, flags and watch state.

@@ -9,7 +9,7 @@ namespace Pelberia.Api.Commands.Operations
     /// <summary>
     /// Upload jobs with lookup of their files.
     /// </summary>
-    public interface IUploadJobCommands : IReadWriteCommands<Model.Api.Operations.UploadJob>
+    public interface IUploadJobCommands : IReadWriteCommands<LanvaLix.Operations.UploadJob>
     {
         /// <summary>
         /// Returns only files whose type appears in uploadFileTypes.

@@ -13,19 +13,19 @@ namespace Pelberia.Api.Commands.Scraped
         IRulesCommands Rules { get; set; }
         IEntityEndpointsCommands EntityEndpoints { get; set; }
 
-        IScrapedDataCommands<Model.Api.Scraped.Baseball.Player, BaseballPlayer> BaseballPlayers { get; set; }
+        IScrapedDataCommands<LanvaLix.Scraped.Baseball.Player, BaseballPlayer> BaseballPlayers { get; set; }
 
         /// <summary>
         /// Softball players resolve to BaseballPlayer entities, the same type baseball players use.
         /// </summary>
-        IScrapedDataCommands<Model.Api.Scraped.Softball.Player, BaseballPlayer> SoftballPlayers { get; set; }
+        IScrapedDataCommands<LanvaLix.Scraped.Softball.Player, BaseballPlayer> SoftballPlayers { get; set; }
 
-        IScrapedDataCommands<Model.Api.Scraped.Baseball.Game, BaseballGame> BaseballGames { get; set; }
+        IScrapedDataCommands<LanvaLix.Scraped.Baseball.Game, BaseballGame> BaseballGames { get; set; }
 
         /// <summary>
         /// Scraped game players map to GamePlayer entities typed on BaseballPlayer.
         /// </summary>
-        IScrapedDataCommands<Model.Api.Scraped.Baseball.GamePlayer, Model.Api.Sport.GamePlayer<BaseballPlayer>> BaseballGamePlayers { get; set; }
+        IScrapedDataCommands<LanvaLix.Scraped.Baseball.GamePlayer, LanvaLix.Sport.GamePlayer<BaseballPlayer>> BaseballGamePlayers { get; set; }
 
         IScrapingAgentCommands Agents { get; set; }
 

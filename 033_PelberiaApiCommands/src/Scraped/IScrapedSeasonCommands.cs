@@ -12,6 +12,6 @@ namespace Pelberia.Api.Commands.Scraped
 	/// </summary>
 	public interface IScrapedSeasonCommands
 	{
-		Task<Response<ResolutionContainer<Model.Api.Sport.Season>>> ResolveEntity(Model.Api.Scraped.Core.Season item);
+		Task<Response<ResolutionContainer<LanvaLix.Sport.Season>>> ResolveEntity(LanvaLix.Scraped.Core.Season item);
     }
 }

@@ -8,11 +8,11 @@ namespace Pelberia.Api.Commands.Sport
 	/// Sports commands
 	/// </summary>
 	/// <seealso cref="Synergy.Api.Commands.IReadWriteCommands&lt;Sport&gt;" />
-	public interface ISportsCommands : IReadWriteCommands<Model.Api.Sport.Sport>
+	public interface ISportsCommands : IReadWriteCommands<LanvaLix.Sport.Sport>
 	{
 		/// <summary>
 		/// Metadata is left out unless includeMetadata is set to true.
 		/// </summary>
-		Task<Response<Model.Api.Sport.Sport>> Get(string id, bool includeMetadata = false, CancellationToken cancellationToken = default);
+		Task<Response<LanvaLix.Sport.Sport>> Get(string id, bool includeMetadata = false, CancellationToken cancellationToken = default);
 	}
 }

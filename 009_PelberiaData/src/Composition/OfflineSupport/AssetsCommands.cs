@@ -66,8 +66,8 @@ namespace Pelberia.Data.Composition.OfflineSupport
 
 		private readonly IDataAssetsCommands _localCommands;
 		private readonly IDataAssetsCommands _webCommands;
-		private readonly IChangesStore<Model.Api.Assets.Asset> _assetChanges;
-		private readonly IAuditStore<Model.Api.Assets.Asset> _auditStore;
+		private readonly IChangesStore<LanvaLix.Assets.Asset> _assetChanges;
+		private readonly IAuditStore<LanvaLix.Assets.Asset> _auditStore;
 		private readonly IFlow _flow;
 	}
 }

@@ -19,8 +19,8 @@ namespace Pelberia.Data.Composition.OfflineSupport
   {
     private readonly IDataGenericItemsProvider _localProvider;
     private readonly IDataGenericItemsProvider _webProvider;
-    private readonly IPermanentStore<Model.Api.Editor.GenericItem> _genericItemsStore;
-    private readonly ChangesFilter<Model.Api.Editor.GenericItem> _changesFilter;
+    private readonly IPermanentStore<LanvaLix.Editor.GenericItem> _genericItemsStore;
+    private readonly ChangesFilter<LanvaLix.Editor.GenericItem> _changesFilter;
     private readonly IFlow _flow;
     private readonly IOffline _offline;
 
@@ -46,7 +46,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
     /// <summary>
     /// Every item is stored for offline use, and the result carries pending changes of any type.
     /// </summary>
-    public Task<IEnumerable<Model.Api.Editor.GenericItem>> GetAll(CancellationToken cancellation = default)
+    public Task<IEnumerable<LanvaLix.Editor.GenericItem>> GetAll(CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
         localQuery: async cancel => await _localProvider.GetAll(cancel).ConfigureAwait(false),
@@ -60,8 +60,8 @@ namespace Pelberia.Data.Composition.OfflineSupport
     /// Changes are filtered to the requested type so a change to another type is not merged into
     /// this list.
     /// </summary>
-    public Task<IEnumerable<Model.Api.Editor.GenericItem>> GetAllByType(
-      Model.Api.Editor.GenericItemType type,
+    public Task<IEnumerable<LanvaLix.Editor.GenericItem>> GetAllByType(
+      LanvaLix.Editor.GenericItemType type,
       CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
@@ -76,7 +76,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
     /// Unlike the list queries, no offline changes are applied to a single item, and the store is
     /// refreshed with the online result only.
     /// </summary>
-    public Task<Model.Api.Editor.GenericItem> GetById(string id, CancellationToken cancellation = default)
+    public Task<LanvaLix.Editor.GenericItem> GetById(string id, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
         localQuery: async cancel => await _localProvider.GetById(id, cancel).ConfigureAwait(false),
@@ -88,13 +88,13 @@ namespace Pelberia.Data.Composition.OfflineSupport
     /// <summary>
     /// Returns items from the map's values, so the input order is not guaranteed to survive.
     /// </summary>
-    private async Task<List<Model.Api.Editor.GenericItem>> ApplyGenericItemChanges(IEnumerable<Model.Api.Editor.GenericItem> genericItems
-      , Model.Api.Editor.GenericItemType? type = null
+    private async Task<List<LanvaLix.Editor.GenericItem>> ApplyGenericItemChanges(IEnumerable<LanvaLix.Editor.GenericItem> genericItems
+      , LanvaLix.Editor.GenericItemType? type = null
       )
     {
       // ToDictionary throws on a duplicate Id, so the source list must hold each item once; the
       // map lets a change replace or remove its item by Id.
-      IDictionary<string, Model.Api.Editor.GenericItem> genericItemsDictionary = genericItems.ToDictionary(e => e.Id, e => e);
+      IDictionary<string, LanvaLix.Editor.GenericItem> genericItemsDictionary = genericItems.ToDictionary(e => e.Id, e => e);
 
       var changedGenericItemsQuery = await _offline.TryQuery(
         async () => await _changesFilter.GetAll(cs => {

@@ -17,8 +17,8 @@ namespace Pelberia.Data.Composition.OfflineSupport
   {
     private readonly IDataLocalCaptureEventsProvider _localLocalCaptureEvents;
     private readonly IDataLocalCaptureEventsProvider _webLocalCaptureEvents;
-    private readonly IPermanentStore<Model.Api.Editor.LocalCaptureEvent> _editsStore;
-    private readonly IChangesFilter<Model.Api.Editor.LocalCaptureEvent> _changesFilter;
+    private readonly IPermanentStore<LanvaLix.Editor.LocalCaptureEvent> _editsStore;
+    private readonly IChangesFilter<LanvaLix.Editor.LocalCaptureEvent> _changesFilter;
     private readonly IFlow _flow;
     private readonly IOffline _offline;
 

@@ -13,7 +13,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
   {
     private readonly IDataPracticeSessionsProvider _localPracticeSessions;
     private readonly IDataPracticeSessionsProvider _webPracticeSessions;
-    private readonly IPermanentStore<Model.Api.Editor.PracticeSession> _practiceSessionsStore;
+    private readonly IPermanentStore<LanvaLix.Editor.PracticeSession> _practiceSessionsStore;
     private readonly IFlow _flow;
 
     public PracticeSessionsProvider(
@@ -33,7 +33,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
     /// <summary>
     /// The whole online list is passed to OfflineUpdate for the offline copy.
     /// </summary>
-    public Task<IEnumerable<Model.Api.Editor.PracticeSession>> GetAll(CancellationToken cancellation = default)
+    public Task<IEnumerable<LanvaLix.Editor.PracticeSession>> GetAll(CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
         localQuery: async cancel => await _localPracticeSessions.GetAll(cancel).ConfigureAwait(false),
@@ -45,7 +45,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
     /// <summary>
     /// Refreshes the store with the single online session for this edit id.
     /// </summary>
-    public Task<Model.Api.Editor.PracticeSession> GetByEditId(string editId, CancellationToken cancellation = default)
+    public Task<LanvaLix.Editor.PracticeSession> GetByEditId(string editId, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
        localQuery: async cancel => await _localPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),

@@ -30,7 +30,7 @@ public interface IAuditStoreFactory
 
 	IAuditStore<ApplicationDataEntity> CreateApplicationDataAuditStore();
 
-	IAuditStore<Model.Api.Assets.Asset> CreateAssetAuditStore();
+	IAuditStore<LanvaLix.Assets.Asset> CreateAssetAuditStore();
 
 	IAuditStore<TaggingTemplate> CreateTaggingTemplateAuditStore();
 

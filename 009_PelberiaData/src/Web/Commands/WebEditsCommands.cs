@@ -99,8 +99,8 @@ public class WebEditsCommands : IDataEditsCommands
 
         var request = new SendEditRequest
         {
-            Edit = new Model.Api.DocumentRef { Id = editId },
-            Clips = clipIds?.Select(id => new Model.Api.DocumentRef { Id = id }).ToList(),
+            Edit = new LanvaLix.DocumentRef { Id = editId },
+            Clips = clipIds?.Select(id => new LanvaLix.DocumentRef { Id = id }).ToList(),
             TargetCustomers = targetCustomers.ToList()
         };
 

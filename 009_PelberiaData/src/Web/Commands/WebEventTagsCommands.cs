@@ -97,7 +97,7 @@ public class WebEventTagsCommands : IEventTagsCommands
     /// <summary>
     /// Deletion goes by event only; the tags argument is not used.
     /// </summary>
-    public async Task Clear(IEnumerable<Model.Api.Sport.SportEventRef> events, IEnumerable<EventTag> tags = null)
+    public async Task Clear(IEnumerable<LanvaLix.Sport.SportEventRef> events, IEnumerable<EventTag> tags = null)
     {
         var cancellation = _ctsFactory(CancellationToken.None);
         await _clientFactory(cancellation).Tagging.EventTags.DeleteByEvents(events.ToList(), cancellation);

@@ -166,7 +166,7 @@ public class WebCommonProvider : IDataCommonProvider
 		return serverResponse.Result;
 	}
 
-	public async Task<Model.Api.Editor.LiveGameClipsResponse> GetLiveData(string gameId,
+	public async Task<LanvaLix.Editor.LiveGameClipsResponse> GetLiveData(string gameId,
 		DateTime? updatesAfter, CancellationToken cancellation = default) {
 		var client = _clientFactory(cancellation);
 		// UpdatesAfter null asks for all live clips; a time limits the result to clips changed

@@ -45,7 +45,7 @@ namespace Pelberia.Data.Web.Queries
             // Any exception from the service call is folded into a failed response, so callers see
             // the same "retrieving tag template" failure whether the call threw or returned a
             // failure.
-            Model.Api.Response<TaggingTemplate>? response = null;
+            LanvaLix.Response<TaggingTemplate>? response = null;
             try
             {
                 response = await _clientFactory(cancellation).Config.TaggingTemplates.Get(id, cancellation);
@@ -54,7 +54,7 @@ namespace Pelberia.Data.Web.Queries
             catch (Exception)
 #pragma warning restore CA1031 // Do not catch general exception types
             {
-                response = new Model.Api.Response<TaggingTemplate> { Failed = true };
+                response = new LanvaLix.Response<TaggingTemplate> { Failed = true };
             }
             ServiceResponseChecker.ThrowIfFailedWhile(response, "retrieving tag template");
             return response.Result;

@@ -47,7 +47,7 @@ namespace Pelberia.Client.Web.Operations.Basketball
         /// <summary>
         /// This operation is not offered by this client; callers get NotSupportedException.
         /// </summary>
-        public Task<Model.Api.Response> TrackActivity(BasketballLoggerTracking activity, CancellationToken cancellationToken = default)
+        public Task<LanvaLix.Response> TrackActivity(BasketballLoggerTracking activity, CancellationToken cancellationToken = default)
         {
             throw new NotSupportedException();
         }
@@ -56,7 +56,7 @@ namespace Pelberia.Client.Web.Operations.Basketball
         /// Optional filters left null are still put in the query; how AppendQueryParameters treats
         /// null values decides whether they are sent.
         /// </summary>
-        public Task<Model.Api.PagedResponse<BasketballLoggerTracking>> Search(string loggerId, string jobId, string gameId, DateTime? timestampFrom, LoggerTrackingActionType[] actionTypes, 
+        public Task<LanvaLix.PagedResponse<BasketballLoggerTracking>> Search(string loggerId, string jobId, string gameId, DateTime? timestampFrom, LoggerTrackingActionType[] actionTypes, 
             LoggerTrackingActionCategory[] actionCategories, int? skip, int? take, CancellationToken cancellationToken = default)
         {
             var path = uriBuilder.Create(UrlPath, "search");
@@ -87,10 +87,10 @@ namespace Pelberia.Client.Web.Operations.Basketball
             // string.
             path = uriBuilder.AppendPagingParameters(path, skip, take);
 
-            return webApiClient.Get<Model.Api.PagedResponse<BasketballLoggerTracking>>(path);
+            return webApiClient.Get<LanvaLix.PagedResponse<BasketballLoggerTracking>>(path);
         }
 
-        public Task<Model.Api.PagedResponse<Model.Api.Operations.Logger>> GetLoggersOnGameByPhase(int gameIid, LoggerTrackingActionType phase)
+        public Task<LanvaLix.PagedResponse<LanvaLix.Operations.Logger>> GetLoggersOnGameByPhase(int gameIid, LoggerTrackingActionType phase)
         {
             var path = uriBuilder.Create(UrlPath, "loggersongame");
 
@@ -102,13 +102,13 @@ namespace Pelberia.Client.Web.Operations.Basketball
 
             path = uriBuilder.AppendQueryParameters(path, query.ToArray());
 
-            return webApiClient.Get<Model.Api.PagedResponse<Model.Api.Operations.Logger>>(path);
+            return webApiClient.Get<LanvaLix.PagedResponse<LanvaLix.Operations.Logger>>(path);
         }
 
         /// <summary>
         /// Not offered by this client; callers get NotSupportedException.
         /// </summary>
-        public Task<Model.Api.PagedResponse<LoggingHistory>> GetLoggingHistory(int gameIid)
+        public Task<LanvaLix.PagedResponse<LoggingHistory>> GetLoggingHistory(int gameIid)
         {
             throw new NotSupportedException();
         }

@@ -12,7 +12,7 @@ static partial class DataSynchronizerFactory
     /// change whose entity has a non-empty AssetId, and changes with a null entity are skipped.
     /// Returns null when no change carries an id or when the server returns nothing for it.
     /// </summary>
-    private static async Task<Model.Api.Assets.Asset?> GetAssetEntity(Queries.IDataAssetsProvider webProvider, KeyValuePair<string, Pelberia.Data.OfflineSupport.ChangeSet<Model.Api.Assets.Asset>> changeGroup)
+    private static async Task<LanvaLix.Assets.Asset?> GetAssetEntity(Queries.IDataAssetsProvider webProvider, KeyValuePair<string, Pelberia.Data.OfflineSupport.ChangeSet<LanvaLix.Assets.Asset>> changeGroup)
     {
         // The group key is derived from the same AssetId, so a non-empty key implies at least one
         // change here supplies it.
@@ -21,7 +21,7 @@ static partial class DataSynchronizerFactory
 
         // GetAll takes a list of ids, so a single id is wrapped in a one-element collection and
         // only the first result is kept.
-        Model.Api.Assets.Asset? asset = (await webProvider.GetAll([assetId])).FirstOrDefault();
+        LanvaLix.Assets.Asset? asset = (await webProvider.GetAll([assetId])).FirstOrDefault();
         return asset;
     }
 
@@ -35,11 +35,11 @@ static partial class DataSynchronizerFactory
         // The null-conditional stops at Entity only, so a change with an entity but a null Data or
         // CustomerClip throws here instead of being skipped.
         string? clipId = changeGroup.Value.Select(c => c.Entity?.Data.CustomerClip.ClipId).FirstOrDefault(cId => !string.IsNullOrEmpty(cId));
-        Model.Api.Editor.CustomerClip? clipDetail = string.IsNullOrEmpty(clipId) ? null : await webProvider.GetClip(clipId!);
+        LanvaLix.Editor.CustomerClip? clipDetail = string.IsNullOrEmpty(clipId) ? null : await webProvider.GetClip(clipId!);
 
         // Only CustomerClip is filled, and every other EditorClip member keeps its default, so
         // callers that store this entity replace any local-only data.
-        return new Data.Entities.EditorClipEntity(new Model.Api.Editor.EditorClip() { CustomerClip = clipDetail });
+        return new Data.Entities.EditorClipEntity(new LanvaLix.Editor.EditorClip() { CustomerClip = clipDetail });
     }
 
 
@@ -63,7 +63,7 @@ static partial class DataSynchronizerFactory
     /// Fetches the server copy of a generic item by the first non-empty entity Id in the group.
     /// Returns null when the group has no usable id or the server has no item.
     /// </summary>
-    private static async Task<Model.Api.Editor.GenericItem?> GetGenericItemEntity(Queries.IDataGenericItemsProvider webProvider, KeyValuePair<string, Pelberia.Data.OfflineSupport.ChangeSet<Model.Api.Editor.GenericItem>> changeGroup)
+    private static async Task<LanvaLix.Editor.GenericItem?> GetGenericItemEntity(Queries.IDataGenericItemsProvider webProvider, KeyValuePair<string, Pelberia.Data.OfflineSupport.ChangeSet<LanvaLix.Editor.GenericItem>> changeGroup)
     {
         string? templateId = changeGroup.Value.Select(c => c.Entity?.Id).FirstOrDefault(tId => !string.IsNullOrEmpty(tId));
         return string.IsNullOrEmpty(templateId) ? null : await webProvider.GetById(templateId!);
@@ -73,7 +73,7 @@ static partial class DataSynchronizerFactory
     /// Fetches the server copy of a text overlay by the first non-empty entity Id in the group.
     /// Returns null when the group has no usable id or the server has no overlay.
     /// </summary>
-    private static async Task<Model.Api.Editor.TextOverlay?> GetTextOverlayEntity(Queries.IDataTextOverlaysProvider webProvider, KeyValuePair<string, Pelberia.Data.OfflineSupport.ChangeSet<Model.Api.Editor.TextOverlay>> changeGroup)
+    private static async Task<LanvaLix.Editor.TextOverlay?> GetTextOverlayEntity(Queries.IDataTextOverlaysProvider webProvider, KeyValuePair<string, Pelberia.Data.OfflineSupport.ChangeSet<LanvaLix.Editor.TextOverlay>> changeGroup)
     {
         string? templateId = changeGroup.Value.Select(c => c.Entity?.Id).FirstOrDefault(tId => !string.IsNullOrEmpty(tId));
         return string.IsNullOrEmpty(templateId) ? null : await webProvider.Get(templateId!);

@@ -1,0 +1,8 @@
+using LanvaLix.Security;
+
+namespace Pelberia.Api.Commands.Security
+{
+    public interface IPermissionsCommands : IReadWriteCommands<Permission>
+    {
+    }
+}
