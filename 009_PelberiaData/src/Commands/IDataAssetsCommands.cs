@@ -2,6 +2,8 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Data.Commands;
 
+using Asset = LanvaLix.Assets.Asset;
+
 public interface IDataAssetsCommands
 {
 	Task Create(Asset asset);

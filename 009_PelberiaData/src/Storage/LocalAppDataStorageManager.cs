@@ -12,9 +12,9 @@ namespace Pelberia.Data.Storage;
 /// </summary>
 public class LocalAppDataStorageManager :  IStorageManager
 {
-    private static ILogger _logger;
+    private static Serilog.ILogger _logger;
 
-    private static ILogger Logger => _logger
+    private static Serilog.ILogger Logger => _logger
         ??= Log.ForContext<LocalAppDataStorageManager>();
 
     private readonly string _appName;

@@ -33,7 +33,7 @@ public class SynergyWebClientFactory : IClientFactory, IDisposable
         // Created lazily without the lock, unlike the authenticated client, so concurrent first
         // calls may each build one.
         return _unauthenticatedClient ??=
-                   new SynergyWebClient(
+                   new PelberiaWebClient(
                        _webApiUrl,
                        null,
                        null,
@@ -55,7 +55,7 @@ public class SynergyWebClientFactory : IClientFactory, IDisposable
             // Only the first user ever passed is bound to the shared client; later calls return it
             // even for a different user.
             _authenticatedClient ??=
-                new SynergyWebClient(_webApiUrl,
+                new PelberiaWebClient(_webApiUrl,
                                      null,
                                      null,
                                      () => _httpClientFactory.GetNew(),
@@ -140,8 +140,8 @@ public class SynergyWebClientFactory : IClientFactory, IDisposable
     /// Static fields: every factory instance shares these clients, whatever web API URL it was
     /// given.
     /// </summary>
-    private static SynergyWebClient _unauthenticatedClient;
-    private static SynergyWebClient _authenticatedClient;
+    private static PelberiaWebClient _unauthenticatedClient;
+    private static PelberiaWebClient _authenticatedClient;
 
     private readonly string _webApiUrl;
     private readonly IClientHttpClientFactory _httpClientFactory;

@@ -10,6 +10,7 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Client.Web.Assets
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Asset commands; reads come from the base class, and writes, bulk calls and ordering are
     /// defined here.

@@ -592,7 +592,7 @@ namespace Pelberia.Client.Editor.Api.Data
         /// <value>The string tag names.</value>
         [System.Runtime.Serialization.IgnoreDataMember]
         public string strTagNames =>
-            string.Join(", ", SynergyTags.Where(x => x.SyncState != SynergySyncableState.Deleted)
+            string.Join(", ", SynergyTags.Where(x => x.SyncState != (int)SynergySyncState.Deleted)
                 .Select(t => t.Title).ToArray());
 
         protected virtual void OnstrClipHyperMediaChanging(string value)

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Data.Composition.CommandsDecorators
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Visits the asset before create and update, so the inner command gets the asset as the
     /// visitor left it. Delete has no asset and passes straight through.

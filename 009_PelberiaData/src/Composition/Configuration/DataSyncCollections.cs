@@ -1,5 +1,3 @@
-using Synergy.Contracts;
-
 namespace Pelberia.Data.Composition.Configuration;
 
 /// <summary>

@@ -7,6 +7,7 @@ using Pelberia.Data.OfflineSupport.Audit;
 
 namespace Pelberia.Data.Composition.OfflineSupport
 {
+	using Asset = LanvaLix.Assets.Asset;
 	/// <summary>
 	/// Routes asset add, update and delete through the offline flow, registering each change and
 	/// auditing it.

@@ -15,6 +15,8 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Data.Composition.OfflineSupport;
 
+using Asset = LanvaLix.Assets.Asset;
+
 internal class AssetsProvider : IDataAssetsProvider
 {
     private readonly IDataAssetsProvider _localAssets;

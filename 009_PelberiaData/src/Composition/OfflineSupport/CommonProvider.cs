@@ -1,6 +1,3 @@
-extern alias api;
-
-using Flow;
 using Pelberia.Client.Data.Composition.OfflineSupport.Helpers;
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
@@ -17,7 +14,7 @@ internal class CommonProvider : IDataCommonProvider
 {
 	private readonly IDataCommonProvider _localPermCommon;
 	private readonly IDataCommonProvider _webCommon;
-	private readonly IPermanentStore<api::LanvaLix.Sport.Sport> _sportsStore;
+	private readonly IPermanentStore<global::LanvaLix.Sport.Sport> _sportsStore;
 	private readonly IPermanentStore<League> _leaguesStore;
 	private readonly IPermanentStore<Team> _teamsOnlyStore;
 	private readonly IPermanentStore<TeamMembersEntity> _customersStore;
@@ -26,7 +23,7 @@ internal class CommonProvider : IDataCommonProvider
 	private readonly IPermanentStore<GamesEntity> _gamesByTeamStore;
 	private readonly IPermanentStore<LeaguesBySportEntity> _leaguesBySportStore;
 	private readonly IPermanentStore<FullGameEncodingInfo> _fullGameEncodingInfoStore;
-	private readonly IPermanentStore<api::LanvaLix.Sport.Game> _gamesStore;
+	private readonly IPermanentStore<global::LanvaLix.Sport.Game> _gamesStore;
 	private readonly IFlow _flow;
 
 	public CommonProvider(IDataCommonProvider localPermCommon, IDataCommonProvider webCommon,
@@ -70,7 +67,7 @@ internal class CommonProvider : IDataCommonProvider
 		}
 	}
 
-	public Task<api::LanvaLix.Sport.Sport> GetSport(string sportId, CancellationToken cancellation = default)
+	public Task<global::LanvaLix.Sport.Sport> GetSport(string sportId, CancellationToken cancellation = default)
 	{
 		// Each query hands the flow a local read, a web read and a save step; the save receives
 		// the online result, which is how fresh web data reaches the offline store.
@@ -93,7 +90,7 @@ internal class CommonProvider : IDataCommonProvider
 				cancellation), cancellation);
 	}
 
-	public Task<IEnumerable<api::LanvaLix.Sport.Sport>> GetSports(CancellationToken cancellation = default)
+	public Task<IEnumerable<global::LanvaLix.Sport.Sport>> GetSports(CancellationToken cancellation = default)
 	{
 		return _flow.ProcessQuery(
 			async sportsCancellation =>  //local 
@@ -155,7 +152,7 @@ internal class CommonProvider : IDataCommonProvider
 				cancellation), cancellation);
 	}
 
-	public Task<IEnumerable<api::LanvaLix.Sport.Game>> GetGamesByTeamAndSeason(string teamId, string seasonId,
+	public Task<IEnumerable<global::LanvaLix.Sport.Game>> GetGamesByTeamAndSeason(string teamId, string seasonId,
 		DateTime? fromDate, DateTime? toDate, CancellationToken cancellation = default)
 	{
 		return _flow.ProcessQuery(
@@ -219,7 +216,7 @@ internal class CommonProvider : IDataCommonProvider
 		return _webCommon.GetAssetsForGame(gameIid, cancellation);
 	}
 
-	public Task<api::LanvaLix.Sport.Game> GetGame(string gameId,
+	public Task<global::LanvaLix.Sport.Game> GetGame(string gameId,
 		CancellationToken cancellation = default)
 	{
 		return _flow.ProcessQuery(
@@ -232,13 +229,13 @@ internal class CommonProvider : IDataCommonProvider
 				cancellation), cancellation);
 	}
 
-	public Task<api::LanvaLix.Editor.Playlist> GetPlaylist(string playlistId, CancellationToken cancellation = default)
+	public Task<global::LanvaLix.Editor.Playlist> GetPlaylist(string playlistId, CancellationToken cancellation = default)
 	{
 		// Web only, and the playlist is not saved locally.
 		return _webCommon.GetPlaylist(playlistId, cancellation);
 	}
 	
-	public Task<api::LanvaLix.Editor.LiveGameClipsResponse> GetLiveData(string gameId,
+	public Task<global::LanvaLix.Editor.LiveGameClipsResponse> GetLiveData(string gameId,
 		DateTime? updatesAfter,
 		CancellationToken cancellation = default)
 	{

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
-using Flow;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;
 using Pelberia.Data.OfflineSupport;

@@ -6,7 +6,6 @@ using Pelberia.Data.Utils;
 using Pelberia.Client.Data.Composition.OfflineSupport.Helpers;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;
-using Flow;
 using LanvaLix;
 
 namespace Pelberia.Data.Composition.OfflineSupport

@@ -1,4 +1,3 @@
-using Flow;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.Queries;
 using LanvaLix.Security;

@@ -4,6 +4,8 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Data.Composition.QueriesDecoratos;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Wraps an assets provider and passes both queries through the decorator with their arguments
 /// unchanged.

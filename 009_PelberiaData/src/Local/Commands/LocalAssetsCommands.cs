@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Data.Local.Commands;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Asset changes go to the local asset store. Create and Update both use Refresh.
 /// </summary>

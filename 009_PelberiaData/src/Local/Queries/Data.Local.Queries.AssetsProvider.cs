@@ -10,6 +10,8 @@ using LanvaLix.Security;
 
 namespace Pelberia.Data.Local.Queries;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Asset queries served from the local store, scoped by the current user or team from the user
 /// context.

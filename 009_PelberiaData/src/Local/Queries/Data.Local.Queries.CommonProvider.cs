@@ -10,7 +10,6 @@ using LanvaLix;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Security;
-using Synergy.Model.Queries;
 
 namespace Pelberia.Data.Local.Queries;
 

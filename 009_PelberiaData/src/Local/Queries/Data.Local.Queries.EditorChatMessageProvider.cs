@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.Queries;
 using LanvaLix.Editor;
-using Synergy.Model.Queries;
 
 namespace Pelberia.Data.Local.Queries;
 

@@ -3,7 +3,6 @@ using System.Reactive.Subjects;
 using Pelberia.Data.Composition.ServiceAvailability;
 using Pelberia.Data.Local.Storage;
 using Pelberia.Data.Utils;
-using Pelberia.Client.Services;
 using Pelberia.Data.OfflineSupport;
 
 namespace Pelberia.Data.Local.ServiceAvailability;

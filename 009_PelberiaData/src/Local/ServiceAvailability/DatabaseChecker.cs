@@ -1,4 +1,3 @@
-using Pelberia.Client.Services;
 using Pelberia.Data.OfflineSupport;
 
 namespace Pelberia.Data.Local.ServiceAvailability;

@@ -6,6 +6,7 @@ using System;
 
 namespace Pelberia.Data.OfflineSupport.Audit
 {
+    using Asset = LanvaLix.Assets.Asset;
     internal static class DataEntityAuditLogDescriptor
     {
         /// <summary>

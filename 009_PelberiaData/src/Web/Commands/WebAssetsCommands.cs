@@ -5,6 +5,8 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Data.Web.Commands;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 ///     Handles asset commands via web using Synergy client.
 /// </summary>

@@ -4,6 +4,7 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Data.Web.Queries
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Reads assets in pages of up to MaxAssetsPerRequest until the paged reader has collected all
     /// of them.

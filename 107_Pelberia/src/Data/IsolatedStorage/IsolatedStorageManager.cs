@@ -12,8 +12,8 @@ namespace Pelberia.Data.IsolatedStorage
     /// </summary>
     public class IsolatedStorageManager
     {
-        private static ILogger _logger;
-        protected static ILogger Logger
+        private static Serilog.ILogger _logger;
+        protected static Serilog.ILogger Logger
         {
             // Lazily binds the Serilog context on first use, so a logger configured after type
             // load is still picked up.

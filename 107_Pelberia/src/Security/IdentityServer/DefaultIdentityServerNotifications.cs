@@ -1,5 +1,3 @@
-using Pelberia.Data.Language;
-
 namespace Pelberia.Security.IdentityServer
 {
     /// <summary>

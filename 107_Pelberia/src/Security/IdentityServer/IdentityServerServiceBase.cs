@@ -116,7 +116,7 @@ public abstract partial class IdentityServerServiceBase
     {
         _refreshToken = _tokenProvider.RefreshToken;
 
-        var refreshResult = await this.Refresh(RefreshAccessTokenReason.LoggingIn);
+        var refreshResult = await this.Refresh(RefreshAccessTokenReason.AutoLogin);
         bool loggedIn;
 
         if (refreshResult.success)
@@ -201,7 +201,7 @@ public abstract partial class IdentityServerServiceBase
 
     async Task<bool> IAuthenticationService.Refresh()
     {
-        var result = await this.Refresh(RefreshAccessTokenReason.GetAccessToken);
+        var result = await this.Refresh(RefreshAccessTokenReason.Explicit);
 
         return result.success;
     }

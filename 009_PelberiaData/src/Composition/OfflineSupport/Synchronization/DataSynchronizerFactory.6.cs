@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Pelberia.Asset.ExternalAssetService.Models;
 using Pelberia.Client.Data.Composition.OfflineSupport.Helpers;
 using Pelberia.Data.Commands;
-using Pelberia.Data.Compat;
 using Pelberia.Data.Entities;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;

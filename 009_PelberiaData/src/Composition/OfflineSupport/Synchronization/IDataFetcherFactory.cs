@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Pelberia.Data.Local;
 using Pelberia.Data.Queries;
 using Pelberia.Data.Web;
-using Synergy.Model;
 using LanvaLix.Editor;
 using LanvaLix.Security;
 using Serilog;

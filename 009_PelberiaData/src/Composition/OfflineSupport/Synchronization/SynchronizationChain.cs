@@ -1,7 +1,6 @@
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using Pelberia.Data.Compat;
 using Pelberia.Data.Local;
 using Pelberia.Data.Utils;
 using Pelberia.Data.Web;

@@ -6,6 +6,7 @@ using Pelberia.Client.Data;
 
 namespace Pelberia.Client.Data.Composition.WebCommandsDecorators
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Passes asset commands through to the wrapped commands, but guards updates against assets
     /// whose creation is still pending.
