@@ -17,7 +17,6 @@ using Pelberia.Data.Entities;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Commands;
 using Pelberia.Data.Local.Storage;
-using Pelberia.Data.Model;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.OfflineSupport.Audit;
 using Pelberia.Data.Web;

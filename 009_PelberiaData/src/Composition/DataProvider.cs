@@ -1,9 +1,7 @@
 using System;
 using System.Threading;
 using Pelberia.Client.Data.Composition;
-using Pelberia.Client.Web.Icons;
 using Pelberia.Data.Commands;
-using Pelberia.Data.Composition.Builders;
 using Pelberia.Data.Composition.Decorators;
 using Pelberia.Data.Composition.OfflineSupport;
 using Pelberia.Data.Composition.QueriesDecoratos;

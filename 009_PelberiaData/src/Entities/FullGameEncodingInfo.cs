@@ -1,4 +1,3 @@
-using Pelberia.Asset.ExternalAssetService.Models.Enums;
 using LanvaLix.Assets;
 using System;
 using System.ComponentModel.DataAnnotations;

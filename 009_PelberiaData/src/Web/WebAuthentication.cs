@@ -5,7 +5,6 @@ using Polly;
 using Serilog;
 using LanvaLix;
 using LanvaLix.Security;
-using Pelberia.Security.Http.Client;
 using System;
 using System.Collections.Generic;
 using System.Linq;

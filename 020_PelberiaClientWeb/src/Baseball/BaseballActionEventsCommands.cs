@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Api.Commands;
 using Pelberia.Api.Commands.Baseball;
-using Pelberia.Client.Services;
 using LanvaLix;
 using Pelberia.Client.Web.Transport;
 using LanvaLix.Baseball;

@@ -1,6 +1,5 @@
 using Pelberia.Api.Commands.Baseball;
 using LanvaLix;
-using LanvaLix.Baseball.HistoricalPlayerData;
 using Pelberia.Client.Web.Transport;
 using System.Collections.Generic;
 using System.Threading;

@@ -5,7 +5,6 @@ using Pelberia.Api.Commands;
 using Pelberia.Api.Commands.Baseball;
 using LanvaLix;
 using LanvaLix.Baseball;
-using LanvaLix.Baseball.Request;
 using Pelberia.Client.Web.Transport;
 
 namespace Pelberia.Client.Web.Baseball

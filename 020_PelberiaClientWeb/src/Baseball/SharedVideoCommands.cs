@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Api.Commands.Baseball;
 using LanvaLix.Baseball;
-using LanvaLix.Baseball.Request;
 using Pelberia.Client.Web.Transport;
 
 namespace Pelberia.Client.Web.Baseball

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Api.Client;
 using Pelberia.Api.Commands.Editor;
 using Pelberia.Client.Web.Transport;
 using LanvaLix;

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Api.Client;
 using Pelberia.Api.Commands.Editor;
 using Pelberia.Client.Web.Transport;
 using LanvaLix;

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Api.Client;
 using Pelberia.Api.Commands.Editor;
 using Pelberia.Client.Web.Transport;
 using LanvaLix;

@@ -7,7 +7,6 @@ using Pelberia.Api.Commands.Encode;
 using Pelberia.Client.Web.Transport;
 using LanvaLix.Encode;
 using LanvaLix;
-using Synergy.Extensions.Http.Client.Uri;
 
 namespace Pelberia.Client.Web.Encode
 {

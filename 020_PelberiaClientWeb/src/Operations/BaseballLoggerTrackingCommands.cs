@@ -1,7 +1,6 @@
 using Pelberia.Api.Commands.Baseball;
 using Pelberia.Client.Web.Transport;
 using LanvaLix;
-using LanvaLix.OperationsLegacy.Logs;
 using LanvaLix.Payroll;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,5 @@
 #nullable disable
 using System.Net.Http;
-using Pelberia.Api.Commands.Baseball.Annotation;
-using Pelberia.Api.Commands.Baseball.Consolidated;
-using Pelberia.Api.Commands.Baseball.Logger;
-using Pelberia.Api.Commands.Baseball.Reports;
-using Pelberia.Api.Commands.Baseball.Search;
 
 namespace Pelberia.Api.Commands.Baseball;
 

@@ -5,7 +5,6 @@ namespace Pelberia.Api.Commands.Baseball
 	using System.Threading.Tasks;
 	using LanvaLix;
 	using LanvaLix.Baseball;
-	using LanvaLix.Baseball.Request;
 
 	/// <summary>
 	/// Read-write commands for shared baseball games, plus listing, single copy and bulk copy of

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using LanvaLix;
 using LanvaLix.Baseball;
-using LanvaLix.Baseball.Request;
 
 namespace Pelberia.Api.Commands.Baseball
 {

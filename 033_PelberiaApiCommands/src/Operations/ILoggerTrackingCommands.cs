@@ -29,4 +29,11 @@ namespace Pelberia.Api.Commands.Operations
             CancellationToken cancellationToken = default
         );
     }
+
+    /// <summary>
+    /// Logger activity of any sport, as the base LoggerTracking.
+    /// </summary>
+    public interface ILoggerTrackingCommands : ILoggerTrackingCommands<LoggerTracking>
+    {
+    }
 }

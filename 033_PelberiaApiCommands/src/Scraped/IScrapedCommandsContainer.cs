@@ -1,4 +1,3 @@
-using Pelberia.Api.Commands.Stats;
 using LanvaLix.Sport;
 using LanvaLix.Sport.Baseball;
 

@@ -5,7 +5,6 @@ using LanvaLix;
 using LanvaLix.Scraped;
 using LanvaLix.Scraped.Core;
 using LanvaLix.Scraped.Resolvers;
-using LanvaLix.Sport.Core;
 using System.Threading;
 
 namespace Pelberia.Api.Commands.Scraped

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Pelberia.Api.Commands.Shared.Files;
 using LanvaLix;
 using LanvaLix.Annotation;
 using LanvaLix.Sport;

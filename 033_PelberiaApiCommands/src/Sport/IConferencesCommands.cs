@@ -1,4 +1,3 @@
-using Pelberia.Api.Commands.Shared.Files;
 using System.Collections.Generic;
 using LanvaLix;
 using LanvaLix.Annotation;

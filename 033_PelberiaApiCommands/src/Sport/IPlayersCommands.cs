@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pelberia.Api.Commands.Shared.Files;
 using LanvaLix;
 using LanvaLix.Annotation;
 using LanvaLix.Sport;

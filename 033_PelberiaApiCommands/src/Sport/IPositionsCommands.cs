@@ -1,4 +1,3 @@
-using Pelberia.Api.Commands.Shared.Files;
 using LanvaLix;
 using LanvaLix.Annotation;
 using LanvaLix.Sport;

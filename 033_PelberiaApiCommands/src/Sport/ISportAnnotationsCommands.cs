@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using LanvaLix;
 using LanvaLix.Annotation;
-using LanvaLix.Annotation.Location;
 using System.Threading;
 
 namespace Pelberia.Api.Commands.Sport

@@ -1,4 +1,3 @@
-using Pelberia.Api.Commands.Shared.Files;
 using LanvaLix.Sport;
 
 namespace Pelberia.Api.Commands.Sport

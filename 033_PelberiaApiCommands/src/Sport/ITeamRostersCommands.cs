@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pelberia.Api.Commands.Shared.Files;
 using LanvaLix;
 using LanvaLix.Annotation;
 using LanvaLix.Sport;
@@ -33,4 +32,12 @@ namespace Pelberia.Api.Commands.Sport
 		Task<List<Team>> GetTeamsByLeaguesAndYears(IEnumerable<string> leaguesIds, IEnumerable<int> years, CancellationToken cancellationToken = default);
 		Task<PagedResponse<R>> GetByTeamsAndYears(IEnumerable<string> teamsIds, IEnumerable<int> years, int? skip = null, int? take = null, CancellationToken cancellationToken = default);
     }
+
+	/// <summary>
+	/// Rosters typed by their player class alone: the rosters are TeamRoster&lt;P&gt;.
+	/// </summary>
+	public interface ITeamRostersCommands<P> : ITeamRostersCommands<TeamRoster<P>, P>
+		where P : Player
+	{
+	}
 }

@@ -1,6 +1,5 @@
 using Pelberia.Data.Commands;
 using Pelberia.Data.Composition.Decorators;
-using LanvaLix.StateMachine;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

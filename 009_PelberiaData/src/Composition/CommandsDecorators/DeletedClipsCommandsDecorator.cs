@@ -1,7 +1,6 @@
 using Pelberia.Data.Commands;
 using Pelberia.Data.Utils;
 using LanvaLix;
-using LanvaLix.StateMachine;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.IO;

@@ -2,7 +2,6 @@ using Pelberia.Data.Commands;
 using Pelberia.Data.Composition.Decorators;
 using LanvaLix.Editor;
 using LanvaLix.Security;
-using LanvaLix.StateMachine;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -11,8 +11,6 @@ using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.Queries;
 using Pelberia.Data.Utils;
 using Pelberia.Data.Web;
-using Pelberia.Data.Web.Extensions;
-using Pelberia.Data.Web.Security;
 using LanvaLix;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.OfflineSupport.Provider;
 using Pelberia.Data.Queries;
 using Pelberia.Data.Utils;
 using LanvaLix.Editor;

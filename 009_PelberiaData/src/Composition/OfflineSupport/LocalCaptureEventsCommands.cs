@@ -1,5 +1,4 @@
 using DynamicData.Kernel;
-using Pelberia.Data.Audit;
 using Pelberia.Data.Commands;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.OfflineSupport.Audit;

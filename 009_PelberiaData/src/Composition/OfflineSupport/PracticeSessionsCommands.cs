@@ -1,10 +1,8 @@
-using Pelberia.Data.Audit;
 using Pelberia.Data.Commands;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.OfflineSupport.Audit;
 using Pelberia.Data.Web;
 using LanvaLix.Editor;
-using Synergy.Model.Filtering;
 using System;
 using System.Reactive;
 using System.Reactive.Linq;

@@ -1,6 +1,5 @@
 using Pelberia.Data.Commands;
 using Pelberia.Data.Local;
-using Pelberia.Data.RealtimeDatabase;
 using Pelberia.Data.Web;
 using LanvaLix;
 using LanvaLix.Security;

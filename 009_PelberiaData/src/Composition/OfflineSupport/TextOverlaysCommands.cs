@@ -1,5 +1,4 @@
 using DynamicData.Kernel;
-using Pelberia.Data.Audit;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;

@@ -1,13 +1,8 @@
 using Pelberia.Asset.ExternalAssetService.Client;
-using Pelberia.Asset.ExternalAssetService.Models.Diagnostics.V1;
 using Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1;
-using Pelberia.Asset.ExternalAssetService.Models.SSI.V1;
-using Pelberia.Asset.ExternalAssetService.Models.Video.V1;
-using Pelberia.Asset.ExternalAssetService.Models.Vizrt.V1;
 using Pelberia.Client.Web;
 using Pelberia.Data.Commands;
 using Pelberia.Data.OfflineSupport;
-using Synergy.Extensions.Http.Client;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;

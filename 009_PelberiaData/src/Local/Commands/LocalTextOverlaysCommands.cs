@@ -1,13 +1,10 @@
 using Pelberia.Api.Commands;
 using Pelberia.Asset.ExternalAssetService.Client;
-using Pelberia.Asset.ExternalAssetService.Models.Image.V1;
 using Pelberia.Client.Web;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
-using Synergy.Extensions.Http.Client;
 using LanvaLix.Editor;
-using Pelberia.Security.Http.Client;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;

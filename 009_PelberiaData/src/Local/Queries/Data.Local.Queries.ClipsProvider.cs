@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.Queries;
-using LanvaLix.Editing;
 using LanvaLix.Editor;
 
 namespace Pelberia.Data.Local.Queries;

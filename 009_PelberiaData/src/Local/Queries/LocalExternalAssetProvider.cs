@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 
 using Pelberia.Api.Commands.Editor;
-using Pelberia.Asset.ExternalAssetService.Client.Bralavan.V1;
 using Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1;
 using Pelberia.Data.Commands;
 using Pelberia.Data.OfflineSupport;

@@ -1,5 +1,4 @@
 using Pelberia.Asset.ExternalAssetService.Client;
-using Pelberia.Asset.ExternalAssetService.Models.Common.V1;
 using Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1;
 using Pelberia.Client;
 using Pelberia.Data.Commands;

@@ -1,5 +1,4 @@
 using Pelberia.Api.Commands.Config;
-using Pelberia.Api.Commands.Conform;
 using Pelberia.Client;
 using Pelberia.Data.Entities;
 using Pelberia.Data.Queries;

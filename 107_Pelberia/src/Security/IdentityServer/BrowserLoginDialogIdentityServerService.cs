@@ -132,10 +132,10 @@ namespace Pelberia.Security.IdentityServer
                 return AuthenticationError.None;
 
             if (result.Error.Contains(SecurityTokenNotYetValidException))
-                return AuthenticationError.SystemTimeBehindServer;
+                return AuthenticationError.TokenNotYetValid;
 
             if (result.Error.Contains(SecurityTokenExpiredException))
-                return AuthenticationError.SystemTimeAheadServer;
+                return AuthenticationError.TokenExpired;
 
             // Any other error maps to None, so callers see a false result without a specific
             // reason.

@@ -136,7 +136,7 @@ namespace Pelberia.Security.IdentityServer
                 }
                 catch (SocketException e)
                 {
-                    this.LogVerbose("Authentication", e, "Failed to start login TCP listener on {@Port}.", port);
+                    this.LogVerbose("Authentication", e, "Failed to start login TCP listener on {@Port}.", new object[] { port });
                     _loginListener = null;
                     _internalException = e;
                     continue;
@@ -169,7 +169,7 @@ namespace Pelberia.Security.IdentityServer
                 }
                 catch (SocketException e)
                 {
-                    this.LogVerbose("Authentication", e, "Failed to start logout TCP listener on {@Port}.", port);
+                    this.LogVerbose("Authentication", e, "Failed to start logout TCP listener on {@Port}.", new object[] { port });
                     _logoutListener = null;
                     _internalException = e;
                     continue;
@@ -308,7 +308,7 @@ namespace Pelberia.Security.IdentityServer
                     // The exception text is shown in the browser page, and the exception is then
                     // rethrown.
                     await SendResponseAsync(client, e.Message, true);
-                    Error = AuthenticationError.InvalidResponse;
+                    Error = AuthenticationError.Response;
                     throw;
                 }
             }
@@ -333,7 +333,7 @@ namespace Pelberia.Security.IdentityServer
                 {
                     this.LogWarning("Authentication", "Authorization code token request failed.");
                     await SendResponseAsync(client, _notificationService.FailedToGetAccessToken, true);
-                    Error = AuthenticationError.AccessTokenFailed;                    
+                    Error = AuthenticationError.AccessToken;                    
                     return false;
                 }
 

@@ -12,7 +12,7 @@ namespace Pelberia.Security.IdentityServer
         /// <summary>
         /// Passes every dependency straight to the base constructor unchanged.
         /// </summary>
-        public IdentityServerService(IIdentityServerConfiguration configuration, IIdentityServerNotifications notificationService, ITokenProvider tokenProvider) : base(configuration, notificationService, tokenProvider)
+        public IdentityServerService(IIdentityServerConfiguration configuration, IIdentityServerNotifications notificationService, ITokenProvider tokenProvider, ISystemService systemService) : base(configuration, notificationService, tokenProvider, systemService)
         {
         }
 

@@ -1,5 +1,4 @@
 using Serilog;
-using Pelberia.Data.Composition.OfflineSupport.Entities;
 using Pelberia.Data.Entities;
 using Pelberia.Data.Local;
 using Pelberia.Data.Queries;

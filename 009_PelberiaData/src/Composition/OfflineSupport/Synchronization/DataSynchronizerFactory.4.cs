@@ -8,7 +8,6 @@ using Pelberia.Data.Queries;
 using Pelberia.Data.Web;
 using Pelberia.Data.Local.Storage;
 using LanvaLix.Editor;
-using Pelberia.Data.OfflineSupport.Audit.Stores;
 
 namespace Pelberia.Data.Composition.OfflineSupport.Synchronization;
 

@@ -14,10 +14,8 @@ using Pelberia.Data.OfflineSupport.Audit;
 using Pelberia.Data.Queries;
 using Pelberia.Data.Utils;
 using Pelberia.Data.Web;
-using Synergy.Event;
 using LanvaLix.Config;
 using LanvaLix.Editor;
-using Synergy.Presentation.Synchronization;
 
 namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
 {

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Pelberia.Data;
-using Pelberia.Data.Composition.Flow;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using Serilog;

@@ -1,0 +1,8 @@
+using LanvaLix.Annotation;
+
+namespace Pelberia.Api.Commands.Basketball
+{
+    public interface IBasketballAnnotationCommands : IAnnotationCommands<BasketballAnnotation>
+    {
+    }
+}

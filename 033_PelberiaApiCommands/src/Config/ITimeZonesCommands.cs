@@ -1,0 +1,6 @@
+namespace Pelberia.Api.Commands.Config
+{
+    public interface ITimeZonesCommands : IReadOnlyCommands<LanvaLix.Config.TimeZone>
+    {
+    }
+}
