@@ -1,5 +1,4 @@
 using System;
-using Synergy.Model;
 
 namespace LanvaLix
 {
