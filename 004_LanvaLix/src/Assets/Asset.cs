@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LanvaLix.Security;
 using LanvaLix.Sport;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Assets
 {

@@ -1,5 +1,4 @@
 using System;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Assets
 {

@@ -1,4 +1,3 @@
-using LanvaLix.Utility;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LanvaLix.Sport;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Assets
 {

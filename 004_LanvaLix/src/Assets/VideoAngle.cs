@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Assets
 {

@@ -73,7 +73,7 @@ namespace LanvaLix.Baseball
 
 		public Source Source { get; set; }
 
-        public PelberiaSite? LastUpdateSite { get; set; }
+        public SynergySite? LastUpdateSite { get; set; }
 
 		/// <summary>
 		/// Offset of the event start within the video; null when unknown.

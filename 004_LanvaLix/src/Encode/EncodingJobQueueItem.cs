@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using LanvaLix.Admin;
 using LanvaLix.Operations;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using LanvaLix.Admin;
 using System;
 
 namespace LanvaLix.Encode

@@ -98,7 +98,7 @@ namespace LanvaLix.Baseball.Consolidated
         /// <summary>
         /// Null means no site has been recorded for the last update.
         /// </summary>
-        public PelberiaSite? LastUpdateSite { get; set; }
+        public SynergySite? LastUpdateSite { get; set; }
         public int GamePlateAppearanceNumber { get; set; }
 
         public Source.LineupEntry Catcher { get; set; }

@@ -1,5 +1,4 @@
 using System;
-using LanvaLix.Facilities;
 using LanvaLix.Security;
 using LanvaLix.Sport;
 

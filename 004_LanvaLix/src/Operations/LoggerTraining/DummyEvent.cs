@@ -1,4 +1,3 @@
-using LanvaLix.Workflows;
 
 namespace LanvaLix.Operations.LoggerTraining
 {

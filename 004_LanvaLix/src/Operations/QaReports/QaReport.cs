@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using LanvaLix.Security;
-using LanvaLix.Workflows;
 
 namespace LanvaLix.Operations.QaReports;
 

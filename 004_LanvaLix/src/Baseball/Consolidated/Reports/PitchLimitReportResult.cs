@@ -1,7 +1,6 @@
 using System;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Sport;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Baseball.Consolidated.Reports
 {

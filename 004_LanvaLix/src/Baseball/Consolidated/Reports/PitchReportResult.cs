@@ -1,5 +1,4 @@
 using LanvaLix.Sport;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Baseball.Consolidated.Reports
 {

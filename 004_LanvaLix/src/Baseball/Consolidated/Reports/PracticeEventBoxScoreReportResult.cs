@@ -1,7 +1,6 @@
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
 using LanvaLix.Sport;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Baseball.Consolidated.Reports
 {

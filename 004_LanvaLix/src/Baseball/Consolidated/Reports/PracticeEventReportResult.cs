@@ -1,5 +1,4 @@
 using LanvaLix.Baseball.Practice;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Baseball.Consolidated.Reports
 {

@@ -1,6 +1,5 @@
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Sport;
-using LanvaLix.Utility;
 
 namespace LanvaLix.Baseball.Consolidated.Reports
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using LanvaLix.Security;
-using LanvaLix.Workflows;
 
 namespace LanvaLix.Operations.PlayerTracking.QaPipeline
 {
