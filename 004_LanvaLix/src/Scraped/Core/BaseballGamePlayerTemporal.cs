@@ -6,7 +6,7 @@ namespace LanvaLix.Scraped.Core
   /// <summary>
   /// Adds a UTC timestamp for when this state was recorded; null when unknown.
   /// </summary>
-  public class BaseballGamePlayerTemporal : Sport.BaseballGamePlayer
+  public class BaseballGamePlayerTemporal : LanvaLix.Sport.BaseballGamePlayer
   {
     public DateTime? Utc { get; set; }
   }

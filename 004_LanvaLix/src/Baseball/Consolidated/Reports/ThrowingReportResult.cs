@@ -19,7 +19,7 @@ namespace LanvaLix.Baseball.Consolidated.Reports
         public LineupEntry Fielder { get; set; }
         public Trajectory Trajectory { get; set; }
         public ThrowType ThrowType { get; set; }
-        public Position ThrowToPosition { get; set; }
+        public Source.Position ThrowToPosition { get; set; }
         public ThrowAccuracy ThrowAccuracy { get; set; }
         /// <summary>
         /// Has the same ThrowAccuracy type as ThrowAccuracy despite the plural name; keep both when

@@ -1,0 +1,17 @@
+using LanvaLix.Baseball.Consolidated;
+using LanvaLix.Sport;
+
+namespace LanvaLix.Baseball
+{
+    /// <summary>
+    /// One team found by a search, with the search score.
+    /// </summary>
+    public class TeamSearchResult
+    {
+        public LeagueRef LeagueRef { get; set; }
+        public BasicMonikerRef LastPlayedSeasonRef { get; set; }
+        public TeamRef TeamRef { get; set; }
+
+        public double ResultScore { get; set; }
+    }
+}

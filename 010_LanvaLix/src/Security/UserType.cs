@@ -1,0 +1,13 @@
+namespace LanvaLix.Security
+{
+	/// <summary>
+	/// Kind of user account.
+	/// </summary>
+	public enum UserType
+	{
+		Standard,
+		Admin,
+		Jtr,
+		Sta
+	}
+}
