@@ -325,7 +325,7 @@ namespace LanvaLix.Baseball
 
     public interface IRunnerAdvancedTagsEvent
     {
-        List<RunnerAdvancedTags> RunnersTags { get; set; }
+        List<Consolidated.Source.RunnerAdvancedTags> RunnersTags { get; set; }
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using LanvaLix.Baseball.Consolidated;
-using LanvaLix.Sport;
 
 namespace LanvaLix.Baseball
 {

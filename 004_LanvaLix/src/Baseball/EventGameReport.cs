@@ -1,0 +1,13 @@
+using LanvaLix.Sport.Baseball;
+
+namespace LanvaLix.Baseball
+{
+    /// <summary>
+    /// A game found by an event report, with the key of its report row.
+    /// </summary>
+    public class EventGameReport<TGame> : IGameReport<TGame> where TGame : BatballGame
+    {
+        public ReportId id { get; set; }
+        public TGame Item { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvaLix.Baseball
+{
+    /// <summary>
+    /// An event that has video.
+    /// </summary>
+    public interface IVideoEvent
+    {
+    }
+}
