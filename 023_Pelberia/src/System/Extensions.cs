@@ -7,7 +7,7 @@ using Pelberia.Logger;
 
 namespace System
 {
-	public static class Extensions
+	public static partial class Extensions
 	{
 		internal static string TryGetString(this LogEvent evt, string property) => evt.Properties.TryGetValue(property, out var v) ? (string)((ScalarValue)v).Value : null;
 

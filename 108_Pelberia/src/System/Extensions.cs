@@ -2,7 +2,7 @@ using System;
 
 namespace System
 {
-    public static class Extensions
+    public static partial class Extensions
     {
         /// <summary>
         /// Only the Kind flag changes; the ticks stay the same, so no time-zone conversion is done.

@@ -1,6 +1,5 @@
 using ReactiveUI;
 using Splat;
-using Pelberia.Common.Logging;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;

@@ -14,7 +14,7 @@ namespace Pelberia.Filtering
     /// <summary>
     /// See https://codereview.stackexchange.com/questions/170660/implementing-ilist-in-a-type-safe-manner for read-only list information
     /// </summary>
-    public class FilterableCollection<T> : ReactiveObject, IFilterableCollection<T>
+    public class FilterableCollection<T> : ReactiveObject, IFilterableCollection<T>, IList
     {
         public FilterableCollection(IEnumerable<T> source, IFilterPredicate<T> filter, Func<T, T, int> orderer = null)
         {

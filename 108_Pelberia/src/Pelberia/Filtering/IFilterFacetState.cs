@@ -1,5 +1,17 @@
+using Pelberia.Common;
+
 namespace Pelberia.Filtering
 {
+    /// <summary>
+    /// The captured selection of one facet.
+    /// </summary>
+    public interface IFilterFacetState
+    {
+        bool IsSelected { get; }
+
+        void RestoreState(ISelectableModel facet);
+    }
+
     /// <summary>
     /// A snapshot of one facet's selection, used by RestoreState to put it back.
     /// </summary>

@@ -3,6 +3,13 @@ using Pelberia.Common;
 namespace Pelberia.Filtering
 {
     /// <summary>
+    /// A predicate over items of any type, as an untyped filterable collection exposes it.
+    /// </summary>
+    public interface IFilterPredicate
+    {
+    }
+
+    /// <summary>
     /// Defines the base contract for a predicate that can be used to filter an item of type <typeparamref name="T"/>
     /// </summary>
     /// <typeparam name="T">The type of the items to be filtered by this filter</typeparam>

@@ -9,8 +9,7 @@ using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
-using Splat.Logging;
-using Synergy.Collections;
+using Splat;
 
 namespace Pelberia.Common.Collections
 {
@@ -216,7 +215,7 @@ namespace Pelberia.Common.Collections
             }
             catch (Exception e) when (!ThrowExceptionsOnLoad)
             {
-                Logger.Error(e);
+                this.Log().Error(e);
             }
             finally
             {

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
-using Synergy.Collections;
 
 namespace Pelberia.Common.Collections
 {

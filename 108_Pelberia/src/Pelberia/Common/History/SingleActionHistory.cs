@@ -1,7 +1,6 @@
 using ReactiveUI;
 using System;
 using Splat;
-using Pelberia.Common.Logging;
 
 namespace Pelberia.Common.History
 {
