@@ -1,6 +1,5 @@
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Styles;
-using Pelberia.Client.Controls.Timeline.Views.Media;
 using Pelberia.Client.Controls.Timeline.Views.Special;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;

@@ -3,7 +3,6 @@ using ReactiveUI;
 using SkiaSharp;
 using Pelberia;
 using Pelberia.Client.Skia.ViewModels;
-using Pelberia.Client.Style;
 
 namespace Pelberia.Client.Controls.Timeline
 {

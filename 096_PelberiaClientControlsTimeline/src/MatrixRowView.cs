@@ -2,7 +2,6 @@ using ReactiveUI;
 
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Layout;
-using Pelberia.Client.Controls.Skia.Timeline;
 
 using System;
 using System.Linq;

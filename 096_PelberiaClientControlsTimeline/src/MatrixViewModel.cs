@@ -13,7 +13,6 @@ using Pelberia.Client.Controls.Timeline.Primitives;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Layout;
-using Pelberia.Client.Style;
 
 namespace Pelberia.Client.Controls.Timeline
 {

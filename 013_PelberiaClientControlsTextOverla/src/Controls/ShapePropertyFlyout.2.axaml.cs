@@ -3,11 +3,6 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
-using Pelberia.Client.Avalonia.Infrastructure;
-using Pelberia.Client.Skia.Core.Infrastructure.Logging;
-using Pelberia.Client.Skia.Core.Text;
-using Pelberia.Client.Skia.Core.Text.Model;
-using Pelberia.Client.Skia.Core.Text.Renderers;
 using Pelberia.Themes.Avalonia;
 
 namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls;

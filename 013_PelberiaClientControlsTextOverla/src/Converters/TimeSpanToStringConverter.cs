@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Avalonia.Data.Converters;
-using Pelberia.Editor.Model.Constants;
 using Pelberia.Themes.Avalonia.Behaviors.Validation;
 
 namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Converters;

@@ -1,5 +1,4 @@
 using Serilog;
-using Pelberia.Controls.Commands;
 using Pelberia.Controls.ViewModels;
 
 

@@ -7,8 +7,6 @@ using Avalonia.Logging;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Pelberia.Client.Controls.Tagging.Avalonia.Controls;
-using Pelberia.Client.Controls.Tagging.Converters;
-using Pelberia.Client.Controls.Tagging.ViewModels.Editors;
 using Pelberia.Editor.Model.Configuration;
 
 namespace Pelberia.Client.Controls.Tagging.Editors;

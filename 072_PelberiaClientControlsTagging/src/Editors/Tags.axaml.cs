@@ -3,7 +3,6 @@ using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
-using Pelberia.Client.Controls.Tagging.Editors.Hierarchy;
 
 namespace Pelberia.Client.Controls.Tagging.Editors;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Avalonia.Media;
 using ReactiveUI;
 using Pelberia.Client.Controls.Slider.ViewModels;
-using Pelberia.Client.Controls.Slider.ViewModels.Helpers;
 using Pelberia.Client.Skia.Animations;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Utilities;

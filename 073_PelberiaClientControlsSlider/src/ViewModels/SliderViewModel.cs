@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using Avalonia;
 using ReactiveUI;
-using Pelberia.Client.Controls.Slider.ViewModels.Helpers;
-using Pelberia.Themes.ViewModels;
 
 namespace Pelberia.Client.Controls.Slider.ViewModels;
 

@@ -3,7 +3,6 @@ using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Operations;
 using Pelberia.Client.Controls.Timeline.Views;
 using Pelberia.Client.Skia;
-using Pelberia.Client.Skia.Controls;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;

@@ -4,7 +4,6 @@ using SkiaSharp;
 using System;
 using System.Reactive.Disposables;
 using Pelberia.Client.Skia.Layout;
-using Pelberia.Client.Skia.Layout.Animation;
 using ScrollContext = Pelberia.Client.Controls.Operations.ScrollContext;
 
 namespace Pelberia.Client.Controls.Timeline.Operations;

@@ -1,8 +1,6 @@
 using System;
 using SkiaSharp;
 using Pelberia.Client.Controls.Operations;
-using Pelberia.Client.Controls.Skia.Operations;
-using Pelberia.Client.Controls.Skia.Selectables;
 using Pelberia.Client.Skia.Interfaces;
 
 namespace Pelberia.Client.Controls.Timeline.Operations

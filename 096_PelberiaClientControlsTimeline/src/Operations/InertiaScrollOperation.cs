@@ -1,5 +1,4 @@
 using Pelberia.Client.Controls.Operations;
-using Pelberia.Client.Controls.Timeline.ViewModels.Scroll;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Services;

@@ -6,13 +6,11 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using SkiaSharp;
 using Pelberia.Client.Controls.Timeline.Primitives;
-using Pelberia.Client.Skia.Layout.Animations;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using DynamicData;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
-using Pelberia.Client.Skia.Layout.Images;
 
 namespace Pelberia.Client.Controls.Timeline.ViewModels;
 

@@ -1,6 +1,5 @@
 using SkiaSharp;
 using Pelberia.Client;
-using Pelberia.Client.Controls.Extensions;
 using Pelberia.Client.Controls.Timeline.Bands;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Extensions;

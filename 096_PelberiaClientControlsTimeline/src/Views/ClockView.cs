@@ -1,7 +1,5 @@
 using System;
 using SkiaSharp;
-using Pelberia.Client.Controls.Timeline.Interfaces;
-using Pelberia.Client.Controls.Timeline.Layout;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Skia.Interfaces;

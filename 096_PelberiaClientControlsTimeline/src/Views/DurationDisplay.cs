@@ -1,4 +1,3 @@
-using Pelberia.Client.Controls.Sidecar.Views.Timeline.Services;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Extensions;
@@ -8,8 +7,6 @@ using Pelberia.Client.Skia.Layout.Brushes;
 using Pelberia.Client.Skia.Layout.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
-using Pelberia.Client.Skia.ViewModels.Timelines;
-using Synergy.Keys;
 using ReactiveUI;
 using SkiaSharp;
 using System;

@@ -1,4 +1,3 @@
-using Pelberia.Client.Skia.ViewModels.Timelines;
 using Pelberia.Client.Skia.Layout;
 using System;
 using System.Reactive.Linq;

@@ -1,6 +1,5 @@
 using Pelberia.Client.Controls.Operations;
 using Pelberia.Client.Skia.Layout;
-using Pelberia.Client.Skia.ViewModels.Timelines;
 using SkiaSharp;
 using System;
 using ReactiveUI;

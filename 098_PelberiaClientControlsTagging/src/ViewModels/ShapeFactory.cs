@@ -6,11 +6,8 @@ using SkiaSharp;
 using System;
 using System.Linq;
 using Pelberia.Client.Controls.Skia.ViewModels;
-using Pelberia.Client.Controls.Skia.ViewModels.Extensions;
-using Pelberia.Client.Controls.Tagging.ViewModels.Extensions;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia.Layout;
-using Pelberia.Client.Skia.Shapes.Interfaces.Link;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels

@@ -3,7 +3,6 @@ using System.Linq;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Editor.ViewModel.Abstract;
-using Synergy.ReactiveExtensions;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels
 {

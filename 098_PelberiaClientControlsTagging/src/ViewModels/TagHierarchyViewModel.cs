@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
-using Synergy.ReactiveExtensions;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels
 {

@@ -7,7 +7,6 @@ using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Synergy.ReactiveExtensions;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels
 {

@@ -4,9 +4,7 @@ using ReactiveUI;
 using Splat;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels;
-using Pelberia.Client.Controls.ShotChart.ViewModels.Repositories;
 using Pelberia.Client.Controls.Operations;
-using Pelberia.Client.Primitives;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Operations;
 using Pelberia.Client.Skia.Primitives;
@@ -17,10 +15,6 @@ using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Client.Skia.ViewModels;
-using Pelberia.Client.Skia.ViewModels.Base;
-using Pelberia.Client.Skia.ViewModels.Base.Shape;
-using Pelberia.Client.Skia.ViewModels.Menu;
-using Pelberia.Controls.Base.Interfaces;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -31,8 +25,6 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
-using Pelberia.Client.Controls.Tagging.ViewModels.Infrastructure;
-using Pelberia.Client.Controls.Tagging.ViewModels.Services;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels
 {

@@ -11,22 +11,17 @@ using ReactiveUI;
 
 using Serilog;
 
-using Pelberia.Api.Extensions;
 using Pelberia.Client.Controls.Operations;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
 using Pelberia.Client.Extensions;
-using Pelberia.Client.Mappings;
-using Pelberia.Client.PlayerStateManager;
-using Pelberia.Client.Services.VideoPlayer;
 using Pelberia.Client.Skia.Animations;
 using Pelberia.Client.Skia.Operations;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Shapes.Text.Interfaces;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Editor.Model.Configuration;
 
@@ -34,7 +29,6 @@ using SkiaSharp;
 
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Shapes.Abstraction;
-using Pelberia.Client.Skia.Shapes.Rectangle.Events;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels;
 

@@ -10,27 +10,19 @@ using ReactiveUI;
 using Serilog;
 using SkiaSharp;
 using Pelberia.Client.Controls.Operations;
-using Pelberia.Client.Controls.Operations.BubbleToolBar;
-using Pelberia.Client.Controls.Operations.CreateShape;
-using Pelberia.Client.Controls.Shot.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence.V2;
-using Pelberia.Client.Controls.Tagging.ViewModels.Tagging;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Operations;
 using Pelberia.Client.Skia.Primitives;
-using Pelberia.Client.Skia.Primitives.Configurations;
-using Pelberia.Client.Skia.Rendering;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Client.Skia.ViewModels;
-using Pelberia.Client.Skia.Visitors;
-using Pelberia.Client.ViewModels;
 
 #endregion
 

@@ -10,17 +10,9 @@ using Splat;
 using Pelberia.Client.Controls.Operations;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
-using Pelberia.Client.Controls.Skia.Workflows;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
-using Pelberia.Client.Controls.Workflow;
-using Pelberia.Client.Controls.Workflow.State.DefinedStates;
-using Pelberia.Client.Core;
-using Pelberia.Client.Core.Interfaces;
-using Pelberia.Client.Core.Tagging.Events;
-using Pelberia.Client.History.Commands;
-using Pelberia.Client.Licensing;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
@@ -28,9 +20,6 @@ using SkiaSharp;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.ViewModels;
-using Synergy.Contracts;
-using Pelberia.Controls.Base.Interfaces;
-using Synergy.Drive.DataModel;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels;
 

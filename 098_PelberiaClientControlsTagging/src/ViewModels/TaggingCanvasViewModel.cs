@@ -9,26 +9,15 @@ using SkiaSharp;
 using Splat;
 using Pelberia;
 using Pelberia.Client.Controls.Operations;
-using Pelberia.Client.Controls.Shot;
-using Pelberia.Client.Controls.ShotChart.UniversalLayout.Content;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
-using Pelberia.Client.Core;
-using Pelberia.Client.Core.Interfaces;
-using Pelberia.Client.Core.Tagging.Events;
 using Pelberia.Client.Extensions;
-using Pelberia.Client.History.Commands;
-using Pelberia.Client.Licensing;
-using Pelberia.Client.Settings;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Primitives;
-using Pelberia.Client.Skia.Shapes.SharedSettings;
 using Pelberia.Client.Skia.ViewModels;
-using Pelberia.Controls.Base.Interfaces;
-using Synergy.Drive.DataModel;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels;
 

@@ -1,3 +1,4 @@
+using SkiaSharp;
 using Pelberia.Client.Skia.Services;
 
 namespace Pelberia.Client.Skia.Interfaces;

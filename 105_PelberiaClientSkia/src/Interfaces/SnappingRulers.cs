@@ -1,3 +1,4 @@
+using SkiaSharp;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 
 namespace Pelberia.Client.Skia.Interfaces;

@@ -1,6 +1,5 @@
 using SkiaSharp;
 using Pelberia.Client.Skia.Layout.Brushes;
-using Pelberia.Client.Skia.Layout.Enums;
 using Pelberia.Client.Skia.Layout.Interfaces;
 using System.Runtime.CompilerServices;
 

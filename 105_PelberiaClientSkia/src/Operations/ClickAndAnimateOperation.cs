@@ -1,6 +1,4 @@
 using SkiaSharp;
-using Pelberia.Client.Core;
-using Pelberia.Client.Helpers;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Interfaces;

@@ -7,7 +7,6 @@ using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Shapes.Static.FreeHand;
 
 namespace Pelberia.Client.Skia.Operations;
 

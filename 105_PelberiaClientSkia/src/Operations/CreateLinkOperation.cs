@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using SkiaSharp;
-using Pelberia.Client.Helpers;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Interfaces;
@@ -12,7 +11,6 @@ using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Shapes.Static.Link;
 
 namespace Pelberia.Client.Skia.Operations;
 

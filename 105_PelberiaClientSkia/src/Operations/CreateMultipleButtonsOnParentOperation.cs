@@ -5,7 +5,6 @@ using DynamicData;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia.Helpers;
 using Pelberia.Client.Skia.Interfaces;
-using Pelberia.Client.Skia.Shapes.Abstract;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Utilities;
 using SkiaSharp;

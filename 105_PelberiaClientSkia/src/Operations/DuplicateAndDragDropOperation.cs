@@ -1,3 +1,4 @@
+using SkiaSharp;
 using DynamicData;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;

@@ -2,6 +2,9 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using SkiaSharp;
+using Pelberia.Client.Skia.Interfaces;
+using Pelberia.Client.Skia.Services;
+using Pelberia.Editor.Model.Configuration;
 
 namespace Pelberia.Client.Skia.Operations;
 
@@ -59,4 +62,35 @@ public class InverseMatrixOperationDecorator : IShapeOperation
     /// <param name="canvas">The SKCanvas on which to draw.</param>
     /// <param name="info">The image information.</param>
     public void Draw(SKCanvas canvas, SKImageInfo info) => _decoratedOperation.Draw(canvas, info);
+
+    public IShape SelectedShape => _decoratedOperation.SelectedShape;
+
+    public bool IsAlignableToShapes => _decoratedOperation.IsAlignableToShapes;
+
+    public SKSize CanvasSize
+    {
+        get => _decoratedOperation.CanvasSize;
+        set => _decoratedOperation.CanvasSize = value;
+    }
+
+    public bool ShouldFinishOnMouseUp => _decoratedOperation.ShouldFinishOnMouseUp;
+
+    public bool IsFinished => _decoratedOperation.IsFinished;
+
+    /// <summary>
+    /// Pointer locations reach the wrapped operation in the shape's unrotated space.
+    /// </summary>
+    public void MouseMove(SKPoint location, bool isWithinClickRange, ModifierKeys modifierKeys) =>
+        _decoratedOperation.MouseMove(_inverseMatrix.MapPoint(location), isWithinClickRange, modifierKeys);
+
+    public void MouseUp(SKPoint location, MouseEventData eventData) =>
+        _decoratedOperation.MouseUp(_inverseMatrix.MapPoint(location), eventData);
+
+    public void Finish(SKPoint? location)
+    {
+        _decoratedOperation.Finish(location.HasValue ? _inverseMatrix.MapPoint(location.Value) : null);
+        _onFinish?.Invoke();
+    }
+
+    public bool KeyDown(ActionKeys action, HotKey hotKey) => _decoratedOperation.KeyDown(action, hotKey);
 }

@@ -1,3 +1,4 @@
+using SkiaSharp;
 using Pelberia.Client.Skia.Helpers;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Services;

@@ -1,9 +1,6 @@
-using Pelberia.Client.Core.DataModel;
-using Pelberia.Client.Core.Helpers;
-using Pelberia.Client.ExtensionMethods;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia.Interfaces;
-using Pelberia.Client.Skia.Operations.Abstraction;
+using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes.Abstraction.Line;
 using Pelberia.Client.Skia.ViewModels;
 using SkiaSharp;
@@ -39,7 +36,7 @@ namespace Pelberia.Client.Skia.Operations
             _originalIsDetached = lineShape.ControlPointIsDetached;
         }
 
-        public override void MouseMove(SKPoint location, bool isWithinClickRange)
+        public override void MouseMove(SKPoint location, bool isWithinClickRange, ModifierKeys modifierKeys)
         {
             // Movement is applied as a delta from the last pointer position, so the grab offset is
             // kept. From (10,10) to (13,8) shifts the point by (3,-2).

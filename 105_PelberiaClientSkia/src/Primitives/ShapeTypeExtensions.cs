@@ -1,4 +1,3 @@
-using Pelberia.Client.Skia.Shapes.General;
 
 namespace Pelberia.Client.Skia.Primitives
 {

@@ -1,3 +1,4 @@
+using Avalonia.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;

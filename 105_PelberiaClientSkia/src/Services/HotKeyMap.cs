@@ -1,3 +1,4 @@
+using Avalonia.Input;
 using System;
 
 namespace Pelberia.Client.Skia.Services

@@ -1,7 +1,6 @@
 using System;
 using SkiaSharp;
 using Pelberia.Client.Skia.Animations;
-using Pelberia.Client.Skia.Exceptions;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Interfaces;

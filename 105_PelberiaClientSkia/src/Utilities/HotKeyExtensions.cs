@@ -1,3 +1,4 @@
+using Avalonia.Input;
 using System;
 using Pelberia.Client.Skia.Services;
 

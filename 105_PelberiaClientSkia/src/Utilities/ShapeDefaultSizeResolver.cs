@@ -1,6 +1,5 @@
 using SkiaSharp;
 using Pelberia.Client.Skia.Primitives;
-using Pelberia.Client.Skia.Values.Synergy.Client.Skia.Primitives;
 using System;
 
 namespace Pelberia.Client.Skia.Utilities

@@ -1,7 +1,6 @@
 using SkiaSharp;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Values.Synergy.Client.Skia.Primitives;
 
 namespace Pelberia.Client.Skia.Utilities
 {

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace Pelberia.Client.Skia.Views;
 

@@ -1,6 +1,5 @@
 using SkiaSharp;
 using Pelberia.Client.Skia.Interfaces;
-using Pelberia.Client.Skia.Models;
 
 namespace Pelberia.Client.Skia.Views;
 

@@ -10,7 +10,6 @@ using Avalonia.LogicalTree;
 using Avalonia.Xaml.Interactivity;
 using ReactiveUI;
 using Pelberia.Client.Validation;
-using Pelberia.Controls.Base;
 using System.Reactive.Linq;
 
 namespace Pelberia.Themes.Avalonia.Behaviors.Validation;

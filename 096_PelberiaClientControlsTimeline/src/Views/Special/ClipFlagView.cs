@@ -1,6 +1,5 @@
 using Splat;
 using Pelberia.Client.Controls.Timeline.Styles;
-using Pelberia.Client.Controls.Timeline.ViewModels.Special;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Layout.Brushes;
 using Pelberia.Client.Skia.Layout.Interfaces;
@@ -10,7 +9,6 @@ using System.Linq;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using DynamicData;
 using ReactiveUI;
-using Pelberia.Client.Controls.Styles;
 
 namespace Pelberia.Client.Controls.Timeline.Views.Special
 {

@@ -3,7 +3,6 @@ using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Layout.Interfaces;
-using Pelberia.Client.Skia.Animations.Interfaces;
 using Serilog;
 using ReactiveUI;
 using System;
@@ -15,7 +14,6 @@ using SkiaSharp;
 using Pelberia.Client.Controls;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Timeline.Styles;
-using Pelberia.Client.Core.Helpers;
 
 namespace Pelberia.Client.Controls.Timeline.Views.Special;
 

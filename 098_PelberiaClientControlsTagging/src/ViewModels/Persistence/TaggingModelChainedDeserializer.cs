@@ -16,7 +16,6 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Shapes.Interfaces.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.ViewModels;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels.Persistence;

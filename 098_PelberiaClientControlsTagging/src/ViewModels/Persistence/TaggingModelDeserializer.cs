@@ -1,6 +1,4 @@
 using SkiaSharp;
-using Pelberia.Client.Controls.Tagging.FontRepository;
-using Pelberia.Client.Controls.Tagging.ViewModels.Extensions;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
@@ -11,12 +9,9 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Serilog;
-using Pelberia.Client.Skia.Shapes.Interfaces.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.ViewModels;
-using Pelberia.Client.Skia.Shapes.Interfaces.Constraints;
 using Pelberia.Client.Controls.Skia.ViewModels;
-using Pelberia.Client.Controls.Tagging.ViewModels.Model;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Primitives;
 

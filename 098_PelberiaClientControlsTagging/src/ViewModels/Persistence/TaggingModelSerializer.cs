@@ -2,8 +2,6 @@ using System.IO;
 using System.Xml.Serialization;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.Persistence.V2;
-using Pelberia.Client.Core.Utils;
-using Pelberia.Client.Skia.Services.HotKey;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;

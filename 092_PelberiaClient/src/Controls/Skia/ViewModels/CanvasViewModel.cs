@@ -5,15 +5,12 @@ using Pelberia.Client.Controls.Operations;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia;
-using Pelberia.Client.Skia.Abstraction;
-using Pelberia.Client.Skia.Abstraction.Line;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Helpers;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Interop;
 using Pelberia.Client.Skia.Operations;
 using Pelberia.Client.Skia.Primitives;
-using Pelberia.Client.Skia.Properties.Configuration;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
@@ -39,8 +36,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Abstraction.Line;
-using Pelberia.Client.Skia.ViewModels.PropertiesViewModels.FillStyle;
-using Pelberia.Controls.Base.Services;
 
 namespace Pelberia.Client.Controls.Skia.ViewModels;
 

@@ -1,5 +1,4 @@
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Controls.Skia.ViewModels.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;

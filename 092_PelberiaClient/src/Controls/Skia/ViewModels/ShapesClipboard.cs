@@ -2,7 +2,6 @@ using ReactiveUI;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Shapes.Interfaces.Link;
 
 namespace Pelberia.Client.Controls.Skia.ViewModels;
 

@@ -1,9 +1,7 @@
 using System.Windows.Input;
 using ReactiveUI;
-using Pelberia.Client.Controls.Skia.ViewModels.Extensions;
 using Pelberia.Client.History;
 using Pelberia.Editor.ViewModel.Abstract;
-using Synergy.Extensions;
 
 namespace Pelberia.Client.Controls.Skia.ViewModels;
 

@@ -1,12 +1,10 @@
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using SkiaSharp;
 
 namespace Pelberia.Client.Skia.Shapes.Abstraction.Line;
 
-public interface ILineShape : IMultiLineShape
+/// <summary>
+/// A line from its start to its end point, bent through its control point.
+/// </summary>
+public interface ILineShape : IShapeWithControlPoint
 {
-    /// <summary>
-    /// The returned point is null when the line has no bend.
-    /// </summary>
-    SKPoint? GetControlBezierEndingPointNormalized(float normalizeV);
 }

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Pelberia.Client.Controls.Skia.ViewModels.Helpers;
-using Pelberia.Client.Services;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Utilities;
 using SkiaSharp;
 
 namespace Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;

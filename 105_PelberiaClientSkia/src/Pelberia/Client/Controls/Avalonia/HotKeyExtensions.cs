@@ -1,4 +1,3 @@
-using Pelberia.Client.Core;
 using Pelberia.Client.Skia.Services;
 
 namespace Pelberia.Client.Controls.Avalonia

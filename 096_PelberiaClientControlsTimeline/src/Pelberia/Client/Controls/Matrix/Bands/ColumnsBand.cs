@@ -1,17 +1,13 @@
 using Pelberia.Client.Controls.Matrix.Views;
 using Pelberia.Client.Controls.Timeline;
-using Pelberia.Client.Controls.Timeline.Images;
 using Pelberia.Client.Controls.Timeline.Operations;
-using Pelberia.Client.Controls.Timeline.Style;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Controls.Timeline.Views;
-using Pelberia.Client.Controls.Timeline.Views.Band;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Layout.Brushes;
-using Pelberia.Client.Skia.Layout.Extensions;
 using Pelberia.Client.Skia.Layout.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;

@@ -6,8 +6,6 @@ using System.Linq;
 using SkiaSharp;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Timeline;
-using Pelberia.Client.Controls.Timeline.Events;
-using Pelberia.Client.Controls.Timeline.Style;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Skia.Interfaces;
