@@ -1,4 +1,3 @@
-using Avalonia.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Avalonia.Input;
 using System;
 
 namespace Pelberia.Client.Skia.Services

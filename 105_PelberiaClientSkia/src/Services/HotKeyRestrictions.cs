@@ -1,4 +1,3 @@
-using Avalonia.Input;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Client.Skia.Interfaces;

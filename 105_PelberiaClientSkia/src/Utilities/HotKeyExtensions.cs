@@ -1,4 +1,3 @@
-using Avalonia.Input;
 using System;
 using Pelberia.Client.Skia.Services;
 
