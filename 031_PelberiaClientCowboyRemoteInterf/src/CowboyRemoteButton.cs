@@ -1,7 +1,7 @@
 namespace Pelberia.Client.CowboyRemote.Interfaces
 {
     /// <summary>
-    /// Members take implicit values 0 to 13 in declaration order, so inserting or reordering
+    /// Members take implicit values from 0 in declaration order, so inserting or reordering
     /// members changes their numbers.
     /// </summary>
     public enum CowboyRemoteButton
@@ -20,5 +20,32 @@ namespace Pelberia.Client.CowboyRemote.Interfaces
         DownArrow,
         UpArrow,
         Laser,
+        Up,
+        Down,
+        Left,
+        Right,
+        Select,
+        Eject,
+        Stop,
+        Skip,
+        Back,
+        Sleep,
+        Power,
+        NumberPound,
+        NumberPress,
+        Pause,
+        Export,
+        Cut,
+        SlowPlay,
+        ForwardOne,
+        BackOne,
+        PrintOff,
+        One,
+        Two,
+        Envelope,
+        Record,
+        VolumeUp,
+        VolumeDown,
+        Mute,
      }
 }

@@ -20,10 +20,10 @@ internal sealed class SqliteDatabaseProxy : IDatabaseProxy {
     /// <param name="connectionMode">Database connection mode.</param>
     public SqliteDatabaseProxy(string dbPath, ConnectionMode connectionMode) {
         _dbPath = dbPath;
-        // Default mode opens read-only, so four readers can run in parallel. Other modes get one
+        // Read mode opens read-only, so four readers can run in parallel. Other modes get one
         // connection, which serializes all access. ":memory:" needs the single connection, since
         // each in-memory connection is its own database.
-        int poolSize = connectionMode == ConnectionMode.Default ? 4 : 1;
+        int poolSize = connectionMode == ConnectionMode.Read ? 4 : 1;
         var semaphore = new SemaphoreSlim(poolSize, poolSize);
         var bag = new ConcurrentBag<SqliteConnection>();
         for (int i = 0; i < poolSize; i++)
@@ -34,13 +34,13 @@ internal sealed class SqliteDatabaseProxy : IDatabaseProxy {
     /// <summary>
     /// Private in-memory database, dropped when the pool closes its connection.
     /// </summary>
-    public SqliteDatabaseProxy() : this(":memory:", ConnectionMode.Shared) {
+    public SqliteDatabaseProxy() : this(":memory:", ConnectionMode.Write) {
     }
 
     private static SqliteConnection CreateConnection(string dbPath, ConnectionMode connectionMode) {
         var sqliteConnection = new SqliteConnection(new SqliteConnectionStringBuilder() {
             DataSource = dbPath,
-            Mode = connectionMode == ConnectionMode.Default ? SqliteOpenMode.ReadOnly : SqliteOpenMode.ReadWriteCreate,
+            Mode = connectionMode == ConnectionMode.Read ? SqliteOpenMode.ReadOnly : SqliteOpenMode.ReadWriteCreate,
             Pooling = false
         }.ToString());
         sqliteConnection.Open();
@@ -48,9 +48,9 @@ internal sealed class SqliteDatabaseProxy : IDatabaseProxy {
         sqliteConnection.DefaultTimeout = 30;
         // WAL is stored in the database file and stays on for later openers. An in-memory database
         // keeps its memory journal.
-        if (connectionMode == ConnectionMode.Shared) {
+        if (connectionMode == ConnectionMode.Write) {
             using var pragmaCommand = sqliteConnection.CreateCommand();
-            // Enable WAL mode for shared connection.
+            // Enable WAL mode for the write connection.
             pragmaCommand.CommandText = "PRAGMA journal_mode=WAL;";
             pragmaCommand.ExecuteNonQuery();
         }
