@@ -153,7 +153,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial DoubleHeader DoubleHeader
+        public DoubleHeader DoubleHeader
         {
             get
             {
@@ -176,7 +176,7 @@ namespace Pelberia.Baseball.Model.Games
         public OpsPhase OpsPhase { get; set; }
 
         [Reactive]
-        public partial Season Season
+        public Season Season
         {
             get
             {
@@ -189,7 +189,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial Competition Competition
+        public Competition Competition
         {
             get
             {
@@ -243,7 +243,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial GameTeam HomeTeam
+        public GameTeam HomeTeam
         {
             get
             {
@@ -256,7 +256,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial GameTeam AwayTeam
+        public GameTeam AwayTeam
         {
             get
             {
@@ -288,7 +288,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial Stadium Stadium
+        public Stadium Stadium
         {
             get
             {
@@ -301,7 +301,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial Umpire Umpire
+        public Umpire Umpire
         {
             get
             {
@@ -314,7 +314,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial DateTime? LogDate
+        public DateTime? LogDate
         {
             get
             {
@@ -327,7 +327,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial GameLogStatus LogStatus
+        public GameLogStatus LogStatus
         {
             get
             {
@@ -373,7 +373,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial InningHalf LastLoggedInningHalf
+        public InningHalf LastLoggedInningHalf
         {
             get
             {
@@ -397,7 +397,7 @@ namespace Pelberia.Baseball.Model.Games
         public string Name { get; set; }
 
         [Reactive]
-        public partial EntityId LinkedGameId
+        public EntityId LinkedGameId
         {
             get
             {
@@ -411,7 +411,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial OwnerInfo Owner
+        public OwnerInfo Owner
         {
             get
             {
@@ -424,7 +424,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial TimeZoneInfo TimeZone
+        public TimeZoneInfo TimeZone
         {
             get
             {
@@ -439,7 +439,7 @@ namespace Pelberia.Baseball.Model.Games
         public string JobId { get; set; }
 
         [Reactive]
-        public partial EntityId SportId
+        public EntityId SportId
         {
             get
             {

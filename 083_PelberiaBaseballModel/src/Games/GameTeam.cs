@@ -151,7 +151,7 @@ namespace Pelberia.Baseball.Model.Games
         /// </summary>
         public DataSourceType DataSourceType { get; set; }
 
-        public GamePlayer GetOrAddGamePlayer(EntityId gamePlayerId, Model.Player player, int? number, FieldPosition rosterPosition)
+        public GamePlayer GetOrAddGamePlayer(EntityId gamePlayerId, Player player, int? number, FieldPosition rosterPosition)
         {
             ModelContract.RequiresArgumentNotNull(player != null, nameof(player));
 

@@ -1,4 +1,3 @@
-using Pelberia.Common.Localization;
 using System.Text;
 
 namespace Pelberia.Baseball.Model.Games

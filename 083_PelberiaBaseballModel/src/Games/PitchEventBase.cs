@@ -248,13 +248,13 @@ namespace Pelberia.Baseball.Model.Games
 		}
 
 		[Obsolete("Use PitcherShift instead.", true)]
-		public Player.GamePlayer Pitcher => _pitcherShift.GamePlayer;
+		public GamePlayer Pitcher => _pitcherShift.GamePlayer;
 
 		[Obsolete("Use BatterShift instead.", true)]
-		public Player.GamePlayer Batter => _batterShift.GamePlayer;
+		public GamePlayer Batter => _batterShift.GamePlayer;
 
 		[Obsolete("Use CatcherShift instead.", true)]
-		public Player.GamePlayer Catcher => _catcherShift?.GamePlayer;
+		public GamePlayer Catcher => _catcherShift?.GamePlayer;
 
 		public int PitchEventNumberInGame
 		{
@@ -322,7 +322,7 @@ namespace Pelberia.Baseball.Model.Games
 			}
 		}
 
-		public Pitch GetPreviousPitchInGame(Player.GamePlayer pitcher, bool inclusive)
+		public Pitch GetPreviousPitchInGame(GamePlayer pitcher, bool inclusive)
 		{
 			if (pitcher is null)
 			{
@@ -438,7 +438,7 @@ namespace Pelberia.Baseball.Model.Games
 			Math.Abs(SessionHitFallPositionX) > FloatingPointPrecision ||
 			Math.Abs(SessionHitFallPositionY) > FloatingPointPrecision;
 
-		internal void ReplacePlayer(Player.GamePlayer oldPlayer, IGamePlayerShift newPlayerShift,
+		internal void ReplacePlayer(GamePlayer oldPlayer, IGamePlayerShift newPlayerShift,
 			bool offence, bool defence, out bool isPitcherReplaced)
 		{
 			isPitcherReplaced = false;
@@ -798,7 +798,7 @@ namespace Pelberia.Baseball.Model.Games
 			// A player counts as no longer on base in three cases. He started here but is not on
 			// base at the end. Or a running here has him scoring or out. Or he is the batter, was
 			// on base in the end state before the edit, and is not on it now.
-			var runnersNoLongerOnBase = new HashSet<Player.GamePlayer>();
+			var runnersNoLongerOnBase = new HashSet<GamePlayer>();
 
 			// Remove runners to nullify before updating next pitch events base runners
 			runnersNoLongerOnBase.AddRange(
@@ -818,14 +818,14 @@ namespace Pelberia.Baseball.Model.Games
 			ClearNextPitchEventsBaseRunners(runnersNoLongerOnBase);
 		}
 
-		private void ClearNextPitchEventsBaseRunners(Player.GamePlayer runner)
+		private void ClearNextPitchEventsBaseRunners(GamePlayer runner)
 		{
-			ICollection<Player.GamePlayer> runnersNoLongerOnBase = new List<Player.GamePlayer> { runner };
+			ICollection<GamePlayer> runnersNoLongerOnBase = new List<GamePlayer> { runner };
 
 			ClearNextPitchEventsBaseRunners(runnersNoLongerOnBase);
 		}
 
-		private void ClearNextPitchEventsBaseRunners(ICollection<Player.GamePlayer> runnersNoLongerOnBase)
+		private void ClearNextPitchEventsBaseRunners(ICollection<GamePlayer> runnersNoLongerOnBase)
 		{
 			if (runnersNoLongerOnBase.IsEmpty())
 			{
@@ -1110,7 +1110,7 @@ namespace Pelberia.Baseball.Model.Games
 		#region Validation
 
 		internal override IEnumerable<string> ValidateIntegrity(int pitchEventNumberInGame,
-			Dictionary<Player.GamePlayer, int> pitchCountByPitcher)
+			Dictionary<GamePlayer, int> pitchCountByPitcher)
 		{
 			var errors = base.ValidateIntegrity(pitchEventNumberInGame, pitchCountByPitcher).ToList();
 

@@ -1,4 +1,3 @@
-using Pelberia.Common.Localization;
 using System;
 
 namespace Pelberia.Baseball.Model.Games

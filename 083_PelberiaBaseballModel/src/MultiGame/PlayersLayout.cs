@@ -1,4 +1,3 @@
-using Pelberia.Common.Localization;
 
 namespace Pelberia.Baseball.Model.MultiGame
 {

@@ -1,4 +1,3 @@
-using Pelberia.Common.Localization;
 using System.ComponentModel.DataAnnotations;
 
 namespace Pelberia.Baseball.Model.Practice

@@ -1,5 +1,3 @@
-using Pelberia.Common.Localization;
-using Pelberia.Common.Localization.Base;
 
 namespace Pelberia.Baseball.Model.Games.UploadJobs
 {
