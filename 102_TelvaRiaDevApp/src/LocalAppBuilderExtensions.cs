@@ -20,7 +20,6 @@ using Pelberia.Common.Security;
 using Pelberia.Common.Services;
 using Pelberia.Controls;
 using Pelberia.Security.IdentityServer;
-using Pelberia.Security.IdentityServer.Mac;
 
 namespace TelvaRia.DevApp
 {

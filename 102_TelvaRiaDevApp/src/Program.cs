@@ -13,12 +13,10 @@ using TelvaRia.App.Services.CrossInstance;
 using TelvaRia.AppRuntime;
 using TelvaRia.Core.Services;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using Pelberia.Common.Security;
 using Pelberia.Common.Services;
 using Pelberia.Controls;
 using Pelberia.Security.IdentityServer;
-using Pelberia.Security.IdentityServer.Mac;
 
 namespace TelvaRia.DevApp
 {

@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters;
 using System.Collections.Generic;
 
 namespace TelvaRia.Model.Legacy.DataFilters.Persistance

@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters;
 namespace TelvaRia.Model.Legacy.DataFilters.Persistance
 {
     /// <summary>

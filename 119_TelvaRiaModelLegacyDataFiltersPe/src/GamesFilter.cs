@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters;
 using LanvaLix.Basketball;
 
 namespace TelvaRia.Model.Legacy.DataFilters.Persistance

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using TelvaRia.Data.Legacy.Persistance;
-using Synergy.JsonNetCore;
 using System.Runtime.Serialization.Formatters;
 
 namespace TelvaRia.Data.Legacy.Services;

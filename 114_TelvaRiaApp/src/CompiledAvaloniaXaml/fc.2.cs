@@ -20,7 +20,7 @@ namespace CompiledAvaloniaXaml
             // control tree.
             defaultCellStyle.Setters.Add(new global::Avalonia.Styling.Setter(global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty, new global::Avalonia.Markup.Xaml.Templates.ControlTemplate(){Content = 
 #pragma warning disable CS0618
-                global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(XamlClosure_25.Build, context)
+                global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(XamlClosure_25.Build, context)
 #pragma warning restore CS0618
             }));
             styles.Add(defaultCellStyle);
@@ -28,7 +28,7 @@ namespace CompiledAvaloniaXaml
             global::Avalonia.Styling.Style shotTypeCellStyle = new global::Avalonia.Styling.Style(){Selector = global::Avalonia.Styling.Selectors.OfType(null, typeof(global::TelvaRia.App.Views.Shared.ShotTypeStatButtonCell))};
             shotTypeCellStyle.Setters.Add(new global::Avalonia.Styling.Setter(global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty, new global::Avalonia.Markup.Xaml.Templates.ControlTemplate(){Content = 
 #pragma warning disable CS0618
-                global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(XamlClosure_26.Build, context)
+                global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(XamlClosure_26.Build, context)
 #pragma warning restore CS0618
             }));
             styles.Add(shotTypeCellStyle);
@@ -36,7 +36,7 @@ namespace CompiledAvaloniaXaml
             global::Avalonia.Styling.Style shotDistanceCellStyle = new global::Avalonia.Styling.Style(){Selector = global::Avalonia.Styling.Selectors.OfType(null, typeof(global::TelvaRia.App.Views.Shared.ShotDistanceStatButtonCell))};
             shotDistanceCellStyle.Setters.Add(new global::Avalonia.Styling.Setter(global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty, new global::Avalonia.Markup.Xaml.Templates.ControlTemplate(){Content = 
 #pragma warning disable CS0618
-                global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(XamlClosure_27.Build, context)
+                global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(XamlClosure_27.Build, context)
 #pragma warning restore CS0618
             }));
             styles.Add(shotDistanceCellStyle);

@@ -53,7 +53,7 @@ namespace CompiledAvaloniaXaml
             xamlIlContext.PushParent(tabControlTemplate);
             // The template content is built by a deferred factory, so a fresh tree is created each
             // time the template is applied, not once at load.
-            tabControlTemplate.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(
+            tabControlTemplate.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(
                 new Func<IServiceProvider, object>(XamlClosure_28.Build),
                 xamlIlContext);
             xamlIlContext.PopParent();
@@ -177,7 +177,7 @@ namespace CompiledAvaloniaXaml
             tabItemTemplateSetter.Property = TemplatedControl.TemplateProperty;
             ControlTemplate tabItemTemplate = new ControlTemplate();
             xamlIlContext.PushParent(tabItemTemplate);
-            tabItemTemplate.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(
+            tabItemTemplate.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(
                 new Func<IServiceProvider, object>(XamlClosure_29.Build),
                 xamlIlContext);
             xamlIlContext.PopParent();

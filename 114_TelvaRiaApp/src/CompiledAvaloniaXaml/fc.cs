@@ -83,7 +83,7 @@ namespace CompiledAvaloniaXaml
             context.PushParent(template);
             // The template content is built lazily each time the template is applied, so every
             // NumberInput gets its own visual tree.
-            template.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(fc.XamlClosure_22.Build, context);
+            template.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(fc.XamlClosure_22.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();
@@ -174,7 +174,7 @@ namespace CompiledAvaloniaXaml
                 Property = TemplatedControl.TemplateProperty,
                 Value = new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(fc.XamlClosure_23.Build, context)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(fc.XamlClosure_23.Build, context)
                 }
             });
             styles.Add(plainStyle);
@@ -208,7 +208,7 @@ namespace CompiledAvaloniaXaml
                 Property = TemplatedControl.TemplateProperty,
                 Value = new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(fc.XamlClosure_24.Build, context)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(fc.XamlClosure_24.Build, context)
                 }
             });
             context.PopParent();

@@ -7,7 +7,6 @@ using Avalonia.Collections;
 using Avalonia.Data.Converters;
 using Avalonia.Platform;
 using Avalonia.Reactive;
-using TelvaRia.App.Properties;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Model.DataFilters;

@@ -5,7 +5,6 @@ using Avalonia.Collections;
 using Avalonia.Data.Converters;
 using Avalonia.Platform;
 using Avalonia.Reactive;
-using TelvaRia.App.Properties;
 using TelvaRia.Core.ViewModels.AppState;
 
 namespace TelvaRia.App.Converters;

@@ -5,7 +5,6 @@ using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Media;
 using TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;
-using TelvaRia.Core.ViewModels.Tags.ExpressionBuilder.Model;
 
 namespace TelvaRia.App.Converters;
 

@@ -1,6 +1,5 @@
 namespace TelvaRia.App.Diagnostics;
 
-using TelvaRia.App.Abstractions;
 using System.Reactive.Concurrency;
 
 public class AppUpdateIndicator(IAppTargets appTargets, IProcessTracker processTracker, IClientLog clientLog, IScheduler? subscribeOn, IScheduler? observeOn) : SynergyProcessDiagnosticReporter(appTargets, processTracker, clientLog, subscribeOn, observeOn)

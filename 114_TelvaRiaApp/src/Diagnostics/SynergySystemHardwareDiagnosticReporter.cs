@@ -1,8 +1,6 @@
 namespace TelvaRia.App.Diagnostics;
 
 using TelvaRia.Core;
-using TelvaRia.Mapping;
-using TelvaRia.Model.Entities;
 using Pelberia.Common;
 using System;
 using System.Collections;

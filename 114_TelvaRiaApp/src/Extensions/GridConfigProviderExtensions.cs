@@ -2,7 +2,6 @@ using System.Reactive.Disposables;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
-using TelvaRia.Model.Services.Configuration;
 using TelvaRia.App.Views.Shared;
 using System.Reactive.Linq;
 using Avalonia.LogicalTree;
@@ -58,7 +57,7 @@ public static class GridConfigProviderExtensions
         };
     }
 
-    private static IDisposable SynchronizeColumnsOrderInfo(this IAvaloniaObject provider, AvaloniaProperty orderedColumnKeysProperty, DataGrid dataGrid, string vmPropertyName)
+    private static IDisposable SynchronizeColumnsOrderInfo(this AvaloniaObject provider, AvaloniaProperty orderedColumnKeysProperty, DataGrid dataGrid, string vmPropertyName)
     {
         // Binds the ordered-keys property to the view model property named here, so key arrays
         // written by the reorder handler reach the view model through that binding.
@@ -71,12 +70,12 @@ public static class GridConfigProviderExtensions
         return cd;
     }
 
-    private static IDisposable SynchronizeColumnsOrderInfo(this IAvaloniaObject provider, AvaloniaProperty orderedColumnKeysProperty, DataGrid dataGrid)
+    private static IDisposable SynchronizeColumnsOrderInfo(this AvaloniaObject provider, AvaloniaProperty orderedColumnKeysProperty, DataGrid dataGrid)
     {
         return provider.SynchronizeColumnsOrderInfoBase(orderedColumnKeysProperty, dataGrid);
     }
 
-    private static IDisposable SynchronizeColumnsOrderInfoBase(this IAvaloniaObject provider, AvaloniaProperty orderedColumnKeysProperty, DataGrid dataGrid)
+    private static IDisposable SynchronizeColumnsOrderInfoBase(this AvaloniaObject provider, AvaloniaProperty orderedColumnKeysProperty, DataGrid dataGrid)
     {
         // StartWithDefault pushes the current order once at subscription, before any column is
         // reordered.
@@ -90,7 +89,7 @@ public static class GridConfigProviderExtensions
             });
     }
 
-    private static void UpdateOrderedColumnKeys(IAvaloniaObject gridInfo, DataGrid dataGrid, AvaloniaProperty orderedColumnKeysProperty)
+    private static void UpdateOrderedColumnKeys(AvaloniaObject gridInfo, DataGrid dataGrid, AvaloniaProperty orderedColumnKeysProperty)
     {
         // Sorted by DisplayIndex before filtering, so the array follows on-screen order; columns
         // without a key are left out rather than kept as null gaps.

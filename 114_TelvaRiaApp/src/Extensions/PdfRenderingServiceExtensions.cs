@@ -13,7 +13,7 @@ public static class PdfRenderingServiceExtensions
 {
     public static IDisposable SetLayout(Size pageSize, PdfRenderablePage renderablePage)
     {
-        IVisual[] visuals = renderablePage.RenderableItems
+        Visual[] visuals = renderablePage.RenderableItems
             .Select(c => c.Visual)
             .ToArray();
 
@@ -24,22 +24,22 @@ public static class PdfRenderingServiceExtensions
     /// Lays out controls for page rendering and returns a disposable that measures and arranges
     /// them back at their saved bounds. Only controls that already had bounds are restored.
     /// </summary>
-    public static IDisposable SetLayout(Size pageSize, params IVisual[] visuals)
+    public static IDisposable SetLayout(Size pageSize, params Visual[] visuals)
     {
-        Dictionary<IControl, Rect> originalBoundsDict = new();
+        Dictionary<Control, Rect> originalBoundsDict = new();
 
         IDisposable disposable = Disposable.Create(() =>
         {
-            foreach (KeyValuePair<IControl, Rect> pair in originalBoundsDict)
+            foreach (KeyValuePair<Control, Rect> pair in originalBoundsDict)
             {
-                IControl control = pair.Key;
+                Control control = pair.Key;
                 Rect oldBounds = pair.Value;
                 control.Measure(oldBounds.Size);
                 control.Arrange(new Rect(oldBounds.TopLeft, oldBounds.BottomRight));
             }
         });
 
-        foreach (IControl control in visuals.OfType<IControl>().ToArray())
+        foreach (Control control in visuals.OfType<Control>().ToArray())
         {
             // A control already laid out keeps its size but moves to the origin, so page offsets
             // are applied from zero. An unlaid control is sized to the whole page instead.
@@ -59,7 +59,7 @@ public static class PdfRenderingServiceExtensions
         return disposable;
     }
 
-    public static PdfRenderableItem ToRenderableItem(this IVisual visual)
+    public static PdfRenderableItem ToRenderableItem(this Visual visual)
         => PdfRenderableItem.Create(visual);
 
     /// <summary>
@@ -79,11 +79,11 @@ public static class PdfRenderingServiceExtensions
     /// 5: widths 100 and 50, heights 20 and 30 give size 160 by 30, since the margin is counted
     /// after every visual, including the last.
     /// </summary>
-    public static Rect RenderUIStacked(this IPdfRenderingService? renderingService, DrawingContext? dc, IEnumerable<IVisual> visuals, bool horizontal, Point startOffset, Vector scale = default, double margin = 0)
+    public static Rect RenderUIStacked(this IPdfRenderingService? renderingService, DrawingContext? dc, IEnumerable<Visual> visuals, bool horizontal, Point startOffset, Vector scale = default, double margin = 0)
     {
         Size accSize = Size.Empty;
         Point currentOffset = startOffset;
-        foreach (IVisual visual in visuals)
+        foreach (Visual visual in visuals)
         {
             // The rectangle size is the visual's bounds size times the scale, when a scale is set.
             Rect renderRect = renderingService.RenderUI(dc, visual, currentOffset, scale);
@@ -133,7 +133,7 @@ public static class PdfRenderingServiceExtensions
     /// Draws only when both a context and a service exist, yet always returns the rectangle, which
     /// lets the same code measure and render.
     /// </summary>
-    private static Rect RenderUI(this IPdfRenderingService? renderingService, DrawingContext? dc, IVisual visual, Point offset, Vector scale = default)
+    private static Rect RenderUI(this IPdfRenderingService? renderingService, DrawingContext? dc, Visual visual, Point offset, Vector scale = default)
     {
         if (dc != null && renderingService != null)
         {

@@ -91,7 +91,7 @@ namespace TelvaRia.App.Test
             var saveBtn = this.Get<Button>("saveTobmp");
             saveBtn.Click += (s, e) =>
             {
-                var control = this as IControl;
+                var control = this as Control;
                 // Pixel size is the control's bounds truncated to whole pixels at 96 DPI, so 800.7
                 // x 600.2 gives 800 x 600.
                 var bitmap = AvaloniaLocator.Current.GetService<IPlatformRenderInterface>().CreateRenderTargetBitmap(new PixelSize((int)control.Bounds.Width, (int)control.Bounds.Height), new Vector(96, 96));

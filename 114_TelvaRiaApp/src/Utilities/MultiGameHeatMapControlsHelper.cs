@@ -16,13 +16,13 @@ namespace TelvaRia.App.Utilities
     /// </summary>
     public static class MultiGameHeatMapControlsHelper
     {
-        public static MultiGameShowType GetMultiGameShowType(IVisual visualRoot)
+        public static MultiGameShowType GetMultiGameShowType(Visual visualRoot)
         {
             var multiGameHeatMap = VisualTreeHelper.FindVisualNodeOrThrow<MultiGameHeatMapControl>(visualRoot);
             return multiGameHeatMap.ShowType;
         }
 
-        public static MGViewType GetMultiGameViewType(IVisual visualRoot)
+        public static MGViewType GetMultiGameViewType(Visual visualRoot)
         {
             // The root's DataContext must be a MultigameViewModel whose MGViewModel is an
             // MGViewModel, or the cast throws.
@@ -30,7 +30,7 @@ namespace TelvaRia.App.Utilities
             return ((MGViewModel)vm.MGViewModel).ViewType;
         }
 
-        public static void SetMultiGameShowType(IVisual visualRoot, MultiGameShowType showType)
+        public static void SetMultiGameShowType(Visual visualRoot, MultiGameShowType showType)
         {
             var multiGameHeatMap = VisualTreeHelper.FindVisualNodeOrThrow<MultiGameHeatMapControl>(visualRoot);
             multiGameHeatMap.ShowType = showType;
@@ -38,26 +38,26 @@ namespace TelvaRia.App.Utilities
             multiGameHeatMap.GetLayoutManager().ExecuteLayoutPass();
         }
 
-        public static void SetMultiGameViewType(IVisual visualRoot, MGViewType viewType)
+        public static void SetMultiGameViewType(Visual visualRoot, MGViewType viewType)
         {
             var mgViewModel = (MultigameViewModel)((StyledElement)visualRoot).DataContext!;
             ((MGViewModel)mgViewModel.MGViewModel).ViewType = viewType;
         }
 
-        public static string GetSelectedZoneDefinitionName(IVisual visualRoot)
+        public static string GetSelectedZoneDefinitionName(Visual visualRoot)
         {
             var zoneName = VisualTreeHelper.FindVisualNodeOrThrow<LegendLayer>(visualRoot, "LegendLayer");
             return zoneName.GetSelectedZoneDefinitionNameOrDefault();
         }
 
-        public static void SetSelectedZoneDefinition(IVisual visualRoot, string zonesDefinitionName)
+        public static void SetSelectedZoneDefinition(Visual visualRoot, string zonesDefinitionName)
         {
             var legendLayer = VisualTreeHelper.FindVisualNodeOrThrow<LegendLayer>(visualRoot, "LegendLayer");
             legendLayer.SetSelectedZoneDefinition(zonesDefinitionName);
             legendLayer.GetLayoutManager().ExecuteLayoutPass();
         }
 
-        public static void ResetHeatMapZoom(IVisual visualRoot)
+        public static void ResetHeatMapZoom(Visual visualRoot)
         {
             // Uses FindVisualNode rather than the OrThrow form.
             var zoomBorder = VisualTreeHelper.FindVisualNode<ZoomBorder>(visualRoot, "zoom");
@@ -68,7 +68,7 @@ namespace TelvaRia.App.Utilities
         /// <summary>
         /// Captures the current show type now; disposing the result puts it back.
         /// </summary>
-        public static IDisposable PreserveMultiGameShowType(IVisual visualRoot)
+        public static IDisposable PreserveMultiGameShowType(Visual visualRoot)
         {
             var currentShowType = GetMultiGameShowType(visualRoot);
             return System.Reactive.Disposables.Disposable
@@ -79,14 +79,14 @@ namespace TelvaRia.App.Utilities
         /// Captures the selected zone definition now; disposing the result restores it and runs a
         /// layout pass.
         /// </summary>
-        public static IDisposable PreserveSelectedZoneDefinition(IVisual visualRoot)
+        public static IDisposable PreserveSelectedZoneDefinition(Visual visualRoot)
         {
             var currentZoneName = GetSelectedZoneDefinitionName(visualRoot);
             return System.Reactive.Disposables.Disposable
                 .Create(() => SetSelectedZoneDefinition(visualRoot, currentZoneName));
         }
 
-        public static IDisposable PreserveMultiGameViewType(IVisual visualRoot)
+        public static IDisposable PreserveMultiGameViewType(Visual visualRoot)
         {
             var currentViewType = GetMultiGameViewType(visualRoot);
             return System.Reactive.Disposables.Disposable

@@ -9,7 +9,7 @@ namespace TelvaRia.App.Utilities
         /// Like FindVisualNode, but throws InvalidOperationException, naming the type and the name
         /// if one is given, when nothing matches.
         /// </summary>
-        public static TOut FindVisualNodeOrThrow<TOut>(this IVisual visual, string name = null)
+        public static TOut FindVisualNodeOrThrow<TOut>(this Visual visual, string name = null)
             where TOut : INamed
         {
             var result = FindVisualNode<TOut>(visual, name);
@@ -28,7 +28,7 @@ namespace TelvaRia.App.Utilities
         /// name, returns the first whose Name equals it exactly. Returns the default when nothing
         /// matches.
         /// </summary>
-        public static TOut FindVisualNode<TOut>(this IVisual visual, string name = null)
+        public static TOut FindVisualNode<TOut>(this Visual visual, string name = null)
             where TOut : INamed
         {
             var elements = visual.GetSelfAndVisualDescendants().OfType<TOut>();

@@ -5,11 +5,9 @@ using global::Avalonia.Input;
 using global::Avalonia.Interactivity;
 using global::Avalonia.LogicalTree;
 using global::Avalonia.VisualTree;
-using Synergy.Avalonia.Extensions;
 using TelvaRia.App;
 using TelvaRia.App.ViewModels;
 using System;
-using Pelberia.Controls.Avalonia.RichTextBoxAddons;
 using global::Avalonia.Controls;
 
 public partial class ConfigWindow : BasketballWindow

@@ -31,7 +31,7 @@ namespace CompiledAvaloniaXaml
             obj8.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
             // The template body is not built here; the factory runs the closure each time a
             // control applies the template, so each control gets its own visual tree.
-            obj8.Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate{Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_58.Build, context)};
+            obj8.Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate{Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_58.Build, context)};
             obj4.Setters.Add(obj8);
             obj.Add(obj4);
             var obj13 = new global::Avalonia.Styling.Style();
@@ -65,7 +65,7 @@ namespace CompiledAvaloniaXaml
             obj13.Setters.Add(obj25);
             var obj27 = new global::Avalonia.Styling.Setter();
             obj27.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
-            obj27.Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate{Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_59.Build, context)};
+            obj27.Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate{Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_59.Build, context)};
             obj13.Setters.Add(obj27);
             context.PopParent();
             obj.Add(obj13);
@@ -190,7 +190,7 @@ namespace CompiledAvaloniaXaml
             obj4.Selector = global::Avalonia.Styling.Selectors.OfType<global::TelvaRia.Controls.MessageBoxLayer>(null);
             var obj8 = new global::Avalonia.Styling.Setter();
             obj8.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
-            obj8.Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate{Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_61.Build, context)};
+            obj8.Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate{Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_61.Build, context)};
             obj4.Setters.Add(obj8);
             obj.Add(obj4);
             if (obj is global::Avalonia.StyledElement __rootStyledElement)
@@ -259,7 +259,7 @@ namespace CompiledAvaloniaXaml
             // set, so anything resolved while the template is created sees the template on the
             // stack.
             context.PushParent(obj29);
-            obj29.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_62.Build, context);
+            obj29.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_62.Build, context);
             context.PopParent();
             obj28.Value = obj29;
             context.PopParent();

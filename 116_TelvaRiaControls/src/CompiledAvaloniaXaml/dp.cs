@@ -31,7 +31,7 @@ namespace CompiledAvaloniaXaml
             // Template content is a deferred factory, so the visual tree for each legend item is
             // built when a control applies the template, not here. The context is captured so that
             // later builds resolve resources and name scopes against this document.
-            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_1.Build, context);
+            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_1.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();
@@ -82,7 +82,7 @@ namespace CompiledAvaloniaXaml
             templateSetter.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
             global::Avalonia.Markup.Xaml.Templates.ControlTemplate template = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate();
             context.PushParent(template);
-            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_2.Build, context);
+            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_2.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();
@@ -185,7 +185,7 @@ namespace CompiledAvaloniaXaml
             context.PushParent(template);
             // Like the other templates, this build is deferred until a FilterContentControl
             // applies it.
-            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_3.Build, context);
+            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_3.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();
@@ -244,7 +244,7 @@ namespace CompiledAvaloniaXaml
             templateSetter.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
             global::Avalonia.Markup.Xaml.Templates.ControlTemplate template = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate();
             context.PushParent(template);
-            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_4.Build, context);
+            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_4.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();
@@ -297,7 +297,7 @@ namespace CompiledAvaloniaXaml
             templateSetter.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
             global::Avalonia.Markup.Xaml.Templates.ControlTemplate template = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate();
             context.PushParent(template);
-            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_6.Build, context);
+            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_6.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();
@@ -335,7 +335,7 @@ namespace CompiledAvaloniaXaml
             templateSetter.Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty;
             global::Avalonia.Markup.Xaml.Templates.ControlTemplate template = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate();
             context.PushParent(template);
-            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.IControl>(dp.XamlClosure_7.Build, context);
+            template.Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<global::Avalonia.Controls.Control>(dp.XamlClosure_7.Build, context);
             context.PopParent();
             templateSetter.Value = template;
             context.PopParent();

@@ -114,7 +114,7 @@ namespace TelvaRia.Controls.HeatMap
             InitializeUI();
         }
 
-        protected IEnumerable<IControl> Children => RootPanel?.Children ?? Enumerable.Empty<IControl>();
+        protected IEnumerable<Control> Children => RootPanel?.Children ?? Enumerable.Empty<Control>();
 
         public IEnumerable<IHeatMapLayer> AllLayers => _layers;
 

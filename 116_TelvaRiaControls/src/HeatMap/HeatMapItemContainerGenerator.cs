@@ -21,13 +21,13 @@ namespace TelvaRia.Controls.HeatMap
             this._owner = owner;
         }
 
-        protected override IControl CreateContainer(object item)
+        protected override Control CreateContainer(object item)
         {
             // An item that is already a control serves as its own container and is returned
             // unchanged.
-            if (item is IControl)
+            if (item is Control)
             {
-                return (item as IControl);
+                return (item as Control);
             }
             else
             {

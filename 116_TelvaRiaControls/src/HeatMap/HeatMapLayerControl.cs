@@ -72,7 +72,7 @@ namespace TelvaRia.Controls.HeatMap
                 (s, e) => s.OnIsVisibleChanged((bool)e.OldValue, (bool)e.NewValue));
 
             ItemsPanelProperty.OverrideDefaultValue<HeatMapLayerControl>(
-                new FuncTemplate<IPanel>(() => new Canvas { Background = Brushes.Transparent }));
+                new FuncTemplate<Panel>(() => new Canvas { Background = Brushes.Transparent }));
 
             ClipToBoundsProperty.OverrideDefaultValue<HeatMapLayerControl>(false);
 
@@ -149,9 +149,9 @@ namespace TelvaRia.Controls.HeatMap
                 });
         }
 
-        private List<IControl> _childrenTemp = new List<IControl>();
+        private List<Control> _childrenTemp = new List<Control>();
 
-        protected IList<IControl> Children =>
+        protected IList<Control> Children =>
             _itemsPanel == null ?
                 _childrenTemp
                 :
@@ -567,7 +567,7 @@ namespace TelvaRia.Controls.HeatMap
             {
                 z = zIndex.Value;
             }
-            (item as IControl).ZIndex = z;
+            (item as Control).ZIndex = z;
         }
 
 

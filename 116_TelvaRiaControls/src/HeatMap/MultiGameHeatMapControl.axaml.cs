@@ -76,7 +76,7 @@ namespace TelvaRia.Controls.HeatMap
 
             var detailsTimeSpanPanel = this.Get<Panel>(nameof(detailsTimeSpanPanel));
             var rootViewBox = this.Get<Viewbox>(nameof(rootViewBox));
-            var vbc = (IControl)rootViewBox.Child;
+            var vbc = (Control)rootViewBox.Child;
 
             var value = rootViewBox
                 .GetObservable(BoundsProperty)

@@ -27,7 +27,6 @@ using TelvaRia.Model.HeatMap.Contracts;
 using TelvaRia.Model.Services;
 using Pelberia.Client.Telemetry;
 using Pelberia.Controls.HeatMap;
-using Pelberia.Controls.HeatMap.Types;
 using Pelberia.Controls.HeatMap.Contracts;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.HeatMap.Model;
@@ -802,7 +801,7 @@ public class MultiGameHeatMapControlBase : HeatMapHostControl, IMGHeatMapHost
 
     public override HeatMapShapeType ShapeType => this.SelectedShapeType;
 
-    public static void OnSelectedShapeTypePropertyChanged(IAvaloniaObject sender, bool before)
+    public static void OnSelectedShapeTypePropertyChanged(AvaloniaObject sender, bool before)
     {
         // Only the after-change notification is handled.
         if (before)

@@ -1,9 +1,7 @@
 using TelvaRia.Model;
-using Pelberia.Controls.HeatMap.Specialized.MultiGame.Base;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using System.Collections.Generic;
 using Avalonia.Media;
-using TelvaRia.Core.Generics;
 
 namespace TelvaRia.Controls.HeatMap
 {

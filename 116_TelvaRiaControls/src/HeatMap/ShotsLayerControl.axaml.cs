@@ -45,7 +45,7 @@ namespace TelvaRia.Controls.HeatMap
         private IHeatMapLayer _courtLayer;
 
         private Control? _tooltipContent;
-        private IControl _toolTipPopup;
+        private Control _toolTipPopup;
         private object _lastTooltip;
         private Subject<object> _tooltipsubject;
 
@@ -187,11 +187,11 @@ namespace TelvaRia.Controls.HeatMap
             UpdateToolTip(null);
         }
 
-        protected ContentControl GetItemFromEventSource(IInteractive eventSource)
+        protected ContentControl GetItemFromEventSource(Interactive eventSource)
         {
             // Only list items owned by this layer or by the zero container count as hover targets,
             // so nested lists elsewhere are ignored.
-            return ((IVisual)eventSource).GetSelfAndVisualAncestors().OfType<ListBoxItem>().FirstOrDefault(x => x.Parent == this || x.Parent == _zeroContainer);
+            return ((Visual)eventSource).GetSelfAndVisualAncestors().OfType<ListBoxItem>().FirstOrDefault(x => x.Parent == this || x.Parent == _zeroContainer);
         }
 
         protected override bool CellFindFilterPredicate(HeatMapPossitionGridCell cell, object dataItem, IHeatMapLayerItem layerItem)

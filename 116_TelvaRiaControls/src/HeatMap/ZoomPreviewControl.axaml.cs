@@ -19,7 +19,6 @@ using Avalonia.Styling;
 using TelvaRia.Controls.HeatMap.Courts;
 using TelvaRia.Model.Extensions;
 using Pelberia.HeatMap.Model;
-using Pelberia.Controls.HeatMap.Specialized.MultiGame.Layers;
 using System.Reactive.Disposables;
 using System.Reactive;
 using System.Reactive.Linq;

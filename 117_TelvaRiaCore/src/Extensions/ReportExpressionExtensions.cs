@@ -5,7 +5,6 @@ using TelvaRia.Core.ViewModels.Leaderboards;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Expressions;
-using TelvaRia.Model.DataFilters.GameContext;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Reporting;
 

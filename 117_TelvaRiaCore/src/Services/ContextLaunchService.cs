@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using TelvaRia.Core.Extensions;
-using TelvaRia.Core.Messages;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
@@ -14,7 +13,6 @@ using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.ShotResults;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Services;
-using Pelberia.Client.Core.Extensions;
 using Pelberia.Common;
 using Pelberia.Common.Services;
 

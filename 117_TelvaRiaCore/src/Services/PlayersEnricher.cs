@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Synergy.Model.Extensions;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Services;

@@ -4,7 +4,6 @@ using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.CustomerTag;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.DataFilters.Persistance.ExtendedSubject;
 using TelvaRia.Model.DataFilters.Persistance.Tags;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Extensions;

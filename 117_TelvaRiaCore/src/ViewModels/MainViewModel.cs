@@ -21,8 +21,6 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
-using Pelberia.Common.Diagnostics;
-using TelvaRia.Model.OperationResults;
 using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Core.ViewModels.Footer;

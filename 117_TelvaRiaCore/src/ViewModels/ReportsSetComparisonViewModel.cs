@@ -8,7 +8,6 @@ using TelvaRia.Model.DataFilters.Games;
 using TelvaRia.Model.Extensions;
 using Pelberia.Client.Telemetry;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 
 namespace TelvaRia.Core.ViewModels;
 

@@ -1,4 +1,3 @@
-using Pelberia.Common.Exceptions;
 using TelvaRia.Data.Reporting;
 using TelvaRia.Model;
 using TelvaRia.Model.AppStorage;

@@ -4,7 +4,6 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Threading;
 using Serilog;
 using TelvaRia.App.Utilities;
-using Pelberia.Controls.Modal;
 
 namespace TelvaRia.App.Services.CrossInstance;
 

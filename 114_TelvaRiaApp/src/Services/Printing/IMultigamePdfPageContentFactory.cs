@@ -8,9 +8,9 @@ namespace TelvaRia.App.Services.Printing;
 public interface IMultigamePdfPageContentFactory
 {
     PdfRenderableItem[] CreateFilteringSummaryPageContent();
-    PdfRenderableItem[] CreateHeatMapPageContent(IVisual heatMapRoot, Size pageSize);
-    PdfRenderableItem[] CreateShootingZonesPageContent(IVisual heatMapRoot, Size pageSize, MultigameZonesOption zonesOption);
-    PdfRenderableItem[] CreateShotsMapPageContent(IVisual heatMapRoot, Size pageSize);
+    PdfRenderableItem[] CreateHeatMapPageContent(Visual heatMapRoot, Size pageSize);
+    PdfRenderableItem[] CreateShootingZonesPageContent(Visual heatMapRoot, Size pageSize, MultigameZonesOption zonesOption);
+    PdfRenderableItem[] CreateShotsMapPageContent(Visual heatMapRoot, Size pageSize);
     /// <summary>
     /// Promise of paged player tables; the column order follows orderedColumnKeys and the team
     /// column is optional.

@@ -15,5 +15,5 @@ public interface IPdfDocumentBuilder : IDisposable
     /// Settings given here apply to this page only; null keeps the document settings.
     /// </summary>
     PdfDocumentBuilder AddPage(PdfRenderablePage renderablePage, PdfDocumentSettings? settings = null);
-    PdfDocumentBuilder AddPage(IControl pageContent, PdfDocumentSettings? settings = null);
+    PdfDocumentBuilder AddPage(Control pageContent, PdfDocumentSettings? settings = null);
 }

@@ -11,5 +11,5 @@ public interface ITaggingPdfPageBuilder
     /// Each page context becomes one control in the array Build returns.
     /// </summary>
     TaggingPdfPageBuilder WithPages(PagePrintContext[] pageContexts);
-    IControl[] Build();
+    Control[] Build();
 }

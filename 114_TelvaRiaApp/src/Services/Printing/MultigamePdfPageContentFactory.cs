@@ -58,7 +58,7 @@ namespace TelvaRia.App.Services.Printing
             return [headerRenderableItem];
         }
 
-        public PdfRenderableItem[] CreateHeatMapPageContent(IVisual heatMapRoot, Size pageSize)
+        public PdfRenderableItem[] CreateHeatMapPageContent(Visual heatMapRoot, Size pageSize)
         {
             // The show type must be set before rendering, because the base method measures and
             // captures the visual as it currently stands.
@@ -66,7 +66,7 @@ namespace TelvaRia.App.Services.Printing
             return CreateHeatMapPageContentBase(heatMapRoot, pageSize);
         }
 
-        public PdfRenderableItem[] CreateShootingZonesPageContent(IVisual heatMapRoot, Size pageSize, MultigameZonesOption zonesOption)
+        public PdfRenderableItem[] CreateShootingZonesPageContent(Visual heatMapRoot, Size pageSize, MultigameZonesOption zonesOption)
         {
             MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.ShootingZones);
 
@@ -84,7 +84,7 @@ namespace TelvaRia.App.Services.Printing
             return CreateHeatMapPageContentBase(heatMapRoot, pageSize);
         }
 
-        public PdfRenderableItem[] CreateShotsMapPageContent(IVisual heatMapRoot, Size pageSize)
+        public PdfRenderableItem[] CreateShotsMapPageContent(Visual heatMapRoot, Size pageSize)
         {
             MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.Shots);
             // Shot maps are rendered without a legend, so the map sits directly at the fixed top
@@ -112,7 +112,7 @@ namespace TelvaRia.App.Services.Printing
         }        
 
         private PdfRenderableItem[] CreateHeatMapPageContentBase(
-            IVisual heatMapRoot,
+            Visual heatMapRoot,
             Size pageSize,
             bool includeLegend = true)
         {            

@@ -63,7 +63,7 @@ public class PdfDocumentBuilder : IPdfDocumentBuilder, IDisposable
     /// <summary>
     /// Renders a single control as the whole page content.
     /// </summary>
-    public PdfDocumentBuilder AddPage(Avalonia.Controls.IControl pageContent, PdfDocumentSettings settings = null)
+    public PdfDocumentBuilder AddPage(Avalonia.Controls.Control pageContent, PdfDocumentSettings settings = null)
     {
         settings = settings ?? _settings;
         using var drawingContextImpl = _document.AddPage(settings.PageSize);

@@ -13,13 +13,13 @@ public class PdfRenderableItem
 
     public double Margin { get; set; }
 
-    public IVisual Visual { get; set; }
+    public Visual Visual { get; set; }
 
     /// <summary>
     /// Only Visual is set. Horizontal stays false, StartOffset and Scale stay zero, and Margin
     /// stays 0 until a caller assigns them.
     /// </summary>
-    public static PdfRenderableItem Create(IVisual visual)
+    public static PdfRenderableItem Create(Visual visual)
     {
         return new PdfRenderableItem
         {

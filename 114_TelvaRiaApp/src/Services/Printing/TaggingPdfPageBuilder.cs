@@ -43,7 +43,7 @@ public class TaggingPdfPageBuilder : ITaggingPdfPageBuilder
         return this;
     }
 
-    public IControl[] Build()
+    public Control[] Build()
     {
         Validate();
 

@@ -1,12 +1,8 @@
 using Avalonia.Controls;
 using Avalonia.Media;
-using TelvaRia.Core.Constants;
-using TelvaRia.Core.Models.Filtering;
-using TelvaRia.Core.Obsolete;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.ViewModels.Printing;
 using Splat;
-using Pelberia.Common.Extensions;
 using Pelberia.Pdf;
 
 namespace TelvaRia.App.Services.Printing;

@@ -4,7 +4,6 @@ using Pelberia.Common;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using TelvaRia.App.Extensions;
-using Pelberia.Common.Extensions;
 using Pelberia.Pdf;
 
 namespace TelvaRia.App.Services.Printing;
@@ -48,7 +47,7 @@ public abstract class TagsPdfGenerationServiceBase : PdfGenerationServiceBase
             });
     }
 
-    private void SavePdfDocument(string path, PdfDocumentSettings settings, IControl[] pages)
+    private void SavePdfDocument(string path, PdfDocumentSettings settings, Control[] pages)
     {
         // Disposed when this method ends, after every page has been added.
         using var documentBuilder = _pdfBuildersFactory.GetDocumentBuilder(settings);

@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Pelberia.Controls;
-using TelvaRia.Core.ViewModels.Controls;
 
 namespace TelvaRia.App.Views.Controls
 {

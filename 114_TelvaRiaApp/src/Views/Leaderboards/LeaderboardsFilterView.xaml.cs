@@ -4,7 +4,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using ReactiveUI;
 using TelvaRia.Core.ViewModels.Leaderboards;
-using TelvaRia.Model.Enums;
 using TelvaRia.Model.Extensions;
 using Pelberia.Views;
 using System;

@@ -5,7 +5,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using Serilog;
-using TelvaRia.App.ViewModels.Shared;
 
 namespace TelvaRia.App.Views.Shared
 {

@@ -16,7 +16,7 @@ public class DataGridTextWithCommandColumn : DataGridTextColumn
     /// Renders the cell text inside a button styled with the "link" class, so a click runs the
     /// bound command.
     /// </summary>
-    protected override IControl GenerateElement(DataGridCell cell, object dataItem)
+    protected override Control GenerateElement(DataGridCell cell, object dataItem)
     {
         var button = new Button();
         var textBlock = new TextBlock();

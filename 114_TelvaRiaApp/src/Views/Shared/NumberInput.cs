@@ -41,7 +41,7 @@ public class NumberInput : TextBoxRegex
     /// The callback fires both before and after a change; only the after pass runs, so the new
     /// Value is read.
     /// </summary>
-    private static void OnValueChanged(IAvaloniaObject control, bool before)
+    private static void OnValueChanged(AvaloniaObject control, bool before)
     {
         if (before)
         {

@@ -2,10 +2,6 @@ using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
-using Pelberia.Avalonia.Controls.Extensions;
-using Pelberia.Avalonia.Controls.Utils;
-using TelvaRia.Core.ViewModels.ToolsAndFilters.TagsSelection;
-using Pelberia.Infrastructure.Dependencies;
 using TelvaRia.Core.ViewModels.Tags;
 using Pelberia.Views;
 

@@ -8,10 +8,8 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.VisualTree;
-using Pelberia.Avalonia.Controls.Utils;
 using TelvaRia.Controls.Extensions;
 using TelvaRia.Core.ViewModels.Tags;
-using Pelberia.Infrastructure.Dependencies;
 using TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;
 using Pelberia.Views;
 

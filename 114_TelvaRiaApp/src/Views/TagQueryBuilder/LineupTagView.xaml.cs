@@ -1,11 +1,8 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using TelvaRia.Controls.Tags.Filtering.Lineups;
-using TelvaRia.Core.Tags.Common.Selectors.Players;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;
-using Pelberia.Common.Extensions;
 using Pelberia.Views;
 
 namespace TelvaRia.App.Views.TagQueryBuilder;

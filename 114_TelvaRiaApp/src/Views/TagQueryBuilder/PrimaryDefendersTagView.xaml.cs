@@ -1,6 +1,5 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Pelberia.Infrastructure.Dependencies;
 using Pelberia.Views;
 
 namespace TelvaRia.App.Views.TagQueryBuilder;

@@ -2,7 +2,6 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;
-using Pelberia.Infrastructure.Dependencies;
 using Pelberia.Views;
 
 namespace TelvaRia.App.Views.TagQueryBuilder;

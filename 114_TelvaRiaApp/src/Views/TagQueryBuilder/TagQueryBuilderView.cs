@@ -13,22 +13,11 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Styling;
 
-using TelvaRia.Controls.Panels;
 using TelvaRia.Core.ViewModels.ReportGrid.Tags;
-using Pelberia.Avalonia.Helpers;
-using Pelberia.Avalonia.Presenters;
-using TelvaRia.App.Controls.Behaviors;
-using TelvaRia.App.Controls;
-using Pelberia.Avalonia.Collections;
-using Pelberia.Avalonia.Controls;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Core.ViewModels;
-using TelvaRia.Core.ViewModels.Shared;
-using TelvaRia.Model.Enums;
-using Pelberia.Avalonia.ViewModels;
 using TelvaRia.Controls.Converters;
 using Pelberia.Common;
-using Pelberia.ViewModels;
 using Pelberia.Views;
 
 namespace TelvaRia.App.Views.TagQueryBuilder

@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Pelberia.Avalonia.Controls.Extensions;
 using TelvaRia.Controls;
 using TelvaRia.Core.ViewModels.ToolsAndFilters;
 using Pelberia.Views;

@@ -1,5 +1,4 @@
 using Avalonia.Markup.Xaml;
-using TelvaRia.Core.ViewModels.Video;
 using Pelberia.Views;
 
 namespace TelvaRia.App.Views.Video;

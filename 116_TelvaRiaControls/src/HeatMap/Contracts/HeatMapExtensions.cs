@@ -151,7 +151,7 @@ public class HeatMapExtensions : AvaloniaObject
         public LoadedHandler(Control? element)
         {
             _element = element;
-            (_element as ILayoutable).InvokeAfterLayoutUpdated(() => _element_Loaded(_element));
+            (_element as Layoutable).InvokeAfterLayoutUpdated(() => _element_Loaded(_element));
         }
 
         public void AddAction(Action<Control, IHeatMapHost> action)

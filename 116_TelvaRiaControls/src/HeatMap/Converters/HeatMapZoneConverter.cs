@@ -1,6 +1,5 @@
 using Avalonia.Data.Converters;
 using Avalonia.Media;
-using TelvaRia.Controls.HeatMap.Helpers;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
 using TelvaRia.Core.ViewModels.Leaderboards;
 using TelvaRia.Data;
-using TelvaRia.Data.Utils;
-using TelvaRia.Model.Common.Filters;
-using TelvaRia.Model.Documents;
 using TelvaRia.Model.Reporting;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;

@@ -1,9 +1,7 @@
 using DynamicData.Kernel;
 using ReactiveUI;
-using TelvaRia.Core.Collections;
 using TelvaRia.Core.Services.AppState;
 using TelvaRia.Model.DataFilters;
-using TelvaRia.Model.DataFilters.Base;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.Services;
 using Pelberia.Common;

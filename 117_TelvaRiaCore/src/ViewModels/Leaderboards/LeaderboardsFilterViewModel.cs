@@ -20,7 +20,6 @@ using TelvaRia.Model;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Extensions;
 using TelvaRia.Model.Games;
-using TelvaRia.Model.GameStats.Enums;
 using TelvaRia.Model.Reporting;
 using TelvaRia.Model.Services;
 using Pelberia.Common;

@@ -1,5 +1,4 @@
 using System;
-using TelvaRia.Model.Reports;
 
 namespace TelvaRia.Core.ViewModels.Leaderboards
 {

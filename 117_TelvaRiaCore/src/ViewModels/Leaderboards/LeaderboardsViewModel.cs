@@ -31,7 +31,6 @@ using TelvaRia.Model.Reporting;
 using TelvaRia.Model.Services;
 using TelvaRia.Model.Services.DataGrid;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using LanvaLix.Basketball;
 
 namespace TelvaRia.Core.ViewModels.Leaderboards

@@ -1,4 +1,3 @@
-using TelvaRia.Core.ViewModels.ColumnFilterComparer;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Data.Services.Performance;
@@ -14,9 +13,7 @@ using System.Threading.Tasks;
 using Avalonia.Threading;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.StateProviders;
-using TelvaRia.Core.ViewModels.DataPanel.Filters;
 using TelvaRia.Data;
-using TelvaRia.Data.Services.Loaders;
 using TelvaRia.Model;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Team;

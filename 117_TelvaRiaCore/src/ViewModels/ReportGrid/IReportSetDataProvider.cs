@@ -6,7 +6,6 @@ using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.Reporting;
-using TelvaRia.Model.Sessions;
 using Pelberia.Common;
 
 namespace TelvaRia.Core.ViewModels.ReportGrid;

@@ -1,4 +1,3 @@
-using TelvaRia.Core.ViewModels.ReportGrid.Columns;
 using System.ComponentModel.DataAnnotations;
 
 namespace TelvaRia.Core.ViewModels.ReportGrid

@@ -8,7 +8,6 @@ using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.Extensions;
 using Pelberia.Common;
-using Pelberia.Model.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

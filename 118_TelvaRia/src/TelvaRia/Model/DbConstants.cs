@@ -1,4 +1,3 @@
-using TelvaRia.Model.Games.Lineup;
 
 namespace TelvaRia.Model
 {

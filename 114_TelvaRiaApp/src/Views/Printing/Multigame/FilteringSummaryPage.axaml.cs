@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using TelvaRia.App.ViewModels;
-using TelvaRia.App.ViewModels.Printing.Filtering;
 
 namespace TelvaRia.App.Views.Printing.Multigame;
 

@@ -1,8 +1,6 @@
 using ReactiveUI;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.StateProviders;
-using TelvaRia.Data.Exceptions;
-using TelvaRia.Data.Services.Exceptions;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Games;

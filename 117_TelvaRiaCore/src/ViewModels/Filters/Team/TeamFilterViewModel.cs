@@ -17,7 +17,6 @@ using TelvaRia.Model.Utilities;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
 using Pelberia.Common.Services;
-using Pelberia.Common.Utils;
 using TeamModel = TelvaRia.Model.Games.Team;
 
 namespace TelvaRia.Core.ViewModels.Filters.Team;

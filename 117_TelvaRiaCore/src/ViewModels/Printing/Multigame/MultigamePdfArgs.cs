@@ -13,7 +13,7 @@ public class MultigamePdfArgs : IPdfArgs
     public string Source => "Multigame";
     public string Summary => BuildSummary();
 
-    public IVisual HeatMap { get; set; }
+    public Visual HeatMap { get; set; }
     public IEnumerable<MGFGPStatInfoBase> Players { get; set; }
     public IEnumerable<MGFGPStatInfoBase> Defenders { get; set; }
     public IEnumerable<MGFGPStatInfoBase> PlayTypes { get; set; }

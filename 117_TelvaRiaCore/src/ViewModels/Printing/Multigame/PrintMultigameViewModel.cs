@@ -5,7 +5,6 @@ using TelvaRia.Core.Services;
 using TelvaRia.Core.Services.Printing;
 using TelvaRia.Core.ViewModels.Filters.Team;
 using Pelberia.Common;
-using Pelberia.HeatMap.Core.Utility;
 
 namespace TelvaRia.Core.ViewModels.Printing.Multigame;
 

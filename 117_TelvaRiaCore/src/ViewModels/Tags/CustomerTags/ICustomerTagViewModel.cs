@@ -6,7 +6,6 @@ using TelvaRia.Core.Enums;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model;
 using TelvaRia.Model.DataFilters.CustomerTag;
-using TelvaRia.Model.DataFilters.PlaysTagsFilter;
 
 namespace TelvaRia.Core.ViewModels.Tags.CustomerTags
 {

@@ -4,7 +4,6 @@ using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Core.ViewModels.Tags.CustomerTags;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.CustomerTag;
-using TelvaRia.Model.DataFilters.PlaysTagsFilter;
 using System;
 using System.Collections.Generic;
 using System.Reactive.Concurrency;

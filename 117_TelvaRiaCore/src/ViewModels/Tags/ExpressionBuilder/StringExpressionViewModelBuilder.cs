@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using TelvaRia.Core.ViewModels.Tags.Expressions;
 
 namespace TelvaRia.Core.ViewModels.Tags.ExpressionBuilder
 {

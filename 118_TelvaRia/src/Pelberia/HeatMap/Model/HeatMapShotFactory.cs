@@ -1,5 +1,4 @@
 using HeatMap.Model.Entities;
-using Pelberia.Controls.HeatMap.Contracts.Enums;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using System;
 using System.Collections;

@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using HeatMap.Model.Entities;
 using Pelberia.Controls.HeatMap;
-using Pelberia.Controls.HeatMap.Model;
-using Pelberia.Controls.HeatMap.Model.Filters;
-using Pelberia.Controls.HeatMap.PlayInfos;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 
 namespace Pelberia.HeatMap.Model

@@ -1,5 +1,4 @@
 using Pelberia.Controls.HeatMap.Specialized.MultiGame;
-using Pelberia.Controls.HeatMap.Specialized.MultiGame.ChartSupport.MultiFilterSupport;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using System;
 using System.Collections.Generic;

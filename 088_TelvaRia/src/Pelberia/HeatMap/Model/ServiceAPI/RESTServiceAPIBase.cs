@@ -1,6 +1,5 @@
 using Serilog;
 
-using Pelberia.Extensions.Http;
 
 namespace Pelberia.HeatMap.Model.ServiceAPI
 {

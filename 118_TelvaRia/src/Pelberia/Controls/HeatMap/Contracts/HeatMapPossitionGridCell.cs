@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Avalonia;
-using Pelberia.Controls.HeatMap.Layers.Base;
 
 namespace Pelberia.Controls.HeatMap.Contracts
 {

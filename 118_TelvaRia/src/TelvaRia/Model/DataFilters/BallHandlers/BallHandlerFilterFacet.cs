@@ -3,7 +3,6 @@ using ReactiveUI;
 using TelvaRia.Model.Extensions;
 using TelvaRia.Model.Games;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 

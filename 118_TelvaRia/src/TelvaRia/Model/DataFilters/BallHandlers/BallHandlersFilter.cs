@@ -2,7 +2,6 @@ using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.Utilities;
 using TelvaRia.Model.Utils;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 

@@ -1,6 +1,5 @@
 using ReactiveUI;
 using TelvaRia.Model.DataFilters.Persistance.Tags;
-using Pelberia.Common.Extensions;
 
 namespace TelvaRia.Model.DataFilters.CustomerTag;
 

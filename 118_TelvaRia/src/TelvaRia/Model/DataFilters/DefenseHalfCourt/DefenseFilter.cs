@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.Primitives;
 using TelvaRia.Model.Utils;
 
 namespace TelvaRia.Model.DataFilters.DefenseHalfCourt

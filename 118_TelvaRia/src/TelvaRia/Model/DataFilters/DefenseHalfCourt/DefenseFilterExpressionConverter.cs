@@ -3,7 +3,6 @@ using System.Linq;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Expressions.Converters;
-using TelvaRia.Model.Primitives;
 
 namespace TelvaRia.Model.DataFilters.DefenseHalfCourt
 {

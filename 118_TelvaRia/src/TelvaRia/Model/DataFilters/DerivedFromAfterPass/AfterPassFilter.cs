@@ -1,7 +1,6 @@
 using System.Linq;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.Primitives;
 
 namespace TelvaRia.Model.DataFilters.DerivedFromAfterPass
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Expressions.Converters;
-using TelvaRia.Model.Primitives;
 
 namespace TelvaRia.Model.DataFilters.DerivedFromAfterPass
 {

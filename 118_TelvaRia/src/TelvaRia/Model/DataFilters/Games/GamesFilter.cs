@@ -1,5 +1,4 @@
 using TelvaRia.Model.Games;
-using TelvaRia.Model.Utillity;
 using Pelberia.Filtering;
 
 namespace TelvaRia.Model.DataFilters.Games

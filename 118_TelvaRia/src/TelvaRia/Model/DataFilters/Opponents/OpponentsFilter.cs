@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.DataFilters.Support;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Utilities;
 using TelvaRia.Model.Utils;

@@ -3,7 +3,6 @@ using System.Linq;
 
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.ShotTypes;
-using TelvaRia.Model.DataFilters.Support;
 using TelvaRia.Model.Utilities;
 using TelvaRia.Model.Utils;
 using Pelberia.Common;

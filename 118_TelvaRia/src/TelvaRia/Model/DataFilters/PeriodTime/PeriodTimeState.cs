@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using TelvaRia.Model.DataFilters.Support;
 using TelvaRia.Model.Utilities;
 using Pelberia.Common;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;

@@ -1,5 +1,4 @@
 using System;
-using Synergy.Editing;
 using Newtonsoft.Json;
 
 namespace TelvaRia.Model.DataFilters.Persistance

@@ -3,19 +3,13 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using ReactiveUI;
-using TelvaRia.Model.DataFilters.Attributes;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.Extensions;
-using TelvaRia.Model.Services.DataService.DataModels.Filters;
 using TelvaRia.Model.Utils;
 using Pelberia.Common;
-using Pelberia.Common.Filtering;
-using Pelberia.Common.Filtering.Accessors;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
-using Pelberia.Filtering.Facets;
 #pragma warning disable CS0618 // Type or member is obsolete
-using Pelberia.ServiceModel.ViewData.DataFilters;
 
 namespace TelvaRia.Model.DataFilters.PlayTypes
 {

@@ -1,4 +1,3 @@
-using TelvaRia.Model.DataFilters.Rooters;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.Extensions;
 using TelvaRia.Model.Utils;

@@ -3,7 +3,6 @@ using System.Linq;
 using TelvaRia.Model.Utils;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.Games;
-using TelvaRia.Model.Teams;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 

@@ -1,8 +1,6 @@
 using System.Linq;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Expressions.Converters;
-using TelvaRia.Model.DataFilters.Falcons;
-using TelvaRia.Model.DataFilters.Misfits;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Extensions;
 using TelvaRia.Model.Reporting;

@@ -4,7 +4,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.DataFilters.Shots;
 using TelvaRia.Model.Utilities;
 using TelvaRia.Model.Utils;
 using Pelberia.Common;

@@ -1,5 +1,4 @@
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.DataFilters.Shots;
 
 namespace TelvaRia.Model.DataFilters.ShotDistances
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TelvaRia.Model.DataFilters.Persistance;
-using TelvaRia.Model.DataFilters.Support;
 using TelvaRia.Model.Utils;
 using Pelberia.Common;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;

@@ -1,5 +1,4 @@
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 

@@ -10,7 +10,6 @@ using System;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Subjects;
-using TelvaRia.Model.ImportTracking;
 
 namespace TelvaRia.Model.DataFilters.Team
 {

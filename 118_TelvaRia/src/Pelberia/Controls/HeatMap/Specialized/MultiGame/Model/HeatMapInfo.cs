@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Controls.HeatMap.Views.Model;
 
 namespace Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 

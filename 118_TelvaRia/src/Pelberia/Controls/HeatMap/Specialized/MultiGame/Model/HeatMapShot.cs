@@ -1,6 +1,4 @@
 using Avalonia;
-using Pelberia.Common.Data.Stats;
-using Pelberia.Common.Data.Stats.PossessionEvents;
 using System;
 using System.Linq;
 
