@@ -80,7 +80,7 @@ namespace Pelberia.VideoExpress.Services
 
             if (!this.IsNetworkAvailable())
             {
-                returnValue.Error = RaiseError(SynergyWebErrorType.FilmExpressError, new Exception("Network not available"));
+                returnValue.Error = RaiseError(PelberiaWebErrorType.FilmExpressError, new Exception("Network not available"));
                 returnValue.Success = false;
                 return returnValue;
             }
@@ -104,7 +104,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 LogResponse(LogEventLevel.Warning, url, "Exception while performing web request.", false, 0, string.Empty, ex);
 
-                returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                 returnValue.Success = false;
                 return returnValue;
             }
@@ -115,7 +115,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 LogResponse(LogEventLevel.Error, url, $"Request failed: ({response.StatusCode}).", false, response.StatusCode, responseString);
 
-                returnValue.Error = RaiseError(SynergyWebErrorType.AuthenticationFailed, new Exception(response.ReasonPhrase));
+                returnValue.Error = RaiseError(PelberiaWebErrorType.AuthenticationFailed, new Exception(response.ReasonPhrase));
                 returnValue.Success = false;
                 return returnValue;
             }
@@ -141,7 +141,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 LogResponse(LogEventLevel.Error, url, $"Failed to deserialize response.", false, response.StatusCode, responseString, ex);
 
-                returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                 returnValue.Success = false;
                 return returnValue;
             }
@@ -167,19 +167,19 @@ namespace Pelberia.VideoExpress.Services
                 switch (result.iStatusCode)
                 {
                     case 4:
-                        returnValue.Error = RaiseError(SynergyWebErrorType.NoSession, new Exception("No Session"));
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.NoSession, new Exception("No Session"));
                         break;
                     case 2:
-                        returnValue.Error = RaiseError(SynergyWebErrorType.AuthenticationFailed, new Exception("Authentication Failed"));
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.AuthenticationFailed, new Exception("Authentication Failed"));
                         break;
                     case 3:
-                        returnValue.Error = RaiseError(SynergyWebErrorType.CodeRequired, new Exception("Code Required"));
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.CodeRequired, new Exception("Code Required"));
                         break;
                     case 7:
-                        returnValue.Error = RaiseError(SynergyWebErrorType.FilmExpressAccountExpired, new Exception("Film Exchange Account Expired"));
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.FilmExpressAccountExpired, new Exception("Film Exchange Account Expired"));
                         break;
                     default:
-                        returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, new Exception("Server Error : " + result.iStatusCode));
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, new Exception("Server Error : " + result.iStatusCode));
                         break;
                 }
             }
@@ -218,7 +218,7 @@ namespace Pelberia.VideoExpress.Services
                     LogResponse(LogEventLevel.Warning, url, "Exception during posting.", false, 0, string.Empty, ex);
 
                     returnValue.Success = false;
-                    returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                    returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                     return returnValue;
                 }
 
@@ -231,7 +231,7 @@ namespace Pelberia.VideoExpress.Services
                     LogResponse(LogEventLevel.Warning, url, "Exception reading post response.", false, response.StatusCode, string.Empty, ex);
 
                     returnValue.Success = false;
-                    returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                    returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                     return returnValue;
                 }
 
@@ -276,7 +276,7 @@ namespace Pelberia.VideoExpress.Services
                     LogResponse(LogEventLevel.Warning, url, "Exception during Put.", false, 0, string.Empty, ex);
 
                     returnValue.Success = false;
-                    returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                    returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                     return returnValue;
                 }
 
@@ -289,7 +289,7 @@ namespace Pelberia.VideoExpress.Services
                     LogResponse(LogEventLevel.Warning, url, "Exception reading put response.", false, response.StatusCode, string.Empty, ex);
 
                     returnValue.Success = false;
-                    returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                    returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                     return returnValue;
                 }
 
@@ -384,7 +384,7 @@ namespace Pelberia.VideoExpress.Services
                         LogResponse(LogEventLevel.Warning, url, "Exception during posting.", false, 0, string.Empty, ex);
 
                         returnValue.Success = false;
-                        returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                         return returnValue;
                     }
 
@@ -397,7 +397,7 @@ namespace Pelberia.VideoExpress.Services
                         LogResponse(LogEventLevel.Warning, url, "Exception reading post response.", false, response.StatusCode, string.Empty, ex);
 
                         returnValue.Success = false;
-                        returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                         return returnValue;
                     }
 
@@ -405,7 +405,7 @@ namespace Pelberia.VideoExpress.Services
                     {
                         LogResponse(LogEventLevel.Error, url, $"Request failed: ({response.StatusCode}).", false, response.StatusCode, responseString);
 
-                        returnValue.Error = RaiseError(SynergyWebErrorType.AuthenticationFailed, new Exception(response.ReasonPhrase));
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.AuthenticationFailed, new Exception(response.ReasonPhrase));
                         returnValue.Success = false;
                         return returnValue;
                     }
@@ -423,7 +423,7 @@ namespace Pelberia.VideoExpress.Services
                     {
                         LogResponse(LogEventLevel.Error, url, $"Failed to deserialize response.", false, response.StatusCode, responseString, ex);
 
-                        returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, ex);
+                        returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, ex);
                         returnValue.Success = false;
                         return returnValue;
                     }
@@ -446,19 +446,19 @@ namespace Pelberia.VideoExpress.Services
                         switch (result.iStatusCode)
                         {
                             case 4:
-                                returnValue.Error = RaiseError(SynergyWebErrorType.NoSession, new Exception("No Session"));
+                                returnValue.Error = RaiseError(PelberiaWebErrorType.NoSession, new Exception("No Session"));
                                 break;
                             case 2:
-                                returnValue.Error = RaiseError(SynergyWebErrorType.AuthenticationFailed, new Exception("Authentication Failed"));
+                                returnValue.Error = RaiseError(PelberiaWebErrorType.AuthenticationFailed, new Exception("Authentication Failed"));
                                 break;
                             case 3:
-                                returnValue.Error = RaiseError(SynergyWebErrorType.CodeRequired, new Exception("Code Required"));
+                                returnValue.Error = RaiseError(PelberiaWebErrorType.CodeRequired, new Exception("Code Required"));
                                 break;
                             case 7:
-                                returnValue.Error = RaiseError(SynergyWebErrorType.FilmExpressAccountExpired, new Exception("Film Exchange Account Expired"));
+                                returnValue.Error = RaiseError(PelberiaWebErrorType.FilmExpressAccountExpired, new Exception("Film Exchange Account Expired"));
                                 break;
                             default:
-                                returnValue.Error = RaiseError(SynergyWebErrorType.NetworkError, new Exception("Server Error : " + result.iStatusCode));
+                                returnValue.Error = RaiseError(PelberiaWebErrorType.NetworkError, new Exception("Server Error : " + result.iStatusCode));
                                 break;
                         }
                     }
@@ -577,7 +577,7 @@ namespace Pelberia.VideoExpress.Services
         /// thread before returning it. A handler that throws will propagate the exception to the
         /// request method.
         /// </summary>
-        private WebError RaiseError(SynergyWebErrorType errorType, Exception error)
+        private WebError RaiseError(PelberiaWebErrorType errorType, Exception error)
         {
             Error = new WebError
             {

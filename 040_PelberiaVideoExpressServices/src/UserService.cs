@@ -74,7 +74,7 @@ namespace Pelberia.VideoExpress.Services
 
         public IReadOnlyList<AngleModel> Angles { get; private set; } = new List<AngleModel>();
 
-        public SynergyVideoExpressCredential Credential { get; } = new SynergyVideoExpressCredential();
+        public PelberiaVideoExpressCredential Credential { get; } = new PelberiaVideoExpressCredential();
 
         public UserService(IConfigurationService configurationService, IUserPreferencesService userPreferencesService, IAuthenticationService authenticationService, IWebServiceClient webClient, IVideoExpressApiService videoExpressApiService)
         {

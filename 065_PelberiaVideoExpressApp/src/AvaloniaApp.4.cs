@@ -49,7 +49,7 @@ namespace Pelberia.VideoExpress.App
             }
             root.Children.Add(background);
 
-            var logo = new SynergyLogoControl();
+            var logo = new PelberiaLogoControl();
             Grid.SetRow(logo, 0);
             root.Children.Add(logo);
 

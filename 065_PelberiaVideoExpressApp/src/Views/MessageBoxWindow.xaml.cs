@@ -122,7 +122,7 @@ namespace Pelberia.VideoExpress.App.Views
                     buttonCollection.Add(CreateButton(buttonCaptions, 0, () => Buttons.OK, true));
                     break;
 
-                case MessageButtons.OkCancel:
+                case MessageButtons.OKCancel:
                     buttonCollection.Add(CreateButton(buttonCaptions, 0, () => Buttons.OK, true));
                     buttonCollection.Add(CreateButton(buttonCaptions, 1, () => Buttons.Cancel, null));
                     break;

@@ -118,7 +118,7 @@ namespace Pelberia.VideoExpress
                     if (device?.Captured != null)
                         device.Capture(null);
 
-                    _messageBoxService.Value.ShowMessage(errMessage, Master.Error, MessageButtons.OK, MessageIcon.ERROR);
+                    _messageBoxService.Value.ShowMessage(errMessage, Master.Error, MessageButtons.OK, MessageIcon.Error);
                 }, DispatcherPriority.Normal);
             }
         }

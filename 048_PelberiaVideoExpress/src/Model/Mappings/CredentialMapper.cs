@@ -17,7 +17,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
         /// Reads only the first row. Returns false and leaves target untouched when the table is
         /// empty or a required id is missing.
         /// </summary>
-        public static bool Map(MDataTable source, SynergyVideoExpressCredential target)
+        public static bool Map(MDataTable source, PelberiaVideoExpressCredential target)
         {
             if (source == null || source.Rows.Count == 0)
                 return false;
@@ -81,7 +81,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
         /// An explicit scope list wins; the admin flag only adds the admin scope when no scope
         /// field is present.
         /// </summary>
-        private static void MapScopes(MDataTable source, SynergyVideoExpressCredential target)
+        private static void MapScopes(MDataTable source, PelberiaVideoExpressCredential target)
         {
             target.Scopes.Clear();
             if (source.Rows[0].TryGetField("strScopes", out var scopes) && scopes != null)
@@ -101,7 +101,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
         /// The primary sport is always first even when it is not a defined Sport value; listed
         /// sports may repeat it.
         /// </summary>
-        private static void MapSports(MDataTable source, SynergyVideoExpressCredential target)
+        private static void MapSports(MDataTable source, PelberiaVideoExpressCredential target)
         {
             target.Sports.Clear();
             // Default: primary sport from SportID
@@ -123,7 +123,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
         /// <summary>
         /// Does nothing when either argument is null. Narrowing casts assume the ids fit in an int.
         /// </summary>
-        public static void Map(Customer source, SynergyVideoExpressCredential target)
+        public static void Map(Customer source, PelberiaVideoExpressCredential target)
         {
             if (source == null || target == null)
                 return;

@@ -80,7 +80,7 @@ public sealed class FileSystemService : IFileSystemService
         }
 
         await _notificationService.ShowMessage(message, Master.Error,
-            MessageButtons.Ok, MessageIcon.Error);
+            MessageButtons.OK, MessageIcon.Error);
 
         return true;
     }
@@ -140,7 +140,7 @@ public sealed class FileSystemService : IFileSystemService
         }
 
         await _notificationService.ShowMessage(message, Master.Error,
-            MessageButtons.Ok, MessageIcon.Error);
+            MessageButtons.OK, MessageIcon.Error);
 
         return true;
     }

@@ -14,16 +14,16 @@ public sealed class NotificationService : INotificationServiceEx
     /// any error.
     /// </summary>
     public void ShowMessage(string message) => 
-        ShowMessage(message, string.Empty, MessageButtons.Ok, MessageIcon.None);
+        ShowMessage(message, string.Empty, MessageButtons.OK, MessageIcon.None);
 
     public Task<bool?> ShowMessage(string text, string caption, 
-        MessageButtons buttons = MessageButtons.Ok, MessageIcon icon = MessageIcon.None)
+        MessageButtons buttons = MessageButtons.OK, MessageIcon icon = MessageIcon.None)
     {
         return ShowCustomMessage(text, caption, buttons, icon);
     }
 
     public Task<bool?> ShowCustomMessage(string text, string caption, 
-        MessageButtons buttons = MessageButtons.Ok, 
+        MessageButtons buttons = MessageButtons.OK, 
         MessageIcon icon = MessageIcon.None, string[]? buttonCaptions = null)
     {
         // The box is created on the UI thread at the highest priority, so callers on background
