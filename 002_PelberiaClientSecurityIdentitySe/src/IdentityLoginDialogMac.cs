@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac;
+namespace Pelberia.Security.IdentityServer.Mac;
 
 /// <summary>
 /// Avalonia-window login dialog; the macOS-specific parts live in the base class.

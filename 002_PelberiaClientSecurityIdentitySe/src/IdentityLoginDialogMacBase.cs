@@ -1,4 +1,4 @@
-namespace Pelberia.Client.Security.IdentityServer.Mac
+namespace Pelberia.Security.IdentityServer.Mac
 {
     /// <summary>
     /// Empty layer that gives the WKWebView dialog its NSWindow base.

@@ -9,12 +9,12 @@ using Avalonia.Media;
 using Avalonia.Platform;
 using Avalonia.Controls.Primitives;
 using ReactiveUI;
-using Pelberia.Client.Security.IdentityServer.Mac.Simple;
+using Pelberia.Security.IdentityServer.Mac.Simple;
 using Pelberia.Client.Security.WebView.Host;
 using Control = Avalonia.Controls.Control;
 using Window = Avalonia.Controls.Window;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac
+namespace Pelberia.Security.IdentityServer.Mac
 {
     /// <summary>
     /// Avalonia login dialog that hosts a native WKWebView above a footer, with an error panel that

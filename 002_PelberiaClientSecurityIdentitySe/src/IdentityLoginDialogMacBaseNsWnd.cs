@@ -4,7 +4,7 @@ using AppKit;
 using CoreGraphics;
 using Pelberia.Client.Security.WebView.Host;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac
+namespace Pelberia.Security.IdentityServer.Mac
 {
     /// <summary>
     /// Login dialog as a native NSWindow shown as a sheet over the application's main window.

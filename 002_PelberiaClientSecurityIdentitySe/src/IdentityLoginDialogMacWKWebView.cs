@@ -1,11 +1,11 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using Pelberia.Client.Security.IdentityServer.Mac.Simple;
+using Pelberia.Security.IdentityServer.Mac.Simple;
 using Pelberia.Client.Security.WebView.Host;
 using WebKit;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac;
+namespace Pelberia.Security.IdentityServer.Mac;
 
 /// <summary>
 /// Variant that makes a WKWebView the whole content of the native window, with no error panel or

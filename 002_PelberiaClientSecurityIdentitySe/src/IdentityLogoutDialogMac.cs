@@ -1,6 +1,6 @@
  
 
-namespace Pelberia.Client.Security.IdentityServer.Mac
+namespace Pelberia.Security.IdentityServer.Mac
 {
     /// <summary>
     /// Logout variant whose ShowDialog does nothing, so the window is never shown.

@@ -2,7 +2,7 @@ using System;
 using AppKit;
 using System.Reactive.Disposables;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac;
+namespace Pelberia.Security.IdentityServer.Mac;
 
 static class NSWindowLocalExtensions
 {

@@ -3,14 +3,14 @@ using System.Reactive.Linq;
 using Avalonia.Controls;
 using Avalonia.Controls.Platform;
 using Avalonia.Platform;
-using Pelberia.Client.Security.IdentityServer.Mac.Simple;
+using Pelberia.Security.IdentityServer.Mac.Simple;
 using Pelberia.Client.Security.WebView.Host;
 using WebKit;
 using Foundation;
 using AppKit;
 using CoreGraphics;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac
+namespace Pelberia.Security.IdentityServer.Mac
 {
     /// <summary>
     /// Avalonia control that embeds a WKWebView and reports navigations once they settle.

@@ -1,6 +1,5 @@
 using Serilog;
 using Serilog.Events;
-using Pelberia.Video.Express.Models.Staging;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.Session.WebResult;
 using System;
@@ -18,8 +17,6 @@ using System.Web;
 using System.Xml;
 using Pelberia.VideoExpress.Model.Extensions;
 using System.Diagnostics;
-using Pelberia.Session.Exceptions;
-using Pelberia.Vid.Vmp4Net.Client.Interfaces;
 
 namespace Pelberia.VideoExpress.Services
 {

@@ -1,6 +1,5 @@
 using Pelberia.VideoExpress.Model;
 using Pelberia.VideoExpress.Model.Extensions;
-using Pelberia.VideoExpress.Model.IO;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
 using System;

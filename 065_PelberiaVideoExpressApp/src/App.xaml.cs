@@ -219,7 +219,7 @@ namespace Pelberia.VideoExpress.App
         /// Runs each time the template is applied, so every button instance decodes its own copy of
         /// the image. A missing resource throws here, while the control is being built.
         /// </summary>
-        private static IBitmap LoadBitmap(string uri)
+        private static Bitmap LoadBitmap(string uri)
         {
             var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
             // The stream can be disposed as soon as the constructor returns, since the bitmap has

@@ -394,7 +394,7 @@ namespace Pelberia.VideoExpress.App
         {
             return new ControlTemplate
             {
-                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<IControl>(build, serviceProvider)
+                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(build, serviceProvider)
             };
         }
     }

@@ -7,8 +7,6 @@ using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Media;
-using Pelberia.VideoExpress.App.Mvvm;
-using Pelberia.VideoExpress.App.Windows;
 using Pelberia.VideoExpress.Core;
 
 namespace Pelberia.VideoExpress.App

@@ -173,7 +173,7 @@ namespace Pelberia.VideoExpress.App
                 return root;
             }
 
-            private static void BindTo(IAvaloniaObject target, AvaloniaProperty property, IBinding binding)
+            private static void BindTo(AvaloniaObject target, AvaloniaProperty property, IBinding binding)
             {
                 AvaloniaObjectExtensions.Bind(target, property, binding);
             }

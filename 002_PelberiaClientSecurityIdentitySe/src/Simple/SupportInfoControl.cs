@@ -4,7 +4,7 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using ReactiveUI;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac.Simple;
+namespace Pelberia.Security.IdentityServer.Mac.Simple;
 
 /// <summary>
 /// Fixed footer listing support contacts beneath the login content.

@@ -6,7 +6,7 @@ using WebKit;
 using AppKit;
 using CoreGraphics;
 
-namespace Pelberia.Client.Security.IdentityServer.Mac.Simple
+namespace Pelberia.Security.IdentityServer.Mac.Simple
 {
     /// <summary>
     /// Registered with the Objective-C runtime so WebKit can call this delegate.

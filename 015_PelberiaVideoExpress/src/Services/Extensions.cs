@@ -6,7 +6,7 @@ namespace Pelberia.VideoExpress.Services
     /// <summary>
     /// Contains extension methods that apply to the Services namespace.
     /// </summary>
-    public static class Extensions
+    public static class ServicesExtensions
     {
         /// <summary>
         /// Opens the operating system's file browsing UI for the user to select one or more file paths.

@@ -59,9 +59,9 @@ namespace Pelberia.VideoExpress.App.Controls
         /// PART_Grid only exists after the template is applied, so the grid layout is first set
         /// here.
         /// </summary>
-        protected override void OnTemplateApplied(TemplateAppliedEventArgs e)
+        protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
         {
-            base.OnTemplateApplied(e);
+            base.OnApplyTemplate(e);
             _innerGrid = e.NameScope.Find<Grid>("PART_Grid");
             UpdateInnerGrid();
         }

@@ -13,8 +13,8 @@ namespace Pelberia.VideoExpress.App.Controls
         public static readonly StyledProperty<string> DescriptionProperty =
             AvaloniaProperty.Register<ImageTextButton, string>(nameof(Description));
 
-        public static readonly StyledProperty<IBitmap> ImageSourceProperty =
-            AvaloniaProperty.Register<ImageTextButton, IBitmap>(nameof(ImageSource));
+        public static readonly StyledProperty<Bitmap> ImageSourceProperty =
+            AvaloniaProperty.Register<ImageTextButton, Bitmap>(nameof(ImageSource));
 
         public string Description
         {
@@ -22,7 +22,7 @@ namespace Pelberia.VideoExpress.App.Controls
             set { SetValue(DescriptionProperty, value); }
         }
 
-        public IBitmap ImageSource
+        public Bitmap ImageSource
         {
             get { return this.GetValue(ImageSourceProperty); }
             set { SetValue(ImageSourceProperty, value); }

@@ -23,7 +23,7 @@ namespace Pelberia.VideoExpress.App.Views
     /// </summary>
     public sealed class MessageBoxWindow : DraggableWindow
     {
-        private static readonly Dictionary<MessageIcon, IBitmap> _iconsCache = new();
+        private static readonly Dictionary<MessageIcon, Bitmap> _iconsCache = new();
 
 
         [Obsolete("XAML only.", true)]
@@ -167,9 +167,9 @@ namespace Pelberia.VideoExpress.App.Views
         }
 
 
-        private static IBitmap GetMessageIcon(MessageIcon iconType)
+        private static Bitmap GetMessageIcon(MessageIcon iconType)
         {
-            if (!_iconsCache.TryGetValue(iconType, out IBitmap bitmap))
+            if (!_iconsCache.TryGetValue(iconType, out Bitmap bitmap))
             {
                 var imageSource = typeof(AvaloniaApp)
                                   .Assembly

@@ -143,7 +143,7 @@ namespace Pelberia.VideoExpress.App.Views
             };
         }
 
-        private IControl BuildProgressIcon(Int32 angleId)
+        private Control BuildProgressIcon(Int32 angleId)
         {
             var result = new Image
             {

@@ -40,7 +40,7 @@ namespace Pelberia.VideoExpress.App.Views
         /// Null status shows the warning icon, true the green tick, false the error icon. Each call
         /// opens a new stream and bitmap from the embedded resources.
         /// </summary>
-        public static IValueConverter ValidationStatusIconConverter { get; } = new FuncValueConverter<bool?, IBitmap>((value) =>
+        public static IValueConverter ValidationStatusIconConverter { get; } = new FuncValueConverter<bool?, Bitmap>((value) =>
         {
             var imageName = value switch
             {

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using ReactiveUI;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
-using Pelberia.VideoExpress.Model.ReactiveUI;
 using Pelberia.VideoExpress.Model.Services;
 using Pelberia.VideoExpress.Services;
 

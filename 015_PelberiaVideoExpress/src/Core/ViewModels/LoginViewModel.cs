@@ -171,9 +171,9 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 IsIdle = true;
 
                 // Runs after success, failure and errors alike. It brings the main window back to
-                // the front and passes bypassActiveCheck so that it still runs when the window
+                // the front and passes force so that it still runs when the window
                 // already looks active.
-                await _windowManager.ActivateMainWindow(bypassActiveCheck: true);
+                await _windowManager.ActivateMainWindow(force: true);
             }
         }
 

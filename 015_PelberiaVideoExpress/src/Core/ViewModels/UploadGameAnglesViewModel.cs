@@ -2,8 +2,6 @@ using ReactiveUI;
 using Serilog;
 using Splat;
 using Pelberia.Common;
-using Pelberia.Common.Helpers;
-using Pelberia.Common.Models;
 using Pelberia.Common.Services;
 using Pelberia.VideoExpress.Core.Resources;
 using Pelberia.VideoExpress.Model;

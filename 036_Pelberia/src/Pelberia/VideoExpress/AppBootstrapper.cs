@@ -48,8 +48,7 @@ namespace Pelberia.VideoExpress
         /// Extension on the Avalonia builder; the call does not return until the classic desktop
         /// lifetime ends, so nothing placed after it runs while the app is open.
         /// </summary>
-        public static void Initialize<TAppBuilder>(this TAppBuilder builder, string[] args)
-            where TAppBuilder : AppBuilderBase<TAppBuilder>, new()
+        public static void Initialize(this AppBuilder builder, string[] args)
         {
             builder
                 .LogToDebug()

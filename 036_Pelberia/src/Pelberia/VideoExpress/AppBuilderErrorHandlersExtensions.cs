@@ -22,8 +22,7 @@ namespace Pelberia.VideoExpress
     /// </summary>
     public static class AppBuilderErrorHandlersExtensions
     {
-        public static TAppBuilder SetupGlobalErrorHandlers<TAppBuilder>(this TAppBuilder b)
-            where TAppBuilder : Avalonia.Controls.AppBuilderBase<TAppBuilder>, new()
+        public static AppBuilder SetupGlobalErrorHandlers(this AppBuilder b)
         {
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainUnhandledException;
             TaskScheduler.UnobservedTaskException += TaskSchedulerUnobservedTaskException;
@@ -34,24 +33,13 @@ namespace Pelberia.VideoExpress
 
             b.AfterSetup(_ =>
             {
-                var current = AvaloniaLocator.CurrentMutable.GetService<IPlatformThreadingInterface>();
-                // The platform threading interface is wrapped so that exceptions from dispatcher
-                // signals, timers and the run loop are reported instead of ending the loop.
-                AvaloniaLocator.CurrentMutable.Bind<IPlatformThreadingInterface>().ToConstant(new UnhandledExceptionThreadingInterface(current));
-
-                try
+                // Exceptions from dispatcher jobs, timers and the run loop are reported instead of
+                // ending the loop.
+                Dispatcher.UIThread.UnhandledException += (_, e) =>
                 {
-                    // Calls a private Avalonia method through reflection so the dispatcher picks
-                    // up the rebound threading interface. If the method name changes, this only
-                    // logs and the wrapper goes unused.
-                    Dispatcher.UIThread.GetType()
-                        .GetMethod("UpdateServices", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(Dispatcher.UIThread, null);
-                }
-                catch (Exception e)
-                {
-                    LogUnhandledError(e);
-                }
+                    RxApp.DefaultExceptionHandler.OnNext(e.Exception);
+                    e.Handled = true;
+                };
             });
             return b;
         }
@@ -120,75 +108,6 @@ namespace Pelberia.VideoExpress
 
                     _messageBoxService.Value.ShowMessage(errMessage, Master.Error, MessageButtons.OK, MessageIcon.Error);
                 }, DispatcherPriority.Normal);
-            }
-        }
-
-        private class UnhandledExceptionThreadingInterface : IPlatformThreadingInterface
-        {
-            private IPlatformThreadingInterface _inner;
-
-            public UnhandledExceptionThreadingInterface(IPlatformThreadingInterface inner)
-            {
-                _inner = inner;
-                _inner.Signaled += _inner_Signaled;
-            }
-
-            private void _inner_Signaled(DispatcherPriority? obj)
-            {
-                if (Signaled != null)
-                    foreach (var d in Signaled.GetInvocationList())
-                        try
-                        {
-                            // Each subscriber is invoked on its own, so one throwing handler does
-                            // not stop the rest from running.
-                            d.DynamicInvoke(obj);
-                        }
-                        catch (Exception e)
-                        {
-                            RxApp.DefaultExceptionHandler.OnNext(e);
-                        }
-            }
-
-            public bool CurrentThreadIsLoopThread => _inner.CurrentThreadIsLoopThread;
-
-            public event Action<DispatcherPriority?> Signaled;
-
-            public void RunLoop(CancellationToken cancellationToken)
-            {
-                // Restarts the inner loop after an exception and leaves only when it returns
-                // normally, so the UI survives handler failures.
-                while (true)
-                {
-                    try
-                    {
-                        _inner.RunLoop(cancellationToken);
-                        break;
-                    }
-                    catch (Exception e)
-                    {
-                        RxApp.DefaultExceptionHandler.OnNext(e);
-                    }
-                }
-            }
-
-            public void Signal(DispatcherPriority priority)
-            {
-                _inner.Signal(priority);
-            }
-
-            public IDisposable StartTimer(DispatcherPriority priority, TimeSpan interval, Action tick)
-            {
-                return _inner.StartTimer(priority, interval, () =>
-                {
-                    try
-                    {
-                        tick();
-                    }
-                    catch (Exception e)
-                    {
-                        RxApp.DefaultExceptionHandler.OnNext(e);
-                    }
-                });
             }
         }
     }

@@ -13,7 +13,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
                 case UploadType.Game:
                     return DBModels.UploadType.Game;
                 case UploadType.BoxScoreOrPlayByPlay:
-                    return DBModels.UploadType.Stat;
+                    return DBModels.UploadType.BoxScoreOrPlayByPlay;
                 case UploadType.NonGame:
                     return DBModels.UploadType.NonGame;
                 case UploadType.Roster:

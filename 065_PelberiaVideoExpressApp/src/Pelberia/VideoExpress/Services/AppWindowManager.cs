@@ -58,7 +58,7 @@ public sealed class AppWindowManager : IAppWindowManager
     /// When the dialog is cancelled, the original values come back unchanged. When it is confirmed,
     /// a non-empty directory is created before the new values are returned.
     /// </summary>
-    public Task<(bool ripOn, string ripDirectory)> ShowChangeRipDirectoryDialog(bool ripOn,
+    public Task<(bool changed, string directoy)> ShowChangeRipDirectoryDialog(bool ripOn,
         string ripDirectory)
     {
         return Dispatcher.UIThread.InvokeAsync(async () =>
@@ -93,14 +93,15 @@ public sealed class AppWindowManager : IAppWindowManager
         }, DispatcherPriority.MaxValue);
     }
 
-    public Task<Sport?> ShowSportSelectionDialog(IEnumerable<Sport> sports, Sport? defaultSelectedSport)
+    public async Task<Sport> ShowSportSelectionDialog(IEnumerable<Sport> sports, Sport defaultSelectedSport)
     {
-        // The dialog's own result is returned directly, so closing without a choice gives null.
-        return Dispatcher.UIThread.InvokeAsync(() =>
+        // Closing the dialog without a choice keeps the default sport.
+        var sport = await Dispatcher.UIThread.InvokeAsync(() =>
         {
             var window = new SportSelectionWindow(sports, defaultSelectedSport);
             return window.ShowDialog<Sport?>(Avalonia.Application.Current.MainWindow());
         }, DispatcherPriority.MaxValue);
+        return sport ?? defaultSelectedSport;
     }
 
     public Task ShowAbout() => ShowDialog<AboutWindow>();

@@ -16,10 +16,19 @@ public sealed class NotificationService : INotificationServiceEx
     public void ShowMessage(string message) => 
         ShowMessage(message, string.Empty, MessageButtons.OK, MessageIcon.None);
 
-    public Task<bool?> ShowMessage(string text, string caption, 
-        MessageButtons buttons = MessageButtons.OK, MessageIcon icon = MessageIcon.None)
+    public Task<bool?> ShowMessage(string text, string caption = "", 
+        MessageButtons buttons = MessageButtons.OK, MessageIcon icon = MessageIcon.None,
+        IReadOnlyList<string>? buttonCaptions = null, IReadOnlyList<string>? buttonToolTips = null,
+        CancellationToken cancellation = default)
     {
-        return ShowCustomMessage(text, caption, buttons, icon);
+        return ShowCustomMessage(text, caption, buttons, icon, buttonCaptions?.ToArray());
+    }
+
+    public Task<int?> ShowMessage(string text, string caption, MessageIcon icon,
+        IReadOnlyList<string> buttonCaptions, IReadOnlyList<string>? buttonToolTips = null,
+        CancellationToken cancellation = default)
+    {
+        return ShowCustomMessage(text, caption, icon, buttonCaptions.ToArray());
     }
 
     public Task<bool?> ShowCustomMessage(string text, string caption, 
