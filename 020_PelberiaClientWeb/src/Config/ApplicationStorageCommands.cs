@@ -7,6 +7,7 @@ using LanvaLix.Config;
 
 namespace Pelberia.Client.Web.Config
 {
+    using ApplicationId = LanvaLix.Config.ApplicationId;
     /// <summary>
     /// App storage commands; the lookups below are rooted at ConfigBaseAddress, not UrlPath.
     /// </summary>

@@ -4,6 +4,7 @@ using LanvaLix.Config;
 
 namespace Pelberia.Client.Web.Config
 {
+    using TimeZone = LanvaLix.Config.TimeZone;
     /// <summary>
     /// Read-only time zone lookups under {ConfigBaseAddress}/timezones, using only the inherited
     /// calls.

@@ -6,6 +6,7 @@ using LanvaLix.Sport;
 
 namespace Pelberia.Client.Web.Scraped
 {
+    using GamePlayer = LanvaLix.Scraped.Baseball.GamePlayer;
     /// <summary>
     /// Scraped game-player data. The base class is given the route segment and the two model types.
     /// </summary>

@@ -6,6 +6,7 @@ using LanvaLix.Sport;
 
 namespace Pelberia.Client.Web.Scraped
 {
+    using Player = LanvaLix.Scraped.Baseball.Player;
     /// <summary>
     /// Scraped baseball player data, served from the baseball/players route.
     /// </summary>

@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace Pelberia.Client.Web.Scraped
 {
+    using Sport = LanvaLix.Scraped.Core.Sport;
     /// <summary>
     /// Client for entity endpoints under the scraped base address. Its Search sends only the
     /// filters that are set.

@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace Pelberia.Client.Web.Scraped
 {
+    using Sport = LanvaLix.Scraped.Core.Sport;
     /// <summary>
     /// Client for conflict-resolution rulesets under the scraped base address.
     /// </summary>

@@ -4,6 +4,7 @@ using LanvaLix.Sport;
 
 namespace Pelberia.Client.Web.Scraped
 {
+    using Player = LanvaLix.Scraped.Softball.Player;
     /// <summary>
     /// Softball player data lives at "softball/players" and is resolved to the BaseballPlayer
     /// entity type.

@@ -13,47 +13,47 @@ namespace Pelberia.Client.Web.Transport
     /// </summary>
     public interface IWebApiClient : IDisposable
     {
-        Task<T> Get<T>(Uri uri, CancellationToken cancellationToken);
+        Task<T> Get<T>(Uri uri, CancellationToken cancellationToken = default);
 
-        Task<string> Put(Uri uri, string data, CancellationToken cancellationToken);
+        Task<string> Put(Uri uri, string data, CancellationToken cancellationToken = default);
 
-        Task<T2> Put<T1, T2>(Uri uri, T1 data, CancellationToken cancellationToken);
+        Task<T2> Put<T1, T2>(Uri uri, T1 data, CancellationToken cancellationToken = default);
 
-        Task<T2> Put<T1, T2>(Uri uri, T1 data, IDictionary<string, string> context, CancellationToken cancellationToken);
+        Task<T2> Put<T1, T2>(Uri uri, T1 data, IDictionary<string, string> context, CancellationToken cancellationToken = default);
 
-        Task Put<T>(Uri uri, T data, CancellationToken cancellationToken);
+        Task Put<T>(Uri uri, T data, CancellationToken cancellationToken = default);
 
-        Task<T> Post<T>(Uri uri, string data, CancellationToken cancellationToken);
+        Task<T> Post<T>(Uri uri, string data, CancellationToken cancellationToken = default);
 
-        Task<string> Post(Uri uri, string data, CancellationToken cancellationToken);
+        Task<string> Post(Uri uri, string data, CancellationToken cancellationToken = default);
 
-        Task<T> Post<T>(Uri uri, T data, CancellationToken cancellationToken);
+        Task<T> Post<T>(Uri uri, T data, CancellationToken cancellationToken = default);
 
-        Task<string> Post(Uri uri, object data, CancellationToken cancellationToken);
+        Task<string> Post(Uri uri, object data, CancellationToken cancellationToken = default);
 
-        Task<TResult> Post<TInput, TResult>(Uri uri, TInput data, CancellationToken cancellationToken);
+        Task<TResult> Post<TInput, TResult>(Uri uri, TInput data, CancellationToken cancellationToken = default);
 
-        Task<TResult> Post<TInput, TResult>(Uri uri, TInput data, IDictionary<string, string> context, CancellationToken cancellationToken);
+        Task<TResult> Post<TInput, TResult>(Uri uri, TInput data, IDictionary<string, string> context, CancellationToken cancellationToken = default);
 
-        Task<T> Patch<T>(Uri uri, string data, CancellationToken cancellationToken);
+        Task<T> Patch<T>(Uri uri, string data, CancellationToken cancellationToken = default);
 
-        Task<T> Patch<T>(Uri uri, T data, CancellationToken cancellationToken);
+        Task<T> Patch<T>(Uri uri, T data, CancellationToken cancellationToken = default);
 
-        Task<string> Patch(Uri uri, object data, CancellationToken cancellationToken);
+        Task<string> Patch(Uri uri, object data, CancellationToken cancellationToken = default);
 
-        Task<T2> Patch<T1, T2>(Uri uri, T1 data, CancellationToken cancellationToken);
+        Task<T2> Patch<T1, T2>(Uri uri, T1 data, CancellationToken cancellationToken = default);
 
-        Task<string> Delete(Uri uri, CancellationToken cancellationToken);
+        Task<string> Delete(Uri uri, CancellationToken cancellationToken = default);
 
-        Task<string> Delete(Uri uri, object data, CancellationToken cancellationToken);
+        Task<string> Delete(Uri uri, object data, CancellationToken cancellationToken = default);
 
-        Task<string> Delete(Uri uri, IDictionary<string, string> context, CancellationToken cancellationToken);
+        Task<string> Delete(Uri uri, IDictionary<string, string> context, CancellationToken cancellationToken = default);
 
-        Task<T> Invoke<T>(Uri uri, HttpMethods method, object[] data, CancellationToken cancellationToken);
+        Task<T> Invoke<T>(Uri uri, HttpMethods method, object[] data, CancellationToken cancellationToken = default);
 
-        Task<T> Invoke<T>(Uri uri, HttpMethods method, HttpContent content, CancellationToken cancellationToken);
+        Task<T> Invoke<T>(Uri uri, HttpMethods method, HttpContent content, CancellationToken cancellationToken = default);
 
-        Task<BinaryContent> GetContent(Uri uri, CancellationToken cancellationToken);
+        Task<BinaryContent> GetContent(Uri uri, CancellationToken cancellationToken = default);
 
         void CancelPendingRequests();
     }

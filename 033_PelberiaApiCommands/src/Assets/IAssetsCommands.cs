@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Api.Commands.Assets
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Asset commands that add batch, per-user, per-game and restore operations on top of the
     /// read-only base.

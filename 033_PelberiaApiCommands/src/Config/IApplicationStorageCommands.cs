@@ -6,6 +6,7 @@ using LanvaLix.Config;
 
 namespace Pelberia.Api.Commands.Config
 {
+	using ApplicationId = LanvaLix.Config.ApplicationId;
 	/// <summary>
 	/// Application storage entries, read per user, per team or as directory metadata.
 	/// </summary>

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Api.Commands.Scraped
 {
+    using Sport = LanvaLix.Scraped.Core.Sport;
     /// <summary>
     /// Endpoints for conflict resolution entities.
     /// </summary>

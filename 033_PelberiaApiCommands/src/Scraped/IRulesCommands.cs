@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Api.Commands.Scraped;
 
+using Sport = LanvaLix.Scraped.Core.Sport;
+
 /// <summary>
 /// Rulesets for scraped-data conflict resolution.
 /// </summary>

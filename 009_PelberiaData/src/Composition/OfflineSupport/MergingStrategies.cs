@@ -10,6 +10,8 @@ using LanvaLix.Tagging;
 
 namespace Pelberia.Data.Composition.OfflineSupport;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Helpers that fold locally pending change sets into entities read from the cache or the server,
 /// so offline edits show up in query results.

@@ -8,6 +8,8 @@ using Pelberia.Data.Entities;
 
 namespace Pelberia.Data.Local.Storage;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Hands out one audit store per entity type; all of them write through CreateAudit and share one
 /// id selector.

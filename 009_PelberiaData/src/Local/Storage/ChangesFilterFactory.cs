@@ -6,6 +6,8 @@ using LanvaLix.Editor;
 using LanvaLix.Tagging;
 
 namespace Pelberia.Data.Local.Storage;
+
+using Asset = LanvaLix.Assets.Asset;
 /// <summary>
 /// Builds one change filter per synced entity type, each reading from the change store passed in; a
 /// new synced type needs its own method here.

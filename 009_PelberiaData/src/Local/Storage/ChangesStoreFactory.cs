@@ -8,6 +8,8 @@ using Pelberia.Data.Composition.OfflineSupport;
 
 namespace Pelberia.Data.Local.Storage;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Hands out change stores for pending, not yet synced edits. Every store created here reads and
 /// writes the changes database, never the synced one.

@@ -13,6 +13,8 @@ using Pelberia.Data.Composition.OfflineSupport;
 
 namespace Pelberia.Data.Local.Storage;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Maps each stored type to the name of its local collection. Names must be unique across all
 /// types, so two types can never share a collection.

@@ -11,6 +11,8 @@ using TaggingTemplate = LanvaLix.Config.TaggingTemplate;
 
 namespace Pelberia.Data.Local.Storage;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Hands out stores for saved records. They all live in the synced database, unlike the change
 /// stores, which use the changes database.

@@ -6,6 +6,7 @@ using LanvaLix.Config;
 
 namespace Pelberia.Data.Web.Queries
 {
+    using ApplicationId = LanvaLix.Config.ApplicationId;
     /// <summary>
     /// Reads per-user application data and deletes extra records for the same name so that one
     /// record remains.

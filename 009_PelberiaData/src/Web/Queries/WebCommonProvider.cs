@@ -9,6 +9,8 @@ using LanvaLix.Sport;
 
 namespace Pelberia.Data.Web.Queries;
 
+using Season = LanvaLix.Sport.Season;
+
 /// <summary>
 /// Reads sports, leagues, teams, seasons, games, users, playlists and live clip data through a
 /// client built per call from the caller's token.
