@@ -1,0 +1,51 @@
+using Newtonsoft.Json;
+
+namespace Pelberia.Data;
+
+/// <summary>
+/// The client-side state of one API model: the model as Data, a transient id that tells this
+/// state apart while it lives (also before the model has a server id), and the version the
+/// versioner keeps. Two states are equal when they hold the same data.
+/// </summary>
+public abstract class ModelState<T> : IModelState where T : class
+{
+    private static readonly JsonSerializerSettings CloneSettings = new() { TypeNameHandling = TypeNameHandling.Auto };
+
+    protected ModelState(T data)
+    {
+        Data = data;
+    }
+
+    public T Data { get; }
+
+    public Guid TransientId { get; } = Guid.NewGuid();
+
+    public uint Version { get; set; }
+
+    /// <summary>
+    /// A copy of this state over a deep copy of its data, with its own transient id. With
+    /// resetIds the copy's model drops its server id, so it is saved as a new model.
+    /// </summary>
+    public ModelState<T> Clone(bool resetIds)
+    {
+        var data = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(Data, CloneSettings), CloneSettings);
+        if (resetIds && data is LanvaLix.IDocument entity)
+        {
+            entity.Id = null;
+        }
+
+        var clone = (ModelState<T>)Activator.CreateInstance(GetType(), data);
+        clone.Version = resetIds ? 0 : Version;
+        return clone;
+    }
+
+    public override bool Equals(object? obj)
+    {
+        return obj is ModelState<T> other && Equals(Data, other.Data);
+    }
+
+    public override int GetHashCode()
+    {
+        return Data?.GetHashCode() ?? 0;
+    }
+}
