@@ -175,7 +175,7 @@ namespace Pelberia.Data.Local
         private void AuditLog(IAuditContext? auditContext, OperationResult logResult, TimeSpan? elapsed = null)
         {
             // Auditing is off without a context or when the global audit flag is false.
-            if (auditContext == null || Data.OfflineSupport.Configuration.AuditLogEnabled == false)
+            if (auditContext == null || Configuration.AuditLogEnabled == false)
             {
                 return;
             }

@@ -80,4 +80,11 @@ public class LocalEditsProvider : IDataEditsProvider
         
         return edits;
     }
+
+    public Task<IEnumerable<CustomerEditState>> GetSentEdits(string originalEditId, CancellationToken cancellation = default)
+    {
+        cancellation.ThrowIfCancellationRequested();
+        // Sent edits are kept by the server only.
+        throw new NotSupportedInOfflineModeException("Sent edits are not available in offline mode", nameof(GetSentEdits));
+    }
 }
