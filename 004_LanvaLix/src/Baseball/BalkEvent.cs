@@ -24,7 +24,7 @@ namespace LanvaLix.Baseball
 		/// Returns the name of WalkEvent, not BalkEvent, so consumers keyed on this string see a
 		/// walk.
 		/// </summary>
-		public string EventType => nameof (WalkEvent);
+		public string EventType => "WalkEvent";
 		public int HomeTeamRuns { get; set; }
 		public int AwayTeamRuns { get; set; }
 		/// <summary>

@@ -6,7 +6,7 @@ namespace LanvaLix.Baseball.Consolidated.Reports
     /// <summary>
     /// Base-running report row; the measured values come from BaseRunningReportData.
     /// </summary>
-    public class BaseRunningReportResult : LanvaLix.Baseball.Consolidated.Reports.BaseRunningReportData
+    public class BaseRunningReportResult : LanvaLix.Baseball.BaseRunningReportData
     {
         public BaseRunningId Id { get; set; }
         public LeagueRef League { get; set; }
