@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 using LanvaLix.Sport;
@@ -25,5 +26,7 @@ namespace LanvaLix.Security
 		public UserType Type { get; set; }
 
 		public bool Admin { get; set; }
+
+		public DateTime Created { get; set; }
 	}
 }

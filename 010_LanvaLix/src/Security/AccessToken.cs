@@ -1,0 +1,9 @@
+namespace LanvaLix.Security
+{
+	/// <summary>
+	/// The access granted once a second-factor code is verified.
+	/// </summary>
+	public class AccessToken
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace LanvaLix.Security
+{
+	/// <summary>
+	/// A stored permission.
+	/// </summary>
+	public class Permission : ApiEntity
+	{
+	}
+}
