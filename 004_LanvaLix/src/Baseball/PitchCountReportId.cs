@@ -5,7 +5,7 @@ namespace LanvaLix.Baseball
     /// </summary>
     public class PitchCountReportId
     {
-        public uint Idd { get; set; }
+        public int Idd { get; set; }
         public uint Leagueid { get; set; }
         public uint Seasonid { get; set; }
         public uint Competitionid { get; set; }
