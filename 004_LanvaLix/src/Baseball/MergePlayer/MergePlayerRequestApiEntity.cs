@@ -1,0 +1,9 @@
+namespace LanvaLix.Baseball.MergePlayer
+{
+    /// <summary>
+    /// A stored request to merge two players, polled for its status.
+    /// </summary>
+    public class MergePlayerRequestApiEntity : ApiEntity
+    {
+    }
+}

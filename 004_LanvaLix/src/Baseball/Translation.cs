@@ -1,0 +1,9 @@
+namespace LanvaLix.Baseball
+{
+    /// <summary>
+    /// A stored translation.
+    /// </summary>
+    public class Translation : ApiEntity
+    {
+    }
+}
