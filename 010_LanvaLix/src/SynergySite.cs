@@ -20,6 +20,8 @@ namespace LanvaLix
 		VideoExpress,
 		TeamLogger,
 		BaseballEventQATool,
-		CustomerApi
+		CustomerApi,
+		BaseballManager,
+		synworks
 	}
 }
