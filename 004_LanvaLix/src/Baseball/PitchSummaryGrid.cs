@@ -1,4 +1,4 @@
-namespace LanvaLix.Baseball.Consolidated.Reports
+namespace LanvaLix.Baseball
 {
     /// <summary>
     /// Pitch counts for one pitch outcome, by count situation.
