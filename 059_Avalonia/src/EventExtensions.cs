@@ -34,20 +34,6 @@ namespace Avalonia
 			return new RxAvaloniaObjectEvents(item);
 		}
 
-		/// <summary>
-		/// This overload and the IStyledElement one sit next to the class overloads. A variable
-		/// typed as the interface sees only the interface's events.
-		/// </summary>
-		public static RxIAvaloniaObjectEvents Events(this IAvaloniaObject item)
-		{
-			return new RxIAvaloniaObjectEvents(item);
-		}
-
-		public static RxIStyledElementEvents Events(this IStyledElement item)
-		{
-			return new RxIStyledElementEvents(item);
-		}
-
 		public static RxStyledElementEvents Events(this StyledElement item)
 		{
 			return new RxStyledElementEvents(item);

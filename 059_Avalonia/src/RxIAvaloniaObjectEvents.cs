@@ -11,9 +11,9 @@ namespace Avalonia
 	/// </summary>
 	public class RxIAvaloniaObjectEvents
 	{
-		private readonly IAvaloniaObject _data;
+		private readonly AvaloniaObject _data;
 		
-		public RxIAvaloniaObjectEvents(IAvaloniaObject data)
+		public RxIAvaloniaObjectEvents(AvaloniaObject data)
 		{
 			_data = data;
 		}

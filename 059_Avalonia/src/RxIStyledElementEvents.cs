@@ -10,9 +10,9 @@ namespace Avalonia
 	/// </summary>
 	public class RxIStyledElementEvents
 	{
-		private readonly IStyledElement _data;
+		private readonly StyledElement _data;
 		
-		public RxIStyledElementEvents(IStyledElement data)
+		public RxIStyledElementEvents(StyledElement data)
 		{
 			_data = data;
 		}

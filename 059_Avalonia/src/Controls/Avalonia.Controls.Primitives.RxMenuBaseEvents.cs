@@ -30,10 +30,10 @@ namespace Avalonia.Controls
         public IObservable<RoutedEventArgs> MenuClosed => Observable
             . FromEvent<EventHandler<RoutedEventArgs>, RoutedEventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }
-            , x => _data.MenuClosed += x, x => _data.MenuClosed -= x);
+            , x => _data.Closed += x, x => _data.Closed -= x);
         public IObservable<RoutedEventArgs> MenuOpened => Observable
             . FromEvent<EventHandler<RoutedEventArgs>, RoutedEventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }
-            , x => _data.MenuOpened += x, x => _data.MenuOpened -= x);
+            , x => _data.Opened += x, x => _data.Opened -= x);
     }
 }

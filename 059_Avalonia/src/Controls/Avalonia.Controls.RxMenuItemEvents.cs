@@ -32,17 +32,17 @@ namespace Avalonia.Controls
             { eventHandler(e); }; }
             , x => _data.Click += x, x => _data.Click -= x);
         /// <summary>
-        /// Raised as a plain EventHandler of pointer args, so the conversion lambda must match that
+        /// Raised as an EventHandler of routed args, so the conversion lambda must match that
         /// delegate type exactly.
         /// </summary>
-        public IObservable<PointerEventArgs> PointerEnterItem => Observable
-            . FromEvent<EventHandler<PointerEventArgs>, PointerEventArgs>(eventHandler => { return  (sender, e) =>
+        public IObservable<RoutedEventArgs> PointerEnterItem => Observable
+            . FromEvent<EventHandler<RoutedEventArgs>, RoutedEventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }
-            , x => _data.PointerEnterItem += x, x => _data.PointerEnterItem -= x);
-        public IObservable<PointerEventArgs> PointerLeaveItem => Observable
-            . FromEvent<EventHandler<PointerEventArgs>, PointerEventArgs>(eventHandler => { return  (sender, e) =>
+            , x => _data.PointerEnteredItem += x, x => _data.PointerEnteredItem -= x);
+        public IObservable<RoutedEventArgs> PointerLeaveItem => Observable
+            . FromEvent<EventHandler<RoutedEventArgs>, RoutedEventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }
-            , x => _data.PointerLeaveItem += x, x => _data.PointerLeaveItem -= x);
+            , x => _data.PointerExitedItem += x, x => _data.PointerExitedItem -= x);
         public IObservable<RoutedEventArgs> SubmenuOpened => Observable
             . FromEvent<EventHandler<RoutedEventArgs>, RoutedEventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }

@@ -35,8 +35,8 @@ namespace Avalonia.Controls
         /// Closing carries its own args type, unlike the other three, so observers may act on it
         /// while the pane is still closing.
         /// </summary>
-        public IObservable<SplitViewPaneClosingEventArgs> PaneClosing => Observable
-            . FromEvent<EventHandler<SplitViewPaneClosingEventArgs>, SplitViewPaneClosingEventArgs>(eventHandler => { return  (sender, e) =>
+        public IObservable<Avalonia.Interactivity.CancelRoutedEventArgs> PaneClosing => Observable
+            . FromEvent<EventHandler<Avalonia.Interactivity.CancelRoutedEventArgs>, Avalonia.Interactivity.CancelRoutedEventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }
             , x => _data.PaneClosing += x, x => _data.PaneClosing -= x);
         public IObservable<System.EventArgs> PaneOpened => Observable

@@ -34,6 +34,6 @@ namespace Avalonia.Controls
         public IObservable<System.EventArgs> Clicked => Observable
             . FromEvent<EventHandler, System.EventArgs>(eventHandler => { return  (sender, e) =>
             { eventHandler(e); }; }
-            , x => _data.Clicked += x, x => _data.Clicked -= x);
+            , x => _data.Click += x, x => _data.Click -= x);
     }
 }

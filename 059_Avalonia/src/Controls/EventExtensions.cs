@@ -146,8 +146,8 @@ namespace Avalonia.Controls
                 x => _data.SelectionChanged += x,
                 x => _data.SelectionChanged -= x);
 
-        public System.IObservable<System.EventArgs> TextChanged =>
-            Observable.FromEvent<System.EventHandler, System.EventArgs>(
+        public System.IObservable<Avalonia.Controls.TextChangedEventArgs> TextChanged =>
+            Observable.FromEvent<System.EventHandler<Avalonia.Controls.TextChangedEventArgs>, Avalonia.Controls.TextChangedEventArgs>(
                 eventHandler => (sender, e) => eventHandler(e),
                 x => _data.TextChanged += x,
                 x => _data.TextChanged -= x);

@@ -15,8 +15,6 @@ namespace Avalonia.Input
         
         public static RxIInputElementEvents Events(this IInputElement item) => new RxIInputElementEvents(item);
         
-        public static RxIMainMenuEvents Events(this IMainMenu item) => new RxIMainMenuEvents(item);
-        
         public static RxInputElementEvents Events(this InputElement item) => new RxInputElementEvents(item);
     }
     

@@ -52,13 +52,13 @@ namespace Avalonia.Input
 		public System.IObservable<PointerEventArgs> PointerEnter {
 			get 
 			{
-			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerEnter += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerEnter -= x );
+			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerEntered += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerEntered -= x );
 			}
 		}
 		public System.IObservable<PointerEventArgs> PointerLeave {
 			get 
 			{
-			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerLeave += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerLeave -= x );
+			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerExited += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerExited -= x );
 			}
 		}
 		public System.IObservable<PointerEventArgs> PointerMoved {

@@ -68,13 +68,13 @@ namespace Avalonia.Input
 		public System.IObservable<PointerEventArgs> PointerEnter {
 			get 
 			{
-			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerEnter += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerEnter -= x );
+			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerEntered += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerEntered -= x );
 			}
 		}
 		public System.IObservable<PointerEventArgs> PointerLeave {
 			get 
 			{
-			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerLeave += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerLeave -= x );
+			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <PointerEventArgs >,PointerEventArgs >(eventHandler =>new System .EventHandler <PointerEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <PointerEventArgs > x ) => _data .PointerExited += x ,(System .EventHandler <PointerEventArgs > x ) => _data .PointerExited -= x );
 			}
 		}
 		public System.IObservable<PointerEventArgs> PointerMoved {
@@ -129,14 +129,6 @@ namespace Avalonia.Input
 			// Mutating the args inside OnNext only takes effect if the observer runs
 			// synchronously, before the raising code continues.
 			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <Avalonia.Input.TextInput.TextInputMethodClientRequestedEventArgs >,Avalonia.Input.TextInput.TextInputMethodClientRequestedEventArgs >(eventHandler =>new System .EventHandler <Avalonia.Input.TextInput.TextInputMethodClientRequestedEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <Avalonia.Input.TextInput.TextInputMethodClientRequestedEventArgs > x ) => _data .TextInputMethodClientRequested += x ,(System .EventHandler <Avalonia.Input.TextInput.TextInputMethodClientRequestedEventArgs > x ) => _data .TextInputMethodClientRequested -= x );
-			}
-		}
-		public System.IObservable<Avalonia.Input.TextInput.TextInputOptionsQueryEventArgs> TextInputOptionsQuery {
-			get 
-			{
-			// Options written to the args by an observer reach the querying code only because
-			// delivery is synchronous with the event.
-			return System .Reactive .Linq .Observable .FromEvent <System .EventHandler <Avalonia.Input.TextInput.TextInputOptionsQueryEventArgs >,Avalonia.Input.TextInput.TextInputOptionsQueryEventArgs >(eventHandler =>new System .EventHandler <Avalonia.Input.TextInput.TextInputOptionsQueryEventArgs >((sender ,e )=>{ eventHandler .Invoke (e ); }),(System .EventHandler <Avalonia.Input.TextInput.TextInputOptionsQueryEventArgs > x ) => _data .TextInputOptionsQuery += x ,(System .EventHandler <Avalonia.Input.TextInput.TextInputOptionsQueryEventArgs > x ) => _data .TextInputOptionsQuery -= x );
 			}
 		}
     }

@@ -13,11 +13,8 @@ namespace Avalonia.Layout
     {
         public static RxAttachedLayoutEvents Events(this AttachedLayout item) => new RxAttachedLayoutEvents(item);
         
-        public static RxILayoutManagerEvents Events(this ILayoutManager item) => new RxILayoutManagerEvents(item);
-        
         public static RxLayoutableEvents Events(this Layoutable item) => new RxLayoutableEvents(item);
         
-        public static RxLayoutManagerEvents Events(this LayoutManager item) => new RxLayoutManagerEvents(item);
     }
     
     public class RxAttachedLayoutEvents : RxAvaloniaObjectEvents
@@ -42,21 +39,6 @@ namespace Avalonia.Layout
             eventHandler => (sender, e) => eventHandler(e),
             x => _data.MeasureInvalidated += x,
             x => _data.MeasureInvalidated -= x);
-    }
-    
-    public class RxILayoutManagerEvents
-    {
-        private readonly ILayoutManager _data;
-
-        public RxILayoutManagerEvents(ILayoutManager data)
-        {
-            _data = data;
-        }
-        
-        public IObservable<EventArgs> LayoutUpdated => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler => (sender, e) => eventHandler(e),
-            x => _data.LayoutUpdated += x,
-            x => _data.LayoutUpdated -= x);
     }
     
     /// <summary>
@@ -89,22 +71,4 @@ namespace Avalonia.Layout
             x => _data.LayoutUpdated -= x);
     }
     
-    /// <summary>
-    /// The concrete LayoutManager gets its own wrapper, which is picked over RxILayoutManagerEvents
-    /// when the static type is LayoutManager.
-    /// </summary>
-    public class RxLayoutManagerEvents
-    {
-        private readonly LayoutManager _data;
-
-        public RxLayoutManagerEvents(LayoutManager data)
-        {
-            _data = data;
-        }
-        
-        public IObservable<EventArgs> LayoutUpdated => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler => (sender, e) => eventHandler(e),
-            x => _data.LayoutUpdated += x,
-            x => _data.LayoutUpdated -= x);
-    }
 }

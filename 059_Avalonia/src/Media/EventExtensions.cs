@@ -22,8 +22,6 @@ namespace Avalonia.Media
         
         public static RxGeometryEvents Events(this Geometry item) => new RxGeometryEvents(item);
         
-        public static RxIAffectsRenderEvents Events(this IAffectsRender item) => new RxIAffectsRenderEvents(item);
-        
         public static RxIMutableTransformEvents Events(this IMutableTransform item) => new RxIMutableTransformEvents(item);
         
         public static RxPenEvents Events(this Pen item) => new RxPenEvents(item);
@@ -44,14 +42,6 @@ namespace Avalonia.Media
             _data = data;
         }
         
-        /// <summary>
-        /// The subscription holds a handler on the brush until it is disposed, which keeps the
-        /// subscriber reachable from the brush.
-        /// </summary>
-        public IObservable<EventArgs> Invalidated => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler => (sender, e) => eventHandler(e),
-            x => _data.Invalidated += x,
-            x => _data.Invalidated -= x);
     }
     
     public class RxDashStyleEvents : RxAvaloniaObjectEvents
@@ -63,10 +53,6 @@ namespace Avalonia.Media
             _data = data;
         }
         
-        public IObservable<EventArgs> Invalidated => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler => (sender, e) => eventHandler(e),
-            x => _data.Invalidated += x,
-            x => _data.Invalidated -= x);
     }
     
     public class RxDrawingImageEvents : RxAvaloniaObjectEvents
@@ -118,25 +104,6 @@ namespace Avalonia.Media
     }
     
     /// <summary>
-    /// This wrapper does not derive from RxAvaloniaObjectEvents, because the wrapped type is an
-    /// interface. Only Invalidated is offered here.
-    /// </summary>
-    public class RxIAffectsRenderEvents
-    {
-        private readonly IAffectsRender _data;
-
-        public RxIAffectsRenderEvents(IAffectsRender data)
-        {
-            _data = data;
-        }
-        
-        public IObservable<EventArgs> Invalidated => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler => (sender, e) => eventHandler(e),
-            x => _data.Invalidated += x,
-            x => _data.Invalidated -= x);
-    }
-    
-    /// <summary>
     /// Interface-based wrapper; only Changed is exposed.
     /// </summary>
     public class RxIMutableTransformEvents
@@ -163,10 +130,6 @@ namespace Avalonia.Media
             _data = data;
         }
         
-        public IObservable<EventArgs> Invalidated => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler => (sender, e) => eventHandler(e),
-            x => _data.Invalidated += x,
-            x => _data.Invalidated -= x);
     }
 
     /// <summary>

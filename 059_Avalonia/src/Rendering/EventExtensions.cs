@@ -26,16 +26,6 @@ namespace Avalonia.Rendering
 			return new RxDefaultRenderTimerEvents(item);
 		}
 
-		public static RxDeferredRendererEvents Events(this DeferredRenderer item)
-		{
-			return new RxDeferredRendererEvents(item);
-		}
-
-		public static RxImmediateRendererEvents Events(this ImmediateRenderer item)
-		{
-			return new RxImmediateRendererEvents(item);
-		}
-
 		public static RxIRendererEvents Events(this IRenderer item)
 		{
 			return new RxIRendererEvents(item);

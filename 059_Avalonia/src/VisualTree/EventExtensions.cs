@@ -25,7 +25,7 @@ namespace Avalonia.VisualTree
 		/// Covers objects known only through the interface that do not resolve to the Visual
 		/// overload.
 		/// </summary>
-		public static RxIVisualEvents Events(this IVisual item)
+		public static RxIVisualEvents Events(this Visual item)
 		{
 			return new RxIVisualEvents(item);
 		}

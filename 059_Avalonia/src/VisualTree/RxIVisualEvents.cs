@@ -11,9 +11,9 @@ namespace Avalonia.VisualTree
 	/// </summary>
 	public class RxIVisualEvents
 	{
-		private readonly IVisual _data;
+		private readonly Visual _data;
 		
-		public RxIVisualEvents(IVisual data)
+		public RxIVisualEvents(Visual data)
 		{
 			_data = data;
 		}

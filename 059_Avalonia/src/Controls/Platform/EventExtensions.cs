@@ -5,19 +5,6 @@ namespace Avalonia.Controls.Platform
     /// </summary>
     public static class EventExtensions
     {
-        /// <summary>
-        /// Expose an InternalPlatformThreadingInterface from a source as the RxInternalPlatformThreadingInterfaceEvents type
-        /// for access to the event helpers
-        /// </summary>
-        /// <param name="item">An InternalPlatformThreadingInterface object</param>
-        /// <returns>RxInternalPlatformThreadingInterfaceEvents event helper type</returns>
-        public static RxInternalPlatformThreadingInterfaceEvents Events(this InternalPlatformThreadingInterface item)
-        {
-            // A new wrapper is built on every call, so two calls give separate wrappers over the
-            // same source.
-            return new RxInternalPlatformThreadingInterfaceEvents(item);
-        }
-
 
         /// <summary>
         /// Expose an ITopLevelNativeMenuExporter from a source as the RxITopLevelNativeMenuExporterEvents type

@@ -43,19 +43,6 @@ namespace Avalonia.Controls.Primitives
             x => _data.Closed -= x);
 
 
-        /// <summary>
-        /// Gets the event Closing as an observable
-        /// </summary>
-        /// <returns>An observable Closing</returns>
-        public IObservable<CancelEventArgs> Closing => Observable.FromEvent<EventHandler<CancelEventArgs>, CancelEventArgs>(
-            eventHandler =>
-            {
-                // Subscribers run synchronously inside the Closing raise, so setting Cancel on the
-                // args here can still stop the close.
-                return delegate(object sender, CancelEventArgs e) { eventHandler(e); };
-            },
-            x => _data.Closing += x,
-            x => _data.Closing -= x);
 
 
         /// <summary>
@@ -71,20 +58,5 @@ namespace Avalonia.Controls.Primitives
             },
             x => _data.Opened += x,
             x => _data.Opened -= x);
-
-
-        /// <summary>
-        /// Gets the event Opening as an observable
-        /// </summary>
-        /// <returns>An observable Opening</returns>
-        public IObservable<EventArgs> Opening => Observable.FromEvent<EventHandler, EventArgs>(
-            eventHandler =>
-            {
-                // Opening uses the plain EventHandler type, so its args carry no cancel flag,
-                // unlike Closing.
-                return delegate(object sender, EventArgs e) { eventHandler(e); };
-            },
-            x => _data.Opening += x,
-            x => _data.Opening -= x);
     }
 }

@@ -8,7 +8,7 @@ namespace Avalonia.Input.TextInput
 		/// <summary>
 		/// A new wrapper is returned per call; wrappers hold no state besides the client reference.
 		/// </summary>
-		public static RxITextInputMethodClientEvents Events(this ITextInputMethodClient item)
+		public static RxITextInputMethodClientEvents Events(this TextInputMethodClient item)
 		{
 			return new RxITextInputMethodClientEvents(item);
 		}

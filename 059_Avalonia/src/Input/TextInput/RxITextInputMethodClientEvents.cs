@@ -6,8 +6,8 @@ namespace Avalonia.Input.TextInput
     /// </summary>
     public class RxITextInputMethodClientEvents
     {
-        private readonly ITextInputMethodClient _data;
-        public RxITextInputMethodClientEvents(ITextInputMethodClient data)
+        private readonly TextInputMethodClient _data;
+        public RxITextInputMethodClientEvents(TextInputMethodClient data)
         {
             _data = data;
         }

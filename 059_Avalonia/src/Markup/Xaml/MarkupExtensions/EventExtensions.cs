@@ -1,6 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Markup.Xaml.Styling;
 #pragma warning disable 1591
 
 namespace Avalonia.Markup.Xaml.MarkupExtensions
