@@ -20,7 +20,7 @@ public interface IHttpLocalStorageProvider
 	/// Loads an http telemetry request for replay, or null if no requests are currently available.
 	/// </summary>
 	/// <returns>HTTP request and the bookmark to use to commit replay.</returns>
-	Task<(HttpRequestMessage, HttpLocalStorageProvider.Bookmark)?> LoadRequestAsync();
+	Task<(HttpRequestMessage request, HttpLocalStorageProvider.Bookmark newBookmark)?> LoadRequestAsync();
 
 	/// <summary>
 	/// Commits a replay of a stored request that was loaded by <see cref="LoadRequestAsync"/>.

@@ -5,7 +5,6 @@ using OpenTelemetry.Logs;
 using OpenTelemetry.Metrics;
 using OpenTelemetry.Trace;
 using System.Diagnostics.Metrics;
-using Pelberia.Infrastructure.Telemetry.Contracts;
 
 namespace Pelberia.Infrastructure.Telemetry;
 

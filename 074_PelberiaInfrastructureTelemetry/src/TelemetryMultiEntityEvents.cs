@@ -133,7 +133,7 @@ public static class TelemetryMultiEntityEvents
         TelemetryUserActivityWriter.Track(
             context.ActivityName,
             viewContext,
-            feature: context.Feature,
+            viewArea: context.Feature,
             durationMs: durationMs);
     }
 
@@ -247,7 +247,7 @@ public static class TelemetryMultiEntityEvents
             "searchSeasonsConfirmed",
             viewContext,
             actionContext: context.SeasonCountContext,
-            feature: context.Feature);
+            viewArea: context.Feature);
     }
 
     public static void TrackUserAction(
@@ -280,7 +280,7 @@ public static class TelemetryMultiEntityEvents
             baseViewContext,
             actionContext,
             baseViewContext.ViewArea ?? viewArea,
-            context: context);
+            additionalTags: context);
     }
 
     /// <summary>
@@ -302,8 +302,8 @@ public static class TelemetryMultiEntityEvents
         TelemetryUserActivityWriter.Track(
             filterName,
             baseViewContext,
-            feature: baseViewContext.ViewArea ?? viewArea,
-            context: context);
+            viewArea: baseViewContext.ViewArea ?? viewArea,
+            additionalTags: context);
     }
 
     public static void MarkReportViewStarted()
@@ -367,7 +367,7 @@ public static class TelemetryMultiEntityEvents
             activityName,
             baseViewContext,
             actionContext: actionContext,
-            feature: "Reports",
+            viewArea: "Reports",
             durationMs: durationMs);
     }
 

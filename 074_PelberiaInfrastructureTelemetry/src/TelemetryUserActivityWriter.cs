@@ -36,9 +36,9 @@ public static class TelemetryUserActivityWriter
         actionContext = TelemetryNaming.FormatActionContext(actionContext);
         var tagList = TelemetryContextTagBuilder
             .BuildAnalyticsLogTags(
-                viewContext: viewContext,
+                snapshot: viewContext,
                 actionContext: actionContext,
-                viewArea: viewArea ?? viewContext?.ViewArea,
+                viewAreaOverride: viewArea ?? viewContext?.ViewArea,
                 actionCount: actionCount?.ToString(CultureInfo.InvariantCulture))
             .ToList();
 

@@ -20,9 +20,9 @@ public interface IFileSystemHelper
     bool IsTaggingTemplateFile(string fileName);
     string GetValidFileName(string fileName);
     string GetValidFolderName(string folderName);
-    (bool Success, IEnumerable<char> FilteredChars) IsValidFileName(string fileName);
-    (bool Success, IEnumerable<char> FilteredChars) IsValidFolderName(string folderName);
-    (bool Success,IEnumerable<char> FilteredChars) AreOnlyAsciiCharacters(string path);
+    (bool OnlyValidChars, IEnumerable<char> InvalidCharactersFound) IsValidFileName(string fileName);
+    (bool OnlyValidChars, IEnumerable<char> InvalidCharactersFound) IsValidFolderName(string folderName);
+    (bool IsCorrect, IEnumerable<char> InvalidCharactersFound) AreOnlyAsciiCharacters(string path);
     string GetUniqueFileName(string rootPath, string initialFileName);
     long GetDirSize(string path);
     long GetFileSize(string path);

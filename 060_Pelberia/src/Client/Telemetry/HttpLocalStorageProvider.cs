@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using Serilog;
 using Pelberia.Client.Extensions;
-using Pelberia.Client.Helpers;
-using Pelberia.Client.Telemetry.Json;
 
 namespace Pelberia.Client.Telemetry;
 

@@ -8,6 +8,6 @@ namespace Pelberia.Client.Telemetry;
 public interface IHttpLocalStorageProvider
 {
     Task StoreRequestAsync(HttpRequestMessage request);
-    Task<(HttpRequestMessage Request, HttpLocalStorageProvider.Bookmark Bookmark)?> LoadRequestAsync();
+    Task<(HttpRequestMessage, HttpLocalStorageProvider.Bookmark)?> LoadRequestAsync();
     Task CommitBookmarkAsync(HttpLocalStorageProvider.Bookmark bookmark);
 }

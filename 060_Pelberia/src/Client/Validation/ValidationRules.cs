@@ -1,6 +1,5 @@
 #nullable enable
 using System.Globalization;
-using Pelberia.Client.Extensions.Standard;
 
 namespace Pelberia.Client.Validation;
 
