@@ -38,6 +38,8 @@ namespace ReactiveUI
         }
 
         public event NotifyCollectionChangedEventHandler CollectionChanged;
+        /// <summary>Raised before the list changes, with the same arguments CollectionChanged gets after it.</summary>
+        public event NotifyCollectionChangedEventHandler CollectionChanging;
         public event PropertyChangedEventHandler PropertyChanged;
         public event PropertyChangingEventHandler PropertyChanging;
 
@@ -85,6 +87,7 @@ namespace ReactiveUI
                     _beforeItemsRemoved.OnNext(old);
                     _beforeItemsAdded.OnNext(value);
                     _changing.OnNext(args);
+                    CollectionChanging?.Invoke(this, args);
                 }
                 Untrack(old);
                 _inner[index] = value;
@@ -167,6 +170,7 @@ namespace ReactiveUI
         {
             var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             _changing.OnNext(args);
+            CollectionChanging?.Invoke(this, args);
             RaiseChanged(args, Count);
             _shouldReset.OnNext(Unit.Default);
         }
@@ -225,6 +229,7 @@ namespace ReactiveUI
         private void RaiseChanging(NotifyCollectionChangedEventArgs args, int oldCount)
         {
             _changing.OnNext(args);
+            CollectionChanging?.Invoke(this, args);
             _countChanging.OnNext(oldCount);
             RaisePropertyChanging(new PropertyChangingEventArgs(nameof(Count)));
         }

@@ -18,6 +18,16 @@ namespace Pelberia.Baseball.Data.Offline
         /// The token passed is already cancelled, so a check of its IsCancellationRequested sees
         /// true. IsNoLoggedInUser separates this case from other cancellations.
         /// </summary>
+        public DataOperationCancelledException(string message)
+            : base(message)
+        {
+        }
+
+        public DataOperationCancelledException(string message, CancellationToken token)
+            : base(message, token)
+        {
+        }
+
         public static DataOperationCancelledException NoLoggedInUser() =>
             new DataOperationCancelledException("Cannot execute data operation because there is no logged-in user.", new CancellationToken(true)) { IsNoLoggedInUser = true };
 
