@@ -1,4 +1,5 @@
 using System;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Common
 {
