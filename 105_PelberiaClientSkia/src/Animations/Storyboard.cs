@@ -54,7 +54,8 @@ namespace Pelberia.Client.Skia.Animations
             Begin,
             End,
             Clean,
-            Continue //not finished animation
+            Continue, //not finished animation
+            Pause //stops ticking, without completing
         }
 
         public Storyboard? Storyboard { get; set; }

@@ -17,5 +17,7 @@ namespace Pelberia.Client.Skia.Layout
         public SKPoint Offset { get; }
         public SKPoint Blur { get; }
         public SKColor Color { get; }
+
+        public SKImageFilter CreateShadowFilter() => SKImageFilter.CreateDropShadow(Offset.X, Offset.Y, Blur.X, Blur.Y, Color);
     }
 }

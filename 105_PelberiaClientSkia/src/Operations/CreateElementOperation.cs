@@ -31,6 +31,25 @@ namespace Pelberia.Client.Skia.Operations
 
         protected virtual double MinimumDistance => 18f;
 
+        /// <summary>
+        /// Puts the new shape on the canvas at the press point; the drag then sizes it.
+        /// </summary>
+        public CreateElementOperation(TShape shapeToConstruct, SKPoint location, IList<IShape> shapes, SnappingRulers snappingRulers, ICanvasVisualControl visualRefresher, IMultiLevelHistory history, Action? onFinish = null, Action? undoOnFinish = null, Action? onCancelled = null)
+            : base(shapeToConstruct)
+        {
+            _originalLocation = location;
+            _shapes = shapes;
+            _snappingRulers = snappingRulers;
+            _visualRefresher = visualRefresher;
+            _history = history;
+            _onFinish = onFinish;
+            _undoOnFinish = undoOnFinish;
+            _onCancelled = onCancelled;
+
+            shapeToConstruct.MoveLocationTo(location, false);
+            _shapes.Add(shapeToConstruct);
+        }
+
         public override void Draw(SKCanvas canvas, SKImageInfo info)
         {
             SnapPointsDrawHelper.DrawSnapGuides(canvas, _snappedVerticalRuler, _snappedHorizontalRuler);
@@ -87,12 +106,12 @@ namespace Pelberia.Client.Skia.Operations
             // Normalize may have shifted their location on the previous move.
             if (SelectedShape.ShouldNormalize)
             {
-                SelectedShape.MoveLocationBy(_originalLocation - SelectedShape.Bounds.Location);
+                SelectedShape.MoveLocationBy(_originalLocation - SelectedShape.Bounds.Location, false);
             }
 
             // ChangeSizeBy is relative, so the current size is subtracted to reach a size equal to
             // the delta.
-            SelectedShape.ChangeSizeBy(delta.X - SelectedShape.Bounds.Width, delta.Y - SelectedShape.Bounds.Height);
+            SelectedShape.ChangeSizeBy(delta.X - SelectedShape.Bounds.Width, delta.Y - SelectedShape.Bounds.Height, false);
             if (SelectedShape.ShouldNormalize)
             {
                 SelectedShape.Normalize();

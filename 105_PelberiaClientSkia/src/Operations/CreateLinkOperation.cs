@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using SkiaSharp;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia.Extensions;

@@ -139,7 +139,7 @@ public class DragDropOperation : ShapeOperation<IDraggableShape>, IMultiSelectSh
         {
             // Shapes still under the cursor return to hover; a null location clears all of them.
             shape.DragState = location != null && shape.HitTest(location.Value, out _)
-                ? DragDropState.Over
+                ? DragDropState.Hovered
                 : DragDropState.None;
         }
 
@@ -258,7 +258,7 @@ public class DragDropOperation : ShapeOperation<IDraggableShape>, IMultiSelectSh
 
         foreach (var selectedShape in _selectedShapes)
         {
-            selectedShape.MoveLocationBy(distance, moveControlPoint: true);
+            selectedShape.MoveLocationBy(distance, isMovedByUser: true);
 
             // A detached control point is also shifted by the same distance.
             if (selectedShape is ILineShape { ControlPointIsDetached: true } lineShape)

@@ -16,6 +16,7 @@ public interface IShapeOperation
     bool IsAlignableToGrid { get; }
     bool IsAlignableToShapes { get; }
     SKSize CanvasSize { get; set; }
+    SKImageInfo Info { get; set; }
     /// <summary>
     /// isWithinClickRange lets the operation tell a click apart from a drag.
     /// </summary>

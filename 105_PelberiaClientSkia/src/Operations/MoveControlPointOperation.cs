@@ -60,12 +60,12 @@ public class MoveControlPointOperation : ShapeOperation<IShapeWithControlPoint>
         var isDetached = resizedShape.ControlPointIsDetached;
 
         _history.Snapshot(
-            undoAction: () =>
+            undo: () =>
             {
                 RestoreState(resizedShape, _originalLocation, _originalIsDetached);
                 _undoOnFinish?.Invoke();
             },
-            redoAction: () =>
+            redo: () =>
             {
                 RestoreState(resizedShape, newLocation, isDetached);
                 _onFinish?.Invoke();

@@ -82,12 +82,12 @@ public class MoveMultiLinePointOperation : ShapeOperation<IShapeWithMultiPoints>
         SKPoint? newPoint = resizedShape.Points[_pointIndex];
 
         _history.Snapshot(
-            undoAction: () =>
+            undo: () =>
             {
                 RestoreState(resizedShape, _originalPoint);
                 _undoOnFinish?.Invoke();
             },
-            redoAction: () =>
+            redo: () =>
             {
                 RestoreState(resizedShape, newPoint);
                 _onFinish?.Invoke();

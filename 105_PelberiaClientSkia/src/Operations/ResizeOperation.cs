@@ -278,12 +278,12 @@ namespace Pelberia.Client.Skia.Operations
             // every selected shape.
             var newIsResizedByUser = shape.IsResizedByUser;
             var newIsMovedByUser = shape.IsMovedByUser;
-            _history.Snapshot(restoreOldState: () =>
+            _history.Snapshot(undo: () =>
             {
                 RestoreState(_allOriginalBounds, _originalIsResizedByUser, _originalIsMovedByUser);
                 _undoOnFinish();
             },
-            restoreNewState: () =>
+            redo: () =>
             {
                 RestoreState(allNewBounds, newIsResizedByUser, newIsMovedByUser);
                 _onFinish();

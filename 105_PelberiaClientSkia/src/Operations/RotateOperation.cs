@@ -119,12 +119,12 @@ namespace Pelberia.Client.Skia.Operations
             // Captured after the drag. Undo and redo both go through RestoreState, which turns
             // this angle back into a delta from the primary's original.
             var newRotation = shape.ElementRotationAngle;
-            _history.Snapshot(restoreOldState: () =>
+            _history.Snapshot(undo: () =>
             {
                 RestoreState(_originalRotation);
                 _undoOnFinish?.Invoke();
             },
-            restoreNewState: () =>
+            redo: () =>
             {
                 RestoreState(newRotation);
                 _onFinish?.Invoke();

@@ -14,11 +14,17 @@ public abstract class ShapeOperation<T> : IShapeOperation where T : IShape
     /// the null warning.
     /// </summary>
     protected T SelectedShape { get; init; } = default!;
+
+    protected ShapeOperation(T selectedShape)
+    {
+        SelectedShape = selectedShape;
+    }
     /// <summary>
     /// Gives interface callers the typed shape as a plain IShape.
     /// </summary>
     IShape IShapeOperation.SelectedShape => SelectedShape;
     public SKSize CanvasSize { get; set; }
+    public SKImageInfo Info { get; set; }
     public bool IsFinished { get; protected set; } = false;
 
     public virtual bool IsAlignableToGrid => true;

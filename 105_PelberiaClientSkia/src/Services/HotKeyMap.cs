@@ -12,7 +12,7 @@ namespace Pelberia.Client.Skia.Services
 
 		public static HotKey ToHotKey(this string[] keys)
 		{
-			if (keys == null || keys.IsEmpty())
+			if (keys == null || keys.Length == 0)
 				return HotKey.None;
 
 			ModifierKeys modifiers = ModifierKeys.None;

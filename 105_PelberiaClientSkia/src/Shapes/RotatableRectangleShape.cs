@@ -29,7 +29,7 @@ namespace Pelberia.Client.Skia.Shapes
         {
             // A rotated shape offers no snapping box, so it never snaps to rulers; only an angle
             // near zero snaps by its bounds.
-            if (!ElementRotationAngle.NearEqualTo())
+            if (!ElementRotationAngle.NearEqualTo(0))
                 return SKRect.Empty;
             
             return base.GetSnappingBox();
@@ -93,7 +93,7 @@ namespace Pelberia.Client.Skia.Shapes
 
         public override SKRect GetBoundingBox()
         {
-            if (!ElementRotationAngle.NearEqualTo())
+            if (!ElementRotationAngle.NearEqualTo(0))
             {
                 var matrix = SKMatrix.CreateRotationDegrees(Convert.ToSingle(ElementRotationAngle), Bounds.MidX, Bounds.MidY);
                 
@@ -107,7 +107,7 @@ namespace Pelberia.Client.Skia.Shapes
         
         public override bool HitTest(SKPoint location, out ShapePartHit partHit)
         {
-            if (!ElementRotationAngle.NearEqualTo())
+            if (!ElementRotationAngle.NearEqualTo(0))
             {
                 // The point is turned back by the negative angle so the unrotated hit test of the
                 // base class can be reused.

@@ -126,7 +126,7 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
     /// Hovered as target brightens each channel by 20%, e.g. 200 becomes 240 and 220 is capped at
     /// 255; Hovered darkens by 40, floored at 0; Moving forces alpha to 128.
     /// </summary>
-    protected virtual SKColor GetFillColorByDragState(SKColor sourceColor, double? customOpacity)
+    protected virtual SKColor GetFillColorByDragState(SKColor sourceColor, double? customOpacity = null)
     {
         var red = sourceColor.Red;
         var blue = sourceColor.Blue;
@@ -425,9 +425,9 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
     {
         // Only the eight edge and corner handles start a resize; any other part returns null.
         if (partResized is not
-            (ShapePartHit.ResizeTopLeft or ShapePartHit.ResizeTop or ShapePartHit.ResizeTopRight or
-                ShapePartHit.ResizeRight or ShapePartHit.ResizeBottomRight or ShapePartHit.ResizeBottom
-                or ShapePartHit.ResizeBottomLeft or ShapePartHit.ResizeLeft))
+            (ShapePartHit.TopLeftCorner or ShapePartHit.Top or ShapePartHit.TopRightCorner or
+                ShapePartHit.Right or ShapePartHit.BottomRightCorner or ShapePartHit.Bottom
+                or ShapePartHit.BottomLeftCorner or ShapePartHit.Left))
         {
             return null;
         }

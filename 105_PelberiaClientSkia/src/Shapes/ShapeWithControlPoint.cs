@@ -133,7 +133,7 @@ namespace Pelberia.Client.Skia.Shapes
         {
             var region = GetShapeRegion();
 
-            if (region.ContainsPoint(location))
+            if (region.Contains((int)location.X, (int)location.Y))
             {
                 return ShapePartHit.Inside;
             }

@@ -43,7 +43,7 @@ public static class SnapToGridUtilities
 
     public static SKPoint AlignLocationToShapesIfEnabled(bool isSnapToShapesEnabled, SKPoint location, SKPoint[] snappingPoints)
     {
-        if (!isSnapToShapesEnabled || snappingPoints == null || snappingPoints.IsEmpty())
+        if (!isSnapToShapesEnabled || snappingPoints == null || snappingPoints.Length == 0)
         {
             return location;
         }

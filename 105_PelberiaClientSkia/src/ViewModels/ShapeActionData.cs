@@ -39,6 +39,12 @@ public class ShapeActionData : BaseShapeActionData
         LinkSource = linkSource;
     }
 
+    /// <summary>
+    /// This action and, depth first, every action its links activate or deactivate.
+    /// </summary>
+    public IEnumerable<ShapeActionData> GetAllActions() =>
+        new[] { this }.Concat(Activations.Concat(Deactivations).SelectMany(a => a.GetAllActions()));
+
     public override string ToString()
     {
         // Tags has no default value, so it must be set before calling ToString.

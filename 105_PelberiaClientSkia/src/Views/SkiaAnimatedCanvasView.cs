@@ -129,6 +129,10 @@ public class SkiaAnimatedCanvasView<T> : SkiaGridCanvasView<T>, ICanvasAnimatedC
                     stbEvent.Storyboard.Complete();
                     break;
 
+                case StoryboardEvent.EventType.Pause:
+                    _storyboards.Remove(stbEvent.Storyboard);
+                    break;
+
                 case StoryboardEvent.EventType.Clean:
                     _storyboards.ForEach(s => s.Complete());
                     _storyboards.Clear();

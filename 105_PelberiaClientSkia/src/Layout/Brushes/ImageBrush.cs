@@ -42,7 +42,7 @@ namespace Pelberia.Client.Skia.Layout.Brushes
                     {
                         // Translating the shader to the path's top-left starts the tiling at the
                         // shape's corner rather than the canvas origin.
-                        var shader = this.Source.ToShader(SKShaderTileMode.Repeat, SKShaderTileMode.Repeat, SKMatrix.MakeTranslation(path.Bounds.Left, path.Bounds.Top));
+                        var shader = this.Source.ToShader(SKShaderTileMode.Repeat, SKShaderTileMode.Repeat, SKMatrix.CreateTranslation(path.Bounds.Left, path.Bounds.Top));
 
                         backgroundPaint.Shader = shader;
                         canvas.DrawPath(path, backgroundPaint);

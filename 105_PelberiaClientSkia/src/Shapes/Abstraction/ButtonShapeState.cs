@@ -274,7 +274,7 @@ public class ButtonShapeState : LabelShapeState, IAnimatableShapeState
             {
                 IsPlaying = false;
             }
-            else if (executionArgs.ExecutionSource == ShapeExecutionSource.PrimaryAction)
+            else if (executionArgs.ExecutionSource == ShapeExecutionSource.UserClick)
             {
                 IsPlaying = !IsPlaying;
             }

@@ -191,13 +191,13 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction
                 // Shrinks the font on skPaint between size 6 and the configured size until the
                 // text fits the padded area, before the rich text below is built with it.
                 SkiaTextUtils.AutoShrink(displayText, area.Size, skPaint,
-                    6, (int)skPaint.TextSize, autoAdjustFontSize: true,
-                    useStroke: CanDrawStroke, Configuration.IsUnderline, Configuration.IsBold, Configuration.IsItalic);
+                    6, (int)skPaint.TextSize, canWrap: true,
+                    isStroked: CanDrawStroke, Configuration.IsUnderline, Configuration.IsBold, Configuration.IsItalic);
             }
 
             var richText = SkiaTextUtils.CreateRichText(displayText, skPaint, area, true,
-                singleLineHeightLimit: !singleLineHeightLimit,
-                Configuration.HorizontalAlignment, useStroke: CanDrawStroke, Configuration.IsUnderline,
+                canTruncate: !singleLineHeightLimit,
+                Configuration.HorizontalAlignment, isStroked: CanDrawStroke, Configuration.IsUnderline,
                 Configuration.IsBold, Configuration.IsItalic);
 
             // True only when the text is shorter than the area; CalculateTopLeft uses it when

@@ -14,6 +14,10 @@ public readonly struct Thickness
     {
     }
 
+    public Thickness(ushort horizontal, ushort vertical) : this(horizontal, vertical, horizontal, vertical)
+    {
+    }
+
     public Thickness(ushort left, ushort top, ushort right, ushort bottom)
     {
         Left = left;

@@ -197,7 +197,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
             paint.StrokeWidth += 24;
             paint.GetFillPath(mainPath, path);
 
-            return IsLocationInsidePath(location, path) ? ShapePartHit.Content : ShapePartHit.None;
+            return IsLocationInsidePath(location, path) ? ShapePartHit.Inside : ShapePartHit.None;
         }
 
         private static bool IsLocationInsidePath(SKPoint location, SKPath shapeDisplayPath)

@@ -163,7 +163,7 @@ public class MultiLineShape<TConfiguration> : ShapeWithBounds<TConfiguration>, I
     protected override ShapePartHit ContentHitTest(SKPoint location)
     {
         var shapeRegion = GetShapeRegion();
-        return shapeRegion.ContainsPoint(location) ? ShapePartHit.Inside : ShapePartHit.None;
+        return shapeRegion.Contains((int)location.X, (int)location.Y) ? ShapePartHit.Inside : ShapePartHit.None;
     }
 
     private SKRegion GetShapeRegion()

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pelberia.Client.Skia.Shapes.Interfaces;
+
+namespace Pelberia.Client.Skia.Shapes.Abstraction.Link;
+
+/// <summary>
+/// Finds the links among the canvas shapes that join two shapes, by the ids of their end shapes.
+/// </summary>
+public static class LinkShapesExtensions
+{
+    public static ILinkShape? TryGetActivationLinkBetweenShapes(this IEnumerable<IShape> shapes, string fromId, string toId) =>
+        shapes.LinksBetween(LinkType.Activation, fromId, toId).FirstOrDefault();
+
+    public static ILinkShape? TryGetDeactivationLinkBetweenShapes(this IEnumerable<IShape> shapes, string fromId, string toId) =>
+        shapes.LinksBetween(LinkType.Deactivation, fromId, toId).FirstOrDefault();
+
+    public static ILinkShape? TryGetExclusiveLinkBetweenShapes(this IEnumerable<IShape> shapes, string fromId, string toId) =>
+        shapes.LinksBetween(LinkType.Exclusive, fromId, toId).FirstOrDefault();
+
+    /// <summary>
+    /// The links that the new link would lie on: of its type and running the other way between the
+    /// same two shapes, where its type allows no mutual link.
+    /// </summary>
+    public static List<ILinkShape> TryGetOverlappingLinksBetweenShapes(this IEnumerable<IShape> shapes, string fromId, string toId, ILinkShape newLink)
+    {
+        var configuration = newLink.LinkConfiguration();
+        if (configuration == null || configuration.AllowsMutualLinkOfSameType)
+        {
+            return [];
+        }
+
+        return shapes.LinksBetween(configuration.LinkType, toId, fromId).Where(l => l != newLink).ToList();
+    }
+
+    private static IEnumerable<ILinkShape> LinksBetween(this IEnumerable<IShape> shapes, LinkType linkType, string fromId, string toId) =>
+        shapes.OfType<ILinkShape>().Where(l =>
+            l.LinkConfiguration() is { } c
+            && c.LinkType == linkType
+            && c.FromShape?.Id.ToString() == fromId
+            && c.ToShape?.Id.ToString() == toId);
+}
