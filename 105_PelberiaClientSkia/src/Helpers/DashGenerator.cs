@@ -1,4 +1,3 @@
-using StrokeTypes = Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes;
 using SkiaSharp;
 
 namespace Pelberia.Client.Skia.Helpers;
@@ -8,16 +7,16 @@ namespace Pelberia.Client.Skia.Helpers;
 /// </summary>
 public static class DashGenerator
 {
-    public static SKPathEffect? GetDash(StrokeTypes strokeType, float thickness)
+    public static SKPathEffect? GetDash(Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes strokeType, float thickness)
     {
         var t = System.Math.Max(1f, thickness);
         float[]? intervals = strokeType switch
         {
-            StrokeTypes.Dotted => [t, 2 * t],
-            StrokeTypes.Lines => [4 * t, 2 * t],
-            StrokeTypes.LineDot => [4 * t, 2 * t, t, 2 * t],
-            StrokeTypes.LongLineDot => [8 * t, 2 * t, t, 2 * t],
-            StrokeTypes.LongLineDoubleDot => [8 * t, 2 * t, t, 2 * t, t, 2 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.Dotted => [t, 2 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.Lines => [4 * t, 2 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LineDot => [4 * t, 2 * t, t, 2 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LongLineDot => [8 * t, 2 * t, t, 2 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LongLineDoubleDot => [8 * t, 2 * t, t, 2 * t, t, 2 * t],
             _ => null,
         };
         return intervals == null ? null : SKPathEffect.CreateDash(intervals, 0);
