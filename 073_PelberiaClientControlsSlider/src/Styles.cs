@@ -293,7 +293,7 @@ public static class Styles
                 new SKPoint(rect.Left, rect.Top),
                 new SKPoint(rect.Right, rect.Top),
                 colors.ToArray(),
-                positions: null,
+                colorPos: null,
                 SKShaderTileMode.Clamp)
         };
     }

@@ -1,5 +1,6 @@
 using Pelberia.Client.Controls.Slider.ViewModels;
 using Pelberia.Client.Skia.Interfaces;
+using Pelberia.Client.Skia.Primitives;
 using SkiaSharp;
 
 namespace Pelberia.Client.Controls.Slider.Shapes;
@@ -49,5 +50,15 @@ internal class SliderFrameMarkerShape : IHoverable, IHitTestable
             : Styles.FrameMarkerPaint;
 
         canvas.DrawLine(markerRect.Left, markerRect.Top, markerRect.Right, markerRect.Bottom, paint);
+    }
+
+    /// <summary>
+    /// A hit on the last drawn marker line, widened by the inflated hit area.
+    /// </summary>
+    public bool HitTest(SKPoint location, out ShapePartHit partHit)
+    {
+        var area = SKRect.Inflate(_markerRect, InflatedHitArea.Width, InflatedHitArea.Height);
+        partHit = area.Contains(location) ? ShapePartHit.Inside : ShapePartHit.None;
+        return partHit != ShapePartHit.None;
     }
 }

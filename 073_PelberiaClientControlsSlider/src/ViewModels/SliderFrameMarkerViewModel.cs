@@ -1,3 +1,4 @@
+using ReactiveUI;
 using Pelberia.Client.Skia.Interfaces;
 
 namespace Pelberia.Client.Controls.Slider.ViewModels;

@@ -1,3 +1,4 @@
+using ReactiveUI;
 using System.Reactive.Linq;
 using Pelberia.Client.Skia.Interfaces;
 

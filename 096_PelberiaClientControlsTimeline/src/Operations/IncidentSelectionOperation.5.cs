@@ -4,7 +4,6 @@ using SkiaSharp;
 using System;
 using System.Reactive.Disposables;
 using Pelberia.Client.Skia.Layout;
-using ScrollContext = Pelberia.Client.Controls.Operations.ScrollContext;
 
 namespace Pelberia.Client.Controls.Timeline.Operations;
 
@@ -73,11 +72,11 @@ partial class IncidentSelectionOperation : IOperation
         {
             case RectangularSelectionCommand.Update:
                 _rectangularSelection.Selection = selectionData;
-                _selectablesUpdater!.Update(selectionData.GetSelectionArea(scrollOffset), finished: false);
+                _selectablesUpdater!.Update(selectionData.GetSelectionArea(scrollOffset), isFinalUpdate: false);
                 break;
             case RectangularSelectionCommand.UpdateAndFinish:
                 _rectangularSelection.Selection = selectionData;
-                _selectablesUpdater!.Update(selectionData.GetSelectionArea(scrollOffset), finished: true);
+                _selectablesUpdater!.Update(selectionData.GetSelectionArea(scrollOffset), isFinalUpdate: true);
                 _autoScroller!.Finish();
                 // Stops scroll notifications so a later scroll cannot feed events into a finished
                 // selection.

@@ -1,8 +1,3 @@
-using Pelberia.Client.Controls.Timeline.Views;
-using Pelberia.Client.Skia.Interfaces;
-using Pelberia.Client.Skia.Layout;
-using SkiaSharp;
-
 namespace Pelberia.Client.Controls.Timeline.Operations
 {
     /// <summary>

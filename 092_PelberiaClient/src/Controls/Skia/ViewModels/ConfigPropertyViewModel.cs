@@ -12,7 +12,6 @@ using System.Reactive.Subjects;
 using Pelberia.Client.Skia.Primitives;
 using DynamicData.Binding;
 using ReactiveUI;
-using ReactiveUI.Extensions;
 
 namespace Pelberia.Client.Controls.Skia.ViewModels;
 
