@@ -29,5 +29,6 @@ public enum ShapeType
     Angle,
     MultiLine,
     Region,
-    TitleSlideTextBox
+    TitleSlideTextBox,
+    OutlinedRectangle
 }

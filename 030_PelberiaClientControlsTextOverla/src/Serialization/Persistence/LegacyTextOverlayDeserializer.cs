@@ -97,7 +97,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
                 {
                     Data = new KnownTextOverlayData()
                     {
-                        Type = ShapeType.Freehand,
+                        Type = ShapeType.FreeHand,
                         ShapeConfiguration = CopyProps((FreeHandElement)e, new FreeHandDrawShapeConfigurationViewModel())
                     }
                 };
@@ -119,7 +119,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
                 {
                     Data = new KnownTextOverlayData()
                     {
-                        Type = ShapeType.RectangularOutline,
+                        Type = ShapeType.OutlinedRectangle,
                         ShapeConfiguration = CopyProps((ShapeElement)e, new DashedRectangleShapeConfiguration())
                     }
                 };
@@ -129,7 +129,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
                 {
                     Data = new KnownTextOverlayData()
                     {
-                        Type = ShapeType.CircularOutline,
+                        Type = ShapeType.Circle,
                         ShapeConfiguration = CopyProps((ShapeElement)e, new DashedCircleShapeConfiguration())
                     }
                 };

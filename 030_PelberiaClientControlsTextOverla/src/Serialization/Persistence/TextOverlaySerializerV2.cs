@@ -85,11 +85,11 @@ public class TextOverlaySerializerV2 : ITextOverlaySerializer, ITextOverlayEleme
     {
         return type.Name switch
         {
-            "ArrowShape" => ShapeType.ArrowLine,
+            "ArrowShape" => ShapeType.Arrow,
             "CircleShape" => ShapeType.Circle,
             "OutlinedRectangleShape" => ShapeType.OutlinedRectangle,
             "TextOverlayLineShape" => ShapeType.Line,
-            "FreeHandDrawShape" => ShapeType.Path,
+            "FreeHandDrawShape" => ShapeType.FreeHand,
             "SubtitleTextBoxEditableShape" => ShapeType.TextBox,
             "TextBoxEditableShape" => ShapeType.TextBox,
             "ImageShape" => ShapeType.Image,
@@ -98,7 +98,7 @@ public class TextOverlaySerializerV2 : ITextOverlaySerializer, ITextOverlayEleme
             "AngleShape" => ShapeType.Angle,
             "TextOverlayMultiLineShape" => ShapeType.MultiLine,
             "TextOverlayRegionShape" => ShapeType.Region,
-            "TitleSlideTextBoxShape" => ShapeType.TitleSlide,
+            "TitleSlideTextBoxShape" => ShapeType.TitleSlideTextBox,
             _ => throw new NotImplementedException("Unsupported type " + type.Name)
         };
     }
