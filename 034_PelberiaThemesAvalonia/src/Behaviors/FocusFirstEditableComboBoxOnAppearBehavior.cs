@@ -1,3 +1,4 @@
+using Avalonia;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;

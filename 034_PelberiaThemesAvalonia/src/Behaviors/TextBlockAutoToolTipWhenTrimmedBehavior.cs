@@ -62,7 +62,7 @@ public class TextBlockAutoToolTipWhenTrimmedBehavior : Behavior<TextBlock>
     {
         // Skips until layout has produced lines and a size, so no tooltip is decided on an
         // unmeasured control.
-        if (AssociatedObject?.TextLayout == null || AssociatedObject.Bounds.IsEmpty())
+        if (AssociatedObject?.TextLayout == null || (AssociatedObject.Bounds.Width == 0 && AssociatedObject.Bounds.Height == 0))
         {
             return;
         }

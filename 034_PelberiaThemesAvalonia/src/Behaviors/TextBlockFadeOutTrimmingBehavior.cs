@@ -58,7 +58,7 @@ public class TextBlockFadeOutTrimmingBehavior : AvaloniaObject
 
     private static void UpdateOpacityMask(TextBlock tb, bool? forcedValue = null)
     {
-        if (tb.Bounds.IsEmpty() || // Control is not visible on the screen
+        if ((tb.Bounds.Width == 0 && tb.Bounds.Height == 0) || // Control is not visible on the screen
             tb.Text == null || // Control is empty
             tb.TextLayout == null || // Text layout is not ready yet.
             tb.TextLayout.TextLines.Count != 1) // Found out the overflow checking is better for single line only.

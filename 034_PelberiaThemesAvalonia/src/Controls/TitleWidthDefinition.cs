@@ -61,7 +61,7 @@ public static class TitleWidthDefinitionExtensions
         {
             // Stretch subtracts Value from the parent size. With a parent of 300, Value 100 and
             // MinWidth 150, the result is max(200, 150) = 200.
-            case SizingUnitType.Stretch:
+            case SizingUnitType.PixelFromParent:
                 var minWidthForStretch = Math.Max(titleWidthDefinition.MinWidth, 0);
                 return Math.Max(parentSize - titleWidthDefinition.Width.Value, minWidthForStretch);
             // Value is a fraction, not a percent number. With a parent of 400, Value 0.25 and

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Avalonia.Controls;
 using Avalonia.Data.Converters;
 
 namespace Pelberia.Themes.Avalonia.ValueConverters;
