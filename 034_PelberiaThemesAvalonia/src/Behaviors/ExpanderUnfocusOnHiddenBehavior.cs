@@ -60,7 +60,7 @@ public class ExpanderUnfocusOnHiddenBehavior : Behavior<Expander>
             var focusedElement = TopLevel.GetTopLevel(AssociatedObject)?.FocusManager?.GetFocusedElement();
             if (focusedElement is not Control focusedControl) return;
             // Focus held outside the expander is left alone.
-            if (!AssociatedObject.IsVisualAncestorOf(focusedControl)) return;
+            if (!((Visual)AssociatedObject).IsVisualAncestorOf(focusedControl)) return;
             TargetFocusControl.Focus();
         }
         catch (Exception e)
