@@ -27,7 +27,7 @@ public class ExternalAssetClientFactory
         // values.
         var refitSettings = new RefitSettings
         {
-            AuthorizationHeaderValueGetter = _options.AuthTokenGetter,
+            AuthorizationHeaderValueGetter = _options.AuthTokenGetter == null ? null : (request, cancellation) => new ValueTask<string>(_options.AuthTokenGetter(request, cancellation)),
             ContentSerializer = new SystemTextJsonContentSerializer(new JsonSerializerOptions
             {
                 PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
