@@ -160,8 +160,8 @@ namespace Pelberia.VideoPlayer.Caching
         public static ResponseContentDeliveryInformation GetContentDeliveryInformation(HttpResponseMessage response)
         {
             var result = new ResponseContentDeliveryInformation();
-            result.Network = ContentDeliveryNetworks.NotCDN;
-            result.FileSource = ContentDeliveryFileSources.NotCDN;
+            result.Network = ContentDeliveryNetworks.Unknown;
+            result.FileSource = ContentDeliveryFileSources.Unknown;
             // A CF-RAY header marks a response as coming through Cloudflare, whatever X-Cache
             // says.
             if (response.Headers.TryGetValues("CF-RAY", out var cfray))
@@ -170,40 +170,40 @@ namespace Pelberia.VideoPlayer.Caching
                 if (response.Headers.TryGetValues("CF-Cache-Status", out var cfCacheStatus))
                 {
                     // Hit is checked before miss, and prefix matching is case-sensitive; an
-                    // unknown status counts as not CDN.
+                    // unknown status counts as Unknown.
                     if (cfCacheStatus.Any(h => _cloudflareHits.Any(hit => h.StartsWith(hit, StringComparison.Ordinal))))
-                        result.FileSource = ContentDeliveryFileSources.CDNCache;
+                        result.FileSource = ContentDeliveryFileSources.CDNNode;
                     else if (cfCacheStatus.Any(h => _cloudflareMisses.Any(miss => h.StartsWith(miss, StringComparison.Ordinal))))
-                        result.FileSource = ContentDeliveryFileSources.OriginalServer;
+                        result.FileSource = ContentDeliveryFileSources.Origin;
                     else
-                        result.FileSource = ContentDeliveryFileSources.NotCDN;
+                        result.FileSource = ContentDeliveryFileSources.Unknown;
                 }
                 else
                 {
                     // No cache status header from Cloudflare is treated as fetched from the
                     // origin.
-                    result.FileSource = ContentDeliveryFileSources.OriginalServer;
+                    result.FileSource = ContentDeliveryFileSources.Origin;
                 }
             }
             else if (response.Headers.TryGetValues("X-Cache", out var xCache))
             {
-                // X-Cache without a cloudfront or akamai mention leaves the result as not CDN.
+                // X-Cache without a cloudfront or akamai mention leaves the result as Unknown.
                 if (xCache.Any(x => x.ToLower().Contains("cloudfront")))
                 {
-                    result.Network = ContentDeliveryNetworks.CloudFront;
+                    result.Network = ContentDeliveryNetworks.Cloudfront;
                     if (xCache.Any(h => _cloudFrontHits.Any(hit => h.StartsWith(hit, StringComparison.Ordinal))))
-                        result.FileSource = ContentDeliveryFileSources.CDNCache;
+                        result.FileSource = ContentDeliveryFileSources.CDNNode;
                     else if (xCache.Any(h => _cloudFrontMisses.Any(miss => h.StartsWith(miss, StringComparison.Ordinal))))
-                        result.FileSource = ContentDeliveryFileSources.OriginalServer;
+                        result.FileSource = ContentDeliveryFileSources.Origin;
                     else
-                        result.FileSource = ContentDeliveryFileSources.NotCDN;
+                        result.FileSource = ContentDeliveryFileSources.Unknown;
                 }
                 else if (xCache.Any(x => x.ToLower().Contains("akamai")))
                 {
                     result.Network = ContentDeliveryNetworks.Akamai;
                     if (xCache.Any(h => _akamaiHits.Any(hit => h.StartsWith(hit, StringComparison.Ordinal))))
                     {
-                        result.FileSource = ContentDeliveryFileSources.CDNCache;
+                        result.FileSource = ContentDeliveryFileSources.CDNNode;
                     }
                     else
                     {
@@ -214,25 +214,25 @@ namespace Pelberia.VideoPlayer.Caching
                             {
                                 // A hit in the parent tier is reported apart from an edge hit but
                                 // still counts as cached.
-                                result.FileSource = ContentDeliveryFileSources.RemoteCacheCDN;
+                                result.FileSource = ContentDeliveryFileSources.CDNNetwork;
                             }
                             else if (remoteCache.Any(h => _akamaiMisses.Any(miss => h.StartsWith(miss, StringComparison.Ordinal))))
                             {
-                                result.FileSource = ContentDeliveryFileSources.OriginalServer;
+                                result.FileSource = ContentDeliveryFileSources.Origin;
                             }
                         }
                         else
                         {
                             if (xCache.Any(h => _akamaiMisses.Any(miss => h.StartsWith(miss, StringComparison.Ordinal))))
                             {
-                                result.FileSource = ContentDeliveryFileSources.OriginalServer;
+                                result.FileSource = ContentDeliveryFileSources.Origin;
                             }
                         }
                     }
                 }
             }
             // Derived only at the end, so every branch above only needs to set FileSource.
-            result.IsCachedResponse = result.FileSource == ContentDeliveryFileSources.CDNCache || result.FileSource == ContentDeliveryFileSources.RemoteCacheCDN;
+            result.IsCachedResponse = result.FileSource == ContentDeliveryFileSources.CDNNode || result.FileSource == ContentDeliveryFileSources.CDNNetwork;
             return result;
         }
     }

@@ -14,7 +14,7 @@ namespace Pelberia.VideoPlayer.Core
 
         void Clear();
 
-        (Uri, bool) RewriteURLAsProxied(Uri originalUri, int videoComponentIndex = 0);
+        (Uri Url, bool WasPlaylistRewritten) RewriteURLAsProxied(Uri originalUri, int videoComponentIndex = 0);
 
         /// <summary>
         /// Receives the candidate variants and the wanted quality, and returns the variant to use.

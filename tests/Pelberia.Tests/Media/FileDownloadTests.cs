@@ -1,0 +1,45 @@
+using System.Net;
+using Pelberia.Asset.DownloadClient;
+
+namespace Pelberia.Tests.Media;
+
+// The asset download job counts a file as done only when all its announced bytes arrived.
+public class FileDownloadTests
+{
+    private sealed class Server(byte[] body, long announcedLength) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var content = new ByteArrayContent(body);
+            content.Headers.ContentLength = announcedLength;
+            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = content });
+        }
+    }
+
+    private static async Task<(string folder, Exception error)> Download(byte[] body, long announcedLength)
+    {
+        var folder = Path.Combine(Path.GetTempPath(), $"download-{Guid.NewGuid():N}");
+        var downloader = new FileDownloader(new HttpClient(new Server(body, announcedLength)), new SemaphoreSlim(1), "http://cdn.test/media/seg1.ts", folder);
+        var error = await Record.ExceptionAsync(() => downloader.DownloadAsync());
+        return (folder, error);
+    }
+
+    [Fact]
+    public async Task ShortBodyFailsAndLeavesNoFileWhileAFullOneIsKept()
+    {
+        var (shortFolder, shortError) = await Download(new byte[] { 1, 2, 3, 4 }, 10);
+        var (fullFolder, fullError) = await Download(new byte[] { 1, 2, 3, 4 }, 4);
+        try
+        {
+            Assert.IsType<FileDownloadException>(shortError);
+            Assert.False(File.Exists(Path.Combine(shortFolder, "seg1.ts")));
+            Assert.Null(fullError);
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(Path.Combine(fullFolder, "seg1.ts")));
+        }
+        finally
+        {
+            Directory.Delete(shortFolder, true);
+            Directory.Delete(fullFolder, true);
+        }
+    }
+}
