@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using File = System.IO.File;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Diagnostics;

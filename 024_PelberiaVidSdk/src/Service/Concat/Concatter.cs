@@ -14,6 +14,7 @@ using Pelberia.Vid.Sdk.Util;
 using Error = Pelberia.Vid.Sdk.Model.Common.Error;
 using ErrorType = Pelberia.Vid.Sdk.Model.Common.ErrorType;
 using Trace = Pelberia.Vid.Sdk.Model.System.Trace;
+using Stats = Pelberia.Vid.Sdk.Model.Encode.Stats;
 
 namespace Pelberia.Vid.Sdk.Service.Concat
 {
@@ -97,7 +98,7 @@ namespace Pelberia.Vid.Sdk.Service.Concat
         {
             try
             {
-                await ProcessFinalize();
+                await ProcessFinalize(1, FinalizeTimeout);
                 ProcessKill();
                 return ProcessResult();
             }
@@ -111,7 +112,7 @@ namespace Pelberia.Vid.Sdk.Service.Concat
         {
             try
             {
-                await ProcessFinalize(FinalizeSignal.Kill, 2000);
+                await ProcessFinalize(2, 2000);
                 ProcessKill();
                 return ProcessResult();
             }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Pelberia.Vid.Sdk.Model.Common;
 using Pelberia.Vid.Sdk.Model.Cut;
 using Pelberia.Vid.Sdk.Model.System;
+using Stats = Pelberia.Vid.Sdk.Model.Encode.Stats;
 using Pelberia.Vid.Sdk.Service.Common;
 
 namespace Pelberia.Vid.Sdk.Service.Concat

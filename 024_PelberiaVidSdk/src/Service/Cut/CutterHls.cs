@@ -88,7 +88,7 @@ namespace Pelberia.Vid.Sdk.Service.Cut
         {
             try
             {
-                await ProcessFinalize();
+                await ProcessFinalize(1, FinalizeTimeout);
                 ProcessKill();
                 return ProcessResult();
             }
@@ -102,8 +102,8 @@ namespace Pelberia.Vid.Sdk.Service.Cut
         {
             try
             {
-                // Sends a kill signal and waits up to 2000 ms before the forced cleanup.
-                await ProcessFinalize(FinalizeSignal.Kill, 2000);
+                // Asks the tool to finalize a second time and waits up to 2000 ms before the forced cleanup.
+                await ProcessFinalize(2, 2000);
                 ProcessKill();
                 return ProcessResult();
             }

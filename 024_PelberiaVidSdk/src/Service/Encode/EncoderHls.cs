@@ -16,7 +16,7 @@ namespace Pelberia.Vid.Sdk.Service.Encode {
 
     using Util;
 
-    using static Util.EmbeddedExecutableUtil;
+
 
     using Error = Model.Common.Error;
 

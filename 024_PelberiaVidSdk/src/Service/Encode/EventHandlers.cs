@@ -1,5 +1,5 @@
 using Pelberia.Vid.Sdk.Model.Encode;
-using Pelberia.Vid.Sdk.Model.Vmp4;
+using EventVmp4Info = Pelberia.Vid.Sdk.Model.Vmp4.EventVmp4Info;
 
 namespace Pelberia.Vid.Sdk.Service.Encode
 {

@@ -14,7 +14,7 @@ namespace Pelberia.Vid.Sdk.Service.Vmp4 {
 
     using Util;
 
-    using static Util.EmbeddedExecutableUtil;
+
 
     #endregion
 
