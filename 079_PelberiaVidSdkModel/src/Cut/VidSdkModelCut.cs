@@ -34,7 +34,7 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
             "U3RvcE1pY3JvcxgGIAEoAxITCgtCZXN0U3RyZWFtcxgHIAEoCBIYChBXb3Jr",
             "aW5nRGlyZWN0b3J5GAggASgJEhAKCExvZ0xldmVsGAkgASgJEhUKDVRpbWVv",
             "dXRNaWxsaXMYCiABKAUSEQoJVGFyZ2V0QnBzGAsgASgDEhQKDFRhcmdldEhl",
-            "aWdodBgMIAEoBRITCgtUYXJnZXRXaWR0aBgNIAEoBRIRCglWaWRlb09ubHkY",
+            "aWdodBgMIAEoAxITCgtUYXJnZXRXaWR0aBgNIAEoAxIRCglWaWRlb09ubHkY",
             "DiABKAgiPgoORXZlbnRDb21wbGV0ZWQSLAoGUmVzdWx0GAEgASgLMhwuc3lu",
             "ZXJneS5tb2RlbC5jb21tb24uUmVzdWx0IjoKDEV2ZW50RXJyb3JlZBIqCgVF",
             "cnJvchgBIAEoCzIbLnN5bmVyZ3kubW9kZWwuY29tbW9uLkVycm9yIjwKEEV2",
@@ -411,12 +411,12 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
 
     /// <summary>Field number for the "TargetHeight" field.</summary>
     public const int TargetHeightFieldNumber = 12;
-    private readonly static int TargetHeightDefaultValue = 0;
+    private readonly static long TargetHeightDefaultValue = 0L;
 
-    private int targetHeight_;
+    private long targetHeight_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int TargetHeight {
+    public long TargetHeight {
       get { if ((_hasBits0 & 32) != 0) { return targetHeight_; } else { return TargetHeightDefaultValue; } }
       set {
         _hasBits0 |= 32;
@@ -438,12 +438,12 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
 
     /// <summary>Field number for the "TargetWidth" field.</summary>
     public const int TargetWidthFieldNumber = 13;
-    private readonly static int TargetWidthDefaultValue = 0;
+    private readonly static long TargetWidthDefaultValue = 0L;
 
-    private int targetWidth_;
+    private long targetWidth_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int TargetWidth {
+    public long TargetWidth {
       get { if ((_hasBits0 & 64) != 0) { return targetWidth_; } else { return TargetWidthDefaultValue; } }
       set {
         _hasBits0 |= 64;
@@ -604,11 +604,11 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
       }
       if (HasTargetHeight) {
         output.WriteRawTag(96);
-        output.WriteInt32(TargetHeight);
+        output.WriteInt64(TargetHeight);
       }
       if (HasTargetWidth) {
         output.WriteRawTag(104);
-        output.WriteInt32(TargetWidth);
+        output.WriteInt64(TargetWidth);
       }
       if (HasVideoOnly) {
         output.WriteRawTag(112);
@@ -670,11 +670,11 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
       }
       if (HasTargetHeight) {
         output.WriteRawTag(96);
-        output.WriteInt32(TargetHeight);
+        output.WriteInt64(TargetHeight);
       }
       if (HasTargetWidth) {
         output.WriteRawTag(104);
-        output.WriteInt32(TargetWidth);
+        output.WriteInt64(TargetWidth);
       }
       if (HasVideoOnly) {
         output.WriteRawTag(112);
@@ -724,10 +724,10 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(TargetBps);
       }
       if (HasTargetHeight) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(TargetHeight);
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(TargetHeight);
       }
       if (HasTargetWidth) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(TargetWidth);
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(TargetWidth);
       }
       if (HasVideoOnly) {
         size += 1 + 1;
@@ -850,11 +850,11 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
             break;
           }
           case 96: {
-            TargetHeight = input.ReadInt32();
+            TargetHeight = input.ReadInt64();
             break;
           }
           case 104: {
-            TargetWidth = input.ReadInt32();
+            TargetWidth = input.ReadInt64();
             break;
           }
           case 112: {
@@ -925,11 +925,11 @@ namespace Pelberia.Vid.Sdk.Model.Cut {
             break;
           }
           case 96: {
-            TargetHeight = input.ReadInt32();
+            TargetHeight = input.ReadInt64();
             break;
           }
           case 104: {
-            TargetWidth = input.ReadInt32();
+            TargetWidth = input.ReadInt64();
             break;
           }
           case 112: {

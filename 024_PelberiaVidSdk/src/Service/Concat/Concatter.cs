@@ -15,6 +15,7 @@ using Error = Pelberia.Vid.Sdk.Model.Common.Error;
 using ErrorType = Pelberia.Vid.Sdk.Model.Common.ErrorType;
 using Trace = Pelberia.Vid.Sdk.Model.System.Trace;
 using Stats = Pelberia.Vid.Sdk.Model.Encode.Stats;
+using File = System.IO.File;
 
 namespace Pelberia.Vid.Sdk.Service.Concat
 {

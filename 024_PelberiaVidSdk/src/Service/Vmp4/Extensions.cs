@@ -20,7 +20,7 @@ namespace Pelberia.Vid.Sdk.Service.Vmp4
         //
 
         public static EventCompleted ToEvent(this Result result) => new EventCompleted { Result = result };
-        public static EventErrored ToEvent(this Exception error) => new EventErrored { Error = new Error { Message = error.Message, Type = ErrorType.EmbeddedExecutable, StackTrace = FullDetails(error) } };
+        public static EventErrored ToEvent(this Exception error) => new EventErrored { Error = new Error { Message = error.Message, Type = ErrorType.EmbeddedExecutable, StackTrace = error.FullDetails() } };
         public static EventErrored ToEvent(this Error error) => new EventErrored { Error = error };
         public static EventTraced ToEvent(this string message, StdPipe pipe) => new EventTraced { Trace = new Trace { Line = message, StdPipe = pipe } };
         public static EventVmp4Info ToEvent(this Vmp4Info vmp4Info) => new EventVmp4Info { Info = vmp4Info };
