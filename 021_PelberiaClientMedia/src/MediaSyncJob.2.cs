@@ -1,11 +1,9 @@
 using System.Reactive.Subjects;
 using Serilog;
 using Pelberia.Client.Data;
-using Pelberia.Client.Media.Core.Model;
 using Pelberia.Client.Media.Interfaces;
 using Pelberia.Client.Telemetry;
 using ReactiveUI;
-using Pelberia.Client.Networking;
 
 namespace Pelberia.Client.Media;
 

@@ -1,5 +1,3 @@
-using System.Threading.Tasks.Schedulers;
-
 namespace Pelberia.Client.Media.Services;
 
 public class LimitedConcurrencyLevelMediaSyncScheduler : MediaSyncScheduler
@@ -11,6 +9,6 @@ public class LimitedConcurrencyLevelMediaSyncScheduler : MediaSyncScheduler
         // Reserving slots raises MaximumConcurrencyLevel by one before the task scheduler is built
         // from it.
         ReserveSlotsForHighPriorityJobs = true;
-        Scheduler = new LimitedConcurrencyLevelTaskScheduler(MaximumConcurrencyLevel);
+        Scheduler = new ConcurrentExclusiveSchedulerPair(TaskScheduler.Default, MaximumConcurrencyLevel).ConcurrentScheduler;
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using Pelberia.Asset.DownloadClient;
 using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Client.Media.Core.Utilities;
+using Pelberia.Client.Media.Primitives;
 using Serilog;
 
 namespace Pelberia.Client.Media.Core.Lookup;
