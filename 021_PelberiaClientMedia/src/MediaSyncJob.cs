@@ -84,7 +84,7 @@ public class MediaSyncJob : ReactiveObject, IPropertyBagProvider, IDisposable
     public void Cancel(bool revert = false, string? reason = null)
     {
         CancelReasoning = reason;
-        if (State is MediaSyncJobState.NotRunning or MediaSyncJobState.Pending)
+        if (State is MediaSyncJobState.Unknown or MediaSyncJobState.Pending)
         {
             State = MediaSyncJobState.Canceled;
         }
@@ -150,9 +150,9 @@ public class MediaSyncJob : ReactiveObject, IPropertyBagProvider, IDisposable
 
     internal bool ShouldStart(IOnline online)
     {
-        // && binds tighter than ||, so NotRunning alone passes and the dependency and online
+        // && binds tighter than ||, so Unknown (not yet run) alone passes and the dependency and online
         // checks apply only to Pending.
-        return State is MediaSyncJobState.NotRunning or MediaSyncJobState.Pending && CanStartWithDependencies &&
+        return State is MediaSyncJobState.Unknown or MediaSyncJobState.Pending && CanStartWithDependencies &&
                (CanStartWhenOffline || online.IsConnected);
     }
 
