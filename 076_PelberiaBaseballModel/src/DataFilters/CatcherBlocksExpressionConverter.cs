@@ -1,7 +1,6 @@
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
-using Pelberia.Baseball.Model.Players;
 using Pelberia.Common;
 using Pelberia.Filtering;
 

@@ -7,11 +7,7 @@ namespace Pelberia.Baseball.Model.Games
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Reflection;
-    using Pelberia.Baseball.Model.Annotations;
-    using Pelberia.Baseball.Model.Leagues;
     using Pelberia.Baseball.Model.Practice;
-    using Pelberia.Baseball.Model.Statistics;
-    using Pelberia.Baseball.Model.Video;
     using Humanizer;
     using ReactiveUI;
     using ReactiveUI.SourceGenerators;

@@ -1,5 +1,4 @@
 using System;
-using Pelberia.Baseball.Model.Teams;
 using System.Collections.Generic;
 using System.Linq;
 using ReactiveUI;

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Model.Players;
 
 namespace Pelberia.Baseball.Model.Games
 {

@@ -1,5 +1,4 @@
 using System;
-using Pelberia.Baseball.Model.Players;
 
 namespace Pelberia.Baseball.Model.Games
 {

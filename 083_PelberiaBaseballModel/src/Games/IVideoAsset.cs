@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Games.Video;
 using System.Collections.Generic;
 
 namespace Pelberia.Baseball.Model.Games

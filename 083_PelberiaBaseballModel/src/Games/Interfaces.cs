@@ -1,4 +1,5 @@
 using ReactiveUI;
+using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Baseball.Model.CustomTagging;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Practice;

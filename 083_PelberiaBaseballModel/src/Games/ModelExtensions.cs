@@ -3,8 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Baseball.Model.Games.AtBatEvents;
-using Pelberia.Baseball.Model.Games.Entries;
 using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Common;
 

@@ -2,7 +2,6 @@ using Pelberia.Baseball.Model.Games.Video;
 
 using System;
 using System.Collections.Generic;
-using System.ModelConventions;
 using System.Linq;
 
 namespace Pelberia.Baseball.Model.Games
