@@ -14,16 +14,25 @@ public sealed class NotificationService : INotificationServiceEx
     /// any error.
     /// </summary>
     public void ShowMessage(string message) => 
-        ShowMessage(message, string.Empty, MessageButtons.Ok, MessageIcon.None);
+        ShowMessage(message, string.Empty, MessageButtons.OK, MessageIcon.None);
 
-    public Task<bool?> ShowMessage(string text, string caption, 
-        MessageButtons buttons = MessageButtons.Ok, MessageIcon icon = MessageIcon.None)
+    public Task<bool?> ShowMessage(string text, string caption = "", 
+        MessageButtons buttons = MessageButtons.OK, MessageIcon icon = MessageIcon.None,
+        IReadOnlyList<string>? buttonCaptions = null, IReadOnlyList<string>? buttonToolTips = null,
+        CancellationToken cancellation = default)
     {
-        return ShowCustomMessage(text, caption, buttons, icon);
+        return ShowCustomMessage(text, caption, buttons, icon, buttonCaptions?.ToArray());
+    }
+
+    public Task<int?> ShowMessage(string text, string caption, MessageIcon icon,
+        IReadOnlyList<string> buttonCaptions, IReadOnlyList<string>? buttonToolTips = null,
+        CancellationToken cancellation = default)
+    {
+        return ShowCustomMessage(text, caption, icon, buttonCaptions.ToArray());
     }
 
     public Task<bool?> ShowCustomMessage(string text, string caption, 
-        MessageButtons buttons = MessageButtons.Ok, 
+        MessageButtons buttons = MessageButtons.OK, 
         MessageIcon icon = MessageIcon.None, string[]? buttonCaptions = null)
     {
         // The box is created on the UI thread at the highest priority, so callers on background
