@@ -50,7 +50,9 @@ namespace Pelberia.Baseball.Model
 
         CopyInProgress,
 
-        Failed
+        Failed,
+
+        SharedByMe,
     }
 
     public enum MeasureVelocity
@@ -94,6 +96,10 @@ namespace Pelberia.Baseball.Model
         Administrator,
 
         NonQaAdministrator,
+
+        SuperUser,
+
+        SystemAdmin,
     }
 
     /// <summary>

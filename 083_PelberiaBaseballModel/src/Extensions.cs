@@ -81,7 +81,7 @@ namespace Pelberia.Baseball.Model {
 
 		public static string GenerateShiftsDescription(this GamePlayer gamePlayer) {
 			var shiftDescription = new StringBuilder();
-			foreach (var ptbp in gamePlayer.Shifts) {
+			foreach (var ptbp in gamePlayer.Shifts.Cast<GamePlayerShiftEx>()) {
 				if (shiftDescription.Length > 0) {
 					shiftDescription.Append(", ");
 				}

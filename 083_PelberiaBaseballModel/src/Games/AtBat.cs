@@ -961,7 +961,7 @@ namespace Pelberia.Baseball.Model.Games
             {
                 var countAfterClone = removedPitchEvent.CountAfter.Clone();
                 var outsAfter = removedPitchEvent.OutsCountAfter;
-                var runnerShifts = removedPitchEvent.EndRunnersOnBase.Bases.ToDictionary(b => b, b => removedPitchEvent.EndRunnersOnBase[b]);
+                var runnerShifts = removedPitchEvent.EndRunnersOnBase.Bases.ToDictionary(b => b, b => (IReadOnlyGamePlayerShift)removedPitchEvent.EndRunnersOnBase[b]);
 
                 removedPitchEvent.StartRunnersOnBase.CopyTo(removedPitchEvent.EndRunnersOnBase);
 

@@ -7,9 +7,8 @@ namespace Pelberia.Baseball.Model.Games
     /// <summary>
     /// Read-only view of an at-bat event that carries video assets.
     /// </summary>
-    public interface IReadOnlyAtBatVideoEvent : IReadOnlyAtBatEvent, IComparable<IReadOnlyAtBatVideoEvent>
+    public interface IReadOnlyAtBatVideoEvent : IReadOnlyAtBatEvent, IVideoEvent, IComparable<IReadOnlyAtBatVideoEvent>
     {
-        IEventAssetsCollection Assets { get; }
     }
 
     /// <summary>
@@ -33,8 +32,6 @@ namespace Pelberia.Baseball.Model.Games
         public EventAssetsCollection Assets { get; }
 
         IEventAssetsCollection IVideoEvent.Assets => Assets;
-
-        IEventAssetsCollection IReadOnlyAtBatVideoEvent.Assets => Assets;
 
         public virtual bool SupportsUntilNextEventVideo => true;
 

@@ -93,7 +93,7 @@ namespace Pelberia.Baseball.Model.Games
                 {
                     // Setting the value an event already holds stops here, so nothing is carried
                     // on to later events either.
-                    if (System.Equals(oldValue, value))
+                    if (object.Equals(oldValue, value))
                     {
                         return;
                     }

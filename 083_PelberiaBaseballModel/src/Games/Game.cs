@@ -614,7 +614,7 @@ namespace Pelberia.Baseball.Model.Games
         /// <summary>
         /// Recounts from scratch over every pitch rather than adjusting the stored value.
         /// </summary>
-        internal void UpdateFlagsCount() => this.FlagsCount = this.Innings.SelectMany(i => i.Halves).SelectMany(h => h.AtBats).SelectMany(ab => ab.Pitches).Count(p => p.Annotation.FlagReason != PitchFlagReason.None);
+        internal void UpdateFlagsCount() => this.FlagsCount = this.Innings.SelectMany(i => i.Halves).SelectMany(h => h.AtBats).SelectMany(ab => ab.Pitches).Count(p => p.Annotation.FlagReason != FlagReason.None);
 
         /// <summary>
         /// Notes that are empty or whitespace-only do not count.

@@ -533,6 +533,16 @@ namespace Pelberia.Baseball.Model.Games
         StandardSacrifice,
 
         PushHit,
+
+        Blooper,
+
+        Dribbler,
+
+        Pop,
+
+        Line,
+
+        Flare,
     };
 
     /// <summary>
@@ -967,6 +977,8 @@ namespace Pelberia.Baseball.Model.Games
     { 
         None,
 
+        Unknown = None,
+
         Home,
 
         Away,
@@ -986,6 +998,10 @@ namespace Pelberia.Baseball.Model.Games
         Right,
 
         Switch,
+
+        Unknown,
+
+        Either,
     }
 
     /// <summary>

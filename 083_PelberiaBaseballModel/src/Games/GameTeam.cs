@@ -546,7 +546,7 @@ namespace Pelberia.Baseball.Model.Games
         public bool Remove(string playerId)
         {
             if (_playersByPlayerId.TryGetValue(playerId, out var player)
-                && player.Shifts.IsEmpty())
+                && !player.Shifts.Any())
             {
                 return _playersByPlayerId.Remove(playerId);
             }

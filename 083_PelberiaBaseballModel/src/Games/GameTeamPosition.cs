@@ -42,7 +42,7 @@ namespace Pelberia.Baseball.Model.Games
 		/// merged, and each merged-away change is passed to the callback so the caller can check
 		/// whether it became empty.
 		/// </summary>
-		internal void SetShift(GamePlayer player, FieldPosition position, CompositeLineupChange start, bool replaceInNextOffenceEvents, bool replaceInNextDefenceEvents,
+		internal void SetShift(GamePlayer player, FieldPosition position, CompositeLineupChange start, bool replaceInNextOffenceEvents = false, bool replaceInNextDefenceEvents = false,
 			System.Action<CompositeLineupChange> reportLineupChangeToCheckIfEmpty = null, GamePlayer oldPlayer = null)
 		{
 			var index = 0;

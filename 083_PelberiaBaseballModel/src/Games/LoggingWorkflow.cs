@@ -10,6 +10,8 @@ namespace Pelberia.Baseball.Model.Games
         NonD1College,
         D1College,
         Professional,
-        MLB
+        MLB,
+        ProAdvanced,
+        ProBasic
     }
 }

@@ -28,8 +28,8 @@ namespace Pelberia.Baseball.Model.Games
 			PitcherShift = pitcherShift;
 			BatterShift = batterShift;
 
-			StartRunnersOnBase = new RunnersOnBasesCollection(this, writeable: false);
-			EndRunnersOnBase = new RunnersOnBasesCollection(this, writeable: true);
+			StartRunnersOnBase = new RunnersOnBasesCollection(this, isEndState: false);
+			EndRunnersOnBase = new RunnersOnBasesCollection(this, isEndState: true);
 			AdvancedRunnerTags = new AdvancedRunnerTagsCollection(this);
 		}
 
@@ -131,9 +131,7 @@ namespace Pelberia.Baseball.Model.Games
 				}
 
 				return AtBat.LastPitchEvent is IPickOffEvent pickOff
-				       && (pickOff.PitchEventType == PitchEventType.PickOffBase1
-				           || pickOff.PitchEventType == PitchEventType.PickOffBase2
-				           || pickOff.PitchEventType == PitchEventType.PickOffBase3)
+				       && pickOff.BaseIndex is 1 or 2 or 3
 				       && pickOff.IsCatcher;
 			}
 		}
@@ -660,9 +658,9 @@ namespace Pelberia.Baseball.Model.Games
 				// type or a target base from 1 up to Fourth.
 				var isThrown =
 					(!fielder.FielderErrors.HasFlag(FieldingErrors.Throw)) &&
-					(fielder.ThrowTypes != ThrowTypes.None ||
+					(fielder.ThrowTypes != ThrowType.Unknown ||
 					 ((fielder.ThrowToBase > 0) &&
-					  (fielder.ThrowToBase <= (int)Bases.Fourth)));
+					  (fielder.ThrowToBase <= (int)RunnerLocation.Home)));
 				if (outsCount > 0)
 				{
 					// The last fielder gets any putout still unawarded. In a triple play with
@@ -686,7 +684,7 @@ namespace Pelberia.Baseball.Model.Games
 					else if (previousThrowToBase > 0)
 					{
 						// A throw to Bases.Fourth is compared against a running's ToBase of 0.
-						if (previousThrowToBase == (int)Bases.Fourth)
+						if (previousThrowToBase == (int)RunnerLocation.Home)
 						{
 							previousThrowToBase = 0;
 						}
@@ -697,7 +695,7 @@ namespace Pelberia.Baseball.Model.Games
 								.AwardPutout(outsCount, ref outsAwarded);
 						}
 					}
-					else if (fielder.TaggedType != RunnerTaggingType.None)
+					else if (fielder.TaggedType != TaggedType.None)
 					{
 						fielder.TouchAttributes = fielder.TouchAttributes
 							.AwardPutout(outsCount, ref outsAwarded);
@@ -827,7 +825,7 @@ namespace Pelberia.Baseball.Model.Games
 
 		private void ClearNextPitchEventsBaseRunners(ICollection<GamePlayer> runnersNoLongerOnBase)
 		{
-			if (runnersNoLongerOnBase.IsEmpty())
+			if (!runnersNoLongerOnBase.Any())
 			{
 				return;
 			}
@@ -985,7 +983,7 @@ namespace Pelberia.Baseball.Model.Games
 						runnerResult = nextPitchEvent.AtBat.Result.GetAdvanceRunningType();
 						if (nextPitchEvent.AtBat.Result.IsHomeRun())
 						{
-							startBaseAfterUpdate = (int)Bases.Fourth;
+							startBaseAfterUpdate = (int)RunnerLocation.Home;
 						}
 					}
 
@@ -1003,7 +1001,7 @@ namespace Pelberia.Baseball.Model.Games
 						// Walks up from startBaseAfterUpdate to the first base that is empty or
 						// already holds this runner. FirstOrDefault yields 0 when no base in the
 						// range qualifies.
-						startBaseAfterUpdate = Enumerable.Range((int)Bases.First, (int)Bases.Third)
+						startBaseAfterUpdate = Enumerable.Range((int)RunnerLocation.FirstBase, (int)RunnerLocation.ThirdBase)
 							.Skip(startBaseAfterUpdate - 1)
 							.Select(b => new
 							{
@@ -1029,7 +1027,7 @@ namespace Pelberia.Baseball.Model.Games
 						startBaseAfterUpdate = startBaseAfterUpdate == 0
 							? 0
 							: startBaseAfterUpdate < startBaseAfterUpdateWithBasesAdvanced
-								? startBaseAfterUpdateWithBasesAdvanced >= (int)Bases.Fourth ? (int)Bases.None : startBaseAfterUpdateWithBasesAdvanced
+								? startBaseAfterUpdateWithBasesAdvanced >= (int)RunnerLocation.Home ? (int)RunnerLocation.Batting : startBaseAfterUpdateWithBasesAdvanced
 								: startBaseAfterUpdate;
 
 						// The runner already ends on that base, so nothing changes for him.

@@ -29,6 +29,14 @@ namespace Pelberia.Baseball.Model.Games
             Number = number;
         }
 
+        /// <summary>
+        /// A player known only by id and sport, such as a fake player made up for a game.
+        /// </summary>
+        public Player(EntityId id, EntityId sport)
+            : this(id, sport, null, null, Hand.Unknown, Hand.Unknown, null, null, null)
+        {
+        }
+
         public EntityId Sport { get; }
 
         public string FirstName { get; }

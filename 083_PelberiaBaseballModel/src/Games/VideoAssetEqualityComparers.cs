@@ -1,4 +1,5 @@
 using System;
+using Pelberia.Baseball.Model.Games.Video;
 
 namespace Pelberia.Baseball.Model.Games
 {

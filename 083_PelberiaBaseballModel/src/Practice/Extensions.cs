@@ -33,9 +33,9 @@ public static class Extensions
     /// Ghosts take their fixed default batting slot and no field position; a null ghost gives null.
     /// </summary>
     public static IGamePlayerShiftInfo? ToGamePlayerShiftInfo(this GhostRunner? ghost, GameTeamType teamType) => ghost != null
-            ? new GamePlayerShiftInfo(TeamType: teamType, BatOrder: ghost.DefaultBatOrder,
-                Player: ghost, OrigPosition: Games.FieldPosition.None,
-                Position: Games.FieldPosition.None, FactSheetVersion: null)
+            ? new GamePlayerShiftInfo(teamType: teamType, batOrder: ghost.DefaultBatOrder,
+                player: ghost, position: Games.FieldPosition.None,
+                rosterPosition: Games.FieldPosition.None, number: null)
             : null;
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace Pelberia.Baseball.Model.Practice {
                     }
 
                     // With no players the loop above adds nothing, so team entries are added here.
-                    if (session.Players.IsEmpty()) {
+                    if (!session.Players.Any()) {
                         SafeAddTeamsIfNotAdded(session);
                     }
 
@@ -183,7 +183,7 @@ namespace Pelberia.Baseball.Model.Practice {
 
             // An empty match yields one NoResult placeholder, so callers always get at least one
             // item.
-            if (results.IsEmpty()) {
+            if (!results.Any()) {
                 return new PracticeSessionSearchItem[] {
                     new()
                 };
@@ -207,7 +207,7 @@ namespace Pelberia.Baseball.Model.Practice {
 
             // Unlike teams and players, an empty label match yields an empty sequence, not a
             // placeholder.
-            if (results.IsEmpty()) {
+            if (!results.Any()) {
                 return Array.Empty<string>();
             }
 
@@ -246,7 +246,7 @@ namespace Pelberia.Baseball.Model.Practice {
 
                       .Concat(_searchItems
                               .Where(si => si.Team.Id.Id == teamId && si.Team.FullName.ContainsTerm(searchTerm))
-                              .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, isTeam: true))
+                              .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, convertToTeamResult: true))
                       .ToArray();
             }
 
@@ -257,7 +257,7 @@ namespace Pelberia.Baseball.Model.Practice {
 
                       .Concat(_searchItems
                               .Where(si => si.Season.Id.Id == seasonId && si.Team.FullName.ContainsTerm(searchTerm))
-                              .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, isTeam: true))
+                              .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, convertToTeamResult: true))
                       .ToArray();
             }
 
@@ -268,7 +268,7 @@ namespace Pelberia.Baseball.Model.Practice {
 
                       .Concat(_searchItems
                               .Where(si => si.League.Id.Id == leagueId && si.Team.FullName.ContainsTerm(searchTerm))
-                              .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, isTeam: true))
+                              .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, convertToTeamResult: true))
                       .ToArray();
             }
 
@@ -278,7 +278,7 @@ namespace Pelberia.Baseball.Model.Practice {
 
                   .Concat(_searchItems
                           .Where(si => si.Team.FullName.ContainsTerm(searchTerm))
-                          .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, isTeam: true))
+                          .NormalizeResults(practiceSessionType, numberOfTeamsToReturn, convertToTeamResult: true))
                   .ToArray();
         }
 

@@ -11,6 +11,8 @@ namespace Pelberia.Baseball.Model.Practice
         SimGame,
         Bullpen,
         BattingPractice,
-        TrainingWorkout
+        TrainingWorkout,
+        InfieldPitchers,
+        OutfieldCatchers
     }
 }

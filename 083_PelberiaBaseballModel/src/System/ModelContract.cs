@@ -8,6 +8,17 @@ namespace System {
 	/// </summary>
 	public static class ModelContract {
 		/// <summary>
+		/// Throws <see cref="ArgumentNullException"/> naming the value when it is null.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		[DebuggerStepThrough]
+		public static void PreCondition<T>(this T value, [CallerArgumentExpression(nameof(value))] string paramName = null) where T : class {
+			if (value == null) {
+				throw new ArgumentNullException(paramName);
+			}
+		}
+
+		/// <summary>
 		/// Preconditions are requirements which must be met when entering methods and objects.
 		/// Represents a predicate that must be true for program execution to continue normally. 
 		/// If the condition evaluates to false, the system failure behavior is triggered.
@@ -38,6 +49,17 @@ namespace System {
 			// The caller computes the null test itself. This overload only names the parameter in
 			// the thrown exception.
 			if (!condition) {
+				throw new ArgumentNullException(paramName);
+			}
+		}
+
+		/// <summary>
+		/// Throws <see cref="ArgumentNullException"/> naming the argument when the value is null.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		[DebuggerStepThrough]
+		public static void RequiresArgumentNotNull<T>(T value, [CallerArgumentExpression(nameof(value))] string paramName = null) where T : class {
+			if (value == null) {
 				throw new ArgumentNullException(paramName);
 			}
 		}
