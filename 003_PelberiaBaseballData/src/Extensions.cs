@@ -8,7 +8,7 @@ using Pelberia.Baseball.Data.Contracts;
 
 namespace Pelberia.Baseball.Data;
 
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// Single-id convenience over the batch lookup. Yields null when the provider returns nothing

@@ -12,7 +12,7 @@ using Pelberia.Baseball.Model.Base.Utils;
 using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model {
-	public static class Extensions {
+	public static partial class Extensions {
 		/// <summary>
 		/// Games and players whose sport id matches this value are treated as softball. Every other
 		/// id, including null, counts as baseball.

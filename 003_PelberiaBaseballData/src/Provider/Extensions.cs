@@ -58,7 +58,7 @@ using QueryCommandResult = QueryCommandResult<APIConfigurationQuery>;
 /// Convenience wrappers over the provider contracts: retry confirmation, single-id lookups, and
 /// calls that never throw.
 /// </summary>
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// Installs a retry decision for failed queries; dispose the returned handle to remove it. The

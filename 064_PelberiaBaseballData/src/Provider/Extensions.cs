@@ -2,7 +2,7 @@ using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.Data.Provider;
 
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// True for an empty sequence, since All has nothing to fail; stops at the first root that is

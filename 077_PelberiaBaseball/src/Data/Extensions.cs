@@ -16,7 +16,7 @@ using ExternalSourceType = LanvaLix.Sport.ExternalSourceType;
 namespace Pelberia.Baseball.Data
 {
     [SuppressMessage("ReSharper", "AccessToModifiedClosure")]
-    public static class Extensions
+    public static partial class Extensions
     {
         /// <summary>
         /// A null reference counts as empty, as does one with an empty Id and a zero Iid.

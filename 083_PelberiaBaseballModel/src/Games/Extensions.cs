@@ -2,7 +2,7 @@ using Pelberia.Baseball.Model.Practice;
 
 namespace Pelberia.Baseball.Model.Games
 {
-    public static class Extensions
+    public static partial class Extensions
     {
         /// <summary>
         /// Bullpen allows only non-batting slots (BatOrder 0) playing catcher, and batting practice

@@ -7,7 +7,7 @@ namespace Pelberia.Baseball.Model
     /// <summary>
     /// Extension methods for specific data requirements.
     /// </summary>
-    public static class Extensions
+    public static partial class Extensions
 	{
         /// <summary>
         /// Converts to baseball.
