@@ -12,7 +12,7 @@ using Pelberia.Baseball.Model.Base.Utils;
 using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model {
-	public static class Extensions {
+	public static partial class Extensions {
 		/// <summary>
 		/// Games and players whose sport id matches this value are treated as softball. Every other
 		/// id, including null, counts as baseball.
@@ -81,7 +81,7 @@ namespace Pelberia.Baseball.Model {
 
 		public static string GenerateShiftsDescription(this GamePlayer gamePlayer) {
 			var shiftDescription = new StringBuilder();
-			foreach (var ptbp in gamePlayer.Shifts) {
+			foreach (var ptbp in gamePlayer.Shifts.Cast<GamePlayerShiftEx>()) {
 				if (shiftDescription.Length > 0) {
 					shiftDescription.Append(", ");
 				}
