@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Core.Services.Reporting;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.Filters;

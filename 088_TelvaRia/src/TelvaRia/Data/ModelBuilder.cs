@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Data.Reporting;
 using TelvaRia.Model;
 using TelvaRia.Model.AppStorage;

@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Expressions.Converters;
 

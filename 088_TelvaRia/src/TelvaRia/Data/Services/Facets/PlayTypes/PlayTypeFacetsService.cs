@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.PlayTypes;
 using TelvaRia.Model.DataFilters.Team;
