@@ -1,4 +1,3 @@
-using TelvaRia.Model.DataFilters;
 using System.Collections.Generic;
 
 namespace TelvaRia.Model.Legacy.DataFilters.Persistance

@@ -1,4 +1,3 @@
-using TelvaRia.Model.DataFilters;
 namespace TelvaRia.Model.Legacy.DataFilters.Persistance
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using TelvaRia.Model.DataFilters;
 using LanvaLix.Basketball;
 
 namespace TelvaRia.Model.Legacy.DataFilters.Persistance

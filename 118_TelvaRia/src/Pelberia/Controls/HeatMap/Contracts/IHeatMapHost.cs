@@ -7,7 +7,7 @@ namespace Pelberia.Controls.HeatMap.Contracts
 	/// Host control that owns the layers and converts between element pixels and logical
 	/// coordinates.
 	/// </summary>
-	public interface IHeatMapHost : AvaloniaObject
+	public interface IHeatMapHost
 	{
 		Avalonia.Size Size { get; }
 		IEnumerable<IHeatMapLayer> AllLayers { get; }
