@@ -121,7 +121,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 // In identity-provider mode this returns before the network check, so a missing
                 // saved session is reported without an error.
-                if (!_authenticationService.CanLoginWithSavedCredentials)
+                if (!_authenticationService.CanTryAutoLogin)
                 {
                     return new LoginResult { Success = false };
                 }

@@ -221,10 +221,9 @@ namespace Pelberia.VideoExpress.App
         /// </summary>
         private static Bitmap LoadBitmap(string uri)
         {
-            var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
             // The stream can be disposed as soon as the constructor returns, since the bitmap has
             // been decoded from it by then.
-            using (var stream = assets.Open(new Uri(uri)))
+            using (var stream = AssetLoader.Open(new Uri(uri)))
             {
                 return new Bitmap(stream);
             }

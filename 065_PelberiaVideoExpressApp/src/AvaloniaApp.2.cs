@@ -86,7 +86,6 @@ namespace Pelberia.VideoExpress.App
             dataGrid.Setters.Add(new Setter(DataGrid.CanUserReorderColumnsProperty, true));
             dataGrid.Setters.Add(new Setter(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Stretch));
             dataGrid.Setters.Add(new Setter(DataGrid.RowBackgroundProperty, Resource("dataGridRowBackground")));
-            dataGrid.Setters.Add(new Setter(DataGrid.AlternatingRowBackgroundProperty, Resource("dataGridRowBackground")));
             dataGrid.Setters.Add(new Setter(TemplatedControl.FontSizeProperty, 11.0));
             dataGrid.Setters.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0.0)));
             dataGrid.Setters.Add(new Setter(DataGrid.ClipboardCopyModeProperty, DataGridClipboardCopyMode.None));

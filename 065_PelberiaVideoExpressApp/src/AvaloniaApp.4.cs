@@ -41,9 +41,8 @@ namespace Pelberia.VideoExpress.App
             // Spanning all four rows keeps the image behind every other child. It is added first,
             // so it renders beneath them.
             Grid.SetRowSpan(background, 4);
-            var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
             // The stream is only needed while the Bitmap reads it and is disposed straight after.
-            using (var stream = assets.Open(new Uri(BackgroundImageUri)))
+            using (var stream = AssetLoader.Open(new Uri(BackgroundImageUri)))
             {
                 background.Source = new Bitmap(stream);
             }

@@ -21,7 +21,7 @@ namespace Pelberia.VideoExpress.App.Controls
 
         private void DraggableWindow_PointerPressed(object sender, PointerPressedEventArgs e)
         {
-            if (e.MouseButton == MouseButton.Left)
+            if (e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
             {
                 var position = e.GetPosition(this);
 

@@ -46,7 +46,7 @@ namespace Pelberia.VideoExpress.App.Views
                 WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
             this.FindControl<TextBlock>("txtTitle").Text = caption;
-            this.FindControl<ItemsControl>("MessageLines").Items = text.Lines;
+            this.FindControl<ItemsControl>("MessageLines").ItemsSource = text.Lines;
             this.FindControl<Image>("imgIcon").Source = GetMessageIcon(icon);
         }
 

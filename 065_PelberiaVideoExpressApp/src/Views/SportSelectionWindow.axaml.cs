@@ -33,7 +33,7 @@ namespace Pelberia.VideoExpress.App.Views
                 WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
             // Items are sorted by the enum's underlying value, not by display text.
-            _cmbSport.Items = sports.OrderBy(v => v).ToArray();
+            _cmbSport.ItemsSource = sports.OrderBy(v => v).ToArray();
             SelectedSport = defaultSelectedSport;
 
             CreateButton("bottomButtons", "Select", () => SelectedSport, true);

@@ -99,13 +99,6 @@ namespace Pelberia.VideoExpress
 
                 Dispatcher.UIThread.InvokeAsync(() =>
                 {
-                    // Mouse capture is released first; a control holding capture could otherwise
-                    // keep the message box from getting clicks.
-                    var mainWindow = Application.Current.MainWindow();
-                    var device = mainWindow?.PlatformImpl?.MouseDevice;
-                    if (device?.Captured != null)
-                        device.Capture(null);
-
                     _messageBoxService.Value.ShowMessage(errMessage, Master.Error, MessageButtons.OK, MessageIcon.Error);
                 }, DispatcherPriority.Normal);
             }

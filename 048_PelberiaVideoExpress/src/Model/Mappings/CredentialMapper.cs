@@ -55,7 +55,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
                 .ToArray();
             target.LiveDownloads = true;
             target.VEHighQualityUploads = false;
-            target.Synergy360Permission = false;
+            target.Pelberia360Permission = false;
             // Film exchange permission requires no pending invites as well as the flag.
             target.FilmExchangePermission = !target.FilmExchangeInviteIDs.Any() && source.Rows[0].GetString("bFilmExchangeInvitePermissions") == "True";
             target.FilmExchangeGameSelectionPermission = true;
@@ -141,7 +141,7 @@ namespace Pelberia.VideoExpress.Model.Mappings
             target.FilmExchangeInviteIDs = source.FilmExchangeInvites.ToArray();
             target.LiveDownloads = true;
             target.VEHighQualityUploads = false;
-            target.Synergy360Permission = false;
+            target.Pelberia360Permission = false;
             target.FilmExchangePermission = source.FilmExchangePermission;
             target.FilmExchangeGameSelectionPermission = true;
             target.FilmExchangeAnyGameSelectionPermission = false;

@@ -14,7 +14,7 @@ namespace Pelberia.VideoExpress.Model.Models {
         /// above 0 counts as ready.
         /// </summary>
         public static bool IsFirstFileReady(this DownloadType type, DownloadStatus status) =>
-            status.GameVideoStatus > GameVideoStatus.GVNone || status.UploadJobID > 0;
+            status.GameVideoStatus > GameVideoStatus.Unknown || status.UploadJobID > 0;
         public static bool IsLastFileReady(this DownloadType type, DownloadStatus status) =>
             status.GameVideoStatus == GameVideoStatus.Done || status.UploadJobID > 0;
     }

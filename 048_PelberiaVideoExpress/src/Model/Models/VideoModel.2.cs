@@ -3,38 +3,18 @@ using Pelberia.VideoExpress.Model.Models.Attributes;
 namespace Pelberia.VideoExpress.Model.Models
 {
     /// <summary>
-    /// Observable row for a game in the video listing, keyed by GameID.
+    /// The game columns of a video row (league, dates, name, statuses); the rest of the class,
+    /// with its key, GameID and UploadJobID, is in VideoModel.cs.
     /// </summary>
-    public class VideoModel : BaseTableItemModel
+    public partial class VideoModel
     {
-        private int _GameID;
         private int _LeagueID;
-        private int _UploadJobID;
         private string _Date;
         private string _GameDate;
         private string _GameName;
         private string _RawStatus;
         private string _FGStatus;
         private string _UploadedBy;
-
-        public override string RowKey => FormatKey(nameof(GameID));
-
-        [DataColumnName("iGameID")]
-        public int GameID
-        {
-            get
-            {
-                return _GameID;
-            }
-            set
-            {
-                if (_GameID != value)
-                {
-                    _GameID = value;
-                    OnPropertyChanged(nameof(GameID));
-                }
-            }
-        }
 
         [DataColumnName("iLeagueID")]
         public int LeagueID
@@ -53,22 +33,6 @@ namespace Pelberia.VideoExpress.Model.Models
             }
         }
 
-        [DataColumnName("iUploadJobID")]
-        public int UploadJobID
-        {
-            get
-            {
-                return _UploadJobID;
-            }
-            set
-            {
-                if (_UploadJobID != value)
-                {
-                    _UploadJobID = value;
-                    OnPropertyChanged(nameof(UploadJobID));
-                }
-            }
-        }
         [DataColumnName("strDate")]
         public string Date
         {

@@ -6,7 +6,7 @@ namespace Pelberia.VideoExpress.Model.Models
     /// <summary>
     /// One uploaded video job for a game, keyed by UploadJobID; GameVideoModel changes the key.
     /// </summary>
-    public class VideoModel : BaseTableItemModel
+    public partial class VideoModel : BaseTableItemModel
     {
         private int _UploadJobID;
         private int _GameID;
