@@ -362,7 +362,7 @@ namespace Pelberia.VideoExpress.Services
         {
             // Only fills in a sport the user has not chosen yet; an existing preference is never
             // overwritten.
-            if (_userPreferencesService.Sport == Sport.NotSet)
+            if (_userPreferencesService.Sport == Sport.None)
             {
                 _userPreferencesService.Sport = (Sport)Credential.SportID;
             }

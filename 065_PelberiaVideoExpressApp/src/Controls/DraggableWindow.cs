@@ -25,7 +25,7 @@ namespace Pelberia.VideoExpress.App.Controls
             {
                 var position = e.GetPosition(this);
 
-                if (!position.IsDefault && position.Y < DraggableWindow.DraggableHeight)
+                if (position != default && position.Y < DraggableWindow.DraggableHeight)
                     this.BeginMoveDrag(e);
             }
         }

@@ -144,7 +144,7 @@ namespace Pelberia.VideoExpress.App.Views
         private void popupButton_Click(object sender, RoutedEventArgs e)
         {
             //search for popup due to this being within a flyout
-            StyledElement obj = (sender as Button).Parent;
+            Avalonia.StyledElement obj = (sender as Button).Parent;
             while (obj != null && (obj is Avalonia.Controls.Primitives.Popup) == false)
                 obj = obj.Parent;
 

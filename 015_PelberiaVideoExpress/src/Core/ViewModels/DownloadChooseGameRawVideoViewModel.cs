@@ -62,7 +62,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             CancelCommand = ReactiveCommand.Create(() => _navigation.NavigateBackTo<HomeScreenViewModel>());
             NavigateBackCommand = ReactiveCommand.Create(_navigation.NavigateBack);
 
-            this.WhenActivated(_ =>
+            this.WhenActivated((System.Reactive.Disposables.CompositeDisposable _) =>
             {
             });
         }
