@@ -7,6 +7,7 @@ using Pelberia.Data.OfflineSupport.Audit;
 
 namespace Pelberia.Data.Composition.OfflineSupport
 {
+	using Asset = LanvaLix.Assets.Asset;
 	/// <summary>
 	/// Routes asset add, update and delete through the offline flow, registering each change and
 	/// auditing it.
@@ -66,8 +67,8 @@ namespace Pelberia.Data.Composition.OfflineSupport
 
 		private readonly IDataAssetsCommands _localCommands;
 		private readonly IDataAssetsCommands _webCommands;
-		private readonly IChangesStore<Model.Api.Assets.Asset> _assetChanges;
-		private readonly IAuditStore<Model.Api.Assets.Asset> _auditStore;
+		private readonly IChangesStore<LanvaLix.Assets.Asset> _assetChanges;
+		private readonly IAuditStore<LanvaLix.Assets.Asset> _auditStore;
 		private readonly IFlow _flow;
 	}
 }

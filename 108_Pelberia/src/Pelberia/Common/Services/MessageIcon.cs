@@ -1,7 +1,7 @@
 namespace Pelberia.Common.Services
 {
     /// <summary>
-    /// The icon shown beside the text of a message box (INotificationService.ShowMessage).
+    /// The icon a message box shows beside its text; None shows no icon.
     /// </summary>
     public enum MessageIcon
     {
