@@ -170,7 +170,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             // ShowDownloads and ShowNonGameUploads read the credential and sport directly and
             // raise no notifications of their own. They are refreshed here and after a sport
             // switch.
-            this.WhenActivated(_ =>
+            this.WhenActivated((System.Reactive.Disposables.CompositeDisposable _) =>
             {
                 canSwitchSportTrigger.OnNext(Unit.Default);
                 this.RaisePropertyChanged(nameof(ShowDownloads));
