@@ -21,5 +21,10 @@ namespace Pelberia.Data
             get => GetExtendedDateTimeData(LastUsedDateKey) ?? new DateTime(0L, DateTimeKind.Utc);
             set => this.SetExtendedData(LastUsedDateKey, value);
         }
+
+        /// <summary>
+        /// A null item is replaced by an empty GenericItem, as for tag definitions.
+        /// </summary>
+        public SegmentTypeGenericModel(GenericItem genericItem = null) : base(genericItem ?? new GenericItem()) { }
     }
 }

@@ -433,7 +433,7 @@ namespace Pelberia.Client.Web
         /// is the returned access token stored for later requests; a failed login leaves the
         /// previously stored token in place.
         /// </summary>
-        public async Task<LoginResult> Login(String userName, String password, LanvaLix.PelberiaSite pelberiaSite)
+        public async Task<LoginResult> Login(String userName, String password, LanvaLix.SynergySite pelberiaSite)
         {
             LoginResult result = await sessions.Login(userName, password, pelberiaSite).ConfigureAwait(false);
             if (result.Success)

@@ -41,5 +41,7 @@ public interface IChangesStoreFactory
 
 	IChangesStore<EditorFolder> CreateEditorFolderChangeStore();
 
+	IChangesStore<EditsFolder> CreateEditsFolderChangeStore();
+
     IChangesStore<ChatMessage> CreateChatMessageChangesStore();
 }

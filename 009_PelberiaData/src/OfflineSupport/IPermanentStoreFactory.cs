@@ -78,5 +78,7 @@ public interface IPermanentStoreFactory
 	IPermanentStore<GenericItem> CreateGenericItemsStore();
 	IPermanentStore<EditorFolder> CreateEditorFolderStore();
 
+	IPermanentStore<EditsFolder> CreateEditsFolderStore();
+
 	IPermanentStore<ChatMessage> CreateChatMessageStore();
 }

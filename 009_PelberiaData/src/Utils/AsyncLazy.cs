@@ -12,7 +12,7 @@ namespace Pelberia.Data.Utils
 		/// </summary>
 		public AsyncLazy(Func<Task<T>> taskFactory) : base(() => Task.Factory.StartNew(taskFactory).Unwrap()) { }
 
-		public Task<T> GetAwaiter() { return Value; }
+		public System.Runtime.CompilerServices.TaskAwaiter<T> GetAwaiter() { return Value.GetAwaiter(); }
 
         public async void Dispose()
         {

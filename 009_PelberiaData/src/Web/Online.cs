@@ -227,8 +227,8 @@ public class Online : IOnline
                 // service gets exactly one audit entry with its duration.
                 watch.Stop();
                 var done = success
-                               ? OperationResult.CompletedOnline
-                               : OperationResult.RemoteCallFailure;
+                               ? OperationResult.Success
+                               : OperationResult.Error;
                 AuditLog(auditContext, done, watch.Elapsed);
             }
         }

@@ -19,7 +19,7 @@ public class SynergyWebServiceException : Exception
     /// </summary>
     /// <param name="context">A string describing the current operation while the exception occurred.</param>
     /// <param name="response">The response with the failure details.</param>
-    public SynergyWebServiceException(string context, Response response)
+    public SynergyWebServiceException(string context, Response response = null)
     {
         _context = context;
         Response = response;

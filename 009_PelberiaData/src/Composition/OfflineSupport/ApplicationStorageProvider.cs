@@ -48,8 +48,8 @@ internal class ApplicationStorageProvider : IDataApplicationStorageProvider
         // permanent store, and every result is merged with pending changes.
         return _flow.ProcessQuery(async cancellationToken => await _localProvider.GetApplicationData(name, cancellationToken),
             async cancellationToken => await _webProvider.GetApplicationData(name, cancellationToken),
-            update: appData => _appDataStore.Refresh(appData.OnlineResult.Result, cancellation),
-            merge: async context =>
+            offlineUpdate: appData => _appDataStore.Refresh(appData.OnlineResult.Result, cancellation),
+            mergeOfflineChanges: async context =>
                    {
                        var entity = context.Result;
                        var offlineMergedResult = await ApplyPendingChanges(entity, name);
@@ -62,7 +62,7 @@ internal class ApplicationStorageProvider : IDataApplicationStorageProvider
 
                        return offlineMergedResult;
                    },
-            cancellation: cancellation, name: "GetApplicationData");
+            cancellation: cancellation, callerName: "GetApplicationData");
     }
 
     private async Task<ApplicationDataEntity> ApplyPendingChanges(ApplicationDataEntity entity, string name)

@@ -51,9 +51,9 @@ internal class AssetsProvider : IDataAssetsProvider
         // store, and pending changes are merged in.
         return _flow.ProcessQuery(async cancel => await _localAssets.GetAll(assetIds, excludeEventHistory, includeUploadedOnly, cancel).ConfigureAwait(false),
             async cancel => await _webAssets.GetAll(assetIds, excludeEventHistory, includeUploadedOnly, cancel).ConfigureAwait(false),
-            update: assets => _assetsStore.Refresh(assets.OnlineResult.Result, cancellation),
-            merge: async context => { return await ApplyAssetChanges(context.Result, assetIds); },
-            cancellation: cancellation, name: "GetAll");
+            offlineUpdate: assets => _assetsStore.Refresh(assets.OnlineResult.Result, cancellation),
+            mergeOfflineChanges: async context => { return await ApplyAssetChanges(context.Result, assetIds); },
+            cancellation: cancellation, callerName: "GetAll");
     }
 
     private async Task<IEnumerable<Asset>> ApplyAssetChanges(IEnumerable<Asset> assets, string[] assetIds = null)
@@ -98,8 +98,8 @@ internal class AssetsProvider : IDataAssetsProvider
     {
         return _flow.ProcessQuery(async cancel => await _localAssets.GetByCurrentUserTeam(excludeEventHistory, includeUploadedOnly, cancel).ConfigureAwait(false),
             async cancel => await _webAssets.GetByCurrentUserTeam(excludeEventHistory, includeUploadedOnly, cancel).ConfigureAwait(false),
-            update: assets => _assetsStore.OfflineUpdate(assets, cancellation),
-            merge: async context => { return await ApplyAssetChanges(context.Result); },
-            cancellation: cancellation, name: "GetByCurrentUserTeam");
+            offlineUpdate: assets => _assetsStore.OfflineUpdate(assets, cancellation),
+            mergeOfflineChanges: async context => { return await ApplyAssetChanges(context.Result); },
+            cancellation: cancellation, callerName: "GetByCurrentUserTeam");
     }
 }

@@ -48,10 +48,10 @@ namespace Pelberia.Data.Composition.OfflineSupport
     public Task<IEnumerable<LanvaLix.Editor.GenericItem>> GetAll(CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-        localQuery: async cancel => await _localProvider.GetAll(cancel).ConfigureAwait(false),
-        onlineQuery: async cancel => await _webProvider.GetAll(cancel).ConfigureAwait(false),
-        storeResults: genericItems => _genericItemsStore.OfflineUpdate(genericItems, cancellation),
-        resultsTransformer: async context => await ApplyGenericItemChanges(context.Result),
+        offlineTsk: async cancel => await _localProvider.GetAll(cancel).ConfigureAwait(false),
+        onlineTsk: async cancel => await _webProvider.GetAll(cancel).ConfigureAwait(false),
+        offlineUpdate: genericItems => _genericItemsStore.OfflineUpdate(genericItems, cancellation),
+        mergeOfflineChanges: async context => await ApplyGenericItemChanges(context.Result),
         cancellation: cancellation);
     }
 
@@ -64,10 +64,10 @@ namespace Pelberia.Data.Composition.OfflineSupport
       CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-        localQuery: async cancel => await _localProvider.GetAllByType(type, cancel).ConfigureAwait(false),
-        onlineQuery: async cancel => await _webProvider.GetAllByType(type, cancel).ConfigureAwait(false),
-        storeResults: genericItem => _genericItemsStore.OfflineUpdate(genericItem, cancellation),
-        resultsTransformer: async context => await ApplyGenericItemChanges(context.Result, type),
+        offlineTsk: async cancel => await _localProvider.GetAllByType(type, cancel).ConfigureAwait(false),
+        onlineTsk: async cancel => await _webProvider.GetAllByType(type, cancel).ConfigureAwait(false),
+        offlineUpdate: genericItem => _genericItemsStore.OfflineUpdate(genericItem, cancellation),
+        mergeOfflineChanges: async context => await ApplyGenericItemChanges(context.Result, type),
         cancellation: cancellation);
     }
 
@@ -78,9 +78,9 @@ namespace Pelberia.Data.Composition.OfflineSupport
     public Task<LanvaLix.Editor.GenericItem> GetById(string id, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-        localQuery: async cancel => await _localProvider.GetById(id, cancel).ConfigureAwait(false),
-        onlineQuery: async cancel => await _webProvider.GetById(id, cancel).ConfigureAwait(false),
-        storeResults: genericItem => _genericItemsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
+        offlineTsk: async cancel => await _localProvider.GetById(id, cancel).ConfigureAwait(false),
+        onlineTsk: async cancel => await _webProvider.GetById(id, cancel).ConfigureAwait(false),
+        offlineUpdate: genericItem => _genericItemsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
         cancellation: cancellation);
     }
 

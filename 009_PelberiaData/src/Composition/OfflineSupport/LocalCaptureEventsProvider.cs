@@ -44,10 +44,10 @@ namespace Pelberia.Data.Composition.OfflineSupport
     public Task<LocalCaptureEventState> Get(string localCaptureEventId, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-          localQuery: async cancel => await _localLocalCaptureEvents.Get(localCaptureEventId, cancel).ConfigureAwait(false),
-          onlineQuery: async cancel => await _webLocalCaptureEvents.Get(localCaptureEventId, cancel).ConfigureAwait(false),
-          storeResults: localCaptureEvent => _editsStore.Refresh(localCaptureEvent.OnlineResult.Result.Data, cancellation),
-          resultsTransformer: async context => {
+          offlineTsk: async cancel => await _localLocalCaptureEvents.Get(localCaptureEventId, cancel).ConfigureAwait(false),
+          onlineTsk: async cancel => await _webLocalCaptureEvents.Get(localCaptureEventId, cancel).ConfigureAwait(false),
+          offlineUpdate: localCaptureEvent => _editsStore.Refresh(localCaptureEvent.OnlineResult.Result.Data, cancellation),
+          mergeOfflineChanges: async context => {
             var result = context.Result;
 
             var localCaptureEventChangeQuery = await _offline.TryQuery(

@@ -80,7 +80,7 @@ internal static class MergingStrategies
         {
             switch (change.Type)
             {
-                case ChangeType.Insert:
+                case ChangeType.Add:
                 case ChangeType.Update:
                     result = change.Entity;
                     break;

@@ -36,9 +36,9 @@ namespace Pelberia.Data.Composition.OfflineSupport
     public Task<IEnumerable<LanvaLix.Editor.PracticeSession>> GetAll(CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-        localQuery: async cancel => await _localPracticeSessions.GetAll(cancel).ConfigureAwait(false),
-        onlineQuery: async cancel => await _webPracticeSessions.GetAll(cancel).ConfigureAwait(false),
-        storeResults: entities => _practiceSessionsStore.OfflineUpdate(entities, cancellation),
+        offlineTsk: async cancel => await _localPracticeSessions.GetAll(cancel).ConfigureAwait(false),
+        onlineTsk: async cancel => await _webPracticeSessions.GetAll(cancel).ConfigureAwait(false),
+        offlineUpdate: entities => _practiceSessionsStore.OfflineUpdate(entities, cancellation),
         cancellation: cancellation);
     }
 
@@ -48,9 +48,9 @@ namespace Pelberia.Data.Composition.OfflineSupport
     public Task<LanvaLix.Editor.PracticeSession> GetByEditId(string editId, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-       localQuery: async cancel => await _localPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
-       onlineQuery: async cancel => await _webPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
-       storeResults: genericItem => _practiceSessionsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
+       offlineTsk: async cancel => await _localPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
+       onlineTsk: async cancel => await _webPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
+       offlineUpdate: genericItem => _practiceSessionsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
        cancellation: cancellation);
     }
   }

@@ -29,7 +29,7 @@ public class LocalEditorFoldersProvider : IDataEditorFoldersProvider
         /// </summary>
         public async Task<IEnumerable<EditorFolder>> GetAll(CancellationToken cancellation = default)
         {
-            var editorFolders = await _editorFoldersStore.QueryAsync(query: null, cancellation);
+            var editorFolders = await _editorFoldersStore.QueryAsync(predicate: null, cancellation);
             var sortedEditorFolders = editorFolders.OrderByDescending(edf => edf.Updated);
             return sortedEditorFolders;
         }

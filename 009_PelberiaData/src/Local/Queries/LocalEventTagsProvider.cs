@@ -56,7 +56,7 @@ public class LocalEventTagsProvider: IDataEventTagsProvider
     public async Task<IEnumerable<TaggingTemplateRef>> GetTeamTemplates(CancellationToken cancellation = default)
     {
         // A null query reads every stored template projection with no filter.
-        var taggingTemplates = await _templatesSimpleStore.QueryAsync(query: null, cancellation);
+        var taggingTemplates = await _templatesSimpleStore.QueryAsync(predicate: null, cancellation);
         return taggingTemplates.Select(tt => new TaggingTemplateRef()
         {
             Id = tt.Id,

@@ -50,6 +50,7 @@ public class ChangesStoreFactory : IChangesStoreFactory
     public IChangesStore<ClipWatchedEntity> CreateClipWatchedChangesStore() => CreateChangesStore<ClipWatchedEntity>();
     public IChangesStore<GenericItem> CreateGenericItemChangesStore() => CreateChangesStore<GenericItem>();
     public IChangesStore<EditorFolder> CreateEditorFolderChangeStore() => CreateChangesStore<EditorFolder>();
+    public IChangesStore<EditsFolder> CreateEditsFolderChangeStore() => CreateChangesStore<EditsFolder>();
 
     public IChangesStore<ChatMessage> CreateChatMessageChangesStore() => CreateChangesStore<ChatMessage>();
 

@@ -65,6 +65,7 @@ public class PermanentStoreFactory : IPermanentStoreFactory
     public IPermanentStore<PracticeSession> CreatePracticeSessionsStore() => CreatePermanentStore<PracticeSession>();
     public IPermanentStore<GenericItem> CreateGenericItemsStore() => CreatePermanentStore<GenericItem>();
     public IPermanentStore<EditorFolder> CreateEditorFolderStore() => CreatePermanentStore<EditorFolder>();
+    public IPermanentStore<EditsFolder> CreateEditsFolderStore() => CreatePermanentStore<EditsFolder>();
     public IPermanentStore<ChatMessage> CreateChatMessageStore() => CreatePermanentStore<ChatMessage>();
 
     private PermanentStore<T> CreatePermanentStore<T>()

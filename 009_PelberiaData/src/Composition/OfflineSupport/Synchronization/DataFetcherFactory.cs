@@ -69,7 +69,7 @@ public class DataFetcherFactory : IDataFetcherFactory
                 }
                 
                 List<CustomerEditState> recentEdits =
-                    (await editsProvider.GetAll(modifiedTime: lastModifiedTime, cancellation: cancellation).ConfigureAwait(false)).ToList();
+                    (await editsProvider.GetAll(since: lastModifiedTime, cancellation: cancellation).ConfigureAwait(false)).ToList();
                 cancellation.ThrowIfCancellationRequested();
 
                 // The server may return edits at or before the cursor, so only those strictly
