@@ -36,5 +36,10 @@ namespace Pelberia.Client.Web.Baseball
             var uri = uriBuilder.Create(settings.BaseballBaseAddress, new string[] { "eventgamereports", "render", source.ToString() }, skip, take);
             return webApiClient.Post<IEnumerable<string>, PagedResponse<EventGameReport<TGame>>>(uri, expressions, cancellationToken);
         }
+
+        public Task<List<EventGameReport<TGame>>> GenerateServerReport(IEnumerable<string> expressions, Source source, CancellationToken cancellationToken = default)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

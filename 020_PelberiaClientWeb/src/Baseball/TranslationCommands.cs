@@ -8,6 +8,7 @@ using LanvaLix.Baseball;
 
 namespace Pelberia.Client.Web.Baseball
 {
+    using ApplicationId = LanvaLix.Baseball.ApplicationId;
     /// <summary>
     /// Read-write commands for translations under the baseball base address.
     /// </summary>

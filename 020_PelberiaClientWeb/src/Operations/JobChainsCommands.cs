@@ -82,5 +82,11 @@ namespace Pelberia.Client.Web.Operations
 
             return webApiClient.Get<Response<ChainRef>>(urlWitParams, CancellationToken.None);
         }
+
+        public Task<PagedResponse<Chain>> GetChainsByGameIds(IEnumerable<string> ids, int skip = 0, int take = 32767)
+        {
+            var url = uriBuilder.AppendPagingParameters(uriBuilder.Create(UrlPath, "games"), skip, take);
+            return webApiClient.Post<IEnumerable<string>, PagedResponse<Chain>>(url, ids);
+        }
     }
 }

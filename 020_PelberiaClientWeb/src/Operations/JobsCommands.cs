@@ -324,5 +324,27 @@ namespace Pelberia.Client.Web.Operations
             var url = uriBuilder.Create(UrlPath, $"execute-baseball-phase-zero-evaluator/{gameId}");
             return webApiClient.Put<string, Response<bool>>(url, string.Empty);
         }
+
+        public Task<List<Job>> GetCompletedEncodingJobs(DateTime? from, DateTime? to)
+        {
+            var parameters = new List<KeyValuePair<string, string>>();
+            if (from.HasValue)
+            {
+                parameters.Add(new KeyValuePair<string, string>("from", uriBuilder.FormatDateTimeAsQueryParameter(from.Value)));
+            }
+
+            if (to.HasValue)
+            {
+                parameters.Add(new KeyValuePair<string, string>("to", uriBuilder.FormatDateTimeAsQueryParameter(to.Value)));
+            }
+
+            var url = uriBuilder.Create(UrlPath, "encoding", "completed");
+            if (parameters.Count > 0)
+            {
+                url = uriBuilder.AppendQueryParameters(url, parameters);
+            }
+
+            return webApiClient.Get<List<Job>>(url);
+        }
     }
 }

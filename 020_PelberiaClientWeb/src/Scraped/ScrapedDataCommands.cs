@@ -223,5 +223,11 @@ namespace Pelberia.Client.Web.Scraped
 
             return webApiClient.Put<string, LanvaLix.Response>(urlWithQuery, "", cancellationToken);
         }
+
+        public Task<LanvaLix.Response<ResolutionContainer<EntityType>>> ResolveScrapedData(string id)
+        {
+            var url = uriBuilder.Create(UrlPath, id, "resolve");
+            return webApiClient.Get<LanvaLix.Response<ResolutionContainer<EntityType>>>(url);
+        }
     }
 }

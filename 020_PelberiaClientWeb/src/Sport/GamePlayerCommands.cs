@@ -51,5 +51,11 @@ namespace Pelberia.Client.Web.Sport
 		{
 			return await WebApiClient.Get<PagedResponse<GamePlayer<T>>>(UriBuilder.Create(settings.SportBaseAddress, new[] { "players", playerId, "gameplayers" }, skip, take), cancellationToken);
 		}
+
+		public Task<PagedResponse<Tuple<GamePlayer<T>, Player>>> GetLineupsByTeamInSeason(string seasonId, string teamId, CancellationToken cancellationToken = default)
+		{
+			var uri = UriBuilder.Create(settings.SportBaseAddress, "games", seasonId, "game" + typeof(T).Name.ToLower() + "s", teamId);
+			return WebApiClient.Get<PagedResponse<Tuple<GamePlayer<T>, Player>>>(uri, cancellationToken);
+		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Api.Commands.Baseball
 {
+    using ApplicationId = LanvaLix.Baseball.ApplicationId;
     /// <summary>
     /// Read-write commands for translations, listed per application.
     /// </summary>

@@ -18,7 +18,7 @@ namespace Pelberia.Api.Commands.Operations
         /// <summary>
         /// Takes an int game IID, while the pipeline commands use uint.
         /// </summary>
-        Task<PagedResponse<Logger>> GetLoggersOnGameByPhase(int gameIid, LoggerTrackingActionType phase);
+        Task<PagedResponse<LanvaLix.Operations.Logger>> GetLoggersOnGameByPhase(int gameIid, LoggerTrackingActionType phase);
 
         /// <summary>
         /// Get the game's logging history.

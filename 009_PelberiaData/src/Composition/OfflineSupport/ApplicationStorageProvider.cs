@@ -62,7 +62,7 @@ internal class ApplicationStorageProvider : IDataApplicationStorageProvider
 
                        return offlineMergedResult;
                    },
-            cancellation: cancellation, callerName: "GetApplicationData");
+            publishChanges: null, cancellation: cancellation, callerName: "GetApplicationData");
     }
 
     private async Task<ApplicationDataEntity> ApplyPendingChanges(ApplicationDataEntity entity, string name)

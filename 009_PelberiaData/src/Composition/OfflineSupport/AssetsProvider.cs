@@ -53,7 +53,7 @@ internal class AssetsProvider : IDataAssetsProvider
             async cancel => await _webAssets.GetAll(assetIds, excludeEventHistory, includeUploadedOnly, cancel).ConfigureAwait(false),
             offlineUpdate: assets => _assetsStore.Refresh(assets.OnlineResult.Result, cancellation),
             mergeOfflineChanges: async context => { return await ApplyAssetChanges(context.Result, assetIds); },
-            cancellation: cancellation, callerName: "GetAll");
+            publishChanges: null, cancellation: cancellation, callerName: "GetAll");
     }
 
     private async Task<IEnumerable<Asset>> ApplyAssetChanges(IEnumerable<Asset> assets, string[] assetIds = null)
@@ -100,6 +100,6 @@ internal class AssetsProvider : IDataAssetsProvider
             async cancel => await _webAssets.GetByCurrentUserTeam(excludeEventHistory, includeUploadedOnly, cancel).ConfigureAwait(false),
             offlineUpdate: assets => _assetsStore.OfflineUpdate(assets, cancellation),
             mergeOfflineChanges: async context => { return await ApplyAssetChanges(context.Result); },
-            cancellation: cancellation, callerName: "GetByCurrentUserTeam");
+            publishChanges: null, cancellation: cancellation, callerName: "GetByCurrentUserTeam");
     }
 }

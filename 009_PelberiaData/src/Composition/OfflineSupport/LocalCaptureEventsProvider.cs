@@ -76,6 +76,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
             return result;
             
           },
+        publishChanges: null,
         cancellation: cancellation);
     }
   }

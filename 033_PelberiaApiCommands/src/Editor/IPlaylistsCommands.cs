@@ -1,0 +1,8 @@
+using LanvaLix.Editor;
+
+namespace Pelberia.Api.Commands.Editor
+{
+    public interface IPlaylistsCommands : IReadWriteCommands<Playlist>
+    {
+    }
+}
