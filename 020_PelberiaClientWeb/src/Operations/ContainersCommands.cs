@@ -11,6 +11,8 @@ using System.Linq;
 
 namespace Pelberia.Client.Web.Operations;
 
+using Container = LanvaLix.Operations.Container;
+
 /// <summary>
 /// Extends the shared read-write commands with container lookups and operations listings such as
 /// servers, data centers and services.

@@ -88,5 +88,11 @@ namespace Pelberia.Client.Web.Operations
             var url = uriBuilder.AppendPagingParameters(uriBuilder.Create(UrlPath, "games"), skip, take);
             return webApiClient.Post<IEnumerable<string>, PagedResponse<Chain>>(url, ids);
         }
+
+        public Task<Response<Chain>> GetChainByJobId(string jobId)
+        {
+            var url = uriBuilder.Create(UrlPath, "job", jobId);
+            return webApiClient.Get<Response<Chain>>(url);
+        }
     }
 }

@@ -346,5 +346,21 @@ namespace Pelberia.Client.Web.Operations
 
             return webApiClient.Get<List<Job>>(url);
         }
+
+        public Task<Response<string>> PublishJobChain(string gameId, string userId, bool completeLastUnit = true)
+        {
+            var url = uriBuilder.Create(UrlPath, "games", gameId, "publish");
+            url = uriBuilder.AppendQueryParameters(url,
+                new KeyValuePair<string, string>("userId", userId),
+                new KeyValuePair<string, string>("completeLastUnit", completeLastUnit.ToString()));
+            return webApiClient.Put<string, Response<string>>(url, string.Empty);
+        }
+
+        public Task<Response> UpdateJobStatusByGameAndType(string gameId, JobType jobType, JobStatus jobStatus)
+        {
+            // As UpdateJobStatus, the status goes in the path by name.
+            var url = uriBuilder.Create(UrlPath, $"games/{gameId}/{jobType}/update-status/{jobStatus}");
+            return webApiClient.Put<string, Response>(url, string.Empty);
+        }
     }
 }

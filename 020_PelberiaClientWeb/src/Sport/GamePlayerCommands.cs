@@ -57,5 +57,15 @@ namespace Pelberia.Client.Web.Sport
 			var uri = UriBuilder.Create(settings.SportBaseAddress, "games", seasonId, "game" + typeof(T).Name.ToLower() + "s", teamId);
 			return WebApiClient.Get<PagedResponse<Tuple<GamePlayer<T>, Player>>>(uri, cancellationToken);
 		}
+
+		public Task<PagedResponse<Tuple<GamePlayer<T>, Player>>> GetByPersonalDetailsAndTeam(string teamId, string firstName, string lastName, DateTime birthDate, CancellationToken cancellationToken = default)
+		{
+			var uri = UriBuilder.Create(settings.SportBaseAddress, "teams", teamId, "game" + typeof(T).Name.ToLower() + "s", "search");
+			uri = UriBuilder.AppendQueryParameters(uri,
+				new KeyValuePair<string, string>("firstName", firstName),
+				new KeyValuePair<string, string>("lastName", lastName),
+				new KeyValuePair<string, string>("birthDate", UriBuilder.FormatDateAsQueryParameter(birthDate)));
+			return WebApiClient.Get<PagedResponse<Tuple<GamePlayer<T>, Player>>>(uri, cancellationToken);
+		}
 	}
 }
