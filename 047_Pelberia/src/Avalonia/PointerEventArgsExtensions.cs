@@ -12,7 +12,7 @@ namespace Avalonia
         /// Gets the mouse button that triggered the event.
         /// </summary>
         /// <param name="e">The event args.</param>
-        public static MouseButton MouseButton(this PointerPressedEventArgs e) => e.MouseButton;
+        public static MouseButton MouseButton(this PointerPressedEventArgs e) => e.GetCurrentPoint(null).Properties.PointerUpdateKind.GetMouseButton();
 
         /// <summary>
         /// Gets the input modifiers active for the event.

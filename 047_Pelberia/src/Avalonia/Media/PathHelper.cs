@@ -1,4 +1,5 @@
 using Avalonia.Controls.Shapes;
+using Path = Avalonia.Controls.Shapes.Path;
 using Avalonia.Reactive;
 
 namespace Avalonia.Media

@@ -38,7 +38,7 @@ public class CommandRelay : Avalonia.AvaloniaObject, ICommand
                 if (command != null)
                     _subscription = System.Reactive.Linq.Observable.FromEventPattern(
                             a => command.CanExecuteChanged += a, r => command.CanExecuteChanged -= r)
-                        .StartWith(new System.Reactive.EventPattern<EventArgs>(command, EventArgs.Empty))
+                        .StartWith(new System.Reactive.EventPattern<object>(command, EventArgs.Empty))
                         .Subscribe(v => command_CanExecuteChanged(v.Sender, v.EventArgs));
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using Pelberia.Baseball.Core.Services;
 using ReactiveUI;
 using Splat;
 

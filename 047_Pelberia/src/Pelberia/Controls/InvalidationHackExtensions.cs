@@ -20,11 +20,11 @@ namespace Pelberia.Controls
             /// Set while a callback is queued so repeated Schedule calls do not post more than one.
             /// </summary>
             public bool _scheduled = false;
-            public HashSet<IControl> _scheduledControls = new HashSet<IControl>();
-            public System.Action<IControl> DoAction;
+            public HashSet<Control> _scheduledControls = new HashSet<Control>();
+            public System.Action<Control> DoAction;
             public System.Action<Action> ScheduleStart;
 
-            public void Schedule(IControl control)
+            public void Schedule(Control control)
             {
                 if (!_scheduledControls.Contains(control))
                     _scheduledControls.Add(control);
@@ -51,7 +51,7 @@ namespace Pelberia.Controls
         private static ScheduleActionsToControls? _invalidateHack = null;
 
         [Obsolete("Not needed")]
-        public static void InvalidateHack(this IControl control)
+        public static void InvalidateHack(this Control control)
         {
             if (_invalidateHack == null)
             {

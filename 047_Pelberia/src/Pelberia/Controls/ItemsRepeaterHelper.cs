@@ -48,12 +48,12 @@ namespace Pelberia.Controls
 							{
 								return (repeater, vp);
 							})
-					 .Where(v => v.Item1.IsArrangeValid && !v.Item1.Bounds.IsEmpty)
+					 .Where(v => v.Item1.IsArrangeValid && v.Item1.Bounds != default)
 					 .Subscribe(v =>
 					 {
 						 // While the viewport stays empty, the enclosing scroller's offset and
 						 // viewport size are pushed into the repeater as its effective viewport.
-						 if (v.vp.IsEmpty)
+						 if (v.vp == default)
 						 {
 							 var scrollable = v.repeater.FindAncestorOfType<IScrollable>();
 							 if (scrollable != null)

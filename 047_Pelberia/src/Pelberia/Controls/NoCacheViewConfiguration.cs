@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Core.Services;
 using ReactiveUI;
 
 namespace Pelberia.Controls

@@ -6,7 +6,6 @@ using Avalonia.Input.Raw;
 using Avalonia.Platform;
 using Avalonia.Threading;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 
 namespace Pelberia.Controls
 {

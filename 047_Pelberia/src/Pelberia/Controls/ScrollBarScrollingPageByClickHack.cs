@@ -6,7 +6,6 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
-using Pelberia.Common.Extensions;
 
 namespace Pelberia.Controls
 {

@@ -18,7 +18,7 @@ using System.Windows.Input;
 using ReactiveUI;
 using Pelberia.Common;
 using System.Reactive.Disposables;
-using static Pelberia.Controls.Helpers;
+using static Pelberia.Helpers;
 using System.Reactive.Concurrency;
 using System.Reflection;
 
@@ -361,7 +361,7 @@ namespace Pelberia.Controls
 
                     var modifiers = e.KeyModifiers | KeyModifiers.Control; 
                     var root = (s as Control).GetVisualRoot();
-                    var e1 = new PointerPressedEventArgs((IInteractive)e.Source, (IPointer)((PointerEventArgs)e).Pointer, (IVisual)root, e.GetPosition(root), e.Timestamp, p, modifiers, clickCount: 1);
+                    var e1 = new PointerPressedEventArgs((IInteractive)e.Source, (IPointer)((PointerEventArgs)e).Pointer, (Visual)root, e.GetPosition(root), e.Timestamp, p, modifiers, clickCount: 1);
                     e.Source.RaiseEvent(e1);
                 }
                 

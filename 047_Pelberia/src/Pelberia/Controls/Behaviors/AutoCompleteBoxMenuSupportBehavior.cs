@@ -1,3 +1,4 @@
+using Avalonia.Xaml.Interactivity;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -16,7 +17,7 @@ namespace Pelberia.Controls.Behaviors
     /// Lets an AutoCompleteBox whose item host is a MenuItem keep text focus and open submenus
     /// without closing.
     /// </summary>
-    public class AutoCompleteBoxMenuSupportBehavior : BehaviorBase<AutoCompleteBox>, IDisposable
+    public class AutoCompleteBoxMenuSupportBehavior : Behavior<AutoCompleteBox>, IDisposable
     {
         private MenuItem _menuItem;
         private TextBox _searchBox;
@@ -46,7 +47,7 @@ namespace Pelberia.Controls.Behaviors
                 .Subscribe(v => OnAutoCompleteTemplateApplied(v.Sender, v.EventArgs));
         }
 
-        protected override void OnDetached()
+        protected override void OnDetaching()
         {
             if (_disposables != null)
             {

@@ -21,7 +21,7 @@ namespace Pelberia.Controls.Generators
             _owner = owner;
         }
 
-        protected override IControl CreateContainer(object item)
+        protected override Control CreateContainer(object item)
         {
             // Every container, new or reused, goes through the owner's PrepareContainerInternal
             // before it is returned.

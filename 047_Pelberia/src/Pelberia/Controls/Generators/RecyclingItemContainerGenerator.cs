@@ -14,12 +14,12 @@ namespace Pelberia.Controls.Generators
     /// <summary>
     /// The host owns the cache and is told when containers are recycled, cached or dropped.
     /// </summary>
-    public interface IRecyclingItemsPresentersHost : IItemsPresenterHost, IControl
+    public interface IRecyclingItemsPresentersHost : IItemsPresenterHost, Control
     {
         IRecyclingItemContainerCache ContainersCache { get; }
-        void NotifyContainerBeforeRecycle(IControl container, object item);
-        void NotifyContainersCached(IEnumerable<IControl> cachedContainers);
-        void NotifyContainersRemove(IEnumerable<IControl> shouldBeRemoved);
+        void NotifyContainerBeforeRecycle(Control container, object item);
+        void NotifyContainersCached(IEnumerable<Control> cachedContainers);
+        void NotifyContainersRemove(IEnumerable<Control> shouldBeRemoved);
     }
 
     /// <summary>
@@ -27,7 +27,7 @@ namespace Pelberia.Controls.Generators
     /// always building new ones. Owner is cast to IRecyclingItemsPresentersHost, so the owner must
     /// implement it.
     /// </summary>
-    public class RecyclingItemContainerGenerator<T> : ItemContainerGenerator<T> where T : class, IControl, new()
+    public class RecyclingItemContainerGenerator<T> : ItemContainerGenerator<T> where T : class, Control, new()
     {
         public RecyclingItemContainerGenerator(
             IRecyclingItemsPresentersHost owner,
@@ -133,8 +133,8 @@ namespace Pelberia.Controls.Generators
         /// </summary>
         private void CacheIfNeeded(IEnumerable<ItemContainerInfo> items)
         {
-            var shouldBeRemoved = new List<IControl>();
-            var shouldBeCached = new List<IControl>();
+            var shouldBeRemoved = new List<Control>();
+            var shouldBeCached = new List<Control>();
 
             var host = ((IRecyclingItemsPresentersHost)Owner);
             var cache = host.ContainersCache;
@@ -160,7 +160,7 @@ namespace Pelberia.Controls.Generators
         /// <summary>
         /// Reuses a cached container whenever the cache has one. Otherwise a new one is built.
         /// </summary>
-        protected override IControl CreateContainer(object item)
+        protected override Control CreateContainer(object item)
         {
             var host = (IRecyclingItemsPresentersHost)Owner;
             var cache = host.ContainersCache;

@@ -6,9 +6,9 @@ namespace Pelberia.Controls.Generators
 {
     public interface IRecyclingItemContainerCache
     {
-        bool ShouldCacheContainer(IControl container);
-        void PushContainerToCache(IControl container);
-        IControl PopContainerFromCache(object item);
+        bool ShouldCacheContainer(Control container);
+        void PushContainerToCache(Control container);
+        Control PopContainerFromCache(object item);
         bool CanPopContainerFromCache(object item);
     }
 
@@ -19,7 +19,7 @@ namespace Pelberia.Controls.Generators
     {
         public int MaxCacheContainersCount { get; set; } = 50;
 
-        private LinkedList<IControl> _cachedContainers = new LinkedList<IControl>();
+        private LinkedList<Control> _cachedContainers = new LinkedList<Control>();
 
         /// <summary>
         /// Any cached container may serve any item, so only emptiness is checked.
@@ -29,7 +29,7 @@ namespace Pelberia.Controls.Generators
             return _cachedContainers.Count > 0;
         }
 
-        public IControl PopContainerFromCache(object item)
+        public Control PopContainerFromCache(object item)
         {
             // A container still bound to this item is preferred, as its content already matches.
             // Otherwise the most recently cached one is reused.
@@ -45,12 +45,12 @@ namespace Pelberia.Controls.Generators
             return cachedContainer;
         }
 
-        public void PushContainerToCache(IControl container)
+        public void PushContainerToCache(Control container)
         {
             _cachedContainers.AddLast(container);
         }
 
-        public bool ShouldCacheContainer(IControl container)
+        public bool ShouldCacheContainer(Control container)
         {
             // Only the current count decides. The container itself is not inspected.
             return _cachedContainers.Count <= MaxCacheContainersCount;

@@ -5,6 +5,17 @@ using Avalonia.Platform;
 namespace Pelberia.Controls.Native
 {
 	/// <summary>
+	/// Creates, places and shows the platform-native control behind a <see cref="NativeControlPresenter"/>.
+	/// </summary>
+	public interface INativeControlHandler
+	{
+		object Create(Window mainWindow, NativeControlPresenter control);
+		void Destroy(object nativeControl);
+		void Resize(object nativeControl, Rect bounds);
+		void SetVisibility(object nativeControl, bool isvisible);
+	}
+
+	/// <summary>
 	/// Creates, resizes, shows or hides, and destroys the native control behind a
 	/// NativeControlPresenter, held as TNative.
 	/// </summary>

@@ -27,7 +27,7 @@ namespace Avalonia.Markup.Xaml.Data
 
         public string StyleResourceKey { get; set; }
 
-        InstancedBinding IBinding.Initiate(IAvaloniaObject target, AvaloniaProperty targetProperty,
+        InstancedBinding IBinding.Initiate(AvaloniaObject target, AvaloniaProperty targetProperty,
             object anchor, bool enableDataValidation)
         {
             // Source is reassigned on every Initiate from a resource lookup starting at this
@@ -37,10 +37,10 @@ namespace Avalonia.Markup.Xaml.Data
             return base.Initiate(target, targetProperty, anchor, false);
         }
 
-        private object FindStyleResource(IAvaloniaObject target, object anchor)
+        private object FindStyleResource(AvaloniaObject target, object anchor)
         {
             // A target control wins over an anchor control; a style anchor with no control throws.
-            var control = target as IControl ?? anchor as IControl;
+            var control = target as Control ?? anchor as Control;
             var style = anchor as IStyle;
 
             object value = AvaloniaProperty.UnsetValue;

@@ -60,7 +60,7 @@ public class SelfExtension : MarkupExtension
             _source = source;
         }
 
-        public InstancedBinding Initiate(IAvaloniaObject target, AvaloniaProperty targetProperty, object anchor = null,
+        public InstancedBinding Initiate(AvaloniaObject target, AvaloniaProperty targetProperty, object anchor = null,
             bool enableDataValidation = false)
         {
             if (_binding == null)
