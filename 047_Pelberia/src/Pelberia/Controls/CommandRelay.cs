@@ -36,9 +36,9 @@ public class CommandRelay : Avalonia.AvaloniaObject, ICommand
                 // StartWith raises CanExecuteChanged once right away, so listeners re-query
                 // CanExecute for the new command.
                 if (command != null)
-                    _subscription = System.Reactive.Linq.Observable.FromEventPattern(
+                    _subscription = System.Reactive.Linq.Observable.FromEventPattern<EventHandler, EventArgs>(
                             a => command.CanExecuteChanged += a, r => command.CanExecuteChanged -= r)
-                        .StartWith(new System.Reactive.EventPattern<object>(command, EventArgs.Empty))
+                        .StartWith(new System.Reactive.EventPattern<EventArgs>(command, EventArgs.Empty))
                         .Subscribe(v => command_CanExecuteChanged(v.Sender, v.EventArgs));
             }
         }

@@ -1,4 +1,3 @@
-using Avalonia.Xaml.Interactivity;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -17,7 +16,7 @@ namespace Pelberia.Controls.Behaviors
     /// Lets an AutoCompleteBox whose item host is a MenuItem keep text focus and open submenus
     /// without closing.
     /// </summary>
-    public class AutoCompleteBoxMenuSupportBehavior : Behavior<AutoCompleteBox>, IDisposable
+    public class AutoCompleteBoxMenuSupportBehavior : BehaviorBase<AutoCompleteBox>, IDisposable
     {
         private MenuItem _menuItem;
         private TextBox _searchBox;
@@ -47,7 +46,7 @@ namespace Pelberia.Controls.Behaviors
                 .Subscribe(v => OnAutoCompleteTemplateApplied(v.Sender, v.EventArgs));
         }
 
-        protected override void OnDetaching()
+        protected override void OnDetached()
         {
             if (_disposables != null)
             {

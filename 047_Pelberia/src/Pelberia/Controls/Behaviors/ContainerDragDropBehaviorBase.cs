@@ -1,4 +1,3 @@
-using Avalonia.Xaml.Interactivity;
 using System;
 using System.Linq;
 using Avalonia;
@@ -17,7 +16,7 @@ namespace Pelberia.Controls.Behaviors
     /// text and perform the move in OnDrop(int, int). DragCue must be set before a drag starts,
     /// because it is dereferenced without a null check.
     /// </summary>
-    public abstract class ContainerDragDropBehaviorBase<TContainer, TItem, TViewModel> : Behavior<TContainer>
+    public abstract class ContainerDragDropBehaviorBase<TContainer, TItem, TViewModel> : BehaviorBase<TContainer>
         where TContainer : ItemsControl
         where TItem : Control
         where TViewModel : class
@@ -59,7 +58,7 @@ namespace Pelberia.Controls.Behaviors
             AssociatedObject.AddHandler(DragDrop.DropEvent, OnDrop, RoutingStrategies.Bubble | RoutingStrategies.Direct);
         }
 
-        protected override void OnDetaching()
+        protected override void OnDetached()
         {
             AssociatedObject.RemoveHandler(InputElement.PointerPressedEvent, AssociatedObject_PointerPressed);
             AssociatedObject.RemoveHandler(InputElement.PointerReleasedEvent, AssociatedObject_PointerReleased);

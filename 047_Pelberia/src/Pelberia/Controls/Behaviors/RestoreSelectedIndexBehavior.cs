@@ -1,4 +1,3 @@
-using Avalonia.Xaml.Interactivity;
 using System;
 using System.ComponentModel;
 using System.Reactive.Disposables;
@@ -13,7 +12,7 @@ namespace Pelberia.Controls.Behaviors
     /// When a named property on the data context raises PropertyChanged, this reselects the index
     /// returned by the selector. It acts only if the ListBox has lost its selection.
     /// </summary>
-    public class RestoreSelectedIndexBehavior<TSource> : Behavior<ListBox>, IDisposable
+    public class RestoreSelectedIndexBehavior<TSource> : BehaviorBase<ListBox>, IDisposable
         where TSource : class
     {
         private readonly string _propertyName;
@@ -50,7 +49,7 @@ namespace Pelberia.Controls.Behaviors
                 });
         }
 
-        protected override void OnDetaching()
+        protected override void OnDetached()
         {
             _subscription?.Dispose();
             _subscription = null;

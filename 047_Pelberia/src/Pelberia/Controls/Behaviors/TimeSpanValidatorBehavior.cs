@@ -1,4 +1,4 @@
-using Avalonia.Xaml.Interactivity;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -16,7 +16,7 @@ namespace Pelberia.Controls.Behaviors
     /// Restricts a TextBox to hh:mm:ss.fff input. Separators cannot be deleted, and any text that
     /// does not match is rolled back to the last matching value.
     /// </summary>
-    public class TimeSpanValidatorBehavior : Behavior<TextBox>
+    public class TimeSpanValidatorBehavior : BehaviorBase<TextBox>
     {
         private const string hhmmssfffFormat = @"hh\:mm\:ss\.fff";
         /// <summary>
@@ -105,7 +105,7 @@ namespace Pelberia.Controls.Behaviors
             };
         }
 
-        protected override void OnDetaching()
+        protected override void OnDetached()
         {
             if (_disposables is not null)
             {
