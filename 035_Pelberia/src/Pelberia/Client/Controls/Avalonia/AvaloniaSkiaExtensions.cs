@@ -1,6 +1,7 @@
 using System.Linq;
 using Avalonia.Input;
 using Pelberia.Client.Skia.Services;
+using Key = Avalonia.Input.Key;
 
 namespace Pelberia.Client.Controls.Avalonia;
 

@@ -3,7 +3,6 @@ using System.Globalization;
 using Avalonia.Data.Converters;
 using Avalonia.Media;
 using Pelberia.Controls.ViewModels;
-using Pelberia.Client.Skia.Tools;
 using Pelberia.Themes.Avalonia;
 using Avalonia.Skia;
 using SkiaSharp;

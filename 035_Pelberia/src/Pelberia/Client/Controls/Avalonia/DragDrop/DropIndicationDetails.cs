@@ -1,5 +1,4 @@
 using ReactiveUI;
-using Pelberia.Client.Skia.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

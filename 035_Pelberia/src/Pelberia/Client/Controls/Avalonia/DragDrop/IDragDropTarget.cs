@@ -1,6 +1,13 @@
 namespace Pelberia.Client.Controls.Avalonia.DragDrop;
 
 /// <summary>
+/// A control's drag-and-drop target of any data type, as the drag payload names its source.
+/// </summary>
+public interface IDragDropTarget
+{
+}
+
+/// <summary>
 /// Represents a drag-and-drop target for a specific type of data.
 /// </summary>
 /// <typeparam name="TData">The type of data that the drag-drop target can handle.</typeparam>

@@ -6,7 +6,6 @@ using Avalonia.Media;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Serilog;
-using Pelberia.Themes.Avalonia.Theming;
 using System;
 
 namespace Pelberia.Client.Controls.Avalonia.DragDrop;

@@ -11,47 +11,47 @@ public static class AvaloniaPointerEventsExtensions
 	/// <summary>
 	/// Reports the first pressed button in left, right, middle order.
 	/// </summary>
-	public static Skia.Interfaces.MouseButton GetSkiaMouseButton(this MouseArgs args)
+	public static Pelberia.Client.Skia.Interfaces.MouseButton GetSkiaMouseButton(this MouseArgs args)
 	{
 		if (args.Properties.IsLeftButtonPressed)
 		{
-			return Skia.Interfaces.MouseButton.Left;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Left;
 		}
 	
 		if (args.Properties.IsRightButtonPressed)
 		{
-			return Skia.Interfaces.MouseButton.Right;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Right;
 		}
 
 		if (args.Properties.IsMiddleButtonPressed)
 		{
-			return Skia.Interfaces.MouseButton.Center;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Center;
 		}
 	
-		return Skia.Interfaces.MouseButton.Unknown;
+		return Pelberia.Client.Skia.Interfaces.MouseButton.Unknown;
 	}
 	
 	/// <summary>
 	/// On release the button is usually no longer pressed, so the initial press button is also
 	/// checked.
 	/// </summary>
-	public static Skia.Interfaces.MouseButton GetSkiaMouseButton(this PointerReleasedEventArgs args)
+	public static Pelberia.Client.Skia.Interfaces.MouseButton GetSkiaMouseButton(this PointerReleasedEventArgs args)
 	{
 		if (args.Properties.IsLeftButtonPressed || args.InitialPressMouseButton is MouseButton.Left)
 		{
-			return Skia.Interfaces.MouseButton.Left;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Left;
 		}
 	
 		if (args.Properties.IsRightButtonPressed || args.InitialPressMouseButton is MouseButton.Right)
 		{
-			return Skia.Interfaces.MouseButton.Right;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Right;
 		}
 
 		if (args.Properties.IsMiddleButtonPressed || args.InitialPressMouseButton is MouseButton.Middle)
 		{
-			return Skia.Interfaces.MouseButton.Center;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Center;
 		}
 	
-		return Skia.Interfaces.MouseButton.Unknown;
+		return Pelberia.Client.Skia.Interfaces.MouseButton.Unknown;
 	}
 }

@@ -4,8 +4,6 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using System.Collections.Generic;
 using SkiaSharp;
-using Pelberia.Client.Skia.Controls;
-using Pelberia.Client.Skia.Controls.Cursors;
 using Pelberia.Client.Skia.Primitives;
 
 namespace Pelberia.Client.Controls.Avalonia.Tools;

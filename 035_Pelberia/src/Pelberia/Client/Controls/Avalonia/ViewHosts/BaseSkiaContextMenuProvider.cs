@@ -2,9 +2,6 @@ using Avalonia.Controls;
 using System;
 using System.Threading.Tasks;
 using Pelberia.Client.Controls.Skia.ViewModels;
-using Pelberia.Client.Skia.Controls;
-using Pelberia.Client.Skia.Controls.Buttons;
-using Pelberia.Client.Skia.Controls.SkiaMenus;
 using Pelberia.Client.Skia.Interfaces;
 
 namespace Pelberia.Client.Controls.Avalonia.ViewHosts
