@@ -1,5 +1,6 @@
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Layout.Brushes;
+using Path = Pelberia.Client.Skia.Layout.Path;
 using System;
 using SkiaSharp;
 

@@ -8,6 +8,8 @@ namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls;
 
 public partial class OpacityPicker : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public OpacityPicker()
     {
         InitializeComponent();

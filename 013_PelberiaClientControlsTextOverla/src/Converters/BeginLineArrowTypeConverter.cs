@@ -45,7 +45,7 @@ public class BeginLineArrowTypeConverter : IValueConverter
         {
             LineArrowTypes.None => NoneGeometry,
             LineArrowTypes.Arrow => ArrowGeometry,
-            LineArrowTypes.Tally => LineGeometry,
+            LineArrowTypes.Line => LineGeometry,
             LineArrowTypes.Handoff => HandoffGeometry,
             _ => throw new NotSupportedException($"Unsupported line arrow type: {lineArrowTypes}")
         };

@@ -39,7 +39,7 @@ public class BeginLineArrowTypeLineElementTypeConverter : IValueConverter
         return lineArrowTypes switch
         {
             LineArrowTypes.None => null,
-            LineArrowTypes.Tally => BeginLineGeometry,
+            LineArrowTypes.Line => BeginLineGeometry,
             LineArrowTypes.Arrow => BeginArrowGeometry,
             LineArrowTypes.Handoff => HandoffGeometry,
             _ => throw new NotSupportedException($"Unsupported line arrow type: {lineArrowTypes}")

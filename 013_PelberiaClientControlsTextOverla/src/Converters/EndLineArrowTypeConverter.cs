@@ -38,12 +38,12 @@ public class EndLineArrowTypeConverter : IValueConverter
 
     private static StreamGeometry GetGeometryForLineArrowType(LineArrowTypes lineArrowTypes)
     {
-        // Tally maps to LineGeometry; unlisted values throw.
+        // Line (the tally end) maps to LineGeometry; unlisted values throw.
         return lineArrowTypes switch
         {
             LineArrowTypes.None => NoneGeometry,
             LineArrowTypes.Arrow => ArrowGeometry,
-            LineArrowTypes.Tally => LineGeometry,
+            LineArrowTypes.Line => LineGeometry,
             LineArrowTypes.Handoff => HandoffGeometry,
 
             _ => throw new NotSupportedException($"Unsupported line arrow type: {lineArrowTypes}")

@@ -40,7 +40,7 @@ public class EndLineArrowTypeLineElementTypeConverter : IValueConverter
         return lineArrowTypes switch
         {
             LineArrowTypes.None => null,
-            LineArrowTypes.Tally => EndLineGeometry,
+            LineArrowTypes.Line => EndLineGeometry,
             LineArrowTypes.Arrow => EndArrowGeometry,
             LineArrowTypes.Handoff => HandoffGeometry,
 

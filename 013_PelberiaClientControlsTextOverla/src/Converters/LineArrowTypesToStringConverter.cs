@@ -19,7 +19,7 @@ public class LineArrowTypesToStringConverter : IValueConverter
     {
         { LineArrowTypes.None, "Line" },
         { LineArrowTypes.Arrow, "Arrow" },
-        { LineArrowTypes.Tally, "Tally" },
+        { LineArrowTypes.Line, "Tally" },
         { LineArrowTypes.Handoff, "Handoff" }
     };
 

@@ -53,7 +53,7 @@ public class LineElementTypeConverter : IValueConverter
             LineElementTypes.NormalLine => NormalLineGeometry,
             LineElementTypes.PassingLine => PassingLineGeometry,
             LineElementTypes.ShootingLine => ShootingLineGeometry,
-            LineElementTypes.DribbleLine => DribbleLineGeometry,
+            LineElementTypes.DribblingLines => DribbleLineGeometry,
 
             _ => throw new NotSupportedException($"Unsupported line element type: {lineElementType}")
         };

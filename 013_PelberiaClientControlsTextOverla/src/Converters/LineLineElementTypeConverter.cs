@@ -51,7 +51,7 @@ public class LineLineElementTypeConverter : IValueConverter
             LineElementTypes.NormalLine => NormalLineGeometry,
             LineElementTypes.PassingLine => PassingLineGeometry,
             LineElementTypes.ShootingLine => ShootingLineGeometry,
-            LineElementTypes.DribbleLine => DribbleLineGeometry,
+            LineElementTypes.DribblingLines => DribbleLineGeometry,
 
             _ => throw new NotSupportedException($"Unsupported line element type: {lineElementType}")
         };

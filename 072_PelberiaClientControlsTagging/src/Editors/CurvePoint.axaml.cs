@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -8,6 +9,8 @@ namespace Pelberia.Client.Controls.Tagging.Editors;
 
 public partial class CurvePoint : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public CurvePoint()
     {
         // Builds the XAML row, whose X and Y accept empty or 0–2000.

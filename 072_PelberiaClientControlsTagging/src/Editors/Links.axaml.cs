@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Client.Controls.Tagging.Editors
 {
     public partial class Links : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public Links()
         {
             // Loads the XAML layout; without it the panel stays empty.

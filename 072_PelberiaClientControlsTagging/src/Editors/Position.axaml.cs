@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -7,6 +8,8 @@ namespace Pelberia.Client.Controls.Tagging.Editors
 {
     public partial class Position : UserControl
 {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public Position()
     {
         // Loads Position.axaml; without it the four bound fields are never created.

@@ -13,6 +13,8 @@ namespace Pelberia.Client.Controls.Tagging.Editors;
 
 public partial class Properties:UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public Properties()
     {
         // Loads the markup; its bindings then resolve against the DataContext inherited from the

@@ -12,6 +12,8 @@ namespace Pelberia.Client.Controls.Tagging.Editors
 {
     public partial class TextStyle : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Sets no DataContext; the bindings need one inherited or assigned, exposing Style,
         /// TextColor and commands.

@@ -6,6 +6,8 @@ namespace Pelberia.Client.Controls.Tagging.Avalonia.Components;
 
 public partial class TaggingCanvasPropertiesHeaderView : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public TaggingCanvasPropertiesHeaderView()
     {
         // Loads the XAML layout and bindings; without it the header stays empty.

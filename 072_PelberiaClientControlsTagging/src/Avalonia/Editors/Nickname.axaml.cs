@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Client.Controls.Tagging.Avalonia.Converters;
 using Pelberia.Editor.ViewModel.Resources;
@@ -9,6 +10,8 @@ namespace Pelberia.Client.Controls.Tagging.Avalonia.Editors;
 
 public partial class Nickname : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
   public Nickname()
   {
     // Loads the XAML; named parts such as NicknameTextBox exist only after this.
