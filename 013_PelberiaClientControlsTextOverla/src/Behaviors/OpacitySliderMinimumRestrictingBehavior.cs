@@ -6,7 +6,7 @@ using ReactiveUI;
 
 namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Behaviors;
 
-public class OpacitySliderMinimumRestrictingBehavior : Behavior<Slider>
+public class OpacitySliderMinimumRestrictingBehavior : Behavior<global::Avalonia.Controls.Slider>
 {
     protected override void OnAttached()
     {

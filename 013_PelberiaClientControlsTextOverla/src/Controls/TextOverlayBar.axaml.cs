@@ -9,6 +9,8 @@ namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls;
 
 public partial class TextOverlayBar : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public TextOverlayBar()
     {
         InitializeComponent();

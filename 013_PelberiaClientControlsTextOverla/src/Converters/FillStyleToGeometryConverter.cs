@@ -45,8 +45,8 @@ public class FillStyleToGeometryConverter : IValueConverter
         return fillStyle switch
         {
             FillStyle.Solid => Solid,
-            FillStyle.Hatch => Hatched,
-            FillStyle.CrossHatch => CrossHatched,
+            FillStyle.Hatched => Hatched,
+            FillStyle.CrossHatched => CrossHatched,
 
             _ => throw new NotSupportedException($"Unsupported fill style: {fillStyle}")
         };

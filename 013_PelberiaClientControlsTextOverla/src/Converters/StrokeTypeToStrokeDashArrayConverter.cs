@@ -24,19 +24,19 @@ public class StrokeTypeToStrokeDashArrayConverter : IValueConverter
                 // Null means no dash array, which draws a solid line.
                 case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.Solid:
                     return null;
-                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.Dot:
+                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.Dotted:
                     // Each case builds a new list, so a caller that changes the returned pattern
                     // affects no other binding.
                     var dottedStyle = new AvaloniaList<double>();
                     dottedStyle.Add(1.0);
                     dottedStyle.Add(1.0);
                     return dottedStyle;
-                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.DashSingle:
+                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.Lines:
                     var dashedStyle1 = new AvaloniaList<double>();
                     dashedStyle1.Add(5.0);
                     dashedStyle1.Add(3.0);
                     return dashedStyle1;
-                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.DashDotSingle:
+                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LineDot:
                     // Dash, gap, dot, gap: with a thickness of 2 this draws 10 units on, 6 off, 2
                     // on, 6 off.
                     var dashDotStyle1 = new AvaloniaList<double>();
@@ -45,7 +45,7 @@ public class StrokeTypeToStrokeDashArrayConverter : IValueConverter
                     dashDotStyle1.Add(1.0);
                     dashDotStyle1.Add(3.0);
                     return dashDotStyle1;
-                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.DashDoubleMedium:
+                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LongLineDot:
                     // Same dash-dot rhythm as DashDotSingle but with the dash doubled to 10.
                     var dashDotStyle2 = new AvaloniaList<double>();
                     dashDotStyle2.Add(10.0);
@@ -53,7 +53,7 @@ public class StrokeTypeToStrokeDashArrayConverter : IValueConverter
                     dashDotStyle2.Add(1.0);
                     dashDotStyle2.Add(3.0);
                     return dashDotStyle2;
-                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.DashDotDot:
+                case Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LongLineDoubleDot:
                     // One long dash followed by two dot-and-gap pairs, repeating every 21
                     // thickness units.
                     var dashDotStyle3 = new AvaloniaList<double>();

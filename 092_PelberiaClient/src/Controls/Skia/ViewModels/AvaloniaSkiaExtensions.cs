@@ -16,14 +16,14 @@ public static class AvaloniaSkiaExtensions
     /// </summary>
     public static bool IsAlternateRightClick(ModifierKeys keyModifiers, bool isLeftMouseClick)
     {
-        return PlatformHelper.IsOsx && keyModifiers == ModifierKeys.Control && isLeftMouseClick;
+        return PlatformHelper.IsOsx && keyModifiers == ModifierKeys.Ctrl && isLeftMouseClick;
     }
 
     public static bool IsMultiSelecting(MouseEventData eventData)
     {
         // Uses HasFlag, so extra modifiers still count: Control adds to the selection elsewhere,
         // Meta (Command) on macOS.
-        return (eventData.ModifierKeys.HasFlag(ModifierKeys.Control) && !PlatformHelper.IsOsx)
+        return (eventData.ModifierKeys.HasFlag(ModifierKeys.Ctrl) && !PlatformHelper.IsOsx)
                || (eventData.ModifierKeys.HasFlag(ModifierKeys.Meta) && PlatformHelper.IsOsx);
     }
 
@@ -32,9 +32,9 @@ public static class AvaloniaSkiaExtensions
         var modifiers = eventData.ModifierKeys;
         // Exact matches only, so Control alone or with exactly one of Alt or Shift; unlike
         // multi-select there is no macOS branch.
-        return modifiers == ModifierKeys.Control
-               || modifiers == (ModifierKeys.Control | ModifierKeys.Alt)
-               || modifiers == (ModifierKeys.Control | ModifierKeys.Shift);
+        return modifiers == ModifierKeys.Ctrl
+               || modifiers == (ModifierKeys.Ctrl | ModifierKeys.Alt)
+               || modifiers == (ModifierKeys.Ctrl | ModifierKeys.Shift);
     }
 
     public static SkiaCursorType GetCursorFromPartHit(ShapePartHit partResized)

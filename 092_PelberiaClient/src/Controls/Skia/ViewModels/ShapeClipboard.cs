@@ -20,7 +20,7 @@ public interface IShapesClipboard
     void SetSnapshot(
         IShapeClipboardClient shapeClipboardClient,
         IEnumerable<IShape> selectedShapes,
-        List<(IShape Original, IShape Duplicated)> getDuplicatedPairs);
+        List<(IShape LinkShape, IShape NodeShape)> getDuplicatedPairs);
 
     void PasteShapes(IShapeClipboardClient shapeClipboardClient);
 

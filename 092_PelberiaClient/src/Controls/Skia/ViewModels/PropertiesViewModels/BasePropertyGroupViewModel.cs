@@ -87,7 +87,7 @@ public abstract class BasePropertyGroupViewModel : ReactiveObject, IDisposable
         // until disposal; IsEditable is true when any property is editable, or when there are
         // none.
         _isEditablePropertyHelper = _isAnyPropertyEditableChangedObservable
-          .Select(_ => Properties.IsEmpty() ||
+          .Select(_ => !Properties.Any() ||
                         Properties.Any(p => p.IsEditable))
           .ObserveOnUI()
           .ToProperty(this, x => x.IsEditable, scheduler: RxSchedulers.MainThreadScheduler)

@@ -3,7 +3,7 @@ namespace Pelberia.Client.Skia.Shapes.Interfaces;
 /// <summary>
 /// A shape's configuration seen as one of its facets, or null when the shape's configuration lacks it.
 /// </summary>
-public static class ShapeConfigurationExtensions
+public static class ShapeConfigExtensions
 {
     public static ILinkShapeConfiguration? LinkConfiguration(this IWithShapeConfiguration shape) => shape?.Configuration as ILinkShapeConfiguration;
 
