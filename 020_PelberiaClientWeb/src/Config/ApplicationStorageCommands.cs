@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Api.Client;
 using Pelberia.Api.Commands.Config;
 using Pelberia.Client.Web.Transport;
 using LanvaLix;
@@ -8,6 +7,7 @@ using LanvaLix.Config;
 
 namespace Pelberia.Client.Web.Config
 {
+    using ApplicationId = LanvaLix.Config.ApplicationId;
     /// <summary>
     /// App storage commands; the lookups below are rooted at ConfigBaseAddress, not UrlPath.
     /// </summary>
