@@ -190,7 +190,7 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
             // non-slider hit wins, so flags, thumb and markers take priority over the bar
             // underneath. If only slider parts are hit, the last such shape in _allControls is
             // returned.
-            if (hit is not ShapePartHit.Slider)
+            if (hit is not ShapePartHit.Inside)
                 return shape;
             
             hoverView = shape;

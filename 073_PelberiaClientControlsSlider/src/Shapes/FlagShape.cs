@@ -6,6 +6,7 @@ using ReactiveUI;
 using Pelberia.Client.Controls.Slider.ViewModels;
 using Pelberia.Client.Skia.Animations;
 using Pelberia.Client.Skia.Interfaces;
+using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Utilities;
 using SkiaSharp;
 
@@ -128,6 +129,69 @@ internal class FlagShape : IHitTestable, IDraggableShape, IHoverable, IAnimatabl
 
     public FlagOrientation Orientation { get; set; }
 
+    /// <summary>
+    /// Draws the flag at its marker's position across the flags area: a stem from the top of the
+    /// area down to the bar, and at its top the head box with the time label, on the side the
+    /// orientation names. A hidden marker draws nothing and cannot be hit.
+    /// </summary>
+    internal void Draw(SKCanvas canvas, SKRect position)
+    {
+        _flagsRect = position;
+        if (!_markerViewModel.IsVisible || _viewModel.VisibleDuration <= 0)
+        {
+            _flagContentRect = SKRect.Empty;
+            return;
+        }
+
+        var x = position.Left + position.Width
+                * Convert.ToSingle((_markerViewModel.Position - (_viewModel.StartVisiblePosition ?? 0)) / _viewModel.VisibleDuration);
+        var isCondenseFlag = _trimType.HasFlag(SliderMarkerType.Condense);
+        var left = Orientation == FlagOrientation.Left ? x - FlagSize.Width : x;
+        _flagContentRect = SKRect.Create(left, position.Top, FlagSize.Width, FlagSize.Height);
+
+        canvas.DrawLine(x, position.Top, x, position.Bottom, Styles.FlagStemPaint);
+
+        if (_labelReveal.Value > 0)
+        {
+            var background = IsDragging
+                ? Styles.FlagBackgroundPaintDragging
+                : IsHovered ? Styles.FlagBackgroundPaintHover : Styles.FlagBackgroundPaint;
+            DrawFlagTimeLabel(canvas, background, isCondenseFlag);
+        }
+
+        var headLeft = Orientation == FlagOrientation.Left ? x - FlagHeadSize : x;
+        canvas.DrawRect(SKRect.Create(headLeft, position.Top, FlagHeadSize, FlagHeadSize), GetHeadOutlinePaint(isCondenseFlag));
+    }
+
+    /// <summary>
+    /// A hit on the head box or on the stem, widened by the inflated hit area.
+    /// </summary>
+    public bool HitTest(SKPoint location, out ShapePartHit partHit)
+    {
+        partHit = ShapePartHit.None;
+        if (_flagContentRect.IsEmpty)
+        {
+            return false;
+        }
+
+        var stemX = Orientation == FlagOrientation.Left ? _flagContentRect.Right : _flagContentRect.Left;
+        var area = SKRect.Union(_flagContentRect, new SKRect(stemX, _flagsRect.Top, stemX, _flagsRect.Bottom));
+        area.Inflate(InflatedHitArea);
+        partHit = area.Contains(location) ? ShapePartHit.Thumb : ShapePartHit.None;
+        return partHit != ShapePartHit.None;
+    }
+
+    private SKPaint GetHeadOutlinePaint(bool isCondenseFlag)
+    {
+        if (isCondenseFlag)
+            return IsEnabled ? Styles.FlagCondenseHeadOutlinePaint : Styles.FlagDisabledCondenseHeadOutlinePaint;
+
+        if (_trimType.HasFlag(SliderMarkerType.Cut))
+            return Styles.FlagCutHeadOutlinePaint;
+
+        return _trimType.HasFlag(SliderMarkerType.Measure) ? Styles.FlagMeasureHeadOutlinePaint : Styles.FlagTrimHeadOutlinePaint;
+    }
+
     private void DrawFlagTimeLabel(SKCanvas canvas, SKPaint flagBackgroundPaint, bool isCondenseFlag)
     {
         canvas.DrawRect(_flagContentRect, flagBackgroundPaint);
@@ -200,14 +264,14 @@ internal class FlagShape : IHitTestable, IDraggableShape, IHoverable, IAnimatabl
         var duration = _viewModel.Duration;
 
         // Edges are matched within 0.5 to absorb rounding of the drag position.
-        if (_trimType.HasFlag(SliderMarkerType.In) && position.NearEqualTo(0, AbsoluteEquality: 0.5))
+        if (_trimType.HasFlag(SliderMarkerType.In) && position.NearEqualTo(0, tolerance: 0.5))
             return false;
 
         // With no duration the Out bound is meaningless, so the label stays visible.
         if (_trimType.HasFlag(SliderMarkerType.Out) && duration > 0)
         {
             var maxPosition = _viewModel.GetAllowedDragBounds(_trimType).MaxPosition;
-            if (position.NearEqualTo(maxPosition, AbsoluteEquality: 0.5))
+            if (position.NearEqualTo(maxPosition, tolerance: 0.5))
                 return false;
         }
 

@@ -58,7 +58,7 @@ internal class SliderFrameMarkerShape : IHoverable, IHitTestable
     public bool HitTest(SKPoint location, out ShapePartHit partHit)
     {
         var area = SKRect.Inflate(_markerRect, InflatedHitArea.Width, InflatedHitArea.Height);
-        partHit = area.Contains(location) ? ShapePartHit.Inside : ShapePartHit.None;
+        partHit = area.Contains(location) ? ShapePartHit.Thumb : ShapePartHit.None;
         return partHit != ShapePartHit.None;
     }
 }

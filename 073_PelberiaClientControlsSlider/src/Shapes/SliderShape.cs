@@ -102,7 +102,7 @@ internal class SliderShape : IHitTestable
     // that margin above and below the middle.
     float num = Styles.SliderPaintActive.StrokeWidth / 2f + 5f;
     if (new SKRect(_sliderRect.Left, _sliderRect.MidY - num, _sliderRect.Right, _sliderRect.MidY + num).Contains(location))
-      partHit = ShapePartHit.Shape;
+      partHit = ShapePartHit.Inside;
     return partHit > ShapePartHit.None;
   }
 }

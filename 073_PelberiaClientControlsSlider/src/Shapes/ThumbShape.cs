@@ -46,7 +46,7 @@ namespace Pelberia.Client.Controls.Slider.Shapes;
       partHit = ShapePartHit.None;
       // Strictly inside the knob radius counts as a hit.
       if (new SKPoint(this.CurrentPixelPosition, _sliderRect.MidY).GetDistance(location) < 7.5)
-        partHit = ShapePartHit.Control;
+        partHit = ShapePartHit.Thumb;
       return partHit > ShapePartHit.None;
     }
 

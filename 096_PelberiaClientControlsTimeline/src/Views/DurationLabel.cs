@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Pelberia.Client.Skia.Layout;
 using System;
 using System.Reactive.Linq;

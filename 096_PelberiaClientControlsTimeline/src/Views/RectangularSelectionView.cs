@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Pelberia.Client.Controls.Operations;
 using Pelberia.Client.Skia.Layout;
 using SkiaSharp;

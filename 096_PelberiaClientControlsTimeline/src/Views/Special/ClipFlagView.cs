@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Splat;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia.Layout;

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Serilog;
 using Splat;
 using SkiaSharp;
