@@ -257,7 +257,7 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
             // Only the view's own thumb shows the playhead timecode.
             case ThumbShape when ReferenceEquals(hitControl, _thumb):
                 _platformService.SetCursor(SkiaCursorType.Hand);
-                var renderedPosition = SliderViewModel.RenderPosition(_viewModel.ThumbPosition, DurationDecimalPlaces.Timecode);
+                var renderedPosition = SliderViewModel.RenderPosition(_viewModel.ThumbPosition, DurationDecimalPlaces.Two);
                 _platformService.SetToolTip(this, renderedPosition, 0);
                 break;
             default:
@@ -265,7 +265,7 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
                 if (_slider.HitTest(location, out _))
                 {
                     _platformService.SetCursor(SkiaCursorType.Hand);
-                    var renderedPosition1 = SliderViewModel.RenderPosition(_slider.PositionInPixelsToMilliseconds(location.X), DurationDecimalPlaces.Timecode);
+                    var renderedPosition1 = SliderViewModel.RenderPosition(_slider.PositionInPixelsToMilliseconds(location.X), DurationDecimalPlaces.Two);
                     _platformService.SetToolTip(this, renderedPosition1, 0);
                 }
                 else

@@ -66,8 +66,8 @@ public class SliderMarkerViewModel : ReactiveObject
     /// position itself.
     /// </summary>
     internal string Description => MarkerType.HasFlag(SliderMarkerType.Condense)
-        ? SliderViewModel.RenderPosition(Position - Duration, DurationDecimalPlaces.Frames)
-        : SliderViewModel.RenderPosition(Position, DurationDecimalPlaces.Frames);
+        ? SliderViewModel.RenderPosition(Position - Duration, DurationDecimalPlaces.Two)
+        : SliderViewModel.RenderPosition(Position, DurationDecimalPlaces.Two);
 
     public event Action? DragStarted;
     public event Action<double>? DraggedPositionChanging;
