@@ -39,7 +39,7 @@ public class DownloadHyperMediaSyncJob : AssetHyperMediaSyncJobBase
     /// </summary>
     public static MediaSyncJob CompletedJob(IAssetLookup assetInfo)
     {
-        return new DownloadHyperMediaSyncJob(assetInfo, 0, 0, VideoQuality.Original)
+        return new DownloadHyperMediaSyncJob(assetInfo, 0, 0, VideoQuality.Highest)
         {
             Progress = 100,
             State = MediaSyncJobState.Done,

@@ -33,7 +33,7 @@ public abstract class OnlineVideoSyncProviderBase<TJob> : FileSyncProvider<TJob>
         Stream webStream = null;
         Stream fileStream = null;
         var jobUri = GetUriForJob(job);
-        DownloadStat stat = new DownloadStat() { Url = jobUri.ToString(), MediaType = ContentDeliveryMediaTypes.GenericBlob, Host = jobUri.Host };
+        DownloadStat stat = new DownloadStat() { Url = jobUri.ToString(), MediaType = ContentDeliveryMediaTypes.Other, Host = jobUri.Host };
 
         try
         {

@@ -80,11 +80,11 @@ namespace Pelberia.Client.Media.Sync.Services
                 const string url = null;
                 var downloader = new AssetDownloader(storagePath, default, null);
                 var (percent, fragmentGroups, masterFileExists) = await downloader.GetLocalAssetPresencePercent(
-                    url: url,
+                    assetUrl: url,
                     assetId: job.Asset.AssetID,
-                    strictVerification: true,
-                    range: job.Start != job.End ? timeFrame : null,
-                    preferredVideoQuality: (int)job.PreferredVideoQuality);
+                    evalLocal: true,
+                    timeFrame: job.Start != job.End ? timeFrame : null,
+                    desiredBandwidth: (int)job.PreferredVideoQuality);
 
                 // Present only when every fragment is local and the master playlist is also on
                 // disk.

@@ -26,7 +26,7 @@ public static class MediaSyncServiceErrorExtensions
     /// Returns an empty string for any exception type not handled here, including a
     /// FileDownloadException with neither a status code nor an AggregateException inside.
     /// </summary>
-    public static string GetErrorFriendlyMessageByExceptionType(Exception ex, bool onlyCode)
+    public static string GetErrorFriendlyMessageByExceptionType(this Exception ex, bool onlyCode)
     {
         switch (ex)
         {
@@ -61,6 +61,6 @@ public static class MediaSyncServiceErrorExtensions
 
     private static string ExtractMessage(HttpRequestException httpRequestException, bool onlyCode)
     {
-        return ExceptionToMessageConverter.GetHumanReadableHttpStatus(HttpExceptionWrapper.GetHttpStatusCodeEx(httpRequestException), onlyCode);
+        return ExceptionToMessageConverter.GetHumanReadableHttpStatus(httpRequestException.StatusCode, onlyCode);
     }
 }

@@ -17,21 +17,21 @@ public static class MeterExtensions
     {
         return client.GetOrCreateInstrument(
             name: "editor-client.media_sync_job.unknown.count", 
-            factory: name => client.Meter?.CreateCounter<long>(name, "{job}", "Number of finished media sync unknown jobs")) as Counter<long>;
+            createInstrument: name => client.Meter?.CreateCounter<long>(name, "{job}", "Number of finished media sync unknown jobs")) as Counter<long>;
     }
     
     public static Counter<long>? TryGetMediaSyncImageCounter(IOpenTelemetryClient client)
     {
         return client.GetOrCreateInstrument(
             name: "editor-client.media_sync_job.image.count", 
-            factory: name => client.Meter?.CreateCounter<long>(name, "{job}", "Number of finished media sync image jobs")) as Counter<long>;
+            createInstrument: name => client.Meter?.CreateCounter<long>(name, "{job}", "Number of finished media sync image jobs")) as Counter<long>;
     }
     
     public static Counter<long>? TryGetMediaSyncVideoCounter(IOpenTelemetryClient client)
     {
         return client.GetOrCreateInstrument(
             name: "editor-client.media_sync_job.video.count", 
-            factory: name => client.Meter?.CreateCounter<long>(name, "{job}", "Number of finished media sync video jobs")) as Counter<long>;
+            createInstrument: name => client.Meter?.CreateCounter<long>(name, "{job}", "Number of finished media sync video jobs")) as Counter<long>;
     }
     
     /// <summary>
