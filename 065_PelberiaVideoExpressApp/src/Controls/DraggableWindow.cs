@@ -21,11 +21,11 @@ namespace Pelberia.VideoExpress.App.Controls
 
         private void DraggableWindow_PointerPressed(object sender, PointerPressedEventArgs e)
         {
-            if (e.MouseButton == MouseButton.Left)
+            if (e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
             {
                 var position = e.GetPosition(this);
 
-                if (!position.IsDefault && position.Y < DraggableWindow.DraggableHeight)
+                if (position != default && position.Y < DraggableWindow.DraggableHeight)
                     this.BeginMoveDrag(e);
             }
         }

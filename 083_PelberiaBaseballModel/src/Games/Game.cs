@@ -7,11 +7,7 @@ namespace Pelberia.Baseball.Model.Games
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Reflection;
-    using Pelberia.Baseball.Model.Annotations;
-    using Pelberia.Baseball.Model.Leagues;
     using Pelberia.Baseball.Model.Practice;
-    using Pelberia.Baseball.Model.Statistics;
-    using Pelberia.Baseball.Model.Video;
     using Humanizer;
     using ReactiveUI;
     using ReactiveUI.SourceGenerators;
@@ -153,7 +149,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial DoubleHeader DoubleHeader
+        public DoubleHeader DoubleHeader
         {
             get
             {
@@ -176,7 +172,7 @@ namespace Pelberia.Baseball.Model.Games
         public OpsPhase OpsPhase { get; set; }
 
         [Reactive]
-        public partial Season Season
+        public Season Season
         {
             get
             {
@@ -189,7 +185,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial Competition Competition
+        public Competition Competition
         {
             get
             {
@@ -243,7 +239,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial GameTeam HomeTeam
+        public GameTeam HomeTeam
         {
             get
             {
@@ -256,7 +252,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial GameTeam AwayTeam
+        public GameTeam AwayTeam
         {
             get
             {
@@ -288,7 +284,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial Stadium Stadium
+        public Stadium Stadium
         {
             get
             {
@@ -301,7 +297,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial Umpire Umpire
+        public Umpire Umpire
         {
             get
             {
@@ -314,7 +310,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial DateTime? LogDate
+        public DateTime? LogDate
         {
             get
             {
@@ -327,7 +323,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial GameLogStatus LogStatus
+        public GameLogStatus LogStatus
         {
             get
             {
@@ -373,7 +369,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial InningHalf LastLoggedInningHalf
+        public InningHalf LastLoggedInningHalf
         {
             get
             {
@@ -397,7 +393,7 @@ namespace Pelberia.Baseball.Model.Games
         public string Name { get; set; }
 
         [Reactive]
-        public partial EntityId LinkedGameId
+        public EntityId LinkedGameId
         {
             get
             {
@@ -411,7 +407,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial OwnerInfo Owner
+        public OwnerInfo Owner
         {
             get
             {
@@ -424,7 +420,7 @@ namespace Pelberia.Baseball.Model.Games
         }
 
         [Reactive]
-        public partial TimeZoneInfo TimeZone
+        public TimeZoneInfo TimeZone
         {
             get
             {
@@ -439,7 +435,7 @@ namespace Pelberia.Baseball.Model.Games
         public string JobId { get; set; }
 
         [Reactive]
-        public partial EntityId SportId
+        public EntityId SportId
         {
             get
             {
@@ -618,7 +614,7 @@ namespace Pelberia.Baseball.Model.Games
         /// <summary>
         /// Recounts from scratch over every pitch rather than adjusting the stored value.
         /// </summary>
-        internal void UpdateFlagsCount() => this.FlagsCount = this.Innings.SelectMany(i => i.Halves).SelectMany(h => h.AtBats).SelectMany(ab => ab.Pitches).Count(p => p.Annotation.FlagReason != PitchFlagReason.None);
+        internal void UpdateFlagsCount() => this.FlagsCount = this.Innings.SelectMany(i => i.Halves).SelectMany(h => h.AtBats).SelectMany(ab => ab.Pitches).Count(p => p.Annotation.FlagReason != FlagReason.None);
 
         /// <summary>
         /// Notes that are empty or whitespace-only do not count.

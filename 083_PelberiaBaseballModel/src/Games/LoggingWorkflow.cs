@@ -1,4 +1,3 @@
-using Pelberia.Common.Localization;
 
 namespace Pelberia.Baseball.Model.Games
 {
@@ -11,6 +10,8 @@ namespace Pelberia.Baseball.Model.Games
         NonD1College,
         D1College,
         Professional,
-        MLB
+        MLB,
+        ProAdvanced,
+        ProBasic
     }
 }

@@ -28,8 +28,8 @@ namespace Pelberia.Baseball.Model.Games
 			PitcherShift = pitcherShift;
 			BatterShift = batterShift;
 
-			StartRunnersOnBase = new RunnersOnBasesCollection(this, writeable: false);
-			EndRunnersOnBase = new RunnersOnBasesCollection(this, writeable: true);
+			StartRunnersOnBase = new RunnersOnBasesCollection(this, isEndState: false);
+			EndRunnersOnBase = new RunnersOnBasesCollection(this, isEndState: true);
 			AdvancedRunnerTags = new AdvancedRunnerTagsCollection(this);
 		}
 
@@ -131,9 +131,7 @@ namespace Pelberia.Baseball.Model.Games
 				}
 
 				return AtBat.LastPitchEvent is IPickOffEvent pickOff
-				       && (pickOff.PitchEventType == PitchEventType.PickOffBase1
-				           || pickOff.PitchEventType == PitchEventType.PickOffBase2
-				           || pickOff.PitchEventType == PitchEventType.PickOffBase3)
+				       && pickOff.BaseIndex is 1 or 2 or 3
 				       && pickOff.IsCatcher;
 			}
 		}
@@ -248,13 +246,13 @@ namespace Pelberia.Baseball.Model.Games
 		}
 
 		[Obsolete("Use PitcherShift instead.", true)]
-		public Player.GamePlayer Pitcher => _pitcherShift.GamePlayer;
+		public GamePlayer Pitcher => _pitcherShift.GamePlayer;
 
 		[Obsolete("Use BatterShift instead.", true)]
-		public Player.GamePlayer Batter => _batterShift.GamePlayer;
+		public GamePlayer Batter => _batterShift.GamePlayer;
 
 		[Obsolete("Use CatcherShift instead.", true)]
-		public Player.GamePlayer Catcher => _catcherShift?.GamePlayer;
+		public GamePlayer Catcher => _catcherShift?.GamePlayer;
 
 		public int PitchEventNumberInGame
 		{
@@ -322,7 +320,7 @@ namespace Pelberia.Baseball.Model.Games
 			}
 		}
 
-		public Pitch GetPreviousPitchInGame(Player.GamePlayer pitcher, bool inclusive)
+		public Pitch GetPreviousPitchInGame(GamePlayer pitcher, bool inclusive)
 		{
 			if (pitcher is null)
 			{
@@ -438,7 +436,7 @@ namespace Pelberia.Baseball.Model.Games
 			Math.Abs(SessionHitFallPositionX) > FloatingPointPrecision ||
 			Math.Abs(SessionHitFallPositionY) > FloatingPointPrecision;
 
-		internal void ReplacePlayer(Player.GamePlayer oldPlayer, IGamePlayerShift newPlayerShift,
+		internal void ReplacePlayer(GamePlayer oldPlayer, IGamePlayerShift newPlayerShift,
 			bool offence, bool defence, out bool isPitcherReplaced)
 		{
 			isPitcherReplaced = false;
@@ -660,9 +658,9 @@ namespace Pelberia.Baseball.Model.Games
 				// type or a target base from 1 up to Fourth.
 				var isThrown =
 					(!fielder.FielderErrors.HasFlag(FieldingErrors.Throw)) &&
-					(fielder.ThrowTypes != ThrowTypes.None ||
+					(fielder.ThrowTypes != ThrowType.Unknown ||
 					 ((fielder.ThrowToBase > 0) &&
-					  (fielder.ThrowToBase <= (int)Bases.Fourth)));
+					  (fielder.ThrowToBase <= (int)RunnerLocation.Home)));
 				if (outsCount > 0)
 				{
 					// The last fielder gets any putout still unawarded. In a triple play with
@@ -686,7 +684,7 @@ namespace Pelberia.Baseball.Model.Games
 					else if (previousThrowToBase > 0)
 					{
 						// A throw to Bases.Fourth is compared against a running's ToBase of 0.
-						if (previousThrowToBase == (int)Bases.Fourth)
+						if (previousThrowToBase == (int)RunnerLocation.Home)
 						{
 							previousThrowToBase = 0;
 						}
@@ -697,7 +695,7 @@ namespace Pelberia.Baseball.Model.Games
 								.AwardPutout(outsCount, ref outsAwarded);
 						}
 					}
-					else if (fielder.TaggedType != RunnerTaggingType.None)
+					else if (fielder.TaggedType != TaggedType.None)
 					{
 						fielder.TouchAttributes = fielder.TouchAttributes
 							.AwardPutout(outsCount, ref outsAwarded);
@@ -798,7 +796,7 @@ namespace Pelberia.Baseball.Model.Games
 			// A player counts as no longer on base in three cases. He started here but is not on
 			// base at the end. Or a running here has him scoring or out. Or he is the batter, was
 			// on base in the end state before the edit, and is not on it now.
-			var runnersNoLongerOnBase = new HashSet<Player.GamePlayer>();
+			var runnersNoLongerOnBase = new HashSet<GamePlayer>();
 
 			// Remove runners to nullify before updating next pitch events base runners
 			runnersNoLongerOnBase.AddRange(
@@ -818,16 +816,16 @@ namespace Pelberia.Baseball.Model.Games
 			ClearNextPitchEventsBaseRunners(runnersNoLongerOnBase);
 		}
 
-		private void ClearNextPitchEventsBaseRunners(Player.GamePlayer runner)
+		private void ClearNextPitchEventsBaseRunners(GamePlayer runner)
 		{
-			ICollection<Player.GamePlayer> runnersNoLongerOnBase = new List<Player.GamePlayer> { runner };
+			ICollection<GamePlayer> runnersNoLongerOnBase = new List<GamePlayer> { runner };
 
 			ClearNextPitchEventsBaseRunners(runnersNoLongerOnBase);
 		}
 
-		private void ClearNextPitchEventsBaseRunners(ICollection<Player.GamePlayer> runnersNoLongerOnBase)
+		private void ClearNextPitchEventsBaseRunners(ICollection<GamePlayer> runnersNoLongerOnBase)
 		{
-			if (runnersNoLongerOnBase.IsEmpty())
+			if (!runnersNoLongerOnBase.Any())
 			{
 				return;
 			}
@@ -985,7 +983,7 @@ namespace Pelberia.Baseball.Model.Games
 						runnerResult = nextPitchEvent.AtBat.Result.GetAdvanceRunningType();
 						if (nextPitchEvent.AtBat.Result.IsHomeRun())
 						{
-							startBaseAfterUpdate = (int)Bases.Fourth;
+							startBaseAfterUpdate = (int)RunnerLocation.Home;
 						}
 					}
 
@@ -1003,7 +1001,7 @@ namespace Pelberia.Baseball.Model.Games
 						// Walks up from startBaseAfterUpdate to the first base that is empty or
 						// already holds this runner. FirstOrDefault yields 0 when no base in the
 						// range qualifies.
-						startBaseAfterUpdate = Enumerable.Range((int)Bases.First, (int)Bases.Third)
+						startBaseAfterUpdate = Enumerable.Range((int)RunnerLocation.FirstBase, (int)RunnerLocation.ThirdBase)
 							.Skip(startBaseAfterUpdate - 1)
 							.Select(b => new
 							{
@@ -1029,7 +1027,7 @@ namespace Pelberia.Baseball.Model.Games
 						startBaseAfterUpdate = startBaseAfterUpdate == 0
 							? 0
 							: startBaseAfterUpdate < startBaseAfterUpdateWithBasesAdvanced
-								? startBaseAfterUpdateWithBasesAdvanced >= (int)Bases.Fourth ? (int)Bases.None : startBaseAfterUpdateWithBasesAdvanced
+								? startBaseAfterUpdateWithBasesAdvanced >= (int)RunnerLocation.Home ? (int)RunnerLocation.Batting : startBaseAfterUpdateWithBasesAdvanced
 								: startBaseAfterUpdate;
 
 						// The runner already ends on that base, so nothing changes for him.
@@ -1110,7 +1108,7 @@ namespace Pelberia.Baseball.Model.Games
 		#region Validation
 
 		internal override IEnumerable<string> ValidateIntegrity(int pitchEventNumberInGame,
-			Dictionary<Player.GamePlayer, int> pitchCountByPitcher)
+			Dictionary<GamePlayer, int> pitchCountByPitcher)
 		{
 			var errors = base.ValidateIntegrity(pitchEventNumberInGame, pitchCountByPitcher).ToList();
 

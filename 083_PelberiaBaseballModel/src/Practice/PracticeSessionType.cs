@@ -1,4 +1,3 @@
-using Pelberia.Common.Localization;
 using System.ComponentModel.DataAnnotations;
 
 namespace Pelberia.Baseball.Model.Practice
@@ -12,6 +11,8 @@ namespace Pelberia.Baseball.Model.Practice
         SimGame,
         Bullpen,
         BattingPractice,
-        TrainingWorkout
+        TrainingWorkout,
+        InfieldPitchers,
+        OutfieldCatchers
     }
 }

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using SkiaSharp;
-using Pelberia.Client.Helpers;
 using Pelberia.Client.History;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Interfaces;
@@ -12,7 +12,6 @@ using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.Shapes.Static.Link;
 
 namespace Pelberia.Client.Skia.Operations;
 

@@ -1,3 +1,4 @@
+using SkiaSharp;
 using Pelberia.Client.Skia.Helpers;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Services;
@@ -59,12 +60,12 @@ public class MoveControlPointOperation : ShapeOperation<IShapeWithControlPoint>
         var isDetached = resizedShape.ControlPointIsDetached;
 
         _history.Snapshot(
-            undoAction: () =>
+            undo: () =>
             {
                 RestoreState(resizedShape, _originalLocation, _originalIsDetached);
                 _undoOnFinish?.Invoke();
             },
-            redoAction: () =>
+            redo: () =>
             {
                 RestoreState(resizedShape, newLocation, isDetached);
                 _onFinish?.Invoke();

@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Core.Services.Reporting;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.Filters;
@@ -5,7 +6,6 @@ using TelvaRia.Core.ViewModels.Leaderboards;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Expressions;
-using TelvaRia.Model.DataFilters.GameContext;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Reporting;
 

@@ -9,6 +9,8 @@ using LanvaLix.Sport;
 
 namespace Pelberia.Data.Web.Queries;
 
+using Season = LanvaLix.Sport.Season;
+
 /// <summary>
 /// Reads sports, leagues, teams, seasons, games, users, playlists and live clip data through a
 /// client built per call from the caller's token.
@@ -166,7 +168,7 @@ public class WebCommonProvider : IDataCommonProvider
 		return serverResponse.Result;
 	}
 
-	public async Task<Model.Api.Editor.LiveGameClipsResponse> GetLiveData(string gameId,
+	public async Task<LanvaLix.Editor.LiveGameClipsResponse> GetLiveData(string gameId,
 		DateTime? updatesAfter, CancellationToken cancellation = default) {
 		var client = _clientFactory(cancellation);
 		// UpdatesAfter null asks for all live clips; a time limits the result to clips changed

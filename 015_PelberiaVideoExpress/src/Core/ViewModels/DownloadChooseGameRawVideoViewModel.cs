@@ -8,7 +8,6 @@ using System.Windows.Input;
 using ReactiveUI;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
-using Pelberia.VideoExpress.Model.ReactiveUI;
 using Pelberia.VideoExpress.Model.Services;
 using Pelberia.VideoExpress.Services;
 
@@ -63,7 +62,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             CancelCommand = ReactiveCommand.Create(() => _navigation.NavigateBackTo<HomeScreenViewModel>());
             NavigateBackCommand = ReactiveCommand.Create(_navigation.NavigateBack);
 
-            this.WhenActivated(_ =>
+            this.WhenActivated((System.Reactive.Disposables.CompositeDisposable _) =>
             {
             });
         }

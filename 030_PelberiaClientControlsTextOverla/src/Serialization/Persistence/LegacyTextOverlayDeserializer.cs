@@ -2,9 +2,7 @@ using Newtonsoft.Json.Linq;
 using SkiaSharp;
 using Pelberia.Client.Controls.TextOverlay.Legacy.GraphicLayer;
 using Pelberia.Client.Controls.TextOverlay.Legacy.Helpers;
-using Pelberia.Client.Controls.TextOverlay.Primitives;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
-using Pelberia.Client.ImageProcessing.Primitives;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Shapes.ViewModels;
@@ -99,7 +97,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
                 {
                     Data = new KnownTextOverlayData()
                     {
-                        Type = ShapeType.Freehand,
+                        Type = ShapeType.FreeHand,
                         ShapeConfiguration = CopyProps((FreeHandElement)e, new FreeHandDrawShapeConfigurationViewModel())
                     }
                 };
@@ -121,7 +119,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
                 {
                     Data = new KnownTextOverlayData()
                     {
-                        Type = ShapeType.RectangularOutline,
+                        Type = ShapeType.OutlinedRectangle,
                         ShapeConfiguration = CopyProps((ShapeElement)e, new DashedRectangleShapeConfiguration())
                     }
                 };
@@ -131,7 +129,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
                 {
                     Data = new KnownTextOverlayData()
                     {
-                        Type = ShapeType.CircularOutline,
+                        Type = ShapeType.Circle,
                         ShapeConfiguration = CopyProps((ShapeElement)e, new DashedCircleShapeConfiguration())
                     }
                 };

@@ -1,4 +1,4 @@
-using Pelberia.Common.Exceptions;
+using Pelberia;
 using TelvaRia.Data.Reporting;
 using TelvaRia.Model;
 using TelvaRia.Model.AppStorage;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Pelberia.Asset.ExternalAssetService.Models;
 using Pelberia.Client.Data.Composition.OfflineSupport.Helpers;
 using Pelberia.Data.Commands;
-using Pelberia.Data.Compat;
 using Pelberia.Data.Entities;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;
@@ -15,10 +14,8 @@ using Pelberia.Data.OfflineSupport.Audit;
 using Pelberia.Data.Queries;
 using Pelberia.Data.Utils;
 using Pelberia.Data.Web;
-using Synergy.Event;
 using LanvaLix.Config;
 using LanvaLix.Editor;
-using Synergy.Presentation.Synchronization;
 
 namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
 {

@@ -1,5 +1,4 @@
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Controls.Skia.ViewModels.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Reactive.Subjects;
 using Pelberia.Client.Skia.Primitives;
 using DynamicData.Binding;
 using ReactiveUI;
-using ReactiveUI.Extensions;
 
 namespace Pelberia.Client.Controls.Skia.ViewModels;
 

@@ -1,9 +1,9 @@
+using Pelberia;
 using System;
 using System.Linq;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Expressions.Converters;
-using TelvaRia.Model.Primitives;
 
 namespace TelvaRia.Model.DataFilters.DefenseHalfCourt
 {
