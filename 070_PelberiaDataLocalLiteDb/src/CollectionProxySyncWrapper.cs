@@ -8,16 +8,16 @@ namespace Pelberia.Data.Local.LiteDb;
 /// Forwards every call to the wrapped collection while holding the given lock object. Wrappers
 /// built with the same lock object run one at a time, even across different collections.
 /// </summary>
-public class CollectionProxySyncWrapper<T> : ICollectionProxy<T>
+public class CollectionProxySyncWrapper<T> : ISyncCollectionProxy<T>
 {
-    private readonly ICollectionProxy<T> _parent;
+    private readonly ISyncCollectionProxy<T> _parent;
     private readonly object _sync;
 
     /// <summary>
     /// The caller owns the lock object. Passing one object to several wrappers serializes all of
     /// their calls.
     /// </summary>
-    public CollectionProxySyncWrapper(ICollectionProxy<T> parent, object sync)
+    public CollectionProxySyncWrapper(ISyncCollectionProxy<T> parent, object sync)
     {
         _parent = parent;
         _sync = sync;

@@ -13,7 +13,7 @@ namespace Pelberia.Data.Local.LiteDb
 	/// Thin adapter over a LiteDB collection; holds no lock of its own, so shared access goes
 	/// through SyncedLiteDbCollectionProxy.
 	/// </summary>
-	internal class LiteDbCollectionProxy<T> : ICollectionProxy<T>
+	internal class LiteDbCollectionProxy<T> : ISyncCollectionProxy<T>
 	{
 		private readonly ILiteCollection<T> _collection;
 

@@ -16,11 +16,13 @@ namespace Pelberia.Data.Local.LiteDb
 	{
 		private readonly LiteDatabase _liteDb;
 		private readonly bool _sharedMode;
+		private readonly string _dbPath;
 		private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
 
 		public LiteDbDatabaseProxy(string dbPath, bool sharedMode = false)
 		{
 			_sharedMode = sharedMode;
+			_dbPath = dbPath;
 
 			var connectionString = new ConnectionString
 			{
@@ -79,13 +81,20 @@ namespace Pelberia.Data.Local.LiteDb
 		{
 			// New documents without an id get an ObjectId.
 			var innerCollection = _liteDb.GetCollection<T>(collectionName, BsonAutoId.ObjectId);
-			ICollectionProxy<T> collection = new LiteDbCollectionProxy<T>(innerCollection);
+			var collection = new LiteDbCollectionProxy<T>(innerCollection);
 			if (_sharedMode)
 			{
-				collection = new SyncedLiteDbCollectionProxy<T>(collection, _liteDb, _cancellation.Token);
+				return new AsyncCollectionProxy<T>(new SyncedLiteDbCollectionProxy<T>(collection, _liteDb, _cancellation.Token));
 			}
-			return collection;
+			return new AsyncCollectionProxy<T>(collection);
 		}
+
+		public Task EnsureIndex<T, TKey>(string collectionName, Expression<Func<T, TKey>> descriptor) =>
+			GetCollection<T>(collectionName).EnsureIndex(descriptor);
+
+		public Task EnsureCollection<T>(string collectionName) => GetCollection<T>(collectionName).CreateCollection();
+
+		public string GetDatabasePath() => _dbPath;
 
 		public void IntegrityCheck()
 		{

@@ -14,6 +14,8 @@ namespace Pelberia.Data.Local.LiteDb
 
         public bool DirectoryExists(string directoryPath) => Directory.Exists(directoryPath);
 
+        public bool FileExists(string filePath) => File.Exists(filePath);
+
         public void CreateDirectory(string directoryPath) => Directory.CreateDirectory(directoryPath);
     }
 }

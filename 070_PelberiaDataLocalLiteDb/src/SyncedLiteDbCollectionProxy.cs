@@ -8,18 +8,18 @@ using Polly.Retry;
 
 namespace Pelberia.Data.Local.LiteDb
 {
-	internal sealed class SyncedLiteDbCollectionProxy<T> : ICollectionProxy<T>
+	internal sealed class SyncedLiteDbCollectionProxy<T> : ISyncCollectionProxy<T>
 	{
 		/// <summary>
 		/// Two retries at 0.25 s and 0.5 s, for three attempts in total.
 		/// </summary>
 		private const int MaxReadRetryAttempts = 2;
-		private readonly ICollectionProxy<T> _collection;
+		private readonly LiteDbCollectionProxy<T> _collection;
 		private readonly object _lockObject;
 		private readonly CancellationToken _cancellation;
 		private readonly RetryPolicy _readRetryPolicy;
 
-		internal SyncedLiteDbCollectionProxy(ICollectionProxy<T> collection, object lockObject, CancellationToken cancellation)
+		internal SyncedLiteDbCollectionProxy(LiteDbCollectionProxy<T> collection, object lockObject, CancellationToken cancellation)
 		{
 			_collection = collection;
 			_lockObject = lockObject;
