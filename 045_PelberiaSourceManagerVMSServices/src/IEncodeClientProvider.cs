@@ -26,5 +26,5 @@ public interface IEncodeClientProvider
     (CutProcessMonitor monitor, Func<string> getLogs) MuxCutHls(string hlsFilePath, string outputMp4Path,
         int startMilliseconds, int endMilliseconds, string? logLevel = null, string? title = null);
     
-    Concat.IConcat CreateConcatter();
+    Vid.Sdk.Service.Concat.IConcat CreateConcatter();
 }

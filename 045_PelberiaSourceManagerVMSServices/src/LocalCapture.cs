@@ -1,7 +1,6 @@
 using Pelberia.Asset.EncodeClient;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Vid.Sdk.Model.Encode;
-using Pelberia.Vid.Sdk.Model.Encode.Options;
 
 namespace Pelberia.SourceManager.VMS.Services;
 

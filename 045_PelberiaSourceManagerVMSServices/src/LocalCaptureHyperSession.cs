@@ -1,6 +1,5 @@
 using Serilog;
 using Pelberia.Asset.EncodeClient;
-using Pelberia.Client.Media.Core.Encode;
 using Pelberia.SourceManager.VMS.Services.LivePreview;
 using Pelberia.Vid.Sdk.Model.Common;
 

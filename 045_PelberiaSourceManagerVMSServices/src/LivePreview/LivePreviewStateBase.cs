@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Asset.EncodeClient;
-using Pelberia.SourceManager.VMS.Services.Exceptions;
 using Pelberia.SourceManager.VMS.Services.Extensions;
 using Pelberia.SourceManager.VMS.Services.Interfaces;
 using Pelberia.Vid.Sdk.Model.Encode;
