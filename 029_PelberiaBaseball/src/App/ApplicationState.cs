@@ -39,38 +39,38 @@ public record ApplicationState(
 
         if (User != null)
             sb.Append(User);
-        sb.AppendIfNotEmpty(", ");
+        Helpers.AppendIfNotEmpty(sb, ", ");
         sb.Append(Offline ? "Offline" : "Online");
         if (SwitchingToOffline)
         {
-            sb.AppendIfNotEmpty(", ");
+            Helpers.AppendIfNotEmpty(sb, ", ");
             sb.Append("SwitchingToOffline");
         }
         if (SwitchingToCloud)
         {
-            sb.AppendIfNotEmpty(", ");
+            Helpers.AppendIfNotEmpty(sb, ", ");
             sb.Append("SwitchingToCloud");
         }
         if (SyncingToCloud)
         {
-            sb.AppendIfNotEmpty(", ");
+            Helpers.AppendIfNotEmpty(sb, ", ");
             sb.Append("SyncingToCloud");
         }
         // A null OfflineSyncComplete prints nothing, unlike false, which prints
         // "!OfflineSyncComplete".
         if (OfflineSyncComplete == true)
         {
-            sb.AppendIfNotEmpty(", ");
+            Helpers.AppendIfNotEmpty(sb, ", ");
             sb.Append("OfflineSyncComplete");
         }
         else if (OfflineSyncComplete == false)
         {
-            sb.AppendIfNotEmpty(", ");
+            Helpers.AppendIfNotEmpty(sb, ", ");
             sb.Append("!OfflineSyncComplete");
         }
         if (MainScreen != MainScreenViewType.None)
         {
-            sb.AppendIfNotEmpty(", ");
+            Helpers.AppendIfNotEmpty(sb, ", ");
             sb.AppendFormat("{0} {1}", nameof(MainScreen), MainScreen);
         }
 

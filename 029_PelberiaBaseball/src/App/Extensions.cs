@@ -2,7 +2,7 @@ using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.App;
 
-public static class Extensions
+public static class ApplicationExtensions
 {
     /// <summary>
     /// An identity callback hands back the login result unchanged.
@@ -19,7 +19,7 @@ public static class Extensions
         {
             AggregateRootType.None => MainScreenViewType.None,
             AggregateRootType.Game => MainScreenViewType.GameSelection,
-            AggregateRootType.Practice => MainScreenViewType.Practice,
+            AggregateRootType.PracticeSession => MainScreenViewType.Practice,
             _ => throw new NotSupportedException<AggregateRootType>(aggRootType)
         };
 

@@ -127,6 +127,15 @@ namespace Pelberia.Baseball.App
         public bool IsLoginEnabled => State.Current.User == null && _loginDisabled.Value == 0;
 
         /// <summary>
+        /// Keeps login disabled until the returned handle is disposed; handles may overlap.
+        /// </summary>
+        public IDisposable DisableLogin()
+        {
+            _loginDisabled.OnNext(_loginDisabled.Value + 1);
+            return Disposable.Create(() => _loginDisabled.OnNext(_loginDisabled.Value - 1));
+        }
+
+        /// <summary>
         /// The first combined value is skipped, and later values emit only when IsLoginEnabled
         /// actually changes.
         /// </summary>
