@@ -1,5 +1,3 @@
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Data.Builders.Codec;
 using Pelberia.Baseball.Data.Contracts;
 
 // ReSharper disable ArrangeModifiersOrder

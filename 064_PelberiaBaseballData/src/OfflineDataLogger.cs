@@ -2,8 +2,6 @@ using Pelberia.Api;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Data;
 using Pelberia.Data.OfflineSupport;
-using Synergy.Environment;
-using Synergy.Extensions.Http.Client;
 using LanvaLix;
 using LanvaLix.Assets;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using CsvHelper.Configuration;
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.DataContracts;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Sport;

@@ -1,9 +1,7 @@
 using AutoMapper;
 using AutoMapper.Internal;
 
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Common;
-using Synergy.Model;
 
 using AApiEntity = LanvaLix.ApiEntity;
 using AAssetsVideoComponent = LanvaLix.Assets.VideoComponent;

@@ -1,12 +1,6 @@
 using Pelberia.Api.Commands;
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.Data.Contracts;
-using Pelberia.Baseball.Data.Model;
 using Pelberia.Baseball.DataContracts;
-using Pelberia.Baseball.DataContracts.Feeds;
-using Pelberia.Baseball.DataContracts.Transformation;
-using Pelberia.Baseball.DataContracts.Validation;
-using Pelberia.Baseball.Model.Video;
 using Pelberia.Client;
 using Pelberia.Client.Reports;
 using Pelberia.Client.Web;

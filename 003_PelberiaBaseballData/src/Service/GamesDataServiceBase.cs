@@ -1,6 +1,5 @@
 using AutoMapper;
 using Pelberia.Baseball.Data.Contracts;
-using Pelberia.Baseball.Data.Contracts.DataService;
 using Pelberia.Baseball.Data.Contracts.Export;
 using Pelberia.Baseball.Data.Mapper;
 using Pelberia.Baseball.Data.Provider;
@@ -11,7 +10,6 @@ using Pelberia.Baseball.DataContracts.Operations;
 using Pelberia.Baseball.DataContracts.Source;
 using Pelberia.Baseball.DataContracts.Sport;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.DataSources;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
 using LanvaLix.Baseball;

@@ -1,9 +1,6 @@
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using Humanizer;
-using Pelberia.Baseball.Data.Internal.Relay.Game;
-using Pelberia.Baseball.Data.Internal.Relay.PracticeSession;
-using Pelberia.Baseball.Data.Offline.Provider;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Model;

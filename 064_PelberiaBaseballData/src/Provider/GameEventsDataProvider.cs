@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Data.Composition;
 using Pelberia.Baseball.Data.Offline;
 using Pelberia.Baseball.Model;
 using Pelberia.Client;

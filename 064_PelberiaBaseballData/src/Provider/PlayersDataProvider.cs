@@ -1,6 +1,5 @@
 using Pelberia.Api.Commands.Baseball;
 using Pelberia.Baseball.Model.DataFilters;
-using Pelberia.Baseball.Model.Merge.Requests;
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Data.Provider.Builders;
 using Pelberia.Baseball.Model;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Data.Providers.Enums;

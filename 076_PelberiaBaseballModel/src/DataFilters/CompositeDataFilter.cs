@@ -1,6 +1,5 @@
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Model.MultiGame.AtBatEvents.Strikeouts;
 using Pelberia.Common;
 using Pelberia.Filtering;
 using System.Linq.Expressions;

@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Model.MultiGame.AtBatEvents.Plays;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 

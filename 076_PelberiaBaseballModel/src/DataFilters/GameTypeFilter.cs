@@ -1,11 +1,9 @@
 using ReactiveUI;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
-using Pelberia.Baseball.Model.DataModels;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
-using Synergy.Contracts;
 using Pelberia.Filtering;
 using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 

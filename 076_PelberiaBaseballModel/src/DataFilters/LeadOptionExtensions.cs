@@ -1,6 +1,5 @@
 using Humanizer;
 
-using Pelberia.Baseball.Interface;
 
 using Pelberia.Baseball.Resources;
 

@@ -7,7 +7,6 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Common;
 using Pelberia.Filtering;
-using Pelberia.Baseball.Model.DataFilters.Infrastructure;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;

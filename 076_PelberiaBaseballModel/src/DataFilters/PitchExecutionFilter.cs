@@ -1,7 +1,5 @@
 using Pelberia.Baseball.Model.DataFilters.Expressions;
-using Pelberia.Baseball.Model.DataFilters.Internal;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
-using Synergy.IO;
 using System.Linq;
 using ReactiveUI;
 using Pelberia.Baseball.Model.Games;

@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model.DataFilters.Expressions;
-using Pelberia.Baseball.Model.DataFilters.Internal;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using System.Linq;
 using ReactiveUI;

@@ -4,7 +4,6 @@ using System.Reactive.Concurrency;
 using System.Text.Json;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
-using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;

@@ -3,7 +3,6 @@ using System.Reactive.Concurrency;
 using System.Text.Json;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
-using Pelberia.Baseball.Model.DataFilters.Serializable;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;

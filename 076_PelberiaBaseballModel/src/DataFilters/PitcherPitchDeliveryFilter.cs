@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model.DataFilters.Persistance;
-using Synergy.IO;
 using System.Linq;
 using ReactiveUI;
 using Pelberia.Common;

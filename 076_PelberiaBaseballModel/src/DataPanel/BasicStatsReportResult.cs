@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataPanel;

@@ -1,11 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Linq;
 using ReactiveUI;
-using Pelberia.Baseball.Model.CustomDataPanel;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.MultiGame.Highlighting;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;
 using Pelberia.Common;
 using Pelberia.Filtering;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using Pelberia.Baseball.Common;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Base;
 using Pelberia.Baseball.Model.Games;

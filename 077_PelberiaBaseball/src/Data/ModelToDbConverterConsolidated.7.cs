@@ -6,10 +6,7 @@ using System.Linq;
 
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.DataBuilders;
-using Pelberia.Baseball.Indexers;
-using Pelberia.Baseball.Indexers.Helpers;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.Game;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
 using Pelberia.Common.Extensions.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using Humanizer;
 using Humanizer.Localisation;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Metadata;
 using Pelberia.Common;
 using LanvaLix;
 using LanvaLix.Baseball;

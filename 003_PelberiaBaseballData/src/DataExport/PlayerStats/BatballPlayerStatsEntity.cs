@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Baseball.Model.Base.Stats;
 using Pelberia.Baseball.Data.Contracts.Export;
 
 namespace Pelberia.Baseball.Data.DataExport.PlayerStats

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Pelberia.Data.OfflineSupport;
-using Synergy.Extensions;
 using LanvaLix.Local;
 
 namespace Pelberia.Baseball.Data.Provider.Local;

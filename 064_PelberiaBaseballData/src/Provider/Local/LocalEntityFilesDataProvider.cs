@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using Pelberia.Baseball.Model.Operations;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Annotation;
 using LanvaLix.Assets;

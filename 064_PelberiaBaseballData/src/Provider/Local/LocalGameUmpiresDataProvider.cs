@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Data.Local;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Sport;
 using System.Linq.Expressions;

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Data.Local;
 using LanvaLix.Sport.Baseball;
 using Pelberia.Common;
 using Pelberia.Data.OfflineSupport;

@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.Extensions;
 using Pelberia.Data.Local;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

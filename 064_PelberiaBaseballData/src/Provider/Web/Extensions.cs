@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.Api.Games;
 using Pelberia.Baseball.Model.Games;
 using LanvaLix.Baseball;
 using LanvaLix.Sport;

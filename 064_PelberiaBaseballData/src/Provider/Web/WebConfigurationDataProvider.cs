@@ -1,7 +1,6 @@
 using Pelberia.Api.Commands.Config;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
-using Synergy.Extensions.Http.Client;
 using Pelberia.Infrastructure.Logger.Serilog;
 using LanvaLix;
 using LanvaLix.Config;

@@ -4,7 +4,6 @@ using Pelberia.Api.Commands.Assets;
 using Pelberia.Baseball.Model;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
-using Synergy.Extensions.Http.Client;
 using Pelberia.Infrastructure.Logger.Serilog;
 using LanvaLix;
 using LanvaLix.Assets;

@@ -1,6 +1,5 @@
 using Pelberia.Api.Commands;
 using Pelberia.Api.Commands.Baseball;
-using Pelberia.Baseball.Data.Models;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

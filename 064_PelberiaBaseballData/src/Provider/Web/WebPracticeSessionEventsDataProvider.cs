@@ -8,7 +8,6 @@ using Pelberia.Api.Commands;
 using Pelberia.Api.Commands.Baseball;
 using Pelberia.Api.Commands.Generic;
 using Pelberia.Baseball.Data.Provider.Local;
-using Pelberia.Baseball.Helpers;
 using Pelberia.Client;
 using Pelberia.Common.Wrappers;
 using Pelberia.Data.OfflineSupport;

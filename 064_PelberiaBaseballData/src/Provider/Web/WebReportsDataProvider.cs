@@ -3,7 +3,6 @@ using Pelberia.Client.HttpClientControls;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using LanvaLix.Config;
-using Pelberia.Baseball.Data.Model;
 
 namespace Pelberia.Baseball.Data.Provider.Web;
 

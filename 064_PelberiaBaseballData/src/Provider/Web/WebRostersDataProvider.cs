@@ -1,6 +1,5 @@
 using Polly;
 using Pelberia.Api.Commands.Baseball;
-using Pelberia.Baseball.Data.Builders.OrderBuilders;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Security.Cryptography;
 
-using Pelberia.Baseball.Data.Provider.Offline;
 using Pelberia.Client;
 using LanvaLix;
 using LanvaLix.Baseball;

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Data.Provider.Offline;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

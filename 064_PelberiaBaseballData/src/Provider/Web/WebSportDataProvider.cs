@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 
-using Pelberia.Baseball.Data.Provider.Offline;
 using Pelberia.Client;
 using LanvaLix.Sport;
 

@@ -1,7 +1,5 @@
 using Pelberia.Api.Commands.Baseball;
 using Pelberia.Api.Commands.Sport;
-using Pelberia.Baseball.Data.DataProvider;
-using Pelberia.Baseball.Model.Api.Sport;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

@@ -1,5 +1,4 @@
 using Pelberia.Api.Commands.Baseball;
-using Pelberia.Baseball.Data.DataProvider;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;

@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model.DataFilters.BaserunnerMovement;
-using Pelberia.Baseball.Model.DataFilters.Pitches;
 using Pelberia.Baseball.Model.DataFilters.PlayerSeasons;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Resources.Extensions;
 using Pelberia.Common;
 using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;

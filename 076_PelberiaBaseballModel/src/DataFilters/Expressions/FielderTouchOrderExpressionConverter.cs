@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Baseball.Model.DataFilters.Games;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Pelberia.Baseball.Model.DataFilters.Innings;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;

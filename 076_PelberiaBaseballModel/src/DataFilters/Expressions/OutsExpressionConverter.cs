@@ -1,5 +1,4 @@
 using System.Linq;
-using Pelberia.Baseball.Model.DataFilters.Games;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;

@@ -1,8 +1,6 @@
 using System.Linq;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Resources.Extensions;
 using Pelberia.Baseball.Model.DataFilters;
-using Pelberia.Baseball.Model.DataFilters.Pitching;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Games;
 

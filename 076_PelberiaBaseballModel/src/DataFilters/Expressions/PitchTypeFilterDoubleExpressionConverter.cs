@@ -1,7 +1,5 @@
 using System.Linq;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Resources.Extensions;
-using Pelberia.Baseball.Model.DataFilters.Pitching;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Games;
 

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Model.Filtering;
 using static Pelberia.Baseball.Model.DataFilters.Expressions.ExpressionKeywords;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions

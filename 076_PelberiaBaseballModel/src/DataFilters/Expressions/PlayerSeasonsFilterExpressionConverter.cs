@@ -1,5 +1,4 @@
 using System.Text;
-using Pelberia.Baseball.Model.Filtering;
 using static Pelberia.Baseball.Model.DataFilters.Expressions.ExpressionKeywords;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Model.Filtering;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Filtering;

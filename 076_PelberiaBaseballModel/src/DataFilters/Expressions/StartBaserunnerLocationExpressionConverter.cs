@@ -1,5 +1,4 @@
 using Pelberia.Common;
-using Pelberia.Baseball.Model.DataFilters.MultiGame;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 
