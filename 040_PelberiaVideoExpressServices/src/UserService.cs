@@ -121,7 +121,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 // In identity-provider mode this returns before the network check, so a missing
                 // saved session is reported without an error.
-                if (!_authenticationService.CanLoginWithSavedCredentials)
+                if (!_authenticationService.CanTryAutoLogin)
                 {
                     return new LoginResult { Success = false };
                 }
@@ -362,7 +362,7 @@ namespace Pelberia.VideoExpress.Services
         {
             // Only fills in a sport the user has not chosen yet; an existing preference is never
             // overwritten.
-            if (_userPreferencesService.Sport == Sport.NotSet)
+            if (_userPreferencesService.Sport == Sport.None)
             {
                 _userPreferencesService.Sport = (Sport)Credential.SportID;
             }
