@@ -8,6 +8,21 @@ using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Sport;
 using System.Collections.Generic;
 using System.Linq;
+using BatterInfo = Pelberia.Baseball.DataContracts.Source.BatterInfo;
+using CatcherInfo = Pelberia.Baseball.DataContracts.Source.CatcherInfo;
+using Challenge = Pelberia.Baseball.DataContracts.Source.Challenge;
+using Contact = Pelberia.Baseball.DataContracts.Source.Contact;
+using Count = Pelberia.Baseball.DataContracts.Source.Count;
+using Defense = Pelberia.Baseball.DataContracts.Source.Defense;
+using Interruption = Pelberia.Baseball.DataContracts.Source.Interruption;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
+using PickoffAttempt = Pelberia.Baseball.DataContracts.Source.PickoffAttempt;
+using Pitch = Pelberia.Baseball.DataContracts.Source.Pitch;
+using PitcherInfo = Pelberia.Baseball.DataContracts.Source.PitcherInfo;
+using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
+using Touch = Pelberia.Baseball.DataContracts.Source.Touch;
+using VideoAnalysisInfo = Pelberia.Baseball.DataContracts.Source.VideoAnalysisInfo;
+using VideoGroup = Pelberia.Baseball.DataContracts.Source.VideoGroup;
 
 namespace Pelberia.Baseball.DataContracts
 {
@@ -467,7 +482,7 @@ namespace Pelberia.Baseball.DataContracts
         /// This is nullable, so null means no site was recorded. That is different from the enum's
         /// default member, which a non-nullable property would report instead.
         /// </summary>
-        public PelberiaSite? LastUpdateSite { get; set; }
+        public SynergySite? LastUpdateSite { get; set; }
 
         //
         // "Computed" elastic properties - used for UI lists

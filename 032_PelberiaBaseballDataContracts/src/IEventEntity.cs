@@ -5,6 +5,21 @@ using Pelberia.Baseball.DataContracts.Sport;
 using Pelberia.Baseball.DataContracts.Source;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
+using BatterInfo = Pelberia.Baseball.DataContracts.Source.BatterInfo;
+using CatcherInfo = Pelberia.Baseball.DataContracts.Source.CatcherInfo;
+using Challenge = Pelberia.Baseball.DataContracts.Source.Challenge;
+using Contact = Pelberia.Baseball.DataContracts.Source.Contact;
+using Count = Pelberia.Baseball.DataContracts.Source.Count;
+using Defense = Pelberia.Baseball.DataContracts.Source.Defense;
+using Interruption = Pelberia.Baseball.DataContracts.Source.Interruption;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
+using PickoffAttempt = Pelberia.Baseball.DataContracts.Source.PickoffAttempt;
+using Pitch = Pelberia.Baseball.DataContracts.Source.Pitch;
+using PitcherInfo = Pelberia.Baseball.DataContracts.Source.PitcherInfo;
+using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
+using Touch = Pelberia.Baseball.DataContracts.Source.Touch;
+using VideoAnalysisInfo = Pelberia.Baseball.DataContracts.Source.VideoAnalysisInfo;
+using VideoGroup = Pelberia.Baseball.DataContracts.Source.VideoGroup;
 
 namespace Pelberia.Baseball.DataContracts
 {

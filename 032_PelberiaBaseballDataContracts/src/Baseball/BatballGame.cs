@@ -5,6 +5,8 @@ using Pelberia.Baseball.DataContracts.Sport;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Sport;
+using Game = Pelberia.Baseball.DataContracts.Sport.Game;
+using SourceInfo = Pelberia.Baseball.DataContracts.Sport.SourceInfo;
 
 namespace Pelberia.Baseball.DataContracts.Baseball
 {

@@ -1,5 +1,6 @@
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
+using FieldZone = LanvaLix.Baseball.Consolidated.Source.FieldZone;
 
 namespace Pelberia.Baseball.DataContracts.Source
 {

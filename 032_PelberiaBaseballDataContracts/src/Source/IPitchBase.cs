@@ -1,6 +1,7 @@
 using System;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
+using PitchKind = LanvaLix.Baseball.Consolidated.Source.PitchKind;
 
 namespace Pelberia.Baseball.DataContracts.Source
 {

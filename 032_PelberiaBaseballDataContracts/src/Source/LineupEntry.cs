@@ -1,5 +1,6 @@
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Sport;
+using Position = LanvaLix.Baseball.Consolidated.Source.Position;
 
 namespace Pelberia.Baseball.DataContracts.Source
 {

@@ -1,6 +1,7 @@
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using System;
+using PitchKind = LanvaLix.Baseball.Consolidated.Source.PitchKind;
 
 namespace Pelberia.Baseball.DataContracts.Source
 {

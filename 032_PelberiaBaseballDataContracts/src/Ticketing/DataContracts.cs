@@ -4,8 +4,9 @@ using System.Linq;
 using LanvaLix;
 using LanvaLix.Baseball;
 using LanvaLix.Sport;
-using LanvaLix.Baseball.Statistics.Shared;
 using LanvaLix.Operations;
+using LoggingPhase = LanvaLix.Sport.LoggingPhase;
+using VideoSource = LanvaLix.Sport.VideoSource;
 
 namespace Pelberia.Baseball.DataContracts.Ticketing
 {

@@ -31,7 +31,7 @@ namespace Pelberia.Baseball.Security
             // granted.
             var user = new User(new EntityId("user", 0), "user", EntityId.Empty)
             {
-                Role = UserRole.Admin
+                Role = UserRole.Administrator
             };
 
             user.Scopes.AddRange(DbConstants.Scopes.RequiredUserScopes);

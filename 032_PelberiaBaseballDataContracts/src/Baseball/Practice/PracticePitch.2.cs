@@ -1,3 +1,5 @@
+using LanvaLix.Baseball.Consolidated.Source;
+
 namespace Pelberia.Baseball.DataContracts.Baseball.Practice
 {
     public class PracticePitch : Source.Pitch

@@ -1,6 +1,7 @@
 using Pelberia.Baseball.DataContracts.Sport;
 using LanvaLix.Baseball.Practice;
 using LanvaLix.Sport;
+using BatballPlayer = Pelberia.Baseball.DataContracts.Sport.BatballPlayer;
 
 namespace Pelberia.Baseball.DataContracts.Baseball.Practice
 {

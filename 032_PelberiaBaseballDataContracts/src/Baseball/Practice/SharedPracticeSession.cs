@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Pelberia.Baseball.DataContracts.Sport;
 using LanvaLix.Baseball.Practice;
 using LanvaLix.Sport;
+using PlayerRef = Pelberia.Baseball.DataContracts.Sport.PlayerRef;
 
 namespace Pelberia.Baseball.DataContracts.Baseball.Practice
 {
