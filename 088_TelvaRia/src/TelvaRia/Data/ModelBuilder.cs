@@ -17,6 +17,7 @@ using System.Linq;
 namespace TelvaRia.Data
 {
     using Api = LanvaLix;
+    using BasicMoniker = TelvaRia.Model.BasicMoniker;
 
     public static class ModelBuilder
     {

@@ -20,8 +20,8 @@ namespace TelvaRia.Model.DataFilters
 
         public BasketballGameStats(
             Game game, 
-            Team targetTeam,
-            Team opponentTeam,
+            Model.Games.Team targetTeam,
+            Model.Games.Team opponentTeam,
             CustomReport? targetTeamStats,
             CustomReport? opponentTeamStats) :
             this(game, targetTeam, opponentTeam)
@@ -35,25 +35,25 @@ namespace TelvaRia.Model.DataFilters
                 DefaultStats = new DefaultGameStats(targetTeamStats, opponentTeamStats);
         }
 
-        public BasketballGameStats(Game game, Team targetTeam, Team opponentTeam, PlayTypeGameStats playTypeStats) : 
+        public BasketballGameStats(Game game, Model.Games.Team targetTeam, Model.Games.Team opponentTeam, PlayTypeGameStats playTypeStats) : 
             this(game, targetTeam, opponentTeam)
         {
             PlayTypeStats = playTypeStats;
         }
 
-        public BasketballGameStats(Game game, Team targetTeam, Team opponentTeam, ShotTypeGameStats shotTypeStats) : 
+        public BasketballGameStats(Game game, Model.Games.Team targetTeam, Model.Games.Team opponentTeam, ShotTypeGameStats shotTypeStats) : 
             this(game, targetTeam, opponentTeam)
         {
             ShotTypeStats = shotTypeStats;
         }
 
-        public BasketballGameStats(Game game, Team targetTeam, Team opponentTeam, ShotDistanceGameStats shotDistanceStats) : 
+        public BasketballGameStats(Game game, Model.Games.Team targetTeam, Model.Games.Team opponentTeam, ShotDistanceGameStats shotDistanceStats) : 
             this(game, targetTeam, opponentTeam)
         {
             ShotDistanceStats = shotDistanceStats;
         }
 
-        public BasketballGameStats(Game game, Team targetTeam, Team opponentTeam)
+        public BasketballGameStats(Game game, Model.Games.Team targetTeam, Model.Games.Team opponentTeam)
         {
             Game = game ?? throw new ArgumentNullException(nameof(game));
             TargetTeam = targetTeam ?? throw new ArgumentNullException(nameof(targetTeam));
@@ -68,7 +68,7 @@ namespace TelvaRia.Model.DataFilters
             IsNonConference = new Lazy<bool>(() => MatchConferences(false));
         }
 
-        public Team TargetTeam { get; }
+        public Model.Games.Team TargetTeam { get; }
 
         public string HomeAwayString
         {
@@ -129,7 +129,7 @@ namespace TelvaRia.Model.DataFilters
             get => Game.Name;
         }
 
-        public Team OpponentTeam { get; }
+        public Model.Games.Team OpponentTeam { get; }
 
         public bool Home
         {
@@ -244,7 +244,7 @@ namespace TelvaRia.Model.DataFilters
         public static BasketballGameStats CreateWithIid(uint gameIid)
         {
             var game = new Game(new EntityId(Guid.Empty.ToString(), gameIid), default(EntityId), default(EntityId), default(DateTime), new GameTeam(default(EntityId), null, null, null), default(BasicMoniker), default(GameTeam), LoggingPhase.None);
-            var team = new Team(default(EntityId), null, null, null, null, null, null);
+            var team = new Model.Games.Team(default(EntityId), null, null, null, null, null, null);
 
             // Casts pick the CustomReport overload among the constructors; both null means no
             // default stats.

@@ -12,7 +12,7 @@ using Pelberia.Filtering;
 namespace TelvaRia.Model.DataFilters.Opponents;
 
 [DataFilterKey("OpponentsFilter")]
-public class OpponentsFilter : TeamDependentFilter<OpponentsFilter, Team>, ICBoxFilter, IDataFilter, IComponentAwareFilter
+public class OpponentsFilter : TeamDependentFilter<OpponentsFilter, Model.Games.Team>, ICBoxFilter, IDataFilter, IComponentAwareFilter
 {
 	public override string Name
 	{
@@ -68,7 +68,7 @@ public class OpponentsFilter : TeamDependentFilter<OpponentsFilter, Team>, ICBox
 
 	protected override void LoadSelection(DataFiltersSelectionState filtersState)
 	{
-		SelectFrom(filtersState.Opponents.OpponentTeamsIds, (Team team) => team.Id);
+		SelectFrom(filtersState.Opponents.OpponentTeamsIds, (Model.Games.Team team) => team.Id);
 	}
 
 	protected override void TrueSaveSelectionState(DataFiltersSelectionState filtersState)
@@ -84,9 +84,9 @@ public class OpponentsFilter : TeamDependentFilter<OpponentsFilter, Team>, ICBox
 		};
 	}
 
-	private static IComparer<Team> CreateModelComparer()
+	private static IComparer<Model.Games.Team> CreateModelComparer()
 	{
 		// Orders teams by full name.
-		return new EntityComparer<Team>((Team team) => team.FullName);
+		return new EntityComparer<Model.Games.Team>((Model.Games.Team team) => team.FullName);
 	}
 }

@@ -1,3 +1,4 @@
+using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using System.Collections.Generic;
 using System.Linq;
 using TelvaRia.Model.DataFilters.Persistance;
@@ -24,7 +25,7 @@ namespace TelvaRia.Model.DataFilters.TagAuthors
 
         public override bool IsServerFilter => true;
 
-        public override IFilterFacetGroupState GetState() => new TagAuthorsFilterState(this);
+        public override IFilterFacetGroupState<HeatMapShot> GetState() => new TagAuthorsFilterState(this);
 
         public override ISelectionState GetFilterSelectionState(DataFiltersSelectionState filtersState)
         {

@@ -1,3 +1,4 @@
+using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using ReactiveUI;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Expressions;
@@ -203,7 +204,7 @@ namespace TelvaRia.Model.DataFilters.Team
             _modelResetSubject?.OnNext(Unit.Default);
         }
 
-        public override IFilterFacetGroupState GetState() => new TeamFilterState(this);
+        public override IFilterFacetGroupState<HeatMapShot> GetState() => new TeamFilterState(this);
 
         public override void Save(DataFiltersSelectionState state)
         {
