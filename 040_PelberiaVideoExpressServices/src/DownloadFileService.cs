@@ -37,7 +37,7 @@ namespace Pelberia.VideoExpress.Services
         public async Task Download(IDownloadRange file)
         {
             //This retries individual streams until they are done downloading, this includes opening a stream with just the remainingBytes
-            await CollectionExtensions.AwaitAndRetry(async () => {   
+            await Pelberia.VideoExpress.Model.Extensions.CollectionExtensions.AwaitAndRetry(async () => {   
                 await DownloadUntilComplete(file);
             }, file.Job.CancellationToken, x =>  Log.Error(x, x.FullDetails()));
             if (file.Complete)
@@ -364,7 +364,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 Task.Run(async () =>
                 {
-                    await  CollectionExtensions.AwaitAndRetry(async () =>
+                    await  Pelberia.VideoExpress.Model.Extensions.CollectionExtensions.AwaitAndRetry(async () =>
                     {
                         while (true)
                         {
