@@ -52,7 +52,7 @@ namespace Pelberia.VideoExpress
             
             var settings = new RefitSettings
             {
-                AuthorizationHeaderValueGetter = (req, ct) => GetAccessToken(),
+                AuthorizationHeaderValueGetter = (req, ct) => new ValueTask<string>(GetAccessToken()),
                 CollectionFormat = CollectionFormat.Multi,
                 ContentSerializer = new SystemTextJsonContentSerializer(new JsonSerializerOptions
                 {
@@ -73,7 +73,7 @@ namespace Pelberia.VideoExpress
         {
             var authService = Locator.Current.GetService<IAuthenticationService>();
 
-            if (!authService.IsAuthenticated)
+            if (string.IsNullOrEmpty(authService.AccessToken) || authService.AccessTokenExpiration <= DateTimeOffset.Now)
                 throw new InvalidOperationException("Access token is not set or is expired");
 
             return Task.FromResult(authService.AccessToken);
