@@ -1,7 +1,7 @@
 namespace TelvaRia.Core.ViewModels.Filters
 {
 	using Extensions;
-	using Filtering;
+	using Pelberia.Filtering;
 	using TelvaRia.Core.Services.StateProvider.Filters;
 	using TelvaRia.Core.StateProviders;
 	using TelvaRia.Data.Services.Facets;
