@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Pelberia.Data;
+using static Pelberia.Data.Composition.Flow;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using Serilog;
