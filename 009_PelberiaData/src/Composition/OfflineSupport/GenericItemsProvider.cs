@@ -52,6 +52,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
         onlineTsk: async cancel => await _webProvider.GetAll(cancel).ConfigureAwait(false),
         offlineUpdate: genericItems => _genericItemsStore.OfflineUpdate(genericItems, cancellation),
         mergeOfflineChanges: async context => await ApplyGenericItemChanges(context.Result),
+        publishChanges: null,
         cancellation: cancellation);
     }
 
@@ -68,6 +69,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
         onlineTsk: async cancel => await _webProvider.GetAllByType(type, cancel).ConfigureAwait(false),
         offlineUpdate: genericItem => _genericItemsStore.OfflineUpdate(genericItem, cancellation),
         mergeOfflineChanges: async context => await ApplyGenericItemChanges(context.Result, type),
+        publishChanges: null,
         cancellation: cancellation);
     }
 
@@ -81,6 +83,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
         offlineTsk: async cancel => await _localProvider.GetById(id, cancel).ConfigureAwait(false),
         onlineTsk: async cancel => await _webProvider.GetById(id, cancel).ConfigureAwait(false),
         offlineUpdate: genericItem => _genericItemsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
+        publishChanges: null,
         cancellation: cancellation);
     }
 

@@ -39,6 +39,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
         offlineTsk: async cancel => await _localPracticeSessions.GetAll(cancel).ConfigureAwait(false),
         onlineTsk: async cancel => await _webPracticeSessions.GetAll(cancel).ConfigureAwait(false),
         offlineUpdate: entities => _practiceSessionsStore.OfflineUpdate(entities, cancellation),
+        publishChanges: null,
         cancellation: cancellation);
     }
 
@@ -51,6 +52,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
        offlineTsk: async cancel => await _localPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
        onlineTsk: async cancel => await _webPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
        offlineUpdate: genericItem => _practiceSessionsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
+       publishChanges: null,
        cancellation: cancellation);
     }
   }
