@@ -1,0 +1,44 @@
+using Pelberia.Data.Local;
+using Pelberia.Data.Local.Sqlite;
+
+namespace Pelberia.Tests.Media;
+
+// The editor's offline data can live in a local SQLite file behind the same collection proxy.
+public class SqliteStoreTests
+{
+    public class Clip : global::LanvaLix.IDocument
+    {
+        public string Id { get; set; }
+        public uint Iid { get; set; }
+        public string Title { get; set; }
+    }
+
+    [Fact]
+    public async Task DocumentsWrittenThroughTheProxyAreReadBackAfterReopening()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"store-{Guid.NewGuid():N}.sqlite");
+        var factory = new SqliteDatabaseProxyFactory();
+        try
+        {
+            using (var db = factory.Create(path, null, ConnectionMode.Write))
+            {
+                await db.EnsureCollection<Clip>("clips");
+                var clips = db.GetCollection<Clip>("clips");
+                Assert.Equal(2, await clips.Upsert(new[] { new Clip { Id = "a", Title = "First" }, new Clip { Id = "b", Title = "Second" } }));
+                await clips.Upsert(new Clip { Id = "a", Title = "First, renamed" });
+                Assert.Equal(1, await clips.Delete("b"));
+            }
+
+            using (var db = factory.Create(path, null, ConnectionMode.Read))
+            {
+                var clips = db.GetCollection<Clip>("clips");
+                Assert.Equal("First, renamed", (await clips.FindById("a")).Title);
+                Assert.Equal(new[] { "a" }, (await clips.Query()).Select(c => c.Id));
+            }
+        }
+        finally
+        {
+            foreach (var file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path) + "*")) File.Delete(file);
+        }
+    }
+}
