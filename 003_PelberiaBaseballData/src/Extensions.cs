@@ -6,6 +6,8 @@ using Pelberia.Baseball.Data.Contracts;
 
 namespace Pelberia.Baseball.Data;
 
+using Asset = LanvaLix.Assets.Asset;
+
 public static partial class Extensions
 {
     /// <summary>

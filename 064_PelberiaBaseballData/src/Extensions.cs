@@ -13,6 +13,8 @@ using LanvaLix.Sport;
 
 namespace Pelberia.Baseball.Data;
 
+using Asset = LanvaLix.Assets.Asset;
+
 public static partial class Extensions
 {
     #region VideoImport

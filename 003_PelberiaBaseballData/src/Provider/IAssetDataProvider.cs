@@ -6,6 +6,8 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Baseball.Data.Provider
 {
+    using Asset = LanvaLix.Assets.Asset;
+
     public interface IAssetDataProvider
     {
         /// <summary>

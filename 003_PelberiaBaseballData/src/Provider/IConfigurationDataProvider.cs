@@ -2,6 +2,7 @@ using LanvaLix.Config;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 namespace Pelberia.Baseball.Data.Provider
 {

@@ -1,4 +1,5 @@
 using LanvaLix.Config;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 namespace Pelberia.Baseball.Data.Provider
 {

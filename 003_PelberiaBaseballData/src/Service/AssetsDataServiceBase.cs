@@ -14,6 +14,8 @@ using LanvaLix.Sport.Baseball;
 
 namespace Pelberia.Baseball.Data.Service
 {
+    using Asset = LanvaLix.Assets.Asset;
+
     /// <summary>
     /// Common functionality used by different asset data services
     /// </summary>

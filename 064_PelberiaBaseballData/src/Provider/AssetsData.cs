@@ -5,6 +5,8 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Baseball.Data.Provider;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Helpers for spotting and stripping placeholder events from a content group's event time map.
 /// </summary>

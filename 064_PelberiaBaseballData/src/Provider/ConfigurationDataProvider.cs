@@ -1,5 +1,6 @@
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Config;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 namespace Pelberia.Baseball.Data.Provider;
 

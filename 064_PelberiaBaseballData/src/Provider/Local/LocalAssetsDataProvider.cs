@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Baseball.Data.Provider.Local
 {
+    using Asset = LanvaLix.Assets.Asset;
+
     internal sealed class LocalAssetsDataProvider : LocalAggRootChildDataProvider<Asset>, IAssetDataProvider
     {
         internal LocalAssetsDataProvider(

@@ -1,6 +1,7 @@
 using System.Linq.Expressions;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Config;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 namespace Pelberia.Baseball.Data.Provider.Local;
 

@@ -9,6 +9,8 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Baseball.Data.Provider.Web
 {
+    using Asset = LanvaLix.Assets.Asset;
+
     internal sealed class WebAssetsDataProvider : WebDataProviderBase<Asset>, IAssetDataProvider
     {
         internal WebAssetsDataProvider([NotNull] IPelberiaClient webClient, IdFactory idFactory)

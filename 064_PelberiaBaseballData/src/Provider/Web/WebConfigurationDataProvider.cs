@@ -11,6 +11,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 namespace Pelberia.Baseball.Data.Provider.Web;
 

@@ -3,6 +3,7 @@ using Pelberia.Client.HttpClientControls;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using LanvaLix.Config;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 namespace Pelberia.Baseball.Data.Provider.Web;
 

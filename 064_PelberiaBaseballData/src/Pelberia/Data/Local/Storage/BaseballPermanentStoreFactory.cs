@@ -9,6 +9,8 @@ using Pelberia.Data.Entities;
 
 namespace Pelberia.Data.Local.Storage
 {
+    using Asset = LanvaLix.Assets.Asset;
+
     internal sealed class BaseballPermanentStoreFactory : PermanentStoreFactory
     {
         #region Construction
