@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -1,3 +1,5 @@
+using Pelberia.Common.ViewModels;
+
 namespace TelvaRia.Core.ViewModels;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using ReactiveUI;
+
 namespace TelvaRia.Core.ViewModels;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using TelvaRia.Core.Services;
 using TelvaRia.Model.Services;
 using Pelberia.Common;

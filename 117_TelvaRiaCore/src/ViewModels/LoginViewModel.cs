@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using System.Diagnostics;
 using System.Reactive.Concurrency;
 using Serilog;

@@ -133,8 +133,8 @@ namespace TelvaRia.Controls.HeatMap.Metadata
                 Height = layer.Height,
             };
             g.Children.Add(copy);
-            var rtb = AvaloniaLocator.Current.GetService<IPlatformRenderInterface>().CreateRenderTargetBitmap(size, dpi);
-            ImmediateRenderer.Render(copy, rtb);
+            var rtb = new RenderTargetBitmap(size, dpi);
+            rtb.Render(copy);
             RawBitmapData
  ret;
 

@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;

@@ -1,6 +1,6 @@
 namespace TelvaRia.Core.ViewModels.Filters
 {
-	using Controls.HeatMap.Specialized.MultiGame.Model;
+	using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 	using Leaderboards;
 	using System.Collections;
 	using System.Collections.Generic;

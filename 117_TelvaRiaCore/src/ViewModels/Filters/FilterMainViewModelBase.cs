@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using TelvaRia.Core.Extensions;
 using System.Linq;
 

@@ -5,7 +5,7 @@ namespace TelvaRia.Core.ViewModels.Filters
 	using TelvaRia.Core.Extensions;
 	using System;
 	using System.Collections.Generic;
-	using Controls.HeatMap.Specialized.MultiGame.Model;
+	using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 	using Extensions;
 	using Leaderboards;
 	using System.Linq;

@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using ReactiveUI;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Data;
 using TelvaRia.Model.DataFilters.Expressions;

@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 using ReactiveUI;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.ViewModels.Tags;

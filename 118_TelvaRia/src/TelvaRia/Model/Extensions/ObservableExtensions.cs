@@ -92,13 +92,13 @@ namespace TelvaRia.Model.Extensions
         public static IDisposable SubscribeDispatched<T>(
             this IObservable<T> observable,
             Action<T> callback,
-            DispatcherPriority priority = DispatcherPriority.Normal,
+            DispatcherPriority? priority = null,
             bool safeSubscribe = true)
         {
             // The UI thread invocation is awaited inside the error wrapper, so exceptions thrown
             // by the callback on the dispatcher reach the handler too.
             return observable.Select(message =>
-                Observable.FromAsync(() => ExecuteDispatchedTaskAndHandleErrorsIfNeeded(callback, message, priority, safeSubscribe)))
+                Observable.FromAsync(() => ExecuteDispatchedTaskAndHandleErrorsIfNeeded(callback, message, priority ?? DispatcherPriority.Normal, safeSubscribe)))
                 .SelectMany(t => t)
                 .Subscribe();
         }

@@ -200,8 +200,8 @@ namespace TelvaRia.Model.Games
             int homeScore = 0, int awayScore = 0, DateTime utc = default)
             : base(id)
         {
-            SeasonId = seasonId;
-            LeagueId = leagueId;
+            Season = seasonId;
+            League = leagueId;
             Date = date;
             HomeTeam = homeGameTeam;
             Competition = competition;
@@ -219,8 +219,8 @@ namespace TelvaRia.Model.Games
             Utc = utc;
         }
 
-        public EntityId SeasonId { get; }
-        public EntityId LeagueId { get; }
+        public EntityId Season { get; }
+        public EntityId League { get; }
         public DateTime Date { get; }
         public GameTeam HomeTeam { get; }
         public GameTeam AwayTeam { get; }
@@ -273,5 +273,35 @@ namespace TelvaRia.Model.Games
         public DateTime Updated { get; }
 
         public override string ToString() => Text;
+    }
+
+    /// <summary>
+    /// One possession of a game: its event number, the offense and defense teams, free throws
+    /// made, the index of the block it descends from (Bdidx), its plays and the ball handler.
+    /// </summary>
+    public class PossessionEvent : Entity
+    {
+        public PossessionEvent(EntityId id, int eventNum, Game game, EntityId offense, EntityId defense, int ftMade, int bdidx,
+            IReadOnlyList<int> plays, EntityId bPlayer)
+            : base(id)
+        {
+            EventNum = eventNum;
+            Game = game;
+            Offense = offense;
+            Defense = defense;
+            FtMade = ftMade;
+            Bdidx = bdidx;
+            Plays = plays ?? Array.Empty<int>();
+            BPlayer = bPlayer;
+        }
+
+        public int EventNum { get; }
+        public Game Game { get; }
+        public EntityId Offense { get; }
+        public EntityId Defense { get; }
+        public int FtMade { get; }
+        public int Bdidx { get; }
+        public IReadOnlyList<int> Plays { get; }
+        public EntityId BPlayer { get; }
     }
 }

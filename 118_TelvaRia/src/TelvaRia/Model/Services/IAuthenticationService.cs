@@ -4,7 +4,7 @@ using System;
 using System.Reactive;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.Security;
+using Pelberia.Common.Security;
 
 /// <summary>
 /// CurrentUserChanged, LoggedIn and LoggedOut are observables, while token changes and expiry

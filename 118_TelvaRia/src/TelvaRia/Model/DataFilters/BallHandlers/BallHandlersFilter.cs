@@ -1,3 +1,4 @@
+using TelvaRia.Model.Games;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.Utilities;
 using TelvaRia.Model.Utils;

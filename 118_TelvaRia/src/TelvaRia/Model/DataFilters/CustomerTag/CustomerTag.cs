@@ -16,7 +16,7 @@ public class CustomerTag : ReactiveObject, ICustomerTag
     /// <summary>
     /// Max throws on an empty sequence, so this constructor needs at least one same-level tag.
     /// </summary>
-    public CustomerTag(string text, IReadOnlyCollection<Games.CustomerTag> allSameLevelTags)
+    public CustomerTag(string text, IReadOnlyCollection<Model.Games.CustomerTag> allSameLevelTags)
     {
         Text = text;
         AllSameLevelTags = allSameLevelTags;
@@ -61,7 +61,7 @@ public class CustomerTag : ReactiveObject, ICustomerTag
         set => this.RaiseAndSetIfChanged(ref _usagePercentage, value);
     }
     
-    public IReadOnlyCollection<Games.CustomerTag> AllSameLevelTags { get; } 
+    public IReadOnlyCollection<Model.Games.CustomerTag> AllSameLevelTags { get; } 
     public IReadOnlyCollection<uint> Possessions { get; private set; }
     public DateTime Updated { get; }
     public int PossessionsCount => Possessions.Count;

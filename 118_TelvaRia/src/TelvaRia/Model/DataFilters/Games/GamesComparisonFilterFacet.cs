@@ -11,7 +11,7 @@ namespace TelvaRia.Model.DataFilters.Games
     {
         private bool _isSelectedInFilter;
 
-        public GamesComparisonFilterFacet(IDataFilter parent, BasketballGameStats model, IValueFilterPredicate<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot, BasketballGameStats> predicate)
+        public GamesComparisonFilterFacet(IDataFilter parent, BasketballGameStats model, IValueFilterPredicate<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot, BasketballGameStats> predicate)
             : base(parent, model, predicate)
         {}
 

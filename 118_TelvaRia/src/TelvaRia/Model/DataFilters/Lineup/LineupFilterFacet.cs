@@ -16,7 +16,7 @@ namespace TelvaRia.Model.DataFilters.Lineup
         private bool _onCourt;
         private bool _offCourt;
 
-        public LineupFilterFacet(ILineupFilter parent, TelvaRia.Model.Games.Player model, IValueFilterPredicate<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot, TelvaRia.Model.Games.Player> predicate)
+        public LineupFilterFacet(ILineupFilter parent, TelvaRia.Model.Games.Player model, IValueFilterPredicate<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot, TelvaRia.Model.Games.Player> predicate)
             : base(parent, model, predicate)
         {
             Offense = parent.Offense;

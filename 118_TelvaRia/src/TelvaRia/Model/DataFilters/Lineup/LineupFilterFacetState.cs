@@ -17,7 +17,7 @@ namespace TelvaRia.Model.DataFilters.Lineup
         public bool OnCourt { get; }
         public bool OffCourt { get; }
 
-        public override void RestoreState(IFilterFacet<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> facet)
+        public override void RestoreState(IFilterFacet<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> facet)
         {
             // The base restore runs first; the flag setters that follow can then reselect the
             // facet through its subscriptions.

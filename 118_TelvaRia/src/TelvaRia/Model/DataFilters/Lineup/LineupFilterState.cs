@@ -5,7 +5,7 @@ namespace TelvaRia.Model.DataFilters.Lineup
 {
     public class LineupFilterState : FilterFacetGroupState<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot>
     {
-        public LineupFilterState(IFilterFacetGroup<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> filter) : base(filter)
+        public LineupFilterState(IFilterFacetGroup<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> filter) : base(filter)
         {
         }
 
@@ -13,12 +13,12 @@ namespace TelvaRia.Model.DataFilters.Lineup
         /// Every facet in the group is expected to be a LineupFilterFacet; any other type throws on
         /// the cast.
         /// </summary>
-        protected override IFilterFacetState<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> GetState(IFilterFacet<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> facet)
+        protected override IFilterFacetState<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> GetState(IFilterFacet<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> facet)
         {
             return new LineupFilterFacetState((LineupFilterFacet)facet);
         }
 
-        public override bool IsChanged(IFilterFacetGroup<Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> group)
+        public override bool IsChanged(IFilterFacetGroup<Pelberia.Controls.HeatMap.Specialized.MultiGame.Model.HeatMapShot> group)
         {
             CommonContract.RequiresArgumentNotNull(group != null, "group");
 

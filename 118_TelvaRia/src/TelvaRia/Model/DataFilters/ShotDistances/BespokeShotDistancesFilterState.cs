@@ -6,7 +6,7 @@ namespace TelvaRia.Model.DataFilters.ShotDistances
     /// <summary>
     /// Snapshot of the fixed distance-band filter, with no extra state.
     /// </summary>
-    public class BespokeShotDistancesFilterState : Filtering.FilterFacetGroupState<HeatMapShot>
+    public class BespokeShotDistancesFilterState : Pelberia.Filtering.FilterFacetGroupState<HeatMapShot>
     {
         public BespokeShotDistancesFilterState(BespokeShotDistancesFilter filter) : base(filter)
         {            

@@ -6,7 +6,7 @@ namespace TelvaRia.Model.DataFilters.ShotResults
     /// <summary>
     /// Snapshot of the shot results filter, with nothing beyond the base state.
     /// </summary>
-    public class ShotResultsFilterState : Filtering.FilterFacetGroupState<HeatMapShot>
+    public class ShotResultsFilterState : Pelberia.Filtering.FilterFacetGroupState<HeatMapShot>
     {
         public ShotResultsFilterState(ShotResultsFilter filter) : base(filter)
         {            

@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters.Persistance;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using ReactiveUI;
 using TelvaRia.Model.DataFilters;

@@ -8,7 +8,7 @@ namespace TelvaRia.Model.DataFilters.Team
         /// Plain snapshot of a team filter and the resolved entities; values are fixed at
         /// construction.
         /// </summary>
-        public TeamFilterArgs(TeamFilter filter, League league, Season season, Division division, Competition competition, Games.Team team, bool defensive)
+        public TeamFilterArgs(TeamFilter filter, League league, Season season, Division division, Competition competition, Model.Games.Team team, bool defensive)
         {
             Filter = filter;
             League = league;
@@ -29,7 +29,7 @@ namespace TelvaRia.Model.DataFilters.Team
 
         public Competition Competition { get; }
 
-        public Games.Team Team { get; }
+        public Model.Games.Team Team { get; }
 
         public bool Defensive { get; }
     }

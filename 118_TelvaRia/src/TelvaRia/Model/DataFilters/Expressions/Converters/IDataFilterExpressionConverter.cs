@@ -16,3 +16,18 @@ namespace TelvaRia.Model.DataFilters.Expressions.Converters
         TExpression GetExpression([NotNull] TDataFilter filter);
     }
 }
+
+namespace TelvaRia.Model.DataFilters.Expressions.Converters
+{
+    /// <summary>
+    /// A converter picked by the filter's type at run time: it takes any filter and expects the
+    /// one type it was made for.
+    /// </summary>
+    public interface IDataFilterExpressionConverter<TExpression>
+        where TExpression : IDataFilterExpression
+    {
+        IFilteringContext Context { get; set; }
+
+        TExpression GetExpression(IFilter filter);
+    }
+}

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using System;
 
 namespace TelvaRia.Model.DataFilters.Persistance.Tags
