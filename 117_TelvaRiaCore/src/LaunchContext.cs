@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Model;
 using System;
 using System.Collections.Specialized;

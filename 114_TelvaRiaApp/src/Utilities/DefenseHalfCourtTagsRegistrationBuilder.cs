@@ -1,3 +1,4 @@
+using Pelberia;
 using System;
 using System.Linq;
 using System.Collections.Generic;

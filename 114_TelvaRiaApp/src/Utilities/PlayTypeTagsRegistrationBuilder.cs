@@ -1,3 +1,4 @@
+using Pelberia;
 using LightInject;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.ViewModels.Tags;

@@ -1,3 +1,4 @@
+using Pelberia;
 using Avalonia.Controls;
 using Avalonia.Controls.Generators;
 

@@ -1,3 +1,4 @@
+using Pelberia;
 using Avalonia;
 using Avalonia.Collections;
 using Avalonia.Controls;

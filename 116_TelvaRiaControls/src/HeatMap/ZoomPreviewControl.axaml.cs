@@ -1,3 +1,4 @@
+using Pelberia;
 using System;
 using System.Collections.Generic;
 using TelvaRia.Controls.HeatMap.Contracts;

@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Data;
 using System.Net.Http;
 using Serilog;

@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Model;

@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;

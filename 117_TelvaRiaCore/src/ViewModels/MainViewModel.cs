@@ -1,3 +1,4 @@
+using Pelberia;
 using Avalonia.Threading;
 using DynamicData;
 using LightInject;

@@ -18,6 +18,8 @@ namespace TelvaRia.Data
 {
     using Api = LanvaLix;
     using BasicMoniker = TelvaRia.Model.BasicMoniker;
+    using CustomerTag = TelvaRia.Model.Games.CustomerTag;
+    using User = TelvaRia.Model.User;
 
     public static class ModelBuilder
     {

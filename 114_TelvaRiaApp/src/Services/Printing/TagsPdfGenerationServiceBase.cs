@@ -1,3 +1,4 @@
+using Pelberia;
 using System;
 using TelvaRia.Core.ViewModels.Filters.Team;
 using Pelberia.Common;

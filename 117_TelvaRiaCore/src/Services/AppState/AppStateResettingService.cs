@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Collections.Generic;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.StateProviders;

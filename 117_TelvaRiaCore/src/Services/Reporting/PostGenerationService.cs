@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model;

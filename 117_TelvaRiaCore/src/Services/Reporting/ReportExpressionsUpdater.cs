@@ -1,3 +1,4 @@
+using Pelberia;
 using JetBrains.Annotations;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.StateProviders;

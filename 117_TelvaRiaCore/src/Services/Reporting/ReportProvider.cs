@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Model.Reporting;
 using TelvaRia.Model.Services;

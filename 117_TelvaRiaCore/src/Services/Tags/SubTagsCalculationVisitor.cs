@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Linq;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.Tags.CustomerTags;

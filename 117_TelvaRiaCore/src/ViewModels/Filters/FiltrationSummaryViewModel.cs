@@ -1,3 +1,5 @@
+using Pelberia;
+
 namespace TelvaRia.Core.ViewModels.Filters
 {
 	using Services.StateProvider.Filters;

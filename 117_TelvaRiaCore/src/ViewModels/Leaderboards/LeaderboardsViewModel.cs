@@ -1,3 +1,4 @@
+using Pelberia;
 using Pelberia.Common.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Linq.Expressions;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.DataPanel.Games;

@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Model.DataFilters.Expressions;

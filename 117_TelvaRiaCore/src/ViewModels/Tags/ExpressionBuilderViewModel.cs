@@ -1,3 +1,4 @@
+using Pelberia;
 using Avalonia.Threading;
 using ReactiveUI;
 using TelvaRia.Core.Services.Reporting;

@@ -1,3 +1,4 @@
+using Pelberia;
 using ReactiveUI;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model.DataFilters;

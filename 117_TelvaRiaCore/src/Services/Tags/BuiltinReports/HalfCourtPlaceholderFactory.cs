@@ -1,3 +1,4 @@
+using Pelberia;
 using TelvaRia.Data.Extensions;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;

@@ -1,3 +1,4 @@
+using Pelberia;
 using System;
 using System.Collections.Generic;
 using System.Linq;

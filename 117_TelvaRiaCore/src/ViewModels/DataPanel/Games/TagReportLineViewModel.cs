@@ -1,3 +1,4 @@
+using Pelberia;
 using ReactiveUI;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.DataFilters.Expressions;

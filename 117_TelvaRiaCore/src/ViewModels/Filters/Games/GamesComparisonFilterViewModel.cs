@@ -1,3 +1,4 @@
+using Pelberia;
 using ReactiveUI;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.StateProviders;

@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Reactive.Linq;
 using ReactiveUI;
 using TelvaRia.Core.Extensions;

@@ -1,3 +1,4 @@
+using Pelberia;
 using Serilog;
 using TelvaRia.Core.Enums;
 using TelvaRia.Core.Extensions;

@@ -1,3 +1,5 @@
+using Pelberia;
+
 namespace TelvaRia.Core.ViewModels.Tags.PlayTypes
 {
     /// <summary>

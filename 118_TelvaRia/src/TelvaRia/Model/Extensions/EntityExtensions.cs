@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Linq;
 using Pelberia.Common;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
