@@ -51,7 +51,7 @@ namespace Pelberia.VideoExpress.App.Controls
                     this.Close(result);
             };
 
-            this.FindControl<IPanel>(panel).Children.Add(button);
+            this.FindControl<Panel>(panel).Children.Add(button);
         }
     }
 }

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 namespace Pelberia.VideoExpress.App.Views
 {
     /// <summary>
-    /// Borderless dialog (HasSystemDecorations is off in the markup); its DataContext is an
+    /// Borderless dialog (SystemDecorations is None in the markup); its DataContext is an
     /// AttachFilmExchangeInviteViewModel instance created by the markup itself.
     /// </summary>
     public sealed class AttachFilmExchangeWindow : DraggableWindow

@@ -69,14 +69,14 @@ namespace Pelberia.VideoExpress.App.Views
                 buttonCaptions = new string[] { Buttons.OK };
 
             // Each button's result is its zero-based index, so the first caption returns 0.
-            this.FindControl<IPanel>("pnlButtons").Children.AddRange(Enumerable.Range(0, buttonCaptions.Length).Select(i => CreateButton(buttonCaptions[i], i)));
+            this.FindControl<Panel>("pnlButtons").Children.AddRange(Enumerable.Range(0, buttonCaptions.Length).Select(i => CreateButton(buttonCaptions[i], i)));
         }
 
 
         public MessageBoxWindow(RichText text, string caption, MessageButtons buttons = MessageButtons.OK, MessageIcon icon = MessageIcon.None, string[] buttonCaptions = null)
             : this(text, caption, icon, new object())
         {
-            this.FindControl<IPanel>("pnlButtons").Children.AddRange(CreateButtons(buttons, buttonCaptions));
+            this.FindControl<Panel>("pnlButtons").Children.AddRange(CreateButtons(buttons, buttonCaptions));
         }
 
 
