@@ -1,6 +1,5 @@
 using LanvaLix;
 using LanvaLix.Editor;
-using LanvaLix.Enums;
 
 namespace Pelberia.Editor;
 

@@ -1,6 +1,5 @@
 using Pelberia.Editor.Model.Content.Interfaces;
 using LanvaLix.Sport;
-using LanvaLix.Team;
 
 namespace Pelberia.Editor.Model
 {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Client.Validation;
-using Pelberia.Client.Validation.Helpers;
 using Pelberia.Editor.Model.Model.Playlist;
 
 namespace Pelberia.Editor.Model;

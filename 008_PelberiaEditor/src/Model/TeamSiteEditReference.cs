@@ -1,5 +1,3 @@
-using Pelberia.Editor.Model.Browse.Models;
-using LanvaLix.Enums;
 
 namespace Pelberia.Editor.Model
 {

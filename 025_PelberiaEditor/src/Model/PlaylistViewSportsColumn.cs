@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using Pelberia.Client.Validation;
-using Pelberia.Editor.Services.Model.Sport.Interfaces;
 using Pelberia.Editor.Services.Sport;
 
 namespace Pelberia.Editor.Model;

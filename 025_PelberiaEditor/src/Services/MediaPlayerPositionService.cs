@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Diagnostics;
 using Pelberia.Client.Telemetry;
-using Pelberia.Editor.Resources;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Telemetry;
 using Pelberia.Editor.Model.Events;

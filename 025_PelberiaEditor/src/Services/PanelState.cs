@@ -4,14 +4,11 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Pelberia.Client.Media;
 using Pelberia.Editor.Infrastructure.Events;
-using Pelberia.Editor.Infrastructure.Events.Content;
-using Pelberia.Editor.Infrastructure.Events.Sync;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Editor.ViewModels.Configuration;
 
 namespace Pelberia.Editor.Services {
     /// <summary>

@@ -1,10 +1,7 @@
 using Pelberia.Editor.Infrastructure.Services;
 using Pelberia.Editor.Model.Configuration;
-using Pelberia.Editor.Model.LivePreview.Interfaces;
-using Pelberia.Editor.Model.Timeline.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Editor.Utilities;
 using Pelberia.Client.Skia.Services;
 
 namespace Pelberia.Editor.Services

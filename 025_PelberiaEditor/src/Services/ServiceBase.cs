@@ -1,8 +1,6 @@
 using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Events;
-using Pelberia.Editor.Infrastructure.Services.Platform.Extensibility;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Model.Modularity;
 
 namespace Pelberia.Editor.Services;
 

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.ComponentModel;
 using Newtonsoft.Json;
-using Pelberia.Client.Core.Extensions;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
 using SkiaSharp;

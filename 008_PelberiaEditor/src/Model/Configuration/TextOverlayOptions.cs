@@ -7,6 +7,9 @@ using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Abstraction.Line;
 using Pelberia.Client.Skia.Shapes.Enums;
 using Pelberia.Editor.ViewModel.Dialogs.TextOverlays;
+using StrokeTypes = Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes;
+using LineArrowTypes = Pelberia.Client.Skia.Shapes.Abstraction.Line.LineArrowTypes;
+using LineElementTypes = Pelberia.Client.Skia.Shapes.Abstraction.Line.LineElementTypes;
 
 namespace Pelberia.Editor.Model.Configuration;
 

@@ -1,4 +1,3 @@
-using Pelberia.Editor.Model.Shared;
 using System.Collections.Generic;
 
 namespace Pelberia.Editor.Model.Events;

@@ -7,12 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelberia.Editor.Model.Content.Interfaces;
-using Pelberia.Client.Controls.Video;
 using LanvaLix.Tagging;
-using Pelberia.Data.Sync;
-using LanvaLix.PlayInformation;
 using Pelberia.Client.Controls.TextOverlay;
-using LanvaLix.Analysis;
 
 namespace Pelberia.Editor.Model.Events;
 

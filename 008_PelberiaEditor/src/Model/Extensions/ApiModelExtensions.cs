@@ -11,6 +11,7 @@ using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using VideoSource = LanvaLix.Assets.VideoSource;
 
 namespace Pelberia.Editor.Model.Extensions
 {

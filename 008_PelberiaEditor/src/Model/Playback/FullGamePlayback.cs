@@ -12,5 +12,12 @@ public enum FullGamePlayback
     /// Marked obsolete rather than removed, so existing values stay valid.
     /// </summary>
     [Obsolete("Do not use PresentationMode. Use ClipToClip mode instead.")]
-    PresentationMode
+    PresentationMode,
+    /// <summary>
+    /// Values of the older playlist and sequencer playback settings (whole game, clips only, or
+    /// both), read only by the playback options migration.
+    /// </summary>
+    Game,
+    Clip,
+    GameAndClip
 }

@@ -1,6 +1,5 @@
 using Pelberia.Editor.Infrastructure.Events;
 using LanvaLix.Editor;
-using LanvaLix.Statistics;
 using LanvaLix.Tagging;
 using System;
 using System.Collections.Generic;

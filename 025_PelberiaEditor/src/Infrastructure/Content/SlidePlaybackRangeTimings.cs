@@ -1,5 +1,4 @@
 using Pelberia.Data;
-using Synergy.Extensions;
 
 namespace Pelberia.Editor.Infrastructure.Content;
 

@@ -1,7 +1,6 @@
 using Serilog;
 using Pelberia.Data;
 using Pelberia.Editor.Model;
-using LanvaLix.Customer;
 
 namespace Pelberia.Editor.Infrastructure.Extensions;
 

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Serilog;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Configuration;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.Services.Interfaces;
 
 namespace Pelberia.Editor.Services.Configuration;

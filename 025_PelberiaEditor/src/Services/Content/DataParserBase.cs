@@ -1,6 +1,5 @@
 using LanvaLix;
 using LanvaLix.Baseball.Consolidated.Source;
-using LanvaLix.Configuration;
 using LanvaLix.Editor;
 using LanvaLix.Editor.BasketballIntegration;
 using LanvaLix.Sport;

@@ -1,5 +1,4 @@
 using Pelberia.Editor.Model.Configuration;
-using Pelberia.Editor.Model.Configuration.Defaults;
 
 namespace Pelberia.Editor.Services.Interfaces;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using ReactiveUI;
-using Synergy.Actions;
 using Pelberia.Client.Media;
 using Pelberia.Client.Media.Interfaces;
 using Pelberia.Editor.Model;

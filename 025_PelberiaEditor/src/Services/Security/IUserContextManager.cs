@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Pelberia.Editor.Services.Security
 {
+    using Sport = LanvaLix.Sport.Sport;
     /// <summary>
     /// Holds the active user profile and that user's sport choices; Current is null until a profile
     /// is set.

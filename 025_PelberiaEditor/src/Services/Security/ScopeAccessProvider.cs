@@ -1,5 +1,4 @@
 using System.Linq;
-using Pelberia.Client.Media.Design;
 using Pelberia.Data.Web;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Enums;

@@ -11,11 +11,11 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
 using LanvaLix.Security;
 using LanvaLix.Sport;
-using Pelberia.Security.Authorization;
 using Serilog;
 
 namespace Pelberia.Editor.Services.Security
 {
+    using Sport = LanvaLix.Sport.Sport;
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Refactoring", "S4487", Justification = "Properties are useful for debugging")]
     public partial class SessionManager : ISessionManager
     {

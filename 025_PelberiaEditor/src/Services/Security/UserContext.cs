@@ -8,10 +8,10 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
 using LanvaLix.Security;
 using LanvaLix.Sport;
-using Pelberia.Security.Authorization;
 
 namespace Pelberia.Editor.Services.Security
 {
+    using Sport = LanvaLix.Sport.Sport;
     /// <summary>
     /// Holds the current profile. UserProfile.None means signed out and is set at construction.
     /// </summary>

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Serilog;
 using Pelberia.Data;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;

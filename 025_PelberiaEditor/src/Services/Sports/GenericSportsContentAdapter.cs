@@ -1,4 +1,4 @@
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.Services.Sports;
 using LanvaLix.Editor;
 

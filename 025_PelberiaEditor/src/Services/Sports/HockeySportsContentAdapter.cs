@@ -5,7 +5,7 @@ using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Data;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Editor.Data.Model;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.ViewModel.Extensions;
 using LanvaLix.Editor;
 using LanvaLix.Sport;

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Serilog;
 using Pelberia.Data;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using System;

@@ -11,7 +11,6 @@ using Pelberia.Data.Queries;
 using Pelberia.Data.Storage;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
-using Pelberia.Editor.Infrastructure.Services.Media.Sync;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services;

@@ -6,7 +6,6 @@ using Pelberia.Client;
 using Pelberia.Client.CowboyRemote.Interfaces;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Telemetry;
-using Pelberia.Editor.Events;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Interfaces;

@@ -7,7 +7,6 @@ using Pelberia.Client.Media.Core;
 using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Client.Media.Core.Utilities;
-using Pelberia.Controls.Base;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.Infrastructure.Interfaces;

@@ -12,7 +12,6 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Extensions;
-using Pelberia.Editor.Services.Composition;
 using Pelberia.Editor.Services.Content.Interfaces;
 using Pelberia.Editor.Services.Interfaces;
 

@@ -1,12 +1,11 @@
 using Pelberia.Client;
-using Pelberia.Client.IO;
 using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Services.Content.Interfaces;
 using Pelberia.Editor.Services.Interfaces;
@@ -16,7 +15,6 @@ using Pelberia.Vid.Sdk.Model.Common;
 using Pelberia.Vid.Sdk.Model.Cut;
 using Pelberia.Vid.Sdk.Service.Concat;
 using System.Reactive.Disposables;
-using Pelberia.Client.IO.Operations;
 
 namespace Pelberia.Editor.Services.Content.Export;
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using Pelberia.Data.Mvvm;
 using LanvaLix.Editor;
-using Synergy.Utils;
 
 namespace Pelberia.Editor.Services.Content.Export;
 

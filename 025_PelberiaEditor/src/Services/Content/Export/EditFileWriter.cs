@@ -8,7 +8,6 @@ using System.Text;
 using System.Threading;
 using Serilog;
 using Pelberia.Data;
-using Pelberia.Data.Mvvm;
 using Pelberia.Data.Utils;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;

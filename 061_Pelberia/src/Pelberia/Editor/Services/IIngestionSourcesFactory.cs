@@ -4,9 +4,9 @@ using System.Threading.Tasks;
 namespace Pelberia.Editor.Services;
 
 /// <summary>
-/// Returns local ingestion sources and library sources as two separate sequences in one call.
+/// Returns the video and the audio ingestion sources as two separate sequences in one call.
 /// </summary>
 public interface IIngestionSourcesFactory
 {
-    Task<(IEnumerable<IngestionSource> localItems, IEnumerable<IngestionSource> skypeProLibrary)> GetAllAsync();
+    Task<(IEnumerable<IngestionSource> video, IEnumerable<IngestionSource> audio)> GetAllAsync();
 }

@@ -1,7 +1,6 @@
 using Serilog;
 using SkiaSharp;
 using Pelberia.Client.Controls.TextOverlay.Legacy.GraphicLayer;
-using Pelberia.Client.Controls.TextOverlay.ViewModels.ShapeFactory;
 using Pelberia.Client.Skia.Shapes.Enums;
 using Pelberia.Editor.Model.Configuration;
 

@@ -4,7 +4,6 @@ using Pelberia.Client.Media;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
-using Pelberia.Media.Domain;
 using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CsvHelper;
 using CsvHelper.Configuration;
-using Synergy.Communication.Core.Data.Cows;
 
 namespace Pelberia.Editor.Infrastructure.Services.Media.Local;
 

@@ -7,10 +7,7 @@ using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Queries;
 using Pelberia.Editor.Model.Configuration;
-using LanvaLix.Commands.Editor;
-using LanvaLix.Contracts;
 using LanvaLix.Editor;
-using LanvaLix.Queries;
 
 
 namespace Pelberia.Editor.Infrastructure.Services.Media.Local

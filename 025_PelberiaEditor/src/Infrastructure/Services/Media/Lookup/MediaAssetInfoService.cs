@@ -16,7 +16,6 @@ using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Extensions.Http.Client;
 using Pelberia.Media.Formats.HLS;
 using Pelberia.SourceManager.VMS.Services.Interfaces;
 using Pelberia.Editor.Infrastructure.Extensions;

@@ -1,5 +1,4 @@
 using Pelberia.Editor.Model;
-using Pelberia.Editor.Model.Content.Base;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Model.Playback;

@@ -26,6 +26,7 @@ using Uri = System.Uri;
 using VidDevice = Pelberia.Vid.Sdk.Model.Encode.Device;
 
 namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services;
+using Asset = LanvaLix.Assets.Asset;
 
 /// <summary>
 /// Runs at most one live capture at a time: _ingestionJob holds the current job and every pause,

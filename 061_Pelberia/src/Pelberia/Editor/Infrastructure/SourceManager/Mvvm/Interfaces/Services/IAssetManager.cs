@@ -9,6 +9,7 @@ using Unit = System.Reactive.Unit;
 
 namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Holds the asset view models keyed by asset id and publishes their changes as a DynamicData
     /// change set.

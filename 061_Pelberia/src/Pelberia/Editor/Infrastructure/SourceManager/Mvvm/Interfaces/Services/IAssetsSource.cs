@@ -5,6 +5,7 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Loads, creates and deletes assets, both locally and remotely.
     /// </summary>

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services
 {
+    using Asset = LanvaLix.Assets.Asset;
     /// <summary>
     /// Provides and manages live captures.
     /// </summary>

@@ -16,6 +16,7 @@ using System.Reactive.Subjects;
 using ReactiveUI;
 
 namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.HyperAsset;
+using Asset = LanvaLix.Assets.Asset;
 
 /// <summary>
 /// Observable cache of asset view models keyed by AssetId, kept in step with the assets source, the
