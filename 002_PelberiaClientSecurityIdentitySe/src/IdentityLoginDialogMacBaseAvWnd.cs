@@ -10,7 +10,6 @@ using Avalonia.Platform;
 using Avalonia.Controls.Primitives;
 using ReactiveUI;
 using Pelberia.Security.IdentityServer.Mac.Simple;
-using Pelberia.Client.Security.WebView.Host;
 using Control = Avalonia.Controls.Control;
 using Window = Avalonia.Controls.Window;
 

@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Disposables;
 using AppKit;
 using CoreGraphics;
-using Pelberia.Client.Security.WebView.Host;
 
 namespace Pelberia.Security.IdentityServer.Mac
 {

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Pelberia.Security.IdentityServer.Mac.Simple;
-using Pelberia.Client.Security.WebView.Host;
 using WebKit;
 
 namespace Pelberia.Security.IdentityServer.Mac;

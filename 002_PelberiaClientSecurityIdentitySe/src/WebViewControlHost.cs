@@ -4,7 +4,6 @@ using Avalonia.Controls;
 using Avalonia.Controls.Platform;
 using Avalonia.Platform;
 using Pelberia.Security.IdentityServer.Mac.Simple;
-using Pelberia.Client.Security.WebView.Host;
 using WebKit;
 using Foundation;
 using AppKit;
