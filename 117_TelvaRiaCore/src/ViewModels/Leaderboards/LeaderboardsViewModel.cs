@@ -1,3 +1,5 @@
+using Pelberia;
+using Pelberia.Common.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
