@@ -1,3 +1,5 @@
+using SkiaSharp;
+
 namespace Pelberia.Client.Controls.ShotChart.Controls;
 
 public class ShowZonesIconView : ShotChartThemeView

@@ -1,3 +1,4 @@
+using SkiaSharp;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
