@@ -21,6 +21,13 @@ namespace Pelberia.Data.Local.LiteDb
         }
 
         /// <summary>
+        /// The store-neutral entry point: LiteDB opens every file for reading and writing, so the
+        /// connection mode does not change how it is opened, and no legacy file is looked for.
+        /// </summary>
+        public IDatabaseProxy Create(string dbPath, string appSuffix, ConnectionMode connectionMode) =>
+            Create(dbPath, appSuffix, false, Array.Empty<string>());
+
+        /// <summary>
         /// The file for the current app suffix is created from the first existing legacy file only
         /// when useLegacyDb is set and the current file is missing.
         /// </summary>
@@ -159,7 +166,7 @@ namespace Pelberia.Data.Local.LiteDb
         {
             if (!collections.Contains(collectionName)) return;
             var dataCollection = db.GetCollection<BsonDocument>(collectionName);
-            var all = dataCollection.Query();
+            var all = dataCollection.Query().GetAwaiter().GetResult();
             foreach (var doc in all)
             {
                 recordModification(doc);
