@@ -1,3 +1,5 @@
+using Pelberia;
+
 namespace TelvaRia.Core.ViewModels.Filters
 {
 	using Services.StateProvider.Filters;
@@ -5,7 +7,7 @@ namespace TelvaRia.Core.ViewModels.Filters
 	using TelvaRia.Core.Extensions;
 	using System;
 	using System.Collections.Generic;
-	using Controls.HeatMap.Specialized.MultiGame.Model;
+	using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 	using Extensions;
 	using Leaderboards;
 	using System.Linq;
