@@ -1,5 +1,3 @@
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Data.Builders.Codec;
 using Pelberia.Baseball.Data.Contracts;
 
 // ReSharper disable ArrangeModifiersOrder
@@ -8,7 +6,7 @@ using Pelberia.Baseball.Data.Contracts;
 
 namespace Pelberia.Baseball.Data;
 
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// Single-id convenience over the batch lookup. Yields null when the provider returns nothing

@@ -32,10 +32,8 @@ using Pelberia.Client.Web.Operations.Basketball;
 using Pelberia.Client.Web.Operations.Baseball;
 using Pelberia.Client.Web.OperationsLegacy;
 using Pelberia.Client.Web.Operations.QA;
-using Pelberia.Client.Web.Tagging;
 using Pelberia.Client.Web.Security;
 using Pelberia.Client.Web.Sport;
-using Pelberia.Client.Web.Ticketing;
 using Pelberia.Client.Web.VideoAnalysis;
 using Pelberia.Client.Web.Transport;
 using LanvaLix.Baseball.Consolidated;
@@ -435,7 +433,7 @@ namespace Pelberia.Client.Web
         /// is the returned access token stored for later requests; a failed login leaves the
         /// previously stored token in place.
         /// </summary>
-        public async Task<LoginResult> Login(String userName, String password, LanvaLix.PelberiaSite pelberiaSite)
+        public async Task<LoginResult> Login(String userName, String password, LanvaLix.SynergySite pelberiaSite)
         {
             LoginResult result = await sessions.Login(userName, password, pelberiaSite).ConfigureAwait(false);
             if (result.Success)

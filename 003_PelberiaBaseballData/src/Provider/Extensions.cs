@@ -1,14 +1,7 @@
 using Newtonsoft.Json;
 using Pelberia.Api.Commands;
 using Pelberia.Baseball.Data.Contracts;
-using Pelberia.Baseball.Data.Model;
 using Pelberia.Baseball.DataContracts;
-using Pelberia.Baseball.DataContracts.Feeds;
-using Pelberia.Baseball.DataContracts.Transformation;
-using Pelberia.Baseball.DataContracts.Validation;
-using Pelberia.Baseball.Infrastructure.Model;
-using Pelberia.Baseball.Model.Claims;
-using Pelberia.Baseball.Model.Video;
 using Pelberia.Client;
 using Pelberia.Client.Web;
 using Pelberia.Common;
@@ -27,7 +20,6 @@ using Pelberia.Security.Http.Client;
 using System.Extensions;
 using Pelberia.Job.Model;
 using JetBrains.Annotations;
-using Pelberia.Baseball.Data.Contracts.Events;
 using LanvaLix.Configuration;
 using LanvaLix.Config;
 using LanvaLix.Stats.Calculations;
@@ -38,13 +30,6 @@ using LanvaLix.DataLog;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Pelberia.Api.Stats.Calculations;
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Data.Builders.Historical;
-using Pelberia.Baseball.DataContracts.loader;
-using Pelberia.Baseball.Model.Base.Configuration.Codes;
-using Pelberia.Baseball.Model.Base.Configuration.Coding;
-using Pelberia.Baseball.Model.ClientHeadquarters;
-using Pelberia.Baseball.Model.ClientHeadquarters.Schedule;
 using Pelberia.Diagnostics.Contracts.Tracing;
 using LanvaLix.DataTranslation;
 using LanvaLix.Stats;
@@ -58,7 +43,7 @@ using QueryCommandResult = QueryCommandResult<APIConfigurationQuery>;
 /// Convenience wrappers over the provider contracts: retry confirmation, single-id lookups, and
 /// calls that never throw.
 /// </summary>
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// Installs a retry decision for failed queries; dispose the returned handle to remove it. The

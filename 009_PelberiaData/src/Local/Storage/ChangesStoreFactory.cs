@@ -8,6 +8,8 @@ using Pelberia.Data.Composition.OfflineSupport;
 
 namespace Pelberia.Data.Local.Storage;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Hands out change stores for pending, not yet synced edits. Every store created here reads and
 /// writes the changes database, never the synced one.
@@ -48,6 +50,7 @@ public class ChangesStoreFactory : IChangesStoreFactory
     public IChangesStore<ClipWatchedEntity> CreateClipWatchedChangesStore() => CreateChangesStore<ClipWatchedEntity>();
     public IChangesStore<GenericItem> CreateGenericItemChangesStore() => CreateChangesStore<GenericItem>();
     public IChangesStore<EditorFolder> CreateEditorFolderChangeStore() => CreateChangesStore<EditorFolder>();
+    public IChangesStore<EditsFolder> CreateEditsFolderChangeStore() => CreateChangesStore<EditsFolder>();
 
     public IChangesStore<ChatMessage> CreateChatMessageChangesStore() => CreateChangesStore<ChatMessage>();
 

@@ -11,6 +11,8 @@ using TaggingTemplate = LanvaLix.Config.TaggingTemplate;
 
 namespace Pelberia.Data.Local.Storage;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Hands out stores for saved records. They all live in the synced database, unlike the change
 /// stores, which use the changes database.
@@ -63,6 +65,7 @@ public class PermanentStoreFactory : IPermanentStoreFactory
     public IPermanentStore<PracticeSession> CreatePracticeSessionsStore() => CreatePermanentStore<PracticeSession>();
     public IPermanentStore<GenericItem> CreateGenericItemsStore() => CreatePermanentStore<GenericItem>();
     public IPermanentStore<EditorFolder> CreateEditorFolderStore() => CreatePermanentStore<EditorFolder>();
+    public IPermanentStore<EditsFolder> CreateEditsFolderStore() => CreatePermanentStore<EditsFolder>();
     public IPermanentStore<ChatMessage> CreateChatMessageStore() => CreatePermanentStore<ChatMessage>();
 
     private PermanentStore<T> CreatePermanentStore<T>()
