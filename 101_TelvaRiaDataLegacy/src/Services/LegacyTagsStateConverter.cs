@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.Persistance.Tags;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using Avalonia.Data.Converters;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.DataPanel.Games;

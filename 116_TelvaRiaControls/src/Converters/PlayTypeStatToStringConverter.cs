@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using TelvaRia.Model.DataFilters;
 
 namespace TelvaRia.Controls.Converters;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using System;
 using System.Threading.Tasks;
 using TelvaRia.Model.DataFilters;

@@ -1,3 +1,5 @@
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Model.Services;
 using Pelberia.Common.ViewModels;
 
 namespace TelvaRia.Core.ViewModels;

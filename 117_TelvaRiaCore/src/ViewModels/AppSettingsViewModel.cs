@@ -1,3 +1,4 @@
+using Pelberia.Common;
 using System.Threading.Tasks;
 
 namespace TelvaRia.Core.ViewModels;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Shapes;

@@ -1,3 +1,4 @@
+using TelvaRia.Core.ViewModels.Tags;
 using System.Threading.Tasks;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels.AppState;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using System.ComponentModel;
 using TelvaRia.Model.Games;
 

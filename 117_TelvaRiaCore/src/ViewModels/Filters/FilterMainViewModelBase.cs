@@ -1,3 +1,6 @@
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Model.DataFilters.Players;
+using TelvaRia.Model.DataFilters.Team;
 using Pelberia.Common.ViewModels;
 using TelvaRia.Core.Extensions;
 using System.Linq;

@@ -1,3 +1,5 @@
+using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Model.Services;
 using Pelberia;
 
 namespace TelvaRia.Core.ViewModels.Filters;

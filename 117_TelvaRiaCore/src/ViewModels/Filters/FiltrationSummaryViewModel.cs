@@ -1,3 +1,4 @@
+using Pelberia.Common;
 using Pelberia;
 
 namespace TelvaRia.Core.ViewModels.Filters

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using ReactiveUI;
 using TelvaRia.Model.Games;
 using Pelberia.Common;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Reporting;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.DataPanel.Games;

@@ -1,3 +1,6 @@
+using Pelberia.Common;
+using TelvaRia.Model.DataFilters;
+
 namespace TelvaRia.Core.ViewModels.Tags.ExpressionBuilder
 {
     /// <summary>

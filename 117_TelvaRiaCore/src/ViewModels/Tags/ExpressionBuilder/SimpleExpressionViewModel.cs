@@ -1,3 +1,5 @@
+using TelvaRia.Model.DataFilters;
+
 namespace TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;
 
 public class SimpleExpressionViewModel : ExpressionViewModelBase

@@ -1,3 +1,8 @@
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Model.DataFilters;
+
 namespace TelvaRia.Core.ViewModels.Tags.Games;
 
 /// <summary>

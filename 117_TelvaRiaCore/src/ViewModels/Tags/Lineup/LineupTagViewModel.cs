@@ -1,3 +1,9 @@
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.Lineup;
+
 namespace TelvaRia.Core.ViewModels.Tags.Lineup
 {
     /// <summary>

@@ -1,3 +1,8 @@
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.OutOfBounds;
+
 namespace TelvaRia.Core.ViewModels.Tags.OutOfBounds
 {
     /// <summary>

@@ -1,3 +1,7 @@
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Data.Services.Facets;
+
 namespace TelvaRia.Core.ViewModels.Tags.PeriodTime
 {
     /// <summary>

@@ -1,3 +1,5 @@
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Model.DataFilters.PlayTypes;
 using Pelberia;
 
 namespace TelvaRia.Core.ViewModels.Tags.PlayTypes
