@@ -17,7 +17,7 @@ namespace Pelberia.Session.WebResult
 
         public override string ToString()
         {
-            return $"{ErrorType}: {ExceptionExtensions.FullDetails(Exception, null, 0)}";
+            return $"{ErrorType}: {Pelberia.VideoExpress.Model.Extensions.ExceptionExtensions.FullDetails(Exception, null, 0)}";
         }
     }
 }
