@@ -36,10 +36,10 @@ namespace Pelberia.Editor.Services
 		private readonly IAppConfigurationService _appConfiguration;
 		private readonly IUserContext _userContext;
 		private readonly IFileSystemHelper _fileSystemHelper;
-		private ILogger _logger;
+		private Serilog.ILogger _logger;
 		private readonly ActivePanelManager _panelManager;
 
-		protected ILogger Logger
+		protected Serilog.ILogger Logger
 		{
 			// The logger is created on first use, with the runtime type as context, so a subclass
 			// logs under its own name.
@@ -50,7 +50,7 @@ namespace Pelberia.Editor.Services
 		/// Stays null until a host sets it; ShowMessage then does nothing, and errors are only
 		/// logged.
 		/// </summary>
-		public Action<(string Header, string Message)> ShowMessageAction {get;set;}
+		public Action<(string, string)> ShowMessageAction {get;set;}
 
 		private void ShowMessage(string header, string message)
 		{

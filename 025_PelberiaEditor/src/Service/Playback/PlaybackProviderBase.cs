@@ -13,7 +13,7 @@ namespace Pelberia.Editor.Service.Playback
     /// Subclasses supply TrySetPlaybackInternal to build an item and LoadInternal to play it;
     /// Content and ContentItem stay set only after a successful try.
     /// </summary>
-    public abstract class PlaybackProviderBase<TContentItem, TSourceType> : IPlaybackProviderInit
+    public abstract class PlaybackProviderBase<TContentItem, TSourceType> : IPlaybackProviderInit, IPlaybackProvider<TSourceType>
         where TContentItem : class
         where TSourceType : class, IPlaybackContent
     {

@@ -1,3 +1,4 @@
+using System.ComponentModel.Composition;
 using Pelberia.Client.HyperMedia.Playback.Providers;
 using Pelberia.Data.Web;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;

@@ -1,4 +1,4 @@
-using HashCodeGenerator = Synergy.HashCodeGenerator;
+using HashCodeGenerator = Pelberia.HashCodeGenerator;
 
 namespace Pelberia.Editor.Infrastructure.Services.Content;
 

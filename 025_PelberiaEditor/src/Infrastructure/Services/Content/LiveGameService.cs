@@ -1,3 +1,5 @@
+using System.Collections.Concurrent;
+using Pelberia.Data;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Data.Queries;
 using Pelberia.Data.Commands;

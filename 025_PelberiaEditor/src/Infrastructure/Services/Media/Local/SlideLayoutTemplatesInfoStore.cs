@@ -68,6 +68,25 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local
 		}
 
 		/// <summary>
+		/// Swaps in the given set, then stores only what differs from the set before: new templates
+		/// created, changed ones updated, missing ones deleted.
+		/// </summary>
+		public Task SaveTemplates(SlideLayoutTemplateItem[] templates)
+		{
+			templates ??= Array.Empty<SlideLayoutTemplateItem>();
+			SlideLayoutTemplateItem[] previous;
+			lock (LockObject)
+			{
+				previous = _templates;
+				_templates = templates;
+			}
+
+			var (newTemplates, changedTemplates, removedTemplateIds) = BuildSaveChanges(previous, templates);
+			return SaveItemsAsync(newTemplates.Select(CreateTemplateItem), changedTemplates.Select(CreateTemplateItem),
+				removedTemplateIds);
+		}
+
+		/// <summary>
 		/// Diffs two template sets by Id: a null Id counts as new, an Id missing from the previous
 		/// set is new, a known Id whose item differs is changed, and an earlier Id absent now is
 		/// removed.

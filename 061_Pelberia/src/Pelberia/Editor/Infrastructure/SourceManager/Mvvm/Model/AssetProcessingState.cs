@@ -64,5 +64,7 @@ namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model
         /// The asset is the local file being imported into e.g. iMovie.
         /// </summary>
         Importing = 11,
+
+        LiveStream = 12,
     }
 }

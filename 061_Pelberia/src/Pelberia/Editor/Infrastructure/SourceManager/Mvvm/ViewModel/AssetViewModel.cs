@@ -1,0 +1,128 @@
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
+using LanvaLix.Assets;
+using ReactiveUI;
+using Serilog;
+
+namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
+using Asset = LanvaLix.Assets.Asset;
+
+/// <summary>
+/// One video asset of the source manager: its record, where its copies are, what is being done
+/// with it now (State) and the log of what was done with it (the operations monitor's events).
+/// </summary>
+public class AssetViewModel : ReactiveObject, IDisposable
+{
+    private AssetProcessingState _state;
+    private string? _error;
+    private string _name;
+    private ReactiveHyperAssetMap? _assetMap;
+    private bool _isLiveAsset;
+
+    public AssetViewModel(Asset model, IAssetOperationsMonitor assetOperationsMonitor)
+    {
+        Model = model ?? throw new ArgumentNullException(nameof(model));
+        AssetOperationsMonitor = assetOperationsMonitor ?? throw new ArgumentNullException(nameof(assetOperationsMonitor));
+        _name = model.Name;
+    }
+
+    public Asset Model { get; }
+
+    public string AssetId => Model.AssetId;
+
+    public IAssetOperationsMonitor AssetOperationsMonitor { get; }
+
+    public string Name
+    {
+        get => _name;
+        set => this.RaiseAndSetIfChanged(ref _name, value);
+    }
+
+    public DateTime Date => Model.Created;
+
+    public RecordingSource Source => Model.Source;
+
+    public bool IsLiveAsset
+    {
+        get => _isLiveAsset;
+        set => this.RaiseAndSetIfChanged(ref _isLiveAsset, value);
+    }
+
+    public AssetProcessingState State
+    {
+        get => _state;
+        set => this.RaiseAndSetIfChanged(ref _state, value);
+    }
+
+    /// <summary>
+    /// The message of the last failed operation; cleared when an operation starts.
+    /// </summary>
+    public string? Error
+    {
+        get => _error;
+        private set => this.RaiseAndSetIfChanged(ref _error, value);
+    }
+
+    public ReactiveHyperAssetMap? AssetMap
+    {
+        get => _assetMap;
+        set
+        {
+            var old = _assetMap;
+            this.RaiseAndSetIfChanged(ref _assetMap, value);
+            this.RaisePropertyChanged(nameof(IsPresentOnRemote));
+            if (!ReferenceEquals(old, value))
+            {
+                old?.Dispose();
+            }
+        }
+    }
+
+    /// <summary>
+    /// True when the asset map shows a remote copy; false before the asset is resolved.
+    /// </summary>
+    public bool IsPresentOnRemote => AssetMap?.Remote?.HasInstance == true;
+
+    /// <summary>
+    /// Runs the work with State set to the given state, then back to None; a failure sets State to
+    /// Error, keeps its message in Error, and is thrown on to the caller.
+    /// </summary>
+    public async Task Process(AssetProcessingState state, Func<Task> work)
+    {
+        Error = null;
+        State = state;
+        try
+        {
+            await work().ConfigureAwait(false);
+            State = AssetProcessingState.None;
+        }
+        catch (Exception ex)
+        {
+            Log.Warning(ex, "Asset {AssetId} failed while {State}", AssetId, state);
+            Error = ex.Message;
+            State = AssetProcessingState.Error;
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// Appends a message to the asset's event history and to the monitor's event list.
+    /// </summary>
+    public Task AddEvent(string message)
+    {
+        Model.EventHistory = (Model.EventHistory ?? Enumerable.Empty<string>()).Append(message).ToList();
+        AssetOperationsMonitor.NotifyEventAdded(message);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Replaces the monitor's event list with the given history (none when null).
+    /// </summary>
+    public void UpdateEvents(IEnumerable<string>? events)
+        => AssetOperationsMonitor.LoadEvents(events ?? Enumerable.Empty<string>());
+
+    /// <summary>
+    /// The operations monitor is shared by every view model of the asset and outlives this one.
+    /// </summary>
+    public void Dispose() => _assetMap?.Dispose();
+}
