@@ -1,5 +1,4 @@
 using System.Reactive.Concurrency;
-using LanvaLix.Assets;
 using Pelberia.Client;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
@@ -8,6 +7,7 @@ using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
 using Pelberia.Editor.Services;
 
 namespace Pelberia.Tests.Editor;
+using Asset = global::LanvaLix.Assets.Asset;
 
 public class LiveCaptureStateTests
 {
