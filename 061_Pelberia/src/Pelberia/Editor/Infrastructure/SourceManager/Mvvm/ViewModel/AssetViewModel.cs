@@ -42,6 +42,11 @@ public class AssetViewModel : ReactiveObject, IDisposable
 
     public RecordingSource Source => Model.Source;
 
+    /// <summary>
+    /// Read from the record, so an update applied to Model shows once this is re-announced.
+    /// </summary>
+    public long SizeOnDisk => Model.SizeOnDisk;
+
     public bool IsLiveAsset
     {
         get => _isLiveAsset;

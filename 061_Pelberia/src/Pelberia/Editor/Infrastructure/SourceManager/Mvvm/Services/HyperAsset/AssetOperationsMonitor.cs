@@ -49,7 +49,7 @@ public class AssetOperationsMonitor : IAssetOperationsMonitor
 		// Subject.OnNext runs the subscriber on the calling thread, so SubscribeOn affects only
 		// where the subscription is set up; each action still runs wherever Add or Remove was
 		// called.
-		_sub = _processor.SubscribeOn(RxSchedulers.TaskpoolScheduler).Subscribe(a => a());
+		_sub = _processor.SubscribeOn(RxApp.TaskpoolScheduler).Subscribe(a => a());
 	}
 
 	public MediaSyncJob[] GetJobs() => _jobs.Items.Select(jd => jd.Job).ToArray();
@@ -89,7 +89,7 @@ public class AssetOperationsMonitor : IAssetOperationsMonitor
 		// Importing is never replaced here.
 		var d = jobData.ReactiveJob.IsRunning
 		            .Where(r => r)
-		            .SubscribeOn(RxSchedulers.TaskpoolScheduler)
+		            .SubscribeOn(RxApp.TaskpoolScheduler)
 		            .Subscribe(r =>
 		                       {
 
@@ -126,7 +126,7 @@ public class AssetOperationsMonitor : IAssetOperationsMonitor
 		d = jobData.ReactiveJob.IsRunning
 		           .Where(r => !r)
 		           .Take(1)
-		           .SubscribeOn(RxSchedulers.TaskpoolScheduler)
+		           .SubscribeOn(RxApp.TaskpoolScheduler)
 		           .Subscribe(r =>
 		                      {
 			                      if (jobData.ReactiveJob.Job.State == MediaSyncJobState.Completed )
