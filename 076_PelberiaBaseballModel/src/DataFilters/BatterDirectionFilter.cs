@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using System;
 using System.Collections.Generic;

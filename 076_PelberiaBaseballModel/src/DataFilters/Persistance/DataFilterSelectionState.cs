@@ -1,4 +1,6 @@
 using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Persistance;
+using Pelberia.Baseball.Model.Practice;
 namespace Pelberia.Baseball.Model.DataFilters.Persistance;
 
 /// <summary>

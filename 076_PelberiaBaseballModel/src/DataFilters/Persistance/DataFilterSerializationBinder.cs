@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Persistance;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Persistance;
 using System;
 using System.Collections.Generic;
 using System.Linq;

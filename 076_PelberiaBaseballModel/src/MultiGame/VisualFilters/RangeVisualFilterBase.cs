@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Persistance;
 using System;
 using System.Linq;
 using Pelberia.Baseball.Model.Games;

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.Persistance;
 using ReactiveUI;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
