@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Model.DataFilters.Persistance;
 using System.Collections.Generic;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
