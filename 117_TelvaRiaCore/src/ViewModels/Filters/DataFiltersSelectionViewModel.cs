@@ -1,3 +1,6 @@
+using Pelberia.Common;
+using Pelberia;
+
 namespace TelvaRia.Core.ViewModels.Filters
 {
 	using Avalonia.Threading;

@@ -7,10 +7,7 @@ using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Queries;
 using Pelberia.Editor.Model.Configuration;
-using LanvaLix.Commands.Editor;
-using LanvaLix.Contracts;
 using LanvaLix.Editor;
-using LanvaLix.Queries;
 
 
 namespace Pelberia.Editor.Infrastructure.Services.Media.Local
@@ -68,6 +65,25 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local
 			}
 			
 			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Swaps in the given set, then stores only what differs from the set before: new templates
+		/// created, changed ones updated, missing ones deleted.
+		/// </summary>
+		public Task SaveTemplates(SlideLayoutTemplateItem[] templates)
+		{
+			templates ??= Array.Empty<SlideLayoutTemplateItem>();
+			SlideLayoutTemplateItem[] previous;
+			lock (LockObject)
+			{
+				previous = _templates;
+				_templates = templates;
+			}
+
+			var (newTemplates, changedTemplates, removedTemplateIds) = BuildSaveChanges(previous, templates);
+			return SaveItemsAsync(newTemplates.Select(CreateTemplateItem), changedTemplates.Select(CreateTemplateItem),
+				removedTemplateIds);
 		}
 
 		/// <summary>
