@@ -7,6 +7,8 @@ namespace LanvaLix
     {
         PelberiaIngested,
         PelberiaLogged,
-        UserLogged
+        UserLogged,
+        PbP,
+        Amalgam
     }
 }

@@ -8,6 +8,13 @@ namespace LanvaLix.Assets
         GameCaptureHD,
         ImportMP4,
         Unknown,
-        TeltevelPackage
+        TeltevelPackage,
+        All,
+        Live,
+        Import,
+        Spectrum,
+        Stats,
+        FourK,
+        None
     }
 }

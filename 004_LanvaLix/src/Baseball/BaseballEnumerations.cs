@@ -753,6 +753,15 @@ namespace LanvaLix.Baseball
         Pickoff3B = 8,
         PickoffAttempt3B = 9,
         PickoffError3B = 10,
+        _1BPick = Pickoff1B,
+        _1BAttempt = PickoffAttempt1B,
+        _1BPickError = PickoffError1B,
+        _2BPick = Pickoff2B,
+        _2BAttempt = PickoffAttempt2B,
+        _2BPickError = PickoffError2B,
+        _3BPick = Pickoff3B,
+        _3BAttempt = PickoffAttempt3B,
+        _3BPickError = PickoffError3B,
     }
 
 

@@ -14,6 +14,8 @@ namespace LanvaLix.Baseball
 
         public EventType eventType { get; set; }
 
+        public EventType[] EventTypes { get; set; }
+
         public PlateAppearancePlaylistDescriptor(PitchReportId other, PlateAppearanceReportColumns statistic, string expression, EventType eventType)
         {
             Idd = other.Idd;

@@ -5,5 +5,9 @@ namespace LanvaLix.Baseball
     /// </summary>
     public class SearchGamePlayersParams
     {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public System.DateTime BirthDate { get; set; }
+        public string TeamId { get; set; }
     }
 }

@@ -9,6 +9,9 @@ namespace LanvaLix.Editor
         CustomEdit = 0,
         PelberiaSourceEdit = 2,
         TeamSourceEdit = 4,
-        SourceEdit = 32
+        SourceEdit = 32,
+        FullGameEditType = 64,
+        Custom = CustomEdit,
+        Video = 128
     }
 }

@@ -10,5 +10,11 @@ public enum MediaSourceType
     WMV,
     ISM,
     TS,
-    MP4Segment
+    MP4Segment,
+    Silverlight,
+    Flash,
+    Segment,
+    File,
+    Stream,
+    Image
 }

@@ -66,6 +66,8 @@ namespace LanvaLix.Encode
         /// <summary>
         /// Stop request executed
         /// </summary>
-        StopRequestExecuted
+        StopRequestExecuted,
+
+        FailedStoppedByUser
     }
 }

@@ -20,6 +20,8 @@ namespace LanvaLix.Operations
         Ready = 8,
         Skipped = 9,
         OnHold = 10,
-        Overriden = 11
+        Overriden = 11,
+        Processing = 12,
+        Complete = 13
     }
 }

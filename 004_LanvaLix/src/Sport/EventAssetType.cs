@@ -7,7 +7,10 @@ namespace LanvaLix.Sport
         /// </summary>
         UntilNextEvent  = 0,    // Default. Asset from previous event until next event or until the end of game.
         EventOnly       = 1,    // Only marked event
-        Replay          = 2
+        Replay          = 2,
+        Standard        = 3,
+        Extended        = 4,
+        Ondeck          = 5
     }
 
 }

@@ -9,7 +9,8 @@ namespace LanvaLix.VideoAnalysis
         Reserved = 1,
         Annotated = 2,
         Reviewed = 3,
-        Skipped = 4
+        Skipped = 4,
+        Active = 5
     }
 
 }

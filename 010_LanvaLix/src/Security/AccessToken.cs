@@ -5,5 +5,6 @@ namespace LanvaLix.Security
 	/// </summary>
 	public class AccessToken
 	{
+		public string Token { get; set; }
 	}
 }

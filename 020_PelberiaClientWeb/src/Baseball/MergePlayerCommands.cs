@@ -8,6 +8,7 @@ using Pelberia.Client.Web.Transport;
 using LanvaLix;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.MergePlayer;
+using LanvaLix.Operations.Baseball;
 
 namespace Pelberia.Client.Web.Baseball
 {

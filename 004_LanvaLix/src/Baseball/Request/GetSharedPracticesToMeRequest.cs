@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 
-namespace LanvaLix.Baseball.Request
+namespace LanvaLix.Baseball
 {
     /// <summary>
     /// Asks for one page of the practice sessions shared with the current user's team, filtered by

@@ -1,4 +1,4 @@
-namespace LanvaLix.Baseball.Request
+namespace LanvaLix.Baseball
 {
     /// <summary>
     /// Asks for a shared video link to the given assets, valid for the given hours when set.

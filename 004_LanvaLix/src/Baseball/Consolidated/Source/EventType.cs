@@ -16,6 +16,7 @@ namespace LanvaLix.Baseball.Consolidated.Source
         AutomaticIntentionalWalk = 8,
         Action = 9,
         InitialPlateAppearanceMovements = 10,
-        RunnerLeftEarly = 11
+        RunnerLeftEarly = 11,
+        PlateAppearance = 12
     }
 }

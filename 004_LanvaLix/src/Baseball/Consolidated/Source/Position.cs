@@ -19,6 +19,10 @@ namespace LanvaLix.Baseball.Consolidated.Source
         DesignatedHitter = 10,
         Unknown = 11,
         DesignatedPlayer = 12,
-        ExtraHitter = 13
+        ExtraHitter = 13,
+        None = 14,
+        DefaultPosition = 15,
+        HorseRider = 100,
+        GhostRunner_A = 200
     }
 }

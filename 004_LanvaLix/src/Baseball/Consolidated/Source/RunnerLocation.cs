@@ -10,5 +10,9 @@ public enum RunnerLocation
     SecondBase = 2,
     ThirdBase = 3,
     Home = 4,
-    Off = 5
+    Off = 5,
+    AtBat = Batting,
+    First = FirstBase,
+    Second = SecondBase,
+    Third = ThirdBase
 }
