@@ -49,7 +49,10 @@ namespace LanvaLix.Baseball
         ManagerReview,
         UmpireReview,
         RunnerPlaced,
-        PitcherSwitch
+        PitcherSwitch,
+        PinchHitterIn,
+        PinchRunner,
+        Substitution
     }
 
     /// <summary>

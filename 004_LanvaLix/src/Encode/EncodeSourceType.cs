@@ -18,6 +18,7 @@ namespace LanvaLix.Encode
         /// <summary>
         /// Set it the streaming source encoding type
         /// </summary>
-        LiveEncode = 2
+        LiveEncode = 2,
+        None = Unknown
     }
 }

@@ -7,6 +7,7 @@ namespace LanvaLix.Operations.PlayerTracking.PTG
     {
         Processing = 1,
         Completed = 2,
-        Failed = 3
+        Failed = 3,
+        Error = Failed
     }
 }
