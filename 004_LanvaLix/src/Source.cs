@@ -9,6 +9,7 @@ namespace LanvaLix
         PelberiaLogged,
         UserLogged,
         PbP,
-        Amalgam
+        Amalgam,
+        Bullpen
     }
 }

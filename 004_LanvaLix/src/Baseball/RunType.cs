@@ -96,6 +96,7 @@ namespace LanvaLix.Baseball
         DefensiveInterference = 86,
         OtherNonBipSafe = 87,
         RunnerLeftEarly = 88,
-        BatterOutOfBox = 89
+        BatterOutOfBox = 89,
+        StrikeoutWildPitchPassedBall = 90
     }
 }

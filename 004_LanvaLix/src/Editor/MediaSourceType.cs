@@ -16,5 +16,7 @@ public enum MediaSourceType
     Segment,
     File,
     Stream,
-    Image
+    Image,
+    Unknown,
+    Video
 }

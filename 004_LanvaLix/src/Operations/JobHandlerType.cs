@@ -16,6 +16,8 @@ namespace LanvaLix.Operations
 
         LiveStreamEncoding = 3,
 
-        FileEncoding = 4
+        FileEncoding = 4,
+
+        None = Unknown
     }
 }

@@ -21,6 +21,7 @@ namespace LanvaLix.Baseball.Consolidated.Source
         Rapsodo = 14, //Rapsodo metrics provided by partners
         PelberiaPitchChartsAway = 15,
         PelberiaPitchChartsHome = 16,
-        HawkEye = 17
+        HawkEye = 17,
+        Master = 18
     }
 }

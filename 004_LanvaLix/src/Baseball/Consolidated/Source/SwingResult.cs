@@ -10,5 +10,6 @@ namespace LanvaLix.Baseball.Consolidated.Source
         Foul = 2,
         Miss = 3,
         Take = 4,
+        Bip = InPlay,
     }
 }
