@@ -7,6 +7,9 @@ namespace LanvaLix
     {
         PelberiaIngested,
         PelberiaLogged,
-        UserLogged
+        UserLogged,
+        PbP,
+        Amalgam,
+        Bullpen
     }
 }
