@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using LanvaLix.Editor;
 
 namespace Pelberia.Data;
@@ -10,4 +11,9 @@ public class CustomerClipState : ModelState<EditorClip>
     public CustomerClipState(EditorClip data) : base(data)
     {
     }
+
+    /// <summary>
+    /// Event data of the clip with the values the sports adapters derive from it (names, dates).
+    /// </summary>
+    public IDictionary<string, object> EventDataCache { get; } = new Dictionary<string, object>();
 }

@@ -1,5 +1,6 @@
 using Pelberia.Api.Commands.Baseball;
 using LanvaLix;
+using LanvaLix.Baseball.HistoricalPlayerData;
 using Pelberia.Client.Web.Transport;
 using System.Collections.Generic;
 using System.Threading;

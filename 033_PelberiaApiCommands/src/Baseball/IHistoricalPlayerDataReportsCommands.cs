@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaLix;
+using LanvaLix.Baseball.HistoricalPlayerData;
 
 namespace Pelberia.Api.Commands.Baseball
 {

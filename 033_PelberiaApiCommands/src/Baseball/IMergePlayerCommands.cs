@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LanvaLix;
 using LanvaLix.Baseball.MergePlayer;
+using LanvaLix.Operations.Baseball;
 
 namespace Pelberia.Api.Commands.Baseball
 {

@@ -4,6 +4,7 @@ namespace Pelberia.Api.Commands.Baseball
 	using System.Threading;
 	using System.Threading.Tasks;
 	using LanvaLix;
+	using LanvaLix.Baseball.Request;
 	using LanvaLix.Baseball;
 
 	/// <summary>

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using LanvaLix;
+using LanvaLix.Baseball.Request;
 using LanvaLix.Baseball;
 
 namespace Pelberia.Api.Commands.Baseball
