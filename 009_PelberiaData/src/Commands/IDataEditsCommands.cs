@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelberia.Data.Queries;
-using Editor = LanvaLix.Editor;
-using Security = LanvaLix.Security;
 
 namespace Pelberia.Data.Commands;
 
@@ -21,7 +19,7 @@ public interface IDataEditsCommands
     /// Ordering is scoped by edit type, so each type keeps its own sequence; the dictionary maps
     /// edit id to position.
     /// </summary>
-    Task Reorder(Editor.EditType editType, IDictionary<string, uint> editsOrder);
+    Task Reorder(LanvaLix.Editor.EditType editType, IDictionary<string, uint> editsOrder);
 
     Task Delete(IEnumerable<string> editIds);
 
@@ -30,7 +28,7 @@ public interface IDataEditsCommands
     /// </summary>
     Task Share(string editId,
         IEnumerable<string> clipIds,
-        IEnumerable<Security.UserRef> targetCustomers);
+        IEnumerable<LanvaLix.Security.UserRef> targetCustomers);
 
     /// <summary>
     /// Returns a string produced for the invite rather than taking target users.

@@ -29,7 +29,10 @@ public interface IOnline
   /// service is marked unavailable.
   /// </summary>
   Task<AttemptResult<T>> TryQuery<T>(Func<Task<T>> query, IAuditContext auditContext = null, bool ignoreServiceState = false);
-  Task<AttemptResult> TryCommand(Func<Task> command, IAuditContext auditContext = null, bool ignoreServiceState = false);
+  /// <summary>
+  /// With raiseError false, an unauthorized failure is returned as a failed result instead of thrown.
+  /// </summary>
+  Task<AttemptResult> TryCommand(Func<Task> command, IAuditContext auditContext = null, bool ignoreServiceState = false, bool raiseError = true);
 
   /// <summary>
   /// Sets up the operation for pinging the specific url. The observable emits true if the service can be connected to.

@@ -123,7 +123,7 @@ public class Online : IOnline
     /// It will try to run the command, online or not depending on the state of the connection
     /// And if it's not available, will produce a failed Attempt
     /// </summary>
-    public async Task<AttemptResult> TryCommand(Func<Task> command, IAuditContext auditContext = null, bool ignoreServiceState = false)
+    public async Task<AttemptResult> TryCommand(Func<Task> command, IAuditContext auditContext = null, bool ignoreServiceState = false, bool raiseError = true)
     {
         // Adapts the command to the query path by returning Unit, so both share the same error
         // handling and auditing.
@@ -134,7 +134,8 @@ public class Online : IOnline
                                              return Unit.Default;
                                          },
                                          ignoreServiceState,
-                                         auditContext);
+                                         auditContext,
+                                         raiseError);
 
         return attemptResult;
     }
@@ -143,7 +144,7 @@ public class Online : IOnline
     /// Runs the call only when the service is available or the check is bypassed, and turns every
     /// handled failure into a failed result carrying the HTTP status when one is known.
     /// </summary>
-    private async Task<AttemptResult<T>> Handle<T>(Func<Task<T>> onlineAttempt, bool ignoreServiceState = false, IAuditContext auditContext = null)
+    private async Task<AttemptResult<T>> Handle<T>(Func<Task<T>> onlineAttempt, bool ignoreServiceState = false, IAuditContext auditContext = null, bool raiseError = true)
     {
         var success = false;
         var dropLocalChanges = false;
@@ -213,8 +214,11 @@ public class Online : IOnline
             {
                 Logger.Warning(exception, "Web data call failed (unauthorized) - " + exception.Message + " " + GetAuditLogString(auditContext));
 
-                // need to know this happened
-                throw;
+                // need to know this happened, unless the caller reads failures from the result
+                if (raiseError)
+                {
+                    throw;
+                }
             }
             catch (Exception exception)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Client.Data.Comparers;
 using Pelberia.Data.OfflineSupport;
+using Pelberia.VideoExpress.Model.Extensions;
 using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Sport;

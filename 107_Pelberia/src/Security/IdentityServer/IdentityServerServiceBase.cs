@@ -15,6 +15,7 @@ using System.Diagnostics;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
 using ReactiveUI;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Security.Claims;
 using System.Threading;
