@@ -14,5 +14,12 @@ namespace Pelberia.Data.Queries
 		Task<ChatMessage> Get(string chatMessageId, CancellationToken cancellation = default);
 		Task<IEnumerable<ChatMessage>> Get(string[] chatmessageIds, CancellationToken cancellation = default);
 		Task<IEnumerable<ChatMessage>> Search(ChatMessagesSearchCriteria chatSearchRequest, CancellationToken cancellation = default);
+
+		/// <summary>
+		/// These default members throw unless an implementation supplies its own Local or Remote
+		/// provider.
+		/// </summary>
+		IDataChatMessagesProvider Local => throw new System.NotImplementedException();
+		IDataChatMessagesProvider Remote => throw new System.NotImplementedException();
 	}
 }

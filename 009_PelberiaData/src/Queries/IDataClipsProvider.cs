@@ -19,5 +19,12 @@ namespace Pelberia.Data.Queries
 		Task<IEnumerable<CustomerClipState>> GetInvitationClips(string inviteId, CancellationToken cancellation = default);
 
 		Task<byte[]> GetSlide(Guid imageId, CancellationToken cancellation = default);
+
+		/// <summary>
+		/// These default members throw unless an implementation supplies its own Local or Remote
+		/// provider.
+		/// </summary>
+		IDataClipsProvider Local => throw new System.NotImplementedException();
+		IDataClipsProvider Remote => throw new System.NotImplementedException();
 	}
 }

@@ -158,10 +158,10 @@ internal class CommonProvider : IDataCommonProvider
 		return _flow.ProcessQuery(
 			async cancel => //local
 				await _localPermCommon.GetGamesByTeamAndSeason(teamId, seasonId,
-					cancellation: cancel).ConfigureAwait(false),
+					fromDate, toDate, cancellation: cancel).ConfigureAwait(false),
 			async cancel => //web
 				await _webCommon.GetGamesByTeamAndSeason(teamId, seasonId,
-					cancellation: cancel).ConfigureAwait(false),
+					fromDate, toDate, cancellation: cancel).ConfigureAwait(false),
 			games => _gamesByTeamStore.Refresh(new GamesEntity(teamId, seasonId, games.OnlineResult.Result),
 				cancellation), context =>
 			{
