@@ -554,7 +554,7 @@ namespace Pelberia
             };
         }
 
-        public static void AppendIfNotEmpty(this StringBuilder @this, string text)
+        public static void AppendIfNotEmpty(StringBuilder @this, string text)
         {
             // Appends only when the builder already has content, so separators never lead.
             if (@this.Length == 0) return;

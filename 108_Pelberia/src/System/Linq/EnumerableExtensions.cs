@@ -18,13 +18,7 @@ namespace System.Linq
             return source.FirstOrDefault(predicate) ?? source.FirstOrDefault();
         }
 
-        /// <summary>
-        /// Throws if collection is null. Use IsNullOrEmpty where null is possible.
-        /// </summary>
-        public static bool IsEmpty<T>(this IEnumerable<T> collection)
-        {
-            return !collection.Any();
-        }
+        // IsEmpty (throws on null; use IsNullOrEmpty where null is possible) stands in System.IEnumerableExtensions.
 
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> collection)
         {
