@@ -14,10 +14,10 @@ namespace Pelberia.Common.Collections
 	public interface ILoadableCollection<T> : IReadOnlyReactiveList<T>
 	{
 		/// <summary>
-		/// conditionToLoad gates each load, loadPredicate filters the loaded items, and afterLoad
+		/// canLoad gates each load, transformFunc filters the loaded items, and onComplete
 		/// runs on the result.
 		/// </summary>
-		void InitLoad(Func<CancellationToken, Task<IEnumerable<T>>> load, Func<bool> conditionToLoad = null, Func<IEnumerable<T>, IEnumerable<T>> loadPredicate = null, Action<IEnumerable<T>> afterLoad = null, Func<object> loadToken = null);
+		void InitLoad(Func<CancellationToken, Task<IEnumerable<T>>> loadFunc, Func<bool> canLoad = null, Func<IEnumerable<T>, IEnumerable<T>> transformFunc = null, Action<IEnumerable<T>> onComplete = null, Func<object> selector = null);
 		bool IsLoading { get; } 
         Task Load();
 		Task Load(CancellationTokenSource token);

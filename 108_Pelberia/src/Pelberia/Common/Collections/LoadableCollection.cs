@@ -93,15 +93,15 @@ namespace Pelberia.Common.Collections
         /// load, no filtering, no after-load action, and no token, so the start time becomes the
         /// token.
         /// </summary>
-        public void InitLoad(Func<CancellationToken, Task<IEnumerable<T>>> load, Func<bool> conditionToLoad = null,
-            Func<IEnumerable<T>, IEnumerable<T>> loadPredicate = null, Action<IEnumerable<T>> afterLoad = null,
-            Func<object> loadToken = null)
+        public void InitLoad(Func<CancellationToken, Task<IEnumerable<T>>> loadFunc, Func<bool> canLoad = null,
+            Func<IEnumerable<T>, IEnumerable<T>> transformFunc = null, Action<IEnumerable<T>> onComplete = null,
+            Func<object> selector = null)
         {
-            _load             = load;
-            _conditionToLoad  = conditionToLoad ?? (() => true);
-            _loadPredicate    = loadPredicate ?? (v => v);
-            _afterLoad        = afterLoad ?? (v => { });
-            _loadTokenGetter  = loadToken ?? (() => default);
+            _load             = loadFunc;
+            _conditionToLoad  = canLoad ?? (() => true);
+            _loadPredicate    = transformFunc ?? (v => v);
+            _afterLoad        = onComplete ?? (v => { });
+            _loadTokenGetter  = selector ?? (() => default);
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace Pelberia.Common.Collections
                 result = _loadPredicate.Invoke(result);
 
                 // The predicate's result is enumerated twice, once by AddRange and once by
-                // afterLoad. A lazy sequence is therefore evaluated twice.
+                // onComplete. A lazy sequence is therefore evaluated twice.
                 AddRange(result);
                 _afterLoad.Invoke(result);
             }

@@ -23,4 +23,24 @@ public enum TimingMode
     /// Used with <c>DisplayForFullClip</c>.
     /// </summary>
     DisplayForFullClip = 2,
+
+    /// <summary>
+    /// Times relative to the clip (the default the editor options load with).
+    /// </summary>
+    Relative = 3,
+
+    /// <summary>
+    /// Times absolute on the media (set by the V3 options migration).
+    /// </summary>
+    Absolute = 4,
+
+    /// <summary>
+    /// Timing picked by the slide layout template.
+    /// </summary>
+    Auto = 5,
+
+    /// <summary>
+    /// Never shown: such shapes appear in no generated image.
+    /// </summary>
+    None = 6,
 }
