@@ -3,6 +3,7 @@ using ReactiveUI;
 using SkiaSharp;
 using Pelberia;
 using Pelberia.Client.Skia.ViewModels;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Timeline
 {

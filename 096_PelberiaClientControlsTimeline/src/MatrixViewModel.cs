@@ -13,6 +13,7 @@ using Pelberia.Client.Controls.Timeline.Primitives;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Layout;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Timeline
 {

@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Reactive.Linq;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
+using Pelberia.Client.Controls.Timeline.Styles;
 
 namespace Pelberia.Client.Controls.Timeline
 {

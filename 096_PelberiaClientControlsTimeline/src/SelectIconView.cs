@@ -3,6 +3,7 @@ using Pelberia.Client.Skia.Layout.Brushes;
 using Pelberia.Client.Skia.Layout.Interfaces;
 using SkiaSharp;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
+using Pelberia.Client.Controls.Timeline.Styles;
 
 namespace Pelberia.Client.Controls.Timeline
 {

@@ -8,6 +8,7 @@ using Pelberia.Client.Skia.Layout.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Utilities;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
+using Pelberia.Client.Controls.Timeline.Styles;
 
 namespace Pelberia.Client.Controls.Timeline;
 

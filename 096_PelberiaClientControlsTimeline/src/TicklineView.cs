@@ -7,6 +7,7 @@ using Pelberia.Client.Skia.Interfaces;
 using System.Reactive.Linq;
 using Pelberia.Client.Skia.Layout.Brushes;
 using Pelberia.Client.Skia.Layout.Interfaces;
+using Pelberia.Client.Controls.Timeline.Styles;
 
 namespace Pelberia.Client.Controls.Timeline
 {

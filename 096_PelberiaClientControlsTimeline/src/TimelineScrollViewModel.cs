@@ -10,6 +10,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reflection;
 using Pelberia.Client.Controls.Operations;
+using Pelberia.Client.Controls.Timeline.Styles;
 
 namespace Pelberia.Client.Controls.Timeline {
 	

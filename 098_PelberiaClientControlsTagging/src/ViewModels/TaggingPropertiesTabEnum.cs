@@ -11,5 +11,9 @@ public enum TaggingPropertiesTabEnum
 
     Canvas = 2,
 
-    Tags = 3
+    Tags = 3,
+
+    Text = 4,
+
+    Properties = 5
 }

@@ -90,7 +90,7 @@ public class Grid : Container
 
     public override void AddView(View subview) => AddView(subview, 0, 0);
 
-    public virtual void AddView(View subview, int column, int row, int columnSpan = 1, int rowSpan = 1)
+    public virtual void AddView(View subview, int column = 0, int row = 0, int columnSpan = 1, int rowSpan = 1)
     {
         lock (_positions)
         {

@@ -30,5 +30,11 @@ public enum ShapeType
     MultiLine,
     Region,
     TitleSlideTextBox,
-    OutlinedRectangle
+    OutlinedRectangle,
+    Action,
+    ActionMaster,
+    LegacyText,
+    ShapeLink,
+    DynamicShell,
+    Ellipse
 }

@@ -16,6 +16,7 @@ using System.Data;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Matrix;
 

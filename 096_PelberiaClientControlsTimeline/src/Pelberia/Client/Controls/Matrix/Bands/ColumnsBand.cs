@@ -18,6 +18,7 @@ using ReactiveUI;
 using SkiaSharp;
 
 using static Pelberia.Client.Controls.Timeline.Style.Sizing.Composition;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Matrix.Bands;
 

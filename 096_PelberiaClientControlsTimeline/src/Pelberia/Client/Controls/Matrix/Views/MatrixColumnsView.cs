@@ -17,6 +17,7 @@ using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Utilities;
 
 using MathHelpers = Pelberia.Client.Controls.Timeline.MathHelpers;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Matrix.Views;
 
