@@ -1,6 +1,7 @@
 using SkiaSharp;
 using ReactiveUI;
 using System;
+using System.Reactive.Disposables;
 using System.Linq;
 using System.Reactive.Linq;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;

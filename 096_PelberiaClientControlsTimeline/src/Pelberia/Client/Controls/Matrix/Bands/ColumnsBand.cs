@@ -12,6 +12,7 @@ using Pelberia.Client.Skia.Layout.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using System;
+using System.Reactive.Disposables;
 using System.Linq;
 using System.Reactive.Linq;
 using ReactiveUI;
