@@ -1,9 +1,11 @@
 using SkiaSharp;
 using ReactiveUI;
 using System;
+using System.Reactive.Disposables;
 using System.Linq;
 using System.Reactive.Linq;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
+using Pelberia.Client.Controls.Timeline.Styles;
 
 namespace Pelberia.Client.Controls.Timeline
 {

@@ -12,12 +12,14 @@ using Pelberia.Client.Skia.Layout.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using System;
+using System.Reactive.Disposables;
 using System.Linq;
 using System.Reactive.Linq;
 using ReactiveUI;
 using SkiaSharp;
 
 using static Pelberia.Client.Controls.Timeline.Style.Sizing.Composition;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Matrix.Bands;
 
