@@ -15,10 +15,15 @@ namespace Pelberia.VideoExpress.Services
 
         /// <summary>
         /// With shared set, other readers may keep the file open; otherwise File.OpenRead is used
-        /// and its own sharing rules apply.
+        /// and its own sharing rules apply. A file stream always seeks; without blocking it is
+        /// opened for asynchronous reads.
         /// </summary>
-        public Stream Read(string path, bool shared = true)
+        public Stream Read(string path, bool shared = true, bool seekable = false, bool blocking = true)
         {
+            if (!blocking)
+            {
+                return new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.Asynchronous);
+            }
             if (shared)
             {
                 return File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);

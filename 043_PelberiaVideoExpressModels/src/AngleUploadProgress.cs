@@ -10,7 +10,8 @@ namespace Pelberia.Video.Express.Models
         Upload,
         LinkedGame,
         LiveAWRE,
-        LiveOther
+        LiveOther,
+        TV
     }
     
     public class AngleUploadProgress

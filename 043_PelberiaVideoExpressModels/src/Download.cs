@@ -9,7 +9,9 @@ namespace Pelberia.Video.Express.Models
         Unknown,
         Scheduled,
         Loading,
-        Complete
+        Complete,
+        Done = Complete,
+        Cancelled
     }
 
     public class Download

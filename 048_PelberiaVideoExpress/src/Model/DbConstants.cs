@@ -31,7 +31,20 @@ namespace Pelberia.VideoExpress.Model
 		Basketball = 1,
 		Baseball = 2,
 		Hockey = 4,
-		Softball = 10
+		Softball = 10,
+		MensBasketball,
+		WomensBasketball,
+		Lacrosse,
+		Volleyball,
+		Cricket,
+		CricketODI,
+		CricketTest,
+		Golf,
+		MBK,
+		Ground,
+		League,
+		HighSchoolBaseball,
+		VarsityBaseball
 	}
 #pragma warning restore CS1591
 }

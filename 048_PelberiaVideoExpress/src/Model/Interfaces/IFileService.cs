@@ -35,8 +35,10 @@ namespace Pelberia.VideoExpress.Model.Interfaces
 		/// </summary>
 		/// <param name="path">Path to file, relative to the app data folder.</param>
 		/// <param name="shared">Read only shared locked stream.</param>
+		/// <param name="seekable">The stream must support seeking.</param>
+		/// <param name="blocking">False to open the stream for asynchronous reads.</param>
 		/// <returns>File to the path.</returns>
-		Stream Read(string path, bool shared = true);
+		Stream Read(string path, bool shared = true, bool seekable = false, bool blocking = true);
 		/// <summary>
 		/// Gets the file at path.
 		/// </summary>

@@ -13,5 +13,12 @@ namespace Pelberia.VideoExpress.Model.Models
 		GameSegments,
 		NonGame,
 		Data,
+		VideoFile,
+		RawFile,
+		GameInfo,
+		Install,
+		Update,
+		OnDemand,
+		Profile,
 	}
 }

@@ -13,5 +13,17 @@ namespace Pelberia.VideoExpress.Model.Models
 		BoxScoreOrPlayByPlay,
 		NonGame,
 		Roster,
+		Data,
+		Video,
+		BoxScore,
+		FullGame,
+		Angle,
+		PlayByPlay,
+		Unassigned,
+		Unknown,
+		Other,
+		SelfServeAudio,
+		FileExchangeAudio,
+		HudlAudio,
 	}
 }

@@ -11,6 +11,11 @@ namespace Pelberia.Session.WebResult
 		AuthenticationCodeRequired,
 		ServiceError,
 		FilmExchangeAccountExpired,
+		FilmExpressError,
+		AuthenticationFailed = AuthenticationError,
+		NoSession = NoSessionError,
+		CodeRequired = AuthenticationCodeRequired,
+		FilmExpressAccountExpired = FilmExchangeAccountExpired,
 	}
 
 	/// <summary>
