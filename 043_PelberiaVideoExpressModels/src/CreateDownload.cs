@@ -10,6 +10,10 @@ namespace Pelberia.Video.Express.Models
         GameVideoFull,
         NonGame,
         GameData,
+        None = Unknown,
+        GameRaw = GameVideoRaw,
+        GameSegments = GameVideoFull,
+        Data = GameData,
     }
 
     public class CreateDownload

@@ -18,6 +18,7 @@ namespace Pelberia.Video.Express.Models
     {
         Legacy,
         UploadService,
+        Uploader = UploadService,
     }
 
     public class CreateUpload

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using ReactiveUI;
+using Pelberia.VideoExpress.Model;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
 using Pelberia.VideoExpress.Services;
