@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Pelberia.Video.Express.Client;
 using Pelberia.Video.Express.Models;
+using UploadType = Pelberia.VideoExpress.Model.Models.UploadType;
 
 
 namespace Pelberia.VideoExpress.Services
