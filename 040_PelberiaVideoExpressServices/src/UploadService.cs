@@ -714,7 +714,7 @@ namespace Pelberia.VideoExpress.Services
                         // overwrite. A partial copy left by an earlier run is replaced rather than
                         // appended to.
                         using (var inputStream = _fileService.Read(inputPath, blocking: false))
-                        using (var outputStream = _fileService.Write(outputPath, overwrite: true))
+                        using (var outputStream = _fileService.Write(outputPath, create: true))
                         {
                             int bytesRead;
                             do
