@@ -32,8 +32,6 @@ using WebQuery=Pelberia.Editor.Model.Constants.WebQuery;
 using System.Net.Http;
 using Serilog;
 using System.Runtime.CompilerServices;
-using ApiException=Pelberia.Editor.Infrastructure.Exceptions.ApiException;
-using IDialog=Pelberia.Editor.Infrastructure.Interfaces.IDialog;
 using System.Net;
 using Pelberia.Client.Media;
 using Pelberia.Client.Media.Sync;
