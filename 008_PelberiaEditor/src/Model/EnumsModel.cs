@@ -14,7 +14,34 @@ public enum MediaContentType
     StreamClip,
     TextSlide,
     FullStream,
-    ImageSlide
+    ImageSlide,
+    AssetImage,
+    AssetVideo,
+    Audio,
+    Clip,
+    HD_VID,
+    HLS,
+    HLS2,
+    IMG,
+    Image,
+    LiveCameraImage,
+    LiveCameraVideo,
+    Livestream,
+    LocationVideo,
+    Media,
+    Photo,
+    Pip,
+    RawVideo,
+    SD_VID,
+    StreamMedia,
+    TheaterModeStream,
+    Thumbnail,
+    UnplayableVideo,
+    Video,
+    Vod,
+    VooplayCompatibleVideo,
+    VooplayStream,
+    Website
 }
 
 public enum StreamPlaybackMode
@@ -46,7 +73,23 @@ public enum PlaylistOpeningModes
     /// </summary>
     MessageLink = 32,
 
-    PlayAsset = 64
+    PlayAsset = 64,
+
+    CreateNew = 128,
+
+    DurationalRecording = 256,
+
+    ForceOpen = 512,
+
+    ImmediateRecording = 1024,
+
+    IsNewMatch = 2048,
+
+    OpenExisting = 4096,
+
+    OpenLiveMatchFromClientApp = 8192,
+
+    Overwrite = 16384
 }
 
 public enum InsertType

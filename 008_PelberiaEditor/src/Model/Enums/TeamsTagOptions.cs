@@ -6,5 +6,6 @@ namespace Pelberia.Editor.Model.Enums;
 public enum TeamsTagOptions
 {
     All,
-    SkipDefense
+    SkipDefense,
+    None
 }

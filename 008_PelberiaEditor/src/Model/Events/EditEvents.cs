@@ -507,7 +507,8 @@ public class OpenTaggingPaneEventArgs(IPlaybackContent currentContent = null, Pa
     {
         None,
         CreateNew,
-        ImportFromServer
+        ImportFromServer,
+        DoNothing
     }
 
     /// <summary>

@@ -6,5 +6,10 @@ namespace Pelberia.Editor.Model.Playback;
 public enum FormalMediaSourceType
 {
     Resource,
-    HyperMedia
+    HyperMedia,
+    Audio,
+    Habari,
+    Hls,
+    Stream,
+    Video
 }

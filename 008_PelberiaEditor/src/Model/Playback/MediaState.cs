@@ -11,5 +11,8 @@ public enum MediaState
     Playing,
     Paused,
     Stopped,
-    Ready
+    Ready,
+    Busy,
+    Loading,
+    None
 }
