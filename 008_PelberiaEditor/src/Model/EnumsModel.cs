@@ -166,6 +166,7 @@ public enum MediaTransitionBehaviorMode
 public enum PlaybackRateBehaviorMode
 {
     KeepCurrent,
-    DefaultForward,
-    DefaultBackward
+    ForwardDefault,
+    BackwardDefault,
+    Previous
 }

@@ -398,10 +398,10 @@ namespace Pelberia.Editor.Model.Events
         public StreamPlaybackMode MediaPlayerMode { get; }
         public bool KeepVideoSource { get; set; }
         /// <summary>
-        /// Defaults to seeking to the start with autoPause on, so a load without a SeekMode starts
+        /// Defaults to seeking to the start with RequestPlay set, so a load without a SeekMode starts
         /// at the beginning.
         /// </summary>
-        public SeekMode SeekMode { get; set; } = new SeekToStart(autoPause: true);
+        public SeekMode SeekMode { get; set; } = new SeekToStart(true);
         /// <summary>
         /// Null leaves autoplay to the subscriber, unlike AppendMediaToEditEventArgs.AutoPlay,
         /// which defaults to true.
@@ -438,9 +438,9 @@ namespace Pelberia.Editor.Model.Events
         public MediaPlayerContentSeekingEventArgs(IPlaybackContent playbackContent, SeekMode seekMode)
         {
             PlaybackContent = playbackContent;
-            // A null seekMode falls back to the same seek-to-start with autoPause used by
+            // A null seekMode falls back to the same seek-to-start with RequestPlay used by
             // MediaPlayerLoadContentEventArgs, so SeekMode is never null here.
-            SeekMode = seekMode ?? new SeekToStart(autoPause: true);
+            SeekMode = seekMode ?? new SeekToStart(true);
         }
     }
 
@@ -577,7 +577,7 @@ namespace Pelberia.Editor.Model.Events
         /// <summary>
         /// None is the default value, so an args whose Type is never set asks for no operation.
         /// </summary>
-        public enum ActionType { None, Hide, Show }
+        public enum ActionType { None, Hide, Show, Open, Close }
     }
 
     public class StatusBarVisibilityEventArgs : EventArgs
