@@ -13,7 +13,7 @@ public class TypeNameSerializationBinder : DefaultSerializationBinder
         [
             ("ConstantExpressionState", typeof(ConstantExpressionState)),
             ("BinaryExpressionState", typeof(BinaryExpressionState)),
-            ("SynergyTagDataFilterState", typeof(SynergyTagDataFilterState)),
+            ("SynergyTagDataFilterState", typeof(PelberiaTagDataFilterState)),
             ("CustomerTagState", typeof(CustomerTagState)),
         ];
     }

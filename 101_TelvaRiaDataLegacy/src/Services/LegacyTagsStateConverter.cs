@@ -89,7 +89,7 @@ public class LegacyTagsStateConverter : ILegacyTagsStateConverter
             );
         }
 
-        SynergyTagDataFilterState tagFilterState = new();
+        PelberiaTagDataFilterState tagFilterState = new();
         var (filter, filterKey) = await ConvertToDataFiltersSelectionState(
             filterEntity,
             teamFilter

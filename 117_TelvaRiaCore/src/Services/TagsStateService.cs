@@ -82,7 +82,7 @@ public class TagsStateService : ITagsStateService
         // is stored so the same filter can be created again on restore.
         filter.Save(filtersState);
 
-        var result = new SynergyTagDataFilterState()
+        var result = new PelberiaTagDataFilterState()
         {
             Filter = filtersState,
             FilterKey = filter.GetType().GetFilterRegistrationKey()
@@ -106,7 +106,7 @@ public class TagsStateService : ITagsStateService
         {
             IFilter tag;
 
-            if (constantExpression.Value is SynergyTagDataFilterState synergyTagDataFilterState)
+            if (constantExpression.Value is PelberiaTagDataFilterState synergyTagDataFilterState)
             {
                 // Each leaf is awaited one after another, since restoring a data filter loads
                 // facets.
@@ -141,7 +141,7 @@ public class TagsStateService : ITagsStateService
         throw new ArgumentException("Not supported expression state type");
     }
 
-    private async Task<IFilter> CreateTagFromState(SynergyTagDataFilterState tagState)
+    private async Task<IFilter> CreateTagFromState(PelberiaTagDataFilterState tagState)
     {
         // A null result from the factory path is passed on unchanged.
         return await CreateSingleTagFilterFromState(tagState.Filter, tagState.FilterKey);

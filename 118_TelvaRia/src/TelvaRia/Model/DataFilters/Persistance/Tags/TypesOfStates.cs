@@ -1,4 +1,5 @@
 using TelvaRia.Model.Reporting;
+using TelvaRia.Model.DataFilters.Expressions;
 using System;
 
 namespace TelvaRia.Model.DataFilters.Persistance.Tags
@@ -38,6 +39,9 @@ namespace TelvaRia.Model.DataFilters.Persistance.Tags
     public abstract class TagFilterState<TFilterState> : ITagFilterState
     {
         public TFilterState Filter { get; set; }
+        /// <summary>The tag placeholder this state was restored into, when there is one.</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public TagPlaceholder Tag { get; set; }
     }
 
     /// <summary>
