@@ -12,7 +12,7 @@ namespace Pelberia.Common
         /// <summary>
         /// Each button pairs its caption with the result that is returned when it is pressed.
         /// </summary>
-        Task<bool?> ShowCustomMessage(string caption, string text, params (string caption, bool? result)[] buttons);
+        Task<bool?> ShowCustomMessage(string caption, string text, params (string Caption, bool? Value)[] buttons);
     }
 
 }
