@@ -85,16 +85,16 @@ namespace Pelberia.Asset.UploadService.Client
             }
 
             return new AssetUploadDefinition(
-                uploadType: UploadType,
-                uploadId: UploadId,
-                uploadJobId: UploadJobId,
-                assetId: AssetId,
-                destination: Destination,
-                isLive: IsLive,
-                isDirectIptv: false,
-                metadata: Metadata,
-                files: new List<FileUploadDefinition>(Files.Select(f => f.Build())).AsReadOnly(),
-                directories: new List<DirectoryUploadDefinition>(Directories.Select(dir => dir.Build())).AsReadOnly());
+                UploadType: UploadType,
+                UploadId: UploadId,
+                UploadJobId: UploadJobId,
+                AssetId: AssetId,
+                Destination: Destination,
+                IsLive: IsLive,
+                IsLiveCompleted: false,
+                Metadata: Metadata,
+                Files: new List<FileUploadDefinition>(Files.Select(f => f.Build())).AsReadOnly(),
+                Directories: new List<DirectoryUploadDefinition>(Directories.Select(dir => dir.Build())).AsReadOnly());
         }
     }
 

@@ -169,7 +169,7 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
             if (Status == AssetUploadStatus.Started)
                 return;
 
-            if (Status != AssetUploadStatus.Initial)
+            if (Status != AssetUploadStatus.Paused)
                 throw new InvalidOperationException($"Upload is in state {Status}");
 
             // A failure while adding files has already moved the upload to Failed, so Start
@@ -217,7 +217,7 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
             if (Status == AssetUploadStatus.Stopped)
                 return;
 
-            if (Status != AssetUploadStatus.Initial && Status != AssetUploadStatus.Started)
+            if (Status != AssetUploadStatus.Paused && Status != AssetUploadStatus.Started)
                 throw new InvalidOperationException($"Upload is in state {Status}");
 
             _cancellation.Cancel();
@@ -226,7 +226,7 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
 
             Status = AssetUploadStatus.Stopped;
             // SetCanceled would throw if the task was already completed. Stop is only reached from
-            // Initial or Started, where the task is still pending.
+            // Paused (the state before the first start) or Started, where the task is still pending.
             _completed.SetCanceled();
         }
     }
@@ -241,7 +241,7 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
                 return;
 
             // Stop takes the same lock again, which C# monitors allow on the same thread. Stop
-            // throws unless the status is Initial, Started or Stopped, so a paused upload cannot
+            // throws unless the status is Paused, Started or Stopped, so a failed or completed upload cannot
             // be cancelled here.
             Stop();
         }
@@ -460,9 +460,9 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
 
             lock (_statusLock)
             {
-                // Only Initial or Started become Completed; a pause, stop or failure that happened
+                // Only Paused or Started become Completed; a pause, stop or failure that happened
                 // while the server call was in flight keeps its status.
-                if (Status is AssetUploadStatus.Initial or AssetUploadStatus.Started)
+                if (Status is AssetUploadStatus.Paused or AssetUploadStatus.Started)
                 {
                     Status = AssetUploadStatus.Completed;
 
@@ -512,7 +512,7 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
                 RestoreInProgressUpload(upload);
             else if (upload.Status == V3Models.UploadStatus.Canceled)
                 RestoreCanceledUpload();
-            else if (upload.Status == V3Models.UploadStatus.Completed)
+            else if (upload.Status == V3Models.UploadStatus.Finished)
                 RestoreFinished(upload);
             else
                 throw new Exception($"Restored upload {Id} has unexpected status {upload.Status}");
@@ -590,14 +590,14 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
                     }
                 }
 
-                if (uploadFile.Status == V3Models.UploadStatus.Completed)
+                if (uploadFile.Status == V3Models.UploadStatus.Finished)
                 {
                     restoredBytes += uploadFile.Length;
                 }
                 else if (uploadFile.Parts != null)
                 {
                     restoredBytes += uploadFile.Parts
-                        .Where(part => part.Status == V3Models.UploadStatus.Completed)
+                        .Where(part => part.Status == V3Models.UploadStatus.Finished)
                         .Sum(part => part.Length);
                 }
             }
@@ -699,7 +699,7 @@ internal sealed class AssetUpload : IInternalAssetUpload, IDisposable
                 // Only files not yet started are dropped on deletion; a file already uploading or
                 // finished stays so its upload is not lost. Content-locked entries stay in the
                 // queue.
-                if (file.State == UploadState.Initial)
+                if (file.State == UploadState.Queued)
                 {
                     _files.Remove(sourceFilename);
                     _fileQueue.RemoveAll(f => !f.IsFileContentLocked && f.SourceFilename == sourceFilename);
