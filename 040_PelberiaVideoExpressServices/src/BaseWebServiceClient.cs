@@ -128,11 +128,11 @@ namespace Pelberia.VideoExpress.Services
                 };
             }
 
-            SynergyWebResult<string> result;
+            PelberiaWebResult<string> result;
 
             try
             {
-                result = SynergyWebResult<string>.Deserialize(responseString, serializerRoot);
+                result = PelberiaWebResult<string>.Deserialize(responseString, serializerRoot);
             }
             catch (Exception ex)
             {
@@ -407,14 +407,14 @@ namespace Pelberia.VideoExpress.Services
                         return returnValue;
                     }
 
-                    SynergyWebResult<string> result;
+                    PelberiaWebResult<string> result;
                     try
                     {
                         // The payload between the "<methodResult>" tags is cut out and wrapped in
                         // a "SynergyWebResultOf"+type root element. That lets the same
                         // deserializer used for GET replies read it.
                         var inner = responseString.AfterCut($"<{method}Result>").BeforeLast($"</{method}Result>");
-                        result = SynergyWebResult<string>.Deserialize("<SynergyWebResultOf" + type + " xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns=\"http://tempuri.org/\">" + inner + "</SynergyWebResultOf" + type + ">", serializerRoot);
+                        result = PelberiaWebResult<string>.Deserialize("<SynergyWebResultOf" + type + " xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns=\"http://tempuri.org/\">" + inner + "</SynergyWebResultOf" + type + ">", serializerRoot);
                     }
                     catch (Exception ex)
                     {

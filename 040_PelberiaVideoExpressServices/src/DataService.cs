@@ -228,19 +228,15 @@ namespace Pelberia.VideoExpress.Services
 
             try
             {
-                await _videoExpressApi.CreateFilmExchangeAccount(new CreateFilmExchangeAccountRequest
+                await _videoExpressApi.CreateFilmExchangeAccount(new CreateFilmExchangeAccount
                 {
                     AccessCode = accessCode,
-                    Account = new UserLogin
-                    {
-                        TeamId = teamID,
-                        Title = title,
-                        FirstName = firstName,
-                        LastName = lastName,
-                        Email = email,
-                        Phone = phone,
-                        AllowStorage = false,
-                    }
+                    TeamId = teamID,
+                    Title = title,
+                    FirstName = firstName,
+                    LastName = lastName,
+                    Email = email,
+                    Phone = phone,
                 });
                 // Null signals success to callers, who treat any string as an error message.
                 return null; //success

@@ -51,7 +51,7 @@ namespace Pelberia.VideoExpress.Services
             // value instead of failing here.
             var job = await _videoExpressApi.CreateDownload(new CreateDownload()
             {
-                DownloadType = type,
+                DownloadType = (Pelberia.Video.Express.Models.DownloadType)type,
                 GameId = (uint)gameID,
                 UploadJobId = (uint?)uploadJobID
             });
@@ -64,7 +64,7 @@ namespace Pelberia.VideoExpress.Services
                 return await base.Create(type, gameID, profile);
             var job = await _videoExpressApi.CreateDownload(new CreateDownload()
             {
-                DownloadType = type,
+                DownloadType = (Pelberia.Video.Express.Models.DownloadType)type,
                 GameId = (uint)gameID,
                 Profile = profile
             });

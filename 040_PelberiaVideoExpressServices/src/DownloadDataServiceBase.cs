@@ -92,7 +92,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 // Completed jobs are dropped, and when a job ID is given, rows for other jobs are
                 // filtered out even if the report returns them.
-                return TableParser.ParseTableResult(result.Response).Map<DownloadItemModel>()
+                return GenericMapper.Map<DownloadItemModel>(TableParser.ParseTableResult(result.Response))
                     .Where(x => x.DLProgress != "Complete")
                     .Where(x => !downloadJobID.HasValue || x.DownloadJobID == downloadJobID.Value)
                     .Select(x => (DownloadConfiguration)x).ToList();
@@ -110,9 +110,11 @@ namespace Pelberia.VideoExpress.Services
             // other number, an upload job ID. A missing or non-numeric value counts as 0, which
             // means not installed.
             var id = status.Response.Split(';').FirstOrDefault().TryParseInt() ?? 0;
-            if (id == 0) result.GameVideoStatus = GameVideoStatus.NotInstalled;
-            else if (id == 1) result.GameVideoStatus = GameVideoStatus.Installed;
-            else if (id == 2) result.GameVideoStatus = GameVideoStatus.UpdateAvailable;
+            // Not installed is no video yet, installed is a finished video, and an update on its
+            // way is a video still in progress.
+            if (id == 0) result.GameVideoStatus = GameVideoStatus.Unknown;
+            else if (id == 1) result.GameVideoStatus = GameVideoStatus.Done;
+            else if (id == 2) result.GameVideoStatus = GameVideoStatus.InProgress;
             else result.UploadJobID = id;
             // The server is the last field; a response with no separator yields the same text as
             // the status field.
@@ -199,7 +201,7 @@ namespace Pelberia.VideoExpress.Services
             var result = await CallVideoExpressServerMethod<string>((DownloadServer)server, method, args);
             if (result.Success)
             {
-                var files = TableParser.ParseTableResult(result.Response).Map<DownloadFile>();
+                var files = GenericMapper.Map<DownloadFile>(TableParser.ParseTableResult(result.Response));
                 // The URL is built lazily, so the token in use when the file is fetched is
                 // embedded, not the token at listing time.
                 files.ForEach(i => i.GetUrl = () => GetUrl((DownloadServer)server, i));

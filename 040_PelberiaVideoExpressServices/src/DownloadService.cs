@@ -356,8 +356,8 @@ namespace Pelberia.VideoExpress.Services
           if (!j.CancellationToken.IsCancellationRequested)
             DownloadChanged?.Invoke(this, new EventArgs());
         }).AwaitAndRetry(
-          token: j.CancellationToken,
-          onException: x => RaiseError(x, method: nameof(DownloadWithRetry)));
+          cancel: j.CancellationToken,
+          onError: x => RaiseError(x, method: nameof(DownloadWithRetry)));
     }
 
     /// <summary>

@@ -32,9 +32,9 @@ namespace Pelberia.VideoExpress.Services
             job.SetProgress(files);
             job.StartTime = DateTime.Now;
             using var speedTracker = new UploadSpeedTracker(
-                speedTrackingInterval: ConfigurationService.UploadSpeedTrackingInterval,
-                speedUpdateInterval: ConfigurationService.UploadSpeedUpdateInterval,
-                callback: (speed, isFinal) => { onUploadProgressUpdated?.Invoke(job.GetProgress(speed, isFinal)); });
+                trackingInterval: ConfigurationService.UploadSpeedTrackingInterval,
+                updateInterval: ConfigurationService.UploadSpeedUpdateInterval,
+                updateAction: (speed, isFinal) => { onUploadProgressUpdated?.Invoke(job.GetProgress(speed, isFinal)); });
             try
             {
                 return await Upload(job, speedTracker);
@@ -228,13 +228,13 @@ namespace Pelberia.VideoExpress.Services
 
                         Log.Information("UploadChunk: Put: (" + part.Index.ToString() + ")");
 
-                        if (await _legacyUploadDataService.PutChunk(part.Url, chunk.Buffer, chunk.Length, file.CancellationToken))
+                        if (await _legacyUploadDataService.PutChunk(part.Url, chunk.Chunk, chunk.amountRead, file.CancellationToken))
                         {
                             // A chunk counts as uploaded only after the put and its CompleteChunk
                             // call both succeed; only then are its bytes added.
                             if (await _legacyUploadDataService.Complete(file.UploadFileID, part.Index, ""))
                             {
-                                file.AddBytes(chunk.Length);
+                                file.AddBytes(chunk.amountRead);
                                 Log.Information("UploadChunk: Complete: (" + part.Index.ToString() + ")");
 
                                 await _legacyUploadDataService.UpdateProgress(file);
@@ -278,7 +278,7 @@ namespace Pelberia.VideoExpress.Services
                 // CRC-32C is folded over the file in chunks of the configured size, starting from
                 // 0.
                 foreach (var chunk in FileService.ReadChunks(file, (long)ConfigurationService.UploadChunkSize))
-                    hash = Crc32CAlgorithm.Append(hash, chunk.Buffer, 0, (int)chunk.Length);
+                    hash = Crc32CAlgorithm.Append(hash, chunk.Item1, 0, (int)chunk.Item2);
                 return (hash, true);
             }
             catch (Exception x)

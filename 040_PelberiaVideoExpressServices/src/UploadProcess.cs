@@ -8,6 +8,8 @@ using Pelberia.VideoExpress.Services.Extensions;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using UploadConfiguration = Pelberia.Asset.UploadService.Client.UploadConfiguration;
+using UploadType = Pelberia.Asset.UploadService.Models.V3.UploadType;
 
 namespace Pelberia.VideoExpress.Services
 {
@@ -36,7 +38,7 @@ namespace Pelberia.VideoExpress.Services
             // AWS only routes: aws:us-east-1 -> s3://us-east-1
             var uploadJob = new UploadConfiguration
             {
-                UploadType = UploadType.Internal,
+                UploadType = UploadType.VideoExpress,
                 UploadJobId = job.UploadJobID,
                 Destination = job.UploadDestination.Server.Replace("aws:", "s3://") + "/" + job.UploadDestination.Path,
                 UploadId = job.UploadId
@@ -101,7 +103,7 @@ namespace Pelberia.VideoExpress.Services
                         // Failed IDs come as "{UploadJobID}_{UploadFileID}", with an underscore
                         // unlike the slash used when adding files.
                         job.FileJobs.LockAndFirstOrDefault(
-                            x => ($"{x.UploadJobID}_{x.UploadFileID}") == part)
+                            x => ($"{job.UploadJobID}_{x.UploadFileID}") == part)
                             ?.Fail("One or more parts failed try again", FileErrorType.Unknown);
                     }
 

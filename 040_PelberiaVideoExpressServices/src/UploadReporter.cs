@@ -95,6 +95,32 @@ public class UploadReporter : IDisposable
         _cts.Dispose();
     }
 
+    /// <summary>
+    /// The files not reported complete, as "{UploadJobID}_{UploadFileID}".
+    /// </summary>
+    public IEnumerable<string> GetFailedFileIDs()
+        => _files.Values
+            .Where(x => !x.Completed.Task.IsCompletedSuccessfully)
+            .Select(x => $"{_job.UploadJobID}_{x.UploadFileId}")
+            .ToList();
+
+    /// <summary>
+    /// The last report of the job: a completed job waits for the final updates to reach the
+    /// backend; a failed one stops the updates and gives its last state to the local callback.
+    /// </summary>
+    public async Task GetFinalUpdate(UploadJobStatus status)
+    {
+        if (status == UploadJobStatus.Complete)
+        {
+            await Complete;
+            return;
+        }
+
+        _cts.Cancel();
+        SetJobData();
+        RaiseUploadProgressUpdated();
+    }
+
     private void CancelFileCompletedTasks()
     {
         foreach (var item in _files.Values)

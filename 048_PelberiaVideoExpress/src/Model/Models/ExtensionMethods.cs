@@ -168,5 +168,14 @@ namespace Pelberia.VideoExpress.Model.Models {
                 : Task.WhenAny(tasks);
             await Task.WhenAll(p, q);
         }
+
+        /// <summary>
+        /// Locks the list and returns its first item matching the predicate, or the default.
+        /// </summary>
+        public static T LockAndFirstOrDefault<T>(this List<T> s, Func<T, bool> pred) {
+            lock (s) {
+                return s.FirstOrDefault(pred);
+            }
+        }
     }
 }

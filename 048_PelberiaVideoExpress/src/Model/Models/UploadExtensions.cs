@@ -114,6 +114,15 @@ namespace Pelberia.VideoExpress.Model.Models
         }
 
         /// <summary>
+        /// Marks the file as not uploaded and logs why on its job.
+        /// </summary>
+        public static void Fail(this UploadFileJob file, string message, FileErrorType errorType)
+        {
+            file.UploadComplete = false;
+            file.Parent.Log(LogEventLevel.Error, $"{file.SafeFileName} ({file.UploadFileID}) failed: {message} [{errorType}]");
+        }
+
+        /// <summary>
         /// Blocks the calling thread for the wait unless the file is fully uploaded; cancelling the
         /// file's token ends the wait with an exception.
         /// </summary>
