@@ -16,7 +16,7 @@ namespace Pelberia.VideoExpress.Services
         /// <param name="filterName">Name of filter.</param>
         /// <param name="filterExtensions">list of extensions.</param>
         /// <returns>A task that represents the asynchronous operation. The task result contains the file paths.</returns>
-        internal static Task<string[]> OpenFiles(this IFileSystemService fileSystemService, Model.Models.UploadType uploadType, string filterName, List<string> filterExtensions)
+        internal static Task<string[]> OpenFiles(this IFileSystemService fileSystemService, Model.Models.UploadType uploadType, string filterName = null, List<string> filterExtensions = null)
         {
             return fileSystemService.OpenFiles(uploadType == Model.Models.UploadType.SelfServeAudio
                 || uploadType == Model.Models.UploadType.FileExchangeAudio

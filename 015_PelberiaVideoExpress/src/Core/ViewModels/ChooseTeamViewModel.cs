@@ -45,11 +45,11 @@ namespace Pelberia.VideoExpress.Core.ViewModels
         public void Load(bool limitForDownload, bool limitToFilmExchange, Func<int, bool> leagueFilter)
         {
             Seasons.InitLoad(
-                load: async _ =>
+                loadFunc: async _ =>
                 {
                     return await _dataService.GetSeasons(true);
                 },
-                loadPredicate: seasons =>
+                transformFunc: seasons =>
                 {
                     // Seasons with no league passing the filter are dropped, and each kept
                     // season's league list is replaced in place with only the passing leagues; a
@@ -57,7 +57,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     return seasons.Where(s => leagueFilter == null || s.Leagues.Any(l => leagueFilter((int)l.LeagueID))).Foreach(s =>
                         s.Leagues = new ObservableCollection<LeagueModel>(s.Leagues.Where(l => leagueFilter == null || leagueFilter((int)l.LeagueID))));
                 },
-                afterLoad: seasons =>
+                onComplete: seasons =>
                 {
                     // Selection falls back in order: the remembered season, then the one whose ID
                     // equals the current calendar year, then the highest ID; empty input leaves it
@@ -72,33 +72,33 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             Seasons.SelectedChanged.Where(value => value != null).Subscribe(value => PreselectedSeasonID = value.SeasonID);
 
             Leagues.InitLoad(
-                load: _ =>
+                loadFunc: _ =>
                 {
                     // The leagues come from the selected season already loaded, so no service call
                     // is made here.
                     var leagues = Seasons.Selected?.Leagues;
                     return Task.FromResult(leagues ?? Enumerable.Empty<LeagueModel>());
                 },
-                loadPredicate: leagues => leagues.OrderBy(l => l.LeagueName),
-                afterLoad: leagues =>
+                transformFunc: leagues => leagues.OrderBy(l => l.LeagueName),
+                onComplete: leagues =>
                 {
                     Leagues.Selected = leagues.FirstOrDefault(l => PreselectedLeagueID == l.LeagueID) ??
                         leagues.FirstOrDefault(l => l.IsDefault);
                 },
-                conditionToLoad: () => Seasons.HasSelection,
-                loadToken: () => Seasons.Selected);
+                canLoad: () => Seasons.HasSelection,
+                selector: () => Seasons.Selected);
             Leagues.LoadWhen(Seasons.SelectedChanged);
             Leagues.SelectedChanged.Where(value => value != null).Subscribe(value => PreselectedLeagueID = value.LeagueID);
 
             Teams.InitLoad(
-                load: async _ =>
+                loadFunc: async _ =>
                 {
                     // Runs only when a league is selected, via canLoad, so Leagues.Selected is not
                     // null here.
                     var teams = await _dataService.GetTeams(Leagues.Selected.LeagueID, Leagues.Selected.SeasonID, limitForDownload, !limitToFilmExchange);
                     return teams;
                 },
-                loadPredicate: teams =>
+                transformFunc: teams =>
                 {
                     // Without the any-game permission, the film-exchange list is cut down to the
                     // user's own team, which may leave it empty.
@@ -108,13 +108,13 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     }
                     return teams;
                 },
-                afterLoad: teams =>
+                onComplete: teams =>
                 {
                     // No fallback here: if the remembered team is absent, no team is selected.
                     Teams.Selected = teams.FirstOrDefault(t => PreselectedTeamID == t.TeamID);
                 },
-                conditionToLoad: () => Leagues.HasSelection,
-                loadToken: () => Leagues.Selected
+                canLoad: () => Leagues.HasSelection,
+                selector: () => Leagues.Selected
                 );
             Teams.LoadWhen(Leagues.SelectedChanged);
 

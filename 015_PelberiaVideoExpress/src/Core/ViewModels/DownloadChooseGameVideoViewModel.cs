@@ -52,7 +52,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
             // Loading starts from the constructor, so the season and team choices are filled in
             // after the screen exists.
-            Load(true, false);
+            Load(true, false, null);
         }
 
         public ICommand ContinueCommand { get; }

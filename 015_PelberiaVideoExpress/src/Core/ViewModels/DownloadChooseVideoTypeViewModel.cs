@@ -14,7 +14,7 @@ using ReactiveUI;
 
 namespace Pelberia.VideoExpress.Core.ViewModels
 {
-    public sealed class DownloadChooseVideoTypeViewModel : ReactiveObject, IRoutableDownloadViewModel
+    public sealed class DownloadChooseVideoTypeViewModel : ReactiveObject, IRoutableDownloadViewModel, IRoutableViewModelWithParameter<DownloadConfiguration>
     {
         private readonly INavigationService _navigation;
         private readonly IDownloadService _downloadService;

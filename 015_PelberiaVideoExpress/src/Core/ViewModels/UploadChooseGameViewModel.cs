@@ -180,7 +180,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                         Warning.PitchChartNotUploaded2,
                         Warning.PitchChartNotUploaded3);
                     var result = await _notifications.ShowCustomMessage(message,
-                        Master.Warning, MessageIcon.Warning, Master.UploadPitchChartNow, Master.UploadPitchChartLater, Master.Cancel);
+                        Master.Warning, MessageIcon.Warning, new[] { Master.UploadPitchChartNow, Master.UploadPitchChartLater, Master.Cancel });
                     if (result != null)
                     {
                         // Buttons are indexed by their order: 0 is upload pitch chart now, 1 is

@@ -62,7 +62,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 }
 
                 AddFileCommand = ReactiveUI.ReactiveCommand.CreateFromTask(() => AddFile());
-                RemoveFileCommand = ReactiveUI.ReactiveCommand.Create<GameRawVideoFileModel>(f =>
+                RemoveFileCommand = ReactiveUI.ReactiveCommand.Create<GameRawVideoFileModel, Unit>(f =>
                 {
                     RemoveFile(f);
                     return Unit.Default;

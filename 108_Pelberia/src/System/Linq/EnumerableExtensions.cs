@@ -7,16 +7,7 @@ namespace System.Linq
 {
     public static class EnumerableExtensions
     {
-        /// <summary>
-        /// Falls back to the first element when nothing matches. It returns null only for an empty
-        /// source or a null first element.
-        /// </summary>
-        public static TSource FirstOrFirstOrDefault<TSource>(this IEnumerable<TSource> source
-            , Func<TSource, bool> predicate)
-            where TSource : class
-        {
-            return source.FirstOrDefault(predicate) ?? source.FirstOrDefault();
-        }
+        // FirstOrFirstOrDefault stands in System.IEnumerableExtensions (the same method).
 
         // IsEmpty (throws on null; use IsNullOrEmpty where null is possible) stands in System.IEnumerableExtensions.
 

@@ -30,6 +30,11 @@ namespace Pelberia.Common.Security
         string AccessToken { get; }
 
         /// <summary>
+        /// True while the user is signed in, that is while an access token is held.
+        /// </summary>
+        bool IsAuthenticated => !string.IsNullOrEmpty(AccessToken);
+
+        /// <summary>
         /// Occurs when the token refresh process starts or completes so additional logging measures can be taken
         /// in case the refresh process results in unauthenticated state
         /// </summary>
