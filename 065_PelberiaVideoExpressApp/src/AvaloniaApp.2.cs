@@ -4,12 +4,14 @@ namespace Pelberia.VideoExpress.App
     using Avalonia;
     using Avalonia.Media;
     using Avalonia.Styling;
+    using Avalonia.Themes.Fluent;
     using Avalonia.Controls;
     using Avalonia.Controls.Presenters;
     using Avalonia.Controls.Primitives;
     using Avalonia.Controls.Shapes;
     using Avalonia.Data;
     using Avalonia.Data.Converters;
+    using Avalonia.Controls.Templates;
     using Avalonia.Layout;
     using Avalonia.Markup.Xaml.Styling;
     using Avalonia.Markup.Xaml.Templates;
@@ -71,12 +73,12 @@ namespace Pelberia.VideoExpress.App
             // Base themes go in first. Styles added later take precedence over earlier ones for
             // the same property, so the app styles below override these theme defaults. AppXamlUri
             // is the base URI each include resolves against.
-            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Avalonia.Themes.Default/DefaultTheme.xaml") });
-            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Avalonia.Themes.Default/Accents/BaseLight.xaml") });
+            app.Styles.Add(new FluentTheme());
+            app.RequestedThemeVariant = ThemeVariant.Light;
             app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") });
             // The DataGrid ships its own theme. Without it the grid, header and cell types styled
             // below would have no default templates.
-            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("resm:Avalonia.Controls.DataGrid.Themes.Default.xaml?assembly=Avalonia.Controls.DataGrid") });
+            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") });
 
             var dataGrid = new Style(x => x.Is<DataGrid>());
             dataGrid.Setters.Add(new Setter(TemplatedControl.BackgroundProperty, Resource("dataGridBackground")));
@@ -140,13 +142,13 @@ namespace Pelberia.VideoExpress.App
             }));
             // The cell template is replaced as well as restyled. The border and background
             // bindings above only show if this template uses those properties.
-            cell.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(DataGridCellTemplate.Build, serviceProvider)));
+            cell.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateBorderedContentTemplate()));
             app.Styles.Add(cell);
 
             // The grid template is set in a style of its own, apart from the grid's other property
             // setters. Both match the same DataGrid type.
             var dataGridTemplate = new Style(x => x.OfType<DataGrid>());
-            dataGridTemplate.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(DataGridTemplate.Build, serviceProvider)));
+            dataGridTemplate.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateDataGridTemplate()));
             app.Styles.Add(dataGridTemplate);
 
             var cellCheckBox = new Style(x => x.OfType<DataGridCell>().Descendant().OfType<CheckBox>());
@@ -180,7 +182,7 @@ namespace Pelberia.VideoExpress.App
             textButton.Setters.Add(new Setter(TemplatedControl.ForegroundProperty, Resource("textButtonForeground")));
             textButton.Setters.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(15.0, 2.0, 15.0, 2.0)));
             textButton.Setters.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0.0)));
-            textButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(TextButtonTemplate.Build, serviceProvider)));
+            textButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTextContentTemplate()));
             app.Styles.Add(textButton);
 
             // Action buttons keep the default button template. Only size, colours and font change.
@@ -209,7 +211,7 @@ namespace Pelberia.VideoExpress.App
             gearButton.Setters.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0.0)));
             // With Press, Click fires as soon as the pointer goes down, not on release.
             gearButton.Setters.Add(new Setter(Button.ClickModeProperty, ClickMode.Press));
-            gearButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(GearButtonTemplate.Build, serviceProvider)));
+            gearButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateGearButtonTemplate()));
             app.Styles.Add(gearButton);
 
             // Keeps the checked toggle's presenter on the normal image background. Otherwise a
@@ -223,11 +225,11 @@ namespace Pelberia.VideoExpress.App
             backButton.Setters.Add(new Setter(Layoutable.HeightProperty, 41.0));
             backButton.Setters.Add(new Setter(Layoutable.WidthProperty, 70.0));
             backButton.Setters.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0.0)));
-            backButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(BackButtonTemplate.Build, serviceProvider)));
+            backButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateBackButtonTemplate()));
             app.Styles.Add(backButton);
 
             var imageTextButton = new Style(x => x.OfType<ImageTextButton>());
-            imageTextButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(ImageTextButtonTemplate.Build, serviceProvider)));
+            imageTextButton.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateImageTextButtonTemplate()));
             app.Styles.Add(imageTextButton);
 
             // NoUncheckToggleButton is styled by exact type. Buttons derived from it get none of
@@ -243,7 +245,7 @@ namespace Pelberia.VideoExpress.App
             largeToggle.Setters.Add(new Setter(TemplatedControl.ForegroundProperty, Resource("largeToggleForeground")));
             largeToggle.Setters.Add(new Setter(ContentControl.VerticalContentAlignmentProperty, VerticalAlignment.Center));
             largeToggle.Setters.Add(new Setter(ContentControl.HorizontalContentAlignmentProperty, HorizontalAlignment.Center));
-            largeToggle.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(LargeToggleTemplate.Build, serviceProvider)));
+            largeToggle.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateContentPresenterTemplate()));
             app.Styles.Add(largeToggle);
 
             // In the checked state only the foreground changes on the button itself. The checked
@@ -297,7 +299,7 @@ namespace Pelberia.VideoExpress.App
             searchDropDown.Setters.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(4.0)));
             searchDropDown.Setters.Add(new Setter(TemplatedControl.BackgroundProperty, Resource("textButtonBackground")));
             searchDropDown.Setters.Add(new Setter(TemplatedControl.ForegroundProperty, Resource("textButtonForeground")));
-            searchDropDown.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(SearchDropDownTemplate.Build, serviceProvider)));
+            searchDropDown.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(XamlClosure_9.Build, serviceProvider)));
             app.Styles.Add(searchDropDown);
 
             // Only items inside a SearchDropDown match. Their drop-down list stays light on dark
@@ -380,7 +382,7 @@ namespace Pelberia.VideoExpress.App
             app.Styles.Add(textView);
 
             var actionsView = new Style(x => x.OfType<ActionsViewControl>());
-            actionsView.Setters.Add(new Setter(TemplatedControl.TemplateProperty, CreateTemplate(ActionsViewTemplate.Build, serviceProvider)));
+            actionsView.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate((parent, scope) => app.BuildActionsViewTemplate(scope))));
             app.Styles.Add(actionsView);
         }
 

@@ -23,6 +23,11 @@ public partial class AvaloniaApp : Application
 {
     private static readonly TimeSpan CloseAndFlushLogTimeout = TimeSpan.FromSeconds(1);
 
+    /// <summary>
+    /// The app's resources and styles (the App.xaml content, built in code by PopulateStyles).
+    /// </summary>
+    public override void Initialize() => PopulateStyles(null, this);
+
     public override void OnFrameworkInitializationCompleted()
     {
         if (this.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
@@ -69,9 +74,9 @@ public partial class AvaloniaApp : Application
         ServiceLocator.Register<IUserPreferencesService, UserPreferencesService>(Locator.CurrentMutable);
         ServiceLocator.RegisterSingleton<MainWindow>(Locator.CurrentMutable);
         ServiceLocator.Register<IFileSystemService, FileSystemService>(Locator.CurrentMutable);
-        // The application's clipboard is registered as a fixed instance, so ClipboardService sees
-        // the same clipboard for the whole run.
-        Locator.CurrentMutable.RegisterConstant<IClipboard>(Clipboard);
+        // The main window's clipboard (Avalonia 11 keeps it on the top level), so ClipboardService
+        // sees the same clipboard for the whole run.
+        Locator.CurrentMutable.Register<IClipboard>(() => Locator.Current.GetService<MainWindow>()!.Clipboard);
         ServiceLocator.Register<IClipboardService, ClipboardService>(Locator.CurrentMutable);
         ServiceLocator.Register<IAppWindowManager, AppWindowManager>(Locator.CurrentMutable);
         ServiceLocator.Register<INotificationService, NotificationService>(Locator.CurrentMutable);

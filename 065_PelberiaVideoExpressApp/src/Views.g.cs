@@ -78,7 +78,7 @@ namespace Pelberia.VideoExpress.App
                 search.VerticalAlignment = VerticalAlignment.Center;
                 search.HorizontalAlignment = HorizontalAlignment.Stretch;
                 search.AcceptsReturn = false;
-                object typeToSearch = new StaticExtension("localization:Master.TypeToSearch").ProvideValue(serviceProvider);
+                object typeToSearch = Pelberia.VideoExpress.Core.Resources.Master.TypeToSearch;
                 if (typeToSearch is IBinding typeToSearchBinding)
                 {
                     BindTo(search, TextBox.WatermarkProperty, typeToSearchBinding);
@@ -161,13 +161,11 @@ namespace Pelberia.VideoExpress.App
                     scrollViewer.Background = comboBackground;
                 }
 
-                var itemsPresenter = new DropDownItemsPresenter();
+                var itemsPresenter = new ItemsPresenter();
                 scrollViewer.Content = itemsPresenter;
                 itemsPresenter.Name = "PART_ItemsPresenter";
                 nameScope?.Register("PART_ItemsPresenter", itemsPresenter);
-                BindTo(itemsPresenter, ItemsPresenterBase.ItemsProperty, new TemplateBinding(ItemsControl.ItemsProperty));
-                BindTo(itemsPresenter, ItemsPresenterBase.ItemsPanelProperty, new TemplateBinding(ItemsControl.ItemsPanelProperty));
-                BindTo(itemsPresenter, ItemsPresenter.VirtualizationModeProperty, new TemplateBinding(ComboBox.VirtualizationModeProperty));
+                BindTo(itemsPresenter, ItemsPresenter.ItemsPanelProperty, new TemplateBinding(ItemsControl.ItemsPanelProperty));
                 itemsPresenter.MaxHeight = 600;
 
                 return root;

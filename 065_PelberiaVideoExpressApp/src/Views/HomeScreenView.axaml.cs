@@ -189,7 +189,7 @@ namespace Pelberia.VideoExpress.App.Views
             if (_downloadsGrid_DraggedItem != null)
             {
                 var hoverPoint = e.GetPosition(downloadsGrid);
-                Control c =downloadsGrid.InputHitTest(hoverPoint) as Control;
+                Control c =Avalonia.Input.InputExtensions.InputHitTest(downloadsGrid, hoverPoint) as Control;
 
                 // The hit test usually lands on a cell's inner element, so the search climbs to
                 // the enclosing DataGridRow, whose DataContext is the drop target.

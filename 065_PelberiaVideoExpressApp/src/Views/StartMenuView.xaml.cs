@@ -52,7 +52,7 @@ namespace Pelberia.VideoExpress.App.Views
             {
                 Content = content,
                 Command = command,
-                Classes = Classes.Parse("actionButton")
+                Classes = { "actionButton" }
             };
             Grid.SetColumn(newButton, colId);
             grid.Children.Add(newButton);

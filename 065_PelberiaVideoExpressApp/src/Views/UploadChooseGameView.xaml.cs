@@ -61,11 +61,10 @@ namespace Pelberia.VideoExpress.App.Views
             // relies on that same order to find each column by position.
             AddDataGridAngleColumns();
 
-            var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
-            var completedStream = assets.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.GreenTick.png"));
-            var incompleteStream = assets.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.GreenTick2.png"));
-            var linkedStream = assets.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.synergylogo.png"));
-            var awreStream = assets.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.awrelogo.png"));
+            var completedStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.GreenTick.png"));
+            var incompleteStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.GreenTick2.png"));
+            var linkedStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.synergylogo.png"));
+            var awreStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.awrelogo.png"));
 
             CompletedIcon = new Bitmap(completedStream);
             IncompleteIcon = new Bitmap(incompleteStream);
