@@ -13,6 +13,48 @@ namespace Pelberia.VideoExpress.Services
 {
     public class ConfigurationService : IConfigurationService
     {
+        /// <summary>
+        /// Reads the settings of the application's configuration file (appSettings), each under its
+        /// property's name; a setting that is not there takes its default. The work folders are
+        /// under the user's documents, in VideoExpress.
+        /// </summary>
+        public ConfigurationService()
+        {
+            string Setting(string name, string defaultValue = "") => ConfigurationManager.AppSettings[name] ?? defaultValue;
+            int IntSetting(string name, int defaultValue) => Setting(name).TryParseInt() ?? defaultValue;
+
+            AppVersion = Setting(nameof(AppVersion), "Production");
+            APILocation = Setting(nameof(APILocation));
+            MainAPIPath = Setting(nameof(MainAPIPath));
+            VideoExpressAPIPath = Setting(nameof(VideoExpressAPIPath));
+            ChunkUploadAPIPath = Setting(nameof(ChunkUploadAPIPath));
+            ChunkDownloadAPIPath = Setting(nameof(ChunkDownloadAPIPath));
+            VideoExpressClientUrl = Setting(nameof(VideoExpressClientUrl), "http://localhost/");
+            UploadClientUrl = Setting(nameof(UploadClientUrl), "http://localhost/");
+            UseVideoExpressClient = Setting(nameof(UseVideoExpressClient), "1") == "1";
+            TransferSalt = Setting(nameof(TransferSalt));
+            TransferKey = Setting(nameof(TransferKey));
+
+            VideoExpressRootDirectory = Setting(nameof(VideoExpressRootDirectory), Path.Combine(MyDocuments, "VideoExpress"));
+            VideoExpressUploadDirectory = Setting(nameof(VideoExpressUploadDirectory), Path.Combine(VideoExpressRootDirectory, "Uploads"));
+            VideoExpressDownloadDirectory = Setting(nameof(VideoExpressDownloadDirectory), Path.Combine(VideoExpressRootDirectory, "Downloads"));
+
+            UploadChunkTimeout = IntSetting(nameof(UploadChunkTimeout), 120000);
+            UploadChunkSize = IntSetting(nameof(UploadChunkSize), 16 * 1024 * 1024);
+            UploadMaxThreads = IntSetting(nameof(UploadMaxThreads), 4);
+            DownloadChunkSize = IntSetting(nameof(DownloadChunkSize), 8 * 1024 * 1024);
+            DownloadWriteSize = IntSetting(nameof(DownloadWriteSize), 1024 * 1024);
+            DownloadMaxFiles = IntSetting(nameof(DownloadMaxFiles), 4);
+            DownloadMaxThreads = IntSetting(nameof(DownloadMaxThreads), 8);
+            DownloadReadTimeout = IntSetting(nameof(DownloadReadTimeout), 60000);
+            DownloadResumeChunks = Setting(nameof(DownloadResumeChunks), "1") == "1";
+            DownloadResolvedUrlMaxAge = TimeSpan.FromSeconds(IntSetting(nameof(DownloadResolvedUrlMaxAge), 1800));
+            UploadSpeedTrackingInterval = TimeSpan.FromSeconds(IntSetting(nameof(UploadSpeedTrackingInterval), 10));
+            UploadSpeedUpdateInterval = TimeSpan.FromSeconds(IntSetting(nameof(UploadSpeedUpdateInterval), 1));
+            UploadStatusUpdateInterval = TimeSpan.FromSeconds(IntSetting(nameof(UploadStatusUpdateInterval), 5));
+            Log = new StringBuilder();
+        }
+
         public string AppVersion { get; }
         public string BuildVersion { get { return Assembly.GetEntryAssembly().GetName().Version.ToString(); } }
         public string BuildAppVersion { get { return BuildVersion + "-" + AppVersion; } }
