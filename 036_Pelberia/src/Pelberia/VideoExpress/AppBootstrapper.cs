@@ -35,6 +35,7 @@ using Pelberia.Video.Express.Client;
 using Pelberia.Asset.UploadService.Client;
 using Pelberia.Common.Security;
 using Pelberia.Common.Services;
+using IUploadService = Pelberia.VideoExpress.Model.Interfaces.IUploadService;
 
 namespace Pelberia.VideoExpress
 {
@@ -51,7 +52,7 @@ namespace Pelberia.VideoExpress
         public static void Initialize(this AppBuilder builder, string[] args)
         {
             builder
-                .LogToDebug()
+                .LogToTrace()
                 .SetupGlobalErrorHandlers()
                 .UseReactiveUI()
                 .AfterSetup(b =>
@@ -142,7 +143,7 @@ namespace Pelberia.VideoExpress
             // resolution could not tell apart.
             ServiceLocator.RegisterSingleton<DownloadFileServiceRepository>(
                 Locator.CurrentMutable,
-                constructor: () => new DownloadFileServiceRepository(
+                factory: () => new DownloadFileServiceRepository(
                     (IDownloadFileService)Locator.Current.GetService<DownloadHLSTransmuxService>(),
                     (IDownloadFileService)Locator.Current.GetService<DownloadFileChunkService>(),
                     (Services.IDownloadLocationService)Locator.Current.GetService<DownloadLocationService>()));
