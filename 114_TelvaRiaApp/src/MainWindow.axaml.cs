@@ -79,7 +79,7 @@ public class MainWindow : Window
                 return _verticalScrollBarWidth.Value;
             }
 
-            var verticalScrollBar = VisualTreeHelper.FindVisualNode<ScrollBar>(_scrollViewer, nameof(verticalScrollBar));
+            var verticalScrollBar = VisualTreeHelper.FindVisualNode<ScrollBar>(_scrollViewer, "verticalScrollBar");
             if (verticalScrollBar == null || double.IsNaN(verticalScrollBar.Width))
             {
                 return 0;
@@ -99,7 +99,7 @@ public class MainWindow : Window
                 return _horizontalScrollBarHeight.Value;
             }
 
-            var horizontalScrollBar = VisualTreeHelper.FindVisualNode<ScrollBar>(_scrollViewer, nameof(horizontalScrollBar));
+            var horizontalScrollBar = VisualTreeHelper.FindVisualNode<ScrollBar>(_scrollViewer, "horizontalScrollBar");
             if (horizontalScrollBar == null || double.IsNaN(horizontalScrollBar.Height))
             {
                 return 0;

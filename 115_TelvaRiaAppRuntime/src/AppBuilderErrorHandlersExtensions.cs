@@ -28,23 +28,13 @@ namespace TelvaRia.AppRuntime
 
             b.AfterSetup(_ =>
             {
-                var inner = AvaloniaLocator.CurrentMutable.GetService<IPlatformThreadingInterface>();
-
-                // Binding the wrapper replaces the platform threading service, so the dispatcher
-                // loop, timers and signals all pass through the handlers below.
-                AvaloniaLocator.CurrentMutable.Bind<IPlatformThreadingInterface>()
-                    .ToConstant(new UnhandledExceptionThreadingInterface(inner));
-                try
+                // Exceptions escaping dispatcher callbacks (the UI loop, timers, posted work) go
+                // through the handlers below and are marked handled, so the UI loop keeps running.
+                Dispatcher.UIThread.UnhandledException += (_, e) =>
                 {
-                    // UpdateServices is non-public and found by name; if it is absent or renamed,
-                    // GetMethod returns null and Invoke throws, which is caught and logged so
-                    // startup continues without the wrapper taking effect.
-                    Dispatcher.UIThread.GetType().GetMethod("UpdateServices", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Dispatcher.UIThread, null);
-                }
-                catch (Exception ex)
-                {
-                    LogUnhandledError(ex);
-                }
+                    RxApp.DefaultExceptionHandler.OnNext(e.Exception);
+                    e.Handled = true;
+                };
             });
 
             return b;
@@ -134,75 +124,5 @@ namespace TelvaRia.AppRuntime
             Log.Error(exception, "Unhandled exception.");
         }
 
-
-        class UnhandledExceptionThreadingInterface : IPlatformThreadingInterface
-        {
-            IPlatformThreadingInterface _inner;
-
-            public UnhandledExceptionThreadingInterface(IPlatformThreadingInterface inner)
-            {
-                _inner = inner;
-                _inner.Signaled += _inner_Signaled;
-            }
-
-            public bool CurrentThreadIsLoopThread => _inner.CurrentThreadIsLoopThread;
-            public event Action<DispatcherPriority?>? Signaled;
-
-            public void RunLoop(CancellationToken cancellationToken)
-            {
-                // An exception escaping the inner loop would end the UI loop; reporting it and
-                // re-entering keeps the application running. Only a normal return from the inner
-                // loop leaves this loop.
-                while (true)
-                {
-                    try
-                    {
-                        _inner.RunLoop(cancellationToken);
-                    }
-                    catch (Exception ex)
-                    {
-                        RxApp.DefaultExceptionHandler.OnNext(ex);
-                        continue;
-                    }
-
-                    break;
-                }
-            }
-
-            public void Signal(DispatcherPriority priority) => _inner.Signal(priority);
-
-            public IDisposable StartTimer(DispatcherPriority priority, TimeSpan interval, Action tick)
-                => _inner.StartTimer(priority, interval, () =>
-                {
-                    try
-                    {
-                        tick();
-                    }
-                    catch (Exception ex)
-                    {
-                        RxApp.DefaultExceptionHandler.OnNext(ex);
-                    }
-                });
-
-            void _inner_Signaled(DispatcherPriority? obj)
-            {
-                if(Signaled is not null)
-                {
-                    // Each subscriber runs on its own so one throwing handler neither stops the
-                    // rest nor escapes into the platform signal path.
-                    foreach(Delegate d in Signaled.GetInvocationList())
-                    {
-                        try
-                        {
-                            d.DynamicInvoke(obj);
-                        }
-                        catch(Exception ex)
-                        {
-                            RxApp.DefaultExceptionHandler.OnNext(ex);
-                        }
-                    }
-                }
-            }
-        }
     }
 }

@@ -3,6 +3,7 @@ using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.Persistance.Tags;
 using TelvaRia.Model.Legacy.DataFilters.Persistance;
+using IFilterEntity = TelvaRia.Model.Legacy.DataFilters.Persistance.IFilterEntity;
 
 namespace TelvaRia.Data.Legacy.Services;
 

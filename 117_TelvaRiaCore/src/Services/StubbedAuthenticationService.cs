@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using TelvaRia.Model;
 using TelvaRia.Model.Services;
 using Pelberia.Common.Security;
+using IAuthenticationService = TelvaRia.Model.Services.IAuthenticationService;
 
 namespace TelvaRia.Core.Services;
 

@@ -2,6 +2,7 @@ using Pelberia.Common.ViewModels;
 using TelvaRia.Core.Services;
 using TelvaRia.Model.Services;
 using Pelberia.Common;
+using ReactiveUI;
 using Reactive = System.Reactive.Unit;
 
 namespace TelvaRia.Core.ViewModels;

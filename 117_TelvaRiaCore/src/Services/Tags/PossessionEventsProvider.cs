@@ -206,7 +206,7 @@ public class PossessionEventsProvider : IPossessionEventsProvider
     /// <summary>
     /// An opponent matches if it played on either side of the game.
     /// </summary>
-    private bool FilterEventWithOpponents(HashSet<Model.EntityId> selectedOpponentsIds, PossessionEvent possessionEvent)
+    private bool FilterEventWithOpponents(HashSet<EntityId> selectedOpponentsIds, PossessionEvent possessionEvent)
     {
         if (selectedOpponentsIds == null)
             return true;
@@ -215,7 +215,7 @@ public class PossessionEventsProvider : IPossessionEventsProvider
                selectedOpponentsIds.Contains(possessionEvent.Game.AwayTeam.Id);
     }
 
-    private bool FilterEventWithDefenders(HashSet<Model.EntityId> selectedDefendersIds, PossessionEvent possessionEvent)
+    private bool FilterEventWithDefenders(HashSet<EntityId> selectedDefendersIds, PossessionEvent possessionEvent)
     {
         if (selectedDefendersIds == null)
             return true;

@@ -34,6 +34,7 @@ using TelvaRia.Model.Services;
 using TelvaRia.Model.Services.DataGrid;
 using Pelberia.Common;
 using LanvaLix.Basketball;
+using ReportExpressionDescriptor = TelvaRia.Model.Reporting.ReportExpressionDescriptor;
 
 namespace TelvaRia.Core.ViewModels.Leaderboards
 {

@@ -12,24 +12,24 @@ public class NoActionTagStateProvider : ITagsStateProvider
     /// Each getter call creates a new empty message, so comparing or caching instances across calls
     /// gives no shared state.
     /// </summary>
-    public Common.IStateMessage<TagPlaceholder> AddTag => StateMessageHelper.Empty<TagPlaceholder>();
+    public Pelberia.Common.IStateMessage<TagPlaceholder> AddTag => StateMessageHelper.Empty<TagPlaceholder>();
 
-    public Common.IStateMessage<TagPlaceholder> EditTag => StateMessageHelper.Empty<TagPlaceholder>();
+    public Pelberia.Common.IStateMessage<TagPlaceholder> EditTag => StateMessageHelper.Empty<TagPlaceholder>();
 
-    public Common.IStateMessage<IReportRow> CloneTag => StateMessageHelper.Empty<IReportRow>();
+    public Pelberia.Common.IStateMessage<IReportRow> CloneTag => StateMessageHelper.Empty<IReportRow>();
 
-    public Common.IStateMessage<IReportRow> RemoveTag => StateMessageHelper.Empty<IReportRow>();
+    public Pelberia.Common.IStateMessage<IReportRow> RemoveTag => StateMessageHelper.Empty<IReportRow>();
 
-    public Common.IStateMessage ResetAllTags => StateMessageHelper.Empty();
+    public Pelberia.Common.IStateMessage ResetAllTags => StateMessageHelper.Empty();
 
-    public Common.IStateMessage<Model.DataFilters.IFilter> AddTagsToBuilder =>
+    public Pelberia.Common.IStateMessage<Model.DataFilters.IFilter> AddTagsToBuilder =>
         StateMessageHelper.Empty<Model.DataFilters.IFilter>();
 
-    public Common.IStateMessage<AddMultipleTagsArgs> AddMultipleTagsToBuilder =>
+    public Pelberia.Common.IStateMessage<AddMultipleTagsArgs> AddMultipleTagsToBuilder =>
         StateMessageHelper.Empty<AddMultipleTagsArgs>();
 
-    public Common.IStateMessage ExpressionsLogicalOperatorChanged => StateMessageHelper.Empty();
+    public Pelberia.Common.IStateMessage ExpressionsLogicalOperatorChanged => StateMessageHelper.Empty();
 
-    public Common.IStateMessage<IReadOnlyCollection<ICustomerTagViewModel>> NewCustomerTagsAddedToTree =>
+    public Pelberia.Common.IStateMessage<IReadOnlyCollection<ICustomerTagViewModel>> NewCustomerTagsAddedToTree =>
         StateMessageHelper.Empty<IReadOnlyCollection<ICustomerTagViewModel>>();
 }

@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.VisualTree;
 using TelvaRia.Model.Extensions;
 using Pelberia.HeatMap.Model;

@@ -22,7 +22,7 @@ public class TagQueryBuilderViewModel : RoutableViewModelBase, IFullScreenRoutab
 
         ExpressionBuilder = viewModelFactory.GetExpressionBuilderViewModel();
         CustomerTagsSelection = viewModelFactory.GetCustomerTagsSelectionViewModel(GetType());
-        SynergyTagsSelection = viewModelFactory.GetSynergyTagsSelectionViewModel();
+        SynergyTagsSelection = viewModelFactory.GetPelberiaTagsSelectionViewModel();
 
         // Leaving the query builder cancels any customer tag load still running; the subscription
         // ends when this view model is disposed.
@@ -37,7 +37,7 @@ public class TagQueryBuilderViewModel : RoutableViewModelBase, IFullScreenRoutab
 
     public ExpressionBuilderViewModel ExpressionBuilder { get; }
     public ICustomerTagsSelectionViewModel CustomerTagsSelection { get; }
-    public SynergyTagsSelectionViewModel SynergyTagsSelection { get; }
+    public PelberiaTagsSelectionViewModel SynergyTagsSelection { get; }
 
     public TagGroupViewType CurrentViewType
     {

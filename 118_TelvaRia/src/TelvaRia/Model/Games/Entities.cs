@@ -250,7 +250,7 @@ namespace TelvaRia.Model.Games
             : base(id)
         {
             Text = text;
-            EventIid = eventIid;
+            PossessionId = eventIid;
             SeasonId = seasonId;
             LeagueId = leagueId;
             AwayTeamId = awayTeamId;
@@ -262,7 +262,7 @@ namespace TelvaRia.Model.Games
         }
 
         public string Text { get; }
-        public uint EventIid { get; }
+        public uint PossessionId { get; }
         public string SeasonId { get; }
         public string LeagueId { get; }
         public string AwayTeamId { get; }
