@@ -13,3 +13,13 @@ public interface IFilterTagViewTypeMapper
     /// </summary>
     TagViewType GetTagViewType<TFilterModel>() where TFilterModel : IDataFilter;
 }
+
+/// <summary>The mapper of the play type tag views.</summary>
+public interface IPlayTypesFilterTagViewTypeMapper : IFilterTagViewTypeMapper
+{
+}
+
+/// <summary>The mapper of the defense half court tag views.</summary>
+public interface IDefenseHalfCourtFilterTagViewTypeMapper : IFilterTagViewTypeMapper
+{
+}

@@ -1,3 +1,10 @@
+using System.Reactive.Linq;
+using TelvaRia.Model.Extensions;
+using TelvaRia.Core.Extensions;
+using TelvaRia.Core.ViewModels.ReportGrid;
+using TelvaRia.Core.ViewModels.Printing;
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Core.Services.Modals;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model.Services;
 using Pelberia.Common.ViewModels;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Services;
 using Pelberia.Common;
 using System.Threading.Tasks;
 

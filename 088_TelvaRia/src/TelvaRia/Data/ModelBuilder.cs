@@ -1,3 +1,4 @@
+using OwnerInfo = Pelberia.Baseball.Model.Games.OwnerInfo;
 using Pelberia;
 using TelvaRia.Data.Reporting;
 using TelvaRia.Model;

@@ -1,3 +1,4 @@
+using TelvaRia.Core.Services.Reporting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

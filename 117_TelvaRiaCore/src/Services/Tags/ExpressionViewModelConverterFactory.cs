@@ -1,3 +1,4 @@
+using TelvaRia.Core.Services.Reporting;
 using TelvaRia.Core.Services.StateProvider.Tags;
 
 namespace TelvaRia.Core.Services.Tags

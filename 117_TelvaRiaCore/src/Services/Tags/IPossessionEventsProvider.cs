@@ -25,6 +25,6 @@ public interface IPossessionEventsProvider
     /// <summary>
     /// Returns all events and the filtering events as a pair for the given tags.
     /// </summary>
-    Task<(IReadOnlyCollection<PossessionEvent> allEvents, IReadOnlyCollection<PossessionEvent> filteringEvents)>
+    Task<(IReadOnlyCollection<PossessionEvent> UnfilteredEvents, IReadOnlyCollection<PossessionEvent> FilteredEvents)>
         GetEvents(IReadOnlyCollection<ICustomerTagViewModel> customerTags, CancellationToken cancellationToken = default);
 }

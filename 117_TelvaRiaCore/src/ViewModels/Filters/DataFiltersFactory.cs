@@ -1,5 +1,6 @@
 using Splat;
 using TelvaRia.Model.DataFilters;
+using Pelberia.Common;
 
 namespace TelvaRia.Core.ViewModels.Filters;
 
@@ -42,6 +43,33 @@ public class DataFiltersFactory : IDataFiltersFactory
         // Model is read from each view model when this runs, so a view model whose model is
         // replaced later is not followed by this composite.
         return new CompositeDataFilter(filterViewModels.Select(p => p.Model).ToList());
+    }
+
+    public List<TDataFilter> BreakDownIntoSingleFacetFilters<TDataFilter, TFilterValue>(TDataFilter dataFilter)
+        where TDataFilter : IDataFilter, ICloneableFilter<TDataFilter>, new()
+    {
+        // One clone per selected value, in the filter's order; each clone keeps only its value
+        // selected.
+        var selectedValues = dataFilter.GetSelectedOrderedFacets()
+            .OfType<ISelectableModel<TFilterValue>>()
+            .Select(facet => facet.Model)
+            .ToList();
+
+        var filters = new List<TDataFilter>();
+
+        foreach (var value in selectedValues)
+        {
+            var clone = dataFilter.CloneFilter();
+
+            foreach (var facet in clone.AllFacets.OfType<ISelectableModel<TFilterValue>>())
+            {
+                facet.IsSelected = Equals(facet.Model, value);
+            }
+
+            filters.Add(clone);
+        }
+
+        return filters;
     }
 
     private T GetFromContainer<T>(string key = null)

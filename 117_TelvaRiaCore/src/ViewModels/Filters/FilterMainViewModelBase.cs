@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model.DataFilters.Players;
 using TelvaRia.Model.DataFilters.Team;

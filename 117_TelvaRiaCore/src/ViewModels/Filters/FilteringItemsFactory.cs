@@ -1,3 +1,5 @@
+using Splat;
+using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Model.Services;
 using Pelberia;

@@ -11,7 +11,7 @@ public interface IAppFileDialogService
         string fileName,
         string defaultExtension,
         string title,
-        (string Name, string Value)[] filters);
+        (string extensionName, string extension)[] filters);
 
     Task<string> ShowPdfFileDialog(string fileName, string title);
 }

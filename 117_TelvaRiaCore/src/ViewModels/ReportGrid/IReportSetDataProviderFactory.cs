@@ -7,3 +7,10 @@ public interface IReportSetDataProviderFactory
 {
     IReportSetDataProvider GetDataProvider(ReportsSetViewModelBase parentSet);
 }
+
+/// <summary>
+/// The data provider factory of the games report sets (games data providers).
+/// </summary>
+public interface IReportSetGamesDataProviderFactory : IReportSetDataProviderFactory
+{
+}

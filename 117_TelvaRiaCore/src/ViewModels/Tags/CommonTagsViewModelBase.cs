@@ -70,6 +70,11 @@ public abstract class CommonTagsViewModelBase<TFilterModel, TFilterValue> : View
         IsActive = false;
     }
 
+    public virtual void Reset()
+    {
+        Model.Reset();
+    }
+
     protected override void OnModelChanged()
     {
         base.OnModelChanged();

@@ -1,3 +1,5 @@
+using TelvaRia.Core.Services.StateProvider.Tags;
+using ReactiveUI;
 using Pelberia;
 
 namespace TelvaRia.Core.ViewModels.Tags.ExpressionBuilder

@@ -1,3 +1,4 @@
+using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Model.DataFilters;
 
 namespace TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;

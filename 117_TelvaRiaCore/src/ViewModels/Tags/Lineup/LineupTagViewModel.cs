@@ -1,3 +1,5 @@
+using TelvaRia.Core.Services.StateProvider.Tags;
+using TelvaRia.Model.Games;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Data.Services.Facets;

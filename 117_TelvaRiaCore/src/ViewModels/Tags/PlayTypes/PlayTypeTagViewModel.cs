@@ -1,3 +1,5 @@
+using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;

@@ -1,3 +1,5 @@
+using TelvaRia.Core.Services.StateProvider.Tags;
+using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Model.DataFilters.PlayTypes;
 using Pelberia;

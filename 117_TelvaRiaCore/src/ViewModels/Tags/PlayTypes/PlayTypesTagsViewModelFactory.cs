@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters;
 namespace TelvaRia.Core.ViewModels.Tags.PlayTypes
 {
     public class PlayTypesTagsViewModelFactory : IPlayTypesTagsViewModelFactory

@@ -1,3 +1,4 @@
+using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;

@@ -14,7 +14,7 @@ namespace TelvaRia.Model.DataFilters
     /// This filter contains only single facet (which is a filter itself).
     /// So this filter represents on/off kind of filter.
     /// </summary>
-    public abstract class SingleFacetFilter<TFilter> : EditableFilterFacetGroup<Article>, IDataFilter, IComponentAwareFilter
+    public abstract class SingleFacetFilter<TFilter> : EditableFilterFacetGroup<Article>, IDataFilter, IComponentAwareFilter, ICloneableFilter<TFilter>
         where TFilter : IDataFilter, new()
     {
         private bool _isAvailable;

@@ -143,6 +143,21 @@ public abstract class SubCompositeFilter : CompositeFilterFacetGroup<HeatMapShot
     DataFilters.DoNow(df => df.Save(state));
   }
 
+  /// <summary>
+  /// The values go to every child, so this suits values all children take (an empty collection
+  /// empties them all); the facet services fill each child with its own kind of values.
+  /// </summary>
+  public void CreateFacets(IReadOnlyCollection<object> values, bool preserveSelection = false)
+  {
+    DataFilters.DoNow(df => df.CreateFacets(values, preserveSelection));
+    this.RaisePropertyChanged(nameof(IsEmpty));
+  }
+
+  public IFilterFacetGroupState<HeatMapShot> GetState()
+  {
+    return new CompositeFilterFacetGroupState<HeatMapShot>(this);
+  }
+
 
   public override string ShortSummary => GetShortSummary();
 
