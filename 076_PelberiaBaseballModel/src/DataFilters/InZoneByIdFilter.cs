@@ -5,7 +5,6 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Filtering;
-using Pelberia.Linq.Delegates;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

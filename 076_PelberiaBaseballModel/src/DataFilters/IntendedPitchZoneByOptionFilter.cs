@@ -4,8 +4,6 @@ using System.Linq;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Filtering;
-using Pelberia.Helpers;
-using Pelberia.Helpers.Extensions;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

@@ -1,4 +1,5 @@
 using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.Games;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 
 namespace Pelberia.Baseball.Model.DataPanel;
 
@@ -213,7 +214,7 @@ public sealed class BasicStatsReportResult : DataPanelReportResult
 	{
 	}
 
-	public BasicStatsReportResult(PitchResult pitchResult, DistributionTable distributionTable, object pitchReportId) : base(pitchResult, distributionTable, pitchReportId)
+	public BasicStatsReportResult(BasicStats.BasicStatsReportRows.PitchResult pitchResult, DistributionTable distributionTable, object pitchReportId) : base(pitchResult, distributionTable, pitchReportId)
 	{
 	}
 	

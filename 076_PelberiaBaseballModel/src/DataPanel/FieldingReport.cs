@@ -1,3 +1,4 @@
+using System.Collections;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 

@@ -4,6 +4,7 @@ using static Pelberia.Baseball.Model.DataPanel.HittingApproachRow;
 using static Pelberia.Baseball.Model.DataPanel.HittingApproachStride;
 using static Pelberia.Baseball.Model.DataPanel.HittingApproachSwingType;
 using Pelberia.Baseball.Model.DataFilters;
+using System.Collections;
 
 namespace Pelberia.Baseball.Model.DataPanel;
 

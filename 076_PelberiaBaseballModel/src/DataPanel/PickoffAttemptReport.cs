@@ -1,3 +1,4 @@
+using System.Collections;
 using Pelberia.Baseball.Model.DataFilters;
 
 namespace Pelberia.Baseball.Model.DataPanel;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Helpers;
 
 namespace Pelberia.Baseball.Model.DataPanel
 {

@@ -1,7 +1,6 @@
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DatePanel;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Helpers;
 
 namespace Pelberia.Baseball.Model.DataPanel
 {

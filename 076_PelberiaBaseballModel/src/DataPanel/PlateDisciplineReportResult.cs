@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pelberia.Baseball.Model.DatePanel;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Helpers;
 
 namespace Pelberia.Baseball.Model.DataPanel
 {

@@ -1,5 +1,4 @@
 using System.Reactive.Linq;
-using Pelberia.Linq;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

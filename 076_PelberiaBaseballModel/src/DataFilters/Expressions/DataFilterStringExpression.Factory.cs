@@ -100,8 +100,9 @@ public sealed class DataFilterStringExpression : IDataFilterExpression
     /// expressions.</remarks>
     /// <param name="expressions">A collection of string expressions to be combined with the OR operator. Must not be null.</param>
     /// <param name="forceInBrackets">true to enclose each expression in parentheses; otherwise, false.</param>
+    /// <param name="enclose">false leaves out the outer parentheses, for a caller whose own syntax already encloses the result.</param>
     /// <returns>A string representing the OR combination of the input expressions.</returns>
-    public static string Or(IEnumerable<string> expressions, bool forceInBrackets = false)
+    public static string Or(IEnumerable<string> expressions, bool forceInBrackets = false, bool enclose = true)
     {
         // forceInBrackets wraps each part; the outer brackets below are added whenever more than
         // one part is non-empty, e.g. ["a","b"] gives "(a or b)" and ["a",""] gives "a".
@@ -109,7 +110,7 @@ public sealed class DataFilterStringExpression : IDataFilterExpression
 
         // Counts the sequence a second time, so a lazily built sequence is enumerated twice;
         // arrays are passed by the callers shown.
-        if (expressions.Count(e => !string.IsNullOrEmpty(e)) > 1)
+        if (enclose && expressions.Count(e => !string.IsNullOrEmpty(e)) > 1)
         {
             result = $"({result})";
         }

@@ -3,7 +3,6 @@ using System.Linq;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using Pelberia.Filtering;
 using Pelberia.Baseball.Model.Games;
 

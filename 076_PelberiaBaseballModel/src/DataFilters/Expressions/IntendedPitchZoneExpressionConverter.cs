@@ -1,7 +1,6 @@
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
 using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

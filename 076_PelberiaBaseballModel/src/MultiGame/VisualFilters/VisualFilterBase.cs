@@ -11,15 +11,6 @@ using Pelberia.Baseball.Model.DataFilters;
 namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
 {
     /// <summary>
-    /// Contract shared by every visual filter group so a whole set of filters can be saved to, or
-    /// restored from, one VisualFilterSelectionState.
-    /// </summary>
-    public interface IVisualFilter : IFilterFacetGroup
-    {
-        void SaveState(VisualFilterSelectionState state);
-        void Load(VisualFilterSelectionState state);
-    }
-    /// <summary>
     /// Snapshot of every visual filter's selection. Each filter writes and reads only its own
     /// array, and a null array means that filter has nothing stored.
     /// </summary>

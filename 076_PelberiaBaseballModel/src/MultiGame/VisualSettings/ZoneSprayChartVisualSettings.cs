@@ -3,6 +3,7 @@ using System.Linq;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Persistance;
 
 namespace Pelberia.Baseball.Model.MultiGame.VisualSettings
 {
