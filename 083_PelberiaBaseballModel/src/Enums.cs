@@ -19,6 +19,9 @@ namespace Pelberia.Baseball.Model
         /// Batting or Bullpen practice session within Pelberia
         /// </summary>
         PracticeSession,
+
+        // Named by the data filters and reports of the baseball model.
+        GameSession,
     }
 
     /// <summary>
@@ -72,6 +75,9 @@ namespace Pelberia.Baseball.Model
         /// Kilometer Per Hour
         /// </summary>
         KPH,
+
+        // Named by the data filters and reports of the baseball model.
+        Fps,
     }
 
     public enum TeamPlayerSearchError

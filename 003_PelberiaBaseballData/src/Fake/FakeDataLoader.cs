@@ -190,10 +190,10 @@ namespace Pelberia.Baseball.Data.Fake
         /// A Match session returns every player. Any other session type keeps only players whose
         /// IsHome is true, and a null IsHome counts as away.
         /// </summary>
-        public static IEnumerable<PracticeSessionPlayer> GetPracticeSessionPlayers(int index = 0, PracticeSessionType sessionType = PracticeSessionType.Match)
+        public static IEnumerable<PracticeSessionPlayer> GetPracticeSessionPlayers(int index = 0, PracticeSessionType sessionType = PracticeSessionType.SimGame)
         {
             var practiceSessionPlayers = GetFromResource<PracticeSessionPlayer>(PracticeSessionPlayers, index);
-            if (sessionType == PracticeSessionType.Match)
+            if (sessionType == PracticeSessionType.SimGame)
             {
                 return practiceSessionPlayers;
             }

@@ -148,8 +148,8 @@ namespace Pelberia.Baseball.Model.DataFilters
 
                 // Events are only ever tested against a single option value here. The second
                 // delegate throws if the base class asks for a per-item value.
-                Init((a, v) =>
-                    IsFiltered(a, v),
+                Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, BaserunnerMovementOutOption>((a, v) =>
+                    IsFiltered(a, v)),
                     _ => throw new InvalidOperationException());
             }
 
@@ -237,7 +237,7 @@ namespace Pelberia.Baseball.Model.DataFilters
             /// </summary>
             internal static readonly IReadOnlyDictionary<BaserunnerMovementOutOption, IEnumerable<BaseRunningType>> Mapping = new Dictionary<BaserunnerMovementOutOption, IEnumerable<BaseRunningType>>{
                 {BaserunnerMovementOutOption.CaughtStealing, [BaseRunningType.CaughtStealing]},
-                {BaserunnerMovementOutOption.PickoffCaughtStealing, [BaseRunningType.CaughtStealingPickOff]},
+                {BaserunnerMovementOutOption.PickoffCaughtStealing, [BaseRunningType.PickedOffStealing]},
                 {BaserunnerMovementOutOption.StretchOut, [BaseRunningType.StretchOut]},
                 {BaserunnerMovementOutOption.RunnerOut, [BaseRunningType.RunnerOut]},
                 {BaserunnerMovementOutOption.RunnerInterference, [BaseRunningType.RunnerInterference]},
@@ -280,8 +280,8 @@ namespace Pelberia.Baseball.Model.DataFilters
 
                 // Only the per-value predicate is supported, and the second delegate throws if it
                 // is invoked.
-                Init((a, v) =>
-                    IsFiltered(a, v),
+                Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, BaserunnerMovementSafeOption>((a, v) =>
+                    IsFiltered(a, v)),
                     _ => throw new InvalidOperationException());
             }
 
@@ -350,7 +350,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 {BaserunnerMovementSafeOption.StolenBaseError, [BaseRunningType.StolenBaseError]},
                 {BaserunnerMovementSafeOption.PickoffStolenBase, [BaseRunningType.PickOffStolenBase]},
                 {BaserunnerMovementSafeOption.DefensiveIndifference, [BaseRunningType.DefensiveIndifference]},
-                {BaserunnerMovementSafeOption.AdvanceOnThrow, [BaseRunningType.AdvanceOnThrow]},
+                {BaserunnerMovementSafeOption.AdvanceOnThrow, [BaseRunningType.AdvanceOnTheThrow]},
                 {BaserunnerMovementSafeOption.PassedBall, [BaseRunningType.PassedBall]},
                 {BaserunnerMovementSafeOption.WildPitch, [BaseRunningType.WildPitch]},
                 {BaserunnerMovementSafeOption.StretchSafe, [BaseRunningType.StretchSafe]},

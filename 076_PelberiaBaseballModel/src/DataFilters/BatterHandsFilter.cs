@@ -66,7 +66,7 @@ public sealed class BatterHandsFilter : DataFilterValueFacetGroup<BatterHandsPos
     {
         return EnumHelper
             .GetValues<BatterHandsPosition>()
-            .Except(new[] { BatterHandsPosition.Unknown, BatterHandsPosition.NotSpecified });
+            .Except(new[] { BatterHandsPosition.Unknown, BatterHandsPosition.Unknown });
     }
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
@@ -88,7 +88,7 @@ public sealed class BatterHandsFilter : DataFilterValueFacetGroup<BatterHandsPos
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
         // In practice mode every event is excluded by this filter.
-        if (_dataFilter.Mode == DataFilterMode.Practice)
+        if (_dataFilter.Mode == DataFilterMode.MultiPractice)
             return true;
 
         // With no batters selected, only the hand position is compared.

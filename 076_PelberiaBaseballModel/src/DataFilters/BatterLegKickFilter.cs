@@ -70,12 +70,12 @@ public sealed class BatterLegKickFilter : DataFilterValueFacetGroup<BatterLegKic
     private string EnumToString(BatterLegKick value, bool isShort = true)
         => value switch
         {
-            BatterLegKick.LegKickNone => DataFilterResources.NoLegKick,
-            BatterLegKick.LegKickSmallStep => DataFilterResources.SmallStep,
-            BatterLegKick.LegKickStep => DataFilterResources.Step,
-            BatterLegKick.LegKickHighStep => DataFilterResources.HighStep,
-            BatterLegKick.LegKickHeelRaise => DataFilterResources.HeelRaise,
-            BatterLegKick.LegkickToeTap => DataFilterResources.ToeTap,
+            BatterLegKick.None => DataFilterResources.NoLegKick,
+            BatterLegKick.SmallStep => DataFilterResources.SmallStep,
+            BatterLegKick.Step => DataFilterResources.Step,
+            BatterLegKick.HighStep => DataFilterResources.HighStep,
+            BatterLegKick.HeelRaise => DataFilterResources.HeelRaise,
+            BatterLegKick.ToeTap => DataFilterResources.ToeTap,
             _ => throw new ArgumentOutOfRangeException(nameof(value), value, null)
         };
 

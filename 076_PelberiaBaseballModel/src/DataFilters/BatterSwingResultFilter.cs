@@ -70,7 +70,7 @@ public class BatterSwingResultFilter : DataFilterValueFacetGroup<PracticeSwingRe
             case PracticeSwingResult.InPlay: return DataFilterResources.InPlay;
             case PracticeSwingResult.Foul: return DataFilterResources.Foul;
             case PracticeSwingResult.Miss: return DataFilterResources.Miss;
-            case PracticeSwingResult.TakeValue: return DataFilterResources.TakeValue;
+            case PracticeSwingResult.Take: return DataFilterResources.TakeValue;
             default: throw new ArgumentOutOfRangeException(nameof(value), value, null);
         }
     }

@@ -50,11 +50,11 @@ public sealed class BatterSwingTypeFilter : DataFilterValueFacetGroup<SwingType>
     {
         return value switch
         {
-            SwingType.StandardSwing => DataFilterResources.FullSwing,
-            SwingType.ExcuseMeSwing => DataFilterResources.ExcuseMeSwing,
-            SwingType.SlapSwing => DataFilterResources.SlapSwing,
+            SwingType.Full => DataFilterResources.FullSwing,
+            SwingType.ExcuseMe => DataFilterResources.ExcuseMeSwing,
+            SwingType.Slap => DataFilterResources.SlapSwing,
             SwingType.FakeBunt => DataFilterResources.FakeBunt,
-            SwingType.RunnerProtection => DataFilterResources.RunnerProtection,
+            SwingType.Protection => DataFilterResources.RunnerProtection,
             SwingType.CheckSwing => DataFilterResources.CheckSwing,
             SwingType.StandardBunt => DataFilterResources.StandardBunt,
             _ => throw new ArgumentOutOfRangeException(nameof(value), value, null)
@@ -71,7 +71,7 @@ public sealed class BatterSwingTypeFilter : DataFilterValueFacetGroup<SwingType>
     protected override IEnumerable<SwingType> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items)
     {
         // Every SwingType except Unspecified gets a facet whatever the events hold.
-        return EnumHelper.GetValues<SwingType>().Except(SwingType.Unspecified);
+        return EnumHelper.GetValues<SwingType>().Except(SwingType.Unknown);
     }
 
     protected override void LoadSelection(IDataFilterSelectionSource source)

@@ -53,7 +53,7 @@ public sealed class BattingPositionFilter : DataFilterValueFacetGroup<BattingPos
         InitializeMapping(BattingPositionFilterOption.AsPinchHitter, FieldPosition.PinchHitter);
         
         // In case there are any missing mappings, initialize them with an empty set of field positions.
-        DoNow(Enum.GetValues(typeof(BattingPositionFilterOption))
+        Pelberia.Helpers.DoNow(Enum.GetValues(typeof(BattingPositionFilterOption))
                 .Cast<BattingPositionFilterOption>()
                 .Where(value => !Mapping.ContainsKey(value)), value =>
             {

@@ -66,7 +66,7 @@ public sealed class BipHardnessFilter : DataFilterValueFacetGroup<HitQuality>
     };
 
     protected override IEnumerable<HitQuality> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items) =>
-        EnumHelper.GetValues<HitQuality>().Except(None, Intentional).OrderBy(GetOrder);
+        EnumHelper.GetValues<HitQuality>().Except(None, VeryHard).OrderBy(GetOrder);
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
     {

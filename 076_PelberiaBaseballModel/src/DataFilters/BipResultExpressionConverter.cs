@@ -34,7 +34,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         private static string GetExpression(BipSafeResultFilterOption value) =>
             DataFilterStringExpression.Build("atbattype",
                 BipResultFilter.BipSafeResultFilter.Mapping[value]
-                    .Except(AtBatResult.StrikeOut).Cast<int>().ToArray());
+                    .Except(AtBatResult.Strikeout).Cast<int>().ToArray());
 
         private static string GetExpression(BipOutResultFilterOption value)
         {

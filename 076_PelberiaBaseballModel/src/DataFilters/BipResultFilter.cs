@@ -204,7 +204,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 ArgumentNullException.ThrowIfNull(atBatEvent);
 
                 if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                    PracticeSessionType.Batting))
+                    PracticeSessionType.BattingPractice))
                     return true;
 
                 // Only balls in play are considered; an event passes when its at-bat result is in
@@ -307,7 +307,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 ArgumentNullException.ThrowIfNull(atBatEvent);
 
                 if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                    PracticeSessionType.Batting))
+                    PracticeSessionType.BattingPractice))
                     return true;
 
                 if (!PitchResultMapper.IsHit(atBatEvent.Result))

@@ -133,7 +133,7 @@ public sealed class BipTypeFilter : DataFilterValueFacetGroup<BipTypeFilterOptio
 
         // In full practice mode, tracking sessions take their trajectory from the session data
         // rather than from the at-bat.
-        bool useSession = _dataFilter.Mode == DataFilterMode.PracticeFull
+        bool useSession = _dataFilter.Mode == DataFilterMode.MultiPractice
             && atBatEvent.AtBat.InningHalf.Inning.Game.SessionType == PracticeSessionType.Tracking;
 
         // Outside session data, only the final pitch of an at-bat counts, so an at-bat is matched
@@ -152,7 +152,7 @@ public sealed class BipTypeFilter : DataFilterValueFacetGroup<BipTypeFilterOptio
             }
             else
             {
-                return atBatEvent.SwingResult != PracticeSwingResult.Contact;
+                return atBatEvent.SwingResult != PracticeSwingResult.InPlay;
             }
         }
 

@@ -269,7 +269,7 @@ public sealed class BipZoneFilter : CompositeEditableFilterFacetGroup<IMultiGame
 	{
 		foreach (var facetGroup in FacetGroups)
 		{
-			facetGroup.Reset();
+			((IDataFilter)facetGroup).Reset();
 		}
 	}
 

@@ -155,8 +155,8 @@ public sealed class BuntsFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
             //practice is filtered?
             var sessionType = atBatEvent.AtBat.InningHalf.Inning.Game.SessionType;
             if (_dataFilter.Mode.IsPracticeSessionFiltered(sessionType, 
-                PracticeSessionType.BattingPracticeSession, 
-                PracticeSessionType.PitchingPracticeSession))
+                PracticeSessionType.BattingPractice, 
+                PracticeSessionType.Bullpen))
                 return true;
 
             // Returns true to exclude. Because && binds tighter than ||, an event is kept if its
@@ -256,8 +256,8 @@ public sealed class BuntsFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
             //practice is filtered?
             var sessionType = atBatEvent.AtBat.InningHalf.Inning.Game.SessionType;
             if (dataFilter.Mode.IsPracticeSessionFiltered(sessionType,
-                PracticeSessionType.BattingPracticeSession,
-                PracticeSessionType.PitchingPracticeSession))
+                PracticeSessionType.BattingPractice,
+                PracticeSessionType.Bullpen))
                 return true;
 
             // Only events whose result counts as a hit can pass. Every other event is excluded for

@@ -59,7 +59,7 @@ public class CameraAngleFilter : DataFilterValueFacetGroup<VideoCameraAngle>
 			VideoCameraAngle.HighHome => isShort ? Resources.Model.MultiGame.DataFilter.HH : Resources.Model.MultiGame.DataFilter.HighHome,
 			VideoCameraAngle.AboveHomePlate => isShort ? Resources.Model.MultiGame.DataFilter.AHP : Resources.Model.MultiGame.DataFilter.AboveHomePlate,
 			VideoCameraAngle.LowHome => isShort ? Resources.Model.MultiGame.DataFilter.LH : Resources.Model.MultiGame.DataFilter.LowHome,
-			VideoCameraAngle.Baserunner => isShort ? Resources.Model.MultiGame.DataFilter.BR : Resources.Model.MultiGame.DataFilter.Baserunner,
+			VideoCameraAngle.Baserunners => isShort ? Resources.Model.MultiGame.DataFilter.BR : Resources.Model.MultiGame.DataFilter.Baserunner,
 			VideoCameraAngle.Defense => isShort ? Resources.Model.MultiGame.DataFilter.Def : Resources.Model.MultiGame.DataFilter.Defense,
 			VideoCameraAngle.Other1BSide => isShort ? Resources.Model.MultiGame.DataFilter.O1BS : Resources.Model.MultiGame.DataFilter.Other1BSide,
 			VideoCameraAngle.Other3BSide => isShort ? Resources.Model.MultiGame.DataFilter.O3BS : Resources.Model.MultiGame.DataFilter.Other3BSide,
@@ -181,7 +181,7 @@ public class CameraAngleFilter : DataFilterValueFacetGroup<VideoCameraAngle>
 			VideoCameraAngle.RHPOpen => 10,
 			VideoCameraAngle.LHHOpen => 11,
 			VideoCameraAngle.Other3BSide => 12,
-			VideoCameraAngle.Baserunner => 13,
+			VideoCameraAngle.Baserunners => 13,
 			VideoCameraAngle.Defense => 14,
 			
 			VideoCameraAngle.Other1 => 15,
@@ -268,10 +268,10 @@ public class CameraAngleFilter : DataFilterValueFacetGroup<VideoCameraAngle>
 						return !atBatEvent!.Assets?.SelectMany(sm => sm?.AngleVideos)?.Select(s => s.Angle?.Name)?.Contains(angle) != false &&
 						       VideoAngles.GetName(atBatEvent!.Assets.AsLoggedCameraAngle) != angle;
 					}
-					// With two or more angles, only Pitch-type assets count and the logged angle
+					// With two or more angles, only the event-only assets (the pitch itself) count and the logged angle
 					// is ignored, so a pitch is shown only if all selected angle names occur among
 					// its pitch videos.
-					var pitchAngles = atBatEvent?.Assets?.Where(a => a.AssetType == VideoAssetType.Pitch)?.SelectMany(sm => sm?.AngleVideos)?.Select(s => s.Angle?.Name).ToArray();
+					var pitchAngles = atBatEvent?.Assets?.Where(a => a.AssetType == VideoAssetType.EventOnly)?.SelectMany(sm => sm?.AngleVideos)?.Select(s => s.Angle?.Name).ToArray();
 				
 					return pitchAngles == null || !angles.All(angle => pitchAngles.Contains(angle));
 

@@ -76,7 +76,7 @@ public sealed class CatcherBlocksFilter : DataFilterValueFacetGroup<CatcherBlock
 
         // Bullpen and batting-practice plays are always filtered out when the mode says so, before
         // any block check.
-        if(_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BullpenSession, PracticeSessionType.BattingPracticeSession))
+        if(_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Bullpen, PracticeSessionType.BattingPractice))
         {
             return true;
         }

@@ -145,7 +145,7 @@ public sealed class CatcherPopTimeFilter : SelectableRangeFilterBase<TimeSpan>
 
     private bool IsPracticeSessionExcluded(IMultiGameAtBatEvent atBatEvent)
     {
-        return _dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BullpenSession);
+        return _dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Bullpen);
     }
 
     protected override bool ExcludeFromFilteredCount(IMultiGameAtBatEvent atBatEvent)

@@ -1,5 +1,6 @@
 using System.Linq;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
+using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

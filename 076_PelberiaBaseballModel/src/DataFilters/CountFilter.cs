@@ -218,7 +218,7 @@ namespace Pelberia.Baseball.Model.DataFilters
             /// </summary>
             public sealed override bool IsFiltered(IMultiGameAtBatEvent atBatEvent) =>
                 _dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                                                           PracticeSessionType.Batting) ||
+                                                           PracticeSessionType.BattingPractice) ||
                 base.IsFiltered(atBatEvent);
         }
 
@@ -270,7 +270,7 @@ namespace Pelberia.Baseball.Model.DataFilters
 
             public sealed override bool IsFiltered(IMultiGameAtBatEvent atBatEvent) =>
                 _dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                                                           PracticeSessionType.Batting) ||
+                                                           PracticeSessionType.BattingPractice) ||
                 base.IsFiltered(atBatEvent);
         }
 
@@ -436,7 +436,7 @@ namespace Pelberia.Baseball.Model.DataFilters
 
             public sealed override bool IsFiltered(IMultiGameAtBatEvent atBatEvent) =>
                 _dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                                                           PracticeSessionType.Batting) ||
+                                                           PracticeSessionType.BattingPractice) ||
                 base.IsFiltered(atBatEvent);
         }
 
@@ -547,7 +547,7 @@ namespace Pelberia.Baseball.Model.DataFilters
 
             public sealed override bool IsFiltered(IMultiGameAtBatEvent atBatEvent) =>
                 _dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                                                           PracticeSessionType.Batting) ||
+                                                           PracticeSessionType.BattingPractice) ||
                 base.IsFiltered(atBatEvent);
         }
     }

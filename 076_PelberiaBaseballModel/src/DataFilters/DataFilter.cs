@@ -1,5 +1,6 @@
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Filtering;
 using ReactiveUI;
 
 namespace Pelberia.Baseball.Model.DataFilters;
@@ -12,6 +13,7 @@ public class DataFilter : CompositeDataFilter
 {
     private DataFilterMode _mode;
     private DataSourceType _dataSourceType;
+    private bool _isLoadingReportWithDataFilter;
     private readonly List<MultiplePlayersFilter> _multiplePlayersFilters = new();
 
     public DataFilter() : base(false)
@@ -20,6 +22,17 @@ public class DataFilter : CompositeDataFilter
         GamesFilter = new GamesFilter(this);
         PlayerSeasonsFilter = new PlayerSeasonsFilter(this);
         AddGroups(MainPlayerFilter, GamesFilter, PlayerSeasonsFilter);
+        Pitches = new FilterableCollection<IMultiGameAtBatEvent>(Array.Empty<IMultiGameAtBatEvent>(), this);
+    }
+
+    /// <summary>The events the filter works on, and those of them it lets through.</summary>
+    public IFilterableCollection<IMultiGameAtBatEvent> Pitches { get; }
+
+    /// <summary>True while a saved report is being loaded with this filter.</summary>
+    public bool IsLoadingReportWithDataFilter
+    {
+        get => _isLoadingReportWithDataFilter;
+        set => this.RaiseAndSetIfChanged(ref _isLoadingReportWithDataFilter, value);
     }
 
     public DataFilterMode Mode

@@ -1,5 +1,4 @@
 using Pelberia.Baseball.Model.DataFilters.Expressions;
-using Pelberia.Baseball.Model.Practice;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -7,7 +6,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// The string expressions of data filters (the query the server is asked with) and the practice
 /// session rule the filters share.
 /// </summary>
-public static class DataFilterExtensions
+public static partial class DataFilterExtensions
 {
     /// <summary>The expression of one filter, through the converter registered for its type.</summary>
     public static string GetStringExpression(this IDataFilter filter, FilterExpressionContext context = FilterExpressionContext.Default)
@@ -26,11 +25,4 @@ public static class DataFilterExtensions
     /// <summary>The expression of the filters the server applies.</summary>
     public static string GetStringExpressionForServerFilters(this DataFilter filter)
         => filter.Filters.Where(f => f.IsServerFilter).GetStringExpression();
-
-    /// <summary>
-    /// True when the screen shows practice sessions and the session is of one of the given types,
-    /// which the calling filter leaves out.
-    /// </summary>
-    public static bool IsPracticeSessionFiltered(this DataFilterMode mode, PracticeSessionType sessionType, params PracticeSessionType[] excludedTypes)
-        => mode == DataFilterMode.MultiPractice && excludedTypes.Contains(sessionType);
 }

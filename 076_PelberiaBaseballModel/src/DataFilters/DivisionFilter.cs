@@ -5,6 +5,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using Pelberia.Baseball.Model.Games;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters
 {
@@ -19,14 +20,14 @@ namespace Pelberia.Baseball.Model.DataFilters
             // builder still takes the league abbreviation of the game it came from.
             _refFilterInfo = new Dictionary<string, Func<string, string>>
             {
-                { dbConstantsService.AmericanLeagueWest.Id.Id, leagueName => GetDivisionNameString(DataFilter.AmericanLeagueWest, leagueName) },
-                { dbConstantsService.AmericanLeagueCentral.Id.Id, leagueName => GetDivisionNameString(DataFilter.AmericanLeagueCentral, leagueName) },
-                { dbConstantsService.AmericanLeagueEast.Id.Id, leagueName => GetDivisionNameString(DataFilter.AmericanLeagueEast, leagueName) },
-                { dbConstantsService.NationalLeagueWest.Id.Id, leagueName => GetDivisionNameString(DataFilter.NationalLeagueWest, leagueName) },
-                { dbConstantsService.NationalLeagueCentral.Id.Id, leagueName => GetDivisionNameString(DataFilter.NationalLeagueCentral, leagueName) },
-                { dbConstantsService.NationalLeagueEast.Id.Id, leagueName => GetDivisionNameString(DataFilter.NationalLeagueEast, leagueName) },
-                { dbConstantsService.NpbCnt.Id.Id, leagueName => GetDivisionNameString(DataFilter.CentralLeague, leagueName) },
-                { dbConstantsService.NpbPac.Id.Id, leagueName => GetDivisionNameString(DataFilter.PacificLeague, leagueName) }
+                { dbConstantsService.AmericanLeagueWest.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.AmericanLeagueWest, leagueName) },
+                { dbConstantsService.AmericanLeagueCentral.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.AmericanLeagueCentral, leagueName) },
+                { dbConstantsService.AmericanLeagueEast.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.AmericanLeagueEast, leagueName) },
+                { dbConstantsService.NationalLeagueWest.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.NationalLeagueWest, leagueName) },
+                { dbConstantsService.NationalLeagueCentral.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.NationalLeagueCentral, leagueName) },
+                { dbConstantsService.NationalLeagueEast.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.NationalLeagueEast, leagueName) },
+                { dbConstantsService.NpbCnt.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.CentralLeague, leagueName) },
+                { dbConstantsService.NpbPac.Id.Id, leagueName => GetDivisionNameString(DataFilterResources.PacificLeague, leagueName) }
             };
         }
 
@@ -34,7 +35,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         /// Starts with a newline so the summary sits on its own line when joined to other filter
         /// summaries.
         /// </summary>
-        public override string Summary => $"{Environment.NewLine}{DataFilter.Division}: {base.Summary}";
+        public override string Summary => $"{Environment.NewLine}{DataFilterResources.Division}: {base.Summary}";
 
         /// <summary>
         /// Never null, so callers get an empty string when the base has no short summary.

@@ -22,7 +22,7 @@ public sealed class FielderFieldingExtraEffortFilter : DataFilterValueFacetGroup
         _dataFilter = dataFilter;
 
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, FieldingExtraEfforts>(IsFiltered));
-        CreateFacets([], loaded: false);
+        CreateFacets([]);
 
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }

@@ -59,7 +59,7 @@ public sealed class FielderFieldingTypeExpressionConverter : IDataFilterExpressi
                     (
                         fe => DataFilterStringExpression.And([fe, fieldingTypeExpr])
                     ),
-                    isNested: false
+                    enclose: false
                 ),
             ]
         );

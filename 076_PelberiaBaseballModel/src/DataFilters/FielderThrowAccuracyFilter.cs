@@ -50,8 +50,8 @@ public sealed class FielderThrowAccuracyFilter : DataFilterValueFacetGroup<Throw
             ThrowAccuracy.NotOnTarget => isShort
                 ? Resources.Model.MultiGame.DataFilter.NotOnTargetAbbr
                 : Resources.Model.MultiGame.DataFilter.NotOnTarget,
-            ThrowAccuracy.Left => Resources.Model.MultiGame.DataFilter.Left,
-            ThrowAccuracy.Right => Resources.Model.MultiGame.DataFilter.Right,
+            ThrowAccuracy.WideLeft => Resources.Model.MultiGame.DataFilter.Left,
+            ThrowAccuracy.WideRight => Resources.Model.MultiGame.DataFilter.Right,
             ThrowAccuracy.High => Resources.Model.MultiGame.DataFilter.High,
             ThrowAccuracy.Low => Resources.Model.MultiGame.DataFilter.Low,
             _ => throw new ArgumentOutOfRangeException(nameof(value), value, null)
@@ -65,8 +65,8 @@ public sealed class FielderThrowAccuracyFilter : DataFilterValueFacetGroup<Throw
     protected override IEnumerable<ThrowAccuracy> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items)
         => EnumHelper.GetValues<ThrowAccuracy>()
             .Except([
-                ThrowAccuracy.None,
-                ThrowAccuracy.Error
+                ThrowAccuracy.Unknown,
+                ThrowAccuracy.NoThrow
             ]);
 
     protected override void LoadSelection(Persistance.IDataFilterSelectionSource source)

@@ -53,8 +53,8 @@ public sealed class FielderThrowToBaseFilter : DataFilterValueFacetGroup<RunnerL
     protected override IEnumerable<RunnerLocation> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items)
         => EnumHelper.GetValues<RunnerLocation>()
             .Except([
-                RunnerLocation.None,
-                RunnerLocation.Out
+                RunnerLocation.Batting,
+                RunnerLocation.Off
             ]);
 
     protected override void LoadSelection(Persistance.IDataFilterSelectionSource source)

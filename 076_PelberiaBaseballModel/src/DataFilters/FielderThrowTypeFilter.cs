@@ -5,6 +5,8 @@ using Pelberia.Baseball.Resources.Model.MultiGame;
 using System.Reactive.Linq;
 using ModelContract = System.ModelContract;
 using ReactiveUI;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -27,11 +29,11 @@ public sealed class FielderThrowTypeFilter : DataFilterValueFacetGroup<ThrowType
 
         // ShortSummary is derived from Selected, so bindings are told to refresh on every
         // selection change.
-        Selected.Changed.Subscribe(_ => RaisePropertyChanged(nameof(ShortSummary)));
+        Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }
 
     public override string Summary =>
-        $"\n{DataFilter.FieldersThrowType}: {string.Join(", ", Selected.Select(s => EnumToString(s, false)))}";
+        $"\n{DataFilterResources.FieldersThrowType}: {string.Join(", ", Selected.Select(s => EnumToString(s, false)))}";
 
     public override string ShortSummary => string.Join(", ", Selected.Select(s => EnumToString(s, true)));
 
@@ -41,8 +43,8 @@ public sealed class FielderThrowTypeFilter : DataFilterValueFacetGroup<ThrowType
     private static int GetOrder(ThrowType value) =>
         value switch
         {
-            ThrowType.Standard => 1,
-            ThrowType.Pivot => 2,
+            ThrowType.Set => 1,
+            ThrowType.DpPivot => 2,
             ThrowType.OnTheRun => 3,
             ThrowType.FromTheGround => 4,
             ThrowType.UnderhandToss => 5,
@@ -58,13 +60,13 @@ public sealed class FielderThrowTypeFilter : DataFilterValueFacetGroup<ThrowType
     private string EnumToString(ThrowType value, bool isShort = true) =>
         value switch
         {
-            ThrowType.Standard => DataFilter.Standard,
-            ThrowType.Pivot => DataFilter.DpPivot,
-            ThrowType.OnTheRun => DataFilter.OnTheRun,
-            ThrowType.FromTheGround => DataFilter.FromTheGround,
-            ThrowType.UnderhandToss => DataFilter.UnderhandToss,
-            ThrowType.JumpOrOffBalance => DataFilter.JumpOrOffBalance,
-            ThrowType.Unknown => DataFilter.Unknown,
+            ThrowType.Set => DataFilterResources.Standard,
+            ThrowType.DpPivot => DataFilterResources.DpPivot,
+            ThrowType.OnTheRun => DataFilterResources.OnTheRun,
+            ThrowType.FromTheGround => DataFilterResources.FromTheGround,
+            ThrowType.UnderhandToss => DataFilterResources.UnderhandToss,
+            ThrowType.JumpOrOffBalance => DataFilterResources.JumpOrOffBalance,
+            ThrowType.Unknown => DataFilterResources.Unknown,
             _ => throw new ArgumentOutOfRangeException(nameof(value), value, null),
         };
 
@@ -85,7 +87,7 @@ public sealed class FielderThrowTypeFilter : DataFilterValueFacetGroup<ThrowType
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
         // Practice mode lets every event pass regardless of throw type.
-        if (_dataFilter.Mode == DataFilterMode.Practice) return true;
+        if (_dataFilter.Mode == DataFilterMode.MultiPractice) return true;
 
         // With no fielders selected, any fielder on the play can satisfy the throw type.
         if (SelectedFielderIds.IsEmpty())

@@ -6,6 +6,8 @@ using System.Reactive.Linq;
 using ModelContract = System.ModelContract;
 using ReactiveUI;
 using Pelberia.Baseball.Model.Games;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -31,10 +33,10 @@ public sealed class FielderTouchOrderFilter : DataFilterValueFacetGroup<int>
 
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, int>(IsFiltered));
 
-        Selected.Changed.Subscribe(_ => RaisePropertyChanged(nameof(ShortSummary)));
+        Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }
 
-    public override string Summary => $"{Environment.NewLine}{DataFilter.FielderTouchOrder}: {base.Summary}";
+    public override string Summary => $"{Environment.NewLine}{DataFilterResources.FielderTouchOrder}: {base.Summary}";
 
     public override string ShortSummary => base.ShortSummary ?? "";
 

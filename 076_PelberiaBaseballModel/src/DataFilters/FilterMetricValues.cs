@@ -7,11 +7,11 @@ internal static class FilterMetricDoubles
 {
     private const double ZeroTolerance = 0.001;
 
-    internal static bool IsSet(double value) => Math.Abs(value) > ZeroTolerance;
+    internal static bool IsSet(this double value) => Math.Abs(value) > ZeroTolerance;
 
-    internal static bool IsEffectivelyZero(double value) => !IsSet(value);
+    internal static bool IsEffectivelyZero(this double value) => !IsSet(value);
 
-    internal static bool IsPositive(double value) => value > ZeroTolerance;
+    internal static bool IsPositive(this double value) => value > ZeroTolerance;
 }
 
 internal static class FilterMetricTimeSpans

@@ -6,6 +6,9 @@ using System.Reactive.Linq;
 using ModelContract = System.ModelContract;
 using ReactiveUI;
 using Pelberia.Baseball.Model.Games;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using Pelberia.Common;
+using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -41,10 +44,10 @@ public sealed class GameEndDateFilter : DataFilterValueFacetGroup<DateTime>
     {
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, DateTime>(IsFiltered));
 
-        Selected.Changed.Subscribe(_ => RaisePropertyChanged(nameof(ShortSummary)));
+        Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }
 
-    public override string Summary => $"\n{DataFilter.GameEndDate}: {SelectedDateAsString}";
+    public override string Summary => $"\n{DataFilterResources.GameEndDate}: {SelectedDateAsString}";
 
     /// <summary>
     /// SelectedDateAsString never returns null, so the fallback never applies.

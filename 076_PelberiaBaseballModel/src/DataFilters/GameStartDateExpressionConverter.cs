@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using System.Reactive.Linq;
 using ModelContract = System.ModelContract;
+using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 

@@ -5,6 +5,8 @@ using System.Reactive.Linq;
 using ModelContract = System.ModelContract;
 using ReactiveUI;
 using Pelberia.Baseball.Model.Games;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -18,10 +20,10 @@ public sealed class GameStartDateFilter : DataFilterValueFacetGroup<DateTime>
     {
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, DateTime>(IsFiltered));
 
-        Selected.Changed.Subscribe(_ => RaisePropertyChanged(nameof(ShortSummary)));
+        Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }
 
-    public override string Summary => $"\n{DataFilter.GameStartDate}: {SelectedDateAsString}";
+    public override string Summary => $"\n{DataFilterResources.GameStartDate}: {SelectedDateAsString}";
 
     public override string ShortSummary => SelectedDateAsString;
 

@@ -59,7 +59,7 @@ public sealed class GamesFilter : DataFilterValueFacetGroup<IMultiGameGame>, ILo
         get
         {
             string names = string.Join(", ", Selected.Select(GetNames));
-            string label = DataFilter.Mode == DataFilterMode.Practice
+            string label = DataFilter.Mode == DataFilterMode.MultiPractice
                 ? DataFilterResources.Practices
                 : DataFilterResources.Games;
 
@@ -71,7 +71,7 @@ public sealed class GamesFilter : DataFilterValueFacetGroup<IMultiGameGame>, ILo
     {
         // Real games and in-game practice sessions have both teams, so they read as "away vs
         // home"; other sessions show the home team and the humanized session type.
-        if (game.AggregateRootType == AggregateRootType.Game || game.SessionType == PracticeSessionType.InGame)
+        if (game.AggregateRootType == AggregateRootType.Game || game.SessionType == PracticeSessionType.SimGame)
         {
             return
                 $"{game.Date.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern)} {game.AwayTeam.Team.FullName} {DataFilterResources.vsLow} {game.HomeTeam.Team.FullName}";
@@ -120,7 +120,7 @@ public sealed class GamesFilter : DataFilterValueFacetGroup<IMultiGameGame>, ILo
                 return string.Empty;
             }
 
-            string summary = DataFilter.Mode == DataFilterMode.Practice
+            string summary = DataFilter.Mode == DataFilterMode.MultiPractice
                 ? DataFilterResources.Practices
                 : DataFilterResources.Games;
             return Environment.NewLine + summary + ": " + ShortSummary;

@@ -22,11 +22,11 @@ public static class GroupPitchTypeOptionsExtensions
     {
         // Every PitchType value, None and Undefined included.
         Mappings[FilterPitchTypeOptions.All] = EnumHelper.GetValues<PitchType>().ToArray();
-        Mappings[FilterPitchTypeOptions.AllExcludingUnknown] = Mappings[FilterPitchTypeOptions.All].Where(p => p != PitchType.None && p != PitchType.Undefined).ToArray();
-        Mappings[FilterPitchTypeOptions.AllFastballs] = [PitchType.Fastball1Seam, PitchType.FastballSinker, PitchType.FastballCutter,
-            PitchType.Fastball2Seam, PitchType.Fastball4Seam, PitchType.FastballSplitFinger];
-        Mappings[FilterPitchTypeOptions.AllBreakingBalls] = [PitchType.Cutter, PitchType.Curveball, PitchType.Knuckle, PitchType.FastSlider, PitchType.Screwball, PitchType.Sweeper, PitchType.Slider];
-        Mappings[FilterPitchTypeOptions.AllOffSpeed] = [PitchType.ChangeUp, PitchType.Splitter, PitchType.Eephus, PitchType.Forkball, PitchType.Pitchout1];
+        Mappings[FilterPitchTypeOptions.AllExcludingUnknown] = Mappings[FilterPitchTypeOptions.All].Where(p => p != PitchType.None && p != PitchType.Unknown).ToArray();
+        Mappings[FilterPitchTypeOptions.AllFastballs] = [PitchType.Fastball1Seam, PitchType.Sinker, PitchType.Cutter,
+            PitchType.Fastball2Seam, PitchType.Fastball4Seam, PitchType.Splitter];
+        Mappings[FilterPitchTypeOptions.AllBreakingBalls] = [PitchType.Cutter, PitchType.Curveball, PitchType.Knuckleball, PitchType.FastSlider, PitchType.Screwball, PitchType.Sweeper, PitchType.Slider];
+        Mappings[FilterPitchTypeOptions.AllOffSpeed] = [PitchType.Changeup, PitchType.Splitter, PitchType.Eephus, PitchType.Forkball, PitchType.Pitchout1];
 
         // All is skipped, so the reverse map points each type at a narrower group. A type listed
         // in several groups maps to the last one added: AllFastballs, then AllBreakingBalls, then

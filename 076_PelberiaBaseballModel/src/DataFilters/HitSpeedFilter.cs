@@ -5,6 +5,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters
 {
@@ -16,7 +17,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         /// The leading newline puts this summary on its own line when joined with other filter
         /// summaries.
         /// </summary>
-        public string SummaryPrefix => "\n" + DataFilter.BatterExitVelocity;
+        public string SummaryPrefix => "\n" + DataFilterResources.BatterExitVelocity;
         public override string Summary => SummaryPrefix + ": " + base.Summary;
 
         /// <summary>

@@ -85,15 +85,15 @@ public sealed class IntendedPitchZoneByOptionFilter : DataFilterValueFacetGroup<
 		// Options with no matching area, such as None, never overlap.
 		return zoneOption switch
 		{
-			IntendedPitchZoneOption.InZone => selectedZone == Games.IntendedPitchZone.In_Zone,
+			IntendedPitchZoneOption.InZone => selectedZone == Games.IntendedPitchZone.InZone,
 			IntendedPitchZoneOption.Up => selectedZone == Games.IntendedPitchZone.Up,
 			IntendedPitchZoneOption.Down => selectedZone == Games.IntendedPitchZone.Down,
-			IntendedPitchZoneOption.ArmSide => selectedZone == Games.IntendedPitchZone.Arm_Side,
-			IntendedPitchZoneOption.GloveSide => selectedZone == Games.IntendedPitchZone.Glove_Side,
-			IntendedPitchZoneOption.UpAndArmSide => selectedZone == Games.IntendedPitchZone.Up_And_Arm_Side,
-			IntendedPitchZoneOption.UpAndGloveSide => selectedZone == Games.IntendedPitchZone.Up_And_Glove_Side,
-			IntendedPitchZoneOption.DownAndArmSide => selectedZone == Games.IntendedPitchZone.Down_And_Arm_Side,
-			IntendedPitchZoneOption.DownAndGloveSide => selectedZone == Games.IntendedPitchZone.Down_And_Glove_Side,
+			IntendedPitchZoneOption.ArmSide => selectedZone == Games.IntendedPitchZone.ArmSide,
+			IntendedPitchZoneOption.GloveSide => selectedZone == Games.IntendedPitchZone.GloveSide,
+			IntendedPitchZoneOption.UpAndArmSide => selectedZone == Games.IntendedPitchZone.UpAndArmSide,
+			IntendedPitchZoneOption.UpAndGloveSide => selectedZone == Games.IntendedPitchZone.UpAndGloveSide,
+			IntendedPitchZoneOption.DownAndArmSide => selectedZone == Games.IntendedPitchZone.DownAndArmSide,
+			IntendedPitchZoneOption.DownAndGloveSide => selectedZone == Games.IntendedPitchZone.DownAndGloveSide,
 			_ => false
 		};
 	}
@@ -103,15 +103,15 @@ public sealed class IntendedPitchZoneByOptionFilter : DataFilterValueFacetGroup<
 	/// </summary>
 	private static Games.IntendedPitchZone? MapToModelIntendedPitchZone(IntendedPitchZoneOption option) => option switch
 	{
-		IntendedPitchZoneOption.InZone => Games.IntendedPitchZone.In_Zone,
+		IntendedPitchZoneOption.InZone => Games.IntendedPitchZone.InZone,
 		IntendedPitchZoneOption.Up => Games.IntendedPitchZone.Up,
 		IntendedPitchZoneOption.Down => Games.IntendedPitchZone.Down,
-		IntendedPitchZoneOption.ArmSide => Games.IntendedPitchZone.Arm_Side,
-		IntendedPitchZoneOption.GloveSide => Games.IntendedPitchZone.Glove_Side,
-		IntendedPitchZoneOption.UpAndArmSide => Games.IntendedPitchZone.Up_And_Arm_Side,
-		IntendedPitchZoneOption.UpAndGloveSide => Games.IntendedPitchZone.Up_And_Glove_Side,
-		IntendedPitchZoneOption.DownAndArmSide => Games.IntendedPitchZone.Down_And_Arm_Side,
-		IntendedPitchZoneOption.DownAndGloveSide => Games.IntendedPitchZone.Down_And_Glove_Side,
+		IntendedPitchZoneOption.ArmSide => Games.IntendedPitchZone.ArmSide,
+		IntendedPitchZoneOption.GloveSide => Games.IntendedPitchZone.GloveSide,
+		IntendedPitchZoneOption.UpAndArmSide => Games.IntendedPitchZone.UpAndArmSide,
+		IntendedPitchZoneOption.UpAndGloveSide => Games.IntendedPitchZone.UpAndGloveSide,
+		IntendedPitchZoneOption.DownAndArmSide => Games.IntendedPitchZone.DownAndArmSide,
+		IntendedPitchZoneOption.DownAndGloveSide => Games.IntendedPitchZone.DownAndGloveSide,
 		_ => null
 	};
 

@@ -45,7 +45,7 @@ sealed class LeftRightExpressionConverter: IDataFilterExpressionConverter<LeftRi
     {
         string[] selectedExpressions = filter.AllFacets.Cast<ISelectableModel<HandsMixedOption>>().Where(facet => facet.IsSelected).Select(facet => GetExpression(facet.Model)).ToArray();
 
-        return DataFilterStringExpression.Or(selectedExpressions, addParenthesesForMoreThenOne: false);
+        return DataFilterStringExpression.Or(selectedExpressions, enclose: false);
     }
         
     /// <summary>

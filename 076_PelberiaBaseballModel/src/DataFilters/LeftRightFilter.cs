@@ -11,6 +11,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters
 {
@@ -32,17 +33,17 @@ namespace Pelberia.Baseball.Model.DataFilters
 
         // Each option maps to a (pitcher hand, Pitcher) and (hitter hand, Hitter) pair. IsFiltered
         // reads only the Hand part of each pair.
-        InitializeMapping(HandsMixedOption.LHPvsLHH, Tuple.Create(Tuple.Create(Hand.Left, PlayerFilterType.Pitcher), Tuple.Create(Hand.Left, PlayerFilterType.Hitter)));
-        InitializeMapping(HandsMixedOption.LHPvsRHH, Tuple.Create(Tuple.Create(Hand.Left, PlayerFilterType.Pitcher), Tuple.Create(Hand.Right, PlayerFilterType.Hitter)));
-        InitializeMapping(HandsMixedOption.RHPvsLHH, Tuple.Create(Tuple.Create(Hand.Right, PlayerFilterType.Pitcher), Tuple.Create(Hand.Left, PlayerFilterType.Hitter)));
-        InitializeMapping(HandsMixedOption.RHPvsRHH, Tuple.Create(Tuple.Create(Hand.Right, PlayerFilterType.Pitcher), Tuple.Create(Hand.Right, PlayerFilterType.Hitter)));
+        InitializeMapping(HandsMixedOption.LHPvsLHH, Tuple.Create(Tuple.Create(Hand.Left, PlayerFilterType.Pitcher), Tuple.Create(Hand.Left, PlayerFilterType.Batter)));
+        InitializeMapping(HandsMixedOption.LHPvsRHH, Tuple.Create(Tuple.Create(Hand.Left, PlayerFilterType.Pitcher), Tuple.Create(Hand.Right, PlayerFilterType.Batter)));
+        InitializeMapping(HandsMixedOption.RHPvsLHH, Tuple.Create(Tuple.Create(Hand.Right, PlayerFilterType.Pitcher), Tuple.Create(Hand.Left, PlayerFilterType.Batter)));
+        InitializeMapping(HandsMixedOption.RHPvsRHH, Tuple.Create(Tuple.Create(Hand.Right, PlayerFilterType.Pitcher), Tuple.Create(Hand.Right, PlayerFilterType.Batter)));
       }
 
       internal PitcherHitterHandFilter()
       {
         // The second lambda always yields None, whatever event it is given.
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, HandsMixedOption>(
-           IsFiltered, x => HandsMixedOption.None));
+           IsFiltered), x => HandsMixedOption.None);
 
         // Builds the facets from an empty sequence. BuildDistinctValues ignores its input, so the
         // full set of facets exists anyway.
@@ -55,10 +56,10 @@ namespace Pelberia.Baseball.Model.DataFilters
       {
         switch (option)
         {
-          case HandsMixedOption.LHPvsLHH: return DataFilter.LHPLHH;
-          case HandsMixedOption.LHPvsRHH: return DataFilter.LHPRHH;
-          case HandsMixedOption.RHPvsLHH: return DataFilter.RHPLHH;
-          case HandsMixedOption.RHPvsRHH: return DataFilter.RHPRHH;
+          case HandsMixedOption.LHPvsLHH: return DataFilterResources.LHPLHH;
+          case HandsMixedOption.LHPvsRHH: return DataFilterResources.LHPRHH;
+          case HandsMixedOption.RHPvsLHH: return DataFilterResources.RHPLHH;
+          case HandsMixedOption.RHPvsRHH: return DataFilterResources.RHPRHH;
           default:
             // Reached for None or any value not listed above, so a selection holding None makes
             // ShortSummary throw.
@@ -183,7 +184,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         // Every hand other than Left is shown as RHP.
         get { return String.Join(", ",
            Selected.Select(
-              id => id == Hand.Left ? DataFilter.LHP : DataFilter.RHP)); }
+              id => id == Hand.Left ? DataFilterResources.LHP : DataFilterResources.RHP)); }
       }
 
       #endregion
@@ -247,7 +248,7 @@ namespace Pelberia.Baseball.Model.DataFilters
           // Every hand other than Left is shown as RHH.
           return String.Join(", ",
             Selected.Select(
-              id => id == Hand.Left ? DataFilter.LHH : DataFilter.RHH)); }
+              id => id == Hand.Left ? DataFilterResources.LHH : DataFilterResources.RHH)); }
       }
 
       #endregion
@@ -379,7 +380,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         // Groups with an empty summary are dropped, so no stray commas appear. For example, only
         // Left pitcher selected gives "\n" + LeftOrRight + ": " + LHP.
         return "\n" +
-          DataFilter.LeftOrRight + ": " +
+          DataFilterResources.LeftOrRight + ": " +
           String.Join(", ",
             new[] { Pitcher.ShortSummary, Hitter.ShortSummary, PitcherHitter.ShortSummary }.Where(w => !String.IsNullOrEmpty(w)));
       }

@@ -61,7 +61,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         {
             // A filter whose player type is still Unknown never matches a saved state, so nothing
             // is restored for it.
-            var state = source.State.MultiplePlayersStates?.FirstOrDefault(st => PlayerType != PlayerFilterType.Unknown && st.PlayerType == PlayerType);
+            var state = source.State.MultiplePlayersStates?.FirstOrDefault(st => PlayerType != PlayerFilterType.None && st.PlayerType == PlayerType);
             if (state is null)
                 return;
 
@@ -114,7 +114,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         {
             // Facet updates are turned off while the player type is Unknown, because GetPlayers
             // yields nothing for it.
-            TryUpdateFacets = PlayerType != PlayerFilterType.Unknown;
+            TryUpdateFacets = PlayerType != PlayerFilterType.None;
             base.CreateFacets(items, preserveSelection);
         }
 
@@ -133,7 +133,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                     // Batters are not offered when the mode filters out both match and situation
                     // practice sessions for this game's session type.
                     if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                            PracticeSessionType.Match,
+                            PracticeSessionType.SimGame,
                             PracticeSessionType.Situation) is false
                         && atBatEvent.BatterShift?.GamePlayer is { } batter
                         && batter.Player.IsFakePlayer() is false)
@@ -142,9 +142,9 @@ namespace Pelberia.Baseball.Model.DataFilters
                     }
 
                     break;
-                case PlayerFilterType.Fielders:
+                case PlayerFilterType.Fielder:
                     if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                            PracticeSessionType.Match) is false
+                            PracticeSessionType.SimGame) is false
                         && atBatEvent.Fielders.Where(f => f?.Fielder != null && f.Fielder.Player.IsFakePlayer() is false).Distinct().ToArray() is { } fielders
                         && fielders.Length > 0)
                     {
@@ -155,9 +155,9 @@ namespace Pelberia.Baseball.Model.DataFilters
                     }
 
                     break;
-                case PlayerFilterType.Runners:
+                case PlayerFilterType.Baserunner:
                     if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                            PracticeSessionType.Match) is false)
+                            PracticeSessionType.SimGame) is false)
                     {
                         foreach (var runner in atBatEvent.StartRunnersOnBase.Runners.Select(r => r?.GamePlayer)
                                      .Where(r => r is not null && r.Player.IsFakePlayer() is false))
@@ -177,11 +177,11 @@ namespace Pelberia.Baseball.Model.DataFilters
                     }
 
                     break;
-                case PlayerFilterType.Catchers:
+                case PlayerFilterType.Catcher:
                     // Catchers are not offered when the mode filters out match and bullpen
                     // practice sessions.
                     if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType,
-                            PracticeSessionType.Match,
+                            PracticeSessionType.SimGame,
                             PracticeSessionType.Bullpen) is false
                         && atBatEvent.CatcherShift?.GamePlayer is { } catcher
                         && catcher.Player.IsFakePlayer() is false)
@@ -210,9 +210,9 @@ namespace Pelberia.Baseball.Model.DataFilters
             {
                 PlayerFilterType.Pitcher => MultiGameResources.DataFilter.Pitchers,
                 PlayerFilterType.Batter => MultiGameResources.DataFilter.Batters,
-                PlayerFilterType.Runners => MultiGameResources.DataFilter.Baserunners,
-                PlayerFilterType.Fielders => MultiGameResources.DataFilter.Fielders,
-                PlayerFilterType.Catchers => MultiGameResources.DataFilter.Catchers,
+                PlayerFilterType.Baserunner => MultiGameResources.DataFilter.Baserunners,
+                PlayerFilterType.Fielder => MultiGameResources.DataFilter.Fielders,
+                PlayerFilterType.Catcher => MultiGameResources.DataFilter.Catchers,
                 _ => throw new NotSupportedException<PlayerFilterType>(playerType),
             };
         }

@@ -32,7 +32,7 @@ namespace Pelberia.Baseball.Model.DataFilters
         {
             var selectedExpressions = filter.AllFacets.Cast<ISelectableModel<NonBipResultFilterOption>>().Where(facet => facet.IsSelected).Select(facet => GetExpression(facet.Model));
 
-            return DataFilterStringExpression.Or(selectedExpressions, addParenthesesForMoreThenOne: false);
+            return DataFilterStringExpression.Or(selectedExpressions, enclose: false);
         }
             
         private static string GetExpression(NonBipResultFilterOption value)

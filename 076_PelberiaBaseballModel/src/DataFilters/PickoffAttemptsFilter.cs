@@ -254,7 +254,7 @@ public sealed class PickoffAttemptsFilter : CompositeEditableFilterFacetGroup<IM
 		/// out as batting practice are always excluded.
 		/// </summary>
 		private bool IsFiltered(IMultiGameAtBatEvent atBatEvent, PickoffAttemptType value) {
-			if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Batting)) {
+			if (_dataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BattingPractice)) {
 				return true;
 			}
 
@@ -283,15 +283,15 @@ public sealed class PickoffAttemptsFilter : CompositeEditableFilterFacetGroup<IM
 				PickoffAttemptType.PickoffAttemptsSecondBase => pickOffEvent.PickOffType != PickOffEventType.PickOffAttempt || pickOffEvent.BaseIndex != 2,
 				PickoffAttemptType.PickoffAttemptsThirdBase => pickOffEvent.PickOffType != PickOffEventType.PickOffAttempt || pickOffEvent.BaseIndex != 3,
 
-				PickoffAttemptType.PickoffOutAll => pickOffEvent.PickOffType != PickOffEventType.PickOffOut,
-				PickoffAttemptType.PickoffOutFirstBase => pickOffEvent.PickOffType != PickOffEventType.PickOffOut || pickOffEvent.BaseIndex != 1,
-				PickoffAttemptType.PickoffOutSecondBase => pickOffEvent.PickOffType != PickOffEventType.PickOffOut || pickOffEvent.BaseIndex != 2,
-				PickoffAttemptType.PickoffOutThirdBase => pickOffEvent.PickOffType != PickOffEventType.PickOffOut || pickOffEvent.BaseIndex != 3,
+				PickoffAttemptType.PickoffOutAll => pickOffEvent.PickOffType != PickOffEventType.PickOff,
+				PickoffAttemptType.PickoffOutFirstBase => pickOffEvent.PickOffType != PickOffEventType.PickOff || pickOffEvent.BaseIndex != 1,
+				PickoffAttemptType.PickoffOutSecondBase => pickOffEvent.PickOffType != PickOffEventType.PickOff || pickOffEvent.BaseIndex != 2,
+				PickoffAttemptType.PickoffOutThirdBase => pickOffEvent.PickOffType != PickOffEventType.PickOff || pickOffEvent.BaseIndex != 3,
 
-				PickoffAttemptType.PickoffErrorAll => pickOffEvent.PickOffType != PickOffEventType.PickOffBaseError,
-				PickoffAttemptType.PickoffErrorFirstBase => pickOffEvent.PickOffType != PickOffEventType.PickOffBaseError || pickOffEvent.BaseIndex != 1,
-				PickoffAttemptType.PickoffErrorSecondBase => pickOffEvent.PickOffType != PickOffEventType.PickOffBaseError || pickOffEvent.BaseIndex != 2,
-				PickoffAttemptType.PickoffErrorThirdBase => pickOffEvent.PickOffType != PickOffEventType.PickOffBaseError || pickOffEvent.BaseIndex != 3,
+				PickoffAttemptType.PickoffErrorAll => pickOffEvent.PickOffType != PickOffEventType.PickOffError,
+				PickoffAttemptType.PickoffErrorFirstBase => pickOffEvent.PickOffType != PickOffEventType.PickOffError || pickOffEvent.BaseIndex != 1,
+				PickoffAttemptType.PickoffErrorSecondBase => pickOffEvent.PickOffType != PickOffEventType.PickOffError || pickOffEvent.BaseIndex != 2,
+				PickoffAttemptType.PickoffErrorThirdBase => pickOffEvent.PickOffType != PickOffEventType.PickOffError || pickOffEvent.BaseIndex != 3,
 
 				_ => throw new ArgumentOutOfRangeException(nameof(pickoffAttemptType), pickoffAttemptType, null)
 			};

@@ -137,9 +137,9 @@ public sealed class PitchResultFilter : DataFilterValueFacetGroup<PitchResultFil
             // their own options below.
             return !atBatEvent.Result.IsOther() || atBatEvent.Modifier != PitchResultModifier.None;
          case PitchResultFilterOption.AutoBall:
-            return !atBatEvent.Result.IsOther() || atBatEvent.Modifier != PitchResultModifier.AutoBall;
+            return !atBatEvent.Result.IsOther() || atBatEvent.Modifier != PitchResultModifier.AutomaticBall;
          case PitchResultFilterOption.AutoStrike:
-            return !atBatEvent.Result.IsOther() || atBatEvent.Modifier != PitchResultModifier.AutoStrike;
+            return !atBatEvent.Result.IsOther() || atBatEvent.Modifier != PitchResultModifier.AutomaticStrike;
          case PitchResultFilterOption.IllegalPitch:
             return !atBatEvent.Result.IsOther() || atBatEvent.Modifier != PitchResultModifier.IllegalPitch;
          case PitchResultFilterOption.AllSwings:
@@ -147,7 +147,7 @@ public sealed class PitchResultFilter : DataFilterValueFacetGroup<PitchResultFil
          case PitchResultFilterOption.AllStrikes:
             // A ball in play is kept at once. Any other result is kept if it matches at least one
             // concrete strike option, e.g. a foul passes the Foul test.
-            return atBatEvent.Result == PitchResult.BallInPlay
+            return atBatEvent.Result == PitchResult.HitIntoPlay
                    ? false
                    : AllStrikes.All(v => IsFiltered(atBatEvent, v));
          default:
@@ -192,10 +192,10 @@ internal sealed class PitchResultExpressionConverter : IDataFilterExpressionConv
                DataFilterStringExpression.Build("pitchresultmodifier", (int)PitchResultModifier.None, CompareOptions.Equal));
          case PitchResultFilterOption.AutoBall:
             return DataFilterStringExpression.And(DataFilterStringExpression.Build("pitchtype", PitchResultMapper.Others.Cast<int>().ToArray()),
-               DataFilterStringExpression.Build("pitchresultmodifier", (int)PitchResultModifier.AutoBall, CompareOptions.Equal));
+               DataFilterStringExpression.Build("pitchresultmodifier", (int)PitchResultModifier.AutomaticBall, CompareOptions.Equal));
          case PitchResultFilterOption.AutoStrike:
             return DataFilterStringExpression.And(DataFilterStringExpression.Build("pitchtype", PitchResultMapper.Others.Cast<int>().ToArray()),
-               DataFilterStringExpression.Build("pitchresultmodifier", (int)PitchResultModifier.AutoStrike, CompareOptions.Equal));
+               DataFilterStringExpression.Build("pitchresultmodifier", (int)PitchResultModifier.AutomaticStrike, CompareOptions.Equal));
          case PitchResultFilterOption.IllegalPitch:
             return DataFilterStringExpression.And(DataFilterStringExpression.Build("pitchtype", PitchResultMapper.Others.Cast<int>().ToArray()),
                DataFilterStringExpression.Build("pitchresultmodifier", (int)PitchResultModifier.IllegalPitch, CompareOptions.Equal));
@@ -203,7 +203,7 @@ internal sealed class PitchResultExpressionConverter : IDataFilterExpressionConv
             // Joins the expressions of each concrete strike option and adds an explicit pitchtype
             // equal to BallInPlay, matching the shortcut in IsFiltered.
             var expressions = PitchResultFilter.AllStrikes.Select(GetExpression)
-                                               .Concat([DataFilterStringExpression.Build("pitchtype", (int)PitchResult.BallInPlay, CompareOptions.Equal)]);
+                                               .Concat([DataFilterStringExpression.Build("pitchtype", (int)PitchResult.HitIntoPlay, CompareOptions.Equal)]);
             return DataFilterStringExpression.Or(expressions);
          case PitchResultFilterOption.AllSwings:
             return DataFilterStringExpression.Build("pitchtype", PitchResultMapper.Swings.Cast<int>().ToArray());

@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using Pelberia.Filtering;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -52,14 +53,14 @@ public sealed class PitchSequenceFilter : DataFilterValueFacetGroup<int>
     /// AllLastPitches text and a space, then the base summary.
     /// </summary>
     public override string Summary
-        => $"\n{DataFilter.Pitch_Sequence}: {(AllLastPitches ? $"{DataFilter.AllLastPitches} " : string.Empty)}{base.Summary}";
+        => $"\n{DataFilterResources.Pitch_Sequence}: {(AllLastPitches ? $"{DataFilterResources.AllLastPitches} " : string.Empty)}{base.Summary}";
 
     /// <summary>
     /// The comma is added only when both parts are present. With no positions selected and the flag
     /// set, only the AllLastPitches text shows.
     /// </summary>
     public override string ShortSummary
-        => $"{(AllLastPitches ? DataFilter.AllLastPitches : string.Empty)}{(AllLastPitches && base.ShortSummary.Length > 0 ? ", " : string.Empty)}{base.ShortSummary}";
+        => $"{(AllLastPitches ? DataFilterResources.AllLastPitches : string.Empty)}{(AllLastPitches && base.ShortSummary.Length > 0 ? ", " : string.Empty)}{base.ShortSummary}";
 
     /// <summary>
     /// The filter counts as empty only when no position is selected and the last-pitch flag is off.

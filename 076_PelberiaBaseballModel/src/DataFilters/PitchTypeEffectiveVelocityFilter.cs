@@ -5,6 +5,7 @@ using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using Pelberia.Common;
 using System.Diagnostics.CodeAnalysis;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -17,7 +18,7 @@ public sealed class PitchTypeEffectiveVelocityFilter : PitchTypeFilterBase<doubl
     /// The leading newline separates this section from the other filter summaries when they are
     /// concatenated.
     /// </summary>
-    public string SummaryPrefix => "\n" + DataFilter.EffectiveVelocity;
+    public string SummaryPrefix => "\n" + DataFilterResources.EffectiveVelocity;
 
     public override string Summary => $"{SummaryPrefix}: {base.Summary}";
 

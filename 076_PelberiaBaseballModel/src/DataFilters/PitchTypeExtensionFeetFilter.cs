@@ -4,13 +4,14 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
 public sealed class PitchTypeExtensionFeetFilter : PitchTypeFilterBase<double>
 {
     public override string Summary
-    => $"{Environment.NewLine}{DataFilter.Extension}: {base.Summary}";
+    => $"{Environment.NewLine}{DataFilterResources.Extension}: {base.Summary}";
     
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)

@@ -144,7 +144,7 @@ public abstract class PitchTypeFilterBase<T> : CompositeEditableFilterFacetGroup
 		// These pitch types never get their own groups. The list is longer when IsBaseball is
 		// true. With no first item, IsBaseball is also true, because null differs from the sport
 		// id.
-		IEnumerable<PitchType> extraPitchTypes = IsBaseball(items?.FirstOrDefault()) ? new List<PitchType>() { PitchType.FourSeamFastball, PitchType.Cutter, PitchType.Curveball, PitchType.Slider, PitchType.Changeup, PitchType.Riseball } : new List<PitchType>() { PitchType.FourSeamFastball };
+		IEnumerable<PitchType> extraPitchTypes = IsBaseball(items?.FirstOrDefault()) ? new List<PitchType>() { PitchType.FastballFourSeam, PitchType.Cutter, PitchType.Curveball, PitchType.Slider, PitchType.Changeup, PitchType.Riseball } : new List<PitchType>() { PitchType.FastballFourSeam };
 		HashSet<FilterPitchTypeOptions> pitchTypes;
 		if (items is null)
 			pitchTypes = new(EnumHelper.GetValues<PitchType>()
@@ -171,7 +171,9 @@ public abstract class PitchTypeFilterBase<T> : CompositeEditableFilterFacetGroup
 			}
 		}
 		// New groups are appended at the end, so sorting restores the GetSortIndex order.
-		_facetGroups.Sort((x, y) => ((PitchTypeFilterFacetGroup<T>)x).PitchType.GetSortIndex().CompareTo(((PitchTypeFilterFacetGroup<T>)y).PitchType.GetSortIndex()));
+		var sortedGroups = _facetGroups.OrderBy(g => ((PitchTypeFilterFacetGroup<T>)g).PitchType.GetSortIndex()).ToArray();
+		_facetGroups.Clear();
+		_facetGroups.AddRange(sortedGroups);
 		base.CreateFacets(items, preserveSelection);
 		((IReactiveCollection<IFilterFacetGroup<IMultiGameAtBatEvent>>)VisibleFacetGroups).Reset();
 	}

@@ -8,6 +8,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using Pelberia.Baseball.Model.Games;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -47,65 +48,65 @@ public abstract partial class PitchTypeFilterFacetGroup<T> : SelectableRangeFilt
             case FilterPitchTypeOptions.None:
                 return string.Empty;
             case FilterPitchTypeOptions.Unknown:
-                return isShort ? DataFilter.UN : DataFilter.Unknown;
+                return isShort ? DataFilterResources.UN : DataFilterResources.Unknown;
             case FilterPitchTypeOptions.Changeup:
-                return isShort ? DataFilter.CH : DataFilter.Changeup;
+                return isShort ? DataFilterResources.CH : DataFilterResources.Changeup;
             case FilterPitchTypeOptions.Curveball:
-                return isShort ? DataFilter.CB : DataFilter.Curveball;
+                return isShort ? DataFilterResources.CB : DataFilterResources.Curveball;
             case FilterPitchTypeOptions.Cutter:
-                return isShort ? DataFilter.CFPT : DataFilter.Cutter;
+                return isShort ? DataFilterResources.CFPT : DataFilterResources.Cutter;
             case FilterPitchTypeOptions.Eephus:
-                return isShort ? DataFilter.EP : DataFilter.EephusPitch;
+                return isShort ? DataFilterResources.EP : DataFilterResources.EephusPitch;
             case FilterPitchTypeOptions.Fastball:
-                return isShort ? DataFilter.FB : DataFilter.Fastball;
+                return isShort ? DataFilterResources.FB : DataFilterResources.Fastball;
             case FilterPitchTypeOptions.Forkball:
-                return isShort ? DataFilter.FO : DataFilter.Forkball;
+                return isShort ? DataFilterResources.FO : DataFilterResources.Forkball;
             case FilterPitchTypeOptions.FastballFourSeam:
-                return isShort ? DataFilter.FF : DataFilter.FourSeam;
+                return isShort ? DataFilterResources.FF : DataFilterResources.FourSeam;
             case FilterPitchTypeOptions.KnuckleCurve:
-                return isShort ? DataFilter.KC : DataFilter.KnuckleCurve;
+                return isShort ? DataFilterResources.KC : DataFilterResources.KnuckleCurve;
             case FilterPitchTypeOptions.Knuckleball:
-                return isShort ? DataFilter.KN : DataFilter.Knuckleball;
+                return isShort ? DataFilterResources.KN : DataFilterResources.Knuckleball;
             case FilterPitchTypeOptions.Screwball:
-                return isShort ? DataFilter.SC : DataFilter.Screwball;
+                return isShort ? DataFilterResources.SC : DataFilterResources.Screwball;
             case FilterPitchTypeOptions.Sinker:
-                return isShort ? DataFilter.SI : DataFilter.Sinker;
+                return isShort ? DataFilterResources.SI : DataFilterResources.Sinker;
             case FilterPitchTypeOptions.Slider:
-                return isShort ? DataFilter.SL : DataFilter.Slider;
+                return isShort ? DataFilterResources.SL : DataFilterResources.Slider;
             case FilterPitchTypeOptions.Slurve:
-                return isShort ? DataFilter.SV : DataFilter.Slurve;
+                return isShort ? DataFilterResources.SV : DataFilterResources.Slurve;
             case FilterPitchTypeOptions.Sweeper:
-                return isShort ? DataFilter.ST : DataFilter.Sweeper;
+                return isShort ? DataFilterResources.ST : DataFilterResources.Sweeper;
             case FilterPitchTypeOptions.Splitter:
-                return isShort ? DataFilter.SFPT : DataFilter.Splitter;
+                return isShort ? DataFilterResources.SFPT : DataFilterResources.Splitter;
             case FilterPitchTypeOptions.FastballTwoSeam:
-                return isShort ? DataFilter.FT : DataFilter.TwoSeam;
+                return isShort ? DataFilterResources.FT : DataFilterResources.TwoSeam;
             case FilterPitchTypeOptions.AutomaticBall:
-                return isShort ? DataFilter.AB : DataFilter.AutomaticBall;
+                return isShort ? DataFilterResources.AB : DataFilterResources.AutomaticBall;
             case FilterPitchTypeOptions.IntentionalBall:
-                return isShort ? DataFilter.IN : DataFilter.IntentionalBall;
+                return isShort ? DataFilterResources.IN : DataFilterResources.IntentionalBall;
             case FilterPitchTypeOptions.Pitchout:
-                return isShort ? DataFilter.PO : DataFilter.Pitchout;
+                return isShort ? DataFilterResources.PO : DataFilterResources.Pitchout;
             case FilterPitchTypeOptions.Riseball:
-                return isShort ? DataFilter.RB : DataFilter.Riseball;
+                return isShort ? DataFilterResources.RB : DataFilterResources.Riseball;
             case FilterPitchTypeOptions.DropBall:
-                return isShort ? DataFilter.DB : DataFilter.DropBall;
+                return isShort ? DataFilterResources.DB : DataFilterResources.DropBall;
             case FilterPitchTypeOptions.BackdoorCurve:
-                return isShort ? DataFilter.BC : DataFilter.BackdoorCurve;
+                return isShort ? DataFilterResources.BC : DataFilterResources.BackdoorCurve;
             case FilterPitchTypeOptions.DropCurve:
-                return isShort ? DataFilter.DC : DataFilter.DropCurve;
+                return isShort ? DataFilterResources.DC : DataFilterResources.DropCurve;
             case FilterPitchTypeOptions.OffSpeed:
-                return isShort ? DataFilter.OS : DataFilter.OffSpeed;
+                return isShort ? DataFilterResources.OS : DataFilterResources.OffSpeed;
             case FilterPitchTypeOptions.All:
-                return DataFilter.All;
+                return DataFilterResources.All;
             case FilterPitchTypeOptions.AllExcludingUnknown:
-                return DataFilter.AllExcludingUnknown;
+                return DataFilterResources.AllExcludingUnknown;
             case FilterPitchTypeOptions.AllFastballs:
-                return DataFilter.AllFastballs;
+                return DataFilterResources.AllFastballs;
         case FilterPitchTypeOptions.AllBreakingBalls:
-                return DataFilter.AllBreakingBalls;
+                return DataFilterResources.AllBreakingBalls;
             case FilterPitchTypeOptions.AllOffSpeed:
-                return DataFilter.AllOffSpeed;
+                return DataFilterResources.AllOffSpeed;
             default:
                 return value.ToString();
         }

@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
 using System.Diagnostics.CodeAnalysis;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -16,7 +17,7 @@ public sealed class PitchTypeHomePlateSpeedFilter : PitchTypeFilterBase<double>,
     /// The leading newline separates this section from the other filter summaries when they are
     /// concatenated.
     /// </summary>
-    public string SummaryPrefix => "\n" + DataFilter.HomePlateSpeed;
+    public string SummaryPrefix => "\n" + DataFilterResources.HomePlateSpeed;
 
     public override string Summary => $"{SummaryPrefix}: {base.Summary}";
 

@@ -3,6 +3,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -13,7 +14,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 public sealed class PitchTypeHorizontalApproachAngleFilter : PitchTypeFilterBase<double>
 {
     public override string Summary
-    => $"{Environment.NewLine}{DataFilter.HorizontalApproachAngle}: {base.Summary}";
+    => $"{Environment.NewLine}{DataFilterResources.HorizontalApproachAngle}: {base.Summary}";
 
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)

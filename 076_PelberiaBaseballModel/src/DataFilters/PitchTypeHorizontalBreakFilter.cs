@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -14,7 +15,7 @@ public sealed class PitchTypeHorizontalBreakFilter : PitchTypeFilterBase<double>
     /// <summary>
     /// The leading newline puts this metric on its own line when summaries are joined.
     /// </summary>
-    public override string Summary => "\n" + DataFilter.HorizontalBreak + ": " + base.Summary;
+    public override string Summary => "\n" + DataFilterResources.HorizontalBreak + ": " + base.Summary;
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
         => new PitchTypeHorizontalBreakFilterFacetGroup(this, pitchType, false);

@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -18,7 +19,7 @@ public partial class PitchTypeReleaseHeightFilter : PitchTypeFilterBase<double>
     /// <summary>
     /// The leading newline puts each metric's summary on its own line when summaries are joined.
     /// </summary>
-    public override string Summary => $"\n{DataFilter.ReleaseHeight}: " + base.Summary;
+    public override string Summary => $"\n{DataFilterResources.ReleaseHeight}: " + base.Summary;
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
     {

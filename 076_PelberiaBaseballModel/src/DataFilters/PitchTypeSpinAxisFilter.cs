@@ -7,6 +7,7 @@ using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -16,7 +17,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// </summary>
 public sealed partial class PitchTypeSpinAxisFilter : PitchTypeFilterBase<double>
 {
-    public override string Summary => $"\n{DataFilter.SpinAxis}: " + base.Summary;
+    public override string Summary => $"\n{DataFilterResources.SpinAxis}: " + base.Summary;
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
     {

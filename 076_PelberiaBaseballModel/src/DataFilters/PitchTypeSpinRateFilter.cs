@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -15,7 +16,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// </summary>
 public sealed partial class PitchTypeSpinRateFilter : PitchTypeFilterBase<double>
 {
-    public override string Summary => $"\n{DataFilter.SpinRate}: " + base.Summary;
+    public override string Summary => $"\n{DataFilterResources.SpinRate}: " + base.Summary;
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType)
     {

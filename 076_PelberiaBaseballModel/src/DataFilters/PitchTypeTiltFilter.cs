@@ -7,6 +7,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -16,7 +17,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// </summary>
 public sealed partial class PitchTypeTiltFilter : PitchTypeFilterBase<TimeSpan>
 {
-    public override string Summary => $"\n{DataFilter.Tilt}: " + base.Summary;
+    public override string Summary => $"\n{DataFilterResources.Tilt}: " + base.Summary;
 
     protected override PitchTypeFilterFacetGroup<TimeSpan> CreateFacetGroup(FilterPitchTypeOptions pitchType)
     {

@@ -1,6 +1,7 @@
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -12,7 +13,7 @@ public sealed class PitchTypeVelocityFilter : PitchTypeFilterBase<double>, IVelo
     /// <summary>
     /// The leading newline puts this filter on its own line when summaries are joined.
     /// </summary>
-    public string SummaryPrefix => $"\n{DataFilter.PitchTypeVelocity}";
+    public string SummaryPrefix => $"\n{DataFilterResources.PitchTypeVelocity}";
 
     public override string Summary => $"{SummaryPrefix}: {base.Summary}";
 

@@ -18,5 +18,5 @@ public sealed class PitchTypeVelocityFilterFacetGroup : VelocityFilterFacetGroup
     /// <summary>
     /// A pitch is left out of the count only when it has no speed and its type is also unknown.
     /// </summary>
-    protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item) => item.Speed <= 0d && item.PitchType == PitchType.Unknown;
+    protected override bool IsExcludedFromMetricCount(IMultiGameAtBatEvent item) => item.Speed <= 0d && item.PitchType == Games.PitchType.Unknown;
 }

@@ -1,6 +1,7 @@
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 
 namespace Pelberia.Baseball.Model.DataFilters;
 
@@ -8,7 +9,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// Per-pitch-type vertical release angle ranges, stored under VerticalReleaseAngleRanges.
 /// </summary>
 public sealed class PitchTypeVerticalReleaseAngleFilter : PitchTypeFilterBase<double> {
-    public override string Summary => $"\n{DataFilter.VerticalReleaseAngle}: {base.Summary}";
+    public override string Summary => $"\n{DataFilterResources.VerticalReleaseAngle}: {base.Summary}";
 
     protected override PitchTypeFilterFacetGroup<double> CreateFacetGroup(FilterPitchTypeOptions pitchType) => new PitchTypeVerticalReleaseAngleFilterFacetGroup(this, pitchType);
 

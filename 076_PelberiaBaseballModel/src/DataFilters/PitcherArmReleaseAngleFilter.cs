@@ -61,7 +61,7 @@ public sealed class PitcherArmReleaseAngleFilter : DataFilterValueFacetGroup<Arm
 
     protected override IEnumerable<ArmReleaseAngle>
         BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items) =>
-        EnumHelper.GetValues<ArmReleaseAngle>().Except([ArmReleaseAngle.Empty]);
+        EnumHelper.GetValues<ArmReleaseAngle>().Except([ArmReleaseAngle.Unknown]);
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
     {

@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using static Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
 using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Model.DataFilters;
@@ -29,7 +30,7 @@ public sealed class PitcherLegKickFilter : DataFilterValueFacetGroup<PitcherLegK
     }
 
     public override string Summary =>
-        $"\n{PitcherLegKick}: " +
+        $"\n{DataFilterResources.PitcherLegKick}: " +
         $"{string.Join(", ", Selected.Select(s => EnumToString(s, false)))}";
 
     public override string ShortSummary =>
@@ -43,8 +44,8 @@ public sealed class PitcherLegKickFilter : DataFilterValueFacetGroup<PitcherLegK
     /// </summary>
     private string EnumToString(PitcherLegKick value, bool isShort = true) => value switch
     {
-        PitcherLegKick.Standing => LegKick,
-        PitcherLegKick.Windup => SlideStep,
+        Games.PitcherLegKick.LegKick => LegKick,
+        Games.PitcherLegKick.SideStep => SlideStep,
         _ => throw new ArgumentOutOfRangeException(nameof(value), value, null)
     };
 
@@ -55,7 +56,7 @@ public sealed class PitcherLegKickFilter : DataFilterValueFacetGroup<PitcherLegK
 
     protected override IEnumerable<PitcherLegKick>
         BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items) =>
-        EnumHelper.GetValues<PitcherLegKick>().Except([PitcherLegKick.Empty]);
+        EnumHelper.GetValues<PitcherLegKick>().Except([Games.PitcherLegKick.Unknown]);
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
     {

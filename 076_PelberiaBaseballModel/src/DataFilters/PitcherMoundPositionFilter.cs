@@ -43,7 +43,7 @@ public sealed class PitcherMoundPositionFilter : DataFilterValueFacetGroup<Mound
     /// </summary>
     private string EnumToString(MoundPosition value, bool isShort = true) => value switch
     {
-        MoundPosition.Center => CenterOfRubber,
+        MoundPosition.CenterOfRubber => CenterOfRubber,
         MoundPosition.FirstBaseSide => FirstBaseSide,
         MoundPosition.ThirdBaseSide => ThirdBaseSide,
         _ => throw new ArgumentOutOfRangeException(nameof(value), value, null)
@@ -56,7 +56,7 @@ public sealed class PitcherMoundPositionFilter : DataFilterValueFacetGroup<Mound
 
     protected override IEnumerable<MoundPosition>
         BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items) =>
-        EnumHelper.GetValues<MoundPosition>().Except([MoundPosition.Empty]);
+        EnumHelper.GetValues<MoundPosition>().Except([MoundPosition.Unknown]);
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
     {

@@ -69,7 +69,7 @@ public sealed class PitcherPitchDeliveryFilter : DataFilterValueFacetGroup<Pitch
    /// <summary>
    /// Ignores the items: every delivery except NotSet is offered, even if no event uses it.
    /// </summary>
-   protected override IEnumerable<PitchDelivery> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items) => EnumHelper.GetValues<PitchDelivery>().Except([PitchDelivery.NotSet]);
+   protected override IEnumerable<PitchDelivery> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items) => EnumHelper.GetValues<PitchDelivery>().Except([PitchDelivery.Unknown]);
 
    protected override void LoadSelection(IDataFilterSelectionSource source)
    {

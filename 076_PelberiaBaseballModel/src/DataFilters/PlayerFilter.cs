@@ -456,7 +456,7 @@ public sealed class PlayerFilter : PlayerFilterBase<PlayerFilter.PlayerFilterFac
                 case PlayerFilterType.Baserunner:
                     return DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Fielding);
                 case PlayerFilterType.Catcher:
-                    return DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Fielding, PracticeSessionType.Batting);
+                    return DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Fielding, PracticeSessionType.BattingPractice);
                 default:
                     return false;
             }

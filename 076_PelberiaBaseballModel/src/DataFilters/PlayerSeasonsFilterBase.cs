@@ -91,8 +91,8 @@ public abstract class PlayerSeasonsFilterBase : DataFilterValueFacetGroup<Player
         return PlayerType switch
         {
             PlayerFilterType.Pitcher => atBatEvent.PitcherShift?.Player,
-            PlayerFilterType.Hitter => atBatEvent.BatterShift?.Player,
-            PlayerFilterType.HitterWithRuns => atBatEvent.StartRunnersOnBase.Runners
+            PlayerFilterType.Batter => atBatEvent.BatterShift?.Player,
+            PlayerFilterType.Baserunner => atBatEvent.StartRunnersOnBase.Runners
                 .Where(r => r?.Player?.Id == preferredPlayerId)
                 .Select(r => r.Player)
                 .FirstOrDefault(),
@@ -114,7 +114,7 @@ public abstract class PlayerSeasonsFilterBase : DataFilterValueFacetGroup<Player
     private Player GetHitterWithRuns(IMultiGameAtBatEvent atBatEvent, EntityId preferredPlayerId)
     {
         var hitter = atBatEvent.BatterShift?.GamePlayer?.Player;
-        return PlayerType != PlayerFilterType.HitterWithRuns
+        return PlayerType != PlayerFilterType.Baserunner
             || hitter is null
             || hitter.Id != preferredPlayerId
             || atBatEvent.BaseRunnings.IsEmpty()

@@ -15,7 +15,7 @@ public sealed class PreviousGamesFilter : PreviousCountFilterBase
     {
     }
 
-    public override string Summary => $"\n{(DataFilter.Mode == DataFilterMode.Session ? DataFilterResources.Practices : DataFilterResources.Games)}: {CustomFacet.SelectedValue}";
+    public override string Summary => $"\n{(DataFilter.Mode == DataFilterMode.MultiPractice ? DataFilterResources.Practices : DataFilterResources.Games)}: {CustomFacet.SelectedValue}";
 
     public override void CreateFacets(IEnumerable<IMultiGameAtBatEvent> items, bool preserveSelection = false)
     {

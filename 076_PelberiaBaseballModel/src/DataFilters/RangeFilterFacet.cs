@@ -65,6 +65,12 @@ public class RangeFilterFacet<T> : SelectableModel, IFilterFacet<IMultiGameAtBat
         private set => this.RaiseAndSetIfChanged(ref _count, value);
     }
 
+    /// <summary>The lower bound does not narrow the group's range.</summary>
+    internal bool IsEmptyMinimum() => IsEmptyMinimum(Parent.Minimum);
+
+    /// <summary>The upper bound does not narrow the group's range.</summary>
+    internal bool IsEmptyMaximum() => IsEmptyMaximum(Parent.Maximum);
+
     /// <summary>The lower bound does not narrow a range that starts at <paramref name="minimum"/>.</summary>
     internal bool IsEmptyMinimum(T minimum) => Minimum.CompareTo(minimum) <= 0;
 

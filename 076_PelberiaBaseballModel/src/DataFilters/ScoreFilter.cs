@@ -125,7 +125,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
         {
             case GameTeamType.Home:
                 return atBatEvent.ScoreDiff;
-            case GameTeamType.Visiting:
+            case GameTeamType.Away:
                 return -1 * atBatEvent.ScoreDiff;
             default:
                 // Any team type other than home or visiting cannot be given a side, so the event
@@ -232,7 +232,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
         public override bool IsFiltered(IMultiGameAtBatEvent atBatEvent)
         {
-            if (_parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Batting))
+            if (_parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BattingPractice))
             {
                 return true;
             }
@@ -294,7 +294,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
             // Practice batting sessions and events that are not hits are always excluded, before
             // any score test runs.
-            if (Parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Batting))
+            if (Parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BattingPractice))
             {
                 return true;
             }
@@ -442,7 +442,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
         private bool IsFiltered(IMultiGameAtBatEvent atBatEvent, int model)
         {
-            if (Parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Batting))
+            if (Parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BattingPractice))
             {
                 return true;
             }
@@ -545,7 +545,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
             {
                 // With no saved ranges, the default range set is rebuilt so the group is never
                 // left with no facets.
-                CreateFacets([]);
+                CreateFacets([], false);
             }
 
 
@@ -558,7 +558,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
         public override bool IsFiltered(IMultiGameAtBatEvent atBatEvent)
         {
-            if (_parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Batting))
+            if (_parent.DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.BattingPractice))
             {
                 return true;
             }

@@ -22,7 +22,7 @@ internal static class Extensions {
 		return value switch {
 			EndBaserunnerLocationFilterOption.Home => 
 				new[] { isExpr ? 4 : 0 },
-			EndBaserunnerLocationFilterOption.None or EndBaserunnerLocationFilterOption.Out =>
+			EndBaserunnerLocationFilterOption.AllSafe or EndBaserunnerLocationFilterOption.AllOuts =>
 				isExpr ?
 					new[] { 1, 2, 3, 4 } :
 					new[] { 0, 1, 2, 3 },

@@ -12,7 +12,7 @@ public class VelocityRangeFilterFacet : RangeFilterFacet<double> {
     /// Gets or sets the current measure velocity.
     /// </summary>
     /// <value>The current measure velocity.</value>
-    public MeasureVelocity CurrentMeasureVelocity { get; set; } = MeasureVelocity.MilesPerHour;
+    public MeasureVelocity CurrentMeasureVelocity { get; set; } = MeasureVelocity.MPH;
 
     internal VelocityRangeFilterFacet(RangeFilterFacetGroup<double> parent, double minimum, double maximum, bool fixPrecision = true)
       : base(parent, minimum, maximum)
@@ -29,12 +29,12 @@ public class VelocityRangeFilterFacet : RangeFilterFacet<double> {
             var itemValue = ConvertToDecimal(Parent.SelectPitchValue(item));
             var minimum = ConvertToDecimal(Minimum);
             var maximum = ConvertToDecimal(Maximum);
-            if(CurrentMeasureVelocity == MeasureVelocity.MilesPerHour) {
+            if(CurrentMeasureVelocity == MeasureVelocity.MPH) {
                 // In mph a bound of 90 accepts 89.5 up to but not including 90.49, matching a
                 // rounded display.
                 minimum = minimum - 0.5m;
                 maximum = maximum + 0.49m;
-            }else if(CurrentMeasureVelocity == MeasureVelocity.FeetPerSecond) {
+            }else if(CurrentMeasureVelocity == MeasureVelocity.Fps) {
                 // In feet per second the margins are smaller; other units get no widening.
                 minimum = minimum - 0.310686m;
                 maximum = maximum + 0.3044719m;

@@ -272,7 +272,7 @@ public sealed class BasicStatsReportResult : DataPanelReportResult
 	{
 		switch (DistributionTable)
 		{
-			case DistributionTable.Pitch:
+			case DistributionTable.Pitches:
 				return $"{DistributionTable}";
 			case DistributionTable.PitchType:
 				return $"{DistributionTable} -> {BasicStatsReportRowsPitchType}";

@@ -61,14 +61,14 @@ public abstract class DataPanelReport<TResult> : ReactiveObject, IReportData
         {
             switch (DataFilter.MainPlayerFilter.PlayerType)
             {
-                case PlayerFilterType.Hitters:
+                case PlayerFilterType.Batter:
                 case PlayerFilterType.HittersOpponent:
                 case PlayerFilterType.Statistics:
                     // Hitter-side reports count the opposing pitchers. First throws if no pitchers
                     // filter exists in MultiplePlayersFilters.
                     var pitcherFgf = DataFilter
                         .MultiplePlayersFilters
-                        .First(f => f.PlayerType == PlayerFilterType.Pitchers);
+                        .First(f => f.PlayerType == PlayerFilterType.Pitcher);
                     // Make sure to fetch latest state (db loaded or not)
                     pitcherFgf
                         .UpdateState(DataFilter.Pitches);
@@ -79,13 +79,13 @@ public abstract class DataPanelReport<TResult> : ReactiveObject, IReportData
                     return pitcherFgf.IsEmpty
                         ? pitcherFgf.VisibleFacets.Count
                         : pitcherFgf.Selected.Count;
-                case PlayerFilterType.Pitchers:
+                case PlayerFilterType.Pitcher:
                 case PlayerFilterType.PitchersOpponent:
                     // Pitcher-side reports count the opposing hitters; First throws if no hitters
                     // filter exists.
                     var hitterFgf = DataFilter
                         .MultiplePlayersFilters
-                        .First(f => f.PlayerType == PlayerFilterType.Hitters);
+                        .First(f => f.PlayerType == PlayerFilterType.Batter);
                     // Make sure to fetch latest state (db loaded or not)
                     hitterFgf
                         .UpdateState(DataFilter.Pitches);

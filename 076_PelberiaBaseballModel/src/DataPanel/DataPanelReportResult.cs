@@ -304,10 +304,10 @@ public abstract class DataPanelReportResult
 
     /// <summary>
     /// These are public mutable fields and not get-only properties, so callers can set them after
-    /// construction; the two ZoneAvg fields start null.
+    /// construction; the two ZoneAvg fields start at None.
     /// </summary>
-    public ZoneAvg SelectedZone = null;
-    public ZoneAvg SelectedAvgSlgBabip = null;
+    public ZoneAvg SelectedZone = ZoneAvg.None;
+    public ZoneAvg SelectedAvgSlgBabip = ZoneAvg.None;
     /// <summary>
     /// This flag starts false and no constructor changes it.
     /// </summary>

@@ -85,7 +85,7 @@ public sealed class HittingApproachReportResult : DataPanelReportResult
         // give an empty string.
         return HittingApproachRow switch
         {
-            Total => HittingApproachRow.ToString(),
+            HittingApproachRow.OVERALL => HittingApproachRow.ToString(),
             Hands => $"{HittingApproachRow} # {HandPosition}",
             HittingApproachRow.Stride => $"{HittingApproachRow} # {Stride}",
             LegKick => $"{HittingApproachRow} # {BatterLegKick}",

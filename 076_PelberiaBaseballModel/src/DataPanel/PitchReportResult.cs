@@ -89,7 +89,7 @@ namespace Pelberia.Baseball.Model.DataPanel
         /// </summary>
         public override string ToString()
         {
-            if (PitchDeliveryRow == PitchDeliveryRow.All) return $"{PitchDeliveryRow}";
+            if (PitchDeliveryRow == PitchDeliveryRow.OVERALL) return $"{PitchDeliveryRow}";
             if (PitchDeliveryRow == PitchDeliveryRow.PitchDelivery) return $"{PitchDeliveryRow} # {PitchDelivery}";
             if (PitchDeliveryRow == PitchDeliveryRow.MoundPosition) return $"{PitchDeliveryRow} # {MoundPosition}";
             if (PitchDeliveryRow == PitchDeliveryRow.SlideStepOrLegKick) return $"{PitchDeliveryRow} # {SlideStepOrLegKick}";

@@ -1,6 +1,10 @@
 namespace Pelberia.Baseball.Model.DatePanel;
 public enum ZoneAvg
 {
+    /// <summary>
+    /// Nothing selected.
+    /// </summary>
+    None = 0,
     InZone = 1,
     OutOfZone,
     /// <summary>

@@ -59,7 +59,7 @@ namespace Pelberia.Baseball.Model.MultiGame
             // Pitch i in the list maps to source index i + 1, so source indexing starts at 1 for
             // pitches; enumeration instead wraps each pitch directly.
             Pitches = new MultiGameCollectionWrapper<Pitch, MultiGameAtBatEventBaseWrapper>(
-                source.Pitches, i => (MultiGameAtBatEventBaseWrapper)source[i + 1], p => new MultiGameAtBatEventBaseWrapper(p));
+                source.Pitches, i => new MultiGameAtBatEventBaseWrapper(source[i + 1]), p => new MultiGameAtBatEventBaseWrapper(p));
             
             Id = source.Id;
         }
@@ -159,9 +159,18 @@ namespace Pelberia.Baseball.Model.MultiGame
 
         public bool IsAutomaticallyCreated
         {
-            // Write-only and always throws, so the wrapper cannot change this flag.
+            get => _source.IsAutomaticallyCreated;
+            // Always throws, so the wrapper cannot change this flag.
             set => throw new System.NotSupportedException();
         }
+
+        public int AtBatEventIndex => _source.AtBatEventIndex;
+        public AtBatEventType AtBatEventType => _source.AtBatEventType;
+        public IReadOnlyScore ScoreBefore => _source.ScoreBefore;
+        public int OutsCountBefore => _source.OutsCountBefore;
+        public IReadOnlyAtBatCount CountBefore => _source.CountBefore;
+        public IReadOnlyRunnersOnBases StartRunnersOnBase => _source.StartRunnersOnBase;
+        public IReadOnlyRunnersOnBases EndRunnersOnBase => _source.EndRunnersOnBase;
 
         IReadOnlyAtBat IReadOnlyAtBatEvent.AtBat => _source.AtBat;
         public IReadOnlyGamePlayerShift PitcherShift => _source.PitcherShift;
@@ -194,6 +203,8 @@ namespace Pelberia.Baseball.Model.MultiGame
         {
         }
 
+        public IEventAssetsCollection Assets => _source.Assets;
+
         #region Comparer
 
         public int CompareTo(IReadOnlyAtBatVideoEvent other) => AtBatEventBase.Comparer.Compare(this, other);
@@ -202,6 +213,16 @@ namespace Pelberia.Baseball.Model.MultiGame
 
 
         #endregion Comparer
+    }
+
+    /// <summary>
+    /// The wrapper of one pitch of an at-bat, as the at-bat wrapper lists them.
+    /// </summary>
+    public sealed class MultiGameAtBatEventBaseWrapper : MultiGameAtBatVideoEventBaseWrapper<Pitch>
+    {
+        public MultiGameAtBatEventBaseWrapper(Pitch source) : base(source)
+        {
+        }
     }
 
     /// <summary>

@@ -247,7 +247,7 @@ namespace Pelberia.Baseball.Data
                 // Contact is overwritten with session hit data only in batting practice, where the
                 // event is cast to Pitch; any other event type there would throw an
                 // InvalidCastException.
-                newEntity.Contact                    = AggregateContact(atBatEvent, practiceSession?.PracticeType == PracticeSessionType.Batting);
+                newEntity.Contact                    = AggregateContact(atBatEvent, practiceSession?.PracticeType == PracticeSessionType.BattingPractice);
                 if (atBatEvent is IAtBatVideoEvent atBatVideoEvent)
                 {
                     newEntity.VideoGroup             = AggregateVideoGroup(atBatVideoEvent, newEntity.Owner);

@@ -1192,7 +1192,7 @@ namespace Pelberia.Baseball.DataBuilders {
             }
 			result.SportId = BuildEntityId(dbSession.Sport);
 
-			if (result.PracticeType == PracticeSessionType.Batting) {
+			if (result.PracticeType == PracticeSessionType.BattingPractice) {
 				// Only batting sessions carry runs. A missing line score gives 0 for both the
 				// score and the team's RunsCount, and the chained assignment keeps the two equal.
 				result.Score.Away = result.AwayTeam.RunsCount = dbSession.LineScore?.Runs.Away ?? 0;

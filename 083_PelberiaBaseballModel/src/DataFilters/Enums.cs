@@ -15,6 +15,14 @@ namespace Pelberia.Baseball.Model.DataFilters
         DataPanel,
 
         MultiPractice,
+
+        // Named by the data filters and reports of the baseball model.
+        ViewAll,
+        BipMapView,
+        AdvancedAnalytics,
+        All,
+        Print,
+        Assessment,
     }
 
     public enum PlayerFilterType
@@ -29,7 +37,31 @@ namespace Pelberia.Baseball.Model.DataFilters
 
         Baserunner,
 
-        Catcher
+        Catcher,
+
+        /// <summary>
+        /// One batter picked on his own, apart from the batters of a team.
+        /// </summary>
+        SingleBatter,
+
+        StartingPitcher,
+
+        RelievingPitcher,
+
+        /// <summary>
+        /// The batters the main player faced; the side a report counts the pitchers of.
+        /// </summary>
+        HittersOpponent,
+
+        /// <summary>
+        /// The pitchers the main player faced; the side a report counts the batters of.
+        /// </summary>
+        PitchersOpponent,
+
+        /// <summary>
+        /// The stats screen: the batters' side, counted like HittersOpponent.
+        /// </summary>
+        Statistics
     }
 
     public enum ScoutingType

@@ -42,6 +42,9 @@ namespace Pelberia.Baseball.Model.Games
         /// duplicate values.
         /// </summary>
         RunnerLeftEarly = 12,
+
+        // Named by the data filters and reports of the baseball model.
+        Hit = 13,
     }
 
     /// <summary>
@@ -543,6 +546,18 @@ namespace Pelberia.Baseball.Model.Games
         Line,
 
         Flare,
+
+        // Named by the data filters and reports of the baseball model.
+        DragAttempt,
+        PushAttempt,
+        Unknown,
+        FailedSacrifice,
+        ForHit,
+        FailedForHit,
+        Dragged,
+        Pushed,
+        SuicideSqueeze,
+        Bunt,
     };
 
     /// <summary>
@@ -776,7 +791,53 @@ namespace Pelberia.Baseball.Model.Games
         HomeRunRightCenter,
         HomeRunRight,
         HomeRunLeftFoulLine,
-        HomeRunRightFoulLine
+        HomeRunRightFoulLine,
+
+        // Named by the data filters and reports of the baseball model.
+        ThirdBase,
+        Pitcher,
+        FirstBase,
+        Shortstop,
+        SecondBase,
+        Catcher,
+        LeftField,
+        LeftCenterField,
+        CenterField,
+        RightCenterField,
+        RightField,
+        LeftSide,
+        RightSide,
+        HomeRunLeftLine,
+        HomeRunCenterLeft,
+        HomeRunCenterRight,
+        HomeRunRightLine,
+        FoulLeftFieldDeep,
+        FoulLeftField,
+        FoulRightField,
+        FoulRightFieldDeep,
+        None,
+        Infield,
+        InfieldGrass,
+        Foul2B,
+        CenterInfield,
+        BetweenShortstopAndThird,
+        BetweenSecondAndThird,
+        DeepOutfield,
+        BetweenLeftOutfields,
+        LeftOutfield,
+        LeftCenterOutfield,
+        CenterOutfield,
+        RightCenterOutfield,
+        RightOutfield,
+        BetweenRightOutfields,
+        FarGone,
+        FoulOverFirst,
+        FoulOverThird,
+        CF,
+        LF,
+        LCF,
+        RF,
+        RCF,
     };
 
     /// <summary>
@@ -1075,8 +1136,30 @@ namespace Pelberia.Baseball.Model.Games
 
         Flare,
 
-        BuntFlare, 
+        BuntFlare,
 
+        // Named by the data filters and reports of the baseball model.
+        BuntIntoPlay,
+        GroundBallBunt,
+        LineDriveBunt,
+        FlyBallBunt,
+        FlareBunt,
+        PopUp,
+        PopupBunt,
+        GB,
+        LD,
+        FL,
+        FB,
+        PU,
+        BuntPopUp,
+        SacrificeBunt,
+        ErrorPossibilityBunt,
+        StrikeOutPitchOut,
+        BuntFoulOutBeforeFirstBase,
+        MissedByFielder,
+        UnfairBunt,
+        Other,
+        FoulOutsideStrikeZone,
     };
 
     public enum HoldingRunner

@@ -35,6 +35,13 @@ namespace Pelberia.Baseball.Model.Games
         DropCurve,
         OffSpeed,
         Slurve,
-        Sweeper
+        Sweeper,
+
+        // Named by the data filters and reports of the baseball model.
+        Fastball1Seam,
+        Fastball2Seam,
+        Fastball4Seam,
+        FastSlider,
+        Pitchout1,
     }
 }

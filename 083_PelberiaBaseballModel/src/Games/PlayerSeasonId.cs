@@ -3,7 +3,7 @@ namespace Pelberia.Baseball.Model.Games
     /// <summary>
     /// Identifies a season a player played for a team, with the names to show for it.
     /// </summary>
-    public sealed class PlayerSeasonId
+    public sealed class PlayerSeasonId : IEquatable<PlayerSeasonId>
     {
         public EntityId Player { get; set; }
 
@@ -19,6 +19,8 @@ namespace Pelberia.Baseball.Model.Games
 
         public string LeagueName { get; set; }
 
+        public string TeamName { get; set; }
+
         public static PlayerSeasonId From(PlayerSeason playerSeason) => new PlayerSeasonId
         {
             Team = playerSeason.Team?.Id ?? EntityId.Empty,
@@ -28,5 +30,29 @@ namespace Pelberia.Baseball.Model.Games
             SeasonName = playerSeason.Season?.Name,
             LeagueName = playerSeason.Season?.League?.Name,
         };
+
+        /// <summary>
+        /// The season a player played in a game: the player, the team of his side and the season
+        /// of the game.
+        /// </summary>
+        public static PlayerSeasonId From(IReadOnlyGamePlayer gamePlayer) => new PlayerSeasonId
+        {
+            Player = gamePlayer.Player?.Id ?? EntityId.Empty,
+            Name = gamePlayer.Player?.FullName,
+            Team = gamePlayer.GameTeam?.Team?.Id ?? EntityId.Empty,
+            TeamName = gamePlayer.GameTeam?.Team?.FullName,
+            Season = gamePlayer.GameTeam?.Game?.Season?.Id ?? EntityId.Empty,
+            SeasonName = gamePlayer.GameTeam?.Game?.Season?.Name,
+            League = gamePlayer.GameTeam?.Game?.Season?.League?.Id ?? EntityId.Empty,
+            LeagueName = gamePlayer.GameTeam?.Game?.Season?.League?.Name,
+        };
+
+        /// <summary>Two ids are the same season when player, team, season and league agree; the names only show it.</summary>
+        public bool Equals(PlayerSeasonId other)
+            => other is not null && Player == other.Player && Team == other.Team && Season == other.Season && League == other.League;
+
+        public override bool Equals(object obj) => Equals(obj as PlayerSeasonId);
+
+        public override int GetHashCode() => HashCode.Combine(Player, Team, Season, League);
     }
 }

@@ -84,5 +84,10 @@ namespace Pelberia.Baseball.Model.Games
         BroadcastCFHome,
         BroadcastHomePlateAway,
         BroadcastHomePlateHome,
+
+        /// <summary>
+        /// Every angle at once; not an angle a video is taken from.
+        /// </summary>
+        All,
     }
 }

@@ -13,6 +13,30 @@ namespace Pelberia.Baseball.Model.Practice
         BattingPractice,
         TrainingWorkout,
         InfieldPitchers,
-        OutfieldCatchers
+        OutfieldCatchers,
+        Fielding,
+        Baserunning,
+        Situation,
+        JustPlay,
+
+        // Named by the data filters and reports of the baseball model.
+        LiveScrimmage,
+        HitTrax,
+        LiveAtBats,
+        SoftwareTutorial,
+        OverlayedByTutorial,
+        SlowMotion,
+        Tracking,
+        BattingNonGame,
+        UpdatedLineup,
+        Fielder,
+        Warmup,
+        BoxScore,
+        Hitting,
+        Pitching,
+        StealSimulation,
+        PracticeSession,
+        BullpenPlanning,
+        LiveAtBat,
     }
 }

@@ -45,7 +45,7 @@ namespace System {
 		/// <param name="paramName">Parameter name of the parameter which must not be null.</param>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		[DebuggerStepThrough]
-		public static void RequiresArgumentNotNull(bool condition, string paramName) {
+		public static void RequiresArgumentNotNull(bool condition, string paramName = null) {
 			// The caller computes the null test itself. This overload only names the parameter in
 			// the thrown exception.
 			if (!condition) {

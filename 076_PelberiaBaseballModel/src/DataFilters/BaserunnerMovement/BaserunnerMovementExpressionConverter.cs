@@ -1,3 +1,4 @@
+using static System.ModelContract;
 using Pelberia.Common;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Model.Games;

@@ -1,4 +1,5 @@
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

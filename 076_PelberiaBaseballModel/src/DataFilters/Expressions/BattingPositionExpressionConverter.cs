@@ -1,4 +1,6 @@
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Common;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 

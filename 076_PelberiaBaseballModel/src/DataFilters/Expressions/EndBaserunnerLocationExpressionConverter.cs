@@ -1,3 +1,4 @@
+using static System.ModelContract;
 using Pelberia.Common;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;

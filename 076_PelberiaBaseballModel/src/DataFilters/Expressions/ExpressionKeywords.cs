@@ -182,7 +182,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
 
                         return $"{Catcher} eq {id}";
                     }
-                case PlayerFilterType.RunnerWithHitter:
+                case PlayerFilterType.Baserunner:
                     {
                         // Brackets keep the three base checks together when the batter clause is
                         // ORed on.
@@ -223,7 +223,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
                     return $"{Batter} eq {id}";
                 case PlayerFilterType.Catcher:
                     return $"{Catcher} eq {id}";
-                case PlayerFilterType.RunnerWithHitter:
+                case PlayerFilterType.Baserunner:
                     return GetBaseRunnerMatchExpression(id);
                 default:
                     return string.Empty;
@@ -245,7 +245,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
                     case PlayerFilterType.Catcher:
                         return $"{DefensiveTeam} eq {teamId}";
                     case PlayerFilterType.Batter:
-                    case PlayerFilterType.RunnerWithHitter:
+                    case PlayerFilterType.Baserunner:
                         return $"{OffensiveTeam} eq {teamId}";
                     default:
                         return string.Empty;

@@ -50,7 +50,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
                     sb.Append(DefensiveTeam);
                     break;
                 case PlayerFilterType.Batter:
-                case PlayerFilterType.RunnerWithHitter:
+                case PlayerFilterType.Baserunner:
                     sb.Append(OffensiveTeam);
                     break;
                 default: 

@@ -31,7 +31,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
                     return string.Empty;
                 }
 
-                return AtBat.Build(filter.FilteredIds.Select(DataFilterStringExpression.Oid).ToArray());
+                return ExpressionKeywords.AtBat.Build(filter.FilteredIds.Select(DataFilterStringExpression.Oid).ToArray());
             }
 
             var amount = filter.CustomFacet.SelectedValue;
@@ -66,7 +66,7 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
                 .SelectMany(kvp => kvp.Value)
                 .Take(amount); //Limit results
 
-            return AtBat.Build(atBatIds.Select(DataFilterStringExpression.Oid).ToArray());
+            return ExpressionKeywords.AtBat.Build(atBatIds.Select(DataFilterStringExpression.Oid).ToArray());
         }
     }
 }

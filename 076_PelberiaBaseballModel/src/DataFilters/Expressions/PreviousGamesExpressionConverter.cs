@@ -44,14 +44,14 @@ namespace Pelberia.Baseball.Model.DataFilters.Expressions
                     return string.Empty;
                 }
 
-                return Game.Build(filter.FilteredIds.Select(DataFilterStringExpression.Oid).ToArray());
+                return ExpressionKeywords.Game.Build(filter.FilteredIds.Select(DataFilterStringExpression.Oid).ToArray());
             }
 
             // The limit is applied before the cast, so only the first amount facets are read.
             var gameId = gameIds.Take(amount) //Limit results
                                 .Cast<ISelectableModel<IMultiGameGame>>().Select(f => f.Model.Id.Id);
 
-            return Game.Build(gameId.Select(DataFilterStringExpression.Oid).ToArray());
+            return ExpressionKeywords.Game.Build(gameId.Select(DataFilterStringExpression.Oid).ToArray());
         }
     }
 }

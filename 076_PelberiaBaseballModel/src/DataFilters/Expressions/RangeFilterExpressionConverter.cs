@@ -17,7 +17,7 @@ internal abstract class RangeFilterExpressionConverter<TFilter, TValue> : IDataF
     public DataFilterStringExpression GetExpression(TFilter filter, FilterExpressionContext context = FilterExpressionContext.Default)
     {
         // Checked up front because the query below is deferred and would otherwise fail later.
-        filter.ArgumentNotNull(nameof(filter));
+        ModelContract.RequiresArgumentNotNull(filter, nameof(filter));
 
         // Every facet must be a RangeFilterFacet<TValue>; any other facet type makes Cast throw
         // when the query is enumerated. Empty ranges are dropped rather than producing an

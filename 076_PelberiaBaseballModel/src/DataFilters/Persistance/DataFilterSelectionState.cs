@@ -78,6 +78,7 @@ public class DataFilterSelectionState
     public PitchResultFilterOption[]? PitchResult { get; set; }
     public Hand[]? HandPitcher { get; set; }
     public Hand[]? HandHitter { get; set; }
+    public Hand[]? BatArms { get; set; }
     public HandsMixedOption[]? HandPitcherHitter { get; set; }
     public BuntAttemptFilterOption[]? BuntAttempt { get; set; }
     public BuntBipFilterOption[]? BuntBip { get; set; }

@@ -36,7 +36,7 @@ public sealed class AtBatResultFilter : VisualFilterBase<IAtBatEventWrapper, AtB
       AtBatResult.HomeRun or AtBatResult.InsideParkHomeRun => AtBatResultFilterOption.HomeRun,
       AtBatResult.FieldersChoiceSafe or AtBatResult.OutOnFieldersChoiceRedundancySafe => AtBatResultFilterOption.FieldersChoiceSafe,
       AtBatResult.OutOnFieldersChoice or AtBatResult.OutOnFieldersChoiceRedundancy => AtBatResultFilterOption.FieldersChoiceOut,
-      AtBatResult.Out or AtBatResult.StrikeOut or AtBatResult.StrikeOutBunt or AtBatResult.Popup or AtBatResult.StrikeOutMissOrHitUnclassified or AtBatResult.CaughtFoulFlyBall or AtBatResult.CaughtFoulFlyBallPassedBall or AtBatResult.KLookingThreeCalledStrikes => AtBatResultFilterOption.Out,
+      AtBatResult.Out or AtBatResult.Strikeout or AtBatResult.StrikeOutBunt or AtBatResult.Popup or AtBatResult.StrikeOutMissOrHitUnclassified or AtBatResult.CaughtFoulFlyBall or AtBatResult.CaughtFoulFlyBallPassedBall or AtBatResult.KLookingThreeCalledStrikes => AtBatResultFilterOption.Out,
       AtBatResult.DoublePlay or AtBatResult.GroundedIntoDoublePlay or AtBatResult.GroundedIntoDoublePlayWithError or AtBatResult.FarmDoublePlay or AtBatResult.Sacrifice or AtBatResult.SacrificeFielderChoice or AtBatResult.SacrificeErrorFielderChoice or AtBatResult.CaughtDoublePlayTrippleDoublePlay or AtBatResult.BluntForceDoublePlay => AtBatResultFilterOption.DoublePlay,
       AtBatResult.GroundedIntoTriplePlay or AtBatResult.GroundedIntoTriplePlayWithError or AtBatResult.GroundedIntoUnassistedTriplePlay => AtBatResultFilterOption.TriplePlay,
       AtBatResult.SacrificeFly => AtBatResultFilterOption.SacrificeFly,

@@ -44,9 +44,9 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
             {
                 switch (pitchModifier)
                 {
-                    case PitchResultModifier.AutoBall:
+                    case PitchResultModifier.AutomaticBall:
                         return PitchResultFilterOption.AutoBall;
-                    case PitchResultModifier.AutoStrike:
+                    case PitchResultModifier.AutomaticStrike:
                         return PitchResultFilterOption.AutoStrike;
                     case PitchResultModifier.IllegalPitch:
                         return PitchResultFilterOption.IllegalPitch;

@@ -18,7 +18,7 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
         /// Non-pitch events map to NotSet so they never match a real pitch type facet.
         /// </summary>
         private static PitchType MapPitchType(AtBatEventType atBatEventType, PitchType pitchType) =>
-            atBatEventType != AtBatEventType.Pitch ? PitchType.NotSet : pitchType;
+            atBatEventType != AtBatEventType.Pitch ? PitchType.None : pitchType;
 
         /// <summary>
         /// Only pitch events are considered, so NotSet appears only if a pitch itself carries it.

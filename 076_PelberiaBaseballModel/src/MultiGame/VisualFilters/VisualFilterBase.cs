@@ -45,19 +45,19 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
         {
             // Each constructor builds the same derived collection after the base constructor runs,
             // so _allFacets already exists when it is read here.
-            Selected = _allFacets.CreateDerivedCollection(f => f.Model, f => f.IsSelected);
+            Selected = _allFacets.CreateDerivedCollection(f => ((ISelectableModel<TValue>)f).Model, f => f.IsSelected);
         }
 
         protected VisualFilterBase(Func<T, TValue> valueGetter)
             : base(valueGetter)
         {
-            Selected = _allFacets.CreateDerivedCollection(f => f.Model, f => f.IsSelected);
+            Selected = _allFacets.CreateDerivedCollection(f => ((ISelectableModel<TValue>)f).Model, f => f.IsSelected);
         }
         
         protected VisualFilterBase(IValueFilterPredicate<T, TValue> predicate, Func<T, TValue> valueGetter)
             : base(predicate, valueGetter)
         {
-            Selected = _allFacets.CreateDerivedCollection(f => f.Model, f => f.IsSelected);
+            Selected = _allFacets.CreateDerivedCollection(f => ((ISelectableModel<TValue>)f).Model, f => f.IsSelected);
         }
 
         /// <summary>
