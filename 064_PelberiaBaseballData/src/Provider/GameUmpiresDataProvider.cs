@@ -1,5 +1,6 @@
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Sport;
+using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.Data.Provider;
 

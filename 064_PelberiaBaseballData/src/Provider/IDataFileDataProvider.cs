@@ -1,6 +1,5 @@
 using LanvaLix.Local;
 using LanvaLix.Sport;
-using LanvaLix.Videos;
 
 namespace Pelberia.Baseball.Data.Provider;
 

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Baseball.Model;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.Providers.Enums;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;

@@ -10,11 +10,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Baseball.Model.Base;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.Sport;
 using LanvaLix;
-using LanvaLix.Commands;
 using LanvaLix.Sport;
-using Pelberia.Model.Base;
 
 namespace Pelberia.Baseball.Data.Provider;
 

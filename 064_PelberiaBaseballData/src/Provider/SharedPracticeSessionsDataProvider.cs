@@ -1,5 +1,4 @@
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.Provider.Extensions;
 using LanvaLix.Baseball;
 using System.Collections.Generic;
 using System.Threading;

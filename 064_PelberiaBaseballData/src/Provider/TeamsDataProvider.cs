@@ -1,6 +1,5 @@
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.Provider.Extensions;
 using LanvaLix.Baseball;
 using LanvaLix.Sport;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Pelberia.Baseball.Resources.Core;
 using Splat;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.MeasureUnits;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Filtering;

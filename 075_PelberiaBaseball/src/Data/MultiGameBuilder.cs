@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Baseball.Model.Api;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
@@ -12,14 +11,12 @@ using DataConstants = Pelberia.Baseball.Data.Constants;
 using Pelberia.Baseball.DataBuilders;
 
 using Pelberia.Baseball.DataContracts;
-using Pelberia.Baseball.DataContracts.Base;
 using Pelberia.Baseball.DataContracts.Source;
 using bcsp = LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Consolidated;
 using Pelberia.Baseball.DataContracts.Baseball;
-using Pelberia.Baseball.DataContracts.Configuration.Practice;
-using LanvaLix.Baseball.Internal;
 using Splat;
+using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.Data;
 

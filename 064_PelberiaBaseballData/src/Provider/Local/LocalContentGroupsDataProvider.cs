@@ -1,6 +1,7 @@
 using System.Linq.Expressions;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Assets;
+using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.Data.Provider.Local;
 

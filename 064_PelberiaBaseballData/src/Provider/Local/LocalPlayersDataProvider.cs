@@ -2,7 +2,6 @@ using Pelberia.Api.Commands.Baseball;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Data.Entities;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Infrastructure.Providers;
 using LanvaLix;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Reports;

@@ -2,7 +2,6 @@ using Humanizer;
 using Pelberia.Api.Commands.Baseball;
 using Pelberia.Client;
 using Pelberia.Common.Wrappers;
-using Pelberia.Data.Offline;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using LanvaLix.Baseball.Consolidated;

@@ -5,7 +5,6 @@ using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
-using LanvaLix.PlayerGame;
 using LanvaLix.Sport;
 using System;
 using System.Collections.Generic;

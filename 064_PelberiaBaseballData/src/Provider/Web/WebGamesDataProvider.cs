@@ -7,12 +7,10 @@ using LanvaLix;
 using LanvaLix.Baseball;
 using LanvaLix.Operations;
 using LanvaLix.Sport;
-using LanvaLix.Tasks;
 using LanvaLix.Sport.Baseball;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Pelberia.Helpers;
 using Pelberia.Baseball.Data.Offline;
 using System.Collections.Generic;
 using Pelberia.Api.Commands.Operations;

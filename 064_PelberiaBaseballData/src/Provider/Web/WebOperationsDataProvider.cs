@@ -2,6 +2,7 @@ using Pelberia.Client;
 using LanvaLix.Operations;
 using LanvaLix.Payroll;
 using LanvaLix.Ticketing;
+using LanvaLix.Operations.WorkflowConfigurations;
 namespace Pelberia.Baseball.Data.Provider.Web;
 
 sealed internal class WebOperationsDataProvider : WebDataProviderBase ,IOperationsDataProvider

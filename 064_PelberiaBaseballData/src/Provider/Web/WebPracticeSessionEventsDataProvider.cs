@@ -6,18 +6,15 @@ using System.Threading.Tasks;
 using LiteDB;
 using Pelberia.Api.Commands;
 using Pelberia.Api.Commands.Baseball;
-using Pelberia.Api.Commands.Generic;
 using Pelberia.Baseball.Data.Provider.Local;
 using Pelberia.Client;
 using Pelberia.Common.Wrappers;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Helpers;
 using LanvaLix;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Reports;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
-using LanvaLix.Sync;
 using static Pelberia.Common.ServiceLocator;
 
 namespace Pelberia.Baseball.Data.Provider.Web

@@ -1,5 +1,4 @@
 using Pelberia.Client;
-using Pelberia.Client.HttpClientControls;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using LanvaLix.Config;

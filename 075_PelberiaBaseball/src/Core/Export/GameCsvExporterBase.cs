@@ -1,24 +1,17 @@
 using Avalonia.Controls;
 using Avalonia.Platform.Storage;
-using Pelberia.Baseball.Assets;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Telemetry;
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Data.Contracts.Builders;
 using Pelberia.Baseball.Data.DataExport;
 using Pelberia.Baseball.Data.DataExport.PlayerStats;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.DataContracts;
-using Pelberia.Baseball.DataContracts.Data;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Model.Teams;
 using Pelberia.Baseball.UIModel;
 using Pelberia.Common.Services;
 using Pelberia.Controls.Wrappers;
-using Pelberia.Extensions;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Practice;
 

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Assets;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Data.DataExport.PlayerStats;
 using Pelberia.Baseball.DataContracts;

@@ -1,19 +1,15 @@
 using CsvHelper;
 using CsvHelper.Configuration;
 using System.Globalization;
-using Pelberia.Baseball.Assets;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.Games;
 using Pelberia.Baseball.Data.DataExport;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.DataContracts;
-using Pelberia.Baseball.DataContracts.Data;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common.Services;
 using Pelberia.Controls.Wrappers;
-using Pelberia.Extensions;
 using LanvaLix.Baseball.Consolidated;
 
 namespace Pelberia.Baseball.Core.Export;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pelberia.Baseball.App.Controller.Contracts.Data.Filtering;
 
 namespace Pelberia.Baseball.Core.Services;
 

@@ -2,8 +2,7 @@ using System.Reactive.Linq;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Splat;
-using Pelberia.Common.Extensions;
-using Pelberia.Common.Serialization;
+using static Pelberia.Common.Extensions;
 
 namespace Pelberia.Baseball.Core.Services;
 

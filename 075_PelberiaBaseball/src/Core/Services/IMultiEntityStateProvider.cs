@@ -7,6 +7,7 @@ using Pelberia.Baseball.Model.MultiGame.VisualFilters;
 using Pelberia.Baseball.Model.MultiGame.VisualSettings;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
+using Pelberia.Baseball.Core.ViewModels;
 
 namespace Pelberia.Baseball.Core.Services;
 

@@ -8,10 +8,10 @@ using Pelberia.Baseball.Model.MultiGame.VisualFilters;
 using Pelberia.Baseball.Model.MultiGame.VisualSettings;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
-using Pelberia.Impl;
 using System;
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
+using Pelberia.Baseball.Core.ViewModels;
 
 namespace Pelberia.Baseball.Core.Services
 {

@@ -1,6 +1,5 @@
 using ReactiveUI;
 using Pelberia.Common;
-using Pelberia.Impl;
 
 namespace Pelberia.Baseball.Core.Services
 {

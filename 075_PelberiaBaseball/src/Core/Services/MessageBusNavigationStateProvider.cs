@@ -1,10 +1,8 @@
 using Pelberia.Common;
 using System;
 using System.Collections.Generic;
-using Pelberia.Baseball.Model.Admin.Configuration;
 using ReactiveUI;
 using Pelberia.Baseball.Core.ViewModels.Games;
-using Pelberia.Impl;
 using Pelberia.Baseball.Core.ViewModels.Persistence;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;

@@ -1,7 +1,6 @@
 using ReactiveUI;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
-using Pelberia.Impl;
 using System;
 
 namespace Pelberia.Baseball.Core.Services

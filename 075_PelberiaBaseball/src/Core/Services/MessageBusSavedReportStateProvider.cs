@@ -2,7 +2,6 @@ using ReactiveUI;
 using Pelberia.Baseball.Core.ViewModels.Persistence;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Common;
-using Pelberia.Impl;
 using System;
 using System.Collections.Generic;
 

@@ -20,8 +20,8 @@ using Pelberia.Baseball.Security;
 using Pelberia.Common;
 using Pelberia.Common.Security;
 using Pelberia.Common.Services;
-using Pelberia.Security.Http.Client;
 using Logger = System.Extensions;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels;
 

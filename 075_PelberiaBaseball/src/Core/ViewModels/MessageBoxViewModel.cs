@@ -5,8 +5,6 @@ using ReactiveUI;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Data.Contracts;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.UI.Common;
-using Pelberia.Client.Services;
 using Pelberia.Common;
 using Pelberia.Common.Services;
 

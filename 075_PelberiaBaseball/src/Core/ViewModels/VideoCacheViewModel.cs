@@ -13,6 +13,7 @@ using Pelberia.Baseball.Resources.Core;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Common;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels
 {

@@ -4,9 +4,9 @@ using Pelberia.Baseball.Data.Fake;
 using Pelberia.Baseball.Data.Mapper;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.DataContracts.Baseball;
-using Pelberia.Baseball.Model.Assets;
 using Pelberia.Baseball.Video.EditorApp;
 using LanvaLix;
+using Pelberia.Baseball.Model.DataPanel;
 
 namespace Pelberia.Baseball.Data.Service
 {

@@ -1,14 +1,11 @@
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Data.Service;
-using Pelberia.Baseball.Model.Base.Annotations;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
-using Pelberia.Extensions.Http.Client;
 using LanvaLix.Config;
-using PelberiaDataService;
 using System;
 using Pelberia.Baseball.Core.UIModel;
 using System.Collections.Generic;

@@ -1,21 +1,14 @@
 using Pelberia.Baseball.Core.Services.CustomDataFilters;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.Base.Annotations;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Common.Notifications.GameCall;
 using LanvaLix;
 using LanvaLix.Config;
-using LanvaLix.Games;
-using LanvaLix.MultiGame;
-using PelberiaDataService;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.Base;
 using Pelberia.Baseball.Model.Persistance;
-using Pelberia.Baseball.Model.Terminology;
-using Pelberia.Extensions.Http.Client;
 
 namespace Pelberia.Baseball.Data.Service
 {

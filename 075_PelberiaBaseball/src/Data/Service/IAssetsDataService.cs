@@ -6,7 +6,6 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
-using LanvaLix.Baseball.Consolidated.Search;
 
 namespace Pelberia.Baseball.Data.Service;
 

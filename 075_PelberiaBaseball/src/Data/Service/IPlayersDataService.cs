@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
-using LanvaLix.Baseball.Consolidated.Search;
 
 namespace Pelberia.Baseball.Data.Service;
 

@@ -1,18 +1,12 @@
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Data.Mapper;
 
-using Pelberia.Baseball.Core.Services.Mappers;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.DataSources;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Logging;
-using Pelberia.Baseball.Model.Catalog;
-using Pelberia.Baseball.Model.LeagueProviders;
 using Pelberia.Common;
 using LanvaLix;
 using LanvaLix.Baseball;
-using Pelberia.Baseball.Model.Plays;
 using System.Threading;
 using Pelberia.Baseball.Core.Services;
 

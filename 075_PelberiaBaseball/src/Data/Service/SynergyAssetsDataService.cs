@@ -6,33 +6,20 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using ReactiveUI;
 using Pelberia.Baseball.App;
-using Pelberia.Baseball.App.Controller.Contracts;
-using Pelberia.Baseball.Avalonia;
-using Pelberia.Baseball.Common.Model.Api;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Core;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.DataProvider;
-using Pelberia.Baseball.Core.Services.DataProvider.Extensions;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting;
-using Pelberia.Baseball.Core.Services.DataProvider.SportData;
-using Pelberia.Baseball.Core.Services.DataProvider.SportData.Extensions;
-using Pelberia.Baseball.Data.Contracts.DataFilters;
-using Pelberia.Baseball.Data.Contracts.DataPanel;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.DataServiceModels;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Sport;
-using Pelberia.Baseball.Model.Teams;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Client;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
+using static Pelberia.Common.Extensions;
 using Pelberia.Infrastructure.Logger;
 using LanvaLix.Sport;
-using LanvaLix.Team;
 
 namespace Pelberia.Baseball.Data.Service
 {

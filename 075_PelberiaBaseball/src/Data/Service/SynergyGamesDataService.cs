@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Data.Provider;
 #pragma warning disable CS1591
 
 namespace Pelberia.Baseball.Data.Service

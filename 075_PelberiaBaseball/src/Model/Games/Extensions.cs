@@ -1,22 +1,10 @@
 using Humanizer;
-using LanvaLix.Configuration;
 using Pelberia.Baseball.Data;
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.Configuration;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.UIModel;
-using Pelberia.Common.GameData;
-using Pelberia.Common.GameData.Interfaces;
-using Pelberia.Common.GameData.Model;
-using Pelberia.Common.Model;
-using Pelberia.Security.Http;
-using Pelberia.Security.Http.Client.UrlResolvers;
-using Pelberia.Common.ModelProperties;
-using Pelberia.Common.ModelProperties.ModelMaps;
-using Pelberia.Common.ModelProperties.Rules;
 using System;
 
 namespace Pelberia.Baseball.Model.Games;

@@ -1,3 +1,4 @@
+using Pelberia.Baseball.DataContracts;
 namespace Pelberia.Baseball.Model.MultiGame;
 
 using System.Collections.Generic;

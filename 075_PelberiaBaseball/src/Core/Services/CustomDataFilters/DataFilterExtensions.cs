@@ -6,11 +6,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 using Pelberia.Baseball.Model.DataFilters;
-using Pelberia.Baseball.Model.DataFilters.AttributeProperties;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
-using Pelberia.Baseball.Model.DataFilters.ValueFilters.Models;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.UIModel.ViewModels.Filter;
 using Pelberia.Common;
 using Pelberia.Filtering;
 

@@ -7,6 +7,7 @@ using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Persistance;
 using System;
 using System.Linq;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider
 {

@@ -2,7 +2,7 @@ using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model.DataFilters;
-using Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;

@@ -5,14 +5,14 @@ using System.Reactive.Subjects;
 using DynamicData;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
-using Pelberia.Baseball.Core.DependencyManagement;
 using Pelberia.Baseball.Core.Services;
-using Pelberia.Baseball.Core.Services.StateProvider.DataPanel.DataFilter;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using DataFilterResources = Pelberia.Baseball.Resources.Core.DataFilter;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 

@@ -19,12 +19,12 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Caching;
-using Pelberia.Baseball.Core.Services.StateProvider.Base;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
 using Pelberia.Filtering;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 

@@ -7,14 +7,14 @@ using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Resources;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
-using Pelberia.Common.Messaging.Extensions;
+using static Pelberia.Common.Extensions;
 using Pelberia.Filtering;
 using Pelberia.Infrastructure.Logger.Serilog;
 using ReactiveUI;
 using ReactiveUI.Extensions;
 using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 using IDataFilter = Pelberia.Baseball.Model.DataFilters.IDataFilter;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 

@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
 using System.Reactive;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 

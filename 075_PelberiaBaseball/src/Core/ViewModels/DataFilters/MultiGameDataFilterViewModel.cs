@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Concurrent;
 using Avalonia.Threading;
-using Pelberia.Baseball.Core.Localization.Extensions;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model;

@@ -11,7 +11,6 @@ using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
 using Pelberia.Common.Services;
 using Pelberia.Filtering;
-using Pelberia.Helpers;
 using CoreErrors = Pelberia.Baseball.Resources.Core.Errors;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;

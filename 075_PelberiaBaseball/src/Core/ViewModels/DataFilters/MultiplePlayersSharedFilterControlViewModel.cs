@@ -15,6 +15,7 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
+using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 {

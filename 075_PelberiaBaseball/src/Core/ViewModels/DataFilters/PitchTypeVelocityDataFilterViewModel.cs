@@ -1,5 +1,4 @@
 #nullable enable
-using Pelberia.Baseball.Core.Extensions;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model.DataFilters;

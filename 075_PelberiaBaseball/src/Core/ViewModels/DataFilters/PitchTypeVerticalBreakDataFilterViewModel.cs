@@ -1,5 +1,4 @@
 #nullable enable
-using Pelberia.Baseball.Core.Extensions;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;

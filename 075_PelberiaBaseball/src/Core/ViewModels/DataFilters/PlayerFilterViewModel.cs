@@ -26,8 +26,6 @@ using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
-using Synergy.Helpers;
-using Synergy.Extensions;
 using Pelberia.Filtering;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters

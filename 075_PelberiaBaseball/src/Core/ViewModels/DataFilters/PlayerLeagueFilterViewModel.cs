@@ -8,7 +8,6 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
-using Pelberia.Helpers;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 {

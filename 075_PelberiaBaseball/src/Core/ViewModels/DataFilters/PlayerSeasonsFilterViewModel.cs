@@ -18,10 +18,9 @@ using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
 using Pelberia.Common.Services;
 using Pelberia.Filtering;
-using Pelberia.Helpers;
 using Pelberia.Baseball.Data.Service;
-using Pelberia.Baseball.Resources.Core.Errors;
 using Pelberia.Baseball.Resources.Model.MultiGame;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 {

@@ -5,13 +5,11 @@ using System.Linq;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model;
 using Pelberia.Common;
-using Pelberia.Common.Tools;
 using Pelberia.Filtering;
 
 using ReactiveUI;
 using Pelberia.Baseball.Model.MultiGame;
 
-using Pelberia.Baseball.Model.Events;
 using Pelberia.Baseball.Model.DataFilters;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters

@@ -11,7 +11,6 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
-using Pelberia.Baseball.Services;
 using Pelberia.Common;
 using Pelberia.Common.Services;
 

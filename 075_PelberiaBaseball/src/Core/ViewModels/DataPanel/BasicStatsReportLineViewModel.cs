@@ -8,7 +8,6 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Services;
 using Pelberia.Common;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using System;

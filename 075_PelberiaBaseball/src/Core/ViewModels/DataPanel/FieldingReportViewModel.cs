@@ -4,10 +4,9 @@ using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.DataPanel.FieldingRowGeneral;
+using static Pelberia.Baseball.Model.DataPanel.FieldingRowGeneral;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Common.Services;
-using LanvaLix.Service;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 {

@@ -8,7 +8,6 @@ using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Common.Model;
 using Pelberia.Common.Services;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataPanel;

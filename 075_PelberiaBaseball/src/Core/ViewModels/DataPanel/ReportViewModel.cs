@@ -12,6 +12,7 @@ using Pelberia.Common.Services;
 using Pelberia.Baseball.Core;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataPanel;
 

@@ -3,6 +3,7 @@ using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

@@ -1,11 +1,9 @@
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
-using Pelberia.Baseball.Core.ViewModels.Shared;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Utility;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
 using Pelberia.Common.Equality;
@@ -22,6 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Pelberia.Baseball.Configuration;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games
 {

@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Splat;
-using Pelberia.Baseball.Core.Messages;
-using Pelberia.Baseball.Core.Messages.Navigation;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Export;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
@@ -23,10 +21,9 @@ using Pelberia.Baseball.App;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
-using Pelberia.Baseball.Model.Teams;
 using Pelberia.Common.Services;
-using Pelberia.Controls.Models;
 using Pelberia.Baseball.Core.ViewModels.Games.QuickSelect.ViewByPlayer;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

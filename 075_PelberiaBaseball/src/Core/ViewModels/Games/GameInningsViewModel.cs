@@ -3,14 +3,8 @@ using ReactiveUI.SourceGenerators;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Teams;
 using Pelberia.Baseball.Resources;
-using Pelberia.Baseball.Resources.Avalonia.Extensions;
-using Pelberia.Baseball.UIModel.Games;
-using Pelberia.Baseball.UIModel.Requests.Supports;
 using Pelberia.Common;
-using Synergy.Extensions;
-using Synergy.Securables;
 
 using System.Linq;
 using System.Reactive.Linq;

@@ -4,17 +4,9 @@ using ReactiveUI.SourceGenerators;
 using DynamicData;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
-using Pelberia.Baseball.Extensions;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
-using Pelberia.Controls.Avalonia.Factories;
-using Pelberia.Controls.Avalonia.Factories.GridView;
-using Synergy.Errors;
-using Synergy.Extensions;
-using Synergy.Linq;
 using LanvaLix;
-using Synergy.Securables;
-using Synergy.Securables.Avalonia.Extensions;
 
 using System.Reactive;
 

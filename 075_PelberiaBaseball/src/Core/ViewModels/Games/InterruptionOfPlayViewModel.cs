@@ -1,8 +1,6 @@
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
-using Synergy.Errors;
-using Synergy.Securables;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

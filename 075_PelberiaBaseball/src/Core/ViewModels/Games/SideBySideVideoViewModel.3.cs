@@ -3,26 +3,16 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Splat;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Data;
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Data.Exceptions;
-using Pelberia.Baseball.Data.Providers;
-using Pelberia.Baseball.Infrastructure.OpenTelemetry;
-using Pelberia.Baseball.Infrastructure.OpenTelemetry.Activities;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Base;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.GameShare;
-using Pelberia.Baseball.Model.GeoJSON;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources;
-using Pelberia.Baseball.UIModel.ViewModels.VideoEdit;
 using Pelberia.Baseball.Video;
 using Pelberia.Common;
-using Pelberia.Controls.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -35,6 +25,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Runtime.CompilerServices;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games
 {

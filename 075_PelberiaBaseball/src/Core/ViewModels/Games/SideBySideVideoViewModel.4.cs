@@ -18,23 +18,11 @@ using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.VideoPrerolls;
 using Pelberia.Baseball.Core.UIModel;
-using Pelberia.Baseball.Core.Utility;
-using Pelberia.Baseball.Core.Utilities;
-using Pelberia.Baseball.Core.ViewModels.Video;
 
 using Avalonia.Threading;
 
-using Pelberia.Baseball.App.Controller.Contracts.Shared;
-using Pelberia.Baseball.Avalonia.Infrastructure.UI;
-using Pelberia.Baseball.Core.Configuration;
-using Pelberia.Baseball.Core.CoreViewModel.ViewModels.Settings;
-using Pelberia.Baseball.Core.Exceptions;
 using Pelberia.Baseball.Core.ViewModels;
-using Pelberia.Baseball.Core.ViewModels.Pitchers;
-using Pelberia.Baseball.Core.ViewModels.Tools;
-using Pelberia.Baseball.Core.Views.Editor;
 using Pelberia.Baseball.Data;
-using Pelberia.Baseball.Data.Extension;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
@@ -42,7 +30,7 @@ using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.EditorApp;
 using Pelberia.Common;
-using Pelberia.Extensions.Http.Client;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

@@ -1,23 +1,14 @@
 using Avalonia;
 using ReactiveUI;
 using Pelberia.Api.Commands;
-using Pelberia.Baseball.Configuration.Shared;
-using Pelberia.Baseball.Core.Extensions;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
-using Pelberia.Baseball.Core.ViewModels.Tags;
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.Data.Contracts;
-using Pelberia.Baseball.Model.Dto.Games;
-using Pelberia.Baseball.Model.Dto.GameTypes;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
-using Pelberia.Baseball.Model.Tagging;
 using Pelberia.Baseball.Resources.Core;
-using Pelberia.Baseball.Resources.Core.Tagging;
 using Pelberia.Baseball.Video;
 using Pelberia.Common;
-using Synergy.Helpers;
 using Splat;
 using System;
 using System.Collections;
@@ -26,8 +17,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Pelberia.Baseball.UIModel;
-using Pelberia.Common.Appearance;
-using Pelberia.Controls.Hiding;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

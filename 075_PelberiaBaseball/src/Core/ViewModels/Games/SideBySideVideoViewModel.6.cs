@@ -11,26 +11,12 @@ using DynamicData;
 using DynamicData.Binding;
 using ReactiveUI;
 using Splat;
-using Pelberia.Baseball.App.Controller.Contracts.Shared.App.Controller;
-using Pelberia.Baseball.App.Controller.Contracts.Shared.App.Controller.Models.ComponentCommands.Admin;
-using Pelberia.Baseball.Communications.Api.Models.Live;
-using Pelberia.Baseball.Configuration.Shared;
-using Pelberia.Baseball.Core.LocalServices;
 using Pelberia.Baseball.Core.Services;
-using Pelberia.Baseball.Core.Services.LocalStates;
-using Pelberia.Baseball.Core.ViewModels.MediaSources;
-using Pelberia.Baseball.Core.ViewModels.Telemetry;
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Model.Api.SeasonYearFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Resources;
 using Pelberia.Baseball.UIModel;
 using Pelberia.Baseball.Video;
 using Pelberia.Common;
-using Pelberia.Common.Mvvm;
-using Synergy.Contracts;
-using Synergy.Helpers;
-using Synergy.ModelDriven;
 
 using FilterModel = Pelberia.Baseball.Model.DataFilters;
 using MultiGameModel = Pelberia.Baseball.Model.MultiGame;
@@ -41,6 +27,7 @@ using BaseballAppResources = Pelberia.Baseball.Resources.Core;
 using VideoAssetFilter = Pelberia.Baseball.Core.Services.VideoAssetFilter;
 using VideoCompareSettings = Pelberia.Baseball.Core.Services.SideBySideSettings;
 using VideoCompareSettingsAtBatSingleGame = Pelberia.Baseball.Core.Services.SideBySideSettingsAtBatSingleGame;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

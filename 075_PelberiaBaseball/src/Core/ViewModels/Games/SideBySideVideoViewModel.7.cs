@@ -9,13 +9,12 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Common;
 using Pelberia.Baseball.Core.Services.Telemetry;
-using Pelberia.Baseball.Avalonia;
 using Pelberia.Baseball.Data;
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.EditorApp;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games
 {

@@ -11,28 +11,19 @@ using Pelberia.Api;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Video;
-using Pelberia.Baseball.App.Contracts;
 using Pelberia.Baseball.Core.Services;
-using Pelberia.Baseball.Core.Services.Contracts;
 using Pelberia.Baseball.Resources;
 using Pelberia.Common;
-using Pelberia.Common.Models;
 using Pelberia.Common.Services;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Api.Models;
 
-using LanvaLix.Models;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.Services.VideoPrerolls;
-using Pelberia.Baseball.Video.Overlay;
-using LanvaLix.Controllers;
-using Pelberia.Baseball.Services;
 using System.IO;
 using LanvaLix;
-using Pelberia.Baseball.SignalRClients;
-using Pelberia.Baseball.Core.Services.EditorSubscription;
 using Pelberia.Baseball.Video.EditorApp;
 using CoreErrors = Pelberia.Baseball.Resources.Core.Errors;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games
 {

@@ -13,6 +13,7 @@ using Pelberia.Common;
 using Pelberia.Controls.Resources;
 using Pelberia.Infrastructure.Telemetry;
 using ReactiveUI;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
 

@@ -8,7 +8,7 @@ using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
-using Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;

@@ -11,13 +11,10 @@ using ApplicationStateChange = Pelberia.Baseball.App.ApplicationStateChange;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Core.UIModel;
-using Pelberia.Baseball.Core.Extensions;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.DataFilters.Editable;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Core.Services.Scouting;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Shared.StateProvider;
 using Pelberia.Common.Services;
 using Pelberia.Filtering;
 

@@ -6,7 +6,6 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider;
 using Pelberia.Baseball.Core.Services.Telemetry;
@@ -15,7 +14,6 @@ using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Data.DataExport;
-using Pelberia.Baseball.Data.Model;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
@@ -28,8 +26,6 @@ using Pelberia.Controls.Wrappers;
 using Pelberia.Filtering;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
-using Pelberia.Baseball.Data.Builders;
-using Pelberia.Baseball.Model.Base.Interfaces;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 

@@ -18,6 +18,7 @@ using Pelberia.Common.History;
 using Pelberia.Common.Services;
 using Pelberia.Filtering;
 using MultiGameResources = Pelberia.Baseball.Resources.Core.MultiGame;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 

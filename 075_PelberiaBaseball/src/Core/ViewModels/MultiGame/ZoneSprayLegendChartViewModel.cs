@@ -1,7 +1,6 @@
 using System.Reactive;
 using ReactiveUI;
 using Pelberia.Baseball.Core.UIModel;
-using Pelberia.Baseball.UIModel.LocationChart.Models;
 using Pelberia.Common;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;

@@ -16,14 +16,11 @@ using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Model.DataFilters;
-using Pelberia.Baseball.Model.Metadata;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.MultiGame.VisualSettings;
 using Pelberia.Baseball.Resources.Core;
-using Pelberia.Baseball.Resources.Shared;
 using Pelberia.Common.Collections;
 using Pelberia.Common.Services;
-using Pelberia.Reactive;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 

@@ -7,7 +7,7 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Common;
 using Pelberia.Common.Equality;
-using Pelberia.Common.Extensions;
+using static Pelberia.Common.Extensions;
 
 namespace Pelberia.Baseball.Core.ViewModels.Persistence
 {

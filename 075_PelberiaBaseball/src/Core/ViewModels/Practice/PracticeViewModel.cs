@@ -16,10 +16,10 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Resources.Core;
-using Pelberia.Baseball.Video.Telemetry;
 using Pelberia.Common;
 using Pelberia.Common.Collections;
 using Pelberia.Common.Services;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Practice;
 

@@ -12,7 +12,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
-using Pelberia.Common.Extensions;
+using static Pelberia.Common.Extensions;
 using Pelberia.Common.Services;
 
 namespace Pelberia.Baseball.Core.ViewModels.Practice;

@@ -1,13 +1,7 @@
-using Pelberia.Baseball.App.Controller.Contracts;
-using Pelberia.Baseball.AppControllerContracts.Requests.Game;
-using Pelberia.Baseball.AppControllerContracts.Requests.Players;
-using Pelberia.Baseball.AppControllerContracts.Responses.Game;
-using Pelberia.Baseball.AppControllerContracts.Responses.Player;
-using Pelberia.Baseball.AppControllerContracts.Responses.Setup;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.UIModel.PitchStats;
+using static Pelberia.Baseball.UIModel.PitchStats;
 using Pelberia.Client;
 using Pelberia.Common;
 using System;

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning;
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Batting;
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Pitching;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;

@@ -1,3 +1,4 @@
+using Pelberia.Common.ViewModels;
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters.Players
 {
     using System;

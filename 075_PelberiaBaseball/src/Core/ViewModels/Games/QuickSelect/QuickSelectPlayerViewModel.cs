@@ -6,6 +6,7 @@ using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
+using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games.QuickSelect
 {

@@ -1,7 +1,6 @@
 using Humanizer;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
-using Pelberia.Baseball.Core.Control.Models;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Model.Games;

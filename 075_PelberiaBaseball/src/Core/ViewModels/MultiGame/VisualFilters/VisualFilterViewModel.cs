@@ -1,5 +1,4 @@
 using ReactiveUI;
-using Pelberia.Baseball.Core.Lifecycle;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.Services.Telemetry;

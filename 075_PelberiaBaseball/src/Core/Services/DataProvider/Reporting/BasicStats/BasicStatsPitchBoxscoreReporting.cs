@@ -1,9 +1,8 @@
-using Pelberia.Baseball.Data.Builders.DataFilters.Extensions;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Client;
 using Pelberia.Common;

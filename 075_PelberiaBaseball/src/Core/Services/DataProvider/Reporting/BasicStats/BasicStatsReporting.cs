@@ -1,6 +1,3 @@
-using Pelberia.Api.Commands.Sports.Baseball.Consolidated.Commands.Reports;
-using Pelberia.Baseball.Data.Consolidated;
-using Pelberia.Baseball.Data.Consolidated.Commands.Reports;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;

@@ -1,6 +1,5 @@
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats.Details;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using System.Linq;

@@ -1,11 +1,8 @@
-using Pelberia.Baseball.Core.Helpers;
 using Pelberia.Baseball.Data;
-using Pelberia.Baseball.Data.Builders.DataPanel;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Games.Dto;
 using Pelberia.Client;
 using Pelberia.Common;
 using LanvaLix.Baseball;

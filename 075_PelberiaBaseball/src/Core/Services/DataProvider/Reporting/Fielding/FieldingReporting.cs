@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Data.Builders;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;

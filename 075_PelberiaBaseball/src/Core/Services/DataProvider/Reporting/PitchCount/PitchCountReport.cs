@@ -1,7 +1,6 @@
 using ReactiveUI;
 
 using Pelberia.Baseball.App;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Data.Mapper;
 using Pelberia.Baseball.DataBuilders;

@@ -5,9 +5,7 @@ using Pelberia.Baseball.Core.Services.DataProvider;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.DataPanel.PitchEvents;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Games.GameEvents;
 using LanvaLix.Baseball;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance;

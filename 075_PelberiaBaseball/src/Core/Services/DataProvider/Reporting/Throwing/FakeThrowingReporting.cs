@@ -4,7 +4,7 @@ using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using System;
 using System.Linq;
-using Pelberia.Baseball.Model.DataPanel.ThrowingRowGeneraL;
+using static Pelberia.Baseball.Model.DataPanel.ThrowingRowGeneraL;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 {

@@ -1,5 +1,4 @@
-using Pelberia.Baseball.Core.Services.PitchPlaylistProvider;
-using Pelberia.Baseball.Data.Extensions;
+using static Pelberia.Baseball.Data.Extensions;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Model.DataPanel;

@@ -1,6 +1,6 @@
 using System;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.UIModel.PitchStats;
+using static Pelberia.Baseball.UIModel.PitchStats;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding.FieldingReportingFraction;
 
