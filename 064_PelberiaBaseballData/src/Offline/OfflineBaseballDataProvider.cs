@@ -14,7 +14,7 @@ using Pelberia.Logger;
 using LanvaLix.Local;
 using LanvaLix.Operations;
 using LanvaLix.Sport;
-using IUserContext = Pelberia.Data.IUserContext;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Data.Offline;
 

@@ -65,7 +65,7 @@ internal sealed class AssetsDataProvider : AggRootChildDataProviderBase<Asset, I
       this._store = store;
    }
 
-   protected override (string AggRootId, AggregateRootType AggType) GetParentId(Asset child) => child.GetAggRoot();
+   protected override (string, AggregateRootType) GetParentId(Asset child) => child.GetAggRoot();
 
    /// <summary>
    /// Stores only web assets whose aggregate root is marked for offline sync; for example, five
@@ -97,7 +97,7 @@ internal sealed class AssetsDataProvider : AggRootChildDataProviderBase<Asset, I
       return this._store.RefreshWithDelete(assetsToStore, () => this.Local.GetByAggRoot(offlineRoots));
    }
 
-   public Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<(string AggregateRootId, AggregateRootType AggregateRootType)> aggRoots, CancellationToken cancellation = default)
+   public Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<(string aggRootId, AggregateRootType aggRootType)> aggRoots, CancellationToken cancellation = default)
    {
       // Local data may answer only when every requested root is synced offline; web results
       // refresh the local copy.
@@ -160,7 +160,7 @@ internal sealed class AssetsDataProvider : AggRootChildDataProviderBase<Asset, I
       await this.Execute(deleteIds, null);
    }
 
-   public Task Delete(IReadOnlyDictionary<(string AggregateRootId, AggregateRootType AggregateRootType), IEnumerable<string>> assetsByParent) => this.Delete(assetsByParent, this.Web.DeleteById, this.Local.DeleteById);
+   public Task Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> assetsByParent) => this.Delete(assetsByParent, this.Web.DeleteById, this.Local.DeleteById);
    /// <summary>
    /// Restoring deleted assets goes only through the web service.
    /// </summary>

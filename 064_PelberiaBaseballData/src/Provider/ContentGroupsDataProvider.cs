@@ -118,6 +118,6 @@ namespace Pelberia.Baseball.Data.Provider
             }
         }
 
-        public Task Delete(IReadOnlyDictionary<(string AggregateRootId, AggregateRootType Type), IEnumerable<string>> contentGroupsByParent) => Delete(contentGroupsByParent, Web.DeleteById, Local.DeleteById);
+        public Task Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> contentGroupsByParent) => Delete(contentGroupsByParent, Web.DeleteById, Local.DeleteById);
     }
 }

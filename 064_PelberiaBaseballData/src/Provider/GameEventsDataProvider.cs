@@ -24,7 +24,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
     /// <summary>
     /// Every event belongs to its game, which is the aggregate root used to group changes.
     /// </summary>
-    protected override (string Id, AggregateRootType AggregateRootType) GetParentId(BaseballEventEntity child)
+    protected override (string, AggregateRootType) GetParentId(BaseballEventEntity child)
     {
         return (child.Game.Id, AggregateRootType.Game);
     }
@@ -104,7 +104,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
             webEvents => Web.Insert(webEvents, noQaMode),
             localEvents => Local.Insert(localEvents, noQaMode));
 
-    public Task Update(IEnumerable<BaseballEventEntity> events, bool noQaMode, LoggingPhase phase = LoggingPhase.Rough)
+    public Task Update(IEnumerable<BaseballEventEntity> events, bool noQaMode, LoggingPhase phase = LoggingPhase.Unknown)
         => Update(
             events,
             webEvents => Web.Update(webEvents, noQaMode, phase),
@@ -157,7 +157,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
     public Task Undelete(IEnumerable<string> eventIds)
         => ExecuteOnlineOnly(() => Web.Undelete(eventIds), nameof(Undelete));
 
-    public Task Save(IEnumerable<BaseballEventEntity> eventsToInsert, IEnumerable<BaseballEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId, bool noQaMode, LoggingPhase phase = LoggingPhase.Rough)
+    public Task Save(IEnumerable<BaseballEventEntity> eventsToInsert, IEnumerable<BaseballEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId, bool noQaMode, LoggingPhase phase = LoggingPhase.Unknown)
     {
         return Save(
             eventsToInsert,

@@ -13,7 +13,7 @@ internal sealed class GamePlayersDataProvider(IOfflineSupportDataProviderContext
     private readonly IPermanentStore<BaseballGamePlayer> _gamePlayersStore = gamePlayersStore;
     private readonly IPermanentStore<BaseballTeamRoster> _teamRostersStore = teamRosterStore;
 
-    protected override (string id, AggregateRootType rootType) GetParentId(BaseballGamePlayer child)
+    protected override (string, AggregateRootType) GetParentId(BaseballGamePlayer child)
         => (child.Game.Id, AggregateRootType.Game);
 
     private Task UpdateLocal(IEnumerable<BaseballGamePlayer> webPlayers)

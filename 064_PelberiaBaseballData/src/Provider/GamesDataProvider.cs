@@ -27,7 +27,7 @@ public class GamesDataProvider : AggRootChildDataProviderBase<Game, IGameDataPro
 
     public new IGameDataProvider Web => base.Web;
 
-    protected override (string id, AggregateRootType rootType) GetParentId(Game child)
+    protected override (string, AggregateRootType) GetParentId(Game child)
         => (child.Id, AggregateRootType.Game);
 
     /// <summary>
@@ -117,7 +117,7 @@ public class GamesDataProvider : AggRootChildDataProviderBase<Game, IGameDataPro
             cancellation,
             nameof(GetByTeam));
 
-    public Task<(JobType Job, string Phase, bool Staged)> GetLoggerPhase(string gameId, string loggerId, JobType preferedPhaseIfMultiple = JobType.Undefined, CancellationToken cancellation = default)
+    public Task<(JobType jobType, string pelberiaGameId, bool hasPov)> GetLoggerPhase(string gameId, string loggerId, JobType preferedPhaseIfMultiple = JobType.Unknown, CancellationToken cancellation = default)
         => Query(p => p.GetLoggerPhase(gameId, loggerId, preferedPhaseIfMultiple, cancellation),
             () => false,
             null,

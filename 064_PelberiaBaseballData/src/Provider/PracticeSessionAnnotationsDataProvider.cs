@@ -24,7 +24,7 @@ namespace Pelberia.Baseball.Data.Provider
             _store = store;
         }
 
-        protected override (string id, AggregateRootType type) GetParentId(PracticeSessionAnnotation child)
+        protected override (string, AggregateRootType) GetParentId(PracticeSessionAnnotation child)
             => (child.Document.Id, AggregateRootType.Session);
 
         public Task<IEnumerable<PracticeSessionAnnotation>> GetBySession(

@@ -32,7 +32,7 @@ public class PracticeSessionsDataProvider : AggRootChildDataProviderBase<Practic
     /// <summary>
     /// A practice session is its own aggregate root, so the parent key is the session's own Id.
     /// </summary>
-    protected override (string rootId, AggregateRootType rootType) GetParentId(PracticeSession child) => (child.Id, AggregateRootType.PracticeSession);
+    protected override (string, AggregateRootType) GetParentId(PracticeSession child) => (child.Id, AggregateRootType.PracticeSession);
 
     /// <summary>
     /// Returning true keeps every change to a session, whatever the operation types.

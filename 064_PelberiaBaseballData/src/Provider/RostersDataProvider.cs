@@ -51,7 +51,7 @@ internal sealed class RostersDataProvider(
         DateTime? lastUpdated = null,
         DateTime? startDate = null,
         CancellationToken cancellation = default,
-        Action<(int TotalBatches, int DownloadedBatches, int SavedBatches)>? progressReport = null,
+        Action<(int Batch, int TotalBatches, int Total)>? progressReport = null,
         Func<Exception, int, Task>? onError = null)
     {
         this.LogDebug("OfflineData", $"Downloading {sport.Name} team rosters" + (lastUpdated.HasValue

@@ -19,7 +19,7 @@ internal sealed class SharedAssetsDataProvider : OfflineSupportDataProviderBase,
         _webProvider = webProvider;
     }
 
-    public Task<(string ShareId, string ShareUrl, DateTime Expires)> ShareAssets(IEnumerable<string> assetIds,
+    public Task<(string publicUrl, string permanentUrl, DateTime expire)> ShareAssets(IEnumerable<string> assetIds,
         int? expiration = null,
         CancellationToken cancellation = default)
     {

@@ -113,7 +113,7 @@ namespace Pelberia.Baseball.Data.Provider
                 null,
                 cancellation);
 
-        public Task<IEnumerable<TeamSearchResult>> Suggest(string sportId, Api.Commands.Baseball.SuggestPlayerType playerType, Model.Api.Baseball.Consolidated.Source.Datasource dataSource, string leagueId, string seasonId, string searchText, int take, CancellationToken cancellation = default)
+        public Task<IEnumerable<TeamSearchResult>> Suggest(string sportId, Api.Commands.Baseball.SuggestPlayerType playerType, LanvaLix.Baseball.Consolidated.Source.Datasource dataSource, string leagueId, string seasonId, string searchText, int take, CancellationToken cancellation = default)
             => Query(
                 provider => provider.Suggest(sportId, playerType, dataSource, leagueId, seasonId, searchText, take, cancellation),
                 () => true,

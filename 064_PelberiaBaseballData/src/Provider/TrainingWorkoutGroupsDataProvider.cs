@@ -30,7 +30,7 @@ internal sealed class TrainingWorkoutGroupsDataProvider
     /// Every group is tracked under its owning session, so a group without a Session would fail
     /// here.
     /// </summary>
-    protected override (string id, AggregateRootType type) GetParentId(
+    protected override (string, AggregateRootType) GetParentId(
         TrainingWorkoutGroup child)
     {
         return (child.Session.Id, AggregateRootType.TrainingWorkoutSession);

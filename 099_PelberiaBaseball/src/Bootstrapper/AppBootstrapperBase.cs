@@ -37,6 +37,7 @@ using Serilog.Formatting;
 using Serilog.Sinks.Http;
 using Serilog.Sinks.LogstashHttp;
 using static Pelberia.Baseball.App.ApplicationControllerExtensions;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Bootstrapper;
 

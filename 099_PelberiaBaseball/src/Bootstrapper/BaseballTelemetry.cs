@@ -11,6 +11,7 @@ using Pelberia.Baseball.Video;
 using Pelberia.Data;
 using Pelberia.Infrastructure.Telemetry;
 using IConfigurationProvider = Pelberia.Baseball.Core.Services.IConfigurationProvider;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Bootstrapper;
 

@@ -2,6 +2,7 @@ using Pelberia.Baseball.Data.Offline;
 using Pelberia.Baseball.Model;
 using Pelberia.Data;
 using LanvaLix.Sport;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Security;
 

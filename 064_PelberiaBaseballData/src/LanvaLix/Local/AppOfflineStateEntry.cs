@@ -53,5 +53,7 @@ namespace LanvaLix.Local
         /// One entry per user, so the user id doubles as the record key.
         /// </summary>
         public override string Id => UserId;
+
+        public override string GetDescriptor() => $"UserId:'{UserId}' LastUpdated:'{LastUpdated}'";
     }
 }

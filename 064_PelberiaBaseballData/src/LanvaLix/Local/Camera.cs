@@ -7,6 +7,7 @@ using Pelberia.Data.Entities;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;
 using static System.CommonContract;
+using IUserProfile = Pelberia.Baseball.Data.Offline.IUserProfile;
 
 namespace LanvaLix.Local
 {
@@ -95,6 +96,8 @@ namespace LanvaLix.Local
         }
 
         public override string? Id => CameraId;
+
+        public override string GetDescriptor() => ToString();
 
         public override string ToString() => Name + " (" + Angle + ")";
 

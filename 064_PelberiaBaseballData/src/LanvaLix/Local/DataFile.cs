@@ -52,5 +52,7 @@ namespace LanvaLix.Local
         /// The file id is the record key, so entries without one can't be told apart.
         /// </summary>
         public override string Id => FileId;
+
+        public override string GetDescriptor() => ToString();
     }
 }

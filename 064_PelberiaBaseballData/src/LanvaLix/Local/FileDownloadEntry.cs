@@ -47,5 +47,7 @@ namespace LanvaLix.Local
         public string? OutputFolderPath { get; set; }
 
         public override string? Id => DownloadId;
+
+        public override string GetDescriptor() => $"DownloadId:'{DownloadId}' FileId:'{FileId}'";
     }
 }

@@ -96,5 +96,7 @@ namespace LanvaLix.Local
         /// The key is the entity id alone, so a game and a practice with the same id would collide.
         /// </summary>
         public override string? Id => EntityId;
+
+        public override string GetDescriptor() => ToString();
     }
 }

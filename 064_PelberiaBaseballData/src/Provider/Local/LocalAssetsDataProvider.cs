@@ -32,12 +32,12 @@ namespace Pelberia.Baseball.Data.Provider.Local
             return result.ToArray();
         }
 
-        public async Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<(string id, AggregateRootType type)> aggRoots, CancellationToken cancellation = default)
+        public async Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<(string aggRootId, AggregateRootType aggRootType)> aggRoots, CancellationToken cancellation = default)
         {
             var gameIds = (aggRoots ?? Enumerable.Empty<(string id, AggregateRootType type)>())
-                .Where(x => x.type == AggregateRootType.Game).Select(x => x.id).ToArray();
+                .Where(x => x.aggRootType == AggregateRootType.Game).Select(x => x.aggRootId).ToArray();
             var sessionIds = (aggRoots ?? Enumerable.Empty<(string id, AggregateRootType type)>())
-                .Where(x => x.type == AggregateRootType.PracticeSession).Select(x => x.id).ToArray();
+                .Where(x => x.aggRootType == AggregateRootType.PracticeSession).Select(x => x.aggRootId).ToArray();
             // Assets with neither a game nor a session never match, so a null aggRoots list
             // returns nothing.
             var assets = await Get(
@@ -153,7 +153,7 @@ namespace Pelberia.Baseball.Data.Provider.Local
         /// Deleting by parent map is not supported on the local copy; callers reaching it through
         /// the interface always get an exception.
         /// </summary>
-        Task IAssetDataProvider.Delete(IReadOnlyDictionary<(string id, AggregateRootType type), IEnumerable<string>> assetsByParent)
+        Task IAssetDataProvider.Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> assetsByParent)
             => throw new InvalidOperationException();
 
         public override async Task DeleteById(IEnumerable<string> ids)

@@ -3,6 +3,7 @@ using Pelberia.Baseball.Model;
 using Pelberia.Data;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Local;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Data.Provider.Local;
 

@@ -85,6 +85,6 @@ internal sealed class LocalContentGroupsDataProvider : LocalAggRootChildDataProv
 	/// <summary>
 	/// Grouping by parent is ignored; every listed group id is deleted regardless of its parent.
 	/// </summary>
-	Task IContentGroupDataProvider.Delete(IReadOnlyDictionary<(string aggRootId, AggregateRootType type), IEnumerable<string>> contentGroupsByParent)
+	Task IContentGroupDataProvider.Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> contentGroupsByParent)
 		=> DeleteById(contentGroupsByParent.SelectMany(x => x.Value));
 }

@@ -102,7 +102,7 @@ internal sealed class LocalGameEventsDataProvider :
     /// The noQaMode and phase flags are ignored by the local store.
     /// </summary>
     public Task Insert(IEnumerable<BaseballEventEntity> events, bool noQaMode) => Insert(events);
-    public Task Update(IEnumerable<BaseballEventEntity> events, bool noQaMode, LoggingPhase phase = LoggingPhase.None) => Update(events);
+    public Task Update(IEnumerable<BaseballEventEntity> events, bool noQaMode, LoggingPhase phase = LoggingPhase.Unknown) => Update(events);
     public Task DeleteById(IEnumerable<string> eventIds, bool noQaMode) => DeleteById(eventIds);
 
     public Task DeleteByGameAndSource(string gameId, Datasource source, bool? cleanChangeStore = null)
@@ -120,7 +120,7 @@ internal sealed class LocalGameEventsDataProvider :
     /// </summary>
     public Task Delete(IReadOnlyDictionary<string, IEnumerable<string>> eventIdsByGameId, bool noQaMode) => DeleteById(eventIdsByGameId.SelectMany(x => x.Value), noQaMode);
 
-    public async Task Save(IEnumerable<BaseballEventEntity> eventsToInsert, IEnumerable<BaseballEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId, bool noQaMode, LoggingPhase phase = LoggingPhase.None)
+    public async Task Save(IEnumerable<BaseballEventEntity> eventsToInsert, IEnumerable<BaseballEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId, bool noQaMode, LoggingPhase phase = LoggingPhase.Unknown)
     {
         // Deletes run first, then updates, then inserts; each step waits for the one before.
         await Delete(eventsToDeleteByGameId, noQaMode);

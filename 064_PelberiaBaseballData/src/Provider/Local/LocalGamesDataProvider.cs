@@ -139,11 +139,11 @@ internal sealed class LocalGamesDataProvider(
 		return result;
 	}
 
-    Task<(JobType phase, string phaseName, bool isTimed)> IGameDataProvider.GetLoggerPhase(string gameId, string loggerId,
+    Task<(JobType jobType, string pelberiaGameId, bool hasPov)> IGameDataProvider.GetLoggerPhase(string gameId, string loggerId,
         JobType preferedPhaseIfMultiple, CancellationToken cancellation)
     {
-        // Offline there is no logger phase, so callers get None, an empty name and not timed.
-        return Task.FromResult<(JobType phase, string phaseName, bool isTimed)>((JobType.None, string.Empty, false));
+        // Offline there is no logger phase, so callers get Unknown, an empty name and not timed.
+        return Task.FromResult<(JobType phase, string phaseName, bool isTimed)>((JobType.Unknown, string.Empty, false));
     }
 
     Task<IEnumerable<BaseballGame>> IGameDataProvider.Search(IEnumerable<string> expressions, Source source, CancellationToken cancellation)

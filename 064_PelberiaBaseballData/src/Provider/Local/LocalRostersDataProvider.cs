@@ -37,7 +37,7 @@ namespace Pelberia.Baseball.Data.Provider.Local
                                         DateTime? lastUpdated,
                                         DateTime? startDate,
                                         CancellationToken cancellation,
-                                        Action<(int indexProcessedEntity, int batchSizeProcessedEntity, int currentBatch)> progressReport,
+                                        Action<(int Batch, int TotalBatches, int Total)> progressReport,
                                         Func<Exception, int, Task> onError) => throw new InvalidOperationException();
 
         Task<int> IRosterDataProvider.GetDownloadBatches(string sportId, DateTime? lastUpdated, DateTime? startDate, CancellationToken cancellation) => throw new InvalidOperationException();

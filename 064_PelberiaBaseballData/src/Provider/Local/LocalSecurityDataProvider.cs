@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Data.Provider.Local
 {

@@ -38,6 +38,32 @@ namespace Pelberia.Baseball.Data.Provider.Local
         /// </summary>
         public Task DeleteSharedByMyTeam(string myTeamId, string sharedGameId) => Task.Run(() => _store.Remove(g => g.SharedBy.Id == myTeamId && g.GameId == sharedGameId));
 
+        /// <summary>
+        /// Offline listing of the stored games that the team shared, optionally narrowed to the
+        /// given share ids.
+        /// </summary>
+        public async Task<IEnumerable<SharedGame>> GetSharedByMyTeam(string sportId, string myTeamId, IEnumerable<string> sharedGameIds = null, CancellationToken cancellation = default)
+        {
+            var shared = await _store.QueryAsync(g => g.SharedBy.Id == myTeamId, cancellation);
+            return shared.Where(g => g.Sport?.Id == sportId && (sharedGameIds == null || sharedGameIds.Contains(g.Id))).ToArray();
+        }
+
+        /// <summary>
+        /// Offline listing of the stored games shared to the team; each given criterion narrows the
+        /// result, a null one is ignored.
+        /// </summary>
+        public async Task<IEnumerable<SharedGame>> GetSharedToMe(string sportId, string myTeamId, string leagueId = null, string seasonId = null, IEnumerable<string> teamIds = null, string competitionId = null, CancellationToken cancellation = default)
+        {
+            var shared = await _store.QueryAsync(cancellation: cancellation);
+            return shared.Where(g => g.Sport?.Id == sportId
+                                     && g.SharedToTeamIds != null && g.SharedToTeamIds.Contains(myTeamId)
+                                     && (leagueId == null || g.League?.Id == leagueId)
+                                     && (seasonId == null || g.Season?.Id == seasonId)
+                                     && (teamIds == null || teamIds.Contains(g.HomeTeam?.Id) || teamIds.Contains(g.AwayTeam?.Id))
+                                     && (competitionId == null || g.Competition?.Id == competitionId))
+                         .ToArray();
+        }
+
         public Task Copy(string sharedId) => throw new NotSupportedException();
 
         public Task<string> CopyGames(IEnumerable<string> sharedGameIds, CancellationToken cancellation = default) => throw new NotSupportedException();

@@ -39,6 +39,32 @@ namespace Pelberia.Baseball.Data.Provider.Local
         /// </summary>
         public Task DeleteSharedByMyTeam(string myTeamId, string sharedSessionId) => Task.Run(() => _store.Remove(g => g.SharedBy.Id == myTeamId && g.PracticeSessionId == sharedSessionId));
 
+        /// <summary>
+        /// Offline listing of the stored practice sessions that the team shared, optionally
+        /// narrowed to the given share ids.
+        /// </summary>
+        public async Task<IEnumerable<SharedPracticeSession>> GetSharedByMyTeam(string sportId, string myTeamId, IEnumerable<string> sharedSessionIds = null, CancellationToken cancellation = default)
+        {
+            var shared = await _store.QueryAsync(s => s.SharedBy.Id == myTeamId, cancellation);
+            return shared.Where(s => s.Sport?.Id == sportId && (sharedSessionIds == null || sharedSessionIds.Contains(s.Id))).ToArray();
+        }
+
+        /// <summary>
+        /// Offline listing of the stored practice sessions shared to the team; each given criterion
+        /// narrows the result, a null one is ignored.
+        /// </summary>
+        public async Task<IEnumerable<SharedPracticeSession>> GetSharedToMe(string sportId, string myTeamId, string leagueId = null, string seasonId = null, IEnumerable<string> teamIds = null, string playerId = null, CancellationToken cancellation = default)
+        {
+            var shared = await _store.QueryAsync(cancellation: cancellation);
+            return shared.Where(s => s.Sport?.Id == sportId
+                                     && s.SharedToTeamIds != null && s.SharedToTeamIds.Contains(myTeamId)
+                                     && (leagueId == null || s.League?.Id == leagueId)
+                                     && (seasonId == null || s.Season?.Id == seasonId)
+                                     && (teamIds == null || teamIds.Contains(s.HomeTeam?.Id) || teamIds.Contains(s.AwayTeam?.Id))
+                                     && (playerId == null || (s.Players != null && s.Players.Any(p => p.Id == playerId))))
+                         .ToArray();
+        }
+
         public Task Copy(string sharedSessionId) => throw new NotSupportedException();
 
         public Task<string> CopyPracticeSessions(IEnumerable<string> sharedSessionIds, CancellationToken cancellation = default)

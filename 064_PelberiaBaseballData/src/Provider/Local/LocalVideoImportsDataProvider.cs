@@ -351,7 +351,7 @@ internal class LocalVideoImportsDataProvider(Lazy<IPermanentStore<VideoImport>> 
 
     }
 
-    public Task UpdateAngleAndOrder(IReadOnlyDictionary<string, (BasicMonikerRef Angle, int AngleIndex, int OrderInAngle)> data)
+    public Task UpdateAngleAndOrder(IReadOnlyDictionary<string, (BasicMonikerRef angle, int order, int detail)> data)
     {
         if (data.IsEmpty()) return Task.CompletedTask;
 
@@ -362,7 +362,7 @@ internal class LocalVideoImportsDataProvider(Lazy<IPermanentStore<VideoImport>> 
                 // This is a partial update that writes only the angle and order fields of the
                 // matching asset. Unknown asset ids update nothing.
                 store.Value.Update(
-                    dbImport => new VideoImport { Angle = item.Value.Angle, AngleIndex = item.Value.AngleIndex, OrderInAngle = item.Value.OrderInAngle},
+                    dbImport => new VideoImport { Angle = item.Value.angle, AngleIndex = item.Value.order, OrderInAngle = item.Value.detail},
                     dbImport => dbImport.AssetId == item.Key);
             }
         });

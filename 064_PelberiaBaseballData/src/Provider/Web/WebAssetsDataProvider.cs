@@ -32,13 +32,13 @@ namespace Pelberia.Baseball.Data.Provider.Web
             return assets;
         }
 
-        public async Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<(string id, AggregateRootType type)> aggRoots, CancellationToken cancellation = default)
+        public async Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<(string aggRootId, AggregateRootType aggRootType)> aggRoots, CancellationToken cancellation = default)
         {
             // Roots are grouped by type so each type is fetched through its own path, with all
             // groups running at once.
             var tasks = aggRoots
-                .GroupBy(x => x.type)
-                .Select(g => GetByAggRoot(g.Select(x => x.id), g.Key, cancellation))
+                .GroupBy(x => x.aggRootType)
+                .Select(g => GetByAggRoot(g.Select(x => x.aggRootId), g.Key, cancellation))
                 .ToArray();
 
             await Task.WhenAll(tasks);
@@ -230,7 +230,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         /// <summary>
         /// The parent keys are ignored; every listed asset id is deleted directly.
         /// </summary>
-        Task IAssetDataProvider.Delete(IReadOnlyDictionary<(string id, AggregateRootType type), IEnumerable<string>> assetsByParent) => DeleteById(assetsByParent.SelectMany(x => x.Value));
+        Task IAssetDataProvider.Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> assetsByParent) => DeleteById(assetsByParent.SelectMany(x => x.Value));
 
         public Task Undelete(IEnumerable<string> ids)
         {

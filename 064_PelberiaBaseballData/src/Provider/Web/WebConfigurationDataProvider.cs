@@ -1,7 +1,6 @@
 using Pelberia.Api.Commands.Config;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Infrastructure.Logger.Serilog;
 using LanvaLix;
 using LanvaLix.Config;
 

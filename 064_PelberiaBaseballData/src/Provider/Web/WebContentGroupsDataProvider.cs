@@ -4,7 +4,6 @@ using Pelberia.Api.Commands.Assets;
 using Pelberia.Baseball.Model;
 using Pelberia.Client;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Infrastructure.Logger.Serilog;
 using LanvaLix;
 using LanvaLix.Assets;
 
@@ -124,7 +123,7 @@ internal sealed class WebContentGroupsDataProvider : WebDataProviderBase<Content
     /// <summary>
     /// Parent keys are ignored; all group ids under every parent are deleted together.
     /// </summary>
-    Task IContentGroupDataProvider.Delete(IReadOnlyDictionary<(string Id, AggregateRootType Type), IEnumerable<string>> contentGroupsByParent) => DeleteById(contentGroupsByParent.SelectMany(x=>x.Value));
+    Task IContentGroupDataProvider.Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> contentGroupsByParent) => DeleteById(contentGroupsByParent.SelectMany(x=>x.Value));
     public Task Undelete(IEnumerable<string> groupIds)
     {
         if (groupIds.IsEmpty()) return Task.CompletedTask;

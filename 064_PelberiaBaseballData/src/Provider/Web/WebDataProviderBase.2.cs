@@ -110,9 +110,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
             {
                 if (serverEventsDictionary.TryGetValue(entity.Id, out var tmp))
                 {
-                    // Only Iid is copied; entities the server did not return keep their locally
-                    // filled value.
-                    entity.Iid = tmp.Iid;
+                    // Entities the server did not return keep their locally filled values.
+                    UpdateInsertedFromServer(entity, tmp);
                 }
             }
         }

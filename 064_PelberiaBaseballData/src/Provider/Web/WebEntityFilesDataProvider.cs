@@ -4,6 +4,7 @@ using Pelberia.Data.OfflineSupport;
 using LanvaLix;
 using LanvaLix.Annotation;
 using LanvaLix.Assets;
+using LanvaLix.Operations;
 
 namespace Pelberia.Baseball.Data.Provider.Web;
 
@@ -51,6 +52,15 @@ internal class WebEntityFilesDataProvider : WebDataProviderBase<EntityFile>, IEn
         // Safe to read Result here because every task has completed.
         return tasks.SelectMany(task => task.Result.Result);
     }
+
+    /// <summary>
+    /// The pitch data files uploaded for the game (home, away and full).
+    /// </summary>
+    public Task<IEnumerable<UploadJobFile>> GetPitchCharts(string gameId, CancellationToken cancellation = default) =>
+        _webClient.Operations.UploadJobs.SearchByGameAndUploadFileTypes(
+            gameId,
+            [UploadFileType.PitchChartHome, UploadFileType.PitchChartAway, UploadFileType.PitchChartFull],
+            cancellation);
 
     protected override Task<Response<IEnumerable<string>>> InsertCore(IEnumerable<EntityFile> files) =>
         _webClient.Asset.EntityFiles.Create(files);

@@ -14,6 +14,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using static Pelberia.Helpers;
+using IHttpClientFactory = Pelberia.Common.Wrappers.IHttpClientFactory;
 
 namespace Pelberia.Baseball.Data.Provider.Web
 {

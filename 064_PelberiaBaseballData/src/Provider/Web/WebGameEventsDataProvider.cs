@@ -14,6 +14,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
+using IHttpClientFactory = Pelberia.Common.Wrappers.IHttpClientFactory;
 
 namespace Pelberia.Baseball.Data.Provider.Web
 {
@@ -128,7 +129,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
         public async Task<IEnumerable<string>> GetEventAssets(
             IEnumerable<string> gameIds,
-            Model.Api.Source source,
+            LanvaLix.Source source,
             Datasource datasource,
             bool asLoggedOnly = false,
             CancellationToken cancellation = default)
@@ -145,7 +146,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
         public Task<IEnumerable<EventReportResult>> GenerateMultiGameReport(
             IEnumerable<string> expressions,
-            Model.Api.Source source,
+            LanvaLix.Source source,
             IEnumerable<EventType> eventTypes,
             Action<GetAllLoadProgress> statusCallback,
             CancellationToken cancellation = default)
@@ -297,7 +298,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         public Task Update(
             IEnumerable<BaseballEventEntity> events,
             bool noQaMode,
-            LoggingPhase phase = LoggingPhase.None)
+            LoggingPhase phase = LoggingPhase.Unknown)
         {
             // An update is a Save with nothing to insert and nothing to delete.
             return Save(

@@ -8,7 +8,7 @@ namespace Pelberia.Baseball.Data.Provider.Web;
 /// </summary>
 sealed internal class WebGameUmpiresDataProvider : WebDataProviderBase<BaseballGameUmpire>,IGameUmpireDataProvider
 {
-    internal WebGameUmpiresDataProvider(Pelberia.Client.ISynergyClient webClient,Data.OfflineSupport.IdFactory idFactory) : base(webClient, idFactory)
+    internal WebGameUmpiresDataProvider(Pelberia.Client.ISynergyClient webClient,Pelberia.Data.OfflineSupport.IdFactory idFactory) : base(webClient, idFactory)
     {
     }
 
@@ -18,7 +18,7 @@ sealed internal class WebGameUmpiresDataProvider : WebDataProviderBase<BaseballG
     /// </summary>
     IGameUmpireDataProvider IGameUmpireDataProvider.Local => throw new InvalidOperationException();
 
-    public async Task<IEnumerable<Model.Api.Sport.BaseballGameUmpire>> GetByGame(IEnumerable<string> gameIds, CancellationToken cancellation = default)
+    public async Task<IEnumerable<LanvaLix.Sport.BaseballGameUmpire>> GetByGame(IEnumerable<string> gameIds, CancellationToken cancellation = default)
     {
         if (gameIds.IsEmpty()) return [];
 

@@ -249,7 +249,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// <param name="cancellation">A cancellation token that can be used to cancel the asynchronous operation.</param>
     /// <returns>A task that represents the asynchronous operation. The task result contains the associated job type and its
     /// identifier, or no identifier if no such logging phase exists for the specified game and logger.</returns>
-    private async Task<(JobType, string?)> GetLoggerPhaseInternal(string gameId, string loggerId, JobType preferredPhaseIfMultiple = JobType.None, CancellationToken cancellation = default)
+    private async Task<(JobType, string?)> GetLoggerPhaseInternal(string gameId, string loggerId, JobType preferredPhaseIfMultiple = JobType.Unknown, CancellationToken cancellation = default)
     {
         // The call takes no cancellation token, so the token given to Task.Run only prevents the
         // work from starting; once running, the request is not cancelled.
@@ -263,9 +263,9 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
         // else the lowest job type after the sort; a single job is returned whatever its type.
         // Example: types 3 and 1 with preferred 3 gives 3, with preferred None gives 1.
         var job = jobs.Length > 1 ? jobs.FirstOrDefault(j => j.JobType == preferredPhaseIfMultiple) ?? jobs[0] : jobs.FirstOrDefault();
-        // When the logger has no job for this game the result is JobType.None with a null
+        // When the logger has no job for this game the result is JobType.Unknown with a null
         // identifier, not an exception.
-        return job != null ? (job.JobType, job.Id!) : (JobType.None, null);
+        return job != null ? (job.JobType, job.Id!) : (JobType.Unknown, null);
     }
 
     /// <summary>
@@ -278,7 +278,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// <param name="cancellation">A cancellation token that can be used to cancel the asynchronous operation.</param>
     /// <returns>A tuple containing the current logging phase, the associated logging session or entry identifier, and a flag
     /// indicating whether simultaneous logging is enabled.</returns>
-    public async Task<(JobType Type, string Id, bool SimultaneousLogging)> GetLoggerPhase(string gameId, string loggerId, JobType preferredPhaseIfMultiple = JobType.None, CancellationToken cancellation = default)
+    public async Task<(JobType jobType, string pelberiaGameId, bool hasPov)> GetLoggerPhase(string gameId, string loggerId, JobType preferredPhaseIfMultiple = JobType.Unknown, CancellationToken cancellation = default)
     {
         // Both requests are started before either is awaited so the job lookup and the workflow
         // flags load in parallel.

@@ -27,7 +27,7 @@ sealed internal class WebLeaguesDataProvider : WebDataProviderBase, ILeagueDataP
         return _webClient.GetAll((o) => _webClient.Sport.Leagues.GetBySportUserScoped(sportId, o.Skip, cancellation:cancellation));
     }
 
-    public async Task<Model.Api.Sport.League> GetById(string leagueId, CancellationToken cancellation = default)
+    public async Task<LanvaLix.Sport.League> GetById(string leagueId, CancellationToken cancellation = default)
     {
         var response = await _webClient.Sport.Leagues.Get(leagueId, null, null, cancellation);
 

@@ -8,7 +8,7 @@ sealed internal class WebMetadataDataProvider : WebDataProviderBase, IMetadataDa
     {
     }
 
-    public Task<IEnumerable<Model.Api.Config.Country>> GetCountries(CancellationToken cancellation = default)
+    public Task<IEnumerable<LanvaLix.Config.Country>> GetCountries(CancellationToken cancellation = default)
     {
         // Countries come back a page at a time; GetAll keeps paging until it has them all.
         return _webClient.GetAll(o => _webClient.Config.Countries.Get(o.Skip, cancellation: cancellation), null, null, cancellation);
@@ -17,7 +17,7 @@ sealed internal class WebMetadataDataProvider : WebDataProviderBase, IMetadataDa
     /// <summary>
     /// syncToOffline is accepted for the interface but not used by the web provider.
     /// </summary>
-    public async Task<IEnumerable<Model.Api.Assets.Angle>> GetAngles(string sportId, bool syncToOffline, CancellationToken cancellation = default)
+    public async Task<IEnumerable<LanvaLix.Assets.Angle>> GetAngles(string sportId, bool syncToOffline, CancellationToken cancellation = default)
     {
         return await _webClient.Baseball.Angles.GetList(sportId, null, null, cancellation);
        

@@ -15,7 +15,7 @@ using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Reports;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
-using static Pelberia.Common.ServiceLocator;
+using IHttpClientFactory = Pelberia.Common.Wrappers.IHttpClientFactory;
 
 namespace Pelberia.Baseball.Data.Provider.Web
 {
@@ -71,7 +71,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         /// <param name="isBaseball">True for baseball, false for softball</param>
         /// <param name="cancellation">The cancellation token</param>
         /// <returns>A tuple with the article and the amount of events in it</returns>
-        public Task<(string Article, int EventCount)> GetPracticeSessionEventsAsJson(string baseUrl, string sessionId, Datasource datasource, string accessToken, bool isBaseball, CancellationToken cancellation = default)
+        public Task<(string Json, int TotalRawEvents)> GetPracticeSessionEventsAsJson(string baseUrl, string sessionId, Datasource datasource, string accessToken, bool isBaseball, CancellationToken cancellation = default)
         {
             return GetEventsAsJsonFromExternalFilterAsync(baseUrl, ExternalApiPracticeEventsFilter, PracticeSessionIdsFilterField, sessionId, datasource, accessToken, isBaseball, cancellation);
         }

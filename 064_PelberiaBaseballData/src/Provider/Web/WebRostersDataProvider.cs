@@ -51,7 +51,7 @@ internal sealed class WebRostersDataProvider(
     }
 
     public Task<IEnumerable<BaseballTeamRoster>> Download(MonikerRef sport, DateTime? lastUpdated = null, DateTime? startDate = null,
-            CancellationToken cancellation = default, Action<(int totalBatches, int downloadedBatches, int progress)> progressReport = null,
+            CancellationToken cancellation = default, Action<(int Batch, int TotalBatches, int Total)> progressReport = null,
             Func<Exception, int, Task> onError = null) =>
         GetTeamRosters(sport, lastUpdated, startDate, e =>
         {

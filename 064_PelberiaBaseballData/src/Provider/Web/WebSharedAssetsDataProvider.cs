@@ -11,7 +11,7 @@ internal sealed class WebSharedAssetsDataProvider : WebDataProviderBase, IShared
 	/// The first tuple item is filled from ShareId, not from a QR link; callers build any QR
 	/// content from it.
 	/// </summary>
-	public async Task<(string QrUrl, string ShareUrl, DateTime ValidUntil)> ShareAssets(
+	public async Task<(string publicUrl, string permanentUrl, DateTime expire)> ShareAssets(
 		IEnumerable<string> assetIds,
 		int? expiration = null,
 		CancellationToken cancellation = default)

@@ -9,6 +9,8 @@ namespace Pelberia.Data.Entities
         /// replaces the earlier row.
         /// </summary>
         public override string? Id => GetHashCode().ToString();
+
+        public override string GetDescriptor() => ToString();
         public int Season { get; set; }
         public PlayerType PlayerType { get; set; }
         public string PlayerId { get; set; }

@@ -10,6 +10,8 @@ namespace Pelberia.Data.Entities
         /// </summary>
         public override string Id => SeasonId;
 
+        public override string GetDescriptor() => ToString();
+
         public string SeasonId { get; set; }
 
         public IEnumerable<Team> Teams { get; set; }

@@ -9,7 +9,6 @@ using Pelberia.Baseball.Resources;
 using Pelberia.Common;
 using static Pelberia.Common.Extensions;
 using Pelberia.Filtering;
-using Pelberia.Infrastructure.Logger.Serilog;
 using ReactiveUI;
 using ReactiveUI.Extensions;
 using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
