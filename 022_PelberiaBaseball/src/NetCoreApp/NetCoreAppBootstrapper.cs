@@ -10,11 +10,24 @@ using Pelberia.Baseball.VideoPlayer.Avalonia.Factories;
 using Pelberia.Client.Communication.Interfaces;
 using Pelberia.Client.Communication.Services;
 using Pelberia.Controls.Native;
+using Pelberia.Security.IdentityServer;
+using Pelberia.Security.IdentityServer.Win2;
 
 namespace Pelberia.Baseball.NetCoreApp
 {
     public sealed class NetCoreAppBootstrapper : AppBootstrapperBase
     {
+        /// <summary>
+        /// Adds what the sign-in runs on here: the system events service and the sign-in dialog.
+        /// </summary>
+        protected override void RegisterAppServices()
+        {
+            base.RegisterAppServices();
+
+            AppContainer.Current.RegisterSingleton<ISystemService, NetCoreAppSystemService>();
+            AppContainer.Current.RegisterSingleton<Func<ILoginModalBrowserDialog>>(() => () => new IdentityLoginDialogWin(1.0));
+        }
+
         protected override void RegisterEditorIntegration()
         {
             base.RegisterEditorIntegration();

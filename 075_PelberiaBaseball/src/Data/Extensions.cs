@@ -13,7 +13,7 @@ namespace Pelberia.Baseball.Data;
 /// case for, including integers cast to the enum outside its named members. Adding a member to a
 /// column enum therefore needs a matching case here, or selecting that column fails at run time.
 /// </summary>
-public static class Extensions {
+public static partial class Extensions {
 
     /// <summary>
     /// Maps a count-report column to a pitch statistic. Only Contact and NoContact depend on role;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Extensions;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -179,16 +178,16 @@ public abstract class AppBootstrapperBase
         // Registered under the name "Real", so it resolves only when asked for by that name.
         AppContainer.Current.Container.RegisterSingleton<IBaseballAuthenticationService>(f => f.GetInstance<OfflineBaseballAuthenticationService>(), "Real");
 
-        AppContainer.Current.RegisterSingleton<IVideoCacheManagement, VideoPlayer.VideoPlayer.VideoCacheManagement>();
+        AppContainer.Current.RegisterSingleton<IVideoFolderManagement, VideoPlayer.VideoPlayer.VideoCacheManagement>();
 
-        // No encryption service is registered on platforms other than Windows and macOS.
+        // Windows uses its data protection API; the other platforms a key file of the user's.
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
         {
             AppContainer.Current.RegisterService<IEncryptionService, WinEncryptionService>();
         }
-        else if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+        else
         {
-            AppContainer.Current.RegisterService<IEncryptionService, MacEncryptionService>();
+            AppContainer.Current.RegisterService<IEncryptionService, KeyFileEncryptionService>();
         }
     }
 

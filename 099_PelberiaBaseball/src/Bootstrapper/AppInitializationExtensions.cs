@@ -1,4 +1,3 @@
-using System.Extensions;
 using Avalonia;
 using ReactiveUI;
 using Pelberia.Common;

@@ -1,4 +1,3 @@
-using System.Extensions;
 using System.IO;
 using ReactiveUI;
 using Pelberia.Baseball.App;

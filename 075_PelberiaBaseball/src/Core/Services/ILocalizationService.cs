@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;
 using Pelberia.Baseball.Video.Localization;
+using IntendedPitchZone = Pelberia.Baseball.Model.Games.IntendedPitchZone;
 
 namespace Pelberia.Baseball.Core.Services;
 

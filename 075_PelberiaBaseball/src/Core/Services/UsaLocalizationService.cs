@@ -17,6 +17,7 @@ using System.Linq;
 using System.Text;
 using RuntimeResources = Pelberia.Baseball.Resources.Core;
 using ModelResources = Pelberia.Baseball.Resources.Model;
+using IntendedPitchZone = Pelberia.Baseball.Model.Games.IntendedPitchZone;
 
 namespace Pelberia.Baseball.Core.Services
 {

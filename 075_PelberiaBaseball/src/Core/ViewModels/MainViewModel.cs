@@ -61,7 +61,7 @@ namespace Pelberia.Baseball.Core.ViewModels
         private readonly INotificationService _notificationService;
         private readonly IReportNotificationService _reportNotificationService;
         private readonly ISavedReportStateProvider _savedReportState;
-        private readonly IVideoCacheManagement _videoCacheManagement;
+        private readonly IVideoFolderManagement _videoCacheManagement;
         private readonly IVideoPrerollService _prerollService;
         private readonly ISingleGameTelemetry _singleGameTelemetry;
         private readonly IVideoTelemetry _videoTelemetry;
@@ -210,7 +210,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             InMemoryCacheHandler inMemoryCacheHandler,
             IVideoPrerollService prerollService,
             IReportNotificationService reportNotificationService,
-            IVideoCacheManagement videoCacheManagement,
+            IVideoFolderManagement videoCacheManagement,
             IApplicationUpdateService applicationUpdateService,
             ISingleGameTelemetry singleGameTelemetry,
             IVideoTelemetry videoTelemetry,

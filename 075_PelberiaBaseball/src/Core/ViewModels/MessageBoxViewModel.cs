@@ -30,8 +30,8 @@ public sealed class MessageBoxViewModel : MessageBoxViewModelBase
     /// </summary>
     protected override string[] Localize(MessageButtons buttons) => buttons switch
     {
-        MessageButtons.Ok => [Resources.Core.Master.MessageBoxOk],
-        MessageButtons.OkCancel => [Resources.Core.Master.MessageBoxOk, Resources.Core.Master.MessageBoxCancel],
+        MessageButtons.OK => [Resources.Core.Master.MessageBoxOk],
+        MessageButtons.OKCancel => [Resources.Core.Master.MessageBoxOk, Resources.Core.Master.MessageBoxCancel],
         MessageButtons.YesNo => [Resources.Core.Master.MessageBoxYes, Resources.Core.Master.MessageBoxNo],
         MessageButtons.YesNoCancel => [Resources.Core.Master.MessageBoxYes, Resources.Core.Master.MessageBoxNo, Resources.Core.Master.MessageBoxCancel],
         _ => throw new NotSupportedException<MessageButtons>(buttons)

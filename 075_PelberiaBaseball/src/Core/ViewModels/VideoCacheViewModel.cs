@@ -36,7 +36,7 @@ namespace Pelberia.Baseball.Core.ViewModels
         private IDisposable _disposableUpdateCacheSize;
         private IDisposable _disposableCheckLowLimitCache;
         private IDisposable _restorePlayerState;
-        private IVideoCacheManagement _cache;
+        private IVideoFolderManagement _cache;
         private readonly IVideoTelemetry _videoTelemetry;
         private long _sizeDisk;
         private long _sizeCache;
@@ -46,7 +46,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             IVideoConfigurationProvider configurationProvider,
             IMultiAngleVideoPlayer multiAngleVideoPlayer,
             ISideBySideVideoPlayer sideBySideVideoPlayer,
-            IVideoCacheManagement cache,
+            IVideoFolderManagement cache,
             INavigationStateProvider navigation,
             IVideoTelemetry videoTelemetry)
         {

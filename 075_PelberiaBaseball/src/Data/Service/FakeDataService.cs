@@ -17,7 +17,6 @@ namespace Pelberia.Baseball.Data.Service
     using System.Threading.Tasks;
 
     using Pelberia.Baseball.Model;
-    using Pelberia.Baseball.Model.Api;
     using Pelberia.Baseball.Model.DataFilters;
     using Pelberia.Baseball.Model.DataPanel;
     using Pelberia.Baseball.Model.Games;
@@ -37,6 +36,13 @@ namespace Pelberia.Baseball.Data.Service
     using LanvaLix.Security;
     using System;
     using PracticeSession = Pelberia.Baseball.Model.Practice.PracticeSession;
+    using Player = Pelberia.Baseball.Model.Games.Player;
+    using Team = Pelberia.Baseball.Model.Games.Team;
+    using Season = Pelberia.Baseball.Model.Games.Season;
+    using League = Pelberia.Baseball.Model.Games.League;
+    using Division = Pelberia.Baseball.Model.Games.Division;
+    using Game = Pelberia.Baseball.Model.Games.Game;
+    using PracticeSessionType = Pelberia.Baseball.Model.Practice.PracticeSessionType;
 
     public sealed class FakeDataService : FakeDataServiceBase, IDataService, IManageClipEdits
     {

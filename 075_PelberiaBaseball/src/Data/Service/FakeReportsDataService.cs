@@ -239,7 +239,7 @@ namespace Pelberia.Baseball.Data.Service
         }
         private readonly FakeReportFactory _fakeReportFactory;
         private readonly Dictionary<string, AppStorage> _savedReports = new Dictionary<string, AppStorage>();
-        private readonly DataProviderSerializer _serializer = new DataProviderSerializer(new DefaultSerializationBinder());
+        private readonly SynergyDataService.DataProviderSerializer _serializer = new SynergyDataService.DataProviderSerializer(new DefaultSerializationBinder());
         private readonly Dictionary<ZoneSprayChartReport, List<ZoneSprayChart>> _reports =
             new Dictionary<ZoneSprayChartReport, List<ZoneSprayChart>>();
 

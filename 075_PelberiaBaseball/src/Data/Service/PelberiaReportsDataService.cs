@@ -30,7 +30,7 @@ namespace Pelberia.Baseball.Data.Service
         /// Reports are serialized with a binder for data-filter types, so the same serializer
         /// instance must be used for both writing and reading stored reports.
         /// </summary>
-        private readonly PelberiaDataService.DataProviderSerializer _serializer = new PelberiaDataService.DataProviderSerializer(new DataFilterSerializationBinder());
+        private readonly SynergyDataService.DataProviderSerializer _serializer = new SynergyDataService.DataProviderSerializer(new DataFilterSerializationBinder());
 
         /// <summary>
         /// Multi-game reports with their charts, held in memory

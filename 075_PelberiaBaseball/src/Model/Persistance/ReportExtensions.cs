@@ -11,7 +11,7 @@ namespace Pelberia.Baseball.Model.Persistance
 		/// Wraps a report as a shared app storage record in the reports directory, stamped with the
 		/// current UTC time.
 		/// </summary>
-		public static AppStorage ToAppStorage(this Report report, PelberiaDataService.DataProviderSerializer serializer)
+		public static AppStorage ToAppStorage(this Report report, SynergyDataService.DataProviderSerializer serializer)
 		{
 			var appStorage = new AppStorage
 			{
