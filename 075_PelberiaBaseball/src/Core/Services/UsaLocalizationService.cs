@@ -1,27 +1,13 @@
 using Humanizer;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.Analytics;
-using Pelberia.Baseball.Model.Base.Enumerations;
 using Pelberia.Baseball.Model.Base.Localization;
 using Pelberia.Baseball.Model.Base.Utils;
-using Pelberia.Baseball.Model.Billing;
-using Pelberia.Baseball.Model.Context;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.Disrupter;
-using Pelberia.Baseball.Model.Exportation;
-using Pelberia.Baseball.Model.Exportation.OnDemand;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Importation;
-using Pelberia.Baseball.Model.MetaInfo;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;
-using Pelberia.Baseball.Model.Playlist;
 using Pelberia.Baseball.Model.Practice;
-using Pelberia.Baseball.Model.PracticeSessions;
-using Pelberia.Baseball.Model.RingBuffer;
-using Pelberia.Baseball.Model.Settings;
-using Pelberia.Baseball.Model.Video;
 using Pelberia.Baseball.Resources;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Baseball.Video.Localization;
@@ -31,6 +17,7 @@ using System.Linq;
 using System.Text;
 using RuntimeResources = Pelberia.Baseball.Resources.Core;
 using ModelResources = Pelberia.Baseball.Resources.Model;
+using IntendedPitchZone = Pelberia.Baseball.Model.Games.IntendedPitchZone;
 
 namespace Pelberia.Baseball.Core.Services
 {
