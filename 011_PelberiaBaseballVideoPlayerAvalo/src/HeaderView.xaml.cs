@@ -6,6 +6,22 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia;
 
 public partial class HeaderView : UserControl
 {
+    internal global::Pelberia.Controls.WatermarkDropDown AnglesDropDown;
+    internal global::Pelberia.Controls.WatermarkDropDown PreRollCombo;
+    internal global::Pelberia.Controls.WatermarkDropDown AssetTypeFilter;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        AnglesDropDown = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("AnglesDropDown");
+        PreRollCombo = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("PreRollCombo");
+        AssetTypeFilter = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("AssetTypeFilter");
+    }
+
     // a custom event to bubble the pointer pressed event up so we can persist headerView clicks
     public event EventHandler<PointerPressedEventArgs>? CustomPointerPressed;
 

@@ -7,6 +7,18 @@ namespace Pelberia.Baseball.Controls;
 
 public partial class PitchPositionControl : UserControl
 {
+    internal global::Avalonia.Controls.Shapes.Ellipse pitch;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        pitch = nameScope?.Find<global::Avalonia.Controls.Shapes.Ellipse>("pitch");
+    }
+
     public static readonly DirectProperty<PitchPositionControl, bool> MirrorPositionProperty =
         AvaloniaProperty.RegisterDirect<PitchPositionControl, bool>(nameof(MirrorPosition),
         o => o._mirrorPosition,

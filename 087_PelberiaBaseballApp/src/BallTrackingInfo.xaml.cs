@@ -12,6 +12,8 @@ namespace Pelberia.Baseball.App
 {
     public partial class BallTrackingInfo : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public BallTrackingInfo()
         {
             this.InitializeComponent();

@@ -9,6 +9,26 @@ namespace Pelberia.Baseball.App
 {
     public partial class EditorDownloadMessageBoxControl : UserControl
     {
+        internal global::Avalonia.Controls.TextBlock captionTextBlock;
+        internal global::Avalonia.Controls.TextBlock unableToConnectToEditorErrorText;
+        internal global::Avalonia.Controls.TextBlock pleaseDownloadEditorLinkText;
+        internal global::Pelberia.Controls.Link downloadEditorLinkButton;
+        internal global::Avalonia.Controls.Button okButton;
+
+        private void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml)
+            {
+                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+            }
+            var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+            captionTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("captionTextBlock");
+            unableToConnectToEditorErrorText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("unableToConnectToEditorErrorText");
+            pleaseDownloadEditorLinkText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("pleaseDownloadEditorLinkText");
+            downloadEditorLinkButton = nameScope?.Find<global::Pelberia.Controls.Link>("downloadEditorLinkButton");
+            okButton = nameScope?.Find<global::Avalonia.Controls.Button>("okButton");
+        }
+
         public EditorDownloadMessageBoxControl()
         {
             this.InitializeComponent();

@@ -21,6 +21,58 @@ namespace Pelberia.Baseball.App;
 
 public sealed partial class SettingsControl : UserControl
 {
+    internal global::Avalonia.Controls.TabControl settingsTabControl;
+    internal global::Avalonia.Controls.TabItem generalTabItem;
+    internal global::Avalonia.Controls.TextBlock appDataDir;
+    internal global::Avalonia.Controls.TextBlock videoCacheFolder;
+    internal global::Avalonia.Controls.Button resetVideoCachePathButton;
+    internal global::Avalonia.Controls.Button clearVideoCachePathButton;
+    internal global::Avalonia.Controls.TextBlock diskUsageText;
+    internal global::Avalonia.Controls.TextBlock folderLocationWarningTextBlock;
+    internal global::Avalonia.Controls.TextBlock logFilesTextBlock;
+    internal global::Avalonia.Controls.Button openFolderButton;
+    internal global::Avalonia.Controls.Button deleteFilesButton;
+    internal global::Avalonia.Controls.TextBlock pitchVelocityText;
+    internal global::Avalonia.Controls.RadioButton mphRadioButton;
+    internal global::Avalonia.Controls.RadioButton kphRadioButton;
+    internal global::Avalonia.Controls.TabItem videoTabItem;
+    internal global::Avalonia.Controls.TextBlock videoQualityText;
+    internal global::Avalonia.Controls.TextBlock clearVideoCacheOnCloseTextBlock;
+    internal global::Avalonia.Controls.RadioButton clearVideoCacheOnCloseYesRadioButton;
+    internal global::Avalonia.Controls.RadioButton clearVideoCacheOnCloseNoRadioButton;
+    internal global::Avalonia.Controls.Button applyButton;
+    internal global::Avalonia.Controls.Button cancelButton;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        settingsTabControl = nameScope?.Find<global::Avalonia.Controls.TabControl>("settingsTabControl");
+        generalTabItem = nameScope?.Find<global::Avalonia.Controls.TabItem>("generalTabItem");
+        appDataDir = nameScope?.Find<global::Avalonia.Controls.TextBlock>("appDataDir");
+        videoCacheFolder = nameScope?.Find<global::Avalonia.Controls.TextBlock>("videoCacheFolder");
+        resetVideoCachePathButton = nameScope?.Find<global::Avalonia.Controls.Button>("resetVideoCachePathButton");
+        clearVideoCachePathButton = nameScope?.Find<global::Avalonia.Controls.Button>("clearVideoCachePathButton");
+        diskUsageText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("diskUsageText");
+        folderLocationWarningTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("folderLocationWarningTextBlock");
+        logFilesTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("logFilesTextBlock");
+        openFolderButton = nameScope?.Find<global::Avalonia.Controls.Button>("openFolderButton");
+        deleteFilesButton = nameScope?.Find<global::Avalonia.Controls.Button>("deleteFilesButton");
+        pitchVelocityText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("pitchVelocityText");
+        mphRadioButton = nameScope?.Find<global::Avalonia.Controls.RadioButton>("mphRadioButton");
+        kphRadioButton = nameScope?.Find<global::Avalonia.Controls.RadioButton>("kphRadioButton");
+        videoTabItem = nameScope?.Find<global::Avalonia.Controls.TabItem>("videoTabItem");
+        videoQualityText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("videoQualityText");
+        clearVideoCacheOnCloseTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("clearVideoCacheOnCloseTextBlock");
+        clearVideoCacheOnCloseYesRadioButton = nameScope?.Find<global::Avalonia.Controls.RadioButton>("clearVideoCacheOnCloseYesRadioButton");
+        clearVideoCacheOnCloseNoRadioButton = nameScope?.Find<global::Avalonia.Controls.RadioButton>("clearVideoCacheOnCloseNoRadioButton");
+        applyButton = nameScope?.Find<global::Avalonia.Controls.Button>("applyButton");
+        cancelButton = nameScope?.Find<global::Avalonia.Controls.Button>("cancelButton");
+    }
+
     public SettingsControl()
     {
         InitializeComponent();

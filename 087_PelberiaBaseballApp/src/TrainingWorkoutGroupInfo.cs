@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Baseball.Resources.Core;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Baseball.App;
 
 public partial class TrainingWorkoutGroupInfo : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public TrainingWorkoutGroupInfo()
     {
         // No DataContext is set here; bindings expect Game and VideoPlayer members.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App;
 
 public sealed partial class VideoCacheControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public VideoCacheControl()
     {
         InitializeComponent();

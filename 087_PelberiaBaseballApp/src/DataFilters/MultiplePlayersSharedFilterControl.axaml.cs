@@ -13,6 +13,20 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class MultiplePlayersSharedFilterControl : UserControl
 {
+	internal global::Avalonia.Controls.TextBox txtSearch;
+	internal global::Pelberia.Controls.DataGrid multiPlayerDataGrid;
+
+	private void InitializeComponent(bool loadXaml = true)
+	{
+		if (loadXaml)
+		{
+			global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+		}
+		var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+		txtSearch = nameScope?.Find<global::Avalonia.Controls.TextBox>("txtSearch");
+		multiPlayerDataGrid = nameScope?.Find<global::Pelberia.Controls.DataGrid>("multiPlayerDataGrid");
+	}
+
 	public static readonly IValueConverter SelectPlayersConverter = new FuncValueConverter<PlayerFilterType, string>(value =>
 	{
 		return value switch

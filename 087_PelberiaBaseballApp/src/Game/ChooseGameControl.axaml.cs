@@ -5,6 +5,18 @@ namespace Pelberia.Baseball.App.Game;
 
 public partial class ChooseGameControl : UserControl
 {
+    internal global::Pelberia.Controls.DataGrid dataGridGames;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        dataGridGames = nameScope?.Find<global::Pelberia.Controls.DataGrid>("dataGridGames");
+    }
+
     public ChooseGameControl()
     {
         InitializeComponent();

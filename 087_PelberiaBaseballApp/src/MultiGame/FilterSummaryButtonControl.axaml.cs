@@ -5,6 +5,8 @@ namespace Pelberia.Baseball.App.MultiGame
 {
     public partial class FilterSummaryButtonControl : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public FilterSummaryButtonControl()
         {
             // Loads the markup; its bindings need both commands and IsFilterSummaryVisible on

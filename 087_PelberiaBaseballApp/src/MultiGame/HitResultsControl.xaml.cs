@@ -5,6 +5,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public partial class HitResultsControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public HitResultsControl()
     {
         // Loads the paired XAML; without this call the control shows nothing.

@@ -1,9 +1,12 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 
 namespace Pelberia.Baseball.App.MultiGame;
 
 public partial class LegendButtonControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public LegendButtonControl()
     {
         // Loads the XAML; its bindings need ShowLegend and ToggleShowLegendCommand from

@@ -12,6 +12,8 @@ namespace Pelberia.Baseball.App.MultiGame
 {
     public sealed partial class MultiGameVisualizationView : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public MultiGameVisualizationView()
         {
             // Must run before the cast below, because it loads the ContentControl that the cast

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Media;
@@ -13,6 +14,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 /// </summary>
 public partial class PitchLegendEfficiencyControl : UserControl
 {
+  private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
   #region Constructors
   /// <summary>
   /// Constructs a <see cref="PitchLegendEfficiencyControl"/> object.

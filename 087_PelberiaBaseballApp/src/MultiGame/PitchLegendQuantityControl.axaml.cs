@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
@@ -11,6 +12,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 /// </summary>
 public partial class PitchLegendQuantityControl : UserControl
 {
+  private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
   #region Constructors
   /// <summary>
   /// Constructs a <see cref="PitchLegendQuantityControl"/> object.

@@ -7,6 +7,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public partial class SprayView : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public SprayView()
     {
         // Loads the markup, where chart height tracks width and SprayViewType toggles the pitch

@@ -5,6 +5,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public partial class StatsTotalsView : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public StatsTotalsView()
     {
         // Loads the markup, whose DataGrid gets no columns or items here.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public partial class ZoneView : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public static IMultiValueConverter PitchViewPointVisualPositionConverter { get; } = 
         new FuncValuesConverter<RelativePoint, bool, double, RelativePoint>((visualPosition, isCatcherView, width) => 
         {

@@ -5,6 +5,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public partial class AtBatCombinedViewForBattingPracticeControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public AtBatCombinedViewForBattingPracticeControl()
     {
         // Loads the paired XAML; without this call the list never appears.

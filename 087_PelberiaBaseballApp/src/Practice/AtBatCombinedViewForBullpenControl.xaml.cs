@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Layout;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public partial class AtBatCombinedViewForBullpenControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public AtBatCombinedViewForBullpenControl()
     {
         // Loads the markup, whose reflection bindings expect PitchesWrappers on DataContext.

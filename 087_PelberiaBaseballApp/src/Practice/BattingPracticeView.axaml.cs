@@ -11,6 +11,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public partial class BattingPracticeView : UserControl
 {
+  private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
   public BattingPracticeView()
   {
     // Bindings resolve by name at runtime, so view-model renames fail silently.

@@ -13,6 +13,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public partial class CommonPracticeSessionGrid : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public CommonPracticeSessionGrid()
     {
         InitializeComponent();

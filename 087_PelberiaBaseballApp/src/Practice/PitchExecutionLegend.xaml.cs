@@ -10,6 +10,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public sealed partial class PitchExecutionLegend : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// The XAML legend shows one entry per member, in underlying-value order.
     /// </summary>

@@ -9,6 +9,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public sealed partial class SwingResultsLegend : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Each member gets one legend entry, sorted by underlying value, via x:Static.
     /// </summary>

@@ -29,6 +29,8 @@ namespace Pelberia.Baseball.App.Styles
     /// </summary>
     public partial class DefaultTheme : Avalonia.Styling.Styles
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Builds the theme from its paired axaml markup. Without the InitializeComponent call this
         /// Styles collection stays empty and merging it into the application adds no styles or

@@ -18,6 +18,18 @@ namespace Pelberia.Baseball.App.Test
 {
     public sealed partial class TestWindow : Window
     {
+        internal global::Avalonia.Controls.StackPanel unhExcPanel;
+
+        private void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml)
+            {
+                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+            }
+            var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+            unhExcPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("unhExcPanel");
+        }
+
         public TestWindow()
         {
             InitializeComponent();

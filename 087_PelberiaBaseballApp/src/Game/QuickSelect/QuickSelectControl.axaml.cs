@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 #region
 
 using System.Collections.Generic;
@@ -10,6 +11,8 @@ namespace Pelberia.Baseball.App.Game.QuickSelect;
 
 public partial class QuickSelectControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// The converter below returns one of these as the TabControl's Width.
     /// </summary>
