@@ -8,7 +8,6 @@ using Avalonia.Controls;
 using Avalonia.Threading;
 using ReactiveUI;
 using Pelberia.Baseball.Video;
-using Pelberia.Baseball.Video.Model;
 using Pelberia.Baseball.Video.Localization;
 using Avalonia;
 using System.Reactive.Disposables;

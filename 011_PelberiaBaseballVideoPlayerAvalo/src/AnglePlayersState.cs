@@ -1,6 +1,5 @@
 namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {
-    using Pelberia.Baseball.Model.Core;
     using Pelberia.Baseball.Model.Games;
     using Pelberia.Baseball.Video;
     using Pelberia.Baseball.Video.Localization;
@@ -14,7 +13,6 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
     using Pelberia.Controls.Extensions;
     using Pelberia.VideoPlayer.Core;
     using Pelberia.Common;
-    using Pelberia.Baseball.VideoPlayer.Avalonia.Localization;
     using Avalonia;
 
     public class AnglePlayersState : ReactiveObject

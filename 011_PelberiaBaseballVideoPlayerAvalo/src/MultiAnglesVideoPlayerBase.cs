@@ -20,7 +20,6 @@ using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.VideoPlayer.Core;
 using Pelberia.Baseball.VideoPlayer.Avalonia.Factories;
-using Pelberia.Baseball.Video.Telemetry;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia {
     public abstract class MultiAnglesVideoPlayerBase : ReactiveObject, IDisposable {

@@ -13,7 +13,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using ReactiveUI;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Video.Telemetry;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {

@@ -23,10 +23,8 @@ using ReactiveUI;
 using Color = System.Drawing.Color;
 using Size = System.Drawing.Size;
 using System.Reactive.Disposables;
-using Pelberia.MediaControls.ViewModels;
 using Avalonia.Platform;
 using Pelberia.Common;
-using Pelberia.Baseball.Video.Telemetry;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {

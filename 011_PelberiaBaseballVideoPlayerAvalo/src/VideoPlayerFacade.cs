@@ -13,8 +13,6 @@ using ReactiveUI;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Common.Security;
-using Pelberia.Controls.Avalonia;
-using Pelberia.VideoPlayer.Core.Interfaces;
 using Pelberia.VideoPlayer.FFME.Avalonia;
 using static Pelberia.Baseball.VideoPlayer.VideoPlayer;
 

@@ -15,27 +15,14 @@ using Avalonia.Threading;
 using LightInject;
 using ReactiveUI;
 using Splat;
-using Pelberia.Avalonia.Pdf;
-using Pelberia.Avalonia.Pdf.Providers;
-using Pelberia.Baseball.App.Builders;
 using Pelberia.Baseball.App.Extensions;
-using Pelberia.Baseball.App.Telemetry;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Baseball.Control;
-using Pelberia.Baseball.Control.Builders;
-using Pelberia.Baseball.Controller;
-using Pelberia.Baseball.Controller.Contracts.Shared;
 using Pelberia.Baseball.Core;
-using Pelberia.Baseball.Core.Data;
-using Pelberia.Baseball.Core.Helper.Converters;
 using Pelberia.Baseball.Core.Services;
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Caching;
 using Pelberia.Baseball.Core.Services.Scouting;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.ViewModels;
-using Pelberia.Baseball.Core.ViewModels.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
-using Pelberia.Baseball.Core.ViewModels.ViewService;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Data.Service;
@@ -45,15 +32,13 @@ using Pelberia.Baseball.Video.EditorApp;
 using Pelberia.Client;
 using Pelberia.Client.Web;
 using Pelberia.Client.Web.Transport;
-using Pelberia.Common.Resources;
 using Pelberia.Common.Security;
 using Pelberia.Common.Services;
 using Pelberia.Common.ViewModels;
 using Pelberia.Controls;
-using Pelberia.Controls.DataGrid;
+using static Pelberia.Controls.DataGrid;
 using Pelberia.Controls.Wrappers;
 using Pelberia.Infrastructure.Logger.Serilog;
-using Pelberia.Infrastructure.OpenTelemetry.Telemetry;
 using IMessageBoxViewModel = Pelberia.Baseball.Core.ViewModels.IMessageBoxViewModel;
 
 public partial class App : Application
@@ -134,6 +119,17 @@ public partial class App : Application
         Name = AppVersion.Current.ApplicationName;
         // The handler's arguments are ignored; exit only disposes the container.
         this.OnExit((_, _) => OnExit());
+    }
+
+    /// <summary>
+    /// Readies what the markup and the first views rely on: the culture, the HTTP client over the
+    /// in-memory cache handler, and the data panel's report view models with their views.
+    /// </summary>
+    private static void InitializeInternal()
+    {
+        InitLocalization();
+        Container.Register<HttpClient>(GetHttpClient);
+        RegisterReportsViewModels();
     }
 
     public override void OnFrameworkInitializationCompleted()

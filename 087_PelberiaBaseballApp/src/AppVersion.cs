@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using Pelberia.Baseball.App.Bootstrapper;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Resources.Core;

@@ -11,10 +11,7 @@ using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Model.DataPanel;
 using BasicStatsReportRows = Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Controls;
-using Pelberia.Baseball.Model.Formatters;
 using Pelberia.Baseball.Model;
-using Pelberia.Baseball.Model.FilterModel;
-using Pelberia.Baseball.Model.ManualCoding;
 using Pelberia.Baseball.Resources.Core;
 
 namespace Pelberia.Baseball.App;

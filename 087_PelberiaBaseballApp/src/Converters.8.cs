@@ -15,7 +15,7 @@ using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model.Base.Localization;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel.BasicStats;
-using Pelberia.Baseball.Model.DataPanel.PitchSummaryReportRow;
+using static Pelberia.Baseball.Model.DataPanel.PitchSummaryReportRow;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Baseball.Model.MultiGame;
@@ -23,6 +23,7 @@ using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
 using Pelberia.Controls;
+using Pelberia.Controls.Converters;
 using Pelberia.Logger;
 using PitchResult = Pelberia.Baseball.Model.DataPanel.PitchSummaryReportRow.PitchResult;
 using MultiGameVisualFilter = Pelberia.Baseball.Resources.Model.MultiGame.VisualFilter;
@@ -336,7 +337,7 @@ namespace Pelberia.Baseball.App
         public static readonly FuncValueConverter<bool, IBrush> ColorMarkerConverter =
             new FuncValueConverter<bool, IBrush>(value => value ? Brushes.Red : Brushes.Gray);
 
-        public static readonly FuncValueConverter<PlayerFilterType, Hand, bool, Bitmap> BottomImageConverter =
+        public static readonly FuncValuesConverter<PlayerFilterType, Hand, bool, Bitmap> BottomImageConverter =
             new((playerType, hand, isBaseball) =>
             {
                 // A batter filter shows the pitcher-side background, and every other filter type
@@ -478,10 +479,10 @@ namespace Pelberia.Baseball.App
         /// The facet is hidden only when it belongs to this exact group, delete mode is on, and it
         /// is not the first item. A null model, parent or group gives false.
         /// </summary>
-        public static readonly FuncValueConverter<RangeFilterFacet<TimeSpan>, PitchTypeFilterFacetGroup<TimeSpan>, bool,
+        public static readonly FuncValuesConverter<RangeFilterFacet<TimeSpan>, PitchTypeFilterFacetGroup<TimeSpan>, bool,
                 bool, bool>
             HideRangeFilterFacetWhenSubgroupEmpty =
-                new FuncValueConverter<RangeFilterFacet<TimeSpan>, PitchTypeFilterFacetGroup<TimeSpan>, bool, bool, bool>(
+                new FuncValuesConverter<RangeFilterFacet<TimeSpan>, PitchTypeFilterFacetGroup<TimeSpan>, bool, bool, bool>(
                     (model, group, isInDeleteMode, isNotFirst) =>
                         model is { Parent: not null } && group is not null &&
                         model.Parent == group && isInDeleteMode && isNotFirst);
@@ -628,15 +629,15 @@ namespace Pelberia.Baseball.App
         /// A result label is shown only for a ball in play whose pitch result is a hit; otherwise
         /// the dash.
         /// </summary>
-        public static readonly MultiValueConverter<AtBatResult, IReadOnlyPitch, string?> AtBatResultWithDataConverter =
-            new MultiValueConverter<AtBatResult, IReadOnlyPitch, string?>((abResult, abEvent) =>
+        public static readonly FuncValuesConverter<AtBatResult, IReadOnlyPitch, string?> AtBatResultWithDataConverter =
+            new FuncValuesConverter<AtBatResult, IReadOnlyPitch, string?>((abResult, abEvent) =>
                 abResult.IsBallInPlay() && abEvent.Result.IsHit()
                     ? Localization.Localize(abResult)
                     : EmDash);
 
-        public static readonly MultiValueConverter<AtBatResult, HitTrajectory, IReadOnlyPitch, string?>
+        public static readonly FuncValuesConverter<AtBatResult, HitTrajectory, IReadOnlyPitch, string?>
             HitTrajectoryWithDataConverter =
-                new MultiValueConverter<AtBatResult, HitTrajectory, IReadOnlyPitch, string?>((abResult,
+                new FuncValuesConverter<AtBatResult, HitTrajectory, IReadOnlyPitch, string?>((abResult,
                     trajectory, abEvent) => abResult.IsBallInPlay() && abEvent.Result.IsHit()
                     ? Localization.Localize(trajectory)
                     : EmDash);
@@ -645,8 +646,8 @@ namespace Pelberia.Baseball.App
         /// Non-ball-in-play results are labelled only on the last pitch of the at-bat, so earlier
         /// pitches show the dash.
         /// </summary>
-        public static readonly MultiValueConverter<AtBatResult, IReadOnlyPitch, string?> AtBatResultConverter =
-            new MultiValueConverter<AtBatResult, IReadOnlyPitch, string?>((abResult, abEvent) =>
+        public static readonly FuncValuesConverter<AtBatResult, IReadOnlyPitch, string?> AtBatResultConverter =
+            new FuncValuesConverter<AtBatResult, IReadOnlyPitch, string?>((abResult, abEvent) =>
                 abResult.IsNonBallInPlay() && abEvent.IsLastPitchInAtBat
                     ? Localization.Localize(abResult)
                     : EmDash);

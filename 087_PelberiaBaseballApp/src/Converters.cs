@@ -7,28 +7,16 @@ using Avalonia.Data.Converters;
 using Avalonia.Media;
 using Avalonia.Metadata;
 using Splat;
-using Pelberia.Baseball.Controls.Media;
-using Pelberia.Baseball.Controls.Pitch;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.Extensions;
+using static Pelberia.Baseball.Model.Extensions;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Statistics;
 using Pelberia.Baseball.Resources;
 using Pelberia.Baseball.Resources.Core;
-using Pelberia.Baseball.Resources.Core.AtBatNetAnalytics;
-using Pelberia.Baseball.Resources.Core.BoxScore;
 using static Pelberia.Baseball.Resources.Core.DataPanel;
 using static Pelberia.Baseball.Resources.Core.Master;
-using Pelberia.Baseball.Resources.Core.PitchChart;
-using Pelberia.Baseball.Resources.Core.StrikeZoneNetAnalytics;
-using Pelberia.Baseball.Resources.Core.Statistics;
-using Pelberia.Baseball.UIModel.Controls.Pitch;
-using Pelberia.Baseball.UIModel.Controls.Timeline;
-using Pelberia.Baseball.UIModel.DataPanel;
-using Pelberia.Baseball.UIModel.Statistics;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -796,25 +784,7 @@ public static partial class Converters
 	public static IValueConverter FlagSubExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, bool>(v => v == ThrowingRowGeneral.BIPQuality.Bunt || v == ThrowingRowGeneral.BIPQuality.Linedrive);
 	public static IValueConverter TextBoldOrNormalThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, global::Avalonia.Media.FontWeight>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly || v == ThrowingRowGeneral.BIPQuality.Bunt ? global::Avalonia.Media.FontWeight.Bold : global::Avalonia.Media.FontWeight.Normal);
 
-	/// <summary>
-	/// An unlisted play type throws, which surfaces as a binding error rather than blank text.
-	/// </summary>
-	public static IValueConverter BaserunningReportRowName { get; } = new FuncValueConverter<BaserunningReportGeneral.PlayType, string>(v =>
-	{
-		switch (v)
-		{
-			case BaserunningReportGeneral.PlayType.Attempts:
-				return BaserunningReportAttempts;
-			case BaserunningReportGeneral.PlayType.Stolen:
-				return BaserunningReportStolen;
-			case BaserunningReportGeneral.PlayType.Caught:
-				return BaserunningReportCaught;
-			case BaserunningReportGeneral.PlayType.PickOff:
-				return BaserunningReportPickOffs;
-			default:
-				throw new ArgumentOutOfRangeException(nameof(v), v, null);
-		}
-	});
+	// BaserunningReportRowName stands in Converters.5.cs: the views bind it to Model.BaserunningReportRow.
 
 	public static IValueConverter BuntAttemptsRowName { get; } = new FuncValueConverter<BuntAttemptsReport.PlayType, string>(v => v == BuntAttemptsReport.PlayType.Attempts ? BaserunningReportAttempts : v == BuntAttemptsReport.PlayType.Out ? BaserunningReportOut : v == BuntAttemptsReport.PlayType.Safe ? BaserunningReportSafe : string.Empty);
 	public static IValueConverter BuntAttemptsRowTab { get; } = new FuncValueConverter<BuntAttemptsReport.PlayType, string>(v => v == BuntAttemptsReport.PlayType.Out ? BaserunningReportSwing : v == BuntAttemptsReport.PlayType.Safe ? BaserunningReportSquare : string.Empty);
@@ -1205,11 +1175,7 @@ public static partial class Converters
 
 	public static IValueConverter OpacityPitchEventByNoVideoAssetIdInEditorMode { get; } = new FuncValueConverter<IPlayTypeViewModel, double>(p => (p != null && p.VideoAssetId != null) ? 1.0 : 0.5);
 
-	/// <summary>
-	/// Full opacity when an asset id exists or when Item2 is false; only a missing id with Item2
-	/// true dims to half.
-	/// </summary>
-	public static IValueConverter OpacityByNoVideoAssetIdInEditorMode { get; } = new FuncValueConverter<(long?, bool), double>(l => (l.Item1 != null || l.Item2 == false) ? 1.0 : 0.5);
+	// OpacityByNoVideoAssetIdInEditorMode (dims a row without a video asset in editor mode) stands in Converters.8.cs: the views bind it to Model.Assets.
 
 	public static IValueConverter NumberOfAnglesMargin { get; } = new FuncValueConverter<int, Thickness>(d => d == 0 ? new Thickness(2.5, 0, 0, 0) : new Thickness());
 

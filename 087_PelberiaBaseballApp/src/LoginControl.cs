@@ -14,7 +14,6 @@ using Avalonia.Media.TextFormatting;
 using ReactiveUI;
 using Pelberia.Controls;
 using Pelberia.Baseball.Controls;
-using Pelberia.Baseball.Controls.Extensions;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Baseball.Resources;

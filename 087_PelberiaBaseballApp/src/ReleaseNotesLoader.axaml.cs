@@ -1,7 +1,6 @@
 using Avalonia.Media;
 using System.Runtime.InteropServices;
 using Avalonia.Controls;
-using Pelberia.Baseball.Core.Dependency.Initializer;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Resources.Core;
 

@@ -4,7 +4,6 @@ using Pelberia.Baseball.Controls.HeatMap.Zones;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Resources.Controls;
 using Pelberia.Core.HeatMap;
 using System;
 using System.Collections.Generic;

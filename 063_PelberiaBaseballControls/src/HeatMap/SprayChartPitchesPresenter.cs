@@ -3,7 +3,6 @@ using Avalonia.Media;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Resources.Controls;
 using Pelberia.Core.HeatMap;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Pelberia.Baseball.Data.DataFilters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using System;
 using System.CodeDom.Compiler;

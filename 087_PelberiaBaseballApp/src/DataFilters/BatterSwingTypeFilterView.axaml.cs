@@ -4,7 +4,6 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
-using Pelberia.Baseball.Model.Interfaces.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;
 

@@ -1,4 +1,4 @@
-using Pelberia.Baseball.App.Converters;
+using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Controls;
 using Avalonia;

@@ -1,7 +1,7 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
-using Pelberia.Baseball.App.Converters;
+using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;

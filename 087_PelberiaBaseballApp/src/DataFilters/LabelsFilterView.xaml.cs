@@ -1,6 +1,5 @@
 using Avalonia.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
-using Pelberia.Baseball.UIModel.UI;
 using Pelberia.Controls;
 using Pelberia.Views;
 

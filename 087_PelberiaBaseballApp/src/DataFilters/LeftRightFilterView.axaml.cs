@@ -1,8 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Diagnostics;
-using Pelberia.Baseball.App.Core.Extensions;
-using Pelberia.Baseball.Core.Extentions;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Resources.Core;

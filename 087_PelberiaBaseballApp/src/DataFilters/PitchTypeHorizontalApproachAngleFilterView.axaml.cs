@@ -6,13 +6,10 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
-using Pelberia.Baseball.App.Converters;
-using Pelberia.Baseball.App.Extensions.Avalonia;
-using Pelberia.Baseball.Core.Converters;
+using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Resources.Core;
-using Pelberia.Baseball.UIModel.Views.Extensions;
 using Pelberia.Views;
 
 namespace Pelberia.Baseball.App.DataFilters;

@@ -6,7 +6,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
-using Pelberia.Baseball.App.Converters;
+using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Resources.Core;

@@ -9,7 +9,7 @@ using Avalonia.Data.Converters;
 using Avalonia.Input;
 using ReactiveUI;
 using Splat;
-using Pelberia.Baseball.App.Converters;
+using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model;

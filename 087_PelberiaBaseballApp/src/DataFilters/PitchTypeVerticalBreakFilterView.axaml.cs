@@ -6,7 +6,6 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Views;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
-using Pelberia.Baseball.Configuration.Shared;
 using Pelberia.Baseball.App.Services;
 using ReactiveUI;
 using System.Reactive.Linq;

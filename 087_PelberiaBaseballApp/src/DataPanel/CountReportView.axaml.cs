@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
-using Pelberia.Baseball.Core.ViewModels.DataPanel.Base;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Controls;
 

@@ -5,11 +5,9 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Pelberia.Avalonia.Bindings;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.App.MultiGame;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
-using Pelberia.Baseball.Core.ViewModels.DataReports;
 using Pelberia.Views;
 using System.Linq;
 

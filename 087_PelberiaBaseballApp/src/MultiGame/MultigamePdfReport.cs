@@ -6,7 +6,6 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using Avalonia.Rendering;
 using Avalonia.VisualTree;
-using Pelberia.Baseball.App.Avalonia.Pdf;
 using Pelberia.Baseball.Controls.HeatMap;
 using Pelberia.Baseball.Core;
 using Pelberia.Baseball.Core.Services;

@@ -5,13 +5,9 @@ using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Media;
 using Avalonia.Markup.Xaml;
-using Pelberia.Baseball.App.Controls;
 using Pelberia.Baseball.App.MultiGame.VisualFilter;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Controls;
-using Pelberia.Baseball.Core.UI;
-using Pelberia.Baseball.Model.Game.Call.Helpers;
-using Pelberia.Baseball.UIModel.Graphing.MultiGame;
 using System.Linq;
 using Avalonia.Media.Immutable;
 

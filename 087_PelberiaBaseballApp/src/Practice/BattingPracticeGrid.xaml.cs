@@ -1,16 +1,11 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Configuration;
-using Pelberia.Baseball.Configuration.Setting;
 using Pelberia.Baseball.Controls;
-using Pelberia.Baseball.Core.Model.Practice;
-using Pelberia.Baseball.Model.Constants;
-using Pelberia.Baseball.Model.Formatters_;
+using static Pelberia.Baseball.Model.Constants;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
-using Pelberia.Baseball.Model.Repositories;
 using Pelberia.Baseball.Security;
-using Pelberia.Baseball.UIModel.Practice_;
 
 namespace Pelberia.Baseball.App.Practice;
 

@@ -18,11 +18,9 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Baseball.Resources.Core;
-using Pelberia.Baseball.UIModel.Games;
 using Pelberia.Controls.Behaviors;
 using Pelberia.Controls.Converters;
 using Pelberia.Views;
-using Pelberia.Views.Utilities;
 
 namespace Pelberia.Baseball.App.Practice
 {

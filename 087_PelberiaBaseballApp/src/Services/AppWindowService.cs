@@ -5,7 +5,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Platform;
 using Pelberia.Baseball.App.Extensions;
-using Pelberia.Baseball.App.Windows;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Controls.Extensions;

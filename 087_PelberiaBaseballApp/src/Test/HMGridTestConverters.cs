@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Data.Converters;
 using Avalonia.Media;
 using Pelberia.Controls.Converters;
-using Pelberia.Common.Converters;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

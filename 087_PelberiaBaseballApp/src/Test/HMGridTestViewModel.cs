@@ -3,10 +3,7 @@ using Avalonia.Media;
 using ReactiveUI;
 using Pelberia.Baseball.App.Test.Windows;
 using Pelberia.Baseball.Controls.HeatMap;
-using Pelberia.Baseball.Core.Model.Controllers;
 using Pelberia.Baseball.DataBuilders;
-using Pelberia.Baseball.DataComponents.Core.Model.Abstract;
-using Pelberia.Baseball.Security.Applications;
 using Pelberia.Common;
 using Pelberia.Core.HeatMap;
 using System;
@@ -19,7 +16,6 @@ using System.Windows.Input;
 using Avalonia.Threading;
 using Avalonia.Controls;
 using Pelberia.Baseball.DataContracts.Baseball;
-using Pelberia.Baseball.UIModel.ContractWriter;
 using Pelberia.Baseball.UIModel.HeatMap;
 
 namespace Pelberia.Baseball.App.Test

@@ -11,10 +11,10 @@ using Avalonia.Input;
 using Avalonia.LogicalTree;
 using Avalonia.Media;
 using ReactiveUI;
-using Pelberia.Baseball.Avalonia.FieldZones;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.UIModel;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Pelberia.Baseball.Controls.HeatMap.Zones;
 

@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Data;
 using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
-using Pelberia.Baseball.Model.DataPanel.Rows;
 using Pelberia.Baseball.Resources;
 using Pelberia.Controls;
 using System;

@@ -14,12 +14,10 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Styling;
-using Pelberia.Baseball.App.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Controls;
-using Pelberia.Controls.Globalization;
 
 namespace Pelberia.Baseball.App.DataPanel.BasicStats;
 

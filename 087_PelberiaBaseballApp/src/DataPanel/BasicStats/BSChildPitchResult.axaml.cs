@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Avalonia;
 using Avalonia.Data;
-using Pelberia.Baseball.Core.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Avalonia.Controls;

@@ -3,7 +3,6 @@ using Avalonia;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Controls;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.App.Controls;
 using System.Linq;
 
 namespace Pelberia.Baseball.App.DataPanel.Bunting;

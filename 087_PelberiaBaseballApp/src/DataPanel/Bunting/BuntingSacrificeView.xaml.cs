@@ -8,7 +8,6 @@ using Avalonia.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Controls;
-using Pelberia.Controls.Presentation;
 
 #endregion
 

@@ -1,8 +1,6 @@
 using Avalonia;
 using Avalonia.Data;
-using Pelberia.Baseball.App.Controller;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
-using Pelberia.Baseball.Data.DataItems;
 using Pelberia.Baseball.Model.DataPanel;
 using System.Linq;
 

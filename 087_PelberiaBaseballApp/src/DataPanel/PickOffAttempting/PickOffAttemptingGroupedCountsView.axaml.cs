@@ -5,7 +5,6 @@ using Avalonia.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Controls;
-using Synergy.Helpers;
 
 namespace Pelberia.Baseball.App.DataPanel.PickOffAttempting;
 

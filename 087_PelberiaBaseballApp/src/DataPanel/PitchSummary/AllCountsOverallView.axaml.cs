@@ -8,7 +8,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Threading;
 using ReactiveUI;
 using Serilog;
-using Pelberia.Baseball.App.Controller.Contracts.Shared;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources;

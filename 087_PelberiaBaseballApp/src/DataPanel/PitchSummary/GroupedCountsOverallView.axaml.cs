@@ -15,10 +15,7 @@ using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Controls;
 using System;
-using Pelberia.Baseball.Model.StrikeZone;
 using Pelberia.Common;
-using Pelberia.Baseball.Configuration.Core;
-using Pelberia.Baseball.Configuration.Core.DataPanel;
 
 namespace Pelberia.Baseball.App.DataPanel.PitchSummary;
 

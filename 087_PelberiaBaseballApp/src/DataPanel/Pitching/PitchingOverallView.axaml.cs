@@ -1,4 +1,3 @@
-using Pelberia.Baseball.App.ApplicationServices;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources.Core;

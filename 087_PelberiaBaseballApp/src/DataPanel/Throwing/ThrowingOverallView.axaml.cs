@@ -8,7 +8,6 @@ using Avalonia.Controls.Shapes;
 using Avalonia.Data;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
-using Pelberia.Baseball.App.Controls.Behaviors;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources;

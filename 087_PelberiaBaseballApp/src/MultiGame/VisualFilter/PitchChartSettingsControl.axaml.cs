@@ -1,6 +1,5 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Pelberia.Baseball.UIModel.Graphing.MultiGame;
 
 namespace Pelberia.Baseball.App.MultiGame.VisualFilter
     {

@@ -1,7 +1,6 @@
 using Avalonia;
 using ReactiveUI;
-using Splat.Logging;
-using Pelberia.Baseball.Core.Rosters;
+using Splat;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Math = System.Math;

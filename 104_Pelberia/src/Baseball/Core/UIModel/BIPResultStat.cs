@@ -10,7 +10,6 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.UIModel;
 using Pelberia.Baseball.UIModel.UIModel;
-using Pelberia.Common.Reactive;
 
 #endregion
 

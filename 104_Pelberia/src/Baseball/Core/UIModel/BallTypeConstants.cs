@@ -1,5 +1,4 @@
 using ReactiveUI;
-using Pelberia.Baseball.Core.Rosters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Filtering;

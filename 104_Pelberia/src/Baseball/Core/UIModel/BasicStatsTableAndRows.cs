@@ -1,32 +1,23 @@
 using Avalonia.Interactivity;
 using ReactiveUI;
-using Pelberia.Baseball.Core.Model;
-using Pelberia.Baseball.Core.UIModel.HeatMap;
 using Pelberia.Baseball.Model.DataPanel.BasicStats;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Games.Bases;
-using Pelberia.Baseball.Model.Games.BipUtils;
-using Pelberia.Baseball.Model.Games.Rules;
+using static Pelberia.Baseball.Model.Games.Bases;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.Model.MultiGame.Batters;
 using Pelberia.Baseball.UIModel;
-using Pelberia.Baseball.UIModel.PitchStats;
+using static Pelberia.Baseball.UIModel.PitchStats;
 using Pelberia.Common;
 using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
-using static Pelberia.Baseball.Core.UIModel.HeatMap.StateResetter;
 using Pelberia.Baseball.UIModel.HeatMap;
-using Pelberia.Baseball.Model.Games.GameLog;
-using Pelberia.Common.Utils.FinalEnum;
 using Pelberia.Baseball.Model.Base;
-using Pelberia.Baseball.Core.ReportPanel.Reports.Pitch.BasicStats;
-using Pelberia.Baseball.UIModel.GamesDB;
 using static Pelberia.Baseball.UIModel.HeatMap.IZoneDefinition;
 using System.Reactive;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Media;
-using Splat.Logging;
+using Splat;
 using Newtonsoft.Json;
+using PitchResult = Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult;
 
 namespace Pelberia.Baseball.Core.UIModel
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ReactiveUI;
-using Pelberia.Baseball.UIModel.PitchStats;
+using static Pelberia.Baseball.UIModel.PitchStats;
 using Pelberia.Baseball.UIModel.UIModel;
-using Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
+using static Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 

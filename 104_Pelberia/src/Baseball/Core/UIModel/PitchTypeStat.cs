@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System;
 
 using System.Collections.Generic;
@@ -6,7 +7,6 @@ using Newtonsoft.Json;
 using ReactiveUI;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
-using Pelberia.Baseball.UIModel.Annotations;
 using Pelberia.Baseball.UIModel.UIModel;
 using static Pelberia.Baseball.UIModel.PitchStats;
 

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using Newtonsoft.Json;
 using Pelberia.Baseball.Model.DataPanel.BasicStats;
 using Pelberia.Baseball.Model.Games;
@@ -5,7 +6,6 @@ using Pelberia.Baseball.Model.MultiGame;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.UIModel;
-using Pelberia.Baseball.UIModel.Annotations;
 
 // ReSharper disable once CheckNamespace
 namespace Pelberia.Baseball.Core.UIModel

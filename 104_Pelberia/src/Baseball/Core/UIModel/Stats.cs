@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using ReactiveUI;
-using Pelberia.Baseball.Core.Rosters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.UIModel.UIModel;
 using Pelberia.Common;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using ReactiveUI;
-using Pelberia.Baseball.Core.Rosters;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model.MultiGame;
 

@@ -1,5 +1,4 @@
 using Avalonia;
-using Pelberia.Baseball.Model.Advanced;
 using Pelberia.Baseball.Model.MultiGame;
 
 namespace Pelberia.Baseball.Model.Games
