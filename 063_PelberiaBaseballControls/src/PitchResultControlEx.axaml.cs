@@ -18,6 +18,26 @@ namespace Pelberia.Baseball.Controls;
 
 public partial class PitchResultControlEx : UserControl
 {
+    internal global::Avalonia.Controls.Canvas background;
+    internal global::Avalonia.Controls.Shapes.Path fieldBackground;
+    internal global::Avalonia.Controls.Shapes.Path fieldBackgroundSimple;
+    internal global::Avalonia.Controls.Canvas overlayBases;
+    internal global::Avalonia.Controls.Canvas overlayPoints;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        background = nameScope?.Find<global::Avalonia.Controls.Canvas>("background");
+        fieldBackground = nameScope?.Find<global::Avalonia.Controls.Shapes.Path>("fieldBackground");
+        fieldBackgroundSimple = nameScope?.Find<global::Avalonia.Controls.Shapes.Path>("fieldBackgroundSimple");
+        overlayBases = nameScope?.Find<global::Avalonia.Controls.Canvas>("overlayBases");
+        overlayPoints = nameScope?.Find<global::Avalonia.Controls.Canvas>("overlayPoints");
+    }
+
     public static readonly StyledProperty<PitchDisplayType> PitchDisplayTypeProperty =
         AvaloniaProperty.Register<PitchResultControlEx, PitchDisplayType>(nameof(PitchDisplayType), PitchDisplayType.RunsAndEndPlayersOnBase);
     public static readonly StyledProperty<IReadOnlyPitchEvent> PitchEventProperty =

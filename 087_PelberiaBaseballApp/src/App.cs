@@ -39,7 +39,6 @@ using Pelberia.Controls;
 using static Pelberia.Controls.DataGrid;
 using Pelberia.Controls.Wrappers;
 using Pelberia.Infrastructure.Logger.Serilog;
-using IMessageBoxViewModel = Pelberia.Baseball.Core.ViewModels.IMessageBoxViewModel;
 
 public partial class App : Application
 {

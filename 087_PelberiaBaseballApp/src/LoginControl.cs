@@ -24,6 +24,42 @@ namespace Pelberia.Baseball.App;
 
 public sealed partial class LoginControl : NavigationViewBase<ILoginViewModel>
 {
+    internal global::Avalonia.Controls.TextBlock WelcomeLabel;
+    internal global::Avalonia.Controls.TextBlock ErrorTextBlock;
+    internal global::Avalonia.Controls.CheckBox RememberMeCheckBox;
+    internal global::Avalonia.Controls.Button LoginButton;
+    internal global::Avalonia.Controls.TextBlock technicalSupportText;
+    internal global::Avalonia.Controls.TextBlock usSupportText;
+    internal global::Avalonia.Controls.TextBlock phoneLineText;
+    internal global::Avalonia.Controls.TextBlock phoneLineValueText;
+    internal global::Avalonia.Controls.TextBlock emailText;
+    internal global::Avalonia.Controls.TextBlock emailValueText;
+    internal global::Avalonia.Controls.TextBlock InternationalSupportText;
+    internal global::Avalonia.Controls.TextBlock emailISText;
+    internal global::Avalonia.Controls.TextBlock emailISValueText;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        WelcomeLabel = nameScope?.Find<global::Avalonia.Controls.TextBlock>("WelcomeLabel");
+        ErrorTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("ErrorTextBlock");
+        RememberMeCheckBox = nameScope?.Find<global::Avalonia.Controls.CheckBox>("RememberMeCheckBox");
+        LoginButton = nameScope?.Find<global::Avalonia.Controls.Button>("LoginButton");
+        technicalSupportText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("technicalSupportText");
+        usSupportText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("usSupportText");
+        phoneLineText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("phoneLineText");
+        phoneLineValueText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("phoneLineValueText");
+        emailText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("emailText");
+        emailValueText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("emailValueText");
+        InternationalSupportText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("InternationalSupportText");
+        emailISText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("emailISText");
+        emailISValueText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("emailISValueText");
+    }
+
     public LoginControl()
     {
         InitializeComponent();
@@ -55,7 +91,7 @@ public sealed partial class LoginControl : NavigationViewBase<ILoginViewModel>
     }
 
     /// <summary>
-    /// None and any unlisted value clear the text. ErrorInProgress shows a progress message from
+    /// None and any unlisted value clear the text. InfoLoginInProgress shows a progress message from
     /// Master rather than an entry from Errors.
     /// </summary>
     private void RefreshLoginErrorMesageText(TextBlock textBlock, LoginErrorMessageType errorType)
@@ -65,16 +101,16 @@ public sealed partial class LoginControl : NavigationViewBase<ILoginViewModel>
             case LoginErrorMessageType.None:
                 textBlock.Text = string.Empty;
                 break;
-            case LoginErrorMessageType.Error:
+            case LoginErrorMessageType.LoginError:
                 textBlock.Text = Errors.LoginError;
                 break;
-            case LoginErrorMessageType.ErrorNoPermissions:
+            case LoginErrorMessageType.NoPermission:
                 textBlock.Text = Errors.ErrorNoPermissions;
                 break;
-            case LoginErrorMessageType.Exception:
+            case LoginErrorMessageType.Unknown:
                 textBlock.Text = Errors.UnknownLoginError;
                 break;
-            case LoginErrorMessageType.ErrorInProgress:
+            case LoginErrorMessageType.InfoLoginInProgress:
                 textBlock.Text = Master.LoginInProgress;
                 break;
             default:

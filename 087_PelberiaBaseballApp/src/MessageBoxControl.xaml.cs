@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Common.Services;
@@ -6,6 +7,8 @@ namespace Pelberia.Baseball.App;
 
 public sealed partial class MessageBoxControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Maps each MessageIcon to a bitmap resource name for the icon binding; unlisted values take
     /// the default arm.

@@ -8,6 +8,24 @@ namespace Pelberia.Baseball.App
 {
     public partial class ReleaseNotesView : UserControl
     {
+       internal global::Avalonia.Controls.TextBlock includesChangesText;
+       internal global::Avalonia.Controls.TextBox releaseDetails;
+       internal global::Avalonia.Controls.Button releaseNotesButton;
+       internal global::Avalonia.Controls.Button closeNotesButton;
+
+       private void InitializeComponent(bool loadXaml = true)
+       {
+           if (loadXaml)
+           {
+               global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+           }
+           var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+           includesChangesText = nameScope?.Find<global::Avalonia.Controls.TextBlock>("includesChangesText");
+           releaseDetails = nameScope?.Find<global::Avalonia.Controls.TextBox>("releaseDetails");
+           releaseNotesButton = nameScope?.Find<global::Avalonia.Controls.Button>("releaseNotesButton");
+           closeNotesButton = nameScope?.Find<global::Avalonia.Controls.Button>("closeNotesButton");
+       }
+
        public ReleaseNotesView()
         {
             InitializeComponent();

@@ -2,7 +2,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using Avalonia.Input;
 using ReactiveUI;
-using ReactiveUI.Avalonia;
+using Avalonia.ReactiveUI;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;

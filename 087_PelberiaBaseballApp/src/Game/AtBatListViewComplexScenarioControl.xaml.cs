@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Controls;
@@ -11,6 +12,8 @@ namespace Pelberia.Baseball.App.Game;
 
 public partial class AtBatListViewComplexScenarioControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public AtBatListViewComplexScenarioControl()
     {
         InitializeComponent();

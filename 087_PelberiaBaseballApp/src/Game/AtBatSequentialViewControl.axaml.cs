@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -14,6 +15,8 @@ namespace Pelberia.Baseball.App.Game;
 
 public partial class AtBatSequentialViewControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Review markers are filled gray with no border and sit at the top; every other category is a
     /// hollow gray outline, 2 thick, at the bottom.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.App.Game;
@@ -11,6 +12,8 @@ namespace Pelberia.Baseball.App.Game;
 
 public sealed partial class PitchResultsLegend : UserControl
 { 
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public PitchResultsLegend()
     {
         this.InitializeComponent(); 

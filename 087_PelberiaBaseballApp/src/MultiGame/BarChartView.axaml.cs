@@ -19,7 +19,7 @@ public sealed class ChartTypeComboBox : UserControl
     {
         if (loadXaml)
         {
-            global::Avalonia.Markup.Xaml.XamlLoader.Load(this);
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
         }
 
         var nameScopeFromSelf = this.FindNameScope();

@@ -4,7 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml;
-using ReactiveUI.Avalonia;
+using Avalonia.ReactiveUI;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Controls;

@@ -26,5 +26,14 @@ namespace Pelberia.Baseball.Model.Games {
 
         [UsedImplicitly]
         HitByPitch,
+
+        // The categories the legends, icons and the at-bat sequence views name besides the ones above.
+        Unknown,
+        Strike,
+        SwingAndMiss,
+        MarkedSwingAndMiss,
+        Contact,
+        Review,
+        AtBat,
     }
 }
