@@ -9,6 +9,8 @@ using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Common.Security;
 using Pelberia.VideoPlayer.Core;
+using IVideoPlayer = Pelberia.VideoPlayer.Core.IVideoPlayer;
+using VideoQuality = Pelberia.Baseball.Video.VideoQuality;
 
 #pragma warning disable CS0169
 #pragma warning disable CS0414

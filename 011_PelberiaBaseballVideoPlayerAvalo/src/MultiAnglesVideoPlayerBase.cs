@@ -19,6 +19,8 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.VideoPlayer.Core;
+using VideoQuality = Pelberia.Baseball.Video.VideoQuality;
+using VideoState = Pelberia.VideoPlayer.Core.VideoState;
 using Pelberia.Baseball.VideoPlayer.Avalonia.Factories;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia {
@@ -113,7 +115,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
 
         private double _totalDelta = 0.0d;
 
-        private VideoQuality _videoQuality = VideoQuality.UltraHigh;
+        private VideoQuality _videoQuality = VideoQuality.Highest;
 
         private PlayersLayout _videoScreenMode = PlayersLayout.None;
 
@@ -1010,10 +1012,28 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
         public void SetSyncPoint(double seek) {
         }
 
-        public (string asset, TimeSpan start, TimeSpan stop) GetAssetAndPosition(TimeSpan position) {
+        public (string assetId, TimeSpan assetPosition, TimeSpan totalDuration) GetAssetAndPosition(TimeSpan position) {
             var (asset, start, stop) = _player.GetAssetAndPosition(position);
             return (asset?.Tag as string, start, stop);
         }
+
+        /// <summary>
+        /// Sets whether each item of the loaded playlist starts playing when it is reached, as the
+        /// single player does.
+        /// </summary>
+        public bool AutoPlayAllAssets {
+            set {
+                foreach (var item in _player.Playlist) {
+                    item.AutoPlay = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Loads the one asset that the editor works on, without starting it, at the given quality.
+        /// </summary>
+        public Task LoadPlaylistForEditMode(VideoAsset videoAsset, VideoQuality videoQuality) =>
+            LoadPlayList(new[] { videoAsset }, autoPlay: false, reload: true, videoQuality: videoQuality, selected: videoAsset);
 
         #region events
         public event EventHandler<AssetEndedEventArgs> AssetEnded;
@@ -1845,7 +1865,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                     IReadOnlyCollection<VideoAsset> videoAssets,
                     bool autoPlay = true,
                     bool reload = false,
-                    VideoQuality videoQuality = VideoQuality.UltraHigh,
+                    VideoQuality videoQuality = VideoQuality.Highest,
                     VideoAsset selected = null,
                     bool tryPreserveState = true,
                     bool setCurrentAngle = true,
@@ -2106,7 +2126,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
         }
 
         public virtual Task LoadPlaylistUnsynced(IEnumerable<VideoAsset> videoAssets, bool reload = true,
-            VideoQuality videoQuality = VideoQuality.UltraHigh, VideoAsset selected = null) {
+            VideoQuality videoQuality = VideoQuality.Highest, VideoAsset selected = null) {
             return Task.CompletedTask;
         }
 

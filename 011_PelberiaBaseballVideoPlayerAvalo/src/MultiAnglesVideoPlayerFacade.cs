@@ -256,7 +256,7 @@ public class MultiAnglesVideoPlayerFacade : MultiAnglesVideoPlayerBase, IUIMulti
 
     public TimeSpan EditModeInOutPointOffset => TimeSpan.Zero;
 
-    public Dictionary<VideoCameraAngle, IEnumerable<(string assetId, TimeSpan? offset)>> GameAssetsInfo { get; set; }
+    public Dictionary<VideoCameraAngle, IEnumerable<(string name, TimeSpan? startVideoBeforeInPoint)>> GameAssetsInfo { get; set; }
     public string[] SelectedPlaylistItemAssetIds => Array.Empty<string>();
     #endregion
 }

@@ -12,12 +12,16 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Avalonia.Threading;
 using ReactiveUI;
+using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Common;
 using Pelberia.Common.Security;
 using Pelberia.VideoPlayer.Core;
+using VideoQuality = Pelberia.Baseball.Video.VideoQuality;
+using VideoState = Pelberia.VideoPlayer.Core.VideoState;
+using IVideoPlayer = Pelberia.VideoPlayer.Core.IVideoPlayer;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {
@@ -27,7 +31,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 
         private readonly string _assetUri = "https://asset.video.example/{0}/hls/master.m3u8";
 
-        public VideoQuality VideoQuality { get; set; } = VideoQuality.QualityHD;
+        public VideoQuality VideoQuality { get; set; } = VideoQuality.High;
         private Func<VideoAsset, VideoAsset, bool> _assetComparator = VideoAssetEqualityComparers.Default;
 
         protected readonly IAuthenticationService AuthenticationService;
@@ -958,7 +962,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             IReadOnlyCollection<VideoAsset> videoAssets, 
             bool autoPlay = true, 
             bool reload = false,
-            VideoQuality videoQuality = VideoQuality.QualityHD,
+            VideoQuality videoQuality = VideoQuality.High,
             VideoAsset selected = null,
             bool tryPreserveState = true,
             bool setCurrentAngle = true,
@@ -1570,7 +1574,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         {
         }
 
-        public (string AssetId, TimeSpan AssetPosition, TimeSpan ComponentStartTime) GetAssetAndPosition(TimeSpan position)
+        public (string assetId, TimeSpan assetPosition, TimeSpan totalDuration) GetAssetAndPosition(TimeSpan position)
         {
             var (component, compPosition, componentStartTime) = _player.GetAssetAndPosition(position);
             return (component?.Tag as string, compPosition, componentStartTime);

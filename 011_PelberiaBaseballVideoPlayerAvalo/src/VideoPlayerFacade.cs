@@ -14,7 +14,6 @@ using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Common.Security;
 using Pelberia.VideoPlayer.FFME.Avalonia;
-using static Pelberia.Baseball.VideoPlayer.VideoPlayer;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia;
 

@@ -6,51 +6,7 @@ using Pelberia.Baseball.Core.UIModel;
 
 namespace Pelberia.Baseball.Controls.HeatMap;
 
-/// <summary>
-/// A base class for all spraychart control
-/// </summary>
-/// <typeparam name="TPitch"></typeparam>
-/// <typeparam name="TPitchClass"></typeparam>
-public class SprayChartControlBase<TPitch, TPitchClass> : HMPositionListBox
-where TPitch : IMapAtBatEventEx
-where TPitchClass : HMPitchClassBase<TPitch>
-{
-    /// <summary>
-    /// Returns the area that was selected.
-    /// </summary>
-    /// <returns></returns>
-    public Rect GetAreaSelection() => _sprayPresenter?.GetAreaSelection() ?? new Rect();
-
-    
-    /// <summary>
-    /// Assigned by derived classes in OnApplyTemplate; stays null until then, so every member here
-    /// checks it.
-    /// </summary>
-    protected SprayPitchesPresenterBase<TPitch, TPitchClass>? _sprayPresenter;
-
-    /// <summary>
-    /// Clean the current selection area and resets the selection
-    /// </summary>
-    public void CleanAreaSelection()
-    {
-        if (_sprayPresenter is null)
-            return;
-        // Clears the area and then redraws, so the cleared area disappears at once.
-        _sprayPresenter.CleanSelectionArea();
-        _sprayPresenter.InvalidateRenderer();
-    }
-
-    /// <summary>
-    /// Gets the saved area selection and update the current selection.
-    /// </summary>
-    public void RestoreSavedAreaSelection()
-    {
-        if (_sprayPresenter is null)
-            return;
-        // Unlike CleanAreaSelection, no redraw is requested here.
-        _sprayPresenter.GetSavedSelectionsArea();
-    }
-}
+// SprayChartControlBase<TPitch, TPitchGroup> (area selection, zoom and the presenter) stands in SprayChartControlBase.cs.
 
 /// <summary>
 /// A control that displays all pitches and shows heat maps of the position of the pitches in the strike zone

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Baseball.Core.UIModel;
 using ReactiveUI;
 using Avalonia;
