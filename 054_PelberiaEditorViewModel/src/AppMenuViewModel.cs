@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Pelberia.Client.Color;
 using Pelberia.Client.Security.Authentication;
 using Pelberia.Client.Skia.Services;
 using DynamicData;
@@ -7,30 +6,23 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.Infrastructure.Composition;
-using Pelberia.Editor.Infrastructure.Dialog;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Model.Messages;
 using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Editor.Utility.Dialog;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
-using Pelberia.Editor.ViewModel.Panels.Tags;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Telemetry;
 using LanvaLix.Editor;
-using Pelberia.Security.Identity.Protocol;
-using Pelberia.Security.Identity.Protocol.Messages;
 using System.ComponentModel;
 using Constants = Pelberia.Editor.ViewModel.Constants;
-using Pelberia.Editor.ViewModel.Helper.Configuration;
 
 namespace Pelberia.Editor.ViewModel
 {

@@ -8,16 +8,9 @@ using Newtonsoft.Json;
 using ReactiveUI;
 using Serilog;
 using Splat;
-using Pelberia.Client.Core.Events;
-using Pelberia.Client.Core.Events.Modules;
-using Synergy.Document;
 using Pelberia.Editor.Model.Configuration;
-using Pelberia.Editor.Model.Configuration.PlaySettings;
 using Pelberia.Editor.Model.Content.Interfaces;
-using Pelberia.Editor.Model.Content.Interfaces.Edits;
-using Pelberia.Editor.Model.Interfaces.Configuration;
 using Pelberia.Editor.ViewModel.Interfaces;
-using Synergy.Presentation;
 
 namespace Pelberia.Editor.ViewModel;
 

@@ -1,5 +1,4 @@
 using ReactiveUI;
-using Pelberia.Editor.Model.Content.Interfaces.Edits;
 
 namespace Pelberia.Editor.ViewModel;
 

@@ -1,6 +1,5 @@
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
-using Pelberia.Themes.Avalonia.ViewModels;
 
 namespace Pelberia.Editor.ViewModel;
 

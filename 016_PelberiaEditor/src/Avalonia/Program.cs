@@ -19,16 +19,12 @@ using ReactiveUI;
 using NativeComponents.Architecture;
 using NativeComponents.Vk.Core;
 using NativeComponents.ResourceUtilities.Absractions;
-using Pelberia.Editor.Services.Thumbnails;
 using Pelberia.Editor.Services.LocalData;
-using Pelberia.Client.Security.IdentityServer.Components;
 using Pelberia.Client.Security;
 using NativeComponents.Binding;
 using Pelberia.Editor.Avalonia;
 using Avalonia.Media;
 using Avalonia.Threading;
-using Pelberia.Editor.Control;
-using Pelberia.Editor.Stores;
 using SPLASH_COLOR = Pelberia.Editor.Infrastructure.Models.ConvertColor.Color;
 
 namespace Pelberia.Editor.Avalonia

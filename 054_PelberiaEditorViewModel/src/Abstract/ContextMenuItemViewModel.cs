@@ -4,7 +4,6 @@ using System.Windows.Input;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Client.Skia.Services;
-using Synergy.Localization.UI;
 
 namespace Pelberia.Editor.ViewModel.Abstract;
 

@@ -1,10 +1,7 @@
 using Pelberia.Editor.ViewModel.Brokers;
-using Pelberia.Editor.ViewModel.Dialogs.Components;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.Model;
-using Pelberia.Editor.Infrastructure.Enums;
 using Pelberia.Editor.Infrastructure.Interfaces;
-using Pelberia.Editor.Model.EventLog;
 using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Tools;
@@ -13,7 +10,6 @@ using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading;
-using Pelberia.Editor.ViewModel.Extensions.KeyBinding;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using DynamicData;
 using DynamicData.Binding;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
-using Pelberia.Editor.Infrastructure.Logging;
 using Pelberia.Editor.Infrastructure.Mvvm;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Enums;

@@ -29,9 +29,6 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 using LanvaLix.Sport;
-using Synergy.Utils;
-using Synergy.Utils.LifetimeManagement;
-using Synergy.Utils.LifetimeManagement.Clean;
 using Unit = System.Reactive.Unit;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;

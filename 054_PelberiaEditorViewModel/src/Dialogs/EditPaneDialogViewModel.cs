@@ -9,7 +9,6 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
-using Pelberia.Editor.ViewModel.ViewModel.Properties;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

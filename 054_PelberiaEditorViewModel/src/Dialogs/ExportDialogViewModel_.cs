@@ -1,4 +1,3 @@
-using Pelberia.Editor.Model.Api;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

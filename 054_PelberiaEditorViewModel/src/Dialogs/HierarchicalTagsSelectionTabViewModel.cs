@@ -8,7 +8,6 @@ using ReactiveUI;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
-using Pelberia.Client.Core;
 using Pelberia.Client.Media.Core;
 using Pelberia.Editor.Mvvm;
 using LanvaLix;

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Pelberia.Client.Core.EventSourcing;
 using Pelberia.Data.Commands;
-using Pelberia.Data.Commands.xml.Asset.ActionCodes;
 using Pelberia.Editor.Infrastructure.Composition;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Enums;
-using Pelberia.Editor.Model.Import;
 using Pelberia.Editor.ViewModel.Abstract;
-using Pelberia.Editor.ViewModel.ViewModel.Share;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

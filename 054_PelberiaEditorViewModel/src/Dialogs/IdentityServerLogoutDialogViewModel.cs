@@ -1,11 +1,8 @@
 using System;
 using JetBrains.Annotations;
 using Pelberia.Data.Web;
-using Pelberia.Editor.Domain.Events;
-using Pelberia.Editor.Infrastructure.Mvvm.Dialogs;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Security;
-using Pelberia.Editor.Services.Security.Document;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Client.Security.Authentication;

@@ -9,12 +9,6 @@ using System.Threading.Tasks;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Editor.ViewModel.Dialogs.Components;
-using Pelberia.Editor.ViewModel.ViewModel.Editor.RecentVideos;
-using Pelberia.Editor.ViewModel.ViewModel.Editor.Statistics;
-using Pelberia.Editor.ViewModel.ViewModel.Exporting;
-using Pelberia.Editor.ViewModel.ViewModel.Local;
-using Pelberia.Editor.ViewModel.ViewModel.Publishing;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -8,16 +8,10 @@ using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
-using Pelberia.Editor.ViewModel.ViewModel.Playlist;
-using Pelberia.Editor.ViewModel.ViewModel.Preview;
-using Pelberia.Editor.ViewModel.ViewModel.Timeline;
-using Pelberia.Editor.ViewModel.ViewModel.Timeline.TOE;
 using ReactiveUI;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Editor.ViewModel.ViewModel.Media;
-using Pelberia.Editor.ViewModel.ViewModel.Project;
 using Pelberia.Editor.Model;
-using Pelberia.Editor.Model.Collections;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

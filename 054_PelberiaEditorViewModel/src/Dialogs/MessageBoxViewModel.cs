@@ -1,9 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
-using Pelberia.Editor.LinkResolver.Models;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Extensions;
-using Pelberia.Editor.ViewModel.Internal;
 using ReactiveUI.SourceGenerators;
 using ReactiveUI;
 

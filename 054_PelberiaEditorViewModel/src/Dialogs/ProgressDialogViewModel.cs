@@ -4,7 +4,6 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using ReactiveUI.Validation.Extensions;
 using Pelberia.Editor.Mvvm;
-using Pelberia.Editor.Resources;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Brokers;
 using Serilog;

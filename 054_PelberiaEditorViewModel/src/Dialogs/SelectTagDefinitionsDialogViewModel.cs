@@ -5,7 +5,6 @@ using System.Linq;
 using Pelberia.Asset.ExternalAssetService.Models;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
-using Pelberia.Client.Core;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.ViewModel.Brokers;

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Reactive;
 using Pelberia.Data;
-using Pelberia.Data.Security;
 using DynamicData;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Composition;
@@ -12,7 +11,6 @@ using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Services.TeamMemberLabeling;
 using Pelberia.Editor.ViewModel.ViewModel.TeamMemberLabeling;
 using LanvaLix.Security;
-using Pelberia.Security.Authorization;
 using ReactiveUI;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;

@@ -1,7 +1,6 @@
 using System;
 using ReactiveUI;
 using Pelberia.Client.Skia.Services;
-using Pelberia.Controls.Base;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Model.Configuration;

@@ -16,7 +16,6 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using LanvaLix.Editor;
-using Pelberia.Security.ViewModel;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

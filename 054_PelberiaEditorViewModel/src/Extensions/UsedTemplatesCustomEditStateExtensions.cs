@@ -1,4 +1,3 @@
-using Pelberia.Client.Controls.Tagging.ViewModels.Panels;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Editor.Infrastructure.Extensions;

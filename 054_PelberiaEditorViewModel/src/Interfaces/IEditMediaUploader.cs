@@ -1,4 +1,3 @@
-using Pelberia.Editor.Model.Media.UploadModels;
 using Pelberia.Editor.Model;
 using Pelberia.Data;
 using LanvaLix;

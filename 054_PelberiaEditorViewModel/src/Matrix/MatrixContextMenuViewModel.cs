@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Reactive;
 using ReactiveUI;
 using Pelberia.Client.Controls.Skia.ViewModels;
-using Pelberia.Client.Skia.Infrastructure;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Panels;

@@ -3,7 +3,6 @@ using System;
 using ReactiveUI;
 using Pelberia.Client.Media;
 using Pelberia.Editor.Infrastructure.Extensions;
-using Pelberia.Editor.Model.Constants;
 using LanvaLix.Assets;
 
 namespace Pelberia.Editor.ViewModel.Media;

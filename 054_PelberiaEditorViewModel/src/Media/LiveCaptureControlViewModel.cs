@@ -16,7 +16,6 @@ using LanvaLix.Editor;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.Infrastructure.Composition;
-using Pelberia.Editor.Infrastructure.ViewModel;
 
 namespace Pelberia.Editor.ViewModel.Media;
 

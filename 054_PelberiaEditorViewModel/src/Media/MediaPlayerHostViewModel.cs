@@ -9,7 +9,6 @@ using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.ViewModel.ViewModel.Media;
-using Synergy.Logging;
 
 namespace Pelberia.Editor.ViewModel.Media;
 

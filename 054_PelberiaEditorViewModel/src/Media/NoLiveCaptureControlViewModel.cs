@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using ReactiveUI;
 using System.Runtime.CompilerServices;
-using Pelberia.Editor.Model.Playback.Capturing;
 using Pelberia.Editor.Mvvm;
 
 namespace Pelberia.Editor.ViewModel.Media;

@@ -3,7 +3,6 @@ using System.Linq;
 using ReactiveUI;
 using System.Threading.Tasks;
 using Avalonia.Media;
-using Pelberia.Controls.Base.Interfaces;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Abstract;

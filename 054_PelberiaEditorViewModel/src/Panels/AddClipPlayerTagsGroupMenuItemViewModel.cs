@@ -1,5 +1,4 @@
 using Pelberia.Editor.ViewModel.Extensions;
-using Pelberia.Editor.ViewModel.SourceManager;
 using LanvaLix.Tagging;
 using System;
 using System.Collections.Generic;

@@ -19,14 +19,12 @@ using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
-using Pelberia.Editor.Media;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Themes.Services.WindowHost.Messages;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

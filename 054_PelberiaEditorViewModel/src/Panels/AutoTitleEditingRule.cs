@@ -1,9 +1,7 @@
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
-using Pelberia.Editor.ViewModel.Dialogs.Abstract;
 using Pelberia.Editor.ViewModel.Panels.Timeline;
-using Pelberia.Editor.ViewModel.Panels.Timeline.Clips;
 using static Pelberia.Editor.Services.Interfaces.LocalizeDictionary;
 using System.Threading.Tasks;
 using System.Collections.Generic;

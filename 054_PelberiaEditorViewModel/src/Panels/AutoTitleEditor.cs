@@ -7,11 +7,9 @@ using DynamicData.Kernel;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.ViewModel.Dialogs.Controls;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Resources;
-using Pelberia.Editor.ViewModel.TextOverlays;
 using Pelberia.Editor.ViewModel.Services;
 
 namespace Pelberia.Editor.ViewModel.Panels

@@ -26,7 +26,6 @@ using System.Threading.Tasks;
 using IEventManager = Pelberia.Editor.Infrastructure.Events.IEventManager;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.SourceManager;
-using Pelberia.Editor.Infrastructure.SourceManager.Models;
 using Pelberia.Editor.Model.Content;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Extensions;

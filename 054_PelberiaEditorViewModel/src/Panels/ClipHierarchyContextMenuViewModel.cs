@@ -13,7 +13,6 @@ using Pelberia.Data.Commands;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;
 using Pelberia.Editor.Model.Configuration;
-using Pelberia.Editor.Model.Content.Events;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Model.Services.Interfaces;

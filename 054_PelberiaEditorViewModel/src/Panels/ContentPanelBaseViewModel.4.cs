@@ -1,5 +1,4 @@
 using System;
-using Synergy.Extensions;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -23,7 +22,6 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Resources;
-using Synergy.Logging;
 using Pelberia.Client;
 using Pelberia.Editor.Services.Content;
 using Pelberia.Editor.Services.Interfaces;

@@ -13,33 +13,23 @@ using Pelberia.Data;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Extensions;
-using Pelberia.Editor.Infrastructure.Helpers;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.Mvvm;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Content;
 using Pelberia.Editor.Model.Content.Interfaces;
-using Pelberia.Editor.Model.Content.RowModels;
-using Pelberia.Editor.Model.Constants;
-using Pelberia.Editor.Model.Data.Configuration.Preferences;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Model.Sequencer;
 using Pelberia.Editor.Model.Services;
 using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Model.Tagging;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services.Content;
-using Pelberia.Editor.Services.Interfaces.ContentLifecycleManagement;
-using Pelberia.Editor.ViewModel.Adaptors;
-using Pelberia.Editor.ViewModel.Data.Filtering;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
-using Pelberia.Editor.ViewModel.Mvvm;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Services;
-using Synergy.EditorUtilities.Clips;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

@@ -8,7 +8,6 @@ using Pelberia.Client.Controls.Timeline;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Queries;
-using Pelberia.Editor.Infrastructure.Interfaces.NotifyPropertyChanged;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services.Sport;

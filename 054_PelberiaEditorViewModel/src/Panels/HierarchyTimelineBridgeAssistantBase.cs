@@ -13,7 +13,6 @@ using Pelberia.Editor.ViewModel.Panels.Timeline;
 using Pelberia.Editor.ViewModel.Timeline;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
-using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ViewMenus.Events;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;

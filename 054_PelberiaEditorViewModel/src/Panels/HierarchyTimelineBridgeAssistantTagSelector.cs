@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
-using Pelberia.Editor.Model.Internal;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Timeline;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Synergy.Components.Contracts;
 using Pelberia.Data;
 using Pelberia.Editor.Data;
 using Pelberia.Editor.Infrastructure.Content;
 using Pelberia.Editor.Model;
-using Pelberia.Editor.Model.DataTemplate;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Model.Playback;

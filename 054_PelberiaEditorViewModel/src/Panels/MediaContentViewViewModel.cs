@@ -17,7 +17,6 @@ using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Content.Interfaces;
-using Pelberia.Editor.Model.Entities;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Model.Interfaces;

@@ -15,7 +15,6 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Brokers;
-using Pelberia.Editor.ViewModel.Helpers;
 using Pelberia.Editor.ViewModel.Utilities;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;

@@ -1,8 +1,6 @@
 using Pelberia.Client.Skia.Shapes.Abstraction.ShotChart;
 using Pelberia.Data;
-using Pelberia.Editor.Data.Extensions;
 using Pelberia.Editor.Data.Model;
-using Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Mvvm;
@@ -11,9 +9,7 @@ using Pelberia.Editor.Services.Sport;
 using Pelberia.Editor.Services.Tagging;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Interfaces;
-using Pelberia.Editor.ViewModel.Panels.Clips.Messaging;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters;
-using Pelberia.Editor.ViewModel.ViewModel.Panels.Taggables.Interfaces;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
 using System;

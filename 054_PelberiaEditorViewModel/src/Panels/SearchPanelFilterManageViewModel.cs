@@ -3,17 +3,14 @@ using Pelberia.Data;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Mvvm;
-using Pelberia.Editor.Services.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Services.SearchPanelFilters;
-using Pelberia.Editor.ViewModel.Stage;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using AvaloniaApp = global::Avalonia.Application;
 using Avalonia.Threading;
-using Pelberia.Editor.ViewModel.Services.SearchPanelFilters.Interfaces;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

@@ -7,7 +7,6 @@ using CustomEditSequencerBridge;
 using Pelberia.Editor.Model;
 using System;
 using Pelberia.Client.Media;
-using Pelberia.Editor.Model.Mapping;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -27,7 +27,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
-using Pelberia.Editor.ViewModel.Panels.Content;
 using Pelberia.Editor.ViewModel.Panels.Folders;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Services;

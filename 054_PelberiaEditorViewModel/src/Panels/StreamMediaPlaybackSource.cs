@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pelberia.Client.Media;
-using Pelberia.Editor.Core;
 using Pelberia.Editor.Data;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;

@@ -21,7 +21,6 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.Sport;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Model;
-using Pelberia.Editor.ViewModel.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Timeline;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix.Assets;

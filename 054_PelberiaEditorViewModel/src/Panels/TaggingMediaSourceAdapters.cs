@@ -6,7 +6,6 @@ using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Services.Tagging;
-using Pelberia.Editor.ViewModel.Panels.Interfaces;
 using LanvaLix.Tagging;
 
 namespace Pelberia.Editor.ViewModel.Panels;

@@ -24,7 +24,6 @@ using Pelberia.Editor.Data;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
-using Pelberia.Editor.Model.Content.Export;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Services.Media;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using DynamicData.Kernel;
 using ReactiveUI;
-using Synergy.Base;
 using Pelberia.Client;
 using Pelberia.Client.Controls.Slider;
 using Pelberia.Client.Controls.Timeline;
@@ -12,26 +11,19 @@ using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
-using Pelberia.Editor.Infrastructure.Types;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Model.Mvvm.Errors;
-using Pelberia.Editor.Security;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Content;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.Sports;
 using Pelberia.Editor.Services.Tagging;
 using Pelberia.Editor.ViewModel.Brokers;
-using Pelberia.Editor.ViewModel.Confirmations;
 using Pelberia.Editor.ViewModel.Dialogs.TextOverlays;
 using Pelberia.Editor.ViewModel.Interfaces;
-using Pelberia.Editor.ViewModel.Panels.Controls;
-using Pelberia.Editor.ViewModel.Panels.Events;
 using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.Services.TempEditAutoSaving;
-using LanvaLix.VideoEditor;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -18,7 +18,6 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Services.Export;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
-using Synergy.Extensions.Linq;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
 using System;

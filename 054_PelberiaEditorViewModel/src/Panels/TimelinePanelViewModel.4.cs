@@ -1,6 +1,5 @@
 using Avalonia;
 using Avalonia.Media;
-using Pelberia.Asset.ExternalAssetService.Models.Tagging;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Client.Media;
@@ -11,7 +10,6 @@ using Pelberia.Data;
 using Pelberia.Data.Utils;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Extensions;
-using Pelberia.Editor.Infrastructure.SourceManager.Interfaces;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Extensions;
@@ -22,18 +20,12 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
-using Pelberia.Editor.ViewModel.ViewModels;
-using Pelberia.Editor.ViewModel.ViewModels.Panels;
-using Pelberia.Editor.ViewModel.ViewModels.Surface.Panels;
 using Pelberia.Editor.ViewModel.Model;
 using LanvaLix;
 using LanvaLix.Assets;
 using LanvaLix.Editor;
-using LanvaLix.Hubs;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
-using Synergy.Model;
-using Synergy.Model.Highlights;
 
 
 namespace Pelberia.Editor.ViewModel.Panels;

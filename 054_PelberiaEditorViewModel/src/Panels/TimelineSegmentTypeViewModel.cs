@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using ReactiveUI;
 using Pelberia.Data;
-using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModels;
 
 
 namespace Pelberia.Editor.ViewModel.Panels;

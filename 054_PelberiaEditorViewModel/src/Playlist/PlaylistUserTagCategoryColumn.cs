@@ -4,7 +4,6 @@ using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Model.Playlist;
-using Pelberia.Editor.Model.Navigation;
 using Pelberia.Editor.ViewModel.Extensions;
 
 namespace Pelberia.Editor.ViewModel.Playlist;

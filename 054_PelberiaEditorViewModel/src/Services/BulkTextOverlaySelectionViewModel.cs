@@ -10,7 +10,6 @@ using ReactiveUI.Validation.Helpers;
 using Pelberia.Client.Controls.TextOverlay.Serialization.Persistence;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Editor.Infrastructure.Mvvm;
-using Pelberia.Editor.Infrastructure.Mvvm.Extensions;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel;

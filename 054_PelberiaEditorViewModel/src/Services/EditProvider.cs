@@ -4,7 +4,6 @@ using Pelberia.Data.Commands;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using LanvaLix.Editor;
-using LanvaLix.Infrastructure;
 
 namespace Pelberia.Editor.ViewModel.Services;
 

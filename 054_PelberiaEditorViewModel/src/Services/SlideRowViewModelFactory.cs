@@ -1,5 +1,4 @@
 using Pelberia.Editor.Infrastructure.Content;
-using Pelberia.Editor.Infrastructure.Content.Slides;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Mvvm;

@@ -9,7 +9,6 @@ using Pelberia.Editor.Infrastructure.Extensions;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
-using LanvaLix.Tagging.Extensions;
 
 namespace Pelberia.Editor.ViewModel.Timeline;
 

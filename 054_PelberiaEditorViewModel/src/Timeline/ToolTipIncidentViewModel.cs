@@ -6,8 +6,6 @@ using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Client.Skia.ViewModels;
 using Pelberia.Editor.ViewModel.Model;
-using Pelberia.Editor.ViewModel.ViewModel.Panels.Viewer;
-using LanvaLix.UsageLog;
 
 namespace Pelberia.Editor.ViewModel.Timeline;
 

@@ -1,7 +1,5 @@
 using System.Reactive.Linq;
 using ReactiveUI;
-using Synergy.Capture;
-using Synergy.Capture.Abstractions;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.Services;

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using DynamicData.Kernel;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
-using Pelberia.Controls.Base;
 using Pelberia.Editor.ViewModel.Abstract;
 
 namespace Pelberia.Editor.ViewModel.Tools;

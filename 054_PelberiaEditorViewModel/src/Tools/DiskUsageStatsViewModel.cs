@@ -8,7 +8,6 @@ using DynamicData.Kernel;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Client;
-using Pelberia.Client.Controls.Timeline.Surface;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Utilities;
 using Pelberia.Editor.Mvvm;

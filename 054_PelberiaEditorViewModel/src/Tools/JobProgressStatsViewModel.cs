@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
-using Pelberia.Client.Controls.Timeline.Surface;
 using Pelberia.Editor.ViewModel.Interfaces;
 
 namespace Pelberia.Editor.ViewModel.Tools;

@@ -9,11 +9,8 @@ using Avalonia;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 
-using Pelberia.Editor.Infrastructure.Availability;
 using Pelberia.Editor.Infrastructure.Services.Media.Local;
-using Pelberia.Editor.Infrastructure.Services.Media.Online;
 using Pelberia.Editor.Infrastructure.Services.HyperStore.Syncing;
-using Pelberia.Editor.Model.Media.Online;
 
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Abstract;

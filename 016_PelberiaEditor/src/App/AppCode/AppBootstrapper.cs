@@ -1,7 +1,6 @@
 using Pelberia.Editor.App.AppCode;
 using Pelberia.Editor.App.Services;
 using Pelberia.Editor.Avalonia.Mac.Services;
-using Pelberia.Editor.Avalonia.Mac.Services.Interfaces;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;

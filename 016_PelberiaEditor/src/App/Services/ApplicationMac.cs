@@ -17,7 +17,6 @@ using Pelberia.Data.Storage;
 using Pelberia.Editor.App.AppCode;
 using Pelberia.Editor.Avalonia.Mac.Services;
 using Pelberia.Editor.Infrastructure.Events;
-using Pelberia.Editor.Infrastructure.Events.Events;
 using Pelberia.Editor.Model;
 
 namespace Pelberia.Editor.App.Services;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
-using Pelberia.Client.Controls.TextOverlay.ViewModels.ValueObjects;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Enums;
-using Pelberia.Client.Skia.Shapes.Extensions;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using SkiaSharp;
 

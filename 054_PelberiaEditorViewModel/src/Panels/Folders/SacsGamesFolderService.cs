@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using DynamicData;
 using DynamicData.Kernel;
-using Pelberia.Asset.Api.Model.Sacs;
 using Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1;
 using Pelberia.Data;
 using Pelberia.Editor.ViewModel.Services.Sacs;

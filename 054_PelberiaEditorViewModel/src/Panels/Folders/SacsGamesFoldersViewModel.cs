@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Pelberia.Editor.ViewModel.Messages;
-using Pelberia.Editor.ViewModel.ViewModel.Panels.Tiles;
-using Pelberia.Editor.ViewModel.Messages.SacsGames;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelberia.Editor.ViewModel.Abstract;
-using Pelberia.Editor.ViewModel.ViewModel.Panels.Tiles;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;
 

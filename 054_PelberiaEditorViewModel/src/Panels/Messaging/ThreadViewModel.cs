@@ -7,8 +7,6 @@ using ReactiveUI.SourceGenerators;
 using Pelberia.Client;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Services.Messaging;
-using Pelberia.Editor.ViewModel.Services.Messaging.External;
-using Pelberia.Editor.ViewModel.Services.Messaging.Model;
 using LanvaLix;
 using LanvaLix.Security;
 

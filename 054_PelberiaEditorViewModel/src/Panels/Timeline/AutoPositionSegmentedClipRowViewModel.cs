@@ -2,7 +2,6 @@ using System;
 
 using Pelberia.Client.Media;
 using Pelberia.Data;
-using Pelberia.Editor.Data.Interfaces;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
 using Pelberia.Editor.Mvvm;

@@ -1,7 +1,6 @@
 using System;
 
 using Pelberia.Data;
-using Pelberia.Editor.Data.Interfaces;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services.Interfaces;

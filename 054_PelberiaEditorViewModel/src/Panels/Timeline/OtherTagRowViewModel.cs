@@ -1,4 +1,3 @@
-using Pelberia.Client.Controls.Timeline.Contracts;
 using Pelberia.Client.Controls.Timeline.Primitives;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
 using LanvaLix.Tagging;

@@ -1,6 +1,5 @@
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Timeline;
-using Pelberia.Client.Controls.Timeline.Contracts;
 using Pelberia.Client.Controls.Timeline.Primitives;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
 using LanvaLix.Tagging;

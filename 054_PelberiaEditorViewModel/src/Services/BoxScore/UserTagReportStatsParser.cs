@@ -1,12 +1,10 @@
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
-using Pelberia.Editor.Model.BoxScore;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Model.BoxScore;
 using Pelberia.Editor.ViewModel.Panels;
 using LanvaLix.Editor;
-using LanvaLix.Styleboard;
 using LanvaLix.Tagging;
 using System.Collections.Generic;
 using System.Linq;

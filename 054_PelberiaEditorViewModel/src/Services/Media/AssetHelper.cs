@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Serilog;
 using Pelberia.Client.Media;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
-using Pelberia.Editor.Infrastructure.Services.Media.State;
 
 namespace Pelberia.Editor.ViewModel.Services.Media
 {

@@ -3,7 +3,6 @@ using Pelberia.Client.Reporting.Generating;
 using Pelberia.Data;
 using Pelberia.Data.Queries;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Services.Reporting;
 using Pelberia.Editor.Services.Sports;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Model;

@@ -7,7 +7,6 @@ using Pelberia.Client.Reporting;
 using Pelberia.Client.Reporting.Generating;
 using Pelberia.Data;
 using Pelberia.Data.Queries;
-using Pelberia.Editor.Constants;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services.Sports;
 using Pelberia.Editor.ViewModel.Extensions;

@@ -2,7 +2,6 @@ using Pelberia.Client;
 using Pelberia.Client.Reporting;
 using Pelberia.Client.Reporting.Generating;
 using Pelberia.Client.Reporting.Rendering;
-using Pelberia.Client.Reporting.ViewModels;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;

@@ -1,5 +1,4 @@
 using Pelberia.Client.Skia.Shapes.Abstraction.ShotChart;
-using Pelberia.Client.Skia.Shapes.Abstraction.ShotChart.Api;
 using Pelberia.Data;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;

@@ -1,5 +1,4 @@
 using Pelberia.Editor.ViewModel.Abstract;
-using Synergy.Localization.UI;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Abstract;
 

@@ -4,7 +4,6 @@ using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Resources;
-using Pelberia.Editor.ViewModel.ViewModel.Projects;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
 {

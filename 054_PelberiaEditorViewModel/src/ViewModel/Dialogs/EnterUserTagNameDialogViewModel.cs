@@ -10,7 +10,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Resources;
-using Pelberia.Editor.ViewModel.ViewModel.Projects;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
 {

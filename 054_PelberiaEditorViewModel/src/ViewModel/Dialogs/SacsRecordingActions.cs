@@ -2,7 +2,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Runtime;
 using ReactiveUI;
-using Pelberia.Editor.ViewModel.ViewModel.Panels.Sacs;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
 {

@@ -12,7 +12,6 @@ using Serilog;
 using Splat;
 using Pelberia.Client;
 using Pelberia.Client.Helper;
-using Pelberia.Editor.Infrastructure.Common;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Model.Configuration;

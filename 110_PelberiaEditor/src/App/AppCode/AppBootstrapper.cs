@@ -1,7 +1,6 @@
 using Pelberia.Client.Communication;
 using Pelberia.Data;
 using Pelberia.Editor.Avalonia;
-using Pelberia.Editor.Avalonia.Win.Services.Interfaces;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;

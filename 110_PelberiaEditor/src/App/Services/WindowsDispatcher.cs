@@ -1,4 +1,3 @@
-using Pelberia.Editor.Services.Diagnostics;
 using Pelberia.Editor.Services.Interfaces;
 
 namespace Pelberia.Editor.App.Services

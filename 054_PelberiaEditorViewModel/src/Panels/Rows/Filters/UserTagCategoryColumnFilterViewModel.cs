@@ -4,7 +4,6 @@ using Pelberia.Controls;
 using Pelberia.Controls.ViewModels;
 using Pelberia.Editor.Data.Model;
 using Pelberia.Editor.Infrastructure;
-using Pelberia.Editor.Model.Lang;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Playlist;
 using LanvaLix.Tagging;

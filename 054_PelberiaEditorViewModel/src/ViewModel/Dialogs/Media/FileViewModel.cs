@@ -6,7 +6,6 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Client.Media.Core.Utilities.VideoInfo;
-using Synergy.Localization.UI;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 

@@ -7,12 +7,9 @@ using Splat;
 using Pelberia.Client;
 using Pelberia.Client.Reporting;
 using Pelberia.Client.Reporting.Generating;
-using Pelberia.Client.Reporting.QuestPdf.Composition;
 using Pelberia.Client.Reporting.Rendering;
-using Pelberia.Client.Reporting.ViewModels;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Services.Reporting;
-using LanvaLix.Setting;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
 

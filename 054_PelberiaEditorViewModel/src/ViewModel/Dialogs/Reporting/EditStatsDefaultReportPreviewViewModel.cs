@@ -8,10 +8,8 @@ using Pelberia.Client;
 using Pelberia.Client.Reporting;
 using Pelberia.Client.Reporting.Generating;
 using Pelberia.Client.Reporting.Rendering;
-using Pelberia.Client.Reporting.ViewModels;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Services.Reporting;
-using LanvaLix.Setting;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
 

@@ -1,6 +1,5 @@
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
-using Pelberia.Client.Reporting.ViewModels;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
 

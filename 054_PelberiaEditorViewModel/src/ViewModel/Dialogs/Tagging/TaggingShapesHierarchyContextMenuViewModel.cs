@@ -13,13 +13,11 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.ContextMenu;
-using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.Utils;
 using Pelberia.Data.Utils;
 using Pelberia.Editor.Infrastructure.Events;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.ViewModel.Events;
-using Pelberia.Editor.ViewModel.Utils;
 using Pelberia.Client.Controls.Skia.ViewModels;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;

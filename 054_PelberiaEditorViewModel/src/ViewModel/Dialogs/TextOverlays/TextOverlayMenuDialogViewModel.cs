@@ -6,7 +6,6 @@ using Pelberia.Client;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
-using Pelberia.Editor.ViewModel.Views;
 using Pelberia.Editor.Services;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.TextOverlays

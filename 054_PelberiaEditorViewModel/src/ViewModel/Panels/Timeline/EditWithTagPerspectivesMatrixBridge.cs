@@ -10,7 +10,6 @@ using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Controls;
 using Pelberia.Data;
 using Pelberia.Editor.Data.Model;
-using Pelberia.Editor.Model.Content.Definitions;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;

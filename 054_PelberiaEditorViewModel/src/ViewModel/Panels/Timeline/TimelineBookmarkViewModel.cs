@@ -1,6 +1,5 @@
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.ViewModels;
-using Pelberia.Editor.ViewModel.Panels.TeamSourceEditTimelineBridgeBase;
 using LanvaLix.Editor;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline

@@ -1,7 +1,4 @@
 using Pelberia.Editor.Infrastructure;
-using Pelberia.Client.Media.Abstractions;
-using Pelberia.Client.Skia.Controls.Workers.Events;
-using Pelberia.Client.Skia.Controls.Workers.Vid;
 using Splat;
 
 namespace Pelberia.Editor.Services.Media

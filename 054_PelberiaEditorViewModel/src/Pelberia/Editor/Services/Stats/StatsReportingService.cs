@@ -1,7 +1,6 @@
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Model.Item;
 
 namespace Pelberia.Editor.Services.Stats
 {

@@ -11,7 +11,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.ViewModel.Abstract;
-using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.Utils;
 using SkiaSharp;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.ContextMenu;

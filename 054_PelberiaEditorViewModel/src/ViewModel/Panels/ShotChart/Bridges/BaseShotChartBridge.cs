@@ -11,10 +11,6 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
 using Pelberia.Editor.ViewModel.Panels;
-using Pelberia.Editor.ViewModel.Workspace.Playlist;
-using Pelberia.Client.Media.Core.Panel;
-using Pelberia.Client.Media.Core.Panel.Services;
-using Pelberia.Client.Media.Core.Panel.Services.Request;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Bridges;
 

@@ -3,16 +3,13 @@ using System.Linq;
 using System.Windows.Input;
 using ReactiveUI;
 using Serilog;
-using Pelberia.Client.Controls.Skia.EventArgs;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Editor.Infrastructure.Events;
-using Pelberia.Editor.Infrastructure.SourceManager.Locator;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Resources;
 using LanvaLix.Tagging;
-using Synergy.Semantics;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu
 {

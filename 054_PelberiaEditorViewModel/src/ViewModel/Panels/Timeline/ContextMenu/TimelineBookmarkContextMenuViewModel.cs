@@ -9,8 +9,6 @@ using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
-using Synergy.Semantics;
-using Synergy.Services.Api.Semantics;
 using SkiaSharp;
 
 

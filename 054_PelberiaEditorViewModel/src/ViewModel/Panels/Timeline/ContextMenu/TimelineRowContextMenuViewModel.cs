@@ -6,10 +6,8 @@ using Serilog;
 using Pelberia.Client.Controls.Skia;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Timeline;
-using Pelberia.Client.Controls.Timeline.EventArgs;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure.Events;
-using Pelberia.Editor.Infrastructure.SourceManager.Locator;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
@@ -20,8 +18,6 @@ using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
 using LanvaLix.Editor;
-using Synergy.Semantics;
-using Synergy.Services.Api.Semantics;
 using SkiaSharp;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu

@@ -2,13 +2,11 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using System.Linq;
-using Pelberia.Editor.ViewModel.ViewModel.Rules.Nodes;
 using System;
 using Pelberia.Controls.ViewModels;
 using System.Collections.Generic;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
-using Pelberia.Controls.Attributes;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.Extensions;
-using Pelberia.Editor.ViewModel.Panels.Timeline.Pool;
 using Pelberia.Editor.ViewModel.Timeline;
 using Pelberia.Editor.Model;
 using LanvaLix.Editor;
@@ -15,8 +14,6 @@ using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Panels.Timeline;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Client.Controls.Timeline;
-using Pelberia.Editor.Model.Timeline.Pool.Events;
-using Pelberia.Editor.Model.Timeline.Events;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
 

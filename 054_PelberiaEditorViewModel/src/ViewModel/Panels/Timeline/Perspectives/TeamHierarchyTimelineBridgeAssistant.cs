@@ -1,5 +1,4 @@
 using Pelberia.Client.Controls.Tagging.Hierarchy;
-using Pelberia.Client.Controls.Timeline.EventArgs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using LanvaLix.Tagging;
 

@@ -1,7 +1,6 @@
 using Pelberia.Editor.ViewModel.Matrix;
 using LanvaLix.Tagging;
 using System.Globalization;
-using Pelberia.Client.Controls.Timeline.Style;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase
 {

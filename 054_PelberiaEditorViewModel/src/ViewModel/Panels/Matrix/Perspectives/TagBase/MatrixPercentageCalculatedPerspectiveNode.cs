@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Client.Controls.Timeline.Style;
 using LanvaLix.Tagging;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase
