@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Security.Authentication;
 using Microsoft.Extensions.Logging;
+using OpenTelemetry;
 using Serilog;
 using Pelberia.Client.Telemetry;
 using Pelberia.Client.Telemetry.Ext;

@@ -43,7 +43,7 @@ using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services;
 using Pelberia.Editor.Infrastructure.Composition;
 namespace Pelberia.Editor.Infrastructure
 {
-    public static class DependencyInjectionExtensions
+    public static class AvaloniaDependencyInjectionExtensions
     {
         /// <summary>
         /// Registers the Avalonia-specific services; most are singletons created on first use.

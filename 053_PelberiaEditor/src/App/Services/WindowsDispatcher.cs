@@ -8,7 +8,7 @@ namespace Pelberia.Editor.App.Services;
 /// <summary>
 /// Forwards every call to the Avalonia UI thread dispatcher.
 /// </summary>
-public class WindowsDispatcher : IDispatcher
+public class WindowsDispatcher : Pelberia.Editor.Services.Interfaces.IDispatcher
 {
     #region Properties
 

@@ -61,7 +61,7 @@ namespace Pelberia.Editor.Communication.Services
             _mainChannel?.Dispose();
         }
 
-        protected virtual bool RegisterAsMainInstance() 
+        public virtual bool RegisterAsMainInstance() 
         {
             const int attempts = 5;
 

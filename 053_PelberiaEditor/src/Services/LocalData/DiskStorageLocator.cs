@@ -73,7 +73,7 @@ namespace Pelberia.Editor.Services.LocalData
         }
 
 
-        public string GetTaggingUserDirectory(Data.IUserProfile userProfile)
+        public string GetTaggingUserDirectory(Pelberia.Data.IUserProfile userProfile)
         {
             ArgumentNullException.ThrowIfNull(userProfile, nameof(userProfile));
 
@@ -83,7 +83,7 @@ namespace Pelberia.Editor.Services.LocalData
         /// <summary>
         /// The no-user profile has no offline database, so null is returned instead of a path.
         /// </summary>
-        public string? GetOfflineDatabaseDirectory(Data.IUserProfile userProfile)
+        public string? GetOfflineDatabaseDirectory(Pelberia.Data.IUserProfile userProfile)
         {
             ArgumentNullException.ThrowIfNull(userProfile, nameof(userProfile));
 

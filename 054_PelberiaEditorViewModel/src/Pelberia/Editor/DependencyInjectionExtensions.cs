@@ -21,7 +21,7 @@ namespace Pelberia.Editor
     using Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters;
     using Pelberia.Editor.Infrastructure.Services.Media.Local;
 
-    public static class DependencyInjectionExtensions
+    public static class ViewModelDependencyInjectionExtensions
     {
         /// <summary>
         /// Singleton, so one instance of this intervention is shared everywhere it is resolved.

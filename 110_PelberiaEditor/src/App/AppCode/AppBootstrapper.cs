@@ -7,11 +7,50 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.App.Services;
+using Pelberia.Editor.App.Services.Velopack;
 
 namespace Pelberia.Editor.App.AppCode;
 
 public static class AppBootstrapper
 {
+    /// <summary>
+    /// Builds the container and registers every service set, so it must run before
+    /// StartRootServices, which resolves from it. Registrations are lazy: a factory runs on the
+    /// first resolve, when the services it needs are registered.
+    /// </summary>
+    public static void Initialize(IApplication appInstance, IStorageLocator storageLocator)
+    {
+        var container = new SplatDependencyInjectionContainer();
+        DependencyResolver.Container = container;
+
+        // The same instances are returned on every resolve.
+        container.RegisterSingleton(() => storageLocator);
+        container.RegisterSingleton(() => appInstance);
+        container.RegisterSingleton(() => appInstance.Storage);
+        container.RegisterSingleton<IDispatcher>(() => new WindowsDispatcher());
+        container.RegisterSingleton<Action<string, string>>(() => (header, message) =>
+        {
+            // The event manager is looked up each time a message is shown, not at registration.
+            container.GetService<IEventManager>()
+                .RaiseWhenUILoaded<ApplicationMessageBoxEvent, ApplicationMessageBoxEventArgs>(new ApplicationMessageBoxEventArgs
+                {
+                    Message = message,
+                    Header = header
+                });
+        });
+
+        container.RegisterInfrastructure();
+        container.RegisterAvaloniaBase();
+        container.RegisterSourceManagerInfrastructure();
+        container.RegisterViewModelInternalInterventions();
+
+        // The Windows layer
+        container.RegisterSingleton<IUpdater>(() => new VelopackUpdater());
+        container.RegisterSingleton<UpdateService>();
+        container.RegisterSingleton<PlayerTimerGranularityManager>();
+    }
+
     /// <summary>
     /// Core services start first, because the resolves below may depend on them.
     /// </summary>

@@ -21,6 +21,7 @@ using Avalonia.Controls;
 using Avalonia.Threading;
 using Microsoft.Win32;
 using Pelberia.Editor.Model;
+using Constants = Pelberia.Editor.Model.Constants;
 
 namespace Pelberia.Editor.App.Services;
 
@@ -205,6 +206,11 @@ public class ApplicationWindows : IApplication, IDisposable
     {
         // Lets just resolve and check forupdates, since definition is in app...
         DependencyResolver.TryGet<UpdateService>()?.CheckForUpdates();
+    }
+
+    public void CheckForUpdatesInBackground()
+    {
+        DependencyResolver.TryGet<UpdateService>()?.CheckForUpdatesInBackground();
     }
 
     private void SetAddRemoveProgramsIcon()
