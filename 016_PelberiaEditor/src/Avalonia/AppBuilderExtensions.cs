@@ -4,7 +4,6 @@ using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Avalonia;
-using NativeComponents.ResourceUtilities.Absractions;
 using SparkleNetCore;
 using Pelberia.Editor.Services.Interfaces;
 using RxApp = ReactiveUI.RxApp;

@@ -4,7 +4,7 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
-using ReactiveUI.Avalonia;
+using Avalonia.ReactiveUI;
 using Avalonia.Skia;
 using AppKit;
 using ObjCRuntime;
@@ -16,16 +16,11 @@ using Pelberia.Editor.App.Services;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
 using ReactiveUI;
-using NativeComponents.Architecture;
-using NativeComponents.Vk.Core;
-using NativeComponents.ResourceUtilities.Absractions;
 using Pelberia.Editor.Services.LocalData;
 using Pelberia.Client.Security;
-using NativeComponents.Binding;
 using Pelberia.Editor.Avalonia;
 using Avalonia.Media;
 using Avalonia.Threading;
-using SPLASH_COLOR = Pelberia.Editor.Infrastructure.Models.ConvertColor.Color;
 
 namespace Pelberia.Editor.Avalonia
 {
@@ -145,7 +140,7 @@ namespace Pelberia.Editor.Avalonia
 
         private static void SetupReactiveUI()
         {
-            RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance;
+            RxApp.MainThreadScheduler = global::Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
         }
     }
 }

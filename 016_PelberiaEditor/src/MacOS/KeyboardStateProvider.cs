@@ -17,7 +17,7 @@ namespace Pelberia.Editor.MacOS
     {
         /// <summary>
         /// Each macOS flag maps independently, so chords such as Shift+Command yield combined
-        /// values; Command maps to Meta.
+        /// values; Command maps to Cmd.
         /// </summary>
         public static ModifierKeys ToModifierKeys(this NSEventModifierMask modifiers)
         {
@@ -26,7 +26,7 @@ namespace Pelberia.Editor.MacOS
 
             // Проверяем каждый модификатор независимо
             if (modifiers.HasFlag(NSEventModifierMask.ControlKeyMask))
-                result |= ModifierKeys.Control;
+                result |= ModifierKeys.Ctrl;
 
             if (modifiers.HasFlag(NSEventModifierMask.ShiftKeyMask))
                 result |= ModifierKeys.Shift;
@@ -35,7 +35,7 @@ namespace Pelberia.Editor.MacOS
                 result |= ModifierKeys.Alt;
 
             if (modifiers.HasFlag(NSEventModifierMask.CommandKeyMask))
-                result |= ModifierKeys.Meta;
+                result |= ModifierKeys.Cmd;
 
             return result;
         }

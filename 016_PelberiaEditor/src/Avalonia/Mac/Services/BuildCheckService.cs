@@ -30,7 +30,7 @@ public class BuildCheckService
 
     private bool IsArmArchitecture()
     {
-        return _application.SystemInfo.RuntimeArchitecture == RuntimeArchitecture.Arm64;
+        return _application.SystemInfo.RuntimeArchitecture == RuntimeArchitecture.Arm;
     }
 
     /// <summary>

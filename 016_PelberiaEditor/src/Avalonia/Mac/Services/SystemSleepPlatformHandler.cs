@@ -20,7 +20,7 @@ public class SystemSleepPlatformHandler : ISystemSleepPlatformHandler
 	{
 		_nsProcessInfo ??= new NSProcessInfo();
 
-		if (states.Contains(SleepState.RunVideo))
+		if (states.Contains(SleepState.Display))
 		{
 			// Keeps the display awake during playback; the activity is created only once and
 			// reused while the state stays requested.
@@ -36,7 +36,7 @@ public class SystemSleepPlatformHandler : ISystemSleepPlatformHandler
 			EndActivity(ref this._displayActivity);
 		}
 
-		if (states.Contains(SleepState.PreventSleep))
+		if (states.Contains(SleepState.SystemSleep))
 		{
 			BeginActivity(
 				NSActivityOptions.IdleSystemSleepDisabled | NSActivityOptions.Background,
@@ -49,7 +49,7 @@ public class SystemSleepPlatformHandler : ISystemSleepPlatformHandler
 			EndActivity(ref this._mediaSyncActivity);
 		}
 
-		if (states.Contains(SleepState.ApplicationRunning))
+		if (states.Contains(SleepState.AppRunning))
 		{
 			// Blocks sudden termination only; idle sleep stays allowed.
 			BeginActivity(
