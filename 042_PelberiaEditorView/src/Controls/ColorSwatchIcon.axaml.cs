@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia;
 using Avalonia.Controls;
@@ -9,6 +10,8 @@ namespace Pelberia.Editor.View.Controls
 {
     public partial class ColorSwatchIcon : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Defaults to Transparent, so a new swatch shows the cross until a colour is assigned.
         /// </summary>

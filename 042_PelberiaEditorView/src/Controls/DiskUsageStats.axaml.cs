@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -8,6 +9,8 @@ namespace Pelberia.Editor.View.Controls;
 [SuppressMessage("ReSharper", "InconsistentNaming")]
 public partial class DiskUsageStats : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Code-behind only loads the XAML; data and refresh come from DiskUsageStatsViewModel
     /// bindings.

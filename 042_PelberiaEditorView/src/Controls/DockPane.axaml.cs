@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive;
 using System.Reactive.Disposables;
@@ -20,6 +21,12 @@ namespace Pelberia.Editor.View.Controls
 {
     public partial class DockPane : TabItem
     {
+        private void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml)
+                AvaloniaXamlLoader.Load(this);
+        }
+
         public static readonly StyledProperty<bool> IsHiddenInTabStripProperty =
             AvaloniaProperty.Register<DockPane, bool>(nameof(IsHiddenInTabStrip), false);
 

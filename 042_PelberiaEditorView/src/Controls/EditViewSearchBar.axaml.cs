@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Pelberia.Editor.View.Controls.SearchPanelFilters;
@@ -8,6 +9,8 @@ namespace Pelberia.Editor.View.Controls;
 
 public partial class EditViewSearchBar : UserControl, IDisposable
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     private bool _disposed;
     private SearchPanelFilterFlyoutCoordinator? _flyoutCoordinator;
     private IEditViewSearchPanelViewModel? _panel;

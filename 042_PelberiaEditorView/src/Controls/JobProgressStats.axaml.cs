@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
@@ -15,6 +16,8 @@ namespace Pelberia.Editor.View.Controls
 {
     public partial class JobProgressStats:UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Everything the control shows comes from the XAML and its bindings; this class holds no
         /// logic of its own.

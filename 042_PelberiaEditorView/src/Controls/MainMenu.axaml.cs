@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 
 // ReSharper disable once CheckNamespace
@@ -6,6 +7,8 @@ namespace Pelberia.Editor.View.Controls;
 
 public partial class MainMenu : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public MainMenu()
     {
         InitializeComponent();

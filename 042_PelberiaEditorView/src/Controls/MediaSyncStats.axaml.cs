@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Editor.View.ValueConverters;
 using Pelberia.Editor.ViewModel.Tools;
@@ -6,6 +7,8 @@ namespace Pelberia.Editor.View.Controls;
 
 public partial class MediaSyncStats : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public MediaSyncStats()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Themes.Avalonia.ValueConverters;
 using Pelberia.Client.Controls.Tagging.Converters;
@@ -7,6 +8,8 @@ namespace Pelberia.Editor.View.Controls;
 
 public partial class RecordingStats : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Compiled bindings expect a RecordingStatsViewModel as DataContext; other types won't bind.
     /// </summary>

@@ -12,6 +12,8 @@ namespace Pelberia.Editor.View.Controls
 {
     public partial class SearchPanelFilterButtonGroup : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Two separate flags, because either flyout can open or close without the other; the group
         /// counts as open while at least one flag is true.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia;
 using Avalonia.Controls;
@@ -10,6 +11,8 @@ namespace Pelberia.Editor.View.Controls;
 
 public partial class TeamMemberLabelSelection : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     private TeamMemberLabelSelectionViewModel? _originalViewModel;
     private IDisposable? _lastBinding;
 

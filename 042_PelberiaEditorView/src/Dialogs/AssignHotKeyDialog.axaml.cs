@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Pelberia.Client.Skia.Services;
@@ -7,6 +8,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class AssignHotKeyDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     private readonly AssignHotKeyDialogViewModel _viewModel;
 
     public AssignHotKeyDialog()

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.VisualTree;
 using Pelberia.Editor.View.Controls;
@@ -8,6 +9,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class CommonUndockedDialog : WindowBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public CommonUndockedDialog() : base(false)
     {
         InitializeComponent();

@@ -15,6 +15,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class CreateLiveCaptureEditDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// This constructor never sets InfoDialogProvider, so it stays null.
     /// </summary>

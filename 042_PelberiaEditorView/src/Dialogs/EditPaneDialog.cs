@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive;
 using Pelberia.Editor.ViewModel.Dialogs;
@@ -16,6 +17,12 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class EditPaneDialog : WindowBase
 {
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+            AvaloniaXamlLoader.Load(this);
+    }
+
     private readonly IPaneService _paneService;
 
     private WinState _lastWinState;

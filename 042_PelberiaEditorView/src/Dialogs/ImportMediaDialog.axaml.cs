@@ -13,6 +13,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class ImportMediaDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// The parameterless constructor lets Avalonia's XAML loader and previewer create the dialog
     /// without a view model.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System.ComponentModel;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -7,6 +8,8 @@ namespace Pelberia.Editor.View.Dialogs
 {
   public partial class ImportSlideDialog : DialogBase
   {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Parameterless constructor, with no view model passed to the base.
     /// </summary>

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Pelberia.Client.Reporting.Avalonia.Views;
 using Pelberia.Editor.Infrastructure.Composition;
@@ -9,6 +10,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class ReportPreviewDialog : DialogBase
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	/// <summary>
 	/// Parameterless constructor for the XAML designer and loader.
 	/// </summary>

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Disposables;
 using Avalonia.Controls;
@@ -9,6 +10,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class SelectSportDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Parameterless constructor; no view model is set and the button row stays the OK-only
     /// template from the markup.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -14,6 +15,8 @@ using System.Runtime;
 namespace Pelberia.Editor.View.Dialogs;
 public partial class TaggingPropertiesWindow : WindowBase
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	private Interactive _titleBar;
 
 	public TaggingPropertiesWindow()

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive;
 using Avalonia.Controls;
@@ -12,6 +13,12 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class TaggingTemplateDialog : WindowBase
 {
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+            AvaloniaXamlLoader.Load(this);
+    }
+
     public TaggingTemplateDialog()
         : base(concatMenu: false)
     {

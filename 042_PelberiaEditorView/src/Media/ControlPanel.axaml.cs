@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Linq;
 using Avalonia;
@@ -13,6 +14,8 @@ namespace Pelberia.Editor.View.Media;
 
 public partial class ControlPanel : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public static readonly StyledProperty<Guid> MediaPlayerHostIdProperty =
         AvaloniaProperty.Register<ControlPanel, Guid>(nameof(MediaPlayerHostId));
 

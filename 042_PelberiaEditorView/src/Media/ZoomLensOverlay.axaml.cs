@@ -34,6 +34,8 @@ namespace Pelberia.Editor.View.Media;
 
 public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public static readonly StyledProperty<MediaPlayerHostPresenter?> HostPresenterProperty =
         AvaloniaProperty.Register<ZoomLensOverlay, MediaPlayerHostPresenter?>(nameof(HostPresenter));
 

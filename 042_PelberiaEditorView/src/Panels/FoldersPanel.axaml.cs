@@ -18,6 +18,8 @@ namespace Pelberia.Editor.View.Panels
     /// </summary>
     public partial class FoldersPanel : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public FoldersPanel()
         {
             // Must run before anything touches TreeViewFolders.

@@ -42,6 +42,8 @@ namespace Pelberia.Editor.View.Panels;
 
 public partial class MatrixPanel : UserControl, IDisposable
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     readonly CompositeDisposable _disposables = new CompositeDisposable();
     MatrixContentViewViewModel _vm;
     Pelberia.Client.Skia.Layout.View _view;

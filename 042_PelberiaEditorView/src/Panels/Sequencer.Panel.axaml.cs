@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -19,6 +20,8 @@ namespace Pelberia.Editor.View.Panels
 {
     public partial class SequencerPanel : UserControl, IDisposable
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         private SequencerContentViewViewModel _vm;
         private Timeline _timelineView;
         private readonly Slider _zoomSlider;

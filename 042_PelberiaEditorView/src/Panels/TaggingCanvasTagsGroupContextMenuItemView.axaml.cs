@@ -15,6 +15,8 @@ namespace Pelberia.Editor.View.Panels
 {
     public partial class TaggingCanvasTagsGroupContextMenuItemView : UserControl, IViewOfMenuItemWithCustomView
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public TaggingCanvasTagsGroupContextMenuItemView()
         {
             this.InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Interfaces;
@@ -10,6 +11,8 @@ namespace Pelberia.Editor.View.Panels;
 
 public partial class VideoAssetPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public VideoAssetPaneViewModel ViewModel { get; }
 
     public VideoAssetPane()

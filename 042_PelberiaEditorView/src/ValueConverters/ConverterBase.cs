@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using Avalonia;
 using Avalonia.Data.Converters;
@@ -22,7 +23,7 @@ namespace Pelberia.Editor.View.ValueConverters
     /// </summary>
     public abstract class MultiConverterBase : IMultiValueConverter
     {
-        public abstract object Convert(object[] values, Type targetType, object parameter, CultureInfo culture);
+        public abstract object Convert(IList<object?> values, Type targetType, object parameter, CultureInfo culture);
 
         public abstract object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture);
     }

@@ -6,9 +6,9 @@ namespace Pelberia.Editor.Model.Configuration;
 public enum InternalInterventionKind
 {
     TestingInternalIntervention,
-    RemoveRightBracketAlternateKeyFromSetTrimOut,
-    SetClearCacheAfterDaysTo30,
-    PlaylistHideInOutPointsInternalIntervention,
-    PlaylistShowInOutPointsInternalIntervention,
-    ResetDefaultHotkeysInternalIntervention
+    RemoveRightBracketFromSetTrimOut,
+    SetClearCacheAfterDays,
+    PlaylistHideInOutPoints,
+    PlaylistShowInOutPoints,
+    ResetDefaultHotkeys
 }

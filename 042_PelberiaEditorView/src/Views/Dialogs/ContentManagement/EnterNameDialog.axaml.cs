@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Editor.View.Views.Dialogs.ContentManagement;
 
 public partial class EnterNameDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Lets the XAML designer create the dialog without a view model.
     /// </summary>

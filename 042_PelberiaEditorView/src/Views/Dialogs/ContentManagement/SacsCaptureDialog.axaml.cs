@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Asset.ExternalAssetService.Models;
 using Pelberia.Editor.View.Dialogs;
@@ -8,6 +9,8 @@ namespace Pelberia.Editor.View.Views.Dialogs.ContentManagement;
 
 public partial class SacsCaptureDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Parameterless constructor leaves the view model unset; the other constructor passes one to
     /// the base dialog.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia;
 using Avalonia.Controls;
@@ -11,6 +12,8 @@ namespace Pelberia.Editor.View.Views.Dialogs.Info
 {
     public partial class InfoBubble : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Side of the anchor the bubble sits on. The pointer tip is drawn on the opposite edge.
         /// Defaults to Top.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Interactivity;
 using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
@@ -6,6 +7,8 @@ namespace Pelberia.Editor.View.Views.Dialogs.Sharing;
 
 public partial class PublishToTeamSiteDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Parameterless constructor lets XAML tooling create the dialog without a view model.
     /// </summary>

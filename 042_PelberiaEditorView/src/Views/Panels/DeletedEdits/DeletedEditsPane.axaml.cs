@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Avalonia.Threading;
@@ -10,6 +11,8 @@ namespace Pelberia.Editor.View.Views.Panels.DeletedEdits;
 
 public partial class DeletedEditsPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public DeletedEditsPane()
     {
         InitializeComponent();

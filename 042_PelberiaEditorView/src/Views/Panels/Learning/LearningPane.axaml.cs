@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Pelberia.Controls.Interfaces;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;
@@ -10,6 +11,8 @@ namespace Pelberia.Editor.View.Views.Panels.Learning;
 
 public partial class LearningPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public LearningPaneViewModel ViewModel { get; }
 
     public LearningPane()

@@ -9,6 +9,8 @@ namespace Pelberia.Editor.View.Views.Panels.Messages;
 
 public partial class MessageEditorControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Code-behind only loads the XAML; sending, editing and access logic live in
     /// MessageEditorViewModel.

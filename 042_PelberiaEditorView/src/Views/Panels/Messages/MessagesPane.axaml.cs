@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel.Panels.Messaging;
@@ -16,6 +17,8 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
     /// </summary>
     public partial class MessagesPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public MessagesPaneViewModel ViewModel { get; }
 
         public MessagesPane()

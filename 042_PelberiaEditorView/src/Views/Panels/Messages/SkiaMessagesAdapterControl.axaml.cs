@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 namespace Pelberia.Editor.View.Views.Panels.Messages
 {
     using System;
@@ -21,6 +22,8 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
 
     public partial class SkiaMessagesAdapterControl : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Per-row notifier subscriptions for the current view model; replaced whenever the data
         /// context changes so old rows stop opening the flyout.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.ViewModel.Abstract;
@@ -7,6 +8,8 @@ namespace Pelberia.Editor.View.Views.Panels.Sacs;
 
 public partial class SacsGamesPanel : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public SacsGamesPanel ()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Configuration;
@@ -10,6 +11,8 @@ namespace Pelberia.Editor.View.Views.Panels.Tagging;
 
 public partial class TaggingPane : DockPane, IAppActionTarget, IDockPaneSupportsActivation
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     private readonly IAppActionService _appActionService;
 
     protected override bool FreezeViewModel => false;
