@@ -1,4 +1,5 @@
 using System;
+using Pelberia.Client.Security;
 using System.Linq.Expressions;
 using System.Reactive.Disposables;
 using Avalonia;

@@ -1,4 +1,5 @@
 using System;
+using Pelberia.Client.Security;
 using System.Reactive.Disposables;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,5 @@
 using System;
+using Pelberia.Client.Security;
 using AppKit;
 using CoreGraphics;
 using Pelberia.Security.IdentityServer.Mac.Simple;

@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Pelberia.Editor.View.ValueConverters
 {
-    public class SynergyStringToExportConverter : BaseColumnValueConverter, ISynergyStringToExportConverter
+    public class SynergyStringToExportConverter : BaseColumnValueConverter, IPelberiaStringToExportConverter
     {
         public override object Convert(object value,     CultureInfo culture)
         {

@@ -64,10 +64,10 @@ namespace Pelberia.Editor.Model.Extensions
         public static bool IsCustomEdit(this EditType editType) => editType == EditType.Custom;
         public static bool IsCustomEdit(this EditType? editType) => editType?.IsCustomEdit() == true;
 
-        public static bool IsTeamSourceEdit(this EditType editType) => editType == EditType.Team;
+        public static bool IsTeamSourceEdit(this EditType editType) => editType == EditType.TeamSourceEdit;
         public static bool IsTeamSourceEdit(this EditType? editType) => editType?.IsTeamSourceEdit() == true;
 
-        public static bool IsSynergySourceEdit(this EditType editType) => editType == EditType.SynergySource;
+        public static bool IsSynergySourceEdit(this EditType editType) => editType == EditType.PelberiaSourceEdit;
         public static bool IsSynergySourceEdit(this EditType? editType) => editType?.IsSynergySourceEdit() == true;
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Pelberia.Editor.Model.Extensions
         /// </summary>
         public static bool UsesTimelineChronologicalPlaylistOrder(this EditType editType)
         {
-            return editType == EditType.SynergySource || editType == EditType.Team;
+            return editType == EditType.PelberiaSourceEdit || editType == EditType.TeamSourceEditSourceEdit;
         }
 
         public static bool UsesTimelineChronologicalPlaylistOrder(this EditType? editType) =>

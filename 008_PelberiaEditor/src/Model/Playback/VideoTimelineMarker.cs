@@ -18,5 +18,5 @@ public class VideoTimelineMarker : TimelineMarker
     /// Derived from the marker type on every read, so it cannot be set apart from Type and holds no
     /// state of its own.
     /// </summary>
-    public bool IsAutoPauseMarker => Type.IsAutoPauseMarker();
+    public bool IsAutoPauseMarker => AutoPauseMarkerPrefixExtensions.IsAutoPauseMarker(Type);
 }

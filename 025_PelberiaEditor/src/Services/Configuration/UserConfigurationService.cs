@@ -306,9 +306,9 @@ namespace Pelberia.Editor.Services.Configuration
         private void EnsureVideoQualityPermission(StorageEntity<PlaybackOptions> playbackEntity)
         {
             // make sure that if user does not have permission for HQ Video that this stays at normal
-            if (!_scopeAccess.HighQualityVideo && playbackEntity.Data.VideoQuality > EditorVideoQuality.Normal)
+            if (!_scopeAccess.HighQualityVideo && playbackEntity.Data.VideoQuality > EditorVideoQuality.Medium)
             {
-                playbackEntity.Data.VideoQuality = EditorVideoQuality.Normal;
+                playbackEntity.Data.VideoQuality = EditorVideoQuality.Medium;
             }
         }
 

@@ -1,3 +1,4 @@
+using Pelberia.Client.Media.Services;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using Pelberia.Client.Security.Store;
 using Pelberia.Client.Security;
 using Pelberia.Data;
 using LanvaLix.Security;

@@ -1,3 +1,4 @@
+using Pelberia.Data;
 using System.Linq;
 using Pelberia.Data.Web;
 using Pelberia.Editor.Model;

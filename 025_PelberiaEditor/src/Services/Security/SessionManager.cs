@@ -1,3 +1,4 @@
+using Pelberia.Client.Security.Store;
 using System;
 using System.Collections.Generic;
 using System.Linq;

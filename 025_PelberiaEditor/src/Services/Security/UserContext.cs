@@ -1,3 +1,4 @@
+using LanvaLix;
 using System;
 using System.Collections.Generic;
 using System.Linq;

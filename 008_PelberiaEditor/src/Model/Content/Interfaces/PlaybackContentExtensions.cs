@@ -22,7 +22,7 @@ namespace Pelberia.Editor.Model.Content.Interfaces
         /// Gives where condensed playback starts: startLateOption before the content end, never
         /// before the content start. Trimmed content always gets zero.
         /// </summary>
-        public static void GetCondensePlaybackPositions(this IPlaybackContent content, TimeSpan startLateOption, out TimeSpan startLatePosition, bool relativeToStartTime)
+        public static void GetCondensePlaybackPositions(this IPlaybackContent content, TimeSpan startLateOption, out TimeSpan startLatePosition, bool relativeToStartTime = false)
         {
             startLatePosition = TimeSpan.Zero;
             // With a trim in or out the whole trimmed range plays, so no late start is computed.
@@ -44,7 +44,7 @@ namespace Pelberia.Editor.Model.Content.Interfaces
 
             if (!contentEnd.HasValue) return;
             // Example: end 60 s, option 10 s gives 50 s; option 1 s becomes 3 s and gives 57 s.
-            startLateOption = startLateOption.Max(MinimumCondensedVal);
+            startLateOption = TimeExtensions.Max(startLateOption, MinimumCondensedVal);
             // LimitedSubtract is passed the content start, or zero when unknown, as its limit.
             startLatePosition = contentEnd.Value.LimitedSubtract(startLateOption, contentStart ?? TimeSpan.Zero);
 

@@ -73,7 +73,7 @@ namespace Pelberia.Client.HyperMedia.Playback.Providers
             if (content.CanStartLate && configuration.AreCondensedPlaybackFlagsEnabled)
             {
                 TimeSpan startLate = default(TimeSpan);
-                content.GetCondensePlaybackPositions(configuration.StartLate, ref startLate);
+                content.GetCondensePlaybackPositions(configuration.StartLate, out startLate);
                 UpdateStartLate(item, startLate);
             }
 

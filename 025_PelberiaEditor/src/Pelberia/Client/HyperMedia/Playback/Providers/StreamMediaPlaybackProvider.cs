@@ -90,7 +90,7 @@ namespace Pelberia.Client.HyperMedia.Playback.Providers
                 if (content.CanStartLate && configuration.AreCondensedPlaybackFlagsEnabled)
                 {
                     TimeSpan startLate = default(TimeSpan);
-                    content.GetCondensePlaybackPositions(configuration.StartLate, ref startLate);
+                    content.GetCondensePlaybackPositions(configuration.StartLate, out startLate);
                     UpdateStartLate(item, startLate);
                 }
 
@@ -119,7 +119,7 @@ namespace Pelberia.Client.HyperMedia.Playback.Providers
                     LoadAudio = true,
                     AutoPlay = configuration.GetAutoPlay(),
                     StartWithLivePreview = configuration.StartWithLivePreview,
-                    VideoQuality = EditorVideoQuality.Highest
+                    VideoQuality = EditorVideoQuality.High
                 };
 
             }
