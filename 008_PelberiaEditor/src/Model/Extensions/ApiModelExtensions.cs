@@ -75,7 +75,7 @@ namespace Pelberia.Editor.Model.Extensions
         /// </summary>
         public static bool UsesTimelineChronologicalPlaylistOrder(this EditType editType)
         {
-            return editType == EditType.PelberiaSourceEdit || editType == EditType.TeamSourceEditSourceEdit;
+            return editType == EditType.PelberiaSourceEdit || editType == EditType.TeamSourceEdit;
         }
 
         public static bool UsesTimelineChronologicalPlaylistOrder(this EditType? editType) =>
@@ -466,7 +466,7 @@ namespace Pelberia.Editor.Model.Extensions
         {
             // A duration event counts as completed only when both ends are set and the end is not
             // zero, so an open event with a zero end does not count.
-            var isCompletedDurationEvent = timing.DurationType == EventTimingDurationType.Duration && timing.StartTime is not null && timing.EndTime is not null && timing.EndTime != TimeSpan.Zero;
+            var isCompletedDurationEvent = timing.DurationType == EventTimingDurationType.DurationEvent && timing.StartTime is not null && timing.EndTime is not null && timing.EndTime != TimeSpan.Zero;
             return isCompletedDurationEvent;
         }
     }
