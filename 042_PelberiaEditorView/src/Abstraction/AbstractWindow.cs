@@ -18,7 +18,6 @@ using Pelberia.Editor.View.Services;
 using Pelberia.Editor.View.Utilities;
 using Pelberia.Themes.Avalonia.Controls;
 using Pelberia.Client.Reporting.Avalonia;
-using Pelberia.Controls.Base.Controls;
 using System.Threading.Tasks;
 
 namespace Pelberia.Editor.View.Abstraction;

@@ -8,7 +8,6 @@ using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.View.Services;
 using Pelberia.Editor.ViewModel.Panels;
-using Pelberia.Editor.ViewModel.Panels.ContentPane;
 
 namespace Pelberia.Editor.View.Abstraction
 {

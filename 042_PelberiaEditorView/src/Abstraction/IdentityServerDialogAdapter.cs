@@ -5,7 +5,6 @@ using Avalonia.Controls;
 using Serilog;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Composition;
-using Pelberia.Editor.View.Controls.Login;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Client.Security;

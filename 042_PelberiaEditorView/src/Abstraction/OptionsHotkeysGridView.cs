@@ -6,7 +6,6 @@ using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml.Templates;
 using Pelberia.Controls.ViewModels;
 using Pelberia.Editor.Infrastructure.Composition;
-using Pelberia.Editor.Infrastructure.Context;
 using Pelberia.Editor.Infrastructure.Services.Sports;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Model.Playlist;

@@ -5,6 +5,7 @@ using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.DragDrop;
 using Pelberia.Editor.ViewModel.Panels.Folders;
+using DropPosition = Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition;
 
 namespace Pelberia.Editor.View.Behaviors;
 

@@ -4,6 +4,7 @@ using Avalonia.Input;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.DragDrop;
+using DropPosition = Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition;
 
 namespace Pelberia.Editor.View.Behaviors;
 

@@ -13,6 +13,8 @@ using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.DragDrop;
 using Pelberia.Themes.Avalonia.Controls;
+using DropData = Pelberia.Client.Controls.Avalonia.DragDrop.DropData;
+using DropPosition = Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition;
 
 namespace Pelberia.Editor.View.Behaviors
 {

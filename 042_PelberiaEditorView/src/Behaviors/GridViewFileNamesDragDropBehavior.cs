@@ -12,6 +12,7 @@ using Pelberia.Data;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.DragDrop;
 using Pelberia.Themes.Avalonia.Controls;
+using DropData = Pelberia.Client.Controls.Avalonia.DragDrop.DropData;
 
 namespace Pelberia.Editor.View.Behaviors
 {

@@ -5,6 +5,7 @@ using Pelberia.Editor.ViewModel.DragDrop;
 using Avalonia.Interactivity;
 using Avalonia.Controls;
 using Pelberia.Editor.ViewModel.Panels;
+using DropData = Pelberia.Client.Controls.Avalonia.DragDrop.DropData;
 
 namespace Pelberia.Editor.View.Behaviors
 {

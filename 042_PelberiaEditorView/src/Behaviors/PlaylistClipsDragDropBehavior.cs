@@ -8,6 +8,7 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.DragDrop;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Themes.Avalonia.Controls;
+using DropPosition = Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition;
 
 namespace Pelberia.Editor.View.Behaviors
 {

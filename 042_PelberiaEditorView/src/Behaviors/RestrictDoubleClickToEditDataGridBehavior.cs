@@ -4,7 +4,6 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Reactive;
 using Avalonia.Xaml.Interactivity;
-using Pelberia.Client.Core.Avalonia.Extensions;
 using Pelberia.Themes.Avalonia.Controls;
 using System;
 using System.ComponentModel;

@@ -6,7 +6,6 @@ using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel.Panels;
-using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Shot;
 
 namespace Pelberia.Editor.View.Behaviors
 {

@@ -1,3 +1,4 @@
+using Pelberia.Editor.ViewModel.Panels;
 using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive;

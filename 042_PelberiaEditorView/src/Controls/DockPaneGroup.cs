@@ -1,3 +1,4 @@
+using Pelberia.Editor.ViewModel.Panels;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -11,10 +12,7 @@ using ReactiveUI;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.View.Controls.Pane;
-using Pelberia.Editor.View.Extensions;
 using Pelberia.Editor.View.Utilities;
-using Pelberia.Editor.View.Utilities.Mvvm.Extensions;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
 using Pelberia.Editor.ViewModel.Interfaces;

@@ -1,3 +1,4 @@
+using Pelberia.Editor.ViewModel.Panels;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Xaml.Interactivity;

@@ -1,15 +1,11 @@
 using Avalonia.Controls;
 using System.Threading.Tasks;
-using Pelberia.Editor.Infrastructure.Attributes;
 using Pelberia.Editor.Infrastructure.Composition;
-using Pelberia.Editor.Infrastructure.Events.EventArguments;
 using Pelberia.Editor.Model.Services;
 using Pelberia.Editor.ViewModel.Matrix;
 using Pelberia.Editor.View.Services;
-using Pelberia.Client.Controls.Skia.ViewModels.Matrices;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Client.Controls.Skia.ViewModels;
-using Pelberia.Client.Controls.Skia.ViewModels.Timelines;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Client.Controls.Avalonia.ViewHosts;
 using Pelberia.Client.Skia.Interfaces;

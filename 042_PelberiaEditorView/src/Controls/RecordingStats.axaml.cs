@@ -1,7 +1,6 @@
 using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Themes.Avalonia.ValueConverters;
-using Pelberia.Client.Controls.Tagging.Converters;
 using Pelberia.Editor.Model.Configuration;
 
 namespace Pelberia.Editor.View.Controls;

@@ -3,8 +3,8 @@ namespace Pelberia.Editor.View.Dialogs;
 using System.Diagnostics.CodeAnalysis;
 
 using Avalonia;
-using Avalonia.Controls;
-using Avalonia.Markup.Xaml;
+using global::Avalonia.Controls;
+using global::Avalonia.Markup.Xaml;
 
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.View.ValueConverters;

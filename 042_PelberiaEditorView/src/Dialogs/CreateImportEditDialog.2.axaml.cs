@@ -15,7 +15,6 @@ using Avalonia.Styling;
 using Avalonia.Xaml.Interactivity;
 using Avalonia.Xaml.Interactions.Core;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
-using Pelberia.Client.Controls.Tagging.Converters;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.View.Behaviors;
 using Pelberia.Editor.View.Controls;

@@ -6,19 +6,15 @@ using Avalonia.Data.Converters;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
-using AvaloniaHelpers.Bindings;
 using Avalonia.Xaml.Interactions.Core;
 using Avalonia.Xaml.Interactions.Custom;
 using Avalonia.Xaml.Interactivity;
 using JetBrains.Annotations;
 using Splat;
-using Pelberia.Client.MVVM.Utilities;
 using Pelberia.Editor.View.Converters;
 using Pelberia.Editor.View.ValueConverters;
 using Pelberia.Themes.Avalonia;
 using Pelberia.Themes.Avalonia.Behaviors.Validation;
-using Pelberia.Themes.Avalonia.DataTemplateSelectors;
-using Pelberia.Themes.Avalonia.Stores;
 using Pelberia.Themes.Avalonia.ValueConverters;
 
 // ReSharper disable once CheckNamespace

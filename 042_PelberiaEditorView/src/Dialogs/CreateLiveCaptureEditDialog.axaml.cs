@@ -4,7 +4,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Pelberia.Client.Controls.Tagging.Converters;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.View.Converters;
 using Pelberia.Editor.View.ValueConverters;

@@ -1,3 +1,4 @@
+using Pelberia.Editor.ViewModel.Events;
 using Avalonia.Markup.Xaml;
 using Pelberia.Editor.ViewModel.Dialogs;
 

@@ -10,7 +10,6 @@ using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.View.Converters;
 using Pelberia.Editor.View.ValueConverters;
-using Pelberia.Editor.ViewModel.VideoControls;
 using Pelberia.Themes.Avalonia.Controls;
 
 namespace Pelberia.Editor.View.Dialogs;

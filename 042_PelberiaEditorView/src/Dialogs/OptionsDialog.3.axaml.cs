@@ -11,7 +11,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.View.Controls;
-using Pelberia.Editor.View.Views.DialogsContent;
 using ShapePath = Avalonia.Controls.Shapes.Path;
 
 namespace Pelberia.Editor.View.Dialogs

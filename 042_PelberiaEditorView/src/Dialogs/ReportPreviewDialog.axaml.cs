@@ -3,7 +3,6 @@ using System;
 using Pelberia.Client.Reporting.Avalonia.Views;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
-using Pelberia.Editor.ViewModel.ViewModel.Pages.Reporting;
 using Avalonia.Controls;
 
 namespace Pelberia.Editor.View.Dialogs;

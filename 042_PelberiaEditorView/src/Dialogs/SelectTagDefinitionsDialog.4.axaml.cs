@@ -18,7 +18,6 @@ using Pelberia.Client.Controls.Avalonia.Converters;
 using Pelberia.Client.Controls.Tagging.Avalonia.Controls;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Editor.ViewModel.Dialogs;
-using Pelberia.Editor.ViewModel.Dialogs.Options;
 using Pelberia.Themes.Avalonia.Behaviors;
 
 namespace Pelberia.Editor.View.Dialogs;

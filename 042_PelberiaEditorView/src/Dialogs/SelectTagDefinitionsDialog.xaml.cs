@@ -10,8 +10,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Xaml.Interactivity;
 using ReactiveUI;
-using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Dialogs;
-using Pelberia.Editor.ViewModel.SourceManager.Model;
 using Pelberia.Themes.Avalonia.Behaviors;
 using System;
 

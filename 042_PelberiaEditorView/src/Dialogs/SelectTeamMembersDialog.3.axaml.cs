@@ -3,7 +3,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
-using Pelberia.Client.Avalonia.Mvvm;
 using Pelberia.Editor.ViewModel.Dialogs;
 
 namespace Pelberia.Editor.View.Dialogs

@@ -9,7 +9,6 @@ using ReactiveUI;
 using Avalonia.Input;
 using Pelberia.Editor.View.Behaviors;
 using System.ComponentModel;
-using Pelberia.SourceManager.ViewModels.Helper;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
 using Avalonia.Controls.Templates;

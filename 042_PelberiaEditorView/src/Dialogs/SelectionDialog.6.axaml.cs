@@ -2,7 +2,6 @@ using Avalonia;
 using System;
 using Avalonia.Controls;
 using Avalonia.Data;
-using Pelberia.Editor.ViewModel.Application.Selection;
 
 namespace Pelberia.Editor.View.Dialogs
 {

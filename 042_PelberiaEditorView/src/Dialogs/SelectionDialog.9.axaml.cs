@@ -12,11 +12,8 @@ using Avalonia.Media;
 using Avalonia.Xaml.Interactions.Core;
 using Avalonia.Xaml.Interactivity;
 using ReactiveUI;
-using Pelberia.Editor.ViewModel.ActionViewModels;
-using Pelberia.Editor.ViewModel.RepoLibraryViewModels;
 using Pelberia.Themes.Avalonia.Behaviors;
 using Pelberia.Themes.Avalonia.Controls;
-using Pelberia.Themes.Avalonia.Extentions;
 
 namespace Pelberia.Editor.View.Dialogs
 {

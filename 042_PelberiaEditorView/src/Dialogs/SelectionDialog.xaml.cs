@@ -7,7 +7,6 @@ using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Xaml.Interactivity;
-using Pelberia.Editor.View.Containers;
 using Pelberia.Themes.Avalonia.Behaviors;
 using Pelberia.Themes.Avalonia.Controls;
 

@@ -12,22 +12,16 @@ using Pelberia.Client.Controls.Avalonia.Controls;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Slider;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
-using Pelberia.Client.Controls.TextOverlay.ViewModels.Events.EventArgs;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Controls.ViewModels;
 using Pelberia.Editor.Infrastructure.Events;
-using Pelberia.Editor.Infrastructure.Interfaces.Views;
-using Pelberia.Editor.Infrastructure.StaticAssets;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
-using Pelberia.Editor.Services.ShapeSynchronization;
 using Pelberia.Editor.View.ValueConverters;
 using Pelberia.Editor.ViewModel.Events;
-using Pelberia.Themes.Avalonia.Helpers;
 using Pelberia.VideoPlayer.Core;
 using Pelberia.VideoPlayer.FFME.Core;
-using Pelberia.VideoPlayer.FFME.Core.Rendering;
 
 namespace Pelberia.Editor.View.Media;
 

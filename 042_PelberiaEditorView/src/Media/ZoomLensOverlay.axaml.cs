@@ -25,7 +25,6 @@ using AvaloniaUserControl = Avalonia.Controls.UserControl;
 using AvaloniaBitmap = Avalonia.Media.Imaging.Bitmap;
 using AvaloniaDispatcherPriority = Avalonia.Threading.DispatcherPriority;
 using System.Reactive.Subjects;
-using Pelberia.Client.Skia.Core;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.Converters;
 using Avalonia.Platform;

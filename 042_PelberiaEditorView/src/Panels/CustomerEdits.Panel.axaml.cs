@@ -6,7 +6,6 @@ using Avalonia.Markup.Xaml.MarkupExtensions;
 using ReactiveUI;
 using Serilog;
 using Pelberia.Editor.ViewModel.Panels;
-using Pelberia.Editor.View.Shares;
 
 namespace Pelberia.Editor.View.Panels;
 

@@ -23,10 +23,8 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Services;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Services;
-using Pelberia.Editor.View.Pipeline;
 using Pelberia.Editor.ViewModel;
 using LanvaLix;
-using LanvaLix.Models;
 using Pelberia.Themes.Avalonia.Controls;
 
 namespace Pelberia.Editor.View.Panels

@@ -12,7 +12,6 @@ using Avalonia.Markup.Xaml.Templates;
 using Avalonia.Styling;
 using Avalonia.Xaml.Interactions.Core;
 using Avalonia.Xaml.Interactivity;
-using Pelberia.Client.Controls.Tagging.Converters;
 using Pelberia.Client.Helper;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;

@@ -10,7 +10,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Styling;
 using Avalonia.Xaml.Interactivity;
-using Pelberia.Controls.Helpers;
 using Pelberia.Editor.View.Behaviors;
 using Pelberia.Themes.Avalonia.Controls;
 using System;

@@ -12,7 +12,6 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Threading;
 using Pelberia.Client.Media;
-using Pelberia.Editor.View.Panels.AutomationPeers;
 
 namespace Pelberia.Editor.View.Panels;
 

@@ -8,11 +8,8 @@ using Avalonia.Input;
 using Avalonia.Platform;
 using ReactiveUI;
 using Pelberia.Editor.Infrastructure;
-using Pelberia.Editor.View.Common;
 using Pelberia.Editor.ViewModel.Media;
-using Pelberia.Editor.ViewModel.Timeline.BodymapTimeline;
 using Pelberia.Themes;
-using Pelberia.VideoPlayer.FFME.Avalonia.Primitives;
 
 namespace Pelberia.Editor.View.Panels
 {

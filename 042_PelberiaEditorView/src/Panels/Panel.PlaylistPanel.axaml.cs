@@ -16,8 +16,6 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.View.Behaviors;
-using Pelberia.Editor.View.ComponentModel;
-using Pelberia.Editor.View.Utils;
 using Pelberia.Editor.View.ValueConverters;
 using Pelberia.Editor.ViewModel.Panels;
 

@@ -11,28 +11,16 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Xaml.Interactivity;
 using Pelberia.Client.Controls.Slider;
-using Pelberia.Client.Core;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Panels;
 using LanvaLix;
 using ReactiveUI;
-using Pelberia.Client.Behaviors;
 using Pelberia.Editor.View.Behaviors;
-using Pelberia.Editor.View.Managers;
-using Pelberia.Editor.ViewModel.Dialog;
 using Pelberia.Editor.ViewModel.Validation;
 using Pelberia.Themes.Avalonia.Behaviors;
 using Pelberia.Themes.Avalonia.Controls;
-using Pelberia.Themes.Avalonia.Converters;
-using Pelberia.Themes.Avalonia.Dialogs;
 using ReactiveUI.Avalonia;
-using Pelberia.Client.Controls.Reporting;
 using Pelberia.Client.Reporting;
-using Synergy.Customer.Model.Playlist;
-using Synergy.Customer.Model.Playlist.Templates;
-using Pelberia.Editor.Model.Data;
-using Pelberia.Editor.ViewModel.Dialog.TemplateFields;
-using Pelberia.Editor.ViewModel.Misc;
 using Guid = System.Guid;
 
 namespace Pelberia.Editor.View.Panels

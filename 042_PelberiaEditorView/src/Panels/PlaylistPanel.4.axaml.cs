@@ -14,7 +14,6 @@ using Avalonia.Media.Immutable;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Pelberia.Client.Media;
-using Pelberia.Data.Metadata.Client.Extensions.Playlist;
 using Pelberia.Editor.ViewModel.Panels;
 using System;
 using System.Reactive.Linq;

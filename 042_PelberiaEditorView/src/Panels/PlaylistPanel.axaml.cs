@@ -22,7 +22,6 @@ using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
-using Pelberia.Editor.Model.Helpers;
 using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.View.Behaviors;
 using Pelberia.Editor.View.Controls;

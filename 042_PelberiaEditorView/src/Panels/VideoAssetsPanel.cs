@@ -8,22 +8,15 @@ using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Media;
 using ReactiveUI;
-using Synergy.Extensions;
 using Pelberia.Client.Controls.Avalonia.Converters;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
-using Pelberia.Editor.Infrastructure.SourceManager.Services;
 using Pelberia.Editor.ViewModel.Panels;
-using Synergy.Model.Assets;
 using Pelberia.Themes.Avalonia.ValueConverters;
 using Avalonia.Threading;
 using Avalonia.Xaml.Interactions.Core;
 using Avalonia.Xaml.Interactions.Custom;
-using Pelberia.Client.Controls.Avalonia.Interfaces;
-using Synergy.Extensions.Logging;
-using Pelberia.Client.Core.Services.AssetPicker;
 using Pelberia.Editor.ViewModel.Media;
-using Pelberia.Themes.Avalonia.Styles;
 
 namespace Pelberia.Editor.View.Panels
 {

@@ -16,7 +16,6 @@ using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.TextOverlays;
 using Pelberia.Editor.View.Dialogs;
-using Pelberia.Editor.View.Dialogs.Info;
 using Pelberia.Editor.View.Views.Dialogs;
 using Pelberia.Editor.View.Views.Dialogs.ContentManagement;
 using Pelberia.Editor.View.Views.Dialogs.Sharing;

@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Avalonia.Controls;
-using Pelberia.Editor.View.Interfaces;
 
 namespace Pelberia.Editor.View.Services
 {

@@ -1,6 +1,5 @@
 using Avalonia.Controls;
 using SkiaSharp;
-using Pelberia.Client.Controls.Tagging.Collections;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Skia.Shapes;

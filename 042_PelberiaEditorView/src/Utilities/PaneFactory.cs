@@ -6,20 +6,16 @@ using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.View.Panels;
-using Pelberia.Editor.View.Panels.TaggingTemplate;
 using Pelberia.Editor.View.Views.Panels.Learning;
 using Pelberia.Editor.View.Views.Panels.Messages;
 using Pelberia.Editor.View.Views.Panels.Tagging;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Panels;
-using Pelberia.Editor.ViewModel.Panels.Edit;
-using Pelberia.Editor.ViewModel.Panels.Learning;
 using Pelberia.Editor.ViewModel.Panels.Messaging;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using Pelberia.Editor.View.Views.Panels.DeletedEdits;
 using Pelberia.Editor.View.Views.Panels.Sacs;
 using EditPane = Pelberia.Editor.View.Panels.DynamicPaneView;
-using Pelberia.Editor.View.ViewModel.Panels;
 
 namespace Pelberia.Editor.View.Utilities;
 

@@ -4,7 +4,6 @@ using Avalonia;
 using Avalonia.Input;
 using Avalonia.Data.Converters;
 using Pelberia.Client.Skia.Services;
-using Synergy.Extensions;
 using Serilog;
 
 namespace Pelberia.Editor.View.ValueConverters

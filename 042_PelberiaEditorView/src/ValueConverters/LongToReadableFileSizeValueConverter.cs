@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Avalonia.Data;
 using Pelberia.Editor.Infrastructure.Utilities;
 using Pelberia.Editor.Model.Constants;
 using DynamicData.Kernel;

@@ -1,5 +1,4 @@
 using Avalonia.Platform;
-using Markdown.Avalonia.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using Markdown.Avalonia.Utils;
 
 namespace Pelberia.Editor.View.Infrastructure.MarkDownPlugins
 {

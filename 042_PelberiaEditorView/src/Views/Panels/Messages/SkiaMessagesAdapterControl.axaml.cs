@@ -1,3 +1,4 @@
+using Pelberia.Client.Controls.TextOverlay.Serialization.Persistence;
 using Avalonia.Markup.Xaml;
 namespace Pelberia.Editor.View.Views.Panels.Messages
 {
