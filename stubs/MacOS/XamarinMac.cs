@@ -1,7 +1,10 @@
 // Plain stand-ins for the .NET for macOS bindings (AppKit, Foundation, ObjCRuntime, CoreGraphics,
-// CoreServices, UserNotifications; not served on NuGet) that the Editor's macOS layer (016) names.
+// CoreServices, UserNotifications, WebKit; not served on NuGet) that the Editor's macOS layer (016) and
+// the macOS login dialogs (002) name.
 // Those branches run only on macOS, where the real bindings are linked; here every member that
-// would reach the Objective-C runtime throws PlatformNotSupportedException.
+// would reach the Objective-C runtime throws PlatformNotSupportedException. The login dialogs' window,
+// sheet and web view objects hold the state the callers set: a loaded request becomes the view's Url and
+// raises the navigation delegate's start, commit and finish calls; closing a window raises WillClose.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +43,12 @@ namespace ObjCRuntime
     public delegate void MarshalManagedExceptionHandler(object sender, MarshalManagedExceptionEventArgs args);
     public delegate void MarshalObjectiveCExceptionHandler(object sender, MarshalObjectiveCExceptionEventArgs args);
 
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class PreserveAttribute : Attribute
+    {
+        public bool Conditional { get; set; }
+    }
+
     public static class Runtime
     {
         public static event MarshalManagedExceptionHandler MarshalManagedException;
@@ -62,6 +71,11 @@ namespace Foundation
         public string Selector { get; } = selector;
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class RegisterAttribute : Attribute
+    {
+    }
+
     public class NSObject : IDisposable
     {
         public NSObject() { }
@@ -69,7 +83,15 @@ namespace Foundation
         public virtual NativeHandle Handle { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public void InvokeOnMainThread(Action action) => throw MacOnly.Error();
         public virtual void SetValueForKey(NSObject value, NSString key) => throw MacOnly.Error();
-        public void Dispose() { }
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
     }
 
     public class NSString : NSObject
@@ -81,9 +103,17 @@ namespace Foundation
 
     public class NSUrl : NSObject
     {
-        public NSUrl(string url) => throw MacOnly.Error();
+        private readonly string _url;
+        public NSUrl(string url) => _url = url;
+        public override string ToString() => _url;
         public string Path => throw MacOnly.Error();
         public string AbsoluteString => throw MacOnly.Error();
+    }
+
+    public class NSUrlRequest : NSObject
+    {
+        public NSUrlRequest(NSUrl url) => Url = url;
+        public NSUrl Url { get; }
     }
 
     public class NSData : NSObject
@@ -197,6 +227,7 @@ namespace CoreGraphics
 
     public struct CGRect(double x, double y, double width, double height)
     {
+        public static readonly CGRect Empty = default;
         public double X = x, Y = y, Width = width, Height = height;
     }
 
@@ -320,10 +351,27 @@ namespace AppKit
         Floating = 3
     }
 
+    [Flags]
+    public enum NSWindowStyle : ulong
+    {
+        Borderless = 0,
+        Titled = 1 << 0,
+        Closable = 1 << 1,
+        Miniaturizable = 1 << 2,
+        Resizable = 1 << 3
+    }
+
     public class NSApplication : NSObject
     {
         public static void Init() => throw MacOnly.Error();
-        public static NSApplication SharedApplication => throw MacOnly.Error();
+        public static NSApplication SharedApplication { get; } = new NSApplication();
+        public NSWindow MainWindow { get; set; }
+
+        /// <summary>The sheet shows attached to the given window until EndSheet.</summary>
+        public void BeginSheet(NSWindow sheet, NSWindow docWindow) => sheet.IsVisible = true;
+
+        public void EndSheet(NSWindow sheet) => sheet.Close();
+
         public NSMenu MainMenu { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public NSMenu Menu { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public NSMenu WindowsMenu { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
@@ -387,6 +435,7 @@ namespace AppKit
     {
         public NSView() { }
         public NSView(CGRect frame) => throw MacOnly.Error();
+        public CGRect Frame { get; set; }
         public bool WantsLayer { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public bool Hidden { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public void AddSubview(NSView view) => throw MacOnly.Error();
@@ -419,6 +468,25 @@ namespace AppKit
         public NFloat AlphaValue { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public bool HasShadow { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public NSWindowCollectionBehavior CollectionBehavior { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
+        public event EventHandler WillClose;
+        public string Title { get; set; }
+        public bool IgnoresMouseEvents { get; set; }
+        public NSWindowStyle StyleMask { get; set; }
+        public NSView ContentView { get; set; }
+        public CGSize ContentSize { get; private set; }
+        public bool IsVisible { get; internal set; }
+        public void SetContentSize(CGSize size) => ContentSize = size;
+
+        public void Close()
+        {
+            if (!IsVisible)
+            {
+                return;
+            }
+
+            WillClose?.Invoke(this, EventArgs.Empty);
+            IsVisible = false;
+        }
     }
 
     public class NSMenu : NSObject
@@ -554,5 +622,72 @@ namespace UserNotifications
         public void RemovePendingNotificationRequests(string[] identifiers) => throw MacOnly.Error();
         public void RemoveDeliveredNotifications(string[] identifiers) => throw MacOnly.Error();
         public void RequestAuthorization(UNAuthorizationOptions options, Action<bool, NSError> completionHandler) => throw MacOnly.Error();
+    }
+}
+
+namespace WebKit
+{
+    using CoreGraphics;
+    using Foundation;
+
+    public class WKWebViewConfiguration : NSObject
+    {
+    }
+
+    public class WKNavigation : NSObject
+    {
+    }
+
+    public class WKNavigationDelegate : NSObject
+    {
+        public virtual void DidStartProvisionalNavigation(WKWebView webView, WKNavigation navigation)
+        {
+        }
+
+        public virtual void DidReceiveServerRedirectForProvisionalNavigation(WKWebView webView, WKNavigation navigation)
+        {
+        }
+
+        public virtual void DidCommitNavigation(WKWebView webView, WKNavigation navigation)
+        {
+        }
+
+        public virtual void DidFinishNavigation(WKWebView webView, WKNavigation navigation)
+        {
+        }
+
+        public virtual void DidFailNavigation(WKWebView webView, WKNavigation navigation, NSError error)
+        {
+        }
+    }
+
+    public class WKWebView : AppKit.NSView
+    {
+        public WKWebView(CGRect frame, WKWebViewConfiguration configuration)
+        {
+            Frame = frame;
+            Configuration = configuration;
+        }
+
+        public WKWebViewConfiguration Configuration { get; }
+
+        public NSObject WeakNavigationDelegate { get; set; }
+
+        public NSUrl Url { get; private set; }
+
+        /// <summary>
+        /// The request's address becomes the view's Url; the delegate hears the navigation start,
+        /// commit and finish in that order.
+        /// </summary>
+        public WKNavigation LoadRequest(NSUrlRequest request)
+        {
+            var navigation = new WKNavigation();
+            var navigationDelegate = WeakNavigationDelegate as WKNavigationDelegate;
+            Url = request.Url;
+            navigationDelegate?.DidStartProvisionalNavigation(this, navigation);
+            navigationDelegate?.DidCommitNavigation(this, navigation);
+            navigationDelegate?.DidFinishNavigation(this, navigation);
+            return navigation;
+        }
     }
 }
