@@ -62,7 +62,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 	{
 		get
 		{
-			foreach (var rootChild in Children.OfType<Container>().Where(c => !c.Hidden))
+			foreach (var rootChild in Children.OfType<Pelberia.Client.Skia.Layout.Container>().Where(c => !c.Hidden))
 			{
 				yield return rootChild;
 
@@ -627,7 +627,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 
 
 		// If a valid row is hit, let's calculate whether we should insert before or after an incident nearest to the hit location
-		if (targetModel != null && view!.Parent is Container c)
+		if (targetModel != null && view!.Parent is Pelberia.Client.Skia.Layout.Container c)
 		{
 			var xDistances = c.Children.OfType<IncidentView>()
 				.Select(i => new { View = i, Distance = Math.Abs(i.AbsoluteFrame.MidX - dragData.Location.X) })

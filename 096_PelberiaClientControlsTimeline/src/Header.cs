@@ -61,7 +61,7 @@ public class Header : Grid, IHitTestable, IMouseInteractive
             partHit = ShapePartHit.Inside;
             return true;
         }
-        partHit = ShapePartHit.Outside;
+        partHit = ShapePartHit.None;
         return false;
     }
     /// <summary>

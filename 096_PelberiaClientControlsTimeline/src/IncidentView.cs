@@ -21,7 +21,7 @@ namespace Pelberia.Client.Controls.Timeline;
 /// <summary>
 /// View for an incident in a <see cref="TimelineView"/>
 /// </summary>
-internal class IncidentView : Container, IHScrollable, IHitTestable, IMouseInteractive, IGraphicallySelectable
+internal class IncidentView : Pelberia.Client.Skia.Layout.Container, IHScrollable, IHitTestable, IMouseInteractive, IGraphicallySelectable
 {
     /// <summary>
     /// Subtracted from the scaled duration so adjacent incidents leave a one-pixel gap; also the
@@ -383,7 +383,7 @@ internal class IncidentView : Container, IHScrollable, IHitTestable, IMouseInter
 
     public bool HitTest(SKPoint location, out ShapePartHit hitPoint)
     {
-        hitPoint = ShapePartHit.Outside;
+        hitPoint = ShapePartHit.None;
         // Like Render, ignores the part scrolled off the left so hidden pixels do not take hits.
         SKRect relevantAbsoluteFrame = AbsoluteFrame.Left < LayoutFrame.Left
             ? SKRect.Create(LayoutFrame.Left, AbsoluteFrame.Top, AbsoluteFrame.Width - (LayoutFrame.Left - AbsoluteFrame.Left), AbsoluteFrame.Height)

@@ -166,7 +166,7 @@ public class SelectionManager : IDisposable
         {
             var ctrlOrCmd = _hotKeyConfig?.CtrlOrCmdPlatformModifier ?? ModifierKeys.None;
             if (mouseData.ModifierKeys.HasFlag(ctrlOrCmd) &&
-                mouseData.ModifierKeys.HasFlag(ModifierKeys.Option))
+                mouseData.ModifierKeys.HasFlag(ModifierKeys.Alt))
             {
                 if (selectable!.IsSelected)
                 {
@@ -189,7 +189,7 @@ public class SelectionManager : IDisposable
         }
         protected override void SetSelected(ModifierKeys modifiers, T selectable, IEnumerable<T> dataContextRows)
         {
-            if (modifiers.HasFlag(ModifierKeys.Option))
+            if (modifiers.HasFlag(ModifierKeys.Alt))
             {
                 foreach (var item in dataContextRows.Where(x => x.ScaledPosition.NearEqualTo(selectable!.ScaledPosition, double.Epsilon) && x.ScaledDuration.NearEqualTo(selectable.ScaledDuration, double.Epsilon)))
                 {

@@ -27,7 +27,7 @@ public class TicklineHeaderView : View, IHScrollable, IHitTestable, IMouseIntera
 
     private float ScrollOffset { get; set; }
 
-    public override RenderLayerType RenderLayerType => RenderLayerType.Overlay;
+    public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
 
     protected override SKRect GetAbsoluteFrame()
     {
@@ -149,7 +149,7 @@ public class TicklineHeaderView : View, IHScrollable, IHitTestable, IMouseIntera
         hitPoint = ShapePartHit.None;
         if (IsHittingPlayhead(location))
         {
-            hitPoint = ShapePartHit.PlayheadHeader;
+            hitPoint = ShapePartHit.Thumb;
             return true;
         }
 

@@ -27,7 +27,7 @@ namespace Pelberia.Client.Controls.Timeline
 
 		public override RenderLayerType RenderLayerType
 		{
-			get { return RenderLayerType.Overlay; }
+			get { return RenderLayerType.Foreground; }
 		}
 
 		public IBrush Fill

@@ -70,7 +70,7 @@ namespace Pelberia.Client.Controls.Timeline
             }
             if (AbsoluteFrame.Contains(location))
             {
-                hitPoint = ShapePartHit.BodyStart;
+                hitPoint = ShapePartHit.Inside;
                 return true;
             }
 

@@ -158,7 +158,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 	private BookmarkView? GetTopmostHitBookmark(MouseEventData eventData)
 	{
 		// Text in the time band takes precedence, so no bookmark is reported under it.
-		if (TimeBand?.HitTest(eventData.Location, out var hitPoint) is true && hitPoint == ShapePartHit.Text)
+		if (TimeBand?.HitTest(eventData.Location, out var hitPoint) is true && hitPoint == ShapePartHit.Inside)
 			return null;
 
 		var hitBookmarks = GetHitBookmarks(eventData.Location);
@@ -173,7 +173,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 		foreach (var bookmark in Children.OfType<BookmarkView>())
 		{
 			// Hits on a marker's context-menu part do not count as hovering it.
-			if (bookmark.HitTest(location, out var hitPoint) && hitPoint != ShapePartHit.ContextMenu)
+			if (bookmark.HitTest(location, out var hitPoint) && hitPoint != ShapePartHit.None)
 				hitBookmarks.Add(bookmark);
 		}
 

@@ -6,7 +6,7 @@ using SkiaSharp;
 
 namespace Pelberia.Client.Controls.Timeline.Bands;
 
-public abstract class PlaybackAwareBand(TimelineViewModel timelineVM) : Container, IMouseInteractive, IHitTestable
+public abstract class PlaybackAwareBand(TimelineViewModel timelineVM) : Pelberia.Client.Skia.Layout.Container, IMouseInteractive, IHitTestable
 {
 	private SKPoint _clickedLocation;
 
@@ -40,7 +40,7 @@ public abstract class PlaybackAwareBand(TimelineViewModel timelineVM) : Containe
 	{
 		if (AbsoluteFrame.Contains(location))
 		{
-			hitPoint = ShapePartHit.Entire;
+			hitPoint = ShapePartHit.Inside;
 			return true;
 		}
 		hitPoint = ShapePartHit.None;

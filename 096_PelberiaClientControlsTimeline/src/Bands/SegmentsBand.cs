@@ -258,7 +258,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
                 .FirstOrDefault(p => p.HitTest(eventData.Location, out _));
 
             if (hitPin != null)
-                hitPin.IsSelected = eventData.ModifierKeys is not (ModifierKeys.Control or ModifierKeys.Command) ||
+                hitPin.IsSelected = eventData.ModifierKeys is not (ModifierKeys.Ctrl or ModifierKeys.Cmd) ||
                                     hitPin != _selectedPin;
 
             var oldSelectedPin = _selectedPin;
@@ -336,7 +336,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
             if (this.HitTestChildFirstOrDefault<IHitTestable>(location, out hitPoint) != null)
                 return true;
 
-            hitPoint = ShapePartHit.Outside;
+            hitPoint = ShapePartHit.None;
             return false;
         }
 
@@ -399,7 +399,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
             // Only no modifier, Control or Command count; Shift or combined modifiers fall
             // through.
             return key.Key is Key.Left or Key.Right &&
-                   (key.Modifiers == ModifierKeys.Control || key.Modifiers == ModifierKeys.Command ||
+                   (key.Modifiers == ModifierKeys.Ctrl || key.Modifiers == ModifierKeys.Cmd ||
                     key.Modifiers == ModifierKeys.None);
         }
 

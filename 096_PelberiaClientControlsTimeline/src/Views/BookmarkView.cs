@@ -27,7 +27,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
 
         public BookmarkViewModel ViewModel { get; }
 
-        public override RenderLayerType RenderLayerType => RenderLayerType.Front;
+        public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
         public bool IsDragging { get; set; }
 
         public BookmarkView(TimelineViewModel timeline, BookmarkViewModel viewModel)
@@ -167,6 +167,13 @@ namespace Pelberia.Client.Controls.Timeline.Views
                 StrokeWidth = 1,
                 IsAntialias = true,
             });
+        }
+
+        public bool HitTest(SKPoint location, out ShapePartHit partHit)
+        {
+            var hitArea = SKRect.Create(AbsoluteFrame.MidX - InflatedHitArea.Width / 2, AbsoluteFrame.Top, InflatedHitArea.Width, InflatedHitArea.Height);
+            partHit = hitArea.Contains(location) ? ShapePartHit.Inside : ShapePartHit.None;
+            return partHit != ShapePartHit.None;
         }
 
         public void ScrollHorizontallyByOffset(double offset)

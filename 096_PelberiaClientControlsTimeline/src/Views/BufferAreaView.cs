@@ -12,7 +12,7 @@ using System.Linq;
 
 namespace Pelberia.Client.Controls.Timeline.Views
 {
-    internal class BufferAreaView : Container, IHScrollable, IHitTestable
+    internal class BufferAreaView : Pelberia.Client.Skia.Layout.Container, IHScrollable, IHitTestable
     {
         /// <summary>
         /// Minimum buffer duration, in the units of BufferDuration before scaling, so an empty

@@ -16,7 +16,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
-using static Pelberia.Client.Controls.Skia.ViewModels.Timelines.IntervallineViewModel;
+using static Pelberia.Client.Controls.Timeline.IntervallineViewModel;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Timeline.Views;
@@ -199,11 +199,11 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
         if (AbsoluteFrame.Contains(location)
             && this.Children.OfType<IHitTestable>().Any(c => c.HitTest(location, out _)))
         {
-            hitPoint = ShapePartHit.InsideArea;
+            hitPoint = ShapePartHit.Inside;
             return true;
         }
 
-        hitPoint = ShapePartHit.NoHit;
+        hitPoint = ShapePartHit.None;
         return false;
     }
 

@@ -28,13 +28,13 @@ internal class GridSplitterView : View, IHitTestable, IMouseInteractive
 
     public bool HitTest(SKPoint location, out ShapePartHit hitPoint)
     {
-        hitPoint = ShapePartHit.NoHit;
+        hitPoint = ShapePartHit.None;
 
         // Horizontal splitters grow only along x and vertical ones only along y, each by
         // HitTestExpand.
         if (AbsoluteFrame.InflateBy(_mode == ResizeMode.Horizontal ? HitTestExpand : 0, _mode == ResizeMode.Vertical ? HitTestExpand : 0).Contains(location))
         {
-            hitPoint = ShapePartHit.InsideArea;
+            hitPoint = ShapePartHit.Inside;
             return true;
         }
 

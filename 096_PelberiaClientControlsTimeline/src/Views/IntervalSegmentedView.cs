@@ -40,7 +40,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         /// <summary>
         /// Drawn in the middle layer, so front-layer bookmarks paint over the segments.
         /// </summary>
-        public override RenderLayerType RenderLayerType => RenderLayerType.Middle;
+        public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
 
         protected override SKRect GetAbsoluteFrame()
         {

@@ -60,11 +60,11 @@ internal class MediaStatusIndicatorView : View, IHitTestable
         // The whole frame counts as a hit, not just the circle.
         if (AbsoluteFrame.Contains(location))
         {
-            partHit = ShapePartHit.InsideArea;
+            partHit = ShapePartHit.Inside;
             return true;
         }
 
-        partHit = ShapePartHit.NoHit;
+        partHit = ShapePartHit.None;
         return false;
     }
 }

@@ -170,7 +170,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         {
             if (AbsoluteFrame.Contains(location))
             {
-                partHit = ShapePartHit.Body;
+                partHit = ShapePartHit.Inside;
                 return true;
             }
             

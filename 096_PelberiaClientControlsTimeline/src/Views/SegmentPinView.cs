@@ -27,7 +27,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         protected TimelineViewModel Timeline { get; }
         public SegmentViewModel Segment { get; }
 
-        public override RenderLayerType RenderLayerType => RenderLayerType.Effect;
+        public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
 
         private IBrush _fill;
 
@@ -216,10 +216,18 @@ namespace Pelberia.Client.Controls.Timeline.Views
             ResetAbsoluteFrame();
         }
 
+        public bool HitTest(SKPoint location, out ShapePartHit partHit)
+        {
+            var hitArea = AbsoluteFrame;
+            hitArea.Inflate(InflatedHitArea);
+            partHit = hitArea.Contains(location) ? ShapePartHit.Inside : ShapePartHit.None;
+            return partHit != ShapePartHit.None;
+        }
+
         /// <summary>
         /// Only the first move after entering redraws; later moves change nothing.
         /// </summary>
-        public override void MouseMove(Skia.Interfaces.MouseEventData eventData)
+        public override void MouseMove(Pelberia.Client.Skia.Interfaces.MouseEventData eventData)
         {
             if (!_isMouseOver)
             {
@@ -228,7 +236,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
             }
         }
 
-        public override void MouseLeave(Skia.Interfaces.MouseEventData eventData)
+        public override void MouseLeave(Pelberia.Client.Skia.Interfaces.MouseEventData eventData)
         {
             _isMouseOver = false;
             Invalidate();

@@ -9,7 +9,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
     /// <summary>
     /// Hosts the header, tick line and scoped tick line, drawn in the order they are added.
     /// </summary>
-    public class TicklineContainer : Container
+    public class TicklineContainer : Pelberia.Client.Skia.Layout.Container
     {
         private readonly TimelineViewModel _dataContext;
 

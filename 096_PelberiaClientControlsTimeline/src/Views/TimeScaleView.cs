@@ -14,7 +14,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
     /// Time ruler: dots for single seconds, short ticks for 6/10/30 second steps and taller ticks
     /// for minutes, each coloured by the segment it falls in.
     /// </summary>
-    internal class TimeScaleView : Container, IHScrollable, IMouseInteractive, IHitTestable
+    internal class TimeScaleView : Pelberia.Client.Skia.Layout.Container, IHScrollable, IMouseInteractive, IHitTestable
     {
         internal static readonly int OneMinMinimumGap = 15;
 
@@ -197,7 +197,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         {
         }
 
-        public override void MouseMove(Skia.Interfaces.MouseEventData eventData)
+        public override void MouseMove(Pelberia.Client.Skia.Interfaces.MouseEventData eventData)
         {
             _host.SetToolTip(this, null, 400);
 
@@ -223,12 +223,12 @@ namespace Pelberia.Client.Controls.Timeline.Views
             }
         }
 
-        public override void MouseDown(Skia.Interfaces.MouseEventData eventData)
+        public override void MouseDown(Pelberia.Client.Skia.Interfaces.MouseEventData eventData)
         {
             Invalidate();
         }
 
-        public override void MouseLeave(Skia.Interfaces.MouseEventData eventData)
+        public override void MouseLeave(Pelberia.Client.Skia.Interfaces.MouseEventData eventData)
         {
             _host.SetToolTip(this, null, 400);
         }
@@ -237,7 +237,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         {
             if (AbsoluteFrame.Contains(location))
             {
-                partHit = ShapePartHit.Body;
+                partHit = ShapePartHit.Inside;
                 return true;
             }
 

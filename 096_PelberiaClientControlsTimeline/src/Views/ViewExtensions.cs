@@ -10,17 +10,17 @@ public static class ViewExtensions
     /// Depth-first, each child before its own children; maxDepth 1 yields direct children only, 0
     /// yields nothing.
     /// </summary>
-    public static IEnumerable<View> GetDescendants(this Container container, int maxDepth = int.MaxValue)
+    public static IEnumerable<View> GetDescendants(this Pelberia.Client.Skia.Layout.Container container, int maxDepth = int.MaxValue)
     {
         if(maxDepth == 0) { yield break; }
         foreach(var child in container.Children)
         {
             yield return child;
-            if(child is Container c) foreach(var d in c.GetDescendants(maxDepth - 1)) yield return d;
+            if(child is Pelberia.Client.Skia.Layout.Container c) foreach(var d in c.GetDescendants(maxDepth - 1)) yield return d;
         }
     }
         
-    public static IEnumerable<TView> FindDescendantsOfType<TView>(this Container container, int maxDepth = int.MaxValue) where TView : View 
+    public static IEnumerable<TView> FindDescendantsOfType<TView>(this Pelberia.Client.Skia.Layout.Container container, int maxDepth = int.MaxValue) where TView : View 
         => container.GetDescendants(maxDepth).OfType<TView>();
     
     /// <summary>

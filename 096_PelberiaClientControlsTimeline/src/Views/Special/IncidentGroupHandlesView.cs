@@ -141,7 +141,7 @@ internal partial class IncidentGroupHandlesView : View, IHScrollable, IVScrollab
 
         if (hitHandle)
         {
-            partHit = ShapePartHit.Border;
+            partHit = ShapePartHit.Inside;
             return true;
         }
 

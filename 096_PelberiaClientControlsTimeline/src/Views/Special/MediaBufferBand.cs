@@ -20,7 +20,7 @@ namespace Pelberia.Client.Controls.Timeline.Views.Special;
 /// captured.
 /// </summary>
 public class MediaBufferBand
-    : Container, IHScrollable, IHitTestable
+    : Pelberia.Client.Skia.Layout.Container, IHScrollable, IHitTestable
 {
     /// <summary>
     /// Holds one binding per subscribed interval; each binding owns its area view and the
@@ -181,7 +181,7 @@ public class MediaBufferBand
         // A hit needs the point inside the band and on at least one child area.
         if (AbsoluteFrame.Contains(location) && Children.OfType<IHitTestable>().Any(c => c.HitTest(location, out _)))
         {
-            hitPoint = ShapePartHit.Core;
+            hitPoint = ShapePartHit.Inside;
             return true;
         }
         else

@@ -10,7 +10,7 @@ public class MousePositionView : View, IMouseInteractive
 
     internal bool IsMouseOver { get; private set; }
     
-    public override RenderLayerType RenderLayerType => RenderLayerType.Overlay;
+    public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
     
     protected override SKRect GetAbsoluteFrame()
     {

@@ -90,11 +90,11 @@ internal class RowNumberLabel : Padding
 		if (this.AbsoluteFrame.Contains(location) &&
 		    this.IsAnyExpandAdjacentRowAreaHit(location, out _))
 		{
-			partHit = ShapePartHit.Outside;
+			partHit = ShapePartHit.Inside;
 			return true;
 		}
 
-		partHit = ShapePartHit.NotHit;
+		partHit = ShapePartHit.None;
 		return false;
 	}
 

@@ -273,11 +273,11 @@ internal sealed class RowTitleLabel : Padding
 		    this._viewModel.HasChildRows &&
 		    this.RenderCache.GetOrCreateItem("collapseExpandHitPath", this.ComposeCollapseExpandHitPath).Contains(location.X, location.Y))
 		{
-			partHit = ShapePartHit.Outside;
+			partHit = ShapePartHit.Inside;
 			return true;
 		}
 
-		partHit = ShapePartHit.NotHit;
+		partHit = ShapePartHit.None;
 		return false;
 	}
 

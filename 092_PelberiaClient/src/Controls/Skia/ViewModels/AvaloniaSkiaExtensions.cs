@@ -24,7 +24,7 @@ public static class AvaloniaSkiaExtensions
         // Uses HasFlag, so extra modifiers still count: Control adds to the selection elsewhere,
         // Meta (Command) on macOS.
         return (eventData.ModifierKeys.HasFlag(ModifierKeys.Ctrl) && !PlatformHelper.IsOsx)
-               || (eventData.ModifierKeys.HasFlag(ModifierKeys.Meta) && PlatformHelper.IsOsx);
+               || (eventData.ModifierKeys.HasFlag(ModifierKeys.Cmd) && PlatformHelper.IsOsx);
     }
 
     public static bool IsCreatingLink(MouseEventData eventData)

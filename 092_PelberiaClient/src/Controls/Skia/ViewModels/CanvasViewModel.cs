@@ -1534,7 +1534,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
             // topmost-first pass below.
             if (shape.HitTest(location, out hitPoint))
             {
-                if (hitPoint != ShapePartHit.Body) // Inside just a supporting selection frame
+                if (hitPoint != ShapePartHit.Inside) // Inside just a supporting selection frame
                 {
                     return shape; // Split and move or resize shape
                 }
@@ -1632,14 +1632,14 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                     // shape is added to the selection when multi-selecting.
                     if (hitShape is ShellShape shapeHit)
                     {
-                        if (hitPart == ShapePartHit.Body && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
+                        if (hitPart == ShapePartHit.Inside && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
                         {
                             SelectShape(shapeHit);
                         }
                     }
                     else if (hitShape is not null)
                     {
-                        if (hitPart == ShapePartHit.Body && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
+                        if (hitPart == ShapePartHit.Inside && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
                         {
                             SelectShape(hitShape, !eventData.IsMultiSelecting());
                         }
@@ -1666,14 +1666,14 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                 {
                     if (hitShape is ShellShape shapeHit)
                     {
-                        if (hitPart == ShapePartHit.Body && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
+                        if (hitPart == ShapePartHit.Inside && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
                         {
                             SelectShape(shapeHit);
                         }
                     }
                     else if (hitShape is not null)
                     {
-                        if (hitPart == ShapePartHit.Body && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
+                        if (hitPart == ShapePartHit.Inside && NewShapeType != ShapeType.None && IsSelectShapeAllowed)
                         {
                             SelectShape(hitShape, !eventData.IsMultiSelecting());
                         }
@@ -1780,7 +1780,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                 ? isHoveringShape || !IsFullScreen ? SkiaCursorType.Default : SkiaCursorType.TransSkyCursor
                 : IsEditing && NewShapeType != ShapeType.None && IsCreateShapeAllowed && (!isHoveringShape ||
                                                              hoveredShape is ShellShape &&
-                                                             partHit == ShapePartHit.Body &&
+                                                             partHit == ShapePartHit.Inside &&
                                                              !SelectedShapes.Contains(hoveredShape))
                     ? SkiaCursorType.Crosshair
                     : hoveredShape is IDraggableShape && hoveredShape.IsCopyEnabled
@@ -1872,7 +1872,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
 
         // Clicking the body of an unselected shape selects it when no type is chosen. It also does
         // so when a type is chosen but ShouldSelectShapeInsteadDrawing asks for selection.
-        if (hitShape is not null && !isMultiSelecting && !hitShape.IsSelected && hitPart == ShapePartHit.Body)
+        if (hitShape is not null && !isMultiSelecting && !hitShape.IsSelected && hitPart == ShapePartHit.Inside)
         {
             if (NewShapeType != ShapeType.None && IsNewShapeTypeValid && ShouldSelectShapeInsteadDrawing(hitShape))
             {
@@ -1888,9 +1888,9 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         // unselected shell body for any valid type except Shell; or on any unselected body while a
         // valid type is chosen. The last two also require that no link is being drawn.
         if (hitShape is null && IsCreateShapeAllowed ||
-            hitShape is ShellShape && !isCreatingLink && hitPart == ShapePartHit.Body && !hitShape.IsSelected &&
+            hitShape is ShellShape && !isCreatingLink && hitPart == ShapePartHit.Inside && !hitShape.IsSelected &&
             NewShapeType != ShapeType.Shell && NewShapeType != ShapeType.None && IsNewShapeTypeValid && IsCreateShapeAllowed ||
-            (!isCreatingLink && hitShape is not null && !hitShape.IsSelected && hitPart == ShapePartHit.Body &&
+            (!isCreatingLink && hitShape is not null && !hitShape.IsSelected && hitPart == ShapePartHit.Inside &&
              NewShapeType != ShapeType.None && IsNewShapeTypeValid && IsCreateShapeAllowed))
         {
             // Only one operation can run at a time. The start point is aligned to other shapes
@@ -1901,7 +1901,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                 CreateNewShape(eventData, hitShape, hitPart, alignedLocation);
             }
         }
-        else if (hitPart == ShapePartHit.Body)
+        else if (hitPart == ShapePartHit.Inside)
         {
             HandleCreateLinkOrDragDrop(eventData, hitShape, isMultiSelecting, isCreatingLink, location, alignedLocation);
         }
@@ -1950,7 +1950,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         // Control alone blocks linking, except for shapes with an exclusive linkable
         // configuration.
         if (isCreatingLink && hitShape is ILinkableShape linkableShape && linkableShape.IsLinkingEnabled &&
-            (eventData.ModifierKeys != ModifierKeys.Control || linkableShape.Configuration is IExclusiveLinkableShapeConfiguration))
+            (eventData.ModifierKeys != ModifierKeys.Ctrl || linkableShape.Configuration is IExclusiveLinkableShapeConfiguration))
         {
             if (eventData.Button == MouseButton.Left)
             {

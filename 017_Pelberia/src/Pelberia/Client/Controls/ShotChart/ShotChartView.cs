@@ -13,7 +13,7 @@ using Pelberia.Client.Skia.Utilities;
 
 namespace Pelberia.Client.Controls.ShotChart;
 
-public class ShotChartView : Container, IMeasurable, IMouseInteractive
+public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable, IMouseInteractive
 {
     private const float ToolbarHeight = 37f;
     private const float IconPadding = 10f;

@@ -27,8 +27,8 @@ public class AvaloniaHotKeyConfig : HotKeyConfig
     /// </summary>
     public override Dictionary<ModifierKeys, string> ModifierNames => new()
     {
-        [ModifierKeys.Control] = "Ctrl",
-        [ModifierKeys.Meta] = PlatformHelper.IsOsx ? "Cmd" : "Ctrl",
+        [ModifierKeys.Ctrl] = "Ctrl",
+        [ModifierKeys.Cmd] = PlatformHelper.IsOsx ? "Cmd" : "Ctrl",
         [ModifierKeys.Alt] = PlatformHelper.IsOsx ? "Opt" : "Alt",
         [ModifierKeys.Shift] = "Shift"
     };
@@ -38,7 +38,7 @@ public class AvaloniaHotKeyConfig : HotKeyConfig
     /// </summary>
     public override HotKey EventArgToHotKey(object eventArgs) => HotKey.None;
 
-    public override ModifierKeys CtrlOrCmdPlatformModifier => PlatformHelper.IsOsx ? ModifierKeys.Meta : ModifierKeys.Control;
+    public override ModifierKeys CtrlOrCmdPlatformModifier => PlatformHelper.IsOsx ? ModifierKeys.Cmd : ModifierKeys.Ctrl;
 
     /// <summary>
     /// On macOS the Backspace role is taken by Key.Delete; elsewhere it is Key.Back.

@@ -137,10 +137,10 @@ public static class AvaloniaKeyMap
     public static readonly ImmutableDictionary<KeyModifiers, ModifierKeys> AvnModifiersToModifiersMap =
         new Dictionary<KeyModifiers, ModifierKeys>
         {
-            { KeyModifiers.Control, ModifierKeys.Control },
+            { KeyModifiers.Control, ModifierKeys.Ctrl },
             { KeyModifiers.Shift, ModifierKeys.Shift },
             { KeyModifiers.Alt, ModifierKeys.Alt },
-            { KeyModifiers.Meta, ModifierKeys.Win },
+            { KeyModifiers.Meta, ModifierKeys.Cmd },
         }.ToImmutableDictionary();
 
     /// <summary>
@@ -209,7 +209,7 @@ public static class AvaloniaKeyMap
     public static KeyModifiers ToAvaloniaModifiers(this ModifierKeys keyModifiers)
     {
         var result = KeyModifiers.None;
-        if (keyModifiers.HasFlag(ModifierKeys.Control))
+        if (keyModifiers.HasFlag(ModifierKeys.Ctrl))
         {
             result |= KeyModifiers.Control;
         }
@@ -226,7 +226,7 @@ public static class AvaloniaKeyMap
 
         // Win becomes Meta only on macOS; elsewhere it folds into Control, so Win+X and Ctrl+X
         // give the same gesture there.
-        if (keyModifiers.HasFlag(ModifierKeys.Win))
+        if (keyModifiers.HasFlag(ModifierKeys.Cmd))
         {
             if (PlatformHelper.IsOsx)
             {

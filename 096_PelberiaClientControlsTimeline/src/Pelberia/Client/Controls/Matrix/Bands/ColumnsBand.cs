@@ -151,7 +151,7 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
         var rect = SKRect.Create(AbsoluteFrame.Location, new SKSize(AbsoluteFrame.Width, (float)_dataContext.HeaderHeight + 3));
         if (rect.Contains(location))
         {
-            hitPoint = ShapePartHit.InsideShape;
+            hitPoint = ShapePartHit.Inside;
             return true;
         }
 
@@ -371,7 +371,7 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
         {
             if (AbsoluteFrame.Contains(location))
             {
-                partHit = ShapePartHit.InsideShape;
+                partHit = ShapePartHit.Inside;
                 return true;
             }
 

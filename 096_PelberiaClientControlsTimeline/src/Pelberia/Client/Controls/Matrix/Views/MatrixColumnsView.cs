@@ -373,10 +373,10 @@ internal class MatrixColumnsView : View, IHScrollable, IHitTestable, IMouseInter
     {
         if (AbsoluteFrame.Contains(location))
         {
-            partHit = ShapePartHit.Inner;
+            partHit = ShapePartHit.Inside;
             return true;
         }
-        partHit = ShapePartHit.Outside;
+        partHit = ShapePartHit.None;
         return false;
     }
 

@@ -172,10 +172,10 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
         // corners also count as hits.
         if (ReclinedFrame != null && ReclinedFrame.Bounds.Contains(location))
         {
-            partHit = ShapePartHit.Inner;
+            partHit = ShapePartHit.Inside;
             return true;
         }
-        partHit = ShapePartHit.Outside;
+        partHit = ShapePartHit.None;
         return false;
     }
 
