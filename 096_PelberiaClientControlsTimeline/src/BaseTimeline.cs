@@ -138,6 +138,23 @@ namespace Pelberia.Client.Controls.Timeline
         }
         #endregion
 
+        /// <summary>
+        /// The child band under the location, which routes the event on to its own children; later
+        /// children are drawn on top, so they win.
+        /// </summary>
+        private View GetHitView(SKPoint location, ref ShapePartHit hit)
+        {
+            foreach (var child in Children.Where(c => !c.Hidden).Reverse())
+            {
+                if (child is IHitTestable hitTestable && hitTestable.HitTest(location, out var partHit))
+                {
+                    hit = partHit;
+                    return child;
+                }
+            }
+            return null;
+        }
+
         #region Override IMouseInteractive Implementation
         public override void MouseMove(MouseEventData eventData)
         {
@@ -311,7 +328,7 @@ namespace Pelberia.Client.Controls.Timeline
 
             // Selected rows take precedence over selected incidents. Enter with no selection falls
             // through to the children.
-            if (keyPressed.Key is Key.Enter or Key.Return)
+            if (keyPressed.Key is Key.Enter or Key.Enter)
             {
                 // select focused
                 var row = @DataContext.SelectedRows.FirstOrDefault();

@@ -277,7 +277,7 @@ public class BaseTimelineViewModel : ViewModelWithSubscriptions
         new ObservableCollectionExtendedEx<IntervallineViewModel>();
     public IContentCollection<RowViewModel> Rows { get; } = new ObservableCollectionExtendedEx<RowViewModel>();
 
-    public BaseTimelineViewModel(ISchedulerProvider schedulerProvider, IMultiLevelHistory? history)
+    public BaseTimelineViewModel(ISchedulerProvider schedulerProvider, IMultiLevelHistory? history = null)
     {
         Timing = new TimingViewModel(this);
 
@@ -293,7 +293,7 @@ public class BaseTimelineViewModel : ViewModelWithSubscriptions
 
         Rows.CollectionChanged += OnRowsCollectionChanged;
         // WhenCollectionRowsUpdated
-        Disposables.Add(Rows.Throttle(TimeSpan.FromMilliseconds(50))
+        Disposables.Add(Rows.AggregateBuffer().Throttle(TimeSpan.FromMilliseconds(50))
             .ObserveOn(schedulerProvider.TaskPool.DisableLongRunningTasks())
             .Subscribe(a =>
             {

@@ -14,6 +14,7 @@ using Pelberia.Client.Skia.Operations;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using System;
+using System.Reactive.Disposables;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
@@ -117,6 +118,37 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 		DataContext.PositionedChanged += OnPositionedChanged;
 		DataContext.RowCollapsedOrHiddenChanged += OnRowCollapsedOrHiddenChanged;
 		DataContext.FlaggedRowColorsChanged += OnFlaggedRowColorsChanged;
+	}
+
+	/// <summary>
+	/// Keeps one row view per row view model: views of removed rows go, added rows get a view, and
+	/// the rows are renumbered and placed again.
+	/// </summary>
+	private void OnRowsCollectionChanged(IList<System.Collections.Specialized.NotifyCollectionChangedEventArgs> args)
+	{
+		using (SuspendRendering())
+		lock (SyncLayoutChildren)
+		{
+			var rowViews = Children.OfType<RowView>().ToArray();
+			foreach (var view in rowViews.Where(v => !DataContext.Rows.Contains(v.DataContext)))
+				RemoveView(view);
+
+			var shown = rowViews.Select(v => v.DataContext).ToHashSet();
+			foreach (var viewModel in DataContext.Rows.Where(r => !shown.Contains(r)).ToArray())
+				AddRowView(GetRowView(viewModel), viewModel, 0, 0);
+
+			uint rIndex = 1;
+			DataContext.Rows.ForEach(r => r.Index = rIndex++);
+
+			var r = RebuildRowPositions();
+			RowDefinitions = r > 0 ?
+				Enumerable.Repeat(Definition.Points(Style.Sizing.Content.RowHeight), r) :
+				new[] { Definition.Stars(1) };
+
+			LayoutChildren(LayoutFrame);
+		}
+
+		Invalidate();
 	}
 
 	private void OnFlaggedRowColorsChanged()
@@ -549,7 +581,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 			RowDragData.OriginatorInfo = timelineData.DragDataFeedback;
 
 			RowDragData.Location = dragData.Location;
-			RowDragData.State = DragDropState.Valid;
+			RowDragData.State = DragDropState.Hovered;
 			RowDragData.HoveredView = hitView;
 		}
 		else
@@ -561,7 +593,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 
 			_incidentDragData.OriginatorInfo = timelineData.DragDataFeedback;
 			_incidentDragData.Location = dragData.Location;
-			_incidentDragData.State = DragDropState.Valid;
+			_incidentDragData.State = DragDropState.Hovered;
 			_incidentDragData.HoveredView = hitIncident;
 		}
 	}
@@ -586,7 +618,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 				// With no rows present there is no target to compute, so the drop goes Over with
 				// no feedback shown.
 				if (DataContext.Rows?.Any() != true)
-					return new DropData(DropPosition.Over, isRowDrop);
+					return new DropData(DropPosition.Inside, isRowDrop);
 
 				var dropData = isRowDrop ? DroppingRow(timelineData) : DroppingIncident(timelineData);
 
@@ -601,7 +633,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 				return dropData;
 
 			case AssetDragEventData _:
-				return new DropData(DropPosition.Over, true);
+				return new DropData(DropPosition.Inside, true);
 		}
 
 		return null;
@@ -659,7 +691,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 		}
 
 		_incidentDragData.Location = dragData.Location;
-		_incidentDragData.State = targetIncident != null ? DragDropState.Valid : DragDropState.Invalid;
+		_incidentDragData.State = targetIncident != null ? DragDropState.Hovered : DragDropState.None;
 		_incidentDragData.HoveredView = targetIncident ?? view;
 
 		return new TimelineDropData(targetPosition, false, data);
@@ -675,12 +707,12 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 
 
 		RowDragData.Location = dragData.Location;
-		RowDragData.State = hitView != null ? DragDropState.Valid : DragDropState.Invalid;
+		RowDragData.State = hitView != null ? DragDropState.Hovered : DragDropState.None;
 
 
 		if (hitView != null)
 		{
-			RowDragData.State = DragDropState.Valid;
+			RowDragData.State = DragDropState.Hovered;
 			RowDragData.HoveredView = hitView;
 
 			targetModel = GetRowModelForView(hitView);
@@ -693,7 +725,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 		}
 		else
 		{
-			RowDragData.State = DragDropState.Invalid;
+			RowDragData.State = DragDropState.None;
 			// When the pointer is not over a row, the feedback marks the row whose bottom edge
 			// lies furthest from the pointer, and the drop goes after the last row.
 			RowDragData.HoveredView = ContentChildren.OfType<TrackableBox>().OrderByDescending(v => v.AbsoluteFrame.Bottom - dragData.Location.Y).FirstOrDefault();
@@ -713,7 +745,7 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 
 		_incidentDragData.OriginatorInfo = showOriginatorInfo ? dragData.DragDataFeedback : null;
 		_incidentDragData.Location = dragData.Location;
-		_incidentDragData.State = DragDropState.Valid;
+		_incidentDragData.State = DragDropState.Hovered;
 		_incidentDragData.HoveredView = hitIncident;
 	}
 

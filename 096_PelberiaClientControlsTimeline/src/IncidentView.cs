@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

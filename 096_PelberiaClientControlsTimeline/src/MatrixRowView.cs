@@ -4,6 +4,7 @@ using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Layout;
 
 using System;
+using System.Reactive.Disposables;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;

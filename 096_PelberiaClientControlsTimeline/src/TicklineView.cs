@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
 using Pelberia.Client.Skia.Layout;
 using SkiaSharp;

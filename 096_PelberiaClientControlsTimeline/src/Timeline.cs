@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Bands;
 using Pelberia.Client.Controls.Timeline.Styles;

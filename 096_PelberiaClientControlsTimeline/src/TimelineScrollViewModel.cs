@@ -258,6 +258,7 @@ namespace Pelberia.Client.Controls.Timeline {
 
 			// Observe any change in row collection or it's children collections
 			_host.Rows
+				.AggregateBuffer()
 				.Throttle(TimeSpan.FromMilliseconds(33), schedulerProvider.TaskPool)
 				.Select(args => Unit.Default)
 				.Merge(Observable.FromEvent<RowCollapsedOrHiddenChangedEventArgs>(

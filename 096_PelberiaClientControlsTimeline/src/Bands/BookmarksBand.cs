@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -182,7 +183,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 
 	public override bool HitTest(SKPoint location, out ShapePartHit hitPoint)
 	{
-		if (this.HitTestChildFirstOrDefault(location, out hitPoint) is not null) return true;
+		if (this.HitTestChildFirstOrDefault<IHitTestable>(location, out hitPoint) is not null) return true;
 
 		hitPoint = ShapePartHit.None;
 		return false;

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System.Collections.Specialized;
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Operations;
@@ -373,7 +374,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
                 var x = AbsoluteFrame.Left + _selectedPin.GetScaledPosition() + (_scrollOffset ?? 0);
                 var moveOp = new MoveSegmentPinOperation(_selectedPin, key.Modifiers, _dataContext, this, x);
                 // Left moves one second earlier, Right one second later.
-                moveOp.MoveBySeconds(key.Key == Key.Left ? -1 : 1);
+                moveOp.MoveBySeconds(key.Key == Key.LeftArrow ? -1 : 1);
                 return true;
             }
 
@@ -398,7 +399,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
         {
             // Only no modifier, Control or Command count; Shift or combined modifiers fall
             // through.
-            return key.Key is Key.Left or Key.Right &&
+            return key.Key is Key.LeftArrow or Key.RightArrow &&
                    (key.Modifiers == ModifierKeys.Ctrl || key.Modifiers == ModifierKeys.Cmd ||
                     key.Modifiers == ModifierKeys.None);
         }

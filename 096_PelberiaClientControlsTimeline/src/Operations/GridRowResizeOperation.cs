@@ -15,7 +15,7 @@ namespace Pelberia.Client.Controls.Timeline.Operations
         private readonly ushort _maxExtraSpace;
         private readonly ushort _startingRowSize;
 
-        protected override SkiaCursorType ResizeCursor => SkiaCursorType.ResizeNorthSouth;
+        protected override SkiaCursorType ResizeCursor => SkiaCursorType.ResizeVertical;
 
         public GridRowResizeOperation(
             SKPoint location,

@@ -83,5 +83,12 @@ public static class Style
     {
         /// <summary>A right-pointing play triangle, 8 by 10; callers copy it before moving it.</summary>
         public static readonly SKPath PlayingIconPathTemplate = SKPath.ParseSvgPathData("M0,0 L8,5 L0,10 Z");
+
+        // The header's navigation buttons, 10 by 10, as SVG path data.
+        public const string SkipBackwards = "M0,0 L2,0 L2,10 L0,10 Z M10,0 L10,10 L6,5 Z M6,0 L6,10 L2,5 Z";
+        public const string StepBackwards = "M0,0 L2,0 L2,10 L0,10 Z M9,0 L9,10 L3,5 Z";
+        public const string Target = "M5,0 A5,5 0 1 1 4.99,0 Z M5,3 A2,2 0 1 0 5.01,3 Z";
+        public const string StepForward = "M8,0 L10,0 L10,10 L8,10 Z M1,0 L7,5 L1,10 Z";
+        public const string SkipForward = "M8,0 L10,0 L10,10 L8,10 Z M0,0 L4,5 L0,10 Z M4,0 L8,5 L4,10 Z";
     }
 }

@@ -13,6 +13,10 @@ public static class TimelineStyles
 {
     private const string MainTypefaceFamilyName = "Arial";
 
+    // Heights of the time scale's tick lines: multi-second ticks, then minute ticks.
+    public const float SecsTickHeight = 4;
+    public const float MinsTickHeight = 8;
+
     /// <summary>
     /// Every field here keeps the colour read when the type was initialised. The theme is not
     /// consulted again afterwards.

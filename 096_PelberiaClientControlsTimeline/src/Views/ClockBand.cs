@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using SkiaSharp;
 using Pelberia.Client;
 using Pelberia.Client.Controls.Timeline.Bands;

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Extensions;
@@ -68,7 +69,7 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
                     TextSize = 15,
                     ForegroundBrush = TimelineStyles.ActiveForeground,
                     Typeface = TimelineStyles.MainTypeface,
-                    HorizontalAlignment = Alignment.Right,
+                    HorizontalAlignment = Alignment.End,
                     VerticalAlignment = VerticalAlignment.Bottom
                 }
             }, column: 1, row: 0);

@@ -50,7 +50,7 @@ internal class GridSplitterView : View, IHitTestable, IMouseInteractive
 
     public override void MouseLeave(MouseEventData eventData)
     {
-        _host.SetCursor(SkiaCursorType.Default);
+        _host.SetCursor(SkiaCursorType.Arrow);
         return;
     }
 
@@ -59,8 +59,8 @@ internal class GridSplitterView : View, IHitTestable, IMouseInteractive
         // The cursor is set on every move and restored to Default on leave.
         switch (_mode)
         {
-            case ResizeMode.Horizontal: _host.SetCursor(SkiaCursorType.Horizontal); break;
-            case ResizeMode.Vertical: _host.SetCursor(SkiaCursorType.Vertical); break;
+            case ResizeMode.Horizontal: _host.SetCursor(SkiaCursorType.ResizeHorizontal); break;
+            case ResizeMode.Vertical: _host.SetCursor(SkiaCursorType.ResizeVertical); break;
         }
     }
 

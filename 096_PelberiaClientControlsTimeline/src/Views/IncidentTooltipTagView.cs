@@ -17,7 +17,7 @@ public class IncidentTooltipTagView : Grid, IMeasurable
         _tagLabel = new Label
         {
             ForegroundBrush = TimelineStyles.TooltipTagBoxForeground,
-            HorizontalAlignment = Alignment.Middle,
+            HorizontalAlignment = Alignment.Center,
             TextSize = TimelineStyles.TooltipContentTextSize,
             Text = tag
         };

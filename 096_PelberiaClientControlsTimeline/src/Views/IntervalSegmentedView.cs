@@ -1,3 +1,4 @@
+using DynamicData.Binding;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Skia.Interfaces;

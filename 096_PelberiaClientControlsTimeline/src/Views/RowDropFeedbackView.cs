@@ -21,7 +21,7 @@ internal class RowDropFeedbackView:ContentFillViewBase
   
   protected override void RenderSelf(SKCanvas canvas,SKImageInfo info)
   {
-    if ((_dragData.State != DragDropState.Active && _dragData.State != DragDropState.Transferred) || _dragData.HoveredView==default)
+    if ((_dragData.State != DragDropState.Hovered) || _dragData.HoveredView==default)
       return;
     
     var absFrame = _dragData.HoveredView.AbsoluteFrame;

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using ReactiveUI;
 using SkiaSharp;
 using Pelberia.Client.Controls.Timeline.Styles;

@@ -90,6 +90,9 @@ public class Grid : Container
 
     public override void AddView(View subview) => AddView(subview, 0, 0);
 
+    /// <summary>The column the child stands in, or null when it is not a child of this grid.</summary>
+    public int? GetColumnForChild(View child) => Positions.FirstOrDefault(p => p.View == child)?.Column;
+
     public virtual void AddView(View subview, int column = 0, int row = 0, int columnSpan = 1, int rowSpan = 1)
     {
         lock (_positions)

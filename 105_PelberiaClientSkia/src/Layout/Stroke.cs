@@ -14,7 +14,7 @@ namespace Pelberia.Client.Skia.Layout
         /// </summary>
         public float Size { get; } = 1;
 
-        public Stroke(float size, IBrush brush, StrokeStyle style, SKStrokeCap cap, SKStrokeJoin join, bool isAntialiasing = true)
+        public Stroke(float size, IBrush brush, StrokeStyle style = StrokeStyle.Line, SKStrokeCap cap = SKStrokeCap.Butt, SKStrokeJoin join = SKStrokeJoin.Miter, bool isAntialiasing = true)
         {
             Size = size;
             Brush = brush;

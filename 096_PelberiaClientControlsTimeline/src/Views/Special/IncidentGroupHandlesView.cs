@@ -96,7 +96,7 @@ internal partial class IncidentGroupHandlesView : View, IHScrollable, IVScrollab
                     AbsoluteFrame.Width - (contentClipLeft - AbsoluteFrame.Left),
                     AbsoluteFrame.Height),
                 SKClipOperation.Intersect,
-                doAntiAlias: false);
+                antialias: false);
         }
 
         base.Render(canvas, info, layerType);
@@ -301,7 +301,7 @@ internal partial class IncidentGroupHandlesView : View, IHScrollable, IVScrollab
         _contentBand.SetIncidentDropFeedback(
             mouseData as TimelineDragEventData,
             incidentView,
-            shouldMoveDraggingIncident: !_isDraggingHandle);
+            showOriginatorInfo: !_isDraggingHandle);
         Invalidate();
 
         return new TimelineDropData(dropPosition, false, incidentView.Data);
@@ -457,6 +457,9 @@ internal partial class IncidentGroupHandlesView : View, IHScrollable, IVScrollab
             .Contains(location);
     }
 
+    private bool HitHandle(IncidentView incidentView, SKPoint location) =>
+        GetHandleHitRect(incidentView).Contains(location);
+
     private SKRect GetHandleHitRect(IncidentView incidentView)
     {
         // The hit area spans the vertical line plus the header width, and runs from the handle top
@@ -546,19 +549,19 @@ internal partial class IncidentGroupHandlesView : View, IHScrollable, IVScrollab
 
     /// <summary>
     /// The left half of the target gives Before, so the shadow sits on its left edge. The right
-    /// half gives Between, with the shadow on the right edge. A pointer exactly at MidX counts as
+    /// half gives After, with the shadow on the right edge. A pointer exactly at MidX counts as
     /// Before.
     /// </summary>
     private static DropPosition GetDropPosition(SKPoint location, IncidentView incidentView)
     {
         return incidentView.AbsoluteFrame.MidX < location.X
-            ? DropPosition.Between
+            ? DropPosition.After
             : DropPosition.Before;
     }
 
     private static float GetDropHandleX(IncidentView incidentView, DropPosition dropPosition)
     {
-        return dropPosition == DropPosition.Between
+        return dropPosition == DropPosition.After
             ? incidentView.AbsoluteFrame.Right
             : incidentView.AbsoluteFrame.Left;
     }

@@ -105,7 +105,7 @@ internal class RowNumberLabel : Padding
 		if (this.IsAnyExpandAdjacentRowAreaHit(eventData.Location, out var isPreviousRowHitBoxHit) &&
 		    isPreviousRowHitBoxHit != null)
 		{
-			this._context.UnhideAdjacentRows(this._viewModel, isPreviousRowHitBoxHit.Value);
+			this._context.UnhideAdjacentRows(this._viewModel, isPreviousRowHitBoxHit.Value, saveToHistory: true);
 		}
 	}
 

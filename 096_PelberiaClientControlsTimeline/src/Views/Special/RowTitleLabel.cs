@@ -147,7 +147,7 @@ internal sealed class RowTitleLabel : Padding
 			{
 				Margin = new Margin(1.0f, 4.0f, 4.0f, 4.0f),
 				Fill = TimelineStyles.HotKeyBoxBackground,
-				Border = new Stroke(1.2f, TimelineStyles.HotKeyBoxBorder, StrokeStyle.Center),
+				Border = new Stroke(1.2f, TimelineStyles.HotKeyBoxBorder, StrokeStyle.Line),
 				BorderSides = BorderSides.All & ~BorderSides.Right,
 				CornerRadius = 3
 			};

@@ -14,7 +14,7 @@ public static class AvaloniaSkiaExtensions
     /// True only for an exact Control-only match on macOS with a left click, so Control plus
     /// another modifier is not treated as a right click.
     /// </summary>
-    public static bool IsAlternateRightClick(ModifierKeys keyModifiers, bool isLeftMouseClick)
+    public static bool IsAlternateRightClick(this ModifierKeys keyModifiers, bool isLeftMouseClick)
     {
         return PlatformHelper.IsOsx && keyModifiers == ModifierKeys.Ctrl && isLeftMouseClick;
     }
@@ -39,29 +39,28 @@ public static class AvaloniaSkiaExtensions
 
     public static SkiaCursorType GetCursorFromPartHit(ShapePartHit partResized)
     {
-        var cursor = SkiaCursorType.Default;
+        var cursor = SkiaCursorType.Arrow;
         // Opposite corners share a diagonal cursor and opposite edges share an axis cursor; any
         // part not listed keeps the default cursor.
         switch (partResized)
         {
-            case ShapePartHit.BottomRight:
-            case ShapePartHit.TopLeft:
-                cursor = SkiaCursorType.SizeNorthWestSouthEast;
+            case ShapePartHit.BottomRightCorner:
+            case ShapePartHit.TopLeftCorner:
+                cursor = SkiaCursorType.ResizeDiagonalLeft;
                 break;
-            case ShapePartHit.TopRight:
-            case ShapePartHit.BottomLeft:
-                cursor = SkiaCursorType.SizeNorthEastSouthWest;
+            case ShapePartHit.TopRightCorner:
+            case ShapePartHit.BottomLeftCorner:
+                cursor = SkiaCursorType.ResizeDiagonalRight;
                 break;
             case ShapePartHit.Right:
             case ShapePartHit.Left:
-                cursor = SkiaCursorType.SizeWestEast;
+                cursor = SkiaCursorType.ResizeHorizontal;
                 break;
             case ShapePartHit.Top:
             case ShapePartHit.Bottom:
-                cursor = SkiaCursorType.SizeNorthSouth;
+                cursor = SkiaCursorType.ResizeVertical;
                 break;
-            case ShapePartHit.StartPoint:
-            case ShapePartHit.EndPoint:
+            case ShapePartHit.ControlPoint:
                 cursor = SkiaCursorType.Hand;
                 break;
         }

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using ReactiveUI;
 using Pelberia.Client.Controls.Matrix.Bands;
 using Pelberia.Client.Controls.Matrix.Views;
