@@ -2,7 +2,7 @@ using SkiaSharp;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
-using Pelberia.Client.Controls.Timeline.Styles;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 namespace Pelberia.Client.Controls.Timeline;
 /// <summary>
 /// Row of five navigation buttons that scroll the timeline horizontally; a button acts only when

@@ -17,11 +17,11 @@ namespace Pelberia.Client.Controls.Timeline.Operations
     {
         private readonly SegmentPinView _pin;
         private readonly SegmentsBand _band;
-        private readonly float _startX;
+        private readonly double _startX;
         private readonly double _startPosition;
 
-        public MoveSegmentPinOperation(SegmentPinView pin, ModifierKeys modifiers, TimelineViewModel dataContext, SegmentsBand band, float x)
-            : base(new SKPoint(x, 0), dataContext, null)
+        public MoveSegmentPinOperation(SegmentPinView pin, ModifierKeys modifiers, TimelineViewModel dataContext, SegmentsBand band, double x)
+            : base(new SKPoint((float)x, 0), dataContext, null)
         {
             _pin = pin;
             _band = band;
