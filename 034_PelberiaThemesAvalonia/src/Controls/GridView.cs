@@ -16,6 +16,8 @@ using Avalonia.Collections;
 using ReactiveUI;
 using DynamicData.Binding;
 using Pelberia.Controls;
+using DataGrid = Avalonia.Controls.DataGrid;
+using DataGridCell = Avalonia.Controls.DataGridCell;
 using Pelberia.Controls.ViewModels;
 
 

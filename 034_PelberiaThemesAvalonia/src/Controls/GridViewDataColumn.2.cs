@@ -12,6 +12,8 @@ using Avalonia.Threading;
 using Serilog;
 using Pelberia.Client;
 using Pelberia.Controls;
+using DataGrid = Avalonia.Controls.DataGrid;
+using DataGridCell = Avalonia.Controls.DataGridCell;
 using Pelberia.Controls.ViewModels;
 using Pelberia.Themes.Avalonia.Extensions;
 using ReactiveUI;

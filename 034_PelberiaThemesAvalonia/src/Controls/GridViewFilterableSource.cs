@@ -5,6 +5,8 @@ using Avalonia.Collections;
 using Avalonia.Controls;
 using ReactiveUI;
 using Pelberia.Controls;
+using DataGrid = Avalonia.Controls.DataGrid;
+using DataGridCell = Avalonia.Controls.DataGridCell;
 
 namespace Pelberia.Themes.Avalonia.Controls;
 
