@@ -146,15 +146,14 @@ namespace Pelberia.Controls
                     // Anchoring to a 1x1 rect at the target's centre with no anchor or gravity
                     // centres the popup there, offsets added.
                     Host?.ConfigurePosition(
-                        visual.Target, 
+                        visual, 
                         Avalonia.Controls.PlacementMode.AnchorAndGravity, 
                         new Point(HorizontalOffset, VerticalOffset),
                         PopupAnchor.None,
                         PopupGravity.None,
                         PopupPositionerConstraintAdjustment.SlideX | PopupPositionerConstraintAdjustment.SlideY |
                         PopupPositionerConstraintAdjustment.FlipX | PopupPositionerConstraintAdjustment.FlipY |
-                        PopupPositionerConstraintAdjustment.ResizeX,
-                        visual.Bounds);
+                        PopupPositionerConstraintAdjustment.ResizeX);
                     break;
                 case PopupPlacementModeEx.TopRight:
                     Host?.ConfigurePosition(
@@ -199,21 +198,62 @@ namespace Pelberia.Controls
         } 
 
         /// <summary>
-        /// Placement anchor at the target's centre: the target with a 1x1 rect centred in its own
-        /// bounds (Avalonia 11 positions against a rect of the target, so no stand-in visual is needed).
+        /// Minimal visual standing in as a placement anchor; it is never rendered and reports
+        /// itself always attached.
         /// </summary>
-        private class CenterFakeVisual
+        private class CenterFakeVisual : AvaloniaObject, IVisual
         {
-            public CenterFakeVisual Update(Control control)
+            public IVisual Update(Control control)
             {
-                Target = control;
-                Bounds = new Rect(control.Bounds.Size).CenterRect(new Rect(0, 0, 1, 1));
+                VisualParent = control;
+                VisualRoot = control.GetVisualRoot();
+                // A 1x1 rect centred in the target's bounds, in the target's parent coordinates
+                // like Bounds.
+                Bounds = control.Bounds.CenterRect(new Rect(0, 0, 1, 1));
                 return this;
             }
 
-            public Control Target { get; private set; }
-
             public Rect Bounds { get; private set; }
+
+            bool IVisual.IsAttachedToVisualTree => true;
+
+            public IRenderRoot? VisualRoot { get; private set; }
+
+            public IVisual? VisualParent { get; private set; }
+
+            double IVisual.Opacity { get; set; }
+
+            int IVisual.ZIndex { get; set; }
+
+            bool IVisual.ClipToBounds { get; set; }
+
+            Geometry IVisual.Clip { get; set; }
+
+            bool IVisual.IsVisible { get; set; }
+
+            IBrush IVisual.OpacityMask { get; set; }
+
+            ITransform IVisual.RenderTransform { get; set; }
+
+            RelativePoint IVisual.RenderTransformOrigin { get; set; }
+
+            IAvaloniaReadOnlyList<IVisual> IVisual.VisualChildren { get; }
+
+            void IVisual.InvalidateVisual()
+            {
+            }
+
+            void IVisual.Render(DrawingContext context)
+            {
+            }
+
+            bool IVisual.IsEffectivelyVisible { get; }
+
+            public event EventHandler<VisualTreeAttachmentEventArgs>? DetachedFromVisualTree;
+
+            public event EventHandler<VisualTreeAttachmentEventArgs>? AttachedToVisualTree;
+
+            TransformedBounds? IVisual.TransformedBounds { get; set; }
         }
     }
 }
