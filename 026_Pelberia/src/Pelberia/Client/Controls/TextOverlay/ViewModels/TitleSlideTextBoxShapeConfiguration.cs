@@ -2,7 +2,6 @@ using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.Serialization;
 using Pelberia.Client.Controls.TextOverlay.ViewModels.Enums;
 using Pelberia.Client.Skia.Layout;
-using Pelberia.Client.Skia.Shapes.Constituents;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using System.Runtime.Serialization;
 

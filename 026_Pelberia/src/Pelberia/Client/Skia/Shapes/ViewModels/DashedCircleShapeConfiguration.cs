@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using ReactiveUI;
 using Pelberia.Client.Controls.Skia.ViewModels.Serialization;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
-using Pelberia.Client.Skia.Core.Serialization;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;

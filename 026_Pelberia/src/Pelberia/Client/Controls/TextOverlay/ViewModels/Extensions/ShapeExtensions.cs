@@ -1,8 +1,6 @@
 using DynamicData.Kernel;
 using Pelberia.Client.Skia.Shapes.Enums;
-using Pelberia.Client.Skia.Shapes.Extensions;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Synergy.Extensions;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Extensions;
 

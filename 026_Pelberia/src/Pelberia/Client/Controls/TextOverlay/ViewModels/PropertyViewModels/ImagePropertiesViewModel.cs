@@ -3,7 +3,6 @@ using System.Reactive.Concurrency;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
 using Pelberia.Client.Skia.Primitives;
-using Pelberia.Client.Skia.Services.Scheduler;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels

@@ -1,5 +1,4 @@
 using Pelberia.Client.Skia;
-using Pelberia.Client.Skia.Drawing;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Shapes.Abstraction.Line;
 using Pelberia.Client.Skia.Shapes.Interfaces;

@@ -5,7 +5,6 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.ViewModels.Shapes;
 using SkiaSharp;
 using System;
 using System.Linq;

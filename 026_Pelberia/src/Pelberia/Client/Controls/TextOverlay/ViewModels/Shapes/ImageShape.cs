@@ -3,7 +3,6 @@ using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Utilities;
-using Pelberia.Client.Skia.ViewModels.Shapes;
 using SkiaSharp;
 using System;
 using System.ComponentModel;

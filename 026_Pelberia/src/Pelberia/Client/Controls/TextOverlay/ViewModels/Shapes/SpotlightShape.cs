@@ -4,7 +4,6 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.ViewModels.Shapes;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
