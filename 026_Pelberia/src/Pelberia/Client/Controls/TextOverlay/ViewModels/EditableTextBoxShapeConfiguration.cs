@@ -189,7 +189,7 @@ public class EditableTextBoxShapeConfiguration
         // Always the SubtitleBackground default, whatever the shapes' own types. This cast and the
         // per-shape cast below throw InvalidCastException for a configuration that does not
         // implement IEditableTextBoxConfiguration.
-        var defaultConfiguration = (IEditableTextBoxConfiguration)getDefaultConfiguration(ShapeType.SubtitleBackground);
+        var defaultConfiguration = (IEditableTextBoxConfiguration)getDefaultConfiguration(ShapeType.EditableTextBox);
         
         foreach (var shape in shapes)
         {

@@ -14,20 +14,7 @@ using SkiaSharp;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels;
 
-#region Config policies
-
-/// <summary>
-/// Provides a mechanism to mutate shape configurations that are created by <see cref="ShapeFactory"/>
-/// </summary>
-public interface ITextOverlayDefaultConfigPolicy
-{
-    /// <summary>
-    /// Called by <see cref="ShapeFactory"/> to apply the new default style to a given configuration.
-    /// </summary>
-    void ApplyStyle(ShapeType shapeType, IShapeConfiguration configuration);
-}
-
-#endregion
+// ITextOverlayDefaultConfigPolicy, the config policies, stands in ITextOverlayDefaultConfigPolicy.cs.
 
 /// <summary>
 /// Creates shape view models from a type and configuration, clones existing shapes under fresh
@@ -97,18 +84,18 @@ public class ShapeFactory : ITextOverlayShapeFactory
                 return new ArrowShape(config as IArrowShapeConfiguration, shapeId, bounds);
             case ShapeType.OutlinedRectangle:
                 return new OutlinedRectangleShape(config as IOutlinedRectangleConfiguration, shapeId, bounds);
-            case ShapeType.OutlinedCircle:
+            case ShapeType.Circle:
                 return new CircleShape(config as ICircleConfiguration, shapeId, bounds);
-            case ShapeType.LineShape:
+            case ShapeType.Line:
                 return new TextOverlayLineShape(config as ITextOverlayLineShapeConfiguration, shapeId, bounds);
-            case ShapeType.FreeHandDraw:
+            case ShapeType.FreeHand:
                 // The null-forgiving operator only silences the compiler; a configuration of the
                 // wrong type still arrives as null. The boolean is the IsLive flag, false here and
                 // true for FreeHandDrawLive.
                 return new FreeHandDrawShape((config as IFreeHandDrawConfiguration)!, false, shapeId, bounds);
-            case ShapeType.FreeHandDrawLive:
+            case ShapeType.FreeHandLive:
                 return new FreeHandDrawShape((config as IFreeHandDrawConfiguration)!, true, shapeId, bounds);
-            case ShapeType.EditableTextBlock:
+            case ShapeType.EditableTextBox:
                 // Subtitles share the EditableTextBlock type and are told apart only by the
                 // IsSubtitle flag; the subtitle shape is built without History while the ordinary
                 // text box receives it.
@@ -122,7 +109,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                 return new TextBoxEditableShape(config as IEditableTextBoxConfiguration, shapeId, bounds, History);
             case ShapeType.BulkTextOverlay:
                 return new BulkTextOverlayShape((config as IBulkTextOverlayConfiguration)!, shapeId, bounds, History);
-            case ShapeType.TitleSlide:
+            case ShapeType.TitleSlideTextBox:
                 return new TitleSlideTextBoxShape((config as ITitleSlideTextBoxShapeConfiguration)!, shapeId, bounds);
             case ShapeType.Image:
                 return new ImageShape(config as IImageConfiguration, shapeId, bounds);
@@ -132,7 +119,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                 return new SpotlightShape(config as ISpotlightConfiguration, shapeId, bounds);
             case ShapeType.Angle:
                 return new AngleShape(config as ITextOverlayAngleShapeConfiguration, shapeId, bounds);
-            case ShapeType.MultiLineShape:
+            case ShapeType.MultiLine:
                 return new TextOverlayMultiLineShape(config as ITextOverlayMultiLineShapeConfiguration, shapeId, bounds);
             case ShapeType.Region:
                 return new TextOverlayRegionShape(config as IRegionConfiguration, shapeId, bounds);
@@ -235,7 +222,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                     TimingMode = TimingMode.Pause
                 };
                 break;
-            case ShapeType.OutlinedCircle:
+            case ShapeType.Circle:
                 configuration = new DashedCircleShapeConfiguration()
                 {
                     BorderColor = borderColor,
@@ -246,7 +233,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                     TimingMode = TimingMode.Pause
                 };
                 break;
-            case ShapeType.LineShape:
+            case ShapeType.Line:
                 configuration = new LineShapeConfiguration()
                 {
                     BorderColor = borderColor,
@@ -300,7 +287,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                     TimingMode = TimingMode.Pause
                 };
                 break;
-            case ShapeType.FreeHandDraw:
+            case ShapeType.FreeHand:
                 configuration = new FreeHandDrawShapeConfigurationViewModel()
                 {
                     BorderColor = borderColor,
@@ -312,7 +299,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                 break;
             // The live variant gets the same configuration as FreeHandDraw; live behaviour comes
             // only from the flag passed to the shape in CreateShape.
-            case ShapeType.FreeHandDrawLive:
+            case ShapeType.FreeHandLive:
                 configuration = new FreeHandDrawShapeConfigurationViewModel()
                 {
                     BorderColor = borderColor,
@@ -322,7 +309,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                     TimingMode = TimingMode.Pause
                 };
                 break;
-            case ShapeType.EditableTextBlock:
+            case ShapeType.EditableTextBox:
                 configuration = new EditableTextBoxShapeConfiguration()
                 {
                     BorderColor = borderColor,
@@ -360,7 +347,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                     TimingMode = TimingMode.DisplayForFullClip
                 };
                 break;
-            case ShapeType.TitleSlide:
+            case ShapeType.TitleSlideTextBox:
                 configuration = new TitleSlideTextBoxShapeConfiguration()
                 {
                     BorderColor = SKColors.Transparent,
@@ -381,7 +368,7 @@ public class ShapeFactory : ITextOverlayShapeFactory
                 break;
 			// Unlike Create and Clone, this switch has no subtitle variant; a subtitle
 			// configuration must be supplied by the caller.
-			case ShapeType.MultiLineShape:
+			case ShapeType.MultiLine:
 				configuration = new MultiLineShapeConfiguration
 				{
                     BorderColor = borderColor,

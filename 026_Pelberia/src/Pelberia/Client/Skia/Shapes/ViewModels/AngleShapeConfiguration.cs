@@ -56,7 +56,7 @@ public class AngleShapeConfiguration : TextOverlayShapeConfiguration, ITextOverl
     /// </summary>
     public LineElementTypes LineElementType
     {
-        get => LineElementTypes.Normal;
+        get => LineElementTypes.NormalLine;
         set => _ = value;
     }
 

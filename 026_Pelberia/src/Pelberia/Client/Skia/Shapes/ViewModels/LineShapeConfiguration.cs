@@ -96,27 +96,26 @@ public class LineShapeConfiguration : TextOverlayShapeConfiguration, ITextOverla
     #region Private methods
 
     /// <summary>
-    /// Converts older combined line kinds into Normal plus explicit arrow settings. Example:
-    /// Bidirectional becomes Normal with ArrowHead at both ends. Setting LineElementType first
-    /// re-enters this method with Normal, which matches no case, so no loop occurs.
+    /// Converts older combined line kinds into NormalLine plus explicit arrow settings. Example:
+    /// DoubleArrowLine becomes NormalLine with an Arrow at both ends. Setting LineElementType first
+    /// re-enters this method with NormalLine, which matches no case, so no loop occurs.
     /// </summary>
     private void UpdateObsoleteProperties()
     {
         switch (LineElementType)
         {
-            case LineElementTypes.ThreeDArrowHead:
-            case LineElementTypes.ThreeDLineWithArrowHead:
-                LineElementType = LineElementTypes.Normal;
-                EndArrowShape = LineArrowTypes.ArrowHead;
+            case LineElementTypes.MovementLine:
+            case LineElementTypes.ScreenLine:
+                LineElementType = LineElementTypes.NormalLine;
+                EndArrowShape = LineArrowTypes.Arrow;
                 break;
-            case LineElementTypes.Bidirectional:
-                LineElementType = LineElementTypes.Normal;
-                BeginArrowShape = LineArrowTypes.ArrowHead;
-                EndArrowShape = LineArrowTypes.ArrowHead;
+            case LineElementTypes.DoubleArrowLine:
+                LineElementType = LineElementTypes.NormalLine;
+                BeginArrowShape = LineArrowTypes.Arrow;
+                EndArrowShape = LineArrowTypes.Arrow;
                 break;
-            // The legacy ArrowHead kind maps to the Arrow end shape, not to ArrowHead.
-            case LineElementTypes.ArrowHead:
-                LineElementType = LineElementTypes.Normal;
+            case LineElementTypes.ArrowLine:
+                LineElementType = LineElementTypes.NormalLine;
                 EndArrowShape = LineArrowTypes.Arrow;
                 break;
         }

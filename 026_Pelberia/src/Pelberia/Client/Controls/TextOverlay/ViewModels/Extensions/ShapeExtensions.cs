@@ -84,7 +84,7 @@ public static class ShapeExtensions
     public static bool IsNearDismissingPosition(this ITextOverlayShapeConfiguration? config, TimeSpan position, double tolerance)
     {
         return config is not null
-               && config.TimingMode is TimingMode.Dismiss
+               && config.TimingMode is TimingMode.Pause
                && FrameworkExtensions.NearEqualTo(config.InTime.TotalMilliseconds, position.TotalMilliseconds, tolerance);
     }
 

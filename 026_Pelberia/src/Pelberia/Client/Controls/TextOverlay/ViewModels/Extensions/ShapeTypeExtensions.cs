@@ -13,8 +13,8 @@ public static class ShapeTypeExtensions
     {
         return shapeType switch
         {
-            ShapeType.Text => MenuKind.Text,
-            ShapeType.Rectangle => MenuKind.Rectangle,
+            ShapeType.EditableTextBox => MenuKind.Text,
+            ShapeType.OutlinedRectangle => MenuKind.Rectangle,
             ShapeType.Circle => MenuKind.Circle,
             ShapeType.Line => MenuKind.Line,
             ShapeType.Arrow => MenuKind.Arrow,

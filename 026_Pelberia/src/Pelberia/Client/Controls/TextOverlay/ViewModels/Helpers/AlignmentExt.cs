@@ -10,13 +10,13 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers
     public static class AlignmentExt
     {
         /// <summary>
-        /// Default has no engine counterpart, so the caller's fallback is returned; any unlisted
+        /// None has no engine counterpart, so the caller's fallback is returned; any unlisted
         /// value throws ArgumentOutOfRangeException.
         /// </summary>
         public static SKTextAlign ToSkiaTextAlign(this HorizontalAlignments a, SKTextAlign defaultValue)
             => a switch
             {
-                HorizontalAlignments.Default => defaultValue,
+                HorizontalAlignments.None => defaultValue,
                 HorizontalAlignments.Left => SKTextAlign.Left,
                 HorizontalAlignments.Right => SKTextAlign.Right,
                 HorizontalAlignments.Center => SKTextAlign.Center,

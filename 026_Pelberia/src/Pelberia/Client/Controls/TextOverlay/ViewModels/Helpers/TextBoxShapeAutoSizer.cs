@@ -54,7 +54,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers
             {
                 VerticalAlignment.Top    => new AnchorDetails(new SKPoint(anchor.Position.X, rect.Top), anchor.GrowLeft, anchor.GrowRight, 1.0, 0.0, new SKSize(anchor.AvailableSize.Width, canvasSize.Height - rect.Top)),
                 VerticalAlignment.Bottom => new AnchorDetails(new SKPoint(anchor.Position.X, rect.Bottom), anchor.GrowLeft, anchor.GrowRight, 0.0, 1.0, new SKSize(anchor.AvailableSize.Width, rect.Bottom)),
-                VerticalAlignment.Middle => new AnchorDetails(new SKPoint(anchor.Position.X, rect.MidY), anchor.GrowLeft, anchor.GrowRight, 0.5, 0.5, new SKSize(anchor.AvailableSize.Width, Math.Min(rect.MidY, canvasSize.Height - rect.MidY))),
+                VerticalAlignment.Center => new AnchorDetails(new SKPoint(anchor.Position.X, rect.MidY), anchor.GrowLeft, anchor.GrowRight, 0.5, 0.5, new SKSize(anchor.AvailableSize.Width, Math.Min(rect.MidY, canvasSize.Height - rect.MidY))),
                 _ => throw new ArgumentOutOfRangeException(nameof(verticalAlignment), verticalAlignment, null), };
 
             return anchor;

@@ -19,11 +19,11 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
 #pragma warning restore CA1711
     {
         /// <summary>
-        /// Only new Line or BendingArrow shapes bring up this group; other new shape types do not.
+        /// Only new Line or MultiLine shapes bring up this group; other new shape types do not.
         /// </summary>
         protected override IEnumerable<ShapeType> ValidNewShapeTypes => new[]
         {
-            ShapeType.Line, ShapeType.BendingArrow
+            ShapeType.Line, ShapeType.MultiLine
         };
 
         public ConfigPropertyViewModel<LineElementTypes?> LineElementType { get; }

@@ -3,6 +3,7 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Enums;
 using Pelberia.Client.Skia.Shapes.Interfaces;
+using Pelberia.Client.Controls.TextOverlay.ViewModels.Extensions;
 using SkiaSharp;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes;
@@ -171,7 +172,7 @@ public class ArrowShape : RotatableRectangleShape<IArrowShapeConfiguration>
         if (!GetArrowRegion().ContainsPoint(location))
             return ShapePartHit.None;
 
-        return ShapePartHit.Content;
+        return ShapePartHit.Inside;
     }
 
     private SKRegion GetArrowRegion()

@@ -151,7 +151,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
 
       public override SkiaCursorType? GetCursor(ShapePartHit partHit)
       {
-         return partHit == ShapePartHit.Content && !IsReadOnly && Configuration.IsTextEditable
+         return partHit == ShapePartHit.Inside && !IsReadOnly && Configuration.IsTextEditable
             ? SkiaCursorType.IBeam
             : null;
       }

@@ -3,6 +3,7 @@ using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
+using Pelberia.Client.Controls.TextOverlay.ViewModels.Extensions;
 using SkiaSharp;
 using System;
 
@@ -86,7 +87,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          }
 
          return GetLineRegion().ContainsPoint(location)
-            ? ShapePartHit.Content
+            ? ShapePartHit.Inside
             : ShapePartHit.None;
       }
 

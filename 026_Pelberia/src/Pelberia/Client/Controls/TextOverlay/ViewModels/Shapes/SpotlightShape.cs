@@ -26,7 +26,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          get
          {
             // A spotlight has no shadow, so the shadow handle is not offered.
-            return base.Selectors.Where(x => x.Item2 != ShapePartHit.ShadowRegion);
+            return base.Selectors.Where(x => x.Item2 != ShapePartHit.Rotator);
          }
       }
 
@@ -114,7 +114,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
       protected override ShapePartHit ContentHitTest(SKPoint location)
       {
          return GetShapeRegion().ContainsPoint(location)
-            ? ShapePartHit.Content
+            ? ShapePartHit.Inside
             : ShapePartHit.None;
       }
 

@@ -25,7 +25,7 @@ public class StickerShape : RectangleShape<IStickerConfiguration>
 		get
 		{
 			// Drop the rotation handle, so a sticker offers only the other base selectors.
-			return base.Selectors.Where(x => x.Item2 != ShapePartHit.Rotation);
+			return base.Selectors.Where(x => x.Item2 != ShapePartHit.Rotator);
 		}
 	}
 	protected override void OnConfigurationChanged(IStickerConfiguration oldConfiguration, IStickerConfiguration newConfiguration)

@@ -42,7 +42,7 @@ public class TextOverlayMultiLineShape : MultiLineShape<ITextOverlayMultiLineSha
         set => Configuration.Points = value;
     }
 
-    public override bool IsDribbleLine => Configuration.LineElementType == LineElementTypes.Dribble;
+    public override bool IsDribbleLine => Configuration.LineElementType == LineElementTypes.DribblingLines;
     public override bool IsClosedLine => false;
 
     public TextOverlayMultiLineShape(ITextOverlayMultiLineShapeConfiguration config, Guid id, SKRect? bounds = null) : base(config, id, bounds)
@@ -52,15 +52,15 @@ public class TextOverlayMultiLineShape : MultiLineShape<ITextOverlayMultiLineSha
     }
 
     /// <summary>
-    /// Only DashedSolid and Dotted get a dash, scaled by border thickness; every other type draws
+    /// Only passing and shooting lines get a dash, scaled by border thickness; every other type draws
     /// solid.
     /// </summary>
     protected override SKPathEffect? GetDashEffectForLineType()
     {
         return Configuration.LineElementType switch
         {
-            LineElementTypes.DashedSolid => DashGenerator.GetDash(StrokeTypes.DashedOutlineThick, Configuration.BorderThickness),
-            LineElementTypes.Dotted => DashGenerator.GetDash(StrokeTypes.DashedOutline, Configuration.BorderThickness),
+            LineElementTypes.PassingLine => DashGenerator.GetDash(StrokeTypes.DashedOutlineThick, Configuration.BorderThickness),
+            LineElementTypes.ShootingLine => DashGenerator.GetDash(StrokeTypes.DashedOutline, Configuration.BorderThickness),
             _ => null
         };
     }
