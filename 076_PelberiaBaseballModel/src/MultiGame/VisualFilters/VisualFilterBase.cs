@@ -11,15 +11,6 @@ using Pelberia.Baseball.Model.DataFilters;
 namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
 {
     /// <summary>
-    /// Contract shared by every visual filter group so a whole set of filters can be saved to, or
-    /// restored from, one VisualFilterSelectionState.
-    /// </summary>
-    public interface IVisualFilter : IFilterFacetGroup
-    {
-        void SaveState(VisualFilterSelectionState state);
-        void Load(VisualFilterSelectionState state);
-    }
-    /// <summary>
     /// Snapshot of every visual filter's selection. Each filter writes and reads only its own
     /// array, and a null array means that filter has nothing stored.
     /// </summary>
@@ -54,19 +45,19 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
         {
             // Each constructor builds the same derived collection after the base constructor runs,
             // so _allFacets already exists when it is read here.
-            Selected = _allFacets.CreateDerivedCollection(f => f.Model, f => f.IsSelected);
+            Selected = _allFacets.CreateDerivedCollection(f => ((ISelectableModel<TValue>)f).Model, f => f.IsSelected);
         }
 
         protected VisualFilterBase(Func<T, TValue> valueGetter)
             : base(valueGetter)
         {
-            Selected = _allFacets.CreateDerivedCollection(f => f.Model, f => f.IsSelected);
+            Selected = _allFacets.CreateDerivedCollection(f => ((ISelectableModel<TValue>)f).Model, f => f.IsSelected);
         }
         
         protected VisualFilterBase(IValueFilterPredicate<T, TValue> predicate, Func<T, TValue> valueGetter)
             : base(predicate, valueGetter)
         {
-            Selected = _allFacets.CreateDerivedCollection(f => f.Model, f => f.IsSelected);
+            Selected = _allFacets.CreateDerivedCollection(f => ((ISelectableModel<TValue>)f).Model, f => f.IsSelected);
         }
 
         /// <summary>
