@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
 using Pelberia.Client.Skia.Layout;
 using SkiaSharp;
@@ -27,7 +28,7 @@ namespace Pelberia.Client.Controls.Timeline
 
 		public override RenderLayerType RenderLayerType
 		{
-			get { return RenderLayerType.Overlay; }
+			get { return RenderLayerType.Foreground; }
 		}
 
 		public IBrush Fill

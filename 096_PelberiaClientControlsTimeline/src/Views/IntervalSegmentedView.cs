@@ -1,3 +1,4 @@
+using DynamicData.Binding;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using Pelberia.Client.Skia.Interfaces;
@@ -40,7 +41,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         /// <summary>
         /// Drawn in the middle layer, so front-layer bookmarks paint over the segments.
         /// </summary>
-        public override RenderLayerType RenderLayerType => RenderLayerType.Middle;
+        public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
 
         protected override SKRect GetAbsoluteFrame()
         {

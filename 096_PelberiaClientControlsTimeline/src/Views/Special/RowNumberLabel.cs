@@ -90,11 +90,11 @@ internal class RowNumberLabel : Padding
 		if (this.AbsoluteFrame.Contains(location) &&
 		    this.IsAnyExpandAdjacentRowAreaHit(location, out _))
 		{
-			partHit = ShapePartHit.Outside;
+			partHit = ShapePartHit.Inside;
 			return true;
 		}
 
-		partHit = ShapePartHit.NotHit;
+		partHit = ShapePartHit.None;
 		return false;
 	}
 
@@ -105,7 +105,7 @@ internal class RowNumberLabel : Padding
 		if (this.IsAnyExpandAdjacentRowAreaHit(eventData.Location, out var isPreviousRowHitBoxHit) &&
 		    isPreviousRowHitBoxHit != null)
 		{
-			this._context.UnhideAdjacentRows(this._viewModel, isPreviousRowHitBoxHit.Value);
+			this._context.UnhideAdjacentRows(this._viewModel, isPreviousRowHitBoxHit.Value, saveToHistory: true);
 		}
 	}
 

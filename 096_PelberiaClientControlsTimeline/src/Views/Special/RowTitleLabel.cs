@@ -147,7 +147,7 @@ internal sealed class RowTitleLabel : Padding
 			{
 				Margin = new Margin(1.0f, 4.0f, 4.0f, 4.0f),
 				Fill = TimelineStyles.HotKeyBoxBackground,
-				Border = new Stroke(1.2f, TimelineStyles.HotKeyBoxBorder, StrokeStyle.Center),
+				Border = new Stroke(1.2f, TimelineStyles.HotKeyBoxBorder, StrokeStyle.Line),
 				BorderSides = BorderSides.All & ~BorderSides.Right,
 				CornerRadius = 3
 			};
@@ -273,11 +273,11 @@ internal sealed class RowTitleLabel : Padding
 		    this._viewModel.HasChildRows &&
 		    this.RenderCache.GetOrCreateItem("collapseExpandHitPath", this.ComposeCollapseExpandHitPath).Contains(location.X, location.Y))
 		{
-			partHit = ShapePartHit.Outside;
+			partHit = ShapePartHit.Inside;
 			return true;
 		}
 
-		partHit = ShapePartHit.NotHit;
+		partHit = ShapePartHit.None;
 		return false;
 	}
 
