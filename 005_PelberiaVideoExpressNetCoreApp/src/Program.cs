@@ -44,7 +44,8 @@ public static class Program
                 .UsePlatformDetect()
                 .With(new Win32PlatformOptions()
                 {
-                    UseWindowsUIComposition = false,
+                    // No WinUI composition (Avalonia 11 names the choice of composition modes).
+                    CompositionMode = new[] { Win32CompositionMode.RedirectionSurface },
                 })
                 .InitializeIdentityServer()
                 .InitializeNativeMenu(), args);
