@@ -2,6 +2,7 @@ using SkiaSharp;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Primitives;
+using static Pelberia.Client.Controls.Timeline.Styles.Style;
 namespace Pelberia.Client.Controls.Timeline;
 /// <summary>
 /// Row of five navigation buttons that scroll the timeline horizontally; a button acts only when
@@ -61,7 +62,7 @@ public class Header : Grid, IHitTestable, IMouseInteractive
             partHit = ShapePartHit.Inside;
             return true;
         }
-        partHit = ShapePartHit.Outside;
+        partHit = ShapePartHit.None;
         return false;
     }
     /// <summary>

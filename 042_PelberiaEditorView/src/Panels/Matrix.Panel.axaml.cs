@@ -11,15 +11,12 @@ using Splat;
 using Pelberia.Client.Controls.Avalonia;
 using Pelberia.Client.Controls.Tagging;
 using Pelberia.Editor.ViewModel.Panels;
-using Pelberia.Editor.ViewModel.Panels.Tagging;
 using Pelberia.Editor.Infrastructure.SourceManager;
 using Pelberia.Editor.View.Controls;
-using Pelberia.Editor.View.Models;
 using Pelberia.Editor.View.ValueConverters;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Client.Controls.Avalonia.ViewHosts;
 using Pelberia.Client.Controls.Timeline;
-using Pelberia.Client.Controls.Timeline.MatrixContent;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Services;
 using Skia = Pelberia.Client.Controls.Skia;
@@ -32,7 +29,6 @@ using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using Pelberia.Editor.ViewModel.Panels.Search;
 using Pelberia.Editor.Infrastructure.Mvvm;
 using Pelberia.Client.Controls.Matrix;
 using Pelberia.Editor.Model.Configuration;
@@ -42,6 +38,8 @@ namespace Pelberia.Editor.View.Panels;
 
 public partial class MatrixPanel : UserControl, IDisposable
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     readonly CompositeDisposable _disposables = new CompositeDisposable();
     MatrixContentViewViewModel _vm;
     Pelberia.Client.Skia.Layout.View _view;

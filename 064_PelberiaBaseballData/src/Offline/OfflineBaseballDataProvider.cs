@@ -5,24 +5,16 @@ using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Model;
 using Pelberia.Client;
-using Pelberia.Client.Extensions.NewtonsoftJson;
 using Pelberia.Common;
 using Pelberia.Data;
 using Pelberia.Data.Local.LiteDb;
 using Pelberia.Data.Local.Storage;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.OfflineSupport.QueryResults;
 using Pelberia.Logger;
-using LanvaLix.Criterias;
-using LanvaLix.Criterias.GameAnnotation;
-using LanvaLix.Criterias.GamePlayer;
-using LanvaLix.Criterias.PracticeSessionAnnotation;
 using LanvaLix.Local;
 using LanvaLix.Operations;
-using LanvaLix.Policy;
 using LanvaLix.Sport;
-using LanvaLix.Videos;
-using IUserContext = Pelberia.Data.IUserContext;
+using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Data.Offline;
 

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -158,7 +159,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 	private BookmarkView? GetTopmostHitBookmark(MouseEventData eventData)
 	{
 		// Text in the time band takes precedence, so no bookmark is reported under it.
-		if (TimeBand?.HitTest(eventData.Location, out var hitPoint) is true && hitPoint == ShapePartHit.Text)
+		if (TimeBand?.HitTest(eventData.Location, out var hitPoint) is true && hitPoint == ShapePartHit.Inside)
 			return null;
 
 		var hitBookmarks = GetHitBookmarks(eventData.Location);
@@ -173,7 +174,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 		foreach (var bookmark in Children.OfType<BookmarkView>())
 		{
 			// Hits on a marker's context-menu part do not count as hovering it.
-			if (bookmark.HitTest(location, out var hitPoint) && hitPoint != ShapePartHit.ContextMenu)
+			if (bookmark.HitTest(location, out var hitPoint) && hitPoint != ShapePartHit.None)
 				hitBookmarks.Add(bookmark);
 		}
 
@@ -182,7 +183,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 
 	public override bool HitTest(SKPoint location, out ShapePartHit hitPoint)
 	{
-		if (this.HitTestChildFirstOrDefault(location, out hitPoint) is not null) return true;
+		if (this.HitTestChildFirstOrDefault<IHitTestable>(location, out hitPoint) is not null) return true;
 
 		hitPoint = ShapePartHit.None;
 		return false;
