@@ -117,7 +117,7 @@ namespace Pelberia.VideoExpress.App
                 toggle.IsHitTestVisible = false;
                 Grid.SetColumn(toggle, 2);
 
-                var arrow = new Path();
+                var arrow = new Avalonia.Controls.Shapes.Path();
                 toggle.Content = arrow;
                 BindTo(arrow, Shape.FillProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
                 arrow.Width = 8;
@@ -138,7 +138,7 @@ namespace Pelberia.VideoExpress.App
                     RelativeSource = new RelativeSource(RelativeSourceMode.TemplatedParent)
                 });
                 BindTo(popup, Popup.PlacementTargetProperty, new TemplateBinding());
-                popup.StaysOpen = false;
+                popup.IsLightDismissEnabled = true;
 
                 var popupBorder = new Border();
                 popup.Child = popupBorder;

@@ -36,7 +36,7 @@ namespace Pelberia.VideoExpress.App.Views
             // Zones with equal base offset are ordered by display name, so UTC+01:00 zones appear
             // alphabetically together.
             var timeZonesSorted = timeZones.OrderBy(timeZone => timeZone.BaseUtcOffset).ThenBy(timeZone => timeZone.DisplayName).ToArray();
-            _cmbTimeZone.Items = timeZonesSorted;
+            _cmbTimeZone.ItemsSource = timeZonesSorted;
             // Falls back to the passed zone when no listed zone shares its Id, so the selection is
             // never left empty; that zone is then selected without being in the list.
             _cmbTimeZone.SelectedItem = timeZonesSorted.FirstOrDefault(timeZone => timeZone.Id == selectedTimeZone.Id) ?? selectedTimeZone;
