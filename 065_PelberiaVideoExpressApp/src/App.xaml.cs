@@ -54,7 +54,7 @@ namespace Pelberia.VideoExpress.App
             {
                 var image = new Image
                 {
-                    Source = LoadBitmap("resm:Synergy.VideoExpress.Core.Resources.Images.gear.png?assembly=Synergy.VideoExpress.Core"),
+                    Source = LoadBitmap("resm:Pelberia.VideoExpress.Core.Resources.Images.gear.png?assembly=Pelberia"),
                     Margin = new Thickness(6),
                     HorizontalAlignment = HorizontalAlignment.Center,
                     VerticalAlignment = VerticalAlignment.Center,
@@ -84,7 +84,7 @@ namespace Pelberia.VideoExpress.App
             {
                 var image = new Image
                 {
-                    Source = LoadBitmap("resm:Synergy.VideoExpress.Core.Resources.Images.arrow_left.png?assembly=Synergy.VideoExpress.Core"),
+                    Source = LoadBitmap("resm:Pelberia.VideoExpress.Core.Resources.Images.arrow_left.png?assembly=Pelberia"),
                     HorizontalAlignment = HorizontalAlignment.Center,
                     VerticalAlignment = VerticalAlignment.Center,
                     Stretch = Stretch.None

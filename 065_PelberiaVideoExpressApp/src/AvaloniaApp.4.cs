@@ -19,7 +19,7 @@ namespace Pelberia.VideoExpress.App
     public partial class AvaloniaApp : Application
     {
         private const string BackgroundImageUri =
-            "resm:Synergy.VideoExpress.Core.Resources.Images.background.png?assembly=Synergy.VideoExpress.Core";
+            "resm:Pelberia.VideoExpress.Core.Resources.Images.background.png?assembly=Pelberia";
 
         /// <summary>
         /// Builds the control tree for the ActionsViewControl template. The root grid has four

@@ -61,10 +61,10 @@ namespace Pelberia.VideoExpress.App.Views
             // relies on that same order to find each column by position.
             AddDataGridAngleColumns();
 
-            var completedStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.GreenTick.png"));
-            var incompleteStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.GreenTick2.png"));
-            var linkedStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.synergylogo.png"));
-            var awreStream = AssetLoader.Open(new Uri("resm:Synergy.VideoExpress.App.Resources.Images.awrelogo.png"));
+            var completedStream = AssetLoader.Open(new Uri("resm:Pelberia.VideoExpress.App.Resources.Images.GreenTick.png?assembly=Pelberia"));
+            var incompleteStream = AssetLoader.Open(new Uri("resm:Pelberia.VideoExpress.App.Resources.Images.GreenTick2.png?assembly=Pelberia"));
+            var linkedStream = AssetLoader.Open(new Uri("resm:Pelberia.VideoExpress.App.Resources.Images.synergylogo.png?assembly=Pelberia"));
+            var awreStream = AssetLoader.Open(new Uri("resm:Pelberia.VideoExpress.App.Resources.Images.awrelogo.png?assembly=Pelberia"));
 
             CompletedIcon = new Bitmap(completedStream);
             IncompleteIcon = new Bitmap(incompleteStream);
