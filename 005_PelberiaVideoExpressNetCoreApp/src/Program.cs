@@ -103,9 +103,9 @@ public static class Program
                         // Both conditions must hold: a menu is attached to the application and the
                         // main window's platform can export native menus.
                         if (NativeMenu.GetMenu(Application.Current!) is { } nativeMenu)
-                        if (Application.Current!.MainWindow()?.PlatformImpl is ITopLevelImplWithNativeMenuExporter exp)
+                        if (Application.Current!.MainWindow()?.PlatformImpl is INativeMenuExporterProvider { NativeMenuExporter: ITopLevelNativeMenuExporter exp })
                         {
-                            exp.NativeMenuExporter.SetNativeMenu(nativeMenu);
+                            exp.SetNativeMenu(nativeMenu);
                         }
                     });
 

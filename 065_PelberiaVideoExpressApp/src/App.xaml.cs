@@ -21,11 +21,11 @@ namespace Pelberia.VideoExpress.App
             return new FuncControlTemplate((parent, scope) =>
             {
                 var presenter = new ContentPresenter();
-                presenter.Bind(Layoutable.HeightProperty, new TemplateBinding(Layoutable.HeightProperty));
-                presenter.Bind(Layoutable.MarginProperty, new TemplateBinding(Layoutable.MarginProperty));
-                presenter.Bind(ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-                presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-                presenter.Bind(ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+                presenter.Bind(Layoutable.HeightProperty, (IBinding)new TemplateBinding(Layoutable.HeightProperty));
+                presenter.Bind(Layoutable.MarginProperty, (IBinding)new TemplateBinding(Layoutable.MarginProperty));
+                presenter.Bind(ContentPresenter.PaddingProperty, (IBinding)new TemplateBinding(TemplatedControl.PaddingProperty));
+                presenter.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
+                presenter.Bind(ContentPresenter.BackgroundProperty, (IBinding)new TemplateBinding(TemplatedControl.BackgroundProperty));
 
                 // Replaces any content template the control sets, which is why this presenter does
                 // not bind ContentTemplate.
@@ -154,7 +154,7 @@ namespace Pelberia.VideoExpress.App
                 Grid.SetRowSpan(image, 2);
                 Grid.SetColumn(image, 0);
                 image.Margin = new Thickness(5);
-                image.Bind(Image.SourceProperty, new TemplateBinding(ImageTextButton.ImageSourceProperty));
+                image.Bind(Image.SourceProperty, (IBinding)new TemplateBinding(ImageTextButton.ImageSourceProperty));
                 image.Stretch = Stretch.None;
                 image.VerticalAlignment = VerticalAlignment.Center;
 
@@ -177,7 +177,7 @@ namespace Pelberia.VideoExpress.App
                 // title still sits beside the icon because the texts grid itself is in column 1 of
                 // the content grid.
                 Grid.SetColumn(title, 1);
-                title.Bind(TextBlock.TextProperty, new TemplateBinding(ContentControl.ContentProperty));
+                title.Bind(TextBlock.TextProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
                 title.Foreground = Brushes.White;
 
                 var description = new TextBlock();
@@ -187,7 +187,7 @@ namespace Pelberia.VideoExpress.App
                 description.FontSize = 11;
                 Grid.SetRow(description, 1);
                 Grid.SetColumn(description, 1);
-                description.Bind(TextBlock.TextProperty, new TemplateBinding(ImageTextButton.DescriptionProperty));
+                description.Bind(TextBlock.TextProperty, (IBinding)new TemplateBinding(ImageTextButton.DescriptionProperty));
                 description.Foreground = Brushes.White;
 
                 return root;
@@ -200,17 +200,17 @@ namespace Pelberia.VideoExpress.App
             return new FuncControlTemplate((parent, scope) =>
             {
                 var presenter = new ContentPresenter();
-                presenter.Bind(ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-                presenter.Bind(ContentPresenter.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-                presenter.Bind(ContentPresenter.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-                presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-                presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-                presenter.Bind(ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+                presenter.Bind(ContentPresenter.BackgroundProperty, (IBinding)new TemplateBinding(TemplatedControl.BackgroundProperty));
+                presenter.Bind(ContentPresenter.BorderBrushProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderBrushProperty));
+                presenter.Bind(ContentPresenter.BorderThicknessProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderThicknessProperty));
+                presenter.Bind(ContentPresenter.ContentTemplateProperty, (IBinding)new TemplateBinding(ContentControl.ContentTemplateProperty));
+                presenter.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
+                presenter.Bind(ContentPresenter.PaddingProperty, (IBinding)new TemplateBinding(TemplatedControl.PaddingProperty));
                 // Foreground is an inherited property, so setting it on the presenter lets any
                 // text inside take the control's foreground without a template of its own.
-                presenter.Bind(TextBlock.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
-                presenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
-                presenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
+                presenter.Bind(TextBlock.ForegroundProperty, (IBinding)new TemplateBinding(TemplatedControl.ForegroundProperty));
+                presenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, (IBinding)new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty));
+                presenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, (IBinding)new TemplateBinding(ContentControl.VerticalContentAlignmentProperty));
                 return presenter;
             });
         }

@@ -387,16 +387,18 @@ namespace Pelberia.VideoExpress.App
         }
 
         /// <summary>
-        /// Wraps a template builder in a ControlTemplate. The builder is deferred: it runs with the
-        /// given service provider each time the template is applied, so every control gets its own
-        /// fresh content tree instead of sharing one.
+        /// Wraps a template builder in a control template. The builder is deferred: it runs each
+        /// time the template is applied, with a service provider that gives the template's name
+        /// scope, so every control gets its own fresh content tree and named parts.
         /// </summary>
-        private static ControlTemplate CreateTemplate(Func<IServiceProvider, object> build, IServiceProvider serviceProvider)
+        private static IControlTemplate CreateTemplate(Func<IServiceProvider, object> build, IServiceProvider serviceProvider)
         {
-            return new ControlTemplate
-            {
-                Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(build, serviceProvider)
-            };
+            return new FuncControlTemplate((parent, scope) => (Control)build(new NameScopeProvider(scope, serviceProvider)));
+        }
+
+        private sealed class NameScopeProvider(INameScope scope, IServiceProvider parent) : IServiceProvider
+        {
+            public object GetService(Type serviceType) => serviceType == typeof(INameScope) ? scope : parent?.GetService(serviceType);
         }
     }
 }

@@ -18,8 +18,8 @@ namespace Pelberia.VideoExpress.App
             return new FuncControlTemplate<TemplatedControl>((parent, scope) =>
             {
                 var border = new Border();
-                border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-                border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+                border.Bind(Border.BorderThicknessProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderThicknessProperty));
+                border.Bind(Border.BackgroundProperty, (IBinding)new TemplateBinding(TemplatedControl.BackgroundProperty));
 
                 // The resource may hold either a binding or a plain brush, so both forms are
                 // handled; if it is neither, or is missing, the border keeps no brush of its own.
@@ -55,15 +55,15 @@ namespace Pelberia.VideoExpress.App
             return new FuncControlTemplate<DataGrid>((parent, scope) =>
             {
                 var border = new Border();
-                border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-                border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
+                border.Bind(Border.BorderThicknessProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderThicknessProperty));
+                border.Bind(Border.BorderBrushProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderBrushProperty));
 
                 var grid = new Grid
                 {
                     RowDefinitions = new RowDefinitions("Auto,*,Auto,Auto"),
                     ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto")
                 };
-                grid.Bind(Panel.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+                grid.Bind(Panel.BackgroundProperty, (IBinding)new TemplateBinding(TemplatedControl.BackgroundProperty));
                 border.Child = grid;
 
                 var topLeftCornerHeader = new DataGridColumnHeader

@@ -74,12 +74,12 @@ namespace Pelberia.VideoExpress.App
             var title = new TextBlock();
             Grid.SetRow(title, 0);
             title.Classes.Add("headerText");
-            title.Bind(TextBlock.TextProperty, new TemplateBinding(ActionsViewControl.TitleProperty));
+            title.Bind(TextBlock.TextProperty, (IBinding)new TemplateBinding(ActionsViewControl.TitleProperty));
             partGrid.Children.Add(title);
 
             var border = new Border { Margin = new Thickness(20, 0, 20, 0) };
             Grid.SetRow(border, 1);
-            border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
+            border.Bind(Border.BorderThicknessProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderThicknessProperty));
             // The resource may resolve to a binding or to a brush, so both cases are handled. If
             // it is neither or missing, the border keeps no brush.
             var borderBrush = this.FindResource("actionsBackground");
@@ -94,8 +94,8 @@ namespace Pelberia.VideoExpress.App
             partGrid.Children.Add(border);
 
             var content = new ContentPresenter { Margin = new Thickness(10) };
-            content.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-            content.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
+            content.Bind(ContentPresenter.ContentTemplateProperty, (IBinding)new TemplateBinding(ContentControl.ContentTemplateProperty));
+            content.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
             border.Child = content;
 
             // Bottom-aligned within its auto row, so it sits directly above the footer.
@@ -107,7 +107,7 @@ namespace Pelberia.VideoExpress.App
                 VerticalContentAlignment = VerticalAlignment.Center
             };
             Grid.SetRow(preFooter, 2);
-            preFooter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ActionsViewControl.PreFooterContentProperty));
+            preFooter.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ActionsViewControl.PreFooterContentProperty));
             root.Children.Add(preFooter);
 
             // The transparent background makes the whole fixed 80-unit area take pointer input,
@@ -127,7 +127,7 @@ namespace Pelberia.VideoExpress.App
                 HorizontalContentAlignment = HorizontalAlignment.Stretch,
                 VerticalContentAlignment = VerticalAlignment.Stretch
             };
-            footer.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ActionsViewControl.FooterContentProperty));
+            footer.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ActionsViewControl.FooterContentProperty));
             footerGrid.Children.Add(footer);
 
             return root;

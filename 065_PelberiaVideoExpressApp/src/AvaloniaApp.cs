@@ -65,6 +65,8 @@ public partial class AvaloniaApp : Application
         ServiceLocator.Register<IIdentityServerConfiguration, IdentityServerConfiguration>(Locator.CurrentMutable);
         ServiceLocator.Register<IIdentityServerNotifications, IdentityServerNotifications>(Locator.CurrentMutable);
         ServiceLocator.Register<ITokenProvider, IsolatedStorageTokenProvider>(Locator.CurrentMutable);
+        // The desktop system service: no suspend or resume events on these platforms.
+        ServiceLocator.Register<ISystemService, Pelberia.Baseball.NetCoreApp.NetCoreAppSystemService>(Locator.CurrentMutable);
         ServiceLocator.RegisterSingleton<IdentityServerService>(Locator.CurrentMutable);
         ServiceLocator.RegisterSingleton<UserPreferencesService>(Locator.CurrentMutable);
         // Registered both as a concrete singleton and as IAuthenticationService. The second
