@@ -4,6 +4,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.ReactiveUI;
 using Serilog;
 using SparkleNetCore;
@@ -28,8 +29,11 @@ namespace TelvaRia.DevApp
         [STAThread]
         static void Main(string[] args)
         {
+            // Avalonia 11 has no Start<TMainWindow>: the window is made once the app is set up and
+            // before its initialization completes, then the desktop lifetime runs it.
             BuildAvaloniaApp()
-                .Start<MainWindow>();
+                .AfterSetup(b => ((IClassicDesktopStyleApplicationLifetime)b.Instance!.ApplicationLifetime!).MainWindow = new MainWindow())
+                .StartWithClassicDesktopLifetime(args);
 
             Process.GetCurrentProcess().Kill();
         }

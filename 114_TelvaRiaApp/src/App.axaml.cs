@@ -51,7 +51,7 @@ public class App : Application
         }
         // Assumes a classic desktop lifetime with MainWindow already assigned; a null MainWindow
         // would throw here.
-        InitialScaling = ((IWindowBaseImpl)lifetime.MainWindow.PlatformImpl).DesktopScaling;
+        InitialScaling = lifetime.MainWindow.DesktopScaling;
     }
     
     private void InitializeInternal()

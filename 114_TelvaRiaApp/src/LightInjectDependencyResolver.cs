@@ -80,7 +80,7 @@ public class LightInjectDependencyResolver : IDependencyResolver, IReadonlyDepen
         {
             ImplementingType = serviceType,
             ServiceType = serviceType,
-            FactoryExpression = o => factory(),
+            FactoryExpression = (Func<IServiceFactory, object?>)(o => factory()),
             OriginalFactory = factory,
             OriginalContract = contract,
             ServiceName = serviceName

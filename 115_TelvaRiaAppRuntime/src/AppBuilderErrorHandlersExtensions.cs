@@ -72,17 +72,9 @@ namespace TelvaRia.AppRuntime
 
                 Dispatcher.UIThread.InvokeAsync(() =>
                 {
-                    if (Application.Current.MainWindow() is { } window)
-                    {
-                        // A window still holding mouse capture would keep receiving input meant
-                        // for the message box, so capture is released first.
-                        if (window.PlatformImpl.MouseDevice.Captured is {})
-                        {
-                            window.PlatformImpl.MouseDevice.Capture(null);
-                        }
-                    }
-
-                    _messageBoxService.Value.ShowMessage("Unhandled error", "An error occurred:\n" + errMsg + "\nAll details have been logged.", MessageButtons.Ok);
+                    // Avalonia 11 keeps pointer capture per pointer (released when the button is
+                    // released), so there is no window-wide mouse capture to release here.
+                    _messageBoxService.Value.ShowMessage("Unhandled error", "An error occurred:\n" + errMsg + "\nAll details have been logged.", MessageButtons.OK);
                 }, DispatcherPriority.Normal);
             }
 

@@ -19,7 +19,7 @@ public static class MessageBoxServiceExtensions
         string messageTemplate)
     {
         Log.Error(exception, messageTemplate);
-        await messageBoxService.ShowMessage("Error", messageTemplate, MessageButtons.Ok);
+        await messageBoxService.ShowMessage("Error", messageTemplate, MessageButtons.OK);
     }
 
     public static async Task LogErrorAndNotify(this IMessageBoxService messageBoxService,
@@ -28,7 +28,7 @@ public static class MessageBoxServiceExtensions
         // Each exception gets its own log entry with the same message, but the user sees one
         // dialog in all; an empty sequence still shows it.
         exceptions.Do(ex => Log.Error(ex, messageTemplate));
-        await messageBoxService.ShowMessage("Error", messageTemplate, MessageButtons.Ok);
+        await messageBoxService.ShowMessage("Error", messageTemplate, MessageButtons.OK);
     }
 
     /// <summary>
@@ -79,18 +79,18 @@ public static class MessageBoxServiceExtensions
         }
         catch (IOException)
         {
-            await messageBoxService.ShowMessage("Error", fileErrorMessage, MessageButtons.Ok);
+            await messageBoxService.ShowMessage("Error", fileErrorMessage, MessageButtons.OK);
             return false;
         }
         catch (UnauthorizedAccessException)
         {
-            await messageBoxService.ShowMessage("Error", fileErrorMessage, MessageButtons.Ok);
+            await messageBoxService.ShowMessage("Error", fileErrorMessage, MessageButtons.OK);
             return false;
         }
         catch (Exception ex)
         {
             Log.Error(ex, genericErrorMessage);
-            await messageBoxService.ShowMessage("Error", genericErrorMessage, MessageButtons.Ok);
+            await messageBoxService.ShowMessage("Error", genericErrorMessage, MessageButtons.OK);
             return false;
         }
     }

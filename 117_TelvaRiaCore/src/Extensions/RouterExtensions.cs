@@ -62,7 +62,7 @@ public static class RouterExtensions
     /// <summary>
     /// Any view name not listed, including null, maps to Pcla.
     /// </summary>
-    public static AppComponent GetCurrentComponent(string currentViewName)
+    public static AppComponent GetCurrentComponent(this string currentViewName)
     {
         switch (currentViewName)
         {

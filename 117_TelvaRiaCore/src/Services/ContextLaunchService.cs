@@ -111,7 +111,7 @@ public class ContextLaunchService: IContextLaunchService {
 	private async Task SetPclaReportsSet(string? reportsSetKey) {
 		var reportsSet = _advancedTaggingMainViewModel.TagReports.ReportsSets.FirstOrDefault(s => string.Compare(s.Key, reportsSetKey, true) == 0);
 		if (reportsSet == null) {
-			await _messageBoxService.ShowMessage("Access denied", "User doesn't have access to requested part of the application.", MessageButtons.Ok);
+			await _messageBoxService.ShowMessage("Access denied", "User doesn't have access to requested part of the application.", MessageButtons.OK);
 			return;
 		}
 

@@ -21,7 +21,7 @@ namespace TelvaRia.Core.Services;
 /// <summary>
 /// MultigameShotsCache class.
 /// </summary>
-public class MultigameShotsCache : IMultigameShotsCache
+public class MultigameShotsCache : IMultigameShotsCache, IDisposableParent, IDisposable
 {
     /// <summary>
     /// Disposed together in Dispose, which covers the subscriptions made in the constructor and

@@ -7,7 +7,7 @@ namespace TelvaRia.Core.Services
         public UserSettings()
         {
             // Tag groups start in SynergyTags view until the user changes the setting.
-            TagGroupViewType = TagGroupViewType.SynergyTags;
+            TagGroupViewType = TagGroupViewType.PelberiaTags;
         }
 
         /// <inheritdoc />

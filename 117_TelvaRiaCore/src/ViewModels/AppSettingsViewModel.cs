@@ -1,3 +1,4 @@
+using ReactiveUI;
 using TelvaRia.Model.Services;
 using Pelberia.Common;
 using System.Threading.Tasks;

@@ -95,7 +95,7 @@ public class LoginViewModel : RoutableViewModelBase, IFullScreenRoutableViewMode
                 // closes without waiting for the user to dismiss it.
                 Dispatcher.UIThread.Post(() =>
                     {
-                        _messageBoxService.ShowMessage("Error", e.Message, MessageButtons.Ok).Forget();
+                        _messageBoxService.ShowMessage("Error", e.Message, MessageButtons.OK).Forget();
                     }
                     , DispatcherPriority.Normal);
 			}
@@ -120,7 +120,7 @@ public class LoginViewModel : RoutableViewModelBase, IFullScreenRoutableViewMode
 			catch (Exception error)
 			{
 				Log.Error(error, "An error occurred during log out.");
-				await _messageBoxService.ShowMessage("Error", error.Message, MessageButtons.Ok);
+				await _messageBoxService.ShowMessage("Error", error.Message, MessageButtons.OK);
 			}
 		}
 	}

@@ -150,7 +150,7 @@ namespace TelvaRia.Core.ViewModels
                 .DisposeWith(this);
 
             globalProgressStateHolder.SetupBusyFlagSyncSubscription(appstate,
-                MakeBusy,
+                (message, _) => MakeBusy(message),
                 ChangeBusyContent)
                 .DisposeWith(this);
             

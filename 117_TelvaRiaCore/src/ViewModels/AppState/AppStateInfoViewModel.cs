@@ -1,3 +1,4 @@
+using ReactiveUI;
 using System.Windows.Input;
 using TelvaRia.Core.Services.Modals;
 using TelvaRia.Model.DataFilters.Persistance;

@@ -1,3 +1,4 @@
+using TelvaRia.Model.Utilities;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Model.DataFilters.Players;

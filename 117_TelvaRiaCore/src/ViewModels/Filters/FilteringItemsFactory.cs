@@ -1,3 +1,4 @@
+using TelvaRia.Model.DataFilters.Lineup;
 using Splat;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.ViewModels.Tags;

@@ -83,9 +83,9 @@ public abstract partial class TeamSourcedFilterViewModelBase<TFilter> : CommonFi
             // catches below.
             await MessageBoxService.ExecuteAndHandleApiErrors(
                 () => FilterFacetsService.PopulateFilter(Model, new TeamSelectionAdapter(teamFilter), _cancelSource.Token),
-                fallbackMessage: "An error occurred, could not populate filter.",
-                apiTimeoutMessage: "An error occurred, could not populate filter. Connection has timed out.",
-                apiBadDataMessage: "An error occurred, could not populate filter. Invalid data.");
+                requestFailedMessage: "An error occurred, could not populate filter.",
+                timeoutMessage: "An error occurred, could not populate filter. Connection has timed out.",
+                badDataMessage: "An error occurred, could not populate filter. Invalid data.");
         }
         catch (TaskCanceledException)
         {

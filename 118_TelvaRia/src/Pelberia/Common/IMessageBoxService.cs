@@ -8,7 +8,7 @@ namespace Pelberia.Common
     /// </summary>
     public interface IMessageBoxService
     {
-        Task< bool? > ShowMessage(string caption, string text, MessageButtons buttons);
+        Task< bool? > ShowMessage(string caption, string text, MessageButtons buttons = MessageButtons.OK);
         /// <summary>
         /// Each button pairs its caption with the result that is returned when it is pressed.
         /// </summary>

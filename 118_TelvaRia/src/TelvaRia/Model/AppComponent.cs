@@ -18,5 +18,17 @@ namespace TelvaRia.Model
         Mgsc = 2,
 
         Shared = 4,
+
+        /// <summary>The "My Teams" landing of a launch context.</summary>
+        MyTeams = 8,
+
+        /// <summary>The tag query builder.</summary>
+        TagEditor = 16,
+
+        /// <summary>The advanced tagging screen is the PCLA component.</summary>
+        AdvancedTagging = Pcla,
+
+        /// <summary>The multigame shot chart is the MGSC component.</summary>
+        Multigame = Mgsc,
     }
 }

@@ -1,3 +1,4 @@
+using ReactiveUI;
 using TelvaRia.Model.Reporting;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.Games;

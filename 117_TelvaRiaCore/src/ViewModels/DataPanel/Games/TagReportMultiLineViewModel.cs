@@ -1,3 +1,4 @@
+using ReactiveUI;
 using TelvaRia.Model.Reporting;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.DataFilters.Expressions;

@@ -72,7 +72,7 @@ public class GamesComparisonFilterViewModel : ModalViewModelBase<GamesComparison
 
 		// Any facet toggled by the user, and not by the group sync, makes the selection Custom.
 		Model.AllFacets.ItemChanged
-			.Where(e => e.PropertyName == nameof(Model.AllFacets.First().IsSelected))
+			.Where(e => e.PropertyName == nameof(Pelberia.Common.ISelectableModel.IsSelected))
 			.Where(_ => _groupsToFacetsSync == false)
 			.SafeSubscribe(_ => CurrentSelection = ComparisonSelection.Custom)
 			.DisposeWith(this);

@@ -62,11 +62,11 @@ public class GamesFilterViewModel : TeamSourcedFilterViewModelBase<GamesFilter>
     /// </summary>
     private readonly IReadOnlyCollection<string> _inversedColumnsSet = new[]
     {
-        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(StatTally.ShotMiss)}",
-        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(StatTally.Shot2Miss)}",
-        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(StatTally.Shot3Miss)}",
-        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(StatTally.FtMiss)}",
-        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(StatTally.Turnover)}",
+        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(DefaultGameStats.ShotMiss)}",
+        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(DefaultGameStats.Shot2Miss)}",
+        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(DefaultGameStats.Shot3Miss)}",
+        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(DefaultGameStats.FtMiss)}",
+        $"{nameof(Model)}.{nameof(BasketballGameStats.DefaultStats)}.{nameof(DefaultGameStats.Turnover)}",
     };
 
     private ITeamSelection _previousTeamSelection;

@@ -1,3 +1,4 @@
+using ReactiveUI;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using Pelberia.Common;
 using TelvaRia.Model.DataFilters;

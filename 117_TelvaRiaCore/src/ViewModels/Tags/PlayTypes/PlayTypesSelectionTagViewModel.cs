@@ -1,3 +1,4 @@
+using ReactiveUI;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.ViewModels.Filters;

@@ -208,7 +208,7 @@ namespace TelvaRia.Model.Extensions
                 () =>
                     Dispatcher.UIThread.InvokeAsync(
                         () => callback(message),
-                        priority), 
+                        priority).GetTask(), 
             handleErrors);
         }
 
