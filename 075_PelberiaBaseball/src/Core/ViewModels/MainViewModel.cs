@@ -4,7 +4,6 @@ using Splat;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Configuration;
 using Pelberia.Baseball.Core.Services;
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Caching;
 using Pelberia.Baseball.Core.Services.ReportNotificationService;
 using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.Services.Updates;
@@ -13,13 +12,10 @@ using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
-using Pelberia.Baseball.Model.Entities;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Baseball.Model.Games.CaptureSheet;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Model.Practice;
-using Pelberia.Baseball.Model.UserSettings;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.EditorApp;
@@ -65,7 +61,7 @@ namespace Pelberia.Baseball.Core.ViewModels
         private readonly INotificationService _notificationService;
         private readonly IReportNotificationService _reportNotificationService;
         private readonly ISavedReportStateProvider _savedReportState;
-        private readonly IVideoCacheManagement _videoCacheManagement;
+        private readonly IVideoFolderManagement _videoCacheManagement;
         private readonly IVideoPrerollService _prerollService;
         private readonly ISingleGameTelemetry _singleGameTelemetry;
         private readonly IVideoTelemetry _videoTelemetry;
@@ -214,7 +210,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             InMemoryCacheHandler inMemoryCacheHandler,
             IVideoPrerollService prerollService,
             IReportNotificationService reportNotificationService,
-            IVideoCacheManagement videoCacheManagement,
+            IVideoFolderManagement videoCacheManagement,
             IApplicationUpdateService applicationUpdateService,
             ISingleGameTelemetry singleGameTelemetry,
             IVideoTelemetry videoTelemetry,
