@@ -1,3 +1,4 @@
+using Pelberia.Security.IdentityServer.Mac;
 using System;
 using System.Reactive.Linq;
 using System.Reflection;
@@ -27,6 +28,11 @@ namespace TelvaRia.DevApp
     {
         public static AppBuilder RegisterMacOsSpecificServices(this AppBuilder builder)
         {
+            if (!OperatingSystem.IsMacOS())
+            {
+                return builder;
+            }
+
             AppContainer.Current.RegisterSingleton<Func<ILoginModalBrowserDialog>>(v =>
                 () => new IdentityLoginDialogMac());
 
@@ -43,34 +49,30 @@ namespace TelvaRia.DevApp
 
         public static AppBuilder UsePlatformDetectCustom(this AppBuilder builder)
         {
-            var runtimeInfo = builder.RuntimePlatform.GetRuntimeInfo();
-
-            var os = runtimeInfo.OperatingSystem;
-
-            if (os == OperatingSystemType.OSX)
+            if (OperatingSystem.IsMacOS())
             {
                 return builder
                     .UseAvaloniaNative()
                     .UseSkia()
                     .With(new AvaloniaNativePlatformOptions
                     {
-                        // Because too frequent crashes :(
-                        UseDeferredRendering = !MacOSHelper.IsAppleM1Processor(),
-                        // Use GPU acceleration by default (if not specified directly in application settings)
-                        UseGpu = AppSettingsProvider.Current.Settings.UseGpu ?? true
+                        // Use GPU acceleration by default (if not specified directly in application settings);
+                        // Avalonia 11 always composes, so the deferred renderer switch is gone.
+                        RenderingMode = AppSettingsProvider.Current.Settings.UseGpu ?? true
+                            ? new[] { AvaloniaNativeRenderingMode.OpenGl, AvaloniaNativeRenderingMode.Software }
+                            : new[] { AvaloniaNativeRenderingMode.Software }
                     });
             }
 
-            throw new NotSupportedException($"Not Supported os {os}!");
+            // Elsewhere Avalonia picks the platform's own backend (X11 on Linux, Win32 on Windows).
+            return builder.UsePlatformDetect();
         }
 
         public static AppBuilder InitSomePlatformHacks(this AppBuilder builder)
         {
             FocusHack.ApplyHack();
 
-            var runtimeInfo = builder.RuntimePlatform.GetRuntimeInfo();
-
-            if (runtimeInfo.OperatingSystem == OperatingSystemType.OSX)
+            if (OperatingSystem.IsMacOS())
             {
                 // We need this empty AfterSetup() in order app works on macOS
                 builder.AfterSetup(b => { });
@@ -91,7 +93,7 @@ namespace TelvaRia.DevApp
 
         public static AppBuilder TryInitMacUpdates(this AppBuilder builder)
         {
-            if (builder.RuntimePlatform.GetRuntimeInfo().OperatingSystem == OperatingSystemType.OSX)
+            if (OperatingSystem.IsMacOS())
             {
                 if (SparkleSupport.IsSparkleFrameworkPresent())
                 {

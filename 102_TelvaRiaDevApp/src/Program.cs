@@ -41,7 +41,7 @@ namespace TelvaRia.DevApp
 
         public static AppBuilder BuildAvaloniaApp()
         {
-            return AppBuilder.Configure<App>()
+            return AppBuilder.Configure<TelvaRia.App.App>()
                 .UsePlatformDetectCustom()
                 .UseReactiveUI()
                 .RegisterAppPlatformServices() //for desktop platforms only

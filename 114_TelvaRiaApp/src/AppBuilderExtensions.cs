@@ -1,3 +1,4 @@
+using TelvaRia.Core.Services.AppState;
 using System;
 using System.Runtime.InteropServices;
 using Avalonia;

@@ -1,3 +1,5 @@
+using OpenTelemetry.Trace;
+using OpenTelemetry.Metrics;
 using System;
 using System.Diagnostics;
 using System.IO;

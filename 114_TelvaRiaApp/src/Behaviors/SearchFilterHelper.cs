@@ -48,8 +48,8 @@ namespace TelvaRia.App.Behaviors {
 
             // Removing the handler first keeps a single handler per TextBox when the target grid
             // is set again.
-            textBox.PropertyChanged -= OnTextBoxPropertyChanged;
-            textBox.PropertyChanged += OnTextBoxPropertyChanged;
+            textBox.DetachedFromVisualTree -= OnTextBoxDetachedFromVisualTree;
+            textBox.DetachedFromVisualTree += OnTextBoxDetachedFromVisualTree;
             if (obj.NewValue is not DataGrid dataGrid) {
                 return;
             }
@@ -63,12 +63,9 @@ namespace TelvaRia.App.Behaviors {
             });
         }
 
-        private static void OnTextBoxPropertyChanged(object sender, AvaloniaPropertyChangedEventArgs e) {
-            // A null TransformedBounds marks the box leaving the visual tree. Clearing the text
-            // lets every row through again.
-            if (e.Property == Visual.TransformedBoundsProperty && e.NewValue == null) {
-                ((TextBox)sender).Text = string.Empty;
-            }
+        private static void OnTextBoxDetachedFromVisualTree(object? sender, VisualTreeAttachmentEventArgs e) {
+            // The box leaving the visual tree clears its text, which lets every row through again.
+            ((TextBox)sender!).Text = string.Empty;
         }
 
         private static void FilterDataGrid(DataGrid dataGrid, string text, string compoundProperty) {

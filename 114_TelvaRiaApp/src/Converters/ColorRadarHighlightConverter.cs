@@ -44,11 +44,11 @@ public class ColorRadarHighlightConverter : IMultiValueConverter
         // background.
         switch (viewOption)
         {
-            case ReportsViewOption.Total:
+            case ReportsViewOption.Totals:
                 return ConvertToBrush(reportValue.TotalComparisonValue, invertColors);
             case ReportsViewOption.PerGame:
                 return ConvertToBrush(reportValue.PerGameComparisonValue, invertColors);
-            case ReportsViewOption.PerPoss100:
+            case ReportsViewOption.PerPossessions100:
                 return ConvertToBrush(reportValue.PerPoss100ComparisonValue, invertColors);
             default:
                 return null;

@@ -28,7 +28,7 @@ namespace TelvaRia.App.Converters
 
             // Only PerGame uses the decimal format and NaN text; every other option shows the raw
             // Total.
-            return possessionOptions == PossessionOptions.PerGame
+            return possessionOptions == PossessionOptions.PerGamePossessions
                 ? leaderboardsValue.PerGame.ToString(PerGameFormat, NanString)
                 : leaderboardsValue.Total.ToString();
         }

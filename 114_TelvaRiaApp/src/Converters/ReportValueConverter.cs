@@ -24,13 +24,13 @@ namespace TelvaRia.App.Converters
             }
             switch(reportsViewOption)
             {
-                case ReportsViewOption.Total:
+                case ReportsViewOption.Totals:
                     // Totals are whole numbers, so N0 is fixed here and DecimalFormat does not
                     // apply.
                     return reportValue.Total.ToString("N0", NanString);
                 case ReportsViewOption.PerGame:
                     return reportValue.PerGame.ToString(DecimalFormat, NanString);
-                case ReportsViewOption.Per100Possessions:
+                case ReportsViewOption.PerPossessions100:
                     return reportValue.PerPossessions100.ToString(DecimalFormat, NanString);
             }
             // An option not handled above gives an empty cell.

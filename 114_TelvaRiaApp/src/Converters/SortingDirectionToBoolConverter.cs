@@ -8,7 +8,7 @@ namespace TelvaRia.App.Converters
     /// </summary>
     public class SortingDirectionToBoolConverter : EnumToBoolConverter<SortDirection>
     {
-        protected override SortDirection TrueValue => SortDirection.Ascending;
-        protected override SortDirection FalseValue => SortDirection.Descending;
+        protected override SortDirection TrueValue => SortDirection.Asc;
+        protected override SortDirection FalseValue => SortDirection.Desc;
     }
 }

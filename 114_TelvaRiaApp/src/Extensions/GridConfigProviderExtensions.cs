@@ -1,3 +1,4 @@
+using Pelberia;
 using System.Reactive.Disposables;
 using Avalonia;
 using Avalonia.Controls;

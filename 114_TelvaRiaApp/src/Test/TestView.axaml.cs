@@ -74,7 +74,7 @@ namespace TelvaRia.App.Test
             var court = this.Get<ComboBox>("courtType");
             // Lists every court background type; setting SelectedIndex afterwards raises
             // SelectionChanged so the first court is shown at start.
-            court.Items = EnumHelper.GetValues<CourtBackgroundLayerType>().ToArray();
+            court.ItemsSource = EnumHelper.GetValues<CourtBackgroundLayerType>().ToArray();
 
             var courtHost = this.Get<Border>("courtHost");
             court.SelectionChanged += (s, e) =>

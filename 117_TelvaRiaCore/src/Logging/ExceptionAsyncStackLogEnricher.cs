@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Serilog.Core;
 using Serilog.Events;
 

@@ -42,7 +42,7 @@ public class AuthenticationService : IAuthenticationService
 
     public string? AccessToken => _internalAuthService.AccessToken;
 
-    public bool CanLoginWithSavedCredentials => _internalAuthService.CanLoginWithSavedCredentials;
+    public bool CanLoginWithSavedCredentials => _internalAuthService.CanTryAutoLogin;
 
     /// <summary>
     /// Subscribers get the current value immediately and are notified on the UI thread.

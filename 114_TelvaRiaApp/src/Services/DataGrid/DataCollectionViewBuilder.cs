@@ -47,7 +47,7 @@ namespace TelvaRia.App.Services.DataGrid
             // becomes the primary sort key.
             foreach (var (path, descending) in _sorting)
             {
-                DataGridSortDescription sortDescription = DataGridSortDescription.FromPath(path, descending);
+                DataGridSortDescription sortDescription = DataGridSortDescription.FromPath(path, descending ? System.ComponentModel.ListSortDirection.Descending : System.ComponentModel.ListSortDirection.Ascending);
                 collectionView.SortDescriptions.Add(sortDescription);
             }
 
@@ -260,7 +260,7 @@ namespace TelvaRia.App.Services.DataGrid
 
             private void SwapSortingDirection(DataGridSortDescription sortDescription)
             {
-                DataGridSortDescription desc = DataGridSortDescription.FromPath(sortDescription.PropertyPath, !sortDescription.Descending);
+                DataGridSortDescription desc = DataGridSortDescription.FromPath(sortDescription.PropertyPath, sortDescription.Descending ? System.ComponentModel.ListSortDirection.Ascending : System.ComponentModel.ListSortDirection.Descending);
                 var index = CollectionView.SortDescriptions.IndexOf(sortDescription);
 
                 try

@@ -12,7 +12,7 @@ namespace TelvaRia.App.Services.DataGrid
         public DataSortDescription(DataGridSortDescription description)
         {
             PropertyPath = description.PropertyPath;
-            Descending = description.Descending;
+            Descending = description.Direction == System.ComponentModel.ListSortDirection.Descending;
         }
 
         public string PropertyPath { get; }

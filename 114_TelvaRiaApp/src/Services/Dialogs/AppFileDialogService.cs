@@ -1,3 +1,4 @@
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
 using TelvaRia.Core.ViewModels.Printing;

@@ -24,9 +24,9 @@ public partial class GamesFilterView : NavigationViewBase<GamesFilterViewModel>
 
         _dataGrid = this.Find<DataGrid>("GamesGrid");
 
-        // Items emits its current value on subscription, so the initial collection is hooked too.
+        // ItemsSource emits its current value on subscription, so the initial collection is hooked too.
         _dataGrid
-            .WhenAnyValue(p => p.Items)
+            .WhenAnyValue(p => p.ItemsSource)
             .Subscribe(_ => AttachCollectionChanged(_dataGrid));
 
         // First throws if the markup has no column sorted by opponent full name, so this sort path
@@ -43,7 +43,7 @@ public partial class GamesFilterView : NavigationViewBase<GamesFilterViewModel>
 
     private void AttachCollectionChanged(DataGrid dataGrid)
     {
-        if (dataGrid.Items is DataGridCollectionView dataGridCollection)
+        if (dataGrid.ItemsSource is DataGridCollectionView dataGridCollection)
         {
             // Removing before adding keeps the handler attached only once if the same collection
             // is set again.

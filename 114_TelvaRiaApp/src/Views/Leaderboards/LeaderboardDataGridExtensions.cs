@@ -40,7 +40,7 @@ namespace TelvaRia.App.Views.Leaderboards
             var displayOption = (PossessionOptions)args.NewValue;
             // Assumes Items is a DataGridCollectionView or null; any other collection type makes
             // this cast throw.
-            var dataGridCollectionView = (Avalonia.Collections.DataGridCollectionView)grid.Items;
+            var dataGridCollectionView = (Avalonia.Collections.DataGridCollectionView)grid.ItemsSource;
             // Paths are rewritten even when no sort is active, so the next header click sorts on
             // the current option.
             var colums = grid.UpdateSortMemberPaths(basePath => BuildSortMemberPath(displayOption, basePath));
@@ -54,7 +54,7 @@ namespace TelvaRia.App.Views.Leaderboards
         {
             // For example, a base path "Points" becomes "Points.PerGame" for PerGame; any other
             // option gives "Points.Total".
-            return displayOption == PossessionOptions.PerGame
+            return displayOption == PossessionOptions.PerGamePossessions
                          ? baseSortMemberPath + ".PerGame"
                          : baseSortMemberPath + ".Total";
         }

@@ -71,7 +71,7 @@ public class DataGridColumnExtensions : AvaloniaObject
         ((DataGridColumn)args.Sender).CanUserSort = (bool)args.NewValue!;
     }
 
-    public static string GetKey(DataGridColumn obj)
+    public static string GetKey(this DataGridColumn obj)
     {
         return obj.GetValue(KeyProperty);
     }
@@ -81,7 +81,7 @@ public class DataGridColumnExtensions : AvaloniaObject
         obj.SetValue(KeyProperty, value);
     }
 
-    public static string? GetSortMemberBasePath(DataGridColumn obj)
+    public static string? GetSortMemberBasePath(this DataGridColumn obj)
     {
         return obj.GetValue(SortMemberBasePathProperty);
     }

@@ -51,7 +51,7 @@ public static class DataGridExtensions
         // Selected items go to the provider as a snapshot array.
         var text = clipboardContentProvider.GetContent(dataGrid.SelectedItems.OfType<object>().ToArray(), reportsViewOption);
 
-        var clipboard = (IClipboard)AvaloniaLocator.Current.GetService(typeof(IClipboard))!;
+        var clipboard = TopLevel.GetTopLevel(dataGrid)!.Clipboard!;
         return clipboard.SetTextAsync(text);
     }
 }

@@ -33,8 +33,7 @@ public class DataGridTextWithCommandColumn : DataGridTextColumn
         {
             button.Bind(Button.CommandParameterProperty, CommandParameterBinding);
         }
-        button.Classes = new Classes(
-            "link");
+        button.Classes.Add("link");
 
         return button;
     }

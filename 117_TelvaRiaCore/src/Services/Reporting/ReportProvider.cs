@@ -89,7 +89,7 @@ public class ReportProvider : IReportProvider
         // an error.
         var descriptors = rootRowsOnly ? tagPayload.Expressions.Take(1).ToList() : tagPayload.Expressions;
 
-        var reports = await _dataProvider.GenerateReportWithAdditionalStats(descriptors, token: token);
+        var reports = await _dataProvider.GenerateReportWithAdditionalStats(descriptors, cancellationToken: token);
 
         postGenerationService.AddToReport(taggingReport, tagPayload.TagPlaceholder, reports);
     }

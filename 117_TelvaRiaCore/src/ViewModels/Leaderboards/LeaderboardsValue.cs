@@ -17,7 +17,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
         {
             switch (option)
             {
-                case PossessionOptions.PerGame:
+                case PossessionOptions.PerGamePossessions:
                     return PerGame;
                 case PossessionOptions.TotalPossessions:
                     return Total;

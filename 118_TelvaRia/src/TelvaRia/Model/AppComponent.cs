@@ -19,16 +19,16 @@ namespace TelvaRia.Model
 
         Shared = 4,
 
-        /// <summary>The "My Teams" landing of a launch context.</summary>
-        MyTeams = 8,
-
-        /// <summary>The tag query builder.</summary>
-        TagEditor = 16,
-
         /// <summary>The advanced tagging screen is the PCLA component.</summary>
         AdvancedTagging = Pcla,
 
         /// <summary>The multigame shot chart is the MGSC component.</summary>
         Multigame = Mgsc,
+
+        /// <summary>The "openpcla" launch command opens My Teams, the PCLA component.</summary>
+        MyTeams = Pcla,
+
+        /// <summary>The "openmgsc" launch command opens My Game Statistics, the MGSC component.</summary>
+        MyGameStatistics = Mgsc,
     }
 }

@@ -52,7 +52,7 @@ namespace TelvaRia.App.Views.Filters.Extensions
             var dataGrid = (DataGrid)args.Sender;
             // A direct cast: Items must be a DataGridCollectionView or null, anything else throws
             // here.
-            var dataGridCollectionView = (DataGridCollectionView)dataGrid.Items;
+            var dataGridCollectionView = (DataGridCollectionView)dataGrid.ItemsSource;
             var viewOption = GetViewOption(dataGrid);
             var defensive = GetDefensive(dataGrid);
 

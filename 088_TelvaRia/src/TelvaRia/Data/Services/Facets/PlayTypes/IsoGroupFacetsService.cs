@@ -11,7 +11,7 @@ namespace TelvaRia.Data.Services.Facets.PlayTypes {
         }
 
         protected override FiltrationPlayType PlayType {
-            get { return FiltrationPlayType.Iso; }
+            get { return FiltrationPlayType.ISO; }
         }
 
     }

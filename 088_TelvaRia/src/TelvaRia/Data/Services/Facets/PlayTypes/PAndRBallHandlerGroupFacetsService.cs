@@ -12,7 +12,7 @@ namespace TelvaRia.Data.Services.Facets.PlayTypes {
         }
 
         protected override FiltrationPlayType PlayType {
-            get { return FiltrationPlayType.PAndRBallHandler; }
+            get { return FiltrationPlayType.PandRBallHandler; }
         }
 
     }
