@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using ReactiveUI;
 using SkiaSharp;
 using Pelberia.Client.Skia.Interfaces;
@@ -27,7 +28,7 @@ public class TicklineHeaderView : View, IHScrollable, IHitTestable, IMouseIntera
 
     private float ScrollOffset { get; set; }
 
-    public override RenderLayerType RenderLayerType => RenderLayerType.Overlay;
+    public override RenderLayerType RenderLayerType => RenderLayerType.Foreground;
 
     protected override SKRect GetAbsoluteFrame()
     {
@@ -149,7 +150,7 @@ public class TicklineHeaderView : View, IHScrollable, IHitTestable, IMouseIntera
         hitPoint = ShapePartHit.None;
         if (IsHittingPlayhead(location))
         {
-            hitPoint = ShapePartHit.PlayheadHeader;
+            hitPoint = ShapePartHit.Thumb;
             return true;
         }
 
