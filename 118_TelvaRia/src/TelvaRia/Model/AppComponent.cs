@@ -18,5 +18,17 @@ namespace TelvaRia.Model
         Mgsc = 2,
 
         Shared = 4,
+
+        /// <summary>The advanced tagging screen is the PCLA component.</summary>
+        AdvancedTagging = Pcla,
+
+        /// <summary>The multigame shot chart is the MGSC component.</summary>
+        Multigame = Mgsc,
+
+        /// <summary>The "openpcla" launch command opens My Teams, the PCLA component.</summary>
+        MyTeams = Pcla,
+
+        /// <summary>The "openmgsc" launch command opens My Game Statistics, the MGSC component.</summary>
+        MyGameStatistics = Mgsc,
     }
 }
