@@ -14,14 +14,186 @@ public class DataFilter : CompositeDataFilter
     private DataFilterMode _mode;
     private DataSourceType _dataSourceType;
     private bool _isLoadingReportWithDataFilter;
+    private bool _isPickoffReportSelected;
     private readonly List<MultiplePlayersFilter> _multiplePlayersFilters = new();
 
-    public DataFilter() : base(false)
+    public DataFilter(IDbConstantsService dbConstantsService) : base(false)
     {
         MainPlayerFilter = new PlayerFilter(this);
         GamesFilter = new GamesFilter(this);
         PlayerSeasonsFilter = new PlayerSeasonsFilter(this);
         AddGroups(MainPlayerFilter, GamesFilter, PlayerSeasonsFilter);
+        EventTypesFilter = new EventTypesFilter();
+        DataSourceFilter = new DataSourceFilter(this);
+        CameraAngleFilter = new CameraAngleFilter(this);
+        FielderThrowAccuracyFilter = new FielderThrowAccuracyFilter(this);
+        InZoneFilter = new InZoneFilter(this);
+        PreviousFielderFilter = new PreviousFielderFilter(this);
+        NextFielderFilter = new NextFielderFilter(this);
+        FielderPositionFilter = new FielderPositionFilter(this);
+        ScoreFilter = new ScoreFilter(this);
+        IntendedPitchZoneFilter = new IntendedPitchZoneFilter(this);
+        BipTypeFilter = new BipTypeFilter(this);
+        PreviousGamesFilter = new PreviousGamesFilter(this);
+        PreviousAtBatsFilter = new PreviousAtBatsFilter(this);
+        NonBipResultFilter = new NonBipResultFilter(this);
+        PitchTypeVerticalReleaseAngleFilter = new PitchTypeVerticalReleaseAngleFilter();
+        PitchTypeVerticalBreakFilter = new PitchTypeVerticalBreakFilter();
+        PitchTypeVerticalApproachAngleFilter = new PitchTypeVerticalApproachAngleFilter();
+        PitchTypeVelocityFilter = new PitchTypeVelocityFilter();
+        PitchTypeTimeToHomePlateFilter = new PitchTypeTimeToHomePlateFilter();
+        PitchTypeTiltFilter = new PitchTypeTiltFilter();
+        PitchTypeSpinRateFilter = new PitchTypeSpinRateFilter();
+        PitchTypeSpinAxisFilter = new PitchTypeSpinAxisFilter();
+        PitchTypeReleaseSideFilter = new PitchTypeReleaseSideFilter();
+        PickoffAttemptsFilter = new PickoffAttemptsFilter(this);
+        CatcherPopTimeFilter = new CatcherPopTimeFilter(this);
+        BaserunnersFilter = new BaserunnersFilter(this);
+        StartBaserunnerLocationFilter = new StartBaserunnerLocationFilter(this);
+        PracticeTypeFilter = new PracticeTypeFilter();
+        PitcherPitchDeliveryFilter = new PitcherPitchDeliveryFilter(this);
+        PitcherMoundPositionFilter = new PitcherMoundPositionFilter(this);
+        PitcherLegKickFilter = new PitcherLegKickFilter(this);
+        PitcherArmReleaseAngleFilter = new PitcherArmReleaseAngleFilter(this);
+        PitchTypeReleaseHeightFilter = new PitchTypeReleaseHeightFilter();
+        PitchTypeInducedVerticalBreakFilter = new PitchTypeInducedVerticalBreakFilter();
+        PitchTypeHorizontalReleaseAngleFilter = new PitchTypeHorizontalReleaseAngleFilter();
+        PitchTypeHorizontalBreakFilter = new PitchTypeHorizontalBreakFilter();
+        PitchTypeHorizontalApproachAngleFilter = new PitchTypeHorizontalApproachAngleFilter();
+        PitchTypeHomePlateSpeedFilter = new PitchTypeHomePlateSpeedFilter();
+        PitchTypeExtensionFeetFilter = new PitchTypeExtensionFeetFilter();
+        PitchTypeEffectiveVelocityFilter = new PitchTypeEffectiveVelocityFilter();
+        PitchSequenceFilter = new PitchSequenceFilter();
+        PitchResultFilter = new PitchResultFilter(this);
+        PitchExecutionFilter = new PitchExecutionFilter();
+        PitchCountFilter = new PitchCountFilter();
+        OutsFilter = new OutsFilter(this);
+        LeftRightFilter = new LeftRightFilter();
+        LabelsFilter = new LabelsFilter();
+        InningsFilter = new InningsFilter(this);
+        HitSpeedFilter = new HitSpeedFilter();
+        GameTypeFilter = new GameTypeFilter(this);
+        GameStartDateFilter = new GameStartDateFilter();
+        GameEndDateFilter = new GameEndDateFilter();
+        GameDayOfTheWeekFilter = new GameDayOfTheWeekFilter();
+        FielderTouchOrderFilter = new FielderTouchOrderFilter(this);
+        FielderThrowTypeFilter = new FielderThrowTypeFilter(this);
+        FielderThrowToBaseFilter = new FielderThrowToBaseFilter(this);
+        FielderFieldingTypeFilter = new FielderFieldingTypeFilter(this);
+        FielderFieldingExtraEffortFilter = new FielderFieldingExtraEffortFilter(this);
+        FielderFieldingDirectionFilter = new FielderFieldingDirectionFilter(this);
+        EndBaserunnerLocationFilter = new EndBaserunnerLocationFilter(this);
+        DivisionFilter = new DivisionFilter(dbConstantsService);
+        CountFilter = new CountFilter(this);
+        ConferenceFilter = new ConferenceFilter(dbConstantsService);
+        CatcherThrowsFilter = new CatcherThrowsFilter(this);
+        CatcherBlocksFilter = new CatcherBlocksFilter(this);
+        BuntsFilter = new BuntsFilter(this);
+        BipZoneFilter = new BipZoneFilter(this);
+        BipResultFilter = new BipResultFilter(this);
+        BipHardnessFilter = new BipHardnessFilter(this);
+        BattingPositionFilter = new BattingPositionFilter(this);
+        BattingOrderFilter = new BattingOrderFilter(this);
+        BatterSwingTypeFilter = new BatterSwingTypeFilter(this);
+        BatterSwingResultFilter = new BatterSwingResultFilter();
+        BatterStrideFilter = new BatterStrideFilter(this);
+        BatterLegKickFilter = new BatterLegKickFilter(this);
+        BatterLaunchAngleFilter = new BatterLaunchAngleFilter(this);
+        BatterLastTrackedDistanceFilter = new BatterLastTrackedDistanceFilter(this);
+        BatterHitSpinRateFilter = new BatterHitSpinRateFilter(this);
+        BatterHangTimeFilter = new BatterHangTimeFilter(this);
+        BatterHandsFilter = new BatterHandsFilter(this);
+        BatterExitVelocityFilter = new BatterExitVelocityFilter(this);
+        BatterEstimatedHitDistanceFilter = new BatterEstimatedHitDistanceFilter(this);
+        BatterDirectionFilter = new BatterDirectionFilter(this);
+        BatterBearingFilter = new BatterBearingFilter(this);
+        BaserunnerMovementFilter = new BaserunnerMovementFilter(this);
+        AddGroups(
+            EventTypesFilter,
+            DataSourceFilter,
+            CameraAngleFilter,
+            FielderThrowAccuracyFilter,
+            InZoneFilter,
+            PreviousFielderFilter,
+            NextFielderFilter,
+            FielderPositionFilter,
+            ScoreFilter,
+            IntendedPitchZoneFilter,
+            BipTypeFilter,
+            PreviousGamesFilter,
+            PreviousAtBatsFilter,
+            NonBipResultFilter,
+            PitchTypeVerticalReleaseAngleFilter,
+            PitchTypeVerticalBreakFilter,
+            PitchTypeVerticalApproachAngleFilter,
+            PitchTypeVelocityFilter,
+            PitchTypeTimeToHomePlateFilter,
+            PitchTypeTiltFilter,
+            PitchTypeSpinRateFilter,
+            PitchTypeSpinAxisFilter,
+            PitchTypeReleaseSideFilter,
+            PickoffAttemptsFilter,
+            CatcherPopTimeFilter,
+            BaserunnersFilter,
+            StartBaserunnerLocationFilter,
+            PracticeTypeFilter,
+            PitcherPitchDeliveryFilter,
+            PitcherMoundPositionFilter,
+            PitcherLegKickFilter,
+            PitcherArmReleaseAngleFilter,
+            PitchTypeReleaseHeightFilter,
+            PitchTypeInducedVerticalBreakFilter,
+            PitchTypeHorizontalReleaseAngleFilter,
+            PitchTypeHorizontalBreakFilter,
+            PitchTypeHorizontalApproachAngleFilter,
+            PitchTypeHomePlateSpeedFilter,
+            PitchTypeExtensionFeetFilter,
+            PitchTypeEffectiveVelocityFilter,
+            PitchSequenceFilter,
+            PitchResultFilter,
+            PitchExecutionFilter,
+            PitchCountFilter,
+            OutsFilter,
+            LeftRightFilter,
+            LabelsFilter,
+            InningsFilter,
+            HitSpeedFilter,
+            GameTypeFilter,
+            GameStartDateFilter,
+            GameEndDateFilter,
+            GameDayOfTheWeekFilter,
+            FielderTouchOrderFilter,
+            FielderThrowTypeFilter,
+            FielderThrowToBaseFilter,
+            FielderFieldingTypeFilter,
+            FielderFieldingExtraEffortFilter,
+            FielderFieldingDirectionFilter,
+            EndBaserunnerLocationFilter,
+            DivisionFilter,
+            CountFilter,
+            ConferenceFilter,
+            CatcherThrowsFilter,
+            CatcherBlocksFilter,
+            BuntsFilter,
+            BipZoneFilter,
+            BipResultFilter,
+            BipHardnessFilter,
+            BattingPositionFilter,
+            BattingOrderFilter,
+            BatterSwingTypeFilter,
+            BatterSwingResultFilter,
+            BatterStrideFilter,
+            BatterLegKickFilter,
+            BatterLaunchAngleFilter,
+            BatterLastTrackedDistanceFilter,
+            BatterHitSpinRateFilter,
+            BatterHangTimeFilter,
+            BatterHandsFilter,
+            BatterExitVelocityFilter,
+            BatterEstimatedHitDistanceFilter,
+            BatterDirectionFilter,
+            BatterBearingFilter,
+            BaserunnerMovementFilter);
         Pitches = new FilterableCollection<IMultiGameAtBatEvent>(Array.Empty<IMultiGameAtBatEvent>(), this);
     }
 
@@ -52,6 +224,99 @@ public class DataFilter : CompositeDataFilter
     public GamesFilter GamesFilter { get; }
 
     public PlayerSeasonsFilter PlayerSeasonsFilter { get; }
+
+    public EventTypesFilter EventTypesFilter { get; }
+    public DataSourceFilter DataSourceFilter { get; }
+    public CameraAngleFilter CameraAngleFilter { get; }
+    public FielderThrowAccuracyFilter FielderThrowAccuracyFilter { get; }
+    public InZoneFilter InZoneFilter { get; }
+    public PreviousFielderFilter PreviousFielderFilter { get; }
+    public NextFielderFilter NextFielderFilter { get; }
+    public FielderPositionFilter FielderPositionFilter { get; }
+    public ScoreFilter ScoreFilter { get; }
+    public IntendedPitchZoneFilter IntendedPitchZoneFilter { get; }
+    public BipTypeFilter BipTypeFilter { get; }
+    public PreviousGamesFilter PreviousGamesFilter { get; }
+    public PreviousAtBatsFilter PreviousAtBatsFilter { get; }
+    public NonBipResultFilter NonBipResultFilter { get; }
+    public PitchTypeVerticalReleaseAngleFilter PitchTypeVerticalReleaseAngleFilter { get; }
+    public PitchTypeVerticalBreakFilter PitchTypeVerticalBreakFilter { get; }
+    public PitchTypeVerticalApproachAngleFilter PitchTypeVerticalApproachAngleFilter { get; }
+    public PitchTypeVelocityFilter PitchTypeVelocityFilter { get; }
+    public PitchTypeTimeToHomePlateFilter PitchTypeTimeToHomePlateFilter { get; }
+    public PitchTypeTiltFilter PitchTypeTiltFilter { get; }
+    public PitchTypeSpinRateFilter PitchTypeSpinRateFilter { get; }
+    public PitchTypeSpinAxisFilter PitchTypeSpinAxisFilter { get; }
+    public PitchTypeReleaseSideFilter PitchTypeReleaseSideFilter { get; }
+    public PickoffAttemptsFilter PickoffAttemptsFilter { get; }
+    public CatcherPopTimeFilter CatcherPopTimeFilter { get; }
+    public BaserunnersFilter BaserunnersFilter { get; }
+    public StartBaserunnerLocationFilter StartBaserunnerLocationFilter { get; }
+    public PracticeTypeFilter PracticeTypeFilter { get; }
+    public PitcherPitchDeliveryFilter PitcherPitchDeliveryFilter { get; }
+    public PitcherMoundPositionFilter PitcherMoundPositionFilter { get; }
+    public PitcherLegKickFilter PitcherLegKickFilter { get; }
+    public PitcherArmReleaseAngleFilter PitcherArmReleaseAngleFilter { get; }
+    public PitchTypeReleaseHeightFilter PitchTypeReleaseHeightFilter { get; }
+    public PitchTypeInducedVerticalBreakFilter PitchTypeInducedVerticalBreakFilter { get; }
+    public PitchTypeHorizontalReleaseAngleFilter PitchTypeHorizontalReleaseAngleFilter { get; }
+    public PitchTypeHorizontalBreakFilter PitchTypeHorizontalBreakFilter { get; }
+    public PitchTypeHorizontalApproachAngleFilter PitchTypeHorizontalApproachAngleFilter { get; }
+    public PitchTypeHomePlateSpeedFilter PitchTypeHomePlateSpeedFilter { get; }
+    public PitchTypeExtensionFeetFilter PitchTypeExtensionFeetFilter { get; }
+    public PitchTypeEffectiveVelocityFilter PitchTypeEffectiveVelocityFilter { get; }
+    public PitchSequenceFilter PitchSequenceFilter { get; }
+    public PitchResultFilter PitchResultFilter { get; }
+    public PitchExecutionFilter PitchExecutionFilter { get; }
+    public PitchCountFilter PitchCountFilter { get; }
+    public OutsFilter OutsFilter { get; }
+    public LeftRightFilter LeftRightFilter { get; }
+    public LabelsFilter LabelsFilter { get; }
+    public InningsFilter InningsFilter { get; }
+    public HitSpeedFilter HitSpeedFilter { get; }
+    public GameTypeFilter GameTypeFilter { get; }
+    public GameStartDateFilter GameStartDateFilter { get; }
+    public GameEndDateFilter GameEndDateFilter { get; }
+    public GameDayOfTheWeekFilter GameDayOfTheWeekFilter { get; }
+    public FielderTouchOrderFilter FielderTouchOrderFilter { get; }
+    public FielderThrowTypeFilter FielderThrowTypeFilter { get; }
+    public FielderThrowToBaseFilter FielderThrowToBaseFilter { get; }
+    public FielderFieldingTypeFilter FielderFieldingTypeFilter { get; }
+    public FielderFieldingExtraEffortFilter FielderFieldingExtraEffortFilter { get; }
+    public FielderFieldingDirectionFilter FielderFieldingDirectionFilter { get; }
+    public EndBaserunnerLocationFilter EndBaserunnerLocationFilter { get; }
+    public DivisionFilter DivisionFilter { get; }
+    public CountFilter CountFilter { get; }
+    public ConferenceFilter ConferenceFilter { get; }
+    public CatcherThrowsFilter CatcherThrowsFilter { get; }
+    public CatcherBlocksFilter CatcherBlocksFilter { get; }
+    public BuntsFilter BuntsFilter { get; }
+    public BipZoneFilter BipZoneFilter { get; }
+    public BipResultFilter BipResultFilter { get; }
+    public BipHardnessFilter BipHardnessFilter { get; }
+    public BattingPositionFilter BattingPositionFilter { get; }
+    public BattingOrderFilter BattingOrderFilter { get; }
+    public BatterSwingTypeFilter BatterSwingTypeFilter { get; }
+    public BatterSwingResultFilter BatterSwingResultFilter { get; }
+    public BatterStrideFilter BatterStrideFilter { get; }
+    public BatterLegKickFilter BatterLegKickFilter { get; }
+    public BatterLaunchAngleFilter BatterLaunchAngleFilter { get; }
+    public BatterLastTrackedDistanceFilter BatterLastTrackedDistanceFilter { get; }
+    public BatterHitSpinRateFilter BatterHitSpinRateFilter { get; }
+    public BatterHangTimeFilter BatterHangTimeFilter { get; }
+    public BatterHandsFilter BatterHandsFilter { get; }
+    public BatterExitVelocityFilter BatterExitVelocityFilter { get; }
+    public BatterEstimatedHitDistanceFilter BatterEstimatedHitDistanceFilter { get; }
+    public BatterDirectionFilter BatterDirectionFilter { get; }
+    public BatterBearingFilter BatterBearingFilter { get; }
+    public BaserunnerMovementFilter BaserunnerMovementFilter { get; }
+
+    /// <summary>True while the pickoff report is shown: the events are then the pickoffs.</summary>
+    public bool IsPickoffReportSelected
+    {
+        get => _isPickoffReportSelected;
+        set => this.RaiseAndSetIfChanged(ref _isPickoffReportSelected, value);
+    }
 
     public IReadOnlyList<MultiplePlayersFilter> MultiplePlayersFilters => _multiplePlayersFilters;
 

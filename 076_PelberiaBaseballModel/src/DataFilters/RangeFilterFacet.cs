@@ -17,7 +17,12 @@ public class RangeFilterFacet<T> : SelectableModel, IFilterFacet<IMultiGameAtBat
     private T _maximum;
     private int _count;
 
+    /// <summary>
+    /// A range always takes part in its group's filtering (it starts selected); one that spans
+    /// the group's whole range filters nothing.
+    /// </summary>
     internal RangeFilterFacet(RangeFilterFacetGroup<T> parent, T minimum, T maximum)
+        : base(true)
     {
         Parent = parent ?? throw new ArgumentNullException(nameof(parent));
         _minimum = minimum;

@@ -1,0 +1,65 @@
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataFilters.Persistance;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+
+namespace Pelberia.Tests.Baseball;
+
+// The multi-game charts and the data panel show only the events the data filter lets through.
+public class DataFilterTests
+{
+    private static Player NewPlayer(string id, uint iid) => new(new EntityId(id, iid), new EntityId("570aaedc46c5d11de0f8c0bd", 2),
+        "Sam", "Brook" + iid, Hand.Right, Hand.Left, null, null, null);
+
+    // The divisions the division filter names, each under its own id.
+    private static IDbConstantsService DbConstants() => FakeOf.Create<IDbConstantsService>(
+        new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
+            .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
+            .ToArray());
+
+    private static IMultiGameAtBatEvent Pitch(int pitcherPitches = 0, Player? batter = null) => FakeOf.Create<IMultiGameAtBatEvent>(
+        ("AtBatEventType", AtBatEventType.Pitch),
+        ("TotalPitcherPitchesAfter", pitcherPitches),
+        ("BatterShift.Player", batter));
+
+    [Fact]
+    public void PitchCountRangeKeepsOnlyPitchesInsideTheChosenRange()
+    {
+        var events = new[] { Pitch(10), Pitch(50), Pitch(120) };
+        var filter = new PitchCountFilter();
+        filter.CreateFacets(events, false);
+
+        // The first range spans the data, so the filter is empty and lets everything through.
+        Assert.True(filter.IsEmpty);
+        Assert.All(events, e => Assert.False(filter.IsFiltered(e)));
+
+        var range = (RangeFilterFacet<int>)filter.AllFacets[0];
+        range.Minimum = 40;
+        range.Maximum = 100;
+
+        Assert.False(filter.IsEmpty);
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.IsFiltered).ToArray());
+    }
+
+    [Fact]
+    public void MainPlayerFilterKeepsTheEventsOfThePlayerInTheChosenRoleAndSurvivesSaveAndLoad()
+    {
+        var sam = NewPlayer("64e700000000000000000001", 1);
+        var other = NewPlayer("64e700000000000000000002", 2);
+        var dataFilter = new DataFilter(DbConstants());
+        dataFilter.MainPlayerFilter.PlayerType = PlayerFilterType.Batter;
+        dataFilter.MainPlayerFilter.PlayerId = sam.Id;
+
+        Assert.False(dataFilter.MainPlayerFilter.IsFiltered(Pitch(batter: sam)));
+        Assert.True(dataFilter.MainPlayerFilter.IsFiltered(Pitch(batter: other)));
+
+        var state = new DataFilterSelectionState();
+        dataFilter.MainPlayerFilter.SaveSelectionState(state);
+        var reloaded = new DataFilter(DbConstants());
+        reloaded.MainPlayerFilter.LoadFrom(new DataFilterSelectionSource(state, null, null));
+
+        Assert.Equal((PlayerFilterType.Batter, sam.Id), (reloaded.MainPlayerFilter.PlayerType, reloaded.MainPlayerFilter.PlayerId));
+        Assert.True(reloaded.MainPlayerFilter.IsFiltered(Pitch(batter: other)));
+    }
+}
