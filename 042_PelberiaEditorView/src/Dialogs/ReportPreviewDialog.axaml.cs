@@ -1,14 +1,16 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Pelberia.Client.Reporting.Avalonia.Views;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
-using Pelberia.Editor.ViewModel.ViewModel.Pages.Reporting;
 using Avalonia.Controls;
 
 namespace Pelberia.Editor.View.Dialogs;
 
 public partial class ReportPreviewDialog : DialogBase
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	/// <summary>
 	/// Parameterless constructor for the XAML designer and loader.
 	/// </summary>

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System.Collections.Specialized;
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Operations;
@@ -258,7 +259,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
                 .FirstOrDefault(p => p.HitTest(eventData.Location, out _));
 
             if (hitPin != null)
-                hitPin.IsSelected = eventData.ModifierKeys is not (ModifierKeys.Control or ModifierKeys.Command) ||
+                hitPin.IsSelected = eventData.ModifierKeys is not (ModifierKeys.Ctrl or ModifierKeys.Cmd) ||
                                     hitPin != _selectedPin;
 
             var oldSelectedPin = _selectedPin;
@@ -336,7 +337,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
             if (this.HitTestChildFirstOrDefault<IHitTestable>(location, out hitPoint) != null)
                 return true;
 
-            hitPoint = ShapePartHit.Outside;
+            hitPoint = ShapePartHit.None;
             return false;
         }
 
@@ -373,7 +374,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
                 var x = AbsoluteFrame.Left + _selectedPin.GetScaledPosition() + (_scrollOffset ?? 0);
                 var moveOp = new MoveSegmentPinOperation(_selectedPin, key.Modifiers, _dataContext, this, x);
                 // Left moves one second earlier, Right one second later.
-                moveOp.MoveBySeconds(key.Key == Key.Left ? -1 : 1);
+                moveOp.MoveBySeconds(key.Key == Key.LeftArrow ? -1 : 1);
                 return true;
             }
 
@@ -398,8 +399,8 @@ namespace Pelberia.Client.Controls.Timeline.Bands
         {
             // Only no modifier, Control or Command count; Shift or combined modifiers fall
             // through.
-            return key.Key is Key.Left or Key.Right &&
-                   (key.Modifiers == ModifierKeys.Control || key.Modifiers == ModifierKeys.Command ||
+            return key.Key is Key.LeftArrow or Key.RightArrow &&
+                   (key.Modifiers == ModifierKeys.Ctrl || key.Modifiers == ModifierKeys.Cmd ||
                     key.Modifiers == ModifierKeys.None);
         }
 

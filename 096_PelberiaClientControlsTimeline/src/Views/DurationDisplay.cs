@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia;
 using Pelberia.Client.Skia.Extensions;
@@ -16,7 +17,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
-using static Pelberia.Client.Controls.Skia.ViewModels.Timelines.IntervallineViewModel;
+using static Pelberia.Client.Controls.Timeline.IntervallineViewModel;
 using Style = Pelberia.Client.Controls.Timeline.Styles.Style;
 
 namespace Pelberia.Client.Controls.Timeline.Views;
@@ -68,7 +69,7 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
                     TextSize = 15,
                     ForegroundBrush = TimelineStyles.ActiveForeground,
                     Typeface = TimelineStyles.MainTypeface,
-                    HorizontalAlignment = Alignment.Right,
+                    HorizontalAlignment = Alignment.End,
                     VerticalAlignment = VerticalAlignment.Bottom
                 }
             }, column: 1, row: 0);
@@ -199,11 +200,11 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
         if (AbsoluteFrame.Contains(location)
             && this.Children.OfType<IHitTestable>().Any(c => c.HitTest(location, out _)))
         {
-            hitPoint = ShapePartHit.InsideArea;
+            hitPoint = ShapePartHit.Inside;
             return true;
         }
 
-        hitPoint = ShapePartHit.NoHit;
+        hitPoint = ShapePartHit.None;
         return false;
     }
 
