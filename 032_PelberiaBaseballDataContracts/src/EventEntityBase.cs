@@ -18,6 +18,8 @@ using Interruption = Pelberia.Baseball.DataContracts.Source.Interruption;
 using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
 using PickoffAttempt = Pelberia.Baseball.DataContracts.Source.PickoffAttempt;
 using Pitch = Pelberia.Baseball.DataContracts.Source.Pitch;
+using Position = LanvaLix.Baseball.Consolidated.Source.Position;
+using FieldZone = LanvaLix.Baseball.Consolidated.Source.FieldZone;
 using PitcherInfo = Pelberia.Baseball.DataContracts.Source.PitcherInfo;
 using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
 using Touch = Pelberia.Baseball.DataContracts.Source.Touch;
@@ -549,7 +551,7 @@ namespace Pelberia.Baseball.DataContracts
         /// <summary>
         /// Elastic computed Batter's position, in case it needs to be displayed in the UI.
         /// </summary>
-        public string BatterPosition => this.Batter != null && this.Batter.Position != Position.NotSet ? this.Batter.Position.ToString() : null;
+        public string BatterPosition => this.Batter != null && this.Batter.Position != Position.None ? this.Batter.Position.ToString() : null;
 
 
         /// <summary>
@@ -561,10 +563,10 @@ namespace Pelberia.Baseball.DataContracts
             // current Pitch.
             get
             {
-                // Both NotPresent and Undefined become null, so the output cannot tell them apart.
+                // None becomes null, so the output cannot tell it from a missing Pitch.
                 // Listings and charts see the same null as when there is no Pitch at all, instead
                 // of a placeholder enum name.
-                if (this.Pitch == null || this.Pitch.PitchResult == LanvaLix.Baseball.Consolidated.Source.PitchResult.NotPresent || this.Pitch.PitchResult == LanvaLix.Baseball.Consolidated.Source.PitchResult.Undefined)
+                if (this.Pitch == null || this.Pitch.PitchResult == LanvaLix.Baseball.Consolidated.Source.PitchResult.None)
                 {
                     // Null is returned instead of an empty string, so consumers can treat a
                     // missing result the same way as the other computed fields.
@@ -586,16 +588,16 @@ namespace Pelberia.Baseball.DataContracts
             // with later changes to that object.
             get
             {
-                // NotSet and NotPresent are both treated as "no contact type", the same as a
+                // None and Unknown are both treated as "no contact type", the same as a
                 // missing Contact, so neither placeholder name appears in visualizations.
-                if (this.Contact != null && this.Contact.ContactType != LanvaLix.Baseball.Trajectory.NotSet && this.Contact.ContactType != LanvaLix.Baseball.Trajectory.NotPresent)
+                if (this.Contact != null && this.Contact.ContactType != LanvaLix.Baseball.Trajectory.None && this.Contact.ContactType != LanvaLix.Baseball.Trajectory.Unknown)
                 {
                     // The exported value is the Trajectory member name, so renaming a member
                     // changes the stored string.
                     return this.Contact.ContactType.ToString();
                 }
 
-                // Null covers three cases: no Contact, NotSet and NotPresent.
+                // Null covers three cases: no Contact, None and Unknown.
                 return null;
             }
         }
@@ -603,12 +605,12 @@ namespace Pelberia.Baseball.DataContracts
         /// <summary>
         /// The Elastic computed contact impact - used mainly for visualizations.
         /// </summary>
-        public string ContactContactImpact => this.Contact != null && this.Contact.ContactImpact != HardSoft.NotPresent ? this.Contact.ContactImpact.ToString() : null;
+        public string ContactContactImpact => this.Contact != null && this.Contact.ContactImpact != HardSoft.None ? this.Contact.ContactImpact.ToString() : null;
 
         /// <summary>
         /// The computed field_zone of first touch - used mainly for visualizations.
         /// </summary>
-        public string ContactFieldZone => this.Contact != null && this.Contact.FieldZone != FieldZone.NotPresent ? this.Contact.FieldZone.ToString() : null;
+        public string ContactFieldZone => this.Contact != null && this.Contact.FieldZone != FieldZone.Unknown ? this.Contact.FieldZone.ToString() : null;
 
         /// <summary>
         /// The computed firstname of the first fielder in the fielding sequence - used mainly for visualizations.
@@ -909,49 +911,49 @@ namespace Pelberia.Baseball.DataContracts
         /// <summary>
         /// The computed pickoff attempt from player's firstname - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderNameFirst => EventType == EventType.PickOffAttempt && Touches.Count >= 1 ? Touches[0].Fielder?.NameFirst : null;
+        public string PickOffAttemptFromFielderNameFirst => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed pickoff attempt from player's lastname- used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderNameLast => EventType == EventType.PickOffAttempt && Touches.Count >= 1 ? Touches[0].Fielder?.NameLast : null;
+        public string PickOffAttemptFromFielderNameLast => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.NameLast : null;
         /// <summary>
         /// The computed pickoff attempt from player's player_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderPlayerId => EventType == EventType.PickOffAttempt && Touches.Count >= 1 ? Touches[0].Fielder?.Id : null;
+        public string PickOffAttemptFromFielderPlayerId => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.Id : null;
         /// <summary>
         /// The computed pickoff attempt from player's player_id's owner_team_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderPlayerIdOwnerTeamId => EventType == EventType.PickOffAttempt && Touches.Count >= 1 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[0].Fielder?.Id) : null;
+        public string PickOffAttemptFromFielderPlayerIdOwnerTeamId => EventType == EventType.Pickoff && Touches.Count >= 1 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[0].Fielder?.Id) : null;
         /// <summary>
         /// The computed pickoff attempt from player's position  - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderPosition => EventType == EventType.PickOffAttempt && Touches.Count >= 1 ? Touches[0].Fielder?.Position.ToString() : null;
+        public string PickOffAttemptFromFielderPosition => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed pickoff attempt to player's firstname - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderNameFirst => EventType == EventType.PickOffAttempt && Touches.Count >= 2 ? Touches[1].Fielder?.NameFirst : null;
+        public string PickOffAttemptToFielderNameFirst => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed pickoff attempt to player's lastname- used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderNameLast => EventType == EventType.PickOffAttempt && Touches.Count >= 2 ? Touches[1].Fielder?.NameLast : null;
+        public string PickOffAttemptToFielderNameLast => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.NameLast : null;
         /// <summary>
         /// The computed pickoff attempt to player's player_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderPlayerId => EventType == EventType.PickOffAttempt && Touches.Count >= 2 ? Touches[1].Fielder?.Id : null;
+        public string PickOffAttemptToFielderPlayerId => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.Id : null;
         /// <summary>
         /// The computed pickoff attempt to player's player_id's owner_team_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderPlayerIdOwnerTeamId => EventType == EventType.PickOffAttempt && Touches.Count >= 2 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[1].Fielder?.Id) : null;
+        public string PickOffAttemptToFielderPlayerIdOwnerTeamId => EventType == EventType.Pickoff && Touches.Count >= 2 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[1].Fielder?.Id) : null;
         /// <summary>
         /// The computed pickoff attempt to player's position  - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderPosition => EventType == EventType.PickOffAttempt && Touches.Count >= 2 ? Touches[1].Fielder?.Position.ToString() : null;
+        public string PickOffAttemptToFielderPosition => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed pickoff attempt to location - used mainly for visualizations.
         /// </summary>
-        public string PickoffAttemptToLocation => this.EventType == EventType.PickOffAttempt && PickoffAttempt != null && PickoffAttempt.ToLocation != RunnerLocation.AtBat ? PickoffAttempt.ToLocation.ToString() : null;
+        public string PickoffAttemptToLocation => this.EventType == EventType.Pickoff && PickoffAttempt != null && PickoffAttempt.ToLocation != RunnerLocation.AtBat ? PickoffAttempt.ToLocation.ToString() : null;
 
         /// <summary>
         /// Gets the result of the pick off attempt.
@@ -959,7 +961,7 @@ namespace Pelberia.Baseball.DataContracts
         /// <value>
         /// The result of the pick off attempt.
         /// </value>
-        public string PickoffAttemptResult => this.EventType == EventType.PickOffAttempt && PickoffAttempt != null && PickoffAttempt.Event != PickoffType.NotSet ? PickoffAttempt.Event.ToString() : null;
+        public string PickoffAttemptResult => this.EventType == EventType.Pickoff && PickoffAttempt != null && PickoffAttempt.Event != PickoffType.None ? PickoffAttempt.Event.ToString() : null;
 
         /// <summary>
         /// Gets the video camera angle Broadcast asset ID of the moniker video asset at the beginning of the timespan.

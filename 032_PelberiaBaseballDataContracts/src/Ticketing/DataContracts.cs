@@ -431,7 +431,7 @@ namespace Pelberia.Baseball.DataContracts
         /// </summary>
         public static bool IsEmpty(this Source.Touch touch)
         {
-            if (touch.Error != Completion.Unknown) return false;
+            if (touch.Error != FieldingError.None) return false;
             if (!touch.Tagged.IsEmpty()) return false;
             if (!touch.Received.IsEmpty()) return false;
             if (!touch.Thrown.IsEmpty()) return false;
@@ -453,8 +453,8 @@ namespace Pelberia.Baseball.DataContracts
             // The comparison with true treats a null list the same as a list that holds only
             // default values.
             if (thrown.ThrowTypes?.Any(tt => tt != ThrowType.Unknown) == true) return false;
-            if (thrown.LegacyThrowAccuracies?.Any(lta => lta != ThrowAccuracy.None) == true) return false;
-            if (thrown.PickOffAttemptThrowType != PickOffAttemptThrowType.Unknown) return false;
+            if (thrown.LegacyThrowAccuracies?.Any(lta => lta != ThrowAccuracy.Unknown) == true) return false;
+            if (thrown.PickOffAttemptThrowType != PickOffAttemptThrowType.None) return false;
             return true;
         }
         private static bool IsEmpty(this Source.Fielded fielded)
@@ -464,7 +464,7 @@ namespace Pelberia.Baseball.DataContracts
             // explicitly true.
             if (fielded.Movement != null && !fielded.Movement.IsEmpty()) return false;
             if (fielded.ExtraEffort != null && !fielded.ExtraEffort.IsEmpty()) return false;
-            if (fielded.Type != FieldedType.Unknown) return false;
+            if (fielded.Type != FieldingType.Unknown) return false;
             if (fielded.Cutoff.HasValue && fielded.Cutoff.Value) return false;
             return true;
         }
