@@ -14,6 +14,7 @@ using Game = Pelberia.Baseball.Model.Games.Game;
 using League = Pelberia.Baseball.Model.Games.League;
 using Season = Pelberia.Baseball.Model.Games.Season;
 using Team = Pelberia.Baseball.Model.Games.Team;
+using BatballGame = Pelberia.Baseball.DataContracts.Baseball.BatballGame;
 
 namespace Pelberia.Baseball.Data.Service;
 

@@ -94,14 +94,18 @@ namespace Pelberia.Baseball.DataContracts.Baseball
             // Only the listed fields are copied; any other GameRef members stay at their defaults.
             return new BatballGameRef(){
                 Date = document.Date,
-                AwayTeam = document.AwayTeam,
-                HomeTeam = document.HomeTeam,
-                Season = document.Season,
-                League = document.League,
-                Competition = document.Competition,
+                AwayTeam = ToTeamRef(document.AwayTeam),
+                HomeTeam = ToTeamRef(document.HomeTeam),
+                SeasonRef = document.Season,
+                League = document.League == null ? null : new LeagueRef { Id = document.League.Id, Iid = document.League.Iid, Name = document.League.Name, NameAbbrev = document.League.Abbr },
+                Competition = document.Competition == null ? null : new CompetitionRef { Id = document.Competition.Id, Iid = document.Competition.Iid, Name = document.Competition.Name },
                 DoubleHeader = document.DoubleHeader,
                 InningsNumber = document.InningsNumber
             };
         }
+
+        /// <summary>The game's team reference in the shape a game reference holds it.</summary>
+        private static DataContracts.TeamRef ToTeamRef(Sport.TeamRef team)
+            => team == null ? null : new DataContracts.TeamRef { Id = team.Id, Iid = team.Iid, Name = team.Name, NameAbbr = team.Abbr };
     }
 }

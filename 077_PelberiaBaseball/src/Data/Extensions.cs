@@ -12,6 +12,10 @@ using LanvaLix.Baseball.Practice;
 using LanvaLix.Sport;
 using LineScore = LanvaLix.Sport.Baseball.LineScore;
 using ExternalSourceType = LanvaLix.Sport.ExternalSourceType;
+using Competition = Pelberia.Baseball.Model.Games.Competition;
+using Game = Pelberia.Baseball.Model.Games.Game;
+using League = Pelberia.Baseball.Model.Games.League;
+using RunType = Pelberia.Baseball.Model.Games.RunType;
 
 namespace Pelberia.Baseball.Data
 {

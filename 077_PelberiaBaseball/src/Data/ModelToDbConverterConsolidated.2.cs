@@ -7,6 +7,8 @@ using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
 using Challenge = Pelberia.Baseball.Model.Games.Challenge;
+using Pitch = Pelberia.Baseball.Model.Games.Pitch;
+using RunnerLocation = Pelberia.Baseball.Model.Games.RunnerLocation;
 
 namespace Pelberia.Baseball.Data
 {

@@ -6,6 +6,9 @@ using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Responses;
 using Pelberia.Baseball.Model;
+using BuntType = Pelberia.Baseball.Model.Games.BuntType;
+using RunType = Pelberia.Baseball.Model.Games.RunType;
+using RunnerLocation = Pelberia.Baseball.Model.Games.RunnerLocation;
 
 namespace Pelberia.Baseball.Data
 {

@@ -12,6 +12,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Source = LanvaLix.Baseball.Consolidated.Source;
 using ThrowAccuracy = LanvaLix.Baseball.ThrowAccuracy;
+using Pitch = Pelberia.Baseball.Model.Games.Pitch;
+using RunnerLocation = Pelberia.Baseball.Model.Games.RunnerLocation;
+using TaggedType = Pelberia.Baseball.Model.Games.TaggedType;
 
 namespace Pelberia.Baseball.Data
 {

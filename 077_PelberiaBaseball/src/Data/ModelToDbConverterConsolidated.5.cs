@@ -13,6 +13,7 @@ using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.MatchStatBook;
 using LanvaLix.Baseball.Practice;
+using Pitch = Pelberia.Baseball.Model.Games.Pitch;
 
 namespace Pelberia.Baseball.Data
 {

@@ -11,6 +11,7 @@ using LanvaLix.Baseball.Practice;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Pitch = Pelberia.Baseball.Model.Games.Pitch;
 
 namespace Pelberia.Baseball.Data
 {

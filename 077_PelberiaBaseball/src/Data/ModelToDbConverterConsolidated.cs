@@ -11,6 +11,8 @@ using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
 using GamePlayer = Pelberia.Baseball.Model.Games.GamePlayer;
+using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
+using PitchResult = Pelberia.Baseball.Model.Games.PitchResult;
 
 namespace Pelberia.Baseball.Data
 {

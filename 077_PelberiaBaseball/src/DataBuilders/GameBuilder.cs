@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using Pelberia.Common.Exceptions;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 
@@ -12,6 +11,8 @@ using Pelberia.Baseball.DataContracts.Baseball;
 
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
+using Game = Pelberia.Baseball.Model.Games.Game;
+using PitchCameraLocation = Pelberia.Baseball.Model.Games.PitchCameraLocation;
 
 namespace Pelberia.Baseball.DataBuilders
 {

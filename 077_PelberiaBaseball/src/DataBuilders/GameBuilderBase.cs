@@ -7,6 +7,13 @@ using Pelberia.Baseball.Model.Games;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using System.Linq;
+using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
+using Pitch = Pelberia.Baseball.Model.Games.Pitch;
+using PitchEvent = Pelberia.Baseball.DataContracts.Baseball.PitchEvent;
+using RunKind = Pelberia.Baseball.Model.Games.RunKind;
+using RunType = Pelberia.Baseball.Model.Games.RunType;
+using RunnerMovement = Pelberia.Baseball.DataContracts.Source.RunnerMovement;
 
 
 namespace Pelberia.Baseball.DataBuilders

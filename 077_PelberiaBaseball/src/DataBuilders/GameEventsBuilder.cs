@@ -26,6 +26,30 @@ using BatterLegKick = Pelberia.Baseball.Model.Games.BatterLegKick;
 using ThrowAccuracy = Pelberia.Baseball.Model.Games.ThrowAccuracy;
 using VideoVariant = Pelberia.Baseball.Model.Games.VideoVariant;
 using TouchAttribute = LanvaLix.Baseball.Consolidated.Source.TouchAttribute;
+using Position = LanvaLix.Baseball.Consolidated.Source.Position;
+using PitchKind = LanvaLix.Baseball.Consolidated.Source.PitchKind;
+using BatterInfo = Pelberia.Baseball.DataContracts.Source.BatterInfo;
+using CatcherAction = Pelberia.Baseball.Model.Games.CatcherAction;
+using CatcherInfo = Pelberia.Baseball.DataContracts.Source.CatcherInfo;
+using Challenge = Pelberia.Baseball.Model.Games.Challenge;
+using Contact = Pelberia.Baseball.DataContracts.Source.Contact;
+using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
+using FieldedExtraEffort = Pelberia.Baseball.DataContracts.Source.FieldedExtraEffort;
+using FieldedMovement = Pelberia.Baseball.DataContracts.Source.FieldedMovement;
+using Game = Pelberia.Baseball.Model.Games.Game;
+using GamePlayer = Pelberia.Baseball.Model.Games.GamePlayer;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
+using Pitch = Pelberia.Baseball.Model.Games.Pitch;
+using PitcherInfo = Pelberia.Baseball.DataContracts.Source.PitcherInfo;
+using Player = Pelberia.Baseball.Model.Games.Player;
+using RunnerAdvancedTags = Pelberia.Baseball.DataContracts.Source.RunnerAdvancedTags;
+using RunnerConfiguration = Pelberia.Baseball.DataContracts.Source.RunnerConfiguration;
+using RunnerLocation = Pelberia.Baseball.Model.Games.RunnerLocation;
+using RunnerMovement = Pelberia.Baseball.DataContracts.Source.RunnerMovement;
+using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
+using Touch = Pelberia.Baseball.DataContracts.Source.Touch;
+using VideoAnalysisInfo = Pelberia.Baseball.Model.Games.VideoAnalysisInfo;
+using VideoTrackSegment = Pelberia.Baseball.DataContracts.Source.VideoTrackSegment;
 
 namespace Pelberia.Baseball.DataBuilders
 {

@@ -5,10 +5,11 @@ using Pelberia.Baseball.DataContracts;
 using Pelberia.Baseball.DataContracts.Sport;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
-using Pelberia.Extensions.Http.Client.Extensions;
 using LanvaLix.Sport;
 using static System.CommonContract;
 using GamePlayer = Pelberia.Baseball.Model.Games.GamePlayer;
+using BaseballGameUmpire = Pelberia.Baseball.DataContracts.Sport.BaseballGameUmpire;
+using Game = Pelberia.Baseball.Model.Games.Game;
 
 namespace Pelberia.Baseball.DataBuilders
 {

@@ -39,8 +39,15 @@ using Stadium = Pelberia.Baseball.Model.Games.Stadium;
 using Team = Pelberia.Baseball.Model.Games.Team;
 using ThrowAccuracy = Pelberia.Baseball.Model.Games.ThrowAccuracy;
 using ThrowType = Pelberia.Baseball.Model.Games.ThrowType;
-using Ticket = Pelberia.Baseball.Model.Games.Ticket;
+using Ticket = Pelberia.Baseball.DataContracts.Ticketing.Ticket;
 using TrainingWorkoutLabel = Pelberia.Baseball.Model.Practice.TrainingWorkoutLabel;
+using BaseballEventPlayer = Pelberia.Baseball.DataContracts.Sport.BaseballEventPlayer;
+using BaseballGameUmpire = Pelberia.Baseball.DataContracts.Sport.BaseballGameUmpire;
+using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
+using FieldingError = Pelberia.Baseball.Model.Games.FieldingError;
+using LoggingPhase = Pelberia.Baseball.Model.Games.LoggingPhase;
+using PlayerRef = Pelberia.Baseball.DataContracts.Sport.PlayerRef;
+using Venue = Pelberia.Baseball.DataContracts.Sport.Venue;
 
 namespace Pelberia.Baseball.DataBuilders {
 
