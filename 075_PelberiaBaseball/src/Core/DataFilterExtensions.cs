@@ -13,6 +13,7 @@ using Pelberia.Common;
 using Pelberia.Filtering;
 using System;
 using DataFilterResources = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core
 {

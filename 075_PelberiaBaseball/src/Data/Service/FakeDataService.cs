@@ -21,16 +21,12 @@ namespace Pelberia.Baseball.Data.Service
     using Pelberia.Baseball.Model.DataPanel;
     using Pelberia.Baseball.Model.Games;
     using Pelberia.Baseball.Model.Practice;
-    using Pelberia.Baseball.Model.DataPanel.Baseball;
-    using Pelberia.Baseball.Model.DataPanel.Baseball.Pitching;
-    using Pelberia.Baseball.Common;
     using LanvaLix.Editor;
     using System.Threading.Tasks;
     using LanvaLix;
     using LanvaLix.Baseball.Practice;
     using LanvaLix.Sport;
     using LanvaLix.Sport.Baseball;
-    using Pelberia.Baseball.Data.Service.Api;
     using Pelberia.Baseball.DataContracts;
     using Pelberia.Common;
     using LanvaLix.Security;

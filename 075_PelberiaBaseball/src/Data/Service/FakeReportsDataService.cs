@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Serialization;
+using JetBrains.Annotations;
 
 namespace Pelberia.Baseball.Data.Service
 {

@@ -20,6 +20,7 @@ using Pelberia.Common;
 using static Pelberia.Common.Extensions;
 using Pelberia.Infrastructure.Logger;
 using LanvaLix.Sport;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Data.Service
 {

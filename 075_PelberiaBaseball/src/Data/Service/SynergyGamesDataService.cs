@@ -14,38 +14,29 @@ namespace Pelberia.Baseball.Data.Service
 
     using Pelberia.Baseball.Model;
     using System.Threading;
-    using Pelberia.Baseball.Data.Builders;
-    using Pelberia.Baseball.Util.SqlBulk;
     using Sport = Pelberia.Baseball.DataContracts.Sport;
     using LanvaLix;
     using LanvaLix.Sport.Baseball;
-    using LanvaLix.Baseball.Analytics;
-    using LanvaLix.Baseball.Analytics.Reports;
     using LanvaLix.Baseball.Consolidated;
     using LanvaLix.Baseball.Consolidated.Reports;
 
     using global::System.Collections.Concurrent;
     using Pelberia.Baseball.Core;
-    using Pelberia.Baseball.Core.Extensions;
     using Pelberia.Baseball.Data.Contracts;
     using Pelberia.Baseball.Resources.Core;
-    using Pelberia.Baseball.Api.Commands;
     using Pelberia.Baseball.DataContracts;
-    using Pelberia.Baseball.Extensions;
     using Pelberia.Baseball.Data.Provider;
     using Pelberia.Baseball.Configuration;
-    using Pelberia.Baseball.Infrastructure.Logging;
     using Pelberia.Baseball.Model.DataFilters;
     using Pelberia.Baseball.Model.MultiGame;
     using Pelberia.Api.Commands;
     using Pelberia.Baseball.Core.Services;
-    using Synergy.Logging;
-    using Synergy.Model;
 
     using Sql = Pelberia.Data;
 
     using Model = Pelberia.Baseball.Model;
     using Pelberia.Common.Equality;
+    using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
     public sealed class SynergyGamesDataService : GamesDataServiceBase,
         IGamesDataService

@@ -11,6 +11,7 @@ using Pelberia.Filtering;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Pelberia.Baseball.Model.Persistance;
 
 namespace Pelberia.Baseball.Core.Services.Telemetry
 {

@@ -41,14 +41,14 @@ public class VideoPrerollService : IVideoPrerollService
     /// </summary>
     private static readonly Dictionary<(PracticeSessionType Type, bool IsAutoCreated), TimeSpan> PracticePrerolls = new()
     {
-        { (PracticeSessionType.BP, false), TimeSpan.FromSeconds(0) },
-        { (PracticeSessionType.BP, true), TimeSpan.FromSeconds(3) },
-        { (PracticeSessionType.Fargahan, false), TimeSpan.FromSeconds(3) },
-        { (PracticeSessionType.Fargahan, true), TimeSpan.FromSeconds(3) },
-        { (PracticeSessionType.Infield, false), TimeSpan.FromSeconds(3) },
-        { (PracticeSessionType.Infield, true), TimeSpan.FromSeconds(3) },
-        { (PracticeSessionType.LiveBP, false), TimeSpan.FromSeconds(0) },
-        { (PracticeSessionType.LiveBP, true), TimeSpan.FromSeconds(0) }
+        { (PracticeSessionType.BattingPractice, false), TimeSpan.FromSeconds(0) },
+        { (PracticeSessionType.BattingPractice, true), TimeSpan.FromSeconds(3) },
+        { (PracticeSessionType.Fielding, false), TimeSpan.FromSeconds(3) },
+        { (PracticeSessionType.Fielding, true), TimeSpan.FromSeconds(3) },
+        { (PracticeSessionType.InfieldPitchers, false), TimeSpan.FromSeconds(3) },
+        { (PracticeSessionType.InfieldPitchers, true), TimeSpan.FromSeconds(3) },
+        { (PracticeSessionType.LiveAtBats, false), TimeSpan.FromSeconds(0) },
+        { (PracticeSessionType.LiveAtBats, true), TimeSpan.FromSeconds(0) }
     };
 
     /// <summary>
@@ -111,14 +111,14 @@ public class VideoPrerollService : IVideoPrerollService
 
     /// <inheritdoc />
     public void SetDefaultPreroll(DataSourceType? dataSourceType,
-        PracticeSessionType practiceType = PracticeSessionType.None)
+        PracticeSessionType practiceType = PracticeSessionType.Unknown)
     {
         _currentDataSourceType = dataSourceType ?? DataSourceType.MiLBAPI;
         _currentPracticeType = practiceType;
 
         // During practice sessions DefaultPreroll is left as it was, because
         // SetPrerollAutomatically reads practice defaults from PracticePrerolls.
-        if (practiceType == PracticeSessionType.None)
+        if (practiceType == PracticeSessionType.Unknown)
         {
             DefaultPreroll = _currentDataSourceType == DataSourceType.Manual
                 ? DefaultPrerollTeamManualEvents
@@ -165,7 +165,7 @@ public class VideoPrerollService : IVideoPrerollService
     /// <inheritdoc />
     public void SetPrerollAutomatically(bool isAutoCreatedEvent, bool? isPreviouslySelectedEventAutomatic)
     {
-        var currentDefaultPreroll = _currentPracticeType != PracticeSessionType.None
+        var currentDefaultPreroll = _currentPracticeType != PracticeSessionType.Unknown
             ? PracticePrerolls[(_currentPracticeType, isAutoCreatedEvent)]
             : isAutoCreatedEvent
                 ? DefaultPrerollTeamAutoEvents

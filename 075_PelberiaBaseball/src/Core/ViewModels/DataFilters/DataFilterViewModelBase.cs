@@ -10,7 +10,6 @@ using Pelberia.Common;
 using static Pelberia.Common.Extensions;
 using Pelberia.Filtering;
 using ReactiveUI;
-using ReactiveUI.Extensions;
 using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 using IDataFilter = Pelberia.Baseball.Model.DataFilters.IDataFilter;
 using Pelberia.Common.ViewModels;

@@ -34,6 +34,7 @@ using Pelberia.Common;
 using Pelberia.Common.Services;
 using static Pelberia.Helpers;
 using DataPanelResources = Pelberia.Baseball.Resources.Core.DataPanel;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataPanel;
 

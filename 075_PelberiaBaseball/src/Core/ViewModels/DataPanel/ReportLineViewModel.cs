@@ -11,6 +11,7 @@ using Pelberia.Common;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.DataFilters;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataPanel;
 

@@ -9,6 +9,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.DatePanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.DataFilters;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataPanel;
 

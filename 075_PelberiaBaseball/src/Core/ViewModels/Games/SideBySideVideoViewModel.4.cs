@@ -234,7 +234,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         // A missing session or a game that is not a practice gives None. That selects the current
         // game's data source instead of Practice.
         var practiceSessionType = practiceSession?.PracticeType ?? default;
-        var dataSourceType = practiceSessionType == PracticeSessionType.None ? _gameStateProvider.SelectedGame.GetCurrentOrDefault()?.Item2 : DataSourceType.Practice;
+        var dataSourceType = practiceSessionType == PracticeSessionType.Unknown ? _gameStateProvider.SelectedGame.GetCurrentOrDefault()?.Item2 : DataSourceType.Practice;
 
         if (videoCompareSettingsAtBatSingleGame.VideoCompareMode == VideoCompareMode.Both || _playlists.All(a => a.Any()) == false)
         {

@@ -19,7 +19,6 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
     {
         private readonly IDataFilterStateProvider _dataFilterStateProvider;
         private readonly IGameStateProvider _gameStateProvider;
-        private readonly ILocalizationService _localizationService;
         private readonly IMultiGameStateProvider _multiGameStateProvider;
         private readonly IMultiPracticeStateProvider _multiPracticeStateProvider;
         private readonly INavigationStateProvider _stateProvider;

@@ -52,7 +52,7 @@ public sealed class VideoViewContext
         Mode = VideoViewContextMode.Unknown;
         // Batting is the neutral default, matching the SetContext default and the fallback used
         // when no practice game is current.
-        PracticeType = PracticeSessionType.Batting;
+        PracticeType = PracticeSessionType.BattingPractice;
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ public sealed class VideoViewContext
     /// </summary>
     /// <param name="mode">Video view mode to apply.</param>
     /// <param name="practiceType">Practice type used when mode is practice (or multi practice for report walk-off practice mode).</param>
-    public void SetContext(VideoViewContextMode mode, PracticeSessionType practiceType = PracticeSessionType.Batting)
+    public void SetContext(VideoViewContextMode mode, PracticeSessionType practiceType = PracticeSessionType.BattingPractice)
     {
         Mode = mode;
         // Stored for every mode; callers pass Batting when the mode is not practice, so

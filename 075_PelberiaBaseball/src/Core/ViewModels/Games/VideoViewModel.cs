@@ -293,8 +293,8 @@ public sealed class VideoViewModel : RoutableViewModelBase, IRootViewModel
         // Only practice mode reads the session type; every other mode, or practice with no current
         // game, uses Batting.
         var practiceType = mode == VideoViewContextMode.Practice
-            ? _practiceStateProvider.Game.GetCurrentOrDefault()?.PracticeType ?? PracticeSessionType.Batting
-            : PracticeSessionType.Batting;
+            ? _practiceStateProvider.Game.GetCurrentOrDefault()?.PracticeType ?? PracticeSessionType.BattingPractice
+            : PracticeSessionType.BattingPractice;
 
         ViewContext.SetContext(mode, practiceType);
     }

@@ -20,6 +20,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelberia.Baseball.Model.Persistance;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 

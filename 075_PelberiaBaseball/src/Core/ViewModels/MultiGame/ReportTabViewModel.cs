@@ -19,6 +19,7 @@ using Pelberia.Common.Services;
 using Pelberia.Filtering;
 using MultiGameResources = Pelberia.Baseball.Resources.Core.MultiGame;
 using Pelberia.Common.ViewModels;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 

@@ -43,6 +43,7 @@ using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Common.ViewModels;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 #endregion // Using
 

@@ -92,8 +92,7 @@ public sealed partial class BattingPracticeViewModel :
             .DisposeWith(this);
     }
 
-    [Reactive]
-    public partial PracticeSessionGroup SelectedPracticeSessionGroup
+    public PracticeSessionGroup SelectedPracticeSessionGroup
     {
         get;
         set
@@ -104,8 +103,7 @@ public sealed partial class BattingPracticeViewModel :
         }
     }
 
-    [Reactive]
-    public partial Player SelectedPlayerInGroup
+    public Player SelectedPlayerInGroup
     {
         get;
         set

@@ -92,8 +92,7 @@ CommonGameViewModel<PracticeSession>
 
     public IEnumerable<BullpenGroup>? BullpenGroups { get; private set; }
 
-    [Reactive]
-    public partial BullpenGroup SelectedGroup
+    public BullpenGroup SelectedGroup
     {
         get;
         set

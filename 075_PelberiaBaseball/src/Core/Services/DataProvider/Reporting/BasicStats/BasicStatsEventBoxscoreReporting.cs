@@ -220,7 +220,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             Convert.ToInt32(AtBatEventType.BatterOutOfBox)
             );
 
-        public BasicStatsEventBoxscoreReporting(DataFilter filter, IProgress<string> progressReporter, Pelberia.Client.IPelberiaClient client, Pelberia.Common.ITimeZonesProvider timeZonesProvider)
+        public BasicStatsEventBoxscoreReporting(DataFilter filter, IProgress<string> progressReporter, Pelberia.Client.ISynergyClient client, Pelberia.Common.ITimeZonesProvider timeZonesProvider)
             : base(filter, progressReporter, client, timeZonesProvider)
         {
         }

@@ -12,6 +12,7 @@ using Pelberia.Common;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Reports;
 using LanvaLix.Baseball.Consolidated.Source;
+using PlateAppearanceReportResult = LanvaLix.Baseball.Consolidated.Reports.PlateAppearanceReportResult;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats;
 

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 {

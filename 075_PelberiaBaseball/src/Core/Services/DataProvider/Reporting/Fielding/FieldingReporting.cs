@@ -7,6 +7,7 @@ using Pelberia.Common;
 using LanvaLix.Baseball;
 using ApiFieldingReportResult = LanvaLix.Baseball.Consolidated.Reports.FieldingReportResult;
 using static Pelberia.Baseball.Model.DataPanel.FieldingRowGeneral;
+using DataFilter = Pelberia.Baseball.Model.DataFilters.DataFilter;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding
 {

@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static Pelberia.Baseball.Model.DataPanel.FieldingRowGeneral;
-using Extensions = LanvaLix.Extensions;
 using FieldingReportResult = LanvaLix.Baseball.Consolidated.Reports.FieldingReportResult;
 using DataPanelFieldingReportResult = Pelberia.Baseball.Model.DataPanel.FieldingReportResult;
 
