@@ -191,11 +191,11 @@ public class ConfigurationProvider : ConfigurationProviderBase, IConfigurationPr
             if (_defaultVideoQuality is null)
             {
                 // The user's stored choice wins. Next comes the app setting, parsed without regard
-                // to case, and SD is used when neither gives a value.
+                // to case, and Medium is used when neither gives a value.
                 _defaultVideoQuality = Get<VideoQuality?>(null);
                 if (_defaultVideoQuality is null)
                 {
-                    _defaultVideoQuality = Enum.TryParse(GetAppSetting(nameof(DefaultVideoQuality)), true, out VideoQuality q) ? q : VideoQuality.SD;
+                    _defaultVideoQuality = Enum.TryParse(GetAppSetting(nameof(DefaultVideoQuality)), true, out VideoQuality q) ? q : VideoQuality.Medium;
                 }
             }
             return _defaultVideoQuality.Value;
@@ -231,9 +231,9 @@ public class ConfigurationProvider : ConfigurationProviderBase, IConfigurationPr
 
     /// <summary>
     /// Read on every access with no caching, parsed without regard to case, and falls back to
-    /// Angle.
+    /// UntilNextEvent.
     /// </summary>
-    public VideoAssetType DefaultVideoAssetType => Enum.TryParse(GetAppSetting(nameof(DefaultVideoAssetType)), true, out VideoAssetType assetType) ? assetType : VideoAssetType.Angle;
+    public VideoAssetType DefaultVideoAssetType => Enum.TryParse(GetAppSetting(nameof(DefaultVideoAssetType)), true, out VideoAssetType assetType) ? assetType : VideoAssetType.UntilNextEvent;
 
     /// <summary>
     /// Any attempt to change this throws unless the value equals the current one.
