@@ -64,7 +64,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
             // One request per game id, all started together; a failing request faults the whole
             // call.
             var tasks = gameIds
-                .Select(gameId => _webClient.Asset.Assets.GetByGameId(gameId, cancellation: cancellation))
+                .Select(gameId => _webClient.Asset.Assets.GetByGameId(gameId, cancellationToken: cancellation))
                 .ToArray();
 
             await Task.WhenAll(tasks);
@@ -75,7 +75,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         private async Task<IEnumerable<Asset>> GetBySession(IEnumerable<string> sessionIds, CancellationToken cancellation = default)
         {
             var tasks = sessionIds
-                .Select(sessionId => _webClient.Asset.Assets.GetByPracticeSessionId(sessionId, cancellation: cancellation))
+                .Select(sessionId => _webClient.Asset.Assets.GetByPracticeSessionId(sessionId, cancellationToken: cancellation))
                 .ToArray();
 
             await Task.WhenAll(tasks);
@@ -123,7 +123,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         protected override async Task<Response<IEnumerable<string>>> InsertCore(IEnumerable<Asset> assets)
         {
             // The ids returned by the service are passed through with an empty error list.
-            var serverGeneratedIds = await _webClient.Asset.Assets.Create(assets, cancellation: default);
+            var serverGeneratedIds = await _webClient.Asset.Assets.Create(assets, cancellationToken: default);
 
             return new Response<IEnumerable<string>>
             {

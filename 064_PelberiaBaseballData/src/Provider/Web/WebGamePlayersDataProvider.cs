@@ -39,7 +39,7 @@ internal sealed class WebGamePlayersDataProvider : WebDataProviderBase<BaseballG
 
         // One paged fetch per game id, all started before any is awaited so they run concurrently.
         var tasks = gameIds
-            .Select(gameId => _webClient.GetAll(o => _webClient.Baseball.GamePlayers.GetByGame(gameId, skip: o.Skip, cancellation: cancellation), cancellation: cancellation))
+            .Select(gameId => _webClient.GetAll(o => _webClient.Baseball.GamePlayers.GetByGame(gameId, skip: o.Skip, cancellationToken: cancellation), cancellation: cancellation))
             .ToArray();
         await Task.WhenAll(tasks);
 
@@ -55,7 +55,7 @@ internal sealed class WebGamePlayersDataProvider : WebDataProviderBase<BaseballG
             return Task.FromResult(Enumerable.Empty<BaseballGamePlayer>());
         }
 
-        return _webClient.GetAll(o => _webClient.Baseball.GamePlayers.Get(ids, skip: o.Skip, cancellation: cancellation));
+        return _webClient.GetAll(o => _webClient.Baseball.GamePlayers.Get(ids, skip: o.Skip, cancellationToken: cancellation));
     }
 
     protected override Task<Response<IEnumerable<string>>> InsertCore(IEnumerable<BaseballGamePlayer> gamePlayers)

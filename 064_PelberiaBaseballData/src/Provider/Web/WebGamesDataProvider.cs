@@ -199,7 +199,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
             // The public endpoint has no opponent filter, and passing the same date as start and
             // end limits results to that single day; a null date leaves the range open.
             var result = await _webClient.GetAll((o) => _webClient.Sport.Games
-                .GetPublicByTeam(teamId, seasonId, competitionId: null, start: date, end: date, skip: o.Skip, take: o.Take, cancellation: cancellation), null, null, cancellation);
+                .GetPublicByTeam(teamId, seasonId, competitionId: null, start: date, end: date, skip: o.Skip, take: o.Take, cancellationToken: cancellation), null, null, cancellation);
 
             if (!string.IsNullOrEmpty(opponentId))
             {

@@ -24,7 +24,7 @@ sealed internal class WebLeaguesDataProvider : WebDataProviderBase, ILeagueDataP
     /// </summary>
     public Task<IEnumerable<League>> GetScopedBySport(string sportId, CancellationToken cancellation = default)
     {
-        return _webClient.GetAll((o) => _webClient.Sport.Leagues.GetBySportUserScoped(sportId, o.Skip, cancellation:cancellation));
+        return _webClient.GetAll((o) => _webClient.Sport.Leagues.GetBySportUserScoped(sportId, o.Skip, cancellationToken: cancellation));
     }
 
     public async Task<LanvaLix.Sport.League> GetById(string leagueId, CancellationToken cancellation = default)

@@ -11,7 +11,7 @@ sealed internal class WebMetadataDataProvider : WebDataProviderBase, IMetadataDa
     public Task<IEnumerable<LanvaLix.Config.Country>> GetCountries(CancellationToken cancellation = default)
     {
         // Countries come back a page at a time; GetAll keeps paging until it has them all.
-        return _webClient.GetAll(o => _webClient.Config.Countries.Get(o.Skip, cancellation: cancellation), null, null, cancellation);
+        return _webClient.GetAll(o => _webClient.Config.Countries.Get(o.Skip, cancellationToken: cancellation), null, null, cancellation);
     }
 
     /// <summary>

@@ -16,7 +16,7 @@ sealed internal class WebOperationsDataProvider : WebDataProviderBase ,IOperatio
     public async Task<Job?> GetJob(string jobId,CancellationToken cancellation=default)
     {
 
-        var response = await _webClient.Operations.Jobs.Get(jobId,cancellation:cancellation);
+        var response = await _webClient.Operations.Jobs.Get(jobId,cancellationToken: cancellation);
         return response.Result;
 
     }

@@ -99,7 +99,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
         public async Task<IEnumerable<GameRef>> GetPlayerGames(string playerId, CancellationToken cancellation = default)
         {
-            var gamePlayers = await _webClient.GetAll((o) => _webClient.Baseball.GamePlayers.GetByPlayer(playerId: playerId, o.Skip, cancellation: cancellation));
+            var gamePlayers = await _webClient.GetAll((o) => _webClient.Baseball.GamePlayers.GetByPlayer(playerId: playerId, o.Skip, cancellationToken: cancellation));
 
             // Each game-player row gives one game reference, in the order the service returned the
             // rows.
@@ -108,12 +108,12 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
 		public Task<IEnumerable<Player>> GetPlayersWithoutRoster(bool syncToOffline, CancellationToken cancellation = default)
 		{
-            return _webClient.GetAll((o) => _webClient.Baseball.Players.GetCurrentUserTeamPlayersWithoutRoster(skip: o.Skip, cancellation: cancellation));
+            return _webClient.GetAll((o) => _webClient.Baseball.Players.GetCurrentUserTeamPlayersWithoutRoster(skip: o.Skip, cancellationToken: cancellation));
         }
 
         public Task<IEnumerable<Player>> GetPlayers(IEnumerable<string> playerIds, CancellationToken cancellation = default)
         {
-            return _webClient.GetAll((o) => _webClient.Sport.Players.Get(playerIds, o.Skip, cancellation: cancellation));
+            return _webClient.GetAll((o) => _webClient.Sport.Players.Get(playerIds, o.Skip, cancellationToken: cancellation));
         }
 
         public async Task<Dictionary<string, IEnumerable<Player>>> GetByExternalIds(ExternalSourceType type, string[] ids, CancellationToken cancellation = default)
@@ -147,11 +147,11 @@ namespace Pelberia.Baseball.Data.Provider.Web
             // regular event report endpoint.
             if (mode == DataFilterMode.PracticeOnly)
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventPitcherReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventPitcherReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
             else
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.EventPitcherReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.EventPitcherReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
 
             // Callers get only the entries that FilterOutFakePlayers keeps, not the raw paged
@@ -171,11 +171,11 @@ namespace Pelberia.Baseball.Data.Provider.Web
             IEnumerable<EventPlayerReport<BaseballPlayer>> result;
             if (mode == DataFilterMode.PracticeOnly)
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventBatterReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventBatterReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
             else
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.EventBatterReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.EventBatterReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
 
             return result.FilterOutFakePlayers();
@@ -193,11 +193,11 @@ namespace Pelberia.Baseball.Data.Provider.Web
             IEnumerable<EventPlayerReport<BaseballPlayer>> result;
             if (mode == DataFilterMode.PracticeOnly)
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventCatcherReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventCatcherReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
             else
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.EventCatcherReports.GenerateReport(expressions, source, skip: l.Skip, take: l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.EventCatcherReports.GenerateReport(expressions, source, skip: l.Skip, take: l.Take, cancellation), cancellation: cancellation);
             }
 
             return result.FilterOutFakePlayers();
@@ -215,11 +215,11 @@ namespace Pelberia.Baseball.Data.Provider.Web
             IEnumerable<EventPlayerReport<BaseballPlayer>> result;
             if (mode == DataFilterMode.PracticeOnly)
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventBaseRunnerReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventBaseRunnerReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
             else
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.EventBaseRunnerReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.EventBaseRunnerReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
 
             return result.FilterOutFakePlayers();
@@ -238,11 +238,11 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
             if (mode == DataFilterMode.PracticeOnly)
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventFielderReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventFielderReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
             else
             {
-                result = await _webClient.GetAll((l) => _webClient.Baseball.EventFielderReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                result = await _webClient.GetAll((l) => _webClient.Baseball.EventFielderReports.GenerateReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
 
             return result.FilterOutFakePlayers();
@@ -258,12 +258,12 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
             if (mode == DataFilterMode.PracticeOnly)
             {
-                var practiceResults = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventReports.GenerateBoxscoreReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+                var practiceResults = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventReports.GenerateBoxscoreReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
             }
 
             // The value returned is this regular event box score result, after
             // FilterOutFakePlayers.
-            var result = await _webClient.GetAll((l) => _webClient.Baseball.EventReports.GenerateBoxscoreReport(expressions, source, l.Skip, l.Take, cancellation), cancellationToken: cancellation);
+            var result = await _webClient.GetAll((l) => _webClient.Baseball.EventReports.GenerateBoxscoreReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
 
             return result.FilterOutFakePlayers();
         }
@@ -290,11 +290,11 @@ namespace Pelberia.Baseball.Data.Provider.Web
         /// Unlike Suggest, this pages through every pitcher for the season and team, with no search
         /// text.
         /// </summary>
-        public Task<IEnumerable<BaseballPlayer>> GetPitchers(string seasonId, string teamId, CancellationToken cancellation = default) => _webClient.GetAll((o) => _webClient.Baseball.GamePlayers.GetPitchers(seasonId, teamId, skip: o.Skip, take: o.Take, cancellation: cancellation)); 
+        public Task<IEnumerable<BaseballPlayer>> GetPitchers(string seasonId, string teamId, CancellationToken cancellation = default) => _webClient.GetAll((o) => _webClient.Baseball.GamePlayers.GetPitchers(seasonId, teamId, skip: o.Skip, take: o.Take, cancellationToken: cancellation)); 
         /// <summary>
         /// Pages through every batter for the season and team, with no search text.
         /// </summary>
-        public Task<IEnumerable<BaseballPlayer>> GetBatters(string seasonId, string teamId, CancellationToken cancellation = default) => _webClient.GetAll((o) => _webClient.Baseball.GamePlayers.GetBatters(seasonId, teamId, skip: o.Skip, take: o.Take, cancellation: cancellation));
+        public Task<IEnumerable<BaseballPlayer>> GetBatters(string seasonId, string teamId, CancellationToken cancellation = default) => _webClient.GetAll((o) => _webClient.Baseball.GamePlayers.GetBatters(seasonId, teamId, skip: o.Skip, take: o.Take, cancellationToken: cancellation));
 
 		public async Task<string> MergePlayers(string oldPlayerId, string newPlayerId, IEnumerable<string> gameIds, IEnumerable<string> sessionIds, CancellationToken cancellation = default)
 		{

@@ -39,7 +39,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
             // An empty id list returns at once without calling the service.
             if (ids.IsEmpty()) return Enumerable.Empty<PracticeEventEntity>();
             IEnumerable<PracticeEventEntity> result = await _webClient.GetAll<PracticeEventEntity>(
-                                                          o => _webClient.Baseball.PracticeEvents.Get(ids, o.Skip, cancellation: cancellation), null, null, cancellation);
+                                                          o => _webClient.Baseball.PracticeEvents.Get(ids, o.Skip, cancellationToken: cancellation), null, null, cancellation);
             EnsurePositiveEventNums(result);
             return result;
         }
@@ -48,7 +48,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         {
             if (sessionId.IsEmpty()) return Enumerable.Empty<PracticeEventEntity>();
             IEnumerable<PracticeEventEntity> result = await _webClient.GetAll<PracticeEventEntity>(
-                                                          o => _webClient.Baseball.PracticeEvents.GetByPracticeSession(sessionId, source, skip: o.Skip, cancellation: cancellation), null, null, cancellation);
+                                                          o => _webClient.Baseball.PracticeEvents.GetByPracticeSession(sessionId, source, skip: o.Skip, cancellationToken: cancellation), null, null, cancellation);
             EnsurePositiveEventNums(result);
             return result;
         }
@@ -179,7 +179,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                 return Task.FromResult(Enumerable.Empty<PracticeEventEntity>());
             // Unlike the other reads, substitutions are returned without normalizing event
             // numbers.
-            return _webClient.GetAll<PracticeEventEntity>(o => _webClient.Baseball.PracticeEvents.GetSubstitutions(sessionIds, source, o.Skip, cancellation: cancellation));
+            return _webClient.GetAll<PracticeEventEntity>(o => _webClient.Baseball.PracticeEvents.GetSubstitutions(sessionIds, source, o.Skip, cancellationToken: cancellation));
         }
 
         public async Task Save(IEnumerable<PracticeEventEntity> eventsToInsert, IEnumerable<PracticeEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteBySessionId)

@@ -148,7 +148,7 @@ internal sealed class WebRostersDataProvider(
 
     public Task<IEnumerable<BaseballTeamRoster>> GetByTeamAndTimePeriod(string teamId, DateTime startDate, DateTime? endDate = null, CancellationToken cancellation = default)
     {
-        return _webClient.GetAll(o => _webClient.Baseball.TeamRosters.GetByTeamAndTimePeriod(teamId, startDate, endDate, o.Skip, cancellationToken: cancellation), cancellationToken: cancellation)!;
+        return _webClient.GetAll(o => _webClient.Baseball.TeamRosters.GetByTeamAndTimePeriod(teamId, startDate, endDate, o.Skip, cancellation: cancellation), cancellation: cancellation)!;
     }
 
     public Task<IEnumerable<BaseballTeamRoster>> GetByPlayer(string playerId, Source? source = null, CancellationToken cancellation = default)

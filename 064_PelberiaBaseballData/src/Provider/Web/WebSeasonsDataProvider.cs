@@ -27,12 +27,12 @@ internal sealed class WebSeasonsDataProvider : WebDataProviderBase, ISeasonDataP
 	/// default.
 	/// </summary>
 	public Task<IEnumerable<Season>> GetScopedByLeague(string leagueId, CancellationToken cancellation = default)
-		=> _webClient.GetAll<Season>(async o => await _webClient.Sport.Seasons.GetByLeagueUserScoped(leagueId, o.Skip, cancellation: cancellation));
+		=> _webClient.GetAll<Season>(async o => await _webClient.Sport.Seasons.GetByLeagueUserScoped(leagueId, o.Skip, cancellationToken: cancellation));
 
 	public Task<IEnumerable<Season>> GetByLeagues(IEnumerable<string> leagueIds, bool syncToOffline, CancellationToken cancellation = default)
 		=> leagueIds.IsEmpty() 
 			? Task.FromResult(Enumerable.Empty<Season>())
-			: _webClient.GetAll<Season>(async o => await _webClient.Sport.Seasons.GetByLeagues(leagueIds, o.Skip, cancellation: cancellation));
+			: _webClient.GetAll<Season>(async o => await _webClient.Sport.Seasons.GetByLeagues(leagueIds, o.Skip, cancellationToken: cancellation));
 
 	/// <summary>
 	/// Seasons cannot be inserted through the web provider; calling Insert always throws.

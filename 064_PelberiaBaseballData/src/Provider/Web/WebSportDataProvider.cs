@@ -17,7 +17,7 @@ internal sealed class WebSportDataProvider : WebDataProviderBase, ISportDataProv
 	public Task<IEnumerable<Conference>> GetConferencesByLeagues(IEnumerable<string> leagueIds, bool syncToOffline, CancellationToken cancellation = default)
 		=> leagueIds.IsEmpty()
 			? Task.FromResult(Enumerable.Empty<Conference>())
-			: _webClient.GetAll<Conference>(async o => await _webClient.Sport.Conferences.GetByLeagues(leagueIds, o.Skip, cancellation: cancellation), cancellation: cancellation);
+			: _webClient.GetAll<Conference>(async o => await _webClient.Sport.Conferences.GetByLeagues(leagueIds, o.Skip, cancellationToken: cancellation), cancellation: cancellation);
 
 	/// <summary>
 	/// Same paging and empty-input rule as conferences; syncToOffline is ignored.
@@ -25,5 +25,5 @@ internal sealed class WebSportDataProvider : WebDataProviderBase, ISportDataProv
 	public Task<IEnumerable<Division>> GetDivisionsByLeagues(IEnumerable<string> leagueIds, bool syncToOffline, CancellationToken cancellation = default)
 		=> leagueIds.IsEmpty()
 			? Task.FromResult(Enumerable.Empty<Division>())
-			: _webClient.GetAll<Division>(async o => await _webClient.Sport.Divisions.GetByLeagues(leagueIds, o.Skip, cancellation: cancellation), cancellation: cancellation);
+			: _webClient.GetAll<Division>(async o => await _webClient.Sport.Divisions.GetByLeagues(leagueIds, o.Skip, cancellationToken: cancellation), cancellation: cancellation);
 }

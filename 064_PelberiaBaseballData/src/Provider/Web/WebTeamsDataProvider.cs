@@ -107,7 +107,7 @@ internal sealed class WebTeamsDataProvider(ISynergyClient webClient, IdFactory i
                     null,
                     true,
                     o.Skip,
-                    cancellation: cancellation)
+                    cancellationToken: cancellation)
         );
     }
 
@@ -117,7 +117,7 @@ internal sealed class WebTeamsDataProvider(ISynergyClient webClient, IdFactory i
             return Task.FromResult(Enumerable.Empty<Team>());
 
         return _webClient.GetAll<Team>(o =>
-            _webClient.Sport.Teams.GetByLeagues(leagueIds, o.Skip, cancellation: cancellation)
+            _webClient.Sport.Teams.GetByLeagues(leagueIds, o.Skip, cancellationToken: cancellation)
         );
     }
 
@@ -126,7 +126,7 @@ internal sealed class WebTeamsDataProvider(ISynergyClient webClient, IdFactory i
         // Follows the Next link from each page until the service returns none, so all divisions'
         // pages end up in one list in service order.
         var result = new List<Team>();
-        var lastResult = await _webClient.Sport.Teams.GetByDivision(divisionId, cancellation: cancellation);
+        var lastResult = await _webClient.Sport.Teams.GetByDivision(divisionId, cancellationToken: cancellation);
         result.AddRange(lastResult.Result);
 
         while (lastResult.Next != null)
