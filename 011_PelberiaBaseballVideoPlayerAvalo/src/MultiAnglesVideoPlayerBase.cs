@@ -247,7 +247,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                                      && _player != null
                                      && _player.State != VideoState.Stopped
                                      && _player.State != VideoState.Paused
-                                     && _player.State != VideoState.Unknown)
+                                     && _player.State != VideoState.Closed)
                             .ObserveOnUI()
                             .Subscribe(c => IsBusyIndicatorVisible = true);
                     }

@@ -1,7 +1,13 @@
+using System;
+using System.Reactive;
+using System.Reactive.Linq;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Video;
 using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Baseball.Video.Localization;
 using Pelberia.Baseball.VideoPlayer.Avalonia.Factories;
+using Pelberia.Common;
+using Pelberia.Common.Collections;
 using Pelberia.Common.Security;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia;
@@ -17,6 +23,24 @@ public abstract class SideBySideVideoPlayerBase : MultiAnglesVideoPlayerBase, IS
         IVideoLocalizationService localizationService,
         IFFMEVideoPlayerFactory videoPlayerFactory) :
         base(configuration, authenticationService, localizationService, videoPlayerFactory)
+    {
+    }
+
+    // As in the multi-angle player, the two panes take no asset types, prerolls or start angle
+    // from the header; each pane keeps its own.
+    public void LoadVideoAssets(ILoadableCollectionEx<NamedModel<VideoAssetType>> videoAssetTypes)
+    {
+    }
+
+    public void LoadPrerolls(ILoadableCollectionEx<NamedModel<TimeSpan>> prerolls)
+    {
+    }
+
+    public void LoadPrerollsPerPlayer(ILoadableCollectionEx<NamedModel<TimeSpan>> prerolls, int playerPos)
+    {
+    }
+
+    public void SetCurrentAngleAndStartVideoBeforeInPoint(string angleName, TimeSpan selectedStartVideoBeforeInPoint)
     {
     }
 }
