@@ -10,11 +10,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Baseball.Model.Base;
 using Pelberia.Data.OfflineSupport;
-using Pelberia.Data.Sport;
 using LanvaLix;
-using LanvaLix.Commands;
 using LanvaLix.Sport;
-using Pelberia.Model.Base;
 
 namespace Pelberia.Baseball.Data.Provider;
 
@@ -54,7 +51,7 @@ internal sealed class RostersDataProvider(
         DateTime? lastUpdated = null,
         DateTime? startDate = null,
         CancellationToken cancellation = default,
-        Action<(int TotalBatches, int DownloadedBatches, int SavedBatches)>? progressReport = null,
+        Action<(int Batch, int TotalBatches, int Total)>? progressReport = null,
         Func<Exception, int, Task>? onError = null)
     {
         this.LogDebug("OfflineData", $"Downloading {sport.Name} team rosters" + (lastUpdated.HasValue

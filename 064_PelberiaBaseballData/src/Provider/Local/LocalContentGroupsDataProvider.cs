@@ -1,6 +1,7 @@
 using System.Linq.Expressions;
 using Pelberia.Data.OfflineSupport;
 using LanvaLix.Assets;
+using Pelberia.Baseball.Model;
 
 namespace Pelberia.Baseball.Data.Provider.Local;
 
@@ -84,6 +85,6 @@ internal sealed class LocalContentGroupsDataProvider : LocalAggRootChildDataProv
 	/// <summary>
 	/// Grouping by parent is ignored; every listed group id is deleted regardless of its parent.
 	/// </summary>
-	Task IContentGroupDataProvider.Delete(IReadOnlyDictionary<(string aggRootId, AggregateRootType type), IEnumerable<string>> contentGroupsByParent)
+	Task IContentGroupDataProvider.Delete(IReadOnlyDictionary<(string parentId, AggregateRootType aggRootType), IEnumerable<string>> contentGroupsByParent)
 		=> DeleteById(contentGroupsByParent.SelectMany(x => x.Value));
 }
