@@ -1,7 +1,7 @@
 using global::Avalonia;
 using global::Avalonia.Input;
-using MonoMac.AppKit;
-using MonoMac.Foundation;
+using AppKit;
+using Foundation;
 using System;
 using System.Linq;
 using System.Reactive.Linq;

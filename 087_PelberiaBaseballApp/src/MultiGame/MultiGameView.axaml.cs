@@ -13,6 +13,8 @@ using Pelberia.Views;
 namespace Pelberia.Baseball.App.MultiGame;
 public sealed partial class MultiGameView : NavigationViewBase<IMultiGameViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public MultiGameView()
     {
         InitializeComponent();

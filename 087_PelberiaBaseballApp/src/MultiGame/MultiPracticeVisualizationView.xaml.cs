@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public sealed partial class MultiPracticeVisualizationView : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public MultiPracticeVisualizationView()
     {
         // Must run first: only the loaded XAML makes Content a ContentControl.

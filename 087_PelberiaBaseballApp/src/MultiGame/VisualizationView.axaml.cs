@@ -15,6 +15,8 @@ namespace Pelberia.Baseball.App.MultiGame
 {
     public sealed partial class VisualizationView : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public VisualizationView()
         {
             // Must run before Content is read, because the XAML root is the ContentControl that

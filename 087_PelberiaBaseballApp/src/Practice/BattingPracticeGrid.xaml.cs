@@ -11,6 +11,8 @@ namespace Pelberia.Baseball.App.Practice;
 
 public partial class BattingPracticeGrid : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Layout lives wholly in the XAML: a heading, a 10-unit gap row, then the shared session grid.
     /// </summary>

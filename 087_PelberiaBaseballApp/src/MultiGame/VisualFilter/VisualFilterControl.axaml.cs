@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
@@ -12,6 +13,8 @@ namespace Pelberia.Baseball.App.MultiGame.VisualFilter;
 
 public sealed partial class VisualFilterControl : UserControl
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	public VisualFilterControl()
 	{
 		InitializeComponent();
