@@ -4,7 +4,6 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.ViewModels.Shapes;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -27,7 +26,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          get
          {
             // A spotlight has no shadow, so the shadow handle is not offered.
-            return base.Selectors.Where(x => x.Item2 != ShapePartHit.ShadowRegion);
+            return base.Selectors.Where(x => x.Item2 != ShapePartHit.Rotator);
          }
       }
 
@@ -115,7 +114,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
       protected override ShapePartHit ContentHitTest(SKPoint location)
       {
          return GetShapeRegion().ContainsPoint(location)
-            ? ShapePartHit.Content
+            ? ShapePartHit.Inside
             : ShapePartHit.None;
       }
 
