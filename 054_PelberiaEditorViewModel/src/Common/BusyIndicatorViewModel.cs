@@ -5,6 +5,7 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Client.Controls.Timeline;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Common;
 

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
+using System.Reactive.Disposables;
 using DynamicData;
 using DynamicData.Binding;
 using ReactiveUI;

@@ -5,6 +5,7 @@ using Pelberia.Editor.Services;
 using Pelberia.Editor.View.Utilities;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

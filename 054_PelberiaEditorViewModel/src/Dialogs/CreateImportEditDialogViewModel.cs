@@ -29,6 +29,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 using LanvaLix.Sport;
+using System.Reactive.Disposables;
 using Unit = System.Reactive.Unit;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;

@@ -5,6 +5,7 @@ using ReactiveUI;
 using ReactiveUI.Validation.Contexts;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Utilities;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

@@ -29,6 +29,7 @@ using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

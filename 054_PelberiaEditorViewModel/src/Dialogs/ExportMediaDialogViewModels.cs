@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

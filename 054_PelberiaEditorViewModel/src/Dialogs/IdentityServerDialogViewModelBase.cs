@@ -8,6 +8,7 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.Security;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

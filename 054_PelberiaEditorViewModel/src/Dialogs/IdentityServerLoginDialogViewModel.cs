@@ -18,6 +18,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Input;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

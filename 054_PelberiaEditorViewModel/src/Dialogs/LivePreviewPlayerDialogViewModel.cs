@@ -12,6 +12,7 @@ using ReactiveUI;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Editor.ViewModel.ViewModel.Media;
 using Pelberia.Editor.Model;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

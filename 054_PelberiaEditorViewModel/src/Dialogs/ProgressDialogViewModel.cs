@@ -8,6 +8,7 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Brokers;
 using Serilog;
 using System.IO;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

@@ -12,6 +12,7 @@ using Pelberia.Editor.ViewModel.Services.TeamMemberLabeling;
 using Pelberia.Editor.ViewModel.ViewModel.TeamMemberLabeling;
 using LanvaLix.Security;
 using ReactiveUI;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

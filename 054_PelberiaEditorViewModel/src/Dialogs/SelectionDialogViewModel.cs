@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Reactive.Linq;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

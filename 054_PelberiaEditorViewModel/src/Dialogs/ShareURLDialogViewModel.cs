@@ -1,5 +1,6 @@
 using ReactiveUI.SourceGenerators;
 using ReactiveUI;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -38,6 +38,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Tools;
 using Pelberia.Editor.Services.Interfaces;
 using Avalonia.Input;
 using Pelberia.Editor.Model.Services.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

@@ -12,6 +12,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

@@ -14,6 +14,7 @@ using Pelberia.Editor.ViewModel.Panels.Messaging;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Data;
 using Pelberia.Data.Queries;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Messages;
 

@@ -14,6 +14,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Extensions;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

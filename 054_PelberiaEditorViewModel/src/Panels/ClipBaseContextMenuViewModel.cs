@@ -31,6 +31,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using LanvaLix.Tagging;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -23,6 +23,7 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Resources;
 using LanvaLix.Tagging;
 using ReactiveUI;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

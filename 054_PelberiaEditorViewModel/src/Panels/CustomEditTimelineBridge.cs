@@ -16,6 +16,7 @@ using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Panels.Timeline;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix.Tagging;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -43,6 +43,7 @@ using Pelberia.Editor.ViewModel.Telemetry;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Editor;
+using System.Reactive.Disposables;
 using WindowActivatedEventArgs = Pelberia.Editor.Infrastructure.WindowActivatedEventArgs;
 
 namespace Pelberia.Editor.ViewModel.Panels;

@@ -17,6 +17,7 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Security;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -11,6 +11,7 @@ namespace Pelberia.Editor.ViewModel.Panels
     using Services;
     using Pelberia;
     using Pelberia.Data;
+    using System.Reactive.Disposables;
 
     public abstract class EditDataPanelBaseViewModel<T> : DataPanelBaseViewModel<T>
         where T : class

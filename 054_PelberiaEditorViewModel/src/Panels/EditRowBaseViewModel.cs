@@ -11,6 +11,7 @@ using System.ComponentModel.DataAnnotations;
 using ReactiveUI;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using System.Windows.Input;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

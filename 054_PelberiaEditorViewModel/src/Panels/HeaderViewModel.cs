@@ -2,6 +2,7 @@ using System;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.ViewModel.Abstract;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

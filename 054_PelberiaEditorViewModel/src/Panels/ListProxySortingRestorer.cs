@@ -9,6 +9,7 @@ using System.Reactive;
 using ReactiveUI;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

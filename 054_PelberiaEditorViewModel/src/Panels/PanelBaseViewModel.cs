@@ -18,6 +18,7 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Utilities;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -80,6 +80,7 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using System.Reactive.Disposables;
 
 using ModifierKeys = Pelberia.Client.Skia.Services.ModifierKeys;
 

@@ -36,6 +36,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix;
 using LanvaLix.Editor;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

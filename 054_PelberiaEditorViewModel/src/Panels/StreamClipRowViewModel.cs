@@ -20,6 +20,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

@@ -33,6 +33,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -39,6 +39,7 @@ using ApiAssets = LanvaLix.Assets;
 using Pelberia.Asset.DownloadClient;
 using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Editor.Model.Extensions;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -27,6 +27,7 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
+using System.Reactive.Disposables;
 
 #nullable disable
 namespace Pelberia.Editor.ViewModel.Panels;

@@ -38,6 +38,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
 using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using System.Reactive.Disposables;
 
 #endregion
 

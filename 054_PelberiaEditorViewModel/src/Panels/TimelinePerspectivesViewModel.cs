@@ -17,6 +17,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

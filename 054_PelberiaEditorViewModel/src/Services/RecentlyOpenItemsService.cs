@@ -11,6 +11,7 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services;
 

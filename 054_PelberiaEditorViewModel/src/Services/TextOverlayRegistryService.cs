@@ -23,6 +23,7 @@ using Pelberia.Editor.Services.TextOverlay;
 using Pelberia.Editor.ViewModel.Extensions;
 using LanvaLix.Editor;
 using Serilog;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services
 {

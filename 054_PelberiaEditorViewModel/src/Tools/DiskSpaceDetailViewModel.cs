@@ -3,6 +3,7 @@ using DynamicData.Kernel;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Editor.ViewModel.Abstract;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Tools;
 

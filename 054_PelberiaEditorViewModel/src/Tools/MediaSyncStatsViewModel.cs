@@ -17,6 +17,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Client.Media;
 using Pelberia.Client.Media.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Tools;
 

@@ -7,6 +7,7 @@ using Avalonia;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Tools;
 

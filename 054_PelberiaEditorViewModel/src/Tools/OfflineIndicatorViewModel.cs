@@ -8,6 +8,7 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Abstract;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Tools;
 

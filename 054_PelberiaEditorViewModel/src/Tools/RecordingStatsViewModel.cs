@@ -8,6 +8,7 @@ using Pelberia.Editor.Infrastructure.Utilities;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Dialogs;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Tools;
 

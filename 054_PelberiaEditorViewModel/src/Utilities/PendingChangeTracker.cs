@@ -6,6 +6,7 @@ namespace Pelberia.Editor.ViewModel.Utilities
    using System.Reactive;
    using ReactiveUI;
    using System.Reactive.Linq;
+   using System.Reactive.Disposables;
 
    /// <summary>
    /// Compares tracked values with a captured baseline. No entry is reported as changed until

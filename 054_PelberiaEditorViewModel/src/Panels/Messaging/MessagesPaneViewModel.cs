@@ -23,6 +23,7 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Panels.Messaging;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
+using System.Reactive.Disposables;
 
 
 namespace Pelberia.Editor.ViewModel.Panels.Messaging;

@@ -9,6 +9,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using LanvaLix;
 using LanvaLix.Security;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels.Messaging;
 

@@ -11,6 +11,7 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.Sport;
 using Pelberia.Editor.Services.Tagging;
 using Pelberia.Editor.ViewModel.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Panels.Timeline
 {

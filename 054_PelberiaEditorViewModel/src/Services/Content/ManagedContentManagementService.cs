@@ -33,6 +33,7 @@ using LanvaLix.Assets;
 using Pelberia.Data.Utils;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services.Content;
 

@@ -8,6 +8,7 @@ using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Services.HotKeys;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Abstract;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services.HotKeys;
 

@@ -6,6 +6,7 @@ using Pelberia.Data.Commands;
 using Pelberia.Editor.Services;
 using Pelberia.Data.Queries;
 using LanvaLix.Editor;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services.Messaging;
 

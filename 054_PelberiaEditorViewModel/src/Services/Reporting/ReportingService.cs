@@ -13,6 +13,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services.Reporting;
 

@@ -5,6 +5,7 @@ using Pelberia.Editor.Infrastructure.Services.Media.Local;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.Services.SlideTemplates;
 

@@ -7,6 +7,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using System;
 using System.Reactive;
 using System.Reactive.Linq;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 

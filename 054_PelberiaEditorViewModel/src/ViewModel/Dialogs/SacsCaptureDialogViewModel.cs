@@ -14,6 +14,7 @@ using Pelberia.Editor.ViewModel.Common;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using ReactiveUI.SourceGenerators;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 

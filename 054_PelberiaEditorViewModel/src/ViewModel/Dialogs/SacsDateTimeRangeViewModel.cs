@@ -8,6 +8,7 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.ViewModel.Abstract;
 using Avalonia.VisualTree;
 using ReactiveUI.Validation.States;
+using System.Reactive.Disposables;
 
 // ReSharper disable PossibleMultipleEnumeration
 

@@ -12,6 +12,7 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Main;
 

@@ -12,6 +12,7 @@ using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Services.TeamMemberLabeling;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using LanvaLix.Security;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.TeamMemberLabeling;
 

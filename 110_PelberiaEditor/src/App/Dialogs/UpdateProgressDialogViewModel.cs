@@ -7,6 +7,7 @@ using System.ComponentModel;
 using ReactiveUI;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.App.Dialogs
 {

@@ -6,6 +6,7 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Client.Media.Core.Utilities.VideoInfo;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 

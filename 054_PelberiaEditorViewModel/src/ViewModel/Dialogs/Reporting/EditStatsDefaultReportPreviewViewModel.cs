@@ -10,6 +10,7 @@ using Pelberia.Client.Reporting.Generating;
 using Pelberia.Client.Reporting.Rendering;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Services.Reporting;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
 

@@ -11,6 +11,7 @@ using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Client.Skia.Shapes.Interfaces;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging
 {

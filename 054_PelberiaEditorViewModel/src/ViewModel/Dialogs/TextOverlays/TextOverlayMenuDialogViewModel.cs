@@ -7,6 +7,7 @@ using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.Services;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.TextOverlays
 {

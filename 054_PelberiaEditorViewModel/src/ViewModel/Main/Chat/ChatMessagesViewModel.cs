@@ -11,6 +11,7 @@ using Pelberia.Data;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Services.Messaging;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Main.Chat;
 

@@ -18,6 +18,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract
 {

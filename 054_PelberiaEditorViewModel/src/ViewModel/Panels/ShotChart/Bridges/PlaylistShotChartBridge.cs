@@ -5,6 +5,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters;
 using System.Reactive.Linq;
 using ReactiveUI;
 using DynamicData.Binding;
+using System.Reactive.Disposables;
 
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Bridges;
