@@ -9,6 +9,7 @@ using Pelberia.Editor.Services.Security;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Interfaces;
 using System.Reactive.Disposables;
+using ILogger = Serilog.ILogger;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

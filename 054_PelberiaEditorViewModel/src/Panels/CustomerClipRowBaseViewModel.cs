@@ -36,6 +36,7 @@ using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using VideoSource = LanvaLix.Assets.VideoSource;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

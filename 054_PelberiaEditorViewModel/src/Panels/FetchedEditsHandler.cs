@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Data;
+using ILogger = Serilog.ILogger;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

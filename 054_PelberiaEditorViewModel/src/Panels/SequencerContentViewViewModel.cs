@@ -30,6 +30,7 @@ using Pelberia.Editor.Model.Events;
 using LanvaLix.Tagging;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 #endregion
 
 namespace Pelberia.Editor.ViewModel.Panels;

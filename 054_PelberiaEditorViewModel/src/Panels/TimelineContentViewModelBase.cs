@@ -48,6 +48,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 using DropPosition = Pelberia.Client.Controls.Avalonia.DragDrop.DropPosition;
 
 namespace Pelberia.Editor.ViewModel.Panels;

@@ -26,6 +26,7 @@ using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 
 namespace Pelberia.Editor.ViewModel.Panels;

@@ -46,6 +46,7 @@ using LanvaLix;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
 using Pelberia.Editor.ViewModel.Services.Tagging;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

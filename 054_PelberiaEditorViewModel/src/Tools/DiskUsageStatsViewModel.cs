@@ -77,7 +77,6 @@ public partial class DiskUsageStatsViewModel : Client.Controls.Timeline.ViewMode
     /// Gets or sets the disk usage
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial DiskUsage DiskUsage { get; private set; }
 
     /// <summary>

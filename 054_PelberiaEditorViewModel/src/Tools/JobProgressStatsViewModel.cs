@@ -21,7 +21,6 @@ public partial class JobProgressStatsViewModel : Client.Controls.Timeline.ViewMo
     /// Gets or sets the title
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string Title { get; set; }
 
     /// <summary>

@@ -19,21 +19,18 @@ public partial class JobProgressViewModel : ReactiveViewModel
     /// Gets or sets the title of the job
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string Title { get; set; }
         
     /// <summary>
     /// Gets or sets the current status of the job
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string Status { get; set; }
         
     /// <summary>
     /// Gets or sets the resource name of the icon for the job
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string IconResourceName { get; set; }
         
     /// <summary>
@@ -46,35 +43,30 @@ public partial class JobProgressViewModel : ReactiveViewModel
     /// Gets or sets the open command 
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial ICommand OpenCommand { get; set; }
         
     /// <summary>
     /// Gets or sets the cancel command 
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial ICommand CancelCommand { get; set; }
         
     /// <summary>
     /// Gets or sets the activation command
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial ICommand ActivateCommand { get; set; }
         
     /// <summary>
     /// Gets or sets the open command tooltip
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string OpenCommandTooltip { get; set; }
         
     /// <summary>
     /// Gets or sets the cancel command tooltip
     /// </summary>
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string CancelCommandTooltip { get; set; }
 
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Editor.Model.Events;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;
 

@@ -39,11 +39,9 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
     private ThreadKey? _lastSelectedThreadKey;
 
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial ThreadViewModel? SelectedThread { get; set; }
 
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial ChatMessagesViewModel? SelectedMessages { get; private set; }
 
     public LayoutOptionsViewModel LayoutOptions { get; }
@@ -62,17 +60,14 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
     }
 
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial IPlaybackContent? CurrentPlaybackContent { get; set; }
 
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial string FilterText { get; set; }
 
     public IEnumerable<MessageFilterTypeOption> MessageFilterTypeOptions { get; }
 
     [Reactive]
-    [MemberNotNull(nameof(field))]
     public partial MessageFilterTypeOption? SelectedMessageFilterTypeOption { get; set; }
 
     public ReactiveCommand<ThreadViewModel, Unit> MarkChatAsReadCommand { get; }

@@ -25,10 +25,10 @@ public partial class ThreadViewModel : ReactiveViewModel
     public partial bool IsUnread { get; private set; }
 
     [Reactive]
-    public partial ThreadSubjectInfo? ThreadSubjectInfo { get; [MemberNotNull(nameof(field))] set; }
+    public partial ThreadSubjectInfo? ThreadSubjectInfo { get; set; }
 
     [Reactive]
-    public partial LastMessageInfo? LastChatMessage { get; [MemberNotNull(nameof(field))] private set; }
+    public partial LastMessageInfo? LastChatMessage { get; private set; }
 
     [Reactive]
     public partial bool IsPlayingClip { get; set; }

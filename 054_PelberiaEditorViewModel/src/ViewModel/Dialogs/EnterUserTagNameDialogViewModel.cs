@@ -25,11 +25,9 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
         public partial bool IsNameChecked { get; set; }
 
         [Reactive]
-        [MemberNotNull(nameof(field))]
         public partial string? Category { get; set; }
 
         [Reactive]
-        [MemberNotNull(nameof(field))]
         public partial string? Name { get; set; }
         #endregion
 
