@@ -10,6 +10,7 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Resources;
+using System.Reactive.Disposables;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
 {
@@ -24,11 +25,9 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs
         public partial bool IsNameChecked { get; set; }
 
         [Reactive]
-        [MemberNotNull(nameof(field))]
         public partial string? Category { get; set; }
 
         [Reactive]
-        [MemberNotNull(nameof(field))]
         public partial string? Name { get; set; }
         #endregion
 
