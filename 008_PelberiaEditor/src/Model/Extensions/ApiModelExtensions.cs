@@ -19,6 +19,13 @@ namespace Pelberia.Editor.Model.Extensions
 
     public static class ApiModelExtensions
     {
+        /// <summary>
+        /// A clip's sports value by key, as the sports content adapters cached it from the clip's
+        /// event data; null when the clip has none under that key.
+        /// </summary>
+        public static object GetSportsData(this CustomerClipState clip, string key)
+            => clip.EventDataCache.TryGetValue(key, out var value) ? value : null;
+
         public static IEnumerable<IAssetLookup> GetAssets(this CustomerEdit edit)
         {
             if (edit == null || edit.MediaSources == null)

@@ -93,8 +93,8 @@ public class MediaSyncProviderFactory : IMediaSyncProviderFactory
       ),
       new ManagedDownloadHLSProvider(
         _remoteStoragePathBuilderFactory.Create(),
-        _localStoragePathBuilderFactory.Create(),
-        _localStoragePathBuilderFactory.Create(isPermanent: true),
+        _localStoragePathBuilderFactory.Create(permanent: false),
+        _localStoragePathBuilderFactory.Create(permanent: true),
         logDownloadStatService,
         _originalVideoLinkProvider,
         _mediaFileAnalyzer,

@@ -34,7 +34,7 @@ using Pelberia.Editor.Infrastructure.Interfaces;
 
 namespace Pelberia.Editor
 {
-    public static class DependencyInjectionExtensions
+    public static partial class DependencyInjectionExtensions
     {
         public static void RegisterSourceManagerInfrastructure(this IDependencyInjectionContainer container)
         {

@@ -30,7 +30,7 @@ public class EncodingStartMonitor : IEncodingStartMonitor
     /// </summary>
     public async Task<bool> Monitor(string assetId, CancellationToken ct = default)
     {
-        var builder = _localStoragePathBuilderFactory.Create();
+        var builder = _localStoragePathBuilderFactory.Create(permanent: false);
 
         var outputMediaFolder = builder.GetPath(assetId);
 
