@@ -19,6 +19,10 @@ public static class Keys
         public static readonly string TrimActionType = "trim.action_type";
         public static readonly string TrimRangeType = "trim.range_type";
         public static readonly string OptionsLegacyCaching = "options.legacy_caching";
+        public static readonly string HotkeyAction = "hotkey.action";
+        public static readonly string HotkeyGesture = "hotkey.gesture";
+        public static readonly string UserId = "user.id";
+        public static readonly string UserTeam = "user.team";
     }
 
     public static class Activities
