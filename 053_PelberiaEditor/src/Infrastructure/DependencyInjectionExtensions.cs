@@ -13,35 +13,29 @@ using Pelberia.Data.Local.Sqlite;
 using Pelberia.Data.Local.Storage;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Editor.Avalonia;
-using Pelberia.Editor.DataContext;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Services.CowboyRemote;
 using Pelberia.Editor.Infrastructure.Services.Media.Local;
 using Pelberia.Editor.Infrastructure.Services.Syncing;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
-using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture.LiveCaptureProcessor;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Configuration;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.LocalData;
 using Pelberia.Editor.Services.MediaSync;
 using Pelberia.Editor.Services.Security;
-using Pelberia.Editor.Services.Video;
 using Pelberia.Editor.View.Media;
 using Pelberia.Editor.ViewModel.Media;
 using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.Services.ObjectMarking;
 using Pelberia.Editor.ViewModel.Services.Reporting;
-using LanvaLix.Configuration;
-using Pelberia.Reactive;
 using Pelberia.SourceManager.VMS.Services;
 using Pelberia.SourceManager.VMS.Services.Interfaces;
 using Pelberia.VideoPlayer.Core;
 using Pelberia.VideoPlayer.FFME.Avalonia;
 using Pelberia.VideoPlayer.FFME.Core;
-using Pelberia.VideoPlayer.FFME.Common;
 
 using System;
 using Pelberia.Client.Security;
@@ -49,7 +43,7 @@ using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services;
 using Pelberia.Editor.Infrastructure.Composition;
 namespace Pelberia.Editor.Infrastructure
 {
-    public static class DependencyInjectionExtensions
+    public static class AvaloniaDependencyInjectionExtensions
     {
         /// <summary>
         /// Registers the Avalonia-specific services; most are singletons created on first use.

@@ -1,8 +1,6 @@
 using DynamicData.Kernel;
 using Pelberia.Client.Skia.Shapes.Enums;
-using Pelberia.Client.Skia.Shapes.Extensions;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Synergy.Extensions;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Extensions;
 
@@ -86,7 +84,7 @@ public static class ShapeExtensions
     public static bool IsNearDismissingPosition(this ITextOverlayShapeConfiguration? config, TimeSpan position, double tolerance)
     {
         return config is not null
-               && config.TimingMode is TimingMode.Dismiss
+               && config.TimingMode is TimingMode.Pause
                && FrameworkExtensions.NearEqualTo(config.InTime.TotalMilliseconds, position.TotalMilliseconds, tolerance);
     }
 

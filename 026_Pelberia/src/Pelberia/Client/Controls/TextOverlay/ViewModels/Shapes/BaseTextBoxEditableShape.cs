@@ -5,7 +5,6 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.ViewModels.Shapes;
 using SkiaSharp;
 using System;
 using System.Linq;
@@ -152,7 +151,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
 
       public override SkiaCursorType? GetCursor(ShapePartHit partHit)
       {
-         return partHit == ShapePartHit.Content && !IsReadOnly && Configuration.IsTextEditable
+         return partHit == ShapePartHit.Inside && !IsReadOnly && Configuration.IsTextEditable
             ? SkiaCursorType.IBeam
             : null;
       }
