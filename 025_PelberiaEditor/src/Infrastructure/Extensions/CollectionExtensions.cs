@@ -7,7 +7,7 @@ public static class CollectionExtensions
 {
     public static bool TryAdd<TItem, TCompareValue>(this ICollection<TItem> collection, TItem item, Func<TItem, TCompareValue>? compareValueSelector = null)
     {
-        var comparer = compareValueSelector is not null ? new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
+        var comparer = compareValueSelector is not null ? (IEqualityComparer<TItem>)new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
         if (collection.Contains(item, comparer))
             return false;
 
@@ -26,7 +26,7 @@ public static class CollectionExtensions
 
     public static bool TryRemove<TItem, TCompareValue>(this ICollection<TItem> collection, TItem item, Func<TItem, TCompareValue>? compareValueSelector = null)
     {
-        var comparer = compareValueSelector is not null ? new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
+        var comparer = compareValueSelector is not null ? (IEqualityComparer<TItem>)new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
         var collectionItem = collection.FirstOrDefault(i => comparer.Equals(i, item));
         
         if (Equals(collectionItem, default(TItem)))

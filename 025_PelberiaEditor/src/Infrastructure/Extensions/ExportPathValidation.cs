@@ -7,7 +7,7 @@ public static class ExportPathValidation
 {
     public static bool IsValidPath(this IFileSystemHelper fileSystemHelper, string path)
     {
-        return !string.IsNullOrWhiteSpace(path) && fileSystemHelper.IsValidFolderName(path).isValid;
+        return !string.IsNullOrWhiteSpace(path) && fileSystemHelper.IsValidFolderName(path).OnlyValidChars;
     }
 
     public static (bool valid, string? errorMessage) IsValidFolderPath(this IFileSystemHelper fileSystemHelper, string? rootPath, string? editFolder)

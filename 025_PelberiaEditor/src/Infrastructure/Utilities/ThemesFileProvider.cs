@@ -12,6 +12,6 @@ internal class ThemesFileProvider : LocalFileProvider
     private static string GetFileName()
     {
         var assemblyLocation = new FileInfo(Assembly.GetExecutingAssembly().Location);
-        return Path.Combine(assemblyLocation.Directory!.FullName, "Themes.json");
+        return System.IO.Path.Combine(assemblyLocation.Directory!.FullName, "Themes.json");
     }
 }

@@ -95,7 +95,7 @@ public class TextOverlayImageDownloader : ITextOverlayImageDownloader
 
         try
         {
-            imagePath = imagePath.NormalizePath();
+            imagePath = IOHelper.NormalizePath(imagePath);
             // The cache key is only the file name, so images with the same name in different
             // folders share one cached file. Keys ignore case.
             var cachePath = Path.Combine(_storageLocator.ImageCache, Path.GetFileName(imagePath));

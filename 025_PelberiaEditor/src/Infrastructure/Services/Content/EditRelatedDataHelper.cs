@@ -56,7 +56,7 @@ public class EditRelatedDataHelper(IDataAggregator dataAggregator, IdFactory idF
             foreach (var clip in clips)
             {
                 LocalCaptureEvent? lce = null;
-                clip.CloneLocalCaptureEvent(ref lce);
+                clip.CloneLocalCaptureEvent(out lce);
                 if (lce != null)
                 {
                     list.Add(lce);
@@ -72,7 +72,7 @@ public class EditRelatedDataHelper(IDataAggregator dataAggregator, IdFactory idF
                 if (clip.Data.CustomerEvent != null)
                 {
                     List<EventTag>? tags = null;
-                    clip.CloneEventTags(ref tags);
+                    clip.CloneEventTags(out tags);
                     if (tags != null)
                     {
                         tagsList.AddRange(tags);

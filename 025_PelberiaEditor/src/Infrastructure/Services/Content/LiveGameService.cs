@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System.Collections.Concurrent;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure.Extensions;

@@ -144,7 +144,7 @@ public class ContentImportService : IContentImportService
                 else
                 {
                     var clipStorePathBuilder = _assetLocator.Create(false);
-                    clipStorePathBuilder.GetPath(assetId).EnsureDirectoryExists();
+                    IOHelper.EnsureDirectoryExists(clipStorePathBuilder.GetPath(assetId));
                     await ImportHlsMedia(dataReader, mf, clipStorePathBuilder);
                 }
 
@@ -183,7 +183,7 @@ public class ContentImportService : IContentImportService
                 return;
             }
             
-            destPath.EnsureDirectoryExists();
+            IOHelper.EnsureDirectoryExists(destPath);
 
             // Creating the file replaces nothing here, because an existing file has already
             // returned above.
