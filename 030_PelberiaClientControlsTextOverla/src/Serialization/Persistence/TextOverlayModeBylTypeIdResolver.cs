@@ -59,9 +59,11 @@ public class TextOverlayModeBylTypeIdResolver<T> : ITypeResolver<T> where T : IS
 
     private static IEnumerable<KeyValuePair<string, Type>> SelectTypes(Assembly assembly)
     {
-        // GetTypes throws when some types in an assembly cannot be loaded.
+        // GetTypes throws when some types in an assembly cannot be loaded. Only an id declared on
+        // the type itself counts: a subclass without its own id is not one of the known types (all
+        // parts build into one assembly, which holds subclasses from other parts too).
         return assembly.GetTypes()
-                       .Select(t => new KeyValuePair<string, Type>(t.GetCustomAttribute<TextOverlayTypeIdAttribute>()
+                       .Select(t => new KeyValuePair<string, Type>(t.GetCustomAttribute<TextOverlayTypeIdAttribute>(inherit: false)
                                                                     ?.ModelTypeId,
                                                                    t))
                        .Where(v => v.Key != null);
