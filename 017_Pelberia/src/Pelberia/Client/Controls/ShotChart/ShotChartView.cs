@@ -4,6 +4,7 @@ using SkiaSharp;
 using Pelberia.Client.Controls.ShotChart.Controls;
 using Pelberia.Client.Controls.ShotChart.Utilities;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
+using Pelberia.Client.Controls.ShotChart.Enums;
 using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
@@ -244,7 +245,7 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
             });
     }
 
-    protected override void LayoutChildren(in SKRect available)
+    protected override void LayoutChildren(SKRect available)
     {
         // The legend height depends on the full available size, so it is computed before the court
         // rectangle shrinks.
@@ -419,7 +420,7 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
 
         // The drag rectangle appears only in delete mode without zoning; in other modes dragging
         // draws nothing.
-        if (_lastMouseDown != null && ViewModel.Mode == ShotChartMode.Delete && !ViewModel.IsZoningEnabled)
+        if (_lastMouseDown != null && ViewModel.Mode == ShotChartMode.MultiSelect && !ViewModel.IsZoningEnabled)
         {
             // The size can be negative when dragging up or left, giving an unnormalised rectangle.
             var rect = SKRect.Create(_lastMouseDown.Value, new SKSize(eventData.Location - _lastMouseDown.Value));

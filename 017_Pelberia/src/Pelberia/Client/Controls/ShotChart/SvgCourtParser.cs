@@ -133,11 +133,11 @@ public static class SvgCourtParser
     {
         var stream = court switch
         {
-            ShotChartCourt.NBA => new MemoryStream(Courts.nba_court),
-            ShotChartCourt.FIBA => new MemoryStream(Courts.fiba_court),
-            ShotChartCourt.FIBA_2009 => new MemoryStream(Courts.fiba_2009_court),
-            ShotChartCourt.CollegeMen => new MemoryStream(Courts.college_men_court),
-            ShotChartCourt.CollegeWomen => new MemoryStream(Courts.college_women_court),
+            ShotChartCourt.Chart0NbaCourt => new MemoryStream(Courts.nba_court),
+            ShotChartCourt.Chart1FibaCourt => new MemoryStream(Courts.fiba_court),
+            ShotChartCourt.Chart2Fiba2009Court => new MemoryStream(Courts.fiba_2009_court),
+            ShotChartCourt.Chart3College => new MemoryStream(Courts.college_men_court),
+            ShotChartCourt.Chart4HighSchool => new MemoryStream(Courts.college_women_court),
             _ => throw new ArgumentOutOfRangeException(nameof(court), court, null)
         };
         return stream;

@@ -41,7 +41,7 @@ public class AvaloniaHotKeyConfig : HotKeyConfig
     public override ModifierKeys CtrlOrCmdPlatformModifier => PlatformHelper.IsOsx ? ModifierKeys.Cmd : ModifierKeys.Ctrl;
 
     /// <summary>
-    /// On macOS the Backspace role is taken by Key.Delete; elsewhere it is Key.Back.
+    /// On macOS the Backspace role is taken by Key.Delete; elsewhere it is Key.Backspace.
     /// </summary>
-    public override Key BackspaceCoercedKey => PlatformHelper.IsOsx ? Key.Delete : Key.Back;
+    public override Key BackspaceCoercedKey => PlatformHelper.IsOsx ? Key.Delete : Key.Backspace;
 }

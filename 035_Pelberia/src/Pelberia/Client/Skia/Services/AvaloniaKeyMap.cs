@@ -39,27 +39,27 @@ public static class AvaloniaKeyMap
     /// </summary>
     private static readonly Dictionary<Avalonia.Input.Key, Key> keys = new()
     {
-        { Avalonia.Input.Key.OemOpenBrackets, Key.OpenBracket },
-        { Avalonia.Input.Key.OemCloseBrackets, Key.CloseBracket },
-        { Avalonia.Input.Key.OemBackslash, Key.IntlBackslash },
+        { Avalonia.Input.Key.OemOpenBrackets, Key.LeftSquareBracket },
+        { Avalonia.Input.Key.OemCloseBrackets, Key.RightSquareBracket },
+        { Avalonia.Input.Key.OemBackslash, Key.Backslash },
         { Avalonia.Input.Key.OemPeriod, Key.Period },
         { Avalonia.Input.Key.OemComma, Key.Comma },
         { Avalonia.Input.Key.OemSemicolon, Key.Semicolon },
-        { Avalonia.Input.Key.OemQuestion, Key.Slash },
-        { Avalonia.Input.Key.Up, Key.Up },
-        { Avalonia.Input.Key.Down, Key.Down },
+        { Avalonia.Input.Key.OemQuestion, Key.ForwardSlash },
+        { Avalonia.Input.Key.Up, Key.UpArrow },
+        { Avalonia.Input.Key.Down, Key.DownArrow },
         { Avalonia.Input.Key.Delete, Key.Delete },
-        { Avalonia.Input.Key.Left, Key.Left },
-        { Avalonia.Input.Key.Right, Key.Right },
+        { Avalonia.Input.Key.Left, Key.LeftArrow },
+        { Avalonia.Input.Key.Right, Key.RightArrow },
         { Avalonia.Input.Key.PageUp, Key.PageUp },
         { Avalonia.Input.Key.PageDown, Key.PageDown },
         { Avalonia.Input.Key.Home, Key.Home },
         { Avalonia.Input.Key.End, Key.End },
         { Avalonia.Input.Key.Insert, Key.Insert },
-        { Avalonia.Input.Key.Add, Key.Add },
-        { Avalonia.Input.Key.Subtract, Key.Subtract },
-        { Avalonia.Input.Key.Multiply, Key.Multiply },
-        { Avalonia.Input.Key.Back, Key.Back },
+        { Avalonia.Input.Key.Add, Key.NumPadPlus },
+        { Avalonia.Input.Key.Subtract, Key.NumPadMinus },
+        { Avalonia.Input.Key.Multiply, Key.NumPadStar },
+        { Avalonia.Input.Key.Back, Key.Backspace },
         { Avalonia.Input.Key.Tab, Key.Tab },
         { Avalonia.Input.Key.Escape, Key.Escape },
         { Avalonia.Input.Key.Enter, Key.Enter },
@@ -110,8 +110,8 @@ public static class AvaloniaKeyMap
         { Avalonia.Input.Key.NumPad7, Key.NumPad7 },
         { Avalonia.Input.Key.NumPad8, Key.NumPad8 },
         { Avalonia.Input.Key.NumPad9, Key.NumPad9 },
-        { Avalonia.Input.Key.Decimal, Key.Decimal },
-        { Avalonia.Input.Key.Divide, Key.Divide },
+        { Avalonia.Input.Key.Decimal, Key.NumPadPeriod },
+        { Avalonia.Input.Key.Divide, Key.NumPadSlash },
         { Avalonia.Input.Key.LeftAlt, Key.LeftAlt },
         { Avalonia.Input.Key.RightAlt, Key.RightAlt },
         { Avalonia.Input.Key.LeftCtrl, Key.LeftCtrl },
@@ -120,11 +120,11 @@ public static class AvaloniaKeyMap
         { Avalonia.Input.Key.RightShift, Key.RightShift },
         { Avalonia.Input.Key.LWin, Key.LWin },
         { Avalonia.Input.Key.RWin, Key.RWin },
-        { Avalonia.Input.Key.OemPlus, Key.OemPlus },
-        { Avalonia.Input.Key.OemMinus, Key.OemMinus },
-        { Avalonia.Input.Key.OemTilde, Key.OemTilde },
-        { Avalonia.Input.Key.OemPipe, Key.OemBackslash },
-        { Avalonia.Input.Key.OemQuotes, Key.OemQuotes },
+        { Avalonia.Input.Key.OemPlus, Key.Plus },
+        { Avalonia.Input.Key.OemMinus, Key.Minus },
+        { Avalonia.Input.Key.OemTilde, Key.Grave },
+        { Avalonia.Input.Key.OemPipe, Key.Backslash },
+        { Avalonia.Input.Key.OemQuotes, Key.Quotes },
         { Avalonia.Input.Key.MediaPlayPause, Key.MediaPlayPause },
         { Avalonia.Input.Key.MediaPreviousTrack, Key.MediaPreviousTrack },
         { Avalonia.Input.Key.MediaNextTrack, Key.MediaNextTrack },
@@ -181,8 +181,8 @@ public static class AvaloniaKeyMap
         }
 
         // Backspace is always replaced by the configured coerced key, so callers never see
-        // Key.Back from this method unless the configuration maps it back to Back.
-        if (result == Key.Back)
+        // Key.Backspace from this method unless the configuration maps it back to Backspace.
+        if (result == Key.Backspace)
         {
             result = HotKey.Configuration.BackspaceCoercedKey;
         }

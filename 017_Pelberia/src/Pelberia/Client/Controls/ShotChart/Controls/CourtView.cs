@@ -101,7 +101,7 @@ public class CourtView : ShotChartThemeView
     {
         SKPaint? paint = null;
         // A fixed mid-grey for zoned courts keeps the lines from competing with the zone shading.
-        var color = this.CourtInfoViewModel!.Zoning == ShotChartZoning.Simple
+        var color = this.CourtInfoViewModel!.Zoning == ShotChartZoning.Zones11
             ? this.ShotChartTheme.DefaultForegroundColor
             : new SKColor(128, 128, 128, 255);
 

@@ -1,5 +1,5 @@
 using Pelberia.Client.Controls.ShotChart.ViewModels;
-using Pelberia.Client.Controls.ShotChart.ViewModels.Abstractions;
+using SkiaSharp;
 
 namespace Pelberia.Client.Controls.ShotChart.Controls;
 

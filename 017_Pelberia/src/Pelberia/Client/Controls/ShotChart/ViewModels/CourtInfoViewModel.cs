@@ -65,7 +65,7 @@ public partial class CourtInfoViewModel : ReactiveObject
             // Only Hit counts as made, while every type but None counts as an attempt, so misses
             // add attempts only.
             zone.Hits += shotPoint.ShotPointType == ShotPointType.Hit ? 1 : 0;
-            zone.Attempts += shotPoint.ShotPointType != ShotPointType.None ? 1U : 0;
+            zone.Attempts += shotPoint.ShotPointType != ShotPointType.Default ? 1U : 0;
         }
     }
 

@@ -21,7 +21,7 @@ public partial class ShotChartViewModel : ReactiveObject
         // WhenAnyValue emits the current value on subscribe, so IsSupportedSport is set before any
         // Sport change.
         this.WhenAnyValue(x => x.Sport)
-            .Subscribe(sport => { IsSupportedSport = sport != ShotChartSport.None; });
+            .Subscribe(sport => { IsSupportedSport = sport != ShotChartSport.Unsupported; });
         // Must exist before the Court and Zoning subscriptions, which run at once and use
         // CourtInfo.
         CourtInfo = new CourtInfoViewModel();
@@ -107,7 +107,7 @@ public partial class ShotChartViewModel : ReactiveObject
         set
         {
             // Setting true always selects Full, replacing any other zoning value.
-            Zoning = value ? ShotChartZoning.Full : ShotChartZoning.None;
+            Zoning = value ? ShotChartZoning.Zones32 : ShotChartZoning.None;
             // This property has no backing field, so its change must be raised by hand.
             this.RaisePropertyChanged();
         }
@@ -156,7 +156,7 @@ public partial class ShotChartViewModel : ReactiveObject
 
     public void OnMouseDoubleClick(SKPoint mouseLocation)
     {
-        if (Mode != ShotChartMode.Beta)
+        if (Mode != ShotChartMode.Tagging)
             return;
 
         if (IsZoningEnabled)
@@ -182,7 +182,7 @@ public partial class ShotChartViewModel : ReactiveObject
 
     public void OnMouseDown(SKPoint mouseDown, bool isCtrlOrCmdPressed)
     {
-        if (Mode != ShotChartMode.Beta)
+        if (Mode != ShotChartMode.Tagging)
             return;
 
         var selectOnly = true;
@@ -211,7 +211,7 @@ public partial class ShotChartViewModel : ReactiveObject
 
     public void OnMouseMove(SKPoint mousePosition)
     {
-        if (Mode != ShotChartMode.Beta)
+        if (Mode != ShotChartMode.Tagging)
             return;
 
         if (IsZoningEnabled)
@@ -225,7 +225,7 @@ public partial class ShotChartViewModel : ReactiveObject
 
     public void OnMouseUp(SKPoint mouseDown, SKPoint mouseUp, bool isCtrlOrCmdPressed)
     {
-        if (Mode != ShotChartMode.Beta)
+        if (Mode != ShotChartMode.Tagging)
             return;
 
         SetSelection(mouseDown, mouseUp, isCtrlOrCmdPressed);
@@ -233,7 +233,7 @@ public partial class ShotChartViewModel : ReactiveObject
 
     public void OnMouseLeave()
     {
-        if (Mode != ShotChartMode.Beta)
+        if (Mode != ShotChartMode.Tagging)
             return;
 
         if (IsZoningEnabled)

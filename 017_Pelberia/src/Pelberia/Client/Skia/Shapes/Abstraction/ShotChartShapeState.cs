@@ -42,7 +42,7 @@ public class ShotChartShapeState : BaseShapeState, IShotChartShapeState
         ShotChartView.Invalidated += _ => OnInvalidateVisual();
         var viewModel = new ShotChartViewModel
         {
-            Zoning = ShotChartZoning.Regular,
+            Zoning = ShotChartZoning.Zones16,
             ForceShowPoints = true,
             Sport = Controls.ShotChart.Enums.ShotChartSport.Basketball
         };
@@ -65,7 +65,7 @@ public class ShotChartShapeState : BaseShapeState, IShotChartShapeState
                     }
                     else
                     {
-                        ShotChartView.ViewModel.Court = ShotChartCourt.FullCourt;
+                        ShotChartView.ViewModel.Court = ShotChartCourt.Chart0NbaCourt;
                     }
                 });
             configuration
@@ -74,7 +74,7 @@ public class ShotChartShapeState : BaseShapeState, IShotChartShapeState
                 {
                     // Turning zones off sets the zoning to None, and turning them on restores
                     // Regular.
-                    ShotChartView.ViewModel.Zoning = showZones ? ShotChartZoning.Regular : ShotChartZoning.None;
+                    ShotChartView.ViewModel.Zoning = showZones ? ShotChartZoning.Zones16 : ShotChartZoning.None;
                 });
             configuration
                 .WhenAnyValue(c => c.CourtRotationQuarters)

@@ -21,7 +21,7 @@ namespace Pelberia.Client.Controls.Avalonia.Converters
                 {
                     case VerticalAlignment.Top:
                         return global::Avalonia.Layout.VerticalAlignment.Top; //Align Top
-                    case VerticalAlignment.Middle:
+                    case VerticalAlignment.Center:
                         return global::Avalonia.Layout.VerticalAlignment.Center; //Align Middle
                     case VerticalAlignment.Bottom:
                         return global::Avalonia.Layout.VerticalAlignment.Bottom; //Align Bottom

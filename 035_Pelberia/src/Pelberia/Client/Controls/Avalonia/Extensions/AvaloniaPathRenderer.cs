@@ -4,6 +4,8 @@ using Avalonia.Media.Imaging;
 
 namespace Pelberia.Client.Controls.Avalonia.Extensions;
 
+using Matrix = global::Avalonia.Matrix;
+
 public static class AvaloniaPathRenderer
 {
 	public static Bitmap RenderPathToBitmap(StreamGeometry geometry, Size size, IBrush? fill = null, IBrush? stroke = null, double strokeThickness = 0.0)

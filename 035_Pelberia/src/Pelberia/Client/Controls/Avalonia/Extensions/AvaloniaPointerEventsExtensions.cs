@@ -25,10 +25,10 @@ public static class AvaloniaPointerEventsExtensions
 
 		if (args.Properties.IsMiddleButtonPressed)
 		{
-			return Pelberia.Client.Skia.Interfaces.MouseButton.Center;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Middle;
 		}
 	
-		return Pelberia.Client.Skia.Interfaces.MouseButton.Unknown;
+		return Pelberia.Client.Skia.Interfaces.MouseButton.None;
 	}
 	
 	/// <summary>
@@ -49,9 +49,9 @@ public static class AvaloniaPointerEventsExtensions
 
 		if (args.Properties.IsMiddleButtonPressed || args.InitialPressMouseButton is MouseButton.Middle)
 		{
-			return Pelberia.Client.Skia.Interfaces.MouseButton.Center;
+			return Pelberia.Client.Skia.Interfaces.MouseButton.Middle;
 		}
 	
-		return Pelberia.Client.Skia.Interfaces.MouseButton.Unknown;
+		return Pelberia.Client.Skia.Interfaces.MouseButton.None;
 	}
 }

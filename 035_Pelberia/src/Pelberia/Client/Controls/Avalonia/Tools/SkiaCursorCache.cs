@@ -14,20 +14,20 @@ public class SkiaCursorCache
 
     public void Initialize()
     {
-        _cursorsCache[SkiaCursorType.Greek] = new Cursor(StandardCursorType.Hand);
+        _cursorsCache[SkiaCursorType.Hand] = new Cursor(StandardCursorType.Hand);
         _cursorsCache[SkiaCursorType.Arrow] = new Cursor(StandardCursorType.Arrow);
         // On macOS both diagonal sizes use the horizontal resize cursor.
-        _cursorsCache[SkiaCursorType.SizeNeSw] = new Cursor(PlatformHelper.IsOsx ? StandardCursorType.SizeWestEast : StandardCursorType.BottomLeftCorner);
-        _cursorsCache[SkiaCursorType.SizeNwSe] = new Cursor(PlatformHelper.IsOsx ? StandardCursorType.SizeWestEast : StandardCursorType.BottomRightCorner);
-        _cursorsCache[SkiaCursorType.SizeNorthSouth] = new Cursor(StandardCursorType.SizeNorthSouth);
-        _cursorsCache[SkiaCursorType.SizeWestEast] = new Cursor(StandardCursorType.SizeWestEast);
-        _cursorsCache[SkiaCursorType.ZoomSelection] = new Cursor(StandardCursorType.Cross);
+        _cursorsCache[SkiaCursorType.ResizeDiagonalRight] = new Cursor(PlatformHelper.IsOsx ? StandardCursorType.SizeWestEast : StandardCursorType.BottomLeftCorner);
+        _cursorsCache[SkiaCursorType.ResizeDiagonalLeft] = new Cursor(PlatformHelper.IsOsx ? StandardCursorType.SizeWestEast : StandardCursorType.BottomRightCorner);
+        _cursorsCache[SkiaCursorType.ResizeVertical] = new Cursor(StandardCursorType.SizeNorthSouth);
+        _cursorsCache[SkiaCursorType.ResizeHorizontal] = new Cursor(StandardCursorType.SizeWestEast);
+        _cursorsCache[SkiaCursorType.Cross] = new Cursor(StandardCursorType.Cross);
         _cursorsCache[SkiaCursorType.Move] = new Cursor(StandardCursorType.DragMove);
-        _cursorsCache[SkiaCursorType.Drag] = new Cursor(StandardCursorType.DragCopy);
+        _cursorsCache[SkiaCursorType.DragCopy] = new Cursor(StandardCursorType.DragCopy);
         // The hotspot at 8,8 is the center of the 16 pixel dot.
-        _cursorsCache[SkiaCursorType.VideoTool] = new Cursor(CreateLaserDotBitmap(), new PixelPoint(8, 8));
-        _cursorsCache[SkiaCursorType.IBeam] = new Cursor(StandardCursorType.Ibeam);
-        _cursorsCache[SkiaCursorType.OpenHand] = new Cursor(StandardCursorType.Arrow);
+        _cursorsCache[SkiaCursorType.LaserDot] = new Cursor(CreateLaserDotBitmap(), new global::Avalonia.PixelPoint(8, 8));
+        _cursorsCache[SkiaCursorType.Ibeam] = new Cursor(StandardCursorType.Ibeam);
+        _cursorsCache[SkiaCursorType.DragMove] = new Cursor(StandardCursorType.Arrow);
     }
 
     public Cursor GetCursor(SkiaCursorType type)

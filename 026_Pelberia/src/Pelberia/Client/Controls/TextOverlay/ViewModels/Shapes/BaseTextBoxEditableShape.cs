@@ -152,7 +152,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
       public override SkiaCursorType? GetCursor(ShapePartHit partHit)
       {
          return partHit == ShapePartHit.Inside && !IsReadOnly && Configuration.IsTextEditable
-            ? SkiaCursorType.IBeam
+            ? SkiaCursorType.Ibeam
             : null;
       }
    }
