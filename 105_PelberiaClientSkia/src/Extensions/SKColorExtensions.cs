@@ -8,7 +8,7 @@ namespace Pelberia.Client.Skia.Extensions
         /// Linear blend per channel, where phase 0 gives color1 and phase 1 gives color2. The byte
         /// cast truncates, so a phase outside 0 to 1 wraps instead of clamping.
         /// </summary>
-        public static SKColor GetColorGradient(SKColor color1, SKColor color2, double phase)
+        public static SKColor GetColorGradient(this SKColor color1, SKColor color2, double phase)
         {
             var r = (byte)(color1.Red + (color2.Red - color1.Red) * phase);
             var g = (byte)(color1.Green + (color2.Green - color1.Green) * phase);

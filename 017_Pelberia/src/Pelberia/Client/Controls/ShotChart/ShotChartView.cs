@@ -471,6 +471,6 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
         var frame = _shotPointsView.AbsoluteFrame;
         var point = CourtRotationQuarters == 0 ? location :
             CourtRotationHelper.InverseRotateAroundCenter(location, frame, CourtRotationQuarters);
-        return point.RelativeTo(frame);
+        return Pelberia.Client.Skia.Helpers.SkiaUtils.AbsoluteTo(point, frame);
     }
 }

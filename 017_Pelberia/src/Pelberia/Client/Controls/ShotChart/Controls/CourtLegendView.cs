@@ -32,7 +32,7 @@ public class CourtLegendView : ShotChartThemeView
         var textPaint = this.RenderCache.GetOrCreateItem("text", () => new SKPaint() { Color = ShotChartTheme.DefaultForegroundColor });
         var font = this.RenderCache.GetOrCreateItem("font", () => new SKFont() { Size = pointSize * 3 });
 
-        if (this.CourtInfoViewModel.Zoning == Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.Zones11)
+        if (this.CourtInfoViewModel.Zoning == Pelberia.Client.Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.Zones11)
         {
             // Positions are counted back from the right edge in multiples of the point radius.
             // With a radius of 2, the Made dot sits 64 px from the right.

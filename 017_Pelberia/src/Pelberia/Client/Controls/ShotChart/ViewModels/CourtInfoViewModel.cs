@@ -62,10 +62,10 @@ public partial class CourtInfoViewModel : ReactiveObject
                 continue;
             }
 
-            // Only Hit counts as made, while every type but None counts as an attempt, so misses
+            // Only Hit counts as made, while every type but Default counts as an attempt, so misses
             // add attempts only.
             zone.Hits += shotPoint.ShotPointType == ShotPointType.Hit ? 1 : 0;
-            zone.Attempts += shotPoint.ShotPointType != ShotPointType.Default ? 1U : 0;
+            zone.Attempts += shotPoint.ShotPointType != ShotPointType.Default ? 1 : 0;
         }
     }
 

@@ -1,3 +1,4 @@
+using Pelberia.Client.Skia.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

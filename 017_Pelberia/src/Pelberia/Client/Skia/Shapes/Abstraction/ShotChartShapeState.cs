@@ -95,7 +95,7 @@ public class ShotChartShapeState : BaseShapeState, IShotChartShapeState
         base.DrawContent(canvas, paint, isEditing);
         // The delete icon is hidden while editing and whenever no shot is stored.
         ShotChartView.ShowDeleteIcon = !isEditing && Configuration!.ShotPosition != null;
-        ShotChartView.Render(canvas, default, Layout.RenderLayerType.Content);
+        ShotChartView.Render(canvas, default, Layout.RenderLayerType.Background);
 
         // The overlay is drawn after the chart so that it dims the rendered court.
         if (!IsEnabled)
