@@ -25,7 +25,7 @@ public class TimeSpanToStringConverter : IValueConverter
         // of a huge duration.
         if (ts == TimeSpan.MaxValue)
         {
-            return CommonTexts.NotAvailable;
+            return Pelberia.Editor.Model.Constants.CommonTexts.NotAvailable;
         }
 
         return ts.ToString(Format, CultureInfo.InvariantCulture);

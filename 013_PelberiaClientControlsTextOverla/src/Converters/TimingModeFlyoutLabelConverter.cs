@@ -22,11 +22,11 @@ public class TimingModeFlyoutLabelConverter : IMultiValueConverter
 
         return mode switch
         {
-            TimingMode.Frame => "Frame",
-            TimingMode.Seconds => values[1] is int seconds
+            TimingMode.Pause => "Frame",
+            TimingMode.DisplayForXSeconds => values[1] is int seconds
                 ? $"{seconds}s"
                 : "s",
-            TimingMode.FullTime => "Full",
+            TimingMode.DisplayForFullClip => "Full",
             _ => string.Empty
         };
     }
@@ -40,7 +40,7 @@ public class TimingModeFlyoutLabelConverter : IMultiValueConverter
         }
 
         // The out value is only a placeholder; callers must check the return value first.
-        mode = TimingMode.Frame;
+        mode = TimingMode.Pause;
         return false;
     }
 }
