@@ -34,6 +34,8 @@ using Pelberia.Client.Web.OperationsLegacy;
 using Pelberia.Client.Web.Operations.QA;
 using Pelberia.Client.Web.Security;
 using Pelberia.Client.Web.Sport;
+using Pelberia.Client.Web.Tagging;
+using Pelberia.Client.Web.Ticketing;
 using Pelberia.Client.Web.VideoAnalysis;
 using Pelberia.Client.Web.Transport;
 using LanvaLix.Baseball.Consolidated;

@@ -142,5 +142,12 @@ namespace Pelberia.Client.Web.Editor
             var uri = uriBuilder.Create(UrlPath, "GetClipsByEditId", editId);
             return await webApiClient.Get<Response<List<CustomerClip>>>(uri, cancellationToken);
         }
+
+        // The contract asks for it, but neither the URL's form nor its encryption stand in the source, and
+        // nothing calls it.
+        public string GenerateEncryptedUrl(string assetId, ulong start, ulong end, string quality, string clipName, string authToken = null)
+        {
+            throw new NotSupportedException("Encrypted clip URLs are not built by this client.");
+        }
     }
 }

@@ -106,7 +106,7 @@ public class ContainersCommands(IWebApiClient webApiClient, IWebClientSettings s
         var uri = this.uriBuilder.Create(this.UrlPath, "services", "get-static-assets", gameId, resolverId);
         // Sent as a POST with no body; the ids travel only in the path, and the request cannot be
         // cancelled.
-        return this.webApiClient.Post<Response<List<ContainerServiceAsset>>>(uri,null, CancellationToken.None);
+        return this.webApiClient.Post<Response<List<ContainerServiceAsset>>>(uri, (string)null, CancellationToken.None);
     }
 
     public Task<Response<string>> ResolveServiceStaticAssetUrl(string gameId, string resolverId, string assetId)

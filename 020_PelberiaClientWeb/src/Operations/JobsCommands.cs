@@ -261,7 +261,7 @@ namespace Pelberia.Client.Web.Operations
             var uri = uriBuilder.AppendQueryParameters(url, queryParameters.ToArray());
 
             // The query holds everything, so the body is null.
-            return webApiClient.Post<Response<IList<FinalizeEncodingResult>>>(uri, null);
+            return webApiClient.Post<Response<IList<FinalizeEncodingResult>>>(uri, (string)null);
         }
 
         /// <inheritdoc />

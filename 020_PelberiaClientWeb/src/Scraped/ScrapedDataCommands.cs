@@ -17,7 +17,7 @@ namespace Pelberia.Client.Web.Scraped
     /// Generic client for one scraped-data collection; the URL suffix passed by the subclass picks
     /// the collection under the scraped base address.
     /// </summary>
-    public class ScrapedDataCommands<ScrapedType, EntityType> : ReadOnlyCommands<ScrapedDataBatch<ScrapedType, EntityType>>, IScrapedDataCommands<ScrapedType, EntityType> where ScrapedType : class
+    public class ScrapedDataCommands<ScrapedType, EntityType> : ReadWriteCommands<ScrapedDataBatch<ScrapedType, EntityType>>, IScrapedDataCommands<ScrapedType, EntityType> where ScrapedType : class
                                                                                                                 where EntityType : ApiEntity
     {
         private readonly IWebApiClient webApiClient;
@@ -228,6 +228,18 @@ namespace Pelberia.Client.Web.Scraped
         {
             var url = uriBuilder.Create(UrlPath, id, "resolve");
             return webApiClient.Get<LanvaLix.Response<ResolutionContainer<EntityType>>>(url);
+        }
+
+        public Task<LanvaLix.Response<IEnumerable<string>>> IngestScrapedData(List<ScrapedDataBatch<ScrapedType, EntityType>> data)
+        {
+            var url = uriBuilder.Create(UrlPath, "ingest");
+            return webApiClient.Post<List<ScrapedDataBatch<ScrapedType, EntityType>>, LanvaLix.Response<IEnumerable<string>>>(url, data);
+        }
+
+        public Task<LanvaLix.Response<List<UnresolvedScrappedItemsCount>>> GetUnresolvedScrappedItemsCount(GetUnresolvedScrappedItemsCountQuery query)
+        {
+            var url = uriBuilder.Create(UrlPath, "unresolvedcount");
+            return webApiClient.Post<GetUnresolvedScrappedItemsCountQuery, LanvaLix.Response<List<UnresolvedScrappedItemsCount>>>(url, query);
         }
     }
 }
