@@ -19,6 +19,8 @@ using Pelberia.Security;
 
 namespace Pelberia.Data.Composition;
 
+using ApplicationId = LanvaLix.Config.ApplicationId;
+
 /// <summary>
 /// Holds one provider per data area. Each property is replaced in turn as layers are added, so
 /// after construction it always points to the outermost layer. Only the static factories apply the

@@ -22,7 +22,7 @@ namespace Pelberia.Data.Local
             _sessionStore = permanentStoreFactory.CreateSessionStore();
         }
 
-        public Task<IAuthenticationResult> Login(IBrowser browser, IIdentityServerConfiguration serverConfiguration, SynergySite site)
+        public Task<IAuthenticationResult> Login(IBrowser browser, IIdentityServerConfiguration serverConfiguration, SynergySite? site)
         {
             return Task.FromResult<IAuthenticationResult>(new AuthenticationResult("Offline")
             {

@@ -49,7 +49,7 @@ namespace Pelberia.Data.Web
             _oidcClientFactory = oidcClientFactory;
         }
 
-        public async Task<IAuthenticationResult> Login(IBrowser browser, IIdentityServerConfiguration serverConfiguration, SynergySite site)
+        public async Task<IAuthenticationResult> Login(IBrowser browser, IIdentityServerConfiguration serverConfiguration, SynergySite? site)
         {
             var client = _oidcClientFactory.CreateClient(serverConfiguration, browser);
 

@@ -26,7 +26,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
 			_online = online ?? throw new ArgumentNullException(nameof(online));
 		}
 
-		public async Task<IAuthenticationResult> Login(IBrowser browser, IIdentityServerConfiguration configuration, SynergySite site)
+		public async Task<IAuthenticationResult> Login(IBrowser browser, IIdentityServerConfiguration configuration, SynergySite? site)
 		{
 			// The local login always runs and is awaited before the server attempt, so a local
 			// failure throws before the server is tried.

@@ -87,4 +87,11 @@ public class LocalEditsProvider : IDataEditsProvider
         // Sent edits are kept by the server only.
         throw new NotSupportedInOfflineModeException("Sent edits are not available in offline mode", nameof(GetSentEdits));
     }
+
+    public Task<IEnumerable<CustomerEditState>> GetDeletedEdits(CancellationToken cancellation = default)
+    {
+        cancellation.ThrowIfCancellationRequested();
+        // The deleted edits list is the server's, as the sent edits are.
+        throw new NotSupportedInOfflineModeException("Deleted edits are not available in offline mode", nameof(GetDeletedEdits));
+    }
 }

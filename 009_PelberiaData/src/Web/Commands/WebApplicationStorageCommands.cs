@@ -1,9 +1,12 @@
+using Pelberia.Client;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Entities;
 using LanvaLix;
 using LanvaLix.Config;
 
 namespace Pelberia.Data.Web.Commands;
+
+using ApplicationId = LanvaLix.Config.ApplicationId;
 
 /// <summary>
 /// Writes per-user application data for the current user under this instance's application ID.

@@ -1,3 +1,4 @@
+using Pelberia.Client;
 using Pelberia.Api.Commands;
 using LanvaLix.Editor;
 using Pelberia.Data.Commands;

@@ -1,3 +1,4 @@
+using Pelberia.Client;
 using LanvaLix.Editor;
 using LanvaLix.Security;
 using Pelberia.Api.Commands;

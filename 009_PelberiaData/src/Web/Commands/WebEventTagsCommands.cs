@@ -1,3 +1,4 @@
+using Pelberia.Client;
 using System.Linq;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Utils;

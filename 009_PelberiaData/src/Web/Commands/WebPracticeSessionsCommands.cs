@@ -1,3 +1,4 @@
+using Pelberia.Client;
 using System.Net;
 using Pelberia.Api.Commands;
 using Pelberia.Data.Commands;

@@ -3,6 +3,7 @@ using Pelberia.Client;
 using Pelberia.Data.Entities;
 using Pelberia.Data.Queries;
 using LanvaLix;
+using LanvaLix.Editor;
 using LanvaLix.Operations;
 using LanvaLix.Security;
 using LanvaLix.Sport;
