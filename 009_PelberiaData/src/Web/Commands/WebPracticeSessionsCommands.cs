@@ -1,3 +1,4 @@
+using Pelberia.Client.Web.Transport;
 using Pelberia.Client;
 using System.Net;
 using Pelberia.Api.Commands;
@@ -57,7 +58,7 @@ public class WebPracticeSessionsCommands : IDataPracticeSessionsCommands
         }
         catch (HttpRequestException e)
         {
-            if (e.GetHttpStatusCodeEx() == HttpStatusCode.NotFound)
+            if (e.GetHttpStatusCode() == HttpStatusCode.NotFound)
             {
                 return false;
             }

@@ -1,3 +1,4 @@
+using Pelberia.Client.Web.Transport;
 using System.Net;
 using Pelberia.Data.Commands;
 using LanvaLix;
@@ -40,7 +41,7 @@ namespace Pelberia.Data.Web.Commands
             {
                 // A 404 from the service means no refresh token is stored, which is a normal false
                 // result rather than an error.
-                if (ex.GetHttpStatusCodeEx() == HttpStatusCode.NotFound)
+                if (ex.GetHttpStatusCode() == HttpStatusCode.NotFound)
                 {
                     return false;
                 }
