@@ -76,6 +76,11 @@ namespace Pelberia.Vid.Vmp4Net.Client.Internal.Utils
             throw new NotSupportedException();
         }
 
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            throw new NotSupportedException();
+        }
+
         public override int ReadByte()
         {
             throw new NotSupportedException();
