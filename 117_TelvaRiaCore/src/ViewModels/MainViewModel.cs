@@ -156,7 +156,7 @@ namespace TelvaRia.Core.ViewModels
             
             // The command can run only when the update service reports that auto-update is
             // supported. The flag is read once, at construction.
-            CheckForUpdatesCommand = ReactiveCommand.Create(() => autoUpdate.CheckForUpdates(), Observable.Return(autoUpdate.SupportAutoUpdate));
+            CheckForUpdatesCommand = ReactiveCommand.Create(() => autoUpdate.CheckForUpdates(onBackground: false), Observable.Return(autoUpdate.SupportAutoUpdate));
 
             var contextLaunchService = contextLaunchServiceFactory.GetService(NavigationBarViewModel, ToolsAndFiltersViewModel, AdvancedTaggingMainViewModel);
 

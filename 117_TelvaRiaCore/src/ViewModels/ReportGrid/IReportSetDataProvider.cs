@@ -13,7 +13,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid;
 /// <summary>
 /// DataRefreshing signals when a refresh starts, so views can clear or mark rows as loading.
 /// </summary>
-public interface IReportSetDataProvider : IDisposableParent
+public interface IReportSetDataProvider : IDisposableParent, IDisposable
 {
     IObservable<Unit> DataRefreshing { get; }
     void ClearData();
