@@ -15,6 +15,8 @@ using Pelberia.Editor.ViewModel.Resources;
 using ReactiveUI;
 using ReactiveUI.Validation.Extensions;
 using ReactiveUI.Validation.States;
+using System.Reactive.Disposables;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 
