@@ -16,4 +16,9 @@ public class CustomerClipState : ModelState<EditorClip>
     /// Event data of the clip with the values the sports adapters derive from it (names, dates).
     /// </summary>
     public IDictionary<string, object> EventDataCache { get; } = new Dictionary<string, object>();
+
+    /// <summary>
+    /// True while the clip is still being cut, so its timings are left as they are.
+    /// </summary>
+    public bool IsGettingCreated { get; set; }
 }

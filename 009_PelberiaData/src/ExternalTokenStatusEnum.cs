@@ -15,5 +15,11 @@ public enum ExternalTokenStatusEnum
     /// <summary>
     /// Ne postoji
     /// </summary>
-    NotExists
+    NotExists,
+
+    Unknown = None,
+    WaitingForTokenCheckResult = None,
+    Valid = Exists,
+    Empty = NotExists,
+    Invalid = NotExists
 }

@@ -26,7 +26,15 @@ public enum MediaSyncJobState
     Error = 4,
     Failed = 5,
     Reverted = 6,
-    Canceled = 7
+    Canceled = 7,
+    Cached = 8,
+    FailedToCache = 9,
+    NoDownloadNeeded = 10,
+    Pausing = 11,
+    Finalizing = 12,
+    Completed = Done,
+    Ended = Done,
+    Failure = Failed
 }
 
 /// <summary>
@@ -37,6 +45,7 @@ public enum SyncJobPriority
     Low = 1,
     Normal = 4,
     High = 16,
+    VeryHigh = High,
     Critical = 64
 }
 

@@ -12,6 +12,13 @@ namespace LanvaLix.Editor
         SourceEdit = 32,
         FullGameEditType = 64,
         Custom = CustomEdit,
-        Video = 128
+        Video = 128,
+        Highlight = 256,
+        Create = 512,
+        LiveProduction = 1024,
+        AutoProduction = 2048,
+        Segment = 4096,
+        VideoSegment = 8192,
+        RecordingsSegment = 16384
     }
 }

@@ -10,7 +10,8 @@ namespace LanvaLix.Sport
         Replay          = 2,
         Standard        = 3,
         Extended        = 4,
-        Ondeck          = 5
+        Ondeck          = 5,
+        EventRendering  = 6     // Rendered span of the event itself
     }
 
 }
