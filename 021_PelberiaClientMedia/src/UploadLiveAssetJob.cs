@@ -1,5 +1,6 @@
 using System.Reactive.Subjects;
 using Serilog;
+using Pelberia.Client.Media.Sync.TelemetryEvents;
 
 namespace Pelberia.Client.Media;
 
@@ -9,6 +10,15 @@ public class UploadLiveAssetJob : UploadHyperMediaSyncJob
     private readonly BehaviorSubject<MediaSyncJobState> _encodingStatus;
 
     public override string Description => "Live upload to Synergy Cloud";
+
+    public UploadLiveAssetJob(string assetId, string assetTitle, MediaSyncJob encodingJob,
+        TelemetryVideoMetadata? telemetryVideoMetadata = null) : base(assetId, assetTitle, null, telemetryVideoMetadata)
+    {
+        _encodingJob = encodingJob;
+        _encodingStatus = new BehaviorSubject<MediaSyncJobState>(encodingJob.State);
+        _encodingJob.OnStateChanged += OnEncodingJobStateChanged;
+        _encodingJob.OnStateChanged += OnEncodingJobStopped;
+    }
 
     /// <summary>
     /// With a live-capable encoding job, upload may start while encoding is in progress; otherwise

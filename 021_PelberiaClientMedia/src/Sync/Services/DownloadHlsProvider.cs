@@ -103,7 +103,7 @@ namespace Pelberia.Client.Media.Sync.Services
         protected override async Task ProcessInternal(DownloadHyperMediaSyncJob job, CancellationToken token)
         {
             using var activity = OpenTelemetryClient.Instance.StartActivity(
-                Keys.Activities.Video.Download, parentContext: null);
+                Keys.Activities.Video.Download, parent: null);
             var downloader = GetDownloader(job);
             var storagePath = GetLocalStoragePathBuilder(job).GetRootPath();
             activity?.SetTag(Keys.Properties.File, storagePath);
@@ -134,10 +134,10 @@ namespace Pelberia.Client.Media.Sync.Services
                 var url = _remoteStoragePathBuilder.GetMasterPlaylistPath(job.Asset.AssetID);
                 var timeFrame = TimeFrame.FromMilliseconds((long)job.Start, (long)job.End);
                 job.Download = await downloader.DownloadAsset(
-                    masterLocalpath: url,
-                    range: job.Start != job.End ? timeFrame : null,
-                    preferredVideoQuality: job.PreferredVideoQuality,
-                    cancellationToken: token);
+                    source: url,
+                    timeFrame: job.Start != job.End ? timeFrame : null,
+                    videoQuality: job.PreferredVideoQuality,
+                    ct: token);
                 // DownloadAsset returns once started; awaiting DownloadTask waits for all files
                 // before progress is forced to 100.
                 await job.Download.DownloadTask;
@@ -223,7 +223,7 @@ namespace Pelberia.Client.Media.Sync.Services
 
             // Integer progress, e.g. 7 of 20 files gives 700 / 20 = 35; throws when the task has
             // no files.
-            var progress = 100 * arg1.Files.Count(x => x.Status == DownloadStatus.Downloaded) / arg1.Files.Count;
+            var progress = 100 * arg1.Files.Count(x => x.Status == DownloadStatus.Completed) / arg1.Files.Count;
             job.Progress = progress;
         }
 
