@@ -19,6 +19,11 @@ namespace LanvaLix.Editor
         AutoProduction = 2048,
         Segment = 4096,
         VideoSegment = 8192,
-        RecordingsSegment = 16384
+        RecordingsSegment = 16384,
+        Confirmed = 32768,
+        Pending = 65536,
+        Active = 131072,        // query value only: matches Confirmed and Pending edits
+        MyMagicClips = 262144,
+        MyMagicClips_Edit = 524288
     }
 }
