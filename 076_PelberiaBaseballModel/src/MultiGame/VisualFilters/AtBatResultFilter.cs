@@ -29,21 +29,23 @@ public sealed class AtBatResultFilter : VisualFilterBase<IAtBatEventWrapper, AtB
   private static bool IsVisible(AtBatResultFilterOption option, AtBatResult atBatResult) =>
     option == atBatResult switch
     {
-      AtBatResult.ReachedOnError or AtBatResult.ReachedOnErrorInvalidated => AtBatResultFilterOption.Error,
+      AtBatResult.FieldError or AtBatResult.ErrorThrow => AtBatResultFilterOption.Error,
       AtBatResult.Single => AtBatResultFilterOption.Single,
-      AtBatResult.GroundRuleDouble or AtBatResult.RunFromSinglesRedundancy => AtBatResultFilterOption.Double,
+      AtBatResult.Double or AtBatResult.GroundRuleDouble => AtBatResultFilterOption.Double,
       AtBatResult.Triple => AtBatResultFilterOption.Triple,
-      AtBatResult.HomeRun or AtBatResult.InsideParkHomeRun => AtBatResultFilterOption.HomeRun,
-      AtBatResult.FieldersChoiceSafe or AtBatResult.OutOnFieldersChoiceRedundancySafe => AtBatResultFilterOption.FieldersChoiceSafe,
-      AtBatResult.OutOnFieldersChoice or AtBatResult.OutOnFieldersChoiceRedundancy => AtBatResultFilterOption.FieldersChoiceOut,
-      AtBatResult.Out or AtBatResult.Strikeout or AtBatResult.StrikeOutBunt or AtBatResult.Popup or AtBatResult.StrikeOutMissOrHitUnclassified or AtBatResult.CaughtFoulFlyBall or AtBatResult.CaughtFoulFlyBallPassedBall or AtBatResult.KLookingThreeCalledStrikes => AtBatResultFilterOption.Out,
-      AtBatResult.DoublePlay or AtBatResult.GroundedIntoDoublePlay or AtBatResult.GroundedIntoDoublePlayWithError or AtBatResult.FarmDoublePlay or AtBatResult.Sacrifice or AtBatResult.SacrificeFielderChoice or AtBatResult.SacrificeErrorFielderChoice or AtBatResult.CaughtDoublePlayTrippleDoublePlay or AtBatResult.BluntForceDoublePlay => AtBatResultFilterOption.DoublePlay,
-      AtBatResult.GroundedIntoTriplePlay or AtBatResult.GroundedIntoTriplePlayWithError or AtBatResult.GroundedIntoUnassistedTriplePlay => AtBatResultFilterOption.TriplePlay,
+      AtBatResult.HomeRun or AtBatResult.HomeRunInsideThePark => AtBatResultFilterOption.HomeRun,
+      AtBatResult.FieldersChoice or AtBatResult.FieldersChoiceSafe => AtBatResultFilterOption.FieldersChoiceSafe,
+      AtBatResult.FieldersChoiceOut => AtBatResultFilterOption.FieldersChoiceOut,
+      AtBatResult.Strikeout or AtBatResult.Groundout or AtBatResult.Flyout or AtBatResult.Lineout or AtBatResult.Popout or AtBatResult.Forceout
+        or AtBatResult.BuntGroundout or AtBatResult.BuntLineout or AtBatResult.BuntPopout or AtBatResult.InfieldFlyRule => AtBatResultFilterOption.Out,
+      AtBatResult.DoublePlay or AtBatResult.GroundedIntoDoublePlay or AtBatResult.FlyBallIntoDoublePlay or AtBatResult.LinedIntoDoublePlay or AtBatResult.PoppedIntoDoublePlay
+        or AtBatResult.BuntGroundedIntoDoublePlay or AtBatResult.BuntPopupIntoDoublePlay or AtBatResult.BuntLinedIntoDoublePlay or AtBatResult.StrikeoutDoublePlay => AtBatResultFilterOption.DoublePlay,
+      AtBatResult.TriplePlay or AtBatResult.GroundedIntoTriplePlay or AtBatResult.LinedIntoTriplePlay => AtBatResultFilterOption.TriplePlay,
       AtBatResult.SacrificeFly => AtBatResultFilterOption.SacrificeFly,
-      AtBatResult.SacrificeFlyWithError => option == AtBatResultFilterOption.DoublePlay ? AtBatResultFilterOption.DoublePlay : AtBatResultFilterOption.SacrificeFly,
+      AtBatResult.SacrificeFlyDoublePlay => option == AtBatResultFilterOption.DoublePlay ? AtBatResultFilterOption.DoublePlay : AtBatResultFilterOption.SacrificeFly,
       AtBatResult.SacrificeBunt => AtBatResultFilterOption.SacrificeBunt,
-      AtBatResult.SacrificeBuntWithError => option == AtBatResultFilterOption.DoublePlay ? AtBatResultFilterOption.DoublePlay : AtBatResultFilterOption.SacrificeBunt,
-      AtBatResult.BattingOrderSkipped or AtBatResult.DefensiveIndifference => AtBatResultFilterOption.OtherOut,
+      AtBatResult.SacrificeBuntDoublePlay => option == AtBatResultFilterOption.DoublePlay ? AtBatResultFilterOption.DoublePlay : AtBatResultFilterOption.SacrificeBunt,
+      AtBatResult.RunnerOut or AtBatResult.OtherOut or AtBatResult.BatterOutOfBox => AtBatResultFilterOption.OtherOut,
 
       _ => AtBatResultFilterOption.None
     };
