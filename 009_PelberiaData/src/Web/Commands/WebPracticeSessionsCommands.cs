@@ -1,3 +1,5 @@
+using Pelberia.Client.Web.Transport;
+using Pelberia.Client;
 using System.Net;
 using Pelberia.Api.Commands;
 using Pelberia.Data.Commands;
@@ -56,7 +58,7 @@ public class WebPracticeSessionsCommands : IDataPracticeSessionsCommands
         }
         catch (HttpRequestException e)
         {
-            if (e.GetHttpStatusCodeEx() == HttpStatusCode.NotFound)
+            if (e.GetHttpStatusCode() == HttpStatusCode.NotFound)
             {
                 return false;
             }
