@@ -79,7 +79,7 @@ namespace Pelberia.Baseball.Core.Services
             PlaylistName = null;
             ShowPickoff = false;
             GameType = GameType.MultiGame;
-            PracticeType = PracticeSessionType.Generic;
+            PracticeType = PracticeSessionType.Unknown;
             IsPickoffOrBaserunnersReport = false;
         }
 

@@ -32,7 +32,7 @@ public static class GameTelemetryHelper
         };
 
     public static void Track(
-        ISingleGameTelemetry telemetry,
+        this ISingleGameTelemetry telemetry,
         Game game,
         UserActionTelemetryContext context)
     {
@@ -48,7 +48,7 @@ public static class GameTelemetryHelper
     }
 
     public static void Track(
-        ISingleGameTelemetry telemetry,
+        this ISingleGameTelemetry telemetry,
         Game game,
         string activityName,
         string description,
@@ -100,7 +100,7 @@ public static class GameTelemetryHelper
             ActivityName = "sessionSelected",
             Description = "User selected practice session from list",
             ActionContext = actionContext,
-            ViewArea = TelemetrySingleGameViewAreas.SinglePractice
+            ViewArea = TelemetryViewAreas.SinglePractice
         });
     }
 }

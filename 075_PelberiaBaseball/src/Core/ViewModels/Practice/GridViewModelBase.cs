@@ -20,9 +20,9 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice
 
 		public GridViewModelBase(IReactiveDerivedList<SelectablePracticeSessionViewModel> sessions, IPracticeGameStateProvider practiceGameStateProvider)
 		{
-			// Starts as Type, descending; choosing Type first therefore flips the order to
+			// Starts as PracticeType, descending; choosing PracticeType first therefore flips the order to
 			// ascending.
-			SortField = PracticeSessionSortField.Type;
+			SortField = PracticeSessionSortField.PracticeType;
 			SortOrder = SortOrder.Descending;
 			_stateProvider = practiceGameStateProvider;
 			Sessions = sessions;
@@ -80,8 +80,8 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice
 
 		private void OnSortSessions(PracticeSessionSortField sortField)
 		{
-			// Unknown is ignored and leaves both the field and the order unchanged.
-			if (sortField == PracticeSessionSortField.Unknown)
+			// None is ignored and leaves both the field and the order unchanged.
+			if (sortField == PracticeSessionSortField.None)
 			{
 				return;
 			}
