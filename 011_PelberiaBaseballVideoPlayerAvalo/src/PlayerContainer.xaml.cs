@@ -18,6 +18,24 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {
     public partial class PlayerContainer : UserControl, IDisposable
     {
+        internal global::Pelberia.Baseball.VideoPlayer.Avalonia.HeaderView headerView;
+        internal global::Avalonia.Controls.Border playerContainer;
+        internal global::Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls videoControls;
+        internal global::Pelberia.Controls.BusySpinner busySpinner;
+
+        private void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml)
+            {
+                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+            }
+            var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+            headerView = nameScope?.Find<global::Pelberia.Baseball.VideoPlayer.Avalonia.HeaderView>("headerView");
+            playerContainer = nameScope?.Find<global::Avalonia.Controls.Border>("playerContainer");
+            videoControls = nameScope?.Find<global::Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls>("videoControls");
+            busySpinner = nameScope?.Find<global::Pelberia.Controls.BusySpinner>("busySpinner");
+        }
+
         private const int TopMarginAboveVideoControls = 5;
         private const int BottomMarginBelowHeaderView = 2;
         private static bool IsMac = RuntimeInformation.IsOSPlatform(OSPlatform.OSX);

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.Practice;
@@ -9,6 +10,8 @@ namespace Pelberia.Baseball.App.Practice
 {
     public partial class SimGameGrid : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public SimGameGrid()
         {
             InitializeComponent(loadXaml: true);
