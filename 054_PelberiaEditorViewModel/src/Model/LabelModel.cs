@@ -7,7 +7,7 @@ namespace Pelberia.Editor.ViewModel.Model;
 /// <summary>
 /// Represents a label in the data model.
 /// </summary>
-public record LabelModel(string Id,string Name, Data.IFolderState FolderState);
+public record LabelModel(string Id,string Name, Pelberia.Data.IFolderState FolderState);
 
 /// <summary>
 /// Provides extension methods for collections of <see cref="LabelModel"/> objects.

@@ -198,7 +198,7 @@ public abstract partial class ContentPanelBaseViewModel
     /// <param name="askForNewGroup">When <see langword="true"/> and a new group is created,
     /// prompts for the new group before inserting. Cancel inserts nothing.</param>
     /// <returns>The queued persistence task, or <see langword="null"/> when the prompt was cancelled.</returns>
-    public async Task<Task?> InsertClipCopiesIntoGridAsync(Data.CustomerClipState[] clips, bool askForNewGroup)
+    public async Task<Task?> InsertClipCopiesIntoGridAsync(Pelberia.Data.CustomerClipState[] clips, bool askForNewGroup)
     {
         // Only one insertion runs at a time, so the paste target, the group decision and the row
         // insertion see a consistent grid; the lock is released in the finally block even when the
@@ -252,7 +252,7 @@ public abstract partial class ContentPanelBaseViewModel
         }
     }
 
-    public async Task InsertClipCopiesWithEditFeedbackAsync(Data.CustomerClipState[] clips, bool askForNewGroup)
+    public async Task InsertClipCopiesWithEditFeedbackAsync(Pelberia.Data.CustomerClipState[] clips, bool askForNewGroup)
     {
         var persistence = await InsertClipCopiesIntoGridAsync(clips, askForNewGroup);
 

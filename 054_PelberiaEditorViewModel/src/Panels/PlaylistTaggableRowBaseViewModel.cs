@@ -53,7 +53,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             }
         }
 
-        protected PlaylistTaggableRowBaseViewModel(Data.CustomerClipState model, ISportsContent sportsData, IDispatcher dispatcher, IAppConfigurationService appConfigurationService, IMvvmManager mvvmManager, ITaggingCommander taggingCommander, IClipTrimService clipTrimService) : base(model, sportsData, dispatcher, appConfigurationService, clipTrimService)
+        protected PlaylistTaggableRowBaseViewModel(Pelberia.Data.CustomerClipState model, ISportsContent sportsData, IDispatcher dispatcher, IAppConfigurationService appConfigurationService, IMvvmManager mvvmManager, ITaggingCommander taggingCommander, IClipTrimService clipTrimService) : base(model, sportsData, dispatcher, appConfigurationService, clipTrimService)
         {
             Mvvm = mvvmManager ?? throw new ArgumentNullException(nameof(mvvmManager));
             TaggingCommander = taggingCommander ?? throw new ArgumentNullException(nameof(taggingCommander));

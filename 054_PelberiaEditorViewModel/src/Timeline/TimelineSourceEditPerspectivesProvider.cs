@@ -29,7 +29,7 @@ public partial class TimelineSourceEditPerspectivesProvider : ITimelineSourceEdi
     /// only Interactive ends with User Tags Only.
     /// </summary>
     public async Task<IEnumerable<TimelineSourceEditPerspectiveBase>> GetPerspective(EditType editType,
-        IEnumerable<EventTag> tags, GameRef gameData, Data.CustomerEditState edit)
+        IEnumerable<EventTag> tags, GameRef gameData, Pelberia.Data.CustomerEditState edit)
     {
         switch (editType)
         {

@@ -99,7 +99,7 @@ public partial class DiskUsageStatsViewModel : Client.Controls.Timeline.ViewMode
     private readonly IClearCacheNowHandler _clearCacheNowHandler;
     private readonly IMediaCacheCleanupService _mediaCacheCleanupService;
     private readonly IExportFolderProvider _exportFolderProvider;
-    private readonly Data.IUserContext _userContext;
+    private readonly Pelberia.Data.IUserContext _userContext;
 
     protected readonly IStorageLocator StorageStatsProvider;
 

@@ -18,7 +18,7 @@ namespace Pelberia.Editor.ViewModel.Tools;
 public class LocalDbBrokenIndicatorViewModel : ReactiveViewModel
 {
     private readonly IOffline _offline;
-    private readonly Data.IUserContext _userContext;
+    private readonly Pelberia.Data.IUserContext _userContext;
 
     /// <summary>
     /// Computed value with no notification of its own; the two subscriptions below raise it when
@@ -28,7 +28,7 @@ public class LocalDbBrokenIndicatorViewModel : ReactiveViewModel
 
     public ICommand ShowMessageCommand { get; }
 
-    public LocalDbBrokenIndicatorViewModel(IOffline offline, Data.IUserContext userContext,
+    public LocalDbBrokenIndicatorViewModel(IOffline offline, Pelberia.Data.IUserContext userContext,
         IDialogService dialogService)
     {
         _offline = offline;

@@ -50,5 +50,5 @@ public class EditDropHandler<TItem> : IDropTargetHandlerForEdits where TItem : E
     /// <summary>
     /// Must be set before a drop is accepted; the folder id is passed as the second argument.
     /// </summary>
-    public Func<IEnumerable<Data.CustomerEditState>, string, Task<bool>> MoveEditsToFolderFunc { get; set; }
+    public Func<IEnumerable<Pelberia.Data.CustomerEditState>, string, Task<bool>> MoveEditsToFolderFunc { get; set; }
 }

@@ -23,7 +23,7 @@ public partial class TagsInfoProvider : ITagsInfoProvider
     private HashSet<string> _playCallsHierarchyIds = new HashSet<string>();
     private HashSet<string> _outcomesHierarchyIds = new HashSet<string>();
     private IEnumerable<TagHierarchy> _hierarchies;
-    private readonly Data.IUserContext _userContext;
+    private readonly Pelberia.Data.IUserContext _userContext;
     private readonly ITagHierarchyRepository _tagHierarchyRepository;
     private TagDefinition[] _playTypeFlattenHierarchy;
     private readonly HashSet<string> _sportsThatHidePlayerAndTeamTags = new HashSet<string> { "Basketball", "Hockey" };
@@ -33,7 +33,7 @@ public partial class TagsInfoProvider : ITagsInfoProvider
     /// </summary>
     private readonly System.Threading.ManualResetEventSlim _initEvent = new();
 
-    public TagsInfoProvider(Data.IUserContext userContext, ITagHierarchyRepository tagHierarchyRepository)
+    public TagsInfoProvider(Pelberia.Data.IUserContext userContext, ITagHierarchyRepository tagHierarchyRepository)
     {
         _userContext = userContext;
         _tagHierarchyRepository = tagHierarchyRepository;
