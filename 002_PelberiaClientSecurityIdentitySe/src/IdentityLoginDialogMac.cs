@@ -5,7 +5,7 @@ namespace Pelberia.Security.IdentityServer.Mac;
 /// <summary>
 /// Avalonia-window login dialog; the macOS-specific parts live in the base class.
 /// </summary>
-public class IdentityLoginDialogMac : IdentityLoginDialogMacBaseAvWnd
+public class IdentityLoginDialogMac : IdentityLoginDialogMacBaseAvWnd, ILoginModalBrowserDialog
 {
     /// <summary>
     /// Only writes a console line; it performs no AppKit setup itself.

@@ -163,8 +163,8 @@ namespace Pelberia.Security.IdentityServer.Mac
                 ;
 
             _webView = new WebViewControlHost();
-            // Only NavigatedTo is forwarded; NavigatingTo is never raised by this window.
             _webView.NavigatedTo += url => NavigatedTo?.Invoke(url);
+            _webView.NavigatingTo += url => NavigatingTo?.Invoke(url);
             
 
 
@@ -210,6 +210,11 @@ namespace Pelberia.Security.IdentityServer.Mac
         public virtual void Navigate(string url)
         {
             _webView.Navigate(url);
+        }
+
+        public virtual void SetCookie(string url, string path, string key, string data, bool httpOnly = false)
+        {
+            _webView.SetCookie(url, path, key, data);
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ namespace Pelberia.Security.IdentityServer.Mac
         private WKWebViewNavigationEvents _webEvents;
 
         public event Action<Uri> NavigatedTo;
+        public event Action<Uri> NavigatingTo;
 
         public WebViewControlHost()
         {
@@ -42,11 +43,20 @@ namespace Pelberia.Security.IdentityServer.Mac
                       ).Select(_ => new Uri(_webBrowser.Url.ToString()))
                       .Throttle(TimeSpan.FromMilliseconds(500))
                       .Subscribe(uri => NavigatedTo?.Invoke(uri));
+            // Starts and redirects are reported as they happen, before the throttled NavigatedTo.
+            _webEvents.DidStartProvisionalNavigationEvent += (s, e) => NavigatingTo?.Invoke(new Uri(_webBrowser.Url.ToString()));
+            _webEvents.DidReceiveServerRedirectForProvisionalNavigationEvent += (s, e) => NavigatingTo?.Invoke(new Uri(_webBrowser.Url.ToString()));
         }
 
         public void Navigate(string url)
         {
             _webBrowser.LoadRequest(new Foundation.NSUrlRequest(new Foundation.NSUrl(url)));
+        }
+
+        public void SetCookie(string url, string path, string key, string data)
+        {
+            _webBrowser.Configuration.WebsiteDataStore.HttpCookieStore.SetCookie(
+                new NSHttpCookie(key, data, string.IsNullOrEmpty(path) ? "/" : path, new Uri(url).Host), null);
         }
 
         protected override IPlatformHandle CreateNativeControlCore(IPlatformHandle parent)

@@ -116,6 +116,22 @@ namespace Foundation
         public NSUrl Url { get; }
     }
 
+    public class NSHttpCookie : NSObject
+    {
+        public NSHttpCookie(string name, string value, string path, string domain)
+        {
+            Name = name;
+            Value = value;
+            Path = path;
+            Domain = domain;
+        }
+
+        public string Name { get; }
+        public string Value { get; }
+        public string Path { get; }
+        public string Domain { get; }
+    }
+
     public class NSData : NSObject
     {
         public static NSData FromArray(byte[] buffer) => throw MacOnly.Error();
@@ -632,6 +648,27 @@ namespace WebKit
 
     public class WKWebViewConfiguration : NSObject
     {
+        public WKWebsiteDataStore WebsiteDataStore { get; set; } = new();
+    }
+
+    public class WKWebsiteDataStore : NSObject
+    {
+        public WKHttpCookieStore HttpCookieStore { get; } = new();
+    }
+
+    /// <summary>
+    /// Keeps the cookies set on it, one per name, domain and path, and then calls the completion handler.
+    /// </summary>
+    public class WKHttpCookieStore : NSObject
+    {
+        private readonly List<NSHttpCookie> _cookies = new();
+
+        public void SetCookie(NSHttpCookie cookie, Action completionHandler)
+        {
+            _cookies.RemoveAll(c => c.Name == cookie.Name && c.Domain == cookie.Domain && c.Path == cookie.Path);
+            _cookies.Add(cookie);
+            completionHandler?.Invoke();
+        }
     }
 
     public class WKNavigation : NSObject

@@ -118,7 +118,7 @@ public class AuthenticationService : IAuthenticationService
 
         // Reached only when the identity service login returns false; a missing token is reported
         // as an error, other failures return null.
-        if (_internalAuthService.Error == AuthenticationError.TokenUnavailable)
+        if (_internalAuthService.Error == AuthenticationError.AccessToken)
         {
             throw new AuthenticationException("Unable to login. Please ensure that your system clock is accurate. If so, please contact Pelberia Support to identify the problem.");
         }
