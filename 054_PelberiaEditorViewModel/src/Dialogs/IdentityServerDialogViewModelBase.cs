@@ -8,6 +8,8 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.Security;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Interfaces;
+using System.Reactive.Disposables;
+using ILogger = Serilog.ILogger;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 
