@@ -11,6 +11,9 @@ public partial class TextOverlayBar : UserControl
 {
     private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
+    // The edit button named in the markup (the XAML name generator is off in this build).
+    private Button EditTextOverlayButton => this.FindControl<Button>("EditTextOverlayButton")!;
+
     public TextOverlayBar()
     {
         InitializeComponent();
