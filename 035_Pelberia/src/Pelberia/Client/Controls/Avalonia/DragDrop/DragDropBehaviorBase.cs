@@ -170,7 +170,7 @@ public abstract class DragDropBehaviorBase<TContainer, TDragData> : DragBehavior
     {
         // The event source or its nearest TContainer ancestor must allow drops, otherwise a nested
         // container that refuses drops is ignored.
-        if (e.Source as TContainer ?? (e.Source as Visual)?.FindAncestorOfType<TContainer>() is not {} associatedObject ||
+        if ((e.Source as TContainer ?? (e.Source as Visual)?.FindAncestorOfType<TContainer>()) is not {} associatedObject ||
             associatedObject.GetValue(global::Avalonia.Input.DragDrop.AllowDropProperty) == false)
         {
             e.DragEffects = DragDropEffects.None;

@@ -135,6 +135,19 @@ public abstract partial class ItemsControlDragDropBehaviorBase<TView, TDragData>
 
     }
 
+    /// <summary>
+    /// Finds the feedback presenter the view's template names DragBetweenItemsFeedback and the grid
+    /// that hosts it; without them no position feedback is shown.
+    /// </summary>
+    private void AttachDropPositionFeedback()
+    {
+        _dropPositionFeedbackPresenter = AssociatedObject?.GetVisualDescendants()
+            .OfType<ContentControl>()
+            .FirstOrDefault(c => c.Name == DropPositionFeedbackElementName);
+        _dropPositionFeedbackPresenterHost = _dropPositionFeedbackPresenter?.GetVisualParent() as Grid;
+        HideDropPositionFeedbackPresenter();
+    }
+
     private void AssociatedObject_Loaded(object? sender, EventArgs eventArgs)
     {
         AssociatedObject.AttachedToVisualTree -= AssociatedObject_Loaded;
