@@ -1,3 +1,5 @@
+using System.Reactive.Disposables;
+using VerticalAlignment = Avalonia.Layout.VerticalAlignment;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Layout;
