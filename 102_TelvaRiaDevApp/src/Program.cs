@@ -4,6 +4,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.ReactiveUI;
 using Serilog;
 using SparkleNetCore;
@@ -28,8 +29,11 @@ namespace TelvaRia.DevApp
         [STAThread]
         static void Main(string[] args)
         {
+            // Avalonia 11 has no Start<TMainWindow>: the window is made once the app is set up and
+            // before its initialization completes, then the desktop lifetime runs it.
             BuildAvaloniaApp()
-                .Start<MainWindow>();
+                .AfterSetup(b => ((IClassicDesktopStyleApplicationLifetime)b.Instance!.ApplicationLifetime!).MainWindow = new MainWindow())
+                .StartWithClassicDesktopLifetime(args);
 
             Process.GetCurrentProcess().Kill();
         }
@@ -37,7 +41,7 @@ namespace TelvaRia.DevApp
 
         public static AppBuilder BuildAvaloniaApp()
         {
-            return AppBuilder.Configure<App>()
+            return AppBuilder.Configure<TelvaRia.App.App>()
                 .UsePlatformDetectCustom()
                 .UseReactiveUI()
                 .RegisterAppPlatformServices() //for desktop platforms only

@@ -1,3 +1,4 @@
+using TelvaRia.Core.Services.Tags.BuiltinReports;
 using Pelberia;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
@@ -34,8 +35,8 @@ public class FiltersAvailabilityService(
 
 	private FilterRefreshContext GetFilterContext() {
 		// Box score mode is detected by the selected reports set key equal to the
-		// CumulativeBoxScore enum name.
-		var isBoxScoreSelected = tagReportsStateProvider.ReportsSetSelected.GetCurrentOrDefault() == nameof(ReportsGridAggregateMode.CumulativeBoxScore); 
+		// cumulative box score report key.
+		var isBoxScoreSelected = tagReportsStateProvider.ReportsSetSelected.GetCurrentOrDefault() == CustomReportConstants.ReportKeys.CumulativeBoxScore; 
 		var currentView = applicationStateProvider.CurrentView.GetCurrentOrDefault();
 		// Views outside this list map to AppComponent.Null.
 		var currentComponent = currentView switch {

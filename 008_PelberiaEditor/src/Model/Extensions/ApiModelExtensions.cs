@@ -19,6 +19,13 @@ namespace Pelberia.Editor.Model.Extensions
 
     public static class ApiModelExtensions
     {
+        /// <summary>
+        /// A clip's sports value by key, as the sports content adapters cached it from the clip's
+        /// event data; null when the clip has none under that key.
+        /// </summary>
+        public static object GetSportsData(this CustomerClipState clip, string key)
+            => clip.EventDataCache.TryGetValue(key, out var value) ? value : null;
+
         public static IEnumerable<IAssetLookup> GetAssets(this CustomerEdit edit)
         {
             if (edit == null || edit.MediaSources == null)
@@ -64,10 +71,10 @@ namespace Pelberia.Editor.Model.Extensions
         public static bool IsCustomEdit(this EditType editType) => editType == EditType.Custom;
         public static bool IsCustomEdit(this EditType? editType) => editType?.IsCustomEdit() == true;
 
-        public static bool IsTeamSourceEdit(this EditType editType) => editType == EditType.Team;
+        public static bool IsTeamSourceEdit(this EditType editType) => editType == EditType.TeamSourceEdit;
         public static bool IsTeamSourceEdit(this EditType? editType) => editType?.IsTeamSourceEdit() == true;
 
-        public static bool IsSynergySourceEdit(this EditType editType) => editType == EditType.SynergySource;
+        public static bool IsSynergySourceEdit(this EditType editType) => editType == EditType.PelberiaSourceEdit;
         public static bool IsSynergySourceEdit(this EditType? editType) => editType?.IsSynergySourceEdit() == true;
 
         /// <summary>
@@ -75,7 +82,7 @@ namespace Pelberia.Editor.Model.Extensions
         /// </summary>
         public static bool UsesTimelineChronologicalPlaylistOrder(this EditType editType)
         {
-            return editType == EditType.SynergySource || editType == EditType.Team;
+            return editType == EditType.PelberiaSourceEdit || editType == EditType.TeamSourceEdit;
         }
 
         public static bool UsesTimelineChronologicalPlaylistOrder(this EditType? editType) =>
@@ -466,7 +473,7 @@ namespace Pelberia.Editor.Model.Extensions
         {
             // A duration event counts as completed only when both ends are set and the end is not
             // zero, so an open event with a zero end does not count.
-            var isCompletedDurationEvent = timing.DurationType == EventTimingDurationType.Duration && timing.StartTime is not null && timing.EndTime is not null && timing.EndTime != TimeSpan.Zero;
+            var isCompletedDurationEvent = timing.DurationType == EventTimingDurationType.DurationEvent && timing.StartTime is not null && timing.EndTime is not null && timing.EndTime != TimeSpan.Zero;
             return isCompletedDurationEvent;
         }
     }
