@@ -1,0 +1,124 @@
+using System.IdentityModel.Tokens.Jwt;
+using System.Net;
+using System.Net.Sockets;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Security.Claims;
+using System.Text;
+using Pelberia.Common.Security;
+using Pelberia.Security.IdentityServer;
+
+namespace Pelberia.Tests.Client;
+
+public class TokenRefreshTests
+{
+    // An identity server on this machine: discovery, an empty key set, and a token endpoint whose
+    // reply the test sets.
+    private sealed class LocalIdentityServer : IDisposable
+    {
+        private readonly HttpListener _listener = new();
+        public string Authority { get; }
+        public string TokenReply { get; set; }
+        public string LastGrant { get; private set; }
+
+        public LocalIdentityServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Authority = $"http://127.0.0.1:{port}";
+            _listener.Prefixes.Add(Authority + "/");
+            _listener.Start();
+            _ = Task.Run(Serve);
+        }
+
+        private async Task Serve()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = await _listener.GetContextAsync(); } catch { return; }
+                string body = context.Request.Url!.AbsolutePath switch
+                {
+                    "/.well-known/openid-configuration" => $$"""
+                        {"issuer":"{{Authority}}","jwks_uri":"{{Authority}}/jwks","token_endpoint":"{{Authority}}/token",
+                         "authorization_endpoint":"{{Authority}}/authorize","end_session_endpoint":"{{Authority}}/endsession"}
+                        """,
+                    "/jwks" => """{"keys":[]}""",
+                    _ => TokenReply,
+                };
+                if (context.Request.Url.AbsolutePath == "/token")
+                    LastGrant = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
+                var bytes = Encoding.UTF8.GetBytes(body);
+                context.Response.ContentType = "application/json";
+                await context.Response.OutputStream.WriteAsync(bytes);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose() => _listener.Close();
+    }
+
+    private sealed class Configuration(string authority) : IIdentityServerConfiguration
+    {
+        public string AuthorityUrl => authority;
+        public string RedirectUri => "http://127.0.0.1";
+        public string ClientId => "client";
+        public string ClientSecret => "secret";
+        public string Scopes => "openid api";
+        public int[] LoginListenerPorts => [0];
+        public int[] LogoutListenerPorts => [0];
+        public TimeSpan RefreshTokenThreshold => TimeSpan.FromMinutes(1);
+    }
+
+    private sealed class StoredToken : ITokenProvider
+    {
+        public string RefreshToken { get; set; }
+    }
+
+    private sealed class NoNotifications : IIdentityServerNotifications
+    {
+        public string InvalidResponse => "";
+        public string AccessDenied => "";
+        public string InvalidStateInResponse => "";
+        public string FailedToGetAccessToken => "";
+        public string ReturnToApp => "";
+        public string LogoutMessage => "";
+        public string BuildHtml(bool isError, string message) => message;
+    }
+
+    private sealed class AwakeSystem : ISystemService
+    {
+        public IObservable<Unit> Suspended => Observable.Never<Unit>();
+        public IObservable<Unit> Resumed => Observable.Never<Unit>();
+    }
+
+    private static string Reply(string refreshToken, params string[] scopes)
+    {
+        var accessToken = new JwtSecurityTokenHandler().WriteToken(
+            new JwtSecurityToken(claims: scopes.Select(s => new Claim("scope", s))));
+        return $$"""{"access_token":"{{accessToken}}","refresh_token":"{{refreshToken}}","expires_in":3600,"token_type":"Bearer"}""";
+    }
+
+    [Fact]
+    public async Task Stored_refresh_token_signs_in_and_is_rotated_but_a_token_missing_a_scope_is_refused()
+    {
+        using var server = new LocalIdentityServer { TokenReply = Reply("second", "openid", "api") };
+        var stored = new StoredToken { RefreshToken = "first" };
+        using var service = new ExternalBrowserIdentityServerService(
+            new Configuration(server.Authority), new NoNotifications(), stored, new AwakeSystem());
+
+        Assert.True(await service.Login(rememberMe: true));
+        Assert.Contains("refresh_token=first", server.LastGrant);
+        Assert.Equal("second", stored.RefreshToken);
+        var signedInToken = service.AccessToken;
+        Assert.NotNull(signedInToken);
+        Assert.True(service.AccessTokenExpiration > DateTimeOffset.Now.AddMinutes(50));
+
+        server.TokenReply = Reply("third", "openid");
+        Assert.False(await ((IAuthenticationService)service).Refresh());
+        Assert.Equal(signedInToken, service.AccessToken);
+        Assert.Equal("second", stored.RefreshToken);
+    }
+}
