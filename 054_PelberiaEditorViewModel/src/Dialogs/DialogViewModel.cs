@@ -18,11 +18,11 @@ namespace Pelberia.Editor.ViewModel.Dialogs;
 public partial class DialogViewModel : ReactiveViewModel, IAppActionTarget, IClosingAwareViewModel
 {
     /// <summary>
-    /// When UseKeyWhitelist is true, Escape is the only listed key.
+    /// When UseKeyWhitelist is true, leaving the dialog (Escape) is the only listed key.
     /// </summary>
     private static readonly ActionKeys[] _keysWhitelist =
     [
-        ActionKeys.Escape
+        ActionKeys.LeaveCurrentDialog
     ];
 
     private Task<bool> _closingTask;
@@ -188,7 +188,7 @@ public partial class DialogViewModel : ReactiveViewModel, IAppActionTarget, IClo
     /// </summary>
     public virtual bool Execute(ActionKeys action, HotKey key)
     {
-        if (action == ActionKeys.Escape && IsCloseableByEscape && CanClose())
+        if (action == ActionKeys.LeaveCurrentDialog && IsCloseableByEscape && CanClose())
         {
             return CloseCommand.ExecuteIfCan();
         }
