@@ -46,4 +46,9 @@ public abstract class OptionsBase<T> : ICloneable where T : OptionsBase<T>, new(
         action(copy);
         return copy;
     }
+
+    /// <summary>
+    /// Whether the copy made with the action equals these options, by the group's Equals.
+    /// </summary>
+    public bool EqualsWith(Action<T> action) => Equals(With(action));
 }

@@ -27,8 +27,6 @@ public static class ShapeConfigExtensions
 
     public static IShapeActionConfiguration? ActionConfiguration(this IWithShapeConfiguration shape) => shape?.Configuration as IShapeActionConfiguration;
 
-    public static ILineBaseShapeConfiguration? LineBaseShapeConfiguration(this IWithShapeConfiguration shape) => shape?.Configuration as ILineBaseShapeConfiguration;
-
     public static ITextBoxConfiguration? TextBoxConfiguration(this IWithShapeConfiguration shape) => shape?.Configuration as ITextBoxConfiguration;
 
     public static IExtendedShapeConfiguration? ExtendedConfiguration(this IWithShapeConfiguration shape) => shape?.Configuration as IExtendedShapeConfiguration;
