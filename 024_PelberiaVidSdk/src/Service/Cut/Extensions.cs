@@ -49,7 +49,7 @@ namespace Pelberia.Vid.Sdk.Service.Cut
         /// only before a quote or at the end, and each embedded quote gets one more backslash.
         /// Example: a\"b becomes "a\\\"b". Null becomes "".
         /// </summary>
-        private static string QuoteArgument(string value)
+        internal static string QuoteArgument(string value)
         {
             var sb = new StringBuilder("\"");
             var backslashes = 0;

@@ -3,12 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
 using Pelberia.Vid.Sdk.Model.Common;
 using Pelberia.Vid.Sdk.Model.Encode;
 using Pelberia.Vid.Sdk.Service.Common;
+using static Pelberia.Vid.Sdk.Service.Cut.Extensions;
 
 namespace Pelberia.Vid.Sdk.Service.Encode
 {
@@ -101,14 +101,5 @@ namespace Pelberia.Vid.Sdk.Service.Encode
             FieldType.Enum => field.EnumType.FindValueByNumber(Convert.ToInt32(value))?.Name.ToLowerInvariant() ?? value.ToString(),
             _ => Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture),
         };
-
-        private static string QuoteArgument(string value)
-        {
-            // Backslashes before a quote are doubled and the quote escaped; trailing backslashes
-            // are doubled so they do not escape the closing quote.
-            var escaped = Regex.Replace(value ?? string.Empty, @"(\\*)""", "$1$1\\\"");
-            escaped = Regex.Replace(escaped, @"(\\+)$", "$1$1");
-            return "\"" + escaped + "\"";
-        }
     }
 }
