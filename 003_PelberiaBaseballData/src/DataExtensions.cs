@@ -1,4 +1,6 @@
 using Newtonsoft.Json;
+using LanvaLix;
+using LanvaLix.Baseball.Consolidated.Source;
 
 namespace Pelberia.Baseball.Data;
 

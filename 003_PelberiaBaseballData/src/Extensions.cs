@@ -1,4 +1,16 @@
 using Pelberia.Baseball.Data.Contracts;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using LanvaLix;
+using LanvaLix.Annotation;
+using LanvaLix.Assets;
+using LanvaLix.Baseball;
+using LanvaLix.Baseball.Practice;
+using LanvaLix.Sport;
+using LanvaLix.Sport.Baseball;
+using DatabaseEventType = Pelberia.Baseball.Model.Games.DatabaseEventType;
+using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
+using GameLogStatus = Pelberia.Baseball.Model.Games.GameLogStatus;
 
 // ReSharper disable ArrangeModifiersOrder
 
@@ -336,10 +348,12 @@ public static partial class Extensions
     {
         return source switch
         {
-            LanvaLix.Baseball.Consolidated.Source.Position.PitchingLeverage => FieldPosition.Bench,
-            LanvaLix.Baseball.Consolidated.Source.Position.HittingLeverage => FieldPosition.Unspecified,
-            LanvaLix.Baseball.Consolidated.Source.Position.Unspecified => FieldPosition.Unspecified,
-            LanvaLix.Baseball.Consolidated.Source.Position.Unspecific => FieldPosition.Unspecified,
+            LanvaLix.Baseball.Consolidated.Source.Position.Batter => FieldPosition.Unknown,
+            LanvaLix.Baseball.Consolidated.Source.Position.Unknown => FieldPosition.Unknown,
+            LanvaLix.Baseball.Consolidated.Source.Position.DefaultPosition => FieldPosition.Unknown,
+            LanvaLix.Baseball.Consolidated.Source.Position.None => FieldPosition.None,
+            LanvaLix.Baseball.Consolidated.Source.Position.DesignatedPlayer => FieldPosition.DesignatedPlayer,
+            LanvaLix.Baseball.Consolidated.Source.Position.ExtraHitter => FieldPosition.ExtraHitter,
             _ => (FieldPosition)source
         };
     }

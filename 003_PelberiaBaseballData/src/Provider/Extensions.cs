@@ -5,39 +5,14 @@ using Pelberia.Baseball.DataContracts;
 using Pelberia.Client;
 using Pelberia.Client.Web;
 using Pelberia.Common;
-using Pelberia.Common.Exceptions;
-using Pelberia.Common.Reporting;
 using Pelberia.Common.Security;
-using Pelberia.Extensions.Http.Client;
-using Pelberia.Extensions.Http.Client.PollyPolicies;
-using Pelberia.Infrastructure.Model;
-using LanvaLix; using LanvaLix.AccountControl; using LanvaLix.Analytics; using LanvaLix.Analytics.Injuries; using LanvaLix.Annotation; using LanvaLix.Annotation.Query; using LanvaLix.Assets; using LanvaLix.Attributes; using LanvaLix.Baseball; using LanvaLix.Baseball.Common; using LanvaLix.Baseball.DataContext; using LanvaLix.Baseball.DataContext.LineSignals; using LanvaLix.Baseball.DataContext.Tags; using LanvaLix.Baseball.DataExport; using LanvaLix.Baseball.DataImport; using LanvaLix.Baseball.GameGenieOptions; using LanvaLix.Baseball.Games; using LanvaLix.Baseball.Games.BallInPlayZones; using LanvaLix.Baseball.Games.PitchZones; using LanvaLix.Baseball.Practice; using LanvaLix.Baseball.Team; using LanvaLix.Baseball.Video; using LanvaLix.Configuration.Query; using LanvaLix.Dashboard; using LanvaLix.Filters; using LanvaLix.Flowsheet; using LanvaLix.Notes; using LanvaLix.Notification; using LanvaLix.Operations; using LanvaLix.Physical; using LanvaLix.RulesManagment; using LanvaLix.Security; using LanvaLix.Security.Control; using LanvaLix.Security.Control.Device; using LanvaLix.Security.Preflight; using LanvaLix.Security.Query; using Pelberia.Model.Data;
-using Pelberia.Model.Data.Configuration;
-using Pelberia.Model.Data.Entities;
-using Pelberia.Model.Data.Entities.Query;
-using Pelberia.Model.Data.Query;
-using Pelberia.Security.Http.Client;
-using System.Extensions;
-using Pelberia.Job.Model;
+using LanvaLix; using LanvaLix.Annotation; using LanvaLix.Assets; using LanvaLix.Baseball; using LanvaLix.Baseball.Practice; using LanvaLix.Notification; using LanvaLix.Operations; using LanvaLix.Security;
 using JetBrains.Annotations;
-using LanvaLix.Configuration;
 using LanvaLix.Config;
-using LanvaLix.Stats.Calculations;
-using LanvaLix.Stats.Scouting;
-using LanvaLix.Stats.Utility;
-using LanvaLix.Vendor;
-using LanvaLix.DataLog;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using Pelberia.Api.Stats.Calculations;
-using Pelberia.Diagnostics.Contracts.Tracing;
-using LanvaLix.DataTranslation;
-using LanvaLix.Stats;
-using LanvaLix.Vendor.Integrations;
 
 namespace Pelberia.Baseball.Data.Provider;
-
-using QueryCommandResult = QueryCommandResult<APIConfigurationQuery>;
 
 /// <summary>
 /// Convenience wrappers over the provider contracts: retry confirmation, single-id lookups, and
@@ -53,8 +28,9 @@ public static partial class Extensions
     public static IDisposable RegisterRetryQueryConfirmation(this IBaseballDataProvider dataProvider,
         IAuthenticationService authService, Func<CancellationToken, Task<bool>> confirm)
     {
-        return dataProvider.RegisterRetryQueryConfirmation(async x =>
+        return dataProvider.RegisterRetryQueryConfirmation(async y =>
         {
+            var x = (e: y.ex, online: y.ping, cancel: y.cancellation);
             // && binds tighter than ||. Any mode other than ForcedOnline gives null, as does an
             // online failure while the access token is being refreshed after waking from sleep.
             if (dataProvider.Mode != OfflineDataMode.ForcedOnline || x.online && authService.IsRefreshingAccessTokenAfterWakeUpFromSleep)

@@ -94,11 +94,11 @@ namespace Pelberia.Baseball.Data.Provider
         void InitializeLocalDatabase(string userId, string username, bool setOfflineMode);
 
         /// <summary>
-        /// The callback gets the exception, a retry flag and a cancellation token. It answers with
+        /// The callback gets the exception, a ping flag and a cancellation token. It answers with
         /// a nullable bool, which allows three replies. Keep the returned IDisposable; it is the
         /// only handle given back.
         /// </summary>
         IDisposable RegisterRetryQueryConfirmation(
-            Func<(Exception exception, bool isRetry, CancellationToken cancellation), Task<bool?>> confirmation);
+            Func<(Exception? ex, bool ping, CancellationToken cancellation), Task<bool?>> confirmation);
     }
 }

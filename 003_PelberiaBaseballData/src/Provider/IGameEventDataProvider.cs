@@ -38,10 +38,10 @@ namespace Pelberia.Baseball.Data.Provider
         Task Insert(IEnumerable<BaseballEventEntity> events, bool noQaMode);
 
         /// <summary>
-        /// Phase defaults to None when the caller does not state which logging phase the update
+        /// Phase defaults to Unknown when the caller does not state which logging phase the update
         /// belongs to.
         /// </summary>
-        Task Update(IEnumerable<BaseballEventEntity> events, bool noQaMode, LoggingPhase phase = LoggingPhase.None);
+        Task Update(IEnumerable<BaseballEventEntity> events, bool noQaMode, LoggingPhase phase = LoggingPhase.Unknown);
 
         Task DeleteById(IEnumerable<string> eventIds, bool noQaMode);
 
@@ -62,6 +62,6 @@ namespace Pelberia.Baseball.Data.Provider
         /// Combines inserts, updates and deletes in one call; deletions are grouped by game id as
         /// in Delete.
         /// </summary>
-        Task Save(IEnumerable<BaseballEventEntity> eventsToInsert, IEnumerable<BaseballEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId, bool noQaMode, LoggingPhase phase = LoggingPhase.None);
+        Task Save(IEnumerable<BaseballEventEntity> eventsToInsert, IEnumerable<BaseballEventEntity> eventsToUpdate, IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId, bool noQaMode, LoggingPhase phase = LoggingPhase.Unknown);
     }
 }

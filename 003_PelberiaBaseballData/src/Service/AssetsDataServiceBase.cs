@@ -9,7 +9,6 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using LanvaLix.Assets;
 using LanvaLix.Baseball;
-using LanvaLix.Baseball.Video;
 using LanvaLix.Sport.Baseball;
 
 namespace Pelberia.Baseball.Data.Service
@@ -103,6 +102,31 @@ namespace Pelberia.Baseball.Data.Service
                         primaryClip = false;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Looks the local raw video files of the given assets up and sets them on the event assets.
+        /// </summary>
+        public async Task UpdateLocalRawVideoFileAssets(IEnumerable<VideoAsset> eventAssets, IEnumerable<string> assetIds, CancellationToken cancellationToken)
+        {
+            var localRawVideoFiles = await _dataProvider.Video.GetLocalRawVideoFiles(assetIds, cancellationToken);
+            UpdateLocalRawVideoFileAssets(eventAssets, localRawVideoFiles);
+        }
+
+        /// <summary>
+        /// The local raw video files of a game or session by asset id. A failed lookup gives null,
+        /// unless the files are mandatory: then the error is passed on.
+        /// </summary>
+        public async Task<IReadOnlyDictionary<string, string>> TryGetLocalRawVideoFiles(string aggRootId, AggregateRootType rootType, bool mandatory = false, CancellationToken cancellation = default)
+        {
+            try
+            {
+                return await _dataProvider.Video.GetLocalRawVideoFiles(aggRootId, rootType, cancellation);
+            }
+            catch (Exception) when (!mandatory && !cancellation.IsCancellationRequested)
+            {
+                return null;
             }
         }
 

@@ -8,8 +8,8 @@ using LanvaLix.Baseball;
 namespace Pelberia.Baseball.Data.Service
 {
     /// <summary>
-    /// No-op implementation: both lookups complete with a null content group, and saving completes
-    /// without doing anything.
+    /// No-op implementation: both lookups complete with a null content group, saving and the local
+    /// raw video updates complete without doing anything, and no local raw video files are found.
     /// </summary>
     public class FakeAssetsDataServiceBase : IAssetsDataServiceBase
     {
@@ -24,5 +24,17 @@ namespace Pelberia.Baseball.Data.Service
             Task.FromResult((ContentGroup)null!);
 
         public Task SaveContentGroup(ContentGroup contentGroup) => Task.CompletedTask;
+
+        public void UpdateLocalRawVideoFileAssets(IEnumerable<VideoAsset> videoAssets,
+            IReadOnlyDictionary<string, string> localRawVideoFiles)
+        {
+        }
+
+        public Task UpdateLocalRawVideoFileAssets(IEnumerable<VideoAsset> eventAssets, IEnumerable<string> assetIds,
+            CancellationToken cancellationToken) => Task.CompletedTask;
+
+        public Task<IReadOnlyDictionary<string, string>> TryGetLocalRawVideoFiles(string aggRootId,
+            AggregateRootType rootType, bool mandatory = false, CancellationToken cancellation = default) =>
+            Task.FromResult<IReadOnlyDictionary<string, string>>(null);
     }
 }

@@ -177,6 +177,14 @@ namespace Pelberia.Baseball.Data.Service
                 cancellation: cancellation);
         }
 
+        public Task<(string JsonData, int EventCount)> ExportGameEventsAsJson(string baseUrl, Game game, string accessToken, CancellationToken cancellation = default)
+        {
+            if (game == null)
+                throw new ArgumentNullException(nameof(game));
+
+            return _dataProvider.GameEvents.GetGameEventsAsJson(baseUrl, game.Id, Datasource.Pelberia, accessToken, game.IsBaseball(), cancellation);
+        }
+
         public async Task<IEnumerable<IEventEntity>> GetGameEventsForCsvExport(Game game, CancellationToken cancellation = default)
         {
             if (game == null)
@@ -298,7 +306,7 @@ namespace Pelberia.Baseball.Data.Service
             // Local raw video files are looked up only for LiveTrack. The completed null task for
             // other sources keeps .Result valid below.
             var dbAssetsTask = dataSource == DataSourceType.LiveTrack
-                ? AssetsDataServiceBase.TryGetLocalRawVideoFiles(gameId, AggregateRootType.Game, ignoreCredentials: false, cancellation: cancellation)
+                ? AssetsDataServiceBase.TryGetLocalRawVideoFiles(gameId, AggregateRootType.Game, mandatory: false, cancellation: cancellation)
                 : Task.FromResult<IReadOnlyDictionary<string, string>>(null);
 
             tasks.Add(dbAssetsTask);

@@ -39,7 +39,7 @@ public interface IGamesDataServiceBase
     /// <summary>
     /// Returns a string and a count; the export is sent to baseUrl using accessToken.
     /// </summary>
-    Task<(String, Int32)> ExportGameEventsAsJson(String baseUrl, Game game, String accessToken, CancellationToken cancellation = default);
+    Task<(String JsonData, Int32 EventCount)> ExportGameEventsAsJson(String baseUrl, Game game, String accessToken, CancellationToken cancellation = default);
     
     /// <summary>
     /// Returns event entities for the caller to write as CSV.

@@ -49,7 +49,7 @@ public interface IPracticeSessionsDataServiceBase
     /// <summary>
     /// Returns a string and a count, like the game export.
     /// </summary>
-    Task<(String, Int32)> ExportPracticeSessionEventsAsJson(String baseUrl, PracticeSession session, String accessToken, CancellationToken cancellation = default);
+    Task<(String JsonData, Int32 EventCount)> ExportPracticeSessionEventsAsJson(String baseUrl, PracticeSession session, String accessToken, CancellationToken cancellation = default);
     
     Task<IEnumerable<IEventEntity>> GetPracticeSessionEventsForCsvExport(PracticeSession session, CancellationToken cancellation = default);
 }

@@ -338,6 +338,13 @@ public partial class PracticeSessionsDataServiceBase : IPracticeSessionsDataServ
     
     #endregion
     
+    public Task<(string JsonData, int EventCount)> ExportPracticeSessionEventsAsJson(string baseUrl, ModelPracticeSession session, string accessToken, CancellationToken cancellation = default)
+    {
+        ArgumentNullException.ThrowIfNull(session, nameof(session));
+
+        return DataProvider.PracticeSessionEvents.GetPracticeSessionEventsAsJson(baseUrl, session.Id.Id, Datasource.PracticeEvent, accessToken, session.IsBaseball(), cancellation);
+    }
+
     public async Task<IEnumerable<IEventEntity>> GetPracticeSessionEventsForCsvExport(ModelPracticeSession session, CancellationToken cancellation = default)
     {
         ArgumentNullException.ThrowIfNull(session, nameof(session));

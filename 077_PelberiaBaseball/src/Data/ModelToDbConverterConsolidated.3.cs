@@ -4,7 +4,6 @@ using System.Linq;
 using Pelberia.Baseball.Model.Games; 
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
-using LanvaLix.Baseball.Responses;
 using Pelberia.Baseball.Model;
 using BuntType = Pelberia.Baseball.Model.Games.BuntType;
 using RunType = Pelberia.Baseball.Model.Games.RunType;

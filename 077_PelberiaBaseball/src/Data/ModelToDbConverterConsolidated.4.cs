@@ -4,7 +4,6 @@ using Pelberia.Common;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
-using LanvaLix.Baseball.Game;
 using LanvaLix.Sport;
 using System;
 using System.Collections;

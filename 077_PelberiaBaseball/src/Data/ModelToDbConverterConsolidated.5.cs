@@ -11,7 +11,6 @@ using Pelberia.Baseball.Model.Games;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
-using LanvaLix.Baseball.MatchStatBook;
 using LanvaLix.Baseball.Practice;
 using Pitch = Pelberia.Baseball.Model.Games.Pitch;
 

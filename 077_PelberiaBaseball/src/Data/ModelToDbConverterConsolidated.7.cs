@@ -9,26 +9,13 @@ using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
-using Pelberia.Common.Extensions.Linq;
 using Pelberia.Logger;
-using Pelberia.Model;
 using LanvaLix;
 using LanvaLix.Assets;
-using LanvaLix.Baseball.Competition;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
-using LanvaLix.Baseball.Source;
-using LanvaLix.Games;
-using LanvaLix.Indexers;
-using LanvaLix.Pdb;
-using LanvaLix.Practice;
 using LanvaLix.Sport.Baseball;
-using LanvaLix.Sport.Consolidated;
-using LanvaLix.Sport.Games;
-using LanvaLix.Sport.Templates;
-using LanvaLix.Stats;
-using LanvaLix.Stats.Consolidated;
 
 #endregion
 
@@ -36,7 +23,6 @@ namespace Pelberia.Baseball.Data
 {
     #region Using Directives
 
-    using LanvaLix.Assets.Consolidated;
 
     #endregion
 
