@@ -2,6 +2,8 @@ using System;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading;
+using Microsoft.Extensions.Configuration;
 using System.Threading.Tasks;
 using Serilog.Sinks.Http;
 
@@ -44,6 +46,23 @@ namespace Pelberia.Baseball.Security
             // on this HttpClient.
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _authService.Value.AccessToken);
             return await _httpClient.PostAsync(requestUri, content);
+        }
+
+        /// <summary>
+        /// Nothing to read from the sink's configuration: the address comes with each post.
+        /// </summary>
+        public void Configure(IConfiguration configuration)
+        {
+        }
+
+        /// <summary>
+        /// The sink's batch body as a stream: posted as JSON under the same offline and token rules.
+        /// </summary>
+        public Task<HttpResponseMessage> PostAsync(string requestUri, System.IO.Stream contentStream, CancellationToken cancellationToken)
+        {
+            var content = new StreamContent(contentStream);
+            content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+            return PostAsync(requestUri, content);
         }
 
         public void Dispose()

@@ -8,6 +8,7 @@ using Pelberia.Baseball.Data;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Games.Video;
 using Pelberia.Common;
 using Pelberia.Logger;
 using LanvaLix;

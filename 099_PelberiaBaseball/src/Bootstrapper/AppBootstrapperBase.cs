@@ -35,7 +35,6 @@ using Serilog.Events;
 using Serilog.Formatting;
 using Serilog.Sinks.Http;
 using Serilog.Sinks.LogstashHttp;
-using static Pelberia.Baseball.App.ApplicationControllerExtensions;
 using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 
 namespace Pelberia.Baseball.Bootstrapper;
@@ -112,7 +111,7 @@ public abstract class AppBootstrapperBase
 
     #region Logging
 
-    internal static ILogger InitializeLogging(bool isBaseball, string logstashUrl = null)
+    internal static Serilog.ILogger InitializeLogging(bool isBaseball, string logstashUrl = null)
     {
         var entryAssemblyName = Assembly.GetEntryAssembly().GetName();
         var osVersion = GetOSVersion();

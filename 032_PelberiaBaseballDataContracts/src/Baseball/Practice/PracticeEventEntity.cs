@@ -20,10 +20,10 @@ namespace Pelberia.Baseball.DataContracts.Baseball.Practice
 		/// </summary>
 		public override string PitchSwingResult => Pitch?.SwingResult == SwingResult.Bip ? null : Pitch?.SwingResult.ToString();
 		/// <summary>
-		/// Only Strike and Ball are passed through as text; every other execution value, or no
+		/// Only Success and Miss are passed through as text; every other execution value, or no
 		/// pitch, becomes null.
 		/// </summary>
-		public override string PitchPitchExecution => Pitch?.PitchExecution is PitchExecution.Strike or PitchExecution.Ball ? Pitch.PitchExecution.ToString() : null;
+		public override string PitchPitchExecution => Pitch?.PitchExecution is PitchExecution.Success or PitchExecution.Miss ? Pitch.PitchExecution.ToString() : null;
 		/// <summary>
 		/// Comma-joined zones, e.g. "4,5"; a null or empty zone list gives null rather than an
 		/// empty string.
