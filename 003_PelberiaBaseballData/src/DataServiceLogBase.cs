@@ -23,6 +23,30 @@ namespace Pelberia.Baseball.Data
         }
 
         /// <summary>
+        /// Runs the data action and logs how long it took, or its error, under the action's name
+        /// with the message template and its arguments; the error is passed on.
+        /// </summary>
+        public static async Task<T> LogDataAction<T>(Func<Task<T>> action,
+            [CallerMemberName] String dataAction = null, String messageTemplate = "", params Object[] args)
+        {
+            var logArgs = ProcessArgs(args);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            try
+            {
+                var result = await action();
+                _thisType.LogInformation("Data", $"{dataAction} done in {{ElapsedMs}} ms. {messageTemplate}",
+                    logArgs.Prepend(watch.ElapsedMilliseconds).ToArray());
+                return result;
+            }
+            catch (Exception ex)
+            {
+                _thisType.LogError("Data", ex, $"{dataAction} failed after {{ElapsedMs}} ms. {messageTemplate}",
+                    logArgs.Prepend(watch.ElapsedMilliseconds).ToArray());
+                throw;
+            }
+        }
+
+        /// <summary>
         /// Arguments are turned into strings up front. Exceptions are kept as objects, and a
         /// ToString that throws becomes a message instead of propagating.
         /// </summary>

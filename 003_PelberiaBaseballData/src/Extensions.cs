@@ -44,7 +44,7 @@ public static partial class Extensions
     public static Task<IEnumerable<Asset>> GetBySession(this Provider.IAssetDataProvider @this,
         IEnumerable<String> sessionIds, CancellationToken cancellation = default)
     {
-        return @this.GetByAggRoot(sessionIds.Select(sessionId => (sessionId, AggregateRootType.Session)),
+        return @this.GetByAggRoot(sessionIds.Select(sessionId => (sessionId, AggregateRootType.PracticeSession)),
             cancellation);
     }
 
@@ -66,7 +66,7 @@ public static partial class Extensions
     public static Task<IEnumerable<Asset>> GetBySession(this Provider.IAssetDataProvider @this,
         String sessionId, CancellationToken cancellation = default)
     {
-        return @this.GetByAggRoot(new[] { (sessionId, AggregateRootType.Session) }, cancellation);
+        return @this.GetByAggRoot(new[] { (sessionId, AggregateRootType.PracticeSession) }, cancellation);
     }
     
     public static async Task<ContentGroup> GetById(this Provider.IContentGroupDataProvider @this,
@@ -86,7 +86,7 @@ public static partial class Extensions
         return rootType switch
         {
             AggregateRootType.Game => @this.GetByGame([aggRootId], cancellation),
-            AggregateRootType.Session => @this.GetBySession([aggRootId], cancellation),
+            AggregateRootType.PracticeSession => @this.GetBySession([aggRootId], cancellation),
             _ => throw new NotSupportedException<AggregateRootType>(rootType)
         };
     }
@@ -277,7 +277,7 @@ public static partial class Extensions
 
     private static Boolean IsLogged(this GameStatus status)
     {
-        return status == GameStatus.Completed;
+        return status is GameStatus.Final or GameStatus.CompletedEarly or GameStatus.GameOver;
     }
 
     internal static Boolean IsLogged(this BaseballGame game)
@@ -293,7 +293,9 @@ public static partial class Extensions
     {
         switch (status)
         {
-            case GameStatus.Completed:
+            case GameStatus.Final:
+            case GameStatus.CompletedEarly:
+            case GameStatus.GameOver:
             case GameStatus.InProgress:
                 return false;
             default:
@@ -314,7 +316,7 @@ public static partial class Extensions
         return status switch
         {
             GameLogStatus.None => false,
-            GameLogStatus.Upcoming => game.IsUpComing(),
+            GameLogStatus.UpComing => game.IsUpComing(),
             GameLogStatus.InProgress => game.IsInProgress(),
             GameLogStatus.Logged => game.IsLogged(),
             _ => throw new NotSupportedException<GameLogStatus>(status)
@@ -324,20 +326,21 @@ public static partial class Extensions
     #endregion
 
     /// <summary>
-    /// Only batter and pitcher pitches are mapped. Every other event type becomes Unknown.
+    /// Actions and initial plate appearance movements are mapped to their own kinds. Every other
+    /// event type is an at-bat event.
     /// </summary>
     public static DatabaseEventType GetDatabaseEventType(this PracticeEventEntity dbEvent)
     {
 
         switch (dbEvent.EventType)
         {
-            case LanvaLix.Baseball.Consolidated.Source.EventType.BatterPitch:
-                return DatabaseEventType.BatterReps;
-            case LanvaLix.Baseball.Consolidated.Source.EventType.PitcherPitch:
-                return DatabaseEventType.PitcherReps;
+            case LanvaLix.Baseball.Consolidated.Source.EventType.Action:
+                return DatabaseEventType.Action;
+            case LanvaLix.Baseball.Consolidated.Source.EventType.InitialPlateAppearanceMovements:
+                return DatabaseEventType.InitialPlateAppearance;
         }
 
-        return DatabaseEventType.Unknown;
+        return DatabaseEventType.AtBatEvent;
     }
 
     /// <summary>

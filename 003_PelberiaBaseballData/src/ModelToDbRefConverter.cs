@@ -22,10 +22,10 @@ namespace Pelberia.Baseball.Data
             if (game == null) return null;
 
             // We will not save the AwayTeamRef in our practice games for right now to avoid issues with teamroster retrieval when new Practices are created, or teamroster is being changed.
-            var isPracticeGameWithNoAwayTeam = game is PracticeSession && !game.IsPracticeSessionOfType(PracticeSessionType.TeamPlayerStats);
+            var isPracticeGameWithNoAwayTeam = game is PracticeSession && !game.IsPracticeSessionOfType(PracticeSessionType.SimGame);
 
-            // Away team is left null only for practice sessions whose type is not TeamPlayerStats;
-            // ordinary games and TeamPlayerStats practices always carry both teams.
+            // Away team is left null only for practice sessions whose type is not SimGame;
+            // ordinary games and simulated games between two teams always carry both teams.
             return new _BaseballGameRefModel
             {
                 Id = game.Id.Id,
@@ -162,7 +162,7 @@ namespace Pelberia.Baseball.Data
                     Username = user.Username,
 
                     // Team
-                    Team = new _MonikerRefModel
+                    Team = new _TeamRefModel
                     {
                         Id = user.TeamId.Id,
                         Iid = user.TeamId.Iid,

@@ -7,6 +7,10 @@ namespace Pelberia.Baseball.Data
     {
         None,
         ForcedOnline,
-        ForcedOffline
+        ForcedOffline,
+        Auto,
+        Local,
+        Offline,
+        Online
     }
 }

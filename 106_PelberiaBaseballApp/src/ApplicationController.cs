@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Baseball.Data;
@@ -82,11 +83,11 @@ public sealed class ApplicationController : ApplicationControllerBase, IApplicat
             return;
         }
 
-        NextAppOfflineState(exited: false, ready: true, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
-            ApplicationStateChangeReason.GoOfflineStarted);
+        NextAppOfflineState(offline: false, switchingToOffline: true,
+            reason: ApplicationStateChangeReason.SwitchingToOffline);
         await ConfigureDataProvider(State.Current.User, true);
-        NextAppOfflineState(exited: true, ready: false, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
-            ApplicationStateChangeReason.GoOfflineCompleted);
+        NextAppOfflineState(offline: true,
+            reason: ApplicationStateChangeReason.SwitchedToOffline);
     }
 
     private async Task SwitchToCloud()
@@ -96,20 +97,20 @@ public sealed class ApplicationController : ApplicationControllerBase, IApplicat
             return;
         }
 
-        NextAppOfflineState(exited: true, ready: false, connecting: true, logInStarted: false, logInStatus: null, logInCancelled: false,
-            ApplicationStateChangeReason.GoOnlineStarted);
+        NextAppOfflineState(offline: true, switchingToCloud: true,
+            reason: ApplicationStateChangeReason.SwitchingToCloud);
 
         User user;
         try
         {
-            // Going online requires a fresh sign-in; any failure reports GoOnlineFailed and leaves
+            // Going online requires a fresh sign-in; any failure reports SwitchToCloudFailed and leaves
             // the client offline with the data source unchanged.
             user = await LogInToGoOnline();
         }
         catch
         {
-            NextAppOfflineState(exited: true, ready: false, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
-                ApplicationStateChangeReason.GoOnlineFailed);
+            NextAppOfflineState(offline: true,
+                reason: ApplicationStateChangeReason.SwitchToCloudFailed);
             return;
         }
 
@@ -117,8 +118,8 @@ public sealed class ApplicationController : ApplicationControllerBase, IApplicat
         // login is tracked only after that succeeds.
         await ConfigureDataProvider(user, false);
         TelemetryAuthEvents.TrackLogin();
-        NextAppOfflineState(exited: false, ready: false, connecting: false, logInStarted: false, logInStatus: null, logInCancelled: false,
-            ApplicationStateChangeReason.GoOnlineCompleted);
+        NextAppOfflineState(offline: false,
+            reason: ApplicationStateChangeReason.SwitchedToCloud);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ using LanvaLix.Baseball;
 using LanvaLix.Baseball.Practice;
 using LanvaLix.Sport;
 using LanvaLix.Sport.Baseball;
-using PracticeSession = Pelberia.Baseball.Model.Practice.PracticeSession;
+using PracticeSession = LanvaLix.Baseball.Practice.PracticeSession;
 using PracticeSessionType = Pelberia.Baseball.Model.Practice.PracticeSessionType;
 
 namespace Pelberia.Baseball.Data.Fake

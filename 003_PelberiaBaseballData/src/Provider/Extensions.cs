@@ -31,9 +31,9 @@ public static partial class Extensions
         return dataProvider.RegisterRetryQueryConfirmation(async y =>
         {
             var x = (e: y.ex, online: y.ping, cancel: y.cancellation);
-            // && binds tighter than ||. Any mode other than ForcedOnline gives null, as does an
+            // && binds tighter than ||. Any mode other than Online gives null, as does an
             // online failure while the access token is being refreshed after waking from sleep.
-            if (dataProvider.Mode != OfflineDataMode.ForcedOnline || x.online && authService.IsRefreshingAccessTokenAfterWakeUpFromSleep)
+            if (dataProvider.Mode != OfflineDataMode.Online || x.online && authService.IsRefreshingAccessTokenAfterWakeUpFromSleep)
                 return null;
 
             // An unauthorized error while an access token is still held is retried automatically.

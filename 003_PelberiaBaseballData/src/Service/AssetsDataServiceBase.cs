@@ -45,7 +45,7 @@ namespace Pelberia.Baseball.Data.Service
 
             // Only the newest content group by Date is returned, and null when the game has none.
             // A null collection from the provider would throw here.
-            var contentGroups = await _dataProvider.ContentGroups.GetByGame(gameId, cancellationToken);
+            var contentGroups = await _dataProvider.ContentGroups.GetByGame([gameId], cancellationToken);
 
             // find the highest timestamp
             return contentGroups.OrderByDescending(cg => cg.Date).FirstOrDefault();
@@ -65,7 +65,7 @@ namespace Pelberia.Baseball.Data.Service
             }
 
             // Same rule as for games: the newest group by Date, or null when the session has none.
-            var contentGroups = await _dataProvider.ContentGroups.GetBySession(sessionId, cancellationToken);
+            var contentGroups = await _dataProvider.ContentGroups.GetBySession([sessionId], cancellationToken);
 
             // find the highest timestamp
             return contentGroups.OrderByDescending(cg => cg.Date).FirstOrDefault();
@@ -135,11 +135,11 @@ namespace Pelberia.Baseball.Data.Service
         /// </summary>
         /// <param name="contentGroup">Content group to save</param>
         /// <returns>Task</returns>
-        public Task SaveContentGroup(ContentGroup contentGroup) => _dataProvider.ContentGroups.Update(contentGroup);
+        public Task SaveContentGroup(ContentGroup contentGroup) => _dataProvider.ContentGroups.Update([contentGroup]);
 
         /// <summary>
-        /// Only Client users fetch assets from the provider. The coding and generation roles get an
-        /// empty list, and any other role throws. CurrentUser must be set before this call.
+        /// Customers and administrators fetch assets from the provider. Internal loggers get an
+        /// empty list, and a user without a role throws. CurrentUser must be set before this call.
         /// </summary>
         public virtual async Task<IReadOnlyList<VideoAsset>> GetAssetsByGame(Game game, CancellationToken cancellation = default)
         {
@@ -147,8 +147,8 @@ namespace Pelberia.Baseball.Data.Service
 
             var assetsTask = CurrentUser.Role switch
             {
-                UserRole.Client => _dataProvider.Video.GetVideoAssets(game, cancellation),
-                UserRole.Coding or UserRole.AssetGeneration or UserRole.CoderLeague => Task.FromResult(Enumerable.Empty<VideoAsset>()),
+                UserRole.ExternalCustomer or UserRole.Administrator or UserRole.NonQaAdministrator or UserRole.SuperUser or UserRole.SystemAdmin => _dataProvider.Video.GetVideoAssets(game, cancellation),
+                UserRole.InternalLogger => Task.FromResult(Enumerable.Empty<VideoAsset>()),
                 _ => throw new NotSupportedException<UserRole>(CurrentUser.Role)
             };
 
@@ -165,12 +165,12 @@ namespace Pelberia.Baseball.Data.Service
             return new VideoAsset(
                    game: game,
                    assetId: asset.AssetId,
-                   length: asset.Length,
-                   angle: new VideoAngle(
+                   assetDuration: asset.Length,
+                   angle: new Pelberia.Baseball.Model.Games.VideoAngle(
                        id: new EntityId(((LanvaLix.DocumentRef)asset.Angle).Id, ((LanvaLix.DocumentRef)asset.Angle).Iid),
                        name: asset.Angle.Name,
                        angle: VideoAngles.GetEnum(asset.Angle.Name)),
-                   path: null)
+                   localRawVideoFilePath: null)
             {
                 Title = asset.Name
             };

@@ -45,7 +45,7 @@ public abstract class SportDataServiceBase : ISportDataServiceBase
         // in every sport-scoped method below.
         var sportId = isBaseball ? "570aaedc46c5d11de0f8c0bd" : "5e1fac20b57e1521c892accb";
 
-        var leagues = await DataProvider.Leagues.GetBySport(sportId, cancellationToken: cancellationToken);
+        var leagues = await DataProvider.Leagues.GetBySport(sportId, cancellation: cancellationToken);
 
         // A null provider result stays null when it is handed to the model builder.
         var mappedLeagues = leagues?.Select(DataMapper.Map<DataContracts.Sport.League>);
@@ -90,15 +90,15 @@ public abstract class SportDataServiceBase : ISportDataServiceBase
         CancellationToken cancellationToken = default)
     {
         var sportId = isBaseball ? "570aaedc46c5d11de0f8c0bd" : "5e1fac20b57e1521c892accb";
-        // Cancelled and in-progress games are fetched along with final and unapproved ones.
-        var statuses = new[] { GameStatus.Final, GameStatus.Unapproved, GameStatus.InProgress, GameStatus.Cancelled };
+        // Cancelled and in-progress games are fetched along with final and early completed ones.
+        var statuses = new[] { GameStatus.Final, GameStatus.CompletedEarly, GameStatus.InProgress, GameStatus.Cancelled };
 
-        var games = await DataProvider.Games.GetBySport(sportId, statuses, cancellationToken);
+        var games = await DataProvider.Games.GetByCurrentUserTeamAndStatus(statuses, cancellationToken);
 
-        // Only games whose Phase includes the Stats flag are kept. They are ordered newest first,
+        // Only games whose Phase includes the Completed flag are kept. They are ordered newest first,
         // and that order carries into TeamGames.
         var dbGames = games?
-            .Where(x => x.Phase.HasFlag(LoggingPhase.Stats))
+            .Where(x => x.Phase.HasFlag(LanvaLix.Sport.LoggingPhase.Completed))
             .Select(DataMapper.Map<BatballGame>)
             .OrderByDescending(g => g.Date);
 
@@ -129,14 +129,14 @@ public abstract class SportDataServiceBase : ISportDataServiceBase
     private static void SetTeamSessionsAsGames(bool includeCopied, IEnumerable<PracticeSession> sessions, string sportId)
     {
         TeamGames = sessions
-            .Where(s => s.SportId == sportId && (includeCopied || s.SourceInfo is null) && s.PracticeType != PracticeSessionType.Scrimmage)
+            .Where(s => s.SportId == sportId && (includeCopied || s.SourceInfo is null) && s.PracticeType != PracticeSessionType.LiveScrimmage)
             .Cast<Game>()
             .ToArray();
     }
 
     public virtual async Task<IEnumerable<Season>> GetSeasons(EntityId leagueId, CancellationToken cancellationToken = default)
     {
-        var seasons = await DataProvider.Seasons.GetByLeagues([leagueId.Id], cancellationToken: cancellationToken);
+        var seasons = await DataProvider.Seasons.GetByLeagues([leagueId.Id], cancellation: cancellationToken);
 
         var mappedSeasons = seasons?.Select(DataMapper.Map<Pelberia.Baseball.DataContracts.Sport.Season>);
 
@@ -173,7 +173,7 @@ public abstract class SportDataServiceBase : ISportDataServiceBase
 
     public virtual async Task<IEnumerable<Team>> GetTeamsByLeague(EntityId leagueId, CancellationToken cancellationToken = default)
     {
-        var teams = await DataProvider.Teams.GetByLeague([leagueId.Id], cancellationToken: cancellationToken);
+        var teams = await DataProvider.Teams.GetByLeague([leagueId.Id], syncToOffline: false, cancellation: cancellationToken);
 
         var mappedTeams = teams?.Select(DataMapper.Map<DataContracts.Sport.Team>);
 
@@ -187,7 +187,7 @@ public abstract class SportDataServiceBase : ISportDataServiceBase
     {
         var sportId = isBaseball ? "570aaedc46c5d11de0f8c0bd" : "5e1fac20b57e1521c892accb";
 
-        var teams = await DataProvider.Teams.GetBySeason(sportId, seasonId.Id, cancellationToken: cancellationToken);
+        var teams = await DataProvider.Teams.GetBySeason(sportId, seasonId.Id, syncToOffline: false, cancellation: cancellationToken);
 
         var mappedTeams = teams?.Select(DataMapper.Map<DataContracts.Sport.Team>);
 

@@ -19,5 +19,12 @@ public enum ApplicationStateChangeReason
     SyncToCloudCanceled,
     SyncToCloudCompleted,
     MainScreenChanged,
-    AggregateRootSelected
+    AggregateRootSelected,
+    ExceptionHandled,
+    UserChanged,
+    DemoChanged,
+    OnlineStateChanged,
+    State,
+    Results,
+    Saved
 }

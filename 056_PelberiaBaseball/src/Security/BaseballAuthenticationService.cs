@@ -107,15 +107,15 @@ namespace Pelberia.Baseball.Security
 
             user.Scopes.AddRange(dbUser.Scope);
 
-            // Standard maps to ScoreBot and Admin to Admin; any other type aborts the login with
+            // Standard maps to ExternalCustomer and Admin to Administrator; any other type aborts the login with
             // NotSupportedException.
             switch (dbUser.Type)
             {
                 case LanvaLix.Security.UserType.Standard:
-                    user.Role = UserRole.ScoreBot;
+                    user.Role = UserRole.ExternalCustomer;
                     break;
                 case LanvaLix.Security.UserType.Admin:
-                    user.Role = UserRole.Admin;
+                    user.Role = UserRole.Administrator;
                     break;
                 default:
                     throw new NotSupportedException<LanvaLix.Security.UserType>(dbUser.Type);

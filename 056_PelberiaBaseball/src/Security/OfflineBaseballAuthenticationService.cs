@@ -138,7 +138,7 @@ public sealed class OfflineBaseballAuthenticationService : BaseballAuthenticatio
             throw new LoginFailedException();
 
         // Only admins may sign in offline.
-        if (offline && result.Role != Model.UserRole.Admin)
+        if (offline && result.Role != Model.UserRole.Administrator)
             throw new LoginFailedException();
 
         // Runs after the base call, which has already given the client the token needed for the

@@ -18,6 +18,11 @@ namespace Pelberia.Baseball.Model.Games
         public TimeSpan? PositionEnd { get; set; }
 
         /// <summary>
+        /// The asset's raw video file on this machine, when it has one.
+        /// </summary>
+        public string LocalRawVideoFilePath { get; set; }
+
+        /// <summary>
         /// The range's length; an open end runs to the end of the asset when its length is known.
         /// </summary>
         public TimeSpan Length => (PositionEnd ?? AssetDuration ?? TimeSpan.Zero) - (PositionStart ?? TimeSpan.Zero);

@@ -1,6 +1,7 @@
 using Polly;
 using Serilog.Core;
 using Serilog.Events;
+using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Data.Offline;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Security;
@@ -42,9 +43,9 @@ namespace Pelberia.Baseball.App
             // Subscribes to token expiry only after the first Login change. Take(1) stops later
             // logins from adding more handlers. Each expiry event runs OnAccessTokenExpired.
             Changed
-                .Where(x => x.Reason == ApplicationStateChangeReason.Login)
+                .Where(x => x.Reason == ApplicationStateChangeReason.LogIn)
                 .Take(1)
-                .SelectMany(_ => Observable.FromEventPattern<EventHandler>(
+                .SelectMany(_ => Observable.FromEventPattern(
                     v => bbAuthService.Value.AccessTokenExpired += v,
                     x => bbAuthService.Value.AccessTokenExpired -= x))
                 .ReportErrorAndRetry()
@@ -216,7 +217,7 @@ namespace Pelberia.Baseball.App
                         loginState.Offline ? "offline" : "online"
                     });
 
-                return NextAppState(loginState, ApplicationStateChangeReason.Login);
+                return NextAppState(loginState, ApplicationStateChangeReason.LogIn);
             }
             catch (Exception ex)
             {
@@ -317,13 +318,13 @@ namespace Pelberia.Baseball.App
             TelemetryAuthEvents.TrackLogout();
             // Logout is published with the current state before the provider is reset, then
             // LogoutComplete with the empty state.
-            NextAppState(State.Current, ApplicationStateChangeReason.Logout);
+            NextAppState(State.Current, ApplicationStateChangeReason.LoggingOut);
             await ConfigureDataProvider(null, false);
 
             await _bbAuthService.Value.TryLogout();
             _bbAuthService.Value.ClearRefreshToken();
 
-            NextAppState(ApplicationState.Empty, ApplicationStateChangeReason.LogoutComplete);
+            NextAppState(ApplicationState.Empty, ApplicationStateChangeReason.LoggedOut);
         }
 
         protected virtual async Task OnAccessTokenExpired()
@@ -334,9 +335,9 @@ namespace Pelberia.Baseball.App
 
             // Follows the same Logout then LogoutComplete sequence, but marks AccessTokenExpired
             // and does not call the service logout.
-            NextAppState(State.Current with { AccessTokenExpired = true }, ApplicationStateChangeReason.Logout);
+            NextAppState(State.Current with { AccessTokenExpired = true }, ApplicationStateChangeReason.LoggingOut);
             await ConfigureDataProvider(null, false, accessTokenExpired: true);
-            NextAppState(ApplicationState.Empty with { AccessTokenExpired = true }, ApplicationStateChangeReason.LogoutComplete);
+            NextAppState(ApplicationState.Empty with { AccessTokenExpired = true }, ApplicationStateChangeReason.LoggedOut);
         }
 
         protected virtual Task ConfigureDataProvider(User user, bool offline, bool accessTokenExpired = false)

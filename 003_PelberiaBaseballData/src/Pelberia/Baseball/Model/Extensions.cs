@@ -34,13 +34,6 @@ namespace Pelberia.Baseball.Model
 			{
 				case DataSourceType.Bullpen:
 					return LanvaLix.Source.Bullpen;
-				case DataSourceType.Toolkit:
-					return LanvaLix.Source.Toolkit;
-				case DataSourceType.VChat:
-				// Gapstat has no counterpart of its own and is sent as VChat, so the mapping
-				// cannot be reversed for it.
-				case DataSourceType.Gapstat:
-					return LanvaLix.Source.VChat;
 				default:
 					throw new Pelberia.NotSupportedException<DataSourceType>(type);
 			}
@@ -56,19 +49,19 @@ namespace Pelberia.Baseball.Model
 			switch (type)
 			{
 				case Baseball.Model.DataFilters.PlayerFilterType.Batter:
-					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.NameBatter;
+					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.Hitter;
 				case Baseball.Model.DataFilters.PlayerFilterType.Pitcher:
-					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.NamePitcher;
+					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.Pitcher;
 				case Baseball.Model.DataFilters.PlayerFilterType.Catcher:
-					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.NameCatcher;
-				case Baseball.Model.DataFilters.PlayerFilterType.FieldingPlayer:
-					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.NameFielder;
-				case Baseball.Model.DataFilters.PlayerFilterType.BasestealingPlayer:
-					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.NameBasestealer;
+					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.Catcher;
+				case Baseball.Model.DataFilters.PlayerFilterType.Fielder:
+					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.Fielder;
+				case Baseball.Model.DataFilters.PlayerFilterType.Baserunner:
+					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.BaseRunner;
 				// Unmapped filter kinds become Unknown instead of throwing, unlike the data-source
 				// conversions in this class.
 				default:
-					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.Unknown;
+					return Pelberia.Api.Commands.Baseball.SuggestPlayerType.None;
 			}
 		}
 
@@ -81,30 +74,25 @@ namespace Pelberia.Baseball.Model
         {
             switch (value)
             {
-                case DataSourceType.Bullpen:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Bullpen;
-                case DataSourceType.Toolkit:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Toolkit;
-                case DataSourceType.VChat:
-                // Gapstat is folded into VChat here too, matching ToSynergyClient.
-                case DataSourceType.Gapstat:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.VChat;
-                case DataSourceType.PitchTrax:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Pitchtrax;
-                case DataSourceType.Consolidated:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Consolidated;
-                case DataSourceType.VideoTagger:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.VideoTagger;
-                case DataSourceType.Easms:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.VOA;
+                case DataSourceType.Pelberia:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia;
                 case DataSourceType.MLB:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.MLB;
-                case DataSourceType.Touchmarker:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Touchmarker;
+                case DataSourceType.Mlb:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Mlbam;
                 case DataSourceType.TrackMan:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.TrackMan;
-                case DataSourceType.ABS:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Abs;
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Trackman;
+                case DataSourceType.HawkEye:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.HawkEye;
+                case DataSourceType.Chart643:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Charts643;
+                case DataSourceType.PelberiaPitchCharts:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchCharts;
+                case DataSourceType.PelberiaPitchChartsHome:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsHome;
+                case DataSourceType.PelberiaPitchChartsAway:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsAway;
+                case DataSourceType.Consolidated:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Master;
 
                 default:
                     throw new NotSupportedException<DataSourceType>(value);
@@ -118,31 +106,29 @@ namespace Pelberia.Baseball.Model
         /// <returns></returns>
         public static LanvaLix.Baseball.Consolidated.Source.Datasource ToDataContractDatasource(this DataSourceType value)
         {
-            // Same as ToSynergyClientConsolidated except Gapstat is not mapped and throws here.
+            // The same mapping as ToSynergyClientConsolidated.
             switch (value)
             {
-                case DataSourceType.Bullpen:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Bullpen;
-                case DataSourceType.Toolkit:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Toolkit;
-                case DataSourceType.VChat:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.VChat;
-                case DataSourceType.PitchTrax:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Pitchtrax;
-                case DataSourceType.Consolidated:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Consolidated;
-                case DataSourceType.VideoTagger:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.VideoTagger;
-                case DataSourceType.Easms:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.VOA;
+                case DataSourceType.Pelberia:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia;
                 case DataSourceType.MLB:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.MLB;
-                case DataSourceType.Touchmarker:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Touchmarker;
+                case DataSourceType.Mlb:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Mlbam;
                 case DataSourceType.TrackMan:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.TrackMan;
-                case DataSourceType.ABS:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Abs;
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Trackman;
+                case DataSourceType.HawkEye:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.HawkEye;
+                case DataSourceType.Chart643:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Charts643;
+                case DataSourceType.PelberiaPitchCharts:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchCharts;
+                case DataSourceType.PelberiaPitchChartsHome:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsHome;
+                case DataSourceType.PelberiaPitchChartsAway:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsAway;
+                case DataSourceType.Consolidated:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Master;
+
                 default:
                     throw new NotSupportedException<DataSourceType>(value);
             }
