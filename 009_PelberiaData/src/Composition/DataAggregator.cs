@@ -234,7 +234,7 @@ namespace Pelberia.Data.Composition
             // The token is ignored here. External asset commands always get the same factory, and
             // they are not linked to online cancellation.
             Func<CancellationToken, IEditorExternalAssetClientFactory> editorExternalAssetClientFactoryProvider = (manualCancellation) => editorExternalAssetClientFactory;
-            ApplicationStorage = new WebApplicationStorageCommands(webClientProvider, relyOnServiceGeneratedIds,  userContext, LanvaLix.Config.ApplicationId.Editor, withOnlineCancellation);
+            ApplicationStorage = new WebApplicationStorageCommands(webClientProvider, relyOnServiceGeneratedIds,  userContext, LanvaLix.Config.ApplicationId.PelberiaEditor, withOnlineCancellation);
             Clips = new WebClipsCommands(webClientProvider, relyOnServiceGeneratedIds,  withOnlineCancellation);
             Common = new WebCommonCommands(webClientProvider, relyOnServiceGeneratedIds,  withOnlineCancellation);
             Edits = new WebEditsCommands(webClientProvider, relyOnServiceGeneratedIds,  withOnlineCancellation);

@@ -141,7 +141,7 @@ public class DataProvider : IDataProvider
             return editorExternalAssetClientFactory;
         };
 
-        ApplicationStorage = new WebApplicationStorageProvider(client, userContext, ApplicationId.ClipMash, cancellationTokenSource);
+        ApplicationStorage = new WebApplicationStorageProvider(client, userContext, LanvaLix.Config.ApplicationId.PelberiaEditor, cancellationTokenSource);
         Assets = new WebAssetsProvider(client, cancellationTokenSource);
         Edits = new WebEditsProvider(client, userContext, cancellationTokenSource);
         Clips = new WebClipsProvider(client, cancellationTokenSource);

@@ -110,11 +110,11 @@ namespace Pelberia.Data.Composition
 
             if (config.Collections.Common.AppData)
             {
-                var webAppStorageProvider = new WebApplicationStorageProvider(clientFunc, userContext, ApplicationId.DataPortal, cancelSource);
+                var webAppStorageProvider = new WebApplicationStorageProvider(clientFunc, userContext, LanvaLix.Config.ApplicationId.PelberiaEditor, cancelSource);
 
-                var appStorageCommand = new WebApplicationStorageCommands(clientFunc, false, userContext, ApplicationId.DataPortal, cancelSource);
+                var appStorageCommand = new WebApplicationStorageCommands(clientFunc, false, userContext, LanvaLix.Config.ApplicationId.PelberiaEditor, cancelSource);
                 // Application storage is the only collection here whose commands go in
-                // undecorated. The DataPortal application id scopes both the provider and the
+                // undecorated. The editor's application id scopes both the provider and the
                 // commands.
                 var synchronizer = DataSynchronizerFactory.CreateAppDataSynchronizer(webAppStorageProvider, appStorageCommand, permanentStoreFactory, changesStoreFactory, auditStoreFactory, online, offline);
                 chainFactory.Chain(synchronizer);

@@ -3,8 +3,9 @@ namespace Pelberia.Data.Composition.Configuration;
 public class SyncConfiguration
 {
     /// <summary>
-    /// Both properties are null until set, despite the non-null types.
+    /// Collections is null until set, despite its non-null type; Schedulers starts as
+    /// OnlineAvailability.
     /// </summary>
     public DataSyncCollections Collections { get; set; } = null!;
-    public SyncronizationSchedulers Schedulers { get; set; } = null!;
+    public SyncronizationSchedulers Schedulers { get; set; }
 }

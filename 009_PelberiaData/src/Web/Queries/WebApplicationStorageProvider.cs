@@ -34,7 +34,7 @@ namespace Pelberia.Data.Web.Queries
             if (string.IsNullOrEmpty(userId))
                 throw new Exception("UserId is empty, configuration can not be queried.");
 
-            var response = await _clientFactory(cancellation).Config.ApplicationStorage.GetUserData(_appId, userId, name, cancellation: _ctsFactory(cancellation));
+            var response = await _clientFactory(cancellation).Config.ApplicationStorage.GetUserData(_appId, userId, name, cancellationToken: _ctsFactory(cancellation));
             ServiceResponseChecker.ThrowIfFailedWhile(response, "getting user data");
             if (response.Result is not null && response.Result.Count() > 0)
             {

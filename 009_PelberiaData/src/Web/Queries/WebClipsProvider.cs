@@ -33,7 +33,7 @@ namespace Pelberia.Data.Web.Queries
             var client = _clientFactory.Invoke(cancellation);
             // The selector picks the items out of each playlist page; it assumes a checked page
             // always has a non-null Result.
-            var editorClips = await PagedResponseExtensions.ReadAll("retrieving edit playlist", async (alreadyRead) => await client.Editor.CustomerClips.GetPlaylist(editId, alreadyRead, cancellation: _ctsFactory(cancellation)), r => r.Result!.Items);
+            var editorClips = await PagedResponseExtensions.ReadAll("retrieving edit playlist", async (alreadyRead) => await client.Editor.CustomerClips.GetPlaylist(editId, alreadyRead, cancellationToken: _ctsFactory(cancellation)), r => r.Result!.Items);
             return editorClips.Select(a => new CustomerClipState(a));
         }
 
@@ -56,7 +56,7 @@ namespace Pelberia.Data.Web.Queries
         public async Task<IEnumerable<CustomerClipState>> GetInvitationClips(string inviteId, CancellationToken cancellation = default)
         {
             var client = _clientFactory.Invoke(cancellation);
-            var editorClips = await PagedResponseExtensions.ReadAll("retrieving edit playlist from invite", async (alreadyRead) => await client.Editor.CustomerClips.ProcessEditInvitation(inviteId, alreadyRead, cancellation: _ctsFactory(cancellation)), r => r.Result!.Items);
+            var editorClips = await PagedResponseExtensions.ReadAll("retrieving edit playlist from invite", async (alreadyRead) => await client.Editor.CustomerClips.ProcessEditInvitation(inviteId, alreadyRead, cancellationToken: _ctsFactory(cancellation)), r => r.Result!.Items);
             return editorClips.Select(a => new CustomerClipState(a));
         }
 

@@ -42,7 +42,7 @@ public class WebEditsFoldersProvider : IDataEditsFoldersProvider
         var commands = GetEditsFoldersCommands(cancellation);
         // Reads the folders in pages of 5000, each page starting after those already read. A null
         // page becomes an empty PagedResponse.
-        return await "retrieving edits folders".ReadAll(
+        return await PagedResponseExtensions.ReadAll("retrieving edits folders",
             async alreadyRead =>
                 await commands.Get(alreadyRead, 5000, _ctsFactory.Invoke(cancellation)) ??
                 new PagedResponse<EditsFolder>(), new GenericDataModelComparer());

@@ -28,14 +28,14 @@ namespace Pelberia.Data.Web.Queries
 
         public async Task<IEnumerable<EventTag>> Get(SportEventRef[] eventRefs, CancellationToken cancellation = default)
         {
-            var response = await _clientFactory(cancellation).Tagging.EventTags.GetByEvents(eventRefs, cancellation: cancellation);
+            var response = await _clientFactory(cancellation).Tagging.EventTags.GetByEvents(eventRefs, cancellationToken: cancellation);
             ServiceResponseChecker.ThrowIfFailedWhile(response, "retrieving event tags for event");
             return response.Result;
         }
 
         public async Task<IEnumerable<EventTag>> Get(uint[] eventIids, CancellationToken cancellation = default)
         {
-            var response = await _clientFactory(cancellation).Tagging.EventTags.GetByEvents(eventIids, cancellation: cancellation);
+            var response = await _clientFactory(cancellation).Tagging.EventTags.GetByEvents(eventIids, cancellationToken: cancellation);
             ServiceResponseChecker.ThrowIfFailedWhile(response, "retrieving event tags for event");
             return response.Result;
         }
@@ -64,8 +64,8 @@ namespace Pelberia.Data.Web.Queries
         {
             // Both paged reads start before either is awaited, so team and system templates are
             // fetched at the same time.
-            var teamTemplatesTask = PagedResponseExtensions.ReadAll("retrieving team tag templates", async alreadyRead => await _clientFactory(cancellation).Config.TaggingTemplates.GetByUserTeam(alreadyRead, cancellation: cancellation));
-            var systemTemplatesTask = PagedResponseExtensions.ReadAll("retrieving system tag templates", async alreadyRead => await _clientFactory(cancellation).Config.TaggingTemplates.GetSystemTemplates(alreadyRead, cancellation: cancellation));
+            var teamTemplatesTask = PagedResponseExtensions.ReadAll("retrieving team tag templates", async alreadyRead => await _clientFactory(cancellation).Config.TaggingTemplates.GetByUserTeam(alreadyRead, cancellationToken: cancellation));
+            var systemTemplatesTask = PagedResponseExtensions.ReadAll("retrieving system tag templates", async alreadyRead => await _clientFactory(cancellation).Config.TaggingTemplates.GetSystemTemplates(alreadyRead, cancellationToken: cancellation));
             await Task.WhenAll(teamTemplatesTask, systemTemplatesTask);
             // Team templates come first, then system templates; nothing is deduplicated, so a
             // template present in both lists appears twice.

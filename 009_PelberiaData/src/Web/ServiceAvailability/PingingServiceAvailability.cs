@@ -64,7 +64,7 @@ namespace Pelberia.Data.Web.ServiceAvailability
 
         public async Task<bool> IsAvailable()
         {
-            var result = await _lastServiceStatus.GetAwaiter();
+            var result = await _lastServiceStatus;
             return result.Value;
         }
 
@@ -76,7 +76,7 @@ namespace Pelberia.Data.Web.ServiceAvailability
         /// </summary>
         public async void SetStatus(DateTime timeStamp, bool available, Exception error = null)
         {
-            var expiringStatus = await _lastServiceStatus.GetAwaiter();
+            var expiringStatus = await _lastServiceStatus;
             expiringStatus.Set(timeStamp, available);
 
             LastError = error;
@@ -88,7 +88,7 @@ namespace Pelberia.Data.Web.ServiceAvailability
             // not trigger a ping while being disposed.
             if (_lastServiceStatus.IsValueCreated)
             {
-                var expiringStatus = await _lastServiceStatus.GetAwaiter();
+                var expiringStatus = await _lastServiceStatus;
                 expiringStatus.Dispose();
             }
         }

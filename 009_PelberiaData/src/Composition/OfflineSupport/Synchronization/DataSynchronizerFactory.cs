@@ -1,6 +1,6 @@
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Storage;
-using ssc = Pelberia.Data.OfflineSupport.Synchronization;
+using ssc = Pelberia.Data.Composition.OfflineSupport.Synchronization;
 using ablStorage = Pelberia.Data.Local.Storage.ApplicationBoundDataStorageProvider;
 
 namespace Pelberia.Data.Composition.OfflineSupport.Synchronization;
