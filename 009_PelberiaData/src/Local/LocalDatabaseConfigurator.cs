@@ -11,6 +11,8 @@ using LanvaLix.Tagging;
 
 namespace Pelberia.Data.Local;
 
+using Asset = LanvaLix.Assets.Asset;
+
 /// <summary>
 /// Creates collections and indexes; collection names come from ICollectionNamer, so the same namer
 /// must be used by LocalDatabase for queries to find them.

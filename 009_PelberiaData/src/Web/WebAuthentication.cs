@@ -25,9 +25,9 @@ namespace Pelberia.Data.Web
         private readonly IClientFactory _webClientFactory;
         private readonly IClientHttpClientFactory _httpClientFactory;
         private readonly IOidcClientFactory _oidcClientFactory;
-        private ILogger _logger;
+        private Serilog.ILogger _logger;
 
-        protected ILogger Logger
+        protected Serilog.ILogger Logger
         {
             get { return _logger ?? (_logger = Log.ForContext(GetType())); }
         }
@@ -102,7 +102,7 @@ namespace Pelberia.Data.Web
             // Retries twice, after 1 s and then 3 s, on transport errors (also when wrapped as
             // inner exceptions) and on error results, so one call makes at most three attempts
             // over about 4 s of waiting.
-            var refreshPolicy = Policy.HandleInner<HttpRequestException>()
+            var refreshPolicy = Polly.Policy.HandleInner<HttpRequestException>()
                 .OrInner<WebException>()
                 .OrResult<Duende.IdentityModel.OidcClient.Results.RefreshTokenResult>(result => result != null && result.IsError)
                 .WaitAndRetryAsync(new[]
@@ -243,7 +243,7 @@ namespace Pelberia.Data.Web
             {
                 // Retries three times, after 1 s, 2 s and 5 s, on transport errors only. An HTTP
                 // error status is not retried; it gives a failed result below.
-                var tokenExchangePolicy = Policy
+                var tokenExchangePolicy = Polly.Policy
                     .HandleInner<HttpRequestException>()
                     .OrInner<WebException>()
                     .WaitAndRetryAsync(new[]

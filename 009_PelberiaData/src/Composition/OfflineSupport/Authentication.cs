@@ -31,9 +31,10 @@ namespace Pelberia.Data.Composition.OfflineSupport
 			// The local login always runs and is awaited before the server attempt, so a local
 			// failure throws before the server is tried.
 			var authenticationResult = await _localAuthentication.Login(browser, configuration, site);
-			// updateSite: true is passed on every server call in this class.
+			// ignoreServiceState: true is passed on every server call in this class, so the server is
+			// tried even when the last known service state is unavailable.
 			var webResult = await _online
-				.TryQuery<IAuthenticationResult?>(async () => await _webAuthentication.Login(browser, configuration, site), updateSite: true);
+				.TryQuery<IAuthenticationResult?>(async () => await _webAuthentication.Login(browser, configuration, site), ignoreServiceState: true);
 
 			// Success decides the result, not the value itself, so a successful null server result
 			// replaces a non-null local one.
@@ -48,7 +49,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
 		{
 			var authenticationResult = await _localAuthentication.Login(credentials, configuration, cancellationToken);
 			var webResult = await _online
-				.TryQuery<IAuthenticationResult?>(async () => await _webAuthentication.Login(credentials, configuration, cancellationToken), updateSite: true);
+				.TryQuery<IAuthenticationResult?>(async () => await _webAuthentication.Login(credentials, configuration, cancellationToken), ignoreServiceState: true);
 
 			if (webResult.Success)
 				authenticationResult = webResult.Result;
@@ -62,7 +63,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
 			var authenticationResult = await _localAuthentication.LoginWithExchangeToken(credentials, serverConfiguration);
 			var webResult = await _online
 				.TryQuery<IAuthenticationResult?>(async () => await _webAuthentication
-					.LoginWithExchangeToken(credentials, serverConfiguration), updateSite: true);
+					.LoginWithExchangeToken(credentials, serverConfiguration), ignoreServiceState: true);
 
 			if (webResult.Success)
 				authenticationResult = webResult.Result;
@@ -77,13 +78,13 @@ namespace Pelberia.Data.Composition.OfflineSupport
 		public async Task Logout(IUserContext user, IBrowser? browser, IIdentityServerConfiguration configuration)
 		{
 			await _localAuthentication.Logout(user, browser, configuration);
-			await _online.TryCommand(async () => await _webAuthentication.Logout(user, browser, configuration), updateSite: true);
+			await _online.TryCommand(async () => await _webAuthentication.Logout(user, browser, configuration), ignoreServiceState: true);
 		}
 
 		public async Task<AccessToken?> VerifyCode(VerifyCode verifyCode)
 		{
 			var result = await _localAuthentication.VerifyCode(verifyCode);
-			var webResult = await _online.TryQuery<AccessToken>(async ()  => await _webAuthentication.VerifyCode(verifyCode), updateSite: true);
+			var webResult = await _online.TryQuery<AccessToken>(async ()  => await _webAuthentication.VerifyCode(verifyCode), ignoreServiceState: true);
 			if (webResult.Success)
 				result = webResult.Result;
 

@@ -40,10 +40,10 @@ namespace Pelberia.Data.Composition.OfflineSupport
         public Task<ChatMessage> Get(string chatMessageId, CancellationToken cancellation = default)
         {
             return _flow.ProcessQuery(
-                localQuery: async cancel => await _localProvider.Get(chatMessageId, cancel).ConfigureAwait(false),
-                remoteQuery: async cancel => await _webProvider.Get(chatMessageId, cancel).ConfigureAwait(false),
-                storeAction: chatMessage => _chatMessageStore.Refresh(chatMessage.OnlineResult.Result, cancellation),
-                resultCompositionPredicate: async context =>
+                offlineTsk: async cancel => await _localProvider.Get(chatMessageId, cancel).ConfigureAwait(false),
+                onlineTsk: async cancel => await _webProvider.Get(chatMessageId, cancel).ConfigureAwait(false),
+                offlineUpdate: chatMessage => _chatMessageStore.Refresh(chatMessage.OnlineResult.Result, cancellation),
+                mergeOfflineChanges: async context =>
                 {
                     var result = context.Result;
                     // Reading pending changes goes through TryQuery so that a failing change store
@@ -70,20 +70,20 @@ namespace Pelberia.Data.Composition.OfflineSupport
         public Task<IEnumerable<ChatMessage>> Get(string[] chatmessageIds, CancellationToken cancellation = default)
         {
             return _flow.ProcessQuery(
-                localQuery: async cancel => await _localProvider.Get(chatmessageIds, cancel).ConfigureAwait(false),
-                remoteQuery: async cancel => await _webProvider.Get(chatmessageIds, cancel).ConfigureAwait(false),
-                storeAction: chatMessage => _chatMessageStore.Refresh(chatMessage.OnlineResult.Result, cancellation),
-                resultCompositionPredicate: async context => await ApplyChatMessagesChanges(context.Result),
+                offlineTsk: async cancel => await _localProvider.Get(chatmessageIds, cancel).ConfigureAwait(false),
+                onlineTsk: async cancel => await _webProvider.Get(chatmessageIds, cancel).ConfigureAwait(false),
+                offlineUpdate: chatMessage => _chatMessageStore.Refresh(chatMessage.OnlineResult.Result, cancellation),
+                mergeOfflineChanges: async context => await ApplyChatMessagesChanges(context.Result),
                 cancellation);
         }
 
         public Task<IEnumerable<ChatMessage>> Search(ChatMessagesSearchCriteria chatSearchRequest, CancellationToken cancellation = default)
         {
             return _flow.ProcessQuery(
-                localQuery: async cancel => await _localProvider.Search(chatSearchRequest, cancel).ConfigureAwait(false),
-                remoteQuery: async cancel => await _webProvider.Search(chatSearchRequest, cancel).ConfigureAwait(false),
-                storeAction: chatMessages => _chatMessageStore.OfflineUpdate(chatMessages, cancellation),
-                resultCompositionPredicate: async context => await ApplyChatMessagesChanges(context.Result, chatSearchRequest),
+                offlineTsk: async cancel => await _localProvider.Search(chatSearchRequest, cancel).ConfigureAwait(false),
+                onlineTsk: async cancel => await _webProvider.Search(chatSearchRequest, cancel).ConfigureAwait(false),
+                offlineUpdate: chatMessages => _chatMessageStore.OfflineUpdate(chatMessages, cancellation),
+                mergeOfflineChanges: async context => await ApplyChatMessagesChanges(context.Result, chatSearchRequest),
                 cancellation);
         }
 

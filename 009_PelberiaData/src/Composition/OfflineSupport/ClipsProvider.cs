@@ -98,8 +98,7 @@ internal class ClipsProvider : IDataClipsProviderEx
             async clipCancellation => await _webClips.GetClip(clipId, clipCancellation).ConfigureAwait(false),
             clip => Task.CompletedTask,
             cancellation,
-            useOfflineOnConnectionTimeout: false,
-            "GetClip");
+            callerName: "GetClip");
     }
 
     public Task<IEnumerable<CustomerClipState>> GetClips(
@@ -133,8 +132,7 @@ internal class ClipsProvider : IDataClipsProviderEx
                 PublishClipChanges(editId, queryResults);
             },
             cancellation,
-            useOfflineOnConnectionTimeout: false,
-            "GetClips");
+            callerName: "GetClips");
     }
 
     public async Task<DataResult<IEnumerable<CustomerClipState>>> GetClips(
@@ -168,8 +166,7 @@ internal class ClipsProvider : IDataClipsProviderEx
                 PublishClipChanges(editId, queryResults);
             },
             cancellation,
-            useOfflineOnConnectionTimeout: false,
-            "GetClips");
+            callerName: "GetClips");
         return result;
     }
 
@@ -334,7 +331,7 @@ internal class ClipsProvider : IDataClipsProviderEx
         // The local copy is used without checking online; a missing slide goes to the web and is
         // cached on success.
         if (slide == null) //Don't need to go online to check for updates - should be sufficient, as change trackers will invalidate offline cache.
-            onlineResult = await _online.TryQuery(() => _webClips.GetSlide(imageId, cancellation), useOfflineOnConnectionTimeout: false);
+            onlineResult = await _online.TryQuery(() => _webClips.GetSlide(imageId, cancellation));
 
         cancellation.ThrowIfCancellationRequested();
 
@@ -364,7 +361,7 @@ internal class ClipsProvider : IDataClipsProviderEx
         string inviteId,
         CancellationToken cancellation = default)
     {
-        var onlineResult = await _online.TryQuery(() => _webClips.GetInvitationClips(inviteId, cancellation), useOfflineOnConnectionTimeout: false);
+        var onlineResult = await _online.TryQuery(() => _webClips.GetInvitationClips(inviteId, cancellation));
 
         cancellation.ThrowIfCancellationRequested();
 

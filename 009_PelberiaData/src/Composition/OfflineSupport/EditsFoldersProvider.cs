@@ -49,14 +49,11 @@ internal class EditsFoldersProvider : IDataEditsFoldersProvider
     public Task<EditsFolder> Get(string folderId, CancellationToken cancellation = default)
     {
         return _flow.ProcessQuery(
-            queryLocal: async editCancellation => await _localEdits.Get(folderId, editCancellation).ConfigureAwait(false),
-            queryWeb: async editCancellation => await _webEdits.Get(folderId, editCancellation).ConfigureAwait(false),
-            mergeWith: _edit =>
-            {
-                // Refresh uses the caller's token, not the one the flow passes to the queries.
-                _editsFoldersStore.Refresh(_edit, cancellation);
-            },
-            applyChanges: async _context =>
+            offlineTsk: async editCancellation => await _localEdits.Get(folderId, editCancellation).ConfigureAwait(false),
+            onlineTsk: async editCancellation => await _webEdits.Get(folderId, editCancellation).ConfigureAwait(false),
+            // Refresh uses the caller's token, not the one the flow passes to the queries.
+            offlineUpdate: _edit => _editsFoldersStore.Refresh(_edit.OnlineResult.Result, cancellation),
+            mergeOfflineChanges: async _context =>
             {
                 var edit = _context.Result;
                 // A failed change lookup is only logged, so the folder is still returned without
@@ -86,10 +83,10 @@ internal class EditsFoldersProvider : IDataEditsFoldersProvider
     public Task<IEnumerable<EditsFolder>> GetAll(CancellationToken cancellation = default)
     {
         return _flow.ProcessQuery(
-            queryLocal: async editsCancellation => await _localEdits.GetAll(editsCancellation).ConfigureAwait(false),
-            queryWeb: async editsCancellation => await _webEdits.GetAll(editsCancellation).ConfigureAwait(false),
-            mergeWith: edits => { _editsFoldersStore.Refresh(edits, cancellation); },
-            applyChanges: async context => { return await ApplyChanges(context.Result).ConfigureAwait(false); },
+            offlineTsk: async editsCancellation => await _localEdits.GetAll(editsCancellation).ConfigureAwait(false),
+            onlineTsk: async editsCancellation => await _webEdits.GetAll(editsCancellation).ConfigureAwait(false),
+            offlineUpdate: edits => _editsFoldersStore.Refresh(edits.OnlineResult.Result, cancellation),
+            mergeOfflineChanges: async context => { return await ApplyChanges(context.Result).ConfigureAwait(false); },
             cancellation: cancellation
         );
     }
@@ -97,7 +94,7 @@ internal class EditsFoldersProvider : IDataEditsFoldersProvider
     private async Task<IEnumerable<EditsFolder>> ApplyChanges(IEnumerable<EditsFolder> folders)
     {
         // The merge works on a map keyed by Id, so folders that share an Id collapse to one entry.
-        var foldersDictionary = DictionaryExtensions.ToDictionary(folders, f => f.Id);
+        var foldersDictionary = folders.GroupBy(f => f.Id).ToDictionary(g => g.Key, g => g.Last());
         // Only change records with HasChanges are fetched; unlike Get, this await has no
         // ConfigureAwait(false).
         var changesAttempt = await _offline.TryQuery(

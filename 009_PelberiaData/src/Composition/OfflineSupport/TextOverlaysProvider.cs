@@ -1,3 +1,4 @@
+using Pelberia.Data.Local.Storage;
 using System;
 using Pelberia.Data.Entities;
 using Pelberia.Data.Local;
@@ -48,16 +49,16 @@ namespace Pelberia.Data.Composition.OfflineSupport
     public Task<TextOverlay> Get(string textOverlayId, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
-        localQuery: async clipCancellation =>
+        offlineTsk: async clipCancellation =>
           await _localProvider.Get(textOverlayId, clipCancellation).ConfigureAwait(false),
 
-        onlineQuery: async clipCancellation =>
+        onlineTsk: async clipCancellation =>
           await _webProvider.Get(textOverlayId, clipCancellation).ConfigureAwait(false),
 
-        storeResults: data =>
+        offlineUpdate: data =>
           Task.CompletedTask,
 
-        resultsTransformer: async context =>
+        mergeOfflineChanges: async context =>
         {
           var result = context.Result;
 

@@ -46,12 +46,11 @@ public class LocalEditsFoldersCommands : IDataEditsFoldersCommands
     /// Reads the stored folder, repoints its parent and writes it back. The folder must already be
     /// in the store.
     /// </summary>
-    public Task SetParent(string folderId, string parentId)
+    public async Task SetParent(string folderId, string parentId)
     {
-        var folder = _editsFoldersStore.Get<string>(folderId);
+        var folder = await _editsFoldersStore.Get<string>(folderId);
         // CreateOrDefault turns parentId into the folder's parent reference.
         folder.ParentFolder = DocumentRefFactory.CreateOrDefault(parentId);
-        _editsFoldersStore.Refresh(folder);
-        return Task.CompletedTask;
+        await _editsFoldersStore.Refresh(folder);
     }
 }

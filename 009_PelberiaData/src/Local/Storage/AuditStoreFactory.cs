@@ -99,6 +99,11 @@ public class AuditStoreFactory : IAuditStoreFactory
         return new AuditStore<EditorFolder>(_localDatabaseFactory.CreateAudit, _idSelector);
     }
 
+    public IAuditStore<EditsFolder> CreateEditsFolderAuditStore()
+    {
+        return new AuditStore<EditsFolder>(_localDatabaseFactory.CreateAudit, _idSelector);
+    }
+
     public IAuditStore<ChatMessage> CreateChatMessageAuditStore()
     {
         return new AuditStore<ChatMessage>(_localDatabaseFactory.CreateAudit, _idSelector);

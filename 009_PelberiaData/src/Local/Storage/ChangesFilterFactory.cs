@@ -89,6 +89,10 @@ public static class ChangesFilterFactory
     {
         return new ChangesFilter<EditorFolder>(editorFolderChangesStore);
     }
+    public static IChangesFilter<EditsFolder> CreateEditsFolderChangesFilter(IChangesStore<EditsFolder> editsFolderChangesStore)
+    {
+        return new ChangesFilter<EditsFolder>(editsFolderChangesStore);
+    }
     public static IChangesFilter<ChatMessage> CreateChatMessageChangesFilter(IChangesStore<ChatMessage> chatMessageChangesStore)
     {
         return new ChangesFilter<ChatMessage>(chatMessageChangesStore);

@@ -40,5 +40,7 @@ public interface IAuditStoreFactory
 
     IAuditStore<EditorFolder> CreateEditorFolderAuditStore();
 
+    IAuditStore<EditsFolder> CreateEditsFolderAuditStore();
+
     IAuditStore<ChatMessage> CreateChatMessageAuditStore();
 }

@@ -145,7 +145,7 @@ public class DataFetcherFactory : IDataFetcherFactory
             if (commonMediaSources.Any())
             {
                 //Sync track assets in bigger request
-                await assetsProvider.GetAll(commonMediaSources.ToArray(), cacheOnDevice: true, true, cancellation).ConfigureAwait(false);    
+                await assetsProvider.GetAll(commonMediaSources.ToArray(), excludeEventHistory: true, true, cancellation).ConfigureAwait(false);    
             }
 
 
@@ -195,7 +195,7 @@ public class DataFetcherFactory : IDataFetcherFactory
                         mediaSources.AddRange(slideAsClip.MediaSources);
                     }
                     
-                    mediaSources.Where(ms => ms.SourceType == MediaSourceType.Asset)
+                    mediaSources.Where(ms => ms.SourceType == MediaSourceType.HyperAsset)
                         .Select(ms => ms.MediaIdentifier.Split(';').FirstOrDefault())
                         .Where(id=>!string.IsNullOrEmpty(id))
                         .ToList().ForEach(id => assetIds.Add(id));
@@ -229,7 +229,7 @@ public class DataFetcherFactory : IDataFetcherFactory
                 
                 if (assetIds.Any())
                 {
-                    await assetsProvider.GetAll(assetIds.ToArray(), cacheOnDevice: true, true, cancellation).ConfigureAwait(false);    
+                    await assetsProvider.GetAll(assetIds.ToArray(), excludeEventHistory: true, true, cancellation).ConfigureAwait(false);    
                 }
 
                 // When connection is lost, the cursor is not moved past this edit, so the next run
@@ -313,7 +313,7 @@ public class DataFetcherFactory : IDataFetcherFactory
             await Delay(DelaySettings.DefaultMilliseconds, cancellation).ConfigureAwait(false);
             
             //Download metadata and contents of asset library
-            await dataProvider.GetAll(null, cacheOnDevice: true, true, cancellation).ConfigureAwait(false);
+            await dataProvider.GetAll(null, excludeEventHistory: true, true, cancellation).ConfigureAwait(false);
         }
 
         return new SynchronizationChainStep("AssetDataFetcher", FetcherTask, _online, _offline);
