@@ -76,7 +76,7 @@ internal class EditsFoldersProvider : IDataEditsFoldersProvider
                 
                 return edit;
             },
-            cancellation: cancellation
+            cancellation
         );
     }
 
@@ -87,7 +87,7 @@ internal class EditsFoldersProvider : IDataEditsFoldersProvider
             onlineTsk: async editsCancellation => await _webEdits.GetAll(editsCancellation).ConfigureAwait(false),
             offlineUpdate: edits => _editsFoldersStore.Refresh(edits.OnlineResult.Result, cancellation),
             mergeOfflineChanges: async context => { return await ApplyChanges(context.Result).ConfigureAwait(false); },
-            cancellation: cancellation
+            cancellation
         );
     }
 

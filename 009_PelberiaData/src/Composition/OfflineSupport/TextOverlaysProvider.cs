@@ -83,7 +83,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
 
           return result;
         },
-        cancellation: cancellation);
+        cancellation);
     }
 
     /// <summary>
