@@ -120,7 +120,11 @@ public sealed class Vmp4Context : IDisposable
             _videoSttsEntriesCount = CountSttsVideoEntries();
             MoovSize = MoovSizeBase;
             MoovSize += (audio is not null) ? MoovAudioSizeBase : 0;
-            MoovSize += _videoExtraData.Length;
+            // The avcC box is counted as WriteAvccAtom writes it (copied, or rebuilt from Annex B
+            // start codes); MoovSizeBase holds its 8-byte header and 4 bytes more.
+            var avcc = new Mp4BoxWriter(new byte[_videoExtraData.Length + 16]);
+            WriteAvccAtom(avcc);
+            MoovSize += avcc.Position - 12;
             MoovSize += _audioExtraData.Length;
             MoovSize += 8 * video.FramesCount;
             MoovSize += 4 * _videoKeyFramesCount;

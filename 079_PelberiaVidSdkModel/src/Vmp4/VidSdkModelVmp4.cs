@@ -40,19 +40,41 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
             "ZBIoCgRGaWxlGAEgASgLMhouc3luZXJneS5tb2RlbC5zeXN0ZW0uRmlsZSI5",
             "CgtFdmVudFRyYWNlZBIqCgVUcmFjZRgBIAEoCzIbLnN5bmVyZ3kubW9kZWwu",
             "c3lzdGVtLlRyYWNlIgoKCFZtcDRJbmZvIjsKDUV2ZW50Vm1wNEluZm8SKgoE",
-            "SW5mbxgBIAEoCzIcLnN5bmVyZ3kubW9kZWwudm1wNC5WbXA0SW5mbyISChBW",
-            "bXA0SW5kZXhTZWdtZW50IhkKF1ZtcDRJbmRleFZhcmlhbnRDb250ZW50IhIK",
-            "EFZtcDRJbmRleFZhcmlhbnQijAEKEFZtcDRJbmRleFByaW1hcnkSOwoNVmFy",
-            "aWFudFZpZGVvcxgBIAMoCzIkLnN5bmVyZ3kubW9kZWwudm1wNC5WbXA0SW5k",
-            "ZXhWYXJpYW50EjsKDVZhcmlhbnRBdWRpb3MYAiADKAsyJC5zeW5lcmd5Lm1v",
-            "ZGVsLnZtcDQuVm1wNEluZGV4VmFyaWFudCILCglWbXA0SW5kZXgiEQoPVm1w",
-            "NEluZGV4Q3JlYXRlIj4KGFZtcDRJbmRleFZhcmlhbnRUaW1lSW5mbxIRCglU",
-            "aW1lc2NhbGUYASABKAMSDwoHVHNEZWx0YRgCIAEoAyJ7Cg5WbXA0SW5kZXhG",
-            "cmFtZRINCgVJc0tleRgBIAEoCBIKCgJUcxgCIAEoAxIRCglTZWdOdW1iZXIY",
-            "AyABKAUSEAoIUG9zaXRpb24YBCABKAUSDAoEU2l6ZRgFIAEoBRIbChNTaG9y",
-            "dE5hbFByZWZpeENvdW50GAYgASgFKjcKElZtcDRJbmRleE9wZXJhdGlvbhIJ",
-            "CgVVTlNFVBAAEhYKBkNSRUFURRABGgqKtRgGY3JlYXRlQh6qAhtQZWxiZXJp",
-            "YS5WaWQuU2RrLk1vZGVsLlZtcDQ="));
+            "SW5mbxgBIAEoCzIcLnN5bmVyZ3kubW9kZWwudm1wNC5WbXA0SW5mbyKQAQoQ",
+            "Vm1wNEluZGV4U2VnbWVudBI+CghEZXNjcmlwdBgBIAEoCzIsLnN5bmVyZ3ku",
+            "bW9kZWwudm1wNC5WbXA0SW5kZXhTZWdtZW50RGVzY3JpcHQSPAoHQ29udGVu",
+            "dBgCIAEoCzIrLnN5bmVyZ3kubW9kZWwudm1wNC5WbXA0SW5kZXhTZWdtZW50",
+            "Q29udGVudCKRAQoXVm1wNEluZGV4VmFyaWFudENvbnRlbnQSPgoITWV0YWRh",
+            "dGEYASABKAsyLC5zeW5lcmd5Lm1vZGVsLnZtcDQuVm1wNEluZGV4VmFyaWFu",
+            "dE1ldGFkYXRhEjYKCFNlZ21lbnRzGAIgAygLMiQuc3luZXJneS5tb2RlbC52",
+            "bXA0LlZtcDRJbmRleFNlZ21lbnQiUAoQVm1wNEluZGV4VmFyaWFudBI8CgdD",
+            "b250ZW50GAEgASgLMisuc3luZXJneS5tb2RlbC52bXA0LlZtcDRJbmRleFZh",
+            "cmlhbnRDb250ZW50IowBChBWbXA0SW5kZXhQcmltYXJ5EjsKDVZhcmlhbnRW",
+            "aWRlb3MYASADKAsyJC5zeW5lcmd5Lm1vZGVsLnZtcDQuVm1wNEluZGV4VmFy",
+            "aWFudBI7Cg1WYXJpYW50QXVkaW9zGAIgAygLMiQuc3luZXJneS5tb2RlbC52",
+            "bXA0LlZtcDRJbmRleFZhcmlhbnQiQgoJVm1wNEluZGV4EjUKB0NvbnRlbnQY",
+            "ASABKAsyJC5zeW5lcmd5Lm1vZGVsLnZtcDQuVm1wNEluZGV4Q29udGVudCIR",
+            "Cg9WbXA0SW5kZXhDcmVhdGUiPgoYVm1wNEluZGV4VmFyaWFudFRpbWVJbmZv",
+            "EhEKCVRpbWVzY2FsZRgBIAEoAxIPCgdUc0RlbHRhGAIgASgDInsKDlZtcDRJ",
+            "bmRleEZyYW1lEg0KBUlzS2V5GAEgASgIEgoKAlRzGAIgASgDEhEKCVNlZ051",
+            "bWJlchgDIAEoBRIQCghQb3NpdGlvbhgEIAEoBRIMCgRTaXplGAUgASgFEhsK",
+            "E1Nob3J0TmFsUHJlZml4Q291bnQYBiABKAUiUgoQVm1wNEluZGV4Q29udGVu",
+            "dBI+ChBWbXA0SW5kZXhQcmltYXJ5GAEgASgLMiQuc3luZXJneS5tb2RlbC52",
+            "bXA0LlZtcDRJbmRleFByaW1hcnkiOwoYVm1wNEluZGV4U2VnbWVudERlc2Ny",
+            "aXB0Eh8KF0luZGV4ZWRJdGVtUmVsYXRpdmVQYXRoGAEgASgJIlMKF1ZtcDRJ",
+            "bmRleFNlZ21lbnRDb250ZW50EjgKDEZyYW1lSW5kZXhlcxgBIAMoCzIiLnN5",
+            "bmVyZ3kubW9kZWwudm1wNC5WbXA0SW5kZXhGcmFtZSKBAgoYVm1wNEluZGV4",
+            "VmFyaWFudE1ldGFkYXRhEhEKCUV4dHJhZGF0YRgBIAEoDBI+CghUaW1lSW5m",
+            "bxgCIAEoCzIsLnN5bmVyZ3kubW9kZWwudm1wNC5WbXA0SW5kZXhWYXJpYW50",
+            "VGltZUluZm8SSAoNTWV0YWRhdGFWaWRlbxgDIAEoCzIxLnN5bmVyZ3kubW9k",
+            "ZWwudm1wNC5WbXA0SW5kZXhWYXJpYW50TWV0YWRhdGFWaWRlbxJICg1NZXRh",
+            "ZGF0YUF1ZGlvGAQgASgLMjEuc3luZXJneS5tb2RlbC52bXA0LlZtcDRJbmRl",
+            "eFZhcmlhbnRNZXRhZGF0YUF1ZGlvIj4KHVZtcDRJbmRleFZhcmlhbnRNZXRh",
+            "ZGF0YVZpZGVvEg0KBVdpZHRoGAEgASgFEg4KBkhlaWdodBgCIAEoBSJZCh1W",
+            "bXA0SW5kZXhWYXJpYW50TWV0YWRhdGFBdWRpbxIQCghDaGFubmVscxgBIAEo",
+            "BRISCgpTYW1wbGVSYXRlGAIgASgFEhIKClNhbXBsZVNpemUYAyABKAUqNwoS",
+            "Vm1wNEluZGV4T3BlcmF0aW9uEgkKBVVOU0VUEAASFgoGQ1JFQVRFEAEaCoq1",
+            "GAZjcmVhdGVCHqoCG1BlbGJlcmlhLlZpZC5TZGsuTW9kZWwuVm1wNA=="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { global::Pelberia.Vid.Sdk.Model.Common.VidSdkModelCommonReflection.Descriptor, global::Pelberia.Vid.Sdk.Model.System.VidSdkModelSystemReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexOperation), }, null, new pbr::GeneratedClrTypeInfo[] {
@@ -64,14 +86,20 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
             new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.EventTraced), global::Pelberia.Vid.Sdk.Model.Vmp4.EventTraced.Parser, new[]{ "Trace" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4Info), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4Info.Parser, null, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.EventVmp4Info), global::Pelberia.Vid.Sdk.Model.Vmp4.EventVmp4Info.Parser, new[]{ "Info" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment.Parser, null, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent.Parser, null, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariant), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariant.Parser, null, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment.Parser, new[]{ "Descript", "Content" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent.Parser, new[]{ "Metadata", "Segments" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariant), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariant.Parser, new[]{ "Content" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary.Parser, new[]{ "VariantVideos", "VariantAudios" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4Index), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4Index.Parser, null, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4Index), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4Index.Parser, new[]{ "Content" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexCreate), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexCreate.Parser, null, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo.Parser, new[]{ "Timescale", "TsDelta" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame.Parser, new[]{ "IsKey", "Ts", "SegNumber", "Position", "Size", "ShortNalPrefixCount" }, null, null, null, null)
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame.Parser, new[]{ "IsKey", "Ts", "SegNumber", "Position", "Size", "ShortNalPrefixCount" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent.Parser, new[]{ "Vmp4IndexPrimary" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript.Parser, new[]{ "IndexedItemRelativePath" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent.Parser, new[]{ "FrameIndexes" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata.Parser, new[]{ "Extradata", "TimeInfo", "MetadataVideo", "MetadataAudio" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo.Parser, new[]{ "Width", "Height" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio), global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio.Parser, new[]{ "Channels", "SampleRate", "SampleSize" }, null, null, null, null)
           }));
     }
     #endregion
@@ -2048,6 +2076,8 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4IndexSegment(Vmp4IndexSegment other) : this() {
+      descript_ = other.descript_ != null ? other.descript_.Clone() : null;
+      content_ = other.content_ != null ? other.content_.Clone() : null;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -2055,6 +2085,30 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4IndexSegment Clone() {
       return new Vmp4IndexSegment(this);
+    }
+
+    /// <summary>Field number for the "Descript" field.</summary>
+    public const int DescriptFieldNumber = 1;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript descript_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript Descript {
+      get { return descript_; }
+      set {
+        descript_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "Content" field.</summary>
+    public const int ContentFieldNumber = 2;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent content_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent Content {
+      get { return content_; }
+      set {
+        content_ = value;
+      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -2072,6 +2126,8 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (!object.Equals(Descript, other.Descript)) return false;
+      if (!object.Equals(Content, other.Content)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -2079,6 +2135,8 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (descript_ != null) hash ^= Descript.GetHashCode();
+      if (content_ != null) hash ^= Content.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -2097,6 +2155,14 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (descript_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Descript);
+      }
+      if (content_ != null) {
+        output.WriteRawTag(18);
+        output.WriteMessage(Content);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -2107,6 +2173,14 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (descript_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Descript);
+      }
+      if (content_ != null) {
+        output.WriteRawTag(18);
+        output.WriteMessage(Content);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -2117,6 +2191,12 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (descript_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Descript);
+      }
+      if (content_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Content);
+      }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -2128,6 +2208,18 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     public void MergeFrom(Vmp4IndexSegment other) {
       if (other == null) {
         return;
+      }
+      if (other.descript_ != null) {
+        if (descript_ == null) {
+          Descript = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript();
+        }
+        Descript.MergeFrom(other.Descript);
+      }
+      if (other.content_ != null) {
+        if (content_ == null) {
+          Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent();
+        }
+        Content.MergeFrom(other.Content);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -2148,6 +2240,20 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            if (descript_ == null) {
+              Descript = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript();
+            }
+            input.ReadMessage(Descript);
+            break;
+          }
+          case 18: {
+            if (content_ == null) {
+              Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent();
+            }
+            input.ReadMessage(Content);
+            break;
+          }
         }
       }
     #endif
@@ -2167,6 +2273,20 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            if (descript_ == null) {
+              Descript = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentDescript();
+            }
+            input.ReadMessage(Descript);
+            break;
+          }
+          case 18: {
+            if (content_ == null) {
+              Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegmentContent();
+            }
+            input.ReadMessage(Content);
+            break;
+          }
         }
       }
     }
@@ -2209,6 +2329,8 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4IndexVariantContent(Vmp4IndexVariantContent other) : this() {
+      metadata_ = other.metadata_ != null ? other.metadata_.Clone() : null;
+      segments_ = other.segments_.Clone();
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -2216,6 +2338,29 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4IndexVariantContent Clone() {
       return new Vmp4IndexVariantContent(this);
+    }
+
+    /// <summary>Field number for the "Metadata" field.</summary>
+    public const int MetadataFieldNumber = 1;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata metadata_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata Metadata {
+      get { return metadata_; }
+      set {
+        metadata_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "Segments" field.</summary>
+    public const int SegmentsFieldNumber = 2;
+    private static readonly pb::FieldCodec<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment> _repeated_segments_codec
+        = pb::FieldCodec.ForMessage(18, global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment.Parser);
+    private readonly pbc::RepeatedField<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment> segments_ = new pbc::RepeatedField<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment>();
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pbc::RepeatedField<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexSegment> Segments {
+      get { return segments_; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -2233,6 +2378,8 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (!object.Equals(Metadata, other.Metadata)) return false;
+      if(!segments_.Equals(other.segments_)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -2240,6 +2387,8 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (metadata_ != null) hash ^= Metadata.GetHashCode();
+      hash ^= segments_.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -2258,6 +2407,11 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (metadata_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Metadata);
+      }
+      segments_.WriteTo(output, _repeated_segments_codec);
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -2268,6 +2422,11 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (metadata_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Metadata);
+      }
+      segments_.WriteTo(ref output, _repeated_segments_codec);
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -2278,6 +2437,10 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (metadata_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Metadata);
+      }
+      size += segments_.CalculateSize(_repeated_segments_codec);
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -2290,6 +2453,13 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
       if (other == null) {
         return;
       }
+      if (other.metadata_ != null) {
+        if (metadata_ == null) {
+          Metadata = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata();
+        }
+        Metadata.MergeFrom(other.Metadata);
+      }
+      segments_.Add(other.segments_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
@@ -2309,6 +2479,17 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            if (metadata_ == null) {
+              Metadata = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata();
+            }
+            input.ReadMessage(Metadata);
+            break;
+          }
+          case 18: {
+            segments_.AddEntriesFrom(input, _repeated_segments_codec);
+            break;
+          }
         }
       }
     #endif
@@ -2328,6 +2509,17 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            if (metadata_ == null) {
+              Metadata = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadata();
+            }
+            input.ReadMessage(Metadata);
+            break;
+          }
+          case 18: {
+            segments_.AddEntriesFrom(ref input, _repeated_segments_codec);
+            break;
+          }
         }
       }
     }
@@ -2370,6 +2562,7 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4IndexVariant(Vmp4IndexVariant other) : this() {
+      content_ = other.content_ != null ? other.content_.Clone() : null;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -2377,6 +2570,18 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4IndexVariant Clone() {
       return new Vmp4IndexVariant(this);
+    }
+
+    /// <summary>Field number for the "Content" field.</summary>
+    public const int ContentFieldNumber = 1;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent content_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent Content {
+      get { return content_; }
+      set {
+        content_ = value;
+      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -2394,6 +2599,7 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (!object.Equals(Content, other.Content)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -2401,6 +2607,7 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (content_ != null) hash ^= Content.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -2419,6 +2626,10 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (content_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Content);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -2429,6 +2640,10 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (content_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Content);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -2439,6 +2654,9 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (content_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Content);
+      }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -2450,6 +2668,12 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     public void MergeFrom(Vmp4IndexVariant other) {
       if (other == null) {
         return;
+      }
+      if (other.content_ != null) {
+        if (content_ == null) {
+          Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent();
+        }
+        Content.MergeFrom(other.Content);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -2470,6 +2694,13 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            if (content_ == null) {
+              Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent();
+            }
+            input.ReadMessage(Content);
+            break;
+          }
         }
       }
     #endif
@@ -2489,6 +2720,13 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            if (content_ == null) {
+              Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantContent();
+            }
+            input.ReadMessage(Content);
+            break;
+          }
         }
       }
     }
@@ -2744,6 +2982,7 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4Index(Vmp4Index other) : this() {
+      content_ = other.content_ != null ? other.content_.Clone() : null;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -2751,6 +2990,18 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public Vmp4Index Clone() {
       return new Vmp4Index(this);
+    }
+
+    /// <summary>Field number for the "Content" field.</summary>
+    public const int ContentFieldNumber = 1;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent content_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent Content {
+      get { return content_; }
+      set {
+        content_ = value;
+      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -2768,6 +3019,7 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (!object.Equals(Content, other.Content)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -2775,6 +3027,7 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (content_ != null) hash ^= Content.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -2793,6 +3046,10 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (content_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Content);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -2803,6 +3060,10 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (content_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Content);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -2813,6 +3074,9 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (content_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Content);
+      }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -2824,6 +3088,12 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
     public void MergeFrom(Vmp4Index other) {
       if (other == null) {
         return;
+      }
+      if (other.content_ != null) {
+        if (content_ == null) {
+          Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent();
+        }
+        Content.MergeFrom(other.Content);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -2844,6 +3114,13 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            if (content_ == null) {
+              Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent();
+            }
+            input.ReadMessage(Content);
+            break;
+          }
         }
       }
     #endif
@@ -2863,6 +3140,13 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            if (content_ == null) {
+              Content = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexContent();
+            }
+            input.ReadMessage(Content);
+            break;
+          }
         }
       }
     }
@@ -3031,7 +3315,1547 @@ namespace Pelberia.Vid.Sdk.Model.Vmp4 {
 
   }
 
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class Vmp4IndexContent : pb::IMessage<Vmp4IndexContent>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<Vmp4IndexContent> _parser = new pb::MessageParser<Vmp4IndexContent>(() => new Vmp4IndexContent());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<Vmp4IndexContent> Parser { get { return _parser; } }
 
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Pelberia.Vid.Sdk.Model.Vmp4.VidSdkModelVmp4Reflection.Descriptor.MessageTypes[16]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexContent() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexContent(Vmp4IndexContent other) : this() {
+      vmp4IndexPrimary_ = other.vmp4IndexPrimary_ != null ? other.vmp4IndexPrimary_.Clone() : null;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexContent Clone() {
+      return new Vmp4IndexContent(this);
+    }
+
+    /// <summary>Field number for the "Vmp4IndexPrimary" field.</summary>
+    public const int Vmp4IndexPrimaryFieldNumber = 1;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary vmp4IndexPrimary_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary Vmp4IndexPrimary {
+      get { return vmp4IndexPrimary_; }
+      set {
+        vmp4IndexPrimary_ = value;
+      }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as Vmp4IndexContent);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(Vmp4IndexContent other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (!object.Equals(Vmp4IndexPrimary, other.Vmp4IndexPrimary)) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (vmp4IndexPrimary_ != null) hash ^= Vmp4IndexPrimary.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (vmp4IndexPrimary_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Vmp4IndexPrimary);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (vmp4IndexPrimary_ != null) {
+        output.WriteRawTag(10);
+        output.WriteMessage(Vmp4IndexPrimary);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (vmp4IndexPrimary_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Vmp4IndexPrimary);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(Vmp4IndexContent other) {
+      if (other == null) {
+        return;
+      }
+      if (other.vmp4IndexPrimary_ != null) {
+        if (vmp4IndexPrimary_ == null) {
+          Vmp4IndexPrimary = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary();
+        }
+        Vmp4IndexPrimary.MergeFrom(other.Vmp4IndexPrimary);
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            if (vmp4IndexPrimary_ == null) {
+              Vmp4IndexPrimary = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary();
+            }
+            input.ReadMessage(Vmp4IndexPrimary);
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            if (vmp4IndexPrimary_ == null) {
+              Vmp4IndexPrimary = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexPrimary();
+            }
+            input.ReadMessage(Vmp4IndexPrimary);
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class Vmp4IndexSegmentDescript : pb::IMessage<Vmp4IndexSegmentDescript>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<Vmp4IndexSegmentDescript> _parser = new pb::MessageParser<Vmp4IndexSegmentDescript>(() => new Vmp4IndexSegmentDescript());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<Vmp4IndexSegmentDescript> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Pelberia.Vid.Sdk.Model.Vmp4.VidSdkModelVmp4Reflection.Descriptor.MessageTypes[17]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexSegmentDescript() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexSegmentDescript(Vmp4IndexSegmentDescript other) : this() {
+      indexedItemRelativePath_ = other.indexedItemRelativePath_;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexSegmentDescript Clone() {
+      return new Vmp4IndexSegmentDescript(this);
+    }
+
+    /// <summary>Field number for the "IndexedItemRelativePath" field.</summary>
+    public const int IndexedItemRelativePathFieldNumber = 1;
+    private readonly static string IndexedItemRelativePathDefaultValue = "";
+
+    private string indexedItemRelativePath_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string IndexedItemRelativePath {
+      get { return indexedItemRelativePath_ ?? IndexedItemRelativePathDefaultValue; }
+      set {
+        indexedItemRelativePath_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+    /// <summary>Gets whether the "IndexedItemRelativePath" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasIndexedItemRelativePath {
+      get { return indexedItemRelativePath_ != null; }
+    }
+    /// <summary>Clears the value of the "IndexedItemRelativePath" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearIndexedItemRelativePath() {
+      indexedItemRelativePath_ = null;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as Vmp4IndexSegmentDescript);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(Vmp4IndexSegmentDescript other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (IndexedItemRelativePath != other.IndexedItemRelativePath) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (HasIndexedItemRelativePath) hash ^= IndexedItemRelativePath.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (HasIndexedItemRelativePath) {
+        output.WriteRawTag(10);
+        output.WriteString(IndexedItemRelativePath);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (HasIndexedItemRelativePath) {
+        output.WriteRawTag(10);
+        output.WriteString(IndexedItemRelativePath);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (HasIndexedItemRelativePath) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(IndexedItemRelativePath);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(Vmp4IndexSegmentDescript other) {
+      if (other == null) {
+        return;
+      }
+      if (other.HasIndexedItemRelativePath) {
+        IndexedItemRelativePath = other.IndexedItemRelativePath;
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            IndexedItemRelativePath = input.ReadString();
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            IndexedItemRelativePath = input.ReadString();
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class Vmp4IndexSegmentContent : pb::IMessage<Vmp4IndexSegmentContent>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<Vmp4IndexSegmentContent> _parser = new pb::MessageParser<Vmp4IndexSegmentContent>(() => new Vmp4IndexSegmentContent());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<Vmp4IndexSegmentContent> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Pelberia.Vid.Sdk.Model.Vmp4.VidSdkModelVmp4Reflection.Descriptor.MessageTypes[18]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexSegmentContent() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexSegmentContent(Vmp4IndexSegmentContent other) : this() {
+      frameIndexes_ = other.frameIndexes_.Clone();
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexSegmentContent Clone() {
+      return new Vmp4IndexSegmentContent(this);
+    }
+
+    /// <summary>Field number for the "FrameIndexes" field.</summary>
+    public const int FrameIndexesFieldNumber = 1;
+    private static readonly pb::FieldCodec<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame> _repeated_frameIndexes_codec
+        = pb::FieldCodec.ForMessage(10, global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame.Parser);
+    private readonly pbc::RepeatedField<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame> frameIndexes_ = new pbc::RepeatedField<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame>();
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pbc::RepeatedField<global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexFrame> FrameIndexes {
+      get { return frameIndexes_; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as Vmp4IndexSegmentContent);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(Vmp4IndexSegmentContent other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if(!frameIndexes_.Equals(other.frameIndexes_)) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      hash ^= frameIndexes_.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      frameIndexes_.WriteTo(output, _repeated_frameIndexes_codec);
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      frameIndexes_.WriteTo(ref output, _repeated_frameIndexes_codec);
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      size += frameIndexes_.CalculateSize(_repeated_frameIndexes_codec);
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(Vmp4IndexSegmentContent other) {
+      if (other == null) {
+        return;
+      }
+      frameIndexes_.Add(other.frameIndexes_);
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            frameIndexes_.AddEntriesFrom(input, _repeated_frameIndexes_codec);
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            frameIndexes_.AddEntriesFrom(ref input, _repeated_frameIndexes_codec);
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class Vmp4IndexVariantMetadata : pb::IMessage<Vmp4IndexVariantMetadata>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<Vmp4IndexVariantMetadata> _parser = new pb::MessageParser<Vmp4IndexVariantMetadata>(() => new Vmp4IndexVariantMetadata());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<Vmp4IndexVariantMetadata> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Pelberia.Vid.Sdk.Model.Vmp4.VidSdkModelVmp4Reflection.Descriptor.MessageTypes[19]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadata() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadata(Vmp4IndexVariantMetadata other) : this() {
+      extradata_ = other.extradata_;
+      timeInfo_ = other.timeInfo_ != null ? other.timeInfo_.Clone() : null;
+      metadataVideo_ = other.metadataVideo_ != null ? other.metadataVideo_.Clone() : null;
+      metadataAudio_ = other.metadataAudio_ != null ? other.metadataAudio_.Clone() : null;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadata Clone() {
+      return new Vmp4IndexVariantMetadata(this);
+    }
+
+    /// <summary>Field number for the "Extradata" field.</summary>
+    public const int ExtradataFieldNumber = 1;
+    private readonly static pb::ByteString ExtradataDefaultValue = pb::ByteString.Empty;
+
+    private pb::ByteString extradata_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pb::ByteString Extradata {
+      get { return extradata_ ?? ExtradataDefaultValue; }
+      set {
+        extradata_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+    /// <summary>Gets whether the "Extradata" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasExtradata {
+      get { return extradata_ != null; }
+    }
+    /// <summary>Clears the value of the "Extradata" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearExtradata() {
+      extradata_ = null;
+    }
+
+    /// <summary>Field number for the "TimeInfo" field.</summary>
+    public const int TimeInfoFieldNumber = 2;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo timeInfo_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo TimeInfo {
+      get { return timeInfo_; }
+      set {
+        timeInfo_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "MetadataVideo" field.</summary>
+    public const int MetadataVideoFieldNumber = 3;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo metadataVideo_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo MetadataVideo {
+      get { return metadataVideo_; }
+      set {
+        metadataVideo_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "MetadataAudio" field.</summary>
+    public const int MetadataAudioFieldNumber = 4;
+    private global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio metadataAudio_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio MetadataAudio {
+      get { return metadataAudio_; }
+      set {
+        metadataAudio_ = value;
+      }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as Vmp4IndexVariantMetadata);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(Vmp4IndexVariantMetadata other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (Extradata != other.Extradata) return false;
+      if (!object.Equals(TimeInfo, other.TimeInfo)) return false;
+      if (!object.Equals(MetadataVideo, other.MetadataVideo)) return false;
+      if (!object.Equals(MetadataAudio, other.MetadataAudio)) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (HasExtradata) hash ^= Extradata.GetHashCode();
+      if (timeInfo_ != null) hash ^= TimeInfo.GetHashCode();
+      if (metadataVideo_ != null) hash ^= MetadataVideo.GetHashCode();
+      if (metadataAudio_ != null) hash ^= MetadataAudio.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (HasExtradata) {
+        output.WriteRawTag(10);
+        output.WriteBytes(Extradata);
+      }
+      if (timeInfo_ != null) {
+        output.WriteRawTag(18);
+        output.WriteMessage(TimeInfo);
+      }
+      if (metadataVideo_ != null) {
+        output.WriteRawTag(26);
+        output.WriteMessage(MetadataVideo);
+      }
+      if (metadataAudio_ != null) {
+        output.WriteRawTag(34);
+        output.WriteMessage(MetadataAudio);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (HasExtradata) {
+        output.WriteRawTag(10);
+        output.WriteBytes(Extradata);
+      }
+      if (timeInfo_ != null) {
+        output.WriteRawTag(18);
+        output.WriteMessage(TimeInfo);
+      }
+      if (metadataVideo_ != null) {
+        output.WriteRawTag(26);
+        output.WriteMessage(MetadataVideo);
+      }
+      if (metadataAudio_ != null) {
+        output.WriteRawTag(34);
+        output.WriteMessage(MetadataAudio);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (HasExtradata) {
+        size += 1 + pb::CodedOutputStream.ComputeBytesSize(Extradata);
+      }
+      if (timeInfo_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(TimeInfo);
+      }
+      if (metadataVideo_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(MetadataVideo);
+      }
+      if (metadataAudio_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(MetadataAudio);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(Vmp4IndexVariantMetadata other) {
+      if (other == null) {
+        return;
+      }
+      if (other.HasExtradata) {
+        Extradata = other.Extradata;
+      }
+      if (other.timeInfo_ != null) {
+        if (timeInfo_ == null) {
+          TimeInfo = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo();
+        }
+        TimeInfo.MergeFrom(other.TimeInfo);
+      }
+      if (other.metadataVideo_ != null) {
+        if (metadataVideo_ == null) {
+          MetadataVideo = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo();
+        }
+        MetadataVideo.MergeFrom(other.MetadataVideo);
+      }
+      if (other.metadataAudio_ != null) {
+        if (metadataAudio_ == null) {
+          MetadataAudio = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio();
+        }
+        MetadataAudio.MergeFrom(other.MetadataAudio);
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            Extradata = input.ReadBytes();
+            break;
+          }
+          case 18: {
+            if (timeInfo_ == null) {
+              TimeInfo = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo();
+            }
+            input.ReadMessage(TimeInfo);
+            break;
+          }
+          case 26: {
+            if (metadataVideo_ == null) {
+              MetadataVideo = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo();
+            }
+            input.ReadMessage(MetadataVideo);
+            break;
+          }
+          case 34: {
+            if (metadataAudio_ == null) {
+              MetadataAudio = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio();
+            }
+            input.ReadMessage(MetadataAudio);
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            Extradata = input.ReadBytes();
+            break;
+          }
+          case 18: {
+            if (timeInfo_ == null) {
+              TimeInfo = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantTimeInfo();
+            }
+            input.ReadMessage(TimeInfo);
+            break;
+          }
+          case 26: {
+            if (metadataVideo_ == null) {
+              MetadataVideo = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataVideo();
+            }
+            input.ReadMessage(MetadataVideo);
+            break;
+          }
+          case 34: {
+            if (metadataAudio_ == null) {
+              MetadataAudio = new global::Pelberia.Vid.Sdk.Model.Vmp4.Vmp4IndexVariantMetadataAudio();
+            }
+            input.ReadMessage(MetadataAudio);
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class Vmp4IndexVariantMetadataVideo : pb::IMessage<Vmp4IndexVariantMetadataVideo>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<Vmp4IndexVariantMetadataVideo> _parser = new pb::MessageParser<Vmp4IndexVariantMetadataVideo>(() => new Vmp4IndexVariantMetadataVideo());
+    private pb::UnknownFieldSet _unknownFields;
+    private int _hasBits0;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<Vmp4IndexVariantMetadataVideo> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Pelberia.Vid.Sdk.Model.Vmp4.VidSdkModelVmp4Reflection.Descriptor.MessageTypes[20]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadataVideo() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadataVideo(Vmp4IndexVariantMetadataVideo other) : this() {
+      _hasBits0 = other._hasBits0;
+      width_ = other.width_;
+      height_ = other.height_;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadataVideo Clone() {
+      return new Vmp4IndexVariantMetadataVideo(this);
+    }
+
+    /// <summary>Field number for the "Width" field.</summary>
+    public const int WidthFieldNumber = 1;
+    private readonly static int WidthDefaultValue = 0;
+
+    private int width_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int Width {
+      get { if ((_hasBits0 & 1) != 0) { return width_; } else { return WidthDefaultValue; } }
+      set {
+        _hasBits0 |= 1;
+        width_ = value;
+      }
+    }
+    /// <summary>Gets whether the "Width" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasWidth {
+      get { return (_hasBits0 & 1) != 0; }
+    }
+    /// <summary>Clears the value of the "Width" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearWidth() {
+      _hasBits0 &= ~1;
+    }
+
+    /// <summary>Field number for the "Height" field.</summary>
+    public const int HeightFieldNumber = 2;
+    private readonly static int HeightDefaultValue = 0;
+
+    private int height_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int Height {
+      get { if ((_hasBits0 & 2) != 0) { return height_; } else { return HeightDefaultValue; } }
+      set {
+        _hasBits0 |= 2;
+        height_ = value;
+      }
+    }
+    /// <summary>Gets whether the "Height" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasHeight {
+      get { return (_hasBits0 & 2) != 0; }
+    }
+    /// <summary>Clears the value of the "Height" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearHeight() {
+      _hasBits0 &= ~2;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as Vmp4IndexVariantMetadataVideo);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(Vmp4IndexVariantMetadataVideo other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (Width != other.Width) return false;
+      if (Height != other.Height) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (HasWidth) hash ^= Width.GetHashCode();
+      if (HasHeight) hash ^= Height.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (HasWidth) {
+        output.WriteRawTag(8);
+        output.WriteInt32(Width);
+      }
+      if (HasHeight) {
+        output.WriteRawTag(16);
+        output.WriteInt32(Height);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (HasWidth) {
+        output.WriteRawTag(8);
+        output.WriteInt32(Width);
+      }
+      if (HasHeight) {
+        output.WriteRawTag(16);
+        output.WriteInt32(Height);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (HasWidth) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Width);
+      }
+      if (HasHeight) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Height);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(Vmp4IndexVariantMetadataVideo other) {
+      if (other == null) {
+        return;
+      }
+      if (other.HasWidth) {
+        Width = other.Width;
+      }
+      if (other.HasHeight) {
+        Height = other.Height;
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 8: {
+            Width = input.ReadInt32();
+            break;
+          }
+          case 16: {
+            Height = input.ReadInt32();
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 8: {
+            Width = input.ReadInt32();
+            break;
+          }
+          case 16: {
+            Height = input.ReadInt32();
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class Vmp4IndexVariantMetadataAudio : pb::IMessage<Vmp4IndexVariantMetadataAudio>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<Vmp4IndexVariantMetadataAudio> _parser = new pb::MessageParser<Vmp4IndexVariantMetadataAudio>(() => new Vmp4IndexVariantMetadataAudio());
+    private pb::UnknownFieldSet _unknownFields;
+    private int _hasBits0;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<Vmp4IndexVariantMetadataAudio> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Pelberia.Vid.Sdk.Model.Vmp4.VidSdkModelVmp4Reflection.Descriptor.MessageTypes[21]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadataAudio() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadataAudio(Vmp4IndexVariantMetadataAudio other) : this() {
+      _hasBits0 = other._hasBits0;
+      channels_ = other.channels_;
+      sampleRate_ = other.sampleRate_;
+      sampleSize_ = other.sampleSize_;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public Vmp4IndexVariantMetadataAudio Clone() {
+      return new Vmp4IndexVariantMetadataAudio(this);
+    }
+
+    /// <summary>Field number for the "Channels" field.</summary>
+    public const int ChannelsFieldNumber = 1;
+    private readonly static int ChannelsDefaultValue = 0;
+
+    private int channels_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int Channels {
+      get { if ((_hasBits0 & 1) != 0) { return channels_; } else { return ChannelsDefaultValue; } }
+      set {
+        _hasBits0 |= 1;
+        channels_ = value;
+      }
+    }
+    /// <summary>Gets whether the "Channels" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasChannels {
+      get { return (_hasBits0 & 1) != 0; }
+    }
+    /// <summary>Clears the value of the "Channels" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearChannels() {
+      _hasBits0 &= ~1;
+    }
+
+    /// <summary>Field number for the "SampleRate" field.</summary>
+    public const int SampleRateFieldNumber = 2;
+    private readonly static int SampleRateDefaultValue = 0;
+
+    private int sampleRate_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int SampleRate {
+      get { if ((_hasBits0 & 2) != 0) { return sampleRate_; } else { return SampleRateDefaultValue; } }
+      set {
+        _hasBits0 |= 2;
+        sampleRate_ = value;
+      }
+    }
+    /// <summary>Gets whether the "SampleRate" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasSampleRate {
+      get { return (_hasBits0 & 2) != 0; }
+    }
+    /// <summary>Clears the value of the "SampleRate" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearSampleRate() {
+      _hasBits0 &= ~2;
+    }
+
+    /// <summary>Field number for the "SampleSize" field.</summary>
+    public const int SampleSizeFieldNumber = 3;
+    private readonly static int SampleSizeDefaultValue = 0;
+
+    private int sampleSize_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int SampleSize {
+      get { if ((_hasBits0 & 4) != 0) { return sampleSize_; } else { return SampleSizeDefaultValue; } }
+      set {
+        _hasBits0 |= 4;
+        sampleSize_ = value;
+      }
+    }
+    /// <summary>Gets whether the "SampleSize" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasSampleSize {
+      get { return (_hasBits0 & 4) != 0; }
+    }
+    /// <summary>Clears the value of the "SampleSize" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearSampleSize() {
+      _hasBits0 &= ~4;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as Vmp4IndexVariantMetadataAudio);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(Vmp4IndexVariantMetadataAudio other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (Channels != other.Channels) return false;
+      if (SampleRate != other.SampleRate) return false;
+      if (SampleSize != other.SampleSize) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (HasChannels) hash ^= Channels.GetHashCode();
+      if (HasSampleRate) hash ^= SampleRate.GetHashCode();
+      if (HasSampleSize) hash ^= SampleSize.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (HasChannels) {
+        output.WriteRawTag(8);
+        output.WriteInt32(Channels);
+      }
+      if (HasSampleRate) {
+        output.WriteRawTag(16);
+        output.WriteInt32(SampleRate);
+      }
+      if (HasSampleSize) {
+        output.WriteRawTag(24);
+        output.WriteInt32(SampleSize);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (HasChannels) {
+        output.WriteRawTag(8);
+        output.WriteInt32(Channels);
+      }
+      if (HasSampleRate) {
+        output.WriteRawTag(16);
+        output.WriteInt32(SampleRate);
+      }
+      if (HasSampleSize) {
+        output.WriteRawTag(24);
+        output.WriteInt32(SampleSize);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (HasChannels) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Channels);
+      }
+      if (HasSampleRate) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(SampleRate);
+      }
+      if (HasSampleSize) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(SampleSize);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(Vmp4IndexVariantMetadataAudio other) {
+      if (other == null) {
+        return;
+      }
+      if (other.HasChannels) {
+        Channels = other.Channels;
+      }
+      if (other.HasSampleRate) {
+        SampleRate = other.SampleRate;
+      }
+      if (other.HasSampleSize) {
+        SampleSize = other.SampleSize;
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 8: {
+            Channels = input.ReadInt32();
+            break;
+          }
+          case 16: {
+            SampleRate = input.ReadInt32();
+            break;
+          }
+          case 24: {
+            SampleSize = input.ReadInt32();
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 8: {
+            Channels = input.ReadInt32();
+            break;
+          }
+          case 16: {
+            SampleRate = input.ReadInt32();
+            break;
+          }
+          case 24: {
+            SampleSize = input.ReadInt32();
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
 
   #endregion
 

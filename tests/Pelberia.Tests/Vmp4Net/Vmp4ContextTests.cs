@@ -13,7 +13,7 @@ namespace Pelberia.Tests.Vmp4Net
             public long Duration => 6000;
             public int FramesCount => 3;
             public long Timescale => 90000;
-            public byte[] ExtraData => new byte[] { 1, 0x64, 0, 0x1f, 0xff, 0xe1, 0, 0 };
+            public byte[] ExtraData { get; init; } = { 1, 0x64, 0, 0x1f, 0xff, 0xe1, 0, 0 };
             public long TsDelta => 3000;
             public int VideoWidth => 1280;
             public int VideoHeight => 720;
@@ -46,6 +46,19 @@ namespace Pelberia.Tests.Vmp4Net
             Assert.Equal(context.MoovSize, frames[0].Mp4Pos);
             Assert.Equal(context.MoovSize + 502, frames[1].Mp4Pos);
             Assert.Equal(context.MoovSize + 3 * 502 + 2 * 293, context.TotalSize);
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 1, 0x64, 0, 0x1f, 0xff, 0xe1, 0, 0 })]
+        [InlineData(new byte[] { 0, 0, 0, 1, 0x67, 0x64, 0, 0x1f, 0xac, 0, 0, 0, 1, 0x68, 0xeb, 0xe3 })]
+        public void The_header_written_is_as_long_as_MoovSize_so_frame_offsets_hold(byte[] extraData)
+        {
+            using var context = new Vmp4Context(new AudioSlice(), new VideoSlice { ExtraData = extraData });
+            var buffer = new byte[context.MoovSize];
+
+            context.WriteMoov(buffer);
+
+            Assert.Equal((byte)'t', buffer[^1]);
         }
     }
 }
