@@ -11,12 +11,10 @@ namespace Pelberia.Controls
         /// On macOS, sets the application's native menu on the main window at startup so the global
         /// menu bar shows the first time.
         /// </summary>
-        public static T HackFixFirstTimeShowApplicationGlobalMenuBar<T>(
-            this T builder)
-            where T : AppBuilderBase<T>, new()
+        public static AppBuilder HackFixFirstTimeShowApplicationGlobalMenuBar(
+            this AppBuilder builder)
         {
-            var runtime = builder.RuntimePlatform.GetRuntimeInfo();
-            if(runtime.OperatingSystem != OperatingSystemType.OSX)
+            if(!OperatingSystem.IsMacOS())
                 return builder;
             
             return builder.AfterSetup(b => 
@@ -24,14 +22,14 @@ namespace Pelberia.Controls
                 {
                     
                     // Nothing is done when the application defines no native menu.
-                    var menu = NativeMenu.GetMenu(Application.Current);
+                    var menu = NativeMenu.GetMenu(Application.Current!);
                     if (menu != null)
                     {
-                        var info = Application.Current.MainWindow()?.PlatformImpl;
+                        var info = Application.Current!.MainWindow()?.PlatformImpl;
                         // Only a platform window that can export native menus receives it;
                         // otherwise the menu is left unset.
-                        if (info is ITopLevelImplWithNativeMenuExporter exporter)
-                            exporter.NativeMenuExporter.SetNativeMenu(menu);
+                        if (info is INativeMenuExporterProvider { NativeMenuExporter: ITopLevelNativeMenuExporter exporter })
+                            exporter.SetNativeMenu(menu);
                     }
                 }));
         }
