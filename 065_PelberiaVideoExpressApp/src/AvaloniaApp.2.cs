@@ -75,7 +75,7 @@ namespace Pelberia.VideoExpress.App
             // is the base URI each include resolves against.
             app.Styles.Add(new FluentTheme());
             app.RequestedThemeVariant = ThemeVariant.Light;
-            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") });
+            app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Pelberia/047_Pelberia/src/Pelberia/Controls/DefaultStyles.xaml") });
             // The DataGrid ships its own theme. Without it the grid, header and cell types styled
             // below would have no default templates.
             app.Styles.Add(new StyleInclude(AppXamlUri) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") });
