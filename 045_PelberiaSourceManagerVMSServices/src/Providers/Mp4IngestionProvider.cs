@@ -6,8 +6,6 @@ using Serilog;
 using Pelberia.Asset.DownloadClient;
 using Pelberia.Asset.EncodeClient;
 using Pelberia.Client;
-using Pelberia.Client.Data.Actions;
-using Pelberia.Client.Infrastructure;
 using Pelberia.Client.Media;
 using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Client.Media.Core.Lookup;
@@ -15,7 +13,6 @@ using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Client.Media.Services;
 using LanvaLix.Assets;
 using Pelberia.SourceManager.VMS.Services.Jobs;
-using Pelberia.SourceManager.VMS.Services.Messages;
 namespace Pelberia.SourceManager.VMS.Services.Providers
 {
     /// <summary>

@@ -7,7 +7,6 @@ using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Client.Media.Sync.Services;
 using LanvaLix.Assets;
-using Pelberia.Client.Core;
 
 namespace Pelberia.SourceManager.VMS.Services.Providers
 {

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Serilog;
 using Pelberia.Asset.UploadService.Client;
-using Pelberia.Asset.UploadService.Client.Utilities;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Client.Media.Services;

@@ -20,6 +20,36 @@ namespace Pelberia.Vid.Sdk.Service.Encode
         public static EventProgressed ToEvent(this Stats stats) => new EventProgressed { Stats = stats };
         public static EventPreviewCreated ToEvent(this Preview preview) => new EventPreviewCreated { Preview = preview };
 
+        /// <summary>Has the encoder publish a live preview (ZMQ) of the video and the audio, each on a free local port.</summary>
+        public static Options Preview(this Options options)
+        {
+            options.PreviewUrlVideo = "tcp://127.0.0.1:" + FreeLocalPort();
+            options.PreviewUrlAudio = "tcp://127.0.0.1:" + FreeLocalPort();
+            return options;
+        }
+
+        /// <summary>Captures from the given devices (audio may be none).</summary>
+        public static Options Device(this Options options, Device video, Device audio)
+        {
+            options.DeviceVideo = video;
+            options.DeviceAudio = audio;
+            return options;
+        }
+
+        /// <summary>The encoder's name of a variants preset: its proto name in lower case (MASTER_ONLY is master_only).</summary>
+        public static string ToVariantString(this VariantsPreset preset)
+            => VidSdkModelEncodeReflection.Descriptor.FindTypeByName<EnumDescriptor>(nameof(VariantsPreset))
+                .FindValueByNumber((int)preset).Name.ToLowerInvariant();
+
+        private static int FreeLocalPort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         /// <summary>
         /// The encoder's arguments: each option that is set, as "--" and its field name in kebab
         /// case (input becomes --input, hls_segment_len becomes --hls-segment-len). A true flag is
