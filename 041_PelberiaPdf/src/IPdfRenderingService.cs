@@ -24,6 +24,6 @@ namespace Pelberia.Pdf
         /// </summary>
         /// <param name="visual">The visual to rendered.</param>
         /// <param name="context">The drawing context to be used.</param>        
-        void Render(IVisual visual, DrawingContext context);
+        void Render(Visual visual, DrawingContext context);
     }
 }

@@ -7,6 +7,6 @@ namespace Pelberia.Pdf
     /// </summary>
     interface IVisualRenderContext
     {
-        IVisual Context { get; set; }
+        Visual Context { get; set; }
     }
 }

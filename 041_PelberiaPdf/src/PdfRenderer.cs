@@ -11,31 +11,21 @@ using Avalonia.VisualTree;
 namespace Pelberia.Pdf
 {
 	/// <summary>
-	/// Draws a visual tree once into a given context. The live-rendering members of IRenderer throw
-	/// NotSupportedException.
+	/// Draws a visual tree once into a given context.
 	/// </summary>
-	public class PdfRenderer : IRenderer, IVisualBrushRenderer
+	public class PdfRenderer : IDisposable
 	{
-		private readonly IVisual _root;
-
-		public static void Render(IVisual visual, IRenderTarget target)
-		{
-			using (var renderer = new PdfRenderer(visual))
-			using (var context = new DrawingContext(target.CreateDrawingContext(renderer)))
-			{
-				renderer.Render(context, visual, visual.Bounds);
-			}
-		}
+		private readonly Visual _root;
 
 		/// <summary>
 		/// The clip starts at the origin with the visual's size, not at its Bounds position.
 		/// </summary>
-		public static void Render(IVisual visual, Avalonia.Media.DrawingContext context)
+		public static void Render(Visual visual, Avalonia.Media.DrawingContext context)
 		{
 			Render(visual, context, new Rect(visual.Bounds.Size));
 		}
 
-		public static void Render(IVisual visual, Avalonia.Media.DrawingContext context, Rect clipBounds)
+		public static void Render(Visual visual, Avalonia.Media.DrawingContext context, Rect clipBounds)
 		{
 			using (var renderer = new PdfRenderer(visual))
 			{
@@ -47,61 +37,16 @@ namespace Pelberia.Pdf
 		/// Creates a new instance of the <see cref="PdfRenderer"/> class.
 		/// </summary>
 		/// <param name="root">The render root.</param>
-		public PdfRenderer(IVisual root)
+		public PdfRenderer(Visual root)
 		{
-			Contract.Requires<ArgumentNullException>(root != null);
-
-			_root = root;
-		}
-
-		/// <inheritdoc/>
-		event EventHandler<SceneInvalidatedEventArgs>? IRenderer.SceneInvalidated
-		{
-			add { }
-			remove { }
-		}
-
-		bool IRenderer.DrawFps
-		{
-			get;
-			set;
-		}
-
-		bool IRenderer.DrawDirtyRects
-		{
-			get;
-			set;
+			_root = root ?? throw new ArgumentNullException(nameof(root));
 		}
 
 		 void IDisposable.Dispose()
 		{
 		}
 
-
-
-
-		/// <inheritdoc/>
-		Size IVisualBrushRenderer.GetRenderTargetSize(IVisualBrush brush)
-		{
-			(brush.Visual as IVisualBrushInitialize)?.EnsureInitialized();
-			return brush.Visual?.Bounds.Size ?? Size.Empty;
-		}
-
-		/// <inheritdoc/>
-		void IVisualBrushRenderer.RenderVisualBrush(IDrawingContextImpl context, IVisualBrush brush)
-		{
-			var visual = brush.Visual;
-			Render(new DrawingContext(context), visual, visual.Bounds);
-		}
-		private static void ClearTransformedBounds(IVisual visual)
-		{
-			foreach (var i in visual.GetSelfAndVisualDescendants())
-			{
-				i.TransformedBounds = null;
-			}
-		}
-
-		private static Rect GetTransformedBounds(IVisual visual)
+		private static Rect GetTransformedBounds(Visual visual)
 		{
 			if (visual.RenderTransform is null)
 				return visual.Bounds;
@@ -113,7 +58,7 @@ namespace Pelberia.Pdf
 			var m = -offset * visual.RenderTransform.Value * offset;
 			return visual.Bounds.TransformToAABB(m);
 		}
-		private void Render(DrawingContext context, IVisual visual, Rect clipRect)
+		private void Render(DrawingContext context, Visual visual, Rect clipRect)
 		{
 			var opacity = visual.Opacity;
 			var clipToBounds = visual.ClipToBounds;
@@ -141,24 +86,20 @@ namespace Pelberia.Pdf
 					clipRect = clipRect.Intersect(new Rect(visual.Bounds.Size));
 				}
 
-				// The transform is pushed first, so the clip, geometry clip and opacity mask are
-				// in local coordinates. They are undone in reverse order.
-				using (context.PushPostTransform(offset))
+				// The transform is pushed first (before the parent's, as Avalonia 11's PushTransform
+				// does), so the clip, geometry clip and opacity mask are in local coordinates. They
+				// are undone in reverse order.
+				using (context.PushTransform(offset))
 				using (context.PushOpacity(opacity))
-				using (clipToBounds ? context.PushClip(originalClipRect) : default)
-				using (visual.Clip != null ? context.PushGeometryClip(visual.Clip) : default)
-				using (visual.OpacityMask != null ? context.PushOpacityMask(visual.OpacityMask, originalClipRect) : default)
-				using (context.PushTransformContainer())
+				using (clipToBounds ? context.PushClip(originalClipRect) : default(DrawingContext.PushedState?))
+				using (visual.Clip != null ? context.PushGeometryClip(visual.Clip) : default(DrawingContext.PushedState?))
+				using (visual.OpacityMask != null ? context.PushOpacityMask(visual.OpacityMask, originalClipRect) : default(DrawingContext.PushedState?))
 				{
-					VisualRender(visual, context);
-
-					visual.TransformedBounds = new TransformedBounds(originalClipRect, new Rect(), context.CurrentContainerTransform);
-
-
+					visual.Render(context);
 
 					// OrderBy is stable, so children with equal ZIndex keep their order, and
 					// higher ZIndex is drawn later, on top.
-					foreach (var child in visual.VisualChildren.OrderBy(x => x, ZIndexComparer.Instance))
+					foreach (var child in visual.GetVisualChildren().OrderBy(x => x.ZIndex))
 					{
 						var childBounds = GetTransformedBounds(child);
 
@@ -171,74 +112,9 @@ namespace Pelberia.Pdf
 
 							Render(context, child, childClipRect);
 						}
-						else
-							ClearTransformedBounds(child);
 					}
 				}
 			}
-
-			// A visible visual with zero opacity is skipped but keeps its previous
-			// TransformedBounds.
-			if (!visual.IsVisible)
-				ClearTransformedBounds(visual);
-		}
-
-		private void VisualRender(IVisual visual, DrawingContext context)
-		{
-			// The platform context sees the visual only while it renders and is reset afterwards.
-			var _platHackContext = context.PlatformImpl as IVisualRenderContext;
-			if (_platHackContext != null)
-			{
-				_platHackContext.Context = visual;
-			}
-
-			visual.Render(context);
-
-			if (_platHackContext != null)
-			{
-				_platHackContext.Context = null;
-			}
-		}
-
-
-		void IRenderer.AddDirty(IVisual visual)
-		{
-			throw new NotSupportedException();
-		}
-
-		IEnumerable<IVisual> IRenderer.HitTest(Point p, IVisual root, Func<IVisual, bool>? filter)
-		{
-			throw new NotSupportedException();
-		}
-
-		IVisual? IRenderer.HitTestFirst(Point p, IVisual root, Func<IVisual, bool>? filter)
-		{
-			throw new NotSupportedException();
-		}
-
-		void IRenderer.RecalculateChildren(IVisual visual)
-		{
-			throw new NotSupportedException();
-		}
-
-		void IRenderer.Resized(Size size)
-		{
-			throw new NotSupportedException();
-		}
-
-		void IRenderer.Paint(Rect rect)
-		{
-			throw new NotSupportedException();
-		}
-
-		 void IRenderer.Start()
-		{
-			throw new NotSupportedException();
-		}
-
-		 void IRenderer.Stop()
-		{
-			throw new NotSupportedException();
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Pelberia.Pdf
         /// <summary>
         /// The clip uses the visual's size at the origin.
         /// </summary>
-        public void Render(IVisual visual, DrawingContext context)
+        public void Render(Visual visual, DrawingContext context)
         {
             PdfRenderer.Render(visual, context);
         }

@@ -40,13 +40,12 @@ public class LocalCapture : ILocalCapture
             encodingStreamUris,
             _encoderSdkLogLevel,
             assetTitle,
-            throttleMachine: null,
-            throttleProcess: null,
+            throtMachine: null,
+            throtProcess: null,
             startPreview: startPreview,
             variant: EncodingConstants.CaptureEncodingVariant,
             vmp4IndexCreate: true,
-            inactivityTimeout: null,
-            maxTimeout: MaxCaptureTimeout);
+            maxEncodeTime: MaxCaptureTimeout);
 
         // The returned session has not started yet; the caller must call StartProcess.
         return new LocalCaptureHyperSession(monitor, ct);
@@ -62,12 +61,12 @@ public class LocalCapture : ILocalCapture
             rtmpServerUrl,
             _encoderSdkLogLevel,
             assetTitle,
-            throttleMachine: null,
-            throttleProcess: null,
+            throtMachine: null,
+            throtProcess: null,
             startPreview: startPreview,
             variant: EncodingConstants.CaptureEncodingVariant,
             vmp4IndexCreate: true,
-            maxTimeout: MaxCaptureTimeout
+            maxEncodeTime: MaxCaptureTimeout
         );
 
         return new LocalCaptureHyperSession(monitor, ct);
@@ -85,14 +84,12 @@ public class LocalCapture : ILocalCapture
             cacheStoreRootPath,
             _encoderSdkLogLevel,
             assetTitle,
-            throttleMachine: null,
-            throttleProcess: null,
+            throtMachine: null,
+            throtProcess: null,
             startPreview: startPreview,
             variant: EncodingConstants.CaptureEncodingVariant,
             vmp4IndexCreate: true,
-            lookForXDevice: true,
-            inactivityTimeout: null,
-            maxTimeout: MaxCaptureTimeout);
+            maxEncodeTime: MaxCaptureTimeout);
 
         return new LocalCaptureHyperSession(monitor, ct);
     }

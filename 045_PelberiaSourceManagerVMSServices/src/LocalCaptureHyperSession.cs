@@ -32,14 +32,14 @@ public class LocalCaptureHyperSession : LocalCaptureHyperSessionBase
         _localCaptureServerProcessMonitor.PreviewCreated += OnPreviewUrlCreated;
         _localCaptureServerProcessMonitor.StatsReceived += OnStatsReceived;
 
-        _state = EncodingState.New;
+        _state = EncodingState.NotStarted;
         
         Monitor = encodeProcessMonitor;
     }
 
     public override void StartProcess()
     { 
-        _state = EncodingState.New;
+        _state = EncodingState.NotStarted;
         _localCaptureServerProcessMonitor!.StartProcess();
     }
 

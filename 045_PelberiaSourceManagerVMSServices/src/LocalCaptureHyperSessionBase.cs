@@ -31,7 +31,7 @@ public abstract class LocalCaptureHyperSessionBase
     /// </summary>
     protected LocalCaptureHyperSessionBase()
     {
-        _state = EncodingState.New;
+        _state = EncodingState.NotStarted;
     }
 
     protected void RaisePreviewUrlsChanged(IPreviewUrlsSet? urls)

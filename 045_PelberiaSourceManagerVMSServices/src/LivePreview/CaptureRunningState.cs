@@ -36,7 +36,7 @@ namespace Pelberia.SourceManager.VMS.Services.LivePreview
                     return;
                 }
                 var notifier = new MonitorPreviewStartedNotifier(
-                    VidSdkEncoder.StartLFVServer(context.PreviewDevices.Video, context.PreviewDevices.Audio, vidSdkLogLevel: context.VidSdkLogLevel));
+                    VidSdkEncoder.StartLFVServer(context.PreviewDevices.Video, context.PreviewDevices.Audio, logLevel: context.VidSdkLogLevel));
                 var previewUrl = await notifier.StartAndWaitForPreviewCreated();
                 context.PreviewUrls = null;
                 context.PreviewUrls = previewUrl;

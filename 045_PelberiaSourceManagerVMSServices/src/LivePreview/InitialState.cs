@@ -31,7 +31,7 @@ namespace Pelberia.SourceManager.VMS.Services.LivePreview
             // Waits until the preview server reports its URLs before any context field changes, so
             // a failure leaves the context untouched.
             var notifier = new MonitorPreviewStartedNotifier(
-                VidSdkEncoder.StartLFVServer(devices.Video, devices.Audio, vidSdkLogLevel: context.VidSdkLogLevel));
+                VidSdkEncoder.StartLFVServer(devices.Video, devices.Audio, logLevel: context.VidSdkLogLevel));
             var previewUrl = await notifier.StartAndWaitForPreviewCreated();
             context.PreviewDevices = devices;
             context.PreviewMonitor = notifier.Monitor;

@@ -63,7 +63,7 @@ namespace Pelberia.SourceManager.VMS.Services.Providers
                 outputLocation,
                 TimeSpan.Zero);
                 var localAsset = await downloader.GetLocalAssetPresencePercent(null, job.AssetId, true, null);
-                assetExists = localAsset.percentPresence == 100 && localAsset.presenceInConstraints;
+                assetExists = localAsset.localSegmentsPercent == 100 && localAsset.isFinal;
             }
             catch (Exception e)
             {

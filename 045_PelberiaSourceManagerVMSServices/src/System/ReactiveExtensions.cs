@@ -19,7 +19,7 @@ public static class ReactiveExtensions
         // Completed from the scheduled action, so callers resume only after the update has run on
         // the main thread scheduler.
         var tcs = new TaskCompletionSource<T>();
-        RxSchedulers.MainThreadScheduler.Schedule(()=>
+        RxApp.MainThreadScheduler.Schedule(()=>
         {
             update(source);
             // If the update throws, this is never reached and the returned task never completes.
@@ -61,6 +61,6 @@ public static class ReactiveExtensions
     {
         // The event is queued, not raised inline, so subscribers may see it after later code on
         // the calling thread has run.
-        RxSchedulers.MainThreadScheduler.Schedule(()=> source.RaisePropertyChanged(propertyName));
+        RxApp.MainThreadScheduler.Schedule(()=> source.RaisePropertyChanged(propertyName));
     }
 }

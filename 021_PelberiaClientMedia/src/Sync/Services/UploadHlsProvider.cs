@@ -10,7 +10,6 @@ using Pelberia.Asset.UploadService.Client;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Client.Media.Services;
-using Pelberia.Client.Media.Sync.Interfaces;
 using Pelberia.Client.Telemetry;
 using Keys = Pelberia.Client.Media.Sync.Telemetry.Keys;
 
