@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.VisualTree;
 
 namespace Pelberia.Pdf

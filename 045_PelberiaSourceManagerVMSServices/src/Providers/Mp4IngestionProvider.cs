@@ -88,10 +88,8 @@ namespace Pelberia.SourceManager.VMS.Services.Providers
                 job.IsTransmux,
                 _vidSdkLogLevel,
                 job.AssetTitle,
-                bitRate: null,
-                distanceToHead: null,
                 videoOnly: job.VideoOnly,
-                importEncodingVariant: EncodingConstants.ImportEncodingVariant);
+                variant: EncodingConstants.ImportEncodingVariant);
             // Progress is copied straight from encoder events; the job sees whatever percent the
             // monitor reports.
             monitor.ProgressChanged += (_, args) => job.Progress = args.Percent;

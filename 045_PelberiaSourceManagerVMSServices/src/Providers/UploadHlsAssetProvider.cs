@@ -39,7 +39,7 @@ namespace Pelberia.SourceManager.VMS.Services.Providers
             // Live uploads do not touch the stored progress.
             if (!args.Upload.IsLive)
             {
-                _ = _assetUpdaterService.UpdateAsset(job.AssetId, asset =>
+                _assetUpdaterService.UpdateAsset(job.AssetId, asset =>
                 {
                     // Guards against a late progress event pulling an uploaded asset back below
                     // 100.

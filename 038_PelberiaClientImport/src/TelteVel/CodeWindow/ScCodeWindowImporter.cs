@@ -1,5 +1,4 @@
 using Claunia.PropertyList;
-using Pelberia.Client.Skia.Services.HotKey;
 
 namespace Pelberia.Client.Import.TelteVel.CodeWindow;
 
