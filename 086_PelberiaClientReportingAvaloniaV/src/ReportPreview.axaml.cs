@@ -1,5 +1,6 @@
 using System;
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 
 namespace Pelberia.Client.Reporting.Avalonia.Views;
 
@@ -17,5 +18,10 @@ public partial class ReportPreview : UserControl
         UserControl uc = (UserControl)sender!;
         // Read only once here; setting CustomOptions later does not update the panel.
         uc.Content = CustomOptions;
+    }
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
     }
 }

@@ -382,18 +382,18 @@ internal static class ScHotkeyMapper
 	private static readonly Dictionary<char, Key> PunctuationKeys = new()
 	{
 		[' '] = Key.Space,
-		['='] = Key.Equal,
-		['+'] = Key.EqualsPlus,
-		['-'] = Key.OemMinus,
+		['='] = Key.Equals,
+		['+'] = Key.Plus,
+		['-'] = Key.Minus,
 		[','] = Key.Comma,
 		['.'] = Key.Period,
-		[';'] = Key.Semi,
-		['/'] = Key.Slash,
-		['['] = Key.LBracket,
-		[']'] = Key.RBracket,
-		['\\'] = Key.BackSlash,
-		['\''] = Key.Quote,
-		['`'] = Key.Oem3,
+		[';'] = Key.Semicolon,
+		['/'] = Key.ForwardSlash,
+		['['] = Key.LeftSquareBracket,
+		[']'] = Key.RightSquareBracket,
+		['\\'] = Key.Backslash,
+		['\''] = Key.Quotes,
+		['`'] = Key.Grave,
 	};
 
 	internal static HotKey.V1? Map(string? keyText, long modifierFlags)
@@ -425,7 +425,7 @@ internal static class ScHotkeyMapper
 		}
 		if ((modifierFlags & CocoaControl) != 0)
 		{
-			modifiers |= ModifierKeys.Control;
+			modifiers |= ModifierKeys.Ctrl;
 		}
 		if ((modifierFlags & CocoaOption) != 0)
 		{
@@ -433,8 +433,7 @@ internal static class ScHotkeyMapper
 		}
 		if ((modifierFlags & CocoaCommand) != 0)
 		{
-			// Command has no direct counterpart and is mapped to the Windows key.
-			modifiers |= ModifierKeys.Windows;
+			modifiers |= ModifierKeys.Cmd;
 		}
 
 		return modifiers;
@@ -498,10 +497,10 @@ internal static class ScHotkeyMapper
 			["NSPageDownFunctionKey"] = Key.PageDown,
 		};
 
-		AddArrowAliases(aliases, "Up", Key.ArrowUp);
-		AddArrowAliases(aliases, "Down", Key.ArrowDown);
-		AddArrowAliases(aliases, "Left", Key.ArrowLeft);
-		AddArrowAliases(aliases, "Right", Key.ArrowRight);
+		AddArrowAliases(aliases, "Up", Key.UpArrow);
+		AddArrowAliases(aliases, "Down", Key.DownArrow);
+		AddArrowAliases(aliases, "Left", Key.LeftArrow);
+		AddArrowAliases(aliases, "Right", Key.RightArrow);
 
 		for (var i = 1; i <= 12; i++)
 		{
