@@ -14,7 +14,7 @@ using Splat;
 
 namespace TelvaRia.Controls
 {
-    public sealed class MessageBoxLayer : ContentControl, ICustomSimpleHitTest
+    public sealed class MessageBoxLayer : ContentControl, ICustomHitTest
     {
         private Control _messageBoxView;
         private readonly List<IMessageBoxViewModel> _precedingVms = [];
@@ -35,9 +35,9 @@ namespace TelvaRia.Controls
             _showSubscription?.Dispose();
         }
 
-        protected override void OnTemplateApplied(TemplateAppliedEventArgs e)
+        protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
         {
-            base.OnTemplateApplied(e);
+            base.OnApplyTemplate(e);
             _messageBoxView = e.NameScope.Get<Control>("MessageBoxView");
         }
 

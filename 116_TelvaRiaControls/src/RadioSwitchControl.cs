@@ -89,9 +89,9 @@ public sealed class RadioSwitchControl : TemplatedControl
         set => SetAndRaise(GroupNameProperty, ref _groupNameProperty, value);
     }
 
-    protected override void OnTemplateApplied(TemplateAppliedEventArgs e)
+    protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
     {
-        base.OnTemplateApplied(e);
+        base.OnApplyTemplate(e);
 
         _falseButton = e.NameScope.Find<RadioButton>(PART_FalseButton);
         _trueButton = e.NameScope.Find<RadioButton>(PART_TrueButton);

@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 
 namespace TelvaRia.Controls;
@@ -28,9 +29,9 @@ public sealed class ToolTipContentControl : ContentControl
         set => SetValue(ToolTipTextProperty, value);
     }
         
-    protected override void OnTemplateApplied(TemplateAppliedEventArgs e)
+    protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
     {
-        base.OnTemplateApplied(e);
+        base.OnApplyTemplate(e);
 
         // The template must contain a control named PART_DisabledLayer. Find returns null
         // otherwise, and the next line throws.

@@ -63,9 +63,9 @@ public sealed class TrimmedTextPair : TemplatedControl
         });
     }
 
-    protected override void OnTemplateApplied(TemplateAppliedEventArgs e)
+    protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
     {
-        base.OnTemplateApplied(e);
+        base.OnApplyTemplate(e);
 
         _textBlock = e.NameScope.Find<TextBlock>(PART_TextBlock);
         _textToTrimBlock = e.NameScope.Find<TextBlock>(PART_TextToTrimBlock);

@@ -158,7 +158,7 @@ namespace TelvaRia.Data.Legacy.Services
 
             return new ShotTypesFilterSelectionState
             {
-                FiltrationShotTypes = sourceFilter.Select(i => i.FiltrationShotType).ToArray()
+                FiltrationShotTypes = sourceFilter.Select(i => (FiltrationShotType)i.FiltrationShotType).ToArray()
             };
         }
 
@@ -241,7 +241,7 @@ namespace TelvaRia.Data.Legacy.Services
         {
             List<Model.Games.Player> allPlayers = await _dataProvider.GetPlayersWithStats(teamFilter.LeagueId,
                 teamFilter.SeasonId, teamFilter.CompetitionId ?? EntityId.Empty, teamFilter.TeamId,
-                isDefense: !teamFilter.Defensive);
+                offense: !teamFilter.Defensive);
 
             ILookup<string, Model.Games.Player> playersDictionary = allPlayers.ToLookup(p => p.Id.Iid.ToString());
             BallHandlerSelection[] selectedPlayers = lineupTrackers
@@ -274,7 +274,8 @@ namespace TelvaRia.Data.Legacy.Services
             {
                 playTypesDriveDirectionsFilter.PlayTypes = new MainPlayTypesFilterSelectionState
                 {
-                    FiltrationItems = sourceFilter.PlayTypes.OfType<PlayTypeEntity>().Select(pt => pt.PlayType).ToArray()
+                    FiltrationItems = sourceFilter.PlayTypes.OfType<PlayTypeEntity>()
+                        .Select(pt => Enum.TryParse(pt.PlayType.ToString(), out FiltrationPlayType playType) ? playType : FiltrationPlayType.None).ToArray()
                 };
             }
 
@@ -307,7 +308,7 @@ namespace TelvaRia.Data.Legacy.Services
             {
                 derivedFromAfterPassFilter.DerivedFrom = new DerivedFromSelectionState
                 {
-                    FiltrationItems = sourceFilter.DerivedFrom.OfType<PlayTypeEntity>().Select(pt => pt.PlayType).ToArray()
+                    FiltrationItems = sourceFilter.DerivedFrom.OfType<PlayTypeEntity>().Select(pt => (FiltrationDerivedFrom)pt.PlayType).ToArray()
                 };
             }
 
@@ -332,7 +333,7 @@ namespace TelvaRia.Data.Legacy.Services
         {
             return new ShotResultsFilterSelectionState
             {
-                FiltrationShotResults = sourceFilter.OfType<PlayResult>().Select(pr => pr.Result).ToArray()
+                FiltrationShotResults = sourceFilter.OfType<PlayResult>().Select(pr => (FiltrationShotResult)pr.Result).ToArray()
             };
         }
 
@@ -345,7 +346,7 @@ namespace TelvaRia.Data.Legacy.Services
         {
             return new BespokeShotDistancesFilterSelectionState
             {
-                FiltrationItems = sourceFilter.OfType<ShotDistance>().Select(sd => sd.Distance).ToArray()
+                FiltrationItems = sourceFilter.OfType<ShotDistance>().Select(sd => (FiltrationShotDistance)sd.Distance).ToArray()
             };
         }
 
@@ -443,11 +444,11 @@ namespace TelvaRia.Data.Legacy.Services
             switch (name)
             {
                 case "vs. Zone":
-                    return FiltrationDefenseHalfCourt.VsZone;
+                    return FiltrationDefenseHalfCourt.Zone;
                 case "vs. Man":
-                    return FiltrationDefenseHalfCourt.VsMan;
+                    return FiltrationDefenseHalfCourt.Man;
                 case "vs. Press":
-                    return FiltrationDefenseHalfCourt.VsPress;
+                    return FiltrationDefenseHalfCourt.Press;
                 case "Hard Double":
                     return FiltrationDefenseHalfCourt.HardDouble;
                 case "Trap":
@@ -474,11 +475,11 @@ namespace TelvaRia.Data.Legacy.Services
             switch (name)
             {
                 case "ATO":
-                    return FiltrationOutOfBoundsType.Ato;
+                    return FiltrationOutOfBoundsType.ATO;
                 case "EOB":
-                    return FiltrationOutOfBoundsType.Eob;
+                    return FiltrationOutOfBoundsType.EOB;
                 case "SOB":
-                    return FiltrationOutOfBoundsType.Sob;
+                    return FiltrationOutOfBoundsType.SOB;
                 default:
                     throw new NotSupportedException(name + " is not supported");
             }
@@ -556,7 +557,7 @@ namespace TelvaRia.Data.Legacy.Services
             // types with values 3 and 7 give [3, 7], while the summary joins their names with ",
             // ".
             int[] filterValues = compositePlayTypeEntity.PlayTypes.Cast<int>().ToArray();
-            string[] filterNames = compositePlayTypeEntity.PlayTypes.Select(pt => pt.GetName<FiltrationPlayType>()).ToArray();
+            string[] filterNames = compositePlayTypeEntity.PlayTypes.Select(pt => pt.GetApiEnumName()).ToArray();
 
             return new GenericFilterSelectionState
             {
@@ -598,11 +599,11 @@ namespace TelvaRia.Data.Legacy.Services
             switch (name)
             {
                 case "Drive Left":
-                    return FiltrationDriveDirection.Left;
+                    return FiltrationDriveDirection.DrivesLeft;
                 case "Drive Right":
-                    return FiltrationDriveDirection.Right;
+                    return FiltrationDriveDirection.DrivesRight;
                 case "Drive Straight":
-                    return FiltrationDriveDirection.Straight;
+                    return FiltrationDriveDirection.DrivesStraight;
                 default:
                     throw new NotSupportedException(name + " is not supported");
             }
@@ -613,9 +614,9 @@ namespace TelvaRia.Data.Legacy.Services
             switch (name)
             {
                 case "Drive Middle":
-                    return FiltrationPostUp.Middle;
+                    return FiltrationPostUp.DriveMiddle;
                 case "Drive Baseline":
-                    return FiltrationPostUp.Baseline;
+                    return FiltrationPostUp.DriveBaseline;
                 default:
                     throw new NotSupportedException(name + " is not supported");
             }
@@ -634,7 +635,7 @@ namespace TelvaRia.Data.Legacy.Services
                 case "Rolls":
                     return FiltrationAfterPass.Rolls;
                 case "Pick":
-                    return FiltrationAfterPass.Pick;
+                    return FiltrationAfterPass.Pops;
                 default:
                     throw new NotSupportedException(name + " is not supported");
             }

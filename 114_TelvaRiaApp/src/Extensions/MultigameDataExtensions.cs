@@ -25,7 +25,7 @@ public static class MultigameDataExtensions
     /// </summary>
     public static IDataCollectionViewBuilder WithVisibleAndFgaOrderedConstraints(this IDataCollectionViewBuilder builder)
     {
-        return builder.WithSorting("FGA", isDescending: true)
+        return builder.WithSorting("FGA", descending: true)
             .WithVisibleFilter();
     }
 
@@ -34,7 +34,7 @@ public static class MultigameDataExtensions
     /// </summary>
     public static IDataCollectionViewBuilder WithVisibleAndShotsCountOrderedConstraints(this IDataCollectionViewBuilder builder)
     {
-        return builder.WithSorting("ShotsCount", isDescending: true)
+        return builder.WithSorting("ShotsCount", descending: true)
             .WithVisibleFilter();
     }
 

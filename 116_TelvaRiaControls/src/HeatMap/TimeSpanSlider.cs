@@ -236,7 +236,7 @@ namespace TelvaRia.Controls.HeatMap
             this.Bind(MinimumProperty, new Binding(nameof(MinimumTimeSpan), BindingMode.OneWay) { Source = this, Converter = this, Mode = BindingMode.TwoWay });
             this.Bind(MaximumProperty, new Binding(nameof(MaximumTimeSpan), BindingMode.OneWay) { Source = this, Converter = this, Mode = BindingMode.TwoWay });
 
-            GetObservable(BoundsProperty).Subscribe(_ => TimeSpanSlider_SizeChanged());
+            this.GetObservable(BoundsProperty).Subscribe(_ => TimeSpanSlider_SizeChanged());
 
             // IsEnabled follows IsStateEnabled.
             this.Bind(IsEnabledProperty, new Binding(nameof(IsStateEnabled), BindingMode.Default) { Source = this });
@@ -366,11 +366,11 @@ namespace TelvaRia.Controls.HeatMap
                 disposables.Add(_PART_IncreaseButton.AddDisposableHandler(Thumb.PointerReleasedEvent, TrackReleased, RoutingStrategies.Tunnel, false));
             }
 
-            _pretailSlider!.Bind(Track.MinimumProperty, GetObservable(MinTimeWindowPercentProperty));
-            _pretailSlider.Bind(Track.MaximumProperty, GetObservable(MaxTimeWindowPercentProperty));
+            _pretailSlider!.Bind(Track.MinimumProperty, this.GetObservable(MinTimeWindowPercentProperty));
+            _pretailSlider.Bind(Track.MaximumProperty, this.GetObservable(MaxTimeWindowPercentProperty));
 
-            _tailSlider!.Bind(Track.MinimumProperty, GetObservable(MinTimeWindowPercentProperty));
-            _tailSlider.Bind(Track.MaximumProperty, GetObservable(MaxTimeWindowPercentProperty));
+            _tailSlider!.Bind(Track.MinimumProperty, this.GetObservable(MinTimeWindowPercentProperty));
+            _tailSlider.Bind(Track.MaximumProperty, this.GetObservable(MaxTimeWindowPercentProperty));
 
             _tailSlider.Bind(Track.ValueProperty, new Binding(nameof(TailWindowPercent), BindingMode.OneWay) { Source = this, Mode = BindingMode.TwoWay });
             // The left track shows the mirror of TailWindowPercent inside [Min, Max]. With 5 and
@@ -384,7 +384,7 @@ namespace TelvaRia.Controls.HeatMap
             // The first and third columns get star widths Value-Minimum and Maximum-Value, so the
             // split point follows the value in proportion. The middle column is left as the
             // template sets it.
-            GetObservable(RangeBase.ValueProperty).Subscribe(v =>
+            this.GetObservable(RangeBase.ValueProperty).Subscribe(v =>
             {
                 var w = Value - Minimum;
 

@@ -13,7 +13,7 @@ namespace TelvaRia.Core.Extensions
     {
         public static ILoadableCollectionEx<TEntity> WithSetAfterLoad<TEntity>(this LoadableCollectionEx<TEntity> collection)
         {
-            collection.PreserveSelectionType = PreserveSelectionType.Id;
+            collection.PreserveSelectionType = PreserveSelectionType.SetAfterLoad;
             return collection;
         }
 

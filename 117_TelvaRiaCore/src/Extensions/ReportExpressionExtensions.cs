@@ -180,7 +180,7 @@ public static class ReportExpressionExtensions
     }
 
     public static TagReportsColumn? FromLeaderboardPropertyToEnum(
-        string propertyName)
+        this string propertyName)
     {
         // Strips the suffixes added by ToLeaderboardPropertyName so "Assist.PerGame" maps back to
         // Assist; a name with neither suffix passes through as is.

@@ -17,13 +17,13 @@ namespace TelvaRia.Core.IdentityServer
 
             // The base address is a format string whose {0} placeholder is filled with a host
             // part, so it is checked once at construction rather than at first login.
-            if (!_configurationProvider.PelberiaWebClientBaseAddress.Contains("{0}"))
+            if (!_configurationProvider.SynergyWebClientBaseAddress.Contains("{0}"))
             {
-                throw new Exception($"PelberiaWebClientBaseAddress '{_configurationProvider.PelberiaWebClientBaseAddress}' should contain format {{0}} in url in order identity login to work!");
+                throw new Exception($"PelberiaWebClientBaseAddress '{_configurationProvider.SynergyWebClientBaseAddress}' should contain format {{0}} in url in order identity login to work!");
             }
         }
 
-        public string AuthorityUrl => string.Format(_configurationProvider.PelberiaWebClientBaseAddress, "auth");
+        public string AuthorityUrl => string.Format(_configurationProvider.SynergyWebClientBaseAddress, "auth");
 
         public string RedirectUri => "http://127.0.0.1";
 

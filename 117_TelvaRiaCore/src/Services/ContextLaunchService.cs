@@ -194,7 +194,7 @@ public class ContextLaunchService: IContextLaunchService {
 	private async Task<GamesFilterSelectionState?> GetGamesSelectionState(TeamFilterSelectionState teamSelection, LaunchContext launchContext, System.Threading.CancellationToken cancellationToken = default) {
 		var gameParam = launchContext.GetAdditionalParameter<uint?>(GAME_PARAM_NAME);
 		if (gameParam == null) return null;
-		var games = await _dataProvider.GetGames(teamSelection.SeasonId, teamSelection.TeamId, teamSelection.CompetitionId ?? 0, cancellationToken);
+		var games = await _dataProvider.GetGames(teamSelection.SeasonId, teamSelection.TeamId, teamSelection.CompetitionId ?? default, cancellationToken);
 		var selectedGamesIds = games.Where(g => g.Id.Iid == gameParam.Value).Select((Game g) => g.Id).ToArray();
 		if (!selectedGamesIds.Any()) return null;
 		return new GamesFilterSelectionState {
@@ -209,7 +209,7 @@ public class ContextLaunchService: IContextLaunchService {
 	private async Task<PlayersBasedFilterSelectionState?> GetPlayersSelectionState(TeamFilterSelectionState teamSelection, LaunchContext launchContext, System.Threading.CancellationToken cancellationToken = default) {
 		var playersParam = launchContext.GetAdditionalParameter<uint[]?>(PLAYERS_PARAM_NAME);
 		if (playersParam == null) return null;
-		var players = await _dataProvider.GetPlayersWithStats(teamSelection.LeagueId, teamSelection.SeasonId, teamSelection.CompetitionId ?? 0, teamSelection.TeamId, !teamSelection.Defensive, cancellationToken);
+		var players = await _dataProvider.GetPlayersWithStats(teamSelection.LeagueId, teamSelection.SeasonId, teamSelection.CompetitionId ?? default, teamSelection.TeamId, !teamSelection.Defensive, cancellationToken);
 		var playersIids = players.Where(g => playersParam.Contains(g.Id.Iid)).Select(g => g.Id.Iid).ToArray();
 		if (!playersIids.Any()) return null;
 		return new PlayersBasedFilterSelectionState {

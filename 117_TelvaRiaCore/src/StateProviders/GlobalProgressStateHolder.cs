@@ -1,4 +1,4 @@
-using Pelberia;
+using static Pelberia.Helpers;
 using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -10,7 +10,7 @@ using Pelberia.Common;
 
 namespace TelvaRia.Core.StateProviders;
 
-public class GlobalProgressStateHolder : ReactiveObject, IGlobalProgressStateHolder
+public class GlobalProgressStateHolder : ReactiveObject, IGlobalProgressStateHolder, IDisposableParent
 {
     private readonly CompositeDisposable _childDisposables = [];
 

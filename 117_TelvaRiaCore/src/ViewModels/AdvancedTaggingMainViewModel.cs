@@ -3,6 +3,7 @@ using TelvaRia.Model.Extensions;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Core.ViewModels.Printing;
+using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Core.Services.Modals;
 using TelvaRia.Core.StateProviders;

@@ -13,6 +13,8 @@ using TelvaRia.Model.Games;
 using TelvaRia.Model.Services;
 using Pelberia.Common;
 using Reactive = System.Reactive.Unit;
+using ReactiveUI;
+using TelvaRia.Core.ViewModels.Tags;
 
 namespace TelvaRia.Core.ViewModels;
 

@@ -1,4 +1,3 @@
-using Pelberia;
 using Avalonia.Threading;
 using DynamicData;
 using LightInject;
@@ -171,9 +170,9 @@ namespace TelvaRia.Core.ViewModels
                         : authenticationService.LoggedIn.Take(1).Select(_ => lc))
                 .Switch()
                 .Select(lc =>
-                    Helpers.Any(AdvancedTaggingMainViewModel.TagReports.ReportsSets)
+                    Pelberia.Helpers.Any(AdvancedTaggingMainViewModel.TagReports.ReportsSets)
                         ? Observable.Return(lc)
-                        : AdvancedTaggingMainViewModel.TagReports.WhenAnyValue(vm => vm.ReportsSets).Where(s => Helpers.Any(s)).Take(1).Select(_ => lc))
+                        : AdvancedTaggingMainViewModel.TagReports.WhenAnyValue(vm => vm.ReportsSets).Where(s => Pelberia.Helpers.Any(s)).Take(1).Select(_ => lc))
                 .Switch()
                 .ObserveOnUI()
                 .SubscribeDispatched(context => contextLaunchService.OpenModuleAndSetContext(context))
@@ -358,21 +357,21 @@ namespace TelvaRia.Core.ViewModels
                 {
                     // Marks a load as in progress so listeners can hold off reacting to the
                     // partial filter and tag changes made during the restore.
-                    _tagReportsStateProvider.AppStateLoadInProgress.Send(value: true);
+                    _tagReportsStateProvider.AppStateLoadInProgress.Send(true);
 
                     using (var operationScope = new SafeOperationScope(this.MessageBoxService))
                     {
                         // Both loads run inside the same scope, and any collected errors are
                         // reported together afterwards, so a failed filter load does not stop the
                         // tags from loading.
-                        var loadFiltersResult = await operationScope.Invoke(() => ToolsAndFiltersViewModel.LoadFilters(appState.FiltersState));
+                        await operationScope.Invoke(() => ToolsAndFiltersViewModel.LoadFilters(appState.FiltersState));
                         var loadTagsResult = await operationScope.Invoke(() => AdvancedTaggingMainViewModel.TagReports.LoadTags(appState.TagsState.ToList()));
                         await operationScope.HandleErrorsIfAny();
                     }
                     
                     // The flag is cleared before the composite filter is published, so listeners
                     // see the restored filter as a normal change.
-                    _tagReportsStateProvider.AppStateLoadInProgress.Send(value: false);
+                    _tagReportsStateProvider.AppStateLoadInProgress.Send(false);
                     _tagReportsStateProvider.CompositeFilter.Send(ToolsAndFiltersViewModel.CompositeFilter);
                     await Task.Run(() => OpenTelemetryClient.Instance.Meter.TrackPclaLoadSavedReport());
 
@@ -381,7 +380,7 @@ namespace TelvaRia.Core.ViewModels
                 {
                     // Clears the flag on failure, so the load-in-progress state cannot stay set,
                     // and then rethrows the exception.
-                    _tagReportsStateProvider.AppStateLoadInProgress.Send(value: false);
+                    _tagReportsStateProvider.AppStateLoadInProgress.Send(false);
                     throw;
                 }
             }

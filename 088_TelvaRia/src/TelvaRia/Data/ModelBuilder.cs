@@ -362,7 +362,7 @@ namespace TelvaRia.Data
             // leaves it untouched.
             if (user.Scope != null)
             {
-                result.Scopes.AddRange(user.Scope);
+                Pelberia.Helpers.AddRange(result.Scopes, user.Scope);
             }
             return result;
         }
@@ -503,7 +503,7 @@ namespace TelvaRia.Data
             return new Model.Games.Game(
                 id: BuildEntityId(game),
                 linkedGameId: BuildEntityId(game.LinkedGame),
-                status: game.Status,
+                status: (GameStatus)game.Status,
                 venueId: BuildEntityId(game.Venue),
                 timeZone: game.TimeZone,
                 sportId: BuildEntityId(game.Sport),
@@ -518,7 +518,7 @@ namespace TelvaRia.Data
                 awayScore: game.AwayScore,
                 awayGameTeam: BuildGameTeam(game.AwayTeam),
                 utc: game.Utc,
-                phase: game.Phase);
+                phase: (LoggingPhase)game.Phase);
         }
 
         /// <summary>
@@ -535,7 +535,7 @@ namespace TelvaRia.Data
                 homeGameTeam: BuildGameTeam(game.HomeTeam),
                 competition: BuildBasicMoniker(game.Competition),
                 awayGameTeam: BuildGameTeam(game.AwayTeam),
-                phase: game.Phase);
+                phase: (LoggingPhase)game.Phase);
         }
 
         /// <summary>
@@ -728,27 +728,27 @@ namespace TelvaRia.Data
         {
             if (item.id.Plays4 > 0)
             {
-                return ((FiltrationPlayid)item.id.Plays4).GetApiEnumName();
+                return ((FiltrationPlaytype)item.id.Plays4).GetApiEnumName();
             }
 
             if (item.id.Plays3 > 0)
             {
-                return ((FiltrationPlayid)item.id.Plays3).GetApiEnumName();
+                return ((FiltrationPlaytype)item.id.Plays3).GetApiEnumName();
             }
 
             if (item.id.Plays2 > 0)
             {
-                return ((FiltrationPlayid)item.id.Plays2).GetApiEnumName();
+                return ((FiltrationPlaytype)item.id.Plays2).GetApiEnumName();
             }
 
             if (item.id.Plays1 > 0)
             {
-                return ((FiltrationPlayid)item.id.Plays1).GetApiEnumName();
+                return ((FiltrationPlaytype)item.id.Plays1).GetApiEnumName();
             }
 
             if (item.id.Plays0 > 0)
             {
-                return ((FiltrationPlayid)item.id.Plays0).GetApiEnumName();
+                return ((FiltrationPlaytype)item.id.Plays0).GetApiEnumName();
             }
 
             // Idd 0 or 1 with no positive play value gives the unfiltered "All" label. This
@@ -765,7 +765,7 @@ namespace TelvaRia.Data
                 return null;
             }
 
-            return ((FiltrationPlayid)item.id.Plays0).GetApiEnumName();
+            return ((FiltrationPlaytype)item.id.Plays0).GetApiEnumName();
         }
 
         /// <summary>

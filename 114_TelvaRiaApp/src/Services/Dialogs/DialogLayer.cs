@@ -14,7 +14,7 @@ namespace TelvaRia.App.Services.Dialogs
     /// Hosts the handler that turns OpenDialog requests into a native save dialog owned by the
     /// window this layer sits in.
     /// </summary>
-    public sealed class DialogLayer : Panel, ICustomSimpleHitTest
+    public sealed class DialogLayer : Panel, ICustomHitTest
     {
         private readonly IAppFileDialogServiceInternal _appFileDialogService;
 

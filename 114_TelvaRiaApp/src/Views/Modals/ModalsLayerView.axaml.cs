@@ -10,7 +10,7 @@ namespace TelvaRia.App.Views.Modals
     /// Overlay layer that reports a hit only where one of its modal children is hit, so clicks on
     /// empty areas fall through to the views beneath.
     /// </summary>
-    public class ModalsLayerView : UserControl, ICustomSimpleHitTest
+    public class ModalsLayerView : UserControl, ICustomHitTest
     {
         private readonly Panel _root;
 

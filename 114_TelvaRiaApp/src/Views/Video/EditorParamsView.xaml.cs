@@ -1,5 +1,6 @@
 using Avalonia.Markup.Xaml;
 using Pelberia.Views;
+using TelvaRia.Core.ViewModels.Video;
 
 namespace TelvaRia.App.Views.Video;
 

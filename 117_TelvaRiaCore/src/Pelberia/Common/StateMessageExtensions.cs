@@ -34,5 +34,15 @@ namespace Pelberia.Common
         {
             stateMessage.Send(typeof(TMessage));
         }
+
+        /// <summary>
+        /// Sends started now and finished when the returned scope is disposed, so finished is sent
+        /// however the work inside the scope ends.
+        /// </summary>
+        public static IDisposable CreateMessageScope(this IStateMessage started, IStateMessage finished)
+        {
+            started.Send();
+            return System.Reactive.Disposables.Disposable.Create(finished.Send);
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace TelvaRia.Core.Services.Reporting
                 GetPlayT(11),
                 GetPlayT(60));
             
-            return new BasketballGameStats(game, targetTeam, opponentTeam, playTypeGameStats:playTypeGameStats);
+            return new BasketballGameStats(game, targetTeam, opponentTeam, playTypeStats: playTypeGameStats);
 
             // Local function captures both dictionaries and totals so each category lookup reads
             // as a single id.
@@ -78,7 +78,7 @@ namespace TelvaRia.Core.Services.Reporting
                 GetStT(423u),
                 GetStT(406u));
             
-            return new BasketballGameStats(game, targetTeam, opponentTeam, shotTypeGameStats:shotTypeGameStats);
+            return new BasketballGameStats(game, targetTeam, opponentTeam, shotTypeStats:shotTypeGameStats);
 
             GameValueShotStat GetStT(uint statId) =>
                 CreateGameValueShotStat(targetTeamStatsDict, opponentTeamStatsDict, statId, tTotalPossessions, oTotalPossessions);
@@ -103,7 +103,7 @@ namespace TelvaRia.Core.Services.Reporting
                 GetStD(2u),
                 GetStD(1u));
             
-            return new BasketballGameStats(game, targetTeam, opponentTeam, shotDistanceGameStats:shotDistanceGameStats);
+            return new BasketballGameStats(game, targetTeam, opponentTeam, shotDistanceStats:shotDistanceGameStats);
 
             GameValueShotStat GetStD(uint statId) =>
                 CreateGameValueShotStat(targetTeamStatsDict, opponentTeamStatsDict, statId, tTotalPossessions, oTotalPossessions);

@@ -150,7 +150,7 @@ public class PostGenerationService : IPostGenerationService
 
     private static void AddNonPossessionFreeThrows(TaggingReport possessionTaggingReport, List<CustomReport> pointReports)
     {
-        Dictionary<TagPlaceholder, List<CustomReport>> standardStageEntries = possessionTaggingReport.GetDefaultStageTagReports();
+        var standardStageEntries = possessionTaggingReport.GetDefaultStageTagReports().ToList();
         foreach (var reportEntry in standardStageEntries)
         {
             AddFreeThrowDataToExistingEntries(pointReports, reportEntry);
@@ -201,7 +201,7 @@ public class PostGenerationService : IPostGenerationService
     private void AddToReportInternal(TaggingReport taggingReport, TagPlaceholder tagPlaceholder, IEnumerable<CustomReport> entriesForTag)
     {
         EnrichWithPlayers(entriesForTag);
-        taggingReport.Add(tagPlaceholder, entriesForTag);
+        taggingReport.Add(tagPlaceholder, entriesForTag.ToList());
     }
 
     private void EnrichWithPlayers(IEnumerable<CustomReport> entries)
@@ -235,7 +235,7 @@ public class PostGenerationService : IPostGenerationService
             return entry.Lineup;
 
         // Players are listed by shirt number, e.g. ids for numbers 23 and 7 give the 7 first.
-        return string.Join(", ", players.OrderBy(p => p.Number).Select(p => p.GetNameWithNumber()));
+        return string.Join(", ", players.OrderBy(p => p.Number).Select(p => p.PlayerNumberName));
     }
 
     private TeamFilter GetTeamFilter() => _tagReportsStateProvider.CompositeFilter.GetCurrentOrDefault().GetChildFilter<TeamFilter>();

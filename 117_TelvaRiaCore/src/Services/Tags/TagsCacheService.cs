@@ -1,4 +1,5 @@
 using System.Threading;
+using Pelberia.Common;
 using System.Threading.Tasks;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.StateProviders;

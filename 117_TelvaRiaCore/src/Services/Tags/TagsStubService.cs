@@ -23,7 +23,7 @@ public class TagsStubService : ITagsStubService
         var shotTypesFilter = new ShotTypesFilter();
         shotTypesFilter.CreateFacets(new[]
         {
-            new EnumEntity<FiltrationShotType>(FiltrationShotType.DunkAttempt)
+            new EnumEntity<FiltrationShotType>(FiltrationShotType.Dunk)
         }, false);
         // Index 0 is the only facet, since CreateFacets was given a single shot type.
         shotTypesFilter.AllFacets[0].IsSelected = true;

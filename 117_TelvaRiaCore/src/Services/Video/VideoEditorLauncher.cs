@@ -102,9 +102,9 @@ namespace TelvaRia.Core.Services.Video
             {
                 return await _dataProvider.GeneratePlaylist(
                     reportDescriptor: context.ReportDescriptor,
-                    reportExpression: context.ReportExpression,
-                    statistic: context.FiltrationStatistic,
-                    maxClips: maxClips);
+                    expression: context.ReportExpression,
+                    filtrationStatistic: context.FiltrationStatistic,
+                    limit: maxClips);
             }
             catch (TimeoutException ex)
             {

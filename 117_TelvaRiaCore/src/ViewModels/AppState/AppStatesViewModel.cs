@@ -176,7 +176,7 @@ public class AppStatesViewModel : ViewModelBase
         {
             // Enforces single selection; each deselection re-enters this handler but takes no
             // branch there.
-            _items.Except(appStateInfo).DoNow(i => i.IsSelected = false);
+            Pelberia.Helpers.Except(_items, appStateInfo).DoNow(i => i.IsSelected = false);
         }
         
         this.RaisePropertyChanged(nameof(HasSelection));
@@ -189,7 +189,7 @@ public class AppStatesViewModel : ViewModelBase
             .Select(option => new SelectableModel<AppStatesFilterOptions>(option, isSelected: false));
 
         FilterOptions =
-            new LoadableCollectionEx<SelectableModel<AppStatesFilterOptions>>(singleSelection: true)
+            new LoadableCollectionEx<SelectableModel<AppStatesFilterOptions>>(syncIsSelected: true)
                 .WithSetAfterLoad();
 
         FilterOptions.InitLoad(_ => Task.FromResult(options));

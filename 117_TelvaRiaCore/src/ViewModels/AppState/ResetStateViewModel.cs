@@ -28,7 +28,7 @@ public class ResetStateViewModel : ModalViewModelBase<ResetMode>, INavigationTar
     {
         Options = new LoadableCollectionEx<SelectableModel<EnumEntity<ResetMode>>>
         {
-            PreserveSelectionType = PreserveSelectionType.ValueAndPosition
+            PreserveSelectionType = PreserveSelectionType.SetAfterLoad
         };
 
         // The loader is only registered here; the list is fetched when OnNavigatedTo awaits Load.

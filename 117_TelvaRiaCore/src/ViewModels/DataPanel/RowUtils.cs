@@ -1,13 +1,14 @@
 using Pelberia;
 using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Model.Games;
+using TelvaRia.Model.Reporting;
 
 namespace TelvaRia.Core.ViewModels.DataPanel;
 
-public class RowUtils
+public static class RowUtils
 {
     //we are going to update the player as soon as only one is kept after the grouping  
-    public static void SetPlayerIfSingle(IEnumerable<IReportRow> allRows, IReportRow row)
+    public static void SetPlayerIfSingle(this IEnumerable<IReportRow> allRows, IReportRow row)
     {
         // Rows already showing a single player are left as they are.
         if (!row.HasMultiplePlayers)
@@ -76,7 +77,7 @@ public class RowUtils
     /// Rows for other players with the same play type and level, most possessions first, then by
     /// player name.
     /// </summary>
-    public static IReportRow[] GetCollapsedPlayTypePlayerChildren(IEnumerable<IReportRow> allRows, IReportRow row)
+    public static IReportRow[] GetCollapsedPlayTypePlayerChildren(this IEnumerable<IReportRow> allRows, IReportRow row)
     {
         return allRows
                .Where(item => item.PlayerId != row.PlayerId && row.PlayTypeEquals(item.Plays) &&
@@ -86,7 +87,7 @@ public class RowUtils
                .ToArray();
     }
 
-    public static IReportRow[] GetExpandedPlayTypePlayerChildren(IEnumerable<IReportRow> allRows, IReportRow row)
+    public static IReportRow[] GetExpandedPlayTypePlayerChildren(this IEnumerable<IReportRow> allRows, IReportRow row)
     {
         return GetExpandedPlayerPlayTypeChildren(allRows, row);
     }
@@ -94,7 +95,7 @@ public class RowUtils
     /// <summary>
     /// Other-player rows one level deeper than this row, ordered by name.
     /// </summary>
-    public static IReportRow[] GetExpandedPlayerPlayTypeChildren(IEnumerable<IReportRow> allRows, IReportRow row)
+    public static IReportRow[] GetExpandedPlayerPlayTypeChildren(this IEnumerable<IReportRow> allRows, IReportRow row)
     {
         int childrenLevel = row.PlayTypeLevel + 1;
         return GetPlayChildren(allRows.Where(item =>
@@ -105,7 +106,7 @@ public class RowUtils
     /// <summary>
     /// Same-player rows one level deeper, most possessions first.
     /// </summary>
-    public static IReportRow[] GetCollapsedPlayerPlayTypeChildren(IEnumerable<IReportRow> allRows, IReportRow row)
+    public static IReportRow[] GetCollapsedPlayerPlayTypeChildren(this IEnumerable<IReportRow> allRows, IReportRow row)
     {
         int childrenLevel = row.PlayTypeLevel + 1;
         return GetPlayChildren(

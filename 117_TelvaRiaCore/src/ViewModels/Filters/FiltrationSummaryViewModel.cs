@@ -1,5 +1,6 @@
 using Pelberia.Common;
 using Pelberia;
+using TelvaRia.Model.Extensions;
 
 namespace TelvaRia.Core.ViewModels.Filters
 {

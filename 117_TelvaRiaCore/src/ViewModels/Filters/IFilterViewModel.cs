@@ -11,7 +11,7 @@ namespace TelvaRia.Core.ViewModels.Filters;
 /// A single filter screen. Apply, Cancel and Reset are commands, so the screen can bind to them and
 /// disable them while they run.
 /// </summary>
-public interface IFilterViewModel<out TFilterModel> : IRoutableViewModelWithParameter
+public interface IFilterViewModel<out TFilterModel> : IRoutableViewModelWithParameter, IDisposable
 where TFilterModel : IDataFilter
 {
     ReactiveCommand<Unit> ApplyFilterCommand { get; }

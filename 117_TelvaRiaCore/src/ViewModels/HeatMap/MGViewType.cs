@@ -9,6 +9,12 @@ namespace TelvaRia.Core.ViewModels.HeatMap
         Defenders,
         PlayTypes,
         ShotList,
-        SelectedShotList
+        SelectedShotList,
+
+        // The grid names the views use.
+        PlayersGrid = Players,
+        PickedPlayersGrid = Defenders,
+        Shots = ShotList,
+        SelectedShots = SelectedShotList
     }
 }

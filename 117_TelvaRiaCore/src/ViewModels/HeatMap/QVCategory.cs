@@ -109,7 +109,7 @@ namespace TelvaRia.Core.ViewModels.HeatMap
                 var selallItem = sender.Category.Items.First(it => it.Predicate == null);
                 // Only visible items count. If they all share one state, Select All takes it, so
                 // three selected items give true. Mixed states, or no other items, give null.
-                var itemGroups = sender.Category.Items.Except(new[] { selallItem }).GroupBy(t => t.IsSelected);
+                var itemGroups = Pelberia.Helpers.Except(sender.Category.Items, selallItem).GroupBy(t => t.IsSelected);
                 if (itemGroups.Count() == 1)
                     selallItem.IsSelected = itemGroups.First().Key;
                 else
@@ -278,7 +278,7 @@ namespace TelvaRia.Core.ViewModels.HeatMap
             Manager.Refresh();
         }
 
-        private System.Collections.Generic.IEqualityComparer<QVItem> _qvItemComparer = new Common.Equality.FuncEqualityComparer<QVItem>(
+        private System.Collections.Generic.IEqualityComparer<QVItem> _qvItemComparer = new Pelberia.Common.Equality.FuncEqualityComparer<QVItem>(
                         (QVItem a, QVItem b) => a.Name == b.Name && a.Predicate == b.Predicate,
                         (QVItem qv) => qv.Name.GetHashCode()
                     );

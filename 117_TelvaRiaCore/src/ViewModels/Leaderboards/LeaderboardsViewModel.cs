@@ -128,7 +128,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 
 			CloseCommand = ReactiveCommand.Create(CloseLeaderboards);
 			CancelLoadCommand = ReactiveCommand.Create(CancelLoad);
-			var goToLinkCommand = ReactiveCommand.Create<ReportLineLinkCommandParameter<LeaderboardsRowViewModel>>(_ => { });
+			var goToLinkCommand = ReactiveCommand.Create<ReportLineLinkCommandParameter<LeaderboardsRowViewModel>, ReportLineLinkCommandParameter<LeaderboardsRowViewModel>>(parameter => parameter);
 			goToLinkCommand
 				.WithLatestFrom(tagReportsStateProvider.CompositeFilter.AsObservable(this, true),
 					(parameter, compositeFilter) => (parameter, compositeFilter))
@@ -283,7 +283,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 
 				// Disposal order matters: the status subscription ends before the busy state is
 				// cleared, so no progress text arrives after busy ends.
-				using (MakeBusy())
+				using (MakeBusy(string.Empty))
 				using (statusSubject.SafeSubscribe(msg => ChangeBusyContent(msg)))
 				{
 					statusSubject.OnNext(GetProgressMessage(0));
@@ -461,7 +461,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 
 			var plays = reportRow.Plays
 				.Where(play => play > 0)
-				.Select(play => ((FiltrationPlayid)play).GetApiEnumName());
+				.Select(play => ((FiltrationPlaytype)play).GetApiEnumName());
 
 			return string.Join(" > ", plays);
 		}
@@ -517,7 +517,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 
 		private void UpdateLayout(ReportType reportType)
 		{
-			IsPlayerColumnVisible = reportType == ReportType.Player || reportType == ReportType.PlayerDefense;
+			IsPlayerColumnVisible = reportType == ReportType.PlayerOffensive || reportType == ReportType.PlayerDefensive;
 		}
 
 		private bool ValidateFiltersAndExpression(ICompositeFilter compositeFilter)
@@ -577,7 +577,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 
 			// The report id keeps its play, period and shot parts, but league, season,
 			// competition, team and player are taken from the applied filters and the clicked row.
-			var pbpsReportId = new PossessionReportId(reportId.Idd,
+			var pbpsReportId = new TelvaRia.Model.Reporting.PossessionReportId(reportId.Idd,
 													  _appliedFiltersState.League.Iid,
 													  _appliedFiltersState.Season.Iid,
 													  _appliedFiltersState.Competition.Iid,
@@ -630,7 +630,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 		private IDataCollectionViewWrapperCustomSorting GetCollectionView(IEnumerable<LeaderboardsRowViewModel> rows,
 																		  TagReportsColumn sortColumn)
 		{
-			var sortingColumn = sortColumn.ToLeaderboardPropertyName(sortDefaultReport: true);
+			var sortingColumn = sortColumn.ToLeaderboardPropertyName(total: true);
 			// Normal columns sort descending, so the highest value comes first; inversed columns
 			// sort ascending.
 			var desc = !_inversedColumnsSet.Contains(sortColumn);

@@ -83,7 +83,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
             var team = selectedTeamId.IsEmpty ? Team.All : (await _dataProvider.GetTeam(selectedTeamId));
 
             var reportType = leaderboardsFilterViewModel.ReportType.Selected.Model;
-            var offensive = reportType == Model.Reporting.ReportType.Offense || reportType == Model.Reporting.ReportType.TeamOffense;
+            var offensive = reportType == Model.Reporting.ReportType.PlayerOffensive || reportType == Model.Reporting.ReportType.TeamOffensive;
 
             // Leagues are not checked for an empty id. If no league matches, league is null and
             // the lookups that read league.Id throw.
@@ -124,7 +124,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
         /// </summary>
         private async Task<Conference> GetConference(EntityId selectedConferenceId, League league)
         {
-            var conference = selectedConferenceId.IsEmpty ? Conference.All : (await _dataProvider.GetConferences(league.Id)).FirstOrDefault(p => p.Id == selectedConferenceId);
+            var conference = selectedConferenceId.IsEmpty ? Conference.All : (await _dataProvider.GetConferences(league.Id, default)).FirstOrDefault(p => p.Id == selectedConferenceId);
             return conference;
         }
 

@@ -58,7 +58,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
                 selectedTags,
                 dispatcher,
                 isComparisonAvailable: false,
-                defaultSortingColumn: nameof(IGameReportRow.DisplayNumberInternal))
+                defaultSortingColumn: nameof(IReportRowOrder.DisplayNumberInternal))
         {
             IsDetailsLoadLazy = true;
             IsResultVisible = true;

@@ -1,4 +1,5 @@
 using Pelberia;
+using DynamicData;
 using ReactiveUI;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.Services.Reporting;

@@ -1,3 +1,4 @@
+using DynamicData;
 using Avalonia.Threading;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels.DataPanel;
@@ -38,10 +39,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
 				key,
 				name,
 				selectedTags: new List<TagPlaceholder>(),
-				dispatcher: dispatcher,
-			 isSynchronizedWithBlackboard: false,
-			 reportFromBlackboard: true,
-			 runInitialReportGeneration: true)
+				dispatcher: dispatcher)
 		{
 			// The cast works because the base receives the list passed above, so edits through
 			// _selectedTags change the same list the base exposes as SelectedTags.
@@ -114,7 +112,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
 
 			if (rowToReplace != null)
 			{
-				index = ReportRowsSource.Items.IndexOf(rowToReplace);
+				index = Pelberia.Helpers.IndexOf(ReportRowsSource.Items, rowToReplace);
 				RemoveRowFromReportBase(rowToReplace);
 			}
 			else

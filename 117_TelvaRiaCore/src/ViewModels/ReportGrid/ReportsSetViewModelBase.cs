@@ -95,8 +95,8 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
             bool isSortingEnabled = true,
             string? defaultSortingColumn = null)
         {
-            DataProvider = reportsSetServicesFacade.DataProviderFactory.GetDataProvider(this)
-                .DisposeWith(this);
+            DataProvider = reportsSetServicesFacade.DataProviderFactory.GetDataProvider(this);
+            DataProvider.DisposeWith(this);
             ReportLineViewModelFactory = reportsSetServicesFacade.ReportLineViewModelFactory;
             ReportDetailsProvider = reportsSetServicesFacade.ReportDetailsProvider;
             _sortingStrategy = reportsSetServicesFacade.SortingStrategy;
@@ -122,12 +122,15 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
 
             InitializeReportRows(defaultSortingColumn);
 
-            Options = viewModelFactory.GetOptionsViewModel().DisposeWith(this);
+            Options = viewModelFactory.GetOptionsViewModel();
+            Options.DisposeWith(this);
             Options.WhenAnyValue(f => f.SelectedViewOption).SafeSubscribe(_ => Reorder()).DisposeWith(this);
 
-            Comparison = viewModelFactory.GetComparisonViewModel(isComparisonAvailable).DisposeWith(this);
+            Comparison = viewModelFactory.GetComparisonViewModel(isComparisonAvailable);
+            Comparison.DisposeWith(this);
 
-            OfflineFilter = viewModelFactory.GetOfflineFilterViewModel(isOfflineFilterAvailable).DisposeWith(this);
+            OfflineFilter = viewModelFactory.GetOfflineFilterViewModel(isOfflineFilterAvailable);
+            OfflineFilter.DisposeWith(this);
             // Applied only when the filter is available; the view check skips changes raised
             // before the rows view exists.
             OfflineFilter.WhenAny(f => f.MinPossessionsCount, f => f.Sender)
@@ -201,7 +204,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
 
         public bool HasRows => ReportRowsSource.Items.Any();
         
-        public bool HasVisibleRows => ReportRowsView.Items.Any();
+        public bool HasVisibleRows => Pelberia.Helpers.Any(ReportRowsView.Items);
 
         #endregion Properties
         #region Public methods
@@ -241,7 +244,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
             int? replacementIndex = null;
             if (replaceableRow is not null)
             {
-                replacementIndex = ReportRowsSource.Items.IndexOf(replaceableRow);
+                replacementIndex = Pelberia.Helpers.IndexOf(ReportRowsSource.Items, replaceableRow);
                 RemoveRowFromReportBase(replaceableRow);
             }
 
@@ -329,7 +332,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
             // Only changes that add a sort description trigger renumbering; removals alone are
             // ignored. The call is dispatched at Normal priority.
             ReportRowsView.SortDescriptionsCollectionChanged
-                .Where(e => e.NewItems is not null && e.NewItems.Any())
+                .Where(e => e.NewItems is not null && Pelberia.Helpers.Any(e.NewItems))
                 .SubscribeDispatched(_ => Reorder(), DispatcherPriority.Normal, true)
                 .DisposeWith(this);
 

@@ -19,5 +19,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
 
         [Display( Name = "Shot Types")]
         ShotTypes,
+        [Display(Name = "Percentages")]
+        Percentages,
     }
 }

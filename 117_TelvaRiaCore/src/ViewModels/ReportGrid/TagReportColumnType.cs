@@ -9,5 +9,14 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
         PlayType,
         ShotType,
         ShotDistance,
+
+        /// <summary>The season (year) column of a game row.</summary>
+        ByYear,
+
+        // The names the link converters use.
+        ByPlayType = PlayType,
+        ByShotType = ShotType,
+        ByShotDistance = ShotDistance,
+        Distance = ShotDistance,
     }
 }

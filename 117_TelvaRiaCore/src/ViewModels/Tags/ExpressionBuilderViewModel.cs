@@ -59,11 +59,11 @@ namespace TelvaRia.Core.ViewModels.Tags
                 GetInitialExpression()
             };
 
-            SubmitTagsCommand = ReactiveCommand.Create(CanExecuteSubmit(), SubmitTags);
-            CancelTagsCommand = ReactiveCommand.Create(CancelTags);
-            AddEmptyExpressionCommand = ReactiveCommand.Create<ExpressionViewModelBase>(AddEmptyExpression);
-            AddCompositeExpressionCommand = ReactiveCommand.Create<ExpressionViewModelBase>(AddCompositeExpression);
-            RemoveExpressionCommand = ReactiveCommand.Create<ExpressionViewModelBase>(RemoveExpressionFromTree);
+            SubmitTagsCommand = ReactiveCommandFactory.Create(CanExecuteSubmit(), SubmitTags);
+            CancelTagsCommand = ReactiveCommandFactory.Create(CancelTags);
+            AddEmptyExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(AddEmptyExpression);
+            AddCompositeExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(AddCompositeExpression);
+            RemoveExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(RemoveExpressionFromTree);
 
             tagsStateProvider.AddTagsToBuilder.AsObservable(this).SafeSubscribe(tags =>
             {

@@ -7,6 +7,8 @@ namespace TelvaRia.Core.ViewModels.Tags
     {
         None,
         PelberiaTags,
-        CustomerTags
+        CustomerTags,
+        PlayType,
+        PlayResult
     }
 }

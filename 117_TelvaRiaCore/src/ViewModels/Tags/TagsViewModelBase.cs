@@ -42,7 +42,7 @@ public class TagsViewModelBase<TFilterModel, TFilterValue> : CommonTagsViewModel
         if (!CanLoadData()) return;
 
         // The busy scope closes when the method ends, on success or on error.
-        using var busy = MakeBusy();
+        using var busy = MakeBusy(string.Empty);
 
         // API errors are shown as messages here rather than thrown to the caller.
         await MessageBoxService.ExecuteAndHandleApiErrors(

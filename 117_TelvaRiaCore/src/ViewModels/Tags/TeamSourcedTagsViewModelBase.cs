@@ -46,7 +46,7 @@ public abstract class TeamSourcedTagsViewModelBase<TFilterModel, TFilterValue> :
         // handled rather than ending the subscription.
         _appliedFilterStateProvider.ApplyTeamFilter
             .AsObservable(this)
-            .SubscribeAsync(args => OnTeamFilterStateChanged(args.Filter), handleError: true)
+            .SubscribeAsync(args => OnTeamFilterStateChanged(args.Filter), safeSubscribe: true)
             .DisposeWith(this);
 
         // IsEnabled is set from the current filter at construction, because the subscription only
@@ -82,7 +82,7 @@ public abstract class TeamSourcedTagsViewModelBase<TFilterModel, TFilterValue> :
         // filter.
         if (!CanLoadData(teamFilter)) return;
 
-        using var busy = MakeBusy();
+        using var busy = MakeBusy(string.Empty);
 
         await MessageBoxService.ExecuteAndHandleApiErrors(
             () => LoadData(teamFilter), 

@@ -66,8 +66,8 @@ public class ToolsAndFiltersViewModel : ViewModelBase, IToolsAndFiltersViewModel
             .Select(v => !v);
 
         var refreshReportsCommand = ReactiveCommand
-            .Create(RefreshReportsState, trueWhenNotBusy)
-            .DisposeWith(this);
+            .Create(RefreshReportsState, trueWhenNotBusy);
+        refreshReportsCommand.DisposeWith(this);
 
         var canSaveToPdf = CanSaveToPdf(tagReportsStateProvider, appState, trueWhenNotBusy);
         // Save and Load need a signed-in user plus access for the current component: PCLA builder
@@ -90,8 +90,8 @@ public class ToolsAndFiltersViewModel : ViewModelBase, IToolsAndFiltersViewModel
                     // reads that property there is no listener and the request is dropped.
                     _saveRequested?.OnNext(Unit.Default);
                 },
-                savingAndLoadingEnabled)
-            .DisposeWith(this);
+                savingAndLoadingEnabled);
+        saveFiltersHighlightsCommand.DisposeWith(this);
 
         var loadFiltersHighlightsCommand = ReactiveCommand
             .Create(() =>
@@ -100,8 +100,8 @@ public class ToolsAndFiltersViewModel : ViewModelBase, IToolsAndFiltersViewModel
                     // Same as save: dropped if LoadRequested has never been read.
                     _loadRequested?.OnNext(Unit.Default);
                 },
-                savingAndLoadingEnabled)
-            .DisposeWith(this);
+                savingAndLoadingEnabled);
+        loadFiltersHighlightsCommand.DisposeWith(this);
 
         var saveReportsCommand = ReactiveCommand
             .Create(() =>
@@ -109,12 +109,12 @@ public class ToolsAndFiltersViewModel : ViewModelBase, IToolsAndFiltersViewModel
                     IsActionsOpen = false;
                     _tagReportsStateProvider.SaveToPdf.Send();
                 },
-                canSaveToPdf)
-            .DisposeWith(this);
+                canSaveToPdf);
+        saveReportsCommand.DisposeWith(this);
 
         var resetCommand = ReactiveCommand
-            .CreateFromTask(OpenResetConfirmationView, trueWhenNotBusy)
-            .DisposeWith(this);
+            .CreateFromTask(OpenResetConfirmationView, trueWhenNotBusy);
+        resetCommand.DisposeWith(this);
 
         MenuItems = new ReactiveList<IMenuItemViewModel>
         {

@@ -30,5 +30,23 @@ namespace TelvaRia.Model
 
         /// <summary>The "openmgsc" launch command opens My Game Statistics, the MGSC component.</summary>
         MyGameStatistics = Mgsc,
+
+        /// <summary>The tag editor (sign-in, saved reports, playlists) is part of the PCLA component.</summary>
+        TagEditor = Pcla,
+
+        /// <summary>The tagging reports are the PCLA component.</summary>
+        Taggger = Pcla,
+
+        /// <summary>The multigame editor is the MGSC component.</summary>
+        MultigameEditor = Mgsc,
+
+        /// <summary>No component: views outside the known ones.</summary>
+        Null = None,
+
+        /// <summary>The lineups report is part of the PCLA component.</summary>
+        Lineup = Pcla,
+
+        /// <summary>The client side of the shared filters.</summary>
+        Client = Shared,
     }
 }

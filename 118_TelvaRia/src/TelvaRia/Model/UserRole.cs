@@ -14,6 +14,10 @@ namespace TelvaRia.Model
 
         InternalLogger,
 
-        Administrator
+        Administrator,
+
+        // The roles of the web API's user types.
+        PLAYER,
+        COACH
     }
 }

@@ -24,6 +24,10 @@ namespace Pelberia.Common.Collections
 		Task Load(CancellationToken token);
 		void CancelLoad();
         IObservable<Unit> Loaded { get; }
+        /// <summary>
+        /// The load errors that are not rethrown (ThrowExceptionsOnLoad false).
+        /// </summary>
+        IObservable<Exception> ThrownExceptions { get; }
         void LoadWhen<T1>(IObservable<T1> loadNeeded);
 		int Count { get; }
 		/// <summary>

@@ -45,6 +45,8 @@ namespace Pelberia.Common.Collections
         /// </summary>
         private ISubject<Unit> _loadedSubject;
 
+        private readonly Subject<Exception> _thrownExceptions = new Subject<Exception>();
+
 
         /// <summary>
         /// When false, load exceptions other than cancellation are logged and swallowed instead of
@@ -74,6 +76,11 @@ namespace Pelberia.Common.Collections
         /// Notifications go through the main thread scheduler, so subscribers run on the UI thread
         /// even when the load finished elsewhere.
         /// </summary>
+        /// <summary>
+        /// The load errors that ThrowExceptionsOnLoad = false keeps from the caller.
+        /// </summary>
+        public IObservable<Exception> ThrownExceptions => _thrownExceptions;
+
         public IObservable<Unit> Loaded => _loadedSubject ??= new ScheduledSubject<Unit>(RxApp.MainThreadScheduler);
 
         public bool IsLoading
@@ -216,6 +223,7 @@ namespace Pelberia.Common.Collections
             catch (Exception e) when (!ThrowExceptionsOnLoad)
             {
                 this.Log().Error(e);
+                _thrownExceptions.OnNext(e);
             }
             finally
             {

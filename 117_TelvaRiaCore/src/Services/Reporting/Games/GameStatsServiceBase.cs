@@ -68,9 +68,7 @@ namespace TelvaRia.Core.Services.Reporting.Games
             // Only the one expression from the derived class is requested, so every returned
             // report row belongs to that expression.
             var statsTask = _dataProvider.GenerateReportWithAdditionalStats(
-                expressions: new List<ReportExpressionDescriptor> { reportExpression },
-                task: null,
-                useActiveFileForStatistics: false,
+                reportExpressions: new List<ReportExpressionDescriptor> { reportExpression },
                 cancellationToken: cancellationToken);
             var teamsTask = _teamsCache.EnsureTeamsCached(league, cancellationToken);
 

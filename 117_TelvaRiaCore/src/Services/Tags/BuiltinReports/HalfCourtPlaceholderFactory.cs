@@ -38,9 +38,9 @@ public partial class HalfCourtPlaceholderFactory : IHalfCourtPlaceholderFactory
     /// </summary>
     public TagPlaceholder CreateJumpShots()
     {
-        var longJumpShots = GetJumpShotFilter(FiltrationShotDistance.Long);
-        var mediumJumpShot = GetJumpShotFilter(FiltrationShotDistance.Medium);
-        var shortJumpShot = GetJumpShotFilter(FiltrationShotDistance.Short);
+        var longJumpShots = GetJumpShotFilter(FiltrationShotDistance.Long3pt);
+        var mediumJumpShot = GetJumpShotFilter(FiltrationShotDistance.Medium17to3pt);
+        var shortJumpShot = GetJumpShotFilter(FiltrationShotDistance.Shortto17);
 
         return _placeholderFactory.GetTagPlaceholder("Jump Shots", LogicalOperator.Or, longJumpShots, mediumJumpShot, shortJumpShot);
     }
@@ -50,7 +50,7 @@ public partial class HalfCourtPlaceholderFactory : IHalfCourtPlaceholderFactory
         // Off-dribble jump shots exclude blocked shots and shots fouled during the attempt; both
         // conditions must hold because the builder joins them with "and".
         var filter = new QueryStringFilterBuilder("and")
-                                    .WithNotIn("result", FiltrationShotResult.ShotBlocked, FiltrationShotResult.FouledDuringShot)
+                                    .WithNotIn("result", FiltrationShotResult.BlockedShot, FiltrationShotResult.FouledDuringShot)
                                     .WithEqual("play", FiltrationPlayType.OffDribbleJumpShot)
                                     .Build();
 
@@ -59,21 +59,21 @@ public partial class HalfCourtPlaceholderFactory : IHalfCourtPlaceholderFactory
 
     public TagPlaceholder CreateLongJumpShots()
     {
-        var longJumpShots = GetJumpShotFilter(FiltrationShotDistance.Long);
+        var longJumpShots = GetJumpShotFilter(FiltrationShotDistance.Long3pt);
 
         return _placeholderFactory.GetTagPlaceholder("Long (3 point) Jump Shots", longJumpShots);
     }
 
     public TagPlaceholder CreateMediumJumpShots()
     {
-        var mediumJumpShot = GetJumpShotFilter(FiltrationShotDistance.Medium);
+        var mediumJumpShot = GetJumpShotFilter(FiltrationShotDistance.Medium17to3pt);
 
         return _placeholderFactory.GetTagPlaceholder("Medium (17' to 3 point line) Jump Shots", mediumJumpShot);
     }
 
     public TagPlaceholder CreateShortJumpShots()
     {
-        var shortJumpShot = GetJumpShotFilter(FiltrationShotDistance.Short);
+        var shortJumpShot = GetJumpShotFilter(FiltrationShotDistance.Shortto17);
 
         return _placeholderFactory.GetTagPlaceholder("Short (<17') Jump Shots", shortJumpShot);
     }

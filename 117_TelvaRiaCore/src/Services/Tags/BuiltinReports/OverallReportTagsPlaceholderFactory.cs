@@ -27,7 +27,7 @@ public class OverallReportTagsPlaceholderFactory : IOverallReportTagsPlaceholder
 
     public Task<TagPlaceholder> CreateAfterTimeOut()
     {
-        return CreateOutOfBounds(FiltrationOutOfBoundsType.AfterTimeout,
+        return CreateOutOfBounds(FiltrationOutOfBoundsType.ATO,
                                  "After Time Out - Half Court");
     }
 
@@ -43,13 +43,13 @@ public class OverallReportTagsPlaceholderFactory : IOverallReportTagsPlaceholder
 
     public Task<TagPlaceholder> CreateOutOfBoundsEnd()
     {
-        return CreateOutOfBounds(FiltrationOutOfBoundsType.End,
+        return CreateOutOfBounds(FiltrationOutOfBoundsType.EOB,
                                  "Out of Bounds (End) - Half Court");
     }
 
     public Task<TagPlaceholder> CreateOutOfBoundsSide()
     {
-        return CreateOutOfBounds(FiltrationOutOfBoundsType.Side,
+        return CreateOutOfBounds(FiltrationOutOfBoundsType.SOB,
                                  "Out of Bounds (Side) - Half Court");
     }
 

@@ -26,13 +26,13 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
 
         public async Task<TagPlaceholder> CreateISODefenseCommits()
         {
-            var overallFilter = await _facetServiceFactory.GetFilter<IsoDefenseCommitsFilter>(FiltrationPlayType.IsolationVsDefenseCommits);
+            var overallFilter = await _facetServiceFactory.GetFilter<IsoDefenseCommitsFilter>(FiltrationPlayType.ISODefenseCommits);
             // Only the first filter is set to overall; the second stays on its specific play
             // types, and the two are combined with And.
             overallFilter.IsOverallSelected = true;
             // This filter is requested with two play types, so it covers isolation against defense
             // commits and shots by defense commits.
-            var specificFilter = await _facetServiceFactory.GetFilter<IsoDefenseCommitsFilter>(FiltrationPlayType.IsolationVsDefenseCommits, FiltrationPlayType.ShotByDefenseCommits);
+            var specificFilter = await _facetServiceFactory.GetFilter<IsoDefenseCommitsFilter>(FiltrationPlayType.ISODefenseCommits, FiltrationPlayType.ShotByDefenseCommits);
 
             var res = GetTagPlaceholder("ISO - Defense Commits", LogicalOperator.And, overallFilter, specificFilter);
             return res;
@@ -41,13 +41,13 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
         public async Task<TagPlaceholder> CreateIsolationIncludingPasses()
         {
             var isoDerivedFilter =
-                await _facetServiceFactory.GetFilter<IsoDerivedOffenseFilter>(FiltrationPlayType.IsolationDerivedOffense);
+                await _facetServiceFactory.GetFilter<IsoDerivedOffenseFilter>(FiltrationPlayType.ISODerivedOffense);
             // Both filters in this placeholder are set to overall before being combined with And,
             // and the same holds for the other "Including Passes" placeholders.
             isoDerivedFilter.IsOverallSelected = true;
 
             var isoSingleCover =
-                await _facetServiceFactory.GetFilter<IsoSingleCoveredFilter>(FiltrationPlayType.IsolationSingleCovered);
+                await _facetServiceFactory.GetFilter<IsoSingleCoveredFilter>(FiltrationPlayType.ISOSingleCovered);
             isoSingleCover.IsOverallSelected = true;
 
             return GetTagPlaceholder("Isolation Including Passes", LogicalOperator.And, isoDerivedFilter, isoSingleCover);
@@ -55,7 +55,7 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
 
         public async Task<TagPlaceholder> CreatePAndRBHDefenseCommits()
         {
-            var pAndRFilter = await _facetServiceFactory.GetFilter<PAndRBallHandlerDerivedOffenseFilter>(FiltrationPlayType.PickRollBHDerivedOffense);
+            var pAndRFilter = await _facetServiceFactory.GetFilter<PAndRBallHandlerDerivedOffenseFilter>(FiltrationPlayType.PandRBallHandlerDerivedOffense);
             pAndRFilter.IsOverallSelected = true;
 
             // This built filter matches plays where doubled equals true; the builder is created
@@ -70,7 +70,7 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
             // A single trap filter, so the Or operator has only one operand and changes nothing
             // here.
             var trapFilter =
-                await _facetServiceFactory.GetEnumBasedFilter<DoubleTrapFilter, FiltrationDefenseHalfCourt>(FiltrationDefenseHalfCourt.Traps);
+                await _facetServiceFactory.GetEnumBasedFilter<DoubleTrapFilter, FiltrationDefenseHalfCourt>(FiltrationDefenseHalfCourt.Trap);
 
             return GetTagPlaceholder("P&R BH - Traps", LogicalOperator.Or, trapFilter);
         }
@@ -78,11 +78,11 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
         public async Task<TagPlaceholder> CreatePickAndRollIncludingPasses()
         {
             var derivedOffenseFilter =
-                await _facetServiceFactory.GetFilter<PAndRBallHandlerDerivedOffenseFilter>(FiltrationPlayType.PickRollBHDerivedOffense);
+                await _facetServiceFactory.GetFilter<PAndRBallHandlerDerivedOffenseFilter>(FiltrationPlayType.PandRBallHandlerDerivedOffense);
             derivedOffenseFilter.IsOverallSelected = true;
 
             var singleCover =
-                await _facetServiceFactory.GetFilter<PAndRBallHandlerSingleCoveredFilter>(FiltrationPlayType.PickRollBHSingleCovered);
+                await _facetServiceFactory.GetFilter<PAndRBallHandlerSingleCoveredFilter>(FiltrationPlayType.PandRBallHandlerSingleCovered);
             singleCover.IsOverallSelected = true;
 
             return GetTagPlaceholder("Pick And Roll Including Passes", LogicalOperator.And, derivedOffenseFilter, singleCover);
@@ -91,7 +91,7 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
         public async Task<TagPlaceholder> CreatePostUpDefenseCommits()
         {
             var derivedOffenseFilter =
-                await _facetServiceFactory.GetFilter<PostUpDerivedOffenseFilter>(FiltrationPlayType.PostUpsDerivedOffense);
+                await _facetServiceFactory.GetFilter<PostUpDerivedOffenseFilter>(FiltrationPlayType.PostUpDerivedOffense);
             derivedOffenseFilter.IsOverallSelected = true;
 
             var doubledFilter = new QueryStringFilterBuilder("and").WithEqual("doubled", true).Build();
@@ -113,11 +113,11 @@ namespace TelvaRia.Core.Services.Tags.BuiltinReports
         public async Task<TagPlaceholder> CreatePostUpsIncludingPasses()
         {
             var postUpDerivedOffenseFilter =
-                await _facetServiceFactory.GetFilter<PostUpDerivedOffenseFilter>(FiltrationPlayType.PostUpsDerivedOffense);
+                await _facetServiceFactory.GetFilter<PostUpDerivedOffenseFilter>(FiltrationPlayType.PostUpDerivedOffense);
             postUpDerivedOffenseFilter.IsOverallSelected = true;
 
             var singleCoveredFilter =
-                await _facetServiceFactory.GetFilter<PostUpSingleCoveredFilter>(FiltrationPlayType.PostUpsSingleCovered);
+                await _facetServiceFactory.GetFilter<PostUpSingleCoveredFilter>(FiltrationPlayType.PostUpSingleCovered);
             singleCoveredFilter.IsOverallSelected = true;
 
             return GetTagPlaceholder("Post-Ups Including Passes", LogicalOperator.And, postUpDerivedOffenseFilter, singleCoveredFilter);

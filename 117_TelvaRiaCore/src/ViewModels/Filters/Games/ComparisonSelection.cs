@@ -7,6 +7,10 @@ namespace TelvaRia.Core.ViewModels.Filters.Games
     {
         All,
         Opposite,
-        Custom
+        Custom,
+
+        // The names the comparison view's buttons use.
+        Own = All,
+        Opponent = Opposite
     }
 }

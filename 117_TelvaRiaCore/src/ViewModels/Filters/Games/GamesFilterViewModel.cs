@@ -380,7 +380,7 @@ public class GamesFilterViewModel : TeamSourcedFilterViewModelBase<GamesFilter>
 
         var builder = dataCollectionViewBuilderFactory.GetBuilder();
         GameFacetsView = builder
-            .WithSorting(nameof(NumberedFilterFacet<BasketballGameStats>.Number), isAscendingDefault: true)
+            .WithSorting(nameof(NumberedFilterFacet<BasketballGameStats>.Number), descending: false)
             .BuildWrappedWithCustomSortingForGamesFilter(facetsView, _inversedColumnsSet);
     }
 
@@ -433,19 +433,19 @@ public class GamesFilterViewModel : TeamSourcedFilterViewModelBase<GamesFilter>
                 AreStatsColumnsVisible = false;
                 ArePlayTypeColumnsVisible = true;
                 AreShotTypeColumnsVisible = false;
-                GamesFacetsService.GamesDataType = GamesDataType.PlayType;
+                GamesFacetsService.GamesDataType = GamesDataType.PlayTypes;
                 break;
             case GamesViewOption.ShotTypes:
                 AreStatsColumnsVisible = false;
                 ArePlayTypeColumnsVisible = false;
                 AreShotTypeColumnsVisible = true;
-                GamesFacetsService.GamesDataType = GamesDataType.ShotType;
+                GamesFacetsService.GamesDataType = GamesDataType.ShotTypes;
                 break;
             default:
                 AreStatsColumnsVisible = true;
                 ArePlayTypeColumnsVisible = false;
                 AreShotTypeColumnsVisible = false;
-                GamesFacetsService.GamesDataType = GamesDataType.Games;
+                GamesFacetsService.GamesDataType = GamesDataType.Default;
                 break;
         }
     }

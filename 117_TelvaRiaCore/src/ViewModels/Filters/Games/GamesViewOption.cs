@@ -20,5 +20,13 @@ namespace TelvaRia.Core.ViewModels.Filters.Games
 
         [Display(Name = "Shot Types")]
         ShotTypes,
+        [Display(Name = "Point Differential")]
+        PointDifferential = Margin,
+        [Display(Name = "Points Scored")]
+        PointsScored = 5,
+        [Display(Name = "Points Allowed")]
+        PointsAllowed,
+        [Display(Name = "Total Points")]
+        TotalPoints,
     }
 }

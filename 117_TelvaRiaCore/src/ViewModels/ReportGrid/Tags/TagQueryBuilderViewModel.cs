@@ -60,7 +60,7 @@ public class TagQueryBuilderViewModel : RoutableViewModelBase, IFullScreenRoutab
     {
         var tagState = tagContextPayload.TagState;
         // No tag state means a new tag is being created; otherwise the existing tag is edited.
-        var mode = tagState == null ? ViewMode.Create : ViewMode.Edit;
+        var mode = tagState == null ? ViewMode.Add : ViewMode.Edit;
         ViewMode = mode;
 
         ExpressionBuilder.SetContext(tagState?.Tag, mode);

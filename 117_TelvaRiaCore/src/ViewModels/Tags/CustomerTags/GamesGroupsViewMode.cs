@@ -7,6 +7,10 @@ namespace TelvaRia.Core.ViewModels.Tags.CustomerTags
     {
         None,
         PerFilter,
-        PerSeason
+        PerSeason,
+
+        // The names of the view's toggle: the games of the filter, or of the whole season.
+        Multi = PerFilter,
+        Single = PerSeason
     }
 }

@@ -29,7 +29,11 @@ namespace TelvaRia.Core.ViewModels.Tags.CustomerTags
     public enum TagTypePercentage
     {
         Primary,
-        Sub
+        Sub,
+
+        // The percentage among the parent (primary) tags, as the percentage views name it.
+        ToParent = Primary,
+        PercentageAmongParentTags = Primary
     }
 }
 

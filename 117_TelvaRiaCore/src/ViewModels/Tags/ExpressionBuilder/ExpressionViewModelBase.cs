@@ -1,3 +1,4 @@
+using System.Reactive.Linq;
 using ReactiveUI;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using Pelberia.Common;

@@ -4,6 +4,7 @@ using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.PlayTypes;
+using TelvaRia.Model.Extensions;
 
 namespace TelvaRia.Core.ViewModels.Tags.PlayTypes
 {

@@ -4,6 +4,7 @@ using TelvaRia.Model.DataFilters;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Model.DataFilters.PlayTypes;
 using Pelberia;
+using TelvaRia.Model.Extensions;
 
 namespace TelvaRia.Core.ViewModels.Tags.PlayTypes
 {

@@ -1,4 +1,5 @@
 using TelvaRia.Model.DataFilters;
+using Splat;
 namespace TelvaRia.Core.ViewModels.Tags.PlayTypes
 {
     public class PlayTypesTagsViewModelFactory : IPlayTypesTagsViewModelFactory

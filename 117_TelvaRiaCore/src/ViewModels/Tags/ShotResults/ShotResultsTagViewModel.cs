@@ -3,6 +3,7 @@ using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.ShotResults;
+using TelvaRia.Model;
 
 namespace TelvaRia.Core.ViewModels.Tags.ShotResults
 {

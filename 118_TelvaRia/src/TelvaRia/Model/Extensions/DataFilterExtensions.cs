@@ -116,7 +116,7 @@ public static class DataFilterExtensions
   }
 
   #region API filters
-  public static string? GetCompetitionCondition(EntityId leagueId, EntityId competitionId)
+  public static string? GetCompetitionCondition(this EntityId leagueId, EntityId competitionId)
   {
     // An empty competition id means no competition condition, so null is returned and no clause is
     // added.

@@ -64,12 +64,12 @@ public static class EnumExtensions
     }
   }
 
-  public static string ToColumnName(this ExpressionGrouping column, bool defensive, bool withAdditionalStats = false)
+  public static string ToColumnName(this ExpressionGrouping column, bool defensive, bool useNumericPlayerId = false)
   {
     switch (column)
     {
-      // withAdditionalStats is checked first, so it wins over the defensive choice for Default.
-      case ExpressionGrouping.Default when withAdditionalStats: return "pplayer";
+      // useNumericPlayerId is checked first, so it wins over the defensive choice for Default.
+      case ExpressionGrouping.Default when useNumericPlayerId: return "pplayer";
       case ExpressionGrouping.Default when defensive: return "defensiveplayer";
       case ExpressionGrouping.Default when !defensive: return "offensiveplayer";
       case ExpressionGrouping.RootPlayer: return "rootplayer";

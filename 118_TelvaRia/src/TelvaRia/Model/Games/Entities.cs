@@ -149,6 +149,9 @@ namespace TelvaRia.Model.Games
         public Division Division { get; }
         public Conference Conference { get; }
 
+        /// <summary>The user and team that own the team's record (empty when the API gives none).</summary>
+        public Pelberia.Baseball.Model.Games.OwnerInfo Owner { get; set; }
+
         public override string ToString() => FullName;
     }
 

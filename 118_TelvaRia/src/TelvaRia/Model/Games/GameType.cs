@@ -15,5 +15,7 @@ public enum GameType
     Away = 1 << 3,
     Conference = 1 << 4,
     NonConference = 1 << 5,
-    All = Win | Loss | Home | Away | Conference | NonConference
+    All = Win | Loss | Home | Away | Conference | NonConference,
+    Wins = Win,
+    Loses = Loss
 }

@@ -66,5 +66,39 @@ namespace TelvaRia.Model.DataFilters.Expressions
         BlockedFGAttempt = 31,
 
         Stolen = 32,
+
+        /// <summary>
+        /// The short names the report columns use (Poss, PPP, FGA, ...) for the statistics above.
+        /// </summary>
+        Poss = Possessions,
+        PPP = PointsMade,
+        TO = Turnover,
+        FGA = Fgattempt,
+        FGM = Fgmade,
+        FGMiss = ShotMiss,
+        FG2A = Shot2Attempt,
+        FG2M = Shot2Made,
+        FG2Miss = Shot2Miss,
+        FG3A = Shot3Attempt,
+        FG3M = Shot3Made,
+        FG3Miss = Shot3Miss,
+        FTA = Ftattempt,
+        FTM = Ftmade,
+        FTMiss = Ftmiss,
+        FGPlus = PlusOne,
+        AST = Assist,
+        STL = Steal,
+        STLD = Stolen,
+        BLK = Block,
+        BLKD = BlockedFGAttempt,
+        TRB = TotalRebound,
+        ORB = OffensiveRebound,
+        DRB = DefensiveRebound,
+        FoulDrawn = Foul,
+
+        /// <summary>
+        /// The season (year) column of a game row: it links to the game's possessions.
+        /// </summary>
+        Year = 37,
     }
 }

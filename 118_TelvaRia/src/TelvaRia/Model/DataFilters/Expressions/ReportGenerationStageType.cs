@@ -13,5 +13,16 @@ namespace TelvaRia.Model.DataFilters.Expressions
 
         //2. Do go with seconds stage (e.g. lineup)
         Post = 0x02,
+
+        // The stage names the report generation uses: the first stage takes every filter after the
+        // possessions are selected, the second one runs before that selection.
+        AfterPossessionSelection = Default,
+        BeforePossessionSelection = Post,
+        AndGroups = Default,
+        Secondary = Post,
+        P_Complete = Default,
+        C_Combined = Post,
+        C_Stable = 0x04,
+        Inputs = 0x08,
     }
 }

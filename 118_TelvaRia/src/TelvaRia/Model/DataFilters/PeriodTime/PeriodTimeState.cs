@@ -55,7 +55,7 @@ public class PeriodTimeState : FilterFacetGroupState<HeatMapShot>
 		// Periods are matched by position, so the filter must have no more periods than the
 		// snapshot. Only the selection range is restored, not Min, Max or Label.
 		List<ISelectableModel<PeriodDefinition>> periods = filter.PeriodDefinitions.ToList();
-		for (int i = 0; i < Helpers.Count(periods); i++)
+		for (int i = 0; i < Pelberia.Helpers.Count(periods); i++)
 		{
 			PeriodDefinition current = periods.ElementAt(i).Model;
 			PeriodDefinition statePeriod = StatePeriodDefinitions.ElementAt(i);

@@ -85,7 +85,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypesDriveDirections
         private static IComparer<EnumEntity<FiltrationDriveDirection>> CreateModelComparer()
         {
             // Directions are ordered by enum value, while play types are ordered by name.
-            return EntityComparer.NewComparerForEnumEntityByValue<FiltrationDriveDirection>(comparePartiallyFilled: false);
+            return EntityComparer.NewComparerForEnumEntityByValue<FiltrationDriveDirection>();
         }
     }
 }

@@ -110,7 +110,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypesDriveDirections
         private static IComparer<EnumEntity<FiltrationPlayType>> CreateModelComparer()
         {
             // Ordered by enum name, not by value.
-            return EntityComparer.NewComparerForEnumEntityByName<FiltrationPlayType>(comparePartiallyFilled: false);
+            return EntityComparer.NewComparerForEnumEntityByName<FiltrationPlayType>();
         }
     }
 }

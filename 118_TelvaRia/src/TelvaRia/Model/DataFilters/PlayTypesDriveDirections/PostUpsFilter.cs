@@ -90,7 +90,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypesDriveDirections
         private static IComparer<EnumEntity<FiltrationPostUp>> CreateModelComparer()
         {
             return EntityComparer.NewComparerForEnumEntityByValue<FiltrationPostUp>(
-                needSortDescending: false);
+                descending: false);
         }
     }
 }

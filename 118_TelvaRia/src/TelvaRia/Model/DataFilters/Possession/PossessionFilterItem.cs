@@ -6,5 +6,8 @@ namespace TelvaRia.Model.DataFilters.Possession;
 public enum PossessionFilterItem
 {
     Possession = 1,
-    NonPossession = 2
+    NonPossession = 2,
+
+    /// <summary>Events with a field goal attempt.</summary>
+    FgAttempt = 3
 }

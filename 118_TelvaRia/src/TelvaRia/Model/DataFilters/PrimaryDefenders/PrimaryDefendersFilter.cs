@@ -88,11 +88,11 @@ namespace TelvaRia.Model.DataFilters.PrimaryDefenders
         }
 
         /// <summary>
-        /// Players are sorted by last name; comparePartiallyFilled is false.
+        /// Players are sorted by last name.
         /// </summary>
         private static IComparer<Player> CreateModelComparer()
         {
-            return new EntityComparer<Player>(stats => stats.LastName, comparePartiallyFilled: false);
+            return new EntityComparer<Player>(stats => stats.LastName);
         }
     }
 }
