@@ -8,7 +8,7 @@ using Pelberia.Baseball.UIModel;
 using System;
 
 namespace Pelberia.Baseball.Model.Games;
-internal static class Extensions
+static partial class Extensions
 {
     #region Methods
     internal static bool ValidateUserScopes(this User user)

@@ -12,8 +12,8 @@ public class BatterAdvanceTags : IReadOnlyBatterAdvancedTags
     {
         if (batterInfo != null)
         {
-            this.BatterHandsPosition = batterInfo.Hands;
-            this.BatterLegKick = batterInfo.Step;
+            this.BatterHandsPosition = (BatterHandsPosition)batterInfo.Hands;
+            this.BatterLegKick = (BatterLegKick)batterInfo.Step;
             this.Stride = batterInfo.Stride;
         }
     }

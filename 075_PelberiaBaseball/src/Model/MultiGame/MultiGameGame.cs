@@ -10,6 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using PracticeSession = Pelberia.Baseball.Model.Practice.PracticeSession;
+using TrainingWorkoutLabel = Pelberia.Baseball.Model.Practice.TrainingWorkoutLabel;
 
 #endregion
 

@@ -14,10 +14,10 @@ namespace Pelberia.Baseball.Model.MultiGame
 			// With null pitcher info, every tag keeps its default value.
 			if (pitcherInfo != null)
 			{
-				ArmReleaseAngle = pitcherInfo.ArmAngle;
-				MoundPosition = pitcherInfo.MoundPosition;
-				PitcherLegKick = pitcherInfo.Step;
-				PitchDelivery = pitcherInfo.Delivery;
+				ArmReleaseAngle = (ArmReleaseAngle)pitcherInfo.ArmAngle;
+				MoundPosition = (MoundPosition)pitcherInfo.MoundPosition;
+				PitcherLegKick = (PitcherLegKick)pitcherInfo.Step;
+				PitchDelivery = (PitchDelivery)pitcherInfo.Delivery;
 			}
 		}
 

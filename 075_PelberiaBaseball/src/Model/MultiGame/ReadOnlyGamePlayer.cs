@@ -18,18 +18,18 @@ namespace Pelberia.Baseball.Model.MultiGame
 			// The lineup constructor keeps two separate ids: the game player reference becomes Id,
 			// and the lineup entry's own id becomes the Player's id.
 			Id = new EntityId(dbPlayer.GamePlayerRef.Id);
-			Player= new Games.Player(new EntityId(dbPlayer.Id), team.Game.SportId,dbPlayer.NameFirst, dbPlayer.NameLast);
+			Player= new Games.Player(new EntityId(dbPlayer.Id), team.Game.SportId,dbPlayer.NameFirst, dbPlayer.NameLast, Games.Hand.Unknown, Games.Hand.Unknown, null, null, null);
 			Number = dbPlayer.JerseyNumber;
-			RosterPosition = dbPlayer.PositionRef.ToFieldPosition();
+			RosterPosition = dbPlayer.PositionRef.ToFieldPosition(team.Game.IsBaseball());
 		}
 
 		internal ReadOnlyGamePlayer(BaseballEventPlayer dbPlayer, IReadOnlyGameTeam team)
 		{
 			GameTeam = team;
 			Id = new EntityId(dbPlayer.Id);
-			Player = dbPlayer.Player.BuildPlayer();
+			Player = ModelBuilder.BuildPlayer(dbPlayer.Player, team.Game.IsBaseball());
 			Number = dbPlayer.Number;
-			RosterPosition = dbPlayer.Position.ToFieldPosition();
+			RosterPosition = dbPlayer.Position.ToFieldPosition(team.Game.IsBaseball());
 		}
 
 		public EntityId Id { get; }

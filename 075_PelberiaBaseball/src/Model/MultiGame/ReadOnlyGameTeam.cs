@@ -1,6 +1,7 @@
 using Pelberia.Baseball.DataContracts.Source;
 using Pelberia.Baseball.DataContracts.Sport;
 using Pelberia.Baseball.Model.Games;
+using Team = Pelberia.Baseball.Model.Games.Team;
 
 namespace Pelberia.Baseball.Model.MultiGame
 {

@@ -60,14 +60,13 @@ public static class UserActionTelemetryFormatters
 
     public static string FormatPracticeSessionType(PracticeSessionType practiceType)
     {
-        // Enum members are sent under other names, for example PracticeBaserunning as
-        // "BattingPractice"; unlisted types use the enum name.
+        // The four session types are sent under these names; unlisted types use the enum name.
         return practiceType switch
         {
-            PracticeSessionType.GameBaseball => "SimGame",
-            PracticeSessionType.PracticeBaserunning => "BattingPractice",
-            PracticeSessionType.PracticeBullpen => "Bullpen",
-            PracticeSessionType.Workout => "TrainingWorkout",
+            PracticeSessionType.SimGame => "SimGame",
+            PracticeSessionType.BattingPractice => "BattingPractice",
+            PracticeSessionType.Bullpen => "Bullpen",
+            PracticeSessionType.TrainingWorkout => "TrainingWorkout",
             _ => practiceType.ToString()
         };
     }
