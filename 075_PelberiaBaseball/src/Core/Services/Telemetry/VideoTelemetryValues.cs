@@ -14,8 +14,8 @@ public static class VideoTelemetryValues
     {
         return assetType switch
         {
-            VideoAssetType.Extended => AssetTypeExtended,
-            VideoAssetType.Standard => AssetTypeStandard,
+            VideoAssetType.UntilNextEvent => AssetTypeExtended,
+            VideoAssetType.EventOnly => AssetTypeStandard,
             _ => assetType.ToString()
         };
     }
@@ -62,11 +62,11 @@ public static class VideoTelemetryValues
         return layout switch
         {
             PlayersLayout.None => null,
-            PlayersLayout.OneAngle => "OneAngle",
-            PlayersLayout.TwoAngles => "TwoAngles",
-            PlayersLayout.ThreeAngles => "ThreeAngles",
-            PlayersLayout.FourAngles => "FourAngles",
-            PlayersLayout.FourAnglesEqual => "FourAnglesEqual",
+            PlayersLayout.One => "OneAngle",
+            PlayersLayout.Two => "TwoAngles",
+            PlayersLayout.OnePlusTwo => "ThreeAngles",
+            PlayersLayout.OnePlusThree => "FourAngles",
+            PlayersLayout.TwoByTwo => "FourAnglesEqual",
             _ => layout.ToString()
         };
     }

@@ -24,9 +24,6 @@ using static Pelberia.Baseball.Core.Services.Telemetry.VideoTelemetryValues;
 using SystemModel = System.Drawing;
 using VideoModel = Pelberia.Baseball.Model.Games;
 using BaseballAppResources = Pelberia.Baseball.Resources.Core;
-using VideoAssetFilter = Pelberia.Baseball.Core.Services.VideoAssetFilter;
-using VideoCompareSettings = Pelberia.Baseball.Core.Services.SideBySideSettings;
-using VideoCompareSettingsAtBatSingleGame = Pelberia.Baseball.Core.Services.SideBySideSettingsAtBatSingleGame;
 using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels.Games;
