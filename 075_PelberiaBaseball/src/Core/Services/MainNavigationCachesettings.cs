@@ -3,6 +3,7 @@ using System;
 using ReactiveUI;
 using Splat;
 using ViewModels;
+using Games = Pelberia.Baseball.Core.ViewModels.Games;
 
 public static class MainNavigationCachesettings
 {

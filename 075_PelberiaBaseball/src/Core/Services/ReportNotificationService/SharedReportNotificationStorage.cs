@@ -73,7 +73,7 @@ internal sealed class SharedReportNotificationStorage
         }
         catch (Exception ex)
         {
-            this.LogError(nameof(Program), ex, "Failed to read seen saved reports file.");
+            this.LogError("Program", ex, "Failed to read seen saved reports file.");
         }
 
         return configuration;

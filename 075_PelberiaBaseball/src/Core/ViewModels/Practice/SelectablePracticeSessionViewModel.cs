@@ -83,8 +83,8 @@ public class SelectablePracticeSessionViewModel(
             return $"{Model.AwayTeam} @ {Model.HomeTeam}";
         }
 
-        // Any doubleheader value other than One is labelled as the second game.
-        var dh = Model.DoubleHeader == DoubleHeader.One
+        // Any doubleheader value other than Game1 is labelled as the second game.
+        var dh = Model.DoubleHeader == DoubleHeader.Game1
             ? Resources.Core.Master.DH1
             : Resources.Core.Master.DH2;
 

@@ -373,9 +373,9 @@ public sealed partial class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam
 
         _hitters.AddRange(hitters);
 
-        // A null session type means a regular game, which shows every category. Defense and
-        // Base_Running practice also show catchers.
-        if (_practiceSessionType is null or PracticeSessionType.Defense or PracticeSessionType.Base_Running)
+        // A null session type means a regular game, which shows every category. Fielding and
+        // Baserunning practice also show catchers.
+        if (_practiceSessionType is null or PracticeSessionType.Fielding or PracticeSessionType.Baserunning)
         {
             // CatcherShift can be null, so a pitch without a catcher adds no entry.
             var catchers = events
@@ -388,8 +388,8 @@ public sealed partial class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam
             _catchers.AddRange(catchers);
         }
 
-        // Fielders and baserunners appear only in games and in Defense practice.
-        if (_practiceSessionType is null or PracticeSessionType.Defense)
+        // Fielders and baserunners appear only in games and in Fielding practice.
+        if (_practiceSessionType is null or PracticeSessionType.Fielding)
         {
             var fielders = events
                 .Where(p => p.AtBat.InningHalf.DefenseTeam == Model)
@@ -500,7 +500,7 @@ public sealed partial class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam
             var options = new ShowVideoOptions
             {
                 PlaylistName = Model?.Game?.GetPlaylistName() ?? string.Empty,
-                GameType = usg is PracticeSession ? GameType.PracticeSession : GameType.Game,
+                GameType = usg is PracticeSession ? GameType.PracticeGame : GameType.SingleGame,
                 PracticeType = (usg as PracticeSession)?.PracticeType ?? PracticeSessionType.Hitting
             };
 
