@@ -36,7 +36,6 @@ using Pelberia.Common.Security;
 using Pelberia.Common.Services;
 using Pelberia.Common.ViewModels;
 using Pelberia.Controls;
-using static Pelberia.Controls.DataGrid;
 using Pelberia.Controls.Wrappers;
 using Pelberia.Infrastructure.Logger.Serilog;
 

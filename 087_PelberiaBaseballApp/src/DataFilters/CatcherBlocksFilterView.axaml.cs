@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class CatcherBlocksFilterView : NavigationViewBase<CatcherBlocksDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public CatcherBlocksFilterView()
         {
             InitializeComponent();

@@ -17,6 +17,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
 	public sealed partial class CatcherPopTimeFilterView : NavigationViewBase<CatcherPopTimeDataFilterViewModel>
 	{
+		private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 		public CatcherPopTimeFilterView()
 		{
 			InitializeComponent();

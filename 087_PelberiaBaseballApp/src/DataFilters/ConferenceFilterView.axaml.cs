@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
@@ -10,6 +11,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class ConferenceFilterView : Pelberia.Views.NavigationViewBase<ConferenceDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public ConferenceFilterView()
     {
         // Loads the markup, whose reflection bindings resolve against the view model at runtime.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
@@ -9,6 +10,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class CountFilterView : NavigationViewBase<CountDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public CountFilterView()
         {
             InitializeComponent();

@@ -5,6 +5,8 @@ using Avalonia.Markup.Xaml;
 
 public sealed partial class DivisionFilterView : Pelberia.Views.NavigationViewBase<Core.ViewModels.DataFilters.DivisionDataFilterViewModel>
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	public DivisionFilterView()
 	{
 		// Loads the paired XAML layout; without it the view stays empty.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Views;
 
@@ -6,6 +7,8 @@ using Pelberia.Baseball.Core.ViewModels.DataFilters;
 
 public sealed partial class EndBaserunnerLocationFilterView : NavigationViewBase<EndBaserunnerLocationDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public EndBaserunnerLocationFilterView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class FielderPositionFilterView : NavigationViewBase<FielderPositionDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Loads the XAML layout; without this call the view stays empty.
     /// </summary>

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 
@@ -10,6 +11,8 @@ namespace Pelberia.Baseball.App.DataFilters
 	/// </summary>
 	public sealed partial class FielderThrowTypeFilterView : Pelberia.Views.NavigationViewBase<FielderThrowTypeDataFilterViewModel>
 	{
+		private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 		/// <summary>
 		/// Конструктор на изгледа.
 		/// Зарежда XAML описанието.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -10,6 +11,8 @@ namespace Pelberia.Baseball.App.DataFilters
     /// </summary>
     public sealed partial class FielderTouchOrderFilterView : NavigationViewBase<FielderTouchOrderDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 
         /// <summary>
         /// Initialize a new instance

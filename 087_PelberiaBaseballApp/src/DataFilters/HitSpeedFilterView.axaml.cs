@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class HitSpeedFilterView : NavigationViewBase<HitSpeedDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public HitSpeedFilterView()
     {
         // Loads the paired markup; without it the panel has no controls.

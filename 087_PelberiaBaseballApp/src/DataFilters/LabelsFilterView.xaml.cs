@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Controls;
@@ -10,6 +11,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 /// </summary>
 public sealed partial class LabelsFilterView : NavigationViewBase<LabelsDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public LabelsFilterView()
     {
         // Builds the controls declared in LabelsFilterView.xaml; without this call the panel stays

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -6,6 +7,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class NextFielderFilterView : NavigationViewBase<NextFielderDataFilterViewModel>
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	public NextFielderFilterView()
 	{
 		// Renaming bound view-model members breaks these XAML bindings without compile errors.

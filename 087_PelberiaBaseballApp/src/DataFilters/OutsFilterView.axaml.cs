@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
@@ -9,6 +10,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class OutsFilterView : NavigationViewBase<OutsDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Static so the item template can reach it by x:Static; 0 outs shows Master.None, 2 shows "2".
     /// </summary>

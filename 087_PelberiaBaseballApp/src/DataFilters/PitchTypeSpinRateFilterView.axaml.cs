@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Linq;
 using Avalonia;
@@ -13,6 +14,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class PitchTypeSpinRateFilterView : NavigationViewBase<PitchTypeSpinRateDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         private const double _rightMarginWithVerticalScroll = 51d;
         private const double _rightMarginWithoutVerticalScroll = 41d;
 

@@ -9,6 +9,8 @@ using System;
 
 namespace Pelberia.Baseball.App.DataFilters;
 public sealed partial class PracticeTypeFilterView : NavigationViewBase<PracticeTypeDataFilterViewModel> {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public PracticeTypeFilterView() {
         InitializeComponent();
     }

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System.Reactive;
 using System.Reactive.Disposables;
 using Avalonia.Input;
@@ -11,6 +12,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public partial class PreviousAtBatsFilterView : NavigationViewBase<PreviousAtBatsDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public PreviousAtBatsFilterView()
         {
             InitializeComponent();

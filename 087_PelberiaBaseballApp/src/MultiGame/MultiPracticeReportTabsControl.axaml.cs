@@ -1,7 +1,10 @@
+using Avalonia.Markup.Xaml;
 namespace Pelberia.Baseball.App.MultiGame;
 
 public sealed partial class MultiPracticeReportTabsControl : ReportTabsControlBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public MultiPracticeReportTabsControl()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,8 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public sealed partial class ReportTabsControl : UserControl
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     private readonly INavigationStateProvider _navigationStateProvider;
     /// <summary>
     /// While false, positions this control sends itself are ignored by the listener below, so

@@ -10,7 +10,10 @@ namespace Pelberia.Baseball.App.Practice
 {
     public partial class SimGameGrid : UserControl
     {
-        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml) AvaloniaXamlLoader.Load(this);
+        }
 
         public SimGameGrid()
         {
