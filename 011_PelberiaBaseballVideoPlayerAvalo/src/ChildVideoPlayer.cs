@@ -56,7 +56,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             // Playback commands are enabled only while the parent has a selected asset and this
             // control is enabled.
             var isReadyToPlay = _parentPlayer
-                .WhenAnyValue(_ => _.SelectedAsset, sel => sel != null)
+                .WhenAnyValue(_ => _.SelectedAsset, selector: sel => sel != null)
                 .CombineLatest(isEnabled, (b1, b2) => b1 && b2);
 
             FramesBackwardCommand = ReactiveCommand.CreateFromTask<int>(count => SkipFrames(-count), isReadyToPlay);

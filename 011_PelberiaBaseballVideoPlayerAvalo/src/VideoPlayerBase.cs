@@ -99,7 +99,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             ExitFullScreenCommand = ReactiveCommand.Create(() => IsFullScreen = false, isEnabledObserver);
 
             var canUsePlayerObserver =
-                this.WhenAnyValue(@_ => @_.SelectedAsset, (sel) => sel != null)
+                this.WhenAnyValue(@_ => @_.SelectedAsset, selector: (sel) => sel != null)
                     .CombineLatest(
                         isEnabledObserver,
                         (b1, b2) => b1 & b2);

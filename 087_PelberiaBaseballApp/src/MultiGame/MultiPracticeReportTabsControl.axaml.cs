@@ -3,7 +3,13 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public sealed partial class MultiPracticeReportTabsControl : ReportTabsControlBase
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    internal global::Avalonia.Controls.ListBox sprayChartReportListBox;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        sprayChartReportListBox = this.FindControl<global::Avalonia.Controls.ListBox>("sprayChartReportListBox");
+    }
 
     public MultiPracticeReportTabsControl()
     {

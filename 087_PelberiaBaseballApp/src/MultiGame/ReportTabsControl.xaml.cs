@@ -30,7 +30,13 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public sealed partial class ReportTabsControl : UserControl
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    internal global::Avalonia.Controls.ListBox sprayChartReportListBox;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        sprayChartReportListBox = this.FindControl<global::Avalonia.Controls.ListBox>("sprayChartReportListBox");
+    }
 
     private readonly INavigationStateProvider _navigationStateProvider;
     /// <summary>

@@ -181,7 +181,7 @@ public class HMGridTestViewModel : ViewModelBase
 				Status = $"Items {cnt} deleted for {sw.Elapsed}";
 				this.RaisePropertyChanged(nameof(Status));
 			});
-		}, this.WhenAnyValue(t => t.SelectedItem, v => v != null));
+		}, this.WhenAnyValue(t => t.SelectedItem, selector: v => v != null));
 
 		AddCommand = ReactiveCommand.Create(
 						(object o) =>

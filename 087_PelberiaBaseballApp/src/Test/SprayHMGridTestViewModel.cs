@@ -77,7 +77,7 @@ namespace Pelberia.Baseball.App.Test
         {
             // The parameter is an optional count as a string; anything unparsable deletes one
             // item.
-            DeleteCommand = ReactiveCommandFactory.ToCommand<object>(this.WhenAnyValue(t => t.SelectedItem, v => v != null), o =>
+            DeleteCommand = ReactiveCommandFactory.ToCommand<object>(this.WhenAnyValue(t => t.SelectedItem, selector: v => v != null), o =>
             {
                 int count = int.TryParse(o as string, out var num) ? num : 1;
                 var index = Items.IndexOf(SelectedItem);
