@@ -770,7 +770,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                         return v.StartAssetId != VideoAsset.NoVideoAssetId;
                     } catch (InvalidVideoClipException e) {
                         //If initial local cache was bad this method used to crash forever
-                        PelberiaLogger.Error("PelberiaData", e, "Invalid video component.");
+                        SynergyLogger.Error("PelberiaData", "Invalid video component.", e);
                         return false;
                     }
                 })

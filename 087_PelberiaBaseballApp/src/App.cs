@@ -121,12 +121,15 @@ public partial class App : Application
 
     /// <summary>
     /// Readies what the markup and the first views rely on: the culture, the HTTP client over the
-    /// in-memory cache handler, and the data panel's report view models with their views.
+    /// in-memory cache handler, the main window's view cache, and the data panel's report view
+    /// models with their views.
     /// </summary>
     private static void InitializeInternal()
     {
         InitLocalization();
         Container.Register<HttpClient>(GetHttpClient);
+        // The main window's router keeps its views through this provider (see MainWindow.axaml).
+        Container.Register<MainWindowViewCacheProvider>(new PerContainerLifetime());
         RegisterReportsViewModels();
     }
 

@@ -433,7 +433,7 @@ namespace Pelberia.Baseball.App
                     }
                     catch (InvalidVideoClipException ivce)
                     {
-                        PelberiaLogger.Error("PelberiaData", ivce, "Invalid video component.", null,
+                        SynergyLogger.Error("PelberiaData", "Invalid video component.", ivce, null,
                             nameof(OpacityByNoVideoAssetIdInEditorMode));
                         // A clip that throws is logged and treated as having no video, which dims
                         // the control instead of failing the binding.

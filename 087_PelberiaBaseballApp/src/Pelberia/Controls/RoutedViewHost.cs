@@ -4,7 +4,6 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using ReactiveUI;
-using Splat;
 
 namespace Pelberia.Controls;
 
@@ -21,14 +20,18 @@ public class RoutedViewHost : UserControl
     public static readonly StyledProperty<IRoutedViewHostCacheProvider> CacheProviderProperty =
         AvaloniaProperty.Register<RoutedViewHost, IRoutedViewHostCacheProvider>(nameof(CacheProvider));
 
+    public static readonly DirectProperty<RoutedViewHost, bool> IsEmptyProperty =
+        AvaloniaProperty.RegisterDirect<RoutedViewHost, bool>(nameof(IsEmpty), o => o.IsEmpty);
+
     private readonly Panel _panel = new();
     private IDisposable _routerSubscription;
+    private bool _isEmpty = true;
 
     public RoutedViewHost()
     {
         Content = _panel;
-        // A provider registered for the application wins; else no view is kept past its route.
-        CacheProvider = Locator.Current.GetService<IRoutedViewHostCacheProvider>() ?? new EmptyRoutedViewHostCacheProvider();
+        // Unless the host is given a provider, no view is kept past its route.
+        CacheProvider = new EmptyRoutedViewHostCacheProvider();
     }
 
     public RoutingState Router
@@ -41,6 +44,15 @@ public class RoutedViewHost : UserControl
     {
         get => GetValue(CacheProviderProperty);
         set => SetValue(CacheProviderProperty, value);
+    }
+
+    /// <summary>
+    /// True while no view is shown.
+    /// </summary>
+    public bool IsEmpty
+    {
+        get => _isEmpty;
+        private set => SetAndRaise(IsEmptyProperty, ref _isEmpty, value);
     }
 
     public IViewLocator ViewLocator { get; set; }
@@ -66,7 +78,15 @@ public class RoutedViewHost : UserControl
                 newViews.CollectionChanged += OnViewsChanged;
             }
 
-            SyncViews();
+            // A provider given after the route was set shows the current route's view.
+            if (Router?.GetCurrentViewModel() is { } current)
+            {
+                Navigate(current);
+            }
+            else
+            {
+                SyncViews();
+            }
         }
     }
 
@@ -123,5 +143,7 @@ public class RoutedViewHost : UserControl
         {
             view.IsVisible = view == current;
         }
+
+        IsEmpty = current is null || !views.Contains(current);
     }
 }
