@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,14 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public sealed partial class ReportTabsControl : UserControl
 {
+    internal global::Avalonia.Controls.ListBox sprayChartReportListBox;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        sprayChartReportListBox = this.FindControl<global::Avalonia.Controls.ListBox>("sprayChartReportListBox");
+    }
+
     private readonly INavigationStateProvider _navigationStateProvider;
     /// <summary>
     /// While false, positions this control sends itself are ignored by the listener below, so
