@@ -41,6 +41,15 @@ namespace Pelberia.Editor
             return _httpClient.PostAsync(requestUri, content);
         }
         
+        public void Configure(Microsoft.Extensions.Configuration.IConfiguration configuration)
+        {
+        }
+
+        public Task<HttpResponseMessage> PostAsync(string requestUri, Stream contentStream, System.Threading.CancellationToken cancellationToken)
+        {
+            return PostAsync(requestUri, new StreamContent(contentStream));
+        }
+
         public void Dispose()
         {
             _httpClient?.Dispose();

@@ -23,6 +23,7 @@ using Pelberia.Editor.ViewModel.Telemetry;
 using LanvaLix.Editor;
 using System.ComponentModel;
 using Constants = Pelberia.Editor.ViewModel.Constants;
+using Pelberia.Editor.Model.Interfaces;
 
 namespace Pelberia.Editor.ViewModel
 {

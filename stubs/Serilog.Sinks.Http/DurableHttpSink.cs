@@ -42,6 +42,36 @@ namespace Serilog
             return sinkConfiguration.Sink(sink, restrictedToMinimumLevel);
         }
 
+        /// <summary>
+        /// The older form: the buffer file is <paramref name="bufferPathFormat"/> with {Date} set to
+        /// the day the sink starts (yyyyMMdd); batches of at most <paramref name="batchPostingLimit"/>
+        /// events go to <paramref name="requestUri"/> every <paramref name="period"/>.
+        /// </summary>
+        public static LoggerConfiguration DurableHttp(
+            this LoggerSinkConfiguration sinkConfiguration,
+            string requestUri,
+            string bufferPathFormat = "Buffer-{Date}.json",
+            long? bufferFileSizeLimitBytes = null,
+            int? retainedBufferFileCountLimit = 31,
+            int batchPostingLimit = 1000,
+            TimeSpan? period = null,
+            ITextFormatter textFormatter = null,
+            IBatchFormatter batchFormatter = null,
+            LogEventLevel restrictedToMinimumLevel = LogEventLevel.Verbose,
+            IHttpClient httpClient = null)
+        {
+            var sink = new DurableHttpSink(
+                requestUri,
+                bufferPathFormat.Replace("{Date}", DateTime.Now.ToString("yyyyMMdd")),
+                bufferFileSizeLimitBytes,
+                batchPostingLimit,
+                period ?? TimeSpan.FromSeconds(2),
+                textFormatter ?? new JsonFormatter(),
+                batchFormatter ?? new LineBatchFormatter(),
+                httpClient ?? new PlainHttpClient());
+            return sinkConfiguration.Sink(sink, restrictedToMinimumLevel);
+        }
+
         private sealed class LineBatchFormatter : IBatchFormatter
         {
             public void Format(IEnumerable<string> logEvents, TextWriter output)

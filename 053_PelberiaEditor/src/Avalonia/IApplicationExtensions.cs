@@ -31,8 +31,6 @@ using ReactiveUI;
 
 using Serilog;
 using Serilog.Events;
-using Serilog.Sinks.Http.BatchFormatters;
-using Serilog.Sinks.Http.TextFormatters;
 
 using System;
 using System.Diagnostics;

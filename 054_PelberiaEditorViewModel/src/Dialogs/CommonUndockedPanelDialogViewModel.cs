@@ -6,6 +6,7 @@ using Pelberia.Editor.View.Utilities;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using System.Reactive.Disposables;
+using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

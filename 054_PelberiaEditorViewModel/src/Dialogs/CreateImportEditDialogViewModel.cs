@@ -31,6 +31,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 using LanvaLix.Sport;
 using System.Reactive.Disposables;
 using Unit = System.Reactive.Unit;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

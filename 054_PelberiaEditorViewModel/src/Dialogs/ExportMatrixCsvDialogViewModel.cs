@@ -1,3 +1,7 @@
+using Pelberia.Client;
+using Pelberia.Client.Controls.Timeline;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Interfaces;
 namespace Pelberia.Editor.ViewModel.Dialogs;
 
 /// <summary>

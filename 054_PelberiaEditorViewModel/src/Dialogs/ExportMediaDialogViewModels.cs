@@ -1,5 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;
+using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Services.Content.Interfaces;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Interfaces;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

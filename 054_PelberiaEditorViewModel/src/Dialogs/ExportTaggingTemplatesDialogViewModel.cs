@@ -1,5 +1,7 @@
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Interfaces;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -25,6 +25,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Utilities;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

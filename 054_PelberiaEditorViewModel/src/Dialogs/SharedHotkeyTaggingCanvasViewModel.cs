@@ -39,6 +39,7 @@ using Pelberia.Editor.Services.Interfaces;
 using Avalonia.Input;
 using Pelberia.Editor.Model.Services.Interfaces;
 using System.Reactive.Disposables;
+using Pelberia.Editor.Infrastructure.Events;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

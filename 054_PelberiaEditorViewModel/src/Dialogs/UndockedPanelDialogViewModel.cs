@@ -7,6 +7,7 @@ using Pelberia.Editor.Model.Model.Configuration;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
+using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {

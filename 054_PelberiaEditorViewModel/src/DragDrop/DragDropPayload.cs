@@ -1,6 +1,7 @@
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
+using Pelberia.Client.Controls.Avalonia.DragDrop;
 
 namespace Pelberia.Editor.ViewModel.DragDrop;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Pelberia.Editor.Infrastructure.Services.Media.Local;
 
 namespace Pelberia.Editor.ViewModel.Interfaces
 {

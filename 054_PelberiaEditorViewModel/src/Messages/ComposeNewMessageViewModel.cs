@@ -15,6 +15,7 @@ using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Data;
 using Pelberia.Data.Queries;
 using System.Reactive.Disposables;
+using Pelberia.Editor.ViewModel.ViewModel.Main.Chat;
 
 namespace Pelberia.Editor.ViewModel.Messages;
 

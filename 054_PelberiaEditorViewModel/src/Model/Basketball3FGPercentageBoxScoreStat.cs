@@ -13,6 +13,6 @@ internal class Basketball3FGPercentageBoxScoreStat : PercentageBoxScoreStat
                "5e8f0cd5a1f040cd810652ee")
     {
         // Adds a left border on top of whatever border style the base set.
-        CellBorderStyle |= ReportCellBorderStyle.Left;
+        CellBorderStyle |= ReportCellBorderStyle.LeftBorder;
     }
 }

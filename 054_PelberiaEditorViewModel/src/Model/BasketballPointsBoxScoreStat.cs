@@ -9,7 +9,7 @@ internal class BasketballPointsBoxScoreStat : ReportStat
         : base("PTS")
 
     {
-        CellBorderStyle |= ReportCellBorderStyle.Left;
+        CellBorderStyle |= ReportCellBorderStyle.LeftBorder;
     }
 
     /// <summary>

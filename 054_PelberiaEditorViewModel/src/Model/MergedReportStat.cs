@@ -27,7 +27,7 @@ internal class MergedReportStat : ReportStat
 
     public MergedReportStat(string statName, params ReportStat[] stats) : base(statName)
     {
-        CellBorderStyle |= ReportCellBorderStyle.Right;
+        CellBorderStyle |= ReportCellBorderStyle.RightBorder;
         Stats = stats;
     }
 

@@ -25,6 +25,7 @@ using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Client;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -30,6 +30,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Model;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

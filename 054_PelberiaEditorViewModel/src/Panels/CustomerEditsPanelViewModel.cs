@@ -45,6 +45,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Editor;
 using System.Reactive.Disposables;
 using WindowActivatedEventArgs = Pelberia.Editor.Infrastructure.WindowActivatedEventArgs;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -50,6 +50,7 @@ using System.Globalization;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Windows.Input;
+using LanvaLix.Editor;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

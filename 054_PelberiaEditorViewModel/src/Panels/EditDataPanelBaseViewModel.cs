@@ -1,3 +1,6 @@
+using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Services;
 namespace Pelberia.Editor.ViewModel.Panels
 {
     using System;

@@ -48,6 +48,9 @@ using Pelberia.Client;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Data;
 using Pelberia.Data.Utils;
+using Pelberia.Editor.Infrastructure.Interfaces;
+using Pelberia.Editor.Services;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

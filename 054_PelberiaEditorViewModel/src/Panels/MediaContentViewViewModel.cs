@@ -46,6 +46,8 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Reactive.Disposables;
+using Pelberia.Editor.Model.Services.Interfaces;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

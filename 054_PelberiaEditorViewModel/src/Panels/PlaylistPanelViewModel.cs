@@ -76,6 +76,7 @@ using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -83,6 +83,7 @@ using System.Windows.Input;
 using System.Reactive.Disposables;
 
 using ModifierKeys = Pelberia.Client.Skia.Services.ModifierKeys;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

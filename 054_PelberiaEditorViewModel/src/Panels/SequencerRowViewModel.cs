@@ -7,6 +7,7 @@ using CustomEditSequencerBridge;
 using Pelberia.Editor.Model;
 using System;
 using Pelberia.Client.Media;
+using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -1,3 +1,5 @@
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
+using ILogger = Serilog.ILogger;
 namespace Pelberia.Editor.ViewModel.Panels;
 
 using System.Collections.Immutable;

@@ -34,6 +34,7 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Reactive.Disposables;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -7,6 +7,7 @@ using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Services.Tagging;
 using LanvaLix.Tagging;
+using Pelberia.Editor.ViewModel.Dialogs;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

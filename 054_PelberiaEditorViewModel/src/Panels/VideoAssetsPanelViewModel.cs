@@ -52,6 +52,7 @@ using System.Reactive.Disposables;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

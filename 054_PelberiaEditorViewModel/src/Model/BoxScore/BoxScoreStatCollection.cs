@@ -43,7 +43,7 @@ public class BasketballEFGPercentageBoxScoreStat : PercentageBaseBoxScoreStat
 
     public BasketballEFGPercentageBoxScoreStat() : base("EFG%")
     {
-        CellBorderStyle |= ReportCellBorderStyle.Right;
+        CellBorderStyle |= ReportCellBorderStyle.RightBorder;
     }
 
     public override bool IncludesTag(EventTag tag)
@@ -109,7 +109,7 @@ internal class BasketballORBoxScoreStat : MergedReportStat
 internal class BasketballPFBoxScoreStat : TagDefinitionReportStat
 {
     public BasketballPFBoxScoreStat() : base("PF", "5e456a24cdfb44a81c4b2c50",
-        ReportCellBorderStyle.Above | ReportCellBorderStyle.Right)
+        ReportCellBorderStyle.TopBorder | ReportCellBorderStyle.RightBorder)
     {
     }
 }
@@ -129,7 +129,7 @@ internal class BasketballREBBoxScoreStat : MultipleTagDefinitionReportStat
 internal class BasketballSTLBoxScoreStat : TagDefinitionReportStat
 {
     public BasketballSTLBoxScoreStat() : base("STL", "5e456a24cdfb44a81c4b2c4b",
-        ReportCellBorderStyle.Above | ReportCellBorderStyle.Left)
+        ReportCellBorderStyle.TopBorder | ReportCellBorderStyle.LeftBorder)
     {
     }
 }
@@ -150,7 +150,7 @@ public abstract class PercentageBaseBoxScoreStat : ReportStat
     protected PercentageBaseBoxScoreStat(string statName) : base(statName)
     {
         CellHorizontalContentAlignment = ReportCellHorizontalAlignment.Right;
-        CellBorderStyle |= ReportCellBorderStyle.Left;
+        CellBorderStyle |= ReportCellBorderStyle.LeftBorder;
     }
 
     public override string GetFormattedCount()

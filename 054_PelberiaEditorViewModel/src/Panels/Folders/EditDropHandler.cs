@@ -1,5 +1,6 @@
 using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Editor.Model.Events;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;
 

@@ -6,6 +6,7 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Config;
 using System.Linq;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;
 

@@ -24,6 +24,7 @@ using Pelberia.Editor.ViewModel.Panels.Messaging;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using System.Reactive.Disposables;
+using Pelberia.Editor.ViewModel.ViewModel.Main.Chat;
 
 
 namespace Pelberia.Editor.ViewModel.Panels.Messaging;

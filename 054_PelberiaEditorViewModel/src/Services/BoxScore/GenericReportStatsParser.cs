@@ -10,6 +10,7 @@ using LanvaLix.Sport;
 using LanvaLix.Tagging;
 using System.Collections.Generic;
 using System.Linq;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 
 namespace Pelberia.Editor.ViewModel.Services.BoxScore
 {

@@ -8,6 +8,7 @@ using LanvaLix.Editor;
 using LanvaLix.Tagging;
 using System.Collections.Generic;
 using System.Linq;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 
 namespace Pelberia.Editor.ViewModel.Services.BoxScore
 {

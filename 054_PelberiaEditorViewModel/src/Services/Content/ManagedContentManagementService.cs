@@ -34,6 +34,7 @@ using Pelberia.Data.Utils;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using System.Reactive.Disposables;
+using Pelberia.Editor.Infrastructure.Interfaces;
 
 namespace Pelberia.Editor.ViewModel.Services.Content;
 

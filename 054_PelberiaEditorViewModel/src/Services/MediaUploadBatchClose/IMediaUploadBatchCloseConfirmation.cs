@@ -1,4 +1,5 @@
 using Pelberia.Editor.ViewModel.Abstract;
+using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.ViewModel.Services.MediaUploadBatchClose;
 

@@ -7,6 +7,7 @@ using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 
 namespace Pelberia.Editor.ViewModel.Services.Publishing;
 

@@ -170,9 +170,9 @@ public abstract class EditReportDataProviderBase : IReportDataProvider<PrintEdit
                         {
                             lastRowNotNull--;
                         }
-                        if (tableData.Cells[lastRowNotNull, j].BorderStyle.HasFlag(ReportCellBorderStyle.BorderTop))
+                        if (tableData.Cells[lastRowNotNull, j].BorderStyle.HasFlag(ReportCellBorderStyle.TopBorder))
                         {
-                            tableData.Cells[lastRowNotNull, j].BorderStyle |= ReportCellBorderStyle.BorderBottom;
+                            tableData.Cells[lastRowNotNull, j].BorderStyle |= ReportCellBorderStyle.BottomBorder;
                         }
                     }
 

@@ -218,7 +218,7 @@ namespace Pelberia.Editor.ViewModel.Services.Reporting
                             lastStatCellRowIndex--;
                         }
 
-                        if (tableData.Cells[lastStatCellRowIndex, h].BorderStyle.HasFlag(ReportCellBorderStyle.Right))
+                        if (tableData.Cells[lastStatCellRowIndex, h].BorderStyle.HasFlag(ReportCellBorderStyle.RightBorder))
                         {
                             tableData.Cells[lastStatCellRowIndex, h].BorderStyle |=
                                 ReportCellBorderStyle.Bottom;

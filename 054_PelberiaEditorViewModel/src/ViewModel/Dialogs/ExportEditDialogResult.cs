@@ -1,6 +1,7 @@
 using System;
 using Pelberia.Editor.Model.Enums;
 using Pelberia.Editor.ViewModel.Dialogs;
+using ExportContent = Pelberia.Editor.ViewModel.Dialogs.ExportContent;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 

@@ -21,6 +21,7 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Resources;
 using Constants = Pelberia.Editor.Model.Constants.ExportTaggingTemplate;
+using Pelberia.Editor.ViewModel.ViewModel.Tagging;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Main
 {

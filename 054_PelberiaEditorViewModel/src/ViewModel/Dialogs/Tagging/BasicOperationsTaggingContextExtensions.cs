@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using Pelberia.Editor.ViewModel.Abstract;
+using Pelberia.Client.Controls.Tagging.ViewModels;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
 

@@ -1,3 +1,4 @@
+using Pelberia.Client.Controls.Tagging.ViewModels;
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
 
 using Client.Controls.Tagging.ViewModels;

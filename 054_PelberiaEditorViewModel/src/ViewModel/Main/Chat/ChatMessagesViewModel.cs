@@ -12,6 +12,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using System.Reactive.Disposables;
+using Pelberia.Editor.ViewModel.Dialogs;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Main.Chat;
 

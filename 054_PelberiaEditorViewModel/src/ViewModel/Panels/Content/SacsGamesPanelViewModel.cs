@@ -47,6 +47,7 @@ using Pelberia.Editor.ViewModel.Telemetry;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using LanvaLix.Assets;
+using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 

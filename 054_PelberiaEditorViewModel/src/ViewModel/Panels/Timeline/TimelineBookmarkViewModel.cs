@@ -1,6 +1,7 @@
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using LanvaLix.Editor;
+using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
 {

@@ -1,3 +1,11 @@
+using Pelberia.Client;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Interfaces;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
 namespace Pelberia.Editor.Services.Media;
 
 public interface ILivePreviewPlayerDialogService

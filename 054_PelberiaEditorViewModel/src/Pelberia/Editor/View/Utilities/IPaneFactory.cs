@@ -1,4 +1,5 @@
 using Avalonia.Controls;using Pelberia.Editor.ViewModel.Abstract;
+using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.View.Utilities;
 

@@ -1,6 +1,7 @@
 using Pelberia.Client.Skia.Shapes.Abstraction.ShotChart;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Client.Controls.ShotChart.ViewModels;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters;
 

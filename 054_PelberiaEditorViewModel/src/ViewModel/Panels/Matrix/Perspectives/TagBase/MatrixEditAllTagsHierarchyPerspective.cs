@@ -4,6 +4,7 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Panels;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase;
 

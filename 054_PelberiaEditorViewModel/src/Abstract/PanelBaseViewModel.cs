@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive;
+using System.Threading.Tasks;
+using ReactiveUI;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
+
+namespace Pelberia.Editor.ViewModel.Abstract;
+
+/// <summary>
+/// Base of every docked panel: its place, header and identity, activation, renaming and the close
+/// sequence (OnClosingAsync may veto; a closed panel leaves its group and is disposed).
+/// </summary>
+public abstract class PanelBaseViewModel : ReactiveViewModel
+{
+    private PanelPlacement _placement;
+    private bool _isHeaderBarVisible = true;
+    private bool _isSelected;
+    private bool _isActivePanel;
+    private bool _isDocked = true;
+
+    protected PanelBaseViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker)
+    {
+        _placement = placement;
+        AppBroker = appBroker;
+        InfrastructureBroker = infrastructureBroker;
+        Header = new HeaderViewModel();
+        CloseCommand = ReactiveCommand.CreateFromTask(CloseAsync);
+        CloseByUserCommand = ReactiveCommand.CreateFromTask(CloseAsync);
+        TitleChangedCommand = ReactiveCommand.CreateFromTask<string>(DoTitleChangedAsync);
+    }
+
+    protected AppBroker AppBroker { get; }
+
+    protected InfrastructureBroker InfrastructureBroker { get; }
+
+    protected IEventManager EventManager => InfrastructureBroker.EventManager;
+
+    public Guid PanelId { get; } = Guid.NewGuid();
+
+    public HeaderViewModel Header { get; }
+
+    public PanelPlacement Placement
+    {
+        get => _placement;
+        set => this.RaiseAndSetIfChanged(ref _placement, value);
+    }
+
+    public bool IsHeaderBarVisible
+    {
+        get => _isHeaderBarVisible;
+        set => this.RaiseAndSetIfChanged(ref _isHeaderBarVisible, value);
+    }
+
+    public bool IsSelected
+    {
+        get => _isSelected;
+        set => this.RaiseAndSetIfChanged(ref _isSelected, value);
+    }
+
+    public bool IsActivePanel
+    {
+        get => _isActivePanel;
+        protected set => this.RaiseAndSetIfChanged(ref _isActivePanel, value);
+    }
+
+    public bool IsDocked
+    {
+        get => _isDocked;
+        private set => this.RaiseAndSetIfChanged(ref _isDocked, value);
+    }
+
+    /// <summary>The group that shows this panel; set by the group when it adds or removes it.</summary>
+    public PanelGroupViewModel? ParentGroup { get; set; }
+
+    /// <summary>True once a close went through (no veto).</summary>
+    public bool ShouldClose { get; private set; }
+
+    public virtual bool CanUserClose => true;
+
+    public virtual bool ShouldStopPlaybackOnDeactivated => false;
+
+    public virtual string? EditId => null;
+
+    public virtual PlaylistType PlaylistType => new PlaylistType();
+
+    public virtual string? IconResourceName => Header.IconResourceName;
+
+    public virtual string? IconToolTip => null;
+
+    public virtual IEnumerable<ContextMenuItemViewModel> ContextMenuItems => [];
+
+    public ReactiveCommand<Unit, Unit> CloseCommand { get; }
+
+    public ReactiveCommand<Unit, Unit> CloseByUserCommand { get; }
+
+    public virtual ReactiveCommand<string, Unit> TitleChangedCommand { get; }
+
+    public virtual PanelDescriptor GetDescriptor()
+    {
+        return new PanelDescriptor(Placement)
+        {
+            Id = PanelId.GetHashCode(),
+            PlaylistType = PlaylistType
+        };
+    }
+
+    public virtual void Activate()
+    {
+        IsActivePanel = true;
+    }
+
+    public virtual void Deactivate()
+    {
+        IsActivePanel = false;
+    }
+
+    public virtual void SetDocked(bool isDocked)
+    {
+        IsDocked = isDocked;
+    }
+
+    protected void RaiseActivePanelChangedEvent(bool hasSelection)
+    {
+        EventManager.GetEvent<ActivePanelChangedEvent>().Publish(new PanelChangedEventArgs(GetDescriptor())
+        {
+            HasSelection = hasSelection
+        });
+    }
+
+    protected virtual void OnPaneStateChanged(PanelState ps)
+    {
+    }
+
+    protected virtual Task DoTitleChangedAsync(string title)
+    {
+        Header.Title = title;
+        return Task.CompletedTask;
+    }
+
+    /// <summary>Returns false to keep the panel open.</summary>
+    protected virtual Task<bool> OnClosingAsync()
+    {
+        return Task.FromResult(true);
+    }
+
+    private async Task CloseAsync()
+    {
+        if (!await OnClosingAsync())
+        {
+            return;
+        }
+
+        ShouldClose = true;
+        ParentGroup?.RemovePanel(this);
+        Dispose();
+    }
+}
