@@ -352,6 +352,17 @@ public static class IApplicationExtensions
             Keys.Scopes.Observability);
     }
 
+    /// <summary>
+    /// Last step before the application is disposed: telemetry and the buffered log sinks are
+    /// flushed, since nothing writes them out after the process ends.
+    /// </summary>
+    public static void OnShutdown(this IApplication application)
+    {
+        Log.Logger.Information("Shutting down {Application}", Constants.Application.Name);
+        OpenTelemetryClient.Instance.StopAndFlush();
+        Log.CloseAndFlush();
+    }
+
     class RxAppHandler : IObserver<Exception>
     {
         /// <summary>

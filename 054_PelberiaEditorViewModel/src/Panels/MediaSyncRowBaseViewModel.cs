@@ -119,7 +119,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         protected static void ResetSyncState(MediaSyncRowBaseViewModel<TModel> row)
         {
-            row.MediaSyncState = MediaSyncJobState.Idle;
+            row.MediaSyncState = MediaSyncJobState.Unknown;
             row.DownloadProgress = 0;
         }
     }

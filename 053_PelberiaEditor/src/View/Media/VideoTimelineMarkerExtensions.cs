@@ -17,7 +17,7 @@ namespace Pelberia.Editor.View.Media
             {
                 VideoPlayerTimeMarkerDirection.Both => VideoTimelineMarkerDirection.Both,
                 VideoPlayerTimeMarkerDirection.Forward => VideoTimelineMarkerDirection.Forward,
-                VideoPlayerTimeMarkerDirection.Backward => VideoTimelineMarkerDirection.Backward,
+                VideoPlayerTimeMarkerDirection.Backwards => VideoTimelineMarkerDirection.Backwards,
                 _ => throw new ArgumentOutOfRangeException(nameof(playerDirection), playerDirection, null)
             };
 
@@ -30,7 +30,7 @@ namespace Pelberia.Editor.View.Media
             {
                 VideoTimelineMarkerDirection.Both => VideoPlayerTimeMarkerDirection.Both,
                 VideoTimelineMarkerDirection.Forward => VideoPlayerTimeMarkerDirection.Forward,
-                VideoTimelineMarkerDirection.Backward => VideoPlayerTimeMarkerDirection.Backward,
+                VideoTimelineMarkerDirection.Backwards => VideoPlayerTimeMarkerDirection.Backwards,
                 _ => throw new ArgumentOutOfRangeException(nameof(timelineDirection), timelineDirection, null)
             };
 
