@@ -31,8 +31,6 @@ using ReactiveUI;
 
 using Serilog;
 using Serilog.Events;
-using Serilog.Sinks.Http.BatchFormatters;
-using Serilog.Sinks.Http.TextFormatters;
 
 using System;
 using System.Diagnostics;
@@ -352,6 +350,17 @@ public static class IApplicationExtensions
             OpenTelemetryHelper.GetAppBusinessVersion(),
             ActivityKind.Client,
             Keys.Scopes.Observability);
+    }
+
+    /// <summary>
+    /// Last step before the application is disposed: telemetry and the buffered log sinks are
+    /// flushed, since nothing writes them out after the process ends.
+    /// </summary>
+    public static void OnShutdown(this IApplication application)
+    {
+        Log.Logger.Information("Shutting down {Application}", Constants.Application.Name);
+        OpenTelemetryClient.Instance.StopAndFlush();
+        Log.CloseAndFlush();
     }
 
     class RxAppHandler : IObserver<Exception>
