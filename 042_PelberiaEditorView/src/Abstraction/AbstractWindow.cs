@@ -17,7 +17,6 @@ using Pelberia.Editor.View.Events;
 using Pelberia.Editor.View.Services;
 using Pelberia.Editor.View.Utilities;
 using Pelberia.Themes.Avalonia.Controls;
-using Pelberia.Client.Reporting.Avalonia;
 using System.Threading.Tasks;
 
 namespace Pelberia.Editor.View.Abstraction;
@@ -323,6 +322,7 @@ public class AbstractWindow : CustomWindow, IDialogWindow, IWindowActivationTime
 
     bool IDialogWindow.IsEnabled
     {
+        get => IsEnabled;
         set => IsEnabled = value;
     }
 

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Platform;
 using Pelberia.Editor.Model.Model.Configuration;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Dialogs;
