@@ -10,13 +10,13 @@ public static class SystemHotKeys
 {
   #region Movement
 
-  public static HotKey MoveUp = new HotKey(Key.Up);
+  public static HotKey MoveUp = new HotKey(Key.UpArrow);
 
-  public static HotKey MoveDown = new HotKey(Key.Down);
+  public static HotKey MoveDown = new HotKey(Key.DownArrow);
 
-  public static HotKey MoveLeft = new HotKey(Key.Left);
+  public static HotKey MoveLeft = new HotKey(Key.LeftArrow);
 
-  public static HotKey MoveRight = new HotKey(Key.Right);
+  public static HotKey MoveRight = new HotKey(Key.RightArrow);
 
   #endregion
 

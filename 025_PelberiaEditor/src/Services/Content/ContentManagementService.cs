@@ -45,6 +45,8 @@ using IAppConfigurationService=Pelberia.Editor.Services.Interfaces.IAppConfigura
 
 namespace Pelberia.Editor.Services.Content;
 
+using Logger = Pelberia.Data.Logger;
+
 public class ContentManagementService : DataServiceBase, IContentManagementService
 {
     protected readonly IMediaPlayerStateProvider _playbackState;

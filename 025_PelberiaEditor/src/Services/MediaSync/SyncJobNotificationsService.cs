@@ -1,5 +1,6 @@
 using System;
 using ReactiveUI;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Pelberia.Client.Media.Interfaces;
 using Pelberia.Client.Media;

@@ -15,10 +15,11 @@ using LanvaLix;
 using LanvaLix.Security;
 using LanvaLix.Sport;
 using System.Collections.Immutable;
-using Logger = Pelberia.Data.Logger;
 
 namespace Pelberia.Editor.Services.Security
 {
+	using Logger = Pelberia.Data.Logger;
+
 	/// <summary>
 	/// Core sign-in service; every login path ends in shared post-authentication steps that persist
 	/// credentials, set the session and raise PermissionsChanged.

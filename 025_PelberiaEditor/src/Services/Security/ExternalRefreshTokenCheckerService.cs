@@ -8,6 +8,7 @@ using Pelberia.Editor.Model.Services.Interfaces;
 using System.Reactive;
 using System.Reactive.Concurrency;
 using ReactiveUI;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 

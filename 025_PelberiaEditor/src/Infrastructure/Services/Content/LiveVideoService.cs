@@ -12,6 +12,8 @@ using TimeSpan = System.TimeSpan;
 
 namespace Pelberia.Editor.Infrastructure.Services.Content;
 
+using Logger = Pelberia.Data.Logger;
+
 public sealed class LiveVideoService : ILiveVideoService, IDisposable
 {
     private readonly IEventManager _eventManager;

@@ -10,6 +10,7 @@ using Pelberia.Editor.Services;
 using LanvaLix;
 using System.Collections.Concurrent;
 using ReactiveUI;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Pelberia.Editor.Infrastructure.Interfaces;

@@ -26,6 +26,8 @@ using Uri = System.Uri;
 using VidDevice = Pelberia.Vid.Sdk.Model.Encode.Device;
 
 namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services;
+
+using Logger = Pelberia.Data.Logger;
 using Asset = LanvaLix.Assets.Asset;
 
 /// <summary>
