@@ -107,7 +107,7 @@ public class GridViewDataColumn<TFilter> : GridViewDataColumnBase, IGridViewData
         this.SetPrivateFieldValue("_headerCell", _headerDecorator);
         // The command can execute only while IsFilterable is true and re-evaluates whenever it
         // changes.
-        FilterCommand = ReactiveCommand.Create(DoFilter, this.WhenAnyValue(v => v.IsFilterable, filterable => filterable));
+        FilterCommand = ReactiveCommand.Create(DoFilter, this.WhenAnyValue(v => v.IsFilterable));
     }
 
     /// <summary>
