@@ -19,7 +19,7 @@ public static class AvaloniaSkiaExtensions
         return PlatformHelper.IsOsx && keyModifiers == ModifierKeys.Ctrl && isLeftMouseClick;
     }
 
-    public static bool IsMultiSelecting(MouseEventData eventData)
+    public static bool IsMultiSelecting(this MouseEventData eventData)
     {
         // Uses HasFlag, so extra modifiers still count: Control adds to the selection elsewhere,
         // Meta (Command) on macOS.
@@ -27,7 +27,7 @@ public static class AvaloniaSkiaExtensions
                || (eventData.ModifierKeys.HasFlag(ModifierKeys.Cmd) && PlatformHelper.IsOsx);
     }
 
-    public static bool IsCreatingLink(MouseEventData eventData)
+    public static bool IsCreatingLink(this MouseEventData eventData)
     {
         var modifiers = eventData.ModifierKeys;
         // Exact matches only, so Control alone or with exactly one of Alt or Shift; unlike
@@ -37,7 +37,7 @@ public static class AvaloniaSkiaExtensions
                || modifiers == (ModifierKeys.Ctrl | ModifierKeys.Shift);
     }
 
-    public static SkiaCursorType GetCursorFromPartHit(ShapePartHit partResized)
+    public static SkiaCursorType GetCursorFromPartHit(this ShapePartHit partResized)
     {
         var cursor = SkiaCursorType.Arrow;
         // Opposite corners share a diagonal cursor and opposite edges share an axis cursor; any

@@ -1069,8 +1069,8 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                 // (100, 50) lands at (120, 70). The size is reapplied from the original after the
                 // move.
                 var location = withOffset ? SKPoint.Add(shape.Bounds.Location, new SKSize(DuplicatedItemOffset, DuplicatedItemOffset)) : shape.Bounds.Location;
-                resizable.MoveLocationTo(location);
-                resizable.ChangeSizeTo(shape.Bounds.Width, shape.Bounds.Height);
+                resizable.MoveLocationTo(location, false);
+                resizable.ChangeSizeTo(shape.Bounds.Width, shape.Bounds.Height, false);
             }
 
             // A detached control point is shifted separately by the same offset.
@@ -1258,8 +1258,8 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         {
             return action switch
             {
-                ActionKeys.DisplayModelUndo => UndoCommand.ExecuteIfCan(),
-                ActionKeys.DisplayModelRedo => RedoCommand.ExecuteIfCan(),
+                ActionKeys.Undo => UndoCommand.ExecuteIfCan(),
+                ActionKeys.Redo => RedoCommand.ExecuteIfCan(),
                 _ => false
             };
         }
@@ -1276,31 +1276,31 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
 
         switch (action)
         {
-            case ActionKeys.Up:
+            case ActionKeys.MoveUp:
                 return MoveSelectedShapes(0, -1);
-            case ActionKeys.Down:
+            case ActionKeys.MoveDown:
                 return MoveSelectedShapes(0, 1);
-            case ActionKeys.Left:
+            case ActionKeys.MoveLeft:
                 return MoveSelectedShapes(-1, 0);
-            case ActionKeys.Right:
+            case ActionKeys.MoveRight:
                 return MoveSelectedShapes(1, 0);
-            case ActionKeys.Esc:
-                // Esc is always reported as handled, even when the delete command cannot run.
+            case ActionKeys.Delete:
+                // Delete is always reported as handled, even when the delete command cannot run.
                 DeleteCommand.ExecuteIfCan();
-                return true; // Esc
+                return true;
             case ActionKeys.Cut:
                 return CutCommand.ExecuteIfCan();
             case ActionKeys.Copy:
                 return CopyCommand.ExecuteIfCan();
             case ActionKeys.Paste:
                 return PasteCommand.ExecuteIfCan();
-            case ActionKeys.DisplayModelUndo:
+            case ActionKeys.Undo:
                 return UndoCommand.ExecuteIfCan();
-            case ActionKeys.DisplayModelRedo:
+            case ActionKeys.Redo:
                 return RedoCommand.ExecuteIfCan();
             case ActionKeys.Add:
                 return DuplicateCommand.ExecuteIfCan();
-            case ActionKeys.AssignTag:
+            case ActionKeys.SelectAll:
                 // Selects every visible shape, replacing the current selection.
                 SelectShapes(Shapes, true, true);
                 return true;
@@ -1406,8 +1406,8 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
 
                 foreach (var draggableShape in draggableShapes)
                 {
-                    draggableShape.DragState = DragDropState.Normal;
-                    draggableShape.MoveLocationBy(distance);
+                    draggableShape.DragState = DragDropState.None;
+                    draggableShape.MoveLocationBy(distance, true);
 
                     if (draggableShape is ILineShape { ControlPointIsDetached: true } lineShape)
                     {
@@ -1457,7 +1457,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         {
             // Clears the drag state set during the moves and runs OnShapesMoved once for the whole
             // burst.
-            shape.DragState = DragDropState.Normal;
+            shape.DragState = DragDropState.None;
         }
 
         CanvasVisualControl.InvalidateVisual();
@@ -1618,15 +1618,15 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                 Shapes,
                 CanvasVisualControl,
                 History,
-                onCreated: () =>
+                onFinish: () =>
                 {
                     OnShapeCreated(newShape);
                 },
-                undoOnCreated: () =>
+                undoOnFinish: () =>
                 {
                     UndoOnShapeCreated(newShape);
                 },
-                onFinished: () =>
+                onCancelled: () =>
                 {
                     // Once finished, a clicked shell body is selected on its own. Any other hit
                     // shape is added to the selection when multi-selecting.
@@ -1660,9 +1660,9 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                 rsList,
                 CanvasVisualControl,
                 History,
-                onCreated: () => OnShapeCreated(newShape),
-                undoOnCreated: () => UndoOnShapeCreated(newShape),
-                onFinished: () =>
+                onFinish: () => OnShapeCreated(newShape),
+                undoOnFinish: () => UndoOnShapeCreated(newShape),
+                onCancelled: () =>
                 {
                     if (hitShape is ShellShape shapeHit)
                     {
@@ -1776,19 +1776,19 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         // empty space or an unselected shell body; copy-drop for Alt over a copyable draggable
         // shape; the shape's own cursor for the hit part; otherwise the default.
         var cursor =
-            CanUseTelestrate && NewShapeType == ShapeType.Telestrate
-                ? isHoveringShape || !IsFullScreen ? SkiaCursorType.Default : SkiaCursorType.TransSkyCursor
+            CanUseTelestrate && NewShapeType == ShapeType.FreeHandLive
+                ? isHoveringShape || !IsFullScreen ? SkiaCursorType.Arrow : SkiaCursorType.LaserDot
                 : IsEditing && NewShapeType != ShapeType.None && IsCreateShapeAllowed && (!isHoveringShape ||
                                                              hoveredShape is ShellShape &&
                                                              partHit == ShapePartHit.Inside &&
                                                              !SelectedShapes.Contains(hoveredShape))
-                    ? SkiaCursorType.Crosshair
+                    ? SkiaCursorType.Cross
                     : hoveredShape is IDraggableShape && hoveredShape.IsCopyEnabled
                                                             && modifierKeys.HasFlag(ModifierKeys.Alt)
-                    ? SkiaCursorType.CopyDrop
+                    ? SkiaCursorType.DragCopy
                     : isHoveringShape
                         ? hoveredShape.GetCursor(partHit) ?? partHit.GetCursorFromPartHit()
-                        : SkiaCursorType.Default;
+                        : SkiaCursorType.Arrow;
 
         CanvasVisualControl.PlatformService.SetCursor(cursor);
     }
@@ -1865,7 +1865,7 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                     location,
                     Shapes,
                     CanvasVisualControl,
-                    onFinished: (shapes) => SelectShapes(shapes, true, true));
+                    selectedShapesSetter: (shapes) => SelectShapes(shapes, true, true));
                 return;
             }
         }
@@ -1966,8 +1966,8 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                         location,
                         ShouldShowLinks,
                         eventData.ModifierKeys,
-                        onCreated: () => OnShapeCreated(newShape),
-                        undoOnCreated: () => UndoOnShapeCreated(newShape));
+                        onFinish: () => OnShapeCreated(newShape),
+                        undoOnFinish: () => UndoOnShapeCreated(newShape));
                     // When multi-selecting on an already selected shape, the operation deselects
                     // it if no link gets started.
                     if ((isMultiSelecting) && (wasSelected))
@@ -2143,10 +2143,10 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
             {
                 // DragState changes only on a transition, so the canvas is redrawn only for shapes
                 // whose hover state actually flips.
-                if (shape.DragState == DragDropState.Normal && hitShape == shape && isDragHoverShape ||
-                    shape.DragState == DragDropState.DragHovered && hitShape != shape)
+                if (shape.DragState == DragDropState.None && hitShape == shape && isDragHoverShape ||
+                    shape.DragState == DragDropState.Hovered && hitShape != shape)
                 {
-                    shape.DragState = hitShape == shape && isDragHoverShape ? DragDropState.DragHovered : DragDropState.Normal;
+                    shape.DragState = hitShape == shape && isDragHoverShape ? DragDropState.Hovered : DragDropState.None;
                     CanvasVisualControl.InvalidateVisual();
                 }
             }
@@ -2191,9 +2191,9 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         // Leaving the canvas clears any drag-hover highlight.
         foreach (var shape in Shapes.OfType<IDraggableShape>())
         {
-            if (shape.DragState == DragDropState.DragHovered)
+            if (shape.DragState == DragDropState.Hovered)
             {
-                shape.DragState = DragDropState.Normal;
+                shape.DragState = DragDropState.None;
             }
         }
 

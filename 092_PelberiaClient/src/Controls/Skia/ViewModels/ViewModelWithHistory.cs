@@ -12,6 +12,13 @@ public class ViewModelWithHistory : ReactiveViewModel
 {
     private bool _isEditing;
 
+    protected ViewModelWithHistory(IMultiLevelHistory history)
+    {
+        History = history;
+        UndoCommand = ReactiveCommand.Create(History.Undo, History.WhenAnyValue(h => h.CanUndo));
+        RedoCommand = ReactiveCommand.Create(History.Redo, History.WhenAnyValue(h => h.CanRedo));
+    }
+
     /// <summary>
     /// Determines whether the view model instance is currently being edited.
     /// </summary>

@@ -58,13 +58,22 @@ public abstract class BasePropertyGroupViewModel : ReactiveObject, IDisposable
 
     protected abstract bool CanEditMultipleShapesProperties(IEnumerable<IShape> shapes, ShapeType newShapeType);
 
-    protected ConfigPropertyViewModel<TProp> CreatePropertyViewModel<TProp>(Func<IEnumerable<IShape>, ShapeType, bool> isEditableSelector,
-        Func<IShape, TProp?> valueSelector, Action<IShape, TProp?> updateShapeAction, IEqualityComparer<TProp>? valueComparer = null,
+    /// <summary>
+    /// <paramref name="propertyName"/> names the property (its description when none is given);
+    /// with <paramref name="shouldRefresh"/> the value is also read again whenever the shapes'
+    /// configuration property of that name changes.
+    /// </summary>
+    protected ConfigPropertyViewModel<TProp> CreatePropertyViewModel<TProp>(Func<IEnumerable<IShape>, ShapeType, bool> canEdit,
+        Func<IShape, TProp?> getValueFromShape, Action<IShape, TProp?> setValueInShape, IEqualityComparer<TProp>? valueComparer = null,
         IDataValidator<TProp?>? dataValidator = null, TProp? defaultValue = default, string? configPropertyChangedName = null,
-        string? shapePropertyChangedName = null, bool isFlushable = true, string? description = null, string? historyBatchId = null)
+        string? shapePropertyChangedName = null, bool isFlushable = true, string? description = null, string? historyBatchId = null,
+        bool shouldRefresh = false, string? propertyName = null)
     {
+        description ??= propertyName;
+        if (shouldRefresh)
+            configPropertyChangedName ??= propertyName;
         var propertyViewModel = new ConfigPropertyViewModel<TProp>(_historyActionsRecorder, _schedulerProvider, _selectedShapesObservable,
-            _newShapeTypeObservable, isEditableSelector, valueSelector, updateShapeAction, valueComparer, dataValidator, defaultValue,
+            _newShapeTypeObservable, canEdit, getValueFromShape, setValueInShape, valueComparer, dataValidator, defaultValue,
             configPropertyChangedName, shapePropertyChangedName, isFlushable, description, historyBatchId);
         Properties.Add(propertyViewModel);
         InitProperty(propertyViewModel);
@@ -90,7 +99,7 @@ public abstract class BasePropertyGroupViewModel : ReactiveObject, IDisposable
           .Select(_ => !Properties.Any() ||
                         Properties.Any(p => p.IsEditable))
           .ObserveOnUI()
-          .ToProperty(this, x => x.IsEditable, scheduler: RxSchedulers.MainThreadScheduler)
+          .ToProperty(this, x => x.IsEditable, scheduler: RxApp.MainThreadScheduler)
           .DisposeWith(Disposables);
     }
 

@@ -45,7 +45,7 @@ public abstract class PropertyGroupViewModel<T> : BasePropertyGroupViewModel
     /// Null optional arguments fall back to the group's own CanEditDefaultShape,
     /// CanEditMultipleShapes and ValidNewShapeTypes.
     /// </summary>
-    protected bool AllShapesMatch(IEnumerable<IShape>? shapes, ShapeType newShapeType, Func<IShape, T, bool>? predicate,
+    protected bool AllShapesMatch(IEnumerable<IShape>? shapes, ShapeType newShapeType, Func<IShape, T, bool>? predicate = null,
         bool? onlyNonDefault = null, bool? onlyIfSingle = null, IEnumerable<ShapeType>? validNewShapeTypes = null) =>
         AllShapesMatch<IShape, T>(shapes, newShapeType, predicate, onlyNonDefault, onlyIfSingle, validNewShapeTypes);
 }

@@ -12,7 +12,7 @@ public class TextColorPropertiesViewModel : PropertyGroupViewModel<IShapeTextCon
     /// <summary>
     /// Limits text colour on default shapes to new ellipses and rectangles.
     /// </summary>
-    protected override IEnumerable<ShapeType> ValidNewShapeTypes => [ShapeType.Ellipse, ShapeType.Rect];
+    protected override IEnumerable<ShapeType> ValidNewShapeTypes => [ShapeType.Ellipse, ShapeType.OutlinedRectangle];
 
     public ConfigPropertyViewModel<SKColor?> TextColor { get; }
 
