@@ -7,6 +7,20 @@ namespace Pelberia.Controls
 {
     public static class FocusHack
     {
+        private static bool _isApplied;
+
+        /// <summary>
+        /// Makes every text box of the application select its whole text when it gets the focus,
+        /// as SelectAllTextOnGotFocus does for one box; a second call changes nothing.
+        /// </summary>
+        public static void ApplyHack()
+        {
+            if (_isApplied)
+                return;
+            _isApplied = true;
+            InputElement.GotFocusEvent.AddClassHandler<TextBox>((tb, e) => SelectAllTexOnTextBoxGotFocus(tb, e));
+        }
+
         public static void SelectAllTextOnGotFocus(this TextBox textBox)
         {
             // Each call adds another handler, so calling twice on one box selects twice per focus.

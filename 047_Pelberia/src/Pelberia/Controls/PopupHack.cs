@@ -5,6 +5,7 @@ using Avalonia.Input;
 using Avalonia.Input.Raw;
 using Avalonia.Platform;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Pelberia.Common;
 
 namespace Pelberia.Controls
@@ -19,11 +20,9 @@ namespace Pelberia.Controls
         /// On macOS, hides tooltip popups whenever a window is minimised or loses focus; other
         /// systems get the builder back unchanged.
         /// </summary>
-        public static T FixHangingTooltipPopupsMacOs<T>(this T builder)
-            where T: AppBuilderBase<T>, new()
+        public static AppBuilder FixHangingTooltipPopupsMacOs(this AppBuilder builder)
         {
-            var runtime = builder.RuntimePlatform.GetRuntimeInfo();
-            if(runtime.OperatingSystem != OperatingSystemType.OSX)
+            if(!OperatingSystem.IsMacOS())
                 return builder;
             
             Window.WindowStateProperty.Changed.AddClassHandler<Window>(((w, _) =>
@@ -32,7 +31,7 @@ namespace Pelberia.Controls
                 {
                     // The handlers are registered class-wide for every window, once per call of
                     // this method.
-                    HidePopups<T>(w);
+                    HidePopups(w);
                 }
             }));
 
@@ -40,30 +39,26 @@ namespace Pelberia.Controls
             {
                 if (!w.IsActive)
                 {
-                    HidePopups<T>(w);
+                    HidePopups(w);
                 }
             }));
             return builder;
         }
 
         /// <summary>
-        /// Sends a synthetic pointer leave-window event at (-1, -1) into the top level's input so
-        /// hover popups close.
+        /// Closes the open tooltips of the top level's controls, as a pointer leaving the window
+        /// would.
         /// </summary>
-        internal static void HidePopups<T>(TopLevel? topLevel) where T: AppBuilderBase<T>, new()
+        internal static void HidePopups(TopLevel? topLevel)
         {
             if(topLevel == null)
                 return;
 
-            var eventArgs = new RawPointerEventArgs(
-                topLevel.PlatformImpl.MouseDevice,
-                (ulong)Environment.TickCount,
-                topLevel,
-                RawPointerEventType.LeaveWindow,
-                new Point(-1, -1),
-                RawInputModifiers.None);
-            
-            topLevel.PlatformImpl.Input.Invoke(eventArgs);
+            foreach (var control in topLevel.GetVisualDescendants().OfType<Control>())
+            {
+                if (ToolTip.GetIsOpen(control))
+                    ToolTip.SetIsOpen(control, false);
+            }
         }
     }
 }

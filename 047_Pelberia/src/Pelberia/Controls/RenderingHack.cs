@@ -12,8 +12,7 @@ namespace Pelberia.Controls
         /// On .NET Framework entry assemblies, replaces the render timer after windowing starts;
         /// others are unchanged.
         /// </summary>
-        public static T Use60FpsRendererHackForDotnetFramework47plus<T>(this T builder)
-            where T: AppBuilderBase<T>, new()
+        public static AppBuilder Use60FpsRendererHackForDotnetFramework47plus(this AppBuilder builder)
         {
             // A missing TargetFrameworkAttribute throws here; a null framework name becomes an
             // empty string.

@@ -25,7 +25,7 @@ namespace Pelberia.Controls
             Avalonia.Controls.Window.IsVisibleProperty.Changed.AddClassHandler<Window>((w, e) =>
             {
                 // Only windows shown at a scaling other than 1 get the shrink-and-restore resize.
-                if (w.IsVisible && w.PlatformImpl.DesktopScaling != 1)
+                if (w.IsVisible && w.DesktopScaling != 1)
                 {
                     w.InvokeAfterLayoutUpdated(()=> 
                     {
@@ -36,8 +36,8 @@ namespace Pelberia.Controls
                         {
                             // Shrinks the height by one pixel and restores it in a later
                             // dispatcher pass, forcing a relayout at the real scale.
-                            w.PlatformImpl.Resize(s.Deflate(new Thickness(0, 0, 0, 1)), PlatformResizeReason.Application);
-                            Dispatcher.UIThread.InvokeAsync(() => w.PlatformImpl.Resize(s, PlatformResizeReason.Application), DispatcherPriority.Normal);
+                            w.Height = s.Deflate(new Thickness(0, 0, 0, 1)).Height;
+                            Dispatcher.UIThread.InvokeAsync(() => w.Height = s.Height, DispatcherPriority.Normal);
                         }
                     });
                 }
@@ -50,7 +50,7 @@ namespace Pelberia.Controls
             {
                 // Every state change except to Minimized, including restore from minimize,
                 // re-arranges the window.
-                if (WindowState.Minimized != value.NewValue.GetValueOrDefault<WindowState>())
+                if (WindowState.Minimized != value.GetNewValue<WindowState>())
                     window?.InvalidateArrange();
             }));
         }
@@ -74,7 +74,7 @@ namespace Pelberia.Controls
                     window.InvalidateVisual();
                 }
 
-                var size = args.NewValue.GetValueOrDefault<Rect>().Size;
+                var size = args.GetNewValue<Rect>().Size;
                 // Hidden windows and an empty size are skipped so no redraw is queued for them.
                 if (!window.IsVisible || size == default)
                     return;
