@@ -7,11 +7,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Serilog;
 using Pelberia.Asset.UploadService.Client;
-using Pelberia.Asset.UploadService.Client.Utilities;
 using Pelberia.Client.Media.Core.Lookup;
 using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Client.Media.Services;
-using Pelberia.Client.Media.Sync.Interfaces;
 using Pelberia.Client.Telemetry;
 using Keys = Pelberia.Client.Media.Sync.Telemetry.Keys;
 
