@@ -502,11 +502,11 @@ namespace Pelberia.Baseball.Data.DataExport.PlayerStats
         public string PitchResultBallTotalPct => PitchResultStats.Get(ExportPitchResult.Ball)?.Pct.AsStringF0();
 
         /// <summary>
-        /// The "Bip" column names read ExportPitchResult.BallInPlay. Renaming either side
+        /// The "Bip" column names read ExportPitchResult.Bip. Renaming either side
         /// independently breaks the link between the column and the value.
         /// </summary>
-        public string PitchResultBipTotal => PitchResultStats.Get(ExportPitchResult.BallInPlay)?.Count.ToString();
-        public string PitchResultBipTotalPct => PitchResultStats.Get(ExportPitchResult.BallInPlay)?.Pct.AsStringF0();
+        public string PitchResultBipTotal => PitchResultStats.Get(ExportPitchResult.Bip)?.Count.ToString();
+        public string PitchResultBipTotalPct => PitchResultStats.Get(ExportPitchResult.Bip)?.Pct.AsStringF0();
 
         public string PitchResultFoulTotal => PitchResultStats.Get(ExportPitchResult.Foul)?.Count.ToString();
         public string PitchResultFoulTotalPct => PitchResultStats.Get(ExportPitchResult.Foul)?.Pct.AsStringF0();
@@ -577,8 +577,8 @@ namespace Pelberia.Baseball.Data.DataExport.PlayerStats
         public string BipResultTripleTotal => BipResultStats.Get(ExportBipResult.Triple)?.Count.ToString();
         public string BipResultTripleTotalPct => BipResultStats.Get(ExportBipResult.Triple)?.Pct.AsStringF0();
 
-        public string BipResultFieldersChoiceSafeTotal => BipResultStats.Get(ExportBipResult.FieldersChoiceSafe)?.Count.ToString();
-        public string BipResultFieldersChoiceSafeTotalPct => BipResultStats.Get(ExportBipResult.FieldersChoiceSafe)?.Pct.AsStringF0();
+        public string BipResultFieldersChoiceSafeTotal => BipResultStats.Get(ExportBipResult.FieldersChoice)?.Count.ToString();
+        public string BipResultFieldersChoiceSafeTotalPct => BipResultStats.Get(ExportBipResult.FieldersChoice)?.Pct.AsStringF0();
 
         public string BipResultBipOutTotal => BipResultStats.Get(ExportBipResult.BipOut)?.Count.ToString();
         public string BipResultBipOutTotalPct => BipResultStats.Get(ExportBipResult.BipOut)?.Pct.AsStringF0();
