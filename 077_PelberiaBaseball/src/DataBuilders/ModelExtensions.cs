@@ -21,11 +21,10 @@ namespace Pelberia.Baseball.DataBuilders
 
         public static MeasureVelocity ToMeasureVelocity(this VelocityUnit velocityUnit)
         {
-            // Every unit other than KilometersPerHour, including any added later, becomes
-            // MilesPerHour.
-            return velocityUnit == VelocityUnit.KilometersPerHour
-                ? MeasureVelocity.KilometersPerHour
-                : MeasureVelocity.MilesPerHour;
+            // Every unit other than KPH, including any added later, becomes MPH.
+            return velocityUnit == VelocityUnit.KPH
+                ? MeasureVelocity.KPH
+                : MeasureVelocity.MPH;
         }
 
         public static Pelberia.Baseball.Model.Games.PitchResultModifier ToModel(this LanvaLix.Baseball.Consolidated.Source.PitchResultModifier modifier)
@@ -33,9 +32,11 @@ namespace Pelberia.Baseball.DataBuilders
             // Modifiers with no mapping here become None rather than throwing.
             return modifier switch
             {
-                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.GoodVelocity => Pelberia.Baseball.Model.Games.PitchResultModifier.GoodVelocity,      //1
-                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.HighVelocity => Pelberia.Baseball.Model.Games.PitchResultModifier.HighVelocity,      //2
-                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.QuickVelocity => Pelberia.Baseball.Model.Games.PitchResultModifier.QuickVelocity,    //5
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.AutomaticBall => Pelberia.Baseball.Model.Games.PitchResultModifier.AutomaticBall,
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.AutomaticStrike => Pelberia.Baseball.Model.Games.PitchResultModifier.AutomaticStrike,
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.FoulTip => Pelberia.Baseball.Model.Games.PitchResultModifier.FoulTip,
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.NoPitch => Pelberia.Baseball.Model.Games.PitchResultModifier.NoPitch,
+                LanvaLix.Baseball.Consolidated.Source.PitchResultModifier.IllegalPitch => Pelberia.Baseball.Model.Games.PitchResultModifier.IllegalPitch,
                 _ => Pelberia.Baseball.Model.Games.PitchResultModifier.None
             };
         }

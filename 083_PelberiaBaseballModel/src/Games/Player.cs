@@ -9,7 +9,7 @@ namespace Pelberia.Baseball.Model.Games
     public class Player : Entity, IComparable<Player>
     {
         public Player(EntityId id, EntityId sport, string firstName, string lastName, Hand leftRight, Hand throwingHand,
-            DateTime? birthDate, int? weight, int? height, string birthPlace = null, string homeTown = null, string homeState = null,
+            DateTime? birthDate = null, int? weight = null, int? height = null, string birthPlace = null, string homeTown = null, string homeState = null,
             Country country = null, FieldPosition position = FieldPosition.Unknown, int? number = null)
             : base(id)
         {
