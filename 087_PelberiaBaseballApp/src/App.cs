@@ -128,7 +128,6 @@ public partial class App : Application
     {
         InitLocalization();
         Container.Register<HttpClient>(GetHttpClient);
-        // The main window's router keeps its views through this provider (see MainWindow.axaml).
         Container.Register<MainWindowViewCacheProvider>(new PerContainerLifetime());
         RegisterReportsViewModels();
     }
@@ -138,7 +137,10 @@ public partial class App : Application
         // Under any other lifetime no main window is created and InitialScaling stays 1.0.
         if (this.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
         {
-            desktop.MainWindow = new MainWindow();
+            var mainWindow = new MainWindow();
+            // The main window's router keeps its views through the window's own cache provider.
+            mainWindow.router.CacheProvider = GetInstance<MainWindowViewCacheProvider>();
+            desktop.MainWindow = mainWindow;
 
             // Read once right after the window is created. Later scaling changes, such as moving
             // to another monitor, are not reflected here.

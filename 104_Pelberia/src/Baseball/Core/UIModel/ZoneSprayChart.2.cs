@@ -9,7 +9,6 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using static System.Linq.Enumerable;
-using Helpers = Pelberia.Baseball.Model.Games.Helpers;
 
 namespace Pelberia.Baseball.Core.UIModel
 {
