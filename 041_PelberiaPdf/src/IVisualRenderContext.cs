@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.VisualTree;
 
 namespace Pelberia.Pdf
@@ -7,6 +8,6 @@ namespace Pelberia.Pdf
     /// </summary>
     interface IVisualRenderContext
     {
-        IVisual Context { get; set; }
+        Visual Context { get; set; }
     }
 }

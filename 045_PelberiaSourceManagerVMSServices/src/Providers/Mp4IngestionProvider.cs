@@ -6,8 +6,6 @@ using Serilog;
 using Pelberia.Asset.DownloadClient;
 using Pelberia.Asset.EncodeClient;
 using Pelberia.Client;
-using Pelberia.Client.Data.Actions;
-using Pelberia.Client.Infrastructure;
 using Pelberia.Client.Media;
 using Pelberia.Client.Media.Core.Contracts;
 using Pelberia.Client.Media.Core.Lookup;
@@ -15,7 +13,6 @@ using Pelberia.Client.Media.Core.Utilities;
 using Pelberia.Client.Media.Services;
 using LanvaLix.Assets;
 using Pelberia.SourceManager.VMS.Services.Jobs;
-using Pelberia.SourceManager.VMS.Services.Messages;
 namespace Pelberia.SourceManager.VMS.Services.Providers
 {
     /// <summary>
@@ -66,7 +63,7 @@ namespace Pelberia.SourceManager.VMS.Services.Providers
                 outputLocation,
                 TimeSpan.Zero);
                 var localAsset = await downloader.GetLocalAssetPresencePercent(null, job.AssetId, true, null);
-                assetExists = localAsset.percentPresence == 100 && localAsset.presenceInConstraints;
+                assetExists = localAsset.localSegmentsPercent == 100 && localAsset.isFinal;
             }
             catch (Exception e)
             {
@@ -91,10 +88,8 @@ namespace Pelberia.SourceManager.VMS.Services.Providers
                 job.IsTransmux,
                 _vidSdkLogLevel,
                 job.AssetTitle,
-                bitRate: null,
-                distanceToHead: null,
                 videoOnly: job.VideoOnly,
-                importEncodingVariant: EncodingConstants.ImportEncodingVariant);
+                variant: EncodingConstants.ImportEncodingVariant);
             // Progress is copied straight from encoder events; the job sees whatever percent the
             // monitor reports.
             monitor.ProgressChanged += (_, args) => job.Progress = args.Percent;
