@@ -24,6 +24,7 @@ using LanvaLix.Editor;
 using System.ComponentModel;
 using Constants = Pelberia.Editor.ViewModel.Constants;
 using Pelberia.Editor.Model.Interfaces;
+using ReactiveUI;
 
 namespace Pelberia.Editor.ViewModel
 {

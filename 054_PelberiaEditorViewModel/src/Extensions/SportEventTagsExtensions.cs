@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Editor.ViewModel.Panels;
 using LanvaLix.Tagging;
 
 namespace Pelberia.Editor.ViewModel.Extensions;
@@ -9,13 +8,9 @@ namespace Pelberia.Editor.ViewModel.Extensions;
 /// Splits a clip's tags into the sport's event tags (SportEventTag, with player and team) and all
 /// other tags (user and hierarchy tags).
 /// </summary>
-public static class SportEventTagsExtensions
+public static partial class SportEventTagsExtensions
 {
     public static IEnumerable<SportEventTag> GetSportEventTags(this IEnumerable<EventTag> tags) => tags.OfType<SportEventTag>();
 
     public static IEnumerable<EventTag> GetNonSportEventTags(this IEnumerable<EventTag> tags) => tags.Where(t => t is not SportEventTag);
-
-    public static IEnumerable<SportEventTag> GetSportEventTags(this CustomerClipRowBaseViewModel clip) => clip.Tags.GetSportEventTags();
-
-    public static IEnumerable<EventTag> GetNonSportEventTags(this CustomerClipRowBaseViewModel clip) => clip.Tags.GetNonSportEventTags();
 }
