@@ -21,6 +21,7 @@ using Pelberia.Client.Security;
 using Pelberia.Editor.Avalonia;
 using Avalonia.Media;
 using Avalonia.Threading;
+using CustomAppSchemeService = Pelberia.Editor.Avalonia.Mac.Services.CustomAppSchemeService;
 
 namespace Pelberia.Editor.Avalonia
 {
