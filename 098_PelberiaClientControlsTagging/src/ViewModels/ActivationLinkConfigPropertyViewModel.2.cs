@@ -45,7 +45,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
 		private static bool GetIsEditable(IEnumerable<IShape> shapes, ShapeType newShapeType)
 		{
 			return shapes != null &&
-				shapes.All(shape => shape.Configuration is IActivationSourceLinkableShapeConfiguration) &&
+				shapes.All(shape => shape.Configuration is IActivationLinkableShapeConfiguration) &&
 				shapes?.Any() == true;
 		}
 

@@ -34,7 +34,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
 				allShapesNotifier,
 				GetIsEditable,
 				schedulerProvider,
-				nameof(ILinkableShapeConfiguration.ExclusiveLinkIds),
+				nameof(IExclusiveLinkableShapeConfiguration.ExclusiveLinkIds),
 				description)
 		{
 		}

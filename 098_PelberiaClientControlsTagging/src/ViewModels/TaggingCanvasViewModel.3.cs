@@ -306,20 +306,20 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         }
     }
 
-    protected override void OnDuplicate(List<(IShape OriginalShape, IShape NewShape)> newShapes, Boolean addToShapes = true)
+    protected override void OnDuplicate(List<(IShape Original, IShape Duplicated)> newShapes, Boolean addToShapes = true)
     {
         // Only shapes with linking enabled take part. ToList takes a snapshot, because
         // TryDuplicateExclusiveLinks adds link pairs to newShapes while this loop runs.
-        foreach (var pair in newShapes.Where(k => k.NewShape is ILinkableShape { IsLinkingEnabled: true }).ToList())
+        foreach (var pair in newShapes.Where(k => k.Duplicated is ILinkableShape { IsLinkingEnabled: true }).ToList())
         {
-            TryDuplicateExclusiveLinks(pair.OriginalShape, pair.NewShape, newShapes, addToShapes);
-            TryDuplicateActivationLinks(pair.OriginalShape, pair.NewShape, newShapes, addToShapes);
-            TryDuplicateDeactivationLinks(pair.OriginalShape, pair.NewShape, newShapes, addToShapes);
+            TryDuplicateExclusiveLinks(pair.Original, pair.Duplicated, newShapes, addToShapes);
+            TryDuplicateActivationLinks(pair.Original, pair.Duplicated, newShapes, addToShapes);
+            TryDuplicateDeactivationLinks(pair.Original, pair.Duplicated, newShapes, addToShapes);
         }
 
         // Parents are set after all links are copied. Duplicated links are not IShapeWithParent
         // unless they implement it, so they are filtered out here.
-        foreach (var shape in newShapes.Select(k => k.NewShape).OfType<IShapeWithParent>().ToList())
+        foreach (var shape in newShapes.Select(k => k.Duplicated).OfType<IShapeWithParent>().ToList())
         {
             SetShapeParent(shape);
         }

@@ -29,7 +29,6 @@ using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Controls.ViewModels;
-using RemotionsProposal = Pelberia.Client.Controls.Tagging.ViewModels.ViewHandle.RemotionsProposal;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels
 {

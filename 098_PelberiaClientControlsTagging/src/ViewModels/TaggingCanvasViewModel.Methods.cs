@@ -25,9 +25,6 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels;
 
 public partial class TaggingCanvasViewModel
 {
-  public override SKColor BackgroundColor { get; set; }
-  public bool IsDisplayHotkeyEnabled { get; set; }
-
   public ScrollViewModel ScrollViewModel { get; }
 
   double IScrollContext.HorizontalOffset

@@ -54,32 +54,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
   private readonly ObservableAsPropertyHelper<bool> canUseTaggingMode;
   private SKColor _backgroundColor;
   private bool _isDisplayHotkeyEnabled;
-  private readonly ICollection<BasePropertyGroupViewModel> _stylePropertyGroups;
-  private float _minScale;
-  private float _maxScale;
-  private SKPoint _scale;
-  private bool _isLinksGroupExpanded;
-  private bool _isLinksOptionsGroupExpanded;
-  private bool _isVideoGroupExpanded;
-  private bool _isImageGroupExpanded;
-  private bool _isPositionGroupExpanded;
-  private bool _isCurvePointGroupExpanded;
-  private bool _isColorGroupExpanded;
-  private bool _isTextStyleGroupExpanded;
-  private bool _isOutlineGroupExpanded;
-  private bool _isPropertiesDocked;
-  private TaggingPropertiesTabEnum _selectedPropertiesTab;
 
-  /// <summary>
-  /// Static, so the available values and the chosen transparency are shared by every instance of
-  /// this canvas.
-  /// </summary>
-  private static readonly IEnumerable<TransparencyValue> _windowTransparencyValues;
-  private static TransparencyValue _windowTransparency;
-  /// <summary>
-  /// Reset restores the background to this colour.
-  /// </summary>
-  private static readonly SKColor DefaultBackgroundColor = SKColors.Gray;
   private bool _enforceLabelBehavior;
   private bool _isTagsHierarchyVisible;
   private TagHierarchyContainerViewModel _taggingHierarchy;

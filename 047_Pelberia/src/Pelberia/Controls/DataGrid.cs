@@ -13,7 +13,6 @@ using Avalonia.Styling;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using Pelberia.Common;
-using Pelberia.Common.Interfaces;
 
 namespace Pelberia.Controls {
     public class DataGrid : ListBox {

@@ -113,7 +113,7 @@ namespace Pelberia.Controls {
             }
 
             Styles.Add(Column.CellStyles);
-            Column.CellStyles.RemoveOwner(this);
+            ((Avalonia.Controls.IResourceProvider)Column.CellStyles).RemoveOwner(this);
         }
 
         protected void InitCommands() {

@@ -37,8 +37,8 @@ namespace Pelberia.Controls
                 // Header cells take their content from the column's Header and HeaderTemplate
                 // instead of the cell binding used by body rows.
                 var cell = new DataGridHeaderCell(_dataGrid, col,
-                    columnHeaderProperty: DataGridColumn.HeaderTemplateProperty,
-                    columnProperty: DataGridColumn.HeaderProperty);
+                    cellTemplateProperty: DataGridColumn.HeaderTemplateProperty,
+                    contentProperty: DataGridColumn.HeaderProperty);
 
                 InitializeIfNeeded(cell);
 

@@ -35,8 +35,8 @@ namespace Pelberia.Controls
                 var col = _dataGrid.Columns[header.Column];
 
                 var cell = new DataGridHeaderCellEx(_dataGrid, col, header,
-                    columnHeaderProperty: DataGridHeader.HeaderTemplateProperty,
-                    columnProperty: DataGridHeader.HeaderProperty);
+                    cellTemplateProperty: DataGridHeader.HeaderTemplateProperty,
+                    contentProperty: DataGridHeader.HeaderProperty);
 
                 InitializeIfNeeded(cell);
 

@@ -145,8 +145,8 @@ namespace Pelberia.Controls
                 // A column without a binding gets an empty Binding, so the cell is bound to the
                 // row's data context itself.
                 var cell = new DataGridCell(_dataGrid, col,
-                    columnProperty: DataGridColumn.CellTemplateProperty,
-                    binding: col.Binding ?? new Binding());
+                    cellTemplateProperty: DataGridColumn.CellTemplateProperty,
+                    contentProperty: col.Binding ?? new Binding());
 
                 InitializeIfNeeded(cell);
                 

@@ -151,7 +151,7 @@ namespace Pelberia.Controls
             // Set while either direction is writing, so the other direction ignores the changes
             // that write causes and the two do not echo each other.
             bool active = false;
-            AvaloniaProperty<IEnumerable> property = target is DataGrid ? DataGrid.ItemsProperty : ItemsControl.ItemsProperty;
+            var property = ItemsControl.ItemsSourceProperty;
             // Each new Items collection replaces the previous change-set stream through Switch.
             // AutoRefresh re-emits when an item's IsSelected changes, and the filter keeps only
             // items whose flag is true, so a flag turning false arrives as a Remove.
@@ -360,9 +360,9 @@ namespace Pelberia.Controls
                     var p = e.GetCurrentPoint(null).Properties;
 
                     var modifiers = e.KeyModifiers | KeyModifiers.Control; 
-                    var root = (s as Control).GetVisualRoot();
-                    var e1 = new PointerPressedEventArgs((IInteractive)e.Source, (IPointer)((PointerEventArgs)e).Pointer, (Visual)root, e.GetPosition(root), e.Timestamp, p, modifiers, clickCount: 1);
-                    e.Source.RaiseEvent(e1);
+                    var root = (Visual)(s as Control).GetVisualRoot();
+                    var e1 = new PointerPressedEventArgs(e.Source, (IPointer)((PointerEventArgs)e).Pointer, root, e.GetPosition(root), e.Timestamp, p, modifiers, clickCount: 1);
+                    ((Interactive)e.Source).RaiseEvent(e1);
                 }
                 
             }, RoutingStrategies.Tunnel);

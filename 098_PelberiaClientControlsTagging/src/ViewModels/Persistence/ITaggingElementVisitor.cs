@@ -2,6 +2,8 @@ using Pelberia.Client.Controls.Tagging.ViewModels.Persistence.V2;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
+using ButtonShape = Pelberia.Client.Skia.Shapes.ButtonShape;
+using ShellShape = Pelberia.Client.Skia.Shapes.ShellShape;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
 

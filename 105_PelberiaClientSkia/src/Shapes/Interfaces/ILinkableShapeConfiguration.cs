@@ -7,5 +7,4 @@ public interface ILinkableShapeConfiguration : IShapeConfiguration
 {
     string[] ActivationLinkIds { get; set; }
     string[] DeactivationLinkIds { get; set; }
-    string[] ExclusiveLinkIds { get; set; }
 }

@@ -6,7 +6,7 @@ public class TypesViewModel
 {
     public static TypeItem ShellType = new()
     {
-        Id = ShapeType.DynamicShell,
+        Id = ShapeType.Shell,
         Name = "Shell",
     };
 
@@ -17,17 +17,17 @@ public class TypesViewModel
     [
         new TypeItem()
         {
-            Id = ShapeType.DynamicAutoClippingArea,
+            Id = ShapeType.AutoClip,
             Name = "Auto Clip",
         },
         new TypeItem()
         {
-            Id = ShapeType.DynamicManualClippingArea,
+            Id = ShapeType.ManualClip,
             Name = "Manual Clip",
         },
         new TypeItem()
         {
-            Id = ShapeType.Label,
+            Id = ShapeType.TextBox,
             Name = "Label",
         },
     ];

@@ -18,7 +18,7 @@ namespace Pelberia.Client.Controls.Skia.ViewModels;
 /// Class: a drawable button that shows the name of its attached tags unless custom text is set, and
 /// adds those tags to the actions it triggers.
 /// </summary>
-[TextOverlayTypeId(nameof(BorderedTextShapeConfiguration))]
+[TextOverlayTypeId(ModelTypeIds.BorderedTextShapeConfiguration)]
 public class ActionableShapeConfigurationViewModel : BorderedShapeConfigurationViewModel,
     IActionableShapeConfiguration, ITaggableTextBoxConfiguration, IShapeTagConfiguration, IShapeTextCustomText, IActivationLinkableShapeConfiguration
 {
