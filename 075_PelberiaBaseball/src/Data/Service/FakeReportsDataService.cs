@@ -164,7 +164,7 @@ namespace Pelberia.Baseball.Data.Service
             {
                 var storage = new AppStorage
                 {
-                    Appid = ApplicationId.Baseball,
+                    Appid = ApplicationId.BaseballClient,
                     Data = _serializer.Serialize(report),
                     Directoryname = Directories.Reports,
                     Updated = DateTime.UtcNow,
@@ -187,7 +187,7 @@ namespace Pelberia.Baseball.Data.Service
 
             var storage = new AppStorage
             {
-                Appid = ApplicationId.Baseball,
+                Appid = ApplicationId.BaseballClient,
                 Data = _serializer.Serialize(report),
                 Directoryname = Directories.Reports,
                 Updated = DateTime.UtcNow,

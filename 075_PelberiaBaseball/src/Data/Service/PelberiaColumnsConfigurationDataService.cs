@@ -3,6 +3,7 @@ using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Configurations;
 using LanvaLix.Config;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -39,7 +40,7 @@ namespace Pelberia.Baseball.Data.Service {
         public async Task LoadSavedColumns(string ownerId) {
             this.ClearColumns();
             this.ColumnsOwnerId = ownerId;
-            var columnsend = await _dataProvider.Configuration.GetByOwner(ApplicationId.Baseball, ownerId, "Columns");
+            var columnsend = await _dataProvider.Configuration.GetByOwner(ApplicationId.BaseballClient, ownerId, "Columns");
             var columns = columnsend as AppStorage[] ?? columnsend.ToArray();
 
             if (columns.IsEmpty()) {
@@ -126,7 +127,7 @@ namespace Pelberia.Baseball.Data.Service {
 
                 if (savedColumns.Id.IsEmpty) {
                     var storageConfig = new AppStorage() { 
-                        Appid = ApplicationId.Baseball, 
+                        Appid = ApplicationId.BaseballClient, 
                         Userid = this.ColumnsOwnerId, 
                         Directoryname = "Columns", Data = data
                     };
@@ -138,7 +139,7 @@ namespace Pelberia.Baseball.Data.Service {
                     await _dataProvider.Configuration.Update(
                         new[] { 
                             new AppStorage() { 
-                                Id = savedColumns.Id, Iid = savedColumns.Id.Iid, Appid = ApplicationId.Baseball, 
+                                Id = savedColumns.Id, Iid = savedColumns.Id.Iid, Appid = ApplicationId.BaseballClient, 
                                 Userid = this.ColumnsOwnerId, Directoryname = "Columns", Data = data 
                             }
                         });

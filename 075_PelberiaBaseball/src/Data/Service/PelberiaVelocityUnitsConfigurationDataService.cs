@@ -22,16 +22,16 @@ namespace Pelberia.Baseball.Data.Service
         public async Task<MeasureVelocity> GetUserStoredVelocityUnit(User user)
         {
             if (user is null)
-                return MeasureVelocity.MilesPerHour;
+                return MeasureVelocity.MPH;
 
             var associatedStorage = await GetAppStorage(user);
 
             if (associatedStorage is null)
-                return MeasureVelocity.MilesPerHour;
+                return MeasureVelocity.MPH;
 
             // Stored text that does not parse as a unit falls back to miles per hour rather than
             // throwing.
-            return Enum.TryParse(associatedStorage.Data, out MeasureVelocity userPreferveVelocity) ? userPreferveVelocity : MeasureVelocity.MilesPerHour;
+            return Enum.TryParse(associatedStorage.Data, out MeasureVelocity userPreferveVelocity) ? userPreferveVelocity : MeasureVelocity.MPH;
         }
 
         private async Task<AppStorage> GetAppStorage(User user)
