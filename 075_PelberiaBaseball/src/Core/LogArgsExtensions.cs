@@ -31,6 +31,9 @@ public static class LogArgsExtensions
     public static void LogWarning<T0, T1, T2>(this object source, string area, string message, T0 a0, T1 a1, T2 a2, [CallerMemberName] string caller = null)
         => source.LogWarning(area, message, Args(a0, a1, a2), caller);
 
+    public static void LogWarning<T0, T1>(this object source, string area, Exception error, string message, T0 a0, T1 a1, [CallerMemberName] string caller = null)
+        => source.LogWarning(area, error, message, Args(a0, a1), caller);
+
     public static void LogError<T0>(this object source, string area, Exception error, string message, T0 a0, [CallerMemberName] string caller = null)
         => source.LogError(area, error, message, Args(a0), caller);
     public static void LogError<T0, T1>(this object source, string area, Exception error, string message, T0 a0, T1 a1, [CallerMemberName] string caller = null)

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Pelberia.Baseball;
 using Pelberia.Baseball.Model;
 using Pelberia.Common.Security;
 using Pelberia.Data;
