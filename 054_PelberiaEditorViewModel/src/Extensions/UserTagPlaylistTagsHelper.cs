@@ -15,7 +15,7 @@ namespace Pelberia.Editor.ViewModel.Extensions
         /// <summary>
         /// Collection of tags used in "Tags" column (excludes "Sport" hierarchy and Points and Periods category tags).
         /// </summary>
-        public static IEnumerable<EventTag> GetUserTagsColumnTags(IEnumerable<EventTag> tags,
+        public static IEnumerable<EventTag> GetUserTagsColumnTags(this IEnumerable<EventTag> tags,
             ITagsInfoProvider tagsInfoProvider, bool excludeCategorizedTags)
         {
             // Sport tags go first. The rest is materialized so the provider and Except work on one
@@ -46,7 +46,7 @@ namespace Pelberia.Editor.ViewModel.Extensions
         /// User tags that belong to <paramref name="categoryName"/> (e.g. tags whose text is <c>Fruits &gt; Apples</c>).
         /// </summary>
         public static IEnumerable<EventTag> GetTagsForCategoryColumn(
-            IEnumerable<EventTag> tags,
+            this IEnumerable<EventTag> tags,
             string categoryName,
             ITagsInfoProvider tagsInfoProvider)
         {

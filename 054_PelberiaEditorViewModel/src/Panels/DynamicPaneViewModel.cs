@@ -263,7 +263,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                         yield return new ContextMenuItemViewModel(Strings.CreateLinkMenu, SendEditViaEmailCommand);
                     }
 
-                    if (EditType == Model.Api.Editor.EditType.Team)
+                    if (EditType == LanvaLix.Editor.EditType.Team)
                     {
                         if (TeamSitePublishCommand.CanExecute(null) || TeamSiteUnpublishCommand.CanExecute(null))
                         {
@@ -373,7 +373,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                     return true;
                 }
 
-                return Edit.Data.EditType == Model.Api.Editor.EditType.Team && !_scopeAccess.ManageSourceEdits;
+                return Edit.Data.EditType == LanvaLix.Editor.EditType.Team && !_scopeAccess.ManageSourceEdits;
             }
         }
 
@@ -1242,9 +1242,9 @@ namespace Pelberia.Editor.ViewModel.Panels
             }
         }
 
-        private PresentationViewType GetPreferredViewTypeForEditType(Model.Api.Editor.EditType? editType)
+        private PresentationViewType GetPreferredViewTypeForEditType(LanvaLix.Editor.EditType? editType)
         {
-            return editType == Model.Api.Editor.EditType.Custom ? PresentationViewType.Playlist : PresentationViewType.Timeline;
+            return editType == LanvaLix.Editor.EditType.Custom ? PresentationViewType.Playlist : PresentationViewType.Timeline;
         }
 
         /// <summary>
@@ -1297,7 +1297,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             {
                 // Team edits open on the timeline first and have no sequencer; custom edits put
                 // the playlist first.
-                viewTypes = edit.Data.EditType != Model.Api.Editor.EditType.Custom
+                viewTypes = edit.Data.EditType != LanvaLix.Editor.EditType.Custom
                     ? [ PresentationViewType.Timeline, PresentationViewType.Playlist, PresentationViewType.Matrix, PresentationViewType.Media ]
                     : [ PresentationViewType.Playlist, PresentationViewType.Sequencer, PresentationViewType.Timeline, PresentationViewType.Matrix, PresentationViewType.Media ];
             }
@@ -1310,7 +1310,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                     case PresentationViewType.Playlist:
                         // Only a custom edit's playlist is the default, recipient and default
                         // destination; for other edits it is a plain extra view.
-                        if (edit.Data.EditType == Model.Api.Editor.EditType.Custom)
+                        if (edit.Data.EditType == LanvaLix.Editor.EditType.Custom)
                         {
                             views.Add(CreatePlaylistContentView(edit, clips, editFilterRef, isPlaylistDefault: true, isPlaylistRecipient: true, isPlaylistDefaultDestination: true));
                         }
@@ -1338,7 +1338,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
                     case PresentationViewType.Media:
                         // Media is offered only for custom and team edits.
-                        if (edit.Data.EditType is Model.Api.Editor.EditType.Custom or Model.Api.Editor.EditType.Team)
+                        if (edit.Data.EditType is LanvaLix.Editor.EditType.Custom or LanvaLix.Editor.EditType.Team)
                         {
                             views.Add(CreateMediaContentView(edit));
                         }
@@ -1421,8 +1421,8 @@ namespace Pelberia.Editor.ViewModel.Panels
                 IsDefault = isDefault,
                 IsEnabled = Edit.Data.EditType switch
                 {
-                    Model.Api.Editor.EditType.Custom => _scopeAccess.CustomEditTimeline,
-                    Model.Api.Editor.EditType.Team => _scopeAccess.TeamSourceEditTimeline,
+                    LanvaLix.Editor.EditType.Custom => _scopeAccess.CustomEditTimeline,
+                    LanvaLix.Editor.EditType.Team => _scopeAccess.TeamSourceEditTimeline,
                     _ => true,
                 },
                 SupportsTagging = true,
@@ -1477,7 +1477,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         private ActionKeys AssignFKey()
         {
             // Automatic hotkeys go only to editable custom edits.
-            if (!CanEdit || Edit.Data.EditType != Model.Api.Editor.EditType.Custom)
+            if (!CanEdit || Edit.Data.EditType != LanvaLix.Editor.EditType.Custom)
             {
                 return ActionKeys.None;
             }
@@ -1489,7 +1489,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private bool CheckForLiveCaptures(CustomerEdit edit, bool? hasCaptures = null)
         {
-            if (edit is not null && edit.EditType == Model.Api.Editor.EditType.Team)
+            if (edit is not null && edit.EditType == LanvaLix.Editor.EditType.Team)
             {
                 // An explicit flag from the capture stream wins; otherwise running captures are
                 // checked against this pane's edit.
@@ -1511,7 +1511,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private bool IsCustomEdit(CustomerEdit edit)
         {
-            return edit?.EditType == Model.Api.Editor.EditType.Custom;
+            return edit?.EditType == LanvaLix.Editor.EditType.Custom;
         }
 
         private bool IsPossibleDestination(CustomerEdit edit)
@@ -1529,7 +1529,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // Offered for non-custom edits and for composite playlists, and only with permission
             // to manage source edits.
-            return edit != null && (edit.EditType != Model.Api.Editor.EditType.Custom || PlaylistType.IsComposite) && _scopeAccess.ManageSourceEdits;
+            return edit != null && (edit.EditType != LanvaLix.Editor.EditType.Custom || PlaylistType.IsComposite) && _scopeAccess.ManageSourceEdits;
         }
 
         private bool CanSaveEdit(CustomerEdit edit)
@@ -1573,7 +1573,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private bool CanImportEditXml(CustomerEdit edit)
         {
-            return edit?.EditType == Model.Api.Editor.EditType.Team && !PlaylistType.IsComposite && !PlaylistType.IsSnapshot;
+            return edit?.EditType == LanvaLix.Editor.EditType.Team && !PlaylistType.IsComposite && !PlaylistType.IsSnapshot;
         }
 
         private bool CanExportEdit(CustomerEdit edit)
@@ -1621,7 +1621,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return false;
             }
 
-            return edit.EditType == Model.Api.Editor.EditType.Custom;
+            return edit.EditType == LanvaLix.Editor.EditType.Custom;
         }
 
         private ContextMenuItemViewModel GetSetOrRemoveFnHotKeysMenuItem()
@@ -2094,7 +2094,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return null;
             }
 
-            return new RecentlyOpenItem(Edit.Data.Title, EditId, EditType.Value == Model.Api.Editor.EditType.Custom ? RecentlyOpenItemType.CustomEdit : RecentlyOpenItemType.TeamEdit, Placement, Edit.GetIconResourceName());
+            return new RecentlyOpenItem(Edit.Data.Title, EditId, EditType.Value == LanvaLix.Editor.EditType.Custom ? RecentlyOpenItemType.CustomEdit : RecentlyOpenItemType.TeamEdit, Placement, Edit.GetIconResourceName());
         }
     }
 }

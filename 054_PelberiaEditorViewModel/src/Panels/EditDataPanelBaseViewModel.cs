@@ -7,8 +7,8 @@ namespace Pelberia.Editor.ViewModel.Panels
     using System.Reactive.Linq;
     using Brokers;
     using Model;
-    using Model.Api;
-    using Model.Api.Editor;
+    using LanvaLix;
+    using LanvaLix.Editor;
     using Model.Events;
     using ReactiveUI;
     using Services;

@@ -110,12 +110,12 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 			await userConfigurationService.SaveTaggingOptions();
 		}
 
-		public void AddTemplate(Model.Api.Config.TaggingTemplate template)
+		public void AddTemplate(LanvaLix.Config.TaggingTemplate template)
 		{
 			taggingTemplateRepository.AddTaggingTemplate(template);
 		}
 
-		public void OnTemplateSaved(Model.Api.Config.TaggingTemplate template)
+		public void OnTemplateSaved(LanvaLix.Config.TaggingTemplate template)
 		{
 			taggingTemplateRepository.UpdateTaggingTemplate(template);
 		}
@@ -149,7 +149,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 			OpenTemplate(template.Id, template.Title, PanelPlacement.FloatingWindow);
 		}
 
-		public async Task<Model.Api.Config.TaggingTemplate?> ImportTemplateFromFileAsync(string fileName)
+		public async Task<LanvaLix.Config.TaggingTemplate?> ImportTemplateFromFileAsync(string fileName)
 		{
 			return await taggingTemplateRepository.ImportTemplateFromFile(fileName);
 		}
@@ -345,7 +345,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 		/// <summary>
 		/// Avoids opening a second pane for a template that is already open.
 		/// </summary>
-		public void FocusOrOpenTemplate(Model.Api.Config.TaggingTemplateRef taggingTemplateRef,
+		public void FocusOrOpenTemplate(LanvaLix.Config.TaggingTemplateRef taggingTemplateRef,
 			PanelPlacement placement = PanelPlacement.Auto)
 		{
 			if (OpenTemplates.Any(x => x.TemplateId == taggingTemplateRef.Id))

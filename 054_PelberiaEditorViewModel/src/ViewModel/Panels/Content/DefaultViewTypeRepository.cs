@@ -26,7 +26,7 @@ public class DefaultViewTypeRepository(ISettings settings)
     private string GetPersistenceKey(DynamicPaneViewModel panel)
     {
         // Every edit type other than Custom shares the "SourceEdit" key segment.
-        var editType = panel.EditType == Model.Api.Editor.EditType.Custom ? "CustomEdit" : "SourceEdit";
+        var editType = panel.EditType == LanvaLix.Editor.EditType.Custom ? "CustomEdit" : "SourceEdit";
         return $"{PersistencePrefix}.{editType}.{panel.Placement}";
     }
 
@@ -90,20 +90,20 @@ public class DefaultViewTypeRepository(ISettings settings)
     /// Only Custom edits may persist, and only the Playlist, Timeline and Sequencer views. Every
     /// other edit type, including null, returns false.
     /// </summary>
-    private bool IsAllowedToPersist(Model.Api.Editor.EditType? paneEditType, PresentationViewType viewType)
+    private bool IsAllowedToPersist(LanvaLix.Editor.EditType? paneEditType, PresentationViewType viewType)
     {
         switch (paneEditType)
         {
-            case Model.Api.Editor.EditType.Playlist:
-            case Model.Api.Editor.EditType.AutomaticPlaylist:
+            case LanvaLix.Editor.EditType.Playlist:
+            case LanvaLix.Editor.EditType.AutomaticPlaylist:
                 break;
-            case Model.Api.Editor.EditType.Custom:
+            case LanvaLix.Editor.EditType.Custom:
                 return viewType is PresentationViewType.Playlist
                     or PresentationViewType.Timeline
                     or PresentationViewType.Sequencer;
-            case Model.Api.Editor.EditType.Document:
-            case Model.Api.Editor.EditType.Transient:
-            case Model.Api.Editor.EditType.AssetClipEdit:
+            case LanvaLix.Editor.EditType.Document:
+            case LanvaLix.Editor.EditType.Transient:
+            case LanvaLix.Editor.EditType.AssetClipEdit:
                 return false;
         }
 
