@@ -9,7 +9,6 @@ namespace Pelberia.Editor.ViewModel.Panels
     using Model;
     using LanvaLix;
     using LanvaLix.Editor;
-    using Model.Events;
     using ReactiveUI;
     using Services;
     using Pelberia;
