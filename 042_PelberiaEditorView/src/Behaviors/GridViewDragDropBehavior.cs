@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime;
+using Avalonia;
 using Avalonia.Collections;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -136,7 +137,7 @@ namespace Pelberia.Editor.View.Behaviors
 
             // A group item found above wins over the row's DataContext.
             draggedOverItem ??= draggedOverControl?.DataContext;
-            var dropData = new DropData(currentDropPosition, draggedOverItem: draggedOverItem);
+            var dropData = new DropData(currentDropPosition, false, draggedOverItem);
 
             if (!CanDrop(e, dropData))
             {
@@ -151,7 +152,7 @@ namespace Pelberia.Editor.View.Behaviors
                     e.DragEffects = DragDropEffects.Move;
                     break;
 
-                case DragDropActionKind.Duplicate:
+                case DragDropActionKind.Copy:
                     // Duplicating onto one of the dragged items shows the Link effect; otherwise
                     // the effect is left as it was.
                     if (draggedOverItem != null && itemsSelectionData.Items.Any(item => item.Equals(draggedOverItem)))

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Input;
@@ -16,6 +17,8 @@ using DropData = Pelberia.Client.Controls.Avalonia.DragDrop.DropData;
 
 namespace Pelberia.Editor.View.Behaviors
 {
+    using Logger = Pelberia.Data.Logger;
+
     /// <summary>
     /// Grid behavior that only accepts files dropped from disk and never starts a drag of its own.
     /// </summary>
@@ -69,7 +72,7 @@ namespace Pelberia.Editor.View.Behaviors
             }
 
             var draggedOverItem = draggedOverControl?.DataContext;
-            var dropData = new DropData(currentDropPosition, draggedOverItem: draggedOverItem);
+            var dropData = new DropData(currentDropPosition, false, draggedOverItem);
             if (!CanDrop(e, dropData))
             {
                 HideDropPositionFeedbackPresenter();
@@ -89,7 +92,7 @@ namespace Pelberia.Editor.View.Behaviors
             var targetGridView = ((RoutedEventArgs)e).Source as GridView ?? (((RoutedEventArgs)e).Source as Visual)?.FindAncestorOfType<GridView>();
 
             // A grid with AllowDrop false refuses every drop, whatever its view model says.
-            if(targetGridView is null || !targetGridView.GetValue<bool>(Avalonia.Input.DragDrop.AllowDropProperty))
+            if(targetGridView is null || !targetGridView.GetValue<bool>(global::Avalonia.Input.DragDrop.AllowDropProperty))
             {
                 e.DragEffects = DragDropEffects.None;
                 return false;

@@ -7,6 +7,8 @@ using Pelberia.Data;
 
 namespace Pelberia.Editor.View.Behaviors
 {
+    using Logger = Pelberia.Data.Logger;
+
     /// <summary>
     /// File-drop behavior for any control: no drop positions, the whole control is the target.
     /// </summary>
