@@ -1,3 +1,4 @@
+using Path = System.IO.Path;
 using System;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Controls.Skia.ViewModels;

@@ -52,10 +52,10 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 selectedShapesObservable,
                 newShapeTypeObservable,
                 isEditableSelector: isEditableSelector,
-                shapeConfigValueSelector: null,
+                valueSelector: null,
                 updateShapeAction: null,
-                equalityComparer: new StringArrayComparer(),
-                shapeConfigPropertyChangeName: shapeConfigPropertyChangeName,
+                valueComparer: new StringArrayComparer(),
+                shapeConfigPropertyChangedName: shapeConfigPropertyChangeName,
                 description: description)
         {
             _allShapes = allShapes;

@@ -6,7 +6,11 @@ using Pelberia.Client.Skia.Extensions;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 
+using System;
 using System.Collections.Generic;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using Pelberia.Client.Skia.Primitives;
 using System.Linq;
 using System.Windows.Input;
 
@@ -36,6 +40,43 @@ public class LinkPropertyGroupViewModel : PropertyGroupViewModel<ILinkShapeConfi
     public bool IsClearCurvePointAvailable => _isClearCurvePointAvailable.Value;
 
     public ICommand ClearCurvePointCommand { get; }
+
+    public LinkPropertyGroupViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+        IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+        ISchedulerProvider schedulerProvider)
+        : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+    {
+        _historyActionsRecorder = historyActionsRecorder;
+        _selectedShapes = selectedShapesObservable
+            .ToProperty(this, x => x.SelectedShapes, Enumerable.Empty<IShape>())
+            .DisposeWith(Disposables);
+        _isClearCurvePointAvailable = selectedShapesObservable
+            .Select(shapes => shapes.Any(shape => shape.LinkConfiguration()?.CurvePoint != null))
+            .ToProperty(this, x => x.IsClearCurvePointAvailable)
+            .DisposeWith(Disposables);
+        ClearCurvePointCommand = ReactiveCommand.Create(DoClearCurvePointCommand,
+            this.WhenAnyValue(x => x.IsClearCurvePointAvailable));
+
+        CurvePointX = CreateCurvePointProperty(point => point.X, (point, x) => new SKPoint(x, point.Y), nameof(CurvePointX));
+        CurvePointY = CreateCurvePointProperty(point => point.Y, (point, y) => new SKPoint(point.X, y), nameof(CurvePointY));
+    }
+
+    /// <summary>
+    /// One coordinate of the curve point as text; empty for a straight link, whose coordinate
+    /// cannot be typed in.
+    /// </summary>
+    private ConfigPropertyViewModel<string> CreateCurvePointProperty(Func<SKPoint, float> getCoordinate,
+        Func<SKPoint, float, SKPoint> setCoordinate, string name) =>
+        CreatePropertyViewModel<string>(CanEditMultipleShapesProperties,
+            shape => shape.LinkConfiguration()?.CurvePoint is { } point ? getCoordinate(point).ToString(NumberFormat) : string.Empty,
+            (shape, text) =>
+            {
+                if (shape.LinkConfiguration() is not { CurvePoint: { } point } configuration ||
+                    !float.TryParse(text, System.Globalization.NumberStyles.Number, null, out var value))
+                    return;
+                configuration.CurvePoint = setCoordinate(point, value);
+            },
+            configPropertyChangedName: nameof(ILinkShapeConfiguration.CurvePoint), description: name);
 
     /// <summary>
     /// Clears the curve point on every selected shape and records one history step that covers all

@@ -91,22 +91,22 @@ public class LinkShapeConfigurationViewModel : BorderedShapeConfigurationViewMod
 
     public LineElementTypes LineElementType
     {
-        // Fixed style: links always draw dotted, with a sharp end arrow. The setters ignore values
-        // so the interface stays writable.
-        get => LineElementTypes.Dots;
+        // Fixed style: links always draw dotted (the shooting line style), with an end arrow.
+        // The setters ignore values so the interface stays writable.
+        get => LineElementTypes.ShootingLine;
         set { }
     }
 
     public LineArrowTypes BeginArrowShape
     {
         // Exclusive links are mutual, so they also get an arrow at the start.
-        get => LinkType == LinkType.Exclusive ? LineArrowTypes.Sharp : LineArrowTypes.None;
+        get => LinkType == LinkType.Exclusive ? LineArrowTypes.Arrow : LineArrowTypes.None;
         set { }
     }
 
     public LineArrowTypes EndArrowShape
     {
-        get => LineArrowTypes.Sharp;
+        get => LineArrowTypes.Arrow;
         set { }
     }
 

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Windows.Input;
+using ReactiveUI;
+using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
@@ -23,6 +26,19 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
         public ConfigPropertyViewModel<IEnumerable<TagDefinitionViewModel>> Tags { get; }
 
         public IEnumerable<TagDefinitionViewModel> TagDefinitions => Tags.Value;
+
+        public TagPropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+            IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+            ISchedulerProvider schedulerProvider)
+            : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+        {
+            Tags = CreatePropertyViewModel(CanEditMultipleShapesProperties, OnSelectedShapeChanged, OnValueChanged,
+                new TagDefinitionsComparer(), propertyName: nameof(Tags));
+            Tags.WhenAnyValue(x => x.Value).Subscribe(OnTagDefinitionsChanged).DisposeWith(Disposables);
+            RemoveTagCommand = ReactiveCommand.Create<TagDefinitionViewModel>(RemoveTag);
+            // The canvas hands the tag hierarchy over once it has loaded it.
+            OtherTagCreator = new OtherTagCreatorViewModel(this, null);
+        }
 
         /// <summary>
         /// Removing before adding keeps each tag with one handler however often this runs.

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Newtonsoft.Json;
 using Serilog;
 using ReactiveUI;

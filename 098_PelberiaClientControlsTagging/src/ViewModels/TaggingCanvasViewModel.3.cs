@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -357,7 +357,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                         {
                             var item = new KeyValuePair<IShape, IShape>(args.FromShape, toShape);
                             _exclusiveLinksInExecution.Add(item);
-                            TryInvokeBeginClick((IActionableShape)toShape, CanvasVisualControl, new ExecuteShapeCommandArgs(ShapeExecutionSource.Link, null, args.FromShape, args.FromActionData))?.Finish();
+                            TryInvokeBeginClick((IActionableShape)toShape, CanvasVisualControl, new ExecuteShapeCommandArgs(ShapeExecutionSource.ExclusiveLink, null, args.FromShape, args.FromActionData))?.Finish();
                             // The pair is removed once the click has finished, so the same link
                             // can fire again on a later, separate activation. If the click throws,
                             // the pair stays recorded and that link stays blocked.

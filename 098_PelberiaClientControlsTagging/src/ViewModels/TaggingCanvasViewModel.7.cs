@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System.Reactive.Disposables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +48,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
                 // The click is begun and finished at once; a null result means the click could not
                 // start and nothing is finished.
                 TryInvokeBeginClick(linkedShape, CanvasVisualControl, new ExecuteShapeCommandArgs(
-                    ShapeExecutionSource.Linkable, null, args.FromShape, args.FromActionData))
+                    ShapeExecutionSource.DeactivationLink, null, args.FromShape, args.FromActionData))
                     ?.Finish();
             }
         }
@@ -71,13 +72,13 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
                 {
                     if (args.LinkRootData is not null)
                     {
-                        buttonShape.ExecuteCommand(new ExecuteShapeCommandArgs(ShapeExecutionSource.Link, args.LinkRootData, args.FromShape, args.FromActionData));
+                        buttonShape.ExecuteCommand(new ExecuteShapeCommandArgs(ShapeExecutionSource.ActivationLink, args.LinkRootData, args.FromShape, args.FromActionData));
                     }
                 }
                 else if (!linkedShape.IsActivated)
                 {
                     TryInvokeBeginClick(linkedShape, CanvasVisualControl, new ExecuteShapeCommandArgs(
-                            ShapeExecutionSource.Link, args.LinkRootData, args.FromShape, args.FromActionData))
+                            ShapeExecutionSource.ActivationLink, args.LinkRootData, args.FromShape, args.FromActionData))
                         ?.Finish();
                 }
             }

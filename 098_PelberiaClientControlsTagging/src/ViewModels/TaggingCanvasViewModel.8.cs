@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -252,7 +253,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
         private void SetImageAlignmentToDefault()
         {
             ImageConfiguration.VerticalAlignment.Value = VerticalAlignment.Center;
-            ImageConfiguration.Alignment.Value = Alignment.Left;
+            ImageConfiguration.Alignment.Value = Alignment.Start;
         }
 
         /// <summary>
@@ -270,7 +271,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
         private void DoSetImageAlignmentCommand(Alignment? alignment)
         {
             // A null image alignment falls back to Left, matching SetImageAlignmentToDefault.
-            ImageConfiguration.Alignment.Value = alignment ?? Alignment.Left;
+            ImageConfiguration.Alignment.Value = alignment ?? Alignment.Start;
         }
 
         private void DoSetImageVerticalAlignmentCommand(VerticalAlignment? alignment)

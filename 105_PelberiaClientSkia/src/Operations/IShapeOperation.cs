@@ -22,7 +22,7 @@ public interface IShapeOperation
     /// </summary>
     void MouseMove(SKPoint location, bool isWithinClickRange, ModifierKeys modifierKeys);
     void MouseUp(SKPoint location, MouseEventData eventData);
-    void Finish(SKPoint? location);
+    void Finish(SKPoint? location = null);
     void Draw(SKCanvas canvas, SKImageInfo info);
     SkiaCursorType GetCursor();
     bool ShouldFinishOnMouseUp { get; }

@@ -28,15 +28,15 @@ public static class TaggingLinkEditorDefaults
             LinkType = linkType
         };
 
-        // Only Available and Forbidden get a border colour; any other link type keeps the view
-        // model's default border colour.
+        // Only activation (green) and deactivation (red) links get a border colour; any other link
+        // type keeps the view model's default border colour.
         switch (linkType)
         {
-            case LinkType.Available:
+            case LinkType.Activation:
                 result.BorderColor = SkiaSharp.SKColors.DarkGreen;
                 break;
 
-            case LinkType.Forbidden:
+            case LinkType.Deactivation:
                 result.BorderColor = SkiaSharp.SKColors.DarkRed;
                 break;
         }

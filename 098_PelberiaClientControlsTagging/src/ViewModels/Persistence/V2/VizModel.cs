@@ -188,9 +188,9 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels.Persistence.V2
     public class LinkShape : ShapeBaseInfo
     {
         /// <summary>
-        /// Files that lack LinkType load as Bezier.
+        /// Files that lack LinkType load as exclusive links.
         /// </summary>
-        public LinkType LinkType { get; set; } = LinkType.Bezier;
+        public LinkType LinkType { get; set; } = LinkType.Exclusive;
 
         public LinkShape() : base(ShapeType.Link) { }
 

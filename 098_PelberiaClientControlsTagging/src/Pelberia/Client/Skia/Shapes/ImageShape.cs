@@ -81,10 +81,10 @@ public class ImageShape : RectangleShape<IImageShapeConfiguration>, IShapeWithPa
         var yOffset = 0f;
         switch (Configuration.ImageAlignment)
         {
-            case Layout.Alignment.Left:
+            case Layout.Alignment.Start:
                 xOffset = drawArea.Left - destinationRect.Left;
                 break;
-            case Layout.Alignment.Right:
+            case Layout.Alignment.End:
                 xOffset = drawArea.Right - destinationRect.Right;
                 break;
         }

@@ -17,6 +17,29 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
         public ConfigPropertyViewModel<string?> ImagePath { get; }
         public ConfigPropertyViewModel<string?> ImageOriginalFileName { get; }
 
+        public ImagePropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+            IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+            ISchedulerProvider schedulerProvider)
+            : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+        {
+            ImagePath = CreatePropertyViewModel<string?>(CanEditMultipleShapesProperties,
+                shape => (shape.Configuration as IImageConfiguration)?.ImagePath,
+                (shape, path) =>
+                {
+                    if (path != null && shape.Configuration is IImageConfiguration c)
+                        c.ImagePath = path;
+                },
+                shouldRefresh: true, propertyName: nameof(ImagePath));
+            ImageOriginalFileName = CreatePropertyViewModel<string?>(CanEditMultipleShapesProperties,
+                shape => (shape.Configuration as IImageConfiguration)?.ImageOriginalFileName,
+                (shape, fileName) =>
+                {
+                    if (fileName != null && shape.Configuration is IImageConfiguration c)
+                        c.ImageOriginalFileName = fileName;
+                },
+                shouldRefresh: true, propertyName: nameof(ImageOriginalFileName));
+        }
+
         /// <summary>
         /// Not editable on the default-settings shape, since image path and file name belong to one
         /// image.

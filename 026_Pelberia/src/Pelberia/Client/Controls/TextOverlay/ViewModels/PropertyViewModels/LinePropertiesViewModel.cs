@@ -33,5 +33,31 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
         public ConfigPropertyViewModel<LineArrowTypes?> EndArrowShape { get; }
 
         public ConfigPropertyViewModel<bool?> IsStraight { get; }
+
+        public LinePropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+            IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+            ISchedulerProvider schedulerProvider)
+            : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+        {
+            LineElementType = CreateLineProperty(c => c.LineElementType, (c, v) => c.LineElementType = v, nameof(LineElementType));
+            BeginArrowShape = CreateLineProperty(c => c.BeginArrowShape, (c, v) => c.BeginArrowShape = v, nameof(BeginArrowShape));
+            EndArrowShape = CreateLineProperty(c => c.EndArrowShape, (c, v) => c.EndArrowShape = v, nameof(EndArrowShape));
+            IsStraight = CreateLineProperty(c => c.IsStraight, (c, v) => c.IsStraight = v, nameof(IsStraight));
+        }
+
+        /// <summary>
+        /// A property of the line configuration, read again when the configuration changes it; a
+        /// null value (a mixed selection) is not written.
+        /// </summary>
+        private ConfigPropertyViewModel<T?> CreateLineProperty<T>(Func<ITextOverlayLineShapeConfiguration, T> get,
+            Action<ITextOverlayLineShapeConfiguration, T> set, string name) where T : struct =>
+            CreatePropertyViewModel<T?>(CanEditMultipleShapesProperties,
+                shape => shape.Configuration is ITextOverlayLineShapeConfiguration c ? get(c) : null,
+                (shape, value) =>
+                {
+                    if (value.HasValue && shape.Configuration is ITextOverlayLineShapeConfiguration c)
+                        set(c, value.Value);
+                },
+                shouldRefresh: true, propertyName: name);
     }
 }

@@ -26,6 +26,17 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
 
         public ConfigPropertyViewModel<StickerTypes> StickerType { get; }
 
+        public StickerPropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+            IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+            ISchedulerProvider schedulerProvider)
+            : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+        {
+            StickerType = CreatePropertyViewModel(CanEditMultipleShapesProperties,
+                shape => ((IStickerConfiguration)((IWithShapeConfiguration)shape).Configuration).StickerType,
+                SetStickerType, shouldRefresh: true, propertyName: nameof(StickerType));
+            SelectStickerTypeCommand = ReactiveCommand.Create<StickerTypes>(SetStickerTypeSafe);
+        }
+
         public override bool CanEditDefaultShape => false;
 
         public ReactiveCommand<StickerTypes, Unit> SelectStickerTypeCommand { get; set; }

@@ -22,6 +22,36 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
 
         public ConfigPropertyViewModel<TimingMode?> Mode { get; }
 
+        /// <param name="adjustTimingForShape">Run on a shape whose timing mode is set here, to place
+        /// its timing on the clip again (the canvas starts it at the playhead).</param>
+        public TimingPropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+            IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+            ISchedulerProvider schedulerProvider, Action<IShape> adjustTimingForShape)
+            : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+        {
+            // The duration is shown in whole seconds, kept between MinimalDuration and
+            // MaximalDuration.
+            Duration = CreatePropertyViewModel<int?>(CanEditMultipleShapesProperties,
+                shape => shape.TextOverlayConfiguration() is { } c ? (int)Math.Round(c.DurationTime.TotalSeconds) : null,
+                (shape, seconds) =>
+                {
+                    if (seconds.HasValue && shape.TextOverlayConfiguration() is { } c)
+                        c.DurationTime = TimeSpan.FromSeconds(Math.Clamp(seconds.Value, MinimalDuration, MaximalDuration));
+                },
+                configPropertyChangedName: nameof(ITextOverlayShapeConfiguration.DurationTime), description: nameof(Duration));
+            Mode = CreatePropertyViewModel<TimingMode?>(CanEditMultipleShapesProperties,
+                shape => shape.TextOverlayConfiguration()?.TimingMode,
+                (shape, mode) =>
+                {
+                    if (mode.HasValue && shape.TextOverlayConfiguration() is { } c)
+                    {
+                        c.TimingMode = mode.Value;
+                        adjustTimingForShape?.Invoke(shape);
+                    }
+                },
+                configPropertyChangedName: nameof(ITextOverlayShapeConfiguration.TimingMode), description: nameof(Mode));
+        }
+
         /// <summary>
         /// Several shapes are edited together only when each one can take a timing mode; the second
         /// lambda argument is ignored.
