@@ -209,7 +209,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
 
             // snapshot + undo/redo
             History.Snapshot(
-                execute: () =>
+                undo: () =>
                 {
                     // Re-insert in original order
                     foreach (var (link, index) in linksWithIndex.OrderBy(p => p.index))
@@ -226,7 +226,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                     }
                 },
 
-                undo: () =>
+                redo: () =>
                 {
                     // Redo goes through the same path as the first removal, so configs and
                     // endpoint Links lists stay in step.
@@ -299,7 +299,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
         private static bool IsTaggingModePrimaryClick(MouseEventData eventData)
         {
             return eventData.Button == MouseButton.Left
-                && !eventData.ModifierKeys.IsAlternateRightClick(useLegacyBehavior: true);
+                && !eventData.ModifierKeys.IsAlternateRightClick(true);
         }
 
         private void HandleTaggingMode(MouseEventData eventData, IShape? hitShape, ShapePartHit hitPart, SKPoint location)
