@@ -1,4 +1,6 @@
+using Path = System.IO.Path;
 using System;
+using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
@@ -24,6 +26,40 @@ public class ImagePropertiesViewModel : PropertyGroupViewModel<IShapeImageBackgr
     public ConfigPropertyViewModel<string> ImagePath { get; }
     public ConfigPropertyViewModel<Alignment?> Alignment { get; }
     public ConfigPropertyViewModel<VerticalAlignment?> VerticalAlignment { get; }
+
+    public ImagePropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+        IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+        ISchedulerProvider schedulerProvider)
+        : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+    {
+        // A newly chosen path is loaded into the image data at once (compressed when asked).
+        ImagePath = CreatePropertyViewModel<string>(CanEditMultipleShapesProperties,
+            shape => shape.ImageBackgroundConfiguration()?.ImagePath,
+            (shape, path) =>
+            {
+                if (shape.ImageBackgroundConfiguration() is not { } configuration)
+                    return;
+                configuration.ImagePath = path;
+                LoadImageData(shape, () => CompressImage);
+            },
+            shouldRefresh: true, propertyName: nameof(ImagePath));
+        Alignment = CreatePropertyViewModel<Alignment?>(CanEditMultipleShapesProperties,
+            shape => shape.ImageBackgroundConfiguration()?.ImageAlignment,
+            (shape, alignment) =>
+            {
+                if (alignment.HasValue && shape.ImageBackgroundConfiguration() is { } configuration)
+                    configuration.ImageAlignment = alignment.Value;
+            },
+            configPropertyChangedName: nameof(IShapeImageBackgroundConfiguration.ImageAlignment), description: nameof(Alignment));
+        VerticalAlignment = CreatePropertyViewModel<VerticalAlignment?>(CanEditMultipleShapesProperties,
+            shape => shape.ImageBackgroundConfiguration()?.ImageVerticalAlignment,
+            (shape, alignment) =>
+            {
+                if (alignment.HasValue && shape.ImageBackgroundConfiguration() is { } configuration)
+                    configuration.ImageVerticalAlignment = alignment.Value;
+            },
+            configPropertyChangedName: nameof(IShapeImageBackgroundConfiguration.ImageVerticalAlignment), description: nameof(VerticalAlignment));
+    }
 
     /// <summary>
     /// On success the stored path is cut to the file name, so a second load finds no file and keeps
