@@ -19,6 +19,8 @@ namespace Pelberia.VideoExpress.App
     using Pelberia.Controls;
     using Pelberia.VideoExpress.App.Controls;
     using Pelberia.VideoExpress.App.Converters;
+    using DataGrid = Avalonia.Controls.DataGrid;
+    using DataGridCell = Avalonia.Controls.DataGridCell;
 
     public partial class AvaloniaApp : Avalonia.Application
     {
