@@ -49,7 +49,10 @@ public abstract class TagsByGamesViewModelBase : ModalViewModelBase<bool>, INavi
 
             var visitor = _customerTagVisitorFactory.CreateTagsGamesCalculationVisitor(
                 allEvents, filteredEvents.Select(e => e.Id.Iid).ToHashSet());
-            CustomerTags.SubTags.DoNow(visitor.Visit);
+            foreach (var tag in CustomerTags.SubTags)
+            {
+                visitor.Visit(tag);
+            }
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Reactive.Linq;
 using ReactiveUI;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using Pelberia.Common;
+using TelvaRia.Model.Extensions;
 using TelvaRia.Model.DataFilters;
 
 namespace TelvaRia.Core.ViewModels.Tags.ExpressionBuilder

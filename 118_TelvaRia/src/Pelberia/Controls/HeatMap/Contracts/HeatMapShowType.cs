@@ -10,5 +10,11 @@ namespace Pelberia.Controls.HeatMap.Contracts
 		ShootingMainZones = 2,
 		ShootingZones = 3,
 		ShootingSubZones = 4,
+
+		// The multigame shot chart's views: the quick view and its 11, 16 and 40 zone layouts.
+		QuickView = 5,
+		ElevenZones = 6,
+		SixteenZones = 7,
+		FortyZones = 8,
 	}
 }

@@ -6,5 +6,10 @@ namespace TelvaRia.Model.HeatMap.Contracts;
 public enum HeatMapZoneItemsState
 {
     ZonesVisible,
-    ObjectsVisible
+    ObjectsVisible,
+
+    /// <summary>Neither zones nor objects are shown.</summary>
+    None,
+
+    Zones = ZonesVisible
 }

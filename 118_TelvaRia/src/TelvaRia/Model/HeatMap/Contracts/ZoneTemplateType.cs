@@ -8,5 +8,10 @@ public enum ZoneTemplateType
     Default,
     NoDetails,
     NoDetailsWithLeagueAverage,
-    DefaultWithLeagueAverage
+    DefaultWithLeagueAverage,
+
+    // The zone labels of the multigame shot chart: field goals made/attempted, attempts, players.
+    FieldGoals,
+    FieldGoalsAttempted,
+    Players
 }
