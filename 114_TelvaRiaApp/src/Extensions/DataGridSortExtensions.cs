@@ -16,11 +16,11 @@ public static class DataGridSortExtensions
     {
         Dictionary<string, string> sortMapping = new();
 
-        IEnumerable<DataGridColumn> sortableColumns = dataGrid.Columns.Where(c => c.GetSortMemberBasePath() != null);
+        IEnumerable<DataGridColumn> sortableColumns = dataGrid.Columns.Where(c => DataGridColumnExtensions.GetSortMemberBasePath(c) != null);
         foreach (DataGridColumn sortableColumn in sortableColumns)
         {
             string? previousSortMemberPath = sortableColumn.SortMemberPath;
-            string sortMemberBasePath = sortableColumn.GetSortMemberBasePath()!;
+            string sortMemberBasePath = DataGridColumnExtensions.GetSortMemberBasePath(sortableColumn)!;
             sortableColumn.SortMemberPath = buildSortMemberPath(sortMemberBasePath);
 
             if (previousSortMemberPath != null)

@@ -30,8 +30,8 @@ public class ExpressionBuilderView : UserControl
         _treeView = this.FindControl<TreeView>(nameof(TreeView));
         // Nested items have their own generators, so these root subscriptions only cover top-level
         // nodes; child levels are hooked in OnItemMaterialized.
-        _treeView.ItemContainerGenerator.Dematerialized += OnItemDematerialized;
-        _treeView.ItemContainerGenerator.Materialized += OnItemMaterialized;
+        _treeView.ContainerClearing += OnItemDematerialized;
+        _treeView.ContainerPrepared += OnItemMaterialized;
         _treeView.FixItemDematerializedBug();
     }
 
@@ -40,32 +40,26 @@ public class ExpressionBuilderView : UserControl
         AvaloniaXamlLoader.Load(this);
     }
 
-    private void OnItemMaterialized(object sender, ItemContainerEventArgs e)
+    private void OnItemMaterialized(object? sender, ContainerPreparedEventArgs e)
     {
-        // Each new container also subscribes to its own generator so deeper levels get the same
+        // Each new container also subscribes to its own containers so deeper levels get the same
         // drag and drop handlers recursively.
-        e.Containers.DoNow(c =>
-        {
-            var item = (TreeViewItem)c.ContainerControl;
-            c.ContainerControl.PointerPressed += OnTreeViewItemPointerPressed;
-            item.ItemContainerGenerator.Dematerialized += OnItemDematerialized;
-            item.ItemContainerGenerator.Materialized += OnItemMaterialized;
-            c.ContainerControl.AddHandler(DragDrop.DropEvent, OnDrop);
-        });
+        var item = (TreeViewItem)e.Container;
+        item.PointerPressed += OnTreeViewItemPointerPressed;
+        item.ContainerClearing += OnItemDematerialized;
+        item.ContainerPrepared += OnItemMaterialized;
+        item.AddHandler(DragDrop.DropEvent, OnDrop);
     }
 
-    private void OnItemDematerialized(object sender, ItemContainerEventArgs e)
+    private void OnItemDematerialized(object? sender, ContainerClearingEventArgs e)
     {
         // Mirrors OnItemMaterialized exactly; every handler added there must be removed here, or
         // recycled containers would fire twice.
-        e.Containers.DoNow(c =>
-        {
-            var item = (TreeViewItem)c.ContainerControl;
-            c.ContainerControl.PointerPressed -= OnTreeViewItemPointerPressed;
-            item.ItemContainerGenerator.Dematerialized -= OnItemDematerialized;
-            item.ItemContainerGenerator.Materialized -= OnItemMaterialized;
-            c.ContainerControl.RemoveHandler(DragDrop.DropEvent, OnDrop);
-        });
+        var item = (TreeViewItem)e.Container;
+        item.PointerPressed -= OnTreeViewItemPointerPressed;
+        item.ContainerClearing -= OnItemDematerialized;
+        item.ContainerPrepared -= OnItemMaterialized;
+        item.RemoveHandler(DragDrop.DropEvent, OnDrop);
     }
 
     private void OnTreeViewItemPointerPressed(object sender, PointerPressedEventArgs e)
