@@ -126,7 +126,7 @@ namespace Pelberia.HeatMap.PivotEx
                             // iteration captures its own variable, so every zone's function refers
                             // to its own zone.
                             hmZone.SetCustomFieldValue("FGAnzf",
-                   new Func<HeatMapZone, object>(zz => zz.AllShots.Where(s => s.iFGAttempt > 0 && hmZone.IsShotNotFilteredExcludeFilters(s, "__ShotFilteredFromZone__")).Count())); // FGA
+                   new Func<HeatMapZone, object>(zz => zz.AllShots.Where(s => s.iFGAttempt > 0 && hmZone.IsShotNotFilteredExcludeFilters(s, new[] { "__ShotFilteredFromZone__" })).Count())); // FGA
                         }
                     }
                     break;
@@ -162,8 +162,8 @@ namespace Pelberia.HeatMap.PivotEx
                             hmZone.SetCustomFieldValue("FGPnzf",
                        new Func<HeatMapZone, object>(zz =>
                        {
-                           int totalNumShots = zz.AllShots.Where(s => s.iFGAttempt > 0 && hmZone.IsShotNotFilteredExcludeFilters(s, "__ShotFilteredFromZone__")).Count();
-                           int totalNumMadeShots = zz.AllShots.Where(s => s.iFGMade > 0 &&s.iFGAttempt>0 && hmZone.IsShotNotFilteredExcludeFilters(s, "__ShotFilteredFromZone__")).Count();
+                           int totalNumShots = zz.AllShots.Where(s => s.iFGAttempt > 0 && hmZone.IsShotNotFilteredExcludeFilters(s, new[] { "__ShotFilteredFromZone__" })).Count();
+                           int totalNumMadeShots = zz.AllShots.Where(s => s.iFGMade > 0 &&s.iFGAttempt>0 && hmZone.IsShotNotFilteredExcludeFilters(s, new[] { "__ShotFilteredFromZone__" })).Count();
                            // This is an integer percentage, truncated, with the multiply done
                            // before the divide. For example, 2 made of 3 attempts gives 200/3 =
                            // 66, where 100*(2/3) would give 0. A zone with no attempts reports 0
