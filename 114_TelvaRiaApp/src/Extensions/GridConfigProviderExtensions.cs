@@ -96,8 +96,8 @@ public static class GridConfigProviderExtensions
         // without a key are left out rather than kept as null gaps.
         string?[] orderedKeys = dataGrid.Columns
             .OrderBy(c => c.DisplayIndex)
-            .Where(c => c.GetKey() != null)
-            .Select(c => c.GetKey())
+            .Where(c => DataGridColumnExtensions.GetKey(c) != null)
+            .Select(c => DataGridColumnExtensions.GetKey(c))
             .ToArray();
 
         gridInfo.SetValue(orderedColumnKeysProperty, orderedKeys);

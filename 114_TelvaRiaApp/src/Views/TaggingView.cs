@@ -60,7 +60,7 @@ namespace TelvaRia.App.Views
 
             _dataGrid = this.FindControl<DataGrid>("DataGrid");
             // The grid must declare a column with key "Expression", since First throws otherwise.
-            var nameColumn = _dataGrid.Columns.First(c => c.GetKey() == "Expression");
+            var nameColumn = _dataGrid.Columns.First(c => DataGridColumnExtensions.GetKey(c) == "Expression");
             _nameColumnSetting = new ValueTuple<DataGridColumn, DataGridLength>(nameColumn, nameColumn.Width);
 
             this.SetupColumnsOrderInfoSync(OrderedColumnKeysProperty, _dataGrid, nameof(OrderedColumnKeys));

@@ -1,45 +1,37 @@
-using Pelberia;
 using Avalonia.Controls;
-using Avalonia.Controls.Generators;
 
 namespace TelvaRia.Controls.Extensions;
 
 public static class TreeViewExtensions
 {
     /// <summary>
-    /// Subscribes to the tree's own generator; each materialized child then gets the same handlers,
+    /// Subscribes to the tree's own containers; each prepared child then gets the same handlers,
     /// so the whole hierarchy is covered as it opens.
     /// </summary>
     public static void FixItemDematerializedBug(this TreeView treeView)
     {
-        treeView.ItemContainerGenerator.Dematerialized += OnItemDematerialized;
-        treeView.ItemContainerGenerator.Materialized += OnItemMaterialized;
+        treeView.ContainerClearing += OnItemDematerialized;
+        treeView.ContainerPrepared += OnItemMaterialized;
     }
 
-    static void OnItemMaterialized(object sender, ItemContainerEventArgs e)
+    static void OnItemMaterialized(object? sender, ContainerPreparedEventArgs e)
     {
-        // Nested items have their own generators, so handlers are attached per container to reach
-        // deeper levels.
-        e.Containers.DoNow(c =>
-        {
-            var treeViewItem = (TreeViewItem) c.ContainerControl;
-            treeViewItem.ItemContainerGenerator.Dematerialized += OnItemDematerialized;
-            treeViewItem.ItemContainerGenerator.Materialized += OnItemMaterialized;
-        });
+        // Nested items prepare their own containers, so handlers are attached per container to
+        // reach deeper levels.
+        var treeViewItem = (TreeViewItem) e.Container;
+        treeViewItem.ContainerClearing += OnItemDematerialized;
+        treeViewItem.ContainerPrepared += OnItemMaterialized;
     }
 
-    static void OnItemDematerialized(object sender, ItemContainerEventArgs e)
+    static void OnItemDematerialized(object? sender, ContainerClearingEventArgs e)
     {
-        // Handlers are detached before clearing Items so a recycled container carries no
+        // Handlers are detached before clearing the items so a recycled container carries no
         // subscriptions into its next use.
-        e.Containers.DoNow(c =>
-        {
-            var treeViewItem = (TreeViewItem) c.ContainerControl;
-            treeViewItem.ItemContainerGenerator.Dematerialized -= OnItemDematerialized;
-            treeViewItem.ItemContainerGenerator.Materialized -= OnItemMaterialized;
+        var treeViewItem = (TreeViewItem) e.Container;
+        treeViewItem.ContainerClearing -= OnItemDematerialized;
+        treeViewItem.ContainerPrepared -= OnItemMaterialized;
 
-            // Clearing Items releases the children of a container that is no longer shown.
-            treeViewItem.Items = null;
-        });
+        // Clearing the items releases the children of a container that is no longer shown.
+        treeViewItem.ItemsSource = null;
     }
 }
