@@ -81,7 +81,7 @@ public static class PdfRenderingServiceExtensions
     /// </summary>
     public static Rect RenderUIStacked(this IPdfRenderingService? renderingService, DrawingContext? dc, IEnumerable<Visual> visuals, bool horizontal, Point startOffset, Vector scale = default, double margin = 0)
     {
-        Size accSize = Size.Empty;
+        Size accSize = default;
         Point currentOffset = startOffset;
         foreach (Visual visual in visuals)
         {

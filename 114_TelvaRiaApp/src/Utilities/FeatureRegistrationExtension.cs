@@ -11,6 +11,7 @@ using TelvaRia.Core.ViewModels.Leaderboards;
 using TelvaRia.Core.ViewModels.Printing;
 using TelvaRia.Core.ViewModels.Printing.Multigame;
 using Pelberia.Pdf;
+using Splat;
 
 namespace TelvaRia.App.Utilities
 {
@@ -27,11 +28,10 @@ namespace TelvaRia.App.Utilities
         public static AppContainer RegisterPdfComponents(this AppContainer container) {
             PdfPlatform.Register();
 
-            // The PDF factory and asset loader come from the Avalonia locator when the service is
-            // resolved, which is after PdfPlatform.Register.
+            // The PDF factory comes from the Splat locator when the service is resolved, which is
+            // after PdfPlatform.Register.
             container
-                .RegisterService(_ => AvaloniaLocator.Current.GetService<IPdfFactory>())
-                .RegisterService(_ => AvaloniaLocator.Current.GetService<IAssetLoader>())
+                .RegisterService(_ => Locator.Current.GetService<IPdfFactory>())
                 .RegisterService<IPdfRenderingService, PdfRenderingService>()
                 .RegisterService<IPdfDocumentBuilder, PdfDocumentBuilder>()
                 .RegisterService<IMultigamePdfDocumentBuilder, MultigamePdfDocumentBuilder>()

@@ -50,7 +50,7 @@ public class PdfDocumentBuilder : IPdfDocumentBuilder, IDisposable
         // Falls back to the settings given at construction when none are passed.
         settings = settings ?? _settings;
         using var drawingContextImpl = _document.AddPage(settings.PageSize);
-        using var drawingContext = new DrawingContext(drawingContextImpl);
+        var drawingContext = drawingContextImpl.DrawingContext;
 
         foreach (var r in renderablePage.RenderableItems)
         {
@@ -67,7 +67,7 @@ public class PdfDocumentBuilder : IPdfDocumentBuilder, IDisposable
     {
         settings = settings ?? _settings;
         using var drawingContextImpl = _document.AddPage(settings.PageSize);
-        var drawingContext = new DrawingContext(drawingContextImpl);
+        var drawingContext = drawingContextImpl.DrawingContext;
         _renderingService.Render(pageContent, drawingContext);
         
         return this;
