@@ -5,5 +5,11 @@ public enum AppViewMode
     Default,
     FullScreen,
     TheaterWindowed,
-    TheaterFullScreen
+    TheaterFullScreen,
+    FullScreenWithSourceEditControls,
+    TheaterWide,
+    // the names the view models use for the modes above
+    Standard = Default,
+    Theater = TheaterWindowed,
+    FullScreenTheater = TheaterFullScreen
 }

@@ -177,7 +177,7 @@ namespace Pelberia.Editor.Services.Security
             UserIdRef = new DocumentRef { Id = user.Id, Iid = user.Iid };
             Team = user.Team;
             TeamId = user.Team?.Id;
-            UserName = user.Email;
+            UserName = user.Username;
             First = user.First;
             Last = user.Last;
             FullName = user.First + " " + user.Last;
