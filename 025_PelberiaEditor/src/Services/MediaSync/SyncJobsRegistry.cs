@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Client.Media;
@@ -95,7 +96,7 @@ public sealed class SyncJobsRegistry : Infrastructure.Interfaces.ISyncJobsRegist
 
     try
     {
-      job = _syncJobFactory.Create<ISyncableContent>(request.Content, id: Guid.NewGuid());
+      job = _syncJobFactory.Create<ISyncableContent>(request.Content, jobId: Guid.NewGuid());
     }
     catch (Exception ex)
     {
