@@ -244,7 +244,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
             return;
         }
 
-        animationEvent.Type = StoryboardEvent.EventType.Complete;
+        animationEvent.Type = StoryboardEvent.EventType.End;
         animatedControl.RegisterStoryboardEvent(animationEvent);
     }
 

@@ -156,14 +156,14 @@ public class InteractiveCanvasView(
                         "Unsupported change reason");
             }
 
-            // Removed animatable shapes still get their storyboard registered as an Animation
-            // event, so any exit animation can play after the shape leaves the list.
+            // Removed animatable shapes get their storyboard registered as an End event, so it
+            // stops ticking once the shape leaves the list.
             shapesRemoved.OfType<IAnimatableShape>().ToList().ForEach(animShape =>
             {
                 var storyboardEvent = animShape.GetStoryboard();
                 if (storyboardEvent != null)
                 {
-                    storyboardEvent.Type = StoryboardEvent.EventType.Animation;
+                    storyboardEvent.Type = StoryboardEvent.EventType.End;
                     RegisterStoryboardEvent(storyboardEvent);
                 }
             });
@@ -224,7 +224,7 @@ public class InteractiveCanvasView(
             {
                 canvas.ClipRect(
                     new SKRect(0, 0,
-                        info.Width, info.Height), clipOperation: SKClipOperation.Intersect, doAntialias: false);
+                        info.Width, info.Height), operation: SKClipOperation.Intersect, antialias: false);
                 canvas.Translate((float)(scrollXValue * -1), (float)(scrollYValue * -1));
             }
 

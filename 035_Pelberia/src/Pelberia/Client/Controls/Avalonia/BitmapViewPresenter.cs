@@ -37,6 +37,8 @@ using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Skia.Interfaces;
 using Key = Pelberia.Client.Skia.Services.Key;
 using MouseButton = Pelberia.Client.Skia.Interfaces.MouseButton;
+using VerticalAlignment = Avalonia.Layout.VerticalAlignment;
+using Avalonia.Skia;
 
 namespace Pelberia.Client.Controls.Avalonia;
 
@@ -100,11 +102,11 @@ public class BitmapViewPresenter : SKElementCustom, INativeHost
     }
 
     /// <summary>
-    /// This presenter renders only the WorkingSet layer.
+    /// This presenter renders only the Background layer, the one views draw on by default.
     /// </summary>
     protected override IEnumerable<RenderLayerType> GetSupportedLayerTypes()
     {
-        yield return RenderLayerType.WorkingSet;
+        yield return RenderLayerType.Background;
     }
 
     public virtual void View_Invalidated(RenderLayerType layerType)
@@ -322,7 +324,7 @@ public class BitmapViewPresenter : SKElementCustom, INativeHost
         }
 
         var mouseEventData = ToMouseEventData(e);
-        var isAlternateRightClick = e.KeyModifiers.IsAlternateRightClick(e.InitialPressMouseButton == global::Avalonia.Input.MouseButton.Left);
+        var isAlternateRightClick = e.KeyModifiers.ToModifiers().IsAlternateRightClick(e.InitialPressMouseButton == global::Avalonia.Input.MouseButton.Left);
 
         // Menus open only for clicks, not drags. A right click or the alternate right-click
         // gesture is tried first, and the left-click menu is tried only if no menu opened from
