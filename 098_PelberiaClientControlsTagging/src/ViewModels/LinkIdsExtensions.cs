@@ -45,6 +45,18 @@ public static class LinkIdsExtensions
             configuration.ExclusiveLinkIds = Remove(configuration.ExclusiveLinkIds, id);
     }
 
+    public static void AddIdToExclusiveLinks(this IExclusiveLinkableShapeConfiguration? configuration, string[]? ids)
+    {
+        foreach (var id in ids ?? [])
+            configuration.AddIdToExclusiveLinks(id);
+    }
+
+    public static void RemoveIdFromExclusiveLinks(this IExclusiveLinkableShapeConfiguration? configuration, string[]? ids)
+    {
+        foreach (var id in ids ?? [])
+            configuration.RemoveIdFromExclusiveLinks(id);
+    }
+
     private static string[] Add(string[]? ids, string id) =>
         ids?.Contains(id) == true ? ids : [.. ids ?? [], id];
 

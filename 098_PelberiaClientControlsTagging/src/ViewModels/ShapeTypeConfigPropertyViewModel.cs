@@ -32,7 +32,7 @@ public class ShapeTypeConfigPropertyViewModel : ConfigPropertyViewModel<ShapeTyp
         ISchedulerProvider schedulerProvider,
         Action<IShape> updateShapeConfigByCanvas,
         string description = null)
-        : base(historyActionsRecorder, schedulerProvider, selectedShapesObservable, newShapeTypeObservable, description)
+        : base(historyActionsRecorder, schedulerProvider, selectedShapesObservable, newShapeTypeObservable, null, null, null, description: description)
     {
         _allShapes = allShapes;
         _shapeFactory = shapeFactory;

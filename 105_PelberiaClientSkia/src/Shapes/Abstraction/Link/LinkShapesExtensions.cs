@@ -33,6 +33,15 @@ public static class LinkShapesExtensions
         return shapes.LinksBetween(configuration.LinkType, toId, fromId).Where(l => l != newLink).ToList();
     }
 
+    /// <summary>
+    /// The links of any type that join the two shapes, either way round.
+    /// </summary>
+    public static IEnumerable<ILinkShape> TryGetLinksBetweenShapes(this IEnumerable<IShape> shapes, string fromId, string toId) =>
+        shapes.OfType<ILinkShape>().Where(l =>
+            l.LinkConfiguration() is { } c
+            && ((c.FromShape?.Id.ToString() == fromId && c.ToShape?.Id.ToString() == toId)
+                || (c.FromShape?.Id.ToString() == toId && c.ToShape?.Id.ToString() == fromId)));
+
     private static IEnumerable<ILinkShape> LinksBetween(this IEnumerable<IShape> shapes, LinkType linkType, string fromId, string toId) =>
         shapes.OfType<ILinkShape>().Where(l =>
             l.LinkConfiguration() is { } c
