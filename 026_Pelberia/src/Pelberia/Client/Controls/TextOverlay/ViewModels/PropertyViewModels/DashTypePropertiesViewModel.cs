@@ -4,7 +4,6 @@ using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
-using Pelberia.Client.Skia.ViewModels.Shapes.Interactions;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
 {
