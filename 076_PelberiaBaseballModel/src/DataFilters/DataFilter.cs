@@ -320,6 +320,16 @@ public class DataFilter : CompositeDataFilter
 
     public IReadOnlyList<MultiplePlayersFilter> MultiplePlayersFilters => _multiplePlayersFilters;
 
+    /// <summary>The copy kept by a reset of all filters while a main player was set; null otherwise.</summary>
+    public DataFilter? PendingResetDuplicateFilter { get; set; }
+
+    /// <summary>The players filter of one player type, or null when there is none.</summary>
+    public MultiplePlayersFilter? GetMultiplePlayersFilterByType(PlayerFilterType playerType)
+        => _multiplePlayersFilters.FirstOrDefault(f => f.PlayerType == playerType);
+
+    /// <summary>Updates the facet state of one child filter over the loaded pitches.</summary>
+    public void UpdateState(IDataFilter filter) => filter.UpdateState(Pitches.Source);
+
     /// <summary>Adds a players filter under the next key and makes it one of the child filters.</summary>
     public MultiplePlayersFilter AddMultiplePlayersFilter()
     {

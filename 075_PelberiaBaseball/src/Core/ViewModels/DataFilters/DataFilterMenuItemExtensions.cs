@@ -10,11 +10,11 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         public static PlayerFilterType GetPlayerFilterType(this DataFilterMenuItem menuItem) =>
             menuItem switch
             {
-                DataFilterMenuItem.Batters => PlayerFilterType.Batters,
-                DataFilterMenuItem.BaseRunners => PlayerFilterType.BaseRunners,
-                DataFilterMenuItem.Pitchers => PlayerFilterType.Pitchers,
-                DataFilterMenuItem.Fielders => PlayerFilterType.Fielders,
-                DataFilterMenuItem.Catchers => PlayerFilterType.Catchers,
+                DataFilterMenuItem.Batters => PlayerFilterType.Batter,
+                DataFilterMenuItem.BaseRunners => PlayerFilterType.Baserunner,
+                DataFilterMenuItem.Pitchers => PlayerFilterType.Pitcher,
+                DataFilterMenuItem.Fielders => PlayerFilterType.Fielder,
+                DataFilterMenuItem.Catchers => PlayerFilterType.Catcher,
                 _ => PlayerFilterType.None
             };
 
@@ -35,11 +35,11 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         public static DataFilterMenuItem GetMenuItem(this PlayerFilterType playerFilterType) =>
             playerFilterType switch
             {
-                PlayerFilterType.BaseRunners => DataFilterMenuItem.BaseRunners,
-                PlayerFilterType.Batters => DataFilterMenuItem.Batters,
-                PlayerFilterType.Fielders => DataFilterMenuItem.Fielders,
-                PlayerFilterType.Pitchers => DataFilterMenuItem.Pitchers,
-                PlayerFilterType.Catchers => DataFilterMenuItem.Catchers,
+                PlayerFilterType.Baserunner => DataFilterMenuItem.BaseRunners,
+                PlayerFilterType.Batter => DataFilterMenuItem.Batters,
+                PlayerFilterType.Fielder => DataFilterMenuItem.Fielders,
+                PlayerFilterType.Pitcher => DataFilterMenuItem.Pitchers,
+                PlayerFilterType.Catcher => DataFilterMenuItem.Catchers,
                 _ => DataFilterMenuItem.None
             };
     }

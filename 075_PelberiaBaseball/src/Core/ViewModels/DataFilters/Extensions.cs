@@ -126,7 +126,7 @@ public static class Extensions
          PlayerFilterType.Pitcher    => Master.Pitcher,
          PlayerFilterType.Batter     => Master.Batter,
          PlayerFilterType.Fielder    => Master.Fielder,
-         PlayerFilterType.BaseRunner => Master.BaseRunner,
+         PlayerFilterType.Baserunner => Master.BaseRunner,
          PlayerFilterType.Catcher    => Master.Catcher,
          _                           => string.Empty
       };
