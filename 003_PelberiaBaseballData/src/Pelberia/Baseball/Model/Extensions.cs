@@ -105,33 +105,6 @@ namespace Pelberia.Baseball.Model
         /// <param name="value">The value.</param>
         /// <returns></returns>
         public static LanvaLix.Baseball.Consolidated.Source.Datasource ToDataContractDatasource(this DataSourceType value)
-        {
-            // The same mapping as ToSynergyClientConsolidated.
-            switch (value)
-            {
-                case DataSourceType.Pelberia:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia;
-                case DataSourceType.MLB:
-                case DataSourceType.Mlb:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Mlbam;
-                case DataSourceType.TrackMan:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Trackman;
-                case DataSourceType.HawkEye:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.HawkEye;
-                case DataSourceType.Chart643:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Charts643;
-                case DataSourceType.PelberiaPitchCharts:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchCharts;
-                case DataSourceType.PelberiaPitchChartsHome:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsHome;
-                case DataSourceType.PelberiaPitchChartsAway:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsAway;
-                case DataSourceType.Consolidated:
-                    return LanvaLix.Baseball.Consolidated.Source.Datasource.Master;
-
-                default:
-                    throw new NotSupportedException<DataSourceType>(value);
-            }
-        }
+            => value.ToSynergyClientConsolidated();
     }
 }
