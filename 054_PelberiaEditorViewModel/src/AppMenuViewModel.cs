@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Pelberia.Client.Security.Authentication;
 using Pelberia.Client.Skia.Services;
@@ -15,6 +16,9 @@ using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.Services.Security;
+using Pelberia.Data;
+using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;

@@ -62,7 +62,7 @@ namespace Pelberia.Editor.ViewModel.Extensions
         /// </summary>
         /// <param name="categoryTags">Tags already filtered for one category (see <see cref="GetTagsForCategoryColumn"/>), including EventTag items from ListTagHierarchies.</param>
         /// <param name="tagsInfoProvider">Optional; used when the collection contains tags from "Sport", "Points", or "Periods" hierarchies.</param>
-        public static string FormatCategoryColumnDisplay(IEnumerable<EventTag> categoryTags, ITagsInfoProvider tagsInfoProvider)
+        public static string FormatCategoryColumnDisplay(this IEnumerable<EventTag> categoryTags, ITagsInfoProvider tagsInfoProvider)
         {
             // Categorized tags show their leaf name only: "Fruits > Apples" shows "Apples". Tags
             // with empty text are dropped.

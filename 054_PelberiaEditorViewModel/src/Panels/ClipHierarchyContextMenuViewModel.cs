@@ -9,6 +9,7 @@ using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Skia.Services;
+using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm;

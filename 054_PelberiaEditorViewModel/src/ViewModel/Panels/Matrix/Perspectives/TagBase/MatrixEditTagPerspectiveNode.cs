@@ -1,3 +1,4 @@
+using static Pelberia.Client.Controls.Timeline.Style;
 using Pelberia.Editor.ViewModel.Matrix;
 using LanvaLix.Tagging;
 using System.Globalization;

@@ -1,3 +1,4 @@
+using static Pelberia.Client.Controls.Timeline.Style;
 using System.Collections.Generic;
 using System.Linq;
 using LanvaLix.Tagging;
