@@ -24,6 +24,10 @@ namespace LanvaLix.Editor
         Pending = 65536,
         Active = 131072,        // query value only: matches Confirmed and Pending edits
         MyMagicClips = 262144,
-        MyMagicClips_Edit = 524288
+        MyMagicClips_Edit = 524288,
+        Clip = 1048576,
+        Report = 2097152,
+        Story = 4194304,
+        Xml = 8388608
     }
 }

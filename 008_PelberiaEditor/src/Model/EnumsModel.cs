@@ -41,7 +41,9 @@ public enum MediaContentType
     Vod,
     VooplayCompatibleVideo,
     VooplayStream,
-    Website
+    Website,
+    Shot,
+    AssetMediaSync
 }
 
 public enum StreamPlaybackMode

@@ -29,7 +29,7 @@ namespace Pelberia.Editor.ViewModel.Extensions
             // && binds tighter than ||, so team source edits always match, while live source edits
             // match only during a live game.
             if (edit.Data.EditType == EditType.TeamSourceEdit || 
-                edit.Data.EditType == EditType.LiveSourceEdit && edit.GetIsLiveGame())
+                edit.Data.EditType == EditType.PelberiaSourceEdit && edit.GetIsLiveGame())
             {
                 return "TimelineSynergy";
             }

@@ -48,7 +48,7 @@ public static class LiveCaptureToolbarFactory
 
         // Game edits get no live preview, though they still get a capture view model, which
         // disables itself for non-clip/report types.
-        ILivePreviewControlViewModel preview = edit.Data.EditType != EditType.Game
+        ILivePreviewControlViewModel preview = edit.Data.EditType != EditType.FullGameEditType
             ? container.CreateInstance<EditLivePreviewControlViewModel>(edit.Clone(), playlistType, descriptor)
             : new NoLivePreviewControlViewModel();
         preview.DisposeWith(subscriptions);

@@ -111,7 +111,7 @@ namespace Pelberia.Editor.ViewModel.Media
 
         public virtual async Task Pause()
         {
-            if (CurrentState != MediaState.Pause)
+            if (CurrentState != MediaState.Paused)
             {
                 // a player that is already paused keeps its stateful pause sources
                 ResetStatefulPause();
@@ -180,7 +180,7 @@ namespace Pelberia.Editor.ViewModel.Media
         /// </summary>
         public void EnterInducedPlay()
         {
-            _inducedPlay = _inducedPlay || CurrentState != MediaState.Play;
+            _inducedPlay = _inducedPlay || CurrentState != MediaState.Playing;
             _ = PlayModel();
         }
 
@@ -218,9 +218,9 @@ namespace Pelberia.Editor.ViewModel.Media
         {
             switch (RequestedState)
             {
-                case MediaState.Play:
+                case MediaState.Playing:
                     return true;
-                case MediaState.Pause:
+                case MediaState.Paused:
                     return false;
                 default:
                     return Current?.SeekMode?.RequestPlay ?? false;
@@ -232,7 +232,7 @@ namespace Pelberia.Editor.ViewModel.Media
         /// </summary>
         public bool IsStatefulPause()
         {
-            return CurrentState != MediaState.Play && _statefulPauseStack.Any();
+            return CurrentState != MediaState.Playing && _statefulPauseStack.Any();
         }
 
         /// <summary>

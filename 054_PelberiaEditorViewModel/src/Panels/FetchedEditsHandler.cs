@@ -37,7 +37,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// user.
         /// </summary>
         private static bool IsNewReceivedCustomEdit(CustomerEditState editState) => 
-            editState.Data.EditType == LanvaLix.Editor.EditType.CustomerEdit  &&
+            editState.Data.EditType == LanvaLix.Editor.EditType.CustomEdit  &&
                    editState.Data.IsNewSentToUser;
 
         /// <summary>

@@ -41,7 +41,7 @@ public partial class SegmentStreamMediaPlaybackSource : StreamMediaPlaybackSourc
 			{
 				return MediaContentType.SegmentMedia;
 			}
-			return MediaContentType.LiveVideo;
+			return MediaContentType.Livestream;
 		}
 	}
 

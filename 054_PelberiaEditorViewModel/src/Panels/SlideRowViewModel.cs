@@ -41,7 +41,7 @@ namespace Pelberia.Editor.ViewModel.Panels
       {
         if (HasImage)
         {
-          return MediaContentType.Preview;
+          return MediaContentType.ImageSlide;
         }
         return MediaContentType.None;
       }

@@ -41,7 +41,7 @@ namespace Pelberia.Editor.ViewModel.Panels
     {
       get
       {
-        return MediaContentType.Stream;
+        return MediaContentType.StreamClip;
       }
     }
 

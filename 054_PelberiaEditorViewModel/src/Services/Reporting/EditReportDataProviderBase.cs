@@ -198,7 +198,7 @@ public abstract class EditReportDataProviderBase : IReportDataProvider<PrintEdit
         if (edits.Length == 1)
             return edits[0].Title ?? "";
 
-        return $"{edits.Length} {(edits[0].EditType == EditType.Edit ? "Edits" : "Timelines")}";
+        return $"{edits.Length} {(edits[0].EditType == EditType.CustomEdit ? "Edits" : "Timelines")}";
     }
 
     /// <summary>

@@ -54,7 +54,7 @@ namespace Pelberia.Editor.ViewModel.Services.Reporting
                 {
                     // With several edits the title is the count plus "Edits" or "Timelines", taken
                     // from the type of the first edit only.
-                    fileName = $"{printArgs.Edits.Count()} {(printArgs.Edits.First().Edit.EditType == EditType.Standard ? "Edits" : "Timelines")}";
+                    fileName = $"{printArgs.Edits.Count()} {(printArgs.Edits.First().Edit.EditType == EditType.CustomEdit ? "Edits" : "Timelines")}";
                 }
             }
 

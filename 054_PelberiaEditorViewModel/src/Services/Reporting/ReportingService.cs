@@ -1,3 +1,4 @@
+using Pelberia.Client.Reporting.ViewModels;
 using Pelberia.Client;
 using Pelberia.Client.Reporting;
 using Pelberia.Client.Reporting.Generating;

@@ -1,3 +1,4 @@
+using QuestPDF.Fluent;
 using QuestPDF.Infrastructure;
 using SkiaSharp;
 using Pelberia.Client.Reporting.Generating;

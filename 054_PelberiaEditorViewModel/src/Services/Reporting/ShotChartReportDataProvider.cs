@@ -73,10 +73,10 @@ public class ShotChartReportDataProvider : IReportDataProvider<PrintCustomDrawin
         if (!isComposite && drawings.Count > 1)
         {
             composer = new SequentialCustomDrawingComposer(
-                pictures: drawings.Select(x => (x.Title, x.Picture)).ToArray(),
-                category: ShotChartLabel,
+                drawings: drawings.Select(x => (x.Title, x.Picture)).ToArray(),
+                reportMiniTitle: ShotChartLabel,
                 fileName: fileName,
-                description: string.Empty)
+                upperLeftHeader: string.Empty)
             {
                 Title = title
             };

@@ -1,3 +1,4 @@
+using Pelberia.Client.Reporting.ViewModels;
 using System;
 using System.Linq;
 using System.Reactive.Linq;

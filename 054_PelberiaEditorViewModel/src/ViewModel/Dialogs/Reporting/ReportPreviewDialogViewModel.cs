@@ -1,3 +1,4 @@
+using Pelberia.Client.Reporting.ViewModels;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 
