@@ -1,3 +1,4 @@
+using ReactiveUI;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Services;

@@ -25,6 +25,9 @@ namespace Pelberia.Editor.ViewModel
     public class LocalCaptureStartViewModel : DialogViewModel, IWaitingDialog
 
     {
+        private Serilog.ILogger _logger;
+        private Serilog.ILogger Logger => _logger ??= Serilog.Log.ForContext(GetType());
+
 
         private readonly IEncodingStartMonitor _localCaptureStartMonitor;
 

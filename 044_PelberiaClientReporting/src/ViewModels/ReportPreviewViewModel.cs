@@ -57,7 +57,7 @@ public class ReportPreviewViewModel : ReactiveObject, IDisposable
 
     public IReadOnlyList<PaperLayout> LayoutTypes { get; }
 
-    public string? Description => ReportComposer?.Title;
+    public string? Description { get; set; }
 
     public bool IsBusy
     {

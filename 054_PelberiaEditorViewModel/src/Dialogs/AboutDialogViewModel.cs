@@ -27,7 +27,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         /// Appends the runtime architecture in parentheses only when it is non-empty, e.g. "2.1"
         /// with "x64" gives "2.1 (x64)".
         /// </summary>
-        public string Version => new StringBuilder(Constants.Application.Version)
+        public string Version => new StringBuilder(global::Pelberia.Editor.Model.Constants.Application.Version)
             .IfNotEmpty(_application.SystemInfo.RuntimeArchitectureInformation, (sb, arch) => sb.Append($" ({arch})"))
             .ToString();
 

@@ -3,7 +3,6 @@ using ReactiveUI.SourceGenerators;
 using ReactiveUI.Validation.Extensions;
 using ReactiveUI.Validation.States;
 using Serilog;
-using Splat.Builder;
 using Pelberia.Client;
 using Pelberia.Client.Controls;
 using Pelberia.Editor.Infrastructure;

@@ -21,6 +21,9 @@ namespace Pelberia.Editor.ViewModel.Dialogs;
 
 public class GameSelectionViewModel : DialogViewModel
 {
+    private Serilog.ILogger _logger;
+    private Serilog.ILogger Logger => _logger ??= Serilog.Log.ForContext(GetType());
+
     private readonly IDataProvider _dataProvider;
     
     private readonly ReadOnlyObservableCollection<Team> _teamsDataSource;

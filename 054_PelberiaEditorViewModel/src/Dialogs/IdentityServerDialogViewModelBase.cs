@@ -175,7 +175,7 @@ public abstract class IdentityServerDialogViewModelBase : DialogViewModel, IBrow
    private void OnShutdownApplicationCommand()
    {
       // forceQuit is false, so the application's normal shutdown path is used.
-      _app.Quit(forceQuit: false);
+      _app.Quit(immediately: false);
    }
 
    private void OnShowErrorCommand(string error)

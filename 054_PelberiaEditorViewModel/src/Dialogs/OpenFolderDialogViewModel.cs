@@ -6,7 +6,6 @@ using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Brokers;
-using MessageBoxButton = Pelberia.Controls.Services.MessageBoxButton;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -72,8 +72,8 @@ namespace Pelberia.Editor.ViewModel.Dialogs
       // Each collection change re-projects the whole shared list, so AllLabels always reflects the
       // current set rather than the delta.
       var labelsChanged = Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
-        h => _teamMemberLabelsViewModel.Labels.CollectionChanged += h,
-        h => _teamMemberLabelsViewModel.Labels.CollectionChanged -= h).Select(_ => _teamMemberLabelsViewModel.Labels.Select(vm => vm.Model));
+        h => ((INotifyCollectionChanged)_teamMemberLabelsViewModel.Labels).CollectionChanged += h,
+        h => ((INotifyCollectionChanged)_teamMemberLabelsViewModel.Labels).CollectionChanged -= h).Select(_ => _teamMemberLabelsViewModel.Labels.Select(vm => vm.Model));
 
       // Concat with an initial Return gives AllLabels a value immediately; without it the menu
       // would stay disabled until the first collection change.

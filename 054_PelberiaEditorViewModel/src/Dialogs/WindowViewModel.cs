@@ -14,7 +14,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
     /// </summary>
     public abstract class WindowViewModel : DialogViewModel
     {
-        public static readonly string PersistencePrefix = Constants.Storage.ConfigurationWindowsPosition;
+        public static readonly string PersistencePrefix = global::Pelberia.Editor.Model.Constants.Storage.ConfigurationWindowsPosition;
 
         public int MinHeight { get; set; }
         public int MinWidth { get; set; }

@@ -13,7 +13,7 @@ public class AssetInfoViewModel : ReactiveObject, IAssetLookup, IEquatable<IAsse
     private static readonly string Invalid = "[Invalid]";
 
     /// <summary>Production ctor from an Asset model</summary>
-    public AssetInfoViewModel(Asset assetModel, string availability = "")
+    public AssetInfoViewModel(LanvaLix.Assets.Asset assetModel, string availability = "")
     {
         AssetID = assetModel.AssetId;
         Creator = assetModel.User?.Username;

@@ -29,6 +29,14 @@ using ReactiveUI;
 namespace Pelberia.Editor.ViewModel.Media;
 
 public class EditLivePreviewControlViewModel : ReactiveObject, ILivePreviewControlViewModel, IDisposable {
+  private void RaisePropertyChanged(params string[] propertyNames)
+  {
+    foreach (var propertyName in propertyNames)
+    {
+      this.RaisePropertyChanged(propertyName);
+    }
+  }
+
   #region Fields
 
   private readonly IEventManager _eventsManager;

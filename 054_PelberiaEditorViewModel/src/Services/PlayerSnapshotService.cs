@@ -58,7 +58,7 @@ public sealed class PlayerSnapshotService : IDisposable
         {
             switch (target)
             {
-                case SnapshotTarget.ClipboardImage:
+                case SnapshotTarget.Clipboard:
                     SaveToClipboard(data);
                     break;
 
@@ -119,14 +119,14 @@ public sealed class PlayerSnapshotService : IDisposable
     private string GetDefaultFolder()
     {
         // A stored folder that no longer exists falls back to the user's Pictures folder.
-        return _settings.TryGetValue<string>(Constants.Storage.ConfigurationSnapshotFolder, out var folder) && _fileSystemHelper.DirectoryExists(folder)
+        return _settings.TryGetValue<string>(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationSnapshotFolder, out var folder) && _fileSystemHelper.DirectoryExists(folder)
            ? folder
            : _storageLocator.GetMyPictures();
     }
 
     private void SetDefaultFolder(string folder)
     {
-        _settings.Set(Constants.Storage.ConfigurationSnapshotFolder, folder);
+        _settings.Set(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationSnapshotFolder, folder);
     }
 
     public void Dispose()

@@ -216,7 +216,7 @@ public class ReportingService : ServiceBase, IReportingService
 
     private void TryGetDefaultPaperProperties(ReportPreviewViewModel reportPreviewViewModel)
     {
-        if (_settings.TryGetValue(Constants.Storage.ConfigurationDefaultPrintPaperSize, out string storedPaperSize))
+        if (_settings.TryGetValue(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultPrintPaperSize, out string storedPaperSize))
         {
             // A stored paper name that the preview no longer offers is ignored, and the preview
             // keeps its own default.
@@ -227,7 +227,7 @@ public class ReportingService : ServiceBase, IReportingService
             }
         }
 
-        if (_settings.TryGetValue(Constants.Storage.ConfigurationDefaultPrintPaperLayout, out PaperLayout paperLayout))
+        if (_settings.TryGetValue(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultPrintPaperLayout, out PaperLayout paperLayout))
         {
             reportPreviewViewModel.SelectedPaperLayout = paperLayout;
         }
@@ -237,14 +237,14 @@ public class ReportingService : ServiceBase, IReportingService
     {
         // This assumes a paper size is selected when saving; a null selection would throw inside
         // the progress stage.
-        _settings.Set(Constants.Storage.ConfigurationDefaultPrintPaperSize, reportPreviewViewModel.SelectedPaperSize!.Name);
-        _settings.Set(Constants.Storage.ConfigurationDefaultPrintPaperLayout, reportPreviewViewModel.SelectedPaperLayout);
+        _settings.Set(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultPrintPaperSize, reportPreviewViewModel.SelectedPaperSize!.Name);
+        _settings.Set(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultPrintPaperLayout, reportPreviewViewModel.SelectedPaperLayout);
     }
 
     private string GetDefaultFolder()
     {
         // A remembered folder that has since been deleted falls back to My Documents.
-        if (_settings.TryGetValue(Constants.Storage.ConfigurationDefaultPrintFolder, out string folder) && Directory.Exists(folder))
+        if (_settings.TryGetValue(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultPrintFolder, out string folder) && Directory.Exists(folder))
         {
             return folder;
         }
@@ -253,6 +253,6 @@ public class ReportingService : ServiceBase, IReportingService
 
     private void SaveDefaultFolder(string folder)
     {
-        _settings.Set(Constants.Storage.ConfigurationDefaultPrintFolder, folder);
+        _settings.Set(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultPrintFolder, folder);
     }
 }

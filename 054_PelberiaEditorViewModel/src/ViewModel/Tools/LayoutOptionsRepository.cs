@@ -17,7 +17,7 @@ public class LayoutOptionsRepository : ILayoutOptionsRepository
   /// </summary>
   private Serilog.ILogger Logger => _logger ?? (_logger = Serilog.Log.ForContext(GetType()));
 
-  private static readonly string PersistenceKey = Constants.Storage.ConfigurationLayout;
+  private static readonly string PersistenceKey = global::Pelberia.Editor.Model.Constants.Storage.ConfigurationLayout;
 
   public LayoutOptionsRepository(ISettings settings)
   {
