@@ -18,6 +18,8 @@ using DynamicData.Binding;
 using Pelberia.Controls;
 using DataGrid = Avalonia.Controls.DataGrid;
 using DataGridCell = Avalonia.Controls.DataGridCell;
+using DataGridRow = Avalonia.Controls.DataGridRow;
+using DataGridColumn = Avalonia.Controls.DataGridColumn;
 using Pelberia.Controls.ViewModels;
 
 

@@ -14,6 +14,7 @@ using Pelberia.Client;
 using Pelberia.Controls;
 using DataGrid = Avalonia.Controls.DataGrid;
 using DataGridCell = Avalonia.Controls.DataGridCell;
+using DataGridColumn = Avalonia.Controls.DataGridColumn;
 using Pelberia.Controls.ViewModels;
 using Pelberia.Themes.Avalonia.Extensions;
 using ReactiveUI;

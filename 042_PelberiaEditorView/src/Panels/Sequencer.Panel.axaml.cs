@@ -15,6 +15,7 @@ using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.View.Utilities;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Themes.Avalonia.Controls;
+using ScrollEventArgs = Avalonia.Controls.Primitives.ScrollEventArgs;
 
 namespace Pelberia.Editor.View.Panels
 {

@@ -1,5 +1,6 @@
 using Avalonia.Layout;
 using Avalonia.Media;
+using Pelberia.Themes.Avalonia.ValueConverters;
 
 namespace Pelberia.Editor.View.ValueConverters
 {

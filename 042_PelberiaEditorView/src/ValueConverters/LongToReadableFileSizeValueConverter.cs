@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using Pelberia.Editor.Infrastructure.Utilities;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using DynamicData.Kernel;
 
 namespace Pelberia.Editor.View.ValueConverters;

@@ -1,6 +1,6 @@
 using Pelberia.Client;
 using Pelberia.Editor.Infrastructure.Interfaces;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.View.Converters;
 using System;
 using System.Globalization;

@@ -11,7 +11,7 @@ namespace Pelberia.Editor.Avalonia.Views
         /// <summary>
         /// Tree view font size is switched between zero and one by a bool.
         /// </summary>
-        private static readonly BoolToValueConverter<double> TreeViewFontSizeConverter = new()
+        private static readonly ThemeConverters.BoolToValueConverter<double> TreeViewFontSizeConverter = new()
         {
             FalseValue = 0.0,
             TrueValue = 1.0

@@ -10,6 +10,7 @@ using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Themes;
 using Pelberia.Themes.Avalonia.Controls;
+using WindowBase = Pelberia.Editor.View.Dialogs.WindowBase;
 
 namespace Pelberia.Editor.Avalonia.Views
 {
