@@ -210,4 +210,11 @@ public static class AvaloniaExtensions
             }
         }
     }
+
+    /// <summary>
+    /// True when all four sides are equal within double precision.
+    /// </summary>
+    public static bool NearEquals(this Thickness left, Thickness right) =>
+        left.Left.NearEquals(right.Left) && left.Top.NearEquals(right.Top) &&
+        left.Right.NearEquals(right.Right) && left.Bottom.NearEquals(right.Bottom);
 }

@@ -14,7 +14,7 @@ namespace Pelberia.Editor.View.Behaviors {
             }
 
             // Window mode and fullscreen navigation both keep the pane shown.
-            if (args.NewViewMode == AppViewMode.Window || PlayerPlacement.IsFullScreenNavigation) {
+            if (args.NewViewMode == AppViewMode.Default || PlayerPlacement.IsFullScreenNavigation) {
                 TryRestorePreviousVisibility();
                 return;
             }

@@ -18,7 +18,7 @@ namespace Pelberia.Editor.View.Behaviors {
         }
 
         protected override void OnViewModeChanged(object sender, ViewModeChangedEventArgs args) {
-            if (args.NewViewMode == AppViewMode.Window || PlayerPlacement.IsFullScreenNavigation) {
+            if (args.NewViewMode == AppViewMode.Default || PlayerPlacement.IsFullScreenNavigation) {
                 TryRestorePreviousVisibility();
                 return;
             }

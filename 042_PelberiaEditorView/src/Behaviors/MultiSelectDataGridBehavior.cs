@@ -52,7 +52,7 @@ public class MultiSelectDataGridBehavior : Behavior<GridView>
 		if (selectedItems is not INotifyCollectionChanged observableCollection)
 			return;
 
-		_selectedItemsBinding = observableCollection.ObserveCollectionChanged()
+		_selectedItemsBinding = Pelberia.Client.ObservableExtensions.ObserveCollectionChanged(observableCollection)
 			.Subscribe(e => OnCollectionChanged(e.EventArgs));
 
 		// A synthetic Reset brings the grid in line with the list's contents at once.

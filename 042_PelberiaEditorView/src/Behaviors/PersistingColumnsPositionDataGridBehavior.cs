@@ -1,4 +1,5 @@
 using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
 using ReactiveUI;
 using System.Reactive.Linq;
 using Avalonia.Controls;
@@ -47,7 +48,7 @@ public class PersistingColumnsPositionDataGridBehavior : PersistingColumnsDataGr
 
         // Throttled so that a burst of column adds and removes triggers one re-apply after the
         // columns settle, not one per change.
-        Observable.FromEventPattern(h => d.Columns.CollectionChanged += h, h => d.Columns.CollectionChanged -= h)
+        Observable.FromEventPattern<System.Collections.Specialized.NotifyCollectionChangedEventHandler, System.Collections.Specialized.NotifyCollectionChangedEventArgs>(h => d.Columns.CollectionChanged += h, h => d.Columns.CollectionChanged -= h)
                   .Throttle(ApplyRequestThrottleTimeout, throttleOn)
                   .ObserveOnUI()
                   .Subscribe(_ =>

@@ -76,7 +76,7 @@ namespace Pelberia.Editor.View.Behaviors
             }
 
             // Prevent Right-Click selection - Macs
-            if (AvaloniaExtensions.IsAlternateRightClick(e, _dataGrid))
+            if (Pelberia.Themes.Avalonia.AvaloniaExtensions.IsAlternateRightClick(e, _dataGrid))
             {
                 var row = (e.Source as Control)?.FindAncestorOfType<DataGridRow>();
                 // A right click on an unselected row selects only that row; on a selected row the

@@ -79,7 +79,7 @@ public class TreeViewDragDropBehavior<TItem> : ItemsControlDragDropBehavior<Tree
 			position =
 				closest.Position.Y > closest.Item.Height ? DropPosition.After
 				: closest.Position.Y < 0 ? DropPosition.Before
-				: DropPosition.Into;
+				: DropPosition.Inside;
 		}
 
 		ShowDropPositionFeedbackPresenter<TreeViewItem>(draggedOverControl, position);

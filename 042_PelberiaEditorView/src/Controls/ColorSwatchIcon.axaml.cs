@@ -11,6 +11,7 @@ namespace Pelberia.Editor.View.Controls
     public partial class ColorSwatchIcon : UserControl
     {
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private Border SwatchBorder => this.FindControl<Border>("SwatchBorder")!;
 
         /// <summary>
         /// Defaults to Transparent, so a new swatch shows the cross until a colour is assigned.

@@ -13,6 +13,7 @@ namespace Pelberia.Editor.View.Controls
     public partial class SearchPanelFilterButtonGroup : UserControl
     {
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private ImageButton ManageFilterButton => this.FindControl<ImageButton>("ManageFilterButton")!;
 
         /// <summary>
         /// Two separate flags, because either flyout can open or close without the other; the group

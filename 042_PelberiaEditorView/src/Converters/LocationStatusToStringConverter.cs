@@ -17,10 +17,10 @@ public class LocationStatusToStringConverter : IValueConverter
 
         return status switch
         {
-            LocationStatus.Start => null,
-            LocationStatus.ConversionFailed => "Conversion failed",
+            LocationStatus.Ok => null,
+            LocationStatus.ConversionError => "Conversion failed",
             LocationStatus.UnknownError => "Unknown error occurred",
-            LocationStatus.Finishing => "Finalizing the operation",
+            LocationStatus.Finalizing => "Finalizing the operation",
             _ => throw new NotImplementedException($"Unsupported type {status}")
         };
     }

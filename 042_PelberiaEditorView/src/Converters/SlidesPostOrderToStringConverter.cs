@@ -17,8 +17,8 @@ public class SlidesPostOrderToStringConverter : IValueConverter
     {
         return value switch
         {
-            SlidesPostOrder.BeforeClip => "Before Selected Clip",
-            SlidesPostOrder.AfterClip => "After Selected Clip",
+            SlidesPostOrder.Before => "Before Selected Clip",
+            SlidesPostOrder.After => "After Selected Clip",
             SlidesPostOrder o => o.ToString(),
             _ => AvaloniaProperty.UnsetValue
         };

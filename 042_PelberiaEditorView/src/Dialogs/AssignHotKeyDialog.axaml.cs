@@ -27,7 +27,7 @@ public partial class AssignHotKeyDialog : DialogBase
     {
         // Handled only when the view model accepts the combination, so other keys still reach the
         // dialog.
-        if (_viewModel.AssignNew(AvaloniaKeyMap.ToHotKey(e)))
+        if (_viewModel.AssignNew(AvaloniaKeyMap.ToHotKey(e, false)))
             e.Handled = true;
     }
 

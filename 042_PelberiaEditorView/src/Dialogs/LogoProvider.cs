@@ -3,6 +3,7 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Shapes;
+using Path = Avalonia.Controls.Shapes.Path;
 using ReactiveUI;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Enums;

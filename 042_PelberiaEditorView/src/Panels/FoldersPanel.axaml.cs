@@ -19,6 +19,7 @@ namespace Pelberia.Editor.View.Panels
     public partial class FoldersPanel : UserControl
     {
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private SelectOnReleaseTreeView TreeViewFolders => this.FindControl<SelectOnReleaseTreeView>("TreeViewFolders")!;
 
         public FoldersPanel()
         {

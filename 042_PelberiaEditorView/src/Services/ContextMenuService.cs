@@ -47,7 +47,7 @@ internal class ContextMenuService : IContextMenuService
                 Control customPopupContent = item.GetValue(Pelberia.Themes.Avalonia.Controls.MenuItemPopupBehavior.CustomPopupContentProperty);
                 if (customPopupContent != null)
                 {
-                    customPopupContent.GetLogicalAncestors().OfType<Avalonia.Controls.Primitives.Popup>().FirstOrDefault()?.Close();
+                    customPopupContent.GetLogicalAncestors().OfType<global::Avalonia.Controls.Primitives.Popup>().FirstOrDefault()?.Close();
                 }
             }
         }

@@ -33,7 +33,7 @@ internal class FilterPopupService : IFilterPopupService
             _filterPopup = new Popup()
             {
                 PlacementTarget = targetControl,
-                PlacementAnchor = PopupPositioning.PopupAnchor.Bottom,
+                PlacementAnchor = global::Avalonia.Controls.Primitives.PopupPositioning.PopupAnchor.Bottom,
                 Child = filterControl,
                 IsLightDismissEnabled = true,
                 DataContext = viewModel,

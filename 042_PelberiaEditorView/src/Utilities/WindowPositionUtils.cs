@@ -22,7 +22,7 @@ public static class WindowPositionUtils
         // unmaximized placement.
         PixelPoint position = window.LastNormalPosition;
         Size size = window.LastNormalSize;
-        return new WindowPositionInfo(position.X, position.Y, size.Width, size.Height, window.WindowState, window.ContentScale.Scale);
+        return new WindowPositionInfo(position.X, position.Y, size.Width, size.Height, (WindowPositionInfo.CommonWindowState)window.WindowState, window.ContentScale.Scale);
     }
 
     public static void ApplyWindowPositionConfiguration(this CustomWindow window,
@@ -78,7 +78,7 @@ public static class WindowPositionUtils
 
         if (persistenceMode.HasFlag(WindowPersistenceMode.Size))
         {
-            WindowState state = config.State;
+            WindowState state = (WindowState)config.State;
             if (state == WindowState.Maximized)
             {
                 window.WindowState = state;

@@ -44,7 +44,7 @@ public class LongToReadableFileSizeValueConverter : ConverterBase
             return ZeroValueSubstitute;
         }
 
-        return isNotAvailable ? CommonTexts.NotAvailable : bytes.GetHumanReadableBytesDescription();
+        return isNotAvailable ? CommonTexts.NotAvailable : DiskSpaceUtilities.GetHumanReadableBytesDescription(bytes);
     }
 
     string ConvertOptionalBytes<T>(Optional<T> value, Func<T, ulong> convertToBytes, Func<T, bool> isNotAvailable) where T : struct

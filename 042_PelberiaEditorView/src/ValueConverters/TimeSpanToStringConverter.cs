@@ -16,7 +16,7 @@ namespace Pelberia.Editor.View.ValueConverters
             Zeros
         }
 
-        public DurationDecimalPlaces DecimalPlaces { get; set; } = DurationDecimalPlaces.OneSigned;
+        public DurationDecimalPlaces DecimalPlaces { get; set; } = DurationDecimalPlaces.One;
 
         public DefaultValueType DefaultValue { get; set; }
 

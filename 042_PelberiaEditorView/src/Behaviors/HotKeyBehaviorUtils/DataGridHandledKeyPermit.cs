@@ -12,7 +12,7 @@ public class DataGridHandledKeyPermit : HandledKeyDownPermit
     private static bool AllowSender(KeyEventArgs e) => e.Source is DataGrid;
     private static bool AllowHotkey(KeyEventArgs e)
     {
-        var hotkey = AvaloniaKeyMap.ToHotKey(e);
+        var hotkey = AvaloniaKeyMap.ToHotKey(e, false);
         // Only Up and Down are let through; Left and Right stay with the grid.
         return hotkey.Key is Pelberia.Client.Skia.Services.Key.Up or Pelberia.Client.Skia.Services.Key.Down;
     }

@@ -1,5 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Input;
+using Pelberia.Client.Controls.Avalonia;
 using Pelberia.Themes.Avalonia;
 using Pelberia.Themes.Avalonia.Controls;
 
@@ -12,7 +13,7 @@ namespace Pelberia.Editor.View.Infrastructure.Behaviors
             // Handles Cmd/Ctrl+A only while the grid is not editing, so an editor such as a
             // TextBox gets select-all during editing.
             if (e.Key == Key.A && control is GridView gridView && !gridView.IsEditing &&
-                e.KeyModifiers.HasPlatformCmd())
+                e.KeyModifiers.ToModifiers().HasPlatformCmd())
             {
                 // SYW-8883 Do not do select all if some other child control handles it, e.g. TextBox
                 return true;
