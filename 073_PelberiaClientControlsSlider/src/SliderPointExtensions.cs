@@ -6,7 +6,7 @@ namespace Pelberia.Client.Controls.Slider;
 /// <summary>
 /// Tells a click from a drag: a release within a few pixels of the press is a click.
 /// </summary>
-internal static class SliderPointExtensions
+public static class SliderPointExtensions
 {
     private const double ClickTolerance = 4;
 

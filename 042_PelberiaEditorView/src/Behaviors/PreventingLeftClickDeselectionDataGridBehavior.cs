@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.VisualTree;
+using Pelberia.Client.Controls.Slider;
 using Avalonia.Xaml.Interactivity;
 using Pelberia.Themes.Avalonia;
 

@@ -12,6 +12,7 @@ namespace Pelberia.Editor.View.Controls
     {
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
         private Border SwatchBorder => this.FindControl<Border>("SwatchBorder")!;
+        private global::Avalonia.Controls.Shapes.Line CrossLine => this.FindControl<global::Avalonia.Controls.Shapes.Line>("CrossLine")!;
 
         /// <summary>
         /// Defaults to Transparent, so a new swatch shows the cross until a colour is assigned.

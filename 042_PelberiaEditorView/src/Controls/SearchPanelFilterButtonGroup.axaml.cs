@@ -14,6 +14,7 @@ namespace Pelberia.Editor.View.Controls
     {
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
         private ImageButton ManageFilterButton => this.FindControl<ImageButton>("ManageFilterButton")!;
+        private Border GroupHost => this.FindControl<Border>("GroupHost")!;
 
         /// <summary>
         /// Two separate flags, because either flyout can open or close without the other; the group

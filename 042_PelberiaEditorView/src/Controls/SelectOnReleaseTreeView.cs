@@ -5,6 +5,7 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using Pelberia.Client.Controls.Slider;
 using Pelberia.Themes.Avalonia;
 
 namespace Pelberia.Editor.View.Controls;

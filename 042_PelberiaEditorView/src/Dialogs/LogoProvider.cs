@@ -131,9 +131,9 @@ namespace Pelberia.Editor.View.Dialogs
             // update about dialog logo based on the user's subscription level
             switch (_scopeAccess.Subscription)
             {
-                case SubscriptionLevel.Max10Viewers:
-                case SubscriptionLevel.Max30Viewers:
-                case SubscriptionLevel.Max75Viewers:
+                case SubscriptionLevel.Max:
+                case SubscriptionLevel.MaxPlus:
+                case SubscriptionLevel.MaxTrial:
                     // If the variant resource is missing, the current logo is kept rather than
                     // cleared.
                     if (_resourceHost.TryGetResource("SynergyLogoAboutMaxTemplate", out var max))

@@ -29,6 +29,30 @@ public partial class MediaPanel : UserControl
     public static readonly StyledProperty<bool> IsMouseOverPanelProperty =
         AvaloniaProperty.Register<MediaPanel, bool>(nameof(IsMouseOverPanel));
 
+    public string TextMouseOverTime
+    {
+        get => GetValue(TextMouseOverTimeProperty);
+        set => SetValue(TextMouseOverTimeProperty, value);
+    }
+
+    public string TextMediaTime
+    {
+        get => GetValue(TextMediaTimeProperty);
+        set => SetValue(TextMediaTimeProperty, value);
+    }
+
+    public bool IsMouseOverText
+    {
+        get => GetValue(IsMouseOverTextProperty);
+        set => SetValue(IsMouseOverTextProperty, value);
+    }
+
+    public bool IsMouseOverPanel
+    {
+        get => GetValue(IsMouseOverPanelProperty);
+        set => SetValue(IsMouseOverPanelProperty, value);
+    }
+
     /// <summary>
     /// Builds a new binding on SyncState that is true only when it equals the given state. The
     /// converter is looked up as a resource at the time this is called, so if it cannot be resolved

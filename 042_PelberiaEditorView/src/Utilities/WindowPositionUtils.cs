@@ -35,7 +35,7 @@ public static class WindowPositionUtils
 
         // The saved position is restored only if its top-left corner falls on a screen that is
         // attached now, so a window is not placed on a monitor that has been removed.
-        if (persistenceMode.HasFlag(WindowPersistenceMode.Location)
+        if (persistenceMode.HasFlag(WindowPersistenceMode.Position)
             && application.SystemInfo.AllScreensBounds.Any(sb => sb.Contains(config.X, config.Y)))
         {
             PixelPoint point = new(config.X, config.Y);

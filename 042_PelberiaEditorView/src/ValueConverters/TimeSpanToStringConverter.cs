@@ -23,7 +23,7 @@ namespace Pelberia.Editor.View.ValueConverters
         public override object Convert(object value,     CultureInfo culture)
         {
             // When the renderer gives null, the DefaultValue setting decides the text shown.
-            return value.TimeSpanRenderer( culture, true, PreferredFormat, DecimalPlaces ) ?? GetDefaultValue( culture );
+            return CommonDataRendererHelper.TimeSpanRenderer( value, culture, true, PreferredFormat, DecimalPlaces ) ?? GetDefaultValue( culture );
         }
 
         public override object ConvertBack(object value, CultureInfo culture)

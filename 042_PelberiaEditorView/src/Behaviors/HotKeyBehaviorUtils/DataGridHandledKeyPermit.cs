@@ -14,7 +14,7 @@ public class DataGridHandledKeyPermit : HandledKeyDownPermit
     {
         var hotkey = AvaloniaKeyMap.ToHotKey(e, false);
         // Only Up and Down are let through; Left and Right stay with the grid.
-        return hotkey.Key is Pelberia.Client.Skia.Services.Key.Up or Pelberia.Client.Skia.Services.Key.Down;
+        return hotkey.Key is Pelberia.Client.Skia.Services.Key.UpArrow or Pelberia.Client.Skia.Services.Key.DownArrow;
     }
 
     public override bool IsAllowed(KeyEventArgs e)
