@@ -22,7 +22,7 @@ public static class WindowPositionUtils
         // unmaximized placement.
         PixelPoint position = window.LastNormalPosition;
         Size size = window.LastNormalSize;
-        return new WindowPositionInfo(position.X, position.Y, size.Width, size.Height, window.WindowState, window.ContentScale.Scale);
+        return new WindowPositionInfo(position.X, position.Y, size.Width, size.Height, (WindowPositionInfo.CommonWindowState)window.WindowState, window.ContentScale.Scale);
     }
 
     public static void ApplyWindowPositionConfiguration(this CustomWindow window,
@@ -35,7 +35,7 @@ public static class WindowPositionUtils
 
         // The saved position is restored only if its top-left corner falls on a screen that is
         // attached now, so a window is not placed on a monitor that has been removed.
-        if (persistenceMode.HasFlag(WindowPersistenceMode.Location)
+        if (persistenceMode.HasFlag(WindowPersistenceMode.Position)
             && application.SystemInfo.AllScreensBounds.Any(sb => sb.Contains(config.X, config.Y)))
         {
             PixelPoint point = new(config.X, config.Y);
@@ -78,7 +78,7 @@ public static class WindowPositionUtils
 
         if (persistenceMode.HasFlag(WindowPersistenceMode.Size))
         {
-            WindowState state = config.State;
+            WindowState state = (WindowState)config.State;
             if (state == WindowState.Maximized)
             {
                 window.WindowState = state;
