@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 
 using Avalonia;
@@ -12,6 +13,14 @@ namespace Pelberia.Baseball.App
 {
     public partial class PlaylistControl : UserControl
     {
+        private Pelberia.Controls.DataGrid playList;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            playList = this.FindControl<Pelberia.Controls.DataGrid>("playList");
+        }
+
         private readonly RestoreSelectedIndexBehavior<MultiAngleVideoViewModel> _restoreSelectedIndexBehavior;
 
         private bool _isScrollToSelectedItemPending;

@@ -1,5 +1,5 @@
 // The strongly typed resource classes of the Baseball model strings (BaseRunningTypeAbbr, Common,
-// FieldPosition, FieldPositionAbbr), in the shape of the other resource designers of this part;
+// FieldPosition, FieldPositionAbbr, HandAbbr), in the shape of the other resource designers of this part;
 // written from the properties their callers read.
 namespace Pelberia.Baseball.Resources.Model {
 
@@ -256,6 +256,26 @@ namespace Pelberia.Baseball.Resources.Model {
         public static string ThirdBase {
             get {
                 return ResourceManager.GetString("ThirdBase", resourceCulture);
+            }
+        }
+
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    public class HandAbbr {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        internal HandAbbr() {
+        }
+
+        // Read by key (the Hand value's name) through SharedResourcesManager.HandAbbr.
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if ((resourceMan == null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Pelberia.Baseball.Resources.Model.HandAbbr", typeof(HandAbbr).Assembly);
+                }
+                return resourceMan;
             }
         }
 

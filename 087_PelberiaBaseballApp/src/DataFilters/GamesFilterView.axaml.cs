@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources.Core;
@@ -6,6 +7,13 @@ using Pelberia.Views;
 namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class GamesFilterView : NavigationViewBase<GamesDataFilterViewModel> {
+	private Pelberia.Controls.DataGrid dgGames;
+
+	private void InitializeComponent() {
+		AvaloniaXamlLoader.Load(this);
+		dgGames = this.FindControl<Pelberia.Controls.DataGrid>("dgGames");
+	}
+
 	public GamesFilterView() {
 		InitializeComponent();
 

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Layout;
@@ -8,6 +9,11 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class MultiplePlayersFilterDuplicateView : NavigationViewBase<MultiplePlayersFilterDuplicateViewModel>
     {
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+
         public MultiplePlayersFilterDuplicateView()
         {
             // Loads the paired markup; without it the headings, filter control and busy overlay

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -5,6 +6,11 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class MultiplePlayersFilterView : NavigationViewBase<MultiplePlayersFilterViewModel>
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     public MultiplePlayersFilterView()
     {
         // Loads the XAML layout, whose compiled bindings expect a MultiplePlayersFilterViewModel.

@@ -11,6 +11,14 @@ namespace Pelberia.Baseball.App.DataPanel
 {
 	public sealed partial class AveragesReportView : ReportViewControl<AveragesReportViewModel>
 	{
+		private Pelberia.Controls.DataGrid dataGrid;
+
+		private void InitializeComponent()
+		{
+			AvaloniaXamlLoader.Load(this);
+			dataGrid = this.FindControl<Pelberia.Controls.DataGrid>("dataGrid");
+		}
+
 		public AveragesReportView()
 		{
 			InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel;
 
 public sealed partial class CountReportView : ReportViewControl<Core.ViewModels.DataPanel.CountReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGrid;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGrid = this.FindControl<Pelberia.Controls.DataGrid>("dataGrid");
+    }
+
     public CountReportView()
     {
         InitializeComponent();

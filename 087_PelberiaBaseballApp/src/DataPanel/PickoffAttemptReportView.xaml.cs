@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Layout;
 using Pelberia.Baseball.Resources.Core;
@@ -7,6 +8,11 @@ namespace Pelberia.Baseball.App.DataPanel
 {
 	public sealed partial class PickoffAttemptReportView : ReportViewControl<PickoffAttemptReportViewModel>
 	{
+		private void InitializeComponent()
+		{
+			AvaloniaXamlLoader.Load(this);
+		}
+
 		/// <summary>
 		/// InitializeComponent loads both tab views declared in the XAML.
 		/// </summary>

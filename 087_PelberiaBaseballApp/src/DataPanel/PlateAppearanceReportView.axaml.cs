@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -15,6 +16,14 @@ namespace Pelberia.Baseball.App.DataPanel
     public sealed partial class PlateAppearanceReportView
         : ReportViewControl<PlateAppearanceReportViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGrid;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGrid = this.FindControl<Pelberia.Controls.DataGrid>("dataGrid");
+        }
+
         public PlateAppearanceReportView()
         {
             InitializeComponent();

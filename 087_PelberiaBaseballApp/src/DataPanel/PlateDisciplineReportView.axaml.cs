@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -13,6 +14,14 @@ namespace Pelberia.Baseball.App.DataPanel;
 
 public sealed partial class PlateDisciplineReportView : ReportViewControl<PlateDisciplineReportViewModel>
 {
+	private Pelberia.Controls.DataGrid dataGrid;
+
+	private void InitializeComponent()
+	{
+		AvaloniaXamlLoader.Load(this);
+		dataGrid = this.FindControl<Pelberia.Controls.DataGrid>("dataGrid");
+	}
+
 	public PlateDisciplineReportView()
 	{
 		InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,14 @@ namespace Pelberia.Baseball.App.Game
 {
     public sealed partial class AtBatPitcherListViewControl : UserControl
     {
+        private Pelberia.Controls.DataGrid atBatPitcherListDataGrid;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            atBatPitcherListDataGrid = this.FindControl<Pelberia.Controls.DataGrid>("atBatPitcherListDataGrid");
+        }
+
         private readonly List<object> _headerCells = [];
         private readonly Dictionary<int, double> _columnWidths = [];
         private readonly HashSet<DataGridColumnSplitter> _splitterSubscriptions = [];

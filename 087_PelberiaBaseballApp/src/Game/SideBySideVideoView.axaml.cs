@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
@@ -32,6 +33,52 @@ namespace Pelberia.Baseball.App.Game
 {
     public sealed partial class SideBySideVideoView : NavigationViewBase<SideBySideVideoViewModel>
     {
+        private global::Avalonia.Controls.Grid dgRoot;
+        private global::Avalonia.Controls.ToggleButton bottomDataGridVisibleToggleButton;
+        private global::Avalonia.Controls.GridSplitter gridSplitter;
+        private global::Avalonia.Controls.Grid bottomPlayListGrid;
+        private Pelberia.Baseball.App.Game.SideBySidePlaylistHeader leftPlaylistHeader;
+        private Pelberia.Controls.DataGrid leftPlayList;
+        private Pelberia.Baseball.App.Game.SideBySidePlaylistHeader rightPlaylistHeader;
+        private Pelberia.Controls.DataGrid rightPlayList;
+        private global::Avalonia.Controls.Grid videoViewMenuGrid;
+        private global::Avalonia.Controls.StackPanel adjustVideoStackPanel;
+        private global::Avalonia.Controls.StackPanel videoZoomStackPanel;
+        private global::Avalonia.Controls.Button increaseVideoZoomButton;
+        private global::Avalonia.Controls.Button decreaseVideoZoomButton;
+        private Pelberia.Controls.SliderEx opacitySliderEx;
+        private global::Avalonia.Controls.MenuItem autoplayMenuItem;
+        private global::Avalonia.Controls.MenuItem lockTimeMenuItem;
+        private global::Avalonia.Controls.MenuItem showHeaderMenuItem;
+        private global::Avalonia.Controls.MenuItem showFooterMenuItem;
+        private global::Avalonia.Controls.Grid thePlayControlGrid;
+        private Pelberia.Controls.SliderEx videoPositionSlider;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dgRoot = this.FindControl<global::Avalonia.Controls.Grid>("dgRoot");
+            bottomDataGridVisibleToggleButton = this.FindControl<global::Avalonia.Controls.ToggleButton>("bottomDataGridVisibleToggleButton");
+            gridSplitter = this.FindControl<global::Avalonia.Controls.GridSplitter>("gridSplitter");
+            bottomPlayListGrid = this.FindControl<global::Avalonia.Controls.Grid>("bottomPlayListGrid");
+            leftPlaylistHeader = this.FindControl<Pelberia.Baseball.App.Game.SideBySidePlaylistHeader>("leftPlaylistHeader");
+            leftPlayList = this.FindControl<Pelberia.Controls.DataGrid>("leftPlayList");
+            rightPlaylistHeader = this.FindControl<Pelberia.Baseball.App.Game.SideBySidePlaylistHeader>("rightPlaylistHeader");
+            rightPlayList = this.FindControl<Pelberia.Controls.DataGrid>("rightPlayList");
+            videoViewMenuGrid = this.FindControl<global::Avalonia.Controls.Grid>("videoViewMenuGrid");
+            adjustVideoStackPanel = this.FindControl<global::Avalonia.Controls.StackPanel>("adjustVideoStackPanel");
+            videoZoomStackPanel = this.FindControl<global::Avalonia.Controls.StackPanel>("videoZoomStackPanel");
+            increaseVideoZoomButton = this.FindControl<global::Avalonia.Controls.Button>("increaseVideoZoomButton");
+            decreaseVideoZoomButton = this.FindControl<global::Avalonia.Controls.Button>("decreaseVideoZoomButton");
+            opacitySliderEx = this.FindControl<Pelberia.Controls.SliderEx>("opacitySliderEx");
+            autoplayMenuItem = this.FindControl<global::Avalonia.Controls.MenuItem>("autoplayMenuItem");
+            lockTimeMenuItem = this.FindControl<global::Avalonia.Controls.MenuItem>("lockTimeMenuItem");
+            showHeaderMenuItem = this.FindControl<global::Avalonia.Controls.MenuItem>("showHeaderMenuItem");
+            showFooterMenuItem = this.FindControl<global::Avalonia.Controls.MenuItem>("showFooterMenuItem");
+            thePlayControlGrid = this.FindControl<global::Avalonia.Controls.Grid>("thePlayControlGrid");
+            videoPositionSlider = this.FindControl<Pelberia.Controls.SliderEx>("videoPositionSlider");
+        }
+
         /// <summary>
         /// Row limits and slider margins are chosen per platform from this flag.
         /// </summary>

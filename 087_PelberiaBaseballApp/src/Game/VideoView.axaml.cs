@@ -1,6 +1,7 @@
 #region
 
 using Pelberia.Baseball.Core.ViewModels.Games;
+using Avalonia.Markup.Xaml;
 using Pelberia.Views;
 
 #endregion
@@ -9,6 +10,8 @@ namespace Pelberia.Baseball.App.Game;
 
 public sealed partial class VideoView : NavigationViewBase<VideoViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public VideoView()
     {
         // Loads the tree defined in the view's markup; without it the view shows nothing.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 namespace Pelberia.Baseball.App.DataPanel.Bunting;
 
 using System;
@@ -12,6 +13,14 @@ using Pelberia.Controls;
 
 public sealed partial class BuntingDragPushBuntView : ReportViewControl<BuntAttemptsReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridBuntingDragPushBunt;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridBuntingDragPushBunt = this.FindControl<Pelberia.Controls.DataGrid>("dataGridBuntingDragPushBunt");
+    }
+
   public BuntingDragPushBuntView()
   {
     InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -10,6 +11,14 @@ namespace Pelberia.Baseball.App.DataPanel.Bunting;
 
 public sealed partial class BuntingHitBuntView : ReportViewControl<BuntAttemptsReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridBuntingHitBunt;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridBuntingHitBunt = this.FindControl<Pelberia.Controls.DataGrid>("dataGridBuntingHitBunt");
+    }
+
     public BuntingHitBuntView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -8,6 +9,14 @@ using System.Linq;
 namespace Pelberia.Baseball.App.DataPanel.Bunting;
 public sealed partial class BuntingOverallView : ReportViewControl<BuntAttemptsReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridBuntingOverall;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridBuntingOverall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridBuntingOverall");
+    }
+
     public BuntingOverallView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 #region Using Directives
 
 using System;
@@ -15,6 +16,14 @@ namespace Pelberia.Baseball.App.DataPanel.Bunting;
 
 public sealed partial class BuntingSacrificeView : ReportViewControl<BuntAttemptsReportViewModel>
 {
+	private Pelberia.Controls.DataGrid dataBuntingSacrifice;
+
+	private void InitializeComponent()
+	{
+		AvaloniaXamlLoader.Load(this);
+		dataBuntingSacrifice = this.FindControl<Pelberia.Controls.DataGrid>("dataBuntingSacrifice");
+	}
+
 	public BuntingSacrificeView()
 	{
 		InitializeComponent();

@@ -8,6 +8,14 @@ namespace Pelberia.Baseball.App.DataPanel.Fielding;
 
 public sealed partial class FieldingBuntView : ReportViewControl<FieldingReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridFieldingBunt;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridFieldingBunt = this.FindControl<Pelberia.Controls.DataGrid>("dataGridFieldingBunt");
+    }
+
     public FieldingBuntView()
     {
         InitializeComponent(true);

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Fielding;
 
 public sealed partial class FieldingFlareView : ReportViewControl<FieldingReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridFieldingFlare;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridFieldingFlare = this.FindControl<Pelberia.Controls.DataGrid>("dataGridFieldingFlare");
+    }
+
     public FieldingFlareView()
     {
         InitializeComponent(true);

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Fielding
 {
     public sealed partial class FieldingGroundBallView : ReportViewControl<FieldingReportViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridFieldingGroundBall;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridFieldingGroundBall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridFieldingGroundBall");
+        }
+
         public FieldingGroundBallView()
         {
             InitializeComponent();

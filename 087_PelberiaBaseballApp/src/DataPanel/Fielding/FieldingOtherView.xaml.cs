@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -8,6 +9,14 @@ namespace Pelberia.Baseball.App.DataPanel.Fielding;
 
 public sealed partial class FieldingOtherView : ReportViewControl<FieldingReportViewModel>
 {
+	private Pelberia.Controls.DataGrid dataGridFieldingOther;
+
+	private void InitializeComponent()
+	{
+		AvaloniaXamlLoader.Load(this);
+		dataGridFieldingOther = this.FindControl<Pelberia.Controls.DataGrid>("dataGridFieldingOther");
+	}
+
 	public FieldingOtherView()
 	{
 		InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -12,6 +13,14 @@ namespace Pelberia.Baseball.App.DataPanel.Fielding;
 
 public sealed partial class FieldingOverallView : ReportViewControl<FieldingReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridFieldingOverall;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridFieldingOverall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridFieldingOverall");
+    }
+
 
     public FieldingOverallView()
     {

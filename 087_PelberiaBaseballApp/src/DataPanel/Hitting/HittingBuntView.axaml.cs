@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using System;
@@ -11,6 +12,14 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting;
 
 public sealed partial class HittingBuntView : ReportViewControl<HittingApproachReportLineViewModel>
 {
+	private Pelberia.Controls.DataGrid dataGridHittingBunt;
+
+	private void InitializeComponent()
+	{
+		AvaloniaXamlLoader.Load(this);
+		dataGridHittingBunt = this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittingBunt");
+	}
+
     public HittingBuntView()
 	{
         InitializeComponent();

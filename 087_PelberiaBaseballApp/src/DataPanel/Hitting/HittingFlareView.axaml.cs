@@ -15,6 +15,14 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting
 {
     public sealed partial class HittingFlareView : ReportViewControl<HittingApproachReportLineViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridHittingFlare;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridHittingFlare = this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittingFlare");
+        }
+
         public HittingFlareView()
         {
             InitializeComponent();

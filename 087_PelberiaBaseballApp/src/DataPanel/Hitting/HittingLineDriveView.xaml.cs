@@ -17,6 +17,14 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting;
 
 public sealed partial class HittingLineDriveView : ReportViewControl<HittingApproachReportLineViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridHittingLineDrive;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridHittingLineDrive = this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittingLineDrive");
+    }
+
   public HittingLineDriveView()
   {
     InitializeComponent();

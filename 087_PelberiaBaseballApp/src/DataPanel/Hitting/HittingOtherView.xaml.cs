@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
@@ -15,6 +16,14 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting
 {
     public sealed partial class HittingOtherView : ReportViewControl<HittingApproachReportLineViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridHittingOther;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridHittingOther = this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittingOther");
+        }
+
         public HittingOtherView()
         {
             InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting;
 
 public sealed partial class HittingOverallView : ReportViewControl<HittingApproachReportLineViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridHittingOverall;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridHittingOverall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittingOverall");
+    }
+
     public HittingOverallView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -10,6 +11,14 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting
 {
     public sealed partial class HittingPopupView : ReportViewControl<HittingApproachReportLineViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridHittingPopup;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridHittingPopup = this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittingPopup");
+        }
+
         public HittingPopupView()
         {
             InitializeComponent(true);

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -12,6 +13,14 @@ namespace Pelberia.Baseball.App.DataPanel.PickOffAttempting;
 
 public sealed partial class PickOffAttemptingAllCountsView : ReportViewControl<PickoffAttemptReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPickOffAttemptingAllCounts;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPickOffAttemptingAllCounts = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPickOffAttemptingAllCounts");
+    }
+
     public PickOffAttemptingAllCountsView()
     {
         InitializeComponent();

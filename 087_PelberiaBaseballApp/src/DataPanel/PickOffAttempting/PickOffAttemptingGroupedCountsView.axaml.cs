@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -10,6 +11,14 @@ namespace Pelberia.Baseball.App.DataPanel.PickOffAttempting;
 
 public sealed partial class PickOffAttemptingGroupedCountsView : ReportViewControl<PickoffAttemptReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPickOffAttemptingGroupedCounts;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPickOffAttemptingGroupedCounts = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPickOffAttemptingGroupedCounts");
+    }
+
     public PickOffAttemptingGroupedCountsView()
     {
         InitializeComponent();

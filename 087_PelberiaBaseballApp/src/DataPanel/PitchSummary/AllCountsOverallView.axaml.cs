@@ -18,6 +18,14 @@ namespace Pelberia.Baseball.App.DataPanel.PitchSummary
 {
     public sealed partial class AllCountsOverallView : ReportViewControl<PitchSummaryReportViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridAllCounts;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridAllCounts = this.FindControl<Pelberia.Controls.DataGrid>("dataGridAllCounts");
+        }
+
         public AllCountsOverallView()
         {
             InitializeComponent();

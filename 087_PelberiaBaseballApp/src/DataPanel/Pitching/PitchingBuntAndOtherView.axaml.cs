@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching
 {
     public sealed partial class PitchingBuntAndOtherView : ReportViewControl<PitchReportViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridPitchingBuntAndOther;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridPitchingBuntAndOther = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingBuntAndOther");
+        }
+
         #region Construction
 
         public PitchingBuntAndOtherView()

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Pelberia.Baseball.Core;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching;
 
 public sealed partial class PitchingContactView : ReportViewControl<PitchReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPitchingContact;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPitchingContact = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingContact");
+    }
+
     public PitchingContactView()
     {
         InitializeComponent();

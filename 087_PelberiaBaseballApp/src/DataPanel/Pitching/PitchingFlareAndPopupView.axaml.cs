@@ -11,6 +11,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching;
 
 public sealed partial class PitchingFlareAndPopupView : ReportViewControl<PitchReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPitchingFlareAndPopup;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPitchingFlareAndPopup = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingFlareAndPopup");
+    }
+
     public PitchingFlareAndPopupView()
     {
         InitializeComponent();

@@ -10,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching;
 
 public sealed partial class PitchingGroundBallView : ReportViewControl<PitchReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPitchingGroundBall;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPitchingGroundBall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingGroundBall");
+    }
+
     public PitchingGroundBallView()
     {
         InitializeComponent(true);

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching
 {
     public sealed partial class PitchingLineDriveAndFlyBallView : ReportViewControl<PitchReportViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridPitchingLineDriveAndFlyBall;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridPitchingLineDriveAndFlyBall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingLineDriveAndFlyBall");
+        }
+
         public PitchingLineDriveAndFlyBallView()
         {
             InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources.Core;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching;
 
 public sealed partial class PitchingOverallView : ReportViewControl<PitchReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPitchingOverall;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPitchingOverall = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingOverall");
+    }
+
     public PitchingOverallView()
     {
         InitializeComponent();

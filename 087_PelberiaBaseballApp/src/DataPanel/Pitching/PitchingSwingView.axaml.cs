@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System.Linq;
 using Avalonia;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -8,6 +9,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching;
 
 public sealed partial class PitchingSwingView : ReportViewControl<PitchReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridPitchingSwing;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridPitchingSwing = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingSwing");
+    }
+
     public PitchingSwingView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
@@ -12,6 +13,14 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching
 {
     public sealed partial class PitchingTakeView : ReportViewControl<PitchReportViewModel>
     {
+        private Pelberia.Controls.DataGrid dataGridPitchingTake;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            dataGridPitchingTake = this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitchingTake");
+        }
+
         public PitchingTakeView()
         {
             InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -9,6 +10,14 @@ namespace Pelberia.Baseball.App.DataPanel.Throwing;
 
 public sealed partial class ThrowingBipOutView : ReportViewControl<ThrowingReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridThrowingBipOut;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridThrowingBipOut = this.FindControl<Pelberia.Controls.DataGrid>("dataGridThrowingBipOut");
+    }
+
     public ThrowingBipOutView()
     {
         InitializeComponent();

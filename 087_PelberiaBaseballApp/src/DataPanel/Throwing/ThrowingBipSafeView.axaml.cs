@@ -16,6 +16,14 @@ namespace Pelberia.Baseball.App.DataPanel.Throwing;
 
 public sealed partial class ThrowingBipSafeView : ReportViewControl<ThrowingReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridThrowingBipSafe;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridThrowingBipSafe = this.FindControl<Pelberia.Controls.DataGrid>("dataGridThrowingBipSafe");
+    }
+
     public ThrowingBipSafeView()
     {
         InitializeComponent();

@@ -16,6 +16,14 @@ namespace Pelberia.Baseball.App.DataPanel.Throwing;
 
 public sealed partial class ThrowingBipThrowingErrorView : ReportViewControl<ThrowingReportViewModel>
 {
+    private Pelberia.Controls.DataGrid dataGridThrowingBipThrowingError;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        dataGridThrowingBipThrowingError = this.FindControl<Pelberia.Controls.DataGrid>("dataGridThrowingBipThrowingError");
+    }
+
     public ThrowingBipThrowingErrorView()
     {
         InitializeComponent();
