@@ -4,6 +4,7 @@ using Avalonia.Diagnostics;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Resources.Core;
+using DataFilter = Pelberia.Baseball.Resources.Core.DataFilter;
 using Pelberia.Views;
 namespace Pelberia.Baseball.App.DataFilters;
 public sealed partial class LeftRightFilterView : NavigationViewBase<global::Pelberia.Baseball.Core.ViewModels.DataFilters.LeftRightFilterViewModel>

@@ -22,6 +22,16 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed class PitchTypeReleaseSideFilterView : NavigationViewBase<PitchTypeReleaseSideDataFilterViewModel>
     {
+        private global::Avalonia.Controls.TextBlock AVGTextBlock;
+        private global::Avalonia.Controls.ListBox listBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+            listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+        }
+
         /// <summary>
         /// Used while the list can scroll vertically (ScrollBarMaximum.Y &gt; 0); otherwise the 70
         /// below applies.

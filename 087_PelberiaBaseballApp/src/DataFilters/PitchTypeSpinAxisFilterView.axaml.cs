@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Disposables;
 using ReactiveUI;
@@ -17,6 +18,16 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class PitchTypeSpinAxisFilterView : NavigationViewBase<PitchTypeSpinAxisDataFilterViewModel>
     {
+        private global::Avalonia.Controls.TextBlock AVGTextBlock;
+        private global::Avalonia.Controls.ListBox listBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+            listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+        }
+
         /// <summary>
         /// Each conversion builds a new view model around the facet; a null facet stays null.
         /// </summary>

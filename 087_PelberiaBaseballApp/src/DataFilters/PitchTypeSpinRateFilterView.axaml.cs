@@ -14,7 +14,13 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class PitchTypeSpinRateFilterView : NavigationViewBase<PitchTypeSpinRateDataFilterViewModel>
     {
-        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private global::Avalonia.Controls.ListBox listBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+        }
 
         private const double _rightMarginWithVerticalScroll = 51d;
         private const double _rightMarginWithoutVerticalScroll = 41d;

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -18,6 +19,16 @@ namespace Pelberia.Baseball.App.DataFilters;
 public sealed partial class PitchTypeTimeToHomePlateFilterView
     : NavigationViewBase<PitchTypeTimeToHomePlateDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox listBox;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+    }
+
     private const double _rightMarginWithVerticalScroll = 83;
     private const double _rightMarginWithoutVerticalScroll = 73;
     private const double _bottomMarginWithoutVerticalScroll = 8;

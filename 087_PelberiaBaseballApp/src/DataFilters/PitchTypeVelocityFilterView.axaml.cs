@@ -31,8 +31,8 @@ public sealed partial class PitchTypeVelocityFilterView : NavigationViewBase<Pit
         new FuncValueConverter<MeasureVelocity, string>(
             value => value switch
             {
-                MeasureVelocity.Mph => Master.MPH,
-                MeasureVelocity.Kph => Master.KPH,
+                MeasureVelocity.MPH => Master.MPH,
+                MeasureVelocity.KPH => Master.KPH,
                 _ => string.Empty
             });
 

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -17,6 +18,16 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class PitchTypeVerticalApproachAngleFilterView : NavigationViewBase<PitchTypeVerticalApproachAngleDataFilterViewModel>
     {
+        private global::Avalonia.Controls.TextBlock AVGTextBlock;
+        private global::Avalonia.Controls.ListBox listBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+            listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+        }
+
         /// <summary>
         /// Right margins for the AVG label. The wider one is used while a vertical scrollbar is
         /// shown, and the narrower one when it is not.

@@ -16,6 +16,16 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class PitchTypeVerticalBreakFilterView : NavigationViewBase<PitchTypeVerticalBreakDataFilterViewModel>
     {
+        private global::Avalonia.Controls.TextBlock AVGTextBlock;
+        private global::Avalonia.Controls.ListBox listBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+            listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+        }
+
         private const double _rightMarginWithVerticalScroll = 51;
         private const double _rightMarginWithoutVerticalScroll = 41;
         public PitchTypeVerticalBreakFilterView()

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Linq;
 using Avalonia;
@@ -12,6 +13,16 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchTypeVerticalReleaseAngleFilterView : NavigationViewBase<PitchTypeVerticalReleaseAngleDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox listBox;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+    }
+
     /// <summary>
     /// The margins differ by 10 to leave room for the vertical scrollbar.
     /// </summary>

@@ -12,7 +12,13 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public partial class PreviousAtBatsFilterView : NavigationViewBase<PreviousAtBatsDataFilterViewModel>
     {
-        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private Pelberia.Controls.TextBoxRegex PreviousAtBatsTextBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            PreviousAtBatsTextBox = this.FindControl<Pelberia.Controls.TextBoxRegex>("PreviousAtBatsTextBox");
+        }
 
         public PreviousAtBatsFilterView()
         {

@@ -1,7 +1,7 @@
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
-using Resources = Pelberia.Baseball.Resources.Core.Master;
+using Master = Pelberia.Baseball.Resources.Core.Master;
 
 namespace Pelberia.Baseball.App.DataFilters;
 
@@ -11,13 +11,13 @@ public partial class ScoreFilterView : NavigationViewBase<ScoreDataFilterViewMod
     /// Static so the XAML item templates can reach it through x:Static.
     /// </summary>
     public static IValueConverter WithinConverter { get; } =
-        new FuncValueConverter<int, string>(value => ConvertCaption(Resources.Within, value));
+        new FuncValueConverter<int, string>(value => ConvertCaption(Master.Within, value));
 
     public static IValueConverter UpConverter { get; } =
-        new FuncValueConverter<int, string>(value => ConvertCaption(Resources.Up, value));
+        new FuncValueConverter<int, string>(value => ConvertCaption(Master.Up, value));
 
     public static IValueConverter DownConverter { get; } =
-        new FuncValueConverter<int, string>(value => ConvertCaption(Resources.Down, value));
+        new FuncValueConverter<int, string>(value => ConvertCaption(Master.Down, value));
 
     public ScoreFilterView()
     {

@@ -68,7 +68,7 @@ public partial class AtBatDetailsControl : UserControl
             return viewPoint switch
             {
                 PitchViewPoint.Pitcher => typedHand == Hand.Left,
-                PitchViewPoint.Catcher => typedHand == Hand.Right,
+                PitchViewPoint.Batter => typedHand == Hand.Right,
                 _ => false
             };
         });
@@ -90,7 +90,7 @@ public partial class AtBatDetailsControl : UserControl
             return viewPoint switch
             {
                 PitchViewPoint.Pitcher => typedHand == Hand.Right,
-                PitchViewPoint.Catcher => typedHand == Hand.Left,
+                PitchViewPoint.Batter => typedHand == Hand.Left,
                 _ => false
             };
         });
@@ -101,9 +101,9 @@ public partial class AtBatDetailsControl : UserControl
         new FuncValueConverter<PitchViewPoint, Bitmap>(value => value switch
         {
             PitchViewPoint.Pitcher => new Bitmap(
-                       AssetLoader.Open(new Uri("resm:Pelberia.Baseball.App.Resources.Images.ArrowUp.png?assembly=Pelberia.Baseball.App"))),
-            PitchViewPoint.Catcher => new Bitmap(
-                       AssetLoader.Open(new Uri("resm:Pelberia.Baseball.App.Resources.Images.ArrowDown.png?assembly=Pelberia.Baseball.App"))),
+                       AssetLoader.Open(new Uri("resm:Pelberia.Baseball.App.Resources.Images.ArrowUp.png?assembly=Pelberia"))),
+            PitchViewPoint.Batter => new Bitmap(
+                       AssetLoader.Open(new Uri("resm:Pelberia.Baseball.App.Resources.Images.ArrowDown.png?assembly=Pelberia"))),
             _ => null
 
         });
@@ -114,7 +114,7 @@ public partial class AtBatDetailsControl : UserControl
        new FuncValueConverter<PitchViewPoint, string?>(value => value switch
        {
            PitchViewPoint.Pitcher => ApplicationIcons.HomeplatePitcher,
-           PitchViewPoint.Catcher => ApplicationIcons.HomeplateBatter,
+           PitchViewPoint.Batter => ApplicationIcons.HomeplateBatter,
            _ => null
        });
 
@@ -124,7 +124,7 @@ public partial class AtBatDetailsControl : UserControl
      new FuncValueConverter<PitchViewPoint, string?>(value => value switch
      {
          PitchViewPoint.Pitcher => ApplicationIcons.StrikeZoneBkPitcherView,
-         PitchViewPoint.Catcher => ApplicationIcons.StrikeZoneBkCatcherView,
+         PitchViewPoint.Batter => ApplicationIcons.StrikeZoneBkCatcherView,
          _ => null
      });
 

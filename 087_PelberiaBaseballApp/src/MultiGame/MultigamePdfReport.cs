@@ -43,7 +43,7 @@ namespace Pelberia.Baseball.App.MultiGame
       _pdff = Locator.Current.GetService<IPdfFactory>();
 
 
-      using var stream = AssetLoader.Open(new Uri("resm:Pelberia.Baseball.App.Resources.Images.PelberiaLogo.png?assembly=Pelberia.Baseball.App"));
+      using var stream = AssetLoader.Open(new Uri("resm:Pelberia.Baseball.App.Resources.Images.PelberiaLogo.png?assembly=Pelberia"));
       _logo = new Bitmap(stream);
     }
 

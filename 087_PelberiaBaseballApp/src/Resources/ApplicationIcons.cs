@@ -13,13 +13,13 @@ namespace Pelberia.Baseball.App.Resources
 		/// StrikeZoneBkPitcherViewLeftHand.png. The resm: path names an embedded resource, so the
 		/// file must stay embedded under this namespace and assembly.
 		/// </summary>
-		public static string StrikeZoneBkViewHand => "resm:Pelberia.Baseball.App.Resources.Images.StrikeZoneBk{0}View{1}Hand.png?assembly=Pelberia.Baseball.App";
+		public static string StrikeZoneBkViewHand => "resm:Pelberia.Baseball.App.Resources.Images.StrikeZoneBk{0}View{1}Hand.png?assembly=Pelberia";
 
 		/// <summary>
 		/// Same slots and order as StrikeZoneBkViewHand, but resolves to the bullpen image set, so
 		/// both image sets need a file for every combination the callers pass.
 		/// </summary>
-		public static string BullpenStrikeZoneBkViewHand => "resm:Pelberia.Baseball.App.Resources.Images.BullpenStrikeZoneBk{0}View{1}Hand.png?assembly=Pelberia.Baseball.App";
+		public static string BullpenStrikeZoneBkViewHand => "resm:Pelberia.Baseball.App.Resources.Images.BullpenStrikeZoneBk{0}View{1}Hand.png?assembly=Pelberia";
 
 		/// <summary>
 		/// Most keys use nameof, so the key always equals the property name and a rename changes
