@@ -997,7 +997,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
         /// </summary>
         public void ClearState() {
             if (VideoScreenMode != PlayersLayout.None)
-                IsPlayerContainerVisible = VideoScreenMode != PlayersLayout.OneAngle;
+                IsPlayerContainerVisible = VideoScreenMode != PlayersLayout.One;
             VideoScreenMode = PlayersLayout.None;
             State.SavedAngles = new string[4];
             // New sync point set with two entries.
@@ -1066,22 +1066,22 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
 
         protected virtual void UpdateLayout() {
             switch (VideoScreenMode) {
-                case PlayersLayout.OneAngle:
+                case PlayersLayout.One:
                     SetPlayersActive(true, 0);
                     SetPlayersActive(false, 1, 2, 3);
                     break;
-                case PlayersLayout.TwoAngles:
+                case PlayersLayout.Two:
                     SetPlayersActive(true, 0, 1);
                     SetPlayersActive(false, 2, 3);
                     break;
-                case PlayersLayout.ThreeAngles:
+                case PlayersLayout.OnePlusTwo:
                     SetPlayersActive(true, 0, 1, 2);
                     SetPlayersActive(false, 3);
                     break;
-                case PlayersLayout.FourAngles:
+                case PlayersLayout.OnePlusThree:
                     SetPlayersActive(true, 0, 1, 2, 3);
                     break;
-                case PlayersLayout.FourAnglesEqual:
+                case PlayersLayout.TwoByTwo:
                     SetPlayersActive(true, 0, 1, 2, 3);
                     break;
             }
@@ -1227,11 +1227,11 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
             // A single angle forces OneAngle; multi-angle restores the last multi-angle layout, or
             // TwoAngles if none is saved.
             if (!multiAngles) {
-                VideoScreenMode = PlayersLayout.OneAngle;
+                VideoScreenMode = PlayersLayout.One;
             } else if (VideoScreenMode != PlayersLayout.None && _saveForMultiAnglesViewVideoScreenMode != PlayersLayout.None && ShowAngleControls) {
                 VideoScreenMode = _saveForMultiAnglesViewVideoScreenMode;
             } else {
-                VideoScreenMode = PlayersLayout.TwoAngles;
+                VideoScreenMode = PlayersLayout.Two;
             }
 
             UpdateIsPlayerContainerVisible(newPlaylist);
@@ -2214,15 +2214,15 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
             switch (layout) {
                 case PlayersLayout.None:
                     return null;
-                case PlayersLayout.OneAngle:
+                case PlayersLayout.One:
                     return "OneAngle";
-                case PlayersLayout.TwoAngles:
+                case PlayersLayout.Two:
                     return "TwoAngles";
-                case PlayersLayout.ThreeAngles:
+                case PlayersLayout.OnePlusTwo:
                     return "ThreeAngles";
-                case PlayersLayout.FourAngles:
+                case PlayersLayout.OnePlusThree:
                     return "FourAngles";
-                case PlayersLayout.FourAnglesEqual:
+                case PlayersLayout.TwoByTwo:
                     return "FourAnglesEqual";
                 default:
                     return layout.ToString();
@@ -2262,14 +2262,14 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
 
         private static int[] GetActivePlayerIndexes(PlayersLayout layout) {
             switch (layout) {
-                case PlayersLayout.OneAngle:
+                case PlayersLayout.One:
                     return new[] { 0 };
-                case PlayersLayout.TwoAngles:
+                case PlayersLayout.Two:
                     return new[] { 0, 1 };
-                case PlayersLayout.ThreeAngles:
+                case PlayersLayout.OnePlusTwo:
                     return new[] { 0, 1, 2 };
-                case PlayersLayout.FourAngles:
-                case PlayersLayout.FourAnglesEqual:
+                case PlayersLayout.OnePlusThree:
+                case PlayersLayout.TwoByTwo:
                     return new[] { 0, 1, 2, 3 };
                 default:
                     return Array.Empty<int>();

@@ -29,11 +29,11 @@ public partial class MultiVideoPlayerControl : UserControl
         {
             return v switch
             {
-                PlayersLayout.Single => "Video1Up",
-                PlayersLayout.SideBySide => "Video2Up",
-                PlayersLayout.Three => "Video3Up",
-                PlayersLayout.Quad => "Video4Up",
-                PlayersLayout.QuadEqual => "Video4UpEqual",
+                PlayersLayout.One => "Video1Up",
+                PlayersLayout.Two => "Video2Up",
+                PlayersLayout.OnePlusTwo => "Video3Up",
+                PlayersLayout.OnePlusThree => "Video4Up",
+                PlayersLayout.TwoByTwo => "Video4UpEqual",
                 _ => null
             };
         });
@@ -134,13 +134,13 @@ public partial class MultiVideoPlayerControl : UserControl
 
             switch (layout)
             {
-                case PlayersLayout.Single:
+                case PlayersLayout.One:
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
                     this.playerHostGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                     this.AddToGrid(0, 0, 0, 1, 1);
                     break;
-                case PlayersLayout.SideBySide:
+                case PlayersLayout.Two:
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
                     this.playerHostGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
@@ -148,7 +148,7 @@ public partial class MultiVideoPlayerControl : UserControl
                     this.AddToGrid(0, 0, 0, 1, 1);
                     this.AddToGrid(1, 0, 1, 1, 1);
                     break;
-                case PlayersLayout.QuadEqual:
+                case PlayersLayout.TwoByTwo:
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
@@ -162,7 +162,7 @@ public partial class MultiVideoPlayerControl : UserControl
                     this.AddToGrid(3, 1, 1, 1, 1);
 
                     break;
-                case PlayersLayout.Three:
+                case PlayersLayout.OnePlusTwo:
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
@@ -175,7 +175,7 @@ public partial class MultiVideoPlayerControl : UserControl
 
                     this.AddToGrid(2, 1, 1, 1, 1);
                     break;
-                case PlayersLayout.Quad:
+                case PlayersLayout.OnePlusThree:
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
                     this.playerHostGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });

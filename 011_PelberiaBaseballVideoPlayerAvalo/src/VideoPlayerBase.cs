@@ -143,7 +143,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                         .Where((b) => !IsPlaying && !(_player == null) &&
                         _player.State != VideoState.Stopped &&
                         _player.State != VideoState.Error && 
-                        _player.State != VideoState.NotInited)
+                        _player.State != VideoState.Closed)
                         .ObserveOnUI()
                         .Subscribe(c => IsBusyIndicatorVisible = true);
                 }

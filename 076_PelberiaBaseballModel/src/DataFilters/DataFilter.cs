@@ -1,5 +1,7 @@
+using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Common;
 using Pelberia.Filtering;
 using ReactiveUI;
 
@@ -16,9 +18,11 @@ public class DataFilter : CompositeDataFilter
     private bool _isLoadingReportWithDataFilter;
     private bool _isPickoffReportSelected;
     private readonly List<MultiplePlayersFilter> _multiplePlayersFilters = new();
+    private readonly IDbConstantsService _dbConstantsService;
 
     public DataFilter(IDbConstantsService dbConstantsService) : base(false)
     {
+        _dbConstantsService = dbConstantsService;
         MainPlayerFilter = new PlayerFilter(this);
         GamesFilter = new GamesFilter(this);
         PlayerSeasonsFilter = new PlayerSeasonsFilter(this);
@@ -322,6 +326,29 @@ public class DataFilter : CompositeDataFilter
 
     /// <summary>The copy kept by a reset of all filters while a main player was set; null otherwise.</summary>
     public DataFilter? PendingResetDuplicateFilter { get; set; }
+
+    /// <summary>
+    /// A new filter of the same mode and data source over the same games and events, with this
+    /// filter's selections (its players filters included).
+    /// </summary>
+    public DataFilter Duplicate()
+    {
+        var state = new DataFilterSelectionState();
+        SaveSelectionState(state);
+        var copy = new DataFilter(_dbConstantsService)
+        {
+            Mode = Mode,
+            DataSourceType = DataSourceType,
+            IsPickoffReportSelected = IsPickoffReportSelected,
+        };
+        foreach (var filter in _multiplePlayersFilters)
+            ((IApplyableToPitcherOrBatter)copy.AddMultiplePlayersFilter()).ApplyToPlayerType = filter.PlayerType;
+        var games = GamesFilter.AllFacets.Cast<ISelectableModel<IMultiGameGame>>().Select(f => f.Model);
+        copy.Pitches.Source.AddRange(Pitches.Source);
+        copy.LoadFrom(new DataFilterSelectionSource(state, games, Pitches.Source));
+        copy.EndEdit();
+        return copy;
+    }
 
     /// <summary>The players filter of one player type, or null when there is none.</summary>
     public MultiplePlayersFilter? GetMultiplePlayersFilterByType(PlayerFilterType playerType)

@@ -23,6 +23,13 @@ namespace Pelberia.Baseball.Model.DataFilters
         All,
         Print,
         Assessment,
+
+        // Named by the baseball view models: multi-opponent reports, the saved reports screen,
+        // and the multi-game data panel grouped by session or by game.
+        MultiOpponent,
+        Reports,
+        MultipleGamesBySession,
+        MultipleGamesByGame,
     }
 
     public enum PlayerFilterType

@@ -54,8 +54,8 @@ internal static class BaseballTelemetry
         var serviceNamespace = isBaseball ? "baseball" : "softball";
         // The app.config setting, when present, overrides the configured base address, and the
         // result drives the environment, logs endpoint and telemetry base URI together.
-        var pelberiaServerBase = System.Configuration.ConfigurationManager.AppSettings["PelberiaWebClientBaseAddress"]
-                                ?? configurationProvider.PelberiaWebClientBaseAddress;
+        var pelberiaServerBase = System.Configuration.ConfigurationManager.AppSettings["SynergyWebClientBaseAddress"]
+                                ?? configurationProvider.SynergyWebClientBaseAddress;
 
         _appContextProvider = CreateAppContextProvider(osVersion, userContext, authService);
 
@@ -77,7 +77,7 @@ internal static class BaseballTelemetry
         {
             ServiceName = serviceName,
             ServiceNamespace = serviceNamespace,
-            DeploymentEnvironment = TelemetryDeploymentEnvironment.MapFromPelberiaWebClientBaseAddress(pelberiaServerBase),
+            DeploymentEnvironment = TelemetryDeploymentEnvironment.MapFromSynergyWebClientBaseAddress(pelberiaServerBase),
             ServiceInstanceId = SessionContext.ServiceInstanceId,
 
             TelemetryVersion = AppVersion.Current.AsVersion.ToString(),

@@ -32,16 +32,16 @@ internal class DataReportFactory
     instance = new Dictionary<DataPanelReports, Func<DataFilter, IProgress<string>, IPelberiaClient, ITimeZonesProvider, IConfigurationProvider, IApplicationStateProvider, IDataReport>>
     {
 #pragma warning disable CA2000 // Dispose objects before losing scope
-      {DataPanelReports.BasicStatsHitting, (f, p, c, t, cp, _) => new BasicStatsReporting(f, p, c, t)},
-      {DataPanelReports.PitchCount, (f, p, c, t, cp, a) => new PitchCountReport(f, p, c, t, cp, a)},
-      {DataPanelReports.PlateAppearanceSummary, (f, p, c, t, cp, _) => new PlateAppearanceReporting(f, p, c, t, cp)},
-      {DataPanelReports.PickoffAttemptStats, (f, p, c, t, cp, _) => new PickoffAttemptReporting(f, p, c, t)},
-      {DataPanelReports.DesiHittingStats, (f, p, c, t, cp, _) => new DesiHittingReporting(f, p, c, t, cp)},
-      {DataPanelReports.DesiPitchingStats, (f, p, c, t, cp, _) => new DesiPitchReporting(f, p, c, t)},
-      {DataPanelReports.PlateDisciplineStats, (f, p, c, t, cp, _) => new PlateDisciplineReporting(f, p, c, t)},
-      {DataPanelReports.FieldingStats, (f, p, c, t, cp, _) => new FieldingReporting(f, p, c, t)},
-      {DataPanelReports.BaserunningStats, (f, p, c, t, cp, _) => new BaserunningReporting(f, p, c, t)},
-      {DataPanelReports.ThrowingStats, (f, p, c, t, cp, _) => new ThrowingReporting(f, p, c, t)},
+      {DataPanelReports.BasicStats, (f, p, c, t, cp, _) => new BasicStatsReporting(f, p, c, t)},
+      {DataPanelReports.Count, (f, p, c, t, cp, a) => new PitchCountReport(f, p, c, t, cp, a)},
+      {DataPanelReports.PlateAppearance, (f, p, c, t, cp, _) => new PlateAppearanceReporting(f, p, c, t, cp)},
+      {DataPanelReports.PickoffAttempt, (f, p, c, t, cp, _) => new PickoffAttemptReporting(f, p, c, t)},
+      {DataPanelReports.HittingApproach, (f, p, c, t, cp, _) => new DesiHittingReporting(f, p, c, t, cp)},
+      {DataPanelReports.Pitch, (f, p, c, t, cp, _) => new DesiPitchReporting(f, p, c, t)},
+      {DataPanelReports.PlateDiscipline, (f, p, c, t, cp, _) => new PlateDisciplineReporting(f, p, c, t)},
+      {DataPanelReports.Fielding, (f, p, c, t, cp, _) => new FieldingReporting(f, p, c, t)},
+      {DataPanelReports.Baserunning, (f, p, c, t, cp, _) => new BaserunningReporting(f, p, c, t)},
+      {DataPanelReports.Throwing, (f, p, c, t, cp, _) => new ThrowingReporting(f, p, c, t)},
       {DataPanelReports.BallInPlay, (f, p, c, t, cp, _) => new BallInPlayReporting(f, p, c, t)},
       {DataPanelReports.PitchSummary, (f, p, c, t, cp, _) => new PitchSummaryReporting(f, p, c, t)},
       {DataPanelReports.BuntAttempts, (f, p, c, t, cp, _) => new BuntAttemptsReporting(f, p, c, t)}

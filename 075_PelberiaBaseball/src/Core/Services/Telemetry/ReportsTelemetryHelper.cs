@@ -57,7 +57,7 @@ public static class ReportsTelemetryHelper
         }
 
         var report = stateProvider.SelectedReportType.GetCurrentOrDefault();
-        if (report == DataPanelReports.NoReport)
+        if (report == DataPanelReports.None)
         {
             return null;
         }
@@ -83,7 +83,7 @@ public static class ReportsTelemetryHelper
     /// <summary>Sets main tab context to Reports with the report name as view details.</summary>
     public static void ApplyReportsViewContext(DataPanelReports report)
     {
-        if (report == DataPanelReports.NoReport)
+        if (report == DataPanelReports.None)
         {
             return;
         }
@@ -100,7 +100,7 @@ public static class ReportsTelemetryHelper
         }
 
         var report = stateProvider.SelectedReportType.GetCurrentOrDefault();
-        if (report == DataPanelReports.NoReport)
+        if (report == DataPanelReports.None)
         {
             return "Reports";
         }
@@ -210,7 +210,7 @@ public static class ReportsTelemetryHelper
         // change can still look it up.
         stateProvider.SetCurrentReportTabTelemetry(tabTelemetryName, tabIndex);
 
-        if (!Pelberia.Infrastructure.Telemetry.TelemetrySettings.IsTelemetryEnabled || report == DataPanelReports.NoReport)
+        if (!Pelberia.Infrastructure.Telemetry.TelemetrySettings.IsTelemetryEnabled || report == DataPanelReports.None)
         {
             return new ReportTabSelectionResult
             {
@@ -245,7 +245,7 @@ public static class ReportsTelemetryHelper
 
     public static void TrackReportChanged(IDataPanelStateProvider stateProvider, DataPanelReports previousReport, DataPanelReports newReport)
     {
-        if (newReport == DataPanelReports.NoReport)
+        if (newReport == DataPanelReports.None)
         {
             return;
         }
@@ -262,7 +262,7 @@ public static class ReportsTelemetryHelper
         // selection and reselecting the same report log nothing. It is sent before the view timer
         // is restarted so that the duration covers the report being left.
         if (Pelberia.Infrastructure.Telemetry.TelemetrySettings.IsTelemetryEnabled
-            && previousReport != DataPanelReports.NoReport
+            && previousReport != DataPanelReports.None
             && previousReport != newReport)
         {
             Pelberia.Infrastructure.Telemetry.TelemetryMultiEntityEvents.TrackReportUserAction(
@@ -290,7 +290,7 @@ public static class ReportsTelemetryHelper
 
     public static void TrackReportTabChanged(DataPanelReports report, string tabTelemetryName)
     {
-        if (!Pelberia.Infrastructure.Telemetry.TelemetrySettings.IsTelemetryEnabled || report == DataPanelReports.NoReport)
+        if (!Pelberia.Infrastructure.Telemetry.TelemetrySettings.IsTelemetryEnabled || report == DataPanelReports.None)
         {
             return;
         }

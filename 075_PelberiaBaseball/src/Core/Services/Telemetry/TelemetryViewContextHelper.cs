@@ -36,7 +36,7 @@ public static class TelemetryViewContextHelper
         if (viewArea == "Reports" && dataPanelState is not null)
         {
             var report = dataPanelState.SelectedReportType.GetCurrentOrDefault();
-            if (report != DataPanelReports.NoReport)
+            if (report != DataPanelReports.None)
             {
                 return ReportsTelemetryHelper.FormatReportTelemetryName(report);
             }

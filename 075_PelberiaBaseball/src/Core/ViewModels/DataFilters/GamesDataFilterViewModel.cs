@@ -58,7 +58,7 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
     /// Filter title
     /// </summary>
     public string Title =>
-        GamesFilter.DataFilter.Mode == DataFilterMode.Practice ? DataFilter.Practices : DataFilter.Games;
+        GamesFilter.DataFilter.Mode == DataFilterMode.MultiPractice ? DataFilter.Practices : DataFilter.Games;
 
     /// <summary>
     /// Gets the games.

@@ -49,7 +49,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
         {
             // Assets are looked up for this line's result and the chosen column within the
             // ball-in-play report.
-            return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.BallInPlayReport, Model, (BallInPlayReportColumn)column);
+            return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.BallInPlay, Model, (BallInPlayReportColumn)column);
         }
     }
 }

@@ -164,7 +164,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                     }
                 }
 
-                if (DataFilter is not null && e.Value != DataPanelReports.NoReport)
+                if (DataFilter is not null && e.Value != DataPanelReports.None)
                 {
                     if (selectedReport != e.Value)
                         ReportsTelemetryHelper.TrackReportChanged(_dataPanelStateProvider, selectedReport, e.Value);
@@ -181,7 +181,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
 
         // Set default selected report.
         SelectedDataReport = dataPanelState.SelectedReportType.GetCurrentOrDefault();
-        if (SelectedDataReport is DataPanelReports.NoReport)
+        if (SelectedDataReport is DataPanelReports.None)
         {
             SelectedDataReport = DataPanelReports.BasicStats;
 
@@ -628,7 +628,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
     {
         // A missing chart, NoReport or an empty filter counts as success, so callers do not show
         // the failure message when there is nothing to load.
-        if (SelectedChart is null || reportType is DataPanelReports.NoReport)
+        if (SelectedChart is null || reportType is DataPanelReports.None)
             return true;
 
         if (!force && SelectedChart.ReportData is not null && SelectedChart.ReportData.ReportType == reportType)
@@ -853,7 +853,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
             {
                 SelectedDataReport = chart.ReportData.ReportType;
             }
-            else if (chart.ReportType != DataPanelReports.NoReport)
+            else if (chart.ReportType != DataPanelReports.None)
             {
                 SelectedDataReport = chart.ReportType;
             }

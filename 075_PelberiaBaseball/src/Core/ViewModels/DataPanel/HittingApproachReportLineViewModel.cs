@@ -21,6 +21,6 @@ public sealed class HittingApproachReportLineViewModel(
     {
         // The column is cast without a check, so callers must pass a HittingApproachReportColumn;
         // the report type tells the asset service which report layout the model belongs to.
-        return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.HittingApproachType, Model, (HittingApproachReportColumn)column!);
+        return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.HittingApproach, Model, (HittingApproachReportColumn)column!);
     }
 }

@@ -21,6 +21,6 @@ public sealed class PickoffAttemptReportLineViewModel(
     {
         // The column is cast without a check, so callers must pass a PickoffAttemptReportColumn
         // along with the pickoff report type.
-        return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PickoffAttempType, Model, (PickoffAttemptReportColumn)column!);
+        return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PickoffAttempt, Model, (PickoffAttemptReportColumn)column!);
     }
 }

@@ -19,6 +19,6 @@ public sealed class PitchReportLineViewModel(
     protected override Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, Object? column)
     {
         // The column must be a PitchReportColumn; it is cast without a check.
-        return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PitchType, Model, (PitchReportColumn)column!);
+        return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.Pitch, Model, (PitchReportColumn)column!);
     }
 }

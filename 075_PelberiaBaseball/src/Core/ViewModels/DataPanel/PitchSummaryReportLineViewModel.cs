@@ -25,5 +25,5 @@ public class PitchSummaryReportLineViewModel : ReportLineViewModel<PitchSummaryR
     /// The column argument must be a PitchSummaryReportColumn; any other type throws on the cast.
     /// </summary>
     protected override Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column) =>
-        Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PitchSummaryReport, Model, (PitchSummaryReportColumn)column);
+        Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PitchSummary, Model, (PitchSummaryReportColumn)column);
 }

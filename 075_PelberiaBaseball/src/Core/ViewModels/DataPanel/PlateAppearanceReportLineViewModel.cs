@@ -26,5 +26,5 @@ public sealed class PlateAppearanceReportLineViewModel : ReportLineViewModel<Pla
     /// cast.
     /// </summary>
     protected override Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column) =>
-        Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PlateAppearances, Model, (PlateAppearanceReportColumn)column);
+        Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PlateAppearance, Model, (PlateAppearanceReportColumn)column);
 }

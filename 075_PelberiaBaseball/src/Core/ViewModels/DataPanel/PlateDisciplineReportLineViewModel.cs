@@ -49,7 +49,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
         protected override Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column)
         {
-            return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PLATE_DISCIPLINE_REPORT, Model, (PlateDisciplineReportColumn)column);
+            return Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.PlateDiscipline, Model, (PlateDisciplineReportColumn)column);
         }
         #endregion
     }

@@ -24,7 +24,7 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
     where TModel : DataPanelReportResult
 {
     protected readonly ReportViewModel<TReport> Report;
-    private ZoneAvg _isSelectedZone = ZoneAvg.Zone;
+    private ZoneAvg _isSelectedZone = ZoneAvg.InZone;
     private ZoneAvg _isSelectedAvgSlgBabip = ZoneAvg.Avg;
     private bool _isExpanded;
     private bool _isSubExpanded;
@@ -44,7 +44,7 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
         // and the selection at its Zone default.
         switch (model.SelectedZone)
         {
-            case ZoneAvg.Zone:
+            case ZoneAvg.InZone:
                 InZone = true;
                 break;
             case ZoneAvg.OutOfZone:
@@ -107,12 +107,12 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
         var playList = videoAssets.ToArray();
         if (playList.Any())
         {
-            // Pickoff display is enabled only when the current report type is Pickoffs or Runners.
+            // Pickoff display is enabled only when the current report type is pickoff attempts or baserunning.
             var curReport = Report.DataPanelState.SelectedReportType.GetCurrentOrDefault();
             ShowVideoOptions showOptions = new()
             {
                 PlaylistName = Report.Model.DataFilter.GetPlaylistName(),
-                ShowPickoff = curReport is DataPanelReports.Pickoffs or DataPanelReports.Runners,
+                ShowPickoff = curReport is DataPanelReports.PickoffAttempt or DataPanelReports.Baserunning,
                 IsPickoffOrBaserunnersReport = true,
                 OpenedFromReports = true,
             };
@@ -142,12 +142,9 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
                     // any other type gives an empty name.
                     switch (Report.Model.DataFilter.MainPlayerFilter?.PlayerType)
                     {
-                        case PlayerFilterType.AllBatters:
-                        case PlayerFilterType.Tendencies:
-                        case PlayerFilterType.BatterTrends:
+                        case PlayerFilterType.Batter:
                             return Master.AllBatters;
-                        case PlayerFilterType.AllPitchers:
-                        case PlayerFilterType.PitcherTrends:
+                        case PlayerFilterType.Pitcher:
                             return Master.AllPitchers;
                         default:
                             return string.Empty;
@@ -191,7 +188,7 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
         get => _inZone;
         set
         {
-            _isSelectedZone = ZoneAvg.Zone;
+            _isSelectedZone = ZoneAvg.InZone;
             this.RaiseAndSetIfChanged(ref _inZone, value);
             this.RaisePropertyChanged(nameof(IsSelectedZone));
         }

@@ -134,7 +134,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         // Quality and layout are set before the commands and subscriptions below are created, so
         // their initial values already see side-by-side mode.
         SetVideoQuality(configurationProvider.DefaultVideoQuality);
-        SetVideoPlayerMode(PlayersLayout.SideBySide);
+        SetVideoPlayerMode(PlayersLayout.Two);
 
         // Return is disabled while the view is closing, so a second navigation cannot start during
         // teardown.

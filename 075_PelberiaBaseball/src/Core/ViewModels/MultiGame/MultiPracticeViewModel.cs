@@ -24,7 +24,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
         /// Practice is the only report type this screen accepts, so filters for other modes are not
         /// offered or loaded here.
         /// </summary>
-        protected override DataFilterMode[] SupportedReportTypes { get; } = [DataFilterMode.Practice];
+        protected override DataFilterMode[] SupportedReportTypes { get; } = [DataFilterMode.MultiPractice];
 
         public MultiPracticeViewModel(
             IDataService dataProvider,
@@ -44,7 +44,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
         {
         }
 
-        public override DataFilterMode DataFilterMode => DataFilterMode.Practice;
+        public override DataFilterMode DataFilterMode => DataFilterMode.MultiPractice;
 
         public override DataSourceType DefaultDataSource => DataSourceType.Service;
 

@@ -317,12 +317,12 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 			this.LogError("PelberiaData", e, "Save permissions of shared reports failed.");
 			// Practice reports and game reports each have their own loading state, and each kind
 			// in the batch has its state cleared.
-			if (reports.Any(x => x.DataFilterMode == DataFilterMode.Practice))
+			if (reports.Any(x => x.DataFilterMode == DataFilterMode.MultiPractice))
 			{
 				_multiPracticeStateProvider.LoadingAndSavingReport.Send(false, string.Empty);
 			}
 
-			if (reports.Any(x => x.DataFilterMode != DataFilterMode.Practice))
+			if (reports.Any(x => x.DataFilterMode != DataFilterMode.MultiPractice))
 			{
 				_multiGameStateProvider.LoadingAndSavingReport.Send(false, string.Empty);
 			}
