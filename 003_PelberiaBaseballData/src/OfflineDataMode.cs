@@ -11,6 +11,11 @@ namespace Pelberia.Baseball.Data
         Auto,
         Local,
         Offline,
-        Online
+        Online,
+        // What a save or an export covers (064's game events and local raw video files).
+        ChangesOnly,
+        NoData,
+        WebDataOnly,
+        LocalDataOnly
     }
 }

@@ -32,11 +32,11 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
 
         if (checkConnectionHealth)
         {
-            // Do runs on every mode value, before DistinctUntilChanged, so leaving IgnoreLocal
+            // Do runs on every mode value, before DistinctUntilChanged, so leaving Online
             // always drops a pending disconnect notification.
             var onlineMode = dataProvider.ModeChanged
-                .Do(mode => CancelLastDisconnectNotification($"offline mode is {mode}", mode != OfflineDataMode.IgnoreLocal))
-                .Select(mode => mode == OfflineDataMode.IgnoreLocal)
+                .Do(mode => CancelLastDisconnectNotification($"offline mode is {mode}", mode != OfflineDataMode.Online))
+                .Select(mode => mode == OfflineDataMode.Online)
                 .DistinctUntilChanged();
 
             // Skip(1) leaves the first distinct mode unlogged, so only later switches are logged.
@@ -55,7 +55,7 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
                         : Observable.Return(0L))
                 .Switch()
                 .Select(tick => $"#{tick}")
-                .Merge(_forceCheck.Where(_ => dataProvider.Mode == OfflineDataMode.IgnoreLocal))
+                .Merge(_forceCheck.Where(_ => dataProvider.Mode == OfflineDataMode.Online))
                 .Select(
                     checkName => Observable.FromAsync(
                         () =>
@@ -63,7 +63,7 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
                             // A ping already in flight is awaited instead of starting another.
                             // Concat runs stream checks one at a time.
                             return
-                                dataProvider.Mode != OfflineDataMode.IgnoreLocal
+                                dataProvider.Mode != OfflineDataMode.Online
                                 ? Task.FromResult(true)
                                 : _currentPingTask ?? TryConnect(checkName);
                         }))
@@ -97,7 +97,7 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
         {
             CancelLastDisconnectNotification($"next ping {checkName} succeeded", true);
         }
-        else if (!success && _lastDisconnectNotificationCancellation == null && _dataProvider.Mode == OfflineDataMode.IgnoreLocal)
+        else if (!success && _lastDisconnectNotificationCancellation == null && _dataProvider.Mode == OfflineDataMode.Online)
         {
             this.LogInformation("ConnectionCheck", $"Notify disconnect after ping {checkName} failed.");
 
@@ -108,6 +108,16 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
         // Cleared after the await so the next check starts a fresh ping.
         _currentPingTask = null;
         return success;
+    }
+
+    /// <summary>
+    /// Tells the user the server is out of reach (through the data provider's retry confirmations);
+    /// a confirmed retry checks again at once.
+    /// </summary>
+    private async Task ConfirmRetry(string checkName, CancellationToken cancellation)
+    {
+        var answer = await _dataProvider.ConfirmRetry(null!, ping: true, cancellation);
+        if (answer == true && !cancellation.IsCancellationRequested) _forceCheck.OnNext($"{checkName} retry");
     }
 
     private async Task<bool> Ping()
@@ -159,8 +169,8 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
     {
         if (returnTrueWhenOffline)
         {
-            // Only IgnoreRemote short-circuits to true; other modes still ping.
-            if (_dataProvider.Mode == OfflineDataMode.IgnoreRemote)
+            // Only Offline short-circuits to true; other modes still ping.
+            if (_dataProvider.Mode == OfflineDataMode.Offline)
                 return true;
         }
 

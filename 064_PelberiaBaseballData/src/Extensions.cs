@@ -59,10 +59,10 @@ public static partial class Extensions
     {
         return aggRootType switch
                {
-                   AggregateRootType.Result =>
+                   AggregateRootType.Game =>
                        OfflineStateEntityType.Game,
 
-                   AggregateRootType.Practice =>
+                   AggregateRootType.PracticeSession =>
                        OfflineStateEntityType.PracticeSession,
 
                    _ =>
@@ -80,17 +80,17 @@ public static partial class Extensions
         // the game.
         if (asset is { Game: not null })
         {
-            return (asset.Game.Id, AggregateRootType.Result);
+            return (asset.Game.Id, AggregateRootType.Game);
         }
 
         if (asset is { PracticeSession: not null })
         {
-            return (asset.PracticeSession.Id, AggregateRootType.Practice);
+            return (asset.PracticeSession.Id, AggregateRootType.PracticeSession);
         }
 
         // An asset with neither a game nor a practice session gives an empty Id and Undefined.
         // Passing that to ToOfflineStateEntityType throws.
-        return (string.Empty, AggregateRootType.Undefined);
+        return (string.Empty, AggregateRootType.None);
     }
 
     #endregion // Asset

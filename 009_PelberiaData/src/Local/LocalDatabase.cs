@@ -202,4 +202,7 @@ public class LocalDatabase : ILocalDatabase
             throw;
         }
     }
+
+    public Task EnsureIndex<T, TKey>(Expression<Func<T, TKey>> descriptor)
+        => _dbFactory(ConnectionMode.Write).EnsureIndex(_collectionNamer.GetCollectionName<T>(), descriptor);
 }

@@ -251,6 +251,13 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
         return $"{host}.{environment}.sql";
     }
 
+    /// <summary>
+    /// Each collection's full-text index lives in its own folder under FullTextSearch, beside the
+    /// user's databases.
+    /// </summary>
+    public IFullTextSearch GetFullTextSearch(string collectionName)
+        => new FullTextSearch(Path.Combine(BuildStorageDirectory() ?? throw new InvalidOperationException("No user storage directory"), "FullTextSearch", collectionName));
+
     private string? BuildStorageDirectory()
     {
         var storageDirectory = _getStorageDirectory(_userContext);

@@ -25,4 +25,6 @@ public interface ILocalDatabase
 	Task Remove<T, TId>(TId id);
 
 	Task Remove<T, TId>(IEnumerable<TId> ids);
+
+	Task EnsureIndex<T, TKey>(Expression<Func<T, TKey>> descriptor);
 }

@@ -5,7 +5,7 @@ namespace Pelberia.Data.OfflineSupport;
 /// <summary>
 /// Creates the synced, changes and audit databases, each with its own integrity check.
 /// </summary>
-public interface ILocalDatabaseFactory : IDisposable
+public interface ILocalDatabaseFactory : IDisposable, IFullTextSearchFactory
 {
     ILocalDatabase CreateSynced();
 

@@ -92,4 +92,14 @@ public interface IPermanentStore<T>
 	/// An eventual cancellation token to abort the operation.
 	/// </param>
 	Task Remove<TKey>(IEnumerable<TKey> ids, CancellationToken cancellation = default);
+
+	/// <summary>
+	/// Declares an index on a field of the stored documents; it is made when the store first opens its database.
+	/// </summary>
+	void ConfigureIndex<TKey>(Expression<Func<T, TKey>> field);
+
+	/// <summary>
+	/// Declares an index on the named field (property) of the stored documents.
+	/// </summary>
+	void ConfigureIndex(string field);
 }

@@ -81,4 +81,14 @@ public interface IPermanentStoreFactory
 	IPermanentStore<EditsFolder> CreateEditsFolderStore();
 
 	IPermanentStore<ChatMessage> CreateChatMessageStore();
+
+	/// <summary>
+	/// The store registered for T, else a plain one on the given database (the synced one when null).
+	/// </summary>
+	IPermanentStore<T> Create<T>(Func<ILocalDatabase> database);
+
+	/// <summary>
+	/// The full-text search store registered for T.
+	/// </summary>
+	ISearchPermanentStore<T> CreateSearch<T>();
 }

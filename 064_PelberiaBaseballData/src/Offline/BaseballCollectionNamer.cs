@@ -13,15 +13,15 @@ internal static class BaseballCollectionNamer
 {
     static BaseballCollectionNamer()
     {
-        CollectionNamer.RegisterName(typeof(OfflineStateEntry), "GameOfflineState");
-        CollectionNamer.RegisterName(typeof(VideoImport), "VideoFile");
-        CollectionNamer.RegisterName(typeof(DataFile), "DataFile");
-        CollectionNamer.RegisterName(typeof(AppOfflineStateEntry), "ApplicationUserData");
-        CollectionNamer.RegisterName(typeof(FileDownloadEntry), "Download");
-        CollectionNamer.RegisterName(typeof(BaseballLoggerTracking), "LoggerTracking");
-        CollectionNamer.RegisterName(typeof(Camera), "Cameras");
-        CollectionNamer.RegisterName(typeof(TeamsBySeasonEntity), "TeamsBySeasonEntities");
-        CollectionNamer.RegisterName(typeof(HistoricalPlayerDataEntity), "HistoricalPlayerData");
+        CollectionNamer.RegisterSharedName(typeof(OfflineStateEntry), "GameOfflineState");
+        CollectionNamer.RegisterSharedName(typeof(VideoImport), "VideoFile");
+        CollectionNamer.RegisterSharedName(typeof(DataFile), "DataFile");
+        CollectionNamer.RegisterSharedName(typeof(AppOfflineStateEntry), "ApplicationUserData");
+        CollectionNamer.RegisterSharedName(typeof(FileDownloadEntry), "Download");
+        CollectionNamer.RegisterSharedName(typeof(BaseballLoggerTracking), "LoggerTracking");
+        CollectionNamer.RegisterSharedName(typeof(Camera), "Cameras");
+        CollectionNamer.RegisterSharedName(typeof(TeamsBySeasonEntity), "TeamsBySeasonEntities");
+        CollectionNamer.RegisterSharedName(typeof(HistoricalPlayerDataEntity), "HistoricalPlayerData");
     }
 
     internal static void Init()

@@ -60,7 +60,7 @@ public abstract class AggRootChildDataProviderBase<TChild, TDataProvider>(
 
         if (IsOnline)
         {
-            await saveCallback(OfflineDataMode.WebApi, childrenToInsert, childrenToUpdate, childrenToDeleteIdsByParentId);
+            await saveCallback(OfflineDataMode.Online, childrenToInsert, childrenToUpdate, childrenToDeleteIdsByParentId);
 
             // Update offline references to sync.
             var offlineRoots = aggRootsToSave.Where(root => !String.IsNullOrEmpty(root.rootId) && _context.ShoudSyncToOffline(root.rootId!, root.rootType)).ToHashSet();
@@ -98,7 +98,7 @@ public abstract class AggRootChildDataProviderBase<TChild, TDataProvider>(
         => Save(children, null, null, (mode, childrenToInsert, childrenToUpdate, childrenToDelete) => mode switch
         {
             OfflineDataMode.Offline => Task.CompletedTask,
-            OfflineDataMode.WebApi => insertWeb(childrenToInsert),
+            OfflineDataMode.Online => insertWeb(childrenToInsert),
             OfflineDataMode.Local => insertLocal(childrenToInsert),
             _ => throw new NotSupportedException<OfflineDataMode>(mode)
         });
@@ -107,7 +107,7 @@ public abstract class AggRootChildDataProviderBase<TChild, TDataProvider>(
         => Save(null, children, null, (mode, childrenToInsert, childrenToUpdate, childrenToDelete) => mode switch
         {
             OfflineDataMode.Offline => Task.CompletedTask,
-            OfflineDataMode.WebApi => updateWeb(childrenToUpdate),
+            OfflineDataMode.Online => updateWeb(childrenToUpdate),
             OfflineDataMode.Local => updateLocal(childrenToUpdate),
             _ => throw new NotSupportedException<OfflineDataMode>(mode)
         });
@@ -116,7 +116,7 @@ public abstract class AggRootChildDataProviderBase<TChild, TDataProvider>(
         => Save(null, null, childrensByParent, (mode, childrenToInsert, childrenToUpdate, childrenToDelete) => mode switch
         {
             OfflineDataMode.Offline => Task.CompletedTask,
-            OfflineDataMode.WebApi => deleteWeb(childrenToDelete.SelectMany(x => x.Value)),
+            OfflineDataMode.Online => deleteWeb(childrenToDelete.SelectMany(x => x.Value)),
             OfflineDataMode.Local => deleteLocal(childrenToDelete.SelectMany(x => x.Value)),
             _ => throw new NotSupportedException<OfflineDataMode>(mode)
         });

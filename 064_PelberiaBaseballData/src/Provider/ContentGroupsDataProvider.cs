@@ -35,10 +35,10 @@ namespace Pelberia.Baseball.Data.Provider
             }
             else if (child.PracticeSession != null)
             {
-                return (child.PracticeSession.Id, AggregateRootType.Session);
+                return (child.PracticeSession.Id, AggregateRootType.PracticeSession);
             }
 
-            return (string.Empty, AggregateRootType.Unknown);
+            return (string.Empty, AggregateRootType.None);
         }
 
         public Task<IEnumerable<ContentGroup>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
@@ -68,7 +68,7 @@ namespace Pelberia.Baseball.Data.Provider
                         () => _context.AllSessionsSyncedToOffline(sessionIds),
                         onlineGroups => _store.RefreshAsync(onlineGroups.Where(cg => cg.PracticeSession != null)
                                                                         .GroupBy(cg => cg.PracticeSession.Id)
-                                                                        .Where(g => _context.ShoudSyncToOffline(g.Key, AggregateRootType.Session))
+                                                                        .Where(g => _context.ShoudSyncToOffline(g.Key, AggregateRootType.PracticeSession))
                                                                         .SelectMany(g => g)),
                         cancellation);
         }

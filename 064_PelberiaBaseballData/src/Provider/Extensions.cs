@@ -15,7 +15,7 @@ public static partial class Extensions
         => gameIds.All(x => context.AggregateRootExists(x, AggregateRootType.Game));
 
     public static bool AllSessionsSyncedToOffline(this IOfflineSupportDataProviderContext context, IEnumerable<string> sessionIds)
-        => sessionIds.All(x => context.AggregateRootExists(x, AggregateRootType.Session));
+        => sessionIds.All(x => context.AggregateRootExists(x, AggregateRootType.PracticeSession));
     
     /// <summary>
     /// Wraps a single root type and its ids in a one-entry map so callers need not build the

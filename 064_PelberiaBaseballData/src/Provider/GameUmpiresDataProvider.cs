@@ -20,7 +20,7 @@ internal sealed class GameUmpiresDataProvider(IOfflineSupportDataProviderContext
   /// <summary>
   /// Changes are grouped under the owning game, keyed by game id and the GameLog root type.
   /// </summary>
-  protected override (string, AggregateRootType) GetParentId(BaseballGameUmpire child) => (child.Game.Id, AggregateRootType.GameLog);
+  protected override (string, AggregateRootType) GetParentId(BaseballGameUmpire child) => (child.Game.Id, AggregateRootType.Game);
 
 
   public Task<IEnumerable<BaseballGameUmpire>> GetByGame(IEnumerable<string> gameIds, CancellationToken cancellation = default)
@@ -28,7 +28,7 @@ internal sealed class GameUmpiresDataProvider(IOfflineSupportDataProviderContext
     // The predicate is true only when every requested game is synced offline. The refresh stores
     // only umpires whose game should sync, so umpires of other games in the same web result are
     // not copied locally.
-    return Query(p => p.GetByGame(gameIds, cancellation), () => _context.AllGamesSyncedToOffline(gameIds), (webGameUmpires) => _store.RefreshAsync(webGameUmpires.Where(x => _context.ShoudSyncToOffline(x.Game.Id, AggregateRootType.GameLog))), cancellation);
+    return Query(p => p.GetByGame(gameIds, cancellation), () => _context.AllGamesSyncedToOffline(gameIds), (webGameUmpires) => _store.RefreshAsync(webGameUmpires.Where(x => _context.ShoudSyncToOffline(x.Game.Id, AggregateRootType.Game))), cancellation);
   }
 
   public Task<IEnumerable<BaseballGameUmpire>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)

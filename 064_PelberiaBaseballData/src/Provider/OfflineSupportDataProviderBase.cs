@@ -13,7 +13,7 @@ public abstract partial class OfflineSupportDataProviderBase
         _context = context;
     }
 
-    protected bool IsLoggedIn => _context.Mode != OfflineDataMode.NotLoggedIn;
+    protected bool IsLoggedIn => _context.Mode != OfflineDataMode.Local;
     protected bool IsOffline => _context.Mode == OfflineDataMode.Offline;
     protected bool IsOnline => _context.Mode == OfflineDataMode.Online;
 
@@ -24,6 +24,36 @@ public abstract partial class OfflineSupportDataProviderBase
         CancellationToken cancellation,
         [CallerMemberName] string caller = null)
         => Execute(online, offline, retryAfterSwitchToOffline, _ => Task.CompletedTask, cancellation, caller);
+
+    /// <summary>
+    /// Online, the online call runs (retried as the user confirms) and its result goes to
+    /// updateLocal; in the other modes the offline call answers. When the online call fails after
+    /// the mode switched to offline, the offline call answers if retryAfterSwitchToOffline says so.
+    /// </summary>
+    protected async Task<TResult> Execute<TResult>(
+        Func<Task<TResult>> online,
+        Func<Task<TResult>> offline,
+        Func<bool> retryAfterSwitchToOffline,
+        Func<TResult, Task> updateLocal,
+        CancellationToken cancellation,
+        [CallerMemberName] string caller = null)
+    {
+        cancellation.ThrowIfCancellationRequested();
+        if (!IsOnline) return await offline();
+
+        TResult result;
+        try
+        {
+            result = await OnlineWithRetry(online, cancellation, caller);
+        }
+        catch (Exception ex) when (!ex.IsGracefulCancel(cancellation) && IsOffline && retryAfterSwitchToOffline())
+        {
+            return await offline();
+        }
+
+        if (updateLocal != null) await updateLocal(result);
+        return result;
+    }
 
     protected Task Execute(
             Func<Task> onlineCommand,
@@ -105,7 +135,7 @@ public abstract partial class OfflineSupportDataProviderBase
 
                         // The user decides each retry: true waits one second and tries again,
                         // false aborts, null rethrows the original error unchanged.
-                        bool? retryAnswer = await _context.ConfirmRetry(ex, cancellation: cancellation);
+                        bool? retryAnswer = await _context.ConfirmRetry(ex, ping: false, cancellation: cancellation);
                         if (retryAnswer == null) throw ex; // null -> throw the original exception back to the caller
                         if (retryAnswer == true)
                         {

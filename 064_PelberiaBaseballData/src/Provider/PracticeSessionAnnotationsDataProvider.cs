@@ -25,7 +25,7 @@ namespace Pelberia.Baseball.Data.Provider
         }
 
         protected override (string, AggregateRootType) GetParentId(PracticeSessionAnnotation child)
-            => (child.Document.Id, AggregateRootType.Session);
+            => (child.Document.Id, AggregateRootType.PracticeSession);
 
         public Task<IEnumerable<PracticeSessionAnnotation>> GetBySession(
             IEnumerable<string> sessionIds,
@@ -38,7 +38,7 @@ namespace Pelberia.Baseball.Data.Provider
                     webAnnotations
                         .Where(a => !string.IsNullOrEmpty(a.Document.Id))
                         .GroupBy(a => a.Document.Id)
-                        .Where(g => _context.ShoudSyncToOffline(g.Key, AggregateRootType.Session))
+                        .Where(g => _context.ShoudSyncToOffline(g.Key, AggregateRootType.PracticeSession))
                         .SelectMany(g => g)),
                 cancellation);
         }

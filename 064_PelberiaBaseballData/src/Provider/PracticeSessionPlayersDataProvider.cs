@@ -33,7 +33,7 @@ internal sealed class PracticeSessionPlayersDataProvider(
     /// Children are grouped under their session as the aggregate root.
     /// </summary>
     protected override (string, AggregateRootType) GetParentId(PracticeSessionPlayer child)
-        => (child.Session.Id, AggregateRootType.Session);
+        => (child.Session.Id, AggregateRootType.PracticeSession);
 
     public Task<IEnumerable<PracticeSessionPlayer>> GetBySession(IEnumerable<string> sessionIds, CancellationToken cancellation = default) 
         => Query(
@@ -44,7 +44,7 @@ internal sealed class PracticeSessionPlayersDataProvider(
                 // Only sessions flagged for offline use get a local refresh; if none of the
                 // returned sessions are flagged, nothing is written locally.
                 var offlineSessions = new HashSet<string>(onlineSessionPlayers.Select(a => a.Session.Id).Distinct()
-                    .Where(sessionId => _context.ShoudSyncToOffline(sessionId, AggregateRootType.Session)));
+                    .Where(sessionId => _context.ShoudSyncToOffline(sessionId, AggregateRootType.PracticeSession)));
                 if (!offlineSessions.IsEmpty())
                 {
                     // The online result is narrowed to offline sessions so rows of other sessions
@@ -63,7 +63,7 @@ internal sealed class PracticeSessionPlayersDataProvider(
             async onlineSessionPlayers =>
             {
                 var offlineSessions = new HashSet<string>(onlineSessionPlayers.Select(a => a.Session.Id).Distinct()
-                    .Where(sessionId => _context.ShoudSyncToOffline(sessionId, AggregateRootType.Session)));
+                    .Where(sessionId => _context.ShoudSyncToOffline(sessionId, AggregateRootType.PracticeSession)));
                 if (!offlineSessions.IsEmpty())
                 {
                     // Only starting-lineup rows of sessions kept offline are written, so the
@@ -111,12 +111,12 @@ internal sealed class PracticeSessionPlayersDataProvider(
     }
 
     /// <summary>
-    /// Each session id is keyed with AggregateRootType.GamePlayer, not Session, before being handed
+    /// Each session id is keyed with AggregateRootType.PracticeSession before being handed
     /// to the base Delete.
     /// </summary>
     public Task Delete(IReadOnlyDictionary<string, IEnumerable<string>> sessionPlayerIdsBySessionId) 
         => Delete(
-            sessionPlayerIdsBySessionId.ToDictionary(x=>(x.Key, AggregateRootType.GamePlayer), x=>x.Value), 
+            sessionPlayerIdsBySessionId.ToDictionary(x=>(x.Key, AggregateRootType.PracticeSession), x=>x.Value), 
             Web.DeleteById, Local.DeleteById);
 
     /// <summary>

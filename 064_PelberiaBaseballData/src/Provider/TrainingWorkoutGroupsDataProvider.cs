@@ -33,7 +33,7 @@ internal sealed class TrainingWorkoutGroupsDataProvider
     protected override (string, AggregateRootType) GetParentId(
         TrainingWorkoutGroup child)
     {
-        return (child.Session.Id, AggregateRootType.TrainingWorkoutSession);
+        return (child.Session.Id, AggregateRootType.PracticeSession);
     }
 
     public Task<IEnumerable<TrainingWorkoutGroup>> GetBySession(
@@ -48,7 +48,7 @@ internal sealed class TrainingWorkoutGroupsDataProvider
                 _store.RefreshAsync(
                     webGroups.Where(
                         g => _context.ShoudSyncToOffline(
-                            g.Session.Id, AggregateRootType.TrainingWorkoutSession))),
+                            g.Session.Id, AggregateRootType.PracticeSession))),
             cancellation,
             nameof(GetBySession));
     }
@@ -126,7 +126,7 @@ internal sealed class TrainingWorkoutGroupsDataProvider
         // changes to the parent aggregate.
         return Delete(
             groupIdsBySessionId.ToDictionary(
-                x => (x.Key, AggregateRootType.TrainingWorkoutSession),
+                x => (x.Key, AggregateRootType.PracticeSession),
                 x => x.Value), Web.DeleteById, Local.DeleteById);
     }
 

@@ -101,9 +101,24 @@ public class CollectionNamer : ICollectionNamer
             [typeof(AuditLog<ChatMessage>)] =   "ChatMessages_AuditLog",
         };
         
+        lock (_sharedNames)
+        {
+            foreach (var shared in _sharedNames) _collectionNames.Add(shared.Key, shared.Value);
+        }
+
         // Runs after the table is built, so a repeated name in the literal fails at construction
         // and not on first lookup.
         Validate();
+    }
+
+    private static readonly Dictionary<Type, string> _sharedNames = new();
+
+    /// <summary>
+    /// Registers a name for every namer made afterwards (parts name their own stored types this way).
+    /// </summary>
+    public static void RegisterSharedName(Type key, string name)
+    {
+        lock (_sharedNames) _sharedNames[key] = name;
     }
 
     /// <summary>

@@ -10,12 +10,27 @@ namespace Pelberia.Data.Local.Storage;
 public class PermanentStore<T> : IPermanentStore<T>
 {
     private readonly Lazy<ILocalDatabase> _database;
+    private readonly List<Func<ILocalDatabase, Task>> _indexes = new();
     
     public PermanentStore(Func<ILocalDatabase> dbFactory)
     {
         // ExecutionAndPublication runs the factory at most once even under concurrent first calls.
         // If the factory throws, that exception is cached and rethrown on every later access.
-        _database = new Lazy<ILocalDatabase>(dbFactory, LazyThreadSafetyMode.ExecutionAndPublication);
+        // The configured indexes are made once, when the database is first opened.
+        _database = new Lazy<ILocalDatabase>(() =>
+        {
+            var database = dbFactory();
+            foreach (var ensureIndex in _indexes) ensureIndex(database).GetAwaiter().GetResult();
+            return database;
+        }, LazyThreadSafetyMode.ExecutionAndPublication);
+    }
+
+    public void ConfigureIndex<TKey>(Expression<Func<T, TKey>> field) => _indexes.Add(db => db.EnsureIndex(field));
+
+    public void ConfigureIndex(string field)
+    {
+        var document = Expression.Parameter(typeof(T), "document");
+        ConfigureIndex(Expression.Lambda<Func<T, object>>(Expression.Convert(Expression.PropertyOrField(document, field), typeof(object)), document));
     }
     
     public async Task Refresh(T entity, CancellationToken cancellation = default)

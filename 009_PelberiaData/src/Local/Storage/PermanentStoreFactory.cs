@@ -68,6 +68,34 @@ public class PermanentStoreFactory : IPermanentStoreFactory
     public IPermanentStore<EditsFolder> CreateEditsFolderStore() => CreatePermanentStore<EditsFolder>();
     public IPermanentStore<ChatMessage> CreateChatMessageStore() => CreatePermanentStore<ChatMessage>();
 
+    private readonly Dictionary<Type, Func<object>> _customStores = new();
+    private readonly Dictionary<Type, Func<object>> _searchStores = new();
+
+    /// <summary>
+    /// The database factory, which also hands out the full-text indexes.
+    /// </summary>
+    protected ILocalDatabaseFactory _dbFactory => LocalDatabaseFactory;
+
+    protected void RegisterCustomStore<T>(Func<IPermanentStore<T>> create) => _customStores[typeof(T)] = create;
+
+    protected void RegisterSearchStore<T>(Func<ISearchPermanentStore<T>> create) => _searchStores[typeof(T)] = create;
+
+    /// <summary>
+    /// A plain store on the synced database.
+    /// </summary>
+    protected IPermanentStore<T> Create<T>() => CreatePermanentStore<T>();
+
+    public IPermanentStore<T> Create<T>(Func<ILocalDatabase>? database)
+    {
+        if (database != null) return new PermanentStore<T>(database);
+        return _customStores.TryGetValue(typeof(T), out var create) ? (IPermanentStore<T>)create() : CreatePermanentStore<T>();
+    }
+
+    public ISearchPermanentStore<T> CreateSearch<T>()
+        => _searchStores.TryGetValue(typeof(T), out var create)
+            ? (ISearchPermanentStore<T>)create()
+            : throw new NotSupportedException($"{typeof(T)} has no search store registered");
+
     private PermanentStore<T> CreatePermanentStore<T>()
     {
         // The method group is passed as is, so each store opens its own Lazy database on first use

@@ -49,7 +49,7 @@ internal sealed class LocalGameEventsDataProvider :
         return result;
     }
 
-    public Task<(string Json, int ResultsCount)> GetGameEventsAsJson(string baseUrl, string gameId, Datasource datasource, string accessToken, bool isBaseball, CancellationToken cancellation = new())
+    public Task<(string Json, int TotalRawEvents)> GetGameEventsAsJson(string baseUrl, string gameId, Datasource datasource, string accessToken, bool isBaseball, CancellationToken cancellation = new())
     {
         // Needs the server; offline, this always gives an empty string and a count of zero.
         return Task.FromResult((string.Empty, 0));

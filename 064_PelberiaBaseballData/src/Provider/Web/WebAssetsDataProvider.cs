@@ -53,9 +53,9 @@ namespace Pelberia.Baseball.Data.Provider.Web
         private Task<IEnumerable<Asset>> GetByAggRoot(IEnumerable<string> aggRootIds, AggregateRootType aggRootType, CancellationToken cancellation = default) =>
             aggRootType switch
             {
-                AggregateRootType.Unknown => Task.FromResult(Enumerable.Empty<Asset>()),
+                AggregateRootType.None => Task.FromResult(Enumerable.Empty<Asset>()),
                 AggregateRootType.Game => GetByGame(aggRootIds, cancellation),
-                AggregateRootType.Session => GetBySession(aggRootIds, cancellation),
+                AggregateRootType.PracticeSession => GetBySession(aggRootIds, cancellation),
                 _ => throw new NotSupportedException<AggregateRootType>(aggRootType),
             };
 

@@ -108,7 +108,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
             }
         }
 
-        public Task<(string File, int Count)> GetGameEventsAsJson(
+        public Task<(string Json, int TotalRawEvents)> GetGameEventsAsJson(
             string baseUrl,
             string gameId,
             Datasource datasource,
@@ -271,6 +271,32 @@ namespace Pelberia.Baseball.Data.Provider.Web
             }
 
             return true;
+        }
+
+        public async Task Save(
+            IEnumerable<BaseballEventEntity> eventsToInsert,
+            IEnumerable<BaseballEventEntity> eventsToUpdate,
+            IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId,
+            bool noQaMode,
+            LoggingPhase phase = LoggingPhase.Unknown)
+        {
+            bool relyOnServerGeneratedIds = FillMissingIds(eventsToInsert);
+            List<string> insertedIds;
+            try
+            {
+                insertedIds = await _webClient.Baseball.ConsolidatedEvents.SaveGameEvents(
+                    eventsToDeleteByGameId.SelectMany(x => x.Value), eventsToUpdate, eventsToInsert, noQaMode);
+            }
+            catch (Exception ex) when (eventsToInsert.Any() && ex.IsConnectionFailed())
+            {
+                if (await CheckAfterInsertFail(relyOnServerGeneratedIds, eventsToInsert))
+                    return;
+                throw;
+            }
+
+            if (!relyOnServerGeneratedIds) return;
+            FillIds(eventsToInsert, insertedIds);
+            await UpdateInsertedFromServer(eventsToInsert);
         }
 
         protected override void UpdateInsertedFromServer(
