@@ -12,10 +12,7 @@ namespace Pelberia.Baseball.Data
         Local,
         Offline,
         Online,
-        // What a save or an export covers (064's game events and local raw video files).
-        ChangesOnly,
-        NoData,
-        WebDataOnly,
-        LocalDataOnly
+        // Local raw video files of the changes only (064's extensions).
+        ChangesOnly
     }
 }

@@ -155,14 +155,13 @@ public static partial class Extensions
     /// <remarks>
     /// This function operates with synchronously available rosters unlike it's analog <see cref="RemoveLocalTempRosters(Synergy.Data.OfflineSupport.IPermanentStore{LanvaLix.Sport.BaseballTeamRoster},System.Collections.Generic.IEnumerable{LanvaLix.Sport.BaseballGamePlayer},System.Threading.CancellationToken)"/>.
     /// </remarks>
-    internal static Task DeleteLocalTempRosters(this IPermanentStore<BaseballTeamRoster> @this,
+    internal static async Task DeleteLocalTempRosters(this IPermanentStore<BaseballTeamRoster> @this,
                                                 IReadOnlyCollection<string> playerIds)
     {
         foreach (var playerId in playerIds)
         {
-            // Each player is queried and cleaned up one at a time on the calling thread. The
-            // returned task is already completed.
-            var rosters = @this.Query(r => playerId == r.Player.Id);
+            // Each player is queried and cleaned up one at a time.
+            var rosters = await @this.Query(r => playerId == r.Player.Id);
             var tempRosterIds = rosters
                                .Where(r => r.IsTemp)
                                .Select(r => r.Id)
@@ -171,10 +170,8 @@ public static partial class Extensions
             if (tempRosterIds.Length == 0)
                 continue;
 
-            @this.Remove(tempRosterIds);
+            await @this.Remove(tempRosterIds);
         }
-
-        return Task.CompletedTask;
     }
 
     internal static Task DeleteLocalTempRosters(this IPermanentStore<BaseballTeamRoster> @this,
@@ -342,6 +339,39 @@ public static partial class Extensions
                 remainingChanges.Remove(savedEntity);
             }
         }
+    }
+
+    /// <summary>
+    /// One pass: each entity is saved on its own; a saved entity's changes are dropped, a failed
+    /// one's are marked failed (to be retried). Returns the saved entities.
+    /// </summary>
+    private static async Task<List<TEntity>> TrySaveUpdatesOneByOne<TEntity>
+                                                (IReadOnlyDictionary<TEntity, ChangeSet<TEntity>> changesByEntity,
+                                                 Func<TEntity, Task> updateTask,
+                                                 IChangesStore<TEntity> changesStore,
+                                                 CancellationToken cancellation)
+                                                    where TEntity : IApiEntity
+    {
+        var saved = new List<TEntity>();
+        foreach (var (entity, changeSet) in changesByEntity)
+        {
+            cancellation.ThrowIfCancellationRequested();
+            try
+            {
+                await updateTask(entity);
+            }
+            catch (Exception ex) when (!ex.IsGracefulCancel(cancellation))
+            {
+                Serilog.Log.Warning(ex, "Saving the changes of {EntityId} failed; they are retried.", changeSet.ChangedEntityId);
+                await changesStore.SetChangesFailed(changeSet);
+                continue;
+            }
+
+            await changesStore.DropChanges(changeSet);
+            saved.Add(entity);
+        }
+
+        return saved;
     }
     
     #endregion // SaveChanges

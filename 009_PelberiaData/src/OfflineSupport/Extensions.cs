@@ -90,6 +90,14 @@ namespace Pelberia.Data.OfflineSupport {
 		}
 
 		/// <summary>
+		/// Drops the pending changes that match predicate.
+		/// </summary>
+		public static async Task DropChanges<T>(this IChangesStore<T> store, Func<Change<T>, bool> predicate) {
+			var changes = (await store.GetAll()).Where(predicate).ToArray();
+			if (changes.Length > 0) await store.DropChanges(changes);
+		}
+
+		/// <summary>
 		/// Empties the store.
 		/// </summary>
 		public static Task Recreate<T>(this IPermanentStore<T> store) => store.Remove(_ => true);

@@ -35,7 +35,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
             p => p.GetById(ids, cancellation),
             () => false,
             cancellation: cancellation,
-            activityName: nameof(GetById));
+            caller: nameof(GetById));
     }
 
     public Task<IEnumerable<BaseballEventEntity>> GetByGame(string gameId, Datasource source, bool ignoreUserScopes = false, CancellationToken cancellation = default)
@@ -60,7 +60,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
                 }
             },
             cancellation: cancellation,
-            activityName: nameof(GetByGame));
+            caller: nameof(GetByGame));
     }
 
     public Task<(string, int)> GetGameEventsAsJson(string baseUrl, string gameId, Datasource datasource, string accessToken, bool isBaseball, CancellationToken cancellation = default)
@@ -86,7 +86,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
             p => p.GetEventAssets(gameIds, source, datasource, asLoggedOnly, cancellation),
             () => Extensions.AllGamesSyncedToOffline(_context, gameIds),
             cancellation: cancellation,
-            activityName: nameof(GetEventAssets));
+            caller: nameof(GetEventAssets));
     }
 
     public Task<IEnumerable<EventReportResult>> GenerateMultiGameReport(IEnumerable<string> expressions, Source source, IEnumerable<EventType> eventTypes, Action<GetAllLoadProgress> statusCallback, CancellationToken cancellation = default)
@@ -95,7 +95,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
             p => p.GenerateMultiGameReport(expressions, source, eventTypes, statusCallback, cancellation),
             () => false,
             cancellation: cancellation,
-            activityName: nameof(GenerateMultiGameReport));
+            caller: nameof(GenerateMultiGameReport));
     }
 
     public Task Insert(IEnumerable<BaseballEventEntity> events, bool noQaMode)
@@ -113,7 +113,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
     Task IGameEventDataProvider.DeleteById(IEnumerable<string> eventIds, bool noQaMode)
         => Execute(
             p => p.DeleteById(eventIds, noQaMode),
-            activityName: nameof(IGameEventDataProvider.DeleteById));
+            caller: nameof(IGameEventDataProvider.DeleteById));
 
     /// <summary>
     /// Which store is cleared depends on cleanChangeStore and connectivity: true, or null while
@@ -126,7 +126,7 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
         {
             await Execute(
                 p => p.DeleteByGameAndSource(gameId, source, true),
-                activityName: nameof(DeleteByGameAndSource));
+                caller: nameof(DeleteByGameAndSource));
         }
         else
         {
@@ -165,21 +165,21 @@ internal sealed class GameEventsDataProvider : AggRootChildDataProviderBase<Base
             eventsToDeleteByGameId.ToDictionary(x => (x.Key, AggregateRootType.Game), x => x.Value),
             (mode, eventsToInsert, eventsToUpdate, eventsToDelete) =>
             {
-                // The base class chooses the mode; NoData writes nothing, and any other unlisted
+                // The base class chooses the mode; Offline writes nothing, and any other unlisted
                 // mode throws.
                 return mode switch
                 {
-                    OfflineDataMode.NoData => Task.CompletedTask,
-                    OfflineDataMode.WebDataOnly => Web.Save(
+                    OfflineDataMode.Offline => Task.CompletedTask,
+                    OfflineDataMode.Online => Web.Save(
                         eventsToInsert,
                         eventsToUpdate,
-                        eventsToDelete.ToDictionary(x => x.Key.Id, x => x.Value),
+                        eventsToDelete.ToDictionary(x => x.Key.rootId, x => x.Value),
                         noQaMode,
                         phase),
-                    OfflineDataMode.LocalDataOnly => Local.Save(
+                    OfflineDataMode.Local => Local.Save(
                         eventsToInsert,
                         eventsToUpdate,
-                        eventsToDelete.ToDictionary(x => x.Key.Id, x => x.Value),
+                        eventsToDelete.ToDictionary(x => x.Key.rootId, x => x.Value),
                         noQaMode,
                         phase),
                     _ => throw new NotSupportedException<OfflineDataMode>(mode),

@@ -46,13 +46,13 @@ namespace LanvaLix.Local
         {
             get => _onlineState;
             // Older databases may hold an "OfflineOnly" value that is no longer meaningful; it
-            // maps to Untracked on load, so every later read sees a current state.
+            // maps to ReadyForSync on load (the state the enum names for it), so every later read sees a current state.
             set
             {
                 // Legacy states cleanup
                 if (value.ToString() == "OfflineOnly")
                 {
-                    _onlineState = EntityOnlineState.Untracked;
+                    _onlineState = EntityOnlineState.ReadyForSync;
                 }
                 else
                 {

@@ -29,6 +29,11 @@ public abstract partial class LocalDataProviderBase<T> : ILocalDataProvider wher
 
     public virtual Task Insert(T entity) => Insert([entity]);
 
+    protected Task<IEnumerable<T>> Get(CancellationToken cancellation = default) => _store.QueryAsync(cancellation: cancellation);
+
+    protected Task<IEnumerable<T>> Get(System.Linq.Expressions.Expression<Func<T, bool>> predicate, CancellationToken cancellation = default)
+        => _store.QueryAsync(predicate, cancellation);
+
     /// <summary>
     /// Update follows the same steps as Insert, writing through Refresh.
     /// </summary>
@@ -56,12 +61,12 @@ public abstract partial class LocalDataProviderBase<T> : ILocalDataProvider wher
     public Task Undelete(IEnumerable<string> ids) => throw new NotSupportedException();
 
     /// <summary>
-    /// True only when a pending insert for this id exists and is scoped to the user.
+    /// True only when a pending (not yet synced) insert for this id exists; the changes store is the user's own.
     /// </summary>
     public bool IsCreatedOfflineInSameSession(string entityId)
     {
-        var changes = _changeStore.GetAll();
+        var changes = _changeStore.GetAll().GetAwaiter().GetResult();
 
-        return changes.Any(c => c.ChangedEntityId == entityId && c.Type == ChangeType.Insert && c.ScopedToUser == true);
+        return changes.Any(c => c.ChangedEntityId == entityId && c.Type == ChangeType.Insert);
     }
 }

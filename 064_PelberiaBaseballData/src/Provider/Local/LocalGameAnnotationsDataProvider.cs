@@ -45,9 +45,9 @@ internal sealed class LocalGameAnnotationsDataProvider :
         // same annotations.
         return DeleteByParent(
             parentIds: gameIds,
-            cleanChangesStore: cleanChangesStore,
-            getForProcessing: () => GetByGame(gameIds),
-            predicate: a => gameIds.Contains(a.Document.Id)
+            cleanChangeStore: cleanChangesStore,
+            getChildrenByParents: () => GetByGame(gameIds),
+            selector: a => gameIds.Contains(a.Document.Id)
         );
     }
 }

@@ -109,9 +109,9 @@ internal sealed class LocalGameEventsDataProvider :
     {
         return DeleteByParent(
             parentIds: [gameId],
-            cleanChangesStore: cleanChangeStore ?? false,
-            getForProcessing: () => GetByGame(gameId, source),
-            predicate: e => gameId == e.Game.Id && (int)e.Datasource == (int)source
+            cleanChangeStore: cleanChangeStore ?? false,
+            getChildrenByParents: () => GetByGame(gameId, source),
+            selector: e => gameId == e.Game.Id && (int)e.Datasource == (int)source
         );
     }
 

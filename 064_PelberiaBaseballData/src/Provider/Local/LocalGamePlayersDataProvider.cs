@@ -44,9 +44,9 @@ internal sealed class LocalGamePlayersDataProvider :
         // same players.
         return DeleteByParent(
             parentIds: gameIds,
-            cleanChangesStore: cleanChangeStore,
-            getForProcessing: () => GetByGame(gameIds),
-            predicate: gp => gameIds.Contains(gp.Game.Id)
+            cleanChangeStore: cleanChangeStore,
+            getChildrenByParents: () => GetByGame(gameIds),
+            selector: gp => gameIds.Contains(gp.Game.Id)
         );
     }
 

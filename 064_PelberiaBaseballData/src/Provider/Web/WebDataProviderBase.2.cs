@@ -60,7 +60,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                     var serverEvents = await GetById(entities.Select(e => e.Id));
                     // Matching counts means every locally keyed entity already exists on the
                     // server, so the insert is treated as succeeded.
-                    if (Count(serverEvents) == Count(entities))
+                    if (serverEvents.Count() == entities.Count())
                     {
                         return true;
                     }
@@ -131,9 +131,9 @@ namespace Pelberia.Baseball.Data.Provider.Web
                 // On a failed update, entities missing on the server are inserted instead; the
                 // UpdateCore exception is swallowed either way.
                 var serverEvents = await GetById(entities.Select(e => e.Id));
-                if (Count(serverEvents) < Count(entities))
+                if (serverEvents.Count() < entities.Count())
                 {
-                    await Insert(entities.Where(e => serverEvents.All(se => !se.HasEqualId(e))));
+                    await Insert(entities.Where(e => serverEvents.All(se => se.Id != e.Id)));
                 }
             }
         }
