@@ -224,7 +224,7 @@ public static partial class Extensions
     /// </summary>
     internal static DateTime ToWebDate(this DateTime value) => DateTime.SpecifyKind(value.Date, DateTimeKind.Utc);
 
-    internal static void CleanupBirthDate(this IEnumerable<BaseballPlayer> players)
+    internal static void CleanupBirthDate(this IEnumerable<BatballPlayer> players)
     {
         foreach (var player in players)
         {

@@ -82,7 +82,7 @@ internal sealed class AssetsDataProvider : AggRootChildDataProviderBase<Asset, I
          from x in tuples
          select x.aggRoot)
          .Distinct()
-         .Where(aggRoot => _context.ShoudSyncToOffline(aggRoot.AggregateRootId, aggRoot.AggregateRootType))
+         .Where(aggRoot => _context.ShoudSyncToOffline(aggRoot.Item1, aggRoot.Item2))
          .ToHashSet();
 
       // Returns early so roots that are not synced offline never touch the store.
@@ -140,7 +140,7 @@ internal sealed class AssetsDataProvider : AggRootChildDataProviderBase<Asset, I
       Task deleteIds(IAssetDataProvider p) => p.DeleteByGame(gameIds, cleanChangeStore);
 
       // Assets are read from the web first so deletes can be grouped per aggregate root.
-      var assets = await this.Web.GetByParentIds(gameIds, AssetAggRootId.GameId);
+      var assets = await this.Web.GetByAggRoot(gameIds.Select(id => (id, AggregateRootType.Game)));
       var assetsByParent = assets.GroupBy(asset => asset.GetAggRoot())
                                  .ToDictionary(group => group.Key, group => group.Select(asset => asset.Id));
       await this.Delete(assetsByParent);
@@ -153,7 +153,7 @@ internal sealed class AssetsDataProvider : AggRootChildDataProviderBase<Asset, I
       Task deleteIds(IAssetDataProvider p) => p.DeleteBySession(sessionIds, cleanChangeStore);
 
       // Same order as DeleteByGame: look up on the web, delete per root, then by session.
-      var assets = await this.Web.GetByParentIds(sessionIds, AssetAggRootId.SessionId);
+      var assets = await this.Web.GetByAggRoot(sessionIds.Select(id => (id, AggregateRootType.PracticeSession)));
       var assetsByParent = assets.GroupBy(asset => asset.GetAggRoot())
                                  .ToDictionary(group => group.Key, group => group.Select(asset => asset.Id));
       await this.Delete(assetsByParent);

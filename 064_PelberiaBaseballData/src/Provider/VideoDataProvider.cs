@@ -46,7 +46,7 @@ public class VideoDataProvider : OfflineSupportDataProviderBase, IVideoDataProvi
                 continue;
             }
 
-            var rawVideoFile = Extensions.GetPlayFilePath(import);
+            var rawVideoFile = import.GetPlayFilePath();
 
             if (string.IsNullOrEmpty(rawVideoFile))
             {
@@ -160,7 +160,7 @@ public class VideoDataProvider : OfflineSupportDataProviderBase, IVideoDataProvi
             game, f.AssetId, f.VideoDuration,
             new VideoAngle(
                 f.Angle.Id, f.Angle.Iid, f.Angle.Name, VideoAngles.GetEnum(f.Angle.Name)),
-            Extensions.GetPlayFilePath(f))
+            f.GetPlayFilePath())
         {
             Title = f.FileName
         };

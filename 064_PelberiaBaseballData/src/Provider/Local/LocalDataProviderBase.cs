@@ -67,6 +67,6 @@ public abstract partial class LocalDataProviderBase<T> : ILocalDataProvider wher
     {
         var changes = _changeStore.GetAll().GetAwaiter().GetResult();
 
-        return changes.Any(c => c.ChangedEntityId == entityId && c.Type == ChangeType.Insert);
+        return changes.Any(c => c.ChangedEntityId == entityId && c.Type == ChangeType.Add);
     }
 }

@@ -67,7 +67,7 @@ internal sealed class LocalGamesDataProvider(
 			&& (start == null || g.Date >= start)
 			&& (end == null || g.Date <= end)
 			&& (finalGames == null || !finalGames.Value || (
-				finalGames.Value && (g.Status == GameStatus.Grounded || g.Status == GameStatus.Awarded)
+				finalGames.Value && (g.Status == GameStatus.Final || g.Status == GameStatus.CompletedEarly)
 				))
 			, cancellation);
 

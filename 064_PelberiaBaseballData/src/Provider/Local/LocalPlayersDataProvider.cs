@@ -468,8 +468,8 @@ namespace Pelberia.Baseball.Data.Provider.Local
             string requestId,
             CancellationToken cancellation = default)
         {
-            // Without a server there is no request to track, so the status is always Unknown.
-            return Task.FromResult(MergePlayerStatus.Unknown);
+            // Without a server there is no request to track, so the status always stays Pending.
+            return Task.FromResult(MergePlayerStatus.Pending);
         }
 
         /// <inheritdoc/>

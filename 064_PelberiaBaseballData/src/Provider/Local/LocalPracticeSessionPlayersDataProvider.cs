@@ -45,7 +45,7 @@ namespace Pelberia.Baseball.Data.Provider.Local
             return sessionIds.IsEmpty()
                 ? Task.FromResult(Enumerable.Empty<S>())
                 : _store.QueryAsync(p => sessionIds.Contains(p.Session.Id) &&
-                    p.Lineup == Lineup.Start, cancellation);
+                    p.Lineup == BaseballLineupType.Starting, cancellation);
         }
 
         public Task<IEnumerable<PracticeSessionPlayer>> GetById(

@@ -4,6 +4,9 @@ using LanvaLix.Baseball;
 using LanvaLix.Sport;
 using System.Collections.Generic;
 using System.Linq;
+using Player = Pelberia.Baseball.Model.Games.Player;
+using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
+using Hand = Pelberia.Baseball.Model.Games.Hand;
 
 namespace Pelberia.Baseball.Data.Provider.Web
 {

@@ -31,7 +31,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
             // GetAll pages through the results, and each request starts at the offset given by
             // l.Skip until all annotations for the sessions are read.
-            var annotations = await _webClient.GetAll((l) => _webClient.Baseball.Annotations.GetByParents<PracticeSessionAnnotation>(sessionIds, skip: l.Skip, cancellation: cancellation), null);
+            var annotations = await _webClient.GetAll((l) => _webClient.Baseball.Annotations.GetByParents<PracticeSessionAnnotation>(sessionIds, skip: l.Skip, cancellationToken: cancellation), null);
 
             // Deduplication receives DeleteById, so extra copies it finds can be removed from the
             // service, not just dropped from the returned set.
