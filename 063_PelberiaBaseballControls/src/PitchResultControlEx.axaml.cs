@@ -178,9 +178,9 @@ public partial class PitchResultControlEx : UserControl
                 if (PickOffEvent != null)
                 {
                     PitchResultBasesState = new PitchResultBaseState[5];
-                    // For Other, every base where a runner ended is marked. The picked base also
-                    // gets RunFailed.
-                    if (PickOffEvent != null && PickOffEvent.PickOffType == PickOffEventType.Other)
+                    // For a pick-off error, every base where a runner ended is marked. The picked base
+                    // also gets RunFailed.
+                    if (PickOffEvent != null && PickOffEvent.PickOffType == PickOffEventType.PickOffError)
                     {
                         foreach (var bi in PickOffEvent.EndRunnersOnBase.Bases)
                         {
@@ -191,9 +191,9 @@ public partial class PitchResultControlEx : UserControl
                     else
                     {
                         // For other pick-off types only the picked base is marked, in red when the
-                        // type is OutBase.
+                        // runner was picked off.
                         var stateIndex = PitchResultBaseState.RunTo;
-                        if (PickOffEvent != null && PickOffEvent.PickOffType == PickOffEventType.OutBase)
+                        if (PickOffEvent != null && PickOffEvent.PickOffType == PickOffEventType.PickOff)
                         {
                             stateIndex |= PitchResultBaseState.RunFailed;
                         }

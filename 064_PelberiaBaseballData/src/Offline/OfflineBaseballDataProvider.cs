@@ -137,13 +137,13 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
     {
         try
         {
-            return offline
-                ? await Internal.OfflineState.Team.GetTeam(teamId, new TeamsCriteria()).ConfigureAwait(false)
-                : await Internal.Relay.Team.Team.GetTeam(teamId, new TeamsCriteria()).ConfigureAwait(false);
+            // The teams provider reads the local store offline and the server online (Mode is
+            // already set for this configuration).
+            return (await Teams.GetById([teamId]).ConfigureAwait(false)).FirstOrDefault();
         }
         catch (Exception ex)
         {
-            this.LogWarning(ex, LogCategory.OfflineData,
+            this.LogWarning("OfflineData", ex,
                 $"Could not load team {teamId} for UserProfile telemetry.");
             return null;
         }
@@ -165,7 +165,7 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
         DirectoryInfo diSource = new (oldDataFolderPath);
         DirectoryInfo diTarget = new (newDataFolderPath);
 
-        return Task.Run(() => diSource.CopyAll(diTarget));
+        return Task.Run(() => DirectoryHelper.CopyAll(diSource, diTarget));
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using Pelberia.Data.OfflineSupport;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
+using LanvaLix.Sport;
 
 using System.Collections.Generic;
 using System.Linq;

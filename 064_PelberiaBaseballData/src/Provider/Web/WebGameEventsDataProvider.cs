@@ -54,8 +54,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
             var result = await _webClient.GetAll(
                 o => _webClient.Baseball.ConsolidatedEvents.Get(ids, o.Skip, cancellation: cancellation),
-                loadMoreCallback: null,
-                operationOptions: null,
+                statusCallback: null,
+                options: null,
                 cancellation);
 
             // The server's numbers are normalised before returning, so every read path shows the
@@ -79,8 +79,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
                         source,
                         skip: o.Skip,
                         cancellation: cancellation),
-                    loadMoreCallback: null,
-                    operationOptions: null,
+                    statusCallback: null,
+                    options: null,
                     cancellation)
                 : await _webClient.GetAll(
                     o => _webClient.Baseball.ConsolidatedEvents.GetByGame(
@@ -88,8 +88,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
                         source,
                         skip: o.Skip,
                         cancellation: cancellation),
-                    loadMoreCallback: null,
-                    operationOptions: null,
+                    statusCallback: null,
+                    options: null,
                     cancellation);
 
             EnsurePositiveEventNums(result);
@@ -213,7 +213,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                 () => _webClient.Baseball.ConsolidatedEvents.Create(
                     events,
                     noQaMode),
-                hasIdForInsert: () => events.Any(e => string.IsNullOrEmpty(e.EventId)));
+                readAfterInsert: () => events.Any(e => string.IsNullOrEmpty(e.EventId)));
         }
         #endregion
 

@@ -73,8 +73,8 @@ internal sealed class WebSecurityDataProvider : WebDataProviderBase, ISecurityDa
 	/// </summary>
 	public async Task<User> GetMeUser(bool syncToOffline = false, CancellationToken cancellation = default)
 	{
-		var response = await _webClient.Security.Users.GetMe(cancellation);
-		return response.Entity;
+		var response = await _webClient.Security.Users.GetMeUser(cancellation);
+		return response.Result;
 	}
 
 	Task ISecurityDataProvider.SaveMeUser(User user) => throw new InvalidOperationException();

@@ -199,11 +199,11 @@ namespace Pelberia.Baseball.Core.UIModel
 
             switch (mode)
             {
-                case ZoneSprayDisplayMode.Count:
+                case ZoneSprayDisplayMode.Totals:
                     // Same value as Count.
                     DisplayText = $"{VisiblePitchesCount - DisabledPitchesCount}";
                     break;
-                case ZoneSprayDisplayMode.Percent:
+                case ZoneSprayDisplayMode.Percentage:
                     DisplayText = Percentage;
                     break;
                 case ZoneSprayDisplayMode.AVG:

@@ -226,22 +226,22 @@ namespace Pelberia.Baseball.Core.UIModel
 
             switch (mode)
             {
-                case ZoneSprayDisplayMode.Count:
+                case ZoneSprayDisplayMode.Totals:
                     DisplayText = $"{VisiblePitchesCount - DisabledPitchesCount}";
                     break;
                 case ZoneSprayDisplayMode.Percentage:
                     DisplayText = Percentage;
                     break;
-                case ZoneSprayDisplayMode.Avg:
+                case ZoneSprayDisplayMode.AVG:
                     DisplayText = PitchesAVG;
                     break;
-                case ZoneSprayDisplayMode.Obp:
+                case ZoneSprayDisplayMode.OBP:
                     DisplayText = PitchesOBP;
                     break;
-                case ZoneSprayDisplayMode.Slg:
+                case ZoneSprayDisplayMode.SLG:
                     DisplayText = PitchesSLG;
                     break;
-                case ZoneSprayDisplayMode.Ops:
+                case ZoneSprayDisplayMode.OPS:
                     DisplayText = PitchesOPS;
                     break;
                 default:

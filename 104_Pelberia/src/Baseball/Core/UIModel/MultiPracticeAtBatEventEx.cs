@@ -95,7 +95,7 @@ namespace Pelberia.Baseball.Core.UIModel
         public bool IsOut { get; }
         #region IsDisabledProperty
 
-        public bool IsDisabled => DisabledState != AtBatEventDisabledState.Enabled;
+        public bool IsDisabled => DisabledState != AtBatEventDisabledState.None;
         #endregion
         #region IsSelected
 

@@ -64,7 +64,7 @@ namespace Pelberia.Baseball.Core.UIModel
         public bool IsHit { get; }
         #endregion
         #region IsDisabledProperty
-        public bool IsDisabled => DisabledState != AtBatEventDisabledState.Enabled;
+        public bool IsDisabled => DisabledState != AtBatEventDisabledState.None;
         #endregion
         #region IsSelected
 
