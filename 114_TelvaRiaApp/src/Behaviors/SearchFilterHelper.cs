@@ -74,9 +74,9 @@ namespace TelvaRia.App.Behaviors {
                 return;
             }
 
-            // Only grids whose Items is a DataGridCollectionView are filtered. Others are left as
+            // Only grids whose ItemsSource is a DataGridCollectionView are filtered. Others are left as
             // they are.
-            if (dataGrid.Items is Avalonia.Collections.DataGridCollectionView view) {
+            if (dataGrid.ItemsSource is Avalonia.Collections.DataGridCollectionView view) {
                 view.Filter = item => {
                     string value = GetPropertyValueOrDefault(compoundProperty, item);
                     // Rows with a null value at the path are always shown.

@@ -69,33 +69,33 @@ public class ColorRadarHighlightConverter : IMultiValueConverter
     }
 
     /// <summary>
-    /// Average maps to a fully transparent brush so middling values show no highlight.
+    /// Comparable maps to a fully transparent brush so middling values show no highlight.
     /// </summary>
     private IDictionary<ColorRadarValue, IBrush> BuildBrushDictionary()
     {
         return new Dictionary<ColorRadarValue, IBrush>()
                {
-                   { ColorRadarValue.VeryPoor, SolidColorBrush.Parse("#FFCA0020") }, //red
-                   { ColorRadarValue.Poor, SolidColorBrush.Parse("#FFF4A27C") }, //light orange
-                   { ColorRadarValue.Average, SolidColorBrush.Parse("#00000000") }, //transparent
-                   { ColorRadarValue.Good, SolidColorBrush.Parse("#FF96CC6A") }, //light green
-                   { ColorRadarValue.Excellent, SolidColorBrush.Parse("#FF0F8040") }, //green
+                   { ColorRadarValue.MuchLower, SolidColorBrush.Parse("#FFCA0020") }, //red
+                   { ColorRadarValue.Lower, SolidColorBrush.Parse("#FFF4A27C") }, //light orange
+                   { ColorRadarValue.Comparable, SolidColorBrush.Parse("#00000000") }, //transparent
+                   { ColorRadarValue.Higher, SolidColorBrush.Parse("#FF96CC6A") }, //light green
+                   { ColorRadarValue.MuchHigher, SolidColorBrush.Parse("#FF0F8040") }, //green
                };
     }
 
     /// <summary>
-    /// Same ratings with the palette reversed: VeryPoor gets the strongest green and Excellent the
+    /// Same ratings with the palette reversed: MuchLower gets the strongest green and MuchHigher the
     /// red.
     /// </summary>
     private IDictionary<ColorRadarValue, IBrush> BuildInvertedBrushDictionary()
     {
         return new Dictionary<ColorRadarValue, IBrush>()
                {
-                   { ColorRadarValue.VeryPoor, SolidColorBrush.Parse("#FF0F8040") }, //green
-                   { ColorRadarValue.Poor, SolidColorBrush.Parse("#FF96CC6A") }, //light green
-                   { ColorRadarValue.Average, SolidColorBrush.Parse("#00000000") }, //transparent
-                   { ColorRadarValue.Good, SolidColorBrush.Parse("#FFF4A27C") }, //light orange
-                   { ColorRadarValue.Excellent, SolidColorBrush.Parse("#FFCA0020") }, //red
+                   { ColorRadarValue.MuchLower, SolidColorBrush.Parse("#FF0F8040") }, //green
+                   { ColorRadarValue.Lower, SolidColorBrush.Parse("#FF96CC6A") }, //light green
+                   { ColorRadarValue.Comparable, SolidColorBrush.Parse("#00000000") }, //transparent
+                   { ColorRadarValue.Higher, SolidColorBrush.Parse("#FFF4A27C") }, //light orange
+                   { ColorRadarValue.MuchHigher, SolidColorBrush.Parse("#FFCA0020") }, //red
                };
     }
 }

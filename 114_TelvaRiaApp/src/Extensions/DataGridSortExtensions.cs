@@ -45,7 +45,7 @@ public static class DataGridSortExtensions
             // view's culture; the rest are kept as they are, so sort order and priority survive.
             if (sortMapping.ContainsKey(sortDescription.PropertyPath))
             {
-                DataGridSortDescription newDescriptiom = DataGridSortDescription.FromPath(sortMapping[sortDescription.PropertyPath], sortDescription.Descending, items.Culture);
+                DataGridSortDescription newDescriptiom = DataGridSortDescription.FromPath(sortMapping[sortDescription.PropertyPath], sortDescription.Direction, items.Culture);
                 items.SortDescriptions.Add(newDescriptiom);
             }
             else

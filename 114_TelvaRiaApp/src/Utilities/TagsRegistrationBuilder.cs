@@ -15,7 +15,7 @@ namespace TelvaRia.App.Utilities
     {
         public TagRegistrationEntry(Type viewModelType)
             :
-            this(viewModelType, null, null, null)
+            this(viewModelType, (Type?)null, null, null)
         {
             // Set after the chained constructor so that Register skips facet and filter
             // registration for this entry.

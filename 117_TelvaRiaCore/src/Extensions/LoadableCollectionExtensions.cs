@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -45,9 +47,58 @@ namespace TelvaRia.Core.Extensions
             await collection.Loaded.FirstAsync();
         }
 
-        public static IObservable<(Exception, string)> ExceptionsWithTypeName<T>(this ILoadableCollection<T> collection)
+        public static IObservable<(Exception exception, string typeName)> ExceptionsWithTypeName<T>(this ILoadableCollection<T> collection)
         {
             return collection.ThrownExceptions.Select(ex => (ex, typeof(T).Name));
+        }
+
+        /// <summary>
+        /// Waits for the collection's load; with ensureSelected it also waits until an item is
+        /// selected (loads that end without a selection are waited past).
+        /// </summary>
+        public static async Task WaitOnLoadAsync<TEntity>(this ILoadableCollectionEx<TEntity> collection, bool ensureSelected, bool checkCollectionFirst = true)
+        {
+            await collection.WaitOnLoadAsync(checkCollectionFirst);
+
+            if (ensureSelected && !collection.HasSelection)
+            {
+                await collection.SelectedChanged.Where(selected => selected != null).FirstAsync();
+            }
+        }
+
+        /// <summary>
+        /// InitLoad in the filters' terms: the load runs only while condition holds, orderBy orders
+        /// the loaded items, afterCollectionClear runs once the old items are gone and onItemsAdded
+        /// gives the input the load was made for (its load token).
+        /// </summary>
+        public static void InitLoad<T>(this ILoadableCollection<T> collection,
+            Func<CancellationToken, Task<IEnumerable<T>>> loadFunc,
+            Func<bool> condition,
+            Func<IEnumerable<T>, IEnumerable<T>> orderBy = null,
+            Action afterCollectionClear = null,
+            Func<object> onItemsAdded = null)
+        {
+            collection.InitLoad(
+                afterCollectionClear == null
+                    ? loadFunc
+                    : token =>
+                    {
+                        afterCollectionClear();
+                        return loadFunc(token);
+                    },
+                condition, orderBy, null, onItemsAdded);
+        }
+
+        /// <summary>
+        /// InitLoad whose load token is the latest input the load was made for.
+        /// </summary>
+        public static void InitLoad<T>(this ILoadableCollection<T> collection,
+            Func<CancellationToken, Task<IEnumerable<T>>> loadFunc,
+            Func<bool> canLoad,
+            Func<IEnumerable<T>, IEnumerable<T>> transformFunc,
+            Func<object> latestInput)
+        {
+            collection.InitLoad(loadFunc, canLoad, transformFunc, null, latestInput);
         }
 
         public static async Task CollectionErroredAsync<T>(this ILoadableCollectionEx<T> collection)

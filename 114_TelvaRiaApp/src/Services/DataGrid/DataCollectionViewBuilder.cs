@@ -206,7 +206,7 @@ namespace TelvaRia.App.Services.DataGrid
                     .Select(e => e.NewItems!.OfType<DataGridSortDescription>().First().PropertyPath)
                     .StartWith(CollectionView.SortDescriptions.FirstOrDefault()?.PropertyPath)
                     .CombineWithPrevious()
-                    .Subscribe(e => _previousMainSorting = GetColumnName(e.previousItem));
+                    .Subscribe(e => _previousMainSorting = GetColumnName(e.Previous));
 
                 // Changes raised during a swap are suppressed, so subscribers do not see the
                 // temporary removal.

@@ -62,21 +62,21 @@ namespace TelvaRia.App.Services.Printing
         {
             // The show type must be set before rendering, because the base method measures and
             // captures the visual as it currently stands.
-            MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.Default);
+            MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.HeatMap);
             return CreateHeatMapPageContentBase(heatMapRoot, pageSize);
         }
 
         public PdfRenderableItem[] CreateShootingZonesPageContent(Visual heatMapRoot, Size pageSize, MultigameZonesOption zonesOption)
         {
-            MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.ShootingZones);
+            MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.Zones);
 
             // Only the three zone layouts map to a definition key; any other option throws rather
             // than printing a map with a stale zone definition.
             string definitionKey = zonesOption switch
             {
-                MultigameZonesOption.Zone11 => "11",
-                MultigameZonesOption.Zone16 => "16",
-                MultigameZonesOption.Zone40 => "40",
+                MultigameZonesOption.Zones11 => "11",
+                MultigameZonesOption.Zones16 => "16",
+                MultigameZonesOption.Zones40 => "40",
                 _ => throw new NotSupportedException($"{zonesOption} is not supported."),
             };
             MultiGameHeatMapControlsHelper.SetSelectedZoneDefinition(heatMapRoot, definitionKey);
@@ -86,7 +86,7 @@ namespace TelvaRia.App.Services.Printing
 
         public PdfRenderableItem[] CreateShotsMapPageContent(Visual heatMapRoot, Size pageSize)
         {
-            MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.Shots);
+            MultiGameHeatMapControlsHelper.SetMultiGameShowType(heatMapRoot, MultiGameShowType.GameShots);
             // Shot maps are rendered without a legend, so the map sits directly at the fixed top
             // offset.
             return CreateHeatMapPageContentBase(heatMapRoot, pageSize, false);

@@ -44,7 +44,7 @@ namespace TelvaRia.App.Services.Printing
         {
             var pageMargin = new Thickness(40, 0);
             // Formats the game date with the current culture's short date pattern.
-            StringFormatValueConverter shortDateFormatConverter = new("{0:d}");
+            StringFormatValueConverter shortDateFormatConverter = new("{0:d}", null);
 
             PrintGridBuilder<MGShotStatInfo> builder = new PrintGridBuilder<MGShotStatInfo>(maxRowsTotalHeight, maxColumns)
                 .WithGridMargin(pageMargin)

@@ -305,7 +305,7 @@ public class PrintGridBuilder<T> : IPrintGridBuilder
         // e.g. 3 pages from first page 5 give a total of 7.
         verticalPagesCount = _verticalPageCount.HasValue ? _verticalPageCount.Value : verticalPagesCount - 1 + _firstPageNo;
         horizontalPageNo++;
-        return Basketball.App.Utilities.PdfHelper.GetPageNumberingLabel(verticalPageNo, verticalPagesCount, horizontalPageNo, hortizontalPagesCount);
+        return TelvaRia.App.Utilities.PdfHelper.GetPageNumberingLabel(verticalPageNo, verticalPagesCount, horizontalPageNo, hortizontalPagesCount);
     }
 
     private void InjectFrozenColumnsDefinitions(int hortizontalPagesCount)

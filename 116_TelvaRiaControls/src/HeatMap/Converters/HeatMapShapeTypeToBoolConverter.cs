@@ -8,7 +8,7 @@ namespace TelvaRia.Controls.HeatMap.Converters
     /// </summary>
     public class HeatMapShapeTypeToBoolConverter : EnumToBoolConverter<HeatMapShapeType>
     {
-        protected override HeatMapShapeType TrueValue => HeatMapShapeType.Hexagons;
-        protected override HeatMapShapeType FalseValue => HeatMapShapeType.Circles;
+        protected override HeatMapShapeType TrueValue => HeatMapShapeType.Hexagon;
+        protected override HeatMapShapeType FalseValue => HeatMapShapeType.Circle;
     }
 }

@@ -17,9 +17,9 @@ namespace TelvaRia.Controls.HeatMap.Converters
             {
                 switch ((HeatMapShapeType)value)
                 {
-                    case HeatMapShapeType.Circles:
+                    case HeatMapShapeType.Circle:
                         return "Circles";
-                    case HeatMapShapeType.Hexagons:
+                    case HeatMapShapeType.Hexagon:
                         return "Hexagons";
                 }
             }

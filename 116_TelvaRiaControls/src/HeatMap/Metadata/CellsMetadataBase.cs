@@ -149,7 +149,7 @@ namespace TelvaRia.Controls.HeatMap.Metadata
                     // transparent pixel is 0 and an opaque white one has 0xffffff in its low 24
                     // bits.
                     ret = new RawBitmapData
-(size, bmp.Pixels.Select(v => (int)v).ToArray());
+(size, bmp.Pixels.Select(v => (int)(uint)v).ToArray());
                 }
             }
 

@@ -38,31 +38,31 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
     private Season _lastNonEmptySeason;
 
     public ILoadableCollectionEx<Season> Seasons { get; } =
-        new LoadableCollectionEx<Season>(isSelectionRequired: true).WithSetAfterLoad();
+        new LoadableCollectionEx<Season>().WithSetAfterLoad();
 
     public ILoadableCollectionEx<League> Leagues { get; } =
-        new LoadableCollectionEx<League>(isSelectionRequired: true).WithSetAfterLoad();
+        new LoadableCollectionEx<League>().WithSetAfterLoad();
 
     public ILoadableCollectionEx<Division> Divisions { get; } =
-        new LoadableCollectionEx<Division>(isSelectionRequired: true).WithSetAfterLoad();
+        new LoadableCollectionEx<Division>().WithSetAfterLoad();
 
     public ILoadableCollectionEx<Team> Teams { get; } =
-        new LoadableCollectionEx<Team>(isSelectionRequired: true).WithSetAfterLoad();
+        new LoadableCollectionEx<Team>().WithSetAfterLoad();
 
     public ILoadableCollectionEx<Competition> Competitions { get; } =
-        new LoadableCollectionEx<Competition>(isSelectionRequired: true).WithSetAfterLoad();
+        new LoadableCollectionEx<Competition>().WithSetAfterLoad();
 
     public ILoadableCollectionEx<Conference> Conferences { get; } =
-        new LoadableCollectionEx<Conference>(isSelectionRequired: true).WithSetAfterLoad();
+        new LoadableCollectionEx<Conference>().WithSetAfterLoad();
 
     public ILoadableCollectionEx<NamedModel<PossessionOptions>> MinPossessions { get; } =
-        new LoadableCollectionEx<NamedModel<PossessionOptions>>(isSelectionRequired: true);
+        new LoadableCollectionEx<NamedModel<PossessionOptions>>();
     
     public ILoadableCollectionEx<NamedModel<PossessionOptions>> Display { get; } =
-        new LoadableCollectionEx<NamedModel<PossessionOptions>>(isSelectionRequired: true);
+        new LoadableCollectionEx<NamedModel<PossessionOptions>>();
     
     public ILoadableCollectionEx<NamedModel<ReportType>> ReportType { get; } =
-        new LoadableCollectionEx<NamedModel<ReportType>>(isSelectionRequired: true);
+        new LoadableCollectionEx<NamedModel<ReportType>>();
 
     public LeaderboardsFilterViewModel(
         IDataProvider dataProvider,
@@ -118,8 +118,8 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
         // For NBA teams the division and conference are left empty, so PromptSelections keeps
         // whatever the collections defaulted to after loading. Non-NBA teams restore them from the
         // team record.
-        string divisionId = isNba ? string.Empty : team.Division.Id;
-        var conferenceId = !isNba ? team.Conference?.Id ?? string.Empty : string.Empty;
+        string divisionId = isNba ? string.Empty : (string)team.Division.Id;
+        var conferenceId = !isNba ? team.Conference?.Id.Id ?? string.Empty : string.Empty;
 
         // Leagues must load and be selected before seasons, divisions, competitions and
         // conferences can load, because those are driven by Leagues.Selected. Seasons.Selected set

@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using TelvaRia.App.ViewModels;
 
 namespace TelvaRia.App.Views.Printing.Multigame;
 

@@ -721,12 +721,10 @@ public class TeamFilterViewModel :
 
 	private static ILoadableCollectionEx<T> CreateLoadableCollection<T>()
 	{
-		var loadableCollection = new LoadableCollectionEx<T>(
-			autoLoad: true,
-			throwsOnNoPermission: false,
-			new ScheduledSubject<Exception>(Scheduler.Immediate, null, null))
+		// A selection the new items no longer hold is removed after each load.
+		var loadableCollection = new LoadableCollectionEx<T>
 		{
-			PreserveSelectionType = PreserveSelectionType.Remove
+			PreserveSelectionType = PreserveSelectionType.SetAfterLoad
 		};
 
 		// Load errors are not thrown to the caller. They reach the user only through the

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace HeatMap.Model.Entities
 {
     public class League
@@ -25,5 +27,11 @@ namespace HeatMap.Model.Entities
     {
         public uint iDivisionGroupID { get; set; }
         public string strDivisionGroupName { get; set; }
+
+        // The division groups of Canadian college basketball (CCAA and CIS / U Sports), which play
+        // on a FIBA court. Their ids are not in the tree, so the sets are empty until they are
+        // added here; such games get their periods through the game's IsCanadianCollegeHome.
+        public static readonly HashSet<uint> CanadianCollegiateAthleticAssociationIDs = new HashSet<uint>();
+        public static readonly HashSet<uint> CanadianInteruniversitySportIDs = new HashSet<uint>();
     }
 }

@@ -56,6 +56,9 @@ namespace TelvaRia.Model.Games
         public string Name { get; }
         public League League { get; }
 
+        /// <summary>The year the season starts in, read from its name ("2023-24" is 2023); 0 when the name holds none.</summary>
+        public int Year => Name == null ? 0 : int.TryParse(System.Text.RegularExpressions.Regex.Match(Name, @"\d{4}").Value, out var year) ? year : 0;
+
         public override string ToString() => Name;
     }
 

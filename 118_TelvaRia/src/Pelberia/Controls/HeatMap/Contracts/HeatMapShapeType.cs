@@ -7,5 +7,7 @@ namespace Pelberia.Controls.HeatMap.Contracts
 	{
 		Circle,
 		Hexagon,
+		Rectangle,
+		Triangle,
 	}
 }
