@@ -56,10 +56,6 @@ public sealed class RadioSwitchControl : TemplatedControl
         set => SetValue(SecondLabelProperty, value);
     }
 
-    /// <summary>
-    /// Lets markup assign a null value as well as true or false.
-    /// </summary>
-    [TypeConverter(typeof(NullableBoolConverter))]
     public bool? IsChecked
     {
         get => _isChecked;

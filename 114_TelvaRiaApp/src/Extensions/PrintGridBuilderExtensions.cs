@@ -35,6 +35,18 @@ public static class PrintGridBuilderExtensions
         this PrintGridBuilder<T> builder,
         string header,
         Func<T, object> propertyGetter,
+        Avalonia.Data.Converters.IValueConverter converter,
+        object converterParameter = null,
+        double width = double.NaN,
+        string columnKey = null)
+    {
+        return builder.AddColumn(header, propertyGetter, converter, converterParameter, width, columnKey);
+    }
+
+    public static PrintGridBuilder<T> AddColumn<T>(
+        this PrintGridBuilder<T> builder,
+        string header,
+        Func<T, object> propertyGetter,
         string propertyName,
         double columnWidth = double.NaN)
     {

@@ -191,8 +191,9 @@ namespace TelvaRia.Controls.HeatMap
             }
         }
 
-        public static readonly StyledProperty<CourtBackgroundLayerType> CourtBackgroundLayerTypeProperty =
-              AvaloniaProperty.Register<ZoomPreviewControl, CourtBackgroundLayerType>(nameof(CourtBackgroundLayerType));
+        public static readonly DirectProperty<ZoomPreviewControl, CourtBackgroundLayerType> CourtBackgroundLayerTypeProperty =
+              AvaloniaProperty.RegisterDirect<ZoomPreviewControl, CourtBackgroundLayerType>(nameof(CourtBackgroundLayerType),
+                  o => o.CourtBackgroundLayerType, (o, v) => o.CourtBackgroundLayerType = v);
 
         private IMGHeatMapHost _host;
         public static readonly DirectProperty<ZoomPreviewControl, IMGHeatMapHost> HostProperty =

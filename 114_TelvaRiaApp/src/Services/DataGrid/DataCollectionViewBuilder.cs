@@ -260,7 +260,7 @@ namespace TelvaRia.App.Services.DataGrid
 
             private void SwapSortingDirection(DataGridSortDescription sortDescription)
             {
-                DataGridSortDescription desc = DataGridSortDescription.FromPath(sortDescription.PropertyPath, sortDescription.Descending ? System.ComponentModel.ListSortDirection.Ascending : System.ComponentModel.ListSortDirection.Descending);
+                DataGridSortDescription desc = DataGridSortDescription.FromPath(sortDescription.PropertyPath, sortDescription.Direction == System.ComponentModel.ListSortDirection.Descending ? System.ComponentModel.ListSortDirection.Ascending : System.ComponentModel.ListSortDirection.Descending);
                 var index = CollectionView.SortDescriptions.IndexOf(sortDescription);
 
                 try
