@@ -75,7 +75,7 @@ public class ToolsDragDropBehavior : ItemsControlDragDropBehaviorBase<ItemsContr
             // only one button shows a drop marker at a time.
             if (_highlightedItem != null)
             {
-                DraggedOverElement.SetIsDraggedOverWithPosition(_highlightedItem, DropPosition.DropInside);
+                DraggedOverElement.SetIsDraggedOverWithPosition(_highlightedItem, DropPosition.Inside);
             }
 
             _highlightedItem = tabButton;
@@ -89,7 +89,7 @@ public class ToolsDragDropBehavior : ItemsControlDragDropBehaviorBase<ItemsContr
 
         if (_highlightedItem != null)
         {
-            DraggedOverElement.SetIsDraggedOverWithPosition(_highlightedItem, DropPosition.DropInside);
+            DraggedOverElement.SetIsDraggedOverWithPosition(_highlightedItem, DropPosition.Inside);
             _highlightedItem = null;
         }
     }

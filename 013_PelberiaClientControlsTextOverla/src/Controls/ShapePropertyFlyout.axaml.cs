@@ -484,7 +484,7 @@ public partial class ShapePropertyFlyout : UserControl
 
     private ImageButton CreateFontStyleButton()
     {
-        var strokeItem = CreateFontStyleItem(TextEditFontStyleKind.Stroke, "TextProperties.IsStroked.Value", "TextStroked", "Stroke");
+        var strokeItem = CreateFontStyleItem(TextEditFontStyleKind.Stroked, "TextProperties.IsStroked.Value", "TextStroked", "Stroke");
         // Stroke is the only style item hidden on its own, when stroking is not enabled for the
         // shape. The other items follow the button's text availability.
         strokeItem.Bind(Visual.IsVisibleProperty, new Binding("TextProperties.IsStroked.IsEnabled"));
@@ -495,8 +495,8 @@ public partial class ShapePropertyFlyout : UserControl
             CreateFontStyleItem(TextEditFontStyleKind.Italic, "TextProperties.IsItalic.Value", "TextItalic", "Italic"),
             CreateFontStyleItem(TextEditFontStyleKind.Underline, "TextProperties.IsUnderline.Value", "TextUnderline", "Underline"),
             strokeItem,
-            CreateFontStyleItem(TextEditFontStyleKind.Wrap, "TextLayoutProperties.WrapText.Value", "TextWrap", "Wrap text"),
-            CreateFontStyleItem(TextEditFontStyleKind.ShrinkToFit, "TextProperties.ShrinkToFit.Value", "TextShrink", "Shrink to fit"));
+            CreateFontStyleItem(TextEditFontStyleKind.WrapText, "TextLayoutProperties.WrapText.Value", "TextWrap", "Wrap text"),
+            CreateFontStyleItem(TextEditFontStyleKind.AutoShrinkText, "TextProperties.ShrinkToFit.Value", "TextShrink", "Shrink to fit"));
 
         // The font style button always shows the bold icon, whatever styles are active. The
         // alignment button, by contrast, binds its icon to the current alignment.

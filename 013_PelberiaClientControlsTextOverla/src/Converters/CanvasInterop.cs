@@ -26,7 +26,7 @@ namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Converters
             {
                 // The backing colour is shown only for solid fill, and it stays transparent for
                 // hatching.
-                IBrush background = new SolidColorBrush(data.FillStyle is FillStyle.SolidFill ? Color.FromArgb(data.Fill.Value.Alpha, data.Fill.Value.Red, data.Fill.Value.Green, data.Fill.Value.Blue) : Colors.Transparent);
+                IBrush background = new SolidColorBrush(data.FillStyle is FillStyle.Solid ? Color.FromArgb(data.Fill.Value.Alpha, data.Fill.Value.Red, data.Fill.Value.Green, data.Fill.Value.Blue) : Colors.Transparent);
                 // The second line is drawn only when cross-hatched.
                 IBrush line1Background = new SolidColorBrush((data.FillStyle is FillStyle.CrossHatched) ? Color.FromArgb(data.Fill.Value.Alpha, data.Fill.Value.Red, data.Fill.Value.Green, data.Fill.Value.Blue) : Colors.Transparent);
                 // The first line is drawn for both hatched and cross-hatched, giving one or two

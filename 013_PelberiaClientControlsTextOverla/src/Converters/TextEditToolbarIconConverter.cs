@@ -27,9 +27,9 @@ public class TextEditToolbarIconConverter : IValueConverter
                     TextEditFontStyleKind.Bold   => "TextBold",
                     TextEditFontStyleKind.Italic => "TextItalic",
                     TextEditFontStyleKind.Underline => "TextUnderline",
-                    TextEditFontStyleKind.Stroke   => "TextStroked",
-                    TextEditFontStyleKind.Wrap     => "TextWrap",
-                    TextEditFontStyleKind.Shrink   => "TextShrink",
+                    TextEditFontStyleKind.Stroked   => "TextStroked",
+                    TextEditFontStyleKind.WrapText     => "TextWrap",
+                    TextEditFontStyleKind.AutoShrinkText   => "TextShrink",
                     _ => null
                 };
                 break;

@@ -269,7 +269,7 @@ namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Interop
             // Forces the view shown because the visibility check above passed.
             _flyoutView.Hidden = false;
             _flyoutView.Layout(NativeOverlayFrame);
-            _flyoutView.Render(canvas, info, RenderLayerType.Interactive);
+            _flyoutView.Render(canvas, info, RenderLayerType.Popup);
         }
     }
 

@@ -70,8 +70,7 @@ public class ShapeActionPropertiesViewModel : PropertyGroupViewModel<IShapeActio
 
                 actionConfiguration.IsSustained = isSustained;
             },
-            propertyName: nameof(IsSustained),
-            propertyNameOf: nameof(IsSustained));
+            propertyName: nameof(IsSustained));
     }
 
     /// <summary>

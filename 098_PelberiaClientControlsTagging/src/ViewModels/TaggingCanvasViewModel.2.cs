@@ -354,6 +354,30 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             return IsClickingInteractionEnabled || IsSustainedLabelShape(actionable);
         }
 
+        /// <summary>
+        /// Begins the click and finishes it at once; a click that cannot start does nothing.
+        /// </summary>
+        private void TryInvokeClick(IActionableShape shape, ICanvasVisualControl visualRefresher, ExecuteShapeCommandArgs executeShapeCommandArgs)
+        {
+            TryInvokeBeginClick(shape, visualRefresher, executeShapeCommandArgs)?.Finish();
+        }
+
+        /// <summary>
+        /// In tagging mode a click on a swappable text box moves the canvas down one grid step (and
+        /// undo moves it back), as long as the canvas can still scroll that way.
+        /// </summary>
+        private bool ShouldScrollTaggingCanvasDownInTaggingMode =>
+            !IsEditing && ScrollViewModel.VerticalOffset < ScrollViewModel.VerticalMaximum;
+
+        private bool ShouldScrollTaggingCanvasUpInTaggingMode =>
+            !IsEditing && ScrollViewModel.VerticalOffset > 0;
+
+        private double TaggingScrollStep => MinorGridSize * Scale.Y;
+
+        private void IncrementScrollOffset() => ScrollViewModel.VerticalOffset += TaggingScrollStep;
+
+        private void DecrementScrollOffset() => ScrollViewModel.VerticalOffset -= TaggingScrollStep;
+
         public static bool IsSustainedLabelShape(IShape? shape)
         {
             return shape is ButtonShape

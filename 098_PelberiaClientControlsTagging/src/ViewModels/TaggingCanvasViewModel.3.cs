@@ -148,12 +148,12 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
             return true;
         }
 
-        if (action == ActionKeys.TogglePlayerEditMode)
+        if (action == ActionKeys.ToggleTaggingEditMode)
         {
             return TryToggleEditMode();
         }
 
-        if (action == ActionKeys.TaggingHierarchy)
+        if (action == ActionKeys.OpenTaggingHierarchy)
         {
             return TryShowTagHierarchyIfPossible();
         }

@@ -96,8 +96,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 .DisposeWith(_disposables);
 
             _isSideBarVisible = this.WhenAnyValue(
-                    @_ => @_.IsEditing,
-                    isEditing => isEditing)
+                    @_ => @_.IsEditing)
                 .ToProperty(this, x => x.IsSideBarVisible)
                 .DisposeWith(_disposables);
 
@@ -120,7 +119,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 .DisposeWith(_disposables);
 
             ToggleIsSnapToGridEnabledCommand = ReactiveCommand.Create<bool>(
-                    () => ShouldSnapToGrid = !ShouldSnapToGrid)
+                    () => IsSnapToGridEnabled = !IsSnapToGridEnabled)
                 .DisposeWith(_disposables);
 
             ToggleIsDisplayLinksInTaggingEnabledCommand = ReactiveCommand.Create<bool>(
@@ -175,14 +174,14 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             this.WhenAnyValue(vm => vm.BackgroundColor)
                 .ObserveWithHistory(
                     (color) => BackgroundColor = color,
-                    initialValue: BackgroundColor,
+                    currentValue: BackgroundColor,
                     history: History)
                 .DisposeWith(_disposables);
 
             this.WhenAnyValue(vm => vm.IsDisplayHotkeyEnabled)
                 .ObserveWithHistory(
                     (val) => IsDisplayHotkeyEnabled = val,
-                    initialValue: IsDisplayHotkeyEnabled,
+                    currentValue: IsDisplayHotkeyEnabled,
                     history: History)
                 .DisposeWith(_disposables);
 

@@ -24,6 +24,8 @@ using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Client.Skia.ViewModels;
+using ButtonShape = Pelberia.Client.Skia.Shapes.ButtonShape;
+using ShellShape = Pelberia.Client.Skia.Shapes.ShellShape;
 
 #endregion
 
@@ -39,7 +41,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         {
             // Link targets are matched by the string form of the shape Id; an id with no matching
             // shape is skipped, and duplicate ids repeat the action.
-            IAnimatableShape? linkedShape = this.Shapes.OfType<IActionableShape>().OfType<IAnimatableShape>().FirstOrDefault(k => k.Id.ToString() == linkedShapeId);
+            IActionableShape? linkedShape = this.Shapes.OfType<IActionableShape>().FirstOrDefault(k => k.Id.ToString() == linkedShapeId);
 
             // Deactivation only toggles shapes that are currently activated, so a second
             // deactivation of the same target does nothing.
@@ -61,7 +63,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         // the source shape lacks that configuration.
         foreach (string linkedShapeId in ((IActivationLinkableShapeConfiguration)((IWithShapeConfiguration)args.FromShape).Configuration).ActivationLinkIds)
         {
-            IAnimatableShape? linkedShape = this.Shapes.OfType<IActionableShape>().OfType<IAnimatableShape>().FirstOrDefault(k => k.Id.ToString() == linkedShapeId);
+            IActionableShape? linkedShape = this.Shapes.OfType<IActionableShape>().FirstOrDefault(k => k.Id.ToString() == linkedShapeId);
 
             if (linkedShape is not null)
             {
@@ -115,9 +117,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
 
         (bool confirmed, TagDefinitionViewModel[] pickedTags) = await _tagPicker.PickTags(
             this,
-            "Tagging Library",
-            allowUnleaved: true,
-            includeSubTagsInSelection: true);
+            "Tagging Library");
 
         if (confirmed)
         {
@@ -196,9 +196,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
     {
         (bool confirmed, TagDefinitionViewModel[] pickedTags) = await _tagPicker.PickTags(
             this,
-            "Add Multiple Buttons",
-            allowUnleaved: false,
-            includeSubTagsInSelection: false);
+            "Add Multiple Buttons");
 
         List<TagDefinitionViewModel> tags = pickedTags.ToList();
         if (tags.Count == 0)

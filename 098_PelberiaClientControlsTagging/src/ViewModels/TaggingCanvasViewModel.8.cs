@@ -30,6 +30,7 @@ using Pelberia.Client.Skia.Interfaces;
 using Pelberia.Client.Skia.Layout;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Controls.ViewModels;
+using Path = System.IO.Path;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels
 {

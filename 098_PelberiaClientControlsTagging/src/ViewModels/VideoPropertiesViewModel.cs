@@ -4,6 +4,10 @@ using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Interfaces;
+using Pelberia.Client.Skia.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels;
 
@@ -15,6 +19,29 @@ public class VideoPropertiesViewModel : PropertyGroupViewModel<IShapeActionConfi
 {
     public ConfigPropertyViewModel<ushort?> LeadTime { get; }
     public ConfigPropertyViewModel<ushort?> LagTime { get; }
+
+    public VideoPropertiesViewModel(
+        IObservable<IEnumerable<IShape>> selectedShapesObservable,
+        IObservable<ShapeType> newShapeTypeObservable,
+        IDataValidator<HotKey> hotkeyValidator,
+        IHistoryActionsRecorder historyActionsRecorder,
+        ISchedulerProvider schedulerProvider)
+        : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+    {
+        LeadTime = CreatePropertyViewModel(
+            CanEditVideoProperties,
+            shape => shape.ActionConfiguration()?.LeadTime,
+            SetLeadTime,
+            dataValidator: new LeadValidator(this),
+            propertyName: nameof(LeadTime));
+
+        LagTime = CreatePropertyViewModel(
+            CanEditVideoProperties,
+            shape => shape.ActionConfiguration()?.LagTime,
+            SetLagTime,
+            dataValidator: new LagValidator(this),
+            propertyName: nameof(LagTime));
+    }
     
     protected override bool CanEditMultipleShapesProperties(IEnumerable<IShape> shapes, ShapeType newShapeType)
     {

@@ -17,6 +17,8 @@ public static class DashGenerator
             Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LineDot => [4 * t, 2 * t, t, 2 * t],
             Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LongLineDot => [8 * t, 2 * t, t, 2 * t],
             Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.LongLineDoubleDot => [8 * t, 2 * t, t, 2 * t, t, 2 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.DashedOutline => [3 * t, 3 * t],
+            Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes.DashedOutlineThick => [6 * t, 4 * t],
             _ => null,
         };
         return intervals == null ? null : SKPathEffect.CreateDash(intervals, 0);

@@ -37,6 +37,11 @@ public class SourceListExt<T> : ISourceList<T>, IList<T> where T : notnull
 
     public IEnumerable<T> Items => _list.Items;
 
+    /// <summary>
+    /// A copy of the items, safe to walk while the list changes on another thread.
+    /// </summary>
+    public T[] AsArray() => _list.Items.ToArray();
+
     public IObservable<IChangeSet<T>> Connect(Func<T, bool>? predicate = null) => _list.Connect(predicate);
 
     public IObservable<IChangeSet<T>> Preview(Func<T, bool>? predicate = null) => _list.Preview(predicate);

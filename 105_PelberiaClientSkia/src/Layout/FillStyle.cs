@@ -7,5 +7,8 @@ public enum FillStyle
 {
     Solid,
     Hatched,
-    CrossHatched
+    CrossHatched,
+    // Text overlay fill styles; they draw as a solid fill.
+    Invert,
+    BackgroundRectangle
 }

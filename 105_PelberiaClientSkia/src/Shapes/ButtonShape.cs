@@ -13,7 +13,7 @@ namespace Pelberia.Client.Skia.Shapes
     [System.Diagnostics.DebuggerDisplay("{ShapeType}:{Configuration?.Text}")]
     public class ButtonShape
         : ShapeWithImage<IExtendedShapeConfiguration>, 
-            IShapeWithParent, IShapeWithAdaptiveTextColor, ILinkableShape
+            IShapeWithParent, IShapeWithAdaptiveTextColor, ILinkableShape, IActivationLinkableShape, IDeactivationTargetableShape
     {
         protected override double CurrentStateFillOpacity
         {

@@ -114,7 +114,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
 
             // The dashed-rectangle guard must stay ahead of the plain ShapeElement case, which
             // turns every other shape into a circle.
-            case nameof(ShapeElement) when e.GraphicsElementType == Legacy.GraphicLayer.ShapeType.RectangularDashed:
+            case nameof(ShapeElement) when e.GraphicsElementType == Legacy.GraphicLayer.ShapeType.Rectangle:
                 return new TextOverlayData()
                 {
                     Data = new KnownTextOverlayData()
@@ -225,7 +225,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
 
     private static IArrowShapeConfiguration CopyProps(ArrowElement from, IArrowShapeConfiguration to)
     {
-        to.ArrowDirection = from.ArrowElementType;
+        to.ArrowDirection = (Pelberia.Client.Skia.Shapes.Enums.ArrowDirection)from.ArrowElementType;
 
         CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
 
@@ -234,7 +234,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
 
     private static IOutlinedRectangleConfiguration CopyProps(ShapeElement from, IOutlinedRectangleConfiguration to)
     {
-        to.DashType = from.ElementStrokeType;
+        to.DashType = (Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes)from.ElementStrokeType;
 
         CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
 
@@ -243,7 +243,7 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
 
     private static ICircleConfiguration CopyProps(ShapeElement from, ICircleConfiguration to)
     {
-        to.DashType = from.ElementStrokeType;
+        to.DashType = (Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes)from.ElementStrokeType;
 
         CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
 
@@ -252,9 +252,9 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
 
     private static ITextOverlayLineShapeConfiguration CopyProps(LineElement from, ITextOverlayLineShapeConfiguration to)
     {
-        to.LineElementType = from.LineElementType;
-        to.BeginArrowShape = from.BeginArrowType;
-        to.EndArrowShape = from.EndArrowType;
+        to.LineElementType = (Pelberia.Client.Skia.Shapes.Abstraction.Line.LineElementTypes)from.LineElementType;
+        to.BeginArrowShape = (Pelberia.Client.Skia.Shapes.Abstraction.Line.LineArrowTypes)from.BeginArrowType;
+        to.EndArrowShape = (Pelberia.Client.Skia.Shapes.Abstraction.Line.LineArrowTypes)from.EndArrowType;
 
         CopyProps((GraphicsElement)from, (ITextOverlayShapeConfiguration)to);
 
@@ -270,8 +270,8 @@ public class LegacyTextOverlayDeserializer : ITextOverlayDeserializerEx
         to.AutoPauseEnabled = from.AutoPauseEnabled;
         to.DismissAfterAutoPause = from.DismissAfterAutoPause;
         to.OrderId = from.OrderId;
-        to.ElementHorizontalAlignment = from.ElementHorizontalAlignment;
-        to.ElementVerticalAlignment = from.ElementVerticalAlignment;
+        to.ElementHorizontalAlignment = (Pelberia.Client.Controls.TextOverlay.ViewModels.Enums.HorizontalAlignments)from.ElementHorizontalAlignment;
+        to.ElementVerticalAlignment = (Pelberia.Client.Controls.TextOverlay.ViewModels.Enums.VerticalAlignments)from.ElementVerticalAlignment;
         to.DisplayForFullClip = from.DisplayForFullClip;
 
         // Border, fill and thickness are applied through casts, so every target configuration must

@@ -62,7 +62,7 @@ public class TagDefinition
         CanUserSelect = true;
     }
 
-    public TagDefinition(string id, string hierarchyId, string parentId, string name, ushort level) :
+    public TagDefinition(string id, string hierarchyId, string parentId, string name, ushort level = 0) :
         this(name, hierarchyId)
     {
         Id = id;

@@ -236,7 +236,7 @@ public static class SKConvert
 		}
 		// The saved Id is OriginalId when one exists, which matches the OriginalId lookup in
 		// FillBasicProperties on load. Null Tags are saved as an empty list.
-		dest.Tags = src.Tags?.Select(x => new SerializedTagData() {EditableSubText = x.EditableSubTag, Id = x.OriginalId == null ? x.Id : x.OriginalId.Value, CategoryId = x.Category.Id}).ToList() ?? new();
+		dest.Tags = src.Tags?.Select(x => new SerializedTagData() {EditableSubText = x.EditableSubTag, Id = x.OriginalId == null ? x.Id : x.OriginalId, CategoryId = x.Category.Id}).ToList() ?? new();
 		dest.IsSustained = src.IsSustained;
 		CopyShapeBaseInfoData(shape, src, dest);
 	}

@@ -17,6 +17,7 @@ using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Client.Skia.Shapes.ViewModels;
+using ButtonShape = Pelberia.Client.Skia.Shapes.ButtonShape;
 
 namespace Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
 

@@ -10,5 +10,7 @@ public enum StrokeTypes
     Lines,
     LineDot,
     LongLineDot, 
-    LongLineDoubleDot
+    LongLineDoubleDot,
+    DashedOutline,
+    DashedOutlineThick
 }

@@ -7,5 +7,8 @@ public enum LinkType
 {
     Activation,
     Deactivation,
-    Exclusive
+    Exclusive,
+    Scraper,
+    Split,
+    Meaning
 }

@@ -27,10 +27,10 @@ public class OverlayLibraryItemViewModel : TextOverlayShapeMenuViewModel
     /// </summary>
     public OverlayLibraryItemViewModel(
         TextOverlayCanvasViewModel? canvas,
-        MenuKind kind,
+        MenuKind menuKind,
         ShapeType shapeType,
-        params BasePropertyGroupViewModel[] relatedPropertyGroups)
-        : base(canvas, kind, shapeType, relatedPropertyGroups)
+        params BasePropertyGroupViewModel[] shapeProperties)
+        : base(canvas, menuKind, shapeType, shapeProperties)
     {
     }
 }

@@ -178,6 +178,41 @@ public class ShapeFactory : ITextOverlayShapeFactory
         }
     }
 
+    /// <summary>
+    /// A new configuration of the target type that keeps the border, fill and text colours of the
+    /// source.
+    /// </summary>
+    public IShapeConfiguration CopyConfiguration(ShapeType sourceShapeType, IExtendedShapeConfiguration sourceConfiguration, ShapeType targetType)
+    {
+        var configuration = GetDefaultConfiguration(targetType);
+        if (configuration is IShapeConfigurationWithBorder border)
+        {
+            border.BorderColor = sourceConfiguration.BorderColor;
+        }
+        if (configuration is IShapeConfigurationWithBorderThickness thickness)
+        {
+            thickness.BorderThickness = sourceConfiguration.BorderThickness;
+        }
+        if (configuration is IShapeConfigurationWithFill fill)
+        {
+            fill.Fill = sourceConfiguration.Fill;
+        }
+        if (configuration is IShapeTextConfiguration text)
+        {
+            text.Color = sourceConfiguration.Color;
+        }
+        return configuration;
+    }
+
+    public SKColor GetDefaultFillColor(ShapeType type) =>
+        (GetDefaultConfiguration(type) as IShapeConfigurationWithFill)?.Fill ?? SynergyThemeV2Defaults.FillColor;
+
+    public SKColor GetDefaultBorderColor(ShapeType type) =>
+        (GetDefaultConfiguration(type) as IShapeConfigurationWithBorder)?.BorderColor ?? SynergyThemeV2Defaults.BorderColor;
+
+    public SKColor GetDefaultTextColor(ShapeType type) =>
+        (GetDefaultConfiguration(type) as IShapeTextConfiguration)?.Color ?? SKColors.White;
+
     public IShapeConfiguration GetDefaultConfiguration(ShapeType type)
     {
         var configuration = CreateConfiguration(type);

@@ -37,6 +37,8 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using DynamicData;
 using DynamicData.Binding;
+using Path = System.IO.Path;
+using ImageShape = Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.ImageShape;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels;
 
@@ -453,7 +455,7 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
         //Image
         SelectImagePathCommand = ReactiveCommand.CreateFromTask(async _ =>
                                                                 {
-                                                                    var path = await PlatformDialogService.BrowseFile();
+                                                                    var path = await PlatformDialogService.BrowseFile(null);
                                                                     if (path == null)
                                                                     {
                                                                         return;
@@ -1394,7 +1396,7 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
 
     private async Task SelectPathAndCreateImageShapeAsync()
     {
-        var path = await PlatformDialogService.BrowseFile();
+        var path = await PlatformDialogService.BrowseFile(null);
         if (path == null)
         {
             // A cancelled file pick leaves image mode so that no image tool stays armed.
@@ -1431,7 +1433,7 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
         }
 
         var initialSize = SnapToGridUtilities.AlignBoundsToGridIfEnabled(IsSnapToGridEnabled, SKRect.Create(initialWidth, maxHeight), MinorGridSize);
-        imageShape.ChangeSizeTo(initialSize.Width, initialSize.Height);
+        imageShape.ChangeSizeTo(initialSize.Width, initialSize.Height, false);
 
         var initialX = (CanvasMaxPoint.Width - imageShape.Bounds.Width) / 2;
         var initialY = (CanvasMaxPoint.Height - imageShape.Bounds.Height) / 2;
@@ -1447,7 +1449,7 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
         var initialLocation = SnapToGridUtilities.AlignLocationToGridIfEnabled(IsSnapToGridEnabled, new SKPoint(initialX, initialY), MinorGridSize);
         // MoveLocationBy treats the value as an offset, so this relies on the new shape starting
         // at the origin.
-        imageShape.MoveLocationBy(initialLocation);
+        imageShape.MoveLocationBy(initialLocation, false);
 
         // Undo removes the image and redo adds it back. The snapshot is taken after sizing and
         // placement.
@@ -1537,7 +1539,7 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
     /// <summary>
     /// Duplicates get fresh sequential OrderIds, so no two shapes share a copied id.
     /// </summary>
-    protected override void OnDuplicate(List<(IShape OldShape, IShape NewShape)> newShapes, bool addToShapes = true)
+    protected override void OnDuplicate(List<(IShape Original, IShape Duplicated)> newShapes, bool addToShapes = true)
     {
         RegenerateOrderIds();
     }

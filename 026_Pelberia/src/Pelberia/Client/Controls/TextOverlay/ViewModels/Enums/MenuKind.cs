@@ -55,4 +55,16 @@ public enum MenuKind
     Spotlight,
     Angle,
     Region,
+
+    /// <summary>
+    /// Property menus (text, outline, colours, layout, timing) and the line, area and scribble tools.
+    /// </summary>
+    TextProperties,
+    Outline,
+    Colors,
+    Layout,
+    Timing,
+    LineType,
+    Area,
+    Scribble,
 }

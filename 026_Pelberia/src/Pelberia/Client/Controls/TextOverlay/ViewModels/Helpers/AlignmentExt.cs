@@ -37,27 +37,27 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers
             };
 
         /// <summary>
-        /// The legacy Middle is the engine's Center; the names differ between layers.
+        /// None has no engine counterpart, so the caller's fallback is returned.
         /// </summary>
         public static VerticalAlignment ToSkiaVerticalAlignment(this VerticalAlignments a, VerticalAlignment defaultValue)
             => a switch
             {
-                VerticalAlignments.Default => defaultValue,
+                VerticalAlignments.None => defaultValue,
                 VerticalAlignments.Top => VerticalAlignment.Top,
                 VerticalAlignments.Bottom => VerticalAlignment.Bottom,
-                VerticalAlignments.Middle => VerticalAlignment.Center,
+                VerticalAlignments.Center => VerticalAlignment.Center,
                 _ => throw new ArgumentOutOfRangeException(nameof(a), a, null)
             };
 
         /// <summary>
-        /// Reverse mapping, with Center back to Middle; Default is never returned, as above.
+        /// Reverse mapping; None is never returned, as above.
         /// </summary>
         public static VerticalAlignments ToVerticalAlignments(this VerticalAlignment a)
             => a switch
             {
                 VerticalAlignment.Top => VerticalAlignments.Top,
                 VerticalAlignment.Bottom => VerticalAlignments.Bottom,
-                VerticalAlignment.Center => VerticalAlignments.Middle,
+                VerticalAlignment.Center => VerticalAlignments.Center,
                 _ => throw new ArgumentOutOfRangeException(nameof(a), a, null)
             };
     }

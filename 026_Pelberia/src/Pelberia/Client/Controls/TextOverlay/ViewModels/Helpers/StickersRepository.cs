@@ -59,25 +59,25 @@ public static partial class StickersRepository
     public static readonly ImmutableDictionary<StickerTypes, StickerData> StickerPaths =
                new Dictionary<StickerTypes, StickerData>
                {
-                   [StickerTypes.Point_Guard_With_Ball] = new(GetPathForPlayer("1", true), StickerWhite, "Point Guard with Ball"),
-                   [StickerTypes.Shooting_Guard_With_Ball] = new(GetPathForPlayer("2", true), StickerWhite, "Shooting Guard with Ball"),
-                   [StickerTypes.Small_Forward_With_Ball] = new(GetPathForPlayer("3", true), StickerWhite, "Small Forward with Ball"),
-                   [StickerTypes.Power_Forward_With_Ball] = new(GetPathForPlayer("4", true), StickerWhite, "Power Forward with Ball"),
-                   [StickerTypes.Center_With_Ball] = new(GetPathForPlayer("5", true), StickerWhite, "Center with Ball"),
-                   [StickerTypes.Point_Guard_On_Offense] = new(GetPathForPlayer("1", false), StickerWhite, "Point Guard on Offense"),
-                   [StickerTypes.Shooting_Guard_On_Offense] = new(GetPathForPlayer("2", false), StickerWhite, "Shooting Guard on Offense"),
-                   [StickerTypes.Small_Forward_On_Offense] = new(GetPathForPlayer("3", false), StickerWhite, "Small Forward on Offense"),
-                   [StickerTypes.Power_Forward_On_Offense] = new(GetPathForPlayer("4", false), StickerWhite, "Power Forward on Offense"),
-                   [StickerTypes.Center_On_Offense] = new(GetPathForPlayer("5", false), StickerWhite, "Center on Offense"),
+                   [StickerTypes.PlayerBall1] = new(GetPathForPlayer("1", true), StickerWhite, "Point Guard with Ball"),
+                   [StickerTypes.PlayerBall2] = new(GetPathForPlayer("2", true), StickerWhite, "Shooting Guard with Ball"),
+                   [StickerTypes.PlayerBall3] = new(GetPathForPlayer("3", true), StickerWhite, "Small Forward with Ball"),
+                   [StickerTypes.PlayerBall4] = new(GetPathForPlayer("4", true), StickerWhite, "Power Forward with Ball"),
+                   [StickerTypes.PlayerBall5] = new(GetPathForPlayer("5", true), StickerWhite, "Center with Ball"),
+                   [StickerTypes.Player1] = new(GetPathForPlayer("1", false), StickerWhite, "Point Guard on Offense"),
+                   [StickerTypes.Player2] = new(GetPathForPlayer("2", false), StickerWhite, "Shooting Guard on Offense"),
+                   [StickerTypes.Player3] = new(GetPathForPlayer("3", false), StickerWhite, "Small Forward on Offense"),
+                   [StickerTypes.Player4] = new(GetPathForPlayer("4", false), StickerWhite, "Power Forward on Offense"),
+                   [StickerTypes.Player5] = new(GetPathForPlayer("5", false), StickerWhite, "Center on Offense"),
 
-                   [StickerTypes.Point_Guard_On_Defense] = new(GetPathForPlayer("X1", false), StickerRed, "Point Guard on Defense"),
-                   [StickerTypes.Shooting_Guard_On_Defense] = new(GetPathForPlayer("X2", false), StickerRed, "Shooting Guard on Defense"),
-                   [StickerTypes.Small_Forward_On_Defense] = new(GetPathForPlayer("X3", false), StickerRed, "Small Forward on Defense"),
-                   [StickerTypes.Power_Forward_On_Defense] = new(GetPathForPlayer("X4", false), StickerRed, "Power Forward on Defense"),
-                   [StickerTypes.Center_On_Defense] = new(GetPathForPlayer("X5", false), StickerRed, "Center on Defense"),
+                   [StickerTypes.PlayerDefense1] = new(GetPathForPlayer("X1", false), StickerRed, "Point Guard on Defense"),
+                   [StickerTypes.PlayerDefense2] = new(GetPathForPlayer("X2", false), StickerRed, "Shooting Guard on Defense"),
+                   [StickerTypes.PlayerDefense3] = new(GetPathForPlayer("X3", false), StickerRed, "Small Forward on Defense"),
+                   [StickerTypes.PlayerDefense4] = new(GetPathForPlayer("X4", false), StickerRed, "Power Forward on Defense"),
+                   [StickerTypes.PlayerDefense5] = new(GetPathForPlayer("X5", false), StickerRed, "Center on Defense"),
 
-                   [StickerTypes.Ball] = new(GetPathForPlayer("", true), StickerWhite, "Ball"),
-                   [StickerTypes.Basketball] = new(BasketballPath, StickerWhite, "Basketball"),
+                   [StickerTypes.BallCircle] = new(GetPathForPlayer("", true), StickerWhite, "Ball"),
+                   [StickerTypes.BallBasketball] = new(BasketballPath, StickerWhite, "Basketball"),
                    [StickerTypes.Cone] = new(ConePath, StickerWhite, "Cone")
                }.ToImmutableDictionary();
 }

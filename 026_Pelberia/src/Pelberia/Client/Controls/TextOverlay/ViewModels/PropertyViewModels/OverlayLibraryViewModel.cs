@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
-using Pelberia.Client.Controls.TextOverlay.ViewModels.Commands.History;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 

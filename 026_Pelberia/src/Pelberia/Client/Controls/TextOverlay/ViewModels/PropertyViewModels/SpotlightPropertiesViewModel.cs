@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 using Pelberia.Client.Controls.Skia.ViewModels.PropertiesViewModels;
@@ -22,10 +23,25 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
         public static IEnumerable<SpotlightTypes> AllSpotlightTypes { get; } = new[]
         {
             SpotlightTypes.Circle,
-            SpotlightTypes.Cross
+            SpotlightTypes.Cone
         };
 
         public ConfigPropertyViewModel<SpotlightTypes?> SpotlightType { get; }
+
+        public SpotlightPropertiesViewModel(IObservable<IEnumerable<IShape>> selectedShapesObservable,
+            IObservable<ShapeType> newShapeTypeObservable, IHistoryActionsRecorder historyActionsRecorder,
+            ISchedulerProvider schedulerProvider)
+            : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
+        {
+            SpotlightType = CreatePropertyViewModel<SpotlightTypes?>(CanEditMultipleShapesProperties,
+                shape => shape.Configuration is ISpotlightConfiguration c ? c.SpotlightType : null,
+                (shape, value) =>
+                {
+                    if (value.HasValue && shape.Configuration is ISpotlightConfiguration c)
+                        c.SpotlightType = value.Value;
+                },
+                shouldRefresh: true, propertyName: nameof(SpotlightType));
+        }
 
         /// <summary>
         /// Unlike stickers, the spotlight default shape can be edited.

@@ -113,7 +113,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
 
       protected override ShapePartHit ContentHitTest(SKPoint location)
       {
-         return GetShapeRegion().ContainsPoint(location)
+         return GetShapeRegion().Contains((int)location.X, (int)location.Y)
             ? ShapePartHit.Inside
             : ShapePartHit.None;
       }

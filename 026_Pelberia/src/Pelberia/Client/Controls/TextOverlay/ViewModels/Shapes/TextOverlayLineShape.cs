@@ -7,6 +7,7 @@ using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Abstraction.Line;
 using Pelberia.Client.Skia.Shapes.Interfaces;
+using StrokeTypes = Pelberia.Client.Skia.Shapes.Abstraction.StrokeTypes;
 
 namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes;
 
