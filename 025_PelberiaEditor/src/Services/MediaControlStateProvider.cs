@@ -277,7 +277,7 @@ public class MediaControlStateProvider : ReactiveObject, IMediaControlStateProvi
 
     private bool HasViewType(PanelDescriptor panel)
     {
-        return panel != null && panel.ViewType != ViewType.None;
+        return panel != null && panel.ViewType != PresentationViewType.None;
     }
 
     public void Dispose()

@@ -4,7 +4,7 @@ using Pelberia.Editor.Services.Interfaces;
 namespace Pelberia.Editor.Infrastructure.Data;
 
 /// <summary>
-/// Points the shared web client factory at the configured Web API URL, with the data ping service
+/// Points the shared web client factory at the configured Web API URL, with the Editor ping service
 /// used for online checks.
 /// </summary>
 public class EditorWebClientFactory : SynergyWebClientFactory
@@ -16,7 +16,7 @@ public class EditorWebClientFactory : SynergyWebClientFactory
         : base(
             appConfigService.WebApiUrl,
             httpClientFactory,
-            PingService.Data,
+            PingService.Editor,
             online)
     {
     }

@@ -56,7 +56,7 @@ public class PlaybackProviderFactory : IPlaybackProviderFactory
                         // Only paths ending in ".wmv", in any letter case, pass the video-file
                         // test.
                         return new LocalResourceFallbackPlaybackProvider(
-                            videoFileExtTest: path => path.ToLowerInvariant().EndsWith(".wmv"));
+                            filterSource: path => path.ToLowerInvariant().EndsWith(".wmv"));
 
                     case MediaLocationType.Remote:
                         return new RemoteResourceFallbackPlaybackProvider();

@@ -1,5 +1,6 @@
 using LanvaLix;
 using LanvaLix.Editor;
+using LanvaLix.Assets;
 using LanvaLix.Editor.BasketballIntegration;
 using LanvaLix.Sport;
 using System.Linq;

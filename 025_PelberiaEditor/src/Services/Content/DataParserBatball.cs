@@ -88,7 +88,7 @@ internal class DataParserBatball : DataParserBase
             {Description, clip.Description},
             {Hitter, clip.Hitter},
             {Inning, (clip.InningTop ? "T" : "B") + clip.Inning},
-            {PitchResult, clip.PitchResult},
+            {Model.Constants.ClipMetaDataKeys.Baseball.PitchResult, clip.PitchResult},
             {PitchType, clip.PitchType},
             {Pitcher, clip.Pitcher},
             {RunnersOnBase, clip.RunnersOnBase},
@@ -99,7 +99,7 @@ internal class DataParserBatball : DataParserBase
             {BipType, clip.BipType},
             {NonBiPResult, clip.NonBipResult},
             {Outs, clip.Outs},
-            {Count, $"{clip.Count.Balls}-{clip.Count.Strikes}"}
+            {Model.Constants.ClipMetaDataKeys.Baseball.Count, $"{clip.Count.Balls}-{clip.Count.Strikes}"}
         };
         
         return eventData;

@@ -40,7 +40,7 @@ public class ManagedDownloadHLSProvider : DownloadHlsProvider
 
   protected override async Task<bool> Exists(DownloadHyperMediaSyncJob job)
   {
-    var timeFrame = TimeFrame.FromMilliseconds(job.Start, job.End);
+    var timeFrame = TimeFrame.FromMilliseconds((long)job.Start, (long)job.End);
     string permanentStorageRootPath = _permanentStoreLocalProvider.GetRootPath();
 
     if (Directory.Exists(permanentStorageRootPath))
@@ -51,10 +51,11 @@ public class ManagedDownloadHLSProvider : DownloadHlsProvider
           
         // A job whose start equals its end checks the whole asset rather than a time frame.
         var percentage = await downloader.GetLocalAssetPresencePercent(
+            assetUrl: null,
             assetId: job.Asset.AssetID,
-            checkSnippets: true,
+            evalLocal: true,
             timeFrame: job.Start != job.End ? timeFrame : null,
-            preferredVideoQuality: (int)job.PreferredVideoQuality);
+            desiredBandwidth: (int)job.PreferredVideoQuality);
 
         // Only a full presence counts; a partly downloaded asset falls through to the other
         // checks.

@@ -111,7 +111,8 @@ namespace Pelberia.Editor.Services.Security
 
 				var result = await _authentication.Login(
 					userCredentials,
-					_identityServerConfiguration);
+					_identityServerConfiguration,
+					CancellationToken.None);
 
 				// An offline result skips credential saving and uses the last saved profile
 				// instead of a server session.

@@ -81,7 +81,7 @@ public sealed class LiveVideoService : ILiveVideoService, IDisposable
             if (_liveGameService.IsGameComplete(gameIid) == true)
                 assetsSubscriptions.ForEach(assetsSubscription => assetsSubscription.IsCompleted = true);
             var game = await _dataProvider.Common.GetGame(gameId).ConfigureAwait(false);
-            if (game.Phase == LoggingPhase.Complete)
+            if (game.Phase == LoggingPhase.Completed)
                 _liveGameService.SetGameCompleted(gameIid);
             //retrieve from backend currentAssets
             var assets = (await _dataProvider.Common.GetAssetsForGame(gameIid)).ToArray();

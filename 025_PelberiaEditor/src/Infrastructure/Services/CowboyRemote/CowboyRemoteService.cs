@@ -125,7 +125,7 @@ public class CowboyRemoteService : ServiceWithEvents
             return;
         }
         
-        var ledState = _controlState.CanAddToDestination ? CowboyRemoteLEDState.High : CowboyRemoteLEDState.Low;
+        var ledState = _controlState.CanAddToDestination ? CowboyRemoteLEDState.On : CowboyRemoteLEDState.Off;
         _remoteInstance.SetLEDState(CowboyRemoteButton.CutupList, ledState);
     }
 

@@ -73,14 +73,14 @@ public class ContentImportService : IContentImportService
         {
             Title = edit.Title,
             Edit = new CustomerEditState(edit),
-            Clips = content.Clips.Select(c => new CustomerClipState(c).Clone(true)), 
+            Clips = content.Clips.Select(c => (CustomerClipState)new CustomerClipState(c).Clone(true)), 
             PlaylistType = playlistType,
             ImportFilePath = pathToEdit,
         };
 
         // The open is deferred until the app has initialized, so an import started at launch still
         // reaches the editor.
-        _eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(new OpenEditEventArgs(editState, PanelPlacement.Disabled, null, PanelPlacement.OnDemandLeftPanel, true, false));
+        _eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(new OpenEditEventArgs(editState, null, PanelPlacement.OnDemandLeftPanel, true, false));
     }
 
     public async Task ImportMedia(string pathToEdit)
@@ -112,7 +112,7 @@ public class ContentImportService : IContentImportService
 
     private async Task ImportMediaFile(Stream dataReader, MediaFile mf)
     {
-        switch (mf.ContentType)
+        switch ((MediaContentType)mf.ContentType)
         {
             case MediaContentType.IMG:
             {

@@ -70,7 +70,7 @@ namespace Pelberia.Editor.Services.Content.Export
             {
                 // Items not yet cached are skipped without waiting, which marks the whole export
                 // as failed while the other items still go into the file.
-                if (item.Cached != CacheState.Completed)
+                if (item.Cached != CacheState.Cached)
                 {
                     hasMissingItem = true;
                     continue;

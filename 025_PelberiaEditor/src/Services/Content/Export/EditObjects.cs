@@ -25,12 +25,12 @@ namespace Pelberia.Editor.Services.Content.Export
     {
     }
 
-    public class AssetConverter : JsonCreationConverter<AssetFile>
+    public class AssetConverter : Pelberia.Client.Serialization.JsonCreationConverter<AssetFile>
     {
         /// <summary>
         /// Concrete types are looked up from the type keys defined in this assembly.
         /// </summary>
-        public AssetConverter(JsonSerializerSettings settings) : base(new TypeByTypeKeyResolver<AssetFile>(typeof(AssetConverter).Assembly), settings)
+        public AssetConverter(JsonSerializerSettings settings) : base(new TypeByTypeKeyResolver<AssetFile>([typeof(AssetConverter).Assembly]), settings)
         {
         }
     }

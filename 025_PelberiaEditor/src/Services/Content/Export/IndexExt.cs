@@ -45,7 +45,7 @@ public static class HeaderExt
 	}
 }
 
-public class PlaylistTypeConverter : JsonCreationConverter<PlaylistType>
+public class PlaylistTypeConverter : Pelberia.Client.Serialization.JsonCreationConverter<PlaylistType>
 {
 	public PlaylistTypeConverter(JsonSerializerSettings settings) : base(new TypeByTypeKeyResolver<PlaylistType>([typeof(PlaylistType).Assembly]), settings) { }
 }

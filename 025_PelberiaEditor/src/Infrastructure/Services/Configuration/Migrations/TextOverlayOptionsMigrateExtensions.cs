@@ -3,6 +3,7 @@ using SkiaSharp;
 using Pelberia.Client.Controls.TextOverlay.Legacy.GraphicLayer;
 using Pelberia.Client.Skia.Shapes.Enums;
 using Pelberia.Editor.Model.Configuration;
+using static Pelberia.Client.Controls.TextOverlay.ViewModels.ShapeFactory;
 
 namespace Pelberia.Editor.Infrastructure.Services.Configuration.Migrations;
 

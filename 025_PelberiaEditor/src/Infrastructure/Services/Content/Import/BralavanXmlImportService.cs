@@ -4,6 +4,7 @@ using Pelberia.Client.Media;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
+using LanvaLix;
 using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
@@ -87,8 +88,8 @@ public class BralavanXmlImportService : IBralavanXmlImportService
               {
                 // End is shifted by the same offset as Start, so a range crossing a segment
                 // boundary stays on the segment that holds its start.
-                EventTimingType = LanvaLix.Sport.EventAssetType.Clip,
-                DurationType = EventTimingDurationType.Offset,
+                EventTimingType = LanvaLix.Sport.EventAssetType.EventOnly,
+                DurationType = EventTimingDurationType.DurationEvent,
                 StartTime = TimeSpan.FromMilliseconds(x.InstanceGrouping.Key.Start * 1000) - x.SegmentOffset,
                 EndTime = TimeSpan.FromMilliseconds(x.InstanceGrouping.Key.End * 1000) - x.SegmentOffset,
                 InstanceTime = null

@@ -64,7 +64,7 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Lookup
             
             LocalPathBuilderFactory = localStoragePathBuilderFactory ?? throw new ArgumentNullException(nameof(localStoragePathBuilderFactory));
             RemotePathBuilderFactory = remoteStoragePathBuilderFactory ?? throw new ArgumentNullException(nameof(remoteStoragePathBuilderFactory));
-            TaskScheduler = taskScheduler ?? new System.Threading.Tasks.Schedulers.LimitedConcurrencyLevelTaskScheduler(3);
+            TaskScheduler = taskScheduler ?? new ConcurrentExclusiveSchedulerPair(System.Threading.Tasks.TaskScheduler.Default, 3).ConcurrentScheduler;
         }
 
         public IObservable<MediaAssetInfoStateNotification> GetMediaAssetInfoStateObservable(string assetId)
