@@ -10,6 +10,7 @@ using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using VideoSource = LanvaLix.Assets.VideoSource;
 
 
 namespace Pelberia.Client.Editor.Api
@@ -284,8 +285,8 @@ namespace Pelberia.Client.Editor.Api
             var endTime = (ulong)Convert.ToUInt64(possession.iEndTime);
             var staticTiming = new EventTiming
             {
-                EventTimingType = LanvaLix.Sport.EventAssetType.Event,
-                DurationType = EventTimingDurationType.StaticCutoff,
+                EventTimingType = LanvaLix.Sport.EventAssetType.EventOnly,
+                DurationType = EventTimingDurationType.DurationEvent,
                 StartTime = TimeSpan.FromMilliseconds(startTime),
                 EndTime = TimeSpan.FromMilliseconds(endTime)
             };

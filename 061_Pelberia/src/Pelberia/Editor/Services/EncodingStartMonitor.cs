@@ -44,7 +44,7 @@ public class EncodingStartMonitor : IEncodingStartMonitor
         var tcs = new TaskCompletionSource<bool>();
         // Cancellation completes the wait instead of faulting it, so callers see a normal result.
         using var cancellationRegistration = ct.Register(() => tcs.TrySetResult(true));
-        using var fileWatcher = _fileSystemWatcherFactory.Create(outputMediaFolder, "*.ts", TimeSpan.FromSeconds(0.5), useTimer: true, useCache: true);
+        using var fileWatcher = _fileSystemWatcherFactory.Create(outputMediaFolder, "*.ts", TimeSpan.FromSeconds(0.5));
         fileWatcher.Created += filename => HandleFile(filename);
         fileWatcher.Changed += filename => HandleFile(filename);
         res = await tcs.Task;

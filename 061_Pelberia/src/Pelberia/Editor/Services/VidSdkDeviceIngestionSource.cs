@@ -40,7 +40,7 @@ public class NoneAudioIngestionSource : IngestionSource
     {
         Name = "DALTATOIngestionSourceAudioNone",
         NameDisplay = "None",
-        DeviceType = DeviceType.Unknown
+        DeviceType = DeviceType.UnknownDeviceType
     };
 
     public override bool IsSupported { get; set; } = true;
@@ -83,22 +83,22 @@ public class VidSdkIngestionSourcesFactory : IIngestionSourcesFactory
         // anything matching on Name alone sees them as one source.
         var acceptRtmpKeemtion = new VidSdkDeviceIngestionSource(new Device
         {
-            DeviceCaptureSystem = DeviceCaptureSystem.Unknown,
+            DeviceCaptureSystem = DeviceCaptureSystem.UnknownDeviceCaptureSystem,
             NameDisplay = "Accept RTMP Stream (Bralavan)",
             Name = "__local-RTMP-stream__",
             MediaType = MediaType.Video,
-            DeviceType = DeviceType.Unknown
+            DeviceType = DeviceType.UnknownDeviceType
         }); 
 
         sources.Add(acceptRtmpKeemtion);
 
         var acceptRtmpObs = new VidSdkDeviceIngestionSource(new Device
         {
-            DeviceCaptureSystem = DeviceCaptureSystem.Unknown,
+            DeviceCaptureSystem = DeviceCaptureSystem.UnknownDeviceCaptureSystem,
             NameDisplay = "Accept RTMP Stream (OBS)",
             Name = "__local-RTMP-stream__",
             MediaType = MediaType.Video,
-            DeviceType = DeviceType.Unknown
+            DeviceType = DeviceType.UnknownDeviceType
         })
         {
             Tag = "OBS"
@@ -108,22 +108,22 @@ public class VidSdkIngestionSourcesFactory : IIngestionSourcesFactory
 
         var connectRtmp = new VidSdkDeviceIngestionSource(new Device
         {
-            DeviceCaptureSystem = DeviceCaptureSystem.Unknown,
+            DeviceCaptureSystem = DeviceCaptureSystem.UnknownDeviceCaptureSystem,
             NameDisplay = "Connect to RTMP Stream",
             Name = "__remote-RTMP-stream__",
             MediaType = MediaType.Video,
-            DeviceType = DeviceType.Unknown
+            DeviceType = DeviceType.UnknownDeviceType
         });
 
         sources.Add(connectRtmp);
 
         var connectRtsp = new VidSdkDeviceIngestionSource(new Device
         {
-            DeviceCaptureSystem = DeviceCaptureSystem.Unknown,
+            DeviceCaptureSystem = DeviceCaptureSystem.UnknownDeviceCaptureSystem,
             NameDisplay = "Connect to RTSP Stream",
             Name = "__remote-RTSP-stream__",
             MediaType = MediaType.Video,
-            DeviceType = DeviceType.Unknown
+            DeviceType = DeviceType.UnknownDeviceType
         });
 
         sources.Add(connectRtsp);
@@ -167,16 +167,15 @@ public class PublicIngestionSourcesFactory : IIngestionSourcesFactory
     }
     private bool IsDeviceAllowed(Device device)
     {
-        return device.DeviceType != DeviceType.Screen;
+        return device.DeviceType != DeviceType.Screencapture;
     }
 
     private bool IsDeviceSupported(Device device)
     {
         return device.DeviceType switch
         {
-            DeviceType.Screen => false,
-            DeviceType.DesktopCapture => false,
-            DeviceType.Unknown => device.IsNetworkStream(),
+            DeviceType.Screencapture => false,
+            DeviceType.UnknownDeviceType => device.IsNetworkStream(),
             _ => true
         };
     }

@@ -306,14 +306,14 @@ public class LiveCaptureService : ILiveCaptureService
             asset.AssetId,
             asset.Name,
             startCapturePerformanceMode,
-            jobId: null
+            id: null
         ),
         _ when source.Device.IsRemoteRtmpStream() || source.Device.IsRemoteRtspStream() => new LocalCaptureIngestionJob(
             rtmpServerUrl,
             asset.AssetId,
             asset.Name,
             startCapturePerformanceMode,
-            jobId: null
+            id: null
         ),
         _ => new LocalCaptureIngestionJob(
             source.Device,
@@ -321,7 +321,7 @@ public class LiveCaptureService : ILiveCaptureService
             asset.AssetId,
             asset.Name,
             startCapturePerformanceMode,
-            jobId: null
+            id: null
         )
     };
 
