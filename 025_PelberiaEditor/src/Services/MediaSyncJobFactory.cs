@@ -7,6 +7,7 @@ using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.Infrastructure.Services.HyperStore.Syncing;
 using ISlideResourceContent = Pelberia.Editor.Model.Content.Interfaces.ISlideResourceContent;
 
 namespace Pelberia.Editor.Services
@@ -104,7 +105,7 @@ namespace Pelberia.Editor.Services
             {
                 LocalPath = content.GetCachePath(),
                 Uri = content.GetMediaSource().Location,
-                Type = MediaSyncJobType.Resource
+                Type = MediaSyncJobType.Video
             };
         }
 
@@ -122,9 +123,9 @@ namespace Pelberia.Editor.Services
                     // Widens the requested range by the safe zones, in milliseconds. For example,
                     // start 10000 and end 20000 with zones of 2000 before and 3000 after request
                     // 8000 to 23000. Missing times count as 0.
-                    var startTimeSafe = content.StartTime.GetValueOrDefault() -
+                    var startTimeSafe = ((IStreamContent)content).StartTime.GetValueOrDefault() -
                                         (ulong)Asset.DownloadClient.Constants.HlsSegmentSafeZoneBefore.TotalMilliseconds;
-                    var endTimeSafe = content.EndTime.GetValueOrDefault() +
+                    var endTimeSafe = ((IStreamContent)content).EndTime.GetValueOrDefault() +
                                         (ulong)Asset.DownloadClient.Constants.HlsSegmentSafeZoneAfter.TotalMilliseconds;
                     
                     return new DownloadHyperMediaSyncJob(
@@ -132,7 +133,7 @@ namespace Pelberia.Editor.Services
                         startTimeSafe,
                         endTimeSafe,
                         PreferredVideoQuality.GetDownloadVideoQuality(),
-                        DownloadTarget.All,
+                        DownloadTarget.Cache,
                         jobId);
                 
                 case MediaContentType.Audio:
@@ -142,7 +143,7 @@ namespace Pelberia.Editor.Services
                         0,
                         0,
                         PreferredVideoQuality.GetDownloadVideoQuality(),
-                        DownloadTarget.All,
+                        DownloadTarget.Cache,
                         jobId);
 
                 default:
@@ -162,7 +163,7 @@ namespace Pelberia.Editor.Services
                 {
                     LocalPath = content.GetCachePath(),
                     Uri = content.GetMediaSource().Location,
-                    Type = MediaSyncJobType.Resource
+                    Type = MediaSyncJobType.Video
                 };
             }
             // Only the first two sources are used, as primary and fallback. Any further sources
@@ -173,7 +174,7 @@ namespace Pelberia.Editor.Services
                 Uri = mediaSourcesArray.FirstOrDefault()?.Location,
                 FallbackLocalPath = content.GetFallbackCachePath(),
                 FallbackUri = mediaSourcesArray.Skip(1).FirstOrDefault()?.Location,
-                Type = MediaSyncJobType.Resource
+                Type = MediaSyncJobType.Video
             };
         }
 
@@ -201,7 +202,7 @@ namespace Pelberia.Editor.Services
                 
             // Missing times count as 0. An end equal to the start is accepted; only an end before
             // the start fails.
-            return content.EndTime.GetValueOrDefault() < content.StartTime.GetValueOrDefault()
+            return ((IStreamContent)content).EndTime.GetValueOrDefault() < ((IStreamContent)content).StartTime.GetValueOrDefault()
                 ? "EndPoint is less than StartPoint"
                 : null;
         }

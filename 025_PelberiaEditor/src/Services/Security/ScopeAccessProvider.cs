@@ -128,7 +128,7 @@ public class ScopeAccessProvider : IScopeAccessProvider
 
     /// <summary>
     /// The order of checks matters. A profile holding both the trial scope and a paid scope reports
-    /// MaxTrial. A signed-out user, or one with no branding scope, gets Restricted.
+    /// MaxTrial. A signed-out user, or one with no branding scope, gets the plain Editor level.
     /// </summary>
     public SubscriptionLevel Subscription
     {
@@ -136,7 +136,7 @@ public class ScopeAccessProvider : IScopeAccessProvider
         {
             if (!User.IsAuthenticated)
             {
-                return SubscriptionLevel.Restricted;
+                return SubscriptionLevel.Editor;
             }
             if (User.Current.Scope.Contains(ScopeIdentifiers.Branding.MaxTrial))
             {
@@ -153,7 +153,7 @@ public class ScopeAccessProvider : IScopeAccessProvider
                 return SubscriptionLevel.Max;
             }
 
-            return SubscriptionLevel.Restricted;
+            return SubscriptionLevel.Editor;
         }
     }
 
@@ -185,20 +185,20 @@ public class ScopeAccessProvider : IScopeAccessProvider
             ScopePermissionType.ReadSourceEdits => ReadSourceEdits,
             ScopePermissionType.SendToLocalMachine => SendToLocalMachine,
             ScopePermissionType.ExportPlaylistData => ExportPlaylistData,
-            ScopePermissionType.FrameTrack => FrameTracks,
-            ScopePermissionType.EditorAccess => IsAuthorized,
-            ScopePermissionType.TitleSlides => TitleSlides,
+            ScopePermissionType.FrameTracks => FrameTracks,
+            ScopePermissionType.NETEditor => IsAuthorized,
+            ScopePermissionType.Slides => TitleSlides,
             ScopePermissionType.GroupSlides => GroupSlides,
             ScopePermissionType.SynergyCloud => SynergyCloud,
             ScopePermissionType.Tagging => Tagging,
             ScopePermissionType.Trimming => Trimming,
-            ScopePermissionType.HighQualityPlayback => HighQualityVideo,
-            ScopePermissionType.SingleClipLoopPlayback => SingleClipLoop,
+            ScopePermissionType.HighQualityVideo => HighQualityVideo,
+            ScopePermissionType.SingleClipLoop => SingleClipLoop,
             ScopePermissionType.CustomEditSequencer => CustomEditSequencer,
             ScopePermissionType.CustomEditTimeline => CustomEditTimeline,
             ScopePermissionType.TeamSourceEditTimeline => TeamSourceEditTimeline,
-            ScopePermissionType.SynergySourceEditTimeline => WritableSynergyTimeline,
-            ScopePermissionType.MatrixTimeline => Matrix,
+            ScopePermissionType.WritableSynergyTimeline => WritableSynergyTimeline,
+            ScopePermissionType.Matrix => Matrix,
             ScopePermissionType.ImportVideo => ImportVideo,
             ScopePermissionType.SourceManager => SourceManager,
             ScopePermissionType.SingleFileExport => SingleFileExport,

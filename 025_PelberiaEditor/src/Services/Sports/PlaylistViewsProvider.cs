@@ -188,7 +188,7 @@ public class PlaylistViewsProvider
             IsSortable = true,
             IsFilterable = true,
             TextAlignment = TextAlignment.Left,
-            CustomFilterType = PlaylistCustomFilterType.UserTags,
+            CustomFilterType = PlaylistCustomFilterType.TagsNonSportExcludingPlayTypesAndPlayCalls,
             BulkTextOverlayLogicalWidth = 1
         });
         // Play type and play call tags are excluded here by the converter, because they have their
@@ -204,7 +204,7 @@ public class PlaylistViewsProvider
             IsFilterable = true,
             TextAlignment = TextAlignment.Left,
             ValueConverterContractType = typeof(ISportExcludingPlayTypeAndPlayCallTagsConverter),
-            CustomFilterType = PlaylistCustomFilterType.PelberiaTags,
+            CustomFilterType = PlaylistCustomFilterType.TagsSportExcludingPlayTypesAndPlayCalls,
             BulkTextOverlayLogicalWidth = 1
         });
         columns.Add(new PlaylistViewColumn(
@@ -228,7 +228,7 @@ public class PlaylistViewsProvider
             TextAlignment = TextAlignment.Left,
             ValueConverterContractType = typeof(ITeamTagsConverter),
             IsFilterable = true,
-            CustomFilterType = PlaylistCustomFilterType.Team,
+            CustomFilterType = PlaylistCustomFilterType.TagsTeamsOnly,
             BulkTextOverlayLogicalWidth = 1
         });
         columns.Add(new PlaylistViewSportsColumn<IBasketballSportsContent>("Game", "Game", c => c.GameTeams)
@@ -262,7 +262,7 @@ public class PlaylistViewsProvider
             ValueConverterContractType = typeof(IPlayerTagsConverter),
             IsFilterable = true,
             BulkTextOverlayLogicalWidth = .5f,
-            CustomFilterType = PlaylistCustomFilterType.Player
+            CustomFilterType = PlaylistCustomFilterType.TagsPlayersOnly
         });
         columns.Add(new PlaylistViewSportsColumn<IBasketballSportsContent>("PelberiaString", "Pelberia String", c => c.Description)
         {
@@ -278,7 +278,7 @@ public class PlaylistViewsProvider
             ValueConverterContractType = typeof(IPlayTypeConverter),
             IsFilterable = true,
             BulkTextOverlayLogicalWidth = .5f,
-            CustomFilterType = PlaylistCustomFilterType.PlayType
+            CustomFilterType = PlaylistCustomFilterType.TagsPlayType
         });
         columns.Add(new PlaylistViewColumn("PlayCall", "Play Call", c => c.Tags, c => c.PlayCallInfo)
         {
@@ -288,7 +288,7 @@ public class PlaylistViewsProvider
             ValueConverterContractType = typeof(IPlayCallConverter),
             IsFilterable = true,
             BulkTextOverlayLogicalWidth = .5f,
-            CustomFilterType = PlaylistCustomFilterType.PlayCall
+            CustomFilterType = PlaylistCustomFilterType.TagsPlayCall
         });
 
         return columns;
@@ -535,7 +535,7 @@ public class PlaylistViewsProvider
             IsReadOnly = true,
             IsSortable = true,
             IsFilterable = true,
-            CustomFilterType = PlaylistCustomFilterType.SegmentName,
+            CustomFilterType = PlaylistCustomFilterType.Segment,
             TextAlignment = TextAlignment.Left,
             IsVisibleDefaultValue = false,
             Default = string.Empty
@@ -555,7 +555,7 @@ public class PlaylistViewsProvider
             Width = 60,
             SortDirection = ListSortDirection.Ascending,
             IsFilterable = true,
-            CustomFilterType = PlaylistCustomFilterType.Order
+            CustomFilterType = PlaylistCustomFilterType.None
         };
     }
 
@@ -602,7 +602,7 @@ public class PlaylistViewsProvider
     {
         // The sort accessor is given by name because the second positional parameter is skipped
         // here.
-        return new PlaylistViewColumn("Group", "Group", c => c.GroupTitle, sortPropertyAccessor: x => x.GroupTitle)
+        return new PlaylistViewColumn("Group", "Group", c => c.GroupTitle, sortSelector: x => x.GroupTitle)
         {
             IsReadOnly = true,
             IsFilterable = true,
@@ -618,7 +618,7 @@ public class PlaylistViewsProvider
             IsFilterable = true,
             TextAlignment = TextAlignment.Left,
             ValueConverterContractType = typeof(ITagsConverter),
-            CustomFilterType = PlaylistCustomFilterType.Tags,
+            CustomFilterType = PlaylistCustomFilterType.TagsAll,
             BulkTextOverlayLogicalWidth = 1
         };
     }

@@ -215,11 +215,11 @@ namespace Pelberia.Editor.Services.Content.Export
 
         private async Task<AssetPathResolutionResult> ResolveMediaPath(string assetId)
         {
-            var cachedBuilder = _assetLocator.Create(forCachedStream: true);
+            var cachedBuilder = _assetLocator.Create(permanent: false);
             var localPath = cachedBuilder.GetMasterPlaylistPath(assetId);
             var rootPath = cachedBuilder.GetRootPath();
             
-            var fullBuilder = _assetLocator.Create(forCachedStream: false);
+            var fullBuilder = _assetLocator.Create(permanent: true);
             var fullPath = fullBuilder.GetMasterPlaylistPath(assetId);
             var fullRoot = fullBuilder.GetRootPath();
             
@@ -311,8 +311,8 @@ namespace Pelberia.Editor.Services.Content.Export
                 var preInsertSegments = segments.Take(3);
                 // A segment is kept when it overlaps the time frame widened by the safe zones on
                 // both sides.
-                segments = segments.Where(seg => timeFrame.StartTime - Constants.HlsSegmentSafeZoneBefore <= seg.StartTime + seg.Duration &&
-                                  seg.StartTime <= timeFrame.EndTime + Constants.HlsSegmentSafeZoneAfter).ToList();
+                segments = segments.Where(seg => timeFrame.StartTime - Pelberia.Asset.DownloadClient.Constants.HlsSegmentSafeZoneBefore <= seg.StartTime + seg.Duration &&
+                                  seg.StartTime <= timeFrame.EndTime + Pelberia.Asset.DownloadClient.Constants.HlsSegmentSafeZoneAfter).ToList();
                 // The first three segments are always put in front unless they were already kept.
                 segments.InsertRange(0, preInsertSegments.Where(s => !segments.Contains(s)));
             }

@@ -63,7 +63,7 @@ public class EditAvailableOfflineService : ServiceWithEvents, IEditAvailableOffl
         _systemNotificationService = systemNotificationService;
 
         EditsToSyncScheduler = new ScheduledCollection<string>(
-            handler: StartSyncProcess,
+            action: StartSyncProcess,
             delay: _syncDelay,
             timeProvider: TimeProvider.System
         ).DisposeWith(Disposables);
@@ -74,9 +74,9 @@ public class EditAvailableOfflineService : ServiceWithEvents, IEditAvailableOffl
                 .Subscribe(_ => UserDataLoaded())
                 .DisposeWith(Disposables);
         _systemNotificationService.RegisterButtonAction(NotificationsCustomEdits,
-            (_) => EventsManager.RaiseWhenAppInitialized<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.Edits)));
+            (_) => EventsManager.RaiseWhenAppInitialized<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.CustomEdits)));
         _systemNotificationService.RegisterButtonAction(NotificationsSourceEdits,
-            (_) => EventsManager.RaiseWhenAppInitialized<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.SourcesOfUserEdits)));
+            (_) => EventsManager.RaiseWhenAppInitialized<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.SourceEdits)));
     }
 
     internal void UserDataLoaded()
@@ -195,7 +195,7 @@ public class EditAvailableOfflineService : ServiceWithEvents, IEditAvailableOffl
     {
         var availableOffline = _localAvailableEditsInfoStore.GetAvailableOfflineEdits().ToDictionary(x => x.EditId, x => x);
 
-        var needsSync = edits.Where(e => CheckIfNeedsSync(availableOffline.GetOrDefault(e.Data.Id), e)).ToArray();
+        var needsSync = edits.Where(e => CheckIfNeedsSync(availableOffline.GetValueOrDefault(e.Data.Id), e)).ToArray();
         if (needsSync.Length == 0)
         {
             // If there are no edits that need syncing, there is no need to schedule any work
@@ -205,7 +205,7 @@ public class EditAvailableOfflineService : ServiceWithEvents, IEditAvailableOffl
         needsSync.ForEach(e =>
         {
             var id = e.Data.Id;
-            var info = availableOffline.GetOrDefault(id);
+            var info = availableOffline.GetValueOrDefault(id);
             if (info == null)
             {
                 // Existing media patterns are carried over so the old files stay counted as
