@@ -1,0 +1,59 @@
+using Pelberia.Client.Skia.Services;
+using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.Services.Interfaces;
+
+namespace Pelberia.Tests.Editor;
+
+public class HotKeyServiceTests
+{
+    private sealed class InlineDispatcher : IDispatcher
+    {
+        public bool CheckAccess() => true;
+        public void BeginInvoke(Action a) => a();
+        public void Invoke(Action a) => a();
+        public Task InvokeAsync(Action a) { a(); return Task.CompletedTask; }
+        public Task InvokeAsync(Func<Task> a) => a();
+    }
+
+    private sealed class Recorder : IAppActionTarget
+    {
+        public List<(ActionKeys, bool)> Received { get; } = new();
+        public bool Execute(ActionKeys action, HotKey key) { Received.Add((action, key.IsKeyUp)); return true; }
+    }
+
+    private sealed class NoToggle : ISessionPlaybackRateToggle
+    {
+        public void ToggleForward() { }
+        public void ToggleReverse() { }
+    }
+
+    [Fact]
+    public void A_tap_of_the_presentation_faster_key_steps_forward_through_the_app_actions()
+    {
+        var actions = new AppActionService();
+        var recorder = new Recorder();
+        actions.Register(recorder, new[] { ActionKeys.Forward });
+        using var service = new PresentationHotKeyService(actions, new InlineDispatcher());
+
+        Assert.True(actions.Execute(ActionKeys.HandPickPresentationFaster, HotKey.None));
+        Assert.True(actions.Execute(ActionKeys.HandPickPresentationFaster, HotKey.None.WithKeyUp()));
+
+        Assert.Equal(new[] { (ActionKeys.Forward, false) }, recorder.Received);
+    }
+
+    [Fact]
+    public void A_tap_of_the_media_stop_key_toggles_play_through_the_app_actions()
+    {
+        var actions = new AppActionService();
+        var recorder = new Recorder();
+        actions.Register(recorder, new[] { ActionKeys.TogglePlay });
+        using var service = new PressAndHoldHotKeyService(actions, TimeProvider.System, new InlineDispatcher(), new NoToggle());
+
+        Assert.True(actions.Execute(ActionKeys.MediaStop, HotKey.None));
+        Assert.True(actions.Execute(ActionKeys.MediaStop, HotKey.None.WithKeyUp()));
+
+        Assert.Equal(ActionKeys.TogglePlay, Assert.Single(recorder.Received).Item1);
+    }
+}
