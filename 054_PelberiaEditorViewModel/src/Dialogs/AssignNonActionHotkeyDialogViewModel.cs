@@ -8,7 +8,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 namespace Pelberia.Editor.ViewModel.Dialogs;
 
 /// <summary>
-/// Assigns a hotkey with no action bound (NoAction). Nothing is saved here; the caller reads the
+/// Assigns a hotkey with no action bound (None). Nothing is saved here; the caller reads the
 /// chosen key after Accept.
 /// </summary>
 public class AssignNonActionHotkeyDialogViewModel : AssignHotKeyDialogViewModel
@@ -16,9 +16,9 @@ public class AssignNonActionHotkeyDialogViewModel : AssignHotKeyDialogViewModel
     private readonly IDataValidator<HotKey> _hotkeyValidator;
 
     public AssignNonActionHotkeyDialogViewModel(HotKey existingHotkey, InfrastructureBroker infrastructureBroker, AppBroker appBroker, List<AppAction> actionKeyList, IDataValidator<HotKey> hotkeyValidator)
-        : base(infrastructureBroker, appBroker, ActionKeys.NoAction, actionKeyList, false)
+        : base(infrastructureBroker, appBroker, ActionKeys.None, actionKeyList, false)
     {
-        Action = new AppAction(ActionKeys.NoAction, existingHotkey, null);
+        Action = new AppAction(ActionKeys.None, existingHotkey, null);
         NewKey = existingHotkey;
         _hotkeyValidator = hotkeyValidator;
     }

@@ -29,7 +29,7 @@ public class WindowPositionRepository : IWindowPositionRepository
     {
         // This check comes before argument validation, so non-persistent windows may pass null
         // screensInfo or name.
-        if (persistenceMode == WindowPersistenceMode.NotPersistent)
+        if (persistenceMode == WindowPersistenceMode.None)
         {
             return null;
         }
@@ -71,7 +71,7 @@ public class WindowPositionRepository : IWindowPositionRepository
         {
             throw new ArgumentException("Argument cannot be null", nameof(screensInfo));
         }
-        if (persistenceMode == WindowPersistenceMode.NotPersistent)
+        if (persistenceMode == WindowPersistenceMode.None)
         {
             return false;
         }

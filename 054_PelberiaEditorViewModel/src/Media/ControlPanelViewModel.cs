@@ -755,7 +755,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         TrimSyncOptions options = TrimSyncOptions.None)
     {
         MediaContentTrimActionEventArgs args =
-            MediaContentTrimActionEvent.Set(start, end, PlayRangeTrimming.RangeType.Trim);
+            MediaContentTrimActionEvent.Set(start, end, PlayRangeTrimming.RangeType.InnerTrim);
         args.RequestPause = requestPause;
         args.Options = options;
         _eventManager.Raise<MediaContentTrimActionEvent, MediaContentTrimActionEventArgs>(args);

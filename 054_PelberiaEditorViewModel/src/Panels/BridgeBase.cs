@@ -1,3 +1,4 @@
+using static Pelberia.Editor.Model.Constants;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -8,7 +8,7 @@ namespace Pelberia.Editor.ViewModel.Panels;
 internal static class ClipTrimExtensions
 {
     /// <summary>
-    /// Applies a TrimIn trimming to the clip's trim points, keeping at least TrimMinimumDuration
+    /// Applies an inner trimming to the clip's trim points, keeping at least TrimMinimumDuration
     /// between them; a null cutDuration is accepted without changes.
     /// </summary>
     public static bool SetTrimInOrOut(
@@ -16,7 +16,7 @@ internal static class ClipTrimExtensions
         TrimmingBase trimming,
         double? cutDuration)
     {
-        if (trimming is not PlayRangeTrimming t || t.Type != PlayRangeTrimming.RangeType.TrimIn)
+        if (trimming is not PlayRangeTrimming t || t.Type != PlayRangeTrimming.RangeType.InnerTrim)
             return false;
 
         if (cutDuration == null)

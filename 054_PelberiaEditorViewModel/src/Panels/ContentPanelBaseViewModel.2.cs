@@ -40,7 +40,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AsyncCommand = Pelberia.Editor.Mvvm.AsyncCommand;
-using SyncContext = Pelberia.Editor.Model.Context.SyncContext;
 using CustomerClipOperation = Pelberia.Data.CustomerClipOperation;
 
 namespace Pelberia.Editor.ViewModel.Panels

@@ -33,7 +33,6 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Services;
 using LanvaLix;
 using LanvaLix.Editor;
-using StringPool = Pelberia.Model.Constants.StringPool;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

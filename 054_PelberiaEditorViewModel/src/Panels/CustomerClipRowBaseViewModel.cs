@@ -911,7 +911,7 @@ public abstract class CustomerClipRowBaseViewModel
             {
                 Start = TrimInTime,
                 End = TrimOutTime,
-                Type = PlayRangeTrimming.RangeType.Video,
+                Type = PlayRangeTrimming.RangeType.InnerTrim,
             };
         }
 
@@ -919,7 +919,7 @@ public abstract class CustomerClipRowBaseViewModel
         {
             Start = TrimInTime is { } tin ? (StartTime ?? 0) + tin : null,
             End = TrimOutTime is { } tout ? (StartTime ?? 0) + tout : null,
-            Type = PlayRangeTrimming.RangeType.Video,
+            Type = PlayRangeTrimming.RangeType.InnerTrim,
         };
     }
 

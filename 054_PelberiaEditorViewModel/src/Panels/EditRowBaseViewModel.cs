@@ -87,7 +87,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// <summary>
         /// Syncing immediately is offered only while the edit is queued for offline use.
         /// </summary>
-        public bool CanSyncImmediately => EditAvailableOffline == EditAvailableOfflineState.Queued;
+        public bool CanSyncImmediately => EditAvailableOffline == EditAvailableOfflineState.Pending;
 
         public ICommand SyncImmediatelyCommand { get; }
 
@@ -187,7 +187,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             EditAvailableOffline = _editAvailableOfflineService.GetEditAvailableOfflineState(EditId);
             // Subscriptions are opened only for edits that are offline-relevant or syncing, so
             // idle rows do not each hold live observables.
-            if (EditAvailableOffline != EditAvailableOfflineState.NotAvailable || EditLevelSyncProgress.HasValue)
+            if (EditAvailableOffline != EditAvailableOfflineState.NotAvailableOffline || EditLevelSyncProgress.HasValue)
             {
                 EnsureEditLiveStateSubscriptions();
             }
@@ -200,12 +200,12 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return;
             }
 
-            // With no offline service the state falls back to NotAvailable, so the row still reads
+            // With no offline service the state falls back to NotAvailableOffline, so the row still reads
             // as not offline.
-            EditAvailableOffline = _editAvailableOfflineService?.GetEditAvailableOfflineState(EditId) ?? EditAvailableOfflineState.NotAvailable;
+            EditAvailableOffline = _editAvailableOfflineService?.GetEditAvailableOfflineState(EditId) ?? EditAvailableOfflineState.NotAvailableOffline;
             EditLevelSyncProgress = _editLevelSyncService?.GetEditSyncProgress(EditId);
 
-            if (EditAvailableOffline != EditAvailableOfflineState.NotAvailable || EditLevelSyncProgress.HasValue)
+            if (EditAvailableOffline != EditAvailableOfflineState.NotAvailableOffline || EditLevelSyncProgress.HasValue)
             {
                 EnsureEditLiveStateSubscriptions();
             }

@@ -14,9 +14,9 @@ public class CustomerEditRowViewModel : EditRowBaseViewModel
 	private ActionKeys _functionKey;
 
 	/// <summary>
-	/// ActionKeys.ALL means no function key is assigned.
+	/// ActionKeys.None means no function key is assigned.
 	/// </summary>
-	public bool HasFunctionKey => FunctionKey != ActionKeys.ALL;
+	public bool HasFunctionKey => FunctionKey != ActionKeys.None;
 
 	public ActionKeys FunctionKey
 	{
@@ -41,12 +41,12 @@ public class CustomerEditRowViewModel : EditRowBaseViewModel
 	/// Assigned keys sort by a zero-padded number, e.g. 7 gives "0007", so text order matches
 	/// numeric order; "z" sorts unassigned rows after the digits.
 	/// </summary>
-	public string FunctionKeySortString => FunctionKey == ActionKeys.ALL ? "z" : $"{(int) FunctionKey:0000}";
+	public string FunctionKeySortString => FunctionKey == ActionKeys.None ? "z" : $"{(int) FunctionKey:0000}";
 
 	/// <summary>
 	/// Unassigned rows show no key text.
 	/// </summary>
-	public string FunctionKeyVisibleString => FunctionKey == ActionKeys.ALL ? string.Empty : $"{FunctionKey}";
+	public string FunctionKeyVisibleString => FunctionKey == ActionKeys.None ? string.Empty : $"{FunctionKey}";
 	
 	[TestsDependencyConstructor]
 	protected CustomerEditRowViewModel(CustomerEditState model) : base(model)

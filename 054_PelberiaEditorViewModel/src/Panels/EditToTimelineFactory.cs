@@ -25,8 +25,6 @@ using Pelberia.Client.Data.Composition;
 using Pelberia.Client.Security;
 using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Vid.Sdk.Model;
-using TimelineClip = Pelberia.Client.Controls.Timeline.ViewModels.Presentation.Clip;
-using TimeLine = Pelberia.Client.Controls.Timeline.ViewModels.Presentation.Timeline;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

@@ -1,3 +1,4 @@
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Client.Skia.Shapes.Abstraction.ShotChart;
 using Pelberia.Data;
 using Pelberia.Editor.Data.Model;

@@ -125,7 +125,7 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
         {
             Start = TrimInTime,
             End = TrimOutTime,
-            Type = PlayRangeTrimming.RangeType.TrimIn
+            Type = PlayRangeTrimming.RangeType.InnerTrim
         };
 
         return new[]
@@ -141,7 +141,7 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
         if (trimming is not PlayRangeTrimming t)
             return false;
 
-        if (t.Type == PlayRangeTrimming.RangeType.TrimIn)
+        if (t.Type == PlayRangeTrimming.RangeType.InnerTrim)
             return base.SetTrimming(t, sourceLength);
 
         // A changed cut range clears the user trim, which could otherwise lie outside the new

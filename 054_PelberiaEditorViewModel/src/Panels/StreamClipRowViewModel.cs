@@ -293,7 +293,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         return false;
       }
 
-      if (plTrimming.Type == PlayRangeTrimming.RangeType.Trim)
+      if (plTrimming.Type == PlayRangeTrimming.RangeType.InnerTrim)
       {
         return base.SetTrimming(plTrimming, sourceLength);
       }

@@ -46,7 +46,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using TimelineIndicatorColor = Pelberia.Client.Controls.Timeline.IndicatorColorClassification;
 using IMediaSource = Pelberia.Editor.Model.Interfaces.IMediaSource;
 
 namespace Pelberia.Editor.ViewModel.Panels;

@@ -47,7 +47,6 @@ using LanvaLix.Editor;
 using LanvaLix.Tagging;
 using PelberiaCustomerClip = Pelberia.Data.CustomerClipState;
 using PelberiaVideoSource = LanvaLix.Assets.VideoSource;
-using VMAssetMediaSyncViewModel = Pelberia.Editor.ViewModel.ViewModel.AssetMediaSyncViewModel;
 #nullable disable
 
 namespace Pelberia.Editor.ViewModel.Panels

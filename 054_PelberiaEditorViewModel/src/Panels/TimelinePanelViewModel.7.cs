@@ -48,7 +48,6 @@ using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
 
-using SlkSelectionMode = Pelberia.Client.Controls.Timeline.SelectionMode;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

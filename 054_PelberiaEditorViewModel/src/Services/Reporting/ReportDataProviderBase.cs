@@ -77,7 +77,7 @@ namespace Pelberia.Editor.ViewModel.Services.Reporting
                 var sequentialEditsReportData =
                     new List<(string EditTitle , TableData[] Stats)>()
                     {
-                        new (
+                        (
                             EditTitle: fileName,
                             Stats: ConvertReportStatsToTableData(null, stats, maxNumberOfStatColumns, paperLayout))
                     };

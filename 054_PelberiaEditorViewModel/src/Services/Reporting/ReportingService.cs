@@ -122,7 +122,7 @@ public class ReportingService : ServiceBase, IReportingService
         {
             try
             {
-                report = await reportDataProvider.GetReport(arg, addTeamRosterAttributes: false);
+                report = await reportDataProvider.GetReport(arg, useSelectionOnly: false, isComposite: false, customTitle: null, paperLayout: PaperLayout.Portrait);
             }
             catch (Exception e)
             {

@@ -75,8 +75,8 @@ internal sealed class ShotChartClipContent : IShotChartContent
     // ISportsContextContent
     public ShotLocation? GetShotLocation()
     {
-        var x = _clip.GetSportsData(Constants.ClipMetaDataKeys.Common.PositionX);
-        var y = _clip.GetSportsData(Constants.ClipMetaDataKeys.Common.PositionY);
+        var x = _clip.GetSportsData(global::Pelberia.Editor.Model.Constants.ClipMetaDataKeys.Common.PositionX);
+        var y = _clip.GetSportsData(global::Pelberia.Editor.Model.Constants.ClipMetaDataKeys.Common.PositionY);
         // Both coordinates must be present; a single axis gives no location.
         if (x == null || y == null)
             return null;
@@ -89,7 +89,7 @@ internal sealed class ShotChartClipContent : IShotChartContent
     {
         // A missing, non-string or unknown court value gives null instead of throwing. Numeric
         // strings also parse, as the underlying enum value.
-        if (!Enum.TryParse<ShotChartCourt>(_clip.GetSportsData(Constants.ClipMetaDataKeys.Common.CourtType) as string, out var court))
+        if (!Enum.TryParse<ShotChartCourt>(_clip.GetSportsData(global::Pelberia.Editor.Model.Constants.ClipMetaDataKeys.Common.CourtType) as string, out var court))
             return null;
         return court;
     }

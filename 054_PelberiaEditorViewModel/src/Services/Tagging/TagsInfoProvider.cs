@@ -8,7 +8,6 @@ using Pelberia.Editor.ViewModel.Extensions;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
 using System.Threading;
-using SportContent = LanvaLix.Content.Sport;
 
 namespace Pelberia.Editor.ViewModel.Services.Tagging;
 

@@ -65,9 +65,9 @@ public class MemoryFileViewModel : FileViewModel
         // make sure to resize so avalonia does not need to decode a lot of pixel data
         var previewCompressed = Pelberia.Client.Skia.Utilities.ImageCompressor.Compress(
             data,
-            width: 1920,
-            height: 1080,
-            quality: 85);
+            maxWidth: 1920,
+            maxHeight: 1080,
+            jpegQuality: 85);
 
         // A random name keeps images written at the same time from overwriting each other.
         var name = Path.Combine(dir, Path.GetRandomFileName() + ".jpg");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Contracts;
 using System.Threading.Tasks;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Timeline.ViewModels;
