@@ -66,7 +66,7 @@ internal static class ClipTrimExtensions
             return true;
         }
 
-        ulong MinimumCutLength = Constants.Playback.TrimMinimumDuration;
+        ulong MinimumCutLength = global::Pelberia.Editor.Model.Constants.Playback.TrimMinimumDuration;
 
         if (t.Start is not null)
         {
@@ -156,7 +156,7 @@ internal static class ClipTrimExtensions
         if (trimming.Start.HasValue == trimming.End.HasValue)
             return false;
 
-        ulong MinimumCutLength = Constants.Playback.CutMinimumDuration;
+        ulong MinimumCutLength = global::Pelberia.Editor.Model.Constants.Playback.CutMinimumDuration;
 
         if (trimming.Start != null)
         {

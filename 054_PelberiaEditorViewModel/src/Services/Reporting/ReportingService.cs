@@ -172,7 +172,7 @@ public class ReportingService : ServiceBase, IReportingService
                 // Folder and paper settings are stored only once a save target has been chosen,
                 // and before the PDF is generated. A generation failure therefore still keeps
                 // them.
-                await new StageRunner(_infrastructureBroker.DialogService, () => new ProgressDialogViewModel(_infrastructureBroker, _appBroker))
+                await new StageRunner(_infrastructureBroker.DialogService, () => new ProgressDialogViewModel(_infrastructureBroker, _appBroker) { StatusMessage = null, OpenFolderPath = null })
                 {
                     Stages =
                     [
