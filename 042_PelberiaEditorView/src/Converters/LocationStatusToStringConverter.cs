@@ -11,7 +11,7 @@ public class LocationStatusToStringConverter : IValueConverter
     {
         if (value is not LocationStatus status)
         {
-            // Null for anything that is not a status, and for Start, so no text appears.
+            // Null for anything that is not a status, and for Ok, so no text appears.
             return null;
         }
 

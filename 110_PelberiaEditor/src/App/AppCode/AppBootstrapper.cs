@@ -9,6 +9,10 @@ using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.App.Services;
 using Pelberia.Editor.App.Services.Velopack;
+using Pelberia.Editor.View.Services;
+using Pelberia.Editor.View.Utilities;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Interfaces;
 
 namespace Pelberia.Editor.App.AppCode;
 
@@ -44,6 +48,13 @@ public static class AppBootstrapper
         container.RegisterAvaloniaBase();
         container.RegisterSourceManagerInfrastructure();
         container.RegisterViewModelInternalInterventions();
+
+        // The views: the dialog service shows each dialog view model in the window its locator names
+        container.RegisterSingleton<IDependencyInjectionContainer>(() => container);
+        container.RegisterSingleton<IDialogLocator, DialogLocator>();
+        container.RegisterSingleton<IWindowPositionRepository, WindowPositionRepository>();
+        container.RegisterSingleton<IDialogService, DialogService>();
+        container.RegisterSingleton<NativeMenuBuilder>();
 
         // The Windows layer
         container.RegisterSingleton<IUpdater>(() => new VelopackUpdater());
