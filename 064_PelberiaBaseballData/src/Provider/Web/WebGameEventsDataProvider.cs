@@ -54,8 +54,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
             var result = await _webClient.GetAll(
                 o => _webClient.Baseball.ConsolidatedEvents.Get(ids, o.Skip, cancellation: cancellation),
-                loadMoreCallback: null,
-                operationOptions: null,
+                statusCallback: null,
+                options: null,
                 cancellation);
 
             // The server's numbers are normalised before returning, so every read path shows the
@@ -79,8 +79,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
                         source,
                         skip: o.Skip,
                         cancellation: cancellation),
-                    loadMoreCallback: null,
-                    operationOptions: null,
+                    statusCallback: null,
+                    options: null,
                     cancellation)
                 : await _webClient.GetAll(
                     o => _webClient.Baseball.ConsolidatedEvents.GetByGame(
@@ -88,8 +88,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
                         source,
                         skip: o.Skip,
                         cancellation: cancellation),
-                    loadMoreCallback: null,
-                    operationOptions: null,
+                    statusCallback: null,
+                    options: null,
                     cancellation);
 
             EnsurePositiveEventNums(result);
@@ -108,7 +108,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
             }
         }
 
-        public Task<(string File, int Count)> GetGameEventsAsJson(
+        public Task<(string Json, int TotalRawEvents)> GetGameEventsAsJson(
             string baseUrl,
             string gameId,
             Datasource datasource,
@@ -213,7 +213,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                 () => _webClient.Baseball.ConsolidatedEvents.Create(
                     events,
                     noQaMode),
-                hasIdForInsert: () => events.Any(e => string.IsNullOrEmpty(e.EventId)));
+                readAfterInsert: () => events.Any(e => string.IsNullOrEmpty(e.EventId)));
         }
         #endregion
 
@@ -271,6 +271,32 @@ namespace Pelberia.Baseball.Data.Provider.Web
             }
 
             return true;
+        }
+
+        public async Task Save(
+            IEnumerable<BaseballEventEntity> eventsToInsert,
+            IEnumerable<BaseballEventEntity> eventsToUpdate,
+            IReadOnlyDictionary<string, IEnumerable<string>> eventsToDeleteByGameId,
+            bool noQaMode,
+            LoggingPhase phase = LoggingPhase.Unknown)
+        {
+            bool relyOnServerGeneratedIds = FillMissingIds(eventsToInsert);
+            List<string> insertedIds;
+            try
+            {
+                insertedIds = await _webClient.Baseball.ConsolidatedEvents.SaveGameEvents(
+                    eventsToDeleteByGameId.SelectMany(x => x.Value), eventsToUpdate, eventsToInsert, noQaMode);
+            }
+            catch (Exception ex) when (eventsToInsert.Any() && ex.IsConnectionFailed())
+            {
+                if (await CheckAfterInsertFail(relyOnServerGeneratedIds, eventsToInsert))
+                    return;
+                throw;
+            }
+
+            if (!relyOnServerGeneratedIds) return;
+            FillIds(eventsToInsert, insertedIds);
+            await UpdateInsertedFromServer(eventsToInsert);
         }
 
         protected override void UpdateInsertedFromServer(
