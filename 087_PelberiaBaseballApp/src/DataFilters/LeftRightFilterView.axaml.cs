@@ -32,10 +32,10 @@ public sealed partial class LeftRightFilterView : NavigationViewBase<global::Pel
    /// </summary>
    public static IValueConverter HandNameMixedHand { get; } = new FuncValueConverter<HandsMixedOption, string>(value => value switch
    {
-      HandsMixedOption.LeftHanderLeftHitter => DataFilter.LHPLHH,
-      HandsMixedOption.LeftHanderRightHitter => DataFilter.LHPRHH,
-      HandsMixedOption.RightHanderLeftHitter => DataFilter.RHPLHH,
-      HandsMixedOption.RightHanderRightHitter => DataFilter.RHPRHH,
+      HandsMixedOption.LHPvsLHH => DataFilter.LHPLHH,
+      HandsMixedOption.LHPvsRHH => DataFilter.LHPRHH,
+      HandsMixedOption.RHPvsLHH => DataFilter.RHPLHH,
+      HandsMixedOption.RHPvsRHH => DataFilter.RHPRHH,
       _ => string.Empty,
    });
    public LeftRightFilterView()

@@ -35,7 +35,7 @@ public sealed partial class NonBipResultFilterView : NavigationViewBase<NonBipRe
                 bool isPitcher = ((NonBipResultDataFilterViewModel)control.DataContext!).Model.MainPlayerFilter.IsPitcher();
                 // Only strikeout changes wording for a pitcher; other options use the plain
                 // localized name.
-                if (type.Equals(NonBipResultFilterOption.SO))
+                if (type.Equals(NonBipResultFilterOption.Strikeout))
                 {
                     if (isPitcher)
                     {

@@ -15,11 +15,13 @@ namespace Pelberia.Baseball.App.DataFilters
     public sealed partial class PitchTypeSpinRateFilterView : NavigationViewBase<PitchTypeSpinRateDataFilterViewModel>
     {
         private global::Avalonia.Controls.ListBox listBox;
+        private global::Avalonia.Controls.TextBlock AVGTextBlock;
 
         private void InitializeComponent()
         {
             AvaloniaXamlLoader.Load(this);
             listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+            AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
         }
 
         private const double _rightMarginWithVerticalScroll = 51d;

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
@@ -22,6 +23,16 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchTypeVelocityFilterView : NavigationViewBase<PitchTypeVelocityDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox ListRoot;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        ListRoot = this.FindControl<global::Avalonia.Controls.ListBox>("ListRoot");
+    }
+
     private static readonly double FloatingPointPrecision = 0.001;
 
     public static IValueConverter PitchTypeName { get; } =

@@ -1,4 +1,5 @@
 using System.Reactive.Disposables;
+using Avalonia;
 using Avalonia.Markup.Xaml;
 using Splat;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;

@@ -16,8 +16,8 @@ public partial class ViewByPlayerControl : UserControl
         {
             switch (prType.Value)
             {
-                case PracticeSessionType.Fielder:
-                case PracticeSessionType.Runner:
+                case PracticeSessionType.Fielding:
+                case PracticeSessionType.Baserunning:
                     return false;
             }
         }
@@ -29,7 +29,7 @@ public partial class ViewByPlayerControl : UserControl
     /// </summary>
     public static IValueConverter CatcherVisibilityConverter { get; } = new FuncValueConverter<PracticeSessionType?, bool>(prType =>
     {
-        if (prType.HasValue && prType.Value == PracticeSessionType.Runner)
+        if (prType.HasValue && prType.Value == PracticeSessionType.Baserunning)
         {
             return false;
         }
