@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Diagnostics;
@@ -9,6 +10,11 @@ using Pelberia.Views;
 namespace Pelberia.Baseball.App.DataFilters;
 public sealed partial class LeftRightFilterView : NavigationViewBase<global::Pelberia.Baseball.Core.ViewModels.DataFilters.LeftRightFilterViewModel>
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
    /// <summary>
    /// Referenced from the XAML through x:Static as checkbox labels, so these converters must stay
    /// public static properties. Any Hand other than Left or Right gets an empty label rather than

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
@@ -13,6 +14,11 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class NonBipResultFilterView : NavigationViewBase<NonBipResultDataFilterViewModel>
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     public NonBipResultFilterView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -7,6 +8,11 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public partial class ScoreFilterView : NavigationViewBase<ScoreDataFilterViewModel>
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     /// <summary>
     /// Static so the XAML item templates can reach it through x:Static.
     /// </summary>

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Model.Practice;
@@ -6,6 +7,11 @@ namespace Pelberia.Baseball.App.Game.QuickSelect;
 
 public partial class ViewByPlayerControl : UserControl
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     /// <summary>
     /// Hides the fielder, baserunner and inning parts for Fielder or Runner sessions; a null
     /// session type keeps them visible.
