@@ -11,6 +11,8 @@ namespace Pelberia.Baseball.Data
         Auto,
         Local,
         Offline,
-        Online
+        Online,
+        // Local raw video files of the changes only (064's extensions).
+        ChangesOnly
     }
 }

@@ -2,6 +2,7 @@ using Pelberia.Data.OfflineSupport;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
+using LanvaLix.Sport;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace Pelberia.Baseball.Data.Provider.Local
             return sessionIds.IsEmpty()
                 ? Task.FromResult(Enumerable.Empty<S>())
                 : _store.QueryAsync(p => sessionIds.Contains(p.Session.Id) &&
-                    p.Lineup == Lineup.Start, cancellation);
+                    p.Lineup == BaseballLineupType.Starting, cancellation);
         }
 
         public Task<IEnumerable<PracticeSessionPlayer>> GetById(
