@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
@@ -13,6 +14,11 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class NonBipResultFilterView : NavigationViewBase<NonBipResultDataFilterViewModel>
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     public NonBipResultFilterView()
     {
         InitializeComponent();
@@ -35,7 +41,7 @@ public sealed partial class NonBipResultFilterView : NavigationViewBase<NonBipRe
                 bool isPitcher = ((NonBipResultDataFilterViewModel)control.DataContext!).Model.MainPlayerFilter.IsPitcher();
                 // Only strikeout changes wording for a pitcher; other options use the plain
                 // localized name.
-                if (type.Equals(NonBipResultFilterOption.SO))
+                if (type.Equals(NonBipResultFilterOption.Strikeout))
                 {
                     if (isPitcher)
                     {

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Model.Practice;
@@ -6,6 +7,11 @@ namespace Pelberia.Baseball.App.Game.QuickSelect;
 
 public partial class ViewByPlayerControl : UserControl
 {
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     /// <summary>
     /// Hides the fielder, baserunner and inning parts for Fielder or Runner sessions; a null
     /// session type keeps them visible.
@@ -16,8 +22,8 @@ public partial class ViewByPlayerControl : UserControl
         {
             switch (prType.Value)
             {
-                case PracticeSessionType.Fielder:
-                case PracticeSessionType.Runner:
+                case PracticeSessionType.Fielding:
+                case PracticeSessionType.Baserunning:
                     return false;
             }
         }
@@ -29,7 +35,7 @@ public partial class ViewByPlayerControl : UserControl
     /// </summary>
     public static IValueConverter CatcherVisibilityConverter { get; } = new FuncValueConverter<PracticeSessionType?, bool>(prType =>
     {
-        if (prType.HasValue && prType.Value == PracticeSessionType.Runner)
+        if (prType.HasValue && prType.Value == PracticeSessionType.Baserunning)
         {
             return false;
         }
