@@ -1624,7 +1624,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
         /// </summary>
         public Task SetMarkerAndPlay(TimeSpan time) {
             var marker = new Pelberia.VideoPlayer.Core.VideoPlayerTimeMarker() {
-                Direction = Pelberia.VideoPlayer.Core.VideoPlayerTimeMarkerDirection.TowardsEnd,
+                Direction = Pelberia.VideoPlayer.Core.VideoPlayerTimeMarkerDirection.Forward,
                 Time = time,
                 IsActive = true,
                 PauseWhenHit = true

@@ -14,7 +14,7 @@ namespace Pelberia.Baseball.Configuration
 	{
         public VideoQuality DefaultVideoQuality { get; set; }
         public bool ClearVideoCacheOnClose { get; set; }
-        public DataMode DataMode { get; set; } = DataMode.Offline;
+        public DataMode DataMode { get; set; } = DataMode.Fake;
         public VideoAssetType DefaultVideoAssetType { get; set; }
         public string AuthorityUrl { get; set; } = string.Empty;
         /// <summary>

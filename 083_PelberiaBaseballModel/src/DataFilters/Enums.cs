@@ -80,5 +80,11 @@ namespace Pelberia.Baseball.Model.DataFilters
         OpponentScout, // scouting another team regardless of existing team's game data.
 
         Other,
+
+        // What the scouting type mapper tells from the user's team and schedule: the user's own
+        // games, an opponent on the schedule, and one that is not.
+        OwnGames,
+        OpponentOnSchedule,
+        OpponentNotOnSchedule,
     }
 }

@@ -36,6 +36,7 @@ using Serilog.Formatting;
 using Serilog.Sinks.Http;
 using Serilog.Sinks.LogstashHttp;
 using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
+using LoggerConfiguration = Serilog.LoggerConfiguration;
 
 namespace Pelberia.Baseball.Bootstrapper;
 

@@ -40,239 +40,239 @@ public sealed class ReleaseNotesViewModel : Pelberia.Common.ViewModelBase
             "V1",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.9" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.27" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.26" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.12" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.18" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.9" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.27" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.26" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.12" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.18" },
             }
         },
         {
             "V2",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.10" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.29" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.28" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.13" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.19" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.10" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.29" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.28" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.13" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.19" },
             }
         },
         {
             "V3",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.11" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.37" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.38" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.14" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.27" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.11" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.37" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.38" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.14" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.27" },
             }
         },
         {
             "V4",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.12" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.40" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.39" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.15" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.28" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.12" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.40" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.39" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.15" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.28" },
             }
         },
         {
             "V5_Baseball",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.16" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.42" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.43" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.16" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.42" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.43" },
             }
         },
         {
             "V5_Softball",
             new()
             {
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.19" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.29" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.19" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.29" },
             }
         },
         {
             "V6_Baseball",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.17" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.45" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.44" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.17" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.45" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.44" },
             }
         },
         {
             "V6_Softball",
             new()
             {
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.20" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.30" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.20" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.30" },
             }
         },
         {
             "V7",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.18" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.47" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.46" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.21" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.31" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.18" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.47" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.46" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.21" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.31" },
             }
         },
         {
             "V8",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.19" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.49" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.48" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.22" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.32" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.19" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.49" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.48" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.22" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.32" },
             }
         },
         {
             "V9",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.8.20" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.8.51" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.8.50" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.1.23" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.1.33" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.8.20" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.8.51" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.8.50" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.1.23" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.1.33" },
             }
         },
         {
             "V10_Baseball",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.75" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.75" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.75" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.75" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.75" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.75" },
             }
         },
         {
             "V10_Softball",
             new()
             {
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.75" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.75" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.75" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.75" },
             }
         },
         {
             "V11",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.111" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.111" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.111" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.111" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.111" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.111" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.111" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.111" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.111" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.111" },
             }
         },
         {
             "V12",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.226" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.226" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.226" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.226" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.226" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.226" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.226" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.226" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.226" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.226" },
             }
         },
         {
             "V13",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.281" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.281" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.281" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.281" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.281" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.281" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.281" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.281" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.281" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.281" },
             }
         },
         {
             "V14_Baseball",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.330" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.330" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.330" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.330" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.330" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.330" },
             }
         },
         {
             "V14_Softball",
             new()
             {
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.330" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.330" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.330" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.330" },
             }
         },
         {
             "V15_Baseball",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.375" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.375" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.375" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.375" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.375" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.375" },
             }
         },
         {
             "V15_Softball",
             new()
             {
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.375" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.375" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.375" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.375" },
             }
         },
         {
             "V16",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.407" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.407" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.407" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.407" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.407" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.407" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.407" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.407" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.407" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.407" },
             }
         },
         {
             "V17",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.449" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.449" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.449" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.449" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.449" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.449" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.449" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.449" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.449" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.449" },
             }
         },
         {
             "V18",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.541" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.541" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.541" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.541" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.541" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.541" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.541" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.541" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.541" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.541" },
             }
         },
         {
             "V19",
             new()
             {
-                { nameof(Config.Baseball) + "-" + ReleaseType.Production, "2.0.9.555" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.MLB, "2.0.9.555" },
-                { nameof(Config.Baseball) + "-" + ReleaseType.Beta, "2.0.9.555" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Production, "1.0.2.555" },
-                { nameof(Config.Softball) + "-" + ReleaseType.Beta, "1.0.2.555" },
+                { nameof(Baseball) + "-" + ReleaseType.Production, "2.0.9.555" },
+                { nameof(Baseball) + "-" + ReleaseType.MLB, "2.0.9.555" },
+                { nameof(Baseball) + "-" + ReleaseType.Beta, "2.0.9.555" },
+                { nameof(Softball) + "-" + ReleaseType.Production, "1.0.2.555" },
+                { nameof(Softball) + "-" + ReleaseType.Beta, "1.0.2.555" },
             }
         }
     };
@@ -303,7 +303,7 @@ public sealed class ReleaseNotesViewModel : Pelberia.Common.ViewModelBase
             .Listen(this, OnCurrentCultureChanged);
 
         // Both branches give the constant's name ("Baseball" or "Softball"). These must match the
-        // nameof(Config.…) prefixes in ReleaseTypeMappings, or no table entry will ever match the
+        // nameof(Baseball) and nameof(Softball) prefixes in ReleaseTypeMappings, or no table entry will ever match the
         // running variant.
         string appName = _configurationProvider.IsBaseball ? nameof(Baseball) : nameof(Softball);
         string releaseType = configurationProvider.ReleaseType;

@@ -7,6 +7,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.DataContracts.Baseball.Practice;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
+using PracticeEventEntity = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity;
 
 namespace Pelberia.Baseball.Model.MultiGame;
 

@@ -65,7 +65,7 @@ namespace Pelberia.Baseball.Model.MultiGame
         internal MultiGameGame(EntityId id, EntityId sportId, DateTime date,
                          Team awayTeam, Team homeTeam, Season season, Competition competition, OwnerInfo owner, int awayScore,
                          int homeScore, List<TrainingWorkoutLabel> labels, IEnumerable<string> pitchComAwayTeam = null, IEnumerable<string> pitchComHomeTeam = null, 
-                         PracticeSessionType sessionType = PracticeSessionType.Game, IEnumerable<PracticeSessionGroup> sessionGroups = null)
+                         PracticeSessionType sessionType = PracticeSessionType.Unknown, IEnumerable<PracticeSessionGroup> sessionGroups = null)
         {
             this.Id = id;
             this.SportId = sportId;
@@ -92,7 +92,7 @@ namespace Pelberia.Baseball.Model.MultiGame
             this.SessionType = sessionType;
             // This default mapping applies when the constructor is called directly; the two source
             // constructors above override it.
-            this.AggregateRootType = sessionType == PracticeSessionType.Game ? AggregateRootType.Game : AggregateRootType.PracticeSession;
+            this.AggregateRootType = sessionType == PracticeSessionType.Unknown ? AggregateRootType.Game : AggregateRootType.PracticeSession;
         }
 
         /// <summary>

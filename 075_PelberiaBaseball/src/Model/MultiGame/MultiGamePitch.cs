@@ -9,6 +9,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
 using LanvaLix.Baseball.Consolidated.Source;
 using LanvaLix.Baseball.Practice;
+using PracticeEventEntity = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity;
 using PracticeSession = Pelberia.Baseball.Model.Practice.PracticeSession;
 
 namespace Pelberia.Baseball.Model.MultiGame;

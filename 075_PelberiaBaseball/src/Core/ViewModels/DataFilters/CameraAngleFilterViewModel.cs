@@ -43,12 +43,12 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         }
 
         /// <summary>
-        /// Reset stays enabled while any selection exists or the mode is anything but None.
+        /// Reset stays enabled while any selection exists or the mode is anything but the default Or.
         /// </summary>
         protected override IObservable<bool> CreateCanResetFilterObservable()
         {
             return this.WhenAnyValue(vm => vm.Filter.IsEmpty, vm => vm.Model.CameraAngleFilter.FilterMode)
-                .Select(values => !values.Item1 || values.Item2 != CameraAngleFilter.CameraAngleFilterMode.None);
+                .Select(values => !values.Item1 || values.Item2 != CameraAngleFilter.CameraAngleFilterMode.Or);
         }
 
         /// <summary>

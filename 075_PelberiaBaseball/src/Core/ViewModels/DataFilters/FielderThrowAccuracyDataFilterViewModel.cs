@@ -28,15 +28,15 @@ public sealed class FielderThrowAccuracyDataFilterViewModel : DataFilterViewMode
 
     public ISelectableModel Offline => Model?.FielderThrowAccuracyFilter.AllFacets
         .Cast<ISelectableModel<ThrowAccuracy>>()
-        .First(o => o.Model == ThrowAccuracy.Offline);
+        .First(o => o.Model == ThrowAccuracy.NotOnTarget);
 
     public ISelectableModel Left => Model?.FielderThrowAccuracyFilter.AllFacets
         .Cast<ISelectableModel<ThrowAccuracy>>()
-        .First(o => o.Model == ThrowAccuracy.Left);
+        .First(o => o.Model == ThrowAccuracy.WideLeft);
 
     public ISelectableModel Right => Model?.FielderThrowAccuracyFilter.AllFacets
         .Cast<ISelectableModel<ThrowAccuracy>>()
-        .First(o => o.Model == ThrowAccuracy.Right);
+        .First(o => o.Model == ThrowAccuracy.WideRight);
 
     public ISelectableModel High => Model?.FielderThrowAccuracyFilter.AllFacets
         .Cast<ISelectableModel<ThrowAccuracy>>()

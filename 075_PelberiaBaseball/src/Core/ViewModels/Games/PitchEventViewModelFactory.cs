@@ -15,11 +15,11 @@ public class PitchEventViewModelFactory
     static readonly Dictionary<AtBatEventType, Type> Mappings = new()
     {
         [AtBatEventType.Pitch] = typeof(PitchViewModel),
-        [AtBatEventType.Pickoff] = typeof(PickoffViewModel),
-        [AtBatEventType.PickoffAttempt] = typeof(PickoffAttemptViewModel),
-        [AtBatEventType.PickoffError] = typeof(PickoffErrorViewModel),
+        [AtBatEventType.PickOff] = typeof(PickoffViewModel),
+        [AtBatEventType.PickOffAttempt] = typeof(PickoffAttemptViewModel),
+        [AtBatEventType.PickOffError] = typeof(PickoffErrorViewModel),
         [AtBatEventType.IntentionalWalk] = typeof(IntentionalWalkViewModel),
-        [AtBatEventType.PotentialBalk] = typeof(BalkViewModel),
+        [AtBatEventType.Balk] = typeof(BalkViewModel),
         [AtBatEventType.RunnerLeftEarly] = typeof(RunnerLeftEarlyViewModel),
         [AtBatEventType.Other] = typeof(OtherEventViewModel),
         [AtBatEventType.InterruptionOfPlay] = typeof(InterruptionOfPlayViewModel),
