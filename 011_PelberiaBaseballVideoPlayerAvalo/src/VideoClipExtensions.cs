@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.Games.Video;
 
 namespace Pelberia.Baseball.VideoPlayer.Avalonia;
 
