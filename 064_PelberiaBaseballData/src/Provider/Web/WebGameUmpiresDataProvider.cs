@@ -36,7 +36,7 @@ sealed internal class WebGameUmpiresDataProvider : WebDataProviderBase<BaseballG
     public override async Task<IEnumerable<BaseballGameUmpire>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
     {
         if (ids.IsEmpty()) return [];
-        var response = await _webClient.Baseball.GameUmpires.GetById(ids, cancellation: cancellation);
+        var response = await _webClient.Baseball.GameUmpires.Get(ids, cancellationToken: cancellation);
 
         return response.Result;
     }

@@ -29,7 +29,7 @@ sealed internal class WebLeaguesDataProvider : WebDataProviderBase, ILeagueDataP
 
     public async Task<LanvaLix.Sport.League> GetById(string leagueId, CancellationToken cancellation = default)
     {
-        var response = await _webClient.Sport.Leagues.Get(leagueId, null, null, cancellation);
+        var response = await _webClient.Sport.Leagues.Get(leagueId, cancellation);
 
         return response.Result;
     }

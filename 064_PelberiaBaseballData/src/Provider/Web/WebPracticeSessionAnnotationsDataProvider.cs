@@ -41,8 +41,8 @@ namespace Pelberia.Baseball.Data.Provider.Web
         /// <inheritdoc/>
         public override async Task<IEnumerable<PracticeSessionAnnotation>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
         {
-            var response = await _webClient.Baseball.Annotations.Get<PracticeSessionAnnotation>(ids, cancellationToken: cancellation);
-            return response.Content;
+            var response = await _webClient.Baseball.Annotations.Get(ids, cancellationToken: cancellation);
+            return response.Result.Cast<PracticeSessionAnnotation>();
         }
 
         #endregion
