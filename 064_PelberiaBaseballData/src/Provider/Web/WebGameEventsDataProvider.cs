@@ -53,7 +53,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
             }
 
             var result = await _webClient.GetAll(
-                o => _webClient.Baseball.ConsolidatedEvents.Get(ids, o.Skip, cancellation: cancellation),
+                o => _webClient.Baseball.ConsolidatedEvents.Get(ids, o.Skip, cancellationToken: cancellation),
                 statusCallback: null,
                 options: null,
                 cancellation);
@@ -78,7 +78,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                         gameId,
                         source,
                         skip: o.Skip,
-                        cancellation: cancellation),
+                        cancellationToken: cancellation),
                     statusCallback: null,
                     options: null,
                     cancellation)
@@ -87,7 +87,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                         gameId,
                         source,
                         skip: o.Skip,
-                        cancellation: cancellation),
+                        cancellationToken: cancellation),
                     statusCallback: null,
                     options: null,
                     cancellation);
