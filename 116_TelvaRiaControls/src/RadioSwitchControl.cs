@@ -20,7 +20,7 @@ public sealed class RadioSwitchControl : TemplatedControl
     public static readonly StyledProperty<string> SecondLabelProperty = AvaloniaProperty.Register<RadioSwitchControl, string>(nameof(SecondLabel));
 
     public static readonly DirectProperty<RadioSwitchControl, bool?> IsCheckedProperty =
-            ToggleButton.IsCheckedProperty.AddOwner<RadioSwitchControl>(o => o.IsChecked, (o, v) => o.IsChecked = v, defaultBindingMode: BindingMode.TwoWay);
+            AvaloniaProperty.RegisterDirect<RadioSwitchControl, bool?>(nameof(IsChecked), o => o.IsChecked, (o, v) => o.IsChecked = v, defaultBindingMode: BindingMode.TwoWay);
 
     public static readonly DirectProperty<RadioSwitchControl, bool> IsNullableProperty = AvaloniaProperty.RegisterDirect<RadioSwitchControl, bool>(nameof(IsNullable),
             c => c.IsNullable,
