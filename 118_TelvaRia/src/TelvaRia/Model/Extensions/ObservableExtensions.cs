@@ -93,13 +93,15 @@ namespace TelvaRia.Model.Extensions
             this IObservable<T> observable,
             Action<T> callback,
             DispatcherPriority? priority = null,
-            bool safeSubscribe = true)
+            bool safeSubscribe = true,
+            bool admitUnorderedExecution = true)
         {
             // The UI thread invocation is awaited inside the error wrapper, so exceptions thrown
-            // by the callback on the dispatcher reach the handler too.
-            return observable.Select(message =>
-                Observable.FromAsync(() => ExecuteDispatchedTaskAndHandleErrorsIfNeeded(callback, message, priority ?? DispatcherPriority.Normal, safeSubscribe)))
-                .SelectMany(t => t)
+            // by the callback on the dispatcher reach the handler too. Unless unordered execution
+            // is admitted, each call waits for the one before it.
+            var calls = observable.Select(message =>
+                Observable.FromAsync(() => ExecuteDispatchedTaskAndHandleErrorsIfNeeded(callback, message, priority ?? DispatcherPriority.Normal, safeSubscribe)));
+            return (admitUnorderedExecution ? calls.SelectMany(t => t) : calls.Concat())
                 .Subscribe();
         }
 
