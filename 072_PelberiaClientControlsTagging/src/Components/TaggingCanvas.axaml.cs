@@ -97,7 +97,7 @@ public partial class TaggingCanvas : UserControl, IDisposable
             .Subscribe(_ =>
             {
                 var canvasHost = this.FindControl<SkiaCanvasHost>("CanvasHost");
-                _ = canvasHost!.DisposeWith(_disposables);
+                canvasHost!.DisposeWith(_disposables);
                 var canvasFrame = this.FindControl<Grid>("CanvasFrame");
                 ViewModel = DataContext as TaggingCanvasViewModel;
                 // A DataContext that is not a TaggingCanvasViewModel leaves the existing

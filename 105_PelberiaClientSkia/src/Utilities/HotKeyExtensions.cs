@@ -26,7 +26,7 @@ public static class HotKeyExtensions
         return (keys & ~ModifierKeys.Cmd) | ModifierKeys.Ctrl;
     }
 
-    public static bool TryGetSingleKeyHotKeyFromTextInput(string text, out string hotKeyString)
+    public static bool TryGetSingleKeyHotKeyFromTextInput(this string text, out string hotKeyString)
     {
         var hotKey = new HotKey(GetSingleKey(text));
 

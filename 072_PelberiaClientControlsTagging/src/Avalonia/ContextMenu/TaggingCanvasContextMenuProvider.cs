@@ -46,12 +46,12 @@ public class TaggingCanvasContextMenuProvider : BaseSkiaContextMenuProvider
             return false;
         }
 
-        ShapePartHit hitPart = default;
-        itemHit = _taggingCanvasVM.GetHitShape(_taggingCanvasVM.AdjustLocationWithScaleAndOffset(rightClickData.Location), ref hitPart);
+        var location = _taggingCanvasVM.AdjustLocationWithScaleAndOffset(rightClickData.Location);
+        itemHit = _taggingCanvasVM.GetHitShape(location, out _);
 
-        // Left click opens a menu only on the hint area of a shell shape that is not activated;
+        // Left click opens a menu only on the add button of a shell shape that is not activated;
         // every other hit, or no hit, returns false.
-        if (itemHit is ShellShape { IsActivated: false } shellShape && hitPart == ShapePartHit.ShapeHint)
+        if (itemHit is ShellShape { IsActivated: false } shellShape && shellShape.HitTestAddButton(location))
         {
             return true;
         }
@@ -61,14 +61,13 @@ public class TaggingCanvasContextMenuProvider : BaseSkiaContextMenuProvider
 
     public override bool ShouldOpenMenuOnRightClick(MouseEventData rightClickData, out object? itemHit)
     {
-        ShapePartHit hitPart = default;
         if (_taggingCanvasVM.IsReadOnly)
         {
             itemHit = null;
             return false;
         }
 
-        itemHit = _taggingCanvasVM.GetHitShape(_taggingCanvasVM.AdjustLocationWithScaleAndOffset(rightClickData.Location), ref hitPart);
+        itemHit = _taggingCanvasVM.GetHitShape(_taggingCanvasVM.AdjustLocationWithScaleAndOffset(rightClickData.Location), out _);
 
         // Right click opens a menu on empty canvas, on any shape that is not a button, on an
         // inactive button, or on a sustained-label button; only an activated ordinary button

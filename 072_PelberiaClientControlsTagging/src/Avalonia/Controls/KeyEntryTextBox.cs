@@ -97,8 +97,8 @@ public class KeyEntryTextBox : TextBox
 
         // While focused the literal "None" stays visible; unfocused it becomes null so the box
         // looks empty.
-        SetTextIgnoringNone(AvaloniaKeyMap.ToHotKey(e).ToString());
-        KeyEntry = AvaloniaKeyMap.ToHotKey(e).ToString();
+        SetTextIgnoringNone(AvaloniaKeyMap.ToHotKey(e, false).ToString());
+        KeyEntry = AvaloniaKeyMap.ToHotKey(e, false).ToString();
         e.Handled = true;
     }
 
@@ -136,7 +136,7 @@ public class KeyEntryTextBox : TextBox
         // Meta combinations are ignored except on macOS, and any press that maps to Key.NONE, such
         // as a lone modifier, is swallowed without changing the entry.
         return !PlatformHelper.IsOsx && e.KeyModifiers.HasFlag(KeyModifiers.Meta) ||
-               AvaloniaKeyMap.ToHotKey(e).Key == Pelberia.Client.Skia.Services.Key.NONE;
+               AvaloniaKeyMap.ToHotKey(e, false).Key == Pelberia.Client.Skia.Services.Key.None;
     }
 
     private void SetTextIgnoringNone(string text)

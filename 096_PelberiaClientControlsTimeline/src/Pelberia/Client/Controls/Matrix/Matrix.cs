@@ -153,7 +153,7 @@ public class Matrix : BaseTimeline<MatrixViewModel>
             ForegroundBrush = Label.DefaultForegroundBrush,
             TextSize = 14,
             Text = DataContext.EmptyStateText,
-            TextWrapping = TextWrapping.Word,
+            TextWrapping = TextWrapping.Wrap,
         };
 
         var emptyLabelContainer = new Padding
