@@ -1,30 +1,28 @@
 using System;
 using System.Globalization;
-using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 
 namespace Pelberia.Themes.Avalonia.ValueConverters;
 
 /// <summary>
-/// Looks a resource up by the key the value names (e.g. an icon geometry), in the application's
-/// resources for its current theme. An unknown or empty key gives no value.
+/// Looks a string up as a resource key of the running application (icons, brushes by name).
 /// </summary>
 public class StringToDynamicResourceConverter : IValueConverter
 {
     public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
-        if (value is not string { Length: > 0 } key || Application.Current is not { } application)
-        {
-            return AvaloniaProperty.UnsetValue;
-        }
+        if (value is not string key || string.IsNullOrEmpty(key))
+            return null;
 
-        return application.TryGetResource(key, application.ActualThemeVariant, out var resource)
-            ? resource
-            : AvaloniaProperty.UnsetValue;
+        var application = global::Avalonia.Application.Current;
+        if (application == null)
+            return null;
+
+        return application.TryFindResource(key, application.ActualThemeVariant, out var resource) ? resource : null;
     }
 
-    public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
     {
         throw new NotSupportedException();
     }
