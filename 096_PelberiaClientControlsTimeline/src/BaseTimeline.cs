@@ -142,8 +142,9 @@ namespace Pelberia.Client.Controls.Timeline
         /// The child band under the location, which routes the event on to its own children; later
         /// children are drawn on top, so they win.
         /// </summary>
-        private View GetHitView(SKPoint location, ref ShapePartHit hit)
+        protected View GetHitView(SKPoint location, out ShapePartHit hit)
         {
+            hit = ShapePartHit.None;
             foreach (var child in Children.Where(c => !c.Hidden).Reverse())
             {
                 if (child is IHitTestable hitTestable && hitTestable.HitTest(location, out var partHit))
@@ -172,7 +173,7 @@ namespace Pelberia.Client.Controls.Timeline
             }
 
             ShapePartHit hit = default;
-            var shape = GetHitView(eventData.Location, ref hit);
+            var shape = GetHitView(eventData.Location, out hit);
             // When the hovered view changes, the old view gets MouseLeave before the new view gets
             // MouseMove. A null hit also counts as a change.
             if (shape != _lastHoveredShape)
@@ -215,7 +216,7 @@ namespace Pelberia.Client.Controls.Timeline
             }
 
             ShapePartHit hit = default;
-            (GetHitView(eventData.Location, ref hit) as IMouseInteractive)?.MouseDoubleClick(eventData);
+            (GetHitView(eventData.Location, out hit) as IMouseInteractive)?.MouseDoubleClick(eventData);
         }
 
         public override void MouseUp(MouseEventData eventData)
@@ -233,7 +234,7 @@ namespace Pelberia.Client.Controls.Timeline
             }
 
             ShapePartHit hit = default;
-            (GetHitView(eventData.Location, ref hit) as IMouseInteractive)?.MouseUp(eventData);
+            (GetHitView(eventData.Location, out hit) as IMouseInteractive)?.MouseUp(eventData);
         }
 
         public override void MouseLeave(MouseEventData eventData)
@@ -306,7 +307,7 @@ namespace Pelberia.Client.Controls.Timeline
             // The view under the cursor also gets MouseDown after a new operation starts, for
             // example so it can update selection.
             ShapePartHit hit = default;
-            (GetHitView(eventData.Location, ref hit) as IMouseInteractive)?.MouseDown(eventData);
+            (GetHitView(eventData.Location, out hit) as IMouseInteractive)?.MouseDown(eventData);
         }
 
         /// <summary>
@@ -316,7 +317,7 @@ namespace Pelberia.Client.Controls.Timeline
         public void TrySelect(MouseEventData eventData)
         {
             ShapePartHit hit = default;
-            (GetHitView(eventData.Location, ref hit) as IMouseInteractive)?.MouseDown(eventData);
+            (GetHitView(eventData.Location, out hit) as IMouseInteractive)?.MouseDown(eventData);
         }
 
         public virtual bool KeyDown(HotKey keyPressed)
@@ -400,7 +401,7 @@ namespace Pelberia.Client.Controls.Timeline
             }
 
             ShapePartHit hit = default;
-            View shape = GetHitView(args.Location, ref hit);
+            View shape = GetHitView(args.Location, out hit);
 
             // The drag source is remembered only while its CanInitiateDrag returns true. Otherwise
             // the field is reset to null.
@@ -417,13 +418,13 @@ namespace Pelberia.Client.Controls.Timeline
         public void DragEnter(DragEventData dragData)
         {
             ShapePartHit hit = default;
-            (GetHitView(dragData.Location, ref hit) as IDragInteractive)?.DragEnter(dragData);
+            (GetHitView(dragData.Location, out hit) as IDragInteractive)?.DragEnter(dragData);
         }
 
         public DropData DragOver(DragEventData dragData)
         {
             ShapePartHit hit = default;
-            var shape = GetHitView(dragData.Location, ref hit) as IDragInteractive;
+            var shape = GetHitView(dragData.Location, out hit) as IDragInteractive;
             var dropData = shape?.DragOver(dragData);
 
             if (_lastDraggedOverShape != shape)
@@ -443,7 +444,7 @@ namespace Pelberia.Client.Controls.Timeline
         public void Drop(DragEventData dragData)
         {
             ShapePartHit hit = default;
-            var shape = GetHitView(dragData.Location, ref hit) as IDragInteractive;
+            var shape = GetHitView(dragData.Location, out hit) as IDragInteractive;
             shape?.Drop(dragData);
 
             // The source gets DragLeave after a drop elsewhere, and both drag fields are cleared
@@ -472,7 +473,7 @@ namespace Pelberia.Client.Controls.Timeline
         public virtual object GetDataItemHit(MouseEventData clickData)
         {
             ShapePartHit hit = default;
-            return (GetHitView(clickData.Location, ref hit) as IViewWithContextMenu)?.GetDataItemHit(clickData);
+            return (GetHitView(clickData.Location, out hit) as IViewWithContextMenu)?.GetDataItemHit(clickData);
         }
 
         #endregion

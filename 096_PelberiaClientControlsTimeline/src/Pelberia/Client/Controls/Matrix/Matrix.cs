@@ -131,7 +131,7 @@ public class Matrix : BaseTimeline<MatrixViewModel>
     {
         // Both plus-key codes activate the first selected column; with no selection the key falls
         // through to the base handling.
-        if (keyPressed.Key == Key.NUM_PLUS || keyPressed.Key == Key.KP_ADD)
+        if (keyPressed.Key == Key.NumPadPlus || keyPressed.Key == Key.Plus)
         {
             var selectedColumn = DataContext.SelectedColumns.FirstOrDefault();
             if (selectedColumn != null)

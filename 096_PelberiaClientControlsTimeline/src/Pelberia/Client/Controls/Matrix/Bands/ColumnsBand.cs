@@ -12,6 +12,8 @@ using Pelberia.Client.Skia.Layout.Interfaces;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Services;
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Reactive.Disposables;
 using System.Linq;
 using System.Reactive.Linq;
@@ -27,6 +29,7 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
 {
     private readonly MatrixViewModel _dataContext;
     private readonly INativeHost _host;
+    private readonly SelectionManager _selectionManager;
 
     private IMouseInteractive MouseOverInteractive { get; set; }
 
@@ -36,6 +39,7 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
     {
         _dataContext = dataContext ?? throw new ArgumentNullException(nameof(dataContext));
         _host = host ?? throw new ArgumentNullException(nameof(host));
+        _selectionManager = selectionManager;
 
         uint cIndex = 0;
         // Index is assigned 0, 1, 2… in collection order before any view exists, because
@@ -74,6 +78,26 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
 
         DefineViews(selectionManager);
         UpdateMatrixDuration();
+    }
+
+    /// <summary>
+    /// The column views stand at column positions, so any change of the columns rebuilds the
+    /// column definitions and their views.
+    /// </summary>
+    private void OnColumnsCollectionChanged(IList<NotifyCollectionChangedEventArgs> changes)
+    {
+        DefineLayout(rebuildColumns: true);
+        using (SuspendRendering())
+        {
+            lock (SyncLayoutChildren)
+            {
+                ClearViews();
+            }
+        }
+
+        DefineViews(_selectionManager);
+        UpdateMatrixDuration();
+        InvalidateLayout();
     }
 
     private void DefineLayout(bool rebuildColumns)
@@ -276,7 +300,7 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
         if (Children.OfType<GridSplitterView>().Any(x => x.HitTest(eventData.Location, out _)))
         {
             var minHeight = MatrixHeaderMinHeight;
-            var grid = GetParentGrid<Matrix>();
+            var grid = this.GetParentGrid<Matrix>();
             // The start position is never below the minimum header height. Convert.ToUInt16 throws
             // if the value falls outside 0–65535.
             var startGridSplitterPosition = Math.Max(minHeight, grid.AbsoluteFrame.MidY - minHeight);
