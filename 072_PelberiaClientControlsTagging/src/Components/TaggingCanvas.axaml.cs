@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
 using ReactiveUI;
 using Pelberia.Client.Controls.Avalonia;
 using Pelberia.Client.Controls.Tagging.Avalonia.ContextMenu;
@@ -77,6 +78,8 @@ public partial class TaggingCanvas : UserControl, IDisposable
         : this(DependencyResolver.Get<IDependencyInjectionContainer>(), skipInitializeComponent: false)
     {
     }
+
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
     /// <summary>
     /// Initialize component.
