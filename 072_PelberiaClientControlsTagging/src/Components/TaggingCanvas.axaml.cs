@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
 using ReactiveUI;
 using Pelberia.Client.Controls.Avalonia;
 using Pelberia.Client.Controls.Tagging.Avalonia.ContextMenu;
@@ -78,6 +79,8 @@ public partial class TaggingCanvas : UserControl, IDisposable
     {
     }
 
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Initialize component.
     /// </summary>
@@ -97,7 +100,7 @@ public partial class TaggingCanvas : UserControl, IDisposable
             .Subscribe(_ =>
             {
                 var canvasHost = this.FindControl<SkiaCanvasHost>("CanvasHost");
-                _ = canvasHost!.DisposeWith(_disposables);
+                canvasHost!.DisposeWith(_disposables);
                 var canvasFrame = this.FindControl<Grid>("CanvasFrame");
                 ViewModel = DataContext as TaggingCanvasViewModel;
                 // A DataContext that is not a TaggingCanvasViewModel leaves the existing
