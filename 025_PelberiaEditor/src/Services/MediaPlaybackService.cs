@@ -444,24 +444,24 @@ namespace Pelberia.Editor.Services
                 case MediaPlayerActionType.Replay:
                     ReplayPlayerActionEventHandler(args);
                     break;
-                case MediaPlayerActionType.Seek:
+                case MediaPlayerActionType.SeekTo:
                     SeekPlayerActionEventHandler(args);
                     break;
-                case MediaPlayerActionType.Navigate:
+                case MediaPlayerActionType.SeekBy:
                     NavigatePlayerActionEventHandler(args);
                     break;
-                case MediaPlayerActionType.Rate:
+                case MediaPlayerActionType.SetRate:
                     RatePlayerActionEventHandler(args);
                     break;
                 // A Marker action whose args are not auto-pause markers falls through to the
                 // default case and throws.
-                case MediaPlayerActionType.Marker when args is MediaPlayerSetAutoPauseMarkersEventArgs autoMarksArgs:
+                case MediaPlayerActionType.SetAutoPauseMarkers when args is MediaPlayerSetAutoPauseMarkersEventArgs autoMarksArgs:
                     SetAutoPauseMarkersHandler(autoMarksArgs);
                     break;
-                case MediaPlayerActionType.Volume:
+                case MediaPlayerActionType.SetVolume:
                     VideoPlayerActionEventHandler(args);
                     break;
-                case MediaPlayerActionType.ReturnToLivePreview:
+                case MediaPlayerActionType.JumpToLivePreview:
                     _activePlayer.SetLivePreview(true);
                     break;
                 default:
@@ -479,7 +479,7 @@ namespace Pelberia.Editor.Services
         {
             if (_activePlayer is not IMediaPlayerSeekControl seekControl) return;
        
-            if(args.Action is not MediaPlayerActionType.Seek) return;
+            if(args.Action is not MediaPlayerActionType.SeekTo) return;
 
             if(args is not MediaPlayerSeekToActionEventArgs seekArgs) return;
 
@@ -501,29 +501,29 @@ namespace Pelberia.Editor.Services
 
         protected internal void VideoPlayerActionEventHandler(MediaPlayerActionEventArgs args)
         {
-            if (_activePlayer is not IVideoPlayerControlSet videoControl) return;
+            if (_activePlayer is not IVideoPlayerControl videoControl) return;
 
             switch (args.Action)
             {
-                case MediaPlayerActionType.Navigate:
+                case MediaPlayerActionType.SeekBy:
                     if(args is not MediaPlayerSeekByActionEventArgs seekByArgs) break;
 
                     switch (seekByArgs.Format)
                     {
-                        case MediaPlayerSeekByActionEventArgs.SeekFormatType.Frame:
+                        case MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesSkip:
                             videoControl.SkipFrame(Convert.ToInt32(seekByArgs.Amount));
                             break;
-                        case MediaPlayerSeekByActionEventArgs.SeekFormatType.FrameScrub:
+                        case MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesScrub:
                             videoControl.ScrubFrame(Convert.ToInt32(seekByArgs.Amount));
                             break;
-                        case MediaPlayerSeekByActionEventArgs.SeekFormatType.Time:
+                        case MediaPlayerSeekByActionEventArgs.SeekFormatType.Seconds:
                             // Time amounts are in seconds and converted to whole milliseconds; 1.5
                             // becomes 1500.
                             videoControl.Skip(Convert.ToInt32(seekByArgs.Amount * 1000));
                             break;
                     }
                     break;
-                case MediaPlayerActionType.Seek:
+                case MediaPlayerActionType.SeekTo:
                     if(args is not MediaPlayerSeekToActionEventArgs seekArgs) break;
 
                     if(seekArgs.IsScrubbing == true)
@@ -536,7 +536,7 @@ namespace Pelberia.Editor.Services
                     }
 
                     break;
-                case MediaPlayerActionType.Volume:
+                case MediaPlayerActionType.SetVolume:
                     if (args is not MediaPlayerVolumeActionEventArgs volArgs) break;
                     if(volArgs.IsMute.HasValue)
                     {
@@ -553,7 +553,7 @@ namespace Pelberia.Editor.Services
         {
             if (_activePlayer is not IMediaPlayerRateControl rateControlPlayer) return;
 
-            if (args.Action == MediaPlayerActionType.Rate)
+            if (args.Action == MediaPlayerActionType.SetRate)
             {
                 var rateArgs = args as MediaPlayerRateActionEventArgs;
                 // Compares against the old rate before setting, so that requesting the current
@@ -634,9 +634,9 @@ namespace Pelberia.Editor.Services
 
         private void TrimActionToggle(MediaContentTrimActionEventArgs args)
         {
-            // The toggle always writes a Content range, whatever range type the request names; the
+            // The toggle always writes an inner trim range, whatever range type the request names; the
             // result is then read back using the requested type.
-            var applyTrim = new PlayRangeTrimming(PlayRangeTrimming.RangeType.Content);
+            var applyTrim = new PlayRangeTrimming(PlayRangeTrimming.RangeType.InnerTrim);
             var trimming = _activeContent!.GetTrimming((args.Trimming as PlayRangeTrimming)!.Type);
             if(args.Trimming.Start.HasValue)
             {
@@ -666,7 +666,7 @@ namespace Pelberia.Editor.Services
         {
             // Video-mode stream content skips the clip-boundary logic and moves only inside the
             // current video.
-            if (_activeContent is IStreamMediaContent { MediaMode: StreamPlaybackMode.Video })
+            if (_activeContent is IStreamMediaContent { MediaMode: StreamPlaybackMode.Full })
             {
                 //hack: Should be some existing handling for seeking separation using the slider (and maybe the existing keys).
                 VideoPlayerActionEventHandler(args);
@@ -676,12 +676,12 @@ namespace Pelberia.Editor.Services
             var typedArgs = (MediaPlayerSeekByActionEventArgs)args;
             switch (typedArgs.Format)
             {
-                case MediaPlayerSeekByActionEventArgs.SeekFormatType.Frame:
-                case MediaPlayerSeekByActionEventArgs.SeekFormatType.FrameScrub:
+                case MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesSkip:
+                case MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesScrub:
                     break;
                 // Time steps that may leave the clip go to NavigateBySeconds; frame steps and
                 // steps without outbound seeking stay inside the player.
-                case MediaPlayerSeekByActionEventArgs.SeekFormatType.Time when typedArgs.CanSeekOutbound:
+                case MediaPlayerSeekByActionEventArgs.SeekFormatType.Seconds when typedArgs.CanSeekOutbound:
                     NavigateBySeconds(typedArgs);
                     return;
             }
@@ -710,7 +710,7 @@ namespace Pelberia.Editor.Services
             var isIntraSeek = !isOut && !isIn;
             if (isIntraSeek)
             {
-                (_activePlayer as IVideoPlayerControlSet)?.Skip(Convert.ToInt32(amountInMilliseconds));
+                (_activePlayer as IVideoPlayerControl)?.Skip(Convert.ToInt32(amountInMilliseconds));
                 return;
             }
             // The play state is captured before pausing so that the forward transition can keep
@@ -719,14 +719,14 @@ namespace Pelberia.Editor.Services
             _activePlayer.Pause();
             if (amountInMilliseconds > 0)
             {
-                EventsManager.GetEvent<MediaTransitionEvent>().Publish(new MediaTransitionEventArgs(MediaTransitionOrigin.ForwardClip)
+                EventsManager.GetEvent<MediaTransitionEvent>().Publish(new MediaTransitionEventArgs(MediaTransitionOrigin.SeekBySeconds)
                 {
                     IsForward = true,
                     MediaPlayerMode = StreamPlaybackMode.Clip,
                     OriginatingPlaybackContentId = args.OriginatingPlaybackContentId,
                     MediaTransitionBehaviorMode = playing
-                    ? MediaTransitionBehaviorMode.ForwardPlay
-                    : MediaTransitionBehaviorMode.ForwardStop
+                    ? MediaTransitionBehaviorMode.CueStartOfNextClipAndPlay
+                    : MediaTransitionBehaviorMode.CueStartOfNextClipAndPause
                 });
             }
             else

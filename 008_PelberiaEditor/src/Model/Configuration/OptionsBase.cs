@@ -6,7 +6,7 @@ namespace Pelberia.Editor.Model.Configuration;
 /// Base of each group of user options: the schema version that migrations step up, a shallow Clone
 /// that groups deepen for their lists, and changed copies made through With.
 /// </summary>
-public abstract class OptionsBase<T> : ICloneable where T : OptionsBase<T>, new()
+public abstract class OptionsBase<T> : ICloneable, IVersionable where T : OptionsBase<T>, new()
 {
     /// <summary>
     /// The schema version the options were stored with.
@@ -34,6 +34,8 @@ public abstract class OptionsBase<T> : ICloneable where T : OptionsBase<T>, new(
         options.Version = options.LatestVersion;
         return options;
     }
+
+    public void PresetLatestVersion() => Version = LatestVersion;
 
     public virtual object Clone() => MemberwiseClone();
 

@@ -55,7 +55,7 @@ namespace Pelberia.Editor.Services.Configuration
         /// </summary>
         private readonly ConcurrentDictionary<string, object> _storageData = new ConcurrentDictionary<string, object>();
 
-        public AppActionLayout DefaultAppActions { get; } = new PelberiaLayout();
+        public AppActionLayout DefaultAppActions { get; } = new SynergyLayout();
 
         public UserConfigurationService(IEventManager eventsManager, IDataProvider dataProvider, IDataAggregator dataAggregator, IOptionsProvider optionsProvider, IUserContext user, IAppActionService appActionService, IScopeAccessProvider scopeAccess, IInternalInterventionsProcessor internalInterventionsProcessor, IDependencyInjectionContainer diContainer)
             : base(eventsManager, dataProvider, dataAggregator)
@@ -194,8 +194,7 @@ namespace Pelberia.Editor.Services.Configuration
             }
             catch (Exception e)
             {
-                activity?.RecordException(e);
-                activity?.SetException(e);
+                activity?.EnrichFromException(e);
                 throw;
             }
         }
