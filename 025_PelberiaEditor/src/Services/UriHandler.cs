@@ -334,16 +334,13 @@ namespace Pelberia.Editor.Services
 				MaxClipCount = maxClips,
 				Profile = profile,
 				PlaylistType = new PlaylistType(
-					isFavorites: false,
-					canBeRecreated: true,
-					isSharedPlaylist: false,
-					PlaylistOpeningModes.ForceOpen | PlaylistOpeningModes.Overwrite | (isNewMatchOpen ? PlaylistOpeningModes.IsNewMatch : PlaylistOpeningModes.CreateNew)),
+					openingModes: PlaylistOpeningModes.ForceOpen | PlaylistOpeningModes.Overwrite | (isNewMatchOpen ? PlaylistOpeningModes.IsNewMatch : PlaylistOpeningModes.CreateNew)),
 				PlaylistId = parameters[Constants.WebQuery.TeamSite.PlaylistId],
 				PlaylistOrder = GetPlaylistOrder(parameters)
 			};
 
 			_eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(
-						new OpenEditEventArgs(editReference: playlistReference));
+						new OpenEditEventArgs(editRef: playlistReference));
 
 			return true;
 		}
@@ -365,11 +362,11 @@ namespace Pelberia.Editor.Services
 			var editByIdReference = new EditNetworkReference()
 			{
 				EditId = parameters[Constants.WebQuery.EditId],
-				PlaylistType = new PlaylistType(isFavorites: false, canBeRecreated: false, isSharedPlaylist: false, openingMode: PlaylistOpeningModes.OpenExisting)
+				PlaylistType = new PlaylistType(openingModes: PlaylistOpeningModes.OpenExisting)
 			};
 
 			_eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(
-						new OpenEditEventArgs(editReference: editByIdReference, panelPlacement: PanelPlacement.OpenInNewWindow));
+						new OpenEditEventArgs(editRef: editByIdReference, placement: PanelPlacement.OpenInNewWindow));
 
 			return true;
 		}
@@ -425,7 +422,7 @@ namespace Pelberia.Editor.Services
 
 			_eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(
 				new OpenEditEventArgs(
-					editReference: editReference, filter: new TeamSourceEditFilterReference(filterPlaceholder: assetTitle) {AutoPlay = autoPlay}));
+					editRef: editReference, editFilterRef: new TeamSourceEditFilterReference(mediaTitle: assetTitle) {AutoPlay = autoPlay}));
 
 			return true;
 		}
@@ -466,12 +463,12 @@ namespace Pelberia.Editor.Services
 				{
 					EditId = editId,
 					AssetId = assetId,
-					PlaylistType = new PlaylistType(isFavorites: false, canBeRecreated: false, isSharedPlaylist: false, openingMode: PlaylistOpeningModes.OpenExisting)
+					PlaylistType = new PlaylistType(openingModes: PlaylistOpeningModes.OpenExisting)
 				};
 				_eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(
 					new OpenEditEventArgs(
-						editReference: appendReference,
-						filter: new TeamSourceEditFilterReference(filterPlaceholder: assetTitle) {AutoPlay = true}));
+						editRef: appendReference,
+						editFilterRef: new TeamSourceEditFilterReference(mediaTitle: assetTitle) {AutoPlay = true}));
             }
 
             return true;
@@ -490,15 +487,15 @@ namespace Pelberia.Editor.Services
 			{
 				GameId = gameId,
 				Title = title,
-				PlaylistType = new PlaylistType(isFavorites: false, canBeRecreated: false, isSharedPlaylist: false, openingMode: PlaylistOpeningModes.OpenLiveMatchFromClientApp),
+				PlaylistType = new PlaylistType(openingModes: PlaylistOpeningModes.OpenLiveMatchFromClientApp),
 				IsFakeP1Game = parameters[QueryParameters.IsFakeP1Game] == "1"
             };
 
 			_eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(
 					new OpenEditEventArgs(
-						editReference: openLiveGameReference,
-						filter: new OpenLiveGameFilterReference(),
-						panelPlacement: PanelPlacement.OpenInNewWindow));
+						editRef: openLiveGameReference,
+						editFilterRef: new OpenLiveGameFilterReference(),
+						placement: PanelPlacement.OpenInNewWindow));
 
 			return true;
 		}
@@ -513,7 +510,7 @@ namespace Pelberia.Editor.Services
 			var editReference = new EditActiveReference
 			{
 				Edit = new CustomerEditState(edit.Edit),
-				PlaylistType = new PlaylistType(isFavorites: false, canBeRecreated: true, isSharedPlaylist: false, openingMode: PlaylistOpeningModes.OpenExisting),
+				PlaylistType = new PlaylistType(openingModes: PlaylistOpeningModes.OpenExisting),
 				Title = edit.Edit.Title
 			};
 
@@ -559,21 +556,21 @@ namespace Pelberia.Editor.Services
 
 			// Always opened in a new window, including when there are no clips.
 			_eventManager.RaiseWhenAppInitialized<OpenEditEvent, OpenEditEventArgs>(
-			new OpenEditEventArgs(editReference: editReference, panelPlacement: PanelPlacement.OpenInNewWindow));
+			new OpenEditEventArgs(editRef: editReference, placement: PanelPlacement.OpenInNewWindow));
 			return true;
 		}
 
 		private bool HandleImportEdit(string fileName)
 		{
 			_eventManager.RaiseWhenAppInitialized<ImportEditEvent, ImportEditEventArgs>(
-				new ImportEditEventArgs(arguments: fileName));
+				new ImportEditEventArgs(filePath: fileName));
 			return true;
 		}
 
 		private bool HandleImportTaggingTemplate(string fileName)
 		{
 			_eventManager.RaiseWhenAppInitialized<ImportTaggingTemplateEvent, ImportTaggingTemplateEventArgs>(
-				new ImportTaggingTemplateEventArgs(arguments: fileName));
+				new ImportTaggingTemplateEventArgs(filePath: fileName));
 			return true;
 		}
 
