@@ -1,6 +1,6 @@
 using Pelberia.Client;
 using Pelberia.Editor.Infrastructure.Interfaces;
-using Pelberia.Editor.Model.Constants;
+using static Pelberia.Editor.Model.Constants;
 using Pelberia.Editor.View.Converters;
 using System;
 using System.Globalization;
@@ -16,14 +16,14 @@ namespace Pelberia.Editor.View.ValueConverters
             Zeros
         }
 
-        public DurationDecimalPlaces DecimalPlaces { get; set; } = DurationDecimalPlaces.OneSigned;
+        public DurationDecimalPlaces DecimalPlaces { get; set; } = DurationDecimalPlaces.One;
 
         public DefaultValueType DefaultValue { get; set; }
 
         public override object Convert(object value,     CultureInfo culture)
         {
             // When the renderer gives null, the DefaultValue setting decides the text shown.
-            return value.TimeSpanRenderer( culture, true, PreferredFormat, DecimalPlaces ) ?? GetDefaultValue( culture );
+            return CommonDataRendererHelper.TimeSpanRenderer( value, culture, true, PreferredFormat, DecimalPlaces ) ?? GetDefaultValue( culture );
         }
 
         public override object ConvertBack(object value, CultureInfo culture)
