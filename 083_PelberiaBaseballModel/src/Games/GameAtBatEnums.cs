@@ -258,6 +258,18 @@ namespace Pelberia.Baseball.Model.Games
         /// 2147483645 and duplicate StrikeoutSafeWildPitch.
         /// </summary>
         StrikeoutSafePassedBall = 2147483644,
+
+        // Named by the pitch stats of the chart model (104); no member above means the same.
+        FoulOut = 51,
+        BuntOut = 52,
+        CaughtStealing = 53,
+        Shault = 54,
+        PickedOff = 55,
+        Balk = 56,
+        PassedBall = 57,
+        WildPitch = 58,
+        RunnerOutAdvanceOnWildPitch = 59,
+        WKStrikeout = 60,
     }
 
     /// <summary>
@@ -1160,6 +1172,10 @@ namespace Pelberia.Baseball.Model.Games
         UnfairBunt,
         Other,
         FoulOutsideStrikeZone,
+
+        // Named by the zone and spray chart model and the pitch result control.
+        BatBounce,
+        FoulFly,
     };
 
     public enum HoldingRunner

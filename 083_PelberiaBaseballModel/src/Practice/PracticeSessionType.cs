@@ -38,5 +38,9 @@ namespace Pelberia.Baseball.Model.Practice
         PracticeSession,
         BullpenPlanning,
         LiveAtBat,
+
+        // Named by the chart model's practice events (104).
+        Video,
+        Swing,
     }
 }

@@ -18,22 +18,22 @@ namespace Pelberia.Baseball.UIModel
         public static int BF(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat);
         public static int PA(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat);
         /// <summary>
-        /// Counts only finished at-bats whose result is neither NONE nor NP. AB then takes this
+        /// Counts only finished at-bats whose result is neither None nor Unknown. AB then takes this
         /// count as its base.
         /// </summary>
-        public static int AtBatsCount(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result != AtBatResult.NONE && p.AtBat.Result != AtBatResult.NP);
+        public static int AtBatsCount(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result != AtBatResult.None && p.AtBat.Result != AtBatResult.Unknown);
         public static IEnumerable<IMultiGameAtBatEvent> AtBats(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Where(p => p.IsLastPitchInAtBat);
-        public static bool IsSafe(AtBatResult abResult) => abResult == AtBatResult.Hit || abResult == AtBatResult.HomeRun || abResult == AtBatResult.Triple || abResult == AtBatResult.Error || abResult == AtBatResult.DoublePlay || abResult == AtBatResult.DroppedThirdStrike
+        public static bool IsSafe(AtBatResult abResult) => abResult == AtBatResult.Single || abResult == AtBatResult.HomeRun || abResult == AtBatResult.Triple || abResult == AtBatResult.FieldError || abResult == AtBatResult.DoublePlay || abResult == AtBatResult.StrikeoutSafeWildPitch || abResult == AtBatResult.StrikeoutSafePassedBall
                 || abResult == AtBatResult.CatcherInterference || abResult == AtBatResult.FieldersChoice || abResult == AtBatResult.Double;
-        public static bool IsOut(AtBatResult abResult) => abResult == AtBatResult.GroundOut || abResult == AtBatResult.FlyOut || abResult == AtBatResult.PopOut || abResult == AtBatResult.FoulOut
-              || abResult == AtBatResult.Interference || abResult == AtBatResult.Out || abResult == AtBatResult.ForceOut || abResult == AtBatResult.TriplePlay || abResult == AtBatResult.BuntOut || abResult == AtBatResult.CaughtStealing
-              || abResult == AtBatResult.SacFly || abResult == AtBatResult.SacBunt || abResult == AtBatResult.Shault || abResult == AtBatResult.PickedOff
-              || abResult == AtBatResult.Balk || abResult == AtBatResult.PassedBall || abResult == AtBatResult.WildPitch || abResult == AtBatResult.Infield || abResult == AtBatResult.RunnerOutAdvanceOnWildPitch || abResult == AtBatResult.LineOut
-              || abResult == AtBatResult.RunnerOut || abResult == AtBatResult.StrikeoutDoublePlay || abResult == AtBatResult.GroundIntoDoublePlay;
+        public static bool IsOut(AtBatResult abResult) => abResult == AtBatResult.Groundout || abResult == AtBatResult.Flyout || abResult == AtBatResult.Popout || abResult == AtBatResult.FoulOut
+              || abResult == AtBatResult.BatterInterference || abResult == AtBatResult.OtherOut || abResult == AtBatResult.Forceout || abResult == AtBatResult.TriplePlay || abResult == AtBatResult.BuntOut || abResult == AtBatResult.CaughtStealing
+              || abResult == AtBatResult.SacrificeFly || abResult == AtBatResult.SacrificeBunt || abResult == AtBatResult.Shault || abResult == AtBatResult.PickedOff
+              || abResult == AtBatResult.Balk || abResult == AtBatResult.PassedBall || abResult == AtBatResult.WildPitch || abResult == AtBatResult.InfieldFlyRule || abResult == AtBatResult.RunnerOutAdvanceOnWildPitch || abResult == AtBatResult.Lineout
+              || abResult == AtBatResult.RunnerOut || abResult == AtBatResult.StrikeoutDoublePlay || abResult == AtBatResult.GroundedIntoDoublePlay;
         /// <summary>
         /// Only the last pitch of an at-bat counts, and only if that pitch was put in play.
         /// </summary>
-        public static bool IsBIP(IMultiGameAtBatEvent atBatEvent) => atBatEvent.IsLastPitchInAtBat && atBatEvent.Result is PitchResult.InPlayOut or PitchResult.InPlayHit;
+        public static bool IsBIP(IMultiGameAtBatEvent atBatEvent) => atBatEvent.IsLastPitchInAtBat && atBatEvent.Result is PitchResult.HitIntoPlay or PitchResult.HitIntoPlayOnPitchout;
 
         /// <summary>
         /// Returns 0 when the divisor is zero, so empty input gives a rate of 0 instead of NaN or
@@ -78,8 +78,8 @@ namespace Pelberia.Baseball.UIModel
         public static class PAStats
         {
             public static int BB(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Walk);
-            public static int IBB(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.IBB);
-            public static int SAC(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && (p.AtBat.Result == AtBatResult.SacFly || p.AtBat.Result == AtBatResult.SacBunt || p.AtBat.Result == AtBatResult.Shault || p.AtBat.Result == AtBatResult.Infield));
+            public static int IBB(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.IntentionalWalk);
+            public static int SAC(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && (p.AtBat.Result == AtBatResult.SacrificeFly || p.AtBat.Result == AtBatResult.SacrificeBunt || p.AtBat.Result == AtBatResult.Shault || p.AtBat.Result == AtBatResult.InfieldFlyRule));
             public static int HBP(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.HitByPitch);
             /// <summary>
             /// Walks, intentional walks, sacrifices and hit-by-pitch are taken out of the counted
@@ -101,18 +101,18 @@ namespace Pelberia.Baseball.UIModel
             public static int R(IEnumerable<IMultiGameAtBatEvent> pitches) => RBI(pitches);
 
             public static int HR(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result.IsHomeRun());
-            public static int Single(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Hit);
+            public static int Single(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Single);
             public static int Double(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && (p.AtBat.Result == AtBatResult.HomeRun || p.AtBat.Result == AtBatResult.Double));
             public static int Triple(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Triple);
             public static int Safe(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && IsSafe(p.AtBat.Result));
             public static int Out(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && IsOut(p.AtBat.Result));
             public static int H(int single, int doubles, int triple, int hr) => hr + single + doubles + triple;
             public static int H(IEnumerable<IMultiGameAtBatEvent> pitches) => H(Single(pitches), Double(pitches), Triple(pitches), HR(pitches));
-            public static int ROE(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Error);
+            public static int ROE(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.FieldError);
             public static int SO(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && (p.AtBat.Result == AtBatResult.Strikeout || p.AtBat.Result == AtBatResult.WKStrikeout));
             public static int K(IEnumerable<IMultiGameAtBatEvent> pitches) => SO(pitches);
-            public static int SH(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.SacBunt);
-            public static int SF(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.SacFly);
+            public static int SH(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.SacrificeBunt);
+            public static int SF(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.SacrificeFly);
 
             /// <summary>
             /// With no at-bats, the average is 0 rather than a division error. For example, 3 hits

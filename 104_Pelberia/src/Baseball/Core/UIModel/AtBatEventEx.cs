@@ -92,7 +92,7 @@ namespace Pelberia.Baseball.Core.UIModel
 
 		public PitchGroup Group { get; set; }
 
-		public bool IsOldFieldPositionFormat => AtBatEvent.AtBat.CheckIsOldFieldPositionFormat();
+		public bool IsOldFieldPositionFormat => AtBat.CheckIsOldFieldPositionFormat(AtBatEvent.AtBat);
 
 		public AtBatEventDisabledState DisabledState { get; set; }
 
