@@ -43,5 +43,9 @@ namespace Pelberia.Baseball.Model.Games
         Fastball4Seam,
         FastSlider,
         Pitchout1,
+
+        // Named by the chart model's pitch type rows (104).
+        Palmball,
+        Shoot,
     }
 }

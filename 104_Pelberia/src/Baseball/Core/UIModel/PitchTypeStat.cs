@@ -69,7 +69,7 @@ namespace Pelberia.Baseball.Core.UIModel
                 {
                     PitchType = pitchType,
                     Order = pitchType == (BasicStatsReportRows.PitchTypeBS)(-1) ? 1 : 0,
-                    Order2 = pitchType.GetTypeSortIndex(isBaseball) * -1
+                    Order2 = ((PitchType)pitchType).GetTypeSortIndex(isBaseball) * -1
                 };
 
                 stats.Add(currentStat);
@@ -90,12 +90,12 @@ namespace Pelberia.Baseball.Core.UIModel
         {
             switch (pitchType)
             {
-                case PitchType.Knuckleball:
-                case PitchType.Palmball:
-                case PitchType.Eephus:
+                case global::Pelberia.Baseball.Model.Games.PitchType.Knuckleball:
+                case global::Pelberia.Baseball.Model.Games.PitchType.Palmball:
+                case global::Pelberia.Baseball.Model.Games.PitchType.Eephus:
                     return BasicStatsReportRows.PitchTypeBS.Knuckleball;
-                case PitchType.Shoot:
-                case PitchType.Slider:
+                case global::Pelberia.Baseball.Model.Games.PitchType.Shoot:
+                case global::Pelberia.Baseball.Model.Games.PitchType.Slider:
                     return BasicStatsReportRows.PitchTypeBS.Slider;
             }
 
@@ -108,12 +108,12 @@ namespace Pelberia.Baseball.Core.UIModel
                 case (BasicStatsReportRows.PitchTypeBS)(-1):
                     return true; // ignored, i.e. include
                 case BasicStatsReportRows.PitchTypeBS.Slider:
-                    return pitchType == PitchType.Shoot ||
-                           pitchType == PitchType.Slider;
+                    return pitchType == global::Pelberia.Baseball.Model.Games.PitchType.Shoot ||
+                           pitchType == global::Pelberia.Baseball.Model.Games.PitchType.Slider;
                 case BasicStatsReportRows.PitchTypeBS.Knuckleball:
-                    return pitchType == PitchType.Knuckleball ||
-                           pitchType == PitchType.Palmball ||
-                           pitchType == PitchType.Eephus;
+                    return pitchType == global::Pelberia.Baseball.Model.Games.PitchType.Knuckleball ||
+                           pitchType == global::Pelberia.Baseball.Model.Games.PitchType.Palmball ||
+                           pitchType == global::Pelberia.Baseball.Model.Games.PitchType.Eephus;
                 default:
                     // This falls back on PitchType and PitchTypeBS using the same numeric values
                     // for the pitch types that are not grouped.
