@@ -31,5 +31,8 @@ namespace Pelberia.Baseball.Model.Games
         SwingingStrike,
         NoData,
         VideoNotAvailable,
+
+        // Named by the chart model's pitch result categories (104).
+        HBPEndBatter,
     }
 }

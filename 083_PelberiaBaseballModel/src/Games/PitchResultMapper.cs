@@ -54,6 +54,8 @@ namespace Pelberia.Baseball.Model.Games
 
         public static bool IsFoul(this PitchResult value) => Fouls.Contains(value);
 
+        public static bool IsFoulBunt(this PitchResult value) => value == PitchResult.FoulBunt;
+
         public static bool IsHit(this PitchResult value) => Hits.Contains(value);
 
         public static bool IsSwing(this PitchResult value) => Swings.Contains(value);
