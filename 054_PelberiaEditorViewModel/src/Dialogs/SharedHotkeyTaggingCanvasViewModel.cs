@@ -250,7 +250,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             {
                 foreach (var tool in _shapeSelectors)
                 {
-                    var options = taggingOptions.GetTaggingTemplateShapeToolOptions(tool.Key);
+                    var options = taggingOptions.GetTaggingTemplateShapeToolOptions(tool.Key, GlobalNewTemplateId);
 
                     if (options != null)
                     {
@@ -313,7 +313,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                     {
                         var options = CreateTaggingTemplateShapeToolOptionsFromConfig(tool.Value.Invoke().Configuration as ITextBoxConfiguration);
 
-                        x.SetTaggingTemplateShapeToolOptions(options, tool.Key);
+                        x.SetTaggingTemplateShapeToolOptions(options, tool.Key, GlobalNewTemplateId);
                     }
                 });
 

@@ -1,0 +1,45 @@
+using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.ViewModel.Abstract;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Panels;
+
+namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+
+/// <summary>
+/// A tagging template open in a panel for tagging and editing: its canvas, over the content it tags.
+/// </summary>
+public class TaggingTemplateViewModel : PanelBaseViewModel
+{
+    public TaggingTemplateViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
+        IPlaybackContent content, PanelDescriptor contentPanel, StreamPlaybackMode playbackMode,
+        string templateId, string templateName, SharedHotkeyTaggingCanvasViewModel taggingCanvas)
+        : base(placement, appBroker, infrastructureBroker)
+    {
+        Content = content;
+        ContentPanel = contentPanel;
+        PlaybackMode = playbackMode;
+        TemplateId = templateId;
+        Name = templateName;
+        TaggingCanvas = taggingCanvas;
+        Header.Title = templateName;
+    }
+
+    public IPlaybackContent Content { get; }
+
+    public PanelDescriptor ContentPanel { get; }
+
+    public StreamPlaybackMode PlaybackMode { get; }
+
+    public string TemplateId { get; }
+
+    public string Name { get; }
+
+    public SharedHotkeyTaggingCanvasViewModel TaggingCanvas { get; }
+
+    public DialogViewModel? ParentDialogViewModel { get; set; }
+
+    public bool HasTemplateId(string templateId) => TemplateId == templateId;
+}
