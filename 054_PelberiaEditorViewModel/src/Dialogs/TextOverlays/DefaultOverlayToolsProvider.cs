@@ -55,7 +55,7 @@ public static class DefaultOverlayToolsProvider
                 Fill = SKColor.Parse("#99000000"),
                 BorderColor = SKColors.Transparent,
                 BorderThickness = 3,
-                FillStyle = FillStyle.Filled,
+                FillStyle = FillStyle.Solid,
                 FamilyName = VariantsViewModel.DefaultFont,
                 FontSize = 22,
                 IsStroked = true,
@@ -321,7 +321,7 @@ public static class DefaultOverlayToolsProvider
                 BorderColor = lineBorderColor,
                 BorderThickness = 3,
                 DashType = StrokeTypes.Solid,
-                FillStyle = FillStyle.Filled
+                FillStyle = FillStyle.Solid
             }
         };
 
@@ -339,7 +339,7 @@ public static class DefaultOverlayToolsProvider
                 BorderColor = lineBorderColor,
                 BorderThickness = 3,
                 DashType = StrokeTypes.Solid,
-                FillStyle = FillStyle.Filled
+                FillStyle = FillStyle.Solid
             }
         };
 
@@ -402,7 +402,7 @@ public static class DefaultOverlayToolsProvider
                 Fill = transparentFill,
                 BorderColor = lineBorderColor,
                 BorderThickness = 3,
-                FillStyle = FillStyle.Filled,
+                FillStyle = FillStyle.Solid,
                 ArrowDirection = ArrowDirection.Up,
             }
         };
@@ -422,7 +422,7 @@ public static class DefaultOverlayToolsProvider
                 Fill = SKColors.White,
                 BorderColor = SKColors.Transparent,
                 BorderThickness = 0,
-                FillStyle = FillStyle.Filled,
+                FillStyle = FillStyle.Solid,
                 SpotlightType = SpotlightTypes.Circle
             }
         };
@@ -442,7 +442,7 @@ public static class DefaultOverlayToolsProvider
                 Fill = SKColors.Transparent,
                 BorderColor = lineBorderColor,
                 BorderThickness = 3,
-                FillStyle = FillStyle.Filled
+                FillStyle = FillStyle.Solid
             },
             OnSelectedAction = canvas.GetOnSelectedActionForShapeType(ShapeType.Image)
         };
@@ -464,7 +464,7 @@ public static class DefaultOverlayToolsProvider
                         Fill = SKColors.Transparent,
                         BorderColor = lineBorderColor,
                         BorderThickness = 0,
-                        FillStyle = FillStyle.Filled
+                        FillStyle = FillStyle.Solid
                     },
                     HasFlyout = true,
                     CanUndock = false
@@ -487,7 +487,7 @@ public static class DefaultOverlayToolsProvider
                 Fill = SKColors.Transparent,
                 BorderColor = SKColor.Parse("#FFFFC107"),
                 BorderThickness = 6,
-                FillStyle = FillStyle.Filled
+                FillStyle = FillStyle.Solid
             }
         };
     }

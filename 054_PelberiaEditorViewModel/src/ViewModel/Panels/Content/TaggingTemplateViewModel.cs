@@ -11,7 +11,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 /// <summary>
 /// A tagging template open in a panel for tagging and editing: its canvas, over the content it tags.
 /// </summary>
-public class TaggingTemplateViewModel : PanelBaseViewModel
+public class TaggingTemplateViewModel : global::Pelberia.Editor.ViewModel.Abstract.PanelBaseViewModel
 {
     public TaggingTemplateViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
         IPlaybackContent content, PanelDescriptor contentPanel, StreamPlaybackMode playbackMode,
