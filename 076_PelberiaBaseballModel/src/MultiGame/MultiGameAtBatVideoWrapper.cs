@@ -218,11 +218,112 @@ namespace Pelberia.Baseball.Model.MultiGame
     /// <summary>
     /// The wrapper of one pitch of an at-bat, as the at-bat wrapper lists them.
     /// </summary>
-    public sealed class MultiGameAtBatEventBaseWrapper : MultiGameAtBatVideoEventBaseWrapper<Pitch>
+    public sealed class MultiGameAtBatEventBaseWrapper : MultiGameAtBatVideoEventBaseWrapper<Pitch>, IMultiGameAtBatEvent
     {
         public MultiGameAtBatEventBaseWrapper(Pitch source) : base(source)
         {
         }
+
+        public EntityId Id
+        {
+            get => _source.Id;
+            // Always throws, so the wrapper cannot change the identifier.
+            set => throw new System.NotSupportedException();
+        }
+
+        public int EventNum
+        {
+            get => _source.EventNum;
+            set => throw new System.NotSupportedException();
+        }
+
+        public int TotalPitcherPitchesAfter => _source.TotalPitcherPitchesAfter;
+
+        /// <summary>
+        /// Away score minus home score before this pitch.
+        /// </summary>
+        public int ScoreDiff => _source.ScoreBefore.Away - _source.ScoreBefore.Home;
+
+        /// <summary>
+        /// Each fielder is wrapped with its neighbours in the chain of fielder actions.
+        /// </summary>
+        public IEnumerable<IReadOnlyFielder> Fielders
+        {
+            get
+            {
+                var actions = _source.FielderActions;
+                return actions.Select((fa, i) => new ReadOnlyFielderWrapper(fa, i,
+                    i > 0 ? actions[i - 1] : null, i < actions.Count - 1 ? actions[i + 1] : null));
+            }
+        }
+
+        public IReadOnlyPitcherAdvancedTags PitcherInfo => _source.AdvancedTags.Pitcher;
+
+        public IReadOnlyBatterAdvancedTags BatterInfo => _source.AdvancedTags.Batter;
+
+        public IReadOnlyCatcherAdvancedTags CatcherInfo => _source.AdvancedTags.Catcher;
+
+        public int DisplayIndex => _source.DisplayIndex;
+        public PitchResult Result => _source.Result;
+        public PitchResultModifier Modifier => _source.Modifier;
+        public bool IsLastPitchInAtBat => _source.IsLastPitchInAtBat;
+        public double Speed => _source.Speed;
+        public PitchType PitchType => _source.PitchType;
+        public Hand PitchHand => _source.PitchHand;
+        public Hand BatHand => _source.BatHand;
+        public BuntType BuntType => _source.BuntType;
+        public SwingType SwingType => _source.SwingType;
+        public int Zone => _source.Zone;
+        public FieldZone FieldZone => _source.FieldZone;
+        public double SpinRate => _source.SpinRate;
+        public double ExtensionFeet => _source.ExtensionFeet;
+        public TimeSpan? Tilt => _source.Tilt;
+        public double EffectiveSpeed => _source.EffectiveSpeed;
+        public double BreakInchesHorizontal => _source.BreakInchesHorizontal;
+        public double BreakInchesVertical => _source.BreakInchesVertical;
+        public double BreakInchesVerticalInduced => _source.BreakInchesVerticalInduced;
+        public double ReleaseVerticalAngle => _source.ReleaseVerticalAngle;
+        public double ReleaseHorizontalAngle => _source.ReleaseHorizontalAngle;
+        public double SpinAxis => _source.SpinAxis;
+        public double VerticalApproachAngle => _source.VerticalApproachAngle;
+        public double HorizontalApproachAngle => _source.HorizontalApproachAngle;
+        public double ReleasePositionInchesVertical => _source.ReleasePositionInchesVertical;
+        public double ReleasePositionInchesHorizontal => _source.ReleasePositionInchesHorizontal;
+        public double PlateSpeedMph => _source.PlateSpeedMph;
+        public TimeSpan TimeToPlate => _source.TimeToPlate;
+        public bool HasPosition => _source.HasPosition;
+        public double PositionX => _source.PositionX;
+        public double PositionY => _source.PositionY;
+        public HitQuality HitQuality => _source.HitQuality;
+        public TimeSpan CatcherPopTime => _source.CatcherPopTime;
+        public double ExitSpeedMph => _source.ExitSpeedMph;
+        public double LaunchAngleDegrees => _source.LaunchAngleDegrees;
+        public double ExitDirectionAngle => _source.ExitDirectionAngle;
+        public double ContactSpinRpm => _source.ContactSpinRpm;
+        public double BearingFeetHorizontal => _source.BearingFeetHorizontal;
+        public double ContactDistanceFeet => _source.ContactDistanceFeet;
+        public double DistanceLastTracked => _source.DistanceLastTracked;
+        public TimeSpan BallHangTime => _source.BallHangTime;
+        public PitchExecution PitchExecution => _source.PitchExecution;
+        public int[] IntendedPitchZones => _source.IntendedPitchZones;
+        public PracticeSwingResult SwingResult => _source.SwingResult;
+        public HitTrajectory SessionHitTrajectory => _source.SessionHitTrajectory;
+        public string PracticeSessionGroupId => _source.PracticeSessionGroupId;
+        public double SessionHitFallPositionX => _source.SessionHitFallPositionX;
+        public double SessionHitFallPositionY => _source.SessionHitFallPositionY;
+        public bool HasSessionHitFallPosition => _source.HasSessionHitFallPosition;
+
+        #region Comparer
+
+        public int CompareTo(IReadOnlyPitchEvent other) => AtBatEventBase.Comparer.Compare(this, other);
+
+        public int CompareTo(IReadOnlyPitch other) => AtBatEventBase.Comparer.Compare(this, other);
+
+        public int CompareTo(IMultiGameEventBase other) => AtBatEventBase.Comparer.Compare(this, other);
+
+        public int CompareTo(IMultiGameAtBatEvent other) => AtBatEventBase.Comparer.Compare(this, other);
+
+        #endregion Comparer
     }
 
     /// <summary>
