@@ -24,6 +24,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     private bool _isSelected;
     private bool _isActivePanel;
     private bool _isDocked = true;
+    private bool _isPlaybackPanel;
 
     protected PanelBaseViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker)
     {
@@ -34,6 +35,15 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         CloseCommand = ReactiveCommand.CreateFromTask(CloseAsync);
         CloseByUserCommand = ReactiveCommand.CreateFromTask(CloseAsync);
         TitleChangedCommand = ReactiveCommand.CreateFromTask<string>(DoTitleChangedAsync);
+
+        // A panel is the playback panel while the active panel manager names it as the panel
+        // whose content the player shows.
+        if (appBroker?.ActivePanelManager is { } activePanelManager)
+        {
+            activePanelManager.ActivePlaybackPanelChanged += OnActivePlaybackPanelChanged;
+            Disposables.Add(System.Reactive.Disposables.Disposable.Create(() =>
+                activePanelManager.ActivePlaybackPanelChanged -= OnActivePlaybackPanelChanged));
+        }
     }
 
     protected AppBroker AppBroker { get; }
@@ -44,7 +54,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
     public Guid PanelId { get; } = Guid.NewGuid();
 
-    public HeaderViewModel Header { get; }
+    public virtual HeaderViewModel Header { get; protected set; }
 
     public PanelPlacement Placement
     {
@@ -52,7 +62,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         set => this.RaiseAndSetIfChanged(ref _placement, value);
     }
 
-    public bool IsHeaderBarVisible
+    public virtual bool IsHeaderBarVisible
     {
         get => _isHeaderBarVisible;
         set => this.RaiseAndSetIfChanged(ref _isHeaderBarVisible, value);
@@ -74,6 +84,25 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     {
         get => _isDocked;
         private set => this.RaiseAndSetIfChanged(ref _isDocked, value);
+    }
+
+    /// <summary>A panel hidden in the tab strip still docks, but shows no tab.</summary>
+    public virtual bool IsHiddenInTabStrip => false;
+
+    /// <summary>True while this panel's content is the one the player shows.</summary>
+    public bool IsPlaybackPanel
+    {
+        get => _isPlaybackPanel;
+        private set
+        {
+            if (_isPlaybackPanel == value)
+            {
+                return;
+            }
+
+            this.RaiseAndSetIfChanged(ref _isPlaybackPanel, value);
+            OnPlaybackPanelChanged(value);
+        }
     }
 
     /// <summary>The group that shows this panel; set by the group when it adds or removes it.</summary>
@@ -132,6 +161,15 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         {
             HasSelection = hasSelection
         });
+    }
+
+    protected virtual void OnPlaybackPanelChanged(bool isPlaybackPanel)
+    {
+    }
+
+    private void OnActivePlaybackPanelChanged(object? sender, EventArgs e)
+    {
+        IsPlaybackPanel = AppBroker.ActivePanelManager.ActivePlaybackPanel?.EditPlacementEquals(GetDescriptor()) == true;
     }
 
     protected virtual void OnPaneStateChanged(PanelState ps)

@@ -37,10 +37,6 @@ namespace Pelberia.Editor.ViewModel.Panels
     public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewModel<CustomerClipRowBaseViewModel>,
         IEditViewSearchPanelViewModel, ISearchPanelFilterHost, IComponentWithParentDialog
     {
-        public abstract Task AcceptDrop(DropData dropData, ItemsSelectionData<CustomerClipRowBaseViewModel> data);
-
-        public abstract bool CanAcceptDrop(ItemsSelectionData<CustomerClipRowBaseViewModel> draggedData, DropData dropData);
-
         public virtual async Task Unload()
         {
             var clips = base.DataAggregator.Clips;

@@ -44,7 +44,6 @@ using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Editor;
 using System.Reactive.Disposables;
-using WindowActivatedEventArgs = Pelberia.Editor.Infrastructure.WindowActivatedEventArgs;
 using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels;
@@ -53,7 +52,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
     IContextMenuProvider,
     IDragDropTarget<ItemsSelectionData<CustomerClipRowBaseViewModel>>
 {
-    protected override EditType EditType => EditType.Customer;
+    protected override EditType EditType => EditType.Custom;
     protected override string EditTypeName => "Customer";
 
     /// <summary>
@@ -100,7 +99,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
     {
         get
         {
-            yield return new ContextMenuItemViewModel("New Custom Edit", CreateEditCommand, EditType.Customer)
+            yield return new ContextMenuItemViewModel("New Custom Edit", CreateEditCommand, EditType.Custom)
                 { IconResourceName = nameof(Icons.CustomEdit) };
             yield return new ContextMenuItemViewModel("New Folder", AddNewFolderCommand, propertyNotify: true);
             yield return ContextMenuItemViewModel.Splitter;
@@ -315,7 +314,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
     protected internal override bool CanHandleEditType(EditType editType)
     {
         // This panel handles only customer edits, and other edit types go elsewhere.
-        return editType is EditType.Customer;
+        return editType is EditType.Custom;
     }
 
     private void UpdateFunctionKeyForEdits(IEnumerable<string> editIds)

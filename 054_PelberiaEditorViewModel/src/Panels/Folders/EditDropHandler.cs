@@ -4,7 +4,7 @@ using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;
 
-public class EditDropHandler<TItem> : IDropTargetHandlerForEdits where TItem : EditRowBaseViewModel
+public class EditDropHandler<TItem> : IDropTargetHandlerForEdits, IDragDropTarget<ItemsSelectionData<TItem>> where TItem : EditRowBaseViewModel
 {
     ItemsSelectionData<TItem> IDragDropTarget<ItemsSelectionData<TItem>>.GetDragData(DragData data)
     {

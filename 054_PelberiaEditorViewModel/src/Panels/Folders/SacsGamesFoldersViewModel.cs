@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pelberia.Editor.ViewModel.Messages;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
 namespace Pelberia.Editor.ViewModel.Panels.Folders;

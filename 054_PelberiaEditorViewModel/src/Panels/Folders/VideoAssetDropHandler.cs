@@ -12,7 +12,7 @@ namespace Pelberia.Editor.ViewModel.Panels.Folders;
 /// A drop-only target for video assets. It never starts a drag and accepts assets only on folders
 /// that allow edits.
 /// </summary>
-public class VideoAssetDropHandler : IDropTargetHandlerForVideoAssets
+public class VideoAssetDropHandler : IDropTargetHandlerForVideoAssets, IDragDropTarget<ItemsSelectionData<AssetMediaSyncViewModel>>
 {
     ItemsSelectionData<AssetMediaSyncViewModel>? IDragDropTarget<ItemsSelectionData<AssetMediaSyncViewModel>>.GetDragData(DragData data)
     {

@@ -16,12 +16,12 @@ public class VideoAssetsFolderService(IDataProvider dataProvider, IDataAggregato
 {
     public async Task LoadVideoAssetsFolders()
     {
-        await LoadEditorFolders(EditorFolderContentType.VideoAsset);
+        await LoadEditorFolders(EditorFolderContentType.Asset);
     }
     
     public Task<string?> AddVideoAssetsFolder(string name, string? parentId)
     {
-        return AddEditorsFolder(name, parentId, EditorFolderContentType.VideoAsset);
+        return AddEditorsFolder(name, parentId, EditorFolderContentType.Asset);
     }
 
     public async Task<bool> MoveVideoAssetsToFolder(IEnumerable<string> ids, string? toFolderId)
