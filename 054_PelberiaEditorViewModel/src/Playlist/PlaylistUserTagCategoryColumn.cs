@@ -78,7 +78,7 @@ public sealed class PlaylistUserTagCategoryViewColumn : BasePlaylistViewColumn<I
         IsFilterable = true;
         TextAlignment = TextAlignment.Left;
         HeaderStyle = "UserTagCategoryHeader";
-        CustomFilterType = PlaylistCustomFilterType.UserTagCategory;
+        CustomFilterType = PlaylistCustomFilterType.TagsUserTagCategory;
         BulkTextOverlayLogicalWidth = 1f;
     }
 
