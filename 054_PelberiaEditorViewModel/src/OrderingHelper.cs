@@ -104,7 +104,7 @@ namespace Pelberia.Editor.ViewModel
 
 
 
-            if (insertAt.Type == InsertType.Append)
+            if (insertAt.Type == InsertType.AfterAll)
 
             {
 
@@ -114,7 +114,7 @@ namespace Pelberia.Editor.ViewModel
 
 
 
-            if (insertAt.Type == InsertType.Prepend)
+            if (insertAt.Type == InsertType.BeforeAll)
 
             {
 
@@ -141,7 +141,7 @@ namespace Pelberia.Editor.ViewModel
 
 
             // After takes the next Order, so the new item lands behind the target.
-            return insertAt.Type == InsertType.After
+            return insertAt.Type == InsertType.AfterItem
 
                        ? clip.Order + 1
 

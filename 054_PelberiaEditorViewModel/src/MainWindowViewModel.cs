@@ -1,0 +1,87 @@
+using ReactiveUI;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
+
+namespace Pelberia.Editor.ViewModel;
+
+/// <summary>
+/// The main window: four docking groups (the left column and the top right, bottom left and bottom
+/// right areas) and the panels that always stand in the left column. The app menu acts on this
+/// window once it is made.
+/// </summary>
+public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
+{
+    private readonly Dictionary<PanelPlacement, PanelGroupViewModel> _panelGroups = new();
+    private ContentScaleViewModel _contentScale = new();
+
+    public MainWindowViewModel(InfrastructureBroker infrastructureBroker, AppBroker appBroker,
+        AppMenuViewModel appMenuViewModel, TaggingViewModel tagging)
+        : base(infrastructureBroker, appBroker)
+    {
+        Tagging = tagging;
+        var container = infrastructureBroker.Container;
+
+        TopLeftBottomPanelGroup = CreatePanelGroup(container, PanelPlacement.TopLeftBottom, appMenuViewModel);
+        TopRightPanelGroup = CreatePanelGroup(container, PanelPlacement.TopRight, appMenuViewModel);
+        BottomLeftPanelGroup = CreatePanelGroup(container, PanelPlacement.BottomLeft, appMenuViewModel);
+        BottomRightPanelGroup = CreatePanelGroup(container, PanelPlacement.BottomRight, appMenuViewModel);
+
+        CustomEditsPanel = container.CreateInstance<CustomerEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        SourceEditsPanel = container.CreateInstance<SourceEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        VideoAssetsPanel = container.CreateInstance<VideoAssetsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        TaggingTemplatesPanel = container.CreateInstance<TaggingTemplatesPanelViewModel>(PanelPlacement.TopLeftBottom);
+
+        // The custom edits stay the selected tab of the left column.
+        TopLeftBottomPanelGroup.AddPanel(SourceEditsPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
+
+        appMenuViewModel.Initialize(this);
+    }
+
+    public TaggingViewModel Tagging { get; }
+
+    public CustomerEditsPanelViewModel CustomEditsPanel { get; }
+
+    public SourceEditsPanelViewModel SourceEditsPanel { get; }
+
+    public TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; }
+
+    public VideoAssetsPanelViewModel VideoAssetsPanel { get; }
+
+    /// <summary>The window's content zoom; the window hands over its own when it is made.</summary>
+    public ContentScaleViewModel ContentScale
+    {
+        get => _contentScale;
+        set => this.RaiseAndSetIfChanged(ref _contentScale, value);
+    }
+
+    public PanelGroupViewModel TopLeftBottomPanelGroup { get; }
+
+    public PanelGroupViewModel TopRightPanelGroup { get; }
+
+    public PanelGroupViewModel BottomLeftPanelGroup { get; }
+
+    public PanelGroupViewModel BottomRightPanelGroup { get; }
+
+    /// <summary>The docking group at the placement; null for a placement the window has no group for.</summary>
+    public PanelGroupViewModel? GetPanelGroup(PanelPlacement placement)
+    {
+        return _panelGroups.GetValueOrDefault(placement);
+    }
+
+    private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,
+        AppMenuViewModel appMenuViewModel)
+    {
+        var group = container.CreateInstance<PanelGroupViewModel>(placement, appMenuViewModel);
+        _panelGroups[placement] = group;
+        Disposables.Add(group);
+        return group;
+    }
+}
