@@ -54,7 +54,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
     public Guid PanelId { get; } = Guid.NewGuid();
 
-    public virtual HeaderViewModel Header { get; protected set; }
+    public virtual HeaderViewModel Header { get; }
 
     public PanelPlacement Placement
     {

@@ -32,6 +32,7 @@ using Pelberia.Editor.ViewModel.Model;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
 using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
+using Pelberia.Client.Skia.Layout;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {

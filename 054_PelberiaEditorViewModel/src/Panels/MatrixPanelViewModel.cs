@@ -763,6 +763,15 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         public override bool CanDeleteClips() => false;
 
+        // The matrix only shows clips: nothing is deleted, flagged or given a text overlay here.
+        protected override Task DeleteClips(IReadOnlyCollection<CustomerClipRowBaseViewModel> clipsToDelete) => Task.CompletedTask;
+
+        protected override IEnumerable<CustomerClipRowBaseViewModel> GetClipsToToggleFlag(bool newState) => Enumerable.Empty<CustomerClipRowBaseViewModel>();
+
+        protected override IEnumerable<CustomerClipRowBaseViewModel> GetClipsToAddTextOverlay() => Enumerable.Empty<CustomerClipRowBaseViewModel>();
+
+        protected override IEnumerable<CustomerClipRowBaseViewModel> GetClipsForCue() => GetSelectedRowsInOrder();
+
         protected override void OnClipArrangementChanged(CustomerClipOperation clipOperation)
         {
         }

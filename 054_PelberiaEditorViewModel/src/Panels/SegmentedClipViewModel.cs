@@ -15,6 +15,7 @@ using Pelberia.Editor.Services.Sport;
 using LanvaLix.Editor;
 using Pelberia.Editor.Services.Tagging;
 using Pelberia.Editor.ViewModel.Interfaces;
+using VideoSource = LanvaLix.Assets.VideoSource;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 

@@ -3,7 +3,6 @@ using Pelberia.Client.Controls.Timeline;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
-using CustomEditSequencerBridge;
 using Pelberia.Editor.Model;
 using System;
 using Pelberia.Client.Media;

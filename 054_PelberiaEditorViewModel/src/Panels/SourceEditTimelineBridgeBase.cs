@@ -1,5 +1,3 @@
-using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
-using ILogger = Serilog.ILogger;
 namespace Pelberia.Editor.ViewModel.Panels;
 
 using System.Collections.Immutable;
@@ -24,6 +22,8 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
+using ILogger = Serilog.ILogger;
 
 public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineViewModel>, IRefreshableTimelineContentBridge
 {
@@ -377,7 +377,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             .ToArray();
 
         // clips of incidents tagged with sport events
-        selection.SynergyClips = Timeline.SelectedIncidents.OfType<CustomerClipIncidentViewModel>()
+        selection.PelberiaClips = Timeline.SelectedIncidents.OfType<CustomerClipIncidentViewModel>()
             .Where(i => i.GetTags().OfType<SportEventTag>().Any())
             .Select(i => i.Clip).Distinct()
             .ToArray();
@@ -771,7 +771,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
         #region Properties
 
         /// <inheritdoc/>
-        public virtual bool IsEmpty => !(ClipsPerTag?.Any() == true || MiscRowClips?.Any() == true || UntaggedRowClips?.Any() == true || SynergyClips?.Any() == true);
+        public virtual bool IsEmpty => !(ClipsPerTag?.Any() == true || MiscRowClips?.Any() == true || UntaggedRowClips?.Any() == true || PelberiaClips?.Any() == true);
 
         /// <inheritdoc/>
         public IEnumerable<CustomerClipRowBaseViewModel> Clips => ReferencedClips.Where(c => c.GetModel().Data.Tags.All(t =>  (ClipsPerTag.TryGetValue(t, out var relatedClips) && relatedClips?.Contains(c)==true) || _hiddenTagDefinitionIds.Contains(t.NodeId)));
@@ -805,7 +805,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
         /// <summary>
         /// Gets clips of incidents tagged with sport events
         /// </summary>
-        public CustomerClipRowBaseViewModel[] SynergyClips { get; set; } = new CustomerClipRowBaseViewModel[0];
+        public CustomerClipRowBaseViewModel[] PelberiaClips { get; set; } = new CustomerClipRowBaseViewModel[0];
         
         private readonly IEnumerable<TagHierarchy>? _allTagHierarchies;
         private HashSet<string> _hiddenTagDefinitionIds;

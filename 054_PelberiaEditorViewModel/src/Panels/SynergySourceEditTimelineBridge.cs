@@ -545,7 +545,7 @@ public sealed class SynergySourceEditTimelineBridge(CustomerEditState editState,
         public override bool IsEmpty => !ClipsPerTag?.Where(tc => tc.Key.IsUserTag || !IsSportEventTagSelected(tc.Key, tc.Value)).Any() == true
                                         && MiscRowClips?.Any() == false
                                         && UntaggedRowClips?.Any() == false
-                                        && SynergyClips?.Any() == false;
+                                        && PelberiaClips?.Any() == false;
 
         /// <summary>
         /// Sport event tags cannot be deleted unless they were selected for all clips 

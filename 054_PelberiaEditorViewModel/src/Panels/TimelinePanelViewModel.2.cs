@@ -335,7 +335,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
         // Clips from every row kind in the selection are merged. The union removes clips that
         // appear on more than one row.
-        List<CustomerClipRowBaseViewModel> clipsSelectedForDelete = [.. selection.Clips.Union(selection.MiscRowClips).Union(selection.UntaggedRowClips).Union(selection.SynergyClips)];
+        List<CustomerClipRowBaseViewModel> clipsSelectedForDelete = [.. selection.Clips.Union(selection.MiscRowClips).Union(selection.UntaggedRowClips).Union(selection.PelberiaClips)];
 
         // So each clip can be on one or more timeline rows, others are a cross reference to a clip that is on another row.
         // it has been requested to delete clips on rows and any non visible but referenced clips, as such this works as the user expects.

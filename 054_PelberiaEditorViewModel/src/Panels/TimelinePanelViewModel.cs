@@ -343,7 +343,7 @@ public sealed partial class TimelinePanelViewModel
     {
         if (filter is TagOwnerFilterViewModel tagOwnerFilter && selectedPerspective is not null)
         {
-            tagOwnerFilter.IsSynergyTagsOwnerEnabled = selectedPerspective.IsSynergyTagsOwnerEnabled;
+            tagOwnerFilter.IsSynergyTagsOwnerEnabled = selectedPerspective.IsPelberiaTagsOwnerEnabled;
         }
     }
 

@@ -912,6 +912,12 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
 
     FileNamesListData? IDragDropTarget<FileNamesListData>.GetDragData(DragData? data) => null;
 
+    // Like dragged assets, dropped files are not taken by this panel.
+    bool IDragDropTarget<FileNamesListData>.CanAcceptDrop(FileNamesListData draggedData, DropData? dropData) => false;
+
+    Task IDragDropTarget<FileNamesListData>.AcceptDrop(DropData dropData, FileNamesListData draggedItems) =>
+        Task.CompletedTask;
+
     private async Task DoEditName()
     {
         if (!IsSingleSelectedItem)

@@ -29,7 +29,7 @@ namespace Pelberia.Editor.ViewModel.Panels.Timeline
         public ManualPositionSegmentedClipRowViewModel(CustomerClipState model,
             ISportsContent sportsData,
             IStorageLocator storageLocator,
-            Model.Services.Interfaces.IScopeAccessProvider scopeAccess,
+            Pelberia.Editor.Model.Services.Interfaces.IScopeAccessProvider scopeAccess,
             ISyncJobsRegistry syncJobsRegistry,
             IDispatcher dispatcher,
             IMvvmManager mvvmManager,
