@@ -2,7 +2,6 @@ using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels.Timeline;
-using static Pelberia.Editor.Services.Interfaces.LocalizeDictionary;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Pelberia.Data;
