@@ -39,6 +39,29 @@ public abstract class ModelState<T> : IModelState where T : class
         return clone;
     }
 
+    /// <summary>
+    /// Takes over the data and version of another state of the same model unless it is older;
+    /// returns whether the data changed.
+    /// </summary>
+    public bool Update(ModelState<T> other)
+    {
+        if (other == null || ReferenceEquals(other, this) || other.Version < Version)
+        {
+            return false;
+        }
+
+        var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, ObjectCreationHandling = ObjectCreationHandling.Replace };
+        var json = JsonConvert.SerializeObject(other.Data, settings);
+        var changed = json != JsonConvert.SerializeObject(Data, settings);
+        if (changed)
+        {
+            JsonConvert.PopulateObject(json, Data, settings);
+        }
+
+        Version = other.Version;
+        return changed;
+    }
+
     public override bool Equals(object? obj)
     {
         return obj is ModelState<T> other && Equals(Data, other.Data);

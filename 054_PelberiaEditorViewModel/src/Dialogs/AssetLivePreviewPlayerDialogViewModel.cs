@@ -35,7 +35,7 @@ public class AssetLivePreviewPlayerDialogViewModel : LivePreviewPlayerDialogView
             // it starts close to the live edge.
             Player.MediaOpened += () =>
             {
-                var position = Player.Duration - Constants.Playback.JumpToLiveVideoBeforeEnd;
+                var position = Player.Duration - global::Pelberia.Editor.Model.Constants.Playback.JumpToLiveVideoBeforeEnd;
                 Player.SeekTo(position);
             };
                 
@@ -62,12 +62,12 @@ public class AssetLivePreviewPlayerDialogViewModel : LivePreviewPlayerDialogView
 
         void OnDurationChanged()
         {
-            var position = Player.Duration - Constants.Playback.JumpToLiveVideoBeforeEnd;
+            var position = Player.Duration - global::Pelberia.Editor.Model.Constants.Playback.JumpToLiveVideoBeforeEnd;
             // A re-seek happens only when drift from the target exceeds the offset itself. For
             // example, with a 5 s offset, Duration 100 s and Position 93 s, the target is 95 s and
             // the drift is 2 s, so there is no seek. At Position 80 s the drift is 15 s, so it
             // seeks to 95 s.
-            if (Math.Abs(position - Player.Position) > Constants.Playback.JumpToLiveVideoBeforeEnd)
+            if (Math.Abs(position - Player.Position) > global::Pelberia.Editor.Model.Constants.Playback.JumpToLiveVideoBeforeEnd)
             {
                 Player.SeekTo(position);
             }

@@ -164,7 +164,7 @@ public partial class AssignHotKeyDialogViewModel : DialogViewModel
    public bool AssignNew(HotKey hotKey)
    {
       // These keys are used for navigation in the ui. Disable the ability to assign as hotkey since it conflicts with that behavior
-      if (hotKey == Pelberia.Client.Skia.Services.Key.Escape || hotKey == Pelberia.Client.Skia.Services.Key.Return)
+      if (hotKey == Pelberia.Client.Skia.Services.Key.Escape || hotKey == Pelberia.Client.Skia.Services.Key.Enter)
       {
          return true;
       }

@@ -91,11 +91,11 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
         // on.
         if (_cancellation is not null)
         {
-            CompleteExport("Failed! Unable to start the export.", ExportResult.Cancelled);
+            CompleteExport("Failed! Unable to start the export.", ExportResult.Canceled);
         }
 
         // Stays Failure if the service throws, so the final message and result reflect the error.
-        var exportResult = ExportResult.Failure;
+        var exportResult = ExportResult.Failed;
         var infoMessage = "Export is available.";
         var warningMessage = "Not all clips were exported. "
                            + "Please confirm all clips are playable, there is a valid file path and there is sufficient local disk space." + Environment.NewLine + Environment.NewLine
@@ -117,12 +117,12 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
             // used here.
             exportResult = await _contentExportService.ExportContent(Items, options, this, ContinueExport, _cancellation?.Token ?? default);
 
-            if (exportResult == ExportResult.Failure)
+            if (exportResult == ExportResult.Failed)
             {
                 infoMessage = warningMessage;
                 telemActivity?.SetStatus(ActivityStatusCode.Error, infoMessage);
             }
-            else if (exportResult == ExportResult.Cancelled)
+            else if (exportResult == ExportResult.Canceled)
             {
                 infoMessage = "Export has been canceled.";
             }
@@ -166,11 +166,11 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
         Title = $"Export media: {fileName}";
         Status = "Initializing export...";
 
-        var exportResult = ExportResult.Failure;
+        var exportResult = ExportResult.Failed;
 
         if (_cancellation is not null)
         {
-            CompleteExport("Failed! Unable to start the export.", ExportResult.Cancelled);
+            CompleteExport("Failed! Unable to start the export.", ExportResult.Canceled);
         }
 
         try
@@ -185,7 +185,7 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
 
             exportResult = await _contentExportService.ExportContent(Items, options, this, ContinueExport, _cancellation.Token);
 
-            if (exportResult == ExportResult.Failure)
+            if (exportResult == ExportResult.Failed)
             {
                 telemActivity?.SetStatus(ActivityStatusCode.Error, "Media is missing for some clips");
             }

@@ -37,7 +37,7 @@ public class ExportTaggingTemplatesDialogViewModel : ExportDialogViewModelBase
         }
         catch
         {
-            CompleteExport($"Unable to export template '{template.Name}'.", ExportResult.Failure);
+            CompleteExport($"Unable to export template '{template.Name}'.", ExportResult.Failed);
             // Rethrown so the caller can still handle the error after the dialog has recorded it.
             throw;
         }
@@ -62,7 +62,7 @@ public class ExportTaggingTemplatesDialogViewModel : ExportDialogViewModelBase
         }
         catch
         {
-            CompleteExport($"Unable to export template '{row.Title}'.", ExportResult.Failure);
+            CompleteExport($"Unable to export template '{row.Title}'.", ExportResult.Failed);
             throw;
         }
     }
@@ -95,7 +95,7 @@ public class ExportTaggingTemplatesDialogViewModel : ExportDialogViewModelBase
         }
         catch
         {
-            CompleteExport("One or more tagging templates could not be exported.", ExportResult.Failure);
+            CompleteExport("One or more tagging templates could not be exported.", ExportResult.Failed);
             throw;
         }
     }

@@ -16,6 +16,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Resources;
 using LanvaLix.Sport;
 using System.Reactive.Disposables;
+using System.Diagnostics;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -55,7 +55,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             // Either the post-logout redirect or the logout page, with an id-token hint allowed,
             // ends the browser step as Success. No error query is read here.
             if (_identityServerConfiguration.IsIdentityServerPostLogoutRedirectUri(uri) ||
-                _identityServerConfiguration.IsLogoutUri(uri, allowIdTokenHint: true))
+                _identityServerConfiguration.IsLogoutUri(uri))
             {
                 // Both URIs can be passed in one logout; TrySetResult lets only the first one
                 // complete the step.

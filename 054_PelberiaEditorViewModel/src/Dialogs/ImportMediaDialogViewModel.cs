@@ -186,7 +186,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
             // With no local ids, the server query is skipped and the result is empty.
             var assets = localAssets.Any() ? 
-                await _dataProvider.Assets.GetAll(localAssets.ToArray(), onlyUploaded: true).ConfigureAwait(false) : 
+                await _dataProvider.Assets.GetAll(localAssets.ToArray(), includeUploadedOnly: true).ConfigureAwait(false) : 
                 Enumerable.Empty<Asset>();
 
             var tIndexedItems = assets.Where(asset => !_referencedAssets.Contains(asset.AssetId)).ToList()

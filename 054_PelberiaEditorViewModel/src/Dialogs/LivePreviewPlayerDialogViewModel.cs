@@ -46,7 +46,7 @@ public abstract class LivePreviewPlayerDialogViewModel : WindowViewModel
       .Subscribe(vol =>
       {
         Player?.SetVolume(vol);
-        configuration.Options.Current.Update(x =>
+        configuration.Options.Current.Update((LivePreviewPlayerOptions x) =>
         {
           x.Volume = vol;
           // MuteVolume is saved only as a side effect of a Volume change; changing MuteVolume

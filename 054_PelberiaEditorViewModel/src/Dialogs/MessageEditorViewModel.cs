@@ -187,7 +187,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 return;
             }
 
-            var args = new ShareContentViaPelberiaEventArgs();
+            var args = new ShareContentViaSynergyEventArgs();
             args.AddEdit(Key.EditId, "edit");
 
             _eventManager.Raise<ShareContentEvent, ShareContentEventArgs>(args);

@@ -121,13 +121,13 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
         // Any change to a tab's result items marks the dialog dirty, unless the tab
         // is still initializing.
-        protected override void OnTabResultItemsChanged((object viewModel, PropertyChangedEventArgs args) obj)
+        protected override void OnTabResultItemsChanged((object Sender, PropertyChangedEventArgs PropertyChangedEventArgs) obj)
         {
             base.OnTabResultItemsChanged(obj);
 
             // Changes raised while a tab is still initializing are not counted as user edits and
             // leave the dialog clean.
-            if (!((ISelectionTabViewModel)obj.viewModel).IsInitializing)
+            if (!((ISelectionTabViewModel)obj.Sender).IsInitializing)
             {
                 _isDirty = true;
                 this.AcceptCommand.RaiseCanExecuteChanged();

@@ -338,12 +338,12 @@ public class SelectTeamMembersDialogViewModel : SelectionDialogViewModel
         yield return _diContainer.CreateInstance<NamedTeamMembersSelectionTabViewModel>(("currentSelection", _currentSelection));
     }
 
-    protected override void OnTabResultItemsChanged((object sender, System.ComponentModel.PropertyChangedEventArgs eventArgs) obj)
+    protected override void OnTabResultItemsChanged((object Sender, System.ComponentModel.PropertyChangedEventArgs PropertyChangedEventArgs) obj)
     {
         base.OnTabResultItemsChanged(obj);
         // Result changes made while the tab is still initializing come from the current selection
         // being loaded, not from the user, so they must not mark the dialog dirty.
-        if (obj.sender is NamedTeamMembersSelectionTabViewModel { IsInitializing: false })
+        if (obj.Sender is NamedTeamMembersSelectionTabViewModel { IsInitializing: false })
         {
             _isDirty = true;
             AcceptCommand.RaiseCanExecuteChanged();

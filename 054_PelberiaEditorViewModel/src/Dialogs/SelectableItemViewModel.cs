@@ -1,6 +1,8 @@
 #region Using Directives
 
 using System;
+using System.Reactive.Linq;
+using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Pelberia.Client.Controls.Timeline;
 
@@ -20,8 +22,9 @@ public partial class SelectableItemViewModel : ViewModelWithSubscriptions
 
     public DateTime Date { get; }
 
-    [ObservableAsProperty]
-    public bool HasError { get; }
+    private readonly ObservableAsPropertyHelper<bool> _hasErrorHelper;
+
+    public bool HasError => _hasErrorHelper.Value;
 
     public object Item { get; }
 
@@ -35,5 +38,9 @@ public partial class SelectableItemViewModel : ViewModelWithSubscriptions
         Description = description;
 
         Date = date;
+
+        _hasErrorHelper = this.WhenAnyValue(x => x.ErrorMessage)
+            .Select(message => message != null)
+            .ToProperty(this, x => x.HasError);
     }
 }

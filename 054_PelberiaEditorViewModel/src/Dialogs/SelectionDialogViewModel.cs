@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
+using DynamicData;
 
 namespace Pelberia.Editor.ViewModel.Dialogs;
 

@@ -8,10 +8,10 @@ namespace Pelberia.Editor.ViewModel.Extensions
         public static CreateEditWithSelectionAction TryGetStoredSelectionAction(
             this IScopeAccessProvider scopeAccessProvider, CreateEditWithSelectionAction lastStoredAction)
         {
-            // Users who cannot manage source edits always get Cut, whatever action was stored.
+            // Users who cannot manage source edits always get a custom edit, whatever action was stored.
             return scopeAccessProvider.ManageSourceEdits
                 ? lastStoredAction
-                : CreateEditWithSelectionAction.Cut;
+                : CreateEditWithSelectionAction.CreateCustomEdit;
         }
 
         public static string GetSubscriptionName(this IScopeAccessProvider scopeAccessProvider)
@@ -19,7 +19,7 @@ namespace Pelberia.Editor.ViewModel.Extensions
             // All three Max tiers share one display name; every other level gets the base name.
             return scopeAccessProvider.Subscription switch
             {
-                SubscriptionLevel.Max or SubscriptionLevel.MaxLite or SubscriptionLevel.MaxPlus => "Synergy Editor Max",
+                SubscriptionLevel.Max or SubscriptionLevel.MaxTrial or SubscriptionLevel.MaxPlus => "Synergy Editor Max",
                 _ => "Synergy Editor"
             };
         }

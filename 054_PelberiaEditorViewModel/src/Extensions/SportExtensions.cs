@@ -7,11 +7,11 @@ namespace Pelberia.Editor.ViewModel.Extensions
     {
         public static ShotChartSport ToShotChartSport(this Sport sport) 
         {
-            // Only this sport id maps to Cricket; every other sport, including unknown ones, maps
+            // Only this sport id maps to Unsupported; every other sport, including unknown ones, maps
             // to Basketball.
             if (sport.Id == "570aaedc46c5d11de0f8c0bc")
             {
-                return ShotChartSport.Cricket;
+                return ShotChartSport.Unsupported;
             }
             else
             {

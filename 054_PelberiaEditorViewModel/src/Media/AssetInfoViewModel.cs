@@ -4,6 +4,7 @@ using ReactiveUI;
 using Pelberia.Client.Media;
 using Pelberia.Editor.Infrastructure.Extensions;
 using LanvaLix.Assets;
+using static Pelberia.Editor.Model.Constants;
 
 namespace Pelberia.Editor.ViewModel.Media;
 

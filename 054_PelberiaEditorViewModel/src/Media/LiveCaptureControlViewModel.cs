@@ -95,7 +95,7 @@ public partial class LiveCaptureControlViewModel : ReactiveObject, ILiveCaptureC
         _eventManager = eventManager;
         // Works on a clone so incoming edit changes are applied through SyncEdit rather than
         // shared with the caller's instance.
-        _edit = edit.Clone();
+        _edit = (CustomerEditState)edit.Clone(false);
 
         CreateLiveCaptureEditCommand = mvvmManager.CreateCommand(() => DoCreateLiveCapture(), () => IsLiveCaptureAvailable);
         // Stop and pause use async commands so the stopping flag can block repeat clicks while the

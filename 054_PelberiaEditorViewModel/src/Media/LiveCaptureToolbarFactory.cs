@@ -49,13 +49,13 @@ public static class LiveCaptureToolbarFactory
         // Game edits get no live preview, though they still get a capture view model, which
         // disables itself for non-clip/report types.
         ILivePreviewControlViewModel preview = edit.Data.EditType != EditType.FullGameEditType
-            ? container.CreateInstance<EditLivePreviewControlViewModel>(edit.Clone(), playlistType, descriptor)
+            ? container.CreateInstance<EditLivePreviewControlViewModel>((CustomerEditState)edit.Clone(false), playlistType, descriptor)
             : new NoLivePreviewControlViewModel();
         preview.DisposeWith(subscriptions);
 
         // Each view model receives its own clone so neither mutates the other's or the caller's
         // state.
-        var liveCapture = container.CreateInstance<LiveCaptureControlViewModel>(edit.Clone());
+        var liveCapture = container.CreateInstance<LiveCaptureControlViewModel>((CustomerEditState)edit.Clone(false));
         liveCapture.DisposeWith(subscriptions);
 
         return (preview, liveCapture);

@@ -76,7 +76,7 @@ namespace Pelberia.Editor.ViewModel.Media
                 .ToProperty(this, t => t.PlaybackRate);
             _isPaused = mediaPlayerStateProvider
                 .WhenAnyValue(m => m.MediaState)
-                .Select(state => state == MediaState.Paused || state == MediaState.PauseByUser)
+                .Select(state => state == MediaState.Paused)
                 .ToProperty(this, t => t.IsPaused);
             _isPlaying = mediaPlayerStateProvider
                 .WhenAnyValue(m => m.IsPlaying)

@@ -26,14 +26,14 @@ public class AnnouncementService : IAnnouncementService
             new(2026, 5, 14, 0, 0, 0, DateTimeKind.Local),
             "announcement.png",
             ImmutableCollectionsMarshal.AsImmutableArray([ "Basketball" ]),
-            ImmutableCollectionsMarshal.AsImmutableArray([ SubscriptionLevel.TrialMax ])),
+            ImmutableCollectionsMarshal.AsImmutableArray([ SubscriptionLevel.MaxTrial ])),
         new ImageAnnouncement(
             "Editor_Max_Trial_2026-05",
             new(2026, 5, 15, 0, 0, 0, DateTimeKind.Local),
             new(2026, 5, 31, 0, 0, 0, DateTimeKind.Local),
             "announcement2.png",
             ImmutableCollectionsMarshal.AsImmutableArray([ "Basketball" ]),
-            ImmutableCollectionsMarshal.AsImmutableArray([ SubscriptionLevel.TrialMax ])),
+            ImmutableCollectionsMarshal.AsImmutableArray([ SubscriptionLevel.MaxTrial ])),
         new TextAnnouncement(
             "Basketball_Promo_2024-11",
             new(2024, 11, 26, 0, 0, 0, DateTimeKind.Local),

@@ -66,8 +66,8 @@ namespace Pelberia.Editor.ViewModel.Services
             _textOverlaysCommands = dataAggregator.TextOverlays;
             _downloader = new TextOverlayImageDownloader(_storageLocator, dataTextOverlaysProvider, _fileSystemHelper);
 
-            SubscribeAsync<LoadTextOverlaysEvent, TextOverlaysEventArgs>(LoadTextOverlaysEventHandler, ThreadOption.Background);
-            Subscribe<UnloadTextOverlaysEvent, TextOverlayClipIdsEventArgs>(UnloadTextOverlaysEventHandler, ThreadOption.Background);
+            SubscribeAsync<LoadTextOverlaysEvent, TextOverlaysEventArgs>(LoadTextOverlaysEventHandler, ThreadOption.BackgroundThread);
+            Subscribe<UnloadTextOverlaysEvent, TextOverlayClipIdsEventArgs>(UnloadTextOverlaysEventHandler, ThreadOption.BackgroundThread);
 
             // Store changes go through GetOrCreate under a fixed transient id rather than the id
             // of a real clip instance.

@@ -44,12 +44,12 @@ public partial class DiskUsageStatsViewModel : Client.Controls.Timeline.ViewMode
     /// <summary>
     /// Gets a limit marker indicating a 10 gigabyte threshold.
     /// </summary>
-    public DiskSpaceLimitMarker Marker10Gb { get; } = DiskSpaceUtilities.CreateLimitMarker(10737418240UL, severity: 1);
+    public DiskSpaceLimitMarker Marker10Gb { get; } = DiskSpaceUtilities.CreateLimitMarker(10737418240UL, clearFilesDaysOld: 1);
 
     /// <summary>
     /// Gets a limit marker indicating a 40 gigabyte threshold.
     /// </summary>
-    public DiskSpaceLimitMarker Marker40Gb { get; } = DiskSpaceUtilities.CreateLimitMarker(42949672960UL, severity: 7);
+    public DiskSpaceLimitMarker Marker40Gb { get; } = DiskSpaceUtilities.CreateLimitMarker(42949672960UL, clearFilesDaysOld: 7);
         
 
     /// <summary>

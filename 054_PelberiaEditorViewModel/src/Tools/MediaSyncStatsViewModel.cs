@@ -82,7 +82,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
                     // again; the second Remove finds nothing and only refreshes.
                     case MediaSyncJobState.Completed:
                     case MediaSyncJobState.Canceled:
-                    case MediaSyncJobState.Finalized:
+                    case MediaSyncJobState.Reverted:
                         _ = Dispatcher.InvokeAsync(() => Remove(job));
                         break;
                     default:

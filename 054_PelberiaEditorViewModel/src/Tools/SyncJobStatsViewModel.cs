@@ -18,20 +18,20 @@ public class SyncJobStatsViewModel<T> : ReactiveUI.ReactiveObject where T : Medi
     public readonly List<T> SyncJobs = [];
 
     /// <summary>
-    /// Waiting and Queued both count as pending, so PendingCount and this flag must keep the same
-    /// state set.
+    /// PendingCount and this flag count the same state,
+    /// Pending.
     /// </summary>
-    public bool HasPendingJobs => SyncJobs.Any(j => j.State == MediaSyncJobState.Waiting || j.State == MediaSyncJobState.Queued);
+    public bool HasPendingJobs => SyncJobs.Any(j => j.State == MediaSyncJobState.Pending);
     public bool HasInProgressJobs => SyncJobs.Any(j => j.State == MediaSyncJobState.InProgress);
     public bool HasErrorJobs => SyncJobs.Any(j => j.State == MediaSyncJobState.Error);
     /// <summary>
-    /// Completed, Canceled and Finalized jobs are excluded, so a list holding only those reports no
+    /// Completed, Canceled and Reverted jobs are excluded, so a list holding only those reports no
     /// jobs.
     /// </summary>
     public bool HasAnyJobs => HasPendingJobs || HasInProgressJobs || HasErrorJobs;
     public bool HasAnyCaptureOrUploadJobs => SyncJobs.Any(j => j is LocalCaptureIngestionJob || j is Mp4IngestionJob || j is UploadLiveAssetJob || j is UploadHyperMediaSyncJob);
     public bool HasAnyConvertOrUploadOrDownloadFullAssetJobs => SyncJobs.Any(j => j is Mp4IngestionJob || j is UploadHyperMediaSyncJob || j is DownloadFullHyperMediaSyncJob);
-    public int PendingCount => SyncJobs.Count(j => j.State == MediaSyncJobState.Waiting || j.State == MediaSyncJobState.Queued);
+    public int PendingCount => SyncJobs.Count(j => j.State == MediaSyncJobState.Pending);
     public int InProgressCount => SyncJobs.Count(j => j.State == MediaSyncJobState.InProgress);
     public int NotFinishedCount => PendingCount + InProgressCount;
     public int ErrorCount => SyncJobs.Count(j => j.State == MediaSyncJobState.Error);

@@ -17,7 +17,8 @@ namespace Pelberia.Editor.ViewModel.Utilities
       {
          Ok,
          EntriesCountLimitReached,
-         DiskSizeLimitReached
+         DiskSizeLimitReached,
+         CompressionRatioLimitReached
       }
 
       /// <summary>
@@ -25,7 +26,7 @@ namespace Pelberia.Editor.ViewModel.Utilities
       /// uncompressed size. When a limit is hit, the result holds only the items created before the
       /// entry that crossed it.
       /// </summary>
-      public static (UnzipResult, IEnumerable<T>) Unzip<T>(string zipFilePath, Func<Stream, string, T> createItem, Func<string, bool>? nameFilter = null, int entriesCountLimit = 10_000, long diskSizeLimit = 100_000_000_000) where T : FileViewModel
+      public static (UnzipResult, IEnumerable<T>) Unzip<T>(string zipFilePath, Func<Stream, string, T> createItem, Func<string, bool>? nameFilter = null, double compressionRatioLimit = double.MaxValue, long diskSizeLimit = 100_000_000_000, int entriesCountLimit = 10_000) where T : FileViewModel
       {
          var result = UnzipResult.Ok;
          var items = new List<T>();
@@ -45,6 +46,14 @@ namespace Pelberia.Editor.ViewModel.Utilities
             if (accumulatedSize > diskSizeLimit)
             {
                result = UnzipResult.DiskSizeLimitReached;
+               break;
+            }
+
+            // An entry whose uncompressed size exceeds its compressed size by more than the ratio
+            // limit stops the unzip.
+            if (entry.CompressedLength > 0 && (double)entry.Length / entry.CompressedLength > compressionRatioLimit)
+            {
+               result = UnzipResult.CompressionRatioLimitReached;
                break;
             }
 

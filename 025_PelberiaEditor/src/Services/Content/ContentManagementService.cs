@@ -905,7 +905,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
         return args switch
         {
             ShareContentViaEmailEventArgs => DoShareEditCreateUrl(args.Edits.FirstOrDefault()),
-            ShareContentViaPelberiaEventArgs => DoShareEditInEditor(args.Edits),
+            ShareContentViaSynergyEventArgs => DoShareEditInEditor(args.Edits),
             _ => Task.CompletedTask
         };
     }

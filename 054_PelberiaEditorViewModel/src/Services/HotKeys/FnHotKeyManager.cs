@@ -56,6 +56,15 @@ public partial class FnHotKeyManager : ReactiveViewModel, IFnHotKeyManager, IFnH
     }
 
     /// <summary>
+    /// The function keys F1 to F12, in the order free keys are handed out.
+    /// </summary>
+    public IEnumerable<ActionKeys> ValidHotKeys { get; } =
+    [
+        ActionKeys.F1, ActionKeys.F2, ActionKeys.F3, ActionKeys.F4, ActionKeys.F5, ActionKeys.F6,
+        ActionKeys.F7, ActionKeys.F8, ActionKeys.F9, ActionKeys.F10, ActionKeys.F11, ActionKeys.F12
+    ];
+
+    /// <summary>
     /// Exposes the underlying cache.
     /// </summary>
     public IObservable<IChangeSet<ActionKeysAssignment, string>> Connect()

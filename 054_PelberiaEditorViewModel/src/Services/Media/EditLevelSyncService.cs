@@ -170,7 +170,7 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
     {
         var clipStates = await _dataProvider.Clips.Local.GetClips(editState.Data.Id);
         return _contentHelper.GetCustomerClipRowsFromClips(clipStates.Select(c => c.Data), editState)
-            .Where(item => item.MediaSyncState != MediaSyncJobState.Synced)
+            .Where(item => item.MediaSyncState != MediaSyncJobState.Done)
             .ToArray()
             .Select(item => new MediaSyncRequest(item, SyncJobPriority.EditorClips))
             .ToArray();

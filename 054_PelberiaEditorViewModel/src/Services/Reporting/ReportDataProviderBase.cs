@@ -221,7 +221,7 @@ namespace Pelberia.Editor.ViewModel.Services.Reporting
                         if (tableData.Cells[lastStatCellRowIndex, h].BorderStyle.HasFlag(ReportCellBorderStyle.RightBorder))
                         {
                             tableData.Cells[lastStatCellRowIndex, h].BorderStyle |=
-                                ReportCellBorderStyle.Bottom;
+                                ReportCellBorderStyle.BottomBorder;
                         }
                     }
 

@@ -221,7 +221,7 @@ public class ShotChartReportDataProvider : IReportDataProvider<PrintCustomDrawin
         var viewModel = new Client.Controls.ShotChart.ViewModels.ShotChartViewModel
         {
             Sport = sport,
-            Mode = Client.Controls.ShotChart.Enums.ShotChartMode.ShotChart,
+            Mode = Client.Controls.ShotChart.Enums.ShotChartMode.MultiSelect,
             Zoning = showZones
                 ? Client.Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.EntireCourt
                 : Client.Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.None

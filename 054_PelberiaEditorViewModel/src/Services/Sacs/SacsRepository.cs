@@ -104,8 +104,8 @@ namespace Pelberia.Editor.ViewModel.Services.Sacs
 
             var criteria = gameOccurrence switch
             {
-                GameOccurrence.Future => (Criteria: "startRecording:asc", From: (DateTime?)dateTimeUtc, Until: null as DateTime?),
-                GameOccurrence.Past => (Criteria: "startRecording:desc", From: null as DateTime?, Until: (DateTime?)now),
+                GameOccurrence.UpcomingLive => (Criteria: "startRecording:asc", From: (DateTime?)dateTimeUtc, Until: null as DateTime?),
+                GameOccurrence.Recent => (Criteria: "startRecording:desc", From: null as DateTime?, Until: (DateTime?)now),
                 _ => throw new ArgumentOutOfRangeException($"Unhandled {gameOccurrence}")
             };
 
@@ -134,8 +134,8 @@ namespace Pelberia.Editor.ViewModel.Services.Sacs
                 // still recording counts as Future, not Past.
                 var filteredGames = gameOccurrence switch
                 {
-                    GameOccurrence.Future => response.Where(g => g.StopRecording.ToUniversalTime() >= now), // Sacs is filtering on Start
-                    GameOccurrence.Past => response.Where(g => g.StopRecording.ToUniversalTime() < now), // Sacs is filtering on Start
+                    GameOccurrence.UpcomingLive => response.Where(g => g.StopRecording.ToUniversalTime() >= now), // Sacs is filtering on Start
+                    GameOccurrence.Recent => response.Where(g => g.StopRecording.ToUniversalTime() < now), // Sacs is filtering on Start
                     _ => throw new ArgumentOutOfRangeException($"Unhandled {gameOccurrence}")
                 };
 

@@ -149,7 +149,7 @@ namespace Pelberia.Editor.ViewModel.Services.SearchPanelFilters
         private static FilterModel CreatePersistedFilterModel(PropertyFilterViewModel filter)
         {
             var selections = filter.AllValues
-                .Where(x => x.State != FilterSelectionState.Unselected)
+                .Where(x => x.State != FilterSelectionState.None)
                 .Select(x => new SelectionModel(GetPersistedSelectionValue(x), x.State))
                 .ToArray();
 

@@ -24,7 +24,7 @@ public class SlideLayoutTemplate
             Shapes =
             [
                 CreateShape(TitleSlideTextRole.Title, new SKRect(bounds.Left, bounds.Top, bounds.Right, bounds.MidY - 10), 30, VerticalAlignment.Bottom),
-                CreateShape(TitleSlideTextRole.Notes, new SKRect(bounds.Left, bounds.MidY + 20, bounds.Right, bounds.Bottom), 22, VerticalAlignment.Top)
+                CreateShape(TitleSlideTextRole.Comment, new SKRect(bounds.Left, bounds.MidY + 20, bounds.Right, bounds.Bottom), 22, VerticalAlignment.Top)
             ]
         };
     }

@@ -187,7 +187,7 @@ public class SlideLayoutThumbnailImageService : ISlideLayoutThumbnailImageServic
             titleSlideTextBox.Text = titleSlideTextBox.Role switch
             {
                 TitleSlideTextRole.Title => "Title Slide",
-                TitleSlideTextRole.Notes => "Notes",
+                TitleSlideTextRole.Comment => "Notes",
                 _ => string.Empty
             };
         }

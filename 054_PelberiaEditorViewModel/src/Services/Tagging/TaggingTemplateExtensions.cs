@@ -37,11 +37,11 @@ public static class TaggingTemplateExtensions
         if (source.IsSystem)
         {
             if (source.Title == SynergyPresetRosterTitle)
-                return InfoDialogKind.TaggingPresetData;
+                return InfoDialogKind.TaggingTemplateSynergyPresetRoster;
             if (source.Title == SynergyPresetPossessionsTitle)
-                return InfoDialogKind.TaggingPresetAction;
+                return InfoDialogKind.TaggingTemplateSynergyPresetPossessions;
             if (source.Title == SynergyPresetPracticeTitle)
-                return InfoDialogKind.TaggingPresetPractice;
+                return InfoDialogKind.TaggingTemplateSynergyPresetPractice;
         }
 
         return InfoDialogKind.None;

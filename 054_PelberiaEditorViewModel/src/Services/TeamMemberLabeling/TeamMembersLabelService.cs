@@ -23,7 +23,7 @@ namespace Pelberia.Editor.ViewModel.Services.TeamMemberLabeling
 	/// </summary>
 	public class TeamMembersLabelService : ITeamMembersLabelService
 	{
-		private const EditorFolderContentType EditorFolderContentType = LanvaLix.Editor.EditorFolderContentType.TeamChooserLabels;
+		private const EditorFolderContentType EditorFolderContentType = LanvaLix.Editor.EditorFolderContentType.User;
 		private readonly IDataProvider _dataProvider;
 		private readonly IDataAggregator _dataAggregator;
 

@@ -14,11 +14,11 @@ public class PlayerDockPaneViewModel : ReactiveObject
 
     public ICommand DetachPlayerCommand { get; }
     /// <summary>
-    /// Undocking is allowed only while the player is docked and the view mode is Editing or
-    /// Preview.
+    /// Undocking is allowed only while the player is docked and the view mode is the default
+    /// (editing) one.
     /// </summary>
     public bool CanUndock => IsVisible && PlayerPositionService.ViewMode
-        is AppViewMode.Editing or AppViewMode.Preview;
+        is AppViewMode.Default;
 
     public bool IsVisible => PlayerPositionService?.Position.IsDocked ?? false;
 

@@ -16,7 +16,7 @@ public class TeamMemberLabelWithUsersCountViewModel : TeamMemberLabelViewModel
     {
         // Only entries whose Id belongs to a current team member count; a null Content counts as
         // no members.
-        var teamMembers = (labelModel.FolderState.Data.Content ?? [])
+        var teamMembers = (((global::Pelberia.Data.EditorFolderState)labelModel.FolderState).Data.Content ?? [])
             .Where(x => usersDictionary.ContainsKey(x.Id))
             .ToList();
         UsersCount = teamMembers.Count;

@@ -470,8 +470,8 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
             resultViewModel.EditName,
             () => resultViewModel.SelectedCreateAction switch
             {
-                CreateEditWithSelectionAction.Team => new TeamSourceEditReference(),
-                CreateEditWithSelectionAction.Custom => new CustomEditReference(),
+                CreateEditWithSelectionAction.CreateTimeline => new TeamSourceEditReference(),
+                CreateEditWithSelectionAction.CreateCustomEdit => new CustomEditReference(),
                 _ => throw new ArgumentOutOfRangeException($"Unhandled {resultViewModel.SelectedCreateAction}")
             },
             resultViewModel.SelectedPlacement,

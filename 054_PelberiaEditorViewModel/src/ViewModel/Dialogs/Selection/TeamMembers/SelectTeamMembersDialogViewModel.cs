@@ -90,7 +90,7 @@ public class SelectTeamMembersDialogViewModel : SelectionDialogViewModel
     /// A selection change in one tab refilters the other tabs, whose available lists depend on what
     /// is already picked there.
     /// </summary>
-    protected override void OnTabResultItemsChanged((object Sender, PropertyChangedEventArgs EventArgs) obj)
+    protected override void OnTabResultItemsChanged((object Sender, PropertyChangedEventArgs PropertyChangedEventArgs) obj)
     {
         base.OnTabResultItemsChanged(obj);
 

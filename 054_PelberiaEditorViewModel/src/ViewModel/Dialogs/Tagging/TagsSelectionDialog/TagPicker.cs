@@ -20,7 +20,7 @@ public class TagPicker(
     /// <param name="populateSelected">populate with selected tags (otherwise with all tags)</param>
     /// <param name="canAcceptEmptyResult">can accept empty selection result</param>
     /// <returns>true if accepted, tags if tags are accepted</returns>
-    public Task<(bool isAccepted, TagDefinitionViewModel[] tags)> PickTags(
+    public Task<(bool, TagDefinitionViewModel[])> PickTags(
         TaggingCanvasViewModel taggingCanvas,
         string title,
         bool populateSelected = true,
@@ -36,7 +36,7 @@ public class TagPicker(
             canAcceptEmptyResult);
     }
 
-    public async Task<(bool isAccepted, TagDefinitionViewModel[] tags)> PickTags(
+    public async Task<(bool, TagDefinitionViewModel[])> PickTags(
         TagHierarchyContainerViewModel tagHierarchyContainer,
         string title,
         TagDefinitionViewModel[] existingTags = null,

@@ -29,18 +29,18 @@ public class BasketballShotChartAdapter : IShotChartAdapter
             var relativeTaggingPointX = 1 - ((point.X - MinX) / (MaxX - MinX));
             var relativeTaggingPointY = 1 - ((point.Y - MinY) / (MaxY - MinY));
 
-            var pointType = ShotPointType.Unknown;
+            var pointType = ShotPointType.Default;
 
             if (content.Tags.Any(t => t.NodeId is "5e456a24cdfb44a81c4b2c3f" or "5e456a24cdfb44a81c4b2c42"))
-                pointType = ShotPointType.Success;
+                pointType = ShotPointType.Hit;
             // This check runs after the success check, so content carrying both kinds of tag ends
             // up as Failure.
             if (content.Tags.Any(t => t.NodeId is "5e456a24cdfb44a81c4b2c3e" or "5e456a24cdfb44a81c4b2c41"))
-                pointType = ShotPointType.Failure;
+                pointType = ShotPointType.Miss;
 
             // A location whose outcome is unknown is hidden only when sport event tags exist.
             // Content with no such tags still shows as an Unknown point.
-            if (pointType == ShotPointType.Unknown &&
+            if (pointType == ShotPointType.Default &&
                 content.Tags.GetSportEventTags()
                     .Any())
                 return null;

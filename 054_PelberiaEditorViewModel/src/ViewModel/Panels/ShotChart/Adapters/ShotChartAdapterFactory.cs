@@ -22,7 +22,7 @@ public class ShotChartAdapterFactory : IShotChartAdapterFactory
 
         if (userProfile == null)
         {
-            return ShotChartSport.Unknown;
+            return ShotChartSport.Unsupported;
         }
 
         return userProfile.DefaultSport.ToShotChartSport();

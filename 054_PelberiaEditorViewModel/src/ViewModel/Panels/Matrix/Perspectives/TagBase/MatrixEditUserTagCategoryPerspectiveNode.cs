@@ -16,7 +16,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase
             true)
         {
             Category = category;
-            RowStyle = new MatrixRowStyleData(RowFillVariant.Light, true);
+            RowStyle = new MatrixRowStyleData(RowFillVariant.Default, true);
         }
 
         public override bool IsTagIncludedInThisNode(EventTag tag)
