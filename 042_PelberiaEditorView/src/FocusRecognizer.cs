@@ -20,7 +20,7 @@ internal class FocusRecognizer : IDisposable
         _action = action ?? throw new ArgumentNullException(nameof(action));
 
         _subscription = Observable
-            .FromEventPattern<Avalonia.Input.GotFocusEventArgs>(
+            .FromEventPattern<global::Avalonia.Input.GotFocusEventArgs>(
                 h => _view.GotFocus += h,
                 h => _view.GotFocus -= h)
             .Subscribe(x =>

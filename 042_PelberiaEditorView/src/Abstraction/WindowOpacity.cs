@@ -8,7 +8,7 @@ namespace Pelberia.Editor.View.Abstraction;
 public class WindowOpacity : AvaloniaObject
 {
     public static readonly StyledProperty<double> WindowOpacityProperty = AvaloniaProperty
-        .RegisterAttached<WindowOpacity, Window, double>("WindowOpacity", 1.0, false, Avalonia.Data.BindingMode.OneWay,
+        .RegisterAttached<WindowOpacity, Window, double>("WindowOpacity", 1.0, false, global::Avalonia.Data.BindingMode.OneWay,
             coerce: Coerce);
 
     private static double Coerce(AvaloniaObject window, double opacity)

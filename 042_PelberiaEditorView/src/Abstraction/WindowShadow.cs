@@ -12,7 +12,7 @@ public class WindowShadow : AvaloniaObject
     /// returned unchanged.
     /// </summary>
     public static readonly StyledProperty<bool> WindowHasShadowProperty = AvaloniaProperty
-        .RegisterAttached<WindowShadow, Window, bool>("WindowHasShadow", true, false, Avalonia.Data.BindingMode.OneWay, coerce: Coerce);
+        .RegisterAttached<WindowShadow, Window, bool>("WindowHasShadow", true, false, global::Avalonia.Data.BindingMode.OneWay, coerce: Coerce);
 
     private static bool Coerce(AvaloniaObject window, bool hasShadow)
     {
@@ -35,7 +35,7 @@ public class WindowShadow : AvaloniaObject
     /// Both properties drive the same provider, so the last one coerced decides.
     /// </summary>
     public static readonly StyledProperty<double> WindowHasShadowFromDoubleProperty = AvaloniaProperty
-        .RegisterAttached<WindowShadow, Window, double>("WindowHasShadowFromDouble", 1.0, false, Avalonia.Data.BindingMode.OneWay, coerce: Coerce);
+        .RegisterAttached<WindowShadow, Window, double>("WindowHasShadowFromDouble", 1.0, false, global::Avalonia.Data.BindingMode.OneWay, coerce: Coerce);
 
     private static double Coerce(AvaloniaObject window, double alpha)
     {

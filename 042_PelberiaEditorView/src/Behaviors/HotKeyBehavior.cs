@@ -46,7 +46,7 @@ namespace Pelberia.Editor.View.Behaviors
         public HotKeyBehavior()
         {
             // In the designer no services are resolved, so every field stays null.
-            if (Avalonia.Controls.Design.IsDesignMode) return;
+            if (global::Avalonia.Controls.Design.IsDesignMode) return;
             _appActionService = DependencyResolver.Get<IAppActionService>();
             _eventManager = DependencyResolver.Get<IEventManager>();
             _userContext = DependencyResolver.Get<IUserContext>();
@@ -227,8 +227,8 @@ namespace Pelberia.Editor.View.Behaviors
 
         internal void HandleKey(HotKey originalHotKey, KeyEventArgs e)
         {
-            // Any result other than NotExecuted marks the key handled.
-            if (_hotKeyExecutor.Execute(originalHotKey, HandleKeyAction(e)) != HotKeyExecutionResult.NotExecuted)
+            // Any result other than None marks the key handled.
+            if (_hotKeyExecutor.Execute(originalHotKey, HandleKeyAction(e)) != HotKeyExecutionResult.None)
             {
                 e.Handled = true;
             }

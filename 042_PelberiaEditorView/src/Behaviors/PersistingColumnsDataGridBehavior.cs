@@ -30,6 +30,9 @@ public abstract class PersistingColumnsDataGridBehavior : Behavior<DataGrid>
     /// </summary>
     protected abstract void OnDataDataContextChanged();
 
+    private Serilog.ILogger? _logger;
+    protected Serilog.ILogger Logger => _logger ??= Serilog.Log.ForContext(GetType());
+
     protected ISettings? Settings { get; private set; }
     protected CompositeDisposable? Disposables { get; private set; }
 

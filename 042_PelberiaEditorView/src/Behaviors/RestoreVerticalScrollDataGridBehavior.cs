@@ -23,10 +23,10 @@ namespace Pelberia.Editor.View.Behaviors
     public class RestoreVerticalScrollDataGridBehavior : Behavior<Control>
     {
         public static readonly StyledProperty<double> VerticalScrollValueProperty =
-            AvaloniaProperty.Register<RestoreVerticalScrollDataGridBehavior, double>(nameof(VerticalScrollValue), 0, defaultBindingMode: Avalonia.Data.BindingMode.OneWay);
+            AvaloniaProperty.Register<RestoreVerticalScrollDataGridBehavior, double>(nameof(VerticalScrollValue), 0, defaultBindingMode: global::Avalonia.Data.BindingMode.OneWay);
 
         public static readonly StyledProperty<double> MaximumVerticalScrollValueProperty =
-            AvaloniaProperty.Register<RestoreVerticalScrollDataGridBehavior, double>(nameof(MaximumVerticalScrollValue), 0, defaultBindingMode: Avalonia.Data.BindingMode.OneWay);
+            AvaloniaProperty.Register<RestoreVerticalScrollDataGridBehavior, double>(nameof(MaximumVerticalScrollValue), 0, defaultBindingMode: global::Avalonia.Data.BindingMode.OneWay);
 
         public double VerticalScrollValue
         {

@@ -32,7 +32,7 @@ public class ChangePaddingOnSingleTabBehavior : Behavior<TabControl>
         if (viewModel is null)
             return;
 
-        AssociatedObject!.Padding = new Avalonia.Thickness(0, viewModel.Tabs.Count == 1 ? 0 : 16, 0, 0);
+        AssociatedObject!.Padding = new global::Avalonia.Thickness(0, viewModel.Tabs.Count == 1 ? 0 : 16, 0, 0);
     }
 
     protected override void OnDetachedFromVisualTree()

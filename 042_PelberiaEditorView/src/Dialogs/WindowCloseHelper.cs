@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Avalonia.Input;
+using Avalonia.Threading;
 using Pelberia.Client;
 using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.ViewModel.Dialogs;
@@ -110,5 +111,11 @@ namespace Pelberia.Editor.View.Dialogs
 
 			return false;
 		}
+
+		/// <summary>
+		/// Closes the window on the UI thread (the OnClosing continuation runs on another thread);
+		/// the close then passes OnClosing again.
+		/// </summary>
+		private void InitClose() => Dispatcher.UIThread.Post(() => _window.Close());
 	}
 }

@@ -87,7 +87,7 @@ public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
         InitializeComponent();
 
         // The designer skips all input hooks and services.
-        if (Avalonia.Controls.Design.IsDesignMode)
+        if (global::Avalonia.Controls.Design.IsDesignMode)
         {
             return;
         }

@@ -11,6 +11,7 @@ using Pelberia.Editor.ViewModel.Resources;
 using System;
 using System.Linq.Expressions;
 using System.Reactive.Linq;
+using Key = Avalonia.Input.Key;
 
 namespace Pelberia.Editor.View.Utilities;
 
@@ -120,8 +121,8 @@ public class NativeMenuBuilder : ReactiveObject
     private NativeMenuItem CreateHelpMenu()
         => CreateSubMenu("Help", null)
             .AddMenuItem(CreateSubMenu("Tutorials", _appMenu.MenuEnabledCommand, "Tutorials")
-                .AddMenuItem("Videos", _appMenu.HelpNavigateLink, HelpLink.Tutorials)
-                .AddMenuItem("Articles", _appMenu.HelpNavigateLink, HelpLink.Articles)
+                .AddMenuItem("Videos", _appMenu.HelpNavigateLink, HelpLink.Videos)
+                .AddMenuItem("Articles", _appMenu.HelpNavigateLink, HelpLink.FeatureArticles)
                 .AddMenuItem("Webinars", _appMenu.HelpNavigateLink, HelpLink.Webinars))
             .AddMenuItem("What's New", _appMenu.OpenLearningPanelCommand)
             .AddMenuItem("Release Notes", _appMenu.HelpNavigateLink, HelpLink.ReleaseNotes)
@@ -157,7 +158,7 @@ public class NativeMenuBuilder : ReactiveObject
             )
             .AddMenuItemWithVisibility(_subscriptions, Strings.ChangeSportMenu, _appMenu.FileChangeSportCommand)
             .AddMenuItemWithVisibility(_subscriptions, "New Bralavan Login", _appMenu.FileReconnectSacsCommand)
-            .AddMenuItemWithVisibility(_subscriptions, "Synergy Site", _appMenu.HelpNavigateLink, HelpLink.SynergyOnlineAccount, icon: "SynergyLogo")
+            .AddMenuItemWithVisibility(_subscriptions, "Synergy Site", _appMenu.HelpNavigateLink, HelpLink.TeamSite, icon: "SynergyLogo")
             .AddMenuItem("Log Out", _appMenu.FileLogOutCommand)
             .AddSeparator()
             .AddMenuItem("Quit Synergy Editor", _appMenu.FileExitCommand, gesture: new KeyGesture(Key.Q, KeyModifiers.Meta))

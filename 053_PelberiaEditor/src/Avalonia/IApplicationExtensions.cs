@@ -39,6 +39,9 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading.Tasks;
+using Constants = Pelberia.Editor.Model.Constants;
+using LoggerConfiguration = Serilog.LoggerConfiguration;
+using TelvaRia.Core.Logging;
 
 namespace Pelberia.Editor.Avalonia;
 

@@ -7,7 +7,7 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
     using System.Linq;
     using System.Reactive.Disposables;
 
-    using Avalonia;
+    using global::Avalonia;
     using global::Avalonia.Controls;
     using global::Avalonia.Controls.Primitives.PopupPositioning;
     using global::Avalonia.Markup.Xaml;
