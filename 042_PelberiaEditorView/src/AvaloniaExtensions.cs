@@ -23,6 +23,8 @@ namespace Pelberia.Editor.View;
 
 public static class AvaloniaExtensions
 {
+    public static Color ToAvaloniaColor(this System.Drawing.Color color) => Color.FromArgb(color.A, color.R, color.G, color.B);
+
     /// <summary>
     /// Walks up the logical parents and returns the first element that some ancestor adorns, or
     /// null if none does.

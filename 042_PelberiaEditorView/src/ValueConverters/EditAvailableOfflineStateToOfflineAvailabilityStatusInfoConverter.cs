@@ -48,7 +48,7 @@ namespace Pelberia.Editor.View.ValueConverters
                             PendingColor, 
                             "Pending");
                         break;
-                    case EditAvailableOfflineState.Sync:
+                    case EditAvailableOfflineState.Synced:
                         info = new OfflineAvailabilityStatusInfo(Application.Current.FindResource("AvailableOfflineSynced"),
                             DoneColor, 
                             "Available");

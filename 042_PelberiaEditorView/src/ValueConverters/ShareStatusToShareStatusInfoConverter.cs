@@ -22,10 +22,10 @@ namespace Pelberia.Editor.View.ValueConverters
             {
                 var statusInfo = status switch
                 {
-                    ShareStatus.Viewer => new ShareStatusInfo(Application.Current.FindResource("ShareFilled"), "You are sharing for Viewers only"),
-                    ShareStatus.Editor => new ShareStatusInfo(Application.Current.FindResource("ShareFilled"), "You are sharing for Editors"),
-                    ShareStatus.Simulcast => new ShareStatusInfo(Application.Current.FindResource("LockLockedFilled"), "Shared with you as Read-Only"),
-                    ShareStatus.Shared => new ShareStatusInfo(Application.Current.FindResource("Share"), "Shared with you with full access"),
+                    ShareStatus.SharingReadOnly => new ShareStatusInfo(Application.Current.FindResource("ShareFilled"), "You are sharing for Viewers only"),
+                    ShareStatus.SharingReadWrite => new ShareStatusInfo(Application.Current.FindResource("ShareFilled"), "You are sharing for Editors"),
+                    ShareStatus.SharedReadOnly => new ShareStatusInfo(Application.Current.FindResource("LockLockedFilled"), "Shared with you as Read-Only"),
+                    ShareStatus.SharedReadWrite => new ShareStatusInfo(Application.Current.FindResource("Share"), "Shared with you with full access"),
                     _ => new ShareStatusInfo(null, null)
                 };
 
