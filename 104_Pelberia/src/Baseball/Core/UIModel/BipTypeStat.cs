@@ -18,7 +18,7 @@ namespace Pelberia.Baseball.Core.UIModel
     {
         public BipType BipType { get; set; }
 
-        public double PCT { get => Get<double>(); set => Set(value, additional: [nameof(PCTFmt)]); }
+        public double PCT { get => Get<double>(); set => Set(value, nameof(PCT), nameof(PCTFmt)); }
         public string PCTFmt => PercentageFmt(PCT);
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Pelberia.Baseball.Core.UIModel
             // category, and trajectories without a category are skipped.
             var results = items.Where(p => FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory) != 0 && p.AtBatEvent.IsLastPitchInAtBat)
                 .Select(p => FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory)).Distinct().ToList();
-            results.Insert(0, BipType.AllBallsInPlay);
+            results.Insert(0, BipType.Overall);
 
             // Store existing Stats
             var statsArr = stats.ToArray();
@@ -49,7 +49,7 @@ namespace Pelberia.Baseball.Core.UIModel
 
                 // A high Order value places the all-balls-in-play row last when rows are sorted by
                 // Order.
-                if (result == BipType.AllBallsInPlay)
+                if (result == BipType.Overall)
                     newStat.Order = 10000;
 
                 stats.Add(newStat);
@@ -57,32 +57,12 @@ namespace Pelberia.Baseball.Core.UIModel
         }
 
         /// <summary>
-        /// Weak lines, squibbers and line choppers count as ground balls, not line drives.
+        /// The ball-in-play types carry the numbers of the matching hit trajectories; bunts and
+        /// trajectories without a type give 0.
         /// </summary>
         private static BipType FromHitTrajectory(HitTrajectory hitTrajectory)
         {
-            switch (hitTrajectory)
-            {
-                case HitTrajectory.Grounder:
-                case HitTrajectory.GrounderWeak:
-                case HitTrajectory.GrounderHard:
-                case HitTrajectory.LineChopper:
-                case HitTrajectory.LineWeak:
-                case HitTrajectory.LineSquibbers:
-                    return BipType.GB;
-                case HitTrajectory.Pop:
-                    return BipType.PU;
-                case HitTrajectory.FlyShallow:
-                    return BipType.LF;
-                case HitTrajectory.FlyDeep:
-                    return BipType.FB;
-                case HitTrajectory.FlyInfield:
-                    return BipType.IFP;
-                case HitTrajectory.Line:
-                    return BipType.LD;
-                default:
-                    return 0;
-            }
+            return hitTrajectory is >= HitTrajectory.FlyBall and <= HitTrajectory.Flare ? (BipType)(int)hitTrajectory : 0;
         }
 
         /// <summary>
@@ -92,54 +72,10 @@ namespace Pelberia.Baseball.Core.UIModel
 
         private static bool MatchBipType(HitTrajectory bipType, BipType bst)
         {
-            switch (bst)
-            {
-                // Lists the same trajectories that FromHitTrajectory maps, so any trajectory with
-                // a category counts toward the total.
-                case BipType.AllBallsInPlay:
-                    switch (bipType)
-                    {
-                        case HitTrajectory.Grounder:
-                        case HitTrajectory.GrounderWeak:
-                        case HitTrajectory.GrounderHard:
-                        case HitTrajectory.Line:
-                        case HitTrajectory.LineWeak:
-                        case HitTrajectory.LineSquibbers:
-                        case HitTrajectory.LineChopper:
-                        case HitTrajectory.Pop:
-                        case HitTrajectory.FlyShallow:
-                        case HitTrajectory.FlyDeep:
-                        case HitTrajectory.FlyInfield:
-                            return true;
-                        default:
-                            return false;
-                    }
-                case BipType.GB:
-                    switch (bipType)
-                    {
-                        case HitTrajectory.Grounder:
-                        case HitTrajectory.GrounderWeak:
-                        case HitTrajectory.GrounderHard:
-                        case HitTrajectory.LineChopper:
-                        case HitTrajectory.LineWeak:
-                        case HitTrajectory.LineSquibbers:
-                            return true;
-                        default:
-                            return false;
-                    }
-                case BipType.LD:
-                    return bipType == HitTrajectory.Line;
-                case BipType.PU:
-                    return bipType == HitTrajectory.Pop;
-                case BipType.LF:
-                    return bipType == HitTrajectory.FlyShallow;
-                case BipType.FB:
-                    return bipType == HitTrajectory.FlyDeep;
-                case BipType.IFP:
-                    return bipType == HitTrajectory.FlyInfield;
-                default:
-                    return false;
-            }
+            // The all-balls-in-play row takes every trajectory that has a type, so any trajectory
+            // with a category counts toward the total.
+            var type = FromHitTrajectory(bipType);
+            return type != 0 && (bst == BipType.Overall || type == bst);
         }
 
         /// <summary>
@@ -166,17 +102,17 @@ namespace Pelberia.Baseball.Core.UIModel
             _totalInGroup.AddRange(items
                 .Where(pitch =>
                     base.Where(pitch)
-                    && MatchBipType(pitch.AtBatEvent.AtBat.HitTrajectory, BipType.AllBallsInPlay)
+                    && MatchBipType(pitch.AtBatEvent.AtBat.HitTrajectory, BipType.Overall)
                     && pitch.AtBatEvent.IsLastPitchInAtBat)
                 .Select(p => p.AtBatEvent));
             
             Table = new BasicStatsTableAndRows
             {
-                Table = DistributionTable.ByBipType,
+                Table = DistributionTable.BipType,
                 BipType = BipType,
             };
 
-            var total = ToPitches(items, reportLastPitchInAtBat: false);
+            var total = ToPitches(items, false);
             int count = total.Count();
             Count = count;
             int countTotal = _totalInGroup.Count();

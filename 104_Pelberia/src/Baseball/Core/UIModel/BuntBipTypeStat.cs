@@ -23,23 +23,21 @@ public class BuntBipTypeStat : StatsBase
         IReactiveList<BuntBipTypeStat> stats,
         IEnumerable<IAtBatEventEx> items)
     {
-        // A null sequence is treated as empty, which still yields the All_Balls_In_Play row on its
+        // A null sequence is treated as empty, which still yields the Overall row on its
         // own.
         items ??= [];
 
         // Create List of all types related to getting to ball in play
         var (bipTypes, bipResults) =
-            (items.Where(p => FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory) != BasicStatsReportRows.BuntBipType.NONE &&
-                               p.AtBatEvent.AtBat.Result != AtBatResult.Bunt &&
-                               p.AtBatEvent.AtBat.Result != AtBatResult.SacBunt)
+            (items.Where(p => FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory) != BasicStatsReportRows.BuntBipType.None &&
+                               !IsSacrifice(p.AtBatEvent.AtBat.Result))
                 .Select(p => new OrderType
                 {
                     Type = FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory), Order = 20_000
                 })
                 .DistinctBy(t => (int)t.Type),
-            items.Where(p => FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory) != BasicStatsReportRows.BuntBipType.NONE &&
-                              (p.AtBatEvent.AtBat.Result == AtBatResult.Bunt ||
-                               p.AtBatEvent.AtBat.Result == AtBatResult.SacBunt))
+            items.Where(p => FromHitTrajectory(p.AtBatEvent.AtBat.HitTrajectory) != BasicStatsReportRows.BuntBipType.None &&
+                              IsSacrifice(p.AtBatEvent.AtBat.Result))
                 .Select(p => new OrderType
                 {
                     Type = FromBipResult(p.AtBatEvent.AtBat.Result), Order = 1_000
@@ -50,7 +48,7 @@ public class BuntBipTypeStat : StatsBase
         var a = bipTypes.ToList();
         a.AddRange(bipResults);
         // The overall row always goes first, whatever categories the items produce.
-        a.Insert(0, new OrderType { Type = BasicStatsReportRows.BuntBipType.All_Balls_In_Play, Order = 30_000 });
+        a.Insert(0, new OrderType { Type = BasicStatsReportRows.BuntBipType.Overall, Order = 30_000 });
 
         // The old rows are copied out before Clear so they can still be found and added back.
         var current = stats.ToArray();
@@ -66,69 +64,53 @@ public class BuntBipTypeStat : StatsBase
         }
     }
 
-    [SuppressMessage("Style", "IDE0066:Convert switch statement to expression", Justification = "<Pending>")]
+    private static bool IsSacrifice(AtBatResult atBatResult) =>
+        atBatResult is AtBatResult.SacrificeBunt or AtBatResult.SacrificeBuntDoublePlay;
+
+    /// <summary>
+    /// The sacrifice rows carry the numbers of the matching at-bat results.
+    /// </summary>
     private static BasicStatsReportRows.BuntBipType FromBipResult(AtBatResult atBatResult)
     {
-        switch (atBatResult)
-        {
-            case AtBatResult.Bunt:
-            case AtBatResult.SacBunt:
-                return BasicStatsReportRows.BuntBipType.Bips;
-            default:
-                return BasicStatsReportRows.BuntBipType.NONE;
-        }
+        return IsSacrifice(atBatResult) ? (BasicStatsReportRows.BuntBipType)(int)atBatResult : BasicStatsReportRows.BuntBipType.None;
     }
 
     /// <summary>
-    /// Trajectories not named here map to NONE, and items with NONE get no row.
+    /// The bunt types carry the numbers of the bunt hit trajectories; other trajectories map to
+    /// None, and items with None get no row.
     /// </summary>
     private static BasicStatsReportRows.BuntBipType FromHitTrajectory(HitTrajectory hitTrajectory)
     {
-        return hitTrajectory switch
-        {
-            HitTrajectory.Bunt or HitTrajectory.Bunt_missed => BasicStatsReportRows.BuntBipType.Bunt,
-            HitTrajectory.Ball_is_on_the_ground => BasicStatsReportRows.BuntBipType.OnGround,
-            HitTrajectory.Ball_ls_in_the_air => BasicStatsReportRows.BuntBipType.InAir,
-            HitTrajectory.Ball_is_flying => BasicStatsReportRows.BuntBipType.Flying,
-            HitTrajectory.Comb_OnGround_InAir => BasicStatsReportRows.BuntBipType.Comb,
-            _ => BasicStatsReportRows.BuntBipType.NONE
-        };
+        return hitTrajectory is >= HitTrajectory.Bunt and <= HitTrajectory.BuntPopup
+            ? (BasicStatsReportRows.BuntBipType)(int)hitTrajectory
+            : BasicStatsReportRows.BuntBipType.None;
     }
 
     private static bool MatchBipType(HitTrajectory bipType, BasicStatsReportRows.BuntBipType bst)
     {
+        var type = FromHitTrajectory(bipType);
         return bst switch
         {
-            BasicStatsReportRows.BuntBipType.NONE => false,
-            BasicStatsReportRows.BuntBipType.All_Balls_In_Play => bipType is HitTrajectory.Bunt or HitTrajectory.Ball_is_on_the_ground
-                or HitTrajectory.Ball_ls_in_the_air or HitTrajectory.Ball_is_flying or HitTrajectory.Comb_OnGround_InAir,
-            BasicStatsReportRows.BuntBipType.Bips or BasicStatsReportRows.BuntBipType.SacBips or BasicStatsReportRows.BuntBipType.AllBips =>
-                bipType is HitTrajectory.Bunt or HitTrajectory.Ball_is_on_the_ground
-                    or HitTrajectory.Ball_ls_in_the_air or HitTrajectory.Ball_is_flying or HitTrajectory.Comb_OnGround_InAir,
-            BasicStatsReportRows.BuntBipType.Bunt =>
-                bipType is HitTrajectory.Bunt,
-            BasicStatsReportRows.BuntBipType.OnGround => bipType is HitTrajectory.Ball_is_on_the_ground,
-            BasicStatsReportRows.BuntBipType.InAir => bipType is HitTrajectory.Ball_ls_in_the_air,
-            BasicStatsReportRows.BuntBipType.Flying => bipType is HitTrajectory.Ball_is_flying,
-            BasicStatsReportRows.BuntBipType.Comb => bipType is HitTrajectory.Comb_OnGround_InAir,
-            _ => false
+            BasicStatsReportRows.BuntBipType.None => false,
+            BasicStatsReportRows.BuntBipType.Overall or BasicStatsReportRows.BuntBipType.SacrificeBunt
+                or BasicStatsReportRows.BuntBipType.SacrificeBuntDoublePlay or BasicStatsReportRows.BuntBipType.BuntSacrifice =>
+                type != BasicStatsReportRows.BuntBipType.None,
+            _ => type == bst
         };
     }
 
     /// <summary>
-    /// Categories not listed here, the trajectory ones included, accept only results that are
-    /// neither Bunt nor SacBunt, so bunts are counted only under the bunt-result rows and
-    /// All_Balls_In_Play.
+    /// Categories not listed here, the trajectory ones included, accept only results that are not
+    /// sacrifices, so sacrifice bunts are counted only under the sacrifice rows and Overall.
     /// </summary>
     private static bool MatchBipResult(AtBatResult bipResult, BasicStatsReportRows.BuntBipType bst)
     {
         return bst switch
         {
-            BasicStatsReportRows.BuntBipType.All_Balls_In_Play => true,
-            BasicStatsReportRows.BuntBipType.Bips => bipResult is AtBatResult.Bunt,
-            BasicStatsReportRows.BuntBipType.AllBips => bipResult is AtBatResult.Bunt or AtBatResult.SacBunt,
-            BasicStatsReportRows.BuntBipType.SacBips => bipResult is AtBatResult.SacBunt,
-            _ => bipResult != AtBatResult.Bunt && bipResult != AtBatResult.SacBunt
+            BasicStatsReportRows.BuntBipType.Overall => true,
+            BasicStatsReportRows.BuntBipType.SacrificeBunt or BasicStatsReportRows.BuntBipType.SacrificeBuntDoublePlay => FromBipResult(bipResult) == bst,
+            BasicStatsReportRows.BuntBipType.BuntSacrifice => IsSacrifice(bipResult),
+            _ => !IsSacrifice(bipResult)
         };
     }
 
@@ -138,7 +120,7 @@ public class BuntBipTypeStat : StatsBase
     {
         get => Get<double>();
         // Listing PCTFmt as dependent keeps the formatted text in step with PCT.
-        set => Set(value, dependent: [nameof(PCTFmt)]);
+        set => Set(value, nameof(PCT), nameof(PCTFmt));
     }
 
     public string PCTFmt => PercentageFmt(PCT);
@@ -166,7 +148,7 @@ public class BuntBipTypeStat : StatsBase
         _totalInGroup.AddRange(
             from pitch in items
             where base.Where(pitch) &&
-                  MatchBipType(pitch.AtBatEvent.AtBat.HitTrajectory, BasicStatsReportRows.BuntBipType.All_Balls_In_Play) &&
+                  MatchBipType(pitch.AtBatEvent.AtBat.HitTrajectory, BasicStatsReportRows.BuntBipType.Overall) &&
                   pitch.AtBatEvent.IsLastPitchInAtBat
             select pitch.AtBatEvent);
 
@@ -174,10 +156,10 @@ public class BuntBipTypeStat : StatsBase
         // its current category rather than keeping an older one.
         Table = new BasicStatsTableAndRows
         {
-            Table = BasicStatsReportRows.DistributionTable.Type,
+            Table = BasicStatsReportRows.DistributionTable.BuntBipType,
             BuntBipType = BuntBipType
         };
-        var items1 = ToPitches(items, useAb: false);
+        var items1 = ToPitches(items, false);
         Count = items1.Count();
         var totalInGroup = _totalInGroup.Count;
         // Count is this row's matching pitches and the total is the group's balls in play; for

@@ -44,7 +44,7 @@ namespace Pelberia.Baseball.Core.UIModel
             // All is always inserted first, even when no at-bat in the input ends in a non-BIP
             // result.
             var nonBipResults = nonBipResult.ToList();
-            nonBipResults.Insert(0, BasicStatsReportRows.NonBipResult.All);
+            nonBipResults.Insert(0, BasicStatsReportRows.NonBipResult.Overall);
             var statsArray = stats.ToArray();
             stats.Clear();
             foreach (var bst in nonBipResults)
@@ -54,7 +54,7 @@ namespace Pelberia.Baseball.Core.UIModel
                     NonBipResult = bst
                 };
 
-                if (bst == BasicStatsReportRows.NonBipResult.All) {
+                if (bst == BasicStatsReportRows.NonBipResult.Overall) {
                     // Only the All row gets this fixed order value, which sets it apart from the
                     // per-result rows.
                     item.Order = 10000;
@@ -65,58 +65,46 @@ namespace Pelberia.Baseball.Core.UIModel
         }
 
         /// <summary>
-        /// Maps an at-bat result to its row category; the three foul-fly kinds collapse into Foul,
-        /// and anything unlisted maps to None, so it gets no row of its own.
+        /// Maps an at-bat result to its row category; the rows carry the numbers of the matching
+        /// at-bat results, a strikeout that reached base counts as a strikeout, and anything
+        /// unlisted maps to None, so it gets no row of its own.
         /// </summary>
         private static BasicStatsReportRows.NonBipResult FromBipResult(AtBatResult atBatResult)
         {
             switch (atBatResult)
             {
-                case AtBatResult.HRFoulFly: return BasicStatsReportRows.NonBipResult.HRFoul;
-                // CatcherIntStrikeOut has no case here, so it never creates a CatcherInt row on
-                // its own, although MatchNonBipResult counts it under CatcherInt and All.
-                case AtBatResult.BUNTFoulFly:
-                case AtBatResult.FoulFly:
-                case AtBatResult.FLYFoulFly: return BasicStatsReportRows.NonBipResult.Foul;
-                case AtBatResult.Walk: return BasicStatsReportRows.NonBipResult.Walk;
-                case AtBatResult.HitByPitch: return BasicStatsReportRows.NonBipResult.HitByPitch;
-                case AtBatResult.DroppedThird: return BasicStatsReportRows.NonBipResult.DroppedThird;
-                case AtBatResult.CatcherInt: return BasicStatsReportRows.NonBipResult.CatcherInt;
-                case AtBatResult.Umpire: return BasicStatsReportRows.NonBipResult.Umpire;
+                case AtBatResult.BatterInterference:
+                case AtBatResult.CatcherInterference:
+                case AtBatResult.FanInterference:
+                case AtBatResult.Strikeout:
+                case AtBatResult.StrikeoutDoublePlay:
+                case AtBatResult.Walk:
+                case AtBatResult.IntentionalWalk:
+                case AtBatResult.HitByPitch:
+                case AtBatResult.BatterOutOfBox:
+                    return (BasicStatsReportRows.NonBipResult)(int)atBatResult;
+                case AtBatResult.StrikeoutSafeWildPitch:
+                case AtBatResult.StrikeoutSafePassedBall:
+                    return BasicStatsReportRows.NonBipResult.Strikeout;
             }
             return BasicStatsReportRows.NonBipResult.None;
         }
 
         /// <summary>
         /// Decides whether an at-bat result belongs to a row category; None and unknown categories
-        /// match nothing.
+        /// match nothing. Overall covers every other row, so the shares share one total.
         /// </summary>
         private static bool MatchNonBipResult(AtBatResult bipResult, BasicStatsReportRows.NonBipResult bst)
         {
-            switch (bst)
+            var result = FromBipResult(bipResult);
+            return bst switch
             {
-                // All must cover the union of every other case, or the per-result shares would not
-                // be measured against the same total.
-                case BasicStatsReportRows.NonBipResult.All:
-                    return bipResult == AtBatResult.HRFoulFly ||
-                           bipResult == AtBatResult.BUNTFoulFly || bipResult == AtBatResult.FoulFly || bipResult == AtBatResult.FLYFoulFly ||
-                           bipResult == AtBatResult.CatcherInt || bipResult == AtBatResult.DroppedThird || bipResult == AtBatResult.HitByPitch || bipResult == AtBatResult.Walk || bipResult == AtBatResult.Umpire || bipResult == AtBatResult.CatcherInt || bipResult == AtBatResult.CatcherIntStrikeOut;
-                case BasicStatsReportRows.NonBipResult.Foul:
-                    return bipResult == AtBatResult.BUNTFoulFly || bipResult == AtBatResult.FoulFly || bipResult == AtBatResult.FLYFoulFly;
-                case BasicStatsReportRows.NonBipResult.HRFoul:
-                    return bipResult == AtBatResult.HRFoulFly;
-                case BasicStatsReportRows.NonBipResult.HitByPitch:
-                    return bipResult == AtBatResult.HitByPitch;
-                case BasicStatsReportRows.NonBipResult.Walk:
-                    return bipResult == AtBatResult.Walk;
-                case BasicStatsReportRows.NonBipResult.DroppedThird:
-                    return bipResult == AtBatResult.DroppedThird;
-                case BasicStatsReportRows.NonBipResult.CatcherInt:
-                    return bipResult == AtBatResult.CatcherInt || bipResult == AtBatResult.CatcherIntStrikeOut;
-                case BasicStatsReportRows.NonBipResult.Umpire:
-                    return bipResult == AtBatResult.Umpire;
-            }
-            return false;
+                BasicStatsReportRows.NonBipResult.None => false,
+                BasicStatsReportRows.NonBipResult.Overall => result != BasicStatsReportRows.NonBipResult.None,
+                BasicStatsReportRows.NonBipResult.Interference => result is BasicStatsReportRows.NonBipResult.BatterInterference
+                    or BasicStatsReportRows.NonBipResult.CatcherInterference or BasicStatsReportRows.NonBipResult.FanInterference,
+                _ => result == bst
+            };
         }
 
         /// <summary>
@@ -150,13 +138,13 @@ namespace Pelberia.Baseball.Core.UIModel
             // but not IsPitchPitch, so it is built apart from this row's own filter.
             _totalInGroup.AddRange(
                 items.Where(pitch => base.Where(pitch) &&
-                                     MatchNonBipResult(pitch.AtBatEvent.AtBat.Result, BasicStatsReportRows.NonBipResult.All) &&
+                                     MatchNonBipResult(pitch.AtBatEvent.AtBat.Result, BasicStatsReportRows.NonBipResult.Overall) &&
                                      pitch.AtBatEvent.IsLastPitchInAtBat).Select(p => p.AtBatEvent));
             var pitches = ToPitches(items, false);
 
             Table = new BasicStatsTableAndRows()
             {
-                Table = DistributionTable.BIPNonBip,
+                Table = DistributionTable.NonBipResult,
                 NonBipResult = NonBipResult,
             };
             Count = pitches.Count();
@@ -171,7 +159,7 @@ namespace Pelberia.Baseball.Core.UIModel
         {
             get => Get<double>();
             // Setting PCT also raises change notification for PCTFmt, which is derived from it.
-            set => Set(value, dependents: "PCTFmt");
+            set => Set(value, nameof(PCT), nameof(PCTFmt));
         }
         
         public string PCTFmt => PercentageFmt(PCT);

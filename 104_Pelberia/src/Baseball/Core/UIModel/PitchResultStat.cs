@@ -23,7 +23,7 @@ namespace Pelberia.Baseball.Core.UIModel
         /// <summary>
         /// Setting PCT also raises a change for PCTFmt, so the formatted text follows the value.
         /// </summary>
-        public double PCT { get => Get<double>(); set => Set(value, additional: [nameof(PCTFmt)]); }
+        public double PCT { get => Get<double>(); set => Set(value, nameof(PCT), nameof(PCTFmt)); }
         public string PCTFmt => PercentageFmt(PCT);
 
         /// <summary>
@@ -38,11 +38,11 @@ namespace Pelberia.Baseball.Core.UIModel
             // Only game pitches and game-type practice sessions add categories here, and Distinct
             // leaves one row per category. Results that map to 0 have no category and get no row.
             var results = items.Where(p => p.AtBatEvent.AtBat.InningHalf.Inning.Game.AggregateRootType == Model.AggregateRootType.Game
-                || p.AtBatEvent.AtBat.InningHalf.Inning.Game.IsPracticeSessionOfType(PracticeSessionType.Game))
+                || p.AtBatEvent.AtBat.InningHalf.Inning.Game.IsPracticeSessionOfType(PracticeSessionType.SimGame))
                 .Select(p => FromPitchResult(p.AtBatEvent.Result, p.AtBatEvent.Modifier)).Distinct().Where(result => result != 0).ToList();
             // The all-pitches row is always present and comes first in the list, even when no
             // items qualify.
-            results.Insert(0, PitchResult.AllPitches);
+            results.Insert(0, PitchResult.Overall);
 
             // Store existing Stats
             var statsArr = stats.ToArray();
@@ -60,7 +60,7 @@ namespace Pelberia.Baseball.Core.UIModel
 
                 // A high Order value places the all-pitches row last when rows are sorted by
                 // Order.
-                if (result == PitchResult.AllPitches)
+                if (result == PitchResult.Overall)
                     newStat.Order = 10000;
 
                 stats.Add(newStat);
@@ -73,49 +73,44 @@ namespace Pelberia.Baseball.Core.UIModel
         /// </summary>
         private static PitchResult FromPitchResult(Model.Games.PitchResult pitchResult, PitchResultModifier pitchModifier)
         {
+            switch (pitchModifier)
+            {
+                case PitchResultModifier.IllegalPitch:
+                    return PitchResult.IllegalPitch;
+                case PitchResultModifier.AutomaticBall:
+                    return PitchResult.AutoBall;
+                case PitchResultModifier.AutomaticStrike:
+                    return PitchResult.AutoStrike;
+            }
+
             switch (pitchResult)
             {
-                case Model.Games.PitchResult.Contact:
-                case Model.Games.PitchResult.ContactFoul:
-                case Model.Games.PitchResult.ContactBuntFoul:
-                case Model.Games.PitchResult.ContactHomerun:
-                case Model.Games.PitchResult.ContactPopupBuntFoul:
-                case Model.Games.PitchResult.ContactOverfence:
-                    return PitchResult.Contact;
-                case Model.Games.PitchResult.Swing:
-                case Model.Games.PitchResult.SwingAndMiss:
-                case Model.Games.PitchResult.SwingAndMissBunt:
-                    return PitchResult.SWSTR;
-                case Model.Games.PitchResult.BallIntentional:
-                case Model.Games.PitchResult.BallCalledHalf:
-                    return PitchResult.IB;
+                case Model.Games.PitchResult.AutomaticBall:
+                    return PitchResult.AutoBall;
                 case Model.Games.PitchResult.Ball:
-                case Model.Games.PitchResult.BallDropped:
-                case Model.Games.PitchResult.BallBalk:
-                    return PitchResult.BL;
-                case Model.Games.PitchResult.BallPitchout:
-                case Model.Games.PitchResult.BallPitchoutSteal:
-                case Model.Games.PitchResult.PitchoutHittableStrike:
-                case Model.Games.PitchResult.BallPitchoutHit:
-                case Model.Games.PitchResult.BallPitchoutDropped:
-                    return PitchResult.POS;
-                // A plain Strike is split by its modifier, and an unknown modifier falls into the
-                // unspecified strike category.
+                case Model.Games.PitchResult.BallInDirt:
+                case Model.Games.PitchResult.IntentionalBall:
+                case Model.Games.PitchResult.Pitchout:
+                    return PitchResult.Ball;
+                case Model.Games.PitchResult.FoulBall:
+                case Model.Games.PitchResult.FoulBallOnPitchout:
+                case Model.Games.PitchResult.FoulBunt:
+                case Model.Games.PitchResult.FoulTip:
+                case Model.Games.PitchResult.FoulTipOnBunt:
+                    return PitchResult.Foul;
+                case Model.Games.PitchResult.HitIntoPlay:
+                case Model.Games.PitchResult.HitIntoPlayOnPitchout:
+                    return PitchResult.Bip;
+                case Model.Games.PitchResult.CalledStrike:
+                case Model.Games.PitchResult.CalledThirdStrike:
+                    return PitchResult.StrikeTaken;
+                case Model.Games.PitchResult.SwingingStrike:
+                case Model.Games.PitchResult.SwingingPitchout:
+                case Model.Games.PitchResult.MissedBunt:
+                    return PitchResult.StrikeSwinging;
+                // A strike recorded without its kind falls into the unspecified category.
                 case Model.Games.PitchResult.Strike:
-                    switch (pitchModifier)
-                    {
-                        case PitchResultModifier.Swinging:
-                            return PitchResult.SSTR;
-                        case PitchResultModifier.Looking:
-                            return PitchResult.CSTR;
-                        case PitchResultModifier.Bunting:
-                            return PitchResult.BSTR;
-                        default:
-                            return PitchResult.UNSTR;
-                    }
-                case Model.Games.PitchResult.CalledStrikeFull:
-                case Model.Games.PitchResult.BallBall:
-                    return PitchResult.UNSTR;
+                    return PitchResult.Unknown;
                 default:
                     return 0;
             }
@@ -127,60 +122,11 @@ namespace Pelberia.Baseball.Core.UIModel
         /// </summary>
         private static bool MatchPitchResult(IAtBatEventEx eventEx, PitchResult bst)
         {
-            var isGamePitch = eventEx.AtBatEvent.AtBat.InningHalf.Inning.Game.AggregateRootType == Model.AggregateRootType.Game ||
-                       eventEx.AtBatEvent.AtBat.InningHalf.Inning.Game.IsPracticeSessionOfType(PracticeSessionType.Game);
-            var pitchResult = eventEx.AtBatEvent.Result;
-            var pitchModifier = eventEx.AtBatEvent.Modifier;
-            switch (bst)
-            {
-                case PitchResult.AllPitches:
-                    return isGamePitch;
-                case PitchResult.Contact:
-                    return pitchResult == Model.Games.PitchResult.Contact ||
-                           pitchResult == Model.Games.PitchResult.ContactFoul ||
-                           pitchResult == Model.Games.PitchResult.ContactBuntFoul ||
-                           pitchResult == Model.Games.PitchResult.ContactHomerun ||
-                           pitchResult == Model.Games.PitchResult.ContactPopupBuntFoul ||
-                           pitchResult == Model.Games.PitchResult.ContactOverfence;
-                case PitchResult.SWSTR:
-                    return pitchResult == Model.Games.PitchResult.Swing ||
-                           pitchResult == Model.Games.PitchResult.SwingAndMiss ||
-                           pitchResult == Model.Games.PitchResult.SwingAndMissBunt;
-                case PitchResult.IB:
-                    return pitchResult == Model.Games.PitchResult.BallIntentional ||
-                           pitchResult == Model.Games.PitchResult.BallCalledHalf;
-                case PitchResult.BL:
-                    return pitchResult == Model.Games.PitchResult.Ball ||
-                           pitchResult == Model.Games.PitchResult.BallDropped ||
-                           pitchResult == Model.Games.PitchResult.BallBalk;
-                case PitchResult.POS:
-                    return pitchResult == Model.Games.PitchResult.BallPitchout ||
-                           pitchResult == Model.Games.PitchResult.BallPitchoutSteal ||
-                           pitchResult == Model.Games.PitchResult.PitchoutHittableStrike ||
-                           pitchResult == Model.Games.PitchResult.BallPitchoutHit ||
-                           pitchResult == Model.Games.PitchResult.BallPitchoutDropped;
-                // FromPitchResult never returns this category, so CreateOrUpdate never creates a
-                // row for it, but a row that already has it set still matches here.
-                case PitchResult.HBP:
-                    return pitchResult == Model.Games.PitchResult.BallHitByPitch;
-                case PitchResult.SSTR:
-                    return pitchResult == Model.Games.PitchResult.Strike &&
-                           pitchModifier == PitchResultModifier.Swinging;
-                case PitchResult.CSTR:
-                    return pitchResult == Model.Games.PitchResult.Strike &&
-                           pitchModifier == PitchResultModifier.Looking;
-                case PitchResult.BSTR:
-                    return pitchResult == Model.Games.PitchResult.Strike &&
-                           pitchModifier == PitchResultModifier.Bunting;
-                case PitchResult.UNSTR:
-                    // The modifier check applies to all three results. CalledStrikeFull or
-                    // BallBall with a swinging, looking or bunting modifier does not count here,
-                    // even though FromPitchResult maps them here regardless of modifier.
-                    return pitchResult is Model.Games.PitchResult.Strike or Model.Games.PitchResult.CalledStrikeFull or Model.Games.PitchResult.BallBall
-                           && pitchModifier is not (PitchResultModifier.Swinging or PitchResultModifier.Looking or PitchResultModifier.Bunting);
-                default:
-                    return false;
-            }
+            if (bst == PitchResult.Overall)
+                return eventEx.AtBatEvent.AtBat.InningHalf.Inning.Game.AggregateRootType == Model.AggregateRootType.Game ||
+                       eventEx.AtBatEvent.AtBat.InningHalf.Inning.Game.IsPracticeSessionOfType(PracticeSessionType.SimGame);
+
+            return bst != 0 && FromPitchResult(eventEx.AtBatEvent.Result, eventEx.AtBatEvent.Modifier) == bst;
         }
 
         /// <summary>
@@ -200,12 +146,12 @@ namespace Pelberia.Baseball.Core.UIModel
 
             Table = new BasicStatsTableAndRows
             {
-                Table = DistributionTable.ByPitchResult,
+                Table = DistributionTable.PitchResult,
                 PitchResult = PitchResult,
             };
 
             // The count includes every matching pitch, not just the last pitch of each at-bat.
-            var total = ToPitches(items, reportLastPitchInAtBat: false);
+            var total = ToPitches(items, false);
             int count = total.Count();
             Count = count;
             // The share is taken against all pitches in the items, so with 12 matching out of 80

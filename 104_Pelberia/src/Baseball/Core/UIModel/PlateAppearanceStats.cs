@@ -34,12 +34,12 @@ namespace Pelberia.Baseball.Core.UIModel
             // an earlier update would be counted again.
             _tmpAtBats.Clear();
             // Only the last pitch of each at-bat is kept, so each plate appearance counts once,
-            // and at-bats with no result (NoResult, NoResultSubAllowed) are dropped from every
+            // and at-bats with no result (None, Unknown) are dropped from every
             // count below.
             _tmpAtBats.AddRange(items.Where(v => Where(v) &&
                                                  v.AtBatEvent.IsLastPitchInAtBat &&
-                                                 v.AtBatEvent.AtBat.Result != AtBatResult.NoResult &&
-                                                 v.AtBatEvent.AtBat.Result != AtBatResult.NoResultSubAllowed)
+                                                 v.AtBatEvent.AtBat.Result != AtBatResult.None &&
+                                                 v.AtBatEvent.AtBat.Result != AtBatResult.Unknown)
                                     .Select(p => p.AtBatEvent));
 
             // The counting stats use the pitches from ToPitches(items, true), while the rate stats
@@ -49,7 +49,7 @@ namespace Pelberia.Baseball.Core.UIModel
 
             Table = new BasicStatsTableAndRows
             {
-                Table = BasicStatsReportRows.DistributionTable.PlateAppearanceMeta
+                Table = BasicStatsReportRows.DistributionTable.Pitches
             };
 
             Count = Helpers.Count(rawPitches);
