@@ -5,7 +5,7 @@ using Pelberia.Common;
 namespace Pelberia.Baseball.Core.Services;
 
 public interface IDataFilterStateProvider {
-   IStateMessage<DataFilterMenuItem?> SelectedMenu { get; }
+   IStateMessage<DataFilterMenuItem> SelectedMenu { get; }
    /// <summary>
    /// ChangePlayer and ResetFilter carry no payload; subscribers only learn that the event
    /// happened.
@@ -26,7 +26,7 @@ public interface IDataFilterStateProvider {
    IStateMessage<DataFilter> BeginLoadData { get; }
    IStateMessage<DataFilter> EndLoadData { get; }
    /// <summary>
-   /// As with SelectedMenu, the payload here may be null, so subscribers must handle a null filter.
+   /// The payload here may be null, so subscribers must handle a null filter.
    /// </summary>
    IStateMessage<DataFilter?> FilterApplied { get; }
    IStateMessage ResetFilter { get; }

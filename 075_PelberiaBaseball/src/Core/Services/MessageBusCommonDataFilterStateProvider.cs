@@ -16,7 +16,7 @@ public abstract class MessageBusCommonDataFilterStateProvider : IDataFilterState
         var hotScheduler = ImmediateScheduler.Instance;
 
         // The provider passes itself as owner when creating each message.
-        SelectedMenu = bus.CreateStateMessage<DataFilterMenuItem?>(this, contract + nameof(SelectedMenu), hotScheduler);
+        SelectedMenu = bus.CreateStateMessage<DataFilterMenuItem>(this, contract + nameof(SelectedMenu), hotScheduler);
         IsExpanded = bus.CreateStateMessage<bool>(this, contract + nameof(IsExpanded), hotScheduler);
         ChangePlayer = bus.CreateStateMessage(this, contract + nameof(ChangePlayer), hotScheduler);
         ApplyFilter =
@@ -40,7 +40,7 @@ public abstract class MessageBusCommonDataFilterStateProvider : IDataFilterState
         ResetFilter = bus.CreateStateMessage(this, contract + nameof(ResetFilter), hotScheduler);
     }
 
-    public IStateMessage<DataFilterMenuItem?> SelectedMenu { get; }
+    public IStateMessage<DataFilterMenuItem> SelectedMenu { get; }
     public IStateMessage<bool> IsExpanded { get; }
     public IStateMessage ChangePlayer { get; }
     public IStateMessage<bool> CancelFilter { get; }

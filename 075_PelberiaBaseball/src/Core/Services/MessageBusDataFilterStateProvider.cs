@@ -25,7 +25,7 @@ public sealed class MessageBusDataFilterStateProvider : IDataFilterStateProvider
 
         // Each message is keyed by this provider and the property name, so two providers on the
         // same bus keep separate state.
-        this.SelectedMenu = bus.CreateStateMessage<DataFilterMenuItem?>(this, nameof(SelectedMenu), scheduler);
+        this.SelectedMenu = bus.CreateStateMessage<DataFilterMenuItem>(this, nameof(SelectedMenu), scheduler);
         this.IsExpanded = bus.CreateStateMessage<bool>(this, nameof(IsExpanded), scheduler);
         this.ChangePlayer = bus.CreateStateMessage(this, nameof(ChangePlayer), scheduler);
         this.ApplyFilter = bus.CreateStateMessage<DataFilterMenuItem>(this, nameof(ApplyFilter), scheduler);
@@ -48,7 +48,7 @@ public sealed class MessageBusDataFilterStateProvider : IDataFilterStateProvider
         return "DataFilterState";
     }
 
-    public IStateMessage<DataFilterMenuItem?> SelectedMenu { get; }
+    public IStateMessage<DataFilterMenuItem> SelectedMenu { get; }
     public IStateMessage<bool> IsExpanded { get; }
     public IStateMessage ChangePlayer { get; }
     public IStateMessage<bool> CancelFilter { get; }

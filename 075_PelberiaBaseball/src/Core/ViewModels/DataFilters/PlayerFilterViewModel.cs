@@ -207,7 +207,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 
         public IConfigurationProvider ConfigurationProvider { get; }
 
-        public PlayerFilterBase PlayerFilter => Filter as PlayerFilterBase;
+        public PlayerFilter PlayerFilter => Filter as PlayerFilter;
 
         public string PlayerTypeName => PlayerFilter.PlayerType.GetName();
 

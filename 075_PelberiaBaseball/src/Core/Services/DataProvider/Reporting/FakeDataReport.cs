@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Baseball.App;
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning;
-using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;

@@ -1,0 +1,34 @@
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Tests.Baseball;
+using ReactiveUI;
+
+namespace Pelberia.Tests.BaseballApp;
+
+// A range filter screen (here the score ranges) can be applied only while the ranges of the filter
+// it currently shows are valid; switching to another filter follows that filter's ranges.
+public class RangeDataFilterViewModelTests
+{
+    private static DataFilter NewFilter() => new(FakeOf.Create<IDbConstantsService>(
+        new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
+            .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
+            .ToArray()));
+
+    [Fact]
+    public void The_score_filter_screen_is_valid_only_while_the_ranges_of_its_current_filter_are()
+    {
+        var vm = new ScoreDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
+        var edited = NewFilter();
+        vm.Model = edited;
+        Assert.True(vm.IsValid);
+
+        edited.ScoreFilter.Ranges.IsValidRanges = false;
+        Assert.False(vm.IsValid);
+
+        vm.Model = NewFilter();
+        Assert.True(vm.IsValid);
+    }
+}
