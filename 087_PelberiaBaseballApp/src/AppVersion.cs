@@ -103,7 +103,7 @@ public class AppVersion
         {
             // "{0}-" goes before "{0}" so the hyphen after the placeholder is removed too. A
             // template starting "{0}." keeps the leading dot that ToVersionTitle tests for.
-            return App.GetInstance<Pelberia.Baseball.Core.Services.IConfigurationProvider>().PelberiaWebClientBaseAddress
+            return App.GetInstance<Pelberia.Baseball.Core.Services.IConfigurationProvider>().SynergyWebClientBaseAddress
                 .Replace("https://", "")
                 .Replace("http://", "")
                 .Replace("{0}-", "")

@@ -37,15 +37,15 @@ public static partial class Converters
                     switch (model.HandPosition)
                     {
                         case HittingApproachHands.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case HittingApproachHands.Normal:
-                            return DataPanel.Normal;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Normal;
                         case HittingApproachHands.ChokedUp:
-                            return DataPanel.ChokedUp;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.ChokedUp;
                         case HittingApproachHands.OnKnob:
-                            return DataPanel.OnKnob;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.OnKnob;
                         case HittingApproachHands.ShowingBunt:
-                            return DataPanel.ShowingBunt;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.ShowingBunt;
                         default:
                             return model.HandPosition.ToString();
                     }
@@ -53,11 +53,11 @@ public static partial class Converters
                     switch (model.Stride)
                     {
                         case HittingApproachStride.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case HittingApproachStride.Stride:
-                            return DataPanel.Stride;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Stride;
                         case HittingApproachStride.NoStride:
-                            return DataPanel.NoStride;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.NoStride;
                         default:
                             return model.Stride.ToString();
                     }
@@ -65,19 +65,19 @@ public static partial class Converters
                     switch (model.BatterLegKick)
                     {
                         case HittingApproachLegKick.NoLegKick:
-                            return DataPanel.NoLegKick;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.NoLegKick;
                         case HittingApproachLegKick.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case HittingApproachLegKick.SmallStep:
-                            return DataPanel.SmallStep;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.SmallStep;
                         case HittingApproachLegKick.Step:
-                            return DataPanel.Step;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Step;
                         case HittingApproachLegKick.HighStep:
-                            return DataPanel.HighStep;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.HighStep;
                         case HittingApproachLegKick.HeelRaise:
-                            return DataPanel.HeelRaise;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.HeelRaise;
                         case HittingApproachLegKick.ToeTap:
-                            return DataPanel.ToeTap;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.ToeTap;
                         default:
                             return model.BatterLegKick.ToString();
                     }
@@ -85,21 +85,21 @@ public static partial class Converters
                     switch (model.SwingType)
                     {
                         case HittingApproachSwingType.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case HittingApproachSwingType.FullSwing:
-                            return DataPanel.FullSwing;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.FullSwing;
                         case HittingApproachSwingType.ExcuseMeSwing:
-                            return DataPanel.ExcuseMeSwing;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.ExcuseMeSwing;
                         case HittingApproachSwingType.SlapSwing:
-                            return DataPanel.SlapSwing;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.SlapSwing;
                         case HittingApproachSwingType.FakeBunt:
-                            return DataPanel.FakeBunt;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.FakeBunt;
                         case HittingApproachSwingType.RunnerProtection:
-                            return DataPanel.RunnerProtection;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.RunnerProtection;
                         case HittingApproachSwingType.CheckSwing:
-                            return DataPanel.CheckSwing;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.CheckSwing;
                         case HittingApproachSwingType.StandardBunt:
-                            return DataPanel.StandardBunt;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.StandardBunt;
                         default:
                             return model.SwingType.ToString();
                     }
@@ -126,13 +126,13 @@ public static partial class Converters
                     switch (model.PitchDelivery)
                     {
                         case PitchDelivery.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case PitchDelivery.WindUp:
-                            return DataPanel.WindUp;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.WindUp;
                         case PitchDelivery.Stretch:
-                            return DataPanel.Stretch;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Stretch;
                         case PitchDelivery.IrregularDelivery:
-                            return DataPanel.IrregularDelivery;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.IrregularDelivery;
                         default:
                             return model.PitchDelivery.ToString();
                     }
@@ -140,13 +140,13 @@ public static partial class Converters
                     switch (model.MoundPosition)
                     {
                         case MoundPosition.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case MoundPosition.FirstBaseSide:
-                            return DataPanel.FirstBaseSide;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseSide;
                         case MoundPosition.Middle:
-                            return DataPanel.Middle;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Middle;
                         case MoundPosition.ThirdBaseSide:
-                            return DataPanel.ThirdBaseSide;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBaseSide;
                         default:
                             return model.MoundPosition.ToString();
                     }
@@ -154,11 +154,11 @@ public static partial class Converters
                     switch (model.SlideStepOrLegKick)
                     {
                         case PitcherLegKick.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case PitcherLegKick.Slide:
-                            return DataPanel.Slide;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Slide;
                         case PitcherLegKick.LegKick:
-                            return DataPanel.LegKick;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.LegKick;
                         default:
                             return model.SlideStepOrLegKick.ToString();
                     }
@@ -166,17 +166,17 @@ public static partial class Converters
                     switch (model.ArmReleaseAngle)
                     {
                         case ArmReleaseAngle.Unknown:
-                            return DataPanel.Unknown;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case ArmReleaseAngle.OverTheTop:
-                            return DataPanel.OverTheTop;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.OverTheTop;
                         case ArmReleaseAngle.ThreeFour:
-                            return DataPanel.ThreeFour;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.ThreeFour;
                         case ArmReleaseAngle.LowThreeFour:
-                            return DataPanel.LowThreeFour;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.LowThreeFour;
                         case ArmReleaseAngle.Sidearm:
-                            return DataPanel.Sidearm;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Sidearm;
                         case ArmReleaseAngle.Submarine:
-                            return DataPanel.Submarine;
+                            return global::Pelberia.Baseball.Resources.Core.DataPanel.Submarine;
                         default:
                             return model.ArmReleaseAngle.ToString();
                     }
@@ -212,23 +212,23 @@ public static partial class Converters
             switch (value)
             {
                 case PickoffAttemptRow.Overall:
-                    return DataPanel.OverallPOA;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.OverallPOA;
                 case PickoffAttemptRow.FirstBase:
-                    return DataPanel.POAFirstBase;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.POAFirstBase;
                 case PickoffAttemptRow.SecondBase:
-                    return DataPanel.POASecondBase;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.POASecondBase;
                 case PickoffAttemptRow.ThirdBase:
-                    return DataPanel.POAThirdBase;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.POAThirdBase;
                 case PickoffAttemptRow.OverallPickoffs:
                 case PickoffAttemptRow.FirstBasePickoffs:
                 case PickoffAttemptRow.SecondBasePickoffs:
                 case PickoffAttemptRow.ThirdBasePickoffs:
-                    return DataPanel.Pickoffs;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Pickoffs;
                 case PickoffAttemptRow.OverallErrors:
                 case PickoffAttemptRow.FirstBaseErrors:
                 case PickoffAttemptRow.SecondBaseErrors:
                 case PickoffAttemptRow.ThirdBaseErrors:
-                    return DataPanel.POError;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.POError;
                 default:
                     return string.Empty;
             }
@@ -614,7 +614,7 @@ public static partial class Converters
         /// </summary>
         internal string FormatPitchType(PitchType value)
         {
-            return (int)value == -1 ? DataPanel.Overall : Converters.Localization.Localize(value, false);
+            return (int)value == -1 ? global::Pelberia.Baseball.Resources.Core.DataPanel.Overall : Converters.Localization.Localize(value, false);
         }
 
         /// <summary>
@@ -625,59 +625,59 @@ public static partial class Converters
             switch (value)
             {
                 case ReportPitchType.Overall:
-                    return DataPanel.Overall;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Overall;
                 case ReportPitchType.None:
-                    return DataPanel.None;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.None;
                 case ReportPitchType.Unknown:
-                    return DataPanel.Unknown;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                 case ReportPitchType.Changeup:
-                    return DataPanel.Changeup;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Changeup;
                 case ReportPitchType.Curveball:
-                    return DataPanel.Curveball;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Curveball;
                 case ReportPitchType.Cutter:
-                    return DataPanel.Cutter;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Cutter;
                 case ReportPitchType.EephusPitch:
-                    return DataPanel.EephusPitch;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.EephusPitch;
                 case ReportPitchType.Fastball:
-                    return DataPanel.Fastball;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Fastball;
                 case ReportPitchType.Forkball:
-                    return DataPanel.Forkball;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Forkball;
                 case ReportPitchType.FourSeam:
-                    return DataPanel.FourSeam;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.FourSeam;
                 case ReportPitchType.KnuckleCurve:
-                    return DataPanel.KnuckleCurve;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.KnuckleCurve;
                 case ReportPitchType.Knuckleball:
-                    return DataPanel.Knuckleball;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Knuckleball;
                 case ReportPitchType.Screwball:
-                    return DataPanel.Screwball;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Screwball;
                 case ReportPitchType.Sinker:
-                    return DataPanel.Sinker;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Sinker;
                 case ReportPitchType.Slider:
-                    return DataPanel.Slider;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Slider;
                 case ReportPitchType.Splitter:
-                    return DataPanel.Splitter;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Splitter;
                 case ReportPitchType.TwoSeam:
-                    return DataPanel.TwoSeam;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.TwoSeam;
                 case ReportPitchType.AutomaticBall:
-                    return DataPanel.AutomaticBall;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.AutomaticBall;
                 case ReportPitchType.IntentionalBall:
-                    return DataPanel.IntentionalBall;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.IntentionalBall;
                 case ReportPitchType.Pitchout:
-                    return DataPanel.Pitchout;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Pitchout;
                 case ReportPitchType.Riseball:
-                    return DataPanel.Riseball;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Riseball;
                 case ReportPitchType.DropBall:
-                    return DataPanel.DropBall;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.DropBall;
                 case ReportPitchType.BackdoorCurve:
-                    return DataPanel.BackdoorCurve;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.BackdoorCurve;
                 case ReportPitchType.DropCurve:
-                    return DataPanel.DropCurve;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.DropCurve;
                 case ReportPitchType.OffSpeed:
-                    return DataPanel.OffSpeed;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.OffSpeed;
                 case ReportPitchType.Slurve:
-                    return DataPanel.Slurve;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Slurve;
                 case ReportPitchType.Sweeper:
-                    return DataPanel.Sweeper;
+                    return global::Pelberia.Baseball.Resources.Core.DataPanel.Sweeper;
                 default:
                     return string.Empty;
             }

@@ -6,7 +6,6 @@ using Avalonia.Media;
 using Splat;
 using System;
 using Pelberia.Baseball.Core;
-using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Model.DataPanel;
 using BasicStatsReportRows = Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;

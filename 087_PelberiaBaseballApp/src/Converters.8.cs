@@ -97,15 +97,15 @@ namespace Pelberia.Baseball.App
                 switch (value)
                 {
                     case OverallAndHand.Overall:
-                        return DataPanel.Overall;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.Overall;
                     case OverallAndHand.LHP:
-                        return DataPanel.LHP;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.LHP;
                     case OverallAndHand.RHP:
-                        return DataPanel.RHP;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.RHP;
                     case OverallAndHand.LHH:
-                        return DataPanel.LHH;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.LHH;
                     case OverallAndHand.RHH:
-                        return DataPanel.RHH;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.RHH;
                     default:
                         return string.Empty;
                 }
@@ -121,14 +121,14 @@ namespace Pelberia.Baseball.App
                 switch (value)
                 {
                     case OverallAndHandGroup.Overall:
-                        var overallText = DataPanel.Overall.ToLower();
+                        var overallText = global::Pelberia.Baseball.Resources.Core.DataPanel.Overall.ToLower();
                         // Lowercases the whole label, then uppercases its first character, e.g.
                         // "OVERALL" becomes "Overall".
                         return overallText.Substring(0, 1).ToUpper() + overallText.Remove(0, 1);
                     case OverallAndHandGroup.PHand:
-                        return $"{DataPanel.LHP} / {DataPanel.RHP}";
+                        return $"{global::Pelberia.Baseball.Resources.Core.DataPanel.LHP} / {global::Pelberia.Baseball.Resources.Core.DataPanel.RHP}";
                     case OverallAndHandGroup.BHand:
-                        return $"{DataPanel.LHH} / {DataPanel.RHH}";
+                        return $"{global::Pelberia.Baseball.Resources.Core.DataPanel.LHH} / {global::Pelberia.Baseball.Resources.Core.DataPanel.RHH}";
                     default:
                         return string.Empty;
                 }
@@ -140,19 +140,19 @@ namespace Pelberia.Baseball.App
                 switch (value)
                 {
                     case PitchResult.None:
-                        return DataPanel.None;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.None;
                     case PitchResult.Ball:
-                        return DataPanel.Ball;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.Ball;
                     case PitchResult.BIP:
-                        return DataPanel.BIP;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.BIP;
                     case PitchResult.Chase:
-                        return DataPanel.Chase;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.Chase;
                     case PitchResult.Miss:
-                        return DataPanel.Miss;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.Miss;
                     case PitchResult.Strike:
-                        return DataPanel.Strike;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.Strike;
                     case PitchResult.Swing:
-                        return DataPanel.Swing;
+                        return global::Pelberia.Baseball.Resources.Core.DataPanel.Swing;
                     default:
                         return string.Empty;
                 }
@@ -216,7 +216,7 @@ namespace Pelberia.Baseball.App
         /// 
         /// </summary>
         public static readonly FuncValueConverter<int, string> PitchSeqSymbolConverter =
-            new FuncValueConverter<int, string>(value => string.Format(VisualFilter.PitchSeqSymbol, value));
+            new FuncValueConverter<int, string>(value => string.Format(MultiGameVisualFilter.PitchSeqSymbol, value));
 
         public static readonly FuncValueConverter<string, string> ToVisualSingle =
             new FuncValueConverter<string, string>(value => $"{value}{MultiGameVisualFilter.Quantity}");
@@ -658,8 +658,8 @@ namespace Pelberia.Baseball.App
                 if (!atBatEvent.GetPitchDelivery().HasValue) return EmDash;
                 // GetPitchDelivery is evaluated up to three times. Deliveries other than windup
                 // and stretch show the dash.
-                if (atBatEvent.GetPitchDelivery() == PitchDelivery.Windup) return DataPanel.WindUp;
-                else if (atBatEvent.GetPitchDelivery() == PitchDelivery.Stretch) return DataPanel.Stretch;
+                if (atBatEvent.GetPitchDelivery() == PitchDelivery.Windup) return global::Pelberia.Baseball.Resources.Core.DataPanel.WindUp;
+                else if (atBatEvent.GetPitchDelivery() == PitchDelivery.Stretch) return global::Pelberia.Baseball.Resources.Core.DataPanel.Stretch;
                 else return EmDash;
             });
 

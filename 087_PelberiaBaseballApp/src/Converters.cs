@@ -23,6 +23,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using PitchType = Pelberia.Baseball.Model.Games.PitchType;
+using PitchResult = Pelberia.Baseball.Model.Games.PitchResult;
+using HitQuality = Pelberia.Baseball.Model.Games.HitQuality;
+using PitchExecution = Pelberia.Baseball.Model.Games.PitchExecution;
+using BuntAttemptsReport = Pelberia.Baseball.Model.DataPanel.BuntAttemptsReport;
 
 namespace Pelberia.Baseball.App;
 

@@ -288,10 +288,10 @@ public sealed class MainWindow : SynergyWindow
             Name = "PART_ContentPresenter"
         };
         scope.Register("PART_ContentPresenter", contentPresenter);
-        AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-        AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-        AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-        AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
 
         return new Grid
         {

@@ -15,6 +15,7 @@ using Pelberia.Controls;
 using System.Reactive.Disposables;
 using ReactiveUI;
 using Avalonia.Controls.Primitives;
+using DataGridCell = Pelberia.Controls.DataGridCell;
 
 
 namespace Pelberia.Baseball.App.Game

@@ -34,7 +34,7 @@ namespace Pelberia.Baseball.App.Game
     public sealed partial class SideBySideVideoView : NavigationViewBase<SideBySideVideoViewModel>
     {
         private global::Avalonia.Controls.Grid dgRoot;
-        private global::Avalonia.Controls.ToggleButton bottomDataGridVisibleToggleButton;
+        private global::Avalonia.Controls.Primitives.ToggleButton bottomDataGridVisibleToggleButton;
         private global::Avalonia.Controls.GridSplitter gridSplitter;
         private global::Avalonia.Controls.Grid bottomPlayListGrid;
         private Pelberia.Baseball.App.Game.SideBySidePlaylistHeader leftPlaylistHeader;
@@ -58,7 +58,7 @@ namespace Pelberia.Baseball.App.Game
         {
             AvaloniaXamlLoader.Load(this);
             dgRoot = this.FindControl<global::Avalonia.Controls.Grid>("dgRoot");
-            bottomDataGridVisibleToggleButton = this.FindControl<global::Avalonia.Controls.ToggleButton>("bottomDataGridVisibleToggleButton");
+            bottomDataGridVisibleToggleButton = this.FindControl<global::Avalonia.Controls.Primitives.ToggleButton>("bottomDataGridVisibleToggleButton");
             gridSplitter = this.FindControl<global::Avalonia.Controls.GridSplitter>("gridSplitter");
             bottomPlayListGrid = this.FindControl<global::Avalonia.Controls.Grid>("bottomPlayListGrid");
             leftPlaylistHeader = this.FindControl<Pelberia.Baseball.App.Game.SideBySidePlaylistHeader>("leftPlaylistHeader");

@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.App.Extensions;
 using Pelberia.Baseball.Core.ViewModels;

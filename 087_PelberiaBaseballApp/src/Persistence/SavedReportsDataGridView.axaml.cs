@@ -93,9 +93,9 @@ public sealed partial class SavedReportsDataGridView : UserControl
                    // shared.
                    if (permissions is not { Any: true })
                    {
-                       return Resources.Core.Master.OnlyMe;
+                       return global::Pelberia.Baseball.Resources.Core.Master.OnlyMe;
                    }
-                   return $"{permissions.Count()} {(isSingleUser ? Resources.Core.Master.User : Resources.Core.Master.Users)} {Resources.Core.Master.SharedByMe}";
+                   return $"{permissions.Count()} {(isSingleUser ? global::Pelberia.Baseball.Resources.Core.Master.User : global::Pelberia.Baseball.Resources.Core.Master.Users)} {global::Pelberia.Baseball.Resources.Core.Master.SharedByMe}";
                }
 
                // For a report owned by someone else, no permissions leaves the cell blank.
@@ -104,7 +104,7 @@ public sealed partial class SavedReportsDataGridView : UserControl
                    return string.Empty;
                }
 
-               return $"{permissions.Count()} {(isSingleUser ? Resources.Core.Master.User : Resources.Core.Master.Users)} {Resources.Core.Master.SharedWithMe}";
+               return $"{permissions.Count()} {(isSingleUser ? global::Pelberia.Baseball.Resources.Core.Master.User : global::Pelberia.Baseball.Resources.Core.Master.Users)} {global::Pelberia.Baseball.Resources.Core.Master.SharedWithMe}";
            });
 
 

@@ -37,6 +37,7 @@ using Serilog.Sinks.Http;
 using Serilog.Sinks.LogstashHttp;
 using IUserContext = Pelberia.Baseball.Data.Offline.IUserContext;
 using LoggerConfiguration = Serilog.LoggerConfiguration;
+using IIdentityServerConfiguration = Pelberia.Security.IdentityServer.IIdentityServerConfiguration;
 
 namespace Pelberia.Baseball.Bootstrapper;
 

@@ -141,7 +141,7 @@ internal static class BaseballTelemetry
                 var diskUsage = FileUtils.GetVideoCacheDiskUsageGbAsync(_videoCacheFolder)
                                          .GetAwaiter()
                                          .GetResult();
-                TelemetrySystemDiskContext.Update(diskUsage.availableGb, diskUsage.totalGb);
+                TelemetrySystemDiskContext.Update(diskUsage.videoCacheGb, diskUsage.freeDiskGb);
             }
             catch (Exception ex)
             {
@@ -169,14 +169,14 @@ internal static class BaseballTelemetry
             osType: MapOsType(),
             osName: osVersion.OSName ?? osVersion.Name,
             osVersion: osVersion.OSVer ?? osVersion.Version,
-            osArch: osVersion.Arch,
+            hostArch: osVersion.Arch,
             appVersion: AppVersion.Current.AsVersion.ToString(),
-            appReleaseType: AppVersion.Current.ReleaseType.ToLowerInvariant(),
-            machineName: Environment.MachineName,
-            getScreenResolution: TelemetryScreenInfo.GetPrimaryScreenResolution,
-            getScaling: TelemetryScreenInfo.GetRenderScale,
-            getInstallType: InstallTypeHelper.Get,
-            getOfflineStatus: () => TelemetryOfflineStatus.Map(authService.Offline));
+            appEnvironment: AppVersion.Current.ReleaseType.ToLowerInvariant(),
+            appMachineId: Environment.MachineName,
+            screenResolution: TelemetryScreenInfo.GetPrimaryScreenResolution,
+            screenRenderScale: TelemetryScreenInfo.GetRenderScale,
+            installType: InstallTypeHelper.Get,
+            offlineStatus: () => TelemetryOfflineStatus.Map(authService.Offline));
     }
 
     private static string MapOsType()

@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 namespace Pelberia.Baseball.App.DataPanel.Bunting;
 

@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using System;
 using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -18,7 +19,7 @@ public sealed partial class FieldingBuntView : ReportViewControl<FieldingReportV
 
     public FieldingBuntView()
     {
-        InitializeComponent(true);
+        InitializeComponent();
         
         var thickness = new Thickness(0, 0, 1, 0);
         // Skips the frozen player-name column, which has no Binding.

@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
@@ -20,7 +21,7 @@ public sealed partial class FieldingFlareView : ReportViewControl<FieldingReport
 
     public FieldingFlareView()
     {
-        InitializeComponent(true);
+        InitializeComponent();
 
         // DG column borders
         var cellBorderThickness = new Thickness(0, 0, 1, 0);

@@ -21,7 +21,7 @@ namespace Pelberia.Baseball.App.DataPanel.Hitting
 
         public HittingPopupView()
         {
-            InitializeComponent(true);
+            InitializeComponent();
 
             var leftBorder = new global::Avalonia.Thickness(0, 0, 1, 0);
 

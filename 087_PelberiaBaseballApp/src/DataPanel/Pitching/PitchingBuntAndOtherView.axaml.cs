@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -22,7 +23,7 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching
 
         public PitchingBuntAndOtherView()
         {
-            InitializeComponent(true);
+            InitializeComponent();
 
             var leftBorderThickness = new Avalonia.Thickness(0.0, 0.0, 1.0, 0.0);
 

@@ -20,7 +20,7 @@ public sealed partial class PitchingGroundBallView : ReportViewControl<PitchRepo
 
     public PitchingGroundBallView()
     {
-        InitializeComponent(true);
+        InitializeComponent();
 
         var thickness = new global::Avalonia.Thickness(0, 0, 1, 0);
 
