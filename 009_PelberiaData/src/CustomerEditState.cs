@@ -10,4 +10,9 @@ public class CustomerEditState : ModelState<CustomerEdit>
     public CustomerEditState(CustomerEdit data) : base(data)
     {
     }
+
+    /// <summary>
+    /// False marks an edit that the commands refuse to save.
+    /// </summary>
+    public bool CanBeSaved { get; set; } = true;
 }

@@ -25,6 +25,7 @@ using LanvaLix.Assets;
 using LanvaLix.Config;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using Pelberia.Editor.ViewModel.Extensions;
 
 namespace Pelberia.Data.Composition
 {
@@ -603,7 +604,7 @@ namespace Pelberia.Data.Composition
                 edit.Data.Created = edit.Data.Created == default(DateTime) ? DateTime.UtcNow : edit.Data.Created;
                 // The creator is always overwritten with the current user on every edit write,
                 // unlike the creation date.
-                edit.Data.Creator = new BasicMonikerRef() { Id = userContext.Current.UserId, Name = userContext.Current.FullName };
+                edit.Data.Creator = new LanvaLix.BasicMonikerRef() { Id = userContext.Current.UserId, Name = userContext.Current.FullName };
             });
             // The creation and creator step is listed before the id and date step.
             Edits = new EditsPreCommandsDecorator(Edits, playlistCreatedAndCreatorGenerator, playlistIdAndDateGenerator);
@@ -646,7 +647,7 @@ namespace Pelberia.Data.Composition
             });
             LocalCaptureEvents = new LocalCaptureEventsPreCommandsDecorator(LocalCaptureEvents, localCaptureEventIdGenerator);
 
-            var assetIdGenerator = new ArgumentVisitor<Asset>((asset) =>
+            var assetIdGenerator = new ArgumentVisitor<LanvaLix.Assets.Asset>((asset) =>
             {
                 asset.Id = asset.Id ?? idFactory.CreateId();
                 asset.Updated = DateTime.UtcNow;
@@ -667,7 +668,7 @@ namespace Pelberia.Data.Composition
                 chatMessage.Created = chatMessage.Created == default(DateTime) ? DateTime.UtcNow : chatMessage.Created;
                 // The owner is always replaced with the current user. The creation time is kept if
                 // it is already set.
-                chatMessage.Owner = userContext.Current.ToRefModel();
+                chatMessage.Owner = userContext.Current.ToRefModel().ToOwnerRef();
             });
             ChatMessages = new ChatMessagesPreCommandsDecorator(ChatMessages, chatMessageIdAndDateGenerator);
 
@@ -675,7 +676,7 @@ namespace Pelberia.Data.Composition
             {
                 genericItem.Id ??= idFactory.CreateId();
                 // Generic items get only an id and an owner, with no timestamps.
-                genericItem.Owner = userContext.Current.ToRefModel();
+                genericItem.Owner = userContext.Current.ToRefModel().ToOwnerRef();
             });
             GenericItems = new GenericItemsPreCommandsDecorator(GenericItems, genericItemOwnerGenerator);
 
@@ -694,6 +695,18 @@ namespace Pelberia.Data.Composition
         )
         {
             return this;
+        }
+
+        /// <summary>
+        /// States pushed in from outside are recorded with the versioner before subscribers see them.
+        /// </summary>
+        private static IObserver<T> CreateObserverWithVersioning<T>(IObserver<T> changes, IModelStateVersioner modelStateVersioner) where T : IModelState
+        {
+            return System.Reactive.Observer.Create<T>(state =>
+            {
+                modelStateVersioner.UpdateVersion(state);
+                changes.OnNext(state);
+            }, changes.OnError, changes.OnCompleted);
         }
 
         private DataAggregator DecorateWithChangeSubscriptions(IModelStateVersioner modelStateVersioner)
