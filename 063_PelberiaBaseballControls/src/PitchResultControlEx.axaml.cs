@@ -5,6 +5,7 @@ using Avalonia;
 using Avalonia.Collections;
 using Avalonia.Controls;
 using Avalonia.Controls.Shapes;
+using Path = Avalonia.Controls.Shapes.Path;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
@@ -313,8 +314,8 @@ public partial class PitchResultControlEx : UserControl
         if (pitch == null) return;
 
         CalculateStartEndPoints(pitch, out Point start, out Point end);
-        var p1 = HMGridUtils.ConvertPointFromRectToOther(start, sourceCorners, viewRect);
-        var p2 = HMGridUtils.ConvertPointFromRectToOther(end, sourceCorners, viewRect);
+        var p1 = HMGridUtils.ConvertPointFromRectToOther(start, sourceCorners, viewRect, false);
+        var p2 = HMGridUtils.ConvertPointFromRectToOther(end, sourceCorners, viewRect, false);
 
         // The line runs from the end point to the start point. Both are mapped from the spray
         // coordinate system into the 300x300 view.

@@ -84,7 +84,7 @@ public class VideoDataProvider : OfflineSupportDataProviderBase, IVideoDataProvi
     {
         // Get online variants
         var remoteAssetsTask =
-            _assets.GetVideoAssets(game.Iid, cancellation);
+            _assets.GetVideoAssets(game.Id.Iid, cancellation);
 
         var importsTask =
             _videoImports.GetByAggRoot(game.Id, AggregateRootType.Game, cancellation);

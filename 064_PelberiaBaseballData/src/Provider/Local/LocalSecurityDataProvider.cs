@@ -54,6 +54,12 @@ namespace Pelberia.Baseball.Data.Provider.Local
         /// <summary>
         /// Overwrites the single stored user under the fixed key.
         /// </summary>
-        public Task SaveMeUser(User user) => Task.Run(() => _userStore.Refresh<string>(UserKey, user));
+        public Task SaveMeUser(User user)
+        {
+            // A copy is stored with the fixed key as its id, so the caller's user keeps its own id.
+            var stored = Newtonsoft.Json.JsonConvert.DeserializeObject<User>(Newtonsoft.Json.JsonConvert.SerializeObject(user));
+            stored.Id = UserKey;
+            return Task.Run(() => _userStore.Refresh(stored));
+        }
     }
 }
