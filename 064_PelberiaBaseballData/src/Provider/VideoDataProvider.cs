@@ -10,6 +10,9 @@ using static System.CommonContract;
 
 namespace Pelberia.Baseball.Data.Provider;
 
+using Asset = LanvaLix.Assets.Asset;
+using VideoAngle = Pelberia.Baseball.Model.Games.VideoAngle;
+
 /// <summary>
 /// Merges online video assets with local video imports, so imported footage stays playable before
 /// and during upload.
@@ -84,7 +87,7 @@ public class VideoDataProvider : OfflineSupportDataProviderBase, IVideoDataProvi
     {
         // Get online variants
         var remoteAssetsTask =
-            _assets.GetVideoAssets(game.Id.Iid, cancellation);
+            _assets.GetByAggRoot(new[] { (game.Id.Id, AggregateRootType.Game) }, cancellation);
 
         var importsTask =
             _videoImports.GetByAggRoot(game.Id, AggregateRootType.Game, cancellation);
@@ -142,9 +145,9 @@ public class VideoDataProvider : OfflineSupportDataProviderBase, IVideoDataProvi
         foreach (var clip in videoAssets.SelectMany(a => a.AngleVideos))
         {
             // Clips without a local import keep the play path from the remote asset.
-            if (localPlayPaths.TryGetValue(clip.AssetId, out var playPath))
+            if (localPlayPaths.TryGetValue(clip.StartAssetId, out var playPath))
             {
-                clip.PlayFilePath = playPath;
+                clip.LocalRawVideoFilePath = playPath;
             }
         }
 

@@ -123,15 +123,15 @@ internal sealed class WebTeamsDataProvider(ISynergyClient webClient, IdFactory i
 
     public async Task<IEnumerable<Team>> GetByDivision(string divisionId, CancellationToken cancellation = default)
     {
-        // Follows the Next link from each page until the service returns none, so all divisions'
-        // pages end up in one list in service order.
+        // Requests the next page after the teams read so far until TotalRecords is reached (or a
+        // page comes back empty), so all pages end up in one list in service order.
         var result = new List<Team>();
         var lastResult = await _webClient.Sport.Teams.GetByDivision(divisionId, cancellationToken: cancellation);
         result.AddRange(lastResult.Result);
 
-        while (lastResult.Next != null)
+        while (lastResult.Result?.Count > 0 && result.Count < lastResult.TotalRecords)
         {
-            lastResult = await _webClient.Sport.Teams.GetByDivision(lastResult.Next, cancellation: cancellation);
+            lastResult = await _webClient.Sport.Teams.GetByDivision(divisionId, result.Count, cancellationToken: cancellation);
             result.AddRange(lastResult.Result);
         }
 

@@ -29,15 +29,18 @@ internal sealed class WebTrainingWorkoutLabelsDataProvider : WebDataProviderBase
     public override async Task<IEnumerable<TrainingWorkoutLabel>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
     {
         PagedResponse<TrainingWorkoutLabel> page = null;
+        // Offset of the next page: the number of records read so far.
+        var read = 0;
 
         do
         {
-            // The first request has no offset; each later request starts at Skip + Take of the
-            // previous page, until that offset reaches TotalCount.
+            // The first request has no offset; each later request starts after the records read so far,
+            // until that count reaches TotalRecords (or a page comes back empty).
             page = page == null
                 ? await _webClient.Baseball.TrainingWorkoutLabels.Get(ids)
-                : await _webClient.Baseball.TrainingWorkoutLabels.Get(ids, page.Skip + page.Take);
-        } while (page.Skip + page.Take < page.TotalCount);
+                : await _webClient.Baseball.TrainingWorkoutLabels.Get(ids, read);
+            read += page.Result?.Count ?? 0;
+        } while (page.Result?.Count > 0 && read < page.TotalRecords);
 
         return null;
     }

@@ -12,19 +12,22 @@ internal sealed class WebVenueDataProvider : WebDataProviderBase<Venue>, IVenueD
     }
 
     /// <summary>
-    /// Pages are requested one after another: the next offset is the previous Skip + Take, and the
-    /// loop stops once it reaches TotalCount.
+    /// Pages are requested one after another: the next offset is the number of records read so far, and the
+    /// loop stops once it reaches TotalRecords (or a page comes back empty).
     /// </summary>
     public override async Task<IEnumerable<Venue>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
     {
         PagedResponse<Venue> current = null;
+        // Offset of the next page: the number of records read so far.
+        var read = 0;
 
         do
         {
             current = current == null
                 ? await _webClient.Sport.Venues.Get(ids)
-                : await _webClient.Sport.Venues.Get(ids, current.Skip + current.Take);
-        } while (current.Skip + current.Take < current.TotalCount);
+                : await _webClient.Sport.Venues.Get(ids, read);
+            read += current.Result?.Count ?? 0;
+        } while (current.Result?.Count > 0 && read < current.TotalRecords);
 
         return null;
     }
