@@ -42,8 +42,8 @@ internal sealed class WebConfigurationDataProvider : WebDataProviderBase<AppStor
     /// </summary>
     public async Task<AppStorage> GetGlobal(ApplicationId clientId, string directory, CancellationToken cancellation = default)
     {
-        var defaultResponse = await _webClient.Config.ApplicationStorage.Get(clientId, "Global", "App", cancellationToken: cancellation);
-        return defaultResponse.Result;
+        var defaultResponse = await _webClient.Config.ApplicationStorage.GetUserData(clientId, "Global", "App", cancellationToken: cancellation);
+        return defaultResponse.Result?.FirstOrDefault();
     }
 
     /// <summary>

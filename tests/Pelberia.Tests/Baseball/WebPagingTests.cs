@@ -1,0 +1,38 @@
+using System.Reflection;
+using Pelberia.Api.Commands.Sport;
+using Pelberia.Client;
+using Pelberia.Data.OfflineSupport;
+using LanvaLix;
+using LanvaLix.Sport;
+
+namespace Pelberia.Tests.Baseball;
+
+public class WebPagingTests
+{
+    // Division teams served two a page out of five, by the offset asked for.
+    public class TeamsPages : DispatchProxy
+    {
+        public static readonly Team[] All = Enumerable.Range(1, 5).Select(i => new Team { Id = $"t{i}" }).ToArray();
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            var skip = (int?)args![1] ?? 0;
+            return Task.FromResult(new PagedResponse<Team>(All.Skip(skip).Take(2).ToList(), All.Length));
+        }
+    }
+
+    // The division's teams come page after page, each asked from the number already read, until
+    // the reported total is reached.
+    [Fact]
+    public async Task DivisionTeamsAreReadPageAfterPageUpToTheTotal()
+    {
+        var teams = DispatchProxy.Create<ITeamsCommands, TeamsPages>();
+        var client = FakeOf.Create<ISynergyClient>(("Sport.Teams", teams));
+        var type = typeof(IdFactory).Assembly.GetType("Pelberia.Baseball.Data.Provider.Web.WebTeamsDataProvider")!;
+        var provider = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, [client, null], null)!;
+
+        var read = await (Task<IEnumerable<Team>>)type.GetMethod("GetByDivision")!.Invoke(provider, ["d1", CancellationToken.None])!;
+
+        Assert.Equal(TeamsPages.All.Select(t => t.Id), read.Select(t => t.Id));
+    }
+}
