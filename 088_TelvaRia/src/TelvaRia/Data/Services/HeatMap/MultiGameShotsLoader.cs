@@ -9,7 +9,6 @@ using System.Net;
 using System.Reactive.Linq;
 using TelvaRia.Model.HeatMap;
 using ReactiveUI;
-using Helpers = Pelberia.HeatMap.Model.Helpers;
 using TelvaRia.Model.Extensions;
 
 namespace TelvaRia.Data.Services.HeatMap
