@@ -341,9 +341,9 @@ namespace TelvaRia.Controls.HeatMap
             obj.SetValue(ScaleToParentProperty, value);
         }
 
-        protected override void OnPointerEnter(PointerEventArgs e)
+        protected override void OnPointerEntered(PointerEventArgs e)
         {
-            base.OnPointerEnter(e);
+            base.OnPointerEntered(e);
         }
 
         protected override void OnPointerMoved(PointerEventArgs e)
@@ -370,9 +370,9 @@ namespace TelvaRia.Controls.HeatMap
             }
         }
 
-        protected override void OnPointerLeave(PointerEventArgs e)
+        protected override void OnPointerExited(PointerEventArgs e)
         {
-            base.OnPointerLeave(e);
+            base.OnPointerExited(e);
             HandlePointerEventForEach(e, (IHeatMapLayerUI l) => l.HandlePointerLeave(this, e));
         }
 

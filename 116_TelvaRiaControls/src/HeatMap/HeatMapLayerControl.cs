@@ -34,7 +34,7 @@ namespace TelvaRia.Controls.HeatMap
     /// <summary>
     /// Heat map layer control for displaying items using logical positioning on a surface.
     /// </summary>
-    public class HeatMapLayerControl : ItemsControlEx, IHeatMapLayer, Contracts.IHeatMapLayerUI
+    public class HeatMapLayerControl : ItemsControl, IHeatMapLayer, Contracts.IHeatMapLayerUI
     {
         private static AttachedProperty<bool> BindingsInitializedProperty =
             AvaloniaProperty.RegisterAttached<HeatMapLayerControl, HeatMapLayerItem, bool>("BindingsInitializedProperty");
@@ -81,7 +81,7 @@ namespace TelvaRia.Controls.HeatMap
 
         private void OnItemTemplateChanged()
         {
-            foreach (HeatMapLayerItem r in this.ItemContainerGenerator.Containers.Select(cc => cc.ContainerControl).OfType<HeatMapLayerItem>())
+            foreach (HeatMapLayerItem r in this.GetRealizedContainers().OfType<HeatMapLayerItem>())
             {
                 r.ContentTemplate = ItemTemplate;
             }
@@ -89,7 +89,7 @@ namespace TelvaRia.Controls.HeatMap
 
         public HeatMapLayerControl()
         {
-            MaxCacheItemsCount = 1024;
+            ItemsView.CollectionChanged += ItemsCollectionChanged;
             this.MaximumObjectsPerCell = 0;
             HorizontalAlignment = HorizontalAlignment.Stretch;
             VerticalAlignment = VerticalAlignment.Stretch;
@@ -117,7 +117,7 @@ namespace TelvaRia.Controls.HeatMap
 
             // Children added before the panel exists are buffered in _childrenTemp and moved over
             // here once the presenter has created its panel.
-            if ((_itemsPanel = Presenter?.Panel as Panel) == null)
+            if ((_itemsPanel = ItemsPanelRoot) == null)
             {
                 return;
             }
@@ -158,9 +158,8 @@ namespace TelvaRia.Controls.HeatMap
                 _itemsPanel.Children;
 
 
-        protected override void OnContainersDematerialized(ItemContainerEventArgs e)
+        protected override void ClearContainerForItemOverride(Control c)
         {
-            foreach (var c in e.Containers.Select(v => v.ContainerControl))
             {
                 // Dematerialized containers release their cell so they are no longer counted as
                 // occupants in CellFindFilterPredicate.
@@ -169,7 +168,8 @@ namespace TelvaRia.Controls.HeatMap
                     (c as IHeatMapLayerItem).Cell = null;
                 }
             }
-            base.OnContainersDematerialized(e);
+            base.ClearContainerForItemOverride(c);
+            ClearContainerForItemOverrideInternal(c, c.DataContext);
         }
 
 
@@ -221,12 +221,11 @@ namespace TelvaRia.Controls.HeatMap
 
 
 
-        protected override void ItemsCollectionChanged(object sender,
+        protected virtual void ItemsCollectionChanged(object sender,
             NotifyCollectionChangedEventArgs e)
         {
 
 
-            base.ItemsCollectionChanged(sender, e);
             // Item changes can move items between cells, so the last click info is rebuilt from
             // its original pointer event to reflect current cell contents.
             if (MouseClickInfo != null)
@@ -309,7 +308,7 @@ namespace TelvaRia.Controls.HeatMap
                 Layer_MouseMove(s, e);
                 // Capture is requested only while a non-empty drag rectangle exists and the left
                 // button is down, so a drag leaving the layer keeps updating the selection.
-                if (_selectionRect.Width > 0 && _selectionRect.Height > 0 && e.InputModifiers.HasFlag(InputModifiers.LeftMouseButton))
+                if (_selectionRect.Width > 0 && _selectionRect.Height > 0 && e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
                 {
                     capture = true;
                 }
@@ -319,7 +318,7 @@ namespace TelvaRia.Controls.HeatMap
 
         void Contracts.IHeatMapLayerUI.HandlePointerPressed(object sender, PointerPressedEventArgs e)
         {
-            if (!e.Handled && HandleMouseEvents && e.MouseButton == MouseButton.Left)
+            if (!e.Handled && HandleMouseEvents && e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
             {
                 Layer_MouseLeftButtonDown(sender, e);
             }
@@ -533,11 +532,10 @@ namespace TelvaRia.Controls.HeatMap
             {
                 DrawPossitionGridUI();
             }
-            if (this.Items != null)
+            if (this.ItemsSource != null)
             {
                 foreach (var item in
-                    this.ItemContainerGenerator.Containers
-                    .Select(c => c.ContainerControl)
+                    this.GetRealizedContainers()
                     .OfType<IHeatMapLayerItem>())
                 {
                     PossitionLayerObject(item, item.DataItem);
@@ -1240,11 +1238,35 @@ namespace TelvaRia.Controls.HeatMap
 
 
         /// <inheritdoc/>
-        protected override IItemContainerGenerator CreateItemContainerGenerator()
+        protected override bool NeedsContainerOverride(object item, int index, out object recycleKey)
         {
-            return new HeatMapItemContainerGenerator<HeatMapLayerItem>(
-                this,
-                ContentControl.ContentProperty);
+            // An item that is already a control serves as its own container.
+            return NeedsContainer<Control>(item, out recycleKey);
+        }
+
+        protected override Control CreateContainerForItemOverride(object item, int index, object recycleKey)
+        {
+            return new HeatMapLayerItem();
+        }
+
+        protected override void PrepareContainerForItemOverride(Control container, object item, int index)
+        {
+            base.PrepareContainerForItemOverride(container, item, index);
+            container.DataContext = item;
+            PrepareContainerInternal(container, item);
+        }
+
+        protected virtual void ItemsChanged(AvaloniaPropertyChangedEventArgs e)
+        {
+        }
+
+        protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+        {
+            base.OnPropertyChanged(change);
+            if (change.Property == ItemsSourceProperty)
+            {
+                ItemsChanged(change);
+            }
         }
 
 
@@ -1306,11 +1328,11 @@ namespace TelvaRia.Controls.HeatMap
         {
             // Items set to data objects rather than controls are reassigned, so containers are
             // regenerated with the new UI settings.
-            if (Items?.Cast<object>().Any() == true && Items.OfType<Control>().FirstOrDefault() == null)
+            if (ItemsSource?.Cast<object>().Any() == true && ItemsSource.OfType<Control>().FirstOrDefault() == null)
             {
-                var its = Items;
-                Items = null;
-                Items = its;
+                var its = ItemsSource;
+                ItemsSource = null;
+                ItemsSource = its;
             }
         }
 
@@ -1323,12 +1345,12 @@ namespace TelvaRia.Controls.HeatMap
         {
             get
             {
-                return Items;
+                return ItemsSource;
             }
 
             set
             {
-                Items = value;
+                ItemsSource = value;
             }
         }
     }

@@ -116,8 +116,8 @@ namespace TelvaRia.Controls.HeatMap
             {
                 _zeroContainerMain = (Resources["zeroContainerTemplate"] as DataTemplate).Build(null) as Control;
                 _zeroContainer = _zeroContainerMain.GetLogicalDescendants().OfType<ItemsControl>().First(v => v.Name == "zeroContainer");
-                _zeroContainer.Items = _zeroContainerItems;
-                _zeroContainer.ItemContainerGenerator.Materialized += IciGenerator_Materialized;
+                _zeroContainer.ItemsSource = _zeroContainerItems;
+                _zeroContainer.ContainerPrepared += IciGenerator_Materialized;
             }
 
             _tooltipContent = (Resources["TooltipTemplate"] as DataTemplate).Build(null) as Control;
@@ -182,9 +182,9 @@ namespace TelvaRia.Controls.HeatMap
             UpdateToolTip(GetItemFromEventSource(e.Source)?.Content);
         }
 
-        protected override void OnPointerLeave(PointerEventArgs e)
+        protected override void OnPointerExited(PointerEventArgs e)
         {
-            base.OnPointerLeave(e);
+            base.OnPointerExited(e);
             UpdateToolTip(null);
         }
 
@@ -239,9 +239,9 @@ namespace TelvaRia.Controls.HeatMap
         }
 
 
-        protected override Avalonia.Controls.Generators.IItemContainerGenerator CreateItemContainerGenerator()
+        protected override Control CreateContainerForItemOverride(object item, int index, object recycleKey)
         {
-            return new HeatMapItemContainerGenerator<HeatMapShotLayerItem>(this, ContentControl.ContentProperty);
+            return new HeatMapShotLayerItem();
         }
 
         protected override void PrepareHeatMapLayerItemContainer(HeatMapLayerItem hmli)
@@ -339,16 +339,16 @@ namespace TelvaRia.Controls.HeatMap
                 // Items are reassigned only when the shot sequence really changed. This avoids
                 // rebuilding containers and dropping selection when the filters fire but the
                 // result is the same.
-                if (!(Items is IEnumerable<HeatMapShot> itemsAsHSE && itemsAsHSE.SequenceEqual(zzsi)))
+                if (!(ItemsSource is IEnumerable<HeatMapShot> itemsAsHSE && itemsAsHSE.SequenceEqual(zzsi)))
                 {
                     synchChanges = true;
-                    this.Items = zzsi;
+                    this.ItemsSource = zzsi;
                 }
 
-                if (!(_zeroContainer.Items is IEnumerable<HeatMapShot> itemsAsHSEZ && itemsAsHSEZ.SequenceEqual(zsi)))
+                if (!(_zeroContainer.ItemsSource is IEnumerable<HeatMapShot> itemsAsHSEZ && itemsAsHSEZ.SequenceEqual(zsi)))
                 {
                     synchChanges = true;
-                    _zeroContainer.Items = zsi;
+                    _zeroContainer.ItemsSource = zsi;
                 }
 
                 // HeatMapShots is raised only when either list changed. Union also removes a shot
@@ -359,20 +359,20 @@ namespace TelvaRia.Controls.HeatMap
             else
             {
                 this._zeroZones = Array.Empty<HeatMapZone>();
-                Items = Array.Empty<HeatMapShot>();
-                _zeroContainer.Items = Items;
+                ItemsSource = Array.Empty<HeatMapShot>();
+                _zeroContainer.ItemsSource = ItemsSource;
                 HeatMapShots = Array.Empty<HeatMapShot>();
             }
         }
 
-        private void IciGenerator_Materialized(object? sender, ItemContainerEventArgs e)
+        private void IciGenerator_Materialized(object? sender, ContainerPreparedEventArgs e)
         {
-            foreach (var i in e.Containers)
+            var i = e.Container;
             {
                 // Items in the wrapped list are not made by this layer's generator. This wires up
                 // selection and the underline and time bindings the same way as for grid items.
-                i.ContainerControl.Bind(ListBoxItem.IsSelectedProperty, this.ItemIsSelectedBinding);
-                PrepareHeatMapLayerItemContainer(i.ContainerControl as HeatMapShotLayerItem);
+                i.Bind(ListBoxItem.IsSelectedProperty, this.ItemIsSelectedBinding);
+                PrepareHeatMapLayerItemContainer(i as HeatMapShotLayerItem);
             }
         }
     }

@@ -8,18 +8,23 @@ using Pelberia.Controls.Generators;
 
 namespace TelvaRia.Controls.HeatMap;
 
-public class ShotsListBox : ListBoxEx, IStyleable
+public class ShotsListBox : ListBox
 {
     /// <summary>
-    /// Reusing the ListBoxEx style key makes this control pick up the general list styles instead
+    /// Reusing the ListBox style key makes this control pick up the general list styles instead
     /// of needing its own.
     /// </summary>
-    Type IStyleable.StyleKey => typeof(ListBoxEx);
+    protected override Type StyleKeyOverride => typeof(ListBox);
 
-    protected override IItemContainerGenerator CreateItemContainerGenerator()
+    protected override Control CreateContainerForItemOverride(object item, int index, object recycleKey)
     {
         // Containers are HeatMapShotLayerItem instances that are recycled on list changes, bound
         // through Content and ContentTemplate.
-        return new RecyclingItemContainerGenerator<HeatMapShotLayerItem>(this, ContentControl.ContentProperty, ContentControl.ContentTemplateProperty);
+        return new HeatMapShotLayerItem();
+    }
+
+    protected override bool NeedsContainerOverride(object item, int index, out object recycleKey)
+    {
+        return NeedsContainer<HeatMapShotLayerItem>(item, out recycleKey);
     }
 }

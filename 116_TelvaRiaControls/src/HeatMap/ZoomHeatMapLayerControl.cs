@@ -45,7 +45,7 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
 
         // Only containers that already exist at this point are bound; each gets the hexagon offset
         // margin for the host's shape and the visibility mirror.
-        foreach (ZoomHeatMapLayerItem container in ItemContainerGenerator.Containers.Select(c => c.ContainerControl).OfType<ZoomHeatMapLayerItem>())
+        foreach (ZoomHeatMapLayerItem container in GetRealizedContainers().OfType<ZoomHeatMapLayerItem>())
         {
             var bindingSubscription = container.Bind(MarginProperty, binding);
             _bindingSubscriptions.Add(bindingSubscription);
@@ -78,11 +78,11 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
         {
             return value >= min && value <= max;
         }
-        foreach (var item in ItemContainerGenerator.Containers)
+        foreach (var item in GetRealizedContainers())
         {
-            ZoomHeatMapLayerItem container = item.ContainerControl as ZoomHeatMapLayerItem;
+            ZoomHeatMapLayerItem container = item as ZoomHeatMapLayerItem;
 
-            HeatMapZone hexagon = item.Item as HeatMapZone;
+            HeatMapZone hexagon = item.DataContext as HeatMapZone;
             HeatMapPossitionGridCell cell = container.Cell;
 
             bool isInZoomedRect = false;
@@ -136,9 +136,9 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
                });
     }
 
-    protected override IItemContainerGenerator CreateItemContainerGenerator()
+    protected override Control CreateContainerForItemOverride(object item, int index, object recycleKey)
     {
-        return new HeatMapItemContainerGenerator<ZoomHeatMapLayerItem>(this, ContentControl.ContentProperty);
+        return new ZoomHeatMapLayerItem();
     }
 
     private ZoomPanState ZoomPanState
