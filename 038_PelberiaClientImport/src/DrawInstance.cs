@@ -62,7 +62,7 @@ class SCShapedObject : SCOverlayShape
 {
 	public OverlayShapeFill Fill { get; set; }
 	public double CornerRadius { get; set; }
-	public SCShapedObjectType ShapeType { get; set; }
+	public TelteVel.SCShapedObjectType ShapeType { get; set; }
 
 	public OverlayShapeStroke Stroke { get; set; }
 }
@@ -86,7 +86,7 @@ class SCTextBox : SCOverlayShape
 	public string Text { get; set; }
 	public double TextSize { get; set; }
 	public SKColor TextColor { get; set; }
-	public SCTextAlignment TextAlignment { get; set; }
+	public TelteVel.SCTextAlignment TextAlignment { get; set; }
 	public String FontFamily { get; set; }
 }
 
@@ -102,9 +102,9 @@ public class OverlayShapeStroke
 
 public class OverlayShapeFill
 {
-	public SCFillType FillType { get; set; }
+	public TelteVel.SCFillType FillType { get; set; }
 	public SCImageData Image { get; set; }
-	public SCImageFillType ImageFillType { get; set; }
+	public TelteVel.SCImageFillType ImageFillType { get; set; }
 	public SKColor Color { get; set; }
 	public SKColor? GradientEndColor { get; set; }
 	public double GradientAngle { get; set; }
@@ -169,7 +169,7 @@ public static class OverlayConverter
 		}
 		var model = new TextOverlayModelV2();
 
-		model.CanvasMaxPoint = drawing.Size;
+		model.CanvasMaxPoint = (Size)drawing.Size;
 
 		// Shapes is null for a drawing built from absent data, so this Select would throw for it.
 		var transformedShapes = drawing.Shapes.Select(scShape => TransformShape(scShape));
@@ -195,7 +195,7 @@ public static class OverlayConverter
 				var singleLine = new LineShapeConfiguration();
 				singleLine.BeginArrowShape = ConvertArrowShape(lineShape.LineBeginningType);
 				singleLine.EndArrowShape = ConvertArrowShape(lineShape.LineEndingType);
-				singleLine.LineElementType = LineElementTypes.Solid;
+				singleLine.LineElementType = LineElementTypes.NormalLine;
 				// Convert.ToUInt16 rounds the width and throws on negative or oversized values.
 				singleLine.BorderThickness = Convert.ToUInt16(lineShape.Stroke.Width);
 				singleLine.BorderColor = lineShape.Stroke.Color;
@@ -213,9 +213,9 @@ public static class OverlayConverter
 
 				// A shape type of 0 is treated like a rectangle. Image fills are checked first so
 				// they become image shapes and never dashed rectangles.
-				if (shapedObject.ShapeType == 0 || shapedObject.ShapeType == SCShapedObjectType.RoundedRectangle)
+				if (shapedObject.ShapeType == 0 || shapedObject.ShapeType == TelteVel.SCShapedObjectType.RoundedRectangle)
 				{
-					if (shapedObject.Fill.FillType == SCFillType.Image)
+					if (shapedObject.Fill.FillType == TelteVel.SCFillType.Image)
 					{
 						data.Type = ShapeType.Image;
 						var shape = new ImageShapeConfigurationViewModel();
@@ -234,9 +234,9 @@ public static class OverlayConverter
 					}
 				}
 
-				if (shapedObject.ShapeType == 0 || shapedObject.ShapeType == SCShapedObjectType.RoundedRectangle)
+				if (shapedObject.ShapeType == 0 || shapedObject.ShapeType == TelteVel.SCShapedObjectType.RoundedRectangle)
 				{
-					if (shapedObject.Fill.FillType != SCFillType.Image)
+					if (shapedObject.Fill.FillType != TelteVel.SCFillType.Image)
 					{
 						data.Type = ShapeType.DashedRectangle;
 						var rectangle = new DashedRectangleShapeConfiguration();
@@ -251,7 +251,7 @@ public static class OverlayConverter
 
 				// Plain Rectangle (1) matches none of these branches and leaves ShapeConfiguration
 				// unset.
-				if (shapedObject.ShapeType == SCShapedObjectType.Ellipse)
+				if (shapedObject.ShapeType == TelteVel.SCShapedObjectType.Ellipse)
 				{
 					data.Type = ShapeType.DashedCircle;
 					var circle = new DashedCircleShapeConfiguration();
@@ -307,14 +307,14 @@ public static class OverlayConverter
 		switch (strokeType)
 		{
 			case StrokeType.Solid:
-				return LineElementTypes.Solid;
+				return LineElementTypes.NormalLine;
+			// The passing line is the dashed line kind.
 			case StrokeType.Dashed:
 			case StrokeType.DashAndDots:
-				return LineElementTypes.DashedSegments;
 			case StrokeType.Dotted:
-				return LineElementTypes.DottedSegments;
+				return LineElementTypes.PassingLine;
 			default:
-				return LineElementTypes.Solid;
+				return LineElementTypes.NormalLine;
 		}
 	}
 
@@ -325,12 +325,12 @@ public static class OverlayConverter
 	{
 		switch (circleShape.Fill.FillType)
 		{
-			case SCFillType.None:
+			case TelteVel.SCFillType.None:
 				return SKColors.Transparent;
-			case SCFillType.Color:
-			case SCFillType.Gradient:
+			case TelteVel.SCFillType.Color:
+			case TelteVel.SCFillType.Gradient:
 				return circleShape.Fill.Color;
-			case SCFillType.Image:
+			case TelteVel.SCFillType.Image:
 				return SKColors.Red;
 			default:
 				throw new NotImplementedException($"Fill type ${circleShape.Fill.FillType} is not recognized");
@@ -362,17 +362,17 @@ public static class OverlayConverter
 		return TextFontsAvailable.FirstOrDefault(font => fontFamily.StartsWith(font.Replace(" ", ""))) ?? TextFontsAvailable.First();
 	}
 
-	private static SKTextAlign ConvertTextAlignment(SCTextAlignment original)
+	private static SKTextAlign ConvertTextAlignment(TelteVel.SCTextAlignment original)
 	{
 		switch (original)
 		{
-			case SCTextAlignment.Left:
+			case TelteVel.SCTextAlignment.Left:
 				return SKTextAlign.Left;
-			case SCTextAlignment.Right:
+			case TelteVel.SCTextAlignment.Right:
 				return SKTextAlign.Right;
-			case SCTextAlignment.Center:
+			case TelteVel.SCTextAlignment.Center:
 				return SKTextAlign.Center;
-			case SCTextAlignment.Justified:
+			case TelteVel.SCTextAlignment.Justified:
 				// Justified text has no Skia counterpart and falls back to left.
 				return SKTextAlign.Left;
 			default:
@@ -387,11 +387,11 @@ public static class OverlayConverter
 			case StrokeType.Solid:
 				return StrokeTypes.Solid;
 			case StrokeType.Dashed:
-				return StrokeTypes.Dash;
+				return StrokeTypes.Lines;
 			case StrokeType.DashAndDots:
-				return StrokeTypes.ImpersonalDashDotPattern;
+				return StrokeTypes.LineDot;
 			case StrokeType.Dotted:
-				return StrokeTypes.Dot;
+				return StrokeTypes.Dotted;
 			default:
 				return StrokeTypes.Solid;
 		}
@@ -401,13 +401,12 @@ public static class OverlayConverter
 	{
 		switch (lineType)
 		{
-			case LineEnding.Arrow:
+			case LineEnding.SimpleArrow:
 			case LineEnding.FilledArrow:
-				return LineArrowTypes.Simple;
-			case LineEnding.Tail:
-			case LineEnding.FilledTail:
-			case LineEnding.NutZone:
-				return LineArrowTypes.Bidirectional;
+				return LineArrowTypes.Arrow;
+			// A termination bar ends the line with a cross line.
+			case LineEnding.Termination:
+				return LineArrowTypes.Line;
 			default:
 				return LineArrowTypes.None;
 		}

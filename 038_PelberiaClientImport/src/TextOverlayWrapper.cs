@@ -24,7 +24,7 @@ public class TextOverlayWrapper(TextOverlayModelV2 overlay) : ITextOverlayElemen
         }
     }
 
-    public SKSize CanvasMaxPoint => overlay.CanvasMaxPoint;
+    public SKSize CanvasMaxPoint => (SKSize)overlay.CanvasMaxPoint;
     public bool ScaleWithVideoPlayer => overlay.ScaleWithVideoPlayer;
 
     /// <summary>

@@ -25,7 +25,7 @@ internal static class DrawingImporter
         // The bytes are a keyed archive: the root holds the object table, and "$top" holds
         // references into it.
         var drawingRoot = BinaryPropertyListParser.Parse(drawingData.Bytes) as NSDictionary;
-        var objects = drawingRoot!.ObjectForKey(TelteVelConstants.Drawing.Objects) as NSArray;
+        var objects = drawingRoot!.ObjectForKey(Import.TelteVelConstants.Drawing.Objects) as NSArray;
         var top = drawingRoot.ObjectForKey("$top") as NSDictionary;
         var canvasRoot = top!.GetChildDictionary("root", objects!, "VTDrawing");
 

@@ -1,3 +1,4 @@
+using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
@@ -12,6 +13,17 @@ using Pelberia.Themes.Avalonia.ValueConverters;
 namespace Pelberia.Client.Controls.Tagging.Components {
 
     public partial class Header : UserControl {
+
+        // The factories Header.2.axaml.cs registers and uses, over the resources below.
+        private static object? BuildMatchingEnumToBoolConverter(IServiceProvider? _) => HeaderResources.CreateMatchingEnumToBoolConverter();
+        private static object? BuildSkiaColorToBrushConverter(IServiceProvider? _) => HeaderResources.CreateSkiaColorToBrushConverter();
+        private static object? BuildUInt16ToBorderThicknessPreviewConverter(IServiceProvider? _) => HeaderResources.CreateBorderThicknessPreviewConverter();
+        private static object? BuildBoolToFontStyleConverter(IServiceProvider? _) => HeaderResources.CreateFontStyleConverter();
+        private static object? BuildBoolToFontWeightConverter(IServiceProvider? _) => HeaderResources.CreateFontWeightConverter();
+        private static object? BuildStringToFontFamilyConverter(IServiceProvider? _) => HeaderResources.CreateFontFamilyConverter();
+        private static object? BuildTransparencyPercentageToOpacityConverter(IServiceProvider? _) => HeaderResources.CreateOpacityConverter();
+        private static Control BuildButtonTypeSelectorTemplate(RadioButton button, INameScope scope) => HeaderResources.CreateSelectionTemplate().Build(button)!.Result;
+        private static Control BuildOpacityItemTemplate(object item, INameScope scope) => HeaderResources.CreateTextTemplate().Build(item)!;
 
         /// <summary>
         /// Each factory returns a new instance on every call, so no converter or template object is
@@ -79,9 +91,8 @@ namespace Pelberia.Client.Controls.Tagging.Components {
                 // Typed as object, so this template accepts any item.
                 return new FuncDataTemplate<object>((item, scope) => {
                     TextBlock text = new TextBlock();
-                    // Uses an INotifyPropertyChanged accessor, so the text updates when the item
-                    // raises a change for that property.
-                    text.Bind(TextBlock.TextProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(global::CompiledAvaloniaXaml.XamlIlHelpers.nd(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
+                    // Shows the item's display text (a TransparencyValue in the opacity box).
+                    text.Bind(TextBlock.TextProperty, new Binding("DisplayValue"));
                     return text;
                 });
             }

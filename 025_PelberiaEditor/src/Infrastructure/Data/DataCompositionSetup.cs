@@ -155,7 +155,7 @@ public class DataCompositionSetup : IDisposable
                             Editor = EditorFlags.All,
                             Tagging = TaggingFlags.All
                         },
-                        Schedulers = SyncronizationSchedulers.ClientSide
+                        Schedulers = SyncronizationSchedulers.OnlineAvailability | SyncronizationSchedulers.Periodic
                     },
                     online, offline,
                     out var syncChainFactory
@@ -217,7 +217,7 @@ public class DataCompositionSetup : IDisposable
                         Tagging = TaggingFlags.All,
                         Sport = SportFlags.All
                     },
-                    Schedulers = SyncronizationSchedulers.ClientSide
+                    Schedulers = SyncronizationSchedulers.OnlineAvailability | SyncronizationSchedulers.Periodic
                 },
                 dataFetcherFactory, online, offline, ref syncChainFactory);
             

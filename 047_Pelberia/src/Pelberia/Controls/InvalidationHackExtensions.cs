@@ -71,9 +71,9 @@ namespace Pelberia.Controls
         /// </summary>
         public static void ForceReInvalidateAllLBItemsHack(this ListBox listbox)
         {
-            var items = listbox.Items;
-            listbox.Items = null;
-            listbox.Items = items;
+            var items = listbox.ItemsSource;
+            listbox.ItemsSource = null;
+            listbox.ItemsSource = items;
         }
 
     }

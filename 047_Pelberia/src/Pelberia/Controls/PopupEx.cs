@@ -22,7 +22,6 @@ namespace Pelberia.Controls
     public class PopupEx : Popup
     {
         private IDisposable? _onOpenDisposable;
-        private CenterFakeVisual _center;
 
         public PopupEx()
         {
@@ -44,15 +43,15 @@ namespace Pelberia.Controls
         private Window GetParentWindow()
         {
             // Parent must be a visual here; a null Parent throws.
-            var parentVisual = (IVisual)Parent;
-            var visualRoot = parentVisual.VisualRoot;
+            var parentVisual = (Visual)Parent;
+            var visualRoot = parentVisual.GetVisualRoot();
             if (visualRoot == null)
             {
                 // Falls back to the first logical ancestor that already has a visual root, for a
                 // parent not yet in the visual tree.
                 visualRoot = Parent.GetLogicalAncestors()
-                    .OfType<IVisual>()
-                    .Select(c=>c.VisualRoot)
+                    .OfType<Visual>()
+                    .Select(c=>c.GetVisualRoot())
                     .FirstOrDefault(w => w != null);
             }
             // Returns null when the root is not a Window, for example another popup root; callers
@@ -64,7 +63,7 @@ namespace Pelberia.Controls
         {
             // Only a popup that stays open needs to follow the window; other popups close on their
             // own.
-            if (StaysOpen)
+            if (!IsLightDismissEnabled)
             {
                 var window = GetParentWindow();
                 if (window != null)
@@ -139,34 +138,29 @@ namespace Pelberia.Controls
             {
                 case PopupPlacementModeEx.Center:
                     WindowHack.PopupCenterHack();
-                    // One fake visual is reused and re-pointed at the current target on every
-                    // call.
-                    _center = _center ?? new CenterFakeVisual();
-                    var visual = _center.Update(control);
                     // Anchoring to a 1x1 rect at the target's centre with no anchor or gravity
                     // centres the popup there, offsets added.
-                    Host?.ConfigurePosition(
-                        visual, 
-                        Avalonia.Controls.PlacementMode.AnchorAndGravity, 
-                        new Point(HorizontalOffset, VerticalOffset),
-                        PopupAnchor.None,
-                        PopupGravity.None,
-                        PopupPositionerConstraintAdjustment.SlideX | PopupPositionerConstraintAdjustment.SlideY |
-                        PopupPositionerConstraintAdjustment.FlipX | PopupPositionerConstraintAdjustment.FlipY |
-                        PopupPositionerConstraintAdjustment.ResizeX);
+                    PlacementRect = new Rect(control.Bounds.Size).CenterRect(new Rect(0, 0, 1, 1));
+                    SetPlacement(PlacementMode.AnchorAndGravity, PopupAnchor.None, PopupGravity.None);
                     break;
                 case PopupPlacementModeEx.TopRight:
-                    Host?.ConfigurePosition(
-                        control, 
-                        Avalonia.Controls.PlacementMode.Top,
-                        new Point((HorizontalOffset - Child.Bounds.Width) + control.Bounds.Width, VerticalOffset),
-                        PopupAnchor.None,
-                        PopupGravity.None,
-                        PopupPositionerConstraintAdjustment.SlideX | PopupPositionerConstraintAdjustment.SlideY |
-                        PopupPositionerConstraintAdjustment.FlipX | PopupPositionerConstraintAdjustment.FlipY |
-                        PopupPositionerConstraintAdjustment.ResizeX);
+                    // Above the target, the popup's right edge on the target's right edge.
+                    PlacementRect = null;
+                    SetPlacement(PlacementMode.AnchorAndGravity, PopupAnchor.TopRight, PopupGravity.TopLeft);
                     break;
             }
+        }
+
+        private void SetPlacement(PlacementMode placement, PopupAnchor anchor, PopupGravity gravity)
+        {
+            PlacementAnchor = anchor;
+            PlacementGravity = gravity;
+            PlacementConstraintAdjustment =
+                PopupPositionerConstraintAdjustment.SlideX | PopupPositionerConstraintAdjustment.SlideY |
+                PopupPositionerConstraintAdjustment.FlipX | PopupPositionerConstraintAdjustment.FlipY |
+                PopupPositionerConstraintAdjustment.ResizeX;
+            // Setting the placement moves an open popup to it.
+            Placement = placement;
         }
 
         public static readonly  DirectProperty<PopupEx, PopupPlacementModeEx> PlacementModeExProperty =
@@ -195,65 +189,6 @@ namespace Pelberia.Controls
         private void PrepareIfNeeded()
         {
             
-        } 
-
-        /// <summary>
-        /// Minimal visual standing in as a placement anchor; it is never rendered and reports
-        /// itself always attached.
-        /// </summary>
-        private class CenterFakeVisual : AvaloniaObject, IVisual
-        {
-            public IVisual Update(Control control)
-            {
-                VisualParent = control;
-                VisualRoot = control.GetVisualRoot();
-                // A 1x1 rect centred in the target's bounds, in the target's parent coordinates
-                // like Bounds.
-                Bounds = control.Bounds.CenterRect(new Rect(0, 0, 1, 1));
-                return this;
-            }
-
-            public Rect Bounds { get; private set; }
-
-            bool IVisual.IsAttachedToVisualTree => true;
-
-            public IRenderRoot? VisualRoot { get; private set; }
-
-            public IVisual? VisualParent { get; private set; }
-
-            double IVisual.Opacity { get; set; }
-
-            int IVisual.ZIndex { get; set; }
-
-            bool IVisual.ClipToBounds { get; set; }
-
-            Geometry IVisual.Clip { get; set; }
-
-            bool IVisual.IsVisible { get; set; }
-
-            IBrush IVisual.OpacityMask { get; set; }
-
-            ITransform IVisual.RenderTransform { get; set; }
-
-            RelativePoint IVisual.RenderTransformOrigin { get; set; }
-
-            IAvaloniaReadOnlyList<IVisual> IVisual.VisualChildren { get; }
-
-            void IVisual.InvalidateVisual()
-            {
-            }
-
-            void IVisual.Render(DrawingContext context)
-            {
-            }
-
-            bool IVisual.IsEffectivelyVisible { get; }
-
-            public event EventHandler<VisualTreeAttachmentEventArgs>? DetachedFromVisualTree;
-
-            public event EventHandler<VisualTreeAttachmentEventArgs>? AttachedToVisualTree;
-
-            TransformedBounds? IVisual.TransformedBounds { get; set; }
         }
     }
 }

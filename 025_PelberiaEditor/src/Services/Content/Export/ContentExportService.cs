@@ -87,7 +87,7 @@ public class ContentExportService : IContentExportService
             ExportJobs.AddOrUpdate(progress);
             // Progress updates refresh the taskbar on the main thread. When the progress stream
             // ends, the job is removed as well, and removing it twice does no harm.
-            progress.ObserveOn(RxSchedulers.MainThreadScheduler).Finally(RemoveJobOfOverallProgress).Subscribe(UpdateOverallProgressWhenChanged);
+            progress.ObserveOn(RxApp.MainThreadScheduler).Finally(RemoveJobOfOverallProgress).Subscribe(UpdateOverallProgressWhenChanged);
             UpdateOverallProgress();
 
             progress.ReportStage(0, "Initializing export...");
@@ -171,7 +171,7 @@ public class ContentExportService : IContentExportService
     {
         // Runs on the main thread because the taskbar badge is a UI resource and this method is
         // called from background continuations.
-        Scheduler.Schedule(RxSchedulers.MainThreadScheduler, UpdateOverallProgressOnMainThread);
+        Scheduler.Schedule(RxApp.MainThreadScheduler, UpdateOverallProgressOnMainThread);
     }
     private void UpdateOverallProgressOnMainThread()
     {

@@ -112,7 +112,7 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
     {
         // Download progress is shown only for the first item, presumably because it gates the
         // start of the export.
-        await item.WaitUntilCached(token, displayCacheProgress: true, action: () =>
+        await item.WaitUntilCached(token, throwIfCanceled: true, doSomething: () =>
         {
             if (index == 0 && item is ISyncableContent syncable)
             {
@@ -253,6 +253,48 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
         }
 
         return (true, cleanup);
+    }
+
+    /// <summary>
+    /// A slide is a black still of the slide size written to a temporary PNG, shown for the
+    /// item's playback duration; its text overlays are laid over it. The file is deleted on
+    /// cleanup.
+    /// </summary>
+    private SingleMp4BuildInputItem AddSlide(IExportContent item, CompositeDisposable cleanup)
+    {
+        var slidePath = Path.Combine(_tempPath, $"{Guid.NewGuid():N}.png");
+        using (var bitmap = CreateSlideBitmap(item))
+        using (var stream = _fileSystemHelper.CreateFileStream(slidePath, FileMode.Create, FileAccess.Write, FileShare.None))
+        {
+            WriteSlide(bitmap, stream);
+        }
+
+        cleanup.Add(Disposable.Create(() => _fileSystemHelper.FileDelete(slidePath)));
+        return new ImageInputItem(slidePath, TimeSpan.FromMilliseconds(item.GetPlaybackDuration()));
+    }
+
+    /// <summary>
+    /// Stream content is read from the asset's HLS playlist (offline, then online), else from the
+    /// original video; null when none exists. A multi-quality playlist is narrowed to the
+    /// preferred quality in a temporary playlist that is deleted on cleanup.
+    /// </summary>
+    private Task<SingleMp4BuildInputItem> AddStreamContent(IExportStreamContent item, CompositeDisposable cleanup)
+    {
+        var assetPath = GetAssetPath(item, out var isOriginalVideo);
+        if (string.IsNullOrEmpty(assetPath) || !_fileSystemHelper.FileExists(assetPath))
+        {
+            return Task.FromResult<SingleMp4BuildInputItem>(null);
+        }
+
+        if (!isOriginalVideo && GenerateSingleQualityMasterPlaylist(ref assetPath))
+        {
+            var singleQualityPlaylist = assetPath;
+            cleanup.Add(Disposable.Create(() => _fileSystemHelper.FileDelete(singleQualityPlaylist)));
+        }
+
+        TimeSpan trimInOffset = TimeSpan.FromMilliseconds(item.GetPlaybackStartTime());
+        TimeSpan trimDuration = TimeSpan.FromMilliseconds(item.GetPlaybackDuration());
+        return Task.FromResult<SingleMp4BuildInputItem>(new VideoInputItem(assetPath, trimDuration, trimInOffset));
     }
 
     private SingleMp4BuildInputItem AddCachedContent(IExportMediaContent item)

@@ -42,37 +42,13 @@ public class SelfExtension : MarkupExtension
     }
 
     /// <summary>
-    /// Builds the Binding once on first Initiate; later calls reuse it, each producing its own
-    /// instanced binding.
+    /// A binding whose source is fixed when the extension is provided.
     /// </summary>
-    private class DelayedSourceBinding : IBinding
+    private class DelayedSourceBinding : Binding
     {
-        private Binding _binding;
-        private object _source;
-
-        public string Path { get; set; }
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
-
-
         public DelayedSourceBinding(object source)
         {
-            _source = source;
-        }
-
-        public InstancedBinding Initiate(AvaloniaObject target, AvaloniaProperty targetProperty, object anchor = null,
-            bool enableDataValidation = false)
-        {
-            if (_binding == null)
-                _binding = new Binding
-                {
-                    Source = _source,
-                    Path = Path,
-                    Converter = Converter,
-                    ConverterParameter = ConverterParameter
-                };
-
-            return _binding.Initiate(target, targetProperty, anchor, enableDataValidation);
+            Source = source;
         }
     }
 }
