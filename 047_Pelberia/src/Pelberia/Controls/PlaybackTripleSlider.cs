@@ -82,8 +82,8 @@ namespace Pelberia.Controls
         {
             // These can fire before the template is applied; SetThumbVisibility ignores null
             // thumbs and OnApplyTemplate applies the values again.
-            GetObservable(IsMinValueVisibleProperty).Subscribe(isVisible => SetThumbVisibility(_minTripleTrack, isVisible));
-            GetObservable(IsMaxValueVisibleProperty).Subscribe(isVisible => SetThumbVisibility(_maxTripleTrack, isVisible));
+            this.GetObservable(IsMinValueVisibleProperty).Subscribe(isVisible => SetThumbVisibility(_minTripleTrack, isVisible));
+            this.GetObservable(IsMaxValueVisibleProperty).Subscribe(isVisible => SetThumbVisibility(_maxTripleTrack, isVisible));
         }
 
         protected override void OnApplyTemplate(TemplateAppliedEventArgs e)

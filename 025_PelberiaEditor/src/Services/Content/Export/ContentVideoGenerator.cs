@@ -175,7 +175,7 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
 
             // Per-item resources registered during input setup are released once the concat has
             // finished, whether it succeeded or not.
-            using var _ = new CompositeDisposable(cleanup);
+            using var _ = new CompositeDisposable((IDisposable)cleanup);
 
             // Cancellation stops the running concat. Start then returns, and any cancellation
             // exception is caught and logged below like any other failure.
