@@ -1,10 +1,11 @@
+using Avalonia.Headless.XUnit;
 using Pelberia.Controls;
 
 namespace Pelberia.Tests.BaseballViews;
 
 public class TextBlockFormattedTests
 {
-    [Fact]
+    [AvaloniaFact]
     public void Shows_its_value_through_the_format()
     {
         // As the filter views show an item's count.

@@ -1,3 +1,4 @@
+using Avalonia.Headless.XUnit;
 using Pelberia.Client.Controls.Avalonia.Controls;
 
 namespace Pelberia.Tests.Controls;
@@ -6,7 +7,7 @@ public class AllowedCharactersTests
 {
     // The numeric fields of the tagging and overlay editors (position, size, lead/lag) take at most
     // four digits and nothing else.
-    [Fact]
+    [AvaloniaFact]
     public void NumericFieldTakesUpToFourDigitsOnly()
     {
         var behavior = new AllowedCharactersTextBoxBehavior { MaxLength = 4, RegularExpression = "^[0-9]+$" };
