@@ -28,6 +28,12 @@ namespace LanvaLix.Editor
         Clip = 1048576,
         Report = 2097152,
         Story = 4194304,
-        Xml = 8388608
+        Xml = 8388608,
+        Automatica = 16777216,
+        Interactive = 33554432,
+        Quick = 67108864,
+        XmpMetadataInPlace = 134217728,
+        Timeline = 268435456,
+        PlayerClip = 536870912
     }
 }

@@ -9,5 +9,7 @@ public enum EditorFolderContentType
     Asset,
     CustomEdit,
     SourceEdit,
-    User
+    User,
+    EditorFolderDocXmlEdits,
+    TeamChooserLabels
 }

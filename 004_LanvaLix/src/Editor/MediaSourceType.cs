@@ -18,5 +18,6 @@ public enum MediaSourceType
     Stream,
     Image,
     Unknown,
-    Video
+    Video,
+    Archive
 }

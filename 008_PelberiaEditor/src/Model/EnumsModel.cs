@@ -43,13 +43,33 @@ public enum MediaContentType
     VooplayStream,
     Website,
     Shot,
-    AssetMediaSync
+    AssetMediaSync,
+    None
 }
 
 public enum StreamPlaybackMode
 {
     Clip,
-    Full
+    Full,
+    Continuous,
+    Default,
+    Direct,
+    DirectStream,
+    ElementPlayback,
+    FromStart,
+    Live,
+    LocalFile,
+    Media,
+    Merged,
+    PlayAll,
+    SeekDisabled,
+    SelectedSegment,
+    Simple,
+    Single,
+    SingleAsset,
+    Stream,
+    Synchronized,
+    Video
 }
 
 /// <summary>
@@ -170,5 +190,18 @@ public enum PlaybackRateBehaviorMode
     KeepCurrent,
     ForwardDefault,
     BackwardDefault,
-    Previous
+    Previous,
+    AdaptToNewContent,
+    AlwaysPlayBackward,
+    AlwaysPlayForward,
+    AutoRate,
+    Default,
+    DoNotModify,
+    EnforceReverseSelectionMatch,
+    ForceRestore,
+    PassThroughSelectionMatch,
+    PreservePlaybackRate,
+    ResetToNormal,
+    RestoreLastRealtimeRate,
+    Temporary
 }

@@ -69,6 +69,60 @@ public partial class AddClipTagsGroupMenuItemViewModel : ReactiveViewModel
 		}
 	}
 
+	/// <summary>
+	/// The entries of this group's hierarchy: each definition the user can pick (not for hierarchies
+	/// of free-text entries), then each tag of the hierarchy already on the clips, which starts
+	/// checked and holds the tags that unchecking removes. Parents are made on the way and listed
+	/// when visible. Runs before the entries are subscribed to, so checking here adds no tag.
+	/// </summary>
+	protected virtual List<AddClipTagContextMenuItemViewModel> GetAllItems()
+	{
+		List<AddClipTagContextMenuItemViewModel> items = [];
+
+		if (!_hierarchy.HasTagsWithMultipleEditableEntries)
+		{
+			foreach (TagDefinition definition in _allTagDefinitions.Where(td => td.HierarchyId == _hierarchy.Id && td.CanUserSelect))
+			{
+				// A definition already made as another entry's parent is not listed twice.
+				if (items.Any(i => i.TagDefinition?.Id == definition.Id))
+				{
+					continue;
+				}
+
+				EventTag tag = new()
+				{
+					TagHierarchyId = _hierarchy.Id,
+					IsUserTag = false,
+					Text = definition.Name,
+					NodeId = definition.Id
+				};
+				items.Add(new AddClipTagContextMenuItemViewModel(definition, _hierarchy, tag, GetParentAddTagMenuItem(definition, _hierarchy, tag, items)));
+			}
+		}
+
+		foreach (IGrouping<(string NodeId, string Text), EventTag> sameTags in _existingTags
+			         .Where(t => t.TagHierarchyId == _hierarchy.Id)
+			         .GroupBy(t => (t.NodeId, t.Text)))
+		{
+			EventTag tag = sameTags.First();
+			AddClipTagContextMenuItemViewModel? item = tag.IsUserTag
+				? null
+				: items.FirstOrDefault(i => i.TagDefinition?.Id == tag.NodeId);
+			if (item is null)
+			{
+				TagDefinition? definition = _allTagDefinitions.FirstOrDefault(td => td.Id == tag.NodeId);
+				item = new AddClipTagContextMenuItemViewModel(definition, _hierarchy, tag,
+					definition is null ? null : GetParentAddTagMenuItem(definition, _hierarchy, tag, items));
+				items.Add(item);
+			}
+
+			item.AddedTags.AddRange(sameTags);
+			item.IsChecked = true;
+		}
+
+		return items;
+	}
+
 	protected void SubscribeToMenuItemEvents(AddClipTagContextMenuItemViewModel addTagMenuItem)
 	{
 		Observable.FromEventPattern<EventArgs>(h => addTagMenuItem.IsCheckedChangedByUser += h, h => addTagMenuItem.IsCheckedChangedByUser -= h)

@@ -1,6 +1,7 @@
 using Pelberia.Client;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure.Services.Media.Local;
+using Pelberia.Editor.Model.Services.Interfaces;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 
@@ -13,6 +14,14 @@ public class EditRowFactory(
     IEditAvailableOfflineService editAvailableOfflineService,
     ISchedulerProvider schedulerProvider)
 {
+    /// <summary>
+    /// A row of an edits list: a timeline row (which also reads the user's scope) or a custom edit row.
+    /// </summary>
+    public T Create<T>(CustomerEditState edit, IScopeAccessProvider userScope) where T : EditRowBaseViewModel =>
+        (T)(EditRowBaseViewModel)(typeof(T) == typeof(SourceEditRowViewModel)
+            ? new SourceEditRowViewModel(edit, userContext, userScope, editLevelSyncService, editAvailableOfflineService, schedulerProvider)
+            : new CustomerEditRowViewModel(edit, userContext, editLevelSyncService, editAvailableOfflineService, schedulerProvider));
+
     /// <summary>A row of the deleted edits list.</summary>
     public DeletedEditRowViewModel CreateDeleted(CustomerEditState edit) =>
         new(edit, userContext, editLevelSyncService, editAvailableOfflineService, schedulerProvider);

@@ -6,6 +6,10 @@ namespace Pelberia.Client.Controls.Timeline.Primitives
     public enum RowFillVariant
     {
         Default,
-        Dark
+        Dark,
+        Light,
+        OUTER,
+        Perlee,
+        Root
     }
 }

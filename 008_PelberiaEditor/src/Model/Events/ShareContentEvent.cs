@@ -65,7 +65,10 @@ namespace Pelberia.Editor.Model.Events
             Synergy,
             Email,
             ExportLocal,
-            Csv
+            Csv,
+            Send,
+            Link,
+            Export
         }
     }
 

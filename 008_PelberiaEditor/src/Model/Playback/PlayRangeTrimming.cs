@@ -23,6 +23,7 @@ public class PlayRangeTrimming : TrimmingBase
     {
         InnerTrim,
 
-        Cut
+        Cut,
+        Sequence
     }
 }

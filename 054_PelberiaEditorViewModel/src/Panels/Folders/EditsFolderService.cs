@@ -83,7 +83,7 @@ namespace Pelberia.Editor.ViewModel.Panels.Folders
             var contentType = editType switch
             {
                 EditType.XmpMetadataInPlace => EditorFolderContentType.EditorFolderDocXmlEdits,
-                _ => EditorFolderContentType.EditorFolderCustomerEdit
+                _ => EditorFolderContentType.CustomEdit
             };
             return contentType;
         }

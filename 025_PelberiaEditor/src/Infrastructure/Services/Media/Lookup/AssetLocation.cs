@@ -7,7 +7,8 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Lookup
     {
         NotExisting,
         Live,
-        Final
+        Final,
+        Failed
     }
 
     public enum AssetLocation

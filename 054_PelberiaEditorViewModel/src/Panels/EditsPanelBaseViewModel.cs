@@ -1,0 +1,549 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using DynamicData;
+using ReactiveUI;
+using Pelberia.Client;
+using Pelberia.Client.Controls.Avalonia.DragDrop;
+using Pelberia.Client.Skia.Services;
+using Pelberia.Data;
+using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Interfaces;
+using Pelberia.Editor.Infrastructure.Services.Media.Local;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
+using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Model.Services.Interfaces;
+using Pelberia.Editor.Mvvm;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.ViewModel.Abstract;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Extensions;
+using Pelberia.Editor.ViewModel.Interfaces;
+using Pelberia.Editor.ViewModel.Panels.Folders;
+using Pelberia.Editor.ViewModel.Resources;
+using Pelberia.Editor.ViewModel.Services;
+using Pelberia.Editor.ViewModel.Services.Messaging;
+using Pelberia.Editor.ViewModel.Services.TempEditAutoSaving;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
+using LanvaLix.Editor;
+using System.Reactive.Disposables;
+
+namespace Pelberia.Editor.ViewModel.Panels;
+
+/// <summary>
+/// Base of the edits lists (custom edits, timelines): the edits of one kind in folders, loaded on
+/// refresh and kept current from the data aggregator, with the edit actions of their context menu,
+/// delete and the F-key hotkeys. The selected rows are the drag source of the list.
+/// </summary>
+public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, IDragDropTarget<ItemsSelectionData<T>>
+    where T : EditRowBaseViewModel
+{
+    private readonly EditRowFactory _editRowFactory;
+    private readonly IRegistryQuery _registryQuery;
+    private readonly IUnseenEditsMarkerService _unseenEditsMarkerService;
+    private readonly IEditAvailableOfflineService _editAvailableOfflineService;
+    protected readonly ITeamSitePublishService _teamSitePublishService;
+
+    protected EditsPanelBaseViewModel(
+        PanelPlacement placement,
+        AppBroker appBroker,
+        InfrastructureBroker infrastructureBroker,
+        DataBroker dataBroker,
+        ContextBroker contextBroker,
+        BusyDispatcher busy,
+        IContentHelper contentHelper,
+        ILiveCaptureStateService liveCaptureStateService,
+        ILiveCaptureService liveCaptureCommunicationService,
+        IRegistryQuery registryQuery,
+        LayoutOptionsViewModel layoutOptions,
+        PaneHeaderSharedActionsViewModel paneHeaderSharedActions,
+        IEditProvider editProvider,
+        IOpenTaggingPaneService openTaggingPaneService,
+        IEditMediaUploadReminder mediaUploadReminder,
+        IReportDataService boxScoreDataService,
+        ITeamSitePublishService teamSitePublishService,
+        IUnseenEditsMarkerService unseenEditsMarkerService,
+        IEditAvailableOfflineService editAvailableOfflineService,
+        EditRowFactory editRowFactory,
+        IMessagingService messagingService)
+        : base(placement, appBroker, infrastructureBroker, dataBroker)
+    {
+        _editRowFactory = editRowFactory;
+        _registryQuery = registryQuery;
+        _unseenEditsMarkerService = unseenEditsMarkerService;
+        _editAvailableOfflineService = editAvailableOfflineService;
+        _teamSitePublishService = teamSitePublishService;
+        MediaUploadReminder = mediaUploadReminder;
+        User = contextBroker.UserContext;
+        ScopeAccess = contextBroker.ScopeAccess;
+        PanelManager = appBroker.ActivePanelManager;
+        Dispatcher = appBroker.Dispatcher;
+        InfoDialogProvider = appBroker.InfoDialogProvider;
+        InfoBubbleProvider = appBroker.InfoBubbleProvider;
+        DialogService = infrastructureBroker.DialogService;
+        MvvmManager = infrastructureBroker.MvvmManager;
+
+        CreateEditCommand = MvvmManager.CreateCommand<EditType>(DoCreateEdit);
+        AddNewFolderCommand = new AsyncCommand(DoAddNewFolder);
+        DeleteFolderCommand = new AsyncCommand(DoDeleteFolder, () => EditsFolders?.SelectedFolder?.CanDelete ?? false);
+        OpenEditCommand = MvvmManager.CreateCommand(DoOpenEdit, () => IsSingleSelectedItem);
+        EditNameCommand = new AsyncCommand(DoEditName, () => IsSingleSelectedItem && !SelectedItem!.IsReadOnly(User.Current.UserId));
+        DuplicateCommand = MvvmManager.CreateCommand(DoDuplicate, () => HasSelection);
+        DownloadCommand = new AsyncCommand(() => _editAvailableOfflineService.SetAvailableOffline(SelectedEditIds), () => HasSelection);
+        MarkAsSeenCommand = new AsyncCommand(() => _unseenEditsMarkerService.MarkAsSeen(SelectedEditIds), () => SelectedItems.Any(x => x.IsMarkedAsUnseen));
+        MarkAsUnseenCommand = new AsyncCommand(() => _unseenEditsMarkerService.MarkAsUnseen(SelectedEditIds), () => SelectedItems.Any(x => !x.IsMarkedAsUnseen));
+        DeleteCommand = new AsyncCommand(DoDelete, CanDelete);
+        OpenMatrixCommand = new AsyncCommand(DoOpenMatrix, () => HasSelection);
+        SendEditCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Send), () => IsSingleSelectedItem);
+        CreateLinkCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Link), () => IsSingleSelectedItem);
+        ExportCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Export), () => IsSingleSelectedItem);
+        PrintEditCommand = MvvmManager.CreateCommand(DoPrintEdit, () => HasSelection);
+
+        // Edit writes of any panel reach the list: added edits become rows, deleted ones leave it,
+        // changed ones update their row (or join the list once they are of this panel's kind).
+        DataAggregator.EditArrangementChanges.ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)
+            .Subscribe(OnEditArrangementChanged).DisposeWith(Disposables);
+        DataAggregator.EditChanges.ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)
+            .Subscribe(model => OnEditChanged(model)).DisposeWith(Disposables);
+    }
+
+    protected abstract EditType EditType { get; }
+
+    protected abstract string EditTypeName { get; }
+
+    protected abstract string AddFolderDialogTitle { get; }
+
+    protected IUserContext User { get; }
+    protected IScopeAccessProvider ScopeAccess { get; }
+    protected ActivePanelManager PanelManager { get; }
+    protected IDispatcher Dispatcher { get; }
+    protected IDialogService DialogService { get; }
+    protected IMvvmManager MvvmManager { get; }
+    protected IEditMediaUploadReminder MediaUploadReminder { get; }
+    public IInfoDialogProvider InfoDialogProvider { get; }
+    public IInfoBubbleProvider InfoBubbleProvider { get; }
+
+    public EditsFoldersViewModel EditsFolders { get; protected set; }
+    protected EditsFolderService EditsFolderService { get; set; }
+    protected FolderViewModelFactory FolderViewModelFactory { get; set; }
+
+    public IDelegateCommand<EditType> CreateEditCommand { get; }
+    public IDelegateCommand AddNewFolderCommand { get; }
+    public IDelegateCommand DeleteFolderCommand { get; }
+    public IDelegateCommand OpenEditCommand { get; }
+    public IDelegateCommand EditNameCommand { get; }
+    public IDelegateCommand DuplicateCommand { get; }
+    public IDelegateCommand DownloadCommand { get; }
+    public IDelegateCommand MarkAsSeenCommand { get; }
+    public IDelegateCommand MarkAsUnseenCommand { get; }
+    public IDelegateCommand DeleteCommand { get; }
+    public IDelegateCommand OpenMatrixCommand { get; }
+    public IDelegateCommand SendEditCommand { get; }
+    public IDelegateCommand CreateLinkCommand { get; }
+    public IDelegateCommand ExportCommand { get; }
+    public IDelegateCommand PrintEditCommand { get; }
+
+    private string[] SelectedEditIds => SelectedItems.Select(x => x.EditId).ToArray();
+
+    protected internal abstract bool CanHandleEditType(EditType editType);
+
+    protected abstract (string title, string message) GetDeleteMessageDialog();
+
+    /// <summary>
+    /// Handles an F-key pressed over the selected row; false leaves the key unhandled.
+    /// </summary>
+    protected abstract bool TryHandleFKeyForEdit(ActionKeys action, HotKey key, T selectedItem);
+
+    /// <summary>
+    /// Whether a row is shown beside the folder and the text filter; every row by default.
+    /// </summary>
+    protected virtual bool IsEditForSelectedType(T edit) => true;
+
+    public override bool Execute(ActionKeys action, HotKey key)
+    {
+        if (!IsSingleSelectedItem)
+        {
+            return false;
+        }
+
+        return TryHandleFKeyForEdit(action, key, SelectedItem!);
+    }
+
+    #region Loading
+
+    /// <summary>
+    /// Reloads the folders and the edits of this panel's kind.
+    /// </summary>
+    public async Task Refresh()
+    {
+        await WithBusy(async () =>
+        {
+            await OnRefreshStarted();
+            await EditsFolderService.LoadEditsFolders(EditType);
+            var edits = (await GetAllEditsAsync()).Where(x => CanHandleEditType(x.Data.EditType)).ToList();
+            ItemsSourceList.Edit(list =>
+            {
+                foreach (var row in list)
+                {
+                    row.Dispose();
+                }
+
+                list.Clear();
+                list.AddRange(edits.Select(CreateRow));
+            });
+            foreach (var row in Items)
+            {
+                OnEditLoaded(row);
+            }
+
+            await OnRefreshCompleted();
+        });
+    }
+
+    protected virtual Task<IEnumerable<CustomerEditState>> GetAllEditsAsync() => DataProvider.Edits.GetAll();
+
+    protected virtual Task OnRefreshStarted() => Task.CompletedTask;
+
+    protected virtual Task OnRefreshCompleted()
+    {
+        RefreshItemsInCurrentFolder();
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// A row was made for a loaded or added edit: its auto-save, unseen and offline states are read.
+    /// </summary>
+    protected virtual void OnEditLoaded(T edit)
+    {
+        edit.UpdateWasAutoSavedFromTransient(_registryQuery);
+        edit.UpdateIsMarkedAsUnseenFrom(_unseenEditsMarkerService);
+        edit.EditAvailableOffline = _editAvailableOfflineService.GetEditAvailableOfflineState(edit.EditId);
+    }
+
+    protected virtual void OnEditsAdded(IEnumerable<string> editIds)
+    {
+        RefreshItemsInCurrentFolder();
+    }
+
+    protected virtual void OnEditDeleted(string[] editIds)
+    {
+        var rows = Items.Where(x => editIds.Contains(x.EditId)).ToList();
+        ItemsSourceList.RemoveMany(rows);
+        rows.ForEach(x => x.Dispose());
+    }
+
+    /// <summary>
+    /// Applies a changed edit to its row; false when this panel has no row for it and does not take
+    /// it in.
+    /// </summary>
+    protected virtual bool OnEditChanged(CustomerEditState model)
+    {
+        if (model?.Data is null)
+        {
+            return false;
+        }
+
+        var row = Items.FirstOrDefault(x => x.EditId == model.Data.Id);
+        if (row is not null)
+        {
+            row.OnEditChanged(model);
+            return true;
+        }
+
+        if (!CanHandleEditType(model.Data.EditType))
+        {
+            return false;
+        }
+
+        AddEdits([model]);
+        return true;
+    }
+
+    private void OnEditArrangementChanged(CustomerEditOperation operation)
+    {
+        switch (operation.Action)
+        {
+            case CustomerEditOperation.OperationState.Add:
+                AddEdits(operation.Edits.Where(x => CanHandleEditType(x.Data.EditType)
+                                                    && Items.All(row => row.EditId != x.Data.Id)));
+                break;
+            case CustomerEditOperation.OperationState.Delete:
+                OnEditDeleted(operation.EditIds);
+                break;
+        }
+    }
+
+    private void AddEdits(IEnumerable<CustomerEditState> edits)
+    {
+        var rows = edits.Select(CreateRow).ToArray();
+        if (rows.Length == 0)
+        {
+            return;
+        }
+
+        ItemsSourceList.AddRange(rows);
+        foreach (var row in rows)
+        {
+            OnEditLoaded(row);
+        }
+
+        OnEditsAdded(rows.Select(x => x.EditId).ToArray());
+        RaiseAnimateNewItems(rows);
+    }
+
+    private T CreateRow(CustomerEditState edit) => _editRowFactory.Create<T>(edit, ScopeAccess);
+
+    #endregion
+
+    #region Folders
+
+    protected void RefreshItemsInCurrentFolder()
+    {
+        // A new filter instance makes the proxy evaluate every row again.
+        ItemsProxy.Filter.AddOrUpdate(ItemsProxy, GetFilter());
+    }
+
+    protected override Func<T, bool> GetFilter()
+    {
+        return edit => IsEditForSelectedType(edit) && IsEditInSelectedFolder(edit)
+                       && (string.IsNullOrEmpty(FilterText) || (edit.Title ?? string.Empty).AnyWordStartsWith(FilterText));
+    }
+
+    private bool IsEditInSelectedFolder(T edit)
+    {
+        // No folder or the search folder lists every edit; the root folder lists the edits no
+        // folder holds.
+        var folder = EditsFolders?.SelectedFolder;
+        if (folder is null || folder.Id == FolderViewModelFactory.SearchFolderId)
+        {
+            return true;
+        }
+
+        return folder.Id == FolderViewModelFactory.RootFolderId
+            ? EditsFolderService.IsEditInRootFolder(edit.GetModel())
+            : EditsFolderService.IsEditInFolder(edit.GetModel(), folder.Id);
+    }
+
+    private async Task DoAddNewFolder()
+    {
+        var name = await DialogService.OpenEnterFolderNameDialogAsync(AddFolderDialogTitle, true);
+        if (name is null)
+        {
+            return;
+        }
+
+        var parentId = EditsFolders.SelectedFolder?.Id ?? FolderViewModelFactory.RootFolderId;
+        var folderId = await EditsFolderService.AddEditsFolder(name, parentId, EditType);
+        EditsFolders.GetFolder(folderId)?.ExpandAllParents();
+    }
+
+    private async Task DoDeleteFolder()
+    {
+        var folderId = EditsFolders.GetSelectedFolderModelId();
+        if (folderId is null
+            || !await DialogService.ConfirmDialogAsync(Strings.DeleteFolderConfirmTitle, Strings.DeleteFolderConfirmMessage, null, true))
+        {
+            return;
+        }
+
+        await WithBusy(async () =>
+        {
+            // The selection moves to the parent once the folder is gone.
+            var parent = EditsFolders.SelectedFolder.Parent;
+            if (await EditsFolderService.DeleteEditFolder(folderId))
+            {
+                EditsFolders.SelectedFolder = parent.Value;
+            }
+        });
+    }
+
+    #endregion
+
+    #region Context menu
+
+    protected ContextMenuItemViewModel GetOpenEditMenuItem() => new("Open", OpenEditCommand);
+
+    protected ContextMenuItemViewModel GetOpenMatrixMenuItem() => new("Open in Matrix", OpenMatrixCommand);
+
+    /// <summary>
+    /// The tagging templates the selected edit was tagged with; shown only for one selected edit
+    /// that has any.
+    /// </summary>
+    protected ContextMenuItemViewModel? GetUsedTemplatesMenuItem()
+    {
+        var templates = IsSingleSelectedItem ? SelectedItem!.GetModel().GetUsedTemplates().ToArray() : [];
+        return templates.Length == 0
+            ? null
+            : new ContextMenuItemViewModel("Used Templates", null, templates.Select(id => new ContextMenuItemViewModel(id, null)).ToArray());
+    }
+
+    protected ContextMenuItemViewModel GetSendEditMenuItem() => new("Send", SendEditCommand);
+
+    protected ContextMenuItemViewModel GetCreateLinkMenuItem() => new("Create Link", CreateLinkCommand);
+
+    protected ContextMenuItemViewModel GetPrintEditMenuItem() => new("Print", PrintEditCommand);
+
+    protected ContextMenuItemViewModel GetExportMenuItem() => new("Export", ExportCommand);
+
+    protected ContextMenuItemViewModel GetEditNameMenuItem() => new("Rename", EditNameCommand);
+
+    protected ContextMenuItemViewModel GetDuplicateMenuItem() => new("Duplicate", DuplicateCommand);
+
+    protected ContextMenuItemViewModel GetDownloadMenuItem() => new("Available Offline", DownloadCommand);
+
+    /// <summary>Shown only while a selected edit is marked as unseen.</summary>
+    protected ContextMenuItemViewModel? GetMarkAsSeenMenuItem() =>
+        SelectedItems.Any(x => x.IsMarkedAsUnseen) ? new("Mark as Seen", MarkAsSeenCommand) : null;
+
+    /// <summary>Shown only while a selected edit is not marked as unseen.</summary>
+    protected ContextMenuItemViewModel? GetMarkAsUnseenMenuItem() =>
+        SelectedItems.Any(x => !x.IsMarkedAsUnseen) ? new("Mark as Unseen", MarkAsUnseenCommand) : null;
+
+    protected virtual ContextMenuItemViewModel? GetDeleteMenuItem() =>
+        new("Delete", DeleteCommand) { IconResourceName = "TrashBin" };
+
+    private void DoCreateEdit(EditType editType)
+    {
+        EventManager.GetEvent<NewEditRequestEvent>().Publish(new EditDataEventArgs(editType, placement: Placement));
+    }
+
+    private void DoOpenEdit()
+    {
+        EventManager.GetEvent<OpenOrFocusEditEvent>().Publish(
+            new OpenOrFocusEditEventArgs(SelectedItem!.EditId, null, false, PlaylistOpeningModes.None));
+    }
+
+    /// <summary>
+    /// Opens the clips of the selected edits, in their order, as one transient matrix edit.
+    /// </summary>
+    private async Task DoOpenMatrix()
+    {
+        var edits = SelectedItems.Select(x => x.GetModel()).ToArray();
+        var clips = new List<CustomerClipState>();
+        foreach (var edit in edits)
+        {
+            clips.AddRange((await DataProvider.Clips.GetClips(edit.Data.Id)).OrderBy(x => x.Data.CustomerClip.Order));
+        }
+
+        var title = edits.Length == 1 ? edits[0].Data.Title : null;
+        EventManager.Raise<OpenEditEvent, OpenEditEventArgs>(new OpenEditEventArgs(
+            new MatrixEditReference(title, clips), null, PanelPlacement.Transient));
+    }
+
+    /// <summary>
+    /// Send, link and export are done by the panel that shows the edit, found by the edit's panel
+    /// descriptor (the same id an edit panel gives itself).
+    /// </summary>
+    private void RequestShare(ShareEditRequestEventArgs.OperationType type)
+    {
+        var edit = SelectedItem!.GetModel();
+        var descriptor = new PanelDescriptor(Placement)
+        {
+            Id = edit.GetHashCode(),
+            EditType = edit.Data.EditType,
+            PlaylistType = new PlaylistType()
+        };
+        ShareEditRequestEventArgs args = type == ShareEditRequestEventArgs.OperationType.Export
+            ? new ExportEditRequestEventArgs(descriptor, type, false)
+            : new ShareEditRequestEventArgs(descriptor, type);
+        EventManager.Raise<ShareEditRequestEvent, ShareEditRequestEventArgs>(args);
+    }
+
+    private void DoPrintEdit()
+    {
+        EventManager.Raise<PrintBoxScoreEvent, PrintEditEventArgs>(new PrintEditEventArgs
+        {
+            Edits = SelectedItems.Select(x => new PrintEditData { Edit = x.GetModel().Data }).ToArray()
+        });
+    }
+
+    private async Task DoEditName()
+    {
+        var edit = SelectedItem!.GetModel();
+        var name = await DialogService.OpenEnterEditNameDialogAsync("Rename", edit.Data.Title);
+        if (string.IsNullOrWhiteSpace(name) || name == edit.Data.Title)
+        {
+            return;
+        }
+
+        var clone = edit.Clone();
+        clone.Data.Title = name;
+        await DataAggregator.Edits.Update([clone]);
+    }
+
+    private void DoDuplicate()
+    {
+        EventManager.GetEvent<DuplicateEditsEvent>().Publish(
+            new EditStatesEventArgs(SelectedItems.Select(x => x.GetModel()).ToArray()));
+    }
+
+    /// <summary>
+    /// Only edits the user may change are deleted.
+    /// </summary>
+    private bool CanDelete() => HasSelection && SelectedItems.All(x => !x.IsReadOnly(User.Current.UserId));
+
+    private async Task DoDelete()
+    {
+        var (title, message) = GetDeleteMessageDialog();
+        if (!await DialogService.ConfirmDialogAsync(title, message, null, true))
+        {
+            return;
+        }
+
+        var editIds = SelectedEditIds;
+        await WithBusy(() => DataAggregator.Edits.Delete(editIds));
+    }
+
+    protected override void OnSelectedItemsChanged()
+    {
+        this.InvalidateCommands(OpenEditCommand, EditNameCommand, DuplicateCommand, DownloadCommand,
+            MarkAsSeenCommand, MarkAsUnseenCommand, DeleteCommand, OpenMatrixCommand, SendEditCommand,
+            CreateLinkCommand, ExportCommand, PrintEditCommand);
+    }
+
+    #endregion
+
+    #region Status
+
+    protected void SendStatusUpdate(string infoMsg, string? detailedMsg = null)
+    {
+        EventManager.Raise<StatusInfoEvent, StatusInfoEventArgs>(new StatusInfoEventArgs
+        {
+            InfoMessage = infoMsg,
+            DetailedMessage = detailedMsg
+        });
+    }
+
+    /// <summary>
+    /// Sends the status update after the given delay in milliseconds, on the main thread.
+    /// </summary>
+    protected void PostDelayedStatusUpdate(string infoMsg, int delay)
+    {
+        Task.Delay(delay).ContinueWith(_ => Dispatcher.BeginInvoke(() => SendStatusUpdate(infoMsg)));
+    }
+
+    protected void Alert(IItemWithAlert item) => Alert(item, AlertMode.Flash);
+
+    #endregion
+
+    #region Drag source
+
+    public ItemsSelectionData<T> GetDragData(DragData? data = null) => new(SelectedItems.ToArray());
+
+    public bool CanInitiateDragging(InitiateDraggingData data) => SelectedItems.Any();
+
+    /// <summary>
+    /// Rows are dropped on folders (through the folders' drop handler), not on the list itself.
+    /// </summary>
+    bool IDragDropTarget<ItemsSelectionData<T>>.CanAcceptDrop(ItemsSelectionData<T> draggedData, DropData? dropData) => false;
+
+    Task IDragDropTarget<ItemsSelectionData<T>>.AcceptDrop(DropData dropData, ItemsSelectionData<T> data) => Task.CompletedTask;
+
+    #endregion
+}
