@@ -15,6 +15,7 @@ using Pelberia.Editor.Infrastructure.Services.Media.Local;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
 using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Mvvm;
@@ -31,6 +32,7 @@ using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.Services.TempEditAutoSaving;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Editor;
 using System.Reactive.Disposables;
 
