@@ -64,10 +64,10 @@ namespace Pelberia.Editor.ViewModel.Extensions
             // is relabelled as UTC without conversion and then moved 12 hours, so 00:00 becomes
             // 12:00 UTC.
             var practiceSessionData = new PublishPracticeSessionData(
-                name: vm.EditName,
+                Title: vm.EditName,
                 //publish expects UTC date with 12h daylight time gap, `6 AM` local device eg.
-                date: DateTime.SpecifyKind(vm.EventDate.Value, DateTimeKind.Utc).AddHours(12),
-                siteDisplay: vm.SiteDisplay
+                Date: DateTime.SpecifyKind(vm.EventDate.Value, DateTimeKind.Utc).AddHours(12),
+                SiteDisplay: vm.SiteDisplay
             );
 
             //publish info to Team Site

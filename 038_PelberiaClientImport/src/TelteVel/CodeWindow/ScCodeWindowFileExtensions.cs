@@ -7,6 +7,6 @@ public static class ScCodeWindowFileExtensions
     /// <summary>
     /// Null or empty paths are false. The suffix match ignores case, so ".CWCODE2SC" also matches.
     /// </summary>
-    public static bool IsCodeWindowFile(string path)
+    public static bool IsCodeWindowFile(this string path)
         => !string.IsNullOrEmpty(path) && path.EndsWith(CodeWindowExtension, StringComparison.OrdinalIgnoreCase);
 }

@@ -508,14 +508,14 @@ public class ManagedContentManagementService : ContentManagementService
         return exportedItemsCount;
     }
 
-    protected override async Task CopyContentRowsHandler(CopyContentRowsRequestEventArgs args)
+    protected internal override async Task CopyContentRowsHandler(CopyContentRowsRequestEventArgs args)
     {
         var shouldContinueOperation = await HandleAutoTitling(args.Selection?.Clips);
         if (shouldContinueOperation)
             await base.CopyContentRowsHandler(args);
     }
 
-    protected override async Task AppendContentRowsToSequencerRowRequestHandler(AppendContentRowsToSequencerRowRequestEventArgs args)
+    protected internal override async Task AppendContentRowsToSequencerRowRequestHandler(AppendContentRowsToSequencerRowRequestEventArgs args)
     {
         var shouldContinueOperation = await HandleAutoTitling(args.Selection?.Clips);
         if (shouldContinueOperation)

@@ -39,8 +39,8 @@ namespace Pelberia.Editor.ViewModel.Services.ObjectMarking
             // Loads for cache only do not count as the user seeing the edit.
             EventsManager.GetEvent<OpeningExistingEditEvent>().SubscribeAsync(async args =>
             {
-                await unseenEditsMarkerService.MarkAsSeen(args.EditId);
-            }, predicate: args => !args.CacheOnly)
+                await unseenEditsMarkerService.MarkAsSeen([args.EditId]);
+            }, filter: args => !args.CacheOnly)
             .DisposeWith(Disposables);
 
             // Closing marks as seen only a cache-only edit that had been activated; nullable flags
@@ -48,7 +48,7 @@ namespace Pelberia.Editor.ViewModel.Services.ObjectMarking
             EventsManager.GetEvent<CloseEditEvent>().SubscribeAsync(async args =>
             {
                 await unseenEditsMarkerService.MarkAsSeen(args.EditIds.ToArray());
-            }, predicate: args => args.CacheOnly == true && args.Activated == true)
+            }, filter: args => args.CacheOnly == true && args.Activated == true)
             .DisposeWith(Disposables);
 
             // Receiving an edit always marks it unseen, even if it was seen before.

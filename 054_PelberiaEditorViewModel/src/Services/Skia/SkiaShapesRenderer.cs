@@ -25,7 +25,7 @@ public class SkiaShapesRenderer : ISkiaShapesRenderer
 
         foreach (var shape in shapes)
         {
-            shape.Draw(canvas, info);
+            shape.Draw(canvas, info, false);
         }
 
         using var snapshot = surface.Snapshot();

@@ -93,6 +93,45 @@ namespace Pelberia.Editor.ViewModel.Services.Tagging
             return foundNode;
         }
 
+        /// <summary>
+        /// Finds the hierarchy by name and, when a tag name is given, the first tag of that name at
+        /// any depth, with its parents chained upward.
+        /// </summary>
+        private static HierarchyModel? GetTagNodeByConvention(IEnumerable<TagHierarchy> hierarchies, string hierarchyName, string? tagName)
+        {
+            var hierarchy = hierarchies.FirstOrDefault(h => h.Name == hierarchyName);
+            if (hierarchy is null)
+            {
+                return null;
+            }
+
+            return new HierarchyModel
+            {
+                HierarchyId = hierarchy.Id,
+                Node = string.IsNullOrEmpty(tagName) ? null : FindNode(hierarchy.Tags, tagName, null)
+            };
+        }
+
+        private static HierarchyModel.HierarchyNodeModel? FindNode(IEnumerable<TagDefinition>? tags, string tagName, HierarchyModel.HierarchyNodeModel? parent)
+        {
+            foreach (var tag in tags ?? [])
+            {
+                var node = new HierarchyModel.HierarchyNodeModel { Id = tag.Id, Name = tag.Name, Parent = parent };
+                if (tag.Name == tagName)
+                {
+                    return node;
+                }
+
+                var found = FindNode(tag.Tags, tagName, node);
+                if (found is not null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
+        }
+
         public CalculatedNodeDefinition[] GetCalculatedNodes()
         {
             if (CalculatedNodes is null)

@@ -50,24 +50,24 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
         SacsDateTimeRangeViewModel = new SacsDateTimeRangeViewModel(infrastructureBroker.EventManager)
             .DisposeWith(Disposables);
         ArenasLookup = new ListViewModel<ItemWithIsEnabledViewModel<Arena>>(
-            eventManager: infrastructureBroker.EventManager,
+            eventsManager: infrastructureBroker.EventManager,
             dispatcher: appBroker.Dispatcher,
             items: Enumerable.Empty<ItemWithIsEnabledViewModel<Arena>>()
         );
         SeasonsLookup = new ListViewModel<ItemWithIsEnabledViewModel<IGrouping<string, CanScheduleSeason>>>(
-            eventManager: infrastructureBroker.EventManager,
+            eventsManager: infrastructureBroker.EventManager,
             dispatcher: appBroker.Dispatcher,
             items: Enumerable.Empty<ItemWithIsEnabledViewModel<IGrouping<string, CanScheduleSeason>>>()
         );
 
         CompetitionLookup = new ListViewModel<ItemWithIsEnabledViewModel<CanScheduleSeason>>(
-            eventManager: infrastructureBroker.EventManager,
+            eventsManager: infrastructureBroker.EventManager,
             dispatcher: appBroker.Dispatcher,
             items: Enumerable.Empty<ItemWithIsEnabledViewModel<CanScheduleSeason>>()
         );
 
         BralavanRecordingActionsLookup = new(
-            eventManager: infrastructureBroker.EventManager,
+            eventsManager: infrastructureBroker.EventManager,
             dispatcher: appBroker.Dispatcher,
             items:
             [

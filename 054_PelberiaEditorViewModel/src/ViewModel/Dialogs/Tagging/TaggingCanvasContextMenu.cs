@@ -32,14 +32,14 @@ public static class TaggingCanvasContextMenuExtensions
         {
             var taggingItemsFactory = new TaggingCanvasContextMenuFactory(taggingCanvas, mvvmManager, location, closeRequest);
 
-            menu.Add(new ContextMenuItemViewModel(Strings.DrawButton, children: [
+            menu.Add(new ContextMenuItemViewModel(Strings.DrawButton, null, children: [
                 taggingItemsFactory.DrawManualShapeMenu(),
                 taggingItemsFactory.DrawAutoClipShapeMenu(),
                 taggingItemsFactory.DrawLabelShapeMenu(),
                 taggingItemsFactory.DrawShellShapeMenu()
             ]));
 
-            menu.Add(new ContextMenuItemViewModel(Strings.DrawMultipleButtons, children: [
+            menu.Add(new ContextMenuItemViewModel(Strings.DrawMultipleButtons, null, children: [
                 taggingItemsFactory.DrawMultipleButtonsShapeMenu(Strings.AddManualClips, ShapeType.ManualClip),
                 taggingItemsFactory.DrawMultipleButtonsShapeMenu(Strings.AddAutoClips, ShapeType.AutoClip),
                 taggingItemsFactory.DrawMultipleButtonsShapeMenu(Strings.AddLabels, ShapeType.Label)
@@ -57,7 +57,7 @@ public static class TaggingCanvasContextMenuExtensions
             menu.Add(ContextMenuItemViewModel.Splitter);
 
             menu.Add(taggingItemsFactory.CreateSnapToGridMenu());
-            menu.Add(new ContextMenuItemViewModel(Strings.ShowLinks, children: [
+            menu.Add(new ContextMenuItemViewModel(Strings.ShowLinks, null, children: [
                 taggingItemsFactory.CreateDisplayLinksTaggingViewMenu(),
                 taggingItemsFactory.CreateDisplayLinksEditViewMenu()
             ]));
@@ -104,7 +104,7 @@ public static class TaggingCanvasContextMenuExtensions
     {
         var taggingItemsFactory = new TaggingCanvasContextMenuFactory(taggingCanvas, mvvmManager, location, closeRequest);
 
-        menu.Add(new ContextMenuItemViewModel(Strings.AddAButton, children: [
+        menu.Add(new ContextMenuItemViewModel(Strings.AddAButton, null, children: [
             taggingItemsFactory.DrawButtonOnShapeMenu(Strings.Manual, ShapeType.ManualClip, parent),
             taggingItemsFactory.DrawButtonOnShapeMenu(Strings.Auto, ShapeType.AutoClip, parent),
             taggingItemsFactory.DrawButtonOnShapeMenu(Strings.Label, ShapeType.Label, parent)
@@ -115,7 +115,7 @@ public static class TaggingCanvasContextMenuExtensions
     {
         var taggingItemsFactory = new TaggingCanvasContextMenuFactory(taggingCanvas, mvvmManager, location, closeRequest);
 
-        menu.Add(new ContextMenuItemViewModel(Strings.AddMultipleButtons, children: GetButtonTypesMenuItems(taggingItemsFactory, parent)));
+        menu.Add(new ContextMenuItemViewModel(Strings.AddMultipleButtons, null, children: GetButtonTypesMenuItems(taggingItemsFactory, parent)));
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ public static class TaggingCanvasContextMenuExtensions
 
             menu.Add(ContextMenuItemViewModel.Splitter);
 
-            menu.Add(new ContextMenuItemViewModel(Strings.ShowLinks, children: [
+            menu.Add(new ContextMenuItemViewModel(Strings.ShowLinks, null, children: [
                 taggingItemsFactory.CreateDisplayLinksTaggingViewMenu(),
                 taggingItemsFactory.CreateDisplayLinksEditViewMenu()
             ]));
@@ -266,12 +266,12 @@ internal class TaggingCanvasContextMenuFactory : ContextMenuFactoryBase
         IsCheckable = true
     };
 
-    public ColorPickerContextMenuItemViewModel CreateBackgroundColorMenu() => new("Background Color", CreateCommandWithClose(_taggingCanvas.SetBackgroundColorCommand), _taggingCanvas.BackgroundColor, VariantsViewModel.AchromaticColorsCanvasColorList);
+    public ColorPickerContextMenuItemViewModel CreateBackgroundColorMenu() => new("Background Color", CreateCommandWithClose(_taggingCanvas.SetBackgroundColorCommand), _taggingCanvas.BackgroundColor, global::Pelberia.Controls.ViewModels.VariantsViewModel.AchromaticColorsCanvasColorList);
 
     /// <summary>
     /// One checkable child is created per available transparency value.
     /// </summary>
-    public ContextMenuItemViewModel CreateBackgroundOpacityMenu() => new("Background Opacity", children: _taggingCanvas.WindowTransparencyValues.Select(CreateMenuItemForTransparencyValue));
+    public ContextMenuItemViewModel CreateBackgroundOpacityMenu() => new("Background Opacity", null, children: _taggingCanvas.WindowTransparencyValues.Select(CreateMenuItemForTransparencyValue));
 
     /// <summary>
     /// The item whose value equals the current window transparency is shown as checked.
@@ -321,6 +321,17 @@ public class TaggingCanvasRenameShapeContextMenuItemViewModel : ContextMenuItemV
     public System.Windows.Input.ICommand ResetTextToPreviousCommand { get; }
 
     public System.Windows.Input.ICommand CloseMenuCommand { get; }
+
+    public TaggingCanvasRenameShapeContextMenuItemViewModel(CanvasViewModel canvasViewModel, IMvvmManager mvvmManager, Action closeRequest)
+        : base("Rename", null)
+    {
+        CanvasViewModel = canvasViewModel;
+        GetInitialValues(canvasViewModel);
+        ResetTextToPreviousCommand = mvvmManager.CreateCommand(
+            () => ResetTextToInitialValue(canvasViewModel, _initialIsCustomText, _initialText),
+            () => IsOneShapeSelected(canvasViewModel));
+        CloseMenuCommand = mvvmManager.CreateCommand(closeRequest);
+    }
 
     /// <summary>
     /// Records the text state when the menu opens, so it can be restored later.

@@ -111,7 +111,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
             actions,
             _taggingCanvas.HotkeyValidator);
 
-        _dialogService.NavigateTo(hotkeyVm, callback: AssignHotKeyResult);
+        _dialogService.NavigateTo(() => hotkeyVm, onNavigatedBack: AssignHotKeyResult);
     }
 
     private bool CanAddOrChangeImage()

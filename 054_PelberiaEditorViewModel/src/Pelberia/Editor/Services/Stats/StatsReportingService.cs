@@ -1,4 +1,5 @@
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Model.Events;
 
@@ -31,11 +32,7 @@ namespace Pelberia.Editor.Services.Stats
                     break;
                 case MediaContentType.Audio:
                     break;
-                case MediaContentType.COTData:
-                    break;
                 case MediaContentType.Image:
-                    break;
-                case MediaContentType.GraphicBrowser:
                     break;
             }
         }

@@ -9,7 +9,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy
         private IEnumerable<TagHierarchy> _allHierarchies;
         private bool _compareSportTagData;
 
-        public DistinctTagComparer(IEnumerable<TagHierarchy> allHierarchies, bool compareSportTagData)
+        public DistinctTagComparer(IEnumerable<TagHierarchy> allHierarchies, bool compareSportTagData = false)
         {
             this._allHierarchies = allHierarchies;
             this._compareSportTagData = compareSportTagData;

@@ -1,0 +1,11 @@
+using Pelberia.Client.Skia.Shapes.Interfaces;
+
+namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
+
+internal static class WithShapeConfigurationExtensions
+{
+    /// <summary>
+    /// A shape can carry tags when its configuration is a taggable text box.
+    /// </summary>
+    public static bool IsTaggable(this IWithShapeConfiguration shape) => shape.Configuration is ITaggableTextBoxConfiguration;
+}
