@@ -122,7 +122,7 @@ public abstract class LivePreviewPlayerDialogViewModel : WindowViewModel
   {
     // Close is only called on a player that has reached a defined state; it is not awaited, so
     // closing does not wait for playback to stop.
-    if (Player is { CurrentState: not MediaState.Undefined })
+    if (Player is { CurrentState: not MediaState.None })
     {
       Player.Close();
     }
