@@ -46,7 +46,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
         MediaSyncService.JobRegistered += MediaSyncService_OnJobRegistered;
         MediaSyncService.JobCompleted += MediaSyncService_OnJobCompleted;
 
-        _ = editAvailableOfflineService.EditAvailableOfflineStateChangedObservable
+        editAvailableOfflineService.EditAvailableOfflineStateChangedObservable
                                        .Subscribe(s => HasAvailableOfflineFailed = s.Any(x => x == EditAvailableOfflineState.Failed))
                                        .DisposeWith(Disposables);
 

@@ -42,7 +42,7 @@ public class SyncJobStatsViewModel<T> : ReactiveUI.ReactiveObject where T : Medi
     /// </summary>
     public void UpdateUI()
     {
-        _ = this.RaisePropertyChanged(nameof(HasPendingJobs),
+        this.RaisePropertyChanged(nameof(HasPendingJobs),
                                 nameof(HasInProgressJobs),
                                 nameof(HasErrorJobs),
                                 nameof(PendingCount),
