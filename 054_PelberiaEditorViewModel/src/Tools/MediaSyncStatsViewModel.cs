@@ -150,7 +150,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
 
         if (!string.IsNullOrEmpty(propertyToRaise))
         {
-            _ = this.RaisePropertyChanged(propertyToRaise,
+            this.RaisePropertyChanged(propertyToRaise,
                                           nameof(HasAnyJobs));
         }
     }
@@ -180,7 +180,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
 
         if (!string.IsNullOrEmpty(propertyToRaise))
         {
-            _ = this.RaisePropertyChanged(propertyToRaise, nameof(HasAnyJobs));
+            this.RaisePropertyChanged(propertyToRaise, nameof(HasAnyJobs));
         }
     }
 
