@@ -46,7 +46,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
         MediaSyncService.JobRegistered += MediaSyncService_OnJobRegistered;
         MediaSyncService.JobCompleted += MediaSyncService_OnJobCompleted;
 
-        _ = editAvailableOfflineService.EditAvailableOfflineStateChangedObservable
+        editAvailableOfflineService.EditAvailableOfflineStateChangedObservable
                                        .Subscribe(s => HasAvailableOfflineFailed = s.Any(x => x == EditAvailableOfflineState.Failed))
                                        .DisposeWith(Disposables);
 
@@ -150,7 +150,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
 
         if (!string.IsNullOrEmpty(propertyToRaise))
         {
-            _ = this.RaisePropertyChanged(propertyToRaise,
+            this.RaisePropertyChanged(propertyToRaise,
                                           nameof(HasAnyJobs));
         }
     }
@@ -180,7 +180,7 @@ public partial class MediaSyncStatsViewModel : ReactiveViewModelWithEvents
 
         if (!string.IsNullOrEmpty(propertyToRaise))
         {
-            _ = this.RaisePropertyChanged(propertyToRaise, nameof(HasAnyJobs));
+            this.RaisePropertyChanged(propertyToRaise, nameof(HasAnyJobs));
         }
     }
 
