@@ -34,7 +34,12 @@ public enum MediaSyncJobState
     Finalizing = 12,
     Completed = Done,
     Ended = Done,
-    Failure = Failed
+    Failure = Failed,
+    Downloading = 13,
+    Processing = 14,
+    Queued = 15,
+    NotStarted = 16,
+    TimedOut = 17
 }
 
 /// <summary>

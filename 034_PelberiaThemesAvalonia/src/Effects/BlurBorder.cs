@@ -106,6 +106,9 @@ public class BlurBorder : Decorator
             if (CustomEffect.HasFlag(ImageEffect.Desaturation))
                 RenderDesaturation(canvas, rect);
 
+            if (CustomEffect.HasFlag(ImageEffect.SaturationFade))
+                RenderSaturationFade(canvas, rect);
+
             if (CustomEffect.HasFlag(ImageEffect.Blur))
                 RenderBlur(canvas, surface, rect);
         }
@@ -120,6 +123,20 @@ public class BlurBorder : Decorator
             canvas.DrawRect(rect, paint);
             paint.BlendMode = SKBlendMode.Luminosity;
             paint.Color = SKColors.Gray;
+            canvas.DrawRect(rect, paint);
+        }
+
+        /// <summary>
+        /// Takes the colours half way to gray (color blend with half-transparent black) and dims them a little.
+        /// </summary>
+        private static void RenderSaturationFade(SKCanvas canvas, SKRect rect)
+        {
+            using var paint = new SKPaint();
+            paint.BlendMode = SKBlendMode.Color;
+            paint.Color = SKColors.Black.WithAlpha(128);
+            canvas.DrawRect(rect, paint);
+            paint.BlendMode = SKBlendMode.SrcOver;
+            paint.Color = SKColors.Black.WithAlpha(48);
             canvas.DrawRect(rect, paint);
         }
 

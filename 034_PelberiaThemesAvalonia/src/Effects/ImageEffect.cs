@@ -11,6 +11,7 @@ namespace Pelberia.Themes.Avalonia.Effects
     {
         None = 0,
         Desaturation = 1,
-        Blur = 2
+        Blur = 2,
+        SaturationFade = 4
     }
 }

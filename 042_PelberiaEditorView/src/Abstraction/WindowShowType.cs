@@ -6,6 +6,8 @@ namespace Pelberia.Editor.View.Abstraction
     public enum WindowShowType
     {
         BeforeShow,
-        AfterShow
+        AfterShow,
+        Normal,
+        Dialog
     };
 }

@@ -2,10 +2,13 @@ using Pelberia.Client.Controls.Avalonia;
 
 namespace Pelberia.Editor.View.Controls
 {
-    public class TimelinePresenter : BitmapViewPresenter
+    public class TimelinePresenter : BitmapViewPresenter, Behaviors.IDragInteractiveHost
     {
+        /// <inheritdoc />
+        public Pelberia.Client.Skia.Interfaces.IDragInteractive? DragInteractive => View as Pelberia.Client.Skia.Interfaces.IDragInteractive;
+
         /// <summary>
-        /// Adds nothing beyond BitmapViewPresenter; the separate type lets styles and the
+        /// Besides BitmapViewPresenter, it hands its canvas view to the drag-drop behaviours; the separate type lets styles and the
         /// timeline drag-and-drop behaviours target the timeline canvas.
         /// </summary>
         public TimelinePresenter()

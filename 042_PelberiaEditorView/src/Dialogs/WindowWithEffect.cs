@@ -129,7 +129,7 @@ public class WindowWithEffect : AbstractWindow
         _ownerOverlay = new BlurBorder
         {
             Name = OverlayBackgroundElement,
-            CustomEffect = ImageEffect.Desaturation
+            CustomEffect = ImageEffect.SaturationFade
         };
 
         // Spanning int.MaxValue rows and columns makes the overlay cover the whole grid, however

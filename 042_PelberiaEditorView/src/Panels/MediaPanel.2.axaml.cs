@@ -225,7 +225,7 @@ public partial class MediaPanel : UserControl
         // the retry link shown for failure.
         var startContent = new ContentControl
         {
-            [!Visual.IsVisibleProperty] = SyncStateIsAny(MediaSyncJobState.Cancelled, MediaSyncJobState.NotStarted),
+            [!Visual.IsVisibleProperty] = SyncStateIsAny(MediaSyncJobState.Canceled, MediaSyncJobState.NotStarted),
             Content = new Button
             {
                 Classes = { "ForHyperLink" },

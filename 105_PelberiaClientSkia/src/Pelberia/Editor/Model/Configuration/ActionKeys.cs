@@ -333,6 +333,10 @@ namespace Pelberia.Editor.Model.Configuration
         TrimStartBack,
         ZoomTemplateTo100Percent,
         ZoomTemplateToFit,
-        ZoomToActualSize
+        ZoomToActualSize,
+        INCREMENT_USER_DECISION_LEVEL,
+        DECREMENT_USER_DECISION_LEVEL,
+        PlaybackRateForward,
+        PlaybackRateRewind
     }
 }
