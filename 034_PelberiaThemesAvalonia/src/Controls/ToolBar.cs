@@ -33,6 +33,12 @@ public class ToolBar : ItemsControl
     {
         private readonly HashSet<Control> _leftOut = new();
 
+        public ToolBarPanel()
+        {
+            // Items left out are placed past the right edge, where the clip hides them.
+            ClipToBounds = true;
+        }
+
         protected override Size MeasureOverride(Size availableSize)
         {
             _leftOut.Clear();
@@ -64,7 +70,7 @@ public class ToolBar : ItemsControl
             {
                 if (_leftOut.Contains(child))
                 {
-                    child.Arrange(default);
+                    child.Arrange(new Rect(finalSize.Width, 0, child.DesiredSize.Width, finalSize.Height));
                     continue;
                 }
 
