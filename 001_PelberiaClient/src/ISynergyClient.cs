@@ -71,5 +71,11 @@ namespace Pelberia.Client
         /// Cancels requests still in flight.
         /// </summary>
         void CancelPendingRequests();
+
+        /// <summary>
+        /// Sends a GET to a route under the baseball service's base address (see ApiRoutes, with
+        /// its query built by UrlHelper) and reads the typed response.
+        /// </summary>
+        Task<Response<T>> Get<T>(string route, System.Threading.CancellationToken cancellationToken = default);
     }
 }

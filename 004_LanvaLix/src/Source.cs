@@ -10,6 +10,13 @@ namespace LanvaLix
         UserLogged,
         PbP,
         Amalgam,
-        Bullpen
+        Bullpen,
+
+        // Named by the baseball data providers (roster kinds, report sources).
+        Official,
+        MyTeam,
+        Opponent,
+        Local,
+        Baseball
     }
 }

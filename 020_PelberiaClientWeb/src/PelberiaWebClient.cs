@@ -416,6 +416,7 @@ namespace Pelberia.Client.Web
             Mobile = c.Resolve<IMobileCommandsContainer>();
             Scraped = c.Resolve<IScrapedCommandsContainer>();
             this.webApiClient = c.Resolve<IWebApiClient>();
+            this.baseballBaseAddress = settings.BaseballBaseAddress;
 
             Tagging = c.Resolve<ITaggingCommandsContainer>();
             Notification = c.Resolve<INotificationCommandsContainer>();
@@ -506,6 +507,16 @@ namespace Pelberia.Client.Web
         {
             webApiClient.CancelPendingRequests();
         }
+
+        /// <summary>
+        /// The route is taken under the baseball base address, as the baseball commands' paths are.
+        /// </summary>
+        public Task<LanvaLix.Response<T>> Get<T>(string route, CancellationToken cancellationToken = default)
+        {
+            return webApiClient.Get<LanvaLix.Response<T>>(new Uri($"{baseballBaseAddress}/{route}"), cancellationToken);
+        }
+
+        private readonly string baseballBaseAddress;
 
         public ISportCommandsContainer Sport { get; }
 

@@ -17,6 +17,16 @@ using Asset = LanvaLix.Assets.Asset;
 
 public static partial class Extensions
 {
+    /// <summary>
+    /// The result of a response, or an exception with its errors when it failed.
+    /// </summary>
+    public static T ThrowIfError<T>(this Response<T> response)
+    {
+        if (response.Failed)
+            throw new InvalidOperationException(string.Join(Environment.NewLine, response.Errors ?? []));
+        return response.Result;
+    }
+
     #region VideoImport
 
     public static bool LocalSourceExists(this VideoImport import) => !string.IsNullOrEmpty(import.GetPlayFilePath());

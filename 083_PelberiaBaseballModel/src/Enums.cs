@@ -22,6 +22,9 @@ namespace Pelberia.Baseball.Model
 
         // Named by the data filters and reports of the baseball model.
         GameSession,
+
+        // Named by the local video imports provider: the imports it hands to upload jobs.
+        ContentPro,
     }
 
     /// <summary>

@@ -193,6 +193,11 @@ namespace LanvaLix.Operations
         /// </summary>
         AutomatedDataIntegrityValidation = 41,
 
-        DataIntegrityManualReview = 42
+        DataIntegrityManualReview = 42,
+
+        // Jobs of the internal (offline) logger, named by the baseball data provider.
+        GameMapping = 43,
+        GameAnalysisComputing = 44,
+        PracticeSessionAnalysisComputing = 45
     }
 }

@@ -92,6 +92,21 @@ public class
     }
 
     /// <summary>
+    /// Merge summaries under gameplayers/merge/summaries; the three filters are query fields.
+    /// </summary>
+    public Task<Response<IEnumerable<MergePlayerGameSummary>>> GetMergeSummaries(string playerId,
+        LanvaLix.Baseball.Consolidated.Source.Datasource datasource, bool isBaseball, CancellationToken cancellation = default)
+    {
+        var uri = uriBuilder.Create(UrlPath, "merge", "summaries");
+        uri = uriBuilder.AppendQueryParameters(uri,
+            new KeyValuePair<string, string>("playerId", playerId),
+            new KeyValuePair<string, string>("datasource", datasource.ToString()),
+            new KeyValuePair<string, string>("isBaseball", isBaseball.ToString()));
+
+        return webApiClient.Get<Response<IEnumerable<MergePlayerGameSummary>>>(uri, cancellation);
+    }
+
+    /// <summary>
     /// Batters for a team, with the season as a query filter and optional paging added last.
     /// </summary>
     public Task<PagedResponse<TPlayer>> GetBatters(string seasonId, string teamId,

@@ -46,4 +46,9 @@ public interface IBaseballGamePlayersCommands<TPlayer, TGamePlayer> : IReadWrite
     /// Returns a plain enumerable without a paging wrapper, so every match comes back in one call.
     /// </summary>
     Task<IEnumerable<TGamePlayer>> GetExternalByIds(IEnumerable<string> ids, CancellationToken cancellationToken = default);
+
+    /// <summary>
+    /// What merging the player would change, one summary per game of the given data source.
+    /// </summary>
+    Task<Response<IEnumerable<MergePlayerGameSummary>>> GetMergeSummaries(string playerId, LanvaLix.Baseball.Consolidated.Source.Datasource datasource, bool isBaseball, CancellationToken cancellation = default);
 }

@@ -30,6 +30,9 @@ namespace Pelberia.Baseball.Model.DataFilters
         Reports,
         MultipleGamesBySession,
         MultipleGamesByGame,
+
+        // Named by the players data provider: practice-only reports.
+        PracticeOnly,
     }
 
     public enum PlayerFilterType

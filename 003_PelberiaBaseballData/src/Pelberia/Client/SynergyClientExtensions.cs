@@ -136,6 +136,13 @@ namespace Pelberia.Client
 			return result;
 		}
 
+		/// <summary>
+		/// Loads all pages with the default options, which request the pages after the first in
+		/// parallel.
+		/// </summary>
+		public static Task<IEnumerable<T>> LoadAllParallelPaged<T>(this ISynergyClient client, Func<GetAllLoadOptions, Task<PagedResponse<T>>> apiCall, CancellationToken cancellation = default)
+			=> client.GetAll(apiCall, cancellation: cancellation);
+
 		private static ConfiguredTaskAwaitable<TResult> InternalConfigureAwait<TResult>(this Task<TResult> task, GetAllOptions options)
 		{
 			return task.ConfigureAwait(options.ContinueOnCapturedContext);

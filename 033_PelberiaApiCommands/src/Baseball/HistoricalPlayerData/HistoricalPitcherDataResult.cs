@@ -10,6 +10,9 @@ namespace LanvaLix.Baseball.HistoricalPlayerData;
 /// </summary>
 public class HistoricalPitcherDataResult
 {
+    /// <summary>The player the row is about; the offline store keys the row by it.</summary>
+    public string PlayerId { get; set; }
+
     [JsonExtensionData]
     public IDictionary<string, JToken> Values { get; set; } = new Dictionary<string, JToken>();
 }

@@ -27,7 +27,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
         public override async Task<IEnumerable<Asset>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
         {
             var assets = await _webClient
-                .LoadAllParallelPaged((o) => _webClient.Asset.Assets.Get(ids, o.Skip, cancellation: cancellation));
+                .LoadAllParallelPaged((o) => _webClient.Asset.Assets.Get(ids, o.Skip, cancellationToken: cancellation));
 
             return assets;
         }
@@ -85,7 +85,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
         public async Task<IReadOnlyDictionary<string, IReadOnlyDictionary<string, bool>>> GetGamesAnglesUploadStatus(IEnumerable<string> gameIds, CancellationToken cancellation = default)
         {
-            var all = await _webClient.Asset.Assets.GetAnglesUploadStatusPerGame(gameIds, cancellation: cancellation);
+            var all = await _webClient.Asset.Assets.GetAnglesPerGame(gameIds, cancellationToken: cancellation);
 
             // Results without a game id are skipped, and repeated rows for a game are merged. An
             // angle counts as uploaded only if every entry for it is; for example, two entries for
@@ -104,7 +104,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
         public async Task<IReadOnlyDictionary<string, IReadOnlyDictionary<string, bool>>> GetPracticeSessionAnglesUploadStatus(IEnumerable<string> sessionIds, CancellationToken cancellation = default)
         {
-            var all = await _webClient.Asset.Assets.GetAnglesUploadStatusPerPracticeSession(sessionIds, cancellation: cancellation);
+            var all = await _webClient.Asset.Assets.GetAnglesPerPracticeSessions(sessionIds, cancellationToken: cancellation);
 
             // Same merge as for games, keyed by practice session id; sessions or angles with an
             // empty id are left out.

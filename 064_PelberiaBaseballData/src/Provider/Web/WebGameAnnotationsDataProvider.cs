@@ -37,15 +37,15 @@ internal sealed class WebGameAnnotationsDataProvider : WebDataProviderBase<Baseb
 
     public override async Task<IEnumerable<BaseballTeamLoggerBaseballGameAnnotation>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
     {
-        PagedResponse<SportAnnotation> response = new PagedResponse<SportAnnotation>(new());
+        PagedResponse<SportAnnotation> response = new PagedResponse<SportAnnotation>(new(), 0);
 
         do
         {
             // Same skip-by-count paging as the file provider; only the final page's results are
             // returned.
-            response = await _webClient.Sport.Annotations.GetById(ids.Skip(response.Result.Count), cancellation: cancellation);
+            response = await _webClient.Sport.Annotations.Get(ids.Skip(response.Result.Count), cancellationToken: cancellation);
         }
-        while (response.Count != response.Total);
+        while (response.Result.Count != response.TotalRecords);
 
         // The cast throws if the server returns an annotation of another subtype.
         return response.Result.Cast<BaseballTeamLoggerBaseballGameAnnotation>();

@@ -22,6 +22,9 @@ namespace LanvaLix.Baseball.Consolidated.Source
         PelberiaPitchChartsAway = 15,
         PelberiaPitchChartsHome = 16,
         HawkEye = 17,
-        Master = 18
+        Master = 18,
+
+        // Events logged in practice sessions, named by the practice session data service.
+        PracticeEvent = 19
     }
 }

@@ -17,6 +17,13 @@ namespace LanvaLix.Baseball.Consolidated.Source
         Action = 9,
         InitialPlateAppearanceMovements = 10,
         RunnerLeftEarly = 11,
-        PlateAppearance = 12
+        PlateAppearance = 12,
+
+        // Named by the practice session data providers and services.
+        Substitution = 13,
+        BallEvent = 14,
+        PlayerSub = 15,
+        TrainingWorkoutEvent = 16,
+        SubstituteGroupOfPlayers = 17
     }
 }

@@ -19,7 +19,7 @@ namespace Pelberia.Data.Entities
         
         public HistoricalPlayerDataEntity() { }
 
-        public HistoricalPlayerDataEntity(PlayerType playerType, int season, string playerId, HistoricalPitcherDataResult pitcherData, HistoricalBatterDataResult batterData)
+        public HistoricalPlayerDataEntity(PlayerType playerType, int season, string playerId, HistoricalPitcherDataResult pitcherData, HistoricalBatterDataResult batterData = null)
         {
             PlayerType = playerType;
             Season = season;
