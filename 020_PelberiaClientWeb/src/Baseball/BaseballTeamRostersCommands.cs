@@ -253,6 +253,24 @@ namespace Pelberia.Client.Web.Baseball
         }
 
         /// <summary>
+        /// The prefix search with its sort keys, each sent as an "orderby" query value in order.
+        /// </summary>
+        public Task<LanvaLix.PagedResponse<TTeamRoster>> SearchByPrefix(string prefix, string sportId, DateTime? date,
+            IEnumerable<SortOrder> sortOrders, int? skip = null, int? take = null, CancellationToken cancellationToken = default)
+        {
+            Uri uri = uriBuilder.Create(UrlPath, "search");
+            uri = uriBuilder.AppendQueryParameters(uri, new KeyValuePair<string, string>("prefix", Uri.EscapeDataString(prefix)));
+            if (date.HasValue)
+                uri = uriBuilder.AppendQueryParameters(uri, new KeyValuePair<string, string>("date", uriBuilder.FormatDateAsQueryParameter(date.Value)));
+            if (!string.IsNullOrEmpty(sportId))
+                uri = uriBuilder.AppendQueryParameters(uri, new KeyValuePair<string, string>("sportid", sportId));
+            uri = uriBuilder.AppendQueryParameters(uri, sortOrders.Select(o => new KeyValuePair<string, string>("orderby", o.By)));
+            uri = uriBuilder.AppendPagingParameters(uri, skip, take);
+
+            return webApiClient.Get<LanvaLix.PagedResponse<TTeamRoster>>(uri, cancellationToken);
+        }
+
+        /// <summary>
         /// Searches teamrosters and players by specifying partial string that may match the beginning of name.
         /// </summary>
         /// <param name="sportId">Sport ID.</param>

@@ -36,6 +36,11 @@ public interface IBaseballTeamRostersCommands<TPlayer, TBaseTeamRoster> : IReadO
     Task<PagedResponse<TBaseTeamRoster>> SearchByPrefix(string prefix, DateTime? date = null, string sportId = null, Source? source = null, AtbatRole? role = null, int? skip = null, int? take = null, CancellationToken cancellationToken = default);
 
     /// <summary>
+    /// The same search, sorted by the given keys in order.
+    /// </summary>
+    Task<PagedResponse<TBaseTeamRoster>> SearchByPrefix(string prefix, string sportId, DateTime? date, IEnumerable<SortOrder> sortOrders, int? skip = null, int? take = null, CancellationToken cancellationToken = default);
+
+    /// <summary>
     /// Rosters and players page separately, each with its own skip and take.
     /// </summary>
     Task<Response<TeamRosterAndPlayerSearchResult<TPlayer, TBaseTeamRoster>>> SearchRostersAndPlayersByPrefix(

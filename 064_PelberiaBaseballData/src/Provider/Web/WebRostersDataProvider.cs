@@ -40,7 +40,7 @@ internal sealed class WebRostersDataProvider(
         // the last full page.
         do
         {
-            rosters = await _webClient.Baseball.TeamRosters.GetById(ids, pageSize, skip, cancellation);
+            rosters = await _webClient.Baseball.TeamRosters.Get(ids, skip, pageSize, cancellation);
             skip += pageSize;
 
             list.AddRange(rosters.Result);
@@ -132,12 +132,12 @@ internal sealed class WebRostersDataProvider(
 
             // The count fetched before paging is passed as the total to every page.
             return new PagedResponse<BaseballTeamRoster>(response.Result!, (int)totalRecords);
-        }, cancellationToken: cancellation))!;
+        }, cancellation: cancellation))!;
     }
 
-    public Task<int> GetDownloadBatches(string sportId, DateTime? lastUpdated = null, DateTime? startDate = null, CancellationToken cancellation = default)
+    public async Task<int> GetDownloadBatches(string sportId, DateTime? lastUpdated = null, DateTime? startDate = null, CancellationToken cancellation = default)
     {
-        return _webClient.Baseball.TeamRosters.GetByLastUpdatedCount(
+        return (int)await _webClient.Baseball.TeamRosters.GetByLastUpdatedCount(
             sportId,
             lastUpdated,
             startDate,
@@ -148,14 +148,14 @@ internal sealed class WebRostersDataProvider(
 
     public Task<IEnumerable<BaseballTeamRoster>> GetByTeamAndTimePeriod(string teamId, DateTime startDate, DateTime? endDate = null, CancellationToken cancellation = default)
     {
-        return _webClient.GetAll(o => _webClient.Baseball.TeamRosters.GetByTeamAndTimePeriod(teamId, startDate, endDate, o.Skip, cancellation: cancellation), cancellation: cancellation)!;
+        return _webClient.GetAll(o => _webClient.Baseball.TeamRosters.GetByTeamAndTimePeriod(teamId, startDate, endDate, o.Skip, cancellationToken: cancellation), cancellation: cancellation)!;
     }
 
     public Task<IEnumerable<BaseballTeamRoster>> GetByPlayer(string playerId, Source? source = null, CancellationToken cancellation = default)
     {
         return _webClient.GetAll(o => _webClient.Baseball.TeamRosters
                                      .GetByPlayers(new[] { playerId }, source: source,
-                                         skip: o.Skip, cancellationToken: cancellation), cancellationToken: cancellation)!;
+                                         skip: o.Skip, cancellationToken: cancellation), cancellation: cancellation)!;
     }
     
     public async Task<IEnumerable<BaseballTeamRoster>> GetByPlayer(IEnumerable<string> playerIds, DateTime? date = null, CancellationToken cancellation = default)
@@ -205,8 +205,8 @@ internal sealed class WebRostersDataProvider(
                 skip: o.Skip,
                 take: o.Take,
                 cancellationToken: cancellation),
-            cancellationToken: cancellation,
-            getAllOptions: _getByPlayersGetAllOptions)!;
+            cancellation: cancellation,
+            options: _getByPlayersGetAllOptions)!;
 
     public async Task<IEnumerable<BaseballTeamRoster>> GetPlayerTeamHistory(IEnumerable<string> playerIds, CancellationToken cancellation = default)
     {
