@@ -19,7 +19,9 @@ public class LocalRostersTests
         using var proxy = new LiteDbDatabaseProxy(path);
         try
         {
-            var store = new PermanentStore<BaseballTeamRoster>(() => new LocalDatabase(new CollectionNamer(), _ => proxy));
+            var namer = new CollectionNamer();
+            namer.RegisterName(typeof(BaseballTeamRoster), "Rosters");
+            var store = new PermanentStore<BaseballTeamRoster>(() => new LocalDatabase(namer, _ => proxy));
             await store.Refresh(new[]
             {
                 new BaseballTeamRoster { Id = "own", Player = new BaseballPlayer { Id = "p" } },
@@ -27,7 +29,7 @@ public class LocalRostersTests
             });
             var type = typeof(IdFactory).Assembly.GetType("Pelberia.Baseball.Data.Provider.Local.LocalRostersDataProvider")!;
             var provider = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic, null, [store, null, null], null)!;
-            var byPlayer = type.GetMethod("GetByPlayer")!;
+            var byPlayer = type.GetMethod("GetByPlayer", [typeof(string), typeof(Source?), typeof(CancellationToken)])!;
             async Task<string> Read(Source source)
                 => Assert.Single(await (Task<IEnumerable<BaseballTeamRoster>>)byPlayer.Invoke(provider, ["p", source, CancellationToken.None])!).Id;
 
