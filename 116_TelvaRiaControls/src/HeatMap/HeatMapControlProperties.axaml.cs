@@ -61,12 +61,12 @@ namespace TelvaRia.Controls.HeatMap
             cboViewType = this.Get<ComboBox>(nameof(cboViewType));
             // The combo boxes list every enum value, and the bindings in OnHostChanged select the
             // current one.
-            cboViewType.Items = Enum.GetValues(typeof(HeatMapShowType));
+            cboViewType.ItemsSource = Enum.GetValues(typeof(HeatMapShowType));
 
             zonesProperties = this.Get<ItemsControl>(nameof(zonesProperties));
             
             cboZoneTemplateType = this.Get<ComboBox>(nameof(cboZoneTemplateType));
-            cboZoneTemplateType.Items = Enum.GetValues(typeof(ZoneTemplateType));
+            cboZoneTemplateType.ItemsSource = Enum.GetValues(typeof(ZoneTemplateType));
         }
 
         public string ObjectsLayerName { get; set; }
@@ -110,7 +110,7 @@ namespace TelvaRia.Controls.HeatMap
 
             // Each layer is paired with itself so the item template can reach the same layer
             // through either Key or Value.
-            layersItemsControl.Items = HeatMapHost.AllLayers.Select(l => new KeyValuePair<IHeatMapLayer, IHeatMapLayer>(l, l)).ToArray();
+            layersItemsControl.ItemsSource = HeatMapHost.AllLayers.Select(l => new KeyValuePair<IHeatMapLayer, IHeatMapLayer>(l, l)).ToArray();
             var heatMapLayerUI = HeatMapHost.AllLayers.FirstOrDefault(l => l.Name == ObjectsLayerName) as IHeatMapLayerUI;
             // With no objects layer, the check box is cleared to the indeterminate state and
             // disabled, and the mouse detail contents are not fed.
@@ -136,7 +136,7 @@ namespace TelvaRia.Controls.HeatMap
             courtTypesPanel.IsVisible = c1 != null;
             if (c1 != null) {
                 var availableEnumValue = Enum.GetValues(typeof(CourtBackgroundLayerType));
-                cboCourtTypes.Items = availableEnumValue;
+                cboCourtTypes.ItemsSource = availableEnumValue;
 
                 cboCourtTypes.Bind(ComboBox.SelectedItemProperty, new Binding {
                     Source = c1,
@@ -164,7 +164,7 @@ namespace TelvaRia.Controls.HeatMap
 
             // One properties entry is created per shooting zones layer, each offering every
             // ZoneTemplateType value.
-            zonesProperties.Items = HeatMapHost.AllLayers.OfType<ShootingZonesLayer>().Select(l => new ZoneLayerProperties(l)).ToArray();
+            zonesProperties.ItemsSource = HeatMapHost.AllLayers.OfType<ShootingZonesLayer>().Select(l => new ZoneLayerProperties(l)).ToArray();
         }
 
         private void objectsLayer_LayerMouseClick(object sender, MouseEventHeatMapLayer e) {

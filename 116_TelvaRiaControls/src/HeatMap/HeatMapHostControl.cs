@@ -363,9 +363,9 @@ namespace TelvaRia.Controls.HeatMap
             {
                 // The host takes the capture only when nothing else holds it or the event source
                 // holds it. A capture already held by some other element is left alone.
-                if (e.Device.Captured == e.Source || e.Device.Captured == null)
+                if (e.Pointer.Captured == e.Source || e.Pointer.Captured == null)
                 {
-                    e.Device.Capture(this);
+                    e.Pointer.Capture(this);
                 }
             }
         }
@@ -384,9 +384,9 @@ namespace TelvaRia.Controls.HeatMap
 
             // The capture taken in OnPointerMoved is given up on release, so later moves are
             // hit-tested against layer bounds again.
-            if (e.Device.Captured == this)
+            if (e.Pointer.Captured == this)
             {
-                e.Device.Capture(null);
+                e.Pointer.Capture(null);
             }
         }
 
@@ -407,7 +407,7 @@ namespace TelvaRia.Controls.HeatMap
         {
             if (!e.Handled)
             {
-                var hasCapture = e.Device.Captured == this;
+                var hasCapture = e.Pointer.Captured == this;
 
                 // Layers are walked in reverse so the last-added, topmost layer gets the event
                 // first. Only layers with HandleMouseEvents set are included.

@@ -465,10 +465,10 @@ namespace TelvaRia.Controls.HeatMap
 
         protected void ProcessMetadataOfElement(
             Control fe,
-            int level,
+            int level = 0,
             int maxLevel = -1)
         {
-            var metadata = fe.GetCellsMetadataInternal(false);
+            var metadata = CellsMetadataExtensions.GetCellsMetadataInternal(fe, false);
             if (metadata != null)
             {
                 RawBitmapData rb = null;

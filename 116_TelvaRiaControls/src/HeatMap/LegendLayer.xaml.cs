@@ -1,3 +1,4 @@
+using TelvaRia.Model.Extensions;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -186,9 +187,9 @@ public class LegendLayer : HeatMapLayerControl
 
         // Items are assigned only after the selection wiring is in place, so the controls bind to
         // fully configured states.
-        fgaVisibilityItemsControl.Items = _fgaVisibilityItems;
-        zoneDefinitionsItemsControl.Items = _zoneDefinitionsItems;
-        zonesHeatMapItemsControl.Items = _zonesHeatMapItems;
+        fgaVisibilityItemsControl.ItemsSource = _fgaVisibilityItems;
+        zoneDefinitionsItemsControl.ItemsSource = _zoneDefinitionsItems;
+        zonesHeatMapItemsControl.ItemsSource = _zonesHeatMapItems;
 
         // When the zone overlay is turned back on, the league-average template is dropped. Passing
         // null for FGA visibility keeps the current defaults flag, so only the league-average part
@@ -213,7 +214,7 @@ public class LegendLayer : HeatMapLayerControl
             v => v.Key
         );
 
-        brushesCombo.Bind(ItemsControl.ItemsProperty, new Binding("BrusheSetTypes", BindingMode.Default) { Source = Host });
+        brushesCombo.Bind(ItemsControl.ItemsSourceProperty, new Binding("BrusheSetTypes", BindingMode.Default) { Source = Host });
 
         brushesCombo.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedBrushSetKey", BindingMode.Default)
         {

@@ -74,13 +74,13 @@ namespace TelvaRia.Controls.HeatMap
             CellsLayer2pt = (CellTypeLayer)GetLayerByName(nameof(CellsLayer2pt));
             CellsLayer3pt = (CellTypeLayer)GetLayerByName(nameof(CellsLayer3pt));
 
-            var detailsTimeSpanPanel = this.Get<Panel>(nameof(detailsTimeSpanPanel));
-            var rootViewBox = this.Get<Viewbox>(nameof(rootViewBox));
+            var detailsTimeSpanPanel = this.Get<Panel>("detailsTimeSpanPanel");
+            var rootViewBox = this.Get<Viewbox>("rootViewBox");
             var vbc = (Control)rootViewBox.Child;
 
             var value = rootViewBox
                 .GetObservable(BoundsProperty)
-                .Where(v => !v.IsEmpty && !vbc.Bounds.IsEmpty)
+                .Where(v => v != default && vbc.Bounds != default)
                 .Select(b =>
                 {
                     // Find the bottom-right corner of the scaled child in viewbox coordinates. The
@@ -105,13 +105,13 @@ namespace TelvaRia.Controls.HeatMap
                 Converter = binding
             });
 
-            GetObservable(HeatMapShowTypeProperty)
+            this.GetObservable(HeatMapShowTypeProperty)
                 .Where(v => v.IsShootingZones())
                 .Subscribe(v => { _prevZones = v; });
 
-            var zoom = this.Get<ZoomBorder>(nameof(zoom));
+            var zoom = this.Get<ZoomBorder>("zoom");
 
-            GetObservable(HeatMapShowTypeProperty).Subscribe(_ =>
+            this.GetObservable(HeatMapShowTypeProperty).Subscribe(_ =>
             {
                 // Every mode change resets pan and zoom. Input is enabled only for the heat view,
                 // matching the slider's visibility.
@@ -119,7 +119,7 @@ namespace TelvaRia.Controls.HeatMap
                 zoom.EnableInput = HeatMapShowType == HeatMapShowType.Heat;
             });
 
-            var zoomSlider = this.Get<Slider>(nameof(zoomSlider));
+            var zoomSlider = this.Get<Slider>("zoomSlider");
 
             // Shared reentrancy guard for the slider and zoom sync below. It starts true so that
             // neither subscription pushes a value while they are being wired up, and it is cleared
@@ -167,7 +167,7 @@ namespace TelvaRia.Controls.HeatMap
             zoom.GetPropertyChangedObservable(ZoomBorder.OffsetProperty)
                 .Subscribe(_ => OpenTelemetryClient.Instance.Meter?.TrackZoomChanged(ZoomChangedEvent.OffsetChanged));
 
-            zoomSlider.Bind(IsVisibleProperty, GetObservable(HeatMapShowTypeProperty).Select(v => v == HeatMapShowType.Heat));
+            zoomSlider.Bind(IsVisibleProperty, this.GetObservable(HeatMapShowTypeProperty).Select(v => v == HeatMapShowType.Heat));
 
             Initialize();
 

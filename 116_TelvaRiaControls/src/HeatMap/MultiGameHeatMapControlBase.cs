@@ -98,7 +98,7 @@ public class MultiGameHeatMapControlBase : HeatMapHostControl, IMGHeatMapHost
 
     public static readonly StyledProperty<HeatMapShapeType> SelectedShapeTypeProperty =
         AvaloniaProperty.Register<MultiGameHeatMapControlBase, HeatMapShapeType>
-        (nameof(SelectedShapeType), HeatMapShapeType.Rectangle, defaultBindingMode: BindingMode.TwoWay, notifying: OnSelectedShapeTypePropertyChanged);
+        (nameof(SelectedShapeType), HeatMapShapeType.Rectangle, defaultBindingMode: BindingMode.TwoWay);
 
     public static readonly StyledProperty<AttempsOptionsInfoEx> SelectedAttemptsOptionExProperty =
         AvaloniaProperty.Register<MultiGameHeatMapControlBase, AttempsOptionsInfoEx>
@@ -129,6 +129,9 @@ public class MultiGameHeatMapControlBase : HeatMapHostControl, IMGHeatMapHost
 
     static MultiGameHeatMapControlBase()
     {
+        SelectedShapeTypeProperty.Changed.AddClassHandler<MultiGameHeatMapControlBase>((s, e) =>
+            OnSelectedShapeTypePropertyChanged(s, false));
+
         SelectedBrushSetKeyProperty.Changed.AddClassHandler<MultiGameHeatMapControlBase>((s, e) =>
             s.OnSelectedBrushSetKeyChanged());
 

@@ -110,7 +110,7 @@ namespace TelvaRia.Controls.HeatMap
             base.InitializeUI();
 
             _objectsLayer = Host.GetLayerByName("ObjectsLayer");
-            _courtLayer = Host.GetLayerByName(nameof(BasketballCourtLayer));
+            _courtLayer = Host.GetLayerByName("BasketballCourtLayer");
             // The court layer margin is kept to offset visible rectangles from zone metadata.
             _zonesGridMargin = _courtLayer.Margin;
 
@@ -142,11 +142,11 @@ namespace TelvaRia.Controls.HeatMap
             {
                 // The layer is its own converter, and the "ItemsSource" parameter routes to
                 // BuildItems.
-                Items = Convert(_objectsLayer.Items, typeof(IEnumerable), "ItemsSource", CultureInfo.CurrentCulture) as IEnumerable;
+                ItemsSource = Convert(_objectsLayer.Items, typeof(IEnumerable), "ItemsSource", CultureInfo.CurrentCulture) as IEnumerable;
             }
             else
             {
-                this.SetValue(ItemsProperty, null);
+                this.SetValue(ItemsSourceProperty, null);
             }
         }
 

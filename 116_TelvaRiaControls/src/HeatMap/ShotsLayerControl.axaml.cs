@@ -157,7 +157,11 @@ namespace TelvaRia.Controls.HeatMap
                     p.IsOpen = content != null;
                     if (p.IsOpen)
                     {
-                        p.Host.ConfigurePosition(this, PlacementMode.Top, new Point(), PopupAnchor.TopLeft, PopupGravity.TopLeft, PopupPositionerConstraintAdjustment.FlipY | PopupPositionerConstraintAdjustment.FlipX | PopupPositionerConstraintAdjustment.SlideX | PopupPositionerConstraintAdjustment.SlideY | PopupPositionerConstraintAdjustment.ResizeX);
+                        p.PlacementTarget = this;
+                        p.Placement = PlacementMode.Top;
+                        p.PlacementAnchor = PopupAnchor.TopLeft;
+                        p.PlacementGravity = PopupGravity.TopLeft;
+                        p.PlacementConstraintAdjustment = PopupPositionerConstraintAdjustment.FlipY | PopupPositionerConstraintAdjustment.FlipX | PopupPositionerConstraintAdjustment.SlideX | PopupPositionerConstraintAdjustment.SlideY | PopupPositionerConstraintAdjustment.ResizeX;
                     }
                 }
                 else
@@ -179,7 +183,7 @@ namespace TelvaRia.Controls.HeatMap
         protected override void OnPointerMoved(PointerEventArgs e)
         {
             base.OnPointerMoved(e);
-            UpdateToolTip(GetItemFromEventSource(e.Source)?.Content);
+            UpdateToolTip(GetItemFromEventSource(e.Source as Interactive)?.Content);
         }
 
         protected override void OnPointerExited(PointerEventArgs e)
@@ -276,7 +280,7 @@ namespace TelvaRia.Controls.HeatMap
                     // is disposed first to avoid duplicate refreshes. The filter zone is taken
                     // from the first zone only.
                     _filtersSubscription?.Dispose();
-                    _filtersSubscription = Observable.FromEventPattern(zone, nameof(Model.HeatMapZone.FilterAppliedShotsExecuted)).Subscribe(_ =>
+                    _filtersSubscription = Observable.FromEventPattern(zone, nameof(HeatMapZone.FilterAppliedShotsExecuted)).Subscribe(_ =>
                     {
                         UpdateItems();
                     });

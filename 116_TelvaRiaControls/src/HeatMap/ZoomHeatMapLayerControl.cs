@@ -157,7 +157,7 @@ public class ZoomHeatMapLayerControl : HeatMapLayerControl
         if (newValue)
         {
             // Force re-evaluation of the selection when this layer becomes visible
-            InvalidateSelectionFromSelectionRects(isFiltering: false, force: true);
+            InvalidateSelectionFromSelectionRects(force: true);
         }
     }
 }

@@ -38,8 +38,8 @@ namespace TelvaRia.Controls.HeatMap
         void Initialize()
         {
             var host= (Parent.Cell.Grid.Host as IMGHeatMapHost);
-            var selBrushKey = host.GetObservable(MultiGameHeatMapControlBase.SelectedBrushSetKeyProperty);
-            var opt = host.GetObservable(MultiGameHeatMapControlBase.SelectedAttemptsOptionProperty);
+            var selBrushKey = ((AvaloniaObject)host).GetObservable(MultiGameHeatMapControlBase.SelectedBrushSetKeyProperty);
+            var opt = ((AvaloniaObject)host).GetObservable(MultiGameHeatMapControlBase.SelectedAttemptsOptionProperty);
             // Published so that the Converter binding and baseUi share one subscription to the
             // context and show-type pair. It emits nothing until Connect is called at the end of
             // Initialize.
@@ -50,7 +50,7 @@ namespace TelvaRia.Controls.HeatMap
             // path so CombineLatest can emit before every nested value has changed.
             var baseUi = selBrushKey.CombineLatest(opt, this.WhenAnyValue(v => v.Context), this.WhenAnyValue(v => v.Context.FGP).StartWith(0d), this.WhenAnyValue(v => v.Context.FGA).StartWith(0), this.WhenAnyValue(v => v.Context.ShootingZone).StartWith(default(HeatMapZone)), this.WhenAnyValue(v => v.Context.ShootingZone.FGP).StartWith(0d), convUpdates, (a, _, c, fga, fgp, sz, zFgp, ctx) =>
             {
-                return (c.FGP, c.FGA, c.ShootingZone?.FGP);
+                return (FGP: c.FGP, c.FGA, c.ShootingZone?.FGP);
 
             }).Publish();
 

@@ -270,7 +270,7 @@ namespace TelvaRia.Controls.HeatMap
                     .CombineWithPrevious()
                     .Where(e =>
                     {
-                        return e.Item1.IsEmpty && !e.Item2.IsEmpty;
+                        return e.Item1 == default && e.Item2 != default;
                     });
 
                 var clicks = Observable.FromEventPattern<MouseEventHeatMapLayer>(tl, "LayerMouseClick")

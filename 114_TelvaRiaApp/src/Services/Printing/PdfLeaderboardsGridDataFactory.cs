@@ -6,6 +6,7 @@ using Avalonia.Controls;
 using Avalonia.Layout;
 using Avalonia.Media;
 using TelvaRia.Core.ViewModels.Leaderboards;
+using TelvaRia.App.Extensions;
 
 namespace TelvaRia.App.Services.Printing;
 

@@ -8,6 +8,7 @@ using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.DataPanel.Games;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.Games;
+using TelvaRia.App.Extensions;
 
 namespace TelvaRia.App.Services.Printing;
 

@@ -69,12 +69,12 @@ public class PrintGridBuilder<T> : IPrintGridBuilder
     public PrintGridBuilder<T> AddColumn<TConverter>(
         string header,
         Func<T, object> propertyGetter,
-        object converterParameter,
+        object converterParameter = null,
         double width = double.NaN,
-        string key = null)
+        string columnKey = null)
         where TConverter : IValueConverter, new()
     {
-        return AddColumn(header, propertyGetter, new TConverter(), converterParameter, width: width, key: key);
+        return AddColumn(header, propertyGetter, new TConverter(), converterParameter, width: width, key: columnKey);
     }
 
     public PrintGridBuilder<T> AddColumn(

@@ -16,7 +16,7 @@ public class HeatMapZoneConverterBrushInfo
     /// Background is always set here, while a null foreground, border or zone item border leaves
     /// that brush null, so consumers must handle missing brushes.
     /// </summary>
-    public HeatMapZoneConverterBrushInfo(Color background, Color? foreground, Color? border, Color? zoneItemBorder = null)
+    public HeatMapZoneConverterBrushInfo(Color background, Color? foreground = null, Color? border = null, Color? zoneItemBorder = null)
     {
         Background = new SolidColorBrush(background);
         Foreground = foreground != null ? new SolidColorBrush(foreground.Value) : null;

@@ -9,6 +9,8 @@ namespace Pelberia.HeatMap.Model
 		CollegeMan,
 		CollegeWoman,
 		FIBA,
-		FIBA2009
+		FIBA2009,
+		CM = CollegeMan,
+		CW = CollegeWoman
 	}
 }

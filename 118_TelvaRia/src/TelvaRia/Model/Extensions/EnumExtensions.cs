@@ -5,6 +5,7 @@ using TelvaRia.Model.Reporting;
 using TelvaRia.Model.Utilities;
 using TelvaRia.Model.Utils;
 using Pelberia.Controls.HeatMap.Contracts;
+using TelvaRia.Model.HeatMap.Contracts;
 
 namespace TelvaRia.Model.Extensions;
 
@@ -80,6 +81,16 @@ public static class EnumExtensions
       default: throw new NotSupportedException($"{column} not supported.");
     }
   }
+
+  /// <summary>Templates that show the zones' default figures.</summary>
+  public static bool HaveDefaults(this ZoneTemplateType type) =>
+    type is ZoneTemplateType.Default or ZoneTemplateType.DefaultWithLeagueAverage
+      or ZoneTemplateType.Shooting or ZoneTemplateType.ShootingLeagueAverage;
+
+  /// <summary>Templates that compare with the league average.</summary>
+  public static bool IsLeagueAverage(this ZoneTemplateType type) =>
+    type is ZoneTemplateType.NoDetailsWithLeagueAverage or ZoneTemplateType.DefaultWithLeagueAverage
+      or ZoneTemplateType.ShootingLeagueAverage or ZoneTemplateType.ShootingWithoutDefaults_LeagueAverage;
 
   public static bool IsShootingZones(this HeatMapShowType showType) =>
     showType == HeatMapShowType.ShootingMainZones ||

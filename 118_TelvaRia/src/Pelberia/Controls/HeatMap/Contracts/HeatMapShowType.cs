@@ -16,5 +16,22 @@ namespace Pelberia.Controls.HeatMap.Contracts
 		ElevenZones = 6,
 		SixteenZones = 7,
 		FortyZones = 8,
+
+		// The names the multi-game heat map controls (116) use for the same modes, and its own.
+		Default = Objects,
+		ObjectsDetailsList = ObjectDetails,
+		MainZone = ShootingMainZones,
+		Zone = ShootingZones,
+		SubZone = ShootingSubZones,
+		HeatMapShooting = ShootingMainZones,
+		HeatMapShootingZones = ShootingZones,
+		HeatMapShootingSubZones = ShootingSubZones,
+		Heat = 9,
+		Voronoi = 10,
+		Shooting = 11,
+		ShootingZonesAttemptsPercentage = 12,
+		CellView_ZoneHeatmap_ShootingZone = 13,
+		CellView_ZoneHeatmap_FullZone = 14,
+		CellView_ZoneHeatmap_ZoneCell = 15,
 	}
 }

@@ -6,6 +6,6 @@ namespace Pelberia.Controls.HeatMap.Contracts
 		/// None is zero, so a default-initialized field means no unit chosen.
 		/// </summary>
 		None = 0,
-		px, cm, ft
+		px, cm, ft, Meter
 	}
 }

@@ -11,5 +11,12 @@ public enum HeatMapZoneItemsState
     /// <summary>Neither zones nor objects are shown.</summary>
     None,
 
-    Zones = ZonesVisible
+    Zones = ZonesVisible,
+
+    // The names the multi-game heat map controls (116) use.
+    Default = ZonesVisible,
+    Value = ObjectsVisible,
+    HideAll = None,
+    All,
+    Full
 }

@@ -7,5 +7,10 @@ public enum MultiGameShowType
 {
     HeatMap,
     Zones,
-    GameShots
+    GameShots,
+
+    // The names the multi-game heat map controls (116) use.
+    Heat = HeatMap,
+    ShootingZones = Zones,
+    Voronoi
 }

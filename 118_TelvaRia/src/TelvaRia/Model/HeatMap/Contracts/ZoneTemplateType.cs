@@ -13,5 +13,13 @@ public enum ZoneTemplateType
     // The zone labels of the multigame shot chart: field goals made/attempted, attempts, players.
     FieldGoals,
     FieldGoalsAttempted,
-    Players
+    Players,
+
+    // The templates the heat map legend and zones layer (116) use.
+    None,
+    Large,
+    Shooting,
+    ShootingLeagueAverage,
+    ShootingWithoutDefaults,
+    ShootingWithoutDefaults_LeagueAverage
 }

@@ -350,6 +350,38 @@ namespace Pelberia.Controls.HeatMap.Specialized.MultiGame.Model
 		}
 
 
+		/// <summary>The grid cell the zone stands on, its cell type and group, and its logical point.</summary>
+		public Pelberia.Controls.HeatMap.Contracts.HeatMapPossitionGridCell Cell { get; set; }
+
+		public string Type { get; set; }
+
+		public string Group { get; set; }
+
+		public Avalonia.Point Point { get; set; }
+
+		/// <summary>Whether the zone's container is shown on the zoomed layer.</summary>
+		public bool IsZoneVisible { get; set; } = true;
+
+		bool _isSelected;
+
+		public bool IsSelected
+		{
+			get { return _isSelected; }
+			set
+			{
+				if (_isSelected != value)
+				{
+					_isSelected = value;
+					RaisePropertyChanged(nameof(IsSelected));
+					OnIsSelectedChanged();
+				}
+			}
+		}
+
+		protected virtual void OnIsSelectedChanged()
+		{
+		}
+
 		bool _IsInHighlightRect = true;
 
 		public bool IsInHighlightRect
