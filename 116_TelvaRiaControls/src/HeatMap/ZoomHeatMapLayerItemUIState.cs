@@ -117,7 +117,7 @@ namespace TelvaRia.Controls.HeatMap
             // The number text is shown when the converter allows it for this FGA, or whenever the
             // parent's FGAVisible is true. The DisplayNumbers value itself is unused and only
             // triggers re-evaluation.
-            this.Bind(IsTextVisibleProperty, host!.GetObservable(MultiGameHeatMapControlBase.DisplayNumbersProperty).CombineLatest(baseUi, visibilityUpdates,
+            this.Bind(IsTextVisibleProperty, ((AvaloniaObject)host!).GetObservable(MultiGameHeatMapControlBase.DisplayNumbersProperty).CombineLatest(baseUi, visibilityUpdates,
                 (_, fg, vis) =>
                 {
                     return (fg,vis);
