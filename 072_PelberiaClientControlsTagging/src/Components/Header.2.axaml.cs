@@ -161,10 +161,10 @@ namespace Pelberia.Client.Controls.Tagging.Components
             shapeTools.Items.Add(imageButton);
 
             var courtFlyout = new CustomMenuFlyout { Placement = PlacementMode.BottomEdgeAlignedLeft };
-            courtFlyout.Items.Add(CreateCourtItem("NBA", ShotChartCourt.Nba, matchingEnumToBool));
-            courtFlyout.Items.Add(CreateCourtItem("College", ShotChartCourt.College, matchingEnumToBool));
-            courtFlyout.Items.Add(CreateCourtItem("WNBA/FIBA", ShotChartCourt.Wnba, matchingEnumToBool));
-            courtFlyout.Items.Add(CreateCourtItem("High School", ShotChartCourt.HighSchool, matchingEnumToBool));
+            courtFlyout.Items.Add(CreateCourtItem("NBA", ShotChartCourt.Chart0NbaCourt, matchingEnumToBool));
+            courtFlyout.Items.Add(CreateCourtItem("College", ShotChartCourt.Chart3College, matchingEnumToBool));
+            courtFlyout.Items.Add(CreateCourtItem("WNBA/FIBA", ShotChartCourt.Chart1FibaCourt, matchingEnumToBool));
+            courtFlyout.Items.Add(CreateCourtItem("High School", ShotChartCourt.Chart4HighSchool, matchingEnumToBool));
 
             var shotChartButton = new ImageToggleButton
             {

@@ -26,6 +26,11 @@ namespace Pelberia.Themes.Avalonia.Controls.TabControlBehaviors
                 case TabSwitchSelectionOrder.SelectLast:
                     return items.LastOrDefault(item => item.IsEnabled)
                            ?? items.LastOrDefault(item => item.Opacity > 0);
+                case TabSwitchSelectionOrder.NextThenPrevious:
+                    var all = tabControl.Items.OfType<Control>().ToList();
+                    var selected = tabControl.SelectedIndex;
+                    return all.Skip(selected + 1).FirstOrDefault(item => item.IsVisible && item.IsEnabled)
+                           ?? all.Take(Math.Max(selected, 0)).LastOrDefault(item => item.IsVisible && item.IsEnabled);
                 default:
                     // Adding an enum value without a branch here throws at runtime.
                     throw new NotImplementedException($"TabSwitchSelectionOrder {selectionOrder} not implemented");

@@ -1,11 +1,13 @@
 namespace Pelberia.Themes.Avalonia.Controls.TabControlBehaviors
 {
     /// <summary>
-    /// Chooses which tab gets selected when switching, either the first or the last.
+    /// Chooses which tab gets selected when switching: the first, the last, or the one next to the selected tab.
     /// </summary>
     public enum TabSwitchSelectionOrder
     {
         SelectFirst,
-        SelectLast
+        SelectLast,
+        // The first usable tab after the selected one, else the nearest usable one before it.
+        NextThenPrevious
     }
 }
