@@ -5,7 +5,8 @@ namespace Pelberia.HeatMap.Model
     /// of arrPlayString) and shot type ids (Shot.iShotTypeID) that FilterHelper tests. The ids the
     /// tree states elsewhere are kept: ISO 215, P&amp;R ball handler 216, post-up 219, transition 220,
     /// the after-pass roots 233 to 237 and the ball-delivered markers 243/244 (HeatMapShotFilterHelper),
-    /// runner 430 (Shot.ShotString, FiltrationShotType).
+    /// runner 430 (Shot.ShotString, FiltrationShotType). The other ids are stated nowhere in the tree:
+    /// they are placeholders in the same ranges, to be replaced by the data server's own ids.
     /// </summary>
     public static class Enumeration
     {
