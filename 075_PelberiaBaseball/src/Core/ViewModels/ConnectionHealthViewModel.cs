@@ -11,6 +11,7 @@ using DynamicData;
 using Humanizer;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
+using static System.LogArea;
 
 namespace Pelberia.Baseball.Core.ViewModels;
 

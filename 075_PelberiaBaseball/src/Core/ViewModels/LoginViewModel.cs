@@ -20,7 +20,6 @@ using Pelberia.Baseball.Security;
 using Pelberia.Common;
 using Pelberia.Common.Security;
 using Pelberia.Common.Services;
-using Logger = System.Extensions;
 using Pelberia.Common.ViewModels;
 
 namespace Pelberia.Baseball.Core.ViewModels;
@@ -208,7 +207,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
     {
         if (!appState.Offline)
         {
-            Logger.LogDebug(this, Categories.Authentication, "No need to choose offline or online mode because user logged in online.");
+            this.LogDebug(Categories.Authentication, "No need to choose offline or online mode because user logged in online.");
             return appState;
         }
         
@@ -216,7 +215,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         // they logged in with.
         if (appState.User?.Role != UserRole.Customer)
         {
-            Logger.LogDebug(this, Categories.Authentication, "No need to choose offline or online mode because user is not external customer.");
+            this.LogDebug(Categories.Authentication, "No need to choose offline or online mode because user is not external customer.");
             return appState;
         }
         
@@ -224,12 +223,12 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         // the cloud could not work.
         if (!await _dataService.Offline.CheckConnection(CheckConnectionTimeout, showLogs: false))
         {
-            Logger.LogDebug(this, Categories.Authentication, $"No need to choose offline or online mode because no connection" +
+            this.LogDebug(Categories.Authentication, $"No need to choose offline or online mode because no connection" +
                      $" to server in {CheckConnectionTimeout.Seconds}s.");
             return appState;
         }
         
-        Logger.LogDebug(this, Categories.Authentication, "Choose offline or online mode ...");
+        this.LogDebug(Categories.Authentication, "Choose offline or online mode ...");
         
         var userChoice = await _notifications.ShowCustomMessage(
             Master.ConfirmOfflineMode,
@@ -280,7 +279,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
             LoginError = string.Empty;
             MessageType = LoginErrorMessageType.None;
 
-            Logger.LogInformation(this, Categories.Authentication, "User logged in {@Action}, {@Language}",
+            this.LogInformation(Categories.Authentication, "User logged in {@Action}, {@Language}",
                 [ActionTypes.Loggedin, SelectedCulture?.Name]);
         }
         catch (Exception e)

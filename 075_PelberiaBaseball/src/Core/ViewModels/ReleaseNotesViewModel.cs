@@ -459,3 +459,11 @@ public sealed class ReleaseNotesViewModel : Pelberia.Common.ViewModelBase
         }
     }
 }
+
+/// <summary>
+/// Lets the release-type table list each app and version pair as { app, version }.
+/// </summary>
+internal static class ReleaseTypeMappingsExtensions
+{
+    public static void Add(this List<(string App, string Version)> list, string app, string version) => list.Add((app, version));
+}

@@ -291,7 +291,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             _videoTelemetry.TrackUserAction(
                 "app.videoCacheDeleted",
                 "User deleted video cache",
-                scope: IsOverLimit ? "recommended" : "all");
+                actionContext: IsOverLimit ? "recommended" : "all");
 
             using (MakeBusy(BusyIndicator.ClearingVideoCache))
             {

@@ -6,6 +6,7 @@ using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.DataContracts.Baseball;
 using Pelberia.Baseball.Video.EditorApp;
 using LanvaLix;
+using DocumentRef = LanvaLix.DocumentRef;
 using Pelberia.Baseball.Model.DataPanel;
 
 namespace Pelberia.Baseball.Data.Service

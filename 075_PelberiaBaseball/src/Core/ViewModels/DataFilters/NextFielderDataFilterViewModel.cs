@@ -43,6 +43,6 @@ public sealed class NextFielderDataFilterViewModel : DataFilterViewModelBase
 
     private void RaiseChanged()
     {
-        RaisePropertiesChanged(nameof(FirstPart), nameof(SecondPart), nameof(ThirdPart));
+        this.RaisePropertiesChanged(nameof(FirstPart), nameof(SecondPart), nameof(ThirdPart));
     }
 }

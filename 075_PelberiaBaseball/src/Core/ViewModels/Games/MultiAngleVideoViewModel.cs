@@ -24,6 +24,7 @@ using Pelberia.Controls.Wrappers;
 using Pelberia.Infrastructure.Telemetry;
 using LanvaLix;
 using LanvaLix.Editor;
+using PracticeSession = Pelberia.Baseball.Model.Practice.PracticeSession;
 using System;
 using System.Collections.Generic;
 using System.Linq;

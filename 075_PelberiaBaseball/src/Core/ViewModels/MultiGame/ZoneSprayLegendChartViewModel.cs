@@ -16,13 +16,13 @@ public abstract class ZoneSprayLegendChartViewModel :
 	{
 		// Each command can run only while it would change something: show while the legend is
 		// hidden, hide while it is shown.
-		_showLegendCommand = ReactiveCommand.Create(
+		_showLegendCommand = ReactiveCommandFactory.Create(
 			this.WhenAnyValue(vm => vm.IsLegendVisible, val => !val),
 			() =>
 			{
 				IsLegendVisible = true;
 			});
-		_hideLegendCommand = ReactiveCommand.Create(
+		_hideLegendCommand = ReactiveCommandFactory.Create(
 			this.WhenAnyValue(vm => vm.IsLegendVisible),
 			() =>
 			{

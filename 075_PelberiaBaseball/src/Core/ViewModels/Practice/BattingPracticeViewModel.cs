@@ -137,7 +137,7 @@ public sealed partial class BattingPracticeViewModel :
                 .Subscribe(SelectedPlayerChanged)
                 .DisposeWithModel(this);
 
-            eoa
+            StateProvider
                 .SelectedAtBat
                 .Listen(
                     this,
@@ -264,7 +264,7 @@ public sealed partial class BattingPracticeViewModel :
             SelectedGroupChanged(SelectedPracticeSessionGroup);
 
             // and at bats
-            eoa.SelectedAtBats.Send(_gameSelectedAtBats);
+            StateProvider.SelectedAtBats.Send(_gameSelectedAtBats);
             // The at-bat list is sent before the default is picked, so the default comes from the
             // list now shown.
             SelectDefaultAtBat(_gameSelectedAtBats);
@@ -294,7 +294,7 @@ public sealed partial class BattingPracticeViewModel :
                     .Except(atBatsToRemove)
                     .ToArray();
 
-            eoa.SelectedAtBats.Send(selectedAtBats);
+            StateProvider.SelectedAtBats.Send(selectedAtBats);
 
             // if there are multiple at bats, default to the first one.
             SelectDefaultAtBat(selectedAtBats);
@@ -317,7 +317,7 @@ public sealed partial class BattingPracticeViewModel :
         return
             pitch.AtBat
             ==
-            eoa.SelectedAtBat.GetCurrentOrDefault()?.Model;
+            StateProvider.SelectedAtBat.GetCurrentOrDefault()?.Model;
     }
 
     private void SelectedAtBatChanged(

@@ -155,7 +155,7 @@ CommonGameViewModel<PracticeSession>
                     // Clearing the group restores the full at-bat list for the session.
                     if (g is null)
                     {
-                        eoa.SelectedAtBats.Send(_gameSelectedAtBats);
+                        StateProvider.SelectedAtBats.Send(_gameSelectedAtBats);
                         SelectDefaultAtBat(_gameSelectedAtBats);
                     }
                     else
@@ -170,7 +170,7 @@ CommonGameViewModel<PracticeSession>
                                .Select(x => new SelectableModel<AtBat>(x, false))
                                .ToArray();
 
-                        eoa.SelectedAtBats.Send(selectedAtBats);
+                        StateProvider.SelectedAtBats.Send(selectedAtBats);
 
                         // if there are multiple at bats, default to the first one.
                         SelectDefaultAtBat(selectedAtBats);
@@ -178,7 +178,7 @@ CommonGameViewModel<PracticeSession>
                 })
                 .DisposeWithModel(this);
 
-            eoa
+            StateProvider
                .SelectedPitchViewModelWrapper
                .Listen(
                     this,
@@ -209,7 +209,7 @@ CommonGameViewModel<PracticeSession>
         using (MakeBusy(BusyIndicator.PleaseWait))
         {
             var modelId = Model.Id.Id;
-            var selectedAtBat = eoa.SelectedAtBat.GetCurrentOrDefault()?.Model;
+            var selectedAtBat = StateProvider.SelectedAtBat.GetCurrentOrDefault()?.Model;
 
             // save the currently selected group
             var selectedGroup = SelectedGroup;

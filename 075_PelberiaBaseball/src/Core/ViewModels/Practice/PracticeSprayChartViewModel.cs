@@ -249,7 +249,7 @@ public sealed partial class PracticeSprayChartViewModel : ViewModelBase
         UpdateHitResults();
         // Raised by hand because _items was swapped for a new instance and Items returns that
         // field.
-        RaisePropertyChanged(nameof(Items));
+        this.RaisePropertyChanged(nameof(Items));
     }
 
     private void UpdatePositions()

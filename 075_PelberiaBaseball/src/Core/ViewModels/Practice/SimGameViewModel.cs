@@ -101,7 +101,7 @@ public sealed class SimGameViewModel : CommonGameViewModel<PracticeSession>
 
         // Tied to the model's lifetime so that it ends when the model changes and no listener is
         // left over from an earlier game.
-        SelectionState.QuickSelect.SelectedInningAtBat
+        StateProvider.QuickSelect.SelectedInningAtBat
             .Listen(this, OnQuickSelectInningAtBatChanged)
             .DisposeWithModel(this);
     }
@@ -139,8 +139,8 @@ public sealed class SimGameViewModel : CommonGameViewModel<PracticeSession>
 
         // The list goes out before the single at-bat, so listeners see the new list when the
         // selection arrives.
-        SelectionState.SelectedAtBats.Send(_gameSelectedAtBats);
-        SelectionState.SelectedAtBat.Send(selectedModel);
+        StateProvider.SelectedAtBats.Send(_gameSelectedAtBats);
+        StateProvider.SelectedAtBat.Send(selectedModel);
 
         IsQuickSelectExpanded = false;
     }

@@ -13,6 +13,7 @@ using LanvaLix.Baseball.Consolidated.Source;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Splat;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting
 {

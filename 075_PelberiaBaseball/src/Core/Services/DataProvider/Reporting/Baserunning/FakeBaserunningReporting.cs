@@ -22,7 +22,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning
 
 			// Excludes the name of value -1; if the enum defines no -1 member, ToString yields
 			// "-1", which matches no name, so every row is kept.
-			foreach (string rowName in Helpers.Except(System.Enum.GetNames(typeof(BaserunningReportGeneral.BaserunningReportRow)), new List<string>() { ((BaserunningReportGeneral.BaserunningReportRow)(-1)).ToString() }))
+			foreach (string rowName in Helpers.Except(System.Enum.GetNames(typeof(BaserunningReportGeneral.BaserunningReportRow)), new List<string>() { ((BaserunningReportGeneral.BaserunningReportRow)(-1)).ToString() }.ToArray()))
 			{
 				// Each row gets a null payload, so readers must tolerate empty results.
 				var result = new BaserunningReportResult((BaserunningReportGeneral.BaserunningReportRow)System.Enum.Parse(typeof(BaserunningReportGeneral.BaserunningReportRow), rowName), null);
