@@ -207,7 +207,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
     {
         if (!appState.Offline)
         {
-            this.LogDebug(Categories.Authentication, "No need to choose offline or online mode because user logged in online.");
+            this.LogDebug(LogArea.Authentication, "No need to choose offline or online mode because user logged in online.");
             return appState;
         }
         
@@ -215,7 +215,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         // they logged in with.
         if (appState.User?.Role != UserRole.Customer)
         {
-            this.LogDebug(Categories.Authentication, "No need to choose offline or online mode because user is not external customer.");
+            this.LogDebug(LogArea.Authentication, "No need to choose offline or online mode because user is not external customer.");
             return appState;
         }
         
@@ -223,12 +223,12 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         // the cloud could not work.
         if (!await _dataService.Offline.CheckConnection(CheckConnectionTimeout, showLogs: false))
         {
-            this.LogDebug(Categories.Authentication, $"No need to choose offline or online mode because no connection" +
+            this.LogDebug(LogArea.Authentication, $"No need to choose offline or online mode because no connection" +
                      $" to server in {CheckConnectionTimeout.Seconds}s.");
             return appState;
         }
         
-        this.LogDebug(Categories.Authentication, "Choose offline or online mode ...");
+        this.LogDebug(LogArea.Authentication, "Choose offline or online mode ...");
         
         var userChoice = await _notifications.ShowCustomMessage(
             Master.ConfirmOfflineMode,
@@ -279,7 +279,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
             LoginError = string.Empty;
             MessageType = LoginErrorMessageType.None;
 
-            this.LogInformation(Categories.Authentication, "User logged in {@Action}, {@Language}",
+            this.LogInformation(LogArea.Authentication, "User logged in {@Action}, {@Language}",
                 [ActionTypes.Loggedin, SelectedCulture?.Name]);
         }
         catch (Exception e)

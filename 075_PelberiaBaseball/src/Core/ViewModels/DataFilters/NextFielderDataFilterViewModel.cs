@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Filtering;
+using ReactiveUI;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 

@@ -263,7 +263,7 @@ public sealed partial class PracticeSprayChartViewModel : ViewModelBase
 
             foreach (var ev in group.Pitches)
             {
-                UpdatePitchVisualHitFallPosition(grid, ev);
+                UpdatePitchVisualHitFallPosition(grid, (Pelberia.Baseball.Core.UIModel.PracticeAtBatEventEx)ev);
             }
         }
     }
