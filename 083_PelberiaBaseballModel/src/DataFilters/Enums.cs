@@ -68,7 +68,12 @@ namespace Pelberia.Baseball.Model.DataFilters
         /// <summary>
         /// The stats screen: the batters' side, counted like HittersOpponent.
         /// </summary>
-        Statistics
+        Statistics,
+
+        /// <summary>
+        /// The whole team, the players of one side together.
+        /// </summary>
+        Team
     }
 
     public enum ScoutingType

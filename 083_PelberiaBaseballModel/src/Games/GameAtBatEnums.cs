@@ -1044,6 +1044,11 @@ namespace Pelberia.Baseball.Model.Games
         /// The game play has suspended in the middle.
         /// </summary>
         Suspended,
+
+        /// <summary>
+        /// The game is still open for logging on the client.
+        /// </summary>
+        Active,
     }
 
     public enum GameTeamType

@@ -12,6 +12,9 @@ namespace Pelberia.Baseball.Model.Games
         UntilNextEvent,
         EventOnly,
         [ObsoleteAttribute("Do not use, add Replay event instead.")]
-        Replay
+        Replay,
+
+        // The pitch's own clip, the asset the multi-angle views pick first.
+        Pitch
     }
 }
