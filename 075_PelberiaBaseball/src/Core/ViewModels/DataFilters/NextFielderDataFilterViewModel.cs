@@ -4,6 +4,7 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
 using Pelberia.Filtering;
+using ReactiveUI;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 
@@ -43,6 +44,6 @@ public sealed class NextFielderDataFilterViewModel : DataFilterViewModelBase
 
     private void RaiseChanged()
     {
-        RaisePropertiesChanged(nameof(FirstPart), nameof(SecondPart), nameof(ThirdPart));
+        this.RaisePropertiesChanged(nameof(FirstPart), nameof(SecondPart), nameof(ThirdPart));
     }
 }

@@ -249,7 +249,7 @@ public sealed partial class PracticeSprayChartViewModel : ViewModelBase
         UpdateHitResults();
         // Raised by hand because _items was swapped for a new instance and Items returns that
         // field.
-        RaisePropertyChanged(nameof(Items));
+        this.RaisePropertyChanged(nameof(Items));
     }
 
     private void UpdatePositions()
@@ -263,7 +263,7 @@ public sealed partial class PracticeSprayChartViewModel : ViewModelBase
 
             foreach (var ev in group.Pitches)
             {
-                UpdatePitchVisualHitFallPosition(grid, ev);
+                UpdatePitchVisualHitFallPosition(grid, (Pelberia.Baseball.Core.UIModel.PracticeAtBatEventEx)ev);
             }
         }
     }
