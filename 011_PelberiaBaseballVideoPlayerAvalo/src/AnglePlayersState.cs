@@ -30,86 +30,12 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         /// <summary>
         /// The position in this array is the preference order: a lower index is preferred. The
         /// entries are localized names, so they are compared with localized angle strings, not enum
-        /// values.
+        /// values. The order is the model's preset order of the camera angles, Unknown last.
         /// </summary>
-        private static readonly string[] AnglePriorities = new[]
-        {
-            VideoAngles.Localize(VideoCameraAngle.BehindCatcher),
-            VideoAngles.Localize(VideoCameraAngle.Center),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldCenter),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldWide),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldLeft),
-            VideoAngles.Localize(VideoCameraAngle.FirstBase),
-            VideoAngles.Localize(VideoCameraAngle.ThirdBase),
-            VideoAngles.Localize(VideoCameraAngle.Tarp),
-            VideoAngles.Localize(VideoCameraAngle.RouteBroadcast),
-            VideoAngles.Localize(VideoCameraAngle.Preproduction),
-            VideoAngles.Localize(VideoCameraAngle.RouteGround),
-            VideoAngles.Localize(VideoCameraAngle.BehindSecond),
-            VideoAngles.Localize(VideoCameraAngle.BehindThird),
-            VideoAngles.Localize(VideoCameraAngle.PressBox),
-            VideoAngles.Localize(VideoCameraAngle.FourSeam),
-            VideoAngles.Localize(VideoCameraAngle.TwoSeam),
-            VideoAngles.Localize(VideoCameraAngle.Changeup),
-            VideoAngles.Localize(VideoCameraAngle.Slider),
-            VideoAngles.Localize(VideoCameraAngle.Sinker),
-
-            VideoAngles.Localize(VideoCameraAngle.Low),
-            VideoAngles.Localize(VideoCameraAngle.RouteLowAngle),
-            VideoAngles.Localize(VideoCameraAngle.RouteHighAngle),
-            VideoAngles.Localize(VideoCameraAngle.High),
-            VideoAngles.Localize(VideoCameraAngle.Curveball),
-            VideoAngles.Localize(VideoCameraAngle.Cutter),
-            VideoAngles.Localize(VideoCameraAngle.Knuckleball),
-            VideoAngles.Localize(VideoCameraAngle.KickedBall),
-            VideoAngles.Localize(VideoCameraAngle.Splitter),
-            VideoAngles.Localize(VideoCameraAngle.Rain),
-            VideoAngles.Localize(VideoCameraAngle.MajorWeatherEvent),
-            VideoAngles.Localize(VideoCameraAngle.MinorWeatherEvent),
-            VideoAngles.Localize(VideoCameraAngle.FastballForkball),
-            VideoAngles.Localize(VideoCameraAngle.FastballScrewball),
-            VideoAngles.Localize(VideoCameraAngle.FastballSlowballCurve),
-            VideoAngles.Localize(VideoCameraAngle.FastballSlowballSlider),
-            VideoAngles.Localize(VideoCameraAngle.KnuckleballPitch),
-            VideoAngles.Localize(VideoCameraAngle.Spitball),
-            VideoAngles.Localize(VideoCameraAngle.Submarine),
-            VideoAngles.Localize(VideoCameraAngle.CenterStage),
-            VideoAngles.Localize(VideoCameraAngle.SoundBoard),
-            VideoAngles.Localize(VideoCameraAngle.FirstBaseDugout),
-            VideoAngles.Localize(VideoCameraAngle.ThirdBaseDugout),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldBehindCenter),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldBehindLeft),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldBehindRight),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldLeftSplit),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldBehindLeftSplit),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldCenterSplit),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldBehindCenterSplit),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldRightSplit),
-            VideoAngles.Localize(VideoCameraAngle.OutfieldBehindRightSplit),
-            VideoAngles.Localize(VideoCameraAngle.BehindPlate),
-            VideoAngles.Localize(VideoCameraAngle.CatcherCamera),
-            VideoAngles.Localize(VideoCameraAngle.Bullpen),
-            VideoAngles.Localize(VideoCameraAngle.CenterWide),
-            VideoAngles.Localize(VideoCameraAngle.LineDrive),
-            VideoAngles.Localize(VideoCameraAngle.GroundBall),
-            VideoAngles.Localize(VideoCameraAngle.FlyBallPopUp),
-            VideoAngles.Localize(VideoCameraAngle.ZScreen),
-            VideoAngles.Localize(VideoCameraAngle.Archive),
-            VideoAngles.Localize(VideoCameraAngle.BehindCatcherBelow),
-            VideoAngles.Localize(VideoCameraAngle.Pitchers),
-            VideoAngles.Localize(VideoCameraAngle.PitchersWindUp),
-            VideoAngles.Localize(VideoCameraAngle.Hitters),
-            VideoAngles.Localize(VideoCameraAngle.MoundCrossdraft),
-            VideoAngles.Localize(VideoCameraAngle.BatterLookingInMirror),
-            VideoAngles.Localize(VideoCameraAngle.BatterLookingOutMirror),
-            VideoAngles.Localize(VideoCameraAngle.HomeUmpire),
-            VideoAngles.Localize(VideoCameraAngle.FirstUmpire),
-            VideoAngles.Localize(VideoCameraAngle.SecondUmpire),
-            VideoAngles.Localize(VideoCameraAngle.ThirdUmpire),
-            VideoAngles.Localize(VideoCameraAngle.Pitcher),
-            VideoAngles.Localize(VideoCameraAngle.Batter),
-            VideoAngles.Localize(VideoCameraAngle.Unknown)
-        };
+        private static readonly string[] AnglePriorities = VideoAngles.Order(
+            Enum.GetValues<VideoCameraAngle>().Where(a => a != VideoCameraAngle.Unknown).Select(VideoAngles.Localize))
+            .Append(VideoAngles.Localize(VideoCameraAngle.Unknown))
+            .ToArray();
 
         internal static string GetFirstAvailableDataFilterSelectedAngleOrDefault(string[] angles, string[] dataFilterSelectedAngles, string dataFilterAngle)
         {
@@ -132,9 +58,8 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             var anglesWithPriority = angles.ToDictionary(GetDataFilterAnglePriority, a => a);
 
             // Angles are scanned in dictionary order. The first one whose priority index is at or
-            // after the filter angle's index, and which is also in the filter selection, wins. For
-            // example, with the filter angle Center (index 1) and both BehindCatcher (0) and
-            // OutfieldCenter (2) selected and available, OutfieldCenter is returned.
+            // after the filter angle's index, and which is also in the filter selection, wins: a
+            // selected angle ranked before the filter angle is passed over for one ranked after it.
             var anglePositionSaved = anglesWithPriority.FirstOrDefault(a => a.Key >= selectedDataFilterAnglePriority && dataFilterSelectedAngles.Contains(a.Value)).Value;
 
             return anglePositionSaved ?? angles.FirstOrDefault();
@@ -277,7 +202,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                     // and never more panes than there are available angles.
                     for (int i = 0; i < Math.Min(SavedAngles.Length, angles.Length); i++)
                     {
-                        var orderedAngles = angles.Order(i).ToArray();
+                        var orderedAngles = VideoAngles.Order(angles, i).ToArray();
 
                         var angle = SavedAngles[i];
                         // A saved angle is kept while it is still available. Otherwise a new one
@@ -323,7 +248,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 {
                     var usedAngles = new List<string>();
 
-                    var orderedAngles = angles.Order(0).ToArray();
+                    var orderedAngles = VideoAngles.Order(angles, 0).ToArray();
                     // In side-by-side mode each pane keeps its saved angle in the slot given by
                     // its PlayerId.
                     var angle = SavedAngles[state.PlayerId];

@@ -26,6 +26,11 @@ public abstract class SideBySideVideoPlayerBase : MultiAnglesVideoPlayerBase, IS
     {
     }
 
+    /// <summary>
+    /// The pane that takes the data filter's camera angle: null for none, -1 for every pane.
+    /// </summary>
+    internal int? ForceSetCameraAngleFilterAnglesPlayerIndex { get; set; }
+
     // As in the multi-angle player, the two panes take no asset types, prerolls or start angle
     // from the header; each pane keeps its own.
     public void LoadVideoAssets(ILoadableCollectionEx<NamedModel<VideoAssetType>> videoAssetTypes)
