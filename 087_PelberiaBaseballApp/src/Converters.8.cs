@@ -126,9 +126,9 @@ namespace Pelberia.Baseball.App
                         // "OVERALL" becomes "Overall".
                         return overallText.Substring(0, 1).ToUpper() + overallText.Remove(0, 1);
                     case OverallAndHandGroup.PHand:
-                        return $"{global::Pelberia.Baseball.Resources.Core.DataPanel.LHP} / {global::Pelberia.Baseball.Resources.Core.DataPanel.RHP}";
+                        return $"{(global::Pelberia.Baseball.Resources.Core.DataPanel.LHP)} / {(global::Pelberia.Baseball.Resources.Core.DataPanel.RHP)}";
                     case OverallAndHandGroup.BHand:
-                        return $"{global::Pelberia.Baseball.Resources.Core.DataPanel.LHH} / {global::Pelberia.Baseball.Resources.Core.DataPanel.RHH}";
+                        return $"{(global::Pelberia.Baseball.Resources.Core.DataPanel.LHH)} / {(global::Pelberia.Baseball.Resources.Core.DataPanel.RHH)}";
                     default:
                         return string.Empty;
                 }

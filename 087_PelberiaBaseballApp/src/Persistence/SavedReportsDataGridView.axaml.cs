@@ -19,6 +19,11 @@ public sealed partial class SavedReportsDataGridView : UserControl
         InitializeComponent();
     }
 
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
     /// <summary>
     /// Converter to determine if the blue dot indicator should be visible for a report.
     /// The blue dot indicates that a report is new (not known to the user yet).
@@ -95,7 +100,7 @@ public sealed partial class SavedReportsDataGridView : UserControl
                    {
                        return global::Pelberia.Baseball.Resources.Core.Master.OnlyMe;
                    }
-                   return $"{permissions.Count()} {(isSingleUser ? global::Pelberia.Baseball.Resources.Core.Master.User : global::Pelberia.Baseball.Resources.Core.Master.Users)} {global::Pelberia.Baseball.Resources.Core.Master.SharedByMe}";
+                   return $"{permissions.Count()} {(isSingleUser ? global::Pelberia.Baseball.Resources.Core.Master.User : global::Pelberia.Baseball.Resources.Core.Master.Users)} {(global::Pelberia.Baseball.Resources.Core.Master.SharedByMe)}";
                }
 
                // For a report owned by someone else, no permissions leaves the cell blank.
@@ -104,7 +109,7 @@ public sealed partial class SavedReportsDataGridView : UserControl
                    return string.Empty;
                }
 
-               return $"{permissions.Count()} {(isSingleUser ? global::Pelberia.Baseball.Resources.Core.Master.User : global::Pelberia.Baseball.Resources.Core.Master.Users)} {global::Pelberia.Baseball.Resources.Core.Master.SharedWithMe}";
+               return $"{permissions.Count()} {(isSingleUser ? global::Pelberia.Baseball.Resources.Core.Master.User : global::Pelberia.Baseball.Resources.Core.Master.Users)} {(global::Pelberia.Baseball.Resources.Core.Master.SharedWithMe)}";
            });
 
 
