@@ -41,13 +41,13 @@ public static partial class Converters
                 return Pelberia.Baseball.Resources.Core.DataPanel.Curveball;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Cutter:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Cutter;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.EephusPitch:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Eephus:
                 return Pelberia.Baseball.Resources.Core.DataPanel.EephusPitch;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Fastball:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Fastball;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Forkball:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Forkball;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.FourSeam:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.FastballFourSeam:
                 return Pelberia.Baseball.Resources.Core.DataPanel.FourSeam;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.KnuckleCurve:
                 return Pelberia.Baseball.Resources.Core.DataPanel.KnuckleCurve;
@@ -61,7 +61,7 @@ public static partial class Converters
                 return Pelberia.Baseball.Resources.Core.DataPanel.Slider;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Splitter:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Splitter;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.TwoSeam:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.FastballTwoSeam:
                 return Pelberia.Baseball.Resources.Core.DataPanel.TwoSeam;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.AutomaticBall:
                 return Pelberia.Baseball.Resources.Core.DataPanel.AutomaticBall;
@@ -106,17 +106,17 @@ public static partial class Converters
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Changeup:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Curveball:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Cutter:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.EephusPitch:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Eephus:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Fastball:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Forkball:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.FourSeam:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.FastballFourSeam:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.KnuckleCurve:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Knuckleball:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Screwball:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Sinker:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Slider:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Splitter:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.TwoSeam:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.FastballTwoSeam:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.AutomaticBall:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.IntentionalBall:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS.Pitchout:
@@ -155,7 +155,7 @@ public static partial class Converters
                 return Pelberia.Baseball.Resources.Core.DataPanel.Ball;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.Foul:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Foul;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.BIP:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.Bip:
                 return Pelberia.Baseball.Resources.Core.DataPanel.BIP;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.StrikeTaken:
                 return Pelberia.Baseball.Resources.Core.DataPanel.StrikeTaken;
@@ -188,7 +188,7 @@ public static partial class Converters
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.None:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.Ball:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.Foul:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.BIP:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.Bip:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.StrikeTaken:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.StrikeSwinging:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.AutoBall:
@@ -233,7 +233,7 @@ public static partial class Converters
                 return Pelberia.Baseball.Resources.Core.DataPanel.GroundBall;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.LineDrive:
                 return Pelberia.Baseball.Resources.Core.DataPanel.LineDrive;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.PopUp:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.Popup:
                 return Pelberia.Baseball.Resources.Core.DataPanel.PopUp;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.Flare:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Flare;
@@ -265,7 +265,7 @@ public static partial class Converters
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.FlyBall:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.GroundBall:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.LineDrive:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.PopUp:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.Popup:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.Flare:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.FlyBallBunt:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.Bunt:
@@ -296,7 +296,7 @@ public static partial class Converters
                 return Pelberia.Baseball.Resources.Core.DataPanel.BuntLineDrive;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntFlyBall:
                 return Pelberia.Baseball.Resources.Core.DataPanel.BuntFlyBall;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntPopUp:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntPopup:
                 return Pelberia.Baseball.Resources.Core.DataPanel.BuntPopUp;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.SacrificeBuntDoublePlay:
                 return Pelberia.Baseball.Resources.Core.DataPanel.SacrificeBuntDoublePlay;
@@ -355,11 +355,11 @@ public static partial class Converters
                 return Pelberia.Baseball.Resources.Core.DataPanel.BuntLineout;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Popout:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Popout;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.LineOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Lineout:
                 return Pelberia.Baseball.Resources.Core.DataPanel.LineOut;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BIPSafe:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BipSafe:
                 return Pelberia.Baseball.Resources.Core.DataPanel.BIPSafe;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BIPOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BipOut:
                 return Pelberia.Baseball.Resources.Core.DataPanel.BIPOut;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Out:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Out;
@@ -396,12 +396,12 @@ public static partial class Converters
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BuntGroundout:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BuntLineout:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Popout:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.LineOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Lineout:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.SacrificeBunt:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Out:
                 return new Thickness(MarginMinorRow, 0);
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BIPSafe:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BIPOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BipSafe:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.BipOut:
             // BIPSafe and BIPOut share the fallback with unlisted values, so any new result shows
             // as a top-level row until it is placed in the minor group.
             default:
@@ -430,7 +430,7 @@ public static partial class Converters
         {
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Overall:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Overall;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.StrikeOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Strikeout:
                 // The strikeout label depends on whose perspective the report is in: a pitcher as
                 // the main player filter gets the pitcher wording, anyone else gets the batter
                 // wording.
@@ -482,7 +482,7 @@ public static partial class Converters
         {
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Overall:
                 return Pelberia.Baseball.Resources.Core.DataPanel.Overall;
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.StrikeOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Strikeout:
                 return !isPitcher ? Pelberia.Baseball.Resources.Core.DataPanel.StrikeOut : Pelberia.Baseball.Resources.Core.DataPanel.StrikeoutPitcher;
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.IntentionalWalk:
                 return Pelberia.Baseball.Resources.Core.DataPanel.IntentionalWalk;
@@ -518,7 +518,7 @@ public static partial class Converters
         {
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Overall:
                 return new Thickness(MarginMajorRow, 0);
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.StrikeOut:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Strikeout:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Walk:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.CatcherInterference:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.FanInterference:
@@ -626,7 +626,7 @@ public static partial class Converters
                 // In the ball in play result table, BIPSafe and BIPOut are subtotal rows and are
                 // bolded along with Overall. This matches BipResultToRowThickness, which puts both
                 // at the major margin.
-                return model.BasicStatsReportRowsBipResult is BasicStatsReportRows.BipResult.Overall or BasicStatsReportRows.BipResult.BIPSafe or BasicStatsReportRows.BipResult.BIPOut ? FontWeight.Bold : FontWeight.Normal;
+                return model.BasicStatsReportRowsBipResult is BasicStatsReportRows.BipResult.Overall or BasicStatsReportRows.BipResult.BipSafe or BasicStatsReportRows.BipResult.BipOut ? FontWeight.Bold : FontWeight.Normal;
             case BasicStatsReportRows.DistributionTable.BipType:
                 return model.BasicStatsReportRowsBipType.ToString().Equals(BasicStatsReportRows.BipType.Overall.ToString()) ? FontWeight.Bold : FontWeight.Normal;
             case BasicStatsReportRows.DistributionTable.BuntBipType:
@@ -658,7 +658,7 @@ public static partial class Converters
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntGroundBall:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntLineDrive:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntFlyBall:
-            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntPopUp:
+            case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.BuntPopup:
             case Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BuntBipType.SacrificeBuntDoublePlay:
                 return new Thickness(MarginMinorRow, 0);
         }
