@@ -478,6 +478,12 @@ namespace AppKit
         public static NSString DidBecomeKeyNotification => throw MacOnly.Error();
         public NSWindow() { }
         protected NSWindow(NativeHandle handle) : base(handle) { }
+        public NSWindow(IntPtr handle) : base(handle) { }
+        public static NSString DidEnterFullScreenNotification => throw MacOnly.Error();
+        public static NSString DidExitFullScreenNotification => throw MacOnly.Error();
+        public void ToggleFullScreen(NSObject sender) => throw MacOnly.Error();
+        public bool MakeFirstResponder(NSObject responder) => throw MacOnly.Error();
+        public void SelectKeyViewFollowingView(NSView view) => throw MacOnly.Error();
         public string Identifier => throw MacOnly.Error();
         public NSWindowLevel Level { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public bool IsOpaque { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
