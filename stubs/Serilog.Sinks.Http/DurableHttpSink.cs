@@ -43,6 +43,37 @@ namespace Serilog
         }
 
         /// <summary>
+        /// Buffers events in <paramref name="bufferPathFormat"/> with {Date} set to the day the sink
+        /// starts (yyyyMMdd); an event whose body passes <paramref name="eventBodyLimitBytes"/> is
+        /// dropped; batches go to <paramref name="requestUri"/> every <paramref name="period"/>.
+        /// </summary>
+        public static LoggerConfiguration DurableHttpUsingTimeRolledBuffers(
+            this LoggerSinkConfiguration sinkConfiguration,
+            string requestUri,
+            string bufferPathFormat = "Buffer-{Date}.json",
+            int? retainedBufferFileCountLimit = 31,
+            long? eventBodyLimitBytes = 256 * 1024,
+            int? logEventsInBatchLimit = 1000,
+            TimeSpan? period = null,
+            ITextFormatter formatter = null,
+            IBatchFormatter batchFormatter = null,
+            LogEventLevel restrictedToMinimumLevel = LogEventLevel.Verbose,
+            IHttpClient httpClient = null)
+        {
+            var sink = new DurableHttpSink(
+                requestUri,
+                bufferPathFormat.Replace("{Date}", DateTime.Now.ToString("yyyyMMdd")),
+                null,
+                logEventsInBatchLimit ?? 1000,
+                period ?? TimeSpan.FromSeconds(2),
+                formatter ?? new JsonFormatter(),
+                batchFormatter ?? new LineBatchFormatter(),
+                httpClient ?? new PlainHttpClient(),
+                eventBodyLimitBytes);
+            return sinkConfiguration.Sink(sink, restrictedToMinimumLevel);
+        }
+
+        /// <summary>
         /// The older form: the buffer file is <paramref name="bufferPathFormat"/> with {Date} set to
         /// the day the sink starts (yyyyMMdd); batches of at most <paramref name="batchPostingLimit"/>
         /// events go to <paramref name="requestUri"/> every <paramref name="period"/>.
@@ -103,6 +134,7 @@ namespace Serilog
         private readonly string _requestUri;
         private readonly string _bufferFile;
         private readonly long? _bufferLimit;
+        private readonly long? _eventBodyLimit;
         private readonly int _batchLimit;
         private readonly ITextFormatter _textFormatter;
         private readonly IBatchFormatter _batchFormatter;
@@ -112,8 +144,9 @@ namespace Serilog
         private int _sending;
 
         public DurableHttpSink(string requestUri, string bufferFile, long? bufferLimit, int batchLimit, TimeSpan period,
-            ITextFormatter textFormatter, IBatchFormatter batchFormatter, IHttpClient httpClient)
+            ITextFormatter textFormatter, IBatchFormatter batchFormatter, IHttpClient httpClient, long? eventBodyLimit = null)
         {
+            _eventBodyLimit = eventBodyLimit;
             _requestUri = requestUri;
             _bufferFile = bufferFile;
             _bufferLimit = bufferLimit;
@@ -135,6 +168,10 @@ namespace Serilog
             _textFormatter.Format(logEvent, writer);
             // One event a line: line breaks inside the formatted event are escaped by JSON.
             var line = writer.ToString().Replace("\r", string.Empty).Replace("\n", string.Empty);
+            if (_eventBodyLimit.HasValue && Encoding.UTF8.GetByteCount(line) > _eventBodyLimit.Value)
+            {
+                return;
+            }
             lock (_fileLock)
             {
                 var info = new FileInfo(_bufferFile);
