@@ -109,6 +109,10 @@ namespace Pelberia.Baseball.Model
         SuperUser,
 
         SystemAdmin,
+
+        // Named by the user scope check (075).
+        Limited,
+        Full,
     }
 
     /// <summary>

@@ -17,6 +17,14 @@ public sealed class EventTypesFilter : DataFilterValueFacetGroup<AtBatEventType>
     /// <summary>The kinds selected when a screen starts: the pitches.</summary>
     private static readonly AtBatEventType[] DefaultSelection = [AtBatEventType.Pitch];
 
+    private static bool _isBaseball = true;
+
+    /// <summary>
+    /// Sets the sport once at start: softball has no balk (an illegal pitch is a pitch modifier
+    /// there), so it is not offered.
+    /// </summary>
+    public static void InitEventTypesFilter(bool isBaseball) => _isBaseball = isBaseball;
+
     internal EventTypesFilter()
     {
         Init(atBatEvent => atBatEvent.AtBatEventType);
@@ -30,8 +38,8 @@ public sealed class EventTypesFilter : DataFilterValueFacetGroup<AtBatEventType>
 
     public override string ShortSummary => string.Join(", ", Selected);
 
-    /// <summary>Every kind of event but None.</summary>
-    public IEnumerable<AtBatEventType> GetAllValues() => Enum.GetValues<AtBatEventType>().Where(t => t != AtBatEventType.None);
+    /// <summary>Every kind of event but None (and Balk in softball).</summary>
+    public IEnumerable<AtBatEventType> GetAllValues() => Enum.GetValues<AtBatEventType>().Where(t => t != AtBatEventType.None && (_isBaseball || t != AtBatEventType.Balk));
 
     /// <summary>True when events of the kind pass: it is selected, or nothing is selected.</summary>
     public bool IsEventTypeSelected(AtBatEventType eventType) => IsEmpty || Selected.Contains(eventType);

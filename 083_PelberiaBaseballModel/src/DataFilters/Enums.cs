@@ -76,7 +76,19 @@ namespace Pelberia.Baseball.Model.DataFilters
         /// <summary>
         /// The whole team, the players of one side together.
         /// </summary>
-        Team
+        Team,
+
+        // Named by the baseball view models and services (075): the plural members are the sides of a
+        // multi-player search.
+        Union,
+        Pitchers,
+        Batters,
+        Fielders,
+        BaseRunners,
+        Catchers,
+        TeamPlayers,
+        MyOwnPlayer,
+        Hitter,
     }
 
     public enum ScoutingType
@@ -94,5 +106,8 @@ namespace Pelberia.Baseball.Model.DataFilters
         OwnGames,
         OpponentOnSchedule,
         OpponentNotOnSchedule,
+
+        // Named by the single-game telemetry (087) when no team or schedule is known.
+        MyTeam,
     }
 }

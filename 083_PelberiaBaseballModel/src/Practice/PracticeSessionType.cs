@@ -42,5 +42,13 @@ namespace Pelberia.Baseball.Model.Practice
         // Named by the chart model's practice events (104).
         Video,
         Swing,
+
+        // Named by the baseball view models (075).
+        Session,
+        Root,
+        PitchVelocity,
+        Performance,
+        MultiPitcher,
+        SinglePitcher,
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using Pelberia.Baseball.Core.Services.Scouting;
 using Pelberia.Baseball.Model;
-using Pelberia.Data;
+using Pelberia.Baseball.Data.Offline;
 
 namespace Pelberia.Baseball.App.Services;
 

@@ -195,21 +195,21 @@ public class GameCsvExporterBase : IGameCsvExporter
             var messageSuccess = string.Format(Resources.Core.Master.CsvExportSuccessful, exportType);
             this.LogInformation(LogAreaBaseballClient.CSVSendTo, messageSuccess + singleGameSuffix);
 
-            await _notificationService.ShowMessage(messageSuccess, Resources.Core.Master.CsvExportCaption, MessageButtons.Ok, MessageIcon.Info);
+            await _notificationService.ShowMessage(messageSuccess, Resources.Core.Master.CsvExportCaption, MessageButtons.OK, MessageIcon.Info);
         }
         catch (IOException e)
         {
             var messageError = string.Format(Resources.Core.Master.CsvExportFileAlreadyOpenError, exportType);
             this.LogError(LogAreaBaseballClient.CSVSendTo, e, $"Failed to export {exportType} to CSV {singleGameSuffix}.");
 
-            await _notificationService.ShowMessage(messageError, Resources.Core.Master.CsvExportCaption, MessageButtons.Ok, MessageIcon.Error);
+            await _notificationService.ShowMessage(messageError, Resources.Core.Master.CsvExportCaption, MessageButtons.OK, MessageIcon.Error);
         }
         catch (Exception e)
         {
             var messageFailure = string.Format(Resources.Core.Master.CsvExportFailed, exportType);
             this.LogError(LogAreaBaseballClient.CSVSendTo, e, $"Failed to export {exportType} to CSV {singleGameSuffix}.");
 
-            await _notificationService.ShowMessage(messageFailure, Resources.Core.Master.CsvExportCaption, MessageButtons.Ok, MessageIcon.Error);
+            await _notificationService.ShowMessage(messageFailure, Resources.Core.Master.CsvExportCaption, MessageButtons.OK, MessageIcon.Error);
         }
     }
 }

@@ -213,7 +213,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         
         // Only offline customers are asked; other roles, or a state with no user, keep the mode
         // they logged in with.
-        if (appState.User?.Role != UserRole.Customer)
+        if (appState.User?.Role != UserRole.ExternalCustomer)
         {
             this.LogDebug(LogArea.Authentication, "No need to choose offline or online mode because user is not external customer.");
             return appState;

@@ -6,5 +6,7 @@ namespace Pelberia.Baseball.Core.ViewModels;
 public enum PitchViewPoint
 {
 	Pitcher,
-	Batter
+	Batter,
+
+	Away,
 }

@@ -16,7 +16,7 @@ static partial class Extensions
         // Operator precedence makes this the role pattern AND the scope check: any of the three
         // listed roles missing at least one required scope fails, while every other role passes
         // without its scopes being looked at.
-        if (user.Role is UserRole.External or UserRole.Limited or UserRole.Full && Pelberia.Helpers.Any(Pelberia.Baseball.DataBuilders.DbConstants.Scopes.RequiredUserScopes.Except(user.Scopes)))
+        if (user.Role is UserRole.ExternalCustomer or UserRole.Limited or UserRole.Full && Pelberia.Helpers.Any(Pelberia.Baseball.DataBuilders.DbConstants.Scopes.RequiredUserScopes.Except(user.Scopes)))
         {
             return false;
         }
@@ -29,7 +29,7 @@ static partial class Extensions
         {
             return false;
         }
-        else if (user.Role == UserRole.External)
+        else if (user.Role == UserRole.ExternalCustomer)
         {
             // Users on this one team get baseball access by team id alone, with no scope needed;
             // any other external user needs the baseball logger scope.
@@ -48,7 +48,7 @@ static partial class Extensions
         {
             return false;
         }
-        else if (user.Role == UserRole.External)
+        else if (user.Role == UserRole.ExternalCustomer)
         {
             // The same team id also grants softball access, so that team can log both sports
             // without either logger scope.
@@ -135,7 +135,7 @@ static partial class Extensions
         return Enumerable.Empty<IReadOnlyPitchEvent>();
     }
 
-    public static bool HasSharedAccess(this User? user) => user != null ? user.Role == UserRole.External && user.Scopes.Contains("External_Team_Logger_Shared") : false;
+    public static bool HasSharedAccess(this User? user) => user != null ? user.Role == UserRole.ExternalCustomer && user.Scopes.Contains("External_Team_Logger_Shared") : false;
 
     public static bool CanExportDataFromMultiGame(this User? user)
     {

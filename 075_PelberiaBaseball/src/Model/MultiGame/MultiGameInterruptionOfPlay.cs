@@ -14,7 +14,7 @@ internal sealed class MultiGameInterruptionOfPlay : MultiGameEvent
     }
 
     public override AtBatEventType AtBatEventType => 
-        AtBatEventType.Interruption;
+        AtBatEventType.InterruptionOfPlay;
 
     public override string ToString()
     {

@@ -74,7 +74,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider
             var baseRunner = jsonObject["BaseRunner"];
             if (baseRunner != null && baseRunner.HasValues)
             {
-                SetMainPlayerOrAddAsOpponent(state, baseRunner, PlayerFilterType.BaseRunner, ref opponentsEntry);
+                SetMainPlayerOrAddAsOpponent(state, baseRunner, PlayerFilterType.Baserunner, ref opponentsEntry);
             }
             var fielder = jsonObject["Fielder"];
             if (fielder != null && fielder.HasValues)

@@ -146,7 +146,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                 // re-navigates and no server request is made.
                 if (!await GenerateReportAsync(e.Value, false))
                 {
-                    await notificationService.ShowCustomMessage(DataPanelResources.FailedToLoadFromServerReportWillBeReverted, Master.Warning, MessageButtons.Ok,
+                    await notificationService.ShowCustomMessage(DataPanelResources.FailedToLoadFromServerReportWillBeReverted, Master.Warning, MessageButtons.OK,
                         MessageIcon.Warning);
 
                     try
@@ -379,7 +379,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                 if (!result)
                 {
                     await _notificationService.ShowCustomMessage(DataPanelResources.FailedToLoadFromServerReportWillBeReverted,
-                        Master.Warning, MessageButtons.Ok, MessageIcon.Warning);
+                        Master.Warning, MessageButtons.OK, MessageIcon.Warning);
                 }
             }
         }
@@ -448,7 +448,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
             if (!result)
             {
                 await _notificationService.ShowCustomMessage(DataPanelResources.FailedToLoadFromServerReportWillBeReverted,
-                        Master.Warning, MessageButtons.Ok, MessageIcon.Warning);
+                        Master.Warning, MessageButtons.OK, MessageIcon.Warning);
 
                 // Return the previous Report.
                 reportData.DataFilter.BeginEdit();
@@ -800,7 +800,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
         // panel is opened so the selection can be changed.
         if (SelectedChart.ReportData is null || SelectedChart.ReportData.IsEmpty)
         {
-            _notificationService.ShowCustomMessage(DataPanelResources.NoData, "", MessageButtons.Ok, MessageIcon.None);
+            _notificationService.ShowCustomMessage(DataPanelResources.NoData, "", MessageButtons.OK, MessageIcon.None);
 
             IsDataFilterExpanded = true;
         }
@@ -869,7 +869,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                 if (!result)
                 {
                     await _notificationService.ShowCustomMessage(DataPanelResources.FailedToLoadFromServerReportWillBeClosed,
-                            Master.Warning, MessageButtons.Ok, MessageIcon.Warning);
+                            Master.Warning, MessageButtons.OK, MessageIcon.Warning);
 
                     // A chart that fails to load on selection has its whole tab closed, not
                     // reverted, because there is no earlier report to return to.

@@ -973,7 +973,7 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
             {
                 SendToEditorStatus = Errors.SendFailed;
                 this.LogError("SynergyData", ex, null, null);
-                _notificationService.ShowCustomMessage(Errors.SendFailed, Errors.ErrorHeader, MessageButtons.Ok, MessageIcon.Error);
+                _notificationService.ShowCustomMessage(Errors.SendFailed, Errors.ErrorHeader, MessageButtons.OK, MessageIcon.Error);
                 Observable.Interval(TimeSpan.FromSeconds(3), RxApp.MainThreadScheduler)
                     .Take(1)
                     .Subscribe(n => SendToEditorStatus = "");

@@ -83,7 +83,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
 
         // All sides are reloaded when both were asked for, or when any side's playlist is still
         // empty, so a single-side request can never leave the other side without clips.
-        if (videoCompareSideBySideSettings.VideoCompareMode == VideoCompareMode.Both || _playlists.All(a => a.Any()) == false)
+        if (videoCompareSideBySideSettings.VideoCompareMode == VideoCompareMode.AddCompareBoth || _playlists.All(a => a.Any()) == false)
         {
             _prerollServices.DoNow(ps => ps.SetDefaultPreroll(dataSourceType, videoCompareSideBySideSettings.PracticeType));
 
@@ -236,7 +236,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         var practiceSessionType = practiceSession?.PracticeType ?? default;
         var dataSourceType = practiceSessionType == PracticeSessionType.Unknown ? _gameStateProvider.SelectedGame.GetCurrentOrDefault()?.Item2 : DataSourceType.Practice;
 
-        if (videoCompareSettingsAtBatSingleGame.VideoCompareMode == VideoCompareMode.Both || _playlists.All(a => a.Any()) == false)
+        if (videoCompareSettingsAtBatSingleGame.VideoCompareMode == VideoCompareMode.AddCompareBoth || _playlists.All(a => a.Any()) == false)
         {
             _prerollServices.DoNow(x => x.SetDefaultPreroll(dataSourceType, practiceSessionType));
 

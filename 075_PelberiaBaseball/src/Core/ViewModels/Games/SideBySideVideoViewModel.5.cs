@@ -299,8 +299,8 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
     {
         return mode switch
         {
-            VideoCompareMode.Left => 0,
-            VideoCompareMode.Right => 1,
+            VideoCompareMode.AddCompareToLeft => 0,
+            VideoCompareMode.AddCompareToRight => 1,
             _ => -1
         };
     }

@@ -337,12 +337,12 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
         /// </summary>
         private void ExecuteAdjustFilter(SideBySidePlayerIndex index)
         {
-            if (index == SideBySidePlayerIndex.LeftPlayer)
+            if (index == SideBySidePlayerIndex.Left)
             {
                 IsAdjustLeftVideo = !IsAdjustLeftVideo;
             }
 
-            if (index == SideBySidePlayerIndex.RightPlayer)
+            if (index == SideBySidePlayerIndex.Right)
             {
                 IsAdjustRightVideo = !IsAdjustRightVideo;
             }

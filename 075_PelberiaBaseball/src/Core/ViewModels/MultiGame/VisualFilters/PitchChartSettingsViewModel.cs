@@ -131,10 +131,10 @@ public abstract class PitchChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
     public bool IsEfficiency
     {
-        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Efficiencies);
+        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Efficiency);
         set
         {
-            SetFlagValue(ZoneSprayChartPitchViewType.Efficiencies, value);
+            SetFlagValue(ZoneSprayChartPitchViewType.Efficiency, value);
             // All three booleans are raised because choosing one clears the others.
             RaisePitchViewTypePropertiesChanged();
         }
@@ -279,7 +279,7 @@ public abstract class PitchChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
                 _state.VisualSettingsChanged.Send(newModel, Model.Chart.VisualSettings);
                 // Range telemetry is sent only while the efficiency view is active.
-                if (PitchViewType.HasFlag(ZoneSprayChartPitchViewType.Efficiencies))
+                if (PitchViewType.HasFlag(ZoneSprayChartPitchViewType.Efficiency))
                 {
                     TrackPitchChartChanged(MultiEntityTelemetryHelper.MapEfficiencyRangeContext(_rangeSet));
                 }

@@ -97,10 +97,10 @@ public abstract class SprayChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
     public bool IsEfficiency
     {
-        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Efficiencies);
+        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Efficiency);
         set
         {
-            SetFlagValue(ZoneSprayChartPitchViewType.Efficiencies, value);
+            SetFlagValue(ZoneSprayChartPitchViewType.Efficiency, value);
             RaisePitchViewTypePropertiesChanged();
         }
     }

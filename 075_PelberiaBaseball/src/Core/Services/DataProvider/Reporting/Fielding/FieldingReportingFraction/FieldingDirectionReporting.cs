@@ -60,7 +60,7 @@ public class FieldingDirectionReporting(
             if (Filter.MainPlayerFilter.PlayerType == PlayerFilterType.Team)
             {
                 fielders = Filter.MainPlayerFilter.TeamPlayersIds.Any() ? 
-                    DataFilterStringExpression.Build("fielder", CompareOptions.Includes, 
+                    DataFilterStringExpression.Build("fielder", CompareOptions.In, 
                         Filter.MainPlayerFilter.TeamPlayersIds.Select(s => DataFilterStringExpression.Oid((string)s)).ToArray()) : string.Empty;
             }
             else
