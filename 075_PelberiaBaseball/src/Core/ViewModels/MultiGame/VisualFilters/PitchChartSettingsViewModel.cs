@@ -142,10 +142,10 @@ public abstract class PitchChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
     public bool IsType
     {
-        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Types);
+        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Type);
         set
         {
-            SetFlagValue(ZoneSprayChartPitchViewType.Types, value);
+            SetFlagValue(ZoneSprayChartPitchViewType.Type, value);
             RaisePitchViewTypePropertiesChanged();
         }
     }

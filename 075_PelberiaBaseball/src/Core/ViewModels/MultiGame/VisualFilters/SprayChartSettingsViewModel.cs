@@ -107,10 +107,10 @@ public abstract class SprayChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
     public bool IsType
     {
-        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Types);
+        get => _pitchViewType.HasFlag(ZoneSprayChartPitchViewType.Type);
         set
         {
-            SetFlagValue(ZoneSprayChartPitchViewType.Types, value);
+            SetFlagValue(ZoneSprayChartPitchViewType.Type, value);
             RaisePitchViewTypePropertiesChanged();
         }
     }
