@@ -131,7 +131,7 @@ namespace TelvaRia.App.Views.HeatMap
                     case MGViewType.Players:
                         playersGrid = true;
                         PlayersView.Refresh();
-                        _playersDataGrid.Items = PlayersView.Items;
+                        _playersDataGrid.ItemsSource = PlayersView.Items;
                         // The team column shows for players only when the view model is not
                         // offensive, and for defenders only when it is.
                         byPlayer = !_viewModel.Offensive;
@@ -140,24 +140,24 @@ namespace TelvaRia.App.Views.HeatMap
                     case MGViewType.Defenders:
                         playersGrid = true;
                         DefendersView.Refresh();
-                        _playersDataGrid.Items = DefendersView.Items;
+                        _playersDataGrid.ItemsSource = DefendersView.Items;
                         byPlayer = _viewModel.Offensive;
                         showPoss = true;
                         break;
                     case MGViewType.PlayTypes:
                         playersGrid = true;
                         PlayTypesView.Refresh();
-                        _playersDataGrid.Items = PlayTypesView.Items;
+                        _playersDataGrid.ItemsSource = PlayTypesView.Items;
                         break;
                     case MGViewType.SelectedShots:
                         playersGrid = false;
                         SelectedShotsView.Refresh();
-                        _shotsDataGrid.Items = SelectedShotsView.Items;
+                        _shotsDataGrid.ItemsSource = SelectedShotsView.Items;
                         break;
                     case MGViewType.Shots:
                         playersGrid = false;
                         ShotsView.Refresh();
-                        _shotsDataGrid.Items = ShotsView.Items;
+                        _shotsDataGrid.ItemsSource = ShotsView.Items;
                         break;
                     default:
                         // An unknown view type leaves both grids and their columns untouched.
@@ -252,7 +252,7 @@ namespace TelvaRia.App.Views.HeatMap
         {
             var orderNo = 1;
 
-            foreach (MGStatInfo item in dataGrid.Items)
+            foreach (MGStatInfo item in dataGrid.ItemsSource)
             {
                 item.Order = orderNo++;
             }
