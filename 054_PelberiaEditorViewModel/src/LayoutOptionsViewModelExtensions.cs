@@ -29,7 +29,7 @@ public static class LayoutOptionsViewModelExtensions
     {
         // The storage value is read once and pushed to the view model before subscribing.
         var storagePropertyName = ((object)layoutOptions).ResolveProperty(storageProperty, out var storagePropertyInfo);
-        var storageValue = ((object)layoutOptions).GetValue(storagePropertyInfo, false);
+        var storageValue = ((object)layoutOptions).GetValue<bool>(storagePropertyInfo, false);
 
         // Resolving a view-model expression against layoutOptions only works if only the property
         // name is used.

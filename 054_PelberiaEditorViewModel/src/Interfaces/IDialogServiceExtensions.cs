@@ -319,9 +319,9 @@ namespace Pelberia.Editor.ViewModel.Interfaces
         public static void ShowAppDirectoryWarningIfNeeded(this IInfoDialogProvider infoDialogProvider, string appDirectory, Client.IFileSystemHelper fileSystemHelper)
         {
             if (!fileSystemHelper.IsLocalFolder(appDirectory) &&
-                infoDialogProvider.CanShow(Model.Configuration.InfoDialogKind.AppFolderNotLocal))
+                infoDialogProvider.CanShow(global::Pelberia.Editor.Model.Configuration.InfoDialogKind.AppDirectory))
             {
-                infoDialogProvider.ShowInfoDialog(Model.Configuration.InfoDialogKind.AppFolderNotLocal);
+                infoDialogProvider.ShowInfoDialog(global::Pelberia.Editor.Model.Configuration.InfoDialogKind.AppDirectory);
             }
         }
 
