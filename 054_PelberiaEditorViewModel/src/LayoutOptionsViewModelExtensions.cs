@@ -2,6 +2,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using System.Linq.Expressions;
 using System.Reactive.Linq;
+using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Editor.ViewModel.Dialogs;
 

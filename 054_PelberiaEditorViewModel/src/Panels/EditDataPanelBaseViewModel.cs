@@ -1,3 +1,4 @@
+using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
