@@ -2,6 +2,7 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using System.Linq.Expressions;
 using System.Reactive.Linq;
+using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Editor.ViewModel.Dialogs;
 
@@ -29,7 +30,7 @@ public static class LayoutOptionsViewModelExtensions
     {
         // The storage value is read once and pushed to the view model before subscribing.
         var storagePropertyName = ((object)layoutOptions).ResolveProperty(storageProperty, out var storagePropertyInfo);
-        var storageValue = ((object)layoutOptions).GetValue(storagePropertyInfo, false);
+        var storageValue = ((object)layoutOptions).GetValue<bool>(storagePropertyInfo, false);
 
         // Resolving a view-model expression against layoutOptions only works if only the property
         // name is used.
