@@ -768,24 +768,24 @@ namespace Pelberia.Editor.ViewModel
 
         public void DoViewFullScreen()
         {
-            _appActionService.Execute(ActionKeys.ToggleFullScreen);
+            _appActionService.Execute(ActionKeys.ToggleFullScreen, HotKey.None);
         }
 
         public void DoViewTheaterMode()
         {
-            _appActionService.Execute(ActionKeys.ToggleTheaterSize);
+            _appActionService.Execute(ActionKeys.ToggleTheaterSize, HotKey.None);
         }
 
         private void DoTaggingCreateNewTemplate(PanelPlacement? panePlacement)
         {
             ExecuteOnExistingTaggingViewModel(new OpenTaggingParameters(
-                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.CreateNewTemplate, panePlacement));
+                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.CreateNew, panePlacement));
         }
 
         private void DoTaggingImportFromServer()
         {
             ExecuteOnExistingTaggingViewModel(new OpenTaggingParameters(
-                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.ImportTemplateFromServer, null));
+                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.ImportFromServer, null));
         }
 
         private void DoTaggingImportFromFile()

@@ -165,7 +165,7 @@ namespace Pelberia.Editor.ViewModel
 
             {
 
-                return dropData.DropPosition != DropPosition.Bottom
+                return dropData.DropPosition != DropPosition.After
 
                            ? InsertPosition.After(itemsCount)
 
@@ -179,7 +179,7 @@ namespace Pelberia.Editor.ViewModel
             // then falls back to the first item.
             var dropIndex = itemsProxy.IndexOf(draggedOverClipProxy);
 
-            return dropData.DropPosition != DropPosition.Top
+            return dropData.DropPosition != DropPosition.Before
 
                        ? InsertPosition.After(dropIndex)
 

@@ -9,7 +9,7 @@ namespace Pelberia.Editor.ViewModel.Abstract;
 public class OutlinePickerContextMenuItemViewModel : ContextMenuItemViewModel, IContextMenuDataContext
 {
     public OutlinePickerContextMenuItemViewModel(string text, ICommand command)
-        : base(text, command, viewName: "OutlinePickerMenuItemCustomView")
+        : base(text, command, customChildPopupContentContract: "OutlinePickerMenuItemCustomView")
     {
     }
 

@@ -6,6 +6,7 @@ using ReactiveUI;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Panels;
@@ -32,8 +33,8 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         AppBroker = appBroker;
         InfrastructureBroker = infrastructureBroker;
         Header = new HeaderViewModel();
-        CloseCommand = ReactiveCommand.CreateFromTask(CloseAsync);
-        CloseByUserCommand = ReactiveCommand.CreateFromTask(CloseAsync);
+        CloseCommand = new AsyncCommand(CloseAsync);
+        CloseByUserCommand = new AsyncCommand(CloseAsync);
         TitleChangedCommand = ReactiveCommand.CreateFromTask<string>(DoTitleChangedAsync);
 
         // A panel is the playback panel while the active panel manager names it as the panel
@@ -125,9 +126,9 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
     public virtual IEnumerable<ContextMenuItemViewModel> ContextMenuItems => [];
 
-    public ReactiveCommand<Unit, Unit> CloseCommand { get; }
+    public IAsyncCommand CloseCommand { get; }
 
-    public ReactiveCommand<Unit, Unit> CloseByUserCommand { get; }
+    public IAsyncCommand CloseByUserCommand { get; }
 
     public virtual ReactiveCommand<string, Unit> TitleChangedCommand { get; }
 

@@ -58,7 +58,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             // An empty dialog result means cancel and maps to null, not to an empty list.
             return result
                 .Map(r => new[] { (CustomerClipRowBaseViewModel)PopulateSlideRow(slideRowViewModel, r) }.AsEnumerable())
-                .Reduce(null!);
+                .Reduce((IEnumerable<CustomerClipRowBaseViewModel>)null!);
         }
 
         public async Task<IEnumerable<CustomerClipRowBaseViewModel>?> EditSlide(SlideRowViewModel slideRowViewModel)
@@ -66,7 +66,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             var result = await _showAutoTitleDialog(AutoTitleEditParam.CreateForSlide(slideRowViewModel.Title, slideRowViewModel.Comments, slideRowViewModel.Duration, false, true, false), Strings.EditSlide, false);
             return result
                 .Map(r => new[] { (CustomerClipRowBaseViewModel)PopulateSlideRow(slideRowViewModel, r) }.AsEnumerable())
-                .Reduce(null!);
+                .Reduce((IEnumerable<CustomerClipRowBaseViewModel>)null!);
         }
 
         public async Task<IEnumerable<CustomerClipRowBaseViewModel>?> EditClip(CustomerClipRowBaseViewModel customerRow)
@@ -74,7 +74,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             var result = await _showAutoTitleDialog(AutoTitleEditParam.CreateForClip((customerRow.Title), customerRow.Comments, customerRow.SimpleTextOverlay), Strings.EditClip, false);
             return result
                 .Map(r => new[] { PopulateRow(customerRow, r) }.AsEnumerable())
-                .Reduce(null!);
+                .Reduce((IEnumerable<CustomerClipRowBaseViewModel>)null!);
         }
 
         public async Task<IEnumerable<CustomerClipRowBaseViewModel>?> EditMultipleItems(
@@ -95,7 +95,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 Strings.BulkEdit, false);
             return result
                 .Map(r => PopulateMultipleRows(customerRows, r))
-                .Reduce(null!);
+                .Reduce((List<CustomerClipRowBaseViewModel>)null!);
         }
 
         private List<CustomerClipRowBaseViewModel> PopulateMultipleRows(

@@ -45,7 +45,7 @@ public class ClipNoTagsContextMenuViewModel : ClipBaseContextMenuViewModel
         // selected it is left out.
         if (_panelContent.GetSelectedItems().ToArray().Length == 1)
         {
-            RootMenuItems.Add(new ContextMenuItemViewModel("New message...", NewMessageCommand, showMenu: true, hotKey: appActionService.TryGetHotkeyForAppAction(ActionKeys.NewMessage))
+            RootMenuItems.Add(new ContextMenuItemViewModel("New message...", NewMessageCommand, hotKey: appActionService.TryGetHotkeyForAppAction(ActionKeys.NewMessage))
             {
                 IconResourceName = "ChatNew"
             });

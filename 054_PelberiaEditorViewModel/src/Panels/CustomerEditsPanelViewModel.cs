@@ -100,25 +100,22 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
         get
         {
             yield return new ContextMenuItemViewModel("New Custom Edit", CreateEditCommand, EditType.Custom)
-                { IconResourceName = nameof(Icons.CustomEdit) };
-            yield return new ContextMenuItemViewModel("New Folder", AddNewFolderCommand, propertyNotify: true);
+                { IconResourceName = nameof(Images.CustomEdit) };
+            yield return new ContextMenuItemViewModel("New Folder", AddNewFolderCommand);
             yield return ContextMenuItemViewModel.Splitter;
             yield return new ContextMenuItemViewModel("Delete", DeleteFolderCommand,
-                ActionKeyToolTip: AppActionService.TryGetHotkeyForAppAction(ActionKeys.DeleteSelectedItems),
-                propertyNotify: true)
-                { IconResourceName = nameof(Icons.TrashBin) };
+                hotKey: AppActionService.TryGetHotkeyForAppAction(ActionKeys.DeleteSelectedItems))
+                { IconResourceName = nameof(Images.TrashBin) };
         }
     }
 
     private ContextMenuItemViewModel GetHotkeysMenuItem()
     {
-        return new ContextMenuItemViewModel("Target Hotkey",
-            shortcutHintViewModel: null,
-            subMenuItems: SetOrRemoveFnHotKeysMenuItems.Concat([
+        return new ContextMenuItemViewModel("Target Hotkey", null,
+            children: SetOrRemoveFnHotKeysMenuItems.Concat([
                 ContextMenuItemViewModel.Splitter,
-                new("Remove All", RemoveAllFnHotKeysCommand, propertyNotify: true)
-            ]),
-            propertyNotify: true);
+                new("Remove All", RemoveAllFnHotKeysCommand)
+            ]));
     }
 
     private IEnumerable<ContextMenuItemViewModel> SetOrRemoveFnHotKeysMenuItems =>
@@ -311,7 +308,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
             infrastructureBroker.SchedulerProvider).DisposeWith(Disposables);
     }
 
-    protected internal override bool CanHandleEditType(EditType editType)
+    protected internal override bool CanHandleEditType(EditType? editType)
     {
         // This panel handles only customer edits, and other edit types go elsewhere.
         return editType is EditType.Custom;

@@ -121,7 +121,7 @@ public class DeletedEditsPaneViewModel : DataPanelBaseViewModel<DeletedEditRowVi
     {
         base.Activate();
 
-        RaiseActivePanelChangedEvent();
+        RaiseActivePanelChangedEvent(HasSelection);
     }
 
     private async Task RefreshEditsEventHandler(EditTypeEventArgs arg)

@@ -300,7 +300,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
             yield return ContextMenuItemViewModel.Splitter;
 
-            yield return new ContextMenuItemViewModel("Close", RequestCloseCommand);
+            yield return new ContextMenuItemViewModel("Close", CloseByUserCommand);
         }
 
         private IEnumerable<ContextMenuItemViewModel> GetPrintContextMenuItems()
@@ -373,7 +373,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                     return true;
                 }
 
-                return Edit.Data.EditType == LanvaLix.Editor.EditType.Team && !_scopeAccess.ManageSourceEdits;
+                return Edit.Data.EditType == LanvaLix.Editor.EditType.TeamSourceEdit && !_scopeAccess.ManageSourceEdits;
             }
         }
 
@@ -389,20 +389,20 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         internal static string ResolveIconResourceName(ShareStatus shareStatus, bool isReadOnlyForCurrentUser) => shareStatus switch
         {
-            ShareStatus.GuestOwner when isReadOnlyForCurrentUser => "LockLockedFilled",
-            ShareStatus.OwnerReadWrite or ShareStatus.OwnerReadOnly => "ShareFilled",
-            ShareStatus.SharedAsReadOnly => "LockLockedFilled",
-            ShareStatus.SharedAsReadWrite => "Share",
+            ShareStatus.None when isReadOnlyForCurrentUser => "LockLockedFilled",
+            ShareStatus.SharingReadWrite or ShareStatus.SharingReadOnly => "ShareFilled",
+            ShareStatus.SharedReadOnly => "LockLockedFilled",
+            ShareStatus.SharedReadWrite => "Share",
             _ => null
         };
 
         internal static string ResolveIconToolTip(ShareStatus shareStatus, bool isReadOnlyForCurrentUser) => shareStatus switch
         {
-            ShareStatus.GuestOwner when isReadOnlyForCurrentUser => "Read-Only",
-            ShareStatus.OwnerReadWrite => "You are sharing for Editors",
-            ShareStatus.OwnerReadOnly => "You are sharing for Viewers only",
-            ShareStatus.SharedAsReadOnly => "Shared with you as Read-Only",
-            ShareStatus.SharedAsReadWrite => "Shared with you with full access",
+            ShareStatus.None when isReadOnlyForCurrentUser => "Read-Only",
+            ShareStatus.SharingReadWrite => "You are sharing for Editors",
+            ShareStatus.SharingReadOnly => "You are sharing for Viewers only",
+            ShareStatus.SharedReadOnly => "Shared with you as Read-Only",
+            ShareStatus.SharedReadWrite => "Shared with you with full access",
             _ => null
         };
 

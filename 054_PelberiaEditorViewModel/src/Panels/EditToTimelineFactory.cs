@@ -124,7 +124,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
                 // This guarded case must stay above the plain Synergy case. HLS-backed Synergy
                 // edits share the HLS team-source bridge.
-                case EditType.Synergy when edit.GetIsHlsSynergyEdit():
+                case EditType.PelberiaSourceEdit when edit.GetIsHlsSynergyEdit():
                 case EditType.Hls:
                     return new TeamSourceEditTimelineBridge(editState,
                         _assetLocator,
@@ -137,7 +137,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
                 // Only non-HLS Synergy edits reach here; they need storage, configuration and
                 // scope access.
-                case EditType.Synergy:
+                case EditType.PelberiaSourceEdit:
                     return new SynergySourceEditTimelineBridge(editState,
                         _dataProvider,
                         _dataAggregator,

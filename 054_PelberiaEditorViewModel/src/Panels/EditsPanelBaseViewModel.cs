@@ -153,7 +153,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
     private string[] SelectedEditIds => SelectedItems.Select(x => x.EditId).ToArray();
 
-    protected internal abstract bool CanHandleEditType(EditType editType);
+    protected internal abstract bool CanHandleEditType(EditType? editType);
 
     protected abstract (string title, string message) GetDeleteMessageDialog();
 
@@ -271,7 +271,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     {
         switch (operation.Action)
         {
-            case CustomerEditOperation.OperationState.Add:
+            case CustomerEditOperation.OperationState.AddData:
                 AddEdits(operation.Edits.Where(x => CanHandleEditType(x.Data.EditType)
                                                     && Items.All(row => row.EditId != x.Data.Id)));
                 break;

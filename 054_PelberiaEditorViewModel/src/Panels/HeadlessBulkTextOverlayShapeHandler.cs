@@ -51,7 +51,7 @@ public class HeadlessBulkTextOverlayShapeHandler : IBulkTextOverlayShapeHandler
         // the SingleOrDefault in RemoveShapeBy needs.
         if (Shapes.Any(x => x.Id == id))
         {
-            Logger.Warning("Same shape already in Shapes, removing the old one {Id}", id);
+            Serilog.Log.Logger.Warning("Same shape already in Shapes, removing the old one {Id}", id);
             RemoveShapeBy(id);
             configuration.IsStacked = false;
         }

@@ -142,7 +142,7 @@ public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResource
 
     public override CustomerClipRowBaseViewModel Clone()
     {
-        var model = Model.Clone();
+        var model = (CustomerClipState)Model.Clone(resetIds: false);
         // Clone shares the services and copies the sync state; only the model is copied.
         var viewModel = new MediaClipRowViewModel(model, SportsData, _storageLocator, _scopeAccess, AppConfigurationService, Dispatcher, Mvvm, TaggingCommander, ClipTrimService);
         CopySyncState(viewModel);
@@ -152,7 +152,7 @@ public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResource
     public override CustomerClipRowBaseViewModel CloneForCustomEdit()
     {
         // Unlike Clone, the model copy also clones its key for a custom edit.
-        var model = Model.Clone(cloneKey: true);
+        var model = (CustomerClipState)Model.Clone(resetIds: true);
         var viewModel = new MediaClipRowViewModel(model, SportsData, _storageLocator, _scopeAccess, AppConfigurationService, Dispatcher, Mvvm, TaggingCommander, ClipTrimService);
         CopySyncState(viewModel);
         return viewModel;

@@ -105,9 +105,9 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
     public override PresentationViewType ViewType => PresentationViewType.Media;
 
     /// <summary>
-    /// Shared edits are read-only whatever the playlist type allows.
+    /// Edits shared read-only with the user are read-only whatever the playlist type allows.
     /// </summary>
-    public override bool CanEdit => Edit != null && Edit.Data.EditType != LanvaLix.Editor.EditType.Shared && PlaylistType.CanEdit;
+    public override bool CanEdit => Edit != null && !Edit.IsSharedAsReadOnlyFor(_userContext.Current.UserId) && PlaylistType.CanEdit;
 
     /// <summary>
     /// Sorting is offered only for Default edits. A null edit or missing data gives false.

@@ -54,12 +54,12 @@ public abstract partial class PanelBaseViewModel<T> : Abstract.PanelBaseViewMode
         // collection as a reset.
         ItemsSourceList
             .Connect()
-            .Do(_ => Items = ItemsSourceList.Items)
+            .Do(_ => Items = ItemsSourceList.Items.ToArray())
             .Bind(out var itemsBindable, 25)
             .Subscribe()
             .DisposeWith(Disposables);
 
-        Items = ItemsSourceList.Items;
+        Items = ItemsSourceList.Items.ToArray();
         ItemsProxy = new ListProxy<T>(itemsBindable, infrastructureBroker.SchedulerProvider.MainThread);
 
         SelectedItems = new ObservableCollectionEx<T>(appBroker.Dispatcher);
@@ -202,7 +202,7 @@ public abstract partial class PanelBaseViewModel<T> : Abstract.PanelBaseViewMode
         return Filters
             .Where(f => f.Filter is not null)
             .SelectMany(f => f.AllValues
-                .Where(v => v.State != FilterSelectionState.Ignore)
+                .Where(v => v.State != FilterSelectionState.None)
                 .Select(v => new AppliedFilterInfo(
                     v,
                     f.ColumnHeaderName,
@@ -210,10 +210,10 @@ public abstract partial class PanelBaseViewModel<T> : Abstract.PanelBaseViewMode
                     {
                         // Setting the value to Ignore and applying raises FilterApplied. That
                         // rebuilds the applied list without this entry.
-                        v.State = FilterSelectionState.Ignore;
+                        v.State = FilterSelectionState.None;
                         f.Apply();
                     }),
-                    v.State == FilterSelectionState.Exclude)));
+                    v.State == FilterSelectionState.Excluded)));
     }
 
     #region Properties

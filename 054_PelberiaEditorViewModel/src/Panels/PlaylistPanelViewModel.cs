@@ -314,7 +314,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
     private void DoAddToDestination()
     {
-        AppActionService.Execute(ActionKeys.AddClipToProject);
+        AppActionService.Execute(ActionKeys.AddClipToProject, HotKey.None);
     }
 
     public override bool CanDeleteClips()
@@ -1559,12 +1559,12 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         if (EditAutoTitleCommand.CanExecute(null))
         {
-            result.Add(new ContextMenuItemViewModel("Edit...", EditAutoTitleCommand, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.EditAutoTitle)) { IconResourceName = "Edit" });
+            result.Add(new ContextMenuItemViewModel("Edit...", EditAutoTitleCommand, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.EditAutoTitle)) { IconResourceName = "Edit" });
         }
 
         if (SelectedItems.Count == 1)
         {
-            result.Add(new ContextMenuItemViewModel("New message...", NewMessageCommand, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.NewMessage)) { IconResourceName = "ChatNew" });
+            result.Add(new ContextMenuItemViewModel("New message...", NewMessageCommand, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.NewMessage)) { IconResourceName = "ChatNew" });
         }
 
         result.Add(ContextMenuItemViewModel.Splitter);
@@ -1590,7 +1590,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         if (CanToggleFlagClips())
         {
-            result.Add(new ContextMenuItemViewModel("Flag Clip", ToggleFlagClipsCommand, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.FlagClips)));
+            result.Add(new ContextMenuItemViewModel("Flag Clip", ToggleFlagClipsCommand, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.FlagClips)));
         }
 
         if (CanMarkAsUnwatched())
@@ -1600,8 +1600,8 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         result.Add(ContextMenuItemViewModel.Splitter);
 
-        result.Add(new ContextMenuItemViewModel("Cue Start", CueCommand, CuePosition.Start, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.CueStart)));
-        result.Add(new ContextMenuItemViewModel("Cue End", CueCommand, CuePosition.End, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.CueEnd)));
+        result.Add(new ContextMenuItemViewModel("Cue Start", CueCommand, CuePosition.Start, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.CueStart)));
+        result.Add(new ContextMenuItemViewModel("Cue End", CueCommand, CuePosition.End, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.CueEnd)));
 
         if (ShowAddTitleSlideCommand && CanEdit)
         {
@@ -1614,19 +1614,19 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                 isEnabled: AddGroupBeforeCommand.CanExecute(null) || AddGroupAfterCommand.CanExecute(null)));
         }
 
-        result.Add(new ContextMenuItemViewModel(Strings.AddClipToEdit, AddToDestinationCommand, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.AddClipToProject)));
+        result.Add(new ContextMenuItemViewModel(Strings.AddClipToEdit, AddToDestinationCommand, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.AddClipToProject)));
 
         result.Add(ContextMenuItemViewModel.Splitter);
 
         if (CanExportEdit)
         {
-            result.Add(new ContextMenuItemViewModel(Pelberia.Editor.ViewModel.Resources.Strings.ExportMenu, ExportEditCommand, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.MediaExport)));
+            result.Add(new ContextMenuItemViewModel(Pelberia.Editor.ViewModel.Resources.Strings.ExportMenu, ExportEditCommand, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.MediaExport)));
         }
 
         result.Add(ContextMenuItemViewModel.Splitter);
         if (CanDeleteClips())
         {
-            result.Add(new ContextMenuItemViewModel("Delete", DeleteClipsCommand, hotkey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.DeleteClips)) { IconResourceName = "TrashBin" });
+            result.Add(new ContextMenuItemViewModel("Delete", DeleteClipsCommand, hotKey: AppActionService?.TryGetHotkeyForAppAction(ActionKeys.DeleteClips)) { IconResourceName = "TrashBin" });
         }
 
         // Splitters added around empty sections are removed here.
@@ -1830,7 +1830,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                 })))
                 .Concat(categoryUnhideEntries)
                 .ToList();
-            result.Add(new ContextMenuItemViewModel("Unhide columns", items: unhideChildren)
+            result.Add(new ContextMenuItemViewModel("Unhide columns", null, children: unhideChildren)
             {
                 IsEnabled = unhideChildren.Count > 0,
             });

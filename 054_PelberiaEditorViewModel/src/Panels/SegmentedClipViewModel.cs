@@ -96,7 +96,7 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
 
     public override CustomerClipRowBaseViewModel Clone()
     {
-        var model = Model.Clone();
+        var model = (CustomerClipState)Model.Clone(resetIds: false);
         var viewModel = new SegmentedClipViewModel(model, SportsData, StorageLocator, ScopeAccess, AppConfigurationService, Dispatcher, Mvvm, TaggingCommander, ClipTrimService);
         CopySyncState(viewModel);
         return viewModel;
@@ -104,7 +104,7 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
 
     public override CustomerClipRowBaseViewModel CloneForCustomEdit()
     {
-        var model = Model.Clone(cloneKey: true);
+        var model = (CustomerClipState)Model.Clone(resetIds: true);
         var viewModel = new SegmentedClipViewModel(model, SportsData, StorageLocator, ScopeAccess, AppConfigurationService, Dispatcher, Mvvm, TaggingCommander, ClipTrimService);
         CopySyncState(viewModel);
         return viewModel;

@@ -57,7 +57,7 @@ namespace Pelberia.Editor.ViewModel.Panels
     /// </summary>
     public override CustomerClipRowBaseViewModel Clone()
     {
-      return new SegmentedTimelineClipWmwViewModel(this.Model.Clone(true), this.SportsData, this.StorageLocator,
+      return new SegmentedTimelineClipWmwViewModel((CustomerClipState)this.Model.Clone(true), this.SportsData, this.StorageLocator,
           this.ScopeAccess, this.AppConfigurationService,
           this.Dispatcher, this.Mvvm, this.TaggingCommander, this.SyncJobsRegistry, this.PlaylistRowFactory, this.ClipTrimService);
     }

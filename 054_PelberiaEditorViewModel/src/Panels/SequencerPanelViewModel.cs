@@ -1202,7 +1202,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             return false;
         }
 
-        return !(dropData.DropPosition is DropPosition.On)
+        return !(dropData.DropPosition is DropPosition.Inside)
                || dropData.DraggedOverItem is not SequencerRowViewModel { Data.IsUngroupedRow: true };
     }
 

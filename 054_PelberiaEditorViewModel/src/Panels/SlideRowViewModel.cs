@@ -216,7 +216,7 @@ namespace Pelberia.Editor.ViewModel.Panels
     public override CustomerClipRowBaseViewModel Clone()
     {
       return new SlideRowViewModel(
-        this.Model.Clone(false),
+        (CustomerClipState)this.Model.Clone(false),
         SportsData,
         Duration,
         _events,
@@ -226,7 +226,7 @@ namespace Pelberia.Editor.ViewModel.Panels
     public override CustomerClipRowBaseViewModel CloneForCustomEdit()
     {
       return new SlideRowViewModel(
-        this.Model.Clone(true),
+        (CustomerClipState)this.Model.Clone(true),
         SportsData,
         Duration,
         _events,

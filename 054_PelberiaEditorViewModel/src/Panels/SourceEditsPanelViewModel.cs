@@ -110,7 +110,7 @@ public partial class SourceEditsPanelViewModel : EditsPanelBaseViewModel<SourceE
         SelectedTimelineTypeOption = TimelineTypeOptions.First(x => x.TimelineType == _timelineType);
         // Skip(1) drops the value assigned just above, so building the panel does not trigger a
         // refresh. Only later user choices reload the current folder.
-        _ = WhenAnyValue(x => x.SelectedTimelineTypeOption).Skip(1).Subscribe(_ => RefreshItemsInCurrentFolder()).DisposeWith(Disposables);
+        _ = this.WhenAnyValue(x => x.SelectedTimelineTypeOption).Skip(1).Subscribe(_ => RefreshItemsInCurrentFolder()).DisposeWith(Disposables);
 
         // State changes are marshalled to the main thread because they set HasLiveCaptures on rows
         // bound to the UI.
@@ -305,10 +305,10 @@ public partial class SourceEditsPanelViewModel : EditsPanelBaseViewModel<SourceE
     }
 
 
-    protected internal override bool CanHandleEditType(EditType editType)
+    protected internal override bool CanHandleEditType(EditType? editType)
     {
-        // Every edit type except None is handled by this panel.
-        return editType is not EditType.None;
+        // Every edit that has an edit type is handled by this panel.
+        return editType is not null;
     }
 
     protected override ContextMenuItemViewModel? GetDeleteMenuItem()

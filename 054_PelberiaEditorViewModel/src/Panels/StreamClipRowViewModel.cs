@@ -247,14 +247,14 @@ namespace Pelberia.Editor.ViewModel.Panels
 
     public override CustomerClipRowBaseViewModel Clone()
     {
-      var clone = CloneInternal(Model.Clone(false));
+      var clone = CloneInternal((CustomerClipState)Model.Clone(false));
       CopySyncState(clone);
       return clone;
     }
 
     public override CustomerClipRowBaseViewModel CloneForCustomEdit()
     {
-      var clone = CloneInternal(Model.Clone(true));
+      var clone = CloneInternal((CustomerClipState)Model.Clone(true));
       CopySyncState(clone);
       return clone;
     }

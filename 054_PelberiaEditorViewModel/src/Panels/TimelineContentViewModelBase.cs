@@ -272,7 +272,7 @@ public abstract class TimelineContentViewModelBase<TTimeline, TTimelineItem> : C
             Pelberia.Client.Skia.Interfaces.DropPosition.Before => DropPosition.Before,
             Pelberia.Client.Skia.Interfaces.DropPosition.After => DropPosition.After,
             Pelberia.Client.Skia.Interfaces.DropPosition.Inside => DropPosition.Inside,
-            _ => DropPosition.None
+            _ => DropPosition.Undefined
         };
         object? draggedItem = null;
         // A timeline item is resolved to its row through the bridge; otherwise the raw hovered

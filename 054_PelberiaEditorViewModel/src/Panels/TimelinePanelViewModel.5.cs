@@ -324,7 +324,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     /// to be set.
     /// </summary>
     private bool IsSynergySourceEditFullGameFromTeamSite() =>
-        Edit.Data.EditType == EditType.Synergy && PlaylistType.OpeningModes.HasFlag(PlaylistOpeningModes.CustomerSource | PlaylistOpeningModes.Source);
+        Edit.Data.EditType == EditType.PelberiaSourceEdit && PlaylistType.OpeningModes.HasFlag(PlaylistOpeningModes.CustomerSource | PlaylistOpeningModes.Source);
 
     private void ClipCuttingHistoryEventHandler(HistoryEventArgs args)
     {

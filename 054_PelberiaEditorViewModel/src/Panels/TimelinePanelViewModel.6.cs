@@ -35,6 +35,7 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Model;
 using Pelberia.Editor.ViewModel.Panels.Rows;
+using Pelberia.Editor.ViewModel.Panels.Rows.Filters;
 using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.Services.SearchPanelFilters;
 using Pelberia.Editor.ViewModel.ViewModel;

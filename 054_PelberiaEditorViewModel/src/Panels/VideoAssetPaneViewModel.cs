@@ -35,7 +35,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             get
             {
-                yield return new ContextMenuItemViewModel("Close", RequestCloseCommand);
+                yield return new ContextMenuItemViewModel("Close", CloseByUserCommand);
             }
         }
 

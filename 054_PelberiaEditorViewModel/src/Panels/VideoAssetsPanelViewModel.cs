@@ -146,7 +146,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
             .Select(item => item != null);
 
         EventManager.GetEvent<RefreshEditsEvent>()
-            .SubscribeAsync(RefreshEditsEventHandler, ThreadOption.MainThread)
+            .SubscribeAsync(RefreshEditsEventHandler, ThreadOption.UIThread)
             .DisposeWith(Disposables);
 
         EventManager.GetEvent<MediaPlayerContentChangedEvent>()

@@ -10,6 +10,15 @@ namespace Pelberia.Editor.ViewModel.Panels.Timeline;
 /// </summary>
 class TagDefinitionRowViewModel : CategorizedRowViewModelBase<TagDefinition>, IHierarchicalTagOrderedRow
 {
+    public TagDefinitionRowViewModel(TagDefinition data, int tagOrderIndex, TimelineTeamType teamType, EventTag? teamTag = null,
+        EventTag? playerTag = null) : base(data, teamTag, playerTag)
+    {
+        Title = data.Name;
+        // Index then name, as the other ordered rows.
+        TagOrderIndex = tagOrderIndex + data.Name;
+        TeamType = teamType;
+    }
+
     public virtual EventTag Referral =>
         new()
         {

@@ -78,9 +78,9 @@ namespace Pelberia.Editor.ViewModel.Panels.Timeline
         private double ValidateEndPosition(double position)
         {
             var startIn = GetModel().Data.CustomerClip.Timings.StartIn;
-            if (startIn + (int)Model.Constants.Playback.CutMinimumDuration > position)
+            if (startIn + (int)Pelberia.Editor.Model.Constants.Playback.CutMinimumDuration > position)
             {
-                position = startIn + (int)Model.Constants.Playback.CutMinimumDuration;
+                position = startIn + (int)Pelberia.Editor.Model.Constants.Playback.CutMinimumDuration;
             }
 
             return position;

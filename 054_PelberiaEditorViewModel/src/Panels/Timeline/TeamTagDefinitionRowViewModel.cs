@@ -29,7 +29,7 @@ class TeamTagDefinitionRowViewModel : RowViewModel<EventTag>, ICategoryRow, IRoo
         Title = tag.Text;
         Level = 0;
         // With no side, the title is the plain team name; otherwise the side is shown before it.
-        if(TeamType != TimelineTeamType.None)
+        if(TeamType != TimelineTeamType.Regular)
         {
             if(TeamType == TimelineTeamType.Offense)
             {

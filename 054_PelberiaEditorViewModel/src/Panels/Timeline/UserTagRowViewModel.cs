@@ -12,6 +12,15 @@ namespace Pelberia.Editor.ViewModel.Panels.Timeline;
 class UserTagRowViewModel : CategorizedRowViewModelBase<EventTag>, IHierarchicalTagOrderedRow, IUserTagRow
 
 {
+    public UserTagRowViewModel(EventTag data, int tagOrderIndex, TimelineTeamType teamType, EventTag? teamTag = null,
+        EventTag? playerTag = null) : base(data, teamTag, playerTag)
+    {
+        Title = data.Text;
+        // Index then text, as the other ordered rows.
+        TagOrderIndex = tagOrderIndex + data.Text;
+        TeamType = teamType;
+    }
+
     public EventTag Referral => Data;
     public string TagOrderIndex { get; }
     protected override string IdentityUniquePrefix => "UT";

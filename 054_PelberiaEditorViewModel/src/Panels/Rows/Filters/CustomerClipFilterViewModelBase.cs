@@ -29,7 +29,7 @@ public abstract class CustomerClipFilterViewModelBase : EventTagFilterViewModel
     /// <summary>
     /// True when any value other than the flagged option is selected or partly selected.
     /// </summary>
-    public bool IsOtherThanFilterFlaggedClipsSelected => AllValues.Where(v => (v.Value as string) != FlaggedClipsKey).Any(v => v.State != FilterSelectionState.Unselected);
+    public bool IsOtherThanFilterFlaggedClipsSelected => AllValues.Where(v => (v.Value as string) != FlaggedClipsKey).Any(v => v.State != FilterSelectionState.None);
 
     protected CustomerClipFilterViewModelBase(IEnumerable source, string propertyName, IFilterOptionsProvider filterOptionsProvider) 
         : base(source, propertyName, filterOptionsProvider)

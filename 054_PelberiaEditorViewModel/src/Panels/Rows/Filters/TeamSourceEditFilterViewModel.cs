@@ -89,7 +89,7 @@ public class TeamSourceEditFilterViewModel : CustomerClipFilterViewModelBase
         if (flaggedClipsSelectionState != FilterSelectionState.None)
         {
             var clipIsFlagged = IsFlagged(item);
-            var shouldBeFlagged = flaggedClipsSelectionState == FilterSelectionState.Selected;
+            var shouldBeFlagged = flaggedClipsSelectionState == FilterSelectionState.Included;
 
             // When tag values are also chosen, a clip must satisfy both the flag rule and the tag
             // filters. Otherwise the flag rule alone decides.
@@ -123,19 +123,19 @@ public class TeamSourceEditFilterViewModel : CustomerClipFilterViewModelBase
 
         switch (FilterOperatorOption)
         {
-            // Get is the match-any mode: the clip needs one selected tag and no excluded tag,
+            // Or is the match-any mode: the clip needs one selected tag and no excluded tag,
             // compared by tag text.
-            case FilterOperatorOption.Get:
+            case FilterOperatorOption.Or:
                 {
-                    var includedTags = SelectableValues.Where(x => x.State == FilterSelectionState.Selected).Select(x => x.Value?.ToString());
+                    var includedTags = SelectableValues.Where(x => x.State == FilterSelectionState.Included).Select(x => x.Value?.ToString());
                     var excludedTags = SelectableValues.Where(x => x.State == FilterSelectionState.Excluded).Select(x => x.Value?.ToString());
 
                     return includedTags.AnyOrEmpty(t => clip.Tags.Any(ct => ct.Text == t))
                            && !excludedTags.Any(t => clip.Tags.Any(ct => ct.Text == t));
                 }
-            case FilterOperatorOption.Has:
+            case FilterOperatorOption.And:
                 {
-                    var includedTags = SelectableValues.Where(x => x.State == FilterSelectionState.Selected).Select(x => x.Value?.ToString()).ToList();
+                    var includedTags = SelectableValues.Where(x => x.State == FilterSelectionState.Included).Select(x => x.Value?.ToString()).ToList();
                     var excludedTags = SelectableValues.Where(x => x.State == FilterSelectionState.Excluded).Select(x => x.Value?.ToString()).ToList();
 
                     var clipIncludedByNonSportTags = IsClipIncludedByNonSportTags(clip, includedTags, excludedTags);
