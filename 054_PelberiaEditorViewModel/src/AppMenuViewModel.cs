@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using Pelberia.Client.Telemetry;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Pelberia.Client.Security.Authentication;

@@ -26,6 +26,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     private bool _isActivePanel;
     private bool _isDocked = true;
     private bool _isPlaybackPanel;
+    private Serilog.ILogger? _logger;
 
     protected PanelBaseViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker)
     {
@@ -52,6 +53,14 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     protected InfrastructureBroker InfrastructureBroker { get; }
 
     protected IEventManager EventManager => InfrastructureBroker.EventManager;
+
+    protected Serilog.ILogger Logger => _logger ??= Serilog.Log.ForContext(GetType());
+
+    protected Pelberia.Editor.Services.Interfaces.IDispatcher Dispatcher => AppBroker.Dispatcher;
+
+    protected ActivePanelManager PanelManager => AppBroker.ActivePanelManager;
+
+    protected Pelberia.Editor.ViewModel.Interfaces.IDialogService DialogService => InfrastructureBroker.DialogService;
 
     public Guid PanelId { get; } = Guid.NewGuid();
 
@@ -161,6 +170,16 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         EventManager.GetEvent<ActivePanelChangedEvent>().Publish(new PanelChangedEventArgs(GetDescriptor())
         {
             HasSelection = hasSelection
+        });
+    }
+
+    /// <summary>Shows the message in the app's status bar.</summary>
+    protected void SendStatusUpdate(string infoMsg, string? detailedMsg = null)
+    {
+        EventManager.Raise<StatusInfoEvent, StatusInfoEventArgs>(new StatusInfoEventArgs
+        {
+            InfoMessage = infoMsg,
+            DetailedMessage = detailedMsg
         });
     }
 

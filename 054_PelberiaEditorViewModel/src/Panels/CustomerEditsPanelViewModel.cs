@@ -378,7 +378,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
         {
             // The drop works on a clone of the row's model, so the count and ordering changes in
             // CopyClipsToEdit are made on the copy rather than the row's live model.
-            var customEditModel = customEditRow.GetModel().Clone();
+            var customEditModel = (CustomerEditState)customEditRow.GetModel().Clone(resetIds: false);
             await CopyClipsToEdit(customEditModel, transferedObjects);
         }
     }
@@ -405,7 +405,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
             var resultClip = customClip
                 .ApplyStartLateAsPermanentTrim(clip.EditId, _condensePlayback);
             // Bind copied customer clip with the new parent
-            resultClip.GetModel().Data.CustomerClip.Edit = new DocumentRef
+            resultClip.GetModel().Data.CustomerClip.Edit = new LanvaLix.DocumentRef
                 {Id = edit.Data.Id, Iid = edit.Data.Iid};
             // Order numbers continue after the edit's current clip count, so an edit with 3 clips
             // that receives 2 more gives them orders 4 and 5.
@@ -437,7 +437,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
         await createCloneTask;
         foreach (var clip in clonedClipsWithSourceMediaState.Where(c => c.Data?.TextOverlay is not null))
         {
-            clip.Data.TextOverlay.Clip = new DocumentRef(clip.Data.CustomerClip.Id);
+            clip.Data.TextOverlay.Clip = new LanvaLix.DocumentRef(clip.Data.CustomerClip.Id);
         }
 
         var saveClipOverlaysTask = _editRelatedDataHelper.SaveClipsOverlay(clonedClipsWithSourceMediaState);
@@ -504,7 +504,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
 
         foreach (var newAsset in newAssets)
         {
-            clone.Data.MediaSources.Add(new StreamMediaSource(new HyperAssetLookup()
+            clone.Data.MediaSources.Add(new StreamMediaSource(new Pelberia.Client.Media.Primitives.HyperAssetLookup()
             {
                 AssetID = newAsset
             }));

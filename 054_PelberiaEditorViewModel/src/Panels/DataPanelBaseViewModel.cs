@@ -3,7 +3,6 @@ using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Local;
 using Pelberia.Data.Queries;
-using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
@@ -48,16 +47,6 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// handled.
         /// </summary>
         public abstract bool Execute(ActionKeys action, Client.Skia.Services.HotKey key);
-
-        /// <summary>Shows the message in the app's status bar.</summary>
-        protected void SendStatusUpdate(string infoMsg, string? detailedMsg = null)
-        {
-            EventManager.Raise<StatusInfoEvent, StatusInfoEventArgs>(new StatusInfoEventArgs
-            {
-                InfoMessage = infoMsg,
-                DetailedMessage = detailedMsg
-            });
-        }
 
         protected override void Dispose(bool disposing)
         {

@@ -10,6 +10,7 @@ using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.Services.Media.Local;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
@@ -84,6 +85,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         MediaUploadReminder = mediaUploadReminder;
         User = contextBroker.UserContext;
         ScopeAccess = contextBroker.ScopeAccess;
+        Options = contextBroker.OptionsProvider;
         PanelManager = appBroker.ActivePanelManager;
         Dispatcher = appBroker.Dispatcher;
         InfoDialogProvider = appBroker.InfoDialogProvider;
@@ -123,6 +125,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
     protected IUserContext User { get; }
     protected IScopeAccessProvider ScopeAccess { get; }
+    protected IOptionsProvider Options { get; }
     protected ActivePanelManager PanelManager { get; }
     protected IDispatcher Dispatcher { get; }
     protected IDialogService DialogService { get; }
@@ -474,7 +477,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
             return;
         }
 
-        var clone = edit.Clone();
+        var clone = (CustomerEditState)edit.Clone(resetIds: false);
         clone.Data.Title = name;
         await DataAggregator.Edits.Update([clone]);
     }
@@ -536,7 +539,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
     #region Drag source
 
-    public ItemsSelectionData<T> GetDragData(DragData? data = null) => new(SelectedItems.ToArray());
+    public ItemsSelectionData<T> GetDragData(DragData? data = null) => new(SelectedItems.ToArray(), GetDescriptor());
 
     public bool CanInitiateDragging(InitiateDraggingData data) => SelectedItems.Any();
 

@@ -220,6 +220,9 @@ public abstract partial class PanelBaseViewModel<T> : Abstract.PanelBaseViewMode
 
     protected internal virtual IReadOnlyList<T> Items { get; private set; }
 
+    /// <summary>While set, a new selected item raises no change notification.</summary>
+    protected bool SuspendSelectedItemNotifications { get; set; }
+
     public ListProxy<T> ItemsProxy { get; }
 
     public T? SelectedItem

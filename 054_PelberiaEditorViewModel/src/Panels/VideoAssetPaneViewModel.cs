@@ -72,7 +72,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         public override void Activate()
         {
             base.Activate();
-            RaiseActivePanelChangedEvent();
+            RaiseActivePanelChangedEvent(false);
         }
 
         /// <summary>

@@ -92,6 +92,8 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
     private CompositeDisposable? _selectionDisposables;
 
     private readonly IAppActionService _appActionService;
+
+    private Pelberia.Editor.ViewModel.Dialogs.IInfoDialogProvider InfoDialogProvider => AppBroker.InfoDialogProvider;
     private readonly IAssetViewModelSharedCommands _assetViewModelSharedCommands;
 
     public VideoAssetsPanelViewModel(
@@ -230,7 +232,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
                                 )
                             .Switch()
                             .ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)
-                            .ToProperty(this, x => x.CanConvert, false)
+                            .ToProperty(this, x => x.CanConvert, initialValue: false)
                             .DisposeWith(Disposables);
 
         // The grid sort order is restored from user options and saved back when it changes. It
@@ -881,7 +883,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
             // while 11 get ReloadAsync.
             if (itemsToRefresh is null || itemsToRefresh.IsEmpty() || itemsToRefresh.Count() > 10)
             {
-                await _assetManager.ReloadAsync();
+                await _assetManager.ReloadAsync(availableOnly: false);
             }
             else
             {
@@ -966,7 +968,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
                 yield return ContextMenuItemViewModel.Splitter;
 
                 yield return new ContextMenuItemViewModel("Edit...", EditNameCommand,
-                    hotkey: AppBroker.AppActionService.TryGetHotkeyForAppAction(ActionKeys.EditSelection))
+                    hotKey: AppBroker.AppActionService.TryGetHotkeyForAppAction(ActionKeys.EditSelection))
                 {
                     IconResourceName = "Edit"
                 };
@@ -1028,7 +1030,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
                 yield return ContextMenuItemViewModel.Splitter;
 
                 yield return new ContextMenuItemViewModel("Delete", DeleteFromSynergyCommand,
-                    hotkey: _appActionService.TryGetHotkeyForAppAction(ActionKeys.DeleteSelectedClipsOrEdits))
+                    hotKey: _appActionService.TryGetHotkeyForAppAction(ActionKeys.DeleteSelectedClipsOrEdits))
                 {
                     IconResourceName = "TrashBin"
                 };
@@ -1051,7 +1053,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
             yield return ContextMenuItemViewModel.Splitter;
 
             yield return new ContextMenuItemViewModel("Delete", DeleteFolderCommand,
-                hotkey: _appActionService.TryGetHotkeyForAppAction(ActionKeys.DeleteSelectedClipsOrEdits))
+                hotKey: _appActionService.TryGetHotkeyForAppAction(ActionKeys.DeleteSelectedClipsOrEdits))
             {
                 IconResourceName = "TrashBin"
             };

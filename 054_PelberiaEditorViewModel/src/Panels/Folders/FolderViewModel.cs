@@ -71,4 +71,13 @@ public class FolderViewModel : ReactiveObject
     public bool CanDropEditInto => !IsSearch;
 
     public ICommand? SelectAndExecuteAddNewFolderCommand { get; set; }
+
+    /// <summary>Expands every folder above this one, so that it shows in the tree.</summary>
+    public void ExpandAllParents()
+    {
+        for (var parent = Parent; parent.HasValue; parent = parent.Value.Parent)
+        {
+            parent.Value.IsExpanded = true;
+        }
+    }
 }
