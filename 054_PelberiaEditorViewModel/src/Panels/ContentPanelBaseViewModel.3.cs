@@ -95,7 +95,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
         // Clip count updates are enabled only once the edit and its clips have been created.
         _canUpdateClipCount = true;
 
-        EventManager.Raise(new StatusInfoEvent(), new StatusInfoEventArgs
+        EventManager.GetEvent<StatusInfoEvent>().Publish(new StatusInfoEventArgs
         {
             InfoMessage     = "'" + Edit.Data.Title + "' successfully saved",
             DetailedMessage = "'" + Edit.Data.Title + "' saved with id:" + Edit.Data.Id,
@@ -103,14 +103,14 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
         InitBulkTextOverlaySelection();
 
-        EventManager.Raise(new NewEditCreatedEvent(),
+        EventManager.GetEvent<NewEditCreatedEvent>().Publish(
             new EditPanelDataEventArgs(Edit.Data.EditType!.Value)
             {
                 EditId     = Edit.Data.Id,
                 Panel      = GetDescriptor(),
             });
         // Listeners use PreviousEditId to map the transient edit onto its persisted id.
-        EventManager.Raise(new EditViewChangedEvent(), new EditIdChangedEventArgs(Placement, Edit.Data.EditType!.Value)
+        EventManager.GetEvent<EditViewChangedEvent>().Publish(new EditIdChangedEventArgs(Placement, Edit.Data.EditType!.Value)
         {
             PreviousEditId = prevEditId,
             EditId         = Edit.Data.Id,
@@ -153,14 +153,14 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
             return;
         }
 
-        EventManager.Raise(new ShareContentEvent(),
+        EventManager.GetEvent<ShareContentEvent>().Publish(
             new ShareContentViaEmailEventArgs().AddEdit(Edit.Data.Id, Edit.Data.Title)
          );
     }
 
     protected void ShareViaSynergy()
     {
-        EventManager.Raise(new ShareContentEvent(),
+        EventManager.GetEvent<ShareContentEvent>().Publish(
             new ShareContentViaSynergyEventArgs().AddEdit(Edit.Data.Id, Edit.Data.Title)
         );
     }
@@ -395,7 +395,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
             ActivateDestinationPanel = activateDestinationPanel
         };
 
-        EventManager.Raise(new CopyContentRowsRequestEvent(), args);
+        EventManager.GetEvent<CopyContentRowsRequestEvent>().Publish(args);
         return true;
     }
 
@@ -563,7 +563,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
         if (textOverlayIds.Any())
         {
-            EventManager.Raise(new UnloadTextOverlaysEvent(), new TextOverlayClipIdsEventArgs(textOverlayIds));
+            EventManager.GetEvent<UnloadTextOverlaysEvent>().Publish(new TextOverlayClipIdsEventArgs(textOverlayIds));
         }
 
         // Disposal comes after the unload event, so overlay listeners see the ids while the clips
@@ -581,7 +581,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
         if (textOverlays.Any())
         {
-            EventManager.Raise(new LoadTextOverlaysEvent(), new TextOverlaysEventArgs(EditId, textOverlays));
+            EventManager.GetEvent<LoadTextOverlaysEvent>().Publish(new TextOverlaysEventArgs(EditId, textOverlays));
         }
     }
 

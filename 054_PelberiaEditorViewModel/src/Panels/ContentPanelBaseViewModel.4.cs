@@ -1,3 +1,4 @@
+using Serilog;
 using System;
 using System.Linq;
 using System.Collections.Generic;

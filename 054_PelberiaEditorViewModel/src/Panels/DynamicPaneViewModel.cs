@@ -362,6 +362,15 @@ namespace Pelberia.Editor.ViewModel.Panels
         public override ReactiveCommand<string, System.Reactive.Unit> TitleChangedCommand
             => PlaylistType.IsComposite || !CanEdit ? null : base.TitleChangedCommand;
 
+        /// <summary>True while the pane draws the user's attention (its tab flashes or stays marked).</summary>
+        public bool IsAlert
+        {
+            get => _isAlert;
+            set => this.RaiseAndSetIfChanged(ref _isAlert, value);
+        }
+
+        private bool _isAlert;
+
         public bool CanEdit => (PlaylistType?.CanEdit ?? false) && !IsReadOnlyForCurrentUser;
 
         private bool IsReadOnlyForCurrentUser
@@ -704,7 +713,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return;
             }
 
-            var edit = Edit.Clone();
+            var edit = (CustomerEditState)Edit.Clone(resetIds: false);
             edit.Data.Title = title;
             await _dataAggregator.Edits.Update(edit);
         }
@@ -719,14 +728,14 @@ namespace Pelberia.Editor.ViewModel.Panels
             // registered for auto-save.
             if (isTransient || isRegisteredToBeAutoSaved)
             {
-                identifiers.Add(CommonTexts.TempEdit);
+                identifiers.Add(global::Pelberia.Editor.Model.Constants.CommonTexts.TempEdit);
             }
 
             // Duration is shown only in the playlist view; a null duration renders as the "not
             // available" text.
             if (View?.ViewType == PresentationViewType.Playlist)
             {
-                identifiers.Add(CommonDataRendererHelper.TimeSpanRenderer(Duration, CultureInfo.CurrentCulture, true, null, DurationDecimalPlaces.One)?.ToString() ?? CommonTexts.NotAvailable);
+                identifiers.Add(CommonDataRendererHelper.TimeSpanRenderer(Duration, CultureInfo.CurrentCulture, true, null, DurationDecimalPlaces.One)?.ToString() ?? global::Pelberia.Editor.Model.Constants.CommonTexts.NotAvailable);
             }
 
             // With no identifiers the post title is an empty string, not empty parentheses; for
@@ -1373,7 +1382,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // The playlist and media views receive their own clone of the edit; timeline,
             // sequencer and matrix share the edit instance passed in.
-            var playlist = _container.CreateInstance<PlaylistContentViewViewModel>(PlaylistType, Placement, edit.Clone(), clips, editFilterRef);
+            var playlist = _container.CreateInstance<PlaylistContentViewViewModel>(PlaylistType, Placement, (CustomerEditState)edit.Clone(resetIds: false), clips, editFilterRef);
             playlist.CacheOnly = CacheOnly;
 
             playlist.SetParentDialog(ParentDialog);
@@ -1457,7 +1466,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private PaneContentOption CreateMediaContentView(CustomerEditState edit)
         {
-            var media = _container.CreateInstance<MediaContentViewViewModel>(PlaylistType, Placement, edit.Clone());
+            var media = _container.CreateInstance<MediaContentViewViewModel>(PlaylistType, Placement, (CustomerEditState)edit.Clone(resetIds: false));
 
             media.SetParentDialog(ParentDialog);
 

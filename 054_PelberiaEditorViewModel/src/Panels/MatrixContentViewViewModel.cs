@@ -162,7 +162,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // The panel gets a clone of the edit, so its changes do not reach _edit, which
             // GetEditPrintData still reports. A null edit throws here.
-            return MatrixPanel.InitViewModel(_edit.Clone(), _clips, cancellation);
+            return MatrixPanel.InitViewModel((Pelberia.Data.CustomerEditState)_edit.Clone(resetIds: false), _clips, cancellation);
         }
 
         /// <summary>

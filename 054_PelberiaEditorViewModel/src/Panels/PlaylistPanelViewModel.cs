@@ -1606,7 +1606,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         if (ShowAddTitleSlideCommand && CanEdit)
         {
             result.Add(new ContextMenuItemViewModel("Insert Group",
-                items:
+                null, children:
                 [
                     new ContextMenuItemViewModel("Before...", AddGroupBeforeCommand),
                         new ContextMenuItemViewModel("After...", AddGroupAfterCommand)

@@ -235,7 +235,7 @@ public sealed partial class SequencerContentViewViewModel : ReactiveViewModelWit
     {
         // The timeline gets a clone of the edit, so its changes never touch the instance this
         // panel was built with; a later Init starts from the same original state.
-        await TimelinePanel.InitViewModel(_edit.Clone(), _clips, cancellation);
+        await TimelinePanel.InitViewModel((CustomerEditState)_edit.Clone(resetIds: false), _clips, cancellation);
         // Restored only after InitViewModel completes, so the saved follow-playhead choice is
         // applied to a loaded timeline rather than overwritten by initialization.
         TimelinePanel.IsFollowPlayheadActive = _userConfigurationService.Options.Current.GeneralOptions

@@ -117,7 +117,7 @@ public sealed partial class
 
     public async Task Init(bool isBackgroundInitialization, CancellationToken cancellation)
     {
-        await TimelinePanel.InitViewModel(_edit.Clone(), EditFilterRef, _clips, cancellation);
+        await TimelinePanel.InitViewModel((CustomerEditState)_edit.Clone(resetIds: false), EditFilterRef, _clips, cancellation);
        
         // Applied after InitViewModel so the stored preference is set on a panel that has finished
         // loading.

@@ -119,11 +119,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
     public override ItemsSelectionData<CustomerClipRowBaseViewModel> GetDragData(DragData data)
     {
-        CustomerClipRowBaseViewModel[] dragData = Bridge.GetSelectedItems().OrderByTimeline(ViewModelRoot.MediaSources).ToArray();
+        CustomerClipRowBaseViewModel[] dragData = Bridge.GetSelectedItems().OrderByTimeline(Edit.Data.MediaSources).ToArray();
 
         // Manual edits also carry the selected timeline rows. Other edit types get the default
         // selection data.
-        if (ViewModelRoot.Edit.Data.EditType == EditType.ManualEdit)
+        if (Edit.Data.EditType == EditType.ManualEdit)
         {
             // A null timeline is treated as having no selected rows.
             RowViewModel[] selectedRows = Timeline?.SelectedRows.ToArray() ?? [];
@@ -319,18 +319,18 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     private void AppendMediaToEditHandler(AppendMediaToEditEventArgs args)
     {
         // Requests aimed at another edit are ignored.
-        if (ViewModelRoot.Edit.Data.Id != args.EditId)
+        if (Edit.Data.Id != args.EditId)
         {
             return;
         }
 
         if (args.AutoPlay)
         {
-            ViewModelRoot.EventManager.GetEvent<MediaPlayerLoadContentEvent>().Publish(new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.FromStart, false)
+            EventManager.GetEvent<MediaPlayerLoadContentEvent>().Publish(new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.FromStart, false)
             {
                 Content = new StreamMediaPlaybackSource(new HyperAssetLookup {AssetID = args.AssetId}, args.AssetTitle),
                 Panel = GetDescriptor(),
-                EditType = ViewModelRoot.Edit.Data.EditType,
+                EditType = Edit.Data.EditType,
                 PlaylistType = PlaylistType,
                 AutoPlay = true,
                 StartWithLivePreview = true

@@ -1,3 +1,4 @@
+using DragDropActionKind = Pelberia.Client.Controls.Avalonia.DragDrop.DragDropActionKind;
 using System;
 using System.Collections.Generic;
 using System.Linq;

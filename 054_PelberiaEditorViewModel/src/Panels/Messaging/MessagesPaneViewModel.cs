@@ -335,7 +335,7 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
     public override void Activate()
     {
         base.Activate();
-        RaiseActivePanelChangedEvent();
+        RaiseActivePanelChangedEvent(false);
     }
 
     public void RequestFocusThread(ThreadKey key)

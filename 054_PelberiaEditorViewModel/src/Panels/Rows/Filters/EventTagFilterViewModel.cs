@@ -63,7 +63,7 @@ namespace Pelberia.Editor.ViewModel.Panels.Rows.Filters
             }
 
             var hierarchies = repository.Get().ToList();
-            var definitions = hierarchies.SelectMany(h => h.Definitions).ToArray();
+            var definitions = hierarchies.Flatten().ToArray();
             var allDistinctTags = GetAllDistinctTags();
             // Team and player tags are taken from the full list before unselectable tags are
             // dropped, so they still appear under their own switches even when their definition
@@ -129,6 +129,33 @@ namespace Pelberia.Editor.ViewModel.Panels.Rows.Filters
             }
 
             return tags;
+        }
+
+        /// <summary>
+        /// Reads the team, player, play type and play call hierarchies once a repository is at
+        /// hand; without one it stays unread and is tried again on the next call.
+        /// </summary>
+        protected void EnsureHierarchyMetadata()
+        {
+            if (_hierarchyMetadataInitialized)
+            {
+                return;
+            }
+
+            var repository = GetTagHierarchyRepository();
+            if (repository == null)
+            {
+                return;
+            }
+
+            var hierarchies = repository.Get().ToList();
+            var playTypeHierarchies = hierarchies.GetPlayTypesHierarchies().ToArray();
+            TeamHierarchyIds = hierarchies.GetTeamHierarchies().Select(h => h.Id).ToArray();
+            PlayerHierarchyIds = hierarchies.GetPlayerHierarchies().Select(h => h.Id).ToArray();
+            PlayTypeHierarchyIds = playTypeHierarchies.Select(h => h.Id).ToArray();
+            PlayCallHierarchyIds = hierarchies.GetPlayCallsHierarchies().Select(h => h.Id).ToArray();
+            FlattenPlayTypeHierarchy = playTypeHierarchies.Flatten().ToArray();
+            _hierarchyMetadataInitialized = true;
         }
 
         private ITagHierarchyRepository GetTagHierarchyRepository()

@@ -65,14 +65,14 @@ namespace Pelberia.Editor.ViewModel.Panels.Rows.Filters
 
             // Tags that have no category part never match. The category comparison ignores case
             // under the current culture.
-            return tag.Text.TryGetCategoryAndName(out var categoryName, out _)
+            return UserTagPrefixedName.TryGetCategoryAndName(tag.Text, out var categoryName, out _)
                    && string.Equals(categoryName, categoryColumnName, StringComparison.CurrentCultureIgnoreCase);
         }
 
         private static string GetLeafDisplayText(EventTag tag)
         {
             // Tags without a category part show their full text.
-            return tag.Text.TryGetCategoryAndName(out _, out var leafName)
+            return UserTagPrefixedName.TryGetCategoryAndName(tag.Text, out _, out var leafName)
                 ? leafName
                 : tag.Text;
         }
