@@ -34,6 +34,9 @@ namespace LanvaLix.Editor
         Quick = 67108864,
         XmpMetadataInPlace = 134217728,
         Timeline = 268435456,
-        PlayerClip = 536870912
+        PlayerClip = 536870912,
+        Duration = 1073741824,  // an edit recorded over a duration (its playlists open with DurationalRecording)
+        Shared = 8,             // an edit shared to the user: not editable
+        None = -1               // no edit kind: not handled by the edit panels
     }
 }

@@ -208,7 +208,7 @@ public partial class AssignHotKeyDialogViewModel : DialogViewModel
          "Warning",
          message,
          ["Remove", "Keep", "Cancel"],
-         owner: this);
+         parentDialog: this);
 
       // Dismissing the message box without a choice behaves like Cancel and restores the key on
       // the current action.

@@ -64,7 +64,7 @@ public class ClearCacheNowHandler : IClearCacheNowHandler
             string clearMessage = result ? "Cache has been cleared." : "A problem has occurred. Please contact Pelberia Support.";
 
             await _dialogService.MessageBoxAsync("Disk Space",
-                        clearMessage, "OK");
+                        clearMessage, ["OK"]);
         }
     }
 }

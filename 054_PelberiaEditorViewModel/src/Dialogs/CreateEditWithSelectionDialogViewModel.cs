@@ -41,11 +41,11 @@ public class CreateEditWithSelectionDialogViewModel : DialogValidationViewModel,
         IScopeAccessProvider scopeAccessProvider, IEnumerable<SelectableItemViewModel>? preselectedSelectableItemViewModels)
         : base(infrastructureBroker, appBroker)
     {
-        // Opening the edit is offered only when the scope may manage source edits; plain create is
-        // always available.
+        // A timeline (team source edit) is offered only when the scope may manage source edits; a
+        // custom edit is always available.
         CreateActions = scopeAccessProvider.ManageSourceEdits
-            ? [CreateEditWithSelectionAction.CreateAndOpen, CreateEditWithSelectionAction.Create]
-            : [CreateEditWithSelectionAction.Create];
+            ? [CreateEditWithSelectionAction.CreateTimeline, CreateEditWithSelectionAction.CreateCustomEdit]
+            : [CreateEditWithSelectionAction.CreateCustomEdit];
 
         FilesSource = new SourceList<SelectableItemViewModel>();
         // Files is the read-only view bound to FilesSource; all changes must go through

@@ -1,3 +1,5 @@
+using Pelberia.Client.Telemetry;
+using Pelberia.Editor.ViewModel.Telemetry;
 using Pelberia.Client;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Editor.ViewModel.Brokers;

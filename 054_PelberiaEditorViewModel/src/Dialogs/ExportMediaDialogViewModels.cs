@@ -1,3 +1,4 @@
+using ReactiveUI;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Model.Content.Interfaces;

@@ -1,3 +1,4 @@
+using Pelberia.Editor.Services.Content.Interfaces;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using Pelberia.Editor.ViewModel.Brokers;

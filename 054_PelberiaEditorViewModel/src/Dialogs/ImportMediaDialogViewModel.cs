@@ -30,6 +30,7 @@ using LanvaLix.Assets;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {
+    using Asset = LanvaLix.Assets.Asset;
     public class ImportMediaDialogViewModel : DialogViewModel
     {
         private readonly IScopeAccessProvider _scopeAccess;

@@ -84,7 +84,7 @@ public class InfoDialogProvider : DontShowOptionsSettingsManager<InfoDialogKind>
         {
             // "Don't show again" is applied only after the dialog closes. Ticking and then
             // unticking the box while it is open leaves the setting unchanged.
-            _infrastructureBroker.DialogService.NavigateTo(infoDialog, afterClose: vm =>
+            _infrastructureBroker.DialogService.NavigateTo(infoDialog, onNavigatedBack: vm =>
             {
                 if (vm.UseDoNotShowAgainOption && vm.DoNotShowAgain)
                     vm.OnDoNotShowAgainChanged();

@@ -499,7 +499,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             // over a shell's add button.
             var isAddBtnVisible = this.IsEditing
                 && HasActiveOperation() != true
-                && GetHitShape(locationWithOffset, ref hitPart) is ShellShape { } shell
+                && GetHitShape(locationWithOffset, out hitPart) is ShellShape { } shell
                 && shell.HitTestAddButton(locationWithOffset);
 
             SetAddMultipleButtonsToolTipVisible(isAddBtnVisible);

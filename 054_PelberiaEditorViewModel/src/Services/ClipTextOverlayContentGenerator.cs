@@ -31,7 +31,7 @@ public class ClipTextOverlayContentGenerator : ITextOverlayContentGenerator
     /// <summary>
     /// Only clip row view models are supported; any other content throws NotSupportedException.
     /// </summary>
-    public async Task<IEnumerable<(string, TimeSpan)>> GenerateTextOverlayContent(ITextOverlayContent content, int order, string path, TimeSpan contentEndTime)
+    public async Task<IEnumerable<(string filename, TimeSpan startTime)>> GenerateTextOverlayContent(ITextOverlayContent content, int order, string path, TimeSpan contentEndTime)
     {
         if (content is CustomerClipRowBaseViewModel clipRowBaseViewModel)
         {

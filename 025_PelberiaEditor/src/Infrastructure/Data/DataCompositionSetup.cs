@@ -143,8 +143,8 @@ public class DataCompositionSetup : IDisposable
                 AuthenticationFactory.AuthenticationWithOfflineSupport(_webClientFactory,
                     localDbFactory, httpClientFactory, oidcClientFactory, online);
             
-            // Hands back the sync chain factory, which is passed by ref to SetupDataFetcher below
-            // so both sets of fetchers share one chain.
+            // Hands back the sync chain factory of the changes synchronizers; SetupDataFetcher below
+            // hands back its own chain factory for the data fetchers.
             var syncDataFetchers = DataSynchronizersWiring.SetupChangesSynchronizer(localDbFactory,
                     _webClientFactory, userContext, idFactory, idSelector,
                     new SyncConfiguration
@@ -219,7 +219,7 @@ public class DataCompositionSetup : IDisposable
                     },
                     Schedulers = SyncronizationSchedulers.OnlineAvailability | SyncronizationSchedulers.Periodic
                 },
-                dataFetcherFactory, online, offline, ref syncChainFactory);
+                dataFetcherFactory, online, offline, out syncChainFactory);
             
             _dataSyncFetchers.AddRange(dataFetchers.ToArray());
         }
@@ -278,4 +278,10 @@ public class DataCompositionSetup : IDisposable
                 ))
             .DisposeWith(_disposables);
     }
+
+    /// <summary>
+    /// Each value from the stream switches the data layer's forced-offline mode.
+    /// </summary>
+    private static IDisposable SetupForcedOfflineControl(IObservable<bool> forceOffline)
+        => forceOffline.Subscribe(value => ForcedOffline = value);
 }

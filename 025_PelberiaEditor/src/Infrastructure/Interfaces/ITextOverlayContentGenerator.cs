@@ -7,6 +7,6 @@ namespace Pelberia.Editor.Infrastructure.Interfaces
         /// <summary>
         /// Yields pairs of text and time for one overlay at the given order.
         /// </summary>
-        Task<IEnumerable<(string, TimeSpan)>> GenerateTextOverlayContent(ITextOverlayContent content, int order, string path, TimeSpan contentEndTime);
+        Task<IEnumerable<(string filename, TimeSpan startTime)>> GenerateTextOverlayContent(ITextOverlayContent content, int order, string path, TimeSpan contentEndTime);
     }
 }

@@ -172,7 +172,7 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
         return _contentHelper.GetCustomerClipRowsFromClips(clipStates.Select(c => c.Data), editState)
             .Where(item => item.MediaSyncState != MediaSyncJobState.Done)
             .ToArray()
-            .Select(item => new MediaSyncRequest(item, SyncJobPriority.EditorClips))
+            .Select(item => new MediaSyncRequest(item, SyncJobPriority.Normal))
             .ToArray();
     }
 
@@ -185,7 +185,7 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
 
         return mediaSources.ToList()
             .Select(GetPlaybackSource)
-            .Select(item => new MediaSyncRequest(item, SyncJobPriority.EditorClips))
+            .Select(item => new MediaSyncRequest(item, SyncJobPriority.Normal))
             .ToArray();
     }
 

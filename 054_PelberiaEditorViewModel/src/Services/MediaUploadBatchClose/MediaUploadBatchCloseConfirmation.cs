@@ -73,7 +73,7 @@ public class MediaUploadBatchCloseConfirmation : IMediaUploadBatchCloseConfirmat
 
             // Returns false like Cancel, so the exit does not go ahead right after uploads were
             // started.
-            if (kind == MediaUploadBatchCloseKind.ApplicationExit)
+            if (kind == MediaUploadBatchCloseKind.ApplicationShutdown)
                 return false;
         }
 

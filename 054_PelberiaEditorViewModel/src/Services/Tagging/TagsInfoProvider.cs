@@ -47,7 +47,7 @@ public partial class TagsInfoProvider : ITagsInfoProvider
     /// </summary>
     public string GetTeamsInfo(IEnumerable<EventTag> tags, GameRef game)
     {
-        return TryFilterDistinctAsString(tags, tagsArray => tagsArray.GetTeams(game, _teamHierarchyIds, TeamsTagOptions.IncludeAndSkipWhenShortName));
+        return TryFilterDistinctAsString(tags, tagsArray => tagsArray.GetTeams(game, _teamHierarchyIds, TeamsTagOptions.None));
     }
 
     public string GetPlayersInfo(IEnumerable<EventTag> tags)
@@ -193,6 +193,8 @@ public partial class TagsInfoProvider : ITagsInfoProvider
             HierarchyType.Possession => _possessionsHierarchyIds.ToArray(),
             HierarchyType.PlayType => _playTypesHierarchyIds.ToArray(),
             HierarchyType.PlayCall => _playCallsHierarchyIds.ToArray(),
+            HierarchyType.Points => _pointsHierarchyIds.ToArray(),
+            HierarchyType.Periods => _periodsHierarchyIds.ToArray(),
             _ => throw new ArgumentOutOfRangeException($"Unhandled value {hierarchyType}")
         };
     }

@@ -20,7 +20,7 @@ using Pelberia.Editor.Model.Model.Configuration;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Resources;
-using Constants = Pelberia.Editor.Model.Constants.ExportTaggingTemplate;
+using ExportTaggingTemplate = Pelberia.Editor.Model.Constants.ExportTaggingTemplate;
 using Pelberia.Editor.ViewModel.ViewModel.Tagging;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Main
@@ -286,12 +286,12 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 
 		public async Task<FileInfo?> GetExportFileAsync(TaggingTemplateViewModel template)
 		{
-			return await dialogService.SaveFileDialogAsync("Templates(*.ssttmpl;*.xml)|*.ssttmpl;*.xml", GetDefaultFileName(template.Name), storageLocator.GetTaggingUserDirectory(userContext.Current), Constants.TaggingTemplateFileExtension, template.ParentDialogViewModel);
+			return await dialogService.SaveFileDialogAsync("Templates(*.ssttmpl;*.xml)|*.ssttmpl;*.xml", GetDefaultFileName(template.Name), storageLocator.GetTaggingUserDirectory(userContext.Current), ExportTaggingTemplate.TaggingTemplateFileExtension, template.ParentDialogViewModel);
 		}
 
 		public async Task<FileInfo?> GetExportFileAsync(TaggingTemplateRowViewModel row)
 		{
-			return await dialogService.SaveFileDialogAsync("Templates(*.ssttmpl;*.xml)|*.ssttmpl;*.xml", GetDefaultFileName(row.Title), storageLocator.GetTaggingUserDirectory(userContext.Current), Constants.TaggingTemplateFileExtension);
+			return await dialogService.SaveFileDialogAsync("Templates(*.ssttmpl;*.xml)|*.ssttmpl;*.xml", GetDefaultFileName(row.Title), storageLocator.GetTaggingUserDirectory(userContext.Current), ExportTaggingTemplate.TaggingTemplateFileExtension);
 		}
 
 		public async Task<string?> GetExportDirectoryAsync()
@@ -339,7 +339,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 		private string GetDefaultFileName(string title)
 		{
 			// Falls back to "Untitled" when the title produces an empty or null file name.
-			return $"{fileSystemHelper.GetValidFileName(title).OrDefaultIfNullOrEmpty("Untitled")}{Constants.TaggingTemplateFileExtension}";
+			return $"{fileSystemHelper.GetValidFileName(title).OrDefaultIfNullOrEmpty("Untitled")}{ExportTaggingTemplate.TaggingTemplateFileExtension}";
 		}
 
 		/// <summary>

@@ -185,8 +185,7 @@ public partial class TeamMemberLabelSelectionViewModel : ReactiveViewModel
     {
         if (await _infrastructureBroker.DialogService.ConfirmDialogAsync(
                 "Delete Group",
-                $"Are you sure you want to delete Group?",
-                highlightCancel: false))
+                $"Are you sure you want to delete Group?"))
         {
             await _teamMembersLabelService.DeleteLabel(labelViewModel.Model);
         }

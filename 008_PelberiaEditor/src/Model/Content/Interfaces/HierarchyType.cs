@@ -9,5 +9,7 @@ public enum HierarchyType
     Player,
     Possession,
     PlayType,
-    PlayCall
+    PlayCall,
+    Points,
+    Periods
 }

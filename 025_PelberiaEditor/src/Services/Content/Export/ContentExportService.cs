@@ -178,7 +178,7 @@ public class ContentExportService : IContentExportService
         var jobs = ExportJobs.Items;
 
         // With no jobs left, the taskbar progress indicator is turned off.
-        if (jobs.Count == 0)
+        if (jobs.Count() == 0)
         {
             _taskbarBadgeService.SetTaskBarIconProgress(0, false, false);
             return;
@@ -274,7 +274,7 @@ public class ContentExportService : IContentExportService
         var singleVideo = options is ExportFolderOptions { SingleVideo: true };
         if (!singleVideo)
         {
-            _syncJobsRegistry.CancelSyncJobs(itemsToExport.OfType<ISyncableContent>().Where(item => item.MediaSyncState != MediaSyncJobState.Finished));
+            _syncJobsRegistry.CancelSyncJobs(itemsToExport.OfType<ISyncableContent>().Where(item => item.MediaSyncState != MediaSyncJobState.Done));
         }
     }
 
@@ -296,10 +296,10 @@ public class ContentExportService : IContentExportService
             });
         }
 
-        // Only items that are not yet Finished get queued. Already-synced content is never
+        // Only items that are not yet Done get queued. Already-synced content is never
         // scheduled again.
-        var items = itemsToExport.OfType<ISyncableContent>().Where(item => item.MediaSyncState != MediaSyncJobState.Finished)
-            .Select(item => new MediaSyncRequest(item, SyncJobPriority.AlwaysPriority16)).ToArray();
+        var items = itemsToExport.OfType<ISyncableContent>().Where(item => item.MediaSyncState != MediaSyncJobState.Done)
+            .Select(item => new MediaSyncRequest(item, SyncJobPriority.High)).ToArray();
 
         _syncJobsRegistry.ScheduleSyncJobs(items);
 
@@ -396,15 +396,15 @@ public class ContentExportService : IContentExportService
         private readonly ISyncJobsRegistry _syncJobsRegistry = syncJobsRegistry ?? throw new ArgumentNullException(nameof(syncJobsRegistry));
         private readonly MediaSyncJobState[] _failedStates =
         [
-            MediaSyncJobState.PartiallyFinished,
-            MediaSyncJobState.Stopped,
+            MediaSyncJobState.Canceled,
             MediaSyncJobState.Failed,
-            MediaSyncJobState.LicenseFailure,
-            MediaSyncJobState.UnknownError
+            MediaSyncJobState.FailedToCache,
+            MediaSyncJobState.Error,
+            MediaSyncJobState.TimedOut
         ];
 
         /// <summary>
-        /// Polls every 250 ms until every item is Finished, or until every item is either Finished
+        /// Polls every 250 ms until every item is Done, or until every item is either Done
         /// or in a failed state. Returns true when nothing remains to download or the token is
         /// already cancelled, so that branch leaves the cancellation to the caller.
         /// </summary>
@@ -418,8 +418,8 @@ public class ContentExportService : IContentExportService
                 return true;
 
             var mappedItems = items
-                .Where(item => item.MediaSyncState != MediaSyncJobState.Finished)
-                .Select(item => new MediaSyncRequest(item, SyncJobPriority.AlwaysPriority16)).ToArray();
+                .Where(item => item.MediaSyncState != MediaSyncJobState.Done)
+                .Select(item => new MediaSyncRequest(item, SyncJobPriority.High)).ToArray();
             _syncJobsRegistry.ScheduleSyncJobs(mappedItems);
             progressCallback?.Invoke(0);
 
@@ -429,7 +429,7 @@ public class ContentExportService : IContentExportService
                 {
                     // All items are checked again on every pass because their sync state changes
                     // elsewhere, through the registry.
-                    var count = items.Count(c => c.MediaSyncState is MediaSyncJobState.Finished);
+                    var count = items.Count(c => c.MediaSyncState is MediaSyncJobState.Done);
                     // Example: three items at 100, 50 and 0 percent give 150 / 3 = 50. The list is
                     // known to be non-empty here, so the division is safe.
                     var progress = (double)items.Sum(c => c.DownloadProgress) / items.Count();
@@ -441,7 +441,7 @@ public class ContentExportService : IContentExportService
                         break;
                     }
 
-                    // Failed items count as settled. Once Finished plus failed covers every item,
+                    // Failed items count as settled. Once Done plus failed covers every item,
                     // further waiting cannot lead to success, so this returns false instead of
                     // looping forever.
                     var stoppedCount = items.Count(c => _failedStates.Contains(c.MediaSyncState));
@@ -463,7 +463,7 @@ public class ContentExportService : IContentExportService
 
             // Reached only through the loop's break or a cancel seen at the loop condition. After
             // a cancel, items that are still downloading count as failure.
-            var successCount = items.Count(c => c.MediaSyncState is MediaSyncJobState.Finished);
+            var successCount = items.Count(c => c.MediaSyncState is MediaSyncJobState.Done);
             return successCount == items.Count();
         }
     }

@@ -346,7 +346,7 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
         // Special check for text overlay content tags
         if (item is ITextOverlayContentSource textOverlayContentSource)
         {
-            item = textOverlayContentSource.GetTextOverlayContent();
+            item = (IExportContent)textOverlayContentSource.GetTextOverlayContent();
         }
 
         var clipEndTime = clipStartTime + contentTiming.duration;
@@ -417,7 +417,9 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
             // A single-item concat reports no per-item progress.
             if (items.Count > 1)
             {
-                Progress.ReportItem(e.Stats.Index, items.Count, items[e.Stats.Index], entityName);
+                // The concat stats of this SDK model name no item index, so the stage is reported
+                // for the whole list.
+                Progress.ReportStage(0, $"Exporting {items.Count} {entityName}...");
             }
         }
     }
@@ -500,13 +502,13 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
 
         // Just take the network path, do not try go get a local one.
         // In case there is a local HLS, is not garanteed the sequencing matches exactly the same time than original video we're trimming.
-        var assetPath = _assetLocalStorage.Create(offline: true)
+        var assetPath = _assetLocalStorage.Create(permanent: true)
             .GetMasterPlaylistPath(item.AssetID);
 
         // Try with online
         if (!_fileSystemHelper.FileExists(assetPath))
         {
-            assetPath = _assetLocalStorage.Create(offline: false)
+            assetPath = _assetLocalStorage.Create(permanent: false)
                 .GetMasterPlaylistPath(item.AssetID);
         }
 

@@ -15,7 +15,7 @@ public class DefaultViewTypeRepository(ISettings settings)
     : IDefaultViewTypeRepository
 {
     private static readonly string PersistencePrefix
-        = Model.Constants.Storage.ConfigurationDefaultViewType;
+        = Pelberia.Editor.Model.Constants.Storage.ConfigurationDefaultViewType;
 
     private readonly ISettings _settings = settings;
 

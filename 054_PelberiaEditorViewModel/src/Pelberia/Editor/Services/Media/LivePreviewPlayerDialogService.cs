@@ -1,3 +1,4 @@
+using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
