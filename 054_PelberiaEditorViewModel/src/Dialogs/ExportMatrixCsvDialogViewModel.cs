@@ -1,3 +1,4 @@
+using Pelberia.Editor.Services.Content.Export;
 using Pelberia.Client.Telemetry;
 using Pelberia.Editor.ViewModel.Telemetry;
 using Pelberia.Client;

@@ -1,3 +1,5 @@
+using Pelberia.Client.Telemetry;
+using Pelberia.Editor.ViewModel.Telemetry;
 using ReactiveUI;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;

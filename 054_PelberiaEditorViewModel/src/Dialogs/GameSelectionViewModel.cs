@@ -394,7 +394,7 @@ public class GameSelectionViewModel : DialogViewModel
 
     public async Task<List<GameInfo>> GetGamesAsync(Team team, Season season)
     {
-        var games = await _dataProvider.Common.GetGamesByTeamAndSeason(team.Id, season.Id)
+        var games = await _dataProvider.Common.GetGamesByTeamAndSeason(team.Id, season.Id, null, null)
             .DefaultsToEmptyIfNull().ToList();
         // Games are ordered by date. The display name is relative to the given team, and the score
         // is always written as home score, then away score.

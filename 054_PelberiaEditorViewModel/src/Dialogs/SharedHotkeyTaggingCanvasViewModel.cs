@@ -613,7 +613,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             NewShapeType = ShapeType.Image;
             ResetSelection();
 
-            var path = await PlatformDialogService.BrowseFile();
+            var path = await PlatformDialogService.BrowseFile(null);
 
             if (path == null)
             {

@@ -1970,6 +1970,42 @@ namespace Pelberia.Editor.ViewModel.Resources {
             }
         }
         
+        public static string TaggingTemplateSynergyPresetPossessionsInfoDialogMessage {
+            get {
+                return ResourceManager.GetString("TaggingTemplateSynergyPresetPossessionsInfoDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string TaggingTemplateSynergyPresetPossessionsInfoDialogTitle {
+            get {
+                return ResourceManager.GetString("TaggingTemplateSynergyPresetPossessionsInfoDialogTitle", resourceCulture);
+            }
+        }
+        
+        public static string TaggingTemplateSynergyPresetPracticeInfoDialogMessage {
+            get {
+                return ResourceManager.GetString("TaggingTemplateSynergyPresetPracticeInfoDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string TaggingTemplateSynergyPresetPracticeInfoDialogTitle {
+            get {
+                return ResourceManager.GetString("TaggingTemplateSynergyPresetPracticeInfoDialogTitle", resourceCulture);
+            }
+        }
+        
+        public static string TaggingTemplateSynergyPresetRosterInfoDialogMessage {
+            get {
+                return ResourceManager.GetString("TaggingTemplateSynergyPresetRosterInfoDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string TaggingTemplateSynergyPresetRosterInfoDialogTitle {
+            get {
+                return ResourceManager.GetString("TaggingTemplateSynergyPresetRosterInfoDialogTitle", resourceCulture);
+            }
+        }
+        
         public static string TaggingTemplateMenu {
             get {
                 return ResourceManager.GetString("TaggingTemplateMenu", resourceCulture);

@@ -2,6 +2,7 @@ using Pelberia.Client.Skia.Shapes.Abstraction.ShotChart;
 using Pelberia.Data;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters;
