@@ -34,6 +34,7 @@ namespace LanvaLix.Editor
         Quick = 67108864,
         XmpMetadataInPlace = 134217728,
         Timeline = 268435456,
-        PlayerClip = 536870912
+        PlayerClip = 536870912,
+        Instance = 1073741824
     }
 }

@@ -11,7 +11,8 @@ namespace LanvaLix.Sport
         Standard        = 3,
         Extended        = 4,
         Ondeck          = 5,
-        EventRendering  = 6     // Rendered span of the event itself
+        EventRendering  = 6,    // Rendered span of the event itself
+        MAIN            = 7     // The one timing of an imported event
     }
 
 }

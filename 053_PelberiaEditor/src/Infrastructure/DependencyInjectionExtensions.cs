@@ -71,9 +71,9 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterTransient<IVideoPlayerControlView<Control>>(() =>
             {
                 var storageLocator = container.GetService<IStorageLocator>();
-                // Video cache and capture imports come from the storage locator, so they follow
-                // the root chosen at startup.
-                var controlView = new FFMEVideoPlayerAvalonia(true, isLogoVisible: true, cacheLocation: storageLocator.VideoCache, captureStore: storageLocator.CaptureStore);
+                // The video cache comes from the storage locator, so it follows the root chosen
+                // at startup.
+                var controlView = new FFMEVideoPlayerAvalonia(automaticLogging: true, hlsCaching: true, cacheFolder: storageLocator.VideoCache);
 
                 var videoPlayerControl = new FFMEVideoPlayerAdapter(
                   controlView,
