@@ -24,6 +24,7 @@ using Pelberia.Editor.Services.Configuration;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.LocalData;
 using Pelberia.Editor.Services.MediaSync;
+using Pelberia.Editor.Services.Messaging;
 using Pelberia.Editor.Services.Security;
 using Pelberia.Editor.View.Media;
 using Pelberia.Editor.ViewModel.Media;
@@ -64,7 +65,7 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterSingleton<LocalDatabaseConfigurator>();
             container.RegisterSingleton<ICollectionNamer, CollectionNamer>();
             container.RegisterSingleton<IdFactory>(() => new ObjectIdFactory());
-            container.RegisterSingleton(() => new Data.OfflineSupport.IdSelector());
+            container.RegisterSingleton(() => new Pelberia.Data.OfflineSupport.IdSelector());
             container.RegisterSingleton<ICowboyRemote>(() => new CowboyRemoteWrapper(() => new CowboyRemoteManaged(null)));
             container.RegisterSingleton<CowboyRemoteService>();
             // Transient, so each request gets a new player control with its own adapter.
@@ -86,7 +87,7 @@ namespace Pelberia.Editor.Infrastructure
                 // Limits rendered video to 1080 rows.
                 videoPlayerControl.MaxVideoRenderedHeight = 1080;
 
-                return new VideoPlayerControlView<Control>(videoPlayerControl, controlView.Control);
+                return new VideoPlayerControlView<Control>(videoPlayerControl, (Control)controlView.Control);
             });
         }
 
@@ -121,7 +122,7 @@ namespace Pelberia.Editor.Infrastructure
             container.GetService<MessagingNotificationsService>().Start();
 
             // The HTTP client gets the same token callback as the video player.
-            PelberiaAuthenticatedHttpClient.RetrieveAuthenticationToken = GetRetrieveAuthenticationTokenFunc(container);
+            SynergyAuthenticatedHttpClient.RetrieveAuthenticationToken = GetRetrieveAuthenticationTokenFunc(container);
         }
 
         /// <summary>

@@ -1,0 +1,71 @@
+using System.Reflection;
+using DynamicData;
+using LanvaLix.Editor;
+using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Interfaces;
+using Pelberia.Editor.Model.Playback;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.Services.Messaging;
+using Pelberia.Editor.ViewModel.Services.Messaging;
+using Pelberia.VideoPlayer.Core;
+using CorePlaylistItem = Pelberia.VideoPlayer.Core.PlaylistItem;
+
+namespace Pelberia.Tests.Editor;
+
+public class EditorStartServicesTests
+{
+    [Fact]
+    public async Task The_player_control_opens_an_hls_item_as_the_master_playlist_of_its_asset_on_the_delivery_host()
+    {
+        var player = Fake<IVideoPlayer>(out var calls);
+        var configuration = Fake<IAppConfigurationService>(out _, (m, _) => m.Name == "get_VideoDeliveryHost" ? "https://delivery.example/" : null);
+        var dispatcher = Fake<IDispatcher>(out _, (m, _) => m.Name == nameof(IDispatcher.CheckAccess) ? true : null);
+        var control = new FFMEVideoPlayerAdapter(player, null, configuration, dispatcher);
+
+        await control.Open(new HlsPlaylistItem { AssetId = "a1", InitialPosition = TimeSpan.FromSeconds(3) }, CancellationToken.None);
+
+        var load = calls.Single(c => c.Method == nameof(IVideoPlayer.LoadPlaylist));
+        Assert.Equal("https://delivery.example/a1/hls/master.m3u8", ((IEnumerable<CorePlaylistItem>)load.Args[0]).Single().Uri);
+        Assert.Equal(TimeSpan.FromSeconds(3), load.Args[3]);
+    }
+
+    [Fact]
+    public void Only_messages_arriving_unread_after_the_first_load_are_notified()
+    {
+        var messages = new SourceCache<ChatMessage, string>(m => m.Id);
+        messages.AddOrUpdate(new ChatMessage { Id = "stored", EditId = "e0", Text = "from before" });
+        var messaging = Fake<IMessagingService>(out _, (m, _) => m.Name == "get_Messages" ? messages.AsObservableCache() : null);
+        var notifications = Fake<ISystemNotificationService>(out var shown);
+        new MessagingNotificationsService(messaging, notifications, null).Start();
+
+        messages.AddOrUpdate(new ChatMessage { Id = "read", EditId = "e1", Text = "seen", IsReadByCurrentUser = true });
+        messages.AddOrUpdate(new ChatMessage { Id = "new", EditId = "e2", Text = "hello" });
+
+        var show = Assert.Single(shown, c => c.Method == nameof(ISystemNotificationService.Show));
+        Assert.Equal("hello", show.Args[1]);
+        Assert.Equal("e2", show.Args[4]);
+    }
+
+    private static T Fake<T>(out List<(string Method, object[] Args)> calls, Func<MethodInfo, object[], object> answer = null)
+    {
+        var proxy = DispatchProxy.Create<T, Recorder>();
+        var recorder = (Recorder)(object)proxy!;
+        recorder.Answer = answer;
+        calls = recorder.Calls;
+        return proxy;
+    }
+
+    public class Recorder : DispatchProxy
+    {
+        public List<(string Method, object[] Args)> Calls { get; } = new();
+        public Func<MethodInfo, object[], object> Answer { get; set; }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            Calls.Add((method.Name, args));
+            if (Answer?.Invoke(method, args) is { } answer) return answer;
+            if (method.ReturnType == typeof(Task)) return Task.CompletedTask;
+            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+    }
+}
