@@ -69,6 +69,8 @@ namespace Pelberia.Editor.Avalonia.Views
             Pelberia.Editor.View.AvaloniaExtensions.AddSkiaColors(Application.Current.Resources, typeof(TimelineStyles));
         }
 
+        private void InitializeComponent() => global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+
         private static void SetupAlternateRightClickHandler()
         {
             // Registered as a class handler on every Control, so it fires for any pressed element
