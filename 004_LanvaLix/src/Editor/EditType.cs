@@ -37,6 +37,7 @@ namespace LanvaLix.Editor
         PlayerClip = 536870912,
         Duration = 1073741824,  // an edit recorded over a duration (its playlists open with DurationalRecording)
         Shared = 8,             // an edit shared to the user: not editable
-        None = -1               // no edit kind: not handled by the edit panels
+        None = -1,              // no edit kind: not handled by the edit panels
+        Instance = 16
     }
 }
