@@ -14,6 +14,7 @@ using Pelberia.Editor.View.Behaviors;
 using Pelberia.Themes.Avalonia.Controls;
 using System;
 using System.ComponentModel;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace Pelberia.Editor.View.Panels;
 
