@@ -203,10 +203,10 @@ public class MaximizesOnFullscreenBehavior : BaseFullscreenBehavior<WindowBase>
 			// Resize comes before Move, both with the saved bounds; either may throw, which is
 			// logged and does not stop the Topmost restore.
 			hostWindow.PlatformImpl!
-				.InvokePublicInternalMethod(nameof(hostWindow.PlatformImpl.Resize),
+				.InvokePublicInternalMethod("Resize",
 					new object[] { beforeFullscreen.RestoreBounds.Size, WindowResizeReason.User });
 			hostWindow.PlatformImpl!
-				.InvokePublicInternalMethod(nameof(hostWindow.PlatformImpl.Move),
+				.InvokePublicInternalMethod("Move",
 					new object[] { new PixelPoint((int)beforeFullscreen.RestoreBounds.Left, (int)beforeFullscreen.RestoreBounds.Top) });
 		}
 		catch (Exception e)

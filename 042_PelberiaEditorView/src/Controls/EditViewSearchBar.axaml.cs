@@ -81,7 +81,7 @@ public partial class EditViewSearchBar : UserControl, IDisposable
     /// thread.
     /// </summary>
     private static void SafeInvoke(Action action) =>
-        Avalonia.Threading.Dispatcher.UIThread.Post(action, Avalonia.Threading.DispatcherPriority.Background);
+        global::Avalonia.Threading.Dispatcher.UIThread.Post(action, global::Avalonia.Threading.DispatcherPriority.Background);
 
     protected virtual void Dispose(bool disposing)
     {

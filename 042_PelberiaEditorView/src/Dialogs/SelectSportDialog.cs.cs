@@ -30,7 +30,7 @@ public partial class SelectSportDialog : DialogBase
         viewModel.WhenAnyValue(vm => vm.IsCloseable)
             .Subscribe(isCloseable =>
                 ActionButtonsTemplate = isCloseable
-                    ? (Avalonia.Controls.Templates.IDataTemplate)this.FindResource("OkCancelDialogTemplate")!
-                    : (Avalonia.Controls.Templates.IDataTemplate)this.FindResource("OkDialogTemplate")!).DisposeWith(Disposables);
+                    ? (global::Avalonia.Controls.Templates.IDataTemplate)this.FindResource("OkCancelDialogTemplate")!
+                    : (global::Avalonia.Controls.Templates.IDataTemplate)this.FindResource("OkDialogTemplate")!).DisposeWith(Disposables);
     }
 }

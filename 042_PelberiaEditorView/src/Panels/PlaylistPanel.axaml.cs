@@ -129,7 +129,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         var infoBubbleContainer = new InfoBubbleContainer
         {
             BubblePlacementMode = BubblePlacementMode.Right,
-            InfoBubbleKind = InfoBubbleKind.ShotChart,
+            InfoBubbleKind = InfoBubbleKind.ShotChartExpander,
         };
         infoBubbleGrid.Children.Add(infoBubbleContainer);
         infoBubbleContainer.Bind(InfoBubbleContainer.InfoBubbleProviderProperty, new Binding("InfoBubbleProvider"));

@@ -189,8 +189,8 @@ namespace Pelberia.Editor.View.Panels
       var addBubble = new InfoBubbleContainer
       {
         BubbleOffset = new Thickness(0, -2, -2, 0),
-        BubblePlacementMode = BubblePlacementMode.RightTop,
-        InfoBubbleKind = InfoBubbleKind.TaggingTemplatesOptions,
+        BubblePlacementMode = BubblePlacementMode.Right,
+        InfoBubbleKind = InfoBubbleKind.MaxTrialTaggingTemplateAddButton,
       };
       toolBar.Items.Add(addBubble);
       addBubble.Bind(InfoBubbleContainer.InfoBubbleProviderProperty, new Binding("InfoBubbleProvider"));
