@@ -35,7 +35,7 @@ namespace TelvaRia.App.Utilities
             var multiGameHeatMap = VisualTreeHelper.FindVisualNodeOrThrow<MultiGameHeatMapControl>(visualRoot);
             multiGameHeatMap.ShowType = showType;
             // Runs a layout pass at once so the change shows before the caller moves on.
-            multiGameHeatMap.GetLayoutManager().ExecuteLayoutPass();
+            multiGameHeatMap.UpdateLayout();
         }
 
         public static void SetMultiGameViewType(Visual visualRoot, MGViewType viewType)
@@ -54,7 +54,7 @@ namespace TelvaRia.App.Utilities
         {
             var legendLayer = VisualTreeHelper.FindVisualNodeOrThrow<LegendLayer>(visualRoot, "LegendLayer");
             legendLayer.SetSelectedZoneDefinition(zonesDefinitionName);
-            legendLayer.GetLayoutManager().ExecuteLayoutPass();
+            legendLayer.UpdateLayout();
         }
 
         public static void ResetHeatMapZoom(Visual visualRoot)
@@ -62,7 +62,7 @@ namespace TelvaRia.App.Utilities
             // Uses FindVisualNode rather than the OrThrow form.
             var zoomBorder = VisualTreeHelper.FindVisualNode<ZoomBorder>(visualRoot, "zoom");
             zoomBorder.Reset();
-            zoomBorder.GetLayoutManager().ExecuteLayoutPass();
+            zoomBorder.UpdateLayout();
         }
 
         /// <summary>

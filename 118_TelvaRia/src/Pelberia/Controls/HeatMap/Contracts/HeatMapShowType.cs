@@ -33,5 +33,6 @@ namespace Pelberia.Controls.HeatMap.Contracts
 		CellView_ZoneHeatmap_ShootingZone = 13,
 		CellView_ZoneHeatmap_FullZone = 14,
 		CellView_ZoneHeatmap_ZoneCell = 15,
+		Underline = 16,
 	}
 }
