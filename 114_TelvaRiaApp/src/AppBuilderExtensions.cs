@@ -26,6 +26,26 @@ using TelvaRia.Core.ViewModels.ToolsAndFilters;
 using TelvaRia.Data.Services;
 using TelvaRia.Model.Services;
 using Pelberia.Common.Services;
+using Pelberia.Client;
+using Pelberia.Client.Web;
+using Pelberia.Security.IdentityServer;
+using TelvaRia.Core.IdentityServer;
+using TelvaRia.Core.Services.Leaderboards;
+using TelvaRia.Core.Services.Messaging;
+using TelvaRia.Core.Services.Reporting;
+using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Core.ViewModels.AppState;
+using TelvaRia.Core.ViewModels.HeatMap;
+using TelvaRia.Core.Services.Tags;
+using TelvaRia.Model.DataFilters.Expressions;
+using TelvaRia.App.Services.DataGrid;
+using TelvaRia.App.Utilities;
+using TelvaRia.Data.Legacy.Services;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Data.Services.HeatMap;
+using TelvaRia.Data.Services.Performance;
+using TelvaRia.Model.Services.DataGrid;
+using IAuthenticationService = TelvaRia.Model.Services.IAuthenticationService;
 
 namespace TelvaRia.App;
 
@@ -46,6 +66,13 @@ public static class AppBuilderExtensions
             .RegisterSingleton<IProcessLauncher, ProcessLauncher>()
             .RegisterInstance<IAppSettingsProvider, AppSettingsProvider>(AppSettingsProvider.Current)
             .RegisterInstance<IDispatcher, Dispatcher>(Dispatcher.UIThread)
+            .RegisterSingleton<IConfigurationProvider, ConfigurationProvider>()
+            // Sign-in through the system browser; the macOS start replaces it with its login dialog.
+            .RegisterSingleton<IIdentityServerConfiguration, IdentityServerConfiguration>()
+            .RegisterSingleton<IIdentityServerNotifications, IdentityServerNotifications>()
+            .RegisterSingleton<ITokenProvider, IsolatedStorageTokenProvider>()
+            .RegisterSingleton<ISystemService, SystemService>()
+            .RegisterSingleton<Pelberia.Common.Security.IAuthenticationService, ExternalBrowserIdentityServerService>()
             // The macOS start replaces this with Sparkle's updater where the framework is present.
             .RegisterSingleton<IAutoUpdateService, NoAutoUpdate>();
 
@@ -81,7 +108,40 @@ public static class AppBuilderExtensions
             .RegisterUsing<IAppliedGenericFilterStateProvider, MessageBusAppliedFiltersStateProvider>()
             .RegisterSingleton<IFiltersRoutingStateProvider, MessageBusFiltersRoutingStateProvider>()
 
+            // The data server and the signed-in user.
+            .RegisterSingleton<ISynergyClient>(c => new PelberiaWebClient(c.GetInstance<IConfigurationProvider>().SynergyWebClientBaseAddress))
+            .RegisterSingleton<IDataProviderSerializer, DataProviderSerializer>()
+            .RegisterSingleton<DataProvider>()
+            .RegisterUsing<IDataProvider, DataProvider>()
+            .RegisterUsing<ITeamsService, DataProvider>()
+            .RegisterUsing<IRawAPIFactory, DataProvider>()
+            .RegisterSingleton<IAuthenticationService>(c =>
+            {
+                var authentication = new AuthenticationService(c.GetInstance<Pelberia.Common.Security.IAuthenticationService>());
+                authentication.SetDataProvider(c.GetInstance<IDataProvider>());
+                return authentication;
+            })
+            .RegisterSingleton<IScopeService, ScopeService>()
+            .RegisterSingleton<IUserSettings, UserSettings>()
+
             // Services.
+            .RegisterSingleton<ITagsStateService, TagsStateService>()
+            .RegisterSingleton<ILeaderboardsStateProvider, LeaderboardsStateProvider>()
+            .RegisterSingleton<IPerformanceCounterFactory, PerformanceCounterFactory>()
+            .RegisterSingleton<IReportsLinkNavigator, ReportsLinkNavigator>()
+            .RegisterSingleton<IVideoEditorNavigator, VideoEditorNavigator>()
+            .RegisterSingleton<IFilterFacetsServiceFactory, FilterFacetsServiceFactory>()
+            .RegisterSingleton<IComponentAwareMessageBrokerFactory, ComponentAwareMessageBrokerFactory>()
+            .RegisterSingleton<IMultiGameShotsLoader, MultiGameShotsLoader>()
+            .RegisterSingleton<IDataCollectionViewBuilderFactory, DataCollectionViewBuilderFactory>()
+            .RegisterSingleton<IReportExpressionsFactory, ReportExpressionsFactory>()
+            .RegisterSingleton<IReportProviderFacade, ReportProviderFacade>()
+            .RegisterPdfComponents()
+            .RegisterSingleton<IExpressionBuilderFactory, ExpressionBuilderFactory>()
+            .RegisterSingleton<IReportProvider, ReportProvider>()
+            .RegisterSingleton<IReportExpressionsUpdater, ReportExpressionsUpdater>()
+            .RegisterSingleton<IPossessionEventsProvider, PossessionEventsProvider>()
+            .RegisterService<IComponentAwareFilteringMessageBroker, ComponentAwareFilteringMessageBroker>()
             .RegisterSingleton<IAppStatePersistanceService, AppStatePersistanceService>()
             .RegisterSingleton<IAppStateResettingService, AppStateResettingService>()
             .RegisterSingleton<IVideoEditorLauncher, VideoEditorLauncher>()
@@ -96,6 +156,14 @@ public static class AppBuilderExtensions
             .RegisterSingleton<ITaggingGamesViewModelFactory, TaggingGamesViewModelFactory>()
             .RegisterSingleton<IDataFiltersFactory, DataFiltersFactory>()
             .RegisterSingleton<IReportsSetViewModelFactory, ReportsSetViewModelFactory>()
+            .RegisterSingleton<ITagsViewModelFactory, TagsViewModelFactory>()
+            .RegisterSingleton<IMultigameViewModelsFactory, MultigameViewModelsFactory>()
+            .RegisterSingleton<ILeaderboardsRowsViewModelFactory, LeaderboardsRowsViewModelFactory>()
+            .RegisterSingleton<ILeaderboardsCommandFactory, LeaderboardsCommandFactory>()
+            .RegisterSingleton<IReportSetDataProviderFactory, ReportSetDataProviderFactory>()
+            .RegisterSingleton<IReportDetailsProviderFactory, ReportDetailsProviderFactory>()
+            .RegisterSingleton<IReportRowsSortingStrategyFactory, ReportRowsSortingStrategyFactory>()
+            .RegisterSingleton<IReportLineViewModelFactoryProvider, ReportLineViewModelFactoryProvider>()
 
             // The shell's parts, one each for the window's lifetime.
             .RegisterSingleton<MainViewModel>()
@@ -104,6 +172,13 @@ public static class AppBuilderExtensions
             .RegisterSingleton<ModalsLayerViewModel>()
             .RegisterSingleton<IToolsAndFiltersViewModel, ToolsAndFiltersViewModel>()
             .RegisterService<TaggingViewModel>()
+            .RegisterService<DataFiltersSelectionViewModel>()
+            .RegisterService<LeaderboardsFilterViewModel>()
+            .RegisterService<IFiltrationSummaryViewModel, FiltrationSummaryViewModel>()
+            .RegisterService<IMGViewModel, MGViewModel>()
+            .RegisterService<IQVViewModel, QVViewModel>()
+            .RegisterService<AppStatesViewModel>()
+            .RegisterService<AppStateInfoViewModel>()
             .RegisterSingleton<AdvancedTaggingMainViewModel>()
             .RegisterUsing<IAdvancedTaggingMainViewModel, AdvancedTaggingMainViewModel>()
 
@@ -129,7 +204,8 @@ public static class AppBuilderExtensions
         AppContainer.Current
             .RegisterInstance<IReadonlyDependencyResolver, LightInjectDependencyResolver>(resolver)
             .RegisterInstance<IMutableDependencyResolver, LightInjectDependencyResolver>(resolver)
-            .RegisterInstance<IDependencyResolver, LightInjectDependencyResolver>(resolver);
+            .RegisterInstance<IDependencyResolver, LightInjectDependencyResolver>(resolver)
+            .RegisterInstance<IReadonlyDependencyResolverEx, LightInjectDependencyResolver>(resolver);
 
         Locator.SetLocator(resolver);
 

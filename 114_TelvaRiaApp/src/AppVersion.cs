@@ -9,11 +9,6 @@ namespace TelvaRia.App
 {
     public class AppVersion
     {
-        /// <summary>
-        /// current AppVersion
-        /// </summary>
-        public static AppVersion Current { get; } = new AppVersion();
-
         // The format of our auto-incrementing build numbers is:
         // <major>.<minor>.<maintenance>-build<count>-<branch?>.<timestamp>
         // for example: 64.2.0-build342-prod.comm002c2e7-20200122165141
@@ -21,11 +16,18 @@ namespace TelvaRia.App
         private static readonly Regex _buildNumberRegex = 
             new Regex(@"^(?<BaseVersion>\d+.\d+.\d+)(-build(?<Build>\d+))?(-(?<ReleaseType>\w+))?(-(?<BuildConfig>\w+))?(-(?<Branch>.+))?(?<Unknown>.*)(-(?<BuildTime>\d+))$");
         
+        // Declared after the regular expression: static fields are set in the order written.
         /// <summary>
-        /// Reads the informational version of this assembly; throws if the attribute is missing.
+        /// current AppVersion
+        /// </summary>
+        public static AppVersion Current { get; } = new AppVersion();
+
+        /// <summary>
+        /// Reads the informational version of the program's assembly (the one it starts from, which
+        /// the build stamps); throws if the attribute is missing.
         /// </summary>
         private AppVersion() 
-            : this(Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion)
+            : this(Assembly.GetEntryAssembly().GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion)
         {
         }
 

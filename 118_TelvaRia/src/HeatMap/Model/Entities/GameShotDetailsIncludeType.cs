@@ -14,6 +14,12 @@ namespace HeatMap.Model.Entities
         /// <summary>
         /// All combines the three flags, giving 7.
         /// </summary>
-        All = Game | Shots | LineUps
+        All = Game | Shots | LineUps,
+
+        // The names the multi-game shots loader (088) uses for the same flags: the games as stored,
+        // their shot events and their box scores (line-ups).
+        DBGames = Game,
+        BigsEvents = Shots,
+        Boxscore = LineUps
     }
 }

@@ -128,7 +128,7 @@ public static class DataFilterExtensions
     return null;
   }
 
-  public static uint[]? GetCompetitionIids(uint leagueIid, uint competitionIid)
+  public static uint[]? GetCompetitionIids(this uint leagueIid, uint competitionIid)
   {
     // Only NBA and WNBA use regular & all-star & playoffs - other leagues treat them as separate seasons
     if (competitionIid == (uint)DbConstants.Competitions.RegularAndPlayoffs)
