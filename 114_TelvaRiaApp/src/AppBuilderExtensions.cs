@@ -37,6 +37,7 @@ using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.AppState;
 using TelvaRia.Core.ViewModels.HeatMap;
 using TelvaRia.Core.Services.Tags;
+using TelvaRia.Core.Services.Reporting.Games;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.App.Services.DataGrid;
 using TelvaRia.App.Utilities;
@@ -141,6 +142,23 @@ public static class AppBuilderExtensions
             .RegisterSingleton<IReportProvider, ReportProvider>()
             .RegisterSingleton<IReportExpressionsUpdater, ReportExpressionsUpdater>()
             .RegisterSingleton<IPossessionEventsProvider, PossessionEventsProvider>()
+            .RegisterSingleton<IPossessionEventsCache, PossessionEventsCache>()
+            .RegisterSingleton<IPostGenerationServiceFactory, PostGenerationServiceFactory>()
+            .RegisterSingleton<IFiltersAvailabilityService, FiltersAvailabilityService>()
+            .RegisterSingleton<IFilteringItemsFactory, FilteringItemsFactory>()
+            .RegisterSingleton<IAppStatesDataProvider, AppStatesDataProvider>()
+            .RegisterSingleton<IAppStateViewModelFactory, AppStateViewModelFactory>()
+            .RegisterSingleton<IAppStateInfoFilteringService, AppStateInfoFilteringService>()
+            .RegisterSingleton<IGameStatsServiceFacade, GameStatsServiceFacade>()
+            .RegisterSingleton<IGameStatsByPlayTypesService, GameStatsByPlayTypesService>()
+            .RegisterSingleton<IGameStatsByShotDistancesService, GameStatsByShotDistancesService>()
+            .RegisterSingleton<IGameStatsByShotTypesService, GameStatsByShotTypesService>()
+            .RegisterSingleton<IGameStatsNoGroupingService, GameStatsNoGroupingService>()
+            .RegisterSingleton<IBasketballGameStatsFactory, BasketballGameStatsFactory>()
+            .RegisterSingleton<ILegacyApplicationStateConverter, LegacyApplicationStateConverter>()
+            .RegisterSingleton<ILegacyDataProviderSerializer, LegacyDataProviderSerializer>()
+            .RegisterSingleton<ILegacyFiltersStateConverter, LegacyFiltersStateConverter>()
+            .RegisterSingleton<ILegacyTagsStateConverter, LegacyTagsStateConverter>()
             .RegisterService<IComponentAwareFilteringMessageBroker, ComponentAwareFilteringMessageBroker>()
             .RegisterSingleton<IAppStatePersistanceService, AppStatePersistanceService>()
             .RegisterSingleton<IAppStateResettingService, AppStateResettingService>()
