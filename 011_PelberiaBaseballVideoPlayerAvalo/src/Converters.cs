@@ -61,5 +61,10 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 
         public static IMultiValueConverter And { get; } = new FuncMultiValueConverter<bool, bool>(values => values.All(v => v));
         public static IMultiValueConverter Or { get; } = new FuncMultiValueConverter<bool, bool>(values => values.Any(v => v));
+
+        /// <summary>
+        /// An angle's name as the angle drop-down shows it: "HighHome" gives "High home".
+        /// </summary>
+        public static IValueConverter CameraAngleConverter { get; } = new FuncValueConverter<string, string>(x => Humanizer.StringHumanizeExtensions.Humanize(x ?? string.Empty));
     }
 }

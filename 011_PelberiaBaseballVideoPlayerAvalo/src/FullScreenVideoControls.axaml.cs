@@ -19,6 +19,50 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {
   public partial class FullScreenVideoControls : UserControl
   {
+    internal global::Avalonia.Controls.Primitives.ToggleButton playPauseButton;
+    internal global::Avalonia.Controls.Button prevVideoButton;
+    internal global::Avalonia.Controls.Button nameReplayButton;
+    internal global::Avalonia.Controls.Button back1FrameButton;
+    internal global::Avalonia.Controls.TextBlock leftDurationTextBlock;
+    internal global::Pelberia.Controls.SliderEx sliderEx;
+    internal global::Pelberia.Controls.PlaybackTripleSlider videoPositionSlider;
+    internal global::Pelberia.Controls.PlaybackTripleSlider syncVideoPositionSlider;
+    internal global::Avalonia.Controls.TextBlock rightDurationTextBlock;
+    internal global::Avalonia.Controls.Button skip1FrameButton;
+    internal global::Avalonia.Controls.Button nextVideo;
+    internal global::Avalonia.Controls.Button nextVideoButton;
+    internal global::Avalonia.Controls.Button sendToNetEditor;
+    internal global::Avalonia.Controls.StackPanel syncControlStackPanel;
+    internal global::Avalonia.Controls.Primitives.ToggleButton setSyncPointToggleButton;
+    internal global::Avalonia.Controls.Button gotoSyncPointButton;
+    internal global::Avalonia.Controls.Primitives.ToggleButton exitFullScreenButton;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        playPauseButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("playPauseButton");
+        prevVideoButton = nameScope?.Find<global::Avalonia.Controls.Button>("prevVideoButton");
+        nameReplayButton = nameScope?.Find<global::Avalonia.Controls.Button>("nameReplayButton");
+        back1FrameButton = nameScope?.Find<global::Avalonia.Controls.Button>("back1FrameButton");
+        leftDurationTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("leftDurationTextBlock");
+        sliderEx = nameScope?.Find<global::Pelberia.Controls.SliderEx>("sliderEx");
+        videoPositionSlider = nameScope?.Find<global::Pelberia.Controls.PlaybackTripleSlider>("videoPositionSlider");
+        syncVideoPositionSlider = nameScope?.Find<global::Pelberia.Controls.PlaybackTripleSlider>("syncVideoPositionSlider");
+        rightDurationTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("rightDurationTextBlock");
+        skip1FrameButton = nameScope?.Find<global::Avalonia.Controls.Button>("skip1FrameButton");
+        nextVideo = nameScope?.Find<global::Avalonia.Controls.Button>("nextVideo");
+        nextVideoButton = nameScope?.Find<global::Avalonia.Controls.Button>("nextVideoButton");
+        sendToNetEditor = nameScope?.Find<global::Avalonia.Controls.Button>("sendToNetEditor");
+        syncControlStackPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("syncControlStackPanel");
+        setSyncPointToggleButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("setSyncPointToggleButton");
+        gotoSyncPointButton = nameScope?.Find<global::Avalonia.Controls.Button>("gotoSyncPointButton");
+        exitFullScreenButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("exitFullScreenButton");
+    }
+
     #region Fields 
     private CompositeDisposable _subscriptions;
     private IVideoPlayer _videoPlayer;

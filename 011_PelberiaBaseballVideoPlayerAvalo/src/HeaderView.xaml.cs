@@ -9,6 +9,9 @@ public partial class HeaderView : UserControl
     internal global::Pelberia.Controls.WatermarkDropDown AnglesDropDown;
     internal global::Pelberia.Controls.WatermarkDropDown PreRollCombo;
     internal global::Pelberia.Controls.WatermarkDropDown AssetTypeFilter;
+    internal global::Avalonia.Controls.Button SendToEditor;
+    internal global::Avalonia.Controls.Primitives.ToggleButton PopupButton;
+    internal global::Avalonia.Controls.Primitives.ToggleButton PopUpFullScreenButton;
 
     private void InitializeComponent(bool loadXaml = true)
     {
@@ -20,6 +23,9 @@ public partial class HeaderView : UserControl
         AnglesDropDown = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("AnglesDropDown");
         PreRollCombo = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("PreRollCombo");
         AssetTypeFilter = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("AssetTypeFilter");
+        SendToEditor = nameScope?.Find<global::Avalonia.Controls.Button>("SendToEditor");
+        PopupButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("PopupButton");
+        PopUpFullScreenButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("PopUpFullScreenButton");
     }
 
     // a custom event to bubble the pointer pressed event up so we can persist headerView clicks

@@ -19,6 +19,28 @@ using Pelberia.Controls;
 
 public partial class MultiVideoPlayerControl : UserControl
 {
+    internal global::Avalonia.Controls.Grid playerHostGrid;
+    internal global::Pelberia.Baseball.VideoPlayer.Avalonia.StopwatchControl stopwatchControl;
+    internal global::Pelberia.Controls.WatermarkDropDown screenMode;
+    internal global::Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls fullScreenControlMajor;
+    internal global::Avalonia.Controls.Panel busyPanel;
+    internal global::Pelberia.Controls.BusySpinner busySpinner;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        playerHostGrid = nameScope?.Find<global::Avalonia.Controls.Grid>("playerHostGrid");
+        stopwatchControl = nameScope?.Find<global::Pelberia.Baseball.VideoPlayer.Avalonia.StopwatchControl>("stopwatchControl");
+        screenMode = nameScope?.Find<global::Pelberia.Controls.WatermarkDropDown>("screenMode");
+        fullScreenControlMajor = nameScope?.Find<global::Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls>("fullScreenControlMajor");
+        busyPanel = nameScope?.Find<global::Avalonia.Controls.Panel>("busyPanel");
+        busySpinner = nameScope?.Find<global::Pelberia.Controls.BusySpinner>("busySpinner");
+    }
+
     private static bool IsMac = RuntimeInformation.IsOSPlatform(OSPlatform.OSX);
     /// <summary>
     /// Maps a layout to the icon type name shown in the screen mode drop-down; any unlisted layout

@@ -30,6 +30,18 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 {
     public partial class PlayerWindow : Window
     {
+        internal global::Avalonia.Controls.Grid _playerHostGrid;
+
+        private void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml)
+            {
+                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+            }
+            var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+            _playerHostGrid = nameScope?.Find<global::Avalonia.Controls.Grid>("_playerHostGrid");
+        }
+
         static bool IsMac = RuntimeInformation.IsOSPlatform(OSPlatform.OSX);
         private MacWindowHelper _helper;
         internal static bool HideInsteadClose = true;

@@ -19,6 +19,54 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia;
 
 public partial class SideBySidePlayerControl : UserControl
 {
+    internal global::Avalonia.Controls.Grid playerHostGrid;
+    internal global::Avalonia.Controls.StackPanel adjustVideoStackPanel;
+    internal global::Avalonia.Controls.StackPanel adjustVideoSideStackPanel;
+    internal global::Avalonia.Controls.Panel adjustVideoName;
+    internal global::Avalonia.Controls.TextBlock adjustVideoTextBlock;
+    internal global::Avalonia.Controls.Primitives.ToggleButton adjustLeftVideoToggleButton;
+    internal global::Avalonia.Controls.Primitives.ToggleButton adjustRightVideoToggleButton;
+    internal global::Avalonia.Controls.StackPanel videoZoomStackPanel;
+    internal global::Avalonia.Controls.Button increaseVideoZoomButton;
+    internal global::Avalonia.Controls.Button decreaseVideoZoomButton;
+    internal global::Avalonia.Controls.StackPanel adjustVideoOpacityStackPanel;
+    internal global::Avalonia.Controls.Panel changeVideoOpacityPanel;
+    internal global::Avalonia.Controls.TextBlock changeVideoOpacityTextBlock;
+    internal global::Avalonia.Controls.TextBlock sliderLTextBlock;
+    internal global::Avalonia.Controls.TextBlock sliderRTextBlock;
+    internal global::Avalonia.Controls.StackPanel resetAllStackPanel;
+    internal global::Avalonia.Controls.Button resetAllButton;
+    internal global::Avalonia.Controls.Primitives.ToggleButton overlayToggleButton;
+    internal global::Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls fullScreenControlMajor;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        playerHostGrid = nameScope?.Find<global::Avalonia.Controls.Grid>("playerHostGrid");
+        adjustVideoStackPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("adjustVideoStackPanel");
+        adjustVideoSideStackPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("adjustVideoSideStackPanel");
+        adjustVideoName = nameScope?.Find<global::Avalonia.Controls.Panel>("adjustVideoName");
+        adjustVideoTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("adjustVideoTextBlock");
+        adjustLeftVideoToggleButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("adjustLeftVideoToggleButton");
+        adjustRightVideoToggleButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("adjustRightVideoToggleButton");
+        videoZoomStackPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("videoZoomStackPanel");
+        increaseVideoZoomButton = nameScope?.Find<global::Avalonia.Controls.Button>("increaseVideoZoomButton");
+        decreaseVideoZoomButton = nameScope?.Find<global::Avalonia.Controls.Button>("decreaseVideoZoomButton");
+        adjustVideoOpacityStackPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("adjustVideoOpacityStackPanel");
+        changeVideoOpacityPanel = nameScope?.Find<global::Avalonia.Controls.Panel>("changeVideoOpacityPanel");
+        changeVideoOpacityTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("changeVideoOpacityTextBlock");
+        sliderLTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("sliderLTextBlock");
+        sliderRTextBlock = nameScope?.Find<global::Avalonia.Controls.TextBlock>("sliderRTextBlock");
+        resetAllStackPanel = nameScope?.Find<global::Avalonia.Controls.StackPanel>("resetAllStackPanel");
+        resetAllButton = nameScope?.Find<global::Avalonia.Controls.Button>("resetAllButton");
+        overlayToggleButton = nameScope?.Find<global::Avalonia.Controls.Primitives.ToggleButton>("overlayToggleButton");
+        fullScreenControlMajor = nameScope?.Find<global::Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls>("fullScreenControlMajor");
+    }
+
     private PlayerEvents? _events;
     private CompositeDisposable? _subscriptions;
     private PlayerContainer[]? _playerContainers;
