@@ -263,7 +263,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
     {
       DataContext = new FSVideoViewModel
       {
-        VideoPlayer = state.ParentPlayer
+        VideoPlayer = (IVideoPlayer)state.ParentPlayer
       };
       // Shows the plain slider only while neither the in point nor the out point is shown, the
       // same condition as the cache image grid.

@@ -442,7 +442,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             else
             {
                 // Ne pas restaurer ici - le callback de fermeture de la fenêtre s'en charge
-                PlayerWindow.Close(State, restoreToParent: false);
+                PlayerWindow.Close(State);
                 videoControls.IsVisible = State.IsSideBySideMode;
             }
         }

@@ -189,7 +189,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 
                 var toggleFullscreenCommand = ReactiveCommand.Create(() => ToggleFullScreen());
 
-                _stopwatchControl.Init(_state);
+                _stopwatchControl.Init(_state.ParentPlayer.State);
                 _headerView.DataContext = state;
                 _headerView.PopupButton.Click += (_, _) =>
                 {

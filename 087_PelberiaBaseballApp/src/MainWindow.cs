@@ -186,7 +186,7 @@ public sealed class MainWindow : SynergyWindow
             SavedReportsIconLabel.Content = Master.SavedReports;
             PracticeIconLabel.Content = Master.PracticeGameTooltip;
 
-            var busyIndicator = router.GetVisualDescendants().OfType<BusyIndicator>().FirstOrDefault();
+            var busyIndicator = router.GetVisualDescendants().OfType<Pelberia.Controls.BusyIndicator>().FirstOrDefault();
             if (busyIndicator != null)
             {
                 busyIndicator.Content = Pelberia.Controls.Resources.Resources.PleaseWait;

@@ -20,6 +20,7 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Security;
 using Pelberia.Baseball.Video;
+using Pelberia.Baseball.Video.Configuration;
 using Pelberia.Baseball.Video.EditorApp;
 using Pelberia.Common.Security;
 using Pelberia.Controls.Native;
@@ -161,6 +162,10 @@ public abstract class AppBootstrapperBase
 
     protected virtual void RegisterAppServices()
     {
+        // Splat (the views' markup and ReactiveUI) resolves from the app's container.
+        Splat.Locator.SetLocator(new LightInjectDependencyResolver(Splat.Locator.CurrentMutable, AppContainer.Current.Container));
+        BaseballServices.Register(AppContainer.Current.Container);
+
         AppContainer.Current.RegisterSingleton<INativeControlHandlerService, NativeControlHandlerService>();
         AppContainer.Current.RegisterSingleton<ITokenProvider, IsolatedStorageTokenProvider>();
         AppContainer.Current.RegisterSingleton<IIdentityServerNotifications, IdentityServerNotifications>();
@@ -171,6 +176,8 @@ public abstract class AppBootstrapperBase
         AppContainer.Current.Container.Register<ConfigurationProvider>(new PerContainerLifetime());
         AppContainer.Current.Container.Register<IConfigurationProvider>(f => f.GetInstance<ConfigurationProvider>());
         AppContainer.Current.Container.Register<IOfflineConfiguration>(f => f.GetInstance<ConfigurationProvider>());
+        AppContainer.Current.Container.Register<ILocalStorage>(f => f.GetInstance<ConfigurationProvider>());
+        AppContainer.Current.Container.Register<IVideoConfigurationProvider>(f => f.GetInstance<ConfigurationProvider>());
         AppContainer.Current.Container.RegisterSingleton<IUserContext, UserContext>();
         AppContainer.Current.Container.Register<IOfflineBaseballAuthenticationServiceUserContext, OfflineBaseballAuthenticationServiceUserContext>();
         AppContainer.Current.Container.Register<ISecurityDataProvider>(f => f.GetInstance<IBaseballDataProvider>().Security);

@@ -20,6 +20,18 @@ namespace Pelberia.Baseball.Controls.HeatMap.Zones;
 
 public partial class FieldZonesControl : Canvas
 {
+    internal global::Avalonia.Controls.Panel background;
+
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        }
+        var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope(this);
+        background = nameScope?.Find<global::Avalonia.Controls.Panel>("background");
+    }
+
     private static Lazy<IFieldZoneCalculator>? _fieldZoneCalculator;
 
     public static readonly AttachedProperty<bool> ZoneIsSelectedProperty =
