@@ -80,29 +80,42 @@ namespace Pelberia.Baseball.Core
             return playersSummary + " " + otherFilters;
         }
 
+        /// <summary>
+        /// The filter's ranges ("min-max", as the model names them in mph) in the current velocity unit.
+        /// </summary>
+        public static string LocalizeVelocity(this IVelocityDataFilter velocityFilter)
+        {
+            var ranges = (velocityFilter as IFilterFacetGroup<IMultiGameAtBatEvent>)?.AllFacets
+                .OfType<RangeFilterFacet<double>>()
+                .Select(f => $"{Localization.GetVelocityInCurrentUnit(f.Minimum, true)}-{Localization.GetVelocityInCurrentUnit(f.Maximum, true)}")
+                .ToArray();
+            return ranges is null ? velocityFilter.ShortSummary : string.Join(", ", ranges);
+        }
+
         public static string GetReportName(this DataPanelReports reportName)
         {
-            // Names come from the invariant culture so they stay the same in every language; a
+            // The reports keep the resource names of their earlier names (Count is MatchupsCount,
+            // PitchSummary is LeftRightSplits, ...). Names come from the invariant culture so they stay the same in every language; a
             // missing resource falls back to its key.
             string rname(string key) => Master.ResourceManager.GetString(key, CultureInfo.InvariantCulture) ?? key;
 
             return reportName switch
             {
                 DataPanelReports.None => rname(nameof(Master.None)),
-                DataPanelReports.MatchupsCount => rname(nameof(Master.MatchupsCount)),
-                DataPanelReports.MatchupsBipResult => rname(nameof(Master.MatchupsBipResult)),
-                DataPanelReports.AveragesReport => rname(nameof(Master.AveragesReport)),
-                DataPanelReports.Pickoffs => rname(nameof(Master.Pickoffs)),
-                DataPanelReports.SynergyPitcherAttributes => rname(nameof(Master.SynergyPitcherAttributes)),
-                DataPanelReports.SynergyHitterAttributes => rname(nameof(Master.SynergyHitterAttributes)),
-                DataPanelReports.PitchTypesPitchResult => rname(nameof(Master.PitchTypesPitchResult)),
-                DataPanelReports.PitchTypesBipResult => rname(nameof(Master.PitchTypesBipResult)),
-                DataPanelReports.FieldingReport => rname(nameof(Master.FieldingReport)),
-                DataPanelReports.ThrowingReport => rname(nameof(Master.ThrowingReport)),
-                DataPanelReports.StolenBases => rname(nameof(Master.StolenBases)),
-                DataPanelReports.Bunts => rname(nameof(Master.Bunts)),
-                DataPanelReports.BasicStatsReport => rname(nameof(Master.BasicStatsReport)),
-                DataPanelReports.LeftRightSplits => rname(nameof(Master.LeftRightSplits)),
+                DataPanelReports.Count => rname(nameof(Master.MatchupsCount)),
+                DataPanelReports.PlateAppearance => rname(nameof(Master.MatchupsBipResult)),
+                DataPanelReports.Averages => rname(nameof(Master.AveragesReport)),
+                DataPanelReports.PickoffAttempt => rname(nameof(Master.Pickoffs)),
+                DataPanelReports.Pitch => rname(nameof(Master.SynergyPitcherAttributes)),
+                DataPanelReports.HittingApproach => rname(nameof(Master.SynergyHitterAttributes)),
+                DataPanelReports.PlateDiscipline => rname(nameof(Master.PitchTypesPitchResult)),
+                DataPanelReports.BallInPlay => rname(nameof(Master.PitchTypesBipResult)),
+                DataPanelReports.Fielding => rname(nameof(Master.FieldingReport)),
+                DataPanelReports.Throwing => rname(nameof(Master.ThrowingReport)),
+                DataPanelReports.Baserunning => rname(nameof(Master.StolenBases)),
+                DataPanelReports.BuntAttempts => rname(nameof(Master.Bunts)),
+                DataPanelReports.BasicStats => rname(nameof(Master.BasicStatsReport)),
+                DataPanelReports.PitchSummary => rname(nameof(Master.LeftRightSplits)),
                 _ => reportName.ToString(),
             };
         }

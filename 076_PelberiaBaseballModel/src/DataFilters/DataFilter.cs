@@ -223,6 +223,9 @@ public class DataFilter : CompositeDataFilter
         set => this.RaiseAndSetIfChanged(ref _dataSourceType, value);
     }
 
+    /// <summary>Whose games the filter looks at, as the scouting context builder sets it for telemetry.</summary>
+    public ScoutingType ScoutingType { get; set; }
+
     public PlayerFilter MainPlayerFilter { get; }
 
     public GamesFilter GamesFilter { get; }

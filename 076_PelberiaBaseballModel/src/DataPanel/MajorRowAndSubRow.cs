@@ -22,4 +22,9 @@ public enum MajorRowAndSubRow
     Major_SubSubSubTotal = FirstSubRow | SecondSubRow | SubSubTotal,
 
     Total = SecondSubRow | SubSubTotal,
+
+    /// <summary>
+    /// A major row kept in the table but not shown.
+    /// </summary>
+    MajorRowHidden = 0x10,
 }

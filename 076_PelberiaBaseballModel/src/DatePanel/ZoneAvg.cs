@@ -12,5 +12,19 @@ public enum ZoneAvg
     /// </summary>
     Avg = 11,
     Slg = 22,
-    Babip = 33
+    Babip = 33,
+
+    /// <summary>
+    /// Names the ball-in-play and plate-discipline reports use: Zone/Strike are the in-zone choice and
+    /// ChaseZone/Ball the out-of-zone one; the pitch-outcome choices follow the stat members.
+    /// </summary>
+    Zone = InZone,
+    ChaseZone = OutOfZone,
+    Strike = InZone,
+    Ball = OutOfZone,
+    SlgZone = 44,
+    All = 55,
+    Called = 66,
+    Swing = 77,
+    Contact = 88,
 }

@@ -12,6 +12,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Baseball.Model.Persistance;
+using BatArmFilter = Pelberia.Baseball.Model.MultiGame.VisualFilters.BatArmFilter;
+using PitchResultFilter = Pelberia.Baseball.Model.MultiGame.VisualFilters.PitchResultFilter;
+using PitchSequenceFilter = Pelberia.Baseball.Model.MultiGame.VisualFilters.PitchSequenceFilter;
+using PitchResult = Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult;
 
 namespace Pelberia.Baseball.Core.Services.Telemetry
 {
@@ -365,9 +369,9 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
             return chartType switch
             {
                 ZoneSprayChartType.PitchOnly => "pitch only",
-                ZoneSprayChartType.StadiumOnly => "stadium only",
-                ZoneSprayChartType.PitchStadium => "pitch+stadium",
-                ZoneSprayChartType.StadiumStadium => "stadium & stadium",
+                ZoneSprayChartType.SprayOnly => "stadium only",
+                ZoneSprayChartType.EqualPitchSpray => "pitch+stadium",
+                ZoneSprayChartType.EqualSprayInfieldSpray => "stadium & stadium",
                 _ => chartType.ToString()
             };
         }
@@ -419,12 +423,12 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
         {
             return displayMode switch
             {
-                ZoneSprayDisplayMode.Total => "zones.total",
+                ZoneSprayDisplayMode.Totals => "zones.total",
                 ZoneSprayDisplayMode.Percentage => "zones.percentage",
-                ZoneSprayDisplayMode.Average => "zones.avg",
-                ZoneSprayDisplayMode.OnBasePercentage => "zones.obp",
-                ZoneSprayDisplayMode.SluggingPercentage => "zones.slg",
-                ZoneSprayDisplayMode.OnBasePercentagePlusSlugging => "zones.ops",
+                ZoneSprayDisplayMode.AVG => "zones.avg",
+                ZoneSprayDisplayMode.OBP => "zones.obp",
+                ZoneSprayDisplayMode.SLG => "zones.slg",
+                ZoneSprayDisplayMode.OPS => "zones.ops",
                 _ => $"zones.{displayMode.ToString().ToLowerInvariant()}"
             };
         }
@@ -517,7 +521,7 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
 
             // Pitches already disabled by the table filter show it as active even if the saved
             // state is default.
-            if (chart.AllPitches.Any(p => p.DisabledState.HasFlag(AtBatEventDisabledState.StatsTableFilter)))
+            if (chart.AllPitches.Any(p => p.DisabledState.HasFlag(AtBatEventDisabledState.MultigameStats)))
             {
                 return true;
             }
@@ -534,18 +538,18 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
             }
 
             // The saved state is active if any one of the five row kinds carries a real value.
-            return HasNonDefaultValue(state.PitchTypeBS, PitchTypeBS.NoValue)
-                || HasNonDefaultValue(state.PitchResult, PitchResult.NoValue)
-                || HasNonDefaultValue(state.BipType, BipType.NoValue)
-                || HasNonDefaultValue(state.BipResult, BipResult.NoValue)
-                || HasNonDefaultValue(state.NonBipResult, NonBipResult.NoValue);
+            return HasNonDefaultValue(state.PitchTypeBS, PitchTypeBS.None)
+                || HasNonDefaultValue(state.PitchResult, PitchResult.None)
+                || HasNonDefaultValue(state.BipType, BipType.None)
+                || HasNonDefaultValue(state.BipResult, BipResult.None)
+                || HasNonDefaultValue(state.NonBipResult, NonBipResult.None);
         }
 
         private static bool HasNonDefaultValue<T>(T[]? values, T noneValue)
             where T : struct
         {
             // A null or empty array, or one holding only noneValue, counts as default. For
-            // example, [NoValue, Fastball] is non-default.
+            // example, [None, Fastball] is non-default.
             return values?.Length > 0 && values.Any(value => !EqualityComparer<T>.Default.Equals(value, noneValue));
         }
 
@@ -645,10 +649,10 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
         /// </summary>
         private static bool IsDisabledExcludingTableFilter(IAtBatEventWrapper pitch)
         {
-            // Masks off only the StatsTableFilter bit and tests what remains, so a pitch whose
+            // Masks off only the MultigameStats (stats table) bit and tests what remains, so a pitch whose
             // sole disabled reason is the table row filter reads as enabled here. The cast to int
             // assumes the flags enum fits in an int.
-            return ((int)pitch.DisabledState & (int)~AtBatEventDisabledState.StatsTableFilter) != 0;
+            return ((int)pitch.DisabledState & (int)~AtBatEventDisabledState.MultigameStats) != 0;
         }
 
         public static int CountFilteredResults(ZoneSprayChart? chart)
@@ -755,29 +759,29 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
             var stats = chart.Stats!.BasicStats;
             StatsBase[]? values = null;
 
-            if (HasNonDefaultValue(state.PitchTypeBS, PitchTypeBS.NoValue))
+            if (HasNonDefaultValue(state.PitchTypeBS, PitchTypeBS.None))
             {
-                values = ResolveStats(state.PitchTypeBS, PitchTypeBS.NoValue,
+                values = ResolveStats(state.PitchTypeBS, PitchTypeBS.None,
                     value => stats.PitchTypeStats?.FirstOrDefault(stat => stat.PitchType == value));
             }
-            else if (HasNonDefaultValue(state.PitchResult, PitchResult.NoValue))
+            else if (HasNonDefaultValue(state.PitchResult, PitchResult.None))
             {
-                values = ResolveStats(state.PitchResult, PitchResult.NoValue,
+                values = ResolveStats(state.PitchResult, PitchResult.None,
                     value => stats.PitchResultStats?.FirstOrDefault(stat => stat.PitchResult == value));
             }
-            else if (HasNonDefaultValue(state.BipType, BipType.NoValue))
+            else if (HasNonDefaultValue(state.BipType, BipType.None))
             {
-                values = ResolveStats(state.BipType, BipType.NoValue,
+                values = ResolveStats(state.BipType, BipType.None,
                     value => stats.BipTypeStats?.FirstOrDefault(stat => stat.BipType == value));
             }
-            else if (HasNonDefaultValue(state.BipResult, BipResult.NoValue))
+            else if (HasNonDefaultValue(state.BipResult, BipResult.None))
             {
-                values = ResolveStats(state.BipResult, BipResult.NoValue,
+                values = ResolveStats(state.BipResult, BipResult.None,
                     value => stats.BipResultStats?.FirstOrDefault(stat => stat.BipResult == value));
             }
-            else if (HasNonDefaultValue(state.NonBipResult, NonBipResult.NoValue))
+            else if (HasNonDefaultValue(state.NonBipResult, NonBipResult.None))
             {
-                values = ResolveStats(state.NonBipResult, NonBipResult.NoValue,
+                values = ResolveStats(state.NonBipResult, NonBipResult.None,
                     value => stats.NonBipResultStats?.FirstOrDefault(stat => stat.NonBipResult == value));
             }
 
@@ -809,8 +813,8 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
             RemoveRedundantHeaderRows<BipTypeStat>(list, stat => stat.BipType == BipType.None);
             // GroundOut and FlyOut are treated as header rows here, alongside None.
             RemoveRedundantHeaderRows<BipResultStat>(list, stat => stat.BipResult == BipResult.None
-                || stat.BipResult == BipResult.GroundOut
-                || stat.BipResult == BipResult.FlyOut);
+                || stat.BipResult == BipResult.Groundout
+                || stat.BipResult == BipResult.Flyout);
             RemoveRedundantHeaderRows<NonBipResultStat>(list, stat => stat.NonBipResult == NonBipResult.None);
             return list.ToArray();
         }
@@ -851,33 +855,33 @@ namespace Pelberia.Baseball.Core.Services.Telemetry
             }
 
             var stats = chart.Stats!.BasicStats;
-            if (HasNonDefaultValue(state.PitchTypeBS, PitchTypeBS.NoValue))
+            if (HasNonDefaultValue(state.PitchTypeBS, PitchTypeBS.None))
             {
-                return ResolveStats(state.PitchTypeBS, PitchTypeBS.NoValue,
+                return ResolveStats(state.PitchTypeBS, PitchTypeBS.None,
                     value => stats.PitchTypeStats.FirstOrDefault(stat => stat.PitchType == value));
             }
 
-            if (HasNonDefaultValue(state.PitchResult, PitchResult.NoValue))
+            if (HasNonDefaultValue(state.PitchResult, PitchResult.None))
             {
-                return ResolveStats(state.PitchResult, PitchResult.NoValue,
+                return ResolveStats(state.PitchResult, PitchResult.None,
                     value => stats.PitchResultStats.FirstOrDefault(stat => stat.PitchResult == value));
             }
 
-            if (HasNonDefaultValue(state.BipType, BipType.NoValue))
+            if (HasNonDefaultValue(state.BipType, BipType.None))
             {
-                return ResolveStats(state.BipType, BipType.NoValue,
+                return ResolveStats(state.BipType, BipType.None,
                     value => stats.BipTypeStats.FirstOrDefault(stat => stat.BipType == value));
             }
 
-            if (HasNonDefaultValue(state.BipResult, BipResult.NoValue))
+            if (HasNonDefaultValue(state.BipResult, BipResult.None))
             {
-                return ResolveStats(state.BipResult, BipResult.NoValue,
+                return ResolveStats(state.BipResult, BipResult.None,
                     value => stats.BipResultStats.FirstOrDefault(stat => stat.BipResult == value));
             }
 
-            if (HasNonDefaultValue(state.NonBipResult, NonBipResult.NoValue))
+            if (HasNonDefaultValue(state.NonBipResult, NonBipResult.None))
             {
-                return ResolveStats(state.NonBipResult, NonBipResult.NoValue,
+                return ResolveStats(state.NonBipResult, NonBipResult.None,
                     value => stats.NonBipResultStats.FirstOrDefault(stat => stat.NonBipResult == value));
             }
 

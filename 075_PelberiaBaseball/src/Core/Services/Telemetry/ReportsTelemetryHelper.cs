@@ -14,15 +14,15 @@ public static class ReportsTelemetryHelper
     /// </summary>
     private static readonly Dictionary<DataPanelReports, string[]> TabNamesByIndex = new()
     {
-        [DataPanelReports.BasicStats] = ["AllCounts", "GroupedCounts"],
-        [DataPanelReports.TransitionCounts] = ["GroupedCounts", "AllCounts"],
-        [DataPanelReports.HitTypeAndResult] = ["Overall", "BIPSafe", "BIPOut"],
-        [DataPanelReports.PitchResult] = ["Overall", "Take", "Swing", "Contact", "GroundBall", "LDAndFB", "FLAndPU", "BUAndOT"],
-        [DataPanelReports.PitchStats] = ["Overall", "PitherAndHitter", "HittersCountAndEven", "TwoDigitalStrikes"],
-        [DataPanelReports.PitchSummary] = ["Overall", "GroundBall", "LineDrive", "FlyBall", "Flare", "PopUp", "Bunt", "Other"],
-        [DataPanelReports.PitchType] = ["Overall", "GroundBall", "LineDrive", "FlyBall", "Flare", "PopUp", "Bunt", "Other"],
-        [DataPanelReports.Results] = ["Overall", "BIPSafe", "BIPOut", "BIPThrowingError"],
-        [DataPanelReports.SacrificeBunt] = ["Overall", "SacrificeBunt", "SqueezeBunt", "HitBunt", "DragPushBunt"]
+        [DataPanelReports.PickoffAttempt] = ["AllCounts", "GroupedCounts"],
+        [DataPanelReports.PitchSummary] = ["GroupedCounts", "AllCounts"],
+        [DataPanelReports.BallInPlay] = ["Overall", "BIPSafe", "BIPOut"],
+        [DataPanelReports.Pitch] = ["Overall", "Take", "Swing", "Contact", "GroundBall", "LDAndFB", "FLAndPU", "BUAndOT"],
+        [DataPanelReports.Baserunning] = ["Overall", "PitherAndHitter", "HittersCountAndEven", "TwoDigitalStrikes"],
+        [DataPanelReports.Fielding] = ["Overall", "GroundBall", "LineDrive", "FlyBall", "Flare", "PopUp", "Bunt", "Other"],
+        [DataPanelReports.HittingApproach] = ["Overall", "GroundBall", "LineDrive", "FlyBall", "Flare", "PopUp", "Bunt", "Other"],
+        [DataPanelReports.Throwing] = ["Overall", "BIPSafe", "BIPOut", "BIPThrowingError"],
+        [DataPanelReports.BuntAttempts] = ["Overall", "SacrificeBunt", "SqueezeBunt", "HitBunt", "DragPushBunt"]
     };
 
     public static string FormatReportTelemetryName(DataPanelReports report)
@@ -184,17 +184,17 @@ public static class ReportsTelemetryHelper
 
     public static string MapBasicStatsDistributionTable(BasicStatsReportRows.DistributionTable distributionTable)
     {
-        // BIP and BIPType both map to "BIPType", and NonBIPType is sent as "NonBIPResult"; other
+        // BipType and BuntBipType both map to "BIPType", and Pitches is sent as "PitchStats"; other
         // values fall back to the enum name.
         return distributionTable switch
         {
-            BasicStatsReportRows.DistributionTable.PitchStats => "PitchStats",
+            BasicStatsReportRows.DistributionTable.Pitches => "PitchStats",
             BasicStatsReportRows.DistributionTable.PitchType => "PitchType",
             BasicStatsReportRows.DistributionTable.PitchResult => "PitchResult",
-            BasicStatsReportRows.DistributionTable.BIP => "BIPType",
-            BasicStatsReportRows.DistributionTable.BIPType => "BIPType",
-            BasicStatsReportRows.DistributionTable.BIPResult => "BIPResult",
-            BasicStatsReportRows.DistributionTable.NonBIPType => "NonBIPResult",
+            BasicStatsReportRows.DistributionTable.BipType => "BIPType",
+            BasicStatsReportRows.DistributionTable.BuntBipType => "BIPType",
+            BasicStatsReportRows.DistributionTable.BipResult => "BIPResult",
+            BasicStatsReportRows.DistributionTable.NonBipResult => "NonBIPResult",
             _ => Pelberia.Infrastructure.Telemetry.TelemetryNaming.ToHungarianNotation(distributionTable.ToString())
         };
     }

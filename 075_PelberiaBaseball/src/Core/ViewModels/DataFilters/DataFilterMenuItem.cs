@@ -101,4 +101,13 @@ public enum DataFilterMenuItem
     /// </summary>
     MultiPlayersForDuplicate,
     EventTypes,
+    HitSpeed,
+    /// <summary>
+    /// Entries of the filter bar that are not filter categories (no filter, home/away, single/double).
+    /// </summary>
+    NoFilter,
+    Home,
+    Away,
+    Single,
+    Double,
 }

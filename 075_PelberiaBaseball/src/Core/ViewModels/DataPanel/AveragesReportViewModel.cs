@@ -61,7 +61,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             // player when that row is expanded.
             var results = Model
                 .Results
-                .Where(r => !r.ResultType.HasFlag(ResultType.PitchType))
+                .Where(r => !r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
                 .OrderBy(r => r.Player)
                 .Select(r => new AveragesReportLineViewModel(this, r));
 
@@ -82,7 +82,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             if (viewModel.IsExpanded)
             {
                 var results = Model.Results
-                    .Where(r => Equals(r.Player, viewModel.Model.Player) && r.ResultType.HasFlag(ResultType.PitchType))
+                    .Where(r => Equals(r.Player, viewModel.Model.Player) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
                     .OrderBy(r => r.PitchType)
                     .ThenBy(t => t.PitchType.GetTypeSortIndex(_configurationProvider.IsBaseball))
                     .Select(r => new AveragesReportLineViewModel(this, r));
@@ -95,7 +95,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             {
                 // Counts the pitch-type rows for this player that are shown; they sit right after
                 // the player row because they were inserted there on expanding.
-                var count = Results.Count(vm => Equals(vm.Model.Player, viewModel.Model.Player) && vm.Model.ResultType.HasFlag(ResultType.PitchType));
+                var count = Results.Count(vm => Equals(vm.Model.Player, viewModel.Model.Player) && vm.Model.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType));
                 Results.RemoveRange(index + 1, count);
             }
         }

@@ -76,7 +76,7 @@ public sealed class BallInPlayReportViewModel : ReportViewModel<BallInPlayReport
 
 		public MeasureVelocity MeasureVelocity => _localization.MeasureVelocity;
 
-		public override void SetModel(BallInPlayReport model)
+		public override void SetModel(object model)
 		{
 			base.SetModel(model);
 		}
@@ -105,9 +105,9 @@ public sealed class BallInPlayReportViewModel : ReportViewModel<BallInPlayReport
 			{
 				Results.AddRange(
 					Model.Results
-						.Where(r => !r.ResultType.HasFlag(SummaryRowType.AddPitchType))
+						.Where(r => !r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
 						.OrderByDescending(r => r.Pitches.Count)
-						.ThenBy(r => r.ReportPitchType.GetTypeSortIndex(_configurationProvider.IsBaseball))
+						.ThenBy(r => ((PitchType)r.ReportPitchType).GetTypeSortIndex(_configurationProvider.IsBaseball))
 						.Select(r => new BallInPlayReportLineViewModel(this, r, _localizationStateProvider,
 							_localization)));
 
@@ -125,7 +125,7 @@ public sealed class BallInPlayReportViewModel : ReportViewModel<BallInPlayReport
 				{
 					d.IsExpanded = Model.SavedResults
 						.Where(w => w.ReportPitchType.Equals(d.Model.ReportPitchType))
-						.Where(w => w.ResultType.HasFlag(SummaryRowType.AddPitchType))
+						.Where(w => w.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
 						.Where(w => w.SelectedZone == ZoneAvg.Zone ||
 								w.SelectedZone == ZoneAvg.ChaseZone && (w.SelectedAvgSlgBabip == ZoneAvg.SlgZone || w.SelectedAvgSlgBabip == ZoneAvg.Slg ||
 								w.SelectedAvgSlgBabip == ZoneAvg.Babip)).Any();
@@ -162,7 +162,7 @@ public sealed class BallInPlayReportViewModel : ReportViewModel<BallInPlayReport
 					index + 1,
 					Model.Results
 						.Where(r => r.ReportPitchType.Equals(viewModel.Model.ReportPitchType) &&
-									r.ResultType.HasFlag(SummaryRowType.AddPitchType) &&
+									r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType) &&
 									r.SelectedZone == ZoneAvg.Zone &&
 									(r.SelectedAvgSlgBabip == ZoneAvg.Avg || r.SelectedAvgSlgBabip == ZoneAvg.SlgZone))
 						.OrderBy(r => r.ZoneAvg)
@@ -175,7 +175,7 @@ public sealed class BallInPlayReportViewModel : ReportViewModel<BallInPlayReport
 			// Counts every row for this pitch type that carries the AddPitchType flag, which
 			// relies on them being the rows just after the summary row.
 			int count = Results.Count(vm => vm.Model.ReportPitchType.Equals(viewModel.Model.ReportPitchType) &&
-											vm.Model.ResultType.HasFlag(SummaryRowType.AddPitchType));
+											vm.Model.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType));
 
 			Results.RemoveRange(
 				index + 1,

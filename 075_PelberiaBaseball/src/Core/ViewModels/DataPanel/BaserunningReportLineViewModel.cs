@@ -20,22 +20,22 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 		/// <summary>
 		/// False when there is no model or no column, so the video action stays off.
 		/// </summary>
-		protected override bool CanShowVideo(BaserunningReportColumn? column)
+		protected override bool CanShowVideo(object column)
 		{
-			if (Model is null || column is null)
+			if (Model is null || column is not BaserunningReportColumn value)
 			{
 				return false;
 			}
 
-			return Model[column.Value].Any();
+			return Model[value].Count > 0;
 		}
 
 		/// <summary>
 		/// Fetches clips scoped to the baserunning report, this row's model and the chosen column.
 		/// </summary>
-		protected override async Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, BaserunningReportColumn? column)
+		protected override async Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column)
 		{
-			return await Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.Baserunning, Model, column);
+			return await Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.Baserunning, Model, (BaserunningReportColumn?)column);
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 		public IReactiveList<BaserunningReportLineViewModel> Results { get; } =
 			new ReactiveList<BaserunningReportLineViewModel> { ChangeTrackingEnabled = true };
 
-		public override void SetModel(BaserunningReport model)
+		public override void SetModel(object model)
 		{
 			base.SetModel(model);
 		}
@@ -46,7 +46,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 			Results.Clear();
 			Results.AddRange(
 				Model.Results
-					.Where(r => r.ResultType.HasFlag(SummaryRowType.AddPitchType) is false)
+					.Where(r => r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType) is false)
 					.OrderBy(r => r.BaserunningReportRow)
 					.Select(r => new BaserunningReportLineViewModel(this, r)));
 		}

@@ -42,7 +42,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 		/// The column is ignored; telemetry records only the distribution table's name, with -1
 		/// passed as the second value.
 		/// </summary>
-		protected override void UpdateReportTabTelemetryForPlay(BasicStatsReportColumn? column)
+		protected override void UpdateReportTabTelemetryForPlay(object column)
 		{
 			string distributionName =
 				ReportsTelemetryHelper.MapBasicStatsDistributionTable(Model.DistributionTable);
@@ -59,21 +59,21 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
 		/// <summary>
 		/// False when there is no model or no column; otherwise true only if the row has entries
-		/// for that column.
+		/// for that column (a count above zero).
 		/// </summary>
-		protected override bool CanShowVideo(BasicStatsReportColumn? column)
+		protected override bool CanShowVideo(object column)
 		{
-			if (Model is null || column is null)
+			if (Model is null || column is not BasicStatsReportColumn value)
 			{
 				return false;
 			}
 
-			return Model[column.Value].Any();
+			return Model[value].Count > 0;
 		}
 
-		protected override async Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, BasicStatsReportColumn? column)
+		protected override async Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column)
 		{
-			return await Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.BasicStats, Model, column);
+			return await Report.DataProvider.Assets.GetPitchAssets(filter, DataPanelReports.BasicStats, Model, (BasicStatsReportColumn?)column);
 		}
 	}
 }

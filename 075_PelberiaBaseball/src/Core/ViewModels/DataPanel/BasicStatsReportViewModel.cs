@@ -95,37 +95,37 @@ public class BasicStatsReportViewModel : ReportViewModel<BasicStatsReport>
 		// Ties on count fall back to the sport-specific sort index from the configuration; a pitch
 		// type whose value is -1 sorts ahead of the rest within the same count.
 		PitchTypeResults.AddRange(Model.Results
-			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.PitchTypes)
+			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.PitchType)
 			.OrderByDescending(r => r.PitchTypeRes.PitchTypeTotal.Count)
-			.ThenBy(t => (int)t.BasicStatsReportRowsPitchType == -1 ? -1 : t.BasicStatsReportRowsPitchType.GetTypeSortIndex(_configurationProvider.IsBaseball))
+			.ThenBy(t => (int)t.BasicStatsReportRowsPitchType == -1 ? -1 : ((PitchType)t.BasicStatsReportRowsPitchType).GetTypeSortIndex(_configurationProvider.IsBaseball))
 			.Select(r => new BasicStatsReportLineViewModel(this, r, _localizationStateProvider, _localization)));
 
 		PitchResultResults.AddRange(Model.Results
-			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.PitchResults)
+			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.PitchResult)
 			.OrderByDescending(r => r.PitchResultRes.Total.Count)
 			.Select(r => new BasicStatsReportLineViewModel(this, r, _localizationStateProvider, _localization)));
 
 		BIPTypeResults.AddRange(Model.Results
-			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.BallInPlay)
+			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.BipType)
 			.OrderByDescending(r => r.BipTypeRes.Total.Count)
 			.Select(r => new BasicStatsReportLineViewModel(this, r, _localizationStateProvider, _localization)));
 
 		BuntBipTypeResults.AddRange(Model.Results
-			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.BuntBallInPlay)
+			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.BuntBipType)
 			.OrderByDescending(r => r.BuntBipTypeRes.Total.Count)
 			.Select(r => new BasicStatsReportLineViewModel(this, r, _localizationStateProvider, _localization)));
 
 		// Rows group by category first, then by count within a category; e.g. two rows with equal
 		// category and count are ordered by their enum value, ascending.
 		BipResultResults.AddRange(Model.Results
-			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.BipResults)
+			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.BipResult)
 			.OrderByDescending(t => BasicStatsReportRows.BipResultGetCategory(t.BasicStatsReportRowsBipResult))
 			.ThenByDescending(t => t.BipResultRes.Total.Count)
 			.ThenBy(t => t.BasicStatsReportRowsBipResult)
 			.Select(r => new BasicStatsReportLineViewModel(this, r, _localizationStateProvider, _localization)));
 
 		NonBipResultResults.AddRange(Model.Results
-			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.NonBipResults)
+			.Where(r => r.DistributionTable == BasicStatsReportRows.DistributionTable.NonBipResult)
 			.OrderByDescending(r => r.NonBipResultRes.Total.Count)
 			.Select(r => new BasicStatsReportLineViewModel(this, r, _localizationStateProvider, _localization)));
 	}

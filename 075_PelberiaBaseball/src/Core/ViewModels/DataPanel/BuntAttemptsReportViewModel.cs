@@ -59,7 +59,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             {
                 // With nothing saved, only summary rows are shown, ordered by BuntAttemptsRow;
                 // detail rows appear only on expand.
-                Results.AddRange(Model.Results.Where(r => !r.ResultType.HasFlag(BuntAttemptsReportResult.ResultTypes.Details)).OrderBy(r => r.BuntAttemptsRow).Select(r => new BuntAttemptsReportLineViewModel(this, r)));
+                Results.AddRange(Model.Results.Where(r => !r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType)).OrderBy(r => r.BuntAttemptsRow).Select(r => new BuntAttemptsReportLineViewModel(this, r)));
                 return;
             }
 
@@ -97,17 +97,17 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
             if (viewModel.IsExpanded)
             {
-                Results.InsertRange(index + 1, Model.Results.Where(r => object.Equals(r.BuntAttemptsRow, viewModel.Model.BuntAttemptsRow) && r.ResultType.HasFlag(BuntAttemptsReportResult.ResultTypes.Details)).OrderBy(r => r.OutsRow).Select(r => new BuntAttemptsReportLineViewModel(this, r)));
+                Results.InsertRange(index + 1, Model.Results.Where(r => object.Equals(r.BuntAttemptsRow, viewModel.Model.BuntAttemptsRow) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType)).OrderBy(r => r.OutsRow).Select(r => new BuntAttemptsReportLineViewModel(this, r)));
             }
             else
             {
                 // Detail rows are assumed to sit directly below their summary row; the count of
                 // matching details is how many rows are removed after it.
-                var count = Results.Count(vm => object.Equals(vm.Model.BuntAttemptsRow, viewModel.Model.BuntAttemptsRow) && vm.Model.ResultType.HasFlag(BuntAttemptsReportResult.ResultTypes.Details));
+                var count = Results.Count(vm => object.Equals(vm.Model.BuntAttemptsRow, viewModel.Model.BuntAttemptsRow) && vm.Model.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType));
                 Results.RemoveRange(index + 1, count);
             }
         }
 
-        private void RestoreExpanded(BuntAttemptsReportLineViewModel d) => d.IsExpanded = Model?.SavedResults.Where(r => object.Equals(r.BuntAttemptsRow, d.Model.BuntAttemptsRow) && r.ResultType.HasFlag(BuntAttemptsReportResult.ResultTypes.Details)).Any() == true;
+        private void RestoreExpanded(BuntAttemptsReportLineViewModel d) => d.IsExpanded = Model?.SavedResults.Where(r => object.Equals(r.BuntAttemptsRow, d.Model.BuntAttemptsRow) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType)).Any() == true;
     }
 }

@@ -60,7 +60,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             if (!Model.SavedResults.Any())
             {
                 // Without saved state only summary rows are listed, ordered by Player.
-                Results.AddRange(Model.Results.Where(r => !r.ResultType.HasFlag(CountReportResult.ResultTypes.Details)).OrderBy(r => r.Player).Select(r => new CountReportLineViewModel(this, r)));
+                Results.AddRange(Model.Results.Where(r => !r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType)).OrderBy(r => r.Player).Select(r => new CountReportLineViewModel(this, r)));
                 return;
             }
 
@@ -78,7 +78,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
         /// <summary>
         /// Detail rows belong to a summary row when they share its Player.
         /// </summary>
-        private static bool GetSubRows(CountReportLineViewModel d, CountReportResult r) => object.Equals(r.Player, d.Model.Player) && r.ResultType.HasFlag(CountReportResult.ResultTypes.Details);
+        private static bool GetSubRows(CountReportLineViewModel d, CountReportResult r) => object.Equals(r.Player, d.Model.Player) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType);
 
         private void SaveResults()
         {

@@ -70,7 +70,7 @@ public sealed class HittingApproachReportViewModel : ReportViewModel<DesiHitting
         if (!Model.SavedResults.Any())
         {
             Results.AddRange(Model.Results
-                .Where(r => !r.ResultType.HasFlag(HittingApproachResultType.PitchType))
+                .Where(r => !r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
                 .OrderBy(r => r.HittingApproachRow)
                 .Select(r => new HittingApproachReportLineViewModel(this, r)));
             return;
@@ -91,7 +91,7 @@ public sealed class HittingApproachReportViewModel : ReportViewModel<DesiHitting
             {
                 // A summary row counts as expanded when the saved list holds a pitch-type row for
                 // the same hitting-approach row.
-                d.IsExpanded = Model?.SavedResults.Where(r => Equals(r.HittingApproachRow, d.Model.HittingApproachRow) && r.ResultType.HasFlag(HittingApproachResultType.PitchType)).Any() ?? false;
+                d.IsExpanded = Model?.SavedResults.Where(r => Equals(r.HittingApproachRow, d.Model.HittingApproachRow) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType)).Any() ?? false;
             });
         }
     }
@@ -128,7 +128,7 @@ public sealed class HittingApproachReportViewModel : ReportViewModel<DesiHitting
             // contiguous range starting at index + 1.
             Results.InsertRange(index + 1, Model.Results
                 .Where(r => Equals(r.HittingApproachRow, viewModel.Model.HittingApproachRow) &&
-                            r.ResultType.HasFlag(HittingApproachResultType.PitchType))
+                            r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
                 .OrderBy(r => viewModel.Model)
                 .Select(r =>
                        new HittingApproachReportLineViewModel(this, r)));
@@ -138,7 +138,7 @@ public sealed class HittingApproachReportViewModel : ReportViewModel<DesiHitting
             // Counts the visible detail rows for this hitting-approach row; this relies on all of
             // them sitting directly after the summary row.
             var reportsCount = Results.Count(vm => Equals(vm.Model.HittingApproachRow, viewModel.Model.HittingApproachRow)
-                                                   && vm.Model.ResultType.HasFlag(HittingApproachResultType.PitchType));
+                                                   && vm.Model.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType));
             Results.RemoveRange(index + 1, reportsCount);
         }
     }

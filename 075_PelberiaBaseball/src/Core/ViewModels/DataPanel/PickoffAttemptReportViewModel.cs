@@ -42,7 +42,7 @@ public sealed class PickoffAttemptReportViewModel : ReportViewModel<PickoffAttem
         Results.Clear();
 
         Results.AddRange(Model.Results
-            .Where(r => !r.ResultType.HasFlag(PickoffAttemptResultType.PitchType))
+            .Where(r => !r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
             .OrderBy(r => r.Player)
             .Select(r => new PickoffAttemptReportLineViewModel(this, r)));
     }
@@ -74,7 +74,7 @@ public sealed class PickoffAttemptReportViewModel : ReportViewModel<PickoffAttem
             // Detail rows for the same player are inserted directly under the summary row, ordered
             // by pitch type, so collapsing removes a contiguous block.
             Results.InsertRange(index + 1, Model.Results
-                .Where(r => Object.Equals(r.Player, viewModel.Model.Player) && r.ResultType.HasFlag(PickoffAttemptResultType.PitchType))
+                .Where(r => Object.Equals(r.Player, viewModel.Model.Player) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
                 .OrderBy(r => r.PitchType)
                 .Select(r => new PickoffAttemptReportLineViewModel(this, r)));
         }
@@ -83,7 +83,7 @@ public sealed class PickoffAttemptReportViewModel : ReportViewModel<PickoffAttem
             // Counts every visible detail row for this player; these are assumed to follow the
             // summary row directly.
             var reportsCount = Results.Count(vm => Object.Equals(vm.Model.Player, viewModel.Model.Player)
-                                                   && vm.Model.ResultType.HasFlag(PickoffAttemptResultType.PitchType));
+                                                   && vm.Model.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType));
             Results.RemoveRange(index + 1, reportsCount);
         }
     }

@@ -55,7 +55,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             // collapsed.
             if(!Model.SavedResults.Any())
             {
-                Results.AddRange(Model.Results.Where(r => (r.ResultType & ReportResultType.Pitch) == 0).OrderBy(r => r.PitchDeliveryRow).Select(r => new PitchReportLineViewModel(this, r)));
+                Results.AddRange(Model.Results.Where(r => (r.ResultType & PlayerPitchTypeReportResult.PitchType) == 0).OrderBy(r => r.PitchDeliveryRow).Select(r => new PitchReportLineViewModel(this, r)));
                 return;
             }
             // Restoring rebuilds the saved order without raising change events, so setting
@@ -76,7 +76,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
                 {
                     // A delivery row counts as expanded when the saved layout holds a pitch-type
                     // row with the same PitchDeliveryRow.
-                    d.IsExpanded = Model?.SavedResults.Where(r => Equals(r.PitchDeliveryRow, d.Model.PitchDeliveryRow) && (r.ResultType & ReportResultType.Pitch) > 0).Any() == true;
+                    d.IsExpanded = Model?.SavedResults.Where(r => Equals(r.PitchDeliveryRow, d.Model.PitchDeliveryRow) && (r.ResultType & PlayerPitchTypeReportResult.PitchType) > 0).Any() == true;
                 });
             }
         }
@@ -95,12 +95,12 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             if (index == -1) return;
             if (viewModel.IsExpanded)
             {
-                Results.InsertRange(index + 1, Model.Results.Where(r => Equals(r.PitchDeliveryRow, viewModel.Model.PitchDeliveryRow) && (r.ResultType & ReportResultType.Pitch) > 0).OrderBy(r => viewModel.Model).Select(r => new PitchReportLineViewModel(this, r)));
+                Results.InsertRange(index + 1, Model.Results.Where(r => Equals(r.PitchDeliveryRow, viewModel.Model.PitchDeliveryRow) && (r.ResultType & PlayerPitchTypeReportResult.PitchType) > 0).OrderBy(r => viewModel.Model).Select(r => new PitchReportLineViewModel(this, r)));
                 return;
             }
             // Every pitch-type row sharing this PitchDeliveryRow is counted; the removal assumes
             // they all sit directly after the delivery row.
-            int count = Results.Count(vm => Equals(vm.Model.PitchDeliveryRow, viewModel.Model.PitchDeliveryRow) && (vm.Model.ResultType & ReportResultType.Pitch) > 0);
+            int count = Results.Count(vm => Equals(vm.Model.PitchDeliveryRow, viewModel.Model.PitchDeliveryRow) && (vm.Model.ResultType & PlayerPitchTypeReportResult.PitchType) > 0);
             Results.RemoveRange(index + 1, count);
         }
     }

@@ -50,7 +50,7 @@ public sealed class PlateAppearanceReportViewModel : ReportViewModel<PlateAppear
         Results.Clear();
         // Rows with the PitchType flag are sub-rows and stay hidden until their player is
         // expanded.
-        Results.AddRange(Model.Results.Where(r => (r.ResultType & DataPanelResultType.PitchType) == 0)
+        Results.AddRange(Model.Results.Where(r => (r.ResultType & PlayerPitchTypeReportResult.PitchType) == 0)
             .OrderBy(r => r.Player).Select(r => new PlateAppearanceReportLineViewModel(this, r)));
     }
 
@@ -69,7 +69,7 @@ public sealed class PlateAppearanceReportViewModel : ReportViewModel<PlateAppear
         var index = Results.IndexOf(viewModel);
         if (viewModel.IsExpanded)
             Results.InsertRange(index + 1, Model.Results.Where(r => Equals(r.Player, viewModel.Model.Player) &&
-                                                                    (r.ResultType & DataPanelResultType.PitchType) > 0)
+                                                                    (r.ResultType & PlayerPitchTypeReportResult.PitchType) > 0)
                 .OrderBy(r => r.PitchType)
                 .ThenBy(t => t.PitchType.GetTypeSortIndex(_configurationProvider.IsBaseball)).Select(r => new PlateAppearanceReportLineViewModel(this, r)));
         else
@@ -77,7 +77,7 @@ public sealed class PlateAppearanceReportViewModel : ReportViewModel<PlateAppear
             // Assumes the player's pitch-type rows sit directly after the player row, because the
             // count across the whole list is removed from index + 1.
             var count = Results.Count(vm => Equals(vm.Model.Player, viewModel.Model.Player) &&
-                                            (vm.Model.ResultType & DataPanelResultType.PitchType) > 0);
+                                            (vm.Model.ResultType & PlayerPitchTypeReportResult.PitchType) > 0);
             Results.RemoveRange(index + 1, count);
         }
     }

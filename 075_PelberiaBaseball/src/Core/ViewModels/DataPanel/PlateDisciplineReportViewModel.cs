@@ -94,7 +94,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             if (!Model.SavedResults.Any())
             {
                 Results.AddRange(Model.Results
-                    .Where(r => (r.ResultType & PlateDisciplineReportResultType.POPUP) == 0).OrderByDescending(r => r.Pitches.Count).ThenBy(t => t.ReportPitchType == PitchType.All ? -1 : ((PitchType)t.ReportPitchType).GetTypeSortIndex(_configurationProvider.IsBaseball))
+                    .Where(r => (r.ResultType & PlayerPitchTypeReportResult.PitchType) == 0).OrderByDescending(r => r.Pitches.Count).ThenBy(t => t.ReportPitchType == ReportPitchType.Overall ? -1 : ((PitchType)t.ReportPitchType).GetTypeSortIndex(_configurationProvider.IsBaseball))
                     .Select(r => new PlateDisciplineReportLineViewModel(this, r, _localizationStateProvider, _localization)));
             }
             else
@@ -109,7 +109,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
                     // contact outcome.
                     Results.DoNow(d =>
                                 d.IsExpanded = Model.SavedResults.Where(w => object.Equals(w.ReportPitchType, d.Model.ReportPitchType) &&
-                                                                       (w.ResultType & PlateDisciplineReportResultType.POPUP) > 0 &&
+                                                                       (w.ResultType & PlayerPitchTypeReportResult.PitchType) > 0 &&
                                                                        (w.SelectedZone == ZoneAvg.Strike || (w.SelectedZone == ZoneAvg.Ball &&
                                                                         (w.SelectedAvgSlgBabip == ZoneAvg.Called ||
                                                                          w.SelectedAvgSlgBabip == ZoneAvg.Swing ||
@@ -142,7 +142,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
                 // Called, ordered by ZoneAvg.
                 Results.InsertRange(index + 1, Model.Results
                                 .Where(r => object.Equals(r.ReportPitchType, viewModel.Model.ReportPitchType) &&
-                                            (r.ResultType & PlateDisciplineReportResultType.POPUP) > 0 &&
+                                            (r.ResultType & PlayerPitchTypeReportResult.PitchType) > 0 &&
                                             r.SelectedZone == ZoneAvg.Strike &&
                                             (r.SelectedAvgSlgBabip == ZoneAvg.All ||
                                              r.SelectedAvgSlgBabip == ZoneAvg.Called)
@@ -152,7 +152,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             {
                 // Counts every detail row of the same pitch type and removes that many from just
                 // below the parent, so those rows must sit together right after it.
-                var count = Results.Count(vm => object.Equals(vm.Model.ReportPitchType, viewModel.Model.ReportPitchType) && (vm.Model.ResultType & PlateDisciplineReportResultType.POPUP) > 0);
+                var count = Results.Count(vm => object.Equals(vm.Model.ReportPitchType, viewModel.Model.ReportPitchType) && (vm.Model.ResultType & PlayerPitchTypeReportResult.PitchType) > 0);
                 Results.RemoveRange(index + 1, count);
             }
         }

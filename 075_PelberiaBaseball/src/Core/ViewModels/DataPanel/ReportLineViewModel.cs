@@ -59,12 +59,12 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
     /// </summary>
     public bool IsPlayerOrTotal => (Model.ResultType & PlayerPitchTypeReportResult.PitchType) == 0;
     public bool IsPitchType => (Model.ResultType & PlayerPitchTypeReportResult.PitchType) > 0;
-    public bool IsRow => (Model.MyResultType == MajorRowAndSubRow.Empty)
+    public bool IsRow => (Model.MyResultType == MajorRowAndSubRow.None)
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRow)
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRowHidden)
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRowHidden);
-    public bool IsFirstSubRow => (Model.MyResultType == MajorRowAndSubRow.SubRowBasic);
-    public bool IsSecondSubRow => (Model.MyResultType == MajorRowAndSubRow.SubRow2);
+    public bool IsFirstSubRow => (Model.MyResultType == MajorRowAndSubRow.FirstSubRow);
+    public bool IsSecondSubRow => (Model.MyResultType == MajorRowAndSubRow.SecondSubRow);
     public bool IsEmpty => Model.IsEmpty;
     public ICommand VideoCommand { get; }
     public bool IsExpanded
@@ -116,7 +116,7 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
                 IsPickoffOrBaserunnersReport = true,
                 OpenedFromReports = true,
             };
-            Report.NavigationService.GoToDataPanelVideo.Send(playList, showOptions: showOptions);
+            Report.NavigationService.GoToDataPanelVideo.Send(playList, null, showOptions);
         }
         else
         {
