@@ -113,6 +113,9 @@ namespace Pelberia.Baseball.Model
         // Named by the user scope check (075).
         Limited,
         Full,
+
+        // Named by the game view: a league user loads GameChanger games from the league.
+        League,
     }
 
     /// <summary>

@@ -35,4 +35,9 @@ public enum ZoneSprayDisplayMode
     /// Display numbers as OPS stats
     /// </summary>
     OPS = 0b0010_0000,
+
+    /// <summary>
+    /// No mode chosen yet (no flag set).
+    /// </summary>
+    NA = 0,
 }

@@ -33,6 +33,11 @@ namespace Pelberia.Baseball.Model.DataFilters
 
         // Named by the players data provider: practice-only reports.
         PracticeOnly,
+
+        // Named by the player filters: team-level scouting, several players, a converted report.
+        Teams,
+        MultiPlayer,
+        Converted,
     }
 
     public enum PlayerFilterType

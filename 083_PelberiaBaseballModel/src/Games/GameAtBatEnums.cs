@@ -1080,6 +1080,11 @@ namespace Pelberia.Baseball.Model.Games
         Unknown,
 
         Either,
+
+        // Named by the in-zone filter: NA is "no single hand", Any is stored as NA.
+        NA,
+
+        Any,
     }
 
     /// <summary>

@@ -70,7 +70,7 @@ public class SingleGameCsvExporter : GameCsvExporterBase {
       var events = await GetEventsForExport();
 
       await WriteToCsv(csvFilePath, events, null, MultiGameCsvExportType.Events, true,
-         _game.AggregateRootType != AggregateRootType.Practice);
+         _game.AggregateRootType != AggregateRootType.PracticeSession);
    }
 
    protected override Task<IEnumerable<Pelberia.Baseball.DataContracts.IEventEntity>?> GetEventsForExport() {
@@ -85,7 +85,7 @@ public class SingleGameCsvExporter : GameCsvExporterBase {
       // With no matching ids the database is not queried, and the result is null rather than an
       // empty sequence.
       if (!eventIds.IsEmpty()) {
-         return GetEventsByIds(eventIds, _game.AggregateRootType == AggregateRootType.Practice);
+         return GetEventsByIds(eventIds, _game.AggregateRootType == AggregateRootType.PracticeSession);
       }
 
       return Task.FromResult<IEnumerable<DataContracts.IEventEntity>?>(default);

@@ -221,7 +221,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         
         // With no server reachable within the timeout the question is skipped, since switching to
         // the cloud could not work.
-        if (!await _dataService.Offline.CheckConnection(CheckConnectionTimeout, showLogs: false))
+        if (!await _dataService.Offline.CheckConnection(CheckConnectionTimeout))
         {
             this.LogDebug(LogArea.Authentication, $"No need to choose offline or online mode because no connection" +
                      $" to server in {CheckConnectionTimeout.Seconds}s.");
@@ -233,7 +233,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
         var userChoice = await _notifications.ShowCustomMessage(
             Master.ConfirmOfflineMode,
             Master.Login,
-            MessageIcon.Info,
+            MessageIcon.Information,
             [Master.RemainOffline, Master.SwitchToCloud]);
 
         // The answer is a zero-based button index, so 1 is SwitchToCloud; RemainOffline or a
@@ -265,7 +265,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
                 {
                     if (!st.User.ValidateUserScopes())
                     {
-                        throw new LoginFailedException(AuthenticationError.NotAssignedToTenant);
+                        throw new LoginFailedException(AuthenticationError.AccessDenied);
                     }
 
                     return await ChooseOfflineOrOnlineMode(st);
@@ -280,7 +280,7 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
             MessageType = LoginErrorMessageType.None;
 
             this.LogInformation(LogArea.Authentication, "User logged in {@Action}, {@Language}",
-                [ActionTypes.Loggedin, SelectedCulture?.Name]);
+                ["Loggedin", SelectedCulture?.Name]);
         }
         catch (Exception e)
         {
@@ -300,28 +300,28 @@ public sealed partial class LoginViewModel : RoutableViewModelBase, ILoginViewMo
     
     private string GetErrorText(AuthenticationError error) => error switch
     {
-        AuthenticationError.InvalidResponse => Errors.InvalidResponse,
-        AuthenticationError.InvalidAccessToken => Errors.InvalidAccessToken,
+        AuthenticationError.Response => Errors.InvalidResponse,
+        AuthenticationError.AccessToken => Errors.InvalidAccessToken,
         AuthenticationError.InvalidState => Errors.InvalidStateInResponse,
-        AuthenticationError.UnknownError => Errors.UnknownLoginError,
-        AuthenticationError.ActiveSchedules => Errors.ErrorNoPermissions,
-        AuthenticationError.AccessInTheFutureDedected => Errors.MachineClockError,
-        AuthenticationError.ClockIsNotSynchronized => Errors.MachineClockError,
-        AuthenticationError.NotAssignedToTenant=> Errors.ErrorNoPermissions,
+        AuthenticationError.Failed => Errors.UnknownLoginError,
+        AuthenticationError.NoPermissions => Errors.ErrorNoPermissions,
+        AuthenticationError.TokenNotYetValid => Errors.MachineClockError,
+        AuthenticationError.TokenExpired => Errors.MachineClockError,
+        AuthenticationError.AccessDenied=> Errors.ErrorNoPermissions,
         _ => Errors.UnknownLoginError
     };
 
     private LoginErrorMessageType GetErrorType(AuthenticationError error) => error switch
     {
         AuthenticationError.None => LoginErrorMessageType.None,
-        AuthenticationError.UnknownError => LoginErrorMessageType.Unknown,
-        AuthenticationError.InvalidAccessToken => LoginErrorMessageType.AccessToken,
-        AuthenticationError.ActiveSchedules => LoginErrorMessageType.NoPermission,
+        AuthenticationError.Failed => LoginErrorMessageType.Unknown,
+        AuthenticationError.AccessToken => LoginErrorMessageType.AccessToken,
+        AuthenticationError.NoPermissions => LoginErrorMessageType.NoPermission,
         AuthenticationError.InvalidState => LoginErrorMessageType.InvalidState,
-        AuthenticationError.InvalidResponse => LoginErrorMessageType.Response,
-        AuthenticationError.AccessInTheFutureDedected => LoginErrorMessageType.AccessToken,
-        AuthenticationError.ClockIsNotSynchronized => LoginErrorMessageType.AccessToken,
-        AuthenticationError.NotAssignedToTenant => LoginErrorMessageType.NoPermission,
+        AuthenticationError.Response => LoginErrorMessageType.Response,
+        AuthenticationError.TokenNotYetValid => LoginErrorMessageType.AccessToken,
+        AuthenticationError.TokenExpired => LoginErrorMessageType.AccessToken,
+        AuthenticationError.AccessDenied => LoginErrorMessageType.NoPermission,
         _ => LoginErrorMessageType.Unknown
     };
 

@@ -67,7 +67,7 @@ static partial class Extensions
             return false;
 
         // normal trackman access
-        if (!game.Owner.IsEmpty || game.AggregateRootType == AggregateRootType.Practice || user.Scopes.Contains("trackman:full"))
+        if (!game.Owner.IsEmpty || game.AggregateRootType == AggregateRootType.PracticeSession || user.Scopes.Contains("trackman:full"))
             return true;
 
         // community trackman access: dev-11068 last modified: dev-12180, dev-13673

@@ -47,16 +47,16 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         private string _lastShortSummary = String.Empty;
 
         public ILoadableCollectionEx<League> Leagues { get; } = new LoadableCollectionEx<League>
-        { PreserveSelectionType = PreserveSelectionType.PreserveSelection };
+        { PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad };
 
         public ILoadableCollectionEx<Season> Seasons { get; } = new LoadableCollectionEx<Season>
-        { PreserveSelectionType = PreserveSelectionType.PreserveSelection };
+        { PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad };
 
         public ILoadableCollectionEx<Team> Teams { get; } = new LoadableCollectionEx<Team>
-        { PreserveSelectionType = PreserveSelectionType.PreserveSelection };
+        { PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad };
 
         public ILoadableCollectionEx<Player> Players { get; } = new LoadableCollectionEx<Player>
-        { PreserveSelectionType = PreserveSelectionType.ReconcileSelection };
+        { PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad };
  
 
 		public PlayerFilterViewModel(IDataService dataProvider, IDataFilterStateProvider stateProvider, IConfigurationProvider configurationProvider, IApplicationStateProvider appState)
@@ -503,7 +503,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 
                 // If no results, determine which message to show based on context
                 if (Leagues.HasSelection || Seasons.HasSelection || Teams.HasSelection)
-                    return new List<TeamOrPlayerSearchResult>() { new(TeamPlayerSearchError.StaffSearchNoResults) };
+                    return new List<TeamOrPlayerSearchResult>() { new(TeamPlayerSearchError.SearchBasedOnSelection) };
                 
                 // An empty default result is returned so the dropdown shows no error text;
                 // cancellation is treated the same way.
@@ -511,7 +511,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
             }
             catch (HttpRequestException)
             {
-                return new List<TeamOrPlayerSearchResult>() { new(TeamPlayerSearchError.NetworkNotAvailable) };
+                return new List<TeamOrPlayerSearchResult>() { new(TeamPlayerSearchError.Network) };
             }
                 catch(OperationCanceledException)
                 {
@@ -519,7 +519,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
                 }
                 catch(Exception)
                 {
-                    return new List<TeamOrPlayerSearchResult>() { new(TeamPlayerSearchError.Error) };
+                    return new List<TeamOrPlayerSearchResult>() { new(TeamPlayerSearchError.Unknown) };
                 }
             }
 

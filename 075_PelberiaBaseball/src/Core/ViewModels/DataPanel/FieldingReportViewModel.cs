@@ -64,6 +64,8 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
         private void InitResults()
         {
+            // Row levels as the comments name them: FT is the model's Total row, FTFD a SubTotal row and
+            // BIPQ a Major_SubSubTotal row.
             // The list is rebuilt from scratch each time the model changes, so no rows from a
             // previous report survive.
             Results.Clear();
@@ -99,18 +101,18 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
                     {
                         // This runs for every FieldingRow, including the grouped ones, because
                         // their top-level row opens the same way as the plain rows.
-                        SetExpandedTotalRow(FieldingRow.FT,
+                        SetExpandedTotalRow(FieldingRow.OVERALL,
                                             saveItem,
-                                            MajorRowAndSubRow.FT,
-                                            MajorRowAndSubRow.FTFD,
+                                            MajorRowAndSubRow.Total,
+                                            MajorRowAndSubRow.SubTotal,
                                             f => true);
-                        SetExpandedRow(FieldingRow.FTYPE,
+                        SetExpandedRow(FieldingRow.FIELDINGTYPE,
                                        saveItem,
                                        f => f.FieldingTypeRow == saveItem.FieldingTypeRow);
-                        SetExpandedRow(FieldingRow.FD,
+                        SetExpandedRow(FieldingRow.FIELDINGDIRECTION,
                                        saveItem,
                                        f => f.FieldingDirectionRow == saveItem.FieldingDirectionRow);
-                        SetExpandedRow(FieldingRow.EXTRA,
+                        SetExpandedRow(FieldingRow.FIELDINGEXTRAEFFORT,
                                        saveItem,
                                        f => f.FieldingExtraEffortRow == saveItem.FieldingExtraEffortRow);
                     }
@@ -120,7 +122,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             {
                 // With nothing saved, the table starts with only the top-level FT rows, all
                 // collapsed, sorted by type.
-                Results.AddRange(Model.Results.Where(r => r.MyResultType == MajorRowAndSubRow.FT)
+                Results.AddRange(Model.Results.Where(r => r.MyResultType == MajorRowAndSubRow.Total)
                                       .OrderBy(r => r.GetTypeSortIndex())
                                       .Select(r => new FieldingReportLineViewModel(this, r)));
             }
@@ -137,13 +139,13 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             {
                 SetExpandedTotalRow(fieldingRow,
                                     saveItem,
-                                    MajorRowAndSubRow.FT,
-                                    MajorRowAndSubRow.FTFD,
+                                    MajorRowAndSubRow.Total,
+                                    MajorRowAndSubRow.SubTotal,
                                     f => true);
                 SetExpandedTotalRow(fieldingRow,
                                     saveItem,
-                                    MajorRowAndSubRow.FTFD,
-                                    MajorRowAndSubRow.BIPQ,
+                                    MajorRowAndSubRow.SubTotal,
+                                    MajorRowAndSubRow.Major_SubSubTotal,
                                     func);
             }
         }
@@ -194,15 +196,15 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
             switch (viewModel.Model.FieldingRow)
             {
-                case FieldingRow.FTYPE:
+                case FieldingRow.FIELDINGTYPE:
                     RowsOperationsFieldingType(viewModel);
 
                     break;
-                case FieldingRow.FD:
+                case FieldingRow.FIELDINGDIRECTION:
                     RowsOperationsFieldingDirection(viewModel);
 
                     break;
-                case FieldingRow.EXTRA:
+                case FieldingRow.FIELDINGEXTRAEFFORT:
                     RowsOperationsExtraEffort(viewModel);
 
                     break;
@@ -223,7 +225,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
                 // branch depends on this position.
                 Results.InsertRange(findIndex + 1,
                                     Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                             r.MyResultType == MajorRowAndSubRow.FTFD)
+                                                             r.MyResultType == MajorRowAndSubRow.SubTotal)
                                          .OrderBy(r => r.BipQuality.GetBipQualitySortOrder())
                                          .Select(r => new FieldingReportLineViewModel(this, r)));
             }
@@ -234,7 +236,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
                 // contiguous block directly under the parent. Inserting them all at findIndex + 1
                 // when the row is expanded keeps that true.
                 int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                      vm.Model.MyResultType == MajorRowAndSubRow.FTFD);
+                                                      vm.Model.MyResultType == MajorRowAndSubRow.SubTotal);
 
                 Results.RemoveRange(findIndex + 1,
                                     removeCount);
@@ -254,25 +256,25 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
             if (viewModel.IsExpanded)
             {
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FT)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 {
                     // Expanding the top-level row shows one FTFD row per group, ordered by type
                     // and then by bip quality.
                     Results.InsertRange(findIndex + 1,
                                         Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                                 r.MyResultType == MajorRowAndSubRow.FTFD)
+                                                                 r.MyResultType == MajorRowAndSubRow.SubTotal)
                                              .OrderBy(r => r.GetTypeSortIndex())
                                              .ThenBy(tb => tb.BipQuality.GetBipQualitySortOrder())
                                              .Select(r => new FieldingReportLineViewModel(this, r)));
                 }
 
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FTFD)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 {
                     // Only BIPQ rows in this row's fielding-type group are shown.
                     Results.InsertRange(findIndex + 1,
                                         Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
                                                                  Equals(r.FieldingTypeRow, viewModel.Model.FieldingTypeRow) &&
-                                                                 r.MyResultType == MajorRowAndSubRow.BIPQ)
+                                                                 r.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
                                              .OrderBy(r => r.GetTypeSortIndex())
                                              .ThenBy(tb => tb.BipQuality.GetBipQualitySortOrder())
                                              .Select(r => new FieldingReportLineViewModel(this, r)));
@@ -280,27 +282,27 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             }
             else
             {
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FT)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 {
                     // Collapsing a top-level row also removes its open BIPQ grandchildren, so the
                     // count covers both levels. Those rows were inserted under their FTFD parents,
                     // so the whole block still follows this row contiguously. The same holds for
                     // the direction and extra-effort versions.
                     int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                          (vm.Model.MyResultType == MajorRowAndSubRow.FTFD ||
-                                                           vm.Model.MyResultType == MajorRowAndSubRow.BIPQ));
+                                                          (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                                                           vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal));
 
                     Results.RemoveRange(findIndex + 1, removeCount);
                 }
 
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FTFD)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 {
                     // Only BIPQ rows that share this row's FieldingTypeRow are counted. They are
                     // the ones inserted directly under it, so they occupy the slots immediately
                     // after it.
                     int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
                                                           Equals(vm.Model.FieldingTypeRow, viewModel.Model.FieldingTypeRow) &&
-                                                          vm.Model.MyResultType == MajorRowAndSubRow.BIPQ);
+                                                          vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal);
 
                     Results.RemoveRange(findIndex + 1, removeCount);
                 }
@@ -318,23 +320,23 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
             if (viewModel.IsExpanded)
             {
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FT)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 {
                     Results.InsertRange(findIndex + 1,
                                         Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                                 r.MyResultType == MajorRowAndSubRow.FTFD)
+                                                                 r.MyResultType == MajorRowAndSubRow.SubTotal)
                                              .OrderBy(r => r.GetTypeSortIndex())
                                              .ThenBy(tb => tb.BipQuality.GetBipQualitySortOrder())
                                              .Select(r => new FieldingReportLineViewModel(this, r)));
                 }
 
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FTFD)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 {
                     // Only BIPQ rows in this row's direction group are shown.
                     Results.InsertRange(findIndex + 1,
                                         Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
                                                                  Equals(r.FieldingDirectionRow, viewModel.Model.FieldingDirectionRow) &&
-                                                                 r.MyResultType == MajorRowAndSubRow.BIPQ)
+                                                                 r.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
                                              .OrderBy(r => r.GetTypeSortIndex())
                                              .ThenBy(tb => tb.BipQuality.GetBipQualitySortOrder())
                                              .Select(r => new FieldingReportLineViewModel(this, r)));
@@ -342,20 +344,20 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             }
             else
             {
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FT)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 {
                     int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                          (vm.Model.MyResultType == MajorRowAndSubRow.FTFD ||
-                                                           vm.Model.MyResultType == MajorRowAndSubRow.BIPQ));
+                                                          (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                                                           vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal));
 
                     Results.RemoveRange(findIndex + 1, removeCount);
                 }
 
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FTFD)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 {
                     int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
                                                           Equals(vm.Model.FieldingDirectionRow, viewModel.Model.FieldingDirectionRow) &&
-                                                          vm.Model.MyResultType == MajorRowAndSubRow.BIPQ);
+                                                          vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal);
 
                     Results.RemoveRange(findIndex + 1, removeCount);
                 }
@@ -373,23 +375,23 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
             if (viewModel.IsExpanded)
             {
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FT)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 {
                     Results.InsertRange(findIndex + 1,
                                         Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                                 r.MyResultType == MajorRowAndSubRow.FTFD)
+                                                                 r.MyResultType == MajorRowAndSubRow.SubTotal)
                                              .OrderBy(r => r.GetTypeSortIndex())
                                              .ThenBy(tb => tb.BipQuality.GetBipQualitySortOrder())
                                              .Select(r => new FieldingReportLineViewModel(this, r)));
                 }
 
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FTFD)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 {
                     // Only BIPQ rows in this row's extra-effort group are shown.
                     Results.InsertRange(findIndex + 1,
                                         Model.Results.Where(r => Equals(r.FieldingRow, viewModel.Model.FieldingRow) &&
                                                                  Equals(r.FieldingExtraEffortRow, viewModel.Model.FieldingExtraEffortRow) &&
-                                                                 r.MyResultType == MajorRowAndSubRow.BIPQ)
+                                                                 r.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
                                              .OrderBy(r => r.GetTypeSortIndex())
                                              .ThenBy(tb => tb.BipQuality.GetBipQualitySortOrder())
                                              .Select(r => new FieldingReportLineViewModel(this, r)));
@@ -397,20 +399,20 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             }
             else
             {
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FT)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 {
                     int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
-                                                          (vm.Model.MyResultType == MajorRowAndSubRow.FTFD ||
-                                                           vm.Model.MyResultType == MajorRowAndSubRow.BIPQ));
+                                                          (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                                                           vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal));
 
                     Results.RemoveRange(findIndex + 1, removeCount);
                 }
 
-                if (viewModel.Model.MyResultType == MajorRowAndSubRow.FTFD)
+                if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 {
                     int removeCount = Results.Count(vm => Equals(vm.Model.FieldingRow, viewModel.Model.FieldingRow) &&
                                                           Equals(vm.Model.FieldingExtraEffortRow, viewModel.Model.FieldingExtraEffortRow) &&
-                                                          vm.Model.MyResultType == MajorRowAndSubRow.BIPQ);
+                                                          vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal);
 
                     Results.RemoveRange(findIndex + 1, removeCount);
                 }

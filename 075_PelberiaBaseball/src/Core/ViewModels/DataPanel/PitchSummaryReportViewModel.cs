@@ -122,24 +122,25 @@ public sealed class PitchSummaryReportViewModel : ReportViewModel<PitchSummaryRe
 
     #region Row display logic
 
+    // The model builds three levels: Total (overall and hand), Major_FirstRow (pitch type) and
+    // Major_SecondRow (pitch type and pitch result).
     private static bool IsTotalRow(MajorRowAndSubRow row) =>
-        row == MajorRowAndSubRow.TotalRow;
+        row == MajorRowAndSubRow.Total;
 
     private static bool IsFirstSubRow(MajorRowAndSubRow row) =>
-        row == MajorRowAndSubRow.IntermediateOverallRow;
+        row == MajorRowAndSubRow.Total;
 
     private static bool IsMajorFirstSubRow(MajorRowAndSubRow row) =>
-        row == MajorRowAndSubRow.MajorIntermediateRow;
+        row == MajorRowAndSubRow.Major_FirstRow;
 
     private static bool IsMajorSecondSubRow(MajorRowAndSubRow row) =>
-        row == MajorRowAndSubRow.MajorAdditionalOverallRow;
+        row == MajorRowAndSubRow.Major_SecondRow;
 
     /// <summary>
-    /// Relies on enum ordering: every value at or above AdditionalRow counts as a second-level
-    /// sub-row.
+    /// The second-level sub-rows: pitch type and pitch result.
     /// </summary>
     private static bool IsLongerSecondSubRowRow(MajorRowAndSubRow row) =>
-        (int)row >= (int)MajorRowAndSubRow.AdditionalRow;
+        row == MajorRowAndSubRow.Major_SecondRow;
 
     private static bool IsEqualsPitchTypeRow(PitchSummaryReportLineViewModel viewModel, PitchSummaryReportResult r) =>
         viewModel.Model.PitchType.Equals(r.PitchType);

@@ -1016,6 +1016,11 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
     }
 
     /// <summary>
+    /// The playlist title of this at-bat's game, as the video view shows it.
+    /// </summary>
+    private string GetPlaylistName() => (Model?.InningHalf?.Inning?.Game).GetPlaylistName(_localizationService) ?? string.Empty;
+
+    /// <summary>
     /// Pushes shared display settings into every pitch and event view model; called whenever any of
     /// those inputs changes.
     /// </summary>

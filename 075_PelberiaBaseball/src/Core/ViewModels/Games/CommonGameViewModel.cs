@@ -161,7 +161,7 @@ public abstract partial class CommonGameViewModel<T> : RoutableViewModelBase<T> 
             // This subscription is disposed with the model, so each new model gets its own
             // listener.
             StateProvider.QuickSelect.SelectedPlayerAtBatFilterType.Listen(this, OnQuickSelectPlayerAtBatFilterTypeChanged)
-                .DisposeWithModel();
+                .DisposeWithModel(this);
         }
         else
         {
@@ -184,7 +184,7 @@ public abstract partial class CommonGameViewModel<T> : RoutableViewModelBase<T> 
     {
         _gameInnings.Clear();
         _gameInningHalves.Clear();
-        _gameInnings.BindReactiveListTo(Model.Innings, inning => new InningViewModel<T>(StateProvider, _singleGameTelemetry, inning)).DisposeWithModel();
+        _gameInnings.BindReactiveListTo(Model.Innings, inning => new InningViewModel<T>(StateProvider, _singleGameTelemetry, inning)).DisposeWithModel(this);
         _gameInnings.SubscribeForCollectionChanges((i, items) =>
         {
             foreach (var c in items)
@@ -199,7 +199,7 @@ public abstract partial class CommonGameViewModel<T> : RoutableViewModelBase<T> 
                 _gameInningHalves.Remove(c.Top);
                 _gameInningHalves.Remove(c.Bottom);
             }
-        }).DisposeWithModel();
+        }).DisposeWithModel(this);
 
         // By default the top half of the first inning is selected.
         if (_gameInnings.IsEmpty == false)

@@ -46,7 +46,7 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 		ISingleGameTelemetry singleGameTelemetry)
 	{
 		// Reports show newest first until a model supplies another column.
-		OrderByModifiedOn = SortOrder.Desc;
+		OrderByModifiedOn = SortOrder.Descending;
 		ArgumentNullException.ThrowIfNull(notificationService);
 		ArgumentNullException.ThrowIfNull(reportStateProvider);
 		ArgumentNullException.ThrowIfNull(dataProvider);
@@ -150,7 +150,7 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 		switch (Model.OrderByColumn)
 		{
 			case SavedReportsColumns.None:
-				OrderByModifiedOn = SortOrder.Desc;
+				OrderByModifiedOn = SortOrder.Descending;
 				break;
 			case SavedReportsColumns.ReportName:
 				OrderByReportName = Model.SortOrder;
@@ -349,13 +349,13 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 		// Asc, and each later click flips it.
 		if (param == SavedReportsColumns.ReportName)
 		{
-			if (OrderByReportName == SortOrder.Unset)
+			if (OrderByReportName == SortOrder.None)
 			{
-				OrderByReportName = SortOrder.Desc;
+				OrderByReportName = SortOrder.Descending;
 			}
 
 			// Only one column shows a sort direction at a time.
-			OrderByModifiedOn = OrderByUserName = OrderBySource = SortOrder.Unset;
+			OrderByModifiedOn = OrderByUserName = OrderBySource = SortOrder.None;
 
 			if (shouldInvertSort)
 			{
@@ -367,7 +367,7 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 			var tempSelectedReport = SelectedReport;
 			// Ties on name fall back to update time and then owner name, all in the same
 			// direction.
-			SavedReports = OrderByReportName == SortOrder.Asc
+			SavedReports = OrderByReportName == SortOrder.Ascending
 				? SavedReports.OrderBy(o => o.Model.Name).ThenBy(t => t.Model.LastUpdateTime).ThenBy(t => t.Model.User.Name)
 				: SavedReports.OrderByDescending(o => o.Model.Name).ThenByDescending(t => t.Model.LastUpdateTime).ThenByDescending(t => t.Model.User.Name);
 			SelectedReport = tempSelectedReport;
@@ -375,19 +375,19 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 
 		if (param == SavedReportsColumns.Source)
 		{
-			if (OrderBySource == SortOrder.Unset)
+			if (OrderBySource == SortOrder.None)
 			{
-				OrderBySource = SortOrder.Desc;
+				OrderBySource = SortOrder.Descending;
 			}
 
-			OrderByModifiedOn = OrderByUserName = OrderByReportName = SortOrder.Unset;
+			OrderByModifiedOn = OrderByUserName = OrderByReportName = SortOrder.None;
 			if (shouldInvertSort)
 			{
 				OrderBySource = OrderBySource.Invert();
 			}
 
 			var tempSelectedReport = SelectedReport;
-			SavedReports = OrderBySource == SortOrder.Asc
+			SavedReports = OrderBySource == SortOrder.Ascending
 				? SavedReports.OrderBy(o => o.Model.DataFilterMode).ThenBy(t => t.Model.Name).ThenBy(t => t.Model.LastUpdateTime).ThenBy(t => t.Model.User.Name)
 				: SavedReports.OrderByDescending(o => o.Model.DataFilterMode).ThenByDescending(t => t.Model.Name).ThenByDescending(t => t.Model.LastUpdateTime).ThenByDescending(t => t.Model.User.Name);
 			SelectedReport = tempSelectedReport;
@@ -395,12 +395,12 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 
 		if (param == SavedReportsColumns.UserName)
 		{
-			if (OrderByUserName == SortOrder.Unset)
+			if (OrderByUserName == SortOrder.None)
 			{
-				OrderByUserName = SortOrder.Desc;
+				OrderByUserName = SortOrder.Descending;
 			}
 
-			OrderByReportName = OrderByModifiedOn = OrderBySource = SortOrder.Unset;
+			OrderByReportName = OrderByModifiedOn = OrderBySource = SortOrder.None;
 			if (shouldInvertSort)
 			{
 				OrderByUserName = OrderByUserName.Invert();
@@ -409,18 +409,18 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 			var tempSelectedReport = SelectedReport;
 			// This sorts by owner name alone, so reports by the same owner keep their previous
 			// relative order.
-			SavedReports = OrderByUserName == SortOrder.Asc ? SavedReports.OrderBy(o => o.Model.User.Name) : SavedReports.OrderByDescending(o => o.Model.User.Name);
+			SavedReports = OrderByUserName == SortOrder.Ascending ? SavedReports.OrderBy(o => o.Model.User.Name) : SavedReports.OrderByDescending(o => o.Model.User.Name);
 			SelectedReport = tempSelectedReport;
 		}
 
 		if (param == SavedReportsColumns.ModifiedOn)
 		{
-			if (OrderByModifiedOn == SortOrder.Unset)
+			if (OrderByModifiedOn == SortOrder.None)
 			{
-				OrderByModifiedOn = SortOrder.Desc;
+				OrderByModifiedOn = SortOrder.Descending;
 			}
 
-			OrderByReportName = OrderByUserName = OrderBySource = SortOrder.Unset;
+			OrderByReportName = OrderByUserName = OrderBySource = SortOrder.None;
 			if (shouldInvertSort)
 			{
 				OrderByModifiedOn = OrderByModifiedOn.Invert();
@@ -429,7 +429,7 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 			var tempSelectedReport = SelectedReport;
 			// Reports with the same update time are ordered by owner name.
 			SavedReports =
-				OrderByModifiedOn == SortOrder.Asc
+				OrderByModifiedOn == SortOrder.Ascending
 					? SavedReports.OrderBy(o => o.Model.LastUpdateTime).ThenBy(t => t.Model.User.Name)
 					: SavedReports.OrderByDescending(o => o.Model.LastUpdateTime).ThenByDescending(t => t.Model.User.Name);
 			SelectedReport = tempSelectedReport;

@@ -47,7 +47,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
     /// </summary>
     readonly LoadableCollectionEx<SelectablePracticeSessionViewModel> _sessions = new LoadableCollectionEx<SelectablePracticeSessionViewModel>()
     {
-        PreserveSelectionType = PreserveSelectionType.AfterLoad
+        PreserveSelectionType = PreserveSelectionType.SetAfterLoad
     };
 
     readonly IPracticeGameStateProvider _stateProvider;
@@ -87,27 +87,27 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
 
     public ILoadableCollectionEx<NamedModel<DataSourceType>> DataSources { get; } = new LoadableCollectionEx<NamedModel<DataSourceType>>()
     {
-        PreserveSelectionType = PreserveSelectionType.SelectFirst
+        PreserveSelectionType = PreserveSelectionType.SetAfterLoad
     };
 
     public ILoadableCollectionEx<League> Leagues { get; } = new LoadableCollectionEx<League>()
     {
-        PreserveSelectionType = PreserveSelectionType.Always
+        PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
     };
 
     public ILoadableCollectionEx<Season> Seasons { get; } = new LoadableCollectionEx<Season>()
     {
-        PreserveSelectionType = PreserveSelectionType.Always
+        PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
     };
 
     public ILoadableCollectionEx<Team> Teams { get; } = new LoadableCollectionEx<Team>()
     {
-        PreserveSelectionType = PreserveSelectionType.Always
+        PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
     };
 
     public ILoadableCollectionEx<Player> Players { get; } = new LoadableCollectionEx<Player>()
     {
-        PreserveSelectionType = PreserveSelectionType.Always
+        PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
     };
 
     [Reactive]

@@ -99,7 +99,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice
 			}
 			else
 			{
-				await _notificationService.ShowMessage(DataPanel.NoVideoAssets, "");
+				await _notificationService.ShowMessage(global::Pelberia.Baseball.Resources.Core.DataPanel.NoVideoAssets, "");
 			}
 		}
 

@@ -510,7 +510,7 @@ public sealed partial class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam
         else
         {
             await _notification.ShowCustomMessage(
-                   DataPanel.NoVideoAssets,
+                   global::Pelberia.Baseball.Resources.Core.DataPanel.NoVideoAssets,
                    string.Empty);
         }
 

@@ -192,10 +192,10 @@ public abstract class PitchChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
     public bool IsPercentage
     {
-        get => _zoneSprayDisplayMode.HasFlag(ZoneSprayDisplayMode.Percentages);
+        get => _zoneSprayDisplayMode.HasFlag(ZoneSprayDisplayMode.Percentage);
         set
         {
-            SetFlagValue(ZoneSprayDisplayMode.Percentages, value);
+            SetFlagValue(ZoneSprayDisplayMode.Percentage, value);
             RaiseZoneSprayDisplayModePropertiesChanged();
         }
     }

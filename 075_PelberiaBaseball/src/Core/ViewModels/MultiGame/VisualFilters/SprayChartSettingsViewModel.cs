@@ -157,10 +157,10 @@ public abstract class SprayChartSettingsViewModel : ViewModelBase<ZoneSprayChart
 
     public bool IsPercentage
     {
-        get => _zoneSprayDisplayMode.HasFlag(ZoneSprayDisplayMode.Percentages);
+        get => _zoneSprayDisplayMode.HasFlag(ZoneSprayDisplayMode.Percentage);
         set
         {
-            SetFlagValue(ZoneSprayDisplayMode.Percentages, value);
+            SetFlagValue(ZoneSprayDisplayMode.Percentage, value);
             RaiseZoneSprayDisplayModePropertiesChanged();
         }
     }
@@ -182,7 +182,7 @@ public abstract class SprayChartSettingsViewModel : ViewModelBase<ZoneSprayChart
     {
         if (ZoneSprayDisplayMode == ZoneSprayDisplayMode.NA)
         {
-            return Model?.SprayDisplayMode ?? ZoneSprayDisplayMode.Percentages;
+            return Model?.SprayDisplayMode ?? ZoneSprayDisplayMode.Percentage;
         }
 
         return ZoneSprayDisplayMode;
