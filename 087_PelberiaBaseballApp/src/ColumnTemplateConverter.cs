@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using HittingBallTrackingData = Pelberia.Baseball.Model.Games.IReadOnlyPitch;
 
 namespace Pelberia.Baseball.App
 {
@@ -32,9 +33,9 @@ namespace Pelberia.Baseball.App
             // dictionary. None maps to the empty-cell template, not the blank fallback above.
             switch (typedValue)
             {
-                case SelectableColumn.CountData:
+                case SelectableColumn.Count:
                     return this["CountDataTemplate"];
-                case SelectableColumn.PitchTypeData:
+                case SelectableColumn.PitchType:
                     return this["PitchTypeDataTemplate"];
                 case SelectableColumn.PitchResultIcon:
                     return this["PitchResultIconDataTemplate"];
@@ -42,11 +43,11 @@ namespace Pelberia.Baseball.App
                     return this["SwingResultIconDataTemplate"];
                 case SelectableColumn.PitchExecutionIcon:
                     return this["PitchExecutionIconDataTemplate"];
-                case SelectableColumn.PitchVelocityData:
+                case SelectableColumn.PitchVelocity:
                     return this["PitchVelocityDataTemplate"];
-                case SelectableColumn.PitchResultData:
+                case SelectableColumn.PitchResult:
                     return this["PitchResultDataTemplate"];
-                case SelectableColumn.BaserunnerMovementData:
+                case SelectableColumn.BaserunnerMovement:
                     return this["BaserunnerMovementDataTemplate"];
                 case SelectableColumn.None:
                     return this["EmptyCellDataTemplate"];
@@ -58,39 +59,39 @@ namespace Pelberia.Baseball.App
             IValueConverter converter;
             switch (typedValue)
             {
-                case SelectableColumn.ReleaseVerticalAngle:
-                case SelectableColumn.ReleaseHorizontalAngle:
+                case SelectableColumn.VerticalReleaseAngle:
+                case SelectableColumn.HorizontalReleaseAngle:
                 case SelectableColumn.SpinRate:
                 case SelectableColumn.SpinAxis:
                 case SelectableColumn.Tilt:
-                case SelectableColumn.ReleasePositionInchesVertical:
-                case SelectableColumn.ReleasePositionInchesHorizontal:
-                case SelectableColumn.ExtensionFeet:
-                case SelectableColumn.BreakInchesVertical:
-                case SelectableColumn.BreakInchesVerticalInduced:
-                case SelectableColumn.BreakInchesHorizontal:
-                case SelectableColumn.PlateSpeedMph:
+                case SelectableColumn.ReleaseHeight:
+                case SelectableColumn.ReleaseSide:
+                case SelectableColumn.Extension:
+                case SelectableColumn.VerticalBreak:
+                case SelectableColumn.InducedVerticalBreak:
+                case SelectableColumn.HorizontalBreak:
+                case SelectableColumn.HomePlateSpeed:
                 case SelectableColumn.VerticalApproachAngle:
                 case SelectableColumn.HorizontalApproachAngle:
-                case SelectableColumn.EffectiveSpeed:
-                case SelectableColumn.ExitSpeedMph:
-                case SelectableColumn.LaunchAngleDegrees:
-                case SelectableColumn.ExitDirectionAngle:
-                case SelectableColumn.ContactSpinRpm:
-                case SelectableColumn.ContactDistanceFeet:
-                case SelectableColumn.DistanceLastTracked:
-                case SelectableColumn.BearingFeetHorizontal:
+                case SelectableColumn.EffectiveVelocity:
+                case SelectableColumn.ExitVelocity:
+                case SelectableColumn.LaunchAngle:
+                case SelectableColumn.Direction:
+                case SelectableColumn.HitSpinRate:
+                case SelectableColumn.EstimatedHitDistance:
+                case SelectableColumn.LastTrackedDistance:
+                case SelectableColumn.Bearing:
                     // Numeric tracking values share one formatter. GetBindingPath must also list
                     // each of these columns, or building the template throws.
                     converter = Converters.DefaultBallTrackingDataConverter;
                     break;
-                case SelectableColumn.TimeToPlate:
-                case SelectableColumn.BallHangTime:
+                case SelectableColumn.TimeToHomePlate:
+                case SelectableColumn.HangTime:
                 case SelectableColumn.CatcherPopTime:
                     // Durations go through a separate formatter for short time spans.
                     converter = Converters.ShortTimeSpanBallTrackingDataConverter;
                     break;
-                case SelectableColumn.HitQuality:
+                case SelectableColumn.BipHardness:
                     converter = Converters.HitQualityNameForColumns;
                     break;
                 default:
@@ -108,13 +109,13 @@ namespace Pelberia.Baseball.App
             IMultiValueConverter multiConverter;
             switch (typedValue)
             {
-                case SelectableColumn.NonBipAtBatOutcome:
+                case SelectableColumn.NonBipResult:
                     multiConverter = Converters.AtBatResultToNonBipResultConverter;
                     break;
-                case SelectableColumn.BipAtBatOutcome:
+                case SelectableColumn.BipResult:
                     multiConverter = Converters.AtBatResultToBipResultConverter;
                     break;
-                case SelectableColumn.HitTrajectoryNameForLastPitch:
+                case SelectableColumn.BipType:
                     multiConverter = Converters.HitTrajectoryNameForLastPitch;
                     break;
                 default:
@@ -134,7 +135,7 @@ namespace Pelberia.Baseball.App
             // returns an empty name for them.
             switch (typedValue)
             {
-                case SelectableColumn.SessionHitTrajectory:
+                case SelectableColumn.SessionBipType:
                     converter = Converters.HitTrajectoryName;
                     break;
                 case SelectableColumn.SwingResult:
@@ -143,7 +144,7 @@ namespace Pelberia.Baseball.App
                 case SelectableColumn.PitchExecution:
                     converter = Converters.PitchExecutionToStringEmDash;
                     break;
-                case SelectableColumn.IntentThrowZone:
+                case SelectableColumn.IntendedLocation:
                     converter = Converters.IntendedPitchZoneToStringEmDash;
                     break;
                 case SelectableColumn.PitchDelivery:
@@ -222,13 +223,13 @@ namespace Pelberia.Baseball.App
         {
             switch (column)
             {
-                case SelectableColumn.BipAtBatOutcome:
-                case SelectableColumn.NonBipAtBatOutcome:
+                case SelectableColumn.BipResult:
+                case SelectableColumn.NonBipResult:
                     yield return "Model.AtBat.Result";
                     yield return "Model";
                     break;
 
-                case SelectableColumn.HitTrajectoryNameForLastPitch:
+                case SelectableColumn.BipType:
                     yield return "Model.AtBat.Result";
                     yield return "Model.AtBat.HitTrajectory";
                     yield return "Model";
@@ -248,18 +249,18 @@ namespace Pelberia.Baseball.App
             string propertyName;
             switch (column)
             {
-                case SelectableColumn.SessionHitTrajectory:
+                case SelectableColumn.SessionBipType:
                     // nameof ties each path to a HittingBallTrackingData member, so renaming a
                     // property fails at compile time instead of silently breaking the binding.
                     propertyName = nameof(HittingBallTrackingData.SessionHitTrajectory);
                     break;
-                case SelectableColumn.HitQuality:
+                case SelectableColumn.BipHardness:
                     propertyName = nameof(HittingBallTrackingData.HitQuality);
                     break;
-                case SelectableColumn.ReleaseVerticalAngle:
+                case SelectableColumn.VerticalReleaseAngle:
                     propertyName = nameof(HittingBallTrackingData.ReleaseVerticalAngle);
                     break;
-                case SelectableColumn.ReleaseHorizontalAngle:
+                case SelectableColumn.HorizontalReleaseAngle:
                     propertyName = nameof(HittingBallTrackingData.ReleaseHorizontalAngle);
                     break;
                 case SelectableColumn.SpinRate:
@@ -271,25 +272,25 @@ namespace Pelberia.Baseball.App
                 case SelectableColumn.Tilt:
                     propertyName = nameof(HittingBallTrackingData.Tilt);
                     break;
-                case SelectableColumn.ReleasePositionInchesVertical:
+                case SelectableColumn.ReleaseHeight:
                     propertyName = nameof(HittingBallTrackingData.ReleasePositionInchesVertical);
                     break;
-                case SelectableColumn.ReleasePositionInchesHorizontal:
+                case SelectableColumn.ReleaseSide:
                     propertyName = nameof(HittingBallTrackingData.ReleasePositionInchesHorizontal);
                     break;
-                case SelectableColumn.ExtensionFeet:
+                case SelectableColumn.Extension:
                     propertyName = nameof(HittingBallTrackingData.ExtensionFeet);
                     break;
-                case SelectableColumn.BreakInchesVertical:
+                case SelectableColumn.VerticalBreak:
                     propertyName = nameof(HittingBallTrackingData.BreakInchesVertical);
                     break;
-                case SelectableColumn.BreakInchesVerticalInduced:
+                case SelectableColumn.InducedVerticalBreak:
                     propertyName = nameof(HittingBallTrackingData.BreakInchesVerticalInduced);
                     break;
-                case SelectableColumn.BreakInchesHorizontal:
+                case SelectableColumn.HorizontalBreak:
                     propertyName = nameof(HittingBallTrackingData.BreakInchesHorizontal);
                     break;
-                case SelectableColumn.PlateSpeedMph:
+                case SelectableColumn.HomePlateSpeed:
                     propertyName = nameof(HittingBallTrackingData.PlateSpeedMph);
                     break;
                 case SelectableColumn.VerticalApproachAngle:
@@ -298,34 +299,34 @@ namespace Pelberia.Baseball.App
                 case SelectableColumn.HorizontalApproachAngle:
                     propertyName = nameof(HittingBallTrackingData.HorizontalApproachAngle);
                     break;
-                case SelectableColumn.TimeToPlate:
+                case SelectableColumn.TimeToHomePlate:
                     propertyName = nameof(HittingBallTrackingData.TimeToPlate);
                     break;
-                case SelectableColumn.EffectiveSpeed:
+                case SelectableColumn.EffectiveVelocity:
                     propertyName = nameof(HittingBallTrackingData.EffectiveSpeed);
                     break;
-                case SelectableColumn.ExitSpeedMph:
+                case SelectableColumn.ExitVelocity:
                     propertyName = nameof(HittingBallTrackingData.ExitSpeedMph);
                     break;
-                case SelectableColumn.LaunchAngleDegrees:
+                case SelectableColumn.LaunchAngle:
                     propertyName = nameof(HittingBallTrackingData.LaunchAngleDegrees);
                     break;
-                case SelectableColumn.ExitDirectionAngle:
+                case SelectableColumn.Direction:
                     propertyName = nameof(HittingBallTrackingData.ExitDirectionAngle);
                     break;
-                case SelectableColumn.ContactSpinRpm:
+                case SelectableColumn.HitSpinRate:
                     propertyName = nameof(HittingBallTrackingData.ContactSpinRpm);
                     break;
-                case SelectableColumn.ContactDistanceFeet:
+                case SelectableColumn.EstimatedHitDistance:
                     propertyName = nameof(HittingBallTrackingData.ContactDistanceFeet);
                     break;
-                case SelectableColumn.DistanceLastTracked:
+                case SelectableColumn.LastTrackedDistance:
                     propertyName = nameof(HittingBallTrackingData.DistanceLastTracked);
                     break;
-                case SelectableColumn.BearingFeetHorizontal:
+                case SelectableColumn.Bearing:
                     propertyName = nameof(HittingBallTrackingData.BearingFeetHorizontal);
                     break;
-                case SelectableColumn.BallHangTime:
+                case SelectableColumn.HangTime:
                     propertyName = nameof(HittingBallTrackingData.BallHangTime);
                     break;
                 case SelectableColumn.CatcherPopTime:
@@ -337,7 +338,7 @@ namespace Pelberia.Baseball.App
                 case SelectableColumn.PitchExecution:
                     propertyName = nameof(HittingBallTrackingData.PitchExecution);
                     break;
-                case SelectableColumn.IntentThrowZone:
+                case SelectableColumn.IntendedLocation:
                 case SelectableColumn.PitchDelivery:
                     propertyName = string.Empty;
                     break;

@@ -31,12 +31,12 @@ public sealed partial class InZoneFilterView : NavigationViewBase<InZoneFilterVi
 
     public static IValueConverter HideOrShowSwitchPlayerView { get; } = new FuncValueConverter<Hand, bool>(value =>
     {
-        // Non-baseball hides the switch; otherwise, or with no view model, only Hand.L or Hand.R
+        // Non-baseball hides the switch; otherwise, or with no view model, only Hand.Left or Hand.Right
         // shows it.
         return _vm is not null && _vm.IsBaseball is false ? false : value switch
         {
-            Hand.L => true,
-            Hand.R => true,
+            Hand.Left => true,
+            Hand.Right => true,
             _ => false,
         };
     });

@@ -29,7 +29,7 @@ public sealed partial class CountReportView : ReportViewControl<Core.ViewModels.
         {
             var segments = column.Binding.GetBindingPath().Split('.').ToArray();
 
-            column.CellCommandBinding = new Avalonia.Data.Binding(nameof(DataReportViewModelBase.VideoCommand));
+            column.CellCommandBinding = new Avalonia.Data.Binding("VideoCommand");
             // The last path segment must name a CountReportColumn member, e.g.
             // Model.Counts.Count00 gives Count00; a path of any other depth throws.
             column.CellCommandParameterBinding = segments.Count() switch

@@ -28,7 +28,7 @@ public sealed partial class FieldingOverallView : ReportViewControl<FieldingRepo
         InitializeComponent();
         var videoClickThickness = new Avalonia.Thickness(0,0,1,0);
         // Frozen columns are skipped; the name column has no binding.
-        foreach(DataGridColumn column in dataGridFieldingOverall.Columns.Skip(dataGridFieldingOverall.FrozenColumnCount))
+        foreach(Pelberia.Controls.DataGridColumn column in dataGridFieldingOverall.Columns.Skip(dataGridFieldingOverall.FrozenColumnCount))
         {
             string[] parts = column.Binding.GetBindingPath().Split('.').ToArray();
             column.CellCommandBinding = new Binding("VideoCommand");

@@ -27,7 +27,7 @@ public sealed partial class PickOffAttemptingGroupedCountsView : ReportViewContr
         var cellBorderThickness = new Thickness(0, 0, 1, 0);
         // Frozen columns are skipped because the player-name column has no Binding to read a path
         // from.
-        foreach (DataGridColumn column in dataGridPickOffAttemptingGroupedCounts.Columns.Skip(dataGridPickOffAttemptingGroupedCounts.FrozenColumnCount))
+        foreach (Pelberia.Controls.DataGridColumn column in dataGridPickOffAttemptingGroupedCounts.Columns.Skip(dataGridPickOffAttemptingGroupedCounts.FrozenColumnCount))
         {
             string[] pathParts = column.Binding.GetBindingPath().Split('.').ToArray();
             column.CellCommandBinding = new Binding("VideoCommand", BindingMode.Default);

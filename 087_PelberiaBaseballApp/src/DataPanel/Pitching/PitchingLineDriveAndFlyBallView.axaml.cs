@@ -26,7 +26,7 @@ namespace Pelberia.Baseball.App.DataPanel.Pitching
             var thicknessWithRightBorder = new global::Avalonia.Thickness(0, 0, 1, 0);
             
             // Skips the frozen name and stats columns, which have no Binding to split.
-            foreach (DataGridColumn dataGridColumn in this.dataGridPitchingLineDriveAndFlyBall.Columns.Skip(this.dataGridPitchingLineDriveAndFlyBall.FrozenColumnCount))
+            foreach (Pelberia.Controls.DataGridColumn dataGridColumn in this.dataGridPitchingLineDriveAndFlyBall.Columns.Skip(this.dataGridPitchingLineDriveAndFlyBall.FrozenColumnCount))
             {
                 var split = dataGridColumn.Binding.GetBindingPath().Split('.').ToArray();
                 dataGridColumn.CellCommandBinding = new global::Avalonia.Data.Binding("VideoCommand", global::Avalonia.Data.BindingMode.Default);
