@@ -1,5 +1,7 @@
 using Avalonia.Data;
 using Avalonia.Data.Converters;
+using Avalonia.Markup.Xaml;
+using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -7,6 +9,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BipTypeFilterView : NavigationViewBase<BipTypeFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BipTypeFilterView()
     {
         InitializeComponent();
@@ -15,5 +19,5 @@ public sealed partial class BipTypeFilterView : NavigationViewBase<BipTypeFilter
     /// <summary>
     /// Shared by both item templates via x:Static; a null model gives an empty label.
     /// </summary>
-    public static IValueConverter BipTypeName { get; } = new FuncValueConverter<BipTypeModel, string>(n => n?.Name ?? string.Empty);
+    public static IValueConverter BipTypeName { get; } = new FuncValueConverter<BipTypeFilterOption?, string>(n => n is { } option ? DataFilterNameConverter.Name(option) : string.Empty);
 }

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels;
@@ -6,6 +7,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public partial class BullpenZonesControl : UserControl
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Away gives ScaleX 1; any other viewpoint gives -1, mirroring the zone canvas left to
         /// right.

@@ -1,4 +1,3 @@
-using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Controls;
 using Avalonia;
@@ -16,6 +15,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
 	public sealed partial class CatcherThrowsFilterView : NavigationViewBase<CatcherThrowsDataFilterViewModel>
 	{
+		private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 		public CatcherThrowsFilterView()
 		{
             // Loads the paired markup; without it the panel shows nothing.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class FielderFieldingDirectionFilterView : NavigationViewBase<FielderFieldingDirectionDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public FielderFieldingDirectionFilterView() => InitializeComponent();
 
     /// <summary>

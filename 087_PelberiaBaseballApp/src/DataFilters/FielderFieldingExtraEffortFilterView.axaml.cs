@@ -1,7 +1,7 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
-using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;
@@ -10,6 +10,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class FielderFieldingExtraEffortFilterView : NavigationViewBase<FielderFieldingExtraEffortDataFilterViewModel>
 {
+   private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
    /// <summary>
    /// Static so the item template can reach it through x:Static and label each facet's checkbox.
    /// </summary>

@@ -3,6 +3,7 @@ using Avalonia.Data;
 using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Controls;
 using Pelberia.Views;
 
@@ -10,11 +11,13 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class FielderFieldingTypeFilterView : NavigationViewBase<FielderFieldingTypeDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Converter to the name of the specified facet
     /// </summary>
     public static IValueConverter FielderFieldingTypeName { get; } =
-        new FuncValueConverter<FielderFieldingType?, string?>(b => b?.Name ?? "All positions");
+        new FuncValueConverter<FieldingType?, string?>(b => b is { } type ? DataFilterNameConverter.Name(type) : "All positions");
     
     public FielderFieldingTypeFilterView()
     {

@@ -1,4 +1,6 @@
 using Avalonia.Data.Converters;
+using Avalonia.Markup.Xaml;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -6,6 +8,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class FielderThrowAccuracyFilterView : NavigationViewBase<FielderThrowAccuracyDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public FielderThrowAccuracyFilterView()
         {
             InitializeComponent();
@@ -15,6 +19,6 @@ namespace Pelberia.Baseball.App.DataFilters
         /// Shared label converter for all six checkboxes; the bound value must be a
         /// FielderThrowAccuracy.
         /// </summary>
-        public static IValueConverter FielderThrowAccuracyName { get; } = new Transform(x => ((FielderThrowAccuracy)x).Name());
+        public static IValueConverter FielderThrowAccuracyName { get; } = new FuncValueConverter<object, string>(x => DataFilterNameConverter.Name((ThrowAccuracy)x));
     }
 }

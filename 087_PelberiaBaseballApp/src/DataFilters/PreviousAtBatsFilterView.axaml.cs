@@ -37,8 +37,8 @@ namespace Pelberia.Baseball.App.DataFilters
             //Handle TextBox Auto Update
             if (int.TryParse(PreviousAtBatsTextBox.Text, out var result) == false
                 || result <= 0
-                || result > Model.PreviousAtBatsFilter.CustomFacet.MaxValue)
-                PreviousAtBatsTextBox.Text = Model.PreviousAtBatsFilter.CustomFacet.MaxValue.ToString();
+                || result > ViewModel.Model.PreviousAtBatsFilter.CustomFacet.MaxValue)
+                PreviousAtBatsTextBox.Text = ViewModel.Model.PreviousAtBatsFilter.CustomFacet.MaxValue.ToString();
         }
     }
 }
