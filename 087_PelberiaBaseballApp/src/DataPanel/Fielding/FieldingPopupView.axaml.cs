@@ -10,7 +10,7 @@ using static Pelberia.Baseball.App.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Resources.Core;
-using FieldingReport = Pelberia.Baseball.Model.DataPanel.Fielding.FieldingReport;
+using FieldingReport = Pelberia.Baseball.Model.DataPanel.FieldingReport;
 
 namespace Pelberia.Baseball.App.DataPanel.Fielding;
 

@@ -16,7 +16,7 @@ using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Resources.Core;
 
 using NExpander = Avalonia.Controls.Expander;
-using NVisualFilter = Pelberia.Baseball.Resources.Core.VisualFilter;
+using NVisualFilter = Pelberia.Baseball.Resources.Model.MultiGame.VisualFilter;
 using NDataFilter = Pelberia.Baseball.Resources.Core.DataFilter;
 
 namespace Pelberia.Baseball.App.MultiGame.VisualFilter
