@@ -25,6 +25,8 @@ namespace Pelberia.Baseball.App.MultiGame.VisualFilter
     {
         private IEnumerable<NExpander>? _expanders;
 
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public MultiPracticeVisualFilterControl()
         {
             InitializeComponent();
