@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using Pelberia.Editor.Services.Content.Interfaces;
+using System.Globalization;
 using Pelberia.Editor.Services.Content.Export;
 using Pelberia.Client.Telemetry;
 using Pelberia.Editor.ViewModel.Telemetry;
@@ -42,7 +45,7 @@ public class ExportMatrixCsvDialogViewModel : ExportDialogViewModelBase
 
         ReportStage(50, "Exporting...");
         var result = await new CsvFileWriter(_fileSystemHelper)
-            .Write(path, uniqueFileName, headers, rows, CultureInfo.InvariantCulture);
+            .Write(path, uniqueFileName, headers, rows, CultureInfo.InvariantCulture, CancellationToken.None);
 
         ExportFolder = path;
 

@@ -1,3 +1,5 @@
+using Serilog;
+using System.Diagnostics;
 using Pelberia.Client.Telemetry;
 using Pelberia.Editor.ViewModel.Telemetry;
 using ReactiveUI;
@@ -199,7 +201,7 @@ public class ExportMediaDialogViewModel : ExportMediaDialogViewModelBase,
         }
         catch (Exception ex)
         {
-            telemActivity?.EnrichFromException(ex, $"Failed to export '{options.Title}'", setExceptionEvent: true);
+            telemActivity?.EnrichFromException(ex, $"Failed to export '{options.Title}'", setErrorStatus: true);
             Log.Error(ex, $"Failed to export '{options.Title}'");
         }
         finally

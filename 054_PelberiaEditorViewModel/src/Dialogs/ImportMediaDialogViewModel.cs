@@ -281,7 +281,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             _dispatcher.BeginInvoke(() => CloudAssets.IsLoading = true);
 
             // Only uploaded assets not already referenced by the project are offered below.
-            var items = await _dataProvider.Assets.GetByCurrentUserTeam(onlyUploaded: true);
+            var items = await _dataProvider.Assets.GetByCurrentUserTeam(includeUploadedOnly: true);
 
             var itemsUploaded = items.Where(asset => asset.Uploaded && !_referencedAssets.Contains(asset.AssetId)).ToList();
 

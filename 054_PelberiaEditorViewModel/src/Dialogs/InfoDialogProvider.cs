@@ -144,7 +144,7 @@ public class InfoDialogProvider : DontShowOptionsSettingsManager<InfoDialogKind>
     {
         if (useDoNotShowAgain && onDoNotShowAgain == null)
             throw new ArgumentNullException(nameof(onDoNotShowAgain));
-        return new InfoDialogViewModel(_infrastructureBroker, _container.GetService<AppBroker>(), kind, title, message, customInfoContentViewModel:null, useDoNotShowAgain, onDoNotShowAgain, customDoNotShowAgainMessage??Strings.HideInfoButtonMessage, learnMoreUri);
+        return new InfoDialogViewModel(_infrastructureBroker, _container.GetService<AppBroker>(), kind, title, message, customInfoContent: null, useDoNotShowAgain, onDoNotShowAgain, customDoNotShowAgainMessage??Strings.HideInfoButtonMessage, learnMoreUri);
     }
     
     /// <summary>

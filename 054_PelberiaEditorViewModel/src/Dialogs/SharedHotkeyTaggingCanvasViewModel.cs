@@ -636,10 +636,10 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                     {
                         // Clipboard images are written to a random .png file under the temp folder
                         // so the image shape can reference them by path like a browsed file.
-                        var tempDir = Path.Combine(Path.GetTempPath(), "ImageCache");
+                        var tempDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ImageCache");
                         _fileSystemHelper.DirectoryEnsureExists(tempDir);
 
-                        var tempFile = Path.Combine(tempDir, Path.GetRandomFileName() + ".png");
+                        var tempFile = System.IO.Path.Combine(tempDir, System.IO.Path.GetRandomFileName() + ".png");
                         await _fileSystemHelper.WriteAllBytesAsync(tempFile, imageData);
 
                         await CreateImageShapeAsync(tempFile);

@@ -1,6 +1,6 @@
 using Pelberia.Client.Controls.TextOverlay.Serialization.Persistence;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
-using Pelberia.Client.Skia.Shapes.Enums;
+using Pelberia.Client.Skia.Primitives;
 using Pelberia.Data;
 using Pelberia.Editor.Model;
 

@@ -9,6 +9,36 @@ namespace Pelberia.Editor.ViewModel.Extensions
 {
     public static class TaggingExtensions
     {
+        /// <summary>
+        /// The tag with its hierarchy (matched by TagHierarchyId) and its definition in it
+        /// (matched by NodeId); either is null when not found.
+        /// </summary>
+        public static TagDescriptor GetTagDescriptor(this IEnumerable<TagHierarchy> tagHierarchy, EventTag tag)
+        {
+            var hierarchy = tagHierarchy?.FirstOrDefault(h => h.Id == tag.TagHierarchyId);
+            var definition = tag.NodeId == null ? null : hierarchy?.Tags.Flatten().FirstOrDefault(d => d.Id == tag.NodeId);
+            return new TagDescriptor(tag, definition, hierarchy);
+        }
+
+        /// <summary>
+        /// Orders the tags as the hierarchies list them: by hierarchy, then by the definition's place
+        /// in it (depth first); tags outside every hierarchy come last, in their given order.
+        /// </summary>
+        public static IEnumerable<EventTag> OrderByHierarchy(this IEnumerable<TagDescriptor> tags, IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            var hierarchies = tagHierarchy?.ToList() ?? new List<TagHierarchy>();
+            var definitionOrder = hierarchies
+                .SelectMany(h => h.Tags.Flatten())
+                .Select((d, index) => (d, index))
+                .GroupBy(x => x.d)
+                .ToDictionary(g => g.Key, g => g.First().index);
+
+            return tags
+                .OrderBy(t => t.Hierarchy == null ? int.MaxValue : hierarchies.IndexOf(t.Hierarchy))
+                .ThenBy(t => t.Definition != null && definitionOrder.TryGetValue(t.Definition, out var index) ? index : int.MaxValue)
+                .Select(t => t.Event);
+        }
+
         public static List<TagDefinition> GetAllParents(this TagDefinition tagDefinition)
         {
             if (tagDefinition == null || !tagDefinition.HasParent)

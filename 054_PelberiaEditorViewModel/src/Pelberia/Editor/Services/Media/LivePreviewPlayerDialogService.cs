@@ -1,3 +1,5 @@
+using Pelberia.Editor.Model.Events;
+using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Editor.Infrastructure.Events;

@@ -56,7 +56,11 @@ public class AssetViewModel : ReactiveObject, IDisposable
     public AssetProcessingState State
     {
         get => _state;
-        set => this.RaiseAndSetIfChanged(ref _state, value);
+        set
+        {
+            this.RaiseAndSetIfChanged(ref _state, value);
+            this.RaisePropertyChanged(nameof(LocalStatus));
+        }
     }
 
     /// <summary>
@@ -76,6 +80,7 @@ public class AssetViewModel : ReactiveObject, IDisposable
             var old = _assetMap;
             this.RaiseAndSetIfChanged(ref _assetMap, value);
             this.RaisePropertyChanged(nameof(IsPresentOnRemote));
+            this.RaisePropertyChanged(nameof(LocalStatus));
             if (!ReferenceEquals(old, value))
             {
                 old?.Dispose();
@@ -87,6 +92,30 @@ public class AssetViewModel : ReactiveObject, IDisposable
     /// True when the asset map shows a remote copy; false before the asset is resolved.
     /// </summary>
     public bool IsPresentOnRemote => AssetMap?.Remote?.HasInstance == true;
+
+    /// <summary>
+    /// Where the media stands on this machine: importing while an import is scheduled or runs; else
+    /// the permanent copy (complete or partial), the original video alone, then the cache copy.
+    /// </summary>
+    public LocalAssetStatus LocalStatus
+    {
+        get
+        {
+            if (State is AssetProcessingState.ScheduledImport or AssetProcessingState.Importing)
+            {
+                return LocalAssetStatus.Importing;
+            }
+
+            var permanent = AssetMap?.LocalPermanent;
+            var cache = AssetMap?.LocalCache;
+            if (permanent?.IsFullInstance == true) return LocalAssetStatus.Complete;
+            if (permanent?.HasInstance == true) return LocalAssetStatus.Partial;
+            if (permanent?.IsOriginalVideoPresent == true) return LocalAssetStatus.OriginalVideo;
+            if (cache?.IsFullInstance == true) return LocalAssetStatus.CompleteCache;
+            if (cache?.HasInstance == true) return LocalAssetStatus.PartialCache;
+            return LocalAssetStatus.NotAvailable;
+        }
+    }
 
     /// <summary>
     /// Runs the work with State set to the given state, then back to None; a failure sets State to

@@ -33,6 +33,14 @@ namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel
         /// <summary>
         /// That the local file is an unedited source file in the original video format.
         /// </summary>
-        OriginalVideo
+        OriginalVideo,
+        /// <summary>
+        /// That the local asset is being imported (converted) from its original video.
+        /// </summary>
+        Importing,
+        /// <summary>
+        /// Another name of OriginalVideo.
+        /// </summary>
+        Original = OriginalVideo
     }
 }
