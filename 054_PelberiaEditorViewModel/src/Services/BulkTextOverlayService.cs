@@ -1,3 +1,4 @@
+using Pelberia.Data.Commands;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Data;
 using Pelberia.Editor.Services.Sports;
