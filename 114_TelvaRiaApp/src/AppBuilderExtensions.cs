@@ -37,6 +37,9 @@ using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.AppState;
 using TelvaRia.Core.ViewModels.HeatMap;
 using TelvaRia.Core.Services.Tags;
+using TelvaRia.Core.ViewModels.Tags.DefenseHalfCourt;
+using TelvaRia.Core.ViewModels.Tags.ExpressionBuilder;
+using TelvaRia.Core.ViewModels.Tags.PlayTypes;
 using TelvaRia.Core.Services.Reporting.Games;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.App.Services.DataGrid;
@@ -124,6 +127,7 @@ public static class AppBuilderExtensions
             })
             .RegisterSingleton<IScopeService, ScopeService>()
             .RegisterSingleton<IUserSettings, UserSettings>()
+            .RegisterSingleton<IHeatMapSettingsProvider, HeatMapSettingsProvider>()
 
             // Services.
             .RegisterSingleton<ITagsStateService, TagsStateService>()
@@ -137,7 +141,6 @@ public static class AppBuilderExtensions
             .RegisterSingleton<IDataCollectionViewBuilderFactory, DataCollectionViewBuilderFactory>()
             .RegisterSingleton<IReportExpressionsFactory, ReportExpressionsFactory>()
             .RegisterSingleton<IReportProviderFacade, ReportProviderFacade>()
-            .RegisterPdfComponents()
             .RegisterSingleton<IExpressionBuilderFactory, ExpressionBuilderFactory>()
             .RegisterSingleton<IReportProvider, ReportProvider>()
             .RegisterSingleton<IReportExpressionsUpdater, ReportExpressionsUpdater>()
@@ -150,6 +153,13 @@ public static class AppBuilderExtensions
             .RegisterSingleton<IAppStateViewModelFactory, AppStateViewModelFactory>()
             .RegisterSingleton<IAppStateInfoFilteringService, AppStateInfoFilteringService>()
             .RegisterSingleton<IGameStatsServiceFacade, GameStatsServiceFacade>()
+            .RegisterSingleton<IExpressionViewModelConverterFactory, ExpressionViewModelConverterFactory>()
+            .RegisterSingleton<IReportExpressionConverter, ReportExpressionConverter>()
+            .RegisterSingleton<ICustomerTagFilteringService, CustomerTagFilteringService>()
+            .RegisterSingleton<ICustomerTagVisitorFactory, CustomerTagViewModelVisitorFactory>()
+            .RegisterSingleton<IDefenseHalfCourtTagsViewModelFactory, DefenseHalfCourtTagsViewModelFactory>()
+            .RegisterSingleton<IExpressionViewModelBuilderFactory, ExpressionViewModelBuilderFactory>()
+            .RegisterSingleton<IPlayTypesTagsViewModelFactory, PlayTypesTagsViewModelFactory>()
             .RegisterSingleton<IGameStatsByPlayTypesService, GameStatsByPlayTypesService>()
             .RegisterSingleton<IGameStatsByShotDistancesService, GameStatsByShotDistancesService>()
             .RegisterSingleton<IGameStatsByShotTypesService, GameStatsByShotTypesService>()
@@ -206,7 +216,20 @@ public static class AppBuilderExtensions
             .RegisterViewFor<AdvancedTaggingMainViewModel, AdvancedTaggingMainView>(registerviewModel: false)
             .RegisterViewFor<MultigameViewModel, MultigameView>()
             .RegisterViewFor<TagQueryBuilderViewModel, Views.TagQueryBuilder.TagQueryBuilderView>()
-            .RegisterViewFor<LeaderboardsViewModel, Views.Leaderboards.LeaderboardsView>();
+            .RegisterViewFor<LeaderboardsViewModel, Views.Leaderboards.LeaderboardsView>()
+
+            // The modal dialogs the modals service opens.
+            .RegisterViewFor<TelvaRia.Core.ViewModels.Video.EditorParamsViewModel, Views.Video.EditorParamsView>()
+            .RegisterViewFor<TagsByGamesViewModel, TagsByGamesView>()
+            .RegisterViewFor<GamesGroupsViewModel, GamesGroupsView>()
+            .RegisterViewFor<SingleGameTagsViewModel, SingleGameTagsView>()
+            .RegisterViewFor<SaveStateViewModel, Views.AppState.SaveStateView>()
+            .RegisterViewFor<ResetStateViewModel, Views.AppState.ResetStateView>()
+            .RegisterViewFor<LoadStateViewModel, Views.AppState.LoadStateView>()
+            .RegisterViewFor<EditStateLabelsViewModel, Views.AppState.EditStateLabelsView>()
+            .RegisterViewFor<TelvaRia.Core.ViewModels.Filters.Games.GamesComparisonFilterViewModel, Views.Filters.GamesComparisonFilterView>()
+            .RegisterViewFor<AppSettingsViewModel, AppSettingsView>()
+            .RegisterPdfComponents();
 
         return builder;
     }
