@@ -69,7 +69,9 @@ public static class AppBuilderExtensions
             .RegisterSingleton<ILinksNavigator, LinksNavigator>()
             .RegisterSingleton<IProcessLauncher, ProcessLauncher>()
             .RegisterInstance<IAppSettingsProvider, AppSettingsProvider>(AppSettingsProvider.Current)
-            .RegisterInstance<IDispatcher, Dispatcher>(Dispatcher.UIThread)
+            // Taken at first use: the UI dispatcher exists only once the platform is set up, and one
+            // made before that has no main loop.
+            .RegisterSingleton<IDispatcher>(_ => Dispatcher.UIThread)
             .RegisterSingleton<IConfigurationProvider, ConfigurationProvider>()
             // Sign-in through the system browser; the macOS start replaces it with its login dialog.
             .RegisterSingleton<IIdentityServerConfiguration, IdentityServerConfiguration>()
