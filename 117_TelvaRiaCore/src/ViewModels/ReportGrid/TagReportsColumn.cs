@@ -140,6 +140,10 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
         Player,
 
         [Display("GP")]
-        GamesPlayed
+        GamesPlayed,
+
+        // Made and attempted field goals in one column, as the game link columns show them.
+        [Display("FGM-A")]
+        FGMA
     }
 }

@@ -64,6 +64,22 @@ namespace TelvaRia.Core.ViewModels.Tags
         PlayTypeSpotUp,
         PlayTypeTransition,
         PeriodTime,
-        Spread
+        Spread,
+
+        // The names the tag tabs of the play-type views (114) use: the play types above under
+        // their short names, and the tabs of their own.
+        Iso = PlayTypeIso,
+        PandRBallHandler = PlayTypePAndRBallHandler,
+        PostUp = PlayTypePostUp,
+        SpotUp = PlayTypeSpotUp,
+        OffScreen = PlayTypeOffScreen,
+        Handoff = PlayTypeHandOff,
+        HammerScreen = Spread + 1,
+        Shakeup,
+        Fouls,
+        FastBreak,
+        Adjustments,
+        Assists,
+        FastBreakAssists
     }
 }
