@@ -196,7 +196,7 @@ namespace TelvaRia.App.Views
                     .Select(rs => rs.Comparison.WhenAnyValue(c => c.ShowComparisonRow))
                     .Switch()
                     .Where(v => viewModel.SelectedReportsSet.Comparison.Model != null && !v)
-                    .SubscribeDispatched(_ => ((DataGridCollectionView)_dataGrid.Items)?.Refresh());
+                    .SubscribeDispatched(_ => ((DataGridCollectionView)_dataGrid.ItemsSource)?.Refresh());
 
             _vmSubscription.Add(subscription);
             _vmSubscription.Add(innerSubscription);

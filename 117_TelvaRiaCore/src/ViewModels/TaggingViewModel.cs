@@ -1,4 +1,5 @@
 using System.Reactive.Linq;
+using LightInject;
 using ReactiveUI;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.Services.StateProvider.Tags;
@@ -29,6 +30,11 @@ public class TaggingViewModel : ViewModelBase
     private IReadOnlyCollection<ReportsSetViewModelBase> _reportsSets = Array.Empty<ReportsSetViewModelBase>();
     private ReportsSetViewModelBase? _selectedReportsSet;
     private IReadOnlyCollection<string> _orderedColumnKeys = Array.Empty<string>();
+
+    [Inject] public IConfigurationProvider? ConfigurationProvider { get; set; }
+
+    /// <summary>Whether the report grids may be copied to the clipboard, as the program is configured.</summary>
+    public bool IsClipboardCopySupported => ConfigurationProvider?.DataGridClipboardCopySupport ?? false;
 
     public TaggingViewModel(IReportsSetViewModelFactory reportsSetViewModelFactory,
         ITagReportsStateProvider tagReportsStateProvider,
