@@ -6,6 +6,7 @@ using ReactiveUI;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Panels;
@@ -25,6 +26,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     private bool _isActivePanel;
     private bool _isDocked = true;
     private bool _isPlaybackPanel;
+    private Serilog.ILogger? _logger;
 
     protected PanelBaseViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker)
     {
@@ -32,8 +34,8 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         AppBroker = appBroker;
         InfrastructureBroker = infrastructureBroker;
         Header = new HeaderViewModel();
-        CloseCommand = ReactiveCommand.CreateFromTask(CloseAsync);
-        CloseByUserCommand = ReactiveCommand.CreateFromTask(CloseAsync);
+        CloseCommand = new AsyncCommand(CloseAsync);
+        CloseByUserCommand = new AsyncCommand(CloseAsync);
         TitleChangedCommand = ReactiveCommand.CreateFromTask<string>(DoTitleChangedAsync);
 
         // A panel is the playback panel while the active panel manager names it as the panel
@@ -51,6 +53,14 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     protected InfrastructureBroker InfrastructureBroker { get; }
 
     protected IEventManager EventManager => InfrastructureBroker.EventManager;
+
+    protected Serilog.ILogger Logger => _logger ??= Serilog.Log.ForContext(GetType());
+
+    protected Pelberia.Editor.Services.Interfaces.IDispatcher Dispatcher => AppBroker.Dispatcher;
+
+    protected ActivePanelManager PanelManager => AppBroker.ActivePanelManager;
+
+    protected Pelberia.Editor.ViewModel.Interfaces.IDialogService DialogService => InfrastructureBroker.DialogService;
 
     public Guid PanelId { get; } = Guid.NewGuid();
 
@@ -125,9 +135,9 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
     public virtual IEnumerable<ContextMenuItemViewModel> ContextMenuItems => [];
 
-    public ReactiveCommand<Unit, Unit> CloseCommand { get; }
+    public IAsyncCommand CloseCommand { get; }
 
-    public ReactiveCommand<Unit, Unit> CloseByUserCommand { get; }
+    public IAsyncCommand CloseByUserCommand { get; }
 
     public virtual ReactiveCommand<string, Unit> TitleChangedCommand { get; }
 
@@ -160,6 +170,16 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         EventManager.GetEvent<ActivePanelChangedEvent>().Publish(new PanelChangedEventArgs(GetDescriptor())
         {
             HasSelection = hasSelection
+        });
+    }
+
+    /// <summary>Shows the message in the app's status bar.</summary>
+    protected void SendStatusUpdate(string infoMsg, string? detailedMsg = null)
+    {
+        EventManager.Raise<StatusInfoEvent, StatusInfoEventArgs>(new StatusInfoEventArgs
+        {
+            InfoMessage = infoMsg,
+            DetailedMessage = detailedMsg
         });
     }
 

@@ -16,7 +16,7 @@ using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Resources.Core;
 
 using NExpander = Avalonia.Controls.Expander;
-using NVisualFilter = Pelberia.Baseball.Resources.Core.VisualFilter;
+using NVisualFilter = Pelberia.Baseball.Resources.Model.MultiGame.VisualFilter;
 using NDataFilter = Pelberia.Baseball.Resources.Core.DataFilter;
 
 namespace Pelberia.Baseball.App.MultiGame.VisualFilter
@@ -24,6 +24,8 @@ namespace Pelberia.Baseball.App.MultiGame.VisualFilter
     public sealed partial class MultiPracticeVisualFilterControl : UserControl
     {
         private IEnumerable<NExpander>? _expanders;
+
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
         public MultiPracticeVisualFilterControl()
         {
