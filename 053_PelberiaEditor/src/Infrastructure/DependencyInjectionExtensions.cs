@@ -21,11 +21,13 @@ using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Configuration;
+using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.LocalData;
 using Pelberia.Editor.Services.MediaSync;
 using Pelberia.Editor.Services.Messaging;
 using Pelberia.Editor.Services.Security;
+using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.View.Media;
 using Pelberia.Editor.ViewModel.Media;
 using Pelberia.Editor.ViewModel.Services;
@@ -33,6 +35,8 @@ using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.Services.ObjectMarking;
 using Pelberia.Editor.ViewModel.Services.Reporting;
 using Pelberia.SourceManager.VMS.Services;
+using Pelberia.Themes;
+using Pelberia.Themes.Avalonia;
 using Pelberia.SourceManager.VMS.Services.Interfaces;
 using Pelberia.VideoPlayer.Core;
 using Pelberia.VideoPlayer.FFME.Avalonia;
@@ -53,6 +57,13 @@ namespace Pelberia.Editor.Infrastructure
         {
             // Controls
             container.RegisterSingleton<ICustomColorPaletteStore, UserConfigurationCustomColorPaletteStore>();
+
+            // Themes and the window logo, over the application's resources
+            container.RegisterSingleton<IThemeConfigProvider>(() => new ThemesFileConfigProvider(container.GetService<IThemeProvider>()));
+            container.RegisterSingleton<IThemeTarget>(() => new AvaloniaThemeTarget(
+                container.GetService<IThemeConfigProvider>(), global::Avalonia.Application.Current!.Resources));
+            container.RegisterSingleton<ILogoProvider>(() => new LogoProvider(
+                global::Avalonia.Application.Current!, container.GetService<IEventManager>(), container.GetService<IScopeAccessProvider>()));
 
             container.RegisterSingleton<AppActivityMonitor>();
             container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();

@@ -1,9 +1,12 @@
 using Pelberia.Client.Communication;
 using Pelberia.Data;
 using Pelberia.Editor.Avalonia;
+using Pelberia.Editor.Avalonia.Linux.Services;
+using Pelberia.Editor.Avalonia.Win.Services.Taskbar;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
@@ -60,6 +63,11 @@ public static class AppBootstrapper
         container.RegisterSingleton<IUpdater>(() => new VelopackUpdater());
         container.RegisterSingleton<UpdateService>();
         container.RegisterSingleton<PlayerTimerGranularityManager>();
+        container.RegisterSingleton<ITaskbarBadgeService>(() =>
+            OperatingSystem.IsWindows() ? new TaskbarBadgeServiceWin() : new TaskbarBadgeServiceLinux());
+
+        // The Linux layer
+        container.RegisterSingleton<ISystemNotificationService, LinuxSystemNotificationService>();
     }
 
     /// <summary>
