@@ -111,7 +111,7 @@ namespace Pelberia.Controls
 
         public TripleSliderEx()
         {
-            this.InitPseudoClasses();
+            PseudoClassHelper.InitPseudoClasses(this);
         }
 
         public Orientation Orientation
