@@ -14,6 +14,7 @@ using Avalonia.Styling;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Resources.Core;
+using Splat;
 
 using NExpander = Avalonia.Controls.Expander;
 using NVisualFilter = Pelberia.Baseball.Resources.Model.MultiGame.VisualFilter;
