@@ -248,19 +248,19 @@ public static partial class Converters
                     case PickoffAttemptType.AttemptsAll:
                     case PickoffAttemptType.PickoffsAll:
                     case PickoffAttemptType.ErrorsAll:
-                        return DataFilter.All;
+                        return Pelberia.Baseball.Resources.Core.DataFilter.All;
                     case PickoffAttemptType.AttemptsFirstBase:
                     case PickoffAttemptType.PickoffsFirstBase:
                     case PickoffAttemptType.ErrorsFirstBase:
-                        return DataFilter.FirstBase;
+                        return Pelberia.Baseball.Resources.Core.DataFilter.FirstBase;
                     case PickoffAttemptType.AttemptsSecondBase:
                     case PickoffAttemptType.PickoffsSecondBase:
                     case PickoffAttemptType.ErrorsSecondBase:
-                        return DataFilter.SecondBase;
+                        return Pelberia.Baseball.Resources.Core.DataFilter.SecondBase;
                     case PickoffAttemptType.AttemptsThirdBase:
                     case PickoffAttemptType.PickoffsThirdBase:
                     case PickoffAttemptType.ErrorsThirdBase:
-                        return DataFilter.ThirdBase;
+                        return Pelberia.Baseball.Resources.Core.DataFilter.ThirdBase;
                 }
             }
 

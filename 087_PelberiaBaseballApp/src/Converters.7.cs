@@ -549,7 +549,7 @@ public static partial class Converters
         // value's own ToString.
         switch (value.ReportCellType)
         {
-            case ReportCellType.Average:
+            case ReportCellType.Fraction:
                 // The "#.000" format leaves out the leading zero and always shows three decimals,
                 // so 0.25 prints as ".250" and 1.0 prints as "1.000", in the usual batting average
                 // style.
@@ -570,11 +570,11 @@ public static partial class Converters
 
         switch (value.ReportCellType)
         {
-            case ReportCellType.Average:
+            case ReportCellType.Fraction:
                 // Averages print the same way as in DataReportValueToStringFormatting, for example
                 // 0.3125 becomes ".313".
                 return $"{value.Percentage:#.000}";
-            case ReportCellType.Percent:
+            case ReportCellType.Percentage:
                 // Percent cells are rounded to a whole number before the sign is added, so 33.6
                 // shows as "34%". This assumes Percentage already holds a value from 0 to 100
                 // rather than a fraction.
@@ -596,7 +596,7 @@ public static partial class Converters
         // Only non-zero count cells are drawn in the highlight blue; percentages and averages, and
         // counts of zero, stay black, so a zero count reads the same as a plain value. The value
         // must not be null here, because ReportCellType is read without a check.
-        if (value.ReportCellType != ReportCellType.Percent && value.ReportCellType != ReportCellType.Average && value.Count != 0)
+        if (value.ReportCellType != ReportCellType.Percentage && value.ReportCellType != ReportCellType.Fraction && value.Count != 0)
         {
             // The colour is built from the RGB components 68, 114, 196; a new brush is created on
             // every conversion.

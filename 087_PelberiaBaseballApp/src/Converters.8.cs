@@ -389,7 +389,7 @@ namespace Pelberia.Baseball.App
             (pitch) =>
                 pitch == null ? null :
             !pitch.Modifier.ShouldIgnoreForCounts() ?
-                (pitch.PitchType == PitchType.Unknown ? "-" : Localization.Localize(pitch.PitchType)) : "-");
+                (pitch.PitchType == PitchType.Unknown ? "-" : Localization.Localize(pitch.PitchType, false)) : "-");
 
         /// <summary>
         /// Pitches ignored for counts show nothing here, a dash in the data panel variant, and the
@@ -398,17 +398,17 @@ namespace Pelberia.Baseball.App
         public static readonly FuncValueConverter<PitchType, PitchResultModifier, string> PitchTypeConverterNamePlate =
             new FuncValueConverter<PitchType, PitchResultModifier, string> (
                 (pitchType, modifier) => 
-                    modifier.ShouldIgnoreForCounts() ? string.Empty : Localization.Localize(pitchType));
+                    modifier.ShouldIgnoreForCounts() ? string.Empty : Localization.Localize(pitchType, false));
         
         public static readonly FuncValueConverter<PitchType, PitchResultModifier, string> PitchTypeConverterDataPanel =
             new FuncValueConverter<PitchType, PitchResultModifier, string> (
                 (pitchType, modifier) => 
-                    modifier.ShouldIgnoreForCounts() ? EmDash : Localization.Localize(pitchType));
+                    modifier.ShouldIgnoreForCounts() ? EmDash : Localization.Localize(pitchType, false));
         
         public static readonly FuncValueConverter<PitchType, PitchResultModifier, string> PitchTypeConverter2 =
             new FuncValueConverter<PitchType, PitchResultModifier, string> (
                 (pitchType, modifier) 
-                    => modifier.ShouldIgnoreForCounts() ? Localization.Localize(modifier) : Localization.Localize(pitchType));
+                    => modifier.ShouldIgnoreForCounts() ? Localization.Localize(modifier) : Localization.Localize(pitchType, false));
         
         public static readonly FuncValueConverter<PitchResultModifier, bool> TransformToBooleanConverter =
             new FuncValueConverter<PitchResultModifier, bool> (

@@ -28,6 +28,8 @@ using PitchResult = Pelberia.Baseball.Model.Games.PitchResult;
 using HitQuality = Pelberia.Baseball.Model.Games.HitQuality;
 using PitchExecution = Pelberia.Baseball.Model.Games.PitchExecution;
 using BuntAttemptsReport = Pelberia.Baseball.Model.DataPanel.BuntAttemptsReport;
+using OverallAndHand = Pelberia.Baseball.Model.DataPanel.PitchSummaryReportRow.OverallAndHand;
+using PitchResultBaseState = Pelberia.Baseball.Controls.PitchResultBaseState;
 
 namespace Pelberia.Baseball.App;
 
@@ -126,7 +128,7 @@ public static partial class Converters
 
 	public static IValueConverter PlayerFullName { get; } = new FuncValueConverter<IPlayerViewModel, string>(p => p?.Player.LongName);
 
-	public static IValueConverter PitchTypeName { get; } = new FuncValueConverter<PitchType, string>(t => Localization.Localize(t));
+	public static IValueConverter PitchTypeName { get; } = new FuncValueConverter<PitchType, string>(t => Localization.Localize(t, false));
 
 	/// <summary>
 	/// Hours are dropped by the format, so a span of 1:02:03 is shown as 02:03.
@@ -260,12 +262,12 @@ public static partial class Converters
 
 		switch (vp)
 		{
-			case PitchViewPoint.BehindPitcher:
+			case PitchViewPoint.Pitcher:
 				return new RelativePoint((x + 50) / 100,
 					(y + 50) / 100, RelativeUnit.Relative);
 			// Behind the batter the horizontal axis is mirrored: (100 - x - 50) / 100 equals (50 -
 			// x) / 100, so x = 10 gives 0.4 instead of 0.6.
-			case PitchViewPoint.BehindBatter:
+			case PitchViewPoint.Batter:
 				return new RelativePoint(
 					(100 - x - 50) /
 					100,
@@ -821,11 +823,11 @@ public static partial class Converters
 	/// Empty, zero-zero and inverted ranges show the em dash; equal bounds show one number, e.g.
 	/// 5..5 gives "5" and 3..7 gives 3, separator, 7.
 	/// </summary>
-	public static IValueConverter RangeToString { get; } = new FuncValueConverter<Pelberia.Baseball.Model.Range<int>, string>(v => v == null || (v.Max == 0 && v.Min == 0) || v.Max < v.Min ? EmDash : (v.Max == v.Min ? v.Min + string.Empty : v.Min + SummaryColumnSeparator + v.Max));
+	public static IValueConverter RangeToString { get; } = new FuncValueConverter<Pelberia.Baseball.Model.Range<int>, string>(v => v == null || (v.Maximum == 0 && v.Minimum == 0) || v.Maximum < v.Minimum ? EmDash : (v.Maximum == v.Minimum ? v.Minimum + string.Empty : v.Minimum + SummaryColumnSeparator + v.Maximum));
 	/// <summary>
 	/// Same rules as RangeToString, but each bound is converted to the current velocity unit first.
 	/// </summary>
-	public static IValueConverter PitchVelocityRangeToString { get; } = new FuncValueConverter<Pelberia.Baseball.Model.Range<int>, string>(v => v == null || (v.Max == 0 && v.Min == 0) || v.Max < v.Min ? EmDash : (v.Max == v.Min ? Localization.ConvertVelocityInCurrentUnit(v.Min) + string.Empty : Localization.ConvertVelocityInCurrentUnit(v.Min) + SummaryColumnSeparator + Localization.ConvertVelocityInCurrentUnit(v.Max)));
+	public static IValueConverter PitchVelocityRangeToString { get; } = new FuncValueConverter<Pelberia.Baseball.Model.Range<int>, string>(v => v == null || (v.Maximum == 0 && v.Minimum == 0) || v.Maximum < v.Minimum ? EmDash : (v.Maximum == v.Minimum ? Localization.ConvertVelocityInCurrentUnit(v.Minimum) + string.Empty : Localization.ConvertVelocityInCurrentUnit(v.Minimum) + SummaryColumnSeparator + Localization.ConvertVelocityInCurrentUnit(v.Maximum)));
 
 	public static IValueConverter IsPitchViewModel { get; } = new FuncValueConverter<object, bool>(p => IsReadOnlyPitch(p));
 	public static IValueConverter IsPitchViewModelRespectingModifiers { get; } = new FuncValueConverter<object, bool>(p => IsReadOnlyPitch(p, true));
@@ -1015,12 +1017,12 @@ public static partial class Converters
 	public static IValueConverter VideoAssetTypesSelected { get; } = new FuncValueConverter<IReadOnlyList<VideoAssetControlViewModel>, IEnumerable<string>>(l => l.Where(i => i.IsSelected).Select(i => i.Label));
 	public static IValueConverter VideoCompareModesSelected { get; } = new FuncValueConverter<IReadOnlyList<VideoCompareModeControlViewModel>, IEnumerable<string>>(l => l.Where(i => i.IsSelected).Select(i => i.Label));
 
-	public static IValueConverter PitchTypeWitchOverall { get; } = new FuncValueConverter<PitchType, string>(pt => pt == PitchType.Overall ? "All Pitch Types" : Localization.Localize(pt));
+	public static IValueConverter PitchTypeWitchOverall { get; } = new FuncValueConverter<PitchType, string>(pt => pt == PitchType.Overall ? "All Pitch Types" : Localization.Localize(pt, false));
 
 	public static IValueConverter StringsFormatCountInCell { get; } = new FuncValueConverter<CountType, string>(v => string.Format(CountOf, v));
 
-	public static IValueConverter BasicStatsReportRowsPitchTypeName { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v));
-	public static IValueConverter BasicStatsReportRowsPitchTypeNameTabul { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v));
+	public static IValueConverter BasicStatsReportRowsPitchTypeName { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
+	public static IValueConverter BasicStatsReportRowsPitchTypeNameTabul { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
 
 	public static IValueConverter BasicStatsReportRowsPitchResultName { get; } = new FuncValueConverter<PitchResult, string>(v => Localization.Localize(v));
 	public static IValueConverter BasicStatsReportRowsPitchResultNameTabul { get; } = new FuncValueConverter<PitchResult, string>(v => Localization.Localize(v));
@@ -1139,7 +1141,7 @@ public static partial class Converters
 	/// 0: PitchType
 	/// 1: Avg Speed
 	/// </remarks>
-	public static IMultiValueConverter PitchTypeNameAndSpeedAvgConverter { get; } = new FuncMultiValueConverter<object, string>(l => $"{Localization.Localize((PitchType)l.ToList()[0])}; {(double)l.ToList()[1]}MPH");
+	public static IMultiValueConverter PitchTypeNameAndSpeedAvgConverter { get; } = new FuncMultiValueConverter<object, string>(l => $"{Localization.Localize((PitchType)l.ToList()[0], false)}; {(double)l.ToList()[1]}MPH");
 
 	/// <summary>
 	/// Shows the em dash for a missing pitch, an Unknown type, or a pitch with no modifier and zero
@@ -1570,10 +1572,10 @@ public static partial class Converters
 				for (var i = 1; i < list.Count; ++i)
 				{
 					if (i == 2)
-						result = result + Localization.Localize((PitchType)list[i]) + " ";
+						result = result + Localization.Localize((PitchType)list[i], false) + " ";
 
 					if (list[i] is PitchType.Curveball or PitchType.Overall or PitchType.StikeoutLooking or PitchType.StikeoutSwinging or PitchType.Ball or PitchType.PitchOver or PitchType.Looking or PitchType.Swinging or PitchType.FoulBall or PitchType.Homerun or PitchType.Hit or PitchType.InPlay)
-						result = result + Localization.Localize((PitchType)list[i]);
+						result = result + Localization.Localize((PitchType)list[i], false);
 				}
 
 				return result;
@@ -1948,7 +1950,7 @@ public static partial class Converters
 	// this is used for 2 places now
 	// ImageContainers.MoreButtonContainer
 	// ImageContainers.StrikeZoneButtonContainers
-	public static IValueConverter PitchViewPointToOpacityConverter { get; } = new FuncValueConverter<PitchViewPoint, double>(pv => pv == PitchViewPoint.BehindPitcher ? 1.0 : 0.9999);
+	public static IValueConverter PitchViewPointToOpacityConverter { get; } = new FuncValueConverter<PitchViewPoint, double>(pv => pv == PitchViewPoint.Pitcher ? 1.0 : 0.9999);
 
 	#endregion
 }

@@ -8,4 +8,7 @@ public enum ReportCellType
     Regular,
     Percentage,
     Fraction,
+
+    // A cell that shows its count alone (named by the app's report converters, 087).
+    Count,
 }
