@@ -86,7 +86,7 @@ public partial class MultiVideoPlayerControl : UserControl
             // player.
             if (_events == null)
             {
-                _events = new PlayerEvents(player, null, this, isCompactPlayerControl: true, isCondensedForMobile: false);
+                _events = new PlayerEvents(player, null, this, handleMouseEvents: true, handleKeyboard: true);
             }
             else
             {

@@ -78,7 +78,7 @@ public class MultiPracticeSprayChartPitchesPresenter : MultiGamePitchesPresenter
     {
         // Batting practice sessions take a separate path that reads SessionHitTrajectory and
         // caches pens in their own dictionary.
-        var isPractice = atBatEvent.AtBatEvent.AtBat.InningHalf.Inning.Game.SessionType == PracticeSessionType.Batting;
+        var isPractice = atBatEvent.AtBatEvent.AtBat.InningHalf.Inning.Game.SessionType == PracticeSessionType.BattingPractice;
 
         if (isPractice)
         {

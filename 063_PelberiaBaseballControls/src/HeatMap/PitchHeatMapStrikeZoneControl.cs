@@ -224,7 +224,7 @@ public class PitchHeatMapStrikeZoneControl : HMPositionListBox
 
         // Skipped while ZoneGroups is empty, because SetActiveZoneGroup would find no group;
         // OnApplyTemplate sets the group again later.
-        GetObservable(PitchViewTypeProperty).Where(v => ZoneGroups.Any()).Subscribe(v =>
+        this.GetObservable(PitchViewTypeProperty).Where(v => ZoneGroups.Any()).Subscribe(v =>
         {
             SetActiveZoneGroup();
         });

@@ -3,6 +3,7 @@ using Avalonia.Media;
 using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using VisualFilters = Pelberia.Baseball.Model.MultiGame.VisualFilters;
 using Pelberia.Core.HeatMap;
 using System;
 using System.Collections.Generic;
@@ -87,7 +88,7 @@ public class SprayChartPitchesPresenter : MultiGamePitchesPresenter
         var rangeIndex = Helpers.IndexOf(ranges, currentRange);
 
         var showDashed = bipType == HitTrajectory.Popup;
-        var showSolid = bipType == HitTrajectory.Grounder;
+        var showSolid = bipType == HitTrajectory.GroundBall;
 
         // The control thickness sets both the pen width and the marker size. With a thickness of
         // 1, the radius is 4 and the marker box is 8 by 8.

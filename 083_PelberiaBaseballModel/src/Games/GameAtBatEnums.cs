@@ -1181,6 +1181,10 @@ namespace Pelberia.Baseball.Model.Games
         // Named by the zone and spray chart model and the pitch result control.
         BatBounce,
         FoulFly,
+        // Named by the practice spray charts (063).
+        Foul,
+        Dropped,
+        PitchesAway,
     };
 
     public enum HoldingRunner
