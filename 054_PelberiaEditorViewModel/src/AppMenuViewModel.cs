@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using Pelberia.Client.Telemetry;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Pelberia.Client.Security.Authentication;
@@ -768,24 +770,24 @@ namespace Pelberia.Editor.ViewModel
 
         public void DoViewFullScreen()
         {
-            _appActionService.Execute(ActionKeys.ToggleFullScreen);
+            _appActionService.Execute(ActionKeys.ToggleFullScreen, HotKey.None);
         }
 
         public void DoViewTheaterMode()
         {
-            _appActionService.Execute(ActionKeys.ToggleTheaterSize);
+            _appActionService.Execute(ActionKeys.ToggleTheaterSize, HotKey.None);
         }
 
         private void DoTaggingCreateNewTemplate(PanelPlacement? panePlacement)
         {
             ExecuteOnExistingTaggingViewModel(new OpenTaggingParameters(
-                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.CreateNewTemplate, panePlacement));
+                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.CreateNew, panePlacement));
         }
 
         private void DoTaggingImportFromServer()
         {
             ExecuteOnExistingTaggingViewModel(new OpenTaggingParameters(
-                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.ImportTemplateFromServer, null));
+                OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.ImportFromServer, null));
         }
 
         private void DoTaggingImportFromFile()

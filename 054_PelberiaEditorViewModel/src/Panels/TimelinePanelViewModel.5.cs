@@ -1,3 +1,4 @@
+using DragDropActionKind = Pelberia.Client.Controls.Avalonia.DragDrop.DragDropActionKind;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -324,7 +325,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     /// to be set.
     /// </summary>
     private bool IsSynergySourceEditFullGameFromTeamSite() =>
-        Edit.Data.EditType == EditType.Synergy && PlaylistType.OpeningModes.HasFlag(PlaylistOpeningModes.CustomerSource | PlaylistOpeningModes.Source);
+        Edit.Data.EditType == EditType.PelberiaSourceEdit && PlaylistType.OpeningModes.HasFlag(PlaylistOpeningModes.CustomerSource | PlaylistOpeningModes.Source);
 
     private void ClipCuttingHistoryEventHandler(HistoryEventArgs args)
     {
