@@ -65,6 +65,12 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         /// <summary>
         /// An angle's name as the angle drop-down shows it: "HighHome" gives "High home".
         /// </summary>
+        /// <summary>
+        /// Hands the selected video asset type to the drop-down and back as it is, so the selection
+        /// is kept when the player switches.
+        /// </summary>
+        public static IValueConverter VideoAssetTypesSelected { get; } = new TwoWayFuncValueConverter<object, object>(x => x, x => x);
+
         public static IValueConverter CameraAngleConverter { get; } = new FuncValueConverter<string, string>(x => Humanizer.StringHumanizeExtensions.Humanize(x ?? string.Empty));
     }
 }
