@@ -2,6 +2,8 @@ using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using Humanizer;
 using Pelberia.Baseball.Data.Provider;
+using Pelberia.Baseball.Data.Provider.Local;
+using Pelberia.Baseball.Data.Provider.Web;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Model;
 using Pelberia.Client;
@@ -43,6 +45,45 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
         JobType.GameAnalysisComputing,
         JobType.PracticeSessionAnalysisComputing
     ];
+
+    /// <summary>
+    /// Each kind's provider goes over its web provider and its local store. Kinds whose local side
+    /// needs a pending-changes store of their own type are not built here yet.
+    /// </summary>
+    public OfflineBaseballDataProvider(IUserContext userContext, ISynergyClient webClient, IOfflineConfiguration configuration,
+        ITimeZonesProvider timeZonesProvider, IPermanentStoreFactory permanentStoreFactory, IChangesStoreFactory changesStoreFactory)
+    {
+        _userContext = userContext;
+        _webClient = webClient;
+        _configuration = configuration;
+        _timeZonesProvider = timeZonesProvider;
+        _permanentStoreFactory = permanentStoreFactory;
+        _changesStoreFactory = changesStoreFactory;
+        _idFactory = new ObjectIdFactory();
+        _disposables = new CompositeDisposable();
+        _offlineModeSubject = new BehaviorSubject<OfflineDataMode>(OfflineDataMode.Local);
+        _confirmRetryInterceptors = [];
+
+        Sport = new SportDataProvider(this, new WebSportDataProvider(webClient), new LocalSportDataProvider(permanentStoreFactory), permanentStoreFactory);
+        var leagues = Store<League>();
+        Leagues = new LeaguesDataProvider(this, new WebLeaguesDataProvider(webClient), new LocalLeaguesDataProvider(leagues), leagues);
+        var seasons = Store<LanvaLix.Sport.Season>();
+        Seasons = new SeasonsDataProvider(this, new WebSeasonsDataProvider(webClient), new LocalSeasonsDataProvider(seasons), seasons);
+        var competitions = Store<Competition>();
+        Competitions = new CompetitionsDataProvider(this, new WebCompetitionsDataProvider(webClient), new LocalCompetitionsDataProvider(competitions), competitions);
+        Security = new SecurityDataProvider(this, new WebSecurityDataProvider(webClient), new LocalSecurityDataProvider(userContext, Store<LanvaLix.Security.User>()));
+        Metadata = new MetadataDataProvider(this, new WebMetadataDataProvider(webClient), new LocalMetadataDataProvider(permanentStoreFactory), permanentStoreFactory);
+        Editor = new EditorDataProvider(this, new WebEditorDataProvider(webClient));
+        Reports = new ReportsDataProvider(this, new WebReportsDataProvider(webClient));
+        SharedAssets = new SharedAssetsDataProvider(this, new WebSharedAssetsDataProvider(webClient));
+        DataFiles = new LocalDataFileDataProvider(new Lazy<IPermanentStore<DataFile>>(Store<DataFile>));
+        FileDownloads = new LocalFileDownloadDataProvider(new Lazy<IPermanentStore<FileDownloadEntry>>(Store<FileDownloadEntry>));
+        OfflineState = new LocalOfflineStateDataProvider(new Lazy<IPermanentStore<OfflineStateEntry>>(Store<OfflineStateEntry>),
+            new Lazy<IPermanentStore<AppOfflineStateEntry>>(Store<AppOfflineStateEntry>));
+        Connection = new ConnectionHealth(configuration.SynergyWebClientBaseAddress, this, CheckConnectionHealth);
+    }
+
+    private IPermanentStore<T> Store<T>() => _permanentStoreFactory.Create<T>(null);
 
     protected virtual Task OnLoggedIn(User user, bool offline) => Task.CompletedTask;
     protected virtual void OnLoggedOut() { }
