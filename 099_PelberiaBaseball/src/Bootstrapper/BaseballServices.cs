@@ -11,7 +11,14 @@ using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.Core.Services.Updates;
 using Pelberia.Baseball.Core.Services.VideoPrerolls;
 using Pelberia.Baseball.Core.ViewModels;
+using Pelberia.Baseball.Data.Offline;
+using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Data.Service;
+using Pelberia.Client;
+using Pelberia.Client.Web;
+using Pelberia.Data.Local;
+using Pelberia.Data.Local.Storage;
+using Pelberia.Data.OfflineSupport;
 using Pelberia.Common;
 using Pelberia.Common.Services;
 
@@ -38,6 +45,14 @@ internal static class BaseballServices
         container.Register<IMultiGameDataFilterStateProvider, MessageBusMultiGameDataFilterStateProvider>(new PerContainerLifetime());
         container.Register<IMultiPracticeDataFilterStateProvider, MessageBusMultiPracticeDataFilterStateProvider>(new PerContainerLifetime());
         container.Register<IDataPanelStateProvider, MessageBusDataPanelStateProvider>(new PerContainerLifetime());
+
+        // The web client over the configured server, and the data provider over it and the local
+        // stores (the local database factory is registered with the local data).
+        container.RegisterSingleton<ISynergyClient>(f => new PelberiaWebClient(f.GetInstance<IOfflineConfiguration>().SynergyWebClientBaseAddress));
+        container.RegisterSingleton<IPermanentStoreFactory>(f => new BaseballPermanentStoreFactory(f.GetInstance<ILocalDatabaseFactory>()));
+        container.RegisterSingleton<IChangesStoreFactory>(f => new ChangesStoreFactory(f.GetInstance<ILocalDatabaseFactory>(), new Pelberia.Data.Local.LiteDb.ObjectIdFactory(), new IdSelector()));
+        container.RegisterSingleton<OfflineBaseballDataProvider>();
+        container.Register<IBaseballDataProvider>(f => f.GetInstance<OfflineBaseballDataProvider>());
 
         container.Register<ICacheViewModelConfiguration, CacheViewModelConfiguration>(new PerContainerLifetime());
         container.Register<ILocalizationService, UsaLocalizationService>(new PerContainerLifetime());
