@@ -177,7 +177,10 @@ public static class ObjectExtensions
     public static void SetPrivateFieldValue<TObj, TVal>(this TObj obj, string fieldName, TVal val)
     {
         // Gather info about the property we want to set
-        var fi = typeof(TObj).GetField(fieldName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        // Private fields of a base class are found only on that class, so walk the base types.
+        FieldInfo fi = null;
+        for (var t = typeof(TObj); fi == null && t != null; t = t.BaseType)
+            fi = t.GetField(fieldName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 
         if (fi == null)
             throw new ArgumentOutOfRangeException(nameof(fieldName), "Field " + fieldName + " was not found in Type " + obj.GetType().FullName);

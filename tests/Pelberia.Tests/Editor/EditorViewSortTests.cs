@@ -18,16 +18,11 @@ public class EditorViewSortTests
         public void ClickHeader(Avalonia.Controls.DataGridColumn column) => OnColumnSorting(new DataGridColumnEventArgs(column));
     }
 
-    // GridViewDataColumn's constructor needs its header cell set by reflection, which fails here.
-    private sealed class Column : GridViewDataColumnBase
-    {
-    }
-
     [AvaloniaFact]
     public void A_header_click_sorts_the_panel_list_by_its_column_and_a_second_click_reverses_it()
     {
         var proxy = new ListProxy<Row>(new ObservableCollection<Row> { new("b", 1), new("c", 2), new("a", 3) });
-        var column = new Column { SortMemberPath = nameof(Row.Title) };
+        var column = new GridViewDataColumn { SortMemberPath = nameof(Row.Title) };
         var grid = new HeaderClickGrid { ItemsSource = proxy };
         grid.Columns.Add(column);
         Interaction.GetBehaviors(grid).Add(new SmartSortBehavior());

@@ -1,8 +1,10 @@
+extern alias MdAv;
 using Avalonia.Platform;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using MdAv::Markdown.Avalonia;
 
 namespace Pelberia.Editor.View.Infrastructure.MarkDownPlugins
 {

@@ -1,3 +1,5 @@
+extern alias MdAv;
+using MdAv::Markdown.Avalonia;
 using Avalonia.Controls;
 
 namespace Pelberia.Editor.View.Infrastructure.MarkDownPlugins
@@ -8,7 +10,7 @@ namespace Pelberia.Editor.View.Infrastructure.MarkDownPlugins
         {
             // The lines are rendered with a separate, default Markdown instance, so plugins from
             // the outer renderer do not apply inside the block.
-            var innerControl = (new Markdown.Avalonia.Markdown()).Transform(lines);
+            var innerControl = (new MdAv::Markdown.Avalonia.Markdown()).Transform(lines);
             var border = new Border();
             // The block name becomes a style class, so styles can target each block kind.
             border.Classes.Add(blockName);
