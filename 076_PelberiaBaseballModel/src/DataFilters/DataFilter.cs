@@ -11,7 +11,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// The root filter of a baseball screen: the main player, the games and the seasons, the other
 /// players filters and the rest of the child filters, all combined with AND.
 /// </summary>
-public class DataFilter : CompositeDataFilter
+public partial class DataFilter : CompositeDataFilter
 {
     private DataFilterMode _mode;
     private DataSourceType _dataSourceType;

@@ -9,5 +9,7 @@ public enum PracticeSessionType
     SimGame = 1,
     Bullpen = 2,
     BattingPractice = 3,
-    TrainingWorkout = 4
+    TrainingWorkout = 4,
+    // Named by the multi-game practice events: a pitch-velocity session has no batting order.
+    PitchVelocity = 5
 }

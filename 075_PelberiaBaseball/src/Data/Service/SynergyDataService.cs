@@ -31,13 +31,11 @@ using Pelberia.Baseball.Video.EditorApp;
 using Pelberia.Client;
 using Pelberia.Common;
 using static Pelberia.Common.Extensions;
-using Pelberia.Common.Network;
 using Pelberia.Infrastructure.Logger;
 using LanvaLix;
 using LanvaLix.Baseball;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
-using Utilities = Pelberia.Common.Utilities;
 
 namespace Pelberia.Baseball.Data.Service
 {

@@ -121,7 +121,7 @@ static partial class Extensions
         {
             // Multi-game events are cast to pitch events, so each one must be a pitch event or
             // enumerating throws; events with no playable video are dropped.
-            return multiGameAtBat.Events.Where(v => v.Assets.RemoveNoVideoAssets().Item1.Any()).Cast<IReadOnlyPitchEvent>().OrderBy(e => e.EventNum);
+            return multiGameAtBat.Events.Where(v => v.Assets.RemoveNoVideoAssets().Item1.Any()).Cast<IReadOnlyPitchEvent>().OrderBy(e => e.AtBatEventIndex);
         }
         else if (atBat is AtBat singleGameAtBat)
         {
@@ -129,7 +129,7 @@ static partial class Extensions
             // model and at least one video asset, so they never reach an unknown view.
             return singleGameAtBat.Events.OfType<IReadOnlyAtBatVideoEvent>()
                 .Where(Core.ViewModels.Games.PitchEventViewModelFactory.IsViewModelRegistered)
-                .Where(v => v.Assets.RemoveNoVideoAssets().Item1.Any()).OrderBy(e => e.EventNum);
+                .Where(v => v.Assets.RemoveNoVideoAssets().Item1.Any()).OrderBy(e => e.AtBatEventIndex);
         }
         // Any other at-bat type gives an empty list, not an error.
         return Enumerable.Empty<IReadOnlyPitchEvent>();

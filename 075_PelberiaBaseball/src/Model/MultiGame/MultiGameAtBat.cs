@@ -215,7 +215,8 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
             return;
         }
 
-        this.HitTrajectoryAuto = contact.ContactTypeAuto;
+        // LanvaLix's Trajectory numbers its members as HitTrajectory does.
+        this.HitTrajectoryAuto = (Pelberia.Baseball.Model.Games.HitTrajectory)contact.ContactTypeAuto;
         if (contact.ExitSpeedMph > 0)
         {
             // Rounded to a whole number, for example 97.6 mph becomes 98.
@@ -236,7 +237,7 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
         if (dbPitch.Contact != null && this.HitTrajectory == Pelberia.Baseball.Model.Games.HitTrajectory.None
             && dbPitch.Contact.ContactType != LanvaLix.Baseball.Trajectory.Undefined)
         {
-            this.HitTrajectory = dbPitch.Contact.ContactType;
+            this.HitTrajectory = (Pelberia.Baseball.Model.Games.HitTrajectory)dbPitch.Contact.ContactType;
         }
 
         // Zero RBI does not overwrite; a later positive value replaces an earlier one.
@@ -262,7 +263,7 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
         if (dbSessionEvent.Contact != null && this.HitTrajectory == Pelberia.Baseball.Model.Games.HitTrajectory.None
             && dbSessionEvent.Contact.ContactType != LanvaLix.Baseball.Trajectory.Undefined)
         {
-            this.HitTrajectory = dbSessionEvent.Contact.ContactType;
+            this.HitTrajectory = (Pelberia.Baseball.Model.Games.HitTrajectory)dbSessionEvent.Contact.ContactType;
         }
 
         if (dbSessionEvent.Rbi > 0)

@@ -153,7 +153,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 
             _clearSelectionCommand = ReactiveCommandFactory.Create(
                 this.WhenAnyValue(vm => vm.Leagues.Selected,
-                    value => value != null),
+                    (League value) => value != null),
                 ResetSelectPlayerControls);
 
             this.WhenAnyValue(vm => vm.SelectedSearchResult)
