@@ -119,34 +119,34 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
                 // For general rows, the Total row is expanded when saved bip-type rows exist. The
                 // AllBunt and AllFlyBalls bip rows are sub-expanded when saved detail rows exist
                 // under them.
-                SetExpandedFirstRow(ThrowingRowGeneraL.ThrowingRow.TotalsAfterGeneralCalculation, saveItem,
-                    MajorRowAndSubRow.Total, MajorRowAndSubRow.TotalByBipType, f => true);
+                SetExpandedFirstRow(ThrowingRowGeneraL.ThrowingRow.OVERALL, saveItem,
+                    MajorRowAndSubRow.Total, MajorRowAndSubRow.Major_FirstRow, f => true);
 
-                SetExpandedFirstRow(ThrowingRowGeneraL.ThrowingRow.TotalsIfNotInOtherCategories, saveItem,
-                    MajorRowAndSubRow.Total, MajorRowAndSubRow.TotalByBipType, f => true);
+                SetExpandedFirstRow(ThrowingRowGeneraL.ThrowingRow.THROWNOUTBYFIELDER, saveItem,
+                    MajorRowAndSubRow.Total, MajorRowAndSubRow.Major_FirstRow, f => true);
 
                 // The Total row is expanded when saved subtotals exist. Each subtotal, matched by
                 // throw type, is expanded when saved bip-type rows exist for that throw type.
-                SetExpandedSubTotal(ThrowingRowGeneraL.ThrowingRow.ArmAndCatcherSkill, saveItem, MajorRowAndSubRow.Total,
-                    MajorRowAndSubRow.SubTotalByType, MajorRowAndSubRow.SubTotalByType,
-                    MajorRowAndSubRow.TotalByBipType, f => f.ThrowTypeRow == saveItem.ThrowTypeRow);
+                SetExpandedSubTotal(ThrowingRowGeneraL.ThrowingRow.THROWTYPE, saveItem, MajorRowAndSubRow.Total,
+                    MajorRowAndSubRow.SubTotal, MajorRowAndSubRow.SubTotal,
+                    MajorRowAndSubRow.Major_FirstRow, f => f.ThrowTypeRow == saveItem.ThrowTypeRow);
 
                 // This follows the same two-level rule as the throw-type case, with subtotals
                 // matched by throwing position.
-                SetExpandedSubTotal(ThrowingRowGeneraL.ThrowingRow.ArmAccuracy, saveItem, MajorRowAndSubRow.Total,
-                    MajorRowAndSubRow.SubTotalByType, MajorRowAndSubRow.SubTotalByType,
-                    MajorRowAndSubRow.TotalByBipType, f => f.ThrowPositionRow == saveItem.ThrowPositionRow);
+                SetExpandedSubTotal(ThrowingRowGeneraL.ThrowingRow.THROWTOPOSITION, saveItem, MajorRowAndSubRow.Total,
+                    MajorRowAndSubRow.SubTotal, MajorRowAndSubRow.SubTotal,
+                    MajorRowAndSubRow.Major_FirstRow, f => f.ThrowPositionRow == saveItem.ThrowPositionRow);
 
                 // The third predicate is passed through but not read by the helper.
                 SetExpandedSubTotalTwoRowsConst(
-                    ThrowingRowGeneraL.ThrowingRow.CutoffEfficiency_CuttoffsOnly,
+                    ThrowingRowGeneraL.ThrowingRow.ASCUTOFF,
                     saveItem,
                     f => f.AsCutoffRow == saveItem.AsCutoffRow,
                     f => saveItem.AsCutoffYesRow == f.AsCutoffYesRow,
                     f => f.AsCutoffYesRow != ThrowingRowGeneraL.AsCutoffYesRow.None);
 
                 SetExpandedSubTotalTwoRowsConst(
-                    ThrowingRowGeneraL.ThrowingRow.ThrowAccuracy,
+                    ThrowingRowGeneraL.ThrowingRow.THROWACCURACY,
                     saveItem,
                     f => f.ThrowAccuracyRow == saveItem.ThrowAccuracyRow,
                     f => saveItem.OffTargetRow == f.OffTargetRow,
@@ -174,7 +174,7 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
         SetExpandedTotalFirstRow(throwingRow, saveItem, majorRow, subRow, func);
 
         SetExpandedSecondRowAllBuntAndFlyBalls(throwingRow, saveItem,
-            ThrowingRowGeneraL.BipType.AllBunt, func);
+            ThrowingRowGeneraL.BipType.AllBunts, func);
 
         SetExpandedSecondRowAllBuntAndFlyBalls(throwingRow, saveItem,
             ThrowingRowGeneraL.BipType.AllFlyBalls, func);
@@ -241,26 +241,24 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
     {
         // Only saved bip-type rows restore sub-expansion. Detail rows are located by the Any
         // search below.
-        if (saveItem.MyResultType != MajorRowAndSubRow.TotalByBipType)
+        if (saveItem.MyResultType != MajorRowAndSubRow.Major_FirstRow)
             return;
 
         var findVmSubRow = Results.FirstOrDefault(f => f.Model.ThrowingRow == throwingRow &&
                                                        func(f.Model) &&
                                                        f.Model.BipType == bipType &&
                                                        f.Model.MyResultType == MajorRowAndSubRow
-                                                           .TotalByBipType);
+                                                           .Major_FirstRow);
 
         if (findVmSubRow == null)
             return;
 
-        // This relies on the declared order of MajorRowAndSubRow. Every result type at or after
-        // SubSubSubTotalAsCuttoffYesOption counts as a detail row under a bip-type row. Reordering
-        // that enum changes which rows reopen.
+        // The ball-type rows (Major_SecondRow) are the detail rows under a bip-type row.
         findVmSubRow.IsSubExpanded = Model.SavedResults.Any(w =>
             w.ThrowingRow == throwingRow &&
             func(w) &&
             w.BipType == bipType &&
-            w.MyResultType >= MajorRowAndSubRow.SubSubSubTotalAsCuttoffYesOption);
+            w.MyResultType == MajorRowAndSubRow.Major_SecondRow);
     }
 
     /// <summary>
@@ -278,37 +276,37 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
         // The Total row is always checked, whatever the subtotal, because all subtotals sit
         // directly under it.
         SetExpandedTotalFirstRow(throwingRow, saveItem, MajorRowAndSubRow.Total,
-            MajorRowAndSubRow.SubTotalByType,
+            MajorRowAndSubRow.SubTotal,
             f => true);
 
-        // Only the AsCutoff subtotal has the extra cutoff-option level. Other cutoff subtotals
+        // Only the Yes (as cutoff) subtotal has the extra cutoff-option level. Other cutoff subtotals
         // stop at the Total level here.
-        if (throwingRow == ThrowingRowGeneraL.ThrowingRow.CutoffEfficiency_CuttoffsOnly &&
-            saveItem.AsCutoffRow == ThrowingRowGeneraL.AsCutoffRow.AsCutoff)
+        if (throwingRow == ThrowingRowGeneraL.ThrowingRow.ASCUTOFF &&
+            saveItem.AsCutoffRow == ThrowingRowGeneraL.AsCutoffRow.Yes)
             SetExpandedSubSubSubTotalRow(throwingRow, saveItem,
-                MajorRowAndSubRow.SubTotalByType, MajorRowAndSubRow.SubSubTotalAsCuttoffOption,
-                MajorRowAndSubRow.SubSubTotalAsCuttoffOption, MajorRowAndSubRow.TotalByBipType,
+                MajorRowAndSubRow.SubTotal, MajorRowAndSubRow.Major_SubSubTotal,
+                MajorRowAndSubRow.Major_SubSubTotal, MajorRowAndSubRow.Major_FirstRow,
                 f => f.AsCutoffRow == saveItem.AsCutoffRow,
                 f => Equals(f.AsCutoffRow, saveItem.AsCutoffRow) && Equals(f.AsCutoffYesRow, saveItem.AsCutoffYesRow),
                 f => f.AsCutoffRow == saveItem.AsCutoffRow && f.AsCutoffYesRow == saveItem.AsCutoffYesRow &&
                      f.BipType == saveItem.BipType);
 
-        if (throwingRow == ThrowingRowGeneraL.ThrowingRow.ThrowAccuracy &&
+        if (throwingRow == ThrowingRowGeneraL.ThrowingRow.THROWACCURACY &&
             saveItem.ThrowingRow == throwingRow)
         {
-            // AccurateOrOffline goes straight from subtotal to bip-type rows.
+            // OnTarget goes straight from subtotal to bip-type rows.
             // RowsOperationsAccuracy inserts it the same way.
-            if (saveItem.ThrowAccuracyRow == ThrowingRowGeneraL.ThrowAccuracyRow.AccurateOrOffline)
+            if (saveItem.ThrowAccuracyRow == ThrowingRowGeneraL.ThrowAccuracyRow.OnTarget)
                 SetExpandedSubTotal(throwingRow, saveItem, MajorRowAndSubRow.Total,
-                    MajorRowAndSubRow.SubTotalByType, MajorRowAndSubRow.SubTotalByType, MajorRowAndSubRow.TotalByBipType,
+                    MajorRowAndSubRow.SubTotal, MajorRowAndSubRow.SubTotal, MajorRowAndSubRow.Major_FirstRow,
                     f => f.ThrowAccuracyRow == saveItem.ThrowAccuracyRow);
 
-            // OffLine has an off-target level between the subtotal and the bip-type rows, so it is
+            // OffTarget has an off-target level between the subtotal and the bip-type rows, so it is
             // restored through the three-level path.
-            if (saveItem.ThrowAccuracyRow == ThrowingRowGeneraL.ThrowAccuracyRow.OffLine)
+            if (saveItem.ThrowAccuracyRow == ThrowingRowGeneraL.ThrowAccuracyRow.OffTarget)
                 SetExpandedSubSubSubTotalRow(throwingRow, saveItem,
-                    MajorRowAndSubRow.SubTotalByType, MajorRowAndSubRow.SubSubTotalAsCuttoffOption,
-                    MajorRowAndSubRow.SubSubTotalAsCuttoffOption, MajorRowAndSubRow.TotalByBipType,
+                    MajorRowAndSubRow.SubTotal, MajorRowAndSubRow.Major_SubSubTotal,
+                    MajorRowAndSubRow.Major_SubSubTotal, MajorRowAndSubRow.Major_FirstRow,
                     f => f.ThrowAccuracyRow == saveItem.ThrowAccuracyRow,
                     f => f.ThrowAccuracyRow == saveItem.ThrowAccuracyRow && f.OffTargetRow == saveItem.OffTargetRow,
                     f => f.ThrowAccuracyRow == saveItem.ThrowAccuracyRow && f.OffTargetRow == saveItem.OffTargetRow &&
@@ -360,7 +358,7 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             secondFunc);
 
         SetExpandedSecondRowAllBuntAndFlyBalls(throwingRow, saveItem,
-            ThrowingRowGeneraL.BipType.AllBunt, thirdFunc);
+            ThrowingRowGeneraL.BipType.AllBunts, thirdFunc);
 
         SetExpandedSecondRowAllBuntAndFlyBalls(throwingRow, saveItem,
             ThrowingRowGeneraL.BipType.AllFlyBalls, thirdFunc);
@@ -379,16 +377,16 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
 
         switch (viewModel.Model.ThrowingRow)
         {
-            case ThrowingRowGeneraL.ThrowingRow.ArmAndCatcherSkill:
+            case ThrowingRowGeneraL.ThrowingRow.THROWTYPE:
                 RowsOperationsThrowType(viewModel, Results);
                 break;
-            case ThrowingRowGeneraL.ThrowingRow.ArmAccuracy:
+            case ThrowingRowGeneraL.ThrowingRow.THROWTOPOSITION:
                 RowsOperationsThrowPosition(viewModel, Results);
                 break;
-            case ThrowingRowGeneraL.ThrowingRow.CutoffEfficiency_CuttoffsOnly:
+            case ThrowingRowGeneraL.ThrowingRow.ASCUTOFF:
                 RowsOperationsAsCutoff(viewModel, Results);
                 break;
-            case ThrowingRowGeneraL.ThrowingRow.ThrowAccuracy:
+            case ThrowingRowGeneraL.ThrowingRow.THROWACCURACY:
                 RowsOperationsAccuracy(viewModel, Results);
                 break;
             default:
@@ -426,16 +424,16 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.TotalByBipType)
+                                             r.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                         .OrderBy(r => r.BipType)
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.BipType, viewModel.Model.BipType) &&
-                            r.MyResultType >= MajorRowAndSubRow.SubSubSubTotalAsCuttoffYesOption)
+                            r.MyResultType == MajorRowAndSubRow.Major_SecondRow)
                         .OrderBy(r => r.AllBuntAndFlyBalls.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
             // Expanding never removes rows. The collapse path below runs only when both flags are
@@ -443,18 +441,18 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             return;
         }
 
-        // Total and SubTotalThrowType rows drop their bip-type rows and the detail rows below
+        // Total and SubTotal rows drop their bip-type rows and the detail rows below
         // them. Any other row drops only the detail rows that share its BipType.
         var vmCount = viewModel.Model.MyResultType == MajorRowAndSubRow.Total ||
-                      viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalThrowType
+                      viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal
             ? row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine))
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow))
             : row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.BipType, viewModel.Model.BipType) &&
-                vm.Model.MyResultType >= MajorRowAndSubRow.SubSubSubTotalAsCuttoffYesOption);
+                vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow);
 
 
         // This removes a count of rows straight after the collapsed row, not a set of matching
@@ -478,25 +476,25 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.SubTotalByType)
+                                             r.MyResultType == MajorRowAndSubRow.SubTotal)
                         .OrderBy(r => r.ThrowTypeRow.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
             // These bip-type rows are inserted in source order, with no OrderBy.
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                                              Equals(r.ThrowTypeRow, viewModel.Model.ThrowTypeRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.TotalByBipType)
+                                             r.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.ThrowTypeRow, viewModel.Model.ThrowTypeRow) &&
                             Equals(r.BipType, viewModel.Model.BipType) &&
-                            r.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine)
+                            r.MyResultType == MajorRowAndSubRow.Major_SecondRow)
                         .OrderBy(r => r.AllBuntAndFlyBalls.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
             return;
@@ -508,31 +506,31 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotalByType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
         // Only rows of this throw type are counted, so sibling subtotals further down are not
         // removed.
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowTypeRow, viewModel.Model.ThrowTypeRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowTypeRow, viewModel.Model.ThrowTypeRow) &&
                 Equals(vm.Model.BipType, viewModel.Model.BipType) &&
-                vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine);
+                vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow);
             row.RemoveRange(index + 1, vmCount);
         }
     }
@@ -551,25 +549,25 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.SubTotalByType)
+                                             r.MyResultType == MajorRowAndSubRow.SubTotal)
                         .OrderBy(r => r.ThrowPositionRow.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                                              Equals(r.ThrowPositionRow, viewModel.Model.ThrowPositionRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.TotalByBipType)
+                                             r.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                         .OrderBy(r => r.ThrowPositionRow.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.ThrowPositionRow, viewModel.Model.ThrowPositionRow) &&
                             Equals(r.BipType, viewModel.Model.BipType) &&
-                            r.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine)
+                            r.MyResultType == MajorRowAndSubRow.Major_SecondRow)
                         .OrderBy(r => r.AllBuntAndFlyBalls.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
             return;
@@ -581,31 +579,31 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotalByType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
         // Only rows of this position are counted, so sibling subtotals further down are not
         // removed.
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowPositionRow, viewModel.Model.ThrowPositionRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowPositionRow, viewModel.Model.ThrowPositionRow) &&
                 Equals(vm.Model.BipType, viewModel.Model.BipType) &&
-                vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine);
+                vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow);
 
             row.RemoveRange(index + 1, vmCount);
         }
@@ -625,35 +623,35 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.SubTotalByType)
+                                             r.MyResultType == MajorRowAndSubRow.SubTotal)
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
             // Option rows are ordered by the cutoff-yes sort index.
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                                              Equals(r.AsCutoffRow, viewModel.Model.AsCutoffRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption)
+                                             r.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
                         .OrderBy(r => r.AsCutoffYesRow.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.AsCutoffRow, viewModel.Model.AsCutoffRow) &&
                             Equals(r.AsCutoffYesRow, viewModel.Model.AsCutoffYesRow) &&
-                            r.MyResultType == MajorRowAndSubRow.TotalByBipType)
+                            r.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.AsCutoffRow, viewModel.Model.AsCutoffRow) &&
                             Equals(r.AsCutoffYesRow, viewModel.Model.AsCutoffYesRow) &&
                             Equals(r.BipType, viewModel.Model.BipType) &&
-                            r.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine)
+                            r.MyResultType == MajorRowAndSubRow.Major_SecondRow)
                         .OrderBy(r => r.AllBuntAndFlyBalls.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
             return;
@@ -664,47 +662,47 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotalByType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
         // Only rows of this cutoff value are counted, so sibling subtotals further down are not
         // removed.
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.AsCutoffRow, viewModel.Model.AsCutoffRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
         // Only rows of this cutoff-yes option are counted, so sibling options further down are not
         // removed.
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.AsCutoffRow, viewModel.Model.AsCutoffRow) &&
                 Equals(vm.Model.AsCutoffYesRow, viewModel.Model.AsCutoffYesRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.AsCutoffRow, viewModel.Model.AsCutoffRow) &&
                 Equals(vm.Model.AsCutoffYesRow, viewModel.Model.AsCutoffYesRow) &&
                 Equals(vm.Model.BipType, viewModel.Model.BipType) &&
-                vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine);
+                vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow);
             row.RemoveRange(index + 1, vmCount);
         }
     }
@@ -722,46 +720,46 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
             if (viewModel.Model.MyResultType == MajorRowAndSubRow.Total)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                                             r.MyResultType == MajorRowAndSubRow.SubTotalByType)
+                                             r.MyResultType == MajorRowAndSubRow.SubTotal)
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
             {
-                // AccurateOrOffline skips the off-target level. Every other accuracy subtotal
+                // OnTarget skips the off-target level. Every other accuracy subtotal
                 // expands into off-target option rows first.
-                if (viewModel.Model.ThrowAccuracyRow == ThrowingRowGeneraL.ThrowAccuracyRow.AccurateOrOffline)
+                if (viewModel.Model.ThrowAccuracyRow == ThrowingRowGeneraL.ThrowAccuracyRow.OnTarget)
                     row.InsertRange(index + 1,
                         Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                                                  Equals(r.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
-                                                 r.MyResultType == MajorRowAndSubRow.TotalByBipType)
+                                                 r.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                             .Select(r => new ThrowingReportLineViewModel(this, r)));
                 else
                     row.InsertRange(index + 1,
                         Model.Results.Where(r => Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                                                  Equals(r.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
                                                  r.MyResultType == MajorRowAndSubRow
-                                                     .SubSubTotalAsCuttoffOption)
+                                                     .Major_SubSubTotal)
                             .Select(r => new ThrowingReportLineViewModel(this, r)));
             }
 
             // An off-target option expands into its bip-type rows.
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
                             Equals(r.OffTargetRow, viewModel.Model.OffTargetRow) &&
-                            r.MyResultType == MajorRowAndSubRow.TotalByBipType)
+                            r.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
 
-            if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+            if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
                 row.InsertRange(index + 1,
                     Model.Results.Where(r =>
                             Equals(r.ThrowingRow, viewModel.Model.ThrowingRow) &&
                             Equals(r.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
                             Equals(r.OffTargetRow, viewModel.Model.OffTargetRow) &&
                             Equals(r.BipType, viewModel.Model.BipType) &&
-                            r.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine)
+                            r.MyResultType == MajorRowAndSubRow.Major_SecondRow)
                         .OrderBy(r => r.AllBuntAndFlyBalls.GetTypeSortIndex())
                         .Select(r => new ThrowingReportLineViewModel(this, r)));
             return;
@@ -772,27 +770,27 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotalByType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.SubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
         // Only rows of this accuracy value are counted, so sibling subtotals further down are not
         // removed.
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotalByType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubTotal)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.SubSubTotalAsCuttoffOption)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_SubSubTotal)
         {
             // Only rows of this off-target option are counted, so sibling options further down are
             // not removed.
@@ -800,19 +798,19 @@ public sealed class ThrowingReportViewModel : ReportViewModel<ThrowingReport>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
                 Equals(vm.Model.OffTargetRow, viewModel.Model.OffTargetRow) &&
-                (vm.Model.MyResultType == MajorRowAndSubRow.TotalByBipType ||
-                 vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine));
+                (vm.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow ||
+                 vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow));
             row.RemoveRange(index + 1, vmCount);
         }
 
-        if (viewModel.Model.MyResultType == MajorRowAndSubRow.TotalByBipType)
+        if (viewModel.Model.MyResultType == MajorRowAndSubRow.Major_FirstRow)
         {
             var vmCount = row.Count(vm =>
                 Equals(vm.Model.ThrowingRow, viewModel.Model.ThrowingRow) &&
                 Equals(vm.Model.ThrowAccuracyRow, viewModel.Model.ThrowAccuracyRow) &&
                 Equals(vm.Model.OffTargetRow, viewModel.Model.OffTargetRow) &&
                 Equals(vm.Model.BipType, viewModel.Model.BipType) &&
-                vm.Model.MyResultType == MajorRowAndSubRow.SubSubTotalWithOffLine);
+                vm.Model.MyResultType == MajorRowAndSubRow.Major_SecondRow);
 
             row.RemoveRange(index + 1, vmCount);
         }
