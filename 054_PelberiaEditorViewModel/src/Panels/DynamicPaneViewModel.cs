@@ -263,7 +263,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                         yield return new ContextMenuItemViewModel(Strings.CreateLinkMenu, SendEditViaEmailCommand);
                     }
 
-                    if (EditType == LanvaLix.Editor.EditType.Team)
+                    if (EditType == LanvaLix.Editor.EditType.TeamSourceEdit)
                     {
                         if (TeamSitePublishCommand.CanExecute(null) || TeamSiteUnpublishCommand.CanExecute(null))
                         {
@@ -1347,7 +1347,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
                     case PresentationViewType.Media:
                         // Media is offered only for custom and team edits.
-                        if (edit.Data.EditType is LanvaLix.Editor.EditType.Custom or LanvaLix.Editor.EditType.Team)
+                        if (edit.Data.EditType is LanvaLix.Editor.EditType.Custom or LanvaLix.Editor.EditType.TeamSourceEdit)
                         {
                             views.Add(CreateMediaContentView(edit));
                         }
@@ -1431,7 +1431,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 IsEnabled = Edit.Data.EditType switch
                 {
                     LanvaLix.Editor.EditType.Custom => _scopeAccess.CustomEditTimeline,
-                    LanvaLix.Editor.EditType.Team => _scopeAccess.TeamSourceEditTimeline,
+                    LanvaLix.Editor.EditType.TeamSourceEdit => _scopeAccess.TeamSourceEditTimeline,
                     _ => true,
                 },
                 SupportsTagging = true,
@@ -1498,7 +1498,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private bool CheckForLiveCaptures(CustomerEdit edit, bool? hasCaptures = null)
         {
-            if (edit is not null && edit.EditType == LanvaLix.Editor.EditType.Team)
+            if (edit is not null && edit.EditType == LanvaLix.Editor.EditType.TeamSourceEdit)
             {
                 // An explicit flag from the capture stream wins; otherwise running captures are
                 // checked against this pane's edit.
@@ -1582,7 +1582,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private bool CanImportEditXml(CustomerEdit edit)
         {
-            return edit?.EditType == LanvaLix.Editor.EditType.Team && !PlaylistType.IsComposite && !PlaylistType.IsSnapshot;
+            return edit?.EditType == LanvaLix.Editor.EditType.TeamSourceEdit && !PlaylistType.IsComposite && !PlaylistType.IsSnapshot;
         }
 
         private bool CanExportEdit(CustomerEdit edit)

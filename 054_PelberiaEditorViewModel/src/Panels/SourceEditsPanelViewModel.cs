@@ -295,8 +295,8 @@ public partial class SourceEditsPanelViewModel : EditsPanelBaseViewModel<SourceE
 
     private static bool IsEligibleForSaveAsCustomEdit(SourceEditRowViewModel row)
     {
-        // Edits of type None are never copied. They are counted as skipped.
-        return row.GetModel().Data.EditType != EditType.None;
+        // Edits without an edit type are never copied. They are counted as skipped.
+        return row.GetModel().Data.EditType is not null;
     }
 
     private IEnumerable<SourceEditRowViewModel> GetSelectedItemsEligibleForSaveAsCustomEdit()
