@@ -1,3 +1,6 @@
+using Pelberia.Client.Telemetry;
+using Pelberia.Editor.ViewModel.Telemetry;
+using ReactiveUI;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Model.Content.Interfaces;
