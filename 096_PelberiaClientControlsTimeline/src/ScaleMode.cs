@@ -7,6 +7,7 @@ namespace Pelberia.Client.Controls.Timeline
     {
         FreeScaling = 0,
         Fixed = 1,
-        AutoScale = 2
+        AutoScale = 2,
+        NoMarkerLines = 3
     }
 }

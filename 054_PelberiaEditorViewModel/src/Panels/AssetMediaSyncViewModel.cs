@@ -339,13 +339,13 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 		    // A full local instance means nothing is left to download, so progress and state are
 		    // forced to finished.
 		    DownloadProgress = 100;
-		    MediaSyncState = MediaSyncJobState.Finished;
+		    MediaSyncState = MediaSyncJobState.Done;
         }
         else if (onLocal && local?.IsOriginalVideoPresent != true)
         {
 		    Location = Location.Info("My Computer");
 		    DownloadProgress = 100;
-		    MediaSyncState = MediaSyncJobState.Finished;
+		    MediaSyncState = MediaSyncJobState.Done;
         }
         else if (onRemote)
         {
@@ -470,12 +470,12 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 	/// While not resolving, start and stop are mutually exclusive. Start is allowed unless a job is
 	/// scheduled or started; stop is allowed only then.
 	/// </summary>
-	private bool CanStartDownload() => !IsResolving && MediaSyncState != MediaSyncJobState.Scheduled && MediaSyncState != MediaSyncJobState.Started;
+	private bool CanStartDownload() => !IsResolving && MediaSyncState != MediaSyncJobState.Pending && MediaSyncState != MediaSyncJobState.InProgress;
 	private void DoStartDownload()
 	{
 		_syncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(this));
 	}
-	private bool CanStopDownload() => !IsResolving && MediaSyncState is MediaSyncJobState.Scheduled or MediaSyncJobState.Started;
+	private bool CanStopDownload() => !IsResolving && MediaSyncState is MediaSyncJobState.Pending or MediaSyncJobState.InProgress;
 	private void DoStopDownload()
 	{
 		_syncJobsRegistry.CancelSyncJob(this);

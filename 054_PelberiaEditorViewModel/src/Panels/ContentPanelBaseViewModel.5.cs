@@ -275,7 +275,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         protected MediaSyncRequest CreateMediaSyncRequest(ISyncableContent clip)
         {
-            return new MediaSyncRequest(clip, SyncJobPriority.Medium) {GroupId = EditId};
+            return new MediaSyncRequest(clip, SyncJobPriority.Normal) {GroupId = EditId};
         }
 
         protected CustomerClipRowBaseViewModel CreateNewGroup(string name)

@@ -581,8 +581,8 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
 
         // Only items whose sync state is not Existing are scheduled, with user-requested priority.
         var mediaSyncRequests = assets.OfType<ISyncableContent>()
-            .Where(item => item.MediaSyncState != MediaSyncJobState.Existing)
-            .Select(item => new MediaSyncRequest(item, SyncJobPriority.UserRequested));
+            .Where(item => item.MediaSyncState != MediaSyncJobState.NoDownloadNeeded)
+            .Select(item => new MediaSyncRequest(item, SyncJobPriority.High));
 
         _syncJobsRegistry.ScheduleSyncJobs(mediaSyncRequests);
 

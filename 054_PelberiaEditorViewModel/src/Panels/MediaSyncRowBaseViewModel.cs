@@ -108,7 +108,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // Only a finished download carries over to the replacement row; a partial one starts
             // again from the new row's own state.
-            if (MediaSyncState == MediaSyncJobState.Completed)
+            if (MediaSyncState == MediaSyncJobState.Done)
             {
                 newRow.MediaSyncState = MediaSyncState;
                 // State is copied before progress, so the new row is already Completed when its

@@ -156,7 +156,7 @@ public class SegmentTypeSelectionTabViewModel : SelectionTabViewModel<TimelineSe
     protected override async Task<IEnumerable<TimelineSegmentTypeViewModel>> GetAllAvailableItems()
     {
         var result = new List<TimelineSegmentTypeViewModel>();
-        var segments = await _dataProvider.GenericItems.GetAllByType(GenericItemType.Segment);
+        var segments = await _dataProvider.GenericItems.GetAllByType(GenericItemType.SegmentType);
         foreach (var foundItem in segments)
         {
             var item = new TimelineSegmentTypeViewModel(new SegmentTypeGenericModel(foundItem));

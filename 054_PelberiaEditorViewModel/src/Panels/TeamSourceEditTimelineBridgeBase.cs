@@ -540,7 +540,7 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
                     intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Full ||
                     intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Missing)
                 {
-                    if (intervalViewModel.Segments.All(x => x.State == SegmentState.Original))
+                    if (intervalViewModel.Segments.All(x => x.State == SegmentState.OriginalVideo))
                     {
                         intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.Full;
                     }
@@ -723,12 +723,12 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
     private static SegmentState GetSegmentState(AssetDownloader.SegmentGroup group)
     {
         if (!group.Variants.All(variant => variant.FileExists))
-            return SegmentState.Missing;
+            return SegmentState.NotStarted;
 
         if (group.Variants.All(variant => variant is OriginalVideoSegment))
-            return SegmentState.Original;
+            return SegmentState.OriginalVideo;
 
-        return SegmentState.Downloaded;
+        return SegmentState.Finished;
     }
 
     #endregion

@@ -1101,7 +1101,7 @@ public abstract class TimelineContentViewModelBase<TTimeline, TTimelineItem> : C
         });
 
         // Media sync for the item that is played is asked for at once.
-        SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(playbackItem, SyncJobPriority.Immediate));
+        SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(playbackItem, SyncJobPriority.Critical));
 
         return true;
     }

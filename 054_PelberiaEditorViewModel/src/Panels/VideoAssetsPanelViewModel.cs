@@ -260,7 +260,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
 
                 EventManager.Raise<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(
                     new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs
-                        .MainWindowTopRightPanels.Assests));
+                        .MainWindowTopRightPanels.Videos));
             });
 
         // Changing the folder clears the asset selection and marks the folder as the current
@@ -389,8 +389,8 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
             resultViewModel.EditName,
             () => resultViewModel.SelectedCreateAction switch
             {
-                CreateEditWithSelectionAction.WithTeamSource => new TeamSourceEditReference(),
-                CreateEditWithSelectionAction.CustomEdit => new CustomEditReference(),
+                CreateEditWithSelectionAction.CreateTimeline => new TeamSourceEditReference(),
+                CreateEditWithSelectionAction.CreateCustomEdit => new CustomEditReference(),
                 _ => throw new ArgumentOutOfRangeException($"Unhandled {resultViewModel.SelectedCreateAction}")
             },
             resultViewModel.SelectedPlacement);

@@ -2258,5 +2258,35 @@ namespace Pelberia.Editor.ViewModel.Resources {
                 return ResourceManager.GetString("WorkOfflineConfirmMessage", resourceCulture);
             }
         }
+        
+        public static string NothingToExportMessage {
+            get {
+                return ResourceManager.GetString("NothingToExportMessage", resourceCulture);
+            }
+        }
+        
+        public static string ProcessingClips {
+            get {
+                return ResourceManager.GetString("ProcessingClips", resourceCulture);
+            }
+        }
+        
+        public static string StatusUpdateRefreshingStatus {
+            get {
+                return ResourceManager.GetString("StatusUpdateRefreshingStatus", resourceCulture);
+            }
+        }
+        
+        public static string SynergyEditorErrorTitle {
+            get {
+                return ResourceManager.GetString("SynergyEditorErrorTitle", resourceCulture);
+            }
+        }
+        
+        public static string UntitledEditName {
+            get {
+                return ResourceManager.GetString("UntitledEditName", resourceCulture);
+            }
+        }
     }
 }

@@ -34,5 +34,8 @@ public enum InfoDialogKind
     TaggingTemplateSynergyPresetPossessions,
     TaggingTemplateSynergyPresetPractice,
     TaggingDuplicatePresetButton,
-    TaggingSustainedLabel
+    TaggingSustainedLabel,
+    ClipCheckUpDocked,
+    SourceEdits,
+    VideoAssets
 }

@@ -7,5 +7,6 @@ public enum RecentlyOpenItemType
 {
     CustomEdit,
     SourceEdit,
-    TaggingTemplate
+    TaggingTemplate,
+    TeamEdit
 }

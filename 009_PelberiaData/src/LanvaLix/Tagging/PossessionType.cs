@@ -7,5 +7,6 @@ public enum PossessionType
     /// <summary>
     /// Used when possession cannot be decided as offense or defense.
     /// </summary>
-    Unknown
+    Unknown,
+    Participant
 }

@@ -14,4 +14,8 @@ public enum ShotChartMode
     /// Allows a single point is selected and determines its type.
     /// </summary>
     Tagging,
+
+    Playlist,
+
+    Play,
 }
