@@ -17,6 +17,7 @@ using Pelberia.Baseball.Data.Service;
 using Pelberia.Client;
 using Pelberia.Client.Web;
 using Pelberia.Data.Local;
+using Pelberia.Data.Local.Sqlite;
 using Pelberia.Data.Local.Storage;
 using Pelberia.Data.OfflineSupport;
 using Pelberia.Common;
@@ -47,8 +48,19 @@ internal static class BaseballServices
         container.Register<IDataPanelStateProvider, MessageBusDataPanelStateProvider>(new PerContainerLifetime());
 
         // The web client over the configured server, and the data provider over it and the local
-        // stores (the local database factory is registered with the local data).
+        // stores; the local database factory keeps each user's databases in their offline folder.
         container.RegisterSingleton<ISynergyClient>(f => new PelberiaWebClient(f.GetInstance<IOfflineConfiguration>().SynergyWebClientBaseAddress));
+        container.RegisterSingleton<ILocalDatabaseFactory>(f =>
+        {
+            BaseballCollectionNamer.Init();
+            var userContext = f.GetInstance<IUserContext>();
+            var configuration = f.GetInstance<IOfflineConfiguration>();
+            var collectionNamer = new CollectionNamer();
+            return new LocalDatabaseFactory(new BaseballLocalUserContext(userContext),
+                _ => Path.Combine(configuration.GetUserAppDir(userContext.Current!.UserName), configuration.EnvironmentFolderName, userContext.Current.UserName, "Offline"),
+                new SqliteDatabaseProxyFactory(), new PathHelper(), new HostVersionInfo(configuration.EnvironmentName),
+                new LocalDatabaseConfigurator(collectionNamer), collectionNamer);
+        });
         container.RegisterSingleton<IPermanentStoreFactory>(f => new BaseballPermanentStoreFactory(f.GetInstance<ILocalDatabaseFactory>()));
         container.RegisterSingleton<IChangesStoreFactory>(f => new ChangesStoreFactory(f.GetInstance<ILocalDatabaseFactory>(), new Pelberia.Data.Local.LiteDb.ObjectIdFactory(), new IdSelector()));
         container.RegisterSingleton<OfflineBaseballDataProvider>();
@@ -72,8 +84,8 @@ internal static class BaseballServices
 
         // The message box view model is both the main window's message box and the app's
         // notification service.
-        container.Register<MessageBoxViewModel>(new PerContainerLifetime());
-        container.Register<INotificationService>(f => f.GetInstance<MessageBoxViewModel>());
+        container.Register<Pelberia.Baseball.Core.ViewModels.MessageBoxViewModel>(new PerContainerLifetime());
+        container.Register<INotificationService>(f => f.GetInstance<Pelberia.Baseball.Core.ViewModels.MessageBoxViewModel>());
         // The application controller holds the application state.
         container.Register<IApplicationStateProvider>(f => (IApplicationStateProvider)f.GetInstance<IApplicationController>());
         container.Register<MainViewModel>(new PerContainerLifetime());

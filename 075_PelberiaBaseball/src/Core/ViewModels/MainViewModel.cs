@@ -177,8 +177,8 @@ namespace Pelberia.Baseball.Core.ViewModels
             _router = new RoutingState();
 
             PlayListNameDictionary = new Dictionary<VideoCompareMode, string>() {
-                {VideoCompareMode.Horizontal, "" },
-                {VideoCompareMode.Vertical, "" },
+                {VideoCompareMode.AddCompareToLeft, "" },
+                {VideoCompareMode.AddCompareToRight, "" },
             };
 
             VideoAssetTypes = new LoadableCollectionEx<NamedModel<VideoAssetType>>(true);
