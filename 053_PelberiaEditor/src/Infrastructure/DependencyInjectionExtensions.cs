@@ -66,6 +66,7 @@ namespace Pelberia.Editor.Infrastructure
                 global::Avalonia.Application.Current!, container.GetService<IEventManager>(), container.GetService<IScopeAccessProvider>()));
 
             container.RegisterSingleton<AppActivityMonitor>();
+            container.RegisterSingleton<CreateNewEditService>();
             container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();
             container.RegisterSingleton<IFileSystemWatcherFactory, FileSystemWatcherFactory>();
             container.RegisterSingleton<IEncodeClientProvider, EncodeClientProvider>();
