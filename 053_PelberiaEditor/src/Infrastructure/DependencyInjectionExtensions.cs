@@ -67,6 +67,7 @@ namespace Pelberia.Editor.Infrastructure
 
             container.RegisterSingleton<AppActivityMonitor>();
             container.RegisterSingleton<CreateNewEditService>();
+            container.RegisterSingleton<IMessagingService, MessagingService>();
             container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();
             container.RegisterSingleton<IFileSystemWatcherFactory, FileSystemWatcherFactory>();
             container.RegisterSingleton<IEncodeClientProvider, EncodeClientProvider>();
