@@ -46,6 +46,26 @@ public class EditorStartServicesTests
         Assert.Equal("e2", show.Args[4]);
     }
 
+    [Fact]
+    public void A_thread_counts_its_unread_messages_and_the_edit_stats_hold_it_by_clip()
+    {
+        var stored = new[]
+        {
+            new ChatMessage { Id = "m1", EditId = "e1", ClipId = "c1", Text = "a", Created = new DateTime(2026, 1, 1), IsReadByCurrentUser = true },
+            new ChatMessage { Id = "m2", EditId = "e1", ClipId = "c1", Text = "b", Created = new DateTime(2026, 1, 2) },
+        };
+        var chat = Fake<Pelberia.Data.Queries.IDataChatMessagesProvider>(out _, (m, _) => m.Name == "Search" ? Task.FromResult<IEnumerable<ChatMessage>>(stored) : null);
+        var data = Fake<Pelberia.Data.Queries.IDataProvider>(out _, (m, _) => m.Name == "get_ChatMessages" ? chat : null);
+        // An aggregator with no change stream: only the stored messages come in.
+        var aggregator = (Pelberia.Data.Composition.DataAggregator)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Pelberia.Data.Composition.DataAggregator));
+        var service = new MessagingService(data, aggregator, null);
+
+        service.Start();
+
+        var thread = service.GetMessageStatsForEdit("e1").ClipStats["c1"];
+        Assert.Equal((2, 1, "b"), (thread.TotalMessages, thread.UnreadMessages, thread.LastMessage.DisplayTextWithInitials));
+    }
+
     private static T Fake<T>(out List<(string Method, object[] Args)> calls, Func<MethodInfo, object[], object> answer = null)
     {
         var proxy = DispatchProxy.Create<T, Recorder>();
