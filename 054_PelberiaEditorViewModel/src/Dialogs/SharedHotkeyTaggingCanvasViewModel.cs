@@ -15,6 +15,7 @@ using Serilog;
 using SkiaSharp;
 using Splat;
 using Pelberia.Client;
+using Pelberia.Client.Controls.ShotChart.Enums;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.ViewModels;
@@ -712,7 +713,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 ImageConfiguration.CompressImage = ShouldCompress(path);
                 ImageConfiguration.ImagePath.Value = path;
                 ImageConfiguration.VerticalAlignment.Value = VerticalAlignment.Top;
-                ImageConfiguration.Alignment.Value = Alignment.Left;
+                ImageConfiguration.Alignment.Value = Alignment.Start;
 
                 this.ZoomOutToFit(SelectedShapes.ToArray());
                 // A drop restores the tool that was active before. Browse and paste leave no tool
@@ -738,7 +739,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         /// </summary>
         protected override byte BackgroundAlpha => IsDocked ? (byte)255 : base.BackgroundAlpha;
 
-        public bool IsShotChartAvailable => IsEditing && _shotChartAdapterFactory.GetSport() != Sport.None;
+        public bool IsShotChartAvailable => IsEditing && _shotChartAdapterFactory.GetSport() != ShotChartSport.Unsupported;
         /// <summary>
         /// Only one shot chart is allowed per canvas.
         /// </summary>

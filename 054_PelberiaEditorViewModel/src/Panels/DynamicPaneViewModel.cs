@@ -104,6 +104,14 @@ namespace Pelberia.Editor.ViewModel.Panels
             private set => this.RaiseAndSetIfChanged(ref _isInitialized, value);
         }
 
+        private bool _isDefaultRecipient;
+
+        public bool IsDefaultRecipient
+        {
+            get => _isDefaultRecipient;
+            private set => this.RaiseAndSetIfChanged(ref _isDefaultRecipient, value);
+        }
+
         private void SetParentDialog(DialogViewModel parent)
         {
             ParentDialog = parent;

@@ -134,7 +134,6 @@ public class MediaUploadBatchCloseConfirmation : IMediaUploadBatchCloseConfirmat
         => _dialogService.MessageBoxAsync(
             Strings.MediaUploadQuestionTitle,
             message,
-            buttons,
-            isCancelable: true);
+            buttons);
 
 }
