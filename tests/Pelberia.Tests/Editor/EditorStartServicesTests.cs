@@ -10,6 +10,8 @@ using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.VideoPlayer.Core;
 using CorePlaylistItem = Pelberia.VideoPlayer.Core.PlaylistItem;
 
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
+
 namespace Pelberia.Tests.Editor;
 
 public class EditorStartServicesTests
@@ -64,28 +66,5 @@ public class EditorStartServicesTests
 
         var thread = service.GetMessageStatsForEdit("e1").ClipStats["c1"];
         Assert.Equal((2, 1, "b"), (thread.TotalMessages, thread.UnreadMessages, thread.LastMessage.DisplayTextWithInitials));
-    }
-
-    private static T Fake<T>(out List<(string Method, object[] Args)> calls, Func<MethodInfo, object[], object> answer = null)
-    {
-        var proxy = DispatchProxy.Create<T, Recorder>();
-        var recorder = (Recorder)(object)proxy!;
-        recorder.Answer = answer;
-        calls = recorder.Calls;
-        return proxy;
-    }
-
-    public class Recorder : DispatchProxy
-    {
-        public List<(string Method, object[] Args)> Calls { get; } = new();
-        public Func<MethodInfo, object[], object> Answer { get; set; }
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            Calls.Add((method.Name, args));
-            if (Answer?.Invoke(method, args) is { } answer) return answer;
-            if (method.ReturnType == typeof(Task)) return Task.CompletedTask;
-            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-        }
     }
 }

@@ -49,7 +49,8 @@ public class LoginViewModelTests
         Assert.Equal(Master.LoginFailed, message.Args[1]);
     }
 
-    private static T Fake<T>(out List<(string Method, object[] Args)> calls, Func<MethodInfo, object[], object> answer = null)
+    /// <summary>An interface fake that records its calls (the Editor's start tests use it too).</summary>
+    internal static T Fake<T>(out List<(string Method, object[] Args)> calls, Func<MethodInfo, object[], object> answer = null)
     {
         var proxy = DispatchProxy.Create<T, Recorder>();
         var recorder = (Recorder)(object)proxy!;
