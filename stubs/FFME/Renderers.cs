@@ -5,11 +5,12 @@ using System.Runtime.InteropServices;
 using Pelberia.VideoPlayer.FFME;
 using Pelberia.VideoPlayer.FFME.Shared;
 
-namespace Pelberia.VideoPlayer.FFME.Avalonia
+namespace Pelberia.VideoPlayer.FFME.Shared
 {
-    public class AvaloniaVideoRenderer : IMediaRenderer
+    /// <summary>What every stand-in renderer does: nothing, on each call of the engine.</summary>
+    public abstract class StandInRenderer : IMediaRenderer
     {
-        public AvaloniaVideoRenderer(MediaEngine mediaEngine) => MediaCore = mediaEngine;
+        protected StandInRenderer(MediaEngine mediaEngine) => MediaCore = mediaEngine;
 
         public MediaEngine MediaCore { get; }
 
@@ -19,43 +20,34 @@ namespace Pelberia.VideoPlayer.FFME.Avalonia
         public void Seek() { }
         public void Close() { }
         public void Update(TimeSpan clockPosition) { }
+    }
+}
+
+namespace Pelberia.VideoPlayer.FFME.Avalonia
+{
+    public class AvaloniaVideoRenderer : StandInRenderer
+    {
+        public AvaloniaVideoRenderer(MediaEngine mediaEngine) : base(mediaEngine) { }
     }
 }
 
 namespace Pelberia.VideoPlayer.Audio.Wave
 {
-    public class AudioRendererWave : IMediaRenderer
+    public class AudioRendererWave : StandInRenderer
     {
-        public AudioRendererWave(MediaEngine mediaEngine) => MediaCore = mediaEngine;
+        public AudioRendererWave(MediaEngine mediaEngine) : base(mediaEngine) { }
 
-        public MediaEngine MediaCore { get; }
         public double Volume { get; set; } = 1.0;
         public double Balance { get; set; }
         public bool IsMuted { get; set; }
-
-        public void Play() { }
-        public void Pause() { }
-        public void Stop() { }
-        public void Seek() { }
-        public void Close() { }
-        public void Update(TimeSpan clockPosition) { }
     }
 }
 
 namespace Pelberia.VideoPlayer.Audio.OpenAL
 {
-    public class AudioRendererOpenAL : IMediaRenderer
+    public class AudioRendererOpenAL : StandInRenderer
     {
-        public AudioRendererOpenAL(MediaEngine mediaEngine) => MediaCore = mediaEngine;
-
-        public MediaEngine MediaCore { get; }
-
-        public void Play() { }
-        public void Pause() { }
-        public void Stop() { }
-        public void Seek() { }
-        public void Close() { }
-        public void Update(TimeSpan clockPosition) { }
+        public AudioRendererOpenAL(MediaEngine mediaEngine) : base(mediaEngine) { }
     }
 }
 
