@@ -41,7 +41,7 @@ namespace Pelberia.Controls {
             set => SetValue(ShowCheckMarkProperty, value);
         }
 
-        private static Control BuildTemplate(ToggleButtonEx button, INameScope scope) {
+        internal static Control BuildTemplate(ToggleButtonEx button, INameScope scope) {
             var arrow = new Border {
                 Name = "arrow",
                 Width = 12,

@@ -196,48 +196,10 @@ namespace TelvaRia.App.Views.Main.Styles.Controls
         }
 
         /// <summary>
-        /// The template of "toggleButtonWithPadding": the arrow Border (shown when ShowCheckMark)
-        /// before the content, inside a border that takes the button's brushes and padding.
+        /// The template of "toggleButtonWithPadding": ToggleButtonEx's own (the arrow Border, shown when
+        /// ShowCheckMark, before the content, inside a border that takes the button's brushes and padding).
         /// </summary>
         private static Control BuildToggleButtonWithPaddingTemplate(ToggleButtonEx button, INameScope scope)
-        {
-            var arrow = new Border
-            {
-                Name = "arrow",
-                Width = 12,
-                Height = 12,
-                Margin = new Thickness(0d, 0d, 4d, 0d),
-                VerticalAlignment = VerticalAlignment.Center,
-                [!Visual.IsVisibleProperty] = button[!ToggleButtonEx.ShowCheckMarkProperty],
-                Child = new Avalonia.Controls.Shapes.Path
-                {
-                    Data = Geometry.Parse("M 3,1 L 9,6 L 3,11 Z"),
-                    [!Avalonia.Controls.Shapes.Shape.FillProperty] = button[!TemplatedControl.ForegroundProperty],
-                },
-            }.RegisterInNameScope(scope);
-            DockPanel.SetDock(arrow, Dock.Left);
-            return new Border
-            {
-                [!Border.BackgroundProperty] = button[!TemplatedControl.BackgroundProperty],
-                [!Border.BorderBrushProperty] = button[!TemplatedControl.BorderBrushProperty],
-                [!Border.BorderThicknessProperty] = button[!TemplatedControl.BorderThicknessProperty],
-                [!Border.PaddingProperty] = button[!TemplatedControl.PaddingProperty],
-                Child = new DockPanel
-                {
-                    Children =
-                    {
-                        arrow,
-                        new Avalonia.Controls.Presenters.ContentPresenter
-                        {
-                            Name = "PART_ContentPresenter",
-                            [!Avalonia.Controls.Presenters.ContentPresenter.ContentProperty] = button[!ContentControl.ContentProperty],
-                            [!Avalonia.Controls.Presenters.ContentPresenter.ContentTemplateProperty] = button[!ContentControl.ContentTemplateProperty],
-                            [!Avalonia.Controls.Presenters.ContentPresenter.HorizontalContentAlignmentProperty] = button[!ContentControl.HorizontalContentAlignmentProperty],
-                            [!Avalonia.Controls.Presenters.ContentPresenter.VerticalContentAlignmentProperty] = button[!ContentControl.VerticalContentAlignmentProperty],
-                        }.RegisterInNameScope(scope),
-                    }
-                },
-            };
-        }
+            => ToggleButtonEx.BuildTemplate(button, scope);
     }
 }
