@@ -151,8 +151,8 @@ namespace Pelberia.Data.Composition
 
                 var eventTemplatesSynchronizer = DataSynchronizerFactory.CreateTaggingTemplatesSynchronizer(webEventTagsProvider, decoratedCommands, permanentStoreFactory, changesStoreFactory, auditStoreFactory, online, offline);
                 // Tag templates are chained before the tags, so tags are pushed after the
-                // templates they may refer to. Only the tags synchronizer receives the id factory.
-                var eventTagsSynchronizer = DataSynchronizerFactory.CreateEventTagsSynchronizer(webEventTagsProvider, decoratedCommands, permanentStoreFactory, changesStoreFactory, auditStoreFactory, online, offline, idFactory: idFactory);
+                // templates they may refer to.
+                var eventTagsSynchronizer = DataSynchronizerFactory.CreateEventTagsSynchronizer(webEventTagsProvider, decoratedCommands, permanentStoreFactory, changesStoreFactory, auditStoreFactory, online, offline);
                 chainFactory.Chain(eventTemplatesSynchronizer);
                 chainFactory.Chain(eventTagsSynchronizer);
             }

@@ -41,6 +41,8 @@ using Avalonia.Input;
 using Pelberia.Editor.Model.Services.Interfaces;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Client.Controls.Tagging.Hierarchy;
 
 namespace Pelberia.Editor.ViewModel.Dialogs
 {
@@ -67,6 +69,54 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         public ICommand ZoomToFitCommand { get; }
         public ICommand ZoomTo100Command { get; }
         public IAppActionToolTipProvider ToolTipProvider { get; }
+
+        public SharedHotkeyTaggingCanvasViewModel(
+            ITaggingShapeFactory shapeFactory,
+            IPlatformDialogService dialogService,
+            ITagHierarchyRepository tagHierarchyRepository,
+            ITaggingClickOperationsProvider clickOperationsProvider,
+            ISchedulerProvider schedulerProvider,
+            ITaggingShapesClipboard taggingShapesClipboard,
+            ITagPicker tagPicker,
+            IClipboardProvider clipboardProvider,
+            IFileSystemHelper fileSystemHelper,
+            IEventManager eventManager,
+            IScopeAccessProvider scopeAccessProvider,
+            IUserConfigurationService configuration,
+            IShotChartAdapterFactory shotChartAdapterFactory,
+            IInfoDialogProvider infoDialogProvider,
+            IAppActionToolTipProvider toolTipProvider,
+            Func<bool> isTaggingPanelActive = null,
+            bool useDefaultToolButtonsConfigOnReset = false)
+            : base(shapeFactory, dialogService, tagHierarchyRepository, clickOperationsProvider, schedulerProvider, taggingShapesClipboard, tagPicker, clipboardProvider, fileSystemHelper)
+        {
+            _eventManager = eventManager;
+            _scopeAccessProvider = scopeAccessProvider;
+            _configuration = configuration;
+            _shotChartAdapterFactory = shotChartAdapterFactory;
+            _isTaggingPanelActive = isTaggingPanelActive;
+            _useDefaultToolButtonsConfigOnReset = useDefaultToolButtonsConfigOnReset;
+            InfoDialogProvider = infoDialogProvider;
+            ToolTipProvider = toolTipProvider;
+            _saveFormattingNeeded = new Subject<Unit>();
+            _disposables.Add(_saveFormattingNeeded);
+
+            UndockPropertiesCommand = ReactiveCommand.Create(() => IsPropertiesPinned = false).DisposeWith(_disposables);
+            DockPropertiesCommand = ReactiveCommand.Create(() => IsPropertiesPinned = true).DisposeWith(_disposables);
+            InsertShotChartCommand = ReactiveCommand.Create<ShotChartCourt>(DoInsertShotChart).DisposeWith(_disposables);
+            InsertImageCommand = ReactiveCommand.CreateFromTask(DoInsertImage).DisposeWith(_disposables);
+            ZoomInCommand = ReactiveCommand.Create(this.ZoomIn).DisposeWith(_disposables);
+            ZoomOutCommand = ReactiveCommand.Create(this.ZoomOut).DisposeWith(_disposables);
+            ZoomToFitCommand = ReactiveCommand.Create(() => this.ZoomToFit(Shapes.ToArray())).DisposeWith(_disposables);
+            ZoomTo100Command = ReactiveCommand.Create(this.ZoomTo100).DisposeWith(_disposables);
+
+            InitializePermissions();
+            _eventManager.GetEvent<ApplicationPermissionsChangedEvent>()
+                .Subscribe(ApplicationPermissionsChangedHandler, ThreadOption.UIThread);
+
+            InitializeToolPrototypes();
+            InitializeTaggingOptions();
+        }
 
         [Reactive]
         public partial bool IsPropertiesPinned { get; set; }

@@ -13,6 +13,8 @@ using LanvaLix.Editor;
 
 namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
 {
+    using Asset = LanvaLix.Assets.Asset;
+
     internal static partial class DataSynchronizerFactory
     {
         /// <summary>

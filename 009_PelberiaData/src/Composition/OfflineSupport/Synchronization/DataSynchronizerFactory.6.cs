@@ -26,7 +26,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
         /// group lookup yields null) and deletes are ignored; both adds and changes are sent as a
         /// new image slide upload.
         /// </summary>
-        internal static IDataSynchronizer<SlideDataEntity> BuildDataSynchronizerStep1(
+        internal static DataSynchronizer<SlideDataEntity> BuildDataSynchronizerStep1(
             IOffline offline,
             IChangesFilter<SlideDataEntity> changesFilter,
             IPermanentStore<SlideDataEntity> permStore,
@@ -62,7 +62,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
         /// Builds the application data step. Only one push delegate is passed, so every change goes
         /// through SetApplicationData rather than separate create, update and delete calls.
         /// </summary>
-        internal static IDataSynchronizer<ApplicationDataEntity> BuildDataSynchronizerStep2(
+        internal static DataSynchronizer<ApplicationDataEntity> BuildDataSynchronizerStep2(
             IOffline offline,
             ChangesFilter<ApplicationDataEntity> changesFilter,
             IPermanentStore<ApplicationDataEntity> permStore,
@@ -100,7 +100,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
         /// Builds the text overlay step, with separate create, update and delete calls and a
         /// key-aware lookup of the current service copy.
         /// </summary>
-        internal static IDataSynchronizer<TextOverlay> BuildDataSynchronizerStep3(
+        internal static DataSynchronizer<TextOverlay> BuildDataSynchronizerStep3(
             IOffline offline,
             ChangesFilter<TextOverlay> changesFilter,
             IPermanentStore<TextOverlay> permStore,
@@ -131,7 +131,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
         /// Builds the tagging template step; the current template is fetched by the change group
         /// key before pushing.
         /// </summary>
-        internal static IDataSynchronizer<TaggingTemplate> BuildDataSynchronizerStep4(
+        internal static DataSynchronizer<TaggingTemplate> BuildDataSynchronizerStep4(
             IOffline offline,
             IChangesFilter<TaggingTemplate> changesFilter,
             IPermanentStore<TaggingTemplate> permStore,
