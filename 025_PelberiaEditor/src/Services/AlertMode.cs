@@ -4,5 +4,7 @@ public enum AlertMode
 {
     Flash,
     On,
-    Off
+    Off,
+    MaintainUntilCancelled,
+    FadeOut
 }

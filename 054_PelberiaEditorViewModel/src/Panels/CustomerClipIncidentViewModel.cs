@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline;
+using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Client.Skia.ViewModels;
 using Pelberia.Data;
 using Pelberia.Editor.Model.Content.Interfaces;
@@ -35,7 +36,7 @@ public class CustomerClipIncidentViewModel
   /// </summary>
   public override string Color =>
     string.IsNullOrEmpty(Data.Data.CustomerClip.Color) ?
-    (IsSlide ? Styles.TimelineStyles.SlideColor.ToString() : Styles.TimelineStyles.UndefinedEventColor.ToString())
+    (IsSlide ? TimelineStyles.SlideColor.ToString() : TimelineStyles.UndefinedEventColor.ToString())
     : Data.Data.CustomerClip.Color;
   public override bool IsGroup => Clip.IsGroup;
 

@@ -1214,7 +1214,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return true;
             }
 
-            return !PanelManager.HasOpeningOrActiveEdit(EditId, Model.Events.PanelPlacement.Undocked);
+            return !PanelManager.HasOpeningOrActiveEdit(EditId, Pelberia.Editor.Model.Events.PanelPlacement.Undocked);
         }
 
         public virtual void Undock()
@@ -1224,7 +1224,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         public virtual void Dock()
         {
-            _paneService.Dock(PanelId.ToString(), Model.Events.PanelPlacement.Dynamic);
+            _paneService.Dock(PanelId.ToString(), Pelberia.Editor.Model.Events.PanelPlacement.Dynamic);
         }
 
         public override void SetDocked(bool isDocked)
@@ -1232,7 +1232,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             using var activity = OpenTelemetryClient.Instance.StartActivity(isDocked ? Keys.Activities.Infrastructure.Dock : Keys.Activities.Infrastructure.Undock);
             activity?.SetTag(Keys.Properties.Description, View?.ViewType ?? PresentationViewType.NotKnown);
 
-            IsDocked = isDocked;
+            base.SetDocked(isDocked);
             IsHeaderBarVisible = isDocked;
             activity?.SetStatus(ActivityStatusCode.Ok);
         }
@@ -1245,7 +1245,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return;
             }
 
-            var isDocked = ps.PanelPlacement != Model.Events.PanelPlacement.Undocked;
+            var isDocked = ps.PanelPlacement != Pelberia.Editor.Model.Events.PanelPlacement.Undocked;
             if (IsDocked != isDocked)
             {
                 SetDocked(isDocked);
@@ -1501,7 +1501,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
             var result = _fnHotKeyManager.TrySetNextAutomaticHotKey(EditId);
 
-            return result.hotKey;
+            return result.Item2;
         }
 
         private bool CheckForLiveCaptures(CustomerEdit edit, bool? hasCaptures = null)

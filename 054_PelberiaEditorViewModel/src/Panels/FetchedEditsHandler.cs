@@ -92,7 +92,8 @@ namespace Pelberia.Editor.ViewModel.Panels
             // Updates run one at a time, and a failure stops the edits after it.
             foreach (var editState in newReceivedCustomEdits)
             {
-                await _dataAggregator.Edits.SetIsNewSentToUser(editState, false);
+                editState.Data.IsNewSentToUser = false;
+                await _dataAggregator.Edits.Update(new[] { editState });
             }
         }
     }

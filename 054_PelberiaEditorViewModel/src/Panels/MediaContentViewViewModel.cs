@@ -716,7 +716,7 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
             return;
 
         // The panel blinks only when at least one asset is actually new.
-        RequestPanelAlert(AlertMode.SingleBlink);
+        RequestPanelAlert(AlertMode.Flash);
 
         var itemCount = Items.Count;
         // The insert position comes from the request's InsertAt, resolved against the current row

@@ -657,9 +657,9 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         {
             SendStatusUpdate($"Cached - {EditTitle} (from {Edit.Data.Creator?.Name})");
             var isSelectedDynamicPane = (DependencyResolver.Get<MainWindowViewModel>().GetPanelGroup(Placement).SelectedPanel as DynamicPaneViewModel)?.EditId == EditId;
-            // The alert replaces the existing one when this edit is the pane already selected in
-            // its panel group, and adds a new one otherwise.
-            RequestPanelAlert(isSelectedDynamicPane ? AlertMode.Replace : AlertMode.Add);
+            // The pane already selected in its panel group drops its alert; any other pane keeps
+            // it until it is activated.
+            RequestPanelAlert(isSelectedDynamicPane ? AlertMode.FadeOut : AlertMode.MaintainUntilCancelled);
             _cachedInfoSent = true;
         }
     }

@@ -232,10 +232,10 @@ namespace Pelberia.Editor.ViewModel.Panels
             var playlistClip = GetModel();
             // Coordinates are stored rounded to whole numbers, e.g. 12.6 becomes 13 and 12.4
             // becomes 12.
-            playlistClip.SetSportsData(ClipMetaDataKeys.Common.PositionX, (int)Math.Round(point.X));
-            playlistClip.SetSportsData(ClipMetaDataKeys.Common.PositionY, (int)Math.Round(point.Y));
+            SetSportsData(playlistClip, ClipMetaDataKeys.Common.PositionX, (int)Math.Round(point.X));
+            SetSportsData(playlistClip, ClipMetaDataKeys.Common.PositionY, (int)Math.Round(point.Y));
             // A null court stores null, and GetCourtType then returns null.
-            playlistClip.SetSportsData(ClipMetaDataKeys.Common.CourtType, court?.ToString());
+            SetSportsData(playlistClip, ClipMetaDataKeys.Common.CourtType, court?.ToString());
             RaisePropertyChanged(nameof(Position));
             RaiseModelChanged();
         }
@@ -244,8 +244,8 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             var playlistClip = GetModel();
             // The court type is kept; only the position is cleared, so Position becomes empty.
-            playlistClip.SetSportsData(ClipMetaDataKeys.Common.PositionX, null);
-            playlistClip.SetSportsData(ClipMetaDataKeys.Common.PositionY, null);
+            SetSportsData(playlistClip, ClipMetaDataKeys.Common.PositionX, null);
+            SetSportsData(playlistClip, ClipMetaDataKeys.Common.PositionY, null);
             RaisePropertyChanged(nameof(Position));
             RaiseModelChanged();
         }
@@ -276,5 +276,24 @@ namespace Pelberia.Editor.ViewModel.Panels
         }
 
         public GameRef? GetGame() => GameRef;
+
+        /// <summary>
+        /// Stores a sports value of the clip: in its event data, which is saved with the clip, and
+        /// in the cache GetSportsData reads. A null value removes the key.
+        /// </summary>
+        private static void SetSportsData(CustomerClipState clip, string key, object? value)
+        {
+            var customerClip = clip.Data.CustomerClip;
+            if (value == null)
+            {
+                customerClip.EventData?.Remove(key);
+                clip.EventDataCache.Remove(key);
+                return;
+            }
+
+            customerClip.EventData ??= new Dictionary<string, object>();
+            customerClip.EventData[key] = value;
+            clip.EventDataCache[key] = value;
+        }
     }
 }

@@ -55,7 +55,7 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
         ScopeAccess = scopeAccess;
     }
 
-    public override MediaContentType ContentType => MediaContentType.SegmentedClip;
+    public override MediaContentType ContentType => MediaContentType.SegmentMedia;
 
     public StreamPlaybackMode MediaMode { get; set; }
 
@@ -174,7 +174,7 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
     /// Tries the filtered video, then the match thumbnail image, then the plain Video source.
     /// </summary>
     public override IMediaSource? GetMediaSource() => RetrieveVideoSource<IResourceMediaSource>(FilteredVideoSources()) ??             // Video
-                                                      RetrieveMediaSource<IResourceMediaSource>(MediaSourceType.MatchThumbnailImage) ??                  // video thumbnail
+                                                      RetrieveMediaSource<IResourceMediaSource>(MediaSourceType.Image) ??                  // video thumbnail
                                                       RetrieveMediaSource<IResourceMediaSource>(MediaSourceType.Video) as IMediaSource;                  // Video source
 
     IResourceMediaSource? IMediaSourceProvider<IResourceMediaSource>.GetMediaSource() => GetMediaSource() as IResourceMediaSource;

@@ -29,7 +29,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 	{
         protected ISyncJobsRegistry SyncJobsRegistry { get; }
         protected IPlaylistRowFactory PlaylistRowFactory { get; }
-        public override MediaContentType ContentType => MediaContentType.Timeline;
+        public override MediaContentType ContentType => MediaContentType.SegmentMedia;
 		public ISegmentMediaSource SegmentVideo { get; private set; }
 		public int SegmentOrder { get; private set; }
         protected override bool IsUserClip
@@ -124,14 +124,14 @@ namespace Pelberia.Editor.ViewModel.Panels
                 {
                     Start = StartTime == null ? null : GetTimeInternal(StartTime.Value),
                     End = EndTime == null ? null : GetTimeInternal(EndTime.Value),
-                    Type = PlayRangeTrimming.RangeType.Exclude
+                    Type = PlayRangeTrimming.RangeType.Cut
                 };
                 list.Add(trim);
-                if (this.HasTrim())
+                if (HasTrimming)
                 {
                     PlayRangeTrimming trimmin = new()
                     {
-                        Type = PlayRangeTrimming.RangeType.Include,
+                        Type = PlayRangeTrimming.RangeType.InnerTrim,
                         Start = TrimInTime == null ? null : GetPlaybackStartTime(),
                         End = TrimOutTime == null ? null : GetPlaybackEndTime()
                     };
@@ -145,7 +145,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 				{
 					Start = StartTime == null ? null : GetTimeInternal(StartTime.Value),
 					End = EndTime == null ? null : GetTimeInternal(EndTime.Value),
-					Type = PlayRangeTrimming.RangeType.Exclude,
+					Type = PlayRangeTrimming.RangeType.Cut,
 				};
                 // Other modes carry only the clip range, never the trim.
                 return new[] { trim };
@@ -280,14 +280,14 @@ namespace Pelberia.Editor.ViewModel.Panels
 			{
 				// Runs only when a segment is known and no source is already a segment source, so
 				// an existing setting is never overwritten.
-				if (clip.Data.CustomerClip.MediaSources.All(ms => ms.SourceType != MediaSourceType.MP4SegmentSource))
+				if (clip.Data.CustomerClip.MediaSources.All(ms => ms.SourceType != MediaSourceType.MP4Segment))
 				{
 					var mp4 = clip.Data.CustomerClip.MediaSources.FirstOrDefault(ms => ms.SourceType == MediaSourceType.MP4);
 					if (mp4 != null)
 					{
 						// Only the first MP4 source is converted, with segment timing copied from
 						// the current segment video.
-						mp4.SourceType = MediaSourceType.MP4SegmentSource;
+						mp4.SourceType = MediaSourceType.MP4Segment;
 						mp4.Mp4SegmentSettings = new Mp4SegmentSettings()
 						{
 							Duration = this.SegmentVideo.Duration,

@@ -947,7 +947,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         activity?.SetTag(Telemetry.Keys.Properties.ItemsCount, rows.Length);
         activity?.SetTag(Telemetry.Keys.Properties.Description, this.GetType().Name);
 
-        RequestPanelAlert(AlertMode.Local);
+        RequestPanelAlert(AlertMode.Flash);
 
         await AddRows(args.InsertAt, canMergeWithNearest: false, rows);
 

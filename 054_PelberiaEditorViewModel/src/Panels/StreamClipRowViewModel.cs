@@ -278,7 +278,7 @@ namespace Pelberia.Editor.ViewModel.Panels
       {
         Start = StartTime,
         End = EndTime,
-        Type = PlayRangeTrimming.RangeType.Sync
+        Type = PlayRangeTrimming.RangeType.Cut
       };
 
       var orgTrimming = GetInnerTrimming(true);
@@ -317,7 +317,7 @@ namespace Pelberia.Editor.ViewModel.Panels
       // The running job is cancelled before progress is reset, and a new job is only queued when a
       // duration exists.
       SyncJobsRegistry.CancelSyncJob(this, false, reason);
-      DownloadProgress = 0d;
+      DownloadProgress = 0;
       if (this.Duration != null)
       {
         SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(this));

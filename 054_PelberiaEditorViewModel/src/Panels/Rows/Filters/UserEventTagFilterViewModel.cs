@@ -74,6 +74,8 @@ public class UserEventTagFilterViewModel : EventTagFilterViewModel
 
     protected override IEnumerable<EventTag> GetTagsFromClip(CustomerClipRowBaseViewModel clip)
     {
-        return UserTagPlaylistTagsHelper.GetUserTagsColumnTags(GetUserEventTagsFromClip(clip), hasAdditionalText: true);
+        // The same tags the "Tags" column shows: categorized tags have their own category columns.
+        return UserTagPlaylistTagsHelper.GetUserTagsColumnTags(GetUserEventTagsFromClip(clip), tagsInfoProvider: null,
+            excludeCategorizedTags: true);
     }
 }
