@@ -12,5 +12,15 @@ namespace Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1
         Practices = 2,
 
         Tests = 3,
+
+        Unknown = 4,
+
+        KubeDev = 5,
+
+        Ptz = 6,
+
+        MyEvents = 7,
+
+        SynergyGames = 8,
     }
 }

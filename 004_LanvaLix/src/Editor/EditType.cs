@@ -38,6 +38,22 @@ namespace LanvaLix.Editor
         Duration = 1073741824,  // an edit recorded over a duration (its playlists open with DurationalRecording)
         Shared = 8,             // an edit shared to the user: not editable
         None = -1,              // no edit kind: not handled by the edit panels
-        Instance = 16
+        Instance = 16,
+        // Edit kinds of another API version that the editor panels test; negative so that they
+        // share no bit with the stored and query values above.
+        Live = -2,
+        Standard = -3,
+        Schedule = -4,
+        Practice = -5,
+        Playlist = -6,
+        ManualEdit = -7,
+        Compilation = -8,
+        Hls = -9,
+        CoverageTimeline = -10,
+        AutomaticPlaylist = -11,
+        Document = -12,
+        Transient = -13,
+        AssetClipEdit = -14,
+        Normal = -15
     }
 }

@@ -44,7 +44,17 @@ public enum MediaContentType
     Website,
     Shot,
     AssetMediaSync,
-    None
+    None,
+    VideoHighRes,
+    VideoFilePath,
+    CompositeFile,
+    SingleFile,
+    Stream,
+    Chart,
+    Resource,
+    Local,
+    Url,
+    YouTube
 }
 
 public enum StreamPlaybackMode
@@ -111,7 +121,27 @@ public enum PlaylistOpeningModes
 
     OpenLiveMatchFromClientApp = 8192,
 
-    Overwrite = 16384
+    Overwrite = 16384,
+
+    PlayNow = 32768,
+
+    SelectAndPlayClipById = 65536,
+
+    Stream = 131072,
+
+    Project = 262144,
+
+    FocusedClip = 524288,
+
+    Source = 1048576,
+
+    CustomerSource = 2097152,
+
+    GamePlan = 4194304,
+
+    Preview = 8388608,
+
+    Replace = 16777216
 }
 
 public enum InsertType

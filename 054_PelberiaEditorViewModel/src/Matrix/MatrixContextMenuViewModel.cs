@@ -70,7 +70,7 @@ public class MatrixContextMenuViewModel : IContextMenuViewModelWithCloseRequest
         _eventManager.Raise<ShareEditRequestEvent, ShareEditRequestEventArgs>(
             new ExportEditRequestEventArgs(
                 _matrixPanel.GetDescriptor(), ShareEditRequestEventArgs.OperationType.Export,
-                editing: true,
+                forceSelectionAsDefault: true,
                 !_matrixPanel.PlaylistType.IsComposite));
     }
 

@@ -300,7 +300,7 @@ public partial class AddClipTagsGroupMenuItemViewModel : ReactiveViewModel
 		{
 			// Text that fails full-name validation is dropped silently and the entry box keeps its
 			// text.
-			if (text.GetFullNameValidationError() != null)
+			if (UserTagPrefixedName.GetFullNameValidationError(text) != null)
 			{
 				return;
 			}

@@ -47,7 +47,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 		private void WarnAboutCustomClipNotYetPersisted()
 		{
 			var playlistModes = PlaylistType.OpeningModes;
-			var message = playlistModes.HasFlag(PlaylistOpeningModes.FullGameOnly)
+			var message = playlistModes.HasFlag(PlaylistOpeningModes.FullGame)
 				? Strings.EmailShareCustomTransientFullGameEditMessage
 				: Strings.EmailShareCustomTransientEditMessage;
 

@@ -1,3 +1,4 @@
+using DynamicData;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Serilog;
@@ -110,10 +111,10 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
     public override bool CanEdit => Edit != null && !Edit.IsSharedAsReadOnlyFor(_userContext.Current.UserId) && PlaylistType.CanEdit;
 
     /// <summary>
-    /// Sorting is offered only for Default edits. A null edit or missing data gives false.
+    /// Sorting is offered only for custom edits, the default edit type. A null edit or missing data gives false.
     /// </summary>
     public bool CanSort =>
-        Edit?.Data?.EditType == LanvaLix.Editor.EditType.Default;
+        Edit?.Data?.EditType == LanvaLix.Editor.EditType.CustomEdit;
 
     private readonly SemaphoreSlim syncReloadAssets = new SemaphoreSlim(1, 1);
     private bool _firstActivation = true;
@@ -404,7 +405,7 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
     {
         using (var vm = _container.CreateInstance<ImportMediaDialogViewModel>(Items.Select(a => a.AssetID).Distinct()))
         {
-            _dialogService.NavigateTo(vm, results: dialog =>
+            _dialogService.NavigateTo(() => vm, onNavigatedBack: dialog =>
             {
                 if (!dialog.Accepted)
                     return;

@@ -245,7 +245,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             return new PrintEditData()
             {
                 Edit = Edit.Data,
-                FilteredTags = Filters.Collection.Filter.HasFilter ? ItemsProxy.ToDictionary(i => i.GetModel(), i => i.Tags.ToArray()) : null,
+                FilteredTags = Filters.Any(f => f.IsFilterApplied) ? ItemsProxy.ToDictionary(i => i.GetModel(), i => i.Tags.ToArray()) : null,
                 SelectedTags = SelectedItems.ToDictionary(c => c.GetModel(), i => i.Tags.ToArray()),
             };
         }

@@ -88,7 +88,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
     public override PresentationViewType ViewType => PresentationViewType.Playlist;
 
-    public bool IsPlaylistLimited => Edit?.Data.EditType != EditType.Default;
+    public bool IsPlaylistLimited => Edit?.Data.EditType != EditType.CustomEdit;
     /// <summary>
     /// The create command shows only while the panel has no edit id. The send commands show only
     /// once it has one.

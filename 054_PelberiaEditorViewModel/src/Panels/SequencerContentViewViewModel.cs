@@ -170,7 +170,7 @@ public sealed partial class SequencerContentViewViewModel : ReactiveViewModelWit
         
     private void ToggleFollowPlayhead()
     {
-        TimelinePanel.ToggleFollowPlayhead(Activities.Sequencer.FollowPlayhead);
+        TimelinePanel.ToggleFollowPlayhead(Telemetry.Keys.Activities.Sequencer.FollowPlayhead);
         // The stored option mirrors the timeline's state after the toggle, not a negation of the
         // old option, so the two cannot drift apart.
         _userConfigurationService.Options.Current.Update(x => x.SequencerFollowPlayhead =

@@ -49,7 +49,7 @@ internal sealed class SequencerRowViewModel
         get {
 
             var original = base.MultilineDescription;
-            if (Data?.IsGrouped != true)
+            if (Data == null || Data.IsUngroupedRow)
                 return original;
 
             // Notes are appended only for grouped rows whose clip has non-null comments; the list

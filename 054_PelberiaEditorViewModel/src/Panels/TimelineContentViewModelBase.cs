@@ -159,7 +159,7 @@ public abstract class TimelineContentViewModelBase<TTimeline, TTimelineItem> : C
                 // The enter and exit pauses share the "TicklineDrag" key, so each drag start must
                 // be paired with a drag completed to release the pause.
                 IsPlayheadDragging = true;
-                EventManager.Raise(MediaPlayerActionEvent.EnterStatefulPause("TicklineDrag"));
+                EventManager.Raise<MediaPlayerActionEvent, MediaPlayerActionEventArgs>(MediaPlayerActionEvent.EnterStatefulPause("TicklineDrag"));
             })
             .DisposeWith(_subscriptions);
 
@@ -171,7 +171,7 @@ public abstract class TimelineContentViewModelBase<TTimeline, TTimelineItem> : C
             .Subscribe(_ =>
             {
                 IsPlayheadDragging = false;
-                EventManager.Raise(MediaPlayerActionEvent.ExitStatefulPause("TicklineDrag"));
+                EventManager.Raise<MediaPlayerActionEvent, MediaPlayerActionEventArgs>(MediaPlayerActionEvent.ExitStatefulPause("TicklineDrag"));
             })
             .DisposeWith(_subscriptions);
 
@@ -338,7 +338,7 @@ public abstract class TimelineContentViewModelBase<TTimeline, TTimelineItem> : C
         var clipsSelectionData = (ClipsSelectionData<CustomerClipRowBaseViewModel>)data;
 
         // Holding Control asks for a move instead of the default action.
-        if (data.ModifierKeys.HasFlag(ModifierKeys.Control))
+        if (data.ModifierKeys.HasFlag(ModifierKeys.Ctrl))
         {
             dropData.PreferredDragDropActionKind = DragDropActionKind.Move;
         }
@@ -1087,7 +1087,7 @@ public abstract class TimelineContentViewModelBase<TTimeline, TTimelineItem> : C
         }
 
         this.PlaybackItem = playbackItem;
-        EventManager.Raise(new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.Default, initiatedByUser)
+        EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.Default, initiatedByUser)
         {
             Content = playbackItem,
             SeekMode = seekMode,
