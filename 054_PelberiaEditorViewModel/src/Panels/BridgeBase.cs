@@ -24,6 +24,7 @@ using Pelberia.Data.Utils;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.Extensions;
@@ -138,11 +139,11 @@ namespace Pelberia.Editor.ViewModel.Panels
         public virtual IEnumerable<IExportContent> GetExportContent(bool selectedOnly = false, bool fullMedia = false)
         {
             if (selectedOnly)
-                return GetSelectedItems();
+                return GetSelectedItems().OfType<IExportContent>();
 
             // Unwraps a ListProxy in the same way as AllClips, so an export covers every clip, not
             // only those in the current view.
-            return Clips as ListProxy is { } lp ? lp.OriginalItems.OfType<IExportContent>() : Clips;
+            return Clips as ListProxy is { } lp ? lp.OriginalItems.OfType<IExportContent>() : Clips.OfType<IExportContent>();
         }
 
         public virtual void OnEventTagsChanged(EventTagOperation tags)
@@ -311,6 +312,88 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         #region Tooltip
 
+        /// <summary>
+        /// Fills the tooltip of a clip: its title, comments and colour, the player and team tags,
+        /// the player tied to the clip's result, the user, instance and play-type tags, and the
+        /// game the clip was taken from.
+        /// </summary>
+        private static void PopulateTooltipData(CustomerClipState data, BridgeBase<TTimeline, TTimelineItem> timelineBridgeBase,
+            CustomerClipTooltipData tooltipData, bool showGameData)
+        {
+            var clip = data.Data.CustomerClip;
+            tooltipData.IncidentTitle = clip.Title;
+            tooltipData.Comments = clip.Comments;
+            tooltipData.IncidentColor = clip.Color;
+            tooltipData.SimpleTextOverlay = clip.SimpleTextOverlay;
+            tooltipData.ShowGameData = showGameData;
+            tooltipData.GameData = GetGameData(data);
+            tooltipData.UserInstanceTags = GetUserInstanceTags(data, timelineBridgeBase, GetDefaultTooltipColors);
+
+            if (data.Data.Tags == null)
+            {
+                return;
+            }
+
+            var hierarchies = timelineBridgeBase.TagHierarchy ?? Enumerable.Empty<TagHierarchy>();
+            var tags = data.Data.Tags;
+            var playerTags = hierarchies.GetPlayerTags(tags).ToArray();
+            var teamTags = hierarchies.GetTeamTags(tags).ToArray();
+            var playTypes = hierarchies.GetPlayTypeTags(tags).ToArray();
+            (SKColor backgroundColor, SKColor textColor) GetColors(EventTag tag) =>
+                GetColorsForEventTag(tag, timelineBridgeBase, TimelineStyles.DefaultTooltipTagBackground);
+
+            tooltipData.Players = GetOtherPlayers(playerTags);
+            tooltipData.Teams = GetOtherTeams(teamTags);
+            tooltipData.ResultingPlayers = GetResultingPlayers(data, playerTags, teamTags);
+            // The outcome tags of the result are shown with the resulting player, not again here.
+            tooltipData.PlayerAndTeamTags = GetPlayerAndTeams(data, GetAllowedToMatchPlayerSportEventTags(tags),
+                GetTagsMatchingResult(data), timelineBridgeBase, GetColors);
+            tooltipData.UserTags = GetUserTags(data, tags, playerTags.Concat(teamTags).Concat(playTypes), GetColors);
+            tooltipData.PlayTypeTags = GetPlayTypeTags(playTypes, tags, GetColors);
+        }
+
+        /// <summary>The game of the clip with its teams; null for a clip taken from no game.</summary>
+        private static GameData GetGameData(CustomerClipState data)
+        {
+            var game = data.Data.CustomerClip.Game;
+            if (game == null)
+            {
+                return null;
+            }
+
+            return new GameData
+            {
+                Date = game.Date,
+                HomeTeam = game.HomeTeam == null ? null : new GameTeamData { FullName = game.HomeTeam.FullName, Abbr = game.HomeTeam.Abbr },
+                AwayTeam = game.AwayTeam == null ? null : new GameTeamData { FullName = game.AwayTeam.FullName, Abbr = game.AwayTeam.Abbr },
+            };
+        }
+
+        /// <summary>The colour the tag's definition sets in its hierarchy; null when it sets none.</summary>
+        private static SKColor? TryGetColorForTag(IEnumerable<TagHierarchy> hierarchies, EventTag tag)
+        {
+            var color = hierarchies?.GetTagDescriptor(tag).Definition?.Color;
+            return SKColor.TryParse(color, out var parsed) ? parsed : null;
+        }
+
+        /// <summary>Whether the tag's definition shows in the timeline; null for a tag no hierarchy defines.</summary>
+        private static bool? TryGetVisibleInTimeline(IEnumerable<TagHierarchy> hierarchies, EventTag tag)
+        {
+            return hierarchies?.GetTagDescriptor(tag).Definition?.VisibleInTimeline;
+        }
+
+        /// <summary>The titles of the bridge's clips taken from the given capture events.</summary>
+        private IEnumerable<string> GetInstanceTags(IEnumerable<string> instanceEventIds)
+        {
+            var ids = instanceEventIds.ToHashSet();
+            return (AllClips ?? Enumerable.Empty<CustomerClipRowBaseViewModel>())
+                .Select(c => c.GetModel().Data)
+                .Where(c => c.CustomerEvent?.Id != null && ids.Contains(c.CustomerEvent.Id))
+                .Select(c => c.CustomerClip.Title)
+                .Where(title => !string.IsNullOrEmpty(title))
+                .Distinct();
+        }
+
         internal virtual CustomerClipTooltipData GetToolTipData(CustomerClipState data)
         {
             CustomerClipTooltipData clipTooltipData = new();
@@ -386,10 +469,8 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// </summary>
         private static (SKColor backgroundColor, SKColor textColor) GetColorsForEventTag(EventTag tag, BridgeBase<TTimeline, TTimelineItem> timelineBridgeBase, SKColor defaultBackgroundColor)
         {
-            SKColor backgroundColor = timelineBridgeBase.TagHierarchy.TryGetColorForTag(tag) ?? defaultBackgroundColor;
-            SKColor textColor = backgroundColor.ChooseBestContrastColor(
-                reference: SKColors.White,
-                option1: SKColors.Black);
+            SKColor backgroundColor = TryGetColorForTag(timelineBridgeBase.TagHierarchy, tag) ?? defaultBackgroundColor;
+            SKColor textColor = backgroundColor.ChooseBestContrastColor(SKColors.White, SKColors.Black);
             return (backgroundColor, textColor);
         }
 
@@ -452,7 +533,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             return
             [
                 new ResultingPlayerAndTeamTooltipTagData(resultingPlayer ?? "TEAM",
-                        FormatTeamAbbr(TryGetTeamAbbr(data.GameData, resultingTeam)), result)
+                        FormatTeamAbbr(TryGetTeamAbbr(GetGameData(data), resultingTeam)), result)
             ];
         }
 
@@ -463,15 +544,15 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// </summary>
         private static string[] GetPlayers(CustomerClipState data, List<SportEventTag> primaryPlayers, EventTag[] playerTags)
         {
-            return primaryPlayers
-                .SelectFirstOrDefault(x => x.Text)
-                .OrElse(() => playerTags.SelectSingleOrDefault(x => x.Text))
-                .OrElse(() => data.GetSportsData(ClipMetaDataKeys.Common.PlayerName)?.ToString())
-                .Map(player => new[] { player })
-                .Reduce(() => playerTags
+            var player = primaryPlayers.SelectFirstOrDefault(x => x.Text)
+                         ?? playerTags.SelectSingleOrDefault(x => x.Text)
+                         ?? data.GetSportsData(ClipMetaDataKeys.Common.PlayerName)?.ToString();
+            return player != null
+                ? new[] { player }
+                : playerTags
                     .Select(x => x.Text)
                     .Distinct()
-                    .ToArray());
+                    .ToArray();
         }
 
         /// <summary>
@@ -479,15 +560,15 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// </summary>
         private static string[] GetTeams(CustomerClipState data, List<SportEventTag> primaryTeams, EventTag[] teamTags)
         {
-            return primaryTeams
-                .SelectFirstOrDefault(x => x.Text)
-                .OrElse(() => teamTags.SelectSingleOrDefault(x => x.Text))
-                .OrElse(() => data.GetSportsData(ClipMetaDataKeys.Common.Team)?.ToString())
-                .Map(team => new[] { team })
-                .Reduce(() => teamTags
+            var team = primaryTeams.SelectFirstOrDefault(x => x.Text)
+                       ?? teamTags.SelectSingleOrDefault(x => x.Text)
+                       ?? data.GetSportsData(ClipMetaDataKeys.Common.Team)?.ToString();
+            return team != null
+                ? new[] { team }
+                : teamTags
                     .Select(x => x.Text)
                     .Distinct()
-                    .ToArray());
+                    .ToArray();
         }
 
         /// <summary>
@@ -501,7 +582,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             return data.Data.Tags.Where(tag =>
                     includingTags.Contains(tag) && !excludingTags.Contains(tag))
                 .OfType<SportEventTag>()
-                .Where(tag => timelineBridgeBase.TagHierarchy.TryGetVisibleInTimeline(tag) ?? true)
+                .Where(tag => TryGetVisibleInTimeline(timelineBridgeBase.TagHierarchy, tag) ?? true)
                 .Where(x => x.Text != null && x.PlayerTagText != null && x.TeamTagText != null)
                 .ToArray()
                 .Select(tag => (tag, colors: getColors(tag)))
@@ -509,7 +590,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 {
                     var (backgroundColor, textColor) = t.colors;
                     return new PlayerAndTeamTooltipTagData(t.tag.PlayerTagText,
-                        FormatTeamAbbr(TryGetTeamAbbr(data.GameData, t.tag.TeamTagText)), t.tag.Text, backgroundColor, textColor);
+                        FormatTeamAbbr(TryGetTeamAbbr(GetGameData(data), t.tag.TeamTagText)), t.tag.Text, backgroundColor, textColor);
                 })
                 .ToArray();
         }
