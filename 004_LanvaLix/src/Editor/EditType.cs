@@ -38,6 +38,7 @@ namespace LanvaLix.Editor
         Duration = 1073741824,  // an edit recorded over a duration (its playlists open with DurationalRecording)
         Shared = 8,             // an edit shared to the user: not editable
         None = -1,              // no edit kind: not handled by the edit panels
-        Instance = 16
+        Instance = 16,
+        Practice = 1            // a practice session's edit: the one kind that publishes to the team site
     }
 }

@@ -161,7 +161,7 @@ namespace Pelberia.Editor.ViewModel.Events
             // edit.
             var clips = clipStates
                 .Distinct()
-                .Select(r => r.Clone(resetIds: true))
+                .Select(r => (CustomerClipState)r.Clone(resetIds: true))
                 .Tap(c => c.Data.CustomerClip.Edit = new DocumentRef(newEdit.Id))
                 .ToList();
 

@@ -36,7 +36,7 @@ namespace Pelberia.Editor.ViewModel.Extensions
             {
                 // The new range keeps the clip's duration and replaces only the start, e.g. start
                 // 12000 ms when the condense position is 12 s.
-                clip.SetTrimming(new(PlayRangeTrimming.RangeType.InnerTrim)
+                clip.SetTrimming(new PlayRangeTrimming(PlayRangeTrimming.RangeType.InnerTrim)
                 {
                     Start = (ulong)startPosition.TotalMilliseconds
                 }, clip.Duration);

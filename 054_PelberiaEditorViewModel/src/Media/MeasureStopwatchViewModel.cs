@@ -149,13 +149,13 @@ public partial class MeasureStopwatchViewModel : ReactiveViewModel {
         var idleMargin = 0.0;
         var outMargin = 0.0;
 
-        if (slider[SliderMarkerType.Range].IsVisible) {
-            var relativeStart = slider[SliderMarkerType.Range].Position;
+        if (slider[SliderMarkerType.TrimIn].IsVisible) {
+            var relativeStart = slider[SliderMarkerType.TrimIn].Position;
             // When a range is shown, the margins are taken from the range start and end markers.
             // For example, a range of 100 to 500 with In 150 and Out 450 saves margins of 50 and
             // 50; negative margins are clamped to 0.
             idleMargin = Math.Max(0, MeasureInPosition - relativeStart);
-            var relativeEnd = slider[SliderMarkerType.End].Position;
+            var relativeEnd = slider[SliderMarkerType.TrimOut].Position;
             outMargin = Math.Max(0, relativeEnd - MeasureOutPosition);
 
             _restoringSnapshot = new Snapshot(current.Content?.Id, idleMargin, outMargin, State);

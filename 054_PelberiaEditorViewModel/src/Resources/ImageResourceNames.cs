@@ -11,6 +11,7 @@ public static class Images
     public static string TaggingTemplate => nameof(TaggingTemplate);
     public static string StartLiveCapture => nameof(StartLiveCapture);
     public static string ImportVideo => nameof(ImportVideo);
+    public static string TrashBin => nameof(TrashBin);
 }
 
 /// <summary>

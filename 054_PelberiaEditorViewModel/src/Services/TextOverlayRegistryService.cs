@@ -281,7 +281,7 @@ namespace Pelberia.Editor.ViewModel.Services
                 var imageConfigurations = overlay.Model.TextOverlays
                     .Select(o => o?.Data?.ShapeConfiguration)
                     .OfType<IImageConfiguration>()
-                    .Select(sc => new FileRuntimePathPair<string, string>(Path.GetFileName(IOHelper.NormalizePath(sc.ImagePath)), sc.ResolveRuntimeImagePath(_storageLocator.ImageCache)))
+                    .Select(sc => new { FileName = Path.GetFileName(IOHelper.NormalizePath(sc.ImagePath)), RuntimePath = sc.ResolveRuntimeImagePath(_storageLocator.ImageCache) })
                     .ToArray();
 
 
@@ -338,7 +338,7 @@ namespace Pelberia.Editor.ViewModel.Services
                     ).ConfigureAwait(false)).ToList()
                     .ForEach(t => ApplyUploadedImagePath(t.Item1, t.Item2));
 
-                model.TextOverlayData.Json = _textOverlaySerializer.Serialize(dataAdapter, forWelroro: false);
+                model.TextOverlayData.Json = _textOverlaySerializer.Serialize(dataAdapter, compact: false);
                 await SaveTextOverlay(model).ConfigureAwait(false);
             }
             catch (Exception e)
@@ -351,7 +351,7 @@ namespace Pelberia.Editor.ViewModel.Services
         {
             try
             {
-                model.TextOverlayData.Json = _textOverlaySerializer.Serialize((TextOverlayModelV2)model.Model, forWelroro: false);
+                model.TextOverlayData.Json = _textOverlaySerializer.Serialize((TextOverlayModelV2)model.Model, compact: false);
                 await SaveTextOverlay(model).ConfigureAwait(false);
             }
             catch (Exception e)

@@ -259,6 +259,43 @@ public partial class DiskUsageStatsViewModel : Client.Controls.Timeline.ViewMode
         ProtectedCacheSize: 0);
 
     /// <summary>
+    /// A full update measures the folders again; otherwise only the disk's free and total space are
+    /// read again and the folder sizes of the last full update stay.
+    /// </summary>
+    private DiskUsage CalculateDiskUsage(bool fullUpdate)
+    {
+        var usage = _lastDiskUsage;
+
+        if (fullUpdate)
+        {
+            // Cache files the cleanup may not delete are the protected part of the cache.
+            var gainedSpace = _mediaCacheCleanupService?.GetRegainedDiskSpace(0);
+
+            usage = usage with
+            {
+                CacheSize = GetDirSize(StorageStatsProvider.VideoCache),
+                ImportsSize = GetDirSize(StorageStatsProvider.LocalVideoCache),
+                ExportsSize = GetUserExportDirSize(),
+                ProtectedCacheSize = gainedSpace is null ? 0 : gainedSpace.AllFilesSpace - gainedSpace.AllowedFilesOnlySpace
+            };
+        }
+
+        var freeSpace = _fileSystemHelper.GetAvailableFreeSpace(StorageStatsProvider.Root);
+        var totalSpace = _fileSystemHelper.GetTotalSize(StorageStatsProvider.Root);
+
+        _lastDiskUsage = usage with
+        {
+            FreeSpaceOnDisk = freeSpace.HasValue ? freeSpace.Value : Optional<long>.None,
+            TotalSpaceOnDisk = totalSpace.HasValue ? totalSpace.Value : Optional<long>.None
+        };
+
+        return _lastDiskUsage;
+    }
+
+    private long GetDirSize(string path) =>
+        !string.IsNullOrEmpty(path) && _fileSystemHelper.DirectoryExists(path) ? _fileSystemHelper.GetDirSize(path) : 0;
+
+    /// <summary>
     /// Returns 0 when there is no signed-in user, so the export size then counts as empty.
     /// </summary>
     private long GetUserExportDirSize()

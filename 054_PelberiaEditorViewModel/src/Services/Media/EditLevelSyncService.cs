@@ -179,7 +179,7 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
     private MediaSyncRequest[] SyncMediaSources(CustomerEditState editState)
     {
         var mediaSources = editState.Data.MediaSources?
-            .Where(ms => ms.SourceType == MediaSourceType.MediaAsset);
+            .Where(ms => ms.SourceType == MediaSourceType.HyperAsset);
         // An edit with no media sources yields an empty request array.
         mediaSources ??= [];
 
@@ -200,8 +200,8 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
     {
         if (_editIdToSyncIdsMapping.TryRemove(editId, out var syncIds))
         {
-            // Cancellation is not forced, and jobs are looked up by sync id.
-            _syncJobsRegistry.CancelSyncJobs(syncIds.ToArray(), forceCancel: false, targetPath: null);
+            // The jobs are looked up by sync id and cancelled without reverting.
+            _syncJobsRegistry.CancelSyncJobs(syncIds.ToArray());
         }
 
         if (_editIdToJobsMapping.TryRemove(editId, out var jobs))

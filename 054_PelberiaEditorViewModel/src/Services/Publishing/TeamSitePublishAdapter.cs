@@ -4,6 +4,7 @@ using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Data;
 using Pelberia.Editor.Infrastructure.Extensions;
+using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
@@ -180,7 +181,7 @@ public partial class TeamSitePublishAdapter : ITeamSitePublishAdapter
     /// </summary>
     private PracticeSessionEventVideo GetVideo(CustomerClipState clip)
     {
-        var directSource = clip.Data.CustomerClip.MediaSources?.FirstOrDefault(x => x.SourceType == MediaSourceType.Direct);
+        var directSource = clip.Data.CustomerClip.MediaSources?.FirstOrDefault(x => x.SourceType == MediaSourceType.HyperAsset);
         if (directSource != null)
         {
             var directPlaybackTimings = new Pelberia.Editor.Infrastructure.Content.DirectPlaybackTimings(clip);
@@ -193,6 +194,25 @@ public partial class TeamSitePublishAdapter : ITeamSitePublishAdapter
         }
 
         return null;
+    }
+
+    /// <summary>
+    /// One player per tag of the clip that lies in a player hierarchy; the tag's node is the
+    /// player and its text the player's name.
+    /// </summary>
+    private IEnumerable<PracticeSessionEventPlayer> GetPlayers(List<EventTag> dataTags)
+    {
+        return _tagHierarchy.GetPlayerTags(dataTags)
+            .Select(tag => new PracticeSessionEventPlayer { Id = tag.NodeId, Name = tag.Text });
+    }
+
+    /// <summary>
+    /// The first team tagged on the clip, or null when the clip carries no team tag.
+    /// </summary>
+    private LanvaLix.BasicMonikerRef GetTeam(List<EventTag> dataTags)
+    {
+        var teamTag = _tagHierarchy.GetTeamTags(dataTags).FirstOrDefault();
+        return teamTag == null ? null : new LanvaLix.BasicMonikerRef { Id = teamTag.NodeId, Name = teamTag.Text };
     }
 
     private bool ContainsTag(List<EventTag> dataTags, string nodeId)

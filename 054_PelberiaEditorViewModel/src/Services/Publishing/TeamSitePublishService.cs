@@ -16,6 +16,7 @@ using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Telemetry;
@@ -49,6 +50,12 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
         /// </summary>
         private List<PracticeSession> _practiceSessions;
         private string[] _boxScoreHierarchyIds;
+
+        /// <summary>
+        /// The ids of the hierarchies of the box score perspective, read from the repository once.
+        /// </summary>
+        private string[] BoxScoreHierarchyIds =>
+            _boxScoreHierarchyIds ??= _tagHierarchyRepository.Get().GetBoxScoreHierarchies().Select(h => h.Id).ToArray();
 
         public TeamSitePublishService(
             IDataProvider dataProvider,
@@ -174,12 +181,11 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
             catch (Exception ex)
             {
                 activity?.EnrichFromException(ex, "Error publishing to TeamSite");
-                Logger.Error(ex, "Error publishing to TeamSite");
+                Serilog.Log.Error(ex, "Error publishing to TeamSite");
 
                 await _dialogService.MessageBoxAsync(
                     Strings.PelberiaEditorErrorTitle,
-                    Strings.TeamSitePublishFailedMessage,
-                    showLinkToLogs: true);
+                    Strings.TeamSitePublishFailedMessage);
 
                 return false;
             }
@@ -249,10 +255,10 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
 
                     var buttons = new[] { "View", "Close" };
                     int? selectedButton = await _dialogService.MessageBoxAsync(
-                                                                  title: Strings.TeamSiteUnpublishHeader,
-                                                                  message: message,
+                                                                  header: Strings.TeamSiteUnpublishHeader,
+                                                                  content: message,
                                                                   buttons,
-                                                                  messageFormat: MessageContentFormat.PlainText);
+                                                                  format: MessageContentFormat.PlainText);
                     // The button index is mapped back to its label, so the "View" text must stay
                     // in sync with the array above.
                     if (selectedButton is not null && buttons[selectedButton.Value] == "View")
@@ -273,12 +279,11 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
             catch (Exception ex)
             {
                 activity?.EnrichFromException(ex, "Error unpublishing to TeamSite");
-                Logger.Error(ex, "Error unpublishing from TeamSite");
+                Serilog.Log.Error(ex, "Error unpublishing from TeamSite");
 
                 await _dialogService.MessageBoxAsync(
                     Strings.PelberiaEditorErrorTitle,
-                    Strings.TeamSiteUnpublishFailedMessage,
-                    showLinkToLogs: true);
+                    Strings.TeamSiteUnpublishFailedMessage);
             }
         }
 
@@ -317,7 +322,7 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
                 }
                 else
                 {
-                    Logger.Warning($"PracticeSessionChangeRef created for {change.EditId}, but DataProvider's PracticeSessions has not record for it");
+                    Serilog.Log.Warning($"PracticeSessionChangeRef created for {change.EditId}, but DataProvider's PracticeSessions has not record for it");
                     // A non-delete change with no stored record is reported as unpublished, but
                     // any existing cache entry is left in place.
                     NotifyPublishChange(change.EditId, isPublished: false);

@@ -44,6 +44,38 @@ public static partial class TagHierarchyFileLoader
         }
     }
 
+    /// <summary>
+    /// Reads a hierarchy file: each TagHierarchy element of the root is a hierarchy with its tags
+    /// nested below it, and the CalculatedDefinitions element holds the calculated nodes.
+    /// </summary>
+    public static (TagHierarchy[] TagHierarchies, CalculatedNodeDefinition[] CalculatedNodeDefinitions)
+        LoadHierarchy(Stream stream)
+    {
+        var root = XDocument.Load(stream).Root!;
+
+        var hierarchies = root.Elements("TagHierarchy")
+           .Select(x =>
+            {
+                string id = x.Attribute("Id")!.Value;
+
+                return new TagHierarchy(
+                    id,
+                    x.Attribute("Name")?.Value!,
+                    x.Attribute("Group")?.Value!,
+                    x.Attribute("Perspective")?.Value!,
+                    Convert.ToBoolean(x.Attribute("IsEditable")?.Value ?? "False"))
+                {
+                    PluralName = x.Attribute("PluralName")?.Value!,
+                    IsVisible = Convert.ToBoolean(x.Attribute("IsVisible")?.Value ?? "True"),
+                    ShowHeader = Convert.ToBoolean(x.Attribute("ShowHeader")?.Value ?? "True"),
+                    Tags = GetSubTags(id, x, null!)
+                };
+            })
+           .ToArray();
+
+        return (hierarchies, ParseCalculatedNodes(root.Element("CalculatedDefinitions")!).ToArray());
+    }
+
     private static List<CalculatedNodeDefinition> ParseCalculatedNodes(XElement calculatedDefinitionsRootElement)
     {
         var calculatedNodeDefinitions = new List<CalculatedNodeDefinition>();
@@ -134,7 +166,8 @@ public static partial class TagHierarchyFileLoader
 
                 var tagDefinition = new TagDefinition(id, hierarchyId, parentId, name, level)
                 {
-                    Tags = GetSubTags(hierarchyId, x, id!, (ushort)(level + 1))
+                    Tags = GetSubTags(hierarchyId, x, id!, (ushort)(level + 1)),
+                    Color = x.Attribute("Color")?.Value ?? "#333333"
                 };
 
                 tagDefinition.CompositePerspectiveNode = x.Attribute("CompositePerspectiveNode")?.Value;
@@ -155,7 +188,6 @@ public static partial class TagHierarchyFileLoader
                 // can differ for the same tag.
                 tagDefinition.TimelineIndex = Convert.ToInt32(x.Attribute("TimelineIndex")?.Value ?? "0", CultureInfo.InvariantCulture);
                 tagDefinition.IsParentFallBack = Convert.ToBoolean(x.Attribute("IsParentFallBack")?.Value ?? "False");
-                tagDefinition.Color = x.Attribute("Color")?.Value ?? "#333333";
 
                 // ButtonNameIndex is set only when the attribute parses as an integer; otherwise
                 // the TagDefinition's own default stays.

@@ -131,7 +131,7 @@ public class TaggingTemplateRepository : ServiceBase, ITaggingTemplateRepository
         {
             // Any failure, including an unreadable file or a failed create, is logged and reported
             // to the caller as null.
-            Logger.Error(ex, "Error during import tagging template form XML file " + fileName);
+            Serilog.Log.Error(ex, "Error during import tagging template form XML file " + fileName);
 
             return null;
         }

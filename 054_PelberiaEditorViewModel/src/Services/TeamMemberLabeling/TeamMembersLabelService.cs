@@ -4,6 +4,7 @@ using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Queries;
 using Pelberia.Editor.ViewModel.Model;
+using Pelberia.Editor.ViewModel.Panels.Folders;
 using LanvaLix;
 using LanvaLix.Editor;
 using LanvaLix.Security;

@@ -183,7 +183,7 @@ public static class ScCodeWindowToVizCanvasConverter
 		return shape;
 	}
 
-	private static void ApplyButtonBackgroundImage(LinkableShapeInfo shape, ScEmbeddedImage image)
+	private static void ApplyButtonBackgroundImage(BorderedTextShapeInfo shape, ScEmbeddedImage image)
 	{
 		var data = ScCodeWindowImageDecoder.EncodePng(image);
 		// If encoding fails the shape keeps its fill colour and gets no image.
@@ -246,8 +246,8 @@ public static class ScCodeWindowToVizCanvasConverter
 
 	private static LinkType MapLinkType(int teltevelLinkType)
 	{
-		// Any non-zero link type is treated as bidirectional.
-		return teltevelLinkType != 0 ? LinkType.BiDirectional : LinkType.SingleDataLine;
+		// Any non-zero link type links both ways (exclusive); zero is a one-way activation.
+		return teltevelLinkType != 0 ? LinkType.Exclusive : LinkType.Activation;
 	}
 
 	private static string ToBounds(ScFrame frame)
