@@ -8,6 +8,7 @@ using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Panels;
+using SkiaSharp;
 
 namespace Pelberia.Editor.ViewModel.Services;
 
@@ -20,11 +21,20 @@ internal class TextOverlaySubtitleService(ITextOverlayRegistryService textOverla
     private readonly ShapeFactory _textOverlayShapeFactory = new ShapeFactory();
     private readonly string SubtitleKey = "IsSubtitle";
     
+    /// <summary>
+    /// The subtitle box spans the canvas width in a band near its bottom edge.
+    /// </summary>
+    private static SKRect DefaultSubtitleBounds => SKRect.Create(
+        0,
+        TextOverlayDefaults.CanvasSize.Height * 0.85f,
+        TextOverlayDefaults.CanvasSize.Width,
+        TextOverlayDefaults.CanvasSize.Height * 0.1f);
+
     public void SaveSubtitleForClip(CustomerClipRowBaseViewModel clip, string subtitle)
     {
         // Blocks on the async registry call; callers run synchronously and expect the overlay
         // saved on return.
-        var textOverlay = textOverlayRegistry.GetOrCreate(clip.EditId, clip.Id, clip.SyncId).Result;
+        var textOverlay = textOverlayRegistry.GetOrCreate(clip.Id, clip.SyncId);
         if (textOverlay == null)
         {
             return;
@@ -57,7 +67,7 @@ internal class TextOverlaySubtitleService(ITextOverlayRegistryService textOverla
     /// </summary>
     public string GetSubtitleForClip(CustomerClipRowBaseViewModel clip)
     {
-        var textOverlay = textOverlayRegistry.Get(clip.EditId, clip.Id, clip.SyncId);
+        var textOverlay = textOverlayRegistry.Get(clip.Id);
         var overlayItem = textOverlay?.Model.TextOverlays.FirstOrDefault(x => IsSubtitle(x));
         return (overlayItem?.Data?.ShapeConfiguration as IEditableTextBoxConfiguration)?.Text;
     }
@@ -75,13 +85,16 @@ internal class TextOverlaySubtitleService(ITextOverlayRegistryService textOverla
     /// </summary>
     private TextOverlayData CreateSubtitleOverlay(ClipOverlayInfo textOverlay)
     {
-        var shapeConfiguration = _textOverlayShapeFactory.GetDefaultSubtitleConfiguration();
+        // A subtitle is an editable text box flagged IsSubtitle: the shape factory builds the
+        // subtitle shape from that flag.
+        var shapeConfiguration = (IEditableTextBoxConfiguration)_textOverlayShapeFactory.GetDefaultConfiguration(ShapeType.EditableTextBox);
+        shapeConfiguration.IsSubtitle = true;
         var overlayItem = new TextOverlayData()
         {
             Data = new KnownTextOverlayData
             {
-                Type = ShapeType.SubtitleTextBox,
-                Bounds = SubtitleTextBoxEditableShape.DefaultSubtitleSize,
+                Type = ShapeType.EditableTextBox,
+                Bounds = DefaultSubtitleBounds,
                 ShapeConfiguration = shapeConfiguration,
                 Id = System.Guid.NewGuid().ToString(),
             },
@@ -99,7 +112,7 @@ internal class TextOverlaySubtitleService(ITextOverlayRegistryService textOverla
     /// </summary>
     public void MigrateSubtitleToSimpleTextOverlay(CustomerClipRowBaseViewModel clip)
     {
-        var textOverlay = textOverlayRegistry.Get(clip.EditId, clip.Id, clip.SyncId);
+        var textOverlay = textOverlayRegistry.Get(clip.Id);
         var overlayItem = textOverlay?.Model.TextOverlays.FirstOrDefault(x => IsSubtitle(x));
         if (overlayItem == null) return;
 

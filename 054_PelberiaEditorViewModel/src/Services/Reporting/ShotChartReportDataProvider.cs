@@ -223,7 +223,7 @@ public class ShotChartReportDataProvider : IReportDataProvider<PrintCustomDrawin
             Sport = sport,
             Mode = Client.Controls.ShotChart.Enums.ShotChartMode.MultiSelect,
             Zoning = showZones
-                ? Client.Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.EntireCourt
+                ? Client.Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.Zones32
                 : Client.Skia.Shapes.Abstraction.ShotChart.ShotChartZoning.None
         };
         if (court.HasValue)

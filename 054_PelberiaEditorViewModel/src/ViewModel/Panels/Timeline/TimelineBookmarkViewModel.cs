@@ -2,6 +2,7 @@ using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.ViewModels;
 using LanvaLix.Editor;
 using Pelberia.Editor.ViewModel.Panels;
+using static Pelberia.Editor.ViewModel.Panels.TeamSourceEditTimelineBridgeBase;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
+using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Matrix;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase;
 using LanvaLix.Sport;
@@ -52,7 +53,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives
             // Custom-perspective tags are gathered across all hierarchies. A tag therefore joins a
             // perspective even when its own hierarchy belongs to another perspective.
             var allTagDefinitionsWithCustomPerspectives = _allHierarchies
-                                                          .SelectMany(k => k.TagDefinitions)
+                                                          .Flatten()
                                                           .Where(k => !string.IsNullOrWhiteSpace(k.CustomPerspective))
                                                           .ToList();
 

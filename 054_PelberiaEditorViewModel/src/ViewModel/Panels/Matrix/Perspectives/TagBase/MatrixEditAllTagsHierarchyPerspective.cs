@@ -21,6 +21,59 @@ public class MatrixEditAllTagsHierarchyPerspective : MatrixEditTagPerspective
     }
 
     /// <summary>
+    /// One node per distinct tag found on the clips, each over every hierarchy of the tag's
+    /// hierarchy name, then the total row when asked for. Tags of hierarchies not in the list get
+    /// no node.
+    /// </summary>
+    public override IEnumerable<MatrixEditTagPerspectiveNode> GetPerspectiveNodes(IEnumerable<EditorClip> clips, bool includeTotal)
+    {
+        var nodes = new List<MatrixEditTagPerspectiveNode>();
+
+        foreach (var tag in clips.SelectMany(c => c.Tags))
+        {
+            if (nodes.Any(n => n.IsTagIncludedInThisNode(tag)))
+            {
+                continue;
+            }
+
+            var node = CreateNodeForTag(tag);
+            if (node != null)
+            {
+                nodes.Add(node);
+            }
+        }
+
+        if (includeTotal)
+        {
+            nodes.Add(new MatrixEditTotalRowTagOrderedPerspectiveNode(string.Empty, false));
+        }
+
+        return nodes;
+    }
+
+    /// <summary>
+    /// A new node only for a tag that no existing node (the total row aside) takes in yet.
+    /// </summary>
+    public override MatrixEditTagPerspectiveNode TryGetNodeToAddOnTagAdded(EventTag addedTag, List<EditorClip> allClips,
+        IEnumerable<MatrixEditTagPerspectiveNode> existingNodes)
+    {
+        return existingNodes.Any(n => !n.IsTotalRow && n.IsTagIncludedInThisNode(addedTag))
+            ? null
+            : CreateNodeForTag(addedTag);
+    }
+
+    private MatrixEditTagOrderedPerspectiveNode CreateNodeForTag(EventTag tag)
+    {
+        var hierarchy = _allHierarchies.FirstOrDefault(h => h.Id == tag.TagHierarchyId);
+        if (hierarchy == null)
+        {
+            return null;
+        }
+
+        return CreateEditablePerspectiveNode(hierarchy, _allHierarchies.Where(h => h.Name == hierarchy.Name).ToList(), tag);
+    }
+
+    /// <summary>
     /// Returns null while any remaining clip still carries a tag with the same text and hierarchy
     /// id, so a node is removed only once its last matching tag is gone. Otherwise it removes the
     /// first existing node that claims the deleted tag.

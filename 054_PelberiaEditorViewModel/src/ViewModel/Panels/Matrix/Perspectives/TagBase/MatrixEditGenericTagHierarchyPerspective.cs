@@ -23,6 +23,95 @@ public class MatrixEditGenericTagHierarchyPerspective : MatrixEditTagPerspective
     private readonly CalculatedNodeDefinition[] _perspectiveCalculatedNodes;
     private readonly GameRef _gameData;
 
+    public MatrixEditGenericTagHierarchyPerspective(
+        string title,
+        TagHierarchy[] perspectiveHierarchies,
+        TagHierarchy[] allHierarchies,
+        TagDefinition[] tagDefinitionsWithCustomPerspective,
+        bool isRowSelectedByDefault,
+        bool isColumnSelectedByDefault,
+        int index,
+        CalculatedNodeDefinition[] perspectiveCalculatedNodes,
+        GameRef gameData)
+        : base(title, isRowSelectedByDefault, isColumnSelectedByDefault, index)
+    {
+        _perspectiveHierarchies = perspectiveHierarchies;
+        _allHierarchies = allHierarchies;
+        _tagDefinitionsWithCustomPerspective = tagDefinitionsWithCustomPerspective;
+        _perspectiveCalculatedNodes = perspectiveCalculatedNodes;
+        _gameData = gameData;
+        _teamHierarchyIds = allHierarchies.GetTeamHierarchies().Select(h => h.Id).ToHashSet();
+    }
+
+    /// <summary>
+    /// A hierarchy whose tags come from the clips (user-editable, or with no defined tags such as
+    /// the players) gets one node per distinct tag text on the clips; any other hierarchy gets one
+    /// node per defined tag shown in the perspective. The edited tags of the definitions moved into
+    /// this perspective, the calculated nodes and, when asked for, the total row follow.
+    /// </summary>
+    public override IEnumerable<MatrixEditTagPerspectiveNode> GetPerspectiveNodes(IEnumerable<EditorClip> clips, bool includeTotal)
+    {
+        var clipList = clips.ToList();
+        var allTags = clipList.SelectMany(c => c.Tags).ToList();
+        var nodes = new List<MatrixEditTagOrderedPerspectiveNode>();
+
+        foreach (var hierarchy in _perspectiveHierarchies)
+        {
+            if (IsFilledFromClips(hierarchy))
+            {
+                foreach (var clip in clipList)
+                {
+                    foreach (var tag in clip.Tags.Where(t => t.TagHierarchyId == hierarchy.Id))
+                    {
+                        if (!nodes.Any(n => n.IsTagIncludedInThisNode(tag)))
+                        {
+                            nodes.Add(CreateEditablePerspectiveNode(hierarchy, tag, tag.Text, clip));
+                        }
+                    }
+                }
+            }
+            else
+            {
+                nodes.AddRange(hierarchy.Tags.Flatten()
+                    .Where(t => t.VisibleInPerspective)
+                    .Select(t => new MatrixEditFilterByNodeIdNonSubTagsPerspectiveNode(
+                        t.CustomPerspectiveNodeName ?? t.Name,
+                        t.Id,
+                        t.PerspectiveNodeIndex.ToString("D5"),
+                        t.PerspectiveNodeTooltip)));
+            }
+        }
+
+        TryAddNodesForEditedTagsOfDefinitionsWithCustomPerspective(nodes, allTags);
+        nodes.AddRange(_perspectiveCalculatedNodes.Select(CreateCalculatedNode));
+
+        if (includeTotal)
+        {
+            nodes.Add(new MatrixEditTotalRowTagOrderedPerspectiveNode(string.Empty, false));
+        }
+
+        return nodes;
+    }
+
+    /// <summary>
+    /// Only a tag of a hierarchy filled from the clips can need a new node, and only when no
+    /// existing node takes it in yet.
+    /// </summary>
+    public override MatrixEditTagPerspectiveNode TryGetNodeToAddOnTagAdded(EventTag addedTag, List<EditorClip> allClips, IEnumerable<MatrixEditTagPerspectiveNode> existingNodes)
+    {
+        var hierarchy = _perspectiveHierarchies.FirstOrDefault(h => h.Id == addedTag.TagHierarchyId);
+        if (hierarchy == null || !IsFilledFromClips(hierarchy) ||
+            existingNodes.Any(n => !n.IsTotalRow && n.IsTagIncludedInThisNode(addedTag)))
+        {
+            return null;
+        }
+
+        var parentClip = allClips.FirstOrDefault(c => c.Tags.Contains(addedTag)) ?? allClips.FirstOrDefault();
+        return parentClip == null ? null : CreateEditablePerspectiveNode(hierarchy, addedTag, addedTag.Text, parentClip);
+    }
+
+    private static bool IsFilledFromClips(TagHierarchy hierarchy) => hierarchy.IsEditable || hierarchy.Tags == null || !hierarchy.Tags.Any();
+
     public override MatrixEditTagPerspectiveNode TryGetNodeToDeleteOnTagDeleted(EventTag deletedTag, List<EditorClip> allRemainingClips, IEnumerable<MatrixEditTagPerspectiveNode> existingNodes)
     {
         // The row stays while any remaining clip still carries a tag with the same text and
