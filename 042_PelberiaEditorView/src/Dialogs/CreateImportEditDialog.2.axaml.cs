@@ -21,6 +21,7 @@ using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 using Pelberia.Themes.Avalonia.Controls;
+using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging.Converters.InfoDialogKindDictionaryToBoolConverter;
 
 namespace Pelberia.Editor.View.Dialogs;
 

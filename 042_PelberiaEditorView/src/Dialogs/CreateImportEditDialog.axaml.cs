@@ -6,11 +6,6 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class CreateImportEditDialog : DialogBase
 {
-    public CreateImportEditDialog()
-    {
-        InitializeComponent();
-    }
-
     public CreateImportEditDialog(CreateImportEditDialogViewModel viewModel) : base(viewModel)
     {
         this.InitializeComponent();

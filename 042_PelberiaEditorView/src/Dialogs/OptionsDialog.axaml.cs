@@ -6,6 +6,8 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class OptionsDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Parameterless constructor leaves the dialog without a view model, so nothing is prepared on
     /// load.

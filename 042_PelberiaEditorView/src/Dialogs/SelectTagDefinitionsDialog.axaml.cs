@@ -1,9 +1,12 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Editor.ViewModel.Dialogs;
 
 namespace Pelberia.Editor.View.Dialogs;
 
 public partial class SelectTagDefinitionsDialog : DialogBase
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Parameterless constructor has no view model; the base receives none and Initialize is never
     /// called.

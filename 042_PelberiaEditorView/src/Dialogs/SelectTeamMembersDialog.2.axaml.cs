@@ -18,6 +18,9 @@ using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.View.Converters;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Themes.Avalonia.Controls;
+using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging.Converters.InfoDialogKindDictionaryToBoolConverter;
+using StringToDynamicResourceConverter = Pelberia.Themes.Avalonia.ValueConverters.StringToDynamicResourceConverter;
+using SelectionDialogItemIsSelectedConverter = Pelberia.Editor.View.ValueConverters.SelectionDialogItemIsSelectedConverter;
 
 namespace Pelberia.Editor.View.Dialogs;
 

@@ -88,8 +88,8 @@ public partial class MediaPlayerHost : UserControl, IDisposable
     private static SolidColorBrush CreateYellowBrush()
         => new SolidColorBrush { Color = Color.FromUInt32(0xFFFFFF00) };
 
-    private BoolToValueConverter<IBrush> CreateHighlightBrushConverter()
-        => new BoolToValueConverter<IBrush>
+    private global::Pelberia.Themes.Avalonia.ValueConverters.BoolToValueConverter<IBrush> CreateHighlightBrushConverter()
+        => new global::Pelberia.Themes.Avalonia.ValueConverters.BoolToValueConverter<IBrush>
         {
             FalseValue = (IBrush)this.FindResource("TransparentBrush")!,
             TrueValue = (IBrush)this.FindResource("YellowBrush")!

@@ -22,6 +22,10 @@ using Pelberia.Editor.View.Utilities;
 using Pelberia.Editor.ViewModel.Panels;
 using LanvaLix.Editor;
 using Pelberia.Themes.Avalonia.Controls;
+using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging.Converters.InfoDialogKindDictionaryToBoolConverter;
+using StringToDynamicResourceConverter = Pelberia.Themes.Avalonia.ValueConverters.StringToDynamicResourceConverter;
+using DateToLocalStringConverter = Pelberia.Editor.View.ValueConverters.DateToLocalStringConverter;
+using NullableIntToDoubleConverter = Pelberia.Editor.View.ValueConverters.NullableIntToDoubleConverter;
 
 namespace Pelberia.Editor.View.Panels;
 

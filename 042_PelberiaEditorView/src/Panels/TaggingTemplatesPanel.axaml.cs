@@ -30,6 +30,7 @@ namespace Pelberia.Editor.View.Panels
   using global::Pelberia.Editor.ViewModel.Panels;
   using global::Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
   using global::Pelberia.Themes.Avalonia.Controls;
+  using StringToDynamicResourceConverter = global::Pelberia.Themes.Avalonia.ValueConverters.StringToDynamicResourceConverter;
 
   public partial class TaggingTemplatesPanel : PanelBase<TaggingTemplatesPanelViewModel, TaggingTemplateRowViewModel>
   {

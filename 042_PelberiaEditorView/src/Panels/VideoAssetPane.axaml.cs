@@ -19,7 +19,7 @@ public partial class VideoAssetPane : DockPane, IAppActionTarget, IDockPaneSuppo
     {
         // InitializeComponent must run before DockPaneType is set.
         InitializeComponent();
-        this.DockPaneType = Pelberia.Controls.Interfaces.DockPaneType.Document;
+        this.DockPaneType = Pelberia.Controls.Interfaces.DockPaneType.VideoAssetsPane;
     }
 
     public VideoAssetPane(VideoAssetPaneViewModel viewModel, IAppActionService appActionService) : this()

@@ -27,6 +27,7 @@ using System.ComponentModel;
 using System.Windows.Input;
 using Behaviors;
 using ViewModel.Panels;
+using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging.Converters.InfoDialogKindDictionaryToBoolConverter;
 
 public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, AssetViewModel>
 {

@@ -16,7 +16,7 @@ public partial class DeletedEditsPane : DockPane, IAppActionTarget, IDockPaneSup
     public DeletedEditsPane()
     {
         InitializeComponent();
-        DockPaneType = DockPaneType.Panel;
+        DockPaneType = DockPaneType.DeletedEditsPane;
     }
 
     public DeletedEditsPane(

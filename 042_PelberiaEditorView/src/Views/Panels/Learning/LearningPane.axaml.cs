@@ -18,9 +18,9 @@ public partial class LearningPane : DockPane, IAppActionTarget, IDockPaneSupport
     public LearningPane()
     {
         InitializeComponent();
-        // Exclusive pane type is set in the parameterless constructor so the design-time path gets
+        // The pane type is set in the parameterless constructor so the design-time path gets
         // it too.
-        DockPaneType = DockPaneType.Exclusive;
+        DockPaneType = DockPaneType.LearningPane;
     }
 
     public LearningPane(LearningPaneViewModel viewModel, IAppActionService appActionService) : this()

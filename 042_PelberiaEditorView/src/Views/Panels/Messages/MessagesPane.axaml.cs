@@ -24,7 +24,7 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
         public MessagesPane()
         {
             this.InitializeComponent();
-            this.DockPaneType = DockPaneType.Messages;
+            this.DockPaneType = DockPaneType.MessagesPane;
         }
 
         public MessagesPane(MessagesPaneViewModel viewModel, IAppActionService appActionService) : this()

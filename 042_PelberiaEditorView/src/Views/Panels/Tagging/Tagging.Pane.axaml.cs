@@ -21,7 +21,7 @@ public partial class TaggingPane : DockPane, IAppActionTarget, IDockPaneSupports
     {
         InitializeComponent();
 
-        DockPaneType = Pelberia.Controls.Interfaces.DockPaneType.Document;
+        DockPaneType = Pelberia.Controls.Interfaces.DockPaneType.TaggingPane;
     }
 
     public TaggingPane(TaggingTemplateViewModel viewModel, IAppActionService appActionService)
