@@ -15,7 +15,13 @@ public partial class EditViewSearchBar : UserControl, IDisposable
     private SearchPanelFilterFlyoutCoordinator? _flyoutCoordinator;
     private IEditViewSearchPanelViewModel? _panel;
 
-    public EditViewSearchBar() => InitializeComponent();
+    private readonly SearchPanelFilterButtonGroup SearchPanelFilterButtonGroup;
+
+    public EditViewSearchBar()
+    {
+        InitializeComponent();
+        SearchPanelFilterButtonGroup = this.FindControl<SearchPanelFilterButtonGroup>("SearchPanelFilterButtonGroup")!;
+    }
 
     public SearchPanelFilterButtonGroup FilterButtonGroup => SearchPanelFilterButtonGroup;
 

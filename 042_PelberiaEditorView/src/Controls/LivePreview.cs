@@ -59,7 +59,7 @@ namespace Pelberia.Editor.View.Controls
 
 		public LivePreview()
 		{
-			_player = new FFMEVideoPlayerAvalonia();
+			_player = new FFMEVideoPlayerAvalonia(automaticLogging: true, hlsCaching: false);
 			// The old value passed is a placeholder (-1, or the negation for IsPlaying) so each
 			// player update is raised as a change.
 			_player.WhenAnyValue(p => p.Position).Subscribe(x => RaisePropertyChanged(PositionProperty, -1d, x.TotalMilliseconds));

@@ -8,7 +8,7 @@ using Avalonia.VisualTree;
 using DynamicData;
 using Pelberia.Themes.Avalonia.Controls;
 using DataGrid = Avalonia.Controls.DataGrid;
-using DataGridSelectionChangedEventArgs = Avalonia.Controls.DataGridSelectionChangedEventArgs;
+using SelectionChangedEventArgs = Avalonia.Controls.SelectionChangedEventArgs;
 
 namespace Pelberia.Editor.View.Dialogs
 {

@@ -19,7 +19,7 @@ using Pelberia.Editor.View.Behaviors;
 using Pelberia.Editor.ViewModel.Validation;
 using Pelberia.Themes.Avalonia.Behaviors;
 using Pelberia.Themes.Avalonia.Controls;
-using ReactiveUI.Avalonia;
+using Avalonia.ReactiveUI;
 using Pelberia.Client.Reporting;
 using Guid = System.Guid;
 

@@ -13,7 +13,7 @@ namespace Pelberia.Editor.View.Panels {
     using Pelberia.Themes.Avalonia.Behaviors.Validation;
     
     
-    public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Infrastructure.SourceManager.Mvvm.ViewModel.AssetViewModel> {
+    public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, global::Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel.AssetViewModel> {
         private sealed partial class Templates {
             public static object CreateDateToLocalStringConverter() {
                 return new Pelberia.Editor.View.ValueConverters.DateToLocalStringConverter();

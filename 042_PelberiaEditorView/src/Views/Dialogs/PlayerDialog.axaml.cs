@@ -1,0 +1,30 @@
+using Avalonia.Markup.Xaml;
+using Avalonia.Threading;
+using Pelberia.Editor.View.Dialogs;
+using Pelberia.Editor.ViewModel.Dialogs;
+
+namespace Pelberia.Editor.View.Views.Dialogs;
+
+/// <summary>
+/// The media player window, for the player undocked from the main window; it comes to the front
+/// when the view model asks for it (an activation request while the player floats).
+/// </summary>
+public partial class PlayerDialog : WindowBase
+{
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
+    /// <summary>
+    /// Lets the XAML designer create the window without a view model.
+    /// </summary>
+    public PlayerDialog() : base(false)
+    {
+        InitializeComponent();
+    }
+
+    public PlayerDialog(PlayerDialogViewModel viewModel) : base(viewModel, true)
+    {
+        InitializeComponent();
+        // The request comes on a background thread.
+        viewModel.RequestActivate = () => Dispatcher.UIThread.Post(Activate);
+    }
+}
