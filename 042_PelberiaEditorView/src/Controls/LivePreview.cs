@@ -181,9 +181,9 @@ namespace Pelberia.Editor.View.Controls
 		{
 			if (!_player!.IsPlaying)
 			{
-				// Skips Play while the player already reports Playing or Buffering, even though
+				// Skips Play while the player already reports Playing or is buffering, even though
 				// IsPlaying is false.
-				if (_player.State != Pelberia.VideoPlayer.Core.VideoState.Playing && _player.State != Pelberia.VideoPlayer.Core.VideoState.Buffering)
+				if (_player.State != Pelberia.VideoPlayer.Core.VideoState.Playing && !_player.IsBuffering)
 				{
 					await _player.Play();
 				}
