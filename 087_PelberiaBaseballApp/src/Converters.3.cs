@@ -63,7 +63,7 @@ public static partial class Converters
 		// Rows not listed here get an empty label instead of an error.
 		return value switch
 		{
-			PitchDeliveryRow.Overall => Pelberia.Baseball.Resources.Core.DataPanel.Overall, 
+			PitchDeliveryRow.OVERALL => Pelberia.Baseball.Resources.Core.DataPanel.Overall, 
 			PitchDeliveryRow.PitchDelivery => Pelberia.Baseball.Resources.Core.DataPanel.PitchDelivery, 
 			PitchDeliveryRow.MoundPosition => Pelberia.Baseball.Resources.Core.DataPanel.MoundPosition, 
 			PitchDeliveryRow.SlideStepOrLegKick => Pelberia.Baseball.Resources.Core.DataPanel.SlideStepOrLegKick, 

@@ -45,26 +45,26 @@ public static partial class Converters
 			// with a blank label.
 			return value switch
 			{
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall => global::Pelberia.Baseball.Resources.Core.DataPanel.OverallUp,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp => global::Pelberia.Baseball.Resources.Core.DataPanel.OutsUpper,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OVERALL => global::Pelberia.Baseball.Resources.Core.DataPanel.OverallUp,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OUTS => global::Pelberia.Baseball.Resources.Core.DataPanel.OutsUpper,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs0 => global::Pelberia.Baseball.Resources.Core.DataPanel.Outs0,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Out1,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Out1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Out1,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs2 => global::Pelberia.Baseball.Resources.Core.DataPanel.Outs2,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase => global::Pelberia.Baseball.Resources.Core.DataPanel.RunnersOnBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RUNNERSONBASE => global::Pelberia.Baseball.Resources.Core.DataPanel.RunnersOnBase,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesEmpty => global::Pelberia.Baseball.Resources.Core.DataPanel.BasesEmpty,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOn => global::Pelberia.Baseball.Resources.Core.DataPanel.RunnersOn,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseOnly,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseOnly => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseOnly,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseAll => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseAll,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase2BCombo => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseSecondBase,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase3BCombo => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseThirdBase,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBaseOnly,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSecondBase => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseSecondBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseThirdBase => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseThirdBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseOnly => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBaseOnly,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseAll => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBaseAll,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase3BCombo => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBaseThirdBase,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBase => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBaseOnly,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseThirdBase => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBaseThirdBase,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseOnly => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBaseOnly,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseAll => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBaseAll,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesLoaded => global::Pelberia.Baseball.Resources.Core.DataPanel.BasesLoaded,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RISP => global::Pelberia.Baseball.Resources.Core.DataPanel.RISP,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp => global::Pelberia.Baseball.Resources.Core.DataPanel.CountUpper,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.COUNT => global::Pelberia.Baseball.Resources.Core.DataPanel.CountUpper,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PitcherAhead => global::Pelberia.Baseball.Resources.Core.DataPanel.PitcherAhead,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitterAhead => global::Pelberia.Baseball.Resources.Core.DataPanel.HitterAhead,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HittersCount => global::Pelberia.Baseball.Resources.Core.DataPanel.HittersCount,
@@ -83,23 +83,23 @@ public static partial class Converters
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count30 => global::Pelberia.Baseball.Resources.Core.DataPanel.Count30,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count31 => global::Pelberia.Baseball.Resources.Core.DataPanel.Count31,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count32 => global::Pelberia.Baseball.Resources.Core.DataPanel.Count32,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade => global::Pelberia.Baseball.Resources.Core.DataPanel.ContacteMade,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Contact => global::Pelberia.Baseball.Resources.Core.DataPanel.Yes,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank1 => global::Pelberia.Baseball.Resources.Core.DataPanel.BallInPlay,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank2 => global::Pelberia.Baseball.Resources.Core.DataPanel.FoulBall,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BlankNone => global::Pelberia.Baseball.Resources.Core.DataPanel.No,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CONTACTMADE => global::Pelberia.Baseball.Resources.Core.DataPanel.ContacteMade,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Yes => global::Pelberia.Baseball.Resources.Core.DataPanel.Yes,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BallInPlay => global::Pelberia.Baseball.Resources.Core.DataPanel.BallInPlay,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FoulBall => global::Pelberia.Baseball.Resources.Core.DataPanel.FoulBall,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.No => global::Pelberia.Baseball.Resources.Core.DataPanel.No,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Ball => global::Pelberia.Baseball.Resources.Core.DataPanel.Ball,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeTaken => global::Pelberia.Baseball.Resources.Core.DataPanel.StrikeTaken,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeSwinging => global::Pelberia.Baseball.Resources.Core.DataPanel.StrikeSwinging,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp => global::Pelberia.Baseball.Resources.Core.DataPanel.BipTypeUp,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OnGround => global::Pelberia.Baseball.Resources.Core.DataPanel.GroundBall,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Bunt,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory2 => global::Pelberia.Baseball.Resources.Core.DataPanel.OtherUpper,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory3 => global::Pelberia.Baseball.Resources.Core.DataPanel.LineDrive,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory4 => global::Pelberia.Baseball.Resources.Core.DataPanel.FlyBall,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory5 => global::Pelberia.Baseball.Resources.Core.DataPanel.Flare,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory6 => global::Pelberia.Baseball.Resources.Core.DataPanel.PopUp,
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction => global::Pelberia.Baseball.Resources.Core.DataPanel.Direction,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BIPTYPE => global::Pelberia.Baseball.Resources.Core.DataPanel.BipTypeUp,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.GroundBall => global::Pelberia.Baseball.Resources.Core.DataPanel.GroundBall,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Bunt => global::Pelberia.Baseball.Resources.Core.DataPanel.Bunt,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OTHER => global::Pelberia.Baseball.Resources.Core.DataPanel.OtherUpper,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.LineDrive => global::Pelberia.Baseball.Resources.Core.DataPanel.LineDrive,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FlyBall => global::Pelberia.Baseball.Resources.Core.DataPanel.FlyBall,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Flare => global::Pelberia.Baseball.Resources.Core.DataPanel.Flare,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PopUp => global::Pelberia.Baseball.Resources.Core.DataPanel.PopUp,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.DIRECTION => global::Pelberia.Baseball.Resources.Core.DataPanel.Direction,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSide => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseSide,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Middle => global::Pelberia.Baseball.Resources.Core.DataPanel.Middle,
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseSide => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBaseSide,
@@ -122,26 +122,26 @@ public static partial class Converters
 			// and bottom.
 			return value switch
 			{
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OVERALL or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OUTS or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs0 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs1 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Out1 or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs2 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RUNNERSONBASE or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesEmpty or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOn or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseOnly or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseAll or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase2BCombo or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBase3BCombo or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSecondBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseThirdBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseOnly or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseAll or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBase3BCombo or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseThirdBase or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseOnly or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseAll or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BasesLoaded or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RISP or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.COUNT or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PitcherAhead or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitterAhead or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HittersCount or
@@ -160,26 +160,26 @@ public static partial class Converters
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count30 or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count31 or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Count32 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Contact or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BlankNone or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OnGround or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory1 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory2 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CONTACTMADE or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Yes or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.No or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BIPTYPE or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.GroundBall or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Bunt or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OTHER or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.DIRECTION or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSide or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Middle or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseSide => new Thickness(MarginMajorRow, 0),
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank1 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank2 or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BallInPlay or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FoulBall or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Ball or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeTaken or
 				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeSwinging or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory3 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory4 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory5 or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory6 => new Thickness(MarginMinorRow, 0),
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.LineDrive or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FlyBall or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Flare or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PopUp => new Thickness(MarginMinorRow, 0),
 				_ => new Thickness(MarginMajorRow, 0)
 			};
 		});
@@ -196,7 +196,7 @@ public static partial class Converters
 		return value switch
 		{
 			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Outs0 => global::Pelberia.Baseball.Resources.Core.DataPanel.Outs0,
-			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Outs1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Out1,
+			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Out1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Out1,
 			Model.DataPanel.BuntAttemptsRowGeneral.OutsRow.Outs2 => global::Pelberia.Baseball.Resources.Core.DataPanel.Outs2,
 			_ => string.Empty
 		};
@@ -212,30 +212,30 @@ public static partial class Converters
 		// return true. A new row kind therefore returns true unless it is listed here.
 		return value switch
 		{
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OVERALL or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OUTS or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RUNNERSONBASE or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.COUNT or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs2 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs1 or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Out1 or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Outs0 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Contact or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank1 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Blank2 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BlankNone or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CONTACTMADE or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Yes or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BallInPlay or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FoulBall or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.No or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Ball or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeTaken or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.StrikeSwinging or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OnGround or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory1 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory2 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory3 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory4 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory5 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.HitCategory6 or
-			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BIPTYPE or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.GroundBall or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Bunt or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OTHER or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.LineDrive or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FlyBall or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Flare or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.PopUp or
+			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.DIRECTION or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseSide or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Middle or
 			Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseSide => false,
@@ -256,13 +256,13 @@ public static partial class Converters
 			// falls to normal weight.
 			return value switch
 			{
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Overall or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OutsUp or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RunnersOnBase or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CountUp or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BipTypeUp or
-				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.Direction => FontWeight.Bold,
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OVERALL or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.OUTS or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.RUNNERSONBASE or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.COUNT or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.CONTACTMADE or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.BIPTYPE or
+				Model.DataPanel.BuntAttemptsRowGeneral.BuntAttemptsRow.DIRECTION => FontWeight.Bold,
 				_ => FontWeight.Normal
 			};
 		});
@@ -280,7 +280,7 @@ public static partial class Converters
 		// OverallUp for their first row. A value with no arm yields an empty string.
 		return value switch
 		{
-			Model.DataPanel.HittingApproachRow.Overall => global::Pelberia.Baseball.Resources.Core.DataPanel.Overall,
+			Model.DataPanel.HittingApproachRow.OVERALL => global::Pelberia.Baseball.Resources.Core.DataPanel.Overall,
 			Model.DataPanel.HittingApproachRow.Hands => global::Pelberia.Baseball.Resources.Core.DataPanel.Hands,
 			Model.DataPanel.HittingApproachRow.Stride => global::Pelberia.Baseball.Resources.Core.DataPanel.Stride,
 			Model.DataPanel.HittingApproachRow.LegKick => global::Pelberia.Baseball.Resources.Core.DataPanel.LegKick,
@@ -298,53 +298,53 @@ public static partial class Converters
 	/// </summary>
 	public readonly static IValueConverter BaserunningReportRowName = new FuncValueConverter<Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow, string>(value =>
 	{
-		// Unknown1 to Unknown4 all show the same Unknown label, so those rows can only be told
+		// The four unknown rows (steal type, runner hold, throw accuracy, tag attempt) all show the same Unknown label, so those rows can only be told
 		// apart by their position in the table. The members ending in Tap show the matching Tag
 		// resources, and Homerun shows the Home label. A value with no arm yields an empty string.
 		return value switch
 		{
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Overall => global::Pelberia.Baseball.Resources.Core.DataPanel.OverallUp,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BaseUp => global::Pelberia.Baseball.Resources.Core.DataPanel.BaseUpper,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OVERALL => global::Pelberia.Baseball.Resources.Core.DataPanel.OverallUp,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BASE => global::Pelberia.Baseball.Resources.Core.DataPanel.BaseUpper,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.None => global::Pelberia.Baseball.Resources.Core.DataPanel.None,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Base2 => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBase,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Base3 => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBase,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Homerun => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OutsUp => global::Pelberia.Baseball.Resources.Core.DataPanel.OutsUpper,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Second => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBase,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Third => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBase,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Home => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OUTS => global::Pelberia.Baseball.Resources.Core.DataPanel.OutsUpper,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Outs0 => global::Pelberia.Baseball.Resources.Core.DataPanel.Outs0,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Out1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Out1,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Outs2 => global::Pelberia.Baseball.Resources.Core.DataPanel.Outs2,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StealTypeUp => global::Pelberia.Baseball.Resources.Core.DataPanel.StealType,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown1 => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.STEALTYPE => global::Pelberia.Baseball.Resources.Core.DataPanel.StealType,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StealTypeUnknown => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StraightSteal => global::Pelberia.Baseball.Resources.Core.DataPanel.StraightSteal,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DelayedSteal => global::Pelberia.Baseball.Resources.Core.DataPanel.DelayedSteal,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleSteal => global::Pelberia.Baseball.Resources.Core.DataPanel.DoubleSteal,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleStealLead => global::Pelberia.Baseball.Resources.Core.DataPanel.DoubleStealLeadRunner,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleStealTrail => global::Pelberia.Baseball.Resources.Core.DataPanel.DoubleStealTrailRunner,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.FirstBaseManholdingRunner => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseManholdingRunner,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown2 => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleStealLeadRunner => global::Pelberia.Baseball.Resources.Core.DataPanel.DoubleStealLeadRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.DoubleStealTrailRunner => global::Pelberia.Baseball.Resources.Core.DataPanel.DoubleStealTrailRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.FIRSTBASEMANHOLDINGRUNNER => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseManholdingRunner,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.RunnerHoldUnknown => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OnTheBase => global::Pelberia.Baseball.Resources.Core.DataPanel.OnTheBase,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.InFrontOfRunner => global::Pelberia.Baseball.Resources.Core.DataPanel.InFrontOfRunner,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BehindRunner => global::Pelberia.Baseball.Resources.Core.DataPanel.BehindRunner,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ThrowaccuracyUp => global::Pelberia.Baseball.Resources.Core.DataPanel.Throwaccuracy,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown3 => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.THROWACCURACY => global::Pelberia.Baseball.Resources.Core.DataPanel.Throwaccuracy,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ThrowAccuracyUnknown => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.NoThrow => global::Pelberia.Baseball.Resources.Core.DataPanel.NoThrow,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OnTarget => global::Pelberia.Baseball.Resources.Core.DataPanel.OnTarget,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Left => global::Pelberia.Baseball.Resources.Core.DataPanel.Left,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Right => global::Pelberia.Baseball.Resources.Core.DataPanel.Right,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.WideLeft => global::Pelberia.Baseball.Resources.Core.DataPanel.Left,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.WideRight => global::Pelberia.Baseball.Resources.Core.DataPanel.Right,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.High => global::Pelberia.Baseball.Resources.Core.DataPanel.High,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Low => global::Pelberia.Baseball.Resources.Core.DataPanel.Low,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.NotOnTarget => global::Pelberia.Baseball.Resources.Core.DataPanel.NotOnTarget,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ThrowReceptionUp => global::Pelberia.Baseball.Resources.Core.DataPanel.ThrowReception,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.THROWRECEPTION => global::Pelberia.Baseball.Resources.Core.DataPanel.ThrowReception,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ReceivedCleanly => global::Pelberia.Baseball.Resources.Core.DataPanel.ReceivedCleanly,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.CatchMissed => global::Pelberia.Baseball.Resources.Core.DataPanel.CatchMissed,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Unknown4 => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.TagAttemptUp => global::Pelberia.Baseball.Resources.Core.DataPanel.TagAttempt,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.TagAttemptUnknown => global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.TAGATTEMPT => global::Pelberia.Baseball.Resources.Core.DataPanel.TagAttempt,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.NoneApplied => global::Pelberia.Baseball.Resources.Core.DataPanel.NoneApplied,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StandardTap => global::Pelberia.Baseball.Resources.Core.DataPanel.StandardTag,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ContinuousTap => global::Pelberia.Baseball.Resources.Core.DataPanel.ContinuousTag,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.QuickTap => global::Pelberia.Baseball.Resources.Core.DataPanel.QuickTag,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.SweepTap => global::Pelberia.Baseball.Resources.Core.DataPanel.SweepTag,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.SlidingUp => global::Pelberia.Baseball.Resources.Core.DataPanel.SlidingUpper,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.StandardTag => global::Pelberia.Baseball.Resources.Core.DataPanel.StandardTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.ContinuousTag => global::Pelberia.Baseball.Resources.Core.DataPanel.ContinuousTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.QuickTag => global::Pelberia.Baseball.Resources.Core.DataPanel.QuickTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.SweepTag => global::Pelberia.Baseball.Resources.Core.DataPanel.SweepTag,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.SLIDING => global::Pelberia.Baseball.Resources.Core.DataPanel.SlidingUpper,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Yes => global::Pelberia.Baseball.Resources.Core.DataPanel.Yes,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.No => global::Pelberia.Baseball.Resources.Core.DataPanel.No,
 			_ => string.Empty

@@ -64,7 +64,7 @@ public static partial class Converters
                 case HittingApproachRow.LegKick:
                     switch (model.BatterLegKick)
                     {
-                        case HittingApproachLegKick.NoLegKick:
+                        case HittingApproachLegKick.None:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.NoLegKick;
                         case HittingApproachLegKick.Unknown:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
@@ -86,15 +86,15 @@ public static partial class Converters
                     {
                         case HittingApproachSwingType.Unknown:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
-                        case HittingApproachSwingType.FullSwing:
+                        case HittingApproachSwingType.Full:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.FullSwing;
-                        case HittingApproachSwingType.ExcuseMeSwing:
+                        case HittingApproachSwingType.ExcuseMe:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.ExcuseMeSwing;
-                        case HittingApproachSwingType.SlapSwing:
+                        case HittingApproachSwingType.Slap:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.SlapSwing;
                         case HittingApproachSwingType.FakeBunt:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.FakeBunt;
-                        case HittingApproachSwingType.RunnerProtection:
+                        case HittingApproachSwingType.Protection:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.RunnerProtection;
                         case HittingApproachSwingType.CheckSwing:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.CheckSwing;
@@ -131,7 +131,7 @@ public static partial class Converters
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.WindUp;
                         case PitchDelivery.Stretch:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Stretch;
-                        case PitchDelivery.IrregularDelivery:
+                        case PitchDelivery.Irregular:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.IrregularDelivery;
                         default:
                             return model.PitchDelivery.ToString();
@@ -143,7 +143,7 @@ public static partial class Converters
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case MoundPosition.FirstBaseSide:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBaseSide;
-                        case MoundPosition.Middle:
+                        case MoundPosition.CenterOfRubber:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Middle;
                         case MoundPosition.ThirdBaseSide:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBaseSide;
@@ -155,7 +155,7 @@ public static partial class Converters
                     {
                         case PitcherLegKick.Unknown:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
-                        case PitcherLegKick.Slide:
+                        case PitcherLegKick.SideStep:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Slide;
                         case PitcherLegKick.LegKick:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.LegKick;
@@ -169,11 +169,11 @@ public static partial class Converters
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
                         case ArmReleaseAngle.OverTheTop:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.OverTheTop;
-                        case ArmReleaseAngle.ThreeFour:
+                        case ArmReleaseAngle.ThreeQuarters:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.ThreeFour;
-                        case ArmReleaseAngle.LowThreeFour:
+                        case ArmReleaseAngle.LowThreeQuarters:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.LowThreeFour;
-                        case ArmReleaseAngle.Sidearm:
+                        case ArmReleaseAngle.SideArm:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Sidearm;
                         case ArmReleaseAngle.Submarine:
                             return global::Pelberia.Baseball.Resources.Core.DataPanel.Submarine;
@@ -211,23 +211,23 @@ public static partial class Converters
         {
             switch (value)
             {
-                case PickoffAttemptRow.Overall:
+                case PickoffAttemptRow.OverallPOA:
                     return global::Pelberia.Baseball.Resources.Core.DataPanel.OverallPOA;
-                case PickoffAttemptRow.FirstBase:
+                case PickoffAttemptRow.POAFirstBase:
                     return global::Pelberia.Baseball.Resources.Core.DataPanel.POAFirstBase;
-                case PickoffAttemptRow.SecondBase:
+                case PickoffAttemptRow.POASecondBase:
                     return global::Pelberia.Baseball.Resources.Core.DataPanel.POASecondBase;
-                case PickoffAttemptRow.ThirdBase:
+                case PickoffAttemptRow.POAThirdBase:
                     return global::Pelberia.Baseball.Resources.Core.DataPanel.POAThirdBase;
-                case PickoffAttemptRow.OverallPickoffs:
-                case PickoffAttemptRow.FirstBasePickoffs:
-                case PickoffAttemptRow.SecondBasePickoffs:
-                case PickoffAttemptRow.ThirdBasePickoffs:
+                case PickoffAttemptRow.Pickoffs:
+                case PickoffAttemptRow.Pickoffs1:
+                case PickoffAttemptRow.Pickoffs2:
+                case PickoffAttemptRow.Pickoffs3:
                     return global::Pelberia.Baseball.Resources.Core.DataPanel.Pickoffs;
-                case PickoffAttemptRow.OverallErrors:
-                case PickoffAttemptRow.FirstBaseErrors:
-                case PickoffAttemptRow.SecondBaseErrors:
-                case PickoffAttemptRow.ThirdBaseErrors:
+                case PickoffAttemptRow.POError:
+                case PickoffAttemptRow.POError1:
+                case PickoffAttemptRow.POError2:
+                case PickoffAttemptRow.POError3:
                     return global::Pelberia.Baseball.Resources.Core.DataPanel.POError;
                 default:
                     return string.Empty;
@@ -245,21 +245,21 @@ public static partial class Converters
             {
                 switch (type.Value)
                 {
-                    case PickoffAttemptType.AttemptsAll:
-                    case PickoffAttemptType.PickoffsAll:
-                    case PickoffAttemptType.ErrorsAll:
+                    case PickoffAttemptType.PickoffAttemptsAll:
+                    case PickoffAttemptType.PickoffOutAll:
+                    case PickoffAttemptType.PickoffErrorAll:
                         return Pelberia.Baseball.Resources.Core.DataFilter.All;
-                    case PickoffAttemptType.AttemptsFirstBase:
-                    case PickoffAttemptType.PickoffsFirstBase:
-                    case PickoffAttemptType.ErrorsFirstBase:
+                    case PickoffAttemptType.PickoffAttemptsFirstBase:
+                    case PickoffAttemptType.PickoffOutFirstBase:
+                    case PickoffAttemptType.PickoffErrorFirstBase:
                         return Pelberia.Baseball.Resources.Core.DataFilter.FirstBase;
-                    case PickoffAttemptType.AttemptsSecondBase:
-                    case PickoffAttemptType.PickoffsSecondBase:
-                    case PickoffAttemptType.ErrorsSecondBase:
+                    case PickoffAttemptType.PickoffAttemptsSecondBase:
+                    case PickoffAttemptType.PickoffOutSecondBase:
+                    case PickoffAttemptType.PickoffErrorSecondBase:
                         return Pelberia.Baseball.Resources.Core.DataFilter.SecondBase;
-                    case PickoffAttemptType.AttemptsThirdBase:
-                    case PickoffAttemptType.PickoffsThirdBase:
-                    case PickoffAttemptType.ErrorsThirdBase:
+                    case PickoffAttemptType.PickoffAttemptsThirdBase:
+                    case PickoffAttemptType.PickoffOutThirdBase:
+                    case PickoffAttemptType.PickoffErrorThirdBase:
                         return Pelberia.Baseball.Resources.Core.DataFilter.ThirdBase;
                 }
             }
@@ -528,9 +528,9 @@ public static partial class Converters
         {
             switch (value)
             {
-                case DoubleHeader.First:
+                case DoubleHeader.Game1:
                     return Master.DH1;
-                case DoubleHeader.Second:
+                case DoubleHeader.Game2:
                     return Master.DH2;
                 default:
                     return string.Empty;

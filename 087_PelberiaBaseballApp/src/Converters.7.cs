@@ -6,6 +6,7 @@ using Avalonia.Media;
 using Splat;
 using System;
 using Pelberia.Baseball.Core;
+using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Model.DataPanel;
 using BasicStatsReportRows = Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows;
@@ -615,7 +616,7 @@ public static partial class Converters
         // property that matches the table, because only that property describes the current row.
         switch (model.DistributionTable)
         {
-            case BasicStatsReportRows.DistributionTable.PitchTypeBS:
+            case BasicStatsReportRows.DistributionTable.PitchType:
                 // The comparison goes through the enum names as strings, so it gives the same
                 // answer as comparing the enum values directly, provided no two members share a
                 // name.

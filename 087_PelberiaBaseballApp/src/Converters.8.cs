@@ -61,7 +61,7 @@ namespace Pelberia.Baseball.App
                         // This compares the enum member name as text, so renaming the Overall
                         // member would make these rows render in normal weight.
                         return model.BipType.ToString().Equals("Overall") ? FontWeight.Bold : FontWeight.Normal;
-                    case BasicStatsReportRows.DistributionTable.NonBip:
+                    case BasicStatsReportRows.DistributionTable.NonBipResult:
                         return model.NonBipResult.ToString().Equals("Overall") ? FontWeight.Bold : FontWeight.Normal;
                     case BasicStatsReportRows.DistributionTable.PitchResult:
                         return model.PitchResult.ToString().Equals("Overall") ? FontWeight.Bold : FontWeight.Normal;
@@ -125,9 +125,9 @@ namespace Pelberia.Baseball.App
                         // Lowercases the whole label, then uppercases its first character, e.g.
                         // "OVERALL" becomes "Overall".
                         return overallText.Substring(0, 1).ToUpper() + overallText.Remove(0, 1);
-                    case OverallAndHandGroup.PHand:
+                    case OverallAndHandGroup.LHPRHP:
                         return $"{(global::Pelberia.Baseball.Resources.Core.DataPanel.LHP)} / {(global::Pelberia.Baseball.Resources.Core.DataPanel.RHP)}";
-                    case OverallAndHandGroup.BHand:
+                    case OverallAndHandGroup.LHHRHH:
                         return $"{(global::Pelberia.Baseball.Resources.Core.DataPanel.LHH)} / {(global::Pelberia.Baseball.Resources.Core.DataPanel.RHH)}";
                     default:
                         return string.Empty;
@@ -279,16 +279,16 @@ namespace Pelberia.Baseball.App
                 {
                     case LoggingPhase.None:
                         return string.Empty;
-                    case LoggingPhase.Phase0:
+                    case LoggingPhase.NotStarted:
                         return Master.Phase0Complete;
-                    case LoggingPhase.Phase1:
+                    case LoggingPhase.PhaseOne:
                         return Master.Phase1Complete;
-                    case LoggingPhase.Phase2:
+                    case LoggingPhase.PhaseTwo:
                         return Master.Phase2Complete;
                     // Phase2Pitching deliberately shares the Phase 2 label.
                     case LoggingPhase.Phase2Pitching:
                         return Master.Phase2Complete;
-                    case LoggingPhase.Phase3:
+                    case LoggingPhase.PhaseThree:
                         return Master.Phase3Complete;
                     default:
                         // Unlisted values show the Unknown label followed by the enum member name.
@@ -300,7 +300,7 @@ namespace Pelberia.Baseball.App
             new FuncValueConverter<DisplayMode, bool>(displayMode => displayMode == DisplayMode.IncludeInProgress);
 
         public static readonly FuncValueConverter<bool, DisplayMode> CheckStatusConverterOutDisplayMode =
-            new FuncValueConverter<bool, DisplayMode>(isIncludeInProgress => isIncludeInProgress ? DisplayMode.IncludeInProgress : DisplayMode.OnlyCompleted);
+            new FuncValueConverter<bool, DisplayMode>(isIncludeInProgress => isIncludeInProgress ? DisplayMode.IncludeInProgress : DisplayMode.Complete);
 
         public static readonly FuncValueConverter<ZoneSprayChartType, Thickness>
             ChartTypeGetMarginConverter = new FuncValueConverter<ZoneSprayChartType, Thickness>(value =>
@@ -658,7 +658,7 @@ namespace Pelberia.Baseball.App
                 if (!atBatEvent.GetPitchDelivery().HasValue) return EmDash;
                 // GetPitchDelivery is evaluated up to three times. Deliveries other than windup
                 // and stretch show the dash.
-                if (atBatEvent.GetPitchDelivery() == PitchDelivery.Windup) return global::Pelberia.Baseball.Resources.Core.DataPanel.WindUp;
+                if (atBatEvent.GetPitchDelivery() == PitchDelivery.WindUp) return global::Pelberia.Baseball.Resources.Core.DataPanel.WindUp;
                 else if (atBatEvent.GetPitchDelivery() == PitchDelivery.Stretch) return global::Pelberia.Baseball.Resources.Core.DataPanel.Stretch;
                 else return EmDash;
             });

@@ -111,11 +111,11 @@ public static partial class Converters
 
 	public static IValueConverter IsPitchChart { get; } = new FuncValueConverter<bool, global::Avalonia.Media.IBrush>(v => v ? VisibilityContentCellBackground : global::Avalonia.Media.Brushes.Transparent);
 
-	public static IValueConverter PitchHand { get; } = new FuncValueConverter<Hand, string>(v => v == Model.Games.Hand.RHP ? DiamondRHP : DiamondLHP);
+	public static IValueConverter PitchHand { get; } = new FuncValueConverter<Hand, string>(v => v == Model.Games.Hand.Right ? DiamondRHP : DiamondLHP);
 
-	public static IValueConverter BatHand { get; } = new FuncValueConverter<Hand, string>(v => v == Model.Games.Hand.RHH ? BattingsRHH : BattingsLHH);
+	public static IValueConverter BatHand { get; } = new FuncValueConverter<Hand, string>(v => v == Model.Games.Hand.Right ? BattingsRHH : BattingsLHH);
 
-	public static IValueConverter OrdinalNumber { get; } = new FuncValueConverter<int, string>(n => n.ToOrdinalNumberString());
+	public static IValueConverter OrdinalNumber { get; } = new FuncValueConverter<int, string>(n => Localization.GetOrdinalNumber(n));
 
 	/// <summary>
 	/// Throws on a null binding value because ToString is called without a null check.
@@ -135,8 +135,8 @@ public static partial class Converters
 	/// </summary>
 	public static IValueConverter GetTimeSpanMmSs { get; } = new FuncValueConverter<TimeSpan, string>(t => string.Format("{0:mm\\:ss}", t));
 
-	public static IValueConverter LongCustomDate { get; } = new FuncValueConverter<DateTime?, string>(s => s?.LongDateWithoutNameDayAndYear());
-	public static IValueConverter LongDateWithoutNameDay { get; } = new FuncValueConverter<DateTime, string>(dt => dt.LongDateWithoutNameDayAndYear());
+	public static IValueConverter LongCustomDate { get; } = new FuncValueConverter<DateTime?, string>(s => s.HasValue ? Localization.GetLongDateWithoutNameDay(s.Value) : null);
+	public static IValueConverter LongDateWithoutNameDay { get; } = new FuncValueConverter<DateTime, string>(dt => Localization.GetLongDateWithoutNameDay(dt));
 
 	public static IValueConverter GetLocalizedDate { get; } = new FuncValueConverter<DateTime?, string>(s => s?.ToLocalizedCultureDateWithoutYear());
 
@@ -148,7 +148,7 @@ public static partial class Converters
 		get => NullToBool;
 	}
 
-	public static IValueConverter CustomShortDate { get; } = new FuncValueConverter<DateTime?, string>(s => s?.CustomShortDateString());
+	public static IValueConverter CustomShortDate { get; } = new FuncValueConverter<DateTime?, string>(s => s.HasValue ? Localization.GetCustomShortDate(s.Value) : null);
 
 	public static IValueConverter PitchCategory { get; } = new FuncValueConverter<Pitch, string>(p => p?.Category.ToString());
 
@@ -385,31 +385,31 @@ public static partial class Converters
 	/// </summary>
 	public static IValueConverter BaseRunningsToPitchResultBaseState { get; } = new FuncValueConverter<IEnumerable<BaseRunning>, PitchResultBaseState>(brs =>
 	   {
-		   BaseRunning baseRunning1 = brs.FirstOrDefault(br => br.BaseToType == BaseIndex.First);
-		   BaseRunning baseRunning2 = brs.FirstOrDefault(br => br.BaseToType == BaseIndex.Second);
-		   BaseRunning baseRunning3 = brs.FirstOrDefault(br => br.BaseToType == BaseIndex.Third);
-		   BaseRunning baseRunning4 = brs.FirstOrDefault(br => br.BaseToType == BaseIndex.Home);
+		   BaseRunning baseRunning1 = brs.FirstOrDefault(br => br.ToBase == 1);
+		   BaseRunning baseRunning2 = brs.FirstOrDefault(br => br.ToBase == 2);
+		   BaseRunning baseRunning3 = brs.FirstOrDefault(br => br.ToBase == 3);
+		   BaseRunning baseRunning4 = brs.FirstOrDefault(br => br.ToBase == 0);
 
 		   // First base accepts a steal but not a balk advance, while third accepts a balk advance
 		   // but not a steal; second accepts both.
 		   bool r1 = baseRunning1 != null && (baseRunning1.Result == BaseRunningType.StolenBase ||
 											  baseRunning1.Result == BaseRunningType.Advance ||
 											  baseRunning1.Result == BaseRunningType.AdvanceUponAnError ||
-											  baseRunning1.Result == BaseRunningType.AdvanceOnPassedBall ||
-											  baseRunning1.Result == BaseRunningType.AdvanceOnWildPitch ||
+											  baseRunning1.Result == BaseRunningType.PassedBall ||
+											  baseRunning1.Result == BaseRunningType.WildPitch ||
 											  baseRunning1.Result == BaseRunningType.Interference);
 		   bool r2 = baseRunning2 != null && (baseRunning2.Result == BaseRunningType.StolenBase ||
-											  baseRunning2.Result == BaseRunningType.BalkFreeAdvance ||
+											  baseRunning2.Result == BaseRunningType.Balk ||
 											  baseRunning2.Result == BaseRunningType.Advance ||
 											  baseRunning2.Result == BaseRunningType.AdvanceUponAnError ||
-											  baseRunning2.Result == BaseRunningType.AdvanceOnPassedBall ||
-											  baseRunning2.Result == BaseRunningType.AdvanceOnWildPitch ||
+											  baseRunning2.Result == BaseRunningType.PassedBall ||
+											  baseRunning2.Result == BaseRunningType.WildPitch ||
 											  baseRunning2.Result == BaseRunningType.Interference);
-		   bool r3 = baseRunning3 != null && (baseRunning3.Result == BaseRunningType.BalkFreeAdvance ||
+		   bool r3 = baseRunning3 != null && (baseRunning3.Result == BaseRunningType.Balk ||
 											  baseRunning3.Result == BaseRunningType.Advance ||
 											  baseRunning3.Result == BaseRunningType.AdvanceUponAnError ||
-											  baseRunning3.Result == BaseRunningType.AdvanceOnPassedBall ||
-											  baseRunning3.Result == BaseRunningType.AdvanceOnWildPitch ||
+											  baseRunning3.Result == BaseRunningType.PassedBall ||
+											  baseRunning3.Result == BaseRunningType.WildPitch ||
 											  baseRunning3.Result == BaseRunningType.Interference);
 		   bool r4 = baseRunning4 != null;
 
@@ -507,7 +507,7 @@ public static partial class Converters
 			return "-";
 		}
 
-		return Localization.Localize(p is BullPitch ? PitchResult.Swinging : p.SwingResult.Value);
+		return Localization.Localize(p is BullPitch ? PitchResult.SwingingStrike : p.SwingResult.Value);
 	});
 
 	public static IValueConverter PitchExecutionToString { get; } = new FuncValueConverter<Pitch, string>(p => p != null ? BuildPitchExecutionString(p.PitchExecution) : "-");
@@ -519,7 +519,7 @@ public static partial class Converters
 	/// </summary>
 	private static string BuildPitchExecutionString(PitchExecution pe, string defaultValue = "-")
 	{
-		if (pe == PitchExecution.NotSet || pe == PitchExecution.FieldsAPitch)
+		if (pe == PitchExecution.Unknown || pe == PitchExecution.FieldsAPitch)
 			return defaultValue;
 
 		return Localization.Localize(pe);
@@ -529,7 +529,7 @@ public static partial class Converters
 	/// Unlike BuildPitchExecutionString, FieldsAPitch is localized here; only NotSet falls back to
 	/// the hyphen.
 	/// </summary>
-	public static IValueConverter PitchExecutionToString2 { get; } = new FuncValueConverter<Pitch, string>(p => p == null ? "-" : p.PitchExecution == PitchExecution.NotSet ? "-" : Localization.Localize(p.PitchExecution));
+	public static IValueConverter PitchExecutionToString2 { get; } = new FuncValueConverter<Pitch, string>(p => p == null ? "-" : p.PitchExecution == PitchExecution.Unknown ? "-" : Localization.Localize(p.PitchExecution));
 
 	public static IValueConverter IntendedPitchZoneToString { get; } = new FuncValueConverter<Pitch, string>(p => BuildIntendedPitchZoneString(p));
 
@@ -676,9 +676,9 @@ public static partial class Converters
 	/// <summary>
 	/// Pitcher hands use their enum text; every batter hand other than RHH is shown as "L".
 	/// </summary>
-	public static IValueConverter Hand { get; } = new FuncValueConverter<Hand, string>(t => t == Model.Games.Hand.LHP || t == Model.Games.Hand.RHP ? t.EnumText() : (t == Model.Games.Hand.RHH ? "R" : "L"));
+	public static IValueConverter Hand { get; } = new FuncValueConverter<Hand, string>(t => t == Model.Games.Hand.Left || t == Model.Games.Hand.Right ? Localization.Localize(t) : (t == Model.Games.Hand.Right ? "R" : "L"));
 
-	public static IValueConverter MixedHand { get; } = new FuncValueConverter<Hand, string>(t => t.EnumText());
+	public static IValueConverter MixedHand { get; } = new FuncValueConverter<Hand, string>(t => Localization.Localize(t));
 
 	public static IValueConverter PitchResultName2 { get; } = new FuncValueConverter<PitchResult, string>(t => BuildResultName(t));
 
@@ -736,7 +736,7 @@ public static partial class Converters
 				return EmDash;
 
 			var speed = Localization.GetVelocityInCurrentUnit(pitch.Speed);
-			return PitchResultMapper.ShouldIgnoreForCounts(pitch.Modifier) ? String.Empty : speed.ToString();
+			return PitchResultMapper.ShouldIgnoreForCounts(pitch.Modifier) ? string.Empty : speed.ToString();
 		}
 
 		return "0";
@@ -756,15 +756,15 @@ public static partial class Converters
 		switch (value)
 		{
 			case FieldingRowGeneral.BIPQuality.Hard:
-				return DataPanel.HardHit;
+				return global::Pelberia.Baseball.Resources.Core.DataPanel.HardHit;
 			case FieldingRowGeneral.BIPQuality.Medium:
-				return DataPanel.MediumHit;
+				return global::Pelberia.Baseball.Resources.Core.DataPanel.MediumHit;
 			case FieldingRowGeneral.BIPQuality.Soft:
-				return DataPanel.SoftHit;
+				return global::Pelberia.Baseball.Resources.Core.DataPanel.SoftHit;
 			case FieldingRowGeneral.BIPQuality.VerySoft:
-				return DataPanel.VerySoftHit;
-			case FieldingRowGeneral.BIPQuality.Unknown:
-				return DataPanel.Unknown;
+				return global::Pelberia.Baseball.Resources.Core.DataPanel.VerySoftHit;
+			case FieldingRowGeneral.BIPQuality.None:
+				return global::Pelberia.Baseball.Resources.Core.DataPanel.Unknown;
 			default:
 				return GetRowNameBIPQuailty(value, rowName);
 		}
@@ -774,7 +774,7 @@ public static partial class Converters
 																																		v == FieldingRowGeneral.BIPQuality.Medium ? new Thickness(0, 0, 6, 0) :
 																																		v == FieldingRowGeneral.BIPQuality.Soft ? new Thickness(0, 0, 16, 0) :
 																																		v == FieldingRowGeneral.BIPQuality.VerySoft ? new Thickness(0, 0, 0, 0) :
-																																		v == FieldingRowGeneral.BIPQuality.Unknown ? new Thickness(0, 0, 18, 0) : new Thickness(0, 0, 0, 0));
+																																		v == FieldingRowGeneral.BIPQuality.None ? new Thickness(0, 0, 18, 0) : new Thickness(0, 0, 0, 0));
 
 	public static IValueConverter FlagExpanderOrTextFielding { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, bool>(v => v != FieldingRowGeneral.BIPQuality.Hard && v != FieldingRowGeneral.BIPQuality.Medium);
 	public static IValueConverter ThrowingRowName { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, string>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly ? ThrowingRowGeneral.AllBallIsFly : v == ThrowingRowGeneral.BIPQuality.Bunt ? ThrowingRowGeneral.Bunt : v == ThrowingRowGeneral.BIPQuality.Groundball ? ThrowingRowGeneral.Ground : v == ThrowingRowGeneral.BIPQuality.Linedrive ? ThrowingRowGeneral.LineDrive : v == ThrowingRowGeneral.BIPQuality.Popup ? ThrowingRowGeneral.Popup : v == ThrowingRowGeneral.BIPQuality.Flyball ? ThrowingRowGeneral.FlyBall : string.Empty);
@@ -860,7 +860,7 @@ public static partial class Converters
 		};
 	}
 
-	public static IValueConverter PitchResultToCategory { get; } = new FuncValueConverter<Pitch, PitchCategory>(p => p?.Category ?? Model.Games.PitchCategory.Unknown);
+	public static IValueConverter PitchResultToCategory { get; } = new FuncValueConverter<Pitch, PitchCategory>(p => p?.Category ?? Model.Games.PitchCategory.None);
 
 	public static IValueConverter PickoffAndNullOrPitchResultModifierNotVisible { get; } = new FuncValueConverter<object, bool>(p => PickoffAndNullOrPitchResultModifierNotVisibleObject(p));
 
@@ -878,7 +878,7 @@ public static partial class Converters
 		{
 			PitchResult.Ball => Ball_,
 			PitchResult.Error => "ERR",
-			PitchResult.Foul => Foul_,
+			PitchResult.FoulBall => Foul_,
 			PitchResult.Hit => "HIT",
 			PitchResult.Out => "OUT",
 			PitchResult.Play => "PLAY",
@@ -905,7 +905,7 @@ public static partial class Converters
 
 	public static IValueConverter HitQualityName { get; } = new FuncValueConverter<Pitch, string>(p => BuildHitQualityName(BuildHitQuality(p != null ? p.SwingResult : null, p != null ? p.Result : PitchResult.Unknown, p != null ? p.AtBatEvent : null)));
 
-	public static IValueConverter HitQualityNameForColumns { get; } = new FuncValueConverter<PitchEvent, string>(p => BuildHitQualityName(p != null ? p.HitQuality : HitQuality.Unknown));
+	public static IValueConverter HitQualityNameForColumns { get; } = new FuncValueConverter<PitchEvent, string>(p => BuildHitQualityName(p != null ? p.HitQuality : HitQuality.None));
 
 	public static IValueConverter PitchBaserunningsToString { get; } = new FuncValueConverter<Pitch, string>(p => p != null ? string.Join(SummaryColumnSeparator, MatchBaseRunningsToString(p)) : string.Empty);
 
@@ -934,7 +934,7 @@ public static partial class Converters
 				case BaseRunningType.Interference:
 					brList.Add("DI");
 					break;
-				case BaseRunningType.AdvanceOnWildPitch:
+				case BaseRunningType.WildPitch:
 					brList.Add("WP");
 					break;
 				case BaseRunningType.SecondCaughtStealing:
@@ -946,7 +946,7 @@ public static partial class Converters
 				case BaseRunningType.CaughtInRundown:
 					brList.Add("PO");
 					break;
-				case BaseRunningType.AdvanceOnPassedBall:
+				case BaseRunningType.PassedBall:
 					brList.Add("PB");
 					break;
 				case BaseRunningType.RunnerLeftEarly:
@@ -1067,17 +1067,17 @@ public static partial class Converters
 
 	public static IMemberSelector ObjectTagsMemberSelector { get; } = new FuncMemberSelector<ObjectTags, bool>(i => PitchResult.Out.CreateTags().Has(i));
 
-	public static IValueConverter OverallAndHandName { get; } = new FuncValueConverter<OverallAndHand, string>(v => v.ToString() == OverallAndHand.All.ToString() ? StatsAllToLHH : Localization.Localize(v));
-	public static IValueConverter OverallAndHandHeaderGroupName { get; } = new FuncValueConverter<OverallAndHand, string>(v => string.Format(StatsStatsHeaderGroupName, v.ToString() == OverallAndHand.All.ToString() ? StatsAllToLHH : Localization.Localize(v)));
+	public static IValueConverter OverallAndHandName { get; } = new FuncValueConverter<OverallAndHand, string>(v => v.ToString() == OverallAndHand.Overall.ToString() ? StatsAllToLHH : Localization.Localize(v));
+	public static IValueConverter OverallAndHandHeaderGroupName { get; } = new FuncValueConverter<OverallAndHand, string>(v => string.Format(StatsStatsHeaderGroupName, v.ToString() == OverallAndHand.Overall.ToString() ? StatsAllToLHH : Localization.Localize(v)));
 
-	public static IValueConverter PitchResultName { get; } = new FuncValueConverter<IReadOnlyPitch, string>(v => v.Result.Localize());
+	public static IValueConverter PitchResultName { get; } = new FuncValueConverter<IReadOnlyPitch, string>(v => Localization.Localize(v.Result));
 	public static IValueConverter MeasureVelocityText { get; } = new FuncValueConverter<double, string>(v => v.Equals(0.0) ? EmDash : Localization.VelocityText(v));
 	public static IValueConverter VeloTextWithMeasure { get; } = new FuncValueConverter<double, string>(v => Localization.VelocityWithUnitsText(v));
 
 	public static IMultiValueConverter FilterTitleConverter { get; } = new FuncMultiValueConverter<object, object>(l => BuildFilterTitle(l));
 
-	public static IValueConverter InningHalfKindName { get; } = new FuncValueConverter<InningHalf, string>(v => v.ToLocalizedShortText());
-	public static IValueConverter InningHalfLongName { get; } = new FuncValueConverter<InningHalf, string>(v => v.ToLocalizedLongText());
+	public static IValueConverter InningHalfKindName { get; } = new FuncValueConverter<InningHalf, string>(v => v.Abbreviation);
+	public static IValueConverter InningHalfLongName { get; } = new FuncValueConverter<InningHalf, string>(v => Localization.GetInningHalfName(v.Inning.DisplayIndex, v.Kind));
 
 	public static IValueConverter PitchSequenceConverter { get; } = new FuncValueConverter<IPlayTypeViewModel, string>(v => v.Sequence + ". " + v.PlayType.ToStringPitch());
 
@@ -1097,7 +1097,7 @@ public static partial class Converters
 
 	public static IValueConverter CameraAngleConverter { get; } = new FuncValueConverter<CameraAngle, string>(v => v.Name);
 
-	public static IValueConverter BaseIndexToString { get; } = new FuncValueConverter<Pitch, string>(p => BuildBaseString(p.BaseRunnings));
+	public static IValueConverter BaseIndexToString { get; } = new FuncValueConverter<Pitch, string>(p => BuildBaseString(p.BaseRunnings.ToList()));
 
 	public static IValueConverter SetBorderColor { get; } = new FuncValueConverter<bool, IBrush>(v => GetBrush(v));
 
@@ -1147,7 +1147,7 @@ public static partial class Converters
 	/// Shows the em dash for a missing pitch, an Unknown type, or a pitch with no modifier and zero
 	/// speed.
 	/// </summary>
-	public static IValueConverter PitchTypeWithOutModifierNameDash { get; } = new FuncValueConverter<IReadOnlyPitch, string>(p => p is null or { PitchType: PitchType.Unknown } || (p != null && p.Modifier == PitchResultModifier.Unknown && p.Speed == 0) ? EmDash : p.PitchType.LocalizeByTemplate());
+	public static IValueConverter PitchTypeWithOutModifierNameDash { get; } = new FuncValueConverter<IReadOnlyPitch, string>(p => p is null or { PitchType: PitchType.Unknown } || (p != null && p.Modifier == PitchResultModifier.None && p.Speed == 0) ? EmDash : p.PitchType.LocalizeByTemplate());
 
 	/// <remarks>
 	/// 0: PitchType
@@ -1221,7 +1221,7 @@ public static partial class Converters
 																			  // When the first value is true, the third value
 																			  // picks the reset value; otherwise the second value
 																			  // is passed through.
-																			  return (bool)list[0] == true ? list[2] is InningHalf ? new global::Avalonia.Data.BindingNotification(InningHalf.None) : list[2] is AtBatResult ? 0.0 : new global::Avalonia.Data.BindingNotification(new NotImplementedException(), global::Avalonia.Data.BindingErrorType.Error) : list[1];
+																			  return (bool)list[0] == true ? list[2] is InningHalfKind ? new global::Avalonia.Data.BindingNotification(InningHalfKind.None) : list[2] is AtBatResult ? 0.0 : new global::Avalonia.Data.BindingNotification(new NotImplementedException(), global::Avalonia.Data.BindingErrorType.Error) : list[1];
 																		  });
 
 	public static IValueConverter RoundedAverageFormatVeloFilterConverter { get; } = new FuncValueConverter<AtBatRange, string>(v => v.Average != 0.0 ? $"{v.Average:F1}" : EmDash);
@@ -1317,13 +1317,13 @@ public static partial class Converters
 
 						DescriptionFilterResult.Strikes => list.OfType<PitchResult?>().OfType<PitchResult>().First() switch
 						{
-							PitchResult.Foul => Strikes_foul,
+							PitchResult.FoulBall => Strikes_foul,
 							PitchResult.Strikeout => Strikes_strikeout,
-							PitchResult.Swinging => Strikes_swinging,
+							PitchResult.SwingingStrike => Strikes_swinging,
 							PitchResult.Strike => Strikes_Strikes,
 							PitchResult.OfficialTimeout => Strikes_officialTimeout,
 							PitchResult.NonOfficialTimeout => Strikes_non_officialTimeout,
-							PitchResult.NonPitch => Strikes_non_officialTimeout,
+							PitchResult.NoPitch => Strikes_non_officialTimeout,
 							PitchResult.Other => Strikes_other,
 							PitchResult.OtherStiked => Strikes_otherStiked,
 							_ => null
@@ -1522,12 +1522,12 @@ public static partial class Converters
 						_ => throw new NotImplementedException()
 					};
 
-				case InningHalf ih:
+				case InningHalfKind ih:
 					return ih switch
 					{
-						InningHalf.End => End_filterInningHalfs,
-						InningHalf.Top => Top_filterInningHalfs,
-						InningHalf.Bottom => Bottom_filterInningHalfs,
+						InningHalfKind.End => End_filterInningHalfs,
+						InningHalfKind.Top => Top_filterInningHalfs,
+						InningHalfKind.Bottom => Bottom_filterInningHalfs,
 						_ => throw new NotImplementedException()
 					};
 
@@ -1712,7 +1712,7 @@ public static partial class Converters
 					ResultFilter.SwingingStrikes => SwingingStrikes,
 					ResultFilter.Fouls => Fouls,
 					ResultFilter.TwoStrike => TwoStrike,
-					ResultFilter.InPlay => InPlay,
+					ResultFilter.InPlay => global::Pelberia.Baseball.Resources.Core.DataPanel.InPlay,
 					ResultFilter.GB_Fly => GB_Fly,
 					ResultFilter.Walks => Walks,
 					_ => "Hmm",
@@ -1729,7 +1729,7 @@ public static partial class Converters
 					ResultFilter.SwingingStrikes => SwingingStrikes,
 					ResultFilter.Fouls => Fouls,
 					ResultFilter.TwoStrike => TwoStrike,
-					ResultFilter.InPlay => InPlay,
+					ResultFilter.InPlay => global::Pelberia.Baseball.Resources.Core.DataPanel.InPlay,
 					ResultFilter.GB_Fly => GB_Fly,
 					ResultFilter.Walks => Walks,
 					_ => "Hmm",
@@ -1837,18 +1837,18 @@ public static partial class Converters
 
 		if (r.First() > 0 && r.Last() > 0)
 		{
-			result.Insert(0, r.First().Round(0).ToString(CultureInfo.CurrentCulture));
+			result.Insert(0, Math.Round(r.First(), 0).ToString(CultureInfo.CurrentCulture));
 			result.Insert(1, SummaryColumnSeparator);
-			result.Insert(2, Math.Abs(r.Last().Round(0)).ToString(CultureInfo.CurrentCulture));
+			result.Insert(2, Math.Abs(Math.Round(r.Last(), 0)).ToString(CultureInfo.CurrentCulture));
 
 			return result;
 		}
 
 		// ArrayList.Add returns the new index, so the separator is placed right after the first
 		// element.
-		var fst = result.Add(r.First() == 0.0 ? EmDash : r.First().Round(0));
+		var fst = result.Add(r.First() == 0.0 ? EmDash : (object)Math.Round(r.First(), 0));
 		result.Insert(fst + 1, SummaryColumnSeparator);
-		result.Add(r.Last() == 0.0 ? string.Empty : r.Last().Round(0));
+		result.Add(r.Last() == 0.0 ? string.Empty : (object)Math.Round(r.Last(), 0));
 
 		return result;
 	}
@@ -1903,7 +1903,7 @@ public static partial class Converters
 		var result = p.Result.LocalizeByTemplate();
 
 		// The modifier is appended after a slash only when one is set.
-		if (p.Modifier != PitchResultModifier.Unknown)
+		if (p.Modifier != PitchResultModifier.None)
 			result += "/" + p.Modifier.LocalizeByTemplate();
 
 		return result;
@@ -1945,7 +1945,7 @@ public static partial class Converters
 		return bipQuality == FieldingRowGeneral.BIPQuality.MadeContact ? rowName : string.Empty;
 	}
 
-	public static IValueConverter PitchTypeToBrush2 { get; } = new FuncValueConverter<PitchType, IBrush>(t => PitchColors_C.BrushForPitchType(t));
+	public static IValueConverter PitchTypeToBrush2 { get; } = new FuncValueConverter<PitchType, IBrush>(t => GetPitchTypeColor(t));
 
 	// this is used for 2 places now
 	// ImageContainers.MoreButtonContainer

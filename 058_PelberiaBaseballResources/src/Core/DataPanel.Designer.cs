@@ -3000,5 +3000,887 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("Zone", resourceCulture);
             }
         }
+        
+        public static string Balk_tip {
+            get {
+                return ResourceManager.GetString("Balk_tip", resourceCulture);
+            }
+        }
+        
+        public static string Ball_ {
+            get {
+                return ResourceManager.GetString("Ball_", resourceCulture);
+            }
+        }
+        
+        public static string BallsNP {
+            get {
+                return ResourceManager.GetString("BallsNP", resourceCulture);
+            }
+        }
+        
+        public static string Balls_balls {
+            get {
+                return ResourceManager.GetString("Balls_balls", resourceCulture);
+            }
+        }
+        
+        public static string Balls_error {
+            get {
+                return ResourceManager.GetString("Balls_error", resourceCulture);
+            }
+        }
+        
+        public static string Balls_hit {
+            get {
+                return ResourceManager.GetString("Balls_hit", resourceCulture);
+            }
+        }
+        
+        public static string Balls_other {
+            get {
+                return ResourceManager.GetString("Balls_other", resourceCulture);
+            }
+        }
+        
+        public static string Balls_out {
+            get {
+                return ResourceManager.GetString("Balls_out", resourceCulture);
+            }
+        }
+        
+        public static string Balls_play {
+            get {
+                return ResourceManager.GetString("Balls_play", resourceCulture);
+            }
+        }
+        
+        public static string Balls_playAfterBallIntereference {
+            get {
+                return ResourceManager.GetString("Balls_playAfterBallIntereference", resourceCulture);
+            }
+        }
+        
+        public static string Balls_playAfterCatcherIntereference {
+            get {
+                return ResourceManager.GetString("Balls_playAfterCatcherIntereference", resourceCulture);
+            }
+        }
+        
+        public static string Balls_playAfterStatcherRuleIntereference {
+            get {
+                return ResourceManager.GetString("Balls_playAfterStatcherRuleIntereference", resourceCulture);
+            }
+        }
+        
+        public static string BarrelHit_tip {
+            get {
+                return ResourceManager.GetString("BarrelHit_tip", resourceCulture);
+            }
+        }
+        
+        public static string BaseRunningPickoffAttemptsTab {
+            get {
+                return ResourceManager.GetString("BaseRunningPickoffAttemptsTab", resourceCulture);
+            }
+        }
+        
+        public static string BaseRunningPickoffAttemptsTabCaught {
+            get {
+                return ResourceManager.GetString("BaseRunningPickoffAttemptsTabCaught", resourceCulture);
+            }
+        }
+        
+        public static string BaseRunningPickoffAttemptsTabOther {
+            get {
+                return ResourceManager.GetString("BaseRunningPickoffAttemptsTabOther", resourceCulture);
+            }
+        }
+        
+        public static string BaseRunningPickoffAttemptsTabStolen {
+            get {
+                return ResourceManager.GetString("BaseRunningPickoffAttemptsTabStolen", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningAttempts {
+            get {
+                return ResourceManager.GetString("BaserunningAttempts", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningReportAttempts {
+            get {
+                return ResourceManager.GetString("BaserunningReportAttempts", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningReportOut {
+            get {
+                return ResourceManager.GetString("BaserunningReportOut", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningReportPop {
+            get {
+                return ResourceManager.GetString("BaserunningReportPop", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningReportSafe {
+            get {
+                return ResourceManager.GetString("BaserunningReportSafe", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningReportSquare {
+            get {
+                return ResourceManager.GetString("BaserunningReportSquare", resourceCulture);
+            }
+        }
+        
+        public static string BaserunningReportSwing {
+            get {
+                return ResourceManager.GetString("BaserunningReportSwing", resourceCulture);
+            }
+        }
+        
+        public static string BattingsLHH {
+            get {
+                return ResourceManager.GetString("BattingsLHH", resourceCulture);
+            }
+        }
+        
+        public static string BattingsRHH {
+            get {
+                return ResourceManager.GetString("BattingsRHH", resourceCulture);
+            }
+        }
+        
+        public static string Bottom_filterInningHalfs {
+            get {
+                return ResourceManager.GetString("Bottom_filterInningHalfs", resourceCulture);
+            }
+        }
+        
+        public static string BoxScoreLose {
+            get {
+                return ResourceManager.GetString("BoxScoreLose", resourceCulture);
+            }
+        }
+        
+        public static string BoxScoreWin {
+            get {
+                return ResourceManager.GetString("BoxScoreWin", resourceCulture);
+            }
+        }
+        
+        public static string BuntSafeAndOtherOutcomes {
+            get {
+                return ResourceManager.GetString("BuntSafeAndOtherOutcomes", resourceCulture);
+            }
+        }
+        
+        public static string Bunt_tip {
+            get {
+                return ResourceManager.GetString("Bunt_tip", resourceCulture);
+            }
+        }
+        
+        public static string ControlPitchOuside {
+            get {
+                return ResourceManager.GetString("ControlPitchOuside", resourceCulture);
+            }
+        }
+        
+        public static string CountOf {
+            get {
+                return ResourceManager.GetString("CountOf", resourceCulture);
+            }
+        }
+        
+        public static string DataPanelAtBat {
+            get {
+                return ResourceManager.GetString("DataPanelAtBat", resourceCulture);
+            }
+        }
+        
+        public static string DataPanelPitches {
+            get {
+                return ResourceManager.GetString("DataPanelPitches", resourceCulture);
+            }
+        }
+        
+        public static string DataPanelShowHitter {
+            get {
+                return ResourceManager.GetString("DataPanelShowHitter", resourceCulture);
+            }
+        }
+        
+        public static string DataPanelShowPitcher {
+            get {
+                return ResourceManager.GetString("DataPanelShowPitcher", resourceCulture);
+            }
+        }
+        
+        public static string DiamondLHP {
+            get {
+                return ResourceManager.GetString("DiamondLHP", resourceCulture);
+            }
+        }
+        
+        public static string DiamondRHP {
+            get {
+                return ResourceManager.GetString("DiamondRHP", resourceCulture);
+            }
+        }
+        
+        public static string DoublePlay_tip {
+            get {
+                return ResourceManager.GetString("DoublePlay_tip", resourceCulture);
+            }
+        }
+        
+        public static string Double_tip {
+            get {
+                return ResourceManager.GetString("Double_tip", resourceCulture);
+            }
+        }
+        
+        public static string End_filterInningHalfs {
+            get {
+                return ResourceManager.GetString("End_filterInningHalfs", resourceCulture);
+            }
+        }
+        
+        public static string Error_tip {
+            get {
+                return ResourceManager.GetString("Error_tip", resourceCulture);
+            }
+        }
+        
+        public static string ExtraBase_tip {
+            get {
+                return ResourceManager.GetString("ExtraBase_tip", resourceCulture);
+            }
+        }
+        
+        public static string FieldersChoice_tip {
+            get {
+                return ResourceManager.GetString("FieldersChoice_tip", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviation1B {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviation1B", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviation2B {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviation2B", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviation3B {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviation3B", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviationC {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviationC", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviationCF {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviationCF", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviationLF {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviationLF", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviationRF {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviationRF", resourceCulture);
+            }
+        }
+        
+        public static string FieldingPositionAbbreviationSS {
+            get {
+                return ResourceManager.GetString("FieldingPositionAbbreviationSS", resourceCulture);
+            }
+        }
+        
+        public static string FilterLHH {
+            get {
+                return ResourceManager.GetString("FilterLHH", resourceCulture);
+            }
+        }
+        
+        public static string FilterOverall {
+            get {
+                return ResourceManager.GetString("FilterOverall", resourceCulture);
+            }
+        }
+        
+        public static string FilterRHH {
+            get {
+                return ResourceManager.GetString("FilterRHH", resourceCulture);
+            }
+        }
+        
+        public static string FlyBall_tip {
+            get {
+                return ResourceManager.GetString("FlyBall_tip", resourceCulture);
+            }
+        }
+        
+        public static string Flyout_tip {
+            get {
+                return ResourceManager.GetString("Flyout_tip", resourceCulture);
+            }
+        }
+        
+        public static string ForBunnysWithStrikeInSight {
+            get {
+                return ResourceManager.GetString("ForBunnysWithStrikeInSight", resourceCulture);
+            }
+        }
+        
+        public static string Foul_ {
+            get {
+                return ResourceManager.GetString("Foul_", resourceCulture);
+            }
+        }
+        
+        public static string FreeOutsInOutfield {
+            get {
+                return ResourceManager.GetString("FreeOutsInOutfield", resourceCulture);
+            }
+        }
+        
+        public static string GB_Fly {
+            get {
+                return ResourceManager.GetString("GB_Fly", resourceCulture);
+            }
+        }
+        
+        public static string GamesFilter_allGames {
+            get {
+                return ResourceManager.GetString("GamesFilter_allGames", resourceCulture);
+            }
+        }
+        
+        public static string GamesFilter_myGames {
+            get {
+                return ResourceManager.GetString("GamesFilter_myGames", resourceCulture);
+            }
+        }
+        
+        public static string GamesFilter_otherGames {
+            get {
+                return ResourceManager.GetString("GamesFilter_otherGames", resourceCulture);
+            }
+        }
+        
+        public static string GroundBall_tip {
+            get {
+                return ResourceManager.GetString("GroundBall_tip", resourceCulture);
+            }
+        }
+        
+        public static string GroundOut_tip {
+            get {
+                return ResourceManager.GetString("GroundOut_tip", resourceCulture);
+            }
+        }
+        
+        public static string HitByPitch_tip {
+            get {
+                return ResourceManager.GetString("HitByPitch_tip", resourceCulture);
+            }
+        }
+        
+        public static string HittingApproachNeg {
+            get {
+                return ResourceManager.GetString("HittingApproachNeg", resourceCulture);
+            }
+        }
+        
+        public static string HittingApproachZStr {
+            get {
+                return ResourceManager.GetString("HittingApproachZStr", resourceCulture);
+            }
+        }
+        
+        public static string HomeRun_tip {
+            get {
+                return ResourceManager.GetString("HomeRun_tip", resourceCulture);
+            }
+        }
+        
+        public static string InPlay {
+            get {
+                return ResourceManager.GetString("InPlay", resourceCulture);
+            }
+        }
+        
+        public static string InPlay_Hit {
+            get {
+                return ResourceManager.GetString("InPlay_Hit", resourceCulture);
+            }
+        }
+        
+        public static string Inning1_filterInning {
+            get {
+                return ResourceManager.GetString("Inning1_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning2_filterInning {
+            get {
+                return ResourceManager.GetString("Inning2_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning3_filterInning {
+            get {
+                return ResourceManager.GetString("Inning3_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning4_filterInning {
+            get {
+                return ResourceManager.GetString("Inning4_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning5_filterInning {
+            get {
+                return ResourceManager.GetString("Inning5_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning6_filterInning {
+            get {
+                return ResourceManager.GetString("Inning6_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning7_filterInning {
+            get {
+                return ResourceManager.GetString("Inning7_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning8_filterInning {
+            get {
+                return ResourceManager.GetString("Inning8_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Inning9_filterInning {
+            get {
+                return ResourceManager.GetString("Inning9_filterInning", resourceCulture);
+            }
+        }
+        
+        public static string Interference_tip {
+            get {
+                return ResourceManager.GetString("Interference_tip", resourceCulture);
+            }
+        }
+        
+        public static string LBSafeAwayWithPitcher {
+            get {
+                return ResourceManager.GetString("LBSafeAwayWithPitcher", resourceCulture);
+            }
+        }
+        
+        public static string LBSafeToCatcher {
+            get {
+                return ResourceManager.GetString("LBSafeToCatcher", resourceCulture);
+            }
+        }
+        
+        public static string LBSafeToward {
+            get {
+                return ResourceManager.GetString("LBSafeToward", resourceCulture);
+            }
+        }
+        
+        public static string LBSafeWithCatcher {
+            get {
+                return ResourceManager.GetString("LBSafeWithCatcher", resourceCulture);
+            }
+        }
+        
+        public static string LHH_Stats {
+            get {
+                return ResourceManager.GetString("LHH_Stats", resourceCulture);
+            }
+        }
+        
+        public static string Lineout_tip {
+            get {
+                return ResourceManager.GetString("Lineout_tip", resourceCulture);
+            }
+        }
+        
+        public static string LongTroughOut {
+            get {
+                return ResourceManager.GetString("LongTroughOut", resourceCulture);
+            }
+        }
+        
+        public static string NICatcher {
+            get {
+                return ResourceManager.GetString("NICatcher", resourceCulture);
+            }
+        }
+        
+        public static string NiceBuntSquareAwayBallsStrikeToTwoStriksFilter {
+            get {
+                return ResourceManager.GetString("NiceBuntSquareAwayBallsStrikeToTwoStriksFilter", resourceCulture);
+            }
+        }
+        
+        public static string Normal2B {
+            get {
+                return ResourceManager.GetString("Normal2B", resourceCulture);
+            }
+        }
+        
+        public static string Normal3B {
+            get {
+                return ResourceManager.GetString("Normal3B", resourceCulture);
+            }
+        }
+        
+        public static string Normal4B {
+            get {
+                return ResourceManager.GetString("Normal4B", resourceCulture);
+            }
+        }
+        
+        public static string Normal5B {
+            get {
+                return ResourceManager.GetString("Normal5B", resourceCulture);
+            }
+        }
+        
+        public static string Normal6B {
+            get {
+                return ResourceManager.GetString("Normal6B", resourceCulture);
+            }
+        }
+        
+        public static string Normal7B {
+            get {
+                return ResourceManager.GetString("Normal7B", resourceCulture);
+            }
+        }
+        
+        public static string Normal8B {
+            get {
+                return ResourceManager.GetString("Normal8B", resourceCulture);
+            }
+        }
+        
+        public static string NormalSBO {
+            get {
+                return ResourceManager.GetString("NormalSBO", resourceCulture);
+            }
+        }
+        
+        public static string NormalStrikeouts {
+            get {
+                return ResourceManager.GetString("NormalStrikeouts", resourceCulture);
+            }
+        }
+        
+        public static string NormalWalks {
+            get {
+                return ResourceManager.GetString("NormalWalks", resourceCulture);
+            }
+        }
+        
+        public static string Other_tip_1 {
+            get {
+                return ResourceManager.GetString("Other_tip_1", resourceCulture);
+            }
+        }
+        
+        public static string Other_tip_2 {
+            get {
+                return ResourceManager.GetString("Other_tip_2", resourceCulture);
+            }
+        }
+        
+        public static string Overall_Stats {
+            get {
+                return ResourceManager.GetString("Overall_Stats", resourceCulture);
+            }
+        }
+        
+        public static string PickoffAttemptsOption {
+            get {
+                return ResourceManager.GetString("PickoffAttemptsOption", resourceCulture);
+            }
+        }
+        
+        public static string Popup_tip {
+            get {
+                return ResourceManager.GetString("Popup_tip", resourceCulture);
+            }
+        }
+        
+        public static string RHH_Stats {
+            get {
+                return ResourceManager.GetString("RHH_Stats", resourceCulture);
+            }
+        }
+        
+        public static string ReachOnErrorsInFilederChoice {
+            get {
+                return ResourceManager.GetString("ReachOnErrorsInFilederChoice", resourceCulture);
+            }
+        }
+        
+        public static string ReportBS {
+            get {
+                return ResourceManager.GetString("ReportBS", resourceCulture);
+            }
+        }
+        
+        public static string ReportPA {
+            get {
+                return ResourceManager.GetString("ReportPA", resourceCulture);
+            }
+        }
+        
+        public static string ReportPitchResults {
+            get {
+                return ResourceManager.GetString("ReportPitchResults", resourceCulture);
+            }
+        }
+        
+        public static string Sacrifice_tip {
+            get {
+                return ResourceManager.GetString("Sacrifice_tip", resourceCulture);
+            }
+        }
+        
+        public static string Single_tip {
+            get {
+                return ResourceManager.GetString("Single_tip", resourceCulture);
+            }
+        }
+        
+        public static string SquareLHH {
+            get {
+                return ResourceManager.GetString("SquareLHH", resourceCulture);
+            }
+        }
+        
+        public static string StatsAll {
+            get {
+                return ResourceManager.GetString("StatsAll", resourceCulture);
+            }
+        }
+        
+        public static string StatsAllToLHH {
+            get {
+                return ResourceManager.GetString("StatsAllToLHH", resourceCulture);
+            }
+        }
+        
+        public static string StatsStatsHeaderGroupName {
+            get {
+                return ResourceManager.GetString("StatsStatsHeaderGroupName", resourceCulture);
+            }
+        }
+        
+        public static string Strikeouts {
+            get {
+                return ResourceManager.GetString("Strikeouts", resourceCulture);
+            }
+        }
+        
+        public static string StrikeoutsLooking_tip {
+            get {
+                return ResourceManager.GetString("StrikeoutsLooking_tip", resourceCulture);
+            }
+        }
+        
+        public static string StrikeoutsSwinging_tip {
+            get {
+                return ResourceManager.GetString("StrikeoutsSwinging_tip", resourceCulture);
+            }
+        }
+        
+        public static string Strikeouts_tip {
+            get {
+                return ResourceManager.GetString("Strikeouts_tip", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_Strikes {
+            get {
+                return ResourceManager.GetString("Strikes_Strikes", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_foul {
+            get {
+                return ResourceManager.GetString("Strikes_foul", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_non_officialTimeout {
+            get {
+                return ResourceManager.GetString("Strikes_non_officialTimeout", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_officialTimeout {
+            get {
+                return ResourceManager.GetString("Strikes_officialTimeout", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_other {
+            get {
+                return ResourceManager.GetString("Strikes_other", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_otherStiked {
+            get {
+                return ResourceManager.GetString("Strikes_otherStiked", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_strikeout {
+            get {
+                return ResourceManager.GetString("Strikes_strikeout", resourceCulture);
+            }
+        }
+        
+        public static string Strikes_swinging {
+            get {
+                return ResourceManager.GetString("Strikes_swinging", resourceCulture);
+            }
+        }
+        
+        public static string SummaryBuntSquareSafeWithStrikeInSight {
+            get {
+                return ResourceManager.GetString("SummaryBuntSquareSafeWithStrikeInSight", resourceCulture);
+            }
+        }
+        
+        public static string SummaryColumnSeparator {
+            get {
+                return ResourceManager.GetString("SummaryColumnSeparator", resourceCulture);
+            }
+        }
+        
+        public static string SwingingStrikes {
+            get {
+                return ResourceManager.GetString("SwingingStrikes", resourceCulture);
+            }
+        }
+        
+        public static string Three_filterBaseOption {
+            get {
+                return ResourceManager.GetString("Three_filterBaseOption", resourceCulture);
+            }
+        }
+        
+        public static string Top_filterInningHalfs {
+            get {
+                return ResourceManager.GetString("Top_filterInningHalfs", resourceCulture);
+            }
+        }
+        
+        public static string TransitionInSliding {
+            get {
+                return ResourceManager.GetString("TransitionInSliding", resourceCulture);
+            }
+        }
+        
+        public static string Triple_tip {
+            get {
+                return ResourceManager.GetString("Triple_tip", resourceCulture);
+            }
+        }
+        
+        public static string TwoStrike {
+            get {
+                return ResourceManager.GetString("TwoStrike", resourceCulture);
+            }
+        }
+        
+        public static string Two_filterBaseOption {
+            get {
+                return ResourceManager.GetString("Two_filterBaseOption", resourceCulture);
+            }
+        }
+        
+        public static string Velocities {
+            get {
+                return ResourceManager.GetString("Velocities", resourceCulture);
+            }
+        }
+        
+        public static string Walks_tip {
+            get {
+                return ResourceManager.GetString("Walks_tip", resourceCulture);
+            }
+        }
+        
+        public static string Popup {
+            get {
+                return ResourceManager.GetString("Popup", resourceCulture);
+            }
+        }
+        
+        public static string AllBallIsFly {
+            get {
+                return ResourceManager.GetString("AllBallIsFly", resourceCulture);
+            }
+        }
+        
+        public static string AllBallFly {
+            get {
+                return ResourceManager.GetString("AllBallFly", resourceCulture);
+            }
+        }
+        
+        public static string Bunt_AllBallFly {
+            get {
+                return ResourceManager.GetString("Bunt_AllBallFly", resourceCulture);
+            }
+        }
+        
+        public static string Bal {
+            get {
+                return ResourceManager.GetString("Bal", resourceCulture);
+            }
+        }
+        
+        public static string StrikesText {
+            get {
+                return ResourceManager.GetString("StrikesText", resourceCulture);
+            }
+        }
     }
 }

@@ -12,5 +12,13 @@ namespace Pelberia.Baseball.Model.DataPanel
         }
 
         public override DataPanelReports ReportType => DataPanelReports.BuntAttempts;
+
+        // Named by the baseball app's converters (087): the play kinds of the bunt attempt rows.
+        public enum PlayType
+        {
+            Attempts,
+            Out,
+            Safe,
+        }
     }
 }

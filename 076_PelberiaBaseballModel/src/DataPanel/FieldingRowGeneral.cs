@@ -85,8 +85,21 @@ public class FieldingRowGeneral
         Soft = 2,
         VeryHard = 3,
         Medium = 4,
-        VerySoft = 5
+        VerySoft = 5,
+
+        // Named by the baseball app's converters (087).
+        All_balls_Fly,
+        MadeContact,
     }
+
+    // Named by the baseball app's converters (087): the labels of the fielding and hitting rows.
+    public static string HardHit => global::Pelberia.Baseball.Resources.Core.DataPanel.HardHit;
+    public static string AllBallFly => global::Pelberia.Baseball.Resources.Core.DataPanel.AllBallFly;
+    public static string Bunt_AllBallFly => global::Pelberia.Baseball.Resources.Core.DataPanel.Bunt_AllBallFly;
+    public static string Bal => global::Pelberia.Baseball.Resources.Core.DataPanel.Bal;
+    public static string StrikesText => global::Pelberia.Baseball.Resources.Core.DataPanel.StrikesText;
+    public static string Pitches => global::Pelberia.Baseball.Resources.Core.DataPanel.Pitches;
+    public static string InPlay => global::Pelberia.Baseball.Resources.Core.DataPanel.InPlay;
 }
 
 public static class FieldingRowExtensions

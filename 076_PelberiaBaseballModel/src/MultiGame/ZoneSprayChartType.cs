@@ -28,5 +28,9 @@ public enum ZoneSprayChartType
     /// <summary>
     ///  With Sprays over Infield Sprays
     /// </summary>
-    EqualSprayInfieldSpray
+    EqualSprayInfieldSpray,
+
+    // Named by the baseball app's converters (087).
+    CombinedBatSprayChart,
+    CombinedPitchLocationHistogram,
 }

@@ -94,6 +94,11 @@ namespace Pelberia.Baseball.Model.DataFilters
         TeamPlayers,
         MyOwnPlayer,
         Hitter,
+
+        // Named by the baseball app's converters (087).
+        BaseballBatter,
+        BaseballPitcher,
+        SoftballBatter,
     }
 
     public enum ScoutingType

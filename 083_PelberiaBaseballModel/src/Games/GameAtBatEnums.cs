@@ -270,6 +270,10 @@ namespace Pelberia.Baseball.Model.Games
         WildPitch = 58,
         RunnerOutAdvanceOnWildPitch = 59,
         WKStrikeout = 60,
+
+        // Named by the baseball app's converters (087).
+        Hit,
+        NoPlay,
     }
 
     /// <summary>
@@ -458,6 +462,16 @@ namespace Pelberia.Baseball.Model.Games
         DefensiveInterference = 29,
 
         RunnerLeftEarly = 30,
+
+        // Named by the baseball app's converters (087).
+        Advance,
+        AdvanceUponAnError,
+        CaughtInRundown,
+        CaughtWayOffBase,
+        Interference,
+        SecondCaughtStealing,
+        SecondSuccessfulSteal,
+        ThirdSuccessfulSteal,
     }
 
     [Flags]
@@ -1126,6 +1140,12 @@ namespace Pelberia.Baseball.Model.Games
         /// The ball traveled at a considerably slow speed.
         /// </summary>
         VerySoft,
+
+        // Named by the baseball app's converters (087).
+        BarHit,
+        CL,
+        Error,
+        TD,
     }
 
     public enum HitTrajectory

@@ -7,6 +7,9 @@ namespace Pelberia.Baseball.Model.Games
     {
         None,
         Top,
-        Bottom
+        Bottom,
+
+        // Named by the baseball app's converters (087).
+        End,
     }
 }

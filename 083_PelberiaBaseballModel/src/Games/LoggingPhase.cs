@@ -11,6 +11,9 @@ namespace Pelberia.Baseball.Model.Games
         PhaseOne = 1 << 1,
         PhaseTwo = 1 << 2,
         PhaseThree = 1 << 3,
-        Completed = 1 << 4
+        Completed = 1 << 4,
+
+        // Named by the baseball app's converters (087).
+        Phase2Pitching,
     }
 }

@@ -9,6 +9,9 @@ namespace Pelberia.Baseball.Model.Games
         Unknown,
         Success,
         Miss,
-        Location
+        Location,
+
+        // Named by the baseball app's converters (087).
+        FieldsAPitch,
     }
 }

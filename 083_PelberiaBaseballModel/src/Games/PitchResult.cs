@@ -34,5 +34,20 @@ namespace Pelberia.Baseball.Model.Games
 
         // Named by the chart model's pitch result categories (104).
         HBPEndBatter,
+
+        // Named by the baseball app's converters (087).
+        Error,
+        Hit,
+        NonOfficialTimeout,
+        OfficialTimeout,
+        Other,
+        OtherStiked,
+        Out,
+        Play,
+        PlayAfterBallIntereference,
+        PlayAfterCatcherIntereference,
+        PlayAfterStatcherRuleIntereference,
+        Strikeout,
+        Walk,
     }
 }

@@ -12,5 +12,8 @@ namespace Pelberia.Baseball.Model.Games
         FoulTip,
         NoPitch,
         IllegalPitch,
+
+        // Named by the baseball app's converters (087).
+        IntentionalBall,
     }
 }

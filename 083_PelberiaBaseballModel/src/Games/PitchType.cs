@@ -47,5 +47,19 @@ namespace Pelberia.Baseball.Model.Games
         // Named by the chart model's pitch type rows (104).
         Palmball,
         Shoot,
+
+        // Named by the baseball app's converters (087).
+        Other,
+        Overall,
+        Ball,
+        FoulBall,
+        Hit,
+        Homerun,
+        InPlay,
+        Looking,
+        PitchOver,
+        StikeoutLooking,
+        StikeoutSwinging,
+        Swinging,
     }
 }

@@ -60,6 +60,11 @@ namespace Pelberia.Baseball.Model.Games
         PitchExecution,
         PitchExecutionIcon,
         IntendedLocation,
-        PitchDelivery
+        PitchDelivery,
+
+        // Named by the baseball app's converters (087).
+        VeloCv,
+        VeloStdMph,
+        VeloVarMph,
     };
 }

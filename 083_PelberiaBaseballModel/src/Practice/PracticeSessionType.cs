@@ -50,5 +50,8 @@ namespace Pelberia.Baseball.Model.Practice
         Performance,
         MultiPitcher,
         SinglePitcher,
+
+        // Named by the baseball app's converters (087).
+        BatterTrackingPS,
     }
 }

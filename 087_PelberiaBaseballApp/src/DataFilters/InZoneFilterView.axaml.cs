@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
@@ -11,6 +12,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class InZoneFilterView : NavigationViewBase<InZoneFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Static so the static converter can read it; it holds the view model of whichever view last
     /// changed DataContext.

@@ -32,6 +32,15 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public partial class PlayerFilterView: NavigationViewBase<PlayerFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private global::Avalonia.Controls.CheckBox IncludeInProgressCheckBox => this.FindControl<global::Avalonia.Controls.CheckBox>("IncludeInProgressCheckBox")!;
+        private global::Avalonia.Controls.AutoCompleteBox autoCompleteControl => this.FindControl<global::Avalonia.Controls.AutoCompleteBox>("autoCompleteControl")!;
+        private global::Avalonia.Controls.Grid SearchControlsGrid => this.FindControl<global::Avalonia.Controls.Grid>("SearchControlsGrid")!;
+        private Pelberia.Controls.WatermarkDropDown leaguesDropDown => this.FindControl<Pelberia.Controls.WatermarkDropDown>("leaguesDropDown")!;
+        private Pelberia.Controls.WatermarkDropDown seasonsDropDown => this.FindControl<Pelberia.Controls.WatermarkDropDown>("seasonsDropDown")!;
+        private Pelberia.Controls.SearchDropDown teamsDropDown => this.FindControl<Pelberia.Controls.SearchDropDown>("teamsDropDown")!;
+        private Pelberia.Controls.SearchDropDown playersDropDown => this.FindControl<Pelberia.Controls.SearchDropDown>("playersDropDown")!;
+
         private const string PopupProperty = "PART_Popup";
 
         public static IValueConverter SearchResultConverter { get; } = new FuncValueConverter<TeamOrPlayerSearchResult, string>(ConvertResult);

@@ -178,6 +178,10 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             /// </summary>
             BipOut = 10001,
             Out,
+
+            // Named by the baseball app's converters (087).
+            InPlayBasicStats,
+            InPlaySpraychart,
         }
 
         public enum BipType
@@ -190,7 +194,15 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             LineDrive = 9,
             Popup = 10,
             Flare = 11,
-            Bunt = 10000
+            Bunt = 10000,
+
+            // Named by the baseball app's converters (087).
+            BuntHomeRun,
+            BuntTriple,
+            DoubleBunt,
+            FlyBallBunt,
+            SingleBunt,
+            TrashBunt,
         }
 
         public enum BuntBipType
@@ -215,6 +227,8 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             // Custom values
             BuntSacrifice = 10000,
 
+            // Named by the baseball app's converters (087).
+            InPlayBasicStats,
         }
 
         public enum DistributionTable
@@ -225,7 +239,10 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             BipType, 
             BuntBipType, 
             BipResult, 
-            NonBipResult
+            NonBipResult,
+
+            // Named by the baseball app's converters (087).
+            BatterReport,
         }
 
         public enum NonBipResult
@@ -301,6 +318,9 @@ namespace Pelberia.Baseball.Model.DataPanel.BasicStats
             OffSpeed = 24,
             Slurve = 25,
             Sweeper = 26,
+
+            // Named by the baseball app's converters (087).
+            CheckSwing,
          }
     }
 }

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -8,6 +9,9 @@ namespace Pelberia.Baseball.App.DataPanel.BallInPlay;
 
 public sealed partial class BallInPlayOutView : ReportViewControl<Core.ViewModels.DataPanel.BallInPlayReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGridBallInPlayOut => this.FindControl<Pelberia.Controls.DataGrid>("dataGridBallInPlayOut")!;
+
     public BallInPlayOutView()
     {
         InitializeComponent();

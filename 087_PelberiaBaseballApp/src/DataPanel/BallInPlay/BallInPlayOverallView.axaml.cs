@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
@@ -10,6 +11,9 @@ namespace Pelberia.Baseball.App.DataPanel.BallInPlay;
 
 public sealed partial class BallInPlayOverallView : ReportViewControl<BallInPlayReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGridBallInPlayOverall => this.FindControl<Pelberia.Controls.DataGrid>("dataGridBallInPlayOverall")!;
+
     public BallInPlayOverallView()
     {
         InitializeComponent();

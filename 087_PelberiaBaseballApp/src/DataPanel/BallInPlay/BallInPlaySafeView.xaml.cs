@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -13,6 +14,9 @@ namespace Pelberia.Baseball.App.DataPanel.BallInPlay
 {
 	public sealed partial class BallInPlaySafeView : ReportViewControl<BallInPlayReportViewModel>
     {
+	    private void InitializeComponent(bool loadXaml = true) => AvaloniaXamlLoader.Load(this);
+	    private Pelberia.Controls.DataGrid dataGridBallInPlaySafe => this.FindControl<Pelberia.Controls.DataGrid>("dataGridBallInPlaySafe")!;
+
         public BallInPlaySafeView() : base()
         {
             InitializeComponent(true);

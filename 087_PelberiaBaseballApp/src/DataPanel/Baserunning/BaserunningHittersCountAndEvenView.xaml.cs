@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -11,6 +12,9 @@ namespace Pelberia.Baseball.App.DataPanel.Baserunning;
 
 public partial class BaserunningHittersCountAndEvenView : ReportViewControl<BaserunningReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGridHittersCountAndEven => this.FindControl<Pelberia.Controls.DataGrid>("dataGridHittersCountAndEven")!;
+
     public BaserunningHittersCountAndEvenView()
     {
         InitializeComponent();

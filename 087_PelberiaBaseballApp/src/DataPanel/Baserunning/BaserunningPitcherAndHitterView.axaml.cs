@@ -20,6 +20,9 @@ namespace Pelberia.Baseball.App.DataPanel.Baserunning
 {
   public partial class BaserunningPitcherAndHitterView : ReportViewControl<BaserunningReportViewModel>
   {
+      private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+      private Pelberia.Controls.DataGrid dataGridPitcherAndHitter => this.FindControl<Pelberia.Controls.DataGrid>("dataGridPitcherAndHitter")!;
+
     public BaserunningPitcherAndHitterView()
     {
       InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -12,6 +13,9 @@ namespace Pelberia.Baseball.App.DataPanel.Baserunning;
 /// </summary>
 public partial class BaserunningTwoStrikesView : ReportViewControl<BaserunningReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGridTwoStrikes => this.FindControl<Pelberia.Controls.DataGrid>("dataGridTwoStrikes")!;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="BaserunningTwoStrikesView"/> class.
     /// </summary>

@@ -12,6 +12,9 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats;
 
 public sealed partial class BSChildBipResult : ReportViewControl<BasicStatsReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGrid => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid")!;
+
     public BSChildBipResult()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -8,6 +9,9 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats
 {
     public sealed partial class BSChildBipType : ReportViewControl<Core.ViewModels.DataPanel.BasicStatsReportViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+        private Pelberia.Controls.DataGrid dataGrid => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid")!;
+
         public BSChildBipType()
         {
             InitializeComponent();

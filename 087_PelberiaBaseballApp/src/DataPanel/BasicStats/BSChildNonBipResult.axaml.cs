@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Linq;
 using Avalonia;
@@ -9,6 +10,9 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats
 {
 	public sealed partial class BSChildNonBipResult : ReportViewControl<BasicStatsReportViewModel>
 	{
+	    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+	    private Pelberia.Controls.DataGrid dataGrid => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid")!;
+
 		public BSChildNonBipResult()
 		{
 			InitializeComponent();

@@ -13,6 +13,9 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats;
 
 public sealed partial class BSChildPitchResult : ReportViewControl<BasicStatsReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGrid => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid")!;
+
 	public BSChildPitchResult()
 	{
 		InitializeComponent();

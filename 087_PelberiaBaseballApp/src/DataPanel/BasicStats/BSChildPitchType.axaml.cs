@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -15,6 +16,9 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats;
 
 public sealed partial class BSChildPitchType : ReportViewControl<BasicStatsReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGrid => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid")!;
+
     public BSChildPitchType()
     {
         InitializeComponent();

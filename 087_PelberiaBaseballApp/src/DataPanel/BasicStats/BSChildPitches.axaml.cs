@@ -11,6 +11,10 @@ namespace Pelberia.Baseball.App.DataPanel.BasicStats;
 
 public sealed partial class BSChildPitches : ReportViewControl<BasicStatsReportViewModel>
 {
+    private void InitializeComponent(bool loadXaml = true) => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataGrid1 => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid1")!;
+    private Pelberia.Controls.DataGrid dataGrid2 => this.FindControl<Pelberia.Controls.DataGrid>("dataGrid2")!;
+
 	public BSChildPitches()
 	{
 		InitializeComponent(true);

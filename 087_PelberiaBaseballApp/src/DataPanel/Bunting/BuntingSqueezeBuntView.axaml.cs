@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 namespace Pelberia.Baseball.App.DataPanel.Bunting;
 
 using System;
@@ -10,6 +11,9 @@ using Pelberia.Baseball.Model.DataPanel;
 public sealed partial class BuntingSqueezeBuntView :
 	ReportViewControl<BuntAttemptsReportViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private Pelberia.Controls.DataGrid dataBuntingSqueezeBunt => this.FindControl<Pelberia.Controls.DataGrid>("dataBuntingSqueezeBunt")!;
+
 	public BuntingSqueezeBuntView()
 	{
 		this.InitializeComponent();
