@@ -175,8 +175,9 @@ public class AppVersion
         var results = _buildNumberRegex.Match(VersionString);
         if (!results.Success)
         {
-            // With no match every property, including AssemblyNameWithReleaseType, keeps its
-            // default.
+            // A build without the CI version string (e.g. "1.0.0+commit" of a local build) keeps
+            // only its leading version; every other property keeps its default.
+            BaseVersion = Regex.Match(VersionString, @"^\d+\.\d+\.\d+").Value is { Length: > 0 } baseVersion ? baseVersion : "0.0.0";
             return;
         }
 

@@ -55,5 +55,5 @@ namespace Pelberia.Baseball.Video
     /// <summary>
     /// Main is -1, so it lies outside the 0-based range of VideoPlayers and needs no list slot.
     /// </summary>
-    public enum SideBySidePlayerIndex { Main = -1, Left = 0, Right = 1 }
+    public enum SideBySidePlayerIndex { Main = -1, Left = 0, Right = 1, None = 2 }
 }

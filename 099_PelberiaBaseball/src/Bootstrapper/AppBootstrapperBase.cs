@@ -29,6 +29,7 @@ using Pelberia.Infrastructure.Logger.Serilog;
 using Pelberia.Pdf;
 using Pelberia.Security.IdentityServer;
 using LightInject;
+using ReactiveUI;
 using Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
@@ -128,7 +129,7 @@ public abstract class AppBootstrapperBase
             .Enrich.With(new ApplicationStateLogEnricher(new Lazy<IApplicationStateProvider>(AppContainer.Current.GetInstance<IApplicationStateProvider>)))
             .RollingFile(
                 ConfigurationProvider.LogsFolder,
-                () => $"{AppVersion.Current.ReleaseType.ToUpper()} #{AppVersion.Current.AsVersion} {AppVersion.Current.BaseAddress}, {osVersion.Description}");
+                () => $"{AppVersion.Current.ReleaseType?.ToUpper()} #{AppVersion.Current.AsVersion} {AppVersion.Current.BaseAddress}, {osVersion.Description}");
         logger.WriteTo.Trace(Serilog.Events.LogEventLevel.Verbose, "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level}] {Message}{NewLine}{Exception}");
 
         // An explicit URL wins; otherwise the value comes from the app config.
@@ -164,6 +165,8 @@ public abstract class AppBootstrapperBase
     {
         // Splat (the views' markup and ReactiveUI) resolves from the app's container.
         Splat.Locator.SetLocator(new LightInjectDependencyResolver(Splat.Locator.CurrentMutable, AppContainer.Current.Container));
+        // The views of the app's screens, which the router's view locator finds by IViewFor<T>.
+        Splat.Locator.CurrentMutable.RegisterViewsForViewModels(typeof(LightInjectDependencyResolver).Assembly);
         BaseballServices.Register(AppContainer.Current.Container);
 
         AppContainer.Current.RegisterSingleton<INativeControlHandlerService, NativeControlHandlerService>();

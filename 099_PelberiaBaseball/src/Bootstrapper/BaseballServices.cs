@@ -89,5 +89,30 @@ internal static class BaseballServices
         // The application controller holds the application state.
         container.Register<IApplicationStateProvider>(f => (IApplicationStateProvider)f.GetInstance<IApplicationController>());
         container.Register<MainViewModel>(new PerContainerLifetime());
+
+        RegisterRootViewModels(container);
+    }
+
+    /// <summary>
+    /// The screens the main view model navigates to (login, game, practice, multi-game, reports,
+    /// video), resolved through the locator by their interface (ILoginViewModel, IGameViewModel…)
+    /// or their own type (VideoViewModel, SideBySideVideoViewModel…): each root view model of the
+    /// app's view models is registered under both.
+    /// </summary>
+    private static void RegisterRootViewModels(ServiceContainer container)
+    {
+        var rootViewModels = typeof(IRootViewModel).Assembly.GetTypes()
+            .Where(t => t is { IsClass: true, IsAbstract: false, IsGenericTypeDefinition: false }
+                        && t.Namespace?.StartsWith("Pelberia.Baseball.Core.ViewModels") == true
+                        && typeof(IRootViewModel).IsAssignableFrom(t));
+
+        foreach (var type in rootViewModels)
+        {
+            container.Register(type);
+            foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IRootViewModel) && typeof(IRootViewModel).IsAssignableFrom(i)))
+            {
+                container.Register(contract, type);
+            }
+        }
     }
 }

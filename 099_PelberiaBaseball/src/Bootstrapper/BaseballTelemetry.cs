@@ -171,7 +171,7 @@ internal static class BaseballTelemetry
             osVersion: osVersion.OSVer ?? osVersion.Version,
             hostArch: osVersion.Arch,
             appVersion: AppVersion.Current.AsVersion.ToString(),
-            appEnvironment: AppVersion.Current.ReleaseType.ToLowerInvariant(),
+            appEnvironment: AppVersion.Current.ReleaseType?.ToLowerInvariant(),
             appMachineId: Environment.MachineName,
             screenResolution: TelemetryScreenInfo.GetPrimaryScreenResolution,
             screenRenderScale: TelemetryScreenInfo.GetRenderScale,
