@@ -34,7 +34,7 @@ public class ZoneSprayChartReport : ReactiveObject
     }
 
     /// <summary>The data filter mode of the screen the report belongs to.</summary>
-    public DataFilterMode DFM { get; }
+    public DataFilterMode DFM { get; set; }
 
     /// <summary>The id of the saved report; null until it is saved.</summary>
     public string Id { get => _id; set => this.RaiseAndSetIfChanged(ref _id, value); }

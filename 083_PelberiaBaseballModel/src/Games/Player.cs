@@ -76,5 +76,8 @@ namespace Pelberia.Baseball.Model.Games
         public int CompareTo(Player other) => other == null ? 1 : String.Compare(FullName, other.FullName, StringComparison.CurrentCultureIgnoreCase);
 
         public override string ToString() => FullName;
+
+        /// <summary>The seasons and leagues the player played, as loaded for the data filter.</summary>
+        public PlayerHistory History { get; } = new PlayerHistory();
     }
 }

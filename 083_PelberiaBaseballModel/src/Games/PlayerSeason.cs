@@ -28,5 +28,8 @@ namespace Pelberia.Baseball.Model.Games
         public float ERA { get; set; }
         public int G { get; set; }
         public int GS { get; set; }
+        public int R { get; set; }
+        public float H9 { get; set; }
+        public int SO { get; set; }
     }
 }

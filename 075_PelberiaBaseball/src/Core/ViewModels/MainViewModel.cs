@@ -281,7 +281,7 @@ namespace Pelberia.Baseball.Core.ViewModels
 
                     switch (reportModeTypes)
                     {
-                        case DataFilterMode.ZoneSpray:
+                        case DataFilterMode.MultiGame:
                             GetGoToMultiGameViewModel();
                             break;
 

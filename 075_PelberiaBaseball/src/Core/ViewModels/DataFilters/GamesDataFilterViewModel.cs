@@ -36,10 +36,10 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
     /// </summary>
     private static readonly Dictionary<GameFilterOptions, GameFilterOptions> MutuallyExclusive = new()
     {
-        { GameFilterOptions.OnlyWins, GameFilterOptions.OnlyLosses },
-        { GameFilterOptions.OnlyLosses, GameFilterOptions.OnlyWins },
-        { GameFilterOptions.OnlyHome, GameFilterOptions.OnlyAway },
-        { GameFilterOptions.OnlyAway, GameFilterOptions.OnlyHome },
+        { GameFilterOptions.Wins, GameFilterOptions.Losses },
+        { GameFilterOptions.Losses, GameFilterOptions.Wins },
+        { GameFilterOptions.Home, GameFilterOptions.Away },
+        { GameFilterOptions.Away, GameFilterOptions.Home },
     };
 
     /// <summary>
@@ -52,7 +52,7 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
     /// </summary>
     private readonly ReactiveUI.ReactiveList<SelectableModel<GameFilterOptions>> _filterOptions =
         new ReactiveUI.ReactiveList<SelectableModel<GameFilterOptions>>(Enum.GetValues<GameFilterOptions>()
-            .Except(new[] { GameFilterOptions.None, GameFilterOptions.OnlyNeutral }).Select(x => new SelectableModel<GameFilterOptions>(x))) { ChangeTrackingEnabled = true };
+            .Except(new[] { GameFilterOptions.None, GameFilterOptions.Neutral }).Select(x => new SelectableModel<GameFilterOptions>(x))) { ChangeTrackingEnabled = true };
 
     /// <summary>
     /// Filter title
@@ -81,7 +81,7 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
     {
         _dataProvider = dataProvider ?? throw new ArgumentNullException(nameof(dataProvider));
         // All is kept out of FilterOptions and exposed on its own through AllFilterOption. None
-        // and OnlyNeutral were already left out of the list that _filterOptions is built from.
+        // and Neutral were already left out of the list that _filterOptions is built from.
         FilterOptions = _filterOptions.Where(f => f.Model != GameFilterOptions.All).ToArray();
         AllFilterOption = _filterOptions.First(v => v.Model == GameFilterOptions.All);
 
@@ -391,17 +391,17 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
     /// <returns></returns>
     private bool IsSelectedFromFilterOptions(GameFilterGameViewModel game)
     {
-        // The options are ANDed together: with OnlyWins and OnlyHome set, a game is picked only if
+        // The options are ANDed together: with Wins and Home set, a game is picked only if
         // it is both a win and a home game. With None, nothing is picked. All overrides every
         // other flag.
         var anyOptionIsSelected = GameFilterOptions != GameFilterOptions.None;
 
-        if ((GameFilterOptions & GameFilterOptions.OnlyWins) == GameFilterOptions.OnlyWins) 
+        if ((GameFilterOptions & GameFilterOptions.Wins) == GameFilterOptions.Wins) 
             anyOptionIsSelected &= game.IsWin != null && game.IsWin.Value;
-        if ((GameFilterOptions & GameFilterOptions.OnlyLosses) == GameFilterOptions.OnlyLosses)
+        if ((GameFilterOptions & GameFilterOptions.Losses) == GameFilterOptions.Losses)
             anyOptionIsSelected &= game.IsLoss;
-        if ((GameFilterOptions & GameFilterOptions.OnlyAway) == GameFilterOptions.OnlyAway) anyOptionIsSelected &= game.IsAwayTeam;
-        if ((GameFilterOptions & GameFilterOptions.OnlyHome) == GameFilterOptions.OnlyHome) anyOptionIsSelected &= game.IsHomeTeam;
+        if ((GameFilterOptions & GameFilterOptions.Away) == GameFilterOptions.Away) anyOptionIsSelected &= game.IsAwayTeam;
+        if ((GameFilterOptions & GameFilterOptions.Home) == GameFilterOptions.Home) anyOptionIsSelected &= game.IsHomeTeam;
         if ((GameFilterOptions & GameFilterOptions.All) == GameFilterOptions.All) anyOptionIsSelected = true;
 
         return anyOptionIsSelected;

@@ -98,7 +98,7 @@ public class MultiplePlayersFilterDuplicateViewModel : DataFilterViewModelBase
                 {
                     League = id.League,
                     LeagueName = id.SeasonName,
-                    Name = !id.Player.IsEmpty ? string.Join(DataFilter.NameTeamSeparator, id.Name, id.SeasonName) : 
+                    Name = !id.Player.IsEmpty ? string.Join(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.NameTeamSeparator, id.Name, id.SeasonName) : 
                     id.SeasonName,
                     Player = id.Player,
                     Season = id.Season,

@@ -361,7 +361,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 
                     // The facet name includes the team only when a main player is set.
                     facetWrapper.Model.Name = !Model.MainPlayerFilter.PlayerId.IsEmpty
-                        ? string.Join(DataFilter.NameTeamSeparator ?? "", season.Team.FullName, season.Season.Name)
+                        ? string.Join(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.NameTeamSeparator ?? "", season.Team.FullName, season.Season.Name)
                         : season.Season.Name;
 
                     seasonsVms.Add(new SeasonViewModel(facetWrapper, season.Season.Name, season.Team.FullName));

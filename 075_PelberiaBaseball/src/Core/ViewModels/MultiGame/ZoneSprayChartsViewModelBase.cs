@@ -22,6 +22,7 @@ using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;
+using VisualFilter = Pelberia.Baseball.Model.MultiGame.VisualFilters.VisualFilter;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
@@ -609,7 +610,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
                 MultiEntityTelemetryHelper.MapSearchPlayerType(chart.DataFilter.MainPlayerFilter.PlayerType),
                 teamCount,
                 gameCount,
-                DataFilterMode == DataFilterMode.MultiGame || DataFilterMode == DataFilterMode.DataPanel || DataFilterMode == DataFilterMode.TeamLevel);
+                DataFilterMode == DataFilterMode.MultiGame || DataFilterMode == DataFilterMode.DataPanel || DataFilterMode == DataFilterMode.Teams);
             // A chart not found in any open tab falls back to the selected tab.
             var report = FindReportForChart(chart) ?? SelectedReport;
             SaveReportSearchContextFromCurrent(report, chart);

@@ -6,6 +6,7 @@ using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;
+using VisualFilter = Pelberia.Baseball.Model.MultiGame.VisualFilters.VisualFilter;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Common;
 using Pelberia.Filtering;

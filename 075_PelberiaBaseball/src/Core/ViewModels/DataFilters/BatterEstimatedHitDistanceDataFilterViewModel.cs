@@ -1,0 +1,21 @@
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Filtering;
+
+namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
+
+/// <summary>
+/// Edits the ranges of the model's BatterEstimatedHitDistanceFilter.
+/// </summary>
+public sealed class BatterEstimatedHitDistanceDataFilterViewModel : RangeDataFilterViewModelBase<double>
+{
+    public BatterEstimatedHitDistanceDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider)
+    {
+    }
+
+    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterEstimatedHitDistanceFilter;
+
+    internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterEstimatedHitDistance;
+}

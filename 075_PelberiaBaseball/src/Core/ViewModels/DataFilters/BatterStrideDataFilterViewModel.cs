@@ -1,0 +1,19 @@
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Filtering;
+
+namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
+
+/// <summary>
+/// Menu entry for the model's BatterStrideFilter; its facets are edited through the base class.
+/// </summary>
+public sealed class BatterStrideDataFilterViewModel : DataFilterViewModelBase
+{
+    public BatterStrideDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider)
+    {
+    }
+
+    internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterStride;
+}
