@@ -19,8 +19,25 @@ public class AvaloniaThemeTarget : IThemeTarget
         _resources      = resources      ?? throw new ArgumentNullException(nameof(resources));
     }
 
+    /// <summary>
+    /// Puts the theme into the app's resources: its colour tables (primary, secondary, highlight,
+    /// icon colours) as brushes, its fonts, its vector icons as geometries and the disabled
+    /// opacity the controls' styles look up.
+    /// </summary>
     public void Accept(Theme theme)
     {
+        AddColors(theme.PrimaryColors ?? []);
+        AddColors(theme.SecondaryColors ?? []);
+        AddColors(theme.HighlightColors ?? []);
+        AddColorTable(theme.IconsColors ?? []);
+        AddFonts(theme.Fonts ?? []);
+
+        if (theme.VectorIcons is not null)
+        {
+            AddIcons(theme);
+        }
+
+        _resources["OpacityWhenDisabled"] = theme.OpacityWhenDisabled;
     }
 
     private void AddIcons(Theme theme)

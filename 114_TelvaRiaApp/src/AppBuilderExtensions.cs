@@ -178,6 +178,11 @@ public static class AppBuilderExtensions
             .RegisterSingleton<ITagsCache, TagsCache>()
             .RegisterSingleton<ITeamsCache, TeamsCache>()
             .RegisterSingleton<IContextLaunchServiceFactory, ContextLaunchServiceFactory>()
+            .RegisterSingleton<IPossessionEventsProviderFactory, PossessionEventsProviderFactory>()
+            .RegisterSingleton<IAppStateLabelsProvider, AppStateLabelsProvider>()
+            .RegisterSingleton<IMultigameShotsCache, MultigameShotsCache>()
+            .RegisterSingleton<TelvaRia.Data.Reporting.IPeriodInfoService, TelvaRia.Data.Reporting.PeriodInfoService>()
+            .RegisterFilters()
 
             // View model factories.
             .RegisterSingleton<IRoutableViewModelsFactory, RoutableViewModelsFactory>()

@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
 
 namespace TelvaRia.App
 {
@@ -14,5 +15,7 @@ namespace TelvaRia.App
         {
             InitializeComponent();
         }
+
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
     }
 }

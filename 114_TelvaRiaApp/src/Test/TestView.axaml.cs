@@ -94,8 +94,8 @@ namespace TelvaRia.App.Test
                 var control = this as Control;
                 // Pixel size is the control's bounds truncated to whole pixels at 96 DPI, so 800.7
                 // x 600.2 gives 800 x 600.
-                var bitmap = AvaloniaLocator.Current.GetService<IPlatformRenderInterface>().CreateRenderTargetBitmap(new PixelSize((int)control.Bounds.Width, (int)control.Bounds.Height), new Vector(96, 96));
-                ImmediateRenderer.Render(control, bitmap);
+                var bitmap = new Avalonia.Media.Imaging.RenderTargetBitmap(new PixelSize((int)control.Bounds.Width, (int)control.Bounds.Height), new Vector(96, 96));
+                bitmap.Render(control);
 
                 // The relative path saves into the process's current working directory, replacing
                 // any file already there.
@@ -103,7 +103,7 @@ namespace TelvaRia.App.Test
             };
         }
 
-        public class ExcButton : Button, IStyleable
+        public class ExcButton : Button
         {
             Exception _toThrow;
 
@@ -117,7 +117,7 @@ namespace TelvaRia.App.Test
             /// Reports Button as its style key so the control picks up Button styles and templates
             /// instead of having none.
             /// </summary>
-            Type IStyleable.StyleKey => typeof(Button);
+            protected override Type StyleKeyOverride => typeof(Button);
 
             public override void Render(DrawingContext context)
             {
@@ -127,7 +127,7 @@ namespace TelvaRia.App.Test
 
                 if (_toThrow != null)
                 {
-                    context.DrawText(Brushes.Red, new Point(), new FormattedText() { Text = _toThrow.Message });
+                    context.DrawText(new FormattedText(_toThrow.Message, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, Typeface.Default, 12, Brushes.Red), new Point());
                     // _toThrow is never cleared, so every later render throws again.
                     throw _toThrow;
                 }

@@ -33,7 +33,7 @@ namespace TelvaRia.App.Test.HeatMap
             var list = this.Get<ItemsControl>("ObjectsListBox");
             // The list follows the layer's items; each one is wrapped as a pair with a null key
             // and the item as value.
-            list.Items = item.LayerItems.CreateDerivedCollection(v => new KeyValuePair<object, object>(null, v));
+            list.ItemsSource = item.LayerItems.CreateDerivedCollection(v => new KeyValuePair<object, object>(null, v));
         }
 
         private void InitializeComponent()

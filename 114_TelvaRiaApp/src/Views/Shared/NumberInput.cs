@@ -27,12 +27,14 @@ public class NumberInput : TextBoxRegex
         (c, v) => c.Maximum = v);
 
     /// <summary>
-    /// Two-way by default; the notifying callback keeps Text matched to Value.
+    /// Two-way by default; the change handler keeps Text matched to Value.
     /// </summary>
     public static readonly StyledProperty<int> ValueProperty = AvaloniaProperty.Register<NumberInput, int>(
         nameof(Value),
-        0, defaultBindingMode: BindingMode.TwoWay,
-        notifying: OnValueChanged);
+        0, defaultBindingMode: BindingMode.TwoWay);
+
+    // Avalonia 11 has no notifying callback on Register: the class handler runs after each change.
+    static NumberInput() => ValueProperty.Changed.AddClassHandler<NumberInput>((c, _) => OnValueChanged(c, false));
 
     private int _minimum;
     private int _maximum;

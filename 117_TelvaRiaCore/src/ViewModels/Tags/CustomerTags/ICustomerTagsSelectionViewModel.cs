@@ -20,7 +20,9 @@ namespace TelvaRia.Core.ViewModels.Tags.CustomerTags
     public enum TagSortType
     {
         Alphabetical,
-        Date
+        Date,
+        BySelectedPlaytype,
+        ByPlayTypeOffense
     }
 
     /// <summary>
@@ -33,7 +35,9 @@ namespace TelvaRia.Core.ViewModels.Tags.CustomerTags
 
         // The percentage among the parent (primary) tags, as the percentage views name it.
         ToParent = Primary,
-        PercentageAmongParentTags = Primary
+        PercentageAmongParentTags = Primary,
+        Offensive = Sub + 1,
+        Defensive
     }
 }
 
