@@ -220,6 +220,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
                 }
 
                 await SyncToOnline(changesSetResult.Result, permStore, changeStore, auditStore,
+                    changeGroup => Task.FromResult<SlideDataEntity>(null),
                     addedEntity =>
                     {
                         return Task.CompletedTask;

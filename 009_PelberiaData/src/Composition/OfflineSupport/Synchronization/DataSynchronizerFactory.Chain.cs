@@ -38,6 +38,34 @@ internal static partial class DataSynchronizerFactory
             }
         };
 
+    /// <summary>
+    /// Drops the change groups whose last change has used up its retries, so they are not sent again.
+    /// </summary>
+    private static async Task DropExpiredChanges<T>(IChangesFilter<T> changesFilter, IChangesStore<T> changesStore, IOffline offline, int maxRetry)
+    {
+        var expired = await offline.TryQuery(() => changesFilter.GetAll(g => g.HasChanges && g.RetriedCount >= maxRetry));
+        if (expired.SuccessAndAnyChanges())
+        {
+            await offline.TryCommand(() => changesStore.DropChanges(expired.Result.Values));
+        }
+    }
+
+    /// <summary>
+    /// The server copy of the asset behind a change group, by the first non-empty AssetId of its
+    /// changes; null when none carries one or the server has none.
+    /// </summary>
+    private static async Task<LanvaLix.Assets.Asset> GetAssetEntity(IDataAssetsProvider webProvider, KeyValuePair<string, ChangeSet<LanvaLix.Assets.Asset>> changeGroup)
+    {
+        string assetId = changeGroup.Value.Select(c => c.Entity?.AssetId).FirstOrDefault(id => !string.IsNullOrEmpty(id));
+        return string.IsNullOrEmpty(assetId) ? null : (await webProvider.GetAll([assetId])).FirstOrDefault();
+    }
+
+    /// <summary>
+    /// The order of an edit's clips as the server holds it, by clip id.
+    /// </summary>
+    private static ClipsOrderEntity GetClipsOrder(string editId, IEnumerable<CustomerClipState> editorClips)
+        => new ClipsOrderEntity { EditId = editId, ClipsOrder = editorClips.ToDictionary(c => c.Data.CustomerClip.Id, c => (uint)c.Data.CustomerClip.Order) };
+
     public static SynchronizationChainStep CreateEditsSynchronizer(IDataEditsProvider webProvider, IDataEditsCommands webCommands, PermanentStoreFactory permanentStoreFactory, ChangesStoreFactory changesStoreFactory, AuditStoreFactory auditStoreFactory, IOnline online, IOffline offline)
     {
         var changeStore = changesStoreFactory.CreateCustomerEditChangeStore();
@@ -69,16 +97,26 @@ internal static partial class DataSynchronizerFactory
     public static SynchronizationChainStep CreateSlidesSynchronizer(IDataClipsProvider webProvider, IDataClipsCommands webCommands, PermanentStoreFactory permanentStoreFactory, ChangesStoreFactory changesStoreFactory, AuditStoreFactory auditStoreFactory, IOnline online, IOffline offline)
     {
         var changeStore = changesStoreFactory.CreateSlideDataChangesStore();
-        return Step("Slides.Synchronizer", CreateSlideDataSynchronizer(webCommands, online, offline,
-            ChangesFilterFactory.CreateSlideDataChangesFilter(changeStore), permanentStoreFactory.CreateSlideDataStore(), changeStore,
-            auditStoreFactory.CreateSlideDataAuditStore()), online, offline);
+        // Slides are only uploaded: an added or changed slide is sent as a new image slide of its clip.
+        return Step("Slides.Synchronizer", Pending(offline, ChangesFilterFactory.CreateSlideDataChangesFilter(changeStore), changes =>
+            SyncToOnline(changes, permanentStoreFactory.CreateSlideDataStore(), changeStore, auditStoreFactory.CreateSlideDataAuditStore(),
+                changeGroup => Task.FromResult<SlideDataEntity>(null),
+                slide => webCommands.CreateImageSlide(new CustomerClipState(slide.Clip), slide.FullName, new MemoryStream(slide.Data)),
+                slide => webCommands.CreateImageSlide(new CustomerClipState(slide.Clip), slide.FullName, new MemoryStream(slide.Data)),
+                _ => Task.CompletedTask,
+                online, offline)), online, offline);
     }
 
     public static SynchronizationChainStep CreateTextOverlaySynchronizer(IDataTextOverlaysProvider webProvider, ITextOverlaysCommands webCommands, PermanentStoreFactory permanentStoreFactory, ChangesStoreFactory changesStoreFactory, AuditStoreFactory auditStoreFactory, IOnline online, IOffline offline)
     {
         var changeStore = changesStoreFactory.CreateTextOverlayChangesStore();
-        return Step("TextOverlays.Synchronizer", BuildDataSynchronizerStep3(offline, ChangesFilterFactory.CreateTextOverlayChangesFilter(changeStore),
-            permanentStoreFactory.CreateTextOverlayStore(), changeStore, auditStoreFactory.CreateTextOverlayAuditStore(), webProvider, webCommands, online), online, offline);
+        return Step("TextOverlays.Synchronizer", Pending(offline, ChangesFilterFactory.CreateTextOverlayChangesFilter(changeStore), changes =>
+            SyncToOnline(changes, permanentStoreFactory.CreateTextOverlayStore(), changeStore, auditStoreFactory.CreateTextOverlayAuditStore(),
+                changeGroup => webProvider.Get(changeGroup.Key),
+                overlay => webCommands.Create(new TextOverlayState(overlay)),
+                overlay => webCommands.Update(new TextOverlayState(overlay)),
+                webCommands.Delete,
+                online, offline)), online, offline);
     }
 
     /// <summary>
@@ -100,8 +138,11 @@ internal static partial class DataSynchronizerFactory
     public static SynchronizationChainStep CreateAppDataSynchronizer(IDataApplicationStorageProvider webProvider, IDataApplicationStorageCommands webCommands, PermanentStoreFactory permanentStoreFactory, ChangesStoreFactory changesStoreFactory, AuditStoreFactory auditStoreFactory, IOnline online, IOffline offline)
     {
         var changeStore = changesStoreFactory.CreateApplicationDataChangesStore();
-        return Step("AppData.Synchronizer", BuildDataSynchronizerStep2(offline, ChangesFilterFactory.CreateApplicationDataChangesFilter(changeStore),
-            permanentStoreFactory.CreateApplicationDataStore(), changeStore, auditStoreFactory.CreateApplicationDataAuditStore(), webProvider, webCommands, online), online, offline);
+        return Step("AppData.Synchronizer", Pending(offline, ChangesFilterFactory.CreateApplicationDataChangesFilter(changeStore), changes =>
+            SyncToOnline(changes, permanentStoreFactory.CreateApplicationDataStore(), changeStore, auditStoreFactory.CreateApplicationDataAuditStore(),
+                changeGroup => webProvider.GetApplicationData(changeGroup.Key),
+                webCommands.SetApplicationData,
+                online, offline)), online, offline);
     }
 
     public static SynchronizationChainStep CreateLocalCaptureEventsSynchronizer(IDataLocalCaptureEventsProvider webProvider, IDataLocalCaptureEventsCommands webCommands, PermanentStoreFactory permanentStoreFactory, ChangesStoreFactory changesStoreFactory, AuditStoreFactory auditStoreFactory, IOnline online, IOffline offline)
@@ -127,8 +168,13 @@ internal static partial class DataSynchronizerFactory
     public static SynchronizationChainStep CreateTaggingTemplatesSynchronizer(IDataEventTagsProvider webProvider, IEventTagsCommands webCommands, PermanentStoreFactory permanentStoreFactory, ChangesStoreFactory changesStoreFactory, AuditStoreFactory auditStoreFactory, IOnline online, IOffline offline)
     {
         var changeStore = changesStoreFactory.CreateTaggingTemplateChangesStore();
-        return Step("TaggingTemplates.Synchronizer", BuildDataSynchronizerStep4(offline, ChangesFilterFactory.CreateTaggingTemplateChangesFilter(changeStore),
-            permanentStoreFactory.CreateTaggingTemplateStore(), changeStore, auditStoreFactory.CreateTaggingTemplateAuditStore(), webProvider, webCommands, online), online, offline);
+        return Step("TaggingTemplates.Synchronizer", Pending(offline, ChangesFilterFactory.CreateTaggingTemplateChangesFilter(changeStore), changes =>
+            SyncToOnline(changes, permanentStoreFactory.CreateTaggingTemplateStore(), changeStore, auditStoreFactory.CreateTaggingTemplateAuditStore(),
+                changeGroup => webProvider.GetTemplate(changeGroup.Key),
+                webCommands.CreateTemplate,
+                webCommands.UpdateTemplate,
+                webCommands.RemoveTemplate,
+                online, offline)), online, offline);
     }
 
     /// <summary>
