@@ -31,7 +31,7 @@ public class ClearCacheNowHandler : IClearCacheNowHandler
                 "Disk Space",
                 "There is no cached video available to be cleared. If you have made edits available offline, they may be removed " +
                 "from your cache after selecting \"Remove Offline\" for each item.",
-                 "OK");
+                 new[] { "OK" });
             return;
         }
 

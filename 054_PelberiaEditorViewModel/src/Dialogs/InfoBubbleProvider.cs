@@ -93,14 +93,14 @@ public partial class InfoBubbleProvider : DontShowOptionsSettingsManager<InfoBub
     private InfoBubbleViewModel? CreateInfoBubbleFor(InfoBubbleKind kind, Action onDoNotShowAgain) =>
         kind switch
         {
-            InfoBubbleKind.VideoTrimPanelAutoTrimButton => CreateInfoBubble(Strings.ControlPanelTrimButtonInfoBubbleMessage, "https://youtu.be/eAfeACB1f5A", onDoNotShowAgain),
-            InfoBubbleKind.PreferencesImportAutoSliceFromCaptureSettingsButton => CreateInfoBubble(Strings.ImportDialogSettingsInfoBubbleMessage, "https://help.example/support/solutions/articles/77000565637-wireless-streaming-your-camera-in-the-editor-max", onDoNotShowAgain),
-            InfoBubbleKind.CameraPanelLoginInformationTextBox => CreateInfoBubble(Strings.CameraPanelLoginInfoTextInfoBubbleMessage, "https://help.example/support/solutions/articles/77000565637-wireless-streaming-your-camera-in-the-editor-max", onDoNotShowAgain),
-            InfoBubbleKind.LiveCaptureDialogSettingsButton => CreateInfoBubble(Strings.LiveCaptureDialogSettingsInfoBubbleMessage, null, onDoNotShowAgain),
-            InfoBubbleKind.EditsExpander => CreateInfoBubble(Strings.EditsFoldersExpanderInfoBubbleMessage, "https://www.youtube.com/watch?v=-_DDbsBuBKg&list=PLE-3juRu6NhhbJehMLAkVUWRuP4_26mX5", onDoNotShowAgain),
+            InfoBubbleKind.ControlPanelTrimButton => CreateInfoBubble(Strings.ControlPanelTrimButtonInfoBubbleMessage, "https://youtu.be/eAfeACB1f5A", onDoNotShowAgain),
+            InfoBubbleKind.ImportDialogSettings => CreateInfoBubble(Strings.ImportDialogSettingsInfoBubbleMessage, "https://help.example/support/solutions/articles/77000565637-wireless-streaming-your-camera-in-the-editor-max", onDoNotShowAgain),
+            InfoBubbleKind.CameraPanelLoginInfoText => CreateInfoBubble(Strings.CameraPanelLoginInfoTextInfoBubbleMessage, "https://help.example/support/solutions/articles/77000565637-wireless-streaming-your-camera-in-the-editor-max", onDoNotShowAgain),
+            InfoBubbleKind.LiveCaptureDialogSettings => CreateInfoBubble(Strings.LiveCaptureDialogSettingsInfoBubbleMessage, null, onDoNotShowAgain),
+            InfoBubbleKind.EditsFoldersExpander => CreateInfoBubble(Strings.EditsFoldersExpanderInfoBubbleMessage, "https://www.youtube.com/watch?v=-_DDbsBuBKg&list=PLE-3juRu6NhhbJehMLAkVUWRuP4_26mX5", onDoNotShowAgain),
             InfoBubbleKind.ShotChartExpander => CreateInfoBubble(Strings.ShotChartExpanderInfoBubbleMessage, "https://help.example/support/solutions/articles/77000576098-shot-chart-viewing-and-tagging-in-the-editor", onDoNotShowAgain),
-            InfoBubbleKind.TextOverlayPanelDiscardButton => CreateInfoBubble(Strings.ControlPanelTextOverlayButtonInfoBubbleMessage, "https://youtu.be/WvEdGZpqaZs", onDoNotShowAgain),
-            InfoBubbleKind.MaxTrialVideoTrimPanelAutoTrimButton => CreateInfoBubble(Strings.MaxTrialControlPanelAutoTrimButtonInfoBubbleMessage, null, onDoNotShowAgain),
+            InfoBubbleKind.ControlPanelTextOverlayButton => CreateInfoBubble(Strings.ControlPanelTextOverlayButtonInfoBubbleMessage, "https://youtu.be/WvEdGZpqaZs", onDoNotShowAgain),
+            InfoBubbleKind.MaxTrialControlPanelAutoTrimButton => CreateInfoBubble(Strings.MaxTrialControlPanelAutoTrimButtonInfoBubbleMessage, null, onDoNotShowAgain),
             InfoBubbleKind.MaxTrialMainWindowImportVideoButton => CreateInfoBubble(Strings.MaxTrialMainWindowImportVideoButtonInfoBubbleMessage, "https://help.example/support/solutions/articles/77000565522-max-importing-video", onDoNotShowAgain),
             InfoBubbleKind.MaxTrialMainWindowLiveCaptureButton => CreateInfoBubble(Strings.MaxTrialMainWindowLiveCaptureButtonInfoBubbleMessage, "https://help.example/support/solutions/articles/77000565636-max-starting-a-live-capture", onDoNotShowAgain),
             InfoBubbleKind.MaxTrialSourceEditsAddButton => CreateInfoBubble(Strings.MaxTrialSourceEditsAddButtonInfoBubbleMessage, "https://youtu.be/34IdQjMMAgc?si=OlURinDwu_duu9cN", onDoNotShowAgain),

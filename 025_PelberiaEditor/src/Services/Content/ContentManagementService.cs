@@ -292,7 +292,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             editRef.Title,
             editRef.SportId,
             editRef.AssetIds, 
-            EditType.Teamsource
+            EditType.TeamSourceEdit
         );
     }
 
@@ -652,7 +652,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             {
                 Title = editRef.Title,
                 Sport = new DocumentRef(_user.Current.DefaultSport.Id),
-                EditType = EditType.Teamsource,
+                EditType = EditType.TeamSourceEdit,
                 User = _user.Current.ToRefModel(),
                 Extended = new Dictionary<string, object>(),
                 MediaSources = new List<MediaSource>()
@@ -876,7 +876,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
                     Title = newEdit.Title,
                     Edit = newEditState,
                     Clips = args.Clips,
-                    PlaylistType = args.EditType == EditType.Teamsource
+                    PlaylistType = args.EditType == EditType.TeamSourceEdit
                         ? new TeamSourceEditPlaylistType(RecordingSource.FourK, isReadOnly)
                         : new PlaylistType(isReadOnly)
                 };

@@ -56,7 +56,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs.TextOverlays
                     {
                         case TimingMode.None:
                             break;
-                        case TimingMode.InTimeAndOutTime:
+                        case TimingMode.DisplayForXSeconds:
                             // Times past the end of the content clamp to the duration, and the set
                             // merges duplicates, so shapes starting together share one image.
                             changepoints.Add(Min(config.InTime, contentDuration));
@@ -65,7 +65,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs.TextOverlays
                             // content.
                             changepoints.Add(Min(config.OutTime.Add(TimeSpan.FromTicks(1)), contentDuration));
                             break;
-                        case TimingMode.ShowForWholeVideo:
+                        case TimingMode.DisplayForFullClip:
                             changepoints.Add(TimeSpan.Zero);
                             break;
                         default:
@@ -94,8 +94,8 @@ namespace Pelberia.Editor.ViewModel.Dialogs.TextOverlays
             // Shapes with TimingMode.None never appear in any image and add no changepoint.
             return config.TimingMode switch
             {
-                TimingMode.ShowForWholeVideo => true,
-                TimingMode.InTimeAndOutTime => config.ShouldBeVisibleAt(position),
+                TimingMode.DisplayForFullClip => true,
+                TimingMode.DisplayForXSeconds => config.ShouldBeVisibleAt(position),
                 TimingMode.None => false,
                 _ => false
             };

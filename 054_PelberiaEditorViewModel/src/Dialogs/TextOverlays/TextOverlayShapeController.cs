@@ -312,7 +312,7 @@ public class TextOverlayShapeController : IDisposable
 
         var repaired = false;
         repaired |= EnsureRole(configs, TitleSlideTextRole.Title);
-        repaired |= EnsureRole(configs, TitleSlideTextRole.Comments);
+        repaired |= EnsureRole(configs, TitleSlideTextRole.Comment);
         return repaired;
     }
 
@@ -324,7 +324,7 @@ public class TextOverlayShapeController : IDisposable
 
         // A role is assigned only to a shape that has no role, never taken from another shape. If
         // no such shape is left, the role stays missing.
-        var shape = configs.FirstOrDefault(c => c.Role == TitleSlideTextRole.None);
+        var shape = configs.FirstOrDefault(c => c.Role == TitleSlideTextRole.Unknown);
         if (shape is null)
             return false;
 
@@ -370,7 +370,7 @@ public class TextOverlayShapeController : IDisposable
                 if (!string.Equals(slide.Title, config.Text, StringComparison.Ordinal))
                     slide.Title = config.Text;
                 break;
-            case TitleSlideTextRole.Comments:
+            case TitleSlideTextRole.Comment:
                 if (!string.Equals(slide.Comments, config.Text, StringComparison.Ordinal))
                     slide.Comments = config.Text;
                 break;
@@ -382,7 +382,7 @@ public class TextOverlayShapeController : IDisposable
         => role switch
         {
             TitleSlideTextRole.Title => currentContent.Title ?? string.Empty,
-            TitleSlideTextRole.Comments => currentContent.Comments ?? string.Empty,
+            TitleSlideTextRole.Comment => currentContent.Comments ?? string.Empty,
             _ => string.Empty
         };
 
