@@ -139,7 +139,7 @@ public partial class ClipBaseContextMenuViewModel: ReactiveViewModel, IContextMe
     protected virtual Task InitializeHierarchies()
     {
         _allHierarchies = _tagHierarchyRepository.Get();
-        _allTagDefinitions = _allHierarchies.SelectMany(static h => h.GetAllTagDefinitions()).ToList();
+        _allTagDefinitions = _allHierarchies.SelectMany(static h => (h.Tags ?? []).SelectMany(t => t.GetAllTags())).ToList();
 
         return Task.CompletedTask;
     }
@@ -161,7 +161,7 @@ public partial class ClipBaseContextMenuViewModel: ReactiveViewModel, IContextMe
             IsUserTag = isUserTag,
             Event = parentClip.EventRef!,
             Game = parentClip.GameRef is null ? null : new() { Id = parentClip.GameRef.Id },
-            Owner = _userContext.Current.ToRefModel()
+            Owner = _userContext.Current.ToRefModel().ToOwnerRef()
         };
 
         return eventTag;
@@ -196,7 +196,7 @@ public partial class ClipBaseContextMenuViewModel: ReactiveViewModel, IContextMe
 
         // _allHierarchies is set by InitializeHierarchies; callers should await InitializationTask
         // before adding tags so the comparer receives the loaded hierarchies.
-        DistinctTagComparer comparer = new(_allHierarchies, includeIsUserTag: false);
+        DistinctTagComparer comparer = new(_allHierarchies);
 
         // Materialized once so the Any check inside the filter does not re-enumerate the clip's
         // tags for every candidate.
@@ -211,7 +211,8 @@ public partial class ClipBaseContextMenuViewModel: ReactiveViewModel, IContextMe
 
         // The clip view model is updated before the store call, so the row shows the tags even if
         // the awaited Add throws; in that case the status is never set to Ok.
-        tagsToAdd.ForEach(t => parentClip.AddTag(t));
+        // The rows that take tags are the taggable playlist rows.
+        tagsToAdd.ForEach(t => (parentClip as PlaylistTaggableRowBaseViewModel)?.AddTag(t));
 
         // An empty array is still passed on when every candidate was a duplicate.
         await _dataAggregator.EventTags.Add(tagsToAdd);

@@ -200,7 +200,7 @@ public class ClipHierarchyContextMenuViewModel : ClipBaseContextMenuViewModel
         // the alphabetical list.
         menuItems.Insert(0, new ContextMenuItemViewModel("Remove all", RemoveAllTagsCommand));
         menuItems.Insert(1, ContextMenuItemViewModel.Splitter);
-        var removeUserTagsMenuItem = new ContextMenuItemViewModel("Remove Tags", children: menuItems);
+        var removeUserTagsMenuItem = new ContextMenuItemViewModel("Remove Tags", null, children: menuItems);
         RootMenuItems.Add(removeUserTagsMenuItem);
         RootUserTagsMenuItems.Add(removeUserTagsMenuItem);
         _removeUserTagsMenuItem = removeUserTagsMenuItem;
@@ -306,7 +306,7 @@ public class ClipHierarchyContextMenuViewModel : ClipBaseContextMenuViewModel
             var parentTagDefinition = _allTagDefinitions.FirstOrDefault(td => td.Id == parentId);
             // Most likely a user tag
             parentMenuItem = new AddClipTagContextMenuItemViewModel(parentTagDefinition, hierarchy,
-                children: null,
+                sourceTag: null,
                 parent: GetParentAddTagMenuItem(parentTagDefinition, hierarchy, null, existingItems));
             // Ancestors are created recursively; only visible ones are added to existingItems, so
             // an invisible parent may be rebuilt on a later lookup.

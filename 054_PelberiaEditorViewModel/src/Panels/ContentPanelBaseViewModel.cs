@@ -224,7 +224,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
         // The clipboard is cloned on every paste, so its clips can be pasted again as new copies.
         var clipsToPaste = ClipRowsClipboard.Clips
-            .Select(clip => clip.Clone(true))
+            .Select(clip => (CustomerClipState)clip.Clone(true))
             .ToArray();
 
         await InsertClipCopiesWithEditFeedbackAsync(clipsToPaste, true);
@@ -240,15 +240,15 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
     private async Task<Optional<AutoTitleEditResult>> AskForNewGroupAsync(string defaultTitle)
     {
-        var duration = Options.Current.SlideOptions.GetDuration();
+        var duration = Options.Current.SlideOptions.GetDuration(isGroup: true);
 
-        var param = AutoTitleEditParam.CreateForSlide(defaultTitle, null, duration);
-        var groupInfoOption = await ShowAutoTitleDialog(param, Strings.AddGroupTextSlide);
+        var param = AutoTitleEditParam.CreateForSlide(defaultTitle, null, duration, isGroup: true, showDuration: true);
+        var groupInfoOption = await ShowAutoTitleDialog(param, Strings.AddGroupTextSlide, showCopies: false);
 
         // The duration chosen in the dialog is saved, so it becomes the default for later slides.
-        if (groupInfoOption.HasValue && groupInfoOption.Value.Duration is { } duration2)
+        if (groupInfoOption.HasValue && groupInfoOption.Value.Duration.HasValue)
         {
-            await SaveSlideDurationAsync(duration2);
+            await SaveSlideDurationAsync(groupInfoOption.Value.Duration.Value, isGroup: true);
         }
 
         return groupInfoOption;
@@ -257,7 +257,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
     protected async Task DuplicateSelectedClipsAsync()
     {
         var selectedClips = GetSelectedRowsInOrder()
-            .Select(clip => clip.Clone(true))
+            .Select(clip => (CustomerClipState)clip.GetModel().Clone(true))
             .ToArray();
 
         // Nothing is inserted and no busy indicator is shown when no rows are selected.
@@ -271,9 +271,9 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
     private async Task InsertClipCopiesWithEditFeedbackAsync(CustomerClipState[] clips, bool askForNewGroup)
     {
-        // The busy indicator cannot be cancelled and stays up until the save ends. Save errors are
-        // logged here and not rethrown.
-        await Busy.Execute(this, Strings.ProcessingClips, cancellable: false, async () =>
+        // The busy indicator stays up until the save ends. Save errors are logged here and not
+        // rethrown.
+        await Busy.Run(async _ =>
         {
             var persistTask = await InsertClipCopiesIntoGridAsync(clips, askForNewGroup);
 
@@ -285,7 +285,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
             {
                 Log.Error(error, "Paste error");
             }
-        });
+        }, Strings.ProcessingClips);
     }
 
     /// <summary>
