@@ -82,7 +82,7 @@ public abstract partial class ContentPanelBaseViewModel
                     // Only the game id is carried over into a new reference; a clip without a game
                     // leaves the tag's game at its default.
                     actualTag.Game = child.GameRef is null ? default : new GameRef { Id = child.GameRef.Id };
-                    actualTag.Owner = User.Current.ToRefModel();
+                    actualTag.Owner = User.Current.ToRefModel().ToOwnerRef();
                     eventTags.Add(actualTag);
 
                     newEvents.Add(new EventTagClipTuple(actualTag, child));

@@ -209,7 +209,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         LayoutOptions = new LocalLayoutOptionsViewModel
         {
-            PaneWidth = new CommonGridLength(300),
+            PaneWidth = new CommonGridLength(300, false),
             IsPaneExpanded = false
         };
 
@@ -386,7 +386,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
     {
         CanSyncSelectionWithPlayback = true;
         var item = SelectedItems.FirstOrDefault();
-        PlayItem(PlayerState.PlaybackRate >= 0, item, PlaybackRateBehaviorMode.ResetToNormal, new SeekToStart(), initiatedByUser: true);
+        PlayItem(PlayerState.PlaybackRate >= 0, item, PlaybackRateBehaviorMode.ResetToNormal, new SeekToStart(true), initiatedByUser: true);
     }
 
     private void DoBeginningEditCommand()
@@ -1100,7 +1100,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                 PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(false), autoPlay: false);
                 break;
             case MediaTransitionBehaviorMode.PlayFromStartWithAutoPlay:
-                PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart());
+                PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(true));
                 break;
             default:
                 // Each transition mode must be handled. An unknown value throws instead of

@@ -211,7 +211,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         LayoutOptions = new LocalLayoutOptionsViewModel
         {
-            PaneWidth = new CommonGridLength(300),
+            PaneWidth = new CommonGridLength(300, false),
             IsPaneExpanded = false,
         };
     }

@@ -960,7 +960,7 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
         if (segment is not null)
         {
             // The segment colour string is parsed by SkiaSharp for the tooltip.
-            tooltipData.Segment = (segment.Name, SKColor.Parse(segment.Color));
+            tooltipData.Segment = new TooltipSegmentData(segment.Name, SKColor.Parse(segment.Color));
         }
 
         return tooltipData;

@@ -171,7 +171,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 eventTag.Event = viewModelRow.EventRef;
                 // Only the game id is copied into a new reference.
                 eventTag.Game = viewModelRow.GameRef == null ? null : new GameRef {Id = viewModelRow.GameRef.Id};
-                eventTag.Owner = User.Current.ToRefModel();
+                eventTag.Owner = User.Current.ToRefModel().ToOwnerRef();
                 eventTags.Add(eventTag);
             }
 
