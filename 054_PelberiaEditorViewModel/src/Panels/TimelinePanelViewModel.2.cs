@@ -256,7 +256,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         // instead of reloading it.
         if (checkForReplay && CanReplay(playbackItem))
         {
-            EventManager.GetEvent<MediaPlayerActionEvent>().Publish(MediaPlayerActionEvent.Replay());
+            EventManager.GetEvent<MediaPlayerActionEvent>().Publish(MediaPlayerActionEvent.Replay(requestPlay: true));
             return (playbackItem, true, true);
         }
 

@@ -313,11 +313,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
         if (autoplay)
         {
-            JumpToItem(item);
+            JumpToItem(item, requestPlay: true);
         }
         else
         {
-            CueClip(item);
+            CueClip(item, CuePosition.Start);
         }
     }
     /// <summary>
