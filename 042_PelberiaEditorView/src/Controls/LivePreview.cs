@@ -59,7 +59,7 @@ namespace Pelberia.Editor.View.Controls
 
 		public LivePreview()
 		{
-			_player = new FFMEVideoPlayerAvalonia();
+			_player = new FFMEVideoPlayerAvalonia(automaticLogging: true, hlsCaching: false);
 			// The old value passed is a placeholder (-1, or the negation for IsPlaying) so each
 			// player update is raised as a change.
 			_player.WhenAnyValue(p => p.Position).Subscribe(x => RaisePropertyChanged(PositionProperty, -1d, x.TotalMilliseconds));
@@ -181,9 +181,9 @@ namespace Pelberia.Editor.View.Controls
 		{
 			if (!_player!.IsPlaying)
 			{
-				// Skips Play while the player already reports Playing or Buffering, even though
+				// Skips Play while the player already reports Playing or is buffering, even though
 				// IsPlaying is false.
-				if (_player.State != Pelberia.VideoPlayer.Core.VideoState.Playing && _player.State != Pelberia.VideoPlayer.Core.VideoState.Buffering)
+				if (_player.State != Pelberia.VideoPlayer.Core.VideoState.Playing && !_player.IsBuffering)
 				{
 					await _player.Play();
 				}
