@@ -28,5 +28,7 @@ namespace LanvaLix.Security
 		public bool Admin { get; set; }
 
 		public DateTime Created { get; set; }
+
+		public DateTime Expires { get; set; }
 	}
 }
