@@ -36,9 +36,9 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives
         public virtual IEnumerable<MatrixEditBasePerspective> GetPerspective(DefaultMemberPerspective defaultMemberPerspective)
         {
             var perspectives = new List<MatrixEditBasePerspective>();
-            // Unknown is excluded here because GetDefaultMember throws for any value other than
+            // None is excluded here because GetDefaultMember throws for any value other than
             // Column or Row.
-            if (defaultMemberPerspective != DefaultMemberPerspective.Unknown)
+            if (defaultMemberPerspective != DefaultMemberPerspective.None)
             {
                 var defaultMember = GetDefaultMember(defaultMemberPerspective);
                 // Empty hierarchies are passed, so under FromHierarchyDefinition this is never a

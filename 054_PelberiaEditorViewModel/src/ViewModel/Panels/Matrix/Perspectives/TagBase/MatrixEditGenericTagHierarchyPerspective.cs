@@ -255,7 +255,7 @@ public class MatrixEditGenericTagHierarchyPerspective : MatrixEditTagPerspective
     {
         var userTagNodes = nodes
             .OfType<MatrixEditFilterByNodeTextAndHierarchyIdTagPerspectiveNode>()
-            .Where(node => node.IsEditableHierarchy && node.NodeText.TryGetCategoryAndName(out _, out _))
+            .Where(node => node.IsEditableHierarchy && UserTagPrefixedName.TryGetCategoryAndName(node.NodeText, out _, out _))
             .ToList();
 
         // Grouping ignores case, so categories that differ only in case share one category row.
@@ -284,7 +284,7 @@ public class MatrixEditGenericTagHierarchyPerspective : MatrixEditTagPerspective
 
     private static string GetUserTagCategory(MatrixEditFilterByNodeTextAndHierarchyIdTagPerspectiveNode node)
     {
-        return node.NodeText.TryGetCategoryAndName(out var category, out _) ? category : null;
+        return UserTagPrefixedName.TryGetCategoryAndName(node.NodeText, out var category, out _) ? category : null;
     }
 
     private void TryAddNodesForEditedTagsOfDefinitionsWithCustomPerspective(
@@ -312,7 +312,9 @@ public class MatrixEditGenericTagHierarchyPerspective : MatrixEditTagPerspective
                         + " - " + tag.Text,
                         tag.NodeId,
                         $"{tagDefinition.PerspectiveNodeIndex:D5}_{tag.Text}",
-                        tag.Text));
+                        tag.Text,
+                        false,
+                        null));
                 }
             }
         }
@@ -359,9 +361,9 @@ public class MatrixEditGenericTagHierarchyPerspective : MatrixEditTagPerspective
     {
         // In the Other perspective, user tags with a category show only the name part. The
         // category is shown by the parent row instead.
-        if (Title == TaggingCanvasHierarchyUpdater.OtherKey && tag.IsUserTag && tag.Text.TryGetCategoryAndName(out var category, out var name))
+        if (Title == TaggingCanvasHierarchyUpdater.OtherKey && tag.IsUserTag && UserTagPrefixedName.TryGetCategoryAndName(tag.Text, out var category, out var name))
         {
-            node.SetDisplayHeaders(headerText: name, titleText: name);
+            node.SetDisplayHeaders(rowHeader: name, columnHeader: name);
         }
 
         return node;
