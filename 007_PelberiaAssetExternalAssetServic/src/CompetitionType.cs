@@ -12,5 +12,21 @@ namespace Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1
         Practices = 2,
 
         Tests = 3,
+
+        /// <summary>
+        /// No competition type chosen: the games query then sends no type filter.
+        /// </summary>
+        Unknown = 4,
+
+        MyEvents = 5,
+
+        SynergyGames = 6,
+
+        /// <summary>
+        /// Competitions recorded by the KubeDev and PTZ capture cameras.
+        /// </summary>
+        KubeDev = 7,
+
+        Ptz = 8,
     }
 }

@@ -1,3 +1,4 @@
+using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Interfaces;
