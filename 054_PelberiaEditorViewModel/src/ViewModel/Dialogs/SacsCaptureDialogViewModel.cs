@@ -219,7 +219,12 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
                 ArenasLookup.SelectedItem!.ItemValue.ArenaId,
                 SacsDateTimeRangeViewModel.StartRecordingDateTime.ToUniversalTime(),
                 SacsDateTimeRangeViewModel.EndRecording.ToUniversalTime(),
-                AlternativeTitle);
+                AlternativeTitle,
+                // This dialog has no team pickers, so the recording names no teams.
+                HomeTeamId: null,
+                HomeTeamColor: null,
+                GuestTeamId: null,
+                GuestTeamColor: null);
         }
 
         return null;
