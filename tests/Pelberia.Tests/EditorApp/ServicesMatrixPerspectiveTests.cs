@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
-using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
+using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase;
 
 namespace Pelberia.Tests.EditorApp;
