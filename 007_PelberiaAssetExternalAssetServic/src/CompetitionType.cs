@@ -13,14 +13,20 @@ namespace Pelberia.Asset.ExternalAssetService.Models.Bralavan.V1
 
         Tests = 3,
 
+        /// <summary>
+        /// No competition type chosen: the games query then sends no type filter.
+        /// </summary>
         Unknown = 4,
 
-        KubeDev = 5,
+        MyEvents = 5,
 
-        Ptz = 6,
+        SynergyGames = 6,
 
-        MyEvents = 7,
+        /// <summary>
+        /// Competitions recorded by the KubeDev and PTZ capture cameras.
+        /// </summary>
+        KubeDev = 7,
 
-        SynergyGames = 8,
+        Ptz = 8,
     }
 }
