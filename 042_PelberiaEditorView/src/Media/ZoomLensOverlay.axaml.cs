@@ -33,7 +33,17 @@ namespace Pelberia.Editor.View.Media;
 
 public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        ZoomLensLayer = this.FindControl<global::Avalonia.Controls.Canvas>("ZoomLensLayer")!;
+        ZoomLensContainer = this.FindControl<global::Avalonia.Controls.Grid>("ZoomLensContainer")!;
+        ZoomLensEllipse = this.FindControl<global::Avalonia.Controls.Shapes.Ellipse>("ZoomLensEllipse")!;
+    }
+
+    private global::Avalonia.Controls.Canvas ZoomLensLayer = null!;
+    private global::Avalonia.Controls.Grid ZoomLensContainer = null!;
+    private global::Avalonia.Controls.Shapes.Ellipse ZoomLensEllipse = null!;
 
     public static readonly StyledProperty<MediaPlayerHostPresenter?> HostPresenterProperty =
         AvaloniaProperty.Register<ZoomLensOverlay, MediaPlayerHostPresenter?>(nameof(HostPresenter));
@@ -99,7 +109,7 @@ public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
         AttachedToVisualTree += OnAttachedToVisualTree;
         DetachedFromVisualTree += OnDetachedFromVisualTree;
 
-        _subscriptions.Add(GetObservable(CanvasViewProperty)
+        _subscriptions.Add(this.GetObservable(CanvasViewProperty)
             .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(OnCanvasViewChanged));
 
@@ -678,7 +688,7 @@ public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
         using (var overlayCanvas = new SKCanvas(overlayBitmap))
         {
             overlayCanvas.Clear(SKColors.Transparent);
-            canvasView.OnPaintCanvas(overlayCanvas, overlayImageInfo, RenderLayerType.Render);
+            canvasView.OnPaintCanvas(overlayCanvas, overlayImageInfo, RenderLayerType.Background | RenderLayerType.Foreground | RenderLayerType.Popup);
         }
 
         // The panel is fitted uniformly into the host and centred, matching a letterboxed layout.
@@ -767,9 +777,9 @@ public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
         // The previous lens bitmap is disposed before it is replaced, so only one is ever held.
         _zoomLensBitmap?.Dispose();
         _zoomLensBitmap = new AvaloniaBitmap(SkiaExtensions.ToAvaloniaPixelFormat(SKImageInfo.PlatformColorType), AlphaFormat.Premul, lensBitmap.GetPixels(), new PixelSize(lensBitmap.Width, lensBitmap.Height), _snapshotDpiVector, lensBitmap.RowBytes);
-        ZoomLensEllipse.Fill = new Avalonia.Media.ImageBrush(_zoomLensBitmap)
+        ZoomLensEllipse.Fill = new global::Avalonia.Media.ImageBrush(_zoomLensBitmap)
         {
-            Stretch = Avalonia.Media.Stretch.Fill
+            Stretch = global::Avalonia.Media.Stretch.Fill
         };
     }
 
