@@ -90,7 +90,7 @@ public static partial class Converters
 	/// </summary>
 	public static readonly IValueConverter PickoffAttemptsOptionName = new FuncValueConverter<object, PickoffAttemptsOption>((object v) => (v is PickoffAttemptType) ? ((PickoffAttemptType)v).ToOption() : PickoffAttemptsOption.Unknown);
 
-	public static readonly IValueConverter ReportPitchTypeName = new FuncValueConverter<PitchType, string>((PitchType value) => Localization.Localize(value, newLine: false));
+	public static readonly IValueConverter ReportPitchTypeName = new FuncValueConverter<PitchType, string>((PitchType value) => Localization.Localize(value, noneAsAll: false));
 
 	public class FuncParamValueConverter<TIn, TIn1, TOut> : IValueConverter
 	{

@@ -33,7 +33,7 @@ public static partial class Converters
 
             switch (model.HittingApproachRow)
             {
-                case HittingApproachRow.HandPosition:
+                case Model.DataPanel.HittingApproachRow.Hands:
                     switch (model.HandPosition)
                     {
                         case HittingApproachHands.Unknown:
@@ -49,7 +49,7 @@ public static partial class Converters
                         default:
                             return model.HandPosition.ToString();
                     }
-                case HittingApproachRow.Stride:
+                case Model.DataPanel.HittingApproachRow.Stride:
                     switch (model.Stride)
                     {
                         case HittingApproachStride.Unknown:
@@ -61,7 +61,7 @@ public static partial class Converters
                         default:
                             return model.Stride.ToString();
                     }
-                case HittingApproachRow.LegKick:
+                case Model.DataPanel.HittingApproachRow.LegKick:
                     switch (model.BatterLegKick)
                     {
                         case HittingApproachLegKick.None:
@@ -81,7 +81,7 @@ public static partial class Converters
                         default:
                             return model.BatterLegKick.ToString();
                     }
-                case HittingApproachRow.SwingType:
+                case Model.DataPanel.HittingApproachRow.SwingType:
                     switch (model.SwingType)
                     {
                         case HittingApproachSwingType.Unknown:

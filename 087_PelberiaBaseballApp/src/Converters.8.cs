@@ -345,7 +345,7 @@ namespace Pelberia.Baseball.App
                 var role = playerType == PlayerFilterType.Batter ? "Pitcher" : "Catcher";
                 // When the baseball flag is false, the hand is forced to Unknown, so one
                 // hand-neutral image is used whatever the player's hand.
-                var handEnum = isBaseball ? hand : Hand.Unknown;
+                var handEnum = isBaseball ? hand : Model.Games.Hand.None;
 
                 // The resource pattern is filled with the role text and the hand enum name to form
                 // the asset URI. Opening fails if no asset exists for that combination.
@@ -359,7 +359,7 @@ namespace Pelberia.Baseball.App
             new FuncValueConverter<double, double>(value =>
             {
                 // Converts to the current velocity unit and rounds to whole numbers.
-                value = Localization.GetVelocityInCurrentUnit(value, isConvert: true, round: 0);
+                value = Localization.GetVelocityInCurrentUnit(value, useRounding: true, roundPrecision: 0);
                 return value;
             });
 
@@ -375,7 +375,7 @@ namespace Pelberia.Baseball.App
         public static readonly FuncValueConverter<double, object, string> SpeedAvgConverter =
             new FuncValueConverter<double, object, string>((speedAvg, a) =>
             {
-                speedAvg = Localization.GetVelocityInCurrentUnit(speedAvg, isConvert: true, round: 1);
+                speedAvg = Localization.GetVelocityInCurrentUnit(speedAvg, useRounding: true, roundPrecision: 1);
                 // The zero test runs after unit conversion and rounding to one decimal, so a value
                 // of 0.04 also shows "--". The result is always wrapped in parentheses.
                 var text = speedAvg == 0 ? "--" : speedAvg.ToString();
@@ -557,7 +557,7 @@ namespace Pelberia.Baseball.App
                     // only the hand. An unknown hand shows "-".
                     if (itIsPs)
                     {
-                        if (pitch.BatHand == Hand.Unknown)
+                        if (pitch.BatHand == Model.Games.Hand.None)
                         {
                             description = $"{batter}: -";
                         }

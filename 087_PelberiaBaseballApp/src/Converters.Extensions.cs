@@ -18,4 +18,13 @@ internal static class ConvertersExtensions
 
 	private static string Lookup(Enum value, string key) =>
 		Enumerations.ResourceManager.GetString($"{value.GetType().Name}_{key}", Enumerations.Culture) ?? value.ToString();
+
+	/// <summary>The label of a base as the pitch tables show it.</summary>
+	public static string ToStringPitch(this BaseIndex value) => value switch
+	{
+		BaseIndex.First => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBase,
+		BaseIndex.Second => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBase,
+		BaseIndex.Third => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBase,
+		_ => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,
+	};
 }

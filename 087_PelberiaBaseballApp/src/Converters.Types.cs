@@ -235,3 +235,12 @@ public static class ThrowingRowGeneral
 	public static string Popup => global::Pelberia.Baseball.Resources.Core.DataPanel.Popup;
 	public static string FlyBall => global::Pelberia.Baseball.Resources.Core.DataPanel.FlyBall;
 }
+
+/// <summary>A base by its number as BaseRunning.ToBase counts it: home is 0.</summary>
+public enum BaseIndex
+{
+	Home,
+	First,
+	Second,
+	Third,
+}

@@ -29,6 +29,8 @@ using HitQuality = Pelberia.Baseball.Model.Games.HitQuality;
 using PitchExecution = Pelberia.Baseball.Model.Games.PitchExecution;
 using BuntAttemptsReport = Pelberia.Baseball.Model.DataPanel.BuntAttemptsReport;
 using OverallAndHand = Pelberia.Baseball.Model.DataPanel.PitchSummaryReportRow.OverallAndHand;
+using PlayerFilterType = Pelberia.Baseball.Model.DataFilters.PlayerFilterType;
+using BattingPositionFilterOption = Pelberia.Baseball.Model.DataFilters.BattingPositionFilterOption;
 using PitchResultBaseState = Pelberia.Baseball.Controls.PitchResultBaseState;
 
 namespace Pelberia.Baseball.App;
@@ -150,7 +152,7 @@ public static partial class Converters
 
 	public static IValueConverter CustomShortDate { get; } = new FuncValueConverter<DateTime?, string>(s => s.HasValue ? Localization.GetCustomShortDate(s.Value) : null);
 
-	public static IValueConverter PitchCategory { get; } = new FuncValueConverter<Pitch, string>(p => p?.Category.ToString());
+	public static IValueConverter PitchCategory { get; } = new FuncValueConverter<Pitch, string>(p => p?.PitchType.GetCategory().ToString());
 
 	public static IValueConverter FilterOffset { get; } = new FuncValueConverter<int, Thickness>(o => new Thickness(o, 0, 0, 0));
 
@@ -658,7 +660,7 @@ public static partial class Converters
 
 	public static IValueConverter HitTrajectoryShortName { get; } = new FuncValueConverter<HitTrajectory, string>(t => Localization.LocalizeShort(t));
 	public static IValueConverter BoolToGamesFilterOptions { get; } = new FuncValueConverter<bool, GamesFilterOptions>(t => (bool)t ? GamesFilterOptions.ShowMyTeam : GamesFilterOptions.ShowOtherTeam);
-	public static IValueConverter GameFilterOptionsToString { get; } = new FuncValueConverter<GamesFilterOptions, string>(t => t.EnumText());
+	public static IValueConverter GameFilterOptionsToString { get; } = new FuncValueConverter<GamesFilterOptions, string>(t => t.LocalizeByTemplate());
 
 	public static IValueConverter FieldPositionToString { get; } = new FuncValueConverter<FieldPosition, string>(t => Pelberia.Baseball.UIModel.DataPanel.FilterOption.GetText<FieldPosition?>(t, typeof(FilterAll)));
 
@@ -860,7 +862,7 @@ public static partial class Converters
 		};
 	}
 
-	public static IValueConverter PitchResultToCategory { get; } = new FuncValueConverter<Pitch, PitchCategory>(p => p?.Category ?? Model.Games.PitchCategory.None);
+	public static IValueConverter PitchResultToCategory { get; } = new FuncValueConverter<Pitch, PitchCategory>(p => p?.PitchType.GetCategory() ?? Model.Games.PitchCategory.None);
 
 	public static IValueConverter PickoffAndNullOrPitchResultModifierNotVisible { get; } = new FuncValueConverter<object, bool>(p => PickoffAndNullOrPitchResultModifierNotVisibleObject(p));
 
@@ -1103,7 +1105,7 @@ public static partial class Converters
 
 	public static bool DisplayPitchLocation = true;
 
-	public static IMultiValueConverter PitchViewPointToBkImage { get; } = new FuncMultiValueConverter<object, global::Avalonia.Media.Imaging.IImage>(list =>
+	public static IMultiValueConverter PitchViewPointToBkImage { get; } = new FuncMultiValueConverter<object, global::Avalonia.Media.IImage>(list =>
 	{
 		if (list.Count() != 2)
 		{
@@ -1228,7 +1230,7 @@ public static partial class Converters
 
 	public static IValueConverter RoundingConverter { get; } = new FuncValueConverter<double, string>(v => $"{v:F1}");
 
-	public static IValueConverter PlayerFilterTypeToPitcherHitterConverter { get; } = new FuncValueConverter<PlayerFilterType, string>(v => v.Localize());
+	public static IValueConverter PlayerFilterTypeToPitcherHitterConverter { get; } = new FuncValueConverter<PlayerFilterType, string>(v => v.LocalizeByTemplate());
 
 	public static IValueConverter DateToShortDateString { get; } = new FuncValueConverter<DateTime?, string>(v => v.HasValue ? v.Value.ToShortDateString() : string.Empty);
 
@@ -1341,17 +1343,14 @@ public static partial class Converters
 					// switch expression throw.
 					var extraFilter = list.OfType<PitchResultExtraFilter?>().OfType<PitchResultExtraFilter>().FirstOrDefault();
 
-					switch (value)
-					{
-						case InPlay_Hit:
-							return extraFilter switch
-							{
-								PitchResultExtraFilter.PitchResultExtraFilterHR => HomeRun_tip,
-								PitchResultExtraFilter.PitchResultExtraFilterBB => BarrelHit_tip
-							};
-						default:
-							return value;
-					}
+					if (value == InPlay_Hit)
+						return extraFilter switch
+						{
+							PitchResultExtraFilter.PitchResultExtraFilterHR => HomeRun_tip,
+							PitchResultExtraFilter.PitchResultExtraFilterBB => BarrelHit_tip
+						};
+
+					return value;
 				}
 
 				case PitchResultExtraFilter ef:
@@ -1875,10 +1874,10 @@ public static partial class Converters
 		if (br == null || br.Count == 0)
 			return "0";
 
-		string f = br.Find(b => b.BaseToType == BaseIndex.First)?.BaseToType.ToStringPitch() ?? string.Empty;
-		string s = br.Find(b => b.BaseToType == BaseIndex.Second)?.BaseToType.ToStringPitch() ?? string.Empty;
-		string t = br.Find(b => b.BaseToType == BaseIndex.Third)?.BaseToType.ToStringPitch() ?? string.Empty;
-		string h = br.Find(b => b.BaseToType == BaseIndex.Home)?.BaseToType.ToStringPitch() ?? string.Empty;
+		string f = br.Exists(b => b.ToBase == 1) ? BaseIndex.First.ToStringPitch() : string.Empty;
+		string s = br.Exists(b => b.ToBase == 2) ? BaseIndex.Second.ToStringPitch() : string.Empty;
+		string t = br.Exists(b => b.ToBase == 3) ? BaseIndex.Third.ToStringPitch() : string.Empty;
+		string h = br.Exists(b => b.ToBase == 0) ? BaseIndex.Home.ToStringPitch() : string.Empty;
 
 		return string.Concat(f, s, t, h);
 	}

@@ -3631,12 +3631,6 @@ namespace Pelberia.Baseball.Resources.Core {
             }
         }
         
-        public static string PickoffAttemptsOption {
-            get {
-                return ResourceManager.GetString("PickoffAttemptsOption", resourceCulture);
-            }
-        }
-        
         public static string Popup_tip {
             get {
                 return ResourceManager.GetString("Popup_tip", resourceCulture);
@@ -3664,12 +3658,6 @@ namespace Pelberia.Baseball.Resources.Core {
         public static string ReportPA {
             get {
                 return ResourceManager.GetString("ReportPA", resourceCulture);
-            }
-        }
-        
-        public static string ReportPitchResults {
-            get {
-                return ResourceManager.GetString("ReportPitchResults", resourceCulture);
             }
         }
         
