@@ -27,4 +27,22 @@ internal static class ConvertersExtensions
 		BaseIndex.Third => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBase,
 		_ => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,
 	};
+
+	/// <summary>The kind of a pickoff attempt filter value: attempts, pickoffs (outs) or errors.</summary>
+	public static PickoffAttemptsOption ToOption(this Pelberia.Baseball.Model.DataFilters.PickoffAttemptType value) => value switch
+	{
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsAll or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsFirstBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsSecondBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsThirdBase => PickoffAttemptsOption.Attempts,
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutAll or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutFirstBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutSecondBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutThirdBase => PickoffAttemptsOption.Pickoffs,
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorAll or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorFirstBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorSecondBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorThirdBase => PickoffAttemptsOption.Errors,
+		_ => PickoffAttemptsOption.Unknown,
+	};
 }

@@ -244,3 +244,33 @@ public enum BaseIndex
 	Second,
 	Third,
 }
+
+// The section and row kinds of the report tables that the converters tell apart by type.
+
+public class PitchDeliverySectionViewModel
+{
+	public double FlegExpanderExpandedHeight { get; set; }
+}
+
+public class PitchDeliveryRowViewModel
+{
+	public double SlideStepOrLegKickHeight { get; set; }
+}
+
+public class PitchHittingSectionViewModel
+{
+	public double FlegExpanderExpandedHeight { get; set; }
+}
+
+public class FieldingPositionSectionViewModel
+{
+}
+
+/// <summary>The kind of a pickoff attempt filter value, whatever its base.</summary>
+public enum PickoffAttemptsOption
+{
+	Unknown,
+	Attempts,
+	Pickoffs,
+	Errors,
+}

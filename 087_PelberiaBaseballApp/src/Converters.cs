@@ -39,15 +39,7 @@ public static partial class Converters
 {
 	#region Common
 
-	private static ILocalizationService _localizationService;
-	internal static ILocalizationService Localization
-	{
-		// The service is resolved from the Splat locator on first use and cached; a null result is
-		// not cached, so the lookup repeats until a service is registered. The setter lets tests
-		// or startup code replace it.
-		get => _localizationService ??= Locator.Current.GetService<ILocalizationService>();
-		set => _localizationService = value;
-	}
+	// Localization stands in Converters.Localization.cs: every part of the class reads it.
 
 	/// <summary>
 	/// Every pitch type that a brush is requested for falls back to the Other entry when it has no
