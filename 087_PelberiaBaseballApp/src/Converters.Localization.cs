@@ -14,4 +14,10 @@ public static partial class Converters
 		get => _localizationService ??= Locator.Current.GetService<ILocalizationService>();
 		set => _localizationService = value;
 	}
+
+	/// <summary>
+	/// Shared placeholder for missing values; several converters return it instead of a hyphen so
+	/// tables show a consistent empty marker.
+	/// </summary>
+	public static string EmDash { get; } = "—";
 }

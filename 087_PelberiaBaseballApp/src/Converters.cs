@@ -70,11 +70,7 @@ public static partial class Converters
 		[PitchType.InPlay]         = InPlay
 	};
 
-	/// <summary>
-	/// Shared placeholder for missing values; several converters return it instead of a hyphen so
-	/// tables show a consistent empty marker.
-	/// </summary>
-	public static string EmDash { get; } = "—";
+	// EmDash stands in Converters.Localization.cs beside Localization: every part of the class reads both.
 
 	#endregion
 
