@@ -18,4 +18,31 @@ internal static class ConvertersExtensions
 
 	private static string Lookup(Enum value, string key) =>
 		Enumerations.ResourceManager.GetString($"{value.GetType().Name}_{key}", Enumerations.Culture) ?? value.ToString();
+
+	/// <summary>The label of a base as the pitch tables show it.</summary>
+	public static string ToStringPitch(this BaseIndex value) => value switch
+	{
+		BaseIndex.First => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBase,
+		BaseIndex.Second => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBase,
+		BaseIndex.Third => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBase,
+		_ => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,
+	};
+
+	/// <summary>The kind of a pickoff attempt filter value: attempts, pickoffs (outs) or errors.</summary>
+	public static PickoffAttemptsOption ToOption(this Pelberia.Baseball.Model.DataFilters.PickoffAttemptType value) => value switch
+	{
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsAll or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsFirstBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsSecondBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsThirdBase => PickoffAttemptsOption.Attempts,
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutAll or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutFirstBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutSecondBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutThirdBase => PickoffAttemptsOption.Pickoffs,
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorAll or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorFirstBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorSecondBase or
+		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorThirdBase => PickoffAttemptsOption.Errors,
+		_ => PickoffAttemptsOption.Unknown,
+	};
 }

@@ -235,3 +235,42 @@ public static class ThrowingRowGeneral
 	public static string Popup => global::Pelberia.Baseball.Resources.Core.DataPanel.Popup;
 	public static string FlyBall => global::Pelberia.Baseball.Resources.Core.DataPanel.FlyBall;
 }
+
+/// <summary>A base by its number as BaseRunning.ToBase counts it: home is 0.</summary>
+public enum BaseIndex
+{
+	Home,
+	First,
+	Second,
+	Third,
+}
+
+// The section and row kinds of the report tables that the converters tell apart by type.
+
+public class PitchDeliverySectionViewModel
+{
+	public double FlegExpanderExpandedHeight { get; set; }
+}
+
+public class PitchDeliveryRowViewModel
+{
+	public double SlideStepOrLegKickHeight { get; set; }
+}
+
+public class PitchHittingSectionViewModel
+{
+	public double FlegExpanderExpandedHeight { get; set; }
+}
+
+public class FieldingPositionSectionViewModel
+{
+}
+
+/// <summary>The kind of a pickoff attempt filter value, whatever its base.</summary>
+public enum PickoffAttemptsOption
+{
+	Unknown,
+	Attempts,
+	Pickoffs,
+	Errors,
+}
