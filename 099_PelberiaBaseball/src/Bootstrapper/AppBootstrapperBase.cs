@@ -29,7 +29,6 @@ using Pelberia.Infrastructure.Logger.Serilog;
 using Pelberia.Pdf;
 using Pelberia.Security.IdentityServer;
 using LightInject;
-using ReactiveUI;
 using Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
@@ -165,8 +164,6 @@ public abstract class AppBootstrapperBase
     {
         // Splat (the views' markup and ReactiveUI) resolves from the app's container.
         Splat.Locator.SetLocator(new LightInjectDependencyResolver(Splat.Locator.CurrentMutable, AppContainer.Current.Container));
-        // The views of the app's screens, which the router's view locator finds by IViewFor<T>.
-        Splat.Locator.CurrentMutable.RegisterViewsForViewModels(typeof(LightInjectDependencyResolver).Assembly);
         BaseballServices.Register(AppContainer.Current.Container);
 
         AppContainer.Current.RegisterSingleton<INativeControlHandlerService, NativeControlHandlerService>();

@@ -91,6 +91,7 @@ internal static class BaseballServices
         container.Register<MainViewModel>(new PerContainerLifetime());
 
         RegisterRootViewModels(container);
+        RegisterViews(container);
     }
 
     /// <summary>
@@ -112,6 +113,26 @@ internal static class BaseballServices
             foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IRootViewModel) && typeof(IRootViewModel).IsAssignableFrom(i)))
             {
                 container.Register(contract, type);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The app's views (Pelberia.Baseball.App), which the router's view locator finds through the
+    /// locator by the IViewFor&lt;T&gt; each implements (LoginControl for ILoginViewModel…).
+    /// </summary>
+    private static void RegisterViews(ServiceContainer container)
+    {
+        var views = typeof(LightInjectDependencyResolver).Assembly.GetTypes()
+            .Where(t => t is { IsClass: true, IsAbstract: false, IsGenericTypeDefinition: false }
+                        && t.Namespace?.StartsWith("Pelberia.Baseball.App") == true
+                        && t.GetConstructor(Type.EmptyTypes) != null);
+
+        foreach (var view in views)
+        {
+            foreach (var contract in view.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IViewFor<>)))
+            {
+                container.Register(contract, view);
             }
         }
     }
