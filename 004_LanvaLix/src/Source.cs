@@ -17,6 +17,13 @@ namespace LanvaLix
         MyTeam,
         Opponent,
         Local,
-        Baseball
+        Baseball,
+
+        // Named by the data builders and converters of 077.
+        Company,
+        Import,
+        Others,
+        Parent,
+        Sync
     }
 }

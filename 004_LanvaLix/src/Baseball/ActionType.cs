@@ -52,7 +52,10 @@ namespace LanvaLix.Baseball
         PitcherSwitch,
         PinchHitterIn,
         PinchRunner,
-        Substitution
+        Substitution,
+
+        // Named by the data builders of 077.
+        LeadRunner
     }
 
     /// <summary>

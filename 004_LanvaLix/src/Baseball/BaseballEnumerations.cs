@@ -167,6 +167,9 @@ namespace LanvaLix.Baseball
         HighStep = 4,
         HeelRaise = 5,
         ToeTap = 6,
+
+        // Named by the data builders and converters of 077.
+        StandardDrift = 7
     }
 
     public enum BipReportStatistic
@@ -631,6 +634,12 @@ namespace LanvaLix.Baseball
         InFrontOfRunner = 1,
         BehindRunner = 2,
         None = 3,
+
+        // Named by the data builders and converters of 077.
+        LeadOff = 4,
+        NotDestroyedNotOut = 5,
+        Pickoff = 6,
+        Yes = 7
     }
 
     public enum HomeRunKind
@@ -641,6 +650,10 @@ namespace LanvaLix.Baseball
         InsideThePark = 3,
         InsideTheParkGrandSlam = 4,
         HomeRun = 5,
+
+        // Named by the data builders and converters of 077.
+        InsideTheParkWithError = 6,
+        Unknown = 7
     }
 
     /// <summary>
@@ -654,6 +667,15 @@ namespace LanvaLix.Baseball
         Catcher,
         OtherPlayer,
         Trainer,
+
+        // Named by the data builders and converters of 077.
+        BattingTeam,
+        EquipmentProblem,
+        FieldingTeam,
+        Injury,
+        Other,
+        Substitution,
+        Trainers
     }
 
     /// <summary>
@@ -665,6 +687,14 @@ namespace LanvaLix.Baseball
         BatterStepOut,
         PitcherStepOff,
         GameTimeout,
+
+        // Named by the data builders and converters of 077.
+        BattingTeam,
+        EquipmentProblem,
+        FieldingTeam,
+        Injury,
+        Other,
+        Umpires
     }
 
     /// <summary>
@@ -793,6 +823,9 @@ namespace LanvaLix.Baseball
         WindUp = 1,
         Stretch = 2,
         Irregular = 3,
+
+        // Named by the data builders and converters of 077.
+        None = 4
     }
 
     public enum PitchInfieldAlignment
@@ -1090,6 +1123,13 @@ namespace LanvaLix.Baseball
         PassedBall = 6,
         CaughtStealing = 7,
         FanInterference = 8,
+
+        // Named by the data builders and converters of 077.
+        Catcher = 9,
+        First = 10,
+        Pitcher = 11,
+        Second = 12,
+        Third = 13
     }
 
     public enum FieldingModifier
@@ -1117,7 +1157,14 @@ namespace LanvaLix.Baseball
         GoingBack = 2,
         GoingLeft = 3,
         GoingRight = 4,
-        AtDefenderCombacker = 5
+        AtDefenderCombacker = 5,
+
+        // Named by the data builders and converters of 077.
+        Backhand = 6,
+        Left = 7,
+        Normal = 8,
+        Right = 9,
+        Short = 10
     }
 
     /// <summary>

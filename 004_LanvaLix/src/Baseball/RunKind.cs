@@ -13,5 +13,14 @@ namespace LanvaLix.Baseball
         Steal = 5,
         BatterInterference = 6,
         CaughtStealing = 7,
+
+        // Named by the data builders and converters of 077.
+        Advance = 8,
+        Out = 9,
+        Pickoff = 10,
+        PickoffError = 11,
+        ScoringPlay = 12,
+        StolenBase = 13,
+        Unknown = 14
     }
 }

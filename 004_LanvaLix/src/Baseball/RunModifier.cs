@@ -11,5 +11,11 @@ namespace LanvaLix.Baseball
         OnABalk = 3,
         OnDefensiveIndifference = 4,
         OnBatterInterference = 5,
+
+        // Named by the data builders and converters of 077.
+        Balk = 6,
+        CaughtStealing = 7,
+        StolenBase = 8,
+        Unknown = 9
     }
 }

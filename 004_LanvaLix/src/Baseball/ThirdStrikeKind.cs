@@ -11,5 +11,12 @@ public enum ThirdStrikeKind
     FoulTip = 3,
     FoulBunt = 4,
     MissedBunt = 5,
-    AutomaticStrike = 6
+    AutomaticStrike = 6,
+
+    // Named by the data builders and converters of 077.
+    Bunt = 7,
+    Foul = 8,
+    Looking = 9,
+    Swinging = 10,
+    Unknown = 11
 }

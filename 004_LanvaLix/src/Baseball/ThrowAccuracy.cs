@@ -13,5 +13,15 @@ namespace LanvaLix.Baseball
         High = 5,
         Low = 6,
         NotOnTarget = 7,
+
+        // Named by the data builders and converters of 077.
+        Accurate = 8,
+        Backhand = 9,
+        Forehand = 10,
+        Inside = 11,
+        Offline = 12,
+        Outside = 13,
+        Perfect = 14,
+        Wide = 15
     }
 }

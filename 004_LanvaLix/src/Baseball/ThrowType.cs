@@ -22,6 +22,34 @@ namespace LanvaLix.Baseball
         FromTheGround = 13,
         Bluff = 14,
         Lob = 15,
-        Snap = 16
+        Snap = 16,
+
+        // Named by the data builders and converters of 077.
+        Above = 17,
+        Backhand = 18,
+        Bare = 19,
+        Behind = 20,
+        Below = 21,
+        Bounce = 22,
+        Gloved = 23,
+        IGrabbed = 24,
+        InFront = 25,
+        Jump = 26,
+        Jumped = 27,
+        Knuckle = 28,
+        Low = 29,
+        Medium = 30,
+        No = 31,
+        NoThrow = 32,
+        OrthodoxBackhand = 33,
+        OrthodoxForehand = 34,
+        Overhand = 35,
+        Pop = 36,
+        Prone = 37,
+        Reverse = 38,
+        RolePlayed = 39,
+        Sidearm = 40,
+        Underhand = 41,
+        Upper = 42
     }
 }

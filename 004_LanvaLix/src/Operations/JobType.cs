@@ -198,6 +198,12 @@ namespace LanvaLix.Operations
         // Jobs of the internal (offline) logger, named by the baseball data provider.
         GameMapping = 43,
         GameAnalysisComputing = 44,
-        PracticeSessionAnalysisComputing = 45
+        PracticeSessionAnalysisComputing = 45,
+
+        // Named by the data builders and converters of 077.
+        TaggingService4 = 46,
+        TaggingService4Level2 = 47,
+        TaggingService4Level3 = 48,
+        UnifiedTagging = 49
     }
 }

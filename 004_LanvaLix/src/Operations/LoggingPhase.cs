@@ -46,6 +46,11 @@ namespace LanvaLix.Operations
         /// Currently not a used job handler
         /// RunCVQA is no longer a logging job; it now happens on the encoder automatically
         /// </summary>
-        CVQA = 7
+        CVQA = 7,
+
+        // Named by the data builders and converters of 077.
+        Ball = 8,
+        Court = 9,
+        Line = 10
     }
 }

@@ -7,6 +7,13 @@ namespace LanvaLix.Sport
     {
         Starting,
         Bench,
-        Bullpen
+        Bullpen,
+
+        // Named by the data builders and converters of 077.
+        Batting,
+        Fielding,
+
+        // Named by the data builders and converters of 077.
+        None
     }
 }

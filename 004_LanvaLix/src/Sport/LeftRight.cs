@@ -9,7 +9,10 @@ namespace LanvaLix.Sport
         Right,
         Left,
         Switch,
-        Unknown
+        Unknown,
+
+        // Named by the data builders and converters of 077.
+        GUT
     }
 
 }

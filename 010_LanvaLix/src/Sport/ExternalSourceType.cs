@@ -14,6 +14,12 @@ namespace LanvaLix.Sport
 		Salesforce = 5,
 		ESPN = 6,
 		HawkEye = 7,
-		SynergyPitchCharts = 8
+		SynergyPitchCharts = 8,
+
+		// Named by the data builders and converters of 077.
+		Gambit = 9,
+		GameTracker = 10,
+		IntakeForm = 11,
+		Statcrew = 12
 	}
 }

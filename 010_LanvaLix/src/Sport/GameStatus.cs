@@ -18,6 +18,11 @@ namespace LanvaLix.Sport
 		Cancelled,
 		GameOver,
 		DelayedStart,
-		Delayed
+		Delayed,
+
+		// Named by the data builders and converters of 077.
+		Canceled,
+		RainDelay,
+		Scheduled
 	}
 }

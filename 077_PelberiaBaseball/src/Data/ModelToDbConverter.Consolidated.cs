@@ -50,7 +50,7 @@ namespace Pelberia.Baseball.Data
             newEntity.HomeTeamScore = atBatEvent.ScoreBefore.Home;
             // Pickoff attempts record the outs before the attempt, while every other event records
             // the outs after it; PrevOuts below always holds the outs before the attempt.
-            if (newEntity.EventType == EventType.PickOff && newEntity.PickoffAttempt.Event.IsPickOffAttempt())
+            if (newEntity.EventType == EventType.Pickoff && newEntity.PickoffAttempt.Event.IsPickOffAttempt())
             {
                 newEntity.Outs = atBatEvent.OutsCountBefore;
             }

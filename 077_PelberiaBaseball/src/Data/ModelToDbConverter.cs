@@ -45,10 +45,10 @@ namespace Pelberia.Baseball.Data
         {
             switch (hand)
             {
-                case Hand.RightHanded: return LanvaLix.Sport.LeftRight.R;
-                case Hand.LeftHanded: return LanvaLix.Sport.LeftRight.L;
-                case Hand.SwitchHitter: return LanvaLix.Sport.LeftRight.S;
-                default: return LanvaLix.Sport.LeftRight.U;
+                case Hand.RightHanded: return LanvaLix.Sport.LeftRight.Right;
+                case Hand.LeftHanded: return LanvaLix.Sport.LeftRight.Left;
+                case Hand.SwitchHitter: return LanvaLix.Sport.LeftRight.Switch;
+                default: return LanvaLix.Sport.LeftRight.Unknown;
             }
         }
 
@@ -358,15 +358,15 @@ namespace Pelberia.Baseball.Data
                 case AtBatResult.FanInterference:
                     return LanvaLix.Baseball.RunType.FanInterference;
                 case AtBatResult.PopOut:
-                    return LanvaLix.Baseball.RunType.PopOut;
+                    return LanvaLix.Baseball.RunType.Popout;
                 case AtBatResult.GroundOut:
-                    return LanvaLix.Baseball.RunType.GroundOut;
+                    return LanvaLix.Baseball.RunType.Groundout;
                 case AtBatResult.FielderChoice:
                     return LanvaLix.Baseball.RunType.FielderChoice;
                 case AtBatResult.SacrificeFly:
                     return LanvaLix.Baseball.RunType.SacrificeFly;
                 case AtBatResult.LineOut:
-                    return LanvaLix.Baseball.RunType.LineOut;
+                    return LanvaLix.Baseball.RunType.Lineout;
                 case AtBatResult.Double:
                     return LanvaLix.Baseball.RunType.Double;
                 case AtBatResult.Triple:
@@ -382,7 +382,7 @@ namespace Pelberia.Baseball.Data
                 case AtBatResult.GroundBallError:
                     return LanvaLix.Baseball.RunType.GroundBallError;
                 case AtBatResult.FlyOut:
-                    return LanvaLix.Baseball.RunType.FlyOut;
+                    return LanvaLix.Baseball.RunType.Flyout;
                 case AtBatResult.PopUpError:
                     return LanvaLix.Baseball.RunType.PopUpError;
                 case AtBatResult.SacrificeFlyError:

@@ -22,7 +22,7 @@ namespace Pelberia.Baseball.Data
             {
                 Id = ReuseInitialPlateAppearanceId(atBat),
                 Name = "Initial Plate Appearance",
-                EventType = EventType.InitialPlateAppearance,
+                EventType = EventType.InitialPlateAppearanceMovements,
                 EventNumInGame = ++eventNum,
                 LegacyEntityIndexInGame = legacyEntityIndex - 1,
                 EventId = atBat.Id.Id,
@@ -136,7 +136,7 @@ namespace Pelberia.Baseball.Data
                 // attempt-only runner view and never scores; the runs are counted on the outcome
                 // record alone.
                 if ((atBatEvent.AtBatEventType == AtBatEventType.PickOff ||
-                     atBatEvent.AtBatEventType == AtBatEventType.Pickoff1PreAttempt) && entity.EventType == EventType.PickOffAttempt && entity.PickoffAttempt?.AttemptResult == PickoffAttemptResult.Attempt)
+                     atBatEvent.AtBatEventType == AtBatEventType.Pickoff1PreAttempt) && entity.EventType == EventType.Pickoff && entity.PickoffAttempt?.AttemptResult == PickoffAttemptResult.Attempt)
                 {
                     entity.Runners = AggregateAtBatEventRunnersForPOA(atBatEvent, out var score);
                     entity.Score = false;
@@ -187,7 +187,7 @@ namespace Pelberia.Baseball.Data
             AggregatePickOffDetails(pickOffEvent, out PickoffType pickOffType, out PickoffType attemptType, out RunType runType);
             pickOffEvents.Add(new BaseballEventEntity
             {
-                EventType = EventType.PickOffAttempt,
+                EventType = EventType.Pickoff,
                 PitchNumInPlateAppearance = lastPitch?.DisplayIndex ?? 0,
                 PickoffAttempt = AggregatePickOff(pickOffEvent, pickOffType, attemptType, isPickOffAttempt: true),
                 EventTypeIndex = pickOffNumberInGame++,
@@ -205,7 +205,7 @@ namespace Pelberia.Baseball.Data
                 // none here.
                 pickOffEvents.Add(new BaseballEventEntity
                 {
-                    EventType = EventType.PickOffAttempt,
+                    EventType = EventType.Pickoff,
                     PitchNumInPlateAppearance = lastPitch?.DisplayIndex ?? 0,
                     HomeTeamScore = pickOffEvent.ScoreBefore.Home,
                     AwayTeamScore = pickOffEvent.ScoreBefore.Away,
@@ -295,7 +295,7 @@ namespace Pelberia.Baseball.Data
 
         private static BaseballEventEntity AggregateIntentionalWalk()
         {
-            return new BaseballEventEntity { Name = "Intentional Walk", EventType = EventType.IntentionalWalk};
+            return new BaseballEventEntity { Name = "Intentional Walk", EventType = EventType.AutomaticIntentionalWalk};
         }
         
         /// <summary>

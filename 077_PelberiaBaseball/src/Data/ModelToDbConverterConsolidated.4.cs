@@ -105,22 +105,22 @@ namespace Pelberia.Baseball.Data
 				// keeps its default.
 				if (throwAccuracies.Contains(ThrowAccuracy.HIGH))
 				{
-					touch.Thrown!.ThrowAccuracy!.HighLow = HighLow.HIGH;
+					touch.Thrown!.ThrowAccuracy!.HighLow = HighLow.High;
 				}
 				else if (throwAccuracies.Contains(ThrowAccuracy.LOW))
 				{
-					touch.Thrown!.ThrowAccuracy!.HighLow = HighLow.LOW;
+					touch.Thrown!.ThrowAccuracy!.HighLow = HighLow.Low;
 				}
 
 				// Left takes precedence over right, and with neither the throw is recorded as GUT
 				// rather than left at the default.
 				if (throwAccuracies.Contains(ThrowAccuracy.LEFT))
 				{
-					touch.Thrown!.ThrowAccuracy!.LeftRight = LeftRight.LEFT;
+					touch.Thrown!.ThrowAccuracy!.LeftRight = LeftRight.Left;
 				}
 				else if (throwAccuracies.Contains(ThrowAccuracy.RIGHT))
 				{
-					touch.Thrown!.ThrowAccuracy!.LeftRight = LeftRight.RIGHT;
+					touch.Thrown!.ThrowAccuracy!.LeftRight = LeftRight.Right;
 				}
 				else
 				{
@@ -187,7 +187,7 @@ namespace Pelberia.Baseball.Data
 			// non-base movement.
 			return runType switch
 			{
-				BaseRunningType.BALK => RunnerMovementHow.BALK,
+				BaseRunningType.BALK => RunnerMovementHow.Balk,
 				BaseRunningType.BEING_PICKED_OFF => RunnerMovementHow.PITCHOUT,
 				BaseRunningType.BEING_THROWN_OUT_BY_CATCHER => RunnerMovementHow.BEING_THROWN_OUT_BY_CATCHER,
 				BaseRunningType.DEBATABLE_SOMETHING_STILLS => RunnerMovementHow.BUNT,

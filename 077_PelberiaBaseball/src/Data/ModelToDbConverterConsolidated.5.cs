@@ -86,12 +86,12 @@ namespace Pelberia.Baseball.Data
 				return ActionType.OffensiveSubstitution;
 
 			// This is checked before the pitcher test, so a fielder already in the game moving to
-			// the mound counts as PositionChanged, not PitchingChange.
+			// the mound counts as DefensiveSwitch, not PitchingSubstitution.
 			if (change.Item1?.GamePlayer?.Id == change.Item2?.GamePlayer?.Id)
-				return ActionType.PositionChanged;
+				return ActionType.DefensiveSwitch;
 
 			if (change.Item2?.Position == FieldPosition.Pitcher)
-				return ActionType.PitchingChange;
+				return ActionType.PitchingSubstitution;
 
 			return ActionType.DefensiveSubstitution;
 		}
@@ -101,13 +101,13 @@ namespace Pelberia.Baseball.Data
 			switch (actionType)
 			{
 				case ActionType.OffensiveSubstitution:
-					return Substitution.Offensive;
-				case ActionType.PositionChanged:
+					return Substitution.SubstitutionOffensive;
+				case ActionType.DefensiveSwitch:
 					return Substitution.PositionChange;
-				case ActionType.PitchingChange:
-					return Substitution.Pitching;
+				case ActionType.PitchingSubstitution:
+					return Substitution.SubstitutionPitching;
 				case ActionType.DefensiveSubstitution:
-					return Substitution.Defensive;
+					return Substitution.SubstitutionDefensive;
 			}
 
 			// Any action type not listed maps to no substitution.
@@ -198,7 +198,7 @@ namespace Pelberia.Baseball.Data
 					switch (baseballEventEntity.EventType)
 					{
 						case EventType.Action:
-						case EventType.InitialPlateAppearance:
+						case EventType.InitialPlateAppearanceMovements:
 							baseballEventEntity.LegacyEntityEventNumInGame = baseballEventEntity.EventNumInGame;
 							break;
 						default:
@@ -357,7 +357,7 @@ namespace Pelberia.Baseball.Data
 			{
 				Id = ReuseInitialPlateAppearanceId(practiceAtBat),
 				Name = "Initial Plate Appearance",
-				EventType = EventType.InitialPlateAppearance,
+				EventType = EventType.InitialPlateAppearanceMovements,
 				EventNumInGame = ++eventNum,
 				LegacyEntityIndexInGame = legacyEntityIndex - 1,
 				EventId = practiceAtBat.Id.Id,

@@ -96,7 +96,7 @@ namespace Pelberia.Baseball.Data
             // An entity that is a pickoff attempt reports outs before the event, since the attempt
             // itself is recorded separately from any out it caused; every other entity reports
             // outs after.
-            if (newPracticeEntity.EventType == EventType.PickoffAttempt && newPracticeEntity.PickoffAttempt.Event.IsPickOffAttempt()) 
+            if (newPracticeEntity.EventType == EventType.Pickoff && newPracticeEntity.PickoffAttempt.Event.IsPickOffAttempt()) 
             {
                 newPracticeEntity.Outs               = atBatEvent.OutsCountBefore;
             } else
@@ -218,7 +218,7 @@ namespace Pelberia.Baseball.Data
                 bool eventWasUsedToScore;
                 // A pickoff or caught-stealing that ended in an out keeps its runners on the
                 // entity itself and never counts as scoring.
-                if ((atBatEvent.AtBatEventType == AtBatEventType.PickoffAttempt || atBatEvent.AtBatEventType == AtBatEventType.CaughtStealing) && newEntity.EventType == EventType.PickoffAttempt && newEntity.PickoffAttempt?.AttemptResult == PickoffAttemptResult.Out)
+                if ((atBatEvent.AtBatEventType == AtBatEventType.PickoffAttempt || atBatEvent.AtBatEventType == AtBatEventType.CaughtStealing) && newEntity.EventType == EventType.Pickoff && newEntity.PickoffAttempt?.AttemptResult == PickoffAttemptResult.Out)
                 {
                     // The runners will be fields of this entity.
                     newEntity.Runners                = AggregateAtBatEventRunnersForPOA(atBatEvent, out eventWasUsedToScore);
@@ -293,7 +293,7 @@ namespace Pelberia.Baseball.Data
             var practiceEntity = new PracticeEventEntity
             {
                 Name    = "RunnerLeftEarly",
-                EventType = EventType.RunnerEarly,
+                EventType = EventType.RunnerLeftEarly,
             };
             return practiceEntity;
         }
@@ -313,7 +313,7 @@ namespace Pelberia.Baseball.Data
             var practiceEntity = new PracticeEventEntity
             {
                 Name    = "Intentional Walk",
-                EventType = EventType.IntentionalWalk,
+                EventType = EventType.AutomaticIntentionalWalk,
             };
             return practiceEntity;
         }
@@ -345,7 +345,7 @@ namespace Pelberia.Baseball.Data
             AggregatePickOffDetails(pickOffEvent, out var attemptType, out var eventName, out var runType);
             pickOffEvents.Add(new PracticeEventEntity
             {
-                EventType                       = EventType.PickoffAttempt,
+                EventType                       = EventType.Pickoff,
                 PitchNumInPlateAppearance       = lastPitch?.DisplayIndex ?? 0,
                 PickoffAttempt                  = AggregatePickOff(pickOffEvent, attemptType, eventName, true),
                 EventTypeIndex                  = pickOffNumberInGame++,
@@ -361,7 +361,7 @@ namespace Pelberia.Baseball.Data
 
                 pickOffEvents.Add(new PracticeEventEntity
                 {
-                    EventType                       = EventType.PickoffAttempt,
+                    EventType                       = EventType.Pickoff,
                     PitchNumInPlateAppearance       = lastPitch?.DisplayIndex ?? 0,
                     HomeTeamScore                   = pickOffEvent.ScoreBefore.Home,
                     AwayTeamScore                   = pickOffEvent.ScoreBefore.Away,

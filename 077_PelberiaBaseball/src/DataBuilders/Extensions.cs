@@ -86,7 +86,7 @@ namespace Pelberia.Baseball.DataBuilders
                     result = Pelberia.Baseball.Model.DataSourceType.BaseballHomeAssociationTraining;
                     break;
                 default:
-                    throw new Pelberia.Common.Exceptions.NotSupportedException<LanvaLix.Baseball.Consolidated.Source.Datasource>(value);
+                    throw new Pelberia.NotSupportedException<LanvaLix.Baseball.Consolidated.Source.Datasource>(value);
             }
             return result;
         }

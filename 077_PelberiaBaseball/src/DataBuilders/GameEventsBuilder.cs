@@ -97,7 +97,7 @@ namespace Pelberia.Baseball.DataBuilders
             // Ordered by event number first, so TakeWhile can stop at the first substitution after
             // the event being built.
             this._rSubstitutionEvents = rEvents
-                .Where(e => e.EventType == EventType.LineupChange && e.ActionResult.IsLineupChange())
+                .Where(e => e.EventType == EventType.Substitution && e.ActionResult.IsLineupChange())
                 .OrderBy(e => e.EventNumInGame)
                 .ThenBy(e => e.Inning)
                 .ThenBy(e => e.InningTop ? 0 : 1)
@@ -435,18 +435,18 @@ namespace Pelberia.Baseball.DataBuilders
             switch (dbEvent.EventType)
             {
                 case EventType.Pitch:
-                case EventType.PickOffEvent:
+                case EventType.Pickoff:
                 case EventType.Balk:
-                case EventType.OtherEvent:
+                case EventType.Other:
                 case EventType.InterruptionOfPlay:
                 case EventType.Challenge:
-                case EventType.IntentionalWalk:
+                case EventType.AutomaticIntentionalWalk:
                 case EventType.RunnerLeftEarly:
                 case EventType.Annotation:
                     return true;
                 case EventType.Replay:
                     return Replay.IsSeparateEvent;
-                case EventType.LineupChange:
+                case EventType.Substitution:
                     if (dbEvent.ActionResult == ActionType.LeadRunner)
                     {
                         if (DataSource == DataSourceType.Pelberia)
@@ -532,7 +532,7 @@ namespace Pelberia.Baseball.DataBuilders
                 // the next ten events, so it can still be tied to an at-bat. The loop bound keeps
                 // i + j inside the array. If none of those ten events has an id, the last one
                 // looked at is kept, and that may still be blank or null.
-                if (dbEvent.EventType == EventType.LineupChange && dbEvent.EventId == null)
+                if (dbEvent.EventType == EventType.Substitution && dbEvent.EventId == null)
                 {
                     for (int j = 1; i < permittedEvents.Length - j && j <= 10; j++)
                     {
@@ -551,7 +551,7 @@ namespace Pelberia.Baseball.DataBuilders
                 bool? shouldProcess = IsGameEventToProcess(dbEvent);
                 if (shouldProcess == null)
                 {
-                    if (dbEvent.EventType == EventType.LineupChange)
+                    if (dbEvent.EventType == EventType.Substitution)
                         unknownEvents.Add(dbEvent);
                     continue;
                 }
@@ -569,7 +569,7 @@ namespace Pelberia.Baseball.DataBuilders
                 // A lineup change with plate appearance number 0 takes the first positive number
                 // from a later event, so it joins the at-bat that follows it. FirstOrDefault
                 // leaves the value at 0 if no later event has a positive number.
-                if (dbEvent.EventType == EventType.LineupChange && dbEvent.InningHalfPlateAppearanceNumber == 0)
+                if (dbEvent.EventType == EventType.Substitution && dbEvent.InningHalfPlateAppearanceNumber == 0)
                 {
                     dbEvent.InningHalfPlateAppearanceNumber = permittedEvents.Skip(i + 1)
                         .Select(e => e.InningHalfPlateAppearanceNumber)
@@ -583,18 +583,18 @@ namespace Pelberia.Baseball.DataBuilders
                 // BuildEvent). Its at-bat comes from the next event in the same half inning that
                 // is not a lineup change, because the change itself carries no at-bat identity.
                 // GetOrBuildAtBat rejects lineup changes.
-                bool isAdvancedRunnerTagsActionEvent = DataSource == DataSourceType.Pelberia && dbEvent.EventType == EventType.LineupChange && dbEvent.ActionResult == ActionType.LeadRunner;
+                bool isAdvancedRunnerTagsActionEvent = DataSource == DataSourceType.Pelberia && dbEvent.EventType == EventType.Substitution && dbEvent.ActionResult == ActionType.LeadRunner;
                 if (isAdvancedRunnerTagsActionEvent && (atBat == null || dbEvent.EventNumInGame > atBat.EventNum))
                 {
                     TDbEvent dbEvent2 = permittedEvents.Skip(i + 1)
                         .TakeWhile(e => e.Inning == dbEvent.Inning && e.InningTop == dbEvent.InningTop)
-                        .FirstOrDefault(e => e.EventType != EventType.LineupChange);
+                        .FirstOrDefault(e => e.EventType != EventType.Substitution);
                     if (dbEvent2 != null)
                         TryToGetOrBuildAtBat(dbEvent2, ref atBat);
                 }
                 else if (!(atBat != null && atBat.InningHalf.Inning.DisplayIndex == dbEvent.Inning
                                           && atBat.InningHalf.IsTop == dbEvent.InningTop
-                                          && (dbEvent.EventType == EventType.LineupChange || (atBat.EventNum == dbEvent.LegacyEntityEventNumInGame && atBat.DisplayIndex == dbEvent.InningHalfPlateAppearanceNumber))))
+                                          && (dbEvent.EventType == EventType.Substitution || (atBat.EventNum == dbEvent.LegacyEntityEventNumInGame && atBat.DisplayIndex == dbEvent.InningHalfPlateAppearanceNumber))))
                 {
                     TryToGetOrBuildAtBat(dbEvent, ref atBat);
                 }
@@ -904,13 +904,13 @@ namespace Pelberia.Baseball.DataBuilders
             {
                 case EventType.Pitch:
                     return BuildPitch(ab, dbEvent);
-                case EventType.PickOffEvent:
+                case EventType.Pickoff:
                     return BuildPickOffEvent(ab, dbEvent);
                 case EventType.Balk:
                     return BuildBalk(ab, dbEvent);
                 case EventType.RunnerLeftEarly:
                     return BuildRunnerLeftEarly(ab, dbEvent);
-                case EventType.IntentionalWalk:
+                case EventType.AutomaticIntentionalWalk:
                     return this.BuildPitchEvent(ab, dbEvent, (pitcher, batter) => ab.AddIntentionalWalk(pitcher, batter, true));
                 case EventType.InterruptionOfPlay:
                     return BuildInterruptionOfPlay(ab, dbEvent);
@@ -920,9 +920,9 @@ namespace Pelberia.Baseball.DataBuilders
                     var replay = BuildEvent(ab, dbEvent, () => ab.AddReplay());
                     ab.DatabaseEventIds.Add(dbEvent.ToDatabaseIdEvent());
                     return replay;
-                case EventType.OtherEvent:
+                case EventType.Other:
                     return BuildEvent(ab, dbEvent, () => ab.AddOtherEvent());
-                case EventType.LineupChange:
+                case EventType.Substitution:
                     if (dbEvent.ActionResult == ActionType.LeadRunner && DataSource == DataSourceType.Pelberia)
                         return BuildBalk(ab, dbEvent);
 
@@ -1199,7 +1199,7 @@ namespace Pelberia.Baseball.DataBuilders
 
         private static bool IsImplicitPickOffAttempt(TDbEvent pickOffAttempt, TDbEvent pickOffEvent)
         {
-            return pickOffAttempt.EventType == EventType.PickOffEvent && pickOffEvent.EventType == EventType.PickOffEvent
+            return pickOffAttempt.EventType == EventType.Pickoff && pickOffEvent.EventType == EventType.Pickoff
                 && pickOffAttempt.PickoffAttempt != null && pickOffEvent.PickoffAttempt != null
                 && pickOffAttempt.PickoffAttempt.Event.IsPickOffAttempt()
                 && (pickOffEvent.PickoffAttempt.Event.IsPickOff() || pickOffEvent.PickoffAttempt.Event.IsPickOffError())
@@ -1427,7 +1427,7 @@ namespace Pelberia.Baseball.DataBuilders
             if (substitutionsBatOrder == null)
                 substitutionsBatOrder = GameEventsBuilder<TGame, TDbEvent>.FindSubstitutionBatOrderFromActionEventSubstitutionProperty(team, dbEvent.ActionSubstitutedPlayer);
 
-            if (substitutionsBatOrder == null && dbEvent.ActionResult == ActionType.PitchingChange)
+            if (substitutionsBatOrder == null && dbEvent.ActionResult == ActionType.PitchingSubstitution)
             {
                 var pitcherOrPinchHitter = team.LastLineup.Where(sh => sh.Position == FieldPosition.Pitcher).ToArray();
                 if (pitcherOrPinchHitter.Length == 1)
@@ -1457,7 +1457,7 @@ namespace Pelberia.Baseball.DataBuilders
         protected virtual void BuildLineupChange(CompositeLineupChange container, TDbEvent dbEvent, int substitutionsCountInLineupChange)
         {
             GameTeam team =
-                dbEvent.ActionResult == ActionType.Substitution || dbEvent.ActionResult == ActionType.DefensiveSubstitution || dbEvent.ActionResult == ActionType.PitchingChange
+                dbEvent.ActionResult == ActionType.Substitution || dbEvent.ActionResult == ActionType.DefensiveSubstitution || dbEvent.ActionResult == ActionType.PitchingSubstitution
                 ? (dbEvent.InningTop ? _game.HomeTeam : _game.AwayTeam)
                 : dbEvent.ActionResult == ActionType.OffensiveSubstitution
                     ? (dbEvent.InningTop && (_game as PracticeSession)?.HasAwayTeam != false ? _game.AwayTeam : _game.HomeTeam)
@@ -1478,7 +1478,7 @@ namespace Pelberia.Baseball.DataBuilders
                         dbEvent.ActionPlayer = substitutedPlayerFromDefenceLineup;
                     }
                 }
-                else if (dbEvent.ActionResult == ActionType.PitchingChange)
+                else if (dbEvent.ActionResult == ActionType.PitchingSubstitution)
                 {
                     dbEvent.ActionPlayer = dbEvent.Defense.Lineup.Pitcher;
                 }
@@ -1486,7 +1486,7 @@ namespace Pelberia.Baseball.DataBuilders
             else if (dbEvent.ActionPlayer != null)
             {
                 oldShift = team.LastLineup.FindGamePlayerShift(dbEvent.ActionPlayer.Id);
-                if (oldShift != null && dbEvent.ActionResult == ActionType.PitchingChange && DataSource == DataSourceType.Pelberia)
+                if (oldShift != null && dbEvent.ActionResult == ActionType.PitchingSubstitution && DataSource == DataSourceType.Pelberia)
                 {
                     dbEvent.ActionPlayer = dbEvent.Defense.Lineup.Pitcher;
                 }
@@ -1509,7 +1509,7 @@ namespace Pelberia.Baseball.DataBuilders
             int batOrder;
             switch (dbEvent.ActionResult)
             {
-                case ActionType.PitchingChange:
+                case ActionType.PitchingSubstitution:
                     eventPosition = FieldPosition.Pitcher;
                     break;
                 case ActionType.OffensiveSubstitution:
@@ -1804,7 +1804,7 @@ namespace Pelberia.Baseball.DataBuilders
 
         private AtBat GetOrBuildAtBat(TDbEvent dbEvent)
         {
-            if (dbEvent.EventType == EventType.LineupChange)
+            if (dbEvent.EventType == EventType.Substitution)
             {
                 throw new NotSupportedException<EventType>(dbEvent.EventType);
             }

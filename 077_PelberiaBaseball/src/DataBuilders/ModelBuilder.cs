@@ -757,7 +757,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				case LeftRight.Right:
 					return Hand.Right;
 				// Both becomes Switch. Any other value becomes Unknown, and nothing throws.
-				case LeftRight.Both:
+				case LeftRight.Switch:
 					return Hand.Switch;
 				default:
 					return Hand.Unknown;

@@ -11,6 +11,9 @@ namespace Pelberia.Baseball.DataBuilders {
         Baserunning,
         Catching,
         Custom,
-        EntityCustomTags
+        EntityCustomTags,
+
+        // The group of a name no member has (GetTrainingWorkoutLabelGroup).
+        Other
     }
 }

@@ -17,6 +17,14 @@ namespace LanvaLix.Baseball.Consolidated.Source
         BuntSacrifice = 6,
         BuntSuicideSqueeze = 4,
         BuntSafetySqueeze = 5,
-        BuntPush = 7
+        BuntPush = 7,
+
+        // Named by the data builders and converters of 077.
+        ButterflyBall = 11,
+        FlairBack = 12,
+        HardPop = 13,
+        LayedUpSlider = 14,
+        Pop = 15,
+        ToteFSlap = 16
     }
 }

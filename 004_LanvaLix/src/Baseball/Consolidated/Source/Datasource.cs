@@ -25,6 +25,20 @@ namespace LanvaLix.Baseball.Consolidated.Source
         Master = 18,
 
         // Events logged in practice sessions, named by the practice session data service.
-        PracticeEvent = 19
+        PracticeEvent = 19,
+
+        // Named by the data builders and converters of 077.
+        BaseballBattingTraining = 20,
+        BaseballCollegiateAsaAwayGame = 21,
+        BaseballCollegiateAsaGame = 22,
+        BaseballCollegiateAsaHomeGame = 23,
+        BaseballCollegiateSynergyAwayGame = 24,
+        BaseballCollegiateSynergyHomeGame = 25,
+        BaseballFielding = 26,
+        BaseballHomeAssociationGame = 27,
+        BaseballHomeAssociationTraining = 28,
+        BaseballPitchingTraining = 29,
+        BaseballSimulatedGame = 30,
+        Pitchf = 31
     }
 }

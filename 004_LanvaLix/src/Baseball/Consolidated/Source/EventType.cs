@@ -24,6 +24,18 @@ namespace LanvaLix.Baseball.Consolidated.Source
         BallEvent = 14,
         PlayerSub = 15,
         TrainingWorkoutEvent = 16,
-        SubstituteGroupOfPlayers = 17
+        SubstituteGroupOfPlayers = 17,
+
+        // Named by the data builders and converters of 077.
+        Testing = 18,
+        Training = 19,
+        Annotation = 20,
+        Combined = 21,
+        Out = 22,
+        Play = 23,
+        RunLastOut = 24,
+        Runner = 25,
+        StartAtBat = 26,
+        UmpireChange = 27
     }
 }

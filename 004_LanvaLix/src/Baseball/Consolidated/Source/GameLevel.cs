@@ -25,6 +25,11 @@ namespace LanvaLix.Baseball.Consolidated.Source
         KBO,
         WBSCPremier12,
         ABL,
-        MILB
+        MILB,
+
+        // Named by the data builders and converters of 077.
+        ABB,
+        College,
+        NBP
     }
 }

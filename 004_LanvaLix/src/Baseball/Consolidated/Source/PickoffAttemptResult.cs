@@ -7,6 +7,12 @@ namespace LanvaLix.Baseball.Consolidated.Source
     {
         Out = 2,
         Error = 3,
-        Attempt = 4
+        Attempt = 4,
+
+        // Named by the data builders and converters of 077.
+        PO_NOT_AN_ATTEMPT = 5,
+        PickedOff = 6,
+        Pickoff = 7,
+        Throw = 8
     }
 }

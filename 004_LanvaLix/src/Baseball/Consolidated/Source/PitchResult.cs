@@ -11,6 +11,11 @@ namespace LanvaLix.Baseball.Consolidated.Source
         Foul = 3,
         StrikeSwinging = 4,
         StrikeTaken = 5,
-        Other = 6
+        Other = 6,
+
+        // Named by the data builders and converters of 077.
+        BallInPlay = 7,
+        SwingingStrike = 8,
+        Undetermined = 9
     }
 }

@@ -10,6 +10,12 @@ namespace LanvaLix.Baseball.Consolidated.Source
         AutomaticStrike = 2,
         FoulTip = 3,
         NoPitch = 4,
-        IllegalPitch = 5
+        IllegalPitch = 5,
+
+        // Named by the data builders and converters of 077.
+        Attempted = 6,
+        Looking = 7,
+        Swinging = 8,
+        Unknown = 9
     }
 }

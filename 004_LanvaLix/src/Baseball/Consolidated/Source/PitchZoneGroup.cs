@@ -9,5 +9,11 @@ namespace LanvaLix.Baseball.Consolidated.Source
         InZone = 1,
         OneBallOffZone = 2,
         OutOfZone = 3,
+
+        // Named by the data builders and converters of 077.
+        In_Zone = 4,
+        One_Ball_Off_Zone = 5,
+        Out_Of_Zone = 6,
+        Undetermined = 7
     }
 }

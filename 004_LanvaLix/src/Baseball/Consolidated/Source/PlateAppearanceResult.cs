@@ -74,6 +74,12 @@ namespace LanvaLix.Baseball.Consolidated.Source
         /// <summary>
         /// The next new member should take 51.
         /// </summary>
-        BatterOutOfBox = 50
+        BatterOutOfBox = 50,
+
+        // Named by the data builders and converters of 077.
+        InProgress = 51,
+        NoPlateAppearanceResult = 52,
+        UndeterminedResult = 53,
+        UpperHit = 54
     }
 }

@@ -15,5 +15,10 @@ public enum PositionAttribute
     Infield,
     Outfield,
     Utility,
-    CourtesyRunner
+    CourtesyRunner,
+
+    // Named by the data builders and converters of 077.
+    FieldingPosition,
+    PitcherOrDh,
+    Substitute
 }

@@ -10,5 +10,8 @@ public enum Substitution
     SubstitutionDefensive,
     SubstitutionOffensive,
     SubstitutionPitching,
-    SubstitutionUmpire
+    SubstitutionUmpire,
+
+    // Named by the data builders and converters of 077.
+    PositionChange
 }
