@@ -339,7 +339,7 @@ namespace Pelberia.Baseball.Data
         }
 
         /// <summary>
-        /// Pinch runner, pinch hitter and substitute map to Position.UNKNOWN. Their role is carried
+        /// Pinch runner, pinch hitter and substitute map to Position.Unknown. Their role is carried
         /// by PositionAttribute instead. A missing batOrder is stored as 0.
         /// </summary>
         private static LineupEntry AggregatePlayer(IReadOnlyGamePlayer gamePlayer, FieldPosition position, int? batOrder = null)
@@ -372,43 +372,43 @@ namespace Pelberia.Baseball.Data
             switch (position)
             {
                 case FieldPosition.Pitcher:
-                    return Position.P;
+                    return Position.Pitcher;
 
                 case FieldPosition.Catcher:
-                    return Position.C;
+                    return Position.Catcher;
 
                 case FieldPosition.First:
-                    return Position._1B;
+                    return Position.FirstBase;
 
                 case FieldPosition.Second:
-                    return Position._2B;
+                    return Position.SecondBase;
 
                 case FieldPosition.Third:
-                    return Position._3B;
+                    return Position.ThirdBase;
 
                 case FieldPosition.Short:
-                    return Position.SS;
+                    return Position.ShortStop;
 
                 case FieldPosition.Left:
-                    return Position.LF;
+                    return Position.LeftField;
 
                 case FieldPosition.Center:
-                    return Position.CF;
+                    return Position.CenterField;
 
                 case FieldPosition.Right:
-                    return Position.RF;
+                    return Position.RightField;
 
                 case FieldPosition.DesignatedHitter:
-                    return Position.DSG;
+                    return Position.DesignatedHitter;
 
                 case FieldPosition.RemovedFromLineup:
                     return Position.REMOVED;
 
                 case FieldPosition.Extra:
-                    return Position.EXRA;
+                    return Position.ExtraHitter;
 
                 default:
-                    return Position.UNKNOWN;
+                    return Position.Unknown;
             }
         }
 

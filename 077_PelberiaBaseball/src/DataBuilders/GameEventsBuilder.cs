@@ -117,19 +117,19 @@ namespace Pelberia.Baseball.DataBuilders
                     return FieldPosition.Pitcher;
                 case Position.Catcher:
                     return FieldPosition.Catcher;
-                case Position.FirstBaseman:
+                case Position.FirstBase:
                     return FieldPosition.FirstBaseman;
-                case Position.SecondBaseman:
+                case Position.SecondBase:
                     return FieldPosition.SecondBaseman;
-                case Position.ThirdBaseman:
+                case Position.ThirdBase:
                     return FieldPosition.ThirdBaseman;
                 case Position.ShortStop:
                     return FieldPosition.ShortStop;
-                case Position.LeftFielder:
+                case Position.LeftField:
                     return FieldPosition.LeftFielder;
-                case Position.CenterFielder:
+                case Position.CenterField:
                     return FieldPosition.CenterFielder;
-                case Position.RightFielder:
+                case Position.RightField:
                     return FieldPosition.RightFielder;
                 case Position.DesignatedHitter:
                     return FieldPosition.DesignatedHitter;

@@ -54,7 +54,7 @@ namespace Pelberia.Baseball.DataBuilders {
 	public static class ModelBuilder {
 		// Factories
 
-		public static EntityId BuildEntityId(IApiEntity entity) {
+		public static EntityId BuildEntityId(this IApiEntity entity) {
 			// A null entity or a null Id gives EntityId.Empty, so callers never get a null
 			// EntityId.
 			if (entity == null || entity.Id == null)
@@ -62,7 +62,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			return new EntityId(entity.Id, entity.Iid);
 		}
 
-		public static EntityId BuildEntityId(DocumentRef entity) {
+		public static EntityId BuildEntityId(this DocumentRef entity) {
 			if (entity == null || entity.Id == null)
 				return EntityId.Empty;
 			return new EntityId(entity.Id, entity.Iid);
@@ -280,7 +280,7 @@ namespace Pelberia.Baseball.DataBuilders {
 		};
 		}
 
-		public static Player BuildPlayer(DataContracts.Sport.BatballPlayer dbPlayer) {
+		public static Player BuildPlayer(this DataContracts.Sport.BatballPlayer dbPlayer) {
 			CommonContract.RequiresArgumentNotNull(dbPlayer != null, "dbPlayer");
 
 			DateTime? birthDate = null;
@@ -673,7 +673,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			return result.Select(BuildUmpire).ToArray();
 		}
 
-		public static BaseballGameUmpire FindGameUmpire(IEnumerable<BaseballGameUmpire> response) {
+		public static BaseballGameUmpire FindGameUmpire(this IEnumerable<BaseballGameUmpire> response) {
 			if (response == null) {
 				throw new ArgumentNullException("response");
 			}

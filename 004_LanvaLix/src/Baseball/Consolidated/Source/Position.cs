@@ -23,6 +23,10 @@ namespace LanvaLix.Baseball.Consolidated.Source
         None = 14,
         DefaultPosition = 15,
         HorseRider = 100,
-        GhostRunner_A = 200
+        GhostRunner_A = 200,
+
+        // Named by the data builders and converters of 077.
+        Flex = 201,
+        REMOVED = 202
     }
 }
