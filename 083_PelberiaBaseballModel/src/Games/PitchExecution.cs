@@ -9,6 +9,9 @@ namespace Pelberia.Baseball.Model.Games
         Unknown,
         Success,
         Miss,
-        Location
+        Location,
+
+        // Named by the baseball view models (075): a pitch after the first of a sequence, left out of captions.
+        Subsequent,
     }
 }

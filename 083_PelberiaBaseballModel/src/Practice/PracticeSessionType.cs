@@ -50,5 +50,8 @@ namespace Pelberia.Baseball.Model.Practice
         Performance,
         MultiPitcher,
         SinglePitcher,
+
+        // Named by the localization service (075): a session made in the visual editor.
+        VisualEditor,
     }
 }

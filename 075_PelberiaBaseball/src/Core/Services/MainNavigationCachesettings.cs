@@ -4,6 +4,9 @@ using ReactiveUI;
 using Splat;
 using ViewModels;
 using Games = Pelberia.Baseball.Core.ViewModels.Games;
+using Practice = Pelberia.Baseball.Core.ViewModels.Practice;
+using MultiGame = Pelberia.Baseball.Core.ViewModels.MultiGame;
+using DataPanel = Pelberia.Baseball.Core.ViewModels.DataPanel;
 
 public static class MainNavigationCachesettings
 {

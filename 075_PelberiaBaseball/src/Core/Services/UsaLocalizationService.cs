@@ -347,33 +347,33 @@ namespace Pelberia.Baseball.Core.Services
         {
             switch (result)
             {
-                case DataPanelReports.compiled_value_by_pitches:
+                case DataPanelReports.Count:
                     return Master.MatchupsCount;
-                case DataPanelReports.compiled_value_by_matchups:
+                case DataPanelReports.PlateAppearance:
                     return Master.MatchupsBipResult;
-                case DataPanelReports.compiled_averages:
+                case DataPanelReports.Averages:
                     return Master.AveragesReport;
-                case DataPanelReports.compiled_misc_stats:
+                case DataPanelReports.PickoffAttempt:
                     return Master.Pickoffs;
-                case DataPanelReports.avg_per_player_advanced_fielding:
-                    return Master.PelberiaPitcherAttributes;
-                case DataPanelReports.avg_per_player_advanced_batting:
-                    return Master.PelberiaHitterAttributes;
-                case DataPanelReports.pitch_types_pitch_result:
+                case DataPanelReports.Pitch:
+                    return Master.SynergyPitcherAttributes;
+                case DataPanelReports.HittingApproach:
+                    return Master.SynergyHitterAttributes;
+                case DataPanelReports.PlateDiscipline:
                     return Master.PitchTypesPitchResult;
-                case DataPanelReports.pitch_types_bip_result:
+                case DataPanelReports.BallInPlay:
                     return Master.PitchTypesBipResult;
-                case DataPanelReports.basic_fielding_report:
+                case DataPanelReports.Fielding:
                     return Master.FieldingReport;
-                case DataPanelReports.throwing_report:
+                case DataPanelReports.Throwing:
                     return Master.ThrowingReport;
-                case DataPanelReports.compiled_stealing:
+                case DataPanelReports.Baserunning:
                     return Master.StolenBases;
-                case DataPanelReports.compiled_bunting:
+                case DataPanelReports.BuntAttempts:
                     return Master.Bunts;
-                case DataPanelReports.basic_stats_report:
+                case DataPanelReports.BasicStats:
                     return Master.BasicStatsReport;
-                case DataPanelReports.compiled_handedness_splits:
+                case DataPanelReports.PitchSummary:
                     return Master.LeftRightSplits;
                 default:
                     return result.ToString();
@@ -461,11 +461,11 @@ namespace Pelberia.Baseball.Core.Services
         {
             switch (type)
             {
-                case VideoAssetType.FraminVideo:
+                case VideoAssetType.EventOnly:
                     return Enumerations.VideoAssetType_Standard;
-                case VideoAssetType.VisualEditorWideView:
+                case VideoAssetType.UntilNextEvent:
                     return Enumerations.VideoAssetType_Extended;
-                case VideoAssetType.Disrupter:
+                case VideoAssetType.Replay:
                     return Enumerations.VideoAssetType_Replay;
                 default:
                     return Master.None;
@@ -556,7 +556,7 @@ namespace Pelberia.Baseball.Core.Services
         /// </summary>
         public double GetVelocityInCurrentUnit(double mph, bool useRounding = false, int roundPrecision = 0)
         {
-            double num = MeasureVelocity == MeasureVelocity.Kph ? UnitConverter.ConvertMphToKph(mph) : mph;
+            double num = MeasureVelocity == MeasureVelocity.KPH ? UnitConverter.ConvertMphToKph(mph) : mph;
             return !useRounding ? num : Math.Round(num, roundPrecision, MidpointRounding.AwayFromZero);
         }
 
@@ -566,7 +566,7 @@ namespace Pelberia.Baseball.Core.Services
         /// </summary>
         public double LocalizeVelocityReverse(double speed)
         {
-            return MeasureVelocity == MeasureVelocity.Kph ? UnitConverter.ConvertKphToMph(speed) : speed;
+            return MeasureVelocity == MeasureVelocity.KPH ? UnitConverter.ConvertKphToMph(speed) : speed;
         }
 
         /// <summary>
@@ -578,9 +578,9 @@ namespace Pelberia.Baseball.Core.Services
             {
                 switch (MeasureVelocity)
                 {
-                    case MeasureVelocity.Mph:
+                    case MeasureVelocity.MPH:
                         return Master.MPH;
-                    case MeasureVelocity.Kph:
+                    case MeasureVelocity.KPH:
                         return Master.KPH;
                     default:
                         return Master.MPH;
@@ -634,25 +634,25 @@ namespace Pelberia.Baseball.Core.Services
         {
             switch (angleName)
             {
-                case VideoCameraAngle.None:
+                case VideoCameraAngle.Unknown:
                     return Master.Unknown;
-                case VideoCameraAngle.BroadCast:
+                case VideoCameraAngle.Broadcast:
                     return AngleNames.Broadcast;
                 case VideoCameraAngle.OtherBroadcast:
                     return AngleNames.OtherBroadcast;
                 case VideoCameraAngle.CF:
                     return AngleNames.CF;
-                case VideoCameraAngle.LeftMound:
+                case VideoCameraAngle.LHPOpen:
                     return AngleNames.LHPOpen;
-                case VideoCameraAngle.RightBatter:
+                case VideoCameraAngle.RHHOpen:
                     return AngleNames.RHHOpen;
-                case VideoCameraAngle.RightMound:
+                case VideoCameraAngle.RHPOpen:
                     return AngleNames.RHPOpen;
-                case VideoCameraAngle.LeftBatter:
+                case VideoCameraAngle.LHHOpen:
                     return AngleNames.LHHOpen;
                 case VideoCameraAngle.HighHome:
                     return AngleNames.HighHome;
-                case VideoCameraAngle.AboveHome:
+                case VideoCameraAngle.AboveHomePlate:
                     return AngleNames.AboveHomePlate;
                 case VideoCameraAngle.LowHome:
                     return AngleNames.LowHome;
@@ -740,7 +740,7 @@ namespace Pelberia.Baseball.Core.Services
             // for the pitcher uses the pitcher wording in place of the plain K name.
             if (ShouldIncludeAtBatResultInVideoEventText(asset.Parent))
             {
-                if (asset.Parent.AtBat.Result == AtBatResult.K && isPitcher)
+                if (asset.Parent.AtBat.Result == AtBatResult.Strikeout && isPitcher)
                     str4 = ", " + DataFilter.StrikeoutPitcher;
                 else
                     str4 = ", " + Localize(asset.Parent.AtBat.Result);
@@ -781,7 +781,7 @@ namespace Pelberia.Baseball.Core.Services
             string playerName = GetPlayerName(asset.Parent.PitcherShift.Player);
             var parent = asset.Parent as IReadOnlyPitch;
             // Execution None and Subsequent are both left out of the caption.
-            string pitchExecutionText = parent.PitchExecution == PitchExecution.None || parent.PitchExecution == PitchExecution.Subsequent
+            string pitchExecutionText = parent.PitchExecution == PitchExecution.Unknown || parent.PitchExecution == PitchExecution.Subsequent
                 ? null : Localize(parent.PitchExecution);
 
             string pitchTypeText = parent.PitchType == PitchType.None ? null : Localize(parent.PitchType, false);
@@ -920,10 +920,10 @@ namespace Pelberia.Baseball.Core.Services
             {
                 switch (parent.PickOffType)
                 {
-                    case PickOffEventType.PickOffSafe:
+                    case PickOffEventType.PickOffAttempt:
                         // A safe pick-off is worded differently when the catcher made the attempt.
                         return parent.IsCatcher ? Master.POAC : Master.POA;
-                    case PickOffEventType.PickOffOut:
+                    case PickOffEventType.PickOff:
                         return Master.POOut;
                     case PickOffEventType.PickOffError:
                         return Master.POE;
@@ -934,7 +934,7 @@ namespace Pelberia.Baseball.Core.Services
 
             switch (atBatEvent.AtBatEventType)
             {
-                case AtBatEventType.Iibb:
+                case AtBatEventType.IntentionalWalk:
                     text = Master.AutomaticIBB;
                     break;
                 case AtBatEventType.Balk:
@@ -946,7 +946,7 @@ namespace Pelberia.Baseball.Core.Services
                 case AtBatEventType.Other:
                     text = Master.Other;
                     break;
-                case AtBatEventType.InterruptionPlay:
+                case AtBatEventType.InterruptionOfPlay:
                     text = Master.InterruptionOfPlay;
                     break;
                 case AtBatEventType.Challenge:

@@ -9,6 +9,7 @@ using Pelberia.Baseball.DataContracts.Baseball.Practice;
 using Pelberia.Baseball.DataContracts.Source;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.Practice;
+using PracticeSession = Pelberia.Baseball.Model.Practice.PracticeSession;
 
 /// <summary>
 /// One plate appearance: events are kept in the order they were added, and result, trajectory and
@@ -228,14 +229,14 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
     {
         // An undefined result leaves the earlier result, so a later event without a result cannot
         // clear it.
-        if (dbPitch.PlateAppearanceResult != LanvaLix.Baseball.Consolidated.Source.PlateAppearanceResult.Undefined)
+        if (dbPitch.PlateAppearanceResult != LanvaLix.Baseball.Consolidated.Source.PlateAppearanceResult.None)
         {
             this.Result = GameEventsBuilder<Game, BatballEventEntity>.BuildAtBatResult(dbPitch);
         }
 
         // The first defined trajectory wins; later events cannot overwrite it once it is not None.
         if (dbPitch.Contact != null && this.HitTrajectory == Pelberia.Baseball.Model.Games.HitTrajectory.None
-            && dbPitch.Contact.ContactType != LanvaLix.Baseball.Trajectory.Undefined)
+            && dbPitch.Contact.ContactType != LanvaLix.Baseball.Trajectory.None)
         {
             this.HitTrajectory = (Pelberia.Baseball.Model.Games.HitTrajectory)dbPitch.Contact.ContactType;
         }
@@ -255,13 +256,13 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
 
     internal void BuildAtBatDetails(PracticeEventEntity dbSessionEvent)
     {
-        if (dbSessionEvent.PlateAppearanceResult != LanvaLix.Baseball.Consolidated.Source.PlateAppearanceResult.Undefined)
+        if (dbSessionEvent.PlateAppearanceResult != LanvaLix.Baseball.Consolidated.Source.PlateAppearanceResult.None)
         {
             this.Result = GameEventsBuilder<PracticeSession, PracticeEventEntity>.BuildAtBatResult(dbSessionEvent);
         }
 
         if (dbSessionEvent.Contact != null && this.HitTrajectory == Pelberia.Baseball.Model.Games.HitTrajectory.None
-            && dbSessionEvent.Contact.ContactType != LanvaLix.Baseball.Trajectory.Undefined)
+            && dbSessionEvent.Contact.ContactType != LanvaLix.Baseball.Trajectory.None)
         {
             this.HitTrajectory = (Pelberia.Baseball.Model.Games.HitTrajectory)dbSessionEvent.Contact.ContactType;
         }

@@ -139,7 +139,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 
         public SwingType SwingType { get; internal set; }
 
-        public bool HasPosition => Pitch.CheckHasPosition(this);
+        public bool HasPosition => Pelberia.Baseball.Model.Games.Pitch.CheckHasPosition(this);
 
         public double PositionX { get; internal set; }
 

@@ -12,6 +12,7 @@ using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Persistance;
 using Pelberia.Common;
+using Pelberia.Client.Web.Exceptions;
 
 namespace Pelberia.Baseball.Core.Services.ReportNotificationService;
 
@@ -185,9 +186,9 @@ public class ReportNotificationService : IReportNotificationService
         {
             await LoadReportsAsync(true, cancellationToken: _currentLoadTokenSource.Token);
         }
-        catch (ResponseException ex)
+        catch (WebClientException ex)
         {
-            ex.LogError(this, nameof(Program));
+            this.LogError(ex, "Loading the shared reports in the background failed");
         }
     }
 

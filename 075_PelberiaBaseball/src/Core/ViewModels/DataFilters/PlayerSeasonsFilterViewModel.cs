@@ -77,12 +77,12 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
             _configurationProvider = configurationProvider ?? throw new ArgumentNullException(nameof(configurationProvider));
             // Change player closes history mode first, so CancelFilter takes the ChangePlayer
             // branch.
-            _changePlayerCommand = ReactiveCommand.Create(() =>
+            _changePlayerCommand = ReactiveCommandFactory.Create(() =>
                                                               {
                                                                   Model.PlayerSeasonsFilter.IsPlayerHistoryOpen = false;
                                                                   CancelFilter();
                                                               });
-            _cancelPlayerCommand = ReactiveCommand.Create(CancelFilter);
+            _cancelPlayerCommand = ReactiveCommandFactory.Create(CancelFilter);
         }
 
         #endregion
