@@ -697,6 +697,9 @@ namespace Pelberia.Baseball.Model.Games
         /// parsing Default yields Complete.
         /// </summary>
         Default = Complete,
+
+        // Named by the player seasons filter (075): the player's seasons summed up, as opposed to his history.
+        Summary,
     }
 
     public enum DoubleHeader

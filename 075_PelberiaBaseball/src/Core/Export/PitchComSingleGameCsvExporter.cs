@@ -75,8 +75,8 @@ public class PitchComSingleGameCsvExporter : GameCsvExporterBase
         var doubleHeader = _game.DoubleHeader switch
         {
             DoubleHeader.None => string.Empty,
-            DoubleHeader.DH1 => Resources.Core.Master.DH1.Replace("-", string.Empty) + "_",
-            DoubleHeader.DH2 => Resources.Core.Master.DH2.Replace("-", string.Empty) + "_",
+            DoubleHeader.Game1 => Resources.Core.Master.DH1.Replace("-", string.Empty) + "_",
+            DoubleHeader.Game2 => Resources.Core.Master.DH2.Replace("-", string.Empty) + "_",
             _ => string.Empty,
         };
 

@@ -65,19 +65,19 @@ namespace Pelberia.Baseball.Data.Service
 			_localization = localization;
 
 			Assets = new SynergyAssetsDataService(dataProvider, client, _configurationProvider, appStateProvider, timeZonesProvider);
-			Reports = new SynergyReportsDataService(dataProvider, client, _configurationProvider, timeZonesProvider, appStateProvider);
+			Reports = new PelberiaReportsDataService(dataProvider, client, _configurationProvider, timeZonesProvider, appStateProvider);
 			Games = new SynergyGamesDataService(dataProvider, Assets, appStateProvider, timeZonesProvider, _configurationProvider);
-			PracticeSessions = new SynergyPracticeSessionsDataService(dataProvider, Assets, _configurationProvider, appStateProvider, timeZonesProvider);
-			Players = new SynergyPlayersDataService(dataProvider, _configurationProvider, timeZonesProvider);
+			PracticeSessions = new PelberiaPracticeSessionsDataService(dataProvider, Assets, _configurationProvider, appStateProvider, timeZonesProvider);
+			Players = new PelberiaPlayersDataService(dataProvider, _configurationProvider, timeZonesProvider);
 			Historical = new SynergyHistoricalDataService(dataProvider);
-			Sport = new SynergySportDataService(dataProvider, timeZonesProvider);
-			Teams = new SynergyTeamsDataService(dataProvider);
+			Sport = new PelberiaSportDataService(dataProvider, timeZonesProvider);
+			Teams = new PelberiaTeamsDataService(dataProvider);
 			Offline = new OfflineDataService(dataProvider);
 			Logger = new LoggerDataService(dataProvider);
-			Events = new SynergyEventsDataService(dataProvider);
-			PracticeSessionEvents = new SynergyPracticeSessionEventsDataService(dataProvider);
-			ColumnsConfiguration = new SynergyColumnsConfigurationDataService(dataProvider);
-			VelocityUnitsConfiguration = new SynergyVelocityUnitsConfigurationDataService(dataProvider);
+			Events = new PelberiaEventsDataService(dataProvider);
+			PracticeSessionEvents = new PelberiaPracticeSessionEventsDataService(dataProvider);
+			ColumnsConfiguration = new PelberiaColumnsConfigurationDataService(dataProvider);
+			VelocityUnitsConfiguration = new PelberiaVelocityUnitsConfigurationDataService(dataProvider);
 		}
 
 		public IAssetsDataService Assets { get; }
@@ -112,9 +112,9 @@ namespace Pelberia.Baseball.Data.Service
 		{
 			var clearTasks = new[]
 			{
-				((SynergyPlayersDataService)Players).ClearCache(),
-				((SynergySportDataService)Sport).ClearCache(),
-				((SynergyTeamsDataService)Teams).ClearCache()
+				((PelberiaPlayersDataService)Players).ClearCache(),
+				((PelberiaSportDataService)Sport).ClearCache(),
+				((PelberiaTeamsDataService)Teams).ClearCache()
 			};
 
 			return Task.WhenAll(clearTasks);

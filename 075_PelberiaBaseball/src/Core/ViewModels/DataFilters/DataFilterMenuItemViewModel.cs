@@ -149,7 +149,7 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
         {
             // The flag is stored when a report is selected and the gate is re-evaluated at that
             // moment.
-            _isPickoffReportOpened = report == DataPanelReports.PickoffAttempts;
+            _isPickoffReportOpened = report == DataPanelReports.PickoffAttempt;
             this.RaisePropertyChanged(nameof(CanExecuteSelectCommand));
         });
 
@@ -180,11 +180,11 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
     public ReactiveCommand<Unit, Unit> OpenHistoryCommand { get; }
 
     /// <summary>
-    /// In PlayLog mode the game entries are titled as practices; all other entries take the
+    /// In MultiPractice mode the game entries are titled as practices; all other entries take the
     /// resource named after the enum value.
     /// </summary>
     public string Title =>
-        DataFilter.Mode == DataFilterMode.PlayLog
+        DataFilter.Mode == DataFilterMode.MultiPractice
             ? MenuItem switch
             {
                 DataFilterMenuItem.Games => DataFilterResources.Practices,
@@ -202,7 +202,7 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
     public string ModifiedString =>
         MenuFilter == null
             ? string.Empty
-            : _localizationService.MeasureVelocity.Equals(MeasureVelocity.Kph) && MenuFilter is IVelocityDataFilter velocityFilter
+            : _localizationService.MeasureVelocity.Equals(MeasureVelocity.KPH) && MenuFilter is IVelocityDataFilter velocityFilter
                 ? $" {velocityFilter.LocalizeVelocity()}"
                 : $" {MenuFilter.ShortSummary}";
 
@@ -287,7 +287,7 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
             }
 
             // While a data report is loading with this filter, no entry of any kind may be chosen.
-            if (_dataFilter.Mode == DataFilterMode.DataReport && _dataFilter.IsLoadingReportWithDataFilter)
+            if (_dataFilter.Mode == DataFilterMode.DataPanel && _dataFilter.IsLoadingReportWithDataFilter)
             {
                 return false;
             }
@@ -308,7 +308,7 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
                     return _dataFilter.IsNew || !_dataFilter.IsLoading;
 
                 case DataFilterMenuItem.Games:
-                    if (_dataFilter.Mode == DataFilterMode.DataReport && _dataFilter.AllGames.IsEmpty)
+                    if (_dataFilter.Mode == DataFilterMode.DataPanel && _dataFilter.AllGames.IsEmpty)
                     {
                         return false;
                     }
@@ -338,8 +338,8 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
                 return false;
             }
 
-            if (_dataFilter.Mode == DataFilterMode.StrikeZonePlot ||
-                _dataFilter.Mode == DataFilterMode.PlayLog)
+            if (_dataFilter.Mode == DataFilterMode.MultiGame ||
+                _dataFilter.Mode == DataFilterMode.MultiPractice)
             {
                 if (_dataFilter.AllGames.IsEmpty)
                 {
