@@ -13,5 +13,7 @@ namespace Pelberia.Baseball.Model.Games
 
         // Named by the baseball app's converters (087).
         FieldsAPitch,
+        // Named by the baseball view models (075): a pitch after the first of a sequence, left out of captions.
+        Subsequent,
     }
 }

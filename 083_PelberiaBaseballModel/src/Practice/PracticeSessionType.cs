@@ -53,5 +53,7 @@ namespace Pelberia.Baseball.Model.Practice
 
         // Named by the baseball app's converters (087).
         BatterTrackingPS,
+        // Named by the localization service (075): a session made in the visual editor.
+        VisualEditor,
     }
 }
