@@ -69,6 +69,17 @@ namespace TelvaRia.App.Utilities
     {
         public static AppContainer RegisterFilters(this AppContainer container)
         {
+            // Each filter view model and tag gets a data filter of its own from the data filters
+            // factory, which resolves the filter's type: every data filter of the model is
+            // registered as itself, one new instance a resolve.
+            foreach (var filterType in typeof(IDataFilter).Assembly.GetTypes().Where(t =>
+                         t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && typeof(IDataFilter).IsAssignableFrom(t) &&
+                         t.Namespace?.StartsWith("TelvaRia.Model.DataFilters", StringComparison.Ordinal) == true &&
+                         t.GetConstructor(Type.EmptyTypes) is not null))
+            {
+                container.Container.Register(filterType);
+            }
+
             container
                 .RegisterSingleton<ISimpleValuesDataProvider, SimpleValuesDataProvider>()
                 .RegisterSingleton<IPlayTypeValuesDataProvider, PlayTypeValuesDataProvider>()

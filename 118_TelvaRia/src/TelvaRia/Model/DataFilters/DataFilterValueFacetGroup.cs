@@ -15,7 +15,7 @@ using TelvaRia.Model.Utilities;
 
 namespace TelvaRia.Model.DataFilters
 {
-    public abstract class DataFilterValueFacetGroup<TFilter,TValue>: ValueFilterFacetGroup<HeatMapShot, TValue>, IDataFilter, IComponentAwareFilter, ICloneableFilter<TFilter>
+    public abstract class DataFilterValueFacetGroup<TFilter,TValue>: ValueFilterFacetGroup<HeatMapShot, TValue>, IDataFilter, IComponentAwareFilter, ICloneableFilter<TFilter>, IMultiSelection
 
         where TFilter: DataFilterValueFacetGroup<TFilter, TValue>, IDataFilter, new()
     {
