@@ -12,7 +12,8 @@ namespace Pelberia.Tests.BaseballApp;
 // it currently shows are valid; switching to another filter follows that filter's ranges.
 public class RangeDataFilterViewModelTests
 {
-    private static DataFilter NewFilter() => new(FakeOf.Create<IDbConstantsService>(
+    // A data filter over the division constants its league facets look up; the leg kick tests take it too.
+    internal static DataFilter NewFilter() => new(FakeOf.Create<IDbConstantsService>(
         new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
             .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
             .ToArray()));

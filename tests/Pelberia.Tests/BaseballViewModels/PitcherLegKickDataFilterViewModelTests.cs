@@ -13,16 +13,11 @@ namespace Pelberia.Tests.BaseballViewModels;
 // for, and its reset clears the leg kicks picked there.
 public class PitcherLegKickDataFilterViewModelTests
 {
-    private static DataFilter NewFilter() => new(FakeOf.Create<IDbConstantsService>(
-        new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
-            .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
-            .ToArray()));
-
     [Fact]
     public void Reset_on_the_leg_kick_screen_clears_the_leg_kicks_picked_in_the_shown_filter()
     {
         var vm = new PitcherLegKickDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
-        var filter = NewFilter();
+        var filter = Pelberia.Tests.BaseballApp.RangeDataFilterViewModelTests.NewFilter();
         vm.Model = filter;
         Assert.Same(filter.PitcherLegKickFilter, vm.Filter);
 

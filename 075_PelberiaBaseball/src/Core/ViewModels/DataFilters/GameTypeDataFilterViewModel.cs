@@ -1,4 +1,3 @@
-using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model.DataFilters;
@@ -10,27 +9,12 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 /// <summary>
 /// Menu entry for the model's GameTypeFilter; its facets are edited through the base class.
 /// </summary>
-public sealed class GameTypeDataFilterViewModel : DataFilterViewModelBase
+public sealed class GameTypeDataFilterViewModel : ColumnsDataFilterViewModelBase
 {
-    public GameTypeDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider)
+    // The game types in two columns: the first four, then the rest.
+    public GameTypeDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider, 4, int.MaxValue)
     {
     }
-
-
-    protected override void OnModelChanged()
-    {
-        base.OnModelChanged();
-        // The columns are read from Filter on each access, so bindings re-read them when the model is replaced.
-        this.RaisePropertyChanged(nameof(FirstPart));
-        this.RaisePropertyChanged(nameof(SecondPart));
-    }
-
-    /// <summary>
-    /// The game types in two columns: the first four, then the rest.
-    /// </summary>
-    public IEnumerable<IFilterFacet<IMultiGameAtBatEvent>> FirstPart => Filter?.AllFacets.Take(4) ?? Enumerable.Empty<IFilterFacet<IMultiGameAtBatEvent>>();
-
-    public IEnumerable<IFilterFacet<IMultiGameAtBatEvent>> SecondPart => Filter?.AllFacets.Skip(4) ?? Enumerable.Empty<IFilterFacet<IMultiGameAtBatEvent>>();
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.GameType;
 }

@@ -1,4 +1,3 @@
-using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model.DataFilters;
@@ -10,27 +9,12 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 /// <summary>
 /// Menu entry for the model's PreviousGamesFilter; its facets are edited through the base class.
 /// </summary>
-public sealed class PreviousGamesDataFilterViewModel : DataFilterViewModelBase
+public sealed class PreviousGamesDataFilterViewModel : ColumnsDataFilterViewModelBase
 {
-    public PreviousGamesDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider)
+    // The counts in two columns of two, as in the previous at-bats filter.
+    public PreviousGamesDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider, 2, 2)
     {
     }
-
-
-    protected override void OnModelChanged()
-    {
-        base.OnModelChanged();
-        // The columns are read from Filter on each access, so bindings re-read them when the model is replaced.
-        this.RaisePropertyChanged(nameof(FirstPart));
-        this.RaisePropertyChanged(nameof(SecondPart));
-    }
-
-    /// <summary>
-    /// The counts in two columns of two, as in the previous at-bats filter.
-    /// </summary>
-    public IEnumerable<IFilterFacet<IMultiGameAtBatEvent>> FirstPart => Filter?.AllFacets.Take(2) ?? Enumerable.Empty<IFilterFacet<IMultiGameAtBatEvent>>();
-
-    public IEnumerable<IFilterFacet<IMultiGameAtBatEvent>> SecondPart => Filter?.AllFacets.Skip(2).Take(2) ?? Enumerable.Empty<IFilterFacet<IMultiGameAtBatEvent>>();
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.PreviousGames;
 }
