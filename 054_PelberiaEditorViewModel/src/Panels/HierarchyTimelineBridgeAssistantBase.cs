@@ -1,6 +1,7 @@
 using Serilog;
 using Pelberia.Client.Controls.Tagging;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
+using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Controls.Timeline;
 using Pelberia.Controls;
@@ -67,6 +68,81 @@ internal abstract partial class HierarchyTimelineBridgeAssistantBase
         _edit = edit;
         _perspective = perspective;
         await LoadHierarchy();
+    }
+
+    /// <summary>
+    /// Reads the hierarchies once per Init: the hierarchy ids by their part (team, player, play
+    /// type, offense category, defense, possession) and the offense/defense definitions of the
+    /// possession hierarchy, and starts an empty incidents map.
+    /// </summary>
+    private Task LoadHierarchy()
+    {
+        var hierarchies = _tagHierarchyRepository.Get().ToArray();
+        TagHierarchy = hierarchies;
+        _teamHierarchies = hierarchies.GetTeamHierarchies().Select(h => h.Id).ToHashSet();
+        _playerHierarchies = hierarchies.GetPlayerHierarchies().Select(h => h.Id).ToHashSet();
+        _playTypeHierarchies = hierarchies.GetPlayTypesHierarchies().Select(h => h.Id).ToHashSet();
+        _offenseCategoryHierarchies = hierarchies.GetOffenseCategoryHierarchies().Select(h => h.Id).ToHashSet();
+        _possessionsHierarchies = hierarchies.GetPossessionHierarchies().Select(h => h.Id).ToHashSet();
+        _defenseHierarchyId = hierarchies.FirstOrDefault(h => h.Name == TaggingCanvasHierarchyUpdater.DefenseHierarchyName)?.Id;
+        var possessionDefinitions = hierarchies.GetPossessionHierarchies().SelectMany(h => h.Tags.Flatten()).ToArray();
+        _offenseTagDefinition = possessionDefinitions.FirstOrDefault(d => d.Name == TaggingCanvasHierarchyUpdater.OffenseTagDefinitionKey);
+        _defenseTagDefinition = possessionDefinitions.FirstOrDefault(d => d.Name == TaggingCanvasHierarchyUpdater.DefenseTagDefinitionKey);
+        _incidentsMap = new IncidentsMap();
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Lays the clips out in rows: per team, then the tags without a team, then (unfiltered) the
+    /// clips that show no tag on the untagged row.
+    /// </summary>
+    public virtual IEnumerable<CustomerClipIncidentViewModel> AddHierarchyRows(IEnumerable<CustomerClipRowBaseViewModel> clips, AppliedTimelineFilters filters)
+    {
+        var tagsSelector = new HierarchyTimelineBridgeAssistantTagSelector(_perspective, filters, _allowedNonEditableFilterDefinitions);
+        var allClips = clips.ToArray();
+        var taggedClips = allClips.Where(c => c.Tags.Any(tagsSelector.GetIsTagIncluded)).ToArray();
+        var teamTags = taggedClips.SelectMany(c => c.Tags)
+            .Where(t => _teamHierarchies.Contains(t.TagHierarchyId) && tagsSelector.GetIsTagIncluded(t))
+            .Distinct(EventTagComparer.Instance)
+            .ToArray();
+        var incidents = new List<CustomerClipIncidentViewModel>();
+        foreach (var teamTag in teamTags)
+        {
+            incidents.AddRange(AddTeamRows(teamTag, taggedClips, tagsSelector, teamTags, TimelineTeamType.Regular));
+        }
+
+        incidents.AddRange(SetupDataAndAddRowsWithoutTeam(taggedClips, tagsSelector, filters, TimelineTeamType.Regular));
+        if (!filters.IsFiltered)
+        {
+            incidents.AddRange(PopulateP1TaggedClips(allClips.Except(taggedClips), null, TimelineTeamType.Regular));
+        }
+
+        return incidents;
+    }
+
+    /// <summary>
+    /// A new row for the tag: a definition row where the tag's hierarchy defines it (one level per
+    /// definition level), a user tag row for a user tag with a node, else a row by hierarchy and text.
+    /// </summary>
+    protected virtual RowViewModel CreateTimelineRowInternal(EventTag tag, TimelineTeamType teamType, EventTag teamTag = null, EventTag playerTag = null)
+    {
+        var definition = GetTagDescriptor(tag).Definition;
+        var orderIndex = definition?.TimelineIndex ?? 0;
+        if (tag.IsUserTag)
+        {
+            return string.IsNullOrEmpty(tag.NodeId)
+                ? new OtherTagRowViewModel(tag, orderIndex, teamType, teamTag, playerTag)
+                : new UserTagRowViewModel(tag, orderIndex, teamType, teamTag, playerTag);
+        }
+
+        if (definition == null)
+        {
+            return new OtherTagRowViewModel(tag, orderIndex, teamType, teamTag, playerTag);
+        }
+
+        var row = new TagDefinitionRowViewModel(definition, orderIndex, teamType, teamTag, playerTag);
+        row.Level += definition.Level;
+        return row;
     }
 
     protected List<CustomerClipIncidentViewModel> AddTeamRows(EventTag teamTag,
@@ -348,7 +424,7 @@ internal abstract partial class HierarchyTimelineBridgeAssistantBase
         return new List<CustomerClipIncidentViewModel>();
     }
 
-    protected virtual (List<RowViewModel> extraStatGroupRows, List<CustomerClipIncidentViewModel> incidentsForExtraStatRows) TryAddExtraRowsForStatRows(IEnumerable<CustomerClipRowBaseViewModel> clips, IEnumerable<EventTag> tags, Func<EventTag, bool> tagSelector, TimelineTeamType teamType, EventTag teamTag = null, EventTag playerTag = null)
+    protected virtual (List<RowViewModel> rowsToAdd, List<CustomerClipIncidentViewModel> incidentsToAdd) TryAddExtraRowsForStatRows(IEnumerable<CustomerClipRowBaseViewModel> clips, IEnumerable<EventTag> tags, Func<EventTag, bool> tagSelector, TimelineTeamType teamType, EventTag teamTag = null, EventTag playerTag = null)
     {
         return (new List<RowViewModel>(), new List<CustomerClipIncidentViewModel>());
     }

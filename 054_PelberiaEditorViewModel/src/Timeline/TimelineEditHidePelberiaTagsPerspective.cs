@@ -47,6 +47,6 @@ internal class TimelineEditHidePelberiaTagsPerspective : TimelineSourceEditHiera
     internal override HierarchyTimelineBridgeAssistantBase GetHierarchyAssistant(
         CreateIncidentViewModelDelegate createIncidentViewModelDelegate)
     {
-        return new HidePelberiaTagsTimelineBridgeAssistant(_tagHierarchyRepository, createIncidentViewModelDelegate);
+        return new HideSynergyTagsTimelineBridgeAssistant(_tagHierarchyRepository, createIncidentViewModelDelegate);
     }
 }

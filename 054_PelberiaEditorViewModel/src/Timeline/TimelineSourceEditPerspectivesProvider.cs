@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Data.Queries;
 using Pelberia.Editor.Infrastructure.Extensions;
+using Pelberia.Editor.ViewModel.Extensions;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
@@ -72,6 +73,23 @@ public partial class TimelineSourceEditPerspectivesProvider : ITimelineSourceEdi
                 // An unknown EditType throws instead of returning an empty list.
                 throw new NotSupportedException<EditType>(editType);
         }
+    }
+
+    /// <summary>
+    /// One team perspective per team the tags name (a tag of a team hierarchy, or the team of a
+    /// sport tag), away team first, then home, then the others by name.
+    /// </summary>
+    private IEnumerable<TimelineSourceEditPerspectiveBase> GetTeamPerspectives(IEnumerable<EventTag> tags, GameRef gameData)
+    {
+        var tagList = tags?.ToArray() ?? [];
+        var teamHierarchyIds = _tagHierarchyRepository.Get().GetTeamHierarchies().Select(h => h.Id).ToHashSet();
+        return tagList.Where(t => teamHierarchyIds.Contains(t.TagHierarchyId)).Select(t => t.Text)
+            .Concat(tagList.OfType<SportEventTag>().Select(t => t.TeamTagText))
+            .Where(name => !string.IsNullOrEmpty(name))
+            .Distinct()
+            .OrderBy(name => GetTeamOrderIndex(name, gameData), StringComparer.Ordinal)
+            .Select(name => (TimelineSourceEditPerspectiveBase)new TimelineTeamPerspective(_tagHierarchyRepository, name))
+            .ToList();
     }
 
     /// <summary>

@@ -34,8 +34,6 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using System.Composition;
 using Newtonsoft.Json;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
-using Pelberia.Editor.ViewModel.Extensions.TaggingExtensions.Advanced;
-using TextMetrics = SkiaSharp.TextMetrics;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.ViewModel.ViewModel.Media;
 

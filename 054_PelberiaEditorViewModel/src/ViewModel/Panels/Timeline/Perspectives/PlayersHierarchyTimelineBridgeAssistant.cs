@@ -83,7 +83,7 @@ internal partial class PlayersHierarchyTimelineBridgeAssistant : HierarchyTimeli
 		return list;
 	}
 
-	protected override (List<RowViewModel>, List<CustomerClipIncidentViewModel>) TryAddExtraRowsForStatRows(IEnumerable<CustomerClipRowBaseViewModel> clips, IEnumerable<EventTag> tags, Func<EventTag, bool> tagSelector, TimelineTeamType teamType, EventTag? teamTag = null, EventTag? playerTag = null)
+	protected override (List<RowViewModel> rowsToAdd, List<CustomerClipIncidentViewModel> incidentsToAdd) TryAddExtraRowsForStatRows(IEnumerable<CustomerClipRowBaseViewModel> clips, IEnumerable<EventTag> tags, Func<EventTag, bool> tagSelector, TimelineTeamType teamType, EventTag? teamTag = null, EventTag? playerTag = null)
 	{
 		(List<RowViewModel>, List<CustomerClipIncidentViewModel>) tuple = base.TryAddExtraRowsForStatRows(clips, tags, tagSelector, teamType, teamTag, playerTag);
 		// The play type, offence category and defence folders are only built for a player with no
