@@ -18,6 +18,16 @@ namespace LanvaLix.Assets
         /// The event is just one point in the timeline.
         /// </summary>
         InstanceEvent,
+
+        /// <summary>
+        /// The span was set by the automatic clip length.
+        /// </summary>
+        Automatic,
+
+        /// <summary>
+        /// The span was set by the user.
+        /// </summary>
+        Manual,
     }
     /// <summary>
     /// Where one event sits on the hyper asset timeline, plus the video segments that build it.

@@ -12,7 +12,8 @@ namespace LanvaLix.Sport
         Extended        = 4,
         Ondeck          = 5,
         EventRendering  = 6,    // Rendered span of the event itself
-        MAIN            = 7     // The one timing of an imported event
+        MAIN            = 7,    // The one timing of an imported event
+        ActionClip      = 8     // A clip cut around an action on capture
     }
 
 }

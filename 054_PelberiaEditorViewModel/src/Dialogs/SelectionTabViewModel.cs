@@ -408,10 +408,10 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
         AllAvailableItems.ItemsProxy.UpdateSorting(GetSortingFieldName(), true);
         ResultItems.ItemsProxy.UpdateSorting(GetSortingFieldName(), true);
 
-        AllAvailableItems.SelectedItems.ObserveCollectionChanged().Subscribe(_ => OnAvailableSelectedItemsSelectionChanged())
+        Pelberia.Client.ObservableExtensions.ObserveCollectionChanged(AllAvailableItems.SelectedItems).Subscribe(_ => OnAvailableSelectedItemsSelectionChanged())
             .DisposeWith(_disposables);
 
-        ResultItems.SelectedItems.ObserveCollectionChanged().Subscribe(_ => OnResultSelectedItemsSelectionChanged())
+        Pelberia.Client.ObservableExtensions.ObserveCollectionChanged(ResultItems.SelectedItems).Subscribe(_ => OnResultSelectedItemsSelectionChanged())
             .DisposeWith(_disposables);
 
         AddNewItemCommand = ReactiveCommand.CreateFromTask(DoAddNewItem,
@@ -422,8 +422,8 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
         // it is always empty, so AreAllAvailableItemsChecked stays false.
         _allAvailableCheckedItems = Observable
             .Merge(
-                AllAvailableItems.ItemsProxy.ObserveCollectionChanged().Select(_ => Unit.Default),
-                ResultItems.ItemsProxy.ObserveCollectionChanged().Select(_ => Unit.Default)
+                Pelberia.Client.ObservableExtensions.ObserveCollectionChanged(AllAvailableItems.ItemsProxy).Select(_ => Unit.Default),
+                Pelberia.Client.ObservableExtensions.ObserveCollectionChanged(ResultItems.ItemsProxy).Select(_ => Unit.Default)
             )
             .Select(_ =>
                 IsSelectionHeaderVisible
@@ -770,7 +770,7 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
         string[] buttons = { "OK", "Cancel" };
         var result = await _dialogService.MessageBoxAsync($"Hide {groupOrGroupsName}",
             string.Format(Strings.ConfirmArchiveItemsMessage_Format, SingularGroupName, PluralGroupName),
-            buttons, contentFormat: MessageContentFormat.PlainText);
+            buttons, format: MessageContentFormat.PlainText);
 
         // A dismissed dialog returns null and is read as Cancel.
         return result is not null && buttons[result.Value] == "OK";

@@ -45,7 +45,7 @@ public class TagsWithStorageSelectionTabViewModel : SelectionTabViewModel<TagDef
     /// is.
     /// </summary>
     public override string SingularName => _tagHierarchy.Name.EndsWith("s")
-        ? _tagHierarchy.Name[.._tagHierarchy.Name.Length - 1]
+        ? _tagHierarchy.Name[..^1]
         : _tagHierarchy.Name;
 
     public override string PluralGroupName => "Tags";
@@ -394,12 +394,12 @@ public class TagsWithStorageSelectionTabViewModel : SelectionTabViewModel<TagDef
             newValue => ValidateNewItemName(newValue),
             _infrastructureBroker,
             _appBroker,
-            existingCategories: GetExistingCategories(),
-            hasCategoryFilterSelectionDisable: true,
-            restoreIsCategoryChecked: !string.IsNullOrEmpty(category),
-            restoreIsNameChecked: true);
+            categorySuggestions: GetExistingCategories(),
+            isNewNameOnly: true,
+            isCategoryChecked: !string.IsNullOrEmpty(category),
+            isNameChecked: true);
 
-        return await _infrastructureBroker.DialogService.OpenEnterUserTagNameDialogAsync(dialog, showAsWindow: true, parent: null);
+        return await _infrastructureBroker.DialogService.OpenEnterUserTagNameDialogAsync(dialog, parentDialog: null);
     }
 
     private async Task<string?> AskForAddUserTagNameAsync(string category, string name)
@@ -411,17 +411,17 @@ public class TagsWithStorageSelectionTabViewModel : SelectionTabViewModel<TagDef
             "Add User Tag",
             category,
             name,
-            validationError: _ => null,
+            _ => null,
             _infrastructureBroker,
             _appBroker,
-            existingCategories: GetExistingCategories(),
-            existingUserTagFullNames: GetExistingUserTagFullNames(),
-            isAssignedCheck: IsAssignedToButton,
-            hasCategoryFilterSelectionDisable: false,
-            restoreIsCategoryChecked: options.AddUserTagIsCategoryChecked ?? true,
-            restoreIsNameChecked: options.AddUserTagIsNameChecked ?? true);
+            categorySuggestions: GetExistingCategories(),
+            existingUserTags: GetExistingUserTagFullNames(),
+            isAlreadyAssigned: IsAssignedToButton,
+            isNewNameOnly: false,
+            isCategoryChecked: options.AddUserTagIsCategoryChecked ?? true,
+            isNameChecked: options.AddUserTagIsNameChecked ?? true);
 
-        string? result = await _infrastructureBroker.DialogService.OpenEnterUserTagNameDialogAsync(dialog, showAsWindow: true, parent: null);
+        string? result = await _infrastructureBroker.DialogService.OpenEnterUserTagNameDialogAsync(dialog, parentDialog: null);
         if (result is null)
         {
             return null;
@@ -462,9 +462,9 @@ public class TagsWithStorageSelectionTabViewModel : SelectionTabViewModel<TagDef
             composedName => GetValidationError(composedName, item),
             _infrastructureBroker,
             _appBroker,
-            existingCategories: GetExistingCategories());
+            categorySuggestions: GetExistingCategories());
 
-        string? result = await _infrastructureBroker.DialogService.OpenEnterUserTagNameDialogAsync(dialog, showAsWindow: true, parent: null);
+        string? result = await _infrastructureBroker.DialogService.OpenEnterUserTagNameDialogAsync(dialog, parentDialog: null);
         if (result is null)
         {
             return;

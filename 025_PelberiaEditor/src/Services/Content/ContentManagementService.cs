@@ -337,7 +337,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             }
         );
 
-        return new Tuple<CustomerEditState, IEnumerable<CustomerClipState>>(edit.Clone(), null);
+        return new Tuple<CustomerEditState, IEnumerable<CustomerClipState>>((CustomerEditState)edit.Clone(false), null);
     }
 
     private async Task CreateEdit(CustomerEditState editState)
@@ -427,7 +427,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
         if (post.Outcome == OutcomeType.Failure)
         {
             Log.Warning(post.FinalException, "Could not get the playlist: {playlistId} {@result}", editRef.PlaylistId, post);
-            if(post.FinalException.GetHttpStatusCode() == HttpStatusCode.NotFound) throw new TeamSitePlaylistNotAvailableException(post.FinalException);
+            if(post.FinalException is HttpRequestException httpException && (httpException.StatusCode == HttpStatusCode.NotFound || httpException.Data["StatusCode"] is HttpStatusCode.NotFound)) throw new Pelberia.Editor.ViewModel.Panels.TeamSitePlaylistNotAvailableException("This playlist is no longer available on the team site.");
             throw post.FinalException;
         }
 
@@ -468,7 +468,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
 
                 if (hyperAsset == null || broadcastAngle == null || mediaFile == null || mediaFile.Game != 0)
                 {
-                    edit.SetIsHlsPelberiaEdit(false);
+                    edit.SetIsHlsSynergyEdit(false);
                     return;
                 }
 
@@ -479,7 +479,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             }
         }
 
-        edit.SetIsHlsPelberiaEdit(true);
+        edit.SetIsHlsSynergyEdit(true);
 
         // Each distinct (asset, start, end) triple becomes one segmented stream source, so clips
         // that share a segment add it only once. This reads EventTimings[0] and forces StartTime
@@ -493,12 +493,14 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             }).Select(vs => (vs.Asset.AssetId, vs.EventTimings[0].StartTime, vs.EventTimings[0].EndTime)).Distinct()
             .Select((segment) =>
             {
-                var asset = new StreamMediaSource(new HyperAssetLookup { AssetID = segment.AssetId });
-                asset.Mp4SegmentSettings = new Mp4SegmentSettings
+                var asset = new StreamMediaSource(new HyperAssetLookup { AssetID = segment.AssetId })
                 {
-                    SegmentStartTime = (ulong)segment.StartTime!.Value.TotalMilliseconds,
-                    Duration = (uint)(segment.EndTime!.Value.TotalMilliseconds - segment.StartTime!.Value.TotalMilliseconds),
-                    SequenceStartTime = 0
+                    Mp4SegmentSettings = new Mp4SegmentSettings
+                    {
+                        SegmentStartTime = (ulong)segment.StartTime!.Value.TotalMilliseconds,
+                        Duration = (uint)(segment.EndTime!.Value.TotalMilliseconds - segment.StartTime!.Value.TotalMilliseconds),
+                        SequenceStartTime = 0
+                    }
                 };
                 return asset;
             }).ForEach(asset =>
@@ -604,7 +606,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
         }
         else
         {
-            editState = editRef.Edit.Clone();
+            editState = (CustomerEditState)editRef.Edit.Clone(false);
         }
 
         var clips = editRef.Clips;
@@ -883,7 +885,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
 
                 if (args.Clips != null && args.Clips.Any())
                 {
-                    var clips = args.Clips.Select(c => c.Clone(true)).Tap(c => { c.Data.CustomerClip.Edit = new DocumentRef(newEdit.Id); }).ToArray();
+                    var clips = args.Clips.Select(c => (CustomerClipState)c.Clone(true)).Tap(c => { c.Data.CustomerClip.Edit = new DocumentRef(newEdit.Id); }).ToArray();
                     await _editRelatedDataHelper.SaveClonedLocalCaptureEvents(clips).ConfigureAwait(false);
                     await DataAggregator.Clips.Create(clips).ConfigureAwait(false);
                     await SaveClipsOverlay(clips).ConfigureAwait(false);
@@ -1147,7 +1149,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
                     await CreateEdit(editState);
 
 
-                    clips = clips.Select(c => c.Clone(true)).Tap(c => { c.Data.CustomerClip.Edit = new DocumentRef(newEdit.Id); }).ToArray();
+                    clips = clips.Select(c => (CustomerClipState)c.Clone(true)).Tap(c => { c.Data.CustomerClip.Edit = new DocumentRef(newEdit.Id); }).ToArray();
                     await _editRelatedDataHelper.SaveClonedLocalCaptureEvents(clips).ConfigureAwait(false);
                     await DataAggregator.Clips.Create(clips).ConfigureAwait(false);
                     await SaveClipsOverlay(clips).ConfigureAwait(false);

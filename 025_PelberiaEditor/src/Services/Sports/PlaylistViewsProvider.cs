@@ -27,7 +27,7 @@ public class PlaylistViewsProvider
 
     public static IEnumerable<BasePlaylistViewColumn> GetColumns(
         IUserContext user,
-        EditType? editType,
+        EditType? editType = null,
         IDictionary<string, string>? sportsData = null)
     {
         // The header order is fetched for the same sport name and edit type that pick the column

@@ -501,7 +501,7 @@ public class BulkTextOverlayRefresher : ReactiveObject, IDisposable
     {
         shapesToReset.ForEach(x =>
         {
-            _bulkTextOverlayProvider!.ResetConfiguration(x.Configuration);
+            _bulkTextOverlayProvider!.ResetConfiguration((BulkTextOverlayShapeConfiguration)x.Configuration);
         });
 
         // Shapes not being reset keep their positions and serve as the obstacles the reset shapes
