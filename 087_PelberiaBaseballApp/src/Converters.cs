@@ -75,17 +75,17 @@ public static partial class Converters
 	#endregion
 
 	/// <summary>
-	/// Both selected and unselected innings get the same brush; only a null inning is told apart.
+	/// Takes the inning half's IsSelected (what the views bind); both states get the same brush.
 	/// </summary>
-	public static IValueConverter IsSelectedInningHalfToBrush { get; } = new FuncValueConverter<Inning, IBrush>(il => il == null ? TimelineBarColor : il.IsSelected ? TimelineItemLostMouse : TimelineItemLostMouse);
+	public static IValueConverter IsSelectedInningHalfToBrush { get; } = new FuncValueConverter<bool, IBrush>(isSelected => isSelected ? TimelineItemLostMouse : TimelineItemLostMouse);
 
-	public static IValueConverter IsVideoSelectedInningHalfToBrush { get; } = new FuncValueConverter<Inning, IBrush>(il => il == null ? TimelineBarColor : il.IsVideoSelected ? TimelineItemLostMouse : TimelineItemLostMouse);
+	public static IValueConverter IsVideoSelectedInningHalfToBrush { get; } = new FuncValueConverter<bool, IBrush>(isVideoSelected => isVideoSelected ? TimelineItemLostMouse : TimelineItemLostMouse);
 
 	/// <summary>
-	/// In the video player the background is white for null and unselected innings and only a
+	/// In the video player the background is white for unselected innings and only a
 	/// video-selected inning gets the highlight brush.
 	/// </summary>
-	public static IValueConverter IsVideoSelectedInningHalfToBrushVideoPlayer { get; } = new FuncValueConverter<Inning, IBrush>(il => il == null ? global::Avalonia.Media.Brushes.White : il.IsVideoSelected ? TimelineItemLostMouse : global::Avalonia.Media.Brushes.White);
+	public static IValueConverter IsVideoSelectedInningHalfToBrushVideoPlayer { get; } = new FuncValueConverter<bool, IBrush>(isVideoSelected => isVideoSelected ? TimelineItemLostMouse : global::Avalonia.Media.Brushes.White);
 
 	/// <summary>
 	/// Item1 wins over Item2: when Item1 is true the brush is always the contrast white, whatever
@@ -93,7 +93,7 @@ public static partial class Converters
 	/// </summary>
 	public static IValueConverter IsSelectedInningHalfHitterVideoLabelToBrush { get; } = new FuncValueConverter<(bool, bool), IBrush>(il => il.Item1 ? ContrastWhite : il.Item2 == false ? TimelineItemLostMouse : new SolidColorBrush(Color.FromRgb(156, 25, 25)));
 
-	public static IValueConverter IsVideoSelectedInningHalfTextFontWeightToBrush { get; } = new FuncValueConverter<Inning, IBrush>(il => il?.IsVideoSelected == true ? TimelineBackgrounItemLostMouse : global::Avalonia.Media.Brushes.White);
+	public static IValueConverter IsVideoSelectedInningHalfTextFontWeightToBrush { get; } = new FuncValueConverter<bool, IBrush>(isVideoSelected => isVideoSelected ? TimelineBackgrounItemLostMouse : global::Avalonia.Media.Brushes.White);
 
 	public static IValueConverter IsSelectedInningHalfHitterLabelToBrush { get; } = new FuncValueConverter<CloseDateTimes, IBrush>(il => il.IsSelectedNextHitter ? global::Avalonia.Media.Brushes.White : global::Avalonia.Media.Brushes.White);
 
@@ -482,7 +482,7 @@ public static partial class Converters
 
 	public static IValueConverter IsNotEmptyString { get; } = new FuncValueConverter<string, bool>(s => !string.IsNullOrWhiteSpace(s));
 
-	public static IValueConverter InningHalfName { get; } = new FuncValueConverter<Inning, string>(il => il?.GetInningHalfName());
+	public static IValueConverter InningHalfName { get; } = new FuncValueConverter<InningHalf, string>(h => h?.Abbreviation);
 
 	public static IValueConverter PitchResultToString { get; } = new FuncValueConverter<Pitch, string>(p => p?.Result.ToString());
 
@@ -1266,7 +1266,7 @@ public static partial class Converters
 																			  return (AtBatResult)list[0] == AtBatResult.NoPlay ? Localization.Localize((AtBatResult)list[1]) : Localization.Localize((AtBatResult)list[1]) + " / " + Localization.Localize((AtBatResult)list[0]);
 																		  });
 
-	public static IValueConverter PitchDeliveryConverter { get; } = new FuncValueConverter<IReadOnlyPitch, string>(v => v?.PitchDelivery.LocalizeByTemplate());
+	public static IValueConverter PitchDeliveryConverter { get; } = new FuncValueConverter<IReadOnlyPitch, string>(v => (v as IAtBatEvent)?.AdvancedTags?.Pitcher?.PitchDelivery?.LocalizeByTemplate());
 
 	public static IValueConverter AtBatEventTypeToString { get; } = new FuncValueConverter<AtBatEvent, string>(v => v.Type.ToStringAtBatEvent());
 
