@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Input;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -6,6 +7,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BatterBearingFilterView : NavigationViewBase<BatterBearingDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BatterBearingFilterView()
     {
         InitializeComponent();

@@ -10,6 +10,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BatterDirectionFilterView : NavigationViewBase<BatterDirectionDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BatterDirectionFilterView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BatterEstimatedHitDistanceFilterView : NavigationViewBase<BatterEstimatedHitDistanceDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BatterEstimatedHitDistanceFilterView()
     {
         InitializeComponent();

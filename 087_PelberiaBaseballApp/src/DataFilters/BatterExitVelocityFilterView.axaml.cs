@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using ReactiveUI;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -6,6 +7,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BatterExitVelocityFilterView : NavigationViewBase<BatterExitVelocityDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BatterExitVelocityFilterView()
     {
         // Loads the .axaml markup, whose unit label reuses PitchTypeVelocityFilterView's

@@ -13,6 +13,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BatterHangTimeFilterView : NavigationViewBase<BatterHangTimeDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BatterHangTimeFilterView()
     {
         InitializeComponent();

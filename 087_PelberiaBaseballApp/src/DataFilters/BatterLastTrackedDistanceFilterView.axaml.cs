@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Pelberia.Views;
@@ -8,6 +9,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class BatterLastTrackedDistanceFilterView : NavigationViewBase<BatterLastTrackedDistanceDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 
         public BatterLastTrackedDistanceFilterView()
         {

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources;
 using Pelberia.Controls;
@@ -7,6 +8,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
 	public sealed partial class BatterSwingResultFilterView : NavigationViewBase<BatterSwingResultDataFilterViewModel>
 	{
+		private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 		/// <summary>
 		/// Static so the item template can reach it through x:Static; turns each facet's
 		/// PracticeSwingResult into its localized checkbox label.

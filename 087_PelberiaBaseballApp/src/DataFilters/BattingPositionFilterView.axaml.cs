@@ -12,6 +12,8 @@ using Avalonia.Markup.Xaml;
 
 public sealed partial class BattingPositionFilterView : NavigationViewBase<BattingPositionViewModel>
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	public BattingPositionFilterView()
 	{
 		// Loads the markup, whose uncompiled bindings break only at runtime if view-model

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System.Linq;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Data.Converters;
@@ -13,6 +14,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class BipZoneFilterView : NavigationViewBase<BipZoneFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public BipZoneFilterView()
     {
         InitializeComponent();

@@ -9,6 +9,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class BuntsFilterView : NavigationViewBase<BuntsFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         public BuntsFilterView()
         {
             InitializeComponent();

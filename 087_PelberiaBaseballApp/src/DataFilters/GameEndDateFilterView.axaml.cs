@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia;
 using Avalonia.Controls;
@@ -11,6 +12,13 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class GameEndDateFilterView : NavigationViewBase<GameEndDateDataFilterViewModel>
 {
+    private global::Avalonia.Controls.CalendarDatePicker calendarDatePicker;
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        calendarDatePicker = this.FindControl<global::Avalonia.Controls.CalendarDatePicker>("calendarDatePicker");
+    }
+
     public GameEndDateFilterView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -9,6 +10,13 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class GameStartDateFilterView : NavigationViewBase<GameStartDateDataFilterViewModel>
 {
+    private global::Avalonia.Controls.CalendarDatePicker calendarDatePicker;
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        calendarDatePicker = this.FindControl<global::Avalonia.Controls.CalendarDatePicker>("calendarDatePicker");
+    }
+
     public GameStartDateFilterView()
     {
         InitializeComponent();

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
@@ -13,6 +14,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchExecutionFilterView : NavigationViewBase<PitchExecutionDataFilterViewModel>
 {
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
 	public PitchExecutionFilterView()
 	{
 		InitializeComponent();

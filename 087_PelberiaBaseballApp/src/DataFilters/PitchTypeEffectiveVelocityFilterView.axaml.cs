@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Disposables;
@@ -13,6 +14,15 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchTypeEffectiveVelocityFilterView : NavigationViewBase<PitchTypeEffectiveVelocityDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox ListRoot;
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        ListRoot = this.FindControl<global::Avalonia.Controls.ListBox>("ListRoot");
+    }
+
     private const double _rightMarginWithVerticalScroll = 53;
     private const double _rightMarginWithoutVerticalScroll = 43;
 

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia;
 using System;
 using Pelberia.Baseball.Resources.Core;
@@ -16,6 +17,15 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchTypeExtensionFeetFilterView : Pelberia.Views.NavigationViewBase<PitchTypeExtensionFeetDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox listBox;
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+    }
+
     private const double _rightMarginWithVerticalScroll = 80.0;
     private const double _rightMarginWithoutVerticalScroll = 70.0;
     private const double _bottomMarginWithoutVerticalScroll = 8.0;

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using Avalonia;
 using Avalonia.Controls;
@@ -11,6 +12,15 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchTypeHomePlateSpeedFilterView : NavigationViewBase<PitchTypeHomePlateSpeedDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox listBox;
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+    }
+
     /// <summary>
     /// The two right margins differ by 10 so the AVG heading stays over the average column whether
     /// or not the vertical scroll bar takes up width.

@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -16,6 +17,15 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitchTypeHorizontalApproachAngleFilterView : NavigationViewBase<PitchTypeHorizontalApproachAngleDataFilterViewModel>
 {
+    private global::Avalonia.Controls.TextBlock AVGTextBlock;
+    private global::Avalonia.Controls.ListBox listBox;
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+        listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+    }
+
     /// <summary>
     /// The right margin is 10 wider while the vertical scroll bar is shown, so the average label
     /// stays over the range column.

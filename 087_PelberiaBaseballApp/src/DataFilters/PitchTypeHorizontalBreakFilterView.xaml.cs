@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -16,6 +17,15 @@ namespace Pelberia.Baseball.App.DataFilters
 {
 	public sealed partial class PitchTypeHorizontalBreakFilterView : NavigationViewBase<PitchTypeHorizontalBreakDataFilterViewModel>
 	{
+		private global::Avalonia.Controls.TextBlock AVGTextBlock;
+		private global::Avalonia.Controls.ListBox listBox;
+		private void InitializeComponent()
+		{
+		    AvaloniaXamlLoader.Load(this);
+		    AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+		    listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+		}
+
 		#region Fields
 
 		/// <summary>

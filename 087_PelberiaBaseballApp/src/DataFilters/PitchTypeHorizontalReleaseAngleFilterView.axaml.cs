@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -13,6 +14,15 @@ namespace Pelberia.Baseball.App.DataFilters
 {
 	public sealed partial class PitchTypeHorizontalReleaseAngleFilterView : NavigationViewBase<PitchTypeHorizontalReleaseAngleDataFilterViewModel>
 	{
+		private global::Avalonia.Controls.TextBlock AVGTextBlock;
+		private global::Avalonia.Controls.ListBox listBox;
+		private void InitializeComponent()
+		{
+		    AvaloniaXamlLoader.Load(this);
+		    AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+		    listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+		}
+
 		private const double _rightMarginWithVerticalScroll = 51;
 		private const double _rightMarginWithoutVerticalScroll = 41;
 

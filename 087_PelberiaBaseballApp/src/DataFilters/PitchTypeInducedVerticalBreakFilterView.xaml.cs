@@ -19,6 +19,15 @@ namespace Pelberia.Baseball.App.DataFilters
     public sealed partial class PitchTypeInducedVerticalBreakFilterView :
         NavigationViewBase<PitchTypeInducedVerticalBreakDataFilterViewModel>
     {
+        private global::Avalonia.Controls.TextBlock AVGTextBlock;
+        private global::Avalonia.Controls.ListBox listBox;
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+            listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+        }
+
         /// <summary>
         /// The two margins differ by 10, the room the vertical scroll bar takes, so the AVG header
         /// stays over its column.

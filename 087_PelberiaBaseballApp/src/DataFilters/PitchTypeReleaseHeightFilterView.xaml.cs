@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
@@ -12,6 +13,15 @@ namespace Pelberia.Baseball.App.DataFilters
 {
 	public sealed partial class PitchTypeReleaseHeightFilterView : NavigationViewBase<PitchTypeReleaseHeightDataFilterViewModel>
 	{
+		private global::Avalonia.Controls.TextBlock AVGTextBlock;
+		private global::Avalonia.Controls.ListBox listBox;
+		private void InitializeComponent()
+		{
+		    AvaloniaXamlLoader.Load(this);
+		    AVGTextBlock = this.FindControl<global::Avalonia.Controls.TextBlock>("AVGTextBlock");
+		    listBox = this.FindControl<global::Avalonia.Controls.ListBox>("listBox");
+		}
+
 		/// <summary>
 		/// The right-aligned AVG heading sits 10 further from the right edge while a vertical
 		/// scroll bar is shown.

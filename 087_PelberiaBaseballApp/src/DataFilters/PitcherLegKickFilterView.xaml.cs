@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Controls;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -13,6 +14,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitcherLegKickFilterView : NavigationViewBase<PitcherLegKickDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public PitcherLegKickFilterView()
     {
         // Loads the paired XAML layout and its bindings.

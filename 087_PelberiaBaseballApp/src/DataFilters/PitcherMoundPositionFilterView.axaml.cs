@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
@@ -6,6 +7,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PitcherMoundPositionFilterView : NavigationViewBase<PitcherMoundPositionDataFilterViewModel>
 {
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     public PitcherMoundPositionFilterView()
     {
         InitializeComponent();

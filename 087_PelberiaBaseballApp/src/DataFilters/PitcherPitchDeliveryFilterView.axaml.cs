@@ -1,3 +1,4 @@
+using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Views;
 
@@ -5,6 +6,8 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public sealed partial class PitcherPitchDeliveryFilterView : NavigationViewBase<PitcherPitchDeliveryDataFilterViewModel>
     {
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
         /// <summary>
         /// Loads the markup, whose reflection bindings resolve member names at runtime.
         /// </summary>

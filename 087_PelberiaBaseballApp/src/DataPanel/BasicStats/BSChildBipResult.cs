@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using Avalonia;
 using Avalonia.Data;
 using Avalonia.Markup.Xaml;

@@ -1,3 +1,4 @@
+using Avalonia.Controls;
 using System;
 using System.Linq;
 using Avalonia;
