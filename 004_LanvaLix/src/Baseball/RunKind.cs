@@ -21,6 +21,14 @@ namespace LanvaLix.Baseball
         PickoffError = 11,
         ScoringPlay = 12,
         StolenBase = 13,
-        Unknown = 14
+        Unknown = 14,
+
+        // Earned-run kinds, named by the game builders of 077.
+        Earned = 15,
+        Unearned = 16,
+        EarnedPartial = 17,
+        Unearned3OPlay = 18,
+        UnearnedProduced = 19,
+        CompletedInTeamErased = 20
     }
 }

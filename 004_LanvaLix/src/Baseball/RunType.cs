@@ -158,6 +158,35 @@ namespace LanvaLix.Baseball
         StrikeoutLooking = 146,
         TagUp = 147,
         TripleWithError = 148,
-        WildThrow = 149
+        WildThrow = 149,
+
+        // Named by the game builders of 077.
+        CourtesyRunner = 150,
+        Other = 151,
+        OtherAdvanceHome = 152,
+        AppealPlay = 153,
+        Undefined = 154,
+        NoPlay = 155,
+        AdvanceOnThrowSecond = 156,
+        AdvanceOnThrowThird = 157,
+        AdvanceOnThrowHome = 158,
+        PinchRunner = 159,
+        Obstruction = 160,
+        Ejection = 161,
+        DeadBall = 162,
+        Advance = 163,
+        AdvanceOnHit = 164,
+        ReachedOnError = 165,
+        BatterReached = 166,
+        FoulOut = 167,
+        BuntOut = 168,
+        InfieldFly = 169,
+        TagOut = 170,
+        OutAtSecond = 171,
+        OutAtThird = 172,
+        OutAtHome = 173,
+        OutOnThrow = 174,
+        PassedRunnerOut = 175,
+        RunnerOutOnBatterPlay = 176
     }
 }

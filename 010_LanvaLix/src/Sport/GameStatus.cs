@@ -23,6 +23,18 @@ namespace LanvaLix.Sport
 		// Named by the data builders and converters of 077.
 		Canceled,
 		RainDelay,
-		Scheduled
+		Scheduled,
+
+		// Logging states, named by the game builders of 077.
+		Recorded,
+		NotScored,
+		Exhibition,
+		Suspended,
+		Rescheduled,
+		Temporary,
+		Deleted,
+		ReplayReview,
+		Logged,
+		Legacy
 	}
 }

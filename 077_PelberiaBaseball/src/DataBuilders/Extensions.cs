@@ -220,7 +220,7 @@ namespace Pelberia.Baseball.DataBuilders
             var contact = dbEvent.Contact;
             if (contact != null)
             {
-                ((Pelberia.Baseball.Model.Games.AtBatEventBase)target).AtBat.HitTrajectoryAuto = contact.ContactTypeAuto;
+                ((Pelberia.Baseball.Model.Games.AtBatEventBase)target).AtBat.HitTrajectoryAuto = (Pelberia.Baseball.Model.Games.HitTrajectory)contact.ContactTypeAuto;
                 // A zero or negative exit speed is treated as not measured, and any earlier
                 // AtBat.ExitVelocity is then kept. Valid speeds are rounded to a whole number with
                 // banker's rounding, so 92.5 becomes 92 and 93.5 becomes 94.

@@ -11,8 +11,9 @@ using FieldPosition = Pelberia.Baseball.Model.Games.FieldPosition;
 using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
 using Pitch = Pelberia.Baseball.Model.Games.Pitch;
 using PitchEvent = Pelberia.Baseball.DataContracts.Baseball.PitchEvent;
-using RunKind = Pelberia.Baseball.Model.Games.RunKind;
-using RunType = Pelberia.Baseball.Model.Games.RunType;
+using RunKind = LanvaLix.Baseball.RunKind;
+using RunType = LanvaLix.Baseball.RunType;
+using RunnerLocation = LanvaLix.Baseball.Consolidated.Source.RunnerLocation;
 using RunnerMovement = Pelberia.Baseball.DataContracts.Source.RunnerMovement;
 
 
@@ -144,19 +145,19 @@ namespace Pelberia.Baseball.DataBuilders
                 case RunType.HomeRun:
                     return BaseRunningType.HomeRun;
 
-                case RunType.CaughtStealingSecond:
-                case RunType.CaughtStealingThird:
+                case RunType.CaughtStealing2B:
+                case RunType.CaughtStealing3B:
                 case RunType.CaughtStealingHome:
                     return BaseRunningType.CaughtStealing;
 
                 case RunType.Error:
-                    return BaseRunningType.AdvanceOnError;
+                    return BaseRunningType.Error;
 
-                case RunType.OtherAdvanceFirst:
-                case RunType.OtherAdvanceSecond:
-                case RunType.OtherAdvanceThird:
+                case RunType.AdvanceFirst:
+                case RunType.AdvanceSecond:
+                case RunType.AdvanceThird:
                 case RunType.OtherAdvanceHome:
-                    return BaseRunningType.AdvanceOnOther;
+                    return BaseRunningType.OtherNonBipSafe;
 
                 case RunType.Walk:
                 case RunType.IntentionalWalk:
@@ -172,31 +173,31 @@ namespace Pelberia.Baseball.DataBuilders
                 case RunType.FanInterference:
                     return BaseRunningType.Interference;
 
-                case RunType.PickOffFirst:
-                case RunType.PickOffSecond:
-                case RunType.PickOffThird:
+                case RunType.Pickoff1B:
+                case RunType.Pickoff2B:
+                case RunType.Pickoff3B:
                     return BaseRunningType.PickOff;
 
                 case RunType.Unknown:
                 case RunType.Undefined:
-                case RunType.Empty:
+                case RunType.None:
                 case RunType.NoPlay:
                     return BaseRunningType.None;
 
-                case RunType.PickOffCaughtStealingSecond:
-                case RunType.PickOffCaughtStealingThird:
-                case RunType.PickOffCaughtStealingHome:
-                    return BaseRunningType.PickOffCaughtStealing;
+                case RunType.PickoffCaughtStealingSecond:
+                case RunType.PickoffCaughtStealingThird:
+                case RunType.PickoffCaughtStealingHome:
+                    return BaseRunningType.PickedOffStealing;
 
-                case RunType.StolenBaseErrorSecond:
-                case RunType.StolenBaseErrorThird:
+                case RunType.StolenBaseError2B:
+                case RunType.StolenBaseError3B:
                 case RunType.StolenBaseErrorHome:
-                    return BaseRunningType.StolenBaseWithError;
+                    return BaseRunningType.StolenBaseError;
 
                 case RunType.AdvanceOnThrowSecond:
                 case RunType.AdvanceOnThrowThird:
                 case RunType.AdvanceOnThrowHome:
-                    return BaseRunningType.AdvanceOnThrow;
+                    return BaseRunningType.AdvanceOnTheThrow;
 
                 case RunType.PassedBall:
                     return BaseRunningType.PassedBall;
@@ -207,15 +208,15 @@ namespace Pelberia.Baseball.DataBuilders
                 case RunType.Obstruction:
                     return BaseRunningType.Obstruction;
 
-                case RunType.StolenBaseSecond:
-                case RunType.StolenBaseThird:
+                case RunType.StolenBase2B:
+                case RunType.StolenBase3B:
                 case RunType.StolenBaseHome:
                     return BaseRunningType.StolenBase;
 
-                case RunType.PickOffErrorFirst:
-                case RunType.PickOffErrorSecond:
-                case RunType.PickOffErrorThird:
-                    return BaseRunningType.PickOffWithError;
+                case RunType.PickoffErrorFirst:
+                case RunType.PickoffErrorSecond:
+                case RunType.PickoffErrorThird:
+                    return BaseRunningType.PickOffError;
 
                 case RunType.DefensiveIndifference:
                     return BaseRunningType.DefensiveIndifference;
@@ -238,7 +239,7 @@ namespace Pelberia.Baseball.DataBuilders
                 case RunType.BatterReached:
                     return batter ? BaseRunningType.Advance : BaseRunningType.None;
 
-                case RunType.StrikeoutSwinging:
+                case RunType.Strikeout:
                 case RunType.StrikeoutLooking:
                 case RunType.Groundout:
                 case RunType.Flyout:
@@ -250,26 +251,26 @@ namespace Pelberia.Baseball.DataBuilders
                 case RunType.SacrificeFly:
                 case RunType.InfieldFly:
                 case RunType.BatterInterference:
-                    return batter ? BaseRunningType.Out : BaseRunningType.None;
+                    return batter ? BaseRunningType.RunnerOut : BaseRunningType.None;
 
-                case RunType.Out:
-                case RunType.ForceOut:
+                case RunType.RunnerOut:
+                case RunType.Forceout:
                 case RunType.TagOut:
-                case RunType.DoublePlayOut:
-                case RunType.TriplePlayOut:
-                case RunType.OutOfBaseline:
+                case RunType.DoublePlay:
+                case RunType.TriplePlay:
+                case RunType.RunnerOutOfLane:
                 case RunType.RunnerInterference:
                 case RunType.OutAtSecond:
                 case RunType.OutAtThird:
                 case RunType.OutAtHome:
                 case RunType.OutOnThrow:
                 case RunType.PassedRunnerOut:
-                    return BaseRunningType.Out;
+                    return BaseRunningType.RunnerOut;
 
                 // Inverted on purpose: the batter's own play puts out another runner, not the
                 // batter.
                 case RunType.RunnerOutOnBatterPlay:
-                    return batter ? BaseRunningType.None : BaseRunningType.Out;
+                    return batter ? BaseRunningType.None : BaseRunningType.RunnerOut;
 
                 default:
                     return BaseRunningType.None;
@@ -288,9 +289,9 @@ namespace Pelberia.Baseball.DataBuilders
                 case RunKind.Unearned:
                     return BaseRunningType.Advance;
                 case RunKind.EarnedPartial:
-                    return BaseRunningType.Out;
+                    return BaseRunningType.RunnerOut;
                 case RunKind.Unearned3OPlay:
-                    return BaseRunningType.AdvanceOnOther;
+                    return BaseRunningType.OtherNonBipSafe;
                 case RunKind.UnearnedProduced:
                     return BaseRunningType.StolenBase;
                 case RunKind.CompletedInTeamErased:
@@ -327,12 +328,12 @@ namespace Pelberia.Baseball.DataBuilders
                 case AtBatResult.ReachedOnError:
                 case AtBatResult.DroppedThirdStrike:
                 case AtBatResult.FieldersChoiceError:
-                case AtBatResult.ErrorFielder:
-                case AtBatResult.ErrorThrowing:
+                case AtBatResult.FieldError:
+                case AtBatResult.ErrorThrow:
                 case AtBatResult.FieldersChoiceThrowingError:
                     return BaseRunningType.Advance;
 
-                case AtBatResult.StrikeoutSwinging:
+                case AtBatResult.Strikeout:
                 case AtBatResult.StrikeoutLooking:
                 case AtBatResult.Groundout:
                 case AtBatResult.Flyout:
@@ -343,20 +344,20 @@ namespace Pelberia.Baseball.DataBuilders
                 case AtBatResult.TriplePlay:
                 case AtBatResult.SacrificeBunt:
                 case AtBatResult.SacrificeFly:
-                case AtBatResult.InfieldFlyRuleOut:
+                case AtBatResult.InfieldFlyRule:
                 case AtBatResult.BuntGroundout:
                 case AtBatResult.BuntPopout:
                 case AtBatResult.BuntLineout:
-                case AtBatResult.ForceOut:
+                case AtBatResult.Forceout:
                 case AtBatResult.GroundedIntoDoublePlay:
                 case AtBatResult.LinedIntoDoublePlay:
-                case AtBatResult.FlyIntoDoublePlay:
+                case AtBatResult.FlyBallIntoDoublePlay:
                 case AtBatResult.BatterInterference:
                 case AtBatResult.RunnerInterference:
                 case AtBatResult.SacrificeFlyDoublePlay:
                 case AtBatResult.SacrificeBuntDoublePlay:
                 case AtBatResult.FieldersChoiceOut:
-                    return BaseRunningType.Out;
+                    return BaseRunningType.RunnerOut;
 
                 default:
                     return BaseRunningType.None;
@@ -422,7 +423,7 @@ namespace Pelberia.Baseball.DataBuilders
             if (atBatRunning == BaseRunningType.None)
             {
                 if (hasRunEndBase) atBatRunning = BaseRunningType.Advance;
-                else atBatRunning = BaseRunningType.Out;
+                else atBatRunning = BaseRunningType.RunnerOut;
             }
 
            

@@ -72,7 +72,7 @@ namespace Pelberia.Baseball.DataBuilders
                 // a warning, so one bad record does not mark the whole game as broken.
                 var errorSeverity = StrictLineupValidation && dbGamePlayer.Lineup == BaseballLineupType.None
                                         ? GameErrorSeverity.Warning
-                                        : GameErrorSeverity.Normal;
+                                        : GameErrorSeverity.Error;
 
                 ReportError(_game, errorSeverity, "Failed to build game player.", lastError, dbGamePlayer);
             }
@@ -172,7 +172,7 @@ namespace Pelberia.Baseball.DataBuilders
             {
                 // Strict validation lowers a whole-build failure to a warning, matching the
                 // per-player rule.
-                var severity = StrictLineupValidation ? GameErrorSeverity.Warning : GameErrorSeverity.Normal;
+                var severity = StrictLineupValidation ? GameErrorSeverity.Warning : GameErrorSeverity.Error;
                 ReportError(_game, severity, "Failed to build game players.", lastError, this);
                 return false;
             }
@@ -218,7 +218,7 @@ namespace Pelberia.Baseball.DataBuilders
             catch (Exception ex)
             {
                 ReportError(_game, "Failed to build field position.", ex, position);
-                return FieldPosition.NoPosition;
+                return FieldPosition.None;
             }
         }
 

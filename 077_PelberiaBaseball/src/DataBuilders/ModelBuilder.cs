@@ -380,7 +380,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				BuildTeam(dbGame.HomeTeam, dbGame.League),
 				BuildSeason(dbGame.Season, dbGame.League),
 				BuildCompetition(dbGame.Competition),
-				DoubleHeader.Regular);
+				DoubleHeader.None);
 			return result;
 		}
 
@@ -396,7 +396,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				BuildTeam(dbGame.HomeTeam, dbGame.League),
 				BuildSeason(dbGame.SeasonRef, dbGame.League),
 				BuildCompetition(dbGame.Competition),
-				DoubleHeader.Regular) {
+				DoubleHeader.None) {
 					LogStatus = BuildLogStatus(dbGame.Status), LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase,
 					DoubleHeader = (DoubleHeader)dbGame.GameNumber
 			};
@@ -415,7 +415,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				BuildTeam(dbGame.HomeTeam, dbGame.League),
 				BuildSeason(dbGame.Season, dbGame.League),
 				BuildCompetition(dbGame.Competition),
-				DoubleHeader.Regular) {DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase};
+				DoubleHeader.None) {DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase};
 			return result;
 		}
 
@@ -431,7 +431,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				throw new ArgumentNullException("timeZonesProvider");
 			}
 
-			var result = new Game(BuildEntityId(dbGame), BuildGameDate(dbGame.Date), BuildTeam(dbGame.AwayTeam, dbGame.League), BuildTeam(dbGame.HomeTeam, dbGame.League), BuildSeason(dbGame.Season, dbGame.League), BuildCompetition(dbGame.Competition), DoubleHeader.Regular){
+			var result = new Game(BuildEntityId(dbGame), BuildGameDate(dbGame.Date), BuildTeam(dbGame.AwayTeam, dbGame.League), BuildTeam(dbGame.HomeTeam, dbGame.League), BuildSeason(dbGame.Season, dbGame.League), BuildCompetition(dbGame.Competition), DoubleHeader.None){
 				Ids = dbGame.Ids, DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, Score = { Home = dbGame.HomeScore, Away = dbGame.AwayScore }, AwayTeam = { RunsCount = dbGame.AwayScore }, HomeTeam = { RunsCount = dbGame.HomeScore }, Owner = BuildOwner(dbGame.Owner), LinkedGameId = BuildEntityId(dbGame.LinkedGame), Stadium = BuildStadium(dbGame.Venue), LogStatus = BuildLogStatus(dbGame.Status), LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase, IsTrainingGame = dbGame.IsTrainingGame, IsPracticeGame = dbGame.IsPracticeGame, VideoSource = dbGame.VideoSource, Comment = dbGame.Comment, Labels = BuildTrainingWorkoutLabelsFlat(dbGame.Labels).ToList(), PitchComAwayTeam = dbGame.PitchComAwayTeam, PitchComHomeTeam = dbGame.PitchComHomeTeam
 			};
 			// When the stored name is null, the name is built from the two short names as "Away @
@@ -661,7 +661,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			return result;
 		}
 
-		public static Referee BuildUmpire(DataContracts.Sport.Referee referee) {
+		public static Referee BuildUmpire(this DataContracts.Sport.Referee referee) {
 			if (referee == null)
 				return null;
 
@@ -740,7 +740,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				case GameStatus.ReplayReview:
 					return GameLogStatus.NotScored;
 				case GameStatus.Logged:
-					return GameLogStatus.Scored;
+					return GameLogStatus.Logged;
 				case GameStatus.Legacy:
 					return GameLogStatus.Verified;
 				case GameStatus.Cancelled:
@@ -790,13 +790,13 @@ namespace Pelberia.Baseball.DataBuilders {
 		internal static HoldingRunner ConvertHoldingRunnerOn(LanvaLix.Baseball.HoldingRunner holdingRunnerOn1B) {
 			switch (holdingRunnerOn1B) {
 				case LanvaLix.Baseball.HoldingRunner.Yes:
-					return HoldingRunner.Yes;
+					return HoldingRunner.OnTheBase;
 				case LanvaLix.Baseball.HoldingRunner.LeadOff:
 					return HoldingRunner.LeadOff;
 				case LanvaLix.Baseball.HoldingRunner.Pickoff:
 					return HoldingRunner.Pickoff;
 				default:
-					return HoldingRunner.No;
+					return HoldingRunner.None;
 			}
 		}
 

@@ -274,6 +274,14 @@ namespace Pelberia.Baseball.Model.Games
         // Named by the baseball app's converters (087).
         Hit,
         NoPlay,
+
+        // Named by the game builders of 077.
+        ReachedOnError,
+        DroppedThirdStrike,
+        FieldersChoiceError,
+        FieldersChoiceThrowingError,
+        StrikeoutLooking,
+        InPlayOut,
     }
 
     /// <summary>
@@ -472,6 +480,19 @@ namespace Pelberia.Baseball.Model.Games
         SecondCaughtStealing,
         SecondSuccessfulSteal,
         ThirdSuccessfulSteal,
+
+        // Named by the game builders of 077.
+        Appeal,
+        CourtesyRunner,
+        Dead,
+        Single,
+        Double,
+        Triple,
+        HomeRun,
+        Ejection,
+        Obstruction,
+        Other,
+        Substitution,
     }
 
     [Flags]
@@ -668,6 +689,16 @@ namespace Pelberia.Baseball.Model.Games
         InitialPlateAppearance,
 
         ImplicitPickOffAttempt,
+
+        // Named by the game builders of 077.
+        Training,
+        Testing,
+        Standard,
+        Annotation,
+        LineupChange,
+        PickOffAttempt,
+        Play,
+        Act,
     };
 
     /// <summary>
@@ -909,6 +940,12 @@ namespace Pelberia.Baseball.Model.Games
         Receive = 1 << 2, // 4
 
         Interference = 1 << 3, // 8
+
+        // Named by the game builders of 077.
+        Ground = 1 << 4,
+        Missed = 1 << 5,
+        Dropped = 1 << 6,
+        Both = 1 << 7,
     }
 
     [Flags]
@@ -929,6 +966,12 @@ namespace Pelberia.Baseball.Model.Games
         Interference = 1 << 3, // 8
 
         FanInterference = 1 << 4, // 16
+
+        // Named by the game builders of 077.
+        Error = 1 << 5,
+        Glove = 1 << 6,
+        Missed = 1 << 7,
+        Dropped = 1 << 8,
     };
 
     [Flags]
@@ -1066,6 +1109,12 @@ namespace Pelberia.Baseball.Model.Games
         /// The game is still open for logging on the client.
         /// </summary>
         Active,
+
+        // Named by the game builders of 077.
+        NotLogged,
+        NotScored,
+        Verified,
+        Cancelled,
     }
 
     public enum GameTeamType
@@ -1224,6 +1273,10 @@ namespace Pelberia.Baseball.Model.Games
         InFrontOfRunner,
 
         BehindRunner,
+
+        // Named by the game builders of 077.
+        LeadOff,
+        Pickoff,
     }
 
     /// <summary>

@@ -14,5 +14,11 @@ public enum RunnerLocation
     AtBat = Batting,
     First = FirstBase,
     Second = SecondBase,
-    Third = ThirdBase
+    Third = ThirdBase,
+
+    // Where a runner ended up in the field, named by the game builders of 077.
+    InfieldGround = 6,
+    InfieldFairFlies = 7,
+    OutfieldGround = 8,
+    OutfieldFairFlies = 9
 }
