@@ -45,12 +45,12 @@ namespace Pelberia.Baseball.DataBuilders
             // The collector always counts, but only the first two errors are stored; past that cap
             // the returned exception is built without the data payload and is not added to the
             // collector.
-            var finalError = (Exception)new GameException(message, error) { Severity = severity };
+            var finalError = new GameException(message, error) { Severity = severity };
             // The cap compares against the error count only, so warnings never use up slots, yet
             // once two errors are counted no further warnings are stored either.
             if (errorCollector.TotalErrorCount < _maxReportedErrorsForGame)
             {
-                finalError = (Exception)new GameException(message, error, data) { Severity = severity };
+                finalError = new GameException(message, error, data) { Severity = severity };
                 errorCollector.Add(finalError);
             }
 

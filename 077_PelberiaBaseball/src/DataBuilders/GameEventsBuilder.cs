@@ -1116,7 +1116,7 @@ namespace Pelberia.Baseball.DataBuilders
                 // may also be overwritten. The first trajectory of the at-bat otherwise stays.
                 if ((ab.HitTrajectory == HitTrajectory.Unknown || (dbPitch.Datasource != LanvaLix.Baseball.Consolidated.Source.Datasource.Pitchf && ab.HitTrajectory == HitTrajectory.Bunt)) && dbPitch.Contact.ContactType != Trajectory.None)
                 {
-                    ab.HitTrajectory = dbPitch.Contact.ContactType;
+                    ab.HitTrajectory = (HitTrajectory)dbPitch.Contact.ContactType;
                 }
 
                 ((PitchEventBase)pitch).FieldZone = dbPitch.Contact.FieldZone;
