@@ -96,7 +96,7 @@ namespace Pelberia.Baseball.DataBuilders
 
             if (dbRun.Player == null) return BaseRunningType.None;
             if (DataSource == DataSourceType.TLBBDataset && dbRun.LegacyEvent == RunType.CourtesyRunner &&
-                pitchEvent.AtBatEventType != AtBatEventType.Substitution)
+                pitchEvent.AtBatEventType != AtBatEventType.LineupChange)
             {
                 return BaseRunningType.None;
             }
