@@ -792,6 +792,15 @@ namespace LanvaLix.Baseball
         _3BPick = Pickoff3B,
         _3BAttempt = PickoffAttempt3B,
         _3BPickError = PickoffError3B,
+        FIRST_BASE_FULL_SPIN = 11,
+        FIRST_BASE_THREE_SIXTY_FORM_JUKE = 12,
+        POST_FIRST_BASE_SPIN = 13,
+        SECOND_BASE_FAKE_THROW = 14,
+        SECOND_BASE_SPIN = 15,
+        SECOND_BASE_BREAK_BUT_STAY = 16,
+        SEAL_OFF_MOVE = 17,
+        SEAL_OFF_SPIN = 18,
+        SEAL_OFF_BREAK_BUT_STAY = 19,
     }
 
 

@@ -144,4 +144,12 @@ public interface ILocalizationService : IVideoLocalizationService
     string Localize(AtBatEventType type);
     string Localize(DataFilterMode value);
     string Localize(Baseball.Model.Practice.PracticeSessionType value);
+    string LocalizeShort(HitTrajectory value);
+    string Localize(Baseball.Model.DataPanel.PitchSummaryReportRow.OverallAndHand value);
+    /// <summary>
+    /// The mph value in the current unit, rounded to whole units for display.
+    /// </summary>
+    double ConvertVelocityInCurrentUnit(double mph);
+    string VelocityText(double mph);
+    string VelocityWithUnitsText(double mph);
 }

@@ -329,6 +329,45 @@ namespace Pelberia.Baseball.Core.Services
             return EnumLocalization.GetName(value);
         }
 
+        /// <summary>
+        /// The abbreviation of the trajectory (GB, LD, FB, PU); others keep their full name.
+        /// </summary>
+        public string LocalizeShort(HitTrajectory value)
+        {
+            switch (value)
+            {
+                case HitTrajectory.GroundBall:
+                case HitTrajectory.BuntGroundBall:
+                case HitTrajectory.GroundBallBunt:
+                case HitTrajectory.GB:
+                    return ModelResources.MultiGame.DataFilter.GB;
+                case HitTrajectory.LineDrive:
+                case HitTrajectory.BuntLineDrive:
+                case HitTrajectory.LineDriveBunt:
+                case HitTrajectory.LD:
+                    return ModelResources.MultiGame.DataFilter.LD;
+                case HitTrajectory.FlyBall:
+                case HitTrajectory.BuntFlyBall:
+                case HitTrajectory.FlyBallBunt:
+                case HitTrajectory.FB:
+                    return ModelResources.MultiGame.DataFilter.FB;
+                case HitTrajectory.Popup:
+                case HitTrajectory.PopUp:
+                case HitTrajectory.BuntPopup:
+                case HitTrajectory.PopupBunt:
+                case HitTrajectory.BuntPopUp:
+                case HitTrajectory.PU:
+                    return ModelResources.MultiGame.DataFilter.PU;
+                default:
+                    return Localize(value);
+            }
+        }
+
+        public string Localize(PitchSummaryReportRow.OverallAndHand value)
+        {
+            return EnumLocalization.GetName(value);
+        }
+
         public string Localize(PitchCategory category)
         {
             return EnumLocalization.GetName(category);
@@ -569,6 +608,12 @@ namespace Pelberia.Baseball.Core.Services
             return MeasureVelocity == MeasureVelocity.KPH ? UnitConverter.ConvertKphToMph(speed) : speed;
         }
 
+        public double ConvertVelocityInCurrentUnit(double mph) => GetVelocityInCurrentUnit(mph, true);
+
+        public string VelocityText(double mph) => ConvertVelocityInCurrentUnit(mph).ToString(CultureInfo.CurrentCulture);
+
+        public string VelocityWithUnitsText(double mph) => $"{VelocityText(mph)} {MeasureVelocityText}";
+
         /// <summary>
         /// Any unit other than Kph is labelled MPH.
         /// </summary>
@@ -741,7 +786,7 @@ namespace Pelberia.Baseball.Core.Services
             if (ShouldIncludeAtBatResultInVideoEventText(asset.Parent))
             {
                 if (asset.Parent.AtBat.Result == AtBatResult.Strikeout && isPitcher)
-                    str4 = ", " + DataFilter.StrikeoutPitcher;
+                    str4 = ", " + RuntimeResources.DataFilter.StrikeoutPitcher;
                 else
                     str4 = ", " + Localize(asset.Parent.AtBat.Result);
             }
@@ -938,7 +983,7 @@ namespace Pelberia.Baseball.Core.Services
                     text = Master.AutomaticIBB;
                     break;
                 case AtBatEventType.Balk:
-                    text = ModelResources.BaseRunningTypeAbbr.Balk;
+                    text = ModelResources.MultiGame.DataFilter.Balk;
                     break;
                 case AtBatEventType.RunnerLeftEarly:
                     text = Master.RunnerLeftEarly;

@@ -58,7 +58,7 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
     /// Filter title
     /// </summary>
     public string Title =>
-        GamesFilter.DataFilter.Mode == DataFilterMode.MultiPractice ? DataFilter.Practices : DataFilter.Games;
+        GamesFilter.DataFilter.Mode == DataFilterMode.MultiPractice ? Pelberia.Baseball.Resources.Core.DataFilter.Practices : Pelberia.Baseball.Resources.Core.DataFilter.Games;
 
     /// <summary>
     /// Gets the games.
@@ -190,7 +190,7 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
         {
             var games = await _dataProvider.Games.SearchGames(Model);
 
-            GamesFilter.CreateFacets(games, createFilterOption: true);
+            GamesFilter.CreateFacets(games);
             // The facets are committed by ending the edit, and a new edit is opened straight away
             // so later selection changes land in an open edit.
             GamesFilter.EndEdit();

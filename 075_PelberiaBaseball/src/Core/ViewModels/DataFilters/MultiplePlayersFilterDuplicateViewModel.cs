@@ -142,7 +142,7 @@ public class MultiplePlayersFilterDuplicateViewModel : DataFilterViewModelBase
         SavedMultiplePlayersColumnsOrdering savedOrdering = _multiGameStateProvider.MultiplePlayersSavedOrdering.GetCurrentOrDefault();
         // Saved sort order is applied only when a column layout was actually saved; Unknown means
         // none was.
-        if (savedOrdering.MultiplePlayersColumns != MultiGameDataListType.Unknown)
+        if (savedOrdering.MultiplePlayersColumns != MultiplePlayersColumns.None)
         {
             MultiplePlayersSharedFilterControlViewModel.SortOrderByPlayerName = savedOrdering.SortOrderByPlayerName;
             MultiplePlayersSharedFilterControlViewModel.SortOrderByTeamName = savedOrdering.SortOrderByTeamName;

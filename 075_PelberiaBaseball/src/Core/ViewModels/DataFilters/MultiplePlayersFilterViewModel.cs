@@ -3,6 +3,7 @@ using System.Windows.Input;
 using JetBrains.Annotations;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
+using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
@@ -28,6 +29,21 @@ public partial class MultiplePlayersFilterViewModel : LoadableFacetDataFilterVie
     public MultiplePlayersSharedFilterControlViewModel MultiplePlayersSharedFilterControlViewModel { get; }
 
     public ICommand ChangePlayerCommand { get; }
+
+    public MultiplePlayersFilterViewModel(IDataFilterStateProvider stateProvider,
+        INotificationService notificationService,
+        IDataService dataProvider,
+        IMultiEntityStateProvider multiGameStateProvider) :
+        base(stateProvider)
+    {
+        _dataProvider = dataProvider ?? throw new ArgumentNullException(nameof(dataProvider));
+        _notificationService = notificationService ?? throw new ArgumentNullException(nameof(notificationService));
+        // The shared control's buttons drive this view model's apply and cancel commands.
+        MultiplePlayersSharedFilterControlViewModel = new MultiplePlayersSharedFilterControlViewModel();
+        MultiplePlayersSharedFilterControlViewModel.Initialize(multiGameStateProvider, ApplyCommand, CancelCommand);
+        // Changing the player reopens the main player editor.
+        ChangePlayerCommand = ReactiveCommandFactory.Create(() => _stateProvider.ChangePlayer.Send());
+    }
 
     public MultiplePlayersFilter PlayersFilter => Model?.GetMultiplePlayersFilterByType(PlayerType);
 

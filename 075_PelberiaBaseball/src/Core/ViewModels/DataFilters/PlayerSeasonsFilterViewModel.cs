@@ -308,8 +308,9 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
             {
                 // We must recreate the facets
                 Model.PlayerSeasonsFilter.BeginEdit();
-                // checkAll selects every season when facets are rebuilt.
-                Model.PlayerSeasonsFilter.CreateFacets(player.History.Seasons.GetIds(), checkAll: true);
+                // Every season is selected when facets are rebuilt.
+                Model.PlayerSeasonsFilter.CreateFacets(player.History.Seasons.GetIds());
+                Model.PlayerSeasonsFilter.AllFacets.DoNow(f => f.IsSelected = true);
             }
 
             // Applies only when both season and team are set and no facet ended up selected; the

@@ -426,7 +426,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                     chartToReload.ReloadDataMode = ZoneSprayChartReloadMode.Server;
                 // Reset local filter to include or live.
                 else if (chartToReload.ReloadDataMode is ZoneSprayChartReloadMode.None)
-                    chartToReload.ReloadDataMode = ZoneSprayChartReloadMode.LocalOrLive;
+                    chartToReload.ReloadDataMode = ZoneSprayChartReloadMode.Client;
             }
 
             DataFilter.NonBipResultFilter.CreateFacets(DataFilter.Pitches.Source, true);

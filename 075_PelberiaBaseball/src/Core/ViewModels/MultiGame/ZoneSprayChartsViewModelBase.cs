@@ -374,7 +374,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
                 dataFilter.LoadFrom(selectionSource);
                 // Once the filter is loaded, later reloads of this chart use the plain server mode
                 // instead of the multi-game initial mode.
-                chart.ReloadDataMode = ZoneSprayChartReloadMode.LoadFromServer;
+                chart.ReloadDataMode = ZoneSprayChartReloadMode.Server;
                 // The screen's shared DataFilter is set from the first chart that loads, and only
                 // if no filter has been set yet.
                 if (DataFilter is null)

@@ -2,6 +2,7 @@ namespace Pelberia.Baseball.Core.UIModel {
     public enum ZoneSprayChartReloadMode {
         None,
         Client,
-        Server
+        Server,
+        LoadFromServerForMultiGame
     }
 }
