@@ -24,7 +24,7 @@ namespace Pelberia.VideoPlayer.FFME.Core
                     return VideoState.Playing;
 
                 case MediaEngineState.Opening:
-                    return VideoState.Opening;
+                    return VideoState.Preparing;
 
                 case MediaEngineState.Paused:
                     return VideoState.Paused;
