@@ -47,10 +47,10 @@ public partial class CreateImportEditDialog : DialogBase
         this.Bind(CustomWindow.IsInfoButtonVisibleProperty, new Binding("MainViewModel.InfoDialogs")
         {
             Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
-            ConverterParameter = InfoDialogKind.ImportDialog
+            ConverterParameter = InfoDialogKind.ImportingVideo
         });
         this.Bind(CustomWindow.ShowInfoDialogCommandProperty, new Binding("MainViewModel.ShowInfoDialogCommand"));
-        this.ShowInfoDialogCommandParameter = InfoDialogKind.ImportDialog;
+        this.ShowInfoDialogCommandParameter = InfoDialogKind.ImportingVideo;
 
         ActionButtonsTemplate = CreateTemplate(typeof(CreateImportEditDialogViewModel), CreateActionButtons);
 

@@ -43,10 +43,10 @@ public partial class SelectTeamMembersDialog : DialogBase
         rootInstance.Bind(CustomWindow.IsInfoButtonVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
         {
             Converter = (IValueConverter)InfoDialogKindDictionaryToBoolConverter.Instance,
-            ConverterParameter = InfoDialogKind.SelectTeamMembersDialog
+            ConverterParameter = InfoDialogKind.ShareEdit
         });
         rootInstance.Bind(CustomWindow.ShowInfoDialogCommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
-        rootInstance.ShowInfoDialogCommandParameter = InfoDialogKind.SelectTeamMembersDialog;
+        rootInstance.ShowInfoDialogCommandParameter = InfoDialogKind.ShareEdit;
         rootInstance.SizeToContent = SizeToContent.Manual;
 
         rootInstance.Resources.Add("StringToDynamicResourceConverter", new StringToDynamicResourceConverter());

@@ -21,6 +21,8 @@ public partial class SelectTeamMembersDialog : DialogBase
         viewModel.Initialize();
     }
 
+    private void InitializeComponent() => global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+
     void Button_OnClick(object? sender, RoutedEventArgs e)
     {
         if (sender is Button checkBox)

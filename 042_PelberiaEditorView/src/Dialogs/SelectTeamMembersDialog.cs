@@ -13,6 +13,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Themes.Avalonia.Controls;
 using Pelberia.Themes.Avalonia.ValueConverters;
 using Path = Avalonia.Controls.Shapes.Path;
+using MatchingEnumToBoolConverter = Pelberia.Editor.View.ValueConverters.MatchingEnumToBoolConverter;
 
 namespace Pelberia.Editor.View.Dialogs;
 

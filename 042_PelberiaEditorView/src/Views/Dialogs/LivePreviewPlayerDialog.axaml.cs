@@ -3,6 +3,7 @@ using Avalonia.Markup.Xaml;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.ViewModel.Dialogs;
+using WindowBase = Pelberia.Editor.View.Dialogs.WindowBase;
 
 namespace Pelberia.Editor.View.Views.Dialogs;
 
