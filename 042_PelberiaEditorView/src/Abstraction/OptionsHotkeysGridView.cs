@@ -42,7 +42,7 @@ namespace Pelberia.Editor.View.Abstraction
             // Clearing first keeps a reassigned view from ending up with the section grouping
             // added twice.
             collectionView.GroupDescriptions.Clear();
-            collectionView.GroupDescriptions.Add(new DataGridPathGroupDescription(nameof(HotkeyOptionModel.HotkeySection)));
+            collectionView.GroupDescriptions.Add(new DataGridPathGroupDescription(nameof(Pelberia.Editor.Model.Configuration.AppAction.HotkeySection)));
         }
     }
 }

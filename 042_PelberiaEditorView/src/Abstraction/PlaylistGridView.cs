@@ -78,7 +78,7 @@ namespace Pelberia.Editor.View.Abstraction
 
             if (IsGroupingEnabled)
             {
-                collectionView.GroupDescriptions.Add(new DataGridPathGroupDescription(nameof(PlaylistEntryItemViewModel.GroupParent)));
+                collectionView.GroupDescriptions.Add(new DataGridPathGroupDescription(nameof(IPlaylistViewColumnContent.GroupParent)));
             }
         }
 
@@ -365,7 +365,7 @@ namespace Pelberia.Editor.View.Abstraction
                 dataColumn.CellEditingTemplateOverride = (DataTemplate)grid.FindResource(model.EditingDataTemplateName);
             }
 
-            dataColumn.HeaderContentAlignment = Avalonia.Layout.HorizontalAlignment.Left;
+            dataColumn.HeaderContentAlignment = global::Avalonia.Layout.HorizontalAlignment.Left;
 
             dataColumn.CanUserSort = model.IsSortable;
 
@@ -393,7 +393,8 @@ namespace Pelberia.Editor.View.Abstraction
             // tracking later changes.
             dataColumn.IsVisible = model.IsVisible;
 
-            dataColumn.TextAlignment = model.TextAlignment;
+            // The model's alignment names are Avalonia's (their values are not).
+            dataColumn.TextAlignment = Enum.Parse<global::Avalonia.Media.TextAlignment>(model.TextAlignment.ToString());
 
             return dataColumn;
         }
