@@ -40,7 +40,7 @@ public partial class EditViewSearchBar : UserControl, IDisposable
         _panel = panel;
         // The lambda captures columnProvider, so the panel holds the provider until Disconnect
         // sets this back to null.
-        panel.MaterializeSearchPanelColumnFilters = () => columnProvider.MaterializeSearchPanelColumnFilters();
+        panel.MaterializeSearchPanelColumnFilters = () => SearchPanelFilterColumnProviderExtensions.MaterializeSearchPanelColumnFilters(columnProvider);
 
         // The manage view model is read through a delegate on each use, so a later value of
         // SearchPanelFilterManage is picked up.
