@@ -1,9 +1,0 @@
-namespace LanvaLix.Baseball.HistoricalPlayerData
-{
-    /// <summary>
-    /// Historical figures of one batter for a season.
-    /// </summary>
-    public class HistoricalBatterDataResult
-    {
-    }
-}
