@@ -118,7 +118,8 @@ namespace Pelberia.Client.Controls.Timeline
             None,
             Capturing,
             Completed,
-            Invalid
+            Invalid,
+            Partial
         }
 
         public IntervallineViewModel()

@@ -28,6 +28,9 @@ namespace LanvaLix.Assets
         /// The span was set by the user.
         /// </summary>
         Manual,
+        Single = 4,
+        PrimaryDuration = 5,
+        BasedOnTransientTimingOfProvider = 6
     }
     /// <summary>
     /// Where one event sits on the hyper asset timeline, plus the video segments that build it.

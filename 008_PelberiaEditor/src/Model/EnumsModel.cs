@@ -201,7 +201,9 @@ public enum MediaTransitionOrigin
 
     MediaEnded,
 
-    SeekBySeconds
+    SeekBySeconds,
+    MediaPlayer,
+    WithWatchedFilter
 }
 
 /// <summary>

@@ -15,6 +15,7 @@ public class EventTagOperation
         Remove,
         Added = Add,
         Removed = Remove,
+        Updated = 2
     }
 
     public OperationState Action { get; private init; }

@@ -470,13 +470,13 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             get => SelectedBackForwardOperation.Unit;
             // BackForwardOperation is changed through a copy with one member replaced, so each
             // edit assigns a new instance to the button property.
-            set => SelectedBackForwardOperation = SelectedBackForwardOperation with { Unit = value };
+            set => SelectedBackForwardOperation = new BackForwardOperation(SelectedBackForwardOperation) { Unit = value };
         }
 
         public int SelectedBackForwardOperationSignedValue
         {
             get => SelectedBackForwardOperation.SignedValue;
-            set => SelectedBackForwardOperation = SelectedBackForwardOperation with { SignedValue = value };
+            set => SelectedBackForwardOperation = new BackForwardOperation(SelectedBackForwardOperation) { SignedValue = value };
         }
 
         [Reactive]
@@ -778,7 +778,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 new ItemWithIsEnabledViewModel<EditorVideoQuality>
                 {
                     IsEnabled = true,
-                    ItemValue = EditorVideoQuality.Standard,
+                    ItemValue = EditorVideoQuality.Medium,
                     Name = "Standard"
                 },
                 new ItemWithIsEnabledViewModel<EditorVideoQuality>
@@ -1244,7 +1244,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                     OptionsTextOverlayColumnDefaultVisibilities.Connect()
                         .AutoRefresh(x => x.IsVisible)
                         .Select(_ => Unit.Default),
-                    comparer: (current, baseline) => current.SetEquals(baseline));
+                    equals: (current, baseline) => current.SetEquals(baseline));
 
             _pendingChanges.Track(() => OptionsTextOverlayDefaultScreenLocation,
                     changed => TextOverlayDefaultScreenLocationIsChanged = changed,
@@ -1277,22 +1277,22 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             _pendingChanges.Track(() => Button1NavigationOperation,
                     changed => Button1NavigationOperationIsChanged = changed,
                     this.WhenAnyValue(vm => vm.Button1NavigationOperation).Select(_ => Unit.Default),
-                    configureBaseline: operation => operation?.Clone());
+                    captureBaseline: operation => operation?.Clone());
 
             _pendingChanges.Track(() => Button2NavigationOperation,
                     changed => Button2NavigationOperationIsChanged = changed,
                     this.WhenAnyValue(vm => vm.Button2NavigationOperation).Select(_ => Unit.Default),
-                    configureBaseline: operation => operation?.Clone());
+                    captureBaseline: operation => operation?.Clone());
 
             _pendingChanges.Track(() => Button3NavigationOperation,
                     changed => Button3NavigationOperationIsChanged = changed,
                     this.WhenAnyValue(vm => vm.Button3NavigationOperation).Select(_ => Unit.Default),
-                    configureBaseline: operation => operation?.Clone());
+                    captureBaseline: operation => operation?.Clone());
 
             _pendingChanges.Track(() => Button4NavigationOperation,
                     changed => Button4NavigationOperationIsChanged = changed,
                     this.WhenAnyValue(vm => vm.Button4NavigationOperation).Select(_ => Unit.Default),
-                    configureBaseline: operation => operation?.Clone());
+                    captureBaseline: operation => operation?.Clone());
 
             _pendingChanges.Track(() => ExtendInPoint,
                     changed => ExtendInPointIsChanged = changed,

@@ -297,7 +297,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
         // calls move to the thread pool.
         var priorityJobs = Items.SafeToArray(3)
             .Select(CreateMediaSyncRequest)
-            .Tap(j => j.Priority = SyncJobPriority.PlaybackCurrentPanelClips)
+            .Tap(j => j.Priority = SyncJobPriority.High)
             .ToArray();
 
         Task.Run(() =>
@@ -431,7 +431,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
                 break;
 
-            case ShareEditRequestEventArgs.OperationType.ShareViaSynergy:
+            case ShareEditRequestEventArgs.OperationType.Synergy:
                 if (CanShareEdits)
                 {
                     ShareViaSynergy();

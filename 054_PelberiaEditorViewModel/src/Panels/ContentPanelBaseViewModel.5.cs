@@ -105,7 +105,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         protected bool AssignGroupParents()
         {
-            var parent = new GridGroupKey("Ungrouped", "u");
+            var parent = new GridGroupKey("Ungrouped", "u", 0);
             var parentOrder = 0;
             var refreshGroup = false;
 
@@ -116,7 +116,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             {
                 if (item.IsGroup)
                 {
-                    parent = new GridGroupKey(item.Title, item.Order.ToString());
+                    parent = new GridGroupKey(item.Title, item.Order.ToString(), 0);
                     // Multiplying by 10 leaves room after each group. The group takes its order
                     // times 10, and its clips take that plus 1, so group 3 sorts at 30 with its
                     // clips at 31, ahead of group 4 at 40.

@@ -30,6 +30,7 @@ using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Services;
+using Pelberia.Editor.ViewModel.Events;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {
@@ -228,7 +229,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             if (textOverlays.Length == 1)
                 addTextOverlayDialog.TextOverlay = textOverlays[0];
 
-            addTextOverlayDialog = await DialogService.NavigateToAsync(addTextOverlayDialog, openDialogAtModal: true, parentDialog: ParentDialog);
+            addTextOverlayDialog = await DialogService.NavigateToAsync(addTextOverlayDialog, parentDialog: ParentDialog);
             if (!addTextOverlayDialog.Accepted)
                 return;
 
@@ -253,7 +254,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             // minimum cut duration, so the clip is never zero length.
             if (row.EndTime != null) return;
             if (row.StartTime == null) return;
-            row.EndTime = row.StartTime + Playback.CutMinimumDuration;
+            row.EndTime = row.StartTime + global::Pelberia.Editor.Model.Constants.Playback.CutMinimumDuration;
         }
         #endregion Tags
 

@@ -51,9 +51,11 @@ public abstract partial class ContentPanelBaseViewModel
     {
         // Clip ids and tags are de-duplicated, since one clip may receive several tags and one tag
         // may go to several clips.
-        TagsAppended?.Invoke(this, new TaggableContentListingEventArgs(GetDescriptor(), newEvents.Select(item => item.ClipContent.Id).Distinct().ToArray())
+        TagsAppended?.Invoke(this, new TagActionEventArgs
         {
-            Tags = newEvents.Select(item => item.EventTag).Distinct().ToArray()
+            Panel = GetDescriptor(),
+            TaggableContentIds = newEvents.Select(item => item.Clip.Id).Distinct().ToArray(),
+            Tags = newEvents.Select(item => item.Tag).Distinct().ToArray()
         });
     }
 
@@ -120,8 +122,8 @@ public abstract partial class ContentPanelBaseViewModel
 
         //add clip
         var param = isGroup
-            ? AutoTitleEditParam.CreateForSlide(title: "Group", details: string.Empty, duration: duration, isGroup: true, inheritOwnership: true, inheritPrivacy: true)
-            : AutoTitleEditParam.CreateForSlide(title: Strings.TitleSlideText, details: string.Empty, duration: duration, inheritOwnership: true, inheritPrivacy: true);
+            ? AutoTitleEditParam.CreateForSlide(contentTitle: "Group", description: string.Empty, duration: duration, isGroup: true, showDuration: true)
+            : AutoTitleEditParam.CreateForSlide(contentTitle: Strings.TitleSlideText, description: string.Empty, duration: duration, isGroup: false, showDuration: true);
 
         var result = await AddTextSlideInternal(param);
 

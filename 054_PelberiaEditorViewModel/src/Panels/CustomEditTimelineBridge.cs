@@ -17,6 +17,7 @@ using Pelberia.Editor.ViewModel.Panels.Timeline;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix.Tagging;
 using System.Reactive.Disposables;
+using Pelberia.Editor.Infrastructure;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 
@@ -319,7 +320,7 @@ public sealed class CustomEditTimelineBridge(
 
         // Only EndTime and IsLive changes are handled here. While a clip is live its duration
         // keeps growing, so the layout is left alone until it stops being live.
-        clip.PropertyChangedNotificationStream().Where(p => p is nameof(CustomerClipRowBaseViewModel.EndTime) or nameof(CustomerClipRowBaseViewModel.IsLive))
+        clip.PropertyChangedNotificationStream().Where(p => p is nameof(CustomerClipRowBaseViewModel.EndTime) or nameof(IStreamPlaybackLiveState.IsLive))
             .Subscribe(_ =>
             {
                 incident.IsLive = clip is IStreamPlaybackLiveState { IsLive: true };

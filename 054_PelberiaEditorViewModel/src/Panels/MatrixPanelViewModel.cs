@@ -190,7 +190,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             var exportViewModel = new ExportMatrixCsvDialogViewModel(InfrastructureBroker, AppBroker, JobProgressManager, FileSystemHelper);
             // Navigation to the export dialog is not awaited. Errors from it are only logged, and
             // the export runs against the same dialog view model.
-            DialogService.NavigateToAsync(exportViewModel, replaceCurrent: true).Forget(e => Log.Error(e, "Export to CSV failed"));
+            DialogService.NavigateToAsync(exportViewModel).Forget(e => Log.Error(e, "Export to CSV failed"));
 
             await exportViewModel.Export(folderPath, fileName, Timeline);
         }

@@ -975,7 +975,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         // The hotkey prefix appears only when this edit has a function-key shortcut. Example:
         // "(F3) Added to <title>".
         var fnKeyPrefix = fnKey != ActionKeys.None ? $"({fnKey}) " : string.Empty;
-        SendStatusUpdate($"Added to {fnKeyPrefix}{Edit.Data.Title}", completed: true);
+        SendStatusUpdate($"Added to {fnKeyPrefix}{Edit.Data.Title}");
 
         activity?.SetStatus(ActivityStatusCode.Ok);
     }
@@ -1061,7 +1061,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         switch (args.MediaTransitionBehaviorMode)
         {
-            case MediaTransitionBehaviorMode.CarryOverLeftoverPlaybackTime:
+            case MediaTransitionBehaviorMode.MoveByComputingRemainingSeekTime:
                 // Подсчитывается пропускаемое время,
                 if (isForward)
                 {
@@ -1096,10 +1096,10 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
                 PlayItem(checkForReplay: false, nextItem, playbackRateBehaviorMode, new SeekToTime(true, (double)clipPosition!.Value, false));
                 break;
-            case MediaTransitionBehaviorMode.PlayFromStartWithoutAutoPlay:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPause:
                 PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(false), autoPlay: false);
                 break;
-            case MediaTransitionBehaviorMode.PlayFromStartWithAutoPlay:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPlay:
                 PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(true));
                 break;
             default:
@@ -1113,7 +1113,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
     {
         // Selection, playback item and active flags are updated before the replay check, so the
         // row is marked even when only a replay is requested.
-        SyncSelectionWithPlayback(item, pauseIfClipIsActive: false);
+        SyncSelectionWithPlayback(item);
         PlaybackItem = item;
         DeactivateAllItems(exceptItem: item);
 
@@ -1145,7 +1145,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // The playing clip gets the highest-priority sync job so its best resolution is
             // fetched first.
             SyncJobsRegistry.ScheduleSyncJob(
-                new MediaSyncRequest(PlaybackItem, SyncJobPriority.ActiveHighestResBackground));
+                new MediaSyncRequest(PlaybackItem, SyncJobPriority.Low));
         }
     }
 

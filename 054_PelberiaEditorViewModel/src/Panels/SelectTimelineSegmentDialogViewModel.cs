@@ -53,7 +53,7 @@ public sealed class SelectTimelineSegmentDialogViewModel : SelectionDialogViewMo
         // Both subscriptions marshal to the main thread before marking dirty, because
         // AcceptCommand's can-execute state is raised from there.
         _segmentsTypeTab = _diContainer.CreateInstance<SegmentTypeSelectionTabViewModel>();
-        Observable.FromEventPattern(h => _segmentsTypeTab.EditEnded += h, h => _segmentsTypeTab.EditEnded -= h)
+        Observable.FromEventPattern<EventHandler<EventArgs>, EventArgs>(h => _segmentsTypeTab.EditEnded += h, h => _segmentsTypeTab.EditEnded -= h)
                   .ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)
                   .Subscribe(_ => MarkAsDirty())
                   .DisposeWith(Disposables);

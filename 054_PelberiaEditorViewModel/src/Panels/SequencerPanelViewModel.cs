@@ -304,7 +304,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
     /// </summary>
     private async Task<IEnumerable<CustomerClipRowBaseViewModel>?> EditUngroupedRow(SequencerRowViewModel ungroupedRow)
     {
-        var autoTitleParam = AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, showTitleField: true, showTitleSlideOption: true, showGroupSlideOption: true);
+        var autoTitleParam = AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, string.Empty, Options.Current.SlideOptions.GetDuration(true), isGroup: true, showDuration: true);
         var dialogResult = await ShowAutoTitleDialog(autoTitleParam, "Edit Group", false);
         if (dialogResult.HasValue)
         {
@@ -1097,7 +1097,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         switch (args.MediaTransitionBehaviorMode)
         {
-            case MediaTransitionBehaviorMode.SeekIntoNextClip:
+            case MediaTransitionBehaviorMode.MoveByComputingRemainingSeekTime:
                 // The seek offset is taken as an absolute value in milliseconds. Whole clip
                 // durations are subtracted while the offset exceeds the current item. For example,
                 // 7000 ms against clips of 3000 and 2500 ms ends 1500 ms into the third clip.
@@ -1114,16 +1114,16 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 // into a 4000 ms clip seeks to 2500.
                 var seconds = isForward ? seekIntoClip : item.Duration - seekIntoClip;
 
-                PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToTime(isPlayActive: true, seconds!.Value), initiatedByUser: false);
+                PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToTime(true, seconds!.Value), initiatedByUser: false);
 
                 break;
 
-            case MediaTransitionBehaviorMode.StartAtFrame:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPlay:
                 SetAndSyncPlaybackSelection(item);
                 PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToStart(true), initiatedByUser: false);
                 break;
 
-            case MediaTransitionBehaviorMode.PauseAtFrame:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPause:
                 SetAndSyncPlaybackSelection(item);
                 PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToStart(false), initiatedByUser: false, autoPlay: false);
                 break;
@@ -1166,7 +1166,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                     AutoPlay = autoPlay
                 }));
 
-            SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(PlaybackItem, SyncJobPriority.Customer));
+            SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(PlaybackItem, SyncJobPriority.Normal));
         }
     }
 
@@ -1230,14 +1230,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             if (dropData.DropAsGroup && !clipData.IsRow)
             {
                 var orderedClips = clips.OrderBy(row => row.Order).ToArray();
-                var editResult = await ShowAutoTitleDialog(new AutoTitleEditParam
-                {
-                    Title = DefaultGroupTitle,
-                    Duration = Options.Current.SlideOptions.GetDuration(),
-                    ShowTitleField = true,
-                    ShowTitleSlideOption = true,
-                    ShowGroupSlideOption = true
-                }, Strings.AddGroupTextSlide, true);
+                var editResult = await ShowAutoTitleDialog(AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, string.Empty, Options.Current.SlideOptions.GetDuration(true), isGroup: true, showDuration: true), Strings.AddGroupTextSlide, true);
 
                 if (editResult.HasValue)
                 {
@@ -1272,15 +1265,8 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             AutoTitleEditResult? editResult = null;
             if (dropData.DropAsGroup && !clips[0].IsGroup)
             {
-                var slideDuration = Options.Current.SlideOptions.GetDuration();
-                var dialogResult = await ShowAutoTitleDialog(new AutoTitleEditParam
-                {
-                    Title = DefaultGroupTitle,
-                    Duration = slideDuration,
-                    ShowTitleField = true,
-                    ShowTitleSlideOption = true,
-                    ShowGroupSlideOption = true
-                }, Strings.AddGroupTextSlide, true);
+                var slideDuration = Options.Current.SlideOptions.GetDuration(true);
+                var dialogResult = await ShowAutoTitleDialog(AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, string.Empty, slideDuration, isGroup: true, showDuration: true), Strings.AddGroupTextSlide, true);
 
                 if (dialogResult.HasValue)
                 {

@@ -333,7 +333,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             {
                 // Add throws if the tag is already a key; the Except against selection.Tags above
                 // keeps these child tags out of the existing keys.
-                selection.ClipsPerTag.Add(tag, selection.ReferencedClips.Where(c => c.GetModel().Data.Tags.Contains(tag, EventTagComparer.Instance)).ToList());
+                selection.ClipsPerTag.Add(tag, selection.ReferencedClips.Where(c => Enumerable.Contains(c.GetModel().Data.Tags, tag, EventTagComparer.Instance)).ToList());
             }
 
             // clips per rows
@@ -522,7 +522,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
 
             // The edit write is done inside this scope so that storing the color is not tracked as
             // a user change to the edit.
-            using (TempEditAutoSaving.SystemWriteScope.SuppressEditWriteTracking())
+            using (global::Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.SystemWriteScope.SuppressEditWriteTracking())
             {
                 await DataAggregator!.Edits.Update(new[] { EditState });
             }
@@ -659,7 +659,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
     {
         var rowsToHide = ExtendedDataKeys.GetHiddenRows(Edit, SelectedRowPerspective?.Title);
 
-        Timeline.HideRows(rowsToHide);
+        Timeline.HideRows(rowsToHide, true, false);
 
         var rowsToFlag = ExtendedDataKeys.GetTimelineFlaggedRowColors(Edit, SelectedRowPerspective?.Title);
         Timeline.FlagRows(rowsToFlag);

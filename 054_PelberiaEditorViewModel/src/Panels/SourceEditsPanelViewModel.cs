@@ -25,6 +25,7 @@ using Pelberia.Editor.Services.Configuration;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels.Folders;

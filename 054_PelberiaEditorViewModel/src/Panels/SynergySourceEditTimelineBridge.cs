@@ -78,7 +78,7 @@ public sealed class SynergySourceEditTimelineBridge(CustomerEditState editState,
 
     private MediaFile? GetVideoSource(CustomerClipRowBaseViewModel clip)
     {
-        return clip.GetModel().GetVideoSources(_appConfigurationService.VideoDeliveryHost, _scopeAccess.HighQualityVideo).OfType<MediaFile>().FirstOrDefault();
+        return clip.GetModel().GetVideoSources(_appConfigurationService.VideoDeliveryHost, _scopeAccess.HighQualityVideo, false).OfType<MediaFile>().FirstOrDefault();
     }
 
     public bool HasPlayerContext => Edit?.Extended is not null && 

@@ -524,7 +524,7 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
 
             if (info.State.Unresolved)
             {
-                intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.Missing;
+                intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.Invalid;
             }
             else
             {
@@ -532,17 +532,17 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
                 if (info.State.FileStatus == AssetFileStatus.Progress &&
                     intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Partial)
                 {
-                    intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.InProgress;
+                    intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.Capturing;
                     resetDuration = true;
                 }
 
                 if (!intervalViewModel.IsDurationLocked && info.State.FileStatus != AssetFileStatus.Progress &&
-                    intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Full ||
-                    intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Missing)
+                    intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Completed ||
+                    intervalViewModel.MediaState == IntervallineViewModel.MediaPresenceState.Invalid)
                 {
                     if (intervalViewModel.Segments.All(x => x.State == SegmentState.OriginalVideo))
                     {
-                        intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.Full;
+                        intervalViewModel.MediaState = IntervallineViewModel.MediaPresenceState.Completed;
                     }
                     else
                     {
@@ -778,6 +778,9 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
         await DataAggregator.Edits.UpdateSegments(EditState).ConfigureAwait(false);
     }
 
+    /// <summary>Milliseconds around an existing bookmark within which no new one is added.</summary>
+    private const ulong BookmarkNearTimeTolerance = 500;
+
     public override async Task CreateTimelineBookmarkAtPositionAsync(double position)
     {
         var interval = (StreamMediaIntervallineViewModel?)GetIntervalAtPosition(position, out var assetPosition);
@@ -787,7 +790,7 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
         // The fractional part of the millisecond position is dropped.
         var time = (ulong)assetPosition;
         // A bookmark is not added near an existing one.
-        if (Edit.Bookmarks.Any(bm => bm.IsBookmarkNearTime(time)))
+        if (Edit.Bookmarks.Any(bm => bm.IsBookmarkNearTime(time, BookmarkNearTimeTolerance)))
             return;
 
         var bookmark = new Bookmark

@@ -302,9 +302,9 @@ public sealed partial class
         {
             Edit = TimelinePanel.Edit.Data,
             FilteredTags = TimelinePanel.IsTimelineBridgeFilteringActive
-                ? TimelinePanel.Bridge.HierarchyAssistant.GetClipsAndTheirTagsForPrint(false)
+                ? (TimelinePanel.Bridge as SourceEditTimelineBridgeBase)?.HierarchyAssistant?.GetClipsAndTheirTagsForPrint(false)
                 : null,
-            SelectedTags = TimelinePanel.Bridge.HierarchyAssistant.GetClipsAndTheirTagsForPrint(true),
+            SelectedTags = (TimelinePanel.Bridge as SourceEditTimelineBridgeBase)?.HierarchyAssistant?.GetClipsAndTheirTagsForPrint(true),
             TeamsOrder = rowOrder
         };
     }

@@ -273,7 +273,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             // when the transition came from the item reaching its end.
             if (!this.RowMode && !this.IsPlaying)
                 return;
-            bool doFocusForPlay = args.MediaTransitionOrigin == MediaTransitionOrigin.PlaybackItemEnd;
+            bool doFocusForPlay = args.MediaTransitionOrigin == MediaTransitionOrigin.MediaEnded;
             if (args.IsForward)
                 PlayNextClip(false, PlaybackRateBehaviorMode.ForceRestore, doFocusForPlay);
             else

@@ -185,7 +185,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
             // An instant event is linked to every finished manual duration event that covers its
             // time.
-            if (row.DurationType == EventTimingDurationType.Instance)
+            if (row.DurationType == EventTimingDurationType.InstanceEvent)
             {
                 tasks.AddRange([..UpdateFinishedManualEvents(row.CustomerEvent)]);
             }
@@ -261,7 +261,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
         // Only the first instant timing on the asset is used; an instant event with no instant
         // timing, or a non-asset source, links to nothing.
-        TimeSpan? instanceTime = asset.EventTimings.FirstOrDefault(timing => timing.DurationType == EventTimingDurationType.Instance)?.InstanceTime;
+        TimeSpan? instanceTime = asset.EventTimings.FirstOrDefault(timing => timing.DurationType == EventTimingDurationType.InstanceEvent)?.InstanceTime;
 
         if (instanceTime == null)
         {

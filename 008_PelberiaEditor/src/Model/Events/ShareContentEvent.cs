@@ -68,7 +68,8 @@ namespace Pelberia.Editor.Model.Events
             Csv,
             Send,
             Link,
-            Export
+            Export,
+            ExportAndShareViaSynergy
         }
     }
 

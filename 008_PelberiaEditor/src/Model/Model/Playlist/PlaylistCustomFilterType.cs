@@ -16,5 +16,18 @@ public enum PlaylistCustomFilterType
     TagsPlayType,
     TagsPlayCall,
     TagsUserTagCategory,
-    Segment
+    Segment,
+    Default = None,
+    Simple = None,
+    AllTags = TagsAll,
+    Tags = TagsAll,
+    EventTag = TagsExcludingTeamsAndPlayers,
+    SynergyEventTag = TagsSportExcludingPlayTypesAndPlayCalls,
+    PelberiaEventTag = TagsSportExcludingPlayTypesAndPlayCalls,
+    PlayersOnly = TagsPlayersOnly,
+    TeamsOnly = TagsTeamsOnly,
+    UserEventTag = TagsNonSportExcludingPlayTypesAndPlayCalls,
+    PlayType = TagsPlayType,
+    PlayCall = TagsPlayCall,
+    UserTagCategory = TagsUserTagCategory
 }

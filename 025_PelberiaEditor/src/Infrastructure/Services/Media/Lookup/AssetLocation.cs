@@ -8,7 +8,8 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Lookup
         NotExisting,
         Live,
         Final,
-        Failed
+        Failed,
+        Progress = 4
     }
 
     public enum AssetLocation

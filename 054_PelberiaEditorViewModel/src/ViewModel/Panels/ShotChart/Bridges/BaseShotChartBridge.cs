@@ -11,6 +11,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.ShotChart.ViewModels;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Controls;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Bridges;
 
@@ -49,7 +50,7 @@ public class BaseShotChartBridge : IDisposable
 	{
 		// AutoRefresh on Tags and Position re-plots a clip when either changes in place, not only
 		// when clips are added or removed.
-		_panel.ItemsProxy.ToObservableChangeSet()
+		_panel.ItemsProxy.ToObservableChangeSet<ListProxy<CustomerClipRowBaseViewModel>, CustomerClipRowBaseViewModel>()
 			.AutoRefresh(x => x.Tags)
 			.AutoRefresh(x => x.Position)
 			.ToCollection()
