@@ -138,7 +138,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         private async Task<IEnumerable<CustomerClipRowBaseViewModel>> AddRows(InsertPosition index, bool isGroup, bool select, AutoTitleEditResult result)
         {
             // A missing duration counts as 0. For a group slide, 0 cues the last row at its end.
-            ulong duration = result.Duration ?? 0;
+            ulong duration = result.Duration.ValueOrDefault();
             // A group makes one row per copy at the same position, or a single row when there are
             // no copies. A non-group makes one row per copy, each at the copy's own index.
             CustomerClipRowBaseViewModel[] rows = isGroup

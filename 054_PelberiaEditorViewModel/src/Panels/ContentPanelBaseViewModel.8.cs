@@ -87,7 +87,7 @@ public abstract partial class ContentPanelBaseViewModel
                     actualTag.Owner = User.Current.ToRefModel().ToOwnerRef();
                     eventTags.Add(actualTag);
 
-                    newEvents.Add(new EventTagClipTuple(actualTag, child));
+                    newEvents.Add(new EventTagClipTuple(actualTag, (CustomerClipRowBaseViewModel)child));
                 }
             }
 

@@ -149,7 +149,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 {
                     // Rebinds SegmentFilter to the Matrix edit — GetOrCreateSegmentFilter() reads `Edit`;
                     // without this, WhenFiltering uses a stale edit and filtering is a no-op.
-                    if (!Filters.TrySetEdit(edit))
+                    if (!SegmentFilterColumnSupport.TrySetEdit(Filters, edit))
                         return;
 
                     // Raising the flag around UpdateValues drops the FilterApplied events that the
@@ -222,7 +222,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
             // The title is sanitised only when the combined path is invalid. Otherwise it is used
             // exactly as it stands.
-            if (!FileSystemHelper.IsValidFolderPath(outputFolder, fileName).isValidPath)
+            if (!FileSystemHelper.IsValidFolderPath(outputFolder, fileName).valid)
             {
                 fileName = FileSystemHelper.GetValidFileName(fileName);
             }
@@ -285,7 +285,8 @@ namespace Pelberia.Editor.ViewModel.Panels
                     .Where(buff => buff.Any())
                     .Select(buff => buff.Partition())
                     .ObserveOn(_bridgeScheduler)
-                    .SubscribeSafe(_ => !Disposables.IsDisposed, OnClipsArrangementChanged)
+                    .Where(_ => !Disposables.IsDisposed)
+                    .SubscribeSafe(OnClipsArrangementChanged)
             );
         }
 
@@ -307,7 +308,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
                 LoadPlaylistColumnsForSearchPanel(ContentPanelBaseViewModel.GetConfigurationDataFromClips(clips));
 
-                Filters.TrySetEdit(Edit);
+                SegmentFilterColumnSupport.TrySetEdit(Filters, Edit);
 
                 // While the rows are being rebuilt, filter changes must not reach the bridge,
                 // because it is not yet initialised or cleared for the new items. The finally
@@ -409,7 +410,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         }
 
         private SegmentFilterViewModel GetOrCreateSegmentFilter() =>
-            Filters.GetOrCreateSegmentFilter();
+            SegmentFilterColumnSupport.GetOrCreateSegmentFilter(Filters);
 
         private void InvalidateClipRowMetadataCallbacks() =>
             _clipRowMetadataGeneration++;
@@ -429,7 +430,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // Without an edit bound to the filters there is no segment data to refresh, and no
             // rows are re-filtered.
-            if (!Filters.TrySetEdit(Edit))
+            if (!SegmentFilterColumnSupport.TrySetEdit(Filters, Edit))
                 return;
 
             GetOrCreateSegmentFilter().UpdateValues();
@@ -484,7 +485,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 // only when this row entered or left the filtered set, so ordinary tag edits don't
                 // trigger a full re-filter.
                 var wasVisible = taggableContent is CustomerClipRowBaseViewModel r && ItemsProxy.Contains(r);
-                ItemsProxy.CheckItemForFiltering(taggableContent);
+                ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel);
                 if (taggableContent is CustomerClipRowBaseViewModel exportRow &&
                     wasVisible != ItemsProxy.Contains(exportRow))
                     OnMatrixSearchFiltersApplied();

@@ -254,7 +254,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         Disposables.Add(EventManager.GetEvent<MediaTransitionEvent>().Subscribe(OnMediaTransition, ThreadOption.UIThread));
         // The default view order is Order ascending. HasDefaultOrder and IsOrderedByOrderOnly
         // compare against this sort.
-        ItemsProxy.UpdateSorting<CustomerClipRowBaseViewModel>(nameof(CustomerClipRowBaseViewModel.Order), true);
+        ItemsProxy.UpdateSorting(nameof(CustomerClipRowBaseViewModel.Order), true);
 
         Disposables.Add(Observable.FromEventPattern<EventHandler, EventArgs>(h => ItemsProxy.SortingChanged += h, h => ItemsProxy.SortingChanged -= h)
             .Subscribe(_ =>
@@ -401,11 +401,11 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
     private async Task DoSaveOrder()
     {
-        await UpdateClipsOrder(sendUpdate: true);
+        await UpdateClipsOrder();
         ItemsProxy.RemoveSorting();
         // After saving, the view goes back to the default Order-ascending sort, which now matches
         // the saved order.
-        ItemsProxy.UpdateSorting<CustomerClipRowBaseViewModel>(propertyName: nameof(CustomerClipRowBaseViewModel.Order), isAscending: true);
+        ItemsProxy.UpdateSorting(propertyName: nameof(CustomerClipRowBaseViewModel.Order), ascending: true);
         ItemsProxy.BuildList();
     }
 
@@ -1171,9 +1171,9 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             ActionKeys.NextClip when IsPlaybackPanel && IsPlaying => InvokeAsHandled(() => PlayNext(true)),
             ActionKeys.PreviousClip when IsPlaybackPanel && IsPlaying => InvokeAsHandled(() => PlayPrevious(true)),
             ActionKeys.DeleteClips when IsActivePanel && CanEdit && HasSelection => InvokeAsHandled(() => DoDeleteClips().Forget(e => Log.Error(e, "Delete error"))),
-            ActionKeys.AddTitle when IsActivePanel && CanEdit && CanUseTitleSlides => InvokeAsHandled(DoAddTextSlide),
+            ActionKeys.AddTitle when IsActivePanel && CanEdit && CanUseTitleSlides => InvokeAsHandled(() => DoAddTextSlide().Forget(e => Log.Error(e, "Add title error"))),
             ActionKeys.AddClipToProject when IsActivePanel && HasSelection => TryHandleAddClipToEdit(),
-            ActionKeys.FlagClips when IsActivePanel && CanToggleFlagClips() => InvokeAsHandled(DoToggleFlagClips),
+            ActionKeys.FlagClips when IsActivePanel && CanToggleFlagClips() => InvokeAsHandled(() => DoToggleFlagClips().Forget(e => Log.Error(e, "Flag clips error"))),
             ActionKeys.EditAutoTitle when IsActivePanel => EditAutoTitleCommand.ExecuteIfCan(),
             ActionKeys.NewMessage when IsActivePanel => NewMessageCommand.ExecuteIfCan(),
             ActionKeys.MediaExport when IsActivePanel => ExportEditCommand.ExecuteIfCan(),
@@ -1334,7 +1334,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         Dispatcher.BeginInvoke(() =>
         {
-            ItemsProxy.CheckItemForFiltering(taggableContent);
+            ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel);
         });
     }
 
@@ -1403,7 +1403,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                 // notifications do not duplicate rows.
                 var newItems = clipOperation.Clips
                     .Where(c => Items.Any(r => r.GetModel().Equals(c)) == false)
-                    .Select(clip => RowFactory.Create(clip.Clone(false), Edit).SetIsWatchedPercentSupported(IsOwnedByCurrentUser))
+                    .Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(false), Edit).SetIsWatchedPercentSupported(IsOwnedByCurrentUser))
                     .ToArray();
 
                 if (newItems.Any())
@@ -1579,7 +1579,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // the latest menu holds resources.
             _disposablesForContextMenu?.Dispose();
             _disposablesForContextMenu = [];
-            var tagsVM = await _clipContextMenuVMProvider.GetContextMenu(this, items);
+            var tagsVM = await _clipContextMenuVMProvider.GetContextMenu(this, items, includeUserTagsInTitle: false);
             _disposablesForContextMenu.Add(tagsVM);
             // The cast assumes the provider returns a ClipHierarchyContextMenuViewModel.
             var tagsCollection = ((ClipHierarchyContextMenuViewModel)tagsVM).RootUserTagsMenuItems;
@@ -1660,12 +1660,12 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         {
             // Indexes are positions in the sorted view, not in the source list.
             var items = itemsDragData.Indexes.Select(index => ItemsProxy[index]);
-            return this.CreateSelectionData(items);
+            return this.CreateSelectionData<CustomerClipRowBaseViewModel>(items);
         }
 
         if (data is null)
         {
-            return this.CreateSelectionData(SelectedItems);
+            return this.CreateSelectionData<CustomerClipRowBaseViewModel>(SelectedItems);
         }
 
         // Only list drag data, or no data (which means the current selection), can be turned into
@@ -1846,11 +1846,13 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         var autoTitleEditor = new AutoTitleEditor(ShowAutoTitleDialog, EventManager);
         // The first matching rule wins, so a single selected group is edited as a group before the
         // general slide rule is tried.
-        await AutoTitleEditor.TryExecuteFirstMatchingRule(
+        await AutoTitleEditor.TryExecuteFirstMatchingRule(new AutoTitleEditingRule[]
+        {
             new AutoTitleEditingRule<SlideRowViewModel>(CanEditGroup, autoTitleEditor.EditGroup),
             new AutoTitleEditingRule<SlideRowViewModel>(CanEditSlide, autoTitleEditor.EditSlide),
             new AutoTitleEditingRule<CustomerClipRowBaseViewModel>(CanEditClip, autoTitleEditor.EditClip),
-            new AutoTitleEditingRule<CustomerClipRowBaseViewModel[]>(CanEditMultipleItems, autoTitleEditor.EditMultipleItems));
+            new AutoTitleEditingRule<CustomerClipRowBaseViewModel[]>(CanEditMultipleItems, autoTitleEditor.EditMultipleItems)
+        });
     }
 
     private Optional<SlideRowViewModel> CanEditGroup()

@@ -583,12 +583,12 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         InitSubscriptionsAfterLoad();
 
-        Disposables.Add(EventManager.GetEvent<CreateContentRowEvent>().SubscribeAsync<CreateContentRowEventArgs>(CreateContentRowEventHandler));
-        Disposables.Add(EventManager.GetEvent<CopyContentRowsEvent>().SubscribeAsync<CopyContentRowsEventArgs>(CopyContentRowsEventHandler));
+        Disposables.Add(EventManager.GetEvent<CreateContentRowEvent>().SubscribeAsync(CreateContentRowEventHandler));
+        Disposables.Add(EventManager.GetEvent<CopyContentRowsEvent>().SubscribeAsync(CopyContentRowsEventHandler));
         Disposables.Add(EventManager.GetEvent<AppendContentRowsToSequencerRowEvent>()
-            .SubscribeAsync<AppendContentRowsToSequencerRowEventArgs>(AppendContentRowsToSequencerRowEventHandler));
+            .SubscribeAsync(AppendContentRowsToSequencerRowEventHandler));
         Disposables.Add(EventManager.GetEvent<MediaTransitionEvent>()
-            .Subscribe<MediaTransitionEventArgs>(OnMediaTransition));
+            .Subscribe(OnMediaTransition));
     }
 
     public override async Task LoadContent(IEnumerable<CustomerClipState>? clips = default, CancellationToken cancellation = default)
@@ -1236,7 +1236,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 {
                     // A missing duration from the dialog is stored as 0 and becomes the new
                     // default slide duration.
-                    ulong resultDuration = editResult.Value.Duration ?? 0u;
+                    ulong resultDuration = editResult.Value.Duration.ValueOrDefault();
                     await SaveSlidesOptions(resultDuration);
                     await MoveToNewGroup(dropData, orderedClips, editResult.Value);
                 }
@@ -1271,7 +1271,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 if (dialogResult.HasValue)
                 {
                     editResult = dialogResult.Value;
-                    ulong resultDuration = editResult.Duration ?? 0u;
+                    ulong resultDuration = editResult.Duration.ValueOrDefault();
                     await SaveSlidesOptions(resultDuration);
                 }
             }
@@ -1284,7 +1284,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
     private async Task SaveSlidesOptions(ulong resultDuration)
     {
-        Options.Current.Update<SlideOptions>(x => x.SetDuration(resultDuration));
+        Options.Current.SlideOptions = Options.Current.SlideOptions.With(x => x.SetDuration(resultDuration, true));
 
         await this.Configuration.SaveSlidesOptions();
     }
@@ -1396,7 +1396,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 // rows are created.
                 var newItems = clipOperation.Clips
                                             .Where(c => !Items.Any(r => r.GetModel().TransientId == c.TransientId))
-                                            .Select(clip => RowFactory.Create(clip.Clone(true), this.Edit)
+                                            .Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(true), this.Edit)
                                                                       .SetIsWatchedPercentSupported(IsOwnedByCurrentUser)).ToList();
 
                 if (newItems.Any())
@@ -1859,7 +1859,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 return;
             }
 
-            ItemsProxy.CheckItemForFiltering(taggableContent);
+            ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel);
         });
     }
 }

@@ -867,7 +867,7 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
     public override Task<Segment?> CreateTimelineSegmentAtCurrentPositionAsync(SegmentTypeGenericModel segmentType)
     {
         var range = Timeline.Scroll.GetCurrentViewTimeRange();
-        return CreateTimelineSegmentAtPositionAsync(segmentType, Timeline.Timing.Position, range.ViewEndTime.TotalMilliseconds);
+        return CreateTimelineSegmentAtPositionAsync(segmentType, Timeline.Timing.Position, range.To.TotalMilliseconds);
     }
 
     private Segment? GetSegmentAtPosition(double assetPosition, string parentAssetId)

@@ -26,6 +26,7 @@ using LanvaLix.Assets;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using DynamicData;
 using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 
@@ -132,7 +133,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 dragData, GetDescriptor(), hasSelectedRows, hasSelectedRows ? selectedRows : [], null, null, null);
         }
 
-        return CreateSelectionData(dragData);
+        return CreateSelectionData<CustomerClipRowBaseViewModel>(dragData);
     }
 
     protected override async Task CreateContentRowEventHandler(CreateContentRowEventArgs args)

@@ -125,7 +125,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private SegmentFilterViewModel GetOrCreateSegmentFilter()
         {
-            return SearchPanelFilters.SegmentFilterColumnSupport.GetOrCreateSegmentFilter(Filters)!;
+            return SegmentFilterColumnSupport.GetOrCreateSegmentFilter(Filters)!;
         }
 
         private void InitTimelineSearchPanel(IFilterOptionsProvider filterOptionsProvider,
@@ -217,7 +217,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// </summary>
         private void RefreshSegmentColumnData(bool notifyTimelineBridge = true)
         {
-            if (!SearchPanelFilters.SegmentFilterColumnSupport.TrySetEdit(Filters, Edit))
+            if (!SegmentFilterColumnSupport.TrySetEdit(Filters, Edit))
             {
                 return;
             }
@@ -325,7 +325,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return;
             }
 
-            RunOnUiThreadForCurrentLoad(() => { ItemsProxy.CheckItemForFiltering(taggableContent); });
+            RunOnUiThreadForCurrentLoad(() => { ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel); });
         }
 
         private bool GetIsPlayingActiveEdit()

@@ -192,7 +192,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 // recorded, and the edit is persisted last.
                 Timeline.RaiseRowsMoved();
 
-                await DataAggregator.Edits.Update(Edit);
+                await DataAggregator.Edits.Update(new[] { Edit });
             }
         }
 
@@ -202,7 +202,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // The edit is saved before the clips are copied, so the copy runs against the stored
             // edit.
-            await DataAggregator.Edits.Update(edit).ConfigureAwait(false);
+            await DataAggregator.Edits.Update(new[] { edit }).ConfigureAwait(false);
             await CopyClipsAsync(clips, cancellation, editFilterRef);
         }
         #endregion

@@ -134,7 +134,7 @@ IShotChartPanel
         // preview.
         if(editFilterRef is TeamSourceEditFilterReference teamSourceEdit && assets.Any())
         {
-            EventManager.GetEvent<MediaPlayerLoadContentEvent>().Publish(new MediaPlayerLoadContentEventArgs
+            EventManager.GetEvent<MediaPlayerLoadContentEvent>().Publish(new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.FromStart)
             {
                 Content = new StreamMediaPlaybackSource(assets.First(), teamSourceEdit.MediaTitle),
                 Panel = GetDescriptor(),
