@@ -238,7 +238,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
         // Only keys listed in PlayListOptions.DataKeys are kept, and values are converted to
         // strings.
         return clipWithData.Data.CustomerClip.EventData
-            .Where(kvp => PlayListOptions.DataKeys.Contains(kvp.Key))
+            .Where(kvp => global::Pelberia.Editor.Model.Constants.PlayListOptions.DataKeys.Contains(kvp.Key))
             .ToDictionary(x => x.Key, x => x.Value.ToString());
     }
 

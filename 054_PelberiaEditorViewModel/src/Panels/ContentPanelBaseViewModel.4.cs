@@ -164,7 +164,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             (bool dialogOk, AutoTitleEditResult result) = await AddGroupInternal();
             if (dialogOk)
             {
-                if (result.Duration is not null)
+                if (result.Duration.HasValue)
                 {
                     await SaveSlideDurationAsync(result.Duration.Value, true);
                     }
@@ -494,11 +494,9 @@ namespace Pelberia.Editor.ViewModel.Panels
         private void DoExportEdit()
         {
             var panelDescriptor = GetDescriptor();
-            // The export asks for server sync and shared cloud assets.
             EventManager.Raise<ShareEditRequestEvent, ShareEditRequestEventArgs>(new ExportEditRequestEventArgs(panelDescriptor,
                                                                                                                 ShareEditRequestEventArgs.OperationType.Export,
-                                                                                                                syncOnServer: true,
-                                                                                                                shareCloudAssets: true));
+                                                                                                                forceSelectionAsDefault: false));
         }
 
         protected virtual InsertPosition GetIndexForNewSlide()

@@ -171,7 +171,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return columns;
             }
 
-            var categoryNames = Items.GetDistinctCategoriesInClips(tagsInfoProvider);
+            var categoryNames = UserTagPlaylistTagsHelper.GetDistinctCategoriesInClips(Items, tagsInfoProvider);
             if (categoryNames.Length == 0)
             {
                 return columns;
@@ -193,7 +193,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             ITagsInfoProvider tagsInfoProvider)
         {
             if (tagsInfoProvider == null || EditBulkTextOverlaysProvider == null || clips == null) return;
-            var categoryNames = clips.GetDistinctCategoriesInClips(tagsInfoProvider);
+            var categoryNames = UserTagPlaylistTagsHelper.GetDistinctCategoriesInClips(clips, tagsInfoProvider);
             EditBulkTextOverlaysProvider.EnsureUserTagCategories(categoryNames);
         }
 
@@ -323,7 +323,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private void OnTextOverlayChanged(TextOverlayState overlay)
         {
-            var found = Items.FirstOrDefault(row => row.GetModel().IsForThisClip(overlay));
+            var found = Items.FirstOrDefault(row => overlay.Data?.Clip?.Id != null && row.GetModel().Data.CustomerClip.Id == overlay.Data.Clip.Id);
             if (found == null)
             {
                 return;
@@ -389,7 +389,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             if (!PlaylistType.CanEdit || EditId != args.EditId) return;
 
             var assetIds = new HashSet<string>(args.Assets.Select(x => x.AssetID));
-            var assetsWithClips = Items.Where(r => r.HasMediaSource(assetIds));
+            var assetsWithClips = Items.Where(r => r.GetModel().Data.CustomerClip?.MediaSources?.Any(ms => assetIds.Contains(ms.MediaIdentifier)) == true);
             // The event is marked handled before any dialog, so other panels ignore it even while
             // the user is still deciding.
             args.IsHandled = true;

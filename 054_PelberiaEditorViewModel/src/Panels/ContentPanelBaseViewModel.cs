@@ -314,25 +314,14 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
         // This check runs again for duplicates too. When no dialog was shown, the target alone
         // decides whether a group title slide is added instead of the clips.
-        if (CreatesNewGroup(target, clips))
-        {
-            AddTitleSlideToGrid(
-                target,
-                target.NewGroupTitle!,
-                MarkAsGroup: true,
-                ReactOnSuccessfulCreation: false,
-                EnforceFilter: false,
-                SelectCreatedRows: false);
-        }
-        else
-        {
-            AddClipsToGrid(target, clips, reactOnSuccessfulCreation: false, enforceFilter: false, selectCreatedRows: false);
-        }
+        CustomerClipRowBaseViewModel[] rows = CreatesNewGroup(target, clips)
+            ? [CreateRow(target.Position, target.NewGroupTitle!, string.Empty, true)]
+            : clips.Select(clip => RowFactory.Create(clip, Edit)).ToArray();
 
-        // Rows still marked transient are the ones just added. The last one becomes the selected
-        // item so it leads the selection, and the others are added after it.
-        var rows = ItemsProxy.Where(row => row.IsTransientNewRow).ToArray();
+        var orderBeforeInsert = await InsertRowsIntoGridAsync(target.Position, false, rows);
 
+        // The last added row becomes the selected item so it leads the selection, and the others
+        // are added after it.
         SetSelectedItem(rows[^1]);
         foreach (var row in rows[..^1])
         {
@@ -347,8 +336,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
         {
             try
             {
-                await EditRelatedDataHelper.AddClipsToGridAsync(Detail!, target, clips);
-                OnClipArrangementChanged(CustomerClipOperation.Insert);
+                await PersistInsertedRowsAsync(rows, orderBeforeInsert);
                 SelectPastedRows(rows);
             }
             catch (Exception error)

@@ -957,9 +957,9 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         // else start updating the destination edit silently, update selection and save panel alert.
         if (args.ActivateDestinationPanel)
         {
-            // updateDatabase is false in both branches, so AddRows does not write the copied rows
-            // to the database here.
-            await AddRows(args.InsertAt, updateDatabase: false, rows: [.. rows]);
+            // Both branches only place the copied rows in the grid; neither writes them to the
+            // database here.
+            await InsertRowsIntoGridAsync(args.InsertAt, false, [.. rows]);
         }
         else
         {
@@ -967,7 +967,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // panel in the background does not pull focus to it (see OnSelectedItem).
             using (SuppressActivePanelChangedEvent.GetScope())
             {
-                await AddRows(args.InsertAt, updateDatabase: false, rows: [.. rows]);
+                await InsertRowsIntoGridAsync(args.InsertAt, false, [.. rows]);
             }
         }
 
@@ -1156,7 +1156,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         var windowTitle = autoTitleParam.IsGroup ? Strings.AddGroupTextSlide : Strings.AddTextSlide;
 
         // false allows leave AutoTitle dialog opened,
-        return ShowAutoTitleDialog(autoTitleParam, windowTitle, closeDialogOnComplete: true);
+        return ShowAutoTitleDialog(autoTitleParam, windowTitle, true);
     }
 
     #region HotKeys/Keyboard bindings Handling

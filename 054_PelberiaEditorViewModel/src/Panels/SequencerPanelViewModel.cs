@@ -309,7 +309,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         if (dialogResult.HasValue)
         {
             var newGroup = CreateNewGroupFromInfoOrDefault(dialogResult.Value, DefaultGroupTitle);
-            await AddRows(InsertPosition.BeforeAll, canMergeWithNearest: false, new[] { newGroup });
+            await AddRows(InsertPosition.BeforeAll, false, new[] { newGroup });
         }
 
         return null;
@@ -368,10 +368,10 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             foreach (var item in itemsToDelete)
             {
                 list.Remove(item);
-                this.EventManager.Raise(new MediaPlayerUnloadContentEvent(new MediaPlayerContentEventArgs
+                this.EventManager.Raise<MediaPlayerUnloadContentEvent, MediaPlayerContentEventArgs>(new MediaPlayerContentEventArgs
                 {
                     Content = item
-                }));
+                });
             }
         });
 
@@ -929,7 +929,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         if (!PlaylistType.CanEdit)
             return;
 
-        await TextOverlayCanvasSaver.SaveTextOverlayIfDirty(skipTitleUpdate: true, disposeMediaPlayer: true).ConfigureAwait(false);
+        await TextOverlayCanvasSaver.SaveTextOverlayIfDirty().ConfigureAwait(false);
 
         var rowViewModels = CollectClipsToInsert(args);
         if (rowViewModels == null || !rowViewModels.Any())
@@ -940,6 +940,15 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         await AddCopiedRowsWithPanelAlert(args, rowViewModels);
     }
 
+    /// <summary>
+    /// The rows a copy brings into the sequencer: clips picked under tag rows are copied under
+    /// groups named after their tags, other clips are cloned for the custom edit.
+    /// </summary>
+    private CustomerClipRowBaseViewModel[]? CollectClipsToInsert(CopyContentRowsEventArgs args)
+        => args.Selection?.ClipsPerTag is { } clipsPerTags && clipsPerTags.Any()
+            ? CopyTaggedClips(args.Selection.Convert<IMediaContent, CustomerClipRowBaseViewModel>(), null)
+            : args.Selection?.Clips?.OfType<CustomerClipRowBaseViewModel>().Select(row => row.CloneForCustomEdit()).ToArray();
+
     private async Task AddCopiedRowsWithPanelAlert(CopyContentRowsEventArgs args, CustomerClipRowBaseViewModel[] rows)
     {
         using var activity = OpenTelemetryClient.Instance.StartActivity(Telemetry.Keys.Activities.Edit.CopyClips);
@@ -949,7 +958,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         RequestPanelAlert(AlertMode.Flash);
 
-        await AddRows(args.InsertAt, canMergeWithNearest: false, rows);
+        await AddRows(args.InsertAt, false, rows);
 
         var hotKey = _fnHotKeyManager.GetHotKey(EditId);
         // The status text includes the edit's hotkey only when one is assigned.
@@ -974,7 +983,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             return;
 
         var toSequencerClips = args.Selection?.ClipsPerTag is { } clipsPerTags && clipsPerTags.Any()
-            ? CopyTaggedClips(args.Selection.Convert<IMediaContent, CustomerClipRowBaseViewModel>()).Where(x => !x.IsGroup).ToArray()
+            ? CopyTaggedClips(args.Selection.Convert<IMediaContent, CustomerClipRowBaseViewModel>(), null).Where(x => !x.IsGroup).ToArray()
             : args.Selection?.Clips?.OfType<CustomerClipRowBaseViewModel>().Select(row => row.CloneForCustomEdit()).Where(x => !x.IsGroup).ToArray();
 
         if (toSequencerClips is not { Length: > 0 }) return;
@@ -1082,7 +1091,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 // After the first step the search always passes isFromMediaPlayer true, whatever
                 // started the transition, so skipping past unplayable groups behaves the same in
                 // both cases.
-                nextItem = isForward ? GetNextItem(nextItem, isFromMediaPlayer: true) : GetPreviousItem(nextItem, isFromMediaPlayer: true);
+                nextItem = isForward ? GetNextItem(nextItem) : GetPreviousItem(nextItem);
             }
 
             return null;
@@ -1153,7 +1162,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         this.RaiseActivePanelChangedEvent(HasSelection);
         if (PlaybackItem != null)
         {
-            EventManager.Raise(new MediaPlayerLoadContentEvent(
+            EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(
                 new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.LocalFile, initiatedByUser)
                 {
                     Content = PlaybackItem,
@@ -1164,7 +1173,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                     CanSeekOutbound = IsAutoplayClipMode,
                     PlaybackRateBehaviorMode = playbackRateBehaviorMode,
                     AutoPlay = autoPlay
-                }));
+                });
 
             SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(PlaybackItem, SyncJobPriority.Normal));
         }

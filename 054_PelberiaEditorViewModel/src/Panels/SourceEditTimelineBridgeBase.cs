@@ -388,7 +388,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
     protected void UpdateIncidentSiblings(CustomerClipRowBaseViewModel clip,
         TimelineClipIncidentViewModel incident)
     {
-        if (!clip.GetModel().IsSynergyClip) return;
+        if (!clip.GetModel().IsPelberiaClip) return;
         if (!_synergyClipIncidents.ContainsKey(clip))
             _synergyClipIncidents.Add(clip, new List<TimelineClipIncidentViewModel>());
 
@@ -396,7 +396,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
 
         // All incidents of one synergy clip share one list instance, so each incident sees
         // siblings added later as well.
-        incident.SiblingSynergyIncidents = _synergyClipIncidents[clip];
+        incident.SiblingPelberiaIncidents = _synergyClipIncidents[clip];
     }
 
     /// <summary>
@@ -820,7 +820,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             _allTagHierarchies = allTagHierarchies;
             // Ids of tag definitions not shown in the timeline; tags of these definitions never
             // keep a clip out of Clips.
-            _hiddenTagDefinitionIds = new HashSet<string>(_allTagHierarchies?.SelectMany(h => h.TagDefinitions).Where(td=>!td.VisibleInTimeline).Select(td => td.Id) ?? Enumerable.Empty<string>());
+            _hiddenTagDefinitionIds = new HashSet<string>(_allTagHierarchies?.Flatten().Where(td=>!td.VisibleInTimeline).Select(td => td.Id) ?? Enumerable.Empty<string>());
             MiscRowClips = new List<CustomerClipRowBaseViewModel>();
             UntaggedRowClips = new List<CustomerClipRowBaseViewModel>();
         }

@@ -55,7 +55,7 @@ public class TeamSourceEditTimelineBridge : TeamSourceEditTimelineBridgeBase, IT
             // abandoned.
             if (IsSupersededByFilter(filterVersion)) return;
 
-            _ = Clips.AddHierarchyRows(AppliedFilters).ToArray();
+            _ = HierarchyAssistant?.AddHierarchyRows(Clips, AppliedFilters).ToArray();
             HideAndFlagRowsWhenPopulatingTimeline();
             RestoreIncidentSelection(selectedIncidentIds);
             UpdateTeamRowColorsAsync();
@@ -87,7 +87,7 @@ public class TeamSourceEditTimelineBridge : TeamSourceEditTimelineBridgeBase, IT
     {
         // Hierarchy rows are added before the base handler runs, so the rows exist when the base
         // processes the clips.
-        var addedRows = clips.AddHierarchyRows(AppliedFilters).ToArray();
+        var addedRows = HierarchyAssistant?.AddHierarchyRows(clips, AppliedFilters).ToArray() ?? [];
 
         base.OnClipsAdded(clips, selectClipsRowIncidents);
 

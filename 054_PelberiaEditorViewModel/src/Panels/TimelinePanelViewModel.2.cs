@@ -59,7 +59,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         base.OnSelectionChanged();
         // The flag command's state depends on the selection, so it is re-evaluated on the
         // dispatcher.
-        _ = Dispatcher.BeginInvoke(() => this.InvalidateCommand(ToggleFlagClipsCommand));
+        Dispatcher.BeginInvoke(() => this.InvalidateCommand(ToggleFlagClipsCommand));
         var selected = Bridge!.GetSelectedItems().ToArray<IPlaybackContent>();
         EventManager.Raise<SelectedContentChangedEvent, SelectedContentChangedEventArgs>(new SelectedContentChangedEventArgs
         {
@@ -81,7 +81,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         if (_bridge == null)
             return;
 
-        await _bridge.AcceptDrop(dropData, data);
+        await HandleDropAsync(dropData, data);
     }
 
     public async Task InitViewModel(CustomerEditState edit, EditFilterReference? editFilterRef, IEnumerable<CustomerClipState>? clips = null, CancellationToken cancellation = default)
@@ -94,7 +94,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     private ISyncableContent[] GetItemsToSync()
     {
         // Compilation edits export their full content rather than only what is shown in the panel.
-        var source = Bridge?.GetExportContent(false, isPanelContent: ((CustomerEdit)Edit.Data).EditType != EditType.Compilation);
+        var source = Bridge?.GetExportContent(false, fullMedia: ((CustomerEdit)Edit.Data).EditType == EditType.Compilation);
         var items = source?.OfType<ISyncableContent>().ToArray() ?? [];
 
         var rows = items.OfType<CustomerClipRowBaseViewModel>().ToArray();
@@ -114,12 +114,12 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             return;
 
         InvalidateClipRowMetadataCallbacks();
-        _ = Dispatcher.BeginInvoke(() => IsLoading = true);
+        Dispatcher.BeginInvoke(() => IsLoading = true);
         try
         {
             // Sync jobs for the current content are cancelled before the items are disposed, so
             // that no job keeps working on a row that is being replaced.
-            SyncJobsRegistry.CancelSyncJobs(GetItemsToSync(), isPause: false, nameof(Refresh));
+            SyncJobsRegistry.CancelSyncJobs(GetItemsToSync(), isPause: false, nameof(LoadContent));
 
             // dispose previous items
             UnregisterTextOverlayAndDisposeClips(Items);
@@ -185,7 +185,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         }
         finally
         {
-            _ = Dispatcher.BeginInvoke(() => IsLoading = false);
+            Dispatcher.BeginInvoke(() => IsLoading = false);
         }
     }
 
@@ -365,7 +365,10 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             {
                 var segmentType = dialog.GetSingleResult();
                 // The segment is created only when the dialog was accepted and a type was chosen.
-                segmentType?.Also(it => _bridge!.CreateTimelineSegmentAtCurrentPositionAsync(it));
+                if (segmentType != null)
+                {
+                    _bridge!.CreateTimelineSegmentAtCurrentPositionAsync(segmentType).Forget(e => Log.Error(e, "Add segment error"));
+                }
             }
         });
     }

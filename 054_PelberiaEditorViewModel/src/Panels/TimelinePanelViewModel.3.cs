@@ -226,7 +226,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     {
         bool hasRows = this.Timeline.SelectedRows.Any<RowViewModel>();
         // Per-tag clip grouping is built only when whole rows are selected; otherwise it is null.
-        return new TimelineSelectionData<TData>(items.OfType<TData>().ToArray<TData>(), this.GetDescriptor(), hasRows, ((IEnumerable<RowViewModel>)this.Timeline.SelectedRows).ToArray<RowViewModel>(), hasRows ? this.GetSelectionClipsPerTag<TData>() : (IReadOnlyDictionary<EventTag, IReadOnlyList<TData>>)null, this.GetSelectionRows(), null);
+        return new TimelineSelectionData<TData>(items.OfType<TData>().ToArray<TData>(), this.GetDescriptor(), hasRows, ((IEnumerable<RowViewModel>)this.Timeline.SelectedRows).ToArray<RowViewModel>(), hasRows ? this.GetSelectionClipsPerTag<TData>() : null, this.GetSelectionRows(), null);
     }
 
     protected override IExportCollector GetExportCollector() => (IExportCollector)new TimelineExportCollector<CustomerClipRowBaseViewModel>(this._bridge, this.Edit.CanExportVideoSegments(true));
@@ -379,7 +379,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             this._bridge.OnClipsDeleted(clips);
         }
         base.ApplyClipChanges(existingRow, changedClip);
-        this.FillTagsInfo(existingRow);
+        this.FillTagsInfo(new[] { existingRow });
         if (((ModelState<EditorClip>)changedClip).Data?.CustomerClip?.IsGroup ?? false)
             this.RefreshGroupParentsIfNeeded();
         if (flag1)

@@ -27,6 +27,7 @@ using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
 using DynamicData;
+using Pelberia.Editor.Model.Content.Interfaces;
 using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
 
@@ -47,7 +48,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 {
                     // Clips whose asset is not present are skipped. If none remain, nothing is
                     // added and no media is loaded.
-                    List<CustomerClipRowBaseViewModel> newItems = clipOperation.Clips.Where(ContainsAsset).Select(CreateRow).ToList();
+                    List<CustomerClipRowBaseViewModel> newItems = clipOperation.Clips.Where(ContainsAsset).Select(clip => RowFactory.Create(clip, Edit)).ToList();
 
                     if (!newItems.Any())
                     {
@@ -61,7 +62,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                     RegisterTextOverlays(newItems);
                     // Media loading runs on a pool thread, so row insertion does not wait for the
                     // sync jobs.
-                    Task.Run(() => LoadMediaWithCheckConsumingEdit(newItems.SelectMany(i => GetSyncJobs(i, false))));
+                    Task.Run(() => SyncJobsRegistry.ScheduleSyncJobs(newItems.Select(CreateMediaSyncRequest)));
                 }
 
                 break;
@@ -117,6 +118,13 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 return;
         }
     }
+
+    /// <summary>
+    /// Whether the clip plays from one of the assets this edit holds.
+    /// </summary>
+    private bool ContainsAsset(CustomerClipState clip) =>
+        clip.Data?.CustomerClip?.MediaSources?.Any(source =>
+            Edit.Data.MediaSources?.Any(editSource => editSource.MediaIdentifier == source.MediaIdentifier) == true) == true;
 
     public override ItemsSelectionData<CustomerClipRowBaseViewModel> GetDragData(DragData data)
     {
@@ -297,7 +305,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         {
             foreach (EventTagClipTuple tuple in tagsAddedToClips)
             {
-                tuple.Clip.RemoveTagById(tuple.Tag.Id);
+                ((ITaggableContent)tuple.Clip).RemoveTagById(tuple.Tag.Id);
             }
 
             DataAggregator.EventTags.Remove(tagsAddedToClips.Select(i => i.Tag).ToArray());
@@ -310,7 +318,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 // Redo re-adds a fresh clone and stores it back in the tuple, so a later Undo
                 // removes by the id of the clone actually added rather than the original tag.
                 tuple.Tag = tuple.Tag.CloneEventTag();
-                tuple.Clip.AddTag(tuple.Tag);
+                ((ITaggableContent)tuple.Clip).AddTag(tuple.Tag);
             }
 
             DataAggregator.EventTags.Add(tagsAddedToClips.Select(i => i.Tag).ToArray());

@@ -126,7 +126,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
                 if (IsCustomEditLoaded && dropData.PreferredDragDropActionKind == DragDropActionKind.Copy)
                 {
-                    await CopyRows(dropData, timelineData);
+                    await CopyRows(dropData, timelineData, null);
                     return;
                 }
 

@@ -102,8 +102,9 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
         {
             // The player and team hierarchy ids are loaded before the base init, because matching
             // sport tags to user tags during the first arrange needs them.
-            _playerHierarchyIds = (await _tagHierarchyRepository.GetTagsAsync(TaggingConstants.PlayerTagsHierarchyName)).Select(h => h.Id).ToArray();
-            _teamHierarchyIds = (await _tagHierarchyRepository.GetTagsAsync(TaggingConstants.TeamTagsHierarchyName)).Select(h => h.Id).ToArray();
+            var hierarchies = TagHierarchyRepository.Get().ToList();
+            _playerHierarchyIds = hierarchies.GetPlayerHierarchies().Select(h => h.Id).ToArray();
+            _teamHierarchyIds = hierarchies.GetTeamHierarchies().Select(h => h.Id).ToArray();
             await base.Init(clips, timeline);
         }
 
@@ -124,9 +125,9 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
                     // and columns are left as they are.
                     if (SelectedColumnPerspective == null || SelectedRowPerspective == null) return;
 
-                    var rowNodes = ((MatrixEditTagPerspective)SelectedRowPerspective).GetRowPerspectiveNodes(TaggedClips)
+                    var rowNodes = ((MatrixEditTagPerspective)SelectedRowPerspective).GetRowPerspectiveNodes(TaggedClips, true)
                         .ToList();
-                    var columnNodes = ((MatrixEditTagPerspective)SelectedColumnPerspective).GetPerspectiveNodes(TaggedClips)
+                    var columnNodes = ((MatrixEditTagPerspective)SelectedColumnPerspective).GetPerspectiveNodes(TaggedClips, true)
                         .ToList();
 
                     // For a Box Score against Players grid the node headed "PPP" is dropped from
@@ -295,8 +296,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
 
             switch (sortBy)
             {
-                case SortMode.SortFrames:
-                case SortMode.SortThumbnails:
+                case SortMode.Order:
                     // Only the frame and thumbnail sorts reorder by Order; every other mode keeps
                     // the source order.
                     return clips.OrderBy(c => c.Order).ToArray();

@@ -74,7 +74,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu
 
             // Segment creation and bookmark deletion run concurrently; if either fails, the
             // awaited WhenAll throws, and the other may already have finished.
-            var task1 =  _timelineContent.Bridge.CreateTimelineSegmentAtPositionAsync(segmentType, _bookmark.Position);
+            var task1 =  _timelineContent.Bridge.CreateTimelineSegmentAtPositionAsync(segmentType, _bookmark.Position, null);
             var task2 = DeleteBookmarkAsync();
 
             await Task.WhenAll(task1, task2);

@@ -165,7 +165,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu
 
         private void DoExportRows()
         {            
-            _eventManager.Raise<ShareEditRequestEvent, ShareEditRequestEventArgs>(new ExportEditRequestEventArgs(_timelineContent.GetDescriptor(), ShareEditRequestEventArgs.OperationType.Export));            
+            _eventManager.Raise<ShareEditRequestEvent, ShareEditRequestEventArgs>(new ExportEditRequestEventArgs(_timelineContent.GetDescriptor(), ShareEditRequestEventArgs.OperationType.Export, false));            
         }
 
         private void DoFlagSelectedRows(SKColor color)
@@ -181,7 +181,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu
 
         private void DoHideRows()
         {
-            Timeline.HideRows(_selectedRows, true);
+            Timeline.HideRows(_selectedRows, true, true);
             OnCloseRequested();            
         }
 
