@@ -86,9 +86,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
     public async Task InitViewModel(CustomerEditState edit, EditFilterReference? editFilterRef, IEnumerable<CustomerClipState>? clips = null, CancellationToken cancellation = default)
     {
-        Edit = edit;
-        Filters = await backgroundContext.LaunchAsync(_ => contentFilterFactory.CreateContentFilters(edit, true, editFilterRef, cancellation));
-        await LoadContent(clips, cancellation);
+        await Init(edit, clips, cancellation, editFilterRef);
     }
 
     private ISyncableContent[] GetItemsToSync()

@@ -89,7 +89,6 @@ IShotChartPanel
             // selection events may be raised off the UI thread.
             Dispatcher.BeginInvoke(() => DeleteClipsCommand.Invalidate());
         };
-        Timeline.PositionedChanged += OnPositionedChanged;
         Timeline.SelectionChanged += OnSelectionChanged;
         // Any manual scroll turns off follow-playhead, so the view does not jump back while the
         // user is browsing.
