@@ -1022,7 +1022,7 @@ internal abstract partial class HierarchyTimelineBridgeAssistantBase
         return _timeline.Rows.IndexOf(roomsOrderedAfterInsert[index + 1]);
     }
 
-    protected CustomerClipIncidentViewModel GetCreateIncident(CustomerClipRowBaseViewModel clip, RowViewModel row, EventTag sourceTag)
+    protected CustomerClipIncidentViewModel GetCreateIncident(CustomerClipRowBaseViewModel clip, RowViewModel row, EventTag sourceTag = null)
     {
         var modelTransientId = clip.GetModel().TransientId;
         

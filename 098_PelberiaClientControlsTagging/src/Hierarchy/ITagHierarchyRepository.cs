@@ -10,6 +10,8 @@ namespace Pelberia.Client.Controls.Tagging.Hierarchy;
 public interface ITagHierarchyRepository
 {
     IEnumerable<TagHierarchy> Get();
+    /// <summary>Every tag definition (at any depth) of the hierarchy with this id.</summary>
+    IEnumerable<TagDefinition> Get(string hierarchyId);
     CalculatedNodeDefinition[] GetCalculatedNodes();
     HierarchyModel GetOrAddSportTagNodeByConvention(string hierarchyName, string tagName);
     HierarchyModel GetTagNodeByConvention(string hierarchyName, string tagName = null);

@@ -20,6 +20,7 @@ public class TagsInfoProviderTests
     private sealed class Hierarchies(params TagHierarchy[] hierarchies) : ITagHierarchyRepository
     {
         public IEnumerable<TagHierarchy> Get() => hierarchies;
+        public IEnumerable<TagDefinition> Get(string hierarchyId) => throw new NotSupportedException();
         public CalculatedNodeDefinition[] GetCalculatedNodes() => [];
         public HierarchyModel GetOrAddSportTagNodeByConvention(string hierarchyName, string tagName) => throw new NotSupportedException();
         public HierarchyModel GetTagNodeByConvention(string hierarchyName, string tagName = null) => throw new NotSupportedException();

@@ -39,6 +39,18 @@ namespace Pelberia.Editor.ViewModel.Extensions
                 .Select(t => t.Event);
         }
 
+        /// <summary>
+        /// The timeline order (TimelineIndex) of a tag's definition in its hierarchy, found by node
+        /// id, else by name; 0 when the hierarchy has no such definition.
+        /// </summary>
+        public static int GetTimelineTagOrder(IEnumerable<TagHierarchy> tagHierarchy, string tagHierarchyId, string nodeId, string tagName)
+        {
+            var definitions = tagHierarchy?.FirstOrDefault(h => h.Id == tagHierarchyId)?.Tags.Flatten().ToArray() ?? [];
+            var definition = nodeId != null ? definitions.FirstOrDefault(d => d.Id == nodeId) : null;
+            definition ??= tagName != null ? definitions.FirstOrDefault(d => d.Name == tagName) : null;
+            return definition?.TimelineIndex ?? 0;
+        }
+
         public static List<TagDefinition> GetAllParents(this TagDefinition tagDefinition)
         {
             if (tagDefinition == null || !tagDefinition.HasParent)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Data;
+using Pelberia.Editor.ViewModel.Extensions;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -46,6 +47,11 @@ namespace Pelberia.Editor.ViewModel.Services.Tagging
             }
 
             return Hierarchies.Value;
+        }
+
+        public IEnumerable<TagDefinition> Get(string hierarchyId)
+        {
+            return Get().Where(h => h.Id == hierarchyId).SelectMany(h => h.Tags.Flatten());
         }
 
         public HierarchyModel GetTagNodeByConvention(string hierarchyName, string tagName = null)
