@@ -54,6 +54,7 @@ namespace LanvaLix.Editor
         Document = -12,
         Transient = -13,
         AssetClipEdit = -14,
-        Normal = -15
+        Normal = -15,
+        Compare = -16
     }
 }

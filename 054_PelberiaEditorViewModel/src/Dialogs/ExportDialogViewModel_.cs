@@ -12,7 +12,12 @@ public enum ExportContent
     /// </summary>
     FullEdit,
 
-    SelectedClips
+    SelectedClips,
+
+    /// <summary>
+    /// Export the edit's video segments whole, one file each.
+    /// </summary>
+    VideoSegments
 }
 
 public enum ExportContentFullEditDetail

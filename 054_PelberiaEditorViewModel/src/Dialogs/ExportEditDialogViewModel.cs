@@ -55,7 +55,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
          public bool IsCopyOfEdit => ExportTo == ExportDestination.Library;
 
-        public bool CanIncludeTextOverlay => (ExportContent == ExportContent.Full || ExportContent == ExportContent.HighlightReel) && ExportTo == ExportDestination.Editor;
+        public bool CanIncludeTextOverlay => (ExportContent == ExportContent.FullEdit || ExportContent == ExportContent.SelectedClips) && ExportTo == ExportDestination.Editor;
 
         public ICommand ChangeFolderCommand { get; }
         public ICommand SetExportDestinationCommand { get; }
@@ -95,11 +95,11 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         {
             get
             {
-                yield return new ExportContentViewModel(ExportContent.Full, true);
-                yield return new ExportContentViewModel(ExportContent.HighlightReel, CanExportSelectedClips);
+                yield return new ExportContentViewModel(ExportContent.FullEdit, true);
+                yield return new ExportContentViewModel(ExportContent.SelectedClips, CanExportSelectedClips);
                 if (CanExportVideoSegments)
                 {
-                    yield return new ExportContentViewModel(ExportContent.Clips, true);
+                    yield return new ExportContentViewModel(ExportContent.VideoSegments, true);
                 }
             }
         }
@@ -200,9 +200,9 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             // constructor returns early and skips the fallback check below.
             if (forceSelectionAsDefault)
             {
-                if (AvailableExportContents.Any(x => x.ExportContent == ExportContent.HighlightReel && x.IsEnabled))
+                if (AvailableExportContents.Any(x => x.ExportContent == ExportContent.SelectedClips && x.IsEnabled))
                 {
-                    ExportContent = ExportContent.HighlightReel;
+                    ExportContent = ExportContent.SelectedClips;
                     return;
                 }
             }
@@ -221,7 +221,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             // unusable after a destination switch.
             if (_isSelectionEmpty)
             {
-                ExportContent = ExportContent.Full;
+                ExportContent = ExportContent.FullEdit;
             }
         }
 

@@ -62,7 +62,7 @@ public class ClipTextOverlayContentGenerator : ITextOverlayContentGenerator
         // an image; otherwise shapes are created from the content alone.
         if (content.HasTextOverlayJson || content is SlideRowViewModel { HasImage: false })
         {
-            await textOverlayShapeController.Load(content.EditId, new Model.TextOverlay.TextOverlayWithClipId(content.GetModel()));
+            await textOverlayShapeController.Load(content.EditId, new global::Pelberia.Editor.Model.TextOverlay.TextOverlayWithClipId(content.GetModel()));
         }
 
         var (updated, _, contentShapes, bgColor) = textOverlayShapeController.CreateShapes(

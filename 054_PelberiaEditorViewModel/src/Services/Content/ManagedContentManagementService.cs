@@ -35,6 +35,7 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Interfaces;
+using ExportContent = Pelberia.Editor.ViewModel.Dialogs.ExportContent;
 
 namespace Pelberia.Editor.ViewModel.Services.Content;
 
@@ -358,8 +359,8 @@ public class ManagedContentManagementService : ContentManagementService
         var exportVideo = CreateExportMediaDialog($"Exporting edit {args.CustomerEdit.Title}");
         _dialogService.NavigateTo(exportVideo);
 
-        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SingleMp4;
-        var exportVideosOnly = exportFolderResult.ExportContent == ExportContent.VideosOnly;
+        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SelectedClips;
+        var exportVideosOnly = exportFolderResult.ExportContent == ExportContent.VideoSegments;
 
         // ConfigureAwait(false) lets everything after this await, including the broadcast and the
         // Export call, continue off the captured context. The progress dialog has already been
@@ -394,7 +395,7 @@ public class ManagedContentManagementService : ContentManagementService
         var exportVideo = CreateExportMediaDialog($"Exporting edit {args.CustomerEdit.Title}");
         _dialogService.NavigateTo(exportVideo);
 
-        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SingleMp4;
+        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SelectedClips;
 
         var exportData = (await args.Collector.GetItems(exportSingleMp4, false)
                 .ConfigureAwait(false))

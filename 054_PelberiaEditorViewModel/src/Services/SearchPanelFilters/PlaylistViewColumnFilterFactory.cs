@@ -75,17 +75,17 @@ public static class PlaylistViewColumnFilterFactory
         // panel.
         return customFilterType switch
         {
-            PlaylistCustomFilterType.Default => filters.AddOrGetProperty(memberPath, options),
-            PlaylistCustomFilterType.AllTags => filters.AddOrGetProperty<AllTagsFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.TeamsOnly => filters.AddOrGetProperty<TeamsOnlyFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.PlayersOnly => filters.AddOrGetProperty<PlayersOnlyFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.EventTag => filters.AddOrGetProperty<EventTagFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.SynergyEventTag => filters.AddOrGetProperty<SynergyEventTagFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.UserEventTag => filters.AddOrGetProperty<UserEventTagFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.UserTagCategory => filters.AddOrGetProperty<UserTagCategoryColumnFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.None => filters.AddOrGetProperty(memberPath, options),
+            PlaylistCustomFilterType.TagsAll => filters.AddOrGetProperty<AllTagsFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsTeamsOnly => filters.AddOrGetProperty<TeamsOnlyFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsPlayersOnly => filters.AddOrGetProperty<PlayersOnlyFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsExcludingTeamsAndPlayers => filters.AddOrGetProperty<EventTagFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsSportExcludingPlayTypesAndPlayCalls => filters.AddOrGetProperty<PelberiaEventTagFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsNonSportExcludingPlayTypesAndPlayCalls => filters.AddOrGetProperty<UserEventTagFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsUserTagCategory => filters.AddOrGetProperty<UserTagCategoryColumnFilterViewModel>(memberPath, options),
             PlaylistCustomFilterType.Flags => filters.AddOrGetProperty<FlagsFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.PlayType => filters.AddOrGetProperty<PlayTypeFilterViewModel>(memberPath, options),
-            PlaylistCustomFilterType.PlayCall => filters.AddOrGetProperty<PlayCallFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsPlayType => filters.AddOrGetProperty<PlayTypeFilterViewModel>(memberPath, options),
+            PlaylistCustomFilterType.TagsPlayCall => filters.AddOrGetProperty<PlayCallFilterViewModel>(memberPath, options),
             PlaylistCustomFilterType.Segment => filters.AddOrGetProperty<SegmentFilterViewModel>(memberPath, options),
             _ => null!
         };

@@ -7,6 +7,7 @@ using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Data;
 using Pelberia.Editor.Model.Extensions;
+using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Tagging;
@@ -37,7 +38,7 @@ public static class ArmedSustainedLabelTagResolver
             .SelectMany(s => ((IShapeTagConfiguration)s.Configuration).Tags ?? Enumerable.Empty<TagDefinitionViewModel>())
             .Concat(canvas.GetActivationLinkedLabelTagsFromArmedSustainedLabels())
             .SelectMany(t => t.ResolveTags())
-            .Select(t => t.GetEventTag(userContext.Current.ToRefModel()))
+            .Select(t => t.GetEventTag(userContext.Current.ToRefModel().ToOwnerRef()))
             .Distinct(comparer)
             .ToList();
     }

@@ -123,12 +123,12 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
 
     private void DoAddOrChangeImage()
     {
-        _taggingCanvas.SetImagePathCommand.ExecuteIfCan();
+        global::Pelberia.Editor.Mvvm.CommandExtensions.ExecuteIfCan(_taggingCanvas.SetImagePathCommand);
     }
 
     private void DoAddOrChangeImageFromClipboard()
     {
-        _taggingCanvas.SetImageFromClipboardCommand.ExecuteIfCan();
+        global::Pelberia.Editor.Mvvm.CommandExtensions.ExecuteIfCan(_taggingCanvas.SetImageFromClipboardCommand);
     }
 
     private void AssignHotKeyResult(DialogViewModel vm)

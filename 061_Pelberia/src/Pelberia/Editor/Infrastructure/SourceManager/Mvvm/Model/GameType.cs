@@ -23,5 +23,13 @@ public enum GameType : ushort
     /// <summary>
     /// The game type is official.
     /// </summary>
-    Official = 3
+    Official = 3,
+
+    Basketball = 4,
+
+    Hockey = 5,
+
+    Soccer = 6,
+
+    UnknownFilmRoom = 7
 }

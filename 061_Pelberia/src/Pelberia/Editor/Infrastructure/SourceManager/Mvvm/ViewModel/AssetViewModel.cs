@@ -18,6 +18,7 @@ public class AssetViewModel : ReactiveObject, IDisposable
     private string _name;
     private ReactiveHyperAssetMap? _assetMap;
     private bool _isLiveAsset;
+    private bool _isPlaying;
 
     public AssetViewModel(Asset model, IAssetOperationsMonitor assetOperationsMonitor)
     {
@@ -52,6 +53,22 @@ public class AssetViewModel : ReactiveObject, IDisposable
         get => _isLiveAsset;
         set => this.RaiseAndSetIfChanged(ref _isLiveAsset, value);
     }
+
+    /// <summary>
+    /// True while the media player plays this asset.
+    /// </summary>
+    public bool IsPlaying
+    {
+        get => _isPlaying;
+        set => this.RaiseAndSetIfChanged(ref _isPlaying, value);
+    }
+
+    /// <summary>
+    /// The assigned game as "away@home"; null without a game or its two teams.
+    /// </summary>
+    public string? GameDescription => Model.Game is { AwayTeam: not null, HomeTeam: not null } game
+        ? $"{game.AwayTeam.Name}@{game.HomeTeam.Name}"
+        : null;
 
     public AssetProcessingState State
     {
