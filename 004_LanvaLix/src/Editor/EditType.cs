@@ -55,6 +55,10 @@ namespace LanvaLix.Editor
         Transient = -13,
         AssetClipEdit = -14,
         Normal = -15,
-        Compare = -16
+        Compare = -16,
+        Edit = -17,
+        Tag = -18,
+        Summary = -19,
+        OutputPackage = -20
     }
 }

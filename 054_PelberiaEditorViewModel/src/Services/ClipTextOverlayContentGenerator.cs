@@ -1,3 +1,4 @@
+using DynamicData;
 using SkiaSharp;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Client.Skia.Shapes.Interfaces;

@@ -7,5 +7,8 @@ public enum ExportDestination
 {
     Folder,
     DaltatoEdit,
-    Csv
+    Csv,
+    Library,
+    Editor,
+    Download
 }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Client.Controls.Tagging.Hierarchy;
+using Pelberia.Controls;
 using Pelberia.Controls.ViewModels;
 using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.ViewModel.Extensions;

@@ -100,7 +100,7 @@ public static class ExportEditDialogViewModelExtensions
                 vm.IncludeTextOverlay,
                 vm.Express,
                 vm.ExportContent),
-            ExportDestination.CSV => new ExportEditDialogResultCsv(
+            ExportDestination.Csv => new ExportEditDialogResultCsv(
                 vm.RootPath,
                 vm.GetEditFolderTrimmed(),
                 vm.ExportContent),

@@ -247,7 +247,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
             Editor.ViewModel.Resources.Strings.PasteStyle,
             PasteAppearanceCommand,
             null,
-            hotkey: this._taggingCanvas.HotKeyPasteAppearance);
+            hotKey: this._taggingCanvas.HotKeyPasteAppearance);
     }
 
     private ColorPickerContextMenuItemViewModel CreateColorPickerMenuItem()
@@ -331,7 +331,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
         return new(
             Editor.ViewModel.Resources.Strings.Delete,
             DeleteCommand,
-            hotkey: this._appActionService?.TryGetHotkeyForAppAction(ActionKeys.DeleteFromZoomView))
+            hotKey: this._appActionService?.TryGetHotkeyForAppAction(ActionKeys.DeleteFromZoomView))
         { IconResourceName = "TrashBin" };
     }
 
@@ -353,7 +353,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
         return new(
             Editor.ViewModel.Resources.Strings.Duplicate,
             DuplicateCommand,
-            hotkey: SystemHotKeys.Duplicate)
+            hotKey: SystemHotKeys.Duplicate)
         { IconResourceName = "Duplicate20" };
     }
 
