@@ -12,12 +12,7 @@ public enum ExportContent
     /// </summary>
     FullEdit,
 
-    SelectedClips,
-
-    /// <summary>
-    /// Export the edit's video segments whole, one file each.
-    /// </summary>
-    VideoSegments
+    SelectedClips
 }
 
 public enum ExportContentFullEditDetail

@@ -55,7 +55,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
          public bool IsCopyOfEdit => ExportTo == ExportDestination.Library;
 
-        public bool CanIncludeTextOverlay => (ExportContent == ExportContent.FullEdit || ExportContent == ExportContent.SelectedClips) && ExportTo == ExportDestination.Editor;
+        public bool CanIncludeTextOverlay => (ExportContent == ExportContent.AllClips || ExportContent == ExportContent.SelectedClips) && ExportTo == ExportDestination.Editor;
 
         public ICommand ChangeFolderCommand { get; }
         public ICommand SetExportDestinationCommand { get; }
@@ -95,11 +95,11 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         {
             get
             {
-                yield return new ExportContentViewModel(ExportContent.FullEdit, true);
+                yield return new ExportContentViewModel(ExportContent.AllClips, true);
                 yield return new ExportContentViewModel(ExportContent.SelectedClips, CanExportSelectedClips);
                 if (CanExportVideoSegments)
                 {
-                    yield return new ExportContentViewModel(ExportContent.VideoSegments, true);
+                    yield return new ExportContentViewModel(ExportContent.AllVideoSegments, true);
                 }
             }
         }
@@ -166,7 +166,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 .Select(x => _fileSystemHelper.ValidatePath(x))
                 .Select(o =>
                 { 
-                    if (!o.isValid)
+                    if (!o.valid)
                     {
                         return new ValidationState(false, o.errorMessage);   
                     }
@@ -178,7 +178,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 .Select(x => _fileSystemHelper.IsValidFolderPath(x.rootPath , x.editFolder))
                 .Select(o =>
                 { 
-                    if (!o.isValid)
+                    if (!o.valid)
                     {
                         return new ValidationState(false, o.errorMessage);   
                     }
@@ -221,7 +221,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             // unusable after a destination switch.
             if (_isSelectionEmpty)
             {
-                ExportContent = ExportContent.FullEdit;
+                ExportContent = ExportContent.AllClips;
             }
         }
 

@@ -35,7 +35,6 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Interfaces;
-using ExportContent = Pelberia.Editor.ViewModel.Dialogs.ExportContent;
 
 namespace Pelberia.Editor.ViewModel.Services.Content;
 
@@ -360,7 +359,7 @@ public class ManagedContentManagementService : ContentManagementService
         _dialogService.NavigateTo(exportVideo);
 
         var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SelectedClips;
-        var exportVideosOnly = exportFolderResult.ExportContent == ExportContent.VideoSegments;
+        var exportVideosOnly = exportFolderResult.ExportContent == ExportContent.AllVideoSegments;
 
         // ConfigureAwait(false) lets everything after this await, including the broadcast and the
         // Export call, continue off the captured context. The progress dialog has already been

@@ -1,3 +1,5 @@
+using Pelberia.Editor.Model.Enums;
+
 namespace Pelberia.Editor.ViewModel.Dialogs;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Pelberia.Editor.Model.Enums;
 using Pelberia.Editor.ViewModel.Dialogs;
-using ExportContent = Pelberia.Editor.ViewModel.Dialogs.ExportContent;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 

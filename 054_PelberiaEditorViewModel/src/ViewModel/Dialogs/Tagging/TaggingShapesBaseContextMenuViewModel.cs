@@ -363,7 +363,8 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
         // The swap submenu is shown but disabled when no other shape can be swapped with.
         return new(
             "Swap Buttons (drag)",
-            items: shapes,
+            null,
+            children: shapes,
             isEnabled: shapes.Any());
     }
 
