@@ -358,8 +358,8 @@ public class ManagedContentManagementService : ContentManagementService
         var exportVideo = CreateExportMediaDialog($"Exporting edit {args.CustomerEdit.Title}");
         _dialogService.NavigateTo(exportVideo);
 
-        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SingleMp4;
-        var exportVideosOnly = exportFolderResult.ExportContent == ExportContent.VideosOnly;
+        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SelectedClips;
+        var exportVideosOnly = exportFolderResult.ExportContent == ExportContent.AllVideoSegments;
 
         // ConfigureAwait(false) lets everything after this await, including the broadcast and the
         // Export call, continue off the captured context. The progress dialog has already been
@@ -394,7 +394,7 @@ public class ManagedContentManagementService : ContentManagementService
         var exportVideo = CreateExportMediaDialog($"Exporting edit {args.CustomerEdit.Title}");
         _dialogService.NavigateTo(exportVideo);
 
-        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SingleMp4;
+        var exportSingleMp4 = exportFolderResult.ExportContent == ExportContent.SelectedClips;
 
         var exportData = (await args.Collector.GetItems(exportSingleMp4, false)
                 .ConfigureAwait(false))

@@ -1,7 +1,6 @@
 using System;
 using Pelberia.Editor.Model.Enums;
 using Pelberia.Editor.ViewModel.Dialogs;
-using ExportContent = Pelberia.Editor.ViewModel.Dialogs.ExportContent;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 
@@ -100,7 +99,7 @@ public static class ExportEditDialogViewModelExtensions
                 vm.IncludeTextOverlay,
                 vm.Express,
                 vm.ExportContent),
-            ExportDestination.CSV => new ExportEditDialogResultCsv(
+            ExportDestination.Csv => new ExportEditDialogResultCsv(
                 vm.RootPath,
                 vm.GetEditFolderTrimmed(),
                 vm.ExportContent),
