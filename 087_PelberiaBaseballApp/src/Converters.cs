@@ -95,7 +95,7 @@ public static partial class Converters
 
 	public static IValueConverter IsVideoSelectedInningHalfTextFontWeightToBrush { get; } = new FuncValueConverter<bool, IBrush>(isVideoSelected => isVideoSelected ? TimelineBackgrounItemLostMouse : global::Avalonia.Media.Brushes.White);
 
-	public static IValueConverter IsSelectedInningHalfHitterLabelToBrush { get; } = new FuncValueConverter<CloseDateTimes, IBrush>(il => il.IsSelectedNextHitter ? global::Avalonia.Media.Brushes.White : global::Avalonia.Media.Brushes.White);
+	public static IValueConverter IsSelectedInningHalfHitterLabelToBrush { get; } = new FuncValueConverter<bool, IBrush>(isSelected => isSelected ? global::Avalonia.Media.Brushes.White : global::Avalonia.Media.Brushes.White);
 
 	public static IValueConverter VideoPlayListVisibleColor { get; } = new FuncValueConverter<bool, IBrush>(v => v ? TabViewTabHeaderForegroundPointerOver : TabViewTabHeaderForeground);
 
@@ -114,9 +114,9 @@ public static partial class Converters
 
 	public static IValueConverter TypeName { get; } = new FuncValueConverter<object, string>(o => o.GetType().FullName);
 
-	public static IValueConverter PlayerName { get; } = new FuncValueConverter<IPlayerViewModel, string>(p => p?.Player.RegularName);
+	public static IValueConverter PlayerName { get; } = new FuncValueConverter<Player, string>(p => p == null ? null : Localization.GetPlayerName(p));
 
-	public static IValueConverter PlayerFullName { get; } = new FuncValueConverter<IPlayerViewModel, string>(p => p?.Player.LongName);
+	public static IValueConverter PlayerFullName { get; } = new FuncValueConverter<Player, string>(p => p == null ? null : Localization.GetPlayerFullName(p));
 
 	public static IValueConverter PitchTypeName { get; } = new FuncValueConverter<PitchType, string>(t => Localization.Localize(t, false));
 
@@ -128,7 +128,7 @@ public static partial class Converters
 	public static IValueConverter LongCustomDate { get; } = new FuncValueConverter<DateTime?, string>(s => s.HasValue ? Localization.GetLongDateWithoutNameDay(s.Value) : null);
 	public static IValueConverter LongDateWithoutNameDay { get; } = new FuncValueConverter<DateTime, string>(dt => Localization.GetLongDateWithoutNameDay(dt));
 
-	public static IValueConverter GetLocalizedDate { get; } = new FuncValueConverter<DateTime?, string>(s => s?.ToLocalizedCultureDateWithoutYear());
+	public static IValueConverter GetLocalizedDate { get; } = new FuncValueConverter<DateTime?, string>(s => s.HasValue ? Localization.GetCustomShortDate(s.Value) : null);
 
 	public static IValueConverter NullToBool { get; } = new FuncValueConverter<object, bool>(o => o != null);
 
@@ -443,29 +443,11 @@ public static partial class Converters
 	   });
 
 		/// <summary>
-		/// Converts the pitch end rectangle from bitmap pixels to plate units. X is mirrored around
-		/// the bitmap centre using the rectangle midpoint, and Y is measured upward from the strike
-		/// zone top offset, both scaled by PitchPlateWidth / MaxPitchFactor. A null pitch yields
-		/// Point3D.NaN.
+		/// The pitch's tracked position (feet, from home plate) as a point; a null pitch or one without a
+		/// position yields a NaN point.
 		/// </summary>
-		public static IValueConverter PitchToEndPoint { get; } = new FuncValueConverter<IReadOnlyPitch, Point3D>(pitch =>
-		{
-			Point3D result = Point3D.NaN;
-			if (pitch == null)
-			{
-				return result;
-			}
-
-			result.X = (HalfWidthAsDouble - (pitch.EndLocation.X + pitch.EndLocation.Width / 2)) *
-					   PitchPlateWidth / Bitmap.MaxPitchFactor;
-			result.Y = (Bitmap.StrikeZoneTopOffset + pitch.EndLocation.Height / 2 - pitch.EndLocation.Y) *
-					   PitchPlateWidth / Bitmap.MaxPitchFactor;
-			// The z index is truncated to ushort before widening back, so negative or large values
-			// wrap.
-			result.Z = (ushort)pitch.EndLocation.ZIndex;
-
-			return result;
-		});
+		public static IValueConverter PitchToEndPoint { get; } = new FuncValueConverter<IReadOnlyPitch, Point>(pitch =>
+			pitch == null || !pitch.HasPosition ? new Point(double.NaN, double.NaN) : new Point(pitch.PositionX, pitch.PositionY));
 
 	/// <summary>
 	/// Only a boxed true counts; nulls, strings or unset values make the result false. An empty
@@ -487,17 +469,12 @@ public static partial class Converters
 	public static IValueConverter PitchResultToString { get; } = new FuncValueConverter<Pitch, string>(p => p?.Result.ToString());
 
 	/// <summary>
-	/// Bullpen pitches are always shown as swinging whenever a swing result is present, whatever
-	/// that result is.
+	/// Takes a pitch or its swing result; no pitch or an Unknown swing result shows "-".
 	/// </summary>
-	public static IValueConverter SwingResultToString { get; } = new FuncValueConverter<Pitch, string>(p =>
+	public static IValueConverter SwingResultToString { get; } = new FuncValueConverter<object, string>(o =>
 	{
-		if (p?.SwingResult == null)
-		{
-			return "-";
-		}
-
-		return Localization.Localize(p is BullPitch ? PitchResult.SwingingStrike : p.SwingResult.Value);
+		var r = o is Pitch p ? p.SwingResult : o is PracticeSwingResult s ? s : PracticeSwingResult.Unknown;
+		return r == PracticeSwingResult.Unknown ? "-" : r.LocalizeByTemplate();
 	});
 
 	public static IValueConverter PitchExecutionToString { get; } = new FuncValueConverter<Pitch, string>(p => p != null ? BuildPitchExecutionString(p.PitchExecution) : "-");
@@ -630,7 +607,8 @@ public static partial class Converters
 		if (list.Count != 2)
 			return false;
 
-		return list.ElementAt(0) is PitchView pitchView && pitchView.PitchControlsVisibility;
+		// Shown while an asset is selected and the second value (the result text) is not empty.
+		return list[0] != null && list[1] is string text && !string.IsNullOrEmpty(text);
 	});
 
 	/// <summary>
@@ -650,11 +628,11 @@ public static partial class Converters
 	public static IValueConverter BoolToGamesFilterOptions { get; } = new FuncValueConverter<bool, GamesFilterOptions>(t => (bool)t ? GamesFilterOptions.ShowMyTeam : GamesFilterOptions.ShowOtherTeam);
 	public static IValueConverter GameFilterOptionsToString { get; } = new FuncValueConverter<GamesFilterOptions, string>(t => t.LocalizeByTemplate());
 
-	public static IValueConverter FieldPositionToString { get; } = new FuncValueConverter<FieldPosition, string>(t => Pelberia.Baseball.UIModel.DataPanel.FilterOption.GetText<FieldPosition?>(t, typeof(FilterAll)));
+	public static IValueConverter FieldPositionToString { get; } = new FuncValueConverter<FieldPosition, string>(t => t.LocalizeByTemplate());
 
-	public static IValueConverter BattingPositionFilterOptionToString { get; } = new FuncValueConverter<int, string>(t => Pelberia.Baseball.UIModel.DataPanel.BattingPositionFilterOption.GetText(t));
+	public static IValueConverter BattingPositionFilterOptionToString { get; } = new FuncValueConverter<BattingPositionFilterOption, string>(t => Localization.Localize(t));
 
-	public static IValueConverter FieldPositionFilterOptionToString { get; } = new FuncValueConverter<FieldPosition?, string>(t => Pelberia.Baseball.UIModel.DataPanel.FilterOption.GetText(t, typeof(FilterAll)));
+	public static IValueConverter FieldPositionFilterOptionToString { get; } = new FuncValueConverter<Model.DataFilters.FielderPositionFilterOption, string>(t => Localization.Localize(t));
 
 	public static IValueConverter WinOrLoss { get; } = new FuncValueConverter<int, string>(t => t == 0 ? BoxScoreLose : BoxScoreWin);
 
@@ -732,10 +710,10 @@ public static partial class Converters
 		return "0";
 	}
 
-	public static IValueConverter PitchViewTypeToBoolConverter { get; } = new FuncValueConverter<PitchView.PitchViewType, bool>(v => v != PitchView.PitchViewType.Small);
+	public static IValueConverter PitchViewTypeToBoolConverter { get; } = new FuncValueConverter<Model.MultiGame.ZoneSprayChartPitchViewType, Model.MultiGame.ZoneSprayChartPitchViewType, bool>((v, flag) => v.HasFlag(flag));
 
 	public static IValueConverter FieldingRowName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => BipQualityAsString(v, FieldingRowGeneral.HardHit));
-	public static IValueConverter BIPQualityName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => BipQualityAsString(v, AtBatNetAnalyticsStrings.BipQuality));
+	public static IValueConverter BIPQualityName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => BipQualityAsString(v, global::Pelberia.Baseball.Resources.Core.DataPanel.BIPQuality));
 
 	/// <summary>
 	/// MadeContact and any value without a named case fall to GetRowNameBIPQuailty, which returns
@@ -845,7 +823,7 @@ public static partial class Converters
 		{
 			IReadOnlyList<IReadOnlyPitch> pitches => // either pitchEvent or PitchPitches
 				FilterReadOnlyPitches(pitches, respectModifier).FirstOrDefault() != null,
-			IReadOnlyPitch atBat => !respectModifier || !atBat.HasPitchResultModifierEveryoneIsDelighted,
+			IReadOnlyPitch atBat => !respectModifier || !HasModifier(atBat),
 			_ => false
 		};
 	}
@@ -893,9 +871,9 @@ public static partial class Converters
 		};
 	}
 
-	public static IValueConverter HitQualityName { get; } = new FuncValueConverter<Pitch, string>(p => BuildHitQualityName(BuildHitQuality(p != null ? p.SwingResult : null, p != null ? p.Result : PitchResult.Unknown, p != null ? p.AtBatEvent : null)));
+	public static IValueConverter HitQualityName { get; } = new FuncValueConverter<Pitch, string>(p => BuildHitQualityName(p != null ? p.HitQuality : HitQuality.None));
 
-	public static IValueConverter HitQualityNameForColumns { get; } = new FuncValueConverter<PitchEvent, string>(p => BuildHitQualityName(p != null ? p.HitQuality : HitQuality.None));
+	public static IValueConverter HitQualityNameForColumns { get; } = new FuncValueConverter<IReadOnlyPitch, string>(p => BuildHitQualityName(p != null ? p.HitQuality : HitQuality.None));
 
 	public static IValueConverter PitchBaserunningsToString { get; } = new FuncValueConverter<Pitch, string>(p => p != null ? string.Join(SummaryColumnSeparator, MatchBaseRunningsToString(p)) : string.Empty);
 
@@ -966,50 +944,24 @@ public static partial class Converters
 
 	public static IValueConverter DoubleHeaderCheck { get; } = new FuncValueConverter<IList, bool>(v => v != null && v.OfType<IReadOnlyPitch>().Any());
 
-	public static IValueConverter LabelsConverter { get; } = new FuncValueConverter<Column, string>(c => c?.Header);
+	public static IValueConverter LabelsConverter { get; } = new FuncValueConverter<string[], string>(l => l == null ? string.Empty : string.Join(", ", l));
 
 	/// <summary>
-	/// Deprecated headers are mapped to their supported long header. Other headers are looked up in
-	/// the short map, whose lookup throws NotSupportedException for unsupported headers, which then
-	/// keep their own text.
+	/// The game's labels one per line, for the tooltip of the truncated label cell.
 	/// </summary>
-	public static IValueConverter LabelsTooltipConverter { get; } = new FuncValueConverter<Column, string>(c =>
-	{
-		if (c == null)
-			return string.Empty;
-
-		if (!c.Tag.HasFlag(Tags.HeaderUsesTooltip))
-			return c.Header;
-
-		var deprecatedHeaderMap = ColumnHeaders.GetEnumDeprecatedHeaderMap();
-		var supportedHeaderMap = ColumnHeaders.GetEnumSupportedHeaderMap();
-		var supportedHeaderMapShort = ColumnHeaders.GetEnumShortSupportedHeaderMap();
-		if (deprecatedHeaderMap.TryGetValue(c.Header, out PitchColumn pc))
-			return supportedHeaderMap[pc];
-		// otherwise it's either supported or is unsupported
-		try
-		{
-			return supportedHeaderMapShort[c.Header]; // unsupported will throw here
-		}
-		catch (NotSupportedException)
-		{
-			// it's short header version is really the long version.
-			// label is not changed because it's already short.
-			return c.Header;
-		}
-	});
+	public static IValueConverter LabelsTooltipConverter { get; } = new FuncValueConverter<string[], string>(l => l == null ? string.Empty : string.Join(Environment.NewLine, l));
 
 	/// <summary>
 	/// Throws on a null column.
 	/// </summary>
-	public static IValueConverter LabelsColumnWidthConverter { get; } = new FuncValueConverter<Column, double>(c => c.Width);
+	public static IValueConverter LabelsColumnWidthConverter { get; } = new FuncValueConverter<global::Pelberia.Controls.DataGridColumn, double>(c => c.ActualWidth);
 
-	public static IValueConverter VideoAssetTypesSelected { get; } = new FuncValueConverter<IReadOnlyList<VideoAssetControlViewModel>, IEnumerable<string>>(l => l.Where(i => i.IsSelected).Select(i => i.Label));
-	public static IValueConverter VideoCompareModesSelected { get; } = new FuncValueConverter<IReadOnlyList<VideoCompareModeControlViewModel>, IEnumerable<string>>(l => l.Where(i => i.IsSelected).Select(i => i.Label));
+	public static IValueConverter VideoAssetTypesSelected { get; } = new FuncValueConverter<IReadOnlyList<Pelberia.Common.SelectableModel<Pelberia.Common.NamedModel<VideoAssetType>>>, IEnumerable<string>>(l => l.Where(i => i.IsSelected).Select(i => i.Model.Name));
+	public static IValueConverter VideoCompareModesSelected { get; } = new FuncValueConverter<IReadOnlyList<Pelberia.Common.SelectableModel<Pelberia.Common.NamedModel<VideoCompareMode>>>, IEnumerable<string>>(l => l.Where(i => i.IsSelected).Select(i => i.Model.Name));
 
 	public static IValueConverter PitchTypeWitchOverall { get; } = new FuncValueConverter<PitchType, string>(pt => pt == PitchType.Overall ? "All Pitch Types" : Localization.Localize(pt, false));
 
-	public static IValueConverter StringsFormatCountInCell { get; } = new FuncValueConverter<CountType, string>(v => string.Format(CountOf, v));
+	public static IValueConverter StringsFormatCountInCell { get; } = new FuncValueConverter<object, string>(v => string.Format(CountOf, v));
 
 	public static IValueConverter BasicStatsReportRowsPitchTypeName { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
 	public static IValueConverter BasicStatsReportRowsPitchTypeNameTabul { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
@@ -1021,7 +973,7 @@ public static partial class Converters
 	public static IValueConverter BasicStatsReportRowsBipTypeNameTabul { get; } = new FuncValueConverter<HitTrajectory, string>(v => v == HitTrajectory.Unknown ? "All batted balls" : Localization.Localize(v));
 	public static IValueConverter BasicStatsReportRowsBuntBipTypeName { get; } = new FuncValueConverter<HitTrajectory, string>(v => v == HitTrajectory.Unknown ? TransitionInSliding : Localization.Localize(v));
 
-	public static IValueConverter BasicStatsReportRowsBipResultName { get; } = new FuncValueConverter<AtBatResult, string>(v => (Localization.Localize(v)).LabelEllipses());
+	public static IValueConverter BasicStatsReportRowsBipResultName { get; } = new FuncValueConverter<AtBatResult, string>(v => Localization.Localize(v));
 	public static IValueConverter BasicStatsReportRowsBipResultNameTabul { get; } = new FuncValueConverter<AtBatResult, string>(v => Localization.Localize(v));
 
 	/// <summary>
@@ -1051,11 +1003,11 @@ public static partial class Converters
 	public static IValueConverter FormatColorStringBS { get; } = new FuncValueConverter<int, string>(v => string.Format("{0:#.###}", v));
 	public static IValueConverter FormatStringToBold { get; } = new FuncValueConverter<int, string>(v => v + "< >");
 
-	public static IValueConverter BasicStatsReportRowsBuntBipTypeNameTabul { get; } = new FuncValueConverter<PitchResult, string>(v => v == PitchResult.Unknown ? "All batted balls" : (ReportPitchResults.GetStringPitchResult(v)).Replace("> <", string.Empty));
+	public static IValueConverter BasicStatsReportRowsBuntBipTypeNameTabul { get; } = new FuncValueConverter<PitchResult, string>(v => v == PitchResult.Unknown ? "All batted balls" : Localization.Localize(v));
 
 	public static IValueConverter BasicStatsReportRowsMultiGameFontWeight { get; } = new FuncValueConverter<bool, global::Avalonia.Media.FontWeight>(v => v == true ? global::Avalonia.Media.FontWeight.Black : global::Avalonia.Media.FontWeight.Normal);
 
-	public static IMemberSelector ObjectTagsMemberSelector { get; } = new FuncMemberSelector<ObjectTags, bool>(i => PitchResult.Out.CreateTags().Has(i));
+	public static IMemberSelector ObjectTagsMemberSelector { get; } = new FuncMemberSelector<object, string>(i => i?.ToString());
 
 	public static IValueConverter OverallAndHandName { get; } = new FuncValueConverter<OverallAndHand, string>(v => v.ToString() == OverallAndHand.Overall.ToString() ? StatsAllToLHH : Localization.Localize(v));
 	public static IValueConverter OverallAndHandHeaderGroupName { get; } = new FuncValueConverter<OverallAndHand, string>(v => string.Format(StatsStatsHeaderGroupName, v.ToString() == OverallAndHand.Overall.ToString() ? StatsAllToLHH : Localization.Localize(v)));
@@ -1069,23 +1021,23 @@ public static partial class Converters
 	public static IValueConverter InningHalfKindName { get; } = new FuncValueConverter<InningHalf, string>(v => v.Abbreviation);
 	public static IValueConverter InningHalfLongName { get; } = new FuncValueConverter<InningHalf, string>(v => Localization.GetInningHalfName(v.Inning.DisplayIndex, v.Kind));
 
-	public static IValueConverter PitchSequenceConverter { get; } = new FuncValueConverter<IPlayTypeViewModel, string>(v => v.Sequence + ". " + v.PlayType.ToStringPitch());
+	public static IValueConverter PitchSequenceConverter { get; } = new FuncValueConverter<int, string>(v => v.ToString());
 
 	public static IValueConverter QuantityText { get; } = new FuncValueConverter<double, string>(v => v.Equals(0.0) ? EmDash : v.ToString());
 
 	public static IValueConverter ShiftResult { get; } = new FuncValueConverter<float, int>(v => (int)v);
 
-	public static IValueConverter VideoButtonVisibilityConverter { get; } = new FuncValueConverter<Asset, bool>(v => v?.VideoAssetId != null);
+	public static IValueConverter VideoButtonVisibilityConverter { get; } = new FuncValueConverter<VideoAsset, bool>(v => v != null);
 
 	public static IValueConverter ProgressCheckConverter { get; } = new FuncValueConverter<double, bool>(p => p != 0);
 
-	public static IValueConverter DisplayModeToBoolConverter { get; } = new FuncValueConverter<PitchView.DisplayMode, bool>(v => v == PitchView.DisplayMode.ControlPanel);
+	public static IValueConverter DisplayModeToBoolConverter { get; } = new FuncValueConverter<DisplayMode, bool>(v => v == DisplayMode.IncludeInProgress);
 
 	public static IValueConverter PDFIconeToRightMove { get; } = new FuncValueConverter<string, Thickness>(a => new Thickness(1, 1, -21, 1));
 
 	public static IValueConverter ShowOrHideMultiAnglesConverter { get; } = new FuncValueConverter<bool, Thickness>(v => v == true ? new Thickness(2.5, 0, 2.5, 0) : new Thickness());
 
-	public static IValueConverter CameraAngleConverter { get; } = new FuncValueConverter<CameraAngle, string>(v => v.Name);
+	public static IValueConverter CameraAngleConverter { get; } = new FuncValueConverter<string, string>(v => Enum.TryParse<VideoCameraAngle>(v, out var angle) ? Localization.Localize(angle) : v);
 
 	public static IValueConverter BaseIndexToString { get; } = new FuncValueConverter<Pitch, string>(p => BuildBaseString(p.BaseRunnings.ToList()));
 
@@ -1093,30 +1045,16 @@ public static partial class Converters
 
 	public static bool DisplayPitchLocation = true;
 
-	public static IMultiValueConverter PitchViewPointToBkImage { get; } = new FuncMultiValueConverter<object, global::Avalonia.Media.IImage>(list =>
-	{
-		if (list.Count() != 2)
-		{
-			return null;
-		}
-
-		if (!(list.ElementAt(0) is IBitmapDataReference bdr))
-		{
-			return null;
-		}
-
-		if (!(list.ElementAt(1) is PitchViewPoint vp))
-		{
-			return null;
-		}
-
-		return ReferenceBitmaps.PitchViewPointReferenceBitmap.GetReferenceBitmapByViewType(bdr, vp).ToBitmap();
-	});
+	/// <summary>
+	/// The tree holds no per-viewpoint reference bitmaps, so no image is given (the view keeps the
+	/// image hidden).
+	/// </summary>
+	public static IMultiValueConverter PitchViewPointToBkImage { get; } = new FuncMultiValueConverter<object, global::Avalonia.Media.IImage>(list => null);
 
 	// This converter is used to sync Velocity as str in filter to PitchTypeFilter and PitchTypeFilter-Vilocity
 	public static IValueConverter GameIfNotNullConverter { get; } = new FuncValueConverter<object, object>(o => o);
 
-	public static IValueConverter ParentVelocityConverter { get; } = new FuncValueConverter<IEnumerable, Velocity>(o => o?.OfType<Velocity>().LastOrDefault());
+	public static IValueConverter ParentVelocityConverter { get; } = new FuncValueConverter<IEnumerable, double?>(o => o?.OfType<double>().Select(v => (double?)v).LastOrDefault());
 
 	public static IValueConverter TextWithColonStringConverter { get; } = new FuncValueConverter<string, string>(s => $"{s}:");
 	public static IMultiValueConverter SetFontFamilyOnMacOsOrDefault { get; } = new FuncMultiValueConverter<object, string>(l =>
@@ -1165,12 +1103,11 @@ public static partial class Converters
 																	});
 
 	/// <summary>
-	/// Casts the event to AtBatEvent and its last pitch to Pitch, so other types throw; an event
-	/// with no pitches throws on Last.
+	/// True when the pitch's result carries a modifier (the views bind the pitch's Modifier).
 	/// </summary>
-	public static IValueConverter HasPitchResultModifierToHideSpeedConverter { get; } = new FuncValueConverter<PitchEvent, bool>(p => p != null && ((Pitch)((AtBatEvent)p).Pitches.Last()).HasPitchResultModifierEveryoneIsDelighted);
+	public static IValueConverter HasPitchResultModifierToHideSpeedConverter { get; } = new FuncValueConverter<PitchResultModifier, bool>(m => m != PitchResultModifier.None);
 
-	public static IValueConverter OpacityPitchEventByNoVideoAssetIdInEditorMode { get; } = new FuncValueConverter<IPlayTypeViewModel, double>(p => (p != null && p.VideoAssetId != null) ? 1.0 : 0.5);
+	public static IValueConverter OpacityPitchEventByNoVideoAssetIdInEditorMode { get; } = new FuncValueConverter<bool, double>(hasVideo => hasVideo ? 1.0 : 0.5);
 
 	// OpacityByNoVideoAssetIdInEditorMode (dims a row without a video asset in editor mode) stands in Converters.8.cs: the views bind it to Model.Assets.
 
@@ -1184,11 +1121,11 @@ public static partial class Converters
 																	   {
 																		   if (l.Count != 2) throw new Exception("TimeSpanToSecondsConverter.SetFilterTitle requires exactly 2 parameters");
 
-																		   TimeSpanRange tsr = (TimeSpanRange)l[0];
+																		   IList<TimeSpan> tsr = (IList<TimeSpan>)l[0];
 																		   int index = (int)l[1];
 
-																		   return tsr?.TimeSpanRanges.Count > index && tsr.TimeSpanRanges[index] != null
-																			   ? (object)tsr.TimeSpanRanges[index].ActualTimeS.ToString()
+																		   return tsr?.Count > index
+																			   ? (object)tsr[index].TotalSeconds.ToString()
 																			   : new global::Avalonia.Data.BindingNotification(new NotImplementedException(), global::Avalonia.Data.BindingErrorType.Error);
 																	   });
 
@@ -1214,7 +1151,7 @@ public static partial class Converters
 																			  return (bool)list[0] == true ? list[2] is InningHalfKind ? new global::Avalonia.Data.BindingNotification(InningHalfKind.None) : list[2] is AtBatResult ? 0.0 : new global::Avalonia.Data.BindingNotification(new NotImplementedException(), global::Avalonia.Data.BindingErrorType.Error) : list[1];
 																		  });
 
-	public static IValueConverter RoundedAverageFormatVeloFilterConverter { get; } = new FuncValueConverter<AtBatRange, string>(v => v.Average != 0.0 ? $"{v.Average:F1}" : EmDash);
+	public static IValueConverter RoundedAverageFormatVeloFilterConverter { get; } = new FuncValueConverter<double, string>(v => v != 0.0 ? $"{v:F1}" : EmDash);
 
 	public static IValueConverter RoundingConverter { get; } = new FuncValueConverter<double, string>(v => $"{v:F1}");
 
@@ -1229,7 +1166,7 @@ public static partial class Converters
 
 	public static IValueConverter ZeroNullToTrueBool { get; } = new FuncValueConverter<int?, bool>(v => v == null || v == 0);
 
-	public static IValueConverter BatterInfoConverter { get; } = new FuncValueConverter<IBatterViewModel, string>(v => v != null ? $"{(v.ParentPitch.InningPlay != null ? v.ParentPitch.InningPlay.AtBat.Batter.Player.Name : v.ParentPitch.Pitches.Last().AtBat.Batter.Player.Name)}; {(v.ParentPitch.InningPlay != null ? v.ParentPitch.InningPlay.AtBat.Batter.Team.Owner.RegularName : v.ParentPitch.Pitches.Last().AtBat.Batter.Team.Owner.RegularName)}" : null);
+	public static IValueConverter BatterInfoConverter { get; } = new FuncValueConverter<VideoAsset, string>(v => v?.Parent is IReadOnlyAtBatEvent e && e.BatterShift?.GamePlayer != null ? $"{Localization.GetPlayerName(e.BatterShift.GamePlayer.Player)}; {e.BatterShift.GamePlayer.GameTeam?.Team?.FullName}" : null);
 	public static IValueConverter DebugConverter { get; } = new FuncValueConverter<object, object>(v => v);
 
 	public static IValueConverter DefaultBallTrackingDataConverter { get; } = new FuncValueConverter<bool, string>(v => v ? "0.0" : EmDash);
@@ -1240,9 +1177,9 @@ public static partial class Converters
 	/// </summary>
 	public static IValueConverter ShortTimeSpanBallTrackingDataConverter { get; } = new FuncValueConverter<object, string>(v => v != null ? (v.ToString() == "00:00:00" ? EmDash : v.ToString().Substring(6, 3)) : EmDash);
 
-	public static IValueConverter BlankColumnHeaderConverter { get; } = new FuncValueConverter<Column, string>(v => string.Empty);
+	public static IValueConverter BlankColumnHeaderConverter { get; } = new FuncValueConverter<object, string>(v => string.Empty);
 
-	public static IValueConverter DashWhenNotPitchEventConverter { get; } = new FuncValueConverter<object, string>(v => v != null && v is PitchEvent ? v.ToString() : EmDash);
+	public static IValueConverter DashWhenNotPitchEventConverter { get; } = new FuncValueConverter<object, string>(v => v != null && v is IPitchEvent ? v.ToString() : EmDash);
 
 	public static IMultiValueConverter AtBatResultToBipResultConverter { get; } = new FuncMultiValueConverter<object, string>(l =>
 																   {
@@ -1268,7 +1205,7 @@ public static partial class Converters
 
 	public static IValueConverter PitchDeliveryConverter { get; } = new FuncValueConverter<IReadOnlyPitch, string>(v => (v as IAtBatEvent)?.AdvancedTags?.Pitcher?.PitchDelivery?.LocalizeByTemplate());
 
-	public static IValueConverter AtBatEventTypeToString { get; } = new FuncValueConverter<AtBatEvent, string>(v => v.Type.ToStringAtBatEvent());
+	public static IValueConverter AtBatEventTypeToString { get; } = new FuncValueConverter<IReadOnlyAtBatEvent, string>(v => v.AtBatEventType.LocalizeByTemplate());
 
 	public static IValueConverter DataFilterModeToTextConverter { get; }
 
@@ -1492,7 +1429,7 @@ public static partial class Converters
 					};
 
 				case FieldPosition fp:
-					return Localization.Localize(fp);
+					return fp.LocalizeByTemplate();
 
 				case InningFilterOption ifo:
 					return ifo switch
@@ -1845,12 +1782,12 @@ public static partial class Converters
 		// Unboxing to bool throws when p is not a bool, so the pitch check on the right is only
 		// reached for false.
 		return (bool)p == true ||
-			   (p is not IReadOnlyPitch rp || !rp.HasPitchResultModifierEveryoneIsDelighted);
+			   (p is not IReadOnlyPitch rp || !HasModifier(rp));
 	}
 
 	private static bool PickoffAndNullOrPitchResultModifierNotVisibleObject(object p)
 	{
-		return p is not IReadOnlyPitch iep || !iep.HasPitchResultModifierEveryoneIsDelighted;
+		return p is not IReadOnlyPitch iep || !HasModifier(iep);
 	}
 
 	/// <summary>
@@ -1878,9 +1815,9 @@ public static partial class Converters
 			case IReadOnlyPitch iep:
 				p = iep;
 				break;
-			// An at-bat event is described by its last pitch; an event with no pitches takes the
-			// empty value.
-			case IReadOnlyAtBatEvent iea when iea.Pitches.Count > 0:
+			// An at-bat is described by its last pitch; an at-bat with no pitches takes the empty
+			// value.
+			case AtBat iea when iea.Pitches.Count > 0:
 				p = iea.Pitches.Last();
 				break;
 			default:
@@ -1895,6 +1832,8 @@ public static partial class Converters
 
 		return result;
 	}
+
+	private static bool HasModifier(IReadOnlyPitch p) => p.Modifier != PitchResultModifier.None;
 
 	private static IBrush GetBrush(bool v)
 	{
@@ -1921,7 +1860,7 @@ public static partial class Converters
 				pitches.OfType<IReadOnlyPitch>()
 					.Where(pr =>
 						(pr.Result is not PitchResult.Unknown and not PitchResult.Other) ||
-						pr.HasPitchResultModifierEveryoneIsDelighted),
+						HasModifier(pr)),
 			IReadOnlyPitch iep => new[] { iep },
 			_ => Enumerable.Empty<IReadOnlyPitch>()
 		};
