@@ -1169,6 +1169,10 @@ public static partial class Converters
 	public static IValueConverter BatterInfoConverter { get; } = new FuncValueConverter<VideoAsset, string>(v => v?.Parent is IReadOnlyAtBatEvent e && e.BatterShift?.GamePlayer != null ? $"{Localization.GetPlayerName(e.BatterShift.GamePlayer.Player)}; {e.BatterShift.GamePlayer.GameTeam?.Team?.FullName}" : null);
 	public static IValueConverter DebugConverter { get; } = new FuncValueConverter<object, object>(v => v);
 
+	public static IValueConverter GameDayOfTheWeekName { get; } = new FuncValueConverter<Model.DataFilters.GameDayOfTheWeekFilterOption, string>(v => Localization.Localize(v));
+
+	public static IValueConverter PitcherMoundPositionName { get; } = new FuncValueConverter<MoundPosition, string>(v => Localization.Localize(v));
+
 	public static IValueConverter DefaultBallTrackingDataConverter { get; } = new FuncValueConverter<bool, string>(v => v ? "0.0" : EmDash);
 
 	/// <summary>

@@ -15,7 +15,7 @@ namespace Pelberia.Baseball.App.DataFilters
         /// Must stay public static because the XAML references it via x:Static; a range of 1 to 3
         /// displays as "1-3".
         /// </summary>
-        public static readonly IValueConverter RangeToStringConverter = new FuncValueConverter<Synergy.Baseball.Model.Range<int>, string>(value => value.Minimum + "-" + value.Maximum);
+        public static readonly IValueConverter RangeToStringConverter = new FuncValueConverter<global::Pelberia.Baseball.Model.Range<int>, string>(value => value.Minimum + "-" + value.Maximum);
 
         public InningsFilterView() : base()
         {

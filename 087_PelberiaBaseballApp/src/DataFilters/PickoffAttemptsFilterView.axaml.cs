@@ -25,5 +25,5 @@ public sealed partial class PickoffAttemptsFilterView : NavigationViewBase<Picko
     /// Static so the XAML can reach it through x:Static; shows each Pickoff group by its localized
     /// name.
     /// </summary>
-    public static readonly IValueConverter PickoffOption = new FuncValueConverter<Core.ViewModels.DataFilters.Pickoff, string>(Resources.EnumLocalization.GetName<Core.ViewModels.DataFilters.Pickoff>);
+    public static readonly IValueConverter PickoffOption = new FuncValueConverter<Core.ViewModels.DataFilters.Pickoff.Pickoff, string>(Resources.EnumLocalization.GetName<Core.ViewModels.DataFilters.Pickoff.Pickoff>);
 }

@@ -59,8 +59,7 @@ namespace Pelberia.Baseball.App.DataFilters
 						.Subscribe(barMaximum => AVGTextBlock.Margin = new Avalonia.Thickness(0, 0, barMaximum.Y > 0 ? _rightMarginWithVerticalScroll : _rightMarginWithoutVerticalScroll, 0));
 				});
 
-			listBox
-				.FromEventPattern("DetachedFromLogicalTree")
+			Observable.FromEventPattern(listBox, nameof(DetachedFromLogicalTree))
 				.Take(1)
 				.Subscribe(_ => subs.Dispose());
 		}

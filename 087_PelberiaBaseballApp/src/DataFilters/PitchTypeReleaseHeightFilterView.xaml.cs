@@ -1,4 +1,5 @@
 using Avalonia.Markup.Xaml;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Input;

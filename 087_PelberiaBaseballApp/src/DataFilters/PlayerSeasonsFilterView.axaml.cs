@@ -20,5 +20,13 @@ namespace Pelberia.Baseball.App.DataFilters
             // toggle it here.
             IncludeInProgressCheckBox.IsVisible = false;
         }
+
+        private CheckBox IncludeInProgressCheckBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            IncludeInProgressCheckBox = this.FindControl<CheckBox>("IncludeInProgressCheckBox");
+        }
     }
 }

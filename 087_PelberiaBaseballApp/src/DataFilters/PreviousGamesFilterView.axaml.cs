@@ -17,7 +17,7 @@ namespace Pelberia.Baseball.App.DataFilters
             InitializeComponent();
         }
 
-        public static IValueConverter GamesCountOptionConverter { get; } = new FuncValueConverter<int, string>(value => $"{DataFilter.Previous} {value}");
+        public static IValueConverter GamesCountOptionConverter { get; } = new FuncValueConverter<int, string>(value => $"{global::Pelberia.Baseball.Resources.Core.DataFilter.Previous} {value}");
 
         public static IMultiValueConverter AvailableGamesCountOptionConverter { get; } = new FuncValuesConverter<int, int, int>((filterOption, totalGames) =>
 	        {

@@ -35,7 +35,7 @@ namespace Pelberia.Baseball.App.DataPanel
             {
                 var columns = item.Binding!.GetBindingPath().Split('.').ToArray();
 
-                item.CellCommandBinding = new Binding(nameof(PlateAppearanceReportViewModel.VideoCommand));
+                item.CellCommandBinding = new Binding("VideoCommand");
 
                 // The last path segment must name a PlateAppearanceReportColumn, e.g.
                 // "Model.BIPSafeHR" gives BIPSafeHR. Enum.Parse throws otherwise, as does any path

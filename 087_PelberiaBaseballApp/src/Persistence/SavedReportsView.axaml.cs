@@ -24,6 +24,8 @@ public sealed partial class SavedReportsView : NavigationViewBase<ISavedReportsV
         InitializeComponent();
     }
 
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// Gets the tab index converter.
     /// </summary>

@@ -22,7 +22,7 @@ public sealed partial class BallInPlayOutView : ReportViewControl<Core.ViewModel
         {
             string[] bindingPaths = column.Binding.GetBindingPath().Split('.').ToArray();
 
-            column.CellCommandBinding = new Binding(nameof(Core.ViewModels.DataPanel.BallInPlayReportViewModel.VideoCommand));
+            column.CellCommandBinding = new Binding("VideoCommand");
             // That name must match a BallInPlayReportColumn member, or Enum.Parse throws.
             column.CellCommandParameterBinding = Enum.Parse(typeof(Pelberia.Baseball.Model.DataPanel.BallInPlayReportColumn), bindingPaths[1] ?? "");
             column.CellBorderThickness = new Thickness(0, 0, 1, 0);

@@ -5,6 +5,7 @@ using Avalonia.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Controls;
+using DataGridColumn = Pelberia.Controls.DataGridColumn;
 using System;
 using System.Linq;
 

@@ -8,6 +8,7 @@ using Avalonia.Data;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Controls;
+using DataGridColumn = Pelberia.Controls.DataGridColumn;
 
 namespace Pelberia.Baseball.App.DataPanel.Baserunning;
 

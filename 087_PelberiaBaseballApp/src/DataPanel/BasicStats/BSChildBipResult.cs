@@ -27,7 +27,7 @@ public sealed partial class BSChildBipResult : ReportViewControl<BasicStatsRepor
         {
             var props = column.Binding.GetBindingPath().Split('.').ToArray();
 
-            column.CellCommandBinding = new Binding(nameof(ViewModel.VideoCommand));
+            column.CellCommandBinding = new Binding("VideoCommand");
             // Path "Model.BipResultRes.Total" gives props[2] "Total", parsed as BipResultTotal; a
             // value column without a matching enum member throws here.
             column.CellCommandParameterBinding = Enum.Parse(typeof(BasicStatsReportColumn), $"{nameof(BasicStatsReportRows.BipResult)}{props[2]}");

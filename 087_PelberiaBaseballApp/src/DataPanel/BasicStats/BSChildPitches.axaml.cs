@@ -26,7 +26,7 @@ public sealed partial class BSChildPitches : ReportViewControl<BasicStatsReportV
 		foreach (var column in dataGrid1.Columns.Skip(dataGrid1.FrozenColumnCount))
 		{
 			var path = column.Binding.GetBindingPath().Split('.').ToArray();
-			column.CellCommandBinding = new Binding(nameof(BasicStatsReportViewModel.VideoCommand));
+			column.CellCommandBinding = new Binding("VideoCommand");
 			// The third binding path segment (PitchesG from Model.PitchesRes.PitchesG) must name a
 			// BasicStatsReportColumn member, or Enum.Parse throws while the view is being built.
 			column.CellCommandParameterBinding = Enum.Parse(typeof(BasicStatsReportColumn), path[2] ?? "");
@@ -36,7 +36,7 @@ public sealed partial class BSChildPitches : ReportViewControl<BasicStatsReportV
 		foreach (var column in dataGrid2.Columns.Skip(dataGrid2.FrozenColumnCount))
 		{
 			var path = column.Binding.GetBindingPath().Split('.').ToArray();
-			column.CellCommandBinding = new Binding(nameof(BasicStatsReportViewModel.VideoCommand));
+			column.CellCommandBinding = new Binding("VideoCommand");
 			column.CellCommandParameterBinding = Enum.Parse(typeof(BasicStatsReportColumn), path[2] ?? "");
 			column.CellBorderThickness = frozenColumnBorderThickness;
 		}

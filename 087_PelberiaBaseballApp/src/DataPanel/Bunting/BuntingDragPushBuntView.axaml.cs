@@ -34,7 +34,7 @@ public sealed partial class BuntingDragPushBuntView : ReportViewControl<BuntAtte
     {
       string[] path = column.Binding!.GetBindingPath().Split( '.' ).ToArray();
 
-      column.CellCommandBinding = new Binding( nameof( BuntAttemptsReportViewModel.VideoCommand ) );
+      column.CellCommandBinding = new Binding( "VideoCommand" );
       // A binding path like Model.HitBuntAttemptDrag.Hit becomes the name HitBuntAttemptDragHit;
       // Enum.Parse throws if no such member exists.
       column.CellCommandParameterBinding = Enum.Parse( typeof( BuntAttemptsReportColumn ), path[ 1 ] + path[ 2 ] );

@@ -29,7 +29,7 @@ public sealed partial class BuntingOverallView : ReportViewControl<BuntAttemptsR
         foreach (var frozenColumn in frozenColumns) 
         {
             var path = frozenColumn.Binding?.GetBindingPath().Split('.').ToArray();
-            frozenColumn.CellCommandBinding = new Avalonia.Data.Binding(nameof(ViewModel.VideoCommand));
+            frozenColumn.CellCommandBinding = new Avalonia.Data.Binding("VideoCommand");
             // A binding path of "Model.Overall.ShowingBunt" gives "OverallShowingBunt". Enum.Parse
             // throws if no BuntAttemptsReportColumn member has that name.
             frozenColumn.CellCommandParameterBinding = Enum.Parse(typeof(BuntAttemptsReportColumn), path![1] + path[2]);

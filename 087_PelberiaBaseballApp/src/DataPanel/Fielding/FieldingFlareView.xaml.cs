@@ -30,7 +30,7 @@ public sealed partial class FieldingFlareView : ReportViewControl<FieldingReport
         foreach (var column in dataGridFieldingFlare.Columns.Skip(dataGridFieldingFlare.FrozenColumnCount))
         {
             var names = column.Binding.GetBindingPath().Split('.');
-            column.CellCommandBinding = new Binding(nameof(ViewModel.VideoCommand));
+            column.CellCommandBinding = new Binding("VideoCommand");
             // Path "Model.Flare.BIPOut" yields "FlareBIPOut"; Enum.Parse throws if no
             // FieldingReportColumn member matches, so renaming a binding means renaming the enum.
             column.CellCommandParameterBinding = Enum.Parse(typeof(FieldingReportColumn), names[1] + names[2]);

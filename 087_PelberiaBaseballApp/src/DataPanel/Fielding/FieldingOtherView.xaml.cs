@@ -28,7 +28,7 @@ public sealed partial class FieldingOtherView : ReportViewControl<FieldingReport
 		foreach (var dataGridColumn in dataGridFieldingOther.Columns.Skip(dataGridFieldingOther.FrozenColumnCount))
 		{
 			var bindingPath = dataGridColumn.Binding.GetBindingPath().Split('.').ToArray();
-			dataGridColumn.CellCommandBinding = new Binding(nameof(FieldingReportViewModel.VideoCommand));
+			dataGridColumn.CellCommandBinding = new Binding("VideoCommand");
 			// A path such as "Model.Other.Hits" parses as "OtherHits", so each path needs at least
 			// three segments whose second and third name a FieldingReportColumn member, or this
 			// throws.

@@ -32,7 +32,7 @@ public sealed class FieldingPopupView : ReportViewControl<FieldingReportViewMode
             // When clicked, run the command for this column
             column.CellCommandBinding = new Binding
             {
-                Path = nameof (FieldingReportPopUpViewModel.VideoCommand)
+                Path = "VideoCommand"
             };
 
             // When clicked, send the name and stat

@@ -28,7 +28,7 @@ public sealed partial class PitchingFlareAndPopupView : ReportViewControl<PitchR
         foreach (var column in dataGridPitchingFlareAndPopup.Columns.Skip(dataGridPitchingFlareAndPopup.FrozenColumnCount))
         {
             var bindPath = column.Binding.GetBindingPath().Split('.').ToArray();
-            column.CellCommandBinding = new Binding(nameof(ViewModel.VideoCommand));
+            column.CellCommandBinding = new Binding("VideoCommand");
             // Path Model.Flare.AllPitches yields FlareAllPitches; each data column needs a
             // matching PitchReportColumn member or Enum.Parse throws.
             column.CellCommandParameterBinding = System.Enum.Parse(

@@ -39,7 +39,7 @@ public sealed partial class ThrowingBipThrowingErrorView : ReportViewControl<Thr
             var pathAll = path.ToArray();
             column.CellCommandBinding = new Binding
             {
-                Path = nameof(ViewModel.VideoCommand),
+                Path = "VideoCommand",
             };
             // "Model.BIPThrowingError.ToHome" yields "BIPThrowingErrorToHome", which must name a
             // ThrowingReportColumn member, or Enum.Parse throws.

@@ -1,0 +1,42 @@
+using System.Globalization;
+using Pelberia.Baseball.App;
+using Pelberia.Baseball.Model.Games;
+
+namespace Pelberia.Tests.BaseballViews;
+
+// Rules of the app converters that the game, practice and filter views bind to.
+public class ConverterRulesTests
+{
+    private static object Convert(Avalonia.Data.Converters.IValueConverter converter, object value) =>
+        converter.Convert(value, typeof(object), null, CultureInfo.InvariantCulture);
+
+    [Fact]
+    public void Speed_line_shows_only_for_a_pitch_whose_result_carries_a_modifier()
+    {
+        Assert.Equal(false, Convert(Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.None));
+        Assert.Equal(true, Convert(Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.FoulTip));
+    }
+
+    [Fact]
+    public void Game_labels_show_joined_in_the_cell_and_one_per_line_in_its_tooltip()
+    {
+        var labels = new[] { "Scrimmage", "Home" };
+
+        Assert.Equal("Scrimmage, Home", Convert(Converters.LabelsConverter, labels));
+        Assert.Equal("Scrimmage" + System.Environment.NewLine + "Home", Convert(Converters.LabelsTooltipConverter, labels));
+    }
+
+    [Fact]
+    public void Include_in_progress_box_is_checked_only_for_that_display_mode()
+    {
+        Assert.Equal(true, Convert(Converters.DisplayModeToBoolConverter, DisplayMode.IncludeInProgress));
+        Assert.Equal(false, Convert(Converters.DisplayModeToBoolConverter, DisplayMode.Complete));
+    }
+
+    [Fact]
+    public void Swing_result_without_one_shows_a_hyphen()
+    {
+        Assert.Equal("-", Convert(Converters.SwingResultToString, PracticeSwingResult.Unknown));
+        Assert.Equal("-", Convert(Converters.SwingResultToString, null));
+    }
+}
