@@ -55,5 +55,7 @@ namespace Pelberia.Baseball.Model.Practice
         BatterTrackingPS,
         // Named by the localization service (075): a session made in the visual editor.
         VisualEditor,
+        // Named by the main view model (075): a lines practice, whose video goes to the editor as is.
+        Lines,
     }
 }

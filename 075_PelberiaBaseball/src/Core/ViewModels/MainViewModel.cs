@@ -408,7 +408,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             });
 
             _checkForUpdatesCommand = ReactiveUI.ReactiveCommand.CreateFromTask(() =>
-                applicationUpdateService.CheckForUpdatesAsync(showWhenNoUpdates: true));
+                applicationUpdateService.CheckForUpdatesAsync(userInitiated: true));
 
             this.WhenAnyValue(o => o.IsLoggedIn)
             .Subscribe(isLoggedIn => { this.RaisePropertyChanged(nameof(HasPracticeAccess)); })
@@ -626,7 +626,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             // Month -1 is the reset value stored for the game chooser's last state.
             Games.ChooseGameViewModel.LastState = new Games.ChooseGameViewModel.ChooseGameChangeLastState
             {
-                DataSourceType = DataSourceType.Default,
+                DataSourceType = DataSourceType.Schedule,
                 Month = -1,
             };
 
@@ -961,9 +961,9 @@ namespace Pelberia.Baseball.Core.ViewModels
             var viewArea = VideoTelemetryValues.ResolveVideoPlayerViewArea(mode, this.IsCompareVideos);
 
             _videoTelemetry.TrackUserAction(
-                actionName: "app.videoSendToEditor",
+                activityName: "app.videoSendToEditor",
                 description: "User sent video to editor from main view",
-                angle: angle,
+                actionContext: angle,
                 viewArea: viewArea);
         }
 
@@ -1071,7 +1071,7 @@ namespace Pelberia.Baseball.Core.ViewModels
                 var report = multiState.SelectedReport.GetCurrentOrDefault();
                 if (report is not null && report.Charts.All(c => c.DataFilter.IsNew))
                 {
-                    dataFilterState.CancelFilter.Send();
+                    dataFilterState.CancelFilter.Send(true);
                 }
             }
         }
@@ -1408,15 +1408,12 @@ namespace Pelberia.Baseball.Core.ViewModels
             // Logged".
             return pitch.PitchEventType switch
             {
-                PitchEventType.PitchEvent or
-                PitchEventType.LastPitchEvent or
-                PitchEventType.WalkFromPreviousAtBatEvent or
-                PitchEventType.HitByPitch or
-                PitchEventType.CatcherInterferenceEvent => DefaultPitchCurrentAngleString,
+                PitchEventType.Pitch or
+                PitchEventType.IntentionalWalk => DefaultPitchCurrentAngleString,
 
-                PitchEventType.PickoffEvent or
-                PitchEventType.PickoffAttempt or
-                PitchEventType.PickoffCaughtStealingEvent => DefaultPickoffCurrentAngleString,
+                PitchEventType.PickOff or
+                PitchEventType.PickOffAttempt or
+                PitchEventType.PickOffError => DefaultPickoffCurrentAngleString,
 
                 _ => DefaultPitchCurrentAngleString,
             };

@@ -149,5 +149,23 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("UnknownLoginError", resourceCulture);
             }
         }
+
+        public static string ConnectionFailed {
+            get {
+                return ResourceManager.GetString("ConnectionFailed", resourceCulture);
+            }
+        }
+
+        public static string AccessTokenExpired {
+            get {
+                return ResourceManager.GetString("AccessTokenExpired", resourceCulture);
+            }
+        }
+
+        public static string AuthenticationError {
+            get {
+                return ResourceManager.GetString("AuthenticationError", resourceCulture);
+            }
+        }
     }
 }
