@@ -57,5 +57,8 @@ namespace Pelberia.Baseball.Model.Practice
         VisualEditor,
         // Named by the main view model (075): a lines practice, whose video goes to the editor as is.
         Lines,
+        // Named by the baseball data service (075): a lesson (not a stadium session) and a custom session.
+        Lesson,
+        Custom,
     }
 }

@@ -139,14 +139,14 @@ namespace Pelberia.Baseball.Data.Service
 			{
 				velocity = (asset.Parent as IReadOnlyPitch).Speed.ToString();
 				scoreBefore = (asset.Parent as IReadOnlyPitch).ScoreBefore.ToString();
-				pitchType = _localization.Localize((asset.Parent as IReadOnlyPitch).PitchType);
+				pitchType = _localization.Localize((asset.Parent as IReadOnlyPitch).PitchType, noneAsAll: false);
 
 				if ((asset.Parent as IReadOnlyPitch).IsLastPitchInAtBat)
 				{
 					isPitcher ??= Splat.Locator.Current.GetService<IDataFilterStateProvider>()?.CompleteFilter?.GetCurrentOrDefault()?.Item2?.MainPlayerFilter?.IsPitcher() ?? false;
-					strikeoutResult = ((asset.Parent as IReadOnlyPitch).AtBat.Result == AtBatResult.K) && (isPitcher == true) ? Pelberia.Baseball.Resources.Core.DataFilter.StrikeoutPitcher : _localization.Localize((asset.Parent as IReadOnlyPitch).AtBat.Result);
+					strikeoutResult = ((asset.Parent as IReadOnlyPitch).AtBat.Result == AtBatResult.Strikeout) && (isPitcher == true) ? Pelberia.Baseball.Resources.Core.DataFilter.StrikeoutPitcher : _localization.Localize((asset.Parent as IReadOnlyPitch).AtBat.Result);
 
-					if ((asset.Parent as IReadOnlyPitch).AtBat.HitTrajectory > HitTrajectory.Invalid)
+					if ((asset.Parent as IReadOnlyPitch).AtBat.HitTrajectory > HitTrajectory.Unknown)
 					{
 						hitTrajectory = _localization.Localize((asset.Parent as IReadOnlyPitch).AtBat.HitTrajectory);
 					}
@@ -241,7 +241,7 @@ namespace Pelberia.Baseball.Data.Service
 					{
 						Id = desc,
 						Sport = new DocumentRef { Id = _configurationProvider.IsBaseball ? "570aaedc46c5d11de0f8c0bd" : "5e1fac20b57e1521c892accb" },
-						Type = asset.Parent is Pitch ? nameof(PitchEvent) : nameof(PickoffEvent)
+						Type = asset.Parent is Pitch ? nameof(PitchEvent) : "PickoffEvent"
 					},
 				Game = ModelToDbRefConverter.CreateGameRef(asset.Game),
 				MediaSources =
