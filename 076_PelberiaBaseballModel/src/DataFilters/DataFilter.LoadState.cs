@@ -1,4 +1,5 @@
 using System.Linq;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Common;
@@ -15,7 +16,44 @@ namespace Pelberia.Baseball.Model.DataFilters;
 public partial class DataFilter : ILoadableDataFilter
 {
     private bool _isNew;
+    private bool _isLoading;
     private object? _loadedToken;
+
+    /// <summary>
+    /// A new filter of the given data source and mode, with the default event types selected, as a
+    /// screen opens it before any player or game is chosen.
+    /// </summary>
+    public static DataFilter CreateNew(IDbConstantsService dbConstantsService, DataSourceType dataSourceType, DataFilterMode mode)
+    {
+        var filter = new DataFilter(dbConstantsService) { DataSourceType = dataSourceType, Mode = mode, IsNew = true };
+        filter.EventTypesFilter.SetDefaultSelection(true);
+        return filter;
+    }
+
+    /// <summary>The games the events were loaded from.</summary>
+    public ReactiveList<IMultiGameGame> AllGames { get; } = new();
+
+    /// <summary>Which side menus of the filter's panel are expanded.</summary>
+    public DataFilterMenuState MenuState { get; } = new();
+
+    /// <summary>True while the filter's events are being loaded.</summary>
+    public bool IsLoading
+    {
+        get => _isLoading;
+        set => this.RaiseAndSetIfChanged(ref _isLoading, value);
+    }
+
+    /// <summary>
+    /// Switches to the pickoff event types for the pickoff report, or back to the default ones.
+    /// </summary>
+    public void SwitchSelectedEventTypes(bool isPickoffReportSelected)
+    {
+        IsPickoffReportSelected = isPickoffReportSelected;
+        if (isPickoffReportSelected)
+            EventTypesFilter.SetSelected(new[] { AtBatEventType.PickOff }, true);
+        else
+            EventTypesFilter.SetDefaultSelection(true);
+    }
 
     /// <summary>True for a filter whose players and games have not been chosen and applied yet.</summary>
     public bool IsNew
@@ -83,4 +121,10 @@ public partial class DataFilter : ILoadableDataFilter
         foreach (var filter in _multiplePlayersFilters)
             filter.Reset();
     }
+}
+
+/// <summary>The names of the expanded side menus of a filter's panel, kept with the filter.</summary>
+public sealed class DataFilterMenuState
+{
+    public HashSet<string> ExpandedMenus { get; } = new();
 }
