@@ -25,6 +25,9 @@ namespace Pelberia.Baseball.Model
 
         // Named by the local video imports provider: the imports it hands to upload jobs.
         ContentPro,
+
+        // Named by the game events builder of 077: the event stream of a game tagged in Pelberia.
+        GameEventStreamForPelberiaTagging,
     }
 
     /// <summary>

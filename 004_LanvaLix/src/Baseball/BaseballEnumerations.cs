@@ -1138,7 +1138,11 @@ namespace LanvaLix.Baseball
         First = 10,
         Pitcher = 11,
         Second = 12,
-        Third = 13
+        Third = 13,
+
+        // Named by the data builders of 077.
+        Both = 14,
+        Dropped = 15,
     }
 
     public enum FieldingModifier

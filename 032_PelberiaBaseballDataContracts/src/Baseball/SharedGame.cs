@@ -21,8 +21,8 @@ namespace Pelberia.Baseball.DataContracts.Baseball
         public DateTime ShareDate { get; set; }
         public List<string> CopiedByTeamIds { get; set; }
         public DateTime GameDate { get; set; }
-        public TeamRef AwayTeam { get; set; }
-        public TeamRef HomeTeam { get; set; }
+        public Sport.TeamRef AwayTeam { get; set; }
+        public Sport.TeamRef HomeTeam { get; set; }
         /// <summary>
         /// Plain int, so zero is what an unset value deserializes to.
         /// </summary>

@@ -44,7 +44,10 @@ using PitcherInfo = Pelberia.Baseball.DataContracts.Source.PitcherInfo;
 using Player = Pelberia.Baseball.Model.Games.Player;
 using RunnerAdvancedTags = Pelberia.Baseball.DataContracts.Source.RunnerAdvancedTags;
 using RunnerConfiguration = Pelberia.Baseball.DataContracts.Source.RunnerConfiguration;
-using RunnerLocation = Pelberia.Baseball.Model.Games.RunnerLocation;
+using RunnerLocation = LanvaLix.Baseball.Consolidated.Source.RunnerLocation;
+using ChallengeResult = Pelberia.Baseball.Model.Games.ChallengeResult;
+using VideoComponent = Pelberia.Baseball.DataContracts.Assets.VideoComponent;
+using VideoTrack = Pelberia.Baseball.DataContracts.Source.VideoTrack;
 using RunnerMovement = Pelberia.Baseball.DataContracts.Source.RunnerMovement;
 using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
 using Touch = Pelberia.Baseball.DataContracts.Source.Touch;
@@ -353,7 +356,7 @@ namespace Pelberia.Baseball.DataBuilders
         {
             switch (value)
             {
-                case RunnerLocation.None: return 0;
+                case RunnerLocation.Batting: return 0;
                 case RunnerLocation.First: return 1;
                 case RunnerLocation.Second: return 2;
                 case RunnerLocation.Third: return 3;
@@ -374,7 +377,7 @@ namespace Pelberia.Baseball.DataBuilders
                 throw new Exception($"{dbRun.GetType().Name}.{nameof(dbRun.LocationStart)} is {dbRun.LocationStart}.");
 
             int? baseIndexEnd = null;
-            if (dbRun.LocationEnd != RunnerLocation.None)
+            if (dbRun.LocationEnd != RunnerLocation.Batting)
                 baseIndexEnd = GetRunnerBaseIndex(dbRun.LocationEnd);
 
             if (baseIndexEnd == null)
@@ -395,7 +398,7 @@ namespace Pelberia.Baseball.DataBuilders
                 return;
 
             IGamePlayerShift playerShift = FindGamePlayerShift(pitchEvent.AtBat.InningHalf.OffenseTeam, dbRun.Player);
-            Tuple<int, int> bases = GetRunBases(dbRun, baseRunningResult == BaseRunningType.PickedOff);
+            Tuple<int, int> bases = GetRunBases(dbRun, baseRunningResult == BaseRunningType.PickOff);
             var baseRunning = pitchEvent.AddBaseRunning(playerShift, bases.Item1, bases.Item2, baseRunningResult);
             baseRunning.LeadDistanceFeetPrimary = dbRun.LeadDistanceFeetPrimary;
             baseRunning.LeadDistanceFeetSecondary = dbRun.LeadDistanceFeetSecondary;
@@ -430,6 +433,37 @@ namespace Pelberia.Baseball.DataBuilders
         /// Returns true to build, false to delete the stored event for this source, and null to
         /// skip it while keeping it.
         /// </summary>
+        /// <summary>
+        /// Builds one base running per stored runner movement; a runner found on a base of the
+        /// ending configuration has reached it.
+        /// </summary>
+        private void BuildBaseRunnings(IPitchEvent pitchEvent, Runners dbRuns, RunnerConfiguration endRunnersOnBase)
+        {
+            if (dbRuns?.AllMovements == null)
+                return;
+
+            foreach (RunnerMovement dbRun in dbRuns.AllMovements)
+            {
+                TryToBuildBaseRunning(pitchEvent, dbRun, runner => endRunnersOnBase.HasRunnerOnBase(runner));
+            }
+        }
+
+        /// <summary>
+        /// Builds an event that has a pitcher and a batter: the shifts are found first, then the
+        /// event is created and filled, and its count, fielders and runner tags are read.
+        /// </summary>
+        private TEvent BuildPitchEvent<TEvent>(AtBat ab, TDbEvent dbEvent, Func<IGamePlayerShift, IGamePlayerShift, TEvent> createCallback) where TEvent : IPitchEvent
+        {
+            IGamePlayerShift pitcherShift = FindPitcherShift(ab, dbEvent);
+            IGamePlayerShift batterShift = FindBatterShift(ab, dbEvent);
+
+            var result = BuildEvent(ab, dbEvent, () => createCallback(pitcherShift, batterShift));
+            BuildAtBatCount(result, dbEvent);
+            TryToBuildFielders(result, dbEvent.Touches);
+            TryToBuildAdvancedTags(result.AdvancedRunnerTags, dbEvent.Runners?.AdvancedTags);
+            return result;
+        }
+
         private bool? IsGameEventToProcess(TDbEvent dbEvent)
         {
             switch (dbEvent.EventType)
@@ -767,7 +801,7 @@ namespace Pelberia.Baseball.DataBuilders
                     }
 
                     // A Pelberia OtherEvent with no change in outs is counted as one out.
-                    if (DataSource == DataSourceType.Pelberia && ((IReadOnlyAtBatEvent)pitchEvent).AtBatEventType == AtBatEventType.OtherEvent && pitchEvent.OutsCountBefore == pitchEvent.OutsCountAfter)
+                    if (DataSource == DataSourceType.Pelberia && ((IReadOnlyAtBatEvent)pitchEvent).AtBatEventType == AtBatEventType.Other && pitchEvent.OutsCountBefore == pitchEvent.OutsCountAfter)
                     {
                         pitchEvent.OutsCountAfter++;
                     }
@@ -918,7 +952,7 @@ namespace Pelberia.Baseball.DataBuilders
                     return BuildChallenge(ab, dbEvent);
                 case EventType.Replay:
                     var replay = BuildEvent(ab, dbEvent, () => ab.AddReplay());
-                    ab.DatabaseEventIds.Add(dbEvent.ToDatabaseIdEvent());
+                    ab.DatabaseEventIds.Add(dbEvent.ToDatabaseIdEvent(dbEvent.GetDatabaseEventType()));
                     return replay;
                 case EventType.Other:
                     return BuildEvent(ab, dbEvent, () => ab.AddOtherEvent());
@@ -949,7 +983,7 @@ namespace Pelberia.Baseball.DataBuilders
             {
                 databaseIdEvent.Id = new EntityId(dbEvent.Id, dbEvent.Iid);
                 databaseIdEvent.EventNum = dbEvent.EventNumInGame;
-                ab.DatabaseEventIds.Add(dbEvent.ToDatabaseIdEvent());
+                ab.DatabaseEventIds.Add(dbEvent.ToDatabaseIdEvent(dbEvent.GetDatabaseEventType()));
             }
 
             // A flag with no reason becomes Other, so flagged events still carry a reason.
@@ -1010,10 +1044,10 @@ namespace Pelberia.Baseball.DataBuilders
         private Challenge BuildChallenge(AtBat ab, TDbEvent dbEvent)
         {
             var result = BuildEvent(ab, dbEvent, () => ab.AddChallenge());
-            result.Result = dbEvent.ChallengeResult;
+            result.Result = (ChallengeResult)dbEvent.ChallengeResult;
             if (result.Result == ChallengeResult.None && dbEvent.Challenge != null)
             {
-                result.Result = dbEvent.Challenge.CallType;
+                result.Result = (ChallengeResult)dbEvent.Challenge.CallType;
             }
 
             return result;
@@ -1044,15 +1078,15 @@ namespace Pelberia.Baseball.DataBuilders
                         return PitchResult.BallInPlay;
                     return PitchResult.Ball;
                 case PelberiaPitchResult.Foul:
-                    if (dbPitch.PitchResultModifier == PelberiaPitchResultModifier.Tip)
+                    if (dbPitch.PitchResultModifier == PelberiaPitchResultModifier.FoulTip)
                         return PitchResult.FoulTip;
-                    return PitchResult.Foul;
+                    return PitchResult.FoulBall;
                 case PelberiaPitchResult.Strike:
                     return PitchResult.Strike;
                 case PelberiaPitchResult.OutOfPlay:
                     return PitchResult.OutOfPlay;
-                case PelberiaPitchResult.InPlay:
-                    return PitchResult.InPlay;
+                case PelberiaPitchResult.Bip:
+                    return PitchResult.HitIntoPlay;
                 default:
                     if (dbPitch.PitchResultModifier == PelberiaPitchResultModifier.Automatic)
                         return PitchResult.Automatic;
@@ -1091,8 +1125,8 @@ namespace Pelberia.Baseball.DataBuilders
 
             if (dbPitch.Pitch != null)
             {
-                // Converted through ushort before the enum cast.
-                pitch.Break = (BreakLength)(ushort)dbPitch.Pitch.BreakLength;
+                // Converted through ushort: the break is kept in whole units.
+                pitch.Break = (ushort)dbPitch.Pitch.BreakLength;
                 pitch.PitchType = ConvertPitchType(dbPitch.Pitch.PitchKind);
                 pitch.Result = BuildPitchResult(dbPitch.Pitch);
                 pitch.Modifier = BuildPitchResultModifier(dbPitch, pitch);
@@ -1119,7 +1153,7 @@ namespace Pelberia.Baseball.DataBuilders
                     ab.HitTrajectory = (HitTrajectory)dbPitch.Contact.ContactType;
                 }
 
-                ((PitchEventBase)pitch).FieldZone = dbPitch.Contact.FieldZone;
+                ((PitchEventBase)pitch).FieldZone = (Model.Games.FieldZone)dbPitch.Contact.FieldZone;
                 pitch.ZoneTime = TimeSpan.FromMilliseconds(dbPitch.Contact.ZoneTimeMillis);
                 pitch.GroundBallTime = TimeSpan.FromMilliseconds(dbPitch.Contact.GroundBallTimeMillis);
             }
@@ -1131,7 +1165,7 @@ namespace Pelberia.Baseball.DataBuilders
             if (dbPitch.BatterInfo != null)
             {
                 pitch.CheckedSwing = dbPitch.BatterInfo.CheckSwing || dbPitch.BatterInfo.SwingType == LanvaLix.Baseball.SwingType.CheckSwing;
-                pitch.BuntType = dbPitch.BatterInfo.BuntType;
+                pitch.BuntType = (Model.Games.BuntType)dbPitch.BatterInfo.BuntType;
                 pitch.SwingType = pitch.CheckedSwing ? SwingType.CheckSwing : (SwingType)dbPitch.BatterInfo.SwingType;
             }
 
@@ -1169,10 +1203,10 @@ namespace Pelberia.Baseball.DataBuilders
             if (dbEvent == null)
                 return;
 
-            pitch.InfieldAlignment = dbEvent.PitchInfieldAlignment;
-            pitch.InfieldDepth = dbEvent.PitchInfieldDepth;
-            pitch.OutfieldAlignment = dbEvent.PitchOutfieldAlignment;
-            pitch.OutfieldDepth = dbEvent.PitchOutfieldDepth;
+            pitch.InfieldAlignment = (InfieldAlignment)dbEvent.PitchInfieldAlignment;
+            pitch.InfieldDepth = (InfieldDepth)dbEvent.PitchInfieldDepth;
+            pitch.OutfieldAlignment = (OutfieldAlignment)dbEvent.PitchOutfieldAlignment;
+            pitch.OutfieldDepth = (OutfieldDepth)dbEvent.PitchOutfieldDepth;
         }
 
         private static CatcherAction BuildCatcherAction(CatcherInfo source)
@@ -1217,39 +1251,39 @@ namespace Pelberia.Baseball.DataBuilders
             int? baseIndex;
             switch (dbEvent.PickoffAttempt.Event)
             {
-                case PickoffType.PickoffFirstBaseAttemptSwipeTag:
+                case PickoffType.Pickoff1B:
                     eventType = PickOffEventType.PickOff;
                     baseIndex = 1;
                     break;
-                case PickoffType.PickoffSecondBaseAttemptSwipeTag:
+                case PickoffType.Pickoff2B:
                     eventType = PickOffEventType.PickOff;
                     baseIndex = 2;
                     break;
-                case PickoffType.PickoffThirdBaseAttemptSwipeTag:
+                case PickoffType.Pickoff3B:
                     eventType = PickOffEventType.PickOff;
                     baseIndex = 3;
                     break;
-                case PickoffType.PickedOffFirstBaseSwipeTag:
+                case PickoffType.PickoffError1B:
                     eventType = PickOffEventType.PickOffError;
                     baseIndex = 1;
                     break;
-                case PickoffType.PickedOffSecondBaseSwipeTag:
+                case PickoffType.PickoffError2B:
                     eventType = PickOffEventType.PickOffError;
                     baseIndex = 2;
                     break;
-                case PickoffType.PickedOffThirdBaseSwipeTag:
+                case PickoffType.PickoffError3B:
                     eventType = PickOffEventType.PickOffError;
                     baseIndex = 3;
                     break;
-                case PickoffType.PickoffFirstBaseAttemptBalk:
+                case PickoffType.PickoffAttempt1B:
                     eventType = PickOffEventType.PickOffAttempt;
                     baseIndex = 1;
                     break;
-                case PickoffType.PickoffSecondBaseAttemptBalk:
+                case PickoffType.PickoffAttempt2B:
                     eventType = PickOffEventType.PickOffAttempt;
                     baseIndex = 2;
                     break;
-                case PickoffType.PickoffThirdBaseAttemptBalk:
+                case PickoffType.PickoffAttempt3B:
                     eventType = PickOffEventType.PickOffAttempt;
                     baseIndex = 3;
                     break;
@@ -1283,10 +1317,10 @@ namespace Pelberia.Baseball.DataBuilders
             if (source == null)
                 return;
 
-            target.ArmReleaseAngle = source.ArmAngle;
-            target.MoundPosition = source.MoundPosition;
+            target.ArmReleaseAngle = (Model.Games.ArmReleaseAngle)source.ArmAngle;
+            target.MoundPosition = (Model.Games.MoundPosition)source.MoundPosition;
             target.PitchDelivery = source.Delivery == LanvaLix.Baseball.PitchDelivery.None ? (PitchDelivery?)null : (PitchDelivery)source.Delivery;
-            target.PitcherLegKick = source.Step;
+            target.PitcherLegKick = (Model.Games.PitcherLegKick)source.Step;
         }
 
         private static void BuildAdvancedTags(IBatterAdvancedTags target, BatterInfo source)
@@ -1294,8 +1328,8 @@ namespace Pelberia.Baseball.DataBuilders
             if (source == null)
                 return;
 
-            target.BatterHandsPosition = source.Hands;
-            target.BatterLegKick = source.Step == LanvaLix.Baseball.BatterLegKick.StandardDrift ? BatterLegKick.NoneStand : (BatterLegKick)source.Step;
+            target.BatterHandsPosition = (BatterHandsPosition)source.Hands;
+            target.BatterLegKick = source.Step == LanvaLix.Baseball.BatterLegKick.StandardDrift ? BatterLegKick.None : (BatterLegKick)source.Step;
             if (source.Stride)
             {
                 target.Stride = true;
@@ -1346,7 +1380,7 @@ namespace Pelberia.Baseball.DataBuilders
                 var runnerAdvancedTags = target.GetOrCreate(runner);
 
                 runnerAdvancedTags.RunnerGoing = dbTags.RunnerGoing;
-                runnerAdvancedTags.Slide = dbTags.RawSlide;
+                runnerAdvancedTags.Slide = (Model.Games.Slide)dbTags.RawSlide;
                 runnerAdvancedTags.DelayedSteal = dbTags.DelayedSteal;
             }
         }
@@ -1649,9 +1683,9 @@ namespace Pelberia.Baseball.DataBuilders
             _rSubstitutionEvents.RemoveRange(0, unprocessedDbSubstitutions.Length);
             if (container.LineupChanges.Any()
                 && this._game is PracticeSession practiceSession
-                && (practiceSession.PracticeType == PracticeSessionType.LiveAbs || practiceSession.PracticeType == PracticeSessionType.BattingPractice))
+                && (practiceSession.PracticeType == PracticeSessionType.LiveAtBats || practiceSession.PracticeType == PracticeSessionType.BattingPractice))
             {
-                if (practiceSession.PracticeType == PracticeSessionType.LiveAbs)
+                if (practiceSession.PracticeType == PracticeSessionType.LiveAtBats)
                 {
                     IGamePlayerShift pitcherShift = FindPitcherShift(ab, unprocessedDbSubstitutions[0]);
                     container.SessionPitcher = pitcherShift;
@@ -1700,7 +1734,7 @@ namespace Pelberia.Baseball.DataBuilders
             if (Math.Abs(dbContact.FieldingLocationX) > FloatingPointPrecision || Math.Abs(dbContact.FieldingLocationY) > FloatingPointPrecision)
             {
                 double fieldPositionX = 0, fieldPositionY = 0;
-                CoordinatesHelper.Field.FromMLB(isBaseball, dbContact.FieldingLocationX, dbContact.FieldingLocationY, ref fieldPositionX, ref fieldPositionY);
+                CoordinatesHelper.Field.FromMLB(isBaseball, dbContact.FieldingLocationX, dbContact.FieldingLocationY, out fieldPositionX, out fieldPositionY);
                 atBat.FieldPositionX = fieldPositionX;
                 atBat.FieldPositionY = fieldPositionY;
             }
@@ -1717,7 +1751,7 @@ namespace Pelberia.Baseball.DataBuilders
             // offset. If neither holds, both outputs stay 0.
             if (Math.Abs(dbContact.LandingLocationX) > GameEventsBuilder<TGame, TDbEvent>.FloatingPointPrecision || Math.Abs(dbContact.LandingLocationY + CoordinatesHelper.Field.YLoggedOffset(isBaseball)) > GameEventsBuilder<TGame, TDbEvent>.FloatingPointPrecision)
             {
-                CoordinatesHelper.Field.FromMLB(isBaseball, dbContact.LandingLocationX, dbContact.LandingLocationY, ref hfx, ref hfy);
+                CoordinatesHelper.Field.FromMLB(isBaseball, dbContact.LandingLocationX, dbContact.LandingLocationY, out hfx, out hfy);
             }
         }
 
@@ -1761,7 +1795,7 @@ namespace Pelberia.Baseball.DataBuilders
 
         public static AtBatResult BuildAtBatResult(TDbEvent dbEvent)
         {
-            AtBatResult result = dbEvent.PlateAppearanceResult;
+            AtBatResult result = (AtBatResult)dbEvent.PlateAppearanceResult;
 
             if (result == AtBatResult.OtherOut)
             {
@@ -1788,17 +1822,17 @@ namespace Pelberia.Baseball.DataBuilders
                 result.Description = dbEvent.EventDescription;
             }
 
-            if (dbEvent.PlateAppearanceResult != AtBatResult.None)
+            if ((AtBatResult)dbEvent.PlateAppearanceResult != AtBatResult.None)
             {
                 result.Result = BuildAtBatResult(dbEvent);
             }
 
-            if (dbEvent.PlateAppearanceExtraResult != AtBatResult2.None)
+            if ((AtBatResult2)dbEvent.PlateAppearanceExtraResult != AtBatResult2.None)
             {
-                result.Result2 = dbEvent.PlateAppearanceExtraResult;
+                result.Result2 = (AtBatResult2)dbEvent.PlateAppearanceExtraResult;
             }
 
-            if (dbEvent.Pitch != null && dbEvent.Pitch.PitchResult == PelberiaPitchResult.InPlay)
+            if (dbEvent.Pitch != null && dbEvent.Pitch.PitchResult == PelberiaPitchResult.Bip)
                 TryToBuildLandingLocation(result, dbEvent.Contact);
         }
 
@@ -1912,7 +1946,7 @@ namespace Pelberia.Baseball.DataBuilders
             OwnerInfo owner = ModelBuilder.BuildOwner(segment.Video.Owner);
             var render = segment.Video.VideoVariants?.Select(BuildVideoVariant).ToList();
 
-            clip.UpdateExtendedProperties(segment.Video.Updated, owner, segment.Video.VideoFileType, segment.Video.VideoLocationType, render);
+            clip.UpdateExtendedProperties(segment.Video.Updated, owner, (Model.Games.VideoFileType)segment.Video.VideoFileType, (Model.Games.VideoLocationType)segment.Video.VideoLocationType, render);
         }
 
         private static VideoVariant BuildVideoVariant(Source.VideoVariant videoVariant)
@@ -1920,7 +1954,7 @@ namespace Pelberia.Baseball.DataBuilders
             return new VideoVariant()
             {
                 EndpointRelativePath = videoVariant.EndpointRelativePath,
-                VideoQuality = videoVariant.VideoQuality
+                VideoQuality = (SegmentVideoQuality)videoVariant.VideoQuality
             };
         }
 
@@ -1950,7 +1984,7 @@ namespace Pelberia.Baseball.DataBuilders
                 }
             }
 
-            videoEvent.Assets.AsLoggedCameraAngle = dbEvent.VideoGroup.VideoCameraAngleModifier;
+            videoEvent.Assets.AsLoggedCameraAngle = (VideoCameraAngle)dbEvent.VideoGroup.VideoCameraAngleModifier;
         }
 
         public static void TryToBuildVideoAssets(IReadOnlyAtBatVideoEvent videoEvent, TDbEvent dbEvent)
@@ -2019,7 +2053,7 @@ namespace Pelberia.Baseball.DataBuilders
             if (dbTouch.Fielded != null)
             {
                 result.FielderExtraEfforts = BuildFielderExtraEffort(dbTouch.Fielded.ExtraEffort);
-                result.FieldingType = dbTouch.Fielded.Type;
+                result.FieldingType = (Model.Games.FieldingType)dbTouch.Fielded.Type;
                 result.FielderMovements = BuildFielderMovement(dbTouch.Fielded.Movement);
                 result.CutOff = dbTouch.Fielded.Cutoff ?? false;
                 result.MaxSpeed = dbTouch.Fielded.Movement.MaxSpeedMph;
@@ -2028,7 +2062,7 @@ namespace Pelberia.Baseball.DataBuilders
 
             if (dbTouch.Thrown != null)
             {
-                result.PickOffAttemptThrowType = dbTouch.Thrown.PickOffAttemptThrowType;
+                result.PickOffAttemptThrowType = (Model.Games.PickOffAttemptThrowType)dbTouch.Thrown.PickOffAttemptThrowType;
                 result.ThrowTypes = dbTouch.Thrown.ThrowTypes.Convert();
                 result.ThrowAccuracies = dbTouch.Thrown.LegacyThrowAccuracies.Convert();
                 int? baseIndex = GetFielderBaseIndex(dbTouch.Thrown.ThrowToBase);
@@ -2046,7 +2080,7 @@ namespace Pelberia.Baseball.DataBuilders
 
             if (dbTouch.Tagged != null)
             {
-                result.TaggedType = dbTouch.Tagged.Type;
+                result.TaggedType = (Model.Games.TaggedType)dbTouch.Tagged.Type;
             }
             return result;
         }
@@ -2077,7 +2111,7 @@ namespace Pelberia.Baseball.DataBuilders
 
         private static ThrowAccuracy BuildThrowAccuracy(Source.ThrowAccuracy value)
         {
-            ThrowAccuracy result = ThrowAccuracy.None;
+            ThrowAccuracy result = ThrowAccuracy.Unknown;
             if (value == null)
                 return result;
 
@@ -2088,10 +2122,10 @@ namespace Pelberia.Baseball.DataBuilders
             switch (value.LeftRight)
             {
                 case LeftRight.Right:
-                    result |= ThrowAccuracy.Right;
+                    result |= ThrowAccuracy.WideRight;
                     break;
                 case LeftRight.Left:
-                    result |= ThrowAccuracy.Left;
+                    result |= ThrowAccuracy.WideLeft;
                     break;
             }
             switch (value.HighLow)
@@ -2140,27 +2174,27 @@ namespace Pelberia.Baseball.DataBuilders
 
         public static FieldingDirections BuildFielderMovement(FieldedMovement value)
         {
-            FieldingDirections result = FieldingDirections.None;
+            FieldingDirections result = FieldingDirections.Unknown;
 
             if (value.MovingIn)
             {
-                result |= FieldingDirections.MovingIn;
+                result |= FieldingDirections.ComingIn;
             }
             if (value.MovingBack)
             {
-                result |= FieldingDirections.MovingBack;
+                result |= FieldingDirections.GoingBack;
             }
             if (value.MovingLeft)
             {
-                result |= FieldingDirections.MovingLeft;
+                result |= FieldingDirections.GoingLeft;
             }
             if (value.MovingRight)
             {
-                result |= FieldingDirections.MovingRight;
+                result |= FieldingDirections.GoingRight;
             }
             if (value.Comebacker)
             {
-                result |= FieldingDirections.Comebacker;
+                result |= FieldingDirections.AtDefenderCombacker;
             }
 
             return result;

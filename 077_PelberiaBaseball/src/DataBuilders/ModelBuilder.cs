@@ -228,7 +228,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			if (sourceIds == null)
 				return new List<ExternalSourceId>();
 			// Ids whose Value is blank are dropped. A null source gives an empty list, never null.
-			return sourceIds.Where(s => !String.IsNullOrWhiteSpace(s.Value)).Select(id => new ExternalSourceId(id.Type, id.Value, id.Updated)).ToList();
+			return sourceIds.Where(s => !String.IsNullOrWhiteSpace(s.Value)).Select(id => new ExternalSourceId((Model.Games.ExternalSourceType)id.Type, id.Value, id.Updated)).ToList();
 		}
 
 		public static Player BuildPlayer(LineupEntry player, bool isBaseball) {
@@ -397,7 +397,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				BuildSeason(dbGame.SeasonRef, dbGame.League),
 				BuildCompetition(dbGame.Competition),
 				DoubleHeader.None) {
-					LogStatus = BuildLogStatus(dbGame.Status), LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase,
+					LogStatus = BuildLogStatus(dbGame.Status), LogPhase = (LoggingPhase)dbGame.Phase, OpsPhase = (Model.Games.OpsPhase)dbGame.OpsPhase,
 					DoubleHeader = (DoubleHeader)dbGame.GameNumber
 			};
 			return result;
@@ -413,9 +413,9 @@ namespace Pelberia.Baseball.DataBuilders {
 				new DateTime(dbGame.Date.Ticks, DateTimeKind.Unspecified),
 				BuildTeam(dbGame.AwayTeam, dbGame.League),
 				BuildTeam(dbGame.HomeTeam, dbGame.League),
-				BuildSeason(dbGame.Season, dbGame.League),
+				BuildSeason(dbGame.SeasonRef, dbGame.League),
 				BuildCompetition(dbGame.Competition),
-				DoubleHeader.None) {DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase};
+				DoubleHeader.None) {DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, LogPhase = (LoggingPhase)dbGame.Phase, OpsPhase = (Model.Games.OpsPhase)dbGame.OpsPhase};
 			return result;
 		}
 
@@ -432,7 +432,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			}
 
 			var result = new Game(BuildEntityId(dbGame), BuildGameDate(dbGame.Date), BuildTeam(dbGame.AwayTeam, dbGame.League), BuildTeam(dbGame.HomeTeam, dbGame.League), BuildSeason(dbGame.Season, dbGame.League), BuildCompetition(dbGame.Competition), DoubleHeader.None){
-				Ids = dbGame.Ids, DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, Score = { Home = dbGame.HomeScore, Away = dbGame.AwayScore }, AwayTeam = { RunsCount = dbGame.AwayScore }, HomeTeam = { RunsCount = dbGame.HomeScore }, Owner = BuildOwner(dbGame.Owner), LinkedGameId = BuildEntityId(dbGame.LinkedGame), Stadium = BuildStadium(dbGame.Venue), LogStatus = BuildLogStatus(dbGame.Status), LogPhase = dbGame.Phase, OpsPhase = dbGame.OpsPhase, IsTrainingGame = dbGame.IsTrainingGame, IsPracticeGame = dbGame.IsPracticeGame, VideoSource = dbGame.VideoSource, Comment = dbGame.Comment, Labels = BuildTrainingWorkoutLabelsFlat(dbGame.Labels).ToList(), PitchComAwayTeam = dbGame.PitchComAwayTeam, PitchComHomeTeam = dbGame.PitchComHomeTeam
+				Ids = dbGame.Ids, DoubleHeader = (DoubleHeader)dbGame.DoubleHeader, Score = { Home = dbGame.HomeScore, Away = dbGame.AwayScore }, AwayTeam = { RunsCount = dbGame.AwayScore }, HomeTeam = { RunsCount = dbGame.HomeScore }, Owner = BuildOwner(dbGame.Owner), LinkedGameId = BuildEntityId(dbGame.LinkedGame), Stadium = BuildStadium(dbGame.Venue), LogStatus = BuildLogStatus(dbGame.Status), LogPhase = (LoggingPhase)dbGame.Phase, OpsPhase = (Model.Games.OpsPhase)dbGame.OpsPhase, IsTrainingGame = dbGame.IsTrainingGame, IsPracticeGame = dbGame.IsPracticeGame, VideoSource = (Model.Games.VideoSource)dbGame.VideoSource, Comment = dbGame.Comment, Labels = BuildTrainingWorkoutLabelsFlat(dbGame.Labels).ToList(), PitchComAwayTeam = dbGame.PitchComAwayTeam, PitchComHomeTeam = dbGame.PitchComHomeTeam
 			};
 			// When the stored name is null, the name is built from the two short names as "Away @
 			// Home", for example "Cubs @ Sox"; a stored name is passed through AdjustGameName
@@ -750,7 +750,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			}
 		}
 
-		public static Hand ConvertHand(LeftRight value) {
+		public static Hand ConvertHand(this LeftRight value) {
 			switch (value) {
 				case LeftRight.Left:
 					return Hand.Left;
@@ -768,19 +768,19 @@ namespace Pelberia.Baseball.DataBuilders {
 			return dbCountry == null ? null : new Country(new EntityId(dbCountry.Id, dbCountry.Iid), dbCountry.Name);
 		}
 
-		internal static FieldingErrors Convert(FieldingError value) {
+		internal static FieldingErrors Convert(this LanvaLix.Baseball.FieldingError value) {
 			switch (value) {
-				// The source value Both becomes the general Error flag, and Ground becomes Glove.
+				// The source value Both becomes the general Error flag, and Fielding becomes Glove.
 				// Unlisted values become None.
-				case FieldingError.Both:
+				case LanvaLix.Baseball.FieldingError.Both:
 					return FieldingErrors.Error;
-				case FieldingError.Throw:
+				case LanvaLix.Baseball.FieldingError.Throwing:
 					return FieldingErrors.Throw;
-				case FieldingError.Ground:
+				case LanvaLix.Baseball.FieldingError.Fielding:
 					return FieldingErrors.Glove;
-				case FieldingError.Missed:
+				case LanvaLix.Baseball.FieldingError.MissedCatch:
 					return FieldingErrors.Missed;
-				case FieldingError.Dropped:
+				case LanvaLix.Baseball.FieldingError.Dropped:
 					return FieldingErrors.Dropped;
 				default:
 					return FieldingErrors.None;
@@ -804,11 +804,11 @@ namespace Pelberia.Baseball.DataBuilders {
 		/// The flags from every listed value are combined with OR, so duplicates have no extra
 		/// effect. Values with no case are ignored, and a null or empty input gives None.
 		/// </summary>
-		public static ThrowAccuracy Convert(IEnumerable<LanvaLix.Baseball.ThrowAccuracy> values) {
+		public static ThrowAccuracy Convert(this IEnumerable<LanvaLix.Baseball.ThrowAccuracy> values) {
 			if (values == null)
-				return ThrowAccuracy.None;
+				return ThrowAccuracy.Unknown;
 
-			var result = ThrowAccuracy.None;
+			var result = ThrowAccuracy.Unknown;
 			foreach (var value in values) {
 				switch (value) {
 					case LanvaLix.Baseball.ThrowAccuracy.Low:
@@ -837,41 +837,41 @@ namespace Pelberia.Baseball.DataBuilders {
 			return result;
 		}
 
-		internal static TouchAttributes Convert(IEnumerable<TouchAttribute> values) {
+		internal static TouchAttributes Convert(this IEnumerable<TouchAttribute> values) {
 			var result = TouchAttributes.None;
 			var touchCount = 0;
 			// A null values sequence throws here. Unlike the other flag converters, this one has
 			// no null guard.
 			foreach (var value in values) {
 				switch (value) {
-					case TouchAttribute.Regular:
-						result |= TouchAttributes.Regular;
+					case TouchAttribute.Assist:
+						result |= TouchAttributes.Assist;
 						break;
-					case TouchAttribute.Tag:
+					case TouchAttribute.Putout:
 						touchCount++;
 						break;
 				}
 			}
 
-			// Each Tag value counts as one touch. One to three tags set Single, Double or Triple.
-			// Zero tags, or more than three, add no count flag. For example, [Tag, Regular, Tag]
-			// gives Regular | Double.
+			// Each Putout value counts as one touch. One to three set Putout, DoublePutout or
+			// TriplePutout. Zero, or more than three, add no count flag. For example, [Putout,
+			// Assist, Putout] gives Assist | DoublePutout.
 			switch (touchCount) {
 				case 1:
-					result |= TouchAttributes.Single;
+					result |= TouchAttributes.Putout;
 					break;
 				case 2:
-					result |= TouchAttributes.Double;
+					result |= TouchAttributes.DoublePutout;
 					break;
 				case 3:
-					result |= TouchAttributes.Triple;
+					result |= TouchAttributes.TriplePutout;
 					break;
 			}
 
 			return result;
 		}
 
-		internal static ReceiveType Convert(IEnumerable<LanvaLix.Baseball.ReceiveType> values) {
+		internal static ReceiveType Convert(this IEnumerable<LanvaLix.Baseball.ReceiveType> values) {
 			if (values == null)
 				return ReceiveType.None;
 
@@ -890,9 +890,9 @@ namespace Pelberia.Baseball.DataBuilders {
 					case LanvaLix.Baseball.ReceiveType.Left:
 						result |= ReceiveType.Left;
 						break;
-					// The source value Proper maps to the model's Regular flag.
+					// The source value Proper maps to the model's Standard flag.
 					case LanvaLix.Baseball.ReceiveType.Proper:
-						result |= ReceiveType.Regular;
+						result |= ReceiveType.Standard;
 						break;
 					case LanvaLix.Baseball.ReceiveType.Right:
 						result |= ReceiveType.Right;
@@ -902,11 +902,11 @@ namespace Pelberia.Baseball.DataBuilders {
 			return result;
 		}
 
-		public static ThrowType Convert(IEnumerable<LanvaLix.Baseball.ThrowType> values) {
+		public static ThrowType Convert(this IEnumerable<LanvaLix.Baseball.ThrowType> values) {
 			if (values == null)
-				return ThrowType.None;
+				return ThrowType.Unknown;
 
-			var result = ThrowType.None;
+			var result = ThrowType.Unknown;
 			foreach (var value in values) {
 				switch (value) {
 					case LanvaLix.Baseball.ThrowType.IGrabbed:
@@ -925,13 +925,13 @@ namespace Pelberia.Baseball.DataBuilders {
 						result |= ThrowType.No;
 						break;
 					case LanvaLix.Baseball.ThrowType.Overhand:
-						result |= ThrowType.Overhand;
+						result |= ThrowType.OverhandToss;
 						break;
 					case LanvaLix.Baseball.ThrowType.Upper:
 						result |= ThrowType.Upper;
 						break;
 					case LanvaLix.Baseball.ThrowType.Underhand:
-						result |= ThrowType.Underhand;
+						result |= ThrowType.UnderhandToss;
 						break;
 					case LanvaLix.Baseball.ThrowType.Low:
 						result |= ThrowType.Low;
@@ -966,7 +966,7 @@ namespace Pelberia.Baseball.DataBuilders {
 		/// Timeouts and mound visits are merged into one flags value. Either array may be null.
 		/// Unlisted reasons are skipped.
 		/// </summary>
-		internal static InterruptionOfPlayReason Convert(LanvaLix.Baseball.InterruptionOfPlayTimeout[] timeouts, LanvaLix.Baseball.InterruptionOfPlayMoundVisit[] moundVisits) {
+		internal static InterruptionOfPlayReason Convert(this LanvaLix.Baseball.InterruptionOfPlayTimeout[] timeouts, LanvaLix.Baseball.InterruptionOfPlayMoundVisit[] moundVisits) {
 			var reason = InterruptionOfPlayReason.None;
 			if (timeouts != null) {
 				foreach (var timeout in timeouts) {
@@ -1032,7 +1032,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			// CopiedDataFields is extended with ToModel as an extension method, so its handling of
 			// a null value depends on that method.
 			game.CopiedExternalDataFields = annotation.CopiedDataFields.ToModel();
-			game.ExternalFileType = annotation.FileType;
+			game.ExternalFileType = annotation.FileType.ToEnumByName<FileTypeVersion>();
 		}
 
 		public static void BuildPracticeSessionAnnotation(PracticeSession session, PracticeSessionAnnotation annotation) {
@@ -1057,7 +1057,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			session.NonBipClipLength = annotation.NonBipClipLength;
 			session.BipClipLength = annotation.BipClipLength;
 			session.CopiedExternalDataFields = annotation.CopiedDataFields.ToModel();
-			session.ExternalFileType = annotation.FileType;
+			session.ExternalFileType = annotation.FileType.ToEnumByName<FileTypeVersion>();
 			session.ExternalGameId = annotation.ExternalGameId;
 		}
 
@@ -1089,7 +1089,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			var config = loggingWorkflow < loggingWorkflowAwayTeam ? loggingWorkflow : loggingWorkflowAwayTeam;
 
 			return new GameLoggingConfiguration(
-				config, 
+				(LoggingWorkflow)config, 
 				dbGameLoggingConfiguration.HomeTeam.SupportsAdvancedTags, 
 				dbGameLoggingConfiguration.HomeTeam.AllowsIncompleteLineupOrNoLineScore, 
 				dbGameLoggingConfiguration.HomeTeam.AllowsDuplicateBatters, 
@@ -1106,14 +1106,14 @@ namespace Pelberia.Baseball.DataBuilders {
 		public static LoggingPhase GetLogPhase(JobType status) {
 			switch (status) {
 				case JobType.TaggingService4:
-					return LoggingPhase.TaggingLevel1;
+					return LoggingPhase.PhaseOne;
 				case JobType.TaggingService4Level2:
 				case JobType.UnifiedTagging:
-					return LoggingPhase.TaggingLevel2;
+					return LoggingPhase.PhaseTwo;
 				case JobType.TaggingService4Level3:
-					return LoggingPhase.TaggingLevel3;
+					return LoggingPhase.PhaseThree;
 				default:
-					return LoggingPhase.Unassigned;
+					return LoggingPhase.None;
 			}
 		}
 
@@ -1178,7 +1178,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				throw new ArgumentNullException("timeZonesProvider");
 			}
 
-			var result = new PracticeSession(BuildEntityId(dbSession), BuildGameDate(dbSession.Date), BuildTeam(dbSession.AwayTeam, dbSession.League), BuildTeam(dbSession.HomeTeam, dbSession.League), dbSession.Type, BuildSeason(dbSession.Season, dbSession.League), (DoubleHeader)dbSession.DoubleHeader){ Owner = BuildOwner(dbSession.Owner) };
+			var result = new PracticeSession(BuildEntityId(dbSession), BuildGameDate(dbSession.Date), BuildTeam(dbSession.AwayTeam, dbSession.League), BuildTeam(dbSession.HomeTeam, dbSession.League), dbSession.Type.ToEnumByName<Model.Practice.PracticeSessionType>(), BuildSeason(dbSession.Season, dbSession.League), (DoubleHeader)dbSession.DoubleHeader){ Owner = BuildOwner(dbSession.Owner) };
 			result.Name = dbSession.Name == null ? result.AwayTeam.Team.ShortName + " @ " + result.HomeTeam.Team.ShortName : dbSession.Name.AdjustGameName();
 			if (dbSession.LogDate.HasValue) {
 				result.LogDate = dbSession.LogDate.Value;
@@ -1288,7 +1288,7 @@ namespace Pelberia.Baseball.DataBuilders {
 				SharedToTeamIds = dbPractice.SharedToTeamIds, 
 				ShareDate = dbPractice.ShareDate, 
 				CopiedByTeamIds = dbPractice.CopiedByTeamIds, 
-				Type = dbPractice.Type, 
+				Type = dbPractice.Type.ToEnumByName<Model.Practice.PracticeSessionType>(), 
 				GameDate = dbPractice.GameDate, 
 				AwayTeam = BuildTeam(dbPractice.AwayTeam, dbPractice.League), 
 				HomeTeam = BuildTeam(dbPractice.HomeTeam, dbPractice.League), 

@@ -41,6 +41,15 @@ namespace Pelberia.Baseball.DataBuilders
             };
         }
 
+        /// <summary>
+        /// A stored enum value read as the member of the same name in the model's enum (the
+        /// values differ between the two); a name the model lacks gives its default.
+        /// </summary>
+        public static TEnum ToEnumByName<TEnum>(this System.Enum value) where TEnum : struct, System.Enum
+        {
+            return System.Enum.TryParse(value.ToString(), out TEnum result) ? result : default;
+        }
+
         public static DataFieldsToCopy ToModel(this IEnumerable<string> copiedDataFields)
         {
             DataFieldsToCopy copiedDataField = DataFieldsToCopy.None;

@@ -1198,6 +1198,10 @@ namespace Pelberia.Baseball.Model.Games
         CL,
         Error,
         TD,
+
+        // Named by the data builders of 077.
+        HangingChanger,
+        Standard,
     }
 
     public enum HitTrajectory

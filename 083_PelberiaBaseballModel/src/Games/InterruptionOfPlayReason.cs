@@ -16,6 +16,15 @@ namespace Pelberia.Baseball.Model.Games
         Manager = 1 << 3,
         Catcher = 1 << 4,
         OtherPlayer = 1 << 5,
-        Trainer = 1 << 6
+        Trainer = 1 << 6,
+
+        // Named by the data builders of 077.
+        EquipmentTimeout = 1 << 7,
+        InjuryTimeout = 1 << 8,
+        OtherTimeout = 1 << 9,
+        EquipmentMoundVisit = 1 << 10,
+        InjuryMoundVisit = 1 << 11,
+        SubstitutionMoundVisit = 1 << 12,
+        OtherMoundVisit = 1 << 13,
     }
 }

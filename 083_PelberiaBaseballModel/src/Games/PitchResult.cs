@@ -49,5 +49,10 @@ namespace Pelberia.Baseball.Model.Games
         PlayAfterStatcherRuleIntereference,
         Strikeout,
         Walk,
+
+        // Named by the data builders of 077.
+        BallInPlay,
+        OutOfPlay,
+        Automatic,
     }
 }

@@ -14,6 +14,13 @@ namespace Pelberia.Baseball.Model.Games
         Scoop = 1 << 2,
         Pick = 1 << 3,
         Jump = 1 << 4,
-        Missed = 1 << 5
+        Missed = 1 << 5,
+
+        // Named by the data builders of 077.
+        Chest = 1 << 6,
+        Face = 1 << 7,
+        Head = 1 << 8,
+        Left = 1 << 9,
+        Right = 1 << 10,
     }
 }

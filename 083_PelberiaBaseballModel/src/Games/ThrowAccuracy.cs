@@ -16,6 +16,13 @@ namespace Pelberia.Baseball.Model.Games
         WideRight = 1 << 3,
         High = 1 << 4,
         Low = 1 << 5,
-        NotOnTarget = 1 << 6
+        NotOnTarget = 1 << 6,
+
+        // Named by the data builders of 077.
+        Inside = 1 << 7,
+        Outside = 1 << 8,
+        Wide = 1 << 9,
+        Backhand = 1 << 10,
+        Forehand = 1 << 11,
     }
 }

@@ -26,5 +26,21 @@ namespace Pelberia.Baseball.Model.Games
         Bluff = 1 << 13,
         Lob = 1 << 14,
         Snap = 1 << 15,
+
+        // Named by the data builders of 077.
+        IGrabbed = 1 << 16,
+        Bare = 1 << 17,
+        Bounce = 1 << 18,
+        Knuckle = 1 << 19,
+        No = 1 << 20,
+        Upper = 1 << 21,
+        Low = 1 << 22,
+        Medium = 1 << 23,
+        Gloved = 1 << 24,
+        Above = 1 << 25,
+        Below = 1 << 26,
+        Behind = 1 << 27,
+        InFront = 1 << 28,
+        Sidearm = 1 << 29,
     }
 }

@@ -7,6 +7,10 @@ namespace Pelberia.Baseball.Model.Games
         Assist = 1,
         Putout = 1 << 1,
         DoublePutout = 1 << 2,
-        TriplePutout = 1 << 3
+        TriplePutout = 1 << 3,
+
+        // Named by the data builders of 077.
+        Caught = 1 << 4,
+        Dropped = 1 << 5,
     }
 }

@@ -15,6 +15,10 @@ namespace Pelberia.Baseball.Model.Games
         Replay,
 
         // The pitch's own clip, the asset the multi-angle views pick first.
-        Pitch
+        Pitch,
+
+        // Named by the data builders of 077.
+        Standard,
+        Ondeck,
     }
 }

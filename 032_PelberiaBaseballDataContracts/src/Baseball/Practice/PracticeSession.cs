@@ -12,8 +12,8 @@ namespace Pelberia.Baseball.DataContracts.Baseball.Practice
     public class PracticeSession : ApiEntity
     {
         public PracticeSessionType Type { get; set; }
-        public TeamRef AwayTeam { get; set; }
-        public TeamRef HomeTeam { get; set; }
+        public Sport.TeamRef AwayTeam { get; set; }
+        public Sport.TeamRef HomeTeam { get; set; }
         public DateTime Date { get; set; }
         /// <summary>
         /// Date and Utc are separate values; TimeZone is kept as plain text alongside them.

@@ -27,8 +27,8 @@ namespace Pelberia.Baseball.DataContracts.Baseball.Practice
         /// Named GameDate to match SharedGame even though it holds a practice session date.
         /// </summary>
         public DateTime GameDate { get; set; }
-        public TeamRef AwayTeam { get; set; }
-        public TeamRef HomeTeam { get; set; }
+        public Sport.TeamRef AwayTeam { get; set; }
+        public Sport.TeamRef HomeTeam { get; set; }
         public int DoubleHeader { get; set; }
         public MonikerRef League { get; set; }
         public BasicMonikerRef Season { get; set; }

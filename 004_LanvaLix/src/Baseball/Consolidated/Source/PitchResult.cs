@@ -16,6 +16,10 @@ namespace LanvaLix.Baseball.Consolidated.Source
         // Named by the data builders and converters of 077.
         BallInPlay = 7,
         SwingingStrike = 8,
-        Undetermined = 9
+        Undetermined = 9,
+
+        // Named by the data builders of 077.
+        Strike = 10,
+        OutOfPlay = 11,
     }
 }

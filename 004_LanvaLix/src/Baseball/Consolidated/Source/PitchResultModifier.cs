@@ -16,6 +16,10 @@ namespace LanvaLix.Baseball.Consolidated.Source
         Attempted = 6,
         Looking = 7,
         Swinging = 8,
-        Unknown = 9
+        Unknown = 9,
+
+        // Named by the data builders of 077.
+        InPlay = 10,
+        Automatic = 11,
     }
 }

@@ -9,5 +9,9 @@ public enum TouchAttribute
     Cutoff,
     Assist,
     Pickoff,
-    Putout
+    Putout,
+
+    // Named by the data builders of 077.
+    Caught,
+    Dropped,
 }
