@@ -83,7 +83,7 @@ public abstract class FakeGamesDataServiceBase : IGamesDataServiceBase
 
     public async Task LoadGamePlayers(bool ignoreUserScopes, Model.Games.Game game, CancellationToken cancellationToken = default)
     {
-        CommonContract.RequiresArgumentNotNull(game, nameof(game));
+        CommonContract.RequiresArgumentNotNull(game != null, nameof(game));
 
         await Task.Delay(Delay, cancellationToken);
 

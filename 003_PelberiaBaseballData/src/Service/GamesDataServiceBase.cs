@@ -29,6 +29,8 @@ using System.Threading.Tasks;
 using BaseballGameUmpire = Pelberia.Baseball.DataContracts.Sport.BaseballGameUmpire;
 using BatballEventEntity = Pelberia.Baseball.DataContracts.BatballEventEntity;
 using Game = Pelberia.Baseball.Model.Games.Game;
+using IVideoEvent = Pelberia.Baseball.Model.Games.IVideoEvent;
+using PitchCameraLocation = Pelberia.Baseball.Model.Games.PitchCameraLocation;
 
 namespace Pelberia.Baseball.Data.Service
 {
@@ -198,8 +200,8 @@ namespace Pelberia.Baseball.Data.Service
                 ignoreUserScopes: false,
                 cancellation: cancellation);
 
-            var dbAwayTeamResp = _dataProvider.Teams.GetById(game.AwayTeam.Team.Id, ignoreUserScopes: false, cancellation: cancellation);
-            var dbHomeTeamResp = _dataProvider.Teams.GetById(game.HomeTeam.Team.Id, ignoreUserScopes: false, cancellation: cancellation);
+            var dbAwayTeamResp = _dataProvider.Teams.GetById(game.AwayTeam.Team.Id, cancellation: cancellation);
+            var dbHomeTeamResp = _dataProvider.Teams.GetById(game.HomeTeam.Team.Id, cancellation: cancellation);
             var dbPlayersResp = _dataProvider.GamePlayers.GetByGame([game.Id], cancellation);
 
             await Task.WhenAll(dbEventsResp, dbAwayTeamResp, dbHomeTeamResp, dbPlayersResp);
@@ -214,11 +216,11 @@ namespace Pelberia.Baseball.Data.Service
             // lazy, so mapping runs again on each enumeration of the result.
             return dbEventsResp.Result
                 .Where(e =>
-                    e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Pitching
+                    e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Pitch
                     || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Play
-                    || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Batting
-                    || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Base_Running
-                    || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Other_Player)
+                    || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.PlateAppearance
+                    || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Runner
+                    || e.EventType == LanvaLix.Baseball.Consolidated.Source.EventType.Other)
                 .OrderBy(e => e.EventNumInGame)
                 .Select(e => _dataMapper.Map<BatballEventEntity>(e));
         }
@@ -261,7 +263,7 @@ namespace Pelberia.Baseball.Data.Service
             // This is done because we do not need the current game in order to fetch all events anymore - using a datasource signature.
             if (dataSource != null)
             {
-                var sourceConsolidated = dataSource.Value.ToPelberiaClientConsolidated();
+                var sourceConsolidated = dataSource.Value.ToSynergyClientConsolidated();
                 // User scopes are bypassed for events only when the caller asked for it and the
                 // source is LiveTrack.
                 dbGameEventsTask = _dataProvider.GameEvents.GetByGame(gameId, sourceConsolidated, ignoreUserScopes && dataSource == DataSourceType.LiveTrack, cancellation);
@@ -368,7 +370,7 @@ namespace Pelberia.Baseball.Data.Service
             // TrackMan fields are always included for these games.
             foreach (var dataSourceEventsPair in dbAdditionalEventsDictionary)
             {
-                var players = await GetPlayersFromDataSourceEvents(dataSourceEventsPair.Key, dbPlayers, dataSourceEventsPair.Value, game.PelberiaPitchChartsMapperMode, cancellation);
+                var players = await GetPlayersFromDataSourceEvents(dataSourceEventsPair.Key, dbPlayers, dataSourceEventsPair.Value, game.SynergyPitchChartsMapperMode, cancellation);
                 additionalGames[dataSourceEventsPair.Key] = GameBuilder.LoadGameDetailsEx(null, dataSourceEventsPair.Key, dbGame, dbGameAnnotation,
                                                                                           cameraLocation, players, dbUmpires, dataSourceEventsPair.Value,
                                                                                           dbLoggingConfiguration,
@@ -401,7 +403,7 @@ namespace Pelberia.Baseball.Data.Service
         {
             // Additional sources always respect user scopes, whatever the caller passed for the
             // main events.
-            return new Tuple<DataSourceType, Task<IEnumerable<BaseballEventEntity>>>(dataSource, _dataProvider.GameEvents.GetByGame(gameId, dataSource.ToPelberiaClientConsolidated(), ignoreUserScopes: false, cancellationToken));
+            return new Tuple<DataSourceType, Task<IEnumerable<BaseballEventEntity>>>(dataSource, _dataProvider.GameEvents.GetByGame(gameId, dataSource.ToSynergyClientConsolidated(), ignoreUserScopes: false, cancellationToken));
         }
 
         private async Task<IEnumerable<BatballGamePlayer>> GetPlayersFromDataSourceEvents(DataSourceType dataSource, BatballGamePlayer[] dbPlayers,
@@ -441,7 +443,7 @@ namespace Pelberia.Baseball.Data.Service
                 // First pass: a game player is kept only if its ReferenceId value equals an
                 // external player's Player.Id. A player without a ReferenceId never matches and is
                 // left out of the result.
-                var externalPlayerId = dbPlayer.Player.ExternalSourceIds.FirstOrDefault(s => s.Type == ExternalSourceType.ReferenceId)?.Value;
+                var externalPlayerId = dbPlayer.Player.ExternalSourceIds.FirstOrDefault(s => s.Type == LanvaLix.Sport.ExternalSourceType.ReferenceId)?.Value;
                 var matchingExternalPlayer = dbExternalPlayers.FirstOrDefault(ep => !string.IsNullOrWhiteSpace(externalPlayerId) && ep.Player.Id == externalPlayerId);
 
                 if (matchingExternalPlayer == null)
@@ -459,7 +461,7 @@ namespace Pelberia.Baseball.Data.Service
             // Second pass: only external players that have an owner team id and no ReferenceId of
             // their own are matched, by exact first and last name.
             var externalPlayersWithoutMapping = dbExternalPlayers
-                .Where(p => !string.IsNullOrWhiteSpace(p.Owner?.Team?.Id) && p.Player.ExternalSourceIds.All(s => !(s.Type == ExternalSourceType.ReferenceId)))
+                .Where(p => !string.IsNullOrWhiteSpace(p.Owner?.Team?.Id) && p.Player.ExternalSourceIds.All(s => !(s.Type == LanvaLix.Sport.ExternalSourceType.ReferenceId)))
                 .Select(p => p.Player);
 
             foreach (var player in externalPlayersWithoutMapping)

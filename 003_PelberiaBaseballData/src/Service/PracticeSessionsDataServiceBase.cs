@@ -252,6 +252,22 @@ public partial class PracticeSessionsDataServiceBase : IPracticeSessionsDataServ
         CachedPracticeSessions.AddRange(sessionArray);
     }
 
+    /// <summary>
+    /// Sessions of one home team, day and type are told apart by their index: the first keeps 0,
+    /// the later ones (by time) get 1, 2 and so on, which their names show.
+    /// </summary>
+    private static void ApplyDuplicateSessionIndexes(IEnumerable<ModelPracticeSession> sessions)
+    {
+        foreach (var duplicates in sessions.GroupBy(s => (s.HomeTeam.Team.Id, s.Date.Date, s.PracticeType)))
+        {
+            var index = 0;
+            foreach (var session in duplicates.OrderBy(s => s.Date))
+            {
+                session.Index = index++;
+            }
+        }
+    }
+
     private static void BuildPracticeSessionPlayerAndGroupDetails(ModelPracticeSession session, IEnumerable<PracticeSessionPlayer> sessionPlayers, IEnumerable<TrainingWorkoutGroup> sessionGroups)
     {
         // The Select projections are lazy, so mapping happens when the builder enumerates them.
@@ -353,7 +369,7 @@ public partial class PracticeSessionsDataServiceBase : IPracticeSessionsDataServ
         var sessionPlayers = DataProvider.PracticeSessionPlayers.GetBySession([session.Id.Id], cancellation);
         // The away team is fetched only for games. Other session types get a completed null task,
         // so awayTeam is null there.
-        var awayTeamTask = session.PracticeType == PracticeSessionType.Game ? DataProvider.Teams.GetById(session.AwayTeam.Team.Id, cancellation:cancellation) : Task.FromResult((LanvaLix.Sport.Team?)null);
+        var awayTeamTask = session.PracticeType == PracticeSessionType.SimGame ? DataProvider.Teams.GetById(session.AwayTeam.Team.Id, cancellation:cancellation) : Task.FromResult((LanvaLix.Sport.Team?)null);
         var homTeamsTask = DataProvider.Teams.GetById(session.HomeTeam.Team.Id, cancellation:cancellation);
         await Task.WhenAll(practiceEvents, awayTeamTask, homTeamsTask,sessionPlayers);
         

@@ -20,6 +20,9 @@ namespace LanvaLix.Sport
 		Gambit = 9,
 		GameTracker = 10,
 		IntakeForm = 11,
-		Statcrew = 12
+		Statcrew = 12,
+
+		// Named by the games data service of 003: the id of the player a game player stands for.
+		ReferenceId = 13,
 	}
 }

@@ -472,7 +472,7 @@ namespace Pelberia.Baseball.DataBuilders {
 			return result;
 		}
 
-		public static IEnumerable<Game> BuildGames(IEnumerable<BatballGame> dbGames, ITimeZonesProvider timeZonesProvider) {
+		public static IEnumerable<Game> BuildGames(this IEnumerable<BatballGame> dbGames, ITimeZonesProvider timeZonesProvider) {
 			if (dbGames == null) {
 				throw new ArgumentNullException("dbGames");
 			}

@@ -12,6 +12,9 @@ namespace Pelberia.Baseball.Model.Games
         HighHome,
         Overhead,
         SideView,
-        Other
+        Other,
+
+        // Named by the games data service of 003: the default when no tracker was loaded.
+        Left = 7,
     }
 }

@@ -36,6 +36,9 @@ namespace LanvaLix.Baseball.Consolidated.Source
         RunLastOut = 24,
         Runner = 25,
         StartAtBat = 26,
-        UmpireChange = 27
+        UmpireChange = 27,
+
+        // Named by the practice sessions data service of 003: an event of no type yet.
+        Unknown = 0,
     }
 }
