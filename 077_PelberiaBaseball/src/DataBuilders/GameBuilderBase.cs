@@ -493,6 +493,12 @@ namespace Pelberia.Baseball.DataBuilders
                     // MLB pitch-and-play games count only when they have a log date or are from
                     // the 2018 season or later.
                     return game.LogDate.HasValue || game.Season.Year >= 2018;
+                // The sources the game events builder reads (see IsGameEventToProcess) log each
+                // pick-off attempt as its own event.
+                case DataSourceType.Pelberia:
+                case DataSourceType.Mlb:
+                case DataSourceType.Team:
+                    return false;
                 default:
                     // Any new data source must be added here, or this throws.
                     throw new NotSupportedException<DataSourceType>(DataSource);

@@ -25,11 +25,11 @@ namespace Pelberia.Baseball.DataBuilders
         {
             try
             {
-                ModelBuilder.BuildLineScore(_game, _dbGame.LineScore);
+                ModelBuilder.BuildLineScore(_game, _dbGame?.LineScore);
             }
             catch (Exception lastError)
             {
-                ReportError(_game, "Failed to build game line score.", lastError, _dbGame.LineScore);
+                ReportError(_game, "Failed to build game line score.", lastError, _dbGame?.LineScore);
             }
         }
     }
