@@ -744,7 +744,24 @@ namespace Pelberia.Baseball.DataBuilders {
 				case GameStatus.Legacy:
 					return GameLogStatus.Verified;
 				case GameStatus.Cancelled:
+				case GameStatus.Canceled:
 					return GameLogStatus.Cancelled;
+				// The play states of a game read as the game lists read them (003's HasLogStatus):
+				// a finished game is logged, a game not yet played is upcoming.
+				case GameStatus.Final:
+				case GameStatus.CompletedEarly:
+				case GameStatus.GameOver:
+					return GameLogStatus.Logged;
+				case GameStatus.None:
+				case GameStatus.Unknown:
+				case GameStatus.Postponed:
+				case GameStatus.PreGame:
+				case GameStatus.Preview:
+				case GameStatus.Warmup:
+				case GameStatus.DelayedStart:
+				case GameStatus.Delayed:
+				case GameStatus.RainDelay:
+					return GameLogStatus.UpComing;
 				default:
 					throw new NotSupportedException<GameStatus>(status);
 			}

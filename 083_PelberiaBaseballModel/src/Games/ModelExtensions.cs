@@ -599,7 +599,8 @@ public static class ModelExtensions
             or BaseRunningType.PassedBall
             or BaseRunningType.WildPitch
             or BaseRunningType.OtherNonBipSafe
-            or BaseRunningType.DefensiveInterference;
+            or BaseRunningType.DefensiveInterference
+            or BaseRunningType.Advance;
 
     public static bool IsOut(this BaseRunningType value)
         => value is BaseRunningType.SystemOut
