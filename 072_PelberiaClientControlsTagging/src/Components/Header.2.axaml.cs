@@ -98,7 +98,7 @@ namespace Pelberia.Client.Controls.Tagging.Components
 
             var matchingEnumToBool = (IValueConverter?)FindStaticResource("MatchingEnumToBoolConverter");
 
-            var shapeTools = new ToolBar { HorizontalContentAlignment = HorizontalAlignment.Center };
+            var shapeTools = new ToolBar { HorizontalAlignment = HorizontalAlignment.Center };
 
             var selectButton = CreateShapeTypeButton("SetShapeTypeCommand", ShapeType.Selection, "Drag to select", matchingEnumToBool);
             selectButton.CommandParameter = ShapeType.Selection;

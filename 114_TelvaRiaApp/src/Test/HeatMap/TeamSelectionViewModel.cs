@@ -18,7 +18,7 @@ public class TeamSelectionViewModel : ViewModelBase
     public LoadableCollectionEx<League> Leagues { get; } = new(true);
     public LoadableCollectionEx<TeamShortInfoDto> Teams { get; } = new(true)
     {
-        PreserveSelectionType = PreserveSelectionType.ByPredicate
+        PreserveSelectionType = PreserveSelectionType.SetAfterLoad
     };
     public LoadableCollectionEx<GameSubType> GameSubTypes { get; } = new(true);
     
@@ -33,7 +33,7 @@ public class TeamSelectionViewModel : ViewModelBase
         {
             // With no league selected this still queries league 1 rather than skipping the load.
             return await _api.GetSportSeasons(1, Leagues.Selected == null ? 1 : Leagues.Selected.iLeagueID);
-        }, transform: v => v.Reverse());
+        }, transformFunc: v => v.Reverse());
         
         Teams.InitLoad(
             async c =>
@@ -48,8 +48,8 @@ public class TeamSelectionViewModel : ViewModelBase
         GameSubTypes.InitLoad(async c =>
         {
             return await _api.GetGameSubTypes(Leagues.Selected.iLeagueID);
-        }, condition: () => Leagues.Selected != null,
-            transform: v => new[] { new GameSubType() { strGameSubType = "All" } }.Union(v));
+        }, canLoad: () => Leagues.Selected != null,
+            transformFunc: v => new[] { new GameSubType() { strGameSubType = "All" } }.Union(v));
         
         SportSeasons.Loaded.Subscribe(_ =>
         {

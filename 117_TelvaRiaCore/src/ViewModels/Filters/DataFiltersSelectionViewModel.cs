@@ -87,7 +87,7 @@ namespace TelvaRia.Core.ViewModels.Filters
 
 			var teamFilterApplied = appliedFilterStateProvider.ApplyTeamFilter
 				.AsObservable(this)
-				.Select(args => args.Filter);
+				.Select(args => args?.Filter);
 
 			var otherFilterApplied = appliedFilterStateProvider.ApplyFilter.AsObservable(this);
 

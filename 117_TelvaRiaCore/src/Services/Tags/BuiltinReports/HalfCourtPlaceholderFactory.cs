@@ -29,7 +29,7 @@ public partial class HalfCourtPlaceholderFactory : IHalfCourtPlaceholderFactory
 
     public Task<TagPlaceholder> CreateGuardedCatchAndShoot()
     {
-        return CreatePlayTypePlaceholder<HalfCourtFilter>("Guarded - Catch and Shoot", FiltrationPlayType.HalfCourt, FiltrationPlayType.CatchAndShoot, FiltrationPlayType.GuardedC);
+        return CreatePlayTypePlaceholder<HalfCourtFilter>("Guarded - Catch and Shoot", FiltrationPlayType.HalfCourt, FiltrationPlayType.CatchAndShoot, FiltrationPlayType.CatchAndShootGuarded);
     }
 
     /// <summary>
@@ -50,8 +50,8 @@ public partial class HalfCourtPlaceholderFactory : IHalfCourtPlaceholderFactory
         // Off-dribble jump shots exclude blocked shots and shots fouled during the attempt; both
         // conditions must hold because the builder joins them with "and".
         var filter = new QueryStringFilterBuilder("and")
-                                    .WithNotIn("result", FiltrationShotResult.BlockedShot, FiltrationShotResult.FouledDuringShot)
-                                    .WithEqual("play", FiltrationPlayType.OffDribbleJumpShot)
+                                    .WithNotIn("result", FiltrationShotResult.BlockedShot, FiltrationShotResult.Foul)
+                                    .WithEqual("play", FiltrationPlayType.JumpShotOffDribble)
                                     .Build();
 
         return _placeholderFactory.GetTagPlaceholder("All Jump Shots off the Dribble", filter);
@@ -80,7 +80,7 @@ public partial class HalfCourtPlaceholderFactory : IHalfCourtPlaceholderFactory
 
     public Task<TagPlaceholder> CreateUnguardedCatchAndShoot()
     {
-        return CreatePlayTypePlaceholder<HalfCourtFilter>("Unguarded - Catch and Shoot", FiltrationPlayType.HalfCourt, FiltrationPlayType.CatchAndShoot, FiltrationPlayType.UnguardedC);
+        return CreatePlayTypePlaceholder<HalfCourtFilter>("Unguarded - Catch and Shoot", FiltrationPlayType.HalfCourt, FiltrationPlayType.CatchAndShoot, FiltrationPlayType.CatchAndShootOpen);
     }
 
     /// <summary>

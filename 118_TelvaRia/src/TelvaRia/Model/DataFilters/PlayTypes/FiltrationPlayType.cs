@@ -4,7 +4,7 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
 {
     /// <summary>
     /// Catalogue of play types a possession filter can select. No member sets an explicit value, so
-    /// each takes its declaration index: None is 0 and CatchAndShootOpen is 459, giving 460
+    /// each takes its declaration index: None is 0 and ShotByDefenseCommits is 460, giving 461
     /// members. Inserting, removing or reordering a member shifts the number of every member after
     /// it. Any place that stores these as integers, including Newtonsoft.Json's default enum
     /// output, would then read back a different play type, so new members belong at the end unless
@@ -1527,6 +1527,9 @@ namespace TelvaRia.Model.DataFilters.PlayTypes
         CatchAndShootGuarded,
 
         [Display("Catch and Shoot")]
-        CatchAndShootOpen
+        CatchAndShootOpen,
+
+        [Display("ISO - Shot By Defense Commits")]
+        ShotByDefenseCommits
     }
 }
