@@ -105,7 +105,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         protected bool AssignGroupParents()
         {
-            var parent = new GridGroupKey("Ungrouped", "u");
+            var parent = new GridGroupKey("Ungrouped", "u", 0);
             var parentOrder = 0;
             var refreshGroup = false;
 
@@ -116,7 +116,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             {
                 if (item.IsGroup)
                 {
-                    parent = new GridGroupKey(item.Title, item.Order.ToString());
+                    parent = new GridGroupKey(item.Title, item.Order.ToString(), 0);
                     // Multiplying by 10 leaves room after each group. The group takes its order
                     // times 10, and its clips take that plus 1, so group 3 sorts at 30 with its
                     // clips at 31, ahead of group 4 at 40.
@@ -171,7 +171,7 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return columns;
             }
 
-            var categoryNames = Items.GetDistinctCategoriesInClips(tagsInfoProvider);
+            var categoryNames = UserTagPlaylistTagsHelper.GetDistinctCategoriesInClips(Items, tagsInfoProvider);
             if (categoryNames.Length == 0)
             {
                 return columns;
@@ -193,7 +193,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             ITagsInfoProvider tagsInfoProvider)
         {
             if (tagsInfoProvider == null || EditBulkTextOverlaysProvider == null || clips == null) return;
-            var categoryNames = clips.GetDistinctCategoriesInClips(tagsInfoProvider);
+            var categoryNames = UserTagPlaylistTagsHelper.GetDistinctCategoriesInClips(clips, tagsInfoProvider);
             EditBulkTextOverlaysProvider.EnsureUserTagCategories(categoryNames);
         }
 
@@ -323,7 +323,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private void OnTextOverlayChanged(TextOverlayState overlay)
         {
-            var found = Items.FirstOrDefault(row => row.GetModel().IsForThisClip(overlay));
+            var found = Items.FirstOrDefault(row => overlay.Data?.Clip?.Id != null && row.GetModel().Data.CustomerClip.Id == overlay.Data.Clip.Id);
             if (found == null)
             {
                 return;
@@ -389,7 +389,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             if (!PlaylistType.CanEdit || EditId != args.EditId) return;
 
             var assetIds = new HashSet<string>(args.Assets.Select(x => x.AssetID));
-            var assetsWithClips = Items.Where(r => r.HasMediaSource(assetIds));
+            var assetsWithClips = Items.Where(r => r.GetModel().Data.CustomerClip?.MediaSources?.Any(ms => assetIds.Contains(ms.MediaIdentifier)) == true);
             // The event is marked handled before any dialog, so other panels ignore it even while
             // the user is still deciding.
             args.IsHandled = true;
