@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Input;
 
 namespace Pelberia.Baseball.Video
 {
@@ -7,6 +8,18 @@ namespace Pelberia.Baseball.Video
     /// </summary>
     public interface IChildVideoPlayer : IVideoPlayer
     {
+        /// <summary>The overlay adjustments of this player when it is laid over the other one.</summary>
+        double ZoomOverlayVideo { get; set; }
+        double OpacityOverlayVideo { get; set; }
+        double MoveToLeftOrRightOverlayVideo { get; set; }
+        double MoveToUpOrDownOverlayVideo { get; set; }
+
+        ICommand ResetAllParamsOverlayPlayerCommand { get; }
+        ICommand LeftOrRightMoveVideoCommand { get; }
+        ICommand UpOrDownMoveVideoCommand { get; }
+        ICommand IncreaseVideoZoomCommand { get; }
+        ICommand DecreaseVideoZoomCommand { get; }
+        ICommand OpacityVideoCommand { get; }
     }
 
     /// <summary>

@@ -21,4 +21,11 @@ public enum DataPanelReports
     /// Default is an alias of BasicStats, not a separate report. Both have value 13.
     /// </summary>
     Default = BasicStats,
+
+    // Named by the multi-game view models of 075 (All stands for every report and is turned into
+    // HR for a chart; Game is the report type of a chart saved without report data).
+    All = 15,
+    HR = 16,
+    MultiGameList = 17,
+    Game = 18,
 }

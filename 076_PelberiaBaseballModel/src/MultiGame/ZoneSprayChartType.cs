@@ -33,4 +33,7 @@ public enum ZoneSprayChartType
     // Named by the baseball app's converters (087).
     CombinedBatSprayChart,
     CombinedPitchLocationHistogram,
+
+    // Named by the multi-game chart view model (075), which leaves it out of the chart type menu.
+    CombinedView,
 }

@@ -282,6 +282,9 @@ namespace Pelberia.Baseball.Model.Games
         FieldersChoiceThrowingError,
         StrikeoutLooking,
         InPlayOut,
+
+        // Named by the side-by-side video view model of 075.
+        StrikeoutSwinging,
     }
 
     /// <summary>
@@ -1151,6 +1154,9 @@ namespace Pelberia.Baseball.Model.Games
         NA,
 
         Any,
+
+        // Named by the multi-game chart and the at-bat details of the baseball app: both hands seen together.
+        Both,
     }
 
     /// <summary>

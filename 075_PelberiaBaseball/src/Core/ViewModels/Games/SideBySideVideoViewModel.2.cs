@@ -146,11 +146,11 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         // that changes the current mode can execute.
         _playbackCommand = ReactiveCommandFactory.Create(
             this.WhenAnyValue(vm => vm.IsInEditMode),
-            SetPlayOnlyState);
+            () => IsInEditMode = false);
 
         _editCommand = ReactiveCommandFactory.Create(
             this.WhenAnyValue(vm => vm.IsInEditMode).Select(value => !value),
-            SetEditState);
+            () => IsInEditMode = true);
 
         _hideStripCommand = ReactiveCommand.Create(HideStrip);
         _showInfoCacheCommand = ReactiveCommand.Create(ShowInfoCache);

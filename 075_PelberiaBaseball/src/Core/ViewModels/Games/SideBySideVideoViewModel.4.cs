@@ -225,7 +225,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         {
             atBats = ev2.AtBat.InningHalf.AtBats;
         }
-        var atBat = atBats.FirstOrDefault(x => x.AtBatPlateAppearance.Number == videoCompareSettingsAtBatSingleGame.AtBatEventCode.GetAtBatRequiredValueToUInt());
+        var atBat = atBats.FirstOrDefault(x => x == videoCompareSettingsAtBatSingleGame.VideoEvent?.AtBat);
 
         var assets = GetAtBatAssets(atBat);
 

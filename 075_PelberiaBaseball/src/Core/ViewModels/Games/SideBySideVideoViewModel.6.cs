@@ -41,7 +41,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         // Clips are sorted by game and by order within the game, and clips with no video are
         // dropped before they reach the panel. Because of this, index 0 below refers to the first
         // playable clip.
-        _dataPanelAssets[playerIndex].AddRange(assets.SortByGameAndOrderInGame().RemoveNoVideoAssets().Assets);
+        _dataPanelAssets[playerIndex].AddRange(assets.SortByGameAndOrderInGame().RemoveNoVideoAssets().assets);
 
         // The index is reset before the saved playlist is fetched and applied, so the player
         // starts at the beginning of the new list.

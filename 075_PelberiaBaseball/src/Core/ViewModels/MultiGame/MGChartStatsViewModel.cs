@@ -380,6 +380,10 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
         => args.DeselectedIndexes.Contains(topItemIndex) && args.SelectedIndexes.Count == 0 &&
            args.DeselectedIndexes.Count == 1 && !ShiftPressed;
 
+    /// <summary>True when the change is the ball-in-play results table's top row alone being deselected.</summary>
+    private bool IsOnlyBipResultTopItemDeselected(SelectionModelSelectionChangedEventArgs args, ISelectionModel selectionModel)
+        => ReferenceEquals(selectionModel, BipResultStatsSelectionModel) && IsOnlyTopItemDeselected(args);
+
     private void SelectAllSubItemsPreservingAnchor(ISelectionModel currentSelectionModel, int[] subItemsRange)
     {
         _dispatcher.Post(() =>
@@ -482,8 +486,8 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
                 chartKind.Value,
                 filterName,
                 "User set table filter",
-                value: null,
-                searchUsage: changeKind);
+                actionContext: null,
+                filterAction: changeKind);
         }
         else
         {
@@ -493,8 +497,8 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
                 chartKind.Value,
                 filterName,
                 "User cleared table filter",
-                value: null,
-                searchUsage: "clear");
+                actionContext: null,
+                filterAction: "clear");
         }
     }
 
@@ -609,7 +613,7 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
     /// is not.
     /// </summary>
     private static bool IsEnabled(IAtBatEventEx atBatEvent)
-        => (atBatEvent.DisabledState & ~AtBatEventDisabledState.DisabledByMultigameStats) == 0;
+        => (atBatEvent.DisabledState & ~AtBatEventDisabledState.MultigameStats) == 0;
 
     internal void RefreshStatsForTests() => UpdateStats();
 
@@ -633,7 +637,7 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
             Predicate = p => (noPitchesSelected || p.IsSelected) && (allPitchesEnabled || IsEnabled(p))
         };
 
-        Model.Stats.UpdateStats(_currentToken);
+        Model.Stats.UpdateStats(_currentToken.Value);
         Model.Stats.EndStats();
 
         PlateAppearanceStats = Model == null ? null : [Model.Stats.BasicStats.PlateAppearanceStats];
@@ -664,7 +668,7 @@ public partial class MGChartStatsViewModel : ViewModelBase<ZoneSprayChart>
         var isPitcher = this.Model?.DataFilter?.MainPlayerFilter?.IsPitcher();
         // Any value other than a confirmed pitcher, including an unknown player type, uses the
         // batter strikeout label.
-        this.KStrikeout = isPitcher != true ? DataPanel.K ?? string.Empty : DataPanel.KPitcher;
+        this.KStrikeout = isPitcher != true ? Pelberia.Baseball.Resources.Core.DataPanel.K ?? string.Empty : Pelberia.Baseball.Resources.Core.DataPanel.KPitcher;
     }
 
     private void UpdatePlayerTypes()

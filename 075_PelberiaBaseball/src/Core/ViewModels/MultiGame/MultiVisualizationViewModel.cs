@@ -46,9 +46,9 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
 
     public MeasureVelocity MeasureVelocity => _localization.MeasureVelocity;
 
-    public ReactiveCommand<Unit, Unit> ShowFilterSummaryCommand { get; }
+    public ReactiveCommand<Unit> ShowFilterSummaryCommand { get; }
 
-    public ReactiveCommand<Unit, Unit> HideFilterSummaryCommand { get; }
+    public ReactiveCommand<Unit> HideFilterSummaryCommand { get; }
 
     public MGChartStatsViewModel StatsViewModel { get; }
 
@@ -88,8 +88,8 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
 
     [Reactive]
     public partial PlayerFilterType PlayerFilterType { get; set; } = PlayerFilterType.Pitcher;
-    public ReactiveCommand<Unit, Unit> SwitchToPitchersViewCommandInZone { get; }
-    public ReactiveCommand<Unit, Unit> SwitchToCatchersViewCommandInZone { get; }
+    public ReactiveCommand<Unit> SwitchToPitchersViewCommandInZone { get; }
+    public ReactiveCommand<Unit> SwitchToCatchersViewCommandInZone { get; }
     #endregion
 
     #region Constructor
@@ -338,7 +338,7 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
 
         PrepareChartTelemetryCounts();
         MultiEntityTelemetryHelper.TrackTabAction(Model.DataFilter.Mode, activityName, description,
-            actionType: MultiEntityTelemetryHelper.ResolveChartZoneSelectionAction(oldSelectedZoneCount, newSelectedZoneCount));
+            filterAction: MultiEntityTelemetryHelper.ResolveChartZoneSelectionAction(oldSelectedZoneCount, newSelectedZoneCount));
     }
 
     private void TrackChartAreaClear(string activityName, string description)
@@ -347,7 +347,7 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
             return;
 
         PrepareChartTelemetryCounts();
-        MultiEntityTelemetryHelper.TrackTabAction(Model.DataFilter.Mode, activityName, description, actionName: "clear");
+        MultiEntityTelemetryHelper.TrackTabAction(Model.DataFilter.Mode, activityName, description, filterAction: "clear");
     }
 
     private void TrackChartAreaSelection(string activityName, string description, bool hadPriorSelection)
@@ -357,7 +357,7 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
 
         PrepareChartTelemetryCounts();
         MultiEntityTelemetryHelper.TrackTabAction(Model.DataFilter.Mode, activityName, description,
-            actionType: MultiEntityTelemetryHelper.ResolveChartAreaSelectionAction(hadPriorSelection));
+            filterAction: MultiEntityTelemetryHelper.ResolveChartAreaSelectionAction(hadPriorSelection));
     }
     #endregion
 
@@ -420,10 +420,10 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
         if (Model == null) return false;
         return Model.VisualSettings.ChartType switch
         {
-            ZoneSprayChartType.Zone => ZoneViewModel.IsLegendVisible,
-            ZoneSprayChartType.Spray => SprayViewModel.IsLegendVisible,
-            ZoneSprayChartType.ZoneAndSpray => ZoneViewModel.IsLegendVisible || SprayViewModel.IsLegendVisible,
-            ZoneSprayChartType.Infield => ZoneViewModel.IsLegendVisible,
+            ZoneSprayChartType.PitchOnly => ZoneViewModel.IsLegendVisible,
+            ZoneSprayChartType.SprayOnly => SprayViewModel.IsLegendVisible,
+            ZoneSprayChartType.EqualPitchSpray => ZoneViewModel.IsLegendVisible || SprayViewModel.IsLegendVisible,
+            ZoneSprayChartType.EqualSprayInfieldSpray => ZoneViewModel.IsLegendVisible,
             _ => false
         };
     }
@@ -543,7 +543,7 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
             && MultiEntityTelemetryHelper.IsMultiEntityMode(Model.DataFilter.Mode))
         {
             MultiEntityTelemetryHelper.TrackTabAction(Model.DataFilter.Mode,
-                "visualFilters.cleared", "User cleared visual filters", actionType: "clear");
+                "visualFilters.cleared", "User cleared visual filters", filterAction: "clear");
         }
         this.LogInformation(LogAreaBaseballClient.VisualFilter, "Visual Filter {@ResetType} action performed",
             "ResetVisualFilterAll");
@@ -579,7 +579,7 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
 
         var viewName = viewPoint == PitchViewPoint.Pitcher ? "pitcher" : "catcher";
         MultiEntityTelemetryHelper.TrackTabAction(Model.DataFilter.Mode, "pitchViewChanged",
-            "User changed pitch chart view", actionName: viewName);
+            "User changed pitch chart view", actionContext: viewName);
     }
 
     #endregion

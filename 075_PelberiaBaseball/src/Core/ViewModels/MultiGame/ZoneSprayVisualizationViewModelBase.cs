@@ -205,7 +205,7 @@ public abstract partial class ZoneSprayVisualizationViewModelBase : ZoneSprayLeg
 		}
 		else
 		{
-			await _notification.ShowCustomMessage(DataPanel.NoVideoAssets);
+			await _notification.ShowCustomMessage(Pelberia.Baseball.Resources.Core.DataPanel.NoVideoAssets);
 		}
 
 		// log call for analytics tracking
