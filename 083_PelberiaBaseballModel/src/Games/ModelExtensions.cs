@@ -1648,6 +1648,7 @@ public static class ModelExtensions
             PickOffEventType.PickOffAttempt => AtBatEventType.PickOffAttempt,
             PickOffEventType.PickOff   => AtBatEventType.PickOff,
             PickOffEventType.PickOffError   => AtBatEventType.PickOffError,
+            PickOffEventType.Dik or PickOffEventType.Pick or PickOffEventType.SealOff => AtBatEventType.PickOffAttempt,
             _                                  => throw new NotSupportedException<PickOffEventType>(value)
         };
     }
@@ -1660,6 +1661,7 @@ public static class ModelExtensions
             PickOffEventType.PickOffAttempt => PitchEventType.PickOffAttempt,
             PickOffEventType.PickOff   => PitchEventType.PickOff,
             PickOffEventType.PickOffError   => PitchEventType.PickOffError,
+            PickOffEventType.Dik or PickOffEventType.Pick or PickOffEventType.SealOff => PitchEventType.PickOffAttempt,
             _                                  => throw new NotSupportedException<PickOffEventType>(value)
         };
     }

@@ -8,6 +8,12 @@ namespace Pelberia.Baseball.Model.Games
         None,
         PickOff,
         PickOffAttempt,
-        PickOffError
+        PickOffError,
+
+        // The pickoff moves the multi-game events of 075 read from the stored pickoff kind (fake
+        // throw, spin/juke, break-but-stay); each is a pickoff attempt.
+        Dik,
+        Pick,
+        SealOff,
     }
 }

@@ -96,7 +96,7 @@ public class PitchComSingleGameCsvExporter : GameCsvExporterBase
 
         // The invariant culture keeps the output the same whatever the machine's regional settings
         // are.
-        var configuration = new CsvConfiguration(culture: CultureInfo.InvariantCulture);
+        var configuration = new CsvConfiguration(CultureInfo.InvariantCulture);
 
         // Creating the writer overwrites any existing file at the path. Errors here are not
         // caught, unlike in WriteToCsv, so no message is shown to the user.

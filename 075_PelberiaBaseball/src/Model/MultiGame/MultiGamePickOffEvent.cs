@@ -58,7 +58,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 
 		/// <summary>
 		/// Maps each stored pickoff kind onto one of three model types. A kind not listed here
-		/// gives Undefined rather than an error.
+		/// gives None rather than an error.
 		/// </summary>
 		private static Games.PickOffEventType GetPickOffTypeFromEvent(LanvaLix.Baseball.PickoffType pickOffEvent)
 		{
@@ -80,7 +80,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 					return Games.PickOffEventType.SealOff;
 			}
 
-			return Games.PickOffEventType.Undefined;
+			return Games.PickOffEventType.None;
 		}
 
 		/// <summary>

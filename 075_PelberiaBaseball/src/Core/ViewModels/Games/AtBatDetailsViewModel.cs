@@ -1097,7 +1097,7 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
         // message.
         if (!HasVideoAssetIdInFullGame())
         {
-            await _notificationService.ShowCustomMessage(DataPanel.NoVideoAssets);
+            await _notificationService.ShowCustomMessage(Pelberia.Baseball.Resources.Core.DataPanel.NoVideoAssets);
         }
         else if (assets.Any())
         {
@@ -1105,7 +1105,7 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
         }
         else
         {
-            await _notificationService.ShowCustomMessage(DataPanel.NoVideoAssets);
+            await _notificationService.ShowCustomMessage(Pelberia.Baseball.Resources.Core.DataPanel.NoVideoAssets);
         }
 
         this.LogInformation(LogAreaBaseballClient.Single, "TeamId: {@teamId}, OpponentId: {@OpponentId}, GameId: {@gameid}, User clicked on video button: {@PlayFullGameButton}", game.HomeTeam?.Team.Id.Id, game.AwayTeam?.Team.Id.Id, game.Id.Id, "PlayFullGame");

@@ -146,12 +146,12 @@ public sealed class GameViewModel : CommonGameViewModel<Game>, IGameViewModel
             }
 
             var fullGame = await _dataService.Games.LoadGameWithDetails(
-                                                   loadFromLeague: (_currentUser.Role is UserRole.League) && source is DataSourceType.GameChanger,
+                                                   ignoreUserScopes: (_currentUser.Role is UserRole.League) && source is DataSourceType.GameChanger,
                                                    game.Id.Id,
                                                    source,
                                                    null,
                                                    false,
-                                                   hasTrackManAccess: _currentUser.HasTrackManAccess(game),
+                                                   includeTrackManFields: _currentUser.HasTrackManAccess(game),
                                                    _currentLoadTokenSource.Token);
 
             // Check if this load was canceled while awaiting the data.

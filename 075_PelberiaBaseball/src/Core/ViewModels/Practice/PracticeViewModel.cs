@@ -183,7 +183,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
 
         SimGame = new SimGameGridViewModel(sessionsView
             .CreateDerivedCollection(vm => vm,
-                                     vm => vm.Model.PracticeType == PracticeSessionType.Simulation,
+                                     vm => vm.Model.PracticeType == PracticeSessionType.SimGame,
                                      (vm1, vm2) => ComparePracticeSessions(vm1, vm2, SimGame.SortField, SimGame.SortOrder)),
             stateProvider);
 
