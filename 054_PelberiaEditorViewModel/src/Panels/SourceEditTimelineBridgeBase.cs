@@ -333,7 +333,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             {
                 // Add throws if the tag is already a key; the Except against selection.Tags above
                 // keeps these child tags out of the existing keys.
-                selection.ClipsPerTag.Add(tag, selection.ReferencedClips.Where(c => c.GetModel().Data.Tags.Contains(tag, EventTagComparer.Instance)).ToList());
+                selection.ClipsPerTag.Add(tag, selection.ReferencedClips.Where(c => Enumerable.Contains(c.GetModel().Data.Tags, tag, EventTagComparer.Instance)).ToList());
             }
 
             // clips per rows
@@ -388,7 +388,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
     protected void UpdateIncidentSiblings(CustomerClipRowBaseViewModel clip,
         TimelineClipIncidentViewModel incident)
     {
-        if (!clip.GetModel().IsSynergyClip) return;
+        if (!clip.GetModel().IsPelberiaClip) return;
         if (!_synergyClipIncidents.ContainsKey(clip))
             _synergyClipIncidents.Add(clip, new List<TimelineClipIncidentViewModel>());
 
@@ -396,7 +396,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
 
         // All incidents of one synergy clip share one list instance, so each incident sees
         // siblings added later as well.
-        incident.SiblingSynergyIncidents = _synergyClipIncidents[clip];
+        incident.SiblingPelberiaIncidents = _synergyClipIncidents[clip];
     }
 
     /// <summary>
@@ -522,7 +522,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
 
             // The edit write is done inside this scope so that storing the color is not tracked as
             // a user change to the edit.
-            using (TempEditAutoSaving.SystemWriteScope.SuppressEditWriteTracking())
+            using (global::Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.SystemWriteScope.SuppressEditWriteTracking())
             {
                 await DataAggregator!.Edits.Update(new[] { EditState });
             }
@@ -659,7 +659,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
     {
         var rowsToHide = ExtendedDataKeys.GetHiddenRows(Edit, SelectedRowPerspective?.Title);
 
-        Timeline.HideRows(rowsToHide);
+        Timeline.HideRows(rowsToHide, true, false);
 
         var rowsToFlag = ExtendedDataKeys.GetTimelineFlaggedRowColors(Edit, SelectedRowPerspective?.Title);
         Timeline.FlagRows(rowsToFlag);
@@ -820,7 +820,7 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             _allTagHierarchies = allTagHierarchies;
             // Ids of tag definitions not shown in the timeline; tags of these definitions never
             // keep a clip out of Clips.
-            _hiddenTagDefinitionIds = new HashSet<string>(_allTagHierarchies?.SelectMany(h => h.TagDefinitions).Where(td=>!td.VisibleInTimeline).Select(td => td.Id) ?? Enumerable.Empty<string>());
+            _hiddenTagDefinitionIds = new HashSet<string>(_allTagHierarchies?.Flatten().Where(td=>!td.VisibleInTimeline).Select(td => td.Id) ?? Enumerable.Empty<string>());
             MiscRowClips = new List<CustomerClipRowBaseViewModel>();
             UntaggedRowClips = new List<CustomerClipRowBaseViewModel>();
         }

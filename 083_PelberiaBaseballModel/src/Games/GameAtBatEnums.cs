@@ -1204,6 +1204,10 @@ namespace Pelberia.Baseball.Model.Games
         CL,
         Error,
         TD,
+
+        // Named by the data builders of 077.
+        HangingChanger,
+        Standard,
     }
 
     public enum HitTrajectory

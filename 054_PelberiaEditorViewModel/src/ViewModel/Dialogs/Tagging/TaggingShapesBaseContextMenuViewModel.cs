@@ -123,12 +123,12 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
 
     private void DoAddOrChangeImage()
     {
-        _taggingCanvas.SetImagePathCommand.ExecuteIfCan();
+        global::Pelberia.Editor.Mvvm.CommandExtensions.ExecuteIfCan(_taggingCanvas.SetImagePathCommand);
     }
 
     private void DoAddOrChangeImageFromClipboard()
     {
-        _taggingCanvas.SetImageFromClipboardCommand.ExecuteIfCan();
+        global::Pelberia.Editor.Mvvm.CommandExtensions.ExecuteIfCan(_taggingCanvas.SetImageFromClipboardCommand);
     }
 
     private void AssignHotKeyResult(DialogViewModel vm)
@@ -247,7 +247,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
             Editor.ViewModel.Resources.Strings.PasteStyle,
             PasteAppearanceCommand,
             null,
-            hotkey: this._taggingCanvas.HotKeyPasteAppearance);
+            hotKey: this._taggingCanvas.HotKeyPasteAppearance);
     }
 
     private ColorPickerContextMenuItemViewModel CreateColorPickerMenuItem()
@@ -331,7 +331,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
         return new(
             Editor.ViewModel.Resources.Strings.Delete,
             DeleteCommand,
-            hotkey: this._appActionService?.TryGetHotkeyForAppAction(ActionKeys.DeleteFromZoomView))
+            hotKey: this._appActionService?.TryGetHotkeyForAppAction(ActionKeys.DeleteFromZoomView))
         { IconResourceName = "TrashBin" };
     }
 
@@ -353,7 +353,7 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
         return new(
             Editor.ViewModel.Resources.Strings.Duplicate,
             DuplicateCommand,
-            hotkey: SystemHotKeys.Duplicate)
+            hotKey: SystemHotKeys.Duplicate)
         { IconResourceName = "Duplicate20" };
     }
 
@@ -363,7 +363,8 @@ public abstract partial class TaggingShapesBaseContextMenuViewModel : BaseContex
         // The swap submenu is shown but disabled when no other shape can be swapped with.
         return new(
             "Swap Buttons (drag)",
-            items: shapes,
+            null,
+            children: shapes,
             isEnabled: shapes.Any());
     }
 
