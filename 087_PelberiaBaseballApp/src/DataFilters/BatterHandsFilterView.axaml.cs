@@ -13,15 +13,9 @@ public sealed partial class BatterHandsFilterView : NavigationViewBase<BatterHan
     }
     
     /// <summary>
-    /// Referenced from the XAML through x:Static to label each checkbox. Any value matching none of
-    /// the four sides is labelled "Unknown".
+    /// Referenced from the XAML through x:Static to label each checkbox with its hands position.
     /// </summary>
-    public static IValueConverter BatterHandsName { get; } = new FuncValueConverter<object ,string>(value => (Shared.Baseball.BatterHands)value! switch
-    {
-        { } x when x == Shared.Baseball.BatterHands.Left => "Left",
-        { } x when x == Shared.Baseball.BatterHands.Right => "Right",
-        { } x when x == Shared.Baseball.BatterHands.Switch => "Switch",
-        { } x when x == Shared.Baseball.BatterHands.Unknown => "Unknown",
-        _ => "Unknown"
-    });
+    public static IValueConverter BatterHandsName { get; } = DataFilterNameConverter.Instance;
+
+    private void InitializeComponent() => Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
 }

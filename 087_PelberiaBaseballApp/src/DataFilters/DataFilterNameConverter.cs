@@ -74,3 +74,18 @@ public static class OptionConverter
         });
     }
 }
+
+/// <summary>Names the options of the batter stride filter.</summary>
+public sealed class BatterStrideNameValueConverter : DataFilterNameConverter
+{
+}
+
+/// <summary>Names the safe outcomes of the baserunner movement filter.</summary>
+public sealed class BaserunnerMovementSafeConverter : DataFilterNameConverter
+{
+}
+
+/// <summary>Names the out outcomes of the baserunner movement filter.</summary>
+public sealed class BaserunnerMovementOutConverter : DataFilterNameConverter
+{
+}

@@ -92,9 +92,9 @@ public sealed partial class GroupedCountsOverallView : ReportViewControl<PitchSu
 
             switch (value.Model.OverallAndHand)
             {
-                case PitchSummaryReportRow.OverallAndHand.Pitchers:
+                case PitchSummaryReportRow.OverallAndHand.LHP:
                     return DataFilter.Pitchers;
-                case PitchSummaryReportRow.OverallAndHand.Batters:
+                case PitchSummaryReportRow.OverallAndHand.LHH:
                     return DataFilter.Batters;
             }
 
@@ -105,7 +105,7 @@ public sealed partial class GroupedCountsOverallView : ReportViewControl<PitchSu
         new FuncValueConverter<PitchSummaryReportLineViewModel, bool>(IsGroupHeaderVisible);
 
     /// <summary>
-    /// True only for non-null row lines in the Pitchers or Batters group.
+    /// True only for non-null row lines that open the pitchers' (LHP) or batters' (LHH) group.
     /// </summary>
     private static bool IsGroupHeaderVisible(PitchSummaryReportLineViewModel line)
     {
@@ -119,8 +119,8 @@ public sealed partial class GroupedCountsOverallView : ReportViewControl<PitchSu
         {
             switch (line.Model.OverallAndHand)
             {
-                case PitchSummaryReportRow.OverallAndHand.Pitchers:
-                case PitchSummaryReportRow.OverallAndHand.Batters:
+                case PitchSummaryReportRow.OverallAndHand.LHP:
+                case PitchSummaryReportRow.OverallAndHand.LHH:
                     result = true;
                     break;
             }
