@@ -12,6 +12,8 @@ public sealed partial class BatterStrideFilterView : NavigationViewBase<BatterSt
         this.InitializeComponent();
     }
 
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
     /// <summary>
     /// The item template references this through x:Static, so it must stay public and static.
     /// </summary>

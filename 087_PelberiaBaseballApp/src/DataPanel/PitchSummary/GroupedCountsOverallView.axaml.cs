@@ -21,6 +21,9 @@ namespace Pelberia.Baseball.App.DataPanel.PitchSummary;
 
 public sealed partial class GroupedCountsOverallView : ReportViewControl<PitchSummaryReportViewModel>
 {
+    private void InitializeComponent() => global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+    private DataGrid dataGridGroupCounts => this.FindControl<DataGrid>("dataGridGroupCounts")!;
+
     public GroupedCountsOverallView()
     {
         InitializeComponent();
