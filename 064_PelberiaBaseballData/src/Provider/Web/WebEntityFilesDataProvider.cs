@@ -24,16 +24,16 @@ internal class WebEntityFilesDataProvider : WebDataProviderBase<EntityFile>, IEn
 
     public override async Task<IEnumerable<EntityFile>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default)
     {
-        PagedResponse<EntityFile> response = new PagedResponse<EntityFile>(new());
+        PagedResponse<EntityFile> response = new PagedResponse<EntityFile>(new(), 0);
 
         // The seed response is empty, so the first pass skips nothing and requests every id.
         do
         {
             // Each pass skips the ids already returned; the loop ends when the response count
             // equals the reported total.
-            response = await _webClient.Asset.EntityFiles.GetById(ids.Skip(response.Result.Count), cancellation: cancellation);
+            response = await _webClient.Asset.EntityFiles.Get(ids.Skip(response.Result.Count), cancellationToken: cancellation);
         }
-        while (response.Count != response.Total);
+        while (response.Result.Count != response.TotalRecords);
 
         // Only the last page's result is returned, not an accumulation of all passes.
         return response.Result;
@@ -46,7 +46,7 @@ internal class WebEntityFilesDataProvider : WebDataProviderBase<EntityFile>, IEn
 
         // One request per game, started together and awaited as a group; if any request fails,
         // WhenAll rethrows.
-        var tasks = gameIds.Select(gameId => _webClient.Asset.EntityFiles.GetByEntityAndType(gameId, EntityType.BaseballGame, cancellation)).ToArray();
+        var tasks = gameIds.Select(gameId => _webClient.Asset.EntityFiles.GetByEntityAndType(gameId, EntityType.Game, cancellation)).ToArray();
         await Task.WhenAll(tasks);
 
         // Safe to read Result here because every task has completed.
@@ -89,7 +89,7 @@ internal class WebEntityFilesDataProvider : WebDataProviderBase<EntityFile>, IEn
         var allNotes = new List<PlayerNotesAnnotation>();
 
         // Get player notes for the players
-        var response = await _webClient.Sport.Annotations.GetByParents<PlayerNotesAnnotation>(playerIdList, null, null, cancellation);
+        var response = await _webClient.Operations.OperationsAnnotations.GetByParents<PlayerNotesAnnotation>(playerIdList, null, null, cancellation);
 
         foreach (PlayerNotesAnnotation note in response.Result)
         {
@@ -106,13 +106,13 @@ internal class WebEntityFilesDataProvider : WebDataProviderBase<EntityFile>, IEn
         if (string.IsNullOrEmpty(playerNotes.Id))
         {
             // Create new annotation
-            var createResponse = await _webClient.Sport.Annotations.Create(playerNotes);
+            var createResponse = await _webClient.Operations.OperationsAnnotations.Create(playerNotes);
             playerNotes.Id = createResponse.Result;
         }
         else
         {
             // Update existing annotation
-            var updateResponse = await _webClient.Sport.Annotations.Update(playerNotes);
+            var updateResponse = await _webClient.Operations.OperationsAnnotations.Update(playerNotes);
         }
     }
 

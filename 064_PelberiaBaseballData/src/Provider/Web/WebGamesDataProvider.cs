@@ -52,7 +52,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// identifier, or <see langword="null"/> if no game is found.</returns>
     public async Task<Game> GetByIid(uint gameIid, CancellationToken cancellation = default)
     {
-        var game = await _webClient.Sport.Games.GetByIid(gameIid, default, cancellation);
+        var game = await _webClient.Sport.Games.GetByIid(gameIid, cancellation);
         // A missing game is returned as a null result rather than throwing, which is why callers
         // must check for null.
         return game.Result!;
@@ -143,10 +143,10 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     public Task<IEnumerable<GameReport<BaseballGame>>> GetReport(string expression, string seasonId, string leagueId, string teamId, int[] loggingPhase, Source source, CancellationToken cancellation)
         => _webClient.GetAll((o) =>
         _webClient.Baseball.GameReports.StartedGames(
-            expression: [expression],
+            expressions: [expression],
             source: source,
             skip: o.Skip,
-            cancellation: cancellation), null, null, cancellation);
+            cancellationToken: cancellation), null, null, cancellation);
 
     /// <summary>
     /// Gets baseball game entities linked to the specified game.
@@ -258,7 +258,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
         // Only jobs tied to this game count, and they are sorted by the numeric value of the job
         // type so that the fallback choice below is the same on every call regardless of the order
         // the service returns them in.
-        var jobs = jobsResult?.Items?.Where(j => j.Game?.Id == gameId).OrderBy(j => (int)j.JobType).ToArray() ?? [];
+        var jobs = jobsResult?.Result?.Where(j => j.Game?.Id == gameId).OrderBy(j => (int)j.JobType).ToArray() ?? [];
         // With two or more jobs for the game, the one whose type equals the preferred phase wins,
         // else the lowest job type after the sort; a single job is returned whatever its type.
         // Example: types 3 and 1 with preferred 3 gives 3, with preferred None gives 1.
