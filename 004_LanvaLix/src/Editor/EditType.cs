@@ -54,6 +54,11 @@ namespace LanvaLix.Editor
         Document = -12,
         Transient = -13,
         AssetClipEdit = -14,
-        Normal = -15
+        Normal = -15,
+        Compare = -16,
+        Edit = -17,
+        Tag = -18,
+        Summary = -19,
+        OutputPackage = -20
     }
 }
