@@ -10,6 +10,7 @@ namespace Pelberia.Api.Commands.Baseball
 		Hitter = 2,
 		Catcher = 3,
 		Fielder = 4,
-		BaseRunner = 5
+		BaseRunner = 5,
+		All = 6
 	}
 }

@@ -43,5 +43,14 @@ namespace Pelberia.Baseball.Data.Provider.Web
                 return !player.IsFakePlayer();
             });
         }
+
+        /// <summary>
+        /// Box score rows with no player are dropped as well as rows of placeholder players; the
+        /// fake-player check reads only the player id.
+        /// </summary>
+        internal static IEnumerable<LanvaLix.Baseball.Consolidated.Reports.EventBoxscoreReportResult> FilterOutFakePlayers(this IEnumerable<LanvaLix.Baseball.Consolidated.Reports.EventBoxscoreReportResult> rows)
+        {
+            return rows.Where(r => r.Player is not null && !new Player(new EntityId(r.Player.Id, r.Player.Iid), default).IsFakePlayer());
+        }
     }
 }

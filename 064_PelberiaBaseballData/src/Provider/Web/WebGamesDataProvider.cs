@@ -157,8 +157,8 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// <returns>A task that represents the asynchronous operation. The task result contains a collection of baseball game
     /// entities linked to the specified game. The collection is empty if no entities are found.</returns>
     public async Task<IEnumerable<Game>> GetGamesLinkedToGame(string pelberiaGameId, CancellationToken cancellation = default)
-        => (await _webClient.Baseball.Games
-            .GetGamesLinkedToGame(pelberiaGameId, cancellation: cancellation)).Result;
+        => (await _webClient.Sport.Games
+            .GetByLinkedGame(pelberiaGameId, cancellationToken: cancellation)).Result;
 
     /// <summary>
     /// Searches for duplicate baseball games matching the specified criteria.
@@ -171,7 +171,9 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// <returns>A task that represents the asynchronous operation. The task result contains a collection of games that
     /// match the duplicate criteria. The collection may be empty if no matches are found.</returns>
     public async Task<IEnumerable<Game>> SearchForDuplicateGames(Game game, CancellationToken cancellation = default)
-        => (await _webClient.Sport.Games.SearchForDuplicateGames(game, cancellation)).Result?
+        // The games of the sport within a day either side of the game's start are searched; the
+        // duplicate rule below picks the matches.
+        => (await _webClient.GetAll((o) => _webClient.Sport.Games.Search(new SearchGamesParams(game.Sport?.Id, null, null, null, null, null, game.Utc.AddDays(-1), game.Utc.AddDays(1), null), o.Skip, o.Take, cancellation), null, null, cancellation))?
             .Where(g => g.Id != game.Id && g.Utc == game.Utc && g.Owner?.Team?.Id == game.Owner?.Team?.Id) ?? [];
 
     /// <summary>
@@ -335,7 +337,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
         {
             // A 409 from this endpoint is treated as "box score not available"; any other HTTP
             // failure propagates to the caller.
-            var response = await _webClient.Baseball.Games.GetGameBoxScore(gameId, source, cancellation);
+            var response = await _webClient.Baseball.Boxscores.GetByGame(gameId, source, cancellation);
             return response.Result;
         }
         catch (HttpRequestException e) when (e.Is409()) //WebServices is returning this status when Boxscore is not available. Using Conflict as valid code is bad.

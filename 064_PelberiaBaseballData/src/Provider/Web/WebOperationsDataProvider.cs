@@ -39,13 +39,13 @@ sealed internal class WebOperationsDataProvider : WebDataProviderBase ,IOperatio
     
     public async Task<GameTracker?> GetGameTracker(uint gameIid,CancellationToken cancellation=default)
     {
-        var response =await _webClient.Operations.GameTrackers.Get(gameIid, cancellation);
+        var response =await _webClient.Operations.GameTracker.GetByIid(gameIid, cancellation);
         return response.Result;
     }
     
     public async Task<IEnumerable<Job>> GetByAssignee(string userId, CancellationToken cancellation = default)
     {
-        var response = await _webClient.Operations.Jobs.GetList(userId, assignee: LanvaLix.Operations.JobAssigneeType.User, cancellation: cancellation);
+        var response = await _webClient.Operations.Jobs.GetByAssignee(userId);
         return response.Result;
     }
     

@@ -78,12 +78,12 @@ namespace Pelberia.Baseball.Data.Provider.Web
         {
             var response = await _webClient.Baseball.TeamRosters.SearchRostersAndPlayersByPrefix(sportId, 
                                               searchTerm,
-                                              endDate: endDate?.Date,
+                                              date: endDate?.Date,
                                               skipRosters: skipRosters, 
                                               takeRosters: takeRosters, 
                                               skipPlayers: skipPlayers,
                                               takePlayers: takePlayers,
-                                              cancellation: cancellation);
+                                              cancellationToken: cancellation);
             // On a failed response, callers get empty Players and Rosters lists instead of null,
             // so they can enumerate the result without checks.
             if (response.Failed)
@@ -125,7 +125,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
         public async Task<IEnumerable<BaseballPlayer>> GetUserOwnedPlayers(string sportId, string ownerTeamId, bool syncToOffline = false, CancellationToken cancellation = default)
         {
-            var result = await _webClient.GetAll((o) => _webClient.Sport.Players.GetBySport(sportId, orderByUpdated: true, skip: o.Skip, cancellation: cancellation));
+            var result = await _webClient.GetAll((o) => _webClient.Sport.Players.GetBySport(sportId, skip: o.Skip, cancellationToken: cancellation));
 
             // Only BaseballPlayer instances are kept. Players of any other type returned for the
             // sport are dropped.
@@ -258,12 +258,12 @@ namespace Pelberia.Baseball.Data.Provider.Web
 
             if (mode == DataFilterMode.PracticeOnly)
             {
-                var practiceResults = await _webClient.GetAll((l) => _webClient.Baseball.PracticeEventReports.GenerateBoxscoreReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
+                var practiceResults = await _webClient.Baseball.PracticeEventBoxScoreReport.GenerateReport(expressions.ToList(), source, cancellation);
             }
 
             // The value returned is this regular event box score result, after
             // FilterOutFakePlayers.
-            var result = await _webClient.GetAll((l) => _webClient.Baseball.EventReports.GenerateBoxscoreReport(expressions, source, l.Skip, l.Take, cancellation), cancellation: cancellation);
+            var result = await _webClient.Baseball.EventBoxScoreReport.GenerateReport(expressions.ToList(), source, cancellation);
 
             return result.FilterOutFakePlayers();
         }
@@ -272,14 +272,13 @@ namespace Pelberia.Baseball.Data.Provider.Web
                                                                       string teamId,
                                                                       string searchText, int take, CancellationToken cancellation = default)
         {
-            // Batter and Pitcher suggestions search game players by season and team. All uses the
-            // general player suggestion, which also takes the league, sport and data source. Any
-            // other player type throws.
+            // Hitter, Pitcher and All go to the search service's player suggestion, filtered by
+            // sport, league, season, team and data source. Any other player type throws.
             var response = playerType switch
             {
-                SuggestPlayerType.Batter => await _webClient.Baseball.GamePlayers.GetBatters(seasonId, teamId, take: take, searchText: searchText, cancellation: cancellation),
-                SuggestPlayerType.Pitcher => await _webClient.Baseball.GamePlayers.GetPitchers(seasonId, teamId, take: take, searchText: searchText, cancellation: cancellation),
-                SuggestPlayerType.All => await _webClient.Baseball.Players.SuggestPlayer(searchText, leagueId: leagueId, sportId, seasonId, teamId, null, dataSource, take, cancellation: cancellation),
+                SuggestPlayerType.Hitter => await _webClient.Baseball.Search.SuggestPlayers(sportId, SuggestPlayerType.Hitter, dataSource, leagueId, seasonId, teamId, searchText, take, cancellation),
+                SuggestPlayerType.Pitcher => await _webClient.Baseball.Search.SuggestPlayers(sportId, SuggestPlayerType.Pitcher, dataSource, leagueId, seasonId, teamId, searchText, take, cancellation),
+                SuggestPlayerType.All => await _webClient.Baseball.Search.SuggestPlayers(sportId, SuggestPlayerType.All, dataSource, leagueId, seasonId, teamId, searchText, take, cancellation),
                 _ => throw new System.InvalidOperationException($"The player type {playerType} is not supported in this context")
             };
 
@@ -300,14 +299,14 @@ namespace Pelberia.Baseball.Data.Provider.Web
 		{
 			// The merge request returns an id for the request. Its progress is read later through
 			// GetMergePlayersRequestStatus.
-			var response = await _webClient.Baseball.Players.MergePlayers(oldPlayerId, newPlayerId, gameIds, sessionIds, cancellation);
+			var response = await _webClient.Baseball.MergePlayerCommands.MergePlayers(oldPlayerId, newPlayerId, gameIds.ToList(), sessionIds.ToList(), cancellation);
 
 			return response.Result.Id;
 		}
 
 		public async Task<LanvaLix.Baseball.MergePlayer.MergePlayerStatus> GetMergePlayersRequestStatus(string requestId, CancellationToken cancellation = default)
 		{
-			var response = await _webClient.Baseball.Players.GetMergePlayersRequestStatus(requestId, cancellation);
+			var response = await _webClient.Baseball.MergePlayerCommands.GetMergePlayerRequestStatus(requestId, cancellation);
 			// Only the status is returned. Other fields of the status response are dropped.
 			return response.Result.Status;
 		}
