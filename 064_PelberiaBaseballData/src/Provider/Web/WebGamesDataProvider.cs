@@ -52,7 +52,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// identifier, or <see langword="null"/> if no game is found.</returns>
     public async Task<Game> GetByIid(uint gameIid, CancellationToken cancellation = default)
     {
-        var game = await _webClient.Sport.Games.GetByIid(gameIid, default, cancellation);
+        var game = await _webClient.Sport.Games.GetByIid(gameIid, cancellation);
         // A missing game is returned as a null result rather than throwing, which is why callers
         // must check for null.
         return game.Result!;
@@ -143,10 +143,10 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     public Task<IEnumerable<GameReport<BaseballGame>>> GetReport(string expression, string seasonId, string leagueId, string teamId, int[] loggingPhase, Source source, CancellationToken cancellation)
         => _webClient.GetAll((o) =>
         _webClient.Baseball.GameReports.StartedGames(
-            expression: [expression],
+            expressions: [expression],
             source: source,
             skip: o.Skip,
-            cancellation: cancellation), null, null, cancellation);
+            cancellationToken: cancellation), null, null, cancellation);
 
     /// <summary>
     /// Gets baseball game entities linked to the specified game.
@@ -157,8 +157,8 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// <returns>A task that represents the asynchronous operation. The task result contains a collection of baseball game
     /// entities linked to the specified game. The collection is empty if no entities are found.</returns>
     public async Task<IEnumerable<Game>> GetGamesLinkedToGame(string pelberiaGameId, CancellationToken cancellation = default)
-        => (await _webClient.Baseball.Games
-            .GetGamesLinkedToGame(pelberiaGameId, cancellation: cancellation)).Result;
+        => (await _webClient.Sport.Games
+            .GetByLinkedGame(pelberiaGameId, cancellationToken: cancellation)).Result;
 
     /// <summary>
     /// Searches for duplicate baseball games matching the specified criteria.
@@ -171,7 +171,9 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
     /// <returns>A task that represents the asynchronous operation. The task result contains a collection of games that
     /// match the duplicate criteria. The collection may be empty if no matches are found.</returns>
     public async Task<IEnumerable<Game>> SearchForDuplicateGames(Game game, CancellationToken cancellation = default)
-        => (await _webClient.Sport.Games.SearchForDuplicateGames(game, cancellation)).Result?
+        // The games of the sport within a day either side of the game's start are searched; the
+        // duplicate rule below picks the matches.
+        => (await _webClient.GetAll((o) => _webClient.Sport.Games.Search(new SearchGamesParams(game.Sport?.Id, null, null, null, null, null, game.Utc.AddDays(-1), game.Utc.AddDays(1), null), o.Skip, o.Take, cancellation), null, null, cancellation))?
             .Where(g => g.Id != game.Id && g.Utc == game.Utc && g.Owner?.Team?.Id == game.Owner?.Team?.Id) ?? [];
 
     /// <summary>
@@ -258,7 +260,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
         // Only jobs tied to this game count, and they are sorted by the numeric value of the job
         // type so that the fallback choice below is the same on every call regardless of the order
         // the service returns them in.
-        var jobs = jobsResult?.Items?.Where(j => j.Game?.Id == gameId).OrderBy(j => (int)j.JobType).ToArray() ?? [];
+        var jobs = jobsResult?.Result?.Where(j => j.Game?.Id == gameId).OrderBy(j => (int)j.JobType).ToArray() ?? [];
         // With two or more jobs for the game, the one whose type equals the preferred phase wins,
         // else the lowest job type after the sort; a single job is returned whatever its type.
         // Example: types 3 and 1 with preferred 3 gives 3, with preferred None gives 1.
@@ -335,7 +337,7 @@ sealed internal class WebGamesDataProvider(IPelberiaClient webClient, IdFactory 
         {
             // A 409 from this endpoint is treated as "box score not available"; any other HTTP
             // failure propagates to the caller.
-            var response = await _webClient.Baseball.Games.GetGameBoxScore(gameId, source, cancellation);
+            var response = await _webClient.Baseball.Boxscores.GetByGame(gameId, source, cancellation);
             return response.Result;
         }
         catch (HttpRequestException e) when (e.Is409()) //WebServices is returning this status when Boxscore is not available. Using Conflict as valid code is bad.
