@@ -37,5 +37,6 @@ public enum InfoDialogKind
     TaggingSustainedLabel,
     ClipCheckUpDocked,
     SourceEdits,
-    VideoAssets
+    VideoAssets,
+    TaggingCanvasProperties
 }
