@@ -254,7 +254,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         Disposables.Add(EventManager.GetEvent<MediaTransitionEvent>().Subscribe(OnMediaTransition, ThreadOption.UIThread));
         // The default view order is Order ascending. HasDefaultOrder and IsOrderedByOrderOnly
         // compare against this sort.
-        ItemsProxy.UpdateSorting<CustomerClipRowBaseViewModel>(nameof(CustomerClipRowBaseViewModel.Order), true);
+        ItemsProxy.UpdateSorting(nameof(CustomerClipRowBaseViewModel.Order), true);
 
         Disposables.Add(Observable.FromEventPattern<EventHandler, EventArgs>(h => ItemsProxy.SortingChanged += h, h => ItemsProxy.SortingChanged -= h)
             .Subscribe(_ =>
@@ -401,11 +401,11 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
     private async Task DoSaveOrder()
     {
-        await UpdateClipsOrder(sendUpdate: true);
+        await UpdateClipsOrder();
         ItemsProxy.RemoveSorting();
         // After saving, the view goes back to the default Order-ascending sort, which now matches
         // the saved order.
-        ItemsProxy.UpdateSorting<CustomerClipRowBaseViewModel>(propertyName: nameof(CustomerClipRowBaseViewModel.Order), isAscending: true);
+        ItemsProxy.UpdateSorting(propertyName: nameof(CustomerClipRowBaseViewModel.Order), ascending: true);
         ItemsProxy.BuildList();
     }
 
@@ -957,9 +957,9 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         // else start updating the destination edit silently, update selection and save panel alert.
         if (args.ActivateDestinationPanel)
         {
-            // updateDatabase is false in both branches, so AddRows does not write the copied rows
-            // to the database here.
-            await AddRows(args.InsertAt, updateDatabase: false, rows: [.. rows]);
+            // Both branches only place the copied rows in the grid; neither writes them to the
+            // database here.
+            await InsertRowsIntoGridAsync(args.InsertAt, false, [.. rows]);
         }
         else
         {
@@ -967,7 +967,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // panel in the background does not pull focus to it (see OnSelectedItem).
             using (SuppressActivePanelChangedEvent.GetScope())
             {
-                await AddRows(args.InsertAt, updateDatabase: false, rows: [.. rows]);
+                await InsertRowsIntoGridAsync(args.InsertAt, false, [.. rows]);
             }
         }
 
@@ -975,7 +975,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         // The hotkey prefix appears only when this edit has a function-key shortcut. Example:
         // "(F3) Added to <title>".
         var fnKeyPrefix = fnKey != ActionKeys.None ? $"({fnKey}) " : string.Empty;
-        SendStatusUpdate($"Added to {fnKeyPrefix}{Edit.Data.Title}", completed: true);
+        SendStatusUpdate($"Added to {fnKeyPrefix}{Edit.Data.Title}");
 
         activity?.SetStatus(ActivityStatusCode.Ok);
     }
@@ -1061,7 +1061,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         switch (args.MediaTransitionBehaviorMode)
         {
-            case MediaTransitionBehaviorMode.CarryOverLeftoverPlaybackTime:
+            case MediaTransitionBehaviorMode.MoveByComputingRemainingSeekTime:
                 // Подсчитывается пропускаемое время,
                 if (isForward)
                 {
@@ -1096,10 +1096,10 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
                 PlayItem(checkForReplay: false, nextItem, playbackRateBehaviorMode, new SeekToTime(true, (double)clipPosition!.Value, false));
                 break;
-            case MediaTransitionBehaviorMode.PlayFromStartWithoutAutoPlay:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPause:
                 PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(false), autoPlay: false);
                 break;
-            case MediaTransitionBehaviorMode.PlayFromStartWithAutoPlay:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPlay:
                 PlayItem(checkForReplay: false, nextItem, PlaybackRateBehaviorMode.Default, new SeekToStart(true));
                 break;
             default:
@@ -1113,7 +1113,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
     {
         // Selection, playback item and active flags are updated before the replay check, so the
         // row is marked even when only a replay is requested.
-        SyncSelectionWithPlayback(item, pauseIfClipIsActive: false);
+        SyncSelectionWithPlayback(item);
         PlaybackItem = item;
         DeactivateAllItems(exceptItem: item);
 
@@ -1145,7 +1145,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // The playing clip gets the highest-priority sync job so its best resolution is
             // fetched first.
             SyncJobsRegistry.ScheduleSyncJob(
-                new MediaSyncRequest(PlaybackItem, SyncJobPriority.ActiveHighestResBackground));
+                new MediaSyncRequest(PlaybackItem, SyncJobPriority.Low));
         }
     }
 
@@ -1156,7 +1156,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         var windowTitle = autoTitleParam.IsGroup ? Strings.AddGroupTextSlide : Strings.AddTextSlide;
 
         // false allows leave AutoTitle dialog opened,
-        return ShowAutoTitleDialog(autoTitleParam, windowTitle, closeDialogOnComplete: true);
+        return ShowAutoTitleDialog(autoTitleParam, windowTitle, true);
     }
 
     #region HotKeys/Keyboard bindings Handling
@@ -1171,9 +1171,9 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             ActionKeys.NextClip when IsPlaybackPanel && IsPlaying => InvokeAsHandled(() => PlayNext(true)),
             ActionKeys.PreviousClip when IsPlaybackPanel && IsPlaying => InvokeAsHandled(() => PlayPrevious(true)),
             ActionKeys.DeleteClips when IsActivePanel && CanEdit && HasSelection => InvokeAsHandled(() => DoDeleteClips().Forget(e => Log.Error(e, "Delete error"))),
-            ActionKeys.AddTitle when IsActivePanel && CanEdit && CanUseTitleSlides => InvokeAsHandled(DoAddTextSlide),
+            ActionKeys.AddTitle when IsActivePanel && CanEdit && CanUseTitleSlides => InvokeAsHandled(() => DoAddTextSlide().Forget(e => Log.Error(e, "Add title error"))),
             ActionKeys.AddClipToProject when IsActivePanel && HasSelection => TryHandleAddClipToEdit(),
-            ActionKeys.FlagClips when IsActivePanel && CanToggleFlagClips() => InvokeAsHandled(DoToggleFlagClips),
+            ActionKeys.FlagClips when IsActivePanel && CanToggleFlagClips() => InvokeAsHandled(() => DoToggleFlagClips().Forget(e => Log.Error(e, "Flag clips error"))),
             ActionKeys.EditAutoTitle when IsActivePanel => EditAutoTitleCommand.ExecuteIfCan(),
             ActionKeys.NewMessage when IsActivePanel => NewMessageCommand.ExecuteIfCan(),
             ActionKeys.MediaExport when IsActivePanel => ExportEditCommand.ExecuteIfCan(),
@@ -1334,7 +1334,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
         Dispatcher.BeginInvoke(() =>
         {
-            ItemsProxy.CheckItemForFiltering(taggableContent);
+            ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel);
         });
     }
 
@@ -1403,7 +1403,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                 // notifications do not duplicate rows.
                 var newItems = clipOperation.Clips
                     .Where(c => Items.Any(r => r.GetModel().Equals(c)) == false)
-                    .Select(clip => RowFactory.Create(clip.Clone(false), Edit).SetIsWatchedPercentSupported(IsOwnedByCurrentUser))
+                    .Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(false), Edit).SetIsWatchedPercentSupported(IsOwnedByCurrentUser))
                     .ToArray();
 
                 if (newItems.Any())
@@ -1579,7 +1579,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // the latest menu holds resources.
             _disposablesForContextMenu?.Dispose();
             _disposablesForContextMenu = [];
-            var tagsVM = await _clipContextMenuVMProvider.GetContextMenu(this, items);
+            var tagsVM = await _clipContextMenuVMProvider.GetContextMenu(this, items, includeUserTagsInTitle: false);
             _disposablesForContextMenu.Add(tagsVM);
             // The cast assumes the provider returns a ClipHierarchyContextMenuViewModel.
             var tagsCollection = ((ClipHierarchyContextMenuViewModel)tagsVM).RootUserTagsMenuItems;
@@ -1660,12 +1660,12 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         {
             // Indexes are positions in the sorted view, not in the source list.
             var items = itemsDragData.Indexes.Select(index => ItemsProxy[index]);
-            return this.CreateSelectionData(items);
+            return this.CreateSelectionData<CustomerClipRowBaseViewModel>(items);
         }
 
         if (data is null)
         {
-            return this.CreateSelectionData(SelectedItems);
+            return this.CreateSelectionData<CustomerClipRowBaseViewModel>(SelectedItems);
         }
 
         // Only list drag data, or no data (which means the current selection), can be turned into
@@ -1846,11 +1846,13 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         var autoTitleEditor = new AutoTitleEditor(ShowAutoTitleDialog, EventManager);
         // The first matching rule wins, so a single selected group is edited as a group before the
         // general slide rule is tried.
-        await AutoTitleEditor.TryExecuteFirstMatchingRule(
+        await AutoTitleEditor.TryExecuteFirstMatchingRule(new AutoTitleEditingRule[]
+        {
             new AutoTitleEditingRule<SlideRowViewModel>(CanEditGroup, autoTitleEditor.EditGroup),
             new AutoTitleEditingRule<SlideRowViewModel>(CanEditSlide, autoTitleEditor.EditSlide),
             new AutoTitleEditingRule<CustomerClipRowBaseViewModel>(CanEditClip, autoTitleEditor.EditClip),
-            new AutoTitleEditingRule<CustomerClipRowBaseViewModel[]>(CanEditMultipleItems, autoTitleEditor.EditMultipleItems));
+            new AutoTitleEditingRule<CustomerClipRowBaseViewModel[]>(CanEditMultipleItems, autoTitleEditor.EditMultipleItems)
+        });
     }
 
     private Optional<SlideRowViewModel> CanEditGroup()

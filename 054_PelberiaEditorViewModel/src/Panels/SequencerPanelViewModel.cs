@@ -304,12 +304,12 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
     /// </summary>
     private async Task<IEnumerable<CustomerClipRowBaseViewModel>?> EditUngroupedRow(SequencerRowViewModel ungroupedRow)
     {
-        var autoTitleParam = AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, showTitleField: true, showTitleSlideOption: true, showGroupSlideOption: true);
+        var autoTitleParam = AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, string.Empty, Options.Current.SlideOptions.GetDuration(true), isGroup: true, showDuration: true);
         var dialogResult = await ShowAutoTitleDialog(autoTitleParam, "Edit Group", false);
         if (dialogResult.HasValue)
         {
             var newGroup = CreateNewGroupFromInfoOrDefault(dialogResult.Value, DefaultGroupTitle);
-            await AddRows(InsertPosition.BeforeAll, canMergeWithNearest: false, new[] { newGroup });
+            await AddRows(InsertPosition.BeforeAll, false, new[] { newGroup });
         }
 
         return null;
@@ -368,10 +368,10 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             foreach (var item in itemsToDelete)
             {
                 list.Remove(item);
-                this.EventManager.Raise(new MediaPlayerUnloadContentEvent(new MediaPlayerContentEventArgs
+                this.EventManager.Raise<MediaPlayerUnloadContentEvent, MediaPlayerContentEventArgs>(new MediaPlayerContentEventArgs
                 {
                     Content = item
-                }));
+                });
             }
         });
 
@@ -583,12 +583,12 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         InitSubscriptionsAfterLoad();
 
-        Disposables.Add(EventManager.GetEvent<CreateContentRowEvent>().SubscribeAsync<CreateContentRowEventArgs>(CreateContentRowEventHandler));
-        Disposables.Add(EventManager.GetEvent<CopyContentRowsEvent>().SubscribeAsync<CopyContentRowsEventArgs>(CopyContentRowsEventHandler));
+        Disposables.Add(EventManager.GetEvent<CreateContentRowEvent>().SubscribeAsync(CreateContentRowEventHandler));
+        Disposables.Add(EventManager.GetEvent<CopyContentRowsEvent>().SubscribeAsync(CopyContentRowsEventHandler));
         Disposables.Add(EventManager.GetEvent<AppendContentRowsToSequencerRowEvent>()
-            .SubscribeAsync<AppendContentRowsToSequencerRowEventArgs>(AppendContentRowsToSequencerRowEventHandler));
+            .SubscribeAsync(AppendContentRowsToSequencerRowEventHandler));
         Disposables.Add(EventManager.GetEvent<MediaTransitionEvent>()
-            .Subscribe<MediaTransitionEventArgs>(OnMediaTransition));
+            .Subscribe(OnMediaTransition));
     }
 
     public override async Task LoadContent(IEnumerable<CustomerClipState>? clips = default, CancellationToken cancellation = default)
@@ -929,7 +929,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         if (!PlaylistType.CanEdit)
             return;
 
-        await TextOverlayCanvasSaver.SaveTextOverlayIfDirty(skipTitleUpdate: true, disposeMediaPlayer: true).ConfigureAwait(false);
+        await TextOverlayCanvasSaver.SaveTextOverlayIfDirty().ConfigureAwait(false);
 
         var rowViewModels = CollectClipsToInsert(args);
         if (rowViewModels == null || !rowViewModels.Any())
@@ -940,6 +940,15 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         await AddCopiedRowsWithPanelAlert(args, rowViewModels);
     }
 
+    /// <summary>
+    /// The rows a copy brings into the sequencer: clips picked under tag rows are copied under
+    /// groups named after their tags, other clips are cloned for the custom edit.
+    /// </summary>
+    private CustomerClipRowBaseViewModel[]? CollectClipsToInsert(CopyContentRowsEventArgs args)
+        => args.Selection?.ClipsPerTag is { } clipsPerTags && clipsPerTags.Any()
+            ? CopyTaggedClips(args.Selection.Convert<IMediaContent, CustomerClipRowBaseViewModel>(), null)
+            : args.Selection?.Clips?.OfType<CustomerClipRowBaseViewModel>().Select(row => row.CloneForCustomEdit()).ToArray();
+
     private async Task AddCopiedRowsWithPanelAlert(CopyContentRowsEventArgs args, CustomerClipRowBaseViewModel[] rows)
     {
         using var activity = OpenTelemetryClient.Instance.StartActivity(Telemetry.Keys.Activities.Edit.CopyClips);
@@ -949,7 +958,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         RequestPanelAlert(AlertMode.Flash);
 
-        await AddRows(args.InsertAt, canMergeWithNearest: false, rows);
+        await AddRows(args.InsertAt, false, rows);
 
         var hotKey = _fnHotKeyManager.GetHotKey(EditId);
         // The status text includes the edit's hotkey only when one is assigned.
@@ -974,7 +983,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             return;
 
         var toSequencerClips = args.Selection?.ClipsPerTag is { } clipsPerTags && clipsPerTags.Any()
-            ? CopyTaggedClips(args.Selection.Convert<IMediaContent, CustomerClipRowBaseViewModel>()).Where(x => !x.IsGroup).ToArray()
+            ? CopyTaggedClips(args.Selection.Convert<IMediaContent, CustomerClipRowBaseViewModel>(), null).Where(x => !x.IsGroup).ToArray()
             : args.Selection?.Clips?.OfType<CustomerClipRowBaseViewModel>().Select(row => row.CloneForCustomEdit()).Where(x => !x.IsGroup).ToArray();
 
         if (toSequencerClips is not { Length: > 0 }) return;
@@ -1082,7 +1091,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 // After the first step the search always passes isFromMediaPlayer true, whatever
                 // started the transition, so skipping past unplayable groups behaves the same in
                 // both cases.
-                nextItem = isForward ? GetNextItem(nextItem, isFromMediaPlayer: true) : GetPreviousItem(nextItem, isFromMediaPlayer: true);
+                nextItem = isForward ? GetNextItem(nextItem) : GetPreviousItem(nextItem);
             }
 
             return null;
@@ -1097,7 +1106,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
         switch (args.MediaTransitionBehaviorMode)
         {
-            case MediaTransitionBehaviorMode.SeekIntoNextClip:
+            case MediaTransitionBehaviorMode.MoveByComputingRemainingSeekTime:
                 // The seek offset is taken as an absolute value in milliseconds. Whole clip
                 // durations are subtracted while the offset exceeds the current item. For example,
                 // 7000 ms against clips of 3000 and 2500 ms ends 1500 ms into the third clip.
@@ -1114,16 +1123,16 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 // into a 4000 ms clip seeks to 2500.
                 var seconds = isForward ? seekIntoClip : item.Duration - seekIntoClip;
 
-                PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToTime(isPlayActive: true, seconds!.Value), initiatedByUser: false);
+                PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToTime(true, seconds!.Value), initiatedByUser: false);
 
                 break;
 
-            case MediaTransitionBehaviorMode.StartAtFrame:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPlay:
                 SetAndSyncPlaybackSelection(item);
                 PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToStart(true), initiatedByUser: false);
                 break;
 
-            case MediaTransitionBehaviorMode.PauseAtFrame:
+            case MediaTransitionBehaviorMode.CueStartOfNextClipAndPause:
                 SetAndSyncPlaybackSelection(item);
                 PlayItem(PlaybackRateBehaviorMode.DoNotModify, new SeekToStart(false), initiatedByUser: false, autoPlay: false);
                 break;
@@ -1153,7 +1162,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
         this.RaiseActivePanelChangedEvent(HasSelection);
         if (PlaybackItem != null)
         {
-            EventManager.Raise(new MediaPlayerLoadContentEvent(
+            EventManager.Raise<MediaPlayerLoadContentEvent, MediaPlayerLoadContentEventArgs>(
                 new MediaPlayerLoadContentEventArgs(StreamPlaybackMode.LocalFile, initiatedByUser)
                 {
                     Content = PlaybackItem,
@@ -1164,9 +1173,9 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                     CanSeekOutbound = IsAutoplayClipMode,
                     PlaybackRateBehaviorMode = playbackRateBehaviorMode,
                     AutoPlay = autoPlay
-                }));
+                });
 
-            SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(PlaybackItem, SyncJobPriority.Customer));
+            SyncJobsRegistry.ScheduleSyncJob(new MediaSyncRequest(PlaybackItem, SyncJobPriority.Normal));
         }
     }
 
@@ -1230,20 +1239,13 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             if (dropData.DropAsGroup && !clipData.IsRow)
             {
                 var orderedClips = clips.OrderBy(row => row.Order).ToArray();
-                var editResult = await ShowAutoTitleDialog(new AutoTitleEditParam
-                {
-                    Title = DefaultGroupTitle,
-                    Duration = Options.Current.SlideOptions.GetDuration(),
-                    ShowTitleField = true,
-                    ShowTitleSlideOption = true,
-                    ShowGroupSlideOption = true
-                }, Strings.AddGroupTextSlide, true);
+                var editResult = await ShowAutoTitleDialog(AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, string.Empty, Options.Current.SlideOptions.GetDuration(true), isGroup: true, showDuration: true), Strings.AddGroupTextSlide, true);
 
                 if (editResult.HasValue)
                 {
                     // A missing duration from the dialog is stored as 0 and becomes the new
                     // default slide duration.
-                    ulong resultDuration = editResult.Value.Duration ?? 0u;
+                    ulong resultDuration = editResult.Value.Duration.ValueOrDefault();
                     await SaveSlidesOptions(resultDuration);
                     await MoveToNewGroup(dropData, orderedClips, editResult.Value);
                 }
@@ -1272,20 +1274,13 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             AutoTitleEditResult? editResult = null;
             if (dropData.DropAsGroup && !clips[0].IsGroup)
             {
-                var slideDuration = Options.Current.SlideOptions.GetDuration();
-                var dialogResult = await ShowAutoTitleDialog(new AutoTitleEditParam
-                {
-                    Title = DefaultGroupTitle,
-                    Duration = slideDuration,
-                    ShowTitleField = true,
-                    ShowTitleSlideOption = true,
-                    ShowGroupSlideOption = true
-                }, Strings.AddGroupTextSlide, true);
+                var slideDuration = Options.Current.SlideOptions.GetDuration(true);
+                var dialogResult = await ShowAutoTitleDialog(AutoTitleEditParam.CreateForSlide(DefaultGroupTitle, string.Empty, slideDuration, isGroup: true, showDuration: true), Strings.AddGroupTextSlide, true);
 
                 if (dialogResult.HasValue)
                 {
                     editResult = dialogResult.Value;
-                    ulong resultDuration = editResult.Duration ?? 0u;
+                    ulong resultDuration = editResult.Duration.ValueOrDefault();
                     await SaveSlidesOptions(resultDuration);
                 }
             }
@@ -1298,7 +1293,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
 
     private async Task SaveSlidesOptions(ulong resultDuration)
     {
-        Options.Current.Update<SlideOptions>(x => x.SetDuration(resultDuration));
+        Options.Current.SlideOptions = Options.Current.SlideOptions.With(x => x.SetDuration(resultDuration, true));
 
         await this.Configuration.SaveSlidesOptions();
     }
@@ -1410,7 +1405,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 // rows are created.
                 var newItems = clipOperation.Clips
                                             .Where(c => !Items.Any(r => r.GetModel().TransientId == c.TransientId))
-                                            .Select(clip => RowFactory.Create(clip.Clone(true), this.Edit)
+                                            .Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(true), this.Edit)
                                                                       .SetIsWatchedPercentSupported(IsOwnedByCurrentUser)).ToList();
 
                 if (newItems.Any())
@@ -1873,7 +1868,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 return;
             }
 
-            ItemsProxy.CheckItemForFiltering(taggableContent);
+            ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel);
         });
     }
 }

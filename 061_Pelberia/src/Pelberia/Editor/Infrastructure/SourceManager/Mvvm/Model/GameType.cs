@@ -24,12 +24,8 @@ public enum GameType : ushort
     /// The game type is official.
     /// </summary>
     Official = 3,
-
     Basketball = 4,
-
     Hockey = 5,
-
     Soccer = 6,
-
     UnknownFilmRoom = 7
 }
