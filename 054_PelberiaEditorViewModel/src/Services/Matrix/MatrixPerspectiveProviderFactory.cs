@@ -43,12 +43,12 @@ public class MatrixPerspectiveProviderFactory : IMatrixPerspectiveProviderFactor
         var calculatedNodes = _tagHierarchyRepository.GetCalculatedNodes();
 
         // Basketball takes the team-source provider for every edit type. Summary defaults to
-        // AllvsAll, all others to HomevsAway.
+        // AllvsAll, all others to the hierarchies' own default rows and columns (home vs away).
         if (sportId == BasketballSportId)
         {
             var defaultPerspectiveType = edit == EditType.Summary
                 ? GenericTagHierarchyDefaultPerspectiveType.AllvsAll
-                : GenericTagHierarchyDefaultPerspectiveType.HomevsAway;
+                : GenericTagHierarchyDefaultPerspectiveType.FromHierarchyDefinition;
 
             return new MatrixBasketballTeamSourcePerspectiveProvider(
                 tagHierarchy.ToArray(),
