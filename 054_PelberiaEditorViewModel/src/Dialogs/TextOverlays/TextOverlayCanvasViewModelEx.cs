@@ -1,0 +1,200 @@
+using System.Collections.Immutable;
+using Pelberia.Client;
+using Pelberia.Client.Controls.Skia.ViewModels;
+using Pelberia.Client.Controls.TextOverlay.ViewModels;
+using Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.Services;
+using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
+
+namespace Pelberia.Editor.ViewModel.Dialogs.TextOverlays;
+
+/// <summary>
+/// The Editor's text overlay canvas: shows the overlays of the clip the player plays, saves them
+/// through <see cref="TextOverlayShapeController"/> when the clip changes or the canvas closes, and
+/// keeps the overlay toolbar and the bulk text overlay look in the user's text overlay options.
+/// </summary>
+public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOverlayCanvasSaver, ISimpleTextOverlayProvider
+{
+    private readonly TextOverlayShapeController _shapeController;
+    private readonly IUserConfigurationService _userConfigurationService;
+    private readonly InfrastructureBroker _infrastructureBroker;
+    private readonly AppBroker _appBroker;
+    private readonly IEventSubscription _contentChangedSubscription;
+    private CustomerClipRowBaseViewModel? _content;
+    private string? _toolbarSportId;
+
+    public TextOverlayCanvasViewModelEx(IPlatformDialogService platformDialogService,
+                                        ITextOverlayMediaPlayer player,
+                                        ITextOverlayClickOperationsProvider clickOperationsProvider,
+                                        ISchedulerProvider schedulerProvider,
+                                        ITextOverlayShapesClipboard textOverlayShapesClipboard,
+                                        ITextOverlayShapeFactory shapeFactory,
+                                        ITextOverlayRegistryService overlayRegistry,
+                                        IBulkTextOverlayService bulkTextOverlayService,
+                                        IUserConfigurationService userConfigurationService,
+                                        InfrastructureBroker infrastructureBroker,
+                                        AppBroker appBroker)
+        : base(platformDialogService, player, clickOperationsProvider, schedulerProvider, textOverlayShapesClipboard, shapeFactory)
+    {
+        _userConfigurationService = userConfigurationService;
+        _infrastructureBroker = infrastructureBroker;
+        _appBroker = appBroker;
+        // The canvas's shapes are built headless from the clip and then shown; the bulk overlays are
+        // refreshed on each clip change, not live.
+        _shapeController = new TextOverlayShapeController(overlayRegistry, shapeFactory, bulkTextOverlayService,
+            userConfigurationService.Options,
+            new HeadlessBulkTextOverlayShapeHandler(shapeFactory, new List<Pelberia.Client.Skia.Shapes.Interfaces.IShape>(), TextOverlayDefaults.CanvasSize),
+            false);
+        _contentChangedSubscription = infrastructureBroker.EventManager.GetEvent<MediaPlayerContentChangedEvent>()
+            .Subscribe(args => _ = OnContentChanged(args.NewContent as CustomerClipRowBaseViewModel), ThreadOption.UIThread);
+    }
+
+    public override ISimpleTextOverlayProvider SimpleTextOverlayProvider => this;
+
+    public override bool CanUserEditSimpleTextOverlay => _content?.CanEditSimpleTextOverlay == true;
+
+    /// <summary>
+    /// The simple text overlay of the clip on the canvas (empty with no clip).
+    /// </summary>
+    public string SimpleTextOverlay
+    {
+        get => _content?.SimpleTextOverlay ?? string.Empty;
+        set
+        {
+            if (_content is not null)
+            {
+                _content.SimpleTextOverlay = value;
+            }
+        }
+    }
+
+    private async Task OnContentChanged(CustomerClipRowBaseViewModel? newContent)
+    {
+        if (ReferenceEquals(newContent, _content))
+        {
+            return;
+        }
+
+        // The leaving clip's overlays are saved before the canvas takes the next clip's.
+        await SaveTextOverlayIfDirty();
+        _content = newContent;
+        var (isDirty, _, shapes, background) = _shapeController.CreateShapes(newContent, Shapes.Items.ToList());
+        Shapes.Edit(list =>
+        {
+            list.Clear();
+            list.AddRange(shapes);
+        });
+        BackgroundColor = background;
+        IsDirty = isDirty;
+        LoadToolBarSetup(newContent?.SportsData?.Sport);
+        this.RaisePropertyChanged(nameof(CanUserEditSimpleTextOverlay));
+    }
+
+    public async Task SaveTextOverlayIfDirty(bool stopTimer = true, bool startTimer = true)
+    {
+        if (!IsDirty || _content is null)
+        {
+            return;
+        }
+
+        await _shapeController.Save(_content, Shapes.Items.ToList(), BackgroundColor);
+        IsDirty = false;
+    }
+
+    /// <summary>
+    /// The canvas may always close; its unsaved overlays are saved first.
+    /// </summary>
+    public async Task<bool> GetClosingTask()
+    {
+        await SaveTextOverlayIfDirty();
+        return true;
+    }
+
+    /// <summary>
+    /// The look of the one selected bulk text overlay becomes the default of new bulk overlays.
+    /// </summary>
+    protected override async Task DoSaveBulkTextOverlayProperties()
+    {
+        var shape = SelectedShapes.OfType<BulkTextOverlayShape>().Single();
+        var appearance = new TextOverlayCanvasShapeAppearanceData();
+        appearance.SetAndCollectAppearance(shape, shape.Configuration);
+        _userConfigurationService.Options.Current.Update(o => o.DefaultBtoShapeAppearanceData = appearance);
+        await _userConfigurationService.SaveTextOverlayOptions();
+    }
+
+    protected override async Task<string?> AskForName(string currentToolItemName)
+    {
+        var viewModel = new EnterNameDialogViewModel("Rename Tool", currentToolItemName, string.Empty,
+            EnterNameDialogViewModel.StringNotEmptyValidation, _infrastructureBroker, _appBroker);
+        return await _infrastructureBroker.DialogService.OpenEnterNameDialogAsync(viewModel);
+    }
+
+    protected override void RequestSaveToolbar() => _ = SaveToolBarSetup();
+
+    /// <summary>
+    /// The toolbar is kept per sport of the clip on the canvas.
+    /// </summary>
+    protected override async Task SaveToolBarSetup()
+    {
+        if (string.IsNullOrEmpty(_toolbarSportId))
+        {
+            return;
+        }
+
+        var tools = TextOverlayMenuTools.Select(t => new OverlayToolData
+                                         {
+                                             ItemName = t.Name,
+                                             Kind = t.Kind,
+                                             ShapeType = t.ShapeType,
+                                             AppearanceData = t.AppearanceData,
+                                         })
+                                        .ToImmutableArray();
+        var sportId = _toolbarSportId;
+        _userConfigurationService.Options.Current.Update(o => o.TextOverlayToolbarSetupPerSportIdDictionary =
+            (o.TextOverlayToolbarSetupPerSportIdDictionary ?? ImmutableDictionary<string, ImmutableArray<OverlayToolData>>.Empty)
+            .SetItem(sportId, tools));
+        await _userConfigurationService.SaveTextOverlayOptions();
+    }
+
+    private void LoadToolBarSetup(string? sportId)
+    {
+        if (string.IsNullOrEmpty(sportId) || sportId == _toolbarSportId)
+        {
+            return;
+        }
+
+        _toolbarSportId = sportId;
+        var saved = _userConfigurationService.Options.Current.TextOverlayOptions.TextOverlayToolbarSetupPerSportIdDictionary;
+        if (saved is null || !saved.TryGetValue(sportId, out var tools))
+        {
+            return;
+        }
+
+        TextOverlayMenuTools.Clear();
+        foreach (var tool in tools)
+        {
+            TextOverlayMenuTools.Add(new OverlayLibraryItemViewModel(this, tool.Kind, tool.ShapeType, GetPropertiesFor(tool.ShapeType))
+            {
+                Name = tool.ItemName,
+                AppearanceData = tool.AppearanceData,
+            });
+        }
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+        {
+            _contentChangedSubscription.Dispose();
+            _shapeController.Dispose();
+        }
+
+        base.Dispose(disposing);
+    }
+}
