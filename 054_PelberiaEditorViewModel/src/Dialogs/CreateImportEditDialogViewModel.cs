@@ -313,7 +313,7 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
                 new[] {
                     "Video Files(" + fileTypeFilter + ")|" + fileTypeFilter,
                     "All Files(*.*)|*.*"
-                }, preferredPath: _lastUsedPathsService.TryGetImportVideoPath());
+                }, initialDirectory: _lastUsedPathsService.TryGetImportVideoPath());
 
         // Only the folder of the first picked file is remembered as the next starting path.
         if (files != null && files.Length > 0) {
