@@ -84,6 +84,13 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         // The leaving clip's overlays are saved before the canvas takes the next clip's.
         await SaveTextOverlayIfDirty();
         _content = newContent;
+        // A clip's stored overlays are read into the registry the first time the canvas shows it.
+        if (newContent is not null && _shapeController.GetOverlayInfo(newContent) is null &&
+            (newContent.HasTextOverlayJson || newContent is SlideRowViewModel { HasImage: false }))
+        {
+            await _shapeController.Load(newContent.EditId, new Pelberia.Editor.Model.TextOverlay.TextOverlayWithClipId(newContent.GetModel()));
+        }
+
         var (isDirty, _, shapes, background) = _shapeController.CreateShapes(newContent, Shapes.Items.ToList());
         Shapes.Edit(list =>
         {
