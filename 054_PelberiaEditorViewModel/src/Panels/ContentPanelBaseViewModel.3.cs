@@ -173,55 +173,11 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
     protected internal IPlaylistRowFactory RowFactory { get; private set; }
 
-    protected async Task ShareViaLocalExport(ShareEditRequestEventArgs args)
-    {
-        var clips = Items.SafeToArray();
-
-        if (clips.Length == 0)
-        {
-            DialogService.MessageBox(Strings.WarningTitle, "Cannot export empty Edit.");
-            return;
-        }
-
-        var editTitle = string.IsNullOrEmpty(Edit.Data.Title) ? Strings.UntitledEditName : Edit.Data.Title;
-
-        // Runs of characters other than letters, digits, underscore and dot become one underscore,
-        // for example " My Edit #1 " becomes "My_Edit_1".
-        var packageName = Regex.Replace(editTitle.Trim(), "[^A-Za-z0-9_.]+", "_");
-        var request = new ClipsExportRequest
-        {
-            Title = "Export Edit"
-        };
-
-        var baseFolder = GetDataExportRootFolder();
-        // When validation fails, export stops without showing a message here.
-        if (!ClipsExportRequest.Validate(request, baseFolder, packageName))
-        {
-            return;
-        }
-
-        var collector = GetExportCollector();
-        var collectorResult = await collector.Collect(clips);
-
-        // Export continues if at least one media asset or file asset was collected.
-        var success = collectorResult.MediaAssets.Length > 0 || collectorResult.FileAssets.Length > 0;
-        if (!success)
-        {
-            DialogService.MessageBox(Strings.WarningTitle, Strings.NothingToExportMessage);
-            return;
-        }
-
-        var plistFileName = GetFileNameFor(_dataFormatPreferences.DataFormat, collectorResult);
-        var cfgFileName = GetPlayerParamsFileName();
-
-        await ProcessLocalFileExport(
-            request,
-            collectorResult.MediaAssets,
-            collectorResult.FileAssets,
-            plistFileName,
-            GetConfigurationDataFromClips(clips),
-            cfgFileName);
-    }
+    /// <summary>
+    /// Local export goes through the export dialog: Publish checks the edit and raises the
+    /// ExportEditEvent with this panel's clips, view and export collector.
+    /// </summary>
+    protected Task ShareViaLocalExport(ShareEditRequestEventArgs args) => Publish(args);
 
     protected static IDictionary<string, string> GetConfigurationDataFromClips(IEnumerable<CustomerClipState> clips)
     {
@@ -280,7 +236,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
     protected async Task RefreshCurrentPlayingClipIndication()
     {
-        var currentItem = await MediaPlayerCurrentItem.Get(this);
+        var currentItem = await MediaPlayerCurrentItem.MediaPlayerContent.FirstOrDefaultAsync();
         ApplyCurrentPlayingClipIndication(currentItem);
     }
 
@@ -458,32 +414,10 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
         }
     }
 
-    protected virtual async Task AddTagEventHandler(TagActionEventArgs args)
-    {
-        if (args is null)
-        {
-            return;
-        }
-
-        var tagsAddedToClips = new List<EventTagClipTuple>();
-        var tag = await ServiceContext.Api.Tags().GetTagById(args.Id).ConfigureAwait(false);
-
-        var taggableContents = GetTaggableContentForTag(args.TaggableContentIds, tag);
-
-        foreach (var taggableContent in taggableContents)
-        {
-            // Only clips where AddTag reports a change are passed to OnTagsAppendedToClip.
-            if (taggableContent.AddTag(tag))
-            {
-                if (taggableContent is CustomerClipRowBaseViewModel clip)
-                {
-                    tagsAddedToClips.Add(new EventTagClipTuple(tag, clip));
-                }
-            }
-        }
-
-        OnTagsAppendedToClip(tagsAddedToClips);
-    }
+    /// <summary>
+    /// Tags sent to this panel are cloned onto the targeted clips by PopulateTagsAsync.
+    /// </summary>
+    protected virtual Task AddTagEventHandler(TagActionEventArgs args) => PopulateTagsAsync(args);
 
     protected virtual void OnTagsAppendedToClip(List<EventTagClipTuple> tagsAddedToClips)
     {
@@ -500,43 +434,10 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
     #endregion
 
-    protected virtual async Task OnCompleteTagClipping(ComleteTagClippingEventArgs args)
-    {
-        if (args is null)
-        {
-            return;
-        }
-
-        var clip = FindTargetClip(args);
-
-        if (clip != null)
-        {
-            // A clip with zero length (OutTime equal to InTime) is removed from the list.
-            if (clip.OutTime.HasValue && clip.InTime.HasValue && (clip.OutTime - clip.InTime == TimeSpan.Zero))
-            {
-                RemoveItem(clip);
-            }
-
-            var detailedClipData = await ServiceContext.Api.Media().GetEventAsset(args.AssetId) as ISportVuClipMedia<Tagging>;
-            var taggableContents = GetTaggableContentForTag(args.TaggableContentIds, detailedClipData.Data.Tag);
-
-            foreach (var taggableContent in taggableContents)
-            {
-                taggableContent.SetAssetSource(MediaContentType.VideoHighRes, detailedClipData);
-
-                // OutTime is offset plus duration, and InTime is that minus duration. For example,
-                // offset 5000 ms and duration 2000 ms give OutTime 7 s and InTime 5 s.
-                clip.OutTime = TimeSpan.FromMilliseconds(detailedClipData.Data.TimeOffset)
-                               + TimeSpan.FromMilliseconds(detailedClipData.Data.Duration);
-                clip.InTime = clip.OutTime - TimeSpan.FromMilliseconds(detailedClipData.Data.Duration);
-
-                // The file-path media is invalidated before the sync restarts, so the new asset
-                // source is picked up.
-                clip.InvalidateMedia(MediaContentType.VideoFilePath);
-                clip.StartMediaSync();
-            }
-        }
-    }
+    /// <summary>
+    /// A clip opened by tagging is closed by CompleteTagClipping.
+    /// </summary>
+    protected virtual Task OnCompleteTagClipping(ComleteTagClippingEventArgs args) => CompleteTagClipping(args);
 
     protected CustomerClipRowBaseViewModel FindTargetClip(ComleteTagClippingEventArgs args)
     {

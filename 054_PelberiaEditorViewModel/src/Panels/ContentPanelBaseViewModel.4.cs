@@ -32,6 +32,7 @@ using Pelberia.Editor.Services.Sports;
 using LanvaLix;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
+using Pelberia.Editor.Data.Model;
 
 namespace Pelberia.Editor.ViewModel.Panels
 {
@@ -55,17 +56,22 @@ namespace Pelberia.Editor.ViewModel.Panels
             switch (tagOp.Action)
             {
                 case EventTagOperation.OperationState.Updated:
-                    var comparer = new SportEventRefEqualityComparer();
+                    var comparer = EventTagComparer.Instance;
                     foreach (var tag in tagOp.Tags)
                     {
-                        // Only content that already carries an equal tag is updated. Tags are
-                        // never added to other clips.
+                        // Only content that already carries an equal tag is updated: the equal
+                        // tag is replaced by the updated one. Tags are never added to other clips.
                         ITaggableContent[] contents = Items.OfType<ITaggableContent>()
                                                            .Where(c => c.Tags.Any(t => comparer.Equals(t, tag)))
                                                            .ToArray();
-                        if (contents.Any())
+                        foreach (var content in contents)
                         {
-                            contents.ForEach(c => c.Tags.AddOrUpdateSame(tag, t => comparer.Equals(t, tag)));
+                            foreach (var existing in content.Tags.Where(t => comparer.Equals(t, tag)).ToArray())
+                            {
+                                content.RemoveTagInstance(existing);
+                            }
+
+                            content.AddTag(tag);
                         }
                     }
                     break;
@@ -106,7 +112,17 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         public async Task AddTextSlide(InsertPosition index, bool isGroup)
         {
-            (bool DialogOk, AutoTitleEditResult Result) res = isGroup ? await AddGroupInternal() : (true, await AddTextSlideInternal(index));
+            (bool DialogOk, AutoTitleEditResult? Result) res;
+            if (isGroup)
+            {
+                res = await AddGroupInternal();
+            }
+            else
+            {
+                var slide = await AddTextSlideInternal(AutoTitleEditParam.CreateForSlide(Strings.TitleSlideText, string.Empty,
+                    Options.Current.SlideOptions.GetDuration(false), isGroup: false, showDuration: true));
+                res = slide.HasValue ? (true, slide.Value) : (false, null);
+            }
             if (res.DialogOk)
             {
                 // The chosen group duration is stored as the new default before the rows are
@@ -127,7 +143,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // The in-memory options are updated first, then persisted, so the next dialog reads
             // the new duration.
-            Options.Current.Update(options =>
+            Options.Current.SlideOptions = Options.Current.SlideOptions.With(options =>
             {
                 options.SetDuration(duration, isGroup);
             });
@@ -139,20 +155,18 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // A missing duration counts as 0. For a group slide, 0 cues the last row at its end.
             ulong duration = result.Duration.ValueOrDefault();
-            // A group makes one row per copy at the same position, or a single row when there are
-            // no copies. A non-group makes one row per copy, each at the copy's own index.
-            CustomerClipRowBaseViewModel[] rows = isGroup
-                ? result.Copies.Any()
-                    ? result.Copies.Select(c => CreateRow(index, c.Title, c.Comment, isGroup) as CustomerClipRowBaseViewModel).ToArray()
-                    : new[] { CreateRow(index, result.Title, result.Comment, isGroup) }
-                : result.Copies.Select(c => CreateRow(c.Index, c.Title, c.Comment, isGroup)).ToArray();
+            // One row per copy the dialog asked for (at least one), all at the same position and
+            // with the dialog's title and description.
+            CustomerClipRowBaseViewModel[] rows = Enumerable.Range(0, (int)Math.Max(1u, result.Copies))
+                .Select(_ => CreateRow(index, result.ContentTitle.ValueOrDefault(), result.Description.ValueOrDefault(), isGroup))
+                .ToArray();
 
             await AddRows(index, select, rows);
 
             // Scroll first so the last row is realised in the view before it is cued.
             if (isGroup && duration == 0)
             {
-                await Dispatcher.InvokeAsync(ScrollToEndOfContainer);
+                await Dispatcher.InvokeAsync(() => RaiseScrollIntoView(Items[Items.Count - 1], false));
                 CueClip(Items[Items.Count - 1], CuePosition.End);
             }
 
@@ -244,75 +258,15 @@ namespace Pelberia.Editor.ViewModel.Panels
             await AddImageSlideFromFile(index, false, files);
         }
 
-        protected async Task AddImageSlideFromFile(
+        /// <summary>
+        /// Image slides are added through the slide import dialog (InsertSlidesAsync), which saves
+        /// the chosen duration and inserts one slide per picked file in the dialog's order.
+        /// </summary>
+        protected Task AddImageSlideFromFile(
             InsertPosition index,
             bool isGroup,
             IEnumerable<string> presetFileNames)
-        {
-            Optional<ImportSlideDialogViewModel> res = await ShowImportImageSlideDialog(isGroup, presetFileNames);
-            if (res.HasValue)
-            {
-                var viewModel = res.Value;
-                if (viewModel.IsMultipleSelection)
-                {
-                    await Dispatcher.InvokeAsync(() =>
-                    {
-                        // The position is captured before any slide is inserted, so it still
-                        // refers to the selection as it was when the dialog closed.
-                        int removeOnSlide = GetSelectedItemIndexAfter().Index;
-                        var edts = viewModel.AddDurationEdits();
-                        ImageFileInfo.FileInfoSafeReadAccess readAccess = ImageFileInfo.GetFileInfoSafeReadAccess(viewModel.FileNames);
-                        // If no selected file can be read, nothing is inserted and the source
-                        // files are not marked for removal.
-                        if (readAccess.FileExceptions.Count == viewModel.FileNames.Count)
-                        {
-                            return;
-                        }
-
-                        if (readAccess.FileExceptions.Any())
-                        {
-                            Log.Warning($"{readAccess.FileExceptions.Count} (out of {viewModel.FileNames.Count}) were not accessible");
-                        }
-
-                        foreach (var readable in readAccess.ReadableFileInfos)
-                        {
-                            // The position is moved on for each file, so the slides land one after
-                            // another in file order rather than all at the same spot.
-                            index = index.MoveTo(this);
-                            // The dialog view model is reused for each file. Title and duration
-                            // are overwritten before every insert.
-                            viewModel.Title = readable.Title;
-                            // A file without an initial duration gets 10.
-                            viewModel.Duration = (ulong)(edts[readable.FileName].Inital.IfNone(() => 10));
-                            // The insert is started but not awaited inside this dispatcher
-                            // callback, so the loop does not wait for one slide to finish before
-                            // starting the next.
-                            InsertImageSlide(index, viewModel, readable, isGroup).RunInTask();
-                        }
-
-                        if (viewModel.RemoveSourceFilesWhenDone)
-                        {
-                            Model.Data.RemoveWhenDone(Edit.Data, removeOnSlide);
-                        }
-                    });
-                }
-                else
-                {
-                    index = index.MoveTo(this);
-                    ImageFileInfo fileInfo = new ImageFileInfo(viewModel.FileName, viewModel.Title);
-                    var slide = await InsertImageSlide(index, viewModel, fileInfo, isGroup);
-                    if (isGroup)
-                    {
-                        CueClip(slide, CuePosition.Start);
-                    }
-
-                    if (viewModel.RemoveSourceFilesWhenDone)
-                    {
-                        Model.Data.RemoveWhenDone(viewModel.FileName);
-                    }
-                }
-            }
-        }
+            => InsertSlidesAsync(isGroup, presetFileNames, index);
 
         private async Task<SlideRowViewModel> InsertImageSlide(
             InsertPosition index,

@@ -121,7 +121,7 @@ public sealed class SynergySourceEditTimelineBridge(CustomerEditState editState,
         var segment = segmentedClip!.SegmentVideo as SegmentMediaViewModel;
         // Enabled state comes from the clip's sports data first, then from its segment, and
         // defaults to enabled.
-        CustomerClipIncidentViewModel incident = new TimelineClipIncidentViewModel(Timeline, clip, groupRow, GetToolTipData, sourceTag)
+        var incident = new TimelineClipIncidentViewModel(Timeline, clip, groupRow, GetToolTipData, sourceTag)
         {
             IsEnabled = (clip.SportsData as IEnabledSportsContent)?.IsEnabled ?? segment?.IsEnabled ?? true,
             Position = segmentedClip.GetPlaybackStartTimeInSegment(),
@@ -438,7 +438,7 @@ public sealed class SynergySourceEditTimelineBridge(CustomerEditState editState,
         if (selectedOnly)
         {
             return GetSelectedItems().OfType<SegmentedTimelineClipViewModel>().Select(clip => 
-                fullMedia ? clip.Clone() : clip.CloneForCustomEdit());
+                fullMedia ? clip.Clone() : clip.CloneForCustomEdit()).OfType<IExportContent>();
         }
         // Without a selection, the whole-game segments are exported rather than individual clips.
         return Segments;

@@ -117,7 +117,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         {
             // Sync jobs for the current content are cancelled before the items are disposed, so
             // that no job keeps working on a row that is being replaced.
-            SyncJobsRegistry.CancelSyncJobs(GetItemsToSync(), isPause: false, nameof(LoadContent));
+            SyncJobsRegistry.CancelSyncJobs(GetItemsToSync(), false, nameof(LoadContent));
 
             // dispose previous items
             UnregisterTextOverlayAndDisposeClips(Items);
@@ -199,11 +199,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         PlayItem(isTheSameSource, true, PlaybackRateBehaviorMode.RestoreLastRealtimeRate, false, true, playbackItem);
     }
 
-    protected override async Task OnCompleteTagClipping(ComleteTagClippingEventArgs args)
-    {
-        if (Bridge is ClipSourceEditTimelineBridge clipBridge)
-            await clipBridge.CompleteTagClippingAsync(args.SacsGame);
-    }
+    /// <summary>
+    /// The timeline closes a clip opened by tagging with its own clipping handler, which also
+    /// tells the bridge that cutting has ended.
+    /// </summary>
+    protected override Task OnCompleteTagClipping(ComleteTagClippingEventArgs args) => CompleteClippingEvent(args);
 
     private void FilterApplied()
     {

@@ -168,10 +168,12 @@ IShotChartPanel
             clip.GetModel().IsGettingCreated = false;
             _bridge.OnClipCuttingEnded(clip);
 
-            await CreateITClip(args);
+            // The base handling closes the clip at the tagged position and stores its capture
+            // timing.
+            await base.OnCompleteTagClipping(args);
             
-            // The event is read after CreateITClip has been awaited, so any data it set on the
-            // clip is already there.
+            // The event is read after that has been awaited, so any data it set on the clip is
+            // already there.
             var capturedEvent = clip?.GetModel()?.Data?.CustomerEvent;
             if(capturedEvent is not null)
             {

@@ -76,6 +76,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Reactive.Disposables;
+using Pelberia.Editor.ViewModel.Services.Sacs;
+using Pelberia.Editor.ViewModel.Timeline;
+using Pelberia.Editor.Infrastructure.Services.Content;
+using Pelberia.Editor.Services.Sport;
+using Pelberia.Client.History;
 using ModifierKeys = Pelberia.Client.Skia.Services.ModifierKeys;
 using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
