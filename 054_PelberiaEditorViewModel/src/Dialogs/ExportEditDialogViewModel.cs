@@ -262,7 +262,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             });
             // The export root is stored apart from the export options and is restored as the
             // starting RootPath on later exports.
-            _settings.Set(Storage.ConfigurationRootExportLocation, RootPath);
+            _settings.Set(global::Pelberia.Editor.Model.Constants.Storage.ConfigurationRootExportLocation, RootPath);
             _configuration.Save(true);
         }
 

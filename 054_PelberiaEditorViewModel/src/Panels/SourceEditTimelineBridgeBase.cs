@@ -22,6 +22,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using Pelberia.Editor.ViewModel.Model;
 using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 using ILogger = Serilog.ILogger;
 

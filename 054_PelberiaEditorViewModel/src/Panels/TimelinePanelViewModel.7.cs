@@ -48,6 +48,7 @@ using Pelberia.Editor.ViewModel.Media;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
+using Pelberia.Editor.ViewModel.Interfaces;
 
 
 namespace Pelberia.Editor.ViewModel.Panels
@@ -226,7 +227,15 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// Finds HyperAssets that have a PrimaryDuration Event containing the given manualEvent
         /// </summary>
         /// <returns>List of CustomerClipState and HyperAssets containing the given timings for a HyperAsset</returns>
-        private List<(CustomerClipState, HyperAsset)> FindMatchingHyperAssetPrimaryDurationsFor(HyperAsset asset, EventTiming manualEvent)
+        /// <summary>
+        /// Each clip of the timeline with the HyperAsset its capture event plays from; clips whose
+        /// event has no HyperAsset source get null.
+        /// </summary>
+        private IEnumerable<(CustomerClipState, HyperAsset?)> GetHyperAssetWithClipStates() =>
+            _bridge.GetDataItems(SortMode.None)
+                   .Select(item => (item, item.Data?.CustomerEvent?.VideoSource as HyperAsset));
+
+        private List<(CustomerClipState, HyperAsset?)> FindMatchingHyperAssetPrimaryDurationsFor(HyperAsset asset, EventTiming manualEvent)
         {
             return GetHyperAssetWithClipStates()
                 .Where(x =>
