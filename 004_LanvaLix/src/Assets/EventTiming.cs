@@ -64,5 +64,9 @@ namespace LanvaLix.Assets
         ///  of HyperAsset video.
         /// </summary>
         public List<VideoComponent> VideoComponents { get; set; }
+        /// <summary>
+        /// Id of the event category this timing belongs to.
+        /// </summary>
+        public string CategoryId { get; set; }
     }
 }

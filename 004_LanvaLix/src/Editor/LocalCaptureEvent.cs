@@ -13,6 +13,10 @@ namespace LanvaLix.Editor {
         /// Ids of instance events this capture covers.
         /// </summary>
         public List<string> InstanceEventIds { get; set; }
+        /// <summary>
+        /// Id of the event category of this capture.
+        /// </summary>
+        public string CategoryId { get; set; }
     }
 
 }

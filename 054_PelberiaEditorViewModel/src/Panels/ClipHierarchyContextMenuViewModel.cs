@@ -22,6 +22,7 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Resources;
+using Pelberia.Editor.ViewModel.ViewModel.Abstract;
 using LanvaLix.Tagging;
 using ReactiveUI;
 using System.Reactive.Disposables;
@@ -160,6 +161,41 @@ public class ClipHierarchyContextMenuViewModel : ClipBaseContextMenuViewModel
         // Conditional groups above can leave splitters adjacent, leading or trailing; this pass
         // tidies them, so the Add order here only needs to follow the intended grouping.
         ContextMenuItemViewModel.RemoveRedundantSplitters(RootMenuItems);
+    }
+
+    /// <summary>
+    /// The "Add Tags" submenu: one group per hierarchy the user tags into (the editable ones and
+    /// the "Other" hierarchy), each a checklist of its tags shown in its own popup view, then the
+    /// tagging library.
+    /// </summary>
+    private void InitializeAddTagMenuItems()
+    {
+        var existingTags = _parentClips.SelectMany(c => c.Tags).ToArray();
+        var groups = new ObservableCollection<ContextMenuItemViewModel>();
+        foreach (var hierarchy in _allHierarchies!.Where(h => h.IsEditable || h == _otherHierarchy).Distinct())
+        {
+            var group = new AddClipTagsGroupContextMenuItemViewModel(existingTags, hierarchy, _allHierarchies!, _allTagDefinitions!, this, _parentClips)
+            {
+                AddTagsFromHierarchyCommand = AddTagsFromHierarchyCommand,
+            };
+            group.Initialize();
+            groups.Add(new CustomChildContentContextMenuItemViewModel(group.DisplayName ?? hierarchy.Name, AddClipTagsGroupContextMenuItemViewName, group));
+        }
+
+        groups.Add(ContextMenuItemViewModel.Splitter);
+        groups.Add(new ContextMenuItemViewModel("Tagging Library...", AddTagsFromHierarchyCommand));
+        var addTagsMenuItem = new ContextMenuItemViewModel("Add Tags", AddTagsDummyCommand, children: groups);
+        RootMenuItems.Add(addTagsMenuItem);
+        RootUserTagsMenuItems.Add(addTagsMenuItem);
+    }
+
+    /// <summary>
+    /// The "Other" hierarchy and the site hierarchies, from the hierarchies loaded for this menu.
+    /// </summary>
+    private Task<(TagHierarchy? Other, TagHierarchy[] SiteHierarchies)> GetTagDefinitionHierarchies()
+    {
+        var hierarchies = (_allHierarchies ?? _tagHierarchyRepository.Get()).ToArray();
+        return Task.FromResult((hierarchies.GetOtherHierarchy(), hierarchies.GetAllSynergySiteHierarchies().ToArray()));
     }
 
     private void InitializeRemoveTagMenuItems()

@@ -622,8 +622,8 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
     {
         AppliedFilters = filters;
 
-        HierarchyAssistant?.OnAppliedFiltersChanged(AppliedFilters);
-        
+        // The hierarchy assistant takes the filters per call (AddHierarchyRows(clips, AppliedFilters)),
+        // so the repopulation below applies them.
         // increase version of used filters in order to repopulate only items with used filters.
         Interlocked.Increment(ref _filterVersion);
 

@@ -348,13 +348,10 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         if (!base.OnEditChanged(model))
             return false;
         this.RefreshSegmentColumnData(true);
-        // The rows are refreshed for the UI only after the bridge finishes handling the edit
-        // change. The markers passed are the edit's loaded markers.
-        this._bridge?.OnEditChanged(model).ContinueWith(async _ => await this.DoUpdateRowsForUI(new LoadedMarkersChange()
-        {
-            OldValue = PlayerSegments,
-            NewValue = AsLoaded(this.Edit.Data.EditorMarkers).Select<EditorBookmarkState, EditorMarker>((Func<EditorBookmarkState, EditorMarker>)(m => m.Data)).ToFiniteReadOnlyCollection<EditorMarker>()
-        }));
+        // The bridge applies the edit's media changes and lays its segments and bookmarks out
+        // again (TeamSourceEditTimelineBridgeBase.OnEditChanged); the timeline shows the edit's
+        // markers through those bookmarks.
+        _ = this._bridge?.OnEditChanged(model);
         return true;
     }
 

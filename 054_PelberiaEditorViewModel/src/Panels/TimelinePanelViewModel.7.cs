@@ -206,6 +206,24 @@ namespace Pelberia.Editor.ViewModel.Panels
             await DataAggregator.Edits.Update(new[] { edit }).ConfigureAwait(false);
             await CopyClipsAsync(clips, cancellation, editFilterRef);
         }
+
+        /// <summary>
+        /// Binds the clips to this panel's edit, saves them (local capture events first, overlays
+        /// last, as the panel's own save does) and loads them into the timeline.
+        /// </summary>
+        private async Task CopyClipsAsync(IEnumerable<CustomerClipState> clips, CancellationToken cancellation, EditFilterReference editFilterRef)
+        {
+            var copies = clips.ToArray();
+            foreach (var clip in copies)
+            {
+                clip.Data.CustomerClip.Edit = new LanvaLix.DocumentRef(Edit.Data.Id);
+            }
+            cancellation.ThrowIfCancellationRequested();
+            await SaveClonedLocalCaptureEvents(copies).ConfigureAwait(false);
+            await DataAggregator.Clips.Create(copies).ConfigureAwait(false);
+            await SaveClipsOverlay(copies).ConfigureAwait(false);
+            await LoadContent(copies, cancellation);
+        }
         #endregion
 
         #region Sync

@@ -691,7 +691,7 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
         // Games are assigned one at a time, in selection order.
         foreach (var item in selectedItems)
         {
-            await item.SetGame(game);
+            await _assetViewModelSharedCommands.SetGameAsync(item, game);
         }
     }
 

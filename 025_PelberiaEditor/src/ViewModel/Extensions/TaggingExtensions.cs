@@ -220,5 +220,39 @@ namespace Pelberia.Editor.ViewModel.Extensions
             // Teams are found by their single-select group rather than by name.
             return tagHierarchy.Where(h => h.SingleSelectGroup == TaggingCanvasHierarchyUpdater.TeamsSelectionGroup);
         }
+
+        /// <summary>
+        /// The candidates whose definition lies below (at any depth) the definition of one of these
+        /// tags, in the same hierarchy of <paramref name="tagHierarchy"/>.
+        /// </summary>
+        public static IEnumerable<TagDescriptor> FindChildTagsInHierarchy(this List<TagDescriptor> parents, IEnumerable<TagDescriptor> candidates, IEnumerable<TagHierarchy> tagHierarchy)
+        {
+            var hierarchyIds = tagHierarchy?.Select(h => h.Id).ToHashSet() ?? new HashSet<string>();
+            var descendants = parents
+                .Where(p => p.Definition != null && p.Hierarchy != null && hierarchyIds.Contains(p.Hierarchy.Id))
+                .SelectMany(p => p.Definition.Flatten().Skip(1).Select(d => (p.Hierarchy.Id, d.Id)))
+                .ToHashSet();
+            return candidates.Where(c => c.Definition != null && c.Hierarchy != null && descendants.Contains((c.Hierarchy.Id, c.Definition.Id)));
+        }
+
+        /// <summary>
+        /// The clip's tags that go along when this tag is removed, the mirror of adding a tag with
+        /// its ancestors: every tag below it in its hierarchy (they depend on it), and those of its
+        /// ancestors whose definition <paramref name="removeAncestor"/> accepts.
+        /// </summary>
+        public static IEnumerable<EventTag> GetRelatedTagsForRemove(this EventTag tag, IEnumerable<EventTag> clipTags, IEnumerable<TagHierarchy> tagHierarchy, Func<TagDefinition, bool> removeAncestor)
+        {
+            var definition = tagHierarchy.GetTagDescriptor(tag).Definition;
+            if (definition == null)
+            {
+                return Enumerable.Empty<EventTag>();
+            }
+
+            var related = definition.Flatten().Skip(1)
+                .Concat(definition.GetAllParents().Where(removeAncestor))
+                .Select(d => d.Id)
+                .ToHashSet();
+            return clipTags.Where(t => t != tag && t.TagHierarchyId == tag.TagHierarchyId && t.NodeId != null && related.Contains(t.NodeId)).ToList();
+        }
     }
 }

@@ -191,6 +191,9 @@ public class AssetViewModelSharedCommands : IAssetViewModelSharedCommands
         await _assetManager.UpdateAsync(asset, a => a.SetGame(game));
     }
 
+    public Task SetGameAsync(AssetViewModel asset, LanvaLix.Sport.Game game, CancellationToken cancellationToken = default)
+        => _assetManager.UpdateAsync(asset, a => a.SetGame(game), cancellationToken);
+
     private Task UnpickGameAsync(AssetViewModel asset, CancellationToken cancellationToken = default)
         => _assetManager.UpdateAsync(asset, a => a.Game = null, cancellationToken);
 

@@ -56,5 +56,10 @@ namespace Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services
         /// </summary>
         Task UploadAsync(AssetViewModel asset, CancellationToken cancellationToken = default);
         Task ConvertAndUploadAsync(AssetViewModel asset, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// Ties the asset to the given game and saves it.
+        /// </summary>
+        Task SetGameAsync(AssetViewModel asset, LanvaLix.Sport.Game game, CancellationToken cancellationToken = default);
     }
 }
