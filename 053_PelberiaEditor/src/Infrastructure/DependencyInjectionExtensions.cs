@@ -68,6 +68,7 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterSingleton<AppActivityMonitor>();
             container.RegisterSingleton<CreateNewEditService>();
             container.RegisterSingleton<IMessagingService, MessagingService>();
+            container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IFilterPopupService, Pelberia.Editor.View.Services.FilterPopupService>();
             container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();
             container.RegisterSingleton<IFileSystemWatcherFactory, FileSystemWatcherFactory>();
             container.RegisterSingleton<IEncodeClientProvider, EncodeClientProvider>();

@@ -129,12 +129,21 @@ namespace Pelberia.Editor.ViewModel.Panels
         }
 
         private void InitTimelineSearchPanel(IFilterOptionsProvider filterOptionsProvider,
-            ISearchPanelFilterPresetRepository searchPanelFilterPresetRepository)
+            ISearchPanelFilterPresetRepository searchPanelFilterPresetRepository,
+            IFilterPopupService filterPopupService)
         {
             InitSearchPanel(searchPanelFilterPresetRepository);
             SearchPanelFilterColumnProvider = new PlaylistViewSearchPanelFilterColumnProvider(
                 () => GetSearchPanelColumns(_tagsInfoProvider), Filters, filterOptionsProvider, () => Edit);
             RefreshTimelineWhenApplied(Filters);
+
+            // The timeline bridge's own filters (the main tag filter and the tag owner filter
+            // behind its filter button) run over the same rows as the search panel.
+            _timelineBridgeFilters = new FilterViewModelCollection(Filters.Collection);
+            _timelineBridgeFilters.AddOrGetProperty<TeamSourceEditFilterViewModel>(MainTagFilterPropertyName, filterOptionsProvider);
+            TagOwnerFilter = new TimelineContentFilterViewModel(filterPopupService, Observable.Return(true), FilterApplied);
+            TagOwnerFilter.BuildFilter(_timelineBridgeFilters.AddOrGetProperty<TagOwnerFilterViewModel>(TagOwnerFilterPropertyName, filterOptionsProvider));
+            RefreshTimelineWhenApplied(_timelineBridgeFilters);
         }
 
         private void LoadPlaylistColumnsForSearchPanel(IDictionary<string, string> configurationData)

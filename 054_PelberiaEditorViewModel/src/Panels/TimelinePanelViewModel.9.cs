@@ -119,6 +119,7 @@ public sealed partial class TimelinePanelViewModel
                                   IMessagingService messagingService,
                                   IFilterOptionsProviderFactory filterOptionsProviderFactory,
                                   ISearchPanelFilterPresetRepository searchPanelFilterPresetRepository,
+                                  IFilterPopupService filterPopupService,
                                   ITagsInfoProvider tagsInfoProvider,
                                   IMediaControlStateProvider mediaControlState,
                                   ISacsRepository sacsRepository,
@@ -162,7 +163,8 @@ public sealed partial class TimelinePanelViewModel
         _tagsInfoProvider = tagsInfoProvider ?? throw new ArgumentNullException(nameof(tagsInfoProvider));
         InitTimelineSearchPanel(
             filterOptionsProviderFactory.ForView(PresentationViewType.Timeline),
-            searchPanelFilterPresetRepository);
+            searchPanelFilterPresetRepository,
+            filterPopupService);
 
         Timeline = new TimelineViewModel(schedulerProvider)
         {
