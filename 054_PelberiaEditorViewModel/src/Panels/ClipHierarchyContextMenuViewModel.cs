@@ -79,6 +79,7 @@ public class ClipHierarchyContextMenuViewModel : ClipBaseContextMenuViewModel
     public ReactiveCommand<string, Unit> AddTagsFromHierarchyCommand { get; }
     public ReactiveCommand<EventTag, Unit> RemoveTagCommand { get; }
     public ObservableCollection<ContextMenuItemViewModel> RootUserTagsMenuItems { get; } = new ObservableCollection<ContextMenuItemViewModel>();
+    public ObservableCollection<ContextMenuItemViewModel> TagGroupsMenuItems { get; } = new ObservableCollection<ContextMenuItemViewModel>();
     public ICommand RemoveAllTagsCommand { get; }
     private ICommand AddTagsDummyCommand { get; }
 
@@ -171,7 +172,7 @@ public class ClipHierarchyContextMenuViewModel : ClipBaseContextMenuViewModel
     private void InitializeAddTagMenuItems()
     {
         var existingTags = _parentClips.SelectMany(c => c.Tags).ToArray();
-        var groups = new ObservableCollection<ContextMenuItemViewModel>();
+        var groups = TagGroupsMenuItems;
         foreach (var hierarchy in _allHierarchies!.Where(h => h.IsEditable || h == _otherHierarchy).Distinct())
         {
             var group = new AddClipTagsGroupContextMenuItemViewModel(existingTags, hierarchy, _allHierarchies!, _allTagDefinitions!, this, _parentClips)
