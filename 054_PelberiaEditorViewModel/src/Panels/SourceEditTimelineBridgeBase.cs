@@ -22,6 +22,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline;
 using LanvaLix.Editor;
 using LanvaLix.Sport;
 using LanvaLix.Tagging;
+using Pelberia.Editor.ViewModel.Model;
 using TagHierarchy = Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy;
 using ILogger = Serilog.ILogger;
 
@@ -621,8 +622,8 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
     {
         AppliedFilters = filters;
 
-        HierarchyAssistant?.OnAppliedFiltersChanged(AppliedFilters);
-        
+        // The hierarchy assistant takes the filters per call (AddHierarchyRows(clips, AppliedFilters)),
+        // so the repopulation below applies them.
         // increase version of used filters in order to repopulate only items with used filters.
         Interlocked.Increment(ref _filterVersion);
 

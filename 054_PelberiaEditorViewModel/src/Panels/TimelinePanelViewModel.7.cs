@@ -48,6 +48,7 @@ using Pelberia.Editor.ViewModel.Media;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Infrastructure.Extensions;
 using Pelberia.Editor.ViewModel.ViewModel.DragDrop;
+using Pelberia.Editor.ViewModel.Interfaces;
 
 
 namespace Pelberia.Editor.ViewModel.Panels
@@ -205,6 +206,24 @@ namespace Pelberia.Editor.ViewModel.Panels
             await DataAggregator.Edits.Update(new[] { edit }).ConfigureAwait(false);
             await CopyClipsAsync(clips, cancellation, editFilterRef);
         }
+
+        /// <summary>
+        /// Binds the clips to this panel's edit, saves them (local capture events first, overlays
+        /// last, as the panel's own save does) and loads them into the timeline.
+        /// </summary>
+        private async Task CopyClipsAsync(IEnumerable<CustomerClipState> clips, CancellationToken cancellation, EditFilterReference editFilterRef)
+        {
+            var copies = clips.ToArray();
+            foreach (var clip in copies)
+            {
+                clip.Data.CustomerClip.Edit = new LanvaLix.DocumentRef(Edit.Data.Id);
+            }
+            cancellation.ThrowIfCancellationRequested();
+            await SaveClonedLocalCaptureEvents(copies).ConfigureAwait(false);
+            await DataAggregator.Clips.Create(copies).ConfigureAwait(false);
+            await SaveClipsOverlay(copies).ConfigureAwait(false);
+            await LoadContent(copies, cancellation);
+        }
         #endregion
 
         #region Sync
@@ -226,7 +245,15 @@ namespace Pelberia.Editor.ViewModel.Panels
         /// Finds HyperAssets that have a PrimaryDuration Event containing the given manualEvent
         /// </summary>
         /// <returns>List of CustomerClipState and HyperAssets containing the given timings for a HyperAsset</returns>
-        private List<(CustomerClipState, HyperAsset)> FindMatchingHyperAssetPrimaryDurationsFor(HyperAsset asset, EventTiming manualEvent)
+        /// <summary>
+        /// Each clip of the timeline with the HyperAsset its capture event plays from; clips whose
+        /// event has no HyperAsset source get null.
+        /// </summary>
+        private IEnumerable<(CustomerClipState, HyperAsset?)> GetHyperAssetWithClipStates() =>
+            _bridge.GetDataItems(SortMode.None)
+                   .Select(item => (item, item.Data?.CustomerEvent?.VideoSource as HyperAsset));
+
+        private List<(CustomerClipState, HyperAsset?)> FindMatchingHyperAssetPrimaryDurationsFor(HyperAsset asset, EventTiming manualEvent)
         {
             return GetHyperAssetWithClipStates()
                 .Where(x =>

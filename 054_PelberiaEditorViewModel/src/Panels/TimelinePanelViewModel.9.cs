@@ -76,6 +76,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Reactive.Disposables;
+using Pelberia.Editor.ViewModel.Services.Sacs;
+using Pelberia.Editor.ViewModel.Timeline;
+using Pelberia.Editor.Infrastructure.Services.Content;
+using Pelberia.Editor.Services.Sport;
+using Pelberia.Client.History;
 using ModifierKeys = Pelberia.Client.Skia.Services.ModifierKeys;
 using DragData = Pelberia.Client.Controls.Avalonia.DragDrop.DragData;
 
@@ -114,6 +119,7 @@ public sealed partial class TimelinePanelViewModel
                                   IMessagingService messagingService,
                                   IFilterOptionsProviderFactory filterOptionsProviderFactory,
                                   ISearchPanelFilterPresetRepository searchPanelFilterPresetRepository,
+                                  IFilterPopupService filterPopupService,
                                   ITagsInfoProvider tagsInfoProvider,
                                   IMediaControlStateProvider mediaControlState,
                                   ISacsRepository sacsRepository,
@@ -157,7 +163,8 @@ public sealed partial class TimelinePanelViewModel
         _tagsInfoProvider = tagsInfoProvider ?? throw new ArgumentNullException(nameof(tagsInfoProvider));
         InitTimelineSearchPanel(
             filterOptionsProviderFactory.ForView(PresentationViewType.Timeline),
-            searchPanelFilterPresetRepository);
+            searchPanelFilterPresetRepository,
+            filterPopupService);
 
         Timeline = new TimelineViewModel(schedulerProvider)
         {
