@@ -21,4 +21,10 @@ public class CustomerClipState : ModelState<EditorClip>
     /// True while the clip is still being cut, so its timings are left as they are.
     /// </summary>
     public bool IsGettingCreated { get; set; }
+
+    /// <summary>
+    /// True for a clip bound to a Pelberia sport event; the timeline treats all its incidents as
+    /// the one event.
+    /// </summary>
+    public bool IsPelberiaClip => Data?.CustomerClip?.Event != null;
 }
