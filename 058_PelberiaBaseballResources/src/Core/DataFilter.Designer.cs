@@ -1096,5 +1096,11 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("ThirdBase", resourceCulture);
             }
         }
+
+        public static string HitSpeed {
+            get {
+                return ResourceManager.GetString("HitSpeed", resourceCulture);
+            }
+        }
     }
 }

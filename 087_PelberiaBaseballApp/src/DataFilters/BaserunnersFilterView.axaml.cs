@@ -14,6 +14,12 @@ public sealed partial class BaserunnersFilterView :
         InitializeComponent(true);
     }
 
+    private void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+    }
+
     /// <summary>
     /// Count label format used by the XAML: 7 shows as "(7)".
     /// </summary>

@@ -1,4 +1,6 @@
 using Avalonia.Data.Converters;
+using Avalonia.Markup.Xaml;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;
@@ -10,9 +12,9 @@ public partial class CameraAngleFilterView : NavigationViewBase<CameraAngleFilte
 	public static CameraAngleFilterModeConverter CameraAngleFilterModeConverter { get; } = new();
 
 	/// <summary>
-	/// Each item binds its Model here, and any other type throws on the cast.
+	/// Each item binds its Model, the camera angle, here.
 	/// </summary>
-	public static IValueConverter CameraAngleFilterNameConverter { get; } = new FuncValueConverter<object?, string>(o => ((CameraAngleFilterViewModel.CameraAngleFilterItem)o!).FacetName());
+	public static IValueConverter CameraAngleFilterNameConverter { get; } = new FuncValueConverter<VideoCameraAngle, string>(angle => new CameraAngleFilterViewModel.CameraAngleFilterItem(angle).FacetName());
 
 	/// <summary>
 	/// A count of 42 shows as the localized label followed by ": 42".
@@ -21,4 +23,6 @@ public partial class CameraAngleFilterView : NavigationViewBase<CameraAngleFilte
 
 	public CameraAngleFilterView()
 		=> InitializeComponent();
+
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 }

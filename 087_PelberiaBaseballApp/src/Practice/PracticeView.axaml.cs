@@ -35,6 +35,18 @@ namespace Pelberia.Baseball.App.Practice
         private readonly AutoCompleteBoxMenuSupportBehavior _autoCompleteBehavior;
         private readonly AutoCompleteBoxMenuSupportBehavior _labelsAutoCompleteBehavior;
 
+        private AutoCompleteBox autoComplete;
+        private AutoCompleteBox labelsAutoComplete;
+        private WrapPanel wrapPanel;
+
+        private void InitializeComponent()
+        {
+            global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+            autoComplete = this.FindControl<AutoCompleteBox>("autoComplete");
+            labelsAutoComplete = this.FindControl<AutoCompleteBox>("labelsAutoComplete");
+            wrapPanel = this.FindControl<WrapPanel>("wrapPanel");
+        }
+
         public PracticeView()
         {
             InitializeComponent();
@@ -65,7 +77,7 @@ namespace Pelberia.Baseball.App.Practice
 
             if (autoComplete != null)
             {
-                _autoCompleteBehavior.Attach();
+                _autoCompleteBehavior.Attach(autoComplete);
                 autoComplete.AsyncPopulator = PopulateAsync;
                 _disposables = new CompositeDisposable
                 {
@@ -76,7 +88,7 @@ namespace Pelberia.Baseball.App.Practice
 
             if (labelsAutoComplete != null)
             {
-                _labelsAutoCompleteBehavior.Attach();
+                _labelsAutoCompleteBehavior.Attach(labelsAutoComplete);
                 labelsAutoComplete.AsyncPopulator = PopulateLabelsAsync;
                 // The team block may have been skipped, so the collection may not exist yet.
                 _disposables ??= new CompositeDisposable();
@@ -168,7 +180,7 @@ namespace Pelberia.Baseball.App.Practice
         /// <summary>
         /// Requires both the training flag and the workout type. A null view model yields false.
         /// </summary>
-        public static readonly IValueConverter TrainingWorkoutConverter = new FuncValueConverter<SelectablePracticeSessionViewModel, bool>(vm => vm?.IsTraining == true && vm.PracticeType == PracticeSessionType.TrainingWorkout);
+        public static readonly IValueConverter TrainingWorkoutConverter = new FuncValueConverter<SelectablePracticeSessionViewModel, bool>(vm => vm?.Model.IsTrainingGame == true && vm.Model.PracticeType == PracticeSessionType.TrainingWorkout);
 
         public static readonly IValueConverter GameFullNameConverter = new FuncValueConverter<SelectablePracticeSessionViewModel, string?>(vm => vm?.GetFullSessionName());
 

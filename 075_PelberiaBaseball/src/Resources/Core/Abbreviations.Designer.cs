@@ -77,5 +77,23 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("W", resourceCulture);
             }
         }
+
+        public static string ROB {
+            get {
+                return ResourceManager.GetString("ROB", resourceCulture);
+            }
+        }
+
+        public static string B {
+            get {
+                return ResourceManager.GetString("B", resourceCulture);
+            }
+        }
+
+        public static string WL {
+            get {
+                return ResourceManager.GetString("WL", resourceCulture);
+            }
+        }
     }
 }

@@ -167,5 +167,17 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("AuthenticationError", resourceCulture);
             }
         }
+
+        public static string ConnectionError {
+            get {
+                return ResourceManager.GetString("ConnectionError", resourceCulture);
+            }
+        }
+
+        public static string URLNotValidPleaseTryAgain {
+            get {
+                return ResourceManager.GetString("URLNotValidPleaseTryAgain", resourceCulture);
+            }
+        }
     }
 }

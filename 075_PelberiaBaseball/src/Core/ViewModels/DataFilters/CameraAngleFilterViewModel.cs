@@ -4,6 +4,8 @@ using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Resources.Core;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 {
@@ -59,6 +61,14 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         {
             InitialFilterMode = Model.CameraAngleFilter.FilterMode;
             base.OnNavigated(menuItem);
+        }
+
+        /// <summary>
+        /// One camera angle of the filter's check boxes, named as <see cref="AngleNames"/> names it.
+        /// </summary>
+        public readonly record struct CameraAngleFilterItem(VideoCameraAngle Angle)
+        {
+            public string FacetName() => typeof(AngleNames).GetProperty(Angle.ToString())?.GetValue(null) as string ?? Angle.ToString();
         }
     }
 }
