@@ -95,5 +95,11 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("WL", resourceCulture);
             }
         }
+
+        public static string S {
+            get {
+                return ResourceManager.GetString("S", resourceCulture);
+            }
+        }
     }
 }

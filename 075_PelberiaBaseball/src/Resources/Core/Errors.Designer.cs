@@ -179,5 +179,11 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("URLNotValidPleaseTryAgain", resourceCulture);
             }
         }
+
+        public static string NoInternet {
+            get {
+                return ResourceManager.GetString("NoInternet", resourceCulture);
+            }
+        }
     }
 }
