@@ -167,5 +167,23 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("AuthenticationError", resourceCulture);
             }
         }
+
+        public static string ConnectionError {
+            get {
+                return ResourceManager.GetString("ConnectionError", resourceCulture);
+            }
+        }
+
+        public static string URLNotValidPleaseTryAgain {
+            get {
+                return ResourceManager.GetString("URLNotValidPleaseTryAgain", resourceCulture);
+            }
+        }
+
+        public static string NoInternet {
+            get {
+                return ResourceManager.GetString("NoInternet", resourceCulture);
+            }
+        }
     }
 }
