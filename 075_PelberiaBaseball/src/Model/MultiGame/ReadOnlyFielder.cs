@@ -5,11 +5,31 @@ using Pelberia.Baseball.Model.Games;
 namespace Pelberia.Baseball.Model.MultiGame
 {
 	/// <summary>
-	/// Read-only fielder involvement in a play. Nothing here sets the properties, so they keep
-	/// their default values.
+	/// Read-only fielder involvement in a play, read from one touch of the event. The touch does
+	/// not name its neighbours, so the previous and next fielder positions keep their defaults.
 	/// </summary>
 	public class ReadOnlyFielder : IReadOnlyFielder
 	{
+		public ReadOnlyFielder(IReadOnlyGamePlayer? fielder, DataContracts.Source.Touch touch)
+		{
+			Fielder = fielder;
+			TouchOrder = touch.TouchOrder;
+			if (touch.Fielded != null)
+			{
+				FieldingType = (FieldingType)touch.Fielded.Type;
+				FieldingDirections = GameEventsBuilder<Games.Game, DataContracts.BatballEventEntity>.BuildFielderMovement(touch.Fielded.Movement);
+				FieldingExtraEfforts = GameEventsBuilder<Games.Game, DataContracts.BatballEventEntity>.BuildFielderExtraEffort(touch.Fielded.ExtraEffort);
+			}
+			if (touch.Thrown != null)
+			{
+				// Only the bases and home map; other throw targets keep the default location.
+				if (touch.Thrown.ThrowToBase <= LanvaLix.Baseball.Consolidated.Source.RunnerLocation.Off)
+					ThrowToBase = (RunnerLocation)touch.Thrown.ThrowToBase;
+				ThrowTypes = touch.Thrown.ThrowTypes.Convert();
+				ThrowAccuracies = touch.Thrown.LegacyThrowAccuracies.Convert();
+			}
+		}
+
 		public IReadOnlyGamePlayer? Fielder { get; }
 
 		public int TouchOrder { get; }

@@ -70,7 +70,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 			// The event-player overload mirrors the lineup overload but reads BatOrder and
 			// converts the position on the player itself.
 			return new ReadOnlyGamePlayerShift(team.GetOrCreatePlayer(dbPlayer), dbPlayer.BatOrder,
-				dbPlayer.ConvertFieldPosition(team.Game.IsBaseball()));
+				ModelBuilder.ConvertFieldPosition(dbPlayer, team.Game.IsBaseball()));
 		}
 
 		public override string ToString()

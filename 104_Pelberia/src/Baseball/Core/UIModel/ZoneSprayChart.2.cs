@@ -77,6 +77,30 @@ namespace Pelberia.Baseball.Core.UIModel
             return chart;
         }
 
+        /// <summary>
+        /// Keeps the at-bats of the loaded events, so a pitch's at-bat can be played among them.
+        /// </summary>
+        public IEnumerable<IMultiGameAtBat> GetAtBats(IEnumerable<IMultiGameAtBatEvent> events)
+        {
+            return AtBats = events.Select(e => e.AtBat).Where(ab => ab != null).Distinct().ToArray();
+        }
+
+        /// <summary>
+        /// The at-bats whose videos are in the playlist (all loaded at-bats when it is empty),
+        /// with the pitch's at-bat selected among them.
+        /// </summary>
+        public AtBatInfo CalculatePitchAtBat(IReadOnlyAtBatVideoEvent pitch, IEnumerable<VideoAsset> assets)
+        {
+            var playlist = assets?.Select(a => a.Parent?.AtBat).Where(ab => ab != null).ToHashSet() ?? new HashSet<IReadOnlyAtBat>();
+            var atBats = (AtBats ?? Empty<IMultiGameAtBat>()).Where(ab => playlist.Count == 0 || playlist.Contains(ab)).ToArray();
+            return new AtBatInfo
+            {
+                AtBats = atBats,
+                SelectedAtBat = atBats.FirstOrDefault(ab => Equals(ab, pitch?.AtBat)) ?? pitch?.AtBat as IMultiGameAtBat,
+                SelectedPitch = pitch
+            };
+        }
+
         public void ClearReportData()
         {
             ReportData = null;
