@@ -12,7 +12,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 /// <summary>
 /// Menu entry for the model's GameStartDateFilter; its facets are edited through the base class.
 /// </summary>
-public sealed class GameStartDateDataFilterViewModel : DataFilterViewModelBase
+public sealed class GameStartDateDataFilterViewModel : GameDateDataFilterViewModelBase
 {
     public GameStartDateDataFilterViewModel(IDataFilterStateProvider stateProvider) : base(stateProvider)
     {
@@ -20,62 +20,13 @@ public sealed class GameStartDateDataFilterViewModel : DataFilterViewModelBase
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.GameStartDate;
 
-    private bool _shouldUpdateDisabledDates = true;
-    private DateTime? _initialValue;
-
-    /// <summary>Raised when the date bounds may have moved, so the picker drops its blackout dates.</summary>
-    public event EventHandler? ResetDisabledDates;
-
-    /// <summary>True until the picker has taken the blackout dates of the current bounds.</summary>
-    public bool ShouldUpdateDisabledDates => _shouldUpdateDisabledDates;
-
-    public DateTime? Date => Model?.GameStartDateFilter is { } f && f.Selected.Any() ? f.Selected.First() : null;
+    protected override DataFilterValueFacetGroup<DateTime>? DateFilter => Model?.GameStartDateFilter;
 
     /// <summary>The earliest game date of the data.</summary>
-    public DateTime MinDate => FacetDates(Model?.GameStartDateFilter).DefaultIfEmpty(DateTime.MinValue).Min();
+    public override DateTime MinDate => FacetDates(Model?.GameStartDateFilter).DefaultIfEmpty(DateTime.MinValue).Min();
 
     /// <summary>The chosen end date, else the latest game date of the data.</summary>
-    public DateTime MaxDate => Model?.GameEndDateFilter is { } end && end.Selected.Any()
+    public override DateTime MaxDate => Model?.GameEndDateFilter is { } end && end.Selected.Any()
         ? end.Selected.First()
         : FacetDates(Model?.GameEndDateFilter).DefaultIfEmpty(DateTime.MaxValue).Max();
-
-    /// <summary>The days outside [MinDate, MaxDate], which the picker may not offer.</summary>
-    public IEnumerable<CalendarDateRange> GetDisabledDates()
-    {
-        _shouldUpdateDisabledDates = false;
-        var ranges = new List<CalendarDateRange>();
-        if (MinDate.Date > DateTime.MinValue.Date)
-            ranges.Add(new CalendarDateRange(DateTime.MinValue, MinDate.Date.AddDays(-1)));
-        if (MaxDate.Date < DateTime.MaxValue.Date)
-            ranges.Add(new CalendarDateRange(MaxDate.Date.AddDays(1), DateTime.MaxValue));
-        return ranges;
-    }
-
-    /// <summary>Makes the given date the filter's one selected date; null clears it.</summary>
-    public void UpdateModel(DateTime? date)
-    {
-        if (Model?.GameStartDateFilter is not { } filter)
-            return;
-        filter.Reset();
-        if (date is { } d)
-            (filter.ContainsFacet(d) ? filter.GetFacet(d) : filter.AddFacet(d)).IsSelected = true;
-        this.RaisePropertyChanged(nameof(Date));
-    }
-
-    /// <summary>Puts back the date the filter had when it was opened.</summary>
-    public void RestoreInitialValue() => UpdateModel(_initialValue);
-
-    internal override void OnNavigated(DataFilterMenuItem menuItem)
-    {
-        // The other date filter and the data may have changed since the last visit.
-        _initialValue = Date;
-        _shouldUpdateDisabledDates = true;
-        ResetDisabledDates?.Invoke(this, EventArgs.Empty);
-        base.OnNavigated(menuItem);
-        this.RaisePropertyChanged(nameof(Date));
-    }
-
-    /// <summary>The dates of a date filter's facets: the data's bound date and any chosen one.</summary>
-    private static IEnumerable<DateTime> FacetDates(IFilterFacetGroup<IMultiGameAtBatEvent>? filter) =>
-        filter?.AllFacets.Cast<ISelectableModel<DateTime>>().Select(f => f.Model) ?? [];
 }
