@@ -342,7 +342,7 @@ namespace Pelberia.Editor.View.Controls
             // The close is started and not awaited, so the key counts as handled even if
             // CloseCommand cannot execute.
             if ((key.Key == Key.W && key.CtrlOrCmdPlatformModifierPressed)
-                || (!PlatformHelper.IsOsx && key.Key == Key.F4 && key.Modifiers.HasFlag(ModifierKeys.Control)))
+                || (!PlatformHelper.IsOsx && key.Key == Key.F4 && key.Modifiers.HasFlag(ModifierKeys.Ctrl)))
             {
                 // This uses the view model's CloseCommand, not the CloseCommand styled property,
                 // and ViewModel must be set or this line throws.

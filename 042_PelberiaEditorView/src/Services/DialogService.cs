@@ -7,6 +7,7 @@ using Pelberia.Editor.Infrastructure.Services;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Events;
 using Pelberia.Editor.ViewModel.Dialogs.Info;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;

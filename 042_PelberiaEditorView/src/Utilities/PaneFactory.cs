@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Controls;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Editor.Infrastructure.Composition;

@@ -121,6 +121,9 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     /// <summary>True once a close went through (no veto).</summary>
     public bool ShouldClose { get; private set; }
 
+    /// <summary>Raised once a close went through (no veto), before the panel is disposed.</summary>
+    public event EventHandler<bool>? Closed;
+
     public virtual bool CanUserClose => true;
 
     public virtual bool ShouldStopPlaybackOnDeactivated => false;
@@ -217,6 +220,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
         ShouldClose = true;
         ParentGroup?.RemovePanel(this);
+        Closed?.Invoke(this, true);
         Dispose();
     }
 }
