@@ -23,6 +23,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     private PanelPlacement _placement;
     private bool _isHeaderBarVisible = true;
     private bool _isSelected;
+    private bool _isAlert;
     private bool _isActivePanel;
     private bool _isDocked = true;
     private bool _isPlaybackPanel;
@@ -76,6 +77,13 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     {
         get => _isHeaderBarVisible;
         set => this.RaiseAndSetIfChanged(ref _isHeaderBarVisible, value);
+    }
+
+    /// <summary>True while the pane draws the user's attention (its tab flashes or stays marked).</summary>
+    public bool IsAlert
+    {
+        get => _isAlert;
+        set => this.RaiseAndSetIfChanged(ref _isAlert, value);
     }
 
     public bool IsSelected

@@ -370,15 +370,6 @@ namespace Pelberia.Editor.ViewModel.Panels
         public override ReactiveCommand<string, System.Reactive.Unit> TitleChangedCommand
             => PlaylistType.IsComposite || !CanEdit ? null : base.TitleChangedCommand;
 
-        /// <summary>True while the pane draws the user's attention (its tab flashes or stays marked).</summary>
-        public bool IsAlert
-        {
-            get => _isAlert;
-            set => this.RaiseAndSetIfChanged(ref _isAlert, value);
-        }
-
-        private bool _isAlert;
-
         public bool CanEdit => (PlaylistType?.CanEdit ?? false) && !IsReadOnlyForCurrentUser;
 
         private bool IsReadOnlyForCurrentUser
