@@ -23,6 +23,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     private PanelPlacement _placement;
     private bool _isHeaderBarVisible = true;
     private bool _isSelected;
+    private bool _isAlert;
     private bool _isActivePanel;
     private bool _isDocked = true;
     private bool _isPlaybackPanel;
@@ -78,6 +79,13 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         set => this.RaiseAndSetIfChanged(ref _isHeaderBarVisible, value);
     }
 
+    /// <summary>True while the pane draws the user's attention (its tab flashes or stays marked).</summary>
+    public bool IsAlert
+    {
+        get => _isAlert;
+        set => this.RaiseAndSetIfChanged(ref _isAlert, value);
+    }
+
     public bool IsSelected
     {
         get => _isSelected;
@@ -120,6 +128,9 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
     /// <summary>True once a close went through (no veto).</summary>
     public bool ShouldClose { get; private set; }
+
+    /// <summary>Raised once a close went through (no veto), before the panel is disposed.</summary>
+    public event EventHandler<bool>? Closed;
 
     public virtual bool CanUserClose => true;
 
@@ -217,6 +228,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
 
         ShouldClose = true;
         ParentGroup?.RemovePanel(this);
+        Closed?.Invoke(this, true);
         Dispose();
     }
 }
