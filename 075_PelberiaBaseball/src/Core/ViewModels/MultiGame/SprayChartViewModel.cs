@@ -59,8 +59,8 @@ public sealed class SprayChartViewModel : ZoneSprayLegendChartViewModel
                 if (!atBatEvent.HasHitFallPosition)
                     continue;
 
-                var cell = HMGrid.GetCellForPoint(HMGrid.FromUnitsToPixelsForSprayChart(atBatEvent.HitFallPositionStart, atBatEvent.HitFallPosition, IsOldFormat(atBatEvent)), false);
                 UpdateFallPositions(atBatEvent);
+                var cell = HMGrid.GetCellForPoint(atBatEvent.VisualHitFallPosition.Point, false);
                 if (!groups.TryGetValue(cell, out var group))
                 {
                     groups[cell] = group = new HMPitchGroup(cell)
