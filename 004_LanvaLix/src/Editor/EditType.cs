@@ -59,6 +59,8 @@ namespace LanvaLix.Editor
         Edit = -17,
         Tag = -18,
         Summary = -19,
-        OutputPackage = -20
+        OutputPackage = -20,
+        Stream = -21,           // the edit of a live stream's content (the control panel ends a manual clip on leaving it)
+        StatsPlaylist = -22     // a playlist made from stats; opened as a team-source playlist of the Stats source
     }
 }

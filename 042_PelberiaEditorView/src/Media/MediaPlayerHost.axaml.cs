@@ -15,5 +15,18 @@ namespace Pelberia.Editor.View.Media;
 
 public partial class MediaPlayerHost : UserControl, IDisposable
 {
+    private void InitializeComponent() => global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
 
+    public MediaPlayerHost()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Lets go of the view model, so its bindings and the control panel's end with the host.
+    /// </summary>
+    public void Dispose()
+    {
+        DataContext = null;
+    }
 }

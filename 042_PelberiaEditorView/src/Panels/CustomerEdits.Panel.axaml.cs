@@ -11,4 +11,8 @@ namespace Pelberia.Editor.View.Panels;
 
 public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewModel>
 {
+    public CustomerEditsPanel()
+    {
+        BuildLayout();
+    }
 }

@@ -7,6 +7,7 @@ using System.Reactive.Subjects;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Shapes;
+using Path = Avalonia.Controls.Shapes.Path;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Pelberia.Editor.ViewModel.Panels;

@@ -4,6 +4,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
@@ -26,6 +27,11 @@ using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging
 using StringToDynamicResourceConverter = Pelberia.Themes.Avalonia.ValueConverters.StringToDynamicResourceConverter;
 using DateToLocalStringConverter = Pelberia.Editor.View.ValueConverters.DateToLocalStringConverter;
 using NullableIntToDoubleConverter = Pelberia.Editor.View.ValueConverters.NullableIntToDoubleConverter;
+using BoolToFontStyleConverter = Pelberia.Themes.Avalonia.ValueConverters.BoolToFontStyleConverter;
+using ValueNotNullToBoolConverter = Pelberia.Themes.Avalonia.ValueConverters.ValueNotNullToBoolConverter;
+using NotMatchingObjectToBoolConverter = Pelberia.Client.Controls.Avalonia.Converters.NotMatchingObjectToBoolConverter;
+using ShareStatusToShareStatusInfoConverter = Pelberia.Editor.View.ValueConverters.ShareStatusToShareStatusInfoConverter;
+using EditAvailableOfflineStateToOfflineAvailabilityStatusInfoConverter = Pelberia.Editor.View.ValueConverters.EditAvailableOfflineStateToOfflineAvailabilityStatusInfoConverter;
 
 namespace Pelberia.Editor.View.Panels;
 
@@ -454,6 +460,18 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		NameScope.SetNameScope(this, nameScope);
 		nameScope.Complete();
 	}
+
+	// The cell templates the resources name, over the cell builders of the other partial files:
+	// the name cell (CustomerEditsPanel.2), the title editor and the offline status
+	// (CustomerEditsPanel.3).
+	private DataTemplate BuildTitleCellTemplate(IServiceProvider? _) =>
+		CodeDataTemplate.Of<CustomerEditRowViewModel>(BuildEditNameCell);
+
+	private DataTemplate BuildTitleCellEditTemplate(IServiceProvider? _) =>
+		CodeDataTemplate.Of<CustomerEditRowViewModel>(() => CreateTitleEditTemplate().Build(null)!);
+
+	private DataTemplate BuildOfflineCellTemplate(IServiceProvider? _) =>
+		CodeDataTemplate.Of<CustomerEditRowViewModel>(() => CreateOfflineStatusTemplate().Build(null)!);
 
 	/// <summary>
 	/// Looks up the key in this control's resources and ancestors first, then in the application's

@@ -33,12 +33,15 @@ using Pelberia.Editor.Infrastructure.Mvvm;
 using Pelberia.Client.Controls.Matrix;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.View.Behaviors;
+using Grid = Avalonia.Controls.Grid;
 
 namespace Pelberia.Editor.View.Panels;
 
 public partial class MatrixPanel : UserControl, IDisposable
 {
     private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+
+    private EditViewSearchBar EditViewSearchBar => this.FindControl<EditViewSearchBar>("EditViewSearchBar");
 
     readonly CompositeDisposable _disposables = new CompositeDisposable();
     MatrixContentViewViewModel _vm;

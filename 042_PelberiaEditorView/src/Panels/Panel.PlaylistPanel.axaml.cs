@@ -31,4 +31,12 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
     {
         InitializeComponent();
     }
+
+    /// <summary>
+    /// Lets go of the view model: the grid's bindings and the scroll requests end with it.
+    /// </summary>
+    public void Dispose()
+    {
+        DataContext = null;
+    }
 }

@@ -31,6 +31,7 @@ using Pelberia.Themes.Avalonia.Controls;
 using System;
 using System.Reactive;
 using System.Reactive.Disposables;
+using Path = Avalonia.Controls.Shapes.Path;
 using System.Windows.Input;
 
 namespace Pelberia.Editor.View.Panels;
@@ -82,7 +83,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         SplitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("SidebarLayout.IsSidebarVisible"));
         SplitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("SidebarLayout.DragCompletedCommand"));
         SplitFoldersAndContent.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource("P8"));
-        SplitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.Always;
+        SplitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.Visible;
 
         SplitPaneLeftContent = new SplitPaneContent();
         SplitFoldersAndContent.FormerContent = SplitPaneLeftContent;
@@ -256,11 +257,8 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         ShotChartPresenter.Name = "ShotChartPresenter";
         nameScope.Register("ShotChartPresenter", ShotChartPresenter);
 
-        // The drop target adapter is the grid's own DataContext, which lets clips dropped on the
-        // chart be handled against the same view model that feeds the playlist grid.
+        // Clips are dragged off the chart through the presenter's drag interaction.
         var shotChartDragDropBehavior = new ShotChartPresenterClipsDragDropBehavior();
-        shotChartDragDropBehavior.Bind(ShotChartPresenterClipsDragDropBehavior.TargetAdapterProperty,
-            new Binding("DataContext") { Source = gridPlayList });
         Interaction.GetBehaviors(ShotChartPresenter).Add(shotChartDragDropBehavior);
 
         var zonesToggleButton = new ImageToggleButton();

@@ -23,6 +23,8 @@ namespace Pelberia.Editor.View.Panels
     {
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
+        private EditViewSearchBar EditViewSearchBar => this.FindControl<EditViewSearchBar>("EditViewSearchBar");
+
         private SequencerContentViewViewModel _vm;
         private Timeline _timelineView;
         private readonly Slider _zoomSlider;
@@ -53,7 +55,7 @@ namespace Pelberia.Editor.View.Panels
                 ShowRotateIcon = false,
                 ShowCourtTypeLabel = false
             };
-            ShotChartPresenter.SetView(_shotChartView);
+            this.FindControl<ShotChartPresenter>("ShotChartPresenter").SetView(_shotChartView);
 
             var timelinePresenter = this.Find<TimelinePresenter>("TimelinePresenter");
             var timelineFrame = this.Find<Grid>("TimelineFrame");

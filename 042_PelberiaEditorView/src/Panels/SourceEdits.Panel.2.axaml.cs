@@ -88,9 +88,8 @@ namespace Pelberia.Editor.View.Panels
 
 		private IDataTemplate CreateRowTemplate()
 		{
-			// The second lambda argument (the name scope) is ignored; every row is built by
-			// CreateRowContent from its own SourceEditRowViewModel.
-			return new FuncDataTemplate<SourceEditRowViewModel>((row, _) => CreateRowContent(row));
+			// Every row's name cell is built by BuildSourceNameCell in the row's own name scope.
+			return new FuncDataTemplate<SourceEditRowViewModel>((_, scope) => BuildSourceNameCell(scope));
 		}
 	}
 }

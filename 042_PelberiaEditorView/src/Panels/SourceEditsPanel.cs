@@ -9,6 +9,7 @@ using ReactiveUI;
 using Avalonia.Controls.Documents;
 using Avalonia.Input;
 using Avalonia.Controls.Shapes;
+using Path = Avalonia.Controls.Shapes.Path;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Layout;

@@ -13,4 +13,8 @@ namespace Pelberia.Editor.View.Panels;
 
 public partial class TaggingTemplatesPanel : PanelBase<TaggingTemplatesPanelViewModel,  TaggingTemplateRowViewModel>
 {
+    public TaggingTemplatesPanel()
+    {
+        InitializeComponent(null, this);
+    }
 }

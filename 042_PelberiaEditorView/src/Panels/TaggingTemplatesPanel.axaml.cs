@@ -1,10 +1,11 @@
 #nullable disable
+extern alias MdAv;
 namespace Pelberia.Editor.View.Panels
 {
   using System;
   using System.Collections.Generic;
   using System.ComponentModel;
-  using Avalonia;
+  using global::Avalonia;
   using global::Avalonia.Controls;
   using global::Avalonia.Controls.Primitives;
   using global::Avalonia.Controls.Shapes;
@@ -49,9 +50,9 @@ namespace Pelberia.Editor.View.Panels
       {
         DataType = typeof(TaggingTemplateRowViewModel),
         Content = new Func<IServiceProvider, object>(_ => new TemplateResult<Control>(
-          new global::ColorTextBlock.Avalonia.ColorTextBlock
+          new MdAv::ColorTextBlock.Avalonia.CTextBlock
           {
-            [!global::ColorTextBlock.Avalonia.ColorTextBlock.TextProperty] = new Binding("Title"),
+            [!MdAv::ColorTextBlock.Avalonia.CTextBlock.TextProperty] = new Binding("Title"),
           },
           new NameScope())),
       };
@@ -113,7 +114,7 @@ namespace Pelberia.Editor.View.Panels
       splitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("IsExpanded.IsVisible"));
       splitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("IsExpanded.OnSplitDragCompletedCommand"));
       splitFoldersAndContent.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource(root, "P8"));
-      splitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.OnDemand;
+      splitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.VisibleWhenResizeAllowed;
 
       var foldersContent = new SplitPaneContent
       {
@@ -148,7 +149,7 @@ namespace Pelberia.Editor.View.Panels
       splitGridAndPreview.Bind(SplitPane.AllowResizeProperty, new Binding("IsExpanded.IsVisible"));
       splitGridAndPreview.Bind(SplitPane.DragCompletedCommandProperty, new Binding("IsExpanded.OnSplitDragCompletedCommand"));
       splitGridAndPreview.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource(root, "P8"));
-      splitGridAndPreview.SplitterLineVisibility = SplitterLineVisibility.OnDemand;
+      splitGridAndPreview.SplitterLineVisibility = SplitterLineVisibility.VisibleWhenResizeAllowed;
 
       var gridContent = new SplitPaneContent { Name = "SplitGridAndPreviewFormerContent", MinWidth = 50 };
       splitGridAndPreview.FormerContent = gridContent;
@@ -174,11 +175,11 @@ namespace Pelberia.Editor.View.Panels
       Grid.SetColumn(infoButton, 1);
       infoButton.Margin = new Thickness(10, 0, 10, 0);
       infoButton.Bind(Button.CommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
-      infoButton.CommandParameter = InfoDialogKind.Folder_RibbonTagging;
+      infoButton.CommandParameter = InfoDialogKind.TaggingTemplate;
       infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoDialogs")
       {
         Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
-        ConverterParameter = InfoDialogKind.Folder_RibbonTagging,
+        ConverterParameter = InfoDialogKind.TaggingTemplate,
       });
 
       var toolBar = new ToolBar();

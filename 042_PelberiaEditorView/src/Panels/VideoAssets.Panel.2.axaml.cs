@@ -1,5 +1,6 @@
 namespace Pelberia.Editor.View.Panels {
-    using Avalonia;
+    using System;
+    using global::Avalonia;
     using global::Avalonia.Controls;
     using global::Avalonia.Controls.Shapes;
     using global::Avalonia.Controls.Templates;
@@ -106,7 +107,7 @@ namespace Pelberia.Editor.View.Panels {
                     return textBox;
                 });
             }
-            public static IDataTemplate CreateOperationsTemplate() {
+            public static IDataTemplate CreateOperationsTemplate(Func<Control> buildItem) {
                 return new FuncDataTemplate<IObservableCollection<AssetOperationViewModel>>((operations, scope) => {
                     ItemsControl items = new ItemsControl();
                     items.Name = "operations";
@@ -121,7 +122,7 @@ namespace Pelberia.Editor.View.Panels {
                                 HorizontalAlignment = HorizontalAlignment.Stretch,
                                 VerticalAlignment = VerticalAlignment.Top,
                                 Orientation = Orientation.Vertical});
-                    items.ItemTemplate = new FuncDataTemplate<object>((operation, itemScope) => (Control)Build_13(null));
+                    items.ItemTemplate = new FuncDataTemplate<object>((operation, itemScope) => buildItem());
                     return items;
                 });
             }

@@ -2,7 +2,7 @@ using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel;
 using Pelberia.Editor.ViewModel.Panels;
 namespace Pelberia.Editor.View.Panels;
 
-using Avalonia;
+using global::Avalonia;
 using global::Avalonia.Controls;
 using global::Avalonia.Controls.Primitives;
 using global::Avalonia.Controls.Shapes;
@@ -27,6 +27,10 @@ using System.ComponentModel;
 using System.Windows.Input;
 using Behaviors;
 using ViewModel.Panels;
+using global::Avalonia.Controls.Templates;
+using DataGrid = global::Avalonia.Controls.DataGrid;
+using DataGridRow = global::Avalonia.Controls.DataGridRow;
+using BusyIndicator = Pelberia.Themes.Avalonia.Controls.BusyIndicator;
 using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging.Converters.InfoDialogKindDictionaryToBoolConverter;
 
 public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, AssetViewModel>
@@ -44,15 +48,15 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         nameScope.Register("Root", this);
 
         var resources = new ResourceDictionary();
-        resources.Add("DateToLocalStringConverter", CreateDateToLocalStringConverter());
-        resources.Add("LongToReadableFileSizeValueConverter", CreateLongToReadableFileSizeValueConverter());
-        resources.Add("GameTypeToHumanReadableStringConverter", CreateGameTypeToHumanReadableStringConverter());
-        resources.Add("BooleanAndConverter", CreateBooleanAndConverter());
-        resources.Add("LocationStatusToStringConverter", CreateLocationStatusToStringConverter());
-        resources.Add("TitleCellTemplate", CreateTitleCellTemplate());
-        resources.Add("TitleCellEditTemplate", CreateTitleCellEditTemplate());
-        resources.Add("OperationsTemplate", CreateOperationsTemplate());
-        resources.Add("StatusCellTemplate", CreateStatusCellTemplate());
+        resources.Add("DateToLocalStringConverter", Templates.CreateDateToLocalStringConverter());
+        resources.Add("LongToReadableFileSizeValueConverter", Templates.CreateFileSizeConverter());
+        resources.Add("GameTypeToHumanReadableStringConverter", Templates.CreateGameTypeConverter());
+        resources.Add("BooleanAndConverter", Templates.CreateBooleanAndConverter());
+        resources.Add("LocationStatusToStringConverter", Templates.CreateLocationStatusConverter());
+        resources.Add("TitleCellTemplate", Templates.CreateNameCellTemplate());
+        resources.Add("TitleCellEditTemplate", Templates.CreateNameEditingTemplate());
+        resources.Add("OperationsTemplate", Templates.CreateOperationsTemplate(BuildLiveCaptureItem));
+        resources.Add("StatusCellTemplate", new FuncDataTemplate<AssetViewModel>((_, _) => BuildLocationCell()));
         Resources = resources;
 
         Styles.Add(new Style(x => x.OfType<DataGridRow>().Class("DragOverRow"))
@@ -89,7 +93,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         splitPane.Bind(SplitPane.AllowResizeProperty, new Binding("FoldersSplit.IsExpanded"));
         splitPane.Bind(SplitPane.DragCompletedCommandProperty, new Binding("FoldersSplit.DragCompletedCommand"));
         splitPane.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource("P8"));
-        splitPane.SplitterLineVisibility = SplitterLineVisibility.Always;
+        splitPane.SplitterLineVisibility = SplitterLineVisibility.Visible;
         busyIndicator.Content = splitPane;
 
         var foldersContent = new SplitPaneContent
@@ -249,8 +253,8 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
             DefaultSortDirection = ListSortDirection.Descending,
             IsFilterable = false,
             SortMemberPath = "Date",
-            CellTemplateOverride = CreateDateCellTemplate(),
-            CellEditingTemplateOverride = CreateDateCellEditingTemplate()
+            CellTemplateOverride = CodeDataTemplate.Of<AssetViewModel>(() => CreateDateCell("Date")),
+            CellEditingTemplateOverride = CodeDataTemplate.Of<AssetViewModel>(() => CreateDateEditor("Date"))
         };
         videoGrid.Columns.Add(dateColumn);
 
@@ -268,7 +272,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         var locationInfoButton = new ImageButton
         {
             Margin = new Thickness(5, 0, 0, 0),
-            CommandParameter = InfoDialogKind.VideoAssetLocation
+            CommandParameter = InfoDialogKind.VideoAssetLocalColumn
         };
         locationInfoButton.Classes.Add("InfoButtonStyle");
         Grid.SetColumn(locationInfoButton, 1);
@@ -288,7 +292,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
                 Tree = TreeType.Logical
             },
             Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
-            ConverterParameter = InfoDialogKind.VideoAssetLocation
+            ConverterParameter = InfoDialogKind.VideoAssetLocalColumn
         });
         locationHeader.Children.Add(locationInfoButton);
 

@@ -20,7 +20,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
     private Control BuildLocationCell()
     {
         // Taken before any children exist and used by the command binding below.
-        var nameScope = Avalonia.Controls.NameScope.GetNameScope(this);
+        var nameScope = global::Avalonia.Controls.NameScope.GetNameScope(this);
 
         var root = new Grid
         {
@@ -96,7 +96,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         errorPanel.Bind(Visual.IsVisibleProperty, BooleanAnd("Location.HasError", "IsIdle"));
         locationGrid.Children.Add(errorPanel);
 
-        var errorIcon = new Avalonia.Controls.Shapes.Path
+        var errorIcon = new global::Avalonia.Controls.Shapes.Path
         {
             Width = 16,
             Height = 16,

@@ -31,6 +31,10 @@ namespace Pelberia.Editor.View.Panels
             folders.AddDragDropBehavior<TreeView, ItemsSelectionData<AssetMediaSyncViewModel>>(new VideoAssetsFolderDropBehavior());
         }
 
+        private FoldersPanel Folders => this.FindControl<FoldersPanel>("Folders");
+
+        private GridView VideoGrid => this.FindControl<GridView>("VideoGrid");
+
         protected override GridView GetGridView()
         {
             return this.VideoGrid;

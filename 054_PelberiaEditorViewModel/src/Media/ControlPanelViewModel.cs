@@ -55,9 +55,10 @@ using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Editor;
 using LanvaLix.Tagging;
-using Constants = Pelberia.Editor.Model.Constants;
 
 namespace Pelberia.Editor.ViewModel.Media;
+
+using Constants = Pelberia.Editor.Model.Constants;
 
 public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel, IAppActionTarget, IClosingAwareViewModel, IDisposable
 {
@@ -184,14 +185,14 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         SetPosition(pos, false, true);
         Slider[SliderMarkerType.TrimIn].AnimateHit();
         // Marker positions are relative, while trims are stored in absolute time.
-        Trim(ToAbsolutePosition(pos), options: TrimSyncOptions.Start);
+        Trim(ToAbsolutePosition(pos), options: TrimSyncOptions.SyncPosToTrimIn);
     }
 
     private void SetTrimOutPos(double pos)
     {
         SetPosition(pos, false, true);
         Slider[SliderMarkerType.TrimOut].AnimateHit();
-        Trim(null, ToAbsolutePosition(pos), options: TrimSyncOptions.End);
+        Trim(null, ToAbsolutePosition(pos), options: TrimSyncOptions.SyncPosToTrimOut);
     }
 
     /// <summary>
@@ -477,20 +478,20 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             return;
         }
 
-        MediaPlayerSeekByActionEventArgs.SeekFormatType format = MediaPlayerSeekByActionEventArgs.SeekFormatType.Frames;
+        MediaPlayerSeekByActionEventArgs.SeekFormatType format = MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesSkip;
         switch (operation.Unit)
         {
-            case BackForwardUnit.Second:
+            case BackForwardUnit.Seconds:
                 format = MediaPlayerSeekByActionEventArgs.SeekFormatType.Seconds;
                 break;
-            case BackForwardUnit.Frame:
-                format = MediaPlayerSeekByActionEventArgs.SeekFormatType.Frames;
+            case BackForwardUnit.Frames:
+                format = MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesSkip;
                 break;
         }
 
         // Seek offset for the stopwatch, in milliseconds: frames times the frame step, or seconds
         // times 1000. Example: -5 frames at 40 ms gives -200.
-        OnUserSeekBy(operation.Unit == BackForwardUnit.Frame ? operation.SignedValue * PlayerState.FrameStepDuration.TotalMilliseconds : operation.SignedValue * 1000);
+        OnUserSeekBy(operation.Unit == BackForwardUnit.Frames ? operation.SignedValue * PlayerState.FrameStepDuration.TotalMilliseconds : operation.SignedValue * 1000);
         bool canSeekOutable = Current?.CanSeekOutbound ?? false;
         _eventManager.GetEvent<MediaPlayerActionEvent>().Publish(new MediaPlayerSeekByActionEventArgs(format, operation.SignedValue, canSeekOutable, Current?.Content?.Id));
     }
@@ -612,7 +613,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             // While paused, the playhead jumps to it.
             SetTrimIn(absolutePosition, options: PlayerState.IsPlaying
                 ? TrimSyncOptions.None
-                : TrimSyncOptions.Start);
+                : TrimSyncOptions.SyncPosToTrimIn);
         }
     }
 
@@ -622,13 +623,13 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         {
             // In media mode, setting the out point asks for a pause and moves the playhead to the
             // new end.
-            SetCutOut(absolutePosition, true, TrimSyncOptions.End);
+            SetCutOut(absolutePosition, true, TrimSyncOptions.SyncPosToTrimOut);
         }
         else
         {
             SetTrimOut(absolutePosition, options: PlayerState.IsPlaying
                 ? TrimSyncOptions.None
-                : TrimSyncOptions.End);
+                : TrimSyncOptions.SyncPosToTrimOut);
         }
     }
 
@@ -659,7 +660,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             return;
         }
 
-        InternalExtendIn(TrimSyncOptions.Start);
+        InternalExtendIn(TrimSyncOptions.SyncPosToTrimIn);
     }
 
     private void InternalExtendIn(TrimSyncOptions options, Action afterTrimAction = null)
@@ -701,7 +702,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             return;
         }
 
-        InternalExtendOut(TrimSyncOptions.End);
+        InternalExtendOut(TrimSyncOptions.SyncPosToTrimOut);
     }
 
     private void InternalExtendOut(TrimSyncOptions options, Action afterTrimAction = null)
@@ -830,7 +831,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         else
         {
             // With no template open, the tags and labels panel is brought forward instead.
-            _eventManager.Raise<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.TagsLabels));
+            _eventManager.Raise<SelectMainWindowTopRightPanelEvent, SelectMainWindowTopRightPanelEventArgs>(new SelectMainWindowTopRightPanelEventArgs(SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.TaggingTemplates));
         }
     }
 
@@ -1144,7 +1145,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
                 OnUserSeekBy(PlayerState.FrameStepDuration.TotalMilliseconds);
                 // MarkIn steps one frame forward, with no outbound seeking. It always reports
                 // handled.
-                _eventManager.Raise<MediaPlayerActionEvent, MediaPlayerActionEventArgs>(new MediaPlayerSeekByActionEventArgs(MediaPlayerSeekByActionEventArgs.SeekFormatType.Frames, 1, false, Current?.Content?.Id));
+                _eventManager.Raise<MediaPlayerActionEvent, MediaPlayerActionEventArgs>(new MediaPlayerSeekByActionEventArgs(MediaPlayerSeekByActionEventArgs.SeekFormatType.FramesSkip, 1, false, Current?.Content?.Id));
                 shouldRespond = true;
                 break;
             case ActionKeys.SetCutOrTrimIn:
@@ -1246,9 +1247,9 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
                 return GetMarkerPosition(Current?.Content, SliderMarkerType.CutIn);
             }
 
-            if (Slider[SliderMarkerType.StartLate].IsVisible)
+            if (Slider[SliderMarkerType.CondenseIn].IsVisible)
             {
-                return GetMarkerPosition(Current?.Content, SliderMarkerType.StartLate);
+                return GetMarkerPosition(Current?.Content, SliderMarkerType.CondenseIn);
             }
 
             return 0;
@@ -1335,7 +1336,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
 
     public void OpenTaggingPane(OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum openingAction)
     {
-        ((ICommand)TagCommand).Execute(openingAction);
+        TagCommand.Execute(new OpenTaggingParameters(openingAction, null));
     }
 
     private void DoToggleIsAutoplayClipMode()
@@ -1687,7 +1688,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
 
     public SliderViewModel Slider { get; }
 
-    public string FormattedMeasureDuration => Slider.MeasureDuration.RoundedDurationRenderer(CultureInfo.CurrentCulture, DurationDecimalPlaces.Two, null);
+    public string FormattedMeasureDuration => CommonDataRendererHelper.RoundedDurationRenderer(Slider.MeasureDuration, CultureInfo.CurrentCulture, DurationDecimalPlaces.Two, null);
 
     public string PositionOrMeasureDescription => MeasureStopwatch.IsVisible ? FormattedMeasureDuration : Slider.CurrentPositionAndDurationDescription;
 
@@ -1751,6 +1752,56 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
     public string MediaDurationTypeLabel => IsStreamMode
         ? "Media:"
         : "Clip:";
+
+    private void SetupCommands()
+    {
+        PauseCommand = _mvvm.CreateCommand(DoPauseCommand, CanPause);
+        PlayPauseCommand = _mvvm.CreateCommand<bool?>(DoPlayPauseCommand, _ => ControlState.CanUseBasicControls);
+        PreviousClipCommand = _mvvm.CreateCommand(DoPreviousClipCommand, () => CanGoToPreviousOrNextClip);
+        NextClipCommand = _mvvm.CreateCommand(DoNextClipCommand, () => CanGoToPreviousOrNextClip);
+        ReplayCommand = _mvvm.CreateCommand(DoReplayCommand, () => CanReplayClip);
+        ToggleModeCommand = _mvvm.CreateCommand(() => DoToggleModeCommand(), () => CanSwitchPlayerMode);
+        ToggleZoomCommand = _mvvm.CreateCommand(DoToggleZoomCommand, () => ControlState.CanUseBasicControls);
+        SetMeasureInToClickedPositionCommand = _mvvm.CreateCommand<double>(DoSetMeasureInToClickedPosition, _ => CanToggleMeasure);
+        SetMeasureOutToClickedPositionCommand = _mvvm.CreateCommand<double>(DoSetMeasureOutToClickedPosition, _ => CanToggleMeasure);
+        ToggleMeasureCommand = _mvvm.CreateCommand(DoToggleMeasure, () => CanToggleMeasure);
+        CopyMeasurementToClipboardCommand = _mvvm.CreateCommand(DoCopyMeasurementToClipboard);
+        SlowMotionCommand = _mvvm.CreateCommand(DoSetSlowMotionRate, () => CanSetPlaybackRate);
+        SkipCommand = _mvvm.CreateCommand<BackForwardOperation>(DoSkip, op => op != null && ControlState.CanUseBasicControls);
+        AddPlayingItemToDestinationCommand = _mvvm.CreateCommand(DoAddPlayingItemToDestination, () => CanAddPlayingItemToDestination);
+        ToggleCutInCommand = _mvvm.CreateCommand(DoToggleCutIn, () => CanSetMediaPoints);
+        ToggleCutOutCommand = _mvvm.CreateCommand(DoToggleCutOut, () => CanSetMediaPoints);
+        SetCutOrTrimInToClickedPositionCommand = _mvvm.CreateCommand<double>(DoSetCutOrTrimInToClickedPosition, _ => CanTrim);
+        SetCutOrTrimOutToClickedPositionCommand = _mvvm.CreateCommand<double>(DoSetCutOrTrimOutToClickedPosition, _ => CanTrim);
+        SetCurOrTrimInToCurrentPositionCommand = _mvvm.CreateCommand(DoSetCurOrTrimInToCurrentPosition, () => CanTrim);
+        SetCutOrTrimOutToCurrentPositionCommand = _mvvm.CreateCommand(DoSetCutOrTrimOutToCurrentPosition, () => CanTrim);
+        ExtendInCommand = _mvvm.CreateCommand(DoExtendIn, () => Current?.Content != null && CanTrim && CanExtendIn());
+        ExtendOutCommand = _mvvm.CreateCommand(DoExtendOut, () => Current?.Content != null && CanTrim && CanExtendOut());
+        ToggleNewClipCommand = _mvvm.CreateCommand(DoToggleNewClip, () => CanToggleNewClip);
+        TagCommand = _mvvm.CreateCommand<OpenTaggingParameters>(DoTag, _ => HasTaggingPermission);
+        FocusOpenedTaggingTemplateCommand = _mvvm.CreateCommand<string>(DoFocusOpenedTaggingTemplate, CanFocusTaggingTemplate);
+        CopyPlayingItemToSelectedEditCommand = _mvvm.CreateCommand<string>(DoCopyPlayingItemToSelectedEdit, CanCopyPlayingItemToSelectedEdit);
+        OpenTextOverlayBarCommand = _mvvm.CreateCommand(DoOpenTextOverlayBar, () => CanEditTextOverlay);
+        CloseTextOverlayBarCommand = _mvvm.CreateCommand(DoCloseTextOverlayBar);
+        FullScreenCommand = _mvvm.CreateCommand(DoToggleFullScreen, () => CanToggleFullScreen);
+        LeaveFullScreenCommand = _mvvm.CreateCommand(DoLeaveFullScreen, () => IsFullScreenMode);
+        TheaterCommand = _mvvm.CreateCommand(DoToggleTheater, () => CanToggleTheater);
+        SetPlaybackRateCommand = _mvvm.CreateCommand<object>(DoSetRate, _ => CanSetPlaybackRate);
+        IncrementRateCommand = _mvvm.CreateCommand(() => DoChangeRate(true), () => CanSetPlaybackRate);
+        DecrementRateCommand = _mvvm.CreateCommand(() => DoChangeRate(false), () => CanSetPlaybackRate);
+        StepPlaybackRateUpCommand = _mvvm.CreateCommand(() => DoSetPlaybackRate(PlaybackRateStateManager.GetNextFastForward(PlayerState.PlaybackRate)), () => CanSetPlaybackRate);
+        StepPlaybackRateDownCommand = _mvvm.CreateCommand(() => DoSetPlaybackRate(PlaybackRateStateManager.GetNextRewind(PlayerState.PlaybackRate)), () => CanSetPlaybackRate);
+        MuteUnmuteCommand = _mvvm.CreateCommand(DoMuteUnmuteCommand);
+        UndockPlayerCommand = _mvvm.CreateCommand(DoUndockPlayer, () => CanUndockPlayer);
+        DockPlayerCommand = _mvvm.CreateCommand(DoDockPlayer, () => CanDockPlayer);
+        ToggleAreCondensePlaybackFlagsEnabledCommand = _mvvm.CreateCommand(DoToggleAreCondensedPlaybackFlagsEnabled, () => CanToggleAreCondensedPlaybackFlags);
+        CueCommand = _mvvm.CreateCommand<CuePosition>(DoCue, CanCue);
+        ToggleIsAutoplayClipModeCommand = _mvvm.CreateCommand(DoToggleIsAutoplayClipMode);
+        SnapshotCommand = _mvvm.CreateCommand<SnapshotTarget>(DoSnapshot, _ => PlayerState.HasMedia);
+        EditTextOverlayCommand = _mvvm.CreateCommand(DoEditTextOverlay, () => CanEditTextOverlay);
+        PreviousTextOverlayTimeframeCommand = _mvvm.CreateCommand(DoPreviousTextOverlayTimeframe, () => CanPreviousTextOverlayTimeframe(Slider.Position));
+        NextTextOverlayTimeframeCommand = _mvvm.CreateCommand(DoNextTextOverlayTimeframe, () => CanNextTextOverlayTimeframe(Slider.Position));
+    }
 
     private void SetupViewModels()
     {
@@ -1824,7 +1875,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
     /// </summary>
     private void OnMediaPlayerContentPropertyChanged(object sender, PropertyChangedEventArgs args)
     {
-        if (args.PropertyName is nameof(IPlaybackTimings.InPointTime) or nameof(IPlaybackTimings.OutPointTime))
+        if (args.PropertyName is nameof(IPlaybackTimings.TrimInTime) or nameof(IPlaybackTimings.TrimOutTime))
         {
             UpdateTrims();
         }
@@ -1873,7 +1924,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         // handled elsewhere.
         if (marker.IsActive && marker.PauseWhenHit && !marker.IsAutoPauseMarker)
         {
-            MediaTransitionHandler(MediaTransitionOrigin.Marker);
+            MediaTransitionHandler(MediaTransitionOrigin.MarkerHit);
 
             if (!IsAutoplayClipMode)
             {
@@ -1897,7 +1948,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         // Raised on a worker thread, so listeners do not run inside the player's media-ended
         // callback.
         Task.Run(() => _eventManager.Raise<MediaEndedEvent, MediaEndedEventArgs>(new MediaEndedEventArgs(isReverse)));
-        MediaTransitionHandler(MediaTransitionOrigin.Replay);
+        MediaTransitionHandler(MediaTransitionOrigin.MediaEnded);
 
         if (!IsAutoplayClipMode)
         {
@@ -2046,12 +2097,12 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
 
         switch (args.Options)
         {
-            case TrimSyncOptions.Start when args.Trimming?.Start != null:
+            case TrimSyncOptions.SyncPosToTrimIn when args.Trimming?.Start != null:
                 // The result is absolute, and the seek wants a relative position. This moves the
                 // playhead to the edge that was just set.
                 SetPosition(ToRelativePosition(args.Trimming.Start.Value));
                 break;
-            case TrimSyncOptions.End when args.Trimming?.End != null:
+            case TrimSyncOptions.SyncPosToTrimOut when args.Trimming?.End != null:
                 SetPosition(ToRelativePosition(args.Trimming.End.Value));
                 break;
         }
@@ -2196,7 +2247,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         }
         else if (markerType == Constants.TimelineMarkerTypes.StartLateId)
         {
-            marker = Slider[SliderMarkerType.StartLate];
+            marker = Slider[SliderMarkerType.CondenseIn];
         }
 
         return marker;
@@ -2224,11 +2275,11 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             double cutInPos = Slider[SliderMarkerType.CutIn].CurrentPosition = GetMarkerPosition(content, SliderMarkerType.CutIn);
             bool needsCutOut = Slider[SliderMarkerType.CutOut].IsVisible = NeedsMarker(SliderMarkerType.CutOut);
             double cutOutPos = Slider[SliderMarkerType.CutOut].CurrentPosition = GetMarkerPosition(content, SliderMarkerType.CutOut);
-            Slider[SliderMarkerType.StartLate].IsVisible = NeedsMarker(SliderMarkerType.StartLate);
-            Slider[SliderMarkerType.StartLate].CurrentPosition = GetMarkerPosition(content, SliderMarkerType.StartLate);
+            Slider[SliderMarkerType.CondenseIn].IsVisible = NeedsMarker(SliderMarkerType.CondenseIn);
+            Slider[SliderMarkerType.CondenseIn].CurrentPosition = GetMarkerPosition(content, SliderMarkerType.CondenseIn);
             // StartLate can be dragged only when condensed flags can be toggled and condensed
             // playback is active.
-            Slider[SliderMarkerType.StartLate].IsEnabled = CanToggleAreCondensedPlaybackFlags && _condensePlayback.IsActive;
+            Slider[SliderMarkerType.CondenseIn].IsEnabled = CanToggleAreCondensedPlaybackFlags && _condensePlayback.IsActive;
 
             // The zoomed window is the cut range padded by CutZoomOutDistance on each side. It is
             // clamped to zero below and, once the duration is known, to the duration above.
@@ -2273,7 +2324,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
                 return content.GetRelativePlaybackStartTime();
             case SliderMarkerType.TrimOut:
                 return content.GetRelativePlaybackEndTime();
-            case SliderMarkerType.StartLate:
+            case SliderMarkerType.CondenseIn:
                 // Condensed playback supplies this position itself rather than the content.
                 return _condensePlayback.GetMarkerPosition(true).TotalMilliseconds;
             default:
@@ -2293,7 +2344,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
                 return NeedsTrimMarker();
             case SliderMarkerType.TrimOut:
                 return NeedsTrimMarker();
-            case SliderMarkerType.StartLate:
+            case SliderMarkerType.CondenseIn:
                 return _condensePlayback.IsActive;
             case SliderMarkerType.MeasureIn:
                 return MeasureStopwatch.IsVisible;
@@ -2545,7 +2596,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         FocusOpenedTaggingTemplateMenuItemsGenerator = () => _taggingViewModel.OpenTemplates
             .Select(openTemplate => new MenuItemViewModel(openTemplate.Name, FocusOpenedTaggingTemplateCommand, openTemplate.TemplateId, null)
             {
-                IconResourceName = openTemplate.TaggingTemplateIconResourceName
+                IconResourceName = _taggingViewModel.GetIconResourceNameFor(openTemplate.TemplateId)
             })
             .ToList();
 

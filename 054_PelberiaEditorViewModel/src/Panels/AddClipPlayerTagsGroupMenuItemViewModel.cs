@@ -1,5 +1,6 @@
 using Pelberia.Editor.ViewModel.Extensions;
 using LanvaLix.Tagging;
+using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,23 @@ public class AddClipPlayerTagsGroupMenuItemViewModel : AddClipTagsGroupMenuItemV
     private readonly CustomerClipRowBaseViewModel[] _editClips;
     private HashSet<string> _playerHierarchyIds;
     private HashSet<string> _teamHierarchyIds;
+
+    /// <summary>
+    /// The player and team hierarchies are taken from all hierarchies of the menu.
+    /// </summary>
+    public AddClipPlayerTagsGroupMenuItemViewModel(
+        EventTag[] existingTags,
+        TagHierarchy hierarchy,
+        IEnumerable<TagHierarchy> allHierarchies,
+        List<TagDefinition> allTagDefinitions,
+        ClipHierarchyContextMenuViewModel parentMenuItem,
+        CustomerClipRowBaseViewModel[] parentClips)
+        : base(existingTags, hierarchy, allHierarchies, allTagDefinitions, parentMenuItem, parentClips)
+    {
+        _editClips = parentClips;
+        _playerHierarchyIds = allHierarchies.GetPlayerHierarchies().Select(h => h.Id).ToHashSet();
+        _teamHierarchyIds = allHierarchies.GetTeamHierarchies().Select(h => h.Id).ToHashSet();
+    }
 
     protected override List<AddClipTagContextMenuItemViewModel> GetAllItems()
     {

@@ -30,6 +30,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using LanvaLix.Assets;
+using LanvaLix.Editor;
 using Pelberia.Data.Utils;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
@@ -106,7 +107,7 @@ public class ManagedContentManagementService : ContentManagementService
     protected override async Task BrowseAndImportEditEventHandler(EventArgs arg)
     {
         var files = await _dialogService.OpenFilesDialogAsync(
-            Model.Constants.ExportEdit.FileDialogFilter,
+            new[] { global::Pelberia.Editor.Model.Constants.ExportEdit.FileDialogFilter },
             _lastUsedPathsService.TryGetImportEditPath());
 
         if (files == null || files.Length == 0)
@@ -125,7 +126,7 @@ public class ManagedContentManagementService : ContentManagementService
             return;
         
         var files = await _dialogService.OpenFilesDialogAsync(
-            Model.Constants.ImportEditXml.FileDialogFilter,
+            new[] { global::Pelberia.Editor.Model.Constants.ImportEditXml.FileDialogFilter },
             _lastUsedPathsService.TryGetImportClipsXmlPath());
 
         if (files == null || files.Length == 0)
@@ -297,10 +298,10 @@ public class ManagedContentManagementService : ContentManagementService
             args.CustomerEdit,
             _user.Current.UserName,
             args.CustomerEdit.Title,
-            selectionIsEmpty: args.IsSelectionEmpty,
+            isSelectionEmpty: args.IsSelectionEmpty,
             forceSelectionAsDefault: args.ForceSelectionAsDefault,
             canExportFullEdit: args.CanExportFullEdit,
-            canCreateSelectionExports: args.Collector.CanExportVideoSegments);
+            canExportVideoSegments: args.Collector.CanExportVideoSegments);
 
         _dialogService.NavigateTo(
             exportEditDialogViewModel,
@@ -427,7 +428,7 @@ public class ManagedContentManagementService : ContentManagementService
         if (item is CustomerClipRowBaseViewModel customerClip)
         {
             var editId = customerClip.EditId;
-            return customerClip.Clone().ApplyStartLateAsPermanentTrim(editId,
+            return (IExportContent)customerClip.Clone().ApplyStartLateAsPermanentTrim(editId,
                 _condensePlaybackHandler);
         }
 
@@ -443,7 +444,7 @@ public class ManagedContentManagementService : ContentManagementService
         ExportEditDialogResultDaltatoEdit exportDaltatoEditResult)
     {
         var fileName = Path.Combine(exportDaltatoEditResult.RootPath,
-            exportDaltatoEditResult.EditFolder + Model.Constants.ExportEdit.EditFileExtension);
+            exportDaltatoEditResult.EditFolder + global::Pelberia.Editor.Model.Constants.ExportEdit.EditFileExtension);
 
         // The semaphore starts at 0 with a maximum of 1, so it is released exactly once on either
         // path. Its only job is to turn the callback-based confirm dialog into something the code
@@ -484,7 +485,7 @@ public class ManagedContentManagementService : ContentManagementService
         // Unlike the folder and CSV exports, these items are not passed through ApplyStartLate or
         // FillTagInfo. The native file is written from the collector items together with the edit
         // and its editor clips.
-        var exportData = (await args.Collector.GetItems(exportVidsOnly: false, exportMetaData: true)
+        var exportData = (await args.Collector.GetItems(selectedOnly: false, fullMedia: false)
                 .ConfigureAwait(false))
             .ToArray();
 
@@ -543,7 +544,7 @@ public class ManagedContentManagementService : ContentManagementService
         // append then uses the titled row.
         var clipRows = new[] { clipRow };
         // A false result cancels the copy or append entirely, so the base handler is not called.
-        var shouldContinueOperation = await _autoTitleService.TryAutoTile(clipRows, isClipboardOperation: true);
+        var shouldContinueOperation = await _autoTitleService.TryAutoTile(clipRows, cloneBeforeEdit: true);
         
         if (shouldContinueOperation)
         {
@@ -561,7 +562,7 @@ public class ManagedContentManagementService : ContentManagementService
         var isSharedAsReadOnly = customerEditState.IsSharedAsReadOnlyFor(_user.Current.UserId);
         // Both stats playlists and team-sources playlists are opened as a team-source playlist
         // with the Stats recording source. Every other edit type uses a plain PlaylistType.
-        var isAnyPlaylist = type is EditType.StatsPlaylist or EditType.TeamSourcesPlaylist;
+        var isAnyPlaylist = type is EditType.StatsPlaylist or EditType.TeamSourceEdit;
 
         PlaylistType playlistType = !isAnyPlaylist
             ? new PlaylistType(isSharedAsReadOnly, false, false, arg.PlaylistOpeningModes)
@@ -575,7 +576,7 @@ public class ManagedContentManagementService : ContentManagementService
 
         // Default placement is resolved from the playlist type. A focus request ignores this and
         // always passes Default.
-        var placement = arg.PreferredPlacement == PlacementTypes.Default ? playlistType.GetDefaultPaneType() : arg.PreferredPlacement;
+        var placement = arg.PreferredPlacement == PanelPlacement.None ? playlistType.GetDefaultPaneType() : arg.PreferredPlacement;
         var editReference = new EditActiveReference
         {
             Edit = customerEditState,
@@ -590,13 +591,12 @@ public class ManagedContentManagementService : ContentManagementService
         if (_appBroker.ActivePanelManager.HasOpeningOrActiveEdit(arg.EditId))
         {
             EventsManager.Raise<EditFocusRequestEvent, EditFocusRequestEventArgs>(new EditFocusRequestEventArgs(editReference,
-                PlacementTypes.Default, filter, arg.AutoPlay));
+                PanelPlacement.None, filter, arg.AutoPlay));
         }
         else
         {
             EventsManager.Raise<OpenEditEvent, OpenEditEventArgs>(new OpenEditEventArgs(editReference,
-                filter, placement,
-                raiseRequestOpenEditEvent: true));
+                filter, placement));
         }
     }
 

@@ -38,10 +38,10 @@ public class SliderContextMenuViewModel : IContextMenuViewModelWithCloseRequest
         SetTrimOutCommand = ReactiveCommand.Create(DoSetTrimOut);
 
         var setNewInPoint = new ContextMenuItemViewModel(
-            title: controlPanel.TooltipProvider.SetNewInPoint,
+            text: controlPanel.TooltipProvider.SetNewInPoint,
             command: SetTrimInCommand);
         var setNewOutPoint = new ContextMenuItemViewModel(
-            title: controlPanel.TooltipProvider.SetNewOutPoint,
+            text: controlPanel.TooltipProvider.SetNewOutPoint,
             command: SetTrimOutCommand);
         Items = new List<ContextMenuItemViewModel>
         {
