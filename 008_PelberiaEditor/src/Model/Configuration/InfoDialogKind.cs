@@ -38,5 +38,6 @@ public enum InfoDialogKind
     ClipCheckUpDocked,
     SourceEdits,
     VideoAssets,
-    TaggingCanvasProperties
+    TaggingCanvasProperties,
+    Matrix
 }
