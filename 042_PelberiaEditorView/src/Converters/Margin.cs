@@ -1,7 +1,7 @@
 using Avalonia;
 using Avalonia.Layout;
 
-namespace Pelberia.Converters;
+namespace Pelberia.Editor.View.Converters;
 
 /// <summary>
 /// Attached properties that set one side of a control's margin from a bound value, keeping the

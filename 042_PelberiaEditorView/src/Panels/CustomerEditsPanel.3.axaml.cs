@@ -19,8 +19,8 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 {
     private IDataTemplate CreateTitleEditTemplate()
     {
-        // The cell's DataContext is not used directly; the validation behavior binds to the row's
-        // Title through the enclosing DataGridCell instead.
+        // The validation behavior is not in the visual tree, so it binds to the row's Title
+        // through the text box's DataContext, the row the cell shows.
         return new FuncDataTemplate<object>((_, _) =>
         {
             var textBox = new TextBox();
@@ -28,9 +28,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 
             var validationBehavior = new BindingValidationRulesTextBoxBehavior();
             validationBehavior.Bind(BindingValidationRulesTextBoxBehavior.TextProperty, new Binding("DataContext.Title")
-            {
-                RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(DataGridCell) }
-            });
+            { Source = textBox });
             // Blocks an empty title from being committed, and the error shows through the
             // ToolTipValidationError style class.
             validationBehavior.ValidationRules.Add(new NotEmptyStringValidationRule());

@@ -266,13 +266,13 @@ namespace Pelberia.Editor.View.Panels
       var behaviors = Interaction.GetBehaviors(templatesGrid);
       behaviors.Add(new RestrictDoubleClickToEditDataGridBehavior());
       var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-      doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("OpenSelectedTemplateInEditor"), templatesGrid);
+      doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.OpenSelectedTemplateInEditor") { Source = templatesGrid });
       behaviors.Add(doubleTappedBehavior);
       behaviors.Add(new CancelStopEditingWithValidationErrorsBehavior());
       behaviors.Add(new SmartSortBehavior());
       behaviors.Add(new PreventingLeftClickDeselectionDataGridBehavior());
       var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-      enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("OpenSelectedTemplateInEditor"), templatesGrid);
+      enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.OpenSelectedTemplateInEditor") { Source = templatesGrid });
       behaviors.Add(enterKeyBehavior);
       behaviors.Add(new AutoScrollWhenDraggingBehavior());
       behaviors.Add(new DeselectingIfContextMenuOnEmptySpaceBehavior());
@@ -280,10 +280,10 @@ namespace Pelberia.Editor.View.Panels
       behaviors.Add(new TaggingTemplatesRowsDragDropBehavior());
       behaviors.Add(new PersistingColumnsPositionDataGridBehavior { GridName = "TaggingTemplates", Placement = PanelPlacement.ContentLeft });
       var multiSelectBehavior = new MultiSelectDataGridBehavior();
-      multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("SelectedItems"), templatesGrid);
+      multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedItems") { Source = templatesGrid });
       behaviors.Add(multiSelectBehavior);
       var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
-      restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.IsVisible.VerticalScrollValue") { Mode = BindingMode.TwoWay }, templatesGrid);
+      restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.IsVisible.VerticalScrollValue") { Source = templatesGrid, Mode = BindingMode.TwoWay });
       behaviors.Add(restoreScrollBehavior);
       behaviors.Add(new ScrollToSelectedOnLoadDataGridBehavior());
 

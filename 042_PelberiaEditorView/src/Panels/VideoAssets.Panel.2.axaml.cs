@@ -93,13 +93,10 @@ namespace Pelberia.Editor.View.Panels {
                     TextBox textBox = new TextBox();
                     textBox.Classes.Add("ToolTipValidationError");
                     BehaviorCollection behaviors = Interaction.GetBehaviors(textBox);
-                    // The rule reads the name from the enclosing DataGridCell's DataContext, not
-                    // from this TextBox's own DataContext, so validation follows the row asset
-                    // even while the editor's template context is a plain object.
+                    // The behavior is not in the visual tree, so the rule reads the name through
+                    // the text box's DataContext, the row asset the cell shows.
                     BindingValidationRulesTextBoxBehavior validation = new BindingValidationRulesTextBoxBehavior();
-                    validation.Bind(BindingValidationRulesTextBoxBehavior.TextProperty, new Binding("DataContext.Name") {
-                                RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) {
-                                    AncestorType = typeof(DataGridCell)}});
+                    validation.Bind(BindingValidationRulesTextBoxBehavior.TextProperty, new Binding("DataContext.Name") { Source = textBox });
                     // An empty name is rejected here; the error is shown through the
                     // ToolTipValidationError class added above.
                     validation.ValidationRules.Add(new NotEmptyStringValidationRule());
