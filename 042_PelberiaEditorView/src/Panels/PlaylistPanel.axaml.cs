@@ -264,8 +264,8 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         var zonesToggleButton = new ImageToggleButton();
         shotChartGrid.Children.Add(zonesToggleButton);
         zonesToggleButton.Classes.Add("ZonesIcon");
-        zonesToggleButton.Bind(Button.CommandProperty, new Binding("ShotChart.ToggleZonesCommand"));
-        zonesToggleButton.Bind(ImageToggleButton.IsToggledProperty, new Binding("ShotChart.ShowZones"));
+        zonesToggleButton.Bind(Button.CommandProperty, new Binding("ShotChart.ToggleZoningCommand"));
+        zonesToggleButton.Bind(ImageToggleButton.IsToggledProperty, new Binding("ShotChart.IsZoningEnabled"));
     }
 
     private void InitializeStyles()
