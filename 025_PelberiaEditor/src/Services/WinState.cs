@@ -4,5 +4,6 @@ public enum WinState
 {
     Normal,
     Minimized,
-    Maximized
+    Maximized,
+    Fullscreen
 }

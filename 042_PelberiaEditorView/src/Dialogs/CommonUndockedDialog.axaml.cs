@@ -11,6 +11,9 @@ public partial class CommonUndockedDialog : WindowBase
 {
     private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
+    // The pane group of the markup (a DockPaneGroup, a tab control): only its items are used here.
+    private ItemsControl DockPaneGroup => this.FindControl<ItemsControl>("DockPaneGroup")!;
+
     public CommonUndockedDialog() : base(false)
     {
         InitializeComponent();

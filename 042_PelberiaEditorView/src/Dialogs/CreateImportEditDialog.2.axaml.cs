@@ -21,6 +21,11 @@ using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Media;
 using Pelberia.Themes.Avalonia.Controls;
+using Pelberia.Themes.Avalonia.ValueConverters;
+using Pelberia.Editor.View.ValueConverters;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
+using Humanizer;
+using Path = Avalonia.Controls.Shapes.Path;
 using InfoDialogKindDictionaryToBoolConverter = Pelberia.Client.Controls.Tagging.Converters.InfoDialogKindDictionaryToBoolConverter;
 
 namespace Pelberia.Editor.View.Dialogs;
@@ -591,4 +596,86 @@ public partial class CreateImportEditDialog : DialogBase
             DataType = dataType,
             Content = (Func<IServiceProvider?, object?>)(_ => new TemplateResult<Control>(build(), new NameScope()))
         };
+
+    // The converter resources and the action buttons the layout above names: time texts in the
+    // "hh:mm:ss.f" layout, the duration flags, the list-empty flags and the enum and game texts.
+    private const string TimeFormat = "hh:mm:ss.f";
+
+    private static IValueConverter CreateDurationToStringConverterWithZero() =>
+        new TimeSpanToStringConverter { DefaultValue = TimeSpanToStringConverter.DefaultValueType.Zeros, PreferredFormat = TimeFormat };
+
+    private static IValueConverter CreateDurationToStringConverter() =>
+        new TimeSpanToStringConverter { DefaultValue = TimeSpanToStringConverter.DefaultValueType.NotAvailable, PreferredFormat = TimeFormat };
+
+    private static IValueConverter CreateInverseDurationToBoolConverter() => new DurationToBoolConverter { Inverse = true };
+
+    private static IValueConverter CreateDurationToBoolConverter() => new DurationToBoolConverter();
+
+    private static IMultiValueConverter CreateEqualityToBoolMultiConverter() => new EqualityToBoolMultiConverter();
+
+    private static IValueConverter CreateListEmptyToBoolConverter() => new FuncValueConverter<int, bool>(count => count == 0);
+
+    private static IValueConverter CreateListEmptyToBoolConverterInverted() => new FuncValueConverter<int, bool>(count => count > 0);
+
+    private static IMultiValueConverter CreateBooleanAndConverter() => new BooleanAndConverter();
+
+    private static IValueConverter CreateImportActionEnumToStringConverter() =>
+        new FuncValueConverter<ImportAction, string>(action => action.Humanize(LetterCasing.Title));
+
+    private static IValueConverter CreateGameTypeToHumanReadableStringConverter() =>
+        new FuncValueConverter<GameType, string>(type => type.Humanize(LetterCasing.Title));
+
+    /// <summary>
+    /// The assigned game's name, or the parameter's text ("Add Game") while none is assigned.
+    /// </summary>
+    private static IValueConverter CreateGameAbbreviationConverter() =>
+        new FuncValueConverter<object?, object?, string?>((game, parameter) => game?.ToString() ?? parameter?.ToString());
+
+    private static IValueConverter CreateMatchingEnumToBoolConverter() => new Pelberia.Editor.View.ValueConverters.MatchingEnumToBoolConverter();
+
+    /// <summary>
+    /// The OK and Cancel buttons of the dialog, right-aligned, from the shared dialog template.
+    /// </summary>
+    private Control CreateActionButtons()
+    {
+        var grid = new Grid
+        {
+            ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto"),
+            Margin = new Thickness(30, 0, 0, 0),
+            VerticalAlignment = VerticalAlignment.Center
+        };
+        var buttons = new ContentControl { ContentTemplate = (IDataTemplate?)this.FindResource("OkCancelDialogTemplate") };
+        Grid.SetColumn(buttons, 2);
+        buttons[!ContentControl.ContentProperty] = new Binding();
+        grid.Children.Add(buttons);
+        return grid;
+    }
+
+    private Control CreateEventTypeItem() =>
+        new TextBlock { [!TextBlock.TextProperty] = ConvertedBinding(".", "GameTypeToHumanReadableStringConverter") };
+
+    private Control CreateImportActionItem() =>
+        new TextBlock { [!TextBlock.TextProperty] = ConvertedBinding(".", "ImportActionEnumToStringConverter") };
+
+    /// <summary>
+    /// The file's name in the grid; a file that failed analysis shows its error as the tooltip.
+    /// </summary>
+    private static Control CreateFileNameCell()
+    {
+        var textBlock = new TextBlock { VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(5, 0) };
+        textBlock.Bind(TextBlock.TextProperty, new Binding(nameof(FileViewModel.NameWithoutExtension)));
+        textBlock.Bind(ToolTip.TipProperty, new Binding(nameof(FileViewModel.ErrorMessage)));
+        return textBlock;
+    }
+
+    /// <summary>
+    /// The name editor of a grid row: the typed name becomes the file's name (and the edit's name
+    /// while it followed the first file).
+    /// </summary>
+    private static Control CreateFileNameEditor()
+    {
+        var textBox = new TextBox();
+        textBox.Bind(TextBox.TextProperty, new Binding(nameof(FileViewModel.NameWithoutExtension)) { Mode = BindingMode.TwoWay });
+        return textBox;
+    }
 }

@@ -1,6 +1,7 @@
 using Avalonia.Markup.Xaml;
 using System;
 using System.Reactive;
+using System.Reactive.Disposables;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Themes.Avalonia.Controls;
 using Avalonia;
@@ -56,6 +57,10 @@ public partial class EditPaneDialog : WindowBase
             .DisposeWith(Disposables);
 
         PositionChanged += EditPaneDialog_PositionChanged;
+        // No window base reports state changes, so the state property is watched here.
+        this.GetObservable(WindowStateProperty)
+            .Subscribe(OnWindowStateChanged)
+            .DisposeWith(Disposables);
     }
 
     protected override void BeforeShowDialogWindow()
@@ -82,7 +87,7 @@ public partial class EditPaneDialog : WindowBase
 
     private void TryActivate()
     {
-        DialogViewModel?.ViewModel?.ActivateView();
+        DialogViewModel?.ViewModel?.ActivateView(CancellationToken.None);
     }
 
     /// <summary>
@@ -98,7 +103,8 @@ public partial class EditPaneDialog : WindowBase
         // Fullscreen is never restored directly; the state held before going fullscreen is used
         // instead, so a window closed while fullscreen reopens in that earlier state.
         _winState = (_winState == WinState.Fullscreen) ? _lastWinState : _winState;
-        WindowState = _winState;
+        // WinState keeps the numbers of Avalonia's WindowState (Normal, Minimized, Maximized, FullScreen).
+        WindowState = (WindowState)_winState;
     }
 
     private void EditPaneDialog_PositionChanged(object sender, PixelPointEventArgs e)
@@ -122,13 +128,12 @@ public partial class EditPaneDialog : WindowBase
             LastHeight = bounds.Height;
     }
 
-    protected override void OnWindowStateChanged(WindowState windowState)
+    private void OnWindowStateChanged(WindowState windowState)
     {
         // The previous state is shifted into _lastWinState before the new one is recorded, which
         // is what lets SetLastWindowState step back out of fullscreen.
         _lastWinState = _winState;
-        _winState = WindowState;
-        base.OnWindowStateChanged(windowState);
+        _winState = (WinState)WindowState;
     }
 
     private void LoadPaneState()

@@ -10,6 +10,7 @@ using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Reactive.Disposables;
 using System.Runtime;
 
 namespace Pelberia.Editor.View.Dialogs;

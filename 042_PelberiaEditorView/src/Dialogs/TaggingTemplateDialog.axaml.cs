@@ -20,7 +20,7 @@ public partial class TaggingTemplateDialog : WindowBase
     }
 
     public TaggingTemplateDialog()
-        : base(concatMenu: false)
+        : base(forwardHotkeysToSharedService: false)
     {
         InitializeComponent(true);
     }
@@ -68,7 +68,7 @@ public partial class TaggingTemplateDialog : WindowBase
         ViewModel.Close();
         // The view is looked up by its XAML name; renaming it there makes this lookup return null
         // and the view is then never disposed.
-        this.FindControl<Views.Dialogs.Tagging.TaggingTemplateView>("TaggingTemplateView")?.Dispose();
+        (this.FindControl<Control>("TaggingTemplateView") as IDisposable)?.Dispose();
 
         base.OnClosed(e);
     }

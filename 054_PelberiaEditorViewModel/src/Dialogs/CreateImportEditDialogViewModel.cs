@@ -289,10 +289,7 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
     public async Task InitializeAsync(IEnumerable<string>? presetFileNames) {
         // Any stored dialog values are fetched here; when there is no store or it has no values
         // the result is null.
-        var valuesResult = await Match
-            .Any(_dialogValuesStore)
-            .Some<ICreateLiveCaptureDialogValuesStore>(x => x.Value)
-            .Map<ICreateLiveCaptureDialogValuesStore, Task<CreateImportEditDialogValues?>>(x => x.HasValues ? x.GetValues() : Task.FromResult<CreateImportEditDialogValues?>(null));
+        var valuesResult = _dialogValuesStore == null ? null : await _dialogValuesStore.LoadImportEditValues();
 
         // Preset files go through the same duplicate filtering, sorting and analysis as picked
         // files.

@@ -90,7 +90,7 @@ public static class DefaultOverlayToolsProvider
                     BorderColor = lineBorderColor,
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
-                    EndArrowShape = LineArrowTypes.EndArrow,
+                    EndArrowShape = LineArrowTypes.Arrow,
                     LineElementType = LineElementTypes.Solid,
                     IsStraight = false
                 }
@@ -112,7 +112,7 @@ public static class DefaultOverlayToolsProvider
                     BorderColor = lineBorderColor,
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
-                    EndArrowShape = LineArrowTypes.DoubleTally,
+                    EndArrowShape = LineArrowTypes.Line,
                     LineElementType = LineElementTypes.Solid,
                     IsStraight = false
                 }
@@ -132,7 +132,7 @@ public static class DefaultOverlayToolsProvider
                     BorderColor = lineBorderColor,
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
-                    EndArrowShape = LineArrowTypes.EndArrow,
+                    EndArrowShape = LineArrowTypes.Arrow,
                     LineElementType = LineElementTypes.DottedInsideDashed,
                     IsStraight = false
                 }
@@ -152,7 +152,7 @@ public static class DefaultOverlayToolsProvider
                     BorderColor = lineBorderColor,
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
-                    EndArrowShape = LineArrowTypes.EndArrow,
+                    EndArrowShape = LineArrowTypes.Arrow,
                     LineElementType = LineElementTypes.Dashed,
                     IsStraight = false
                 }
@@ -172,8 +172,8 @@ public static class DefaultOverlayToolsProvider
                     Fill = transparentFill,
                     BorderColor = lineBorderColor,
                     BorderThickness = 3,
-                    BeginArrowShape = LineArrowTypes.DoubleArrow,
-                    EndArrowShape = LineArrowTypes.DoubleArrow,
+                    BeginArrowShape = LineArrowTypes.Arrow,
+                    EndArrowShape = LineArrowTypes.Arrow,
                     LineElementType = LineElementTypes.Solid,
                     IsStraight = false
                 }
@@ -197,7 +197,7 @@ public static class DefaultOverlayToolsProvider
                 BorderColor = SKColor.Parse("#FFD32F2F"),
                 BorderThickness = 10,
                 BeginArrowShape = LineArrowTypes.None,
-                EndArrowShape = LineArrowTypes.EndArrow,
+                EndArrowShape = LineArrowTypes.Arrow,
                 LineElementType = LineElementTypes.Solid,
                 IsStraight = false
             }
@@ -278,8 +278,8 @@ public static class DefaultOverlayToolsProvider
                 Fill = transparentFill,
                 BorderColor = lineBorderColor,
                 BorderThickness = 3,
-                BeginArrowShape = LineArrowTypes.EndArrow,
-                EndArrowShape = LineArrowTypes.EndArrow,
+                BeginArrowShape = LineArrowTypes.Arrow,
+                EndArrowShape = LineArrowTypes.Arrow,
                 LineElementType = LineElementTypes.Solid,
                 IsStraight = false
             }
@@ -298,8 +298,8 @@ public static class DefaultOverlayToolsProvider
                 Fill = transparentFill,
                 BorderColor = lineBorderColor,
                 BorderThickness = 3,
-                BeginArrowShape = LineArrowTypes.DoubleTally,
-                EndArrowShape = LineArrowTypes.DoubleTally,
+                BeginArrowShape = LineArrowTypes.Line,
+                EndArrowShape = LineArrowTypes.Line,
                 LineElementType = LineElementTypes.Solid,
                 IsStraight = false
             }
