@@ -1,5 +1,7 @@
 using Pelberia.Client.Communication;
 using Pelberia.Data;
+using Pelberia.Data.Commands;
+using Pelberia.Data.Composition;
 using Pelberia.Editor.Avalonia;
 using Pelberia.Editor.Avalonia.Linux.Services;
 using Pelberia.Editor.Avalonia.Win.Services.Taskbar;
@@ -14,6 +16,17 @@ using Pelberia.Editor.App.Services;
 using Pelberia.Editor.App.Services.Velopack;
 using Pelberia.Editor.View.Services;
 using Pelberia.Editor.View.Utilities;
+using Pelberia.Client.Controls.Tagging.Hierarchy;
+using Pelberia.Client.Controls.Tagging.ViewModels;
+using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Services;
+using Pelberia.Editor.ViewModel.Services.Sacs;
+using Pelberia.Editor.ViewModel.Services.Tagging;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 
@@ -48,9 +61,34 @@ public static class AppBootstrapper
         });
 
         container.RegisterInfrastructure();
+        // The data set registers its aggregator under its class; the services take the interface.
+        container.RegisterSingleton<IDataAggregator>(() => container.GetService<DataAggregator>());
         container.RegisterAvaloniaBase();
         container.RegisterSourceManagerInfrastructure();
         container.RegisterViewModelInternalInterventions();
+
+        // The view models and the services they take that no registration set names: the brokers,
+        // the main window with its menu and tagging, the info dialogs, the recent items, the
+        // tagging templates and their persistence, and the SACS login.
+        container.RegisterSingleton<InfrastructureBroker>();
+        container.RegisterSingleton<AppBroker>();
+        container.RegisterSingleton<ContextBroker>();
+        container.RegisterSingleton<DataBroker>();
+        container.RegisterSingleton<IAppActionService, AppActionService>();
+        container.RegisterSingleton<IInfoDialogProvider, InfoDialogProvider>();
+        container.RegisterSingleton<IRecentlyOpenItemsService, RecentlyOpenItemsService>();
+        container.RegisterSingleton<ITagHierarchyRepository, TagHierarchyRepository>();
+        container.RegisterSingleton<ITaggingShapeFactory, ShapeFactory>();
+        container.RegisterSingleton<ITaggingTemplateModelMigrator, TaggingTemplateModelMigrator>();
+        container.RegisterSingleton<ITaggingModelSerializer, TaggingModelSerializer>();
+        container.RegisterSingleton<ITaggingModelDeserializer, TaggingModelDeserializer>();
+        container.RegisterSingleton<ITaggingTemplateRepository, TaggingTemplateRepository>();
+        container.RegisterSingleton<ISacsRepository, SacsRepository>();
+        container.RegisterSingleton<SacsServices>();
+        container.RegisterSingleton<SacsLoginViewModel>();
+        container.RegisterSingleton<TaggingViewModel>();
+        container.RegisterSingleton<AppMenuViewModel>();
+        container.RegisterSingleton<MainWindowViewModel>();
 
         // The views: the dialog service shows each dialog view model in the window its locator names
         container.RegisterSingleton<IDependencyInjectionContainer>(() => container);
