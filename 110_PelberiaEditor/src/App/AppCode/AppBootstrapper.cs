@@ -1,4 +1,5 @@
 using Pelberia.Client.Communication;
+using Pelberia.Client.Skia.Services;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Composition;
@@ -27,6 +28,12 @@ using Pelberia.Editor.ViewModel.Services.Sacs;
 using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+using Pelberia.Editor.Infrastructure.Services.Media.Local;
+using Pelberia.Editor.Services.HotKeys;
+using Pelberia.Editor.ViewModel.Services.HotKeys;
+using Pelberia.Editor.ViewModel.Services.Media;
+using Pelberia.Editor.ViewModel.Services.ObjectMarking;
+using Pelberia.Editor.ViewModel.Services.Reporting;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 
@@ -41,6 +48,9 @@ public static class AppBootstrapper
     /// </summary>
     public static void Initialize(IApplication appInstance, IStorageLocator storageLocator)
     {
+        // The hotkeys (SystemHotKeys and the option tables) read the platform's modifiers from here.
+        HotKey.Init(new AvaloniaHotKeyConfig());
+
         var container = new SplatDependencyInjectionContainer();
         DependencyResolver.Container = container;
 
@@ -89,6 +99,19 @@ public static class AppBootstrapper
         container.RegisterSingleton<TaggingViewModel>();
         container.RegisterSingleton<AppMenuViewModel>();
         container.RegisterSingleton<MainWindowViewModel>();
+        container.RegisterSingleton<FnHotKeyManager>();
+        container.RegisterSingleton<IFnHotKeyManager>(() => container.GetService<FnHotKeyManager>());
+        container.RegisterSingleton<IFnHotKeyQuery>(() => container.GetService<FnHotKeyManager>());
+        container.RegisterSingleton<IContentHelper, ContentHelper>();
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.Services.Media.Local.IEditLevelSyncService, EditLevelSyncService>();
+        container.RegisterSingleton<IUnseenEditsMarkerService, UnseenEditsMarkerService>();
+        container.RegisterSingleton<IReportDataService, ReportDataService>();
+        container.RegisterSingleton<BoxScoreReportDataProvider>();
+        container.RegisterSingleton<ShotChartReportDataProvider>();
+        container.RegisterSingleton<UserTagsReportDataProvider>();
+        container.RegisterSingleton<IReportingService, ReportingService>();
+        container.RegisterSingleton<UnseenEditsHandlerService>();
+        container.RegisterSingleton<Pelberia.Editor.Services.Messaging.MessagingNotificationsService>();
 
         // The views: the dialog service shows each dialog view model in the window its locator names
         container.RegisterSingleton<IDependencyInjectionContainer>(() => container);
