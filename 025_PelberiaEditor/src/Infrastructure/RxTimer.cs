@@ -4,7 +4,7 @@ namespace Pelberia.Editor.Infrastructure
 
     using Pelberia.Editor.Services.Interfaces;
 
-    public sealed class RxTimer : IUniversalTimer
+    public sealed class RxTimer : IUniversalTimer, IDisposable
     {
         private readonly object _lock = new object();
 

@@ -4,6 +4,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.ReactiveUI;
 using Splat;
+using Velopack;
 using Pelberia.Editor.App.Services;
 using Pelberia.Editor.Avalonia;
 using Pelberia.Editor.Services;
@@ -19,6 +20,10 @@ internal static class Program
     [STAThread]
     private static void Main(string[] args)
     {
+        // Velopack's hooks run first (an install or update step ends here); it also sets the
+        // locator that the updater's UpdateManager needs.
+        VelopackApp.Build().Run();
+
         // Exception logging starts first so failures during setup are still recorded.
         SimpleExceptionLogger.Initialize();
         Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
