@@ -54,11 +54,11 @@ public class MaximizesOnFullscreenBehavior : BaseFullscreenBehavior<WindowBase>
 	private void OnWindowStateChanged(WindowState newWindowState)
 	{
 		// Leaving fullscreen through the window itself (for example an OS gesture) maps the view
-		// mode back: FullscreenOverList becomes OnlyList, any other mode becomes Default.
+		// mode back: FullScreenTheater becomes Theater, any other mode becomes Default.
 		if (newWindowState != WindowState.FullScreen)
 		{
-			AppViewMode viewMode = PlayerPlacement.ViewMode == AppViewMode.FullscreenOverList
-				? AppViewMode.OnlyList 
+			AppViewMode viewMode = PlayerPlacement.ViewMode == AppViewMode.FullScreenTheater
+				? AppViewMode.Theater 
 				: AppViewMode.Default;
 			PlayerPlacement.SetViewMode(viewMode);
 			return;
@@ -101,7 +101,7 @@ public class MaximizesOnFullscreenBehavior : BaseFullscreenBehavior<WindowBase>
 	}
 
 	private static bool IsWindowFullscreenMode(AppViewMode viewMode)
-		=> viewMode is AppViewMode.FullscreenOverList or AppViewMode.FullscreenOverPlayer;
+		=> viewMode is AppViewMode.FullScreenTheater or AppViewMode.FullScreen;
 
 	private void GoFullscreen()
 	{

@@ -8,8 +8,8 @@ using Pelberia.Editor.ViewModel.Media;
 namespace Pelberia.Editor.View.Converters;
 
 /// <summary>
-/// Maps a MeasureStopwatchViewModel.MeasureState to a brush: grey while idle, blue while awaiting
-/// or complete.
+/// Maps a MeasureStopwatchViewModel.MeasureState to a brush: grey while idle, blue while started
+/// or stopped.
 /// </summary>
 public class MeasureStopwatchStateToBrushConverter : IValueConverter
 {
@@ -23,8 +23,8 @@ public class MeasureStopwatchStateToBrushConverter : IValueConverter
             return measureState switch
             {
                 MeasureStopwatchViewModel.MeasureState.Idle => Idle,
-                MeasureStopwatchViewModel.MeasureState.Awaiting => Active,
-                MeasureStopwatchViewModel.MeasureState.Complete => Active,
+                MeasureStopwatchViewModel.MeasureState.Started => Active,
+                MeasureStopwatchViewModel.MeasureState.Stopped => Active,
                 _ => throw new NotSupportedException($"Unsupported measureState: {measureState}")
             };
         }

@@ -7,7 +7,7 @@ using Pelberia.Editor.ViewModel.Media;
 namespace Pelberia.Editor.View.Converters;
 
 /// <summary>
-/// Maps a MeasureState to a stopwatch icon: outline while idle or awaiting, filled once complete.
+/// Maps a MeasureState to a stopwatch icon: outline while idle or started, filled once stopped.
 /// </summary>
 public class MeasureStopwatchStateToGeometryConverter : IValueConverter
 {
@@ -28,8 +28,8 @@ public class MeasureStopwatchStateToGeometryConverter : IValueConverter
             return measureState switch
             {
                 MeasureStopwatchViewModel.MeasureState.Idle => Outline,
-                MeasureStopwatchViewModel.MeasureState.Awaiting => Outline,
-                MeasureStopwatchViewModel.MeasureState.Complete => Filled,
+                MeasureStopwatchViewModel.MeasureState.Started => Outline,
+                MeasureStopwatchViewModel.MeasureState.Stopped => Filled,
                 _ => throw new NotSupportedException($"Unsupported measureState: {measureState}")
             };
         }

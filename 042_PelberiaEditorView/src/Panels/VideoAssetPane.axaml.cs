@@ -26,7 +26,7 @@ public partial class VideoAssetPane : DockPane, IAppActionTarget, IDockPaneSuppo
     {
         // The designer calls this constructor with no real services, so it stops before binding
         // the view model or registering for app actions.
-        if (Avalonia.Controls.Design.IsDesignMode)
+        if (global::Avalonia.Controls.Design.IsDesignMode)
             return;
         this.DataContext = this.ViewModel = viewModel;
 

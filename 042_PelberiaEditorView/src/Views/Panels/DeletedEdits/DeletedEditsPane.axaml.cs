@@ -6,6 +6,7 @@ using Pelberia.Controls.Interfaces;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Themes.Avalonia.Controls;
 
 namespace Pelberia.Editor.View.Views.Panels.DeletedEdits;
 
@@ -34,6 +35,8 @@ public partial class DeletedEditsPane : DockPane, IAppActionTarget, IDockPaneSup
     }
 
     public DeletedEditsPaneViewModel PaneViewModel { get; }
+
+    private GridView? DeletedEditsGridView => this.FindControl<GridView>("DeletedEditsGridView");
 
     protected override void OnDataContextChanged(EventArgs e)
     {

@@ -1,3 +1,5 @@
+extern alias MdAv;
+using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using System;
 using Pelberia.Controls.Interfaces;
@@ -15,6 +17,8 @@ public partial class LearningPane : DockPane, IAppActionTarget, IDockPaneSupport
 
     public LearningPaneViewModel ViewModel { get; }
 
+    private MdAv::Markdown.Avalonia.MarkdownScrollViewer MarkdownScrollViewer => this.FindControl<MdAv::Markdown.Avalonia.MarkdownScrollViewer>("MarkdownScrollViewer")!;
+
     public LearningPane()
     {
         InitializeComponent();
@@ -27,7 +31,7 @@ public partial class LearningPane : DockPane, IAppActionTarget, IDockPaneSupport
     {
         // Designer previews build the pane without real services, so it returns before binding a
         // view model or registering with the action service.
-        if (Avalonia.Controls.Design.IsDesignMode)
+        if (global::Avalonia.Controls.Design.IsDesignMode)
             return;
         DataContext = ViewModel = viewModel;
             

@@ -18,6 +18,7 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
     using DynamicData.Binding;
 
     using Pelberia.Client.Skia.Extensions;
+    using Pelberia.Controls;
     using Pelberia.Editor.ViewModel.Panels;
     using Pelberia.Themes.Avalonia;
 
@@ -30,6 +31,8 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
         /// context changes so old rows stop opening the flyout.
         /// </summary>
         private IDisposable _subscription;
+
+        private Button FakeButton => this.FindControl<Button>("FakeButton")!;
 
         public SkiaMessagesAdapterControl()
         {
@@ -49,7 +52,7 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
             {
                 _subscription = viewModel
                     .ItemsProxy
-                    .ToObservableChangeSet<IObservableCollection<CustomerClipRowBaseViewModel>, CustomerClipRowBaseViewModel>()
+                    .ToObservableChangeSet<ListProxy<CustomerClipRowBaseViewModel>, CustomerClipRowBaseViewModel>()
                     .Transform(item => item.MessageFlyoutOpenNotifier.Subscribe(_ =>
                     {
                         // The hidden zero-size button is the flyout's anchor; giving it the row as
@@ -95,14 +98,15 @@ namespace Pelberia.Editor.View.Views.Panels.Messages
 
         private Point GetIncidentPosition(Pelberia.Client.Controls.Timeline.IncidentViewModel incident, out Size incidentSize)
         {
-            incidentSize = incident?.LastAbsoluteFrame.Size.ToAvaloniaSize() ?? new Size(1, 1);
+            incidentSize = incident is null ? new Size(1, 1) : new Size(incident.LastAbsoluteFrame.Width, incident.LastAbsoluteFrame.Height);
 
             if (incident is null)
                 return new Point();
 
             // Clips the marker's last frame to this control's bounds so the popup anchors to its
             // visible part.
-            return incident.LastAbsoluteFrame.IntersectBy(this.Bounds.ToSKRect()).Location.ToPoint();
+            var location = incident.LastAbsoluteFrame.IntersectBy(this.Bounds.ToSKRect()).Location;
+            return new Point(location.X, location.Y);
         }
 
         private Pelberia.Client.Controls.Timeline.IncidentViewModel GetIncidentViewModel()

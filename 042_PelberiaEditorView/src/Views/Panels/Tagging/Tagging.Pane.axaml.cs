@@ -51,6 +51,8 @@ public partial class TaggingPane : DockPane, IAppActionTarget, IDockPaneSupports
 
     public TaggingTemplateViewModel ViewModel { get; }
 
+    private Dialogs.Tagging.TaggingTemplateView? TaggingTemplateView => this.FindControl<Dialogs.Tagging.TaggingTemplateView>("TaggingTemplateView");
+
     protected override void OnViewModelClosed()
     {
         base.OnViewModelClosed();

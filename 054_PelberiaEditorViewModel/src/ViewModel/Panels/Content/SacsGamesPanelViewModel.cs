@@ -67,7 +67,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
     private readonly IUserConfigurationService _configuration;
     private readonly FolderViewModelFactory _folderViewModelFactory;
 
-    private readonly SacsGameStatus[] _pendingStates = [SacsGameStatus.Scheduled, SacsGameStatus.Started];
+    private readonly SacsGameStatus[] _pendingStates = [SacsGameStatus.EncodingScheduled, SacsGameStatus.EncodingProcessing];
     private readonly int _id = Guid.NewGuid().GetHashCode();
     private GameOccurrence _gameOccurrence = GameOccurrence.Recent;
     private CompetitionType _competitionType = CompetitionType.MyEvents;
@@ -246,12 +246,12 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
                 dataBroker.Online.ServiceStatus.ObserveOnUI())
             .DisposeWith(Disposables);
 
-        // Ingestion is offered only for a single selected game whose status is still New.
+        // Ingestion is offered only for a single selected game whose status is still Created.
         IngestVideoCommand = ReactiveCommand
             .CreateFromTask(
                 cancellationToken => DoIngestVideo(SelectedItem, cancellationToken),
                 this.WhenAnyValue(x => x.IsSingleSelectedItem, x => x.SelectedItem.Status,
-                    (isSingle, status) => isSingle && status == SacsGameStatus.New))
+                    (isSingle, status) => isSingle && status == SacsGameStatus.Created))
             .DisposeWith(Disposables);
 
         OpenMyArenaScheduleCommand = ReactiveCommand
@@ -374,7 +374,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
     }
 
     /// <summary>
-    /// The status is read again after the refresh. Only a game still New asks for confirmation; any
+    /// The status is read again after the refresh. Only a game still Created asks for confirmation; any
     /// other status goes straight to the asset request.
     /// </summary>
     private async Task DoIngestVideo(SacsGameViewModel? sacsGameViewModel, CancellationToken cancellationToken)
@@ -384,7 +384,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
         sacsGameViewModel = await RefreshGame(sacsGameViewModel);
 
         bool hasNotAccepted =
-            sacsGameViewModel.Status == SacsGameStatus.New
+            sacsGameViewModel.Status == SacsGameStatus.Created
             && !await _dialogService.ConfirmDialogAsync(
                 Strings.IngestSacsVideoTitle,
                 Strings.IngestSacsVideoMessage);
@@ -428,9 +428,9 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
             }
         });
 
-        // Games still New after the refresh need ingestion. If the user declines, the whole edit
+        // Games still Created after the refresh need ingestion. If the user declines, the whole edit
         // creation stops, not just those games.
-        var unscheduledGames = selectedGames.Where(x => x.Status == SacsGameStatus.New).ToList();
+        var unscheduledGames = selectedGames.Where(x => x.Status == SacsGameStatus.Created).ToList();
         if (unscheduledGames.Any())
         {
             if (!await _dialogService.ConfirmDialogAsync(
@@ -537,9 +537,9 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
     }
 
     /// <summary>
-    /// What happens depends on the refreshed status. New offers to request ingestion, Scheduled
-    /// shows a message only, and Started or Ended play the live stream from its start. Cancelled
-    /// does nothing, and any other value throws.
+    /// What happens depends on the refreshed status. Created offers to request ingestion,
+    /// EncodingScheduled shows a message only, and EncodingProcessing or Completed play the live
+    /// stream from its start. Failed does nothing, and any other value throws.
     /// </summary>
     private async Task DoPlayGameAsset(SacsGameViewModel? sacsGameViewModel, CancellationToken cancellationToken)
     {
@@ -549,7 +549,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
 
         switch (sacsGameViewModel.Status)
         {
-            case SacsGameStatus.New:
+            case SacsGameStatus.Created:
                 if (await _dialogService.ConfirmDialogAsync(
                         Strings.IngestSacsVideoTitle,
                         Strings.PlaybackSacsVideoMessage + Environment.NewLine + Strings.PlaybackSacsVideoSchedule))
@@ -559,15 +559,15 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
 
                 break;
 
-            case SacsGameStatus.Scheduled:
+            case SacsGameStatus.EncodingScheduled:
                 await _dialogService.MessageBoxAsync(
                     Strings.IngestSacsVideoTitle,
                     Strings.PlaybackSacsVideoMessage,
                     ["OK"]);
                 break;
 
-            case SacsGameStatus.Started:
-            case SacsGameStatus.Ended:
+            case SacsGameStatus.EncodingProcessing:
+            case SacsGameStatus.Completed:
 
                 var description = SelectedItem!.AltTitle;
                 var gameAsset = await DoIngestVideoInternal(sacsGameViewModel, cancellationToken);
@@ -582,12 +582,12 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
                             },
                             description),
                         SeekMode = new SeekToStart(true),
-                        PlaylistType = new TeamSourceEditPlaylistType(RecordingSource.Spectrum, isLive: true),
+                        PlaylistType = new TeamSourceEditPlaylistType(RecordingSource.Spectrum),
                         Panel = GetDescriptor()
                     });
                 break;
 
-            case SacsGameStatus.Cancelled:
+            case SacsGameStatus.Failed:
                 break;
 
             default:
@@ -598,12 +598,12 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
 
     /// <summary>
     /// SelectedItem is captured and restored around the repository call, so a refresh does not
-    /// leave the selection changed. Ended games are not fetched again and are returned as they are.
+    /// leave the selection changed. Completed games are not fetched again and are returned as they are.
     /// </summary>
     private async Task<SacsGameViewModel> RefreshGame(SacsGameViewModel sacsGameViewModel)
     {
         var selectedItem = SelectedItem;
-        var refreshed = sacsGameViewModel.Status != SacsGameStatus.Ended ? await _sacsRepository.RefreshGame(sacsGameViewModel.GameId) : sacsGameViewModel;
+        var refreshed = sacsGameViewModel.Status != SacsGameStatus.Completed ? await _sacsRepository.RefreshGame(sacsGameViewModel.GameId) : sacsGameViewModel;
         SelectedItem = selectedItem;
 
         return refreshed;
@@ -814,7 +814,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
 
     /// <summary>
     /// All dragged games are refreshed in parallel while busy is shown. This returns true when none
-    /// is New, or when the user confirms scheduling their ingestion.
+    /// is Created, or when the user confirms scheduling their ingestion.
     /// </summary>
     private async Task<bool> ConfirmDropBySource(SacsGameDragDropData[] itemsToDrag)
     {
@@ -826,7 +826,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
             draggedGames = await Task.WhenAll(itemsToDrag.Select(x => _sacsRepository.RefreshGame(x.GameId)));
         });
 
-        var hasNotAccepted = draggedGames!.Where(x => x is { Status: SacsGameStatus.New })
+        var hasNotAccepted = draggedGames!.Where(x => x is { Status: SacsGameStatus.Created })
                                     .ToList().Any()
                              && !await _dialogService.ConfirmDialogAsync(
                                  Strings.ScheduleSacsIngestionTitle,
@@ -912,7 +912,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
     }
 
     /// <summary>
-    /// Only Scheduled or Started games whose start time has passed (local clock) are refreshed.
+    /// Only EncodingScheduled or EncodingProcessing games whose start time has passed (local clock) are refreshed.
     /// Refreshes run one at a time.
     /// </summary>
     private async Task UpdatePendingGames()
