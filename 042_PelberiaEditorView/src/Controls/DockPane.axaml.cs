@@ -114,6 +114,9 @@ namespace Pelberia.Editor.View.Controls
         private KeyboardFocusRecognizer _focusRecognizer;
         private ReactiveCommand<string, Unit> _titleChangedCommand;
 
+        /// <summary>Laid out with the tab item's theme.</summary>
+        protected override Type StyleKeyOverride => typeof(TabItem);
+
         public DockPane()
         {
             InitializeComponent(true);

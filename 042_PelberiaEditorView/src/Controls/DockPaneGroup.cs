@@ -27,6 +27,9 @@ public class DockPaneGroup : TabControl
 {
     public PanelGroupViewModel? ViewModel => DataContext as PanelGroupViewModel;
 
+    /// <summary>Laid out with the tab control's theme.</summary>
+    protected override Type StyleKeyOverride => typeof(TabControl);
+
     /// <summary>
     /// Builds a fresh list on every read, so callers get a snapshot that later item changes do not
     /// alter.
