@@ -128,9 +128,7 @@ public class Markdown
                 AddInlines(span.Inlines, emphasis);
                 return span;
             case LinkInline link:
-                var underline = new Underline();
-                AddInlines(underline.Inlines, link);
-                return underline;
+                return new InlineUIContainer(new CHyperlink(string.Concat(link.Descendants<LiteralInline>().Select(l => l.Content.ToString())), link.Url));
             case ContainerInline other:
                 var rest = new Span();
                 AddInlines(rest.Inlines, other);
@@ -141,9 +139,9 @@ public class Markdown
     }
 
     /// <summary>The image is opened through the path resolver and shown once its stream is read.</summary>
-    private Image Image(string url)
+    private CImage Image(string url)
     {
-        var image = new Image { Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left };
+        var image = new CImage { HorizontalAlignment = HorizontalAlignment.Left };
         if (Plugins?.PathResolver is { } resolver && !string.IsNullOrEmpty(url))
         {
             _ = LoadAsync();
