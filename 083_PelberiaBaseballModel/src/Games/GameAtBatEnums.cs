@@ -1208,6 +1208,8 @@ namespace Pelberia.Baseball.Model.Games
         // Named by the data builders of 077.
         HangingChanger,
         Standard,
+        // Named by the multi-game pitches of 075, which fold it into Medium.
+        Solid,
     }
 
     public enum HitTrajectory

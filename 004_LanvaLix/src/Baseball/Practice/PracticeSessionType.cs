@@ -11,5 +11,7 @@ public enum PracticeSessionType
     BattingPractice = 3,
     TrainingWorkout = 4,
     // Named by the multi-game practice events: a pitch-velocity session has no batting order.
-    PitchVelocity = 5
+    PitchVelocity = 5,
+    // Named by the multi-game pitches: a session that logs where each hit lands.
+    HitTrajectory = 6
 }

@@ -115,7 +115,7 @@ namespace Pelberia.Baseball.Model.MultiGame
 		/// </summary>
 		public bool Equals(Games.IReadOnlyPickOffEvent? other)
 		{
-			return Id == other?.Id;
+			return Id == (other as Games.IDatabaseIdEvent)?.Id;
 		}
 
 		public  bool Equals(MultiGamePickOffEvent? other)

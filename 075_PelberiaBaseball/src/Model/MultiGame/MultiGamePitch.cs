@@ -36,7 +36,7 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
         // The shared event fields are filled by the base call above first, so shifts, count,
         // score, runners and video assets are in place before the pitch-specific fields are read.
         Zone = dbEvent.Pitch.PitchZone;
-        FieldZone = dbEvent.Contact?.FieldZone ?? FieldZone.None;
+        FieldZone = dbEvent.Contact != null ? (Games.FieldZone)dbEvent.Contact.FieldZone : Games.FieldZone.None;
         IsLastPitchInAtBat = dbEvent.Pitch.LastInPlateAppearance;
 
         // If no mapper instance is available, the pitch kind falls back to None rather than
@@ -51,8 +51,8 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
         // Bunt and swing type keep their previous values when the event carries no batter info.
         if (dbEvent.BatterInfo != null)
         {
-            BuntType = dbEvent.BatterInfo.BuntType;
-            SwingType = dbEvent.BatterInfo.SwingType;
+            BuntType = (BuntType)dbEvent.BatterInfo.BuntType;
+            SwingType = (SwingType)dbEvent.BatterInfo.SwingType;
         }
 
         CoordinatesHelper.Pitch.FromMLB(dbEvent.Pitch.Px,
@@ -72,7 +72,7 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
 
         // Contact is dereferenced here without a null check, unlike the FieldZone line above.
         // Solid is folded into Medium, so this model never holds Solid.
-        HitQuality = dbEvent.Contact.ContactImpact;
+        HitQuality = (HitQuality)dbEvent.Contact.ContactImpact;
         if (HitQuality == HitQuality.Solid)
             HitQuality = HitQuality.Medium;
 
@@ -88,7 +88,7 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
     {
         base.BuildEventDetails(dbSessionEvent);
         Zone = dbSessionEvent.Pitch.PitchZone;
-        FieldZone = dbSessionEvent.Contact?.FieldZone ?? FieldZone.None;
+        FieldZone = dbSessionEvent.Contact != null ? (Games.FieldZone)dbSessionEvent.Contact.FieldZone : Games.FieldZone.None;
         IsLastPitchInAtBat = dbSessionEvent.Pitch.LastInPlateAppearance;
 
         var pitchKind = _dataMapper?.Map<PitchKind>(dbSessionEvent.Pitch.PitchKind) ?? PitchKind.None;
@@ -104,15 +104,15 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
         // the practice-only execution, intended zone and swing result fields.
         if (dbSessionEvent.Pitch != null)
         {
-            PitchExecution = dbSessionEvent.Pitch.PitchExecution;
+            PitchExecution = (Games.PitchExecution)dbSessionEvent.Pitch.PitchExecution;
             IntendedPitchZones = dbSessionEvent.Pitch.IntendedPitchZone;
-            SwingResult = dbSessionEvent.Pitch.SwingResult;
+            SwingResult = (PracticeSwingResult)dbSessionEvent.Pitch.SwingResult;
         }
 
         if (dbSessionEvent.BatterInfo != null)
         {
-            BuntType = dbSessionEvent.BatterInfo.BuntType;
-            SwingType = dbSessionEvent.BatterInfo.SwingType;
+            BuntType = (BuntType)dbSessionEvent.BatterInfo.BuntType;
+            SwingType = (SwingType)dbSessionEvent.BatterInfo.SwingType;
         }
 
         if (dbSessionEvent.Contact != null)
@@ -120,9 +120,9 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
             var practiceSession = dbSessionEvent.Session;
             // A landing location is computed only for hit-trajectory sessions. Other sessions with
             // contact get a trajectory of None and keep their previous fall position.
-            if (practiceSession is { Type: PracticeSessionType.HitTrajectory })
+            if (practiceSession is { Type: LanvaLix.Baseball.Practice.PracticeSessionType.HitTrajectory })
             {
-                SessionHitTrajectory = dbSessionEvent.Contact.ContactType;
+                SessionHitTrajectory = (HitTrajectory)dbSessionEvent.Contact.ContactType;
                 // The first argument is true only when the session's sport has this exact id, and
                 // it selects how the landing coordinates are derived.
                 GameEventsBuilder<PracticeSession, PracticeEventEntity>.GetLandingLocations(
@@ -153,7 +153,7 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
             TotalPitcherPitchesAfter = dbSessionEvent.PitcherInfo.PitchesCount;
         }
 
-        HitQuality = dbSessionEvent.Contact.ContactImpact;
+        HitQuality = (HitQuality)dbSessionEvent.Contact.ContactImpact;
         if (HitQuality == HitQuality.Solid)
             HitQuality = HitQuality.Medium;
 
@@ -165,7 +165,7 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
     /// Identity is the Id alone, so two pitch objects with the same Id are equal even when their
     /// details differ. GetHashCode uses the same key to stay consistent with this.
     /// </summary>
-    public bool Equals(IReadOnlyPitch other) => Id == other?.Id;
+    public bool Equals(IReadOnlyPitch other) => Id == (other as IDatabaseIdEvent)?.Id;
 
     public bool Equals(MultiGamePitch other) => Equals((IReadOnlyPitch)other);
 
