@@ -6,7 +6,8 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 
-using DataConstants = Pelberia.Baseball.Data.Constants;
+using BatballEventEntity = Pelberia.Baseball.DataContracts.BatballEventEntity;
+using GameRef = Pelberia.Baseball.DataContracts.GameRef;
 
 using Pelberia.Baseball.DataBuilders;
 

@@ -11,6 +11,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using EventType = LanvaLix.Baseball.Consolidated.Source.EventType;
 using PracticeSessionType = LanvaLix.Baseball.Practice.PracticeSessionType;
+using PracticeSession = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession;
 using RunnerLocation = LanvaLix.Baseball.Consolidated.Source.RunnerLocation;
 
 namespace Pelberia.Baseball.Data;
