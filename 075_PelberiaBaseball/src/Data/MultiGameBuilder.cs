@@ -8,6 +8,7 @@ using Pelberia.Baseball.Model.Practice;
 
 using BatballEventEntity = Pelberia.Baseball.DataContracts.BatballEventEntity;
 using GameRef = Pelberia.Baseball.DataContracts.GameRef;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
 
 using Pelberia.Baseball.DataBuilders;
 
@@ -23,7 +24,7 @@ namespace Pelberia.Baseball.Data;
 
 /// <summary>
 /// Builds one game's innings, at-bats, events and base running from its event rows. Each failing
-/// step is logged in the game's Errors as Negligible and the build goes on with the next step or
+/// step is logged in the game's Errors as a Warning and the build goes on with the next step or
 /// row.
 /// </summary>
 internal sealed class MultiGameBuilder : GameBuilderBase
@@ -46,19 +47,19 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         MultiGameGame game = new MultiGameGame(
             dbGame.BuildEntityId(),
             dbGame.Sport.BuildEntityId(),
-            dbGame.Date.BuildGameDate(),
-            dbGame.AwayTeam.BuildTeam(dbGame.League),
-            dbGame.HomeTeam.BuildTeam(dbGame.League),
-            dbGame.Season.BuildSeason(dbGame.League),
-            dbGame.Competition.BuildCompetition(),
-            dbGame.Owner.BuildOwner(),
+            ModelBuilder.BuildGameDate(dbGame.Date),
+            ModelBuilder.BuildTeam(dbGame.AwayTeam, dbGame.League),
+            ModelBuilder.BuildTeam(dbGame.HomeTeam, dbGame.League),
+            ModelBuilder.BuildSeason(dbGame.Season, dbGame.League),
+            ModelBuilder.BuildCompetition(dbGame.Competition),
+            ModelBuilder.BuildOwner(dbGame.Owner),
             dbGame.AwayScore,
             dbGame.HomeScore,
-            dbGame.Labels.BuildTrainingWorkoutLabelsFlat().ToList())
+            ModelBuilder.BuildTrainingWorkoutLabelsFlat(dbGame.Labels).ToList())
         {
-            DoubleHeader = dbGame.DoubleHeader,
-            LogPhase = dbGame.Phase,
-            OpsPhase = dbGame.OpsPhase,
+            DoubleHeader = (DoubleHeader)dbGame.DoubleHeader,
+            LogPhase = (LoggingPhase)dbGame.Phase,
+            OpsPhase = (Model.Games.OpsPhase)dbGame.OpsPhase,
         };
 
         // Zero or a negative innings count keeps the game model's default scheduled innings.
@@ -75,17 +76,17 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         MultiGameGame game = new MultiGameGame(
             dbGame.BuildEntityId(),
             sportId.BuildEntityId(),
-            dbGame.Date.BuildGameDate(),
-            dbGame.AwayTeam.BuildTeam(dbGame.League),
-            dbGame.HomeTeam.BuildTeam(dbGame.League),
-            dbGame.SeasonRef.BuildSeason(dbGame.League),
-            dbGame.Competition.BuildCompetition(),
-            owner.BuildOwner(),
+            ModelBuilder.BuildGameDate(dbGame.Date),
+            ModelBuilder.BuildTeam(dbGame.AwayTeam, dbGame.League),
+            ModelBuilder.BuildTeam(dbGame.HomeTeam, dbGame.League),
+            ModelBuilder.BuildSeason(dbGame.SeasonRef, dbGame.League),
+            ModelBuilder.BuildCompetition(dbGame.Competition),
+            ModelBuilder.BuildOwner(owner),
             0, 0, new List<TrainingWorkoutLabel>())
         {
             DoubleHeader = (DoubleHeader)dbGame.GameNumber,
-            LogPhase = dbGame.Phase,
-            OpsPhase = dbGame.OpsPhase,
+            LogPhase = (LoggingPhase)dbGame.Phase,
+            OpsPhase = (Model.Games.OpsPhase)dbGame.OpsPhase,
         };
 
         // Zero or a negative innings count keeps the game model's default scheduled innings.
@@ -116,8 +117,8 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         MultiGameAtBatEventBase abEventBase = dbEvent.EventType switch
         {
             bcsp::EventType.Pitch => ab.AddPitch(dbEvent.IndexInPlateAppearance, dbEvent.PitchNumInPlateAppearance),
-            bcsp::EventType.PickOff => ab.AddPickOffEvent(dbEvent.IndexInPlateAppearance),
-            bcsp::EventType.IntentionalWalk => ab.AddIntentionalWalk(dbEvent.IndexInPlateAppearance, dbEvent.PitchNumInPlateAppearance),
+            bcsp::EventType.Pickoff => ab.AddPickOffEvent(dbEvent.IndexInPlateAppearance),
+            bcsp::EventType.AutomaticIntentionalWalk => ab.AddIntentionalWalk(dbEvent.IndexInPlateAppearance, dbEvent.PitchNumInPlateAppearance),
             bcsp::EventType.Balk => ab.AddBalk(dbEvent.IndexInPlateAppearance, dbEvent.PitchNumInPlateAppearance),
             bcsp::EventType.RunnerLeftEarly => ab.AddRunnerLeftEarly(dbEvent.IndexInPlateAppearance, dbEvent.PitchNumInPlateAppearance),
             bcsp::EventType.Challenge => ab.AddChallenge(dbEvent.IndexInPlateAppearance, dbEvent.PitchNumInPlateAppearance),
@@ -148,7 +149,7 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Negligible, "Failed to build multi-game at bat details.", ex, dbEvent);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build multi-game at bat details.", ex, dbEvent);
         }
     }
 
@@ -160,7 +161,7 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Negligible, "Failed to build multi-game at bat details.", ex, dbPitch);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build multi-game at bat details.", ex, dbPitch);
         }
     }
     
@@ -172,7 +173,7 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Negligible, "Failed to build at bat landing locations.", ex, contact);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build at bat landing locations.", ex, contact);
         }
     }
     
@@ -190,7 +191,7 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Negligible, "Failed to build multi-game event.", ex, dbEvent);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build multi-game event.", ex, dbEvent);
         }
     }
 
@@ -209,8 +210,8 @@ internal sealed class MultiGameBuilder : GameBuilderBase
             return;
 
         // The batter's move is skipped when the movement list already has the batter or has a
-        // runner whose start is Unknown. This keeps a second batter movement from being added.
-        if (dbEvent.Runners.AllMovements != null && dbEvent.Runners.AllMovements.Any(r => r.LocationStart == bcsp::RunnerLocation.Unknown || r.Player.EqualsTo(dbEvent.Batter, false)))
+        // runner who starts at bat. This keeps a second batter movement from being added.
+        if (dbEvent.Runners.AllMovements != null && dbEvent.Runners.AllMovements.Any(r => r.LocationStart == bcsp::RunnerLocation.Batting || r.Player.EqualsTo(dbEvent.Batter, false)))
             return;
 
         BaseRunningType baseRunning = ConvertBaseRunningType(pitch.AtBat.Result);
@@ -249,6 +250,9 @@ internal sealed class MultiGameBuilder : GameBuilderBase
             BuildBatterBaseRunning(pitch, dbEvent);
     }
 
+    private static Func<LineupEntry, bool> GetFindRunnerOnEndBaseCallback(BatballEventEntity dbEvent)
+        => runner => dbEvent.Runners.RunnerConfigurationEnd.HasRunnerOnBase(runner);
+
     private void TryToBuildBaseRunnings(MultiGameEvent @event, BatballEventEntity dbEvent)
     {
         try
@@ -257,7 +261,7 @@ internal sealed class MultiGameBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Negligible, "Failed to build pitch base running results.", ex, dbEvent);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build pitch base running results.", ex, dbEvent);
         }
     }
 

@@ -13,6 +13,7 @@ using EventType = LanvaLix.Baseball.Consolidated.Source.EventType;
 using PracticeSessionType = LanvaLix.Baseball.Practice.PracticeSessionType;
 using PracticeSession = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession;
 using RunnerLocation = LanvaLix.Baseball.Consolidated.Source.RunnerLocation;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
 
 namespace Pelberia.Baseball.Data;
 
@@ -37,7 +38,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
 
     /// <summary>
     /// Returns null for a null session. Away and home runs are taken from the line score only for
-    /// game-type sessions that have one; otherwise both are 0.
+    /// sim-game sessions that have one; otherwise both are 0.
     /// </summary>
     internal static MultiGameGame BuildPracticeSession(PracticeSession dbSession, PracticeSessionGroup[] groups = null)
     {
@@ -52,12 +53,12 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
             ModelBuilder.BuildSeason(dbSession.Season, dbSession.League),
             null,
             ModelBuilder.BuildOwner(dbSession.Owner),
-            dbSession.Type == PracticeSessionType.Game && dbSession.LineScore != null ? dbSession.LineScore.Runs.Away : 0,
-            dbSession.Type == PracticeSessionType.Game && dbSession.LineScore != null ? dbSession.LineScore.Runs.Home : 0,
+            dbSession.Type == PracticeSessionType.SimGame && dbSession.LineScore != null ? dbSession.LineScore.Runs.Away : 0,
+            dbSession.Type == PracticeSessionType.SimGame && dbSession.LineScore != null ? dbSession.LineScore.Runs.Home : 0,
             ModelBuilder.BuildTrainingWorkoutLabelsFlat(dbSession.Labels).ToList(),
             dbSession.PitchComAwayTeam,
             dbSession.PitchComAwayTeam,
-            dbSession.Type,
+            dbSession.Type.ToEnumByName<Model.Practice.PracticeSessionType>(),
             null)
         {
             DoubleHeader = (DoubleHeader)dbSession.DoubleHeader,
@@ -88,7 +89,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
             case EventType.Pitch:
                 abEventBase = ab.AddPitch(dbSessionEvent.IndexInPlateAppearance, dbSessionEvent.PitchNumInPlateAppearance);
                 break;
-            case EventType.PickOff:
+            case EventType.Pickoff:
                 abEventBase = ab.AddPickOffEvent(dbSessionEvent.IndexInPlateAppearance);
                 break;
             case EventType.Balk:
@@ -134,7 +135,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Low, "Failed to build multi-session at bat details.", ex, dbSessionEvent);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build multi-session at bat details.", ex, dbSessionEvent);
         }
     }
 
@@ -146,7 +147,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Low, "Failed to build multi-session at bat details.", ex, dbSessionEvent);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build multi-session at bat details.", ex, dbSessionEvent);
         }
     }
 
@@ -158,7 +159,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Low, "Failed to build at bat landing locations.", ex, dbContact);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build at bat landing locations.", ex, dbContact);
         }
     }
 
@@ -182,7 +183,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
 		}
 		catch (Exception ex)
 		{
-			ReportError(_game.Errors, GameErrorSeverity.Low, "Failed to build multi-session event.", ex, dbSessionEvent);
+			ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build multi-session event.", ex, dbSessionEvent);
 		}
 	}
 
@@ -201,20 +202,23 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
         if (!pitch.IsLastPitchInAtBat) return;
         if (dbSessionEvent.Runners == null) return;
         if (dbSessionEvent.Runners.AllMovements != null
-            && dbSessionEvent.Runners.AllMovements.Any(r => r.LocationStart == RunnerLocation.Batter
+            && dbSessionEvent.Runners.AllMovements.Any(r => r.LocationStart == RunnerLocation.Batting
             || r.Player.EqualsTo(dbSessionEvent.Batter, false))) return;
 
         var baseRunningType = ConvertBaseRunningType(pitch.AtBat.Result);
 
-        var batterEndBase = dbSessionEvent.Runners.RunnerConfigurationEnd.FindRunnerOnBase(dbSessionEvent.Batter, includeCatcher: true);
+        var batterEndBase = dbSessionEvent.Runners.RunnerConfigurationEnd.FindRunnerOnBase(dbSessionEvent.Batter, matchByBatOrder: true);
         // A lookup result of 0 means the batter was not found on the ending configuration. The end
         // base then comes from the at-bat result, and falls back to 1 (first base) when the result
         // gives none.
         if (batterEndBase == 0) batterEndBase = pitch.AtBat.Result.GetBatterEndBase() ?? 1;
 
-        pitch.AddBaseRunning((int)RunnerLocation.Batter, batterEndBase, baseRunningType,
+        pitch.AddBaseRunning((int)RunnerLocation.Batting, batterEndBase, baseRunningType,
             pitch.AtBat.InningHalf.DefenseTeam.GetOrCreatePlayer(dbSessionEvent.Batter));
     }
+
+    private static Func<LineupEntry, bool> GetFindRunnerOnEndBaseCallback(PracticeEventEntity dbSessionEvent)
+        => runner => dbSessionEvent.Runners.RunnerConfigurationEnd.HasRunnerOnBase(runner);
 
     private void BuildBaseRunnings(MultiGameEvent @event, PracticeEventEntity dbSessionEvent)
     {
@@ -227,7 +231,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
             {
                 var baseRunningType = GetBaseRunningResult(@event, baseRun, findRunnerOnEndBaseCallback);
                 // The flag tells GetRunBases that this movement is an advance on error.
-                var (item1, item2) = GameEventsBuilder<Game, BatballEventEntity>.GetRunBases(baseRun, baseRunningType == BaseRunningType.RunAdvanceOnError);
+                var (item1, item2) = GameEventsBuilder<Game, BatballEventEntity>.GetRunBases(baseRun, baseRunningType == BaseRunningType.AdvanceUponAnError);
                 @event.AddBaseRunning(
                     item1, /* RunnerLocationStart */
                     item2, /* RunnerLocationEnd */
@@ -253,7 +257,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
         }
         catch (Exception ex)
         {
-            ReportError(_game.Errors, GameErrorSeverity.Low, "Failed to build pitch base running results.", ex, dbSessionEvent);
+            ReportError(_game.Errors, GameErrorSeverity.Warning, "Failed to build pitch base running results.", ex, dbSessionEvent);
         }
     }
 

@@ -496,6 +496,9 @@ namespace Pelberia.Baseball.Model.Games
         Obstruction,
         Other,
         Substitution,
+
+        // Named by the multi-game builder of 075: a runner put out at an unknown base.
+        UnknownOut,
     }
 
     [Flags]
