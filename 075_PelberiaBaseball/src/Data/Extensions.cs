@@ -16,2032 +16,1663 @@ namespace Pelberia.Baseball.Data;
 public static partial class Extensions {
 
     /// <summary>
-    /// Maps a count-report column to a pitch statistic. Only Contact and NoContact depend on role;
-    /// every other column maps the same way for any role, and for those columns the role is never
-    /// read.
+    /// Maps a count-report column to a pitch statistic. The ahead and behind columns depend on the
+    /// player's role: for a role that is ahead, PitcherAhead is Ahead and HitterAhead is Behind, and
+    /// the other way round otherwise. Strikes0 has no statistic and throws, as does any other value.
     /// </summary>
     public static PitchReportStatistic ToPitchReportStatistic(this CountReportColumn value, string role) {
         switch (value) {
             case CountReportColumn.Total:
                 return PitchReportStatistic.Total;
-            case CountReportColumn.InPlay:
-                return PitchReportStatistic.InPlay;
-            // When PlayerFilter.IsPlayerAhead(role) is true, this column asks for Miss rather than
-            // Contact. NoContact below does the reverse, so the two columns always request
-            // different statistics for the same role.
-            case CountReportColumn.Contact: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? PitchReportStatistic.Miss : PitchReportStatistic.Contact;
-            }
-            // Mirror of the Contact case. For a role where the player is ahead, Contact gives Miss
-            // and NoContact gives Contact; otherwise Contact gives Contact and NoContact gives
-            // Miss. Change both cases together to keep them opposite.
-            case CountReportColumn.NoContact: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? PitchReportStatistic.Contact : PitchReportStatistic.Miss;
-            }
-            case CountReportColumn.Foul:
-                return PitchReportStatistic.Foul;
-            case CountReportColumn.Ball:
-                return PitchReportStatistic.Ball;
-            case CountReportColumn.CalledStrike:
-                return PitchReportStatistic.CalledStrike;
-            case CountReportColumn.SwingingStrike:
-                return PitchReportStatistic.SwingingStrike;
-            case CountReportColumn.HitByPitch:
-                return PitchReportStatistic.HitByPitch;
-            case CountReportColumn.SwingingAttempts:
-                return PitchReportStatistic.SwingingAttempts;
-            case CountReportColumn.InPlayOutside:
-                return PitchReportStatistic.InPlayOutsideZone;
-            case CountReportColumn.InPlayInside:
-                return PitchReportStatistic.InPlayInsideZone;
-            case CountReportColumn.Outside:
-                return PitchReportStatistic.OutsideZone;
-            case CountReportColumn.Inside:
-                return PitchReportStatistic.InsideZone;
-            case CountReportColumn.OutsideContact:
-                return PitchReportStatistic.OutsideZoneContact;
-            case CountReportColumn.OutsideNoContact:
-                return PitchReportStatistic.OutsideZoneNoContact;
-            case CountReportColumn.InsideContact:
-                return PitchReportStatistic.InsideZoneContact;
-            case CountReportColumn.InsideNoContact:
-                return PitchReportStatistic.InsideZoneNoContact;
-            // Reached by any column without a case, including a cast integer. The message carries
-            // the enum type name and the value so the failing column can be identified.
+            case CountReportColumn.PitcherAhead:
+                return PlayerFilter.IsPlayerAhead(role) ? PitchReportStatistic.Ahead : PitchReportStatistic.Behind;
+            case CountReportColumn.HitterAhead:
+                return PlayerFilter.IsPlayerAhead(role) ? PitchReportStatistic.Behind : PitchReportStatistic.Ahead;
+            case CountReportColumn.Even:
+                return PitchReportStatistic.Even;
+            case CountReportColumn.Strikes2:
+                return PitchReportStatistic.TwoStrikes;
+            case CountReportColumn.Count00:
+                return PitchReportStatistic.ZeroZero;
+            case CountReportColumn.Count01:
+                return PitchReportStatistic.ZeroOne;
+            case CountReportColumn.Count02:
+                return PitchReportStatistic.ZeroTwo;
+            case CountReportColumn.Count10:
+                return PitchReportStatistic.OneZero;
+            case CountReportColumn.Count11:
+                return PitchReportStatistic.OneOne;
+            case CountReportColumn.Count12:
+                return PitchReportStatistic.OneTwo;
+            case CountReportColumn.Count20:
+                return PitchReportStatistic.TwoZero;
+            case CountReportColumn.Count21:
+                return PitchReportStatistic.TwoOne;
+            case CountReportColumn.Count22:
+                return PitchReportStatistic.TwoTwo;
+            case CountReportColumn.Count30:
+                return PitchReportStatistic.ThreeZero;
+            case CountReportColumn.Count31:
+                return PitchReportStatistic.ThreeOne;
+            case CountReportColumn.Count32:
+                return PitchReportStatistic.ThreeTwo;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a pickoff-attempt column to the API pickoff statistic. The return type and every member
-    /// are written with the full namespace, so the name resolves to the type in
-    /// LanvaLix.Baseball whatever else is imported.
+    /// Maps a pickoff-attempt column to the API pickoff statistic. AllPitches and Total both ask for
+    /// the total; FPS has no statistic and throws. The return type is written with the full
+    /// namespace, so the name resolves to the type in LanvaLix.Baseball whatever else is imported.
     /// </summary>
     public static LanvaLix.Baseball.PickoffReportStatistic ToPickoffReportStatistic(this PickoffAttemptReportColumn value) {
         switch (value) {
-            case PickoffAttemptReportColumn.Attempts:
-                return LanvaLix.Baseball.PickoffReportStatistic.Attempt;
-            case PickoffAttemptReportColumn.Pickoffs:
-                return LanvaLix.Baseball.PickoffReportStatistic.Pickoff;
-            case PickoffAttemptReportColumn.PickoffsPerAttempt:
-                return LanvaLix.Baseball.PickoffReportStatistic.PickoffPerAttempt;
-            case PickoffAttemptReportColumn.PickoffRate:
-                return LanvaLix.Baseball.PickoffReportStatistic.PickoffRate;
-            case PickoffAttemptReportColumn.AverageCatcherMitt:
-                return LanvaLix.Baseball.PickoffReportStatistic.AverageCatcherMitt;
-            // Catcher pop columns map to the PopTime statistics (average, max and min), not to a
-            // Catcher-prefixed member.
-            case PickoffAttemptReportColumn.AverageCatcherPop:
-                return LanvaLix.Baseball.PickoffReportStatistic.AveragePopTime;
-            case PickoffAttemptReportColumn.AverageCatcherRelease:
-                return LanvaLix.Baseball.PickoffReportStatistic.AverageCatcherRelease;
-            case PickoffAttemptReportColumn.AverageDeliveryMitt:
-                return LanvaLix.Baseball.PickoffReportStatistic.AverageDeliveryMitt;
-            case PickoffAttemptReportColumn.AverageWindup:
-                return LanvaLix.Baseball.PickoffReportStatistic.AverageWindup;
-            case PickoffAttemptReportColumn.AverageLhpSet:
-                return LanvaLix.Baseball.PickoffReportStatistic.AverageLhpSet;
-            case PickoffAttemptReportColumn.MaxCatcherMitt:
-                return LanvaLix.Baseball.PickoffReportStatistic.MaxCatcherMitt;
-            case PickoffAttemptReportColumn.MaxCatcherPop:
-                return LanvaLix.Baseball.PickoffReportStatistic.MaxPopTime;
-            case PickoffAttemptReportColumn.MaxCatcherRelease:
-                return LanvaLix.Baseball.PickoffReportStatistic.MaxCatcherRelease;
-            case PickoffAttemptReportColumn.MaxDeliveryMitt:
-                return LanvaLix.Baseball.PickoffReportStatistic.MaxDeliveryMitt;
-            case PickoffAttemptReportColumn.MaxWindup:
-                return LanvaLix.Baseball.PickoffReportStatistic.MaxWindup;
-            case PickoffAttemptReportColumn.MaxLhpSet:
-                return LanvaLix.Baseball.PickoffReportStatistic.MaxLhpSet;
-            case PickoffAttemptReportColumn.MinCatcherPop:
-                return LanvaLix.Baseball.PickoffReportStatistic.MinPopTime;
-            case PickoffAttemptReportColumn.MinDeliveryMitt:
-                return LanvaLix.Baseball.PickoffReportStatistic.MinDeliveryMitt;
-            case PickoffAttemptReportColumn.MinWindup:
-                return LanvaLix.Baseball.PickoffReportStatistic.MinWindup;
-            case PickoffAttemptReportColumn.MinLhpSet:
-                return LanvaLix.Baseball.PickoffReportStatistic.MinLhpSet;
-            case PickoffAttemptReportColumn.Stolen:
-                return LanvaLix.Baseball.PickoffReportStatistic.Steal;
-            // The column member is SteelRate. It maps to StealRate.
-            case PickoffAttemptReportColumn.SteelRate:
-                return LanvaLix.Baseball.PickoffReportStatistic.StealRate;
+            case PickoffAttemptReportColumn.Total:
+                return LanvaLix.Baseball.PickoffReportStatistic.Total;
+            case PickoffAttemptReportColumn.AllPitches:
+                return LanvaLix.Baseball.PickoffReportStatistic.Total;
+            case PickoffAttemptReportColumn.Outs0:
+                return LanvaLix.Baseball.PickoffReportStatistic.ZeroOut;
+            case PickoffAttemptReportColumn.Out1:
+                return LanvaLix.Baseball.PickoffReportStatistic.OneOut;
+            case PickoffAttemptReportColumn.Outs2:
+                return LanvaLix.Baseball.PickoffReportStatistic.TwoOut;
+            case PickoffAttemptReportColumn.Count00:
+                return LanvaLix.Baseball.PickoffReportStatistic.ZeroZero;
+            case PickoffAttemptReportColumn.Count01:
+                return LanvaLix.Baseball.PickoffReportStatistic.ZeroOne;
+            case PickoffAttemptReportColumn.Count02:
+                return LanvaLix.Baseball.PickoffReportStatistic.ZeroTwo;
+            case PickoffAttemptReportColumn.Count10:
+                return LanvaLix.Baseball.PickoffReportStatistic.OneZero;
+            case PickoffAttemptReportColumn.Count11:
+                return LanvaLix.Baseball.PickoffReportStatistic.OneOne;
+            case PickoffAttemptReportColumn.Count12:
+                return LanvaLix.Baseball.PickoffReportStatistic.OneTwo;
+            case PickoffAttemptReportColumn.Count20:
+                return LanvaLix.Baseball.PickoffReportStatistic.TwoZero;
+            case PickoffAttemptReportColumn.Count21:
+                return LanvaLix.Baseball.PickoffReportStatistic.TwoOne;
+            case PickoffAttemptReportColumn.Count22:
+                return LanvaLix.Baseball.PickoffReportStatistic.TwoTwo;
+            case PickoffAttemptReportColumn.Count30:
+                return LanvaLix.Baseball.PickoffReportStatistic.ThreeZero;
+            case PickoffAttemptReportColumn.Count31:
+                return LanvaLix.Baseball.PickoffReportStatistic.ThreeOne;
+            case PickoffAttemptReportColumn.Count32:
+                return LanvaLix.Baseball.PickoffReportStatistic.ThreeTwo;
+            case PickoffAttemptReportColumn.PitcherAhead:
+                return LanvaLix.Baseball.PickoffReportStatistic.PitcherAhead;
+            case PickoffAttemptReportColumn.HitterAhead:
+                return LanvaLix.Baseball.PickoffReportStatistic.HitterAhead;
+            case PickoffAttemptReportColumn.HittersCount:
+                return LanvaLix.Baseball.PickoffReportStatistic.HittersCount;
+            case PickoffAttemptReportColumn.Even:
+                return LanvaLix.Baseball.PickoffReportStatistic.Even;
+            case PickoffAttemptReportColumn.Strikes2:
+                return LanvaLix.Baseball.PickoffReportStatistic.TwoStrikes;
+            case PickoffAttemptReportColumn.Strikes2Excluding32:
+                return LanvaLix.Baseball.PickoffReportStatistic.TwoStrikesExcludingThreeTwo;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a pitching-report column to a pitching statistic. The method name ends in a doubled c,
-    /// and callers must use it as spelled.
+    /// Maps a pitching-report column to a pitching statistic: each pitch result (a taken ball or
+    /// strike, a swing and miss, a ball in play or its type) by pitch group. The method name ends in
+    /// a doubled c, and callers must use it as spelled.
     /// </summary>
     public static PitchingReportStatistic ToPitchingReportStatisticc(this PitchReportColumn value) {
         switch (value) {
-            case PitchReportColumn.Pitches:
-                return PitchingReportStatistic.PitchCount;
-            case PitchReportColumn.B:
-                return PitchingReportStatistic.Ball;
-            case PitchReportColumn.CS:
-                return PitchingReportStatistic.CalledStrike;
-            case PitchReportColumn.SS:
-                return PitchingReportStatistic.SwingingStrike;
-            case PitchReportColumn.CSPlusSS:
-                return PitchingReportStatistic.CalledStrikeSwingingStrike;
-            case PitchReportColumn.CSPlusSSPerc:
-                return PitchingReportStatistic.CalledStrikeSwingingStrikePercentage;
-            case PitchReportColumn.FP:
-                return PitchingReportStatistic.PlusFastPitch;
-            // V4 maps to SplitBelow. The column name gives no hint of this target, so check the
-            // mapping here before renaming either member.
-            case PitchReportColumn.V4:
-                return PitchingReportStatistic.SplitBelow;
-            case PitchReportColumn.IZ:
-                return PitchingReportStatistic.StrikeZone;
-            case PitchReportColumn.IZPerc:
-                return PitchingReportStatistic.StrikeZonePercentage;
-            case PitchReportColumn.OZ:
-                return PitchingReportStatistic.StrikeZoneExtended;
-            // SwStr maps to SwingingStrikeminusFoul, while SS above maps to SwingingStrike. The
-            // two columns request different statistics.
-            case PitchReportColumn.SwStr:
-                return PitchingReportStatistic.SwingingStrikeminusFoul;
-            case PitchReportColumn.Foul:
-                return PitchingReportStatistic.Foul;
-            case PitchReportColumn.HBP:
-                return PitchingReportStatistic.HitByPitch;
-            case PitchReportColumn.SwOut:
-                return PitchingReportStatistic.SwingingStrikeOut;
-            case PitchReportColumn.SwInZ:
-                return PitchingReportStatistic.SwingingStrikeInZone;
-            case PitchReportColumn.SwInZPerc:
-                return PitchingReportStatistic.SwingingStrikeInZonePercentage;
-            case PitchReportColumn.SwOOZ:
-                return PitchingReportStatistic.SwingingStrikeExtended;
-            case PitchReportColumn.SwOOZPerc:
-                return PitchingReportStatistic.SwingingStrikeExtendedPercentage;
-            // SwOutPerc maps to SwingingStrikePercentage, and SwOut_Perc below maps to
-            // SwingingStrikeOutPercentage. The two names differ only by the underscore, but they
-            // map to different statistics.
-            case PitchReportColumn.SwOutPerc:
-                return PitchingReportStatistic.SwingingStrikePercentage;
-            case PitchReportColumn.AVGVelo:
-                return PitchingReportStatistic.AverageVelocity;
-            case PitchReportColumn.MaxVelo:
-                return PitchingReportStatistic.MaxVelocity;
-            case PitchReportColumn.AvgIV:
-                return PitchingReportStatistic.AverageInducedVertical;
-            case PitchReportColumn.AvgHM:
-                return PitchingReportStatistic.AverageHorizontalMovement;
-            case PitchReportColumn.Z_Perc:
-                return PitchingReportStatistic.ZonePercentage;
-            case PitchReportColumn.SwOut_Perc:
-                return PitchingReportStatistic.SwingingStrikeOutPercentage;
-            case PitchReportColumn.Z_Contact_Perc:
-                return PitchingReportStatistic.ZoneContactPercentage;
-            case PitchReportColumn.O_Contact_Perc:
-                return PitchingReportStatistic.OutOfZoneContactPercentage;
-            case PitchReportColumn.BIP_perc:
-                return PitchingReportStatistic.BallInPlayPercentage;
-            case PitchReportColumn.AvgEVeloBIP:
-                return PitchingReportStatistic.AverageExitVelocity;
-            case PitchReportColumn.MaxEVeloBIP:
-                return PitchingReportStatistic.MaxExitVelocity;
-            case PitchReportColumn.BIP:
-                return PitchingReportStatistic.InPlay;
-            case PitchReportColumn.ERoll:
-                return PitchingReportStatistic.GroundBallRollExit;
-            case PitchReportColumn.EGnd:
-                return PitchingReportStatistic.GroundBallExit;
-            case PitchReportColumn.ELine:
-                return PitchingReportStatistic.LineExit;
-            case PitchReportColumn.EFB:
-                return PitchingReportStatistic.FlyBallExit;
-            case PitchReportColumn.EPopUp:
-                return PitchingReportStatistic.PopUpExit;
-            case PitchReportColumn.EGB_Perc:
-                return PitchingReportStatistic.GroundBallExitPercentage;
-            case PitchReportColumn.EMB_Perc:
-                return PitchingReportStatistic.MishitPercentage;
-            case PitchReportColumn.ELD_Perc:
-                return PitchingReportStatistic.LineDriveExitPercentage;
-            case PitchReportColumn.EMB:
-                return PitchingReportStatistic.MishitExit;
-            case PitchReportColumn.ELD:
-                return PitchingReportStatistic.LineDriveExit;
-            // The S-prefixed columns (SOut, SIZ, SOOZ and their percentages) map to the
-            // SwingingAttempt family. The Sw-prefixed columns above map to the SwingingStrike
-            // family.
-            case PitchReportColumn.SOut:
-                return PitchingReportStatistic.SwingingAttempt;
-            case PitchReportColumn.SIZ:
-                return PitchingReportStatistic.SwingingAttemptInZone;
-            case PitchReportColumn.SIZPerc:
-                return PitchingReportStatistic.SwingingAttemptInZonePercentage;
-            case PitchReportColumn.SOOZ:
-                return PitchingReportStatistic.SwingingAttemptExtended;
-            case PitchReportColumn.SOOZPerc:
-                return PitchingReportStatistic.SwingingAttemptExtendedPercentage;
-            case PitchReportColumn.SOutPerc:
-                return PitchingReportStatistic.SwingingAttemptPercentage;
-            case PitchReportColumn.MaxAttackAngle:
-                return PitchingReportStatistic.MaxAttackAngle;
-            case PitchReportColumn.MinAttackAngle:
-                return PitchingReportStatistic.MinAttackAngle;
-            case PitchReportColumn.AvgAttackAngle:
-                return PitchingReportStatistic.AvgAttackAngle;
-            case PitchReportColumn.MaxSpinRate:
-                return PitchingReportStatistic.MaxSpinRate;
-            case PitchReportColumn.MinSpinRate:
-                return PitchingReportStatistic.MinSpinRate;
-            case PitchReportColumn.AvgSpinRate:
-                return PitchingReportStatistic.AverageSpinRate;
-            case PitchReportColumn.AvgRelPosX:
-                return PitchingReportStatistic.AverageReleasePositionX;
-            case PitchReportColumn.AvgRelPosZ:
-                return PitchingReportStatistic.AverageReleasePositionZ;
-            case PitchReportColumn.AvgRelPosY:
-                return PitchingReportStatistic.AverageReleasePositionY;
-            case PitchReportColumn.AvgExtensionInFt:
-                return PitchingReportStatistic.AverageExtensionInFt;
-            case PitchReportColumn.AvgExtensionFromRub:
-                return PitchingReportStatistic.AverageExtensionFromRubber;
-            case PitchReportColumn.AvgVertApp:
-                return PitchingReportStatistic.AverageVertAppr;
-            case PitchReportColumn.AvgHorApp:
-                return PitchingReportStatistic.AverageHorAppr;
-            case PitchReportColumn.MaxVertApp:
-                return PitchingReportStatistic.MaxVertAppr;
-            case PitchReportColumn.MinVertApp:
-                return PitchingReportStatistic.MinVertAppr;
-            case PitchReportColumn.MaxHorApp:
-                return PitchingReportStatistic.MaxHorAppr;
-            case PitchReportColumn.MinHorApp:
-                return PitchingReportStatistic.MinHorAppr;
-            case PitchReportColumn.MaxExtensionInFt:
-                return PitchingReportStatistic.MaxExtensionInFt;
-            case PitchReportColumn.MinExtensionInFt:
-                return PitchingReportStatistic.MinExtensionInFt;
-            case PitchReportColumn.AvgSpinAxis:
-                return PitchingReportStatistic.AverageSpinAxis;
-            case PitchReportColumn.MaxSpinAxis:
-                return PitchingReportStatistic.MaxSpinAxis;
-            case PitchReportColumn.MinSpinAxis:
-                return PitchingReportStatistic.MinSpinAxis;
+            case PitchReportColumn.OverallAllPitches:
+                return PitchingReportStatistic.OverallAllPitches;
+            case PitchReportColumn.OverallFastballs:
+                return PitchingReportStatistic.OverallFastballs;
+            case PitchReportColumn.OverallBreakingBalls:
+                return PitchingReportStatistic.OverallBreakingBalls;
+            case PitchReportColumn.OverallOffSpeed:
+                return PitchingReportStatistic.OverallOffSpeed;
+            case PitchReportColumn.OverallOther:
+                return PitchingReportStatistic.OverallOther;
+            case PitchReportColumn.TakeBallAllPitches:
+                return PitchingReportStatistic.BallAllPitches;
+            case PitchReportColumn.TakeBallFastballs:
+                return PitchingReportStatistic.BallFastballs;
+            case PitchReportColumn.TakeBallBreakingBalls:
+                return PitchingReportStatistic.BallBreakingBalls;
+            case PitchReportColumn.TakeBallOffSpeed:
+                return PitchingReportStatistic.BallOffSpeed;
+            case PitchReportColumn.TakeBallOther:
+                return PitchingReportStatistic.BallOther;
+            case PitchReportColumn.TakeStrikeAllPitches:
+                return PitchingReportStatistic.StrikeAllPitches;
+            case PitchReportColumn.TakeStrikeFastballs:
+                return PitchingReportStatistic.StrikeFastballs;
+            case PitchReportColumn.TakeStrikeBreakingBalls:
+                return PitchingReportStatistic.StrikeBreakingBalls;
+            case PitchReportColumn.TakeStrikeOffSpeed:
+                return PitchingReportStatistic.StrikeOffSpeed;
+            case PitchReportColumn.TakeStrikeOther:
+                return PitchingReportStatistic.StrikeOther;
+            case PitchReportColumn.SwingAllPitches:
+                return PitchingReportStatistic.SwingAllPitches;
+            case PitchReportColumn.SwingFastballs:
+                return PitchingReportStatistic.SwingFastballs;
+            case PitchReportColumn.SwingBreakingBalls:
+                return PitchingReportStatistic.SwingBreakingBalls;
+            case PitchReportColumn.SwingOffSpeed:
+                return PitchingReportStatistic.SwingOffSpeed;
+            case PitchReportColumn.SwingOther:
+                return PitchingReportStatistic.SwingOther;
+            case PitchReportColumn.SwingMissAllPitches:
+                return PitchingReportStatistic.SwingAndMissAllPitches;
+            case PitchReportColumn.SwingMissFastballs:
+                return PitchingReportStatistic.SwingAndMissFastballs;
+            case PitchReportColumn.SwingMissBreakingBalls:
+                return PitchingReportStatistic.SwingAndMissBreakingBalls;
+            case PitchReportColumn.SwingMissOffSpeed:
+                return PitchingReportStatistic.SwingAndMissOffSpeed;
+            case PitchReportColumn.SwingMissOther:
+                return PitchingReportStatistic.SwingAndMissOther;
+            case PitchReportColumn.FoulAllPitches:
+                return PitchingReportStatistic.FoulAllPitches;
+            case PitchReportColumn.FoulFastballs:
+                return PitchingReportStatistic.FoulFastballs;
+            case PitchReportColumn.FoulBreakingBalls:
+                return PitchingReportStatistic.FoulBreakingBalls;
+            case PitchReportColumn.FoulOffSpeed:
+                return PitchingReportStatistic.FoulOffSpeed;
+            case PitchReportColumn.FoulOther:
+                return PitchingReportStatistic.FoulOther;
+            case PitchReportColumn.BIPAllPitches:
+                return PitchingReportStatistic.BipAllPitches;
+            case PitchReportColumn.BIPFastballs:
+                return PitchingReportStatistic.BipFastballs;
+            case PitchReportColumn.BIPBreakingBalls:
+                return PitchingReportStatistic.BipBreakingBalls;
+            case PitchReportColumn.BIPOffSpeed:
+                return PitchingReportStatistic.BipOffSpeed;
+            case PitchReportColumn.BIPOther:
+                return PitchingReportStatistic.BipOther;
+            case PitchReportColumn.GroundBallAllPitches:
+                return PitchingReportStatistic.GroundBallAllPitches;
+            case PitchReportColumn.GroundBallFastballs:
+                return PitchingReportStatistic.GroundBallFastballs;
+            case PitchReportColumn.GroundBallBreakingBalls:
+                return PitchingReportStatistic.GroundBallBreakingBalls;
+            case PitchReportColumn.GroundBallOffSpeed:
+                return PitchingReportStatistic.GroundBallOffSpeed;
+            case PitchReportColumn.GroundBallOther:
+                return PitchingReportStatistic.GroundBallOther;
+            case PitchReportColumn.LineDriveAllPitches:
+                return PitchingReportStatistic.LineDriveAllPitches;
+            case PitchReportColumn.LineDriveFastballs:
+                return PitchingReportStatistic.LineDriveFastballs;
+            case PitchReportColumn.LineDriveBreakingBalls:
+                return PitchingReportStatistic.LineDriveBreakingBalls;
+            case PitchReportColumn.LineDriveOffSpeed:
+                return PitchingReportStatistic.LineDriveOffSpeed;
+            case PitchReportColumn.LineDriveOther:
+                return PitchingReportStatistic.LineDriveOther;
+            case PitchReportColumn.FlyBallAllPitches:
+                return PitchingReportStatistic.FlyBallAllPitches;
+            case PitchReportColumn.FlyBallFastballs:
+                return PitchingReportStatistic.FlyBallFastballs;
+            case PitchReportColumn.FlyBallBreakingBalls:
+                return PitchingReportStatistic.FlyBallBreakingBalls;
+            case PitchReportColumn.FlyBallOffSpeed:
+                return PitchingReportStatistic.FlyBallOffSpeed;
+            case PitchReportColumn.FlyBallOther:
+                return PitchingReportStatistic.FlyBallOther;
+            case PitchReportColumn.FlareAllPitches:
+                return PitchingReportStatistic.FlareAllPitches;
+            case PitchReportColumn.FlareFastballs:
+                return PitchingReportStatistic.FlareFastballs;
+            case PitchReportColumn.FlareBreakingBalls:
+                return PitchingReportStatistic.FlareBreakingBalls;
+            case PitchReportColumn.FlareOffSpeed:
+                return PitchingReportStatistic.FlareOffSpeed;
+            case PitchReportColumn.FlareOther:
+                return PitchingReportStatistic.FlareOther;
+            case PitchReportColumn.PopUpAllPitches:
+                return PitchingReportStatistic.PopUpAllPitches;
+            case PitchReportColumn.PopUpFastballs:
+                return PitchingReportStatistic.PopUpFastballs;
+            case PitchReportColumn.PopUpBreakingBalls:
+                return PitchingReportStatistic.PopUpBreakingBalls;
+            case PitchReportColumn.PopUpOffSpeed:
+                return PitchingReportStatistic.PopUpOffSpeed;
+            case PitchReportColumn.PopUpOther:
+                return PitchingReportStatistic.PopUpOther;
+            case PitchReportColumn.BuntsAllPitches:
+                return PitchingReportStatistic.BuntAllPitches;
+            case PitchReportColumn.BuntsFastballs:
+                return PitchingReportStatistic.BuntFastballs;
+            case PitchReportColumn.BuntsBreakingBalls:
+                return PitchingReportStatistic.BuntBreakingBalls;
+            case PitchReportColumn.BuntsOffSpeed:
+                return PitchingReportStatistic.BuntOffSpeed;
+            case PitchReportColumn.BuntsOther:
+                return PitchingReportStatistic.BuntOther;
+            case PitchReportColumn.OtherAllPitches:
+                return PitchingReportStatistic.OtherAllPitches;
+            case PitchReportColumn.OtherFastballs:
+                return PitchingReportStatistic.OtherFastballs;
+            case PitchReportColumn.OtherBreakingBalls:
+                return PitchingReportStatistic.OtherBreakingBalls;
+            case PitchReportColumn.OtherOffSpeed:
+                return PitchingReportStatistic.OtherOffSpeed;
+            case PitchReportColumn.OtherOther:
+                return PitchingReportStatistic.OtherOther;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a hitting-approach column to a hitting statistic. Counts, percentages, and min/avg/max
-    /// measures are separate members on both sides.
+    /// Maps a hitting-approach column to a hitting statistic: the quality of contact by batted-ball
+    /// type.
     /// </summary>
     public static HittingReportStatistic ToHittingReportStatistic(this HittingApproachReportColumn value) {
         switch (value) {
-            case HittingApproachReportColumn.InZoneSwings:
-                return HittingReportStatistic.InZoneSwingCount;
-            case HittingApproachReportColumn.InZoneContact:
-                return HittingReportStatistic.InZoneContactCount;
-            case HittingApproachReportColumn.InZoneWhiff:
-                return HittingReportStatistic.InZoneWhiffs;
-            case HittingApproachReportColumn.InZoneSwingingStrike:
-                return HittingReportStatistic.InZoneSwingingStrikes;
-            case HittingApproachReportColumn.InZoneFoul:
-                return HittingReportStatistic.InZoneFouls;
-            case HittingApproachReportColumn.OutZoneSwings:
-                return HittingReportStatistic.OutZoneSwingCount;
-            case HittingApproachReportColumn.OutZoneContact:
-                return HittingReportStatistic.OutZoneContactCount;
-            case HittingApproachReportColumn.OutZoneWhiff:
-                return HittingReportStatistic.OutZoneWhiffs;
-            case HittingApproachReportColumn.OutZoneSwingingStrike:
-                return HittingReportStatistic.OutZoneSwingingStrikes;
-            case HittingApproachReportColumn.OutZoneFoul:
-                return HittingReportStatistic.OutZoneFouls;
-            // ZoneSwings maps to a percentage (InZoneSwingPercentage), not to a count. The in-zone
-            // swing count comes from InZoneSwings.
-            case HittingApproachReportColumn.ZoneSwings:
-                return HittingReportStatistic.InZoneSwingPercentage;
-            case HittingApproachReportColumn.OutZoneSwingPercentage:
-                return HittingReportStatistic.OutZoneSwingPercentage;
-            case HittingApproachReportColumn.SwingZoneContactPercentage:
-                return HittingReportStatistic.SwingInZoneContactPercentage;
-            case HittingApproachReportColumn.SwingOutZoneContactPercentage:
-                return HittingReportStatistic.SwingOutZoneContactPercentage;
-            case HittingApproachReportColumn.SwingSwingingStrikesPercentage:
-                return HittingReportStatistic.SwingingStrikePercentage;
-            case HittingApproachReportColumn.SwingWhiffPercentage:
-                return HittingReportStatistic.WhiffPercentage;
-            case HittingApproachReportColumn.SwingFoulsPercentage:
-                return HittingReportStatistic.FoulPercentage;
-            case HittingApproachReportColumn.AvgEV:
-                return HittingReportStatistic.AverageExitVelocity;
-            case HittingApproachReportColumn.MaxEV:
-                return HittingReportStatistic.MaxExitVelocity;
-            case HittingApproachReportColumn.TopEVs:
-                return HittingReportStatistic.TopHitExitVelocityAverage;
-            // Hits maps to HittingAttempts.
-            case HittingApproachReportColumn.Hits:
-                return HittingReportStatistic.HittingAttempts;
-            case HittingApproachReportColumn.HardHitPercentage:
-                return HittingReportStatistic.HardHitPercentage;
-            case HittingApproachReportColumn.GBPercentage:
-                return HittingReportStatistic.GroundBallPercentage;
-            case HittingApproachReportColumn.FBPercentage:
-                return HittingReportStatistic.FlyBallPercentage;
-            case HittingApproachReportColumn.LDPercentage:
-                return HittingReportStatistic.LineDrivePercentage;
-            case HittingApproachReportColumn.PopUpPercentage:
-                return HittingReportStatistic.PopUpPercentage;
-            case HittingApproachReportColumn.AvgAttackAngle:
-                return HittingReportStatistic.AverageAttackAngle;
-            case HittingApproachReportColumn.MaxAttackAngle:
-                return HittingReportStatistic.MaxAttackAngle;
-            case HittingApproachReportColumn.MinAttackAngle:
-                return HittingReportStatistic.MinAttackAngle;
-            case HittingApproachReportColumn.MinEV:
-                return HittingReportStatistic.MinExitVelocity;
-            case HittingApproachReportColumn.AvgLaunchAngle:
-                return HittingReportStatistic.AverageLaunchAngle;
-            case HittingApproachReportColumn.MaxLaunchAngle:
-                return HittingReportStatistic.MaxLaunchAngle;
-            case HittingApproachReportColumn.MinLaunchAngle:
-                return HittingReportStatistic.MinLaunchAngle;
-            case HittingApproachReportColumn.AvgDistance:
-                return HittingReportStatistic.AverageDistance;
-            case HittingApproachReportColumn.MaxDistance:
-                return HittingReportStatistic.MaxDistance;
-            case HittingApproachReportColumn.MinDistance:
-                return HittingReportStatistic.MinDistance;
-            case HittingApproachReportColumn.AvgHangTime:
-                return HittingReportStatistic.AverageHangTime;
-            case HittingApproachReportColumn.MaxHangTime:
-                return HittingReportStatistic.MaxHangTime;
-            case HittingApproachReportColumn.MinHangTime:
-                return HittingReportStatistic.MinHangTime;
-            case HittingApproachReportColumn.AvgBatSpeed:
-                return HittingReportStatistic.AverageBatSpeed;
-            case HittingApproachReportColumn.MaxBatSpeed:
-                return HittingReportStatistic.MaxBatSpeed;
-            case HittingApproachReportColumn.MinBatSpeed:
-                return HittingReportStatistic.MinBatSpeed;
-            case HittingApproachReportColumn.AvgHitSpinRate:
-                return HittingReportStatistic.AverageHitSpinRate;
-            case HittingApproachReportColumn.MaxHitSpinRate:
-                return HittingReportStatistic.MaxHitSpinRate;
-            case HittingApproachReportColumn.MinHitSpinRate:
-                return HittingReportStatistic.MinHitSpinRate;
-            case HittingApproachReportColumn.GroundBalls:
-                return HittingReportStatistic.GroundBallCount;
-            case HittingApproachReportColumn.FlyBalls:
-                return HittingReportStatistic.FlyBallCount;
-            case HittingApproachReportColumn.LineDrives:
-                return HittingReportStatistic.LineDriveCount;
+            case HittingApproachReportColumn.OverallAllBIP:
+                return HittingReportStatistic.OverallAllBIP;
+            case HittingApproachReportColumn.OverallHardHit:
+                return HittingReportStatistic.OverallHardHit;
+            case HittingApproachReportColumn.OverallMediumHit:
+                return HittingReportStatistic.OverallMediumHit;
+            case HittingApproachReportColumn.OverallSoftHit:
+                return HittingReportStatistic.OverallSoftHit;
+            case HittingApproachReportColumn.OverallVerySoftHit:
+                return HittingReportStatistic.OverallVerySoftHit;
+            case HittingApproachReportColumn.OverallOtherHit:
+                return HittingReportStatistic.OverallOtherHit;
+            case HittingApproachReportColumn.GroundBallAllBIP:
+                return HittingReportStatistic.GroundBallAllBIP;
+            case HittingApproachReportColumn.GroundBallHardHit:
+                return HittingReportStatistic.GroundBallHardHit;
+            case HittingApproachReportColumn.GroundBallMediumHit:
+                return HittingReportStatistic.GroundBallMediumHit;
+            case HittingApproachReportColumn.GroundBallSoftHit:
+                return HittingReportStatistic.GroundBallSoftHit;
+            case HittingApproachReportColumn.GroundBallVerySoftHit:
+                return HittingReportStatistic.GroundBallVerySoftHit;
+            case HittingApproachReportColumn.GroundBallOtherHit:
+                return HittingReportStatistic.GroundBallOtherHit;
+            case HittingApproachReportColumn.LineDriveAllBIP:
+                return HittingReportStatistic.LineDriveAllBIP;
+            case HittingApproachReportColumn.LineDriveHardHit:
+                return HittingReportStatistic.LineDriveHardHit;
+            case HittingApproachReportColumn.LineDriveMediumHit:
+                return HittingReportStatistic.LineDriveMediumHit;
+            case HittingApproachReportColumn.LineDriveSoftHit:
+                return HittingReportStatistic.LineDriveSoftHit;
+            case HittingApproachReportColumn.LineDriveVerySoftHit:
+                return HittingReportStatistic.LineDriveVerySoftHit;
+            case HittingApproachReportColumn.LineDriveOtherHit:
+                return HittingReportStatistic.LineDriveOtherHit;
+            case HittingApproachReportColumn.FlyBallAllBIP:
+                return HittingReportStatistic.FlyBallAllBIP;
+            case HittingApproachReportColumn.FlyBallHardHit:
+                return HittingReportStatistic.FlyBallHardHit;
+            case HittingApproachReportColumn.FlyBallMediumHit:
+                return HittingReportStatistic.FlyBallMediumHit;
+            case HittingApproachReportColumn.FlyBallSoftHit:
+                return HittingReportStatistic.FlyBallSoftHit;
+            case HittingApproachReportColumn.FlyBallVerySoftHit:
+                return HittingReportStatistic.FlyBallVerySoftHit;
+            case HittingApproachReportColumn.FlyBallOtherHit:
+                return HittingReportStatistic.FlyBallOtherHit;
+            case HittingApproachReportColumn.FlareAllBIP:
+                return HittingReportStatistic.FlareAllBIP;
+            case HittingApproachReportColumn.FlareHardHit:
+                return HittingReportStatistic.FlareHardHit;
+            case HittingApproachReportColumn.FlareMediumHit:
+                return HittingReportStatistic.FlareMediumHit;
+            case HittingApproachReportColumn.FlareSoftHit:
+                return HittingReportStatistic.FlareSoftHit;
+            case HittingApproachReportColumn.FlareVerySoftHit:
+                return HittingReportStatistic.FlareVerySoftHit;
+            case HittingApproachReportColumn.FlareOtherHit:
+                return HittingReportStatistic.FlareOtherHit;
+            case HittingApproachReportColumn.PopUpAllBIP:
+                return HittingReportStatistic.PopUpAllBIP;
+            case HittingApproachReportColumn.PopUpHardHit:
+                return HittingReportStatistic.PopUpHardHit;
+            case HittingApproachReportColumn.PopUpMediumHit:
+                return HittingReportStatistic.PopUpMediumHit;
+            case HittingApproachReportColumn.PopUpSoftHit:
+                return HittingReportStatistic.PopUpSoftHit;
+            case HittingApproachReportColumn.PopUpVerySoftHit:
+                return HittingReportStatistic.PopUpVerySoftHit;
+            case HittingApproachReportColumn.PopUpOtherHit:
+                return HittingReportStatistic.PopUpOtherHit;
+            case HittingApproachReportColumn.BuntsAllBIP:
+                return HittingReportStatistic.BuntAllBIP;
+            case HittingApproachReportColumn.BuntsHardHit:
+                return HittingReportStatistic.BuntHardHit;
+            case HittingApproachReportColumn.BuntsMediumHit:
+                return HittingReportStatistic.BuntMediumHit;
+            case HittingApproachReportColumn.BuntsSoftHit:
+                return HittingReportStatistic.BuntSoftHit;
+            case HittingApproachReportColumn.BuntsVerySoftHit:
+                return HittingReportStatistic.BuntVerySoftHit;
+            case HittingApproachReportColumn.BuntsOtherHit:
+                return HittingReportStatistic.BuntOtherHit;
+            case HittingApproachReportColumn.OtherAllBIP:
+                return HittingReportStatistic.OtherAllBIP;
+            case HittingApproachReportColumn.OtherHardHit:
+                return HittingReportStatistic.OtherHardHit;
+            case HittingApproachReportColumn.OtherMediumHit:
+                return HittingReportStatistic.OtherMediumHit;
+            case HittingApproachReportColumn.OtherSoftHit:
+                return HittingReportStatistic.OtherSoftHit;
+            case HittingApproachReportColumn.OtherVerySoftHit:
+                return HittingReportStatistic.OtherVerySoftHit;
+            case HittingApproachReportColumn.OtherOtherHit:
+                return HittingReportStatistic.OtherOtherHit;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a fielding-report column to a fielding statistic. Infield and outfield variants of
-    /// direction, angle, hang time, distance and speed map to distinct members and must not be
-    /// swapped.
+    /// Maps a fielding column to a fielding statistic. A group's Out column is its AllOut statistic;
+    /// the groups come in another order in the statistics, so each column is named.
     /// </summary>
     public static FieldingReportStatistic ToFieldingReportStatistic(this FieldingReportColumn value) {
         switch (value) {
-            case FieldingReportColumn.TotalGroundballs:
-                return FieldingReportStatistic.GroundBallTotal;
-            case FieldingReportColumn.OutfieldGroundballs:
-                return FieldingReportStatistic.OutfieldGroundBall;
-            case FieldingReportColumn.InfieldGroundballs:
-                return FieldingReportStatistic.InfieldGroundBall;
-            case FieldingReportColumn.LineDrives:
-                return FieldingReportStatistic.LineDriveTotal;
-            case FieldingReportColumn.HbpLaunchAngle:
-                return FieldingReportStatistic.HitByPitchLaunchAngle;
-            case FieldingReportColumn.OutfieldLaunchAngle:
-                return FieldingReportStatistic.OutfieldLineDriveLaunchAngle;
-            case FieldingReportColumn.InfieldLaunchAngle:
-                return FieldingReportStatistic.InfieldLineDriveLaunchAngle;
-            case FieldingReportColumn.FlyBalls:
-                return FieldingReportStatistic.FlyBallTotal;
-            case FieldingReportColumn.PopUps:
-                return FieldingReportStatistic.PopUpTotal;
-            case FieldingReportColumn.TotalBalls:
-                return FieldingReportStatistic.TotalBallInPlay;
-            case FieldingReportColumn.LeftFieldPercent:
-                return FieldingReportStatistic.BipLeftFieldPercentage;
-            case FieldingReportColumn.CenterFieldPercent:
-                return FieldingReportStatistic.BipCenterFieldPercentage;
-            case FieldingReportColumn.RightFieldPercent:
-                return FieldingReportStatistic.BipRightFieldPercentage;
-            case FieldingReportColumn.AvgHbpAngle:
-                return FieldingReportStatistic.CatcherBatterHitByPitchAngle;
-            case FieldingReportColumn.AvgPopAngle:
-                return FieldingReportStatistic.CatcherPopUpAngle;
-            case FieldingReportColumn.AvgGroundAngle:
-                return FieldingReportStatistic.CatcherGroundBallAngle;
-            case FieldingReportColumn.AvgLineAngle:
-                return FieldingReportStatistic.CatcherLineDriveAngle;
-            case FieldingReportColumn.AvgFlyAngle:
-                return FieldingReportStatistic.CatcherFlyBallAngle;
-            case FieldingReportColumn.TotalBuntAttempts:
-                return FieldingReportStatistic.BatterBuntAttempt;
-            // AvgCatcherDistance and AvgFielderDistance map to the Batter-prefixed distances.
-            // AvgFielderDist further down maps to FielderDistance. These are three different
-            // statistics.
-            case FieldingReportColumn.AvgCatcherDistance:
-                return FieldingReportStatistic.BatterCatcherDistance;
-            case FieldingReportColumn.AvgFielderDistance:
-                return FieldingReportStatistic.BatterFielderDistance;
-            case FieldingReportColumn.AvgCatcherFielderDistance:
-                return FieldingReportStatistic.CatcherFielderDistance;
-            case FieldingReportColumn.AvgCatcherReleaseTime:
-                return FieldingReportStatistic.CatcherReleaseTime;
-            case FieldingReportColumn.AvgCatchTime:
-                return FieldingReportStatistic.CatchTime;
-            case FieldingReportColumn.AvgFielderMoveTime:
-                return FieldingReportStatistic.FielderMoveTime;
-            case FieldingReportColumn.AvgFielderDist:
-                return FieldingReportStatistic.FielderDistance;
-            case FieldingReportColumn.AvgFielderDir:
-                return FieldingReportStatistic.FielderDirectionAngle;
-            case FieldingReportColumn.AvgFielderArrivalPos:
-                return FieldingReportStatistic.AverageFielderArrivalPosition;
-            case FieldingReportColumn.AvgExitAngleInfield:
-                return FieldingReportStatistic.InfieldHitExitAngle;
-            case FieldingReportColumn.AvgHangTimeInfield:
-                return FieldingReportStatistic.InfieldHangTime;
-            case FieldingReportColumn.AvgHitDistInfield:
-                return FieldingReportStatistic.InfieldHitDistance;
-            case FieldingReportColumn.AvgHitSpeedInfield:
-                return FieldingReportStatistic.InfieldHitSpeed;
-            case FieldingReportColumn.AvgDirAngleCatcher:
-                return FieldingReportStatistic.CatcherDirectionAngle;
-            case FieldingReportColumn.SameDirection:
-                return FieldingReportStatistic.InfieldSameDirection;
-            case FieldingReportColumn.StraightDir:
-                return FieldingReportStatistic.InfieldStraightDirection;
-            case FieldingReportColumn.OppositeDir:
-                return FieldingReportStatistic.InfieldOppositeDirection;
-            case FieldingReportColumn.DowntheFoulLine:
-                return FieldingReportStatistic.InfieldDownTheFoulLine;
-            case FieldingReportColumn.AllPitchesCatcher:
-                return FieldingReportStatistic.CatcherAllPitch;
-            case FieldingReportColumn.BunttotalSolids:
-                return FieldingReportStatistic.BatterBuntTotalSolid;
-            case FieldingReportColumn.BuntBarrelDist:
-                return FieldingReportStatistic.BatterBuntBarrelDistance;
-            // Bunt columns here map to Batter-prefixed members of the fielding statistic. This is
-            // separate from the bunt-attempts mapping further down, which targets
-            // BuntsReportStatistic.
-            case FieldingReportColumn.BuntClassifiedasSolids:
-                return FieldingReportStatistic.BatterBuntClassifiedMetalBarrel;
-            case FieldingReportColumn.BuntCatchrate:
-                return FieldingReportStatistic.BatterBuntCatchRate;
-            case FieldingReportColumn.BuntApprovedrate:
-                return FieldingReportStatistic.BatterBuntApproved;
-            case FieldingReportColumn.BuntResultingErrors:
-                return FieldingReportStatistic.BatterBuntResultingError;
-            case FieldingReportColumn.DroppedThirdHitPercent:
-                return FieldingReportStatistic.BatterDropThirdHit;
-            case FieldingReportColumn.BuntBarrelPerc:
-                return FieldingReportStatistic.BatterBuntBarrelPercent;
-            case FieldingReportColumn.BuntClassifiedSolidsPerc:
-                return FieldingReportStatistic.BatterBuntClassifiedSoldPercent;
-            case FieldingReportColumn.PercBuntCatchrate:
-                return FieldingReportStatistic.BatterBuntCatchRatePercentage;
-            case FieldingReportColumn.PercBuntApprovedrate:
-                return FieldingReportStatistic.BatterBuntApprovedPercentage;
-            case FieldingReportColumn.PercBuntResultingErrors:
-                return FieldingReportStatistic.BatterBuntResultingErrorPercentage;
-            case FieldingReportColumn.MaxHbpAngle:
-                return FieldingReportStatistic.MaxCatcherBatterHitByPitchAngle;
-            case FieldingReportColumn.MaxPopAngle:
-                return FieldingReportStatistic.MaxCatcherPopUpAngle;
-            case FieldingReportColumn.MaxGroundAngle:
-                return FieldingReportStatistic.MaxCatcherGroundBallAngle;
-            case FieldingReportColumn.MaxLineAngle:
-                return FieldingReportStatistic.MaxCatcherLineDriveAngle;
-            case FieldingReportColumn.MaxFlyAngle:
-                return FieldingReportStatistic.MaxCatcherFlyBallAngle;
-            case FieldingReportColumn.MaxCatcherDistance:
-                return FieldingReportStatistic.MaxBatterCatcherDistance;
-            case FieldingReportColumn.MaxFielderDistance:
-                return FieldingReportStatistic.MaxBatterFielderDistance;
-            case FieldingReportColumn.MaxCatcherFielderDistance:
-                return FieldingReportStatistic.MaxCatcherFielderDistance;
-            case FieldingReportColumn.MaxCatcherReleaseTime:
-                return FieldingReportStatistic.MaxCatcherReleaseTime;
-            case FieldingReportColumn.MaxCatchTime:
-                return FieldingReportStatistic.MaxCatchTime;
-            case FieldingReportColumn.MaxFielderMoveTime:
-                return FieldingReportStatistic.MaxFielderMoveTime;
-            case FieldingReportColumn.MaxFielderDist:
-                return FieldingReportStatistic.MaxFielderDistance;
-            case FieldingReportColumn.MaxFielderDir:
-                return FieldingReportStatistic.MaxFielderDirectionAngle;
-            case FieldingReportColumn.MaxFielderArrivalPos:
-                return FieldingReportStatistic.MaxFielderArrivalPosition;
-            case FieldingReportColumn.MaxExitAngleInfield:
-                return FieldingReportStatistic.MaxInfieldHitExitAngle;
-            case FieldingReportColumn.MaxHangTimeInfield:
-                return FieldingReportStatistic.MaxInfieldHangTime;
-            case FieldingReportColumn.MaxHitDistInfield:
-                return FieldingReportStatistic.MaxInfieldHitDistance;
-            case FieldingReportColumn.MaxHitSpeedInfield:
-                return FieldingReportStatistic.MaxInfieldHitSpeed;
-            case FieldingReportColumn.MaxDirAngleCatcher:
-                return FieldingReportStatistic.MaxCatcherDirectionAngle;
-            case FieldingReportColumn.MinHbpAngle:
-                return FieldingReportStatistic.MinCatcherBatterHitByPitchAngle;
-            case FieldingReportColumn.MinPopAngle:
-                return FieldingReportStatistic.MinCatcherPopUpAngle;
-            case FieldingReportColumn.MinGroundAngle:
-                return FieldingReportStatistic.MinCatcherGroundBallAngle;
-            case FieldingReportColumn.MinLineAngle:
-                return FieldingReportStatistic.MinCatcherLineDriveAngle;
-            case FieldingReportColumn.MinFlyAngle:
-                return FieldingReportStatistic.MinCatcherFlyBallAngle;
-            case FieldingReportColumn.MinCatcherDistance:
-                return FieldingReportStatistic.MinBatterCatcherDistance;
-            case FieldingReportColumn.MinFielderDistance:
-                return FieldingReportStatistic.MinBatterFielderDistance;
-            case FieldingReportColumn.MinCatcherFielderDistance:
-                return FieldingReportStatistic.MinCatcherFielderDistance;
-            case FieldingReportColumn.MinCatcherReleaseTime:
-                return FieldingReportStatistic.MinCatcherReleaseTime;
-            case FieldingReportColumn.MinCatchTime:
-                return FieldingReportStatistic.MinCatchTime;
-            case FieldingReportColumn.MinFielderMoveTime:
-                return FieldingReportStatistic.MinFielderMoveTime;
-            case FieldingReportColumn.MinFielderDist:
-                return FieldingReportStatistic.MinFielderDistance;
-            case FieldingReportColumn.MinFielderDir:
-                return FieldingReportStatistic.MinFielderDirectionAngle;
-            case FieldingReportColumn.MinFielderArrivalPos:
-                return FieldingReportStatistic.MinFielderArrivalPosition;
-            case FieldingReportColumn.MinExitAngleInfield:
-                return FieldingReportStatistic.MinInfieldHitExitAngle;
-            case FieldingReportColumn.MinHangTimeInfield:
-                return FieldingReportStatistic.MinInfieldHangTime;
-            case FieldingReportColumn.MinHitDistInfield:
-                return FieldingReportStatistic.MinInfieldHitDistance;
-            case FieldingReportColumn.MinHitSpeedInfield:
-                return FieldingReportStatistic.MinInfieldHitSpeed;
-            case FieldingReportColumn.MinDirAngleCatcher:
-                return FieldingReportStatistic.MinCatcherDirectionAngle;
-            // The Outfield-suffixed direction columns map to the Outfield-prefixed statistics. The
-            // unsuffixed ones above map to the Infield-prefixed statistics.
-            case FieldingReportColumn.SameDirectionOutfield:
-                return FieldingReportStatistic.OutfieldSameDirection;
-            case FieldingReportColumn.StraightDirOutfield:
-                return FieldingReportStatistic.OutfieldStraightDirection;
-            case FieldingReportColumn.OppositeDirOutfield:
-                return FieldingReportStatistic.OutfieldOppositeDirection;
-            case FieldingReportColumn.DowntheFoulLineOutfield:
-                return FieldingReportStatistic.OutfieldDownTheFoulLine;
-            case FieldingReportColumn.AvgExitAngleOutfield:
-                return FieldingReportStatistic.OutfieldHitExitAngle;
-            case FieldingReportColumn.AvgHangTimeOutfield:
-                return FieldingReportStatistic.OutfieldHangTime;
-            case FieldingReportColumn.AvgHitDistOutfield:
-                return FieldingReportStatistic.OutfieldHitDistance;
-            case FieldingReportColumn.AvgHitSpeedOutfield:
-                return FieldingReportStatistic.OutfieldHitSpeed;
-            case FieldingReportColumn.AllPitchesFielder:
-                return FieldingReportStatistic.FielderAllPitch;
+            case FieldingReportColumn.OverallAllFieldingTouches:
+                return FieldingReportStatistic.OverallAllFieldingTouches;
+            case FieldingReportColumn.OverallBIPOut:
+                return FieldingReportStatistic.OverallBipOut;
+            case FieldingReportColumn.OverallOut:
+                return FieldingReportStatistic.OverallAllOut;
+            case FieldingReportColumn.OverallSacrifice:
+                return FieldingReportStatistic.OverallSacrifice;
+            case FieldingReportColumn.OverallFCOut:
+                return FieldingReportStatistic.OverallFCOut;
+            case FieldingReportColumn.OverallDoubleOrTriplePlay:
+                return FieldingReportStatistic.OverallDoubleOrTriplePlay;
+            case FieldingReportColumn.OverallOtherOut:
+                return FieldingReportStatistic.OverallOtherOut;
+            case FieldingReportColumn.OverallBIPSafe:
+                return FieldingReportStatistic.OverallBipSafe;
+            case FieldingReportColumn.OverallHits:
+                return FieldingReportStatistic.OverallHits;
+            case FieldingReportColumn.OverallFCSafe:
+                return FieldingReportStatistic.OverallFCSafe;
+            case FieldingReportColumn.OverallFieldingErrors:
+                return FieldingReportStatistic.OverallFieldingErrors;
+            case FieldingReportColumn.OverallOtherSafe:
+                return FieldingReportStatistic.OverallOtherSafe;
+            case FieldingReportColumn.GroundBallAllFieldingTouches:
+                return FieldingReportStatistic.GroundBallAllFieldingTouches;
+            case FieldingReportColumn.GroundBallBIPOut:
+                return FieldingReportStatistic.GroundBallBipOut;
+            case FieldingReportColumn.GroundBallOut:
+                return FieldingReportStatistic.GroundBallAllOut;
+            case FieldingReportColumn.GroundBallSacrifice:
+                return FieldingReportStatistic.GroundBallSacrifice;
+            case FieldingReportColumn.GroundBallFCOut:
+                return FieldingReportStatistic.GroundBallFCOut;
+            case FieldingReportColumn.GroundBallDoubleOrTriplePlay:
+                return FieldingReportStatistic.GroundBallDoubleOrTriplePlay;
+            case FieldingReportColumn.GroundBallOtherOut:
+                return FieldingReportStatistic.GroundBallOtherOut;
+            case FieldingReportColumn.GroundBallBIPSafe:
+                return FieldingReportStatistic.GroundBallBipSafe;
+            case FieldingReportColumn.GroundBallHits:
+                return FieldingReportStatistic.GroundBallHits;
+            case FieldingReportColumn.GroundBallFCSafe:
+                return FieldingReportStatistic.GroundBallFCSafe;
+            case FieldingReportColumn.GroundBallFieldingErrors:
+                return FieldingReportStatistic.GroundBallFieldingErrors;
+            case FieldingReportColumn.GroundBallOtherSafe:
+                return FieldingReportStatistic.GroundBallOtherSafe;
+            case FieldingReportColumn.LineDriveAllFieldingTouches:
+                return FieldingReportStatistic.LineDriveAllFieldingTouches;
+            case FieldingReportColumn.LineDriveBIPOut:
+                return FieldingReportStatistic.LineDriveBipOut;
+            case FieldingReportColumn.LineDriveOut:
+                return FieldingReportStatistic.LineDriveAllOut;
+            case FieldingReportColumn.LineDriveSacrifice:
+                return FieldingReportStatistic.LineDriveSacrifice;
+            case FieldingReportColumn.LineDriveFCOut:
+                return FieldingReportStatistic.LineDriveFCOut;
+            case FieldingReportColumn.LineDriveDoubleOrTriplePlay:
+                return FieldingReportStatistic.LineDriveDoubleOrTriplePlay;
+            case FieldingReportColumn.LineDriveOtherOut:
+                return FieldingReportStatistic.LineDriveOtherOut;
+            case FieldingReportColumn.LineDriveBIPSafe:
+                return FieldingReportStatistic.LineDriveBipSafe;
+            case FieldingReportColumn.LineDriveHits:
+                return FieldingReportStatistic.LineDriveHits;
+            case FieldingReportColumn.LineDriveFCSafe:
+                return FieldingReportStatistic.LineDriveFCSafe;
+            case FieldingReportColumn.LineDriveFieldingErrors:
+                return FieldingReportStatistic.LineDriveFieldingErrors;
+            case FieldingReportColumn.LineDriveOtherSafe:
+                return FieldingReportStatistic.LineDriveOtherSafe;
+            case FieldingReportColumn.FlyBallAllFieldingTouches:
+                return FieldingReportStatistic.FlyBallAllFieldingTouches;
+            case FieldingReportColumn.FlyBallBIPOut:
+                return FieldingReportStatistic.FlyBallBipOut;
+            case FieldingReportColumn.FlyBallOut:
+                return FieldingReportStatistic.FlyBallAllOut;
+            case FieldingReportColumn.FlyBallSacrifice:
+                return FieldingReportStatistic.FlyBallSacrifice;
+            case FieldingReportColumn.FlyBallFCOut:
+                return FieldingReportStatistic.FlyBallFCOut;
+            case FieldingReportColumn.FlyBallDoubleOrTriplePlay:
+                return FieldingReportStatistic.FlyBallDoubleOrTriplePlay;
+            case FieldingReportColumn.FlyBallOtherOut:
+                return FieldingReportStatistic.FlyBallOtherOut;
+            case FieldingReportColumn.FlyBallBIPSafe:
+                return FieldingReportStatistic.FlyBallBipSafe;
+            case FieldingReportColumn.FlyBallHits:
+                return FieldingReportStatistic.FlyBallHits;
+            case FieldingReportColumn.FlyBallFCSafe:
+                return FieldingReportStatistic.FlyBallFCSafe;
+            case FieldingReportColumn.FlyBallFieldingErrors:
+                return FieldingReportStatistic.FlyBallFieldingErrors;
+            case FieldingReportColumn.FlyBallOtherSafe:
+                return FieldingReportStatistic.FlyBallOtherSafe;
+            case FieldingReportColumn.FlareAllFieldingTouches:
+                return FieldingReportStatistic.FlareAllFieldingTouches;
+            case FieldingReportColumn.FlareBIPOut:
+                return FieldingReportStatistic.FlareBipOut;
+            case FieldingReportColumn.FlareOut:
+                return FieldingReportStatistic.FlareAllOut;
+            case FieldingReportColumn.FlareSacrifice:
+                return FieldingReportStatistic.FlareSacrifice;
+            case FieldingReportColumn.FlareFCOut:
+                return FieldingReportStatistic.FlareFCOut;
+            case FieldingReportColumn.FlareDoubleOrTriplePlay:
+                return FieldingReportStatistic.FlareDoubleOrTriplePlay;
+            case FieldingReportColumn.FlareOtherOut:
+                return FieldingReportStatistic.FlareOtherOut;
+            case FieldingReportColumn.FlareBIPSafe:
+                return FieldingReportStatistic.FlareBipSafe;
+            case FieldingReportColumn.FlareHits:
+                return FieldingReportStatistic.FlareHits;
+            case FieldingReportColumn.FlareFCSafe:
+                return FieldingReportStatistic.FlareFCSafe;
+            case FieldingReportColumn.FlareFieldingErrors:
+                return FieldingReportStatistic.FlareFieldingErrors;
+            case FieldingReportColumn.FlareOtherSafe:
+                return FieldingReportStatistic.FlareOtherSafe;
+            case FieldingReportColumn.PopUpAllFieldingTouches:
+                return FieldingReportStatistic.PopUpAllFieldingTouches;
+            case FieldingReportColumn.PopUpBIPOut:
+                return FieldingReportStatistic.PopUpBipOut;
+            case FieldingReportColumn.PopUpOut:
+                return FieldingReportStatistic.PopUpAllOut;
+            case FieldingReportColumn.PopUpSacrifice:
+                return FieldingReportStatistic.PopUpSacrifice;
+            case FieldingReportColumn.PopUpFCOut:
+                return FieldingReportStatistic.PopUpFCOut;
+            case FieldingReportColumn.PopUpDoubleOrTriplePlay:
+                return FieldingReportStatistic.PopUpDoubleOrTriplePlay;
+            case FieldingReportColumn.PopUpOtherOut:
+                return FieldingReportStatistic.PopUpOtherOut;
+            case FieldingReportColumn.PopUpBIPSafe:
+                return FieldingReportStatistic.PopUpBipSafe;
+            case FieldingReportColumn.PopUpHits:
+                return FieldingReportStatistic.PopUpHits;
+            case FieldingReportColumn.PopUpFCSafe:
+                return FieldingReportStatistic.PopUpFCSafe;
+            case FieldingReportColumn.PopUpFieldingErrors:
+                return FieldingReportStatistic.PopUpFieldingErrors;
+            case FieldingReportColumn.PopUpOtherSafe:
+                return FieldingReportStatistic.PopUpOtherSafe;
+            case FieldingReportColumn.BuntAllFieldingTouches:
+                return FieldingReportStatistic.BuntAllFieldingTouches;
+            case FieldingReportColumn.BuntBIPOut:
+                return FieldingReportStatistic.BuntBipOut;
+            case FieldingReportColumn.BuntOut:
+                return FieldingReportStatistic.BuntAllOut;
+            case FieldingReportColumn.BuntSacrifice:
+                return FieldingReportStatistic.BuntSacrifice;
+            case FieldingReportColumn.BuntFCOut:
+                return FieldingReportStatistic.BuntFCOut;
+            case FieldingReportColumn.BuntDoubleOrTriplePlay:
+                return FieldingReportStatistic.BuntDoubleOrTriplePlay;
+            case FieldingReportColumn.BuntOtherOut:
+                return FieldingReportStatistic.BuntOtherOut;
+            case FieldingReportColumn.BuntBIPSafe:
+                return FieldingReportStatistic.BuntBipSafe;
+            case FieldingReportColumn.BuntHits:
+                return FieldingReportStatistic.BuntHits;
+            case FieldingReportColumn.BuntFCSafe:
+                return FieldingReportStatistic.BuntFCSafe;
+            case FieldingReportColumn.BuntFieldingErrors:
+                return FieldingReportStatistic.BuntFieldingErrors;
+            case FieldingReportColumn.BuntOtherSafe:
+                return FieldingReportStatistic.BuntOtherSafe;
+            case FieldingReportColumn.OtherAllFieldingTouches:
+                return FieldingReportStatistic.OtherAllFieldingTouches;
+            case FieldingReportColumn.OtherBIPOut:
+                return FieldingReportStatistic.OtherBipOut;
+            case FieldingReportColumn.OtherOut:
+                return FieldingReportStatistic.OtherAllOut;
+            case FieldingReportColumn.OtherSacrifice:
+                return FieldingReportStatistic.OtherSacrifice;
+            case FieldingReportColumn.OtherFCOut:
+                return FieldingReportStatistic.OtherFCOut;
+            case FieldingReportColumn.OtherDoubleOrTriplePlay:
+                return FieldingReportStatistic.OtherDoubleOrTriplePlay;
+            case FieldingReportColumn.OtherOtherOut:
+                return FieldingReportStatistic.OtherOtherOut;
+            case FieldingReportColumn.OtherBIPSafe:
+                return FieldingReportStatistic.OtherBipSafe;
+            case FieldingReportColumn.OtherHits:
+                return FieldingReportStatistic.OtherHits;
+            case FieldingReportColumn.OtherFCSafe:
+                return FieldingReportStatistic.OtherFCSafe;
+            case FieldingReportColumn.OtherFieldingErrors:
+                return FieldingReportStatistic.OtherFieldingErrors;
+            case FieldingReportColumn.OtherOtherSafe:
+                return FieldingReportStatistic.OtherOtherSafe;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a plate-discipline column to its statistic. InPlaySwings maps to ReachedBase, and Swing
-    /// maps to SwingAttempts.
+    /// Maps a plate-discipline column to its statistic; a taken ball or strike is the Ball or Strike
+    /// statistic.
     /// </summary>
     public static PlateDisciplineReportStatistic ToPlateDisciplineReportStatistic(this PlateDisciplineReportColumn value) {
         switch (value) {
-            case PlateDisciplineReportColumn.Strike:
+            case PlateDisciplineReportColumn.Pitches:
+                return PlateDisciplineReportStatistic.Pitches;
+            case PlateDisciplineReportColumn.NoSwing:
+                return PlateDisciplineReportStatistic.NoSwing;
+            case PlateDisciplineReportColumn.TakeBall:
+                return PlateDisciplineReportStatistic.Ball;
+            case PlateDisciplineReportColumn.TakeStrike:
                 return PlateDisciplineReportStatistic.Strike;
-            case PlateDisciplineReportColumn.CalledStrike:
-                return PlateDisciplineReportStatistic.CalledStrike;
-            case PlateDisciplineReportColumn.NonCalledStrikes:
-                return PlateDisciplineReportStatistic.NonCalledStrike;
             case PlateDisciplineReportColumn.Swing:
-                return PlateDisciplineReportStatistic.SwingAttempts;
-            case PlateDisciplineReportColumn.SwingStrike:
-                return PlateDisciplineReportStatistic.SwingingStrike;
-            case PlateDisciplineReportColumn.InPlaySwings:
-                return PlateDisciplineReportStatistic.ReachedBase;
-            case PlateDisciplineReportColumn.Contact:
-                return PlateDisciplineReportStatistic.Contact;
+                return PlateDisciplineReportStatistic.Swing;
+            case PlateDisciplineReportColumn.SwingMiss:
+                return PlateDisciplineReportStatistic.SwingAndMiss;
             case PlateDisciplineReportColumn.Foul:
                 return PlateDisciplineReportStatistic.Foul;
-            case PlateDisciplineReportColumn.Whiff:
-                return PlateDisciplineReportStatistic.Whiff;
+            case PlateDisciplineReportColumn.BIP:
+                return PlateDisciplineReportStatistic.Bip;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a ball-in-play column to its statistic. Apart from Bip, which maps to InPlay, each
-    /// column maps to the member of the same name.
+    /// Maps a ball-in-play column to its statistic; the base columns are the Single, Double and
+    /// Triple statistics.
     /// </summary>
     public static BipReportStatistic ToBipReportStatistic(this BallInPlayReportColumn value) {
         switch (value) {
-            case BallInPlayReportColumn.Bip:
-                return BipReportStatistic.InPlay;
-            case BallInPlayReportColumn.LeftSide:
-                return BipReportStatistic.LeftSide;
-            case BallInPlayReportColumn.LeftCenter:
-                return BipReportStatistic.LeftCenter;
-            case BallInPlayReportColumn.Center:
-                return BipReportStatistic.Center;
-            case BallInPlayReportColumn.RightCenter:
-                return BipReportStatistic.RightCenter;
-            case BallInPlayReportColumn.RightSide:
-                return BipReportStatistic.RightSide;
-            case BallInPlayReportColumn.Bunt:
-                return BipReportStatistic.Bunt;
-            case BallInPlayReportColumn.Straight:
-                return BipReportStatistic.Straight;
-            case BallInPlayReportColumn.Opposite:
-                return BipReportStatistic.Opposite;
-            case BallInPlayReportColumn.DownTheLineSame:
-                return BipReportStatistic.DownTheLineSame;
-            case BallInPlayReportColumn.DownTheLineGap:
-                return BipReportStatistic.DownTheLineGap;
-            case BallInPlayReportColumn.Mishit:
-                return BipReportStatistic.Mishit;
+            case BallInPlayReportColumn.Pitches:
+                return BipReportStatistic.Pitches;
+            case BallInPlayReportColumn.BIP:
+                return BipReportStatistic.Bip;
             case BallInPlayReportColumn.GroundBall:
                 return BipReportStatistic.GroundBall;
-            case BallInPlayReportColumn.HardGroundBall:
-                return BipReportStatistic.HardGroundBall;
-            case BallInPlayReportColumn.FlyBall:
-                return BipReportStatistic.FlyBall;
-            case BallInPlayReportColumn.FlyBallDepth:
-                return BipReportStatistic.FlyBallDepth;
-            case BallInPlayReportColumn.HardFlyBall:
-                return BipReportStatistic.HardFlyBall;
             case BallInPlayReportColumn.LineDrive:
                 return BipReportStatistic.LineDrive;
-            case BallInPlayReportColumn.MavinHeight:
-                return BipReportStatistic.MavinHeight;
-            case BallInPlayReportColumn.MavinDepth:
-                return BipReportStatistic.MavinDepth;
-            case BallInPlayReportColumn.ExItVelocity:
-                return BipReportStatistic.ExItVelocity;
-            case BallInPlayReportColumn.HardLineDrive:
-                return BipReportStatistic.HardLineDrive;
+            case BallInPlayReportColumn.FlyBall:
+                return BipReportStatistic.FlyBall;
+            case BallInPlayReportColumn.Flare:
+                return BipReportStatistic.Flare;
             case BallInPlayReportColumn.PopUp:
                 return BipReportStatistic.PopUp;
-            case BallInPlayReportColumn.LaunchAngle:
-                return BipReportStatistic.LaunchAngle;
-            case BallInPlayReportColumn.Distance:
-                return BipReportStatistic.Distance;
+            case BallInPlayReportColumn.Bunt:
+                return BipReportStatistic.Bunt;
+            case BallInPlayReportColumn.BIPSafe:
+                return BipReportStatistic.BipSafe;
+            case BallInPlayReportColumn.H:
+                return BipReportStatistic.H;
+            case BallInPlayReportColumn.FirstB:
+                return BipReportStatistic.Single;
+            case BallInPlayReportColumn.SecondB:
+                return BipReportStatistic.Double;
+            case BallInPlayReportColumn.ThirdB:
+                return BipReportStatistic.Triple;
+            case BallInPlayReportColumn.HR:
+                return BipReportStatistic.Hr;
+            case BallInPlayReportColumn.ROE:
+                return BipReportStatistic.Roe;
+            case BallInPlayReportColumn.FCSafe:
+                return BipReportStatistic.FcSafe;
+            case BallInPlayReportColumn.BipSafeOther:
+                return BipReportStatistic.BipSafeOther;
+            case BallInPlayReportColumn.BIPOut:
+                return BipReportStatistic.BipOut;
+            case BallInPlayReportColumn.Out:
+                return BipReportStatistic.Out;
+            case BallInPlayReportColumn.FCOut:
+                return BipReportStatistic.FcOut;
+            case BallInPlayReportColumn.SAC:
+                return BipReportStatistic.Sac;
+            case BallInPlayReportColumn.SF:
+                return BipReportStatistic.Sf;
+            case BallInPlayReportColumn.DoublePlay:
+                return BipReportStatistic.DoublePlay;
+            case BallInPlayReportColumn.BipOutOther:
+                return BipReportStatistic.BipOutOther;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a box-score column to a pitch box-score statistic. BaseballboxPitches and
-    /// BaseballboxMaxFastballVelo both return Pitches, so a set of selected columns can yield the
-    /// same statistic more than once. Callers that send a list should expect duplicates.
+    /// Maps a pitch-type column of the box score to a pitch box-score statistic. The percentage
+    /// columns are worked out from these counts and have no statistic of their own; they throw.
     /// </summary>
     public static PitchBoxscoreStatistic ToPitchBoxscoreStatistic(this BasicStatsReportColumn value) {
         switch (value) {
-            case BasicStatsReportColumn.BaseballboxPitches:
-            case BasicStatsReportColumn.BaseballboxMaxFastballVelo:
-                return PitchBoxscoreStatistic.Pitches;
-            case BasicStatsReportColumn.BaseballboxStrikePercentage:
-                return PitchBoxscoreStatistic.StrikePercentage;
-            case BasicStatsReportColumn.BaseballboxTotalBalls:
-                return PitchBoxscoreStatistic.TotalBall;
-            case BasicStatsReportColumn.BaseballboxTotalStrikes:
-                return PitchBoxscoreStatistic.TotalStrike;
-            case BasicStatsReportColumn.BaseballboxPlusFastballs:
-                return PitchBoxscoreStatistic.PlusFastballs;
-            case BasicStatsReportColumn.BaseballboxAvgFastballVelo:
-                return PitchBoxscoreStatistic.AverageFastballVelocity;
+            case BasicStatsReportColumn.PitchTypeTotal:
+                return PitchBoxscoreStatistic.Total;
+            case BasicStatsReportColumn.PitchTypeBall:
+                return PitchBoxscoreStatistic.Ball;
+            case BasicStatsReportColumn.PitchTypeStrike:
+                return PitchBoxscoreStatistic.Strike;
+            case BasicStatsReportColumn.PitchTypeSwing:
+                return PitchBoxscoreStatistic.Swing;
+            case BasicStatsReportColumn.PitchTypeMiss:
+                return PitchBoxscoreStatistic.Miss;
+            case BasicStatsReportColumn.PitchTypeChase:
+                return PitchBoxscoreStatistic.Chase;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
-
         }
     }
 
     /// <summary>
-    /// Only the four hitter box-score columns are accepted, and all of them return GridBoxhitters.
-    /// Selecting several of them yields the same statistic repeatedly. Any other column, including
-    /// the pitch box-score columns handled above, throws.
+    /// Maps the event total columns of the box score (pitch results, ball-in-play types, bunts,
+    /// ball-in-play and other results) to the one event box-score statistic, Total. Any other
+    /// column, including the pitch-type columns handled above, throws.
     /// </summary>
     public static EventBoxscoreStatistic ToEventBoxscoreStatistic(this BasicStatsReportColumn value) {
         switch (value) {
-            case BasicStatsReportColumn.BaseballboxHitters:
-            case BasicStatsReportColumn.BaseballboxGamePk:
-            case BasicStatsReportColumn.BaseballboxAtBats:
-            case BasicStatsReportColumn.BaseballboxHits:
-                return EventBoxscoreStatistic.GridBoxhitters;
+            case BasicStatsReportColumn.PitchResultTotal:
+                return EventBoxscoreStatistic.Total;
+            case BasicStatsReportColumn.BipTypeTotal:
+                return EventBoxscoreStatistic.Total;
+            case BasicStatsReportColumn.BuntBipTypeTotal:
+                return EventBoxscoreStatistic.Total;
+            case BasicStatsReportColumn.BipResultTotal:
+                return EventBoxscoreStatistic.Total;
+            case BasicStatsReportColumn.NonBipResultTotal:
+                return EventBoxscoreStatistic.Total;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps basic-stats columns, including the Grid-prefixed box-score columns, to plate-appearance
-    /// columns. The Baseballbox columns without the Grid prefix are not accepted here and throw.
-    /// Route those through the two box-score methods above.
+    /// Maps the plate-appearance columns of the basic stats (the Pitches columns) to the
+    /// plate-appearance column set the service uses. The box-score columns are not accepted here and
+    /// throw; route those through the two box-score methods above.
     /// </summary>
     public static PlateAppearanceReportColumns ToPlateAppearanceInBasicStatsReportStatistic(this BasicStatsReportColumn value) {
         switch (value) {
-            case BasicStatsReportColumn.Hitters:
-                return PlateAppearanceReportColumns.GridHitters;
-            case BasicStatsReportColumn.GamePk:
-                return PlateAppearanceReportColumns.GridGamePk;
-            case BasicStatsReportColumn.Home:
-                return PlateAppearanceReportColumns.Home;
-            case BasicStatsReportColumn.HomeTeamName:
-                return PlateAppearanceReportColumns.HomeTeamName;
-            case BasicStatsReportColumn.Away:
-                return PlateAppearanceReportColumns.Away;
-            case BasicStatsReportColumn.AwayTeamName:
-                return PlateAppearanceReportColumns.AwayTeamName;
-            case BasicStatsReportColumn.Date:
-                return PlateAppearanceReportColumns.Date;
-            case BasicStatsReportColumn.P_Pitcher:
-                return PlateAppearanceReportColumns.Pitcher;
-            // The pitcher's throwing hand maps to PlayerOneThrows.
-            case BasicStatsReportColumn.P_Pitcher_Throws:
-                return PlateAppearanceReportColumns.PlayerOneThrows;
-            case BasicStatsReportColumn.P_Batter:
-                return PlateAppearanceReportColumns.Batter;
-            // P_Batter_Hits maps to PlayerTwoThrows, the counterpart of the PlayerOneThrows
-            // mapping above.
-            case BasicStatsReportColumn.P_Batter_Hits:
-                return PlateAppearanceReportColumns.PlayerTwoThrows;
-            case BasicStatsReportColumn.Pitchers:
-                return PlateAppearanceReportColumns.GridPitchers;
-            case BasicStatsReportColumn.P_TaggedPitchType:
-                return PlateAppearanceReportColumns.TaggedPitchType;
-            case BasicStatsReportColumn.P_PitchCallDesc:
-                return PlateAppearanceReportColumns.PitchCallDescription;
-            case BasicStatsReportColumn.GridBaseballboxPitches:
-                return PlateAppearanceReportColumns.GridPitches;
-            case BasicStatsReportColumn.GridBaseballboxStrikePercentage:
-                return PlateAppearanceReportColumns.GridStrikePerc;
-            case BasicStatsReportColumn.GridBaseballboxTotalBalls:
-                return PlateAppearanceReportColumns.GridTotalBalls;
-            case BasicStatsReportColumn.GridBaseballboxTotalStrikes:
-                return PlateAppearanceReportColumns.GridTotalStrikes;
-            case BasicStatsReportColumn.GridBaseballboxPlusFastballs:
-                return PlateAppearanceReportColumns.GridPlusFastballs;
-            case BasicStatsReportColumn.GridBaseballboxAvgFastballVelo:
-                return PlateAppearanceReportColumns.GridAvgFastballVelocity;
-            case BasicStatsReportColumn.GridBaseballboxMaxFastballVelo:
-                return PlateAppearanceReportColumns.GridMaxFastballVelocity;
-            case BasicStatsReportColumn.GridBaseballboxAtBats:
-                return PlateAppearanceReportColumns.GridAtBats;
-            case BasicStatsReportColumn.GridBaseballboxHits:
-                return PlateAppearanceReportColumns.GridHits;
+            case BasicStatsReportColumn.Pitches:
+                return PlateAppearanceReportColumns.TotalPitches;
+            case BasicStatsReportColumn.PitchesG:
+                return PlateAppearanceReportColumns.Games;
+            case BasicStatsReportColumn.PitchesPabf:
+                return PlateAppearanceReportColumns.PlateAppearance;
+            case BasicStatsReportColumn.PitchesAb:
+                return PlateAppearanceReportColumns.Atbat;
+            case BasicStatsReportColumn.PitchesBip:
+                return PlateAppearanceReportColumns.Bip;
+            case BasicStatsReportColumn.PitchesR:
+                return PlateAppearanceReportColumns.Run;
+            case BasicStatsReportColumn.PitchesH:
+                return PlateAppearanceReportColumns.Hits;
+            case BasicStatsReportColumn.PitchesFirstB:
+                return PlateAppearanceReportColumns.Single;
+            case BasicStatsReportColumn.PitchesSecondB:
+                return PlateAppearanceReportColumns.Double;
+            case BasicStatsReportColumn.PitchesThirdB:
+                return PlateAppearanceReportColumns.Triple;
+            case BasicStatsReportColumn.PitchesHr:
+                return PlateAppearanceReportColumns.HomeRun;
+            case BasicStatsReportColumn.PitchesRbi:
+                return PlateAppearanceReportColumns.Rbi;
+            case BasicStatsReportColumn.PitchesRoe:
+                return PlateAppearanceReportColumns.ReachedOnError;
+            case BasicStatsReportColumn.PitchesBb:
+                return PlateAppearanceReportColumns.Walks;
+            case BasicStatsReportColumn.PitchesIbb:
+                return PlateAppearanceReportColumns.IntentionalWalk;
+            case BasicStatsReportColumn.PitchesK:
+                return PlateAppearanceReportColumns.StrikeOut;
+            case BasicStatsReportColumn.PitchesHbp:
+                return PlateAppearanceReportColumns.HitByPitch;
+            case BasicStatsReportColumn.PitchesSh:
+                return PlateAppearanceReportColumns.SacrificeBunt;
+            case BasicStatsReportColumn.PitchesSf:
+                return PlateAppearanceReportColumns.SacrificeFly;
+            case BasicStatsReportColumn.PitchesAvg:
+                return PlateAppearanceReportColumns.Avg;
+            case BasicStatsReportColumn.PitchesObp:
+                return PlateAppearanceReportColumns.Obp;
+            case BasicStatsReportColumn.PitchesSlg:
+                return PlateAppearanceReportColumns.Slg;
+            case BasicStatsReportColumn.PitchesOps:
+                return PlateAppearanceReportColumns.Ops;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a plate-appearance column to the plate-appearance column set the service uses. Most
-    /// members keep their name across the mapping. The exceptions are Numeir to Number and
-    /// BallHandlerName to HandlerName, along with the cases below whose target name differs from
-    /// the column name.
+    /// Maps a plate-appearance column to the plate-appearance column set the service uses: the safe
+    /// and out columns by their result, the short box-score names (AB, G, K, ...) by their meaning.
+    /// Error and FieldersChoice have no column of their own there and throw.
     /// </summary>
     public static PlateAppearanceReportColumns ToPlateAppearanceStatistic(this PlateAppearanceReportColumn value) {
         switch (value) {
-            case PlateAppearanceReportColumn.Numeir: {
-                return PlateAppearanceReportColumns.Number;
-            }
-            case PlateAppearanceReportColumn.InningId: {
-                return PlateAppearanceReportColumns.InningId;
-            }
-            case PlateAppearanceReportColumn.InningNumber: {
-                return PlateAppearanceReportColumns.InningNumber;
-            }
-            case PlateAppearanceReportColumn.InningHalf: {
-                return PlateAppearanceReportColumns.InningHalf;
-            }
-            case PlateAppearanceReportColumn.Release: {
-                return PlateAppearanceReportColumns.Release;
-            }
-            case PlateAppearanceReportColumn.AtBatId: {
-                return PlateAppearanceReportColumns.AtBatId;
-            }
-            case PlateAppearanceReportColumn.AtBatNumber: {
-                return PlateAppearanceReportColumns.AtBatNumber;
-            }
-            case PlateAppearanceReportColumn.PitchNumber: {
-                return PlateAppearanceReportColumns.PitchNumber;
-            }
-            case PlateAppearanceReportColumn.Strikes: {
-                return PlateAppearanceReportColumns.Strikes;
-            }
-            case PlateAppearanceReportColumn.Balls: {
-                return PlateAppearanceReportColumns.Balls;
-            }
-            case PlateAppearanceReportColumn.Call: {
-                return PlateAppearanceReportColumns.Call;
-            }
-            case PlateAppearanceReportColumn.PitchingResult: {
-                return PlateAppearanceReportColumns.PitchingResult;
-            }
-            case PlateAppearanceReportColumn.PitchCallNum: {
-                return PlateAppearanceReportColumns.PitchCallNum;
-            }
-            case PlateAppearanceReportColumn.PitchCall: {
-                return PlateAppearanceReportColumns.PitchCall;
-            }
-            case PlateAppearanceReportColumn.AtBatEventNumber: {
-                return PlateAppearanceReportColumns.AtBatEventNumber;
-            }
-            case PlateAppearanceReportColumn.AtBatEventId: {
-                return PlateAppearanceReportColumns.AtBatEventId;
-            }
-            case PlateAppearanceReportColumn.Sequence: {
-                return PlateAppearanceReportColumns.Sequence;
-            }
-            case PlateAppearanceReportColumn.OuterPlayId: {
-                return PlateAppearanceReportColumns.OuterPlayId;
-            }
-            case PlateAppearanceReportColumn.Type: {
-                return PlateAppearanceReportColumns.Type;
-            }
-            case PlateAppearanceReportColumn.PlayGroupId: {
-                return PlateAppearanceReportColumns.PlayGroupId;
-            }
-            case PlateAppearanceReportColumn.PlayGroupNumber: {
-                return PlateAppearanceReportColumns.PlayGroupNumber;
-            }
-            case PlateAppearanceReportColumn.PlayId: {
-                return PlateAppearanceReportColumns.PlayId;
-            }
-            case PlateAppearanceReportColumn.ColumnNumber: {
-                return PlateAppearanceReportColumns.ColumnNumber;
-            }
-            case PlateAppearanceReportColumn.BallId: {
-                return PlateAppearanceReportColumns.BallId;
-            }
-            case PlateAppearanceReportColumn.BallHandler: {
-                return PlateAppearanceReportColumns.BallHandler;
-            }
-            // HandlerName is also returned for PointsValue below, so two different columns can
-            // produce the same target.
-            case PlateAppearanceReportColumn.BallHandlerName: {
-                return PlateAppearanceReportColumns.HandlerName;
-            }
-            case PlateAppearanceReportColumn.PlayDescr: {
-                return PlateAppearanceReportColumns.PlayDescr;
-            }
-            case PlateAppearanceReportColumn.EventDesc: {
-                return PlateAppearanceReportColumns.EventDesc;
-            }
-            case PlateAppearanceReportColumn.BallToGroup: {
-                return PlateAppearanceReportColumns.BallToGroup;
-            }
-            case PlateAppearanceReportColumn.BallToGroupName: {
-                return PlateAppearanceReportColumns.BallToGroupName;
-            }
-            case PlateAppearanceReportColumn.BallFromGroup: {
-                return PlateAppearanceReportColumns.BallFromGroup;
-            }
-            case PlateAppearanceReportColumn.BallFromGroupName: {
-                return PlateAppearanceReportColumns.BallFromGroupName;
-            }
-            case PlateAppearanceReportColumn.PointsValue: {
-                return PlateAppearanceReportColumns.HandlerName;
-            }
-            case PlateAppearanceReportColumn.ConfidenceLevel: {
-                return PlateAppearanceReportColumns.ConfidenceLevel;
-            }
-            case PlateAppearanceReportColumn.TagType: {
-                return PlateAppearanceReportColumns.TagType;
-            }
-            case PlateAppearanceReportColumn.PlayerTwoThrows: {
-                return PlateAppearanceReportColumns.PlayerTwoThrows;
-            }
-            case PlateAppearanceReportColumn.PlayerOneThrows: {
-                return PlateAppearanceReportColumns.PlayerOneThrows;
-            }
-            case PlateAppearanceReportColumn.DateTime: {
-                return PlateAppearanceReportColumns.DateTime;
-            }
-            case PlateAppearanceReportColumn.EndTime: {
-                return PlateAppearanceReportColumns.EndTime;
-            }
-            case PlateAppearanceReportColumn.Timestamp: {
-                return PlateAppearanceReportColumns.Timestamp;
-            }
-            // Inning maps to PitchingResult, the same target as the PitchingResult column.
-            // Selecting both yields that target twice.
-            case PlateAppearanceReportColumn.Inning: {
-                return PlateAppearanceReportColumns.PitchingResult;
-            }
-            case PlateAppearanceReportColumn.AtBat: {
-                return PlateAppearanceReportColumns.AtBat;
-            }
-            case PlateAppearanceReportColumn.AtBatEvent: {
-                return PlateAppearanceReportColumns.AtBatEvent;
-            }
-            case PlateAppearanceReportColumn.Play: {
-                return PlateAppearanceReportColumns.Play;
-            }
-            case PlateAppearanceReportColumn.PlayGroup: {
-                return PlateAppearanceReportColumns.PlayGroup;
-            }
-            case PlateAppearanceReportColumn.Ball: {
-                return PlateAppearanceReportColumns.Ball;
-            }
-            case PlateAppearanceReportColumn.Tag: {
-                return PlateAppearanceReportColumns.Tag;
-            }
-            case PlateAppearanceReportColumn.Handler: {
-                return PlateAppearanceReportColumns.Handler;
-            }
-            case PlateAppearanceReportColumn.Group: {
-                return PlateAppearanceReportColumns.Group;
-            }
-            default: {
+            case PlateAppearanceReportColumn.TotalPitches:
+                return PlateAppearanceReportColumns.TotalPitches;
+            case PlateAppearanceReportColumn.PlateAppearance:
+                return PlateAppearanceReportColumns.PlateAppearance;
+            case PlateAppearanceReportColumn.BattersFaced:
+                return PlateAppearanceReportColumns.BattersFaced;
+            case PlateAppearanceReportColumn.BIP:
+                return PlateAppearanceReportColumns.Bip;
+            case PlateAppearanceReportColumn.NonBIP:
+                return PlateAppearanceReportColumns.NonBip;
+            case PlateAppearanceReportColumn.BIPSafeTotal:
+                return PlateAppearanceReportColumns.BipSafe;
+            case PlateAppearanceReportColumn.BIPSafeHits:
+                return PlateAppearanceReportColumns.Hits;
+            case PlateAppearanceReportColumn.BIPSafeFirstB:
+                return PlateAppearanceReportColumns.Single;
+            case PlateAppearanceReportColumn.BIPSafeSecondB:
+                return PlateAppearanceReportColumns.Double;
+            case PlateAppearanceReportColumn.BIPSafeThirdB:
+                return PlateAppearanceReportColumns.Triple;
+            case PlateAppearanceReportColumn.BIPSafeHR:
+                return PlateAppearanceReportColumns.HomeRun;
+            case PlateAppearanceReportColumn.BIPSafeROE:
+                return PlateAppearanceReportColumns.ReachedOnError;
+            case PlateAppearanceReportColumn.BIPSafeFCSafe:
+                return PlateAppearanceReportColumns.FcSafe;
+            case PlateAppearanceReportColumn.BIPSafeOther:
+                return PlateAppearanceReportColumns.BipSafeOther;
+            case PlateAppearanceReportColumn.BIPOutTotal:
+                return PlateAppearanceReportColumns.BipOut;
+            case PlateAppearanceReportColumn.BIPOutOut:
+                return PlateAppearanceReportColumns.Out;
+            case PlateAppearanceReportColumn.BIPOutFCout:
+                return PlateAppearanceReportColumns.FcOut;
+            case PlateAppearanceReportColumn.BIPOutSac:
+                return PlateAppearanceReportColumns.Sacrifice;
+            case PlateAppearanceReportColumn.BIPOutSF:
+                return PlateAppearanceReportColumns.SacrificeFly;
+            case PlateAppearanceReportColumn.BIPOutOther:
+                return PlateAppearanceReportColumns.BipOutOther;
+            case PlateAppearanceReportColumn.NonBIPSafeTotal:
+                return PlateAppearanceReportColumns.NonBipSafe;
+            case PlateAppearanceReportColumn.NonBIPSafeBB:
+                return PlateAppearanceReportColumns.Walks;
+            case PlateAppearanceReportColumn.NonBIPSafeHBP:
+                return PlateAppearanceReportColumns.HitByPitch;
+            case PlateAppearanceReportColumn.NonBIPSafeOther:
+                return PlateAppearanceReportColumns.NonBipSafeOther;
+            case PlateAppearanceReportColumn.NonBIPOutTotal:
+                return PlateAppearanceReportColumns.NonBipOut;
+            case PlateAppearanceReportColumn.NonBIPOutSO:
+                return PlateAppearanceReportColumns.StrikeOut;
+            case PlateAppearanceReportColumn.NonBIPOutOther:
+                return PlateAppearanceReportColumns.NonBipOutOther;
+            case PlateAppearanceReportColumn.AB:
+                return PlateAppearanceReportColumns.Atbat;
+            case PlateAppearanceReportColumn.G:
+                return PlateAppearanceReportColumns.Games;
+            case PlateAppearanceReportColumn.RBI:
+                return PlateAppearanceReportColumns.Rbi;
+            case PlateAppearanceReportColumn.R:
+                return PlateAppearanceReportColumns.Run;
+            case PlateAppearanceReportColumn.IBB:
+                return PlateAppearanceReportColumns.IntentionalWalk;
+            case PlateAppearanceReportColumn.K:
+                return PlateAppearanceReportColumns.StrikeOut;
+            case PlateAppearanceReportColumn.SH:
+                return PlateAppearanceReportColumns.SacrificeBunt;
+            case PlateAppearanceReportColumn.AVG:
+                return PlateAppearanceReportColumns.Avg;
+            case PlateAppearanceReportColumn.OBP:
+                return PlateAppearanceReportColumns.Obp;
+            case PlateAppearanceReportColumn.SLG:
+                return PlateAppearanceReportColumns.Slg;
+            case PlateAppearanceReportColumn.OPS:
+                return PlateAppearanceReportColumns.Ops;
+            case PlateAppearanceReportColumn.Chase:
+                return PlateAppearanceReportColumns.Chase;
+            case PlateAppearanceReportColumn.Contact:
+                return PlateAppearanceReportColumns.Contact;
+            case PlateAppearanceReportColumn.FlyOut:
+                return PlateAppearanceReportColumns.FlyOut;
+            case PlateAppearanceReportColumn.Fouls:
+                return PlateAppearanceReportColumns.Fouls;
+            case PlateAppearanceReportColumn.GroundOut:
+                return PlateAppearanceReportColumns.GroundOut;
+            case PlateAppearanceReportColumn.LineOut:
+                return PlateAppearanceReportColumns.LineOut;
+            case PlateAppearanceReportColumn.Miss:
+                return PlateAppearanceReportColumns.Miss;
+            case PlateAppearanceReportColumn.PopOut:
+                return PlateAppearanceReportColumns.PopOut;
+            case PlateAppearanceReportColumn.Swing:
+                return PlateAppearanceReportColumns.Swing;
+            case PlateAppearanceReportColumn.SwingAndMiss:
+                return PlateAppearanceReportColumns.SwingAndMiss;
+            default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
-            }
         }
     }
 
     /// <summary>
-    /// Maps a pitch-summary cell to one statistic. The column (player, pitcher, balls, or a pitch
-    /// type with or without Plus) picks the outer case, and pitchResult picks the row inside it.
-    /// Every column covers the same seven PitchResult rows. An unknown row throws from the inner
-    /// switch and an unknown column throws from the outer one. Only the Pitcher and StrikesBalls
-    /// columns read role.
+    /// Maps a pitch-summary cell to one statistic: the row's pitch result (None is the overall row)
+    /// picks the block of statistics and the column the count split inside it. The ahead and behind
+    /// columns depend on the role as in ToPitchReportStatistic. An unknown row throws from the inner
+    /// switch and an unknown column from the outer one.
     /// </summary>
     public static PitchSummaryReportStatistic ToPitchSummaryReportStatistic(this PitchSummaryReportColumn value, PitchSummaryReportRow.PitchResult pitchResult, string role) {
         switch (value) {
-            case PitchSummaryReportColumn.Player: {
+            case PitchSummaryReportColumn.Total:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.Batter;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesBatter;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayBatter;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeBatter;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionBatter;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneBatter;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneBatter;
-                    }
-                    default: {
-                        // This and the other inner default cases print the pitchResult type name
-                        // next to the column value, not the row value.
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallTotal;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallTotal;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeTotal;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingTotal;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissTotal;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseTotal;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipTotal;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            // Each row picks between two statistics based on whether the player is ahead for the
-            // given role. For example, the Balls row gives Pitcher when ahead and
-            // StrikesPitcherBall otherwise. StrikesBalls below uses the same pairs in the opposite
-            // order.
-            case PitchSummaryReportColumn.Pitcher: {
+            case PitchSummaryReportColumn.PitcherAhead:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        // IsPlayerAhead is called again in every row. Only the row that is reached
-                        // evaluates it, so exactly one call is made per mapping.
-                        return isPlayerAhead ? PitchSummaryReportStatistic.Pitcher : PitchSummaryReportStatistic.StrikesPitcherBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.StrikesPitcher : PitchSummaryReportStatistic.StrikesBatterBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.InPlayPitcher : PitchSummaryReportStatistic.InPlayPitcherBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.TaggedPitchTypePitcher : PitchSummaryReportStatistic.TaggedPitchTypePitcherBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.PitchCallDescriptionPitcher : PitchSummaryReportStatistic.PitchCallDescriptionPitcherBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.OutsideStrikeZonePitcher : PitchSummaryReportStatistic.OutsideStrikeZonePitcherBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.InsideStrikeZonePitcher : PitchSummaryReportStatistic.InsideStrikeZonePitcherBalls;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.OverallAhead : PitchSummaryReportStatistic.OverallBehind;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.BallAhead : PitchSummaryReportStatistic.BallBehind;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.StrikeAhead : PitchSummaryReportStatistic.StrikeBehind;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.SwingAhead : PitchSummaryReportStatistic.SwingBehind;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.MissAhead : PitchSummaryReportStatistic.MissBehind;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.ChaseAhead : PitchSummaryReportStatistic.ChaseBehind;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.BipAhead : PitchSummaryReportStatistic.BipBehind;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Balls: {
-
+            case PitchSummaryReportColumn.HitterAhead:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.Balls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionBallCount;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneBall;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.OverallBehind : PitchSummaryReportStatistic.OverallAhead;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.BallBehind : PitchSummaryReportStatistic.BallAhead;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.StrikeBehind : PitchSummaryReportStatistic.StrikeAhead;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.SwingBehind : PitchSummaryReportStatistic.SwingAhead;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.MissBehind : PitchSummaryReportStatistic.MissAhead;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.ChaseBehind : PitchSummaryReportStatistic.ChaseAhead;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PlayerFilter.IsPlayerAhead(role) ? PitchSummaryReportStatistic.BipBehind : PitchSummaryReportStatistic.BipAhead;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            // Mirror of the Pitcher column. For each row the two branches are swapped, so for any
-            // one role Pitcher and StrikesBalls always request different members of the same pair.
-            // Changing a pair in one column without the other breaks this.
-            case PitchSummaryReportColumn.StrikesBalls: {
-
+            case PitchSummaryReportColumn.HittersCount:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        // When ahead this returns StrikesPitcherBall; when not ahead it returns
-                        // Pitcher. That is the reverse of the Pitcher column's Balls row.
-                        return isPlayerAhead ? PitchSummaryReportStatistic.StrikesPitcherBall : PitchSummaryReportStatistic.Pitcher;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.StrikesBatterBalls : PitchSummaryReportStatistic.StrikesPitcher;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.InPlayPitcherBalls : PitchSummaryReportStatistic.InPlayPitcher;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.TaggedPitchTypePitcherBalls : PitchSummaryReportStatistic.TaggedPitchTypePitcher;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.PitchCallDescriptionPitcherBalls : PitchSummaryReportStatistic.PitchCallDescriptionPitcher;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.OutsideStrikeZonePitcherBalls : PitchSummaryReportStatistic.OutsideStrikeZonePitcher;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        var isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                        return isPlayerAhead ? PitchSummaryReportStatistic.InsideStrikeZonePitcherBalls : PitchSummaryReportStatistic.InsideStrikeZonePitcher;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallHittersCount;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallHittersCount;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeHittersCount;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingHittersCount;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissHittersCount;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseHittersCount;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipHittersCount;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            // The pitch-type columns below are not role dependent. Each maps its seven rows to
-            // fixed members whose names join the row (Strikes, InPlay, TaggedPitchType,
-            // PitchCallDescription, OutsideStrikeZone, InsideStrikeZone) with the pitch type. The
-            // word order inside those member names is not uniform, so copy the exact member rather
-            // than building a name from the pattern.
-            case PitchSummaryReportColumn.Fastball: {
-
+            case PitchSummaryReportColumn.Even:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.FastballBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesFastballBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayBallsFastballBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeFastballBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionFastballBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneFastballBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneFastballBall;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallEven;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallEven;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeEven;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingEven;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissEven;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseEven;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipEven;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            // The Plus variant maps to separate members, usually with a Plus suffix. Its Strikes
-            // row uses a name like FastballPlusBalls rather than a Strikes prefix.
-            case PitchSummaryReportColumn.FastballPlus: {
-
+            case PitchSummaryReportColumn.Strikes2:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.FastballBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.FastballPlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayBalsFastballBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeFastballBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionFastballBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneFastballBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneFastballBallPlus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallTwoStrikes;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallTwoStrikes;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeTwoStrikes;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingTwoStrikes;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissTwoStrikes;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseTwoStrikes;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipTwoStrikes;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Play: {
-
+            case PitchSummaryReportColumn.Strikes2Excluding32:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.PlayBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesPlayBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayPlayBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypePlayBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionPlayBallsCount;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZonePlayBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZonePlayBalls;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallTwoStrikesExclThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallTwoStrikesExclThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeTwoStrikesExclThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingTwoStrikesExclThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissTwoStrikesExclThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseTwoStrikesExclThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipTwoStrikesExclThreeTwo;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.PlayPlus: {
-
+            case PitchSummaryReportColumn.FPS:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.PlayBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.PlayPlusBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayPlayBallsPluss;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypePlayBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionPlayBallCountPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZonePlayBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZonePlayPlusBalls;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallFirstPitchStrikes;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallFirstPitchStrikes;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeFirstPitchStrikes;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingFirstPitchStrikes;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissFirstPitchStrikes;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseFirstPitchStrikes;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipFirstPitchStrikes;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Change: {
-
+            case PitchSummaryReportColumn.Count00:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.ChangeBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesChangeBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayChangeBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeChangeBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionChangeBallCount;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneBallChange;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneChangeBall;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallZeroZero;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallZeroZero;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeZeroZero;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingZeroZero;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissZeroZero;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseZeroZero;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipZeroZero;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.ChangePlus: {
-
+            case PitchSummaryReportColumn.Count01:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.ChangeBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.ChangePlusPlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayChangeBallsPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeChangeBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionChangeBallCountPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneChangeBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneChangeBallsPlus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallZeroOne;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallZeroOne;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeZeroOne;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingZeroOne;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissZeroOne;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseZeroOne;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipZeroOne;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Slider: {
-
+            case PitchSummaryReportColumn.Count02:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.SliderBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesSliderBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlaySliderBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeSliderBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionSliderBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneBallSlider;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneSliderBall;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallZeroTwo;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallZeroTwo;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeZeroTwo;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingZeroTwo;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissZeroTwo;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseZeroTwo;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipZeroTwo;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.SliderPlus: {
-
+            case PitchSummaryReportColumn.Count10:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.SliderBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.SliderPlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlaySliderBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeSliderBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionSliderBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneSliderBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneSliderBallsPlus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallOneZero;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallOneZero;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeOneZero;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingOneZero;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissOneZero;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseOneZero;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipOneZero;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            // The 1_1_0 column names map to Dot-named members for most rows. The Swings row is the
-            // exception and keeps the _1_1_0 spelling.
-            case PitchSummaryReportColumn.Change1_1_0: {
-
+            case PitchSummaryReportColumn.Count11:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.ChangeDotBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesChangeDotBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayChangeDotBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeChange_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionChangeDotBallsCount;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneDotChangeBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneChangeDotBall;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallOneOne;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallOneOne;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeOneOne;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingOneOne;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissOneOne;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseOneOne;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipOneOne;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Change_1_1_0Plus: {
-
+            case PitchSummaryReportColumn.Count12:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.ChangeDotBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.ChangeDotPlusPlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayChangeDotBallsPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeChange_1_1_0Plus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionChangeDotBallCountPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneChangeDotBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneChangeDotBallsPlus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallOneTwo;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallOneTwo;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeOneTwo;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingOneTwo;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissOneTwo;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseOneTwo;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipOneTwo;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Double1_1_0: {
-
+            case PitchSummaryReportColumn.Count20:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.DoubleDotBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesDoubleDotBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayDoubleDotBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeDouble_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionDoubleDotBallsCount;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneDotDoubleBall;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneDoubleDotBall;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallTwoZero;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallTwoZero;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeTwoZero;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingTwoZero;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissTwoZero;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseTwoZero;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipTwoZero;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Double_1_1_0Plus: {
-
+            case PitchSummaryReportColumn.Count21:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.DoubleDotBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.DoubleDotPlusPlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayDoubleDotBallsPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeDouble_1_1_0Plus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionDoubleDotBallCountPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneDoubleDotBallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneDoubleDotBallsPlus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallTwoOne;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallTwoOne;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeTwoOne;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingTwoOne;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissTwoOne;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseTwoOne;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipTwoOne;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Split2_0_1_1_0: {
-
+            case PitchSummaryReportColumn.Count22:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.Split2_0_1_1_0Balls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesSplit2_0_1_1_0Balls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlaySplit2_0_1_1_0Balls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeSplit2_0_1_1_0Balls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionSplit2_0_1_1_0BallsCount;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneSplit2_0_1_1_0Balls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneSplit2_0_1_1_0Balls;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallTwoTwo;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallTwoTwo;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeTwoTwo;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingTwoTwo;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissTwoTwo;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseTwoTwo;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipTwoTwo;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.Split2_0_1_1_0Plus: {
-
+            case PitchSummaryReportColumn.Count30:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.Split2_0_1_1_0BallsPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.Split2_0_1_1_0PlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlaySplit2_0_1_1_0BallPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeSplit2_0_1_1_0BallsPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionSplit2_0_1_1_0BallCountPlus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneSplit2_0_1_1_0PlusBalls;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneSplit2_0_1_1_0BallsPlus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallThreeZero;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallThreeZero;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeThreeZero;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingThreeZero;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissThreeZero;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseThreeZero;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipThreeZero;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            // Single and SinglePlus map to the Delay2_0_1_1_0 family, not to Single-named members.
-            case PitchSummaryReportColumn.Single: {
-
+            case PitchSummaryReportColumn.Count31:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.Delay2_0_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        return PitchSummaryReportStatistic.StrikesDelay2_0_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayDelay2_0_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeDelay2_0_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionDelay2_0_1_1_0Count;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneDelay2_0_1_1_0;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneDelay2_0_1_1_0;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallThreeOne;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallThreeOne;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeThreeOne;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingThreeOne;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissThreeOne;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseThreeOne;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipThreeOne;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
-            case PitchSummaryReportColumn.SinglePlus: {
-
+            case PitchSummaryReportColumn.Count32:
                 switch (pitchResult) {
-                    case PitchSummaryReportRow.PitchResult.Balls: {
-                        return PitchSummaryReportStatistic.Delay2_0_1_1_0Plus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Strikes: {
-                        // The Strikes row of SinglePlus uses the member spelled with a double s,
-                        // which is distinct from Delay2_0_1_1_0Plus in the Balls row.
-                        return PitchSummaryReportStatistic.Delay2_0_1_1_0Pluss;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InPlay: {
-                        return PitchSummaryReportStatistic.InPlayDelay2_0_1_1_0Plus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.Swings: {
-                        return PitchSummaryReportStatistic.TaggedPitchTypeDelay2_0_1_1_0Plus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.TotalPitches: {
-                        return PitchSummaryReportStatistic.PitchCallDescriptionDelayPlus2_0_1_1_0Count;
-                    }
-                    case PitchSummaryReportRow.PitchResult.OutsideStrikeZone: {
-                        return PitchSummaryReportStatistic.OutsideStrikeZoneDelay2_0_1_1_0Plus;
-                    }
-                    case PitchSummaryReportRow.PitchResult.InsideStrikeZone: {
-                        return PitchSummaryReportStatistic.InsideStrikeZoneDelay2_0_1_1_0Plus;
-                    }
-                    default: {
-                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{value}' is not supported.");
-                    }
+                    case PitchSummaryReportRow.PitchResult.None:
+                        return PitchSummaryReportStatistic.OverallThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Ball:
+                        return PitchSummaryReportStatistic.BallThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Strike:
+                        return PitchSummaryReportStatistic.StrikeThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Swing:
+                        return PitchSummaryReportStatistic.SwingThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Miss:
+                        return PitchSummaryReportStatistic.MissThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.Chase:
+                        return PitchSummaryReportStatistic.ChaseThreeTwo;
+                    case PitchSummaryReportRow.PitchResult.BIP:
+                        return PitchSummaryReportStatistic.BipThreeTwo;
+                    default:
+                        throw new NotSupportedException($"{pitchResult.GetType().Name} '{pitchResult}' is not supported.");
                 }
-            }
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a catcher throwing column to its statistic. Columns for first, second and third base go
-    /// to members named by base. The PO-first columns map to the DeadFirstBase ball-time members.
+    /// Maps a throwing column to its statistic: each throw target (first, second or third base, home,
+    /// cutoff) by the result of the play.
     /// </summary>
     public static ThrowingReportStatistic ToThrowingReportStatistic(this ThrowingReportColumn value) {
         switch (value) {
-            case ThrowingReportColumn.TotalThrows:
-                return ThrowingReportStatistic.All;
-            case ThrowingReportColumn.TotalFirstThrows:
-                return ThrowingReportStatistic.FirstThrowAll;
-            case ThrowingReportColumn.TotalSecondThrows:
-                return ThrowingReportStatistic.SecondThrowAll;
-            case ThrowingReportColumn.TotalStolen:
-                return ThrowingReportStatistic.StolenAll;
-            case ThrowingReportColumn.Avgpoptime:
-                return ThrowingReportStatistic.AveragePopTime;
-            case ThrowingReportColumn.Fastpoptime:
-                return ThrowingReportStatistic.FastestPopTime;
-            case ThrowingReportColumn.AvgReleasetime:
-                return ThrowingReportStatistic.AverageRelease;
-            case ThrowingReportColumn.FastReleasetime:
-                return ThrowingReportStatistic.FastestRelease;
-            case ThrowingReportColumn.Avgtimetofirst:
-                return ThrowingReportStatistic.AverageTimeToFirstBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.AvgBalltimefirst:
-                return ThrowingReportStatistic.AverageBallTimeToFirstBaseAll;
-            case ThrowingReportColumn.FastBalltimefirst:
-                return ThrowingReportStatistic.FastestBallTimeToFirstBaseAll;
-            case ThrowingReportColumn.Avgspeedfirst:
-                return ThrowingReportStatistic.AverageThrowSpeedFirstBase;
-            case ThrowingReportColumn.FastSpeedfirst:
-                return ThrowingReportStatistic.FastestThrowSpeedFirstBase;
-            case ThrowingReportColumn.Avgtimetosec:
-                return ThrowingReportStatistic.AverageTimeToSecondBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.Avgballtimesec:
-                return ThrowingReportStatistic.AverageBallTimeToSecondBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.FastBalltimesec:
-                return ThrowingReportStatistic.FastestBallTimeToSecondBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.AvgspeedSec:
-                return ThrowingReportStatistic.AverageThrowSpeedSecondBase;
-            case ThrowingReportColumn.FastSpeedSec:
-                return ThrowingReportStatistic.FastestThrowSpeedSecondBase;
-            case ThrowingReportColumn.Avgtimetothird:
-                return ThrowingReportStatistic.AverageTimeToDeadThirdBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.Avgballtimethird:
-                return ThrowingReportStatistic.AverageBallTimeToDeadThirdBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.FastBalltimethird:
-                return ThrowingReportStatistic.FastestBallTimeToDeadThirdBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.AvgSpeedThird:
-                return ThrowingReportStatistic.AverageThrowSpeedThirdBase;
-            case ThrowingReportColumn.FastSpeedThird:
-                return ThrowingReportStatistic.FastestThrowSpeedThirdBase;
-            case ThrowingReportColumn.AvgBallTimeToPOFirst:
-                return ThrowingReportStatistic.AverageBallTimeToDeadFirstBaseFromTheCatcherStanceAll;
-            case ThrowingReportColumn.FastestBallTimeToPOFirst:
-                return ThrowingReportStatistic.FastestBallTimeToDeadFirstBaseFromTheCatcherStanceAll;
+            case ThrowingReportColumn.OverallAllThrows:
+                return ThrowingReportStatistic.OverallAllThrows;
+            case ThrowingReportColumn.OverallToFirstBase:
+                return ThrowingReportStatistic.OverallTo1B;
+            case ThrowingReportColumn.OverallToSecondBase:
+                return ThrowingReportStatistic.OverallTo2B;
+            case ThrowingReportColumn.OverallToThirdBase:
+                return ThrowingReportStatistic.OverallTo3B;
+            case ThrowingReportColumn.OverallToHome:
+                return ThrowingReportStatistic.OverallToHome;
+            case ThrowingReportColumn.OverallToCutoff:
+                return ThrowingReportStatistic.OverallToCutoff;
+            case ThrowingReportColumn.BIPSafeAllThrows:
+                return ThrowingReportStatistic.BipSafeAllThrows;
+            case ThrowingReportColumn.BIPSafeToFirstBase:
+                return ThrowingReportStatistic.BipSafeTo1B;
+            case ThrowingReportColumn.BIPSafeToSecondBase:
+                return ThrowingReportStatistic.BipSafeTo2B;
+            case ThrowingReportColumn.BIPSafeToThirdBase:
+                return ThrowingReportStatistic.BipSafeTo3B;
+            case ThrowingReportColumn.BIPSafeToHome:
+                return ThrowingReportStatistic.BipSafeToHome;
+            case ThrowingReportColumn.BIPSafeToCutoff:
+                return ThrowingReportStatistic.BipSafeToCutoff;
+            case ThrowingReportColumn.BIPOutsAllThrows:
+                return ThrowingReportStatistic.BipOutAllThrows;
+            case ThrowingReportColumn.BIPOutsToFirstBase:
+                return ThrowingReportStatistic.BipOutTo1B;
+            case ThrowingReportColumn.BIPOutsToSecondBase:
+                return ThrowingReportStatistic.BipOutTo2B;
+            case ThrowingReportColumn.BIPOutsToThirdBase:
+                return ThrowingReportStatistic.BipOutTo3B;
+            case ThrowingReportColumn.BIPOutsToHome:
+                return ThrowingReportStatistic.BipOutToHome;
+            case ThrowingReportColumn.BIPOutsToCutoff:
+                return ThrowingReportStatistic.BipOutToCutoff;
+            case ThrowingReportColumn.BIPThrowingErrorAllThrows:
+                return ThrowingReportStatistic.BipThrowingErrorAllThrows;
+            case ThrowingReportColumn.BIPThrowingErrorToFirstBase:
+                return ThrowingReportStatistic.BipThrowingErrorTo1B;
+            case ThrowingReportColumn.BIPThrowingErrorToSecondBase:
+                return ThrowingReportStatistic.BipThrowingErrorTo2B;
+            case ThrowingReportColumn.BIPThrowingErrorToThirdBase:
+                return ThrowingReportStatistic.BipThrowingErrorTo3B;
+            case ThrowingReportColumn.BIPThrowingErrorToHome:
+                return ThrowingReportStatistic.BipThrowingErrorToHome;
+            case ThrowingReportColumn.BIPThrowingErrorToCutoff:
+                return ThrowingReportStatistic.BipThrowingErrorToCutoff;
             default:
                 throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a baserunning column to its statistic. Role matters only for the max and min pop time,
-    /// base release time and first-base throw speed columns. For these, being ahead swaps the
-    /// direction: Max becomes the Fast or Min member, and Min becomes the Max member. A Max column
-    /// and its Min column therefore always request opposite members for the same role.
+    /// Maps a base-running column to its statistic: each count split (the first pitch is the 0-0
+    /// count) by attempts, steals, caught stealing, runner going and defensive indifference. The
+    /// ahead and behind columns depend on the role as in ToPitchReportStatistic.
     /// </summary>
-    public static BaseRunningStatistic ToBaserunningReportStatistic(this BaserunningReportColumn value,string role) {
+    public static BaseRunningStatistic ToBaserunningReportStatistic(this BaserunningReportColumn value, string role) {
         switch (value) {
-            case BaserunningReportColumn.Attempts:
-                return BaseRunningStatistic.StealAttempts;
-            case BaserunningReportColumn.Steals:
-                return BaseRunningStatistic.Steal;
-            case BaserunningReportColumn.StealPercentage:
-                return BaseRunningStatistic.StealPercentage;
-            case BaserunningReportColumn.StealPerAttempt:
-                return BaseRunningStatistic.StealsPerAttempt;
-            case BaserunningReportColumn.PopTime:
-                return BaseRunningStatistic.AveragePopTime;
-            case BaserunningReportColumn.FirstBaseTime:
-                return BaseRunningStatistic.AverageFirstBaseRelease;
-            case BaserunningReportColumn.SecondBaseTime:
-                return BaseRunningStatistic.Average2BRelease;
-            case BaserunningReportColumn.ThirdBaseTime:
-                return BaseRunningStatistic.Average3BRelease;
-            case BaserunningReportColumn.FirstBaseThrowSpeed:
-                return BaseRunningStatistic.AverageThrowSpeed1B;
-            case BaserunningReportColumn.SecondBaseThrowSpeed:
-                return BaseRunningStatistic.AverageThrowSpeed2B;
-            case BaserunningReportColumn.ThirdBaseThrowSpeed:
-                return BaseRunningStatistic.AverageThrowSpeed3B;
-            // For example, when the player is ahead, MaxPopTimes gives FastPopTime and MinPopTimes
-            // gives MaxPopTime. When not ahead, they give MaxPopTime and FastPopTime respectively.
-            case BaserunningReportColumn.MaxPopTimes: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.FastPopTime : BaseRunningStatistic.MaxPopTime;
-            }
-            case BaserunningReportColumn.MaxFirstBaseTime: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.FastFirstBaseRelease : BaseRunningStatistic.MaxFirstBaseRelease;
-            }
-            case BaserunningReportColumn.MaxSecondBaseTime: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.Fast2BRelease : BaseRunningStatistic.Max2BRelease;
-            }
-            case BaserunningReportColumn.MaxThirdBaseTime: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.Fast3BRelease : BaseRunningStatistic.Max3BRelease;
-            }
-            // Throw speed to first base flips with role. The second and third base throw speed
-            // columns below do not, and always map Max to Max and Min to Min.
-            case BaserunningReportColumn.MaxFirstBaseThrowSpeed: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.MinThrowSpeed1B : BaseRunningStatistic.MaxThrowSpeed1B;
-            }
-            case BaserunningReportColumn.MaxSecondBaseThrowSpeed:
-                return BaseRunningStatistic.MaxThrowSpeed2B;
-            case BaserunningReportColumn.MaxThirdBaseThrowSpeed:
-                return BaseRunningStatistic.MaxThrowSpeed3B;
-            // Opposite branch order to MaxPopTimes above. Keep the two in step.
-            case BaserunningReportColumn.MinPopTimes: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.MaxPopTime : BaseRunningStatistic.FastPopTime;
-            }
-            case BaserunningReportColumn.MinFirstBaseTime: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.MaxFirstBaseRelease : BaseRunningStatistic.FastFirstBaseRelease;
-            }
-            case BaserunningReportColumn.MinSecondBaseTime: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.Max2BRelease : BaseRunningStatistic.Fast2BRelease;
-            }
-            case BaserunningReportColumn.MinThirdBaseTime: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.Max3BRelease : BaseRunningStatistic.Fast3BRelease;
-            }
-            case BaserunningReportColumn.MinFirstBaseThrowSpeed: {
-                bool isPlayerAhead = PlayerFilter.IsPlayerAhead(role);
-                return isPlayerAhead ? BaseRunningStatistic.MaxThrowSpeed1B : BaseRunningStatistic.MinThrowSpeed1B;
-            }
-            case BaserunningReportColumn.MinSecondBaseThrowSpeed:
-                return BaseRunningStatistic.MinThrowSpeed2B;
-            case BaserunningReportColumn.MinThirdBaseThrowSpeed:
-                return BaseRunningStatistic.MinThrowSpeed3B;
-            // Pickoff, base-advance, steal-to-third and tagged-out columns keep their numeric
-            // suffix (1 to 5, or 1B to 5B) across the mapping.
-            case BaserunningReportColumn.PickoffTo1B1:
-                return BaseRunningStatistic.PickoffTo1B1;
-            case BaserunningReportColumn.PickoffTo1B2:
-                return BaseRunningStatistic.PickoffTo1B2;
-            case BaserunningReportColumn.PickoffTo1B3:
-                return BaseRunningStatistic.PickoffTo1B3;
-            case BaserunningReportColumn.PickoffTo1B4:
-                return BaseRunningStatistic.PickoffTo1B4;
-            case BaserunningReportColumn.PickoffTo1B5:
-                return BaseRunningStatistic.PickoffTo1B5;
-            case BaserunningReportColumn.PickoffTo2B1:
-                return BaseRunningStatistic.PickoffTo2B1;
-            case BaserunningReportColumn.PickoffTo2B2:
-                return BaseRunningStatistic.PickoffTo2B2;
-            case BaserunningReportColumn.PickoffTo2B3:
-                return BaseRunningStatistic.PickoffTo2B3;
-            case BaserunningReportColumn.PickoffTo2B4:
-                return BaseRunningStatistic.PickoffTo2B4;
-            case BaserunningReportColumn.PickoffTo2B5:
-                return BaseRunningStatistic.PickoffTo2B5;
-            case BaserunningReportColumn.PickoffTo3B1:
-                return BaseRunningStatistic.PickoffTo3B1;
-            case BaserunningReportColumn.PickoffTo3B2:
-                return BaseRunningStatistic.PickoffTo3B2;
-            case BaserunningReportColumn.PickoffTo3B3:
-                return BaseRunningStatistic.PickoffTo3B3;
-            case BaserunningReportColumn.PickoffTo3B4:
-                return BaseRunningStatistic.PickoffTo3B4;
-            case BaserunningReportColumn.PickoffTo3B5:
-                return BaseRunningStatistic.PickoffTo3B5;
-            case BaserunningReportColumn.AverageFirstBase:
-                return BaseRunningStatistic.AverageElapsedTime1B;
-            case BaserunningReportColumn.AverageSecondBase:
-                return BaseRunningStatistic.AverageElapsedTime2B;
-            case BaserunningReportColumn.AverageThirdBase:
-                return BaseRunningStatistic.AverageElapsedTime3B;
-            // The home elapsed-time member is named ...1HP. There are no Max or Min home columns.
-            case BaserunningReportColumn.AverageHome:
-                return BaseRunningStatistic.AverageElapsedTime1HP;
-            case BaserunningReportColumn.MaxFirstBase:
-                return BaseRunningStatistic.MaxElapsedTime1B;
-            case BaserunningReportColumn.MaxSecondBase:
-                return BaseRunningStatistic.MaxElapsedTime2B;
-            case BaserunningReportColumn.MaxThirdBase:
-                return BaseRunningStatistic.MaxElapsedTime3B;
-            case BaserunningReportColumn.MinFirstBase:
-                return BaseRunningStatistic.MinElapsedTime1B;
-            case BaserunningReportColumn.MinSecondBase:
-                return BaseRunningStatistic.MinElapsedTime2B;
-            case BaserunningReportColumn.MinThirdBase:
-                return BaseRunningStatistic.MinElapsedTime3B;
-            case BaserunningReportColumn.FirstBaseFromGround1B:
-                return BaseRunningStatistic.FirstBaseFromGround1B;
-            case BaserunningReportColumn.FirstBaseFromGround2B:
-                return BaseRunningStatistic.FirstBaseFromGround2B;
-            case BaserunningReportColumn.FirstBaseFromGround3B:
-                return BaseRunningStatistic.FirstBaseFromGround3B;
-            case BaserunningReportColumn.FirstBaseFromGround4B:
-                return BaseRunningStatistic.FirstBaseFromGround4B;
-            case BaserunningReportColumn.FirstBaseFromGround5B:
-                return BaseRunningStatistic.FirstBaseFromGround5B;
-            case BaserunningReportColumn.SecondToThirdBase1B:
-                return BaseRunningStatistic.SecondToThirdBase1B;
-            case BaserunningReportColumn.SecondToThirdBase2B:
-                return BaseRunningStatistic.SecondToThirdBase2B;
-            case BaserunningReportColumn.SecondToThirdBase3B:
-                return BaseRunningStatistic.SecondToThirdBase3B;
-            case BaserunningReportColumn.SecondToThirdBase4B:
-                return BaseRunningStatistic.SecondToThirdBase4B;
-            case BaserunningReportColumn.SecondToThirdBase5B:
-                return BaseRunningStatistic.SecondToThirdBase5B;
-            case BaserunningReportColumn.FirstToThird1B:
-                return BaseRunningStatistic.FirstToThird1B;
-            case BaserunningReportColumn.FirstToThird2B:
-                return BaseRunningStatistic.FirstToThird2B;
-            case BaserunningReportColumn.FirstToThird3B:
-                return BaseRunningStatistic.FirstToThird3B;
-            case BaserunningReportColumn.FirstToThird4B:
-                return BaseRunningStatistic.FirstToThird4B;
-            case BaserunningReportColumn.FirstToThird5B:
-                return BaseRunningStatistic.FirstToThird5B;
-            case BaserunningReportColumn.FirstToHome1B:
-                return BaseRunningStatistic.FirstToHome1B;
-            case BaserunningReportColumn.FirstToHome2B:
-                return BaseRunningStatistic.FirstToHome2B;
-            case BaserunningReportColumn.FirstToHome3B:
-                return BaseRunningStatistic.FirstToHome3B;
-            case BaserunningReportColumn.FirstToHome4B:
-                return BaseRunningStatistic.FirstToHome4B;
-            case BaserunningReportColumn.FirstToHome5B:
-                return BaseRunningStatistic.FirstToHome5B;
-            case BaserunningReportColumn.SecondToHome1B:
-                return BaseRunningStatistic.SecondToHome1B;
-            case BaserunningReportColumn.SecondToHome2B:
-                return BaseRunningStatistic.SecondToHome2B;
-            case BaserunningReportColumn.SecondToHome3B:
-                return BaseRunningStatistic.SecondToHome3B;
-            case BaserunningReportColumn.SecondToHome4B:
-                return BaseRunningStatistic.SecondToHome4B;
-            case BaserunningReportColumn.SecondToHome5B:
-                return BaseRunningStatistic.SecondToHome5B;
-            case BaserunningReportColumn.StealsToThird1B:
-                return BaseRunningStatistic.StealsToThirdBase1B;
-            case BaserunningReportColumn.StealsToThird2B:
-                return BaseRunningStatistic.StealsToThirdBase2B;
-            case BaserunningReportColumn.StealsToThird3B:
-                return BaseRunningStatistic.StealsToThirdBase3B;
-            case BaserunningReportColumn.StealsToThird4B:
-                return BaseRunningStatistic.StealsToThirdBase4B;
-            case BaserunningReportColumn.StealsToThird5B:
-                return BaseRunningStatistic.StealsToThirdBase5B;
-            case BaserunningReportColumn.TaggedOutAt1B1:
-                return BaseRunningStatistic.TaggedOutAt1B1;
-            case BaserunningReportColumn.TaggedOutAt1B2:
-                return BaseRunningStatistic.TaggedOutAt1B2;
-            case BaserunningReportColumn.TaggedOutAt1B3:
-                return BaseRunningStatistic.TaggedOutAt1B3;
-            case BaserunningReportColumn.TaggedOutAt1B4:
-                return BaseRunningStatistic.TaggedOutAt1B4;
-            case BaserunningReportColumn.TaggedOutAt1B5:
-                return BaseRunningStatistic.TaggedOutAt1B5;
-            case BaserunningReportColumn.TaggedOutAt2B1:
-                return BaseRunningStatistic.TaggedOutAt2B1;
-            case BaserunningReportColumn.TaggedOutAt2B2:
-                return BaseRunningStatistic.TaggedOutAt2B2;
-            case BaserunningReportColumn.TaggedOutAt2B3:
-                return BaseRunningStatistic.TaggedOutAt2B3;
-            case BaserunningReportColumn.TaggedOutAt2B4:
-                return BaseRunningStatistic.TaggedOutAt2B4;
-            case BaserunningReportColumn.TaggedOutAt2B5:
-                return BaseRunningStatistic.TaggedOutAt2B5;
-            case BaserunningReportColumn.TaggedOutAt3B1:
-                return BaseRunningStatistic.TaggedOutAt3B1;
-            case BaserunningReportColumn.TaggedOutAt3B2:
-                return BaseRunningStatistic.TaggedOutAt3B2;
-            case BaserunningReportColumn.TaggedOutAt3B3:
-                return BaseRunningStatistic.TaggedOutAt3B3;
-            case BaserunningReportColumn.TaggedOutAt3B4:
-                return BaseRunningStatistic.TaggedOutAt3B4;
-            case BaserunningReportColumn.TaggedOutAt3B5:
-                return BaseRunningStatistic.TaggedOutAt3B5;
+            case BaserunningReportColumn.OverallSBAttempts:
+                return BaseRunningStatistic.OverallSbAttempts;
+            case BaserunningReportColumn.OverallSB:
+                return BaseRunningStatistic.OverallSb;
+            case BaserunningReportColumn.OverallCS:
+                return BaseRunningStatistic.OverallCs;
+            case BaserunningReportColumn.OverallRunnerGoing:
+                return BaseRunningStatistic.OverallRg;
+            case BaserunningReportColumn.OverallDefensiveIndifference:
+                return BaseRunningStatistic.OverallDi;
+            case BaserunningReportColumn.PitcherAheadInCountSBAttempts:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.AheadSbAttempts : BaseRunningStatistic.BehindSbAttempts;
+            case BaserunningReportColumn.PitcherAheadInCountSB:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.AheadSb : BaseRunningStatistic.BehindSb;
+            case BaserunningReportColumn.PitcherAheadInCountCS:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.AheadCs : BaseRunningStatistic.BehindCs;
+            case BaserunningReportColumn.PitcherAheadInCountRunnerGoing:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.AheadRg : BaseRunningStatistic.BehindRg;
+            case BaserunningReportColumn.PitcherAheadInCountDefensiveIndifference:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.AheadDi : BaseRunningStatistic.BehindDi;
+            case BaserunningReportColumn.HitterAheadInCountSBAttempts:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.BehindSbAttempts : BaseRunningStatistic.AheadSbAttempts;
+            case BaserunningReportColumn.HitterAheadInCountSB:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.BehindSb : BaseRunningStatistic.AheadSb;
+            case BaserunningReportColumn.HitterAheadInCountCS:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.BehindCs : BaseRunningStatistic.AheadCs;
+            case BaserunningReportColumn.HitterAheadInCountRunnerGoing:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.BehindRg : BaseRunningStatistic.AheadRg;
+            case BaserunningReportColumn.HitterAheadInCountDefensiveIndifference:
+                return PlayerFilter.IsPlayerAhead(role) ? BaseRunningStatistic.BehindDi : BaseRunningStatistic.AheadDi;
+            case BaserunningReportColumn.HittersCountSBAttempts:
+                return BaseRunningStatistic.HittersCountSbAttempts;
+            case BaserunningReportColumn.HittersCountSB:
+                return BaseRunningStatistic.HittersCountSb;
+            case BaserunningReportColumn.HittersCountCS:
+                return BaseRunningStatistic.HittersCountCs;
+            case BaserunningReportColumn.HittersCountRunnerGoing:
+                return BaseRunningStatistic.HittersCountRg;
+            case BaserunningReportColumn.HittersCountDefensiveIndifference:
+                return BaseRunningStatistic.HittersCountDi;
+            case BaserunningReportColumn.TwoStrikesSBAttempts:
+                return BaseRunningStatistic.TwoStrikesSbAttempts;
+            case BaserunningReportColumn.TwoStrikesSB:
+                return BaseRunningStatistic.TwoStrikesSb;
+            case BaserunningReportColumn.TwoStrikesCS:
+                return BaseRunningStatistic.TwoStrikesCs;
+            case BaserunningReportColumn.TwoStrikesRunnerGoing:
+                return BaseRunningStatistic.TwoStrikesRg;
+            case BaserunningReportColumn.TwoStrikesDefensiveIndifference:
+                return BaseRunningStatistic.TwoStrikesDi;
+            case BaserunningReportColumn.TwoStrikesExcluding32SBAttempts:
+                return BaseRunningStatistic.TwoStrikesExclThreeTwoSbAttempts;
+            case BaserunningReportColumn.TwoStrikesExcluding32SB:
+                return BaseRunningStatistic.TwoStrikesExclThreeTwoSb;
+            case BaserunningReportColumn.TwoStrikesExcluding32CS:
+                return BaseRunningStatistic.TwoStrikesExclThreeTwoCs;
+            case BaserunningReportColumn.TwoStrikesExcluding32RunnerGoing:
+                return BaseRunningStatistic.TwoStrikesExclThreeTwoRg;
+            case BaserunningReportColumn.TwoStrikesExcluding32DefensiveIndifference:
+                return BaseRunningStatistic.TwoStrikesExclThreeTwoDi;
+            case BaserunningReportColumn.EvenSBAttempts:
+                return BaseRunningStatistic.EvenSbAttempts;
+            case BaserunningReportColumn.EvenSB:
+                return BaseRunningStatistic.EvenSb;
+            case BaserunningReportColumn.EvenCS:
+                return BaseRunningStatistic.EvenCs;
+            case BaserunningReportColumn.EvenRunnerGoing:
+                return BaseRunningStatistic.EvenRg;
+            case BaserunningReportColumn.EvenDefensiveIndifference:
+                return BaseRunningStatistic.EvenDi;
+            case BaserunningReportColumn.FirstPitchSBAttempts:
+                return BaseRunningStatistic.ZeroZeroSbAttempts;
+            case BaserunningReportColumn.FirstPitchSB:
+                return BaseRunningStatistic.ZeroZeroSb;
+            case BaserunningReportColumn.FirstPitchCS:
+                return BaseRunningStatistic.ZeroZeroCs;
+            case BaserunningReportColumn.FirstPitchRunnerGoing:
+                return BaseRunningStatistic.ZeroZeroRg;
+            case BaserunningReportColumn.FirstPitchDefensiveIndifference:
+                return BaseRunningStatistic.ZeroZeroDi;
+            case BaserunningReportColumn.Count01SBAttempts:
+                return BaseRunningStatistic.ZeroOneSbAttempts;
+            case BaserunningReportColumn.Count01SB:
+                return BaseRunningStatistic.ZeroOneSb;
+            case BaserunningReportColumn.Count01CS:
+                return BaseRunningStatistic.ZeroOneCs;
+            case BaserunningReportColumn.Count01RunnerGoing:
+                return BaseRunningStatistic.ZeroOneRg;
+            case BaserunningReportColumn.Count01DefensiveIndifference:
+                return BaseRunningStatistic.ZeroOneDi;
+            case BaserunningReportColumn.Count02SBAttempts:
+                return BaseRunningStatistic.ZeroTwoSbAttempts;
+            case BaserunningReportColumn.Count02SB:
+                return BaseRunningStatistic.ZeroTwoSb;
+            case BaserunningReportColumn.Count02CS:
+                return BaseRunningStatistic.ZeroTwoCs;
+            case BaserunningReportColumn.Count02RunnerGoing:
+                return BaseRunningStatistic.ZeroTwoRg;
+            case BaserunningReportColumn.Count02DefensiveIndifference:
+                return BaseRunningStatistic.ZeroTwoDi;
+            case BaserunningReportColumn.Count10SBAttempts:
+                return BaseRunningStatistic.OneZeroSbAttempts;
+            case BaserunningReportColumn.Count10SB:
+                return BaseRunningStatistic.OneZeroSb;
+            case BaserunningReportColumn.Count10CS:
+                return BaseRunningStatistic.OneZeroCs;
+            case BaserunningReportColumn.Count10RunnerGoing:
+                return BaseRunningStatistic.OneZeroRg;
+            case BaserunningReportColumn.Count10DefensiveIndifference:
+                return BaseRunningStatistic.OneZeroDi;
+            case BaserunningReportColumn.Count11SBAttempts:
+                return BaseRunningStatistic.OneOneSbAttempts;
+            case BaserunningReportColumn.Count11SB:
+                return BaseRunningStatistic.OneOneSb;
+            case BaserunningReportColumn.Count11CS:
+                return BaseRunningStatistic.OneOneCs;
+            case BaserunningReportColumn.Count11RunnerGoing:
+                return BaseRunningStatistic.OneOneRg;
+            case BaserunningReportColumn.Count11DefensiveIndifference:
+                return BaseRunningStatistic.OneOneDi;
+            case BaserunningReportColumn.Count12SBAttempts:
+                return BaseRunningStatistic.OneTwoSbAttempts;
+            case BaserunningReportColumn.Count12SB:
+                return BaseRunningStatistic.OneTwoSb;
+            case BaserunningReportColumn.Count12CS:
+                return BaseRunningStatistic.OneTwoCs;
+            case BaserunningReportColumn.Count12RunnerGoing:
+                return BaseRunningStatistic.OneTwoRg;
+            case BaserunningReportColumn.Count12DefensiveIndifference:
+                return BaseRunningStatistic.OneTwoDi;
+            case BaserunningReportColumn.Count20SBAttempts:
+                return BaseRunningStatistic.TwoZeroSbAttempts;
+            case BaserunningReportColumn.Count20SB:
+                return BaseRunningStatistic.TwoZeroSb;
+            case BaserunningReportColumn.Count20CS:
+                return BaseRunningStatistic.TwoZeroCs;
+            case BaserunningReportColumn.Count20RunnerGoing:
+                return BaseRunningStatistic.TwoZeroRg;
+            case BaserunningReportColumn.Count20DefensiveIndifference:
+                return BaseRunningStatistic.TwoZeroDi;
+            case BaserunningReportColumn.Count21SBAttempts:
+                return BaseRunningStatistic.TwoOneSbAttempts;
+            case BaserunningReportColumn.Count21SB:
+                return BaseRunningStatistic.TwoOneSb;
+            case BaserunningReportColumn.Count21CS:
+                return BaseRunningStatistic.TwoOneCs;
+            case BaserunningReportColumn.Count21RunnerGoing:
+                return BaseRunningStatistic.TwoOneRg;
+            case BaserunningReportColumn.Count21DefensiveIndifference:
+                return BaseRunningStatistic.TwoOneDi;
+            case BaserunningReportColumn.Count22SBAttempts:
+                return BaseRunningStatistic.TwoTwoSbAttempts;
+            case BaserunningReportColumn.Count22SB:
+                return BaseRunningStatistic.TwoTwoSb;
+            case BaserunningReportColumn.Count22CS:
+                return BaseRunningStatistic.TwoTwoCs;
+            case BaserunningReportColumn.Count22RunnerGoing:
+                return BaseRunningStatistic.TwoTwoRg;
+            case BaserunningReportColumn.Count22DefensiveIndifference:
+                return BaseRunningStatistic.TwoTwoDi;
+            case BaserunningReportColumn.Count30SBAttempts:
+                return BaseRunningStatistic.ThreeZeroSbAttempts;
+            case BaserunningReportColumn.Count30SB:
+                return BaseRunningStatistic.ThreeZeroSb;
+            case BaserunningReportColumn.Count30CS:
+                return BaseRunningStatistic.ThreeZeroCs;
+            case BaserunningReportColumn.Count30RunnerGoing:
+                return BaseRunningStatistic.ThreeZeroRg;
+            case BaserunningReportColumn.Count30DefensiveIndifference:
+                return BaseRunningStatistic.ThreeZeroDi;
+            case BaserunningReportColumn.Count31SBAttempts:
+                return BaseRunningStatistic.ThreeOneSbAttempts;
+            case BaserunningReportColumn.Count31SB:
+                return BaseRunningStatistic.ThreeOneSb;
+            case BaserunningReportColumn.Count31CS:
+                return BaseRunningStatistic.ThreeOneCs;
+            case BaserunningReportColumn.Count31RunnerGoing:
+                return BaseRunningStatistic.ThreeOneRg;
+            case BaserunningReportColumn.Count31DefensiveIndifference:
+                return BaseRunningStatistic.ThreeOneDi;
+            case BaserunningReportColumn.Count32SBAttempts:
+                return BaseRunningStatistic.ThreeTwoSbAttempts;
+            case BaserunningReportColumn.Count32SB:
+                return BaseRunningStatistic.ThreeTwoSb;
+            case BaserunningReportColumn.Count32CS:
+                return BaseRunningStatistic.ThreeTwoCs;
+            case BaserunningReportColumn.Count32RunnerGoing:
+                return BaseRunningStatistic.ThreeTwoRg;
+            case BaserunningReportColumn.Count32DefensiveIndifference:
+                return BaseRunningStatistic.ThreeTwoDi;
             default:
-                throw new NotSupportedException(
-                    $"{value.GetType().Name} '{value}' is not supported.");
+                throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
 
     /// <summary>
-    /// Maps a bunt-attempt column to a bunt statistic. The unprefixed columns map to plain members.
-    /// The My columns map mostly to DropSecondCaughtMy members, with the last three My percentages
-    /// going to MyCaught members instead. The Opp columns map to Opponent members.
+    /// Maps a bunt-attempt column to its bunt statistic.
     /// </summary>
     public static BuntsReportStatistic ToBuntsAttemptsReportStatistic(this BuntAttemptsReportColumn value) {
         switch (value) {
-            case BuntAttemptsReportColumn.Attempts:
-                return BuntsReportStatistic.Attempt;
-            case BuntAttemptsReportColumn.ClassifiedMetalBarrel:
-                return BuntsReportStatistic.ClassifiedMetalBarrel;
-            case BuntAttemptsReportColumn.SuccessMetalBarrel:
-                return BuntsReportStatistic.SuccessMetalBarrel;
-            case BuntAttemptsReportColumn.ClassifiedMetalBarrelPercentage:
-                return BuntsReportStatistic.ClassifiedMetalBarrelPercent;
-            case BuntAttemptsReportColumn.SuccessMetalBarrelPercentage:
-                return BuntsReportStatistic.SuccessMetalBarrelPercent;
-            case BuntAttemptsReportColumn.MetalBarrelBallResult:
-                return BuntsReportStatistic.MetalBarrelBallResult;
-            case BuntAttemptsReportColumn.CatchRate:
-                return BuntsReportStatistic.CatchRate;
-            case BuntAttemptsReportColumn.ApprovedRate:
-                return BuntsReportStatistic.ApprovedRate;
-            case BuntAttemptsReportColumn.ResultingErrors:
-                return BuntsReportStatistic.ResultingError;
-            case BuntAttemptsReportColumn.DropSecondCaught:
-                return BuntsReportStatistic.DropSecondCaught;
-            case BuntAttemptsReportColumn.DropThirdHit:
-                return BuntsReportStatistic.DropThirdHit;
-            // MyMetalBarrel maps to DropSecondCaughtMyMetalBarrel, and MyClassifiedMetalBarrel
-            // maps to DropSecondMyClassifiedMetalBarrel, which has no "Caught" in its name.
-            case BuntAttemptsReportColumn.MyMetalBarrel:
-                return BuntsReportStatistic.DropSecondCaughtMyMetalBarrel;
-            case BuntAttemptsReportColumn.MyClassifiedMetalBarrel:
-                return BuntsReportStatistic.DropSecondMyClassifiedMetalBarrel;
-            case BuntAttemptsReportColumn.MyCatchRate:
-                return BuntsReportStatistic.DropSecondCaughtMyCatchRate;
-            case BuntAttemptsReportColumn.MyApprovedRate:
-                return BuntsReportStatistic.DropSecondCaughtMyApprovedRate;
-            case BuntAttemptsReportColumn.MyResultingErrors:
-                return BuntsReportStatistic.DropSecondCaughtMyResultingErros;
-            case BuntAttemptsReportColumn.MyDropThirdHit:
-                return BuntsReportStatistic.DropSecondCaughtMyDropThirdHit;
-            case BuntAttemptsReportColumn.MySuccessMetalBarrel:
-                return BuntsReportStatistic.DropSecondCaughtMySuccessMetalBarrel;
-            case BuntAttemptsReportColumn.MyClassifiedMetalBarrelPerc:
-                return BuntsReportStatistic.DropSecondCaughtMyClassifiedMetalBarrelPercent;
-            case BuntAttemptsReportColumn.MyMetalBarrelPerc:
-                return BuntsReportStatistic.DropSecondCaughtMyMetalBarrelPercent;
-            case BuntAttemptsReportColumn.MyCatchRatePerc:
-                return BuntsReportStatistic.DropSecondCaughtMyCatchRatePercentage;
-            case BuntAttemptsReportColumn.MyApprovedRatePerc:
-                return BuntsReportStatistic.DropSecondCaughtMyApprovedRatePercentage;
-            case BuntAttemptsReportColumn.MyResultingErrorsPerc:
-                return BuntsReportStatistic.MyCaughtResultingErrorsPercent;
-            case BuntAttemptsReportColumn.MyDropThirdHitPerc:
-                return BuntsReportStatistic.MyCaughtDropThirdHitPercent;
-            case BuntAttemptsReportColumn.MySucessMetalBarrelPerc:
-                return BuntsReportStatistic.MyCaughtSucessMetalBarrelPercent;
-            case BuntAttemptsReportColumn.OppMetalBarrel:
-                return BuntsReportStatistic.OpponentMetalBarrel;
-            case BuntAttemptsReportColumn.OppClassifiedMetalBarrel:
-                return BuntsReportStatistic.OpponentClassifiedMetalBarrel;
-            case BuntAttemptsReportColumn.OppCatchRate:
-                return BuntsReportStatistic.OpponentCatchRate;
-            case BuntAttemptsReportColumn.OppApprovedRate:
-                return BuntsReportStatistic.OpponentApprovedRate;
-            case BuntAttemptsReportColumn.OppResultingErrors:
-                return BuntsReportStatistic.OpponentResultingErrors;
-            case BuntAttemptsReportColumn.OppDropThirdHit:
-                return BuntsReportStatistic.OpponentDropThirdHit;
-            case BuntAttemptsReportColumn.OppSuccessMetalBarrel:
-                return BuntsReportStatistic.OpponentSuccessMetalBarrel;
-            case BuntAttemptsReportColumn.OppClassifiedMetalBarrelPerc:
-                return BuntsReportStatistic.OpponentClassifiedMetalBarrelPercent;
-            case BuntAttemptsReportColumn.OppMetalBarrelPerc:
-                return BuntsReportStatistic.OpponentMetalBarrelPercent;
-            case BuntAttemptsReportColumn.OppCatchRatePerc:
-                return BuntsReportStatistic.OpponentCatchRatePercent;
-            case BuntAttemptsReportColumn.OppApprovedRatePerc:
-                return BuntsReportStatistic.OpponentApprovedRatePercent;
-            case BuntAttemptsReportColumn.OppResultingErrorsPerc:
-                return BuntsReportStatistic.OpponentResultingErrorsPercent;
-            case BuntAttemptsReportColumn.OppDropThirdHitPerc:
-                return BuntsReportStatistic.OpponentDropThirdHitPercent;
-            case BuntAttemptsReportColumn.OppSuccessMetalBarrelPerc:
-                return BuntsReportStatistic.OpponentSuccessMetalBarrelPercent;
-            case BuntAttemptsReportColumn.DropSecondCaughtPerc:
-                return BuntsReportStatistic.DropSecondCaughtPercent;
-            case BuntAttemptsReportColumn.DropThirdHitPerc:
-                return BuntsReportStatistic.DropThirdHitPercent;
-            case BuntAttemptsReportColumn.CatchRatePerc:
-                return BuntsReportStatistic.CatchRatePercent;
-            case BuntAttemptsReportColumn.ApprovedRatePerc:
-                return BuntsReportStatistic.ApprovedRatePercent;
-            case BuntAttemptsReportColumn.ResultingErrorsPerc:
-                return BuntsReportStatistic.ResultingErrorPercent;
-            case BuntAttemptsReportColumn.MetalBarrelBallResultPerc:
-                return BuntsReportStatistic.MetalBarrelBallResultPercent;
+            case BuntAttemptsReportColumn.OverallShowingBunt:
+                return BuntsReportStatistic.OverallShowingBunt;
+            case BuntAttemptsReportColumn.OverallOffer:
+                return BuntsReportStatistic.OverallOffer;
+            case BuntAttemptsReportColumn.OverallResult:
+                return BuntsReportStatistic.OverallResult;
+            case BuntAttemptsReportColumn.OverallBIP:
+                return BuntsReportStatistic.OverallBip;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptAllShowingBunt:
+                return BuntsReportStatistic.SacrificeBuntAttemptAllShowingBunt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptAllAttempt:
+                return BuntsReportStatistic.SacrificeBuntAttemptAllAttempt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptAllBIP:
+                return BuntsReportStatistic.SacrificeBuntAttemptAllBip;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptAllSuccess:
+                return BuntsReportStatistic.SacrificeBuntAttemptAllSuccess;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptAllOther:
+                return BuntsReportStatistic.SacrificeBuntAttemptAllOther;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptNormalShowingBunt:
+                return BuntsReportStatistic.SacrificeBuntAttemptNormalShowingBunt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptNormalAttempt:
+                return BuntsReportStatistic.SacrificeBuntAttemptNormalAttempt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptNormalBIP:
+                return BuntsReportStatistic.SacrificeBuntAttemptNormalBip;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptNormalSuccess:
+                return BuntsReportStatistic.SacrificeBuntAttemptNormalSuccess;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptNormalOther:
+                return BuntsReportStatistic.SacrificeBuntAttemptNormalOther;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSafetyShowingBunt:
+                return BuntsReportStatistic.SacrificeBuntAttemptSafetyShowingBunt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSafetyAttempt:
+                return BuntsReportStatistic.SacrificeBuntAttemptSafetyAttempt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSafetyBIP:
+                return BuntsReportStatistic.SacrificeBuntAttemptSafetyBip;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSafetySuccess:
+                return BuntsReportStatistic.SacrificeBuntAttemptSafetySuccess;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSafetyOther:
+                return BuntsReportStatistic.SacrificeBuntAttemptSafetyOther;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSuicideShowingBunt:
+                return BuntsReportStatistic.SacrificeBuntAttemptSuicideShowingBunt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSuicideAttempt:
+                return BuntsReportStatistic.SacrificeBuntAttemptSuicideAttempt;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSuicideBIP:
+                return BuntsReportStatistic.SacrificeBuntAttemptSuicideBip;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSuicideSuccess:
+                return BuntsReportStatistic.SacrificeBuntAttemptSuicideSuccess;
+            case BuntAttemptsReportColumn.SacrificeBuntAttemptSuicideOther:
+                return BuntsReportStatistic.SacrificeBuntAttemptSuicideOther;
+            case BuntAttemptsReportColumn.HitBuntAttemptAllShowingBunt:
+                return BuntsReportStatistic.HitBuntAttemptAllShowingBunt;
+            case BuntAttemptsReportColumn.HitBuntAttemptAllAttempt:
+                return BuntsReportStatistic.HitBuntAttemptAllAttempt;
+            case BuntAttemptsReportColumn.HitBuntAttemptAllBIP:
+                return BuntsReportStatistic.HitBuntAttemptAllBip;
+            case BuntAttemptsReportColumn.HitBuntAttemptAllHit:
+                return BuntsReportStatistic.HitBuntAttemptAllHit;
+            case BuntAttemptsReportColumn.HitBuntAttemptAllOther:
+                return BuntsReportStatistic.HitBuntAttemptAllOther;
+            case BuntAttemptsReportColumn.HitBuntAttemptStandardShowingBunt:
+                return BuntsReportStatistic.HitBuntAttemptStandardShowingBunt;
+            case BuntAttemptsReportColumn.HitBuntAttemptStandardAttempt:
+                return BuntsReportStatistic.HitBuntAttemptStandardAttempt;
+            case BuntAttemptsReportColumn.HitBuntAttemptStandardBIP:
+                return BuntsReportStatistic.HitBuntAttemptStandardBip;
+            case BuntAttemptsReportColumn.HitBuntAttemptStandardHit:
+                return BuntsReportStatistic.HitBuntAttemptStandardHit;
+            case BuntAttemptsReportColumn.HitBuntAttemptStandardOther:
+                return BuntsReportStatistic.HitBuntAttemptStandardOther;
+            case BuntAttemptsReportColumn.HitBuntAttemptDragShowingBunt:
+                return BuntsReportStatistic.HitBuntAttemptDragShowingBunt;
+            case BuntAttemptsReportColumn.HitBuntAttemptDragAttempt:
+                return BuntsReportStatistic.HitBuntAttemptDragAttempt;
+            case BuntAttemptsReportColumn.HitBuntAttemptDragBIP:
+                return BuntsReportStatistic.HitBuntAttemptDragBip;
+            case BuntAttemptsReportColumn.HitBuntAttemptDragHit:
+                return BuntsReportStatistic.HitBuntAttemptDragHit;
+            case BuntAttemptsReportColumn.HitBuntAttemptDragOther:
+                return BuntsReportStatistic.HitBuntAttemptDragOther;
+            case BuntAttemptsReportColumn.HitBuntAttemptPushShowingBunt:
+                return BuntsReportStatistic.HitBuntAttemptPushShowingBunt;
+            case BuntAttemptsReportColumn.HitBuntAttemptPushAttempt:
+                return BuntsReportStatistic.HitBuntAttemptPushAttempt;
+            case BuntAttemptsReportColumn.HitBuntAttemptPushBIP:
+                return BuntsReportStatistic.HitBuntAttemptPushBip;
+            case BuntAttemptsReportColumn.HitBuntAttemptPushHit:
+                return BuntsReportStatistic.HitBuntAttemptPushHit;
+            case BuntAttemptsReportColumn.HitBuntAttemptPushOther:
+                return BuntsReportStatistic.HitBuntAttemptPushOther;
             default:
-                throw new NotSupportedException(
-                    $"{value.GetType().Name} '{value}' is not supported.");
+                throw new NotSupportedException($"{value.GetType().Name} '{value}' is not supported.");
         }
     }
-
     /// <summary>
-    /// Converts an at-bat event type to the API event type. Unlike the methods above, an unlisted
-    /// value throws ArgumentOutOfRangeException carrying the parameter name and the value.
+    /// Converts an at-bat event type to the API event type: the three pickoff kinds are the one
+    /// Pickoff event, a lineup change is a Substitution and an intentional walk the automatic one.
+    /// Unlike the methods above, an unlisted value throws ArgumentOutOfRangeException carrying the
+    /// parameter name and the value.
     /// </summary>
     public static EventType ToEventType(this AtBatEventType value) {
         EventType result;
         switch (value) {
-            case AtBatEventType.BallEvent:
-                result = EventType.Ball;
+            case AtBatEventType.Pitch:
+                result = EventType.Pitch;
                 break;
-            case AtBatEventType.HitByPitch:
-                result = EventType.HitByPitch;
+            case AtBatEventType.PickOffAttempt:
+            case AtBatEventType.PickOff:
+            case AtBatEventType.PickOffError:
+                result = EventType.Pickoff;
                 break;
-            case AtBatEventType.Single:
-                result = EventType.Single;
+            case AtBatEventType.LineupChange:
+                result = EventType.Substitution;
                 break;
-            case AtBatEventType.Walk:
-                result = EventType.Walk;
+            case AtBatEventType.Balk:
+                result = EventType.Balk;
                 break;
-            case AtBatEventType.MovementEvent:
-                result = EventType.MovementEvent;
+            case AtBatEventType.IntentionalWalk:
+                result = EventType.AutomaticIntentionalWalk;
                 break;
-            case AtBatEventType.Double:
-                result = EventType.Double;
+            case AtBatEventType.Challenge:
+                result = EventType.Challenge;
                 break;
-            case AtBatEventType.Flyout:
-                result = EventType.Flyout;
+            case AtBatEventType.InterruptionOfPlay:
+                result = EventType.InterruptionOfPlay;
                 break;
-            case AtBatEventType.GroundOut:
-                result = EventType.GroundOut;
+            case AtBatEventType.Replay:
+                result = EventType.Replay;
+                break;
+            case AtBatEventType.Other:
+                result = EventType.Other;
+                break;
+            case AtBatEventType.RunnerLeftEarly:
+                result = EventType.RunnerLeftEarly;
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(value),value,null);
         }
         return result;
-
     }
 }

@@ -1,5 +1,8 @@
 using System.Reflection;
+using LanvaLix.Baseball;
+using Pelberia.Baseball.Data;
 using Pelberia.Baseball.DataContracts;
+using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.DataContracts.Baseball;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
@@ -55,5 +58,17 @@ public class MultiGameModelTests
         Assert.False((bool)validate.Invoke(null, [NewUser(UserRole.ExternalCustomer)])!);
         Assert.True((bool)validate.Invoke(null, [NewUser(UserRole.ExternalCustomer, "Baseball_Client_Site")])!);
         Assert.True((bool)validate.Invoke(null, [NewUser(UserRole.InternalLogger)])!);
+    }
+
+    // A data panel cell asks the service for the statistic of its column: a group's out column is
+    // its all-outs statistic, and the pitcher-ahead column is Ahead for a player's role.
+    [Fact]
+    public void ReportColumnsAskForTheStatisticOfTheSameMeaning()
+    {
+        Assert.Equal(FieldingReportStatistic.GroundBallAllOut, FieldingReportColumn.GroundBallOut.ToFieldingReportStatistic());
+        Assert.Equal(FieldingReportStatistic.GroundBallFCOut, FieldingReportColumn.GroundBallFCOut.ToFieldingReportStatistic());
+        Assert.Equal(PitchReportStatistic.Ahead, CountReportColumn.PitcherAhead.ToPitchReportStatistic("pitcher"));
+        Assert.Equal(PitchReportStatistic.OneTwo, CountReportColumn.Count12.ToPitchReportStatistic("pitcher"));
+        Assert.Equal(BaseRunningStatistic.ZeroZeroSb, BaserunningReportColumn.FirstPitchSB.ToBaserunningReportStatistic("baserunner"));
     }
 }
