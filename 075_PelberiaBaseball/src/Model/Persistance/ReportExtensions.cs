@@ -15,12 +15,12 @@ namespace Pelberia.Baseball.Model.Persistance
 		{
 			var appStorage = new AppStorage
 			{
-				Appid = Pelberia.Api.Constants.Id.Appid.Baseball,
+				Appid = Pelberia.Baseball.Data.App.AppId,
 				Data = serializer.Serialize(report),
 				Directoryname = Directories.Reports,
 				Updated = DateTime.UtcNow,
 				Userid = report.User.Id,
-				Permissions = report.Permissions?.Select(s => new AppStoragePermission { UserId = s.UserId, Type = PermissionType.SHARED }).ToList()
+				Permissions = report.Permissions?.Select(s => new LanvaLix.Config.AppStoragePermission { UserId = s.UserId, Type = PermissionType.Read }).ToList()
 
 			};
 
