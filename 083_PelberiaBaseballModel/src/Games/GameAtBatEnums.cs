@@ -496,6 +496,9 @@ namespace Pelberia.Baseball.Model.Games
         Obstruction,
         Other,
         Substitution,
+
+        // Named by the multi-game builder of 075: a runner put out at an unknown base.
+        UnknownOut,
     }
 
     [Flags]
@@ -1208,6 +1211,8 @@ namespace Pelberia.Baseball.Model.Games
         // Named by the data builders of 077.
         HangingChanger,
         Standard,
+        // Named by the multi-game pitches of 075, which fold it into Medium.
+        Solid,
     }
 
     public enum HitTrajectory
