@@ -34,12 +34,12 @@ namespace Pelberia.Baseball.App
             // playList is part of this control, so these handlers share its lifetime and are never
             // removed.
             playList.Items.CollectionChanged += PlayList_ItemsChanged;
-            _restoreSelectedIndexBehavior = new RestoreSelectedIndexBehavior<MultiAngleVideoViewModel>(playList, nameof(SelectedVideoIndex), vm => vm.SelectedVideoIndex);
+            _restoreSelectedIndexBehavior = new RestoreSelectedIndexBehavior<MultiAngleVideoViewModel>(playList, nameof(MultiAngleVideoViewModel.SelectedVideoIndex), vm => vm.SelectedVideoIndex);
         }
 
         protected override void OnAttachedToVisualTree(VisualTreeAttachmentEventArgs e)
         {
-            _restoreSelectedIndexBehavior.Attach();
+            _restoreSelectedIndexBehavior.Attach(playList);
 
             // After the parent has finished rendering the children, make sure the currently selected item is in view.
             this.InvokeAfterLayoutUpdated(() => playList.ScrollIntoView(playList.SelectedItem));

@@ -20,5 +20,7 @@ namespace Pelberia.Baseball.Model.Games
         // Named by the data builders of 077.
         Standard,
         Ondeck,
+        // Named by the side-by-side video view model (075): the type reported for a player without one.
+        Video,
     }
 }

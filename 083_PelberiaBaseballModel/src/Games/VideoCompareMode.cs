@@ -9,6 +9,8 @@ namespace Pelberia.Baseball.Model.Games
         None = -1,
         AddCompareBoth,
         AddCompareToLeft,
-        AddCompareToRight
+        AddCompareToRight,
+        // Named by the side-by-side video view model (075): the compare opened from a single game's at-bat.
+        SingleGame
     }
 }

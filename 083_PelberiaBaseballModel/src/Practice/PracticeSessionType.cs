@@ -60,5 +60,7 @@ namespace Pelberia.Baseball.Model.Practice
         // Named by the baseball data service (075): a lesson (not a stadium session) and a custom session.
         Lesson,
         Custom,
+        // Named by the side-by-side video view model (075): a set pitcher session, whose playlist is kept as given.
+        SetPitcher,
     }
 }

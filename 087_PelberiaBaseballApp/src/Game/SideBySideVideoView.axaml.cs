@@ -345,7 +345,7 @@ namespace Pelberia.Baseball.App.Game
                 propertyName,
                 sourceIndexSelector);
 
-            behavior.Attach();
+            behavior.Attach(listBox);
 
             // Detaching is tied to disposal, so the behavior lives exactly as long as _observers.
             return Disposable.Create(behavior.Detach);

@@ -63,6 +63,11 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
     private bool _isStripVisible = true;
 
     private bool _showPitchChart = true;
+
+    // The texts of the video toasts.
+    private const string VideoOpacityToast = "Video opacity: {0}%";
+    private const string SideBySideVideoOpacityToast = "Overlay video opacity: {0}%";
+    private const string VideoAdjustmentAppliedToast = "Video adjustment applied: {0}";
     #endregion Properties
 
     /// <summary>
@@ -152,15 +157,15 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
             this.WhenAnyValue(vm => vm.IsInEditMode).Select(value => !value),
             () => IsInEditMode = true);
 
-        _hideStripCommand = ReactiveCommand.Create(HideStrip);
-        _showInfoCacheCommand = ReactiveCommand.Create(ShowInfoCache);
-        _showPlaybackCommand = ReactiveCommand.Create(GoToPlayerView);
-        _showBottomPlayListViewModeCommand = ReactiveCommand.Create(ShowBottomPlayListView);
+        _hideStripCommand = ReactiveCommandFactory.Create(() => IsStripVisible = !IsStripVisible);
+        _showInfoCacheCommand = ReactiveCommandFactory.Create(() => stateProvider.ShowInfoCache.Send());
+        _showPlaybackCommand = ReactiveCommandFactory.Create(GoToPlayerView);
+        _showBottomPlayListViewModeCommand = ReactiveCommandFactory.Create(() => ShowPlaylistView(!IsBottomShowPlayListViewMode));
 
         VideoAssetTypes.InitLoad(async ct =>
         {
-            var defaultTypes = configurationProvider.CustomVideoAssetTypes
-                .Select(x => new NamedModel<VideoAssetType>(x, x.Name, x));
+            var defaultTypes = new[] { VideoAssetType.Pitch, default(VideoAssetType) }
+                .Select(x => new NamedModel<VideoAssetType>(x, localizationService.Localize(x)));
 
             return defaultTypes;
         });
@@ -180,22 +185,38 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         // This command is enabled only when the player is enabled and has a selected asset. The
         // copy handed to the player below has no such gate.
         _sendToNetEditorCommand = ReactiveCommand.CreateFromTask<string>(
-            SendToNetEditor,
+            angle => SendLeftVideoPlayListToEditor(editorLauncher, angle),
             filterSnapshot);
 
-        var sendToNetEditorCommand = ReactiveCommand.CreateFromTask<string>(SendToNetEditor);
+        var sendToNetEditorCommand = ReactiveCommand.CreateFromTask<string>(angle => SendLeftVideoPlayListToEditorFullScreen(editorLauncher, angle));
         VideoPlayer.SendToNetEditorCommand = sendToNetEditorCommand;
 
         var sendToNetEditorFromClipListCommand = ReactiveCommand.CreateFromTask<Tuple<int, string, string>>(clipListName =>
         {
-            return SendToNetEditorFromClipList(clipListName.Item1, clipListName.Item2, clipListName.Item3);
+            return SendRightVideoPlayListToEditor(editorLauncher, clipListName);
         });
 
         VideoPlayer.SendToNetEditorFromPlayerCommand = sendToNetEditorFromClipListCommand;
-        VideoPlayer.VideoPlayerViewOptionShowHeaderCommand = ReactiveCommand.Create(VideoPlayerViewsOptionShowHeader);
-        VideoPlayer.VideoPlayerViewOptionShowFooterCommand = ReactiveCommand.Create(VideoPlayerViewsOptionShowFooter);
-        VideoPlayer.VideoPlayerSetAutoplayCommand = ReactiveCommand.Create(VideoPlayerSetAutoplay);
-        VideoPlayer.VideoPlayerSetLockTimeCommand = ReactiveCommand.Create(VideoPlayerSetLockTime);
+        VideoPlayer.VideoPlayerViewOptionShowHeaderCommand = ReactiveCommand.Create(() =>
+        {
+            VideoPlayer.IsPlayerContainerVisible = !VideoPlayer.IsPlayerContainerVisible;
+            TrackCompareToggle("app.videoAngleNamesToggled", "User toggled camera angle names in compare video player", VideoPlayer.IsPlayerContainerVisible);
+        });
+        VideoPlayer.VideoPlayerViewOptionShowFooterCommand = ReactiveCommand.Create(() =>
+        {
+            VideoPlayer.ShouldDisplayEventInfo = !VideoPlayer.ShouldDisplayEventInfo;
+            TrackCompareToggle("app.videoDetailedPitchInfoToggled", "User toggled detailed pitch info in compare video player", VideoPlayer.ShouldDisplayEventInfo);
+        });
+        VideoPlayer.VideoPlayerSetAutoplayCommand = ReactiveCommand.Create(() =>
+        {
+            VideoPlayer.IsAutoplay = !VideoPlayer.IsAutoplay;
+            TrackCompareToggle("app.videoAutoplayToggled", "User toggled autoplay in compare video player", VideoPlayer.IsAutoplay);
+        });
+        VideoPlayer.VideoPlayerSetLockTimeCommand = ReactiveCommand.Create(() =>
+        {
+            VideoPlayer.IsLockTime = !VideoPlayer.IsLockTime;
+            TrackCompareToggle("app.videoLockTimeToggled", "User toggled lock time in compare video player", VideoPlayer.IsLockTime);
+        });
 
         // The spray and pitch chart commands each enable only when they would change the current
         // chart, so exactly one is available at a time.
@@ -227,40 +248,45 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         _playlists = [];
         _filteredDataPanelAssets = [];
 
+        // SelectedPlayList and SelectedVideoIndex read the selected side, so they change with it.
         this.WhenAnyValue(vm => vm.SelectedPlayerIndex)
-        .Subscribe(SetLoadedSelectedTemplateData)
+        .Subscribe(_ =>
+        {
+            this.RaisePropertyChanged(nameof(SelectedPlayList));
+            this.RaisePropertyChanged(nameof(SelectedVideoIndex));
+        })
         .DisposeWith(this);
 
-        // A negative index means no row is selected, so it is filtered out. A missing playlist or
-        // item yields empty text rather than null.
+        // A negative index means no row is selected, so it is filtered out. A side without a
+        // playlist name yields empty text rather than null.
         this.WhenAnyValue(vm => vm.LeftPlayListSelectedIndex)
             .Where(selectedRow => selectedRow > -1)
             .Subscribe(selectedRow =>
             {
-                LeftPlaylistText = VideoPlayer.VideoPlayers[0].Playlist?.GetPlaylistItemByIndex(selectedRow)?.PlaylistText ?? "";
+                LeftPlaylistText = _playlistNames[0] ?? "";
             }).DisposeWith(this);
 
-        // The overlay data is applied on the main thread because it drives player UI state; the
-        // text update above runs without a scheduler.
+        // The selection telemetry is sent on the main thread; the text update above runs without
+        // a scheduler.
         this.WhenAnyValue(vm => vm.LeftPlayListSelectedIndex)
             .Where(selectedRow => selectedRow > -1)
             .SubscribeAsync(async selectedRow =>
             {
-                VideoPlayer.VideoPlayers[0].SetOverPlayListData(selectedRow);
+                TrackComparePlaylistSelection(0, selectedRow);
             }, RxApp.MainThreadScheduler).DisposeWith(this);
 
         this.WhenAnyValue(vm => vm.RightPlayListSelectedIndex)
             .Where(selectedRow => selectedRow > -1)
             .Subscribe(selectedRow =>
             {
-                RightPlaylistText = VideoPlayer.VideoPlayers[1].Playlist?.GetPlaylistItemByIndex(selectedRow)?.PlaylistText ?? "";
+                RightPlaylistText = _playlistNames[1] ?? "";
             }).DisposeWith(this);
 
         this.WhenAnyValue(vm => vm.RightPlayListSelectedIndex)
             .Where(selectedRow => selectedRow > -1)
             .SubscribeAsync(async selectedRow =>
             {
-                VideoPlayer.VideoPlayers[1].SetOverPlayListData(selectedRow);
+                TrackComparePlaylistSelection(1, selectedRow);
 
             }, RxApp.MainThreadScheduler).DisposeWith(this);
 
@@ -269,17 +295,18 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         this.WhenAnyValue(vm => vm.ShowPickoffLeft)
             .Where(value => value)
             .ThrottleOnUISmall()
-            .Subscribe(_ => CalculatePickoffData()).DisposeWith(this);
+            .Subscribe(_ => OnShowPickoff(0)).DisposeWith(this);
 
         this.WhenAnyValue(vm => vm.ShowPickoffRight)
             .Where(value => value)
             .ThrottleOnUISmall()
-            .Subscribe(_ => CalculatePickoffData()).DisposeWith(this);
+            .Subscribe(_ => OnShowPickoff(1)).DisposeWith(this);
 
-        VideoPlayer.VideoPlayers.DoNow(video =>
-        {
-            video.ZoomChanged += OnZoomChanged;
-        });
+        // A zoom change of either player shows the left player's zoom while no video is adjusted.
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[0].ZoomOverlayVideo, vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo)
+            .Where(IsNoVideoAdjusted)
+            .Subscribe(AdjustZoom)
+            .DisposeWith(this);
 
         // Skip(1) avoids a redundant language refresh at startup; the player text is refreshed
         // only when the overlay mode actually changes.
@@ -294,70 +321,74 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
             .Subscribe(s => { })
             .DisposeWith(this);
 
-        _editingPlayListNameCommand = ReactiveCommand.Create<SideBySidePlayerIndex>(SetIsInRenameMode);
-        _savePlayListNameCommand = ReactiveCommand.Create<SideBySidePlayerIndex>(SavePlayListName);
-        _cancelEditPlayListNameCommand = ReactiveCommand.Create(CancelEditPlaylistName);
-        _sideBySideNextVideoCommand = ReactiveCommand.Create<string>(NavigateToNextVideo);
-        _sideBySidePreviousVideoCommand = ReactiveCommand.Create<string>(NavigateToPreviousVideo);
+        _editingPlayListNameCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex>(SetIsInRenameMode);
+        _savePlayListNameCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex>(SavePlayListName);
+        _cancelEditPlayListNameCommand = ReactiveCommandFactory.Create(CancelEditPlaylistName);
+        _sideBySideNextVideoCommand = ReactiveCommandFactory.Create<string>(side => SelectNextVideo(side, 1));
+        _sideBySidePreviousVideoCommand = ReactiveCommandFactory.Create<string>(side => SelectNextVideo(side, -1));
         _resetAllOverlayCommand = ReactiveCommandFactory.Create(
             this.WhenAnyValue(vm => vm.CanExecuteResetAllOverlayCommand),
-            ResetAllOverlay);
-        ShowPlaylistView();
+            () =>
+            {
+                VideoPlayer.ResetAllOverlayCommand.Execute(null);
+                TrackCompareOverlayResetAll();
+            });
+        ShowPlaylistView(true);
 
         // Every hotkey shares the same can-execute gate, so while a playlist name is being edited,
         // keys like space and the arrows go to the text box instead of controlling playback.
         _spaceHotKeyCommand =
             ReactiveCommandFactory.Create(
                 InPlaylistRenameMode(),
-                SelectPausePlay
+                () => VideoPlayer.TogglePlayPause()
             );
         _leftHotKeyCommand =
             ReactiveCommandFactory.Create<int>(
                 InPlaylistRenameMode(),
-                SelectPreviousFrame
+                SetFramesBackward
             );
         _rightHotKeyCommand =
             ReactiveCommandFactory.Create<int>(
                 InPlaylistRenameMode(),
-                SelectNextFrame
+                SetFramesForward
             );
         _upHotKeyCommand =
             ReactiveCommandFactory.Create(
                 InPlaylistRenameMode(),
-                RowUpClickCommand);
+                SetPreviousVideo);
         _downHotKeyCommand =
             ReactiveCommandFactory.Create(
                 InPlaylistRenameMode(),
-                RowDownClickCommand);
+                SetNextVideo);
         _sHotKeyCommand =
             ReactiveCommandFactory.Create<int>(
                 InPlaylistRenameMode(),
-                ChoosePause
+                SetSyncPoint
             );
         _gHotKeyCommand =
             ReactiveCommandFactory.Create<int>(
                 InPlaylistRenameMode(),
-                ChoosePlay
+                GotoSyncPoint
             );
 
         _setAdjustVideoHotKeyCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex>(
             InPlaylistRenameMode(),
-            SetAdjustVideo
+            ExecuteAdjustFilter
         );
 
         _increaseVideoZoomCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(
                 this.WhenAnyValue(vm => vm.CanExecuteIncreaseZoomOverlayCommand),
-                IncreaseZoomOverlay
+                IncreaseZoomFilter
                 );
 
         _decreaseVideoZoomCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(
             this.WhenAnyValue(vm => vm.CanExecuteDecreaseZoomOverlayCommand),
-            DecreaseZoomOverlay
+            DecreaseZoomFilter
         );
 
-        _increaseVideoOpacityCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(VideoPlayer.WhenAnyValue(vm => vm.IsOverlay), IncreaseVideoOpacity);
+        _increaseVideoOpacityCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(VideoPlayer.WhenAnyValue(vm => vm.IsOverlay), IncreaseOpacityFilter);
 
-        _decreaseVideoOpacityCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(VideoPlayer.WhenAnyValue(vm => vm.IsOverlay), DecreaseVideoOpacity);
+        _decreaseVideoOpacityCommand = ReactiveCommandFactory.Create<SideBySidePlayerIndex?>(VideoPlayer.WhenAnyValue(vm => vm.IsOverlay), DecreaseOpacityFilter);
 
         // The adjust window reflects the right player's opacity and zoom only while right-side
         // adjustment is active; changes made while it is off are not pushed until the flag turns
@@ -375,20 +406,20 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[0].ZoomOverlayVideo)
             .Subscribe(_ =>
             {
-                FireSetAdjustVideoCommand(SideBySidePlayerIndex.Left);
+                RefreshZoomCommandsCanExecute();
             });
         this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo)
             .Subscribe(_ =>
             {
-                FireSetAdjustVideoCommand(SideBySidePlayerIndex.Right);
+                RefreshZoomCommandsCanExecute();
             });
 
         // Both selectors read the right player's ZoomOverlayVideo, so this fires only on
         // right-side zoom changes, and only while the player is in comparison mode.
         this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo, vm => vm.VideoPlayer.VideoPlayers[1].ZoomOverlayVideo)
-            .Where(_ => VideoPlayer.IsPlayerComparisonMode).Subscribe(_ =>
+            .Where(_ => VideoPlayer.IsSideBySideMode).Subscribe(_ =>
             {
-                TrackCompareOverlayZoomChanged();
+                TrackCompareOverlayAdjust(SideBySidePlayerIndex.Right, AdjustVideo.Zoom, 0);
             });
 
         // This toast also fires once on subscribe with the current opacity, because WhenAnyValue
@@ -397,7 +428,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         this.WhenAnyValue(vm => vm.VideoPlayer.VideoOpacity)
             .Subscribe(w =>
             {
-                _notificationService.ShowToastNotificationWithClose(String.Format(Model.Shared.Strings.VideoOpacity, (w * 100).ToString("0.00")), TimeSpan.FromSeconds(1.3), true, ConfigurationProvider.NotificationTypeVideoLocation);
+                _notificationService.ShowToastNotificationWithClose(String.Format(VideoOpacityToast, (w * 100).ToString("0.00")), TimeSpan.FromSeconds(1.3), true);
             });
 
         // Only the right player's overlay opacity is announced here, because the left player is
@@ -405,7 +436,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         this.WhenAnyValue(vm => vm.VideoPlayer.VideoPlayers[1].OpacityOverlayVideo)
             .Subscribe(w =>
             {
-                _notificationService.ShowToastNotificationWithClose(string.Format(Model.Shared.Strings.SideBySideVideoOpacity, (w * 100).ToString("0.00")), TimeSpan.FromSeconds(1.3), true, ConfigurationProvider.NotificationTypeVideoLocation);
+                _notificationService.ShowToastNotificationWithClose(string.Format(SideBySideVideoOpacityToast, (w * 100).ToString("0.00")), TimeSpan.FromSeconds(1.3), true);
             });
 
         // Left wins when both flags are set, so "Right" is reported whenever left adjustment is
@@ -422,11 +453,11 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         })
         .DistinctUntilChanged()
         .Skip(1)
-        .Where(_ => VideoPlayer.IsOverlay && VideoPlayer.VideoPlayers.Any(a => a.PlayerView == PlayerView.Editor))
+        .Where(_ => VideoPlayer.IsOverlay && IsInEditMode)
         .Subscribe(w =>
         {
             RefreshAdjustWindowVideoProperties();
-            _notificationService.ShowToastNotificationWithClose(String.Format(Model.Shared.Strings.VideoAdjustmentApplied, w), TimeSpan.FromSeconds(2.5), true, configurationProvider.NotificationTypeVideoLocation);
+            _notificationService.ShowToastNotificationWithClose(String.Format(VideoAdjustmentAppliedToast, w), TimeSpan.FromSeconds(2.5), true);
         }).DisposeWith(this);
 
         // Skip(1) ignores the initial opacity, and the throttle sends only the value that settles
@@ -436,5 +467,25 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
             .Skip(1)
             .ThrottleOnUISmall()
             .Subscribe(TrackCompareOverlayOpacityFinal);
+    }
+
+    /// <summary>
+    /// A culture change rebuilds the localized asset type and preroll names and the players' terms.
+    /// </summary>
+    private void RefreshAllVideoPlayerLanguage()
+    {
+        UpdateAndSetDefaultVideoAssetTypesAndPrerolls(ConfigurationProvider);
+        VideoPlayer.UpdateLocalizedTerms();
+    }
+
+    /// <summary>
+    /// Shows the zoom of the video being adjusted.
+    /// </summary>
+    private void RefreshAdjustWindowVideoProperties() => VideoZoomPercentage = ResolveOverlayZoomPercentage(null);
+
+    private void RefreshZoomCommandsCanExecute()
+    {
+        this.RaisePropertyChanged(nameof(CanExecuteIncreaseZoomOverlayCommand));
+        this.RaisePropertyChanged(nameof(CanExecuteDecreaseZoomOverlayCommand));
     }
 }

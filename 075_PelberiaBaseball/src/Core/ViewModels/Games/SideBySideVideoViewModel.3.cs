@@ -483,11 +483,11 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
         }
 
         /// <summary>
-        /// Lists every compare mode except None, each with its localized name.
+        /// Lists every compare mode a user can choose (not None, not SingleGame), each with its localized name.
         /// </summary>
         public static IEnumerable<NamedModel<VideoCompareMode>> BuildVideoCompareModesLocalize(
             ILocalizationService l)
-            => Enum.GetValues(typeof(VideoCompareMode)).Cast<VideoCompareMode>().Where(m => m != VideoCompareMode.None)
+            => Enum.GetValues(typeof(VideoCompareMode)).Cast<VideoCompareMode>().Where(m => m != VideoCompareMode.None && m != VideoCompareMode.SingleGame)
                 .Select(v => VideoCompareModesLocalize(v, l));
 
         /// <summary>

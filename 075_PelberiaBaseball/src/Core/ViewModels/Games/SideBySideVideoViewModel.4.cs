@@ -296,9 +296,9 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
             }
 
             CleanAndInitPlayList(assets, vindex);
-            // The side that was reloaded selects the clip whose event code matches the requested
-            // at-bat. If none matches, IndexOf gives -1 and the selection is left as it was.
-            SetSelectedVideoIndex(vindex, _playlists[vindex].IndexOf(x => x.EventCode == videoCompareSettingsAtBatSingleGame.AtBatEventCode), true);
+            // The side that was reloaded selects the clip of the requested at-bat event. If none
+            // matches, IndexOf gives -1 and the selection is left as it was.
+            SetSelectedVideoIndex(vindex, _playlists[vindex].IndexOf(x => Equals(x.Parent, videoCompareSettingsAtBatSingleGame.VideoEvent)), true);
             SelectedPlayerIndex = vindex;
         }
 

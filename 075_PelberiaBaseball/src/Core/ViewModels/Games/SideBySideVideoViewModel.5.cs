@@ -175,8 +175,8 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
     {
         Dictionary<VideoCompareMode, string> result = new()
         {
-            { VideoCompareMode.Left, _playlistNames[0] },
-            { VideoCompareMode.Right, _playlistNames[1] }
+            { VideoCompareMode.AddCompareToLeft, _playlistNames[0] },
+            { VideoCompareMode.AddCompareToRight, _playlistNames[1] }
         };
 
         return result;

@@ -12,6 +12,7 @@ using DynamicData.Binding;
 using ReactiveUI;
 using Splat;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Resources;
 using Pelberia.Baseball.UIModel;

@@ -306,6 +306,22 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
         }
 
         /// <summary>
+        /// The backward counterpart: in overlay adjust mode it nudges the video one unit the other way.
+        /// </summary>
+        private void SetFramesBackward(int step)
+        {
+            if (VideoPlayer.IsOverlay)
+            {
+                if (IsAdjustLeftVideo || IsAdjustRightVideo)
+                {
+                    AdjustVideos(null, -1, AdjustVideo.LeftOrRight);
+                    return;
+                }
+            }
+            VideoPlayer.FramesBackwardCommand.Execute(step);
+        }
+
+        /// <summary>
         /// The common playlist is rebuilt first so that _playlists[1] is current before idx is
         /// used; idx must be inside that list.
         /// </summary>
