@@ -5317,5 +5317,185 @@ namespace Pelberia.Baseball.Resources.Core {
                 return ResourceManager.GetString("Zones", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adjust video.
+        /// </summary>
+        public static string AdjustVideoToggleButton {
+            get {
+                return ResourceManager.GetString("AdjustVideoToggleButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Autoplay.
+        /// </summary>
+        public static string AutoPlayVideoToggleButton {
+            get {
+                return ResourceManager.GetString("AutoPlayVideoToggleButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Back 1 frame.
+        /// </summary>
+        public static string BackFrameButton {
+            get {
+                return ResourceManager.GetString("BackFrameButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Compare mode.
+        /// </summary>
+        public static string CompareModeToggleButton {
+            get {
+                return ResourceManager.GetString("CompareModeToggleButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock time.
+        /// </summary>
+        public static string LockTimeToggleButton {
+            get {
+                return ResourceManager.GetString("LockTimeToggleButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (N) Send to editor.
+        /// </summary>
+        public static string NetKeyPrefix {
+            get {
+                return ResourceManager.GetString("NetKeyPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Next video.
+        /// </summary>
+        public static string NextVideoHeader {
+            get {
+                return ResourceManager.GetString("NextVideoHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (O) Overlay.
+        /// </summary>
+        public static string OverlayKeyPrefix {
+            get {
+                return ResourceManager.GetString("OverlayKeyPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Play.
+        /// </summary>
+        public static string PlayButtonText {
+            get {
+                return ResourceManager.GetString("PlayButtonText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (P) Playback.
+        /// </summary>
+        public static string PlaybackKeyPrefix {
+            get {
+                return ResourceManager.GetString("PlaybackKeyPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Playback.
+        /// </summary>
+        public static string PlaybackMenuItem {
+            get {
+                return ResourceManager.GetString("PlaybackMenuItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Send.
+        /// </summary>
+        public static string PlaybackMenuSend {
+            get {
+                return ResourceManager.GetString("PlaybackMenuSend", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (R) Replay.
+        /// </summary>
+        public static string ReplayKeyPrefix {
+            get {
+                return ResourceManager.GetString("ReplayKeyPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset all.
+        /// </summary>
+        public static string ResetAllButton {
+            get {
+                return ResourceManager.GetString("ResetAllButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show footer.
+        /// </summary>
+        public static string ShowFooter {
+            get {
+                return ResourceManager.GetString("ShowFooter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show header.
+        /// </summary>
+        public static string ShowHeader {
+            get {
+                return ResourceManager.GetString("ShowHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skip 1 frame.
+        /// </summary>
+        public static string SkipFrameButton {
+            get {
+                return ResourceManager.GetString("SkipFrameButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (Space) Play/Pause.
+        /// </summary>
+        public static string SpaceKeyPrefix {
+            get {
+                return ResourceManager.GetString("SpaceKeyPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hide playlists.
+        /// </summary>
+        public static string ToggleCollapseButtomListViewToolTipHide {
+            get {
+                return ResourceManager.GetString("ToggleCollapseButtomListViewToolTipHide", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Video zoom.
+        /// </summary>
+        public static string VideoZoomToggleButton {
+            get {
+                return ResourceManager.GetString("VideoZoomToggleButton", resourceCulture);
+            }
+        }
     }
 }
