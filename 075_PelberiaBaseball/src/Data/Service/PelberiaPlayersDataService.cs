@@ -9,6 +9,8 @@ using LanvaLix;
 using LanvaLix.Baseball;
 using System.Threading;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.DataBuilders;
+using Pelberia.Baseball.Model.DataFilters.Expressions;
 
 
 namespace Pelberia.Baseball.Data.Service
@@ -37,11 +39,15 @@ namespace Pelberia.Baseball.Data.Service
 
         public async Task<IEnumerable<Player>> GetPlayers(string seasonId, string teamId, PlayerFilterType playerType, CancellationToken cancellationToken = new CancellationToken())
         {
-            var players = await _dataProvider.Players.GetPlayers(playerType, seasonId: seasonId, teamId: teamId, cancellationToken: cancellationToken);
-            var result = players.Select(player => _dataMapper.FromApiPlayer(player)).ToArray();
-            // The provider query is already scoped by role, but the mapped Type is filtered again
-            // so that only players whose flags include the requested role are returned.
-            return result.Where(player => player.Type.HasFlag(playerType));
+            // The provider has a season-and-team query for pitchers and for batters; any other
+            // role throws.
+            var players = playerType switch
+            {
+                PlayerFilterType.Pitcher => await _dataProvider.Players.GetPitchers(seasonId, teamId, cancellationToken),
+                PlayerFilterType.Batter => await _dataProvider.Players.GetBatters(seasonId, teamId, cancellationToken),
+                _ => throw new Pelberia.NotSupportedException<PlayerFilterType>(playerType)
+            };
+            return players.Select(FromApiPlayer).ToArray();
         }
 
         public async Task<IEnumerable<Player>> GetPlayers(EntityId seasonId, EntityId leagueId, EntityId teamId, DataSourceType datasource, DataFilterMode mode, CancellationToken cancellationToken = new CancellationToken())
@@ -62,29 +68,46 @@ namespace Pelberia.Baseball.Data.Service
         {
             // The key combines data source, season, league, team, role and filter mode. Two calls
             // that differ in any of these are cached separately.
-            var cacheKey = CacheKeys.GetDataSourceId(datasource, seasonId: seasonId, leagueId: leagueId, teamId: teamId, playerType: playerType, role: playerType.ToString(), dataFilterMode: mode.ToString());
+            var cacheKey = $"GetPlayers.{datasource}.{seasonId.Id}.{leagueId.Id}.{teamId.Id}.{GetRoles(playerType)}.{mode}";
 
-            var role = GetRoles(playerType);
-            // The provider task is created before the cache lookup, so the request starts even
-            // when the cache already holds a result for this key. The cache only decides which
-            // result gets awaited.
-            var playersReport = _dataProvider.Players.GetEventNumbers(role, datasource.ToString(), seasonId?.Id, leagueId?.Id, teamId?.Id, mode, cancellationToken);
-
-            // On a cache hit the factory's task is ignored, and the rows from the earlier call are
-            // returned.
-            var reportRows = await _cache.Get("GetPlayers", cacheKey, () => playersReport);
+            var reportRows = _cache.Get<IEnumerable<LanvaLix.Baseball.EventPlayerReport<LanvaLix.Sport.BaseballPlayer>>>(cacheKey);
+            if (reportRows is null)
+            {
+                // The role's event report over the season, league and team (as the role's side);
+                // a clause whose id is empty is left out.
+                var clauses = new[]
+                {
+                    string.IsNullOrEmpty(seasonId.Id) ? "" : $"{ExpressionKeywords.Season} eq {seasonId.ToId()}",
+                    string.IsNullOrEmpty(leagueId.Id) ? "" : $"{ExpressionKeywords.League} eq {leagueId.ToId()}",
+                    string.IsNullOrEmpty(teamId.Id) ? "" : $"{GetOffOrDefensiveTeam(playerType)} eq {teamId.ToId()}"
+                };
+                var expression = string.Join(" and ", clauses.Where(clause => clause.Length > 0));
+                reportRows = (await _dataProvider.Players.GetPlayerReport(playerType, expression, datasource.ToSynergyClient(), mode, cancellationToken)).ToArray();
+                _cache.Set(cacheKey, reportRows);
+            }
 
             return reportRows
-                .Select(eventPlayerReport => eventPlayerReport.Item)
-                .Select(player => _dataMapper.FromApiPlayer(player, playerType))
+                .Select(eventPlayerReport => FromApiPlayer(eventPlayerReport.Item))
                 .ToArray();
         }
 
         public async Task<IEnumerable<Player>> GetPlayers(IEnumerable<EntityId> ids, CancellationToken cancellationToken = new CancellationToken())
         {
-            var result = (await _dataProvider.Players.GetById(ids.Select(id => id.Id), cancellationToken)).Select(player => _dataMapper.FromApiPlayer(player)).ToArray();
+            var result = (await _dataProvider.Players.GetById(ids.Select(id => id.Id), cancellationToken)).Select(FromApiPlayer).ToArray();
             return result;
         }
+
+        /// <summary>
+        /// The provider's player in the app's model: through its data contract (a baseball player
+        /// keeps its baseball fields) and the model builder.
+        /// </summary>
+        private Player FromApiPlayer(LanvaLix.Sport.Player player) => _dataMapper.Map<DataContracts.Sport.Player>(player) switch
+        {
+            DataContracts.Sport.BatballPlayer batballPlayer => batballPlayer.BuildPlayer(),
+            var sportPlayer => ModelBuilder.BuildPlayer(sportPlayer)
+        };
+
+        private string SportId => _configurationProvider?.IsBaseball == false ? "5e1fac20b57e1521c892accb" : "570aaedc46c5d11de0f8c0bd";
 
         public Task<IEnumerable<Player>> SearchBatters(string term, CancellationToken cancellationToken = default)
         {
@@ -122,39 +145,16 @@ namespace Pelberia.Baseball.Data.Service
 
         private async Task<IEnumerable<TeamOrPlayerSearchResult>> SuggestPlayers(DataSourceType dataSource, PlayerFilterType playerType, string leagueId, string seasonId, string teamId, string searchText, int take, CancellationToken cancellationToken = default)
         {
-            // teamId and the cancellation token are accepted here but not forwarded, so player
-            // suggestions are not narrowed to a team and cannot be cancelled.
-            var results = await _dataProvider.Players.Suggest(searchText, take, dataSource.ToString(), leagueId: leagueId, seasonId: seasonId);
-            // Suggestions whose Type flags do not include the requested role are dropped after the
-            // provider returns. Because of this, fewer than take players can come back.
-            return results.Where(result => result.Type.HasFlag(playerType)).Select(result =>
-            {
-                var value = new TeamOrPlayerSearchResult
-                {
-                    Name = result.Playername,
-                    Id = result.Id,
-                    IsTeam = false,
-                };
-
-                return value;
-            });
+            // The provider suggests players of the requested role only.
+            var results = await _dataProvider.Players.Suggest(SportId, playerType.ToSynergyClient(), dataSource.ToSynergyClientConsolidated(), leagueId, seasonId, teamId, searchText, take, cancellationToken);
+            return ModelBuilder.BuildPlayerSearchResults(results.Select(_dataMapper.Map<DataContracts.Baseball.PlayerSearchResult>));
         }
 
         private async Task<IEnumerable<TeamOrPlayerSearchResult>> SuggestTeams(DataSourceType dataSource, PlayerFilterType playerType, string leagueId, string seasonId, string searchText, int take, CancellationToken cancellationToken = default)
         {
-            var results = await _dataProvider.Teams.Suggest(playerType, searchText, take, dataSource.ToString(), leagueId: leagueId, seasonId: seasonId);
+            var results = await _dataProvider.Teams.Suggest(SportId, playerType.ToSynergyClient(), dataSource.ToSynergyClientConsolidated(), leagueId, seasonId, searchText, take, cancellationToken);
 
-            return results.Select(result =>
-            {
-                var value = new TeamOrPlayerSearchResult
-                {
-                    Id = result.Id,
-                    Name = result.Name,
-                    IsTeam = true,
-                };
-
-                return value;
-            });
+            return ModelBuilder.BuildTeamSearchResults(results.Select(_dataMapper.Map<DataContracts.Baseball.TeamSearchResult>));
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ using Pelberia.Common.Equality;
 using LanvaLix;
 using LanvaLix.Baseball.Consolidated.Reports;
 using LanvaLix.Baseball.Practice;
-using DataMapper = Pelberia.Baseball.Data.DataMapper;
+using DataMapper = Pelberia.Baseball.Data.Mapper.DataMapper;
 using DBDocumentRef = Pelberia.Baseball.DataContracts.DocumentRef;
 using DBPracticeEvent = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity;
 using DBPracticeSession = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession;

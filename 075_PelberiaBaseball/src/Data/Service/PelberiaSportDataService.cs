@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common;
@@ -73,8 +74,8 @@ namespace Pelberia.Baseball.Data.Service
 
             var idsAray = seasonIds as string[] ?? seasonIds.ToArray();
             // This overload always queries the provider and skips the cache.
-            var models = await _DataProvider.Sports.GetSeasons(idsAray, cancellationToken);
-            return _Mapper.MapSeasons(models, _TimeZonesProvider.GetTimeZone);
+            var models = await DataProvider.Seasons.GetById(idsAray, cancellationToken);
+            return ModelBuilder.BuildSeasons(models.Select(DataMapper.Map<DataContracts.Sport.Season>));
         }
 
         /// <inheritdoc />
@@ -95,14 +96,14 @@ namespace Pelberia.Baseball.Data.Service
         }
 
         /// <inheritdoc />
-        public new async Task<IEnumerable<Division>> GetDivisions(League league, CancellationToken cancellationToken = default)
+        public async Task<IEnumerable<Division>> GetDivisions(League league, CancellationToken cancellationToken = default)
         {
             if (league is null)
                 throw new ArgumentNullException(nameof(league));
 
-            // Queries by the league's division value from its data contract and is not cached.
-            var divisions = await _DataProvider.Sports.GetDivisions(league.ToDataContract().Division, cancellationToken);
-            return _Mapper.MapDivisions(divisions);
+            // Queries the league's divisions and is not cached.
+            var divisions = await DataProvider.Sport.GetDivisionsByLeagues([league.Id.Id], cancellation: cancellationToken);
+            return ModelBuilder.BuildDivisions(divisions.Select(DataMapper.Map<DataContracts.Sport.Division>));
         }
 
         /// <summary>

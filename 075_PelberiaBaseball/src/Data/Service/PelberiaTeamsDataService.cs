@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.Data.Mapper;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Model;
@@ -42,8 +43,8 @@ namespace Pelberia.Baseball.Data.Service
             // A division without an id gives an empty list without querying the provider.
             if (!string.IsNullOrEmpty(division.Id.Id))
             {
-                var result = await _dataProvider.Sports.GetTeamsByDivision(division.Id.Id, cancellationToken);
-                return _dataMapper.MapTeams(result);
+                var result = await _dataProvider.Teams.GetByDivision(division.Id.Id, cancellationToken);
+                return ModelBuilder.BuildTeams(result.Select(_dataMapper.Map<DataContracts.Sport.Team>));
             }
 
             return Enumerable.Empty<Team>();
@@ -53,8 +54,8 @@ namespace Pelberia.Baseball.Data.Service
         public async Task<IEnumerable<Team>> GetTeams(IEnumerable<EntityId> ids, CancellationToken cancellationToken = default)
         {
             // A null ids sequence fails here with an exception, because it is not checked first.
-            var result = await _dataProvider.Sports.GetTeamsByIds(ids.Select(id => id.Id), cancellationToken);
-            return _dataMapper.MapTeams(result);
+            var result = await _dataProvider.Teams.GetById(ids.Select(id => id.Id), cancellation: cancellationToken);
+            return ModelBuilder.BuildTeams(result.Select(_dataMapper.Map<DataContracts.Sport.Team>));
         }
 
         /// <inheritdoc />
