@@ -8,6 +8,7 @@ using Pelberia.Controls;
 using System;
 using System.Linq;
 using Pelberia.Baseball.Model.DataPanel;
+using Pelberia.Baseball.Model.DataPanel.BasicStats;
 
 namespace Pelberia.Baseball.App.DataPanel.BasicStats;
 

@@ -84,21 +84,21 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
         {
             _games = new LoadableCollection<Game>(false);
             _lastSelectedDatasource = DataSourceType.Schedule;
-            Sources = new LoadableCollectionEx<NamedModel<DataSourceType>>(autoLoad: true);
-            Leagues = new LoadableCollectionEx<League>(autoLoad: true)
+            Sources = new LoadableCollectionEx<NamedModel<DataSourceType>>();
+            Leagues = new LoadableCollectionEx<League>()
             {
-                PreserveSelectionType = PreserveSelectionType.ValueOrDefault
+                PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
             };
-            Seasons = new LoadableCollectionEx<Season>(autoLoad: true)
+            Seasons = new LoadableCollectionEx<Season>()
             {
-                PreserveSelectionType = PreserveSelectionType.ValueOrDefault
+                PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
             };
-            Teams = new LoadableCollectionEx<Team>(autoLoad: true)
+            Teams = new LoadableCollectionEx<Team>()
             {
-                PreserveSelectionType = PreserveSelectionType.ValueOrDefault
+                PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
             };
-            Opponents = new LoadableCollectionEx<Team>(autoLoad: true);
-            Games = new LoadableCollectionEx<ChooseGameGameViewModel>(autoLoad: true)
+            Opponents = new LoadableCollectionEx<Team>();
+            Games = new LoadableCollectionEx<ChooseGameGameViewModel>()
             {
                 ChangeTrackingEnabled = true
             };
@@ -118,21 +118,21 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
         {
             _games = new LoadableCollection<Game>(false);
             _lastSelectedDatasource = DataSourceType.Schedule;
-            Sources = new LoadableCollectionEx<NamedModel<DataSourceType>>(autoLoad: true);
-            Leagues = new LoadableCollectionEx<League>(autoLoad: true)
+            Sources = new LoadableCollectionEx<NamedModel<DataSourceType>>();
+            Leagues = new LoadableCollectionEx<League>()
             {
-                PreserveSelectionType = PreserveSelectionType.ValueOrDefault
+                PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
             };
-            Seasons = new LoadableCollectionEx<Season>(autoLoad: true)
+            Seasons = new LoadableCollectionEx<Season>()
             {
-                PreserveSelectionType = PreserveSelectionType.ValueOrDefault
+                PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
             };
-            Teams = new LoadableCollectionEx<Team>(autoLoad: true)
+            Teams = new LoadableCollectionEx<Team>()
             {
-                PreserveSelectionType = PreserveSelectionType.ValueOrDefault
+                PreserveSelectionType = PreserveSelectionType.ResetAndSetAfterLoad
             };
-            Opponents = new LoadableCollectionEx<Team>(autoLoad: true);
-            Games = new LoadableCollectionEx<ChooseGameGameViewModel>(autoLoad: true)
+            Opponents = new LoadableCollectionEx<Team>();
+            Games = new LoadableCollectionEx<ChooseGameGameViewModel>()
             {
                 ChangeTrackingEnabled = true
             };
@@ -205,17 +205,17 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
                 LoadLeagues,
                 () => Sources.HasSelection,
                 v => v.OrderBy(l => l.Name),
-                createReloadHash: () => (Sources.Selected, _loadLeagueTokenId));
+                selector: () => (Sources.Selected, _loadLeagueTokenId));
             Seasons.InitLoad(
                 LoadSeasons,
-                loadWhen: null,
+                canLoad: null,
                 v => v.OrderByDescending(s => s.Year),
-                createReloadHash: () => (Sources.Selected, Leagues.Selected));
+                selector: () => (Sources.Selected, Leagues.Selected));
             Teams.InitLoad(
                 LoadTeams,
-                loadWhen: null,
+                canLoad: null,
                 v => v.OrderBy(t => t.Name),
-                createReloadHash: () => (Sources.Selected, Seasons.Selected));
+                selector: () => (Sources.Selected, Seasons.Selected));
 
             _games.InitLoad(
                 token =>
@@ -228,15 +228,15 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
                         return Task.FromResult(Enumerable.Empty<Game>());
                     }
 
-                    return _dataProvider.Games.SearchGames(Sources.Selected.Model, Seasons.Selected, Teams.Selected, token: token);
+                    return _dataProvider.Games.SearchGames(Sources.Selected.Model, Seasons.Selected, Teams.Selected, SelectedMonth, token);
                 },
-                loadWhen: () => Leagues.HasSelection && Seasons.HasSelection && Teams.HasSelection,
-                createReloadHash: () => Tuple.Create(Sources.Selected, Leagues.Selected, Seasons.Selected, Teams.Selected));
+                canLoad: () => Leagues.HasSelection && Seasons.HasSelection && Teams.HasSelection,
+                selector: () => Tuple.Create(Sources.Selected, Leagues.Selected, Seasons.Selected, Teams.Selected));
 
             Opponents.InitLoad(
                 async (_) => await LoadOpponents(),
-                loadWhen: () => Teams.Selected != null,
-                orderBy: teams => teams.OrderBy(team => team.Name));
+                canLoad: () => Teams.Selected != null,
+                transformFunc: teams => teams.OrderBy(team => team.Name));
 
             Games.InitLoad(
                 (_) => LoadChooseGameGameCollection());
@@ -622,7 +622,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
                 // collections after disposal.
                 Opponents.CancelLoad();
                 _games?.Clear();
-                Games?.Clear();
+                (Games as LoadableCollectionEx<ChooseGameGameViewModel>)?.Clear();
             }
 
             base.Dispose(disposing);
