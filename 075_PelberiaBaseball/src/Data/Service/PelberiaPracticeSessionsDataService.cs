@@ -51,7 +51,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
 
         // A true return means the filters give nothing to query, so the prepared empty result is
         // returned without calling the service.
-        if (PelberiaGamesDataService.GetFiltersGroupedData(filters, CurrentUser,
+        if (SynergyGamesDataService.GetFiltersGroupedData(filters, CurrentUser,
                 out var filtersGroupedData, out var logMessage, out var emptyResult))
         {
             return emptyResult;
@@ -80,7 +80,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
             // The shared counters are updated through the helper under the sync lock, because
             // report callbacks from several groups can arrive at once.
             allEventsTaken =
-                PelberiaGamesDataService.ReportProgress(progressReporter, sync, allEventsTaken, status,
+                SynergyGamesDataService.ReportProgress(progressReporter, sync, allEventsTaken, status,
                     ref allEventsTotal);
         }
 
@@ -88,8 +88,8 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         var eventsTasksByGroup = filtersGroupedData.ToDictionary(
             fd => fd,
             fd => DataProvider.PracticeSessionEvents
-                .GenerateMultiSessionReport(fd.Expressions, fd.DataSourceType.ToPelberiaClient(),
-                    PelberiaGamesDataService.GetEventTypes(_configurationProvider.IsBaseball), ReportProgress,
+                .GenerateMultiSessionReport(fd.Expressions, fd.DataSourceType.ToSynergyClient(),
+                    SynergyGamesDataService.GetEventTypes(_configurationProvider.IsBaseball), ReportProgress,
                     cancellation));
 
         // All report tasks must finish before GetMultiSessionDataFromEventReport reads their
@@ -106,7 +106,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         await LogDataAction(() => BuildMultiSessionEvents(sessions.Values, result, progressReporter),
             nameof(LoadMultiSessionEventsInternal), "{@TotalSessions}", sessions.Count);
 
-        return await PelberiaGamesDataService.ProcessMultiGameEvents(filters, result, AssetsDataServiceBase, cancellation);
+        return await SynergyGamesDataService.ProcessMultiGameEvents(filters, result, AssetsDataServiceBase, cancellation);
     }
 
     private async Task<Dictionary<string, MultiSessionEventsInfo>> GetMultiSessionDataFromEventReport(
@@ -183,7 +183,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
                 // Each report result carries the index of the expression that produced it within
                 // its group. That index picks the originating filter, so Filters must follow the
                 // same order as Expressions.
-                var filter = task.Key.Filters[eventReportResult.Id.Idd];
+                var filter = task.Key.Filters[(int)eventReportResult.Id.Idd];
                 sessionInfo.DataFilters.Add(filter);
             }
         }
@@ -195,8 +195,8 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         CancellationToken cancellationToken = default)
     {
         var sessionsResult =
-            (await DataProvider.PracticeSessions.GetListAsync(s => sessionIds.Contains(s.Id), cancellationToken))
-            .Payload ?? Enumerable.Empty<PracticeSession>();
+            await DataProvider.PracticeSessions.GetByIds(sessionIds, cancellation: cancellationToken)
+            ?? Enumerable.Empty<LanvaLix.Baseball.Practice.PracticeSession>();
 
         return sessionsResult.Select(s => DataMapper.Map<DBPracticeSession>(s)).Select(dbSession =>
             MultiSessionBuilder.BuildPracticeSession(dbSession, null)).ToArray();
@@ -206,10 +206,10 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         CancellationToken cancellationToken = default)
     {
         var groupsResult =
-            (await DataProvider.TrainingSessionGroups.GetListAsync(s => sessionIds.Contains(s.Session.Id),
-                cancellationToken)).Payload ?? Enumerable.Empty<TrainingWorkoutGroup>();
+            await DataProvider.TrainingWorkoutGroups.GetBySession(sessionIds, cancellationToken)
+            ?? Enumerable.Empty<TrainingWorkoutGroup>();
 
-        return groupsResult.Select(g => g.ToDBTrainingWorkoutGroup()).Select(BuildTrainingWorkoutGroup);
+        return groupsResult.Select(DataMapper.Map<DBTrainingWorkoutGroup>).Select(BuildTrainingWorkoutGroup);
     }
 
     private PracticeSessionGroup BuildTrainingWorkoutGroup(DBTrainingWorkoutGroup g)

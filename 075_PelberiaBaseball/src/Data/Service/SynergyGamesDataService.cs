@@ -80,13 +80,9 @@ namespace Pelberia.Baseball.Data.Service
             int? month,
             CancellationToken cancellation = default)
         {
-            // The search is made without criteria, so season, league, team, source and month are
-            // applied to the returned games on the client; a null search result gives null.
-            return (await _dataProvider.Games
-                .Search(cancellation: cancellation))
-                ?.Select(r => r.Item)
-                .Select(_dataMapper.Map<BaseballGame, DataContracts.Baseball.BatballGame>)
-                .SelectMany(g => MultiGameBuilder.BuildGames(g, CurrentUser))
+            // The team's games of the season are fetched; league, source and month are applied to
+            // the returned games on the client.
+            return (await GetGamesByTeam(team.Id.Id, _configurationProvider.IsBaseball, season.Id.Id, cancellation: cancellation))
                 .Where(g =>
                     g.Season.League.Id.Id == season.League.Id.Id
                     && g.Season.Id.Id == season.Id.Id
@@ -102,21 +98,10 @@ namespace Pelberia.Baseball.Data.Service
             Model.EntityId seasonId,
             CancellationToken cancellation = default)
         {
-            var id = _dataMapper.Map<DataContracts.EntityId>(teamId);
-            var seasonIdent = _dataMapper.Map<DataContracts.EntityId>(seasonId);
-            var region = GetRegion();
+            // The team's games of the season, by date.
+            var games = await GetGamesByTeam(teamId.Id, _configurationProvider.IsBaseball, seasonId.Id, cancellation: cancellation);
 
-            var games = await _dataProvider.Games.SearchForTeamSchedule(
-                id,
-                seasonIdent,
-                region,
-                cancellation);
-
-            // A single schedule entry can expand into several games, so sorting by date is done
-            // after the expansion.
             return games
-                .Select(_dataMapper.Map<LanvaLix.Sport.Game, DataContracts.Baseball.BatballGame>)
-                .SelectMany(g => MultiGameBuilder.BuildGames(g, CurrentUser))
                 .OrderBy(g => g.Date)
                 .ToArray();
         }
@@ -145,8 +130,8 @@ namespace Pelberia.Baseball.Data.Service
 
         public async Task<IEnumerable<IMultiGameGame>> GetMultiGameGames(string[] gameIds, CancellationToken cancellationToken = default)
         {
-            return (await _dataProvider.Games.GetListByIds(gameIds, cancellationToken))
-                .Select(_dataMapper.Map<LanvaLix.Sport.Game, DataContracts.Baseball.BatballGame>)
+            return (await _dataProvider.Games.GetByIds(gameIds, cancellation: cancellationToken))
+                .Select(_dataMapper.Map<DataContracts.Baseball.BatballGame>)
                 .Select(MultiGameBuilder.BuildGame);
         }
 
@@ -346,7 +331,7 @@ namespace Pelberia.Baseball.Data.Service
                                     if (game == null)
                                     {
                                         this.LogError(LogAreaBaseballClient.MultiGame,
-                                            "Failed to load game data. Game Id = {id}", eventReportResult.Item.Game.Id);
+                                            "Failed to load game data. Game Id = {id}", new object[] { eventReportResult.Item.Game.Id });
                                         game = MultiGameBuilder.BuildGame(_dataMapper.Map<DataContracts.GameRef>(eventReportResult.Item.Game),
                                             _dataMapper.Map<DataContracts.DocumentRef>(eventReportResult.Item.Sport),
                                             _dataMapper.Map<DataContracts.OwnerRef>(eventReportResult.Item.Owner));
@@ -439,6 +424,30 @@ namespace Pelberia.Baseball.Data.Service
                 progressReporter.Report(string.Format(
                         BusyIndicator.ProcessingEventsProgress, total));
             }
+        }
+
+        /// <summary>
+        /// The kinds of events a multi-game (or multi-session) report asks for: every kind the
+        /// multi-game model builds, balks only in baseball.
+        /// </summary>
+        internal static IEnumerable<LanvaLix.Baseball.Consolidated.Source.EventType> GetEventTypes(bool isBaseball)
+        {
+            var eventTypes = new List<LanvaLix.Baseball.Consolidated.Source.EventType>
+            {
+                LanvaLix.Baseball.Consolidated.Source.EventType.Pitch,
+                LanvaLix.Baseball.Consolidated.Source.EventType.Pickoff,
+                LanvaLix.Baseball.Consolidated.Source.EventType.Challenge,
+                LanvaLix.Baseball.Consolidated.Source.EventType.Other,
+                LanvaLix.Baseball.Consolidated.Source.EventType.InterruptionOfPlay,
+                LanvaLix.Baseball.Consolidated.Source.EventType.AutomaticIntentionalWalk,
+                LanvaLix.Baseball.Consolidated.Source.EventType.RunnerLeftEarly,
+            };
+            if (isBaseball)
+            {
+                eventTypes.Add(LanvaLix.Baseball.Consolidated.Source.EventType.Balk);
+            }
+
+            return eventTypes;
         }
 
         private sealed class MultiGameEventsInfo
