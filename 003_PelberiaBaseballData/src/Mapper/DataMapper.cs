@@ -216,7 +216,14 @@ namespace Pelberia.Baseball.Data.Mapper
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.RunnerMovement, DataContracts.Source.RunnerMovement>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.TouchRef, DataContracts.Source.TouchRef>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.LineupEntryRef, DataContracts.Source.LineupEntryRef>().ReverseMap();
-            configuration.CreateMap<ASportBaseballBaseballGameRef, DataContracts.Baseball.BatballGameRef>().ReverseMap();
+            // The contract's game reference holds the season as SeasonRef; its GameNumber, Status
+            // and Labels have no member in the service's reference and stay unset.
+            configuration.CreateMap<ASportBaseballBaseballGameRef, DataContracts.Baseball.BatballGameRef>()
+                .ForMember(dest => dest.SeasonRef, opt => opt.MapFrom(src => src.Season))
+                .ForMember(dest => dest.GameNumber, opt => opt.Ignore())
+                .ForMember(dest => dest.Status, opt => opt.Ignore())
+                .ForMember(dest => dest.Labels, opt => opt.Ignore())
+                .ReverseMap();
             configuration.CreateMap<APitchEvent, DataContracts.Baseball.PitchEvent>().ReverseMap();
             configuration.CreateMap<APitchReportId, DataContracts.Baseball.PitchReportId>().ReverseMap();
             configuration.CreateMap<LanvaLix.Sport.GameRef, DataContracts.Sport.GameRef>().ReverseMap();

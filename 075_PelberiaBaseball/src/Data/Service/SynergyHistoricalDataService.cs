@@ -16,7 +16,7 @@ namespace Pelberia.Baseball.Data.Service
     /// A player's history (the seasons and teams the player was rostered on) and the players of a
     /// role that a filter's events hold, over IBaseballDataProvider.
     /// </summary>
-    internal class SynergyHistoricalDataService : IHistoricalDataService
+    public sealed class SynergyHistoricalDataService : IHistoricalDataService
     {
         private readonly IBaseballDataProvider _dataProvider;
         private readonly DataMapper _dataMapper = DataMapper.Instance;
