@@ -5,5 +5,7 @@ namespace LanvaLix.Baseball
     /// </summary>
     public class MergePlayerApiResponse
     {
+        /// <summary>The id of the merge request, to poll its status with.</summary>
+        public string Id { get; set; }
     }
 }

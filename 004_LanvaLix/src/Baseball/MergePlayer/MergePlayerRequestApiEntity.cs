@@ -5,5 +5,6 @@ namespace LanvaLix.Baseball.MergePlayer
     /// </summary>
     public class MergePlayerRequestApiEntity : ApiEntity
     {
+        public MergePlayerStatus Status { get; set; }
     }
 }
