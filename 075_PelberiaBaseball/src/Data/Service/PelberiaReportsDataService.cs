@@ -233,9 +233,9 @@ namespace Pelberia.Baseball.Data.Service
             catch (Exception e)
             {
                 this.LogError("PelberiaData", e, "Loading saved report {ReportId} failed.", new object[] { reportId });
-                // Provider failures are logged and rethrown as PelberiaDataException, which
+                // Provider failures are logged and rethrown as SynergyDataException, which
                 // carries only the message.
-                throw new PelberiaDataException(e.Message);
+                throw new SynergyDataException(e.Message);
             }
 
             return DeserializeReport(report);

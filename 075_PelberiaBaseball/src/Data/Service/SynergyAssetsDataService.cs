@@ -48,7 +48,7 @@ namespace Pelberia.Baseball.Data.Service
 
 		public async Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, DataPanelReports reportType, object result, object column)
 		{
-			var report = await _reportFactory.CreateReport(reportType, filter);
+			var report = await _reportFactory.CreateReport(reportType, filter, null);
 
 			var data = await report.GetPitchAssets(result, column);
 
