@@ -25,6 +25,15 @@ public class FakeGamesDataService : FakeGamesDataServiceBase, IGamesDataService
         AddFakeAngles(game);
     }
 
+    /// <summary>
+    /// The team's games of the season (the fake games), in the month when one is given.
+    /// </summary>
+    public async Task<IEnumerable<Game>> SearchGames(DataSourceType source, Season season, Team team, int? month, CancellationToken cancellation = default)
+    {
+        var games = await GetGamesByTeam(team.Id.Id, true, season.Id.Id, cancellation: cancellation);
+        return games.Where(g => !month.HasValue || g.Date.Month == month.Value);
+    }
+
     public Task<IReadOnlyCollection<IMultiGameGame>> SearchGames(DataFilter filter, CancellationToken cancellationToken = default)
     {
         RequiresArgumentNotNull(filter != null, nameof(filter));
