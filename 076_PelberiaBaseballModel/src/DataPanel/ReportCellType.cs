@@ -11,4 +11,7 @@ public enum ReportCellType
 
     // A cell that shows its count alone (named by the app's report converters, 087).
     Count,
+
+    // A cell that shows its difference from the zone's figure (named by the ball-in-play report, 075).
+    DiffFromZone,
 }

@@ -96,7 +96,10 @@ namespace Pelberia.Baseball.Model.DataPanel
             /// GroundBall (8) stays the only real ball type in this enum.
             /// </summary>
             AllFlyBalls = 10000,
-            AllBunts = 20000
+            AllBunts = 20000,
+
+            // Throws by a fielder who made the out alone (named by the throwing reports, 075).
+            Unassisted = 30000
         }
 
         public enum DefensePosition

@@ -27,4 +27,9 @@ public enum ZoneAvg
     Called = 66,
     Swing = 77,
     Contact = 88,
+
+    /// <summary>
+    /// A row of differences from the zone's figures (named by the ball-in-play report, 075).
+    /// </summary>
+    Diff = 99,
 }

@@ -7,6 +7,7 @@ using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts;
+using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiHitting;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiPitching;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.PickoffAttempt;

@@ -11,6 +11,7 @@ using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.PickoffAttempt;
+using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiHitting;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiPitching;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchSummary;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance;

@@ -13,14 +13,16 @@ using LanvaLix.Baseball.Consolidated.Source;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Splat;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting
 {
     /// <summary>
-    /// Static helpers for report players and query expression strings.
+    /// Static helpers for report players, query expression strings and the clips behind a cell.
     /// </summary>
-    internal sealed class DataReportBuilder
+    internal static class DataReportBuilder
     {
         private static readonly DataMapper DataMapper = DataMapper.Instance;
         /// <summary>
@@ -33,7 +35,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting
         private static readonly Lazy<IApplicationStateProvider> AppState = new Lazy<IApplicationStateProvider>(() =>
             Splat.Locator.Current.GetService<IApplicationStateProvider>());
 
-        internal static Player GetOrAddDataPanelReportPlayer(Dictionary<string, Player> players, LineupEntry apiPlayer, bool isBaseball)
+        internal static Player GetOrAddDataPanelReportPlayer(this Dictionary<string, Player> players, LineupEntry apiPlayer, bool isBaseball)
         {
             Player player;
 
@@ -55,11 +57,32 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting
             else if (!players.TryGetValue(apiPlayer.Id, out player))
             {
                 // Mapped players are cached by id so repeated lineup entries share one instance.
-                player = DataMapper.Map<Pelberia.Baseball.DataContracts.Source.LineupEntry>(apiPlayer).BuildPlayer(isBaseball);
+                player = ModelBuilder.BuildPlayer(DataMapper.Map<Pelberia.Baseball.DataContracts.Source.LineupEntry>(apiPlayer), isBaseball);
                 players.Add(player.Id, player);
             }
 
             return player;
+        }
+
+        /// <summary>
+        /// The video clips of the events a playlist returned: each game the events belong to is
+        /// loaded from the data source the events came from, and the clips of its events with
+        /// those ids are taken, in the game's order.
+        /// </summary>
+        internal static async Task<IEnumerable<VideoAsset>> ToAssets(this IEnumerable<BaseballEventEntity> events, CancellationToken cancellation = default)
+        {
+            var assets = new List<VideoAsset>();
+            foreach (var gameEvents in (events ?? []).Where(e => e.Game?.Id != null).GroupBy(e => (e.Game.Id, e.Datasource)))
+            {
+                var ids = gameEvents.Select(e => e.Id).ToHashSet();
+                var game = await DataService.Value.Games.LoadGameWithDetails(false, gameEvents.Key.Id, gameEvents.Key.Datasource.ToBaseballConsolidated(), isLogger: false, cancellation: cancellation);
+                assets.AddRange(game.Events
+                    .Where(e => e is IDatabaseIdEvent d && d.Id != null && ids.Contains(d.Id.Id))
+                    .OfType<IVideoEvent>()
+                    .SelectMany(e => e.Assets));
+            }
+
+            return assets;
         }
 
         internal static string GetFieldersExpression(DataFilter filter)

@@ -34,9 +34,9 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
 
     #region Fields
 
-    private readonly string _inZoneExp = DataFilterStringExpression.Build("zone", InZoneFilter.ZoneOptionMap[InZoneOption.Inzone].Cast<int>().ToArray());
+    private readonly string _inZoneExp = DataFilterStringExpression.Build("zone", InZoneFilter.ZoneOptionMap[InZoneOption.InZone].Cast<int>().ToArray());
 
-    private readonly string _outZoneExp = DataFilterStringExpression.Build("zone", InZoneFilter.ZoneOptionMap[InZoneOption.Outzone].Cast<int>().ToArray());
+    private readonly string _outZoneExp = DataFilterStringExpression.Build("zone", InZoneFilter.ZoneOptionMap[InZoneOption.OutOfZone].Cast<int>().ToArray());
 
     #endregion
 
@@ -105,8 +105,9 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
 
     public override async Task<List<BipReportResult>> GetReportData()
     {
-        // When ball-in-play events are not selected the report is empty and no request is sent.
-        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.BallInPlay))
+        // When pitch events (balls in play among them) are not selected the report is empty and
+        // no request is sent.
+        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch))
         {
             return await Task.FromResult(new List<BipReportResult>());
         }
@@ -123,12 +124,12 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
         var item = new BallInPlayReport(Filter);
 
         // Rows 6 to 8 come from the fastball expressions, which merge several pitch kinds into one
-        // query, so the kind is overwritten here to give them a single Fastball_95 line instead of
+        // query, so the kind is overwritten here to give them a single Fastball line instead of
         // whatever kind the service returned.
         foreach (var r in reports.Where(w => w.Id.Idd >= BipFastballFirstRowIndex && w.Id.Idd <= BipFastballLastRowIndex).ToList())
         {
-            r.Kind = PitchKind.Fastball_95;
-            r.Id.Kind = (int)PitchKind.Fastball_95;
+            r.Kind = PitchKind.Fastball;
+            r.Id.Kind = (int)PitchKind.Fastball;
         }
 
         // Rows 9 to 11 are the combined unknown-kind queries and are relabelled the same way. This
@@ -220,8 +221,8 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
     private IEnumerable<BallInPlayReportResult> FillBallInPlayReportResultAll(List<BipReportResult> lines, int pitchType, int zoneAvg)
     {
         var result = new List<BallInPlayReportResult>();
-        // The slot equal to TakeZoneAvg never shows counts, even if it matches ZoneAvg.Count.
-        var isZoneAll = zoneAvg == (int)ZoneAvg.Count;
+        // The slot equal to TakeZoneAvg never shows counts, even if it matches ZoneAvg.None.
+        var isZoneAll = zoneAvg == (int)ZoneAvg.None;
         if (zoneAvg == TakeZoneAvg)
         {
             isZoneAll = false;
@@ -269,7 +270,7 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
             }
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.Count : ZoneAvg.Percentage;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
         result.Add(line);
 
         // The rate row reuses the unknown last row index as its zone marker so it can be told
@@ -311,14 +312,14 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
         // Marking cells as rates makes them display as rates rather than counts.
         foreach (var psRx in line.AllValues)
         {
-            psRx.ReportCellType = ReportCellType.Rate;
+            psRx.ReportCellType = ReportCellType.Fraction;
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.Count : ZoneAvg.Percentage;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
         line.SelectedAvgSlgBabip = (ZoneAvg)BipUnknownLastRowIndex;
         result.Add(line);
 
-        line = new BallInPlayReportResult((ReportPitchType)pitchType, ZoneAvg.BaBip, r?.Id);
+        line = new BallInPlayReportResult((ReportPitchType)pitchType, ZoneAvg.Babip, r?.Id);
         //BaBips
         if (r != null)
         {
@@ -352,11 +353,11 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
 
         foreach (var psRx in line.AllValues)
         {
-            psRx.ReportCellType = ReportCellType.Rate;
+            psRx.ReportCellType = ReportCellType.Fraction;
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.Count : ZoneAvg.Percentage;
-        line.SelectedAvgSlgBabip = ZoneAvg.BaBip;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
+        line.SelectedAvgSlgBabip = ZoneAvg.Babip;
         result.Add(line);
 
         line = new BallInPlayReportResult((ReportPitchType)pitchType, ZoneAvg.Slg, r?.Id);
@@ -395,10 +396,10 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
 
         foreach (var psRx in line.AllValues)
         {
-            psRx.ReportCellType = ReportCellType.Rate;
+            psRx.ReportCellType = ReportCellType.Fraction;
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.Count : ZoneAvg.Percentage;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
         line.SelectedAvgSlgBabip = ZoneAvg.Slg;
         result.Add(line);
 

@@ -27,7 +27,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay
             // moves seed by ref. Starting from 56, the main All row uses 568 and seed ends at 563,
             // so the first pitch type starts from 62, not 56.
             seed += 501;
-            AddRowsInBallInPlay( ref seed, result, ReportPitchType.All);
+            AddRowsInBallInPlay( ref seed, result, ReportPitchType.Overall);
             seed -= 501;
             // SkipWhile drops names only while they equal Fastball, so Fastball is skipped only if
             // it is the first declared name; any later Fastball name is still processed.
@@ -35,7 +35,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay
             {
                 // The All row was already added above, so it is skipped here to avoid a second set
                 // of All rows.
-                if(!i.Equals(ReportPitchType.All.ToString()))
+                if(!i.Equals(ReportPitchType.Overall.ToString()))
                     AddRowsInBallInPlay( ref seed, result, (ReportPitchType)Enum.Parse(typeof(ReportPitchType), i));
             }
             return result;
@@ -169,7 +169,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay
             }
 
             resFirstZone.AllPitches.Percentage = 100.0;
-            resFirstZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.Attack;
+            resFirstZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.All;
 
             res.Add(resFirstZone);
             // Each later row shifts seed again (+9, +13, +11), so the three difference rows differ
@@ -209,7 +209,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay
                 i.Count = -1;
                 i.Percentage = i.Percentage / 1000;
             }
-            resSecondZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.Attack;
+            resSecondZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.All;
             resSecondZone.SelectedAvgSlgBabip =  ZoneAvg.Diff;
             res.Add(resSecondZone);
             
@@ -246,7 +246,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay
                 i.Percentage = i.Percentage / 1000;
 
             }
-            resSecondZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.Attack;
+            resSecondZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.All;
             resSecondZone.SelectedAvgSlgBabip = ZoneAvg.Swing;
             res.Add(resSecondZone);
 
@@ -283,7 +283,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay
                 i.Percentage = i.Percentage / 1000;
 
             }
-            resSecondZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.Attack;
+            resSecondZone.SelectedZone = isExpanded ? ZoneAvg.Zone : ZoneAvg.All;
             resSecondZone.SelectedAvgSlgBabip = ZoneAvg.Contact;
             res.Add(resSecondZone);
 

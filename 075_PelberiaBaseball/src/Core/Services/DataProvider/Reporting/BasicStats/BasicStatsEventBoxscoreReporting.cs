@@ -312,7 +312,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         // from Idd 1, and Idd 0, take their trajectory value as the BipType, so
                         // Trajectory values must line up with BipType members.
                         var result = new BasicStatsReportResult((item.Id.Trajectory == AnyTrajectory && item.Id.Idd == BipTypeRowIndex) ? BipType.TRANDOM : (BipType)item.Id.Trajectory, DistributionTable.BipType, item.Id);
-                        result.BipTypeRes.Pct.ReportCellType = ReportCellType.Balance;
+                        result.BipTypeRes.Pct.ReportCellType = ReportCellType.Percentage;
                         FillInRow(result.BipTypeRes, item, totalPitches);
                         report.Results.Add(result);
                     }
@@ -356,7 +356,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
                         if (result != null)
                         {
-                            result.BuntBipTypeRes.Pct.ReportCellType = ReportCellType.Balance;
+                            result.BuntBipTypeRes.Pct.ReportCellType = ReportCellType.Percentage;
                             FillInRow(result.BuntBipTypeRes, item, totalPitches);
                             report.Results.Add(result);
                         }
@@ -423,7 +423,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
                         if (result != null)
                         {
-                            result.BipResultRes.Pct.ReportCellType = ReportCellType.Balance;
+                            result.BipResultRes.Pct.ReportCellType = ReportCellType.Percentage;
                             FillInRow(result.BipResultRes, item, totalPitches);
                             report.Results.Add(result);
                         }
@@ -491,11 +491,11 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // same expression list.
             if (Filter.DataSourceType != Pelberia.Baseball.Model.DataSourceType.Pelberia)
             {
-                return Client.Baseball.EventBoxScoreReport.GenerateUserScopedReport(query, Filter.DataSourceType.ToPelberiaClient());
+                return Client.Baseball.EventBoxScoreReport.GenerateUserScopedReport(query, Filter.DataSourceType.ToSynergyClient());
             }
             else
             {
-                return Client.Baseball.EventBoxScoreReport.GenerateReport(query, Filter.DataSourceType.ToPelberiaClient());
+                return Client.Baseball.EventBoxScoreReport.GenerateReport(query, Filter.DataSourceType.ToSynergyClient());
             }
         }
 
@@ -504,7 +504,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // A null item leaves the row's default values untouched.
             if (item != null)
             {
-                row.Pct.ReportCellType = ReportCellType.Balance;
+                row.Pct.ReportCellType = ReportCellType.Percentage;
                 row.Total.Count = item.Total;
                 // Total and Pct hold the same share of the table's base count.
                 row.Total.Percentage = PCT(item.Total, totalPitches);
@@ -532,7 +532,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // GetAll pages through the playlist, requesting each page with the Skip and Take
             // values it supplies.
             var reportResult = await Client.GetAll(
-                async (l) => await Client.Baseball.EventBoxScorePlaylist.GeneratePlaylist(descriptor, Filter.DataSourceType.ToPelberiaClient(), l.Skip, l.Take)
+                async (l) => await Client.Baseball.EventBoxScorePlaylist.GeneratePlaylist(descriptor, Filter.DataSourceType.ToSynergyClient(), l.Skip, l.Take)
                 );
             return await DataReportBuilder.ToAssets(reportResult);
         }

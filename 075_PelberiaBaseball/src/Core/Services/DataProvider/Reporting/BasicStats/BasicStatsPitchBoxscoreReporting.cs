@@ -130,7 +130,7 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
                 {
                     // Grouped rows carry their pitch kind in Id.Kind. The fastball and unknown
                     // rows have Kind -1 and are rebuilt below with an explicit type.
-                    var brsrRow = new BasicStatsReportResult((PitchTypeBS)itemPitchType.Id.Kind, DistributionTable.PitchTable, itemPitchType.Id);
+                    var brsrRow = new BasicStatsReportResult((PitchTypeBS)itemPitchType.Id.Kind, DistributionTable.PitchType, itemPitchType.Id);
 
                     if (basicOutOfZonePitchTypesReportResults.Any() && itemPitchType.Id.Idd != PitchTypeFastballOfOutOfZonesIndex && itemPitchType.Id.Idd != PitchTypeUnknownOfOutOfZonesIndex)
                     {
@@ -157,7 +157,7 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
                     // own out-of-zone rows, 16 and 17.
                     if (itemPitchType.Id.Idd == PitchTypeFastballIndex && itemPitchType.Id.Kind == AnyKind)
                     {
-                        brsrRow = new BasicStatsReportResult(PitchTypeBS.Fastball, DistributionTable.PitchTable, itemPitchType.Id);
+                        brsrRow = new BasicStatsReportResult(PitchTypeBS.Fastball, DistributionTable.PitchType, itemPitchType.Id);
                         if (basicOutOfZonePitchTypesReportResults.Any())
                         {
                             totalPitchesInOutOfZonesWithNullPitchType = basicOutOfZonePitchTypesReportResults.SingleOrDefault(sd => sd.Id.Idd == PitchTypeFastballOfOutOfZonesIndex)?.Total ?? 0;
@@ -166,7 +166,7 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
 
                     if (itemPitchType.Id.Idd == PitchTypeUnknownIndex && itemPitchType.Id.Kind == AnyKind)
                     {
-                        brsrRow = new BasicStatsReportResult(PitchTypeBS.Unknown, DistributionTable.PitchTable, itemPitchType.Id);
+                        brsrRow = new BasicStatsReportResult(PitchTypeBS.Unknown, DistributionTable.PitchType, itemPitchType.Id);
 
                         if (basicOutOfZonePitchTypesReportResults.Any())
                         {
@@ -218,7 +218,7 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
         }
         else
         {
-            var zeroBasicStatsReportResult = new BasicStatsReportResult((PitchTypeBS)AnyKind, DistributionTable.PitchTable, null);
+            var zeroBasicStatsReportResult = new BasicStatsReportResult((PitchTypeBS)AnyKind, DistributionTable.PitchType, null);
             result.Results.Add(zeroBasicStatsReportResult);
         }
 
@@ -233,8 +233,8 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
                     // The first result row is the total, shown as "any result". The others are
                     // typed from their row index.
                     var brsrRow = itemPitchResult.Equals(basicPitchResultReportResults.First())
-                        ? new BasicStatsReportResult((PitchResult)AnyKind, DistributionTable.ResultTable, itemPitchResult.Id)
-                        : new BasicStatsReportResult((PitchResult)(int)(itemPitchResult.Id.Idd - RowShift), DistributionTable.ResultTable, itemPitchResult.Id);
+                        ? new BasicStatsReportResult((Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult)AnyKind, DistributionTable.PitchResult, itemPitchResult.Id)
+                        : new BasicStatsReportResult((Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult)(int)(itemPitchResult.Id.Idd - RowShift), DistributionTable.PitchResult, itemPitchResult.Id);
 
                     brsrRow.PitchResultRes.Pct.ReportCellType = ReportCellType.Percentage;
 
@@ -248,7 +248,7 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
         }
         else
         {
-            BasicStatsReportResult basicStatsReportResult = new ((PitchResult)AnyKind, DistributionTable.ResultTable, null);
+            BasicStatsReportResult basicStatsReportResult = new ((Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult)AnyKind, DistributionTable.PitchResult, null);
             result.Results.Add(basicStatsReportResult);
         }
 
@@ -257,15 +257,15 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
 
     public override async Task<List<PitchBoxscoreReportResult>> GetReportData()
     {
-        // Pitch data is requested only when the batter event type is selected. Otherwise an empty
+        // Pitch data is requested only when the pitch event type is selected. Otherwise an empty
         // list is returned, so FillReportModel produces no rows.
-        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Batter))
+        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch))
         {
             return await Task.FromResult(new List<PitchBoxscoreReportResult>());
         }
 
         var expressions = BuildExpression();
-        return await Client.Baseball.PitchBoxScoreReport.GenerateReport(expressions, Filter!.DataSourceType.ToPelberiaClient());
+        return await Client.Baseball.PitchBoxScoreReport.GenerateReport(expressions, Filter!.DataSourceType.ToSynergyClient());
     }
 
     public override async Task<IEnumerable<VideoAsset>> GetPitchAssets(object result, object column)
@@ -287,6 +287,6 @@ public class BasicStatsPitchBoxscoreReporting : DataReport<BasicStatsReport, Pit
 
         // GetAll pages through the playlist using Skip and Take, and the collected items are then
         // converted to video assets.
-        return await DataReportBuilder.ToAssets(await Client.GetAll((l) => Client.Baseball.PitchBoxScorePlaylist.GeneratePlaylist(descriptor, Filter!.DataSourceType.ToPelberiaClient(), l.Skip, l.Take)));
+        return await DataReportBuilder.ToAssets(await Client.GetAll((l) => Client.Baseball.PitchBoxScorePlaylist.GeneratePlaylist(descriptor, Filter!.DataSourceType.ToSynergyClient(), l.Skip, l.Take)));
     }
 }

@@ -44,14 +44,14 @@ public class BasicStatsPlateAppearanceReporting(
         // Only the first report is read; any further entries in the list are ignored.
         if (reports != null && reports.Any())
         {
-            var individualResult = new BasicStatsReportResult(DistributionTable.SituationalHitting, reports.First().Id);
+            var individualResult = new BasicStatsReportResult(DistributionTable.Pitches, reports.First().Id);
 
             // These four rate cells are marked Decimal before the percentage loop, so that loop
             // skips them and they keep the server rates set below.
             individualResult.PitchesRes.PitchesAvg.ReportCellType =
                 individualResult.PitchesRes.PitchesObp.ReportCellType =
                     individualResult.PitchesRes.PitchesSlg.ReportCellType =
-                        individualResult.PitchesRes.PitchesOps.ReportCellType = ReportCellType.Decimal;
+                        individualResult.PitchesRes.PitchesOps.ReportCellType = ReportCellType.Fraction;
 
             var plateAppearanceStats = reports.First();
             // Every share is taken against total pitches, so with 40 pitches and 10 hits the hit
@@ -81,7 +81,7 @@ public class BasicStatsPlateAppearanceReporting(
 
             foreach (var t in individualResult.AllValues)
             {
-                if (t.ReportCellType != ReportCellType.Decimal)
+                if (t.ReportCellType != ReportCellType.Fraction)
                 {
                     // When there are zero pitches this divides by zero, which in floating point
                     // gives NaN or infinity rather than throwing.
@@ -103,7 +103,7 @@ public class BasicStatsPlateAppearanceReporting(
         {
             // With no data the table still gets a single row, with a null id, so it is never left
             // empty.
-            var individualResult = new BasicStatsReportResult(DistributionTable.SituationalHitting, null);
+            var individualResult = new BasicStatsReportResult(DistributionTable.Pitches, null);
             result.Results.Add(individualResult);
         }
 

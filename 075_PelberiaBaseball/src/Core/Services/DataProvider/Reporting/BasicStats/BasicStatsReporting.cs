@@ -42,13 +42,13 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // a NullReferenceException here.
             switch (((BasicStatsReportResult)result).PitchReportId.GetType().Name)
             {
-                case nameof(PitchReportId):
+                case nameof(LanvaLix.Baseball.PitchReportId):
                     return await _plateAppearance.GetPitchAssets(result, column);
 
-                case nameof(PitchBoxscoreId):
+                case nameof(LanvaLix.Baseball.PitchBoxscoreId):
                     return await _pitchBoxscore.GetPitchAssets(result, column);
 
-                case nameof(EventBoxscoreId):
+                case nameof(LanvaLix.Baseball.EventBoxscoreId):
                     return await _eventBoxscore.GetPitchAssets(result, column);
 
                 // An id of any other type yields an empty asset list instead of an error.
@@ -69,7 +69,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // The three fetches are awaited one after another, not in parallel, so total load time
             // is their sum.
             _progressReporter?.Report(BusyIndicator.LoadingReportData);
-            List<PlateAppearanceReportResult> plateAppearanceModel = await _plateAppearance.GetReportData();
+            var plateAppearanceModel = await _plateAppearance.GetReportData();
             List<PitchBoxscoreReportResult> pitchBoxscoreModel = await _pitchBoxscore.GetReportData();
             List<EventBoxscoreReportResult> eventBoxscoreModel = await _eventBoxscore.GetReportData();
 

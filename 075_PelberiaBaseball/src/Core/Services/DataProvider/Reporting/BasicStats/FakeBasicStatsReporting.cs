@@ -21,19 +21,19 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
             throw new ArgumentNullException(nameof(result));
         }
 
-        BasicStatsReportResult individualResult = new BasicStatsReportResult(DistributionTable.SituationalHitting, null);
+        BasicStatsReportResult individualResult = new BasicStatsReportResult(DistributionTable.Pitches, null);
         Random randm = new Random();
         int count = 0;
 
         // The four rate cells are marked Decimal first, so the loop below gives them fractions
         // rather than counts.
         individualResult.PitchesRes.PitchesAvg.ReportCellType = individualResult.PitchesRes.PitchesObp.ReportCellType =
-            individualResult.PitchesRes.PitchesSlg.ReportCellType = individualResult.PitchesRes.PitchesOps.ReportCellType = ReportCellType.Decimal;
+            individualResult.PitchesRes.PitchesSlg.ReportCellType = individualResult.PitchesRes.PitchesOps.ReportCellType = ReportCellType.Fraction;
 
 
         foreach (var t in individualResult.PitchesRes)
         {
-            if (t.ReportCellType == ReportCellType.Decimal)
+            if (t.ReportCellType == ReportCellType.Fraction)
             {
                 // Gives a value from 0 to about 0.6. The counter grows every cell, so cells
                 // further down the list drift slightly higher.
@@ -42,7 +42,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
 
             else
             {
-                t.ReportCellType = ReportCellType.Number;
+                t.ReportCellType = ReportCellType.Regular;
                 t.Count = randm.Next(0, 555) + count++;
             }
         }
@@ -64,7 +64,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
         foreach (var ptype in Enum.GetNames(typeof(PitchTypeBS)).Take(6))
         {
             BasicStatsReportResult pTypeResult =
-                new BasicStatsReportResult((PitchTypeBS)Enum.Parse(typeof(PitchTypeBS), ptype), DistributionTable.PitchTypeSplit, null);
+                new BasicStatsReportResult((PitchTypeBS)Enum.Parse(typeof(PitchTypeBS), ptype), DistributionTable.PitchType, null);
 
             pTypeResult.PitchTypeRes.PitchTypePct.ReportCellType = pTypeResult.PitchTypeRes.PitchTypeStrikePct.ReportCellType =
                 pTypeResult.PitchTypeRes.PitchTypeSwingPct.ReportCellType = pTypeResult.PitchTypeRes.PitchTypeMissPct.ReportCellType =
@@ -99,9 +99,9 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
 
         // Each of the remaining tables gets one row per enum value, using its own random range for
         // counts and 1 to 99 for percentages.
-        foreach (var ptype in Enum.GetNames(typeof(PitchResult)))
+        foreach (var ptype in Enum.GetNames(typeof(Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult)))
         {
-            BasicStatsReportResult pTypeResult = new BasicStatsReportResult((PitchResult)Enum.Parse(typeof(PitchResult), ptype), DistributionTable.PitchResultSplit, null);
+            BasicStatsReportResult pTypeResult = new BasicStatsReportResult((Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult)Enum.Parse(typeof(Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult), ptype), DistributionTable.PitchResult, null);
             pTypeResult.PitchResultRes.Pct.ReportCellType = ReportCellType.Percentage;
 
             foreach (var t in pTypeResult.PitchResultRes)
@@ -116,7 +116,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
         foreach (var ptype in Enum.GetNames(typeof(BipType)))
         {
             BasicStatsReportResult pTypeResult =
-                new BasicStatsReportResult((BipType)Enum.Parse(typeof(BipType), ptype), DistributionTable.BipTypeSplit, null);
+                new BasicStatsReportResult((BipType)Enum.Parse(typeof(BipType), ptype), DistributionTable.BipType, null);
             pTypeResult.BipTypeRes.Pct.ReportCellType = ReportCellType.Percentage;
 
             foreach (var t in pTypeResult.BipTypeRes)
@@ -132,7 +132,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
         {
             BasicStatsReportResult pTypeResult =
                 new BasicStatsReportResult((BuntBipType)Enum.Parse(typeof(BuntBipType), ptype),
-                    DistributionTable.BuntBipTypeSplit, null);
+                    DistributionTable.BuntBipType, null);
             pTypeResult.BuntBipTypeRes.Pct.ReportCellType = ReportCellType.Percentage;
 
             foreach (var t in pTypeResult.BuntBipTypeRes)
@@ -147,7 +147,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
         foreach (var ptype in Enum.GetNames(typeof(BipResult)))
         {
             BasicStatsReportResult pTypeResult =
-                new BasicStatsReportResult((BipResult)Enum.Parse(typeof(BipResult), ptype), DistributionTable.BipResultSplit, null);
+                new BasicStatsReportResult((BipResult)Enum.Parse(typeof(BipResult), ptype), DistributionTable.BipResult, null);
             pTypeResult.BipResultRes.Pct.ReportCellType = ReportCellType.Percentage;
 
             foreach (var t in pTypeResult.BipResultRes)
@@ -163,7 +163,7 @@ public class FakeBasicStatsReporting(DataFilter filter, Pitch[] pitches, Func<Pi
         {
             BasicStatsReportResult pTypeResult =
                 new BasicStatsReportResult((NonBipResult)Enum.Parse(typeof(NonBipResult), ptype),
-                    DistributionTable.NonBipResultSplit, null);
+                    DistributionTable.NonBipResult, null);
             pTypeResult.NonBipResultRes.Pct.ReportCellType = ReportCellType.Percentage;
 
             foreach (var t in pTypeResult.NonBipResultRes)

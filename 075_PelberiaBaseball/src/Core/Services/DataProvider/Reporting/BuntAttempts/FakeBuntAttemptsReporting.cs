@@ -13,18 +13,17 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         public override BuntAttemptsReport GetReportFakeData()
         {
             BuntAttemptsReport report = new BuntAttemptsReport(Filter);
-            // Every row type except Result gets rows; Result is left out of the loop, so the table
-            // has no Result rows at all.
-            var buntAttemptsRows = Enum.GetNames(typeof(BuntAttemptsRowGeneral.BuntAttemptsRow)).Except(new[] { BuntAttemptsRowGeneral.BuntAttemptsRow.Result.ToString() });
+            // Every row type except None gets rows.
+            var buntAttemptsRows = Enum.GetNames(typeof(BuntAttemptsRowGeneral.BuntAttemptsRow)).Except(new[] { BuntAttemptsRowGeneral.BuntAttemptsRow.None.ToString() });
             foreach (var bunt in buntAttemptsRows)
             {
                 // Each attempt type gets one row with no out count, followed by one row per out
                 // count.
                 BuntAttemptsReportResult tv = new BuntAttemptsReportResult((BuntAttemptsRowGeneral.BuntAttemptsRow)Enum.Parse(typeof(BuntAttemptsRowGeneral.BuntAttemptsRow), bunt));
                 report.Results.Add(tv);
-                // Total is excluded, so each attempt type gets only the per-out rows plus the row
+                // None is excluded, so each attempt type gets only the per-out rows plus the row
                 // added just above.
-                var buntOutRows = Enum.GetNames(typeof(BuntAttemptsRowGeneral.OutsRow)).Except(new[] { BuntAttemptsRowGeneral.OutsRow.Total.ToString() });
+                var buntOutRows = Enum.GetNames(typeof(BuntAttemptsRowGeneral.OutsRow)).Except(new[] { BuntAttemptsRowGeneral.OutsRow.None.ToString() });
                 foreach (var project in buntOutRows)
                 {
                     BuntAttemptsReportResult brpj = new BuntAttemptsReportResult((BuntAttemptsRowGeneral.BuntAttemptsRow)Enum.Parse(typeof(BuntAttemptsRowGeneral.BuntAttemptsRow), bunt), (BuntAttemptsRowGeneral.OutsRow)Enum.Parse(typeof(BuntAttemptsRowGeneral.OutsRow), project));

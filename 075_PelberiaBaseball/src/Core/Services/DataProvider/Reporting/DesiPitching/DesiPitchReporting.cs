@@ -12,6 +12,10 @@ using Pelberia.Client;
 using Pelberia.Common;
 using LanvaLix.Baseball;
 using ReportingExtensions = Pelberia.Baseball.Data.Extensions;
+using PitchDelivery = Pelberia.Baseball.Model.Games.PitchDelivery;
+using MoundPosition = Pelberia.Baseball.Model.Games.MoundPosition;
+using PitcherLegKick = Pelberia.Baseball.Model.Games.PitcherLegKick;
+using ArmReleaseAngle = Pelberia.Baseball.Model.Games.ArmReleaseAngle;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiPitching;
 
@@ -47,10 +51,10 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
     {
         var parentExpression = Filter.GetStringExpression();
 
-        // The None member is left out so that no row or query is built for an unset delivery.
+        // The Unknown member (0) is left out so that no row or query is built for an unset delivery.
         var pitchDeliveryValues = Enum.GetValues(typeof(PitchDelivery))
             .Cast<PitchDelivery>()
-            .Where(x => x != PitchDelivery.None)
+            .Where(x => x != PitchDelivery.Unknown)
             .Select(x => (int)x)
             .ToArray();
         var pitchDeliveryExpr = DataFilterStringExpression
@@ -58,7 +62,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         var pitchDeliveryGroupExpr = DataFilterStringExpression.Group(pitchDeliveryExpr, "pitchdelivery");
 
         var moundPositionValues = Enum.GetValues(typeof(MoundPosition)).Cast<MoundPosition>()
-            .Where(x => x != MoundPosition.None)
+            .Where(x => x != MoundPosition.Unknown)
             .Select(x => (int)x).ToArray();
 
         var moundPositionExpr = DataFilterStringExpression.Build(DataFilterStringExpression.And(parentExpression, "moundposition"),
@@ -67,7 +71,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
 
         var pitcherLegKickValues = Enum.GetValues(typeof(PitcherLegKick))
             .Cast<PitcherLegKick>()
-            .Where(x => x != PitcherLegKick.None)
+            .Where(x => x != PitcherLegKick.Unknown)
             .Select(x => (int)x)
             .ToArray();
 
@@ -76,7 +80,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         var pitcherLegKickGroupExpr = DataFilterStringExpression.Group(pitcherLegKickExpr, "pitcherlegkick");
 
         var armReleaseAngleValues = Enum.GetValues(typeof(ArmReleaseAngle)).Cast<ArmReleaseAngle>()
-            .Where(x => x != ArmReleaseAngle.None)
+            .Where(x => x != ArmReleaseAngle.Unknown)
             .Select(x => (int)x).ToArray();
 
         var armReleaseAngleExpr = DataFilterStringExpression.Build(DataFilterStringExpression.And(parentExpression, "armreleaseangle"),
@@ -109,7 +113,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         }
 
         var reportResult = await Client.Baseball.PitchingReport
-            .GenerateReport(expression, Filter.DataSourceType.ToPelberiaClient());
+            .GenerateReport(expression, Filter.DataSourceType.ToSynergyClient());
         return reportResult;
     }
 
@@ -124,7 +128,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         // Set Overall report result
         var overallReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowOverallIndex);
         // A missing overall result still gives a row, with a null Id and no counts filled.
-        var pitchReportResult = new PitchReportResult(PitchDeliveryRow.Overall, overallReport?.Id);
+        var pitchReportResult = new PitchReportResult(PitchDeliveryRow.OVERALL, overallReport?.Id);
         var overallPitchReportResult =
             FillPitchReportResult(pitchReportResult,
                 reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowOverallIndex));
@@ -132,13 +136,13 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
 
         // Set Pitch Delivery report result
         var pitchDeliverySuperHeaderReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowPitchDeliveryIndex);
-        pitchReportResult = new PitchReportResult(PitchDeliveryRow.PitchDeliveries,
+        pitchReportResult = new PitchReportResult(PitchDeliveryRow.PitchDelivery,
             (object)pitchDeliverySuperHeaderReport?.Id);
         var pitchSuperHeaderReportResult =
             FillPitchReportResult(pitchReportResult, pitchDeliverySuperHeaderReport);
         model.Results.Add(pitchSuperHeaderReportResult);
 
-        // Zero is skipped here, as None is skipped in BuildExpression. Both filters must keep
+        // Zero is skipped here, as Unknown is skipped in BuildExpression. Both filters must keep
         // dropping the same member, or rows and queries go out of step.
         var pitchDeliveryValues = Enum.GetValues(typeof(PitchDelivery)).Cast<int>().Where(x => x != 0);
         foreach (var pitchDelivery in pitchDeliveryValues)
@@ -146,7 +150,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
             // Rows are matched by category value, not by Idd. A value the service did not return
             // gives a row with a null Id and no counts.
             var pitchReport = reports.SingleOrDefault(x => x.Id.PitchDelivery == pitchDelivery);
-            pitchReportResult = new PitchReportResult(PitchDeliveryRow.PitchDeliveries, (PitchDelivery)pitchDelivery,
+            pitchReportResult = new PitchReportResult(PitchDeliveryRow.PitchDelivery, (PitchDelivery)pitchDelivery,
                 (object)pitchReport?.Id);
             var pitchDeliveryReportResult =
                 FillPitchReportResult(pitchReportResult, pitchReport, false, pitchSuperHeaderReportResult);
@@ -173,7 +177,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
 
         // Set Leg Kick report result
         var legKickSuperHeaderReport = reports.SingleOrDefault(x => x.Id.Idd == DesiPitchRowLegKickIndex);
-        pitchReportResult = new PitchReportResult(PitchDeliveryRow.LegKick, (object)legKickSuperHeaderReport?.Id);
+        pitchReportResult = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, (object)legKickSuperHeaderReport?.Id);
         var legKickSuperHeaderReportResult =
             FillPitchReportResult(pitchReportResult, legKickSuperHeaderReport);
         model.Results.Add(legKickSuperHeaderReportResult);
@@ -182,7 +186,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         foreach (var pitcherLegKick in legKickValues)
         {
             var legKickReport = reports.SingleOrDefault(x => x.Id.PitcherLegKick == pitcherLegKick);
-            pitchReportResult = new PitchReportResult(PitchDeliveryRow.LegKick, (PitcherLegKick)pitcherLegKick,
+            pitchReportResult = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, (PitcherLegKick)pitcherLegKick,
                 (object)legKickReport?.Id);
             var legKickReportResult =
                 FillPitchReportResult(pitchReportResult, legKickReport, false, legKickSuperHeaderReportResult);
@@ -313,8 +317,8 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
             if (subRowOverall == null && flagOverall)
             {
                 //overall row
-                if (line.ResultType == PlayerPitchTypeReportResult.Overall &&
-                    line.PitchDeliveryRow.Equals(PitchDeliveryRow.Overall))
+                if (line.ResultType == PlayerPitchTypeReportResult.Player &&
+                    line.PitchDeliveryRow.Equals(PitchDeliveryRow.OVERALL))
                 {
                     foreach (var report in line.AllValues)
                     {
@@ -380,7 +384,7 @@ public class DesiPitchReporting : DataReport<DesiPitchingReport, LanvaLix.Baseba
         // call.
         var allEvents = await Client.GetAll(
             loadOptions => Client.Baseball.PitchingPlaylist.GeneratePlaylist(descriptor,
-                Filter.DataSourceType.ToPelberiaClient(), loadOptions.Skip, loadOptions.Take));
+                Filter.DataSourceType.ToSynergyClient(), loadOptions.Skip, loadOptions.Take));
 
         var returnEvents = await allEvents.ToAssets();
 

@@ -17,52 +17,52 @@ public class FakeDesiPitchReporting : FakeDataReport<DesiPitchingReport>
     {
         int page = 0;
         var report = new DesiPitchingReport(Filter);
-        var allPitches = new PitchReportResult(PitchDeliveryRow.Pitches, null);
+        var allPitches = new PitchReportResult(PitchDeliveryRow.OVERALL, null);
         FakeFillPitchReportResult(allPitches, Pitches, page);
         report.Results.Add(allPitches);
-        var speedResult = new PitchReportResult(PitchDeliveryRow.Speed, null);
+        var speedResult = new PitchReportResult(PitchDeliveryRow.PitchDelivery, null);
         FakeFillPitchReportResult(speedResult, Pitches, page + 3);
         report.Results.Add(speedResult);
         page++;
         // SkipWhile drops leading names while they equal the given value. Each remaining value
         // gets its own row with an increasing seed starting at 1.
-        foreach (var speed in Enum.GetNames(typeof(PitchDelivery)).SkipWhile(x => x == PitchDelivery.Fastballs.ToString()))
+        foreach (var speed in Enum.GetNames(typeof(PitchDelivery)).SkipWhile(x => x == PitchDelivery.Unknown.ToString()))
         {
-            var speedResults = new PitchReportResult(PitchDeliveryRow.Speed, (PitchDelivery)Enum.Parse(typeof(PitchDelivery), speed), null);
+            var speedResults = new PitchReportResult(PitchDeliveryRow.PitchDelivery, (PitchDelivery)Enum.Parse(typeof(PitchDelivery), speed), null);
             FakeFillPitchReportResult(speedResults , Pitches, page++);
             report.Results.Add(speedResults);
         }
-        var positionResult = new PitchReportResult(PitchDeliveryRow.Position, null);
+        var positionResult = new PitchReportResult(PitchDeliveryRow.MoundPosition, null);
         FakeFillPitchReportResult(positionResult, Pitches, page++);
         report.Results.Add(positionResult);
         // Seeds are reset or jumped between row groups, so neighbouring groups reuse seeds and can
         // show identical figures.
         page += 2;
-        foreach (var position in Enum.GetNames(typeof(MoundPosition)).SkipWhile(x => x == MoundPosition.Center.ToString()))
+        foreach (var position in Enum.GetNames(typeof(MoundPosition)).SkipWhile(x => x == MoundPosition.Unknown.ToString()))
         {
-            var rightResults = new PitchReportResult(PitchDeliveryRow.Position, (MoundPosition)Enum.Parse(typeof(MoundPosition), position), null);
+            var rightResults = new PitchReportResult(PitchDeliveryRow.MoundPosition, (MoundPosition)Enum.Parse(typeof(MoundPosition), position), null);
             FakeFillPitchReportResult(rightResults, Pitches, page++);
             report.Results.Add(rightResults);
         }
         page = 5;
-        var legResult = new PitchReportResult(PitchDeliveryRow.Leg, null);
+        var legResult = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, null);
         // The total Leg row uses seed 3 and its values start at 5.
         FakeFillPitchReportResult(legResult, Pitches, page- 2);
         report.Results.Add(legResult);
-        foreach (var leg in Enum.GetNames(typeof(PitcherLegKick)).SkipWhile(x => x == PitcherLegKick.Low.ToString()))
+        foreach (var leg in Enum.GetNames(typeof(PitcherLegKick)).SkipWhile(x => x == PitcherLegKick.Unknown.ToString()))
         {
-            var highLegResults = new PitchReportResult(PitchDeliveryRow.Leg, (PitcherLegKick)Enum.Parse(typeof(PitcherLegKick), leg), null);
+            var highLegResults = new PitchReportResult(PitchDeliveryRow.SlideStepOrLegKick, (PitcherLegKick)Enum.Parse(typeof(PitcherLegKick), leg), null);
             FakeFillPitchReportResult(highLegResults, Pitches, page++);
             report.Results.Add(highLegResults);
         }
         page = 7;
-        var armResult = new PitchReportResult(PitchDeliveryRow.Arm, null);
+        var armResult = new PitchReportResult(PitchDeliveryRow.ArmReleaseAngle, null);
         // The total Arm row uses seed 5 and its values start at 7.
         FakeFillPitchReportResult(armResult, Pitches, page-2);
         report.Results.Add(armResult);
-        foreach (var arm in Enum.GetNames(typeof(ArmReleaseAngle)).SkipWhile(x => x == ArmReleaseAngle.Over.ToString()))
+        foreach (var arm in Enum.GetNames(typeof(ArmReleaseAngle)).SkipWhile(x => x == ArmReleaseAngle.Unknown.ToString()))
         {
-            var overArmResults = new PitchReportResult(PitchDeliveryRow.Arm, (ArmReleaseAngle)Enum.Parse(typeof(ArmReleaseAngle), arm), null);
+            var overArmResults = new PitchReportResult(PitchDeliveryRow.ArmReleaseAngle, (ArmReleaseAngle)Enum.Parse(typeof(ArmReleaseAngle), arm), null);
             FakeFillPitchReportResult(overArmResults, Pitches, page++);
             report.Results.Add(overArmResults);
         }

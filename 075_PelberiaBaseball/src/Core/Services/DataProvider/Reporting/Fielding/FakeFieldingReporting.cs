@@ -27,12 +27,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding
 
             // Overall has no sub-row enum, so its header is followed directly by one row per
             // ball-in-play quality.
-            AddRows(FieldingRowGeneral.FieldingRow.Overall, fieldingReport);
-            AddRows(FieldingRowGeneral.FieldingRow.FieldingType, typeof(FieldingRowGeneral.FieldingTypeRow),
+            AddRows(FieldingRowGeneral.FieldingRow.OVERALL, fieldingReport);
+            AddRows(FieldingRowGeneral.FieldingRow.FIELDINGTYPE, typeof(FieldingRowGeneral.FieldingTypeRow),
                 FieldingRowGeneral.FieldingTypeRow.None, fieldingReport);
-            AddRows(FieldingRowGeneral.FieldingRow.Direction, typeof(FieldingRowGeneral.FieldingDirectionRow),
+            AddRows(FieldingRowGeneral.FieldingRow.FIELDINGDIRECTION, typeof(FieldingRowGeneral.FieldingDirectionRow),
                 FieldingRowGeneral.FieldingDirectionRow.None, fieldingReport);
-            AddRows(FieldingRowGeneral.FieldingRow.ExtraEffort, typeof(FieldingRowGeneral.FieldingExtraEffortRow),
+            AddRows(FieldingRowGeneral.FieldingRow.FIELDINGEXTRAEFFORT, typeof(FieldingRowGeneral.FieldingExtraEffortRow),
                 FieldingRowGeneral.FieldingExtraEffortRow.None, fieldingReport);
 
             return fieldingReport;

@@ -112,10 +112,10 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding
             FieldingRow fieldingRow = fieldingResult.FieldingRow;
             switch (fieldingRow)
             {
-                case FieldingRow.Overall:
+                case FieldingRow.OVERALL:
                     return await _fieldingOverallReporting.GetPitchAssets(result, column);
 
-                case FieldingRow.FieldingType:
+                case FieldingRow.FIELDINGTYPE:
                     // PitchReportId must be a FieldingReportId; otherwise the null-forgiving cast
                     // leads to a NullReferenceException when Idd is read.
                     if ((fieldingResult.PitchReportId as FieldingReportId)!.Idd == localFieldingTypeIdd)
@@ -126,7 +126,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding
                     }
                     return await _fieldingFieldingTypeReporting.GetPitchAssets(result, column);
 
-                case FieldingRow.Direction:
+                case FieldingRow.FIELDINGDIRECTION:
                     // In the direction group, Idd 2 rows are served by the overall sub-report.
                     if ((fieldingResult.PitchReportId as FieldingReportId)!.Idd == 2)
                     {
@@ -137,7 +137,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding
                         return await _fieldingDirectionReporting.GetPitchAssets(result, column);
                     }
 
-                case FieldingRow.ExtraEffort:
+                case FieldingRow.FIELDINGEXTRAEFFORT:
                     if ((fieldingResult.PitchReportId as FieldingReportId)!.Idd == localFieldingExtraEffortIdd)
                     {
                         return await _fieldingOverallReporting.GetPitchAssets(result, column);

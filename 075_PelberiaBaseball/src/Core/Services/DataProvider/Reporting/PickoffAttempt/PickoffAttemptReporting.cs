@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Baseball.Data;
+using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
@@ -90,14 +91,14 @@ public class PickoffAttemptReporting : DataReport<PickoffAttemptReport, PickoffC
     {
         // With pickoff events deselected the report is empty rather than a server call;
         // FillReportModel then yields rows with no counts.
-        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pickoff))
+        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.PickOffAttempt))
         {
             return await Task.FromResult(new List<PickoffCountReportResult>());
         }
 
         var reportData = await Client.Baseball.PickoffCountReport.GenerateReport(
                 BuildExpression().First(),
-                Filter.DataSourceType.ToPelberiaClient())
+                Filter.DataSourceType.ToSynergyClient())
             .ConfigureAwait(false);
         return reportData;
     }
@@ -194,7 +195,7 @@ public class PickoffAttemptReporting : DataReport<PickoffAttemptReport, PickoffC
         var pitchesAssets = await Client.GetAll<BaseballEventEntity>(
             (l) => Client.Baseball.PickoffCountPlaylist.GeneratePlaylist(
                 descriptor,
-                Filter.DataSourceType.ToPelberiaClient(),
+                Filter.DataSourceType.ToSynergyClient(),
                 l.Skip,
                 l.Take));
         return await DataReportBuilder.ToAssets(pitchesAssets);

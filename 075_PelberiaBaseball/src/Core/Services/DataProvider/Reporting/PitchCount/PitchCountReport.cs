@@ -136,7 +136,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                         }
                     case PitchCountTotalRowByOpponentIndex:
                         {
-                            line = new(GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), r.Id);
+                            line = new(DataReportBuilder.GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), r.Id);
                             break;
                         }
                     case PitchCountTotalSubRowPitchType:
@@ -158,18 +158,18 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                     case PitchCountOpponentSubRowPitchType:
                         {
                             var prf = _dataMapper.Map<PitchKind>(r.Kind);
-                            line = new(GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), GameEventsBuilder<Game, BatballEventEntity>.ConvertPitchType(prf, false), r.Id);
+                            line = new(DataReportBuilder.GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), GameEventsBuilder<Game, BatballEventEntity>.ConvertPitchType(prf, false), r.Id);
                             break;
                         }
                     case PitchCountOpponentSubRowPitchTypeFastball:
                         {
-                            line = new (GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), PitchType.FastBall, r.Id);
+                            line = new (DataReportBuilder.GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), PitchType.FastBall, r.Id);
                             break;
                         }
                     case PitchCountOpponentSubRowPitchTypeUnknown:
                         {
                             line = new(
-                                GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), PitchType.Unknown, r.Id);
+                                DataReportBuilder.GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), PitchType.Unknown, r.Id);
                             break;
                         }
                     // An Idd outside 0 to 7 means the expressions and the server answer are out of

@@ -49,9 +49,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchSummary
         /// These are the kinds left out of the grouped row; the next two expressions collect them
         /// into their own rows.
         /// </summary>
-        private readonly string _pitchTypeGroupExp = $"pitchkind nin [{(int)PitchKind.Slider},{(int)PitchKind.Cutter},{(int)PitchKind.Splitter},{(int)PitchKind.Other},{(int)PitchKind.Unknown}]";
+        private readonly string _pitchTypeGroupExp = $"pitchkind nin [{(int)PitchKind.Slider},{(int)PitchKind.Cutter},{(int)PitchKind.Splitter},{(int)PitchKind.None},{(int)PitchKind.Unknown}]";
         private readonly string _pitchTypeFastballExp = $"pitchkind in [{(int)PitchKind.Slider},{(int)PitchKind.Cutter},{(int)PitchKind.Splitter}]";
-        private readonly string _pitchTypeUnknownExp = $"pitchkind in [{(int)PitchKind.Other},{(int)PitchKind.Unknown}]";
+        private readonly string _pitchTypeUnknownExp = $"pitchkind in [{(int)PitchKind.None},{(int)PitchKind.Unknown}]";
 
         public PitchSummaryReporting(DataFilter filter, IProgress<string> progressReporter, ISynergyClient client,
             ITimeZonesProvider timeZonesProvider) : base(filter, progressReporter, client, timeZonesProvider)
@@ -194,7 +194,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchSummary
 
                     if (rowPitchType.Id.Idd == itemId + ShiftOverallSubRow)
                     {
-                        rowGrid = new PitchSummaryReportResult((PitchSummaryReportRow.OverallAndHand)data.Id.Idd, rowPitchType.Kind, rowPitchType.Id);
+                        rowGrid = new PitchSummaryReportResult((PitchSummaryReportRow.OverallAndHand)data.Id.Idd, (PitchType)rowPitchType.Kind, rowPitchType.Id);
                     }
                     if (rowPitchType.Id.Idd == itemId + ShiftFastballSubSubRow)
                     {
@@ -230,7 +230,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchSummary
 
                         if (rowPitchType.Id.Idd == itemId + ShiftOverallSubRow)
                         {
-                            sdRow = new PitchSummaryReportResult((PitchSummaryReportRow.OverallAndHand)data.Id.Idd, rowPitchType.Kind,
+                            sdRow = new PitchSummaryReportResult((PitchSummaryReportRow.OverallAndHand)data.Id.Idd, (PitchType)rowPitchType.Kind,
                                 (PitchSummaryReportRow.PitchResult)pitchResult, rowPitchType.Id);
                             secondChance = ShiftOverallSubRow;
                         }

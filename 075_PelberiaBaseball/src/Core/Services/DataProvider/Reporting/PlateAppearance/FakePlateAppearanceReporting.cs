@@ -204,19 +204,19 @@ public class FakePlateAppearanceReporting: FakeDataReport<PlateAppearanceReport>
 		//Averages
 		result.AVG.Count = 0;
 		result.AVG.Percentage = 0;
-		result.AVG.ReportCellType = ReportCellType.Text;
+		result.AVG.ReportCellType = ReportCellType.Fraction;
 		
 		result.OBP.Count = 0;
 		result.OBP.Percentage = 0;
-		result.OBP.ReportCellType = ReportCellType.Text;
+		result.OBP.ReportCellType = ReportCellType.Fraction;
 		
 		result.SLG.Count = 0;
 		result.SLG.Percentage = 0;
-		result.SLG.ReportCellType = ReportCellType.Text;
+		result.SLG.ReportCellType = ReportCellType.Fraction;
 		
 		result.OPS.Count = 0;
 		result.OPS.Percentage = 0;
-		result.OPS.ReportCellType = ReportCellType.Text;
+		result.OPS.ReportCellType = ReportCellType.Fraction;
 		
 		//Approach
 		result.Chase.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
@@ -261,7 +261,7 @@ public class FakePlateAppearanceReporting: FakeDataReport<PlateAppearanceReport>
 		{
 			// Text cells (AVG, OBP, SLG, OPS) keep their zero Count and Percentage and their Text
 			// type. Every other cell is switched to Numeric below.
-			if(value.ReportCellType == ReportCellType.Text)
+			if(value.ReportCellType == ReportCellType.Fraction)
 				continue;
 			
 			// Every earlier Percentage other than the Text cells is overwritten here, so the
@@ -269,7 +269,7 @@ public class FakePlateAppearanceReporting: FakeDataReport<PlateAppearanceReport>
 			// appearances gives 100*3/12 = 25. With an AllPlateAppearances count of zero the
 			// double division yields NaN or Infinity instead of throwing.
 			value.Percentage = Math.Round(100d*value.Count/result.AllPlateAppearances.Count);
-			value.ReportCellType = ReportCellType.Numeric;
+			value.ReportCellType = ReportCellType.Regular;
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
             // Only pitch events are reported. If the pitch event type is deselected, no request is
             // made and the report is empty.
             var reports = Filter.EventTypesFilter.IsEventTypeSelected(Model.Games.AtBatEventType.Pitch) ?
-                await Client.Baseball.PlateAppearanceReport.GenerateReport(BuildExpression().First(), Filter.DataSourceType.ToSynergyClient(), LanvaLix.Baseball.Consolidated.Source.EventType.PitchEvent)
+                await Client.Baseball.PlateAppearanceReport.GenerateReport(BuildExpression().First(), Filter.DataSourceType.ToSynergyClient(), LanvaLix.Baseball.Consolidated.Source.EventType.Pitch)
                 :
                 await Task.FromResult(new List<LanvaLix.Baseball.Consolidated.Reports.PlateAppearanceReportResult>());
             return reports;
@@ -132,13 +132,13 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
                 result.Swing.Count = r.Swing;
                 result.SwingAndMiss.Count = r.SwingAndMiss;
                 result.AVG.Percentage = r.AVG;
-                result.AVG.ReportCellType = Model.DataPanel.ReportCellType.Decimal;
+                result.AVG.ReportCellType = Model.DataPanel.ReportCellType.Fraction;
                 result.OBP.Percentage = r.OBP;
-                result.OBP.ReportCellType = Model.DataPanel.ReportCellType.Decimal;
+                result.OBP.ReportCellType = Model.DataPanel.ReportCellType.Fraction;
                 result.SLG.Percentage = r.SLG;
-                result.SLG.ReportCellType = Model.DataPanel.ReportCellType.Decimal;
+                result.SLG.ReportCellType = Model.DataPanel.ReportCellType.Fraction;
                 result.OPS.Percentage = r.OPS;
-                result.OPS.ReportCellType = Model.DataPanel.ReportCellType.Decimal;
+                result.OPS.ReportCellType = Model.DataPanel.ReportCellType.Fraction;
                 // Count cells become shares of total pitches only when there is at least one
                 // pitch, which avoids dividing by zero. Decimal cells (AVG, OBP, SLG, OPS) keep
                 // their service values.
@@ -146,9 +146,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
                 {
                     foreach (var cell in result.AllValues)
                     {
-                        if (cell.ReportCellType == Model.DataPanel.ReportCellType.Decimal) continue;
+                        if (cell.ReportCellType == Model.DataPanel.ReportCellType.Fraction) continue;
                         cell.Percentage = PCT(cell.Count, result.TotalPitches.Count);
-                        cell.ReportCellType = Model.DataPanel.ReportCellType.Percent;
+                        cell.ReportCellType = Model.DataPanel.ReportCellType.Percentage;
                     }
                 }
 
@@ -156,7 +156,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
                 // base, so 12 chases on 40 out-of-zone pitches are set against 40, not against all
                 // pitches.
                 result.Chase.Percentage = PCT(r.Chase, TP);
-                result.Chase.ReportCellType = Model.DataPanel.ReportCellType.Percent;
+                result.Chase.ReportCellType = Model.DataPanel.ReportCellType.Percentage;
 
                 report.Results.Add(result);
             }
@@ -177,7 +177,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
             // Reuses the query that produced this row, chosen by its Idd, so the clips match the
             // counts shown in the cell.
             var query = BuildExpression().First()[(int)pitchReportId.Idd];
-            var descriptorPlateApp = new LanvaLix.Baseball.PlateAppearancePlaylistDescriptor(pitchReportId, col.ToPlateAppearanceStatistic(), query, LanvaLix.Baseball.Consolidated.Source.EventType.PitchEvent);
+            var descriptorPlateApp = new LanvaLix.Baseball.PlateAppearancePlaylistDescriptor(pitchReportId, col.ToPlateAppearanceStatistic(), query, LanvaLix.Baseball.Consolidated.Source.EventType.Pitch);
             // GetAll pages through the playlist by repeatedly calling with the Skip/Take it
             // supplies.
             var pitches = await Client.GetAll(l =>

@@ -26,7 +26,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
             // call itself moves seed by a net +6 (+11, +1, then -3 for each of two zones), so the
             // real pitch types start from 62.
             seed += 505;
-            FakeAddRowsInPlateDisciplineReport(ref seed, result, ReportPitchType.Temp);
+            FakeAddRowsInPlateDisciplineReport(ref seed, result, ReportPitchType.Overall);
             seed -= 505;
             #endregion
 
@@ -40,7 +40,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
             {
                 // Temp rows were already added before the loop, so they are skipped here to avoid
                 // a duplicate set.
-                if (pitchTypeName.Equals(ReportPitchType.Temp.ToString()))
+                if (pitchTypeName.Equals(ReportPitchType.Overall.ToString()))
                     continue;
                 FakeAddRowsInPlateDisciplineReport(ref seed, result, (ReportPitchType)Enum.Parse(typeof(ReportPitchType), pitchTypeName));
             }
@@ -97,16 +97,16 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
 
             result.AllPitches.Percentage = 100;
 
-            result.SelectedZone = ZoneAvg.ZoneAVG;
-            result.SelectedAvgSlgBabip = ZoneAvg.ZoneAVG;
+            result.SelectedZone = ZoneAvg.All;
+            result.SelectedAvgSlgBabip = ZoneAvg.All;
         }
         private static IEnumerable<PlateDisciplineReportResult> FakeFillPlateDisciplineReportResultAll(PlateDisciplineReportResult result, int pitchTypeEightRow, int zoneAVG, int seed)
         {
             var collection = new List<PlateDisciplineReportResult>();
             // zoneInOut is true only when zoneAVG equals ZoneIn. Every other value, ZoneOut
             // included, marks the rows as ZoneOut.
-            var zoneInOut = zoneAVG == (int)ZoneAvg.ZoneIn;
-            if (zoneAVG == (int)ZoneAvg.ZoneOut)
+            var zoneInOut = zoneAVG == (int)ZoneAvg.InZone;
+            if (zoneAVG == (int)ZoneAvg.OutOfZone)
                 zoneInOut = false;
             #region Normal Row
 
@@ -135,7 +135,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
 
             normalRow.AllPitches.Percentage = 100;
 
-            normalRow.SelectedZone = zoneInOut ? ZoneAvg.ZoneIn : ZoneAvg.ZoneOut;
+            normalRow.SelectedZone = zoneInOut ? ZoneAvg.InZone : ZoneAvg.OutOfZone;
             
             collection.Add(normalRow);
             #endregion
@@ -144,7 +144,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
             // local copy of seed, not the caller's.
             seed += 13;
             #region Temp Row
-            var tempRow = new PlateDisciplineReportResult((ReportPitchType)pitchTypeEightRow, ZoneAvg.AVG);
+            var tempRow = new PlateDisciplineReportResult((ReportPitchType)pitchTypeEightRow, ZoneAvg.Avg);
 
             tempRow.Pitches.Percentage = 150 + seed;
             tempRow.NoSwing.Percentage = 485 + seed;
@@ -165,17 +165,17 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
                 // +13 offset, Pitches becomes 163 / 1000 = 0.163.
                 baseRowValue.Percentage = baseRowValue.Percentage / 1000;
             }
-            tempRow.SelectedZone = zoneInOut ? ZoneAvg.ZoneIn : ZoneAvg.ZoneOut;
+            tempRow.SelectedZone = zoneInOut ? ZoneAvg.InZone : ZoneAvg.OutOfZone;
             // SelectedAvgSlgBabip tags each statistic row so it can be told apart from the zone
             // row, which keeps its constructor default.
-            tempRow.SelectedAvgSlgBabip = ZoneAvg.AVG;
+            tempRow.SelectedAvgSlgBabip = ZoneAvg.Avg;
 
             collection.Add(tempRow);
             #endregion
 
             seed += 17;
             #region Temp Row
-            tempRow = new PlateDisciplineReportResult((ReportPitchType)pitchTypeEightRow, ZoneAvg.SLG);
+            tempRow = new PlateDisciplineReportResult((ReportPitchType)pitchTypeEightRow, ZoneAvg.Slg);
 
             tempRow.Pitches.Percentage = 912 + seed;
             tempRow.NoSwing.Percentage = 185 + seed;
@@ -192,15 +192,15 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
                 baseRowValue.Count = -1;
                 baseRowValue.Percentage = baseRowValue.Percentage / 1000;
             }
-            tempRow.SelectedZone = zoneInOut ? ZoneAvg.ZoneIn : ZoneAvg.ZoneOut;
-            tempRow.SelectedAvgSlgBabip = ZoneAvg.SLG;
+            tempRow.SelectedZone = zoneInOut ? ZoneAvg.InZone : ZoneAvg.OutOfZone;
+            tempRow.SelectedAvgSlgBabip = ZoneAvg.Slg;
             
             collection.Add(tempRow);
             #endregion
 
             seed += 11;
             #region Temp Row
-            tempRow = new PlateDisciplineReportResult((ReportPitchType)pitchTypeEightRow, ZoneAvg.BABIP);
+            tempRow = new PlateDisciplineReportResult((ReportPitchType)pitchTypeEightRow, ZoneAvg.Babip);
 
             tempRow.Pitches.Percentage = 120 + seed;
             tempRow.NoSwing.Percentage = 805 + seed;
@@ -217,8 +217,8 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateDiscipline
                 baseRowValue.Count = -1;
                 baseRowValue.Percentage = baseRowValue.Percentage / 1000;
             }
-            tempRow.SelectedZone = zoneInOut ? ZoneAvg.ZoneIn : ZoneAvg.ZoneOut;
-            tempRow.SelectedAvgSlgBabip = ZoneAvg.BABIP;
+            tempRow.SelectedZone = zoneInOut ? ZoneAvg.InZone : ZoneAvg.OutOfZone;
+            tempRow.SelectedAvgSlgBabip = ZoneAvg.Babip;
 
             collection.Add(tempRow);
             #endregion

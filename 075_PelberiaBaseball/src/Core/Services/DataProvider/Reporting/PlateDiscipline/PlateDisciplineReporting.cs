@@ -70,7 +70,7 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
 
         // Only the single expression list is sent; the server returns one or more results per
         // expression.
-        return await Client.Baseball.PlateDisciplineReport.GenerateReport(BuildExpression().First(),Filter.DataSourceType.ToPelberiaClient());
+        return await Client.Baseball.PlateDisciplineReport.GenerateReport(BuildExpression().First(),Filter.DataSourceType.ToSynergyClient());
     }
 
     public override PlateDisciplineReport FillReportModel(List<ApiPlateDisciplineReportResult> reports)
@@ -82,8 +82,8 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
             // before Kind is changed.
             foreach (var plateDisciplineReportResult in reports.Where(w => 6 <= w.Id.Idd && w.Id.Idd <= 8).ToList())
             {
-                plateDisciplineReportResult.Kind = PitchKind.Idx6andIdx8;
-                plateDisciplineReportResult.Id.Kind = (int)PitchKind.Idx6andIdx8;
+                plateDisciplineReportResult.Kind = PitchKind.Fastball;
+                plateDisciplineReportResult.Id.Kind = (int)PitchKind.Fastball;
             }
 
             // Results with Idd 9 to 11 come from the "pitchkind in [1,0]" queries and are grouped
@@ -219,7 +219,7 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
         lineAvg.SelectedAvgSlgBabip = ZoneAvg.Avg;
         result.Add(lineAvg);
 
-        lineAvg = new PlateDisciplineReportResult((ReportPitchType)pitchType, ZoneAvg.BaBip, gs?.Id);
+        lineAvg = new PlateDisciplineReportResult((ReportPitchType)pitchType, ZoneAvg.Babip, gs?.Id);
         if (gs != null)
         {
             lineAvg.AllPitches.Percentage = gs.TotalPitches;
@@ -239,7 +239,7 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
         }
 
         lineAvg.SelectedZone = defZone ? ZoneAvg.InZone : ZoneAvg.OutOfZone;
-        lineAvg.SelectedAvgSlgBabip = ZoneAvg.BaBip;
+        lineAvg.SelectedAvgSlgBabip = ZoneAvg.Babip;
         result.Add(lineAvg);
 
         lineAvg = new PlateDisciplineReportResult((ReportPitchType)pitchType, ZoneAvg.Slg, gs?.Id);
@@ -288,6 +288,6 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
         // Client.GetAll pages through the playlist using Skip and Take until all clips are
         // fetched.
         return await (await Client.GetAll(l =>
-            Client.Baseball.PlateDisciplinePlaylist.GeneratePlaylist(descriptor, Filter.DataSourceType.ToPelberiaClient(), l.Skip, l.Take))).ToAssets();
+            Client.Baseball.PlateDisciplinePlaylist.GeneratePlaylist(descriptor, Filter.DataSourceType.ToSynergyClient(), l.Skip, l.Take))).ToAssets();
     }
 }

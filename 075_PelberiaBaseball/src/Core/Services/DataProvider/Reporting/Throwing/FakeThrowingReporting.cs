@@ -44,7 +44,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                             var deepResult = new ThrowingReportResult(
                                 (ThrowingRow)Enum.Parse(typeof(ThrowingRow), rowName),
                                 (BipType)Enum.Parse(typeof(BipType), colName),
-                                (AllBuntAndFlyBalls)Enum.Parse(typeof(AllFlyBalls), subColName));
+                                (AllBuntAndFlyBalls)Enum.Parse(typeof(AllBuntAndFlyBalls), subColName));
                             report.Results.Add(deepResult);
                         }
                     }

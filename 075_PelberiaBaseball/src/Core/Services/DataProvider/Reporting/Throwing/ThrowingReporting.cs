@@ -1,4 +1,5 @@
 using Pelberia.Baseball.Data;
+using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;

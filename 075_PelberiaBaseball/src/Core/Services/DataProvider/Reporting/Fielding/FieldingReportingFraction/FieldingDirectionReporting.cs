@@ -120,7 +120,7 @@ public class FieldingDirectionReporting(
 
             FieldingReportResult desiFabResult =
                 FieldingReportBuilder.FillDesiFieldingReportResult(
-                    new FieldingReportResult((FieldingRow)FieldingRow.FieldingDirection,
+                    new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGDIRECTION,
                         (FieldingDirectionRow)subFieldingDirectionRow, fabResult?.Id), fabResult);
 
             report.Results.Add(desiFabResult);
@@ -133,7 +133,7 @@ public class FieldingDirectionReporting(
 
                 FieldingReportResult subDesiFabResult =
                     FieldingReportBuilder.FillDesiFieldingReportResult(
-                        new FieldingReportResult((FieldingRow)FieldingRow.FieldingDirection,
+                        new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGDIRECTION,
                             (FieldingDirectionRow)subFieldingDirectionRow, (BIPQuality)bipQuality, subFabResult?.Id),
                         subFabResult);
 

@@ -109,7 +109,7 @@ public class FieldingExtraEffortReporting(
 
             var desiFabResult =
                 FieldingReportBuilder.FillDesiFieldingReportResult(
-                    new FieldingReportResult((FieldingRow)FieldingRow.PlaysMade, 
+                    new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGEXTRAEFFORT, 
                         (FieldingExtraEffortRow)subFieldingExtraEffortRow, fabResult?.Id), fabResult);
 
             report.Results.Add(desiFabResult);
@@ -122,7 +122,7 @@ public class FieldingExtraEffortReporting(
 
                 var subDesiFabResult =
                     FieldingReportBuilder.FillDesiFieldingReportResult(
-                        new FieldingReportResult((FieldingRow)FieldingRow.PlaysMade,
+                        new FieldingReportResult((FieldingRow)FieldingRow.FIELDINGEXTRAEFFORT,
                             (FieldingExtraEffortRow)subFieldingExtraEffortRow, (BIPQuality)bipQuality, subFabResult?.Id),
                         subFabResult);
 

@@ -102,17 +102,17 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding.Fieldi
                 // and it yields null when no balls fell into the cell. The row is still added, so
                 // every combination gets a row.
                 var report = reports.SingleOrDefault(x => x.Id.FieldingType == subFieldingTypeRow && x.Id.HardSoft == AnyHardSoft);
-                var subDesiResult = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRowGeneral.FieldingRow.allBIP, (FieldingRowGeneral.FieldingTypeRow)subFieldingTypeRow, report?.Id), report);
+                var subDesiResult = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRowGeneral.FieldingRow.FIELDINGTYPE, (FieldingRowGeneral.FieldingTypeRow)subFieldingTypeRow, report?.Id), report);
 
                 reportModel.Results.Add(subDesiResult);
 
                 // Within each fielding type, there is one row per contact quality, excluding
                 // Unknown and the two excluded values. This gives the "all" row followed by its
                 // quality rows in enum order.
-                foreach (var bipQuality in ((int[])Enum.GetValues(typeof(FieldingRowGeneral.BIPQuality))).Except([(int)AnyHardSoft, (int)FieldingRowGeneral.FieldingTypeRow.None, (int)FieldingRowGeneral.BIPQuality.Unknown]))
+                foreach (var bipQuality in ((int[])Enum.GetValues(typeof(FieldingRowGeneral.BIPQuality))).Except([(int)AnyHardSoft, (int)FieldingRowGeneral.FieldingTypeRow.None, (int)FieldingRowGeneral.BIPQuality.None]))
                 {
                     var subReport = reports.SingleOrDefault(x => x.Id.FieldingType == subFieldingTypeRow && x.Id.HardSoft == bipQuality);
-                    var subDesiResult1 = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRowGeneral.FieldingRow.allBIP, (FieldingRowGeneral.FieldingTypeRow)subFieldingTypeRow, (FieldingRowGeneral.BIPQuality)bipQuality, subReport?.Id), subReport);
+                    var subDesiResult1 = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRowGeneral.FieldingRow.FIELDINGTYPE, (FieldingRowGeneral.FieldingTypeRow)subFieldingTypeRow, (FieldingRowGeneral.BIPQuality)bipQuality, subReport?.Id), subReport);
 
                     reportModel.Results.Add(subDesiResult1);
                 }
@@ -125,7 +125,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding.Fieldi
         {
             // The two expressions are sent together, and the results come back as a single list
             // that FillReportModel splits by their ids.
-            var response = await this.Client.Baseball.FieldingReport.GenerateFielderReport(BuildExpression(), Filter.DataSourceType.ToPelberiaClient(), CancellationToken.None);
+            var response = await this.Client.Baseball.FieldingReport.GenerateFielderReport(BuildExpression(), Filter.DataSourceType.ToSynergyClient(), CancellationToken.None);
 
             return response;
         }
@@ -147,7 +147,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Fielding.Fieldi
             var expression = this.BuildExpression()[(int)reportResultKey.Idd];
             var descriptor = new FieldingReportPlaylistDescriptor((FieldingReportId)reportResult.PitchReportId, reportConfig.ToFieldingReportStatistic(), expression);
             // GetAll pages through the playlist using the Skip and Take values it supplies.
-            var response = await this.Client.GetAll(l => this.Client.Baseball.FieldingPlaylist.GenerateFielderPlaylist(descriptor, Filter.DataSourceType.ToPelberiaClient(), l.Skip, l.Take, CancellationToken.None));
+            var response = await this.Client.GetAll(l => this.Client.Baseball.FieldingPlaylist.GenerateFielderPlaylist(descriptor, Filter.DataSourceType.ToSynergyClient(), l.Skip, l.Take, CancellationToken.None));
             var result1 = await response.ToAssets(CancellationToken.None);
 
             return result1;

@@ -1,4 +1,5 @@
 using static Pelberia.Baseball.Data.Extensions;
+using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Model.DataPanel;
@@ -55,13 +56,13 @@ public class FieldingOverallReporting : DataReport<FieldingReport, FieldingRepor
     /// in and moving left, to match.
     /// </summary>
     private readonly string FieldingDirectionMovingInAndLeftExp =
-        $"{"fieldingdirections"} eq {(int)FieldingDirection.MovingIn} and {"fieldingdirections"} eq {(int)FieldingDirection.MovingLeft}";
+        $"{"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingIn} and {"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingLeft}";
     private readonly string FieldingDirectionMovingInAndRightExp =
-        $"{"fieldingdirections"} eq {(int)FieldingDirection.MovingIn} and {"fieldingdirections"} eq {(int)FieldingDirection.MovingRight}";
+        $"{"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingIn} and {"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingRight}";
     private readonly string FieldingDirectionMovingBackAndLeftExp =
-        $"{"fieldingdirections"} eq {(int)FieldingDirection.MovingBack} and {"fieldingdirections"} eq {(int)FieldingDirection.MovingLeft}";
+        $"{"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingBack} and {"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingLeft}";
     private readonly string FieldingDirectionMovingBackAndRightExp =
-        $"{"fieldingdirections"} eq {(int)FieldingDirection.MovingBack} and {"fieldingdirections"} eq {(int)FieldingDirection.MovingRight}";
+        $"{"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingBack} and {"fieldingdirections"} eq {(int)FieldingDirectionRow.MovingRight}";
 
     /// <summary>
     /// Each overall expression lists every value the report breaks down, so a touch counts if it
@@ -173,32 +174,32 @@ public class FieldingOverallReporting : DataReport<FieldingReport, FieldingRepor
 
         // Summary
         var brs = reports.SingleOrDefault(x => x.Id.Idd == FieldingOverallIdd);
-        var fbrr = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.Summary, brs?.Id), brs);
+        var fbrr = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.OVERALL, brs?.Id), brs);
         model.Results.Add(fbrr);
 
         // Hard/Soft
         foreach (var bipQuality in Enum.GetValues(typeof(BIPQuality)).Cast<int>()
-                     .Except(new[] { AnyHardSoft, (int)BIPQuality.Undefined, (int)BIPQuality.Medium }))
+                     .Except(new[] { AnyHardSoft, (int)BIPQuality.None, (int)BIPQuality.Medium }))
         {
             var fr = reports.SingleOrDefault(x => x.Id.Idd == FieldingOverallHardSoftIdd && x.Id.HardSoft == bipQuality);
             var fbrr1 = FieldingReportBuilder.FillDesiFieldingReportResult(
-                new DataPanelFieldingReportResult(FieldingRow.Summary, (BIPQuality)bipQuality, fr?.Id), fr);
+                new DataPanelFieldingReportResult(FieldingRow.OVERALL, (BIPQuality)bipQuality, fr?.Id), fr);
             model.Results.Add(fbrr1);
         }
 
         // Direction
         var fdr = reports.SingleOrDefault(x => x.Id.Idd == LocalFieldingDirectionIdd && x.Id.FieldingDirections == AnyFieldingDirection && x.Id.HardSoft == AnyHardSoft);
-        var fbrrt = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.Direction, fdr?.Id), fdr);
+        var fbrrt = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.FIELDINGDIRECTION, fdr?.Id), fdr);
         model.Results.Add(fbrrt);
 
         // Type
         var ftr = reports.SingleOrDefault(x => x.Id.Idd == LocalFieldingTypeIdd && x.Id.FieldingType == AnyFieldingType && x.Id.HardSoft == AnyHardSoft);
-        var fbrrty = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.Type, ftr?.Id), ftr);
+        var fbrrty = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.FIELDINGTYPE, ftr?.Id), ftr);
         model.Results.Add(fbrrty);
 
         // Extra Effort
         var fer = reports.SingleOrDefault(x => x.Id.Idd == LocalFieldingExtraEffortIdd && x.Id.FieldingExtraEffort == AnyFieldingExtraEffort && x.Id.HardSoft == AnyHardSoft);
-        var fbrre = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.ExtraEffort, fer?.Id), fer);
+        var fbrre = FieldingReportBuilder.FillDesiFieldingReportResult(new DataPanelFieldingReportResult(FieldingRow.FIELDINGEXTRAEFFORT, fer?.Id), fer);
         model.Results.Add(fbrre);
 
         return model;
@@ -206,9 +207,9 @@ public class FieldingOverallReporting : DataReport<FieldingReport, FieldingRepor
 
     public override async Task<List<FieldingReportResult>> GetReportData()
     {
-        // A fielding touch only comes from a ball in play or a bunt; without either event type no
-        // request is sent and an empty list is returned.
-        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.BallInPlay) && !Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Bunt))
+        // A fielding touch only comes from a ball in play or a bunt, both pitch events; without
+        // the pitch event type no request is sent and an empty list is returned.
+        if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch))
             return await Task.FromResult(new System.Collections.Generic.List<FieldingReportResult>());
         var result = await Client.Baseball.FieldingReport.GenerateReport(BuildExpression(), Filter.DataSourceType.ToSynergyClient());
         return result;
