@@ -21,7 +21,7 @@ public sealed class MainWindowViewCacheProvider : ReactiveObject, IRoutedViewHos
     {
         { typeof(MultiGameViewModel), typeof(MultiGameView) },
         { typeof(MultiPracticeViewModel), typeof(MultiPracticeView) },
-        { typeof(MultiGameDataPanelViewModel), typeof(MultiGameDataPanelView) },
+        { typeof(MultiGameDataPanelViewModel), typeof(DataPanelView) },
     };
 
     public MainWindowViewCacheProvider(ILocalizationStateProvider locState)
@@ -84,7 +84,7 @@ public sealed class MainWindowViewCacheProvider : ReactiveObject, IRoutedViewHos
                     if (MainNavigationCachesettings.CacheMultigameReportsSwitchViews)
                     {
                         IViewFor[] viewsToRemove = _views
-                            .Where(v => v != value && v is MultiGameView or MultiGameDataPanelView)
+                            .Where(v => v != value && v is MultiGameView or DataPanelView)
                             .ToArray();
 
                         foreach (IViewFor viewToRemove in viewsToRemove)
@@ -104,10 +104,10 @@ public sealed class MainWindowViewCacheProvider : ReactiveObject, IRoutedViewHos
             return false;
         }
 
-        // This is true only when one side is a MultiGameView and the other is a
-        // MultiGameDataPanelView.
+        // This is true only when one side is a MultiGameView and the other is the data panel's
+        // DataPanelView.
         bool between = view is MultiGameView || nextView is MultiGameView;
-        bool and = view is MultiGameDataPanelView || nextView is MultiGameDataPanelView;
+        bool and = view is DataPanelView || nextView is DataPanelView;
         return between && and;
     }
 

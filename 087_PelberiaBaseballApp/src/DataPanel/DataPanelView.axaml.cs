@@ -7,6 +7,8 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.App.MultiGame;
+using Pelberia.Baseball.Core;
+using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Views;
 using System.Linq;
@@ -20,7 +22,7 @@ public sealed partial class DataPanelView : NavigationViewBase<DataPanelViewMode
         InitializeComponent();
     }
 
-    public static IValueConverter ReportTypeNameConverter { get; } = new FuncValueConverter<ReportType, string?>(input => ReportTypeHelper.GetFriendlyName(input));
+    public static IValueConverter ReportTypeNameConverter { get; } = new FuncValueConverter<DataPanelReports, string?>(input => input.GetReportName());
 
     public static IMultiValueConverter IsExpandButtonVisibleConverter { get; } = new FuncMultiValueConverter<bool, bool>(values =>
     {

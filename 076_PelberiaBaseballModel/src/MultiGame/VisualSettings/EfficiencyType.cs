@@ -13,5 +13,9 @@ public enum EfficiencyType
     /// <summary>
     /// Show spray zones.
     /// </summary>
-    SprayZones
+    SprayZones,
+
+    // The catchers' exchange time and the stealers' success rate (named by the charts settings, 075).
+    Exchange,
+    Stealer,
 }

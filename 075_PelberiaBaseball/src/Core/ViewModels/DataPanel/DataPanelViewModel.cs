@@ -605,7 +605,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
     /// </summary>
     private ZoneSprayChart CreateZoneSprayChart(ZoneSprayChartReport report, string? playerName)
     {
-        var chart = CreateNewChart(report, usePreservedFilter: true, playerName);
+        var chart = CreateNewChart(report, generateNameFromDataFilter: true, playerName);
 
         // Should reload report data because it's a new data filter selection.
         chart.ReloadDataMode = ZoneSprayChartReloadMode.Server;

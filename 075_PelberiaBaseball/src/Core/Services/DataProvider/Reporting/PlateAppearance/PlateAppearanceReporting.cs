@@ -54,7 +54,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PlateAppearance
             // Only pitch events are reported. If the pitch event type is deselected, no request is
             // made and the report is empty.
             var reports = Filter.EventTypesFilter.IsEventTypeSelected(Model.Games.AtBatEventType.Pitch) ?
-                await Client.Baseball.PlateAppearanceReport.GenerateReport(BuildExpression().First(), Filter.DataSourceType.ToSynergyClient(), LanvaLix.Baseball.Consolidated.Source.EventType.Pitch)
+                await Client.Baseball.PlateAppearanceReport.GenerateReport(BuildExpression().First(), Filter.DataSourceType.ToSynergyClient(), [LanvaLix.Baseball.Consolidated.Source.EventType.Pitch])
                 :
                 await Task.FromResult(new List<LanvaLix.Baseball.Consolidated.Reports.PlateAppearanceReportResult>());
             return reports;
