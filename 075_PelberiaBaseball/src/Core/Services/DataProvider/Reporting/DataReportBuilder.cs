@@ -65,24 +65,32 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting
         }
 
         /// <summary>
-        /// The video clips of the events a playlist returned: each game the events belong to is
-        /// loaded from the data source the events came from, and the clips of its events with
-        /// those ids are taken, in the game's order.
+        /// The video clips of the events a playlist returned, in their games' order.
         /// </summary>
-        internal static async Task<IEnumerable<VideoAsset>> ToAssets(this IEnumerable<BaseballEventEntity> events, CancellationToken cancellation = default)
+        internal static async Task<IEnumerable<VideoAsset>> ToAssets(this IEnumerable<BaseballEventEntity> events, CancellationToken cancellation = default) =>
+            (await ToGameEvents(events, cancellation)).OfType<IVideoEvent>().SelectMany(e => e.Assets).ToList();
+
+        /// <summary>
+        /// The pitches of the events a playlist returned, in their games' order.
+        /// </summary>
+        internal static async Task<IEnumerable<IReadOnlyPitch>> ToPitches(this IEnumerable<BaseballEventEntity> events, CancellationToken cancellation = default) =>
+            (await ToGameEvents(events, cancellation)).OfType<IReadOnlyPitch>().ToList();
+
+        /// <summary>
+        /// Each game the events belong to is loaded from the data source the events came from, and
+        /// its events with those ids are taken.
+        /// </summary>
+        private static async Task<List<IAtBatEvent>> ToGameEvents(IEnumerable<BaseballEventEntity> events, CancellationToken cancellation)
         {
-            var assets = new List<VideoAsset>();
+            var result = new List<IAtBatEvent>();
             foreach (var gameEvents in (events ?? []).Where(e => e.Game?.Id != null).GroupBy(e => (e.Game.Id, e.Datasource)))
             {
                 var ids = gameEvents.Select(e => e.Id).ToHashSet();
                 var game = await DataService.Value.Games.LoadGameWithDetails(false, gameEvents.Key.Id, gameEvents.Key.Datasource.ToBaseballConsolidated(), isLogger: false, cancellation: cancellation);
-                assets.AddRange(game.Events
-                    .Where(e => e is IDatabaseIdEvent d && d.Id != null && ids.Contains(d.Id.Id))
-                    .OfType<IVideoEvent>()
-                    .SelectMany(e => e.Assets));
+                result.AddRange(game.Events.Where(e => e is IDatabaseIdEvent d && d.Id != null && ids.Contains(d.Id.Id)));
             }
 
-            return assets;
+            return result;
         }
 
         internal static string GetFieldersExpression(DataFilter filter)

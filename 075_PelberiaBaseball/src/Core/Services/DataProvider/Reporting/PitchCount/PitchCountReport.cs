@@ -16,6 +16,9 @@ using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Reports;
 using LanvaLix.Baseball.Consolidated.Source;
+using PitchType = Pelberia.Baseball.Model.Games.PitchType;
+using PitchKind = LanvaLix.Baseball.Consolidated.Source.PitchKind;
+using BatballEventEntity = Pelberia.Baseball.DataContracts.BatballEventEntity;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
 {
@@ -61,9 +64,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
             // The three pitch-kind clauses partition every pitch: fastball variants are pooled
             // into one fastball row, unknown and dead pitches into one unknown row, and every
             // other kind is grouped individually, so sub-rows never count a pitch twice.
-            var outPitches = $"and {GameEvent.ColumnNames.PitchKind} nin [{(int)Model.Games.PitchType.FastBall},{(int)Model.Games.PitchType.FastBallTwoSeam},{(int)Model.Games.PitchType.FastBallSplitter},{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.DeadPitch}]";
-            var fastBalls = $"and {GameEvent.ColumnNames.PitchKind} in [{(int)Model.Games.PitchType.FastBall},{(int)Model.Games.PitchType.FastBallTwoSeam},{(int)Model.Games.PitchType.FastBallSplitter}]";
-            var unknowns = $"and {GameEvent.ColumnNames.PitchKind} in [{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.DeadPitch}]";
+            var outPitches = $"and {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind} nin [{(int)Model.Games.PitchType.Fastball},{(int)Model.Games.PitchType.FastballTwoSeam},{(int)Model.Games.PitchType.Splitter},{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.None}]";
+            var fastBalls = $"and {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind} in [{(int)Model.Games.PitchType.Fastball},{(int)Model.Games.PitchType.FastballTwoSeam},{(int)Model.Games.PitchType.Splitter}]";
+            var unknowns = $"and {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind} in [{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.None}]";
 
             var pitchCountOpponent = pitchCount + " group ";
 
@@ -76,12 +79,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
 
             pitchCountOpponent += Filter.MainPlayerFilter.OpponentKeyWord;
 
-            var pitchCountSubRowPitchType = $"{Filter.GetStringExpression()} {outPitches} group {GameEvent.ColumnNames.PitchKind}";
+            var pitchCountSubRowPitchType = $"{Filter.GetStringExpression()} {outPitches} group {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind}";
 
             var pitchCountSubRowPitchTypeFastBall = Filter.GetStringExpression() + " " + fastBalls;
             var pitchCountSubRowPitchTypeUnknown = Filter.GetStringExpression() + " " + unknowns;
 
-            var pitchCountOpponentSubRowPitchType = $"{Filter.GetStringExpression()} {outPitches} group {Filter.MainPlayerFilter.OpponentKeyWord}, {GameEvent.ColumnNames.PitchKind}";
+            var pitchCountOpponentSubRowPitchType = $"{Filter.GetStringExpression()} {outPitches} group {Filter.MainPlayerFilter.OpponentKeyWord}, {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind}";
             var pitchCountOpponentSubRowPitchTypeFastball = $"{Filter.GetStringExpression()} {fastBalls} group {Filter.MainPlayerFilter.OpponentKeyWord}";
             var pitchCountOpponentSubRowPitchTypeUnknown = $"{Filter.GetStringExpression()} {unknowns} group {Filter.MainPlayerFilter.OpponentKeyWord}";
 
@@ -114,7 +117,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
             var expr = BuildExpression().First();
 
             // Fielding players use a separate server report, given the same expressions.
-            return Filter.MainPlayerFilter.PlayerType.Equals(PlayerFilterType.Fielding)
+            return Filter.MainPlayerFilter.PlayerType.Equals(PlayerFilterType.Fielder)
                 ? await Client.Baseball.PitchCountReport.GenerateFielderCountReport(expr, Filter.DataSourceType.ToSynergyClient())
                 : await Client.Baseball.PitchCountReport.GenerateReport(expr, Filter.DataSourceType.ToSynergyClient());
         }
@@ -147,7 +150,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                         }
                     case PitchCountTotalSubRowPitchTypeFastball:
                         {
-                            line = new(PitchType.FastBall, r.Id);
+                            line = new(PitchType.Fastball, r.Id);
                             break;
                         }
                     case PitchCountTotalSubRowPitchTypeUnknown:
@@ -163,7 +166,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                         }
                     case PitchCountOpponentSubRowPitchTypeFastball:
                         {
-                            line = new (DataReportBuilder.GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), PitchType.FastBall, r.Id);
+                            line = new (DataReportBuilder.GetOrAddDataPanelReportPlayer(players, r.Player, _configurationProvider.IsBaseball), PitchType.Fastball, r.Id);
                             break;
                         }
                     case PitchCountOpponentSubRowPitchTypeUnknown:
@@ -192,7 +195,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
         public async Task<IEnumerable<IReadOnlyPitch>> GetPitches(object result, object column)
         {
             var d = await GetDataPitches(result, column);
-            return d.ToPitches();
+            return await d.ToPitches();
         }
 
         public override async Task<IEnumerable<VideoAsset>> GetPitchAssets(object result, object column)
@@ -259,7 +262,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
         /// </summary>
         private void FillInRowCountReportPercentage(ReactiveList<CountReportResult> rows)
         {
-            var pitchCountTotalRow = rows.SingleOrDefault(sd => sd.ResultType == PlayerPitchTypeReportResult.PitchCountTotalRow);
+            var pitchCountTotalRow = rows.SingleOrDefault(sd => sd.ResultType == PlayerPitchTypeReportResult.Total);
             if (pitchCountTotalRow == null)
             {
                 return;
@@ -279,7 +282,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
             // arriving in expression order, with a total row before its pitch-type rows.
             foreach (var row in rows)
             {
-                if (row.ResultType == PlayerPitchTypeReportResult.PitchCountTotalRow &&
+                if (row.ResultType == PlayerPitchTypeReportResult.Total &&
                     row.Player == null &&
                     row.PitchType == PitchType.NoPitch)
                 {
@@ -287,7 +290,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                     pitchCountTotalRowPitchType = pitchCountTotalRow;
                 }
 
-                if (row.ResultType == PlayerPitchTypeReportResult.TotalRowPitchTypes &&
+                if (row.ResultType == PlayerPitchTypeReportResult.PitchType &&
                     row.Player == null &&
                     row.PitchType != PitchType.NoPitch)
                 {
@@ -296,18 +299,18 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                     pitchCountOpponentRowPitchType = pitchCountTotalRowPitchType;
                 }
 
-                if (row.ResultType == PlayerPitchTypeReportResult.OpponentRow &&
+                if (row.ResultType == PlayerPitchTypeReportResult.Player &&
                     row.Player != null &&
                     row.PitchType == PitchType.NoPitch)
                 {
                     pitchCountOpponentRowPitchType = row;
                 }
 
-                if (row.ResultType == PlayerPitchTypeReportResult.OpponentRowPitchTypes &&
+                if (row.ResultType == PlayerPitchTypeReportResult.PlayerPitchType &&
                     row.Player != null &&
                     row.PitchType != PitchType.NoPitch)
                 {
-                    var pitchCountOpponents = rows.Where(sd => sd.ResultType == PlayerPitchTypeReportResult.OpponentRow &&
+                    var pitchCountOpponents = rows.Where(sd => sd.ResultType == PlayerPitchTypeReportResult.Player &&
                                                                sd.Player != null &&
                                                                sd.PitchType == PitchType.NoPitch &&
                                                                sd.Player.Equals(row.Player)).ToArray();
@@ -360,47 +363,47 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
             var countReport = (CountReportResult)result;
             var cs = (CountReportColumn)column;
 
-            var pitchKindExpression = $"and {GameEvent.ColumnNames.PitchKind} nin [{(int)Model.Games.PitchType.FastBall},{(int)Model.Games.PitchType.FastBallTwoSeam},{(int)Model.Games.PitchType.FastBallSplitter},{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.DeadPitch}]";
-            var fastBalls = $"and {GameEvent.ColumnNames.PitchKind} in [{(int)Model.Games.PitchType.FastBall},{(int)Model.Games.PitchType.FastBallTwoSeam},{(int)Model.Games.PitchType.FastBallSplitter}]";
-            var unknowns = $"and {GameEvent.ColumnNames.PitchKind} in [{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.DeadPitch}]";
+            var pitchKindExpression = $"and {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind} nin [{(int)Model.Games.PitchType.Fastball},{(int)Model.Games.PitchType.FastballTwoSeam},{(int)Model.Games.PitchType.Splitter},{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.None}]";
+            var fastBalls = $"and {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind} in [{(int)Model.Games.PitchType.Fastball},{(int)Model.Games.PitchType.FastballTwoSeam},{(int)Model.Games.PitchType.Splitter}]";
+            var unknowns = $"and {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind} in [{(int)Model.Games.PitchType.Unknown},{(int)Model.Games.PitchType.None}]";
 
             var expression = Filter.GetStringExpression();
             switch (countReport.ResultType)
             {
                 // The total row uses the bare filter expression; unlike BuildExpression, it is not
                 // grouped by the main player keyword.
-                case PlayerPitchTypeReportResult.PitchCountTotalRow:
+                case PlayerPitchTypeReportResult.Total:
                     break;
-                case PlayerPitchTypeReportResult.TotalRowPitchTypes:
+                case PlayerPitchTypeReportResult.PitchType:
                     {
                         switch (countReport.PitchType)
                         {
-                            case PitchType.FastBall:
+                            case PitchType.Fastball:
                                 expression = Filter.GetStringExpression() + " " + fastBalls;
                                 break;
                             case PitchType.Unknown:
                                 expression = Filter.GetStringExpression() + " " + unknowns;
                                 break;
                             default:
-                                expression = $"{Filter.GetStringExpression()} {pitchKindExpression} group {GameEvent.ColumnNames.PitchKind}";
+                                expression = $"{Filter.GetStringExpression()} {pitchKindExpression} group {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind}";
                                 break;
                         }
 
                         break;
                     }
 
-                case PlayerPitchTypeReportResult.OpponentRow:
+                case PlayerPitchTypeReportResult.Player:
                     {
                         expression = expression + " group " + Filter.MainPlayerFilter.OpponentKeyWord;
 
                         break;
                     }
 
-                case PlayerPitchTypeReportResult.OpponentRowPitchTypes:
+                case PlayerPitchTypeReportResult.PlayerPitchType:
                     {
                         switch (countReport.PitchType)
                         {
-                            case PitchType.FastBall:
+                            case PitchType.Fastball:
                                 expression = Filter.GetStringExpression() + " " + fastBalls + " group " + Filter.MainPlayerFilter.OpponentKeyWord;
 
                                 break;
@@ -408,7 +411,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                                 expression = Filter.GetStringExpression() + " " + unknowns + "  group " + Filter.MainPlayerFilter.OpponentKeyWord;
                                 break;
                             default:
-                                expression = $"{Filter.GetStringExpression()} {pitchKindExpression} group {Filter.MainPlayerFilter.OpponentKeyWord}, {GameEvent.ColumnNames.PitchKind}";
+                                expression = $"{Filter.GetStringExpression()} {pitchKindExpression} group {Filter.MainPlayerFilter.OpponentKeyWord}, {Model.DataFilters.Expressions.ExpressionKeywords.PitchKind}";
                                 break;
                         }
 
@@ -419,17 +422,18 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
                     throw new NotSupportedException<PlayerPitchTypeReportResult>(countReport.ResultType);
             }
 
+            var rowId = (PitchCountReportId)countReport.PitchReportId;
             var pitchReportId = new PitchCountReportId
             {
-                Idd = (int)countReport.PitchReportId.Idd,
-                Kind = countReport.PitchReportId.Kind,
-                Leagueid = countReport.PitchReportId.Leagueid,
-                Playerid = countReport.PitchReportId.Playerid,
-                Seasonid = countReport.PitchReportId.Seasonid,
-                Type = countReport.PitchReportId.Type,
-                Competitionid = countReport.PitchReportId.Competitionid,
-                Gameid = countReport.PitchReportId.Gameid,
-                Teamid = countReport.PitchReportId.Gameid,
+                Idd = rowId.Idd,
+                Kind = rowId.Kind,
+                Leagueid = rowId.Leagueid,
+                Playerid = rowId.Playerid,
+                Seasonid = rowId.Seasonid,
+                Type = rowId.Type,
+                Competitionid = rowId.Competitionid,
+                Gameid = rowId.Gameid,
+                Teamid = rowId.Teamid,
             };
 
             // The column becomes a count statistic, read through the same keyword that decided the

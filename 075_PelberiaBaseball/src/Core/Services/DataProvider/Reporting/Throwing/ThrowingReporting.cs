@@ -1,6 +1,7 @@
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Client;
@@ -29,180 +30,176 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
         /// Every trajectory filter below includes this, so all counts cover balls in play only.
         /// </summary>
         private static readonly string PitchBipExp =
-            "lastpitch eq true " +
-            "and pitchtype " +
-            $"in [{(int)PitchTypes.InPlay},{(int)PitchTypes.BuntInPlay}]";
+            "lastpitch eq true and " + SharedExpressions.HitIntoPlay;
 
         /// <summary>
         /// Equal to all trajectory when pitch is bip
         /// </summary>
         private readonly string _allTrajectoryExp = $"and {PitchBipExp} and " +
             "trajectory in " +
-            $"[{(int)Trajectory.Fly_Ball},{(int)Trajectory.Ground_Ball}," +
-            $"{(int)Trajectory.Line_Drive},{(int)Trajectory.Pop_Foul}," +
-            $"{(int)Trajectory.Pop_Fair},{(int)Trajectory.Bunt_Fair}," +
-            $"{(int)Trajectory.Bunt_Foul},{(int)Trajectory.Bunt_Popup}," +
-            $"{(int)Trajectory.Flyout}]";
+            $"[{(int)Trajectory.FlyBall},{(int)Trajectory.GroundBall}," +
+            $"{(int)Trajectory.LineDrive},{(int)Trajectory.Popup}," +
+            $"{(int)Trajectory.Flare},{(int)Trajectory.BuntGroundBall}," +
+            $"{(int)Trajectory.BuntLineDrive},{(int)Trajectory.BuntPopup}," +
+            $"{(int)Trajectory.BuntFlyBall}]";
 
         /// <summary>
         /// Equal to all fly balls when pitch is bip
         /// </summary>
         private readonly string _allFlyBallExp =
             $"and {PitchBipExp} and trajectory " +
-            $"in [{(int)Trajectory.Line_Drive},{(int)Trajectory.Fly_Ball},{(int)Trajectory.Pop_Fair},{(int)Trajectory.Pop_Foul}]";
+            $"in [{(int)Trajectory.LineDrive},{(int)Trajectory.FlyBall},{(int)Trajectory.Flare},{(int)Trajectory.Popup}]";
 
         /// <summary>
         /// Equal to fly balls plus fair pops
         /// </summary>
         private readonly string _flyBallPlusFlaryExp =
             $"and {PitchBipExp} and trajectory " +
-            $"in [{(int)Trajectory.Fly_Ball},{(int)Trajectory.Pop_Fair}]";
+            $"in [{(int)Trajectory.FlyBall},{(int)Trajectory.Flare}]";
 
         /// <summary>
         /// Equal to all Bunts when pitch is bip
         /// </summary>
         private readonly string _allBuntsExp =
             $"and {PitchBipExp} and trajectory " +
-            $"in [{(int)Trajectory.Bunt_Fair},{(int)Trajectory.Bunt_Foul}," +
-            $"{(int)Trajectory.Bunt_Popup},{(int)Trajectory.Flyout}]";
+            $"in [{(int)Trajectory.BuntGroundBall},{(int)Trajectory.BuntLineDrive}," +
+            $"{(int)Trajectory.BuntPopup},{(int)Trajectory.BuntFlyBall}]";
 
         /// <summary>
-        /// Equal to any when throwtype not equal to cannot identify
+        /// Equal to any of the throw types the report has a row for
         /// </summary>
         private readonly string _throwTypeExp =
             "and fieldingthrowtype " +
-            $"in [{(int)FieldingThrowType.ToBase},{(int)FieldingThrowType.HomeHit}," +
-            $"{(int)FieldingThrowType.CutOff},{(int)FieldingThrowType.Relay}," +
-            $"{(int)FieldingThrowType.Pickoff},{(int)FieldingThrowType.Hit_Home}]";
+            $"in [{string.Join(",", Enum.GetValues<ThrowTypeRow>().Where(t => t != ThrowTypeRow.None).Cast<int>())}]";
 
         /// <summary>
         /// Not Equal to any of the positions 
         /// </summary>
         private readonly string _asCutoffNoExp = "and fieldinglocation " +
-            $"nin [{(int)FieldingLocation.Mound},{(int)FieldingLocation.HomePlate}," +
-            $"{(int)FieldingLocation.FirstBase},{(int)FieldingLocation.SecondBase}," +
-            $"{(int)FieldingLocation.ThirdBase},{(int)FieldingLocation.LeftField}," +
-            $"{(int)FieldingLocation.CenterField},{(int)FieldingLocation.RightField}]";
+            $"nin [{(int)Location.Mound},{(int)Location.HomePlate}," +
+            $"{(int)Location.FirstBase},{(int)Location.SecondBase}," +
+            $"{(int)Location.ThirdBase},{(int)Location.LeftField}," +
+            $"{(int)Location.CenterField},{(int)Location.RightFielder}]";
 
         /// <summary>
         /// Any of the positions 
         /// </summary>
         private readonly string _asCutoffYesExp = "and fieldinglocation " +
-            $"in [{(int)FieldingLocation.Mound},{(int)FieldingLocation.HomePlate}," +
-            $"{(int)FieldingLocation.FirstBase},{(int)FieldingLocation.SecondBase}," +
-            $"{(int)FieldingLocation.ThirdBase},{(int)FieldingLocation.LeftField}," +
-            $"{(int)FieldingLocation.CenterField},{(int)FieldingLocation.RightField}]";
+            $"in [{(int)Location.Mound},{(int)Location.HomePlate}," +
+            $"{(int)Location.FirstBase},{(int)Location.SecondBase}," +
+            $"{(int)Location.ThirdBase},{(int)Location.LeftField}," +
+            $"{(int)Location.CenterField},{(int)Location.RightFielder}]";
 
         /// <summary>
         /// Equal to cannot identify
         /// </summary>
         private readonly string _asCutoffCannotIdentifyExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.CannotIdentify}";
+            $"eq {(int)Location.CannotIdentify}";
 
         /// <summary>
         /// Equal to Mound
         /// </summary>
         private readonly string _asCutoffMoundExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.Mound}";
+            $"eq {(int)Location.Mound}";
 
         /// <summary>
         /// Equal to HomePlate
         /// </summary>
         private readonly string _asCutoffHomePlateExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.HomePlate}";
+            $"eq {(int)Location.HomePlate}";
 
         /// <summary>
         /// Equal to FirstBase
         /// </summary>
         private readonly string _asCutoffFirstBaseExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.FirstBase}";
+            $"eq {(int)Location.FirstBase}";
 
         /// <summary>
         /// Equal to SecondBase
         /// </summary>
         private readonly string _asCutoffSecondBaseExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.SecondBase}";
+            $"eq {(int)Location.SecondBase}";
 
         /// <summary>
         ///  Equal to ThirdBase
         /// </summary>
         private readonly string _asCutoffThirdBaseExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.ThirdBase}";
+            $"eq {(int)Location.ThirdBase}";
 
         /// <summary>
         ///  Equal to LeftField
         /// </summary>
         private readonly string _asCutoffLeftFieldExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.LeftField}";
+            $"eq {(int)Location.LeftField}";
 
 
         /// <summary>
         /// Equal to CenterField
         /// </summary>
         private readonly string _asCutoffCenterFieldExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.CenterField}";
+            $"eq {(int)Location.CenterField}";
 
 
         /// <summary>
         /// Equal to RightField
         /// </summary>
         private readonly string _asCutoffRightFieldExp = "and fieldinglocation " +
-            $"eq {(int)FieldingLocation.RightField}";
+            $"eq {(int)Location.RightFielder}";
 
         /// <summary>
         /// Any Accuracy
         /// </summary>
         private readonly string _throwAccuracyExp = "and fieldingthrowaccuracies " +
-            $"in [{(int)FieldingThrowAccuracies.OnTarget},{(int)FieldingThrowAccuracies.OffTargetLeftField}," +
-            $"{(int)FieldingThrowAccuracies.OffTargetRightField},{(int)FieldingThrowAccuracies.OffTargetUp}," +
-            $"{(int)FieldingThrowAccuracies.OffTargetBelow},{(int)FieldingThrowAccuracies.OffTargetNotOnTarget}]";
+            $"in [{(int)ThrowAccuracyApi.OnTarget},{(int)ThrowAccuracyApi.WideLeft}," +
+            $"{(int)ThrowAccuracyApi.WideRight},{(int)ThrowAccuracyApi.High}," +
+            $"{(int)ThrowAccuracyApi.Low},{(int)ThrowAccuracyApi.NotOnTarget}]";
 
         /// <summary>
         /// OnTarget
         /// </summary>
         private readonly string _throwAccuracyOnTargetExp = "and fieldingthrowaccuracies " +
-            $"eq {(int)FieldingThrowAccuracies.OnTarget}";
+            $"eq {(int)ThrowAccuracyApi.OnTarget}";
 
 
         /// <summary>
         /// Left, Right, High, Low, and NotOn Target 
         /// </summary>
         private readonly string _throwAccuracyOfflineExp = "and fieldingthrowaccuracies " +
-            $"in [{(int)FieldingThrowAccuracies.OffTargetLeftField}," +
-            $"{(int)FieldingThrowAccuracies.OffTargetRightField},{(int)FieldingThrowAccuracies.OffTargetUp}," +
-            $"{(int)FieldingThrowAccuracies.OffTargetBelow},{(int)FieldingThrowAccuracies.OffTargetNotOnTarget}]";
+            $"in [{(int)ThrowAccuracyApi.WideLeft}," +
+            $"{(int)ThrowAccuracyApi.WideRight},{(int)ThrowAccuracyApi.High}," +
+            $"{(int)ThrowAccuracyApi.Low},{(int)ThrowAccuracyApi.NotOnTarget}]";
 
 
         /// <summary>
         /// Left Only
         /// </summary>
         private readonly string _throwAccuracyWideLeftExp = "and fieldingthrowaccuracies " +
-            $"eq {(int)FieldingThrowAccuracies.OffTargetLeftField}";        
+            $"eq {(int)ThrowAccuracyApi.WideLeft}";        
 
         /// <summary>
         /// Right only
         /// </summary>
         private readonly string _throwAccuracyWideRightExp = "and fieldingthrowaccuracies " +
-            $"eq {(int)FieldingThrowAccuracies.OffTargetRightField}";
+            $"eq {(int)ThrowAccuracyApi.WideRight}";
         
         /// <summary>
         /// High Only
         /// </summary>
         private readonly string _throwAccuracyHighExp = "and fieldingthrowaccuracies " +
-            $"eq {(int)FieldingThrowAccuracies.OffTargetUp}";
+            $"eq {(int)ThrowAccuracyApi.High}";
 
         /// <summary>
         /// Low Only
         /// </summary>
         private readonly string _throwAccuracyLowExp = "and fieldingthrowaccuracies " +
-            $"eq {(int)FieldingThrowAccuracies.OffTargetBelow}";
+            $"eq {(int)ThrowAccuracyApi.Low}";
 
 
         /// <summary>
         /// Not on target
         /// </summary>
         private readonly string _throwAccuracyNotOnTargetExp = "and fieldingthrowaccuracies " +
-            $"eq {(int)FieldingThrowAccuracies.OffTargetNotOnTarget}";
+            $"eq {(int)ThrowAccuracyApi.NotOnTarget}";
 
 
         /// <summary>
@@ -679,7 +676,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             && w.Id.Idd <= ThrowingRowIndexOverallIndexLast).ToList();
 
             //Filled main Throwout By Fielder Row
-            FillInRowOneThrowingReport(ThrowingRow.ThrowOutByFielder,
+            FillInRowOneThrowingReport(ThrowingRow.THROWNOUTBYFIELDER,
                              reportsStandai,
                              ThrowingRowIndexOverallIndexFirst,
                              ThrowingRowIndexOverallIndexLast,
@@ -694,7 +691,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
             // When no result matches, AddRow still adds a line with a null id, so the report
             // always keeps the same number of rows.
-            AddRow(ThrowingRow.ThrowType, collectionTotalThrowTypeRow, result);
+            AddRow(ThrowingRow.THROWTYPE, collectionTotalThrowTypeRow, result);
 
             // Idd 11–15 hold the per-throw-type results. Idd 10 is the section total picked up
             // just above.
@@ -704,24 +701,24 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             ////Fills in Throwing Report Values for ThrowTpe rows
             foreach (var item in Enum.GetValues(typeof(ThrowTypeRow))
                 .Cast<int>()
-                .Where(x => x != (int)ThrowTypeRow.CannotIdentify))
+                .Where(x => x != (int)ThrowTypeRow.None))
             {
                 //Consolidated Object based on current ThrowType in loop for All Bips
                 var collectionThrowTypeRowAllbips = reportsThrowTypes
                     .FirstOrDefault(w => (int)w.Id.ThrowType == item && w.Id.Trajectory == AnyTrajectory);
 
-                AddRowThrowType(ThrowingRow.ThrowType,
+                AddRowThrowType(ThrowingRow.THROWTYPE,
                     (ThrowTypeRow)item,
                     collectionThrowTypeRowAllbips,
                     result);
 
                 //Consolidated Object based on current expresion  in loop FlyBall
                 var collectionThrowTypeRowFlyBall = reportsThrowTypes
-                    .FirstOrDefault(w => (int)w.Id.ThrowType == item && w.Id.Trajectory == (int)BipType.Fly_Ball);
+                    .FirstOrDefault(w => (int)w.Id.ThrowType == item && w.Id.Trajectory == (int)BipType.GroundBall);
 
-                AddSubRowBipTypeThrowType(ThrowingRow.ThrowType,
+                AddSubRowBipTypeThrowType(ThrowingRow.THROWTYPE,
                    (ThrowTypeRow)item,
-                   BipType.Fly_Ball,
+                   BipType.GroundBall,
                    collectionThrowTypeRowFlyBall,
                    result);
 
@@ -734,7 +731,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
                 // The throw type is passed in the throwingType slot (the last argument) so the
                 // sub-sub lookups filter on ThrowType. Accuracy and target stay 0.
-                AddSubRowBipTypeAllFlyBallThrowType(ThrowingRow.ThrowType,
+                AddSubRowBipTypeAllFlyBallThrowType(ThrowingRow.THROWTYPE,
                     (ThrowTypeRow)item,
                     collectionThrowTypeRowAllFlyBall,
                     reportsThrowTypes,
@@ -750,7 +747,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                        (int)w.Id.ThrowType == item &&
                        w.Id.Trajectory == AnyTrajectory);
 
-                AddSubRowBipTypeAllBuntsThrowType(ThrowingRow.ThrowType,
+                AddSubRowBipTypeAllBuntsThrowType(ThrowingRow.THROWTYPE,
                     (ThrowTypeRow)item,
                     collectionThrowTypeRowAllBunts,
                     reportsThrowTypes,
@@ -769,7 +766,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             var collectionTotalThrowToRow = reports
                 .SingleOrDefault(w => w.Id.Idd == ThrowingRowIndexThrowToIndex && w.Id.ThrowToPosition == AnyTrajectory);
 
-            AddRow(ThrowingRow.ThrowTo, collectionTotalThrowToRow, result);
+            AddRow(ThrowingRow.THROWTOPOSITION, collectionTotalThrowToRow, result);
 
             // Idd 17–21 hold the per-target-base results. The second entry groups by
             // fieldingthrowtoposition and the third by position plus trajectory.
@@ -786,7 +783,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     .FirstOrDefault(w => w.Id.ThrowToPosition == (int)item &&
                     w.Id.Trajectory == AnyTrajectory);
 
-                AddRowPositionRow(ThrowingRow.ThrowTo,
+                AddRowPositionRow(ThrowingRow.THROWTOPOSITION,
                         (ThrowPositionRow)item,
                         collectionThrowToBasesAllBips,
                         result);
@@ -794,11 +791,11 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                 //Consolidated Object based on current ThrowTo in loop for FlyBalls
                 var collectionThrowToBasesFlyBalls = reportsThrowTo
                    .FirstOrDefault(w => w.Id.ThrowToPosition == (int)item &&
-                   w.Id.Trajectory == (int)BipType.Fly_Ball);
+                   w.Id.Trajectory == (int)BipType.GroundBall);
 
-                AddSubRowBipTypePositionRow(ThrowingRow.ThrowTo,
+                AddSubRowBipTypePositionRow(ThrowingRow.THROWTOPOSITION,
                         (ThrowPositionRow)item,
-                        BipType.Fly_Ball,
+                        BipType.GroundBall,
                         collectionThrowToBasesFlyBalls,
                         result);
 
@@ -810,7 +807,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
                 // The position goes into the throwingTo slot (the second of the three trailing
                 // values) so the sub-sub lookups filter on ThrowToPosition. ThrowType stays 0.
-                AddSubRowBipTypeAllFlyBallPositionRow(ThrowingRow.ThrowTo,
+                AddSubRowBipTypeAllFlyBallPositionRow(ThrowingRow.THROWTOPOSITION,
                         (ThrowPositionRow)item,
                         collectionThrowToBasesAllFlyBall,
                         reportsThrowTo,
@@ -826,7 +823,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                         w.Id.ThrowToPosition == (int)item &&
                          w.Id.Trajectory == AnyTrajectory);
 
-                AddSubRowBipTypeAllBuntsPositionRow(ThrowingRow.ThrowTo,
+                AddSubRowBipTypeAllBuntsPositionRow(ThrowingRow.THROWTOPOSITION,
                         (ThrowPositionRow)item,
                         collectionThrowToBasesAllBunts,
                         reportsThrowTo,
@@ -850,7 +847,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     (w => w.Id.Idd == ThrowingRowIndexThrowAccuracy &&
                      w.Id.ThrowType == AnyTrajectory);
 
-            AddRow(ThrowingRow.ThrowAccuracy, collectionTotalAccuracyRow, result);
+            AddRow(ThrowingRow.THROWACCURACY, collectionTotalAccuracyRow, result);
 
             // Idd 71–75 are the on-target block: all, by trajectory, all fly balls, fly plus fair
             // pop, bunts.
@@ -858,7 +855,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             && w.Id.Idd <= ReportsThrowinAccuracyOnTargetIndexLast).ToList();
 
             //Filled In Accuray OnTarget In a general sense.
-            FillInRowOneThrowingReportAccuracyOnTarget(ThrowingRow.ThrowAccuracy,
+            FillInRowOneThrowingReportAccuracyOnTarget(ThrowingRow.THROWACCURACY,
                         ThrowAccuracyRow.OnTarget,
                         reportsAccuracy,
                         ReportsThrowinAccuracyOnTargetIndexFirst,
@@ -869,14 +866,14 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             var collectionAccuracyOffline = reports.SingleOrDefault
                     (w => w.Id.Idd == ReportsThrowinAccuracyOfflineIndex);
 
-            AddRowAccuracyOffTarget(ThrowingRow.ThrowAccuracy,
+            AddRowAccuracyOffTarget(ThrowingRow.THROWACCURACY,
                 ThrowAccuracyRow.OffTarget,
                 collectionAccuracyOffline,
                 result);
 
             //Filled In Accuray OffTarget fields based on Direction
             var offTargetRowsArray = Helpers.Except(Enum.GetValues(typeof(OffTargetRow))
-                .Cast<int>(), new[] { (int)OffTargetRow.CannotIdentify });
+                .Cast<int>(), new[] { (int)OffTargetRow.None });
 
             // Resets the offset so the off-target loop always starts at Idd 77.
             groupIndex = 0;
@@ -889,7 +886,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                 var reportsAccuracyIndex = reports.Where(w => w.Id.Idd >= ReportsThrowinAccuracyOfflineIndexFirst + groupIndex
                    && w.Id.Idd <= ReportsThrowinAccuracyOfflineIndexLast + groupIndex).ToList();
 
-                FillInRowOneThrowingReportAccuracy(ThrowingRow.ThrowAccuracy,
+                FillInRowOneThrowingReportAccuracy(ThrowingRow.THROWACCURACY,
                                 ThrowAccuracyRow.OffTarget,
                                 (OffTargetRow)item,
                                 reportsAccuracyIndex,
@@ -927,8 +924,8 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             #region AddSubRowBipType
             //Fly Ball Sub Row
             var reportSelectFlyBalls = reportsSelect.SingleOrDefault
-                (w => w.Id.Idd == indexRowFirst + 1 && w.Id.Trajectory == (int)BipType.Fly_Ball);
-            AddSubRowBipType(rowName, BipType.Fly_Ball, reportSelectFlyBalls, result);
+                (w => w.Id.Idd == indexRowFirst + 1 && w.Id.Trajectory == (int)BipType.GroundBall);
+            AddSubRowBipType(rowName, BipType.GroundBall, reportSelectFlyBalls, result);
             #endregion AddSubRowBipType
 
             #region AddSubRowBipTypeAllFlyBall
@@ -1213,12 +1210,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
         {
             // The Total value takes a different lookup from the single trajectories. Moving it
             // within the enum changes only the order of the lines, not which entry it reads.
-            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.CannotIdentify))
+            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.None))
             {
                 ThrowingReportLine reportLine;
                 ThrowingReportResult reportSelectInExpresionOrder;
 
-                if (itemAllFlyBalls == (int)AllFlyBalls.Total)
+                if (itemAllFlyBalls == (int)AllFlyBalls.FlyBallPlusFlare)
                 {
                     // The Total line reads indexLast - 1, the fly-ball-plus-fair-pop entry of the
                     // block. In a block starting at 71 that is Idd 74.
@@ -1228,7 +1225,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     && w.Id.ThrowType == throwingType);
                     reportLine = new ThrowingReportLine(rowName,
                          (BipType)10000,
-                         AllBuntAndFlyBalls.Total,
+                         AllBuntAndFlyBalls.FlyBallPlusFlare,
                          reportSelectInExpresionOrder?.Id);
 
                 }
@@ -1292,7 +1289,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingType = 0)
         {
             foreach (var itemBunt in Enum.GetValues(typeof(AllBunts)).
-                Cast<int>().Where(w => w != (int)AllBunts.CannotIdentify))
+                Cast<int>().Where(w => w != (int)AllBunts.None))
             {
                 // Bunt lines read indexFirst + 1, the entry grouped by trajectory, and match each
                 // AllBunts value against the Trajectory code. Callers pass the block's first index
@@ -1326,12 +1323,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingTo = 0,
             uint throwingType = 0)
         {
-            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.CannotIdentify))
+            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.None))
             {
                 ThrowingReportLine reportLine;
                 ThrowingReportResult reportSelectInExpresionOrder;
 
-                if (itemAllFlyBalls == (int)AllFlyBalls.Total)
+                if (itemAllFlyBalls == (int)AllFlyBalls.FlyBallPlusFlare)
                 {
                     reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexLast - 1
                     && w.Id.Trajectory == AnyTrajectory && w.Id.ThrowAccuracies == throwAccuary &&
@@ -1339,7 +1336,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     && w.Id.ThrowType == throwingType);
                     reportLine = new ThrowingReportLine(majorRowName, rowName,
                          (BipType)10000,
-                         AllBuntAndFlyBalls.Total,
+                         AllBuntAndFlyBalls.FlyBallPlusFlare,
                          reportSelectInExpresionOrder?.Id);
 
                 }
@@ -1376,7 +1373,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingType = 0)
         {
             foreach (var itemBunt in Enum.GetValues(typeof(AllBunts)).
-                Cast<int>().Where(w => w != (int)AllBunts.CannotIdentify))
+                Cast<int>().Where(w => w != (int)AllBunts.None))
             {
                 // This variant gets the section's last index, so indexLast - 3 gives Idd 12, the
                 // entry grouped by both fieldingthrowtype and trajectory. That entry is what lets
@@ -1410,12 +1407,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingTo = 0,
             uint throwingType = 0)
         {
-            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.CannotIdentify))
+            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.None))
             {
                 ThrowingReportLine reportLine;
                 ThrowingReportResult reportSelectInExpresionOrder;
 
-                if (itemAllFlyBalls == (int)AllFlyBalls.Total)
+                if (itemAllFlyBalls == (int)AllFlyBalls.FlyBallPlusFlare)
                 {
                     reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexLast - 1
                     && w.Id.Trajectory == AnyTrajectory && w.Id.ThrowAccuracies == throwAccuary &&
@@ -1423,7 +1420,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     && w.Id.ThrowType == throwingType);
                     reportLine = new ThrowingReportLine(majorRowName, rowName,
                          (BipType)10000,
-                         AllBuntAndFlyBalls.Total,
+                         AllBuntAndFlyBalls.FlyBallPlusFlare,
                          reportSelectInExpresionOrder?.Id);
 
                 }
@@ -1459,7 +1456,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingType = 0)
         {
             foreach (var itemBunt in Enum.GetValues(typeof(AllBunts)).
-                Cast<int>().Where(w => w != (int)AllBunts.CannotIdentify))
+                Cast<int>().Where(w => w != (int)AllBunts.None))
             {
 
                 // indexLast - 3 gives Idd 18, the entry grouped by fieldingthrowtoposition and
@@ -1496,7 +1493,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingType = 0)
         {
             foreach (var itemBunt in Enum.GetValues(typeof(AllBunts)).
-                Cast<int>().Where(w => w != (int)AllBunts.CannotIdentify))
+                Cast<int>().Where(w => w != (int)AllBunts.None))
             {
                 var reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexFirst + 1
                       && w.Id.Trajectory == itemBunt && w.Id.ThrowAccuracies == throwAccuary &&
@@ -1538,9 +1535,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             #region AddSubRowBipType
             //Fly Ball Sub Row
             var reportSelectFlyBalls = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexRowFirst + 1 &&
-            w.Id.Trajectory == (int)BipType.Fly_Ball);
+            w.Id.Trajectory == (int)BipType.GroundBall);
             AddSubRowBipTypeAsCutoff(rowName, asCutoffRow, asCutoffYesRow,
-                BipType.Fly_Ball,
+                BipType.GroundBall,
                 reportSelectFlyBalls,
                 result);
             #endregion AddSubRowBipType
@@ -1671,12 +1668,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingTo = 0,
             uint throwingType = 0)
         {
-            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.CannotIdentify))
+            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.None))
             {
                 ThrowingReportLine reportLine;
                 ThrowingReportResult reportSelectInExpresionOrder;
 
-                if (itemAllFlyBalls == (int)AllFlyBalls.Total)
+                if (itemAllFlyBalls == (int)AllFlyBalls.FlyBallPlusFlare)
                 {
                     //Total of all fly balls
                     reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexLast - 1
@@ -1687,7 +1684,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                          asCutoffRow,
                          asCutoffYesRow,
                          (BipType)10000,
-                         AllBuntAndFlyBalls.Total,
+                         AllBuntAndFlyBalls.FlyBallPlusFlare,
                          reportSelectInExpresionOrder?.Id);
                 }
                 else
@@ -1770,9 +1767,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
             #region AddSubRowBipType
             //Fly Ball Sub Row
-            var reportSelectFlyBalls = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexRowFirst + 1 && w.Id.Trajectory == (int)BipType.Fly_Ball);
+            var reportSelectFlyBalls = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexRowFirst + 1 && w.Id.Trajectory == (int)BipType.GroundBall);
             AddSubRowBipTypeAccuracy(rowName, throwAccuracyRow, offTargetRow,
-                BipType.Fly_Ball, reportSelectFlyBalls, result);
+                BipType.GroundBall, reportSelectFlyBalls, result);
             #endregion AddSubRowBipType
 
             #region AddSubRowBipTypeAllFlyBall
@@ -1809,9 +1806,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
             #region AddSubRowBipType
             //Fly Ball Sub Row
-            var reportSelectFlyBalls = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexRowFirst + 1 && w.Id.Trajectory == (int)BipType.Fly_Ball);
+            var reportSelectFlyBalls = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexRowFirst + 1 && w.Id.Trajectory == (int)BipType.GroundBall);
 
-            AddSubRowBipTypeAccuracyOnTarget(rowName, throwAccuracyRow, BipType.Fly_Ball,
+            AddSubRowBipTypeAccuracyOnTarget(rowName, throwAccuracyRow, BipType.GroundBall,
                 reportSelectFlyBalls,
                 result);
             #endregion AddSubRowBipType
@@ -1977,12 +1974,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingTo = 0,
             uint throwingType = 0)
         {
-            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.CannotIdentify))
+            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.None))
             {
                 ThrowingReportLine reportLine;
                 ThrowingReportResult reportSelectInExpresionOrder;
 
-                if (itemAllFlyBalls == (int)AllFlyBalls.Total)
+                if (itemAllFlyBalls == (int)AllFlyBalls.FlyBallPlusFlare)
                 {
                     reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexLast - 1
                     && w.Id.Trajectory == AnyTrajectory && w.Id.ThrowAccuracies == throwAccuary &&
@@ -1991,7 +1988,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     reportLine = new ThrowingReportLine(rowName,
                          throwAccuracyRow, offTargetRow,
                          (BipType)10000,
-                         AllBuntAndFlyBalls.Total,
+                         AllBuntAndFlyBalls.FlyBallPlusFlare,
                          reportSelectInExpresionOrder?.Id);
 
                 }
@@ -2030,7 +2027,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
             uint throwingType = 0)
         {
             foreach (var itemBunt in Enum.GetValues(typeof(AllBunts)).
-                Cast<int>().Where(w => w != (int)AllBunts.CannotIdentify))
+                Cast<int>().Where(w => w != (int)AllBunts.None))
             {
                 var reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexFirst + 1
                       && w.Id.Trajectory == itemBunt && w.Id.ThrowAccuracies == throwAccuary &&
@@ -2062,12 +2059,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
          uint throwingTo = 0,
          uint throwingType = 0)
         {
-            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.CannotIdentify))
+            foreach (var itemAllFlyBalls in Enum.GetValues(typeof(AllFlyBalls)).Cast<int>().Where(w => w != (int)AllFlyBalls.None))
             {
                 ThrowingReportLine reportLine;
                 ThrowingReportResult reportSelectInExpresionOrder;
 
-                if (itemAllFlyBalls == (int)AllFlyBalls.Total)
+                if (itemAllFlyBalls == (int)AllFlyBalls.FlyBallPlusFlare)
                 {
                     reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexLast - 1
                     && w.Id.Trajectory == AnyTrajectory && w.Id.ThrowAccuracies == throwAccuary &&
@@ -2076,7 +2073,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
                     reportLine = new ThrowingReportLine(rowName,
                          throwAccuracyRow,
                          (BipType)10000,
-                         AllBuntAndFlyBalls.Total,
+                         AllBuntAndFlyBalls.FlyBallPlusFlare,
                          reportSelectInExpresionOrder?.Id);
 
                 }
@@ -2114,7 +2111,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
            uint throwingType = 0)
         {
             foreach (var itemBunt in Enum.GetValues(typeof(AllBunts)).
-                Cast<int>().Where(w => w != (int)AllBunts.CannotIdentify))
+                Cast<int>().Where(w => w != (int)AllBunts.None))
             {
                 var reportSelectInExpresionOrder = reportsSelect.SingleOrDefault(w => w.Id.Idd == indexFirst + 1
                       && w.Id.Trajectory == itemBunt && w.Id.ThrowAccuracies == throwAccuary &&
@@ -2211,13 +2208,13 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
         #region Assets
 
         /// <summary>
-        /// Fetches the aggregated counts for every expression in one call. When throwing events are
-        /// not selected in the filter, it returns an empty list without calling the service, so
-        /// every row ends up empty.
+        /// Fetches the aggregated counts for every expression in one call. The throws follow balls in
+        /// play, so when pitch events are not selected in the filter, it returns an empty list
+        /// without calling the service, and every row ends up empty.
         /// </summary>
         public override async Task<List<ThrowingReportResult>> GetReportData()
         {
-            if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Throwing))
+            if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch))
                 return await Task.FromResult(new List<ThrowingReportResult>());
             // Only the first expression list is sent. Its order defines the Idd of each returned
             // result.
