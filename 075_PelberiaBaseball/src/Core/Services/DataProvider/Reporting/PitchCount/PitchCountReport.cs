@@ -284,7 +284,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
             {
                 if (row.ResultType == PlayerPitchTypeReportResult.Total &&
                     row.Player == null &&
-                    row.PitchType == PitchType.NoPitch)
+                    row.PitchType == PitchType.None)
                 {
                     pitchCountOpponentRowPitchType = row;
                     pitchCountTotalRowPitchType = pitchCountTotalRow;
@@ -292,7 +292,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
 
                 if (row.ResultType == PlayerPitchTypeReportResult.PitchType &&
                     row.Player == null &&
-                    row.PitchType != PitchType.NoPitch)
+                    row.PitchType != PitchType.None)
                 {
                     // Pitch-type rows of the total reuse the total row as parent, which is set
                     // only once the total row itself has been visited.
@@ -301,18 +301,18 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchCount
 
                 if (row.ResultType == PlayerPitchTypeReportResult.Player &&
                     row.Player != null &&
-                    row.PitchType == PitchType.NoPitch)
+                    row.PitchType == PitchType.None)
                 {
                     pitchCountOpponentRowPitchType = row;
                 }
 
                 if (row.ResultType == PlayerPitchTypeReportResult.PlayerPitchType &&
                     row.Player != null &&
-                    row.PitchType != PitchType.NoPitch)
+                    row.PitchType != PitchType.None)
                 {
                     var pitchCountOpponents = rows.Where(sd => sd.ResultType == PlayerPitchTypeReportResult.Player &&
                                                                sd.Player != null &&
-                                                               sd.PitchType == PitchType.NoPitch &&
+                                                               sd.PitchType == PitchType.None &&
                                                                sd.Player.Equals(row.Player)).ToArray();
 
                     // When a player matches more than one opponent row, the pair Id and Iid picks

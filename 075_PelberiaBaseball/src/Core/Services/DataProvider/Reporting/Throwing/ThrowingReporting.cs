@@ -76,75 +76,75 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
         /// Not Equal to any of the positions 
         /// </summary>
         private readonly string _asCutoffNoExp = "and fieldinglocation " +
-            $"nin [{(int)Location.Mound},{(int)Location.HomePlate}," +
-            $"{(int)Location.FirstBase},{(int)Location.SecondBase}," +
-            $"{(int)Location.ThirdBase},{(int)Location.LeftField}," +
-            $"{(int)Location.CenterField},{(int)Location.RightFielder}]";
+            $"nin [{(int)ThrowingRowGeneraL.Location.Mound},{(int)ThrowingRowGeneraL.Location.HomePlate}," +
+            $"{(int)ThrowingRowGeneraL.Location.FirstBase},{(int)ThrowingRowGeneraL.Location.SecondBase}," +
+            $"{(int)ThrowingRowGeneraL.Location.ThirdBase},{(int)ThrowingRowGeneraL.Location.LeftField}," +
+            $"{(int)ThrowingRowGeneraL.Location.CenterField},{(int)ThrowingRowGeneraL.Location.RightFielder}]";
 
         /// <summary>
         /// Any of the positions 
         /// </summary>
         private readonly string _asCutoffYesExp = "and fieldinglocation " +
-            $"in [{(int)Location.Mound},{(int)Location.HomePlate}," +
-            $"{(int)Location.FirstBase},{(int)Location.SecondBase}," +
-            $"{(int)Location.ThirdBase},{(int)Location.LeftField}," +
-            $"{(int)Location.CenterField},{(int)Location.RightFielder}]";
+            $"in [{(int)ThrowingRowGeneraL.Location.Mound},{(int)ThrowingRowGeneraL.Location.HomePlate}," +
+            $"{(int)ThrowingRowGeneraL.Location.FirstBase},{(int)ThrowingRowGeneraL.Location.SecondBase}," +
+            $"{(int)ThrowingRowGeneraL.Location.ThirdBase},{(int)ThrowingRowGeneraL.Location.LeftField}," +
+            $"{(int)ThrowingRowGeneraL.Location.CenterField},{(int)ThrowingRowGeneraL.Location.RightFielder}]";
 
         /// <summary>
         /// Equal to cannot identify
         /// </summary>
         private readonly string _asCutoffCannotIdentifyExp = "and fieldinglocation " +
-            $"eq {(int)Location.CannotIdentify}";
+            $"eq {(int)ThrowingRowGeneraL.Location.CannotIdentify}";
 
         /// <summary>
         /// Equal to Mound
         /// </summary>
         private readonly string _asCutoffMoundExp = "and fieldinglocation " +
-            $"eq {(int)Location.Mound}";
+            $"eq {(int)ThrowingRowGeneraL.Location.Mound}";
 
         /// <summary>
         /// Equal to HomePlate
         /// </summary>
         private readonly string _asCutoffHomePlateExp = "and fieldinglocation " +
-            $"eq {(int)Location.HomePlate}";
+            $"eq {(int)ThrowingRowGeneraL.Location.HomePlate}";
 
         /// <summary>
         /// Equal to FirstBase
         /// </summary>
         private readonly string _asCutoffFirstBaseExp = "and fieldinglocation " +
-            $"eq {(int)Location.FirstBase}";
+            $"eq {(int)ThrowingRowGeneraL.Location.FirstBase}";
 
         /// <summary>
         /// Equal to SecondBase
         /// </summary>
         private readonly string _asCutoffSecondBaseExp = "and fieldinglocation " +
-            $"eq {(int)Location.SecondBase}";
+            $"eq {(int)ThrowingRowGeneraL.Location.SecondBase}";
 
         /// <summary>
         ///  Equal to ThirdBase
         /// </summary>
         private readonly string _asCutoffThirdBaseExp = "and fieldinglocation " +
-            $"eq {(int)Location.ThirdBase}";
+            $"eq {(int)ThrowingRowGeneraL.Location.ThirdBase}";
 
         /// <summary>
         ///  Equal to LeftField
         /// </summary>
         private readonly string _asCutoffLeftFieldExp = "and fieldinglocation " +
-            $"eq {(int)Location.LeftField}";
+            $"eq {(int)ThrowingRowGeneraL.Location.LeftField}";
 
 
         /// <summary>
         /// Equal to CenterField
         /// </summary>
         private readonly string _asCutoffCenterFieldExp = "and fieldinglocation " +
-            $"eq {(int)Location.CenterField}";
+            $"eq {(int)ThrowingRowGeneraL.Location.CenterField}";
 
 
         /// <summary>
         /// Equal to RightField
         /// </summary>
         private readonly string _asCutoffRightFieldExp = "and fieldinglocation " +
-            $"eq {(int)Location.RightFielder}";
+            $"eq {(int)ThrowingRowGeneraL.Location.RightFielder}";
 
         /// <summary>
         /// Any Accuracy
