@@ -69,7 +69,35 @@ namespace Pelberia.Baseball.Model.DataPanel
             DIRECTION = 54,
             FirstBaseSide = 55,
             Middle = 56,
-            ThirdBaseSide = 57
+            ThirdBaseSide = 57,
+
+            // Rows the bunt attempts report fills (075): runner situations by outs, contact by the
+            // fielder who played the ball, ball-in-play types and directions.
+            RunnerOnBase1stOuts0 = 58,
+            RunnerOnBase1stOuts1 = 59,
+            RunnerOnBase1stOuts2 = 60,
+            RunnerOnBase2ndOuts0 = 61,
+            RunnerOnBase2ndOuts1 = 62,
+            RunnerOnBase2ndOuts2 = 63,
+            RunnerOnBase3rdOuts0 = 64,
+            RunnerOnBase3rdOuts1 = 65,
+            RunnerOnBase3rdOuts2 = 66,
+            ContactMade_1b = 67,
+            ContactMade_2b = 68,
+            ContactMade_3b = 69,
+            ContactMade_ss = 70,
+            ContactMade_c = 71,
+            ContactMade_p = 72,
+            BipType = 73,
+            BipType_p = 74,
+            BipType_in = 75,
+            BipType_bn = 76,
+            BipType_im = 77,
+            BipType_bl = 78,
+            BipType_f = 79,
+            Direction = 80,
+            Direction_left = 81,
+            Direction_right = 82
         }
 
         /// <summary>

@@ -221,19 +221,19 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         /// </summary>
         private static readonly BuntAttemptsRow[] RunnersOnBaseRows =
         {
-            BuntAttemptsRow.RunnerOnBase1st,
+            BuntAttemptsRow.FirstBaseAll,
             BuntAttemptsRow.RunnerOnBase1stOuts0,
             BuntAttemptsRow.RunnerOnBase1stOuts1,
             BuntAttemptsRow.RunnerOnBase1stOuts2,
-            BuntAttemptsRow.RunnerOnBase2nd,
+            BuntAttemptsRow.SecondBaseAll,
             BuntAttemptsRow.RunnerOnBase2ndOuts0,
             BuntAttemptsRow.RunnerOnBase2ndOuts1,
             BuntAttemptsRow.RunnerOnBase2ndOuts2,
-            BuntAttemptsRow.RunnerOnBase3rd,
+            BuntAttemptsRow.ThirdBaseAll,
             BuntAttemptsRow.RunnerOnBase3rdOuts0,
             BuntAttemptsRow.RunnerOnBase3rdOuts1,
             BuntAttemptsRow.RunnerOnBase3rdOuts2,
-            BuntAttemptsRow.RunnerOnBaseLoaded
+            BuntAttemptsRow.BasesLoaded
         };
 
         /// <summary>
@@ -241,24 +241,24 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         /// </summary>
         private static readonly BuntAttemptsRow[] CountRows =
         {
-            BuntAttemptsRow.CountPitcherAhead,
-            BuntAttemptsRow.CountBatterAhead,
-            BuntAttemptsRow.CountHitterAhead,
-            BuntAttemptsRow.CountTwoStrikes,
-            BuntAttemptsRow.CountTwoStrikesNotFull,
-            BuntAttemptsRow.CountEven,
-            BuntAttemptsRow.Count0_0,
-            BuntAttemptsRow.Count0_1,
-            BuntAttemptsRow.Count0_2,
-            BuntAttemptsRow.Count1_0,
-            BuntAttemptsRow.Count1_1,
-            BuntAttemptsRow.Count1_2,
-            BuntAttemptsRow.Count2_0,
-            BuntAttemptsRow.Count2_1,
-            BuntAttemptsRow.Count2_2,
-            BuntAttemptsRow.Count3_0,
-            BuntAttemptsRow.Count3_1,
-            BuntAttemptsRow.Count3_2
+            BuntAttemptsRow.PitcherAhead,
+            BuntAttemptsRow.HittersCount,
+            BuntAttemptsRow.HitterAhead,
+            BuntAttemptsRow.TwoStrikes,
+            BuntAttemptsRow.TwoStrikesExcluding32,
+            BuntAttemptsRow.Even,
+            BuntAttemptsRow.FirstPitch,
+            BuntAttemptsRow.Count01,
+            BuntAttemptsRow.Count02,
+            BuntAttemptsRow.Count10,
+            BuntAttemptsRow.Count11,
+            BuntAttemptsRow.Count12,
+            BuntAttemptsRow.Count20,
+            BuntAttemptsRow.Count21,
+            BuntAttemptsRow.Count22,
+            BuntAttemptsRow.Count30,
+            BuntAttemptsRow.Count31,
+            BuntAttemptsRow.Count32
         };
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         /// </summary>
         private static readonly BuntAttemptsRow[] ContactMadeRows =
         {
-            BuntAttemptsRow.ContactMade,
+            BuntAttemptsRow.Yes,
             BuntAttemptsRow.ContactMade_1b,
             BuntAttemptsRow.ContactMade_2b,
             BuntAttemptsRow.ContactMade_3b,
@@ -309,26 +309,26 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
             // null id and no counts. An empty data set therefore yields the full layout.
             var result = new BuntAttemptsReport(Filter);
 
-            FillInRows(reports, result, BuntAttemptsRow.Overall, BuntsRowOverallIndex);
-            FillInRows(reports, result, BuntAttemptsRow.OutsCount, BuntsRowOutsOverallIndex);
-            FillInRows(reports, result, BuntAttemptsRow.OutsCount0, BuntsRowOuts0Ndex);
-            FillInRows(reports, result, BuntAttemptsRow.OutsCount1, BuntsRowOut1Ndex);
-            FillInRows(reports, result, BuntAttemptsRow.OutsCount2, BuntsRowOuts2Ndex);
-            FillInRows(reports, result, BuntAttemptsRow.RunnerOnBaseCount, BuntsRowRunnerOnBaseOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.OVERALL, BuntsRowOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.OUTS, BuntsRowOutsOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.Outs0, BuntsRowOuts0Ndex);
+            FillInRows(reports, result, BuntAttemptsRow.Out1, BuntsRowOut1Ndex);
+            FillInRows(reports, result, BuntAttemptsRow.Outs2, BuntsRowOuts2Ndex);
+            FillInRows(reports, result, BuntAttemptsRow.RUNNERSONBASE, BuntsRowRunnerOnBaseOverallIndex);
             // Only the slice of results inside the section's index range is passed on, so a lookup
             // by index cannot pick up a row from another section.
             FillInRowAndSubRows(result, reports.Where(w => w.Id.Idd >= BuntsRowRunnerOnBaseFirstIndex && w.Id.Idd <= BuntsRowRunnerOnBaseLastIndex).ToList(), GetEnumNameRowRunnersOnBase, RunnersOnBaseRows);
 
-            FillInRows(reports, result, BuntAttemptsRow.CountCount, BuntsRowCountOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.COUNT, BuntsRowCountOverallIndex);
             FillInRowAndSubRows(result, reports.Where(w => w.Id.Idd >= BuntsRowCountFirstIndex && w.Id.Idd <= BuntsRowCountBaseLastIndex).ToList(), GetEnumNameRowCount, CountRows);
 
-            FillInRows(reports, result, BuntAttemptsRow.ContactMadeCount, BuntsRowContactMadeOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.CONTACTMADE, BuntsRowContactMadeOverallIndex);
             FillInRowAndSubRows(result, reports.Where(w => w.Id.Idd >= BuntsRowContactMadeFirstIndex && w.Id.Idd <= BuntsRowContactMadeLastIndex).ToList(), GetEnumNameRowContactMade, ContactMadeRows);
 
-            FillInRows(reports, result, BuntAttemptsRow.BipTypeCount, BuntsRowBipTypeOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.BIPTYPE, BuntsRowBipTypeOverallIndex);
             FillInRowAndSubRows(result, reports.Where(w => w.Id.Idd >= BuntsRowBipTypeFirstIndex && w.Id.Idd <= BuntsRowBipTypeLastIndex).ToList(), GetEnumNameRowBipType, BipTypeRows);
 
-            FillInRows(reports, result, BuntAttemptsRow.DirectionCount, BuntsRowDirectionOverallIndex);
+            FillInRows(reports, result, BuntAttemptsRow.DIRECTION, BuntsRowDirectionOverallIndex);
             FillInRowAndSubRows(result, reports.Where(w => w.Id.Idd >= BuntsRowDirectionFirstIndex && w.Id.Idd <= BuntsRowDirectionLastIndex).ToList(), GetEnumNameRowDirection, DirectionRows);
 
             return result;
@@ -474,19 +474,19 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         {
             return value switch
             {
-                BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase1st => BuntsRowRunnerOnBaseFirstIndex,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.FirstBaseAll => BuntsRowRunnerOnBaseFirstIndex,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase1stOuts0 => BuntsRowRunnerOnBaseFirstIndex + 2,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase1stOuts1 => BuntsRowRunnerOnBaseFirstIndex + 4,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase1stOuts2 => BuntsRowRunnerOnBaseFirstIndex + 6,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase2nd => BuntsRowRunnerOnBaseFirstIndex + 8,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.SecondBaseAll => BuntsRowRunnerOnBaseFirstIndex + 8,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase2ndOuts0 => BuntsRowRunnerOnBaseFirstIndex + 10,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase2ndOuts1 => BuntsRowRunnerOnBaseFirstIndex + 12,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase2ndOuts2 => BuntsRowRunnerOnBaseFirstIndex + 14,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase3rd => BuntsRowRunnerOnBaseFirstIndex + 16,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.ThirdBaseAll => BuntsRowRunnerOnBaseFirstIndex + 16,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase3rdOuts0 => BuntsRowRunnerOnBaseFirstIndex + 18,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase3rdOuts1 => BuntsRowRunnerOnBaseFirstIndex + 20,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBase3rdOuts2 => BuntsRowRunnerOnBaseFirstIndex + 22,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.RunnerOnBaseLoaded => BuntsRowRunnerOnBaseFirstIndex + 24,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.BasesLoaded => BuntsRowRunnerOnBaseFirstIndex + 24,
                 _ => throw new NotSupportedException<BuntAttemptsRowGeneral.BuntAttemptsRow>(value)
             };
         }
@@ -498,24 +498,24 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         {
             return value switch
             {
-                BuntAttemptsRowGeneral.BuntAttemptsRow.CountPitcherAhead => BuntsRowCountFirstIndex,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.CountBatterAhead => BuntsRowCountFirstIndex + 2,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.CountHitterAhead => BuntsRowCountFirstIndex + 4,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.CountTwoStrikes => BuntsRowCountFirstIndex + 6,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.CountTwoStrikesNotFull => BuntsRowCountFirstIndex + 8,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.CountEven => BuntsRowCountFirstIndex + 10,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count0_0 => BuntsRowCountFirstIndex + 12,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count0_1 => BuntsRowCountFirstIndex + 14,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count0_2 => BuntsRowCountFirstIndex + 16,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count1_0 => BuntsRowCountFirstIndex + 18,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count1_1 => BuntsRowCountFirstIndex + 20,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count1_2 => BuntsRowCountFirstIndex + 22,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count2_0 => BuntsRowCountFirstIndex + 24,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count2_1 => BuntsRowCountFirstIndex + 26,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count2_2 => BuntsRowCountFirstIndex + 28,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count3_0 => BuntsRowCountFirstIndex + 30,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count3_1 => BuntsRowCountFirstIndex + 32,
-                BuntAttemptsRowGeneral.BuntAttemptsRow.Count3_2 => BuntsRowCountFirstIndex + 34,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.PitcherAhead => BuntsRowCountFirstIndex,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.HittersCount => BuntsRowCountFirstIndex + 2,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.HitterAhead => BuntsRowCountFirstIndex + 4,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.TwoStrikes => BuntsRowCountFirstIndex + 6,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.TwoStrikesExcluding32 => BuntsRowCountFirstIndex + 8,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Even => BuntsRowCountFirstIndex + 10,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.FirstPitch => BuntsRowCountFirstIndex + 12,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count01 => BuntsRowCountFirstIndex + 14,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count02 => BuntsRowCountFirstIndex + 16,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count10 => BuntsRowCountFirstIndex + 18,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count11 => BuntsRowCountFirstIndex + 20,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count12 => BuntsRowCountFirstIndex + 22,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count20 => BuntsRowCountFirstIndex + 24,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count21 => BuntsRowCountFirstIndex + 26,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count22 => BuntsRowCountFirstIndex + 28,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count30 => BuntsRowCountFirstIndex + 30,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count31 => BuntsRowCountFirstIndex + 32,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Count32 => BuntsRowCountFirstIndex + 34,
                 _ => throw new NotSupportedException<BuntAttemptsRowGeneral.BuntAttemptsRow>(value)
             };
         }
@@ -528,7 +528,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         {
             return value switch
             {
-                BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade => BuntsRowContactMadeFirstIndex,
+                BuntAttemptsRowGeneral.BuntAttemptsRow.Yes => BuntsRowContactMadeFirstIndex,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade_1b => BuntsRowContactMadeFirstIndex + 2,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade_2b => BuntsRowContactMadeFirstIndex + 4,
                 BuntAttemptsRowGeneral.BuntAttemptsRow.ContactMade_3b => BuntsRowContactMadeFirstIndex + 6,
@@ -579,7 +579,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
         {
             // When batting events are not selected, no query is made. The report then fills with
             // empty rows.
-            if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Batting))
+            if (!Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch))
                 return await Task.FromResult(new List<BuntsReportResult>());
 
             var expression = BuildExpression();
