@@ -24,6 +24,11 @@ namespace Pelberia.Baseball.Model.Configurations
         BullpenBaseball,
 
         BullpenSoftball,
+
+        // Named by the column helpers of 075 (practice sessions other than bullpen and batting practice).
+        BaseballPractice,
+
+        SoftballPractice,
     }
 
     public static class ConfigurationHelper

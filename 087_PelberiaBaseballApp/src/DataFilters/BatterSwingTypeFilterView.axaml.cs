@@ -4,6 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;
 
@@ -16,7 +17,7 @@ namespace Pelberia.Baseball.App.DataFilters
             InitializeComponent();
         }
 
-        public static IValueConverter BatterSwingTypeName { get; } = new FuncValueConverter<IDataFilter, string>(x =>x.Name);
+        public static IValueConverter BatterSwingTypeName { get; } = new FuncValueConverter<SwingType, string>(x => x.LocalizeByTemplate());
         
         [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.20.0")]
         [ExcludeFromCodeCoverage]

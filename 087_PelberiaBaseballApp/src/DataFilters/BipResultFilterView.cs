@@ -5,7 +5,7 @@ using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Markup.Xaml;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
-using Pelberia.Baseball.Resources.Core;
+using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Controls;
 using Pelberia.Views;
 using Avalonia.Controls.Templates;
@@ -19,39 +19,16 @@ namespace Pelberia.Baseball.App.DataFilters;
 public sealed partial class BipResultFilterView : NavigationViewBase<BipResultDataFilterViewModel>
 {
 	/// <summary>
-	/// Labels the options in the Safe column, whose header tells apart labels shared with the Out
-	/// column, such as Infield. Any value outside the Safe set converts to null, so its checkbox
-	/// shows no text.
+	/// Labels the options in the Safe column by their localized names.
 	/// </summary>
-	public static IValueConverter BipSafeResultFilterOptionName { get; } = new FuncValueConverter<BipResultFilterOptionEnum, string>(value =>
-	{
-		return value switch
-		{
-			BipResultFilterOptionEnum.SafeInfield => DetailLabels.Infield,
-			BipResultFilterOptionEnum.SafeOutfield => DetailLabels.Outfield,
-			BipResultFilterOptionEnum.SafePrevIsError => DetailLabels.PreviousError,
-			BipResultFilterOptionEnum.SafeLeftSide => DetailLabels.LeftSide,
-			BipResultFilterOptionEnum.SafeRightSide => DetailLabels.RightSide,
-			_ => null!
-		};
-	});
+	public static IValueConverter BipSafeResultFilterOptionName { get; } = new FuncValueConverter<BipSafeResultFilterOption, string>(value => value.LocalizeByTemplate());
 
 	/// <summary>
-	/// The Out column's counterpart: only Out values get a label, and anything else converts to
-	/// null.
+	/// The Out column's counterpart.
 	/// </summary>
-	public static IValueConverter BipOutResultFilterOptionName { get; } = new FuncValueConverter<BipResultFilterOptionEnum, string>(value =>
-	{
-		return value switch
-		{
-			BipResultFilterOptionEnum.OutInfield => DetailLabels.Infield,
-			BipResultFilterOptionEnum.OutOutfield => DetailLabels.Outfield,
-			BipResultFilterOptionEnum.OutPitcher => DetailLabels.Pitcher,
-			BipResultFilterOptionEnum.OutLeftSide => DetailLabels.LeftSide,
-			BipResultFilterOptionEnum.OutRightSide => DetailLabels.RightSide,
-			_ => null!
-		};
-	});
+	public static IValueConverter BipOutResultFilterOptionName { get; } = new FuncValueConverter<BipOutResultFilterOption, string>(value => value.LocalizeByTemplate());
+
+	private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
 	public BipResultFilterView()
 	{

@@ -1,5 +1,6 @@
 using Avalonia.Markup.Xaml;
 using Avalonia.Controls;
+using Avalonia.Data.Converters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Resources.Core;
 using Pelberia.Views;
@@ -13,6 +14,9 @@ public sealed partial class GamesFilterView : NavigationViewBase<GamesDataFilter
 		AvaloniaXamlLoader.Load(this);
 		dgGames = this.FindControl<Pelberia.Controls.DataGrid>("dgGames");
 	}
+
+	/// <summary>W or L from the chosen player's side; blank where no result applies.</summary>
+	public static IValueConverter IsWinText { get; } = new FuncValueConverter<bool?, string>(w => w is null ? string.Empty : w == true ? DataPanel.BoxScoreWin : DataPanel.BoxScoreLose);
 
 	public GamesFilterView() {
 		InitializeComponent();

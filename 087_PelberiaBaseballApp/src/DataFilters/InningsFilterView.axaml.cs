@@ -2,6 +2,7 @@ using System;
 
 using Avalonia;
 using Avalonia.Data.Converters;
+using Avalonia.Markup.Xaml;
 
 using Pelberia.Views;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
@@ -16,6 +17,8 @@ namespace Pelberia.Baseball.App.DataFilters
         /// displays as "1-3".
         /// </summary>
         public static readonly IValueConverter RangeToStringConverter = new FuncValueConverter<global::Pelberia.Baseball.Model.Range<int>, string>(value => value.Minimum + "-" + value.Maximum);
+
+        private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
         public InningsFilterView() : base()
         {

@@ -11,6 +11,8 @@ namespace Pelberia.Baseball.App.DataFilters;
 
 public sealed partial class PickoffAttemptsFilterView : NavigationViewBase<PickoffAttemptsFilterViewModel>
 {
+    private void InitializeComponent() => global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+
     public PickoffAttemptsFilterView()
     {
         InitializeComponent();
@@ -25,5 +27,5 @@ public sealed partial class PickoffAttemptsFilterView : NavigationViewBase<Picko
     /// Static so the XAML can reach it through x:Static; shows each Pickoff group by its localized
     /// name.
     /// </summary>
-    public static readonly IValueConverter PickoffOption = new FuncValueConverter<Core.ViewModels.DataFilters.Pickoff.Pickoff, string>(Resources.EnumLocalization.GetName<Core.ViewModels.DataFilters.Pickoff.Pickoff>);
+    public static readonly IValueConverter PickoffOption = new FuncValueConverter<Core.ViewModels.DataFilters.Pickoff.Pickoff, string>(global::Pelberia.Baseball.Resources.EnumLocalization.GetName<Core.ViewModels.DataFilters.Pickoff.Pickoff>);
 }

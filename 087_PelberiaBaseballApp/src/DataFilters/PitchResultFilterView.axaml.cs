@@ -1,6 +1,7 @@
 using Avalonia.Data.Converters;
 using Humanizer;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Views;
 
 namespace Pelberia.Baseball.App.DataFilters;
@@ -13,6 +14,8 @@ public sealed partial class PitchResultFilterView : NavigationViewBase<PitchResu
     /// <summary>
     /// Initializes a new instance of the <see cref="PitchResultFilterView"/> class.
     /// </summary>
+    private void InitializeComponent() => Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+
     public PitchResultFilterView()
     {
         InitializeComponent();
@@ -21,11 +24,11 @@ public sealed partial class PitchResultFilterView : NavigationViewBase<PitchResu
     /// <summary>
     /// Gets the pitch result name value converter.
     /// </summary>
-    public static IValueConverter PitchResultName { get; } = CachedMarkupConverter.CreateFromValue(value =>
+    public static IValueConverter PitchResultName { get; } = new FuncValueConverter<object?, string?>(value =>
     {
-        // Humanizes the PitchResult enum name in sentence case, so a member named CalledStrike
+        // Humanizes the pitch result option's name in sentence case, so a member named CalledStrike
         // shows as "Called strike"; any other value uses ToString, and null stays null.
-        var stringValue = value is PitchResultFilterModel race ? race.PitchResult.Humanize(LetterCasing.Sentence) : value?.ToString();
+        var stringValue = value is PitchResultFilterOption option ? option.Humanize(LetterCasing.Sentence) : value?.ToString();
 
         return stringValue;
     });

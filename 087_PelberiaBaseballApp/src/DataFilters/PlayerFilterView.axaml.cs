@@ -172,9 +172,9 @@ namespace Pelberia.Baseball.App.DataFilters
             {
                 return value.Error switch
                 {
-                    TeamPlayerSearchError.NoResults => Master.NoResultsFound,
-                    TeamPlayerSearchError.NetworkError => Master.PlayerSearchNetworkError,
-                    TeamPlayerSearchError.ResultsBasedOnSelection => Master.ResultsBasedOnSelection,
+                    TeamPlayerSearchError.None => Master.NoResultsFound,
+                    TeamPlayerSearchError.Network => Master.PlayerSearchNetworkError,
+                    TeamPlayerSearchError.SearchBasedOnSelection => Master.ResultsBasedOnSelection,
                     _ => Master.PlayerSearchUnknownError
                 };
             }
@@ -190,7 +190,7 @@ namespace Pelberia.Baseball.App.DataFilters
             }
 
             // Errors are outlined in red. "No results" and real results stay gray.
-            return value.IsDummyResult && value.Error != TeamPlayerSearchError.NoResults ? Brushes.Red : Brushes.Gray;
+            return value.IsDummyResult && value.Error != TeamPlayerSearchError.None ? Brushes.Red : Brushes.Gray;
         }
 
         private void CloseAllDropDowns()

@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml;
 using Avalonia.ReactiveUI;
 using Pelberia.Baseball.Core.ViewModels;
@@ -16,12 +17,17 @@ namespace Pelberia.Baseball.App.DataFilters
         {
             // Must come first; it assigns IncludeInProgressCheckBox.
             InitializeComponent();
-            // Hidden, yet still bound two-way to Context.Filter.DisplayMode; users just can't
+            // Hidden, yet still bound two-way to the main player filter's DisplayMode; users just can't
             // toggle it here.
             IncludeInProgressCheckBox.IsVisible = false;
         }
 
         private CheckBox IncludeInProgressCheckBox;
+
+        /// <summary>The earliest and the latest season of a league's list, by name (the year).</summary>
+        public static IValueConverter FirstSeason { get; } = new FuncValueConverter<IEnumerable<SeasonViewModel>, string>(s => s?.Min(v => v.Name));
+
+        public static IValueConverter LastSeason { get; } = new FuncValueConverter<IEnumerable<SeasonViewModel>, string>(s => s?.Max(v => v.Name));
 
         private void InitializeComponent()
         {

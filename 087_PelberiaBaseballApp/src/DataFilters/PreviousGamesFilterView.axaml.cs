@@ -12,12 +12,20 @@ namespace Pelberia.Baseball.App.DataFilters
 {
     public partial class PreviousGamesFilterView: NavigationViewBase<PreviousGamesDataFilterViewModel>
     {
+        private TextBoxRegex PreviousGamesTextBox;
+
+        private void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+            PreviousGamesTextBox = this.FindControl<TextBoxRegex>("PreviousGamesTextBox");
+        }
+
         public PreviousGamesFilterView()
         {
             InitializeComponent();
         }
 
-        public static IValueConverter GamesCountOptionConverter { get; } = new FuncValueConverter<int, string>(value => $"{global::Pelberia.Baseball.Resources.Core.DataFilter.Previous} {value}");
+        public static IValueConverter GamesCountOptionConverter { get; } = new FuncValueConverter<int, string>(value => $"{(global::Pelberia.Baseball.Resources.Core.DataFilter.Previous)} {value}");
 
         public static IMultiValueConverter AvailableGamesCountOptionConverter { get; } = new FuncValuesConverter<int, int, int>((filterOption, totalGames) =>
 	        {

@@ -133,9 +133,9 @@ public partial class AtBatDetailsControl : UserControl
     public static IValueConverter PitchWrapperTypeKeySelector => _pitchWrapperTypeKeySelector ??=
 new FuncValueConverter<PitchViewModelWrapper, string>(modelWrapper => modelWrapper.PitchPresentationType switch
 {
-    PitchPresentationType.EndPlayers => EndPlayersTypeKeySelector,
-    PitchPresentationType.StartPlayers => StartPlayersTypeKeySelector,
-    PitchPresentationType.Hit => HitPitchTypeKeySelector,
+    PitchPresentationType.EndPlayersOnBase => EndPlayersTypeKeySelector,
+    PitchPresentationType.StartPlayersOnBase => StartPlayersTypeKeySelector,
+    PitchPresentationType.RunsAndEndPlayersOnBase => HitPitchTypeKeySelector,
     PitchPresentationType.Default => DefaultPitchTypeKeySelector,
     _ => throw new ArgumentOutOfRangeException()
 });

@@ -5,6 +5,7 @@ using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Telemetry;
 using Pelberia.Baseball.Data.DataExport;
 using Pelberia.Baseball.Data.DataExport.PlayerStats;
+using Pelberia.Baseball.Data.Mapper;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.DataContracts;
 using Pelberia.Baseball.Model.Games;
@@ -99,65 +100,28 @@ public class GameCsvExporterBase : IGameCsvExporter
 
     private async Task<IEnumerable<IEventEntity>> GetGameEventsByIds(string[] eventIds)
     {
-        var baseballEvents = await _dataService.Events.Query(
-                builder =>
-                {
-                    builder.From<BaseballEventEntity>();
-                    // With an empty id array the filter is suppressed rather than matching
-                    // nothing, so the query would return all game events.
-                    BuilderFilter.Value<BaseballEventEntity>(nameof(BatballEventEntity.Id))
-                        .Eq(eventIds)
-                        .SuppressIfArrayIsEmpty()
-                        .Add(builder);
-                    builder
-                        .Include(d => d.Game)
-                        .Include(d => d.Team)
-                        .Include(d => d.Player);
-                })
-            .GetStrictResult();
+        var baseballEvents = (await _dataService.Events.GetById(eventIds))
+            .Select(e => DataMapper.Instance.Map<Pelberia.Baseball.DataContracts.BatballEventEntity>(e));
 
-        // EventNum is the position in the combined list ordered by game date and then pitch
-        // number, so it runs 0, 1, 2 across all games. With two games of three pitches each, the
-        // second game's pitches get 3, 4 and 5.
+        // Ordered by game date and then by the event's number in its game, so the rows of two
+        // games follow each other game by game.
         var eventsInOrder = baseballEvents.OrderBy(e => e.Game.Date)
             .ThenBy(e => e.EventNumInGame)
-            .Select((e, i) => (IEventEntity)new EventEntity
-            {
-                Event = e,
-                EventNum = i,
-            });
+            .Select(e => (IEventEntity)e);
 
         return eventsInOrder;
     }
 
     private async Task<IEnumerable<IEventEntity>> GetPracticeEventsByIds(string[] eventIds)
     {
-        var baseballEvents = await _dataService.Events.Query(
-                builder =>
-                {
-                    builder.From<PracticeEventEntity>();
-                    // As with game events, an empty id array drops the filter instead of yielding
-                    // an empty result.
-                    BuilderFilter.Value<PracticeEventEntity>(nameof(PracticeEventEntity.Id))
-                        .Eq(eventIds)
-                        .SuppressIfArrayIsEmpty()
-                        .Add(builder);
-                    builder
-                        .Include(d => d.Session)
-                        .Include(d => d.Session.Team)
-                        .Include(d => d.Player);
-                })
-            .GetStrictResult();
+        var baseballEvents = (await _dataService.PracticeSessionEvents.GetById(eventIds))
+            .Select(e => DataMapper.Instance.Map<Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity>(e));
 
-        // Practice events are ordered by session date in place of game date, then numbered from 0
-        // the same way.
+        // Practice events are ordered by session date in place of game date, then by their number
+        // in the session the same way.
         var eventsInOrder = baseballEvents.OrderBy(e => e.Session.Date)
             .ThenBy(e => e.EventNumInGame)
-            .Select((e, i) => (IEventEntity)new EventEntity
-            {
-                Event = e,
-                EventNum = i,
-            });
+            .Select(e => (IEventEntity)e);
 
         return eventsInOrder;
     }
@@ -185,7 +149,7 @@ public class GameCsvExporterBase : IGameCsvExporter
             switch (type)
             {
                 case MultiGameCsvExportType.Events:
-                    await _csvExportHelper!.WriteEventsToCsv(filePath, events!, withClassicTimes: false, isGame);
+                    await _csvExportHelper!.WriteEventsToCsv(filePath, events!, includeVideoFields: false, isGame);
                     break;
                 case MultiGameCsvExportType.Stats:
                     await _csvExportHelper!.WriteStatsToCsv(filePath, stats!, _configurationProvider.IsBaseball);
@@ -195,7 +159,7 @@ public class GameCsvExporterBase : IGameCsvExporter
             var messageSuccess = string.Format(Resources.Core.Master.CsvExportSuccessful, exportType);
             this.LogInformation(LogAreaBaseballClient.CSVSendTo, messageSuccess + singleGameSuffix);
 
-            await _notificationService.ShowMessage(messageSuccess, Resources.Core.Master.CsvExportCaption, MessageButtons.OK, MessageIcon.Info);
+            await _notificationService.ShowMessage(messageSuccess, Resources.Core.Master.CsvExportCaption, MessageButtons.OK, MessageIcon.Information);
         }
         catch (IOException e)
         {

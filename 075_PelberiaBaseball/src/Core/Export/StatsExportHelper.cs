@@ -1,3 +1,4 @@
+using Pelberia.Baseball.Data.Contracts.Export;
 using Pelberia.Baseball.Data.DataExport.PlayerStats;
 
 namespace Pelberia.Baseball.Core.Export;
@@ -42,7 +43,7 @@ public static class StatsExportHelper {
    /// </summary>
    public static PitchTypeStat Convert(this UIModel.PitchTypeStat stat) {
       return new PitchTypeStat {
-         Type = stat.PitchType,
+         Type = ByName<ExportPitchType>(stat.PitchType),
          Count = stat.Count,
          Pct = stat.PCT,
          SpeedAvg = stat.SpeedAvg,
@@ -64,7 +65,7 @@ public static class StatsExportHelper {
    /// </summary>
    public static PitchResultStat Convert(this UIModel.PitchResultStat stat) {
       return new PitchResultStat {
-         Result = stat.PitchResult,
+         Result = ByName<ExportPitchResult>(stat.PitchResult),
          Count = stat.Count,
          Pct = stat.PCT
       };
@@ -72,7 +73,7 @@ public static class StatsExportHelper {
 
    public static BipTypeStat Convert(this UIModel.BipTypeStat stat) {
       return new BipTypeStat {
-         Type = stat.BipType,
+         Type = ByName<ExportBipType>(stat.BipType),
          Count = stat.Count,
          Pct = stat.PCT
       };
@@ -80,7 +81,7 @@ public static class StatsExportHelper {
 
    public static BipResultStat Convert(this UIModel.BipResultStat stat) {
       return new BipResultStat {
-         Result = stat.BipResult,
+         Result = ByName<ExportBipResult>(stat.BipResult),
          Count = stat.Count,
          Pct = stat.PCT
       };
@@ -88,9 +89,16 @@ public static class StatsExportHelper {
 
    public static NonBipResultStat Convert(this UIModel.NonBipResultStat stat) {
       return new NonBipResultStat {
-         Result = stat.NonBipResult,
+         Result = ByName<ExportNonBipResult>(stat.NonBipResult),
          Count = stat.Count,
          Pct = stat.PCT
       };
    }
+
+   /// <summary>
+   /// The export enums repeat the report's names (up to case); a report value the export has no name for
+   /// becomes None.
+   /// </summary>
+   private static T ByName<T>(Enum value) where T : struct, Enum
+      => Enum.TryParse<T>(value.ToString(), ignoreCase: true, out var result) ? result : default;
 }

@@ -43,11 +43,11 @@ public static class AtBatDetailsHelpers<T> where T : Game
                         return
                         (
                             DefaultColumn1: SelectableColumn.PitchType,
-                            DefaultColumn2: SelectableColumn.BattingPracticeSwingOutcomeIcon,
-                            DefaultColumn3: SelectableColumn.Velo,
-                            DefaultColumn4: SelectableColumn.BattingPracticeSwingOutcome,
-                            DefaultColumn5: SelectableColumn.BattingPracticeBallInPlayType,
-                            DefaultColumn6: SelectableColumn.Hardness,
+                            DefaultColumn2: SelectableColumn.SwingResultIcon,
+                            DefaultColumn3: SelectableColumn.PitchVelocity,
+                            DefaultColumn4: SelectableColumn.SwingResult,
+                            DefaultColumn5: SelectableColumn.SessionBipType,
+                            DefaultColumn6: SelectableColumn.BipHardness,
                             DefaultGridLength: new double[6]
                         );
 
@@ -57,11 +57,11 @@ public static class AtBatDetailsHelpers<T> where T : Game
                         return
                         (
                             DefaultColumn1: SelectableColumn.PitchType,
-                            DefaultColumn2: SelectableColumn.PitchingPracticeExecutionIcon,
-                            DefaultColumn3: SelectableColumn.Velo,
-                            DefaultColumn4: SelectableColumn.Execution,
-                            DefaultColumn5: SelectableColumn.IntendedLoc,
-                            DefaultColumn6: SelectableColumn.Delivery,
+                            DefaultColumn2: SelectableColumn.PitchExecutionIcon,
+                            DefaultColumn3: SelectableColumn.PitchVelocity,
+                            DefaultColumn4: SelectableColumn.PitchExecution,
+                            DefaultColumn5: SelectableColumn.IntendedLocation,
+                            DefaultColumn6: SelectableColumn.PitchDelivery,
                             DefaultGridLength: new double[6]
                         );
                     // Practice types other than bullpen and batting practice fall back to the game
@@ -72,9 +72,9 @@ public static class AtBatDetailsHelpers<T> where T : Game
                             DefaultColumn1: SelectableColumn.Count,
                             DefaultColumn2: SelectableColumn.PitchType,
                             DefaultColumn3: SelectableColumn.PitchResultIcon,
-                            DefaultColumn4: SelectableColumn.Velo,
+                            DefaultColumn4: SelectableColumn.PitchVelocity,
                             DefaultColumn5: SelectableColumn.PitchResult,
-                            DefaultColumn6: SelectableColumn.Baserunner,
+                            DefaultColumn6: SelectableColumn.BaserunnerMovement,
                             DefaultGridLength: new double[6]
                         );
                 }
@@ -84,9 +84,9 @@ public static class AtBatDetailsHelpers<T> where T : Game
             DefaultColumn1: SelectableColumn.Count,
             DefaultColumn2: SelectableColumn.PitchType,
             DefaultColumn3: SelectableColumn.PitchResultIcon,
-            DefaultColumn4: SelectableColumn.Velo,
+            DefaultColumn4: SelectableColumn.PitchVelocity,
             DefaultColumn5: SelectableColumn.PitchResult,
-            DefaultColumn6: SelectableColumn.Baserunner,
+            DefaultColumn6: SelectableColumn.BaserunnerMovement,
             DefaultGridLength: new double[6]
         );
     }
@@ -109,26 +109,26 @@ public static class AtBatDetailsHelpers<T> where T : Game
                 // Checks bullpen before batting practice. A session that is neither gets the
                 // general practice key.
                 if(entity.IsPracticeSessionOfType(PracticeSessionType.Bullpen))
-                    context = SavedColumnContext.BaseballBullpen;
+                    context = SavedColumnContext.BullpenBaseball;
                 else if (entity.IsPracticeSessionOfType(PracticeSessionType.BattingPractice))
-                    context = SavedColumnContext.BaseballBattingPractice;
+                    context = SavedColumnContext.BattingPracticeBaseball;
                 else
                     context = SavedColumnContext.BaseballPractice;
             }
             else
-                context = hasOwner ? SavedColumnContext.TrackmanBaseball : SavedColumnContext.SimGameBaseball;
+                context = hasOwner ? SavedColumnContext.SingleGameMyTeamBaseball : SavedColumnContext.SimGameBaseball;
         }
         else if (entity is PracticeSession)
         {
             if (entity.IsPracticeSessionOfType(PracticeSessionType.Bullpen))
-                context = SavedColumnContext.SoftballBullpen;
+                context = SavedColumnContext.BullpenSoftball;
             else if (entity.IsPracticeSessionOfType(PracticeSessionType.BattingPractice))
-                context = SavedColumnContext.SoftballBattingPractice;
+                context = SavedColumnContext.BattingPracticeSoftball;
             else
                 context = SavedColumnContext.SoftballPractice;
         }
         else
-            context = hasOwner ? SavedColumnContext.TrackmanSoftball : SavedColumnContext.SimGameSoftball;
+            context = hasOwner ? SavedColumnContext.SingleGameMyTeamSoftball : SavedColumnContext.SimGameSoftball;
         return context;
     }
 
@@ -141,28 +141,28 @@ public static class AtBatDetailsHelpers<T> where T : Game
         return new[]
         {
             new NamedModel<SelectableColumn> (SelectableColumn.PitchType, Strings.Master.PitchType),
-            new NamedModel<SelectableColumn> (SelectableColumn.PitchingPracticeExecutionIcon,  Strings.Master.PitchExecutionIcon),
-            new NamedModel<SelectableColumn> (SelectableColumn.Velo, $"{Strings.Master.Velo} ({velocityText})"),
-            new NamedModel<SelectableColumn> (SelectableColumn.Execution,  Strings.Master.Execution),
-            new NamedModel<SelectableColumn> (SelectableColumn.IntendedLoc, Strings.Master.IntendedLoc),
-            new NamedModel<SelectableColumn> (SelectableColumn.Delivery,  Strings.Master.Delivery)
+            new NamedModel<SelectableColumn> (SelectableColumn.PitchExecutionIcon,  Strings.Master.PitchExecutionIcon),
+            new NamedModel<SelectableColumn> (SelectableColumn.PitchVelocity, $"{Strings.Master.Velo} ({velocityText})"),
+            new NamedModel<SelectableColumn> (SelectableColumn.PitchExecution,  Strings.Master.Execution),
+            new NamedModel<SelectableColumn> (SelectableColumn.IntendedLocation, Strings.Master.IntendedLoc),
+            new NamedModel<SelectableColumn> (SelectableColumn.PitchDelivery,  Strings.Master.Delivery)
         };
     }
     
      /// <summary>
-     /// Offers BIPResult in addition to the six default batting practice columns.
+     /// Offers BipResult in addition to the six default batting practice columns.
      /// </summary>
      internal static IEnumerable<NamedModel<SelectableColumn>> BattingPracticeColumns(string velocityText)
     {
         return new[]
         {
             new NamedModel<SelectableColumn> (SelectableColumn.PitchType, Strings.Master.PitchType),
-            new NamedModel<SelectableColumn> (SelectableColumn.BattingPracticeSwingOutcomeIcon,  Strings.Master.SwingResultIcon),
-            new NamedModel<SelectableColumn> (SelectableColumn.Velo, $"{Strings.Master.Velo} ({velocityText})"),
-            new NamedModel<SelectableColumn> (SelectableColumn.BattingPracticeSwingOutcome,  Strings.Master.SwingResult),
-            new NamedModel<SelectableColumn> (SelectableColumn.BattingPracticeBallInPlayType, Strings.DataFilter.BIPType),
-            new NamedModel<SelectableColumn> (SelectableColumn.BIPResult,  Strings.Master.BIPResult),
-            new NamedModel<SelectableColumn> (SelectableColumn.Hardness,  Strings.DataFilter.BipHardness)
+            new NamedModel<SelectableColumn> (SelectableColumn.SwingResultIcon,  Strings.Master.SwingResultIcon),
+            new NamedModel<SelectableColumn> (SelectableColumn.PitchVelocity, $"{Strings.Master.Velo} ({velocityText})"),
+            new NamedModel<SelectableColumn> (SelectableColumn.SwingResult,  Strings.Master.SwingResult),
+            new NamedModel<SelectableColumn> (SelectableColumn.SessionBipType, Strings.DataFilter.BIPType),
+            new NamedModel<SelectableColumn> (SelectableColumn.BipResult,  Strings.Master.BIPResult),
+            new NamedModel<SelectableColumn> (SelectableColumn.BipHardness,  Strings.DataFilter.BipHardness)
         };
     }
 
@@ -177,13 +177,13 @@ public static class AtBatDetailsHelpers<T> where T : Game
             new NamedModel<SelectableColumn> (SelectableColumn.Count, Strings.Master.Count),
             new NamedModel<SelectableColumn> (SelectableColumn.PitchType, Strings.Master.PitchType),
             new NamedModel<SelectableColumn> (SelectableColumn.PitchResultIcon,  Strings.Master.PitchResultIcon),
-            new NamedModel<SelectableColumn> (SelectableColumn.Velo, $"{Strings.Master.Velo} ({velocityText})"),
+            new NamedModel<SelectableColumn> (SelectableColumn.PitchVelocity, $"{Strings.Master.Velo} ({velocityText})"),
             new NamedModel<SelectableColumn> (SelectableColumn.PitchResult, Strings.DataFilter.PitchResult),
-            new NamedModel<SelectableColumn> (SelectableColumn.Baserunner,  Strings.Master.BaseRunner),
-            new NamedModel<SelectableColumn> (SelectableColumn.BIPType, Strings.DataFilter.BIPType),
-            new NamedModel<SelectableColumn> (SelectableColumn.BIPResult,  Strings.Master.BIPResult),
-            new NamedModel<SelectableColumn> (SelectableColumn.Hardness,  Strings.DataFilter.BipHardness),
-            new NamedModel<SelectableColumn> (SelectableColumn.NonBIPResult, Strings.DataFilter.NonBipResult)
+            new NamedModel<SelectableColumn> (SelectableColumn.BaserunnerMovement,  Strings.Master.BaseRunner),
+            new NamedModel<SelectableColumn> (SelectableColumn.BipType, Strings.DataFilter.BIPType),
+            new NamedModel<SelectableColumn> (SelectableColumn.BipResult,  Strings.Master.BIPResult),
+            new NamedModel<SelectableColumn> (SelectableColumn.BipHardness,  Strings.DataFilter.BipHardness),
+            new NamedModel<SelectableColumn> (SelectableColumn.NonBipResult, Strings.DataFilter.NonBipResult)
         };
     }
 
@@ -197,30 +197,30 @@ public static class AtBatDetailsHelpers<T> where T : Game
         {
             return new[]
             {
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeVerticalReleaseAngle, Strings.DataFilter.PitchTypeVerticalReleaseAngle),  
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeHorizontalReleaseAngle, Strings.DataFilter.PitchTypeHorizontalReleaseAngle), 
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeSpinRate, Strings.DataFilter.PitchTypeSpinRate),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeSpinAxis, Strings.DataFilter.PitchTypeSpinAxis), 
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeTilt, Strings.DataFilter.PitchTypeTilt),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeReleaseHeight, Strings.DataFilter.PitchTypeReleaseHeight),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeReleaseSide, Strings.DataFilter.PitchTypeReleaseSide),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeExtensionFeet, Strings.DataFilter.PitchTypeExtensionFeet),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeVerticalBreak, Strings.DataFilter.PitchTypeVerticalBreak),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeInducedVerticalBreak, Strings.DataFilter.PitchTypeInducedVerticalBreak), 
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeHorizontalBreak, Strings.DataFilter.PitchTypeHorizontalBreak), 
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeHomePlateSpeed, Strings.DataFilter.PitchTypeHomePlateSpeed),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeVerticalApproachAngle, Strings.DataFilter.PitchTypeVerticalApproachAngle), 
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeHorizontalApproachAngle, Strings.DataFilter.PitchTypeHorizontalApproachAngle), 
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeTimeToHomePlate, Strings.DataFilter.PitchTypeTimeToHomePlate),
-                new NamedModel<SelectableColumn> (SelectableColumn.PitchTypeEffectiveVelocity, Strings.DataFilter.PitchTypeEffectiveVelocity), 
+                new NamedModel<SelectableColumn> (SelectableColumn.VerticalReleaseAngle, Strings.DataFilter.PitchTypeVerticalReleaseAngle),  
+                new NamedModel<SelectableColumn> (SelectableColumn.HorizontalReleaseAngle, Strings.DataFilter.PitchTypeHorizontalReleaseAngle), 
+                new NamedModel<SelectableColumn> (SelectableColumn.SpinRate, Strings.DataFilter.PitchTypeSpinRate),
+                new NamedModel<SelectableColumn> (SelectableColumn.SpinAxis, Strings.DataFilter.PitchTypeSpinAxis), 
+                new NamedModel<SelectableColumn> (SelectableColumn.Tilt, Strings.DataFilter.PitchTypeTilt),
+                new NamedModel<SelectableColumn> (SelectableColumn.ReleaseHeight, Strings.DataFilter.PitchTypeReleaseHeight),
+                new NamedModel<SelectableColumn> (SelectableColumn.ReleaseSide, Strings.DataFilter.PitchTypeReleaseSide),
+                new NamedModel<SelectableColumn> (SelectableColumn.Extension, Strings.DataFilter.PitchTypeExtensionFeet),
+                new NamedModel<SelectableColumn> (SelectableColumn.VerticalBreak, Strings.DataFilter.PitchTypeVerticalBreak),
+                new NamedModel<SelectableColumn> (SelectableColumn.InducedVerticalBreak, Strings.DataFilter.PitchTypeInducedVerticalBreak), 
+                new NamedModel<SelectableColumn> (SelectableColumn.HorizontalBreak, Strings.DataFilter.PitchTypeHorizontalBreak), 
+                new NamedModel<SelectableColumn> (SelectableColumn.HomePlateSpeed, Strings.DataFilter.PitchTypeHomePlateSpeed),
+                new NamedModel<SelectableColumn> (SelectableColumn.VerticalApproachAngle, Strings.DataFilter.PitchTypeVerticalApproachAngle), 
+                new NamedModel<SelectableColumn> (SelectableColumn.HorizontalApproachAngle, Strings.DataFilter.PitchTypeHorizontalApproachAngle), 
+                new NamedModel<SelectableColumn> (SelectableColumn.TimeToHomePlate, Strings.DataFilter.PitchTypeTimeToHomePlate),
+                new NamedModel<SelectableColumn> (SelectableColumn.EffectiveVelocity, Strings.DataFilter.PitchTypeEffectiveVelocity), 
                 new NamedModel<SelectableColumn> (SelectableColumn.ExitVelocity, Strings.DataFilter.ExitVelocity), 
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterLaunchAngle, Strings.DataFilter.BatterLaunchAngle),
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterDirection, Strings.DataFilter.BatterDirection), 
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterHitSpinRate, Strings.DataFilter.BatterHitSpinRate), 
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterEstimatedHitDistance, Strings.DataFilter.BatterEstimatedHitDistance),
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterLastTrackedDistance, Strings.DataFilter.BatterLastTrackedDistance), 
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterBearing, Strings.DataFilter.BatterBearing),
-                new NamedModel<SelectableColumn> (SelectableColumn.BatterHangTime, Strings.DataFilter.BatterHangTime),
+                new NamedModel<SelectableColumn> (SelectableColumn.LaunchAngle, Strings.DataFilter.BatterLaunchAngle),
+                new NamedModel<SelectableColumn> (SelectableColumn.Direction, Strings.DataFilter.BatterDirection), 
+                new NamedModel<SelectableColumn> (SelectableColumn.HitSpinRate, Strings.DataFilter.BatterHitSpinRate), 
+                new NamedModel<SelectableColumn> (SelectableColumn.EstimatedHitDistance, Strings.DataFilter.BatterEstimatedHitDistance),
+                new NamedModel<SelectableColumn> (SelectableColumn.LastTrackedDistance, Strings.DataFilter.BatterLastTrackedDistance), 
+                new NamedModel<SelectableColumn> (SelectableColumn.Bearing, Strings.DataFilter.BatterBearing),
+                new NamedModel<SelectableColumn> (SelectableColumn.HangTime, Strings.DataFilter.BatterHangTime),
                 new NamedModel<SelectableColumn> (SelectableColumn.CatcherPopTime, Strings.DataFilter.CatcherPopTime)
             };
         }

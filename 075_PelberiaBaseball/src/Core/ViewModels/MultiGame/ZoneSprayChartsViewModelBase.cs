@@ -536,7 +536,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
         /// Creates an HR chart on the screen's current shared DataFilter. The chart is not added to
         /// the report. The filter panel scroll position is reset to the top.
         /// </summary>
-        protected ZoneSprayChart CreateNewChart(ZoneSprayChartReport report, bool generateNameFromDataFilter, string playerName)
+        protected ZoneSprayChart CreateNewChart(ZoneSprayChartReport report, bool generateNameFromDataFilter = false, string playerName = null)
         {
             _navigationState.SaveDataFilterScrollVerticalPosition.Send(new DataFilterScrollPositionParameters(false, 0d));
             var dataFilter = ((IDataFilterOwnerViewModel)this).DataFilter;
@@ -578,7 +578,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
         {
             chart.ApplyDataFilter();
             chart.ApplyVisualFilter();
-            chart.DataFilter.UpdateState();
+            chart.DataFilter.UpdateState(chart.DataFilter.Pitches.Source);
             _dataFilterState.FilterApplied.Send(chart.DataFilter);
             _chartState.LoadedSavedReportsRestoreSelection.Send(chart);
             _chartState.DataFilterApplied.Send(chart);

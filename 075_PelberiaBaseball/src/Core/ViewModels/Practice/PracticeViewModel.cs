@@ -308,21 +308,21 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
             .SubscribeAsync(OnRefreshSessionsAsync)
             .DisposeWith(this);
 
-        Leagues.InitLoad(_ => LoadLeagues(), orderCollectionBy: v => v.OrderBy(l => l.Name));
+        Leagues.InitLoad(_ => LoadLeagues(), transformFunc: v => v.OrderBy(l => l.Name));
 
         // Leagues are derived from the loaded sessions, so they reload whenever sessions load.
         // Seasons, teams and players cascade in turn from the selection above them.
         Leagues.LoadWhen(_sessions.Loaded);
 
-        Seasons.InitLoad(LoadSeasons, orderCollectionBy: v => v.OrderByDescending(s => s.Year));
+        Seasons.InitLoad(LoadSeasons, transformFunc: v => v.OrderByDescending(s => s.Year));
 
         Seasons.LoadWhen(Leagues.SelectedChanged);
 
-        Teams.InitLoad(LoadTeams, orderCollectionBy: v => v.OrderBy(t => t.Name));
+        Teams.InitLoad(LoadTeams, transformFunc: v => v.OrderBy(t => t.Name));
 
         Teams.LoadWhen(Seasons.SelectedChanged);
 
-        Players.InitLoad(LoadPlayers, orderCollectionBy: v => v.OrderBy(p => p.FullName));
+        Players.InitLoad(LoadPlayers, transformFunc: v => v.OrderBy(p => p.FullName));
 
         Players.LoadWhen(Teams.SelectedChanged);
 
@@ -794,7 +794,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
                                                                   string teamId,
                                                                   string searchTerm)
     {
-        return _searchHelper.SuggestTeamsAndPlayers(practiceSessionType: null,
+        return _searchHelper.SuggestTeamsAndPlayers(practiceType: null,
                                                                     leagueId,
                                                                     seasonId,
                                                                     teamId,
@@ -805,7 +805,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
 
     IEnumerable<string> SuggestLabels(string leagueId, string seasonId, string teamId, string searchTerm)
     {
-        return _searchHelper.SuggestLabels(practiceSessionType: null, leagueId, seasonId, teamId, searchTerm);
+        return _searchHelper.SuggestLabels(practiceType: null, leagueId, seasonId, teamId, searchTerm);
     }
 
     /// <summary>
@@ -860,7 +860,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
             case PracticeSessionSortField.HomeTeam:
                 compare = string.Compare(x.Model.HomeTeam.Team.Name, y.Model.HomeTeam.Team.Name, StringComparison.Ordinal);
                 break;
-            case PracticeSessionSortField.Players:
+            case PracticeSessionSortField.Player:
                 compare = string.Compare(x.PlayerSummary, y.PlayerSummary, StringComparison.Ordinal);
                 break;
             case PracticeSessionSortField.PracticeType:
@@ -874,7 +874,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
             case PracticeSessionSortField.DoubleHeader:
                 compare = x.Model.DoubleHeader.CompareTo(y.Model.DoubleHeader);
                 break;
-            case PracticeSessionSortField.HasLabels:
+            case PracticeSessionSortField.Labels:
                 // Sessions without labels sort before labeled ones when ascending, because false
                 // compares below true.
                 compare = x.Labels.Any().CompareTo(y.Labels.Any());
