@@ -216,7 +216,13 @@ namespace Pelberia.Baseball.Data.Mapper
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.RunnerMovement, DataContracts.Source.RunnerMovement>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.TouchRef, DataContracts.Source.TouchRef>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.LineupEntryRef, DataContracts.Source.LineupEntryRef>().ReverseMap();
-            configuration.CreateMap<ASportBaseballBaseballGameRef, DataContracts.Baseball.BatballGameRef>().ReverseMap();
+            // The service's baseball game ref carries no game number, season ref, status or labels.
+            configuration.CreateMap<ASportBaseballBaseballGameRef, DataContracts.Baseball.BatballGameRef>()
+                .ForMember(d => d.GameNumber, o => o.Ignore())
+                .ForMember(d => d.SeasonRef, o => o.Ignore())
+                .ForMember(d => d.Status, o => o.Ignore())
+                .ForMember(d => d.Labels, o => o.Ignore())
+                .ReverseMap();
             configuration.CreateMap<APitchEvent, DataContracts.Baseball.PitchEvent>().ReverseMap();
             configuration.CreateMap<APitchReportId, DataContracts.Baseball.PitchReportId>().ReverseMap();
             configuration.CreateMap<LanvaLix.Sport.GameRef, DataContracts.Sport.GameRef>().ReverseMap();

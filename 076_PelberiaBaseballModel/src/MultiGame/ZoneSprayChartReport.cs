@@ -101,4 +101,9 @@ public class ZoneSprayChartReport : ReactiveObject
     /// <summary>The name without the " (n)" number that tells apart tabs of the same name.</summary>
     public static string GetNumberFreeName(string name)
         => string.IsNullOrEmpty(name) ? name : NumberSuffix.Replace(name, string.Empty);
+
+    private bool _isStartTabDragAndDrop;
+
+    /// <summary>Set by the report tabs of 087 while this tab is dragged to a new place.</summary>
+    public bool IsStartTabDragAndDrop { get => _isStartTabDragAndDrop; set => this.RaiseAndSetIfChanged(ref _isStartTabDragAndDrop, value); }
 }

@@ -16,7 +16,7 @@ public sealed partial class GamesFilterView : NavigationViewBase<GamesDataFilter
 	}
 
 	/// <summary>W or L from the chosen player's side; blank where no result applies.</summary>
-	public static IValueConverter IsWinText { get; } = new FuncValueConverter<bool?, string>(w => w is null ? string.Empty : w == true ? DataPanel.BoxScoreWin : DataPanel.BoxScoreLose);
+	public static IValueConverter IsWinText { get; } = new FuncValueConverter<bool?, string>(w => w is null ? string.Empty : w == true ? global::Pelberia.Baseball.Resources.Core.DataPanel.BoxScoreWin : global::Pelberia.Baseball.Resources.Core.DataPanel.BoxScoreLose);
 
 	public GamesFilterView() {
 		InitializeComponent();

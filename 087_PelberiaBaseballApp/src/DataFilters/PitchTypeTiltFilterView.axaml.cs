@@ -41,6 +41,16 @@ public sealed partial class PitchTypeTiltFilterView : NavigationViewBase<PitchTy
         new TwoWayFuncValueConverter<TimeSpan, double>(
             value => value.TotalMinutes,
             TimeSpan.FromMinutes);
+    private ListBox tiltListBox = null!;
+    private TextBlock AVGTextBlock = null!;
+
+    private void InitializeComponent()
+    {
+        Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        tiltListBox = this.FindControl<ListBox>("tiltListBox")!;
+        AVGTextBlock = this.FindControl<TextBlock>("AVGTextBlock")!;
+    }
+
     public PitchTypeTiltFilterView()
     {
         InitializeComponent();

@@ -223,6 +223,14 @@ new FuncValueConverter<PitchViewModelWrapper, string>(modelWrapper => modelWrapp
     public static Size ItemSize { get; } = new Size(26, 26);
     #endregion
 
+    private ComboBox csvComboBox = null!;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        csvComboBox = this.FindControl<ComboBox>("csvComboBox")!;
+    }
+
     public AtBatDetailsControl()
     {
         InitializeComponent();

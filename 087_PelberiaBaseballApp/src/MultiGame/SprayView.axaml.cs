@@ -7,7 +7,13 @@ namespace Pelberia.Baseball.App.MultiGame;
 
 public partial class SprayView : UserControl
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    internal Pelberia.Baseball.Controls.HeatMap.SprayChartControl sprayChart = null!;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        sprayChart = this.FindControl<Pelberia.Baseball.Controls.HeatMap.SprayChartControl>("sprayChart")!;
+    }
 
     public SprayView()
     {

@@ -34,14 +34,14 @@ public sealed class ShareReportView : NavigationViewBase<ShareReportViewModel>
 
     public static IValueConverter AddUserOptionsConverter { get; } = new FuncValueConverter<AddRemoveUserToReportOptions, string>(value => value switch
     {
-        AddRemoveUserToReportOptions.SelectedReport => Master.AddUser,
+        AddRemoveUserToReportOptions.SingleReport => Master.AddUser,
         AddRemoveUserToReportOptions.AllReports => Master.AddUserToAllReports,
         _ => value.ToString()
     });
 
     public static IValueConverter RemoveUserOptionsConverter { get; } = new FuncValueConverter<AddRemoveUserToReportOptions, string>(value => value switch
     {
-            AddRemoveUserToReportOptions.SelectedReport => Master.Remove,
+            AddRemoveUserToReportOptions.SingleReport => Master.Remove,
             AddRemoveUserToReportOptions.AllReports => Master.RemoveFromAllReports,
             _ => value.ToString()
     });
