@@ -133,9 +133,9 @@ public partial class AtBatDetailsControl : UserControl
     public static IValueConverter PitchWrapperTypeKeySelector => _pitchWrapperTypeKeySelector ??=
 new FuncValueConverter<PitchViewModelWrapper, string>(modelWrapper => modelWrapper.PitchPresentationType switch
 {
-    PitchPresentationType.EndPlayers => EndPlayersTypeKeySelector,
-    PitchPresentationType.StartPlayers => StartPlayersTypeKeySelector,
-    PitchPresentationType.Hit => HitPitchTypeKeySelector,
+    PitchPresentationType.EndPlayersOnBase => EndPlayersTypeKeySelector,
+    PitchPresentationType.StartPlayersOnBase => StartPlayersTypeKeySelector,
+    PitchPresentationType.RunsAndEndPlayersOnBase => HitPitchTypeKeySelector,
     PitchPresentationType.Default => DefaultPitchTypeKeySelector,
     _ => throw new ArgumentOutOfRangeException()
 });
@@ -222,6 +222,14 @@ new FuncValueConverter<PitchViewModelWrapper, string>(modelWrapper => modelWrapp
     /// </summary>
     public static Size ItemSize { get; } = new Size(26, 26);
     #endregion
+
+    private ComboBox csvComboBox = null!;
+
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        csvComboBox = this.FindControl<ComboBox>("csvComboBox")!;
+    }
 
     public AtBatDetailsControl()
     {
