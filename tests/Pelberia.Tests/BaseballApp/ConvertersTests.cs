@@ -9,7 +9,7 @@ namespace Pelberia.Tests.BaseballApp;
 public class ConvertersTests
 {
     private static object Weight(BuntAttemptsRowGeneral.BuntAttemptsRow row) =>
-        Converters.BuntAttemptRowFontWeightConverter.Convert(row, typeof(FontWeight), null, CultureInfo.InvariantCulture);
+        global::Pelberia.Baseball.App.Converters.BuntAttemptRowFontWeightConverter.Convert(row, typeof(FontWeight), null, CultureInfo.InvariantCulture);
 
     [Fact]
     public void BuntAttemptHeadersAreBoldAndTheirRowsNormal()

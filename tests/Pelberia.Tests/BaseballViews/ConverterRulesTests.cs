@@ -13,8 +13,8 @@ public class ConverterRulesTests
     [Fact]
     public void Speed_line_shows_only_for_a_pitch_whose_result_carries_a_modifier()
     {
-        Assert.Equal(false, Convert(Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.None));
-        Assert.Equal(true, Convert(Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.FoulTip));
+        Assert.Equal(false, Convert(global::Pelberia.Baseball.App.Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.None));
+        Assert.Equal(true, Convert(global::Pelberia.Baseball.App.Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.FoulTip));
     }
 
     [Fact]
@@ -22,21 +22,21 @@ public class ConverterRulesTests
     {
         var labels = new[] { "Scrimmage", "Home" };
 
-        Assert.Equal("Scrimmage, Home", Convert(Converters.LabelsConverter, labels));
-        Assert.Equal("Scrimmage" + System.Environment.NewLine + "Home", Convert(Converters.LabelsTooltipConverter, labels));
+        Assert.Equal("Scrimmage, Home", Convert(global::Pelberia.Baseball.App.Converters.LabelsConverter, labels));
+        Assert.Equal("Scrimmage" + System.Environment.NewLine + "Home", Convert(global::Pelberia.Baseball.App.Converters.LabelsTooltipConverter, labels));
     }
 
     [Fact]
     public void Include_in_progress_box_is_checked_only_for_that_display_mode()
     {
-        Assert.Equal(true, Convert(Converters.DisplayModeToBoolConverter, DisplayMode.IncludeInProgress));
-        Assert.Equal(false, Convert(Converters.DisplayModeToBoolConverter, DisplayMode.Complete));
+        Assert.Equal(true, Convert(global::Pelberia.Baseball.App.Converters.DisplayModeToBoolConverter, DisplayMode.IncludeInProgress));
+        Assert.Equal(false, Convert(global::Pelberia.Baseball.App.Converters.DisplayModeToBoolConverter, DisplayMode.Complete));
     }
 
     [Fact]
     public void Swing_result_without_one_shows_a_hyphen()
     {
-        Assert.Equal("-", Convert(Converters.SwingResultToString, PracticeSwingResult.Unknown));
-        Assert.Equal("-", Convert(Converters.SwingResultToString, null));
+        Assert.Equal("-", Convert(global::Pelberia.Baseball.App.Converters.SwingResultToString, PracticeSwingResult.Unknown));
+        Assert.Equal("-", Convert(global::Pelberia.Baseball.App.Converters.SwingResultToString, null));
     }
 }
