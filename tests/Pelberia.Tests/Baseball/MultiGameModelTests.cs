@@ -1,12 +1,31 @@
 using System.Reflection;
 using LanvaLix.Baseball;
 using Pelberia.Baseball.Data;
+using LanvaLix.Baseball.Consolidated.Source;
 using Pelberia.Baseball.DataContracts;
+using Pelberia.Baseball.DataContracts.Source;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.DataContracts.Baseball;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using BatterInfo = Pelberia.Baseball.DataContracts.Source.BatterInfo;
+using Contact = Pelberia.Baseball.DataContracts.Source.Contact;
+using DbBuntType = LanvaLix.Baseball.BuntType;
+using DbFieldZone = LanvaLix.Baseball.Consolidated.Source.FieldZone;
+using DbPitch = Pelberia.Baseball.DataContracts.Source.Pitch;
+using DbSwingType = LanvaLix.Baseball.SwingType;
+using EventType = LanvaLix.Baseball.Consolidated.Source.EventType;
+using FieldZone = Pelberia.Baseball.Model.Games.FieldZone;
+using GameRef = Pelberia.Baseball.DataContracts.GameRef;
+using LeagueRef = Pelberia.Baseball.DataContracts.LeagueRef;
+using GameTeamRef = Pelberia.Baseball.DataContracts.TeamRef;
+using BuntType = Pelberia.Baseball.Model.Games.BuntType;
+using SwingType = Pelberia.Baseball.Model.Games.SwingType;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
+using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
+using Defense = Pelberia.Baseball.DataContracts.Source.Defense;
+using DefensiveLineup = Pelberia.Baseball.DataContracts.Source.DefensiveLineup;
 using DbSession = Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession;
 using DbSessionType = LanvaLix.Baseball.Practice.PracticeSessionType;
 using MonikerRef = Pelberia.Baseball.DataContracts.MonikerRef;
@@ -70,5 +89,36 @@ public class MultiGameModelTests
         Assert.Equal(PitchReportStatistic.Ahead, CountReportColumn.PitcherAhead.ToPitchReportStatistic("pitcher"));
         Assert.Equal(PitchReportStatistic.OneTwo, CountReportColumn.Count12.ToPitchReportStatistic("pitcher"));
         Assert.Equal(BaseRunningStatistic.ZeroZeroSb, BaserunningReportColumn.FirstPitchSB.ToBaserunningReportStatistic("baserunner"));
+    }
+
+    // The multi-game view turns a game's stored events into pitches, reading the stored bunt, swing,
+    // contact and zone values as the model's members of the same meaning.
+    [Fact]
+    public void StoredEventsBecomePitchesWithTheirSwingAndHitValues()
+    {
+        var dbEvent = new BatballEventEntity
+        {
+            Id = "e1", Datasource = Datasource.BaseballSimulatedGame, EventType = EventType.Pitch, EventId = "ab1", Inning = 1, InningTop = true,
+            EventNumInGame = 1, InningHalfPlateAppearanceNumber = 1, Pitch = new DbPitch { LastInPlateAppearance = true },
+            Batter = new LineupEntry { Id = "b1", BattingOrder = 1, GamePlayerRef = new DocumentRef { Id = "gb1" } }, Runners = new Runners(),
+            Defense = new Defense { Lineup = new DefensiveLineup { Pitcher = new LineupEntry { Id = "p1", GamePlayerRef = new DocumentRef { Id = "gp1" } }, Catcher = new LineupEntry { Id = "c1", GamePlayerRef = new DocumentRef { Id = "gc1" } } } },
+            Game = new GameRef
+            {
+                Id = "g1", Date = new DateTime(2024, 5, 1), League = new LeagueRef { Id = "l1", Name = "League" }, SeasonRef = new BasicMonikerRef { Id = "s1", Name = "2024" },
+                AwayTeam = new GameTeamRef { Id = "a1", Name = "Away" }, HomeTeam = new GameTeamRef { Id = "h1", Name = "Home" },
+            },
+            BatterInfo = new BatterInfo { BuntType = DbBuntType.DragHit, SwingType = DbSwingType.Slap },
+            Contact = new Contact { ContactImpact = HardSoft.VeryHard, FieldZone = DbFieldZone.OutfieldLeft, ContactType = Trajectory.LineDrive },
+        };
+        var build = Library.GetType("Pelberia.Baseball.Data.MultiGameBuilder")!.GetMethod("TryToBuildVideoEvents", BindingFlags.Static | BindingFlags.NonPublic)!;
+
+        var events = (IEnumerable<IReadOnlyAtBatVideoEvent>)build.Invoke(null, [new[] { dbEvent }, new User(new EntityId("u", 1), "user", EntityId.Empty)])!;
+
+        var pitch = Assert.IsAssignableFrom<IReadOnlyPitch>(Assert.Single(events));
+        Assert.Equal(BuntType.DragHit, pitch.BuntType);
+        Assert.Equal(SwingType.Slap, pitch.SwingType);
+        Assert.Equal(HitQuality.VeryHard, pitch.HitQuality);
+        Assert.Equal(FieldZone.OutfieldLeft, pitch.FieldZone);
+        Assert.Equal(HitTrajectory.LineDrive, pitch.AtBat.HitTrajectory);
     }
 }
