@@ -78,6 +78,10 @@ namespace LanvaLix.Ticketing
         public int? Skip { get; set; }
         public int? Take { get; set; }
         public DateTime? Updated { get; set; }
+        public string GameId { get; set; }
+        public LanvaLix.TurnstileType? PurchaseItemType { get; set; }
+        public bool IncludeCheckedOut { get; set; }
+        public bool ReturnInvalidTickets { get; set; }
     }
 
     /// <summary>

@@ -24,12 +24,12 @@ sealed internal class WebOperationsDataProvider : WebDataProviderBase ,IOperatio
     {
         // Includes checked-out and invalid tickets so the logger sees every general-admission
         // ticket for the game.
-        var result = await _webClient.Baseball.Ticketing.GetList(new GetTicketList { 
+        var result = await _webClient.Ticketing.Ticket.GetFiltered(new GetTicketList { 
             GameId = gameId,
             PurchaseItemType = LanvaLix.TurnstileType.General,
             IncludeCheckedOut=true,
             ReturnInvalidTickets=true
-        },cancellation);
+        }).WaitAsync(cancellation);
 
 
         return result.Result;
