@@ -262,7 +262,7 @@ public sealed class MainWindow : SynergyWindow
             ? new Thickness(0, 1, 0, 0)
             : new Thickness(0, 0, 0, 1));
 
-    internal static IDataTemplate PlayListNameItemTemplate { get; } = new FuncDataTemplate<object>((_, _) =>
+    public static IDataTemplate PlayListNameItemTemplate { get; } = new FuncDataTemplate<object>((_, _) =>
     {
         var textBlock = new TextBlock
         {
@@ -281,7 +281,7 @@ public sealed class MainWindow : SynergyWindow
         return textBlock;
     });
 
-    internal static IControlTemplate OverlayTemplate { get; } = new FuncControlTemplate((_, scope) =>
+    public static IControlTemplate OverlayTemplate { get; } = new FuncControlTemplate((_, scope) =>
     {
         var contentPresenter = new ContentPresenter
         {
@@ -316,7 +316,7 @@ public sealed class MainWindow : SynergyWindow
         };
     });
 
-    internal static IDataTemplate MessageboxTemplate { get; } = new FuncDataTemplate<object>((_, _) => new MessageBoxControl());
+    public static IDataTemplate MessageboxTemplate { get; } = new FuncDataTemplate<object>((_, _) => new MessageBoxControl());
 
     private void UpdateTitle()
     {
