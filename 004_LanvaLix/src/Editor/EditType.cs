@@ -61,6 +61,7 @@ namespace LanvaLix.Editor
         Summary = -19,
         OutputPackage = -20,
         Stream = -21,           // the edit of a live stream's content (the control panel ends a manual clip on leaving it)
-        StatsPlaylist = -22     // a playlist made from stats; opened as a team-source playlist of the Stats source
+        StatsPlaylist = -22,    // a playlist made from stats; opened as a team-source playlist of the Stats source
+        PublicEdit = -23        // an edit the baseball app makes from clips of its reports
     }
 }

@@ -57,7 +57,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
             return emptyResult;
         }
 
-        return await LogDataAction(
+        return await DataServiceLogBase.LogDataAction(
             () => LoadMultiSessionEventsInternal(filters, filtersGroupedData, progressReporter, cancellation),
             nameof(GetMultiSessionEvents),
             $"{logMessage} {{@DataSources}} {{@Expressions}}",
@@ -103,7 +103,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         // why the bags are concurrent.
         var result = filters.ToConcurentDictionary(f => f, _ => new ConcurrentBag<IMultiGameGame>());
 
-        await LogDataAction(() => BuildMultiSessionEvents(sessions.Values, result, progressReporter),
+        await DataServiceLogBase.LogDataAction(() => BuildMultiSessionEvents(sessions.Values, result, progressReporter),
             nameof(LoadMultiSessionEventsInternal), "{@TotalSessions}", sessions.Count);
 
         return await SynergyGamesDataService.ProcessMultiGameEvents(filters, result, AssetsDataServiceBase, cancellation);
@@ -158,7 +158,7 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
                     if (sessionGame == null)
                     {
                         this.LogError(LogAreaBaseballClient.MultiSession, "Failed to load session data. Session Id = {id}",
-                            eventReportResult.Item.Session.Id);
+                            new object[] { eventReportResult.Item.Session.Id });
 
                         var dbSession = DataMapper.Map<DBPracticeSession>(eventReportResult.Item.Session);
                         dbSession.Sport = DataMapper.Map<DBDocumentRef>(eventReportResult.Item.Sport);
