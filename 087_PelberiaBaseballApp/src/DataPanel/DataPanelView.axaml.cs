@@ -4,6 +4,7 @@ using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
+using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.App.MultiGame;
@@ -21,6 +22,8 @@ public sealed partial class DataPanelView : NavigationViewBase<DataPanelViewMode
     {
         InitializeComponent();
     }
+
+    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
     public static IValueConverter ReportTypeNameConverter { get; } = new FuncValueConverter<DataPanelReports, string?>(input => input.GetReportName());
 

@@ -667,7 +667,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
 
             // Progress is reported once per second while the report loads. In unit test runs an
             // empty disposable is used so no timer is created.
-            using var _ = InUnitTestRunner() ? Disposable.Empty : Observable.Timer(DateTimeOffset.Now, TimeSpan.FromSeconds(1)).Subscribe(_ => { progressReporter.Report(); });
+            using var progressTimer = InUnitTestRunner() ? Disposable.Empty : Observable.Timer(DateTimeOffset.Now, TimeSpan.FromSeconds(1)).Subscribe(_ => { progressReporter.Report(); });
 
             DataFilter.IsLoadingReportWithDataFilter = true;
             IsLoadingTabs = true;

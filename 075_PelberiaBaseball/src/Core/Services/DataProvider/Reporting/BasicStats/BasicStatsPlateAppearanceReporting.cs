@@ -133,11 +133,16 @@ public class BasicStatsPlateAppearanceReporting(
         var allPA = (PitchReportId)model.PitchReportId;
 
 
+        // The descriptor names the pitch event and carries the selected event types, as the
+        // report request does.
         PlateAppearancePlaylistDescriptor descriptorPlateApp = new(
             allPA,
             statisticToAssemble.ToPlateAppearanceInBasicStatsReportStatistic(),
             expression,
-            [.. Filter.EventTypesFilter.Selected.Select(s => s.ToEventType())]);
+            LanvaLix.Baseball.Consolidated.Source.EventType.Pitch)
+        {
+            EventTypes = [.. Filter.EventTypesFilter.Selected.Select(s => s.ToEventType())]
+        };
         // Pages through the playlist with skip and take until every asset has been gathered.
         var assets = await Client.GetAll((l) => Client.Baseball.PlateAppearancePlaylist.GeneratePlaylist(descriptorPlateApp, Filter.DataSourceType.ToSynergyClient(), l.Skip, l.Take));
         return await DataReportBuilder.ToAssets(assets);
