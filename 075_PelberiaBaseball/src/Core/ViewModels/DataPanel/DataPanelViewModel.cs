@@ -735,8 +735,9 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                                 if (!token.Equals(df.CreateLoadedToken()))
                                     return;
 
+                                // The chart keeps the report data just loaded (clearing it would drop it).
                                 await LoadChartsDataInternal([chart], new DummyReporter(),
-                                        applyDataFilter: true, reloadReportData: false);
+                                        clearChart: false, needApplyFilter: true);
 
                                 // If the filter changed during the load, or became invalid or
                                 // empty, the loaded chart data is discarded and the token is
