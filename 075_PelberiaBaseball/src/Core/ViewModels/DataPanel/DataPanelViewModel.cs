@@ -667,7 +667,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
 
             // Progress is reported once per second while the report loads. In unit test runs an
             // empty disposable is used so no timer is created.
-            using var _ = InUnitTestRunner() ? Disposable.Empty : Observable.Timer(DateTimeOffset.Now, TimeSpan.FromSeconds(1)).Subscribe(_ => { progressReporter.Report(); });
+            using var progressTimer = InUnitTestRunner() ? Disposable.Empty : Observable.Timer(DateTimeOffset.Now, TimeSpan.FromSeconds(1)).Subscribe(_ => { progressReporter.Report(); });
 
             DataFilter.IsLoadingReportWithDataFilter = true;
             IsLoadingTabs = true;
@@ -735,8 +735,9 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                                 if (!token.Equals(df.CreateLoadedToken()))
                                     return;
 
+                                // The chart keeps the report data just loaded (clearing it would drop it).
                                 await LoadChartsDataInternal([chart], new DummyReporter(),
-                                        applyDataFilter: true, reloadReportData: false);
+                                        clearChart: false, needApplyFilter: true);
 
                                 // If the filter changed during the load, or became invalid or
                                 // empty, the loaded chart data is discarded and the token is
