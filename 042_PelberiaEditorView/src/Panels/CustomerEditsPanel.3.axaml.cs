@@ -30,7 +30,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
             validationBehavior.Bind(BindingValidationRulesTextBoxBehavior.TextProperty, new Binding("DataContext.Title")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(DataGridCell) }
-            });
+            }, textBox);
             // Blocks an empty title from being committed, and the error shows through the
             // ToolTipValidationError style class.
             validationBehavior.ValidationRules.Add(new NotEmptyStringValidationRule());

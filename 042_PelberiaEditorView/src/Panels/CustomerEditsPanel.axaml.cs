@@ -329,7 +329,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		// The BeginningEdit event args go to RowBeginEditCommand, so the command can look at or
 		// cancel the edit.
 		var rowBeginEditAction = new InvokeCommandAction { PassEventArgsToCommand = true };
-		rowBeginEditAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("RowBeginEditCommand"));
+		rowBeginEditAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("DataContext.RowBeginEditCommand") { Source = gridView });
 		beginningEditTrigger.Actions.Add(rowBeginEditAction);
 		behaviors.Add(beginningEditTrigger);
 
@@ -339,7 +339,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		behaviors.Add(new RestrictDoubleClickToEditDataGridBehavior());
 
 		var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-		doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("EditRowDoubleClickCommand"));
+		doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.EditRowDoubleClickCommand") { Source = gridView });
 		behaviors.Add(doubleTappedBehavior);
 
 		behaviors.Add(new EditFirstEditableCellOfSelectedRowOnTab());
@@ -349,7 +349,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		behaviors.Add(new DeselectingIfContextMenuOnEmptySpaceBehavior());
 
 		var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-		enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("EditRowDoubleClickCommand"));
+		enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.EditRowDoubleClickCommand") { Source = gridView });
 		behaviors.Add(enterKeyBehavior);
 
 		behaviors.Add(new AutoScrollWhenDraggingBehavior());
@@ -366,16 +366,13 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		var multiSelectBehavior = new MultiSelectDataGridBehavior();
 		// Keeps SelectedRows in line with the grid's extended selection, which print enablement
 		// depends on.
-		multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("SelectedRows"));
+		multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedRows") { Source = gridView });
 		behaviors.Add(multiSelectBehavior);
 
 		var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
 		// Two-way, so the scroll offset is written into the folder settings and restored from them
 		// later.
-		restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("Folders.Settings.CustomerEditsViewVerticalScroll")
-		{
-			Mode = BindingMode.TwoWay
-		});
+		restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.Folders.Settings.CustomerEditsViewVerticalScroll") { Source = gridView, Mode = BindingMode.TwoWay });
 		behaviors.Add(restoreScrollBehavior);
 
 		behaviors.Add(new ScrollToSelectedOnLoadDataGridBehavior());

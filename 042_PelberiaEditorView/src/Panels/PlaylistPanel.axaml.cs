@@ -174,27 +174,27 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
 
         var restrictDoubleClickBehavior = new RestrictDoubleClickToEditDataGridBehavior();
         restrictDoubleClickBehavior.Bind(RestrictDoubleClickToEditDataGridBehavior.EditBeginningCommandProperty,
-            new Binding("EditBeginningCommand"));
+            new Binding("DataContext.EditBeginningCommand") { Source = gridPlayList });
         behaviors.Add(restrictDoubleClickBehavior);
 
         var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("PlayCommand"));
+        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.PlayCommand") { Source = gridPlayList });
         behaviors.Add(doubleTappedBehavior);
 
         var cellEditEndingTrigger = new EventTriggerBehavior { EventName = "CellEditEnding" };
         var cellEditEndingAction = new InvokeCommandAction();
-        cellEditEndingAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("CellEditEndingCommand"));
+        cellEditEndingAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("DataContext.CellEditEndingCommand") { Source = gridPlayList });
         cellEditEndingTrigger.Actions.Add(cellEditEndingAction);
         behaviors.Add(cellEditEndingTrigger);
 
         var multiSelectBehavior = new MultiSelectDataGridBehavior();
-        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("SelectedItems"));
+        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedItems") { Source = gridPlayList });
         behaviors.Add(multiSelectBehavior);
 
         behaviors.Add(new EditFirstEditableCellOfSelectedRowOnTab());
 
         var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("PlayCommand"));
+        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.PlayCommand") { Source = gridPlayList });
         behaviors.Add(enterKeyBehavior);
 
         behaviors.Add(new CancelStopEditingWithValidationErrorsBehavior());
@@ -207,18 +207,18 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         // The position and visibility behaviours both use the grid name "Playlist" and the same
         // Placement, so the saved column layout stays under one key per placement.
         var columnsPositionBehavior = new PersistingColumnsPositionDataGridBehavior { GridName = "Playlist" };
-        columnsPositionBehavior.Bind(PersistingColumnsDataGridBehavior.PlacementProperty, new Binding("Placement"));
+        columnsPositionBehavior.Bind(PersistingColumnsDataGridBehavior.PlacementProperty, new Binding("DataContext.Placement") { Source = gridPlayList });
         behaviors.Add(columnsPositionBehavior);
 
         var columnsVisibilityBehavior = new PersistingColumnsVisibilityDataGridBehavior { GridName = "Playlist" };
-        columnsVisibilityBehavior.Bind(PersistingColumnsDataGridBehavior.PlacementProperty, new Binding("Placement"));
+        columnsVisibilityBehavior.Bind(PersistingColumnsDataGridBehavior.PlacementProperty, new Binding("DataContext.Placement") { Source = gridPlayList });
         behaviors.Add(columnsVisibilityBehavior);
 
         // TwoWay lets the scroll offset be saved back to the view model and restored when the
         // panel is built again.
         var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
         restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty,
-            new Binding("VerticalScrollValue") { Mode = BindingMode.TwoWay });
+            new Binding("DataContext.VerticalScrollValue") { Source = gridPlayList, Mode = BindingMode.TwoWay });
         behaviors.Add(restoreScrollBehavior);
 
         behaviors.Add(new ScrollToSelectedOnLoadDataGridBehavior());

@@ -33,7 +33,7 @@ public partial class SourceEditsPanel : EditsPanelBase<SourceEditRowViewModel>
         // than relying on the TextBox's own inherited context.
         validationBehavior.Bind(
             BindingValidationRulesTextBoxBehavior.TextProperty,
-            new Binding("$parent[DataGridCell].DataContext.Title"));
+            new Binding("$parent[DataGridCell].DataContext.Title"), textBox);
         // Rejects an empty title, shown as a tooltip error through the class added above.
         validationBehavior.ValidationRules.Add(new NotEmptyStringValidationRule());
         Interaction.GetBehaviors(textBox).Add(validationBehavior);

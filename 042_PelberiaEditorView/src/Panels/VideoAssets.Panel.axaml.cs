@@ -210,13 +210,13 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         var behaviors = Interaction.GetBehaviors(videoGrid);
         behaviors.Add(new RestrictDoubleClickToEditDataGridBehavior());
         var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("OpenCommand"));
+        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.OpenCommand") { Source = videoGrid });
         behaviors.Add(doubleTappedBehavior);
         behaviors.Add(new CancelStopEditingWithValidationErrorsBehavior());
         behaviors.Add(new SmartSortBehavior());
         behaviors.Add(new PreventingLeftClickDeselectionDataGridBehavior());
         var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("OpenCommand"));
+        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.OpenCommand") { Source = videoGrid });
         behaviors.Add(enterKeyBehavior);
         behaviors.Add(new AutoScrollWhenDraggingBehavior());
         behaviors.Add(new MediaDragDropBehavior());
@@ -224,10 +224,10 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         behaviors.Add(new ContextMenuDisabledIfDeselected());
         behaviors.Add(new PersistingColumnsPositionDataGridBehavior { GridName = "VideoAssets", Placement = PanelPlacement.Left });
         var multiSelectBehavior = new MultiSelectDataGridBehavior();
-        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("SelectedAssets"));
+        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedAssets") { Source = videoGrid });
         behaviors.Add(multiSelectBehavior);
         var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
-        restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("Folders.SelectedFolder.VerticalScrollOffset") { Mode = BindingMode.TwoWay });
+        restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.Folders.SelectedFolder.VerticalScrollOffset") { Source = videoGrid, Mode = BindingMode.TwoWay });
         behaviors.Add(restoreScrollBehavior);
         behaviors.Add(new ScrollToSelectedOnLoadDataGridBehavior());
 
