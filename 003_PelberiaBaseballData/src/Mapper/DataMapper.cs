@@ -216,12 +216,13 @@ namespace Pelberia.Baseball.Data.Mapper
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.RunnerMovement, DataContracts.Source.RunnerMovement>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.TouchRef, DataContracts.Source.TouchRef>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.LineupEntryRef, DataContracts.Source.LineupEntryRef>().ReverseMap();
-            // The service's baseball game ref carries no game number, season ref, status or labels.
+            // The contract's game reference holds the season as SeasonRef; its GameNumber, Status
+            // and Labels have no member in the service's reference and stay unset.
             configuration.CreateMap<ASportBaseballBaseballGameRef, DataContracts.Baseball.BatballGameRef>()
-                .ForMember(d => d.GameNumber, o => o.Ignore())
-                .ForMember(d => d.SeasonRef, o => o.Ignore())
-                .ForMember(d => d.Status, o => o.Ignore())
-                .ForMember(d => d.Labels, o => o.Ignore())
+                .ForMember(dest => dest.SeasonRef, opt => opt.MapFrom(src => src.Season))
+                .ForMember(dest => dest.GameNumber, opt => opt.Ignore())
+                .ForMember(dest => dest.Status, opt => opt.Ignore())
+                .ForMember(dest => dest.Labels, opt => opt.Ignore())
                 .ReverseMap();
             configuration.CreateMap<APitchEvent, DataContracts.Baseball.PitchEvent>().ReverseMap();
             configuration.CreateMap<APitchReportId, DataContracts.Baseball.PitchReportId>().ReverseMap();
