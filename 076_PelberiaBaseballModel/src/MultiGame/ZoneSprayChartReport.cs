@@ -106,4 +106,9 @@ public class ZoneSprayChartReport : ReactiveObject
 
     /// <summary>Set by the report tabs of 087 while this tab is dragged to a new place.</summary>
     public bool IsStartTabDragAndDrop { get => _isStartTabDragAndDrop; set => this.RaiseAndSetIfChanged(ref _isStartTabDragAndDrop, value); }
+
+    private bool _isEndTabDragAndDrop;
+
+    /// <summary>Set by the report tabs of 087 on the tab a dragged tab is dropped after.</summary>
+    public bool IsEndTabDragAndDrop { get => _isEndTabDragAndDrop; set => this.RaiseAndSetIfChanged(ref _isEndTabDragAndDrop, value); }
 }

@@ -63,7 +63,7 @@ namespace Pelberia.Baseball.App.MultiGame
 
       if (full && type == MultigamePdfReportType.AllChartsImagesOnly)
       {
-        result = $"{result} ({Resources.Core.Master.MultipleSpaceCharts})";
+        result = $"{result} ({global::Pelberia.Baseball.Resources.Core.Master.MultipleSpaceCharts})";
       }
 
       return result;
@@ -76,8 +76,8 @@ namespace Pelberia.Baseball.App.MultiGame
       var fileName = reportTitle.Replace(',', '_').Replace('(', '_').Replace(')', '_').Replace(" ", "").Replace("__", "_");
       if (type == MultigamePdfReportType.AllChartsImagesOnly)
       {
-        fileName = $"{fileName}_{Resources.Core.Master.MultipleCharts}";
-        reportTitle = $"{reportTitle} ({Resources.Core.Master.MultipleSpaceCharts})";
+        fileName = $"{fileName}_{global::Pelberia.Baseball.Resources.Core.Master.MultipleCharts}";
+        reportTitle = $"{reportTitle} ({global::Pelberia.Baseball.Resources.Core.Master.MultipleSpaceCharts})";
       }
       var exportFolder = Locator.Current.GetService<IConfigurationProvider>().PdfDocumentsFolder;
       var dlg = new SaveFileDialog
@@ -464,7 +464,7 @@ namespace Pelberia.Baseball.App.MultiGame
         Legend = Find<Panel>("legend");
         FilterSelection = Find<Panel>("filterSelection");
         PitchStats = Find<Panel>("pitchStats");
-        FilterSelectionCaption = Resources.Core.Master.FilterCriteria + ":";
+        FilterSelectionCaption = global::Pelberia.Baseball.Resources.Core.Master.FilterCriteria + ":";
         FilterSelectionText = viewModel.Model.DataFilter.GetPdfFilterSummary();
 
         // Throws if the filter panel has no TextBlock named filterCriteriaText. Its font is used
@@ -650,7 +650,7 @@ namespace Pelberia.Baseball.App.MultiGame
         return;
       }
 
-      string text = $"{Resources.Core.Master.CopyrightMark} 2017-{DateTime.Now.Year} {Resources.Core.Master.PelberiaSportsTechnologyLLC}";
+      string text = $"{global::Pelberia.Baseball.Resources.Core.Master.CopyrightMark} 2017-{DateTime.Now.Year} {global::Pelberia.Baseball.Resources.Core.Master.PelberiaSportsTechnologyLLC}";
       var textDrawing = _pdff.CreateFormattedText(text, new Typeface(SettingsFontFamily.GetFontFamily(info.FontFamily.Name, info._viewModel.Model.Language), FontStyle.Normal), 8, TextAlignment.Center, TextWrapping.Wrap, pageSize.WithHeight(0));
       // The footer text sits 5 units above the bottom edge, centred across the full page width.
       Point textOffset = new Point(0, pageSize.Height - textDrawing.Height - 5);

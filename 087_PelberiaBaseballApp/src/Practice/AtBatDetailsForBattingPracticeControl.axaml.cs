@@ -36,6 +36,20 @@ public partial class AtBatDetailsForBattingPracticeControl : UserControl
 
     private ICommand? _refreshCommand;
 
+    private PracticeSprayChartControl sprayChart = null!;
+    private Image pitchChartBatterImage = null!;
+    private TextBlock selectedPlayer = null!;
+    private ComboBox csvComboBox = null!;
+
+    private void InitializeComponent()
+    {
+        Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        sprayChart = this.FindControl<PracticeSprayChartControl>("sprayChart")!;
+        pitchChartBatterImage = this.FindControl<Image>("pitchChartBatterImage")!;
+        selectedPlayer = this.FindControl<TextBlock>("selectedPlayer")!;
+        csvComboBox = this.FindControl<ComboBox>("csvComboBox")!;
+    }
+
     public AtBatDetailsForBattingPracticeControl()
     {
         InitializeComponent();
