@@ -40,6 +40,7 @@ public partial class AtBatDetailsForBattingPracticeControl : UserControl
     private Image pitchChartBatterImage = null!;
     private TextBlock selectedPlayer = null!;
     private ComboBox csvComboBox = null!;
+    private Grid root = null!;
 
     private void InitializeComponent()
     {
@@ -48,6 +49,7 @@ public partial class AtBatDetailsForBattingPracticeControl : UserControl
         pitchChartBatterImage = this.FindControl<Image>("pitchChartBatterImage")!;
         selectedPlayer = this.FindControl<TextBlock>("selectedPlayer")!;
         csvComboBox = this.FindControl<ComboBox>("csvComboBox")!;
+        root = this.FindControl<Grid>("root")!;
     }
 
     public AtBatDetailsForBattingPracticeControl()
