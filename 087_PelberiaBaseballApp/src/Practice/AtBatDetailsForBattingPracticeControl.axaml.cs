@@ -36,6 +36,22 @@ public partial class AtBatDetailsForBattingPracticeControl : UserControl
 
     private ICommand? _refreshCommand;
 
+    private PracticeSprayChartControl sprayChart = null!;
+    private Image pitchChartBatterImage = null!;
+    private TextBlock selectedPlayer = null!;
+    private ComboBox csvComboBox = null!;
+    private Grid root = null!;
+
+    private void InitializeComponent()
+    {
+        Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        sprayChart = this.FindControl<PracticeSprayChartControl>("sprayChart")!;
+        pitchChartBatterImage = this.FindControl<Image>("pitchChartBatterImage")!;
+        selectedPlayer = this.FindControl<TextBlock>("selectedPlayer")!;
+        csvComboBox = this.FindControl<ComboBox>("csvComboBox")!;
+        root = this.FindControl<Grid>("root")!;
+    }
+
     public AtBatDetailsForBattingPracticeControl()
     {
         InitializeComponent();
