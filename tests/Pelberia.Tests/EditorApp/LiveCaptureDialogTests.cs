@@ -1,0 +1,50 @@
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Mvvm.Reactive;
+using Pelberia.Editor.Mvvm;
+using Pelberia.Editor.Model.Services.Interfaces;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Vid.Sdk.Model.Encode;
+using Pelberia.SourceManager.VMS.Services;
+
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+public class LiveCaptureDialogTests
+{
+    // A network stream source takes a URL of its own scheme; a capture device takes none, and
+    // capture only needs no edit name.
+    [Fact]
+    public async Task A_stream_source_is_accepted_only_with_a_url_of_its_scheme()
+    {
+        var container = new SplatDependencyInjectionContainer();
+        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
+        var sources = Fake<IIngestionSourcesFactory>(out _, (m, _) => Task.FromResult<(IEnumerable<IngestionSource>, IEnumerable<IngestionSource>)>(
+            (new IngestionSource[] { Source("Camera", "cam0"), Source("Connect to RTMP Stream", DeviceNameConstants.RemoteRtmpStream) }, new IngestionSource[] { new NoneAudioIngestionSource() })));
+        var dialog = new CreateLiveCaptureEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container),
+            null, Fake<IScopeAccessProvider>(out _, (m, _) => m.ReturnType == typeof(bool) ? true : null), sources);
+        await dialog.InitializeAsync();
+
+        dialog.VideoName = "Practice";
+        dialog.EditName = "Practice";
+        dialog.SelectedIngestionSource = dialog.IngestionSources.Single(s => s.Name == "Connect to RTMP Stream");
+        Assert.True(dialog.IsRtmp);
+        Assert.False(dialog.IsAudioEnabled);
+        Assert.True(dialog.HasErrors);
+
+        dialog.PublishUrl = "rtsp://camera/live";
+        Assert.True(dialog.HasErrors);
+        dialog.PublishUrl = "rtmp://server/live/key";
+        Assert.False(dialog.HasErrors);
+
+        dialog.EditName = "";
+        Assert.True(dialog.HasErrors);
+        dialog.SelectedEditOption = Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model.CaptureAction.CaptureOnly;
+        Assert.False(dialog.HasErrors);
+    }
+
+    private static IngestionSource Source(string display, string name) =>
+        new VidSdkDeviceIngestionSource(new Device { NameDisplay = display, Name = name });
+}
