@@ -1,5 +1,6 @@
 using Pelberia.Client.Communication;
 using Pelberia.Client.Skia.Services;
+using Pelberia.Client.Controls.TextOverlay.Serialization.Persistence;
 using Pelberia.Data;
 using Pelberia.Data.Commands;
 using Pelberia.Data.Composition;
@@ -112,6 +113,47 @@ public static class AppBootstrapper
         container.RegisterSingleton<IReportingService, ReportingService>();
         container.RegisterSingleton<UnseenEditsHandlerService>();
         container.RegisterSingleton<Pelberia.Editor.Services.Messaging.MessagingNotificationsService>();
+
+        // The panels' services (edits, panes, content management, publishing, slide templates,
+        // auto titles, the layout options, the condensed playback) and the panel view models
+        // the panels take.
+        container.RegisterSingleton<Pelberia.Editor.Services.Interfaces.IContentManagementService, Pelberia.Editor.Services.Content.ContentManagementService>();
+        container.RegisterSingleton<Pelberia.Editor.Services.IPaneService, Pelberia.Editor.Services.PaneService>();
+        container.RegisterSingleton<Pelberia.Editor.Interfaces.IContentManagementUserInteraction, Pelberia.Editor.ViewModel.Services.Dialogs.ContentManagementUserInteraction>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.ITeamMembersLabelService, Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.TeamMembersLabelService>();
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IGamePickerProvider, Pelberia.Editor.ViewModel.Services.Dialogs.GamePickerProvider>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ICondensePlaybackHandlerNoContent, Pelberia.Editor.ViewModel.CondensePlaybackHandlerNoContent>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ICondensePlaybackSessionState, Pelberia.Editor.ViewModel.Services.CondensePlaybackSessionState>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.Dialog.IDefaultViewTypeRepository, Pelberia.Editor.ViewModel.ViewModel.Panels.Content.DefaultViewTypeRepository>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IAutoTitleService, Pelberia.Editor.ViewModel.Services.AutoTitleService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IEditProvider, Pelberia.Editor.ViewModel.Services.EditProvider>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IJobProgressManager, Pelberia.Editor.ViewModel.Tools.JobProgressStatsViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ILayoutOptionsRepository, Pelberia.Editor.ViewModel.ViewModel.Tools.LayoutOptionsRepository>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ISkiaShapesRenderer, Pelberia.Editor.ViewModel.Services.Skia.SkiaShapesRenderer>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ISlideLayoutTemplatesRepository, Pelberia.Editor.ViewModel.Services.SlideTemplates.SlideLayoutTemplatesRepository>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ISlideLayoutThumbnailImageService, Pelberia.Editor.ViewModel.Services.SlideTemplates.SlideLayoutThumbnailImageService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ITeamSitePublishAdapter, Pelberia.Editor.ViewModel.Services.Publishing.TeamSitePublishAdapter>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ITeamSitePublishService, Pelberia.Editor.ViewModel.Services.Publishing.TeamSitePublishService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.MediaUploadBatchClose.IMediaUploadBatchCloseConfirmation, Pelberia.Editor.ViewModel.Services.MediaUploadBatchClose.MediaUploadBatchCloseConfirmation>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.ITempEditBatchCloseConfirmation, Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.TempEditBatchCloseConfirmation>();
+        container.RegisterSingleton<Pelberia.Editor.Services.TextOverlay.ITextOverlayImageDownloader, Pelberia.Editor.Services.TextOverlay.TextOverlayImageDownloader>();
+        container.RegisterSingleton<Pelberia.Client.Controls.TextOverlay.ViewModels.ITextOverlayShapeFactory, Pelberia.Client.Controls.TextOverlay.ViewModels.ShapeFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Media.ILivePreviewControlViewModel, Pelberia.Editor.ViewModel.Media.GeneralLivePreviewControlViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>(() => container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>());
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IRegistryQuery>(() => container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>());
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Panels.EditRowFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.MediaSyncStatsViewModel>();
+        container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
+        container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Panels.Content.PaneHeaderSharedActionsViewModel>();
+
+        // The text overlays: read in every stored version, written in the current one.
+        container.RegisterSingleton<ITextOverlayDeserializer>(() => new TextOverlayDeserializer(new ITextOverlayDeserializerEx[]
+        {
+            new LegacyTextOverlayDeserializer(), new TextOverlayDeserializerV1(), new TextOverlayDeserializerV2()
+        }));
+        container.RegisterSingleton<ITextOverlaySerializer, TextOverlaySerializerV2>();
+        container.RegisterSingleton<Pelberia.Data.Queries.IDataTextOverlaysProvider>(() => container.GetService<Pelberia.Data.Queries.IDataProvider>().TextOverlays);
 
         // The views: the dialog service shows each dialog view model in the window its locator names
         container.RegisterSingleton<IDependencyInjectionContainer>(() => container);
