@@ -139,6 +139,8 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.Services.TextOverlay.ITextOverlayImageDownloader, Pelberia.Editor.Services.TextOverlay.TextOverlayImageDownloader>();
         container.RegisterSingleton<Pelberia.Client.Controls.TextOverlay.ViewModels.ITextOverlayShapeFactory, Pelberia.Client.Controls.TextOverlay.ViewModels.ShapeFactory>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Media.ILivePreviewControlViewModel, Pelberia.Editor.ViewModel.Media.GeneralLivePreviewControlViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.Interfaces.IEditMediaUploader, Pelberia.Editor.ViewModel.Services.MediaUploadBatchClose.EditMediaUploader>();
+        container.RegisterSingleton<IEditMediaUploadReminder, Pelberia.Editor.ViewModel.Services.MediaUploadBatchClose.EditMediaUploadReminder>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>(() => container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>());
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IRegistryQuery>(() => container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>());
