@@ -100,6 +100,8 @@ public static class AppBootstrapper
         container.RegisterSingleton<TaggingViewModel>();
         container.RegisterSingleton<AppMenuViewModel>();
         container.RegisterSingleton<MainWindowViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.Interfaces.IOpenTaggingPaneService, OpenTaggingPaneService>();
+        container.RegisterSingleton<IPaneFactory>(() => new PaneFactory());
         container.RegisterSingleton<FnHotKeyManager>();
         container.RegisterSingleton<IFnHotKeyManager>(() => container.GetService<FnHotKeyManager>());
         container.RegisterSingleton<IFnHotKeyQuery>(() => container.GetService<FnHotKeyManager>());
