@@ -34,7 +34,7 @@ public class ActivePanelManager : ServiceWithEvents
     /// <summary>
     /// Gets the last panel that was active
     /// </summary>
-    public PanelPlacement LastActivePlacement { get; private set; }
+    public PanelPlacement LastActivePlacement { get; private set; } = PanelPlacement.Main;
 
     /// <summary>
     /// Gets the panel that is the target recipient panel
@@ -75,8 +75,7 @@ public class ActivePanelManager : ServiceWithEvents
     /// <param name="other">The panel to test</param>
     public bool IsLastActivePanel(PanelDescriptor other)
     {
-        // Throws KeyNotFoundException if LastActivePlacement is a value not seeded in the
-        // constructor; the default enum value must be one of the six seeded keys.
+        // LastActivePlacement starts at Main, one of the six placements seeded in the constructor.
         return _activePanels[LastActivePlacement].Equals(other);
     }
 

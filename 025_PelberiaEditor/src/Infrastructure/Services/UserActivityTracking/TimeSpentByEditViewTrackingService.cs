@@ -79,9 +79,9 @@ public class TimeSpentByEditViewTrackingService : ServiceWithEvents, ITimeSpentB
 
     internal void HandleTimeTickWithLastActivePanel(PanelDescriptor? lastActivePanelDescriptor)
     {
-        if (lastActivePanelDescriptor is not null)
+        // A view type without a bucket (no panel active yet: None) is not counted.
+        if (lastActivePanelDescriptor is not null && _deltaBuckets.ContainsKey(lastActivePanelDescriptor.ViewType))
         {
-            // Throws KeyNotFoundException for a view type that is not in CreateEmptyBuckets.
             _deltaBuckets[lastActivePanelDescriptor.ViewType]++;
         }
         
