@@ -14,18 +14,18 @@ namespace Pelberia.Editor.View.Converters;
 /// </summary>
 public class MessageToBrushConverter : IValueConverter
 {
-    public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
-    {
-        if (value is not EditMessageStats stats)
-            return null;
+    public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture) =>
+        MarkerKey(value) is { } key ? Application.Current?.FindResource(key) : null;
 
-        if (stats.ClipStats.Values.Any(t => t.UnreadMessages > 0))
-            return Application.Current?.FindResource("UnreadMessage");
-
-        return stats.ClipStats.Values.Any(t => t.TotalMessages > 0)
-            ? Application.Current?.FindResource("HasMessage")
-            : null;
-    }
+    /// <summary>
+    /// The message bar's marker for an edit's stats (the brush's resource key), or null; the
+    /// tooltip converter names the same marker.
+    /// </summary>
+    internal static string? MarkerKey(object? value) =>
+        value is not EditMessageStats stats ? null
+        : stats.ClipStats.Values.Any(t => t.IsUnread) ? "UnreadMessage"
+        : stats.ClipStats.Values.Any(t => t.TotalMessages > 0) ? "HasMessage"
+        : null;
 
     public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture) =>
         throw new NotSupportedException();
