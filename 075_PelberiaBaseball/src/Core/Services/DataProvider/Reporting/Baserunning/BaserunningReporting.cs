@@ -16,6 +16,13 @@ using Pelberia.Infrastructure.Logger;
 using LanvaLix.Baseball;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Reports;
+using BaseType = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.BaseType;
+using Catch = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.Catch;
+using RunnerHold = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.RunnerHold;
+using StealType = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType;
+using TagAttempt = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt;
+using ThrowAccuracy = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.ThrowAccuracy;
+using Slide = Pelberia.Baseball.Model.Games.Slide;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning
 {
@@ -48,21 +55,21 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning
         private const uint BaserunningRowStealTypeIndex = 7;
         private const uint BaserunningRowHoldingRunnerIndex = 9;
         private const uint BaserunningRowThrowAccuracyOverallIndex = 11;
-        private const uint BaserunningRowThrowAccuracyUnknownIndex = 12;
-        private const uint BaserunningRowThrowAccuracyNoThrowIndex = 13;
-        private const uint BaserunningRowThrowAccuracyOnTargetIndex = 14;
-        private const uint BaserunningRowThrowAccuracyWideLeftIndex = 15;
-        private const uint BaserunningRowThrowAccuracyWideRightIndex = 16;
-        private const uint BaserunningRowThrowAccuracyHighIndex = 17;
-        private const uint BaserunningRowThrowAccuracyLowIndex = 18;
-        private const uint BaserunningRowThrowAccuracyNotOnTargetIndex = 19;
+        private const uint BaserunningRowThrowAccuracyNoThrowIndex = 12;
+        private const uint BaserunningRowThrowAccuracyOnTargetIndex = 13;
+        private const uint BaserunningRowThrowAccuracyWideLeftIndex = 14;
+        private const uint BaserunningRowThrowAccuracyWideRightIndex = 15;
+        private const uint BaserunningRowThrowAccuracyHighIndex = 16;
+        private const uint BaserunningRowThrowAccuracyLowIndex = 17;
+        private const uint BaserunningRowThrowAccuracyNotOnTargetIndex = 18;
+        private const uint BaserunningRowThrowAccuracyUnknownIndex = 19;
         private const uint BaserunningRowThrowReceptionOverallIndex = 20;
         private const uint BaserunningRowThrowReceptionReceivedCleanlyIndex = 21;
         private const uint BaserunningRowThrowReceptionCatchMissedIndex = 22;
         private const uint BaserunningRowTagAttemptsOverallIndex = 23;
         private const uint BaserunningRowSlidingOverallIndex = 25;
-        private const uint BaserunningRowSlidingNoIndex = 26;
-        private const uint BaserunningRowSlidingYesIndex = 27;
+        private const uint BaserunningRowSlidingYesIndex = 26;
+        private const uint BaserunningRowSlidingNoIndex = 27;
 
         public BaserunningReporting(DataFilter filter, IProgress<string> progressReporter, ISynergyClient client, ITimeZonesProvider timeZonesProvider) : base(filter, progressReporter, client, timeZonesProvider)
         {
@@ -77,7 +84,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning
             var myExpression = Filter.GetStringExpression(FilterExpressionContext.Baserunning);
             // This list has one fielding-accuracy clause per listed throw accuracy type, joined
             // with "or". It backs the throw accuracy overall row.
-            var fieldingAccuraciesExcludeUnknown = $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.NoThrow} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.OnTarget} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.WideLeft} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.WideRight} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.High} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.Low} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.NotOnTarget} or {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.Unknown})";
+            var fieldingAccuraciesExcludeUnknown = $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.NoThrow} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.OnTarget} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.WideLeft} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.WideRight} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.High} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.Low} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.NotOnTarget} or {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.Unknown})";
 
             return new List<List<string>>
             {
@@ -89,91 +96,106 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning
                     // clip lookup must move with it.
                     myExpression,
                     $"{myExpression}",
-                    $"{myExpression} and match({Entity.AllMovements}, end nin [{(uint)BaseRunningType.Pitch},{(uint)BaseRunningType.PitcherReturn}]) group {Entity.BaseType}",
-                    $"{myExpression} and {Entity.RunnerBeforeOut} in [0,1,2]",
-                    $"{myExpression} and {Entity.RunnerBeforeOut} eq 0",
-                    $"{myExpression} and {Entity.RunnerBeforeOut} eq 1",
-                    $"{myExpression} and {Entity.RunnerBeforeOut} eq 2",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.StealType} in [{(uint)StealType.StealSecond},{(uint)StealType.StealThird}])",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.StealType} ne {(uint)StealType.NotAttemptingToSteal}) group {Entity.StealType}",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.RunnerHold} in [{(uint)Selectable.RunnerHold.First},{(uint)Selectable.RunnerHold.Second},{(uint)Selectable.RunnerHold.Third}])",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.RunnerHold} ne {(uint)Selectable.RunnerHold.NotHolding}) group {Entity.RunnerHold}",
+                    $"{myExpression} group {ExpressionKeywords.BaseType}",
+                    $"{myExpression} and {ExpressionKeywords.PrevOuts} in [0,1,2]",
+                    $"{myExpression} and {ExpressionKeywords.PrevOuts} eq 0",
+                    $"{myExpression} and {ExpressionKeywords.PrevOuts} eq 1",
+                    $"{myExpression} and {ExpressionKeywords.PrevOuts} eq 2",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.StealType} in [{(uint)StealType.StraightSteal},{(uint)StealType.DelayedSteal},{(uint)StealType.DoubleSteal},{(uint)StealType.DoubleStealLeadRunner},{(uint)StealType.DoubleStealTrainRunner}])",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.StealType} ne {(uint)StealType.Unknown}) group {ExpressionKeywords.StealType}",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.RunnerHold} in [{(uint)RunnerHold.HomePlateSide},{(uint)RunnerHold.CornersIn},{(uint)RunnerHold.BehindRunner}])",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.RunnerHold} ne {(uint)RunnerHold.Unknown}) group {ExpressionKeywords.RunnerHold}",
                     fieldingAccuraciesExcludeUnknown,
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.NoThrow})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.OnTarget})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.WideLeft})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.WideRight})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.High})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.Low})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.NotOnTarget})",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.FieldingThrowAccuracies} eq {(uint)BaseRunningThrowAccuracyType.Unknown})",
-                    $"{myExpression} and match({Entity.Touches}, {Entity.Catch} in [{(uint)BaseRunningCatch.ReceivedCleanly},{(uint)BaseRunningCatch.MissedFumbled},{(uint)BaseRunningCatch.NotYetCaught},{(uint)BaseRunningCatch.WildOffTarget},{(uint)BaseRunningCatch.Relayed},{(uint)BaseRunningCatch.Deflected}])",
-                    $"{myExpression} and match({Entity.Touches}, {Entity.Catch} eq {(uint)BaseRunningCatch.ReceivedCleanly})",
-                    $"{myExpression} and match({Entity.Touches}, {Entity.Catch} in [{(uint)BaseRunningCatch.MissedFumbled},{(uint)BaseRunningCatch.NotYetCaught},{(uint)BaseRunningCatch.WildOffTarget},{(uint)BaseRunningCatch.Relayed},{(uint)BaseRunningCatch.Deflected}])",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.TagAttempt} in [{(uint)BaseRunningTagAttempt.Hit},{(uint)BaseRunningTagAttempt.MultipleTagsMultipleRunners},{(uint)BaseRunningTagAttempt.Missed},{(uint)BaseRunningTagAttempt.Tagged}])",
-                    $"{myExpression} and match({Entity.AllMovements}, {Entity.TagAttempt} ne {(uint)BaseRunningTagAttempt.NotAttempted}) group {Entity.TagAttempt}",
-                    $"{myExpression} and match({Entity.AdvancedTags}, {Entity.Slide} in [{(uint)RunnerSlide.NoSlide},{(uint)RunnerSlide.SlideIntoBase},{(uint)RunnerSlide.SlideInheadFirst},{(uint)RunnerSlide.Other}])",
-                    $"{myExpression} and match({Entity.AdvancedTags}, {Entity.Slide} in [{(uint)RunnerSlide.SlideIntoBase},{(uint)RunnerSlide.SlideInheadFirst},{(uint)RunnerSlide.Other}])",
-                    $"{myExpression} and match({Entity.AdvancedTags}, {Entity.Slide} eq {(uint)RunnerSlide.NoSlide})"
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.NoThrow})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.OnTarget})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.WideLeft})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.WideRight})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.High})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.Low})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.NotOnTarget})",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.FieldingThrowAccuracies} eq {(uint)ThrowAccuracy.Unknown})",
+                    $"{myExpression} and match({ExpressionKeywords.Touches}, {ExpressionKeywords.Catch} in [{(uint)Catch.ReceivedCleanly},{(uint)Catch.Missed},{(uint)Catch.MissedOffGlove},{(uint)Catch.MissedInDirt},{(uint)Catch.MissedBadThrow},{(uint)Catch.MissedBadCatch}])",
+                    $"{myExpression} and match({ExpressionKeywords.Touches}, {ExpressionKeywords.Catch} eq {(uint)Catch.ReceivedCleanly})",
+                    $"{myExpression} and match({ExpressionKeywords.Touches}, {ExpressionKeywords.Catch} in [{(uint)Catch.Missed},{(uint)Catch.MissedOffGlove},{(uint)Catch.MissedInDirt},{(uint)Catch.MissedBadThrow},{(uint)Catch.MissedBadCatch}])",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.TagAttempt} in [{(uint)TagAttempt.StandardTag},{(uint)TagAttempt.SweepTag},{(uint)TagAttempt.QuickTag},{(uint)TagAttempt.ContinuousTag}])",
+                    $"{myExpression} and match({ExpressionKeywords.AllMovements}, {ExpressionKeywords.TagAttempt} ne {(uint)TagAttempt.Unknown}) group {ExpressionKeywords.TagAttempt}",
+                    $"{myExpression} and match({ExpressionKeywords.AdvancedTags}, {ExpressionKeywords.Slide} in [{(uint)Slide.SlideBack},{(uint)Slide.StandingBack},{(uint)Slide.Freeze}])",
+                    $"{myExpression} and match({ExpressionKeywords.AdvancedTags}, {ExpressionKeywords.Slide} eq {(uint)Slide.SlideBack})",
+                    $"{myExpression} and match({ExpressionKeywords.AdvancedTags}, {ExpressionKeywords.Slide} in [{(uint)Slide.StandingBack},{(uint)Slide.Freeze}])"
                 }
             };
         }
 
         /// <summary>
-        /// Rows are appended in a fixed order: overall, pitch count, one per base, then the four
-        /// outs rows. Consumers that read by position depend on this order.
+        /// Rows are appended in the order of BaserunningReportRow: each group's header row (an
+        /// ungrouped total), then its detail rows. Consumers that read by position depend on this order.
         /// </summary>
         public override BaserunningReport FillReportModel(List<BaseRunningReportResult> reports)
         {
             var result = new BaserunningReport(Filter);
 
-            // row 0 - overall
-            FillRows(reports, result, BaserunningReportRow.Overall, BaserunningRowOverallIndex);
+            FillRows(reports, result, BaserunningReportRow.OVERALL, BaserunningRowOverallIndex);
 
-            // Idd 1 is the same filter as Idd 0. Its total feeds the PitchCount row, which is a
-            // separate row from Overall.
-            var overall = reports.SingleOrDefault(w => w.Id.Idd == BaserunningRowBaseTypeIndex && w.Id.BaseType == AnyBaseType && w.Id.StealType == AnyStealType && w.Id.RunnerHold == AnyRunnerHold && w.Id.TagAttempt == AnyTagAttempt);
-            var overallRow = new BaserunningReportResult(BaserunningReportRow.PitchCount, overall?.Id);
-            if (overall != null)
-            {
-                FillInRowBaserunningReport(overallRow, overall);
-            }
-
-            result.Results.Add(overallRow);
-
-            // Only grouped results have a real base type, and Idd 2 is the only expression grouped
-            // by base type. Every entry in this list is therefore a per-base result.
-            var baseTypes = reports.Where(w => w.Id.BaseType != AnyBaseType).ToList();
-            // Rows are added in the enum's declaration order. That order decides the display order
-            // of the base rows.
-            foreach (BaseType baseTypeItem in System.Enum.GetValues(typeof(BaseType)))
-            {
-                // Pitch and PitcherReturn are skipped because the Idd 2 expression excludes
-                // movements ending in those types, and GetEnumBaseType has no row for them. Any
-                // other new BaseType value reaches GetEnumBaseType and throws
-                // NotSupportedException.
-                if (baseTypeItem != BaseType.Pitch && baseTypeItem != BaseType.PitcherReturn)
-                {
-                    // This throws if the server returns two results for the same base. A base with
-                    // no result still gets a row, with empty counts.
-                    var baseTypeReport = baseTypes.SingleOrDefault(x => x.Id.BaseType == (int)baseTypeItem);
-                    var row = new BaserunningReportResult(GetEnumBaseType(baseTypeItem), baseTypeReport?.Id);
-                    if (baseTypeReport != null)
-                    {
-                        FillInRowBaserunningReport(row, baseTypeReport);
-                    }
-
-                    result.Results.Add(row);
-                }
-            }
+            // Idd 1 is the same filter as Idd 0. Its total feeds the BASE header row; Idd 2, the
+            // only expression grouped by base type, feeds one row per base.
+            FillRows(reports, result, BaserunningReportRow.BASE, BaserunningRowBaseTypeIndex);
+            FillGroupedRows<BaseType>(reports, result, id => id.BaseType, GetEnumBaseType);
 
             // Runner-before-out rows: the overall row is limited to 0, 1 or 2 outs, and each of
             // the others is limited to one outs value.
-            FillRows(reports, result, BaserunningReportRow.RunnerBeforeOutOverall, BaserunningRowOutsOverallIndex);
-            FillRows(reports, result, BaserunningReportRow.RunnerBeforeOutOnly0Outs, BaserunningRowOuts0Index);
-            FillRows(reports, result, BaserunningReportRow.RunnerBeforeOutOnly1Out, BaserunningRowOut1Index);
-            FillRows(reports, result, BaserunningReportRow.RunnerBeforeOutOnly2Outs, BaserunningRowOuts2Index);
+            FillRows(reports, result, BaserunningReportRow.OUTS, BaserunningRowOutsOverallIndex);
+            FillRows(reports, result, BaserunningReportRow.Outs0, BaserunningRowOuts0Index);
+            FillRows(reports, result, BaserunningReportRow.Out1, BaserunningRowOut1Index);
+            FillRows(reports, result, BaserunningReportRow.Outs2, BaserunningRowOuts2Index);
+
+            FillRows(reports, result, BaserunningReportRow.STEALTYPE, BaserunningRowStealTypeIndex);
+            FillGroupedRows<StealType>(reports, result, id => id.StealType, GetEnumStealType);
+
+            FillRows(reports, result, BaserunningReportRow.FIRSTBASEMANHOLDINGRUNNER, BaserunningRowHoldingRunnerIndex);
+            FillGroupedRows<RunnerHold>(reports, result, id => id.RunnerHold, GetEnumRunnerHold);
+
+            FillRows(reports, result, BaserunningReportRow.THROWACCURACY, BaserunningRowThrowAccuracyOverallIndex);
+            FillRows(reports, result, BaserunningReportRow.ThrowAccuracyUnknown, BaserunningRowThrowAccuracyUnknownIndex);
+            FillRows(reports, result, BaserunningReportRow.NoThrow, BaserunningRowThrowAccuracyNoThrowIndex);
+            FillRows(reports, result, BaserunningReportRow.OnTarget, BaserunningRowThrowAccuracyOnTargetIndex);
+            FillRows(reports, result, BaserunningReportRow.WideLeft, BaserunningRowThrowAccuracyWideLeftIndex);
+            FillRows(reports, result, BaserunningReportRow.WideRight, BaserunningRowThrowAccuracyWideRightIndex);
+            FillRows(reports, result, BaserunningReportRow.High, BaserunningRowThrowAccuracyHighIndex);
+            FillRows(reports, result, BaserunningReportRow.Low, BaserunningRowThrowAccuracyLowIndex);
+            FillRows(reports, result, BaserunningReportRow.NotOnTarget, BaserunningRowThrowAccuracyNotOnTargetIndex);
+
+            FillRows(reports, result, BaserunningReportRow.THROWRECEPTION, BaserunningRowThrowReceptionOverallIndex);
+            FillRows(reports, result, BaserunningReportRow.ReceivedCleanly, BaserunningRowThrowReceptionReceivedCleanlyIndex);
+            FillRows(reports, result, BaserunningReportRow.CatchMissed, BaserunningRowThrowReceptionCatchMissedIndex);
+
+            FillRows(reports, result, BaserunningReportRow.TAGATTEMPT, BaserunningRowTagAttemptsOverallIndex);
+            FillGroupedRows<TagAttempt>(reports, result, id => id.TagAttempt, GetEnumTagAttampt);
+
+            FillRows(reports, result, BaserunningReportRow.SLIDING, BaserunningRowSlidingOverallIndex);
+            FillRows(reports, result, BaserunningReportRow.Yes, BaserunningRowSlidingYesIndex);
+            FillRows(reports, result, BaserunningReportRow.No, BaserunningRowSlidingNoIndex);
             return result;
+        }
+
+        /// <summary>
+        /// Adds one row per value of a grouped dimension, in report row order. Only grouped results
+        /// carry a real value in that dimension (ungrouped totals carry -1), so a value is found by
+        /// it alone; a value with no result still gets a row, with empty counts.
+        /// </summary>
+        private void FillGroupedRows<TEnum>(List<BaseRunningReportResult> reports, BaserunningReport result, Func<BaseRunningId, int> dimension, Func<TEnum, BaserunningReportRow> toRow)
+            where TEnum : struct, System.Enum
+        {
+            foreach (var item in System.Enum.GetValues<TEnum>().OrderBy(toRow))
+            {
+                var report = reports.SingleOrDefault(x => dimension(x.Id) == Convert.ToInt32(item));
+                var row = new BaserunningReportResult(toRow(item), report?.Id);
+                if (report != null)
+                {
+                    FillInRowBaserunningReport(row, report);
+                }
+
+                result.Results.Add(row);
+            }
         }
 
         /// <summary>
@@ -196,80 +218,85 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Baserunning
         }
 
         /// <summary>
-        /// Maps an engine base type to its report row. Only the four bases that the report shows
-        /// are mapped.
+        /// Maps a base type to its report row.
         /// </summary>
         private BaserunningReportRow GetEnumBaseType(BaseType value)
         {
             switch (value)
             {
-                case BaseType.BeforeFirstBase:
-                    return BaserunningReportRow.FirstBase;
-                case BaseType.BeforeSecondBase:
-                    return BaserunningReportRow.SecondBase;
-                case BaseType.BeforeThirdBase:
-                    return BaserunningReportRow.ThirdBase;
-                case BaseType.ScoredFromThird:
-                    return BaserunningReportRow.HomePlate;
+                case BaseType.None:
+                    return BaserunningReportRow.BaseTypeNone;
+                case BaseType.First:
+                    return BaserunningReportRow.First;
+                case BaseType.Second:
+                    return BaserunningReportRow.Second;
+                case BaseType.Third:
+                    return BaserunningReportRow.Third;
+                case BaseType.Home:
+                    return BaserunningReportRow.Home;
                 default:
                     throw new NotSupportedException($"BaserunningReportRow '{value}' is not supported.");
             }
         }
 
-        private BaserunningReportRow GetEnumStealType(Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType value)
+        private BaserunningReportRow GetEnumStealType(StealType value)
         {
             switch (value)
             {
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType.NotAttemptingToSteal:
-                    return BaserunningReportRow.NotAttemptingToSteal;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType.StealSecond:
-                    return BaserunningReportRow.StealSecond;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType.StealThird:
-                    return BaserunningReportRow.StealThird;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType.DelayedSteal:
+                case StealType.Unknown:
+                    return BaserunningReportRow.StealTypeUnknown;
+                case StealType.StraightSteal:
+                    return BaserunningReportRow.StraightSteal;
+                case StealType.DelayedSteal:
                     return BaserunningReportRow.DelayedSteal;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType.Stolen:
-                    return BaserunningReportRow.Stolen;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.StealType.DoubleSteal:
+                case StealType.DoubleSteal:
                     return BaserunningReportRow.DoubleSteal;
+                case StealType.DoubleStealLeadRunner:
+                    return BaserunningReportRow.DoubleStealLeadRunner;
+                case StealType.DoubleStealTrainRunner:
+                    return BaserunningReportRow.DoubleStealTrailRunner;
                 default:
                     throw new NotSupportedException($"BaserunningReportRow '{value}' is not supported.");
             }
         }
 
-        private BaserunningReportRow GetEnumRunnerHold(Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.RunnerHold value)
+        /// <summary>
+        /// The hold rows are named after where the first baseman stands: on the bag on its home
+        /// plate side, in front of the runner with the corners in, or behind the runner.
+        /// </summary>
+        private BaserunningReportRow GetEnumRunnerHold(RunnerHold value)
         {
             switch (value)
             {
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.RunnerHold.NotHolding:
-                    return BaserunningReportRow.HoldNeither;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.RunnerHold.Third:
-                    return BaserunningReportRow.HoldThird;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.RunnerHold.Second:
-                    return BaserunningReportRow.HoldSecond;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.RunnerHold.First:
-                    return BaserunningReportRow.HoldFirst;
+                case RunnerHold.Unknown:
+                    return BaserunningReportRow.RunnerHoldUnknown;
+                case RunnerHold.HomePlateSide:
+                    return BaserunningReportRow.OnTheBase;
+                case RunnerHold.CornersIn:
+                    return BaserunningReportRow.InFrontOfRunner;
+                case RunnerHold.BehindRunner:
+                    return BaserunningReportRow.BehindRunner;
                 default:
                     throw new NotSupportedException($"BaserunningReportRow '{value}' is not supported.");
             }
         }
 
-        private BaserunningReportRow GetEnumTagAttampt(Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt value)
+        private BaserunningReportRow GetEnumTagAttampt(TagAttempt value)
         {
             switch (value)
             {
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt.NotAttempting:
-                    return BaserunningReportRow.NotAttempting;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt.NotYetCaught:
-                    return BaserunningReportRow.NotYetCaught;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt.WildOffTarget:
-                    return BaserunningReportRow.WildOffTarget;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt.Relayed:
-                    return BaserunningReportRow.Relayed;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt.Tagged:
-                    return BaserunningReportRow.Tagged;
-                case Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.TagAttempt.Missed:
-                    return BaserunningReportRow.Missed;
+                case TagAttempt.Unknown:
+                    return BaserunningReportRow.TagAttemptUnknown;
+                case TagAttempt.NoneApplied:
+                    return BaserunningReportRow.NoneApplied;
+                case TagAttempt.StandardTag:
+                    return BaserunningReportRow.StandardTag;
+                case TagAttempt.SweepTag:
+                    return BaserunningReportRow.SweepTag;
+                case TagAttempt.QuickTag:
+                    return BaserunningReportRow.QuickTag;
+                case TagAttempt.ContinuousTag:
+                    return BaserunningReportRow.ContinuousTag;
                 default:
                     throw new NotSupportedException($"BaserunningReportRow '{value}' is not supported.");
             }
