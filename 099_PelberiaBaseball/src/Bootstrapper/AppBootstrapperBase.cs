@@ -170,6 +170,8 @@ public abstract class AppBootstrapperBase
         AppContainer.Current.RegisterSingleton<ITokenProvider, IsolatedStorageTokenProvider>();
         AppContainer.Current.RegisterSingleton<IIdentityServerNotifications, IdentityServerNotifications>();
         AppContainer.Current.RegisterSingleton<IIdentityServerConfiguration, IdentityServerConfiguration>();
+        // The sign-in over the identity server, in the login dialog the app registers.
+        AppContainer.Current.RegisterSingleton<IAuthenticationService, BrowserLoginDialogIdentityServerService>();
         AppContainer.Current.RegisterSingleton<IApplicationController, ApplicationController>();
         // A single ConfigurationProvider per container backs both interfaces below, so they share
         // cached values.
