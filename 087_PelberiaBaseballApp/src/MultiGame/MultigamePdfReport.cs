@@ -63,7 +63,7 @@ namespace Pelberia.Baseball.App.MultiGame
 
       if (full && type == MultigamePdfReportType.AllChartsImagesOnly)
       {
-        result = $"{result} ({global::Pelberia.Baseball.Resources.Core.Master.MultipleSpaceCharts})";
+        result = $"{result} ({(global::Pelberia.Baseball.Resources.Core.Master.MultipleSpaceCharts)})";
       }
 
       return result;
@@ -76,8 +76,8 @@ namespace Pelberia.Baseball.App.MultiGame
       var fileName = reportTitle.Replace(',', '_').Replace('(', '_').Replace(')', '_').Replace(" ", "").Replace("__", "_");
       if (type == MultigamePdfReportType.AllChartsImagesOnly)
       {
-        fileName = $"{fileName}_{global::Pelberia.Baseball.Resources.Core.Master.MultipleCharts}";
-        reportTitle = $"{reportTitle} ({global::Pelberia.Baseball.Resources.Core.Master.MultipleSpaceCharts})";
+        fileName = $"{fileName}_{(global::Pelberia.Baseball.Resources.Core.Master.MultipleCharts)}";
+        reportTitle = $"{reportTitle} ({(global::Pelberia.Baseball.Resources.Core.Master.MultipleSpaceCharts)})";
       }
       var exportFolder = Locator.Current.GetService<IConfigurationProvider>().PdfDocumentsFolder;
       var dlg = new SaveFileDialog
@@ -121,7 +121,7 @@ namespace Pelberia.Baseball.App.MultiGame
         Title = title
       };
       var pdff = Locator.Current.GetService<IPdfFactory>();
-      this.LogInformation($"Generating {type} pdf report '{title}' to {path}");
+      this.LogInformation(LogAreaBaseballClient.PDFSendTo, $"Generating {type} pdf report '{title}' to {path}");
 
       using (var document = pdff.CreateDocument(path, settings, meta))
       {
@@ -171,7 +171,7 @@ namespace Pelberia.Baseball.App.MultiGame
             }
             break;
         }
-        this.LogInformation($"Generated {type} pdf report '{title}' to {path}");
+        this.LogInformation(LogAreaBaseballClient.PDFSendTo, $"Generated {type} pdf report '{title}' to {path}");
       }
     }
 
@@ -267,26 +267,26 @@ namespace Pelberia.Baseball.App.MultiGame
 
     private void UpdateChartVisibilityOptions(ChartUIInfo info, RenderOptions opt)
     {
-      // A selection that is not a ZoneSprayChartType falls back to Both, which shows pitch and
-      // spray.
-      ZoneSprayChartType type = info._viewModel.SelectedChartType is ZoneSprayChartType chartType ? chartType : ZoneSprayChartType.Both;
+      // A selection that is not a ZoneSprayChartType falls back to EqualPitchSpray, which shows
+      // pitch and spray.
+      ZoneSprayChartType type = info._viewModel.SelectedChartType is ZoneSprayChartType chartType ? chartType : ZoneSprayChartType.EqualPitchSpray;
       opt.Pitch = true;
       opt.Spray = true;
       // Every flag is reset because the options object is reused from chart to chart.
       opt.InfieldSpray = false;
       switch (type)
       {
-        case ZoneSprayChartType.Pitch:
+        case ZoneSprayChartType.PitchOnly:
           {
             opt.Spray = false;
             break;
           }
-        case ZoneSprayChartType.Spray:
+        case ZoneSprayChartType.SprayOnly:
           {
             opt.Pitch = false;
             break;
           }
-        case ZoneSprayChartType.InfieldSprayBoth:
+        case ZoneSprayChartType.EqualSprayInfieldSpray:
           {
             opt.Pitch = false;
             opt.InfieldSpray = true;
@@ -650,7 +650,7 @@ namespace Pelberia.Baseball.App.MultiGame
         return;
       }
 
-      string text = $"{global::Pelberia.Baseball.Resources.Core.Master.CopyrightMark} 2017-{DateTime.Now.Year} {global::Pelberia.Baseball.Resources.Core.Master.PelberiaSportsTechnologyLLC}";
+      string text = $"{(global::Pelberia.Baseball.Resources.Core.Master.CopyrightMark)} 2017-{DateTime.Now.Year} {(global::Pelberia.Baseball.Resources.Core.Master.IxtaNorTechnologyLLC)}";
       var textDrawing = _pdff.CreateFormattedText(text, new Typeface(SettingsFontFamily.GetFontFamily(info.FontFamily.Name, info._viewModel.Model.Language), FontStyle.Normal), 8, TextAlignment.Center, TextWrapping.Wrap, pageSize.WithHeight(0));
       // The footer text sits 5 units above the bottom edge, centred across the full page width.
       Point textOffset = new Point(0, pageSize.Height - textDrawing.Height - 5);

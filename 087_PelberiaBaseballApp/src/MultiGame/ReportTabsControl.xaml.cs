@@ -496,8 +496,8 @@ public sealed partial class ReportTabsControl : UserControl
 
     private static bool ChangeSomeUIDataPanelOnly(bool isLoadingTabs, bool isLoadDataFilter, DataFilterMode dataFilterMode)
     {
-        // The strip is enabled in every mode except Matchup. In Matchup it stays disabled while
+        // The strip is enabled in every mode except DataPanel. In DataPanel it stays disabled while
         // tabs or the data filter are loading.
-        return (dataFilterMode != DataFilterMode.Matchup) || (!isLoadDataFilter && !isLoadingTabs);
+        return (dataFilterMode != DataFilterMode.DataPanel) || (!isLoadDataFilter && !isLoadingTabs);
     }
 }

@@ -622,9 +622,9 @@ public abstract class ReportTabsControlBase : UserControl
     private static bool ChangeSomeUIDataPanelOnly(bool isLoadingTabs, bool isLoadDataFilter,
         DataFilterMode dataFilterMode)
     {
-        // Controls are disabled (and dimmed to 0.3 opacity) only in Supplementary mode while tabs
+        // Controls are disabled (and dimmed to 0.3 opacity) only in DataPanel mode while tabs
         // or the data filter are loading. In every other mode they stay enabled.
-        return dataFilterMode != DataFilterMode.Supplementary || !(isLoadDataFilter || isLoadingTabs);
+        return dataFilterMode != DataFilterMode.DataPanel || !(isLoadDataFilter || isLoadingTabs);
     }
 
     #endregion
