@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Avalonia;
 using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
@@ -13,34 +12,18 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame;
 /// The strike zone chart of a multi-game chart: the chart's pitches grouped by the zone cell they
 /// cross, seen from the pitcher or from behind the plate.
 /// </summary>
-public sealed class ZoneChartViewModel : ZoneSprayLegendChartViewModel
+public sealed class ZoneChartViewModel : ZoneSprayGroupChartViewModel
 {
-    private readonly HMPitchUISettings _uiSettings;
-    private ReactiveList<HMPitchGroup> _items = new();
     private PitchViewPoint _pitchViewPoint;
-    private bool _isLegendVisible;
 
     internal ZoneChartViewModel(ZoneSprayVisualizationViewModelBase parent, IMultiEntityStateProvider chartState, IChartsSettingsService settings)
+        : base(parent, settings)
     {
-        ArgumentNullException.ThrowIfNull(parent);
-        ArgumentNullException.ThrowIfNull(settings);
-        Parent = parent;
         HMGrid = new HMGrid { InputSettings = HMGridFactory.CreateDefaultSettings(new Rect(0, 0, 300, 300)) };
-        _uiSettings = new HMPitchUISettings(settings.PitchTypeToBrush, settings.HitResultToBrush)
-        {
-            SizeIndexesDimensions = settings.PitchChartSizeDimensions,
-            Brushes = settings.PitchChartBrushSet.Brushes
-        };
-
-        // When the grid settings change the cells move, so the groups and pitches are placed again.
         HMGrid.WhenAnyValue(g => g.InputSettings).Subscribe(_ => UpdatePositions()).DisposeWith(this);
     }
 
-    public ZoneSprayVisualizationViewModelBase Parent { get; }
-
     public HMGrid HMGrid { get; }
-
-    public IReadOnlyReactiveList<HMPitchGroup> Items => _items;
 
     public PitchViewPoint PitchViewPoint
     {
@@ -57,48 +40,12 @@ public sealed class ZoneChartViewModel : ZoneSprayLegendChartViewModel
 
     public ZoneSprayChartPitchViewType PitchViewType => Model?.VisualSettings.PitchViewType ?? default;
 
-    protected override bool GetIsLegendVisible() => _isLegendVisible;
+    protected override bool HasPoint(IAtBatEventEx atBatEvent) => atBatEvent.HasPosition;
 
-    protected override void SetIsLegendVisible(bool value) => _isLegendVisible = value;
+    protected override void PlaceEvent(IAtBatEventEx atBatEvent) =>
+        atBatEvent.VisualPosition = new RelativePoint(HMGrid.FromUnitsToPixels(atBatEvent.Position), RelativeUnit.Absolute);
 
-    /// <summary>Groups the chart's pitches with a position by the zone cell they fall in.</summary>
-    public void ProcessData()
-    {
-        var groups = new Dictionary<HMCell, HMPitchGroup>();
-        if (Model != null)
-        {
-            foreach (var atBatEvent in Model.AllPitches)
-            {
-                if (!atBatEvent.HasPosition)
-                    continue;
-
-                var cell = HMGrid.GetCellForPointInUnits(atBatEvent.Position);
-                atBatEvent.VisualPosition = new RelativePoint(HMGrid.FromUnitsToPixels(atBatEvent.Position), RelativeUnit.Absolute);
-                if (!groups.TryGetValue(cell, out var group))
-                {
-                    groups[cell] = group = new HMPitchGroup(cell)
-                    {
-                        UISettings = _uiSettings,
-                        VisualPosition = new RelativePoint(cell.Middle, RelativeUnit.Absolute)
-                    };
-                }
-
-                atBatEvent.Group = group;
-                group.Pitches.Add(atBatEvent);
-            }
-        }
-
-        _items = new ReactiveList<HMPitchGroup>(groups.Values);
-        this.RaisePropertyChanged(nameof(Items));
-        FilterApplied();
-    }
-
-    /// <summary>The groups recount their visible pitches after a data or visual filter change.</summary>
-    public void FilterApplied()
-    {
-        foreach (var group in _items)
-            group.StateChanged();
-    }
+    protected override HMCell GetCell(IAtBatEventEx atBatEvent) => HMGrid.GetCellForPointInUnits(atBatEvent.Position);
 
     protected override void OnModelChanged()
     {
@@ -108,15 +55,5 @@ public sealed class ZoneChartViewModel : ZoneSprayLegendChartViewModel
             Model.VisualSettings.WhenAnyValue(s => s.PitchViewType)
                 .Subscribe(_ => this.RaisePropertyChanged(nameof(PitchViewType)))
                 .DisposeWithModel(this);
-    }
-
-    private void UpdatePositions()
-    {
-        foreach (var group in _items)
-        {
-            group.VisualPosition = new RelativePoint(group.Cell.Middle, RelativeUnit.Absolute);
-            foreach (var atBatEvent in group.Pitches)
-                atBatEvent.VisualPosition = new RelativePoint(HMGrid.FromUnitsToPixels(atBatEvent.Position), RelativeUnit.Absolute);
-        }
     }
 }
