@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
@@ -13,7 +14,9 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Media.Immutable;
+using Avalonia.Platform;
 using Pelberia.Baseball.App.Game;
+using Pelberia.Baseball.App.Resources;
 using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Baseball.Core.ViewModels.Games;
 using Pelberia.Baseball.Model.Games;
@@ -162,56 +165,23 @@ namespace Pelberia.Baseball.App.Practice
             set => SetAndRaise(RefreshCommandProperty, ref _refreshCommand, value);
         }
 
+        /// <summary>
+        /// The bullpen strike-zone image for the view point and the batter's hand; with no hand
+        /// given, the at-bat's pitches decide it (one batting hand throughout, else Unknown).
+        /// </summary>
         public static IMultiValueConverter PitchViewPointToBkImageForBullpen { get; } = new FuncMultiValueConverter<object, Bitmap>(x =>
         {
             var enumerable = x as object[] ?? x.ToArray();
             if (enumerable.Any(v => v == AvaloniaProperty.UnsetValue))
                 return null;
 
-            var pitchWithHanded = enumerable[0] as string;
-            var selectedChart = enumerable[1] as ImageSource;
-            var selectedBatterChart = enumerable[2] as ImageSource;
-            var selectedBatter = enumerable[3] as string;
-            var viewModel = enumerable[4] as AtBatDetailsViewModel;
-            var culture = enumerable[5] as CultureInfo ?? CultureInfo.CurrentCulture;
+            var viewPoint = enumerable.ElementAtOrDefault(0) is PitchViewPoint p ? p : PitchViewPoint.Pitcher;
+            var hand = enumerable.ElementAtOrDefault(1) is Hand h ? h
+                : enumerable.ElementAtOrDefault(2) is AtBat atBat ? SingleHand(atBat.Pitches.Select(v => v.BatHand)) ?? Hand.Unknown
+                : Hand.Unknown;
 
-            if (viewModel == null)
-                return null;
-
-            var analystViewModel = viewModel.Parent;
-
-            var invert = analystViewModel.PitchViewPoint == PitchViewPoint.Bullpen;
-
-            var hasHitLocation = invert
-                ? viewModel.AtBat?.HitLocation is { XCoordinate: >= 0 and <= 100, YCoordinate: >= 0 and <= 100 } 
-                : viewModel.AtBat?.ActionLocation is { XCoordinate: >= 0 and <= 100, YCoordinate: >= 0 and <= 100 };
-
-
-            if (invert && selectedBatterChart is not null)
-                return selectedBatterChart.ToBitmap();
-
-            if (analystViewModel.IsBatterSelected)
-            {
-                if (selectedChart is not null)
-                    return selectedChart.ToBitmap();
-
-                return Converters.ToBmpForPitchAreaChart(
-                    analystViewModel.SelectedBatterFromProfile,
-                    CatcherPerspective.CatcherThrowsLeft);
-            }
-
-            if (selectedBatterChart is null)
-                return null;
-
-            var returnValue = selectedBatterChart;
-            if (hasHitLocation)
-                returnValue = ImageExtensions.GetTransparentImageWithDot(returnValue, 30,
-                    new Point(
-                        (int)viewModel.AtBat!.HitLocation!.XCoordinate!,
-                        (int)viewModel.AtBat.HitLocation.YCoordinate!),
-                    Color.FromRgb(229, 26, 35));
-
-            return returnValue.ToBitmap();
+            var side = viewPoint == PitchViewPoint.Pitcher ? "Pitcher" : "Catcher";
+            return new Bitmap(AssetLoader.Open(new Uri(string.Format(ApplicationIcons.BullpenStrikeZoneBkViewHand, side, hand))));
         });
 
         public static IValueConverter PitchZoneBackground { get; } = new FuncValueConverter<bool, IBrush>(t =>
@@ -219,13 +189,13 @@ namespace Pelberia.Baseball.App.Practice
             ? new ImmutableSolidColorBrush(ZoneHighlightColor)
             : Brushes.Transparent);
 
-        public static IValueConverter BullpenInvertZones { get; } = new FuncValueConverter<PitchViewPoint, double> (v => (v == PitchViewPoint.Bullpen ? 1 : 0));
+        public static IValueConverter BullpenInvertZones { get; } = new FuncValueConverter<PitchViewPoint, double> (v => (v == PitchViewPoint.Pitcher ? 1 : -1));
 
         public static IMultiValueConverter PitcherWithOptionalPitchHandConverter { get; } = new FuncValuesConverter<string, PitchViewModel, AtBat, string>((e, p, a) =>
         {
-            return string.IsNullOrEmpty(e) ? string.Empty : (e == InformationWidget.PitcherValueSummary && a is not null)
+            return string.IsNullOrEmpty(e) ? string.Empty : (p?.Model is null && a is not null)
                 ? ConstructPitcherWithHand(e, a)
-                : ConstructPitcherWithHand(e, p?.PitchHand);
+                : ConstructPitcherWithHand(e, p?.Model?.PitchHand);
         });
 
         public static Thickness GetThicknessToLeftAlignPlayer(Layoutable? childControl)
@@ -246,9 +216,13 @@ namespace Pelberia.Baseball.App.Practice
 
         private static string ConstructPitcherWithHand(string player, AtBat atBat)
         {
-            var hands = atBat.Pitches.Select(x => x.PitchHand).Distinct().ToArray();
-            var pitcherHand = hands.Length == 1 ? (Hand?)hands[0] : (Hand?)null;
-            return ConstructPitcherWithHand(player, pitcherHand);
+            return ConstructPitcherWithHand(player, SingleHand(atBat.Pitches.Select(x => x.PitchHand)));
+        }
+
+        private static Hand? SingleHand(IEnumerable<Hand> hands)
+        {
+            var distinct = hands.Distinct().ToArray();
+            return distinct.Length == 1 ? distinct[0] : null;
         }
 
         [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.20.0")]
