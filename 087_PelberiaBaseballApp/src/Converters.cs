@@ -1781,12 +1781,16 @@ public static partial class Converters
 		return result;
 	}
 
-	private static bool PickoffAndNullOrPitchResultModifierNotVisibleMulti(object p)
+	/// <summary>
+	/// The values are the selected video asset and the BIP type (the event data view's bindings):
+	/// true while no BIP type is set and the asset's event is not a pitch with a result modifier.
+	/// </summary>
+	private static bool PickoffAndNullOrPitchResultModifierNotVisibleMulti(IEnumerable<object> values)
 	{
-		// Unboxing to bool throws when p is not a bool, so the pitch check on the right is only
-		// reached for false.
-		return (bool)p == true ||
-			   (p is not IReadOnlyPitch rp || !HasModifier(rp));
+		var v = values.ToArray();
+		var bipType = v.ElementAtOrDefault(1);
+		return (bipType is null || bipType == global::Avalonia.AvaloniaProperty.UnsetValue) &&
+			   PickoffAndNullOrPitchResultModifierNotVisibleObject((v.ElementAtOrDefault(0) as VideoAsset)?.Parent);
 	}
 
 	private static bool PickoffAndNullOrPitchResultModifierNotVisibleObject(object p)
