@@ -21,7 +21,15 @@ public partial class SelectTeamMembersDialog : DialogBase
         viewModel.Initialize();
     }
 
-    private void InitializeComponent() => global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+    /// <summary>
+    /// The markup holds the dialog's styles; its content, resources and the rest of its styles are
+    /// built in code (SelectTeamMembersDialog.2.axaml.cs).
+    /// </summary>
+    private void InitializeComponent()
+    {
+        global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+        InitializeComponent(null, this);
+    }
 
     void Button_OnClick(object? sender, RoutedEventArgs e)
     {

@@ -53,10 +53,10 @@ namespace Pelberia.Editor.View.Dialogs
                 FalseValue = FindBrush("P9T2"),
                 TrueValue = FindBrush("P9T1")
             });
-            // The template calls CreateResultGroupView for each SelectionTabResultGroup it
+            // The template calls BuildResultGroupView for each SelectionTabResultGroup it
             // renders.
             Resources.Add("SelectionTabResultGroupTemplate",
-                new FuncDataTemplate<SelectionTabResultGroup>((group, _) => CreateResultGroupView(group)));
+                new FuncDataTemplate<SelectionTabResultGroup>((_, _) => BuildResultGroupView()));
         }
 
         private IBrush FindBrush(string key)

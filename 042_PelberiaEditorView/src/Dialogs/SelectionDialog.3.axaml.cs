@@ -138,8 +138,8 @@ public partial class SelectionDialog : DialogBase
 
         // Templates are tried in order: TagDefinitionViewModel items get their own layout, and the
         // object template catches every other item type.
-        resultsList.DataTemplates.Add(new FuncDataTemplate<TagDefinitionViewModel>((_, _) => BuildTagDefinitionResultItem()));
-        resultsList.DataTemplates.Add(new FuncDataTemplate<object>((_, _) => BuildResultItem()));
+        resultsList.DataTemplates.Add(new FuncDataTemplate<TagDefinitionViewModel>((_, _) => BuildSelectedItem()));
+        resultsList.DataTemplates.Add(new FuncDataTemplate<object>((_, _) => BuildNameItem(null)));
         grid.Children.Add(resultsList);
 
         var separator = new Rectangle

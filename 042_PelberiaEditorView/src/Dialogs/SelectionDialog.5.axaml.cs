@@ -13,9 +13,7 @@ using Avalonia.Xaml.Interactivity;
 using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Editor.ViewModel.Messages;
 using Pelberia.Themes.Avalonia.Behaviors;
-using TagCategoryViewModel = Pelberia.Editor.ViewModel.Atomics.Tagging.TagCategoryViewModel;
 using TagHierarchyViewModel = Pelberia.Client.Controls.Tagging.ViewModels.TagHierarchyViewModel;
-using TagViewModel = Pelberia.Editor.ViewModel.Atomics.Tagging.TagViewModel;
 
 namespace Pelberia.Editor.View.Dialogs;
 
@@ -134,8 +132,8 @@ public partial class SelectionDialog:DialogBase
         hierarchiesListBox.Classes.Add("ListBoxGridStyle");
         hierarchiesListBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("AvailableTagHierarchies"));
         hierarchiesListBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedHierarchy") { Mode = BindingMode.TwoWay });
-        // Each list item is built fresh and binds against whatever hierarchy object it is given.
-        hierarchiesListBox.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildHierarchyListItem());
+        // Each list item is built fresh and shows the name of the hierarchy it is given.
+        hierarchiesListBox.ItemTemplate = CreateHierarchyNameTemplate();
 
         var selectedHierarchyContent = new ContentControl();
         grid.Children.Add(selectedHierarchyContent);
