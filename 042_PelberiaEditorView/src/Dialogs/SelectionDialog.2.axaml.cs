@@ -13,6 +13,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Themes.Avalonia.ValueConverters;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
+using MatchingEnumToBoolConverter = Pelberia.Editor.View.ValueConverters.MatchingEnumToBoolConverter;
 
 namespace Pelberia.Editor.View.Dialogs
 {

@@ -57,7 +57,7 @@ public class SelectionDialogContentView : UserControl
         list.Classes.Add("ListBoxGridStyle");
         ScrollViewer.SetHorizontalScrollBarVisibility(list, ScrollBarVisibility.Disabled);
         list.Bind(ItemsControl.ItemsSourceProperty, new Binding("AllAvailableItems.ItemsProxy"));
-        list.Bind(SelectingItemsControl.SelectionModeProperty, new Binding("SelectionMode") { Converter = new Infrastructure.ValueConverters.CommonToAvaloniaSelectionModeConverter() });
+        list.Bind(ListBox.SelectionModeProperty, new Binding("SelectionMode") { Converter = new Infrastructure.ValueConverters.CommonToAvaloniaSelectionModeConverter() });
         Grid.SetRow(list, 3);
         root.Children.Add(list);
 

@@ -182,4 +182,9 @@ public abstract partial class SelectionDialogViewModel : DialogViewModel
         }
         base.Dispose(disposing);
     }
+
+    /// <summary>
+    /// How the dialog's view sizes its right-hand panel column; read once when the view is built.
+    /// </summary>
+    public SelectionRightPanelWidthType RightPanelWidthType { get; set; }
 }

@@ -10,6 +10,11 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         /// </summary>
         Star,
 
-        Auto
+        Auto,
+
+        /// <summary>
+        /// The panel takes a share of the dialog's width, in proportion with its other star columns.
+        /// </summary>
+        PercentageOfTheDialog
     }
 }
