@@ -13,7 +13,7 @@ namespace Pelberia.Editor.View.Controls
 
         public SearchPanelFilterManageMenu()
         {
-            // Loads the XAML; its compiled bindings expect a SearchPanelViewModel DataContext.
+            // Loads the XAML; its compiled bindings expect a SearchPanelFilterManageViewModel DataContext.
             InitializeComponent(true);
         }
     }
