@@ -30,6 +30,7 @@ public class NumberComparatorToBooleanConverter<T> : IValueConverter where T : S
             NumberComparatorConverterType.LessOrEqual => n.CompareTo(TargetValue) <= 0,
             NumberComparatorConverterType.More => n.CompareTo(TargetValue) > 0,
             NumberComparatorConverterType.MoreOrEqual => n.CompareTo(TargetValue) >= 0,
+            NumberComparatorConverterType.Equal => n.CompareTo(TargetValue) == 0,
             _ => throw new ArgumentOutOfRangeException()
         };
     }
@@ -44,6 +45,7 @@ public class NumberComparatorToBooleanConverter<T> : IValueConverter where T : S
         Less,
         LessOrEqual,
         More,
-        MoreOrEqual
+        MoreOrEqual,
+        Equal
     }
 }

@@ -84,6 +84,8 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         public bool CanExportSelectedClips => _canExportSelectedClips.Value;
         
 
+        public bool IsCsvOnly => ExportTo == ExportDestination.Csv;
+
         public bool CanExportFullEdit { get; }
         public bool CanExportVideoSegments { get; }
 
@@ -133,7 +135,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             {
                 // These properties are computed from ExportTo and raise no notification of their
                 // own, so the bindings are refreshed here.
-                this.RaisePropertyChanged(nameof(IsPackageForTeamSourceEdit), nameof(CanIncludeTextOverlay), nameof(CanSingleMp4), nameof(CanExpress), nameof(IsCopyOfEdit));
+                this.RaisePropertyChanged(nameof(IsPackageForTeamSourceEdit), nameof(CanIncludeTextOverlay), nameof(CanSingleMp4), nameof(CanExpress), nameof(IsCopyOfEdit), nameof(IsCsvOnly));
             }).DisposeWith(Disposables);
             this.WhenAnyValue(vm => vm.ExportContent).Subscribe(_ =>
             {
