@@ -12,5 +12,6 @@ namespace LanvaLix.Baseball
         public uint Teamid { get; set; }
         public uint Gameid { get; set; }
         public uint Playerid { get; set; }
+        public int Trajectory { get; set; }
     }
 }

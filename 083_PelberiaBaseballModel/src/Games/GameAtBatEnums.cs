@@ -285,6 +285,19 @@ namespace Pelberia.Baseball.Model.Games
 
         // Named by the side-by-side video view model of 075.
         StrikeoutSwinging,
+        AutomaticCourtesyRunner,
+        YouthHit,
+        ManagerProtest,
+        ManagerProtestPlayConv,
+        SacrificeFlyAdvancedOnCatch,
+        SacrificeFlyCaughtStretchedShallowFly,
+        DroppedThirdStrikeAdvancesSafe,
+        DroppedThirdStrikeAdvancesOut,
+        Ball,
+        BuntFoulOut,
+        DefensiveIndifference,
+        GoToFirstAdvanced,
+        StrikeoutBallAttached,
     }
 
     /// <summary>

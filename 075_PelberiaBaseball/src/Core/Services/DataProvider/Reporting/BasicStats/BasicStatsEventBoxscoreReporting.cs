@@ -53,171 +53,171 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
         // Expression constants
         private readonly string _bipResultOverallExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15},{16},{17},{18},{19},{20},{21},{22},{23},{24},{25},{26},{27},{28},{29},{30},{31}]", //overall
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Single),
-            Convert.ToInt32(AtBatEventType.GroundRuleDouble),
-            Convert.ToInt32(AtBatEventType.AutomaticCourtesyRunner),
-            Convert.ToInt32(AtBatEventType.BattersInterference),
-            Convert.ToInt32(AtBatEventType.SpectatorCatch),
-            Convert.ToInt32(AtBatEventType.YouthHit),
-            Convert.ToInt32(AtBatEventType.ManagerProtest),
-            Convert.ToInt32(AtBatEventType.FlyOut),
-            Convert.ToInt32(AtBatEventType.Groundout),
-            Convert.ToInt32(AtBatEventType.Sacrifice),
-            Convert.ToInt32(AtBatEventType.SacrificeFly),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyAdvancedOnCatch),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesSafe),
-            Convert.ToInt32(AtBatEventType.FieldersChoice),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtFirst),
-            Convert.ToInt32(AtBatEventType.ManagerProtestPlayConv),
-            Convert.ToInt32(AtBatEventType.TriplePlay),
-            Convert.ToInt32(AtBatEventType.BuntPopOut),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesOut),
-            Convert.ToInt32(AtBatEventType.GroundedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.LinedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.Flyout),
-            Convert.ToInt32(AtBatEventType.BuntLineOut),
-            Convert.ToInt32(AtBatEventType.BuntGroundOut),
-            Convert.ToInt32(AtBatEventType.DoubleSafe),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtSecond),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtThird),
-            Convert.ToInt32(AtBatEventType.Lineout),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyCaughtStretchedShallowFly),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtHome),
-            Convert.ToInt32(AtBatEventType.SacrificeDoublePlay)
+            Convert.ToInt32(AtBatResult.Single),
+            Convert.ToInt32(AtBatResult.GroundRuleDouble),
+            Convert.ToInt32(AtBatResult.AutomaticCourtesyRunner),
+            Convert.ToInt32(AtBatResult.BatterInterference),
+            Convert.ToInt32(AtBatResult.FanInterference),
+            Convert.ToInt32(AtBatResult.YouthHit),
+            Convert.ToInt32(AtBatResult.ManagerProtest),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.Groundout),
+            Convert.ToInt32(AtBatResult.SacrificeBunt),
+            Convert.ToInt32(AtBatResult.SacrificeFly),
+            Convert.ToInt32(AtBatResult.SacrificeFlyAdvancedOnCatch),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesSafe),
+            Convert.ToInt32(AtBatResult.FieldersChoice),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.ManagerProtestPlayConv),
+            Convert.ToInt32(AtBatResult.TriplePlay),
+            Convert.ToInt32(AtBatResult.BuntPopout),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesOut),
+            Convert.ToInt32(AtBatResult.GroundedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.LinedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.BuntLineout),
+            Convert.ToInt32(AtBatResult.BuntGroundout),
+            Convert.ToInt32(AtBatResult.Double),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.Lineout),
+            Convert.ToInt32(AtBatResult.SacrificeFlyCaughtStretchedShallowFly),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.SacrificeBuntDoublePlay)
             );
 
         private readonly string _bipResultBipSafeExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8}]", //bip safe
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Single),
-            Convert.ToInt32(AtBatEventType.GroundRuleDouble),
-            Convert.ToInt32(AtBatEventType.AutomaticCourtesyRunner),
-            Convert.ToInt32(AtBatEventType.BattersInterference),
-            Convert.ToInt32(AtBatEventType.SpectatorCatch),
-            Convert.ToInt32(AtBatEventType.YouthHit),
-            Convert.ToInt32(AtBatEventType.ManagerProtest),
-            Convert.ToInt32(AtBatEventType.DoubleSafe)
+            Convert.ToInt32(AtBatResult.Single),
+            Convert.ToInt32(AtBatResult.GroundRuleDouble),
+            Convert.ToInt32(AtBatResult.AutomaticCourtesyRunner),
+            Convert.ToInt32(AtBatResult.BatterInterference),
+            Convert.ToInt32(AtBatResult.FanInterference),
+            Convert.ToInt32(AtBatResult.YouthHit),
+            Convert.ToInt32(AtBatResult.ManagerProtest),
+            Convert.ToInt32(AtBatResult.Double)
             );
 
         private readonly string _bipResultBipSafeGroupExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6}]", //bip safe group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Single),
-            Convert.ToInt32(AtBatEventType.AutomaticCourtesyRunner),
-            Convert.ToInt32(AtBatEventType.BattersInterference),
-            Convert.ToInt32(AtBatEventType.SpectatorCatch),
-            Convert.ToInt32(AtBatEventType.YouthHit),
-            Convert.ToInt32(AtBatEventType.ManagerProtest)
+            Convert.ToInt32(AtBatResult.Single),
+            Convert.ToInt32(AtBatResult.AutomaticCourtesyRunner),
+            Convert.ToInt32(AtBatResult.BatterInterference),
+            Convert.ToInt32(AtBatResult.FanInterference),
+            Convert.ToInt32(AtBatResult.YouthHit),
+            Convert.ToInt32(AtBatResult.ManagerProtest)
             );
 
         private readonly string _bipResultDoubleExp = string.Format("{0} in [{1},{2}]", //double safe expression
             "eventtype",
-            Convert.ToInt32(AtBatEventType.GroundRuleDouble),
-            Convert.ToInt32(AtBatEventType.DoubleSafe)
+            Convert.ToInt32(AtBatResult.GroundRuleDouble),
+            Convert.ToInt32(AtBatResult.Double)
             );
 
         private readonly string _bipResultBipOutExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15},{16},{17},{18},{19},{20},{21},{22},{23}]", //bip out expression
             "eventtype",
-            Convert.ToInt32(AtBatEventType.FlyOut),
-            Convert.ToInt32(AtBatEventType.Groundout),
-            Convert.ToInt32(AtBatEventType.Sacrifice),
-            Convert.ToInt32(AtBatEventType.SacrificeFly),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyAdvancedOnCatch),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesSafe),
-            Convert.ToInt32(AtBatEventType.FieldersChoice),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtFirst),
-            Convert.ToInt32(AtBatEventType.ManagerProtestPlayConv),
-            Convert.ToInt32(AtBatEventType.TriplePlay),
-            Convert.ToInt32(AtBatEventType.BuntPopOut),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesOut),
-            Convert.ToInt32(AtBatEventType.GroundedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.LinedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.Flyout),
-            Convert.ToInt32(AtBatEventType.BuntLineOut),
-            Convert.ToInt32(AtBatEventType.BuntGroundOut),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtSecond),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtThird),
-            Convert.ToInt32(AtBatEventType.Lineout),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyCaughtStretchedShallowFly),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtHome),
-            Convert.ToInt32(AtBatEventType.SacrificeDoublePlay)
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.Groundout),
+            Convert.ToInt32(AtBatResult.SacrificeBunt),
+            Convert.ToInt32(AtBatResult.SacrificeFly),
+            Convert.ToInt32(AtBatResult.SacrificeFlyAdvancedOnCatch),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesSafe),
+            Convert.ToInt32(AtBatResult.FieldersChoice),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.ManagerProtestPlayConv),
+            Convert.ToInt32(AtBatResult.TriplePlay),
+            Convert.ToInt32(AtBatResult.BuntPopout),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesOut),
+            Convert.ToInt32(AtBatResult.GroundedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.LinedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.BuntLineout),
+            Convert.ToInt32(AtBatResult.BuntGroundout),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.Lineout),
+            Convert.ToInt32(AtBatResult.SacrificeFlyCaughtStretchedShallowFly),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.SacrificeBuntDoublePlay)
             );
 
         private readonly string _bipResultOutExp = string.Format("({0} in [{1},{2},{3},{4},{5},{6},{7}])", //Bip - Out group expression
             "eventtype",
-            Convert.ToInt32(AtBatEventType.FlyOut),
-            Convert.ToInt32(AtBatEventType.Groundout),
-            Convert.ToInt32(AtBatEventType.Sacrifice),
-            Convert.ToInt32(AtBatEventType.FieldersChoice),
-            Convert.ToInt32(AtBatEventType.SacrificeFly),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyAdvancedOnCatch),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtFirst)
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.Groundout),
+            Convert.ToInt32(AtBatResult.SacrificeBunt),
+            Convert.ToInt32(AtBatResult.FieldersChoice),
+            Convert.ToInt32(AtBatResult.SacrificeFly),
+            Convert.ToInt32(AtBatResult.SacrificeFlyAdvancedOnCatch),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut)
             );
 
         private readonly string _bipResultDoublePlayExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}]", //Double Play group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.ManagerProtestPlayConv),
-            Convert.ToInt32(AtBatEventType.GroundedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.LinedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.Flyout),
-            Convert.ToInt32(AtBatEventType.BuntLineOut),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtSecond),
-            Convert.ToInt32(AtBatEventType.Lineout),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyCaughtStretchedShallowFly),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtHome),
-            Convert.ToInt32(AtBatEventType.SacrificeDoublePlay)
+            Convert.ToInt32(AtBatResult.ManagerProtestPlayConv),
+            Convert.ToInt32(AtBatResult.GroundedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.LinedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.BuntLineout),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.Lineout),
+            Convert.ToInt32(AtBatResult.SacrificeFlyCaughtStretchedShallowFly),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.SacrificeBuntDoublePlay)
             );
 
         private readonly string _bipResultTriplePlayExp = string.Format("{0} in [{1},{2},{3}]", //Triple Play group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.TriplePlay),
-            Convert.ToInt32(AtBatEventType.BuntGroundOut),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtThird)
+            Convert.ToInt32(AtBatResult.TriplePlay),
+            Convert.ToInt32(AtBatResult.BuntGroundout),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut)
             );
 
         private readonly string _bipResultBipOutGroupExp = string.Format("{0} in [{1},{2},{3}]", //Bip Out group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesSafe),
-            Convert.ToInt32(AtBatEventType.BuntPopOut),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesOut)
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesSafe),
+            Convert.ToInt32(AtBatResult.BuntPopout),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesOut)
             );
 
         private readonly string _nonBipResultOverallExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}]", //Overall
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Strikeout),
-            Convert.ToInt32(AtBatEventType.Walk),
-            Convert.ToInt32(AtBatEventType.UnintentionalWalk),
-            Convert.ToInt32(AtBatEventType.GoToFirstAdvanced),
-            Convert.ToInt32(AtBatEventType.Ball),
-            Convert.ToInt32(AtBatEventType.Error),
-            Convert.ToInt32(AtBatEventType.BatterOutOfBox),
-            Convert.ToInt32(AtBatEventType.DefensiveIndifference),
-            Convert.ToInt32(AtBatEventType.BuntFoulOut),
-            Convert.ToInt32(AtBatEventType.StrikeoutBallAttached)
+            Convert.ToInt32(AtBatResult.Strikeout),
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.GoToFirstAdvanced),
+            Convert.ToInt32(AtBatResult.Ball),
+            Convert.ToInt32(AtBatResult.FieldError),
+            Convert.ToInt32(AtBatResult.BatterOutOfBox),
+            Convert.ToInt32(AtBatResult.DefensiveIndifference),
+            Convert.ToInt32(AtBatResult.BuntFoulOut),
+            Convert.ToInt32(AtBatResult.StrikeoutBallAttached)
             );
 
         private readonly string _nonBipResultStrikeoutExp = string.Format("{0} in [{1},{2}]", //strike out
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Strikeout),
-            Convert.ToInt32(AtBatEventType.StrikeoutBallAttached)
+            Convert.ToInt32(AtBatResult.Strikeout),
+            Convert.ToInt32(AtBatResult.StrikeoutBallAttached)
             );
 
         private readonly string _nonBipResultGroupExp = string.Format("{0} in [{1},{2},{3},{4}]", //non-bip by group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Walk),
-            Convert.ToInt32(AtBatEventType.UnintentionalWalk),
-            Convert.ToInt32(AtBatEventType.GoToFirstAdvanced),
-            Convert.ToInt32(AtBatEventType.Ball)
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.GoToFirstAdvanced),
+            Convert.ToInt32(AtBatResult.Ball)
             );
 
         private readonly string _nonBipResultInterferenceExp = string.Format("{0} in [{1},{2},{3}]", //Interference
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Error),
-            Convert.ToInt32(AtBatEventType.DefensiveIndifference),
-            Convert.ToInt32(AtBatEventType.BuntFoulOut)
+            Convert.ToInt32(AtBatResult.FieldError),
+            Convert.ToInt32(AtBatResult.DefensiveIndifference),
+            Convert.ToInt32(AtBatResult.BuntFoulOut)
             );
 
         private readonly string _nonBipResultBatterOutOfBoxExp = string.Format("{0} in [{1}]", //Bat out of box
             "eventtype",
-            Convert.ToInt32(AtBatEventType.BatterOutOfBox)
+            Convert.ToInt32(AtBatResult.BatterOutOfBox)
             );
 
         public BasicStatsEventBoxscoreReporting(DataFilter filter, IProgress<string> progressReporter, Pelberia.Client.ISynergyClient client, Pelberia.Common.ITimeZonesProvider timeZonesProvider)
@@ -480,7 +480,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
         {
             // When Ball is not selected in the event type filter, no request is sent. The empty
             // list returned here leaves every table with no rows, not even placeholders.
-            var events = Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Ball); // no ball type - count = 0
+            var events = Filter.EventTypesFilter.IsEventTypeSelected(AtBatResult.Ball); // no ball type - count = 0
             if (!events)
             {
                 return Task.FromResult(new List<EventBoxscoreReportResult>());
