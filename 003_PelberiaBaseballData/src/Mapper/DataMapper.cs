@@ -289,11 +289,13 @@ namespace Pelberia.Baseball.Data.Mapper
             configuration.CreateMap<ASharedGame, DataContracts.Baseball.SharedGame>().ReverseMap();
             configuration.CreateMap<ASharedPracticeSession, DataContracts.Baseball.Practice.SharedPracticeSession>().ReverseMap();
 
-            // Turns a practice box score id into the general event box score id. Gameid and
-            // Competitionid have no source here, so they stay at their defaults.
+            // Turns a practice box score id into the general event box score id. Gameid,
+            // Competitionid, Trajectory and Type have no source here, so they stay at their defaults.
             configuration.CreateMap<APracticeEventBoxScoreId, LanvaLix.Baseball.EventBoxscoreId>()
                 .ForMember(dest => dest.Gameid, opt => opt.Ignore())
-                .ForMember(dest => dest.Competitionid, opt => opt.Ignore());
+                .ForMember(dest => dest.Competitionid, opt => opt.Ignore())
+                .ForMember(dest => dest.Trajectory, opt => opt.Ignore())
+                .ForMember(dest => dest.Type, opt => opt.Ignore());
 
             // Practice report results are reused as general event box score results. Game and
             // Competition have no practice counterpart and are left unset. This map goes one way

@@ -13,5 +13,6 @@ namespace LanvaLix.Baseball
         public uint Gameid { get; set; }
         public uint Playerid { get; set; }
         public int Trajectory { get; set; }
+        public int Type { get; set; }
     }
 }

@@ -285,6 +285,8 @@ namespace Pelberia.Baseball.Model.Games
 
         // Named by the side-by-side video view model of 075.
         StrikeoutSwinging,
+
+        // Named by the basic stats event box score builder of 075.
         AutomaticCourtesyRunner,
         YouthHit,
         ManagerProtest,

@@ -12,6 +12,7 @@ using Pelberia.Baseball.Core.Services.CustomDataFilters;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Model;
+using Pelberia.Client;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 {
@@ -228,13 +229,13 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
         public List<string> BuildExpression()
         {
             // use only Pitcher filter for report
-            var inPitchFilterExpr = Filter.GetStringExpression(FilterExpressionContext.InPitchReport);
+            var inPitchFilterExpr = Filter.GetStringExpression(FilterExpressionContext.BasicStats);
             var builder = new List<string>();
 
             // Row 0 counts ground and line trajectories plus swing-type bunts. It is the base that
             // the BipType percentages are measured against.
             var swingFilterExpr = DataFilterStringExpression.Or(
-                DataFilterStringExpression.Build("trajectory", CompareOptions.Equal, (int)Trajectory.Ground, (int)Trajectory.Line), BuntsExpressionConverter.SwingTypeExpr);
+                DataFilterStringExpression.Build("trajectory", CompareOptions.Equal, (int)Trajectory.GroundBall, (int)Trajectory.LineDrive), BuntsExpressionConverter.SwingTypeExpr);
             // Each entry's position in this list is its Idd. The row-index constants above,
             // FillReportModel and GetPitchAssets (which reads query[Idd]) all depend on this
             // order, so entries must not be inserted, removed or reordered without updating all of
@@ -248,8 +249,8 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                     DataFilterStringExpression.And(inPitchFilterExpr, BuntsExpressionConverter.NoSwingTypeBipExpression), "trajectory")); // 1
 
             // Idd 2 and Idd 3 send the same expression. Idd 2 falls in the BipType slice (Idd <=
-            // 2), where it becomes the TRANDOM row. Idd 3 falls in the bunt slice, where it
-            // becomes the ByType row.
+            // 2), where it becomes the Bunt row. Idd 3 falls in the bunt slice, where it
+            // becomes the Overall row.
             builder.Add(DataFilterStringExpression.And(inPitchFilterExpr, BuntsExpressionConverter.GetBuntBipExpression(true))); // 2
             builder.Add(DataFilterStringExpression.And(inPitchFilterExpr, BuntsExpressionConverter.GetBuntBipExpression(true))); // 3
             // This row is grouped by trajectory and leaves out sacrifice bunts, which have their
@@ -293,7 +294,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // statistic. An empty list, by contrast, adds no rows to any table.
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((BipType)AnyType, DistributionTable.BipType, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((BipType)AnyType, DistributionTable.BipType, null);
                 report.Results.Add(result1);
             }
             else
@@ -308,10 +309,10 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                     int totalPitches = bipTypeReports.First().Total;
                     foreach (var item in bipTypeReports)
                     {
-                        // Only an Idd 2 row with no trajectory becomes TRANDOM. The grouped rows
+                        // Only an Idd 2 row with no trajectory becomes Bunt. The grouped rows
                         // from Idd 1, and Idd 0, take their trajectory value as the BipType, so
                         // Trajectory values must line up with BipType members.
-                        var result = new BasicStatsReportResult((item.Id.Trajectory == AnyTrajectory && item.Id.Idd == BipTypeRowIndex) ? BipType.TRANDOM : (BipType)item.Id.Trajectory, DistributionTable.BipType, item.Id);
+                        var result = new BasicStatsReportResult((item.Id.Trajectory == AnyTrajectory && item.Id.Idd == BipTypeRowIndex) ? BipType.Bunt : (BipType)item.Id.Trajectory, DistributionTable.BipType, item.Id);
                         result.BipTypeRes.Pct.ReportCellType = ReportCellType.Percentage;
                         FillInRow(result.BipTypeRes, item, totalPitches);
                         report.Results.Add(result);
@@ -321,7 +322,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((BuntBipType)AnyType, DistributionTable.BuntBip, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((BuntBipType)AnyType, DistributionTable.BuntBipType, null);
                 report.Results.Add(result1);
             }
             else
@@ -338,7 +339,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         BasicStatsReportResult result = null;
                         if (item.Id.Idd == BuntBipTypeFirstRowIndex)    //Bunts
                         {
-                            result = new BasicStatsReportResult(BuntBipType.ByType, DistributionTable.BuntBip, item.Id);
+                            result = new BasicStatsReportResult(BuntBipType.Overall, DistributionTable.BuntBipType, item.Id);
                         }
 
                         // The grouped Idd 4 query can also return a row with no trajectory. That
@@ -346,12 +347,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         // shown.
                         if (item.Id.Idd == BuntBipTypeRowIndex && item.Id.Trajectory != AnyTrajectory)    //Bunt Grounder, Bunt Line, other Trajectories
                         {
-                            result = new BasicStatsReportResult((BuntBipType)item.Id.Trajectory, DistributionTable.BuntBip, item.Id);
+                            result = new BasicStatsReportResult((BuntBipType)item.Id.Trajectory, DistributionTable.BuntBipType, item.Id);
                         }
 
                         if (item.Id.Idd == SacrificeBuntExpressionIdd)   //Sac Bunt (Trajectory)
                         {
-                            result = new BasicStatsReportResult(BuntBipType.FourTrajectories, DistributionTable.BuntBip, item.Id);
+                            result = new BasicStatsReportResult(BuntBipType.BuntSacrifice, DistributionTable.BuntBipType, item.Id);
                         }
 
                         if (result != null)
@@ -366,7 +367,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((BipResult)AnyType, DistributionTable.BipResult, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((BipResult)AnyType, DistributionTable.BipResult, null);
                 report.Results.Add(result1);
             }
             else
@@ -382,7 +383,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         BasicStatsReportResult result = null;
                         if (item.Id.Idd == BipResultFirstRowIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType) //Bip
                         {
-                            result = new BasicStatsReportResult(BipResult.BipOverall, DistributionTable.BipResult, item.Id);
+                            result = new BasicStatsReportResult(BipResult.Overall, DistributionTable.BipResult, item.Id);
                         }
                         else if (item.Id.Idd == BipResultRowBipSafeIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType)    //Bip Safe
                         {
@@ -394,7 +395,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         }
                         else if (item.Id.Idd == BipResultRowBipSafeDoubleIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType) //double safe
                         {
-                            result = new BasicStatsReportResult(BipResult.BipSafeDouble, DistributionTable.BipResult, item.Id);
+                            result = new BasicStatsReportResult(BipResult.Double, DistributionTable.BipResult, item.Id);
                         }
                         else if (item.Id.Idd == BipResultRowBipOutIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType) //Bip Out
                         {
@@ -414,7 +415,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         }
                         else if (item.Id.Idd == SacrificeBuntExpressionIdd)
                         {
-                            result = new BasicStatsReportResult(BipResult.FcOutAt3rd, DistributionTable.BipResult, item.Id);
+                            result = new BasicStatsReportResult(BipResult.FieldersChoiceOut, DistributionTable.BipResult, item.Id);
                         }
                         else if (result == null)    //Group elements
                         {
@@ -433,7 +434,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((NonBipResult)AnyType, DistributionTable.NonBipResult, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((NonBipResult)AnyType, DistributionTable.NonBipResult, null);
                 report.Results.Add(result1);
             }
             else
@@ -452,7 +453,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         var result = new BasicStatsReportResult((NonBipResult)item.Id.Type, DistributionTable.NonBipResult, item.Id);
                         if (item.Id.Idd == NonBipResultFirstRowIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType)    //Non-Bip
                         {
-                            result = new BasicStatsReportResult(NonBipResult.OverallNonBip, DistributionTable.NonBipResult, item.Id);
+                            result = new BasicStatsReportResult(NonBipResult.Overall, DistributionTable.NonBipResult, item.Id);
                         }
                         if (item.Id.Idd == NonBipResultRowStrikeOutIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType)    //Strikeout
                         {
@@ -478,9 +479,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
         public override Task<List<EventBoxscoreReportResult>> GetReportData()
         {
-            // When Ball is not selected in the event type filter, no request is sent. The empty
+            // When Pitch is not selected in the event type filter, no request is sent. The empty
             // list returned here leaves every table with no rows, not even placeholders.
-            var events = Filter.EventTypesFilter.IsEventTypeSelected(AtBatResult.Ball); // no ball type - count = 0
+            var events = Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch); // no pitch type - count = 0
             if (!events)
             {
                 return Task.FromResult(new List<EventBoxscoreReportResult>());
