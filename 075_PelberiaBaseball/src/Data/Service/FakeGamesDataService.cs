@@ -12,15 +12,9 @@ public class FakeGamesDataService : FakeGamesDataServiceBase, IGamesDataService
 {
     public override async Task LoadGameDetails(bool ignoreUserScopes, Game game, DataSourceType dataSource, IEnumerable<DataSourceType> additionalDataSourcesToLoad, bool includeTrackManFields = true, CancellationToken cancellationToken = default)
     {
-        // Base info and players must load before season assignment, which reads the game's
-        // players.
-        await LoadGameBaseInfo(game, cancellationToken);
-        LoadGamePlayers(game);
-        AssignPlayersToDefaultSeason(game);
-
-        await LoadGameLineup(game, cancellationToken);
-        await LoadGameOverviewLine(game);
-        LoaderGameVideoRefs(game);
+        // The game's base info comes with the game (GetGameWithoutDetails); the players come from
+        // the sample data, the one game detail the base loads.
+        await LoadGamePlayers(ignoreUserScopes, game, cancellationToken);
 
         AddFakeAngles(game);
     }

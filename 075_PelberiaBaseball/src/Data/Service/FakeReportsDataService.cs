@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Persistance;
 using LanvaLix.Config;
+using ApplicationId = LanvaLix.Config.ApplicationId;
 using System;
 using Pelberia.Baseball.Core.UIModel;
 using System.Collections.Generic;

@@ -28,12 +28,33 @@ namespace Pelberia.Baseball.Model
 		/// <returns></returns>
 		public static LanvaLix.Source ToSynergyClient(this DataSourceType type)
 		{
-			// Only the sources the Source enum knows are mapped; every other kind throws rather
-			// than guessing.
+			// Only the sources the Source enum knows are mapped; every other kind (Shared among
+			// them) throws rather than guessing.
 			switch (type)
 			{
 				case DataSourceType.Bullpen:
 					return LanvaLix.Source.Bullpen;
+				case DataSourceType.MyTeam:
+					return LanvaLix.Source.MyTeam;
+				// Game data: the web players provider takes game reports only from the Baseball
+				// source. Server is the multi-game charts' default source, Schedule the game chooser's.
+				case DataSourceType.Pelberia:
+				case DataSourceType.PelberiaCopied:
+				case DataSourceType.Team:
+				case DataSourceType.TeamWithCopied:
+				case DataSourceType.Games:
+				case DataSourceType.MultiGame:
+				case DataSourceType.Server:
+				case DataSourceType.Schedule:
+					return LanvaLix.Source.Baseball;
+				// Practice and local data: practice-only reports are taken only from the Local
+				// source. Service is the multi-practice charts' default source.
+				case DataSourceType.Practice:
+				case DataSourceType.Service:
+				case DataSourceType.Local:
+				case DataSourceType.Localdb:
+				case DataSourceType.Offline:
+					return LanvaLix.Source.Local;
 				default:
 					throw new Pelberia.NotSupportedException<DataSourceType>(type);
 			}

@@ -1,0 +1,18 @@
+using LanvaLix;
+using Pelberia.Baseball.Model;
+
+namespace Pelberia.Tests.BaseballModel;
+
+// The reports ask the server for a source: game data is the Baseball source, practice data the Local one.
+public class DataSourceToClientTests
+{
+    [Fact]
+    public void GameAndPracticeSourcesMapToTheSourcesTheReportEndpointsTake()
+    {
+        Assert.Equal(Source.Baseball, DataSourceType.Games.ToSynergyClient());
+        Assert.Equal(Source.Baseball, DataSourceType.Pelberia.ToSynergyClient());
+        Assert.Equal(Source.Local, DataSourceType.Practice.ToSynergyClient());
+        Assert.Equal(Source.Bullpen, DataSourceType.Bullpen.ToSynergyClient());
+        Assert.ThrowsAny<Exception>(() => DataSourceType.Shared.ToSynergyClient());
+    }
+}
