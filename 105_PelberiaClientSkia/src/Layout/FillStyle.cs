@@ -10,5 +10,7 @@ public enum FillStyle
     CrossHatched,
     // Text overlay fill styles; they draw as a solid fill.
     Invert,
-    BackgroundRectangle
+    BackgroundRectangle,
+    // Fill style of the area tool; it draws as a solid fill.
+    Shadow
 }

@@ -8,6 +8,7 @@ using Pelberia.Client.Skia.Shapes.Abstraction;
 using Pelberia.Client.Skia.Shapes.Abstraction.Line;
 using Pelberia.Client.Skia.Shapes.Enums;
 using Pelberia.Controls.ViewModels;
+using Pelberia.Data.Utils;
 using Pelberia.Editor.Model.Extensions;
 using LanvaLix.Sport;
 using SkiaSharp;
@@ -73,7 +74,7 @@ public static class DefaultOverlayToolsProvider
         // The basketball play lines are yielded before the generic line tools so that they head
         // the line group in the library. They differ only in end caps and dash pattern: cut and
         // pass lines share an end arrow but are solid versus dashed, and the dribble line uses the
-        // dotted-inside-dashed pattern.
+        // dribbling (wave) path.
         if (sport.IsBasketball())
         {
             yield return new OverlayLibraryItemViewModel(
@@ -91,7 +92,7 @@ public static class DefaultOverlayToolsProvider
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
                     EndArrowShape = LineArrowTypes.Arrow,
-                    LineElementType = LineElementTypes.Solid,
+                    LineElementType = LineElementTypes.NormalLine,
                     IsStraight = false
                 }
             };
@@ -113,7 +114,7 @@ public static class DefaultOverlayToolsProvider
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
                     EndArrowShape = LineArrowTypes.Line,
-                    LineElementType = LineElementTypes.Solid,
+                    LineElementType = LineElementTypes.NormalLine,
                     IsStraight = false
                 }
             };
@@ -133,7 +134,7 @@ public static class DefaultOverlayToolsProvider
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
                     EndArrowShape = LineArrowTypes.Arrow,
-                    LineElementType = LineElementTypes.DottedInsideDashed,
+                    LineElementType = LineElementTypes.DribblingLines,
                     IsStraight = false
                 }
             };
@@ -153,7 +154,7 @@ public static class DefaultOverlayToolsProvider
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.None,
                     EndArrowShape = LineArrowTypes.Arrow,
-                    LineElementType = LineElementTypes.Dashed,
+                    LineElementType = LineElementTypes.PassingLine,
                     IsStraight = false
                 }
             };
@@ -174,7 +175,7 @@ public static class DefaultOverlayToolsProvider
                     BorderThickness = 3,
                     BeginArrowShape = LineArrowTypes.Arrow,
                     EndArrowShape = LineArrowTypes.Arrow,
-                    LineElementType = LineElementTypes.Solid,
+                    LineElementType = LineElementTypes.NormalLine,
                     IsStraight = false
                 }
             };
@@ -198,7 +199,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 10,
                 BeginArrowShape = LineArrowTypes.None,
                 EndArrowShape = LineArrowTypes.Arrow,
-                LineElementType = LineElementTypes.Solid,
+                LineElementType = LineElementTypes.NormalLine,
                 IsStraight = false
             }
         };
@@ -218,7 +219,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 3,
                 BeginArrowShape = LineArrowTypes.None,
                 EndArrowShape = LineArrowTypes.None,
-                LineElementType = LineElementTypes.Solid,
+                LineElementType = LineElementTypes.NormalLine,
                 IsStraight = false
             }
         };
@@ -240,7 +241,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 3,
                 BeginArrowShape = LineArrowTypes.None,
                 EndArrowShape = LineArrowTypes.None,
-                LineElementType = LineElementTypes.Dashed,
+                LineElementType = LineElementTypes.PassingLine,
                 IsStraight = false
             }
         };
@@ -260,7 +261,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 3,
                 BeginArrowShape = LineArrowTypes.None,
                 EndArrowShape = LineArrowTypes.None,
-                LineElementType = LineElementTypes.Dotted,
+                LineElementType = LineElementTypes.ShootingLine,
                 IsStraight = false
             }
         };
@@ -280,7 +281,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 3,
                 BeginArrowShape = LineArrowTypes.Arrow,
                 EndArrowShape = LineArrowTypes.Arrow,
-                LineElementType = LineElementTypes.Solid,
+                LineElementType = LineElementTypes.NormalLine,
                 IsStraight = false
             }
         };
@@ -300,7 +301,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 3,
                 BeginArrowShape = LineArrowTypes.Line,
                 EndArrowShape = LineArrowTypes.Line,
-                LineElementType = LineElementTypes.Solid,
+                LineElementType = LineElementTypes.NormalLine,
                 IsStraight = false
             }
         };
@@ -359,7 +360,7 @@ public static class DefaultOverlayToolsProvider
                 Fill = SKColor.Parse("#FFD32F2F"),
                 BorderColor = SKColor.Parse("#FFD32F2F"),
                 BorderThickness = 3,
-                DashType = StrokeTypes.Dashed,
+                DashType = StrokeTypes.Lines,
                 FillStyle = FillStyle.Shadow
             }
         };
@@ -382,7 +383,7 @@ public static class DefaultOverlayToolsProvider
                 BorderThickness = 2,
                 BeginArrowShape = LineArrowTypes.None,
                 EndArrowShape = LineArrowTypes.None,
-                LineElementType = LineElementTypes.Solid,
+                LineElementType = LineElementTypes.NormalLine,
                 IsStraight = true,
             }
         };
@@ -469,7 +470,7 @@ public static class DefaultOverlayToolsProvider
                     HasFlyout = true,
                     CanUndock = false
                 }
-                .Apply(tool => tool.CustomCommand = canvas.GetCustomCommandForShapeType(tool));
+                .TapObject(tool => tool.CustomCommand = canvas.GetCustomCommandForShapeType(tool));
         }
 
         // Scribble is always yielded last and starts disabled. It uses an amber stroke at

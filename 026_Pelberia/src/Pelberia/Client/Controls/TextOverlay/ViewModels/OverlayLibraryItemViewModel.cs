@@ -33,4 +33,9 @@ public class OverlayLibraryItemViewModel : TextOverlayShapeMenuViewModel
         : base(canvas, menuKind, shapeType, shapeProperties)
     {
     }
+
+    /// <summary>
+    /// Whether the tool may be undocked from the library; a tool that opens a flyout may not.
+    /// </summary>
+    public bool CanUndock { get; init; } = true;
 }
