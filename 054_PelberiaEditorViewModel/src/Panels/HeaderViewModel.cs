@@ -37,6 +37,10 @@ public partial class HeaderViewModel : ReactiveViewModel
 
     [Reactive]
     public partial bool IsAutoTooltipCompositionEnabled { get; set; }
+
+    /// <summary>While set, the pane shows no header content (the tagging pane hides its tool header).</summary>
+    [Reactive]
+    public partial bool IsCollapsed { get; set; }
     
     public HeaderViewModel() : this(null, null) { }
 

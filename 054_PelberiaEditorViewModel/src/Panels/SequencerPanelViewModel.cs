@@ -1871,4 +1871,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             ItemsProxy.CheckItemForFiltering(taggableContent as CustomerClipRowBaseViewModel);
         });
     }
+
+    /// <summary>The app's info bubbles, shown next to the shot chart expander.</summary>
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoBubbleProvider InfoBubbleProvider => AppBroker.InfoBubbleProvider;
 }

@@ -9,6 +9,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 using System.Reactive.Disposables;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DynamicData;
 using Pelberia.Editor.Model;
@@ -27,6 +28,12 @@ namespace Pelberia.Editor.ViewModel.Panels
         }
         private AssetViewModel _asset;
         private readonly CompositeDisposable _disposables = new ();
+        private readonly ReadOnlyObservableCollection<string> _events;
+
+        /// <summary>
+        /// The event log of the shown asset, following the asset when a sync replaces it.
+        /// </summary>
+        public ReadOnlyObservableCollection<string> Events => _events;
 
         private readonly IAssetManager _assetManager;
         private readonly IAssetPanesManager _assetPanesManager;
@@ -57,6 +64,16 @@ namespace Pelberia.Editor.ViewModel.Panels
             // The subscription lives as long as the pane and is released in Dispose along with the
             // title subscription.
             _assetManager.Connect().SubscribeAsync(SyncAssetsChanges).DisposeWith(_disposables);
+
+            // The history is fetched off the UI thread, so the log reaches the view on the main thread.
+            this.WhenAnyValue(o => o.Asset)
+                .Where(asset => asset is not null)
+                .Select(asset => asset.AssetOperationsMonitor.Events)
+                .Switch()
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(out _events)
+                .Subscribe()
+                .DisposeWith(_disposables);
         }
 
         /// <summary>
