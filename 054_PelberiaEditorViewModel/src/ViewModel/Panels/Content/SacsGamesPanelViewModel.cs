@@ -930,4 +930,7 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
     {
         return false;
     }
+
+    /// <summary>The app's info bubbles, shown over the camera login text.</summary>
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoBubbleProvider InfoBubbleProvider => AppBroker.InfoBubbleProvider;
 }
