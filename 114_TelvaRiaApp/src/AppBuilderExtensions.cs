@@ -145,6 +145,8 @@ public static class AppBuilderExtensions
             .RegisterSingleton<IReportProviderFacade, ReportProviderFacade>()
             .RegisterSingleton<IExpressionBuilderFactory, ExpressionBuilderFactory>()
             .RegisterSingleton<IReportProvider, ReportProvider>()
+            .RegisterSingleton<ILeaderboardsExpressionsFactory, LeaderboardsExpressionsFactory>()
+            .RegisterSingleton<ILeaderboardReportProviderFactory, LeaderboardReportProviderFactory>()
             .RegisterSingleton<IReportExpressionsUpdater, ReportExpressionsUpdater>()
             .RegisterSingleton<IPossessionEventsProvider, PossessionEventsProvider>()
             .RegisterSingleton<IPossessionEventsCache, PossessionEventsCache>()

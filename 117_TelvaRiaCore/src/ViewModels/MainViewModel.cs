@@ -129,7 +129,9 @@ namespace TelvaRia.Core.ViewModels
                     canNavigateFunc: currentVmType => currentVmType == typeof(AdvancedTaggingMainViewModel)))
                 .DisposeWith(this);
 
-            navigationStateProvider.GoToVideoEditor.AsObservable(this)
+            // Only a sent request opens the editor: the message's initial empty value is skipped,
+            // or the editor's options modal would open at start.
+            navigationStateProvider.GoToVideoEditor.AsObservable(this, false)
                 .SafeSubscribeAsync(videoEditorLauncher.LaunchEditor)
                 .DisposeWith(this);
 
