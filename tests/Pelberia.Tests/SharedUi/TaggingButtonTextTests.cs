@@ -1,0 +1,50 @@
+using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using Pelberia.Client;
+using Pelberia.Client.Controls.Tagging.ViewModels;
+using Pelberia.Client.Skia.Primitives;
+using Pelberia.Client.Skia.Shapes;
+using Pelberia.Client.Skia.Shapes.Interfaces;
+using SkiaSharp;
+
+namespace Pelberia.Tests.SharedUi;
+
+// The tagging properties' button text editor (Nickname) rests on the canvas' text group: typing a
+// button's text writes it to the button and marks the text as the user's own, so "Edit Button
+// Text" shows checked and the button keeps the typed text.
+public class TaggingButtonTextTests
+{
+    private sealed class Schedulers : ISchedulerProvider
+    {
+        public IScheduler MainThread => ImmediateScheduler.Instance;
+        public IScheduler TaskPool => ImmediateScheduler.Instance;
+        public IScheduler CurrentThread => ImmediateScheduler.Instance;
+        public IScheduler EventLoopSchedulerInstance => ImmediateScheduler.Instance;
+        public bool IsThrottlingEnabled => false;
+    }
+
+    private sealed class History : IHistoryActionsRecorder
+    {
+        public void Snapshot(Action undo, Action redo, string? batchId = null) { }
+        public IDisposable BeginTransaction(string? batchId = null) => Disposable.Empty;
+    }
+
+    [Fact]
+    public void TypingTheButtonTextMarksItAsCustom()
+    {
+        var configuration = new ExtendedShapeConfigurationViewModel();
+        var button = new ButtonShape(configuration, Guid.NewGuid(), ShapeType.Action, new SKRect(0, 0, 100, 40));
+        var text = new TaggingTextPropertiesViewModel(
+            Observable.Return<IEnumerable<IShape>>(new IShape[] { button }), Observable.Return(ShapeType.Action), new History(), new Schedulers());
+
+        Assert.True(text.IsEditable);
+        Assert.NotEqual(true, text.CustomTextApplied.Value);
+
+        text.Text.Value = "Press break";
+
+        Assert.Equal("Press break", configuration.Text);
+        Assert.True(configuration.CustomTextApplied);
+        Assert.Equal(true, text.CustomTextApplied.Value);
+    }
+}
