@@ -9,7 +9,6 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Model.DataPanel;
 using static Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral;
-using BaseType = Pelberia.Baseball.Model.DataPanel.BaserunningReportGeneral.BaseType;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Client;
 using Pelberia.Common;
