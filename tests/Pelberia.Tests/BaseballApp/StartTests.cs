@@ -1,0 +1,37 @@
+using Avalonia;
+using Pelberia.Baseball.App;
+using Pelberia.Baseball.Core.ViewModels;
+using Pelberia.Baseball.NetCoreApp;
+using Pelberia.Baseball.Security;
+using Pelberia.Security.IdentityServer;
+using LightInject;
+using Splat;
+
+namespace Pelberia.Tests.BaseballApp;
+
+[CollectionDefinition(nameof(BaseballStart), DisableParallelization = true)]
+public class BaseballStart;
+
+// The program's start registers what its first screen needs: the login view model and the
+// sign-in it calls, the offline authentication service over the identity server's login dialog.
+[Collection(nameof(BaseballStart))]
+public class StartTests
+{
+    [Fact]
+    public void The_start_registers_the_login_screen_and_the_sign_in_it_calls()
+    {
+        var locator = Locator.GetLocator();
+        try
+        {
+            new NetCoreAppBootstrapper().Initialize(AppBuilder.Configure<App>(), isBaseball: true);
+
+            var signIn = AppContainer.Current.Container.GetInstance<IBaseballAuthenticationService>("Real");
+            Assert.IsType<OfflineBaseballAuthenticationService>(signIn);
+            Assert.IsType<LoginViewModel>(AppContainer.Current.GetInstance<ILoginViewModel>());
+        }
+        finally
+        {
+            Locator.SetLocator(locator);
+        }
+    }
+}
