@@ -151,6 +151,10 @@ public static class AppBootstrapper
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Panels.Content.PaneHeaderSharedActionsViewModel>();
 
+        // The playback stats (watched clips) and the waiting dialog of a live capture start.
+        container.RegisterSingleton<Pelberia.Editor.Services.Content.IStatsReportingService, Pelberia.Editor.Services.Stats.StatsReportingService>();
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IWaitingConnectionService, Pelberia.Editor.ViewModel.Services.Dialogs.WaitingConnectionService>();
+
         // The text overlays: read in every stored version, written in the current one.
         container.RegisterSingleton<ITextOverlayDeserializer>(() => new TextOverlayDeserializer(new ITextOverlayDeserializerEx[]
         {
