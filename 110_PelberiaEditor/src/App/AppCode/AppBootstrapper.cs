@@ -154,6 +154,39 @@ public static class AppBootstrapper
         // The playback stats (watched clips) and the waiting dialog of a live capture start.
         container.RegisterSingleton<Pelberia.Editor.Services.Content.IStatsReportingService, Pelberia.Editor.Services.Stats.StatsReportingService>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IWaitingConnectionService, Pelberia.Editor.ViewModel.Services.Dialogs.WaitingConnectionService>();
+        // The services the panes and dialogs take that no set registers: the panels' rows, trims,
+        // text overlays, filters, tags, shot charts, timeline and matrix perspectives, the
+        // sport context of a timeline (one per panel), the options' export folder and cache, the
+        // live preview, the slide import, the tagging canvas and the messages.
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IClipTrimService, Pelberia.Editor.ViewModel.Services.ClipTrimService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.IBulkTextOverlayService, Pelberia.Editor.ViewModel.Services.BulkTextOverlayService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Dialogs.TextOverlays.ITextOverlayCanvasSaver>(() => container.GetService<Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx>());
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ISearchPanelFilterPresetRepository, Pelberia.Editor.ViewModel.Services.SearchPanelFilters.SearchPanelFilterPresetRepository>();
+        container.RegisterSingleton<Pelberia.Editor.Model.Content.Interfaces.ITagsInfoProvider, Pelberia.Editor.ViewModel.Services.Tagging.TagsInfoProvider>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters.IShotChartAdapterFactory, Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters.ShotChartAdapterFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ITimelineContentBridgeFactory, Pelberia.Editor.ViewModel.Panels.EditToTimelineFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IMatrixPerspectiveProviderFactory, Pelberia.Editor.ViewModel.Services.Matrix.MatrixPerspectiveProviderFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Panels.IClipRowTagsContextMenuViewModelProvider, Pelberia.Editor.ViewModel.Panels.ClipRowTagsContextMenuViewModelProvider>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Timeline.ITimelineSourceEditPerspectivesProvider, Pelberia.Editor.ViewModel.Timeline.TimelineSourceEditPerspectivesProvider>();
+        container.RegisterTransient<Pelberia.Editor.Services.Sport.ISportsContentContext>(() => container.GetService<Pelberia.Editor.Services.Sports.ISportsContentContextFactory>().GetDefault());
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.Utilities.IExportFolderProvider, Pelberia.Editor.Infrastructure.Utilities.ExportFolderProvider>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Dialogs.IClearCacheNowHandler, Pelberia.Editor.ViewModel.Dialogs.ClearCacheNowHandler>();
+        container.RegisterSingleton<Pelberia.Editor.Services.Media.ILivePreviewPlayerDialogService, Pelberia.Editor.Services.Media.LivePreviewPlayerDialogService>();
+        container.RegisterSingleton<Pelberia.SourceManager.VMS.Services.Interfaces.ILivePreviewManager, Pelberia.SourceManager.VMS.Services.LivePreview.LivePreviewManager>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.ILastUsedPathsService, Pelberia.Editor.ViewModel.Services.LastUsedPathsService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IImageFileInfoFactory, Pelberia.Editor.ViewModel.Services.ImageFileInfoFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IRecentImageSlidesService, Pelberia.Editor.ViewModel.Services.RecentImageSlidesService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IFrameRateCalculator, FrameRateCalculator>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ICondensePlaybackHandler, Pelberia.Editor.ViewModel.CondensePlaybackHandler>();
+        container.RegisterSingleton<Pelberia.Client.Controls.Tagging.Hierarchy.ITagPicker, Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.TagsSelectionDialog.TagPicker>();
+        container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.IPlatformDialogService, Pelberia.Editor.ViewModel.Services.SkiaHostDialogService>();
+        container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.ITaggingShapesClipboard, Pelberia.Client.Controls.Skia.ViewModels.ShapesClipboard>();
+        container.RegisterSingleton<Pelberia.Client.Controls.Tagging.ViewModels.ITaggingClickOperationsProvider, Pelberia.Client.Controls.Tagging.ViewModels.TaggingClickOperationsProvider>();
+        container.RegisterSingleton<Pelberia.Client.IClipboardProvider>(() => new ClipboardProvider());
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Brokers.MediaBroker>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.Messaging.IEditAndClipInfoCache, Pelberia.Editor.ViewModel.Services.Messaging.EditAndClipInfoCache>();
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IAssetOperationsMonitor, Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.HyperAsset.AssetOperationsMonitor>();
 
         // The text overlays: read in every stored version, written in the current one.
         container.RegisterSingleton<ITextOverlayDeserializer>(() => new TextOverlayDeserializer(new ITextOverlayDeserializerEx[]
