@@ -181,7 +181,14 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.ICondensePlaybackHandler, Pelberia.Editor.ViewModel.CondensePlaybackHandler>();
         container.RegisterSingleton<Pelberia.Client.Controls.Tagging.Hierarchy.ITagPicker, Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging.TagsSelectionDialog.TagPicker>();
         container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.IPlatformDialogService, Pelberia.Editor.ViewModel.Services.SkiaHostDialogService>();
-        container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.ITaggingShapesClipboard, Pelberia.Client.Controls.Skia.ViewModels.ShapesClipboard>();
+        container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.ShapesClipboard>();
+        container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.ITaggingShapesClipboard>(() => container.GetService<Pelberia.Client.Controls.Skia.ViewModels.ShapesClipboard>());
+        container.RegisterSingleton<Pelberia.Client.Controls.Skia.ViewModels.ITextOverlayShapesClipboard>(() => container.GetService<Pelberia.Client.Controls.Skia.ViewModels.ShapesClipboard>());
+        container.RegisterSingleton<Pelberia.Client.Controls.TextOverlay.ViewModels.ITextOverlayClickOperationsProvider, Pelberia.Client.Controls.TextOverlay.ViewModels.TextOverlayClickOperationsProvider>();
+        container.RegisterSingleton<Pelberia.Client.Controls.TextOverlay.ViewModels.ITextOverlayMediaPlayer, Pelberia.Editor.ViewModel.Media.TextOverlayPlayerStateProvider>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ITextOverlayRegistryService, Pelberia.Editor.ViewModel.Services.TextOverlayRegistryService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.IBulkTextOverlayPersistence, Pelberia.Editor.ViewModel.Services.BulkTextOverlayPersistence>();
+        container.RegisterSingleton<Pelberia.Editor.Services.Interfaces.ISelectedFolderService, Pelberia.Editor.Services.SelectedFolderService>();
         container.RegisterSingleton<Pelberia.Client.Controls.Tagging.ViewModels.ITaggingClickOperationsProvider, Pelberia.Client.Controls.Tagging.ViewModels.TaggingClickOperationsProvider>();
         container.RegisterSingleton<Pelberia.Client.IClipboardProvider>(() => new ClipboardProvider());
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Brokers.MediaBroker>();
