@@ -12,6 +12,7 @@ using Pelberia.Baseball.Core.Services.CustomDataFilters;
 using Pelberia.Baseball.Model.DataFilters.Expressions;
 using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Model;
+using Pelberia.Client;
 
 namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 {
@@ -53,171 +54,171 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
         // Expression constants
         private readonly string _bipResultOverallExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15},{16},{17},{18},{19},{20},{21},{22},{23},{24},{25},{26},{27},{28},{29},{30},{31}]", //overall
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Single),
-            Convert.ToInt32(AtBatEventType.GroundRuleDouble),
-            Convert.ToInt32(AtBatEventType.AutomaticCourtesyRunner),
-            Convert.ToInt32(AtBatEventType.BattersInterference),
-            Convert.ToInt32(AtBatEventType.SpectatorCatch),
-            Convert.ToInt32(AtBatEventType.YouthHit),
-            Convert.ToInt32(AtBatEventType.ManagerProtest),
-            Convert.ToInt32(AtBatEventType.FlyOut),
-            Convert.ToInt32(AtBatEventType.Groundout),
-            Convert.ToInt32(AtBatEventType.Sacrifice),
-            Convert.ToInt32(AtBatEventType.SacrificeFly),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyAdvancedOnCatch),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesSafe),
-            Convert.ToInt32(AtBatEventType.FieldersChoice),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtFirst),
-            Convert.ToInt32(AtBatEventType.ManagerProtestPlayConv),
-            Convert.ToInt32(AtBatEventType.TriplePlay),
-            Convert.ToInt32(AtBatEventType.BuntPopOut),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesOut),
-            Convert.ToInt32(AtBatEventType.GroundedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.LinedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.Flyout),
-            Convert.ToInt32(AtBatEventType.BuntLineOut),
-            Convert.ToInt32(AtBatEventType.BuntGroundOut),
-            Convert.ToInt32(AtBatEventType.DoubleSafe),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtSecond),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtThird),
-            Convert.ToInt32(AtBatEventType.Lineout),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyCaughtStretchedShallowFly),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtHome),
-            Convert.ToInt32(AtBatEventType.SacrificeDoublePlay)
+            Convert.ToInt32(AtBatResult.Single),
+            Convert.ToInt32(AtBatResult.GroundRuleDouble),
+            Convert.ToInt32(AtBatResult.AutomaticCourtesyRunner),
+            Convert.ToInt32(AtBatResult.BatterInterference),
+            Convert.ToInt32(AtBatResult.FanInterference),
+            Convert.ToInt32(AtBatResult.YouthHit),
+            Convert.ToInt32(AtBatResult.ManagerProtest),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.Groundout),
+            Convert.ToInt32(AtBatResult.SacrificeBunt),
+            Convert.ToInt32(AtBatResult.SacrificeFly),
+            Convert.ToInt32(AtBatResult.SacrificeFlyAdvancedOnCatch),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesSafe),
+            Convert.ToInt32(AtBatResult.FieldersChoice),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.ManagerProtestPlayConv),
+            Convert.ToInt32(AtBatResult.TriplePlay),
+            Convert.ToInt32(AtBatResult.BuntPopout),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesOut),
+            Convert.ToInt32(AtBatResult.GroundedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.LinedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.BuntLineout),
+            Convert.ToInt32(AtBatResult.BuntGroundout),
+            Convert.ToInt32(AtBatResult.Double),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.Lineout),
+            Convert.ToInt32(AtBatResult.SacrificeFlyCaughtStretchedShallowFly),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.SacrificeBuntDoublePlay)
             );
 
         private readonly string _bipResultBipSafeExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8}]", //bip safe
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Single),
-            Convert.ToInt32(AtBatEventType.GroundRuleDouble),
-            Convert.ToInt32(AtBatEventType.AutomaticCourtesyRunner),
-            Convert.ToInt32(AtBatEventType.BattersInterference),
-            Convert.ToInt32(AtBatEventType.SpectatorCatch),
-            Convert.ToInt32(AtBatEventType.YouthHit),
-            Convert.ToInt32(AtBatEventType.ManagerProtest),
-            Convert.ToInt32(AtBatEventType.DoubleSafe)
+            Convert.ToInt32(AtBatResult.Single),
+            Convert.ToInt32(AtBatResult.GroundRuleDouble),
+            Convert.ToInt32(AtBatResult.AutomaticCourtesyRunner),
+            Convert.ToInt32(AtBatResult.BatterInterference),
+            Convert.ToInt32(AtBatResult.FanInterference),
+            Convert.ToInt32(AtBatResult.YouthHit),
+            Convert.ToInt32(AtBatResult.ManagerProtest),
+            Convert.ToInt32(AtBatResult.Double)
             );
 
         private readonly string _bipResultBipSafeGroupExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6}]", //bip safe group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Single),
-            Convert.ToInt32(AtBatEventType.AutomaticCourtesyRunner),
-            Convert.ToInt32(AtBatEventType.BattersInterference),
-            Convert.ToInt32(AtBatEventType.SpectatorCatch),
-            Convert.ToInt32(AtBatEventType.YouthHit),
-            Convert.ToInt32(AtBatEventType.ManagerProtest)
+            Convert.ToInt32(AtBatResult.Single),
+            Convert.ToInt32(AtBatResult.AutomaticCourtesyRunner),
+            Convert.ToInt32(AtBatResult.BatterInterference),
+            Convert.ToInt32(AtBatResult.FanInterference),
+            Convert.ToInt32(AtBatResult.YouthHit),
+            Convert.ToInt32(AtBatResult.ManagerProtest)
             );
 
         private readonly string _bipResultDoubleExp = string.Format("{0} in [{1},{2}]", //double safe expression
             "eventtype",
-            Convert.ToInt32(AtBatEventType.GroundRuleDouble),
-            Convert.ToInt32(AtBatEventType.DoubleSafe)
+            Convert.ToInt32(AtBatResult.GroundRuleDouble),
+            Convert.ToInt32(AtBatResult.Double)
             );
 
         private readonly string _bipResultBipOutExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15},{16},{17},{18},{19},{20},{21},{22},{23}]", //bip out expression
             "eventtype",
-            Convert.ToInt32(AtBatEventType.FlyOut),
-            Convert.ToInt32(AtBatEventType.Groundout),
-            Convert.ToInt32(AtBatEventType.Sacrifice),
-            Convert.ToInt32(AtBatEventType.SacrificeFly),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyAdvancedOnCatch),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesSafe),
-            Convert.ToInt32(AtBatEventType.FieldersChoice),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtFirst),
-            Convert.ToInt32(AtBatEventType.ManagerProtestPlayConv),
-            Convert.ToInt32(AtBatEventType.TriplePlay),
-            Convert.ToInt32(AtBatEventType.BuntPopOut),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesOut),
-            Convert.ToInt32(AtBatEventType.GroundedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.LinedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.Flyout),
-            Convert.ToInt32(AtBatEventType.BuntLineOut),
-            Convert.ToInt32(AtBatEventType.BuntGroundOut),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtSecond),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtThird),
-            Convert.ToInt32(AtBatEventType.Lineout),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyCaughtStretchedShallowFly),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtHome),
-            Convert.ToInt32(AtBatEventType.SacrificeDoublePlay)
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.Groundout),
+            Convert.ToInt32(AtBatResult.SacrificeBunt),
+            Convert.ToInt32(AtBatResult.SacrificeFly),
+            Convert.ToInt32(AtBatResult.SacrificeFlyAdvancedOnCatch),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesSafe),
+            Convert.ToInt32(AtBatResult.FieldersChoice),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.ManagerProtestPlayConv),
+            Convert.ToInt32(AtBatResult.TriplePlay),
+            Convert.ToInt32(AtBatResult.BuntPopout),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesOut),
+            Convert.ToInt32(AtBatResult.GroundedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.LinedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.BuntLineout),
+            Convert.ToInt32(AtBatResult.BuntGroundout),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.Lineout),
+            Convert.ToInt32(AtBatResult.SacrificeFlyCaughtStretchedShallowFly),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.SacrificeBuntDoublePlay)
             );
 
         private readonly string _bipResultOutExp = string.Format("({0} in [{1},{2},{3},{4},{5},{6},{7}])", //Bip - Out group expression
             "eventtype",
-            Convert.ToInt32(AtBatEventType.FlyOut),
-            Convert.ToInt32(AtBatEventType.Groundout),
-            Convert.ToInt32(AtBatEventType.Sacrifice),
-            Convert.ToInt32(AtBatEventType.FieldersChoice),
-            Convert.ToInt32(AtBatEventType.SacrificeFly),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyAdvancedOnCatch),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtFirst)
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.Groundout),
+            Convert.ToInt32(AtBatResult.SacrificeBunt),
+            Convert.ToInt32(AtBatResult.FieldersChoice),
+            Convert.ToInt32(AtBatResult.SacrificeFly),
+            Convert.ToInt32(AtBatResult.SacrificeFlyAdvancedOnCatch),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut)
             );
 
         private readonly string _bipResultDoublePlayExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}]", //Double Play group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.ManagerProtestPlayConv),
-            Convert.ToInt32(AtBatEventType.GroundedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.LinedIntoDoublePlay),
-            Convert.ToInt32(AtBatEventType.Flyout),
-            Convert.ToInt32(AtBatEventType.BuntLineOut),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtSecond),
-            Convert.ToInt32(AtBatEventType.Lineout),
-            Convert.ToInt32(AtBatEventType.SacrificeFlyCaughtStretchedShallowFly),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtHome),
-            Convert.ToInt32(AtBatEventType.SacrificeDoublePlay)
+            Convert.ToInt32(AtBatResult.ManagerProtestPlayConv),
+            Convert.ToInt32(AtBatResult.GroundedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.LinedIntoDoublePlay),
+            Convert.ToInt32(AtBatResult.Flyout),
+            Convert.ToInt32(AtBatResult.BuntLineout),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.Lineout),
+            Convert.ToInt32(AtBatResult.SacrificeFlyCaughtStretchedShallowFly),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut),
+            Convert.ToInt32(AtBatResult.SacrificeBuntDoublePlay)
             );
 
         private readonly string _bipResultTriplePlayExp = string.Format("{0} in [{1},{2},{3}]", //Triple Play group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.TriplePlay),
-            Convert.ToInt32(AtBatEventType.BuntGroundOut),
-            Convert.ToInt32(AtBatEventType.FieldersChoiceOutAtThird)
+            Convert.ToInt32(AtBatResult.TriplePlay),
+            Convert.ToInt32(AtBatResult.BuntGroundout),
+            Convert.ToInt32(AtBatResult.FieldersChoiceOut)
             );
 
         private readonly string _bipResultBipOutGroupExp = string.Format("{0} in [{1},{2},{3}]", //Bip Out group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesSafe),
-            Convert.ToInt32(AtBatEventType.BuntPopOut),
-            Convert.ToInt32(AtBatEventType.DroppedThirdStrikeAdvancesOut)
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesSafe),
+            Convert.ToInt32(AtBatResult.BuntPopout),
+            Convert.ToInt32(AtBatResult.DroppedThirdStrikeAdvancesOut)
             );
 
         private readonly string _nonBipResultOverallExp = string.Format("{0} in [{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}]", //Overall
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Strikeout),
-            Convert.ToInt32(AtBatEventType.Walk),
-            Convert.ToInt32(AtBatEventType.UnintentionalWalk),
-            Convert.ToInt32(AtBatEventType.GoToFirstAdvanced),
-            Convert.ToInt32(AtBatEventType.Ball),
-            Convert.ToInt32(AtBatEventType.Error),
-            Convert.ToInt32(AtBatEventType.BatterOutOfBox),
-            Convert.ToInt32(AtBatEventType.DefensiveIndifference),
-            Convert.ToInt32(AtBatEventType.BuntFoulOut),
-            Convert.ToInt32(AtBatEventType.StrikeoutBallAttached)
+            Convert.ToInt32(AtBatResult.Strikeout),
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.GoToFirstAdvanced),
+            Convert.ToInt32(AtBatResult.Ball),
+            Convert.ToInt32(AtBatResult.FieldError),
+            Convert.ToInt32(AtBatResult.BatterOutOfBox),
+            Convert.ToInt32(AtBatResult.DefensiveIndifference),
+            Convert.ToInt32(AtBatResult.BuntFoulOut),
+            Convert.ToInt32(AtBatResult.StrikeoutBallAttached)
             );
 
         private readonly string _nonBipResultStrikeoutExp = string.Format("{0} in [{1},{2}]", //strike out
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Strikeout),
-            Convert.ToInt32(AtBatEventType.StrikeoutBallAttached)
+            Convert.ToInt32(AtBatResult.Strikeout),
+            Convert.ToInt32(AtBatResult.StrikeoutBallAttached)
             );
 
         private readonly string _nonBipResultGroupExp = string.Format("{0} in [{1},{2},{3},{4}]", //non-bip by group
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Walk),
-            Convert.ToInt32(AtBatEventType.UnintentionalWalk),
-            Convert.ToInt32(AtBatEventType.GoToFirstAdvanced),
-            Convert.ToInt32(AtBatEventType.Ball)
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.Walk),
+            Convert.ToInt32(AtBatResult.GoToFirstAdvanced),
+            Convert.ToInt32(AtBatResult.Ball)
             );
 
         private readonly string _nonBipResultInterferenceExp = string.Format("{0} in [{1},{2},{3}]", //Interference
             "eventtype",
-            Convert.ToInt32(AtBatEventType.Error),
-            Convert.ToInt32(AtBatEventType.DefensiveIndifference),
-            Convert.ToInt32(AtBatEventType.BuntFoulOut)
+            Convert.ToInt32(AtBatResult.FieldError),
+            Convert.ToInt32(AtBatResult.DefensiveIndifference),
+            Convert.ToInt32(AtBatResult.BuntFoulOut)
             );
 
         private readonly string _nonBipResultBatterOutOfBoxExp = string.Format("{0} in [{1}]", //Bat out of box
             "eventtype",
-            Convert.ToInt32(AtBatEventType.BatterOutOfBox)
+            Convert.ToInt32(AtBatResult.BatterOutOfBox)
             );
 
         public BasicStatsEventBoxscoreReporting(DataFilter filter, IProgress<string> progressReporter, Pelberia.Client.ISynergyClient client, Pelberia.Common.ITimeZonesProvider timeZonesProvider)
@@ -228,13 +229,13 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
         public List<string> BuildExpression()
         {
             // use only Pitcher filter for report
-            var inPitchFilterExpr = Filter.GetStringExpression(FilterExpressionContext.InPitchReport);
+            var inPitchFilterExpr = Filter.GetStringExpression(FilterExpressionContext.BasicStats);
             var builder = new List<string>();
 
             // Row 0 counts ground and line trajectories plus swing-type bunts. It is the base that
             // the BipType percentages are measured against.
             var swingFilterExpr = DataFilterStringExpression.Or(
-                DataFilterStringExpression.Build("trajectory", CompareOptions.Equal, (int)Trajectory.Ground, (int)Trajectory.Line), BuntsExpressionConverter.SwingTypeExpr);
+                DataFilterStringExpression.Build("trajectory", CompareOptions.Equal, (int)Trajectory.GroundBall, (int)Trajectory.LineDrive), BuntsExpressionConverter.SwingTypeExpr);
             // Each entry's position in this list is its Idd. The row-index constants above,
             // FillReportModel and GetPitchAssets (which reads query[Idd]) all depend on this
             // order, so entries must not be inserted, removed or reordered without updating all of
@@ -248,8 +249,8 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                     DataFilterStringExpression.And(inPitchFilterExpr, BuntsExpressionConverter.NoSwingTypeBipExpression), "trajectory")); // 1
 
             // Idd 2 and Idd 3 send the same expression. Idd 2 falls in the BipType slice (Idd <=
-            // 2), where it becomes the TRANDOM row. Idd 3 falls in the bunt slice, where it
-            // becomes the ByType row.
+            // 2), where it becomes the Bunt row. Idd 3 falls in the bunt slice, where it
+            // becomes the Overall row.
             builder.Add(DataFilterStringExpression.And(inPitchFilterExpr, BuntsExpressionConverter.GetBuntBipExpression(true))); // 2
             builder.Add(DataFilterStringExpression.And(inPitchFilterExpr, BuntsExpressionConverter.GetBuntBipExpression(true))); // 3
             // This row is grouped by trajectory and leaves out sacrifice bunts, which have their
@@ -293,7 +294,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
             // statistic. An empty list, by contrast, adds no rows to any table.
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((BipType)AnyType, DistributionTable.BipType, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((BipType)AnyType, DistributionTable.BipType, null);
                 report.Results.Add(result1);
             }
             else
@@ -308,10 +309,10 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                     int totalPitches = bipTypeReports.First().Total;
                     foreach (var item in bipTypeReports)
                     {
-                        // Only an Idd 2 row with no trajectory becomes TRANDOM. The grouped rows
+                        // Only an Idd 2 row with no trajectory becomes Bunt. The grouped rows
                         // from Idd 1, and Idd 0, take their trajectory value as the BipType, so
                         // Trajectory values must line up with BipType members.
-                        var result = new BasicStatsReportResult((item.Id.Trajectory == AnyTrajectory && item.Id.Idd == BipTypeRowIndex) ? BipType.TRANDOM : (BipType)item.Id.Trajectory, DistributionTable.BipType, item.Id);
+                        var result = new BasicStatsReportResult((item.Id.Trajectory == AnyTrajectory && item.Id.Idd == BipTypeRowIndex) ? BipType.Bunt : (BipType)item.Id.Trajectory, DistributionTable.BipType, item.Id);
                         result.BipTypeRes.Pct.ReportCellType = ReportCellType.Percentage;
                         FillInRow(result.BipTypeRes, item, totalPitches);
                         report.Results.Add(result);
@@ -321,7 +322,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((BuntBipType)AnyType, DistributionTable.BuntBip, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((BuntBipType)AnyType, DistributionTable.BuntBipType, null);
                 report.Results.Add(result1);
             }
             else
@@ -338,7 +339,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         BasicStatsReportResult result = null;
                         if (item.Id.Idd == BuntBipTypeFirstRowIndex)    //Bunts
                         {
-                            result = new BasicStatsReportResult(BuntBipType.ByType, DistributionTable.BuntBip, item.Id);
+                            result = new BasicStatsReportResult(BuntBipType.Overall, DistributionTable.BuntBipType, item.Id);
                         }
 
                         // The grouped Idd 4 query can also return a row with no trajectory. That
@@ -346,12 +347,12 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         // shown.
                         if (item.Id.Idd == BuntBipTypeRowIndex && item.Id.Trajectory != AnyTrajectory)    //Bunt Grounder, Bunt Line, other Trajectories
                         {
-                            result = new BasicStatsReportResult((BuntBipType)item.Id.Trajectory, DistributionTable.BuntBip, item.Id);
+                            result = new BasicStatsReportResult((BuntBipType)item.Id.Trajectory, DistributionTable.BuntBipType, item.Id);
                         }
 
                         if (item.Id.Idd == SacrificeBuntExpressionIdd)   //Sac Bunt (Trajectory)
                         {
-                            result = new BasicStatsReportResult(BuntBipType.FourTrajectories, DistributionTable.BuntBip, item.Id);
+                            result = new BasicStatsReportResult(BuntBipType.BuntSacrifice, DistributionTable.BuntBipType, item.Id);
                         }
 
                         if (result != null)
@@ -366,7 +367,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((BipResult)AnyType, DistributionTable.BipResult, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((BipResult)AnyType, DistributionTable.BipResult, null);
                 report.Results.Add(result1);
             }
             else
@@ -382,7 +383,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         BasicStatsReportResult result = null;
                         if (item.Id.Idd == BipResultFirstRowIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType) //Bip
                         {
-                            result = new BasicStatsReportResult(BipResult.BipOverall, DistributionTable.BipResult, item.Id);
+                            result = new BasicStatsReportResult(BipResult.Overall, DistributionTable.BipResult, item.Id);
                         }
                         else if (item.Id.Idd == BipResultRowBipSafeIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType)    //Bip Safe
                         {
@@ -394,7 +395,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         }
                         else if (item.Id.Idd == BipResultRowBipSafeDoubleIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType) //double safe
                         {
-                            result = new BasicStatsReportResult(BipResult.BipSafeDouble, DistributionTable.BipResult, item.Id);
+                            result = new BasicStatsReportResult(BipResult.Double, DistributionTable.BipResult, item.Id);
                         }
                         else if (item.Id.Idd == BipResultRowBipOutIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType) //Bip Out
                         {
@@ -414,7 +415,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         }
                         else if (item.Id.Idd == SacrificeBuntExpressionIdd)
                         {
-                            result = new BasicStatsReportResult(BipResult.FcOutAt3rd, DistributionTable.BipResult, item.Id);
+                            result = new BasicStatsReportResult(BipResult.FieldersChoiceOut, DistributionTable.BipResult, item.Id);
                         }
                         else if (result == null)    //Group elements
                         {
@@ -433,7 +434,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
             if (reports == null)
             {
-                var result1 = new BasicStatsReportResult((NonBipResult)AnyType, DistributionTable.NonBipResult, (EventBoxscorePitchStatistic?)null);
+                var result1 = new BasicStatsReportResult((NonBipResult)AnyType, DistributionTable.NonBipResult, null);
                 report.Results.Add(result1);
             }
             else
@@ -452,7 +453,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
                         var result = new BasicStatsReportResult((NonBipResult)item.Id.Type, DistributionTable.NonBipResult, item.Id);
                         if (item.Id.Idd == NonBipResultFirstRowIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType)    //Non-Bip
                         {
-                            result = new BasicStatsReportResult(NonBipResult.OverallNonBip, DistributionTable.NonBipResult, item.Id);
+                            result = new BasicStatsReportResult(NonBipResult.Overall, DistributionTable.NonBipResult, item.Id);
                         }
                         if (item.Id.Idd == NonBipResultRowStrikeOutIndex && item.Id.Trajectory == AnyTrajectory && item.Id.Type == AnyType)    //Strikeout
                         {
@@ -478,9 +479,9 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BasicStats
 
         public override Task<List<EventBoxscoreReportResult>> GetReportData()
         {
-            // When Ball is not selected in the event type filter, no request is sent. The empty
+            // When Pitch is not selected in the event type filter, no request is sent. The empty
             // list returned here leaves every table with no rows, not even placeholders.
-            var events = Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Ball); // no ball type - count = 0
+            var events = Filter.EventTypesFilter.IsEventTypeSelected(AtBatEventType.Pitch); // no pitch type - count = 0
             if (!events)
             {
                 return Task.FromResult(new List<EventBoxscoreReportResult>());
