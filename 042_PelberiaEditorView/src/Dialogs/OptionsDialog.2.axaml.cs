@@ -63,7 +63,7 @@ public partial class OptionsDialog : DialogBase
         };
         // The whole notice hides with HasUnsavedChanges; the bar inside is fixed to IsChanged =
         // true because it only ever appears while there are changes.
-        changes.Bind(Visual.IsVisibleProperty, new Binding("HasUnsavedChanges"));
+        changes.Bind(Visual.IsVisibleProperty, new Binding("HasChanges"));
         status.Children.Add(changes);
 
         changes.Children.Add(new OptionsSettingChangeBar
@@ -104,7 +104,7 @@ public partial class OptionsDialog : DialogBase
             VerticalAlignment = VerticalAlignment.Center,
             TextAlignment = TextAlignment.Left
         };
-        name.Bind(TextBlock.TextProperty, new Binding("Name"));
+        name.Bind(TextBlock.TextProperty, new Binding("Description"));
         grid.Children.Add(name);
 
         var info = new ImageButton
@@ -116,12 +116,65 @@ public partial class OptionsDialog : DialogBase
         info.Classes.Add("InfoButtonStyle");
         info.Classes.Add("CursorArrow");
         Grid.SetColumn(info, 1);
-        // The info button shows only when Description is non-null, so actions without a
-        // description get no empty tooltip.
-        info.Bind(Visual.IsVisibleProperty, new Binding("Description") { Converter = ObjectConverters.IsNotNull });
-        info.Bind(ToolTip.TipProperty, new Binding("Description"));
+        // The info button shows only when InfoTooltip is non-null, so actions without one get no
+        // empty tooltip.
+        info.Bind(Visual.IsVisibleProperty, new Binding("InfoTooltip") { Converter = ObjectConverters.IsNotNull });
+        info.Bind(ToolTip.TipProperty, new Binding("InfoTooltip"));
         grid.Children.Add(info);
 
         return grid;
+    }
+
+    /// <summary>
+    /// The hot keys of one action: the primary and alternate key buttons, which open the assign
+    /// dialog through the view model's commands, or the fixed shortcut text of a system hot key.
+    /// </summary>
+    private static Control BuildAppActionHotKeys()
+    {
+        var grid = new Grid { ColumnDefinitions = new ColumnDefinitions("*,12,*") };
+        grid.Children.Add(BuildHotKeyButton(0, "Key", "AssignHotKeyCommand"));
+        grid.Children.Add(BuildHotKeyButton(2, "AlternativeKey", "AssignAlternateHotKeyCommand"));
+
+        var system = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
+        Grid.SetColumnSpan(system, 3);
+        system.Bind(Visual.IsVisibleProperty, new Binding("IsSystemHotkey"));
+        system.Bind(TextBlock.TextProperty, new Binding("ShortcutDisplayText"));
+        grid.Children.Add(system);
+        return grid;
+    }
+
+    private static Button BuildHotKeyButton(int column, string hotKeyPath, string commandName)
+    {
+        var button = new Button { Width = 145, Height = 32 };
+        Grid.SetColumn(button, column);
+        button.Bind(Visual.IsVisibleProperty, new Binding("IsSystemHotkey") { Converter = BoolConverters.Not });
+        button.Bind(ContentControl.ContentProperty, new Binding(hotKeyPath) { Converter = new HotKeyDescriptionSelector() });
+        button.Bind(Button.CommandProperty, new Binding("$parent[ItemsControl].DataContext." + commandName));
+        button.Bind(Button.CommandParameterProperty, new Binding());
+        return button;
+    }
+
+    /// <summary>
+    /// One row of the hot-key list: the action's name beside its hot keys.
+    /// </summary>
+    private IDataTemplate CreateAppActionItemTemplate() =>
+        new FuncDataTemplate<AppAction>((_, _) =>
+        {
+            var row = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto"), Margin = new Thickness(8, 2) };
+            row.Children.Add(new ContentControl { ContentTemplate = (IDataTemplate)Resources["AppActionTemplate"] }.WithContent());
+            var keys = new ContentControl { ContentTemplate = (IDataTemplate)Resources["AppActionHotKeyTemplate"] }.WithContent();
+            Grid.SetColumn(keys, 1);
+            row.Children.Add(keys);
+            return row;
+        });
+}
+
+internal static class OptionsDialogContentExtensions
+{
+    /// <summary>Binds the control's content to its own data context (the row's item).</summary>
+    public static ContentControl WithContent(this ContentControl control)
+    {
+        control.Bind(ContentControl.ContentProperty, new Binding());
+        return control;
     }
 }

@@ -165,7 +165,7 @@ public partial class OptionsDialog : DialogBase
         theme.Setters.Add(new Setter(Layoutable.HeightProperty, 24d));
         theme.Setters.Add(new Setter(
             TemplatedControl.TemplateProperty,
-            new FuncControlTemplate<DataGridRowGroupHeader>((_, _) => CreateRowGroupHeaderContent())));
+            CreateHotkeysRowGroupHeaderTemplate()));
 
         return theme;
     }

@@ -6,7 +6,14 @@ namespace Pelberia.Editor.View.Dialogs;
 
 public partial class OptionsDialog : DialogBase
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
+    private void InitializeComponent()
+    {
+        AvaloniaXamlLoader.Load(this);
+        AddOptionsResources();
+        this.FindControl<ContentControl>("PART_Footer")!.Content = BuildFooter();
+        this.FindControl<ItemsControl>("PART_Hotkeys")!.ItemTemplate = CreateAppActionItemTemplate();
+        this.FindControl<ComboBox>("PART_SlidesPostOrder")!.ItemTemplate = CreateSlidesPostOrderTemplate();
+    }
 
     /// <summary>
     /// Parameterless constructor leaves the dialog without a view model, so nothing is prepared on
