@@ -149,7 +149,10 @@ public partial class OptionsDialog : DialogBase
         Grid.SetColumn(button, column);
         button.Bind(Visual.IsVisibleProperty, new Binding("IsSystemHotkey") { Converter = BoolConverters.Not });
         button.Bind(ContentControl.ContentProperty, new Binding(hotKeyPath) { Converter = new HotKeyDescriptionSelector() });
-        button.Bind(Button.CommandProperty, new Binding("$parent[ItemsControl].DataContext." + commandName));
+        button.Bind(Button.CommandProperty, new Binding("DataContext." + commandName)
+        {
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ItemsControl) }
+        });
         button.Bind(Button.CommandParameterProperty, new Binding());
         return button;
     }

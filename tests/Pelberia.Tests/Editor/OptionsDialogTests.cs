@@ -2,6 +2,7 @@ using System.Globalization;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
 using Pelberia.Editor;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
@@ -39,6 +40,13 @@ public class OptionsDialogTests
         {
             var dialog = new OptionsDialog();
             dialog.Show();
+            // A hot-key row shows the action's name and its primary and alternate key buttons.
+            var action = new AppAction(ActionKeys.AddClip) { Description = "Add clip" };
+            var host = new Window { Content = dialog.FindControl<ItemsControl>("PART_Hotkeys")!.ItemTemplate!.Build(action), DataContext = action };
+            host.Show();
+            Assert.Contains("Add clip", host.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text));
+            Assert.Equal(2, host.GetVisualDescendants().OfType<Button>().Count(b => b.Width == 145 && b.IsVisible));
+            host.Close();
 
             var tabs = dialog.GetLogicalDescendants().OfType<TabItem>().Select(t => t.Header).ToArray();
             Assert.Equal(new object[] { "General", "Hot keys" }, tabs);
