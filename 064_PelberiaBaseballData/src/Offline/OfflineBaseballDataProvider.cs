@@ -36,6 +36,7 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
     protected readonly ObjectIdFactory _idFactory;
     protected readonly CompositeDisposable _disposables;
     protected readonly IChangesStoreFactory _changesStoreFactory;
+    private readonly ILocalDatabaseFactory _localDatabaseFactory;
     private readonly BehaviorSubject<OfflineDataMode> _offlineModeSubject;
     protected readonly List<Func<(Exception? ex, bool ping, CancellationToken cancellation), Task<bool?>>> _confirmRetryInterceptors;
 
@@ -47,12 +48,16 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
     ];
 
     /// <summary>
-    /// Each kind's provider goes over its web provider and its local store. Kinds whose local side
-    /// needs a pending-changes store of their own type are not built here yet.
+    /// Each kind's provider goes over its web provider and its local store; the pending changes of a
+    /// kind go to a changes store of its type on the changes database. The game and practice events
+    /// (their web side needs an HTTP client factory) and the cameras (their local side needs an
+    /// encryption service) are not built here yet.
     /// </summary>
     public OfflineBaseballDataProvider(IUserContext userContext, ISynergyClient webClient, IOfflineConfiguration configuration,
-        ITimeZonesProvider timeZonesProvider, IPermanentStoreFactory permanentStoreFactory, IChangesStoreFactory changesStoreFactory)
+        ITimeZonesProvider timeZonesProvider, IPermanentStoreFactory permanentStoreFactory, IChangesStoreFactory changesStoreFactory,
+        ILocalDatabaseFactory localDatabaseFactory)
     {
+        _localDatabaseFactory = localDatabaseFactory;
         _userContext = userContext;
         _webClient = webClient;
         _configuration = configuration;
@@ -80,10 +85,77 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
         FileDownloads = new LocalFileDownloadDataProvider(new Lazy<IPermanentStore<FileDownloadEntry>>(Store<FileDownloadEntry>));
         OfflineState = new LocalOfflineStateDataProvider(new Lazy<IPermanentStore<OfflineStateEntry>>(Store<OfflineStateEntry>),
             new Lazy<IPermanentStore<AppOfflineStateEntry>>(Store<AppOfflineStateEntry>));
+
+        var teams = Store<Team>();
+        var teamsBySeason = Store<global::Pelberia.Data.Entities.TeamsBySeasonEntity>();
+        var teamChanges = Changes<Team>();
+        Teams = new TeamsDataProvider(this, new WebTeamsDataProvider(webClient, _idFactory), new LocalTeamsDataProvider(teams, teamsBySeason, teamChanges, _idFactory), teams, teamsBySeason, teamChanges);
+        var players = permanentStoreFactory.CreateSearch<Player>();
+        var playerChanges = Changes<Player>();
+        var historicalPlayerData = Store<global::Pelberia.Data.Entities.HistoricalPlayerDataEntity>();
+        Players = new PlayersDataProvider(this, new WebPlayersDataProvider(webClient, _idFactory), new LocalPlayersDataProvider(permanentStoreFactory, players, playerChanges, _idFactory), players, historicalPlayerData, playerChanges);
+        var games = Store<Game>();
+        var gameChanges = Changes<Game>();
+        Games = new GamesDataProvider(this, new WebGamesDataProvider(webClient, _idFactory), new LocalGamesDataProvider(games, gameChanges, _idFactory, timeZonesProvider), games, gameChanges, timeZonesProvider);
+        var assets = Store<LanvaLix.Assets.Asset>();
+        var assetChanges = changesStoreFactory.CreateAssetChangesStore();
+        Assets = new AssetsDataProvider(this, new WebAssetsDataProvider(webClient, _idFactory), new LocalAssetsDataProvider(assets, assetChanges, _idFactory), assets, assetChanges);
+        var sessions = Store<LanvaLix.Baseball.Practice.PracticeSession>();
+        var sessionChanges = Changes<LanvaLix.Baseball.Practice.PracticeSession>();
+        PracticeSessions = new PracticeSessionsDataProvider(this, new WebPracticeSessionsDataProvider(webClient, _idFactory), new LocalPracticeSessionsDataProvider(sessions, sessionChanges, _idFactory, timeZonesProvider), sessions, sessionChanges);
+        var gameAnnotations = Store<LanvaLix.Annotation.BaseballTeamLoggerBaseballGameAnnotation>();
+        var gameAnnotationChanges = Changes<LanvaLix.Annotation.BaseballTeamLoggerBaseballGameAnnotation>();
+        GameAnnotations = new GameAnnotationsDataProvider(this, new WebGameAnnotationsDataProvider(webClient, _idFactory), new LocalGameAnnotationsDataProvider(gameAnnotations, gameAnnotationChanges, _idFactory), gameAnnotations, gameAnnotationChanges);
+        var sessionAnnotations = Store<LanvaLix.Annotation.PracticeSessionAnnotation>();
+        var sessionAnnotationChanges = Changes<LanvaLix.Annotation.PracticeSessionAnnotation>();
+        PracticeSessionAnnotations = new PracticeSessionAnnotationsDataProvider(this, new WebPracticeSessionAnnotationsDataProvider(webClient, _idFactory), new LocalPracticeSessionAnnotationsDataProvider(sessionAnnotations, sessionAnnotationChanges, _idFactory), sessionAnnotations, sessionAnnotationChanges);
+        var contentGroups = Store<LanvaLix.Assets.ContentGroup>();
+        var contentGroupChanges = Changes<LanvaLix.Assets.ContentGroup>();
+        ContentGroups = new ContentGroupsDataProvider(this, new WebContentGroupsDataProvider(webClient, _idFactory), new LocalContentGroupsDataProvider(contentGroups, contentGroupChanges, _idFactory), contentGroups, contentGroupChanges);
+        var entityFiles = Store<LanvaLix.Assets.EntityFile>();
+        var entityFileChanges = Changes<LanvaLix.Assets.EntityFile>();
+        EntityFiles = new EntityFilesDataProvider(this, new WebEntityFilesDataProvider(webClient, _idFactory), new LocalEntityFilesDataProvider(entityFiles, entityFileChanges, _idFactory), entityFiles, entityFileChanges);
+        var loggerTracking = Store<LanvaLix.Payroll.BaseballLoggerTracking>();
+        Operations = new OperationsDataProvider(this, new WebOperationsDataProvider(webClient), new LocalOperationsDataProvider(loggerTracking, _idFactory), loggerTracking);
+        VideoImports = new LocalVideoImportsDataProvider(new Lazy<IPermanentStore<VideoImport>>(Store<VideoImport>));
+        var rosters = Store<BaseballTeamRoster>();
+        var rosterChanges = Changes<BaseballTeamRoster>();
+        Rosters = new RostersDataProvider(this, new WebRostersDataProvider(webClient, _idFactory), new LocalRostersDataProvider(rosters, rosterChanges, _idFactory), permanentStoreFactory.CreateSearch<BaseballTeamRoster>(), rosterChanges, _idFactory);
+        var gamePlayers = Store<BaseballGamePlayer>();
+        var gamePlayerChanges = Changes<BaseballGamePlayer>();
+        GamePlayers = new GamePlayersDataProvider(this, new WebGamePlayersDataProvider(webClient, _idFactory), new LocalGamePlayersDataProvider(gamePlayers, gamePlayerChanges, _idFactory), gamePlayers, rosters, gamePlayerChanges);
+        var sessionPlayers = Store<LanvaLix.Baseball.Practice.PracticeSessionPlayer>();
+        var sessionPlayerChanges = Changes<LanvaLix.Baseball.Practice.PracticeSessionPlayer>();
+        PracticeSessionPlayers = new PracticeSessionPlayersDataProvider(this, new WebPracticeSessionPlayersDataProvider(webClient, _idFactory), new LocalPracticeSessionPlayersDataProvider(sessionPlayers, sessionPlayerChanges, _idFactory), sessionPlayers, historicalPlayerData, sessionPlayerChanges);
+        var umpires = Store<BaseballGameUmpire>();
+        var umpireChanges = Changes<BaseballGameUmpire>();
+        GameUmpires = new GameUmpiresDataProvider(this, new WebGameUmpiresDataProvider(webClient, _idFactory), new LocalGameUmpiresDataProvider(umpires, umpireChanges, _idFactory), umpires, umpireChanges);
+        var workoutGroups = Store<LanvaLix.Baseball.Practice.TrainingWorkoutGroup>();
+        var workoutGroupChanges = Changes<LanvaLix.Baseball.Practice.TrainingWorkoutGroup>();
+        TrainingWorkoutGroups = new TrainingWorkoutGroupsDataProvider(this, new WebTrainingWorkoutGroupsDataProvider(webClient, _idFactory), new LocalTrainingWorkoutGroupsDataProvider(workoutGroups, workoutGroupChanges, _idFactory), workoutGroups, workoutGroupChanges);
+        var workoutLabels = Store<LanvaLix.Baseball.Practice.TrainingWorkoutLabel>();
+        var workoutLabelChanges = Changes<LanvaLix.Baseball.Practice.TrainingWorkoutLabel>();
+        TrainingWorkoutLabels = new TrainingWorkoutLabelsDataProvider(this, new WebTrainingWorkoutLabelsDataProvider(webClient, _idFactory), new LocalTrainingWorkoutLabelsDataProvider(workoutLabels, workoutLabelChanges, _idFactory), workoutLabels, workoutLabelChanges);
+        var venues = Store<Venue>();
+        Venues = new VenueDataProvider(this, new WebVenueDataProvider(webClient, _idFactory), new LocalVenueDataProvider(venues, Changes<Venue>(), _idFactory), venues);
+        var referees = Store<Referee>();
+        Referees = new RefereeDataProvider(this, new WebRefereeDataProvider(webClient, _idFactory), new LocalRefereeDataProvider(referees, Changes<Referee>(), _idFactory), referees);
+        var appStorage = Store<LanvaLix.Config.AppStorage>();
+        var appStorageChanges = Changes<LanvaLix.Config.AppStorage>();
+        Configuration = new ConfigurationDataProvider(this, new WebConfigurationDataProvider(webClient, _idFactory), new LocalConfigurationDataProvider(appStorage, appStorageChanges, _idFactory), appStorage, appStorageChanges);
+        var sharedGames = Store<LanvaLix.Baseball.SharedGame>();
+        var sharedGameChanges = Changes<LanvaLix.Baseball.SharedGame>();
+        SharedGames = new SharedGamesDataProvider(this, new WebSharedGamesDataProvider(webClient, _idFactory), new LocalSharedGamesDataProvider(sharedGames, sharedGameChanges, _idFactory), sharedGames, sharedGameChanges);
+        var sharedSessions = Store<LanvaLix.Baseball.SharedPracticeSession>();
+        var sharedSessionChanges = Changes<LanvaLix.Baseball.SharedPracticeSession>();
+        SharedPracticeSessions = new SharedPracticeSessionsDataProvider(this, new WebSharedPracticeSessionsDataProvider(webClient, _idFactory), new LocalSharedPracticeSessionsDataProvider(sharedSessions, sharedSessionChanges, _idFactory), sharedSessions, sharedSessionChanges);
+        Video = new VideoDataProvider(webClient, this, Assets, VideoImports);
         Connection = new ConnectionHealth(configuration.SynergyWebClientBaseAddress, this, CheckConnectionHealth);
     }
 
     private IPermanentStore<T> Store<T>() => _permanentStoreFactory.Create<T>(null);
+
+    private IChangesStore<T> Changes<T>() => new ChangesStore<T>(_localDatabaseFactory.CreateChanges, _idFactory, new IdSelector());
 
     protected virtual Task OnLoggedIn(User user, bool offline) => Task.CompletedTask;
     protected virtual void OnLoggedOut() { }
