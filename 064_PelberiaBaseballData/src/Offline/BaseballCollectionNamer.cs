@@ -42,6 +42,8 @@ internal static class BaseballCollectionNamer
         CollectionNamer.RegisterSharedName(typeof(LanvaLix.Annotation.PracticeSessionAnnotation), "PracticeSessionAnnotations");
         CollectionNamer.RegisterSharedName(typeof(LanvaLix.Baseball.SharedGame), "SharedGames");
         CollectionNamer.RegisterSharedName(typeof(LanvaLix.Baseball.SharedPracticeSession), "SharedPracticeSessions");
+        CollectionNamer.RegisterSharedName(typeof(LanvaLix.Baseball.Consolidated.BaseballEventEntity), "GameEvents");
+        CollectionNamer.RegisterSharedName(typeof(global::Pelberia.Data.OfflineSupport.Change<LanvaLix.Baseball.Consolidated.BaseballEventEntity>), "GameEventChanges");
         CollectionNamer.RegisterSharedName(typeof(global::Pelberia.Data.OfflineSupport.Change<LanvaLix.Sport.Team>), "TeamChanges");
         CollectionNamer.RegisterSharedName(typeof(global::Pelberia.Data.OfflineSupport.Change<LanvaLix.Sport.Player>), "PlayerChanges");
         CollectionNamer.RegisterSharedName(typeof(global::Pelberia.Data.OfflineSupport.Change<LanvaLix.Sport.Game>), "GameChanges");

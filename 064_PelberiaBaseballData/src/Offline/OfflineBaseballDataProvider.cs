@@ -49,8 +49,8 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
 
     /// <summary>
     /// Each kind's provider goes over its web provider and its local store; the pending changes of a
-    /// kind go to a changes store of its type on the changes database. The game and practice events
-    /// (their web side needs an HTTP client factory) and the cameras (their local side needs an
+    /// kind go to a changes store of its type on the changes database. The practice events have no
+    /// provider over both sides and go to the server; the cameras (their local side needs an
     /// encryption service) are not built here yet.
     /// </summary>
     public OfflineBaseballDataProvider(IUserContext userContext, ISynergyClient webClient, IOfflineConfiguration configuration,
@@ -150,6 +150,10 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
         var sharedSessionChanges = Changes<LanvaLix.Baseball.SharedPracticeSession>();
         SharedPracticeSessions = new SharedPracticeSessionsDataProvider(this, new WebSharedPracticeSessionsDataProvider(webClient, _idFactory), new LocalSharedPracticeSessionsDataProvider(sharedSessions, sharedSessionChanges, _idFactory), sharedSessions, sharedSessionChanges);
         Video = new VideoDataProvider(webClient, this, Assets, VideoImports);
+        var events = Store<LanvaLix.Baseball.Consolidated.BaseballEventEntity>();
+        var eventChanges = Changes<LanvaLix.Baseball.Consolidated.BaseballEventEntity>();
+        GameEvents = new GameEventsDataProvider(this, new WebGameEventsDataProvider(webClient, _idFactory, new global::Pelberia.Common.Wrappers.HttpClientFactory()), new LocalGameEventsDataProvider(events, eventChanges, _idFactory), events, eventChanges);
+        PracticeSessionEvents = new WebPracticeSessionEventsDataProvider(webClient, _idFactory, new global::Pelberia.Common.Wrappers.HttpClientFactory());
         Connection = new ConnectionHealth(configuration.SynergyWebClientBaseAddress, this, CheckConnectionHealth);
     }
 
