@@ -208,8 +208,8 @@ public partial class CreateImportEditDialog : DialogBase
         filesBehaviors.Add(new ImportGridViewFileNamesDropBehavior());
 
         var deleteKeyBinding = new KeyBinding();
-        deleteKeyBinding.Bind(KeyBinding.CommandProperty, new Binding("RemoveFileCommand"), filesGridView);
-        deleteKeyBinding.Bind(KeyBinding.CommandParameterProperty, new Binding("SelectedFile"), filesGridView);
+        deleteKeyBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.RemoveFileCommand") { Source = filesGridView });
+        deleteKeyBinding.Bind(KeyBinding.CommandParameterProperty, new Binding("DataContext.SelectedFile") { Source = filesGridView });
         deleteKeyBinding.Gesture = KeyGesture.Parse("Delete");
         filesGridView.KeyBindings.Add(deleteKeyBinding);
 
