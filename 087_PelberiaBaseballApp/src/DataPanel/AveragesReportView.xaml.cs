@@ -25,15 +25,10 @@ namespace Pelberia.Baseball.App.DataPanel
 			InitializeComponent();
 
 			var margin = new Avalonia.Thickness(0, 0, 1, 0);
-			// Setting commands and parameters
+			// The value columns' cells are buttons that bind VideoCommand with their
+			// AveragesReportColumn in the markup; here they get their cell border.
 			foreach (var column in dataGrid.Columns.Skip(dataGrid.FrozenColumnCount))
 			{
-				var path = column.Binding.GetBindingPath().Split('.').ToArray();
-
-				column.CellCommandBinding = new Binding("VideoCommand");
-				// Path needs three or more dot-separated parts; parts two and three join into the
-				// enum name ("a.B.C" gives "BC"). Unmatched names throw.
-				column.CellCommandParameterBinding = Enum.Parse(typeof(BaserunningReportColumn), path[1] + path[2]);
 				column.CellBorderThickness = margin;
 			}
 		}
