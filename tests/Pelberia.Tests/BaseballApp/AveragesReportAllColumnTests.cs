@@ -18,6 +18,23 @@ public class AveragesReportAllColumnTests
     [Fact]
     public void The_all_column_plays_video_of_the_rows_pitches()
     {
+        var line = Line(FakeOf.Create<IDataPanelStateProvider>(), FakeOf.Create<INotificationService>());
+        Assert.True(line.VideoCommand.CanExecute(AveragesReportColumn.Total));
+        Assert.False(line.VideoCommand.CanExecute(AveragesReportColumn.Walks));
+    }
+
+    // Playing a cell awaits the row's pitch assets: the fetch completes and loading ends.
+    [Fact]
+    public void Playing_a_cell_gets_its_pitch_assets_and_ends_loading()
+    {
+        var state = new MessageBusDataPanelStateProvider(new MessageBus());
+        Line(state, FakeOf.Create<INotificationService>(("ShowMessage", Task.FromResult<bool?>(true))))
+            .VideoCommand.Execute(AveragesReportColumn.Total);
+        Assert.False(state.LoadingVideoAssets.GetCurrentOrDefault());
+    }
+
+    private static AveragesReportLineViewModel Line(IDataPanelStateProvider state, INotificationService notifications)
+    {
         var dbConstants = FakeOf.Create<IDbConstantsService>(
             new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
                 .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
@@ -30,12 +47,8 @@ public class AveragesReportAllColumnTests
         report.Results.Add(row);
 
         var view = new AveragesReportViewModel(FakeOf.Create<IDataService>(), FakeOf.Create<INavigationStateProvider>(),
-            FakeOf.Create<INotificationService>(), FakeOf.Create<IDataPanelStateProvider>(),
-            new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>());
+            notifications, state, new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>());
         view.SetModel(report);
-
-        var line = Assert.Single(view.Results);
-        Assert.True(line.VideoCommand.CanExecute(AveragesReportColumn.Total));
-        Assert.False(line.VideoCommand.CanExecute(AveragesReportColumn.Walks));
+        return Assert.Single(view.Results);
     }
 }

@@ -24,8 +24,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
 
         protected override Task<IEnumerable<VideoAsset>> GetPitchAssets(DataFilter filter, object column)
         {
-            // The task is created but never started, so awaiting it does not complete.
-            return new Task<IEnumerable<VideoAsset>>(() => new List<VideoAsset>());
+            return Task.FromResult<IEnumerable<VideoAsset>>(new List<VideoAsset>());
         }
     }
 }
