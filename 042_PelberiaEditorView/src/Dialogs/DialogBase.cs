@@ -34,6 +34,9 @@ namespace Pelberia.Editor.View.Dialogs
 			set { SetValue(TitleForegroundProperty, value); }
 		}
 
+		// CustomWindow keys its theme to Window; the dialogs take the DialogBase theme (content over the action buttons row).
+		protected override System.Type StyleKeyOverride => typeof(DialogBase);
+
 		private readonly WindowCloseHelper _closeHelper;
 
 		private DialogViewModel _viewModel;
