@@ -159,6 +159,8 @@ public static class AppBootstrapper
         // sport context of a timeline (one per panel), the options' export folder and cache, the
         // live preview, the slide import, the tagging canvas and the messages.
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IClipTrimService, Pelberia.Editor.ViewModel.Services.ClipTrimService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.SlideRowViewModelFactory>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IPlaylistRowFactory, Pelberia.Editor.ViewModel.Services.PlaylistRowFactory>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.IBulkTextOverlayService, Pelberia.Editor.ViewModel.Services.BulkTextOverlayService>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Dialogs.TextOverlays.ITextOverlayCanvasSaver>(() => container.GetService<Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx>());
