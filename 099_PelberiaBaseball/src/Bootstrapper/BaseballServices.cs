@@ -81,6 +81,16 @@ internal static class BaseballServices
         container.Register<ITeamScheduleCache, TeamScheduleCache>(new PerContainerLifetime());
         container.Register<ISingleGameTelemetry, SingleGameTelemetry>(new PerContainerLifetime());
         container.Register<IVideoTelemetry, VideoTelemetry>(new PerContainerLifetime());
+        // The multi-game and multi-practice chart views get their view models, and the services
+        // those take, from the locator.
+        container.Register<IChartsSettingsService, ChartsSettingsService>(new PerContainerLifetime());
+        container.Register<IZoneSprayChartNamingService, ZoneSprayChartNamingService>(new PerContainerLifetime());
+        container.Register<IScoutingContextBuilder, Pelberia.Baseball.Core.Services.Scouting.ScoutingContextBuilder>(new PerContainerLifetime());
+        container.Register<Pelberia.Baseball.Data.DataExport.ICsvExportHelper, Pelberia.Baseball.Data.DataExport.CsvExportHelper>(new PerContainerLifetime());
+        container.Register<Pelberia.Baseball.Model.IDbConstantsService, Pelberia.Baseball.DataBuilders.DbConstantsService>(new PerContainerLifetime());
+        container.Register<Pelberia.Controls.Wrappers.IDispatcherWrapper>(_ => new Pelberia.Controls.Wrappers.DispatcherWrapper(Avalonia.Threading.Dispatcher.UIThread), new PerContainerLifetime());
+        container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
 
         // The message box view model is both the main window's message box and the app's
         // notification service.

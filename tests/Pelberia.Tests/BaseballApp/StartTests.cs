@@ -28,6 +28,8 @@ public class StartTests
             var signIn = AppContainer.Current.Container.GetInstance<IBaseballAuthenticationService>("Real");
             Assert.IsType<OfflineBaseballAuthenticationService>(signIn);
             Assert.IsType<LoginViewModel>(AppContainer.Current.GetInstance<ILoginViewModel>());
+            // The multi-game chart view gets its view model from the locator.
+            Assert.NotNull(AppContainer.Current.GetInstance<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>());
         }
         finally
         {
