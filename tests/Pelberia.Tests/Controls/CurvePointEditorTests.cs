@@ -15,15 +15,6 @@ namespace Pelberia.Tests.Controls;
 // back to the point it had.
 public class CurvePointEditorTests
 {
-    private sealed class Schedulers : ISchedulerProvider
-    {
-        public IScheduler MainThread => ImmediateScheduler.Instance;
-        public IScheduler TaskPool => ImmediateScheduler.Instance;
-        public IScheduler CurrentThread => ImmediateScheduler.Instance;
-        public IScheduler EventLoopSchedulerInstance => ImmediateScheduler.Instance;
-        public bool IsThrottlingEnabled => false;
-    }
-
     private sealed class History : IHistoryActionsRecorder
     {
         public Action? Undo;
@@ -41,7 +32,7 @@ public class CurvePointEditorTests
         var history = new History();
 
         var editor = new CurvePointViewModel(new LinkPropertyGroupViewModel(
-            Observable.Return<IEnumerable<IShape>>(new IShape[] { link }), Observable.Return(ShapeType.Link), history, new Schedulers()));
+            Observable.Return<IEnumerable<IShape>>(new IShape[] { link }), Observable.Return(ShapeType.Link), history, new ImmediateSchedulers()));
 
         Assert.True(editor.Point.IsClearCurvePointAvailable);
         editor.Point.ClearCurvePointCommand.Execute(null);

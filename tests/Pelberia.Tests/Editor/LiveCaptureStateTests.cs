@@ -11,15 +11,6 @@ using Asset = global::LanvaLix.Assets.Asset;
 
 public class LiveCaptureStateTests
 {
-    private sealed class Schedulers : ISchedulerProvider
-    {
-        public IScheduler MainThread => ImmediateScheduler.Instance;
-        public IScheduler TaskPool => ImmediateScheduler.Instance;
-        public IScheduler CurrentThread => ImmediateScheduler.Instance;
-        public IScheduler EventLoopSchedulerInstance => ImmediateScheduler.Instance;
-        public bool IsThrottlingEnabled => false;
-    }
-
     private sealed class Captures : ILiveCaptureService
     {
         public List<LiveCaptureTask> Running = new();
@@ -40,7 +31,7 @@ public class LiveCaptureStateTests
     public void A_repeated_report_of_the_same_running_captures_raises_no_second_change()
     {
         var captures = new Captures();
-        using var state = new LiveCaptureStateService(captures, new Schedulers());
+        using var state = new LiveCaptureStateService(captures, new ImmediateSchedulers());
         var changes = 0;
         using var _ = state.StateChanged.Subscribe(_ => changes++);
 

@@ -15,15 +15,6 @@ namespace Pelberia.Tests.SharedUi;
 // Text" shows checked and the button keeps the typed text.
 public class TaggingButtonTextTests
 {
-    private sealed class Schedulers : ISchedulerProvider
-    {
-        public IScheduler MainThread => ImmediateScheduler.Instance;
-        public IScheduler TaskPool => ImmediateScheduler.Instance;
-        public IScheduler CurrentThread => ImmediateScheduler.Instance;
-        public IScheduler EventLoopSchedulerInstance => ImmediateScheduler.Instance;
-        public bool IsThrottlingEnabled => false;
-    }
-
     private sealed class History : IHistoryActionsRecorder
     {
         public void Snapshot(Action undo, Action redo, string? batchId = null) { }
@@ -36,7 +27,7 @@ public class TaggingButtonTextTests
         var configuration = new ExtendedShapeConfigurationViewModel();
         var button = new ButtonShape(configuration, Guid.NewGuid(), ShapeType.Action, new SKRect(0, 0, 100, 40));
         var text = new TaggingTextPropertiesViewModel(
-            Observable.Return<IEnumerable<IShape>>(new IShape[] { button }), Observable.Return(ShapeType.Action), new History(), new Schedulers());
+            Observable.Return<IEnumerable<IShape>>(new IShape[] { button }), Observable.Return(ShapeType.Action), new History(), new ImmediateSchedulers());
 
         Assert.True(text.IsEditable);
         Assert.NotEqual(true, text.CustomTextApplied.Value);
