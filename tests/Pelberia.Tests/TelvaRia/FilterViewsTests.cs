@@ -1,14 +1,93 @@
+using System.Reflection;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Themes.Fluent;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using ReactiveUI;
+using Splat;
 using TelvaRia.App;
 using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.Filters;
+using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.StateProvider.Filters;
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Core.ViewModels;
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Core.ViewModels.Filters.Possession;
+using TelvaRia.Core.ViewModels.Filters.ShotResults;
+using TelvaRia.Core.ViewModels.Filters.Team;
+using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Data.Services;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.Possession;
+using TelvaRia.Model.DataFilters.ShotResults;
+using TelvaRia.Model.DataFilters.Team;
+using TelvaRia.Model.Games;
+using TelvaRia.Model.Services;
+using Pelberia.Common;
+using EntityId = Pelberia.Baseball.Model.EntityId;
 
 namespace Pelberia.Tests.TelvaRia;
 
 public class FilterViewsTests
 {
+    // Answers each call through the function it is given; by default with the type's default (a
+    // signed-in user, with every access, where the answer is a bool; streams that never emit).
+    public class Fake : DispatchProxy
+    {
+        public Func<MethodInfo, object?[]?, object?>? Answer;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            Answer?.Invoke(method!, args) ?? (method!.ReturnType == typeof(bool) ? true
+                : method.ReturnType == typeof(Task) ? Task.CompletedTask
+                : method.ReturnType.IsGenericType && method.ReturnType.GetGenericTypeDefinition() == typeof(IObservable<>)
+                    ? typeof(System.Reactive.Linq.Observable).GetMethod("Never", Type.EmptyTypes)!.MakeGenericMethod(method.ReturnType.GetGenericArguments()).Invoke(null, null)
+                : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null);
+    }
+
+    static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class
+    {
+        var fake = DispatchProxy.Create<T, Fake>();
+        ((Fake)(object)fake).Answer = answer;
+        return fake;
+    }
+
+    static IDataFiltersFactory Filters<TFilter>(Func<TFilter> create) where TFilter : IDataFilter
+    {
+        var resolver = new ModernDependencyResolver();
+        resolver.Register(() => create(), typeof(TFilter));
+        return new DataFiltersFactory(resolver);
+    }
+
+    // The view in a window with the program's theme, laid out.
+    static T Show<T>(T view) where T : Control
+    {
+        var window = new Window { Width = 900, Height = 700 };
+        window.Styles.Add(new FluentTheme());
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return view;
+    }
+
+    // A mouse click in the middle of the control.
+    static void Press(Control control)
+    {
+        var window = (Window)TopLevel.GetTopLevel(control)!;
+        var centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window)!.Value;
+        window.MouseDown(centre, MouseButton.Left);
+        window.MouseUp(centre, MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    static void Click(Control view, string caption) =>
+        Press(view.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, caption)));
+
     // The filters router shows a filter through the view the container holds for its view model:
     // each filter the panel lists has one, and its markup loads.
     [AvaloniaFact]
@@ -29,5 +108,109 @@ public class FilterViewsTests
         {
             Assert.IsAssignableFrom<UserControl>(getInstance.MakeGenericMethod(viewFor).Invoke(container, null));
         }
+    }
+
+    // A list filter opened shows its values; the one ticked is what Apply hands on, and the
+    // filter closes.
+    [AvaloniaFact]
+    public async Task A_value_ticked_in_a_list_filter_is_what_apply_hands_on()
+    {
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var routing = new MessageBusFiltersRoutingStateProvider(bus);
+        var facets = Make<IFilterFacetsServiceFactory>((_, _) => new SimpleValuesFacetsService(new SimpleValuesDataProvider(), p => p.GetShotResults()));
+        var vm = new ShotResultsFilterViewModel(applied, routing, Filters(() => new ShotResultsFilter()), facets, Make<IFiltersAvailabilityService>())
+        {
+            MessageBoxService = Make<IMessageBoxService>(),
+        };
+        var handedOn = new List<IDataFilter>();
+        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
+        var closed = new List<IFilterViewModel<IDataFilter>>();
+        routing.CurrentFilter.AsObservable(this, false).Subscribe(closed.Add);
+
+        await vm.OnNavigatedTo(null!);
+        var view = Show(new ShotResultsFilterView { DataContext = vm });
+        view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Make 2 Pts")).IsChecked = true;
+        Click(view, "Apply");
+
+        var filter = Assert.IsType<ShotResultsFilter>(Assert.Single(handedOn));
+        Assert.Equal(new[] { FiltrationShotResult.Make2Pts }, filter.Selected.Select(s => s.Value));
+        Assert.Null(Assert.Single(closed));
+    }
+
+    // The team filter fills its lists for the signed-in user; the team picked is the one Apply
+    // hands on to the filters that depend on it.
+    [AvaloniaFact]
+    public async Task The_team_picked_in_the_team_filter_is_what_apply_hands_on()
+    {
+        var league = new League(new EntityId("1", 1), "NBA", "NBA");
+        var hawks = new Team(new EntityId("h", 2), "Atlanta Hawks", "Hawks", "ATL", league, null!, null!);
+        var bulls = new Team(new EntityId("b", 3), "Chicago Bulls", "Bulls", "CHI", league, null!, null!);
+        var data = Make<IDataProvider>((m, _) => m.Name switch
+        {
+            "GetLeagues" => Task.FromResult<IEnumerable<League>>(new[] { league }),
+            "GetSeasons" => Task.FromResult<IEnumerable<Season>>(new[] { new Season(new EntityId("s", 4), "2024-2025", league) }),
+            "GetDivisions" => Task.FromResult(Enumerable.Empty<Division>()),
+            "GetCompetitions" => Task.FromResult(Enumerable.Empty<Competition>()),
+            "GetTeamsWithStats" => Task.FromResult<IEnumerable<Team>>(new[] { hawks, bulls }),
+            _ => null,
+        });
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var vm = new TeamFilterViewModel(data, applied, new MessageBusFiltersRoutingStateProvider(bus), Filters(() => new TeamFilter()),
+            Make<IAuthenticationService>(), Make<IScopeService>(), new ApplicationStateProvider(bus), Make<IMessageBoxService>());
+        var handedOn = new List<TeamFilterArgs>();
+        applied.ApplyTeamFilter.AsObservable(this, false).Subscribe(handedOn.Add);
+
+        var view = Show(new TeamFilterView { DataContext = vm });
+        await vm.OnNavigatedTo(null!);
+        for (var i = 0; i < 100 && vm.Teams.Count < 2; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        var teams = view.GetVisualDescendants().OfType<ComboBox>().Single(c => c.ItemsSource == vm.Teams);
+        teams.SelectedItem = bulls;
+        Click(view, "Apply");
+
+        var args = Assert.Single(handedOn);
+        Assert.Same(bulls, args.Team);
+        Assert.Equal(bulls.Id, args.Filter.TeamId);
+    }
+
+    // The filters bar lists the filters; picking one opens it (the routing state provider gets it)
+    // and lays the overlay over the reports, and a press on the overlay closes the filter.
+    [AvaloniaFact]
+    public void A_filter_picked_in_the_bar_opens_and_a_press_beside_it_closes_it()
+    {
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var routing = new MessageBusFiltersRoutingStateProvider(bus);
+        var possession = new PossessionFilterViewModel(applied, routing, Filters(() => new PossessionFilter()));
+        var filters = Make<IFilteringItemsFactory>((m, _) => m.Name == nameof(IFilteringItemsFactory.CreateFilterViewModels)
+            ? new IFilterViewModel<IDataFilter>[] { possession }
+            : Array.Empty<ITagsViewModel<IDataFilter>>());
+        var selection = new DataFiltersSelectionViewModel(filters, routing, applied, new MessageBusTagReportsStateProvider(bus),
+            new DataFiltersFactory(null!), null!, new ApplicationStateProvider(bus), Make<IFiltersAvailabilityService>());
+        var opened = new List<IFilterViewModel<IDataFilter>>();
+        routing.CurrentFilter.AsObservable(this, false).Subscribe(opened.Add);
+
+        var bar = new DataFiltersSelectionView();
+        var overlay = new DataFilterOverlay();
+        Show(new DockPanel { DataContext = selection, Children = { bar, overlay } });
+        DockPanel.SetDock(bar, Dock.Top);
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(overlay.IsVisible);
+
+        var item = bar.GetVisualDescendants().OfType<ListBoxItem>().Single();
+        Assert.Contains(item.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Possession filter");
+        Press(item);
+        Assert.Same(possession, Assert.Single(opened));
+        Assert.True(overlay.IsVisible);
+
+        Press(overlay);
+        Assert.Equal(new[] { possession, null }, opened);
+        Assert.False(overlay.IsVisible);
     }
 }
