@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Pelberia.Editor.ViewModel.Dialogs;
@@ -23,16 +24,20 @@ namespace Pelberia.Editor.View.Dialogs
             var progress = new ProgressBar { Minimum = 0, Maximum = 100, Margin = new global::Avalonia.Thickness(0, 10) };
             progress.Bind(ProgressBar.ValueProperty, new Binding(nameof(ProgressDialogViewModel.ProgressPercent)));
 
-            var buttons = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, HorizontalAlignment = HorizontalAlignment.Right };
-            buttons.Children.Add(CreateButton("Open", nameof(ProgressDialogViewModel.OpenCommand), nameof(ProgressDialogViewModel.IsOpenVisible)));
-            buttons.Children.Add(CreateButton("Cancel", nameof(ProgressDialogViewModel.CancelCommand), nameof(ProgressDialogViewModel.IsCancelVisible)));
-            buttons.Children.Add(CreateButton("Close", nameof(DialogViewModel.CloseCommand), nameof(ProgressDialogViewModel.IsCloseVisible)));
-
             var panel = new StackPanel { Margin = new global::Avalonia.Thickness(16) };
             panel.Children.Add(status);
             panel.Children.Add(progress);
-            panel.Children.Add(buttons);
             Content = panel;
+
+            // The buttons are the dialog's action buttons row, which a dialog built on this one can swap.
+            ActionButtonsTemplate = new FuncDataTemplate<ProgressDialogViewModel>((_, _) =>
+            {
+                var buttons = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, HorizontalAlignment = HorizontalAlignment.Right };
+                buttons.Children.Add(CreateButton("Open", nameof(ProgressDialogViewModel.OpenCommand), nameof(ProgressDialogViewModel.IsOpenVisible)));
+                buttons.Children.Add(CreateButton("Cancel", nameof(ProgressDialogViewModel.CancelCommand), nameof(ProgressDialogViewModel.IsCancelVisible)));
+                buttons.Children.Add(CreateButton("Close", nameof(DialogViewModel.CloseCommand), nameof(ProgressDialogViewModel.IsCloseVisible)));
+                return buttons;
+            });
         }
 
         private static Button CreateButton(string text, string commandPath, string visibilityPath)

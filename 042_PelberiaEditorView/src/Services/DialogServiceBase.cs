@@ -84,7 +84,7 @@ public abstract class DialogServiceBase : IDialogService
     public void NavigateTo<TViewModel>(bool pausePlayback = false, Action<TViewModel>? onNavigatedBack = null,
         DialogViewModel? parentDialog = null) where TViewModel : DialogViewModel
     {
-        NavigateTo(() => Container.GetService<TViewModel>(), pausePlayback, onNavigatedBack, parentDialog);
+        NavigateTo(() => Container.CreateInstance<TViewModel>(), pausePlayback, onNavigatedBack, parentDialog);
     }
 
     public void GoBack(DialogViewModel dialog, bool? dialogResult = null)

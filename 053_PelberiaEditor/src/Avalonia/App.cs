@@ -11,6 +11,7 @@ using Pelberia.Editor.Avalonia.Views;
 using Pelberia.Editor.View.Services;
 using Pelberia.Editor.View.Utilities;
 using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 
 using System.Linq;
@@ -60,6 +61,8 @@ public class App : Application
             IDialogService dialogService = DependencyResolver.Get<IDialogService>();
             MainWindowViewModel mainWindowViewModel = DependencyResolver.Get<MainWindowViewModel>();
             dialogService.NavigateTo(mainWindowViewModel);
+            // The sign-in dialog opens over the main window.
+            dialogService.NavigateTo<IdentityServerLoginDialogViewModel>();
             
             // Only the first launch argument is handled as a link; with no arguments null is
             // passed.

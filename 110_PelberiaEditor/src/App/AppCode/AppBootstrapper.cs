@@ -210,6 +210,8 @@ public static class AppBootstrapper
         container.RegisterSingleton<IDialogLocator, DialogLocator>();
         container.RegisterSingleton<IWindowPositionRepository, WindowPositionRepository>();
         container.RegisterSingleton<IDialogService, DialogService>();
+        // The sign-in and sign-out dialogs' window: the login window with its web view.
+        container.RegisterSingleton<ILoginDialogFactory, Pelberia.Editor.Avalonia.Mac.Services.LoginDialogFactory>();
         container.RegisterSingleton<NativeMenuBuilder>();
 
         // The Windows layer
@@ -235,6 +237,8 @@ public static class AppBootstrapper
         DependencyResolver.Get<PlayerTimerGranularityManager>();
 
         // === Start the update service ===
+        // Its download progress shows in the update progress dialog.
+        DependencyResolver.Get<IDialogLocator>().Register<Dialogs.UpdateProgressDialogViewModel, Dialogs.UpddateProgressDialog>();
         DependencyResolver.Get<Services.UpdateService>().Start();
 
         // Telemetry takes the user context only after the services are running.
