@@ -10,6 +10,7 @@ using Avalonia.Interactivity;
 using Pelberia.Editor.Model.Extensions;
 using System.Diagnostics.CodeAnalysis;
 using Avalonia.Media.Immutable;
+using Pelberia.Themes;
 
 namespace Pelberia.Editor.View.Media;
 
@@ -19,8 +20,22 @@ public partial class MediaPlayerHost : UserControl, IDisposable
 
     public MediaPlayerHost()
     {
+        if (!Design.IsDesignMode)
+        {
+            LogoProvider = DependencyResolver.Get<ILogoProvider>();
+        }
+
         InitializeComponent();
+
+        // The drawing canvas over the player is the control panel's text overlay canvas.
+        var controlPanel = this.FindControl<ControlPanel>("PlayerControlPanel")!;
+        this.FindControl<Control>("CanvasView")!.DataContext = controlPanel.ViewModel?.TextOverlayCanvas;
     }
+
+    /// <summary>
+    /// The logo shown behind the player while it shows nothing.
+    /// </summary>
+    public ILogoProvider? LogoProvider { get; }
 
     /// <summary>
     /// Lets go of the view model, so its bindings and the control panel's end with the host.

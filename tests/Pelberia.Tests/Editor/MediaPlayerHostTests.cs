@@ -1,0 +1,163 @@
+using System.Reactive.Concurrency;
+using System.Reflection;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Pelberia.Editor;
+using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Infrastructure.Events.Reactive;
+using Pelberia.Editor.Infrastructure.Interfaces;
+using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
+using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.Model.Playback;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.View.Controls;
+using Pelberia.Editor.View.Media;
+using Pelberia.Editor.ViewModel.Media;
+using Pelberia.Editor.ViewModel.ViewModel.Media;
+using Pelberia.VideoPlayer.FFME.Avalonia;
+using Pelberia.Data.Web;
+using IDispatcher = Pelberia.Editor.Services.Interfaces.IDispatcher;
+
+namespace Pelberia.Tests.Editor;
+
+public class MediaPlayerHostTests
+{
+    /// <summary>Answers every call with the default of its return type.</summary>
+    public class NullService : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) =>
+            targetMethod!.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void)
+                ? Activator.CreateInstance(targetMethod.ReturnType)
+                : null;
+    }
+
+    private static T Null<T>() where T : class => DispatchProxy.Create<T, NullService>();
+
+    private sealed class RecordingPlaybackService : IMediaPlaybackService
+    {
+        public List<IMediaPlayer> Players { get; } = new();
+        public void RegisterPlayer(IMediaPlayer player) => Players.Add(player);
+        public void RegisterControlPanel(IMediaControlPanel controlPanel) { }
+        public IObservable<IMediaPlayerControlState> ActivePlayer => System.Reactive.Linq.Observable.Never<IMediaPlayerControlState>();
+        public bool TryGetForRateToggle(out double playbackRate, out bool isPausedByUser)
+        {
+            playbackRate = 0;
+            isPausedByUser = false;
+            return false;
+        }
+    }
+
+    private class Clip(ulong duration) : IPlaybackContent
+    {
+        public string Title => "clip";
+        public MediaContentType ContentType => default;
+        public bool CanTrim => false;
+        public bool CanSwitchPlayerMode => false;
+        public bool CanStartLate => false;
+        public string Id => "c1";
+        public IEnumerable<TrimmingBase> GetTrimmings() => [];
+        public bool SetTrimming(TrimmingBase trimming, double? sourceLength) => false;
+        public ulong GetPlaybackStartTime() => 0;
+        public ulong GetPlaybackEndTime() => duration;
+    }
+
+    private sealed class Slide(ulong length) : Clip(length), ISlideResourceContent
+    {
+        public string Comments => string.Empty;
+        public ulong? InPointTime => null;
+        public ulong? OutPointTime => null;
+        public ulong? MediaInPointTime => null;
+        public ulong? MediaOutPointTime => null;
+        public ulong? Duration => GetPlaybackEndTime();
+        public string GetCachePath() => "missing-slide.png";
+        public IResourceMediaSource GetMediaSource() => null!;
+        public bool HasImage => true;
+        public Guid SlideId { get; } = Guid.NewGuid();
+        public string ImageType => "png";
+    }
+
+    // The host shows the slide player for a slide and the video player for any other content.
+    [AvaloniaFact]
+    public async Task Loading_a_slide_or_a_video_shows_its_own_player_in_the_host()
+    {
+        var container = new SplatDependencyInjectionContainer();
+        var events = new ReactiveEventManager();
+        var playback = new RecordingPlaybackService();
+        container.RegisterSingleton<IEventManager>(() => events);
+        container.RegisterSingleton<IMediaPlaybackService>(() => playback);
+        container.RegisterSingleton(() => new VideoPlayerStatusTextViewModel(events, Null<IDispatcher>(),
+            new MediaPlayerPositionService(events), Null<IUniversalTimer>()));
+        container.RegisterSingleton<IHyperManagerService>(Null<IHyperManagerService>);
+        container.RegisterSingleton<IHttpClientBuilder>(Null<IHttpClientBuilder>);
+        container.RegisterSingleton<IOnline>(Null<IOnline>);
+        container.RegisterTransient<IVideoPlayerControlView<Control>>(() =>
+        {
+            var engine = new FFMEVideoPlayerAvalonia(automaticLogging: false, hlsCaching: false);
+            var control = new FFMEVideoPlayerAdapter(engine, events, Null<IAppConfigurationService>(), Null<IDispatcher>());
+            return new VideoPlayerControlView<Control>(control, (Control)engine.Control);
+        });
+        var previous = DependencyResolver.Container;
+        DependencyResolver.Container = container;
+        try
+        {
+            var slideView = new SlidePlayer { IsVisible = false };
+            var videoView = new Pelberia.Editor.View.Media.VideoPlayer { IsVisible = false };
+            var presenter = new MediaPlayerHostPresenter();
+            presenter.Children.Add(slideView);
+            presenter.Children.Add(videoView);
+            var window = new Window { Content = presenter };
+            window.Show();
+
+            Assert.Equal(2, playback.Players.Count);
+            var slide = new Slide(5000);
+            var clip = new Clip(5000);
+            var slidePlayer = playback.Players.Single(p => p.CanHandle(slide));
+            var videoPlayer = playback.Players.Single(p => p.CanHandle(clip));
+
+            await slidePlayer.LoadContentAsync(new MediaPlayerContent<IPlaybackContent> { Content = slide, AutoPlay = false });
+            Dispatcher.UIThread.RunJobs();
+            Assert.True(slideView.IsVisible);
+            Assert.False(videoView.IsVisible);
+            Assert.Equal(5000, slidePlayer.Duration);
+
+            await videoPlayer.LoadContentAsync(new MediaPlayerContent<IPlaybackContent> { Content = clip, AutoPlay = false });
+            Dispatcher.UIThread.RunJobs();
+            Assert.True(videoView.IsVisible);
+            Assert.False(slideView.IsVisible);
+            window.Close();
+        }
+        finally
+        {
+            DependencyResolver.Container = previous;
+        }
+    }
+
+    // A playing slide runs its clock to the end and stops there; a marker that pauses stops the clock on it.
+    [Fact]
+    public async Task A_slide_plays_to_its_end_and_pauses_on_a_pausing_marker()
+    {
+        var clock = new HistoricalScheduler();
+        var player = new SlidePlayerViewModel(new ReactiveEventManager(), clock);
+        var ended = 0;
+        VideoTimelineMarker? hit = null;
+        player.MediaEnded += () => ended++;
+        player.MarkerHit += m => hit = m;
+
+        await player.LoadContentAsync(new MediaPlayerContent<IPlaybackContent> { Content = new Slide(2000), AutoPlay = true });
+        Assert.Equal(MediaState.Playing, player.CurrentState);
+        clock.AdvanceBy(TimeSpan.FromSeconds(3));
+        Assert.Equal((2000d, 1, MediaState.Paused), (player.Position, ended, player.CurrentState));
+
+        player.SetMarker(new VideoTimelineMarker { Type = "stop", Time = TimeSpan.FromMilliseconds(1000), IsActive = true, PauseWhenHit = true });
+        player.Replay(true);
+        clock.AdvanceBy(TimeSpan.FromSeconds(3));
+        Assert.Equal("stop", hit?.Type);
+        Assert.Equal((1000d, 1, MediaState.Paused), (player.Position, ended, player.CurrentState));
+    }
+}
