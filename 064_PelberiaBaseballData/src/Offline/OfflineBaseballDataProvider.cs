@@ -50,12 +50,12 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
     /// <summary>
     /// Each kind's provider goes over its web provider and its local store; the pending changes of a
     /// kind go to a changes store of its type on the changes database. The practice events have no
-    /// provider over both sides and go to the server; the cameras (their local side needs an
-    /// encryption service) are not built here yet.
+    /// provider over both sides and go to the server; the cameras are kept on the local side only,
+    /// encrypted with the encryption service.
     /// </summary>
     public OfflineBaseballDataProvider(IUserContext userContext, ISynergyClient webClient, IOfflineConfiguration configuration,
         ITimeZonesProvider timeZonesProvider, IPermanentStoreFactory permanentStoreFactory, IChangesStoreFactory changesStoreFactory,
-        ILocalDatabaseFactory localDatabaseFactory)
+        ILocalDatabaseFactory localDatabaseFactory, global::Pelberia.Common.Security.IEncryptionService encryption)
     {
         _localDatabaseFactory = localDatabaseFactory;
         _userContext = userContext;
@@ -154,6 +154,7 @@ public class OfflineBaseballDataProvider : IDisposable, IBaseballDataProvider, I
         var eventChanges = Changes<LanvaLix.Baseball.Consolidated.BaseballEventEntity>();
         GameEvents = new GameEventsDataProvider(this, new WebGameEventsDataProvider(webClient, _idFactory, new global::Pelberia.Common.Wrappers.HttpClientFactory()), new LocalGameEventsDataProvider(events, eventChanges, _idFactory), events, eventChanges);
         PracticeSessionEvents = new WebPracticeSessionEventsDataProvider(webClient, _idFactory, new global::Pelberia.Common.Wrappers.HttpClientFactory());
+        Cameras = new LocalCamerasDataProvider(Store<Camera>(), _idFactory, userContext, encryption);
         Connection = new ConnectionHealth(configuration.SynergyWebClientBaseAddress, this, CheckConnectionHealth);
     }
 
