@@ -7,6 +7,7 @@ using Avalonia.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using IconHolder = Pelberia.Controls.IconHolder;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 using ReactiveUI;
@@ -203,5 +204,15 @@ public class SharedControlsTests
         button.Command!.Execute(null);
 
         Assert.Equal(1, cleared);
+    }
+
+    // An icon holder shows the icon its name points at, and nothing for a name with no icon.
+    [AvaloniaFact]
+    public void Icon_holder_shows_the_named_icon_and_nothing_for_an_unknown_name()
+    {
+        IconHolder.DefaultIconUriFmt = "avares://Pelberia/114_TelvaRiaApp/src/Styles/Icons/{0}.xaml";
+
+        Assert.IsAssignableFrom<Control>(new IconHolder { IconType = "ArrowRight" }.Content);
+        Assert.Null(new IconHolder { IconType = "NoSuchIcon" }.Content);
     }
 }

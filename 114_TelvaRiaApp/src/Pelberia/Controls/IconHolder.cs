@@ -43,8 +43,16 @@ namespace Pelberia.Controls
                 return null;
             }
 
-            var uri = new Uri(string.Format(DefaultIconUriFmt, iconType));
-            return AssetLoader.Exists(uri) ? AvaloniaXamlLoader.Load(uri) : null;
+            // The icons are compiled XAML, which leaves no asset behind to look for: an unknown
+            // name is known by the loader finding none.
+            try
+            {
+                return AvaloniaXamlLoader.Load(new Uri(string.Format(DefaultIconUriFmt, iconType)));
+            }
+            catch (XamlLoadException)
+            {
+                return null;
+            }
         }
     }
 }
