@@ -17,6 +17,8 @@ using TelvaRia.App.Views.Shared;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.HeatMap;
 using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.BallHandlers;
+using TelvaRia.Model.DataFilters.Lineup;
 using TelvaRia.Model.DataFilters.PeriodTime;
 using TelvaRia.Model.DataFilters.Players;
 using TelvaRia.Model.DataFilters.ShotResults;
@@ -101,6 +103,26 @@ public class SharedControlsTests
         Assert.Contains("Home", texts);
         Find<DataGridRow>(view).Single(r => r.DataContext == filter.GetFacet(bea)).GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = true;
         Assert.Equal(new[] { bea }, filter.Selected);
+    }
+
+    // The lineup and ball handler grids tick a player with his option: off the court, before a pass.
+    [AvaloniaFact]
+    public void Lineup_and_ball_handler_grids_tick_a_player_with_his_option()
+    {
+        using var themes = new ProgramThemes();
+        var ann = new Player(new EntityId("a", 1)) { FirstName = "Ann", LastName = "Able", Name = "Ann" };
+        var lineup = new OffensiveLineupFilter();
+        lineup.CreateFacets(new[] { ann });
+        var handlers = new BallHandlersFilter();
+        handlers.CreateFacets(new[] { ann });
+
+        Find<CheckBox>(Show(new LineupDataGrid { DataContext = lineup })).ElementAt(2).IsChecked = true;
+        Find<CheckBox>(Show(new BallHandlersDataGrid { DataContext = handlers })).ElementAt(1).IsChecked = true;
+
+        var inLineup = (LineupFilterFacet)lineup.GetFacet(ann);
+        var handling = (BallHandlerFilterFacet)handlers.GetFacet(ann);
+        Assert.Equal((true, true, false), (inLineup.IsSelected, inLineup.OffCourt, inLineup.OnCourt));
+        Assert.Equal((true, true, false), (handling.IsSelected, handling.PrePass, handling.PostPass));
     }
 
     // The period time selection ticks a period and sets its minutes from and to.
