@@ -7,6 +7,7 @@ using Avalonia.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using IconHolder = Pelberia.Controls.IconHolder;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 using ReactiveUI;
@@ -16,6 +17,8 @@ using TelvaRia.App.Views.Shared;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.HeatMap;
 using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.BallHandlers;
+using TelvaRia.Model.DataFilters.Lineup;
 using TelvaRia.Model.DataFilters.PeriodTime;
 using TelvaRia.Model.DataFilters.Players;
 using TelvaRia.Model.DataFilters.ShotResults;
@@ -100,6 +103,26 @@ public class SharedControlsTests
         Assert.Contains("Home", texts);
         Find<DataGridRow>(view).Single(r => r.DataContext == filter.GetFacet(bea)).GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = true;
         Assert.Equal(new[] { bea }, filter.Selected);
+    }
+
+    // The lineup and ball handler grids tick a player with his option: off the court, before a pass.
+    [AvaloniaFact]
+    public void Lineup_and_ball_handler_grids_tick_a_player_with_his_option()
+    {
+        using var themes = new ProgramThemes();
+        var ann = new Player(new EntityId("a", 1)) { FirstName = "Ann", LastName = "Able", Name = "Ann" };
+        var lineup = new OffensiveLineupFilter();
+        lineup.CreateFacets(new[] { ann });
+        var handlers = new BallHandlersFilter();
+        handlers.CreateFacets(new[] { ann });
+
+        Find<CheckBox>(Show(new LineupDataGrid { DataContext = lineup })).ElementAt(2).IsChecked = true;
+        Find<CheckBox>(Show(new BallHandlersDataGrid { DataContext = handlers })).ElementAt(1).IsChecked = true;
+
+        var inLineup = (LineupFilterFacet)lineup.GetFacet(ann);
+        var handling = (BallHandlerFilterFacet)handlers.GetFacet(ann);
+        Assert.Equal((true, true, false), (inLineup.IsSelected, inLineup.OffCourt, inLineup.OnCourt));
+        Assert.Equal((true, true, false), (handling.IsSelected, handling.PrePass, handling.PostPass));
     }
 
     // The period time selection ticks a period and sets its minutes from and to.
@@ -203,5 +226,15 @@ public class SharedControlsTests
         button.Command!.Execute(null);
 
         Assert.Equal(1, cleared);
+    }
+
+    // An icon holder shows the icon its name points at, and nothing for a name with no icon.
+    [AvaloniaFact]
+    public void Icon_holder_shows_the_named_icon_and_nothing_for_an_unknown_name()
+    {
+        IconHolder.DefaultIconUriFmt = "avares://Pelberia/114_TelvaRiaApp/src/Styles/Icons/{0}.xaml";
+
+        Assert.IsAssignableFrom<Control>(new IconHolder { IconType = "ArrowRight" }.Content);
+        Assert.Null(new IconHolder { IconType = "NoSuchIcon" }.Content);
     }
 }
