@@ -151,33 +151,23 @@ public partial class OptionsDialog : DialogBase
         button.Bind(ContentControl.ContentProperty, new Binding(hotKeyPath) { Converter = new HotKeyDescriptionSelector() });
         button.Bind(Button.CommandProperty, new Binding("DataContext." + commandName)
         {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ItemsControl) }
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(GridView) }
         });
         button.Bind(Button.CommandParameterProperty, new Binding());
         return button;
     }
 
     /// <summary>
-    /// One row of the hot-key list: the action's name beside its hot keys.
+    /// The hot-key list's columns: the action's name beside its hot keys.
     /// </summary>
-    private IDataTemplate CreateAppActionItemTemplate() =>
-        new FuncDataTemplate<AppAction>((_, _) =>
-        {
-            var row = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto"), Margin = new Thickness(8, 2) };
-            row.Children.Add(new ContentControl { ContentTemplate = (IDataTemplate)Resources["AppActionTemplate"] }.WithContent());
-            var keys = new ContentControl { ContentTemplate = (IDataTemplate)Resources["AppActionHotKeyTemplate"] }.WithContent();
-            Grid.SetColumn(keys, 1);
-            row.Children.Add(keys);
-            return row;
-        });
-}
-
-internal static class OptionsDialogContentExtensions
-{
-    /// <summary>Binds the control's content to its own data context (the row's item).</summary>
-    public static ContentControl WithContent(this ContentControl control)
+    private void AddAppActionColumns(DataGrid hotkeys)
     {
-        control.Bind(ContentControl.ContentProperty, new Binding());
-        return control;
+        hotkeys.Columns.Add(new DataGridTemplateColumn
+        {
+            Header = "Action",
+            Width = new DataGridLength(1, DataGridLengthUnitType.Star),
+            CellTemplate = (IDataTemplate)Resources["AppActionTemplate"]
+        });
+        hotkeys.Columns.Add(new DataGridTemplateColumn { Header = "Hot keys", CellTemplate = (IDataTemplate)Resources["AppActionHotKeyTemplate"] });
     }
 }

@@ -11,7 +11,7 @@ public partial class OptionsDialog : DialogBase
         AvaloniaXamlLoader.Load(this);
         AddOptionsResources();
         this.FindControl<ContentControl>("PART_Footer")!.Content = BuildFooter();
-        this.FindControl<ItemsControl>("PART_Hotkeys")!.ItemTemplate = CreateAppActionItemTemplate();
+        AddAppActionColumns(this.FindControl<DataGrid>("PART_Hotkeys")!);
         this.FindControl<ComboBox>("PART_SlidesPostOrder")!.ItemTemplate = CreateSlidesPostOrderTemplate();
     }
 

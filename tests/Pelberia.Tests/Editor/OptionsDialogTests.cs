@@ -8,6 +8,7 @@ using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Events.Reactive;
 using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.View.ValueConverters;
 
@@ -40,9 +41,12 @@ public class OptionsDialogTests
         {
             var dialog = new OptionsDialog();
             dialog.Show();
-            // A hot-key row shows the action's name and its primary and alternate key buttons.
+            // A row of the hot-key grid shows the action's name and its primary and alternate key buttons.
             var action = new AppAction(ActionKeys.AddClip) { Description = "Add clip" };
-            var host = new Window { Content = dialog.FindControl<ItemsControl>("PART_Hotkeys")!.ItemTemplate!.Build(action), DataContext = action };
+            var row = new StackPanel();
+            foreach (var column in dialog.FindControl<OptionsHotkeysGridView>("PART_Hotkeys")!.Columns.OfType<DataGridTemplateColumn>())
+                row.Children.Add(column.CellTemplate!.Build(action)!);
+            var host = new Window { Content = row, DataContext = action };
             host.Show();
             Assert.Contains("Add clip", host.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text));
             Assert.Equal(2, host.GetVisualDescendants().OfType<Button>().Count(b => b.Width == 145 && b.IsVisible));
