@@ -5,6 +5,7 @@ using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
+using Pelberia.Editor.ViewModel.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
 
 namespace Pelberia.Editor.ViewModel;
@@ -35,6 +36,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         SourceEditsPanel = container.CreateInstance<SourceEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
         VideoAssetsPanel = container.CreateInstance<VideoAssetsPanelViewModel>(PanelPlacement.TopLeftBottom);
         TaggingTemplatesPanel = container.CreateInstance<TaggingTemplatesPanelViewModel>(PanelPlacement.TopLeftBottom);
+        PlayerDockPane = container.CreateInstance<PlayerDockPaneViewModel>();
 
         // The custom edits stay the selected tab of the left column.
         TopLeftBottomPanelGroup.AddPanel(SourceEditsPanel, false);
@@ -54,6 +56,9 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
     public TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; }
 
     public VideoAssetsPanelViewModel VideoAssetsPanel { get; }
+
+    /// <summary>The docked player's place in the window.</summary>
+    public PlayerDockPaneViewModel PlayerDockPane { get; }
 
     /// <summary>The window's content zoom; the window hands over its own when it is made.</summary>
     public ContentScaleViewModel ContentScale

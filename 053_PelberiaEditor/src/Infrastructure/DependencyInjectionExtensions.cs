@@ -69,6 +69,7 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterSingleton<CreateNewEditService>();
             container.RegisterSingleton<IMessagingService, MessagingService>();
             container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IFilterPopupService, Pelberia.Editor.View.Services.FilterPopupService>();
+            container.RegisterSingleton<Pelberia.Editor.View.Services.IPlayerHostService, Pelberia.Editor.View.Services.PlayerHostService>();
             container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();
             container.RegisterSingleton<IFileSystemWatcherFactory, FileSystemWatcherFactory>();
             container.RegisterSingleton<IEncodeClientProvider, EncodeClientProvider>();

@@ -1,6 +1,7 @@
 using Avalonia.Markup.Xaml;
 using Avalonia.Threading;
 using Pelberia.Editor.View.Dialogs;
+using Pelberia.Editor.View.Services;
 using Pelberia.Editor.ViewModel.Dialogs;
 
 namespace Pelberia.Editor.View.Views.Dialogs;
@@ -26,5 +27,7 @@ public partial class PlayerDialog : WindowBase
         InitializeComponent();
         // The request comes on a background thread.
         viewModel.RequestActivate = () => Dispatcher.UIThread.Post(Activate);
+        // The app's one player host moves into this window while the player is undocked.
+        DependencyResolver.Get<IPlayerHostService>().SetPlayerHost(global::Avalonia.Controls.ControlExtensions.FindControl<global::Avalonia.Controls.Grid>(this, "PlayerHost")!);
     }
 }
