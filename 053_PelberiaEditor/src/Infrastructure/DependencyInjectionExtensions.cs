@@ -70,6 +70,9 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterSingleton<IMessagingService, MessagingService>();
             container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IFilterPopupService, Pelberia.Editor.View.Services.FilterPopupService>();
             container.RegisterSingleton<Pelberia.Editor.View.Services.IPlayerHostService, Pelberia.Editor.View.Services.PlayerHostService>();
+            // The player host's status line, and the player window that undocking opens.
+            container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Media.VideoPlayerStatusTextViewModel>();
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Dialogs.PlayerDialogViewModel>();
             container.RegisterSingleton<ISourceManagerStorageLocator, SourceManagerDiskStorageLocator>();
             container.RegisterSingleton<IFileSystemWatcherFactory, FileSystemWatcherFactory>();
             container.RegisterSingleton<IEncodeClientProvider, EncodeClientProvider>();
