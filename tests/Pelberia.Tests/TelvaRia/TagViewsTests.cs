@@ -1,0 +1,89 @@
+using System.Reflection;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Themes.Fluent;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using ReactiveUI;
+using TelvaRia.App.Views;
+using TelvaRia.Core.Services.StateProvider.Tags;
+using TelvaRia.Core.Services.Tags;
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Core.ViewModels;
+using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Core.ViewModels.Tags.CustomerTags;
+using TelvaRia.Model.DataFilters.TagAuthors;
+using TelvaRia.Model.DataFilters.Team;
+using TelvaRia.Model.Games;
+using Pelberia.Common;
+using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
+using Pelberia.Filtering;
+using EntityId = Pelberia.Baseball.Model.EntityId;
+
+namespace Pelberia.Tests.TelvaRia;
+
+// The Tags + Data modals over their real view models.
+public class TagViewsTests
+{
+    // Answers each call through the function it is given, else with a completed task or nothing.
+    public class Fake : DispatchProxy
+    {
+        public Func<MethodInfo, object?>? Answer;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            Answer?.Invoke(method!) ?? (method!.ReturnType == typeof(Task) ? Task.CompletedTask : null);
+    }
+
+    static T Make<T>(Func<MethodInfo, object?>? answer = null) where T : class
+    {
+        var fake = DispatchProxy.Create<T, Fake>();
+        ((Fake)(object)fake).Answer = answer;
+        return fake;
+    }
+
+    // The view in a window with the program's theme and modal frame, laid out.
+    static T Show<T>(T view) where T : Control
+    {
+        var window = new Window { Width = 900, Height = 700 };
+        window.Styles.Add(new FluentTheme());
+        window.Styles.Add(new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/MessageBox/ModalView.xaml") });
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return view;
+    }
+
+    static CustomerTag Tag(uint possession, string game, string season) =>
+        new(new EntityId($"t{possession}"), "Horns", possession, season, "L1", "T2", "T1", new EntityId(game), new DateTime(2025, 1, 10), null!, new DateTime(2025, 1, 10));
+
+    static PossessionEvent Event(uint possession) => new(new EntityId($"e{possession}", possession), 1, null!, default, default, 0, 0, null!, default);
+
+    // "Horns" is tagged in four possessions: two of game A (the ones the filter keeps), one of game
+    // B this season and one of game C last season; the view lists it with 4 possessions, 1 game
+    // under the filter and 2 over the season.
+    [AvaloniaFact]
+    public async Task Tags_by_games_lists_each_tag_with_its_games_under_the_filter_and_over_the_season()
+    {
+        var state = new MessageBusTagReportsStateProvider(new MessageBus());
+        state.CompositeFilter.Send(new CompositeDataFilter(new IFilterFacetGroup<HeatMapShot>[] { new TeamFilter { SeasonId = "2025" }, new TagAuthorsFilter() }));
+        var horns = new CustomerTagViewModel(null,
+            new global::TelvaRia.Model.DataFilters.CustomerTag.CustomerTag("Horns", new[] { Tag(1, "A", "2025"), Tag(2, "A", "2025"), Tag(3, "B", "2025"), Tag(4, "C", "2024") }),
+            "", null!, null, Make<ITagsStateProvider>());
+        var selection = Make<ICustomerTagsSelectionViewModel>(m => m.Name == "get_SubTags" ? new List<ICustomerTagViewModel> { horns } : null);
+        IReadOnlyCollection<PossessionEvent> all = new[] { Event(1), Event(2), Event(3), Event(4) }, filtered = new[] { Event(1), Event(2) };
+        var events = Make<IPossessionEventsProvider>(m => m.Name == "GetEvents" ? Task.FromResult((all, filtered)) : null);
+        var vm = new TagsByGamesViewModel(Make<ITagsViewModelFactory>(_ => selection), state, Make<IPossessionEventsProviderFactory>(_ => events),
+            Make<ITagsStateProvider>(), new CustomerTagViewModelVisitorFactory(new CustomerTagFilteringService(state)), Make<IMessageBoxService>());
+        var view = Show(new TagsByGamesView { DataContext = vm });
+
+        await vm.OnNavigatedTo();
+        Dispatcher.UIThread.RunJobs();
+
+        var row = view.GetVisualDescendants().OfType<TreeViewItem>().Single()
+            .GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToArray();
+        Assert.Equal(new[] { "Horns", "4", "0.00", "1", "2" }, row.Take(5));
+        Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Tags + Data");
+    }
+}
