@@ -7,6 +7,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using TelvaRia.App.Views;
+using TelvaRia.Core.Services.Modals;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.Services.Tags;
 using TelvaRia.Core.StateProviders;
@@ -16,7 +17,9 @@ using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.Tags.CustomerTags;
 using TelvaRia.Model.DataFilters.TagAuthors;
 using TelvaRia.Model.DataFilters.Team;
+using TelvaRia.Model;
 using TelvaRia.Model.Games;
+using TelvaRia.Model.Services;
 using Pelberia.Common;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
@@ -30,13 +33,13 @@ public class TagViewsTests
     // Answers each call through the function it is given, else with a completed task or nothing.
     public class Fake : DispatchProxy
     {
-        public Func<MethodInfo, object?>? Answer;
+        public Func<MethodInfo, object?[]?, object?>? Answer;
 
         protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            Answer?.Invoke(method!) ?? (method!.ReturnType == typeof(Task) ? Task.CompletedTask : null);
+            Answer?.Invoke(method!, args) ?? (method!.ReturnType == typeof(Task) ? Task.CompletedTask : null);
     }
 
-    static T Make<T>(Func<MethodInfo, object?>? answer = null) where T : class
+    static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class
     {
         var fake = DispatchProxy.Create<T, Fake>();
         ((Fake)(object)fake).Answer = answer;
@@ -71,10 +74,10 @@ public class TagViewsTests
         var horns = new CustomerTagViewModel(null,
             new global::TelvaRia.Model.DataFilters.CustomerTag.CustomerTag("Horns", new[] { Tag(1, "A", "2025"), Tag(2, "A", "2025"), Tag(3, "B", "2025"), Tag(4, "C", "2024") }),
             "", null!, null, Make<ITagsStateProvider>());
-        var selection = Make<ICustomerTagsSelectionViewModel>(m => m.Name == "get_SubTags" ? new List<ICustomerTagViewModel> { horns } : null);
+        var selection = Make<ICustomerTagsSelectionViewModel>((m, _) => m.Name == "get_SubTags" ? new List<ICustomerTagViewModel> { horns } : null);
         IReadOnlyCollection<PossessionEvent> all = new[] { Event(1), Event(2), Event(3), Event(4) }, filtered = new[] { Event(1), Event(2) };
-        var events = Make<IPossessionEventsProvider>(m => m.Name == "GetEvents" ? Task.FromResult((all, filtered)) : null);
-        var vm = new TagsByGamesViewModel(Make<ITagsViewModelFactory>(_ => selection), state, Make<IPossessionEventsProviderFactory>(_ => events),
+        var events = Make<IPossessionEventsProvider>((m, _) => m.Name == "GetEvents" ? Task.FromResult((all, filtered)) : null);
+        var vm = new TagsByGamesViewModel(Make<ITagsViewModelFactory>((_, _) => selection), state, Make<IPossessionEventsProviderFactory>((_, _) => events),
             Make<ITagsStateProvider>(), new CustomerTagViewModelVisitorFactory(new CustomerTagFilteringService(state)), Make<IMessageBoxService>());
         var view = Show(new TagsByGamesView { DataContext = vm });
 
@@ -85,5 +88,44 @@ public class TagViewsTests
             .GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToArray();
         Assert.Equal(new[] { "Horns", "4", "0.00", "1", "2" }, row.Take(5));
         Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Tags + Data");
+    }
+
+    // The games of "Horns": under the filter only game A (both its tags, of the 3 the team has in
+    // it); over the season games A and B. Picking a game opens its tags.
+    [AvaloniaFact]
+    public async Task The_games_of_a_tag_are_listed_under_the_filter_or_over_the_season_and_open_their_tags()
+    {
+        var state = new MessageBusTagReportsStateProvider(new MessageBus());
+        state.CompositeFilter.Send(new CompositeDataFilter(new IFilterFacetGroup<HeatMapShot>[] { new TeamFilter { SeasonId = "2025" }, new TagAuthorsFilter() }));
+        var tags = new[] { Tag(1, "A", "2025"), Tag(2, "A", "2025"), Tag(3, "B", "2025"), Tag(4, "C", "2024") };
+        var horns = new CustomerTagViewModel(null, new global::TelvaRia.Model.DataFilters.CustomerTag.CustomerTag("Horns", tags), "", null!, null, Make<ITagsStateProvider>());
+        IReadOnlyCollection<PossessionEvent> filtered = new[] { Event(1), Event(2) };
+        var events = Make<IPossessionEventsProvider>((m, _) => m.Name is "GetFilteredEvents" or "FetchEvents" ? Task.FromResult(filtered) : null);
+        IReadOnlyCollection<CustomerTag> teamTags = tags.Append(new CustomerTag(new EntityId("t5"), "Zone", 5, "2025", "L1", "T2", "T1", new EntityId("A"), default, null!, default)).ToArray();
+        var teams = new Dictionary<string, Team> { ["T1"] = new(new EntityId("T1"), "Harbour Hawks", "Hawks", "HAW", null!, null!, null!), ["T2"] = new(new EntityId("T2"), "River Foxes", "Foxes", "FOX", null!, null!, null!) };
+        var opened = new List<GameArgs>();
+        var vm = new GamesGroupsViewModel(
+            Make<IAppModalsService>((m, a) => { if (m.Name == "OpenSingleGameTags") opened.Add((GameArgs)a![0]!); return null; }),
+            Make<ITeamsCache>((m, a) => m.Name == "GetTeam" ? Task.FromResult(teams[((EntityId)a![0]!).Id]) : null),
+            Make<ITagsCache>((m, _) => m.Name == "GetCustomerTags" ? Task.FromResult(teamTags) : null),
+            new CustomerTagFilteringService(state),
+            Make<IPossessionEventsProviderFactory>((_, _) => events),
+            Make<IAuthenticationService>((m, _) => m.Name == "get_CurrentUser" ? new User(new EntityId("u1"), "coach", new EntityId("T1")) : null),
+            Make<IMessageBoxService>());
+        var view = Show(new GamesGroupsView { DataContext = vm });
+        string[] Rows() => view.GetVisualDescendants().OfType<ListBoxItem>()
+            .Select(i => string.Join(" ", i.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).Where(t => !t.Contains('/') || t == "/"))).ToArray();
+
+        await vm.OnNavigatedTo(new CustomerTagArgs(horns, GamesGroupsViewMode.PerFilter));
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { "Harbour Hawks - River Foxes 2 / 3" }, Rows());
+
+        view.GetVisualDescendants().OfType<ToggleSwitch>().Single().IsChecked = false;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(2, Rows().Length);
+
+        view.GetVisualDescendants().OfType<ListBox>().Single().SelectedIndex = 1;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal("B", opened.Single().GameId.Id);
     }
 }
