@@ -1,15 +1,24 @@
+using System.Reflection;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Themes.Fluent;
+using Avalonia.Threading;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using TelvaRia.App;
 using TelvaRia.App.Extensions;
 using TelvaRia.App.Services.Printing;
 using TelvaRia.App.Utilities;
+using TelvaRia.App.Views;
 using TelvaRia.App.Views.Printing.Multigame;
+using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Printing;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Core.ViewModels.Filters.Team;
+using TelvaRia.Core.ViewModels.Printing;
+using TelvaRia.Core.ViewModels.Printing.Multigame;
 using TelvaRia.Model.DataFilters.AssistedBy;
 using TelvaRia.Model.DataFilters.DefenseHalfCourt;
 using TelvaRia.Model.DataFilters.DerivedFromAfterPass;
@@ -25,7 +34,9 @@ using TelvaRia.Model.DataFilters.ShotResults;
 using TelvaRia.Model.DataFilters.ShotTypes;
 using TelvaRia.Model.DataFilters.Spread;
 using TelvaRia.Model.Games;
+using Pelberia.Common;
 using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
+using Pelberia.HeatMap.Model;
 using Pelberia.Filtering;
 using Pelberia.Pdf;
 
@@ -102,5 +113,73 @@ public class PrintingTests
             Assert.Equal(14, page.GetVisualDescendants().OfType<FilteringSummaryItem>().Count());
             Assert.Contains(players.Name, texts);
         }
+    }
+}
+
+// The multi-game "Save Shot Chart to Pdf" modal over its real view model.
+public class PrintMultigameViewTests
+{
+    public class Fake : DispatchProxy
+    {
+        public Func<MethodInfo, object?[]?, object?>? Answer;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => Answer?.Invoke(method!, args);
+    }
+
+    static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class
+    {
+        var fake = DispatchProxy.Create<T, Fake>();
+        ((Fake)(object)fake).Answer = answer;
+        return fake;
+    }
+
+    private sealed class Selection : ITeamFilterSelectionProvider
+    {
+        public TeamFilterSelection GetFilterSelection() => new()
+        {
+            Season = new Season(Pelberia.Baseball.Model.EntityId.Empty, "2024-25", null),
+            League = new League(Pelberia.Baseball.Model.EntityId.Empty, "Premier", "PL"),
+            Team = new Team(Pelberia.Baseball.Model.EntityId.Empty, "Harbour Hawks", "Hawks", "HAW", null, null, null)
+        };
+    }
+
+    // 730 selected shots are offered as such, cut to 500 with a warning; the pages ticked in the
+    // modal are the ones the PDF is asked for, saved where the file dialog points and then opened.
+    [AvaloniaFact]
+    public async Task The_pages_ticked_are_what_the_pdf_is_saved_with()
+    {
+        var saved = new List<(string Title, MultigamePdfArgs Args, string Path)>();
+        var openedLinks = new List<string>();
+        var vm = new PrintMultigameViewModel(
+            Make<IPdfGenerationService<MultigamePdfArgs>>((_, a) => { saved.Add(((string)a![0]!, (MultigamePdfArgs)a[1]!, (string)a[2]!)); return Task.FromResult(true); }),
+            Make<ILinksNavigator>((_, a) => { openedLinks.Add((string)a![0]!); return true; }),
+            Make<IAppFileDialogService>((m, a) => Task.FromResult("reports/" + (string)a![0]!)),
+            Make<IMessageBoxService>(),
+            new Selection());
+        var args = new MultigamePdfArgs { SelectedShotsData = Enumerable.Repeat<MGShotStatInfo>(null!, 730).ToArray() };
+        await vm.OnNavigatedTo(args);
+        var window = new Window { Width = 900, Height = 700 };
+        window.Styles.Add(new FluentTheme());
+        window.Styles.Add(new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/MessageBox/ModalView.xaml") });
+        var view = new PrintMultigameView { DataContext = vm };
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var boxes = view.GetVisualDescendants().OfType<CheckBox>().ToDictionary(c => (string)c.Content!);
+        Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.IsEffectivelyVisible && t.Text == "Shot entries have been limited to 500");
+        Assert.Equal(500, args.SelectedShotsData.Count());
+        boxes["Players"].IsChecked = false;
+        boxes["16 shooting zones"].IsChecked = true;
+        boxes["Selected Shots (730)"].IsChecked = true;
+        Dispatcher.UIThread.RunJobs();
+
+        view.GetVisualDescendants().OfType<Button>().Single(b => (string?)b.Content == "Save").Command!.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+
+        var pdf = saved.Single();
+        Assert.Equal(MultigamePrintOption.HeatMap | MultigamePrintOption.Zones16 | MultigamePrintOption.ShotsData, pdf.Args.PrintOption);
+        Assert.Equal("Pelberia Multigame Shot Chart", pdf.Title);
+        Assert.Equal(new[] { "reports/2024-25_Premier_Hawks_Pelberia Multigame Shot Chart.pdf" }, openedLinks);
     }
 }
