@@ -126,13 +126,16 @@ namespace TelvaRia.Controls.HeatMap.Metadata
             copy.Stroke = new SolidColorBrush(Colors.Black);
             copy.StrokeThickness = 1;
 
-            // The grid gives the copy a layout parent of the layer's size.
+            // The grid gives the copy a layout parent of the layer's size; it is laid out so the
+            // copy has bounds to render in.
             var g = new Grid
             {
                 Width = layer.Width,
                 Height = layer.Height,
             };
             g.Children.Add(copy);
+            g.Measure(new Size(layer.Width, layer.Height));
+            g.Arrange(new Rect(0, 0, layer.Width, layer.Height));
             var rtb = new RenderTargetBitmap(size, dpi);
             rtb.Render(copy);
             RawBitmapData
