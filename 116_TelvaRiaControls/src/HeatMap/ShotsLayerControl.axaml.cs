@@ -115,7 +115,7 @@ namespace TelvaRia.Controls.HeatMap
             if (_zeroContainerMain == null)
             {
                 _zeroContainerMain = (Resources["zeroContainerTemplate"] as DataTemplate).Build(null) as Control;
-                _zeroContainer = _zeroContainerMain.GetLogicalDescendants().OfType<ItemsControl>().First(v => v.Name == "zeroContainer");
+                _zeroContainer = _zeroContainerMain.GetSelfAndLogicalDescendants().OfType<ItemsControl>().First(v => v.Name == "zeroContainer");
                 _zeroContainer.ItemsSource = _zeroContainerItems;
                 _zeroContainer.ContainerPrepared += IciGenerator_Materialized;
             }

@@ -1,0 +1,164 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.ReactiveUI;
+using Avalonia.Threading;
+using HeatMap.Model.Entities;
+using Pelberia.Controls.HeatMap.Contracts;
+using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
+using Pelberia.HeatMap.Model;
+using ReactiveUI;
+using Splat;
+using TelvaRia.App.Views;
+using TelvaRia.App.Views.HeatMap;
+using TelvaRia.Controls.HeatMap;
+using TelvaRia.Controls.HeatMap.Courts;
+using TelvaRia.Core.ViewModels.HeatMap;
+using TelvaRia.Model.HeatMap;
+using TelvaRia.Model.HeatMap.Contracts;
+using TelvaRia.Model.Services;
+
+namespace Pelberia.Tests.TelvaRia;
+
+[CollectionDefinition(nameof(MultigameHeatMapTests), DisableParallelization = true)]
+public class MultigameHeatMapCollection { }
+
+// The multigame page: its heat map places the shots the view model hands it on the court, by
+// zone, the courts split the surface into shot types and zones, and the stats view lists the
+// numbers. Runs alone: it sets the UI scheduler and the locator's heat map settings as the
+// program does.
+[Collection(nameof(MultigameHeatMapTests))]
+public class MultigameHeatMapTests : IDisposable
+{
+    private sealed class Settings : IHeatMapSettingsProvider
+    {
+        private HeatMapSettings _settings = new();
+        public HeatMapSettings GetSettings() => _settings;
+        public void SaveSettings(HeatMapSettings settings) => _settings = settings;
+    }
+
+    private readonly System.Reactive.Concurrency.IScheduler _scheduler = RxApp.MainThreadScheduler;
+
+    public MultigameHeatMapTests()
+    {
+        RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
+        Locator.CurrentMutable.RegisterConstant<IHeatMapSettingsProvider>(new Settings(), null);
+    }
+
+    public void Dispose() => RxApp.MainThreadScheduler = _scheduler;
+
+    // The courts are rasterised to find their cells, which needs the program's Skia renderer.
+    private static T Show<T>(T content) where T : Control
+    {
+        Avalonia.Skia.SkiaPlatform.Initialize();
+        var window = new Window { Content = content, Width = 1200, Height = 900 };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Styles.Add(new global::TelvaRia.Controls.DefaultStyles());
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return content;
+    }
+
+    // A made two a foot in front of the basket and a missed three from the left corner, as the
+    // loader hands them over (positions in tenths of a foot from the basket).
+    private static async Task<MGViewModel> LoadTwoShots(IMGHeatMapHost? heatMap)
+    {
+        var players = new[] { new Player { iPlayerId = 7, iTeamId = 1, iNumber = 7, strFirstName = "Ann", strLastName = "Seven" } };
+        var game = new Game { iGameID = 1, strGameName = "A - B", iTeamIDA = 1, iTeamIDB = 2, Players = players.ToList() };
+        game.Shots.Add(new Shot { iPosX = 0, iPosY = 10, iFGAttempt = 2, iFGMade = 2, bShotMade = true, iPlayerID = 7, bHome = true, arrPlayString = ",", strPlayString = "" });
+        game.Shots.Add(new Shot { iPosX = -235, iPosY = 20, iFGAttempt = 3, bShotMade = false, iPlayerID = 7, bHome = true, arrPlayString = ",", strPlayString = "" });
+        game.InitializeShots();
+        game.UpdateGameShotsPlayers(players);
+
+        var vm = new MGViewModel();
+        await vm.Initialize(2024, 1, 1, 1, true, CourtBackgroundLayerType.NBA, new[] { game }, players, Array.Empty<CourtZoneStat>(), Array.Empty<ReportEvent>(), heatMap!);
+        vm.UpdateFilters(vm.HeatMapZones);
+        Dispatcher.UIThread.RunJobs();
+        return vm;
+    }
+
+    [AvaloniaFact]
+    public async Task The_heat_map_shows_each_shot_zone_at_its_court_position_and_by_zone_with_its_percentage()
+    {
+        var heatMap = Show(new MultiGameHeatMapControl());
+
+        await LoadTwoShots(heatMap);
+
+        // One marker per zone, centred on the zone's cell: the two under the basket at (250, 407.5)
+        // px, the three in the left corner, 23.5 ft left of the basket.
+        var markers = ((ZoomHeatMapLayerControl)heatMap.ObjectsLayer).GetRealizedContainers()
+            .ToDictionary(c => ((HeatMapZone)c.DataContext!).Type, c => (X: Canvas.GetLeft(c) + c.Width / 2, Y: Canvas.GetTop(c) + c.Height / 2));
+        Assert.Equal((243d, 405d), markers["2pt"]);
+        Assert.Equal((9d, 405d), markers["3pt"]);
+        Assert.True(heatMap.ObjectsLayer.IsVisible);
+
+        // Zones: the rim zone made its one shot, the left corner three missed.
+        heatMap.ShowType = MultiGameShowType.ShootingZones;
+        heatMap.HeatMapShowType = HeatMapShowType.ShootingZones;
+        Dispatcher.UIThread.RunJobs();
+
+        var zones = ((ShootingZonesLayer)heatMap.GetLayerByName("ShootingZonesLayer")!).ShootingZones.ToDictionary(z => z.Group);
+        Assert.True(((Control)heatMap.ZonesLayer).IsVisible);
+        Assert.False(heatMap.ObjectsLayer.IsVisible);
+        Assert.Equal(16, zones.Count);
+        Assert.Equal("100", zones["pg01"].FGPercentDescription);
+        Assert.Equal("0", zones["pg10"].FGPercentDescription);
+        Assert.Null(zones["pg12"].FGPercentDescription);
+    }
+
+    [AvaloniaFact]
+    public void Each_court_splits_the_surface_into_twos_and_threes_and_into_the_eleven_sixteen_and_forty_zones()
+    {
+        var heatMap = Show(new MultiGameHeatMapControl());
+        var cells = heatMap.PossitionGrid.AllCells;
+        var basket = cells.Single(c => c.Row == 23 && c.Col == 13);
+        var topOfTheKey = cells.Single(c => c.Row == 2 && c.Col == 13);
+
+        foreach (var type in new[] { CourtBackgroundLayerType.NBA, CourtBackgroundLayerType.CM, CourtBackgroundLayerType.CW, CourtBackgroundLayerType.FIBA, CourtBackgroundLayerType.FIBA2009 })
+        {
+            heatMap.CourtBackgroundLayerType = type;
+            Dispatcher.UIThread.RunJobs();
+
+            Assert.Equal(("2pt", "3pt"), (basket.CellType, topOfTheKey.CellType));
+            Assert.Equal(new[] { 11, 16, 40 }, new[]
+            {
+                cells.Select(c => c.CellMainGroup).Distinct().Count(),
+                cells.Select(c => c.CellGroup).Distinct().Count(),
+                cells.Select(c => c.CellSubGroup).Distinct().Count(),
+            });
+            Assert.All(cells, c => Assert.StartsWith(c.CellGroup, c.CellSubGroup));
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task The_stats_view_lists_the_players_numbers_and_the_shots()
+    {
+        var heatMap = Show(new MultiGameHeatMapControl());
+        var vm = await LoadTwoShots(heatMap);
+        var stats = Show(new HeatMapStatsView { DataContext = vm });
+
+        var players = stats.Get<DataGrid>("playersDataGrid");
+        var player = Assert.Single(players.ItemsSource.Cast<MGFGPStatInfoBase>());
+        Assert.Equal((1, 2, 1, 1, 0, 1, 2), (player.Order, player.TotalPoints, player.FGM, player.FGA2, player.FGM3, player.FGA3, player.FGA));
+        Assert.True(players.IsVisible);
+
+        vm.ViewType = MGViewType.ShotList;
+        Dispatcher.UIThread.RunJobs();
+
+        var shots = stats.Get<DataGrid>("shotsDataGrid");
+        Assert.True(shots.IsVisible);
+        Assert.False(players.IsVisible);
+        Assert.Equal(new[] { (1, true), (2, false) }, shots.ItemsSource.Cast<MGShotStatInfo>().Select(s => (s.Order, s.ShotMade)).OrderBy(s => s.Order));
+    }
+
+    [AvaloniaFact]
+    public void The_page_and_the_heat_maps_other_markup_load()
+    {
+        var page = new MultigameView();
+
+        Assert.IsType<MultiGameHeatMapControl>(page.Get<MultiGameHeatMapControlBase>("heatMap"));
+        Assert.NotNull(page.Get<ZoomPreviewControl>("zoomPreview"));
+        Assert.NotNull(page.Get<HeatMapStatsView>("heatMapStats"));
+        Assert.NotNull(new ShotsLayerControl());
+        Assert.NotNull(new HeatMapControlProperties());
+    }
+}
