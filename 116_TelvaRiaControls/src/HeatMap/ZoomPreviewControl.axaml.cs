@@ -254,7 +254,7 @@ namespace TelvaRia.Controls.HeatMap
             (Host as Control).GetObservable(MultiGameHeatMapControlBase.HeatMapShowTypeProperty).Subscribe((HeatMapShowType t) =>
             {
                 // The layer is looked up by the show-type name plus "Layer". A show type with no
-                // matching layer leaves tl null, and FromEventPattern would then fail.
+                // matching layer (Heat, Voronoi) leaves tl null, and no clicks are followed then.
                 var tl = (IHeatMapLayerUI)Host.GetLayerByName(t.ToString() + "Layer");
 
                 // Each show-type change disposes the click subscription of the old layer before
@@ -262,6 +262,8 @@ namespace TelvaRia.Controls.HeatMap
                 // redrawing the selection.
                 mouseEvents?.Dispose();
                 mouseEvents = new CompositeDisposable();
+                if (tl == null)
+                    return;
 
                 // Bounds emits its current value first, so without the empty-to-non-empty filter
                 // clicks would never pass. CombineWithPrevious pairs (previous, current).

@@ -79,7 +79,13 @@ public class MultigameHeatMapTests : IDisposable
     [AvaloniaFact]
     public async Task The_heat_map_shows_each_shot_zone_at_its_court_position_and_by_zone_with_its_percentage()
     {
-        var heatMap = Show(new MultiGameHeatMapControl());
+        // As on the page, the zoom preview follows the heat map.
+        var heatMap = new MultiGameHeatMapControl();
+        var preview = new ZoomPreviewControl { Width = 500, Height = 470 };
+        Show(new DockPanel { Children = { new Viewbox { Width = 150, Child = preview, [DockPanel.DockProperty] = Dock.Bottom }, heatMap } });
+        preview.Host = heatMap;
+        heatMap.ShowType = MultiGameShowType.Heat;
+        Dispatcher.UIThread.RunJobs();
 
         await LoadTwoShots(heatMap);
 
