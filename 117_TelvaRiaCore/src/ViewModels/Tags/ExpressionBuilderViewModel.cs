@@ -65,12 +65,14 @@ namespace TelvaRia.Core.ViewModels.Tags
             AddCompositeExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(AddCompositeExpression);
             RemoveExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(RemoveExpressionFromTree);
 
-            tagsStateProvider.AddTagsToBuilder.AsObservable(this).SafeSubscribe(tags =>
+            // Only tags added while this builder is open count: the bus's latest value (null
+            // before any tag was added) is not replayed.
+            tagsStateProvider.AddTagsToBuilder.AsObservable(this, false).SafeSubscribe(tags =>
             {
                 OnTagsAdded(tags);
             }).DisposeWith(this);
 
-            tagsStateProvider.AddMultipleTagsToBuilder.AsObservable(this).SafeSubscribe(tags =>
+            tagsStateProvider.AddMultipleTagsToBuilder.AsObservable(this, false).SafeSubscribe(tags =>
             {
                 OnMultipleTagsAdded(tags);
             }).DisposeWith(this);
