@@ -6,14 +6,19 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using Splat;
+using TelvaRia.App;
 using TelvaRia.App.Views.TagQueryBuilder;
 using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Modals;
 using TelvaRia.Core.Services.Reporting;
+using TelvaRia.Core.Services.StateProvider.Filters;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.Services.Tags;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
+using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Core.ViewModels.ReportGrid.Tags;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Core.ViewModels.Tags.CustomerTags;
@@ -24,6 +29,7 @@ using TelvaRia.Model;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Expressions;
 using TelvaRia.Model.DataFilters.Spread;
+using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Services;
 using EntityId = Pelberia.Baseball.Model.EntityId;
@@ -163,5 +169,65 @@ public class TagQueryBuilderTests
 
         Assert.Equal(new[] { "Zone", "Add New" }, ExpressionTexts(view));
         Assert.Equal(TagGroupViewType.CustomerTags, builder.CurrentViewType);
+    }
+}
+
+[CollectionDefinition(nameof(TelvaRiaStart), DisableParallelization = true)]
+public class TelvaRiaStart;
+
+// The builder opens as the program opens it: the program's registrations, and a report row's edit
+// sending the main view model there.
+[Collection(nameof(TelvaRiaStart))]
+public class TagQueryBuilderOpeningTests
+{
+    // A report row standing for the given tag.
+    public class Row : DispatchProxy
+    {
+        public static TagPlaceholder Tag = null!;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            method!.Name == "get_Expression" ? Tag
+            : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+    }
+
+    // Editing a report row navigates to the builder, shown by its view, on the row's tag: its name
+    // and its expression.
+    [AvaloniaFact]
+    public void Editing_a_report_row_opens_the_builder_on_the_rows_tag()
+    {
+        var locator = Locator.GetLocator();
+        var handler = RxApp.DefaultExceptionHandler;
+        try
+        {
+            // As the program's handler does, errors of the parts that need a signed-in user (the
+            // customer's tags) are taken and kept from ending the pipelines.
+            RxApp.DefaultExceptionHandler = System.Reactive.Observer.Create<Exception>(_ => { });
+            Avalonia.AppBuilder.Configure<App>().RegisterAppPlatformServices().RegisterAppServices().InitBasketballApp();
+            var main = AppContainer.Current.GetInstance<MainViewModel>();
+            // The team chosen, the reports' filter is published; then the row's edit is asked for.
+            AppContainer.Current.GetInstance<IAppliedFilterStateProvider>().ApplyTeamFilter.Send(
+                new TeamFilterArgs(new TeamFilter(), null!, null!, null!, null!, null!, false));
+            AppContainer.Current.GetInstance<ITagReportsStateProvider>().CompositeFilter.Send(new CompositeDataFilter(new List<IDataFilter>()));
+            var spread = new SpreadFilter();
+            spread.SingleFacet.IsSelected = true;
+            Row.Tag = new TagPlaceholder { Name = "Close games", ReportExpression = new ConstantExpression(spread) };
+            var edit = new ReportRowEditViewModel(AppContainer.Current.GetInstance<IAppNavigationStateProvider>(),
+                AppContainer.Current.GetInstance<ITagsStateProvider>(), AppContainer.Current.GetInstance<IAppModalsService>());
+            edit.OnNavigatedTo(new ReportRowArgs(DispatchProxy.Create<IReportRow, Row>(), false));
+
+            edit.EditRowCommand.Execute(null);
+            Dispatcher.UIThread.RunJobs();
+
+            var builder = Assert.IsType<TagQueryBuilderViewModel>(main.Router.GetCurrentViewModel());
+            Assert.IsType<TagQueryBuilderView>(ViewLocator.Current.ResolveView(builder));
+            Assert.Equal(ViewMode.Edit, builder.ViewMode);
+            Assert.Equal("Close games", builder.ExpressionBuilder.Name);
+            Assert.Equal(new[] { "(-80 to 80)", "Add New" }, builder.ExpressionBuilder.Expressions.Select(e => e.Name));
+        }
+        finally
+        {
+            RxApp.DefaultExceptionHandler = handler;
+            Locator.SetLocator(locator);
+        }
     }
 }

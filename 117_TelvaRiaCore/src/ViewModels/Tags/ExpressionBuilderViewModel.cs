@@ -65,8 +65,9 @@ namespace TelvaRia.Core.ViewModels.Tags
             AddCompositeExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(AddCompositeExpression);
             RemoveExpressionCommand = ReactiveCommandFactory.Create<ExpressionViewModelBase>(RemoveExpressionFromTree);
 
-            // Only tags added while this builder is open count: the bus's latest value (null
-            // before any tag was added) is not replayed.
+            // Only tags added and going back while this builder is open count: the bus's latest
+            // values (null before any was sent) are not replayed, which would fail on a null tag
+            // or, coming after SetContext, clear the tag being edited.
             tagsStateProvider.AddTagsToBuilder.AsObservable(this, false).SafeSubscribe(tags =>
             {
                 OnTagsAdded(tags);
@@ -77,7 +78,7 @@ namespace TelvaRia.Core.ViewModels.Tags
                 OnMultipleTagsAdded(tags);
             }).DisposeWith(this);
 
-            navigationStateProvider.GoBack.AsObservable(this).SafeSubscribe(_ =>
+            navigationStateProvider.GoBack.AsObservable(this, false).SafeSubscribe(_ =>
             {
                 OnGoBack();
             }).DisposeWith(this);
@@ -511,7 +512,7 @@ namespace TelvaRia.Core.ViewModels.Tags
             _expressionChangesSubscription = _expressionsUpdated
                 .StartWith(Expressions)
                 .CombineLatest(_tagsStateProvider
-                        .ExpressionsLogicalOperatorChanged.AsObservable(this)
+                        .ExpressionsLogicalOperatorChanged.AsObservable(this, false)
                         .StartWith<object>(Unit.Default),
                     (_, __) => Unit.Default)
                 .Skip(1)

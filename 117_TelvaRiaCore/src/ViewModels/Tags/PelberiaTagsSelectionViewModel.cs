@@ -26,8 +26,10 @@ public class PelberiaTagsSelectionViewModel : ViewModelBase
         this.ObservableForProperty(vm => vm.CurrentViewType)
             .SafeSubscribe(_ => OnCurrentViewChanged()).DisposeWith(this);
 
+        // Only going back while this view model lives resets the tags: a replayed latest one
+        // would, after the start below, move the tab to the first tag enabled or not.
         navigationStateProvider.GoBack
-            .AsObservable(this)
+            .AsObservable(this, false)
             .SafeSubscribe(_ => OnGoBack()).DisposeWith(this);
 
         // Starts on the first enabled view; if none is enabled, the default enum value is used.
