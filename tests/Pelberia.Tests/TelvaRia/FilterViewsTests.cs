@@ -3,6 +3,8 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
+using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
@@ -17,15 +19,21 @@ using TelvaRia.Core.Services.StateProvider.Filters;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Core.ViewModels.Filters.Games;
+using TelvaRia.Core.ViewModels.Filters.Lineup;
 using TelvaRia.Core.ViewModels.Filters.Possession;
 using TelvaRia.Core.ViewModels.Filters.ShotResults;
+using TelvaRia.Core.ViewModels.Filters.Spread;
 using TelvaRia.Core.ViewModels.Filters.Team;
 using TelvaRia.Core.ViewModels.Tags;
 using TelvaRia.Data.Services;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.Games;
+using TelvaRia.Model.DataFilters.Lineup;
 using TelvaRia.Model.DataFilters.Possession;
 using TelvaRia.Model.DataFilters.ShotResults;
+using TelvaRia.Model.DataFilters.Spread;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Services;
@@ -64,11 +72,15 @@ public class FilterViewsTests
         return new DataFiltersFactory(resolver);
     }
 
-    // The view in a window with the program's theme, laid out.
+    // The view in a window with the program's styles (those its App names), laid out.
     static T Show<T>(T view) where T : Control
     {
         var window = new Window { Width = 900, Height = 700 };
         window.Styles.Add(new FluentTheme());
+        foreach (var styles in new[] { "avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml", "avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml" })
+        {
+            window.Styles.Add(new StyleInclude((Uri?)null) { Source = new Uri(styles) });
+        }
         window.Content = view;
         window.Show();
         Dispatcher.UIThread.RunJobs();
@@ -212,5 +224,80 @@ public class FilterViewsTests
         Press(overlay);
         Assert.Equal(new[] { possession, null }, opened);
         Assert.False(overlay.IsVisible);
+    }
+
+    // Narrowing the spread range in the view turns the spread filter on; Apply hands on that range.
+    [AvaloniaFact]
+    public async Task A_spread_range_narrowed_in_the_view_is_what_apply_hands_on()
+    {
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var vm = new SpreadFilterViewModel(new MessageBusFiltersRoutingStateProvider(bus), applied, Filters(() => new SpreadFilter()),
+            Make<IFilterFacetsServiceFactory>());
+        var handedOn = new List<IDataFilter>();
+        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
+
+        await vm.OnNavigatedTo(null!);
+        var view = Show(new SpreadFilterView { DataContext = vm });
+        Assert.True(vm.Model.IsEmpty);
+        var range = view.GetVisualDescendants().OfType<NumericUpDown>().ToArray();
+        range[0].Value = -10;
+        range[1].Value = 12;
+        Click(view, "Apply");
+
+        Assert.Equal("(-10 to 12)", Assert.Single(handedOn).Summary);
+    }
+
+    // The lineup list puts each player on court or off court; Apply hands on the choice, and the
+    // team column shows while the team filter looks from the defence.
+    [AvaloniaFact]
+    public async Task A_player_put_off_court_in_the_lineup_list_is_what_apply_hands_on()
+    {
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var vm = new OffensiveLineupFilterViewModel(applied, new MessageBusFiltersRoutingStateProvider(bus), Filters(() => new OffensiveLineupFilter()),
+            Make<IFilterFacetsServiceFactory>(), Make<IScopeService>());
+        var handedOn = new List<IDataFilter>();
+        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
+        var bulls = new Team(new EntityId("b", 3), "Chicago Bulls", "Bulls", "CHI", null!, null!, null!);
+
+        applied.ApplyTeamFilter.Send(new TeamFilterArgs(new TeamFilter { Defensive = true }, null!, null!, null!, null!, bulls, true));
+        await vm.OnNavigatedTo(new CompositeDataFilter(new[] { new TeamFilter() }));
+        vm.Model.CreateFacets(new[] { new Player(new EntityId("p", 9)) { FirstName = "Ann", LastName = "Lee", Team = bulls } });
+        var view = Show(new OffensiveLineupFilterView { DataContext = vm });
+        view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Off Court")).IsChecked = true;
+        Click(view, "Apply");
+
+        Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Bulls" && t.IsEffectivelyVisible);
+        var facet = Assert.IsType<LineupFilterFacet>(Assert.Single(Assert.IsType<OffensiveLineupFilter>(Assert.Single(handedOn)).AllFacets));
+        Assert.True(facet.IsSelected && facet.OffCourt && !facet.OnCourt);
+    }
+
+    // The three comparison buttons and the view model's choice follow each other; Custom opens the
+    // games list.
+    [AvaloniaFact]
+    public void The_comparison_buttons_choose_the_comparison_and_custom_opens_the_games()
+    {
+        var bus = new MessageBus();
+        var vm = new GamesComparisonFilterViewModel(new MessageBusTagReportsStateProvider(bus), new MessageBusAppliedFiltersStateProvider(bus),
+            Filters(() => new GamesComparisonFilter()), Make<IFilterFacetsServiceFactory>(), Make<IMessageBoxService>());
+        var view = Show(new GamesComparisonFilterView { DataContext = vm });
+        RadioButton Button(string name) => view.GetVisualDescendants().OfType<RadioButton>().Single(b => b.Name == name);
+        var games = view.GetLogicalDescendants().OfType<ItemsControl>().Single(i => i.ItemsSource == vm.Model.VisibleFacets);
+        bool GamesShown() => games.FindLogicalAncestorOfType<DockPanel>()!.IsVisible;
+
+        Assert.True(Button("ButtonAll").IsChecked);
+        Assert.False(GamesShown());
+
+        Press(Button("ButtonOpposite"));
+        Assert.Equal(ComparisonSelection.Opposite, vm.CurrentSelection);
+
+        Press(Button("ButtonCustom"));
+        Assert.Equal(ComparisonSelection.Custom, vm.CurrentSelection);
+        Assert.True(GamesShown());
+
+        vm.CurrentSelection = ComparisonSelection.All;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(Button("ButtonAll").IsChecked);
     }
 }

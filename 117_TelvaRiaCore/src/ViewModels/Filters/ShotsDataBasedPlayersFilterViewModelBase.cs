@@ -19,8 +19,9 @@ public abstract class ShotsDataBasedPlayersFilterViewModelBase<TFilter> : Player
         : base(filtersRoutingStateProvider, appliedFilterStateProvider, dataFiltersFactory, filterFacetsService)
     {
         // Only shot-data updates trigger a refresh; WithLatestFrom drops updates that arrive
-        // before any team filter has been applied, and team changes alone do not fire this.
-        shotsCache.DataUpdated.WithLatestFrom(appliedFilterStateProvider.ApplyTeamFilter.AsObservable(this),
+        // before any team filter has been applied (the bus first replays a null for none), and
+        // team changes alone do not fire this.
+        shotsCache.DataUpdated.WithLatestFrom(appliedFilterStateProvider.ApplyTeamFilter.AsObservable(this).Where(args => args != null),
                 (dataUpdate, teamFilterArgs) => teamFilterArgs)
             .SubscribeAsync(teamFilterArgs => OnShotsDataUpdated(teamFilterArgs.Filter))
             .DisposeWith(this);

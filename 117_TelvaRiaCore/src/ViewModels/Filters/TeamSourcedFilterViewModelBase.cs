@@ -1,4 +1,5 @@
 using System.Net;
+using System.Reactive.Linq;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.Services.StateProvider.Filters;
 using TelvaRia.Core.StateProviders;
@@ -26,7 +27,9 @@ public abstract partial class TeamSourcedFilterViewModelBase<TFilter> : CommonFi
     {
         FilterFacetsService = filterFacetsService;
 
+        // The bus first replays a null for no team filter yet.
         appliedFilterStateProvider.ApplyTeamFilter.AsObservable(this)
+            .Where(filterArgs => filterArgs != null)
             .SubscribeAsync(filterArgs => OnFilterStateChanged(filterArgs.Filter))
             .DisposeWith(this);
 

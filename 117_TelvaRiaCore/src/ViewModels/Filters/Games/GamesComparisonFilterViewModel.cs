@@ -61,9 +61,10 @@ public class GamesComparisonFilterViewModel : ModalViewModelBase<GamesComparison
 		YesCommand = ReactiveCommand.CreateFromTask(OnYes, CanExecuteYes());
 
 		// Only a real change of team selection triggers a reset; repeated equal selections are
-		// ignored.
+		// ignored, and so is the null the bus first replays for no team filter yet.
 		appliedFilterStateProvider.ApplyTeamFilter
 			.AsObservable(this)
+			.Where(args => args != null)
 			.Select(args => args.Filter.ToTeamSelection())
 			.CombineWithPrevious()
 			.Where(v => v.Item2.IsEqualTo(v.Item1) == false)

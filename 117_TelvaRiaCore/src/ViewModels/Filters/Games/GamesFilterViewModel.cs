@@ -127,6 +127,7 @@ public class GamesFilterViewModel : TeamSourcedFilterViewModelBase<GamesFilter>
             .DisposeWith(this);
 
         appliedFilterStateProvider.ApplyTeamFilter.AsObservable(this)
+            .Where(filterArgs => filterArgs != null)
             .SafeSubscribe(filterArgs => OnTeamFilterChanged(filterArgs.Filter))
             .DisposeWith(this);
 

@@ -306,7 +306,7 @@ namespace TelvaRia.Model.DataFilters
 
         public void CreateFacets(IReadOnlyCollection<object> values, bool preserveSelection = false)
         {
-            base.CreateFacets(values.Cast<TValue>(), preserveSelection);
+            CreateFacets(values.Cast<TValue>(), preserveSelection);
         }
 
         public override void CreateFacets(IEnumerable<TValue> values, bool preserveSelection = false)
