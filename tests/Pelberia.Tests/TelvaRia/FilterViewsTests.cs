@@ -5,6 +5,7 @@ using Avalonia.Headless;
 using Avalonia.Input;
 using Avalonia.LogicalTree;
 using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
@@ -12,9 +13,12 @@ using Avalonia.VisualTree;
 using ReactiveUI;
 using Splat;
 using TelvaRia.App;
+using TelvaRia.App.Services.DataGrid;
 using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.Filters;
 using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Reporting;
+using TelvaRia.Core.Services.Video;
 using TelvaRia.Core.Services.StateProvider.Filters;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
@@ -35,6 +39,7 @@ using TelvaRia.Model.DataFilters.Possession;
 using TelvaRia.Model.DataFilters.ShotResults;
 using TelvaRia.Model.DataFilters.Spread;
 using TelvaRia.Model.DataFilters.Team;
+using TelvaRia.Model;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Services;
 using Pelberia.Common;
@@ -72,17 +77,25 @@ public class FilterViewsTests
         return new DataFiltersFactory(resolver);
     }
 
-    // The view in a window with the program's styles (those its App names), laid out.
+    // The program's styles (those its App names) for the length of a test.
+    sealed class ProgramStyles : IDisposable
+    {
+        private readonly IStyle[] _styles =
+        {
+            new FluentTheme(),
+            new StyleInclude((Uri?)null) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") },
+            new StyleInclude((Uri?)null) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") },
+        };
+
+        public ProgramStyles() => Application.Current!.Styles.AddRange(_styles);
+
+        public void Dispose() => Application.Current!.Styles.RemoveAll(_styles);
+    }
+
+    // The view in a window, laid out.
     static T Show<T>(T view) where T : Control
     {
-        var window = new Window { Width = 900, Height = 700 };
-        window.Styles.Add(new FluentTheme());
-        foreach (var styles in new[] { "avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml", "avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml" })
-        {
-            window.Styles.Add(new StyleInclude((Uri?)null) { Source = new Uri(styles) });
-        }
-        window.Content = view;
-        window.Show();
+        new Window { Width = 900, Height = 700, Content = view }.Show();
         Dispatcher.UIThread.RunJobs();
         return view;
     }
@@ -127,6 +140,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public async Task A_value_ticked_in_a_list_filter_is_what_apply_hands_on()
     {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
         var routing = new MessageBusFiltersRoutingStateProvider(bus);
@@ -155,6 +169,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public async Task The_team_picked_in_the_team_filter_is_what_apply_hands_on()
     {
+        using var styles = new ProgramStyles();
         var league = new League(new EntityId("1", 1), "NBA", "NBA");
         var hawks = new Team(new EntityId("h", 2), "Atlanta Hawks", "Hawks", "ATL", league, null!, null!);
         var bulls = new Team(new EntityId("b", 3), "Chicago Bulls", "Bulls", "CHI", league, null!, null!);
@@ -196,6 +211,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public void A_filter_picked_in_the_bar_opens_and_a_press_beside_it_closes_it()
     {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
         var routing = new MessageBusFiltersRoutingStateProvider(bus);
@@ -230,6 +246,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public async Task A_spread_range_narrowed_in_the_view_is_what_apply_hands_on()
     {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
         var vm = new SpreadFilterViewModel(new MessageBusFiltersRoutingStateProvider(bus), applied, Filters(() => new SpreadFilter()),
@@ -253,6 +270,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public async Task A_player_put_off_court_in_the_lineup_list_is_what_apply_hands_on()
     {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
         var vm = new OffensiveLineupFilterViewModel(applied, new MessageBusFiltersRoutingStateProvider(bus), Filters(() => new OffensiveLineupFilter()),
@@ -278,6 +296,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public void The_comparison_buttons_choose_the_comparison_and_custom_opens_the_games()
     {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var vm = new GamesComparisonFilterViewModel(new MessageBusTagReportsStateProvider(bus), new MessageBusAppliedFiltersStateProvider(bus),
             Filters(() => new GamesComparisonFilter()), Make<IFilterFacetsServiceFactory>(), Make<IMessageBoxService>());
@@ -299,5 +318,40 @@ public class FilterViewsTests
         vm.CurrentSelection = ComparisonSelection.All;
         Dispatcher.UIThread.RunJobs();
         Assert.True(Button("ButtonAll").IsChecked);
+    }
+
+    // The games grid lists the team's games; the Away switch takes the away games only, and a
+    // pick of games in the grid sets the switches to the side the picked games share.
+    [AvaloniaFact]
+    public void The_games_grid_lists_the_games_and_the_away_switch_follows_the_pick()
+    {
+        using var styles = new ProgramStyles();
+        var bus = new MessageBus();
+        var vm = new GamesFilterViewModel(Make<IScopeService>(), new MessageBusAppliedFiltersStateProvider(bus), new MessageBusFiltersRoutingStateProvider(bus),
+            new MessageBusTagReportsStateProvider(bus), Filters(() => new GamesFilter()), Make<IFilterFacetsServiceFactory>((_, _) => Make<IGamesFacetsService>()),
+            Make<IVideoEditorNavigator>(), Make<IReportExpressionsFactory>(), new DataCollectionViewBuilderFactory());
+        Team T(uint id, string name) => new(new EntityId(name, id), name, name, name, null!, null!, null!);
+        var (hawks, bulls, celtics) = (T(1, "Hawks"), T(2, "Bulls"), T(3, "Celtics"));
+        BasketballGameStats G(uint id, Team home, Team away, Team opponent) => new(new Game(new EntityId($"g{id}", id), "s", "1", new DateTime(2025, 1, (int)id),
+            new GameTeam(home.Id, home.Name, null!, null!), new BasicMoniker("c", "Regular Season"), new GameTeam(away.Id, away.Name, null!, null!),
+            LoggingPhase.ThreeDone, homeScore: 100, awayScore: 90), hawks, opponent);
+        var (home, away) = (G(1, hawks, bulls, bulls), G(2, celtics, hawks, celtics));
+        vm.Model.CreateFacets(new[] { home, away });
+
+        var view = Show(new GamesFilterView { DataContext = vm });
+        var rows = view.GetVisualDescendants().OfType<DataGridRow>().ToDictionary(r => ((ISelectableModel<BasketballGameStats>)r.DataContext!).Model);
+        Assert.Equal(2, rows.Count);
+        Assert.Contains(rows.Values.SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()), t => t.Text == "Celtics");
+
+        var awaySwitch = view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Away"));
+        awaySwitch.IsChecked = true;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { away }, vm.Model.Selected);
+
+        rows[home].GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = true;
+        rows[away].GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = false;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { home }, vm.Model.Selected);
+        Assert.False(awaySwitch.IsChecked);
     }
 }

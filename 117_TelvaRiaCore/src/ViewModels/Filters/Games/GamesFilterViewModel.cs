@@ -286,10 +286,10 @@ public class GamesFilterViewModel : TeamSourcedFilterViewModelBase<GamesFilter>
         var conference = gameTypes.HasFlag(GameType.Conference);
         var nonConference = gameTypes.HasFlag(GameType.NonConference);
 
-        // Each switch is tri-state. For example, Away selected gives false, Home selected gives
-        // true, and neither or both gives null. Away is tested first, so when both are selected
-        // the result is false.
-        AwaySelected = away ? false : home ? true : (bool?)null;
+        // Each switch is tri-state, true for the side SelectFacetsByCategory takes it for. For
+        // example, Home selected gives false, Away selected gives true, and neither gives null.
+        // Home is tested first, so when both are selected the result is false.
+        AwaySelected = home ? false : away ? true : (bool?)null;
         LoosesSelected = wins ? false : looses ? true : (bool?)null;
         // The conference switch is left untouched in leagues without conference games, so it keeps
         // its last value there.
