@@ -1,3 +1,4 @@
+using System.Reactive.Subjects;
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
@@ -5,6 +6,7 @@ using Avalonia.Headless;
 using Avalonia.Input;
 using Avalonia.LogicalTree;
 using Avalonia.Markup.Xaml.Styling;
+using Avalonia.ReactiveUI;
 using Avalonia.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Headless.XUnit;
@@ -16,7 +18,10 @@ using TelvaRia.App;
 using TelvaRia.App.Services.DataGrid;
 using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.Filters;
+using TelvaRia.App.Views.ToolsAndFilters;
 using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Modals;
+using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.Services.Reporting;
 using TelvaRia.Core.Services.Video;
 using TelvaRia.Core.Services.StateProvider.Filters;
@@ -30,6 +35,7 @@ using TelvaRia.Core.ViewModels.Filters.ShotResults;
 using TelvaRia.Core.ViewModels.Filters.Spread;
 using TelvaRia.Core.ViewModels.Filters.Team;
 using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Core.ViewModels.ToolsAndFilters;
 using TelvaRia.Data.Services;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;
@@ -206,40 +212,60 @@ public class FilterViewsTests
         Assert.Equal(bulls.Id, args.Filter.TeamId);
     }
 
-    // The filters bar lists the filters; picking one opens it (the routing state provider gets it)
-    // and lays the overlay over the reports, and a press on the overlay closes the filter.
+    // After sign-in the tools and filters view lists the filters in its bar; picking one shows its
+    // view (the filters router finds it through the locator) and lays the overlay over the
+    // reports, and a press on the overlay closes the filter.
     [AvaloniaFact]
-    public void A_filter_picked_in_the_bar_opens_and_a_press_beside_it_closes_it()
+    public void A_filter_picked_in_the_bar_opens_under_it_and_a_press_beside_it_closes_it()
     {
         using var styles = new ProgramStyles();
-        var bus = new MessageBus();
-        var applied = new MessageBusAppliedFiltersStateProvider(bus);
-        var routing = new MessageBusFiltersRoutingStateProvider(bus);
-        var possession = new PossessionFilterViewModel(applied, routing, Filters(() => new PossessionFilter()));
-        var filters = Make<IFilteringItemsFactory>((m, _) => m.Name == nameof(IFilteringItemsFactory.CreateFilterViewModels)
-            ? new IFilterViewModel<IDataFilter>[] { possession }
-            : Array.Empty<ITagsViewModel<IDataFilter>>());
-        var selection = new DataFiltersSelectionViewModel(filters, routing, applied, new MessageBusTagReportsStateProvider(bus),
-            new DataFiltersFactory(null!), null!, new ApplicationStateProvider(bus), Make<IFiltersAvailabilityService>());
-        var opened = new List<IFilterViewModel<IDataFilter>>();
-        routing.CurrentFilter.AsObservable(this, false).Subscribe(opened.Add);
+        // What the program's start (UseReactiveUI) and its container give the locator.
+        Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
+        Locator.CurrentMutable.Register(() => new PossessionFilterView(), typeof(IViewFor<PossessionFilterViewModel>));
+        try
+        {
+            var bus = new MessageBus();
+            var applied = new MessageBusAppliedFiltersStateProvider(bus);
+            var routing = new MessageBusFiltersRoutingStateProvider(bus);
+            var reports = new MessageBusTagReportsStateProvider(bus);
+            var possession = new PossessionFilterViewModel(applied, routing, Filters(() => new PossessionFilter()));
+            var filters = Make<IFilteringItemsFactory>((m, _) => m.Name == nameof(IFilteringItemsFactory.CreateFilterViewModels)
+                ? new IFilterViewModel<IDataFilter>[] { possession }
+                : Array.Empty<ITagsViewModel<IDataFilter>>());
+            var selection = new DataFiltersSelectionViewModel(filters, routing, applied, reports,
+                new DataFiltersFactory(null!), null!, new ApplicationStateProvider(bus), Make<IFiltersAvailabilityService>());
+            var loggedIn = new Subject<User>();
+            var tools = new ToolsAndFiltersViewModel(new ApplicationStateProvider(bus),
+                Make<IFiltersViewModelFactory>((m, _) => m.Name == nameof(IFiltersViewModelFactory.GetDataFiltersSelectionViewModel) ? selection : null),
+                reports, routing, new MessageBusTagsStateProvider(bus), applied, Make<IGlobalProgressStateHolder>(), Make<IAppModalsService>(),
+                Make<IScopeService>(), Make<IAuthenticationService>((m, _) => m.Name == "get_LoggedIn" ? loggedIn : null));
 
-        var bar = new DataFiltersSelectionView();
-        var overlay = new DataFilterOverlay();
-        Show(new DockPanel { DataContext = selection, Children = { bar, overlay } });
-        DockPanel.SetDock(bar, Dock.Top);
-        Dispatcher.UIThread.RunJobs();
-        Assert.False(overlay.IsVisible);
+            var view = new ToolsAndFiltersView { DataContext = tools };
+            var overlay = new DataFilterOverlay { DataContext = selection };
+            Show(new DockPanel { Children = { view, overlay } });
+            DockPanel.SetDock(view, Dock.Top);
+            loggedIn.OnNext(null!);
+            Dispatcher.UIThread.RunJobs();
+            Assert.False(overlay.IsVisible);
 
-        var item = bar.GetVisualDescendants().OfType<ListBoxItem>().Single();
-        Assert.Contains(item.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Possession filter");
-        Press(item);
-        Assert.Same(possession, Assert.Single(opened));
-        Assert.True(overlay.IsVisible);
+            var item = view.GetVisualDescendants().OfType<ListBoxItem>().Single();
+            Assert.Contains(item.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Possession filter");
+            Press(item);
+            var opened = Assert.Single(view.GetVisualDescendants().OfType<PossessionFilterView>());
+            Assert.Same(possession, opened.DataContext);
+            Assert.True(opened.IsEffectivelyVisible);
+            Assert.True(overlay.IsVisible);
 
-        Press(overlay);
-        Assert.Equal(new[] { possession, null }, opened);
-        Assert.False(overlay.IsVisible);
+            Press(overlay);
+            Assert.Empty(tools.FiltersRouter.NavigationStack);
+            Assert.DoesNotContain(view.GetVisualDescendants().OfType<PossessionFilterView>(), v => v.IsEffectivelyVisible);
+            Assert.False(overlay.IsVisible);
+        }
+        finally
+        {
+            Locator.CurrentMutable.UnregisterCurrent(typeof(IViewFor<PossessionFilterViewModel>));
+            Locator.CurrentMutable.UnregisterCurrent(typeof(IActivationForViewFetcher));
+        }
     }
 
     // Narrowing the spread range in the view turns the spread filter on; Apply hands on that range.
