@@ -1,8 +1,13 @@
+using System.Reactive.Subjects;
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.ReactiveUI;
+using Avalonia.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
@@ -10,23 +15,37 @@ using Avalonia.VisualTree;
 using ReactiveUI;
 using Splat;
 using TelvaRia.App;
+using TelvaRia.App.Services.DataGrid;
 using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.Filters;
+using TelvaRia.App.Views.ToolsAndFilters;
 using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Modals;
+using TelvaRia.Core.Services.StateProvider.Tags;
+using TelvaRia.Core.Services.Reporting;
+using TelvaRia.Core.Services.Video;
 using TelvaRia.Core.Services.StateProvider.Filters;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.Filters;
+using TelvaRia.Core.ViewModels.Filters.Games;
+using TelvaRia.Core.ViewModels.Filters.Lineup;
 using TelvaRia.Core.ViewModels.Filters.Possession;
 using TelvaRia.Core.ViewModels.Filters.ShotResults;
+using TelvaRia.Core.ViewModels.Filters.Spread;
 using TelvaRia.Core.ViewModels.Filters.Team;
 using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Core.ViewModels.ToolsAndFilters;
 using TelvaRia.Data.Services;
 using TelvaRia.Data.Services.Facets;
 using TelvaRia.Model.DataFilters;
+using TelvaRia.Model.DataFilters.Games;
+using TelvaRia.Model.DataFilters.Lineup;
 using TelvaRia.Model.DataFilters.Possession;
 using TelvaRia.Model.DataFilters.ShotResults;
+using TelvaRia.Model.DataFilters.Spread;
 using TelvaRia.Model.DataFilters.Team;
+using TelvaRia.Model;
 using TelvaRia.Model.Games;
 using TelvaRia.Model.Services;
 using Pelberia.Common;
@@ -64,13 +83,25 @@ public class FilterViewsTests
         return new DataFiltersFactory(resolver);
     }
 
-    // The view in a window with the program's theme, laid out.
+    // The program's styles (those its App names) for the length of a test.
+    sealed class ProgramStyles : IDisposable
+    {
+        private readonly IStyle[] _styles =
+        {
+            new FluentTheme(),
+            new StyleInclude((Uri?)null) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") },
+            new StyleInclude((Uri?)null) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") },
+        };
+
+        public ProgramStyles() => Application.Current!.Styles.AddRange(_styles);
+
+        public void Dispose() => Application.Current!.Styles.RemoveAll(_styles);
+    }
+
+    // The view in a window, laid out.
     static T Show<T>(T view) where T : Control
     {
-        var window = new Window { Width = 900, Height = 700 };
-        window.Styles.Add(new FluentTheme());
-        window.Content = view;
-        window.Show();
+        new Window { Width = 900, Height = 700, Content = view }.Show();
         Dispatcher.UIThread.RunJobs();
         return view;
     }
@@ -115,6 +146,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public async Task A_value_ticked_in_a_list_filter_is_what_apply_hands_on()
     {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
         var routing = new MessageBusFiltersRoutingStateProvider(bus);
@@ -143,6 +175,7 @@ public class FilterViewsTests
     [AvaloniaFact]
     public async Task The_team_picked_in_the_team_filter_is_what_apply_hands_on()
     {
+        using var styles = new ProgramStyles();
         var league = new League(new EntityId("1", 1), "NBA", "NBA");
         var hawks = new Team(new EntityId("h", 2), "Atlanta Hawks", "Hawks", "ATL", league, null!, null!);
         var bulls = new Team(new EntityId("b", 3), "Chicago Bulls", "Bulls", "CHI", league, null!, null!);
@@ -179,38 +212,172 @@ public class FilterViewsTests
         Assert.Equal(bulls.Id, args.Filter.TeamId);
     }
 
-    // The filters bar lists the filters; picking one opens it (the routing state provider gets it)
-    // and lays the overlay over the reports, and a press on the overlay closes the filter.
+    // After sign-in the tools and filters view lists the filters in its bar; picking one shows its
+    // view (the filters router finds it through the locator) and lays the overlay over the
+    // reports, and a press on the overlay closes the filter.
     [AvaloniaFact]
-    public void A_filter_picked_in_the_bar_opens_and_a_press_beside_it_closes_it()
+    public void A_filter_picked_in_the_bar_opens_under_it_and_a_press_beside_it_closes_it()
     {
+        using var styles = new ProgramStyles();
+        // What the program's start (UseReactiveUI) and its container give the locator.
+        Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
+        Locator.CurrentMutable.Register(() => new PossessionFilterView(), typeof(IViewFor<PossessionFilterViewModel>));
+        try
+        {
+            var bus = new MessageBus();
+            var applied = new MessageBusAppliedFiltersStateProvider(bus);
+            var routing = new MessageBusFiltersRoutingStateProvider(bus);
+            var reports = new MessageBusTagReportsStateProvider(bus);
+            var possession = new PossessionFilterViewModel(applied, routing, Filters(() => new PossessionFilter()));
+            var filters = Make<IFilteringItemsFactory>((m, _) => m.Name == nameof(IFilteringItemsFactory.CreateFilterViewModels)
+                ? new IFilterViewModel<IDataFilter>[] { possession }
+                : Array.Empty<ITagsViewModel<IDataFilter>>());
+            var selection = new DataFiltersSelectionViewModel(filters, routing, applied, reports,
+                new DataFiltersFactory(null!), null!, new ApplicationStateProvider(bus), Make<IFiltersAvailabilityService>());
+            var loggedIn = new Subject<User>();
+            var tools = new ToolsAndFiltersViewModel(new ApplicationStateProvider(bus),
+                Make<IFiltersViewModelFactory>((m, _) => m.Name == nameof(IFiltersViewModelFactory.GetDataFiltersSelectionViewModel) ? selection : null),
+                reports, routing, new MessageBusTagsStateProvider(bus), applied, Make<IGlobalProgressStateHolder>(), Make<IAppModalsService>(),
+                Make<IScopeService>(), Make<IAuthenticationService>((m, _) => m.Name == "get_LoggedIn" ? loggedIn : null));
+
+            var view = new ToolsAndFiltersView { DataContext = tools };
+            var overlay = new DataFilterOverlay { DataContext = selection };
+            Show(new DockPanel { Children = { view, overlay } });
+            DockPanel.SetDock(view, Dock.Top);
+            loggedIn.OnNext(null!);
+            Dispatcher.UIThread.RunJobs();
+            Assert.False(overlay.IsVisible);
+
+            var item = view.GetVisualDescendants().OfType<ListBoxItem>().Single();
+            Assert.Contains(item.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Possession filter");
+            Press(item);
+            var opened = Assert.Single(view.GetVisualDescendants().OfType<PossessionFilterView>());
+            Assert.Same(possession, opened.DataContext);
+            Assert.True(opened.IsEffectivelyVisible);
+            Assert.True(overlay.IsVisible);
+
+            Press(overlay);
+            Assert.Empty(tools.FiltersRouter.NavigationStack);
+            Assert.DoesNotContain(view.GetVisualDescendants().OfType<PossessionFilterView>(), v => v.IsEffectivelyVisible);
+            Assert.False(overlay.IsVisible);
+        }
+        finally
+        {
+            Locator.CurrentMutable.UnregisterCurrent(typeof(IViewFor<PossessionFilterViewModel>));
+            Locator.CurrentMutable.UnregisterCurrent(typeof(IActivationForViewFetcher));
+        }
+    }
+
+    // Narrowing the spread range in the view turns the spread filter on; Apply hands on that range.
+    [AvaloniaFact]
+    public async Task A_spread_range_narrowed_in_the_view_is_what_apply_hands_on()
+    {
+        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
-        var routing = new MessageBusFiltersRoutingStateProvider(bus);
-        var possession = new PossessionFilterViewModel(applied, routing, Filters(() => new PossessionFilter()));
-        var filters = Make<IFilteringItemsFactory>((m, _) => m.Name == nameof(IFilteringItemsFactory.CreateFilterViewModels)
-            ? new IFilterViewModel<IDataFilter>[] { possession }
-            : Array.Empty<ITagsViewModel<IDataFilter>>());
-        var selection = new DataFiltersSelectionViewModel(filters, routing, applied, new MessageBusTagReportsStateProvider(bus),
-            new DataFiltersFactory(null!), null!, new ApplicationStateProvider(bus), Make<IFiltersAvailabilityService>());
-        var opened = new List<IFilterViewModel<IDataFilter>>();
-        routing.CurrentFilter.AsObservable(this, false).Subscribe(opened.Add);
+        var vm = new SpreadFilterViewModel(new MessageBusFiltersRoutingStateProvider(bus), applied, Filters(() => new SpreadFilter()),
+            Make<IFilterFacetsServiceFactory>());
+        var handedOn = new List<IDataFilter>();
+        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
 
-        var bar = new DataFiltersSelectionView();
-        var overlay = new DataFilterOverlay();
-        Show(new DockPanel { DataContext = selection, Children = { bar, overlay } });
-        DockPanel.SetDock(bar, Dock.Top);
+        await vm.OnNavigatedTo(null!);
+        var view = Show(new SpreadFilterView { DataContext = vm });
+        Assert.True(vm.Model.IsEmpty);
+        var range = view.GetVisualDescendants().OfType<NumericUpDown>().ToArray();
+        range[0].Value = -10;
+        range[1].Value = 12;
+        Click(view, "Apply");
+
+        Assert.Equal("(-10 to 12)", Assert.Single(handedOn).Summary);
+    }
+
+    // The lineup list puts each player on court or off court; Apply hands on the choice, and the
+    // team column shows while the team filter looks from the defence.
+    [AvaloniaFact]
+    public async Task A_player_put_off_court_in_the_lineup_list_is_what_apply_hands_on()
+    {
+        using var styles = new ProgramStyles();
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var vm = new OffensiveLineupFilterViewModel(applied, new MessageBusFiltersRoutingStateProvider(bus), Filters(() => new OffensiveLineupFilter()),
+            Make<IFilterFacetsServiceFactory>(), Make<IScopeService>());
+        var handedOn = new List<IDataFilter>();
+        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
+        var bulls = new Team(new EntityId("b", 3), "Chicago Bulls", "Bulls", "CHI", null!, null!, null!);
+
+        applied.ApplyTeamFilter.Send(new TeamFilterArgs(new TeamFilter { Defensive = true }, null!, null!, null!, null!, bulls, true));
+        await vm.OnNavigatedTo(new CompositeDataFilter(new[] { new TeamFilter() }));
+        vm.Model.CreateFacets(new[] { new Player(new EntityId("p", 9)) { FirstName = "Ann", LastName = "Lee", Team = bulls } });
+        var view = Show(new OffensiveLineupFilterView { DataContext = vm });
+        view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Off Court")).IsChecked = true;
+        Click(view, "Apply");
+
+        Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Bulls" && t.IsEffectivelyVisible);
+        var facet = Assert.IsType<LineupFilterFacet>(Assert.Single(Assert.IsType<OffensiveLineupFilter>(Assert.Single(handedOn)).AllFacets));
+        Assert.True(facet.IsSelected && facet.OffCourt && !facet.OnCourt);
+    }
+
+    // The three comparison buttons and the view model's choice follow each other; Custom opens the
+    // games list.
+    [AvaloniaFact]
+    public void The_comparison_buttons_choose_the_comparison_and_custom_opens_the_games()
+    {
+        using var styles = new ProgramStyles();
+        var bus = new MessageBus();
+        var vm = new GamesComparisonFilterViewModel(new MessageBusTagReportsStateProvider(bus), new MessageBusAppliedFiltersStateProvider(bus),
+            Filters(() => new GamesComparisonFilter()), Make<IFilterFacetsServiceFactory>(), Make<IMessageBoxService>());
+        var view = Show(new GamesComparisonFilterView { DataContext = vm });
+        RadioButton Button(string name) => view.GetVisualDescendants().OfType<RadioButton>().Single(b => b.Name == name);
+        var games = view.GetLogicalDescendants().OfType<ItemsControl>().Single(i => i.ItemsSource == vm.Model.VisibleFacets);
+        bool GamesShown() => games.FindLogicalAncestorOfType<DockPanel>()!.IsVisible;
+
+        Assert.True(Button("ButtonAll").IsChecked);
+        Assert.False(GamesShown());
+
+        Press(Button("ButtonOpposite"));
+        Assert.Equal(ComparisonSelection.Opposite, vm.CurrentSelection);
+
+        Press(Button("ButtonCustom"));
+        Assert.Equal(ComparisonSelection.Custom, vm.CurrentSelection);
+        Assert.True(GamesShown());
+
+        vm.CurrentSelection = ComparisonSelection.All;
         Dispatcher.UIThread.RunJobs();
-        Assert.False(overlay.IsVisible);
+        Assert.True(Button("ButtonAll").IsChecked);
+    }
 
-        var item = bar.GetVisualDescendants().OfType<ListBoxItem>().Single();
-        Assert.Contains(item.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Possession filter");
-        Press(item);
-        Assert.Same(possession, Assert.Single(opened));
-        Assert.True(overlay.IsVisible);
+    // The games grid lists the team's games; the Away switch takes the away games only, and a
+    // pick of games in the grid sets the switches to the side the picked games share.
+    [AvaloniaFact]
+    public void The_games_grid_lists_the_games_and_the_away_switch_follows_the_pick()
+    {
+        using var styles = new ProgramStyles();
+        var bus = new MessageBus();
+        var vm = new GamesFilterViewModel(Make<IScopeService>(), new MessageBusAppliedFiltersStateProvider(bus), new MessageBusFiltersRoutingStateProvider(bus),
+            new MessageBusTagReportsStateProvider(bus), Filters(() => new GamesFilter()), Make<IFilterFacetsServiceFactory>((_, _) => Make<IGamesFacetsService>()),
+            Make<IVideoEditorNavigator>(), Make<IReportExpressionsFactory>(), new DataCollectionViewBuilderFactory());
+        Team T(uint id, string name) => new(new EntityId(name, id), name, name, name, null!, null!, null!);
+        var (hawks, bulls, celtics) = (T(1, "Hawks"), T(2, "Bulls"), T(3, "Celtics"));
+        BasketballGameStats G(uint id, Team home, Team away, Team opponent) => new(new Game(new EntityId($"g{id}", id), "s", "1", new DateTime(2025, 1, (int)id),
+            new GameTeam(home.Id, home.Name, null!, null!), new BasicMoniker("c", "Regular Season"), new GameTeam(away.Id, away.Name, null!, null!),
+            LoggingPhase.ThreeDone, homeScore: 100, awayScore: 90), hawks, opponent);
+        var (home, away) = (G(1, hawks, bulls, bulls), G(2, celtics, hawks, celtics));
+        vm.Model.CreateFacets(new[] { home, away });
 
-        Press(overlay);
-        Assert.Equal(new[] { possession, null }, opened);
-        Assert.False(overlay.IsVisible);
+        var view = Show(new GamesFilterView { DataContext = vm });
+        var rows = view.GetVisualDescendants().OfType<DataGridRow>().ToDictionary(r => ((ISelectableModel<BasketballGameStats>)r.DataContext!).Model);
+        Assert.Equal(2, rows.Count);
+        Assert.Contains(rows.Values.SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()), t => t.Text == "Celtics");
+
+        var awaySwitch = view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Away"));
+        awaySwitch.IsChecked = true;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { away }, vm.Model.Selected);
+
+        rows[home].GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = true;
+        rows[away].GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = false;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { home }, vm.Model.Selected);
+        Assert.False(awaySwitch.IsChecked);
     }
 }
