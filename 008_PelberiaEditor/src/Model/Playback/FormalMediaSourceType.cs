@@ -7,9 +7,7 @@ public enum FormalMediaSourceType
 {
     Resource,
     HyperMedia,
-    Audio,
     Habari,
     Hls,
-    Stream,
-    Video
+    Stream
 }

@@ -77,14 +77,14 @@ namespace Pelberia.Editor.Service.Playback
         }
 
         /// <summary>
-        /// Video is preferred over audio, and local over remote for each kind.
+        /// Stream media is preferred over resources, and local over remote for each kind.
         /// </summary>
         protected virtual IEnumerable<PlaybackSource> GetPriorities()
         {
-            yield return new PlaybackSource(FormalMediaSourceType.Video, MediaLocationType.Local);
-            yield return new PlaybackSource(FormalMediaSourceType.Video, MediaLocationType.Remote);
-            yield return new PlaybackSource(FormalMediaSourceType.Audio, MediaLocationType.Local);
-            yield return new PlaybackSource(FormalMediaSourceType.Audio, MediaLocationType.Remote);
+            yield return new PlaybackSource(FormalMediaSourceType.Stream, MediaLocationType.Local);
+            yield return new PlaybackSource(FormalMediaSourceType.Stream, MediaLocationType.Remote);
+            yield return new PlaybackSource(FormalMediaSourceType.Resource, MediaLocationType.Local);
+            yield return new PlaybackSource(FormalMediaSourceType.Resource, MediaLocationType.Remote);
         }
 
         protected virtual void OnProviderChanged(PlaybackFeatures features)

@@ -1,0 +1,80 @@
+using System.Reflection;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Pelberia.Data.Web;
+using Pelberia.Editor.App.Services;
+using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Events.Reactive;
+using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
+using Pelberia.Editor.Model;
+using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.Model.Playback;
+using Pelberia.Editor.Service.Playback;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.ViewModel.Media;
+using Pelberia.VideoPlayer.FFME.Avalonia;
+
+namespace Pelberia.Tests.Editor;
+
+public class PlaybackBridgeTests
+{
+    /// <summary>Answers every call with the default of its return type.</summary>
+    public class NullService : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) =>
+            targetMethod!.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void)
+                ? Activator.CreateInstance(targetMethod.ReturnType)
+                : null;
+    }
+
+    private static T Null<T>() where T : class => DispatchProxy.Create<T, NullService>();
+
+    private sealed class LocalFile(string path) : IResourceContent
+    {
+        public string Title => "clip";
+        public MediaContentType ContentType => default;
+        public bool CanTrim => false;
+        public bool CanSwitchPlayerMode => false;
+        public bool CanStartLate => false;
+        public string Id => "c1";
+        public IEnumerable<TrimmingBase> GetTrimmings() => [];
+        public bool SetTrimming(TrimmingBase trimming, double? sourceLength) => false;
+        public ulong GetPlaybackStartTime() => 0;
+        public ulong GetPlaybackEndTime() => 5000;
+        public string GetCachePath() => path;
+        public IResourceMediaSource GetMediaSource() => null!;
+    }
+
+    // The Editor's video player opens a local file through the bridge's own provider factory: the
+    // file reaches the player (which, with no engine to play it, reports it failed), and the bridge
+    // does not report the media as unloadable.
+    [AvaloniaFact]
+    public async Task Opening_a_local_file_reaches_the_factory_provider_and_the_player()
+    {
+        var file = Path.GetTempFileName();
+        try
+        {
+            var events = new ReactiveEventManager();
+            var engine = new FFMEVideoPlayerAvalonia(automaticLogging: false, hlsCaching: false);
+            var control = new FFMEVideoPlayerAdapter(engine, events, Null<IAppConfigurationService>(), new WindowsDispatcher());
+            var bridge = new PlaybackBridge(events, control, Null<IHyperManagerService>(), Null<IHttpClientBuilder>(), Null<IOnline>());
+            var player = new VideoPlayerViewModel(events, control, bridge);
+            var failed = 0;
+            var statuses = new List<string>();
+            player.MediaFailed += () => failed++;
+            events.GetEvent<StatusInfoEvent>().Subscribe(e => statuses.Add(e.InfoMessage));
+
+            await player.LoadContentAsync(new MediaPlayerContent<IPlaybackContent> { Content = new LocalFile(file), AutoPlay = false });
+            Dispatcher.UIThread.RunJobs();
+
+            Assert.Equal(1, failed);
+            Assert.DoesNotContain(statuses, s => s.StartsWith("Cannot load media"));
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+}
