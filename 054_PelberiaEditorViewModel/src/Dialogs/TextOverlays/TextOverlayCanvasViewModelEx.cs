@@ -3,6 +3,9 @@ using Pelberia.Client;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
 using Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes;
+using Pelberia.Data;
+using DynamicData;
+using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
@@ -169,6 +172,10 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         await _userConfigurationService.SaveTextOverlayOptions();
     }
 
+    /// <summary>
+    /// The tool library is the sport's default tools (the clip's sport names one of the user's
+    /// sports); the toolbar is the one saved for the sport, else the library's initial tools.
+    /// </summary>
     private void LoadToolBarSetup(string? sportId)
     {
         if (string.IsNullOrEmpty(sportId) || sportId == _toolbarSportId)
@@ -177,9 +184,13 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         }
 
         _toolbarSportId = sportId;
+        var sport = _infrastructureBroker.Container.GetServiceOrDefault<IUserContext>()?.Current?.Sports?.FirstOrDefault(s => s.Name == sportId);
+        DefaultOverlayLibraryItems = this.CreateDefaultOverlayTools(sport).ToList();
         var saved = _userConfigurationService.Options.Current.TextOverlayOptions.TextOverlayToolbarSetupPerSportIdDictionary;
         if (saved is null || !saved.TryGetValue(sportId, out var tools))
         {
+            TextOverlayMenuTools.Clear();
+            TextOverlayMenuTools.AddRange(DefaultOverlayLibraryItems.Where(x => x.IsInitial).Select(CloneToolFromPrototype));
             return;
         }
 
