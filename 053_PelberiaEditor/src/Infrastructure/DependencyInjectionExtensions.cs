@@ -57,6 +57,13 @@ namespace Pelberia.Editor.Infrastructure
         {
             // Controls
             container.RegisterSingleton<ICustomColorPaletteStore, UserConfigurationCustomColorPaletteStore>();
+            // The keys held now: the hot-key behaviour records them, the overlay tools read their modifiers.
+            container.RegisterSingleton<Pelberia.Client.Controls.Avalonia.AvaloniaKeyboardStateProvider>();
+            container.RegisterSingleton<Pelberia.Client.Controls.Avalonia.IAvaloniaKeyboardStateProvider>(
+                () => container.GetService<Pelberia.Client.Controls.Avalonia.AvaloniaKeyboardStateProvider>());
+            container.RegisterSingleton<Pelberia.Client.Skia.Services.IKeyboardStateProvider>(
+                () => container.GetService<Pelberia.Client.Controls.Avalonia.AvaloniaKeyboardStateProvider>());
+            container.RegisterSingleton<Pelberia.Client.Controls.Avalonia.KeyboardWatcher>();
 
             // Themes and the window logo, over the application's resources
             container.RegisterSingleton<IThemeConfigProvider>(() => new ThemesFileConfigProvider(container.GetService<IThemeProvider>()));

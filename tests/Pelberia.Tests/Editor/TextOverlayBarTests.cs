@@ -15,7 +15,8 @@ using Pelberia.Client.Skia.Services;
 using Pelberia.Client.Skia.Utilities;
 using Pelberia.Data;
 using Pelberia.Editor;
-using Pelberia.Editor.Avalonia.Linux.Services;
+using AvaloniaKeyboardStateProvider = Pelberia.Client.Controls.Avalonia.AvaloniaKeyboardStateProvider;
+using KeyboardWatcher = Pelberia.Client.Controls.Avalonia.KeyboardWatcher;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using LanvaLix.Editor;
@@ -37,7 +38,7 @@ using Sport = LanvaLix.Sport.Sport;
 namespace Pelberia.Tests.Editor;
 
 // The Editor's text overlay bar over its canvas: a clip's sport fills the tool library and the bar,
-// and a tool clicked in the bar is armed, the platform modifier read on this platform.
+// and a tool clicked in the bar is armed, the held modifier read from the keys the app saw go down.
 public class TextOverlayBarTests : IDisposable
 {
     private sealed class Clip(string sport) : CustomerClipRowBaseViewModel(new CustomerClipState(new EditorClip()),
@@ -67,8 +68,10 @@ public class TextOverlayBarTests : IDisposable
         var profile = Fake<IUserProfile>(out _, (m, _) => m.Name == "get_Sports" ? new[] { basketball } : null);
         _container.RegisterSingleton<IEventManager>(() => new ReactiveEventManager());
         _container.RegisterSingleton(() => Fake<IUserContext>(out _, (m, _) => m.Name == "get_Current" ? profile : null));
-        // As the Editor's start registers it.
-        _container.RegisterSingleton<IKeyboardStateProvider>(() => new KeyboardStateProvider(), lazy: false);
+        // As the Editor's start registers them.
+        var keys = new AvaloniaKeyboardStateProvider();
+        _container.RegisterSingleton<IKeyboardStateProvider>(() => keys);
+        _container.RegisterSingleton(() => new KeyboardWatcher(keys));
         DependencyResolver.Container = _container;
         var options = Fake<IOptionsProvider>(out _, (m, _) => m.Name == "get_Current" ? new AppUserOptions() : null);
         _canvas = new TextOverlayCanvasViewModelEx(Fake<IPlatformDialogService>(out _), Fake<ITextOverlayMediaPlayer>(out _),
@@ -114,6 +117,8 @@ public class TextOverlayBarTests : IDisposable
 
         var circle = window.GetVisualDescendants().OfType<TextOverlayMenuButton>().Single(b => Equals(b.Content, "Circle"));
         var point = circle.TranslatePoint(new Point(circle.Bounds.Width / 2, circle.Bounds.Height / 2), window)!.Value;
+        // Ctrl held, as the hot-key behaviour records a key going down.
+        DependencyResolver.Get<KeyboardWatcher>().ProcessKeyDown(new KeyEventArgs { Key = Avalonia.Input.Key.LeftCtrl, KeyModifiers = KeyModifiers.Control });
         window.MouseDown(point, MouseButton.Left, RawInputModifiers.Control);
         Assert.True(DependencyResolver.Get<IKeyboardStateProvider>().GetCurrentModifiers().HasPlatformCmd());
         window.MouseUp(point, MouseButton.Left, RawInputModifiers.Control);

@@ -223,7 +223,6 @@ public static class AppBootstrapper
 
         // The Linux layer
         container.RegisterSingleton<ISystemNotificationService, LinuxSystemNotificationService>();
-        container.RegisterSingleton<IKeyboardStateProvider>(() => new KeyboardStateProvider(), lazy: false);
     }
 
     /// <summary>

@@ -2,10 +2,12 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Avalonia.Input;
+using Pelberia.Client.Skia.Services;
+using Key = Avalonia.Input.Key;
 
 namespace Pelberia.Client.Controls.Avalonia;
 
-public class AvaloniaKeyboardStateProvider : IAvaloniaKeyboardStateProvider
+public class AvaloniaKeyboardStateProvider : IAvaloniaKeyboardStateProvider, IKeyboardStateProvider
 {
     /// <summary>
     /// Released keys stay in the map as false, so lookups and enumeration must check the value.
@@ -26,6 +28,16 @@ public class AvaloniaKeyboardStateProvider : IAvaloniaKeyboardStateProvider
     {
         // The query is lazy; callers needing a snapshot must copy it.
         return _keyStates.Where(s => s.Value).Select(s => s.Key);
+    }
+
+    /// <summary>
+    /// The modifiers among the keys held now.
+    /// </summary>
+    public ModifierKeys GetCurrentModifiers()
+    {
+        return GetAllPressedKeys()
+            .Aggregate(KeyModifiers.None, (modifiers, key) => modifiers | key.GetModifierFromKey())
+            .ToModifiers();
     }
 
     public void Reset()

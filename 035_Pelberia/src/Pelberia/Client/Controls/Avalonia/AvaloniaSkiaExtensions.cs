@@ -34,7 +34,7 @@ public static class AvaloniaSkiaExtensions
     /// Left and right variants map to one flag; any other key gives None, leaving modifiers
     /// unchanged.
     /// </summary>
-    private static KeyModifiers GetModifierFromKey(this Key key) =>
+    internal static KeyModifiers GetModifierFromKey(this Key key) =>
         key switch
         {
             Key.LeftAlt or Key.RightAlt => KeyModifiers.Alt,
