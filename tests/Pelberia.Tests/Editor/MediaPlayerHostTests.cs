@@ -37,7 +37,7 @@ public class MediaPlayerHostTests
                 : null;
     }
 
-    private static T Null<T>() where T : class => DispatchProxy.Create<T, NullService>();
+    internal static T Null<T>() where T : class => DispatchProxy.Create<T, NullService>();
 
     private sealed class RecordingPlaybackService : IMediaPlaybackService
     {

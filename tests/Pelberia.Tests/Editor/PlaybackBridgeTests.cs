@@ -1,4 +1,3 @@
-using System.Reflection;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Pelberia.Data.Web;
@@ -16,21 +15,12 @@ using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Media;
 using Pelberia.VideoPlayer.FFME.Avalonia;
 
+using static Pelberia.Tests.Editor.MediaPlayerHostTests;
+
 namespace Pelberia.Tests.Editor;
 
 public class PlaybackBridgeTests
 {
-    /// <summary>Answers every call with the default of its return type.</summary>
-    public class NullService : DispatchProxy
-    {
-        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) =>
-            targetMethod!.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void)
-                ? Activator.CreateInstance(targetMethod.ReturnType)
-                : null;
-    }
-
-    private static T Null<T>() where T : class => DispatchProxy.Create<T, NullService>();
-
     private sealed class LocalFile(string path) : IResourceContent
     {
         public string Title => "clip";
