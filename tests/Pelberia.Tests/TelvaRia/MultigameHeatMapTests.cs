@@ -1,3 +1,4 @@
+using Avalonia.VisualTree;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.ReactiveUI;
@@ -12,7 +13,14 @@ using TelvaRia.App.Views;
 using TelvaRia.App.Views.HeatMap;
 using TelvaRia.Controls.HeatMap;
 using TelvaRia.Controls.HeatMap.Courts;
+using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Messaging;
+using TelvaRia.Core.StateProviders;
+using TelvaRia.Core.ViewModels;
+using TelvaRia.Core.ViewModels.Filters;
 using TelvaRia.Core.ViewModels.HeatMap;
+using TelvaRia.Data.Services.Facets;
+using TelvaRia.Data.Services.HeatMap;
 using TelvaRia.Model.HeatMap;
 using TelvaRia.Model.HeatMap.Contracts;
 using TelvaRia.Model.Services;
@@ -166,5 +174,64 @@ public class MultigameHeatMapTests : IDisposable
         Assert.NotNull(page.Get<HeatMapStatsView>("heatMapStats"));
         Assert.NotNull(new ShotsLayerControl());
         Assert.NotNull(new HeatMapControlProperties());
+    }
+
+    // The page with its view model as the program joins them: the quick view shows, titled, only
+    // while the heat map is in its quick view, and the filtration summary says what is applied.
+    [AvaloniaFact]
+    public void The_page_shows_the_quick_view_in_the_heat_maps_quick_view_and_the_filtration_summary()
+    {
+        static T Fake<T>(Func<System.Reflection.MethodInfo, object?[]?, object?>? answer = null) where T : class
+        {
+            var fake = System.Reflection.DispatchProxy.Create<T, PrintMultigameViewTests.Fake>();
+            ((PrintMultigameViewTests.Fake)(object)fake).Answer = answer;
+            return fake;
+        }
+        var bus = new MessageBus();
+        var app = new ApplicationStateProvider(bus);
+        var tags = new MessageBusTagReportsStateProvider(bus);
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var resolver = new ModernDependencyResolver();
+        resolver.Register(() => new ComponentAwareFilteringMessageBroker(app, applied, tags, Fake<global::TelvaRia.Model.Services.IAuthenticationService>((_, _) => System.Reactive.Linq.Observable.Never<global::TelvaRia.Model.User>())), typeof(IComponentAwareFilteringMessageBroker));
+        resolver.Register(() => new MGViewModel(), typeof(IMGViewModel));
+        resolver.Register(() => new QVViewModel(), typeof(IQVViewModel));
+        resolver.Register(() => new FiltrationSummaryViewModel(tags, applied), typeof(IFiltrationSummaryViewModel));
+        var vm = new MultigameViewModel(applied, app, tags, Fake<IFilterFacetsServiceFactory>(), new ComponentAwareMessageBrokerFactory(resolver),
+            Fake<IMultiGameShotsLoader>(), new FiltersViewModelFactory(resolver), new GlobalProgressStateProvider(bus), new MultigameViewModelsFactory(resolver), Fake<ILinksNavigator>());
+
+        var shotResults = new global::TelvaRia.Model.DataFilters.ShotResults.ShotResultsFilter();
+        var made = new global::TelvaRia.Model.DataFilters.EnumEntity<global::TelvaRia.Model.DataFilters.ShotResults.FiltrationShotResult>(global::TelvaRia.Model.DataFilters.ShotResults.FiltrationShotResult.Make2Pts);
+        shotResults.CreateFacets(new[] { made });
+        shotResults.GetFacet(made).IsSelected = true;
+        tags.CompositeFilter.Send(new CompositeDataFilter(new Pelberia.Filtering.IFilterFacetGroup<HeatMapShot>[] { new global::TelvaRia.Model.DataFilters.Team.TeamFilter(), shotResults }));
+
+        // As in the program, the theme is the application's: the summary's item list takes its
+        // template from there.
+        var fluent = new Avalonia.Themes.Fluent.FluentTheme();
+        Avalonia.Application.Current!.Styles.Add(fluent);
+        try
+        {
+            var page = Show(new MultigameView { DataContext = vm });
+            var heatMap = page.Get<MultiGameHeatMapControlBase>("heatMap");
+            var quickView = page.Get<global::TelvaRia.App.Views.Controls.QuickViewSelectionControl>("quickView");
+            Dispatcher.UIThread.RunJobs();
+            IEnumerable<string?> Texts() => page.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text);
+
+            Assert.Same(vm.QVViewModel, quickView.DataContext);
+            Assert.False(quickView.IsEffectivelyVisible);
+            Assert.Contains("1 filter applied", Texts());
+            Assert.Contains(shotResults.Name, Texts());
+
+            heatMap.HeatMapShowType = HeatMapShowType.QuickView;
+            Dispatcher.UIThread.RunJobs();
+
+            Assert.True(vm.IsQuickViewVisible);
+            Assert.True(quickView.IsEffectivelyVisible);
+            Assert.Contains("Selection Preview", Texts());
+        }
+        finally
+        {
+            Avalonia.Application.Current!.Styles.Remove(fluent);
+        }
     }
 }
