@@ -51,31 +51,12 @@ using TelvaRia.Model.Services;
 using Pelberia.Common;
 using EntityId = Pelberia.Baseball.Model.EntityId;
 
+using static Pelberia.Tests.TelvaRia.SavedStatesTests;
+
 namespace Pelberia.Tests.TelvaRia;
 
 public class FilterViewsTests
 {
-    // Answers each call through the function it is given; by default with the type's default (a
-    // signed-in user, with every access, where the answer is a bool; streams that never emit).
-    public class Fake : DispatchProxy
-    {
-        public Func<MethodInfo, object?[]?, object?>? Answer;
-
-        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            Answer?.Invoke(method!, args) ?? (method!.ReturnType == typeof(bool) ? true
-                : method.ReturnType == typeof(Task) ? Task.CompletedTask
-                : method.ReturnType.IsGenericType && method.ReturnType.GetGenericTypeDefinition() == typeof(IObservable<>)
-                    ? typeof(System.Reactive.Linq.Observable).GetMethod("Never", Type.EmptyTypes)!.MakeGenericMethod(method.ReturnType.GetGenericArguments()).Invoke(null, null)
-                : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null);
-    }
-
-    static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class
-    {
-        var fake = DispatchProxy.Create<T, Fake>();
-        ((Fake)(object)fake).Answer = answer;
-        return fake;
-    }
-
     static IDataFiltersFactory Filters<TFilter>(Func<TFilter> create) where TFilter : IDataFilter
     {
         var resolver = new ModernDependencyResolver();

@@ -64,14 +64,14 @@ public class SavedStatesTests
             : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
     }
 
-    static object Make(Type type, Func<MethodInfo, object?[]?, object?>? answer)
+    internal static object Make(Type type, Func<MethodInfo, object?[]?, object?>? answer)
     {
         var fake = DispatchProxy.Create(type, typeof(Fake));
         ((Fake)fake).Answer = answer;
         return fake;
     }
 
-    static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class => (T)Make(typeof(T), answer);
+    internal static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class => (T)Make(typeof(T), answer);
 
     static readonly User Coach = new(new EntityId("u", 1), "coach", new EntityId("t", 2));
 

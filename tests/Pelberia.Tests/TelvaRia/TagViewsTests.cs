@@ -25,27 +25,13 @@ using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.Filtering;
 using EntityId = Pelberia.Baseball.Model.EntityId;
 
+using static Pelberia.Tests.TelvaRia.SavedStatesTests;
+
 namespace Pelberia.Tests.TelvaRia;
 
 // The Tags + Data modals over their real view models.
 public class TagViewsTests
 {
-    // Answers each call through the function it is given, else with a completed task or nothing.
-    public class Fake : DispatchProxy
-    {
-        public Func<MethodInfo, object?[]?, object?>? Answer;
-
-        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            Answer?.Invoke(method!, args) ?? (method!.ReturnType == typeof(Task) ? Task.CompletedTask : null);
-    }
-
-    static T Make<T>(Func<MethodInfo, object?[]?, object?>? answer = null) where T : class
-    {
-        var fake = DispatchProxy.Create<T, Fake>();
-        ((Fake)(object)fake).Answer = answer;
-        return fake;
-    }
-
     // The view in a window with the program's theme and modal frame, laid out.
     static T Show<T>(T view) where T : Control
     {
