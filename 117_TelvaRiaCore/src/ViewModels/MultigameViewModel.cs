@@ -219,7 +219,7 @@ public class MultigameViewModel : FilterMainViewModelBase
         // The quick view is refreshed only while it is shown and a team is selected; making it
         // visible triggers the refresh from Init.
         if (!IsQuickViewVisible ||
-            playersContext.IsEmpty)
+            playersContext?.IsEmpty != false)
         {
             return;
         }

@@ -28,7 +28,7 @@ public class FilterMainViewModelBase : RoutableViewModelBase
                             .ToArray();
 
     protected TeamFilter GetTeamFilter() =>
-        GetCompositeFilter().GetChildFilter<TeamFilter>();
+        GetCompositeFilter()?.GetChildFilter<TeamFilter>();
 
     protected PlayersFilter GetPlayersFilter() =>
         GetCompositeFilter().GetChildFilter<PlayersFilter>();

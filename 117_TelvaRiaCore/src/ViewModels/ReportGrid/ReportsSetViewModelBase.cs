@@ -142,6 +142,7 @@ namespace TelvaRia.Core.ViewModels.ReportGrid
             // a real change.
             appliedFilterStateProvider.ApplyTeamFilter
                 .AsObservable(this)
+                .Where(args => args != null)
                 .Select(args => args.Filter.ToTeamSelection())
                 .CombineWithPrevious()
                 .SafeSubscribe(v => OnTeamSelectionChanged(v.Item1, v.Item2))

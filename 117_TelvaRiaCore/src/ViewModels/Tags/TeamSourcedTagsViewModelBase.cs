@@ -5,6 +5,7 @@ using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Extensions;
 using System;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.StateProviders;
@@ -46,6 +47,7 @@ public abstract class TeamSourcedTagsViewModelBase<TFilterModel, TFilterValue> :
         // handled rather than ending the subscription.
         _appliedFilterStateProvider.ApplyTeamFilter
             .AsObservable(this)
+            .Where(args => args != null)
             .SubscribeAsync(args => OnTeamFilterStateChanged(args.Filter), safeSubscribe: true)
             .DisposeWith(this);
 
