@@ -87,16 +87,6 @@ public class FilterViewsTests
         return view;
     }
 
-    // A mouse click in the middle of the control.
-    static void Press(Control control)
-    {
-        var window = (Window)TopLevel.GetTopLevel(control)!;
-        var centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window)!.Value;
-        window.MouseDown(centre, MouseButton.Left);
-        window.MouseUp(centre, MouseButton.Left);
-        Dispatcher.UIThread.RunJobs();
-    }
-
     static void Click(Control view, string caption) =>
         Press(view.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, caption)));
 

@@ -85,7 +85,8 @@ public class SavedStatesTests
         return view;
     }
 
-    static void Press(Control control)
+    // A mouse click in the middle of the control.
+    internal static void Press(Control control)
     {
         var window = (Window)TopLevel.GetTopLevel(control)!;
         var centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window)!.Value;
