@@ -235,26 +235,18 @@ namespace Pelberia.Editor.ViewModel.Media
                 .Where(m => m.Time.TotalMilliseconds > from && m.Time.TotalMilliseconds <= to)
                 .OrderBy(m => m.Time)
                 .FirstOrDefault();
-            if (marker is not null)
+            if (marker is { PauseWhenHit: true })
             {
-                if (marker.PauseWhenHit)
-                {
-                    StopClock();
-                    Position = marker.Time.TotalMilliseconds;
-                    CurrentState = MediaState.Paused;
-                }
-                else
-                {
-                    Position = to;
-                }
+                StopClock();
+                Position = marker.Time.TotalMilliseconds;
+                CurrentState = MediaState.Paused;
                 MarkerHit?.Invoke(marker);
-                if (marker.PauseWhenHit)
-                    return;
+                return;
             }
-            else
-            {
-                Position = to;
-            }
+
+            Position = to;
+            if (marker is not null)
+                MarkerHit?.Invoke(marker);
 
             if (to >= Duration)
             {
