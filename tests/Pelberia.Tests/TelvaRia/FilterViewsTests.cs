@@ -18,6 +18,7 @@ using TelvaRia.App;
 using TelvaRia.App.Services.DataGrid;
 using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.Filters;
+using TelvaRia.App.Views.TagQueryBuilder;
 using TelvaRia.App.Views.ToolsAndFilters;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.Services.Modals;
@@ -35,6 +36,7 @@ using TelvaRia.Core.ViewModels.Filters.ShotResults;
 using TelvaRia.Core.ViewModels.Filters.Spread;
 using TelvaRia.Core.ViewModels.Filters.Team;
 using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Core.ViewModels.Tags.Lineup;
 using TelvaRia.Core.ViewModels.ToolsAndFilters;
 using TelvaRia.Data.Services;
 using TelvaRia.Data.Services.Facets;
@@ -286,6 +288,38 @@ public class FilterViewsTests
         Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Bulls" && t.IsEffectivelyVisible);
         var facet = Assert.IsType<LineupFilterFacet>(Assert.Single(Assert.IsType<OffensiveLineupFilter>(Assert.Single(handedOn)).AllFacets));
         Assert.True(facet.IsSelected && facet.OffCourt && !facet.OnCourt);
+    }
+
+    // The lineup tag's players grid shows the team column while the team filter looks from the
+    // defence, and hides it when it looks from the offence.
+    [AvaloniaFact]
+    public async Task The_lineup_tag_grid_shows_the_team_column_while_the_team_filter_looks_from_the_defence()
+    {
+        using var styles = new ProgramStyles();
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var vm = new OffensiveLineupTagViewModel(Filters(() => new OffensiveLineupFilter()), new ApplicationStateProvider(bus), applied,
+            Make<ITagsStateProvider>(), Make<IFilterFacetsServiceFactory>()) { MessageBoxService = Make<IMessageBoxService>() };
+        var view = Show(new LineupTagView { DataContext = vm });
+        var team = view.GetVisualDescendants().OfType<DataGrid>().Single().Columns.Single(c => Equals(c.Header, "Team"));
+        // A team picked in the team filter (edited from its empty start) and applied.
+        void Pick(bool defensive)
+        {
+            var filter = new TeamFilter();
+            filter.BeginEdit();
+            filter.LeagueId = new EntityId("l", 1);
+            filter.SeasonId = new EntityId("s", 2);
+            filter.TeamId = new EntityId("b", 3);
+            filter.Defensive = defensive;
+            applied.ApplyTeamFilter.Send(new TeamFilterArgs(filter, null!, null!, null!, null!, null!, true));
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        Pick(defensive: true);
+        Assert.True(team.IsVisible);
+
+        Pick(defensive: false);
+        Assert.False(team.IsVisible);
     }
 
     // The three comparison buttons and the view model's choice follow each other; Custom opens the

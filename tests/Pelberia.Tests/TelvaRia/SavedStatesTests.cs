@@ -213,4 +213,37 @@ public class SavedStatesTests
         Assert.Equal(new[] { "Old sets" }, await Listed());
         Assert.False(options["New"].IsChecked);
     }
+
+    // Text typed in the load modal's search box narrows the saved states listed to those whose
+    // name, label or author starts with it.
+    [AvaloniaFact]
+    public async Task Text_typed_in_the_load_search_box_narrows_the_saved_states_listed()
+    {
+        var states = new List<ApplicationStateInfo>
+        {
+            new() { Id = "1", Name = "Zone press", CreatedBy = "coach", Updated = DateTime.UtcNow },
+            new() { Id = "2", Name = "Horns sets", CreatedBy = "coach", Updated = DateTime.UtcNow },
+        };
+        var data = Make<IAppStatesDataProvider>((m, a) => m.Name == nameof(IAppStatesDataProvider.GetSavedReportsStatesList) ? Task.FromResult((bool)a![0]! ? new List<ApplicationStateInfo>() : states) : null);
+        var auth = Make<IAuthenticationService>((m, _) => m.Name == "get_CurrentUser" ? Coach : null);
+        IAppStateViewModelFactory factory = null!;
+        factory = Make<IAppStateViewModelFactory>((m, a) => m.Name switch
+        {
+            nameof(IAppStateViewModelFactory.GetAppStatesViewModel) => new AppStatesViewModel(data, factory, new AppStateInfoFilteringService()),
+            nameof(IAppStateViewModelFactory.GetAppStateInfoViewModel) => new AppStateInfoViewModel(auth, Make<IAppModalsService>()) { Model = (ApplicationStateInfo)a![0]! },
+            _ => null,
+        });
+        var vm = new LoadStateViewModel(data, factory, Make<IMessageBoxService>());
+        var view = Show(new LoadStateView { DataContext = vm });
+        await vm.OnNavigatedTo();
+
+        view.GetVisualDescendants().OfType<TextBox>().Single(t => t.Watermark == "Search").Text = "hor";
+        for (var i = 0; i < 50; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        Assert.Equal(new[] { "Horns sets" }, view.GetVisualDescendants().OfType<ListBoxItem>().Select(i => ((IAppStateInfoViewModel)i.DataContext!).Name));
+    }
 }
