@@ -19,6 +19,7 @@ using TelvaRia.App.Services.DataGrid;
 using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.Filters;
 using TelvaRia.App.Views.TagQueryBuilder;
+using TelvaRia.Controls;
 using TelvaRia.App.Views.ToolsAndFilters;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.Services.Modals;
@@ -140,6 +141,36 @@ public class FilterViewsTests
 
         var filter = Assert.IsType<ShotResultsFilter>(Assert.Single(handedOn));
         Assert.Equal(new[] { FiltrationShotResult.Make2Pts }, filter.Selected.Select(s => s.Value));
+        Assert.Null(Assert.Single(closed));
+    }
+
+    // A value ticked and then cancelled in its filter's action buttons is dropped: nothing is
+    // handed on, the filter keeps its earlier choice and closes.
+    [AvaloniaFact]
+    public async Task A_value_ticked_then_cancelled_in_a_list_filter_is_dropped()
+    {
+        using var styles = new ProgramStyles();
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var routing = new MessageBusFiltersRoutingStateProvider(bus);
+        var facets = Make<IFilterFacetsServiceFactory>((_, _) => new SimpleValuesFacetsService(new SimpleValuesDataProvider(), p => p.GetShotResults()));
+        var vm = new ShotResultsFilterViewModel(applied, routing, Filters(() => new ShotResultsFilter()), facets, Make<IFiltersAvailabilityService>())
+        {
+            MessageBoxService = Make<IMessageBoxService>(),
+        };
+        var handedOn = new List<IDataFilter>();
+        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
+        var closed = new List<IFilterViewModel<IDataFilter>>();
+        routing.CurrentFilter.AsObservable(this, false).Subscribe(closed.Add);
+
+        await vm.OnNavigatedTo(null!);
+        var view = Show(new ShotResultsFilterView { DataContext = vm });
+        view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Make 2 Pts")).IsChecked = true;
+        Press(view.GetVisualDescendants().OfType<FilterActionButtons>().Single()
+            .GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Cancel")));
+
+        Assert.Empty(handedOn);
+        Assert.Empty(vm.Model.Selected);
         Assert.Null(Assert.Single(closed));
     }
 
