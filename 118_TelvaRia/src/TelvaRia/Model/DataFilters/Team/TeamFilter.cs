@@ -147,11 +147,10 @@ namespace TelvaRia.Model.DataFilters.Team
         }
 
         /// <summary>
-        /// Empty unless edited and league, season and at least one team are all set; a missing
+        /// Empty unless league, season and at least one team are all set; a missing
         /// competition, division or conference does not make it empty.
         /// </summary>
-        public override bool IsEmpty => !IsChanged
-            || LeagueId == default || SeasonId == default || !HasTeam;
+        public override bool IsEmpty => LeagueId == default || SeasonId == default || !HasTeam;
 
         private bool HasTeam => TeamId != default || TeamsIds != null && TeamsIds.Any();
 
