@@ -9,12 +9,15 @@ using Pelberia.Baseball.App.MultiGame;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Scouting;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
+using Pelberia.Baseball.Core.UIModel;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Data.DataExport;
 using Pelberia.Baseball.Data.Offline;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Security;
 using Pelberia.Common.Services;
 using Pelberia.Controls.Wrappers;
@@ -70,5 +73,46 @@ public class MultiGameViewLayoutTests
         var view = Shown(new MultiGameVisualizationView());
 
         Assert.True(view.GetVisualDescendants().OfType<MGZoneSprayView>().Single().Bounds.Width > 0);
+    }
+
+    static ZoneSprayChartReport ReportOfTwoCharts(DataFilterMode mode)
+    {
+        var report = new ZoneSprayChartReport("Report", true, mode);
+        report.Charts.Add(new ZoneSprayChart());
+        report.Charts.Add(new ZoneSprayChart());
+        return report;
+    }
+
+    // The chart list beside the data filter panel.
+    static ItemsControl ChartList(Control view) => ((Panel)((UserControl)view).Content!).Children.OfType<ItemsControl>().Single();
+
+    // The screen lists the charts of the selected report, and a chart added to it joins the list.
+    [AvaloniaFact]
+    public void The_multi_game_screen_lists_the_charts_of_the_selected_report()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var vm = new MultiGameViewModel(None<IDataService>(), new MessageBusMultiGameDataFilterStateProvider(Bus), new MessageBusNavigationStateProvider(Bus),
+            new MessageBusMultiGameStateProvider(Bus), new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(), None<IScoutingContextBuilder>());
+        var report = ReportOfTwoCharts(DataFilterMode.MultiGame);
+        vm.SelectedReport = report;
+
+        var list = ChartList(Shown(new MultiGameView { ViewModel = vm }));
+        Assert.Equal(2, list.ItemCount);
+
+        report.Charts.Insert(0, new ZoneSprayChart());
+        Assert.Equal(3, list.ItemCount);
+    }
+
+    [AvaloniaFact]
+    public void The_multi_practice_screen_lists_the_charts_of_the_selected_report()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var vm = new MultiPracticeViewModel(None<IDataService>(), new MessageBusMultiPracticeDataFilterStateProvider(Bus), new MessageBusNavigationStateProvider(Bus),
+            new MessageBusMultiPracticeStateProvider(Bus), new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(), None<IScoutingContextBuilder>());
+        vm.SelectedReport = ReportOfTwoCharts(DataFilterMode.MultiPractice);
+
+        Assert.Equal(2, ChartList(Shown(new MultiPracticeView { ViewModel = vm })).ItemCount);
     }
 }
