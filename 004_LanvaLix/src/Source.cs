@@ -24,6 +24,10 @@ namespace LanvaLix
         Import,
         Others,
         Parent,
-        Sync
+        Sync,
+
+        // Named by the baseball data source conversion of 003.
+        Toolkit,
+        VChat
     }
 }

@@ -13,6 +13,8 @@ public class DataSourceToClientTests
         Assert.Equal(Source.Baseball, DataSourceType.Pelberia.ToSynergyClient());
         Assert.Equal(Source.Local, DataSourceType.Practice.ToSynergyClient());
         Assert.Equal(Source.Bullpen, DataSourceType.Bullpen.ToSynergyClient());
+        Assert.Equal(Source.Toolkit, DataSourceType.Toolkit.ToSynergyClient());
+        Assert.Equal(Source.VChat, DataSourceType.Gapstat.ToSynergyClient());
         Assert.ThrowsAny<Exception>(() => DataSourceType.Shared.ToSynergyClient());
     }
 }

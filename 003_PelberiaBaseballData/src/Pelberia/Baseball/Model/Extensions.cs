@@ -34,6 +34,13 @@ namespace Pelberia.Baseball.Model
 			{
 				case DataSourceType.Bullpen:
 					return LanvaLix.Source.Bullpen;
+				case DataSourceType.Toolkit:
+					return LanvaLix.Source.Toolkit;
+				case DataSourceType.VChat:
+				// Gapstat has no counterpart of its own and is sent as VChat, so the mapping
+				// cannot be reversed for it.
+				case DataSourceType.Gapstat:
+					return LanvaLix.Source.VChat;
 				case DataSourceType.MyTeam:
 					return LanvaLix.Source.MyTeam;
 				// Game data: the web players provider takes game reports only from the Baseball
