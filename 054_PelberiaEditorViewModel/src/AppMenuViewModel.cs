@@ -356,10 +356,12 @@ namespace Pelberia.Editor.ViewModel
                 this.RaisePropertyChanged(nameof(IsFileChangeSportVisible));
             });
 
+            // A signed-out user is asked to sign in again.
             _eventManager.GetEvent<ApplicationLogoutEvent>().Subscribe(_ =>
             {
                 InvalidateCommands();
                 this.RaisePropertyChanged(nameof(IsFileChangeSportVisible));
+                _dialogService.NavigateTo<IdentityServerLoginDialogViewModel>();
             });
 
             // Re-evaluates commands when the menu enabled state, authentication or default sport

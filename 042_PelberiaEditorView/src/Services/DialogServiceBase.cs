@@ -106,10 +106,12 @@ public abstract class DialogServiceBase : IDialogService
 
     /// <summary>
     /// Asks every open dialog, topmost first, whether it may close; when all agree they are closed.
+    /// The main window (the first window shown, the one the others stand on) stays open.
     /// </summary>
     public async Task<bool> Shutdown()
     {
-        var dialogs = GetAllDialogs().Reverse().ToList();
+        var mainWindow = NavigationStack.GetWindows().FirstOrDefault()?.ViewModel;
+        var dialogs = GetAllDialogs().Where(vm => vm != mainWindow).Reverse().ToList();
         foreach (var dialog in dialogs)
         {
             if (!await dialog.OnClosing())
