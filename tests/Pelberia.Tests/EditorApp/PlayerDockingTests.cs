@@ -1,0 +1,118 @@
+using System.Reactive;
+using System.Reactive.Concurrency;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.ReactiveUI;
+using Avalonia.Themes.Fluent;
+using Avalonia.Threading;
+using Pelberia.Editor;
+using Pelberia.Editor.App.AppCode;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Services;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.View.Dialogs;
+using Pelberia.Editor.View.Media;
+using Pelberia.Editor.View.Views.Dialogs;
+using Pelberia.Editor.View.Views.Panels;
+using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Dialogs.TextOverlays;
+using Pelberia.Editor.ViewModel.Interfaces;
+using Pelberia.Editor.ViewModel.ViewModel.Panels;
+using Pelberia.Themes;
+using ReactiveUI;
+
+using Pelberia.Tests.Editor;
+
+using static Pelberia.Tests.EditorApp.SignInAtStartTests;
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// The main window's docked player, as the bootstrapped program makes it.
+public class PlayerDockingTests : IDisposable
+{
+    private readonly FluentTheme _theme = new();
+    private readonly ResourceInclude _resources = new(new Uri("avares://Pelberia"))
+    {
+        Source = new Uri("avares://Pelberia/034_PelberiaThemesAvalonia/src/Themes/EditorPanelResources.axaml")
+    };
+    private readonly IDependencyInjectionContainer _previous = DependencyResolver.Container;
+    private readonly IScheduler _mainThread = RxApp.MainThreadScheduler;
+    private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
+    private readonly IDialogService _dialogs;
+    private readonly PlayerDockPane _dock;
+    private readonly Window _mainWindow;
+
+    public PlayerDockingTests()
+    {
+        // The program's main thread scheduler (a test run otherwise gets the current thread's).
+        RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
+        var application = Fake<IApplication>(out _, (m, _) => m.Name == nameof(IApplication.GetExceptionHandler) ? Observer.Create<Exception>(_ => { }) : null);
+        AppBootstrapper.Initialize(application, Fake<IStorageLocator>(out _, (m, _) => m.ReturnType == typeof(string) ? _folder : null));
+        var container = DependencyResolver.Container;
+        // The app's theme, resources and logos (which the program's App holds).
+        Application.Current!.Styles.Add(_theme);
+        Application.Current.Resources.MergedDictionaries.Add(_resources);
+        container.RegisterSingleton(MediaPlayerHostTests.Null<ILogoProvider>);
+        container.RegisterSingleton(() => Fake<IAppConfigurationService>(out _, (m, _) => m.ReturnType == typeof(string) ? "https://localhost/" : null));
+        _dialogs = container.GetService<IDialogService>();
+        container.GetService<IDialogLocator>().Register<MainWindowStandInViewModel, MainWindowStandIn>();
+        _dialogs.NavigateTo(new MainWindowStandInViewModel(new InfrastructureBroker(container), new AppBroker(container)));
+        _dock = new PlayerDockPane { DataContext = container.CreateInstance<PlayerDockPaneViewModel>() };
+        _mainWindow = new Window { Content = _dock };
+        _mainWindow.Show();
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    public void Dispose()
+    {
+        _mainWindow.Close();
+        DependencyResolver.Container = _previous;
+        RxApp.MainThreadScheduler = _mainThread;
+        Application.Current!.Resources.MergedDictionaries.Remove(_resources);
+        Application.Current.Styles.Remove(_theme);
+        Directory.Delete(_folder, true);
+    }
+
+    private MediaPlayerHost Player => _dock.FindControl<Grid>("PlayerHost")!.Children.OfType<MediaPlayerHost>().Single();
+
+    // "Undock player" moves the player into the Media Player window; closing that window docks it again.
+    [AvaloniaFact]
+    public void Closing_the_undocked_players_window_docks_the_player_again()
+    {
+        var player = Player;
+        ((PlayerDockPaneViewModel)_dock.DataContext!).DetachPlayerCommand.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+        var playerWindow = Assert.IsType<PlayerDialog>(TopLevel.GetTopLevel(player));
+        Assert.False(_dock.IsVisible);
+
+        playerWindow.Close();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.True(DependencyResolver.Get<IMediaPlayerPlacementService>().Position.IsDocked);
+        Assert.True(_dock.IsVisible);
+        Assert.Same(player, Player);
+        Assert.DoesNotContain(_dialogs.GetAllDialogs(), d => d is PlayerDialogViewModel);
+    }
+
+    // The drawing canvas's menu shows the canvas's own keys for its edit commands.
+    [AvaloniaFact]
+    public void The_canvas_menu_shows_the_canvas_keys_of_its_commands()
+    {
+        var canvas = Player.FindControl<Control>("CanvasView")!;
+        ((TextOverlayCanvasViewModelEx)canvas.DataContext!).IsVisible = true;
+        Dispatcher.UIThread.RunJobs();
+        canvas.ContextMenu!.Open(canvas);
+        Dispatcher.UIThread.RunJobs();
+
+        var gestures = canvas.ContextMenu.Items.OfType<MenuItem>().ToDictionary(i => (string)i.Header!, i => i.InputGesture);
+        Assert.Equal(new KeyGesture(Key.Z, KeyModifiers.Control), gestures["Undo"]);
+        Assert.Equal(new KeyGesture(Key.V, KeyModifiers.Control | KeyModifiers.Alt), gestures["Paste Style"]);
+        Assert.Equal(new KeyGesture(Key.D, KeyModifiers.Control), gestures["Duplicate"]);
+        canvas.ContextMenu.Close();
+    }
+}
