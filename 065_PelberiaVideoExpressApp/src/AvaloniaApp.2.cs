@@ -84,7 +84,6 @@ namespace Pelberia.VideoExpress.App
 
             var dataGrid = new Style(x => x.Is<DataGrid>());
             dataGrid.Setters.Add(new Setter(TemplatedControl.BackgroundProperty, Resource("dataGridBackground")));
-            dataGrid.Setters.Add(new Setter(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Left));
             dataGrid.Setters.Add(new Setter(DataGrid.AutoGenerateColumnsProperty, false));
             dataGrid.Setters.Add(new Setter(DataGrid.CanUserResizeColumnsProperty, true));
             dataGrid.Setters.Add(new Setter(DataGrid.CanUserReorderColumnsProperty, true));
@@ -98,7 +97,6 @@ namespace Pelberia.VideoExpress.App
             var columnHeader = new Style(x => x.OfType<DataGrid>().Descendant().OfType<DataGridColumnHeader>());
             columnHeader.Setters.Add(new Setter(TemplatedControl.BackgroundProperty, Resource("dataGridColumnHeaderBackground")));
             columnHeader.Setters.Add(new Setter(TemplatedControl.ForegroundProperty, Resource("dataGridColumnHeaderForeground")));
-            columnHeader.Setters.Add(new Setter(DataGridColumnHeader.AreSeparatorsVisibleProperty, false));
             columnHeader.Setters.Add(new Setter(DataGridColumnHeader.AreSeparatorsVisibleProperty, true));
             columnHeader.Setters.Add(new Setter(Layoutable.HeightProperty, 30.0));
             columnHeader.Setters.Add(new Setter(ContentControl.HorizontalContentAlignmentProperty, HorizontalAlignment.Center));
