@@ -41,9 +41,9 @@ namespace Pelberia.VideoExpress.Services
         #region Public Interface for Installation
         public virtual async Task<int> Create(DownloadType type, int gameID, int? uploadJobID)
         {
-            // Only Install, Update and OnDemand start a download here; Profile goes through the
+            // Only raw game, non-game and data downloads start here; full game video goes through the
             // overload that takes a profile string, and any other type returns 0.
-            if (type == DownloadType.Install || type == DownloadType.Update || type == DownloadType.OnDemand)
+            if (type == DownloadType.GameRaw || type == DownloadType.NonGame || type == DownloadType.Data)
             {
                 // A missing upload job is sent as 0 rather than omitted, so the call always
                 // carries both parameters.
@@ -57,7 +57,7 @@ namespace Pelberia.VideoExpress.Services
 
         public virtual async Task<int> Create(DownloadType type, int gameID, string profile)
         {
-            if (type == DownloadType.Profile)
+            if (type == DownloadType.GameSegments)
             {
                 var result = await CallMainAPI<string>("StartFullGameDownload2", "iGameID", gameID, "strProfile", profile);
                 return result.Success ? result.Response.TryParseInt(0) : 0;
@@ -124,9 +124,9 @@ namespace Pelberia.VideoExpress.Services
 
         public virtual async Task<List<DownloadFile>> GetFiles(DownloadConfiguration config)
         {
-            if (config.Type == DownloadType.Profile)
+            if (config.Type == DownloadType.GameSegments)
             {
-                // Profile downloads use "high" when IsHD is true and "mid" when it is false or
+                // Full game video downloads use "high" when IsHD is true and "mid" when it is false or
                 // unset.
                 return await GetFiles(config.GameID, config.IsHD ?? false ? "high" : "mid", config.DownloadJobID);
             }

@@ -369,7 +369,7 @@ namespace Pelberia.VideoExpress.Services
                     : Video.Express.Models.UploadSystem.Uploader,
                 RipFiles =
                     _userPrefs.RipFiles ||
-                    uploadConfiguration.Type == UploadType.Data ||
+                    uploadConfiguration.Type == UploadType.BoxScoreOrPlayByPlay ||
                     uploadConfiguration.Type == UploadType.Roster
             };
 
@@ -539,7 +539,7 @@ namespace Pelberia.VideoExpress.Services
 
         private async Task<int?> LegacyCreateUploadJob(UploadConfigurationBase uploadConfiguration, UploadAngleConfiguration angleConfig, UploadJob job)
         {
-            if (uploadConfiguration.Type == UploadType.Data)
+            if (uploadConfiguration.Type == UploadType.BoxScoreOrPlayByPlay)
             {
                 return await _legacyUploadDataService.CreateDataUpload(job.GameID, job.UploadDestination.Server, job.UploadDestination.Path);
             }

@@ -186,7 +186,7 @@ namespace Pelberia.VideoExpress.App.Views
         {
             // Column 2 is the game-name column. It stretches only for multi-angle angle uploads
             // and is otherwise fixed at 400.
-            _dgGames.Columns[2].Width = (ViewModel.Parameter == UploadType.Angle) && ViewModel.CameraAngleService.IsMultiAngle
+            _dgGames.Columns[2].Width = (ViewModel.Parameter == UploadType.Game) && ViewModel.CameraAngleService.IsMultiAngle
                 ? new DataGridLength(1, DataGridLengthUnitType.Star)
                 : new DataGridLength(400);
 
@@ -197,7 +197,7 @@ namespace Pelberia.VideoExpress.App.Views
 
             // The last XAML column is the plain upload-complete text. It is shown only for
             // single-angle angle uploads.
-            _dgGames.Columns[_originalDataGridColumnsCount - 1].IsVisible = (ViewModel.Parameter == UploadType.Angle) && !ViewModel.CameraAngleService.IsMultiAngle;
+            _dgGames.Columns[_originalDataGridColumnsCount - 1].IsVisible = (ViewModel.Parameter == UploadType.Game) && !ViewModel.CameraAngleService.IsMultiAngle;
 
             // Team ID 0 is passed to CanViewAngle when no team is selected.
             var teamId = 0;
@@ -212,7 +212,7 @@ namespace Pelberia.VideoExpress.App.Views
                 // Angle columns start right after the XAML columns, in DataGridColumnAngles order.
                 var index = _originalDataGridColumnsCount + i;
 
-                _dgGames.Columns[index].IsVisible = (ViewModel.Parameter == UploadType.Angle)
+                _dgGames.Columns[index].IsVisible = (ViewModel.Parameter == UploadType.Game)
                                                     && ViewModel.CameraAngleService.CanViewAngle(allowedAngleId, teamId);
 
                 i += 1;

@@ -93,12 +93,12 @@ namespace Pelberia.VideoExpress.Core.ViewModels
         {
             // Type is set on Parameter itself before copying, so it stays changed if the user
             // comes back to this screen.
-            Parameter.Type = DownloadType.VideoFile;
+            Parameter.Type = DownloadType.GameSegments;
             this._navigation.NavigateTo<DownloadChooseVideoQualityViewModel, DownloadConfiguration>(Parameter.Copy());
         }
         private void GoChooseGameRawVideo()
         {
-            Parameter.Type = DownloadType.RawFile;
+            Parameter.Type = DownloadType.GameRaw;
             // With no raw uploads there is nothing to choose, so the download is queued directly
             // and the wizard returns home.
             if(this.SelectedGameVideo.HasRawUploads) this._navigation.NavigateTo<DownloadChooseGameRawVideoViewModel, DownloadConfiguration>(Parameter.Copy());
@@ -110,7 +110,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
         }
         private void GoChooseGameData()
         {
-            Parameter.Type = DownloadType.GameInfo;
+            Parameter.Type = DownloadType.Data;
 
             // Box-score IDs are comma-separated; entries that fail to parse become 0 and are
             // dropped along with literal zeros, so an empty string queues nothing.

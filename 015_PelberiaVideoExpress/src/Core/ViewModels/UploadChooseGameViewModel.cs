@@ -189,10 +189,10 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                         switch (result.Value)
                         {
                             case 0:
-                                // Choosing "now" switches to a non-game upload; through the
+                                // Choosing "now" switches to the box score upload; through the
                                 // Parameter setter this reloads the lists and clears SelectedGame,
                                 // and returning false stops the game upload.
-                                Parameter = UploadType.Unassigned;
+                                Parameter = UploadType.BoxScoreOrPlayByPlay;
                                 return false;
 
                             case 1:
@@ -258,8 +258,8 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     }
                     break;
 
-                case UploadType.Unassigned:
-                    // Non-game upload: Only instructions (which may or may not be shown, depending on user settings)
+                case UploadType.BoxScoreOrPlayByPlay:
+                    // Box score or play-by-play upload: Only instructions (which may or may not be shown, depending on user settings)
                     {
                         var uploadConfiguration = CreateUploadConfiguration<UploadConfiguration>();
                         if (_userPreferences.DoNotShowUploadInstructionsAgain)
@@ -268,7 +268,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
                             if (uploadConfiguration.Files.Any())
                             {
-                                // With instructions turned off, a non-game upload starts
+                                // With instructions turned off, a box score upload starts
                                 // immediately with no details step.
                                 StartUpload(uploadConfiguration);
                             }
@@ -286,8 +286,8 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     break;
 
                 default:
-                    // Unknown and any other value are rejected; OnTeamSelected already skips
-                    // fetching games for Unknown.
+                    // None and any other value are rejected; OnTeamSelected already skips
+                    // fetching games for None.
                     throw new NotSupportedException<UploadType>(Parameter);
             }
         }
@@ -295,7 +295,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
         protected override async void OnTeamSelected(TeamModel _)
         {
             if (SelectedSeason != null && SelectedLeague != null && SelectedTeam != null 
-                && Parameter != UploadType.Unknown)
+                && Parameter != UploadType.None)
             {
                 // Selection and list are cleared before the await so a game from the earlier team
                 // or type cannot stay selected while the new list loads.

@@ -49,8 +49,8 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 			_sportConfigService = sportConfigService;
 
 			HostScreen = screen;
-			NewGameUploadCommand = ReactiveCommand.Create(() => navigation.NavigateTo<UploadChooseGameViewModel, UploadType>(UploadType.FullGame));
-			BoxScoreOrPlayByPlayCommand = ReactiveCommand.Create(() => navigation.NavigateTo<UploadChooseGameViewModel, UploadType>(UploadType.PlayByPlay));
+			NewGameUploadCommand = ReactiveCommand.Create(() => navigation.NavigateTo<UploadChooseGameViewModel, UploadType>(UploadType.Game));
+			BoxScoreOrPlayByPlayCommand = ReactiveCommand.Create(() => navigation.NavigateTo<UploadChooseGameViewModel, UploadType>(UploadType.BoxScoreOrPlayByPlay));
 			RosterCommand = ReactiveCommand.Create(() => navigation.NavigateTo<UploadChooseGameViewModel, UploadType>(UploadType.Roster));
 			NewNonGameUploadCommand = ReactiveCommand.CreateFromTask(NavigateToNonGameUpload);
 			NavigateBackCommand = ReactiveCommand.Create(navigation.NavigateBack);

@@ -248,7 +248,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 }
             }
 
-            private async Task AddFile(UploadType uploadType = UploadType.Video)
+            private async Task AddFile(UploadType uploadType = UploadType.Game)
             {
                 var files = await Parent._fileSystem.OpenFiles(uploadType);
 

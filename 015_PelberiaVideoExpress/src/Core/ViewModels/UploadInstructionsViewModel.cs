@@ -110,7 +110,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
             switch (uploadConfiguration.Type)
             {
-                case UploadType.BoxScore:
+                case UploadType.BoxScoreOrPlayByPlay:
                     // Box score instructions depend on the configured sport: baseball and softball
                     // share their own text, and every other sport gets the generic box score text.
                     switch (_sportConfigService.GetConfig().Sport)
@@ -172,12 +172,12 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
                     break;
 
-                case UploadType.Other:
+                case UploadType.NonGame:
                     _navigation.NavigateTo<UploadDetailsNonGameViewModel, UploadConfiguration>(uploadConfiguration);
                     break;
 
                 // Box scores skip the details screen and upload right away.
-                case UploadType.BoxScore:
+                case UploadType.BoxScoreOrPlayByPlay:
                     StartUpload(uploadConfiguration);
                     break;
             }

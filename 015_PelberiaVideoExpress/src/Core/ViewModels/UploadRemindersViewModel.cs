@@ -119,11 +119,11 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
                         break;
 
-                    case UploadType.Other:
+                    case UploadType.NonGame:
                         _navigation.NavigateTo<UploadDetailsNonGameViewModel, UploadConfiguration>(uploadConfiguration);
                         break;
 
-                    case UploadType.BoxScore:
+                    case UploadType.BoxScoreOrPlayByPlay:
                         StartUpload(uploadConfiguration);
                         break;
                 }

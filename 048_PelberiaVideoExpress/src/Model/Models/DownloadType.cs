@@ -13,12 +13,5 @@ namespace Pelberia.VideoExpress.Model.Models
 		GameSegments,
 		NonGame,
 		Data,
-		VideoFile,
-		RawFile,
-		GameInfo,
-		Install,
-		Update,
-		OnDemand,
-		Profile,
 	}
 }

@@ -193,7 +193,7 @@ namespace Pelberia.VideoExpress.Model.Models
                 var statuses = value.Split(',');
                 // The enum value is formatted with the invariant culture so that the text matches
                 // the server's plain digits under any locale.
-                HasDataUploads = statuses.Contains(((int)UploadType.Data).ToString(CultureInfo.InvariantCulture));
+                HasDataUploads = statuses.Contains(((int)UploadType.BoxScoreOrPlayByPlay).ToString(CultureInfo.InvariantCulture));
             }
         }
 
