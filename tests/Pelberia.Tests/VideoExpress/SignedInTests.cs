@@ -18,6 +18,7 @@ using Pelberia.VideoExpress.App;
 using Pelberia.VideoExpress.App.Views;
 using Pelberia.VideoExpress.Core.ViewModels;
 using Pelberia.VideoExpress.Model.Interfaces;
+using Pelberia.VideoExpress.Model.Models;
 using Pelberia.VideoExpress.Services;
 
 using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
@@ -59,6 +60,26 @@ public class SignedInTests
         Assert.IsType<DownloadChooseNonGameVideoView>(program.Open<DownloadChooseNonGameVideoViewModel>());
         Assert.IsType<SendFilmExchangeInviteView>(program.Open<SendFilmExchangeInviteViewModel>());
         Assert.IsType<StartMenuView>(program.Open<StartMenuViewModel>());
+    }
+
+    // Downloading a game's full video in high quality, as the video type and quality pages queue
+    // it, creates the download of the game's segments through the REST client and goes home.
+    [AvaloniaFact]
+    public void A_full_game_video_download_is_created_through_the_client()
+    {
+        using var program = SignedIn.Start();
+        var video = new GameVideoModel { GameID = 7 };
+
+        var type = program.Open<DownloadChooseVideoTypeViewModel, DownloadConfiguration>(new DownloadConfiguration { GameID = 7, GameVideo = video });
+        Assert.IsType<DownloadChooseVideoTypeView>(program.Page);
+        type.FullGameDownloadCommand.Execute(null);
+        program.RunUntil(() => program.Page is DownloadChooseVideoQualityView);
+        ((DownloadChooseVideoQualityViewModel)program.Main.CurrentRoutableViewModel).DownloadHDVideoCommand.Execute(null);
+        program.RunUntil(() => SignedIn.Api(nameof(IVideoExpressApiService.CreateDownload)).Any());
+
+        var request = (CreateDownload)Assert.Single(SignedIn.Api(nameof(IVideoExpressApiService.CreateDownload))).Args[0];
+        Assert.Equal((Pelberia.Video.Express.Models.DownloadType.GameVideoFull, 7u, "high"), (request.DownloadType, request.GameId, request.Profile));
+        Assert.IsType<HomeScreenView>(program.Page);
     }
 
     /// <summary>
@@ -151,7 +172,7 @@ public class SignedInTests
                 nameof(IWebServiceClient.DoPostMethodRequest) => Task.FromResult(new WebRequestResult { Success = true, Response = "{\"Token\":\"t0k3n\"}" }),
                 _ => null,
             });
-            var api = Fake<IVideoExpressApiService>(out ApiCalls, (m, _) => m.Name switch
+            var api = Fake<IVideoExpressApiService>(out ApiCalls, (m, a) => m.Name switch
             {
                 nameof(IVideoExpressApiService.GetConfig) => Task.FromResult(new CustomerConfig()),
                 nameof(IVideoExpressApiService.GetMe) => Task.FromResult(new Customer
@@ -159,6 +180,7 @@ public class SignedInTests
                     CustomerId = 1, CustomerTeamId = 2, CustomerLeagueId = 3, SportId = 1, UserId = "u1",
                     Sports = new() { 1 }, Angles = new(), FilmExchangeInvites = new(), Scopes = new(),
                 }),
+                nameof(IVideoExpressApiService.CreateDownload) => Task.FromResult(new Download { Id = 42, GameId = ((CreateDownload)a[0]).GameId }),
                 // Lists come back empty.
                 _ when m.ReturnType.IsGenericType && m.ReturnType.GenericTypeArguments[0] is { IsGenericType: true } list
                        && list.GetGenericTypeDefinition() == typeof(List<>)
@@ -183,6 +205,20 @@ public class SignedInTests
                 Thread.Sleep(5);
             }
             Dispatcher.UIThread.RunJobs();
+        }
+
+        /// <summary>The calls the REST client has had so far (downloads and uploads call it off the UI thread).</summary>
+        public static List<(string Method, object[] Args)> Api(string method)
+        {
+            return ApiCalls.ToArray().Where(c => c.Method == method).ToList();
+        }
+
+        /// <summary>Navigates with a parameter, as the program's pages do, and gives the page's view model.</summary>
+        public TViewModel Open<TViewModel, TParameter>(TParameter parameter) where TViewModel : IRoutableViewModelWithParameter<TParameter>
+        {
+            Main.NavigateTo<TViewModel, TParameter>(parameter);
+            RunUntil(() => Page is IViewFor { ViewModel: TViewModel });
+            return (TViewModel)Main.CurrentRoutableViewModel;
         }
 
         /// <summary>Navigates as the program's pages do and gives the page's view.</summary>
