@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.ReactiveUI;
 using Avalonia.Threading;
@@ -26,7 +27,7 @@ using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
 namespace Pelberia.Tests.VideoExpress;
 
 [CollectionDefinition(nameof(VideoExpressStart), DisableParallelization = true)]
-public class VideoExpressStart;
+public class VideoExpressStart : ICollectionFixture<SignedInTests.ProgramStyles>;
 
 // The program after sign-in, as its start joins it (Main's and the bootstrapper's registrations,
 // the app's services, view models, views and styles, its main window under the desktop lifetime),
@@ -39,8 +40,8 @@ public class SignedInTests
     {
         using var program = SignedIn.Start();
 
-        Assert.IsType<StartMenuViewModel>(program.Main.CurrentRoutableViewModel);
-        Assert.IsType<StartMenuView>(program.Page);
+        Assert.IsType<StartMenuView>(SignedIn.FirstPage);
+        Assert.IsType<StartMenuViewModel>(((StartMenuView)SignedIn.FirstPage).ViewModel);
         Assert.Equal("coach@example.com", Assert.Single(SignedIn.WebCalls, c => c.Method == nameof(IWebServiceClient.DoPostMethodRequest)).Args.OfType<object[]>().Single()[1]);
     }
 
@@ -82,10 +83,110 @@ public class SignedInTests
         Assert.IsType<HomeScreenView>(program.Page);
     }
 
+    // A game upload, from the upload type page through the game, the reminders, the instructions,
+    // the file picked and the details, creates the game's upload through the REST client.
+    [AvaloniaFact]
+    public void A_game_upload_is_created_through_the_client()
+    {
+        using var program = SignedIn.Start();
+        var video = Path.GetTempFileName();
+        SignedIn.PickedFiles = new[] { video };
+        try
+        {
+            program.Open<UploadChooseTypeViewModel>();
+            ((UploadChooseTypeViewModel)program.Main.CurrentRoutableViewModel).NewGameUploadCommand.Execute(null);
+            var game = Next<UploadChooseGameViewModel, UploadChooseGameView>(program);
+            program.RunUntil(() => game.Teams.Count > 0);
+            game.Teams.Selected = game.Teams.Single();
+            program.RunUntil(() => game.Games != null);
+            game.SelectedGame = game.Games.Single();
+            game.ContinueCommand.Execute(null);
+            Next<UploadRemindersViewModel, UploadRemindersView>(program).ContinueCommand.Execute(null);
+            Next<UploadInstructionsViewModel, UploadInstructionsView>(program).ContinueCommand.Execute(null);
+            var details = Next<UploadDetailsGameViewModel, UploadDetailsGameView>(program);
+            details.CommentText = "Both halves";
+            details.ContinueCommand.Execute(null);
+            program.RunUntil(() => SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload)).Any());
+
+            var request = (CreateUpload)Assert.Single(SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload))).Args[0];
+            Assert.Equal((Pelberia.Video.Express.Models.UploadType.Game, 7u, "Both halves"), (request.UploadType, request.GameId, request.Comment));
+            Assert.IsType<HomeScreenView>(program.Page);
+        }
+        finally
+        {
+            SignedIn.PickedFiles = Array.Empty<string>();
+            File.Delete(video);
+        }
+    }
+
+    // A film exchange invite with a game included, sent from its page, goes to the REST client
+    // with the opponent and the game, and the program tells it was sent.
+    [AvaloniaFact]
+    public void A_film_exchange_invite_is_sent_through_the_client()
+    {
+        using var program = SignedIn.Start();
+        program.Open<SendFilmExchangeInviteViewModel>();
+        var invite = (SendFilmExchangeInviteViewModel)program.Main.CurrentRoutableViewModel;
+        var games = Assert.IsType<SendFilmExchangeInviteGameViewModel>(invite.SelectedItem);
+        program.RunUntil(() => games.Teams.Count > 0);
+        games.Teams.Selected = games.Teams.Single();
+        program.RunUntil(() => games.ExcludedGames is { Count: > 0 });
+        games.IncludeCommand.Execute(games.ExcludedGames.Single());
+        invite.OpponentName = "Away coach";
+        invite.OpponentEmail = "away@example.com";
+        invite.SendCommand.Execute(null);
+        program.RunUntil(() => program.Window.OwnedWindows.Count > 0);
+
+        var request = (CreateFilmExchangeInvite)Assert.Single(SignedIn.Api(nameof(IVideoExpressApiService.CreateFilmExchangeInvite))).Args[0];
+        Assert.Equal(("Away coach", "away@example.com", 7u, true), (request.ToName, request.ToEmail, Assert.Single(request.GameIds), request.IsGameVideo));
+        var sent = Assert.IsType<MessageBoxWindow>(Assert.Single(program.Window.OwnedWindows));
+        sent.Close();
+    }
+
+    private static TViewModel Next<TViewModel, TView>(SignedIn program)
+    {
+        program.RunUntil(() => program.Page is TView);
+        Assert.IsType<TView>(program.Page);
+        return (TViewModel)program.Main.CurrentRoutableViewModel;
+    }
+
+    /// <summary>
+    /// The app's resources and styles (its Initialize) on the session's application, as long as
+    /// these tests run: the program's window keeps them while it lives.
+    /// </summary>
+    public sealed class ProgramStyles : IDisposable
+    {
+        private static readonly ResourceDictionary Resources = new();
+        private static readonly List<Avalonia.Styling.IStyle> Styles = new();
+
+        internal static void Attach()
+        {
+            if (Styles.Count > 0) return;
+            var app = new AvaloniaApp();
+            app.Initialize();
+            foreach (var (key, value) in app.Resources) Resources.Add(key, value);
+            Styles.AddRange(app.Styles);
+            app.Styles.Clear();
+            Application.Current!.Resources.MergedDictionaries.Add(Resources);
+            Application.Current.Styles.AddRange(Styles);
+        }
+
+        public void Dispose()
+        {
+            if (Styles.Count == 0) return;
+            HeadlessUnitTestSession.GetOrStartForAssembly(typeof(ProgramStyles).Assembly).Dispatch(() =>
+            {
+                SignedIn.Hide();
+                Application.Current!.Styles.RemoveAll(Styles);
+                Application.Current.Resources.MergedDictionaries.Remove(Resources);
+            }, CancellationToken.None).Wait();
+        }
+    }
+
     /// <summary>
     /// The program, started and signed in through its login page once (its container and main
-    /// window live as long as the process); each test takes it with the program's locator, lifetime
-    /// and resources, and disposing gives the other tests theirs back.
+    /// window live as long as the process); each test takes it with the program's locator and
+    /// lifetime, and disposing gives the other tests theirs back.
     /// </summary>
     internal sealed class SignedIn : IDisposable
     {
@@ -95,10 +196,13 @@ public class SignedInTests
         private static IDependencyResolver _program;
         private static IViewLocator _views;
         private static AvaloniaApp _app;
-        private static readonly ResourceDictionary Resources = new();
+
+        /// <summary>The page the main window showed once signed in.</summary>
+        public static object FirstPage { get; private set; }
 
         public static List<(string Method, object[] Args)> WebCalls;
         public static List<(string Method, object[] Args)> ApiCalls;
+        public static string[] PickedFiles = Array.Empty<string>();
 
         private readonly IDependencyResolver _previous = (IDependencyResolver)Locator.GetLocator();
 
@@ -126,19 +230,14 @@ public class SignedInTests
             }
 
             // The program runs under the desktop lifetime (the headless session's application was
-            // set up without one), with the app's resources.
+            // set up without one), with the app's resources and styles.
             LifetimeField.SetValue(Application.Current, Lifetime);
             if (_app is null)
             {
                 _app = new AvaloniaApp();
                 LifetimeField.SetValue(_app, Lifetime);
-                _app.Initialize();
-                foreach (var (key, value) in _app.Resources) Resources.Add(key, value);
-                Application.Current!.Resources.MergedDictionaries.Add(Resources);
+                ProgramStyles.Attach();
                 _app.OnFrameworkInitializationCompleted();
-                var styles = _app.Styles.ToList();
-                _app.Styles.Clear();
-                started.Window.Styles.AddRange(styles);
                 started.Window.Show();
                 Dispatcher.UIThread.RunJobs();
                 var login = Assert.IsType<LoginViewModel>(started.Main.CurrentRoutableViewModel);
@@ -146,19 +245,16 @@ public class SignedInTests
                 login.Password = "s3cret";
                 login.LoginCommand.Execute(null);
                 started.RunUntil(() => started.Main.CurrentRoutableViewModel is not LoginViewModel);
-            }
-            else
-            {
-                Application.Current!.Resources.MergedDictionaries.Add(Resources);
+                FirstPage = started.Page;
             }
             return started;
         }
 
         private static void Register()
         {
-            // What Main registers before the bootstrapper starts.
-            ServiceLocator.RegisterSingleton<AvaloniaFileDialogService>(Locator.CurrentMutable);
-            ServiceLocator.Register<IFileDialogService, AvaloniaFileDialogService>(Locator.CurrentMutable);
+            // Main registers the desktop's file dialog before the bootstrapper starts; here a double picks the files.
+            var files = Fake<IFileDialogService>(out _, (m, _) => m.Name == nameof(IFileDialogService.OpenFileDialog) ? Task.FromResult(PickedFiles) : null);
+            ServiceLocator.RegisterSingleton(Locator.CurrentMutable, () => files);
             // UseReactiveUI: ReactiveUI's defaults, then the app's services over them during setup.
             _ = RxApp.MainThreadScheduler;
             Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
@@ -180,6 +276,11 @@ public class SignedInTests
                     CustomerId = 1, CustomerTeamId = 2, CustomerLeagueId = 3, SportId = 1, UserId = "u1",
                     Sports = new() { 1 }, Angles = new(), FilmExchangeInvites = new(), Scopes = new(),
                 }),
+                nameof(IVideoExpressApiService.GetSeasons) => Task.FromResult(new List<SeasonLeague> { new() { SeasonId = 2026, LeagueId = 3, SportTypeId = 1, LeagueName = "League", IsDefault = true } }),
+                nameof(IVideoExpressApiService.GetTeams) => Task.FromResult(new List<Team> { new() { Id = 2, Name = "Home" } }),
+                nameof(IVideoExpressApiService.GetGames) => Task.FromResult(new List<Game> { new() { Id = 7, LeagueId = 3, Name = "Home vs Away", Date = new DateTime(2026, 12, 1), TeamA = new() { Id = 2 }, TeamB = new() { Id = 5 } } }),
+                nameof(IVideoExpressApiService.CreateUpload) => Task.FromResult(new Upload { Id = 9, GameId = ((CreateUpload)a[0]).GameId ?? 0 }),
+                nameof(IVideoExpressApiService.CreateUploadFile) => Task.FromResult(new Pelberia.Video.Express.Models.UploadFile { Id = 1, UploadId = 9 }),
                 nameof(IVideoExpressApiService.CreateDownload) => Task.FromResult(new Download { Id = 42, GameId = ((CreateDownload)a[0]).GameId }),
                 // Lists come back empty.
                 _ when m.ReturnType.IsGenericType && m.ReturnType.GenericTypeArguments[0] is { IsGenericType: true } list
@@ -192,6 +293,7 @@ public class SignedInTests
             // The container keeps what it has given out once: the doubles stay over the program's servers.
             Assert.Same(web, Locator.Current.GetService<IWebServiceClient>());
             Assert.Same(api, Locator.Current.GetService<IVideoExpressApiService>());
+            Assert.Same(files, Locator.Current.GetService<IFileDialogService>());
             // The bootstrapper's web client services (what its AfterSetup registers first).
             typeof(AppBootstrapper).GetMethod("RegisterWebClientServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
         }
@@ -229,9 +331,15 @@ public class SignedInTests
             return Page;
         }
 
+        /// <summary>Hides the program's window once these tests are done (closing it would end the program's lifetime).</summary>
+        internal static void Hide()
+        {
+            Lifetime.MainWindow?.Hide();
+            Dispatcher.UIThread.RunJobs();
+        }
+
         public void Dispose()
         {
-            Application.Current!.Resources.MergedDictionaries.Remove(Resources);
             LifetimeField.SetValue(Application.Current, null);
             Locator.SetLocator(_previous);
         }
