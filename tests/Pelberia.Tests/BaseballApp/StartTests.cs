@@ -10,20 +10,20 @@ using Splat;
 namespace Pelberia.Tests.BaseballApp;
 
 [CollectionDefinition(nameof(BaseballStart), DisableParallelization = true)]
-public class BaseballStart;
+public class BaseballStart : ICollectionFixture<BaseballProgram>;
 
 // The program's start registers what its first screen needs: the login view model and the
 // sign-in it calls, the offline authentication service over the identity server's login dialog.
 [Collection(nameof(BaseballStart))]
-public class StartTests
+public class StartTests(BaseballProgram program)
 {
     [Fact]
     public void The_start_registers_the_login_screen_and_the_sign_in_it_calls()
     {
-        var locator = Locator.GetLocator();
+        var container = AppContainer.Current.Container;
         try
         {
-            new NetCoreAppBootstrapper().Initialize(AppBuilder.Configure<App>(), isBaseball: true);
+            AppContainer.Current.Container = program.Container;
 
             var signIn = AppContainer.Current.Container.GetInstance<IBaseballAuthenticationService>("Real");
             Assert.IsType<OfflineBaseballAuthenticationService>(signIn);
@@ -33,7 +33,7 @@ public class StartTests
         }
         finally
         {
-            Locator.SetLocator(locator);
+            AppContainer.Current.Container = container;
         }
     }
 }

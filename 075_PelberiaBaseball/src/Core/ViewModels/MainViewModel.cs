@@ -560,14 +560,15 @@ namespace Pelberia.Baseball.Core.ViewModels
                 .DisposeWith(this);
 
             // The hop to the thread pool and back to the UI defers the navigation instead of
-            // running it inside the Send call that raised it.
-            navigationStateProvider.SwitchToMultiGame.AsObservable(this)
+            // running it inside the Send call that raised it. Only switches sent from now on count:
+            // the bus's latest value (empty before any switch) would leave the login screen at start.
+            navigationStateProvider.SwitchToMultiGame.AsObservable(this, includeLatest: false)
                 .ObserveOnThreadPool()
                 .ObserveOnUI()
                 .Subscribe((_) => GoToMultiGameView())
                 .DisposeWith(this);
 
-            navigationStateProvider.SwitchToDataPanel.AsObservable(this)
+            navigationStateProvider.SwitchToDataPanel.AsObservable(this, includeLatest: false)
                 .ObserveOnThreadPool()
                 .ObserveOnUI()
                 .Subscribe((_) => GoToDataPanelView())

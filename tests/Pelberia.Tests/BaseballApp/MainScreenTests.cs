@@ -1,0 +1,183 @@
+using System.Globalization;
+using System.Reflection;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless.XUnit;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Themes.Fluent;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using LightInject;
+using Pelberia.Baseball.App;
+using Pelberia.Baseball.Core.ViewModels;
+using Pelberia.Baseball.NetCoreApp;
+using Pelberia.Client;
+using Pelberia.Common.Security;
+using ReactiveUI;
+using Avalonia.ReactiveUI;
+using Splat;
+using Pelberia.Baseball.App.MultiGame;
+using Pelberia.Baseball.Core.ViewModels.MultiGame;
+
+namespace Pelberia.Tests.BaseballApp;
+
+// The program as its start leaves it, started once for the tests of its collection (the start
+// fills the filters' sport tables, which it may do once a process), with the identity server and
+// the data server as the tests' own doubles.
+public sealed class BaseballProgram
+{
+    public readonly ServiceContainer Container = new();
+    public readonly IReadonlyDependencyResolver Locator;
+
+    public BaseballProgram()
+    {
+        var locator = Splat.Locator.GetLocator();
+        var container = AppContainer.Current.Container;
+        var culture = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture);
+        AppContainer.Current.Container = Container;
+        try
+        {
+            // The doubles stand in for what the start registers for the two servers.
+            Replace(DispatchProxy.Create<IAuthenticationService, Identity>());
+            Replace(DispatchProxy.Create<ISynergyClient, Server>());
+            new NetCoreAppBootstrapper().Initialize(AppBuilder.Configure<App>(), isBaseball: true);
+            // What App.Initialize readies before its markup loads (the rest of it needs the desktop lifetime).
+            typeof(App).GetMethod("InitializeInternal", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
+            Locator = Splat.Locator.Current;
+        }
+        finally
+        {
+            AppContainer.Current.Container = container;
+            Splat.Locator.SetLocator(locator);
+            (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture) = culture;
+        }
+    }
+
+    static void Replace<T>(T instance) => AppContainer.Current.Container.Override(r => r.ServiceType == typeof(T),
+        (_, r) => new ServiceRegistration { ServiceType = typeof(T), ServiceName = r.ServiceName, Value = instance });
+
+    /// <summary>
+    /// Runs a test against the started program: its container and locator, ReactiveUI on the UI
+    /// thread (UseReactiveUI), the app's theme and the desktop lifetime that keeps its main window.
+    /// </summary>
+    public async Task Run(Func<IClassicDesktopStyleApplicationLifetime, Task> test)
+    {
+        var locator = Splat.Locator.GetLocator();
+        var container = AppContainer.Current.Container;
+        var scheduler = RxApp.MainThreadScheduler;
+        var styles = new Avalonia.Styling.IStyle[] { new FluentTheme(), new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") } };
+        var lifetime = typeof(Application).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Single(f => f.FieldType == typeof(IApplicationLifetime));
+        using var desktop = new ClassicDesktopStyleApplicationLifetime();
+        AppContainer.Current.Container = Container;
+        Splat.Locator.SetLocator((IDependencyResolver)Locator);
+        RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
+        Application.Current!.Styles.AddRange(styles);
+        lifetime.SetValue(Application.Current, desktop);
+        try
+        {
+            await test(desktop);
+        }
+        finally
+        {
+            desktop.MainWindow?.Close();
+            lifetime.SetValue(Application.Current, null);
+            Application.Current.Styles.RemoveAll(styles);
+            RxApp.MainThreadScheduler = scheduler;
+            Splat.Locator.SetLocator(locator);
+            AppContainer.Current.Container = container;
+        }
+    }
+
+    // The identity server: signs in at once and hands over a token.
+    public class Identity : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
+        {
+            "Login" or "Logout" or "Refresh" => Task.FromResult(true),
+            "get_AccessToken" => "token",
+            "InterceptRefresh" => System.Reactive.Disposables.Disposable.Empty,
+            _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
+        };
+    }
+
+    // The data server: knows the signed-in user and answers every other request with nothing
+    // (empty lists, no entity).
+    public class Server : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            var type = method!.ReturnType;
+            if (method.Name == "GetMeUser")
+                return Task.FromResult(new global::LanvaLix.Response<global::LanvaLix.Security.User>(new global::LanvaLix.Security.User
+                {
+                    Id = "u1", Username = "coach", Type = global::LanvaLix.Security.UserType.Admin, Scope = [],
+                    Team = new global::LanvaLix.Sport.TeamRef { Id = "t1" },
+                }));
+            if (type.IsInterface && method.Name.StartsWith("get_"))
+                return DispatchProxy.Create(type, typeof(Server));
+            if (type == typeof(Task))
+                return Task.CompletedTask;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+            {
+                var result = type.GetGenericArguments()[0];
+                return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, [Empty(result)]);
+            }
+            return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+        }
+
+        static object? Empty(Type type)
+        {
+            if (type.IsValueType) return Activator.CreateInstance(type);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() is var list && (list == typeof(List<>) || list == typeof(IEnumerable<>) || list == typeof(IReadOnlyList<>) || list == typeof(IList<>)))
+                return Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetGenericArguments()));
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType()!, 0);
+            if (!type.Name.Contains("Response") || type.GetConstructor(Type.EmptyTypes) is null) return null;
+            var value = Activator.CreateInstance(type)!;
+            foreach (var property in type.GetProperties().Where(p => p.CanWrite && p.Name == "Result"))
+                property.SetValue(value, Empty(property.PropertyType));
+            return value;
+        }
+    }
+}
+
+// The program after sign-in, as App opens it: the main window over the main view model.
+[Collection(nameof(BaseballStart))]
+public class MainScreenTests(BaseballProgram program)
+{
+    // The main window as App.OnFrameworkInitializationCompleted makes it, shown.
+    static (MainWindow, MainViewModel, Pelberia.Controls.RoutedViewHost) Open(IClassicDesktopStyleApplicationLifetime desktop)
+    {
+        var window = new MainWindow();
+        var router = window.FindControl<Pelberia.Controls.RoutedViewHost>("router")!;
+        router.CacheProvider = App.GetInstance<MainWindowViewCacheProvider>();
+        desktop.MainWindow = window;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return (window, Assert.IsType<MainViewModel>(window.DataContext), router);
+    }
+
+    static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 40 && !done(); i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
+    }
+
+    // The window opens at the login screen; signed in, it shows the main screen: the menu bar and
+    // the multi-game charts.
+    [AvaloniaFact]
+    public Task Signing_in_opens_the_main_screen() => program.Run(async desktop =>
+    {
+        var (window, main, router) = Open(desktop);
+        var login = Assert.IsType<LoginViewModel>(main.CurrentViewModel);
+        Assert.IsType<LoginControl>(router.CacheProvider.CurrentView);
+
+        await login.Login();
+        await Until(() => router.CacheProvider.CurrentView is MultiGameView);
+
+        Assert.Equal("", login.LoginError);
+        Assert.True(main.IsLoggedIn);
+        Assert.IsType<MultiGameViewModel>(main.CurrentViewModel);
+        Assert.True(Assert.IsType<MultiGameView>(router.CacheProvider.CurrentView).IsEffectivelyVisible);
+        Assert.True(window.FindControl<RadioButton>("SingleGameButton")!.IsEffectivelyVisible);
+    });
+}
