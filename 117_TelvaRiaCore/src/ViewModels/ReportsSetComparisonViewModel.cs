@@ -134,7 +134,7 @@ public class ReportsSetComparisonViewModel : ViewModelBase<GamesComparisonFilter
 
     private void UpdateMainGamesCount(ICompositeFilter compositeFilter)
     {
-        var gamesFilter = compositeFilter.GetChildFilter<GamesFilter>();
+        var gamesFilter = compositeFilter?.GetChildFilter<GamesFilter>();
 
         // A missing or empty games filter means all games: the count comes from the comparison's
         // facets, or 0 with no comparison, and no summary is shown.
