@@ -138,9 +138,8 @@ public class NavigationBarViewModel : ViewModelBase, INavigationBarViewModel
     private void OnLoggedIn()
     {
         IsLoggedIn = true;
-        // Multigame is always disabled after sign-in; advanced tagging depends on the user's
-        // access scope.
-        MultigameComponent.IsAvailable = false;
+        // Each component is available by the user's access scope.
+        MultigameComponent.IsAvailable = _scopeService.HasMGSCAccess();
         AdvancedTaggingComponent.IsAvailable = _scopeService.HasPCLAAccess();
     }
 }

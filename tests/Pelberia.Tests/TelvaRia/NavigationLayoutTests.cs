@@ -15,7 +15,7 @@ namespace Pelberia.Tests.TelvaRia;
 
 public class NavigationLayoutTests
 {
-    // Signed-in user with advanced tagging access; every other member answers its default.
+    // Signed-in user holding every access scope (a bool answers true); every other member answers its default.
     public class Fake : DispatchProxy
     {
         public static readonly Subject<User> LoggedIn = new();
@@ -28,7 +28,7 @@ public class NavigationLayoutTests
 
     static T Make<T>() where T : class => DispatchProxy.Create<T, Fake>();
 
-    // After sign-in the navigation bar shows the components the user may open, and picking
+    // After sign-in the navigation bar offers the components the user's scopes open, and picking
     // advanced tagging asks the main view model to navigate there.
     [AvaloniaFact]
     public void After_sign_in_the_navigation_bar_offers_advanced_tagging_and_picking_it_navigates()
@@ -45,7 +45,7 @@ public class NavigationLayoutTests
         var buttons = view.GetVisualDescendants().OfType<RadioButton>().ToDictionary(b => (string)b.Content!);
         Assert.True(view.GetVisualDescendants().OfType<DockPanel>().First().IsEffectivelyVisible);
         Assert.True(buttons["Advanced Tagging"].IsEnabled);
-        Assert.False(buttons["Multigame"].IsEnabled);
+        Assert.True(buttons["Multigame"].IsEnabled);
 
         buttons["Advanced Tagging"].IsChecked = true;
         Dispatcher.UIThread.RunJobs();
