@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
-using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.ReactiveUI;
 using Avalonia.Threading;
@@ -27,7 +26,7 @@ using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
 namespace Pelberia.Tests.VideoExpress;
 
 [CollectionDefinition(nameof(VideoExpressStart), DisableParallelization = true)]
-public class VideoExpressStart : ICollectionFixture<SignedInTests.ProgramStyles>;
+public class VideoExpressStart;
 
 // The program after sign-in, as its start joins it (Main's and the bootstrapper's registrations,
 // the app's services, view models, views and styles, its main window under the desktop lifetime),
@@ -143,6 +142,30 @@ public class SignedInTests
         sent.Close();
     }
 
+    // The home screen's settings and film exchange buttons open their windows over the main window.
+    [AvaloniaFact]
+    public void The_home_screen_opens_its_settings_and_film_exchange_windows()
+    {
+        using var program = SignedIn.Start();
+        program.Open<HomeScreenViewModel>();
+        var home = (HomeScreenViewModel)program.Main.CurrentRoutableViewModel;
+
+        Assert.IsType<ChangeRipDirectoryWindow>(Opened(program, home.ChangeRipDirectoryCommand));
+        Assert.IsType<ChangeTimeZoneWindow>(Opened(program, home.ChangeTimeZoneCommand));
+        Assert.IsType<AttachFilmExchangeWindow>(Opened(program, home.AttachFilmExchangeInviteCommand));
+        Assert.IsType<AboutWindow>(Opened(program, home.AboutCommand));
+    }
+
+    private static Window Opened(SignedIn program, System.Windows.Input.ICommand command)
+    {
+        command.Execute(null);
+        program.RunUntil(() => program.Window.OwnedWindows.Count > 0);
+        var window = Assert.Single(program.Window.OwnedWindows);
+        window.Close();
+        Dispatcher.UIThread.RunJobs();
+        return window;
+    }
+
     private static TViewModel Next<TViewModel, TView>(SignedIn program)
     {
         program.RunUntil(() => program.Page is TView);
@@ -151,42 +174,10 @@ public class SignedInTests
     }
 
     /// <summary>
-    /// The app's resources and styles (its Initialize) on the session's application, as long as
-    /// these tests run: the program's window keeps them while it lives.
-    /// </summary>
-    public sealed class ProgramStyles : IDisposable
-    {
-        private static readonly ResourceDictionary Resources = new();
-        private static readonly List<Avalonia.Styling.IStyle> Styles = new();
-
-        internal static void Attach()
-        {
-            if (Styles.Count > 0) return;
-            var app = new AvaloniaApp();
-            app.Initialize();
-            foreach (var (key, value) in app.Resources) Resources.Add(key, value);
-            Styles.AddRange(app.Styles);
-            app.Styles.Clear();
-            Application.Current!.Resources.MergedDictionaries.Add(Resources);
-            Application.Current.Styles.AddRange(Styles);
-        }
-
-        public void Dispose()
-        {
-            if (Styles.Count == 0) return;
-            HeadlessUnitTestSession.GetOrStartForAssembly(typeof(ProgramStyles).Assembly).Dispatch(() =>
-            {
-                SignedIn.Hide();
-                Application.Current!.Styles.RemoveAll(Styles);
-                Application.Current.Resources.MergedDictionaries.Remove(Resources);
-            }, CancellationToken.None).Wait();
-        }
-    }
-
-    /// <summary>
-    /// The program, started and signed in through its login page once (its container and main
-    /// window live as long as the process); each test takes it with the program's locator and
-    /// lifetime, and disposing gives the other tests theirs back.
+    /// The program, started and signed in through its login page by the first test (its container
+    /// and the singletons in it live as long as the process). Each test has an application of its
+    /// own: it takes the program's locator, lifetime, resources and styles, and a main window that
+    /// signs in again with the saved credentials; disposing gives the other tests their locator back.
     /// </summary>
     internal sealed class SignedIn : IDisposable
     {
@@ -195,7 +186,6 @@ public class SignedInTests
         private static readonly ClassicDesktopStyleApplicationLifetime Lifetime = new();
         private static IDependencyResolver _program;
         private static IViewLocator _views;
-        private static AvaloniaApp _app;
 
         /// <summary>The page the main window showed once signed in.</summary>
         public static object FirstPage { get; private set; }
@@ -229,15 +219,19 @@ public class SignedInTests
                 Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
             }
 
-            // The program runs under the desktop lifetime (the headless session's application was
-            // set up without one), with the app's resources and styles.
+            // The program runs under the desktop lifetime (the test's application is set up
+            // without one), with the app's resources and styles (its Initialize).
             LifetimeField.SetValue(Application.Current, Lifetime);
-            if (_app is null)
+            var app = new AvaloniaApp();
+            LifetimeField.SetValue(app, Lifetime);
+            app.Initialize();
+            foreach (var (key, value) in app.Resources) Application.Current!.Resources.Add(key, value);
+            var styles = app.Styles.ToList();
+            app.Styles.Clear();
+            Application.Current!.Styles.AddRange(styles);
+            if (FirstPage is null)
             {
-                _app = new AvaloniaApp();
-                LifetimeField.SetValue(_app, Lifetime);
-                ProgramStyles.Attach();
-                _app.OnFrameworkInitializationCompleted();
+                app.OnFrameworkInitializationCompleted();
                 started.Window.Show();
                 Dispatcher.UIThread.RunJobs();
                 var login = Assert.IsType<LoginViewModel>(started.Main.CurrentRoutableViewModel);
@@ -246,6 +240,12 @@ public class SignedInTests
                 login.LoginCommand.Execute(null);
                 started.RunUntil(() => started.Main.CurrentRoutableViewModel is not LoginViewModel);
                 FirstPage = started.Page;
+            }
+            else
+            {
+                Lifetime.MainWindow = new MainWindow();
+                started.Window.Show();
+                started.RunUntil(() => started.Main.CurrentRoutableViewModel is StartMenuViewModel && started.Page is StartMenuView);
             }
             return started;
         }
@@ -329,13 +329,6 @@ public class SignedInTests
             Main.NavigateTo<TViewModel>();
             RunUntil(() => Main.CurrentRoutableViewModel is TViewModel && Page is IViewFor { ViewModel: TViewModel });
             return Page;
-        }
-
-        /// <summary>Hides the program's window once these tests are done (closing it would end the program's lifetime).</summary>
-        internal static void Hide()
-        {
-            Lifetime.MainWindow?.Hide();
-            Dispatcher.UIThread.RunJobs();
         }
 
         public void Dispose()
