@@ -67,6 +67,14 @@ public class TaggingViewModel : ViewModelBase
             .Where(user => user is not null)
             .SubscribeSequentialAsync(_ => LoadReportsSets())
             .DisposeWith(this);
+        // A filter applied (the composite filter published) or a refresh asked for reloads the
+        // selected set's rows; while a saved state loads, its partial changes wait for the filter
+        // the load publishes at its end.
+        tagReportsStateProvider.CompositeFilter.AsObservable(this, false).Select(_ => (object)this)
+            .Merge(tagReportsStateProvider.RefreshReports.AsObservable(this, false))
+            .Where(_ => !tagReportsStateProvider.AppStateLoadInProgress.GetCurrentOrDefault())
+            .SafeSubscribeAsync(_ => RefreshReports())
+            .DisposeWith(this);
         this.WhenAnyValue(vm => vm.ReportsSets)
             .Subscribe(sets => _tagReportsStateProvider.HasReports.Send(sets.Count > 0))
             .DisposeWith(this);
@@ -140,6 +148,11 @@ public class TaggingViewModel : ViewModelBase
     private ReportsSetViewModel? EditableSet => ReportsSets.OfType<ReportsSetViewModel>().FirstOrDefault();
 
     private ICompositeFilter CurrentFilter => _tagReportsStateProvider.CompositeFilter.GetCurrentOrDefault();
+
+    private Task RefreshReports() =>
+        SelectedReportsSet is { } set && CurrentFilter is { } filter
+            ? set.DataProvider.RefreshReportData(filter)
+            : Task.CompletedTask;
 
     private async Task AddTag(TagPlaceholder tag)
     {

@@ -68,7 +68,7 @@ public class FilterViewsTests
     }
 
     // The program's styles (those its App names) for the length of a test.
-    sealed class ProgramStyles : IDisposable
+    internal sealed class ProgramStyles : IDisposable
     {
         private readonly IStyle[] _styles =
         {

@@ -2,9 +2,7 @@ using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
-using Avalonia.Markup.Xaml.Styling;
 using Avalonia.ReactiveUI;
-using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using LanvaLix;
@@ -34,8 +32,9 @@ public class SignInTests
         _ => null,
     };
 
-    // The data server knows the coach; every list it holds is empty.
-    static Func<MethodInfo, object?[]?, object?> Server(global::LanvaLix.Security.User coach) => (method, _) =>
+    // The data server knows the coach and the records it is given: a list asks for the records of
+    // its kind, a single record for the first of them; all else is empty.
+    static Func<MethodInfo, object?[]?, object?> Server(global::LanvaLix.Security.User coach, object[] records) => (method, _) =>
     {
         var type = method.ReturnType;
         if (method.Name == "GetMeUser")
@@ -44,7 +43,7 @@ public class SignInTests
         }
         if (type.IsInterface && !typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && !type.IsGenericType)
         {
-            return Make(type, Server(coach));
+            return Make(type, Server(coach, records));
         }
         if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(Task<>))
         {
@@ -52,12 +51,24 @@ public class SignInTests
         }
         var result = type.GetGenericArguments()[0];
         object? answer = result.IsGenericType && result.GetGenericTypeDefinition() == typeof(PagedResponse<>)
-            ? Activator.CreateInstance(result, Activator.CreateInstance(typeof(List<>).MakeGenericType(result.GetGenericArguments())), 0)
+            ? Activator.CreateInstance(result, Of(result.GetGenericArguments()[0], records), records.Length)
             : result.IsGenericType && result.GetGenericTypeDefinition() == typeof(Response<>)
-                ? Activator.CreateInstance(result, Empty(result.GetGenericArguments()[0]))
-                : Empty(result);
+                ? Activator.CreateInstance(result, records.FirstOrDefault(result.GetGenericArguments()[0].IsInstanceOfType) ?? Empty(result.GetGenericArguments()[0]))
+                : result.IsGenericType && result.GetGenericTypeDefinition() == typeof(List<>)
+                    ? Of(result.GetGenericArguments()[0], records)
+                    : Empty(result);
         return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, new[] { answer });
     };
+
+    static System.Collections.IList Of(Type type, object[] records)
+    {
+        var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type))!;
+        foreach (var record in records.Where(type.IsInstanceOfType))
+        {
+            list.Add(record);
+        }
+        return list;
+    }
 
     static object? Empty(Type type) =>
         type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(type)
@@ -75,11 +86,17 @@ public class SignInTests
         readonly System.Reactive.Concurrency.IScheduler _scheduler = RxApp.MainThreadScheduler;
         readonly IMessageBus _bus = MessageBus.Current;
         readonly object? _container = ContainerField.GetValue(AppContainer.Current);
+        // The program's styles, in the application as its App has them.
+        readonly FilterViewsTests.ProgramStyles _styles = new();
 
         public readonly List<Exception> Errors = new();
         public readonly MainWindow Window;
 
-        public Program(params string[] scopes)
+        public Program(params string[] scopes) : this(Array.Empty<object>(), scopes)
+        {
+        }
+
+        public Program(object[] records, params string[] scopes)
         {
             ContainerField.SetValue(AppContainer.Current, ContainerField.GetValue(new AppContainer()));
             MessageBus.Current = new MessageBus();
@@ -94,7 +111,7 @@ public class SignInTests
             AppContainer.Current
                 .RegisterInstance<Pelberia.Common.Security.IAuthenticationService, Pelberia.Common.Security.IAuthenticationService>(
                     Make<Pelberia.Common.Security.IAuthenticationService>(Identity))
-                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach)));
+                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, records)));
             // What the start's UseReactiveUI sets once the platform is up, and the start's Skia renderer.
             RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
             Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
@@ -105,19 +122,13 @@ public class SignInTests
             typeof(AppVersion).GetMethod("ParseVersionString", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(AppVersion.Current, null);
 
             Window = new MainWindow();
-            // The program's styles (those its App names).
-            Window.Styles.AddRange(new Avalonia.Styling.IStyle[]
-            {
-                new FluentTheme(),
-                new StyleInclude((Uri?)null) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") },
-                new StyleInclude((Uri?)null) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") },
-            });
             Window.Show();
             Dispatcher.UIThread.RunJobs();
 
             var login = Window.GetVisualDescendants().OfType<LoginView>().Single();
             Press(login.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Sign in")));
-            Dispatcher.UIThread.RunJobs();
+            // Until the router's page transition has taken the login page away.
+            Until(() => Window.GetVisualDescendants().OfType<LoginView>().Any() ? null : Page);
         }
 
         // The view the main window's router shows.
@@ -132,9 +143,40 @@ public class SignInTests
             Dispatcher.UIThread.RunJobs();
         }
 
+        // The team picked in the team filter, opened from the filters bar, and applied.
+        public void ApplyTeam(string team)
+        {
+            var bar = Window.GetVisualDescendants().OfType<global::TelvaRia.App.Views.Filters.DataFiltersSelectionView>().Single();
+            var filters = bar.GetVisualDescendants().OfType<ListBox>().Single();
+            filters.SelectedItem = filters.Items.Single(f => ((global::TelvaRia.Core.ViewModels.Filters.IFilterViewModel<global::TelvaRia.Model.DataFilters.IDataFilter>)f!).Name == "Team");
+            var view = Until(() => Window.GetVisualDescendants().OfType<global::TelvaRia.App.Views.Filters.TeamFilterView>().SingleOrDefault());
+            var picked = Until(() => view.GetVisualDescendants().OfType<ComboBox>()
+                .SelectMany(c => c.Items.OfType<global::TelvaRia.Model.Games.Team>().Where(t => t.FullName == team).Select(t => (c, t))).FirstOrDefault() is ({ } c, { } t) ? Tuple.Create(c, t) : null);
+            picked.Item1.SelectedItem = picked.Item2;
+            Press(view.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Apply")));
+        }
+
+        // Runs the program's jobs (its calls answer at once, on the thread pool) and its clock until the value comes.
+        public static T Until<T>(Func<T?> value) where T : class
+        {
+            for (var i = 0; i < 1000; i++)
+            {
+                // The render clock (page transitions) moves on only when told to.
+                Avalonia.Headless.AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+                Dispatcher.UIThread.RunJobs();
+                if (value() is { } found)
+                {
+                    return found;
+                }
+                Thread.Sleep(10);
+            }
+            throw new TimeoutException();
+        }
+
         public void Dispose()
         {
             Window.Close();
+            _styles.Dispose();
             RxApp.DefaultExceptionHandler = _handler;
             RxApp.MainThreadScheduler = _scheduler;
             MessageBus.Current = _bus;
@@ -168,6 +210,54 @@ public class SignInTests
 
         program.Pick("Advanced Tagging");
         Assert.IsType<AdvancedTaggingMainView>(program.Page);
+        Assert.Empty(program.Errors);
+    }
+
+    // One league and season; the coach's team with two players and two games; the server's report
+    // of the tag's possessions.
+    static readonly object[] League =
+    {
+        new global::LanvaLix.Basketball.BasketballLeague { Id = "l1", Iid = 1, Name = "Pro League", Abbreviation = "PL" },
+        new global::LanvaLix.Sport.Season { Id = "s1", Iid = 5, Name = "2025-2026", League = new MonikerRef { Id = "l1", Iid = 1, Name = "Pro League", Abbr = "PL" } },
+        new global::LanvaLix.Basketball.BasketballTeam { Id = "t1", Iid = 2, Name = "Hawks", FullName = "City Hawks", Abbreviation = "CH", League = new MonikerRef { Id = "l1", Iid = 1, Name = "Pro League", Abbr = "PL" } },
+        new global::LanvaLix.Basketball.BasketballPlayer { Id = "p1", Iid = 11, FirstName = "Al", LastName = "Reed", Name = "Al Reed", Number = 4 },
+        new global::LanvaLix.Basketball.BasketballPlayer { Id = "p2", Iid = 12, FirstName = "Bo", LastName = "Fry", Name = "Bo Fry", Number = 9 },
+        Game("g1", 21, new DateTime(2025, 11, 2)),
+        Game("g2", 22, new DateTime(2025, 11, 9)),
+        new global::LanvaLix.Basketball.PossessionReport
+        {
+            Id = new global::LanvaLix.Basketball.PossessionReportId { Leagueid = 1, Seasonid = 5, Teamid = 2 },
+            League = new MonikerRef { Id = "l1", Iid = 1 }, Team = new MonikerRef { Id = "t1", Iid = 2 },
+            Possessions = 12, PointMade = 14, ShotAttempt = 10, ShotMade = 6, Shot2Attempt = 10, Shot2Made = 6, Turnover = 2,
+        },
+    };
+
+    static global::LanvaLix.Sport.Game Game(string id, uint iid, DateTime date) => new()
+    {
+        Id = id, Iid = iid, Date = date, Name = id,
+        League = new MonikerRef { Id = "l1", Iid = 1 }, Season = new BasicMonikerRef { Id = "s1", Iid = 5 },
+        HomeTeam = new global::LanvaLix.Sport.TeamRef { Id = "t1", Iid = 2, Name = "Hawks", FullName = "City Hawks" },
+        AwayTeam = new global::LanvaLix.Sport.TeamRef { Id = "t3", Iid = 3, Name = "Owls", FullName = "Town Owls" },
+    };
+
+    // Signed in to advanced tagging with a tag in the report, the user picks the team in the team
+    // filter and applies it: the report set loads the tag's rows from the server into the grid.
+    [AvaloniaFact]
+    public void A_team_applied_in_the_team_filter_fills_the_report_grid()
+    {
+        using var program = new Program(League, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess);
+        var tagging = Assert.IsType<AdvancedTaggingMainView>(program.Page);
+        // A tag in the report (the program's dunk tag), sent as the tag query builder sends one.
+        new global::TelvaRia.Core.Services.Tags.TagsStubService(AppContainer.Current.GetInstance<global::TelvaRia.Core.Services.StateProvider.Tags.ITagsStateProvider>()).AddTags();
+        Dispatcher.UIThread.RunJobs();
+
+        program.ApplyTeam("City Hawks");
+
+        var grid = tagging.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid");
+        // The tag's row with the server's counts (possessions, points).
+        var row = Program.Until(() => grid.GetVisualDescendants().OfType<DataGridRow>().Where(r => r.IsVisible)
+            .Select(r => string.Join("|", r.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text))).SingleOrDefault(r => r.Contains("|12|")));
+        Assert.Equal("Dunk|All|12|14|1.17|2|60.0", row);
         Assert.Empty(program.Errors);
     }
 }
