@@ -15,14 +15,14 @@ namespace Pelberia.VideoExpress.Services
 
         public ISportConfig GetConfig()
         {
-            // Baseball, lacrosse and volleyball are multi-angle and cannot take a full-game
+            // Baseball, softball and hockey are multi-angle and cannot take a full-game
             // upload; every other sport gets the opposite settings.
             switch (_userPreferences.Sport)
             {
                 // Sport with multi angle by default and not able to upload full game at once
                 case Sport.Baseball:
-                case Sport.Lacrosse:
-                case Sport.Volleyball:
+                case Sport.Softball:
+                case Sport.Hockey:
                     return new SportConfig { Sport = _userPreferences.Sport, FullGameDownloads = false , MultiAngle = true};
                 default:
                     return new SportConfig { Sport = _userPreferences.Sport, FullGameDownloads = true, MultiAngle = false };

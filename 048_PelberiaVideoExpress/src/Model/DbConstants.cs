@@ -32,19 +32,10 @@ namespace Pelberia.VideoExpress.Model
 		Baseball = 2,
 		Hockey = 4,
 		Softball = 10,
-		MensBasketball,
-		WomensBasketball,
-		Lacrosse,
-		Volleyball,
-		Cricket,
 		CricketODI,
 		CricketTest,
 		Golf,
-		MBK,
-		Ground,
-		League,
-		HighSchoolBaseball,
-		VarsityBaseball
+		MBK
 	}
 #pragma warning restore CS1591
 }

@@ -96,8 +96,8 @@ namespace Pelberia.VideoExpress.App.Views
             {
                 switch (_userPrefService.Sport)
                 {
-                    case Sport.Ground:
-                    case Sport.Cricket:
+                    case Sport.Baseball:
+                    case Sport.Softball:
                         {
                             yield return 3;
                             yield return 10;
@@ -108,7 +108,7 @@ namespace Pelberia.VideoExpress.App.Views
                             break;
                         }
 
-                    case Sport.League:
+                    case Sport.Hockey:
                         {
                             yield return 20;
                             yield return 22;
@@ -231,8 +231,8 @@ namespace Pelberia.VideoExpress.App.Views
 
             switch (_userPrefService.Sport)
             {
-                case Sport.Ground:
-                case Sport.Cricket:
+                case Sport.Baseball:
+                case Sport.Softball:
                     {
                         // Some columns stand for a group of angles. The column for 3 also counts 1
                         // and 2, the column for 10 also counts 8, and the column for 20 also
@@ -245,7 +245,7 @@ namespace Pelberia.VideoExpress.App.Views
                         break;
                     }
 
-                case Sport.League:
+                case Sport.Hockey:
                     {
                         if ((angleId == 20) || (angleId == 21))
                             allowedAngleIds = new[] { 20, 21 };

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Controls.Presenters;
 using Avalonia.Headless.XUnit;
 using Avalonia.ReactiveUI;
 using Avalonia.Threading;
@@ -16,7 +17,9 @@ using Pelberia.Video.Express.Models;
 using Pelberia.VideoExpress;
 using Pelberia.VideoExpress.App;
 using Pelberia.VideoExpress.App.Views;
+using Pelberia.VideoExpress.Core.Resources;
 using Pelberia.VideoExpress.Core.ViewModels;
+using Pelberia.VideoExpress.Model;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
 using Pelberia.VideoExpress.Services;
@@ -154,6 +157,49 @@ public class SignedInTests
         Assert.IsType<ChangeTimeZoneWindow>(Opened(program, home.ChangeTimeZoneCommand));
         Assert.IsType<AttachFilmExchangeWindow>(Opened(program, home.AttachFilmExchangeInviteCommand));
         Assert.IsType<AboutWindow>(Opened(program, home.AboutCommand));
+    }
+
+    // A setting changed after sign-in is saved (in the folder the program's log made at start), and
+    // the service reads it back at the next start, with the user name the sign-in saved.
+    [AvaloniaFact]
+    public void A_changed_preference_is_saved_and_read_back()
+    {
+        using var program = SignedIn.Start();
+        Locator.Current.GetService<IUserPreferencesService>()!.DisplayTimeZone = "Europe/Oslo";
+
+        var again = new UserPreferencesService(Locator.Current.GetService<IConfigurationService>());
+        Assert.Equal(("Europe/Oslo", "coach@example.com"), (again.DisplayTimeZone, again.UserName));
+    }
+
+    // The upload and download choices follow the user's sport: the signed-in basketball team has no
+    // non-game downloads, and a baseball team uploads its pitch chart before its video.
+    [AvaloniaFact]
+    public void The_upload_and_download_choices_follow_the_sport()
+    {
+        using var program = SignedIn.Start();
+        var preferences = Locator.Current.GetService<IUserPreferencesService>()!;
+        try
+        {
+            Assert.Equal(Sport.Basketball, preferences.Sport);
+            program.Open<DownloadChooseTypeViewModel>();
+            Assert.DoesNotContain(Master.StartNonGameDownload, Shown(program));
+
+            preferences.Sport = Sport.Baseball;
+            program.Open<UploadChooseTypeViewModel>();
+            Assert.Contains(Master.PitchChartUpload, Shown(program));
+            Assert.DoesNotContain(Master.NewNonGameUpload, Shown(program));
+        }
+        finally
+        {
+            preferences.Sport = Sport.Basketball;
+        }
+    }
+
+    private static List<string> Shown(SignedIn program)
+    {
+        return ((Control)program.Page).GetVisualDescendants().Where(c => c.IsEffectivelyVisible)
+            .Select(c => c switch { TextBlock t => t.Text, ContentPresenter p => p.Content as string, _ => null })
+            .Where(t => t != null).ToList()!;
     }
 
     private static Window Opened(SignedIn program, System.Windows.Input.ICommand command)
@@ -296,6 +342,11 @@ public class SignedInTests
             Assert.Same(files, Locator.Current.GetService<IFileDialogService>());
             // The bootstrapper's web client services (what its AfterSetup registers first).
             typeof(AppBootstrapper).GetMethod("RegisterWebClientServices", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
+            // A first start: no preferences saved by an earlier run (they would sign in at once).
+            var saved = Locator.Current.GetService<IConfigurationService>()!.PreferencesPath;
+            if (File.Exists(saved)) File.Delete(saved);
+            // Its logging, which makes the program's folder on the first event logged.
+            typeof(AppBootstrapper).GetMethod("SetupLogging", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
         }
 
         /// <summary>Runs the dispatcher until the condition holds (the doubles answer at once; the program's awaits go round the dispatcher).</summary>

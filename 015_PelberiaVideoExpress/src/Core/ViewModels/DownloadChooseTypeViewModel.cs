@@ -62,7 +62,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             {
                 var sport = _userPreferences.Sport;
 
-                if (sport == Sport.MensBasketball || sport == Sport.WomensBasketball)
+                if (sport == Sport.Basketball)
                 {
                     return false;
                 }

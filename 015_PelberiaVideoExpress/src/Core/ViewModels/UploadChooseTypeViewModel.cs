@@ -93,8 +93,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 			{
 				switch (_userPreferences.Sport)
 				{
-					case Sport.HighSchoolBaseball:
-					case Sport.VarsityBaseball:
+					case Sport.Baseball:
 						return true;
 
 					default:
