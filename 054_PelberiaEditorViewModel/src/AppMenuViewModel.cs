@@ -975,7 +975,7 @@ namespace Pelberia.Editor.ViewModel
         {
             if (await _authService.Refresh())
             {
-                _eventManager.Raise<RefreshAllEvent>();
+                _eventManager.Raise<RefreshEditsEvent, EditTypeEventArgs>(new EditTypeEventArgs());
             }
         }
 

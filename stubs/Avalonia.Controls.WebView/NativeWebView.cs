@@ -52,8 +52,12 @@ namespace Avalonia.Controls
             {
                 var uri = Source;
                 _address.Text = uri?.ToString() ?? string.Empty;
-                NavigationStarted?.Invoke(this, new WebViewNavigationEventArgs(uri));
-                NavigationCompleted?.Invoke(this, new WebViewNavigationEventArgs(uri));
+                // A browser loads the page after the call that set the address has returned.
+                Threading.Dispatcher.UIThread.Post(() =>
+                {
+                    NavigationStarted?.Invoke(this, new WebViewNavigationEventArgs(uri));
+                    NavigationCompleted?.Invoke(this, new WebViewNavigationEventArgs(uri));
+                });
             }
         }
     }

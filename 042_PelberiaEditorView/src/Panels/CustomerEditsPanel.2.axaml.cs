@@ -247,7 +247,7 @@ namespace Pelberia.Editor.View.Panels
                 Mode = BindingMode.OneWay,
                 Converter = Converter("BoolToFontStyleConverter")
             });
-            nameText.Bind(TextBlock.TextProperty, new Binding("Name"));
+            nameText.Bind(TextBlock.TextProperty, new Binding("Title"));
             nameGrid.Children.Add(nameText);
 
             return root;

@@ -318,7 +318,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		// The grid is left editable for the Name column's in-place rename; every other column is
 		// read-only on its own.
 		gridView.IsReadOnly = false;
-		gridView.Bind(DataGrid.ItemsSourceProperty, new Binding("ClipCustomerEditRows"));
+		gridView.Bind(DataGrid.ItemsSourceProperty, new Binding("ItemsProxy"));
 		gridView.UseCustomFilters = true;
 		gridView.Bind(DataGrid.SelectedItemProperty, new Binding("SelectedItem") { Mode = BindingMode.TwoWay });
 		gridView.SelectionMode = DataGridSelectionMode.Extended;

@@ -161,7 +161,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         gridPlayList.Bind(PlaylistGridView.IsGroupingEnabledProperty, new Binding("IsGroupingEnabled"));
         // The grid is read-only whenever the view model reports CanEdit as false.
         gridPlayList.Bind(DataGrid.IsReadOnlyProperty, new Binding("!CanEdit"));
-        gridPlayList.Bind(DataGrid.ItemsSourceProperty, new Binding("Items"));
+        gridPlayList.Bind(DataGrid.ItemsSourceProperty, new Binding("ItemsProxy"));
         gridPlayList.Bind(PlaylistGridView.PlaylistColumnsProperty, new Binding("Columns"));
         gridPlayList.SetValue(DataGrid.RowGroupThemeProperty, FindStaticResource("RowGroupTheme"));
         gridPlayList.UseCustomFilters = true;

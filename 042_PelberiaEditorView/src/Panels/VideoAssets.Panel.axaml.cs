@@ -53,10 +53,10 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         resources.Add("GameTypeToHumanReadableStringConverter", Templates.CreateGameTypeConverter());
         resources.Add("BooleanAndConverter", Templates.CreateBooleanAndConverter());
         resources.Add("LocationStatusToStringConverter", Templates.CreateLocationStatusConverter());
-        resources.Add("TitleCellTemplate", Templates.CreateNameCellTemplate());
-        resources.Add("TitleCellEditTemplate", Templates.CreateNameEditingTemplate());
+        resources.Add("TitleCellTemplate", CodeDataTemplate.Of<AssetViewModel>(() => Templates.CreateNameCellTemplate().Build(null)!));
+        resources.Add("TitleCellEditTemplate", CodeDataTemplate.Of<AssetViewModel>(() => Templates.CreateNameEditingTemplate().Build(null)!));
         resources.Add("OperationsTemplate", Templates.CreateOperationsTemplate(BuildLiveCaptureItem));
-        resources.Add("StatusCellTemplate", new FuncDataTemplate<AssetViewModel>((_, _) => BuildLocationCell()));
+        resources.Add("StatusCellTemplate", CodeDataTemplate.Of<AssetViewModel>(BuildLocationCell));
         Resources = resources;
 
         Styles.Add(new Style(x => x.OfType<DataGridRow>().Class("DragOverRow"))

@@ -3,6 +3,7 @@ using JetBrains.Annotations;
 using Pelberia.Data.Web;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Security;
 using Pelberia.Editor.ViewModel.Brokers;
@@ -98,6 +99,11 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 {
                     await DialogService.OpenSelectSportDialog(_eventManager, _container, availableSports);
                 }
+
+                // Signed in with a sport: what waited for the app to be ready runs now, and the
+                // edits lists load the user's edits.
+                EventManagerExtensions.AppInitialized = true;
+                _eventManager.Raise<RefreshEditsEvent, EditTypeEventArgs>(new EditTypeEventArgs());
             }
             else
             {

@@ -115,6 +115,12 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
             .Subscribe(OnEditArrangementChanged).DisposeWith(Disposables);
         DataAggregator.EditChanges.ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)
             .Subscribe(model => OnEditChanged(model)).DisposeWith(Disposables);
+
+        // A refresh of the edits lists (after sign-in, View > Refresh, a restore) reloads the panel
+        // when it names no edit type or this panel's.
+        EventManager.GetEvent<RefreshEditsEvent>()
+            .SubscribeAsync(_ => Refresh(), ThreadOption.UIThread, filter: args => args.EditType is null || CanHandleEditType(args.EditType))
+            .DisposeWith(Disposables);
     }
 
     protected abstract EditType EditType { get; }
