@@ -1,9 +1,13 @@
 using ReactiveUI;
+using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.Panels.Messaging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
@@ -13,7 +17,7 @@ namespace Pelberia.Editor.ViewModel;
 /// <summary>
 /// The main window: four docking groups (the left column and the top right, bottom left and bottom
 /// right areas) and the panels that always stand in the left column. The app menu acts on this
-/// window once it is made.
+/// window once it is made, and the panes it opens stand in the top right area.
 /// </summary>
 public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
 {
@@ -21,7 +25,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
     private ContentScaleViewModel _contentScale = new();
 
     public MainWindowViewModel(InfrastructureBroker infrastructureBroker, AppBroker appBroker,
-        AppMenuViewModel appMenuViewModel, TaggingViewModel tagging)
+        AppMenuViewModel appMenuViewModel, TaggingViewModel tagging, IPanelFactory panelFactory)
         : base(infrastructureBroker, appBroker)
     {
         Tagging = tagging;
@@ -45,6 +49,19 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
 
         appMenuViewModel.Initialize(this);
+
+        // The panes the app menu opens (View > Messages and Deleted Edits, Help > What's New) join
+        // the top right area beside the player, or come to the front where they already stand.
+        var events = infrastructureBroker.EventManager;
+        events.GetEvent<OpenMessagesPaneEvent>()
+            .Subscribe(_ => OpenPane(() => panelFactory.CreateMessagesPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        events.GetEvent<OpenDeletedEditsPaneEvent>()
+            .Subscribe(_ => OpenPane(() => panelFactory.CreateDeletedEditsPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        events.GetEvent<OpenLearningPaneEvent>()
+            .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
     }
 
     public TaggingViewModel Tagging { get; }
@@ -79,6 +96,18 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
     public PanelGroupViewModel? GetPanelGroup(PanelPlacement placement)
     {
         return _panelGroups.GetValueOrDefault(placement);
+    }
+
+    private void OpenPane<T>(Func<T> create) where T : Abstract.PanelBaseViewModel
+    {
+        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<T>().FirstOrDefault();
+        if (open?.ParentGroup is { } group)
+        {
+            group.SelectedPanel = open;
+            return;
+        }
+
+        TopRightPanelGroup.AddPanel(create());
     }
 
     private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,

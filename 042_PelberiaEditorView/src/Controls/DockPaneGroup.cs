@@ -131,6 +131,18 @@ public class DockPaneGroup : TabControl
     /// </summary>
     private void OnViewModelPanelsCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
+        // The bound list reports its first load (and any large change) as a reset: the panes are
+        // made again from the panels it now holds.
+        if (e.Action == NotifyCollectionChangedAction.Reset)
+        {
+            foreach (var pane in Panes)
+            {
+                RemovePane(pane);
+            }
+            AddPanes(ViewModel!.Panels);
+            return;
+        }
+
         if (e.OldItems is not null)
         {
             foreach (var panelViewModel in e.OldItems.OfType<PanelBaseViewModel>())

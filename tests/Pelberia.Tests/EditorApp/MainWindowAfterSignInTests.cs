@@ -25,6 +25,7 @@ using Pelberia.Editor.Services.LocalData;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
+using Pelberia.Editor.ViewModel.Panels;
 using Sport = LanvaLix.Sport.Sport;
 using League = LanvaLix.Sport.League;
 
@@ -37,13 +38,59 @@ public class MainWindowAfterSignInTests
     [AvaloniaFact]
     public void Signing_in_loads_the_main_window_panes()
     {
-        var previous = DependencyResolver.Container;
-        var userName = $"coach-{Guid.NewGuid():N}@example.com";
-        var environment = $"test-{Guid.NewGuid():N}";
-        var errors = new List<Exception>();
-        var headlessApp = Application.Current!;
-        var mainThread = ReactiveUI.RxApp.MainThreadScheduler;
-        try
+        using var editor = new SignedInEditor();
+
+        // Signed in, the dialog closes and the new user's hotkeys notice opens over the main window.
+        var notice = Assert.IsType<MessageBoxViewModel>(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault()));
+        Assert.StartsWith("We've merged Single Key and Combo Key hotkey defaults", notice.Message);
+        Assert.IsType<MainWindowViewModel>(Assert.Single(editor.Dialogs.GetAllDialogs(), d => d != notice));
+        notice.GoBack();
+
+        // The main window's left column shows the user's custom edits.
+        var window = editor.Window;
+        Assert.True(window.IsVisible);
+        var viewModel = Assert.IsType<MainWindowViewModel>(window.DataContext);
+        Assert.Same(viewModel.CustomEditsPanel, viewModel.TopLeftBottomPanelGroup.SelectedPanel);
+        Assert.NotNull(RunUntil(() => editor.Text("Practice reel")));
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void The_view_menu_opens_the_deleted_edits_and_the_help_menu_whats_new_beside_the_player()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
+
+        Assert.NotNull(RunUntil(() => editor.Text("Old drill")));
+        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+
+        editor.MenuItem("Help", "What's New").Command!.Execute(null);
+
+        Assert.IsType<LearningPaneViewModel>(RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as LearningPaneViewModel));
+        Assert.Equal(2, viewModel.TopRightPanelGroup.Panels.Count);
+        editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
+        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        Assert.Equal(2, viewModel.TopRightPanelGroup.Panels.Count);
+        Assert.Empty(editor.Errors);
+    }
+
+    /// <summary>
+    /// The program started as its Main starts it (but the updater), with doubles of the identity
+    /// server and the web client only, and the user signed in through the sign-in dialog.
+    /// </summary>
+    private sealed class SignedInEditor : IDisposable
+    {
+        private readonly IDependencyInjectionContainer _previous = DependencyResolver.Container;
+        private readonly Application _headlessApp = Application.Current!;
+        private readonly System.Reactive.Concurrency.IScheduler _mainThread = ReactiveUI.RxApp.MainThreadScheduler;
+        private readonly string _userName = $"coach-{Guid.NewGuid():N}@example.com";
+        private readonly string _environment = $"test-{Guid.NewGuid():N}";
+        private readonly ClassicDesktopStyleApplicationLifetime _desktop = new() { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+
+        public SignedInEditor()
         {
             // As the program's start (UseReactiveUI) sets it.
             ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
@@ -51,12 +98,11 @@ public class MainWindowAfterSignInTests
             var app = new Pelberia.Editor.Avalonia.App();
             MakeCurrent(app);
             app.Initialize();
-            using var desktop = new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown };
-            app.ApplicationLifetime = desktop;
-            var storage = new LocalAppDataStorageManager("PelberiaEditorTests", environment);
+            app.ApplicationLifetime = _desktop;
+            var storage = new LocalAppDataStorageManager("PelberiaEditorTests", _environment);
             var application = Fake<IApplication>(out _, (m, _) => m.Name switch
             {
-                nameof(IApplication.GetExceptionHandler) => Observer.Create<Exception>(errors.Add),
+                nameof(IApplication.GetExceptionHandler) => Observer.Create<Exception>(Errors.Add),
                 "get_Storage" => storage,
                 _ => null
             });
@@ -69,54 +115,55 @@ public class MainWindowAfterSignInTests
                 dir = dir.Parent;
             }
             container.RegisterSingleton<Pelberia.Themes.IThemeProvider>(() => new Pelberia.Themes.LocalFileProvider(Path.Combine(dir.FullName, "apps", "Editor", "Themes.json")));
-            // The identity server's double: it opens its page in the dialog's browser and signs the user in
-            // once the browser comes back to the redirect address.
+            // The identity server's double: it opens its page in the dialog's browser and signs the
+            // user in once the browser comes back to the redirect address.
             async Task<IAuthenticationResult> SignIn(IBrowser browser, IIdentityServerConfiguration configuration)
             {
                 var back = await browser.InvokeAsync(new BrowserOptions("https://localhost/identity/connect/authorize", configuration.RedirectUri));
-                return new AuthenticationResult(back.ResultType == BrowserResultType.Success) { Email = userName, Tokens = new LoginTokenSet { AccessToken = "token" } };
+                return new AuthenticationResult(back.ResultType == BrowserResultType.Success) { Email = _userName, Tokens = new LoginTokenSet { AccessToken = "token" } };
             }
             var identity = Fake<IAuthentication>(out _, (m, args) => m.Name == nameof(IAuthentication.Login) && args[0] is IBrowser browser
                 ? SignIn(browser, (IIdentityServerConfiguration)args[1])
                 : null);
             container.RegisterSingleton(() => identity);
-            var server = new Server(userName);
+            var server = new Server(_userName);
             container.RegisterSingleton(() => Fake<IClientFactory>(out _, (m, _) => m.ReturnType == typeof(ISynergyClient) ? server.Client : null));
 
             // The root services but the updater (Velopack's, which the program's Main starts).
             container.StartCrossPlatformServices();
-            var dialogs = container.GetService<IDialogService>();
+            Dialogs = container.GetService<IDialogService>();
 
             // The App opens the main window and the sign-in dialog over it.
             app.OnFrameworkInitializationCompleted();
-            var login = Assert.IsType<IdentityServerLoginDialogViewModel>(dialogs.GetAllDialogs().Last());
+            Window = Assert.IsType<MainWindow>(_desktop.MainWindow);
+            var login = Assert.IsType<IdentityServerLoginDialogViewModel>(Dialogs.GetAllDialogs().Last());
             login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
-
-            // Signed in, the dialog closes and the new user's hotkeys notice opens over the main window.
-            var notice = Assert.IsType<MessageBoxViewModel>(RunUntil(() => dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault()));
-            Assert.StartsWith("We've merged Single Key and Combo Key hotkey defaults", notice.Message);
-            Assert.IsType<MainWindowViewModel>(Assert.Single(dialogs.GetAllDialogs(), d => d != notice));
-            notice.GoBack();
-
-            // The main window's left column shows the user's custom edits.
-            var window = Assert.IsType<MainWindow>(desktop.MainWindow);
-            Assert.True(window.IsVisible);
-            var viewModel = Assert.IsType<MainWindowViewModel>(window.DataContext);
-            Assert.Same(viewModel.CustomEditsPanel, viewModel.TopLeftBottomPanelGroup.SelectedPanel);
-            Assert.NotNull(RunUntil(() => window.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == "Practice reel")));
-            Assert.Empty(errors);
-            window.Close();
         }
-        finally
+
+        public List<Exception> Errors { get; } = new();
+
+        public IDialogService Dialogs { get; }
+
+        public MainWindow Window { get; }
+
+        public TextBlock? Text(string text) => Window.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == text);
+
+        public MenuItem MenuItem(string menu, string item) => Window.GetVisualDescendants().OfType<MenuItem>()
+            .Single(m => (string?)m.Header == menu).Items.OfType<MenuItem>().Single(m => (string?)m.Header == item);
+
+        public void Dispose()
         {
+            Window.Close();
+            _desktop.Dispose();
             EventManagerExtensions.AppInitialized = false;
-            foreach (var folder in new[] { Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PelberiaEditorTests", environment), Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PelberiaEditor", userName) })
+            var data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            foreach (var folder in new[] { Path.Combine(data, "PelberiaEditorTests", _environment), Path.Combine(data, "PelberiaEditor", _userName) })
             {
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
-            DependencyResolver.Container = previous;
-            MakeCurrent(headlessApp);
-            ReactiveUI.RxApp.MainThreadScheduler = mainThread;
+            DependencyResolver.Container = _previous;
+            MakeCurrent(_headlessApp);
+            ReactiveUI.RxApp.MainThreadScheduler = _mainThread;
         }
     }
 
@@ -149,6 +196,7 @@ public class MainWindowAfterSignInTests
     private sealed class Server
     {
         private readonly Dictionary<Type, object> _records = new();
+        private readonly Dictionary<string, object> _byCommand = new();
 
         public Server(string userName)
         {
@@ -166,6 +214,11 @@ public class MainWindowAfterSignInTests
                 Sport = new DocumentRef { Id = sport.Id }
             };
             _records[typeof(League)] = league;
+            _byCommand["GetDeletedEdits"] = new global::LanvaLix.Editor.CustomerEdit
+            {
+                Id = "edit0", Title = "Old drill", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
+                IsDeleted = true, Deleted = DateTime.UtcNow, Sport = new DocumentRef { Id = sport.Id }
+            };
             Client = (ISynergyClient)Group(typeof(ISynergyClient));
         }
 
@@ -192,7 +245,7 @@ public class MainWindowAfterSignInTests
                 if (response.GetGenericTypeDefinition() == typeof(PagedResponse<>))
                 {
                     var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item))!;
-                    if (_records.TryGetValue(item, out var one)) list.Add(one);
+                    if ((_byCommand.TryGetValue(m.Name, out var one) || _records.TryGetValue(item, out one)) && item.IsInstanceOfType(one)) list.Add(one);
                     value = Activator.CreateInstance(response, list, list.Count)!;
                 }
                 else if (response.GetGenericTypeDefinition() == typeof(Response<>))

@@ -102,6 +102,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<MainWindowViewModel>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.Interfaces.IOpenTaggingPaneService, OpenTaggingPaneService>();
         container.RegisterSingleton<IPaneFactory>(() => new PaneFactory());
+        container.RegisterSingleton<IPanelFactory, PanelFactory>();
         container.RegisterSingleton<FnHotKeyManager>();
         container.RegisterSingleton<IFnHotKeyManager>(() => container.GetService<FnHotKeyManager>());
         container.RegisterSingleton<IFnHotKeyQuery>(() => container.GetService<FnHotKeyManager>());
