@@ -1,0 +1,262 @@
+using System.Reactive;
+using System.Reflection;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Duende.IdentityModel.OidcClient.Browser;
+using LanvaLix;
+using LanvaLix.Security;
+using Pelberia.Client;
+using Pelberia.Data;
+using Pelberia.Data.Authentication;
+using Pelberia.Data.Storage;
+using Pelberia.Data.Web;
+using Pelberia.Editor;
+using Pelberia.Editor.App.AppCode;
+using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Avalonia.Views;
+using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.Services.LocalData;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Interfaces;
+using Pelberia.Editor.ViewModel.Panels;
+using Sport = LanvaLix.Sport.Sport;
+using League = LanvaLix.Sport.League;
+
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+public class MainWindowAfterSignInTests
+{
+    [AvaloniaFact]
+    public void Signing_in_loads_the_main_window_panes()
+    {
+        using var editor = new SignedInEditor();
+
+        // Signed in, the dialog closes and the new user's hotkeys notice opens over the main window.
+        var notice = Assert.IsType<MessageBoxViewModel>(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault()));
+        Assert.StartsWith("We've merged Single Key and Combo Key hotkey defaults", notice.Message);
+        Assert.IsType<MainWindowViewModel>(Assert.Single(editor.Dialogs.GetAllDialogs(), d => d != notice));
+        notice.GoBack();
+
+        // The main window's left column shows the user's custom edits.
+        var window = editor.Window;
+        Assert.True(window.IsVisible);
+        var viewModel = Assert.IsType<MainWindowViewModel>(window.DataContext);
+        Assert.Same(viewModel.CustomEditsPanel, viewModel.TopLeftBottomPanelGroup.SelectedPanel);
+        Assert.NotNull(RunUntil(() => editor.Text("Practice reel")));
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void The_view_menu_opens_the_deleted_edits_and_the_help_menu_whats_new_beside_the_player()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
+
+        Assert.NotNull(RunUntil(() => editor.Text("Old drill")));
+        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+
+        editor.MenuItem("Help", "What's New").Command!.Execute(null);
+
+        Assert.IsType<LearningPaneViewModel>(RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as LearningPaneViewModel));
+        Assert.Equal(2, viewModel.TopRightPanelGroup.Panels.Count);
+        editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
+        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        Assert.Equal(2, viewModel.TopRightPanelGroup.Panels.Count);
+        Assert.Empty(editor.Errors);
+    }
+
+    /// <summary>
+    /// The program started as its Main starts it (but the updater), with doubles of the identity
+    /// server and the web client only, and the user signed in through the sign-in dialog.
+    /// </summary>
+    private sealed class SignedInEditor : IDisposable
+    {
+        private readonly IDependencyInjectionContainer _previous = DependencyResolver.Container;
+        private readonly Application _headlessApp = Application.Current!;
+        private readonly System.Reactive.Concurrency.IScheduler _mainThread = ReactiveUI.RxApp.MainThreadScheduler;
+        private readonly string _userName = $"coach-{Guid.NewGuid():N}@example.com";
+        private readonly string _environment = $"test-{Guid.NewGuid():N}";
+        private readonly ClassicDesktopStyleApplicationLifetime _desktop = new() { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+
+        public SignedInEditor()
+        {
+            // As the program's start (UseReactiveUI) sets it.
+            ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
+            // The main window is the program's App's: its styles, resources and window.
+            var app = new Pelberia.Editor.Avalonia.App();
+            MakeCurrent(app);
+            app.Initialize();
+            app.ApplicationLifetime = _desktop;
+            var storage = new LocalAppDataStorageManager("PelberiaEditorTests", _environment);
+            var application = Fake<IApplication>(out _, (m, _) => m.Name switch
+            {
+                nameof(IApplication.GetExceptionHandler) => Observer.Create<Exception>(Errors.Add),
+                "get_Storage" => storage,
+                _ => null
+            });
+            AppBootstrapper.Initialize(application, new DiskStorageLocator(new Uri(Assembly.GetExecutingAssembly().Location), storage));
+            var container = DependencyResolver.Container;
+            // The themes file the program ships beside it.
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir!.FullName, "apps", "Editor", "Themes.json")))
+            {
+                dir = dir.Parent;
+            }
+            container.RegisterSingleton<Pelberia.Themes.IThemeProvider>(() => new Pelberia.Themes.LocalFileProvider(Path.Combine(dir.FullName, "apps", "Editor", "Themes.json")));
+            // The identity server's double: it opens its page in the dialog's browser and signs the
+            // user in once the browser comes back to the redirect address.
+            async Task<IAuthenticationResult> SignIn(IBrowser browser, IIdentityServerConfiguration configuration)
+            {
+                var back = await browser.InvokeAsync(new BrowserOptions("https://localhost/identity/connect/authorize", configuration.RedirectUri));
+                return new AuthenticationResult(back.ResultType == BrowserResultType.Success) { Email = _userName, Tokens = new LoginTokenSet { AccessToken = "token" } };
+            }
+            var identity = Fake<IAuthentication>(out _, (m, args) => m.Name == nameof(IAuthentication.Login) && args[0] is IBrowser browser
+                ? SignIn(browser, (IIdentityServerConfiguration)args[1])
+                : null);
+            container.RegisterSingleton(() => identity);
+            var server = new Server(_userName);
+            container.RegisterSingleton(() => Fake<IClientFactory>(out _, (m, _) => m.ReturnType == typeof(ISynergyClient) ? server.Client : null));
+
+            // The root services but the updater (Velopack's, which the program's Main starts).
+            container.StartCrossPlatformServices();
+            Dialogs = container.GetService<IDialogService>();
+
+            // The App opens the main window and the sign-in dialog over it.
+            app.OnFrameworkInitializationCompleted();
+            Window = Assert.IsType<MainWindow>(_desktop.MainWindow);
+            var login = Assert.IsType<IdentityServerLoginDialogViewModel>(Dialogs.GetAllDialogs().Last());
+            login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        }
+
+        public List<Exception> Errors { get; } = new();
+
+        public IDialogService Dialogs { get; }
+
+        public MainWindow Window { get; }
+
+        public TextBlock? Text(string text) => Window.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == text);
+
+        public MenuItem MenuItem(string menu, string item) => Window.GetVisualDescendants().OfType<MenuItem>()
+            .Single(m => (string?)m.Header == menu).Items.OfType<MenuItem>().Single(m => (string?)m.Header == item);
+
+        public void Dispose()
+        {
+            Window.Close();
+            _desktop.Dispose();
+            EventManagerExtensions.AppInitialized = false;
+            var data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            foreach (var folder in new[] { Path.Combine(data, "PelberiaEditorTests", _environment), Path.Combine(data, "PelberiaEditor", _userName) })
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+            DependencyResolver.Container = _previous;
+            MakeCurrent(_headlessApp);
+            ReactiveUI.RxApp.MainThreadScheduler = _mainThread;
+        }
+    }
+
+    /// <summary>Runs the UI thread's work until the value shows (or 20 seconds pass).</summary>
+    private static T? RunUntil<T>(Func<T?> value) where T : class
+    {
+        var until = DateTime.UtcNow.AddSeconds(20);
+        T? found;
+        while ((found = value()) is null && DateTime.UtcNow < until)
+        {
+            Dispatcher.UIThread.RunJobs();
+            Thread.Sleep(10);
+        }
+        return found;
+    }
+
+    /// <summary>Makes the application the current one, with its styles, templates and resources (the test host's locator holds it).</summary>
+    private static void MakeCurrent(Application application)
+    {
+        const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        var locator = typeof(AvaloniaLocator).GetProperty("CurrentMutable", any)!.GetValue(null)!;
+        foreach (var service in typeof(AvaloniaObject).Assembly.GetTypes().Where(t => t.Name is "IGlobalDataTemplates" or "IGlobalStyles").Prepend(typeof(Application)))
+        {
+            var binding = locator.GetType().GetMethod("Bind", any)!.MakeGenericMethod(service).Invoke(locator, null)!;
+            binding.GetType().GetMethod("ToConstant", any)!.MakeGenericMethod(service).Invoke(binding, [application]);
+        }
+    }
+
+    /// <summary>The web client's double: every command group answers with an empty success, but for the user's own records.</summary>
+    private sealed class Server
+    {
+        private readonly Dictionary<Type, object> _records = new();
+        private readonly Dictionary<string, object> _byCommand = new();
+
+        public Server(string userName)
+        {
+            var sport = new Sport { Id = "basketball", Name = "Basketball" };
+            var league = new League { Id = "league", Iid = 12, Name = "League", Sport = new DocumentRef { Id = sport.Id } };
+            _records[typeof(User)] = new User
+            {
+                Id = "user", Iid = 7, Username = userName, First = "Pat", Last = "Coach",
+                Scope = ["coaches_station", "allow_league_12"], Created = DateTime.UtcNow
+            };
+            _records[typeof(Sport)] = sport;
+            _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
+            {
+                Id = "edit1", Title = "Practice reel", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
+                Sport = new DocumentRef { Id = sport.Id }
+            };
+            _records[typeof(League)] = league;
+            _byCommand["GetDeletedEdits"] = new global::LanvaLix.Editor.CustomerEdit
+            {
+                Id = "edit0", Title = "Old drill", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
+                IsDeleted = true, Deleted = DateTime.UtcNow, Sport = new DocumentRef { Id = sport.Id }
+            };
+            Client = (ISynergyClient)Group(typeof(ISynergyClient));
+        }
+
+        public ISynergyClient Client { get; }
+
+        // A list the server has nothing in.
+        private static object? Empty(Type type) =>
+            type.IsArray ? Array.CreateInstance(type.GetElementType()!, 0)
+            : type.IsGenericType && type.IsAssignableFrom(typeof(List<>).MakeGenericType(type.GenericTypeArguments[0])) ? Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GenericTypeArguments[0]))
+            : null;
+
+        private object Group(Type type)
+        {
+            var proxy = DispatchProxy.Create(type, typeof(Recorder));
+            ((Recorder)proxy).Answer = (m, _) =>
+            {
+                var result = m.ReturnType;
+                if (result.IsInterface && !result.IsGenericType) return Group(result);
+                if (!result.IsGenericType || result.GetGenericTypeDefinition() != typeof(Task<>)) return null;
+                var response = result.GenericTypeArguments[0];
+                if (!response.IsGenericType) return null;
+                var item = response.GenericTypeArguments[0];
+                object value;
+                if (response.GetGenericTypeDefinition() == typeof(PagedResponse<>))
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item))!;
+                    if ((_byCommand.TryGetValue(m.Name, out var one) || _records.TryGetValue(item, out one)) && item.IsInstanceOfType(one)) list.Add(one);
+                    value = Activator.CreateInstance(response, list, list.Count)!;
+                }
+                else if (response.GetGenericTypeDefinition() == typeof(Response<>))
+                {
+                    value = Activator.CreateInstance(response)!;
+                    response.GetProperty("Result")!.SetValue(value, _records.GetValueOrDefault(item) ?? Empty(item));
+                }
+                else return null;
+                return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(response).Invoke(null, [value]);
+            };
+            return proxy;
+        }
+    }
+}
