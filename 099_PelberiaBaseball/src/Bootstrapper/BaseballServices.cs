@@ -89,6 +89,16 @@ internal static class BaseballServices
         container.Register<Pelberia.Baseball.Data.DataExport.ICsvExportHelper, Pelberia.Baseball.Data.DataExport.CsvExportHelper>(new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Model.IDbConstantsService, Pelberia.Baseball.DataBuilders.DbConstantsService>(new PerContainerLifetime());
         container.Register<Pelberia.Controls.Wrappers.IDispatcherWrapper>(_ => new Pelberia.Controls.Wrappers.DispatcherWrapper(Avalonia.Threading.Dispatcher.UIThread), new PerContainerLifetime());
+        // The game view's CSV export, the practice view's session search and the view model
+        // factory the reports panel and the pitch event rows create their view models through.
+        container.Register<Pelberia.Baseball.Core.Services.Export.IGameCsvExporterFactory, Pelberia.Baseball.Core.Export.GameCsvExporterFactory>(new PerContainerLifetime());
+        container.Register<Pelberia.Baseball.Model.Practice.IPracticeSessionSearchHelper, Pelberia.Baseball.Model.Practice.PracticeSessionSearchHelper>(new PerContainerLifetime());
+        container.Register<IMultiGameViewModelFactory>(f =>
+        {
+            var factory = new MultiGameViewModelFactory();
+            factory.Init(type => (Pelberia.Common.IViewModel)f.Create(type));
+            return factory;
+        }, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
 
@@ -145,5 +155,15 @@ internal static class BaseballServices
                 container.Register(contract, view);
             }
         }
+
+        // The reports screen's view model is shown by the data panel view (as the main window's
+        // view cache pairs them).
+        container.Register(new ServiceRegistration
+        {
+            ServiceType = typeof(IViewFor<Pelberia.Baseball.Core.ViewModels.DataPanel.MultiGameDataPanelViewModel>),
+            ImplementingType = typeof(Pelberia.Baseball.App.DataPanel.DataPanelView),
+            FactoryExpression = new Func<IServiceFactory, object>(_ => new Pelberia.Baseball.App.DataPanel.DataPanelView()),
+            ServiceName = "",
+        });
     }
 }

@@ -17,7 +17,13 @@ using Pelberia.Common.Security;
 using ReactiveUI;
 using Avalonia.ReactiveUI;
 using Splat;
+using Pelberia.Baseball.App.DataPanel;
+using Pelberia.Baseball.App.Game;
 using Pelberia.Baseball.App.MultiGame;
+using Pelberia.Baseball.App.Persistence;
+using Pelberia.Baseball.Core.ViewModels.DataPanel;
+using Pelberia.Baseball.Core.ViewModels.Games;
+using Pelberia.Baseball.Core.ViewModels.Persistence;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 
 namespace Pelberia.Tests.BaseballApp;
@@ -29,6 +35,11 @@ public sealed class BaseballProgram
 {
     public readonly ServiceContainer Container = new();
     public readonly IReadonlyDependencyResolver Locator;
+
+    // The program's single main window (the main view model and the window's view cache are one
+    // each a run) and the desktop lifetime that keeps it.
+    public MainWindow? Window;
+    readonly ClassicDesktopStyleApplicationLifetime _desktop = new();
 
     public BaseballProgram()
     {
@@ -68,19 +79,17 @@ public sealed class BaseballProgram
         var scheduler = RxApp.MainThreadScheduler;
         var styles = new Avalonia.Styling.IStyle[] { new FluentTheme(), new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") } };
         var lifetime = typeof(Application).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Single(f => f.FieldType == typeof(IApplicationLifetime));
-        using var desktop = new ClassicDesktopStyleApplicationLifetime();
         AppContainer.Current.Container = Container;
         Splat.Locator.SetLocator((IDependencyResolver)Locator);
         RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
         Application.Current!.Styles.AddRange(styles);
-        lifetime.SetValue(Application.Current, desktop);
+        lifetime.SetValue(Application.Current, _desktop);
         try
         {
-            await test(desktop);
+            await test(_desktop);
         }
         finally
         {
-            desktop.MainWindow?.Close();
             lifetime.SetValue(Application.Current, null);
             Application.Current.Styles.RemoveAll(styles);
             RxApp.MainThreadScheduler = scheduler;
@@ -146,9 +155,9 @@ public sealed class BaseballProgram
 public class MainScreenTests(BaseballProgram program)
 {
     // The main window as App.OnFrameworkInitializationCompleted makes it, shown.
-    static (MainWindow, MainViewModel, Pelberia.Controls.RoutedViewHost) Open(IClassicDesktopStyleApplicationLifetime desktop)
+    (MainWindow, MainViewModel, Pelberia.Controls.RoutedViewHost) Open(IClassicDesktopStyleApplicationLifetime desktop)
     {
-        var window = new MainWindow();
+        var window = program.Window ??= new MainWindow();
         var router = window.FindControl<Pelberia.Controls.RoutedViewHost>("router")!;
         router.CacheProvider = App.GetInstance<MainWindowViewCacheProvider>();
         desktop.MainWindow = window;
@@ -162,22 +171,80 @@ public class MainScreenTests(BaseballProgram program)
         for (var i = 0; i < 40 && !done(); i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
     }
 
-    // The window opens at the login screen; signed in, it shows the main screen: the menu bar and
-    // the multi-game charts.
-    [AvaloniaFact]
-    public Task Signing_in_opens_the_main_screen() => program.Run(async desktop =>
+    // The window opens at the login screen; the check runs signed in (as the user's Log In does),
+    // and the user signs out after it, back to the login screen.
+    Task SignedIn(Func<MainWindow, MainViewModel, Pelberia.Controls.RoutedViewHost, Task> check) => program.Run(async desktop =>
     {
         var (window, main, router) = Open(desktop);
         var login = Assert.IsType<LoginViewModel>(main.CurrentViewModel);
         Assert.IsType<LoginControl>(router.CacheProvider.CurrentView);
-
         await login.Login();
-        await Until(() => router.CacheProvider.CurrentView is MultiGameView);
-
         Assert.Equal("", login.LoginError);
+        await Until(() => router.CacheProvider.CurrentView is MultiGameView);
+        try
+        {
+            await check(window, main, router);
+        }
+        finally
+        {
+            main.LogOutCommand.Execute(null);
+            await Until(() => main.CurrentViewModel is LoginViewModel);
+        }
+    });
+
+    // Picks a screen in the menu bar, as its button does.
+    static async Task<Control> Pick(MainWindow window, Pelberia.Controls.RoutedViewHost router, string button)
+    {
+        var previous = router.CacheProvider.CurrentView;
+        window.FindControl<RadioButton>(button)!.Command!.Execute(null);
+        await Until(() => router.CacheProvider.CurrentView != previous);
+        return Assert.IsAssignableFrom<Control>(router.CacheProvider.CurrentView);
+    }
+
+    // Signed in, the window shows the main screen: the menu bar and the multi-game charts.
+    [AvaloniaFact]
+    public Task Signing_in_opens_the_main_screen() => SignedIn((window, main, router) =>
+    {
         Assert.True(main.IsLoggedIn);
         Assert.IsType<MultiGameViewModel>(main.CurrentViewModel);
         Assert.True(Assert.IsType<MultiGameView>(router.CacheProvider.CurrentView).IsEffectivelyVisible);
         Assert.True(window.FindControl<RadioButton>("SingleGameButton")!.IsEffectivelyVisible);
+        return Task.CompletedTask;
+    });
+
+    // The single game button opens the game screen (its game chooser waits on the server's games).
+    [AvaloniaFact]
+    public Task The_single_game_button_opens_the_game_screen() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<GameView>(await Pick(window, router, "SingleGameButton"));
+
+        Assert.IsType<GameViewModel>(main.CurrentViewModel);
+        Assert.Same(main.CurrentViewModel, view.ViewModel);
+        Assert.True(view.IsEffectivelyVisible);
+    });
+
+    // The reports button opens the reports panel: the data panel view over the multi-game reports.
+    [AvaloniaFact]
+    public Task The_reports_button_opens_the_reports_panel() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<DataPanelView>(await Pick(window, router, "ReportsButton"));
+
+        Assert.IsType<MultiGameDataPanelViewModel>(main.CurrentViewModel);
+        Assert.Same(main.CurrentViewModel, view.ViewModel);
+        Assert.True(view.IsEffectivelyVisible);
+    });
+
+    // The saved reports button opens the saved reports on the user's own reports; the other tab
+    // is kept as the user's choice.
+    [AvaloniaFact]
+    public Task The_saved_reports_button_opens_the_saved_reports() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<SavedReportsView>(await Pick(window, router, "SavedReportsButton"));
+        var saved = Assert.IsType<SavedReportsViewModel>(main.CurrentViewModel);
+        var tabs = Assert.IsType<TabControl>(view.Content);
+
+        Assert.Equal(0, tabs.SelectedIndex);
+        tabs.SelectedIndex = 1;
+        Assert.False(saved.IsMyReportTab);
     });
 }

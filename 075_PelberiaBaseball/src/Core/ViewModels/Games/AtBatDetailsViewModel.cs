@@ -187,8 +187,9 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
             .DisposeWith(this);
 
         // Play requests are ignored when this instance is bound to a practice session type that
-        // differs from the current session, so only the matching view starts playback.
-        _stateProvider.PlayVideos.AsObservable(this).Where(_ => ShouldHandlePlayVideos())
+        // differs from the current session, so only the matching view starts playback. Only
+        // requests sent from now on count: the bus's latest value is empty before any request.
+        _stateProvider.PlayVideos.AsObservable(this, includeLatest: false).Where(_ => ShouldHandlePlayVideos())
             .ReportErrorAndRetry()
             .Select(_ => Observable.FromAsync(PlayGame, RxApp.MainThreadScheduler))
             .Concat() // We want to wait for the end of the previous command before starting a new one

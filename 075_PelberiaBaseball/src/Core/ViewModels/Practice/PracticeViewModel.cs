@@ -381,7 +381,7 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
         // cleared here only when the open fails, so a failed open does not leave later
         // layout-change telemetry suppressed.
         _stateProvider.OpenAndPlayVideos
-            .AsObservable(this)
+            .AsObservable(this, includeLatest: false)
             .SubscribeAsync(async model =>
             {
                 _stateProvider.IsOpeningVideoFromSessionList = true;
