@@ -48,7 +48,9 @@ internal static class BaseballServices
         container.Register<IDataPanelStateProvider, MessageBusDataPanelStateProvider>(new PerContainerLifetime());
 
         // The web client over the configured server, and the data provider over it and the local
-        // stores; the local database factory keeps each user's databases in their offline folder.
+        // stores; the local database factory keeps each user's databases in their offline folder,
+        // in LiteDB, which makes each baseball store's collection on first use (the configurator
+        // creates only the shared collections, and SQLite has no table it was not given).
         container.RegisterSingleton<ISynergyClient>(f => new PelberiaWebClient(f.GetInstance<IOfflineConfiguration>().SynergyWebClientBaseAddress));
         container.RegisterSingleton<ILocalDatabaseFactory>(f =>
         {
@@ -58,7 +60,7 @@ internal static class BaseballServices
             var collectionNamer = new CollectionNamer();
             return new LocalDatabaseFactory(new BaseballLocalUserContext(userContext),
                 _ => Path.Combine(configuration.GetUserAppDir(userContext.Current!.UserName), configuration.EnvironmentFolderName, userContext.Current.UserName, "Offline"),
-                new SqliteDatabaseProxyFactory(), new PathHelper(), new HostVersionInfo(configuration.EnvironmentName),
+                new Pelberia.Data.Local.LiteDb.LiteDbProxyFactory(), new PathHelper(), new HostVersionInfo(configuration.EnvironmentName),
                 new LocalDatabaseConfigurator(collectionNamer), collectionNamer);
         });
         container.RegisterSingleton<IPermanentStoreFactory>(f => new BaseballPermanentStoreFactory(f.GetInstance<ILocalDatabaseFactory>()));

@@ -21,6 +21,8 @@ using Pelberia.Baseball.App.DataPanel;
 using Pelberia.Baseball.App.Game;
 using Pelberia.Baseball.App.MultiGame;
 using Pelberia.Baseball.App.Persistence;
+using Pelberia.Baseball.App.Practice;
+using Pelberia.Baseball.Core.ViewModels.Practice;
 using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Core.ViewModels.Games;
 using Pelberia.Baseball.Core.ViewModels.Persistence;
@@ -110,7 +112,8 @@ public sealed class BaseballProgram
         };
     }
 
-    // The data server: knows the signed-in user and answers every other request with nothing
+    // The data server: knows the signed-in user (a customer of the baseball site who may log
+    // practice) and answers every other request with nothing
     // (empty lists, no entity).
     public class Server : DispatchProxy
     {
@@ -120,7 +123,7 @@ public sealed class BaseballProgram
             if (method.Name == "GetMeUser")
                 return Task.FromResult(new global::LanvaLix.Response<global::LanvaLix.Security.User>(new global::LanvaLix.Security.User
                 {
-                    Id = "u1", Username = "coach", Type = global::LanvaLix.Security.UserType.Admin, Scope = [],
+                    Id = "u1", Username = "coach", Type = global::LanvaLix.Security.UserType.Standard, Scope = ["Baseball_Client_Site", "external_logger_baseball"],
                     Team = new global::LanvaLix.Sport.TeamRef { Id = "t1" },
                 }));
             if (type.IsInterface && method.Name.StartsWith("get_"))
@@ -223,6 +226,18 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(view.IsEffectivelyVisible);
     });
 
+    // The practice button opens the practice screen; opening it loads the sessions the server
+    // gives (none here) and keeps them in the user's offline store.
+    [AvaloniaFact]
+    public Task The_practice_button_opens_the_practice_screen() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+
+        Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        Assert.Same(main.CurrentViewModel, view.ViewModel);
+        Assert.True(view.IsEffectivelyVisible);
+    });
+
     // The reports button opens the reports panel: the data panel view over the multi-game reports.
     [AvaloniaFact]
     public Task The_reports_button_opens_the_reports_panel() => SignedIn(async (window, main, router) =>
@@ -248,3 +263,4 @@ public class MainScreenTests(BaseballProgram program)
         Assert.False(saved.IsMyReportTab);
     });
 }
+
