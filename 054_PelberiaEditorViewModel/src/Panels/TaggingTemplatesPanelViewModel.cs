@@ -16,6 +16,7 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
         ITaggingTemplateRepository taggingTemplateRepository)
         : base(placement, appBroker, infrastructureBroker)
     {
+        Header.Title = "Tagging Templates";
         taggingTemplateRepository.Connect()
             .RemoveKey()
             .PopulateInto(ItemsSourceList)

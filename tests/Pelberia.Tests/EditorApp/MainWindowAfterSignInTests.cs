@@ -46,12 +46,13 @@ public class MainWindowAfterSignInTests
         Assert.IsType<MainWindowViewModel>(Assert.Single(editor.Dialogs.GetAllDialogs(), d => d != notice));
         notice.GoBack();
 
-        // The main window's left column shows the user's custom edits.
+        // The main window's left column holds its four panes and shows the user's custom edits.
         var window = editor.Window;
         Assert.True(window.IsVisible);
         var viewModel = Assert.IsType<MainWindowViewModel>(window.DataContext);
         Assert.Same(viewModel.CustomEditsPanel, viewModel.TopLeftBottomPanelGroup.SelectedPanel);
         Assert.NotNull(RunUntil(() => editor.Text("Practice reel")));
+        Assert.All(new[] { "Timelines", "Video Assets", "Tagging Templates", "Custom Edits" }, tab => Assert.NotNull(editor.Text(tab)));
         Assert.Empty(editor.Errors);
     }
 
