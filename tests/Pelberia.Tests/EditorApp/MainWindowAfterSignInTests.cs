@@ -57,7 +57,7 @@ public class MainWindowAfterSignInTests
     }
 
     [AvaloniaFact]
-    public void The_view_menu_opens_the_deleted_edits_and_the_help_menu_whats_new_beside_the_player()
+    public void The_menu_opens_the_deleted_edits_whats_new_and_messages_panes_beside_the_player()
     {
         using var editor = new SignedInEditor();
         RunUntil(() => editor.Text("Practice reel"));
@@ -72,9 +72,13 @@ public class MainWindowAfterSignInTests
 
         Assert.IsType<LearningPaneViewModel>(RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as LearningPaneViewModel));
         Assert.Equal(2, viewModel.TopRightPanelGroup.Panels.Count);
+        editor.MenuItem("View", "Messages").Command!.Execute(null);
+        Assert.IsType<Pelberia.Editor.ViewModel.Panels.Messaging.MessagesPaneViewModel>(RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.Panels.Messaging.MessagesPaneViewModel));
         editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
         Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
-        Assert.Equal(2, viewModel.TopRightPanelGroup.Panels.Count);
+        Assert.Equal(3, viewModel.TopRightPanelGroup.Panels.Count);
+        var panes = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.DockPaneGroup>().Single(g => g.DataContext == viewModel.TopRightPanelGroup).Panes;
+        Assert.Equal(viewModel.TopRightPanelGroup.Panels, panes.Select(p => p.ViewModel));
         Assert.Empty(editor.Errors);
     }
 
