@@ -37,6 +37,8 @@ public sealed class BaseballProgram
 {
     public readonly ServiceContainer Container = new();
     public readonly IReadonlyDependencyResolver Locator;
+    // A bus of its own, as in its own process: the shared one carries other tests' messages.
+    public readonly IMessageBus Bus = new MessageBus();
 
     // The program's single main window (the main view model and the window's view cache are one
     // each a run) and the desktop lifetime that keeps it.
@@ -48,7 +50,9 @@ public sealed class BaseballProgram
         var locator = Splat.Locator.GetLocator();
         var container = AppContainer.Current.Container;
         var culture = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture);
+        var bus = MessageBus.Current;
         AppContainer.Current.Container = Container;
+        MessageBus.Current = Bus;
         try
         {
             // The doubles stand in for what the start registers for the two servers.
@@ -61,6 +65,7 @@ public sealed class BaseballProgram
         }
         finally
         {
+            MessageBus.Current = bus;
             AppContainer.Current.Container = container;
             Splat.Locator.SetLocator(locator);
             (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture) = culture;
@@ -81,7 +86,9 @@ public sealed class BaseballProgram
         var scheduler = RxApp.MainThreadScheduler;
         var styles = new Avalonia.Styling.IStyle[] { new FluentTheme(), new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") } };
         var lifetime = typeof(Application).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Single(f => f.FieldType == typeof(IApplicationLifetime));
+        var bus = MessageBus.Current;
         AppContainer.Current.Container = Container;
+        MessageBus.Current = Bus;
         Splat.Locator.SetLocator((IDependencyResolver)Locator);
         RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
         Application.Current!.Styles.AddRange(styles);
@@ -96,6 +103,7 @@ public sealed class BaseballProgram
             Application.Current.Styles.RemoveAll(styles);
             RxApp.MainThreadScheduler = scheduler;
             Splat.Locator.SetLocator(locator);
+            MessageBus.Current = bus;
             AppContainer.Current.Container = container;
         }
     }

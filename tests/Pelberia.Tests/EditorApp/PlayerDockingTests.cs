@@ -51,7 +51,9 @@ public class PlayerDockingTests : IDisposable
     {
         // The program's main thread scheduler (a test run otherwise gets the current thread's).
         RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
-        var application = Fake<IApplication>(out _, (m, _) => m.Name == nameof(IApplication.GetExceptionHandler) ? Observer.Create<Exception>(_ => { }) : null);
+        // A machine with no screens attached, so a saved window position is not restored.
+        var application = Fake<IApplication>(out _, (m, a) => m.Name == nameof(IApplication.GetExceptionHandler) ? Observer.Create<Exception>(_ => { })
+            : m.Name == "get_SystemInfo" ? Fake<ISystemInfo>(out _, (n, _) => n.ReturnType == typeof(SkiaSharp.SKRectI[]) ? Array.Empty<SkiaSharp.SKRectI>() : null) : null);
         AppBootstrapper.Initialize(application, Fake<IStorageLocator>(out _, (m, _) => m.ReturnType == typeof(string) ? _folder : null));
         var container = DependencyResolver.Container;
         // The app's theme, resources and logos (which the program's App holds).
