@@ -216,6 +216,22 @@ namespace TelvaRia.Model.DataFilters.Team
             return filtersState.Team;
         }
 
+        public override void Load(DataFiltersSelectionState state)
+        {
+            var source = state.Team;
+            // If no team was saved, the current values stay as they are.
+            if (source == null) return;
+
+            LeagueId = source.LeagueId;
+            SeasonId = source.SeasonId;
+            CompetitionId = source.CompetitionId.GetNotNullableValue();
+            DivisionId = source.DivisionId.GetNotNullableValue();
+            ConferenceId = source.ConferenceId.GetNotNullableValue();
+            TeamId = source.TeamId;
+            TeamDivisionId = source.TeamDivisionId.GetNotNullableValue();
+            Defensive = source.Defensive;
+        }
+
         /// <summary>
         /// The list is cleared before validating, so a throw for a non-empty TeamId leaves TeamsIds
         /// empty rather than unchanged.
