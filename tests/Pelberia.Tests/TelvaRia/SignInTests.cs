@@ -34,9 +34,14 @@ public class SignInTests
         _ => null,
     };
 
-    // The data server knows the coach; every list it holds is empty.
-    static Func<MethodInfo, object?[]?, object?> Server(global::LanvaLix.Security.User coach) => (method, _) =>
+    // The data server knows the coach; it answers as the given data does, else every list it holds
+    // is empty.
+    static Func<MethodInfo, object?[]?, object?> Server(global::LanvaLix.Security.User coach, Func<MethodInfo, object?[]?, object?>? data) => (method, args) =>
     {
+        if (data?.Invoke(method, args) is { } answer)
+        {
+            return answer;
+        }
         var type = method.ReturnType;
         if (method.Name == "GetMeUser")
         {
@@ -44,19 +49,19 @@ public class SignInTests
         }
         if (type.IsInterface && !typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && !type.IsGenericType)
         {
-            return Make(type, Server(coach));
+            return Make(type, Server(coach, data));
         }
         if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(Task<>))
         {
             return null;
         }
         var result = type.GetGenericArguments()[0];
-        object? answer = result.IsGenericType && result.GetGenericTypeDefinition() == typeof(PagedResponse<>)
+        object? empty = result.IsGenericType && result.GetGenericTypeDefinition() == typeof(PagedResponse<>)
             ? Activator.CreateInstance(result, Activator.CreateInstance(typeof(List<>).MakeGenericType(result.GetGenericArguments())), 0)
             : result.IsGenericType && result.GetGenericTypeDefinition() == typeof(Response<>)
                 ? Activator.CreateInstance(result, Empty(result.GetGenericArguments()[0]))
                 : Empty(result);
-        return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, new[] { answer });
+        return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, new[] { empty });
     };
 
     static object? Empty(Type type) =>
@@ -67,7 +72,7 @@ public class SignInTests
 
     // The program started in a fresh container and message bus, its main window open at the login
     // page and signed in there by a coach with the given scopes; the program's errors are kept.
-    sealed class Program : IDisposable
+    internal sealed class Program : IDisposable
     {
         static readonly FieldInfo ContainerField = typeof(AppContainer).GetField("Container", BindingFlags.NonPublic | BindingFlags.Instance)!;
         readonly IDependencyResolver _locator = Locator.GetLocator();
@@ -79,7 +84,12 @@ public class SignInTests
         public readonly List<Exception> Errors = new();
         public readonly MainWindow Window;
 
-        public Program(params string[] scopes)
+        public Program(params string[] scopes) : this(null, scopes)
+        {
+        }
+
+        // The data server also answers as the given data does.
+        public Program(Func<MethodInfo, object?[]?, object?>? data, params string[] scopes)
         {
             ContainerField.SetValue(AppContainer.Current, ContainerField.GetValue(new AppContainer()));
             MessageBus.Current = new MessageBus();
@@ -94,7 +104,7 @@ public class SignInTests
             AppContainer.Current
                 .RegisterInstance<Pelberia.Common.Security.IAuthenticationService, Pelberia.Common.Security.IAuthenticationService>(
                     Make<Pelberia.Common.Security.IAuthenticationService>(Identity))
-                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach)));
+                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, data)));
             // What the start's UseReactiveUI sets once the platform is up, and the start's Skia renderer.
             RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
             Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));

@@ -1,0 +1,133 @@
+using System.Reactive.Linq;
+using System.Reflection;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using LanvaLix;
+using LanvaLix.Basketball;
+using LanvaLix.Config;
+using LanvaLix.Sport;
+using TelvaRia.Core.ViewModels;
+using TelvaRia.Core.ViewModels.AppState;
+using TelvaRia.Core.ViewModels.Filters.PeriodTime;
+using TelvaRia.Core.ViewModels.Filters.Team;
+using TelvaRia.Model.Constants;
+
+using static Pelberia.Tests.TelvaRia.SavedStatesTests;
+
+namespace Pelberia.Tests.TelvaRia;
+
+// Saved states through the program as its start builds it: the tools menu's save, reset and load,
+// the saved files kept by the data server's application storage.
+[Collection(nameof(TelvaRiaStart))]
+public class SavedStatesRestoreTests
+{
+    static readonly MonikerRef LeagueRef = new() { Id = "l1", Iid = 1, Name = "League" };
+
+    // The data server holds one league (four quarters), one season and one team, and keeps the
+    // saved files.
+    sealed class Server
+    {
+        public readonly List<AppStorage> Files = new();
+
+        public object? Answer(MethodInfo method, object?[]? args)
+        {
+            var owner = method.DeclaringType!;
+            return method.Name switch
+            {
+                "GetAll" when method.ReturnType == typeof(Task<PagedResponse<BasketballLeague>>) => Task.FromResult(Paged(new BasketballLeague
+                {
+                    Id = "l1", Iid = 1, Name = "League",
+                    Settings = new Settings { perinf = new() { new PeriodInfo { numperrp = 4, minperrp = 10, minperet = 5 } } },
+                })),
+                "GetByLeague" when method.ReturnType == typeof(Task<PagedResponse<Season>>) => Task.FromResult(Paged(new Season { Id = "s1", Iid = 2025, Name = "2025", League = LeagueRef })),
+                "GetTeamsWithStats" => Task.FromResult(Paged(new BasketballTeam { Id = "t1", Iid = 7, Name = "Hawks", League = LeagueRef })),
+                "Create" when args![0] is AppStorage file => Task.FromResult(new Response<string>(Keep(file))),
+                "Get" when owner.GenericTypeArguments.SingleOrDefault() == typeof(AppStorage) => Task.FromResult(new Response<AppStorage>(Files.Single(f => f.Id == (string)args![0]!))),
+                "GetTeamData" => Task.FromResult(new PagedResponse<AppStorage>(Files.Where(f => f.Directoryname == (string)args![2]!).ToList(), Files.Count)),
+                _ => null,
+            };
+        }
+
+        string Keep(AppStorage file)
+        {
+            file.Id = "f" + (Files.Count + 1);
+            Files.Add(file);
+            return file.Id;
+        }
+
+        static PagedResponse<T> Paged<T>(T item) => new(new List<T> { item }, 1);
+    }
+
+    static async Task Settle(int rounds = 40)
+    {
+        for (var i = 0; i < rounds; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+    }
+
+    static T Shown<T>(Window window) => window.GetVisualDescendants().OfType<Control>().Select(c => c.DataContext).OfType<T>().First();
+
+    static void PressMenu(Window window, string header)
+    {
+        var item = window.GetVisualDescendants().OfType<MenuItem>().Single(i => Equals(i.Header, header));
+        item.Command!.Execute(item.CommandParameter);
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    static void PressButton(Window window, string caption) =>
+        Press(window.GetVisualDescendants().OfType<Button>().Last(b => Equals(b.Content, caption) && b.IsEffectivelyVisible));
+
+    // With a team applied and a period picked, Save keeps them; after Reset, loading the saved
+    // state brings the team back and the period filter, which takes its periods from that team's
+    // league, with its period.
+    [AvaloniaFact]
+    public async Task A_saved_state_loaded_after_a_reset_brings_back_the_team_and_the_filters()
+    {
+        var server = new Server();
+        using var program = new SignInTests.Program(server.Answer, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess, ScopesConstants.MultiGameShotChartAccess);
+        await Settle();
+        var main = Shown<MainViewModel>(program.Window);
+        var selection = main.ToolsAndFiltersViewModel.DataFiltersSelection;
+        var team = selection.DataFilters.OfType<TeamFilterViewModel>().Single();
+        var periods = selection.DataFilters.OfType<PeriodTimeFilterViewModel>().Single();
+
+        selection.SelectedFilter = team;
+        await Settle();
+        team.Teams.Selected = team.Teams.Single(t => t.Name == "Hawks");
+        await team.ApplyFilterCommand.Execute();
+        selection.SelectedFilter = periods;
+        await Settle();
+        periods.Model.PeriodDefinitions.First().IsSelected = true;
+        await periods.ApplyFilterCommand.Execute();
+        await Settle();
+
+        PressMenu(program.Window, "_Save");
+        await Settle();
+        program.Window.GetVisualDescendants().OfType<TextBox>().Single(t => t.Watermark == "Name").Text = "Q1 only";
+        PressButton(program.Window, "Save");
+        await Settle();
+        Assert.Single(server.Files);
+
+        PressMenu(program.Window, "R_eset");
+        await Settle();
+        PressButton(program.Window, "Reset");
+        await Settle();
+        Assert.True(team.Model.IsEmpty);
+        Assert.True(periods.Model.IsEmpty);
+
+        PressMenu(program.Window, "_Load");
+        await Settle();
+        program.Window.GetVisualDescendants().OfType<ListBoxItem>().Single(i => i.DataContext is IAppStateInfoViewModel).IsSelected = true;
+        PressButton(program.Window, "Load");
+        await Settle();
+
+        Assert.Equal("Hawks", team.Teams.Selected?.Name);
+        Assert.True(periods.IsEnabled);
+        Assert.Equal(new[] { "Q1" }, periods.Model.PeriodDefinitions.Where(p => p.IsSelected).Select(p => p.Model.Label));
+        Assert.Empty(program.Errors);
+    }
+}
