@@ -1,6 +1,9 @@
 using System.Reactive.Linq;
 using System.Reflection;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Themes.Fluent;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
@@ -12,7 +15,12 @@ using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.AppState;
 using TelvaRia.Core.ViewModels.Filters.PeriodTime;
 using TelvaRia.Core.ViewModels.Filters.Team;
+using Splat;
+using TelvaRia.Core.Services.StateProvider.Tags;
+using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.Constants;
+using TelvaRia.Model.DataFilters.Expressions;
+using TelvaRia.Model.DataFilters.PeriodTime;
 
 using static Pelberia.Tests.TelvaRia.SavedStatesTests;
 
@@ -25,8 +33,8 @@ public class SavedStatesRestoreTests
 {
     static readonly MonikerRef LeagueRef = new() { Id = "l1", Iid = 1, Name = "League" };
 
-    // The data server holds one league (four quarters), one season and one team, and keeps the
-    // saved files.
+    // The data server holds one league (four quarters), one season and one team, keeps the saved
+    // files and reports a row of no possessions for each expression.
     sealed class Server
     {
         public readonly List<AppStorage> Files = new();
@@ -43,6 +51,7 @@ public class SavedStatesRestoreTests
                 })),
                 "GetByLeague" when method.ReturnType == typeof(Task<PagedResponse<Season>>) => Task.FromResult(Paged(new Season { Id = "s1", Iid = 2025, Name = "2025", League = LeagueRef })),
                 "GetTeamsWithStats" => Task.FromResult(Paged(new BasketballTeam { Id = "t1", Iid = 7, Name = "Hawks", League = LeagueRef })),
+                "GeneratePbpsCombinedReport" => Task.FromResult(((ReportExpressionsDescriptor)args![0]!).Expressions.Select(_ => new PossessionReport { Id = new PossessionReportId() }).ToList()),
                 "Create" when args![0] is AppStorage file => Task.FromResult(new Response<string>(Keep(file))),
                 "Get" when owner.GenericTypeArguments.SingleOrDefault() == typeof(AppStorage) => Task.FromResult(new Response<AppStorage>(Files.Single(f => f.Id == (string)args![0]!))),
                 "GetTeamData" => Task.FromResult(new PagedResponse<AppStorage>(Files.Where(f => f.Directoryname == (string)args![2]!).ToList(), Files.Count)),
@@ -69,6 +78,18 @@ public class SavedStatesRestoreTests
         }
     }
 
+    static IDisposable AppStyles()
+    {
+        var styles = new Avalonia.Styling.IStyle[]
+        {
+            new FluentTheme(),
+            new StyleInclude((Uri?)null) { Source = new Uri("avares://Avalonia.Controls.DataGrid/Themes/Fluent.xaml") },
+            new StyleInclude((Uri?)null) { Source = new Uri("avares://Pelberia/116_TelvaRiaControls/src/DefaultStyles.xaml") },
+        };
+        Application.Current!.Styles.AddRange(styles);
+        return System.Reactive.Disposables.Disposable.Create(() => Application.Current.Styles.RemoveAll(styles));
+    }
+
     static T Shown<T>(Window window) => window.GetVisualDescendants().OfType<Control>().Select(c => c.DataContext).OfType<T>().First();
 
     static void PressMenu(Window window, string header)
@@ -81,13 +102,16 @@ public class SavedStatesRestoreTests
     static void PressButton(Window window, string caption) =>
         Press(window.GetVisualDescendants().OfType<Button>().Last(b => Equals(b.Content, caption) && b.IsEffectivelyVisible));
 
-    // With a team applied and a period picked, Save keeps them; after Reset, loading the saved
-    // state brings the team back and the period filter, which takes its periods from that team's
-    // league, with its period.
+    // With a team applied, a period picked and a tag added, Save keeps them; after Reset, loading
+    // the saved state brings back the team, the period filter (which takes its periods from that
+    // team's league) with its period, and the tag.
     [AvaloniaFact]
     public async Task A_saved_state_loaded_after_a_reset_brings_back_the_team_and_the_filters()
     {
         var server = new Server();
+        // The program's styles also where its App names them, so the report grid's theme finds the
+        // theme's brushes as it does in the program.
+        using var styles = AppStyles();
         using var program = new SignInTests.Program(server.Answer, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess, ScopesConstants.MultiGameShotChartAccess);
         await Settle();
         var main = Shown<MainViewModel>(program.Window);
@@ -103,6 +127,10 @@ public class SavedStatesRestoreTests
         await Settle();
         periods.Model.PeriodDefinitions.First().IsSelected = true;
         await periods.ApplyFilterCommand.Execute();
+        var tag = new PeriodTimeFilter { TeamContext = periods.Model.TeamContext };
+        tag.CreateFacets(periods.Model.PeriodDefinitions.Select(p => p.Model).ToArray());
+        tag.PeriodDefinitions.Last().IsSelected = true;
+        Locator.Current.GetService<ITagsStateProvider>()!.AddTag.Send(new TagPlaceholder { Name = "Late", ReportExpression = new ConstantExpression(tag) });
         await Settle();
 
         PressMenu(program.Window, "_Save");
@@ -118,6 +146,8 @@ public class SavedStatesRestoreTests
         await Settle();
         Assert.True(team.Model.IsEmpty);
         Assert.True(periods.Model.IsEmpty);
+        var tags = main.AdvancedTaggingMainViewModel.TagReports.ReportsSets.OfType<ReportsSetViewModel>().First();
+        Assert.Empty(tags.SelectedTags);
 
         PressMenu(program.Window, "_Load");
         await Settle();
@@ -128,6 +158,8 @@ public class SavedStatesRestoreTests
         Assert.Equal("Hawks", team.Teams.Selected?.Name);
         Assert.True(periods.IsEnabled);
         Assert.Equal(new[] { "Q1" }, periods.Model.PeriodDefinitions.Where(p => p.IsSelected).Select(p => p.Model.Label));
+        var loaded = Assert.IsType<PeriodTimeFilter>(Assert.IsType<ConstantExpression>(Assert.Single(tags.SelectedTags, t => t.Name == "Late").ReportExpression).Value);
+        Assert.Equal(new[] { "OT4" }, loaded.PeriodDefinitions.Where(p => p.IsSelected).Select(p => p.Model.Label));
         Assert.Empty(program.Errors);
     }
 }
