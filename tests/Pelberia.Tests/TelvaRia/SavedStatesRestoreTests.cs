@@ -20,6 +20,7 @@ using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.Constants;
 using TelvaRia.Model.DataFilters.Expressions;
+using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.PeriodTime;
 
 using static Pelberia.Tests.TelvaRia.SavedStatesTests;
@@ -32,6 +33,7 @@ namespace Pelberia.Tests.TelvaRia;
 public class SavedStatesRestoreTests
 {
     static readonly MonikerRef LeagueRef = new() { Id = "l1", Iid = 1, Name = "League" };
+    static readonly BasketballTeam Team = new() { Id = "t1", Iid = 7, Name = "Hawks", League = LeagueRef };
 
     // The data server holds one league (four quarters), one season and one team, keeps the saved
     // files and reports a row of no possessions for each expression.
@@ -50,9 +52,10 @@ public class SavedStatesRestoreTests
                     Settings = new Settings { perinf = new() { new PeriodInfo { numperrp = 4, minperrp = 10, minperet = 5 } } },
                 })),
                 "GetByLeague" when method.ReturnType == typeof(Task<PagedResponse<Season>>) => Task.FromResult(Paged(new Season { Id = "s1", Iid = 2025, Name = "2025", League = LeagueRef })),
-                "GetTeamsWithStats" => Task.FromResult(Paged(new BasketballTeam { Id = "t1", Iid = 7, Name = "Hawks", League = LeagueRef })),
+                "GetTeamsWithStats" => Task.FromResult(Paged(Team)),
                 "GeneratePbpsCombinedReport" => Task.FromResult(((ReportExpressionsDescriptor)args![0]!).Expressions.Select(_ => new PossessionReport { Id = new PossessionReportId() }).ToList()),
                 "Create" when args![0] is AppStorage file => Task.FromResult(new Response<string>(Keep(file))),
+                "Get" when method.ReturnType == typeof(Task<Response<BasketballTeam>>) => Task.FromResult(new Response<BasketballTeam>(Team)),
                 "Get" when owner.GenericTypeArguments.SingleOrDefault() == typeof(AppStorage) => Task.FromResult(new Response<AppStorage>(Files.Single(f => f.Id == (string)args![0]!))),
                 "GetTeamData" => Task.FromResult(new PagedResponse<AppStorage>(Files.Where(f => f.Directoryname == (string)args![2]!).ToList(), Files.Count)),
                 _ => null,
@@ -160,6 +163,45 @@ public class SavedStatesRestoreTests
         Assert.Equal(new[] { "Q1" }, periods.Model.PeriodDefinitions.Where(p => p.IsSelected).Select(p => p.Model.Label));
         var loaded = Assert.IsType<PeriodTimeFilter>(Assert.IsType<ConstantExpression>(Assert.Single(tags.SelectedTags, t => t.Name == "Late").ReportExpression).Value);
         Assert.Equal(new[] { "OT4" }, loaded.PeriodDefinitions.Where(p => p.IsSelected).Select(p => p.Model.Label));
+        Assert.Empty(program.Errors);
+    }
+
+    // A state the earlier program saved (its own format and type names) is listed under the load
+    // modal's Legacy option; loaded, it brings its team and its period with the period's times.
+    [AvaloniaFact]
+    public async Task A_legacy_state_loads_its_team_and_filters()
+    {
+        var server = new Server();
+        server.Files.Add(new AppStorage
+        {
+            Id = "old1",
+            Directoryname = PersistanceConstants.LegacyReportsDirectory,
+            Data = """
+                {"$id":"1","$type":"Reports.Persistance.SerializableReportFilter, Reports","Name":"Old sets","CreatedBy":"coach","UpdatedOn":"2019-03-01T00:00:00",
+                 "Filter":{"$id":"2","$type":"Reports.Filters.GamesFilter, Reports","Season":2025,
+                  "League":{"$type":"Reports.Identifier, Reports","Id":"l1","Iid":1},
+                  "Team":{"$type":"Reports.Identifier, Reports","Id":"t1","Iid":7},
+                  "Periods":[{"$id":"3","$type":"Reports.Filters.PeriodFilterEntity, Reports","Label":"Q2","Period":2,"Start":2.0,"End":8.0}]}}
+                """,
+        });
+        using var styles = AppStyles();
+        using var program = new SignInTests.Program(server.Answer, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess, ScopesConstants.MultiGameShotChartAccess);
+        await Settle();
+        var selection = Shown<MainViewModel>(program.Window).ToolsAndFiltersViewModel.DataFiltersSelection;
+        var team = selection.DataFilters.OfType<TeamFilterViewModel>().Single();
+        var periods = selection.DataFilters.OfType<PeriodTimeFilterViewModel>().Single();
+
+        PressMenu(program.Window, "_Load");
+        await Settle();
+        Press(program.Window.GetVisualDescendants().OfType<RadioButton>().Single(b => Equals(b.Content, "Legacy")));
+        await Settle();
+        program.Window.GetVisualDescendants().OfType<ListBoxItem>().Single(i => i.DataContext is IAppStateInfoViewModel { Name: "Old sets" }).IsSelected = true;
+        PressButton(program.Window, "Load");
+        await Settle();
+
+        Assert.Equal("Hawks", team.Teams.Selected?.Name);
+        var period = Assert.Single(periods.Model.PeriodDefinitions, p => p.IsSelected).Model;
+        Assert.Equal(("Q2", 2, 8), (period.Label, period.SelectionStart, period.SelectionEnd));
         Assert.Empty(program.Errors);
     }
 }
