@@ -2,26 +2,26 @@ using System.Reactive.Linq;
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
 using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Themes.Fluent;
-using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using LanvaLix;
 using LanvaLix.Basketball;
 using LanvaLix.Config;
 using LanvaLix.Sport;
+using Splat;
+using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.AppState;
 using TelvaRia.Core.ViewModels.Filters.PeriodTime;
 using TelvaRia.Core.ViewModels.Filters.Team;
-using Splat;
-using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.ViewModels.ReportGrid;
 using TelvaRia.Model.Constants;
 using TelvaRia.Model.DataFilters.Expressions;
-using TelvaRia.Model.DataFilters.Persistance;
 using TelvaRia.Model.DataFilters.PeriodTime;
+using TelvaRia.Model.DataFilters.Persistance;
 
 using static Pelberia.Tests.TelvaRia.SavedStatesTests;
 
@@ -72,9 +72,9 @@ public class SavedStatesRestoreTests
         static PagedResponse<T> Paged<T>(T item) => new(new List<T> { item }, 1);
     }
 
-    static async Task Settle(int rounds = 40)
+    static async Task Settle()
     {
-        for (var i = 0; i < rounds; i++)
+        for (var i = 0; i < 40; i++)
         {
             await Task.Delay(20);
             Dispatcher.UIThread.RunJobs();
