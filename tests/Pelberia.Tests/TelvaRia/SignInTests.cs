@@ -33,9 +33,14 @@ public class SignInTests
     };
 
     // The data server knows the coach and the records it is given: a list asks for the records of
-    // its kind, a single record for the first of them; all else is empty.
-    static Func<MethodInfo, object?[]?, object?> Server(global::LanvaLix.Security.User coach, object[] records) => (method, _) =>
+    // its kind, a single record for the first of them; it answers first as the given data does,
+    // and all else is empty.
+    static Func<MethodInfo, object?[]?, object?> Server(global::LanvaLix.Security.User coach, object[] records, Func<MethodInfo, object?[]?, object?>? data) => (method, args) =>
     {
+        if (data?.Invoke(method, args) is { } given)
+        {
+            return given;
+        }
         var type = method.ReturnType;
         if (method.Name == "GetMeUser")
         {
@@ -43,7 +48,7 @@ public class SignInTests
         }
         if (type.IsInterface && !typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && !type.IsGenericType)
         {
-            return Make(type, Server(coach, records));
+            return Make(type, Server(coach, records, data));
         }
         if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(Task<>))
         {
@@ -78,7 +83,7 @@ public class SignInTests
 
     // The program started in a fresh container and message bus, its main window open at the login
     // page and signed in there by a coach with the given scopes; the program's errors are kept.
-    sealed class Program : IDisposable
+    internal sealed class Program : IDisposable
     {
         static readonly FieldInfo ContainerField = typeof(AppContainer).GetField("Container", BindingFlags.NonPublic | BindingFlags.Instance)!;
         readonly IDependencyResolver _locator = Locator.GetLocator();
@@ -92,11 +97,20 @@ public class SignInTests
         public readonly List<Exception> Errors = new();
         public readonly MainWindow Window;
 
-        public Program(params string[] scopes) : this(Array.Empty<object>(), scopes)
+        public Program(params string[] scopes) : this(Array.Empty<object>(), null, scopes)
         {
         }
 
-        public Program(object[] records, params string[] scopes)
+        public Program(object[] records, params string[] scopes) : this(records, null, scopes)
+        {
+        }
+
+        // The data server also answers as the given data does.
+        public Program(Func<MethodInfo, object?[]?, object?>? data, params string[] scopes) : this(Array.Empty<object>(), data, scopes)
+        {
+        }
+
+        public Program(object[] records, Func<MethodInfo, object?[]?, object?>? data, params string[] scopes)
         {
             ContainerField.SetValue(AppContainer.Current, ContainerField.GetValue(new AppContainer()));
             MessageBus.Current = new MessageBus();
@@ -111,7 +125,7 @@ public class SignInTests
             AppContainer.Current
                 .RegisterInstance<Pelberia.Common.Security.IAuthenticationService, Pelberia.Common.Security.IAuthenticationService>(
                     Make<Pelberia.Common.Security.IAuthenticationService>(Identity))
-                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, records)));
+                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, records, data)));
             // What the start's UseReactiveUI sets once the platform is up, and the start's Skia renderer.
             RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
             Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
