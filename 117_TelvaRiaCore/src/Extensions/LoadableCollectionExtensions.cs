@@ -58,7 +58,7 @@ namespace TelvaRia.Core.Extensions
         /// </summary>
         public static async Task WaitOnLoadAsync<TEntity>(this ILoadableCollectionEx<TEntity> collection, bool ensureSelected, bool checkCollectionFirst = true)
         {
-            await collection.WaitOnLoadAsync(checkCollectionFirst);
+            await ((ILoadableCollection<TEntity>)collection).WaitOnLoadAsync(checkCollectionFirst);
 
             if (ensureSelected && !collection.HasSelection)
             {

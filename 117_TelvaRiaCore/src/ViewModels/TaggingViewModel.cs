@@ -14,6 +14,11 @@ using TelvaRia.Model.DataFilters.Persistance.Tags;
 using TelvaRia.Model.Extensions;
 using TelvaRia.Model.Services;
 using Pelberia.Common;
+using System.Windows.Input;
+using TelvaRia.Core.Extensions;
+using TelvaRia.Core.Services.Video;
+using TelvaRia.Core.ViewModels.DataPanel.Games;
+using TelvaRia.Core.ViewModels.Leaderboards;
 
 namespace TelvaRia.Core.ViewModels;
 
@@ -27,6 +32,8 @@ public class TaggingViewModel : ViewModelBase
     private readonly IReportsSetViewModelFactory _reportsSetViewModelFactory;
     private readonly ITagReportsStateProvider _tagReportsStateProvider;
     private readonly IAppStatePersistanceService _appStatePersistanceService;
+    private readonly IAppNavigationStateProvider _navigationStateProvider;
+    private readonly IVideoEditorNavigator _videoEditorNavigator;
     private IReadOnlyCollection<ReportsSetViewModelBase> _reportsSets = Array.Empty<ReportsSetViewModelBase>();
     private ReportsSetViewModelBase? _selectedReportsSet;
     private IReadOnlyCollection<string> _orderedColumnKeys = Array.Empty<string>();
@@ -40,11 +47,20 @@ public class TaggingViewModel : ViewModelBase
         ITagReportsStateProvider tagReportsStateProvider,
         ITagsStateProvider tagsStateProvider,
         IAppStatePersistanceService appStatePersistanceService,
-        IAuthenticationService authenticationService)
+        IAuthenticationService authenticationService,
+        ITaggingViewModelFactory taggingViewModelFactory,
+        IAppNavigationStateProvider navigationStateProvider,
+        IVideoEditorNavigator videoEditorNavigator)
     {
         _reportsSetViewModelFactory = reportsSetViewModelFactory;
         _tagReportsStateProvider = tagReportsStateProvider;
         _appStatePersistanceService = appStatePersistanceService;
+        _navigationStateProvider = navigationStateProvider;
+        _videoEditorNavigator = videoEditorNavigator;
+
+        Settings = taggingViewModelFactory.GetSettingsViewModel();
+        Settings.DisposeWith(this);
+        GoToLinkCommand = ReactiveCommand.Create<TagReportLineLinkCommandParameter>(GoToLink);
 
         tagsStateProvider.AddTag.AsObservable(this, false)
             .SafeSubscribeAsync(AddTag)
@@ -83,6 +99,15 @@ public class TaggingViewModel : ViewModelBase
             .Subscribe(set => _tagReportsStateProvider.ReportsSetSelected.Send(set!.Key))
             .DisposeWith(this);
     }
+
+    /// <summary>The tagging settings (where a report cell's link leads).</summary>
+    public TaggingSettingsViewModel Settings { get; }
+
+    /// <summary>
+    /// Follows a report cell's link: to the leaderboards of the cell's statistic when the settings
+    /// link there, else to the video of the cell's possessions.
+    /// </summary>
+    public ICommand GoToLinkCommand { get; }
 
     /// <summary>The report sets of this screen, in display order.</summary>
     public IReadOnlyCollection<ReportsSetViewModelBase> ReportsSets
@@ -148,6 +173,19 @@ public class TaggingViewModel : ViewModelBase
     private ReportsSetViewModel? EditableSet => ReportsSets.OfType<ReportsSetViewModel>().FirstOrDefault();
 
     private ICompositeFilter CurrentFilter => _tagReportsStateProvider.CompositeFilter.GetCurrentOrDefault();
+
+    private void GoToLink(TagReportLineLinkCommandParameter link)
+    {
+        if (Settings.LinkToLeaderboards)
+        {
+            _navigationStateProvider.GoToLeaderboard.Send(new ReportLineState(link.Column, link.Row,
+                SelectedReportsSet?.Options.SelectedViewOption.ToPossessionOption() ?? PossessionOptions.TotalPossessions));
+        }
+        else
+        {
+            _videoEditorNavigator.GoToVideoEditor(link.Row, link.Column.ToFiltrationStatistic(), CurrentFilter, link.ReportDescriptor);
+        }
+    }
 
     private Task RefreshReports() =>
         SelectedReportsSet is { } set && CurrentFilter is { } filter

@@ -135,7 +135,8 @@ public class SavedStatesTests
             _ => null,
         });
         tools = new ToolsAndFiltersViewModel(appState, filtersFactory, reports, routing, tags, applied, progress, modals, scope, auth);
-        var tagging = new TaggingViewModel(Make<IReportsSetViewModelFactory>(), reports, tags, persistence, auth);
+        var tagging = new TaggingViewModel(Make<IReportsSetViewModelFactory>(), reports, tags, persistence, auth,
+            Make<ITaggingViewModelFactory>((m, _) => m.Name == nameof(ITaggingViewModelFactory.GetSettingsViewModel) ? new TaggingSettingsViewModel() : null), Make<IAppNavigationStateProvider>(), Make<IVideoEditorNavigator>());
         var advancedTagging = Make<IAdvancedTaggingMainViewModel>((m, _) => m.Name == "get_TagReports" ? tagging : null);
         var screens = Make<IRoutableViewModelsFactory>((m, a) =>
             (m.IsGenericMethod ? m.GetGenericArguments()[0] : (Type)a![0]!) switch

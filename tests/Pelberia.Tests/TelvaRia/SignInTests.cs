@@ -240,24 +240,50 @@ public class SignInTests
         AwayTeam = new global::LanvaLix.Sport.TeamRef { Id = "t3", Iid = 3, Name = "Owls", FullName = "Town Owls" },
     };
 
-    // Signed in to advanced tagging with a tag in the report, the user picks the team in the team
-    // filter and applies it: the report set loads the tag's rows from the server into the grid.
+    // Signed in to advanced tagging with a tag in the report (the program's dunk tag, sent as the
+    // tag query builder sends one), the user picks the team in the team filter and applies it.
+    static Program TeamApplied()
+    {
+        var program = new Program(League, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess);
+        Assert.IsType<AdvancedTaggingMainView>(program.Page);
+        new global::TelvaRia.Core.Services.Tags.TagsStubService(AppContainer.Current.GetInstance<global::TelvaRia.Core.Services.StateProvider.Tags.ITagsStateProvider>()).AddTags();
+        Dispatcher.UIThread.RunJobs();
+        program.ApplyTeam("City Hawks");
+        return program;
+    }
+
+    // The report grid's row that shows the server's count of possessions, once it shows.
+    static DataGridRow TagRow(Program program) => Program.Until(() => program.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid")
+        .GetVisualDescendants().OfType<DataGridRow>().SingleOrDefault(r => r.IsVisible && Texts(r).Contains("12")));
+
+    static string[] Texts(Control control) => control.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text ?? "").ToArray();
+
+    // The team applied, the report set loads the tag's row from the server into the grid.
     [AvaloniaFact]
     public void A_team_applied_in_the_team_filter_fills_the_report_grid()
     {
-        using var program = new Program(League, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess);
-        var tagging = Assert.IsType<AdvancedTaggingMainView>(program.Page);
-        // A tag in the report (the program's dunk tag), sent as the tag query builder sends one.
-        new global::TelvaRia.Core.Services.Tags.TagsStubService(AppContainer.Current.GetInstance<global::TelvaRia.Core.Services.StateProvider.Tags.ITagsStateProvider>()).AddTags();
-        Dispatcher.UIThread.RunJobs();
+        using var program = TeamApplied();
 
-        program.ApplyTeam("City Hawks");
+        Assert.Equal("Dunk|All|12|14|1.17|2|60.0", string.Join("|", Texts(TagRow(program))));
+        Assert.Empty(program.Errors);
+    }
 
-        var grid = tagging.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid");
-        // The tag's row with the server's counts (possessions, points).
-        var row = Program.Until(() => grid.GetVisualDescendants().OfType<DataGridRow>().Where(r => r.IsVisible)
-            .Select(r => string.Join("|", r.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text))).SingleOrDefault(r => r.Contains("|12|")));
-        Assert.Equal("Dunk|All|12|14|1.17|2|60.0", row);
+    // With the tagging settings linking to the leaderboards, a report cell's link opens the
+    // leaderboards of the row's tag.
+    [AvaloniaFact]
+    public void A_report_cells_link_opens_the_leaderboards()
+    {
+        using var program = TeamApplied();
+        var row = TagRow(program);
+
+        program.Window.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Link to leaderboards")).IsChecked = true;
+        Press(row.GetVisualDescendants().OfType<Button>().Single());
+
+        var leaderboards = Program.Until(() => program.Page as global::TelvaRia.App.Views.Leaderboards.LeaderboardsView);
+        // The leaderboards of the row's tag and statistic, over the server's league and season.
+        var texts = Program.Until(() => Texts(leaderboards) is var t && t.Contains("2025-2026") ? t : null);
+        Assert.Contains("Dunk > All > Poss Rank for all teams", texts);
+        Assert.Contains("Pro League", texts);
         Assert.Empty(program.Errors);
     }
 }

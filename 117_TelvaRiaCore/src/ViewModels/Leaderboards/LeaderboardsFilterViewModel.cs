@@ -457,14 +457,15 @@ public class LeaderboardsFilterViewModel : RoutableViewModelBase
                 // Once a refresh has run and the selection hash is unchanged from the previous
                 // emission, the commands stay disabled, so re-running the same query is not
                 // offered.
-                if (p.Item2.refresh && p.Item1.selection == p.Item2.selection)
+                if (p.Item2.refresh && p.Item1?.selection == p.Item2.selection)
                 {
                     return false;
                 }
                 
                 // A selection hash of 0 or an unchanged hash defers to the refresh flag. Any real
-                // change to the selections enables the commands regardless of refresh state.
-                return p.Item1.selection == 0 || p.Item1.selection == p.Item2.selection
+                // change to the selections enables the commands regardless of refresh state; the
+                // first pair has no previous one, which counts as a change.
+                return p.Item1?.selection == 0 || p.Item1?.selection == p.Item2.selection
                     ? p.Item2.refresh
                     : true;
             });
