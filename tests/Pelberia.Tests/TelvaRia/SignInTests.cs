@@ -168,7 +168,9 @@ public class SignInTests
                 {
                     return found;
                 }
-                Thread.Sleep(10);
+                // The dispatcher's own loop for a moment: its timers (throttled loads) fire there.
+                using var moment = new CancellationTokenSource(10);
+                Dispatcher.UIThread.MainLoop(moment.Token);
             }
             throw new TimeoutException();
         }
@@ -274,16 +276,19 @@ public class SignInTests
     public void A_report_cells_link_opens_the_leaderboards()
     {
         using var program = TeamApplied();
-        var row = TagRow(program);
+        var tagRow = TagRow(program);
 
         program.Window.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Link to leaderboards")).IsChecked = true;
-        Press(row.GetVisualDescendants().OfType<Button>().Single());
+        Press(tagRow.GetVisualDescendants().OfType<Button>().Single());
 
         var leaderboards = Program.Until(() => program.Page as global::TelvaRia.App.Views.Leaderboards.LeaderboardsView);
-        // The leaderboards of the row's tag and statistic, over the server's league and season.
-        var texts = Program.Until(() => Texts(leaderboards) is var t && t.Contains("2025-2026") ? t : null);
-        Assert.Contains("Dunk > All > Poss Rank for all teams", texts);
-        Assert.Contains("Pro League", texts);
+        // The leaderboards of the row's tag and statistic, over the server's league and season,
+        // rank by the server's report (the tag row has all players: a players ranking).
+        var teamRow = Program.Until(() => leaderboards.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.IsVisible));
+        Assert.Equal("1|City Hawks|0|12|14|1.17|60.0|2", string.Join("|", Texts(teamRow)));
+        Assert.Contains("Dunk > All > Poss Rank for all players", Texts(leaderboards));
+        Assert.Contains("Pro League", Texts(leaderboards));
+        Assert.Contains("2025-2026", Texts(leaderboards));
         Assert.Empty(program.Errors);
     }
 }
