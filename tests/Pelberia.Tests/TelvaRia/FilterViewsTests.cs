@@ -115,12 +115,10 @@ public class FilterViewsTests
         }
     }
 
-    // A list filter opened shows its values; the one ticked is what Apply hands on, and the
-    // filter closes.
-    [AvaloniaFact]
-    public async Task A_value_ticked_in_a_list_filter_is_what_apply_hands_on()
+    // The shot results filter opened in its view, "Make 2 Pts" ticked; what it hands on and
+    // whether it closed are recorded.
+    async Task<(ShotResultsFilterViewModel Vm, ShotResultsFilterView View, List<IDataFilter> HandedOn, List<IFilterViewModel<IDataFilter>> Closed)> TickInShotResults()
     {
-        using var styles = new ProgramStyles();
         var bus = new MessageBus();
         var applied = new MessageBusAppliedFiltersStateProvider(bus);
         var routing = new MessageBusFiltersRoutingStateProvider(bus);
@@ -137,6 +135,16 @@ public class FilterViewsTests
         await vm.OnNavigatedTo(null!);
         var view = Show(new ShotResultsFilterView { DataContext = vm });
         view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Make 2 Pts")).IsChecked = true;
+        return (vm, view, handedOn, closed);
+    }
+
+    // A list filter opened shows its values; the one ticked is what Apply hands on, and the
+    // filter closes.
+    [AvaloniaFact]
+    public async Task A_value_ticked_in_a_list_filter_is_what_apply_hands_on()
+    {
+        using var styles = new ProgramStyles();
+        var (vm, view, handedOn, closed) = await TickInShotResults();
         Click(view, "Apply");
 
         var filter = Assert.IsType<ShotResultsFilter>(Assert.Single(handedOn));
@@ -150,22 +158,7 @@ public class FilterViewsTests
     public async Task A_value_ticked_then_cancelled_in_a_list_filter_is_dropped()
     {
         using var styles = new ProgramStyles();
-        var bus = new MessageBus();
-        var applied = new MessageBusAppliedFiltersStateProvider(bus);
-        var routing = new MessageBusFiltersRoutingStateProvider(bus);
-        var facets = Make<IFilterFacetsServiceFactory>((_, _) => new SimpleValuesFacetsService(new SimpleValuesDataProvider(), p => p.GetShotResults()));
-        var vm = new ShotResultsFilterViewModel(applied, routing, Filters(() => new ShotResultsFilter()), facets, Make<IFiltersAvailabilityService>())
-        {
-            MessageBoxService = Make<IMessageBoxService>(),
-        };
-        var handedOn = new List<IDataFilter>();
-        applied.ApplyFilter.AsObservable(this, false).Subscribe(handedOn.Add);
-        var closed = new List<IFilterViewModel<IDataFilter>>();
-        routing.CurrentFilter.AsObservable(this, false).Subscribe(closed.Add);
-
-        await vm.OnNavigatedTo(null!);
-        var view = Show(new ShotResultsFilterView { DataContext = vm });
-        view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Make 2 Pts")).IsChecked = true;
+        var (vm, view, handedOn, closed) = await TickInShotResults();
         Press(view.GetVisualDescendants().OfType<FilterActionButtons>().Single()
             .GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Cancel")));
 

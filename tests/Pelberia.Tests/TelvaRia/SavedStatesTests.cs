@@ -178,40 +178,19 @@ public class SavedStatesTests
             [false] = new() { new ApplicationStateInfo { Id = "1", Name = "Zone press", CreatedBy = "coach", Updated = DateTime.UtcNow } },
             [true] = new() { new ApplicationStateInfo { Id = "2", Name = "Old sets", CreatedBy = "coach", IsLegacy = true, Updated = DateTime.UtcNow } },
         };
-        var data = Make<IAppStatesDataProvider>((m, a) => m.Name == nameof(IAppStatesDataProvider.GetSavedReportsStatesList) ? Task.FromResult(states[(bool)a![0]!]) : null);
-        var auth = Make<IAuthenticationService>((m, _) => m.Name == "get_CurrentUser" ? Coach : null);
-        IAppStateViewModelFactory factory = null!;
-        factory = Make<IAppStateViewModelFactory>((m, a) => m.Name switch
-        {
-            nameof(IAppStateViewModelFactory.GetAppStatesViewModel) => new AppStatesViewModel(data, factory, new AppStateInfoFilteringService()),
-            nameof(IAppStateViewModelFactory.GetAppStateInfoViewModel) => new AppStateInfoViewModel(auth, Make<IAppModalsService>()) { Model = (ApplicationStateInfo)a![0]! },
-            _ => null,
-        });
-        var vm = new LoadStateViewModel(data, factory, Make<IMessageBoxService>());
-        var view = Show(new LoadStateView { DataContext = vm });
-        await vm.OnNavigatedTo();
+        var view = await OpenLoad(legacy => states[legacy]);
 
-        async Task<string[]> Listed()
-        {
-            for (var i = 0; i < 50; i++)
-            {
-                await Task.Delay(20);
-                Dispatcher.UIThread.RunJobs();
-            }
-            return view.GetVisualDescendants().OfType<ListBoxItem>().Select(i => ((IAppStateInfoViewModel)i.DataContext!).Name).ToArray();
-        }
-
-        Assert.Equal(new[] { "Zone press" }, await Listed());
+        Assert.Equal(new[] { "Zone press" }, await Listed(view));
         var options = view.GetVisualDescendants().OfType<AppStatesFilterView>().Single()
             .GetVisualDescendants().OfType<RadioButton>().ToDictionary(b => (string)b.Content!);
         Assert.Equal(new[] { "All", "New", "Legacy" }, options.Keys);
         Assert.True(options["New"].IsChecked);
 
         Press(options["All"]);
-        Assert.Equal(2, (await Listed()).Length);
+        Assert.Equal(2, (await Listed(view)).Length);
 
         Press(options["Legacy"]);
-        Assert.Equal(new[] { "Old sets" }, await Listed());
+        Assert.Equal(new[] { "Old sets" }, await Listed(view));
         Assert.False(options["New"].IsChecked);
     }
 
@@ -225,7 +204,17 @@ public class SavedStatesTests
             new() { Id = "1", Name = "Zone press", CreatedBy = "coach", Updated = DateTime.UtcNow },
             new() { Id = "2", Name = "Horns sets", CreatedBy = "coach", Updated = DateTime.UtcNow },
         };
-        var data = Make<IAppStatesDataProvider>((m, a) => m.Name == nameof(IAppStatesDataProvider.GetSavedReportsStatesList) ? Task.FromResult((bool)a![0]! ? new List<ApplicationStateInfo>() : states) : null);
+        var view = await OpenLoad(legacy => legacy ? new List<ApplicationStateInfo>() : states);
+
+        view.GetVisualDescendants().OfType<TextBox>().Single(t => t.Watermark == "Search").Text = "hor";
+
+        Assert.Equal(new[] { "Horns sets" }, await Listed(view));
+    }
+
+    // The load modal over the saved states the server lists, new or legacy.
+    static async Task<LoadStateView> OpenLoad(Func<bool, List<ApplicationStateInfo>> listed)
+    {
+        var data = Make<IAppStatesDataProvider>((m, a) => m.Name == nameof(IAppStatesDataProvider.GetSavedReportsStatesList) ? Task.FromResult(listed((bool)a![0]!)) : null);
         var auth = Make<IAuthenticationService>((m, _) => m.Name == "get_CurrentUser" ? Coach : null);
         IAppStateViewModelFactory factory = null!;
         factory = Make<IAppStateViewModelFactory>((m, a) => m.Name switch
@@ -237,14 +226,17 @@ public class SavedStatesTests
         var vm = new LoadStateViewModel(data, factory, Make<IMessageBoxService>());
         var view = Show(new LoadStateView { DataContext = vm });
         await vm.OnNavigatedTo();
+        return view;
+    }
 
-        view.GetVisualDescendants().OfType<TextBox>().Single(t => t.Watermark == "Search").Text = "hor";
+    // The names listed once the list has settled.
+    static async Task<string[]> Listed(LoadStateView view)
+    {
         for (var i = 0; i < 50; i++)
         {
             await Task.Delay(20);
             Dispatcher.UIThread.RunJobs();
         }
-
-        Assert.Equal(new[] { "Horns sets" }, view.GetVisualDescendants().OfType<ListBoxItem>().Select(i => ((IAppStateInfoViewModel)i.DataContext!).Name));
+        return view.GetVisualDescendants().OfType<ListBoxItem>().Select(i => ((IAppStateInfoViewModel)i.DataContext!).Name).ToArray();
     }
 }
