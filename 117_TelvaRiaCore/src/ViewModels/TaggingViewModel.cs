@@ -91,6 +91,9 @@ public class TaggingViewModel : ViewModelBase
             .Where(_ => !tagReportsStateProvider.AppStateLoadInProgress.GetCurrentOrDefault())
             .SafeSubscribeAsync(_ => RefreshReports())
             .DisposeWith(this);
+        tagReportsStateProvider.CompositeFilter.AsObservable(this, false)
+            .Subscribe(_ => this.RaisePropertyChanged(nameof(FilterSupportsLeaderboards)))
+            .DisposeWith(this);
         this.WhenAnyValue(vm => vm.ReportsSets)
             .Subscribe(sets => _tagReportsStateProvider.HasReports.Send(sets.Count > 0))
             .DisposeWith(this);
@@ -108,6 +111,9 @@ public class TaggingViewModel : ViewModelBase
     /// link there, else to the video of the cell's possessions.
     /// </summary>
     public ICommand GoToLinkCommand { get; }
+
+    /// <summary>Whether the applied filter allows the leaderboards (a cell's link may lead there).</summary>
+    public bool FilterSupportsLeaderboards => CurrentFilter is { LeaderboardsDisabled: false };
 
     /// <summary>The report sets of this screen, in display order.</summary>
     public IReadOnlyCollection<ReportsSetViewModelBase> ReportsSets

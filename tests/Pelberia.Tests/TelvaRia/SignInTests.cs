@@ -19,7 +19,8 @@ using static Pelberia.Tests.TelvaRia.SavedStatesTests;
 namespace Pelberia.Tests.TelvaRia;
 
 // The program as its start builds it (its registrations, main window and renderer), with only the
-// identity server and the data server answered here: one coach, and empty lists.
+// identity server and the data server answered here: one coach, and empty lists; the processes
+// the program would start are only kept.
 [Collection(nameof(TelvaRiaStart))]
 public class SignInTests
 {
@@ -95,6 +96,7 @@ public class SignInTests
         readonly FilterViewsTests.ProgramStyles _styles = new();
 
         public readonly List<Exception> Errors = new();
+        public readonly List<System.Diagnostics.ProcessStartInfo> Started = new();
         public readonly MainWindow Window;
 
         public Program(params string[] scopes) : this(Array.Empty<object>(), null, scopes)
@@ -125,7 +127,13 @@ public class SignInTests
             AppContainer.Current
                 .RegisterInstance<Pelberia.Common.Security.IAuthenticationService, Pelberia.Common.Security.IAuthenticationService>(
                     Make<Pelberia.Common.Security.IAuthenticationService>(Identity))
-                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, records, data)));
+                .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, records, data)))
+                .RegisterInstance<global::TelvaRia.Core.Services.IProcessLauncher, global::TelvaRia.Core.Services.IProcessLauncher>(
+                    Make<global::TelvaRia.Core.Services.IProcessLauncher>((_, args) =>
+                    {
+                        Started.Add(args![0] as System.Diagnostics.ProcessStartInfo ?? new((string)args[0]!, (string?)args[1] ?? ""));
+                        return new System.Diagnostics.Process();
+                    }));
             // What the start's UseReactiveUI sets once the platform is up, and the start's Skia renderer.
             RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
             Locator.CurrentMutable.RegisterConstant(new AvaloniaActivationForViewFetcher(), typeof(IActivationForViewFetcher));
@@ -257,13 +265,15 @@ public class SignInTests
     };
 
     // Signed in to advanced tagging with a tag in the report (the program's dunk tag, sent as the
-    // tag query builder sends one), the user picks the team in the team filter and applies it.
-    static Program TeamApplied()
+    // tag query builder sends one), the user picks the team in the team filter and applies it; the
+    // data server also answers as the given data does, and the check sees the grid before.
+    static Program TeamApplied(Func<MethodInfo, object?[]?, object?>? data = null, Action<Program>? before = null)
     {
-        var program = new Program(League, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess);
+        var program = new Program(League, data, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess);
         Assert.IsType<AdvancedTaggingMainView>(program.Page);
         new global::TelvaRia.Core.Services.Tags.TagsStubService(AppContainer.Current.GetInstance<global::TelvaRia.Core.Services.StateProvider.Tags.ITagsStateProvider>()).AddTags();
         Dispatcher.UIThread.RunJobs();
+        before?.Invoke(program);
         program.ApplyTeam("City Hawks");
         return program;
     }
@@ -303,6 +313,38 @@ public class SignInTests
         Assert.Contains("Dunk > All > Poss Rank for all players", Texts(leaderboards));
         Assert.Contains("Pro League", Texts(leaderboards));
         Assert.Contains("2025-2026", Texts(leaderboards));
+        Assert.Empty(program.Errors);
+    }
+
+    // With the tagging settings linking to the video (as they start), the tag's row shows empty
+    // before a team is applied and its link cannot be pressed; once the server's row shows, its
+    // link asks the server for a playlist of the row's possessions and opens the video editor's
+    // link to that playlist with the options given.
+    [AvaloniaFact]
+    public void A_report_cells_link_opens_the_video_editor()
+    {
+        global::LanvaLix.Basketball.GeneratePlaylist? asked = null;
+        using var program = TeamApplied((method, args) =>
+            {
+                if (method.Name != "GeneratePlaylist")
+                {
+                    return null;
+                }
+                asked = (global::LanvaLix.Basketball.GeneratePlaylist)args![0]!;
+                return Task.FromResult(new Response<global::LanvaLix.DocumentRef>(new global::LanvaLix.DocumentRef { Id = "pl7" }));
+            },
+            program => Assert.False(Program.Until(() => program.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid")
+                .GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.IsVisible)).GetVisualDescendants().OfType<Button>().Single().IsEffectivelyEnabled));
+
+        Press(TagRow(program).GetVisualDescendants().OfType<Button>().Single());
+        var options = Program.Until(() => program.Window.GetVisualDescendants().OfType<global::TelvaRia.App.Views.Video.EditorParamsView>().FirstOrDefault());
+        options.GetVisualDescendants().OfType<TextBox>().First().Text = "Dunks";
+        Press(options.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "OK")));
+
+        var started = Program.Until(() => program.Started.FirstOrDefault());
+        Assert.Equal("daltato-editor:OpenEdit?playlistId=pl7&maxclips=100&title=Dunks&bFullGame=0&profile=profile2", started.ArgumentList.Single());
+        Assert.Equal(global::LanvaLix.Basketball.FiltrationStatistic.Possessions, asked!.Statistic);
+        Assert.Equal((1u, 5u, 2u), (asked.ReportId.Leagueid, asked.ReportId.Seasonid, asked.ReportId.Teamid));
         Assert.Empty(program.Errors);
     }
 }

@@ -174,7 +174,7 @@ namespace TelvaRia.Data.Services
             var command = new Api.Basketball.GeneratePlaylist
             {
                 Expression = expression,
-                Statistic = Enum.Parse<Api.Basketball.FiltrationStatistic>(filtrationStatistic.ToString()),
+                Statistic = (Api.Basketball.FiltrationStatistic)filtrationStatistic,
                 ReportId = new Api.Basketball.PossessionReportId
                 {
                     Idd = reportDescriptor.Idd, Leagueid = reportDescriptor.Leagueid, Seasonid = reportDescriptor.Seasonid,
