@@ -62,6 +62,10 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // The application's messages (the bootstrapper's message callback) show as message boxes.
+        events.GetEvent<ApplicationMessageBoxEvent>()
+            .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
     }
 
     public TaggingViewModel Tagging { get; }

@@ -8,6 +8,7 @@ using Pelberia.Client;
 using Pelberia.Client.Communication.Interfaces;
 using Pelberia.Editor.Avalonia.Utils;
 using Pelberia.Editor.Avalonia.Views;
+using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.View.Services;
 using Pelberia.Editor.View.Utilities;
 using Pelberia.Editor.ViewModel;
@@ -61,6 +62,8 @@ public class App : Application
             IDialogService dialogService = DependencyResolver.Get<IDialogService>();
             MainWindowViewModel mainWindowViewModel = DependencyResolver.Get<MainWindowViewModel>();
             dialogService.NavigateTo(mainWindowViewModel);
+            // The main window is up: the messages held until the interface loaded show now.
+            EventManagerExtensions.UILoaded = true;
             // The sign-in dialog opens over the main window.
             dialogService.NavigateTo<IdentityServerLoginDialogViewModel>();
             

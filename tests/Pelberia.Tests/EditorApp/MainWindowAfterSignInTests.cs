@@ -57,6 +57,28 @@ public class MainWindowAfterSignInTests
     }
 
     [AvaloniaFact]
+    public void A_message_raised_before_the_main_window_is_up_shows_once_it_is_and_one_raised_after_at_once()
+    {
+        // Messages are held until the interface loads, as at the program's start.
+        EventManagerExtensions.UILoaded = false;
+        Action<string, string>? showMessage = null;
+        using var editor = new SignedInEditor(container =>
+        {
+            showMessage = container.GetService<Action<string, string>>();
+            showMessage("Data Folder", "The data folder could not be read.");
+        }, signIn: false);
+        MessageBoxViewModel? Shown(string message) => RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message == message));
+
+        // The held message shows over the sign-in dialog once the main window is up.
+        var held = Shown("The data folder could not be read.");
+        Assert.Equal("Data Folder", held?.Title);
+        held!.GoBack();
+        showMessage!("Update", "An update is ready.");
+        Assert.Equal("Update", Shown("An update is ready.")?.Title);
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
     public void The_menu_opens_the_deleted_edits_whats_new_and_messages_panes_beside_the_player()
     {
         using var editor = new SignedInEditor();
@@ -95,7 +117,7 @@ public class MainWindowAfterSignInTests
         private readonly string _environment = $"test-{Guid.NewGuid():N}";
         private readonly ClassicDesktopStyleApplicationLifetime _desktop = new() { ShutdownMode = ShutdownMode.OnExplicitShutdown };
 
-        public SignedInEditor()
+        public SignedInEditor(Action<IDependencyInjectionContainer>? beforeStart = null, bool signIn = true)
         {
             // As the program's start (UseReactiveUI) sets it.
             ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
@@ -137,12 +159,16 @@ public class MainWindowAfterSignInTests
             // The root services but the updater (Velopack's, which the program's Main starts).
             container.StartCrossPlatformServices();
             Dialogs = container.GetService<IDialogService>();
+            beforeStart?.Invoke(container);
 
             // The App opens the main window and the sign-in dialog over it.
             app.OnFrameworkInitializationCompleted();
             Window = Assert.IsType<MainWindow>(_desktop.MainWindow);
             var login = Assert.IsType<IdentityServerLoginDialogViewModel>(Dialogs.GetAllDialogs().Last());
-            login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+            if (signIn)
+            {
+                login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+            }
         }
 
         public List<Exception> Errors { get; } = new();
