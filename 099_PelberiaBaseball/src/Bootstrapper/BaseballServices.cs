@@ -111,6 +111,8 @@ internal static class BaseballServices
         // The application controller holds the application state.
         container.Register<IApplicationStateProvider>(f => (IApplicationStateProvider)f.GetInstance<IApplicationController>());
         container.Register<MainViewModel>(new PerContainerLifetime());
+        // The main window's settings panel, opened by the menu's Settings.
+        container.Register<SettingsViewModel>(new PerContainerLifetime());
 
         RegisterRootViewModels(container);
         RegisterViews(container);

@@ -8,6 +8,7 @@ using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using Avalonia.LogicalTree;
 using LightInject;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.ViewModels;
@@ -27,6 +28,8 @@ using Pelberia.Baseball.Core.ViewModels.DataPanel;
 using Pelberia.Baseball.Core.ViewModels.Games;
 using Pelberia.Baseball.Core.ViewModels.Persistence;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
+using Pelberia.Client.Communication.Interfaces;
+using Pelberia.Client.Communication.Services;
 
 namespace Pelberia.Tests.BaseballApp;
 
@@ -39,6 +42,11 @@ public sealed class BaseballProgram
     public readonly IReadonlyDependencyResolver Locator;
     // A bus of its own, as in its own process: the shared one carries other tests' messages.
     public readonly IMessageBus Bus = new MessageBus();
+
+    // The addresses the program opens through the Editor's URI scheme, and whether the Editor is
+    // installed on this machine.
+    public readonly List<string> Opened = [];
+    public bool EditorInstalled = true;
 
     // The program's single main window (the main view model and the window's view cache are one
     // each a run) and the desktop lifetime that keeps it.
@@ -58,6 +66,9 @@ public sealed class BaseballProgram
             // The doubles stand in for what the start registers for the two servers.
             Replace(DispatchProxy.Create<IAuthenticationService, Identity>());
             Replace(DispatchProxy.Create<ISynergyClient, Server>());
+            // The Editor's communication service with the tests' URL opener in place of the process
+            // it would start (on its own URI scheme: the tests' configuration names none).
+            Replace<IEditorCommunicationService>(new Editor(Opened, () => EditorInstalled));
             new NetCoreAppBootstrapper().Initialize(AppBuilder.Configure<App>(), isBaseball: true);
             // What App.Initialize readies before its markup loads (the rest of it needs the desktop lifetime).
             typeof(App).GetMethod("InitializeInternal", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
@@ -105,6 +116,17 @@ public sealed class BaseballProgram
             Splat.Locator.SetLocator(locator);
             MessageBus.Current = bus;
             AppContainer.Current.Container = container;
+        }
+    }
+
+    // The Editor's communication service (006) over a URL opener that records the address.
+    sealed class Editor(List<string> opened, Func<bool> installed) : EditorCommunicationService(new Opener(opened), Pelberia.Client.Communication.Model.Constants.UriScheme)
+    {
+        public override bool IsApplicationInstalled() => installed();
+
+        sealed class Opener(List<string> opened) : IOpenUrlService
+        {
+            public Task OpenUrl(string url) { opened.Add(url); return Task.CompletedTask; }
         }
     }
 
@@ -269,6 +291,73 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal(0, tabs.SelectedIndex);
         tabs.SelectedIndex = 1;
         Assert.False(saved.IsMyReportTab);
+    });
+    // The menu's Settings opens the settings panel over the main screen, loaded with the stored
+    // settings; its Cancel closes it.
+    [AvaloniaFact]
+    public Task The_settings_menu_opens_the_settings_panel() => SignedIn(async (window, main, router) =>
+    {
+        window.FindControl<MenuItem>("settingsMenuItem")!.Command!.Execute(null);
+        var panel = Assert.IsType<SettingsControl>(window.FindControl<Pelberia.Controls.OverlayControl>("settingsOverlay")!.Content);
+        var settings = Assert.IsType<SettingsViewModel>(panel.DataContext);
+        await Until(() => panel.IsEffectivelyVisible);
+
+        Assert.True(settings.IsOpened);
+        Assert.NotNull(settings.SelectedVideoQuality);
+        settings.CancelCommand.Execute(null);
+        await Until(() => !panel.IsEffectivelyVisible);
+        Assert.False(settings.IsOpened);
+    });
+
+    // The menu's About shows the about box with the version; its button closes it.
+    [AvaloniaFact]
+    public Task The_about_menu_shows_the_about_box() => SignedIn(async (window, main, router) =>
+    {
+        window.FindControl<MenuItem>("aboutMenuItem")!.Command!.Execute(null);
+        var about = window.FindControl<Pelberia.Controls.OverlayControl>("aboutSynergy")!;
+        await Until(() => about.IsEffectivelyVisible);
+
+        Assert.True(main.IsOpenAbout);
+        Assert.Contains(about.GetLogicalDescendants().OfType<TextBlock>(), t => t.Text == AppVersion.Current.VersionString);
+        about.GetLogicalDescendants().OfType<Button>().Single().Command!.Execute(null);
+        Assert.False(about.IsEffectivelyVisible);
+    });
+
+    // The Editor button turns on edit mode, which opens the Editor through its URI scheme.
+    [AvaloniaFact]
+    public Task The_editor_button_opens_the_editor() => SignedIn(async (window, main, router) =>
+    {
+        program.Opened.Clear();
+        window.FindControl<Button>("EditButton")!.Command!.Execute(null);
+        await Until(() => program.Opened.Count > 0);
+
+        Assert.True(main.IsInEditMode);
+        Assert.False(main.IsPlayerBackMode);
+        Assert.StartsWith(Pelberia.Client.Communication.Model.Constants.UriScheme + "://", Assert.Single(program.Opened));
+        window.FindControl<Button>("PlaybackButton")!.Command!.Execute(null);
+    });
+
+    // Where the Editor is not installed, edit mode falls back to player mode and the download
+    // prompt shows.
+    [AvaloniaFact]
+    public Task Without_the_editor_edit_mode_offers_its_download() => SignedIn(async (window, main, router) =>
+    {
+        program.EditorInstalled = false;
+        try
+        {
+            window.FindControl<Button>("EditButton")!.Command!.Execute(null);
+            var prompt = window.FindControl<Pelberia.Controls.OverlayControl>("editorDownloadOverlay")!;
+            await Until(() => prompt.IsEffectivelyVisible);
+
+            Assert.True(main.IsEditorDownloadOpened);
+            Assert.True(main.IsPlayerBackMode);
+            Assert.False(main.IsInEditMode);
+            main.CloseEditorDownloadMessageBoxControlCommand.Execute(null);
+        }
+        finally
+        {
+            program.EditorInstalled = true;
+        }
     });
 }
 
