@@ -70,9 +70,12 @@ internal static class BaseballServices
 
         container.Register<ICacheViewModelConfiguration, CacheViewModelConfiguration>(new PerContainerLifetime());
         container.Register<ILocalizationService, UsaLocalizationService>(new PerContainerLifetime());
+        container.Register<Pelberia.Baseball.Video.Localization.IVideoLocalizationService>(f => f.GetInstance<ILocalizationService>());
         container.Register<IAppWindowService, AppWindowService>(new PerContainerLifetime());
         container.Register<ITimeZonesProvider, TimeZonesProvider>(new PerContainerLifetime());
         container.Register<IDataService, SynergyDataService>(new PerContainerLifetime());
+        // The data service also keeps the clip edits the video player opens.
+        container.Register<Pelberia.Baseball.Video.EditorApp.IManageClipEdits>(f => (Pelberia.Baseball.Video.EditorApp.IManageClipEdits)f.GetInstance<IDataService>());
         container.Register<InMemoryCacheHandler>(new PerContainerLifetime());
         container.Register<IVideoPrerollService, VideoPrerollService>(new PerContainerLifetime());
         container.Register<IReportNotificationService, ReportNotificationService>(new PerContainerLifetime());
