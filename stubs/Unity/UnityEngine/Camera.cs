@@ -88,6 +88,10 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
 
         // Rendering draws nothing: the target is left cleared to the background colour.
-        public void Render() { if (targetTexture != null) targetTexture.clearColor = backgroundColor; }
+        public void Render()
+        {
+            Rendering.RenderPipelineManager.BeginCamera(this);
+            if (targetTexture != null) targetTexture.clearColor = backgroundColor;
+        }
     }
 }

@@ -144,7 +144,7 @@ namespace UnityEngine
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly && t.Assembly != typeof(Object).Assembly) continue;
+                        if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly && t.Assembly != typeof(Object).Assembly) continue;
                         if (t.Assembly == typeof(Object).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true))
                             list.Add(f);
                     }
@@ -185,7 +185,7 @@ namespace UnityEngine
                 result = list;
                 return true;
             }
-            if ((type.Attributes & TypeAttributes.Serializable) == 0 && type.Assembly != typeof(Object).Assembly) return false;
+            if (!type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(Object).Assembly) return false;
             result = CloneSerializable(value, map, false);
             return true;
         }

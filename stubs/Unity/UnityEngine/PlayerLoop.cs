@@ -46,6 +46,7 @@ namespace UnityEngine
                 var dt = deltaTime ?? (float)Math.Min(now - s_LastFrame, Time.maximumDeltaTime);
                 s_LastFrame = now;
                 Time.Advance(dt);
+                Input.BeginFrame();
 
                 Action[] next;
                 lock (s_NextFrame) { next = s_NextFrame.ToArray(); s_NextFrame.Clear(); }
