@@ -16,9 +16,9 @@ using Pelberia.Common.Procedures;
 using Pelberia.Common.ContentManagement;
 
 using Synergy.StateManager;
-using MeltaTro_SynergyAppState;
+using Modules.SynergyXR_SynergyAppState;
 using BelvoTo.ContentSystem.Environment;
-using static UIKeyboard;
+using static UiKeyboard;
 
 /// <summary>
 /// List row for one placed viewer: lock or unlock it, pin it to the room for everyone, or delete

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Pelberia.Common.JsonEditor;
-using MeltaTro.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.Analyzer;
 using TMPro;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelberia.Common.JsonEditor;
-using MeltaTro.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.Analyzer;
 using TMPro;
 using UnityEngine;
 

@@ -37,19 +37,19 @@ public class PlatformVideoVolumeChanger : MonoBehaviour
         float vol = defaultVolume;
         switch (PlatformSpecificSetup.Instance.PlatformType)
         {
-            case Pelberia.SynergyAppState.PlatformState.Type.Pc:
+            case Synergy.SynergyAppState.PlatformState.Type.Pc:
                 vol = pcVolume;
                 break;
 
-            case Pelberia.SynergyAppState.PlatformState.Type.Mac:
+            case Synergy.SynergyAppState.PlatformState.Type.Mac:
                 vol = macVolume;
                 break;
 
-            case Pelberia.SynergyAppState.PlatformState.Type.IOS:
+            case Synergy.SynergyAppState.PlatformState.Type.IOS:
                 vol = iOSVolume;
                 break;
 
-            case Pelberia.SynergyAppState.PlatformState.Type.VR:
+            case Synergy.SynergyAppState.PlatformState.Type.VR:
                 vol = vrVolume;
                 break;
         }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Pelberia.Common.JsonEditor;
-using MeltaTro.ContentProcessingModule.Analyzer;
-using MeltaTro.ContentProcessingModule.ContentMetadata;
-using MeltaTro.ContentProcessingModule.Util;
-using MeltaTro.ContentProcessingModule.Validation;
+using SynergyXR.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
+using SynergyXR.ContentProcessingModule.Util;
+using SynergyXR.ContentProcessingModule.Validation;
 using BelvoTo.ContentSystem.DataManagement;
 using UnityEngine;
 

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MeltaTro.ContentProcessingModule.Analyzer;
-using MeltaTro.ContentProcessingModule.ContentMetadata;
-using MeltaTro.ContentProcessingModule.Processing.Content;
-using MeltaTro.ContentProcessingModule.Util;
-using MeltaTro.ContentProcessingModule.Validation;
+using SynergyXR.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
+using SynergyXR.ContentProcessingModule.Processing.Content;
+using SynergyXR.ContentProcessingModule.Util;
+using SynergyXR.ContentProcessingModule.Validation;
 using UnityEngine;
 
 /// <summary>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using BelvoTo.ContentSystem.PermissionSystem;
 using BelvoTo.Synergy.Shared.DeepLink;
 using BelvoTo.Utilities;
-using static Pelberia.Modules.PopupSystem.PopupManager;
+using static Synergy.Modules.PopupSystem.PopupManager;
 using ColorTheme = global::Common.CVI.StylableButton.ColorTheme;
 using Object = UnityEngine.Object;
 

@@ -1,8 +1,8 @@
 #region Usings
 
 using System;
-using Pelberia.StateManager;
-using Pelberia.PelberiaAppState;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
 using Pelberia.XR;
 using UnityEngine;
 using UnityEngine.Events;

@@ -11,5 +11,6 @@ namespace Pelberia.Common
         /// </summary>
         Regular,
         Inverse,
+        SafeArea = Regular,
     }
 }

@@ -604,7 +604,7 @@ namespace Pelberia.Common
 
         #endregion
 		
-		private Pelberia.Modules.PopupSystem.SynergyPopup _meetingNotifyPopup;
+		private Synergy.Modules.PopupSystem.SynergyPopup _meetingNotifyPopup;
         private bool _initialized = false;
 
         #region Subscribtion

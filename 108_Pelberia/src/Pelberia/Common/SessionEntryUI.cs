@@ -29,7 +29,7 @@ namespace Pelberia.Common
         
         private bool _passwordProtected = false;
         private SessionDataEntry _dataEntry;
-        private Pelberia.SynergyAppState.SynergySessionState _sessionState;
+        private Synergy.SynergyAppState.SynergySessionState _sessionState;
         private static SessionEntryUI _currentInputFocus;
         private OnHoverElement _hoverScript;
         private Coroutine _openingPasswordUI = null;
@@ -38,7 +38,7 @@ namespace Pelberia.Common
         {
             base.Start();
 
-            _sessionState = Pelberia.StateManager.SynergyStateManager.GetSingleton<Pelberia.SynergyAppState.SynergySessionState>();
+            _sessionState = Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergySessionState>();
             _startSessionBtn.onClick.AddListener(OnSessionClick);
             _passwordInputField.onSubmit.AddListener(SubmitPassword);
             _passwordSubmitBtn.onClick.AddListener(SubmitPassword);
@@ -129,7 +129,7 @@ namespace Pelberia.Common
                 _passwordProtectedUI.SetActive(true);
                 SetPasswordUI(true);
                 _hoverScript = _startSessionBtn.GetComponent<OnHoverElement>();
-                var platformState = Pelberia.StateManager.SynergyStateManager.GetSingleton<Pelberia.SynergyAppState.PlatformState>();
+                var platformState = Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.PlatformState>();
                 if (platformState.IsIOS.Value)
                 {
                     _hoverScript.OnFocusReleased += ClosePasswordPrompt;

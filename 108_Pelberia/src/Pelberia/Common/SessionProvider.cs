@@ -16,7 +16,7 @@ namespace Pelberia.Common
     {
         private bool disposedValue;
 
-        private Pelberia.SynergyAppState.SynergyUserState _userState;
+        private Synergy.SynergyAppState.SynergyUserState _userState;
 
         IMatchMaker _matchMaker;
         public event Action OnEntriesUpdated;
@@ -27,7 +27,7 @@ namespace Pelberia.Common
             set
             {
                 _latestEntries = value;
-                if (_userState?.ConnectionState.Value >= Pelberia.SynergyAppState.ConnectionState.Connected_OfflineRoom)
+                if (_userState?.ConnectionState.Value >= Synergy.SynergyAppState.ConnectionState.Connected_OfflineRoom)
                 {
                     SessionListEmptyStateUpdated?.Invoke();
                 }
@@ -61,11 +61,11 @@ namespace Pelberia.Common
             _scannedEnvironmentThumbnail = scannedEnvironmentThumbnail;
             _quickArSpaceThumbnail = quickArSpaceThumbnail;
             
-            Pelberia.StateManager.SynergyStateManager.WaitForSingleton<Pelberia.SynergyAppState.SynergyUserState>(this, () =>
+            Synergy.StateManager.SynergyStateManager.WaitForSingleton<Synergy.SynergyAppState.SynergyUserState>(this, () =>
             {
                 _matchMaker = Common.Setup.CommonSetupScript.StaticReference.MatchMaker;
-                _userState = Pelberia.StateManager.SynergyStateManager.GetSingleton<Pelberia.SynergyAppState.SynergyUserState>();
-                Pelberia.StateManager.SynergyStateManager.Subscribe<SessionProvider>(
+                _userState = Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>();
+                Synergy.StateManager.SynergyStateManager.Subscribe<SessionProvider>(
                     this, 
                     OnTrainingModeChanged, 
                     _userState.InTrainingMode);
@@ -243,7 +243,7 @@ namespace Pelberia.Common
             return _sessionPrefab;
         }
 
-        protected override void MakeEntryReadyForDisplay(SessionDataEntry entry, SessionEntryUI display, string[] searchWords,  out Sprite placeholderThumbnail, out BackendFileInfo thumbnailHoldingFile, Pelberia.SynergyAppState.BrowserFrameState state)
+        protected override void MakeEntryReadyForDisplay(SessionDataEntry entry, SessionEntryUI display, string[] searchWords,  out Sprite placeholderThumbnail, out BackendFileInfo thumbnailHoldingFile, Synergy.SynergyAppState.BrowserFrameState state)
         {
             thumbnailHoldingFile = entry.ThumbnailFile;
             placeholderThumbnail = _missingThumbnailFallback;
@@ -277,7 +277,7 @@ namespace Pelberia.Common
             display.HighlightSearchTerms(searchWords);
         }
 
-        protected override void UpdateEntryDisplay(SessionDataEntry entry, SessionEntryUI display, string[] searchWords, Pelberia.SynergyAppState.BrowserFrameState state)
+        protected override void UpdateEntryDisplay(SessionDataEntry entry, SessionEntryUI display, string[] searchWords, Synergy.SynergyAppState.BrowserFrameState state)
         {
             display.AssignValues(entry, false);
             display.HighlightSearchTerms(searchWords);
@@ -294,13 +294,13 @@ namespace Pelberia.Common
             Comparison<SessionDataEntry> comparer = null;
             switch (_sortMode)
             {
-                case Pelberia.SynergyAppState.ThumbnailSortMode.SortAlphabetical:
+                case Synergy.SynergyAppState.ThumbnailSortMode.SortAlphabetical:
                     comparer = TitleComparer;
                     break;
-                case Pelberia.SynergyAppState.ThumbnailSortMode.SortDate:
+                case Synergy.SynergyAppState.ThumbnailSortMode.SortDate:
                     comparer = LastModifiedComparer;
                     break;
-                case Pelberia.SynergyAppState.ThumbnailSortMode.SortHostName:
+                case Synergy.SynergyAppState.ThumbnailSortMode.SortHostName:
                     comparer = HostNameComparer;
                     break;
                 default:

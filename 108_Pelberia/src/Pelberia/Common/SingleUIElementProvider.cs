@@ -9,8 +9,8 @@ using BelvoTo.CSharpUtil;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using BelvoTo.GenericMonoBehaviours.ScreenOverlaySystem;
-using Pelberia.StateManager;
-using Pelberia.PelberiaAppState;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
 using Pelberia.XR;
 using Logger = BelvoTo.CSharpUtil.Logger;
 

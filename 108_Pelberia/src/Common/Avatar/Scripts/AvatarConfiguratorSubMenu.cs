@@ -41,7 +41,7 @@ namespace Common.Avatar.Scripts
         [Header("Custom Icons")]
         [SerializeField] private Sprite _colorPickerIcon;
 
-        private Pelberia.SynergyAppState.PlatformState _platformState;
+        private Synergy.SynergyAppState.PlatformState _platformState;
         private AvatarConfiguratorState _configuratorState;
         private bool _initialized;
         private SynergyAvatarManager _avatarManager;
@@ -58,7 +58,7 @@ namespace Common.Avatar.Scripts
         public void Initialize(SynergyAvatarManager avatarManager, List<BackendFileInfo> avatarVisuals)
         {
             _avatarManager = avatarManager;
-            _platformState = SynergyStateManager.GetSingleton<Pelberia.SynergyAppState.PlatformState>();
+            _platformState = SynergyStateManager.GetSingleton<Synergy.SynergyAppState.PlatformState>();
             _configuratorState = SynergyStateManager.GetSingleton<AvatarConfiguratorState>();
 
             // Clean submenu if it gets initialized multiple times
@@ -117,7 +117,7 @@ namespace Common.Avatar.Scripts
         {
             // Skips cleanup while the app quits, when the state manager and other objects may
             // already be gone.
-            if (Pelberia.SynergyAppState.PlatformState.IsQuitting)
+            if (Synergy.SynergyAppState.PlatformState.IsQuitting)
             {
                 return;
             }

@@ -19,7 +19,6 @@ using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.Synergy.Shared;
 using BelvoTo.UnityUtil;
 using BelvoTo.Utilities;
-using BelvoTo.utilities;
 using Object = UnityEngine.Object;
 
 namespace Pelberia.Common.ContentSystem

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Pelberia.PelberiaAppState;
-using Pelberia.StateManager;
+using Synergy.SynergyAppState;
+using Synergy.StateManager;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.Utilities;

@@ -22,6 +22,7 @@ namespace Pelberia.Common.Highlighting
         WaitTimer,
         WritingDocument,
         Measurement,
-        Key
+        Key,
+        Check
     }
 }

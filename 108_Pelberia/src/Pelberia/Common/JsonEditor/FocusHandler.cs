@@ -17,6 +17,7 @@ namespace Pelberia.Common.JsonEditor
             Expand = 1<<3,
             PermExpand = 1<<4,
             ParentExpand = 1<<5,
+            Focus = 1<<6,
 
         }
         

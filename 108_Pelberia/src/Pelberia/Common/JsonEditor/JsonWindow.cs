@@ -203,6 +203,7 @@ namespace Pelberia.Common.JsonEditor
             None,
             Scroll,
             Structure,
+            RefreshSelection,
             SearchMatch,
         }
 

@@ -147,7 +147,7 @@ namespace Pelberia.Common.JsonEditor
         /// The numeric order matters: ExpandThisAndParents and the search logic compare states with
         /// &lt; so that only a weaker state gets raised.
         /// </summary>
-        public enum ExpansionState { Collapsed = 0, TemporarilyExpanded = 1, Expanded = 2 };
+        public enum ExpansionState { Collapsed = 0, TemporarilyExpanded = 1, Expanded = 2, ExpandedPerm = 3 };
 
         public ExpansionState ShowAdvanced
         {

@@ -1,5 +1,5 @@
 using Modules.BackendConnection;
-using Modules.MeltaTro_SynergyAppState.Scripts;
+using Modules.SynergyXR_SynergyAppState.Scripts;
 using Pelberia.Common.Setup;
 using Synergy.Modules.PopupSystem;
 using Synergy.StateManager;

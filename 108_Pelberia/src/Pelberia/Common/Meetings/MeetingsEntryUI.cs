@@ -1,6 +1,6 @@
 using Common.CVI;
 using Modules.BackendConnection;
-using Modules.MeltaTro_SynergyAppState.Scripts;
+using Modules.SynergyXR_SynergyAppState.Scripts;
 using Synergy.Modules.PopupSystem;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;

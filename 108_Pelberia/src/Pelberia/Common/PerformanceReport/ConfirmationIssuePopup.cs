@@ -1,11 +1,11 @@
 using Common.CVI;
-using Pelberia.Modules.PopupSystem;
+using Synergy.Modules.PopupSystem;
 using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static Pelberia.Modules.PopupSystem.PopupManager;
+using static Synergy.Modules.PopupSystem.PopupManager;
 using Input = UnityEngine.Input;
 
 namespace Pelberia.Common.PerformanceReport

@@ -11,6 +11,7 @@ using SynergyXR.ContentProcessingModule.Validation;
 using UnityEngine;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.Utilities;
+using Pelberia.Logger;
 
 namespace Pelberia.Common.PerformanceReport
 {

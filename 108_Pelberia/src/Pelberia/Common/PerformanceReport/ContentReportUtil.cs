@@ -4,15 +4,15 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelberia.Common.Setup;
-using PelberiaXR.ContentProcessingModule.Analyzer;
-using PelberiaXR.ContentProcessingModule.ContentMetadata;
-using PelberiaXR.ContentProcessingModule.Util;
-using PelberiaXR.ContentProcessingModule.Validation;
+using SynergyXR.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
+using SynergyXR.ContentProcessingModule.Util;
+using SynergyXR.ContentProcessingModule.Validation;
 using UnityEngine;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
 
-using ContentType = PelberiaXR.ContentProcessingModule.Types.ContentType;
+using ContentType = SynergyXR.ContentProcessingModule.Types.ContentType;
 using Photon.Pun;
 
 namespace Pelberia.Common.PerformanceReport
@@ -48,7 +48,11 @@ namespace Pelberia.Common.PerformanceReport
             /// ContentReportGeneratedEvent analytics event will not be logged when generating a
             /// content report using this reason.
             /// </summary>
-            OtherNonAnalyticsEvent
+            OtherNonAnalyticsEvent,
+            Import,
+            Importing,
+            UpdatingPreviousContentReport,
+            GenerateSimpleDiagnosis
         }
 
         /// <summary>

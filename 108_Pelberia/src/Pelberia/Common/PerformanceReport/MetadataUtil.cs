@@ -207,6 +207,9 @@ namespace Pelberia.Common.PerformanceReport
             MetadataMigrated,
             ContentImported,
             ContentReplaced,
+            Import,
+            UpdatingPreviousMetadata,
+            UserReplacedContent,
         }
     }
 }

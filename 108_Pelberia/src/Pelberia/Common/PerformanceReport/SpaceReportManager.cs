@@ -6,17 +6,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using BelvoTo.ContentSystem;
 using BelvoTo.ContentSystem.Viewers;
-using PelberiaXR.ContentProcessingModule.Analyzer;
-using PelberiaXR.ContentProcessingModule.ContentMetadata;
+using SynergyXR.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
 using UnityEngine;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.Utilities;
-using PelberiaXR.ContentProcessingModule.Util;
+using SynergyXR.ContentProcessingModule.Util;
 
 namespace Pelberia.Common.PerformanceReport
 {
-    using ContentType = PelberiaXR.ContentProcessingModule.Types.ContentType;
+    using ContentType = SynergyXR.ContentProcessingModule.Types.ContentType;
 
     /// <summary>
     /// Singleton that builds a whole-space report from the metadata of every permanent viewer and

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using UnityEngine;
 using BelvoTo.ContentSystem.Configurations;
-using BelvoTo.utilities;
+using BelvoTo.Utilities;
 using Pelberia.Common.JsonEditor;
 using Animation = UnityEngine.Animation;
 using Object = UnityEngine.Object;

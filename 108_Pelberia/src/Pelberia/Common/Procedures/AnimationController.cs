@@ -3,7 +3,6 @@ using System.Collections;
 using System.Text;
 using System.Threading;
 using UnityEngine;
-using BelvoTo.utilities;
 using BelvoTo.Utilities;
 using Animation = UnityEngine.Animation;
 

@@ -51,7 +51,7 @@ namespace Pelberia.Common.Procedures
         private bool _hovered = false;
         private System.Threading.CancellationTokenSource _mySource;
 
-        private Pelberia.SynergyAppState.PlatformState _platformState;
+        private Synergy.SynergyAppState.PlatformState _platformState;
 
         async void Awake()
         {
@@ -62,7 +62,7 @@ namespace Pelberia.Common.Procedures
             _backgroundButton?.onClick.AddListener(OnBackgroundClicked);
             _playAudioButton.gameObject.SetActive(false);
 
-            _platformState = await Pelberia.StateManager.SynergyStateManager.GetSingletonAsync<Pelberia.SynergyAppState.PlatformState>(this);
+            _platformState = await Synergy.StateManager.SynergyStateManager.GetSingletonAsync<Synergy.SynergyAppState.PlatformState>(this);
             if (_platformState.IsIOS)
             {
                 _singleToggle.interactable = false;

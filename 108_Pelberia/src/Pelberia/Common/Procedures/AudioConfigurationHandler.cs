@@ -43,7 +43,7 @@ namespace Pelberia.Common.Procedures
 
             string path;
             var clipData = _procedurePlayer.GetObjectByUID<AudioContentConfiguration>(Configuration.ClipName,
-                ProcedureIDSet.F_File,
+                IDClass.F_File,
                 out path);
 
             if (clipData == null)
@@ -213,7 +213,7 @@ namespace Pelberia.Common.Procedures
             SynergyStateManager.Subscribe(this, () =>
             {
                 _audioSource.volume = GetVolume();
-            }, Pelberia.StateManager.SynergyState.Instance.ProcedurePlayer.Volume);
+            }, Synergy.StateManager.SynergyState.Instance.ProcedurePlayer.Volume);
         }
 
         private float GetVolume()

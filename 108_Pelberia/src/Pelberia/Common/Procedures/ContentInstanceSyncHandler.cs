@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RTG;
-using SynergyXR.PopupSystem;
+using Synergy.Modules.PopupSystem;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -12,6 +12,7 @@ using Debug = UnityEngine.Debug;
 using Text = UnityEngine.UI.Text;
 using Transform = UnityEngine.Transform;
 using Vector3 = UnityEngine.Vector3;
+using Pelberia.Common.Undo;
 
 namespace Pelberia.Common.Procedures
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MeltaTro.CVI;
 using Common.CVI;
 using Pelberia.Common.JsonEditor;
 using Synergy.StateManager;
@@ -457,18 +456,18 @@ namespace Pelberia.Common.Procedures
                 }
                 else
                 {
-                    Pelberia.Modules.PopupSystem.RequestPopupSettings newPopup = new Pelberia.Modules.PopupSystem.RequestPopupSettings() { Header = "Delete content" };
+                    Synergy.Modules.PopupSystem.RequestPopupSettings newPopup = new Synergy.Modules.PopupSystem.RequestPopupSettings() { Header = "Delete content" };
                     newPopup.Message = "Are you sure you wish to delete this content from the procedure?";
-                    newPopup.MessageType = Pelberia.Modules.PopupSystem.PopupManager.MessageType.Secondary;
-                    newPopup.ColorTheme = Pelberia.Modules.PopupSystem.SynergyPopup.ColorTheme.Light;
-                    newPopup.BlockingBackgroundSettings = new Pelberia.Modules.PopupSystem.BlockingBackgroundSettings() { DisplayBlockingBackground = true };
-                    newPopup.Buttons = new List<Pelberia.Modules.PopupSystem.PopupButton>()
+                    newPopup.MessageType = Synergy.Modules.PopupSystem.PopupManager.MessageType.Secondary;
+                    newPopup.ColorTheme = Synergy.Modules.PopupSystem.SynergyPopup.ColorTheme.Light;
+                    newPopup.BlockingBackgroundSettings = new Synergy.Modules.PopupSystem.BlockingBackgroundSettings() { DisplayBlockingBackground = true };
+                    newPopup.Buttons = new List<Synergy.Modules.PopupSystem.PopupButton>()
                     {
-                        { new Pelberia.Modules.PopupSystem.PopupButton("Cancel", null, StylableButton.ColorTheme.Secondary) },
-                        { new Pelberia.Modules.PopupSystem.PopupButton("Delete", DeleteContent, StylableButton.ColorTheme.Secondary) }
+                        { new Synergy.Modules.PopupSystem.PopupButton("Cancel", null, StylableButton.ColorTheme.Secondary) },
+                        { new Synergy.Modules.PopupSystem.PopupButton("Delete", DeleteContent, StylableButton.ColorTheme.Secondary) }
                     };
-                    Pelberia.Modules.PopupSystem.RequestPopupSettings popup = newPopup;
-                    Pelberia.Modules.PopupSystem.PopupManager.Instance.CallRequestPopup(popup);
+                    Synergy.Modules.PopupSystem.RequestPopupSettings popup = newPopup;
+                    Synergy.Modules.PopupSystem.PopupManager.Instance.CallRequestPopup(popup);
                 }
             }
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MeltaTro.CVI;
+using Common.CVI;
 using UnityEngine;
 using UnityEngine.UI;
 using Pelberia.Common.JsonEditor;

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using System.Text;
 using System.Linq;
 using System.Reflection;
-using MeltaTro.CVI;
 using Common.CVI;
 using Synergy.Modules.PopupSystem;
 
@@ -129,15 +128,15 @@ namespace Pelberia.Common.Procedures
         {
             RequestPopupSettings newPopup = new RequestPopupSettings() { Header = "Delete content" };
             newPopup.Message = "Are you sure you wish to delete this content from the procedure?";
-            newPopup.MessageType = Pelberia.Modules.PopupSystem.PopupManager.MessageType.Secondary;
-            newPopup.ColorTheme = Pelberia.Modules.PopupSystem.SynergyPopup.ColorTheme.Light;
+            newPopup.MessageType = Synergy.Modules.PopupSystem.PopupManager.MessageType.Secondary;
+            newPopup.ColorTheme = Synergy.Modules.PopupSystem.SynergyPopup.ColorTheme.Light;
             newPopup.BlockingBackgroundSettings = new BlockingBackgroundSettings() { DisplayBlockingBackground = true }; 
-            newPopup.Buttons = new List<Pelberia.Modules.PopupSystem.PopupButton>() 
+            newPopup.Buttons = new List<Synergy.Modules.PopupSystem.PopupButton>() 
             {
-                { new Pelberia.Modules.PopupSystem.PopupButton("Cancel", null, StylableButton.ColorTheme.Secondary) },
-                { new Pelberia.Modules.PopupSystem.PopupButton("Delete", () => { base.OnDeleteClicked(); }, StylableButton.ColorTheme.Secondary) }
+                { new Synergy.Modules.PopupSystem.PopupButton("Cancel", null, StylableButton.ColorTheme.Secondary) },
+                { new Synergy.Modules.PopupSystem.PopupButton("Delete", () => { base.OnDeleteClicked(); }, StylableButton.ColorTheme.Secondary) }
             };
-            Pelberia.Modules.PopupSystem.RequestPopupSettings popup = newPopup;
+            Synergy.Modules.PopupSystem.RequestPopupSettings popup = newPopup;
             PopupManager.Instance.CallRequestPopup(popup);
         }
     }

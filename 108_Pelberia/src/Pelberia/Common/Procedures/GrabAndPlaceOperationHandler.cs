@@ -1,7 +1,7 @@
 using Photon.Pun;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.Procedures.HandEmulation;
-using Pelberia.Common.XR;
+using Pelberia.Common.Xr;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.MixedReality.Toolkit.Input;

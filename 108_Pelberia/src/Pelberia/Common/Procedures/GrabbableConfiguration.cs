@@ -5,7 +5,7 @@ using Pelberia.Common.JsonEditor;
 using Newtonsoft.Json;
 using MeltaTro.ProductScripts;
 using UnityEngine;
-using MeltaTro.CVI;
+using Common.CVI;
 
 namespace Pelberia.Common.Procedures
 {

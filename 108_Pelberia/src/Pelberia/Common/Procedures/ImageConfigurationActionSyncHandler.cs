@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Undo;
-using SynergyXR.PopupSystem;
+using Synergy.Modules.PopupSystem;
 using TMPro;
 
 namespace Pelberia.Common.Procedures

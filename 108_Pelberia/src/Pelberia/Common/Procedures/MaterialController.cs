@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Rendering;
 using BelvoTo.Utilities;
-using BelvoTo.utilities;
 using Action = System.Action;
 
 namespace Pelberia.Common.Procedures

@@ -1,6 +1,6 @@
 using System;
 using Common.CVI;
-using MeltaTro.ContentProcessingModule.Types;
+using SynergyXR.ContentProcessingModule.Types;
 using Synergy.Modules.PopupSystem;
 using TMPro;
 using UnityEngine;

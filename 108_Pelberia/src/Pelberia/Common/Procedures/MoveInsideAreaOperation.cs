@@ -28,7 +28,10 @@ namespace Pelberia.Common.Procedures
         public enum CompletionTrigger
         {
             WhenOnePlayerCompletes, //default
-            WhenAllPlayersHaveCompleted
+            WhenAllPlayersHaveCompleted,
+            OnEnter,
+            OnExit,
+            WhenOnePlayerHasCompleted = WhenOnePlayerCompletes
         }
         [JsonConverter(typeof(StringEnumConverter))]
         [JsonEditor.DisplayTitle("Completion trigger")]

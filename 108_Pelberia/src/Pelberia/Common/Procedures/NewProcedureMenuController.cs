@@ -15,7 +15,7 @@ using BelvoTo.Utilities;
 using Synergy.SynergyAppState;
 using Pelberia.Common.Setup;
 using Synergy.Shared.UI;
-using static Pelberia.Modules.PopupSystem.PopupSettings;
+using static Synergy.Modules.PopupSystem.PopupSettings;
 using Pelberia.Common.UI;
 using Synergy.Modules.PopupSystem;
 using Synergy.StateManager;
@@ -613,7 +613,7 @@ namespace Pelberia.Common.Procedures
                 Title = procedureName,
                 ID = Guid.NewGuid().ToString(),
                 Version = "1.0",
-                SynergyXRVersion = ProcedureVersioningUtils.GetLatestSuggestedVersion().ToList(),
+                MeltaTroVersion = ProcedureVersioningUtils.GetLatestSuggestedVersion().ToList(),
                 InternalFormatCount = ProcedureVersioningUtils.GetCurrentInternalTarget(),
                 PanelPosition = new Vector3(IsPhysicalSpaceSelected() && GetQrModeChoice() == ContentSpaceSetup.EQrCodeType.QrCodeWallMounted ? -0.7f : 0, 1.5f, 0),
                 PlacementBounds = new Bounds(new Vector3(0, 0.5f, 0), Vector3.one),
@@ -756,7 +756,7 @@ namespace Pelberia.Common.Procedures
                 procedure.Title = procedureName;
                 // A fresh ID stops the clone from sharing an identity with its template.
                 procedure.ID = Guid.NewGuid().ToString();
-                procedure.SynergyXRVersion = new List<int>(ProcedureVersioningUtils.GetLatestSuggestedVersion());
+                procedure.MeltaTroVersion = new List<int>(ProcedureVersioningUtils.GetLatestSuggestedVersion());
 
                 data = ProcedureFileUtils.SerializeFileProcedure(procedure);
                 await File.WriteAllBytesAsync(newProcedureFile, data);

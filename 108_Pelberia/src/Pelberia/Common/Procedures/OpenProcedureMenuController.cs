@@ -202,7 +202,7 @@ namespace Pelberia.Common.Procedures
             if (!isActiveAndEnabled)
                 return;
 
-            if (_spaceListState.SpaceAvailable.Value != Pelberia.SynergyAppState.Availability.Ready)
+            if (_spaceListState.SpaceAvailable.Value != Synergy.SynergyAppState.Availability.Ready)
                 return;
 
             if (!_procedureListLoaded)

@@ -17,6 +17,9 @@ namespace Pelberia.Common.Procedures
         MainOperationEditing,
         MainOperationFinishing,
         OnExitActions,
-        Done
+        Done,
+        // A state address before or after the operation: the phases it starts and ends in.
+        PreValidation = None,
+        Performed = Done
     }
 }

@@ -20,14 +20,13 @@ using Pelberia.Common.ExtendedScriptableObjects;
 using System;
 using System.IO;
 using Common.CVI;
-using SynergyXR.CVI.CVITabs;
+using Common.CVI.CVITabs;
 using SynergyXR.Utilities;
 using Pelberia.Common.VoiceGuidance;
 using Common.Procedures;
 using BelvoTo.InternalBackend.Analytics;
 using Pelberia.Common.PerformanceReport.ContentMetadataReport;
 using Modules.BackendConnection.USAnalytics;
-using SynergyXR.CVI;
 using BelvoTo.InternalBackend.Connectors.PhotonVRVoice;
 using SynergyXR.Util;
 using Modules.BackendConnection.FileUpload;
@@ -38,6 +37,7 @@ using SynergyXR.ContentProcessingModule.ContentMetadata;
 using SynergyXR.ContentProcessingModule.Validation;
 using Pelberia.Common.Setup;
 using Pelberia.Common.Procedures.Analyzer;
+using Pelberia.Logger;
 
 namespace Pelberia.Common.Procedures
 {
@@ -354,7 +354,7 @@ namespace Pelberia.Common.Procedures
                 return false;
 
             var currentSynergyVersion = ProcedureVersioningUtils.GetLatestSuggestedVersion().ToList();
-            return ProcedureVersioningUtils.HasNewerRuntimeBehaviour(procedure.SynergyXRVersion ?? currentSynergyVersion);
+            return ProcedureVersioningUtils.HasNewerRuntimeBehaviour(procedure.MeltaTroVersion ?? currentSynergyVersion);
         }
 
         /// <summary>
@@ -373,7 +373,7 @@ namespace Pelberia.Common.Procedures
                 return;
 
             var currentSynergyVersion = ProcedureVersioningUtils.GetLatestSuggestedVersion().ToList();
-            var procedureSynergyVersion = procedure.SynergyXRVersion ?? currentSynergyVersion;
+            var procedureSynergyVersion = procedure.MeltaTroVersion ?? currentSynergyVersion;
 
             var lastPromptedVersion = procedure.LastUpgradePromptVersion ?? new List<int>();
             // A missing LastUpgradePromptVersion becomes an empty list, which compares as older
@@ -433,7 +433,7 @@ namespace Pelberia.Common.Procedures
                 return;
             }
 
-            procedure.SynergyXRVersion = currentSynergyVersion;
+            procedure.MeltaTroVersion = currentSynergyVersion;
             // Only "Always upgrade" (or the automatic path) switches behaviour to AutoUpdate.
             // Index 1, "Upgrade", changes the version only.
             if (upgradeResult == 2)
@@ -469,7 +469,7 @@ namespace Pelberia.Common.Procedures
                 // behaviour to Fixed, so the auto-upgrade won't repeat on the next load.
                 if (upgradeResult == 0)
                 {
-                    procedure.SynergyXRVersion = procedureSynergyVersion;
+                    procedure.MeltaTroVersion = procedureSynergyVersion;
                     procedure.VersionBehaviour = Procedure.EditorVersionBehaviour.Fixed;
                     
                     await SaveCallback(true, "Downgrading procedure");

@@ -33,6 +33,18 @@ namespace Pelberia.Common.Procedures
 
         private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
 
+        // The language data of each bundle folder, as its bundle made it.
+        private static readonly Dictionary<string, ProcedureLanguageData> _byLanguagePath = new Dictionary<string, ProcedureLanguageData>();
+
+        /// <summary>
+        /// The language data of the bundle <paramref name="bundleName"/> of the procedure edited in <paramref name="editorFolder"/>.
+        /// </summary>
+        public static ProcedureLanguageData GetLanguageState(string editorFolder, string bundleName)
+        {
+            _byLanguagePath.TryGetValue(Path.GetFullPath(Path.Combine(editorFolder, LocalizedLoader.DATA_PATH_NAME, bundleName)), out var data);
+            return data;
+        }
+
         public string CountryCodeSpeech
         {
             // Turns a locale such as "en_us" into "en-US". Locale must hold at least one
@@ -51,6 +63,7 @@ namespace Pelberia.Common.Procedures
 
             _languagePath = languagePath;
             _bundle = bundle;
+            _byLanguagePath[Path.GetFullPath(languagePath)] = this;
 
             //create directories, if missing
             if (!Directory.Exists(_languagePath))

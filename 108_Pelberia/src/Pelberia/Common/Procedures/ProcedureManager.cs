@@ -23,7 +23,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using BelvoTo.CSharpUtil;
 using Pelberia.Common.Setup;
-using SynergyXR.CVI;
+using Common.CVI;
 using BelvoTo.ContentSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;

@@ -26,6 +26,8 @@ namespace Pelberia.Common.Procedures {
             Compatibility,  // run with current state of procedure system
             TestPlay,   // only run selected over range
             EditOnly,
+            EDITING_CONTENT,
+            PLAYING_PROCEDURE,
         }
 
         public enum EProcedureContentMetadataState {

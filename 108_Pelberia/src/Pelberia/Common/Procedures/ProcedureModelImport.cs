@@ -5,10 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.CVI;
-using MeltaTro.ContentProcessingModule;
-using MeltaTro.ContentProcessingModule.Analyzer;
-using MeltaTro.ContentProcessingModule.ContentMetadata;
-using MeltaTro.ContentProcessingModule.Types;
+using SynergyXR.ContentProcessingModule;
+using SynergyXR.ContentProcessingModule.Analyzer;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
+using SynergyXR.ContentProcessingModule.Types;
 using Pelberia.Common.Feedback;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Media;
@@ -24,11 +24,10 @@ using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.ModelImportExport;
 using BelvoTo.UnityUtil;
-using BelvoTo.utilities;
 using BelvoTo.Utilities;
 using AbstractModelImportExport = BelvoTo.ModelImportExport.AbstractModelImportExport;
 using ContentType = BelvoTo.ContentSystem.ContentType;
-using ProcessingContentType = MeltaTro.ContentProcessingModule.Types.ContentType;
+using ProcessingContentType = SynergyXR.ContentProcessingModule.Types.ContentType;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
@@ -408,7 +407,7 @@ namespace Pelberia.Common.Procedures
                 });
             // The settings are read from a static on the popup type, so they reflect whatever the
             // popup last held, even when the user cancels.
-            MeltaTro.ContentProcessingModule.Types.ModelProcessingSettings modelProcessingSettings =
+            SynergyXR.ContentProcessingModule.Types.ModelProcessingSettings modelProcessingSettings =
                 ModelProcessingSettingsPopup.Settings;
             // Selection 0 is the Cancel button, the first in the list.
             if (selection == 0)

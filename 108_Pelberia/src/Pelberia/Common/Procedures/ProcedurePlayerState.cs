@@ -10,7 +10,7 @@ using Pelberia.Common.Procedures;
 using UnityEngine;
 using BelvoTo.BackendConnection;
 using BelvoTo.ContentSystem.Viewers;
-using BelvoTo.GenericMonoBehaviors;
+using BelvoTo.GenericMonoBehaviours;
 
 namespace Pelberia.Common.Procedures
 {

@@ -22,5 +22,6 @@ namespace Pelberia.Common.Procedures
         Unlock,                // 9
         DetailedEdit,          // 10
         ResetToLanguage,       // 11
+        DelayAnimation,        // 12
     }
 }

@@ -19,7 +19,7 @@ using BelvoTo.Synergy.Common.MRTKIntegration;
 using Microsoft.MixedReality.Toolkit.UI;
 using Photon.Pun;
 using Modules.BackendConnection.FileUpload;
-using MeltaTro.ContentProcessingModule.ContentMetadata;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
 
 namespace Pelberia.Common.Procedures
 {

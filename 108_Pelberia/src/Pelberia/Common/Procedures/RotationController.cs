@@ -4,7 +4,6 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Time = UnityEngine.Time;
-using BelvoTo.utilities;
 using BelvoTo.Utilities;
 using Debug = UnityEngine.Debug;
 

@@ -4,7 +4,6 @@ using System;
 using System.Threading.Tasks;
 using UnityEngine;
 using BelvoTo.Utilities;
-using BelvoTo.utilities;
 using Pelberia.Common.JsonEditor;
 
 namespace Pelberia.Common.Procedures

@@ -107,7 +107,8 @@ namespace Pelberia.Common.Procedures
         public enum TransformRotateMode
         {
             Wrist,
-            Drag
+            Drag,
+            Controller
         }
 
         public enum TransformAxis

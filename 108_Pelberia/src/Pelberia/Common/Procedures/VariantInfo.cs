@@ -1,6 +1,6 @@
 using System;
 using Pelberia.Common.JobScheduler;
-using MeltaTro.ContentProcessingModule.Types;
+using SynergyXR.ContentProcessingModule.Types;
 using BelvoTo.InternalBackend;
 
 namespace Pelberia.Common.Procedures

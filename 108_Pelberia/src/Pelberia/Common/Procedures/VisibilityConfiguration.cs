@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using UnityEngine;
 using BelvoTo.Utilities;
-using BelvoTo.utilities;
 using Pelberia.Common.JsonEditor;
 
 namespace Pelberia.Common.Procedures

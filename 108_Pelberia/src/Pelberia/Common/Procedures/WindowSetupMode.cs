@@ -19,5 +19,12 @@ namespace Pelberia.Common.Procedures
 
         ContentEditHierarchy,
         ContentEditMisc,
+        ExpertNormal,
+        BeginnerGuidancePlayback,
+        ExpertGuidancePlayback,
+        BeginnerStepPlayback,
+        ExpertStepPlayback,
+        ExpertEditContent,
+        ExpertStepEdit,
     }
 }

@@ -45,7 +45,7 @@ namespace Pelberia.Common.RemoteSupport
                 MonoSingleton<ContentSpaceManager>.SafeInstance.ContentSpaceLoaded -= ContentSpaceLoaded;
                 MonoSingleton<ContentSpaceManager>.SafeInstance.ContentSpaceUnloaded -= ContentSpaceLoaded;
             }
-            Pelberia.StateManager.SynergyStateManager.ClearAllSubscriptions<AttentionPingManager>(this);
+            Synergy.StateManager.SynergyStateManager.ClearAllSubscriptions<AttentionPingManager>(this);
         }
 
         public void AddAttentionPingFunctions(WristMenuFunctions functions)

@@ -21,7 +21,7 @@ using BelvoTo.GenericWristMenu;
 using BelvoTo.InternalBackend;
 using BelvoTo.Multiplayer;
 using BelvoTo.Multiplayer.PlayerHandling;
-using BelvoTo.Synergy.Shared.PopupSystem;
+using Synergy.Modules.PopupSystem;
 using BelvoTo.Synergy.Shared.UI;
 using BelvoTo.Synergy.Shared.WristMenu;
 using WristMenuFunctions = BelvoTo.Synergy.Shared.WristMenu.WristMenuFunctions;

@@ -7,9 +7,9 @@ using Common.UI.Scripts;
 using Common.Webview.Scripts;
 using Newtonsoft.Json;
 using PelberiaXR.Shared.Analytics;
-using Pelberia.Modules.PopupSystem;
-using Pelberia.StateManager;
-using Pelberia.PelberiaAppState;
+using Synergy.Modules.PopupSystem;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
 using Pelberia.Common.Procedures;
 using Pelberia.Common.Setup;
 using TMPro;
@@ -19,10 +19,10 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
-using BelvoTo.Pelberia.Shared.DeepLink;
+using BelvoTo.Synergy.Shared.DeepLink;
 using BelvoTo.UnityUtil;
 using BelvoTo.Utilities;
-using BelvoTo.Pelberia.IdentityClient;
+using BelvoTo.Synergy.IdentityClient;
 
 namespace Pelberia.Common.UserMenu
 {

@@ -1,6 +1,6 @@
 using BelvoTo.ContentSystem;
 using BelvoTo.Multiplayer;
-using BelvoTo.UIKeyboard;
+using BelvoTo.UiKeyboard;
 using Pelberia.Common.Multiplayer;
 using Pelberia.Common.Multiplayer.UI;
 using Pelberia.Common.Setup;

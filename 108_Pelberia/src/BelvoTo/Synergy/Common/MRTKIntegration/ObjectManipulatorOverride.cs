@@ -64,7 +64,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         private bool _isDragged;
         private bool _locked;
         private bool _showNearGrabLockPopup = true;
-        private global::Pelberia.Modules.PopupSystem.SynergyPopup _nearGrabLockPopup;
+        private global::Synergy.Modules.PopupSystem.SynergyPopup _nearGrabLockPopup;
 
         public bool Locked
         {
@@ -300,13 +300,13 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         {
             if (_nearGrabLockPopup == null)
             {
-                var popupSettings = new global::Pelberia.Modules.PopupSystem.PopupSettings()
+                var popupSettings = new global::Synergy.Modules.PopupSystem.PopupSettings()
                 {
                     Message = "This viewer is locked.",
-                    MessageType = global::Pelberia.Modules.PopupSystem.PopupManager.MessageType.Info,
+                    MessageType = global::Synergy.Modules.PopupSystem.PopupManager.MessageType.Info,
                 };
 
-                _nearGrabLockPopup = global::Pelberia.Modules.PopupSystem.PopupManager.Instance.CallFadePopup(popupSettings);
+                _nearGrabLockPopup = global::Synergy.Modules.PopupSystem.PopupManager.Instance.CallFadePopup(popupSettings);
             }
         }
     }

@@ -1,4 +1,4 @@
-using BelvoTo.UIKeyboard;
+using BelvoTo.UiKeyboard;
 using UnityEngine;
 using UnityEngine.XR;
 using Input = UnityEngine.Input;
