@@ -46,7 +46,8 @@ namespace UnityEngine
 
     public sealed class LightProbes : Object
     {
-        public int count { get; set; }
+        public Rendering.SphericalHarmonicsL2[] bakedProbes { get; set; } = Array.Empty<Rendering.SphericalHarmonicsL2>();
+        public int count => bakedProbes.Length;
         public static void Tetrahedralize() { }
     }
 

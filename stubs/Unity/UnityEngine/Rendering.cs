@@ -84,6 +84,7 @@ namespace UnityEngine
         public void SetShaderPassEnabled(string passName, bool enabled) { if (enabled) m_DisabledPasses.Remove(passName); else m_DisabledPasses.Add(passName); }
         public bool GetShaderPassEnabled(string passName) => !m_DisabledPasses.Contains(passName);
         public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.m_Properties) m_Properties[p.Key] = p.Value; }
+        public string[] GetTexturePropertyNames() => m_Properties.Where(p => p.Value is Texture).Select(p => p.Key).ToArray();
     }
 
     public sealed class MaterialPropertyBlock
@@ -224,7 +225,17 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
         public Transform[] bones { get; set; } = Array.Empty<Transform>();
         protected override Bounds LocalBounds => sharedMesh?.bounds ?? default;
-        public void BakeMesh(Mesh mesh) { mesh.Clear(); if (sharedMesh != null) mesh.vertices = sharedMesh.vertices; }
+        public void BakeMesh(Mesh mesh) => BakeMesh(mesh, false);
+        // The mesh as it stands (no bones move here), scaled by the renderer's world scale when asked.
+        public void BakeMesh(Mesh mesh, bool useScale)
+        {
+            mesh.Clear();
+            if (sharedMesh == null) return;
+            var scale = useScale ? transform.lossyScale : Vector3.one;
+            mesh.vertices = Array.ConvertAll(sharedMesh.vertices, v => Vector3.Scale(v, scale));
+            mesh.subMeshCount = sharedMesh.subMeshCount;
+            for (var i = 0; i < sharedMesh.subMeshCount; i++) mesh.SetIndices(sharedMesh.GetIndices(i), sharedMesh.GetTopology(i), i);
+        }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -271,6 +282,7 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest);
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
         public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { }
     }
 }
 
@@ -279,4 +291,7 @@ namespace UnityEngine.Rendering
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
     public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
+    public enum CullMode { Off, Front, Back }
+    public enum RenderQueue { Background = 1000, Geometry = 2000, AlphaTest = 2450, GeometryLast = 2500, Transparent = 3000, Overlay = 4000 }
+    public struct SphericalHarmonicsL2 { }
 }
