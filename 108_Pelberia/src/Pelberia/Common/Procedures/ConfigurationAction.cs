@@ -26,7 +26,7 @@ namespace Pelberia.Common.Procedures
         /// Null counts as true in Perform, so only an explicit false lets the procedure go on while
         /// the action plays.
         /// </summary>
-        [BoolDefaults(falseDefault: false)]
+        [BoolDefaults(false)]
         [UnityEngine.Tooltip(
             "If true, the action must complete before the operation proceeds. If false, the procedure continues while the action plays. Defaults to true.")]
         [Advanced]

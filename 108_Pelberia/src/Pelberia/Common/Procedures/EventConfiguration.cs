@@ -27,7 +27,7 @@ namespace Pelberia.Common.Procedures
         /// after finishing.
         /// </summary>
         [UnityEngine.Tooltip("If true, the event repeats itself after finishing. If false, it disables itself after finishing.")]
-        [BoolDefaults(falseDefault: false)]
+        [BoolDefaults(false)]
         public bool Repeat;
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Pelberia.Common.Procedures
         /// even though the field is IsError.
         /// </summary>
         [UnityEngine.Tooltip("If true, performing the operation in the first event step will make this event tracked.")]
-        [BoolDefaults(trueDefault: true)]
+        [BoolDefaults(true)]
         [DisplayTitle("Track event")]
         public bool? IsError;
       

@@ -22,7 +22,7 @@ namespace Pelberia.Common.Procedures
 
         [DisplayTitle("Actions after")]
         [UnityEngine.Tooltip("Actions that are automatically performed when this step is done")]
-        [ChildAddLabel(prefix: "Action after", tooltip: "Add an action after this operation")]
+        [ChildAddLabel("Action after", "Add an action after this operation")]
         [HideNullOption]
         public List<ConfigurationAction> AfterActions =
             new List<ConfigurationAction>();

@@ -34,7 +34,7 @@ namespace Pelberia.Common.Procedures
                         Debug.Log("Setting up lookat Highlight child");
                         TrackerInfo childInfo2 = new TrackerInfo(tracker, false);
                         childInfo2.SetPosition("HighlightOffset");
-                        childInfo2.SetProgressIndicatorData("HighlightOffset", "ProgressIndicatorOffset", "ProgressIndicatorHeightOffset", null, "Duration", 1, icon: Highlighting.ProgressIndicatorIcon.Eye);
+                        childInfo2.SetProgressIndicatorData("HighlightOffset", "ProgressIndicatorOffset", "ProgressIndicatorHeightOffset", null, "Duration", 1, false, Highlighting.ProgressIndicatorIcon.Eye);
                         trackInfo.SetCustomChild(childInfo2);
                         break;
 

@@ -16,7 +16,7 @@ namespace Pelberia.Common.Procedures
         /// When true, the area is everything outside the target's colliders.
         /// </summary>
         [Tooltip("Inverts collider logic.")]
-        [JsonEditor.BoolDefaults(defaultValue: true, defaultIsTrue: false, defaultTrue: "True", defaultFalse: "False")]
+        [JsonEditor.BoolDefaults(true, false, "True", "False")]
         [JsonEditor.SortOrder(-3)]
         [JsonEditor.DisplayTitle("Area is outside target")]
         [JsonEditor.Advanced]

@@ -27,7 +27,7 @@ namespace Pelberia.Common.Procedures
         /// </summary>
         [DisplayTitle("Trigger if not colliding")]
         [UnityEngine.Tooltip("Triggers when source colliders are outside target colliders; that is, if they are not colliding.")]
-        [BoolDefaults(DefaultFalse: false, DefaultTrue: true, TrueLabel: "True", FalseLabel: "False")]
+        [BoolDefaults(false, true, "True", "False")]
         [Advanced]
         [SortOrder(-3)]
         public bool? InvertCollider;

@@ -39,7 +39,7 @@ namespace Pelberia.Common.Procedures
         public string UID;
 
         [Advanced]
-        [BoolDefaults(trueDefault: true, falseDefault: false)]
+        [BoolDefaults(true, false)]
         [UnityEngine.Tooltip(
             "Should an object be held continually in order to complete the operation? Requires an active 'Change Grabbable' kinematic or dynamic action on the object.")]
         public bool? MustHoldGrabbable;
@@ -167,14 +167,14 @@ namespace Pelberia.Common.Procedures
         [SortOrder(-10)]
         [UnityEngine.Tooltip("Actions that are automatically performed in the beginning of this step")]
         [DisplayTitle("Actions before")]
-        [ChildAddLabel(prefix: "Action before", tooltip: "Add an action before this operation")]
+        [ChildAddLabel("Action before", "Add an action before this operation")]
         [HideNullOption]
         public List<ConfigurationAction> OnEnterActions = new List<ConfigurationAction>();
 
         [SortOrder(10)]
         [UnityEngine.Tooltip("Actions that are automatically performed when this step is done")]
         [DisplayTitle("Actions after")]
-        [ChildAddLabel(prefix: "Action after", tooltip: "Add an action after this operation")]
+        [ChildAddLabel("Action after", "Add an action after this operation")]
         [HideNullOption]
         public List<ConfigurationAction> OnExitActions = new List<ConfigurationAction>();
     }
