@@ -13,7 +13,6 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
     }
@@ -29,7 +28,6 @@ namespace UnityEngine
         public AnimationClip clip { get; }
         public string name { get; set; }
         public bool enabled { get => m_Playing; set { time = time; m_Playing = value; } }
-        public float weight { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
         public float length => clip != null ? clip.length : 0f;
         public float speed { get => m_Speed; set { time = time; m_Speed = value; } }
@@ -73,11 +71,9 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         private readonly HashSet<string> m_Triggers = new HashSet<string>();
-        public string currentStateName { get; private set; }
-        public void Play(string stateName) => currentStateName = stateName;
-        public void Play(string stateName, int layer, float normalizedTime = 0f) => currentStateName = stateName;
+        internal string m_State;
+        public void Play(string stateName) => m_State = stateName;
         public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
     }
 
     [Serializable]

@@ -15,7 +15,6 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, German = 15, French = 14, Spanish = 34, Danish = 6, Dutch = 8, Unknown = 43 }
 
     public static class Application
     {
@@ -25,20 +24,14 @@ namespace UnityEngine
         public static string productName { get; set; } = Assembly.GetEntryAssembly()?.GetName().Name ?? "Unity";
         public static string identifier => $"com.{companyName}.{productName}";
         public static string version => Assembly.GetEntryAssembly()?.GetName().Version?.ToString(3) ?? "1.0";
-        public static string unityVersion => "6000.0.0f1";
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string persistentDataPath => Dir(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), companyName, productName));
         public static string temporaryCachePath => Dir(Path.Combine(Path.GetTempPath(), companyName, productName));
-        public static string consoleLogPath => Path.Combine(persistentDataPath, "Player.log");
         public static string absoluteURL { get; set; } = "";
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static bool isFocused { get; internal set; } = true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability =>
             System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
@@ -47,25 +40,20 @@ namespace UnityEngine
             RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
-#pragma warning disable CS0067 // raised by a platform this stand-in has not
         public static event Action<bool> focusChanged;
         public static event Action<string> deepLinkActivated;
         public static event Action onBeforeRender;
-        public static event Action lowMemory;
-#pragma warning restore CS0067
 
         private static string Dir(string path) { Directory.CreateDirectory(path); return path; }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
         internal static void RaiseQuitting() => quitting?.Invoke();
+        internal static void RaiseFocusChanged(bool focus) { isFocused = focus; focusChanged?.Invoke(focus); }
         internal static void RaiseBeforeRender() => onBeforeRender?.Invoke();
 
         /// <summary>For the host: a deep link the app was opened with (Unity raises it from the OS).</summary>
@@ -74,7 +62,6 @@ namespace UnityEngine
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
         {
-            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
             PlayerLoop.Quit();
         }
 
@@ -85,43 +72,23 @@ namespace UnityEngine
         }
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
-    public struct Resolution
-    {
-        public int width, height;
-        public override string ToString() => $"{width} x {height}";
-    }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi { get; set; } = 96f;
-        public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height };
-        public static Resolution[] resolutions => new[] { currentResolution };
-        public static int sleepTimeout { get; set; }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
         public static string deviceModel => RuntimeInformation.OSDescription;
         public static string deviceName => Environment.MachineName;
         public static string deviceUniqueIdentifier { get; } = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
         public static string operatingSystem => RuntimeInformation.OSDescription;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static int graphicsMemorySize => 0;
-        public static int processorCount => Environment.ProcessorCount;
-        public static string processorType => RuntimeInformation.ProcessArchitecture.ToString();
-        public static string graphicsDeviceName => "None";
     }
 
     public enum CursorLockMode { None, Locked, Confined }

@@ -12,9 +12,6 @@ namespace UnityEngine
         private Matrix4x4? m_Projection;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-        public static Camera current => main;
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -22,18 +19,14 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
-        public bool stereoEnabled => false;
 
         public int pixelWidth => (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width));
         public int pixelHeight => (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height));
-        public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
+        private Rect PixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 
         public Matrix4x4 projectionMatrix
@@ -57,8 +50,6 @@ namespace UnityEngine
             set => m_Projection = value;
         }
         public void ResetProjectionMatrix() => m_Projection = null;
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
         // Half the view's height at one unit of distance (perspective) or its half height (orthographic).
         private float HalfHeight(float z) => orthographic ? orthographicSize : Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * z;
@@ -75,9 +66,8 @@ namespace UnityEngine
             var h = HalfHeight(local.z);
             return h == 0f ? new Vector3(0.5f, 0.5f, local.z) : new Vector3(local.x / (h * aspect) / 2f + 0.5f, local.y / h / 2f + 0.5f, local.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3((p.x - pixelRect.x) / pixelWidth, (p.y - pixelRect.y) / pixelHeight, p.z);
-        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth + pixelRect.x, p.y * pixelHeight + pixelRect.y, p.z);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3((p.x - PixelRect.x) / pixelWidth, (p.y - PixelRect.y) / pixelHeight, p.z);
+        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth + PixelRect.x, p.y * pixelHeight + PixelRect.y, p.z);
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
         public Ray ViewportPointToRay(Vector3 v)
         {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: components on a GameObject; scripts get
 // Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable and OnDestroy from the player loop
-// (PlayerLoop.cs), and run coroutines, Invoke and InvokeRepeating on it.
+// (PlayerLoop.cs), and run coroutines on it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,8 +43,6 @@ namespace UnityEngine
         public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
         public void GetComponentsInParent<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInParent(includeInactive, results);
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(methodName, parameter, options);
 
         internal virtual void DestroyComponent(bool withGameObject = false)
         {
@@ -82,7 +80,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool m_Awoken, m_EnableCalled, m_Started;
 
-        public bool useGUILayout { get; set; } = true;
 
         // Awake once, then OnEnable when enabled, as the object becomes active.
         internal void Activate()
@@ -105,7 +102,6 @@ namespace UnityEngine
             Disable();
             StopAllCoroutines();
             if (!destroying) return;
-            CancelInvoke();
             if (m_Awoken) Send("OnDestroy");
             PlayerLoop.Unregister(this);
         }
@@ -160,13 +156,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutines(this, c => c.m_Routine == routine);
         public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this, c => true);
 
-        // --- Invoke ---
-        public void Invoke(string methodName, float time) => PlayerLoop.ScheduleInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.ScheduleInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => PlayerLoop.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => PlayerLoop.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -77,8 +77,6 @@ namespace UnityEngine
         private readonly List<Action> m_Continuations = new List<Action>();
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
         {

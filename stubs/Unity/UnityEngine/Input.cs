@@ -24,11 +24,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -52,8 +49,6 @@ namespace UnityEngine
         // --- for the host ---
         public static void PressKey(KeyCode key) { lock (s_Held) { s_PendingDown.Add(key); s_Held.Add(key); } }
         public static void ReleaseKey(KeyCode key) { lock (s_Held) { s_PendingUp.Add(key); s_Held.Remove(key); } }
-        public static void PressMouseButton(int button) => PressKey(KeyCode.Mouse0 + button);
-        public static void ReleaseMouseButton(int button) => ReleaseKey(KeyCode.Mouse0 + button);
         public static void SetTouches(params Touch[] touches) => s_Touches = (Touch[])touches.Clone();
 
         // Called by the player loop at the start of a frame: what changed since the last frame is down or up now.

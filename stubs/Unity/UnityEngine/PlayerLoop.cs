@@ -17,14 +17,11 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         private static readonly List<(Object obj, double at)> s_Destroys = new List<(Object, double)>();
-        private static readonly List<Invocation> s_Invokes = new List<Invocation>();
         private static readonly List<Action> s_NextFrame = new List<Action>();
         private static readonly MainThreadContext s_Context = new MainThreadContext();
         private static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         private static double s_LastFrame;
         private static double s_FixedAccumulator;
-
-        private sealed class Invocation { public MonoBehaviour Owner; public string Method; public double At; public float Repeat; }
 
         /// <summary>Scene paths of the build, in build-index order (Unity reads them from the build settings).</summary>
         public static List<string> BuildScenes { get; } = new List<string>();
@@ -32,8 +29,6 @@ namespace UnityEngine
         /// <summary>Set once Application.Quit was called: the host stops calling RunFrame.</summary>
         public static bool QuitRequested { get; private set; }
 
-        /// <summary>The main thread's synchronization context: async code awaiting on it resumes during a frame.</summary>
-        public static SynchronizationContext MainThread => s_Context;
 
         /// <summary>Runs one frame. Without a delta time the real time since the previous frame is used.</summary>
         public static void RunFrame(float? deltaTime = null)
@@ -66,7 +61,6 @@ namespace UnityEngine
                 }
 
                 foreach (var mb in Live()) if (mb.m_Started) mb.Send("Update");
-                RunInvokes();
                 ResumeCoroutines(IsReady);
                 foreach (var mb in Live()) if (mb.m_Started) mb.Send("LateUpdate");
                 Application.RaiseBeforeRender();
@@ -90,6 +84,13 @@ namespace UnityEngine
                 Thread.Sleep(frameMilliseconds);
             }
             return until == null;
+        }
+
+        /// <summary>The window gained or lost the focus: the scripts hear OnApplicationFocus.</summary>
+        public static void SetFocus(bool focus)
+        {
+            foreach (var mb in Live()) mb.Send("OnApplicationFocus", focus);
+            Application.RaiseFocusChanged(focus);
         }
 
         internal static void Quit()
@@ -166,34 +167,6 @@ namespace UnityEngine
                 c.m_Waiting = current;
                 if (current is WaitForSeconds w) c.m_ResumeAt = Time.timeAsDouble + w.m_Seconds;
                 return;
-            }
-        }
-
-        // --- Invoke / InvokeRepeating ---
-        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            lock (s_Invokes) s_Invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.timeAsDouble + time, Repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            lock (s_Invokes) s_Invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            lock (s_Invokes) return s_Invokes.Any(i => i.Owner == (object)owner && i.Method == method);
-        }
-
-        private static void RunInvokes()
-        {
-            Invocation[] due;
-            lock (s_Invokes) due = s_Invokes.Where(i => i.At <= Time.timeAsDouble).ToArray();
-            foreach (var i in due)
-            {
-                if (i.Repeat > 0f) i.At += i.Repeat;
-                else lock (s_Invokes) s_Invokes.Remove(i);
-                if (i.Owner.m_GameObject != null && i.Owner.m_GameObject.activeInHierarchy) i.Owner.Send(i.Method);
             }
         }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_SizeDelta = new Vector2(100f, 100f), m_Pivot = new Vector2(0.5f, 0.5f);
 
-        public static event Action<RectTransform> reapplyDrivenProperties;
 
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
         public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
@@ -111,7 +110,6 @@ namespace UnityEngine
             for (var i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
 
-        public void ForceUpdateRectTransforms() => reapplyDrivenProperties?.Invoke(this);
 
         internal override void CopyTransformTo(Transform target)
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static Shader Find(string name) { lock (s_Shaders) return s_Shaders.TryGetValue(name, out var s) ? s : s_Shaders[name] = new Shader { name = name }; }
         public static int PropertyToID(string name) { lock (s_Ids) return s_Ids.TryGetValue(name, out var id) ? id : s_Ids[name] = s_Ids.Count + 1; }
         internal static string NameOf(int id) { lock (s_Ids) return s_Ids.FirstOrDefault(p => p.Value == id).Key ?? id.ToString(); }
-        public bool isSupported => true;
     }
 
     public class Material : Object
@@ -44,7 +43,6 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-        public string[] shaderKeywords { get => m_Keywords.ToArray(); set { m_Keywords.Clear(); m_Keywords.UnionWith(value); } }
 
         private T Get<T>(string key, T fallback) => m_Properties.TryGetValue(key, out var v) && v is T t ? t : fallback;
         public bool HasProperty(string name) => m_Properties.ContainsKey(name);
@@ -61,8 +59,6 @@ namespace UnityEngine
         public void SetInt(int id, int value) => SetInt(Shader.NameOf(id), value);
         public int GetInt(string name) => (int)GetFloat(name);
         public int GetInt(int id) => GetInt(Shader.NameOf(id));
-        public void SetInteger(string name, int value) => SetInt(name, value);
-        public int GetInteger(string name) => GetInt(name);
         public void SetVector(string name, Vector4 value) => m_Properties[name] = value;
         public void SetVector(int id, Vector4 value) => SetVector(Shader.NameOf(id), value);
         public Vector4 GetVector(string name) => Get(name, Vector4.zero);
@@ -83,7 +79,6 @@ namespace UnityEngine
         public string GetTag(string tag, bool searchFallbacks, string defaultValue) => m_Tags.TryGetValue(tag, out var v) ? v : defaultValue;
         public void SetShaderPassEnabled(string passName, bool enabled) { if (enabled) m_DisabledPasses.Remove(passName); else m_DisabledPasses.Add(passName); }
         public bool GetShaderPassEnabled(string passName) => !m_DisabledPasses.Contains(passName);
-        public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.m_Properties) m_Properties[p.Key] = p.Value; }
         public string[] GetTexturePropertyNames() => m_Properties.Where(p => p.Value is Texture).Select(p => p.Key).ToArray();
     }
 
@@ -92,11 +87,8 @@ namespace UnityEngine
         private readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
         public void SetColor(string name, Color value) => m_Values[name] = value;
         public void SetColor(int id, Color value) => SetColor(Shader.NameOf(id), value);
-        public Color GetColor(string name) => m_Values.TryGetValue(name, out var v) ? (Color)v : Color.clear;
         public void SetFloat(string name, float value) => m_Values[name] = value;
         public void SetFloat(int id, float value) => SetFloat(Shader.NameOf(id), value);
-        public bool isEmpty => m_Values.Count == 0;
-        public void Clear() => m_Values.Clear();
     }
 
     public sealed class Mesh : Object
@@ -105,32 +97,20 @@ namespace UnityEngine
         private readonly List<(int[] indices, MeshTopology topology)> m_SubMeshes = new List<(int[], MeshTopology)> { (Array.Empty<int>(), MeshTopology.Triangles) };
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public int vertexCount => m_Vertices.Length;
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
-        public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
-        public Color[] colors { get; set; } = Array.Empty<Color>();
-        public int[] triangles { get => m_SubMeshes.Where(s => s.topology == MeshTopology.Triangles).SelectMany(s => s.indices).ToArray(); set => SetIndices(value, MeshTopology.Triangles, 0); }
         public int subMeshCount
         {
             get => m_SubMeshes.Count;
             set { while (m_SubMeshes.Count < value) m_SubMeshes.Add((Array.Empty<int>(), MeshTopology.Triangles)); if (m_SubMeshes.Count > value) m_SubMeshes.RemoveRange(value, m_SubMeshes.Count - value); }
         }
         public Bounds bounds { get; set; }
-        public bool isReadable => true;
 
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_Vertices); }
-        public void SetTriangles(int[] tris, int submesh) => SetIndices(tris, MeshTopology.Triangles, submesh);
-        public void SetTriangles(List<int> tris, int submesh) => SetIndices(tris.ToArray(), MeshTopology.Triangles, submesh);
-        public int[] GetTriangles(int submesh) => m_SubMeshes[submesh].indices;
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) { if (submesh >= subMeshCount) subMeshCount = submesh + 1; m_SubMeshes[submesh] = ((int[])indices.Clone(), topology); }
         public void SetIndices(List<int> indices, MeshTopology topology, int submesh) => SetIndices(indices.ToArray(), topology, submesh);
         public int[] GetIndices(int submesh) => m_SubMeshes[submesh].indices;
         public MeshTopology GetTopology(int submesh) => m_SubMeshes[submesh].topology;
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); }
-        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
-        public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
         public void Clear() { m_Vertices = Array.Empty<Vector3>(); subMeshCount = 1; m_SubMeshes[0] = (Array.Empty<int>(), MeshTopology.Triangles); bounds = default; }
         public void RecalculateBounds()
         {
@@ -140,8 +120,6 @@ namespace UnityEngine
             bounds = b;
         }
         public void RecalculateNormals() => normals = new Vector3[m_Vertices.Length];
-        public void RecalculateTangents() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
 
         // The unit shapes of GameObject.CreatePrimitive, as their bounding corners.
         internal static Mesh Primitive(PrimitiveType type)
@@ -155,15 +133,10 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material[] m_Materials = Array.Empty<Material>();
-        private MaterialPropertyBlock m_Block;
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool forceRenderingOff { get; set; }
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
 
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = value != null ? new[] { value } : Array.Empty<Material>(); }
         public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])value.Clone(); }
@@ -179,14 +152,8 @@ namespace UnityEngine
             }
             set { m_Materials = (Material[])value.Clone(); m_Instanced = true; }
         }
-        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(m_Materials); }
-        public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
-        public void SetPropertyBlock(MaterialPropertyBlock properties) => m_Block = properties;
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { }
-        public bool HasPropertyBlock() => m_Block != null && !m_Block.isEmpty;
 
         protected virtual Bounds LocalBounds => GetComponent<MeshFilter>()?.sharedMesh?.bounds ?? default;
-        public Bounds localBounds => LocalBounds;
 
         // World-space bounds: the local bounds' corners through the transform.
         public Bounds bounds
@@ -222,8 +189,6 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
-        public Transform[] bones { get; set; } = Array.Empty<Transform>();
         protected override Bounds LocalBounds => sharedMesh?.bounds ?? default;
         public void BakeMesh(Mesh mesh) => BakeMesh(mesh, false);
         // The mesh as it stands (no bones move here), scaled by the renderer's world scale when asked.
@@ -242,27 +207,15 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         protected override Bounds LocalBounds => sprite != null ? sprite.bounds : default;
     }
 
     public sealed class LineRenderer : Renderer
     {
         private Vector3[] m_Positions = Array.Empty<Vector3>();
-        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
         public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
         public Gradient colorGradient { get; set; } = new Gradient();
-        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
         public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
-        public int GetPositions(Vector3[] positions) { Array.Copy(m_Positions, positions, Math.Min(positions.Length, m_Positions.Length)); return m_Positions.Length; }
         protected override Bounds LocalBounds
         {
             get
@@ -288,9 +241,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-    public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
     public enum CullMode { Off, Front, Back }
     public enum RenderQueue { Background = 1000, Geometry = 2000, AlphaTest = 2450, GeometryLast = 2500, Transparent = 3000, Overlay = 4000 }
     public struct SphericalHarmonicsL2 { }

@@ -10,7 +10,6 @@ using UnityEngine.Events;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
     public struct Scene : IEquatable<Scene>
     {
@@ -23,9 +22,7 @@ namespace UnityEngine.SceneManagement
         public string path => Data?.Path;
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data?.Loaded ?? false;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects() { var self = this; return GameObject.AllGameObjects().Where(g => g.transform.parent == null && g.scene == self).ToArray(); }
-        public void GetRootGameObjects(List<GameObject> roots) { roots.Clear(); roots.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
@@ -43,8 +40,6 @@ namespace UnityEngine.SceneManagement
         private static int s_Active;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         internal static SceneData Get(int handle) { lock (s_Scenes) return s_Scenes.TryGetValue(handle, out var d) ? d : null; }
 
@@ -61,9 +56,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static int sceneCount { get { lock (s_Scenes) return s_Loaded.Count; } }
-        public static int loadedSceneCount => sceneCount;
-        public static int sceneCountInBuildSettings => PlayerLoop.BuildScenes.Count;
 
         public static Scene GetActiveScene()
         {
@@ -79,11 +71,9 @@ namespace UnityEngine.SceneManagement
             if (!scene.isLoaded) return false;
             var previous = GetActiveScene();
             s_Active = scene.handle;
-            activeSceneChanged?.Invoke(previous, scene);
             return true;
         }
 
-        public static Scene GetSceneAt(int index) { lock (s_Scenes) return new Scene(s_Loaded[index]); }
         private static IEnumerable<Scene> Loaded() { GetActiveScene(); lock (s_Scenes) return s_Loaded.Select(h => new Scene(h)).ToArray(); }
         public static Scene GetSceneByName(string name) => Loaded().FirstOrDefault(s => s.name == name || s.path == name);
         public static Scene GetSceneByPath(string path) => Loaded().FirstOrDefault(s => s.path == path);
@@ -109,7 +99,6 @@ namespace UnityEngine.SceneManagement
             foreach (var root in scene.GetRootGameObjects()) Object.DestroyImmediate(root);
             lock (s_Scenes) { s_Loaded.Remove(scene.handle); s_Scenes[scene.handle].Loaded = false; }
             if (s_Active == scene.handle) s_Active = s_Loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(scene);
         }
 
         public static void LoadScene(string sceneName) => Load(sceneName, -1, LoadSceneMode.Single);
@@ -131,7 +120,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.MoveToScene(scene);
     }
 
     public static class SceneUtility

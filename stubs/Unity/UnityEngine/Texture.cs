@@ -19,8 +19,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
-        public Vector2 texelSize => new Vector2(1f / width, 1f / height);
     }
 
     public class Texture2D : Texture
@@ -29,8 +27,6 @@ namespace UnityEngine
         private byte[] m_Encoded;
 
         public TextureFormat format { get; private set; }
-        public int mipmapCount => 1;
-        public bool isReadable => true;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
@@ -42,23 +38,13 @@ namespace UnityEngine
             m_Pixels = new Color32[Math.Max(0, width * height)];
         }
 
-        public static Texture2D whiteTexture => Filled(Color.white);
-        public static Texture2D blackTexture => Filled(Color.black);
-        private static Texture2D Filled(Color c) { var t = new Texture2D(4, 4); t.SetPixels(Array.ConvertAll(new Color[16], _ => c)); return t; }
 
-        public Color GetPixel(int x, int y) => m_Pixels[Index(x, y)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * (width - 1)), (int)(v * (height - 1)));
         public void SetPixel(int x, int y, Color color) { m_Pixels[Index(x, y)] = color; m_Encoded = null; }
         private int Index(int x, int y) => Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1);
-        public Color[] GetPixels() => Array.ConvertAll(m_Pixels, c => (Color)c);
-        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
         public void SetPixels(Color[] colors) { m_Pixels = Array.ConvertAll(colors, c => (Color32)c); m_Encoded = null; }
-        public void SetPixels32(Color32[] colors) { m_Pixels = (Color32[])colors.Clone(); m_Encoded = null; }
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
         public bool Reinitialize(int w, int h) { width = w; height = h; m_Pixels = new Color32[w * h]; m_Encoded = null; return true; }
-        public bool Reinitialize(int w, int h, TextureFormat f, bool hasMipMap) { format = f; return Reinitialize(w, h); }
-        public void Compress(bool highQuality) { }
 
         // Reads what a render target would have: the active RenderTexture's colour, if one is set.
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -176,7 +162,6 @@ namespace UnityEngine
         public static void ReleaseTemporary(RenderTexture temp) => DestroyImmediate(temp);
         public bool Create() => true;
         public void Release() { }
-        public bool IsCreated() => true;
     }
 
     public enum SpriteMeshType { FullRect, Tight }
@@ -185,7 +170,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }

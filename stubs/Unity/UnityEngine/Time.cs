@@ -11,17 +11,12 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; private set; }
         public static float time => (float)s_Time;
         public static double timeAsDouble => s_Time;
-        public static float unscaledTime => (float)s_UnscaledTime;
-        public static double unscaledTimeAsDouble => s_UnscaledTime;
-        public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoad);
         public static double timeSinceLevelLoadAsDouble => s_Time - s_LevelLoad;
         public static float realtimeSinceStartup => (float)s_Startup.Elapsed.TotalSeconds;
         public static double realtimeSinceStartupAsDouble => s_Startup.Elapsed.TotalSeconds;
