@@ -69,9 +69,7 @@ namespace TMPro
 
         [SerializeField] private RectTransform m_Template;
         [SerializeField] private TMP_Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
         [SerializeField] private TMP_Text m_ItemText;
-        [SerializeField] private Image m_ItemImage;
         [SerializeField] private int m_Value;
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
@@ -133,8 +131,6 @@ namespace TMPro
         protected override void Awake()
         {
             base.Awake();
-            if (m_CaptionImage != null)
-                m_CaptionImage.enabled = m_CaptionImage.sprite != null;
             if (m_Template != null)
                 m_Template.gameObject.SetActive(false);
         }
@@ -154,17 +150,12 @@ namespace TMPro
             base.OnDisable();
         }
 
-        /// <summary>Shows the selected option's text and image on the caption.</summary>
+        /// <summary>Shows the selected option's text on the caption.</summary>
         public void RefreshShownValue()
         {
             OptionData data = options.Count > 0 && m_Value >= 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : null;
             if (m_CaptionText != null)
                 m_CaptionText.text = data?.text ?? string.Empty;
-            if (m_CaptionImage != null)
-            {
-                m_CaptionImage.sprite = data?.image;
-                m_CaptionImage.enabled = m_CaptionImage.sprite != null;
-            }
         }
 
         public void AddOptions(List<OptionData> options)
@@ -197,8 +188,8 @@ namespace TMPro
             if (itemToggle == null || itemToggle.transform == m_Template || !(itemToggle.transform.parent is RectTransform))
                 return;
             DropdownItem item = itemToggle.gameObject.GetComponent<DropdownItem>() ?? itemToggle.gameObject.AddComponent<DropdownItem>();
-            item.text = m_ItemText;
-            item.image = m_ItemImage;
+            if (m_ItemText != null)
+                item.text = m_ItemText;
             item.toggle = itemToggle;
             item.rectTransform = (RectTransform)itemToggle.transform;
             m_Template.gameObject.SetActive(false);

@@ -113,4 +113,9 @@ namespace TMPro
     public class TextMeshProUGUI : TMP_Text
     {
     }
+
+    /// <summary>TextMeshPro's helper extensions; the scripts only name the class.</summary>
+    public static class TMPro_ExtensionMethods
+    {
+    }
 }

@@ -74,6 +74,16 @@ namespace UnityEngine.UI
             get => m_Padding;
             set => m_Padding = value;
         }
+
+        /// <summary>Layout is not computed by the stand-in, so the children keep their rects.</summary>
+        public virtual void SetLayoutHorizontal()
+        {
+        }
+
+        /// <summary>Layout is not computed by the stand-in, so the children keep their rects.</summary>
+        public virtual void SetLayoutVertical()
+        {
+        }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -201,10 +211,10 @@ namespace UnityEngine.UI
             switch (m_ScreenMatchMode)
             {
                 case ScreenMatchMode.MatchWidthOrHeight:
-                    float logWidth = Mathf.Log(screenSize.x / m_ReferenceResolution.x, 2);
-                    float logHeight = Mathf.Log(screenSize.y / m_ReferenceResolution.y, 2);
+                    float logWidth = (float)System.Math.Log(screenSize.x / m_ReferenceResolution.x, 2);
+                    float logHeight = (float)System.Math.Log(screenSize.y / m_ReferenceResolution.y, 2);
                     float logWeightedAverage = Mathf.Lerp(logWidth, logHeight, m_MatchWidthOrHeight);
-                    scaleFactor = Mathf.Pow(2, logWeightedAverage);
+                    scaleFactor = (float)System.Math.Pow(2, logWeightedAverage);
                     break;
                 case ScreenMatchMode.Expand:
                     scaleFactor = Mathf.Min(screenSize.x / m_ReferenceResolution.x, screenSize.y / m_ReferenceResolution.y);

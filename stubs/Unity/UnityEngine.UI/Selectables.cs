@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [Serializable]
-    public struct ColorBlock
+    public struct ColorBlock : IEquatable<ColorBlock>
     {
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
@@ -29,6 +29,19 @@ namespace UnityEngine.UI
             colorMultiplier = 1f,
             fadeDuration = 0.1f,
         };
+
+        public bool Equals(ColorBlock other) =>
+            normalColor == other.normalColor && highlightedColor == other.highlightedColor && pressedColor == other.pressedColor &&
+            selectedColor == other.selectedColor && disabledColor == other.disabledColor &&
+            colorMultiplier == other.colorMultiplier && fadeDuration == other.fadeDuration;
+
+        public override bool Equals(object obj) => obj is ColorBlock other && Equals(other);
+
+        public override int GetHashCode() => HashCode.Combine(normalColor, highlightedColor, pressedColor, selectedColor, disabledColor, colorMultiplier, fadeDuration);
+
+        public static bool operator ==(ColorBlock point1, ColorBlock point2) => point1.Equals(point2);
+
+        public static bool operator !=(ColorBlock point1, ColorBlock point2) => !point1.Equals(point2);
     }
 
     [Serializable]

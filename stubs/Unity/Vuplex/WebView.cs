@@ -1,0 +1,176 @@
+// Stand-in for Vuplex 3D WebView (namespace Vuplex.WebView): the canvas web view prefab, its IWebView, options and event
+// arguments. Nothing is rendered and no page is fetched: the web view keeps the URL it is sent to and raises its load
+// events for it (load started, URL changed, load finished), so the scripts' handlers run as after a successful load.
+using System;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace Vuplex.WebView
+{
+    public enum WebPluginType
+    {
+        Android,
+        iOS,
+    }
+
+    public struct WebViewOptions
+    {
+        public WebPluginType[] preferredPlugins;
+    }
+
+    public enum DragMode
+    {
+        DragToScroll,
+        DragWithinPage,
+        Disabled,
+    }
+
+    public enum ProgressChangeType
+    {
+        Started,
+        Updated,
+        Finished,
+        Failed,
+    }
+
+    public class ProgressChangedEventArgs : EventArgs
+    {
+        public ProgressChangedEventArgs(ProgressChangeType type, float progress)
+        {
+            Type = type;
+            Progress = progress;
+        }
+
+        public ProgressChangeType Type { get; }
+        public float Progress { get; }
+
+        public override string ToString() => $"{Type} ({Progress:0.##})";
+    }
+
+    public class UrlChangedEventArgs : EventArgs
+    {
+        public UrlChangedEventArgs(string url)
+        {
+            Url = url;
+        }
+
+        public string Url { get; }
+    }
+
+    public class LoadFailedEventArgs : EventArgs
+    {
+        public LoadFailedEventArgs(string url)
+        {
+            Url = url;
+        }
+
+        public string Url { get; }
+
+        public override string ToString() => "Load failed: " + Url;
+    }
+
+    public interface IWebView
+    {
+        string Url { get; }
+        event EventHandler<ProgressChangedEventArgs> LoadProgressChanged;
+        event EventHandler<UrlChangedEventArgs> UrlChanged;
+        event EventHandler<LoadFailedEventArgs> LoadFailed;
+        void LoadUrl(string url);
+        void Reload();
+        void Scroll(Vector2 scrollDelta);
+        void SendKey(string key);
+    }
+
+    /// <summary>A web view without a browser engine: it goes to each URL at once and reports the load as done.</summary>
+    internal class HeadlessWebView : IWebView
+    {
+        public string Url { get; private set; }
+
+        public event EventHandler<ProgressChangedEventArgs> LoadProgressChanged;
+        public event EventHandler<UrlChangedEventArgs> UrlChanged;
+        public event EventHandler<LoadFailedEventArgs> LoadFailed;
+
+        public void LoadUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                LoadFailed?.Invoke(this, new LoadFailedEventArgs(url));
+                return;
+            }
+            LoadProgressChanged?.Invoke(this, new ProgressChangedEventArgs(ProgressChangeType.Started, 0f));
+            if (Url != url)
+            {
+                Url = url;
+                UrlChanged?.Invoke(this, new UrlChangedEventArgs(url));
+            }
+            LoadProgressChanged?.Invoke(this, new ProgressChangedEventArgs(ProgressChangeType.Finished, 1f));
+        }
+
+        public void Reload()
+        {
+            if (Url == null)
+                return;
+            LoadProgressChanged?.Invoke(this, new ProgressChangedEventArgs(ProgressChangeType.Started, 0f));
+            LoadProgressChanged?.Invoke(this, new ProgressChangedEventArgs(ProgressChangeType.Finished, 1f));
+        }
+
+        /// <summary>No page is laid out, so there is nothing to scroll.</summary>
+        public void Scroll(Vector2 scrollDelta)
+        {
+        }
+
+        /// <summary>No page has a focused field to type into.</summary>
+        public void SendKey(string key)
+        {
+        }
+    }
+
+    /// <summary>Base of the web view prefabs: the web view, once initialized, and its input settings.</summary>
+    public abstract class BaseWebViewPrefab : MonoBehaviour
+    {
+        private readonly TaskCompletionSource<bool> m_Initialized = new TaskCompletionSource<bool>();
+
+        public IWebView WebView { get; private set; }
+
+        public float Resolution { get; set; } = 1300f;
+        public DragMode DragMode { get; set; } = DragMode.DragToScroll;
+        public float DragThreshold { get; set; } = 20f;
+        public bool NativeOnScreenKeyboardEnabled { get; set; }
+
+        protected virtual void Start()
+        {
+            WebView = new HeadlessWebView();
+            m_Initialized.TrySetResult(true);
+        }
+
+        public Task WaitUntilInitialized() => m_Initialized.Task;
+
+        public void Destroy() => Destroy(gameObject);
+    }
+
+    public class CanvasWebViewPrefab : BaseWebViewPrefab
+    {
+        /// <summary>Creates a new prefab instance on its own object.</summary>
+        public static CanvasWebViewPrefab Instantiate(WebViewOptions options)
+        {
+            var go = new GameObject("CanvasWebViewPrefab", typeof(RectTransform));
+            return go.AddComponent<CanvasWebViewPrefab>();
+        }
+    }
+
+    public static class Web
+    {
+        /// <summary>No cookies or storage are kept by the stand-in, so there is nothing to clear.</summary>
+        public static void ClearAllData()
+        {
+        }
+    }
+}
+
+namespace com.vuplex.webview
+{
+    // The prefab assets' namespace; the scripts import it but use none of its types.
+    internal static class NamespacePlaceholder
+    {
+    }
+}
