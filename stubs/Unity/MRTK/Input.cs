@@ -215,17 +215,6 @@ namespace Microsoft.MixedReality.Toolkit.Input
     {
         public FocusEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public IMixedRealityPointer Pointer { get; private set; }
-        public GameObject OldFocusedObject { get; private set; }
-        public GameObject NewFocusedObject { get; private set; }
-
-        public void Initialize(IMixedRealityPointer pointer, GameObject oldFocusedObject, GameObject newFocusedObject)
-        {
-            Reset();
-            Pointer = pointer;
-            OldFocusedObject = oldFocusedObject;
-            NewFocusedObject = newFocusedObject;
-        }
     }
 
     public enum PointerBehavior
@@ -314,8 +303,6 @@ namespace Microsoft.MixedReality.Toolkit.Input
     /// <summary>Finds pointers and sets their behaviour, per pointer type and hand.</summary>
     public static class PointerUtils
     {
-        private static readonly Dictionary<(Type, Handedness), PointerBehavior> s_Behaviors = new Dictionary<(Type, Handedness), PointerBehavior>();
-
         public static T GetPointer<T>(Handedness handedness) where T : class, IMixedRealityPointer
         {
             foreach (T pointer in UnityEngine.Object.FindObjectsOfType<BaseControllerPointer>().OfType<T>())
@@ -326,14 +313,10 @@ namespace Microsoft.MixedReality.Toolkit.Input
 
         public static void SetPointerBehavior<T>(PointerBehavior pointerBehavior, Handedness handedness = Handedness.Any) where T : class, IMixedRealityPointer
         {
-            s_Behaviors[(typeof(T), handedness)] = pointerBehavior;
             foreach (BaseControllerPointer pointer in UnityEngine.Object.FindObjectsOfType<BaseControllerPointer>(true))
                 if (pointer is T && ((pointer.Handedness & handedness) != 0 || handedness == Handedness.Any))
                     pointer.Behavior = pointerBehavior;
         }
-
-        public static PointerBehavior GetPointerBehavior<T>(Handedness handedness) where T : class, IMixedRealityPointer
-            => s_Behaviors.TryGetValue((typeof(T), handedness), out PointerBehavior behavior) ? behavior : PointerBehavior.Default;
     }
 
     public static class HandPoseUtils

@@ -39,14 +39,9 @@ namespace RTG
     /// <summary>Answer to a yes/no question asked of several listeners: any No wins.</summary>
     public class YesNoAnswer
     {
-        private bool m_HasNo;
-        private bool m_HasYes;
+        public bool HasNo { get; private set; }
 
-        public bool HasNo => m_HasNo;
-        public bool HasOnlyYes => m_HasYes && !m_HasNo;
-
-        public void Yes() => m_HasYes = true;
-        public void No() => m_HasNo = true;
+        public void No() => HasNo = true;
     }
 
     public delegate void CanProcessInputHandler(YesNoAnswer answer);
@@ -74,8 +69,10 @@ namespace RTG
         /// <summary>Raised when the camera switches between perspective and orthographic.</summary>
         public static event Action OnCameraModeChanged;
 
-        /// <summary>Asked before the camera processes input; a listener answering No blocks it.</summary>
+        /// <summary>Asked before the camera processes input (none comes in the stand-in); a listener answering No blocks it.</summary>
+#pragma warning disable CS0067
         public event CanProcessInputHandler CanProcessInput;
+#pragma warning restore CS0067
 
         public Camera TargetCamera
         {
@@ -91,14 +88,6 @@ namespace RTG
         private void OnEnable() => OnVisibilityChanged?.Invoke(true);
 
         private void OnDisable() => OnVisibilityChanged?.Invoke(false);
-
-        /// <summary>Whether every CanProcessInput listener lets the camera process input.</summary>
-        public bool IsInputAllowed()
-        {
-            var answer = new YesNoAnswer();
-            CanProcessInput?.Invoke(answer);
-            return !answer.HasNo;
-        }
 
         public Pose GetCurrentPose()
         {

@@ -37,12 +37,9 @@ namespace SimpleFileBrowser
         private static bool s_ShowAllFilesFilter = true;
         private static OnCancel s_OnCancel;
 
+        private static string s_DefaultFilter;
+
         public static bool IsOpen { get; private set; }
-        public static string Title { get; private set; }
-        public static PickMode CurrentPickMode { get; private set; }
-        public static string DefaultFilter { get; private set; }
-        public static IReadOnlyList<Filter> Filters => s_Filters;
-        public static bool ShowAllFilesFilter => s_ShowAllFilesFilter;
 
         public static void SetFilters(bool showAllFilesFilter, Filter[] filters)
         {
@@ -58,7 +55,7 @@ namespace SimpleFileBrowser
             string extension = defaultFilter?.ToLowerInvariant();
             if (s_Filters.Exists(f => f.extensions.Contains(extension)))
             {
-                DefaultFilter = extension;
+                s_DefaultFilter = extension;
                 return true;
             }
             return false;
@@ -66,20 +63,18 @@ namespace SimpleFileBrowser
 
         public static bool ShowLoadDialog(OnSuccess onSuccess, OnCancel onCancel, PickMode pickMode, bool allowMultiSelection = false,
             string initialPath = null, string initialFilename = null, string title = "Load", string loadButtonText = "Select")
-            => ShowDialog(onCancel, pickMode, title);
+            => ShowDialog(onCancel);
 
         public static bool ShowSaveDialog(OnSuccess onSuccess, OnCancel onCancel, PickMode pickMode, bool allowMultiSelection = false,
             string initialPath = null, string initialFilename = null, string title = "Save", string saveButtonText = "Save")
-            => ShowDialog(onCancel, pickMode, title);
+            => ShowDialog(onCancel);
 
         /// <summary>Only one dialog is open at a time.</summary>
-        private static bool ShowDialog(OnCancel onCancel, PickMode pickMode, string title)
+        private static bool ShowDialog(OnCancel onCancel)
         {
             if (IsOpen)
                 return false;
             IsOpen = true;
-            Title = title;
-            CurrentPickMode = pickMode;
             s_OnCancel = onCancel;
             return true;
         }

@@ -1,5 +1,5 @@
 // Stand-in for TextMeshPro's text components (com.unity.textmeshpro, namespace TMPro): TMP_Text, TextMeshProUGUI,
-// FontStyles and TMP_TextInfo. No glyphs are laid out or drawn: the text, style and size are kept, OnPreRenderText is
+// FontStyles, TMP_TextInfo and TMPro_ExtensionMethods. No glyphs are laid out or drawn: the text, style and size are kept, OnPreRenderText is
 // raised once a frame after the text changed (where TextMeshPro rebuilds its mesh), and the preferred size is
 // estimated from the characters and the font size.
 using System;

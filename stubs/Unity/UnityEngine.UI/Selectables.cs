@@ -371,7 +371,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -395,19 +394,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value, true);
-            }
-        }
-
         public virtual float value
         {
-            get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            get => m_Value;
             set => Set(value, true);
         }
 
@@ -419,15 +408,9 @@ namespace UnityEngine.UI
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
-        private float ClampValue(float input)
-        {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            return m_WholeNumbers ? Mathf.Round(newValue) : newValue;
-        }
-
         protected virtual void Set(float input, bool sendCallback)
         {
-            float newValue = ClampValue(input);
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_Value == newValue)
                 return;
             m_Value = newValue;
@@ -455,8 +438,6 @@ namespace UnityEngine.UI
             get => m_OnValueChanged;
             set => m_OnValueChanged = value;
         }
-
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool sendCallback)
         {
