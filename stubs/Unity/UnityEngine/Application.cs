@@ -77,6 +77,7 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
+        public static float dpi { get; set; } = 96f;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }

@@ -84,6 +84,8 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
         public float linearDamping { get; set; }
         public float angularDamping { get; set; } = 0.05f;
         public CollisionDetectionMode collisionDetectionMode { get; set; }
