@@ -67,6 +67,14 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour
     {
+        [SerializeField] protected RectOffset m_Padding = new RectOffset();
+
+        public RectOffset padding
+        {
+            get => m_Padding;
+            set => m_Padding = value;
+        }
+
         /// <summary>Layout is not computed by the stand-in, so the children keep their rects.</summary>
         public virtual void SetLayoutHorizontal()
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Rect, RectInt, Bounds, BoundsInt, Ray, Plane and Pose: the same geometry.
+// Stand-in for UnityEngine's Rect, RectOffset, RectInt, Bounds, BoundsInt, Ray, Plane and Pose: the same geometry.
 using System;
 using System.Globalization;
 
@@ -32,6 +32,13 @@ namespace UnityEngine
         public override bool Equals(object obj) => obj is Rect r && Equals(r);
         public override int GetHashCode() => HashCode.Combine(x, y, width, height);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+    }
+
+    // The padding of a layout group, in pixels.
+    [Serializable]
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
     }
 
     [Serializable]

@@ -57,6 +57,8 @@ namespace UnityEngine.SceneManagement
         }
 
 
+        public static int sceneCountInBuildSettings => PlayerLoop.BuildScenes.Count;
+
         public static Scene GetActiveScene()
         {
             lock (s_Scenes)

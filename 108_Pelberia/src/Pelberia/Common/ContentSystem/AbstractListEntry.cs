@@ -7,7 +7,7 @@ namespace Pelberia.Common.ContentSystem
     public abstract class AbstractListEntry : MonoBehaviour
     {
         [SerializeField]
-        protected Selectable _mainButton;
+        protected Button _mainButton;
         protected bool _selected;
 
         protected void Setup()

@@ -109,7 +109,7 @@ namespace Pelberia.Common.PerformanceReport
             }
             catch (Exception e)
             {
-                new CustomAnalyticsEvent("ContentReportGenerationError", new Dictionary<string, object> {{ "ErrorMessage", e.Message }, { "Exception", global::Modules.BackendConnection.USAnalytics.PelberiaLogger.FormatExceptionAsString(e) }});
+                new CustomAnalyticsEvent("ContentReportGenerationError", new Dictionary<string, object> {{ "ErrorMessage", e.Message }, { "Exception", global::Pelberia.Logger.SynergyLogger.FormatExceptionAsString(e) }});
                 Debug.LogError($"[ContentProcessing] Error generating content report for: {metadata.ContentName}");
                 Debug.LogException(e);
             }

@@ -10,6 +10,7 @@ using SynergyXR.ContentProcessingModule.Util;
 using UnityEngine;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.UnityUtil;
+using Pelberia.Logger;
 
 namespace Pelberia.Common.PerformanceReport
 {
@@ -53,7 +54,7 @@ namespace Pelberia.Common.PerformanceReport
                 new CustomAnalyticsEvent("MetadataGenerationError", new Dictionary<string, object>
                 {
                     {"ErrorMessage", ex.Message},
-                    {"Exception", ex.FormatExceptionAsString()},
+                    {"Exception", SynergyLogger.FormatExceptionAsString(ex)},
                 });
 
                 Debug.LogError($"[ContentProcessing] Error generating metadata for {contentType}: {contentPath}");

@@ -77,7 +77,7 @@ namespace Pelberia.Common.PerformanceReport
             catch (Exception e)
             {
                 Debug.LogException(e);
-                new CustomAnalyticsEvent("SpaceReportGenerationError", new Dictionary<string, object> {{ "ErrorMessage", e.Message }, { "Exception", global::Modules.BackendConnection.USAnalytics.PelberiaLogger.FormatExceptionAsString(e) }});
+                new CustomAnalyticsEvent("SpaceReportGenerationError", new Dictionary<string, object> {{ "ErrorMessage", e.Message }, { "Exception", global::Pelberia.Logger.SynergyLogger.FormatExceptionAsString(e) }});
                 return null;
             }
             finally
