@@ -138,7 +138,7 @@ namespace Pelberia.Baseball.App.Test
 
             ColorSetIndex = 0;
             _possitionGrid.InputSettings = new HMGridInputSettings(26, 26, new Rect(0, 0, 300, 300),
-                standardImageMargins: new Thickness(20), visualUnitRect: new Rect(-50, -8, 100, 100), invertAxisY: false);
+                padding: new Thickness(20), boundsInUnits: new Rect(-50, -8, 100, 100), unitsInVisualXY: false);
             Items.ChangeTrackingEnabled = true;
 
             Items.ItemChanged.Subscribe(v =>

@@ -51,7 +51,6 @@ namespace Pelberia.Baseball.App.Test
 
             _showBaseControlsWindowCommand.Subscribe(v =>
             {
-                new BaseControlsTest().Show();
             });
 
             _showHMGridTestCommand.Subscribe(v =>
@@ -59,7 +58,7 @@ namespace Pelberia.Baseball.App.Test
                 // Only the exact string "Pitch" opens the pitch grid. Null or any other parameter
                 // opens the spray grid.
                 if (v as string == "Pitch")
-                    new HMGridTestWindow().Show();
+                    new Windows.HMGridTestWindow().Show();
                 else
                     new SprayHMGridTestWindow().Show();
             });
@@ -132,7 +131,7 @@ namespace Pelberia.Baseball.App.Test
         private void OnUseRealDataChanged()
         {
             var config = AppContainer.Current.GetInstance<IConfigurationProvider>();
-            config.DataMode = UseRealData ? DataMode.RealData : DataMode.OfflineData;
+            config.DataMode = UseRealData ? DataMode.Real : DataMode.Fake;
         }
 
         public ICommand ShowMainWindowCommand => _showMainWindowCommand;

@@ -224,6 +224,9 @@ public static class AppBootstrapper
 
         // The Linux layer
         container.RegisterSingleton<ISystemNotificationService, LinuxSystemNotificationService>();
+
+        // The macOS layer
+        container.RegisterSingleton<Pelberia.Editor.Avalonia.Mac.Services.MacOsWindowFullScreenHandler>();
     }
 
     /// <summary>
@@ -233,6 +236,8 @@ public static class AppBootstrapper
     {
         DependencyResolver.Container.StartCrossPlatformServices();
         DependencyResolver.Container.StartSourceManagerServices();
+        if (OperatingSystem.IsMacOS())
+            DependencyResolver.Get<Pelberia.Editor.Avalonia.Mac.Services.MacOsWindowFullScreenHandler>().Setup();
 
         // === Start business logic ===
         DependencyResolver.Get<PlayerTimerGranularityManager>();
