@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's coroutine handle and yield instructions (WaitForSeconds, WaitForSecondsRealtime,
-// WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, WaitWhile, CustomYieldInstruction) and AsyncOperation;
+// Stand-in for UnityEngine's coroutine handle and yield instructions (WaitForSeconds, WaitForEndOfFrame,
+// WaitForFixedUpdate, WaitUntil and its CustomYieldInstruction base) and AsyncOperation;
 // PlayerLoop.cs resumes them.
 using System;
 using System.Collections;
@@ -39,35 +39,11 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private double m_Until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Time.realtimeSinceStartupAsDouble + waitTime;
-                if (Time.realtimeSinceStartupAsDouble < m_Until) return true;
-                m_Until = -1;
-                return false;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 
     // An operation that finishes on a later frame: scene loads, web requests. Yield it in a coroutine or await it.
