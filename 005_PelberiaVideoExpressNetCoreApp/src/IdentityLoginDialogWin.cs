@@ -6,15 +6,16 @@ using Pelberia.Security.IdentityServer;
 namespace Pelberia.Security.IdentityServer.Win2;
 
 /// <summary>
-/// The sign-in dialog of every platform but macOS. No embedded web browser control is at hand
-/// here, so this plain stand-in shows the address of the identity server's sign-in page; closing
-/// it ends the sign-in as cancelled (LoginModalBrowserHelper's "Closed").
+/// The sign-in dialog of every platform but macOS: it shows the identity server's sign-in pages in
+/// the web view of the Editor's login window and reports each navigation to LoginModalBrowserHelper
+/// (NavigatingTo as it starts, NavigatedTo once its page has loaded); closing it ends the sign-in as
+/// cancelled (LoginModalBrowserHelper's "Closed").
 /// </summary>
 public sealed class IdentityLoginDialogWin : ILoginModalBrowserDialog
 {
     private readonly double _zoomFactor;
     private Window? _window;
-    private TextBox? _address;
+    private NativeWebView? _webView;
     private string? _url;
     private bool _isInteractionEnabled = true;
 
@@ -46,7 +47,9 @@ public sealed class IdentityLoginDialogWin : ILoginModalBrowserDialog
     {
         Dispatcher.UIThread.Post(() =>
         {
-            _address = new TextBox { IsReadOnly = true, Text = _url, TextWrapping = Avalonia.Media.TextWrapping.Wrap };
+            _webView = new NativeWebView { Source = _url == null ? null : new Uri(_url) };
+            _webView.NavigationStarted += (_, e) => NavigatingTo?.Invoke(e.Request!);
+            _webView.NavigationCompleted += (_, e) => NavigatedTo?.Invoke(e.Request!);
             _window = new Window
             {
                 Title = "Sign in",
@@ -61,7 +64,7 @@ public sealed class IdentityLoginDialogWin : ILoginModalBrowserDialog
                     Children =
                     {
                         new TextBlock { Text = "Sign-in page:" },
-                        _address,
+                        _webView,
                     },
                 },
             };
@@ -77,14 +80,14 @@ public sealed class IdentityLoginDialogWin : ILoginModalBrowserDialog
         _url = url;
         Dispatcher.UIThread.Post(() =>
         {
-            if (_address != null)
+            if (_webView != null)
             {
-                _address.Text = url;
+                _webView.Source = new Uri(url);
             }
         });
     }
 
-    /// <summary>No browser, so no cookie store to put it in.</summary>
+    /// <summary>The web view takes no cookie from outside, so the culture cookie is not set.</summary>
     public void SetCookie(string url, string path, string key, string data, bool httpOnly = false)
     {
     }
