@@ -1,10 +1,7 @@
 using System.IdentityModel.Tokens.Jwt;
-using System.Net;
-using System.Net.Sockets;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Security.Claims;
-using System.Text;
 using Pelberia.Common.Security;
 using Pelberia.Security.IdentityServer;
 
@@ -12,54 +9,6 @@ namespace Pelberia.Tests.Client;
 
 public class TokenRefreshTests
 {
-    // An identity server on this machine: discovery, an empty key set, and a token endpoint whose
-    // reply the test sets.
-    private sealed class LocalIdentityServer : IDisposable
-    {
-        private readonly HttpListener _listener = new();
-        public string Authority { get; }
-        public string TokenReply { get; set; }
-        public string LastGrant { get; private set; }
-
-        public LocalIdentityServer()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Authority = $"http://127.0.0.1:{port}";
-            _listener.Prefixes.Add(Authority + "/");
-            _listener.Start();
-            _ = Task.Run(Serve);
-        }
-
-        private async Task Serve()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await _listener.GetContextAsync(); } catch { return; }
-                string body = context.Request.Url!.AbsolutePath switch
-                {
-                    "/.well-known/openid-configuration" => $$"""
-                        {"issuer":"{{Authority}}","jwks_uri":"{{Authority}}/jwks","token_endpoint":"{{Authority}}/token",
-                         "authorization_endpoint":"{{Authority}}/authorize","end_session_endpoint":"{{Authority}}/endsession"}
-                        """,
-                    "/jwks" => """{"keys":[]}""",
-                    _ => TokenReply,
-                };
-                if (context.Request.Url.AbsolutePath == "/token")
-                    LastGrant = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
-                var bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(bytes);
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose() => _listener.Close();
-    }
-
     private sealed class Configuration(string authority) : IIdentityServerConfiguration
     {
         public string AuthorityUrl => authority;
@@ -72,7 +21,7 @@ public class TokenRefreshTests
         public TimeSpan RefreshTokenThreshold => TimeSpan.FromMinutes(1);
     }
 
-    private sealed class StoredToken : ITokenProvider
+    internal sealed class StoredToken : ITokenProvider
     {
         public string RefreshToken { get; set; }
     }
@@ -88,7 +37,7 @@ public class TokenRefreshTests
         public string BuildHtml(bool isError, string message) => message;
     }
 
-    private sealed class AwakeSystem : ISystemService
+    internal sealed class AwakeSystem : ISystemService
     {
         public IObservable<Unit> Suspended => Observable.Never<Unit>();
         public IObservable<Unit> Resumed => Observable.Never<Unit>();
@@ -98,7 +47,7 @@ public class TokenRefreshTests
     {
         var accessToken = new JwtSecurityTokenHandler().WriteToken(
             new JwtSecurityToken(claims: scopes.Select(s => new Claim("scope", s))));
-        return $$"""{"access_token":"{{accessToken}}","refresh_token":"{{refreshToken}}","expires_in":3600,"token_type":"Bearer"}""";
+        return LocalIdentityServer.Reply(accessToken, null, refreshToken);
     }
 
     [Fact]
