@@ -26,6 +26,8 @@ using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.Services;
+using Pelberia.Tests.Client;
 using Sport = LanvaLix.Sport.Sport;
 using League = LanvaLix.Sport.League;
 
@@ -104,9 +106,24 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // The sign-in dialog's web view goes to the identity server's page and is sent back with the
+    // code; the program's own sign-in takes the user's tokens, and the main window shows the edits.
+    [AvaloniaFact]
+    public void Signing_in_through_the_identity_servers_page_shows_the_users_edits()
+    {
+        using var identity = new LocalIdentityServer();
+        using var editor = new SignedInEditor(identity: identity);
+
+        Assert.NotNull(RunUntil(() => editor.Text("Practice reel")));
+        Assert.Contains("/authorize", identity.Paths);
+        Assert.Contains("/token", identity.Paths);
+        Assert.Empty(editor.Errors);
+    }
+
     /// <summary>
     /// The program started as its Main starts it (but the updater), with doubles of the identity
-    /// server and the web client only, and the user signed in through the sign-in dialog.
+    /// server and the web client only, and the user signed in through the sign-in dialog (or, given
+    /// an identity server, through the program's own sign-in against it).
     /// </summary>
     private sealed class SignedInEditor : IDisposable
     {
@@ -117,7 +134,7 @@ public class MainWindowAfterSignInTests
         private readonly string _environment = $"test-{Guid.NewGuid():N}";
         private readonly ClassicDesktopStyleApplicationLifetime _desktop = new() { ShutdownMode = ShutdownMode.OnExplicitShutdown };
 
-        public SignedInEditor(Action<IDependencyInjectionContainer>? beforeStart = null, bool signIn = true)
+        public SignedInEditor(Action<IDependencyInjectionContainer>? beforeStart = null, bool signIn = true, LocalIdentityServer? identity = null)
         {
             // As the program's start (UseReactiveUI) sets it.
             ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
@@ -149,10 +166,20 @@ public class MainWindowAfterSignInTests
                 var back = await browser.InvokeAsync(new BrowserOptions("https://localhost/identity/connect/authorize", configuration.RedirectUri));
                 return new AuthenticationResult(back.ResultType == BrowserResultType.Success) { Email = _userName, Tokens = new LoginTokenSet { AccessToken = "token" } };
             }
-            var identity = Fake<IAuthentication>(out _, (m, args) => m.Name == nameof(IAuthentication.Login) && args[0] is IBrowser browser
-                ? SignIn(browser, (IIdentityServerConfiguration)args[1])
-                : null);
-            container.RegisterSingleton(() => identity);
+            if (identity == null)
+            {
+                var authentication = Fake<IAuthentication>(out _, (m, args) => m.Name == nameof(IAuthentication.Login) && args[0] is IBrowser browser
+                    ? SignIn(browser, (IIdentityServerConfiguration)args[1])
+                    : null);
+                container.RegisterSingleton(() => authentication);
+            }
+            else
+            {
+                // The program's settings, with the identity server's address.
+                identity.Email = _userName;
+                var settings = new AppConfigurationService();
+                container.RegisterSingleton(() => Fake<IAppConfigurationService>(out _, (m, args) => m.Name == "get_AuthorityUrl" ? identity.Authority : m.Invoke(settings, args)));
+            }
             var server = new Server(_userName);
             container.RegisterSingleton(() => Fake<IClientFactory>(out _, (m, _) => m.ReturnType == typeof(ISynergyClient) ? server.Client : null));
 
@@ -165,7 +192,7 @@ public class MainWindowAfterSignInTests
             app.OnFrameworkInitializationCompleted();
             Window = Assert.IsType<MainWindow>(_desktop.MainWindow);
             var login = Assert.IsType<IdentityServerLoginDialogViewModel>(Dialogs.GetAllDialogs().Last());
-            if (signIn)
+            if (signIn && identity == null)
             {
                 login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
             }
