@@ -7,6 +7,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using LanvaLix;
 using Pelberia.Client;
+using Pelberia.Tests.Client;
 using ReactiveUI;
 using Splat;
 using TelvaRia.App;
@@ -95,6 +96,7 @@ public class SignInTests
         // The program's styles, in the application as its App has them.
         readonly FilterViewsTests.ProgramStyles _styles = new();
 
+        static readonly HttpClient Browser = new();
         public readonly List<Exception> Errors = new();
         public readonly List<System.Diagnostics.ProcessStartInfo> Started = new();
         public readonly MainWindow Window;
@@ -112,7 +114,13 @@ public class SignInTests
         {
         }
 
-        public Program(object[] records, Func<MethodInfo, object?[]?, object?>? data, params string[] scopes)
+        public Program(object[] records, Func<MethodInfo, object?[]?, object?>? data, params string[] scopes) : this(records, data, null, scopes)
+        {
+        }
+
+        // Given an identity server, the program signs in through its own sign-in against it: its
+        // settings name that server, and the system browser follows the sign-in page's redirects.
+        public Program(object[] records, Func<MethodInfo, object?[]?, object?>? data, LocalIdentityServer? identity, params string[] scopes)
         {
             ContainerField.SetValue(AppContainer.Current, ContainerField.GetValue(new AppContainer()));
             MessageBus.Current = new MessageBus();
@@ -124,9 +132,21 @@ public class SignInTests
                 Id = "u1", Iid = 1, Username = "coach", Team = new global::LanvaLix.Sport.TeamRef { Id = "t1", Iid = 2 },
                 Type = global::LanvaLix.Security.UserType.Sta, Scope = scopes.ToList(),
             };
+            if (identity == null)
+            {
+                AppContainer.Current.RegisterInstance<Pelberia.Common.Security.IAuthenticationService, Pelberia.Common.Security.IAuthenticationService>(
+                    Make<Pelberia.Common.Security.IAuthenticationService>(Identity));
+            }
+            else
+            {
+                var settings = new global::TelvaRia.App.Services.ConfigurationProvider();
+                AppContainer.Current
+                    .RegisterInstance<global::TelvaRia.Model.Services.IConfigurationProvider, global::TelvaRia.Model.Services.IConfigurationProvider>(
+                        Make<global::TelvaRia.Model.Services.IConfigurationProvider>((m, a) => m.Name == "get_SynergyWebClientBaseAddress" ? identity.Root + "/{0}" : m.Invoke(settings, a)))
+                    .RegisterInstance<Pelberia.Security.IdentityServer.ITokenProvider, Pelberia.Security.IdentityServer.ITokenProvider>(new TokenRefreshTests.StoredToken());
+                Pelberia.Helpers.OpenInBrowserOverride = url => _ = Browser.GetAsync(url);
+            }
             AppContainer.Current
-                .RegisterInstance<Pelberia.Common.Security.IAuthenticationService, Pelberia.Common.Security.IAuthenticationService>(
-                    Make<Pelberia.Common.Security.IAuthenticationService>(Identity))
                 .RegisterInstance<ISynergyClient, ISynergyClient>(Make<ISynergyClient>(Server(coach, records, data)))
                 .RegisterInstance<global::TelvaRia.Core.Services.IProcessLauncher, global::TelvaRia.Core.Services.IProcessLauncher>(
                     Make<global::TelvaRia.Core.Services.IProcessLauncher>((_, args) =>
@@ -199,6 +219,7 @@ public class SignInTests
 
         public void Dispose()
         {
+            Pelberia.Helpers.OpenInBrowserOverride = null;
             Window.Close();
             _styles.Dispose();
             RxApp.DefaultExceptionHandler = _handler;
@@ -218,6 +239,21 @@ public class SignInTests
         var landing = Assert.IsType<LandingView>(program.Page);
         Assert.Empty(program.Window.GetVisualDescendants().OfType<LoginView>());
         Assert.Contains(landing.GetVisualDescendants().OfType<Button>(), b => Equals(b.Content, landing.ViewModel!.SupportUrl) && b.Command == landing.ViewModel.OpenSupportUrlCommand);
+        Assert.Empty(program.Errors);
+    }
+
+    // Signing in goes through the system browser: it opens the identity server's page, which sends
+    // it back to the program's listener with the code; the program takes the tokens and opens the
+    // landing page.
+    [AvaloniaFact]
+    public void Signing_in_through_the_identity_servers_page_in_the_browser_opens_the_landing_page()
+    {
+        using var identity = new LocalIdentityServer("/auth");
+        using var program = new Program(Array.Empty<object>(), null, identity, ScopesConstants.MultiGameShotChartAccess);
+
+        Assert.IsType<LandingView>(program.Page);
+        // The program takes the code to its own token address.
+        Assert.Equal(new[] { "/authorize", "/connect/token" }, identity.Paths.Where(p => p is "/authorize" or "/connect/token"));
         Assert.Empty(program.Errors);
     }
 
