@@ -15,6 +15,8 @@ using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Baseball.NetCoreApp;
 using Pelberia.Client;
 using Pelberia.Common.Security;
+using Pelberia.Security.IdentityServer;
+using Pelberia.Tests.Client;
 using ReactiveUI;
 using Avalonia.ReactiveUI;
 using Splat;
@@ -35,9 +37,11 @@ namespace Pelberia.Tests.BaseballApp;
 
 // The program as its start leaves it, started once for the tests of its collection (the start
 // fills the filters' sport tables, which it may do once a process), with the identity server and
-// the data server as the tests' own doubles.
-public sealed class BaseballProgram
+// the data server as the tests' own doubles: the program signs in through its own sign-in (its
+// login dialog) at an identity server on this machine.
+public sealed class BaseballProgram : IDisposable
 {
+    public readonly LocalIdentityServer IdentityServer = new();
     public readonly ServiceContainer Container = new();
     public readonly IReadonlyDependencyResolver Locator;
     // A bus of its own, as in its own process: the shared one carries other tests' messages.
@@ -63,8 +67,12 @@ public sealed class BaseballProgram
         MessageBus.Current = Bus;
         try
         {
-            // The doubles stand in for what the start registers for the two servers.
-            Replace(DispatchProxy.Create<IAuthenticationService, Identity>());
+            // The doubles stand in for what the start registers for the two servers: the settings
+            // name the identity server on this machine, and a refresh token is kept in memory only.
+            Replace<IIdentityServerConfiguration>(new Pelberia.Baseball.Core.Services.IdentityServer.IdentityServerConfiguration(
+                Pelberia.Tests.VideoExpress.LoginViewModelTests.Fake<Pelberia.Baseball.Core.Services.IConfigurationProvider>(out _,
+                    (m, _) => m.Name == "get_AuthorityUrl" ? IdentityServer.Authority : null)));
+            Replace<ITokenProvider>(new TokenRefreshTests.StoredToken());
             Replace(DispatchProxy.Create<ISynergyClient, Server>());
             // The Editor's communication service with the tests' URL opener in place of the process
             // it would start (on its own URI scheme: the tests' configuration names none).
@@ -82,6 +90,8 @@ public sealed class BaseballProgram
             (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture) = culture;
         }
     }
+
+    public void Dispose() => IdentityServer.Dispose();
 
     static void Replace<T>(T instance) => AppContainer.Current.Container.Override(r => r.ServiceType == typeof(T),
         (_, r) => new ServiceRegistration { ServiceType = typeof(T), ServiceName = r.ServiceName, Value = instance });
@@ -128,18 +138,6 @@ public sealed class BaseballProgram
         {
             public Task OpenUrl(string url) { opened.Add(url); return Task.CompletedTask; }
         }
-    }
-
-    // The identity server: signs in at once and hands over a token.
-    public class Identity : DispatchProxy
-    {
-        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
-        {
-            "Login" or "Logout" or "Refresh" => Task.FromResult(true),
-            "get_AccessToken" => "token",
-            "InterceptRefresh" => System.Reactive.Disposables.Disposable.Empty,
-            _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
-        };
     }
 
     // The data server: knows the signed-in user (a customer of the baseball site who may log
@@ -234,10 +232,12 @@ public class MainScreenTests(BaseballProgram program)
         return Assert.IsAssignableFrom<Control>(router.CacheProvider.CurrentView);
     }
 
-    // Signed in, the window shows the main screen: the menu bar and the multi-game charts.
+    // Signed in through the identity server's page in the login dialog, the window shows the main
+    // screen: the menu bar and the multi-game charts.
     [AvaloniaFact]
     public Task Signing_in_opens_the_main_screen() => SignedIn((window, main, router) =>
     {
+        Assert.Contains("/authorize", program.IdentityServer.Paths);
         Assert.True(main.IsLoggedIn);
         Assert.IsType<MultiGameViewModel>(main.CurrentViewModel);
         Assert.True(Assert.IsType<MultiGameView>(router.CacheProvider.CurrentView).IsEffectivelyVisible);

@@ -11,7 +11,7 @@ namespace Pelberia.Tests.Client;
 // that sends the browser straight back to the redirect address with a code, a token endpoint (the
 // test's reply, else the user's tokens for the scopes asked, for the client named in the form or
 // the Basic header), userinfo and an end session page that sends the browser back.
-internal sealed class LocalIdentityServer : IDisposable
+public sealed class LocalIdentityServer : IDisposable
 {
     private readonly HttpListener _listener = new();
     private string _scope = "";
