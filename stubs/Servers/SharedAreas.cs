@@ -65,6 +65,8 @@ public static class SharedAreas
         app.MapPost("/logging-proxy/api/logging-proxy/editor", (HttpRequest request) => Keep(request, "logs"));
         app.MapPost("/telemetry/v1/logs", (HttpRequest request) => Keep(request, "telemetry"));
         app.MapPost("/telemetry/v1/metrics", (HttpRequest request) => Keep(request, "telemetry"));
+        // The programs re-send stored telemetry to the telemetry base address followed by the path it was first sent to.
+        app.MapPost("/telemetry/telemetry/v1/{kind}", (HttpRequest request) => Keep(request, "telemetry"));
     }
 
     private static void MapSecurity(RouteGroupBuilder security, Store store)
