@@ -22,7 +22,7 @@ public class MoveUsersActionSyncHandler : ConfigurationActionSyncHandler<MoveUse
     /// </summary>
     public override string Validate(JsonEditor.TypeInstanceTracker displayTracker)
     {
-        if (MonoSingleton<ContentSpaceManager>.SafeInstance?.CurrentContentSpace?.IsPhysicalSpace == true)
+        if (BelvoTo.Utilities.MonoSingleton<ContentSpaceManager>.SafeInstance?.CurrentContentSpace?.IsPhysicalSpace == true)
         {
             return "Move users is not supported in physical spaces";
         }

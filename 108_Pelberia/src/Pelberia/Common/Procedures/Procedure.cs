@@ -5,7 +5,7 @@ using Newtonsoft.Json.Converters;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using UnityEngine;
-using BelvoTo.UnityUtil.JsonHelper;
+using static BelvoTo.UnityUtil.JsonHelper;
 
 namespace Pelberia.Common.Procedures
 {

@@ -519,11 +519,11 @@ public class ProcedureUI : MonoBehaviour
 			    new PopupButton(
 				    "Cancel",
 				    onPressed: () => { cancelPressed?.Invoke(); },
-				    buttonColorTheme: StylableButton.ColorTheme.Red),
+				    btnStyle: StylableButton.ColorTheme.Red),
 			    new PopupButton(
 				    confirmButtonText,
 				    onPressed: confirmPressed,
-				    buttonColorTheme: StylableButton.ColorTheme.Red)
+				    btnStyle: StylableButton.ColorTheme.Red)
 		    }
 	    };
 

@@ -1,0 +1,65 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace BelvoTo.UnityUtil
+{
+    /// <summary>
+    /// Newtonsoft JSON with the app's defaults: nulls left out and no type names unless asked for, and Unity
+    /// colours written as their four channels.
+    /// </summary>
+    public static class JsonHelper
+    {
+        public static string ToJson<T>(T value, bool indented = false, TypeNameHandling typeNameHandling = TypeNameHandling.None,
+            NullValueHandling nullValueHandling = NullValueHandling.Ignore)
+        {
+            var settings = new JsonSerializerSettings
+            {
+                TypeNameHandling = typeNameHandling,
+                NullValueHandling = nullValueHandling,
+                Converters = { new ColorConverter() },
+            };
+            return JsonConvert.SerializeObject(value, typeof(T), indented ? Formatting.Indented : Formatting.None, settings);
+        }
+
+        public static T FromJson<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { Converters = { new ColorConverter() } });
+        }
+
+        public static object FromJson(string json, Type type, JsonSerializerSettings settings)
+        {
+            return JsonConvert.DeserializeObject(json, type, settings);
+        }
+
+        /// <summary>A Unity Color as {"r":..,"g":..,"b":..,"a":..}; its computed properties are not written.</summary>
+        public class ColorConverter : JsonConverter<Color>
+        {
+            public override void WriteJson(JsonWriter writer, Color value, JsonSerializer serializer)
+            {
+                writer.WriteStartObject();
+                writer.WritePropertyName("r");
+                writer.WriteValue(value.r);
+                writer.WritePropertyName("g");
+                writer.WriteValue(value.g);
+                writer.WritePropertyName("b");
+                writer.WriteValue(value.b);
+                writer.WritePropertyName("a");
+                writer.WriteValue(value.a);
+                writer.WriteEndObject();
+            }
+
+            public override Color ReadJson(JsonReader reader, Type objectType, Color existingValue, bool hasExistingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null) return existingValue;
+                JObject channels = JObject.Load(reader);
+                return new Color(
+                    channels.Value<float?>("r") ?? 0f,
+                    channels.Value<float?>("g") ?? 0f,
+                    channels.Value<float?>("b") ?? 0f,
+                    channels.Value<float?>("a") ?? 1f);
+            }
+        }
+    }
+}
