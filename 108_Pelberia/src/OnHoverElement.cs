@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Synergy.SynergyAppState;
 using Synergy.StateManager;
-using Pelberia.Common.Extensions;
+using Pelberia.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

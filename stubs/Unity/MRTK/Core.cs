@@ -1,6 +1,6 @@
 // Stand-in for the Mixed Reality Toolkit 2 core (namespaces Microsoft.MixedReality.Toolkit, .Utilities, .Physics):
 // the enums and value types the scripts use (Handedness, AxisFlags, TransformFlags, AxisType, TrackingState,
-// MixedRealityTransform, FocusDetails), ComponentExtensions and CoreServices with the input system. No XR device is read: the input
+// MixedRealityTransform, FocusDetails), ComponentExtensions, GameObjectExtensions, VectorExtensions and CoreServices with the input system. No XR device is read: the input
 // system keeps the handlers registered with it and the input sources detected.
 using System;
 using System.Collections.Generic;
@@ -27,6 +27,23 @@ namespace Microsoft.MixedReality.Toolkit
         }
 
         public static T EnsureComponent<T>(this Component component) where T : Component => component.gameObject.EnsureComponent<T>();
+    }
+
+    public static class GameObjectExtensions
+    {
+        /// <summary>Puts the object and everything under it on the layer.</summary>
+        public static void SetLayerRecursively(this GameObject root, int layer)
+        {
+            root.layer = layer;
+            foreach (Transform child in root.transform)
+                child.gameObject.SetLayerRecursively(layer);
+        }
+    }
+
+    public static class VectorExtensions
+    {
+        /// <summary>Component-wise division.</summary>
+        public static Vector3 Div(this Vector3 value, Vector3 divisor) => new Vector3(value.x / divisor.x, value.y / divisor.y, value.z / divisor.z);
     }
 
     public static class CoreServices

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Modules.SynergyXR_SynergyAppState;
+using Pelberia.Common;
 using Pelberia.Common.Multiplayer.Avatars;
 using Synergy.SynergyAppState.Avatars;
 using Synergy.StateManager;

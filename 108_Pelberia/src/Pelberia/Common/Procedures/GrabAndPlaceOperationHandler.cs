@@ -4,6 +4,7 @@ using Pelberia.Common.Procedures.HandEmulation;
 using Pelberia.Common.Xr;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using UnityEngine;
 using BelvoTo.Synergy.Common.MRTKIntegration;

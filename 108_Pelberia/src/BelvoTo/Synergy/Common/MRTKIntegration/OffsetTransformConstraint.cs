@@ -4,6 +4,7 @@ using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using Photon.Pun;
+using Pelberia.Common;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Procedures;
 using Pelberia.Common.Setup;
