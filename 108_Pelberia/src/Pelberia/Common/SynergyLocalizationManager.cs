@@ -20,11 +20,11 @@ namespace Pelberia.Common
         void Awake()
         {
             MessageManager.Initialize();
-            Core.Log = new LogUnity();
+            TorvoLia.Localization.Core.Log = new LogUnity();
             // This replaces any manager already stored on Core, so handlers attached to the old
             // one are lost.
-            Core.LocalizationManager = new LocalizationManager();
-            _manager = Core.LocalizationManager as LocalizationManager;
+            TorvoLia.Localization.Core.LocalizationManager = new LocalizationManager();
+            _manager = TorvoLia.Localization.Core.LocalizationManager as LocalizationManager;
             
             // LanguageFile is relative to StreamingAssets, for example "lang.json" becomes
             // "<streamingAssets>/lang.json".

@@ -30,7 +30,7 @@ namespace Pelberia.Common.WorldSpaceUI
         {
             if (_localisationManager == null)
             {
-                _localisationManager = Core.LocalizationManager as LocalizationManager;
+                _localisationManager = TorvoLia.Localization.Core.LocalizationManager as LocalizationManager;
             }
             // Requires the localisation manager and the ContentSpaceManager to exist when this
             // object is enabled.
