@@ -70,6 +70,9 @@ namespace Pelberia.Common.Undo
         /// <summary>The edited object differs from what was loaded: records are in effect, or a change on disk was ignored.</summary>
         public bool IsDirty => _level > 0 || _diskChangeIgnored;
 
+        /// <summary>There is history: records to undo or to redo.</summary>
+        public bool HasContent => _records.Count > 0;
+
         public void RecordAndPerformAction(ActionRecord record, bool chainToPrevious = false)
         {
             if (record == null || !record.Valid)
