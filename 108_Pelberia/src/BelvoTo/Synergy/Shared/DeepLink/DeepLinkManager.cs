@@ -11,7 +11,7 @@ using BelvoTo.ContentSystem;
 using BelvoTo.ContentSystem.PermissionSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.Utilities;
-using UnityUtil.Debugging;
+using TorvoLia.UnityUtil.Debugging;
 
 namespace BelvoTo.Synergy.Shared.DeepLink
 {

@@ -1,0 +1,16 @@
+using System;
+
+namespace BelvoTo.Synergy.Shared.TipsAndTricks
+{
+    /// <summary>A tip of the tips and tricks list, as the backend sends it.</summary>
+    [Serializable]
+    public class Tip
+    {
+        public string id;
+        public string category;
+        public string title;
+        public string shortDescription;
+        public string longDescription;
+        public string image;
+    }
+}
