@@ -154,7 +154,7 @@ namespace BelvoTo.Common
 
             try
             {
-                await WaitUntilConditionMet(() => _userState.ConnectionState.Value >= SynergyUserState.ConnectionStateEnum.WorkspaceConnected);
+                await WaitUntilConditionMet(() => _userState.ConnectionState.Value >= SynergyUserState.NetworkState.WorkspaceConnected);
             }
             catch (Exception e)
             {

@@ -50,16 +50,16 @@ namespace Common.Avatar
         [SerializeField] private Button _closeButton = null;
         [SerializeField] private Button _closeCrossButton = null;
         [SerializeField] private Sprite _fallbackThumbnail = null;
-        private PelberiaAvatar _previewAvatar;
+        private SynergyAvatar _previewAvatar;
 
-        private PelberiaAvatarManager _avatarManager;
+        private SynergyAvatarManager _avatarManager;
         private AvatarCameraBox _avatarCameraBox;
         private StorageManager _storageManager;
 
         private readonly List<AvatarConfiguratorSubMenu> _configuratorSubMenus = new List<AvatarConfiguratorSubMenu>();
 
-        private PelberiaUserState _userState;
-        private PelberiaBackendUserSettings _userBackendSettings;
+        private SynergyUserState _userState;
+        private SynergyBackendUserSettings _userBackendSettings;
         private AvatarState _avatarState;
         private PlatformState _platformState;
         
@@ -67,7 +67,7 @@ namespace Common.Avatar
 
         private AvatarSideMenuButton _activeSideMenuButton;
 
-        public async void Init(PelberiaAvatarManager avatarManager, StorageManager storageManager)
+        public async void Init(SynergyAvatarManager avatarManager, StorageManager storageManager)
         {
             _storageManager = storageManager;
             _avatarManager = avatarManager;
@@ -233,7 +233,7 @@ namespace Common.Avatar
                 _keyboardManager.ReleaseFocus();
             }
 
-            PelberiaStateManager.ClearAllSubscriptions<AvatarConfigurator>(this);
+            SynergyStateManager.ClearAllSubscriptions<AvatarConfigurator>(this);
         }
 
         private async Task InitStateHolders()
@@ -243,21 +243,21 @@ namespace Common.Avatar
             _configuratorState = new AvatarConfiguratorState() { CallbackHandler = this };
             _configuratorState.Publish(true);
 
-            PelberiaStateManager.Subscribe<AvatarConfigurator>(this, OnMenuOpenStateChanged, _configuratorState.MenuOpenState);
-            PelberiaStateManager.Subscribe<AvatarConfigurator>(this, OnMenuTypeChanged, _configuratorState.MenuType);
+            SynergyStateManager.Subscribe<AvatarConfigurator>(this, OnMenuOpenStateChanged, _configuratorState.MenuOpenState);
+            SynergyStateManager.Subscribe<AvatarConfigurator>(this, OnMenuTypeChanged, _configuratorState.MenuType);
             
             // Each await may yield. The fields set here are null until it finishes, so the
             // handlers must not run earlier. OnMenuTypeChanged guards with ?. for that reason.
-            _userState = await PelberiaStateManager.GetSingletonAsync<PelberiaUserState>(this);
-            PelberiaStateManager.Subscribe<AvatarConfigurator>(this, OnFlowStateChanged, _userState.UserFlowState, _userState.UserIntroSubState);
-            PelberiaStateManager.Subscribe<AvatarConfigurator>(this, OnLoginStateChanged, _userState.UserLoginState);
+            _userState = await SynergyStateManager.GetSingletonAsync<SynergyUserState>(this);
+            SynergyStateManager.Subscribe<AvatarConfigurator>(this, OnFlowStateChanged, _userState.UserFlowState, _userState.UserIntroSubState);
+            SynergyStateManager.Subscribe<AvatarConfigurator>(this, OnLoginStateChanged, _userState.UserLoginState);
             
-            _userBackendSettings = await PelberiaStateManager.GetSingletonAsync<PelberiaBackendUserSettings>(this);
-            PelberiaStateManager.Subscribe<AvatarConfigurator>(this, OnUserDisplayNameChanged, _userBackendSettings.UserDisplayName);
+            _userBackendSettings = await SynergyStateManager.GetSingletonAsync<SynergyBackendUserSettings>(this);
+            SynergyStateManager.Subscribe<AvatarConfigurator>(this, OnUserDisplayNameChanged, _userBackendSettings.UserDisplayName);
 
-            _avatarState = await PelberiaStateManager.GetSingletonAsync<AvatarState>(this);
+            _avatarState = await SynergyStateManager.GetSingletonAsync<AvatarState>(this);
             
-            _platformState = await PelberiaStateManager.GetSingletonAsync<PlatformState>(this);
+            _platformState = await SynergyStateManager.GetSingletonAsync<PlatformState>(this);
 
             // The cross button is shown only once a name exists on the backend. Without a saved
             // name, the only way out is saving.
@@ -279,9 +279,9 @@ namespace Common.Avatar
         {
             // Sub menu switches are applied only while the configurator is the active flow, either
             // directly or as the intro step. Otherwise a menu type change is ignored.
-            if (!(_userState?.UserFlowState.Value == PelberiaUserState.FlowState.AvatarConfigurator
-                || (_userState?.UserFlowState.Value == PelberiaUserState.FlowState.Intro 
-                && _userState?.UserIntroSubState.Value == PelberiaUserState.IntroSubState.AvatarConfigurator)))
+            if (!(_userState?.UserFlowState.Value == SynergyUserState.FlowState.AvatarConfigurator
+                || (_userState?.UserFlowState.Value == SynergyUserState.FlowState.Intro 
+                && _userState?.UserIntroSubState.Value == SynergyUserState.IntroSubState.AvatarConfigurator)))
             {
                 return;
             }
@@ -316,14 +316,14 @@ namespace Common.Avatar
             Debug.Log("AvatarConfig LoginStateChanged " + _userState.UserLoginState.Value);
             // The content list is requested once per logged-in period. The flag stops a repeated
             // request at every login state step from PartialLoggedIn upward.
-            if (_userState.UserLoginState.Value >= PelberiaUserState.LoginState.PartialLoggedIn && !_visualsRequestValid)
+            if (_userState.UserLoginState.Value >= SynergyUserState.LoginState.PartialLoggedIn && !_visualsRequestValid)
             {
                 Debug.Log("AvatarConfig requestbranch");
                 Debug.Log("AvatarConfig Actually requesting");
                 _visualsRequestValid = true;
                 GetUnfilteredModels();
             }
-            else if (_userState.UserLoginState < PelberiaUserState.LoginState.PartialLoggedIn && _visualsRequestValid)
+            else if (_userState.UserLoginState < SynergyUserState.LoginState.PartialLoggedIn && _visualsRequestValid)
             {
                 Debug.Log("AvatarConfig Actually clearing");
                 // On logout the menus are reset with an empty list. The current counter is passed
@@ -359,10 +359,10 @@ namespace Common.Avatar
         {
             // In the intro, the menu opens only when no autolaunch is active and auto test mode is
             // off. Outside the intro, it opens whenever the flow state is AvatarConfigurator.
-            if (_userState.UserFlowState.Value == PelberiaUserState.FlowState.AvatarConfigurator ||
-                (_userState.UserFlowState.Value == PelberiaUserState.FlowState.Intro &&
-                _userState.UserIntroSubState.Value == PelberiaUserState.IntroSubState.AvatarConfigurator &&
-                _userState.AutolaunchState.Value == PelberiaUserState.EAutolaunchState.None &&
+            if (_userState.UserFlowState.Value == SynergyUserState.FlowState.AvatarConfigurator ||
+                (_userState.UserFlowState.Value == SynergyUserState.FlowState.Intro &&
+                _userState.UserIntroSubState.Value == SynergyUserState.IntroSubState.AvatarConfigurator &&
+                _userState.AutolaunchState.Value == SynergyUserState.EAutolaunchState.None &&
                 !_userState.AutoTestMode.Value))
             {
                 OpenMenu();
@@ -429,10 +429,10 @@ namespace Common.Avatar
             // Both flow values are reset together as one callback, so subscribers never see one
             // reset without the other. This resetting is also what sends HandleMenuActiveState
             // back to CloseMenu, which then stops at the guard.
-            PelberiaStateManager.CallbackAsOne(() =>
+            SynergyStateManager.CallbackAsOne(() =>
             {
-                _userState.UserFlowState.Set(PelberiaUserState.FlowState.None, false);
-                _userState.UserIntroSubState.Set(PelberiaUserState.IntroSubState.None, false);
+                _userState.UserFlowState.Set(SynergyUserState.FlowState.None, false);
+                _userState.UserIntroSubState.Set(SynergyUserState.IntroSubState.None, false);
             });
 
             if (_keyboardManager != null)
@@ -469,7 +469,7 @@ namespace Common.Avatar
 
             // Subscribing here ties the preview to later changes of the backend avatar settings.
             // OnAvatarSettingsChanged moves the per-object events to the new settings instance.
-            PelberiaStateManager.Subscribe<AvatarConfigurator>(this, OnAvatarSettingsChanged, _userBackendSettings.AvatarSettings);
+            SynergyStateManager.Subscribe<AvatarConfigurator>(this, OnAvatarSettingsChanged, _userBackendSettings.AvatarSettings);
 
             if (_platformState.Is2dPlatform.Value)
             {
@@ -655,7 +655,7 @@ namespace Common.Avatar
             _avatarManager.SaveCurrentSettings();
 
             // Saving during the intro ends it. This is the step that finishes the first-run flow.
-            if (_userState.UserFlowState.Value == PelberiaUserState.FlowState.Intro)
+            if (_userState.UserFlowState.Value == SynergyUserState.FlowState.Intro)
             {
                 _userState.CallbackHandler.UserEndIntro();
             }
@@ -750,7 +750,7 @@ namespace Common.Avatar
 
         #endregion
         
-        public async Task<(byte[], PelberiaHttpError)> GetThumbnail(string fileInfoId)
+        public async Task<(byte[], SynergyHttpError)> GetThumbnail(string fileInfoId)
         {
             var (fileInfo, infoError) = await GetBackendFileInfo(fileInfoId);
             // The thumbnail fetch is attempted only when file info came back and there was no
@@ -772,12 +772,12 @@ namespace Common.Avatar
             return (null, thumbnailError);
         }
 
-        private async Task<(BackendFileInfo, PelberiaHttpError)>GetBackendFileInfo(string infoId)
+        private async Task<(BackendFileInfo, SynergyHttpError)>GetBackendFileInfo(string infoId)
         {
             return await _storageManager.GetLatestInfo(infoId);
         }
 
-        private async Task<(byte[], PelberiaHttpError)> GetThumbnail(BackendFileInfo fileInfo)
+        private async Task<(byte[], SynergyHttpError)> GetThumbnail(BackendFileInfo fileInfo)
         {
             return await _storageManager.GetThumbnailAsync(fileInfo);
         }

@@ -71,7 +71,7 @@ namespace Pelberia.Common
                 HideLoadingDetailsPanel();
                 _showLoadingPanelCoroutine = StartCoroutine(ShowLoadingDetailsPanel());
 
-                SynergyAppState.SpacePreviewInfo previewInfo = await GetSpacePreviewInfo(launchArguments.SpaceId);
+                Synergy.SynergyAppState.SpacePreviewInfo previewInfo = await GetSpacePreviewInfo(launchArguments.SpaceId);
 
 
                if (previewInfo == null)

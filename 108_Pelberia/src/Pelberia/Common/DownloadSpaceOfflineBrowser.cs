@@ -64,10 +64,10 @@ namespace Pelberia.Common
 
         ExistingSpaceProvider _downloadSpaceProvider;
 
-        SynergyAppState.SynergyUserState _userState;
-        SynergyAppState.SpaceListState _spaceListState;
-        SynergyAppState.BrowserFrameState _browserFrameState;
-        SynergyAppState.PlatformState _platformState;
+        Synergy.SynergyAppState.SynergyUserState _userState;
+        Synergy.SynergyAppState.SpaceListState _spaceListState;
+        Synergy.SynergyAppState.BrowserFrameState _browserFrameState;
+        Synergy.SynergyAppState.PlatformState _platformState;
 
         bool _initialized = false;
 
@@ -82,9 +82,9 @@ namespace Pelberia.Common
             _searchButton.onClick.AddListener(ClickSearchButton);
             _goOfflineButton.onClick.AddListener(GoOffline);
 
-            _userState = await SynergyStateManager.GetSingletonAsync<SynergyAppState.SynergyUserState>(this);
-            _spaceListState = await SynergyStateManager.GetSingletonAsync<SynergyAppState.SpaceListState>(this);
-            _platformState = await SynergyStateManager.GetSingletonAsync<SynergyAppState.PlatformState>(this);
+            _userState = await SynergyStateManager.GetSingletonAsync<Synergy.SynergyAppState.SynergyUserState>(this);
+            _spaceListState = await SynergyStateManager.GetSingletonAsync<Synergy.SynergyAppState.SpaceListState>(this);
+            _platformState = await SynergyStateManager.GetSingletonAsync<Synergy.SynergyAppState.PlatformState>(this);
 
             // Any flow state other than DownloadMenu closes this menu.
             SynergyStateManager.Subscribe<DownloadSpaceOfflineBrowser>(this, OnFlowStateChanged, _userState.UserFlowState);
@@ -102,7 +102,7 @@ namespace Pelberia.Common
 
         void OnFlowStateChanged()
         {
-            if (_userState.UserFlowState.Value != SynergyAppState.SynergyUserState.FlowState.DownloadMenu)
+            if (_userState.UserFlowState.Value != Synergy.SynergyAppState.SynergyUserState.FlowState.DownloadMenu)
             {
                 DeActivate();
             }
@@ -120,7 +120,7 @@ namespace Pelberia.Common
 
             // One-time setup runs only once a connection at Normal or better exists;
             // _browserFrameState stays null until it runs, and the code below reads it.
-            if (!_initialized && _userState is not null && _userState.ConnectionState >= SynergyAppState.SynergyUserState.NetworkState.Normal)
+            if (!_initialized && _userState is not null && _userState.ConnectionState >= Synergy.SynergyAppState.SynergyUserState.NetworkState.Normal)
             {
                 _initialized = true;
 
@@ -160,9 +160,9 @@ namespace Pelberia.Common
 
             _sortDropdown.ChangeSortLayout(new List<ThumbnailSortDropdown.SortModeDescription>
             {
-                    new("Space name", SynergyAppState.ThumbnailSortMode.Title, true, _sortIconTitle),
-                    new("Last modified", SynergyAppState.ThumbnailSortMode.LastModified, false, _sortIconLastModified),
-                    new("File size", SynergyAppState.ThumbnailSortMode.FileSize, false, _sortIconFileSize)
+                    new("Space name", Synergy.SynergyAppState.ThumbnailSortMode.Title, true, _sortIconTitle),
+                    new("Last modified", Synergy.SynergyAppState.ThumbnailSortMode.LastModified, false, _sortIconLastModified),
+                    new("File size", Synergy.SynergyAppState.ThumbnailSortMode.FileSize, false, _sortIconFileSize)
             });
 
             OnSearchValueChanged("");
@@ -299,7 +299,7 @@ namespace Pelberia.Common
             // Always clear the file cache when exiting the menu.
             MonoSingleton<ContentSpaceManager>.Instance.StorageManager.DeleteOfflineCache();
 
-            _userState.UserFlowState.Set(SynergyAppState.SynergyUserState.FlowState.Undefined, false);
+            _userState.UserFlowState.Set(Synergy.SynergyAppState.SynergyUserState.FlowState.Undefined, false);
         }
 
         void CloseMenu()

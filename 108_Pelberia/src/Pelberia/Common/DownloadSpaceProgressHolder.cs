@@ -111,7 +111,7 @@ namespace Pelberia.Common
             _completed = false;
             _percentage = _visualizedPercentage = 0;
 
-            _isIDevice = Setup.PlatformSpecificSetup.Instance.PlatformType == SynergyAppState.PlatformState.Type.IDevice;
+            _isIDevice = Setup.PlatformSpecificSetup.Instance.PlatformType == Synergy.SynergyAppState.PlatformState.Type.IDevice;
         }
 
         public void Complete()

@@ -66,13 +66,13 @@ namespace Pelberia.Common
         /// Resolved lazily on first use and cached afterwards, so every handler depends on the
         /// PlatformState singleton existing by then.
         /// </summary>
-        private PlatformState PlatformState => _platformState ?? (_platformState = PelberiaStateManager.GetSingleton<PlatformState>(false));
+        private PlatformState PlatformState => _platformState ?? (_platformState = SynergyStateManager.GetSingleton<PlatformState>(false));
 
         private void OnDestroy()
         {
             // Drops any state-manager subscriptions registered for this component so none outlive
             // it.
-            PelberiaStateManager.ClearAllSubscriptions<MainMenuButtonEffect>(this);
+            SynergyStateManager.ClearAllSubscriptions<MainMenuButtonEffect>(this);
         }
 
         /// <summary>

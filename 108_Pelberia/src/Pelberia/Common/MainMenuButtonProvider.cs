@@ -19,17 +19,17 @@ namespace Pelberia.Common
     /// </summary>
     public class MainMenuButtonProvider : SingleUIElementProvider<MainMenuButtonData, MainMenuButtonDisplay>
     {
-        private readonly Func<PelberiaRole, bool> _roleEvaluator;
+        private readonly Func<SynergyRole, bool> _roleEvaluator;
         /// <summary>
         /// Passed in by the caller. When false, the button is never interactable, although the
         /// permission flag can still be true.
         /// </summary>
         private readonly bool _requiredPlatformStateMet;
-        private PelberiaUserState _userState;
+        private SynergyUserState _userState;
         private readonly MainMenuButtonData _entry;
         
         public MainMenuButtonProvider(RectTransform prefab, string title, string subtitle, UnityAction callback,
-            Sprite sprite, bool requiredPlatformStateMet = true, Func<PelberiaRole, bool> roleEvaluator = null,
+            Sprite sprite, bool requiredPlatformStateMet = true, Func<SynergyRole, bool> roleEvaluator = null,
             SessionProvider sessionProvider = null) : base(prefab)
         {
             _requiredPlatformStateMet = requiredPlatformStateMet;
@@ -39,9 +39,9 @@ namespace Pelberia.Common
 
             // The entry is initialized and added to the list only after the user-state singleton
             // exists; until then the provider returns an empty list.
-            PelberiaStateManager.WaitForSingleton<PelberiaUserState>(this, () =>
+            SynergyStateManager.WaitForSingleton<SynergyUserState>(this, () =>
             {
-                _userState = PelberiaStateManager.GetSingleton<PelberiaUserState>(false);
+                _userState = SynergyStateManager.GetSingleton<SynergyUserState>(false);
                 bool isButtonInteractable = EvaluateInteractableState();
                 bool doesUserHaveCorrectPermissions = EvaluatePermissions();
                 _entry.Init(prefab.sizeDelta, title, subtitle, callback, isButtonInteractable,
@@ -51,15 +51,15 @@ namespace Pelberia.Common
                 // Set again after Init so that InteractableChanged fires for any listener attached
                 // in the meantime.
                 _entry.Interactable = isButtonInteractable;
-                PelberiaStateManager.Subscribe<MainMenuButtonProvider>(this, OnSelectedWorkSpaceChanged, _userState.SelectedWorkSpace);
-                PelberiaStateManager.Subscribe<MainMenuButtonProvider>(this, OnLoginStateChanged, _userState.UserLoginState);
+                SynergyStateManager.Subscribe<MainMenuButtonProvider>(this, OnSelectedWorkSpaceChanged, _userState.SelectedWorkSpace);
+                SynergyStateManager.Subscribe<MainMenuButtonProvider>(this, OnLoginStateChanged, _userState.UserLoginState);
             });
         }
 
         void OnLoginStateChanged()
         {
             // Workspace-dependent state is re-evaluated only once the target workspace has loaded.
-            if (_userState.UserLoginState.Value == PelberiaUserState.LoginState.LoadedTargetWorkspace)
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.LoadedTargetWorkspace)
             {
                 OnSelectedWorkSpaceChanged();
             }
@@ -71,7 +71,7 @@ namespace Pelberia.Common
         /// </summary>
         ~MainMenuButtonProvider()
         {
-            PelberiaStateManager.ClearAllSubscriptions<MainMenuButtonProvider>(this);
+            SynergyStateManager.ClearAllSubscriptions<MainMenuButtonProvider>(this);
         }
         
         private void OnSelectedWorkSpaceChanged()

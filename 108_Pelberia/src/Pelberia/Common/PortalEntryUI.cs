@@ -100,7 +100,7 @@ namespace Pelberia.Common
             bool authorOrHigher = PermissionManager.AuthorOrHigher();
             // Any status other than Completed counts as unfinished training. In that case the
             // prompt warns instead of naming the target space.
-            bool unsavedProgress = _lmsState.TrainingStatus.Value != SynergyStateManager.Status.Completed;
+            bool unsavedProgress = _lmsState.TrainingStatus.Value != LmsStateHolder.TrainingStatusEnum.Completed;
             string header = "Group travel";
             string message = unsavedProgress ? "Incomplete steps - Are your sure you wish to travel to another space?" : ("Move everybody to " + TextUtil.StringWithMaxCharacters(originalFileName, 30) + "?");
             List<PopupButton> buttons = new List<PopupButton>();

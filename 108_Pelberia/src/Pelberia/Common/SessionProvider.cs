@@ -27,7 +27,7 @@ namespace Pelberia.Common
             set
             {
                 _latestEntries = value;
-                if (_userState?.ConnectionState.Value >= Synergy.SynergyAppState.ConnectionState.Connected_OfflineRoom)
+                if (_userState?.ConnectionState.Value >= Synergy.SynergyAppState.SynergyUserState.NetworkState.Connected_OfflineRoom)
                 {
                     SessionListEmptyStateUpdated?.Invoke();
                 }

@@ -60,7 +60,7 @@ namespace Pelberia.Common.Highlighting
                 _iconDictionary.Add(iconSet.Icon, iconSet.Sprite);
             }
 
-            PlatformState platform = PelberiaStateManager.GetSingleton<PlatformState>(false);
+            PlatformState platform = SynergyStateManager.GetSingleton<PlatformState>(false);
             // Uses the main camera on 2D platforms and the XR head otherwise; Setup must run
             // before LateUpdate reads it.
             _headTransform = platform.Is2dPlatform ? Camera.main.transform : BaseXRDeviceManager.Instance.CameraRigHead;

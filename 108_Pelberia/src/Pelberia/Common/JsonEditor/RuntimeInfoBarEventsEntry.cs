@@ -176,7 +176,7 @@ namespace Pelberia.Common.JsonEditor
                 return;
                 
             eventState.GotoStep(_procedureEditor.CurrentLivePlayer, _currentStepIndex + 1,
-                SynergyAppState.PlatformState.Type.HybridMultiUser, ProcedureTransitionType.Next);
+                Synergy.SynergyAppState.PlatformState.Type.HybridMultiUser, ProcedureTransitionType.Next);
         }
 
         private void UpdateToggleState()

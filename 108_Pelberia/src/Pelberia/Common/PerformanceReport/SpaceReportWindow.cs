@@ -189,7 +189,7 @@ namespace Pelberia.Common.PerformanceReport
                 return;
             }
 
-            ProcedureManagerState procedureManagerState = SynergyStateManager.GetSingleton<ProcedureManagerState>(failSilent: true);
+            ProcedureManagerState procedureManagerState = SynergyStateManager.GetSingleton<ProcedureManagerState>(expectedToExist: false);
             // No reports are generated while procedures are being edited.
             if (procedureManagerState?.ProcedureMode?.Value == ProcedureManagerState.Mode.Edit)
             {

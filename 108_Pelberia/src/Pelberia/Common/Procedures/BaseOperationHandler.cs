@@ -3,7 +3,7 @@ using Photon.Pun;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.Platform.IOInput;
 using Pelberia.Common.Procedures.Animation;
-using Synergy.SynergyAppState.PlatformState;
+using Synergy.SynergyAppState;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.Platform.IOInput;
 using Pelberia.Common.Procedures.Animation;
-using Synergy.SynergyAppState.PlatformState;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -58,7 +58,7 @@ namespace Pelberia.Common.Procedures
 
             // Holding a grabbable is only enforced on Quest; on other platforms _mustHoldGrabbable
             // stays false whatever the operation says.
-            bool isQuest = PlatformSpecificSetup.Instance.PlatformType == SynergyAppState.PlatformState.Type.Quest;
+            bool isQuest = PlatformSpecificSetup.Instance.PlatformType == Synergy.SynergyAppState.PlatformState.Type.Quest;
 
             _releaseAny = Operation?.ReleaseAnywhere ?? false;
             _objectToGrab = procedurePlayer.ReferenceManager.GetGameObject(Operation.Target);
@@ -401,7 +401,7 @@ namespace Pelberia.Common.Procedures
             UpdateHighlight();
         }
 
-        public override async Task Finish(SynergyAppState.PlatformState.Type platform, bool onlyCleanup, CancellationToken cancellationToken)
+        public override async Task Finish(Synergy.SynergyAppState.PlatformState.Type platform, bool onlyCleanup, CancellationToken cancellationToken)
         {
             if (_highlighter != null)
             {

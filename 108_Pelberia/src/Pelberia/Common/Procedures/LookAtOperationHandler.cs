@@ -85,7 +85,7 @@ namespace Pelberia.Common.Procedures
             }
         }
 
-        public override async Task Finish(SynergyAppState.PlatformState.Type platform, bool onlyCleanup, CancellationToken cancellationToken)
+        public override async Task Finish(Synergy.SynergyAppState.PlatformState.Type platform, bool onlyCleanup, CancellationToken cancellationToken)
         {
             if (_lookAtChecker != null)
             {

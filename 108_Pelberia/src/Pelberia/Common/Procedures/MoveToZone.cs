@@ -59,9 +59,9 @@ namespace Pelberia.Common.Procedures
             // Loops of -1 pulse forever; OnDestroy kills the tween.
             _beam.DOScaleX(beamThickness * _beamPulseAmount, _beamTweenDuration).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutCubic);
 
-            SynergyStateManager.WaitForSingleton<SynergyAppState.PlatformState>(this, () =>
+            SynergyStateManager.WaitForSingleton<Synergy.SynergyAppState.PlatformState>(this, () =>
             {
-                _platformState = SynergyStateManager.GetSingleton<SynergyAppState.PlatformState>();
+                _platformState = SynergyStateManager.GetSingleton<Synergy.SynergyAppState.PlatformState>();
             });
         }
 

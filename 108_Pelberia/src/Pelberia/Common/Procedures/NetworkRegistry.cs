@@ -61,7 +61,7 @@ namespace Pelberia.Common.Procedures
 		{
 			// Any state other than Connected drops all mappers and pending lookups, so callbacks
 			// queued before a disconnect never fire afterwards.
-			if(_userState.ConnectionState.Value != ConnectionState.Connected)
+			if(_userState.ConnectionState.Value != SynergyUserState.NetworkState.Connected)
 			{
 				_mapperDictionary.Clear();
 				_waitingDictionary.Clear();

@@ -26,7 +26,7 @@ namespace Pelberia.Common.Procedures
         private Handedness _activeHandType;
         private Transform _homingTarget;
 
-        private SynergyAppState.AnchorAlignmentState _alignmentState;
+        private Synergy.SynergyAppState.AnchorAlignmentState _alignmentState;
 
         // MARK: - Setup
         protected override async void Awake()
@@ -35,7 +35,7 @@ namespace Pelberia.Common.Procedures
             _platform = PlatformSpecificSetup.Instance;
             // Until this await completes the state is null, so AlignmentBlock lets grabs through
             // during that window.
-            _alignmentState = await SynergyStateManager.GetSingletonAsync<SynergyAppState.AnchorAlignmentState>(this);
+            _alignmentState = await SynergyStateManager.GetSingletonAsync<Synergy.SynergyAppState.AnchorAlignmentState>(this);
         }
 
         // MARK: - Input Handling
@@ -46,7 +46,7 @@ namespace Pelberia.Common.Procedures
                 return;
             }
 
-            if (_platform.PlatformType == SynergyAppState.PlatformState.Type.AR)
+            if (_platform.PlatformType == Synergy.SynergyAppState.PlatformState.Type.AR)
             {
                 // In AR a new press ends the current grab first, unless PreventSteal is set and
                 // the press comes from a different hand than the one holding it.
@@ -71,7 +71,7 @@ namespace Pelberia.Common.Procedures
 
         private bool CannotUsePointerEvent(MixedRealityPointerEventData eventData)
         {
-            if (_platform.PlatformType == SynergyAppState.PlatformState.Type.AR &&
+            if (_platform.PlatformType == Synergy.SynergyAppState.PlatformState.Type.AR &&
                 IgnoreInputActions.Contains(eventData.MixedRealityInputAction)) {
                 return true;
             }
@@ -110,7 +110,7 @@ namespace Pelberia.Common.Procedures
         {
             if (_alignmentState == null)
                 return false;
-            return _alignmentState.AlignmentState.Value == SynergyAppState.AnchorAlignmentState.EAlignmentState.Alignment;
+            return _alignmentState.AlignmentState.Value == Synergy.SynergyAppState.AnchorAlignmentState.EAlignmentState.Alignment;
         }
 
         protected override Transform DepthHomingTarget() => _homingTarget;

@@ -313,7 +313,7 @@ namespace Pelberia.Common.Procedures
     [Serializable]
     class TransitionState
     {
-        public SynergyAppState.ProcedurePlayerMode TargetMode;
+        public Synergy.SynergyAppState.ProcedurePlayerMode TargetMode;
         public ProcedureTransitionType TransitionType;
         
         //these targets also have in the transition state.

@@ -26,7 +26,7 @@ using Rect = UnityEngine.Rect;
 
 namespace Pelberia.Common.UI
 {
-    public class LoginPanelController : MonoBehaviour, PelberiaAppState.VRKeyboardUserState.ICallbackHandler
+    public class LoginPanelController : MonoBehaviour, VRKeyboardUserState.ICallbackHandler
     {
 
         public const string BookADemoURL = "https://support.example/kb-tickets/new";
@@ -55,7 +55,7 @@ namespace Pelberia.Common.UI
         [SerializeField, FormerlySerializedAs("_createFreeUserButton")]
         private Button _bookADemoButton;
 
-        private PelberiaUserState _userState;
+        private SynergyUserState _userState;
         private PlatformState _platformState;
 
         private VrKeyboardState _vrKeyboardState;
@@ -72,9 +72,9 @@ namespace Pelberia.Common.UI
 
         private class UserLoginFlowTypeResult
         {
-            public PelberiaUserState.UserLoginType UserLoginType;
+            public SynergyUserState.UserLoginType UserLoginType;
             public bool IsEditLocked;
-            public PelberiaUserState.UserState UserState = PelberiaUserState.UserState.Unconfirmed;
+            public SynergyUserState.UserState UserState = SynergyUserState.UserState.Unconfirmed;
         }
 
         /// <summary>
@@ -83,16 +83,16 @@ namespace Pelberia.Common.UI
         /// </summary>
         private async void Start()
         {
-            _platformState = await PelberiaStateManager.GetSingletonAsync<PlatformState>(this);
+            _platformState = await SynergyStateManager.GetSingletonAsync<PlatformState>(this);
 
             if (_platformState.IsVR)
-                _vrKeyboardState = await PelberiaStateManager.GetSingletonAsync<VrKeyboardState>(this);
-            _userState = await PelberiaStateManager.GetSingletonAsync<PelberiaUserState>(this);
+                _vrKeyboardState = await SynergyStateManager.GetSingletonAsync<VrKeyboardState>(this);
+            _userState = await SynergyStateManager.GetSingletonAsync<SynergyUserState>(this);
 
-            PelberiaStateManager.Subscribe<LoginPanelController>(this, OnUserLoginNameChange, _userState.UserLoginName);
-            PelberiaStateManager.Subscribe<LoginPanelController>(this, OnAutoLoginChanged, _userState.UserWillAutoLogin);
-            PelberiaStateManager.Subscribe<LoginPanelController>(this, OnStateChanged, _userState.UserLoginState);
-            PelberiaStateManager.Subscribe<LoginPanelController>(this, OnLoginErrorStateChanged, _userState.LatestLoginError);
+            SynergyStateManager.Subscribe<LoginPanelController>(this, OnUserLoginNameChange, _userState.UserLoginName);
+            SynergyStateManager.Subscribe<LoginPanelController>(this, OnAutoLoginChanged, _userState.UserWillAutoLogin);
+            SynergyStateManager.Subscribe<LoginPanelController>(this, OnStateChanged, _userState.UserLoginState);
+            SynergyStateManager.Subscribe<LoginPanelController>(this, OnLoginErrorStateChanged, _userState.LatestLoginError);
 
             _loginButton.onClick.AddListener(RequestLogin);
             _continueButton.onClick.AddListener(() => RequestUserLoginFlowType());
@@ -161,23 +161,23 @@ namespace Pelberia.Common.UI
             _nameField.interactable = !_isRequestingUserLoginFlowType;
 
             _loginButton.interactable = !_isRequestingUserLoginFlowType &&
-                                        _userLoginFlowTypeResult.UserLoginType != PelberiaUserState.UserLoginType.Sso;
+                                        _userLoginFlowTypeResult.UserLoginType != SynergyUserState.UserLoginType.Sso;
             _loginButton.gameObject.SetActive(_userLoginFlowTypeResult.UserLoginType ==
-                                              PelberiaUserState.UserLoginType.IdentityServer);
+                                              SynergyUserState.UserLoginType.IdentityServer);
 
             _continueButton.interactable =
                 !_isRequestingUserLoginFlowType && _userLoginFlowTypeResult.UserLoginType ==
-                PelberiaUserState.UserLoginType.Unknown;
+                SynergyUserState.UserLoginType.Unknown;
             _continueButton.gameObject.SetActive(_userLoginFlowTypeResult.UserLoginType ==
-                                                 PelberiaUserState.UserLoginType.Unknown);
+                                                 SynergyUserState.UserLoginType.Unknown);
             _usernameSpinner.SetActive(_isRequestingUserLoginFlowType);
             _continueArrowButton.gameObject.SetActive(_userLoginFlowTypeResult.UserLoginType ==
-                                                      PelberiaUserState.UserLoginType.Unknown &&
+                                                      SynergyUserState.UserLoginType.Unknown &&
                                                       !_isRequestingUserLoginFlowType);
 
             bool passwordEnabled = !_isRequestingUserLoginFlowType
                                    && _userLoginFlowTypeResult.UserLoginType ==
-                                   PelberiaUserState.UserLoginType.IdentityServer;
+                                   SynergyUserState.UserLoginType.IdentityServer;
             // Forgot password is offered only for password users whose account is not edit-locked.
             bool forgotPasswordEnabled = passwordEnabled && !_userLoginFlowTypeResult.IsEditLocked;
 
@@ -310,29 +310,29 @@ namespace Pelberia.Common.UI
         {
             switch (_userState.UserLoginState.Value)
             {
-                case PelberiaUserState.LoginState.LoggedOut:
+                case SynergyUserState.LoginState.LoggedOut:
                     // Not awaited. Errors are logged inside ClearBrowserData, so nothing
                     // propagates here.
                     ClearBrowserData();
                     break;
 
-                case PelberiaUserState.LoginState.LoginInProgress:
-                case PelberiaUserState.LoginState.SsoLoginInProgress:
-                case PelberiaUserState.LoginState.RenewInProgress:
-                case PelberiaUserState.LoginState.FailedButContinue:
-                case PelberiaUserState.LoginState.OperationCancelled:
+                case SynergyUserState.LoginState.LoginInProgress:
+                case SynergyUserState.LoginState.SsoLoginInProgress:
+                case SynergyUserState.LoginState.RenewInProgress:
+                case SynergyUserState.LoginState.FailedButContinue:
+                case SynergyUserState.LoginState.OperationCancelled:
                     _vrKeyboardState?.CallbackHandler?.ReleaseFocus();
                     _passwordField.text = "";
                     break;
 
-                case PelberiaUserState.LoginState.ReLoginInProgress:
+                case SynergyUserState.LoginState.ReLoginInProgress:
                 {
                     _stayLoginToggle.SetIsOnWithoutNotify(
                         !string.IsNullOrEmpty(LoginHolder.GetRefreshToken()));
                     RequestUserLoginFlowType();
                     break;
                 }
-                case PelberiaUserState.LoginState.ResetPasswordInProgress:
+                case SynergyUserState.LoginState.ResetPasswordInProgress:
                     break;
 
                 default:
@@ -376,7 +376,7 @@ namespace Pelberia.Common.UI
         {
             // The error is reset to None between failures, and that reset must not clear the
             // panel.
-            if (_userState.LatestLoginError.Value == PelberiaUserState.LoginError.None)
+            if (_userState.LatestLoginError.Value == SynergyUserState.LoginError.None)
                 return;
 
             _passwordField.text = "";
@@ -384,7 +384,7 @@ namespace Pelberia.Common.UI
 
             // An SSO failure returns to the email step. A password failure keeps the lookup result
             // so the user can simply retype the password.
-            if (_userLoginFlowTypeResult.UserLoginType == PelberiaUserState.UserLoginType.Sso)
+            if (_userLoginFlowTypeResult.UserLoginType == SynergyUserState.UserLoginType.Sso)
             {
                 ClearUserLoginFlowResult();
             }
@@ -393,7 +393,7 @@ namespace Pelberia.Common.UI
 
             // Logging out comes after the UI update, so the panel is already reset when the state
             // changes.
-            if (_userState.LatestLoginError.Value == PelberiaUserState.LoginError.RefreshTokenExpired)
+            if (_userState.LatestLoginError.Value == SynergyUserState.LoginError.RefreshTokenExpired)
             {
                 Debug.Log("Refresh token expired. Logging out.");
                 _userState.CallbackHandler?.UserLogout();
@@ -472,11 +472,11 @@ namespace Pelberia.Common.UI
             {
                 _userLoginFlowTypeResult = await RequestUserLoginFlowTypeFromServer(username);
 
-                if (_userLoginFlowTypeResult.UserState == PelberiaUserState.UserState.Registered)
+                if (_userLoginFlowTypeResult.UserState == SynergyUserState.UserState.Registered)
                 {
                     switch (_userLoginFlowTypeResult.UserLoginType)
                     {
-                        case PelberiaUserState.UserLoginType.IdentityServer:
+                        case SynergyUserState.UserLoginType.IdentityServer:
                             // An invalid address clears the result, so the password field stays
                             // hidden and the panel remains on the email step. SampleValidEmail has
                             // already shown its own popup.
@@ -486,14 +486,14 @@ namespace Pelberia.Common.UI
                                 ClearUserLoginFlowResult();
 
                             break;
-                        case PelberiaUserState.UserLoginType.Sso:
+                        case SynergyUserState.UserLoginType.Sso:
                             EnableEntraLogin(username);
                             break;
                         default:
                             throw new Exception("Unknown user login type");
                     }
                 }
-                else if (_userLoginFlowTypeResult.UserState == PelberiaUserState.UserState.Unconfirmed)
+                else if (_userLoginFlowTypeResult.UserState == SynergyUserState.UserState.Unconfirmed)
                 {
                     OnUnconfirmedUserLogin(_userLoginFlowTypeResult.UserLoginType);
                     ClearUserLoginFlowResult();
@@ -515,12 +515,12 @@ namespace Pelberia.Common.UI
             UpdateUiState();
 
             // Big hack here. It was simpler to allow request task to be canceled rather than complicating the UI and set state retrieval flow.
-            if (_userState.UserLoginState.Value == PelberiaUserState.LoginState.ReLoginInProgress &&
-                _userLoginFlowTypeResult.UserLoginType == PelberiaUserState.UserLoginType.IdentityServer)
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.ReLoginInProgress &&
+                _userLoginFlowTypeResult.UserLoginType == SynergyUserState.UserLoginType.IdentityServer)
             {
                 Debug.LogError(
                     "We somehow ended up in ReLoginInProgress state while user login flow type was IdentityServer. This should not happen. Logging out.");
-                _userState.UserLoginState.Set(PelberiaUserState.LoginState.LoggedOut);
+                _userState.UserLoginState.Set(SynergyUserState.LoginState.LoggedOut);
             }
         }
 
@@ -564,8 +564,8 @@ namespace Pelberia.Common.UI
             {
                 return new UserLoginFlowTypeResult()
                 {
-                    UserLoginType = PelberiaUserState.UserLoginType.Sso,
-                    UserState = PelberiaUserState.UserState.Unconfirmed
+                    UserLoginType = SynergyUserState.UserLoginType.Sso,
+                    UserState = SynergyUserState.UserState.Unconfirmed
                 };
             }
 
@@ -573,8 +573,8 @@ namespace Pelberia.Common.UI
             {
                 return new UserLoginFlowTypeResult()
                 {
-                    UserLoginType = PelberiaUserState.UserLoginType.IdentityServer,
-                    UserState = PelberiaUserState.UserState.Unconfirmed
+                    UserLoginType = SynergyUserState.UserLoginType.IdentityServer,
+                    UserState = SynergyUserState.UserState.Unconfirmed
                 };
             }
 
@@ -585,8 +585,8 @@ namespace Pelberia.Common.UI
 
                 return new UserLoginFlowTypeResult()
                 {
-                    UserLoginType = PelberiaUserState.UserLoginType.Unknown,
-                    UserState = PelberiaUserState.UserState.NotFound
+                    UserLoginType = SynergyUserState.UserLoginType.Unknown,
+                    UserState = SynergyUserState.UserState.NotFound
                 };
             }
 
@@ -594,8 +594,8 @@ namespace Pelberia.Common.UI
             {
                 return new UserLoginFlowTypeResult()
                 {
-                    UserLoginType = PelberiaUserState.UserLoginType.Sso,
-                    UserState = PelberiaUserState.UserState.Registered
+                    UserLoginType = SynergyUserState.UserLoginType.Sso,
+                    UserState = SynergyUserState.UserState.Registered
                 };
             }
 
@@ -603,8 +603,8 @@ namespace Pelberia.Common.UI
             {
                 return new UserLoginFlowTypeResult()
                 {
-                    UserLoginType = PelberiaUserState.UserLoginType.IdentityServer,
-                    UserState = PelberiaUserState.UserState.Registered
+                    UserLoginType = SynergyUserState.UserLoginType.IdentityServer,
+                    UserState = SynergyUserState.UserState.Registered
                 };
             }
 
@@ -612,8 +612,8 @@ namespace Pelberia.Common.UI
             {
                 return new UserLoginFlowTypeResult()
                 {
-                    UserLoginType = PelberiaUserState.UserLoginType.IdentityServer,
-                    UserState = PelberiaUserState.UserState.Registered,
+                    UserLoginType = SynergyUserState.UserLoginType.IdentityServer,
+                    UserState = SynergyUserState.UserState.Registered,
                     IsEditLocked = true
                 };
             }
@@ -624,8 +624,8 @@ namespace Pelberia.Common.UI
             Debug.Log("Reverting to identity server user");
             return new UserLoginFlowTypeResult()
             {
-                UserLoginType = PelberiaUserState.UserLoginType.IdentityServer,
-                UserState = PelberiaUserState.UserState.Registered
+                UserLoginType = SynergyUserState.UserLoginType.IdentityServer,
+                UserState = SynergyUserState.UserState.Registered
             };
         }
 
@@ -648,7 +648,7 @@ namespace Pelberia.Common.UI
             UpdateUiState();
         }
 
-        private void OnUnconfirmedUserLogin(PelberiaUserState.UserLoginType userLoginType)
+        private void OnUnconfirmedUserLogin(SynergyUserState.UserLoginType userLoginType)
         {
             var popupManager = MonoSingleton<PopupManager>.Instance;
             popupManager.CallRequestPopup(new RequestPopupSettings()
@@ -664,7 +664,7 @@ namespace Pelberia.Common.UI
             ClearUserLoginFlowResult();
             UpdateUiState();
 
-            if (userLoginType == PelberiaUserState.UserLoginType.Sso)
+            if (userLoginType == SynergyUserState.UserLoginType.Sso)
             {
                 new BelvoTo.InternalBackend.Analytics.CustomAnalyticsEvent("SsoLoginUnconfirmedUser", new Dictionary<string, object>());
             }
@@ -691,7 +691,7 @@ namespace Pelberia.Common.UI
                 new BelvoTo.InternalBackend.Analytics.CustomAnalyticsEvent("SsoLoginCancelled", new Dictionary<string, object>());
 
                 // If the user is currently in the process of logging in, we need to reset the state back to LoggedOut after cancelling.
-                if (_userState.UserLoginState.Value == PelberiaUserState.LoginState.ReLoginInProgress)
+                if (_userState.UserLoginState.Value == SynergyUserState.LoginState.ReLoginInProgress)
                 {
                     _userState.CallbackHandler?.UserLogout();
                 }
@@ -734,7 +734,7 @@ namespace Pelberia.Common.UI
         private void RequestLogin(SsoController.SsoLoginRecord ssoLoginRecord)
         {
             DeselectInputFields();
-            if (_userLoginFlowTypeResult.UserLoginType == PelberiaUserState.UserLoginType.IdentityServer)
+            if (_userLoginFlowTypeResult.UserLoginType == SynergyUserState.UserLoginType.IdentityServer)
             {
                 Debug.Log("Identity Server login requested");
 
@@ -743,17 +743,17 @@ namespace Pelberia.Common.UI
                 SetPasswordVisible(false, false);
                 _showPasswordToggle.isOn = false;
                 _userState?.CallbackHandler?.IdentityServerLogin(
-                    new PelberiaUserState.UsernamePasswordLoginInfo()
+                    new SynergyUserState.UsernamePasswordLoginInfo()
                     {
                         Username = _nameField.text, Password = _passwordField.text, StayLoggedIn = _stayLoginToggle.isOn,
                         IsEditLocked = _userLoginFlowTypeResult.IsEditLocked
                     });
             }
-            else if (_userLoginFlowTypeResult.UserLoginType == PelberiaUserState.UserLoginType.Sso)
+            else if (_userLoginFlowTypeResult.UserLoginType == SynergyUserState.UserLoginType.Sso)
             {
                 Debug.Log("Entra ID login requested");
                 _userState?.CallbackHandler?.EntraIdLogin(
-                    new PelberiaUserState.EntraIdLoginInfo()
+                    new SynergyUserState.EntraIdLoginInfo()
                     {
                         Username = _nameField.text,
                         Code = ssoLoginRecord.Code,
@@ -798,9 +798,9 @@ namespace Pelberia.Common.UI
         /// </summary>
         private void MakeSupportTicket()
         {
-            if (_userState?.UserLoginState?.Value is not(PelberiaUserState.LoginState.LoggedOut
-                or PelberiaUserState.LoginState.LoginFailed or PelberiaUserState.LoginState.AwaitingCredentials
-                or PelberiaUserState.LoginState.SessionExpired))
+            if (_userState?.UserLoginState?.Value is not(SynergyUserState.LoginState.LoggedOut
+                or SynergyUserState.LoginState.LoginFailed or SynergyUserState.LoginState.AwaitingCredentials
+                or SynergyUserState.LoginState.SessionExpired))
                 return;
 
             if (_platformState != null &&
@@ -810,7 +810,7 @@ namespace Pelberia.Common.UI
             }
             else
             {
-                _userState?.UserLoginState?.Set(PelberiaUserState.LoginState.AwaitingSupportForm);
+                _userState?.UserLoginState?.Set(SynergyUserState.LoginState.AwaitingSupportForm);
             }
         }
 
@@ -819,7 +819,7 @@ namespace Pelberia.Common.UI
         /// </summary>
         private void OnDestroy()
         {
-            PelberiaStateManager.ClearAllSubscriptions<LoginPanelController>(this);
+            SynergyStateManager.ClearAllSubscriptions<LoginPanelController>(this);
         }
 
         private void OnInputUpdated(TMP_InputField inputField, string newInput)
@@ -935,7 +935,7 @@ namespace Pelberia.Common.UI
         /// </summary>
         public void Submit()
         {
-            if (_userLoginFlowTypeResult.UserLoginType == PelberiaUserState.UserLoginType.IdentityServer)
+            if (_userLoginFlowTypeResult.UserLoginType == SynergyUserState.UserLoginType.IdentityServer)
             {
                 if (_vrKeyboardUserState?.Behaviour?.Value?.InputField == _nameField)
                 {

@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Synergy.SynergyAppState.SynergyUserState;
+using static Synergy.SynergyAppState.SynergyUserState;
 
 namespace Pelberia.Common.UserManagement
 {

@@ -266,7 +266,7 @@ namespace Pelberia.Common.UserManagement
             _userState = null;
         }
 
-        private void OnConnectionStateChanged(ConnectionState state, ConnectionState oldState)
+        private void OnConnectionStateChanged(SynergyUserState.NetworkState state, SynergyUserState.NetworkState oldState)
         {
             _userState.ConnectionState.Set(state);
         }

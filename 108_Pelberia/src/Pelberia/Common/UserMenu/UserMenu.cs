@@ -67,9 +67,9 @@ namespace Pelberia.Common.UserMenu
         [SerializeField] private TMP_Text _versionText;
         [SerializeField] private LegalTextPopup _legalTextPopup;
 
-        private PelberiaUserState _userState;
+        private SynergyUserState _userState;
         private PlatformState _platformState;
-        private PelberiaBackendUserSettings _backendSettings;
+        private SynergyBackendUserSettings _backendSettings;
         private PelberiaPopup _activePopup;
 
         private void Awake()
@@ -95,7 +95,7 @@ namespace Pelberia.Common.UserMenu
             // Listeners are removed and state subscriptions cleared, so that no callback reaches
             // this destroyed component.
             RemoveButtonListeners();
-            PelberiaStateManager.ClearAllSubscriptions(this);
+            SynergyStateManager.ClearAllSubscriptions(this);
         }
 
         public override void OpenMenu(bool immediately = false)
@@ -117,16 +117,16 @@ namespace Pelberia.Common.UserMenu
             // The singletons are awaited one by one, and the login subscription is made before the
             // settings are fetched. Button listeners are added only at the end, so clicks before
             // that do nothing. If any await never completes, the buttons stay unwired.
-            _platformState = await PelberiaStateManager.GetSingletonAsync<PlatformState>(this);
-            _userState = await PelberiaStateManager.GetSingletonAsync<PelberiaUserState>(this);
-            PelberiaStateManager.Subscribe(this, OnUserLoginStateChanged, _userState.UserLoginState);
+            _platformState = await SynergyStateManager.GetSingletonAsync<PlatformState>(this);
+            _userState = await SynergyStateManager.GetSingletonAsync<SynergyUserState>(this);
+            SynergyStateManager.Subscribe(this, OnUserLoginStateChanged, _userState.UserLoginState);
 
             // The cast assumes Is2dPlatform converts to bool. Tips and tricks are shown only on 2D
             // platforms.
             _tipsTricksButton.gameObject.SetActive((bool)_platformState.Is2dPlatform);
             
-            _backendSettings = await PelberiaStateManager.GetSingletonAsync<PelberiaBackendUserSettings>(this);
-            PelberiaStateManager.Subscribe(this, OnAnalyticsOptOutSettingsChanged, _backendSettings.OptedOutOfUnityAnalytics);
+            _backendSettings = await SynergyStateManager.GetSingletonAsync<SynergyBackendUserSettings>(this);
+            SynergyStateManager.Subscribe(this, OnAnalyticsOptOutSettingsChanged, _backendSettings.OptedOutOfUnityAnalytics);
         
             AddButtonListeners();
             SetVersionText();
@@ -137,7 +137,7 @@ namespace Pelberia.Common.UserMenu
             // Every state ordered at or above LoggedIn counts, so the toggle follows the backend
             // setting whenever a user is signed in. The toggle shows participation, so it is the
             // inverse of the opted-out flag.
-            if (_userState.UserLoginState.Value >= (PelberiaUserState.LoginState) PelberiaUserState.LoginState.LoggedIn)
+            if (_userState.UserLoginState.Value >= (SynergyUserState.LoginState) SynergyUserState.LoginState.LoggedIn)
             {
                 _optOutAnalyticsToggle.isOn = !_backendSettings.OptedOutOfUnityAnalytics.Value;
             }
@@ -152,7 +152,7 @@ namespace Pelberia.Common.UserMenu
         {
             // Only OfflineLoggedIn rebuilds the root menu and the builder and delete buttons.
             // Other states leave them as they were, except LoggingOut and LoginError below.
-            if (_userState.UserLoginState.Value == PelberiaUserState.LoginState.OfflineLoggedIn)
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.OfflineLoggedIn)
             {
                 _rootMenu.SetActive(true);
                 if (_backendSettings != null)
@@ -170,7 +170,7 @@ namespace Pelberia.Common.UserMenu
                 _procedureBuilderButton.gameObject.SetActive(
                     _platformState.IsProcedureBuilderSupportedOnPlatform 
                     && _userState.SelectedWorkSpace.Value.IsBuilder && 
-                    _userState.SelectedWorkSpace.Value.Role is PelberiaRole.Admin or PelberiaRole.Facilitator 
+                    _userState.SelectedWorkSpace.Value.Role is SynergyRole.Admin or SynergyRole.Facilitator 
                     && !CommonSetupScript.StaticReference.UserManager.IsOnSharedCommonWorkspace());
 
                 // A missing organisation info, access response or flag counts as not locked, so
@@ -178,11 +178,11 @@ namespace Pelberia.Common.UserMenu
                 bool editLocked = _userState.UserOrganizationInfo?.Value?.UserAccessResponse?.EditLocked ?? false;
                 // Account deletion is offered only for the app's own login type. Any other login
                 // type, or an edit lock, hides the button.
-                bool userDeleteCondition = LoginHolder.GetLoginType() == PelberiaUserState.UserLoginType.Pelberia &&
+                bool userDeleteCondition = LoginHolder.GetLoginType() == SynergyUserState.UserLoginType.Pelberia &&
                                            !editLocked;
                 _deleteUserButton.gameObject.SetActive(userDeleteCondition);
             }
-            else if (_userState.UserLoginState.Value == PelberiaUserState.LoginState.LoggingOut)
+            else if (_userState.UserLoginState.Value == SynergyUserState.LoginState.LoggingOut)
             {
                 _procedureBuilderButton.gameObject.SetActive(false);
                 _deleteUserButton.gameObject.SetActive(false);
@@ -193,7 +193,7 @@ namespace Pelberia.Common.UserMenu
                     _rootMenu.SetActive(false);
                 }
             }
-            else if (_userState.UserLoginState.Value == PelberiaUserState.LoginState.LoginError)
+            else if (_userState.UserLoginState.Value == SynergyUserState.LoginState.LoginError)
             {
                 // The returned task is not awaited, so the menu closes in the background while
                 // this handler returns.
@@ -476,7 +476,7 @@ namespace Pelberia.Common.UserMenu
         {
             // Setting the flow state hands over to whatever handles NameAvatarSelect. This menu is
             // not closed here.
-            _userState.UserFlowState.Set(PelberiaUserState.FlowState.NameAvatarSelect);
+            _userState.UserFlowState.Set(SynergyUserState.FlowState.NameAvatarSelect);
         }
 
         private void CloseActivePopup()
@@ -533,7 +533,7 @@ namespace Pelberia.Common.UserMenu
                 // download browser is activated.
                 CloseMenu();
                 new CustomAnalyticsEvent("RequestGoOffline", new Dictionary<string, object>{});
-                _userState.UserFlowState.Set(PelberiaUserState.FlowState.OfflineDownloadSpaces);
+                _userState.UserFlowState.Set(SynergyUserState.FlowState.OfflineDownloadSpaces);
                 _downloadSpacesForOfflineMenu.GetComponent<DownloadSpaceOfflineBrowser>().ActivateMenu();
             }
         }

@@ -444,7 +444,7 @@ namespace Pelberia.Common.VoiceGuidance
         private void OnDestroy()
         {
             // Subscriptions are not cleared while the app is quitting.
-            if (SynergyAppState.PlatformState.IsQuitting)
+            if (Synergy.SynergyAppState.PlatformState.IsQuitting)
                 return;
             
             SynergyStateManager.ClearAllSubscriptions(this);

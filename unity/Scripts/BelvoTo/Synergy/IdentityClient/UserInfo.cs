@@ -1,0 +1,12 @@
+namespace BelvoTo.Synergy.IdentityClient
+{
+    /// <summary>
+    /// The signed-in user as the backend describes them: the name and the organisations and
+    /// workspaces they may use.
+    /// </summary>
+    public class UserInfo
+    {
+        public string Username;
+        public UserAccessResponse UserAccessResponse;
+    }
+}
