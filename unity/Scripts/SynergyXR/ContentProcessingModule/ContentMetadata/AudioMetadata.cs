@@ -1,0 +1,7 @@
+namespace SynergyXR.ContentProcessingModule.ContentMetadata
+{
+    public class AudioMetadata : Metadata
+    {
+        public double Duration;
+    }
+}

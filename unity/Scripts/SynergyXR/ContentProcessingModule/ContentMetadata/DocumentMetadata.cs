@@ -1,0 +1,6 @@
+namespace SynergyXR.ContentProcessingModule.ContentMetadata
+{
+    public class DocumentMetadata : Metadata
+    {
+    }
+}

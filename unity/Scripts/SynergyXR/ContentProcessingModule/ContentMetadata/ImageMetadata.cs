@@ -1,0 +1,8 @@
+namespace SynergyXR.ContentProcessingModule.ContentMetadata
+{
+    public class ImageMetadata : Metadata
+    {
+        public int Width;
+        public int Height;
+    }
+}
