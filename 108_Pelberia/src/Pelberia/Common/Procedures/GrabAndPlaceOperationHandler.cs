@@ -4,6 +4,7 @@ using Pelberia.Common.Procedures.HandEmulation;
 using Pelberia.Common.Xr;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using UnityEngine;
 using BelvoTo.Synergy.Common.MRTKIntegration;
@@ -58,7 +59,7 @@ namespace Pelberia.Common.Procedures
 
             // Holding a grabbable is only enforced on Quest; on other platforms _mustHoldGrabbable
             // stays false whatever the operation says.
-            bool isQuest = PlatformSpecificSetup.Instance.PlatformType == SynergyAppState.PlatformState.Type.Quest;
+            bool isQuest = PlatformSpecificSetup.Instance.PlatformType == Synergy.SynergyAppState.PlatformState.Type.Quest;
 
             _releaseAny = Operation?.ReleaseAnywhere ?? false;
             _objectToGrab = procedurePlayer.ReferenceManager.GetGameObject(Operation.Target);
@@ -401,7 +402,7 @@ namespace Pelberia.Common.Procedures
             UpdateHighlight();
         }
 
-        public override async Task Finish(SynergyAppState.PlatformState.Type platform, bool onlyCleanup, CancellationToken cancellationToken)
+        public override async Task Finish(Synergy.SynergyAppState.PlatformState.Type platform, bool onlyCleanup, CancellationToken cancellationToken)
         {
             if (_highlighter != null)
             {
