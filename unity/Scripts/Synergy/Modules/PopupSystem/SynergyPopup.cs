@@ -137,6 +137,7 @@ namespace Synergy.Modules.PopupSystem
             {
                 Button template = _popupBtns[0];
                 Button copy = Instantiate(template, template.transform.parent);
+                copy.name = $"{template.name} ({_popupBtns.Count})";
                 copy.onClick.RemoveAllListeners();
                 _popupBtns.Add(copy);
             }
