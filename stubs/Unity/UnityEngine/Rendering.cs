@@ -244,5 +244,15 @@ namespace UnityEngine.Rendering
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
     public enum CullMode { Off, Front, Back }
     public enum RenderQueue { Background = 1000, Geometry = 2000, AlphaTest = 2450, GeometryLast = 2500, Transparent = 3000, Overlay = 4000 }
-    public struct SphericalHarmonicsL2 { }
+    // A light probe's lighting: 9 coefficients for each of red, green and blue.
+    public unsafe struct SphericalHarmonicsL2
+    {
+        private fixed float m_Coefficients[27];
+
+        public float this[int rgb, int coefficient]
+        {
+            get => m_Coefficients[rgb * 9 + coefficient];
+            set => m_Coefficients[rgb * 9 + coefficient] = value;
+        }
+    }
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BelvoTo.ContentSystem.Utilities;
 using BelvoTo.Utilities;
 using System.Linq;
 using System.Threading.Tasks;
