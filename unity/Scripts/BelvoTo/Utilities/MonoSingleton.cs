@@ -3,47 +3,54 @@ using UnityEngine;
 namespace BelvoTo.Utilities
 {
     /// <summary>
-    /// One instance of T per app: Instance finds the scene's T, or makes one on a new GameObject when the scene
-    /// has none; SafeInstance only finds, so teardown code can ask without bringing a manager back to life.
+    /// A script of which the scenes hold one: Instance finds it (or makes it on a game object of
+    /// its own when none is there), SafeInstance only finds it, so teardown code never makes one.
     /// </summary>
-    public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
+    public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         private static T _instance;
-        private static bool _applicationIsQuitting;
+        private static bool _quitting;
+
+        static MonoSingleton()
+        {
+            Application.quitting += () => _quitting = true;
+        }
 
         public static T Instance
         {
             get
             {
-                if (_instance != null) return _instance;
-                _instance = FindObjectOfType<T>(true);
-                if (_instance == null && !_applicationIsQuitting)
+                var instance = SafeInstance;
+                if (instance == null && !_quitting)
                 {
-                    _instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                    _instance = instance;
+                }
+                return instance;
+            }
+        }
+
+        /// <summary>
+        /// The scene's instance, or null when there is none (or it is destroyed).
+        /// </summary>
+        public static T SafeInstance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = FindObjectOfType<T>(true);
                 }
                 return _instance;
             }
         }
 
-        /// <summary>The instance if one exists; null once the app quits or when none was made.</summary>
-        public static T SafeInstance
-        {
-            get
-            {
-                if (_applicationIsQuitting) return null;
-                if (_instance == null) _instance = FindObjectOfType<T>(true);
-                return _instance;
-            }
-        }
-
-        protected virtual void OnApplicationQuit()
-        {
-            _applicationIsQuitting = true;
-        }
-
         public virtual void OnDestroy()
         {
-            if (_instance == this) _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
     }
 }
