@@ -6,5 +6,6 @@ namespace BelvoTo.InternalBackend
     public class ApplicationSettings
     {
         public bool? lmsEnabled;
+        public string customerName;
     }
 }

@@ -1,3 +1,4 @@
+using System.Net;
 using BelvoTo.InternalBackend.Analytics;
 
 namespace BelvoTo.InternalBackend
@@ -10,6 +11,32 @@ namespace BelvoTo.InternalBackend
         public SynergyErrorStatus ErrorStatus;
         public string ErrorText;
         public long StatusCode;
+
+        public SynergyHttpError()
+        {
+        }
+
+        public SynergyHttpError(SynergyErrorStatus errorStatus, string errorText)
+        {
+            ErrorStatus = errorStatus;
+            ErrorText = errorText;
+            StatusCode = (long)errorStatus;
+        }
+
+        /// <summary>
+        /// An error for the HTTP status the server answered with; its status keeps the code.
+        /// </summary>
+        public SynergyHttpError(HttpStatusCode statusCode, string errorText)
+        {
+            ErrorStatus = (SynergyErrorStatus)(int)statusCode;
+            ErrorText = errorText;
+            StatusCode = (long)statusCode;
+        }
+
+        /// <summary>
+        /// The text to show the user.
+        /// </summary>
+        public string UserMessage => string.IsNullOrEmpty(ErrorText) ? $"The server answered {StatusCode}." : ErrorText;
 
         public override string ToString()
         {

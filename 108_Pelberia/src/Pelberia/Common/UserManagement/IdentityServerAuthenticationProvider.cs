@@ -10,9 +10,8 @@ using Synergy.SynergyAppState;
 using Synergy.StateManager;
 using UnityEngine;
 using BelvoTo.Utilities;
-using DataProtection = BelvoTo.InternalBackend.DataProtection;
 using BackendEnvironmentSetup = BelvoTo.InternalBackend.BackendEnvironmentSetup;
-using LoginHolder = BelvoTo.Synergy.IdentityClient.LoginHolder;
+using LoginHolder = BelvoTo.Utilities.LoginHolder;
 using SXRHTTP = BelvoTo.InternalBackend.SXRHTTP;
 using USBackendTools = BelvoTo.InternalBackend.USBackendTools;
 
