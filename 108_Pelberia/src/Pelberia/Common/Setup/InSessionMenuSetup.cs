@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Synergy.SynergyAppState;
 using Synergy.StateManager;
-using Synergy.StateManager.Types;
 
 
 namespace Pelberia.Common.Setup

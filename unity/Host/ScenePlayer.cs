@@ -1,0 +1,260 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Rendering;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Pelberia.UnityHost
+{
+    /// <summary>
+    /// The player's part: loads the start scene (its objects, scripts and serialized fields, then
+    /// activates them, which sends Awake and OnEnable), gives loaded scenes their content, and
+    /// delivers typed input to the UI.
+    /// </summary>
+    public static class ScenePlayer
+    {
+        private static readonly Assembly[] ScriptAssemblies =
+        {
+            typeof(Synergy.StateManager.SynergyStateManager).Assembly,
+            typeof(GameObject).Assembly,
+        };
+
+        /// <summary>
+        /// Loads the start scene during the first frame, as the player does, so the scripts' Awake
+        /// and OnEnable run on the main thread's loop. Returns the scripts the scene holds that the
+        /// build lacks (each also logged, as the player does for a missing script).
+        /// </summary>
+        public static List<string> LoadStartScene()
+        {
+            PlayerLoop.BuildScenes.Clear();
+            PlayerLoop.BuildScenes.AddRange(StartScene.BuildScenes);
+            SceneManager.sceneLoaded += OnSceneLoaded;
+            var loader = new GameObject("[Host] scene loader").AddComponent<SceneLoader>();
+            PlayerLoop.RunFrame();
+            return loader.Missing;
+        }
+
+        private sealed class SceneLoader : MonoBehaviour
+        {
+            public List<string> Missing;
+
+            private void Start()
+            {
+                Missing = BuildObjects();
+                Destroy(gameObject);
+            }
+        }
+
+        private static List<string> BuildObjects()
+        {
+            var missing = new List<string>();
+            var objects = new Dictionary<string, GameObject>();
+            var placed = new List<(SceneObject Entry, Component Script)>();
+            foreach (var entry in StartScene.Objects)
+            {
+                var go = GetOrCreate(objects, entry.Path);
+                if (!entry.Active) go.SetActive(false);
+                if (entry.Script == null) continue;
+                var type = FindScriptType(entry.Script);
+                if (type == null)
+                {
+                    Debug.LogWarning($"The referenced script ({entry.Script}) on '{entry.Path}' is missing: not in the build yet");
+                    missing.Add(entry.Script);
+                    continue;
+                }
+                placed.Add((entry, go.GetComponent(type) ?? go.AddComponent(type)));
+            }
+            foreach (var (entry, script) in placed)
+            {
+                foreach (var (field, value) in entry.Fields)
+                {
+                    SetField(script, field, value, objects);
+                }
+            }
+            foreach (var root in objects.Where(o => !o.Key.Contains('/')).Select(o => o.Value))
+            {
+                if (StartScene.Objects.FirstOrDefault(e => e.Path == root.name)?.Active ?? true) root.SetActive(true);
+            }
+            return missing;
+        }
+
+        // The basic lighting scene brings its baked light probes.
+        private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.path != StartScene.BasicLightScene) return;
+            var probes = new SphericalHarmonicsL2[StartScene.BasicLightProbes];
+            for (int i = 0; i < probes.Length; i++)
+            {
+                for (int rgb = 0; rgb < 3; rgb++)
+                {
+                    for (int coefficient = 0; coefficient < 9; coefficient++) probes[i][rgb, coefficient] = 0.5f / (coefficient + 1);
+                }
+            }
+            LightmapSettings.lightProbes = new LightProbes { bakedProbes = probes };
+        }
+
+        private static GameObject GetOrCreate(Dictionary<string, GameObject> objects, string path)
+        {
+            if (objects.TryGetValue(path, out var go)) return go;
+            int slash = path.LastIndexOf('/');
+            go = new GameObject(path.Substring(slash + 1));
+            if (slash < 0) go.SetActive(false);
+            else go.transform.SetParent(GetOrCreate(objects, path.Substring(0, slash)).transform, false);
+            return objects[path] = go;
+        }
+
+        /// <summary>The build's class of that name; for an abstract class, the build's concrete one.</summary>
+        public static Type FindScriptType(string name)
+        {
+            var types = ScriptAssemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToList();
+            var type = types.FirstOrDefault(t => t.FullName == name || t.Name == name);
+            if (type != null && type.IsAbstract) type = types.FirstOrDefault(t => !t.IsAbstract && type.IsAssignableFrom(t));
+            return type;
+        }
+
+        private static void SetField(Component script, string name, object value, Dictionary<string, GameObject> objects)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            FieldInfo field = null;
+            for (var t = script.GetType(); t != null && field == null; t = t.BaseType) field = t.GetField(name, flags | BindingFlags.DeclaredOnly);
+            var property = field == null ? script.GetType().GetProperty(name, flags) : null;
+            var type = field?.FieldType ?? property?.PropertyType;
+            if (type == null) throw new InvalidOperationException($"{script.GetType().Name} has no field {name}");
+            var converted = Convert(value, type, objects);
+            if (field != null) field.SetValue(script, converted);
+            else property.SetValue(script, converted);
+        }
+
+        private static object Convert(object value, Type type, Dictionary<string, GameObject> objects)
+        {
+            switch (value)
+            {
+                case SceneRef reference:
+                    var go = objects[reference.Path];
+                    return type == typeof(GameObject) ? go : go.GetComponent(type);
+                case SceneRef[] references:
+                    var itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                    var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+                    foreach (var item in references) list.Add(Convert(item, itemType, objects));
+                    return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
+                case string text when type.IsEnum:
+                    return Enum.Parse(type, text);
+                default:
+                    return value;
+            }
+        }
+
+        /// <summary>
+        /// Runs one typed command: press PATH, type PATH TEXT, pick PATH ITEM (index or text),
+        /// list. Returns what to print.
+        /// </summary>
+        public static string Execute(string line)
+        {
+            var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return "";
+            switch (parts[0])
+            {
+                case "list":
+                    return ListActiveUi();
+                case "press" when parts.Length >= 2:
+                    var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
+                    if (clickable == null) return $"No button at {parts[1]}";
+                    clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+                    return $"Pressed {parts[1]}";
+                case "type" when parts.Length >= 2:
+                    var field = Find(parts[1])?.GetComponent<TMP_InputField>();
+                    if (field == null) return $"No input field at {parts[1]}";
+                    field.OnSelect(new BaseEventData(EventSystem.current));
+                    field.text = parts.Length > 2 ? parts[2] : "";
+                    return $"Typed into {parts[1]}";
+                case "pick" when parts.Length >= 3:
+                    var dropdown = Find(parts[1])?.GetComponent<TMP_Dropdown>();
+                    if (dropdown == null) return $"No dropdown at {parts[1]}";
+                    int index = int.TryParse(parts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out var number)
+                        ? number
+                        : dropdown.options.FindIndex(o => o.text == parts[2]);
+                    if (index < 0 || index >= dropdown.options.Count) return $"No item {parts[2]} in {parts[1]}";
+                    dropdown.value = index;
+                    return $"Picked {dropdown.options[index].text} in {parts[1]}";
+                default:
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | wait SECONDS | quit";
+            }
+        }
+
+        /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
+        public static GameObject Find(string path)
+        {
+            return Roots().SelectMany(Descendants).FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+        }
+
+        /// <summary>
+        /// Every active object that shows something of the UI: buttons, toggles, fields and
+        /// dropdowns with their texts, and texts of their own.
+        /// </summary>
+        public static string ListActiveUi()
+        {
+            var text = new StringBuilder();
+            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy))
+            {
+                var line = Describe(go);
+                if (line != null) text.AppendLine($"{PathOf(go)}: {line}");
+            }
+            return text.ToString().TrimEnd();
+        }
+
+        private static string Describe(GameObject go)
+        {
+            var label = go.GetComponentsInChildren<TMP_Text>().FirstOrDefault()?.text;
+            if (go.GetComponent<TMP_InputField>() is { } field)
+            {
+                var placeholder = (field.placeholder as TMP_Text)?.text;
+                return $"input field \"{(field.contentType == TMP_InputField.ContentType.Password ? new string('*', field.text.Length) : field.text)}\"" +
+                       (placeholder != null ? $" (placeholder \"{placeholder}\")" : "") + (field.interactable ? "" : " disabled");
+            }
+            if (go.GetComponent<TMP_Dropdown>() is { } dropdown)
+            {
+                return $"dropdown \"{(dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : "")}\"";
+            }
+            if (go.GetComponent<Toggle>() is { } toggle)
+            {
+                return $"toggle {(toggle.isOn ? "on" : "off")} \"{label}\"" + (toggle.interactable ? "" : " disabled");
+            }
+            if (go.GetComponent<Button>() is { } button)
+            {
+                return $"button \"{label}\"" + (button.interactable ? "" : " disabled");
+            }
+            if (go.GetComponent<TMP_Text>() is { } own && go.GetComponentInParent<Selectable>() == null)
+            {
+                return $"text \"{own.text}\"";
+            }
+            return null;
+        }
+
+        private static IEnumerable<GameObject> Roots()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).Select(t => t.gameObject).OrderBy(go => go.GetInstanceID());
+        }
+
+        private static IEnumerable<GameObject> Descendants(GameObject go)
+        {
+            yield return go;
+            for (int i = 0; i < go.transform.childCount; i++)
+            {
+                foreach (var child in Descendants(go.transform.GetChild(i).gameObject)) yield return child;
+            }
+        }
+
+        private static string PathOf(GameObject go)
+        {
+            return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+        }
+    }
+}

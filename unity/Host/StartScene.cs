@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+
+namespace Pelberia.UnityHost
+{
+    /// <summary>
+    /// What the app's build settings and start scene hold (neither is in the tree): the scenes in
+    /// build order, and the start scene's objects, each with its script and the serialized fields
+    /// the scene sets. Paths name the objects from the root down (names without spaces). A script
+    /// is named by its class; the host takes the class of that name from the build (for an abstract
+    /// one, the class the build has for it).
+    /// </summary>
+    public static class StartScene
+    {
+        public const string ReceptionScene = "Assets/Scenes/AddressableRooms/Reception/Reception.unity";
+        public const string BasicLightScene = "Assets/Scenes/TechnicalSceneLighting/TechnicalLight_Basic.unity";
+
+        /// <summary>Build index 0 is the start scene; 2 is the content scene CommonSceneManager makes active.</summary>
+        public static readonly string[] BuildScenes =
+        {
+            "Assets/Scenes/Start.unity",
+            "Assets/Scenes/TechnicalLayer.unity",
+            "Assets/Scenes/Content.unity",
+            ReceptionScene,
+            BasicLightScene,
+        };
+
+        /// <summary>Light probes the basic lighting scene bakes (CommonSceneManager counts on 16).</summary>
+        public const int BasicLightProbes = 16;
+
+        /// <summary>The objects kept when the start scene is unloaded (PlatformSpecificSetup.ObjectsToKeepAfterLoad).</summary>
+        private static readonly SceneRef[] Kept = { new("Setup"), new("Keyboard"), new("Managers"), new("UI2D") };
+
+        public static readonly IReadOnlyList<SceneObject> Objects = new List<SceneObject>
+        {
+            new("CommonSceneManager", "CommonSceneManager"),
+            new("PlatformSpecificSetup", "PlatformSpecificSetup",
+                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
+                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
+            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
+            new("Setup", "PcSetupScript"),
+            new("Keyboard", "KeyboardManager"),
+
+            // The managers CommonSetupScript.FindSceneReferences looks up.
+            new("Managers/PhotonMatchMaker", "PhotonMatchMaker"),
+            new("Managers/MultiplayerManager", "MultiplayerManager"),
+            new("Managers/MultiplayerStateManager", "MultiplayerStateManager"),
+            new("Managers/SynergyMultiplayerManager", "SynergyMultiplayerManager"),
+            new("Managers/ContentSpaceManager", "ContentSpaceManager"),
+            new("Managers/ContentSystemManager", "ContentSystemManager"),
+            new("Managers/ContentSystemLoader", "ContentSystemLoaderBase"),
+            new("Managers/ContentNetworkSpawner", "ContentNetworkSpawner"),
+            new("Managers/DrawingSystem", "DrawingSystem"),
+            new("Managers/DrawingSpawner", "DrawingSpawner"),
+            new("Managers/FunctionManager", "FunctionManager"),
+            new("Managers/ContentBoardSync", "ContentBoardSync"),
+            new("Managers/AttentionPingManager", "AttentionPingManager"),
+            new("Managers/NavigationInput", "NavigationInputBase"),
+            new("Managers/VideoChatUIManager", "VideoChatUIManager"),
+            new("Managers/InternetBrowserManager", "InternetBrowserManager"),
+            new("Managers/AvatarManager", "SynergyAvatarManager"),
+            new("Managers/InWorldSettingsUI", "InWorldSettingsUI"),
+            new("Managers/TipsManager", "TipsManager"),
+            new("Managers/UserManager", "UserManager"),
+            new("Managers/PrefetchManager", "PrefetchManager"),
+            new("Managers/ProcedureManager", "ProcedureManager"),
+            new("Managers/ModelLayerUiPlatformSetup", "ModelLayerUiPlatformSetup"),
+            new("Managers/PinManager", "PinManager"),
+            new("Managers/LmsManager", "LmsManager"),
+            new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher"),
+            new("Managers/MeetingsManager", "MeetingsManager"),
+            new("Managers/AudioManager", "AudioManagerBase"),
+            new("Managers/RTGApp", "RTGApp"),
+            new("Managers/RTGApp/FocusCamera", "RTFocusCamera"),
+
+            // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
+            new("UI2D", "Canvas"),
+            new("UI2D/ProcedureEditor", "ProcedureEditor"),
+            new("UI2D/AvatarConfigurator", "AvatarConfigurator"),
+
+            // The login panel: its controller and the fields and buttons it is wired to.
+            new("UI2D/LoginPanel", "LoginPanelController",
+                ("_nameField", new SceneRef("UI2D/LoginPanel/Fields/Email")),
+                ("_usernameSpinner", new SceneRef("UI2D/LoginPanel/Fields/Spinner")),
+                ("_continueButton", new SceneRef("UI2D/LoginPanel/Fields/Continue")),
+                ("_continueArrowButton", new SceneRef("UI2D/LoginPanel/Fields/Email/Arrow")),
+                ("_passwordCanvasGroup", new SceneRef("UI2D/LoginPanel/Fields/Password")),
+                ("_passwordField", new SceneRef("UI2D/LoginPanel/Fields/Password")),
+                ("_showPasswordToggle", new SceneRef("UI2D/LoginPanel/Fields/Password/ShowPassword")),
+                ("_forgotPasswordCanvasGroup", new SceneRef("UI2D/LoginPanel/Fields/ForgotPassword")),
+                ("_forgotPasswordButton", new SceneRef("UI2D/LoginPanel/Fields/ForgotPassword")),
+                ("_autoFitLoginInputFieldsGroupHeight", new SceneRef("UI2D/LoginPanel/Fields")),
+                ("_stayLoginToggle", new SceneRef("UI2D/LoginPanel/StayLoggedIn")),
+                ("_loginButton", new SceneRef("UI2D/LoginPanel/LogIn")),
+                ("_bookADemoButton", new SceneRef("UI2D/LoginPanel/BookADemo"))),
+            new("UI2D/LoginPanel/Title", "TextMeshProUGUI", ("text", "Log in")),
+            new("UI2D/LoginPanel/Fields", "AutoFitHeightToChildren"),
+            new("UI2D/LoginPanel/Fields/Email", "TMP_InputField", ("placeholder", new SceneRef("UI2D/LoginPanel/Fields/Email/Placeholder"))),
+            new("UI2D/LoginPanel/Fields/Email/Placeholder", "TextMeshProUGUI", ("text", "Email")),
+            new("UI2D/LoginPanel/Fields/Email/Arrow", "Button"),
+            new("UI2D/LoginPanel/Fields/Email/Arrow/Label", "TextMeshProUGUI", ("text", ">")),
+            new("UI2D/LoginPanel/Fields/Spinner", null) { Active = false },
+            new("UI2D/LoginPanel/Fields/Continue", "Button"),
+            new("UI2D/LoginPanel/Fields/Continue/Label", "TextMeshProUGUI", ("text", "Continue")),
+            new("UI2D/LoginPanel/Fields/Password", "CanvasGroup"),
+            new("UI2D/LoginPanel/Fields/Password", "TMP_InputField",
+                ("contentType", "Password"), ("placeholder", new SceneRef("UI2D/LoginPanel/Fields/Password/Placeholder"))),
+            new("UI2D/LoginPanel/Fields/Password/Placeholder", "TextMeshProUGUI", ("text", "Password")),
+            new("UI2D/LoginPanel/Fields/Password/ShowPassword", "Toggle"),
+            new("UI2D/LoginPanel/Fields/Password/ShowPassword/Label", "TextMeshProUGUI", ("text", "Show password")),
+            new("UI2D/LoginPanel/Fields/ForgotPassword", "CanvasGroup"),
+            new("UI2D/LoginPanel/Fields/ForgotPassword", "Button"),
+            new("UI2D/LoginPanel/Fields/ForgotPassword/Label", "TextMeshProUGUI", ("text", "Forgot password?")),
+            new("UI2D/LoginPanel/StayLoggedIn", "Toggle"),
+            new("UI2D/LoginPanel/StayLoggedIn/Label", "TextMeshProUGUI", ("text", "Stay logged in")),
+            new("UI2D/LoginPanel/LogIn", "Button"),
+            new("UI2D/LoginPanel/LogIn/Label", "TextMeshProUGUI", ("text", "Log in")),
+            new("UI2D/LoginPanel/BookADemo", "Button"),
+            new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
+        };
+    }
+
+    /// <summary>A game object of the scene (its path) with one script and the fields the scene sets on it.</summary>
+    public sealed class SceneObject
+    {
+        public SceneObject(string path, string script, params (string Field, object Value)[] fields)
+        {
+            Path = path;
+            Script = script;
+            Fields = fields;
+        }
+
+        public string Path { get; }
+        public string Script { get; }
+        public (string Field, object Value)[] Fields { get; }
+        public bool Active { get; init; } = true;
+    }
+
+    /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
+    public sealed record SceneRef(string Path);
+}
