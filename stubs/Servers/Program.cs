@@ -26,5 +26,6 @@ BaseballRoutes.Map(app, store);
 EditorRoutes.Map(app, store);
 VideoExpressRoutes.Map(app, store);
 UploadRoutes.Map(app, store);
+XrBackendRoutes.Map(app, store);
 
 app.Run();
