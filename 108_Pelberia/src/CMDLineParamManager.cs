@@ -151,7 +151,7 @@ public class CMDLineParamManager : MonoBehaviour
         return arguments;
     }
 
-    public async Task<LaunchArguments> DecodeDeepLinkArgs(string link, bool isAutoLaunch)
+    public async Task<LaunchArguments> DecodeDeepLinkArgs(string link, bool isAutoLaunch = false)
     {
         Uri uri;
         try

@@ -8,9 +8,10 @@ namespace BelvoTo.InternalBackend
     /// Where the backend is. The version check's address is built from the backend address kept
     /// in the player prefs (BackendUrlPref); the version check's answer then gives the addresses
     /// of the identity server, the storage API, the portal and the single sign-on service, which
-    /// EndpointsState holds for the rest of the run.
+    /// EndpointsState holds for the rest of the run. The scene's setup object publishes that state
+    /// when it wakes.
     /// </summary>
-    public static class BackendEnvironmentSetup
+    public class BackendEnvironmentSetup : MonoBehaviour
     {
         /// <summary>
         /// The player prefs key of the backend's address (scheme, host and port).
@@ -35,27 +36,18 @@ namespace BelvoTo.InternalBackend
             public StateField<BackendEndpoints> Endpoints = new StateField<BackendEndpoints>();
         }
 
-        private static EndpointsState _endpointsState;
-
         /// <summary>
-        /// The endpoints state, published on first use.
+        /// Publishes the endpoints state, which the version check fills.
         /// </summary>
-        public static EndpointsState Endpoints
+        private void Awake()
         {
-            get
+            if (SynergyStateManager.GetSingleton<EndpointsState>(false) == null)
             {
-                if (_endpointsState == null || !_endpointsState.IsPublished)
-                {
-                    _endpointsState = SynergyStateManager.GetSingleton<EndpointsState>(false);
-                    if (_endpointsState == null)
-                    {
-                        _endpointsState = new EndpointsState();
-                        _endpointsState.Publish();
-                    }
-                }
-                return _endpointsState;
+                new EndpointsState().Publish();
             }
         }
+
+        private static BackendEndpoints PublishedEndpoints => SynergyStateManager.GetSingleton<EndpointsState>(false)?.Endpoints.Value;
 
         public static string GetBackendUrl()
         {
@@ -68,7 +60,7 @@ namespace BelvoTo.InternalBackend
         /// </summary>
         public static bool IsInitialized()
         {
-            return Endpoints.Endpoints.Value != null;
+            return PublishedEndpoints != null;
         }
 
         public static string GetVersionCheckUrl()
@@ -116,7 +108,7 @@ namespace BelvoTo.InternalBackend
 
         private static BackendEndpoints RequireEndpoints()
         {
-            return Endpoints.Endpoints.Value ?? throw new InvalidOperationException("The backend's endpoints are not known before the version check.");
+            return PublishedEndpoints ?? throw new InvalidOperationException("The backend's endpoints are not known before the version check.");
         }
 
         private static string Join(string baseUrl, string path)

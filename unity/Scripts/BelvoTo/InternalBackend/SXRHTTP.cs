@@ -46,7 +46,7 @@ namespace BelvoTo.InternalBackend
         /// <summary>
         /// A client with a short timeout, for checks that must not hold up the start.
         /// </summary>
-        public static HttpClient NewHttpClientWithTimeout(bool allowProxy, bool useProxy = false)
+        public static HttpClient NewHttpClientWithTimeout(bool allowProxy = true, bool useProxy = false)
         {
             var client = new HttpClient(NewHandler(ClientCertificateOption.Manual, allowProxy && (useProxy || IsUsingProxy)), true);
             client.Timeout = ShortTimeout;

@@ -19,7 +19,7 @@ namespace Synergy.SynergyAppState
             void StartNewContentSpaceSession(BackendFileInfo environment, string sessionName, string password, int maxPlayers,
                 bool isPhysicalSpace = false, bool openEditor = false);
             void JoinLiveContentSpaceSession(string roomName, int maxPlayers, int currentPlayers, DateTime refreshed,
-                string password, Dictionary<string, object> lobbyProperties, Action onFailed);
+                string password, Dictionary<string, string> lobbyProperties, Action onFailed);
             void StartNewSynergyMeeting(BackendFileInfo space, SynergyMeeting meeting);
             void LeaveCurrentSpace();
         }

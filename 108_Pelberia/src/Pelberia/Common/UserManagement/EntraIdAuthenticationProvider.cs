@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Common.PhotonClient;
 using Pelberia.Common.UI;
 using Synergy.Shared.Helpers;
 using Synergy.StateManager;

@@ -85,6 +85,7 @@ namespace BelvoTo.InternalBackend.Analytics
                 _queued = true;
                 Pending.Add(this);
             }
+            Debug.Log($"[Analytics] {Category} {Name}");
             _ = Flush();
         }
 
