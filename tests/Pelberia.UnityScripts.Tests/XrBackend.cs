@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using BelvoTo.InternalBackend;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.Logging;
+using Pelberia.Servers;
+using UnityEngine;
+
+namespace Pelberia.UnityScripts.Tests
+{
+    /// <summary>
+    /// The XR app's backend stand-in (with the identity stand-in its sign-in goes through), started
+    /// in-process on a free port of this machine over the stand-in's data, once for the tests; the
+    /// app's backend setting points at it.
+    /// </summary>
+    public sealed class XrBackend
+    {
+        private static readonly Lazy<XrBackend> Shared = new Lazy<XrBackend>(() => new XrBackend());
+
+        public Store Store { get; }
+        public string Url { get; }
+
+        public static XrBackend Start()
+        {
+            var backend = Shared.Value;
+            PlayerPrefs.SetString(BackendEnvironmentSetup.BackendUrlPref, backend.Url);
+            return backend;
+        }
+
+        private XrBackend()
+        {
+            var builder = WebApplication.CreateBuilder();
+            builder.WebHost.UseUrls("http://127.0.0.1:0");
+            builder.Logging.ClearProviders();
+            var app = builder.Build();
+            Store = Store.Load(Path.Combine(AppContext.BaseDirectory, "Data"));
+            Identity.Map(app, Store);
+            XrBackendRoutes.Map(app, Store);
+            app.StartAsync().GetAwaiter().GetResult();
+            Url = app.Urls.First();
+        }
+    }
+}
