@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using BelvoTo.ContentSystem.Tags;
 
 namespace BelvoTo.InternalBackend
 {
@@ -18,5 +20,22 @@ namespace BelvoTo.InternalBackend
         public string md5;
         public List<string> tags = new List<string>();
         public string workspaceIdentifier;
+        public CustomMetaData MetaData;
+        /// <summary>
+        /// Data the file carries besides its content (e.g. an IoT dashboard's devices), as JSON.
+        /// </summary>
+        public string Payload;
+
+        /// <summary>
+        /// The title the user gave the file, else its original name without the extension.
+        /// </summary>
+        public string GetDisplayTitle()
+        {
+            if (!string.IsNullOrEmpty(MetaData?.Title))
+            {
+                return MetaData.Title;
+            }
+            return string.IsNullOrEmpty(originalFileName) ? fileName : Path.GetFileNameWithoutExtension(originalFileName);
+        }
     }
 }

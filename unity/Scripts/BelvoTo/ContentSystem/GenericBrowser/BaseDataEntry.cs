@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace BelvoTo.ContentSystem.GenericBrowser
+{
+    /// <summary>
+    /// An entry of a browser's list: the size its tile takes and the lower-case text a search
+    /// matches against.
+    /// </summary>
+    public abstract class BaseDataEntry
+    {
+        public Vector2 Size;
+        public string SearchString = "";
+
+        public virtual void Init(Vector2 size)
+        {
+            Size = size;
+        }
+
+        /// <summary>
+        /// Tells entries apart when a list is refreshed.
+        /// </summary>
+        public virtual string GetUniqueId()
+        {
+            return SearchString;
+        }
+
+        /// <summary>
+        /// Whether the entry is content of the workspace (not a button or heading).
+        /// </summary>
+        public virtual bool CountsAsContent => true;
+    }
+}
