@@ -40,6 +40,9 @@ namespace Pelberia.UnityHost
             new("Setup", "PcSetupScript"),
             new("Keyboard", "KeyboardManager"),
 
+            // Where the backend is: publishes the endpoints the version check fills.
+            new("Managers/BackendEnvironmentSetup", "BackendEnvironmentSetup"),
+
             // The managers CommonSetupScript.FindSceneReferences looks up.
             new("Managers/PhotonMatchMaker", "PhotonMatchMaker"),
             new("Managers/MultiplayerManager", "MultiplayerManager"),
