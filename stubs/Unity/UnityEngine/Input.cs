@@ -36,6 +36,11 @@ namespace UnityEngine
         private static Touch[] s_Touches = Array.Empty<Touch>();
 
         public static Vector3 mousePosition { get; set; }
+        /// <summary>The wheel's scroll during the last frame (the host scrolls with ScrollWheel).</summary>
+        public static Vector2 mouseScrollDelta { get; private set; }
+        private static Vector2 s_PendingScroll;
+
+        public static void ScrollWheel(Vector2 delta) { lock (s_Held) s_PendingScroll += delta; }
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static int touchCount => s_Touches.Length;
 
@@ -59,6 +64,8 @@ namespace UnityEngine
                 s_Down.Clear(); s_Up.Clear();
                 s_Down.UnionWith(s_PendingDown); s_Up.UnionWith(s_PendingUp);
                 s_PendingDown.Clear(); s_PendingUp.Clear();
+                mouseScrollDelta = s_PendingScroll;
+                s_PendingScroll = Vector2.zero;
             }
         }
     }

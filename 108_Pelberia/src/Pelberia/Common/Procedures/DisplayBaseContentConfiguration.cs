@@ -124,7 +124,7 @@ namespace Pelberia.Common.Procedures
             
             // A collapsed panel skips the lookup. RefreshPathToChoice runs again from QuickUpdate
             // once it is expanded.
-            if (_tracker.ExpandedState != DisplayExpandedStates.Collapsed)
+            if (_tracker.ExpandedState != TypeInstanceTracker.ExpansionState.Collapsed)
             {
                 RefreshPathToChoice();
             }
@@ -137,7 +137,7 @@ namespace Pelberia.Common.Procedures
         public override void QuickUpdate()
         {
             base.QuickUpdate();
-            if (_tracker.ExpandedState != DisplayExpandedStates.Collapsed)
+            if (_tracker.ExpandedState != TypeInstanceTracker.ExpansionState.Collapsed)
             {
                 RefreshPathToChoice();
             }
@@ -195,7 +195,7 @@ namespace Pelberia.Common.Procedures
                 return;
             }
 
-            if (_tracker.ExpandedState == DisplayExpandedStates.Collapsed)
+            if (_tracker.ExpandedState == TypeInstanceTracker.ExpansionState.Collapsed)
             {
                 // Collapsing discards a variant menu opened by OnAddLanguageVariantsClicked, so it
                 // closes again on the next expand unless real variants exist.
