@@ -58,6 +58,21 @@ namespace Pelberia.VideoExpress.Services
             this.Log(downloadJobID, fileName, LogEventLevel.Information, "Initializing MP4 transmux download to obtain file size.");
             var fileState = await this.InitializeFile(url, fileName, downloadJobID);
 
+            // The download made to measure the file goes back to its job's list, where the file's
+            // download takes it up instead of making another one.
+            if (fileState?.Mp4Download != null)
+            {
+                await this._initializeSemaphore.WaitAsync();
+                try
+                {
+                    fileState.JobState.Jobs.Add(fileState.Mp4Download);
+                }
+                finally
+                {
+                    this._initializeSemaphore.Release();
+                }
+            }
+
             return fileState?.TotalSize ?? 0;
         }
 

@@ -23,9 +23,7 @@ namespace Pelberia.VideoExpress.Services
                 foreach (var directory in this._fileService.GetDirectories(this._config
                     .VideoExpressDownloadDirectory))
                 {
-                    // Matches by substring, so job 12 also matches a folder for job 123; the first
-                    // folder enumerated wins.
-                    if (directory.Contains(downloadJobID.ToString(CultureInfo.InvariantCulture)))
+                    if (IsJobDirectory(directory, downloadJobID))
                     {
                         return true;
                     }
@@ -45,17 +43,26 @@ namespace Pelberia.VideoExpress.Services
                 foreach (var directory in this._fileService.GetDirectories(this._config
                     .VideoExpressDownloadDirectory))
                 {
-                    if (directory.Contains(downloadJobID.ToString(CultureInfo.InvariantCulture)))
+                    if (IsJobDirectory(directory, downloadJobID))
                     {
                         return directory;
                     }
                 }
             }
 
-            // This default "<id>" name differs from the "<name> (<id>)" form SetLocation creates,
-            // but it still contains the id and is found later.
+            // The default "<id>" folder, which IsJobDirectory also finds later.
             return this._fileService.Combine(this._config.VideoExpressDownloadDirectory,
                 downloadJobID.ToString());
+        }
+
+        /// <summary>
+        /// A job's folder is named "&lt;name&gt; (&lt;id&gt;)" (SetLocation) or "&lt;id&gt;" (the default).
+        /// </summary>
+        private static bool IsJobDirectory(string directory, int downloadJobID)
+        {
+            var id = downloadJobID.ToString(CultureInfo.InvariantCulture);
+            var name = Path.GetFileName(directory);
+            return name == id || name.EndsWith($" ({id})", StringComparison.Ordinal);
         }
 
         /// <summary>

@@ -638,7 +638,8 @@ public static class VideoExpressRoutes
         lock (store.Gate)
         {
             var reply = (JObject)upload.DeepClone();
-            reply["uploadId"] ??= UploadRoutes.SessionOf(store, (long)upload["id"]);
+            if (string.IsNullOrEmpty((string)reply["uploadId"]))
+                reply["uploadId"] = UploadRoutes.SessionOf(store, (long)upload["id"]);
             return reply;
         }
     }

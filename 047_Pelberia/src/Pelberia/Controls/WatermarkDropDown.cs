@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.LogicalTree;
@@ -56,6 +57,17 @@ namespace Pelberia.Controls
         /// Derived controls can turn this off to skip attaching the default TextSearch.
         /// </summary>
         protected bool SetTextSearch { get; set; } = true;
+        static WatermarkDropDown()
+        {
+            // Each item is shown by the member the selector picks (Avalonia 11 would show its ToString),
+            // unless the markup gives the items a template of its own.
+            MemberSelectorProperty.Changed.AddClassHandler<WatermarkDropDown>((d, e) =>
+            {
+                if (d.MemberSelector is { } selector && d.ItemTemplate == null)
+                    d.ItemTemplate = new FuncDataTemplate<object>((item, _) => new TextBlock { Text = selector.Select(item)?.ToString() });
+            });
+        }
+
         public WatermarkDropDown()
         {
             DropDownHelper.SetInfo(this, new DropDownHelper());
