@@ -189,9 +189,9 @@ public sealed class FileSystemService : IFileSystemService
                 }
                 else
                 {
-                    // On other platforms the file URL is handed to the process starter as the
-                    // thing to run.
-                    System.Diagnostics.Process.Start($"file://{dir.FullName}");
+                    // On other platforms the file URL is handed to the desktop's opener (the shell
+                    // runs xdg-open for it on Linux).
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo($"file://{dir.FullName}") { UseShellExecute = true });
                 }
             }
             catch
