@@ -88,10 +88,10 @@ namespace Pelberia.VideoExpress.Services
             {
                 downloads = await _videoExpressApi.GetDownloads();
             }
-            // Cancelled jobs are dropped, so a single cancelled job asked for by id gives an empty
-            // list.
+            // Cancelled and finished jobs are dropped, as the legacy report drops finished ones, so
+            // a single such job asked for by id gives an empty list.
             return downloads
-                .Where(x => x.Status != Pelberia.Video.Express.Models.DownloadStatus.Cancelled)
+                .Where(x => x.Status != Pelberia.Video.Express.Models.DownloadStatus.Cancelled && x.Status != Pelberia.Video.Express.Models.DownloadStatus.Complete)
                 .ToList()
                 .Select(x => (DownloadConfiguration)DownloadMapper.ToDownloadItemModel(x,
                     _timeZoneService.DisplayTimeZone))

@@ -226,8 +226,14 @@ namespace Pelberia.VideoExpress.App.Views
         private void downloadsGrid_PointerLeave(object sender, Avalonia.Input.PointerEventArgs e)
         {
             var downloadsGrid = sender as DataGrid;
-            // Leaving the grid cancels any drag in progress, so releasing the button later outside
-            // the grid moves nothing.
+            // While the button is held the pressed row keeps the pointer, and the grid is reported
+            // as left as soon as it moves: the drag goes on, and a release outside the grid finds no
+            // row and moves nothing. Leaving with the button up cancels the drag.
+            if (e.GetCurrentPoint(null).Properties.IsLeftButtonPressed)
+            {
+                return;
+            }
+
             _downloadsGrid_DraggedItem = null;
             _downloadsGrid_showingDragCursor = false;
             downloadsGrid.Cursor = new Avalonia.Input.Cursor(Avalonia.Input.StandardCursorType.Arrow);

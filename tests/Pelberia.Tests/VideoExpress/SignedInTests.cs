@@ -5,7 +5,9 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Controls.Presenters;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.ReactiveUI;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
@@ -110,7 +112,8 @@ public class SignedInTests
             details.ContinueCommand.Execute(null);
             program.RunUntil(() => SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload)).Any());
 
-            var request = (CreateUpload)Assert.Single(SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload))).Args[0];
+            var request = (CreateUpload)Assert.Single(SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload)),
+                c => ((CreateUpload)c.Args[0]).UploadType == Pelberia.Video.Express.Models.UploadType.Game).Args[0];
             Assert.Equal((Pelberia.Video.Express.Models.UploadType.Game, 7u, "Both halves"), (request.UploadType, request.GameId, request.Comment));
             Assert.IsType<HomeScreenView>(program.Page);
         }
@@ -119,6 +122,57 @@ public class SignedInTests
             SignedIn.PickedFiles = Array.Empty<string>();
             File.Delete(video);
         }
+    }
+
+    // A non-game upload, from the upload type page through the reminders, the instructions, the file
+    // picked and the name given to it, creates a non-game upload of that name through the REST client.
+    [AvaloniaFact]
+    public void A_non_game_upload_is_created_with_its_name_through_the_client()
+    {
+        using var program = SignedIn.Start();
+        var video = Path.GetTempFileName();
+        SignedIn.PickedFiles = new[] { video };
+        try
+        {
+            program.Open<UploadChooseTypeViewModel>();
+            ((UploadChooseTypeViewModel)program.Main.CurrentRoutableViewModel).NewNonGameUploadCommand.Execute(null);
+            Next<UploadRemindersViewModel, UploadRemindersView>(program).ContinueCommand.Execute(null);
+            Next<UploadInstructionsViewModel, UploadInstructionsView>(program).ContinueCommand.Execute(null);
+            var details = Next<UploadDetailsNonGameViewModel, UploadDetailsNonGameView>(program);
+            details.UploadName = "Shooting drills";
+            details.ContinueCommand.Execute(null);
+            program.RunUntil(() => SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload)).Any(c => ((CreateUpload)c.Args[0]).UploadType == Pelberia.Video.Express.Models.UploadType.NonGame));
+
+            var request = (CreateUpload)Assert.Single(SignedIn.Api(nameof(IVideoExpressApiService.CreateUpload)),
+                c => ((CreateUpload)c.Args[0]).UploadType == Pelberia.Video.Express.Models.UploadType.NonGame).Args[0];
+            Assert.Equal(("Shooting drills", (uint?)null), (request.Name, request.GameId));
+            Assert.IsType<HomeScreenView>(program.Page);
+        }
+        finally
+        {
+            SignedIn.PickedFiles = Array.Empty<string>();
+            File.Delete(video);
+        }
+    }
+
+    // The game page's drop-downs show the season, league and team they hold by name (an item once
+    // showed its type's name).
+    [AvaloniaFact]
+    public void The_game_page_names_its_season_league_and_team()
+    {
+        using var program = SignedIn.Start();
+        program.Open<UploadChooseTypeViewModel>();
+        ((UploadChooseTypeViewModel)program.Main.CurrentRoutableViewModel).NewGameUploadCommand.Execute(null);
+        var game = Next<UploadChooseGameViewModel, UploadChooseGameView>(program);
+        program.RunUntil(() => game.Teams.Count > 0);
+        game.Teams.Selected = game.Teams.Single();
+        program.RunUntil(() => Shown(program).Contains("Home"));
+
+        var shown = Shown(program);
+        Assert.Contains("2026-2027", shown);
+        Assert.Contains("League", shown);
+        Assert.Contains("Home", shown);
+        Assert.DoesNotContain(shown, text => text.StartsWith("Pelberia."));
     }
 
     // A film exchange invite with a game included, sent from its page, goes to the REST client
@@ -158,6 +212,33 @@ public class SignedInTests
         Assert.IsType<AttachFilmExchangeWindow>(Opened(program, home.AttachFilmExchangeInviteCommand));
         Assert.IsType<AboutWindow>(Opened(program, home.AboutCommand));
     }
+
+    // Dragging a queued download above another in the home screen's grid puts it first in the queue.
+    [AvaloniaFact]
+    public void Dragging_a_download_above_another_puts_it_first()
+    {
+        using var program = SignedIn.Start();
+        program.Open<HomeScreenViewModel>();
+        var home = (HomeScreenViewModel)program.Main.CurrentRoutableViewModel;
+        home.DownloadItems = new System.Collections.ObjectModel.ObservableCollection<DownloadItemModel>
+        {
+            new() { DownloadJobID = 1, GameName = "Home vs Away" }, new() { DownloadJobID = 2, GameName = "Away vs Home" },
+        };
+        program.RunUntil(() => RowsOf(program, "downloadsGrid").Count == 2);
+        var rows = RowsOf(program, "downloadsGrid");
+        Point Centre(Control row, double y) => row.TranslatePoint(new Point(row.Bounds.Width / 2, y), program.Window)!.Value;
+
+        program.Window.MouseDown(Centre(rows[1], rows[1].Bounds.Height / 2), MouseButton.Left);
+        program.Window.MouseMove(Centre(rows[0], rows[0].Bounds.Height / 2), RawInputModifiers.LeftMouseButton);
+        program.Window.MouseUp(Centre(rows[0], 2), MouseButton.Left);
+        program.RunUntil(() => home.DownloadItems[0].DownloadJobID == 2);
+
+        Assert.Equal(new[] { 2, 1 }, home.DownloadItems.Select(d => d.DownloadJobID));
+    }
+
+    private static List<DataGridRow> RowsOf(SignedIn program, string grid) =>
+        ((Control)program.Page).GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == grid)
+            .GetVisualDescendants().OfType<DataGridRow>().Where(r => r.IsVisible).OrderBy(r => r.Bounds.Y).ToList();
 
     // A setting changed after sign-in is saved (in the folder the program's log made at start), and
     // the service reads it back at the next start, with the user name the sign-in saved.

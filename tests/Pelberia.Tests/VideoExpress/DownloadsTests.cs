@@ -1,0 +1,54 @@
+using Pelberia.Video.Express.Client;
+using Pelberia.Video.Express.Models;
+using Pelberia.VideoExpress.Model.Interfaces;
+using Pelberia.VideoExpress.Services;
+
+using static Pelberia.Tests.VideoExpress.LoginViewModelTests;
+
+namespace Pelberia.Tests.VideoExpress;
+
+public class DownloadsTests
+{
+    // Each download lands in its own job's folder ("<game> (<job id>)"): the folder of job 1, a game of
+    // 2026, is not job 2's although its name holds a 2, and job 2 gets a folder of its own.
+    [Fact]
+    public void A_download_goes_to_the_folder_of_its_own_job()
+    {
+        var downloads = Path.Combine(Path.GetTempPath(), $"downloads-{Guid.NewGuid():N}");
+        var configuration = Fake<IConfigurationService>(out _, (m, _) => m.Name == "get_VideoExpressDownloadDirectory" ? downloads : null);
+        var locations = new DownloadLocationService(configuration, new DiskFileService());
+        try
+        {
+            locations.SetLocation(1, "2026.11.20 - Hawks vs Eagles");
+            locations.SetLocation(2, "2026.11.27 - Wolves vs Hawks");
+
+            Assert.Equal(Path.Combine(downloads, "2026.11.20 - Hawks vs Eagles (1)"), locations.GetLocation(1));
+            Assert.Equal(Path.Combine(downloads, "2026.11.27 - Wolves vs Hawks (2)"), locations.GetLocation(2));
+            Assert.False(locations.HasLocation(3));
+        }
+        finally
+        {
+            Directory.Delete(downloads, true);
+        }
+    }
+
+    // At the start the program resumes the downloads the server lists, but not a finished or a
+    // cancelled one.
+    [Fact]
+    public async Task Only_unfinished_downloads_are_resumed()
+    {
+        var api = Fake<IVideoExpressApiService>(out _, (m, _) => m.Name == nameof(IVideoExpressApiService.GetDownloads)
+            ? Task.FromResult(new List<Download>
+            {
+                new() { Id = 1, Status = DownloadStatus.Complete, Type = DownloadType.GameVideoRaw },
+                new() { Id = 2, Status = DownloadStatus.Loading, Type = DownloadType.GameVideoRaw },
+                new() { Id = 3, Status = DownloadStatus.Cancelled, Type = DownloadType.GameVideoRaw },
+            })
+            : null);
+        var timeZone = Fake<ITimeZoneService>(out _, (m, _) => m.Name == "get_DisplayTimeZone" ? TimeZoneInfo.Utc : null);
+        var downloads = new DownloadDataService(api, Fake<IConfigurationService>(out _), Fake<IUserService>(out _),
+            Fake<IDownloadFileServiceRepository>(out _), Fake<IWebServiceClient>(out _), timeZone);
+
+        Assert.Equal(new[] { 2 }, (await downloads.GetConfig(null)).Select(d => d.DownloadJobID));
+    }
+}
