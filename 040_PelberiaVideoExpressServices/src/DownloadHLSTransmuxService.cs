@@ -191,9 +191,9 @@ namespace Pelberia.VideoExpress.Services
 
                     jobState = this._jobs[downloadJobID];
                     manager = jobState.Manager;
-                    // Matching is by exact temp path, so a renamed or moved output directory
-                    // starts a fresh download.
-                    download = jobState.Jobs.FirstOrDefault(d => d.Filename == outputFileTempPath);
+                    // Matching is by the temp file's full path (the manager keeps it so), so a renamed or
+                    // moved output directory starts a fresh download.
+                    download = jobState.Jobs.FirstOrDefault(d => d.Filename == Path.GetFullPath(outputFileTempPath));
                     if (download != null)
                     {
                         jobState.Jobs.Remove(download);
@@ -425,7 +425,7 @@ namespace Pelberia.VideoExpress.Services
                         // semaphore as initialization, so retries resume from saved segments.
                         await this._initializeSemaphore.WaitAsync();
                         var restoredDownloads = state.JobState.Manager.RestoreDownloads();
-                        var restoredDownload = restoredDownloads.FirstOrDefault(d => d.Filename == state.OutputFileTempPath);
+                        var restoredDownload = restoredDownloads.FirstOrDefault(d => d.Filename == Path.GetFullPath(state.OutputFileTempPath));
                         if (restoredDownload != null)
                         {
                             download = restoredDownload;
