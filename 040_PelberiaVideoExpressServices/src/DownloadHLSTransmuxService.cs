@@ -58,6 +58,21 @@ namespace Pelberia.VideoExpress.Services
             this.Log(downloadJobID, fileName, LogEventLevel.Information, "Initializing MP4 transmux download to obtain file size.");
             var fileState = await this.InitializeFile(url, fileName, downloadJobID);
 
+            // The download made to measure the file goes back to its job's list, where the file's
+            // download takes it up instead of making another one.
+            if (fileState?.Mp4Download != null)
+            {
+                await this._initializeSemaphore.WaitAsync();
+                try
+                {
+                    fileState.JobState.Jobs.Add(fileState.Mp4Download);
+                }
+                finally
+                {
+                    this._initializeSemaphore.Release();
+                }
+            }
+
             return fileState?.TotalSize ?? 0;
         }
 
@@ -176,9 +191,9 @@ namespace Pelberia.VideoExpress.Services
 
                     jobState = this._jobs[downloadJobID];
                     manager = jobState.Manager;
-                    // Matching is by exact temp path, so a renamed or moved output directory
-                    // starts a fresh download.
-                    download = jobState.Jobs.FirstOrDefault(d => d.Filename == outputFileTempPath);
+                    // Matching is by the temp file's full path (the manager keeps it so), so a renamed or
+                    // moved output directory starts a fresh download.
+                    download = jobState.Jobs.FirstOrDefault(d => d.Filename == Path.GetFullPath(outputFileTempPath));
                     if (download != null)
                     {
                         jobState.Jobs.Remove(download);
@@ -410,7 +425,7 @@ namespace Pelberia.VideoExpress.Services
                         // semaphore as initialization, so retries resume from saved segments.
                         await this._initializeSemaphore.WaitAsync();
                         var restoredDownloads = state.JobState.Manager.RestoreDownloads();
-                        var restoredDownload = restoredDownloads.FirstOrDefault(d => d.Filename == state.OutputFileTempPath);
+                        var restoredDownload = restoredDownloads.FirstOrDefault(d => d.Filename == Path.GetFullPath(state.OutputFileTempPath));
                         if (restoredDownload != null)
                         {
                             download = restoredDownload;
