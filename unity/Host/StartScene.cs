@@ -32,15 +32,11 @@ namespace Pelberia.UnityHost
 
         public static readonly IReadOnlyList<SceneObject> Objects = new List<SceneObject>
         {
-            new("CommonSceneManager", "CommonSceneManager"),
-            new("PlatformSpecificSetup", "PlatformSpecificSetup",
-                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
-                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
-            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
-            new("Setup", "PcSetupScript"),
-            new("Keyboard", "KeyboardManager"),
+            // Unity activates the whole scene before the first Awake; the host activates it root by root,
+            // in this order, so the objects the setup script looks up are active when it runs.
 
             // The managers CommonSetupScript.FindSceneReferences looks up.
+            new("Keyboard", "KeyboardManager"),
             new("Managers/PhotonMatchMaker", "PhotonMatchMaker"),
             new("Managers/MultiplayerManager", "MultiplayerManager"),
             new("Managers/MultiplayerStateManager", "MultiplayerStateManager"),
@@ -116,6 +112,14 @@ namespace Pelberia.UnityHost
             new("UI2D/LoginPanel/LogIn/Label", "TextMeshProUGUI", ("text", "Log in")),
             new("UI2D/LoginPanel/BookADemo", "Button"),
             new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
+
+            // The start: the scene manager, the platform setup and the setup script.
+            new("CommonSceneManager", "CommonSceneManager"),
+            new("PlatformSpecificSetup", "PlatformSpecificSetup",
+                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
+                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
+            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
+            new("Setup", "PcSetupScript"),
         };
     }
 
