@@ -25,7 +25,7 @@ namespace Pelberia.UnityScripts.Tests
             Assert.NotNull(Object.FindObjectsOfType<Pelberia.Common.Setup.CommonSceneManager>().SingleOrDefault());
         }
 
-        [Fact(Skip = "PlatformSpecificSetup, the setup script and its managers are not in the build yet: CommonSetupScript names most of the app's managers, whose missing classes the other Unity issues write")]
+        [Fact(Skip = "PlatformSpecificSetup, the setup script and its managers are not in the build yet: CommonSetupScript names most of the app's managers, whose classes the tree lacks")]
         public void TheStartReachesTheLoginPanel()
         {
             ScenePlayer.LoadStartScene();
