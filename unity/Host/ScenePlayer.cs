@@ -167,6 +167,8 @@ namespace Pelberia.UnityHost
                 case "press" when parts.Length >= 2:
                     var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
                     if (clickable == null) return $"No button at {parts[1]}";
+                    var cover = CoveredBy(Find(parts[1]));
+                    if (cover != null) return $"{parts[1]} is covered by {PathOf(cover)}";
                     clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
                     return $"Pressed {parts[1]}";
                 case "type" when parts.Length >= 2:
@@ -187,6 +189,20 @@ namespace Pelberia.UnityHost
                 default:
                     return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | wait SECONDS | quit";
             }
+        }
+
+        /// <summary>
+        /// The full-screen graphic taking the pointer (a popup's blocking background) drawn over the object, which
+        /// the player's UI raycast would hit instead of it; null when nothing covers it.
+        /// </summary>
+        private static GameObject CoveredBy(GameObject target)
+        {
+            var drawn = Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy).ToList();
+            (int Sorting, int Order) DrawOrder(GameObject go) => (go.GetComponentInParent<Canvas>()?.rootCanvas.sortingOrder ?? 0, drawn.IndexOf(go));
+            var targetOrder = DrawOrder(target);
+            return drawn.FirstOrDefault(go => go.GetComponent<Graphic>() is { raycastTarget: true } &&
+                go.transform is RectTransform { anchorMin: { x: 0f, y: 0f }, anchorMax: { x: 1f, y: 1f } } &&
+                !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
         }
 
         /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
