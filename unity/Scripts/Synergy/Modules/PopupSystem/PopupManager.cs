@@ -309,7 +309,7 @@ namespace Synergy.Modules.PopupSystem
             T popup = prefab != null ? Instantiate(prefab, parent) : SynergyPopup.Build<T>(name, parent);
             popup.name = name;
             popup.BlockingBackground = blocker;
-            Place((RectTransform)popup.transform, settings);
+            if (popup.transform is RectTransform rectTransform) Place(rectTransform, settings);
             return popup;
         }
 
