@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using BelvoTo.InternalBackend;
@@ -5,7 +6,6 @@ using BelvoTo.InternalBackend.Analytics;
 using Pelberia.Common.UserManagement;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using UnityEngine;
 
 namespace Pelberia.UnityScripts.Tests
 {
@@ -18,26 +18,40 @@ namespace Pelberia.UnityScripts.Tests
         public async Task TheVersionCheckTakesTheBackendsAddressesChecksItsHostsAndSendsTheChecksAsAnalytics()
         {
             var backend = XrBackend.Start();
-            new GameObject("BackendEnvironmentSetup").AddComponent<BackendEnvironmentSetup>();
+            // What the scene's backend setup object publishes when it wakes (no game object here: a
+            // scene made before the start test's would stand in for its start scene).
+            var endpoints = new BackendEnvironmentSetup.EndpointsState();
+            endpoints.Publish();
             var userState = new SynergyUserState();
             userState.Publish(true);
+            try
+            {
+                VersionResponse checkedVersion = null;
+                SynergyHttpError error = null;
+                await new VersionChecker(userState).VersionCheck(response => checkedVersion = response, e => { error = e; return false; });
 
-            VersionResponse checkedVersion = null;
-            SynergyHttpError error = null;
-            await new VersionChecker(userState).VersionCheck(response => checkedVersion = response, e => { error = e; return false; });
+                Assert.Null(error);
+                Assert.Equal(backend.Url + "/xr/storage", checkedVersion.BackendEndpoints.StorageUrl);
+                Assert.Same(checkedVersion, userState.VersionResponse.Value);
+                Assert.Equal(backend.Url + "/xr/storage/api/v3/settings/validation-constants", BackendEnvironmentSetup.GetStorageUrl("/api/v3/settings/validation-constants"));
+                Assert.False(SXRHTTP.IsUsingProxy);
 
-            Assert.Null(error);
-            Assert.Equal(backend.Url + "/xr/storage", checkedVersion.BackendEndpoints.StorageUrl);
-            Assert.Same(checkedVersion, userState.VersionResponse.Value);
-            Assert.Equal(backend.Url + "/xr/storage/api/v3/settings/validation-constants", BackendEnvironmentSetup.GetStorageUrl("/api/v3/settings/validation-constants"));
-            Assert.False(SXRHTTP.IsUsingProxy);
-
-            // The host check connects to the backend's web socket and reads its settings, then
-            // reports the host as reachable in an analytics event the backend keeps.
-            Assert.True(PlayerLoop.Run(() => backend.Store.All("xranalytics").Any(e => (string)e["name"] == "HostCheck"), 20f));
-            var hostCheck = backend.Store.All("xranalytics").First(e => (string)e["name"] == "HostCheck");
-            Assert.True((bool)hostCheck["data"]["Success"]);
-            Assert.False(userState.CantConnectToHosts.Value);
+                // The host check reaches the backend's port and reads its settings, then reports the
+                // host as reachable in an analytics event the backend keeps.
+                var deadline = DateTime.UtcNow.AddSeconds(20);
+                while (!backend.Store.All("xranalytics").Any(e => (string)e["name"] == "HostCheck") && DateTime.UtcNow < deadline)
+                {
+                    await Task.Delay(50);
+                }
+                var hostCheck = backend.Store.All("xranalytics").First(e => (string)e["name"] == "HostCheck");
+                Assert.True((bool)hostCheck["data"]["Success"]);
+                Assert.False(userState.CantConnectToHosts.Value);
+            }
+            finally
+            {
+                userState.UnPublish();
+                endpoints.UnPublish();
+            }
         }
     }
 }

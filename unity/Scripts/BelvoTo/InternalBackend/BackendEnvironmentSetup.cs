@@ -36,6 +36,8 @@ namespace BelvoTo.InternalBackend
             public StateField<BackendEndpoints> Endpoints = new StateField<BackendEndpoints>();
         }
 
+        private EndpointsState _published;
+
         /// <summary>
         /// Publishes the endpoints state, which the version check fills.
         /// </summary>
@@ -43,7 +45,20 @@ namespace BelvoTo.InternalBackend
         {
             if (SynergyStateManager.GetSingleton<EndpointsState>(false) == null)
             {
-                new EndpointsState().Publish();
+                _published = new EndpointsState();
+                _published.Publish();
+            }
+        }
+
+        /// <summary>
+        /// Withdraws the endpoints state this object published.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (_published != null)
+            {
+                _published.UnPublish();
+                _published = null;
             }
         }
 
