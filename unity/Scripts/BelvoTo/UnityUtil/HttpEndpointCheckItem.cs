@@ -7,8 +7,8 @@ namespace BelvoTo.UnityUtil
     {
         public string Url;
         /// <summary>
-        /// The status code that counts as reached.
+        /// The status code that counts as reached; without one, any 2xx status does.
         /// </summary>
-        public int ResponseCode;
+        public int? ResponseCode;
     }
 }

@@ -6,7 +6,7 @@ namespace BelvoTo.Utilities
     /// A script of which the scenes hold one: Instance finds it (or makes it on a game object of
     /// its own when none is there), SafeInstance only finds it, so teardown code never makes one.
     /// </summary>
-    public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
+    public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         private static T _instance;
         private static bool _quitting;
