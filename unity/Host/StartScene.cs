@@ -116,14 +116,6 @@ namespace Pelberia.UnityHost
             new("UI2D/LoginPanel/BookADemo", "Button"),
             new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
 
-            // The start: the scene manager, the platform setup and the setup script.
-            new("CommonSceneManager", "CommonSceneManager"),
-            new("PlatformSpecificSetup", "PlatformSpecificSetup",
-                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
-                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
-            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
-            new("Setup", "PcSetupScript"),
-
             // The PIN prompt: its six character slots mirror a hidden input field, which takes the
             // on-screen keyboard's keys while it has the focus.
             new("UI2D/PinPrompt", "PinPrompt"),
@@ -158,6 +150,14 @@ namespace Pelberia.UnityHost
             new("UI2D/PinPrompt/Pin/Char6/Text", "TextMeshProUGUI"),
             new("UI2D/PinPrompt/Pin/Char6/Outline", "Image"),
             new("UI2D/PinPrompt/Pin/Char6/Caret", "Image"),
+
+            // The start: the scene manager, the platform setup and the setup script.
+            new("CommonSceneManager", "CommonSceneManager"),
+            new("PlatformSpecificSetup", "PlatformSpecificSetup",
+                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
+                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
+            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
+            new("Setup", "PcSetupScript"),
         };
     }
 
