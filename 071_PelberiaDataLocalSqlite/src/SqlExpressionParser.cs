@@ -54,6 +54,9 @@ public static class SqlExpressionParser
                 {
                     var collectionExpression = methodCallExpression.Arguments[0];
                     var valueExpression = methodCallExpression.Arguments[1];
+                    // An array's Contains is compiled as MemoryExtensions.Contains over the array made a span: the array is the collection.
+                    if (collectionExpression is MethodCallExpression { Method.Name: "op_Implicit", Arguments.Count: 1 } toSpan)
+                        collectionExpression = toSpan.Arguments[0];
 
                     var collectionValue = EvaluateValue(collectionExpression);
                     if (collectionValue is System.Collections.IEnumerable enumerable)

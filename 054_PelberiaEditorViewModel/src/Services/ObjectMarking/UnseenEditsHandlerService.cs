@@ -23,7 +23,10 @@ namespace Pelberia.Editor.ViewModel.Services.ObjectMarking
         {
             ArgumentNullException.ThrowIfNull(unseenEditsMarkerService, nameof(unseenEditsMarkerService));
 
-            // A refresh event only reloads marker state; it marks nothing.
+            // Signing in and a refresh event only (re)load marker state; they mark nothing. The
+            // edits fetched at sign-in reach the edits lists before the first refresh event.
+            EventsManager.GetEvent<ApplicationLoginEvent>().Subscribe(_ => unseenEditsMarkerService.Refresh())
+            .DisposeWith(Disposables);
             EventsManager.GetEvent<RefreshEditsEvent>().Subscribe(_ =>
             {
                 unseenEditsMarkerService.Refresh();
