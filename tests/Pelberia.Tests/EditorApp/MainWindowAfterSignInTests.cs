@@ -108,7 +108,7 @@ public class MainWindowAfterSignInTests
     /// The program started as its Main starts it (but the updater), with doubles of the identity
     /// server and the web client only, and the user signed in through the sign-in dialog.
     /// </summary>
-    private sealed class SignedInEditor : IDisposable
+    internal sealed class SignedInEditor : IDisposable
     {
         private readonly IDependencyInjectionContainer _previous = DependencyResolver.Container;
         private readonly Application _headlessApp = Application.Current!;
@@ -199,7 +199,7 @@ public class MainWindowAfterSignInTests
     }
 
     /// <summary>Runs the UI thread's work until the value shows (or 20 seconds pass).</summary>
-    private static T? RunUntil<T>(Func<T?> value) where T : class
+    internal static T? RunUntil<T>(Func<T?> value) where T : class
     {
         var until = DateTime.UtcNow.AddSeconds(20);
         T? found;

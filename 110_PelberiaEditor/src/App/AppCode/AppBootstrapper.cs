@@ -117,11 +117,12 @@ public static class AppBootstrapper
         container.RegisterSingleton<UnseenEditsHandlerService>();
         container.RegisterSingleton<Pelberia.Editor.Services.Messaging.MessagingNotificationsService>();
 
-        // The panels' services (edits, panes, content management, publishing, slide templates,
+        // The panels' services (edits, panes and their docking by drag, content management, publishing, slide templates,
         // auto titles, the layout options, the condensed playback) and the panel view models
         // the panels take.
         container.RegisterSingleton<Pelberia.Editor.Services.Interfaces.IContentManagementService, Pelberia.Editor.Services.Content.ContentManagementService>();
         container.RegisterSingleton<Pelberia.Editor.Services.IPaneService, Pelberia.Editor.Services.PaneService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.Tools.DockingOverlayService>();
         container.RegisterSingleton<Pelberia.Editor.Interfaces.IContentManagementUserInteraction, Pelberia.Editor.ViewModel.Services.Dialogs.ContentManagementUserInteraction>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.ITeamMembersLabelService, Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.TeamMembersLabelService>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IGamePickerProvider, Pelberia.Editor.ViewModel.Services.Dialogs.GamePickerProvider>();
