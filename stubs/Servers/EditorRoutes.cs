@@ -512,7 +512,11 @@ public static class EditorRoutes
             asset["Deleted"] = DateTime.UtcNow;
             return Results.Ok();
         });
-        Crud(app, store, assets, "assets", null);
+        app.MapGet(assets + "/{id}", (string id) =>
+            store.Find("assets", id) is { } asset && !IsDeleted(asset) ? Wire.Ok(asset) : Wire.Fail("No asset has that id."));
+        app.MapPost(assets + "/bulk/get", async (HttpRequest request) => Wire.Paged(Documents(store, "assets", await Wire.Body(request)), request));
+        app.MapPut(assets + "/bulk", async (HttpRequest request) =>
+            (await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().All(a => store.Replace("assets", a)) ? Wire.Ok() : Wire.Fail("No asset has that id."));
 
         // RemoteCheckUrl: of the asset ids posted ({"AssetIds": [...]}), those the server holds the video of.
         app.MapPost("/remotecheck", async (HttpRequest request) =>
@@ -593,7 +597,7 @@ public static class EditorRoutes
     }
 
     // The common routes of a read-write collection (ReadOnlyCommands and ReadWriteCommands of the web client): GET one,
-    // bulk get, list, create, bulk create, update, bulk update, delete, bulk delete. `created` fills a new document,
+    // bulk get, list, create, bulk create, update, bulk update, delete, bulk delete (a document no one holds: 404). `created` fills a new document,
     // `visible` says which documents a list shows the caller, `shown` shapes a document for the caller.
     private static void Crud(WebApplication app, Store store, string path, string collection, Func<HttpRequest, JObject, JObject> created,
         Func<HttpRequest, JObject, bool> visible = null, Func<JObject, string, JObject> shown = null)
@@ -601,7 +605,7 @@ public static class EditorRoutes
         visible ??= (_, _) => true;
         shown ??= (d, _) => d;
         app.MapGet(path + "/{id}", (string id, HttpRequest request) =>
-            store.Find(collection, id) is { } d ? Wire.Ok(shown(d, Wire.UserId(request))) : Wire.Fail($"No document of {collection} has the id {id}."));
+            store.Find(collection, id) is { } d ? Wire.Ok(shown(d, Wire.UserId(request))) : Results.NotFound());
         app.MapPost(path + "/bulk/get", async (HttpRequest request) =>
             Wire.Paged(Documents(store, collection, await Wire.Body(request)).Select(d => shown(d, Wire.UserId(request))), request));
         app.MapGet(path, (HttpRequest request) =>
