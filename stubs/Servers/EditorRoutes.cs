@@ -525,7 +525,7 @@ public static class EditorRoutes
             return Wire.Json(new JObject { ["AssetIds"] = new JArray(ids.Where(id => store.Find("assets", id, "AssetId") is { } a && !IsDeleted(a) && (bool?)a["Uploaded"] == true)) });
         });
 
-        // VideoDeliveryHost: {host}{assetId}/hls/master.m3u8, its one rendition and segment, and the MP4 itself.
+        // VideoDeliveryHost: {host}{assetId}/hls/master.m3u8, its one rendition and segment, and the video file itself.
         app.MapGet("/delivery/{assetId}/hls/master.m3u8", (string assetId) =>
             Video(store, assetId) is not { } video ? Results.NotFound()
                 : Results.Text($"#EXTM3U\n#EXT-X-VERSION:3\n#EXT-X-STREAM-INF:BANDWIDTH={Bandwidth(video)},RESOLUTION={video.Asset["Width"] ?? 1280}x{video.Asset["Height"] ?? 720}\nindex.m3u8\n", "application/vnd.apple.mpegurl"));
@@ -534,12 +534,13 @@ public static class EditorRoutes
             if (Video(store, assetId) is not { } video)
                 return Results.NotFound();
             var seconds = Seconds(video.Asset);
-            return Results.Text($"#EXTM3U\n#EXT-X-VERSION:3\n#EXT-X-TARGETDURATION:{Math.Max(1, (int)Math.Ceiling(seconds))}\n#EXT-X-MEDIA-SEQUENCE:0\n#EXTINF:{seconds.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture)},\nvideo.mp4\n#EXT-X-ENDLIST\n", "application/vnd.apple.mpegurl");
+            return Results.Text($"#EXTM3U\n#EXT-X-VERSION:3\n#EXT-X-TARGETDURATION:{Math.Max(1, (int)Math.Ceiling(seconds))}\n#EXT-X-MEDIA-SEQUENCE:0\n#EXTINF:{seconds.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture)},\nvideo{video.Extension}\n#EXT-X-ENDLIST\n", "application/vnd.apple.mpegurl");
         });
-        IResult File(string assetId) => Video(store, assetId) is { } video ? Results.Bytes(video.Bytes, "video/mp4", enableRangeProcessing: true) : Results.NotFound();
-        app.MapGet("/delivery/{assetId}/hls/video.mp4", File);
-        app.MapGet("/delivery/{assetId}/mp4", File);
-        app.MapGet("/delivery/{assetId}", File);
+        IResult Bytes(string assetId) => Video(store, assetId) is { } video
+            ? Results.Bytes(video.Bytes, video.Extension == ".ts" ? "video/mp2t" : "video/mp4", enableRangeProcessing: true) : Results.NotFound();
+        app.MapGet("/delivery/{assetId}/hls/video{extension}", (string assetId, string extension) => Bytes(assetId));
+        app.MapGet("/delivery/{assetId}/mp4", Bytes);
+        app.MapGet("/delivery/{assetId}", Bytes);
     }
 
     // The external asset service (ExternalAssetEndpoint): the SACS games of the capture dialogs, their arenas and streams.
@@ -775,27 +776,31 @@ public static class EditorRoutes
         return asset;
     }
 
-    // The bytes of an asset's video: those the upload service stored for its asset id (the "uploadfiles" collection's
-    // parts, by offset), the asset found by its AssetId or Id.
-    private static (JObject Asset, byte[] Bytes)? Video(Store store, string assetId)
+    // The bytes of an asset's video (found by its AssetId or Id) and their kind: what the upload service stored for the
+    // asset's finished upload ("assetUploads", the file's content beside the upload routes' own), else the file under
+    // Data/ that the asset's "File" names.
+    private static (JObject Asset, byte[] Bytes, string Extension)? Video(Store store, string assetId)
     {
         var asset = store.Find("assets", assetId, "AssetId") ?? store.Find("assets", assetId);
         if (asset == null || IsDeleted(asset))
             return null;
-        var file = store.Where("uploadfiles", f => (string)f["AssetId"] == (string)asset["AssetId"] || (string)f["AssetId"] == (string)asset["Id"]).LastOrDefault();
-        var parts = file?["Parts"] as JArray;
-        if (parts == null || parts.Count == 0)
-            return null;
-        using var memory = new MemoryStream();
-        foreach (var part in parts.OrderBy(p => (long?)p["Offset"] ?? 0))
-            memory.Write((byte[])part["Data"]);
-        return (asset, memory.ToArray());
+        static string Safe(string name) => string.Concat(name.Select(c => char.IsLetterOrDigit(c) || c == '-' ? c : '_'));
+        foreach (var upload in store.Where("assetUploads", u => (string)u["status"] == "finished"
+                     && ((string)u["assetId"] == (string)asset["AssetId"] || (string)u["assetId"] == (string)asset["Id"])).Reverse())
+            foreach (var file in (upload["files"] as JArray ?? new JArray()).Where(f => (string)f["status"] == "finished"))
+            {
+                var path = Path.Combine(UploadRoutes.Root ?? "", Safe((string)upload["id"]), Safe((string)file["id"]), "content");
+                if (File.Exists(path))
+                    return (asset, File.ReadAllBytes(path), Path.GetExtension((string)file["relativeFilePath"] ?? ".mp4"));
+            }
+        var shipped = (string)asset["File"] is { Length: > 0 } name ? Path.Combine(AppContext.BaseDirectory, "Data", name) : null;
+        return shipped != null && File.Exists(shipped) ? (asset, File.ReadAllBytes(shipped), Path.GetExtension(shipped)) : null;
     }
 
     private static double Seconds(JObject asset) =>
         TimeSpan.TryParse((string)asset["Length"], System.Globalization.CultureInfo.InvariantCulture, out var length) && length > TimeSpan.Zero ? length.TotalSeconds : 10;
 
-    private static long Bandwidth((JObject Asset, byte[] Bytes) video) => (long)(video.Bytes.Length * 8 / Seconds(video.Asset));
+    private static long Bandwidth((JObject Asset, byte[] Bytes, string Extension) video) => (long)(video.Bytes.Length * 8 / Seconds(video.Asset));
 
     private static JToken Camel(JToken token) => token switch
     {
