@@ -125,7 +125,7 @@ public class MainWindowAfterSignInTests
     /// server and the web client only, and the user signed in through the sign-in dialog (or, given
     /// an identity server, through the program's own sign-in against it).
     /// </summary>
-    private sealed class SignedInEditor : IDisposable
+    internal sealed class SignedInEditor : IDisposable
     {
         private readonly IDependencyInjectionContainer _previous = DependencyResolver.Container;
         private readonly Application _headlessApp = Application.Current!;
@@ -226,7 +226,7 @@ public class MainWindowAfterSignInTests
     }
 
     /// <summary>Runs the UI thread's work until the value shows (or 20 seconds pass).</summary>
-    private static T? RunUntil<T>(Func<T?> value) where T : class
+    internal static T? RunUntil<T>(Func<T?> value) where T : class
     {
         var until = DateTime.UtcNow.AddSeconds(20);
         T? found;
