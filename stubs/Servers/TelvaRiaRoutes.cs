@@ -505,11 +505,12 @@ public static class TelvaRiaRoutes
         }
 
         // The groups of the possessions by the group fields; a possession without a value for one of them is in none.
+        // Without a group clause the whole selection is one row, with zero counts where nothing matched.
         private IEnumerable<(JObject Id, List<(JObject Possession, JObject View)> Members)> Groups(IReadOnlyList<string> fields, List<(JObject Possession, JObject View)> matched)
         {
             if (fields.Count == 0)
             {
-                return matched.Count == 0 ? Enumerable.Empty<(JObject, List<(JObject, JObject)>)>() : new[] { (Id(fields, matched, null), matched) };
+                return new[] { (Id(fields, matched, null), matched) };
             }
             return matched
                 .Select(p => (p, Key: fields.Select(f => GroupValue(p.View, f)).ToList()))
@@ -581,14 +582,14 @@ public static class TelvaRiaRoutes
         private JObject Report(JObject id, IReadOnlyList<string> fields, List<(JObject Possession, JObject View)> members)
         {
             var report = new JObject { ["Id"] = id };
-            var first = members[0];
+            var game = members.Count > 0 ? refs.Game((uint)members[0].View["game"]) : null;
             if (id["Leagueid"].Value<uint>() != 0)
             {
-                report["League"] = refs.Game((uint)first.View["game"])?["League"];
+                report["League"] = game?["League"];
             }
             if (id["Seasonid"].Value<uint>() != 0)
             {
-                report["Season"] = refs.Game((uint)first.View["game"])?["Season"];
+                report["Season"] = game?["Season"];
             }
             if (id["Teamid"].Value<uint>() != 0)
             {
@@ -607,7 +608,7 @@ public static class TelvaRiaRoutes
                 report["Lineup"] = new JArray(lineup.Select(i => refs.PlayerRef(new JObject { ["Iid"] = i })));
             }
             report["Period"] = id["Period"];
-            var totals = new Dictionary<string, int>();
+            var totals = Counts(new JObject()).ToDictionary(c => c.Key, _ => 0);
             foreach (var member in members)
             {
                 foreach (var (name, count) in Counts(member.Possession))

@@ -50,9 +50,13 @@ public abstract partial class TeamSourcedFilterViewModelBase<TFilter> : CommonFi
         }
 
         // Options must be loaded before the base restores the selection, otherwise the saved
-        // values would have no matching options.
+        // values would have no matching options. A filter the state does not hold (it was empty
+        // when saved) has no selection to restore.
         await LoadData(teamFilter);
-        await base.LoadSelection(filtersState);
+        if (Model.GetFilterSelectionState(filtersState) != null)
+        {
+            await base.LoadSelection(filtersState);
+        }
         RefreshIsEnabled(teamFilter);
     }
 
