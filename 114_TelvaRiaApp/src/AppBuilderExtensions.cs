@@ -229,6 +229,7 @@ public static class AppBuilderExtensions
 
             // The modal dialogs the modals service opens.
             .RegisterViewFor<TelvaRia.Core.ViewModels.Video.EditorParamsViewModel, Views.Video.EditorParamsView>()
+            .RegisterViewFor<TelvaRia.Core.ViewModels.ReportGrid.ReportRowEditViewModel, Views.ReportGrid.ReportRowEditView>()
             .RegisterViewFor<TagsByGamesViewModel, TagsByGamesView>()
             .RegisterViewFor<GamesGroupsViewModel, GamesGroupsView>()
             .RegisterViewFor<SingleGameTagsViewModel, SingleGameTagsView>()

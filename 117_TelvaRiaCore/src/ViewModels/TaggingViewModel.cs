@@ -2,6 +2,7 @@ using System.Reactive.Linq;
 using LightInject;
 using ReactiveUI;
 using TelvaRia.Core.Services;
+using TelvaRia.Core.Services.Modals;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels.DataPanel;
@@ -40,6 +41,9 @@ public class TaggingViewModel : ViewModelBase
 
     [Inject] public IConfigurationProvider? ConfigurationProvider { get; set; }
 
+    /// <summary>The modals the grid opens: a report row's options and the games to compare with.</summary>
+    [Inject] public IAppModalsService? ModalsService { get; set; }
+
     /// <summary>Whether the report grids may be copied to the clipboard, as the program is configured.</summary>
     public bool IsClipboardCopySupported => ConfigurationProvider?.DataGridClipboardCopySupport ?? false;
 
@@ -61,6 +65,9 @@ public class TaggingViewModel : ViewModelBase
         Settings = taggingViewModelFactory.GetSettingsViewModel();
         Settings.DisposeWith(this);
         GoToLinkCommand = ReactiveCommand.Create<TagReportLineLinkCommandParameter>(GoToLink);
+        OpenRowOptionsCommand = ReactiveCommand.CreateFromTask<IReportRow>(OpenRowOptions);
+        SelectComparisonGamesCommand = ReactiveCommand.CreateFromTask(SelectComparisonGames);
+        ClearComparisonCommand = ReactiveCommand.CreateFromTask(ClearComparison);
 
         tagsStateProvider.AddTag.AsObservable(this, false)
             .SafeSubscribeAsync(AddTag)
@@ -111,6 +118,17 @@ public class TaggingViewModel : ViewModelBase
     /// link there, else to the video of the cell's possessions.
     /// </summary>
     public ICommand GoToLinkCommand { get; }
+
+    /// <summary>
+    /// Opens a report row's options (its tag edited in the tag query builder, cloned, deleted, and the
+    /// tags by games); the rows of a read-only set only show their tags by games.
+    /// </summary>
+    public ICommand OpenRowOptionsCommand { get; }
+
+    /// <summary>Compares the selected set with the games picked in the games comparison.</summary>
+    public ICommand SelectComparisonGamesCommand { get; }
+
+    public ICommand ClearComparisonCommand { get; }
 
     /// <summary>Whether the applied filter allows the leaderboards (a cell's link may lead there).</summary>
     public bool FilterSupportsLeaderboards => CurrentFilter is { LeaderboardsDisabled: false };
@@ -191,6 +209,33 @@ public class TaggingViewModel : ViewModelBase
         {
             _videoEditorNavigator.GoToVideoEditor(link.Row, link.Column.ToFiltrationStatistic(), CurrentFilter, link.ReportDescriptor);
         }
+    }
+
+    private Task OpenRowOptions(IReportRow row) =>
+        ModalsService?.OpenReportRowEdit(new ReportRowArgs(row, SelectedReportsSet?.IsReadOnly ?? true)) ?? Task.CompletedTask;
+
+    /// <summary>The games picked become the selected set's comparison; leaving the modal picks none.</summary>
+    private async Task SelectComparisonGames()
+    {
+        if (SelectedReportsSet is not { } set || ModalsService == null)
+        {
+            return;
+        }
+
+        var games = await ModalsService.OpenGamesComparison();
+        if (games == null)
+        {
+            return;
+        }
+
+        set.Comparison.Update(games);
+        await RefreshReports();
+    }
+
+    private Task ClearComparison()
+    {
+        SelectedReportsSet?.Comparison.Clear();
+        return RefreshReports();
     }
 
     private Task RefreshReports() =>

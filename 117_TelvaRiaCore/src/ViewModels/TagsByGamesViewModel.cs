@@ -1,7 +1,12 @@
+using System.Windows.Input;
+using LightInject;
+using ReactiveUI;
+using TelvaRia.Core.Services.Modals;
 using TelvaRia.Core.Services.StateProvider.Tags;
 using TelvaRia.Core.Services.Tags;
 using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels.Tags;
+using TelvaRia.Core.ViewModels.Tags.CustomerTags;
 using Pelberia.Common;
 
 namespace TelvaRia.Core.ViewModels;
@@ -27,5 +32,18 @@ public class TagsByGamesViewModel : TagsByGamesViewModelBase
             customerTagVisitorFactory,
             messageBoxService)
     {
+        OpenGamesPerFilterCommand = ReactiveCommand.CreateFromTask<ICustomerTagViewModel>(tag => OpenGamesGroups(tag, GamesGroupsViewMode.PerFilter));
+        OpenGamesPerSeasonCommand = ReactiveCommand.CreateFromTask<ICustomerTagViewModel>(tag => OpenGamesGroups(tag, GamesGroupsViewMode.PerSeason));
     }
+
+    [Inject] public IAppModalsService? ModalsService { get; set; }
+
+    /// <summary>Opens the games a tag falls in among the filtered possessions (Tags + Data / Games).</summary>
+    public ICommand OpenGamesPerFilterCommand { get; }
+
+    /// <summary>Opens the games a tag falls in over the season.</summary>
+    public ICommand OpenGamesPerSeasonCommand { get; }
+
+    private Task OpenGamesGroups(ICustomerTagViewModel tag, GamesGroupsViewMode viewMode) =>
+        ModalsService?.OpenGamesGroups(new CustomerTagArgs(tag, viewMode)) ?? Task.CompletedTask;
 }

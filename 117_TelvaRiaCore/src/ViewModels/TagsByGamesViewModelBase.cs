@@ -44,8 +44,11 @@ public abstract class TagsByGamesViewModelBase : ModalViewModelBase<bool>, INavi
 
         using (MakeBusy("Counting games..."))
         {
-            var (allEvents, filteredEvents) = await _possessionEventsProviderFactory.GetPossessionEventsProvider()
-                .GetEvents(CustomerTags.SubTags);
+            // The provider reads the events of the tags' possessions once it has fetched them.
+            var possessionEventsProvider = _possessionEventsProviderFactory.GetPossessionEventsProvider();
+            await possessionEventsProvider.FetchEvents(CustomerTags.SubTags.Where(tag => !tag.IsPlaceholder)
+                .SelectMany(tag => tag.Model.Possessions).Distinct().ToArray());
+            var (allEvents, filteredEvents) = await possessionEventsProvider.GetEvents(CustomerTags.SubTags);
 
             var visitor = _customerTagVisitorFactory.CreateTagsGamesCalculationVisitor(
                 allEvents, filteredEvents.Select(e => e.Id.Iid).ToHashSet());

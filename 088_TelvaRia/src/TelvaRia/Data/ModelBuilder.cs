@@ -728,27 +728,27 @@ namespace TelvaRia.Data
         {
             if (item.id.Plays4 > 0)
             {
-                return ((FiltrationPlaytype)item.id.Plays4).GetApiEnumName();
+                return ((FiltrationPlayid)item.id.Plays4).GetApiEnumName();
             }
 
             if (item.id.Plays3 > 0)
             {
-                return ((FiltrationPlaytype)item.id.Plays3).GetApiEnumName();
+                return ((FiltrationPlayid)item.id.Plays3).GetApiEnumName();
             }
 
             if (item.id.Plays2 > 0)
             {
-                return ((FiltrationPlaytype)item.id.Plays2).GetApiEnumName();
+                return ((FiltrationPlayid)item.id.Plays2).GetApiEnumName();
             }
 
             if (item.id.Plays1 > 0)
             {
-                return ((FiltrationPlaytype)item.id.Plays1).GetApiEnumName();
+                return ((FiltrationPlayid)item.id.Plays1).GetApiEnumName();
             }
 
             if (item.id.Plays0 > 0)
             {
-                return ((FiltrationPlaytype)item.id.Plays0).GetApiEnumName();
+                return ((FiltrationPlayid)item.id.Plays0).GetApiEnumName();
             }
 
             // Idd 0 or 1 with no positive play value gives the unfiltered "All" label. This
@@ -765,7 +765,7 @@ namespace TelvaRia.Data
                 return null;
             }
 
-            return ((FiltrationPlaytype)item.id.Plays0).GetApiEnumName();
+            return ((FiltrationPlayid)item.id.Plays0).GetApiEnumName();
         }
 
         /// <summary>

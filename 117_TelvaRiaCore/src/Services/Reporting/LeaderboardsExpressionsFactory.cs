@@ -3,7 +3,6 @@ using System.Linq;
 using TelvaRia.Core.Extensions;
 using TelvaRia.Core.ViewModels.DataPanel;
 using TelvaRia.Core.ViewModels.Filters;
-using TelvaRia.Data.DataSources;
 using TelvaRia.Model.DataFilters;
 using TelvaRia.Model.DataFilters.Team;
 using TelvaRia.Model.Extensions;
@@ -64,8 +63,8 @@ public class LeaderboardsExpressionsFactory : ILeaderboardsExpressionsFactory
             .ToArray();
 
     /// <summary>
-    /// The query of the row's deepest play type (its plays run from the root down); none for a row
-    /// of all plays.
+    /// The row's play type as the report grouped it: each of its play levels, from the root down,
+    /// e.g. "plays.0 eq 102 and plays.1 eq 26"; none for a row of all plays.
     /// </summary>
     private static string GetPlayQuery(IReportRow reportRow)
     {
@@ -74,8 +73,7 @@ public class LeaderboardsExpressionsFactory : ILeaderboardsExpressionsFactory
             return null;
         }
 
-        var play = reportRow.Plays.LastOrDefault(p => p > 0);
-        return PlayDescriptors.Dict.TryGetValue(play, out var descriptor) ? descriptor.Query : null;
+        return string.Join(" and ", reportRow.Plays.TakeWhile(p => p > 0).Select((play, level) => $"plays.{level} eq {play}"));
     }
 
     private static IEnumerable<string> GetGroups(ReportType reportType)

@@ -461,7 +461,7 @@ namespace TelvaRia.Core.ViewModels.Leaderboards
 
 			var plays = reportRow.Plays
 				.Where(play => play > 0)
-				.Select(play => ((FiltrationPlaytype)play).GetApiEnumName());
+				.Select(play => ((FiltrationPlayid)play).GetApiEnumName());
 
 			return string.Join(" > ", plays);
 		}
