@@ -259,6 +259,9 @@ public static class AppBuilderExtensions
             .RegisterInstance<IReadonlyDependencyResolverEx, LightInjectDependencyResolver>(resolver);
 
         Locator.SetLocator(resolver);
+        // The PDF services take their factory from the locator (RegisterPdfComponents), which is now
+        // the container: the PDF platform registers its factory there too.
+        Pelberia.Pdf.PdfPlatform.Register();
 
         return builder;
     }

@@ -188,11 +188,13 @@ namespace TelvaRia.Model.Reporting
     }
 
     /// <summary>
-    /// Reports of several report sets side by side (one TaggingReport each).
+    /// Reports of several report sets side by side (one TaggingReport each); as a report of its own
+    /// it holds the rows of the first (the main report the others are compared with).
     /// </summary>
     public class MultiTaggingReport : TaggingReport
     {
         public MultiTaggingReport(IReadOnlyList<TaggingReport> items)
+            : base(items.Count > 0 ? items[0] : Enumerable.Empty<KeyValuePair<TagPlaceholder, List<CustomReport>>>())
         {
             Items = items;
         }
