@@ -50,9 +50,16 @@ public class MultigameHeatMapTests : IDisposable
     {
         RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
         Locator.CurrentMutable.RegisterConstant<IHeatMapSettingsProvider>(new Settings(), null);
+        // The page's tools and filters hold the filters' router host, activated as the program's
+        // UseReactiveUI sets up.
+        Locator.CurrentMutable.RegisterConstant<IActivationForViewFetcher>(new AvaloniaActivationForViewFetcher());
     }
 
-    public void Dispose() => RxApp.MainThreadScheduler = _scheduler;
+    public void Dispose()
+    {
+        RxApp.MainThreadScheduler = _scheduler;
+        Locator.CurrentMutable.UnregisterCurrent(typeof(IActivationForViewFetcher));
+    }
 
     // The courts are rasterised to find their cells, which needs the program's Skia renderer.
     private static T Show<T>(T content) where T : Control

@@ -282,7 +282,11 @@ public class SignInTests
     static DataGridRow TagRow(Program program) => Program.Until(() => program.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid")
         .GetVisualDescendants().OfType<DataGridRow>().SingleOrDefault(r => r.IsVisible && Texts(r).Contains("12")));
 
-    static string[] Texts(Control control) => control.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text ?? "").ToArray();
+    static string[] Texts(Control control) => control.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text ?? "").ToArray();
+
+    // A report row's possessions cell, the link to its leaderboards or video.
+    static Button PossessionsLink(Control row) => row.GetVisualDescendants().OfType<Button>()
+        .Single(b => b.CommandParameter is global::TelvaRia.Core.ViewModels.ReportGrid.TagReportLineLinkCommandParameter);
 
     // The team applied, the report set loads the tag's row from the server into the grid.
     [AvaloniaFact]
@@ -290,7 +294,7 @@ public class SignInTests
     {
         using var program = TeamApplied();
 
-        Assert.Equal("Dunk|All|12|14|1.17|2|60.0", string.Join("|", Texts(TagRow(program))));
+        Assert.Equal("Plays|Players|Dunk|All|12|14|1.17|2|60.0", string.Join("|", Texts(TagRow(program))));
         Assert.Empty(program.Errors);
     }
 
@@ -303,13 +307,13 @@ public class SignInTests
         var tagRow = TagRow(program);
 
         program.Window.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Link to leaderboards")).IsChecked = true;
-        Press(tagRow.GetVisualDescendants().OfType<Button>().Single());
+        Press(PossessionsLink(tagRow));
 
         var leaderboards = Program.Until(() => program.Page as global::TelvaRia.App.Views.Leaderboards.LeaderboardsView);
         // The leaderboards of the row's tag and statistic, over the server's league and season,
         // rank by the server's report (the tag row has all players: a players ranking).
         var teamRow = Program.Until(() => leaderboards.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.IsVisible));
-        Assert.Equal("1|City Hawks|0|12|14|1.17|60.0|2", string.Join("|", Texts(teamRow)));
+        Assert.Equal("1|City Hawks|All|0|12|14|1.17|60.0|2", string.Join("|", Texts(teamRow)));
         Assert.Contains("Dunk > All > Poss Rank for all players", Texts(leaderboards));
         Assert.Contains("Pro League", Texts(leaderboards));
         Assert.Contains("2025-2026", Texts(leaderboards));
@@ -333,10 +337,10 @@ public class SignInTests
                 asked = (global::LanvaLix.Basketball.GeneratePlaylist)args![0]!;
                 return Task.FromResult(new Response<global::LanvaLix.DocumentRef>(new global::LanvaLix.DocumentRef { Id = "pl7" }));
             },
-            program => Assert.False(Program.Until(() => program.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid")
-                .GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.IsVisible)).GetVisualDescendants().OfType<Button>().Single().IsEffectivelyEnabled));
+            program => Assert.False(PossessionsLink(Program.Until(() => program.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DataGrid")
+                .GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.IsVisible))).IsEffectivelyEnabled));
 
-        Press(TagRow(program).GetVisualDescendants().OfType<Button>().Single());
+        Press(PossessionsLink(TagRow(program)));
         var options = Program.Until(() => program.Window.GetVisualDescendants().OfType<global::TelvaRia.App.Views.Video.EditorParamsView>().FirstOrDefault());
         options.GetVisualDescendants().OfType<TextBox>().First().Text = "Dunks";
         Press(options.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "OK")));
