@@ -375,7 +375,30 @@ public class FilterViewsTests
         Assert.True(Button("ButtonAll").IsChecked);
     }
 
-    // The games grid lists the team's games; the Away switch takes the away games only, and a
+    // A saved state holds a team-sourced filter only if it had a selection when saved: loading a
+    // state with the team but no opponents loads the team's opponents and picks none.
+    [AvaloniaFact]
+    public async Task A_saved_state_without_the_filter_loads_the_teams_options_and_picks_none()
+    {
+        var bus = new MessageBus();
+        var vm = new global::TelvaRia.Core.ViewModels.Filters.Opponents.OpponentsFilterViewModel(new MessageBusAppliedFiltersStateProvider(bus),
+            new MessageBusFiltersRoutingStateProvider(bus), Filters(() => new global::TelvaRia.Model.DataFilters.Opponents.OpponentsFilter()), Make<IFilterFacetsServiceFactory>())
+        {
+            MessageBoxService = Make<IMessageBoxService>(),
+        };
+        var state = new global::TelvaRia.Model.DataFilters.Persistance.DataFiltersSelectionState
+        {
+            Team = new() { LeagueId = new EntityId("l1", 1), SeasonId = new EntityId("2025"), TeamId = new EntityId("t1", 2) },
+        };
+
+        await vm.LoadFilterSelection(state);
+
+        Assert.True(vm.Model.IsEmpty);
+        Assert.True(vm.IsEnabled);
+    }
+
+    // The games grid lists the team's games with the team's statistics of each (the totals, as the
+    // games load by default), each figure a link; the Away switch takes the away games only, and a
     // pick of games in the grid sets the switches to the side the picked games share.
     [AvaloniaFact]
     public void The_games_grid_lists_the_games_and_the_away_switch_follows_the_pick()
@@ -391,12 +414,16 @@ public class FilterViewsTests
             new GameTeam(home.Id, home.Name, null!, null!), new BasicMoniker("c", "Regular Season"), new GameTeam(away.Id, away.Name, null!, null!),
             LoggingPhase.ThreeDone, homeScore: 100, awayScore: 90), hawks, opponent);
         var (home, away) = (G(1, hawks, bulls, bulls), G(2, celtics, hawks, celtics));
+        home = new(home.Game, hawks, bulls, new global::TelvaRia.Model.Reporting.CustomReport { possessions = 71 }, new global::TelvaRia.Model.Reporting.CustomReport { possessions = 70 });
         vm.Model.CreateFacets(new[] { home, away });
 
         var view = Show(new GamesFilterView { DataContext = vm });
         var rows = view.GetVisualDescendants().OfType<DataGridRow>().ToDictionary(r => ((ISelectableModel<BasketballGameStats>)r.DataContext!).Model);
         Assert.Equal(2, rows.Count);
         Assert.Contains(rows.Values.SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()), t => t.Text == "Celtics");
+        var figures = rows[home].GetVisualDescendants().OfType<Button>().Where(b => b.IsEffectivelyVisible).Select(b => b.Content).ToArray();
+        Assert.Contains(71, figures);
+        Assert.DoesNotContain(view.GetVisualDescendants().OfType<DataGridColumnHeader>(), h => Equals(h.Content, "Transition") && h.IsVisible);
 
         var awaySwitch = view.GetVisualDescendants().OfType<CheckBox>().Single(c => Equals(c.Content, "Away"));
         awaySwitch.IsChecked = true;

@@ -183,3 +183,27 @@ public class PrintMultigameViewTests
         Assert.Equal(new[] { "reports/2024-25_Premier_Hawks_Pelberia Multigame Shot Chart.pdf" }, openedLinks);
     }
 }
+
+// The PDF services as the program's start builds them.
+[Collection(nameof(TelvaRiaStart))]
+public class PrintingStartTests
+{
+    // Once the start has made the app's container the locator, the PDF services still find the PDF
+    // platform's factory (not the container's own registration asking the locator for itself).
+    [AvaloniaFact]
+    public void The_pdf_services_find_the_pdf_platforms_factory_in_the_programs_container()
+    {
+        var locator = Splat.Locator.GetLocator();
+        try
+        {
+            Avalonia.AppBuilder.Configure<App>().RegisterAppPlatformServices().RegisterAppServices().InitBasketballApp();
+
+            Assert.Equal("PdfFactory", AppContainer.Current.GetInstance<IPdfFactory>().GetType().Name);
+            Assert.NotNull(AppContainer.Current.GetInstance<IPdfGenerationService<TagReportPdfArgs>>());
+        }
+        finally
+        {
+            Splat.Locator.SetLocator(locator);
+        }
+    }
+}

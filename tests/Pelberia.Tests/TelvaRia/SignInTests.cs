@@ -298,6 +298,22 @@ public class SignInTests
         Assert.Empty(program.Errors);
     }
 
+    // A report row's tag opens the row's options; Edit opens the tag query builder on the row's tag.
+    [AvaloniaFact]
+    public void A_report_rows_tag_opens_its_options_and_edit_opens_the_tag_query_builder()
+    {
+        using var program = TeamApplied();
+
+        Press(TagRow(program).GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Dunk")));
+        var options = Program.Until(() => program.Window.GetVisualDescendants().OfType<global::TelvaRia.App.Views.ReportGrid.ReportRowEditView>().FirstOrDefault());
+        Assert.Contains("Dunk", Texts(options));
+        Press(options.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Edit")));
+
+        var builder = Program.Until(() => program.Page as global::TelvaRia.App.Views.TagQueryBuilder.TagQueryBuilderView);
+        Assert.Equal("Dunk", ((global::TelvaRia.Core.ViewModels.ReportGrid.Tags.TagQueryBuilderViewModel)builder.DataContext!).ExpressionBuilder.Name);
+        Assert.Empty(program.Errors);
+    }
+
     // With the tagging settings linking to the leaderboards, a report cell's link opens the
     // leaderboards of the row's tag.
     [AvaloniaFact]

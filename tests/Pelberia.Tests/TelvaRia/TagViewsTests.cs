@@ -50,8 +50,9 @@ public class TagViewsTests
     static PossessionEvent Event(uint possession) => new(new EntityId($"e{possession}", possession), 1, null!, default, default, 0, 0, null!, default);
 
     // "Horns" is tagged in four possessions: two of game A (the ones the filter keeps), one of game
-    // B this season and one of game C last season; the view lists it with 4 possessions, 1 game
-    // under the filter and 2 over the season.
+    // B this season and one of game C last season; the view (its events fetched first) lists it
+    // with 4 possessions, 1 game under the filter and 2 over the season, and its games under the
+    // filter open those games.
     [AvaloniaFact]
     public async Task Tags_by_games_lists_each_tag_with_its_games_under_the_filter_and_over_the_season()
     {
@@ -62,18 +63,31 @@ public class TagViewsTests
             "", null!, null, Make<ITagsStateProvider>());
         var selection = Make<ICustomerTagsSelectionViewModel>((m, _) => m.Name == "get_SubTags" ? new List<ICustomerTagViewModel> { horns } : null);
         IReadOnlyCollection<PossessionEvent> all = new[] { Event(1), Event(2), Event(3), Event(4) }, filtered = new[] { Event(1), Event(2) };
-        var events = Make<IPossessionEventsProvider>((m, _) => m.Name == "GetEvents" ? Task.FromResult((all, filtered)) : null);
+        var asked = new List<string>();
+        var events = Make<IPossessionEventsProvider>((m, a) =>
+        {
+            asked.Add(m.Name == "FetchEvents" ? $"FetchEvents {string.Join(",", (IReadOnlyCollection<uint>)a![0]!)}" : m.Name);
+            return m.Name == "GetEvents" ? Task.FromResult((all, filtered)) : m.Name == "FetchEvents" ? Task.FromResult(all) : null;
+        });
+        var opened = new List<CustomerTagArgs>();
         var vm = new TagsByGamesViewModel(Make<ITagsViewModelFactory>((_, _) => selection), state, Make<IPossessionEventsProviderFactory>((_, _) => events),
-            Make<ITagsStateProvider>(), new CustomerTagViewModelVisitorFactory(new CustomerTagFilteringService(state)), Make<IMessageBoxService>());
+            Make<ITagsStateProvider>(), new CustomerTagViewModelVisitorFactory(new CustomerTagFilteringService(state)), Make<IMessageBoxService>())
+        {
+            ModalsService = Make<IAppModalsService>((m, a) => { if (m.Name == "OpenGamesGroups") opened.Add((CustomerTagArgs)a![0]!); return Task.CompletedTask; }),
+        };
         var view = Show(new TagsByGamesView { DataContext = vm });
 
         await vm.OnNavigatedTo();
         Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { "FetchEvents 1,2,3,4", "GetEvents" }, asked);
 
         var row = view.GetVisualDescendants().OfType<TreeViewItem>().Single()
             .GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToArray();
         Assert.Equal(new[] { "Horns", "4", "0.00", "1", "2" }, row.Take(5));
         Assert.Contains(view.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Tags + Data");
+
+        Press(view.GetVisualDescendants().OfType<TreeViewItem>().Single().GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, 1)));
+        Assert.Equal((horns, GamesGroupsViewMode.PerFilter), (opened.Single().CustomerTag, opened.Single().ViewMode));
     }
 
     // The games of "Horns": under the filter only game A (both its tags, of the 3 the team has in
