@@ -1,4 +1,5 @@
-// Stand-in of TelvaRia's data routes (the basketball area of the Pelberia web API, as 088's DataProvider calls it) and of
+// Stand-in of TelvaRia's data routes (the basketball area of the Pelberia web API, as 088's DataProvider calls it, and the
+// sport area's games of a team) and of
 // the heat map API (088 HeatMap/Model/ServiceAPI: Newtonsoft, the ServiceResponse envelope). Leagues, teams, players and
 // games are the shared collections; the basketball records are the collections "competitions", "divisions", "conferences",
 // "tags" (the teams' customer tags on possessions), "possessions" (PossessionEntity documents, with their "Play" types,
@@ -21,11 +22,14 @@ public static class TelvaRiaRoutes
         api.MapGet("/basketballleagues/all", (HttpRequest request) =>
             Wire.Paged(store.Where("leagues", l => (uint?)l["Sport"]?["Iid"] == BasketballSport), request));
 
-        foreach (var (path, collection) in new[] { ("divisions", "divisions"), ("competitions", "competitions"), ("conferences", "conferences"), ("teams", "teams") })
+        foreach (var (path, collection) in new[] { ("divisions", "divisions"), ("competitions", "competitions"), ("conferences", "conferences") })
         {
             api.MapGet($"/leagues/{{league}}/{path}", (string league, HttpRequest request) =>
                 Wire.Paged(store.Where(collection, d => SameId(d["League"], league)), request));
         }
+
+        api.MapGet("/leagues/{league}/teams", (string league, HttpRequest request) =>
+            Wire.Paged(BasketballTeams(store, t => SameId(t["League"], league)), request));
 
         api.MapPost("/leagues/{league}/teamswithstats", async (string league, HttpRequest request) =>
         {
@@ -34,16 +38,28 @@ public static class TelvaRiaRoutes
             var playing = store.All("possessions").Where(p => games.ContainsKey((uint)p["Game"]["Iid"]))
                 .SelectMany(p => new[] { (uint)p["Offense"]["Iid"], (uint)p["Defense"]["Iid"] }).ToHashSet();
             var divisions = (body["DivisionIds"] as JArray)?.Values<string>().ToList();
-            return Wire.Paged(store.Where("teams", t => SameId(t["League"], league) && playing.Contains((uint)t["Iid"])
+            return Wire.Paged(BasketballTeams(store, t => SameId(t["League"], league) && playing.Contains((uint)t["Iid"])
                 && (divisions == null || divisions.Any(d => SameId(t["Division"], d)))), request);
         });
 
-        api.MapGet("/teams/{team}", (string team) => store.Find("teams", team) is { } found ? Wire.Ok(found) : Wire.Fail($"No team {team}."));
+        // A team's games of a season (and competition), home or away: the sport area's list the
+        // program's games filter and tag views load.
+        app.MapGet("/sport/api/teams/{team}/games", (string team, HttpRequest request) =>
+        {
+            string season = request.Query["seasonId"], competition = request.Query["competitionId"];
+            return Wire.Paged(store.Where("games", g => (SameId(g["HomeTeam"], team) || SameId(g["AwayTeam"], team))
+                && (string.IsNullOrEmpty(season) || SameId(g["Season"], season))
+                && (string.IsNullOrEmpty(competition) || SameId(g["Competition"], competition))), request);
+        });
+
+        api.MapGet("/teams/{team}", (string team) =>
+            BasketballTeams(store, t => string.Equals((string)t["Id"], team, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() is { } found
+                ? Wire.Ok(found) : Wire.Fail($"No team {team}."));
 
         api.MapPost("/teams/bulk/get", async (HttpRequest request) =>
         {
             var ids = (await Wire.Body(request) as JArray)?.Values<string>().ToHashSet(StringComparer.OrdinalIgnoreCase) ?? new HashSet<string>();
-            return Wire.Paged(store.Where("teams", t => ids.Contains((string)t["Id"])), request);
+            return Wire.Paged(BasketballTeams(store, t => ids.Contains((string)t["Id"])), request);
         });
 
         api.MapGet("/teams/{team}/players", (string team, HttpRequest request) =>
@@ -304,6 +320,26 @@ public static class TelvaRiaRoutes
     }
 
     private static bool SameId(JToken reference, string id) => id != null && string.Equals((string)reference?["Id"], id, StringComparison.OrdinalIgnoreCase);
+
+    // The basketball area's teams: the shared teams with what the collection "basketballteams" adds to a team of its
+    // id (a team of the shared data gets its conference and division there).
+    private static IEnumerable<JObject> BasketballTeams(Store store, Func<JObject, bool> predicate)
+    {
+        var extras = store.All("basketballteams").ToList();
+        foreach (var team in store.Where("teams", predicate))
+        {
+            var extra = extras.FirstOrDefault(e => string.Equals((string)e["Id"], (string)team["Id"], StringComparison.OrdinalIgnoreCase));
+            if (extra == null)
+            {
+                yield return team;
+                continue;
+            }
+            var merged = (JObject)team.DeepClone();
+            foreach (var property in extra.Properties().Where(p => p.Name != "Id"))
+                merged[property.Name] = property.Value.DeepClone();
+            yield return merged;
+        }
+    }
 
     private static bool IsTrue(string value) => bool.TryParse(value, out var b) && b;
 
