@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Pelberia.PelberiaAppState;
-using Pelberia.StateManager;
+using Synergy.SynergyAppState;
+using Synergy.StateManager;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.Utilities;
@@ -60,7 +60,7 @@ namespace Pelberia.Common.Highlighting
                 _iconDictionary.Add(iconSet.Icon, iconSet.Sprite);
             }
 
-            PlatformState platform = PelberiaStateManager.GetSingleton<PlatformState>(false);
+            PlatformState platform = SynergyStateManager.GetSingleton<PlatformState>(false);
             // Uses the main camera on 2D platforms and the XR head otherwise; Setup must run
             // before LateUpdate reads it.
             _headTransform = platform.Is2dPlatform ? Camera.main.transform : BaseXRDeviceManager.Instance.CameraRigHead;
