@@ -1,7 +1,7 @@
-// Stand-in of TelvaRia's data routes (the basketball area of the Pelberia web API, as 088's DataProvider calls it, and the
-// sport area's games of a team) and of
+// Stand-in of TelvaRia's data routes (the basketball area of the Pelberia web API, as 088's DataProvider calls it) and of
 // the heat map API (088 HeatMap/Model/ServiceAPI: Newtonsoft, the ServiceResponse envelope). Leagues, teams, players and
-// games are the shared collections; the basketball records are the collections "competitions", "divisions", "conferences",
+// games are the shared collections; the basketball records are the collections "basketballteams" (what the basketball area
+// adds to a shared team of its id: conference, division), "competitions", "divisions", "conferences",
 // "tags" (the teams' customer tags on possessions), "possessions" (PossessionEntity documents, with their "Play" types,
 // "Result", jumper "Distance" and the box score flags "Steal", "Block", "OffReb", "DefReb", "Foul"), "playcodes" (each play
 // code's name and heat map node), "playlists" (what the program generates), "courtzonestats" and "reportevents". Reports
@@ -40,16 +40,6 @@ public static class TelvaRiaRoutes
             var divisions = (body["DivisionIds"] as JArray)?.Values<string>().ToList();
             return Wire.Paged(BasketballTeams(store, t => SameId(t["League"], league) && playing.Contains((uint)t["Iid"])
                 && (divisions == null || divisions.Any(d => SameId(t["Division"], d)))), request);
-        });
-
-        // A team's games of a season (and competition), home or away: the sport area's list the
-        // program's games filter and tag views load.
-        app.MapGet("/sport/api/teams/{team}/games", (string team, HttpRequest request) =>
-        {
-            string season = request.Query["seasonId"], competition = request.Query["competitionId"];
-            return Wire.Paged(store.Where("games", g => (SameId(g["HomeTeam"], team) || SameId(g["AwayTeam"], team))
-                && (string.IsNullOrEmpty(season) || SameId(g["Season"], season))
-                && (string.IsNullOrEmpty(competition) || SameId(g["Competition"], competition))), request);
         });
 
         api.MapGet("/teams/{team}", (string team) =>
