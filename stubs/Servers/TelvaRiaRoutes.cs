@@ -316,19 +316,16 @@ public static class TelvaRiaRoutes
     private static IEnumerable<JObject> BasketballTeams(Store store, Func<JObject, bool> predicate)
     {
         var extras = store.All("basketballteams").ToList();
-        foreach (var team in store.Where("teams", predicate))
+        return store.All("teams").Select(team =>
         {
             var extra = extras.FirstOrDefault(e => string.Equals((string)e["Id"], (string)team["Id"], StringComparison.OrdinalIgnoreCase));
             if (extra == null)
-            {
-                yield return team;
-                continue;
-            }
+                return team;
             var merged = (JObject)team.DeepClone();
             foreach (var property in extra.Properties().Where(p => p.Name != "Id"))
                 merged[property.Name] = property.Value.DeepClone();
-            yield return merged;
-        }
+            return merged;
+        }).Where(predicate);
     }
 
     private static bool IsTrue(string value) => bool.TryParse(value, out var b) && b;
@@ -348,7 +345,7 @@ public static class TelvaRiaRoutes
         public Refs(Store store)
         {
             games = ByIid(store.All("games"));
-            teams = ByIid(store.All("teams"));
+            teams = ByIid(BasketballTeams(store, _ => true));
             players = ByIid(store.All("players"));
             users = ByIid(store.All("users"));
         }
