@@ -50,7 +50,34 @@ namespace ReactiveUI
 
         public void Dispose() => _subscriptions.Dispose();
 
+        // A change the view's own listeners make while it is being rebuilt (e.g. an item's property
+        // set on its insertion) rebuilds it again once the current rebuild is done.
+        private bool _refreshing, _refreshAgain;
+
         private void Refresh()
+        {
+            if (_refreshing)
+            {
+                _refreshAgain = true;
+                return;
+            }
+            _refreshing = true;
+            try
+            {
+                do
+                {
+                    _refreshAgain = false;
+                    Rebuild();
+                }
+                while (_refreshAgain);
+            }
+            finally
+            {
+                _refreshing = false;
+            }
+        }
+
+        private void Rebuild()
         {
             // Values already made for a source item are kept, so the selector runs only for new items.
             var previous = new Dictionary<object, Queue<TValue>>(ReferenceEqualityComparer.Instance);

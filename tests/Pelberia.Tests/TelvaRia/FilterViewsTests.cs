@@ -397,9 +397,9 @@ public class FilterViewsTests
         Assert.True(vm.IsEnabled);
     }
 
-    // The games grid lists the team's games with the team's statistics of each (the totals, as the
-    // games load by default), each figure a link; the Away switch takes the away games only, and a
-    // pick of games in the grid sets the switches to the side the picked games share.
+    // The games grid lists the team's games, numbered by date, with the team's statistics of each
+    // (the totals, as the games load by default), each figure a link; the Away switch takes the away
+    // games only, and a pick of games in the grid sets the switches to the side the picked games share.
     [AvaloniaFact]
     public void The_games_grid_lists_the_games_and_the_away_switch_follows_the_pick()
     {
@@ -435,5 +435,11 @@ public class FilterViewsTests
         Dispatcher.UIThread.RunJobs();
         Assert.Equal(new[] { home }, vm.Model.Selected);
         Assert.False(awaySwitch.IsChecked);
+
+        // Games loaded in any order are numbered by their dates.
+        vm.Model.CreateFacets(new[] { G(5, hawks, bulls, bulls), G(3, hawks, bulls, bulls), G(4, celtics, hawks, celtics), G(1, hawks, bulls, bulls) });
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { (1, 1), (3, 2), (4, 3), (5, 4) }, vm.Model.VisibleFacets.OfType<global::TelvaRia.Model.DataFilters.NumberedFilterFacet<BasketballGameStats>>()
+            .Select(f => (f.Model.Date.Day, f.Number)).OrderBy(n => n.Day));
     }
 }
