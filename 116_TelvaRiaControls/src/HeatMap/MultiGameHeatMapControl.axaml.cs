@@ -71,6 +71,14 @@ namespace TelvaRia.Controls.HeatMap
         {
             InitializeComponent();
 
+            // Bound to this control itself rather than found up the visual tree: an ancestor lost as
+            // the page leaves would clear the template and rebuild the markers while they detach.
+            var objectsLayer = this.Get<HeatMapLayerControl>("ObjectsLayer");
+            objectsLayer.Bind(ItemsControl.ItemTemplateProperty, this.GetObservable(ElementTemplateProperty));
+            var objectDetailsLayer = this.Get<HeatMapLayerControl>("ObjectDetailsLayer");
+            objectDetailsLayer.Bind(ItemsControl.ItemsSourceProperty, this.GetObservable(ObjectsItemsSourceProperty));
+            objectDetailsLayer.Bind(ItemsControl.ItemTemplateProperty, this.GetObservable(ObjectDetailsElementTemplateProperty));
+
             CellsLayer2pt = (CellTypeLayer)GetLayerByName(nameof(CellsLayer2pt));
             CellsLayer3pt = (CellTypeLayer)GetLayerByName(nameof(CellsLayer3pt));
 

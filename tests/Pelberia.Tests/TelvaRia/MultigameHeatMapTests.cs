@@ -112,6 +112,15 @@ public class MultigameHeatMapTests : IDisposable
         Assert.Equal((9d, 405d), markers["3pt"]);
         Assert.True(heatMap.ObjectsLayer.IsVisible);
 
+        // The page left and shown again (the heat map detached and attached) keeps its markers.
+        var window = (Window)TopLevel.GetTopLevel(heatMap)!;
+        var page = window.Content;
+        window.Content = null;
+        Dispatcher.UIThread.RunJobs();
+        window.Content = page;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(2, ((ZoomHeatMapLayerControl)heatMap.ObjectsLayer).GetRealizedContainers().Count());
+
         // Zones: the rim zone made its one shot, the left corner three missed.
         heatMap.ShowType = MultiGameShowType.ShootingZones;
         heatMap.HeatMapShowType = HeatMapShowType.ShootingZones;
