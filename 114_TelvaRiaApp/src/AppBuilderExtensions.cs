@@ -229,6 +229,7 @@ public static class AppBuilderExtensions
 
             // The modal dialogs the modals service opens.
             .RegisterViewFor<TelvaRia.Core.ViewModels.Video.EditorParamsViewModel, Views.Video.EditorParamsView>()
+            .RegisterViewFor<TelvaRia.Core.ViewModels.ReportGrid.ReportRowEditViewModel, Views.ReportGrid.ReportRowEditView>()
             .RegisterViewFor<TagsByGamesViewModel, TagsByGamesView>()
             .RegisterViewFor<GamesGroupsViewModel, GamesGroupsView>()
             .RegisterViewFor<SingleGameTagsViewModel, SingleGameTagsView>()
@@ -258,6 +259,9 @@ public static class AppBuilderExtensions
             .RegisterInstance<IReadonlyDependencyResolverEx, LightInjectDependencyResolver>(resolver);
 
         Locator.SetLocator(resolver);
+        // The PDF services take their factory from the locator (RegisterPdfComponents), which is now
+        // the container: the PDF platform registers its factory there too.
+        Pelberia.Pdf.PdfPlatform.Register();
 
         return builder;
     }

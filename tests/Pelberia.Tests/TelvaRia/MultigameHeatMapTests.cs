@@ -50,9 +50,16 @@ public class MultigameHeatMapTests : IDisposable
     {
         RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
         Locator.CurrentMutable.RegisterConstant<IHeatMapSettingsProvider>(new Settings(), null);
+        // The page's tools and filters hold the filters' router host, activated as the program's
+        // UseReactiveUI sets up.
+        Locator.CurrentMutable.RegisterConstant<IActivationForViewFetcher>(new AvaloniaActivationForViewFetcher());
     }
 
-    public void Dispose() => RxApp.MainThreadScheduler = _scheduler;
+    public void Dispose()
+    {
+        RxApp.MainThreadScheduler = _scheduler;
+        Locator.CurrentMutable.UnregisterCurrent(typeof(IActivationForViewFetcher));
+    }
 
     // The courts are rasterised to find their cells, which needs the program's Skia renderer.
     private static T Show<T>(T content) where T : Control
@@ -104,6 +111,15 @@ public class MultigameHeatMapTests : IDisposable
         Assert.Equal((243d, 405d), markers["2pt"]);
         Assert.Equal((9d, 405d), markers["3pt"]);
         Assert.True(heatMap.ObjectsLayer.IsVisible);
+
+        // The page left and shown again (the heat map detached and attached) keeps its markers.
+        var window = (Window)TopLevel.GetTopLevel(heatMap)!;
+        var page = window.Content;
+        window.Content = null;
+        Dispatcher.UIThread.RunJobs();
+        window.Content = page;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(2, ((ZoomHeatMapLayerControl)heatMap.ObjectsLayer).GetRealizedContainers().Count());
 
         // Zones: the rim zone made its one shot, the left corner three missed.
         heatMap.ShowType = MultiGameShowType.ShootingZones;
