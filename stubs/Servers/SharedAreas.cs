@@ -147,6 +147,14 @@ public static class SharedAreas
 
     private static void MapSport(RouteGroupBuilder sport, Store store)
     {
+        // A team's games, of a season and, where asked, of one competition.
+        sport.MapGet("/teams/{team}/games", (HttpRequest request, string team) =>
+        {
+            string season = request.Query["seasonId"], competition = request.Query["competitionId"];
+            return Wire.Paged(store.Where("games", g => (Id(g["HomeTeam"]) == team || Id(g["AwayTeam"]) == team)
+                && (string.IsNullOrEmpty(season) || Id(g["Season"]) == season)
+                && (string.IsNullOrEmpty(competition) || Id(g["Competition"]) == competition)), request);
+        });
         foreach (var name in new[] { "sports", "leagues", "seasons", "teams" })
         {
             sport.MapGet($"/{name}", (HttpRequest request) =>
