@@ -34,7 +34,7 @@ namespace Pelberia.Common.Procedures
             {
                 string localId = selectedChildren[0].LocalId;
                 // Scale-related fields limit the gizmo to scaling only.
-                if (localId == nameof(ChildSetAction.Scale) || localId == nameof(ChildSetAction.IsRelativeScale))
+                if (localId == nameof(TransformConfigurationAction.Scale) || localId == nameof(TransformConfigurationAction.IsRelativeScale))
                 {
                     info.ScaleOnly = true;
                 }
@@ -160,8 +160,8 @@ namespace Pelberia.Common.Procedures
         public override string Validate(TypeInstanceTracker displayTracker)
         {
             // Target is checked first; Parent is checked only when Target gives no error.
-            return ValidateReferenceField(displayTracker, nameof(ChildInstanceAction.Target), out GameObject target, false) ??
-                ValidateReferenceField(displayTracker, nameof(ChildSetAction.Parent), out GameObject parent, false);
+            return ValidateReferenceField(displayTracker, nameof(TransformConfigurationAction.Target), out GameObject target, false) ??
+                ValidateReferenceField(displayTracker, nameof(TransformConfigurationAction.Parent), out GameObject parent, false);
         }
     }
 }

@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using TMPro;
+using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem;
@@ -153,9 +154,9 @@ namespace Pelberia.Common.Procedures
             // While an import is running the thumbnail is not rebuilt, because the configuration
             // is still changing.
             if (_procedureEditor.ModelImport.State.Mode.Value != ProcedureModelImport.ImportMode.None) return;
-            // Mode values at or below Edit mean the player has not started, so the cache and
-            // loader below cannot be used yet.
-            if (_player.State.Mode.Value <= ProcedurePlayer.Mode.Edit) // May happen before player has started
+            // Mode values at or below TransitioningOutgoing mean the player has not set up its
+            // content yet, so the cache and loader below cannot be used yet.
+            if (_player.State.Mode.Value <= ProcedurePlayerMode.TransitioningOutgoing) // May happen before player has started
             {
                 _imageLoaderAndDisplayer.SetImageToPath(null);
                 return;

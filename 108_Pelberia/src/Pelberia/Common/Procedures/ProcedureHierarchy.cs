@@ -1,6 +1,7 @@
 using Pelberia.Common.JsonEditor;
 using System.Collections.Generic;
 using System.Linq;
+using Synergy.SynergyAppState;
 using UnityEngine;
 
 namespace Pelberia.Common.Procedures
@@ -85,9 +86,9 @@ namespace Pelberia.Common.Procedures
             var livePlayer = _procedureEditor?.CurrentLivePlayer;
             errorMsg = null;
 
-            // Resolves only once the player mode is Store or later; earlier modes, or a missing
-            // player or state, return null with no error message.
-            if (livePlayer != null && livePlayer.State != null && livePlayer.State.Mode.Value >= ProcedurePlayerStateEnums.Mode.Store)
+            // Resolves only once the player has its content (TransitioningIncoming or later);
+            // earlier modes, or a missing player or state, return null with no error message.
+            if (livePlayer != null && livePlayer.State != null && livePlayer.State.Mode.Value >= ProcedurePlayerMode.TransitioningIncoming)
             {
                 // should be initialized by now, hopefully
                 var referenceManager = livePlayer.ReferenceManager;

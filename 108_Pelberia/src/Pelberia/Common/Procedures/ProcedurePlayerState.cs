@@ -132,6 +132,8 @@ namespace Pelberia.Common.Procedures
         public StateField<bool> LanguageRequested = new StateField<bool>();
         public StateField<bool> GuidanceRequested = new StateField<bool>();
         public StateField<bool> JumpRequested = new StateField<bool>();
+        public StateField<bool> GuidanceEnabled = new StateField<bool>(true);
+        public StateField<bool> JumpEnabled = new StateField<bool>(true);
         public StateField<float> Volume = new StateField<float>(1);
         public StateField<bool> GuidanceSpeakPlaying = new StateField<bool>(false);
 

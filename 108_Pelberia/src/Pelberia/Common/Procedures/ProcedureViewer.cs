@@ -325,7 +325,7 @@ namespace Pelberia.Common.Procedures
             {
                 _procedurePlayer.State.Mode.Set(ProcedurePlayerMode.ERROR);
                 loadingSystem.ReleaseReservedMemory(this);
-                return (false, new BelvoTo.InternalBackend.SynergyHttpError(BelvoTo.InternalBackend.SynergyErrorStatus.UpgradeRequired, versionCheckMessage, true));
+                return (false, new BelvoTo.InternalBackend.SynergyHttpError(BelvoTo.InternalBackend.Analytics.SynergyErrorStatus.UpgradeRequired, versionCheckMessage, true));
             }
 
             _contentMenu = _viewerRoot.UIRoot.GetComponentInChildren<ContentEditMenu>();

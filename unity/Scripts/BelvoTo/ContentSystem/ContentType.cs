@@ -1,0 +1,61 @@
+namespace BelvoTo.ContentSystem
+{
+    /// <summary>
+    /// The kinds of content a space holds and a viewer shows. The spellings the app's modules use
+    /// for the same kind are kept as aliases.
+    /// </summary>
+    public enum ContentType
+    {
+        None,
+        Null,
+        Model,
+        ModelExternal,
+        Image,
+        Video,
+        VIDEO360,
+        SHARED_MODEL,
+        SHARED_VIDEO360,
+        Audio,
+        Document,
+        Pdf,
+        Procedure,
+        Environment,
+        Scene,
+        Room,
+        Portal,
+        Measurement,
+        EmptyViewer,
+        WebBrowser,
+        Iot,
+        IoTDashboard,
+        Note,
+        Sketch,
+        Whiteboard,
+        Equipment,
+        AvatarVisual,
+        PortableFacilityDescription,
+        Screenspace,
+        /// <summary>No content kind: a setting that must not pick one.</summary>
+        DONT_USE,
+
+        MODEL = Model,
+        Model3D = Model,
+        Model3d = Model,
+        SynergyModel3d = Model,
+        Gltf = Model,
+        Asset3D = Model,
+        _3DObject = Model,
+        IMAGE = Image,
+        IMAGES = Image,
+        PICTURE = Image,
+        VIDEO = Video,
+        AUDIO = Audio,
+        DOCUMENT = Document,
+        PDF = Pdf,
+        ProcedureFile = Procedure,
+        PORTAL = Portal,
+        MEASUREMENT_HANDLE = Measurement,
+        Web = WebBrowser,
+        IOT_DEVICE = Iot,
+    }
+}

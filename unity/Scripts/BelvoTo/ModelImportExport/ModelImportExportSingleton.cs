@@ -1,0 +1,10 @@
+using BelvoTo.Utilities;
+
+namespace BelvoTo.ModelImportExport
+{
+    /// <summary>The one model importer and exporter of the app.</summary>
+    public class ModelImportExportSingleton : MonoSingleton<ModelImportExportSingleton>
+    {
+        public GltfModelImporter Importer { get; } = new GltfModelImporter();
+    }
+}
