@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using BelvoTo.ContentSystem.Tags;
 
 namespace BelvoTo.InternalBackend
 {
@@ -18,5 +19,20 @@ namespace BelvoTo.InternalBackend
         public string md5;
         public List<string> tags = new List<string>();
         public string workspaceIdentifier;
+        public bool sharedReadOnlyFile;
+        public CustomMetaData MetaData;
+
+        /// <summary>A file shared from another workspace, which this one can read but not change.</summary>
+        public bool IsSharedReadOnly => sharedReadOnlyFile;
+
+        /// <summary>The title the file is shown by: its given title, else its file name without extension.</summary>
+        public string GetDisplayTitle()
+        {
+            if (!string.IsNullOrEmpty(MetaData?.Title))
+            {
+                return MetaData.Title;
+            }
+            return System.IO.Path.GetFileNameWithoutExtension(originalFileName ?? fileName ?? "");
+        }
     }
 }

@@ -1067,7 +1067,7 @@ namespace Pelberia.Common.Procedures
             contentSpaceManager.ActiveContentSpace.Title = spaceName;
             contentSpaceManager.SaveContentSpace(spawnVRPanorama?.TakeThumbnail(), spawnVRPanorama?.PanoThumbnailImage, false,
                 savedFile => OnContentSpaceSaved(savedFile, saveCompletion),
-                errorMessage: msg =>
+                onFailedSaving: msg =>
                 {
                     CloseAndReport("Could not create procedure", msg.ToString());
                     saveCompletion.SetResult(null);

@@ -246,7 +246,7 @@ namespace Pelberia.Common.Procedures
                 Debug.Log("[ProcedureViewer] Migrating procedure viewer from old format to new format...");
                 string json = JsonHelper.ToJson(_viewerRoot.ContentViewerSetup, false, TypeNameHandling.Auto, NullValueHandling.Include);
                 
-                _viewerRoot.ContentViewerSetup = JsonHelper.FromJson<ProcedureViewerSetup>(json, ContentSpaceSetup.RestrictedJsonTypes) as ContentViewerSetup;
+                _viewerRoot.ContentViewerSetup = JsonHelper.FromJson(json, typeof(ProcedureViewerSetup), ContentSpaceSetup.RestrictedJsonTypes) as ContentViewerSetup;
             }
 
             // The component is created only once, so a repeat Setup reuses the existing sync

@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using BelvoTo.ContentSystem.DataManagement;
+using BelvoTo.ContentSystem.Viewers;
+using BelvoTo.InternalBackend;
+using BelvoTo.InternalBackend.Analytics;
+using BelvoTo.Utilities;
+using Synergy.StateManager;
+using UnityEngine;
+
+namespace BelvoTo.ContentSystem
+{
+    /// <summary>
+    /// The spaces of the workspace and the one that is open: lists the workspace's spaces and
+    /// content, creates, loads, saves, renames and deletes spaces, spawns the viewers of the open
+    /// space (its environment and the content placed in it), and tells the app as a space loads,
+    /// activates, unloads or fails to load.
+    /// </summary>
+    public class ContentSpaceManager : MonoSingleton<ContentSpaceManager>
+    {
+        public enum ContentSpaceLoadFailedReason
+        {
+            NotFound,
+            Unreadable,
+            EnvironmentMissing,
+        }
+
+        /// <summary>The tag the workspace's space files carry.</summary>
+        public const string SpaceTag = "Room";
+        public const string FavoriteTag = "Favorite";
+
+        [SerializeField] private ContentViewerSpawner _viewerSpawner;
+        [SerializeField] private Transform _spaceParent;
+
+        private ContentSpaceManagerState _state;
+        private StorageManager _storageManager;
+        private int _nextViewerId = 1;
+
+        public ContentSpace ActiveContentSpace { get; private set; }
+        public ContentSpace CurrentContentSpace => ActiveContentSpace;
+        public ContentSpaceLoader Loader { get; } = new ContentSpaceLoader();
+
+        public ContentSystemManager ContentSystemManager => ContentSystemManager.Instance;
+        public StorageManager StorageManager => ContentSystemManager != null ? ContentSystemManager.StorageManager : _storageManager ??= new StorageManager();
+
+        public event Action ContentSpaceCreated;
+        public event Action ContentSpaceDeleted;
+        public event Action<ContentSpace> ContentSpaceLoaded;
+        public event Action<ContentSpace> ContentSpaceLoadedAnchorsSnapped;
+        public event Action<ContentSpaceLoadFailedReason, string, string> ContentSpaceLoadFailed;
+        public event Action<ContentSpace> ContentSpaceUnloading;
+        public event Action<ContentSpace> ContentSpaceUnloaded;
+        public event Action OnContentSpaceActivatedEvent;
+        public event Action OnContentSpaceDeactivatedEvent;
+        public event Action StorageManagerInitialized;
+        public event Action EnvironmentLoaded;
+
+        /// <summary>Publishes the space state; the storage is ready from here on.</summary>
+        public void Init()
+        {
+            _viewerSpawner ??= GetComponent<ContentViewerSpawner>() ?? gameObject.AddComponent<ContentViewerSpawner>();
+            if (_state == null)
+            {
+                _state = new ContentSpaceManagerState();
+                _state.Publish();
+            }
+            StorageManagerInitialized?.Invoke();
+        }
+
+        private ContentSpaceManagerState State
+        {
+            get
+            {
+                if (_state == null)
+                {
+                    Init();
+                }
+                return _state;
+            }
+        }
+
+        #region Listing
+
+        /// <summary>
+        /// The workspace's files of a content kind that carry all the required tags and none of the
+        /// excluded ones, newest first.
+        /// </summary>
+        public async void ListAllContentOfType(ContentType contentType, Action<List<BackendFileInfo>> onSuccess, List<string> requiredTags,
+            Action<SynergyHttpError> onError, List<string> excludedTags = null, bool includeSharedWorkspace = false, bool forceRefresh = false)
+        {
+            var (files, error) = await StorageManager.ListFilesAsync(requiredTags);
+            if (error != null)
+            {
+                onError?.Invoke(error);
+                return;
+            }
+            onSuccess?.Invoke(files
+                .Where(file => FileUtilities.GetContentTypeFromFileInfo(file) == contentType &&
+                               (excludedTags == null || !excludedTags.Any(tag => file.tags?.Contains(tag) == true)) &&
+                               (includeSharedWorkspace || !file.IsSharedReadOnly))
+                .OrderByDescending(file => file.lastModifiedWithTime)
+                .ToList());
+        }
+
+        public void ListAllContentSpaces(Action<List<BackendFileInfo>> onSuccess, bool forceRefresh = false, Action<SynergyHttpError> onError = null)
+        {
+            ListAllContentOfType(ContentType.Room, onSuccess, null, onError, null, true, forceRefresh);
+        }
+
+        #endregion
+
+        #region Spaces
+
+        /// <summary>Opens a new space (not saved yet) with the environment, which loads into it.</summary>
+        public Task<bool> CreateContentSpace(BackendFileInfo environment, string title)
+        {
+            var setup = new ContentSpaceSetup { Title = title, Environment = environment };
+            return ActivateContentSpace(new ContentSpace(null, setup));
+        }
+
+        /// <summary>Opens a space of the workspace: reads its file and spawns its environment and viewers.</summary>
+        public async Task<bool> LoadContentSpace(BackendFileInfo spaceFile)
+        {
+            var json = spaceFile == null ? null : await StorageManager.ReadFileAsAsciiStringAsync(spaceFile);
+            if (json == null)
+            {
+                Fail(ContentSpaceLoadFailedReason.NotFound, "Could not load space", $"The space {spaceFile?.GetDisplayTitle()} could not be found.");
+                return false;
+            }
+            ContentSpaceSetup setup;
+            try
+            {
+                setup = ContentSpaceSetup.DecodeFromJson(json);
+            }
+            catch (Exception e)
+            {
+                Fail(ContentSpaceLoadFailedReason.Unreadable, "Could not load space", $"The space {spaceFile.GetDisplayTitle()} could not be read: {e.Message}");
+                return false;
+            }
+            return await ActivateContentSpace(new ContentSpace(spaceFile, setup));
+        }
+
+        private async Task<bool> ActivateContentSpace(ContentSpace space)
+        {
+            UnloadContentSpace();
+            State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loading);
+            ActiveContentSpace = space;
+            OnContentSpaceActivatedEvent?.Invoke();
+
+            var environment = space.Environment;
+            if (environment != null && !space.IsARSpace)
+            {
+                var environmentSetup = new ModelViewerSetup { Title = environment.GetDisplayTitle(), EnvironmentLocked = true, LockedState = true };
+                environmentSetup.ContentSetups.Add(new ContentSetup { File = environment });
+                var viewer = SpawnViewer(environmentSetup, ViewerCategory.Environment);
+                if (viewer.Viewer is ModelViewer modelViewer)
+                {
+                    modelViewer.IsEnvironmentViewer = true;
+                }
+                if (!await viewer.LoadContentAsync())
+                {
+                    Fail(ContentSpaceLoadFailedReason.EnvironmentMissing, "Could not load environment", $"The environment {environment.GetDisplayTitle()} could not be loaded.");
+                }
+                EnvironmentLoaded?.Invoke();
+            }
+
+            var viewers = space.GetContentSpaceSetupViewers();
+            foreach (var viewerSetup in viewers)
+            {
+                var viewer = SpawnViewer(viewerSetup, ViewerCategory.Permanent);
+                await viewer.LoadContentAsync();
+            }
+            State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loaded);
+            ContentSpaceLoaded?.Invoke(space);
+            ContentSpaceLoadedAnchorsSnapped?.Invoke(space);
+            State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Ready);
+            Debug.Log($"[ContentSpaceManager] Space {space.Title} loaded with {viewers.Count} viewers");
+            return true;
+        }
+
+        /// <summary>Closes the open space: its viewers go.</summary>
+        public void UnloadContentSpace()
+        {
+            var space = ActiveContentSpace;
+            if (space == null)
+            {
+                return;
+            }
+            ContentSpaceUnloading?.Invoke(space);
+            foreach (var viewer in space.GetPermanentViewers().Concat(space.GetEnvironmentViewers()))
+            {
+                if (viewer is ViewerRoot root && root != null)
+                {
+                    space.RemoveViewer(viewer);
+                    Destroy(root.gameObject);
+                }
+            }
+            ActiveContentSpace = null;
+            Loader.ReleaseAll();
+            OnContentSpaceDeactivatedEvent?.Invoke();
+            ContentSpaceUnloaded?.Invoke(space);
+            State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Idle);
+        }
+
+        private void Fail(ContentSpaceLoadFailedReason reason, string title, string message)
+        {
+            Debug.LogWarning($"[ContentSpaceManager] {title}: {message}");
+            ContentSpaceLoadFailed?.Invoke(reason, title, message);
+        }
+
+        /// <summary>
+        /// Saves the open space (its viewers as they stand now) to its file, or as a new space file
+        /// when it has none yet (or asNew), with the thumbnail given.
+        /// </summary>
+        public void SaveContentSpace(Texture2D customThumbnail = null, Texture2D customPanoThumbnail = null, bool saveAsNew = false,
+            Action<BackendFileInfo> onFinished = null, Action<SynergyHttpError> onFailedSaving = null)
+        {
+            var space = ActiveContentSpace;
+            if (space == null)
+            {
+                onFailedSaving?.Invoke(new SynergyHttpError(SynergyErrorStatus.Error, "No space is open"));
+                return;
+            }
+            var content = Encoding.UTF8.GetBytes(space.GetContentSpaceSetup().EncodeToJson());
+            var thumbnail = customThumbnail != null ? customThumbnail.EncodeToPNG() : null;
+            var fileName = (space.Title ?? "Space") + "." + FileUtilities.GetExtension(FileType.ContentSpace);
+            var created = space.SpaceFile == null || saveAsNew;
+            Action<BackendFileInfo> saved = file =>
+            {
+                space.SpaceFile = file;
+                if (created)
+                {
+                    ContentSpaceCreated?.Invoke();
+                }
+                onFinished?.Invoke(file);
+            };
+            if (created)
+            {
+                StorageManager.Upload(new List<string> { SpaceTag }, new List<string>(), fileName, content, thumbnail, null, null, null, OperationPriority.High, saved, onFailedSaving);
+            }
+            else
+            {
+                StorageManager.ModifyFileFullCall(space.SpaceFile.tags, new List<string>(), space.SpaceFile, fileName, content, thumbnail, null, null, space.SpaceFile.MetaData,
+                    OperationPriority.High, saved, onFailedSaving);
+            }
+        }
+
+        public void DeleteContentSpace(BackendFileInfo spaceFile, Action onSuccess, Action<SynergyHttpError> onError)
+        {
+            StorageManager.Delete(spaceFile, () =>
+            {
+                ContentSpaceDeleted?.Invoke();
+                onSuccess?.Invoke();
+            }, onError);
+        }
+
+        public async void RenameContentSpaceFile(BackendFileInfo spaceFile, string newName)
+        {
+            var (info, _) = await StorageManager.GetNewestFileInfoAsync(spaceFile.id);
+            if (info == null)
+            {
+                return;
+            }
+            info.MetaData ??= new Tags.CustomMetaData();
+            info.MetaData.Title = newName;
+            await StorageManager.UpdateInfoAsync(info);
+            spaceFile.MetaData = info.MetaData;
+            if (ActiveContentSpace?.SpaceFile?.id == spaceFile.id)
+            {
+                ActiveContentSpace.Title = newName;
+            }
+        }
+
+        public async void SetSpaceAsFavorite(BackendFileInfo spaceFile, bool favorite, Action onSuccess, Action<SynergyHttpError> onError)
+        {
+            var (info, error) = await StorageManager.GetNewestFileInfoAsync(spaceFile?.id);
+            if (info == null)
+            {
+                onError?.Invoke(error);
+                return;
+            }
+            info.tags ??= new List<string>();
+            info.tags.Remove(FavoriteTag);
+            if (favorite)
+            {
+                info.tags.Add(FavoriteTag);
+            }
+            var updateError = await StorageManager.UpdateInfoAsync(info);
+            if (updateError != null)
+            {
+                onError?.Invoke(updateError);
+                return;
+            }
+            spaceFile.tags = info.tags;
+            onSuccess?.Invoke();
+        }
+
+        #endregion
+
+        #region Viewers
+
+        /// <summary>Spawns a viewer of the setup in the open space (its content loads after).</summary>
+        public ViewerRoot SpawnViewer(ContentViewerSetup setup, ViewerCategory category = ViewerCategory.Permanent)
+        {
+            if (string.IsNullOrEmpty(setup.UniqueId))
+            {
+                setup.UniqueId = GetAvailableViewerId();
+            }
+            var parent = _spaceParent != null ? _spaceParent : transform;
+            var root = _viewerSpawner.Spawn(setup, parent);
+            ActiveContentSpace?.AddViewer(root, category);
+            return root;
+        }
+
+        /// <summary>A viewer id no viewer of the space has.</summary>
+        public string GetAvailableViewerId()
+        {
+            var used = new HashSet<string>((ActiveContentSpace?.GetPermanentViewers() ?? new List<IContentViewer>())
+                .Concat(ActiveContentSpace?.GetEnvironmentViewers() ?? new List<IContentViewer>())
+                .Select(v => v.UniqueID).Where(id => id != null));
+            string id;
+            do
+            {
+                id = (_nextViewerId++).ToString();
+            } while (used.Contains(id));
+            return id;
+        }
+
+        /// <summary>The viewer of the open space with the id, or null.</summary>
+        public ViewerRoot GetViewer(string uniqueId) =>
+            ActiveContentSpace?.GetPermanentViewers().Concat(ActiveContentSpace.GetEnvironmentViewers()).OfType<ViewerRoot>().FirstOrDefault(v => v.UniqueID == uniqueId);
+
+        #endregion
+    }
+}

@@ -1,0 +1,415 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using BelvoTo.ContentSystem.Tags;
+using BelvoTo.InternalBackend;
+using BelvoTo.InternalBackend.Analytics;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace BelvoTo.ContentSystem
+{
+    /// <summary>
+    /// The workspace's files for the content system: listed, read, uploaded, changed and deleted
+    /// through the backend's storage API, with every file read or written kept in the workspace's
+    /// cache on this device (the file, its thumbnail and content metadata, and an index of the
+    /// listings). Offline (no backend, or offline mode) the cache alone answers. Requests answer
+    /// through their callbacks, or as tasks.
+    /// </summary>
+    public class StorageManager
+    {
+        private const string IndexFileName = "index.json";
+        private BackendConnection _backend;
+        private bool _offline;
+        private string _workspace = "default";
+
+        public BackendConnection GetBackend() => _backend;
+
+        /// <summary>The backend requests go to (none: only the cache answers).</summary>
+        public void SetBackend(BackendConnection backend)
+        {
+            _backend = backend;
+            if (backend?.WorkspaceId != null)
+            {
+                _workspace = backend.WorkspaceId;
+            }
+        }
+
+        private bool Online => _backend != null && !_offline;
+
+        public void SetOnlineMode()
+        {
+            _offline = false;
+        }
+
+        /// <summary>Only the cache answers from here on.</summary>
+        public void SetOfflineMode()
+        {
+            _offline = true;
+        }
+
+        public string GetWorkSpace() => _workspace;
+
+        public void SetWorkspace(string workspaceId)
+        {
+            _workspace = string.IsNullOrEmpty(workspaceId) ? "default" : workspaceId;
+            _backend?.SetWorkspace(workspaceId);
+        }
+
+        /// <summary>The folder of the current workspace's cached files.</summary>
+        public string WorkspaceFolder
+        {
+            get
+            {
+                var folder = Path.Combine(Application.persistentDataPath, "ContentStorage", _workspace);
+                Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
+
+        private string IndexPath => Path.Combine(WorkspaceFolder, IndexFileName);
+
+        private List<BackendFileInfo> ReadIndex()
+        {
+            return File.Exists(IndexPath)
+                ? JsonConvert.DeserializeObject<List<BackendFileInfo>>(File.ReadAllText(IndexPath)) ?? new List<BackendFileInfo>()
+                : new List<BackendFileInfo>();
+        }
+
+        private void WriteIndex(List<BackendFileInfo> index)
+        {
+            File.WriteAllText(IndexPath, JsonConvert.SerializeObject(index, Formatting.Indented));
+        }
+
+        private void CacheInfo(BackendFileInfo info)
+        {
+            var index = ReadIndex();
+            index.RemoveAll(other => other.id == info.id);
+            index.Add(info);
+            WriteIndex(index);
+        }
+
+        /// <summary>Where a file's content is kept on this device.</summary>
+        public string GetLocalPath(BackendFileInfo fileInfo) => Path.Combine(WorkspaceFolder, fileInfo.id + NormalizedExtension(fileInfo.fileExtension));
+
+        private string SidecarPath(BackendFileInfo fileInfo, string kind) => Path.Combine(WorkspaceFolder, fileInfo.id + "." + kind);
+
+        private static string NormalizedExtension(string extension) => string.IsNullOrEmpty(extension) ? "" : "." + extension.TrimStart('.');
+
+        private static SynergyHttpError NotFound(string id) =>
+            new SynergyHttpError(System.Net.HttpStatusCode.NotFound, $"No file {id} in the workspace");
+
+        #region Listings
+
+        /// <summary>The listings of the workspace's files that carry all the tags (all with none).</summary>
+        public async Task<(List<BackendFileInfo>, SynergyHttpError)> ListFilesAsync(IEnumerable<string> tags = null)
+        {
+            var tagList = tags?.ToList() ?? new List<string>();
+            if (Online)
+            {
+                var (files, error) = await _backend.ListFiles(tagList);
+                if (error != null)
+                {
+                    return (null, error);
+                }
+                foreach (var file in files)
+                {
+                    CacheInfo(file);
+                }
+                return (files, null);
+            }
+            return (ReadIndex().Where(info => tagList.All(tag => info.tags?.Contains(tag) == true)).ToList(), null);
+        }
+
+        public async Task<(BackendFileInfo, SynergyHttpError)> GetNewestFileInfoAsync(string id)
+        {
+            if (Online)
+            {
+                var (info, error) = await _backend.GetFileInfo(id);
+                if (info != null)
+                {
+                    CacheInfo(info);
+                }
+                return (info, error);
+            }
+            var cached = ReadIndex().FirstOrDefault(info => info.id == id);
+            return cached != null ? (cached, null) : (null, NotFound(id));
+        }
+
+        public async void GetNewestFileInfo(string id, OperationPriority priority, Action<BackendFileInfo> onSuccess, Action<SynergyHttpError> onError)
+        {
+            var (info, error) = await GetNewestFileInfoAsync(id);
+            if (error != null)
+            {
+                onError?.Invoke(error);
+            }
+            else
+            {
+                onSuccess?.Invoke(info);
+            }
+        }
+
+        public async Task<BackendFileInfo> GetLatestInfo(string id) => (await GetNewestFileInfoAsync(id)).Item1;
+
+        #endregion
+
+        #region Writing
+
+        /// <summary>
+        /// Adds a file to the workspace with its tags, thumbnail, metadata file and metadata; gives its
+        /// listing.
+        /// </summary>
+        public void Upload(List<string> tags, List<string> keywords, string fileName, byte[] content, byte[] thumbnail, byte[] panoThumbnail,
+            byte[] metadataFile, CustomMetaData metaData, OperationPriority priority, Action<BackendFileInfo> onSuccess, Action<SynergyHttpError> onError)
+        {
+            _ = Store(null, tags, fileName, content, thumbnail, metadataFile, metaData, onSuccess, onError);
+        }
+
+        /// <summary>Replaces a file's content (and what is given of its thumbnail and metadata), keeping its id.</summary>
+        public void ModifyFileFullCall(List<string> tags, List<string> keywords, BackendFileInfo fileInfo, string fileName, byte[] content, byte[] thumbnail,
+            byte[] panoThumbnail, byte[] metadataFile, CustomMetaData metaData, OperationPriority priority, Action<BackendFileInfo> onSuccess, Action<SynergyHttpError> onError)
+        {
+            if (fileInfo?.id == null)
+            {
+                onError?.Invoke(NotFound(null));
+                return;
+            }
+            if (fileInfo.IsSharedReadOnly)
+            {
+                onError?.Invoke(new SynergyHttpError(System.Net.HttpStatusCode.Forbidden, $"{fileInfo.GetDisplayTitle()} is shared read only"));
+                return;
+            }
+            _ = Store(fileInfo, tags ?? fileInfo.tags, fileName, content, thumbnail, metadataFile, metaData ?? fileInfo.MetaData, onSuccess, onError);
+        }
+
+        private async Task Store(BackendFileInfo existing, List<string> tags, string fileName, byte[] content, byte[] thumbnail, byte[] metadataFile,
+            CustomMetaData metaData, Action<BackendFileInfo> onSuccess, Action<SynergyHttpError> onError)
+        {
+            BackendFileInfo info;
+            try
+            {
+                if (content == null)
+                {
+                    throw new ArgumentException("No content to store");
+                }
+                if (Online)
+                {
+                    var payload = metaData != null ? JsonConvert.SerializeObject(metaData) : null;
+                    var (uploaded, error) = await _backend.UploadFile(existing?.id, fileName, content, tags, thumbnail, metadataFile, payload);
+                    if (error != null)
+                    {
+                        onError?.Invoke(error);
+                        return;
+                    }
+                    info = uploaded;
+                    info.MetaData ??= metaData;
+                }
+                else
+                {
+                    info = existing ?? new BackendFileInfo { id = Guid.NewGuid().ToString("N"), workspaceIdentifier = _workspace };
+                    info.fileName = fileName;
+                    info.originalFileName = fileName;
+                    info.fileExtension = Path.GetExtension(fileName)?.TrimStart('.');
+                    info.fileSize = content.Length;
+                    info.tags = tags?.ToList() ?? info.tags ?? new List<string>();
+                    info.MetaData = metaData ?? info.MetaData ?? new CustomMetaData();
+                    info.lastModified = DateTime.UtcNow.ToString("yyyy-MM-dd");
+                    info.lastModifiedWithTime = DateTime.UtcNow.ToString("o");
+                    info.md5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(content)).ToLowerInvariant();
+                }
+                var oldPath = existing?.fileExtension != null ? GetLocalPath(existing) : null;
+                if (oldPath != null && oldPath != GetLocalPath(info) && File.Exists(oldPath))
+                {
+                    File.Delete(oldPath);
+                }
+                await File.WriteAllBytesAsync(GetLocalPath(info), content);
+                if (thumbnail != null)
+                {
+                    await File.WriteAllBytesAsync(SidecarPath(info, "thumbnail"), thumbnail);
+                }
+                if (metadataFile != null)
+                {
+                    await File.WriteAllBytesAsync(SidecarPath(info, "metadata"), metadataFile);
+                }
+                CacheInfo(info);
+            }
+            catch (Exception e)
+            {
+                onError?.Invoke(new SynergyHttpError(SynergyErrorStatus.ExceptionInCallBack, e.Message));
+                return;
+            }
+            onSuccess?.Invoke(info);
+        }
+
+        /// <summary>Takes a file (and what is cached of it) out of the workspace.</summary>
+        public async void Delete(BackendFileInfo fileInfo, Action onSuccess, Action<SynergyHttpError> onError)
+        {
+            if (fileInfo?.id == null)
+            {
+                onError?.Invoke(NotFound(null));
+                return;
+            }
+            if (Online)
+            {
+                var error = await _backend.DeleteFile(fileInfo.id);
+                if (error != null)
+                {
+                    onError?.Invoke(error);
+                    return;
+                }
+            }
+            else if (ReadIndex().All(info => info.id != fileInfo.id))
+            {
+                onError?.Invoke(NotFound(fileInfo.id));
+                return;
+            }
+            RemoveInfoFromOfflineCache(fileInfo.id);
+            onSuccess?.Invoke();
+        }
+
+        /// <summary>Forgets a file's listing and everything cached of it.</summary>
+        public void RemoveInfoFromOfflineCache(string id)
+        {
+            var index = ReadIndex();
+            foreach (var info in index.Where(info => info.id == id).ToList())
+            {
+                foreach (var path in new[] { GetLocalPath(info), SidecarPath(info, "thumbnail"), SidecarPath(info, "metadata") })
+                {
+                    if (File.Exists(path))
+                    {
+                        File.Delete(path);
+                    }
+                }
+                index.Remove(info);
+            }
+            WriteIndex(index);
+        }
+
+        /// <summary>Changes a file's listing (its title, tags, ...) without touching its content.</summary>
+        public async Task<SynergyHttpError> UpdateInfoAsync(BackendFileInfo fileInfo)
+        {
+            if (Online)
+            {
+                var (content, error) = await ReadFileBytesAsync(fileInfo);
+                if (error != null)
+                {
+                    return error;
+                }
+                var (_, uploadError) = await _backend.UploadFile(fileInfo.id, fileInfo.originalFileName, content, fileInfo.tags, null, null,
+                    fileInfo.MetaData != null ? JsonConvert.SerializeObject(fileInfo.MetaData) : null);
+                if (uploadError != null)
+                {
+                    return uploadError;
+                }
+            }
+            CacheInfo(fileInfo);
+            return null;
+        }
+
+        #endregion
+
+        #region Reading
+
+        /// <summary>A file's content: from the cache when it holds this version of it, else downloaded into it.</summary>
+        public async Task<(byte[], SynergyHttpError)> ReadFileBytesAsync(BackendFileInfo fileInfo)
+        {
+            if (fileInfo?.id == null)
+            {
+                return (null, NotFound(null));
+            }
+            var path = GetLocalPath(fileInfo);
+            var cached = ReadIndex().FirstOrDefault(info => info.id == fileInfo.id);
+            if (File.Exists(path) && (!Online || cached?.md5 == fileInfo.md5))
+            {
+                return (await File.ReadAllBytesAsync(path), null);
+            }
+            if (!Online)
+            {
+                return (null, NotFound(fileInfo.id));
+            }
+            var (bytes, error) = await _backend.DownloadFile(fileInfo.id);
+            if (error != null)
+            {
+                return (null, error);
+            }
+            await File.WriteAllBytesAsync(path, bytes);
+            CacheInfo(fileInfo);
+            return (bytes, null);
+        }
+
+        /// <summary>Makes sure the file is in the cache; gives its path there.</summary>
+        public async Task<(string, SynergyHttpError)> DownloadToCacheAsync(BackendFileInfo fileInfo)
+        {
+            var (_, error) = await ReadFileBytesAsync(fileInfo);
+            return error != null ? (null, error) : (GetLocalPath(fileInfo), null);
+        }
+
+        public async void ReadFileAsAsciiString(BackendFileInfo fileInfo, OperationPriority priority, Action<string> onSuccess, Action<SynergyHttpError> onError)
+        {
+            var (bytes, error) = await ReadFileBytesAsync(fileInfo);
+            if (error != null)
+            {
+                onError?.Invoke(error);
+                return;
+            }
+            onSuccess?.Invoke(Encoding.UTF8.GetString(bytes));
+        }
+
+        public async Task<string> ReadFileAsAsciiStringAsync(BackendFileInfo fileInfo)
+        {
+            var (bytes, _) = await ReadFileBytesAsync(fileInfo);
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        }
+
+        public async Task<(byte[], SynergyHttpError)> GetThumbnailAsync(BackendFileInfo fileInfo)
+        {
+            if (fileInfo?.id == null)
+            {
+                return (null, NotFound(null));
+            }
+            var path = SidecarPath(fileInfo, "thumbnail");
+            if (File.Exists(path))
+            {
+                return (await File.ReadAllBytesAsync(path), null);
+            }
+            if (!Online)
+            {
+                return (null, NotFound(fileInfo.id + " thumbnail"));
+            }
+            var (bytes, error) = await _backend.DownloadThumbnail(fileInfo.id);
+            if (bytes != null)
+            {
+                await File.WriteAllBytesAsync(path, bytes);
+            }
+            return (bytes, error);
+        }
+
+        public async void GetThumbnail(BackendFileInfo fileInfo, Action<byte[]> onSuccess, Action<SynergyHttpError> onError = null)
+        {
+            var (bytes, error) = await GetThumbnailAsync(fileInfo);
+            if (bytes == null)
+            {
+                onError?.Invoke(error);
+                return;
+            }
+            onSuccess?.Invoke(bytes);
+        }
+
+        /// <summary>The file's content metadata (what the content processing measured of it), as uploaded with it.</summary>
+        public void GetContentMetadata(BackendFileInfo fileInfo, Action<byte[]> onSuccess, Action<SynergyHttpError> onError)
+        {
+            var path = fileInfo?.id == null ? null : SidecarPath(fileInfo, "metadata");
+            if (path == null || !File.Exists(path))
+            {
+                onError?.Invoke(NotFound(fileInfo?.id + " metadata"));
+                return;
+            }
+            onSuccess?.Invoke(File.ReadAllBytes(path));
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace BelvoTo.ContentSystem.Tags
+{
+    /// <summary>
+    /// What is told about a workspace file besides its name: its title and description, where to
+    /// read more, the memory its content takes once loaded, and how it was uploaded.
+    /// </summary>
+    public class CustomMetaData
+    {
+        public string Title;
+        public string Description;
+        public string InfoUrl;
+        public long MemoryUsage;
+        public List<string> UploadChoices;
+    }
+}

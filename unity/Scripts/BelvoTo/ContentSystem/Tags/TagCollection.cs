@@ -1,0 +1,21 @@
+namespace BelvoTo.ContentSystem.Tags
+{
+    /// <summary>The names of the tag collections the content browsers and uploaders keep.</summary>
+    public static class TagCollection
+    {
+        /// <summary>The tags the user picked for what they upload or filter by.</summary>
+        public const string Selected = "Selected";
+        public const string SELECTED_TAGS = Selected;
+        /// <summary>The tags offered to pick from.</summary>
+        public const string List = "List";
+        /// <summary>Tags filtering a browser for the moment.</summary>
+        public const string TEMP_FILTER_TAGS = "TempFilter";
+    }
+
+    /// <summary>A tag in one of the collections.</summary>
+    public class TagContainer
+    {
+        public string Tag;
+        public string Collection;
+    }
+}
