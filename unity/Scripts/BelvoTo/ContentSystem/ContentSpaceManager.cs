@@ -9,6 +9,7 @@ using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.Utilities;
 using Synergy.StateManager;
+using Synergy.SynergyAppState;
 using UnityEngine;
 
 namespace BelvoTo.ContentSystem
