@@ -214,6 +214,14 @@ namespace RTG
         ObjectCenterPivot,
     }
 
+    /// <summary>A coordinate axis, as gizmo handles drag along one.</summary>
+    public enum Axis
+    {
+        X = 0,
+        Y,
+        Z,
+    }
+
     public enum GizmoDragChannel
     {
         Offset = 0,

@@ -189,6 +189,7 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
+        public bool updateWhenOffscreen { get; set; }
         protected override Bounds LocalBounds => sharedMesh?.bounds ?? default;
         public void BakeMesh(Mesh mesh) => BakeMesh(mesh, false);
         // The mesh as it stands (no bones move here), scaled by the renderer's world scale when asked.

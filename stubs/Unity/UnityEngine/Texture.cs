@@ -42,6 +42,8 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color) { m_Pixels[Index(x, y)] = color; m_Encoded = null; }
         private int Index(int x, int y) => Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1);
         public void SetPixels(Color[] colors) { m_Pixels = Array.ConvertAll(colors, c => (Color32)c); m_Encoded = null; }
+        public Color GetPixel(int x, int y) => m_Pixels[Index(x, y)];
+        public Color[] GetPixels() => Array.ConvertAll(m_Pixels, c => (Color)c);
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
         public bool Reinitialize(int w, int h) { width = w; height = h; m_Pixels = new Color32[w * h]; m_Encoded = null; return true; }

@@ -11,6 +11,8 @@ namespace BelvoTo.ContentSystem
     {
         public BackendFileInfo File;
         public string Title;
+        /// <summary>Content made from this one that is shown in its place (an environment's processed model), if any.</summary>
+        public ContentSetup ChildSetup;
         [Newtonsoft.Json.JsonIgnore]
         public string LocalFilePath;
         [Newtonsoft.Json.JsonIgnore]

@@ -31,6 +31,9 @@ namespace BelvoTo.ContentSystem
             FloorOffset = _setup.FloorOffset;
         }
 
+        /// <summary>Where the space sits in the scene: its viewers are placed under it, and a physical space is anchored by moving it.</summary>
+        public Transform transform { get; internal set; }
+
         /// <summary>The space's file in the workspace; null for a space not saved yet.</summary>
         public BackendFileInfo SpaceFile { get; set; }
         public string Title

@@ -58,6 +58,11 @@ namespace BelvoTo.ContentSystem
         public event Action OnContentSpaceDeactivatedEvent;
         public event Action StorageManagerInitialized;
         public event Action EnvironmentLoaded;
+        /// <summary>A content's info panel asked for a web page, to open in a browser beside the panel.</summary>
+        public event Action<string, Transform> WebBrowserRequestedFromInfoPanelEvent;
+
+        /// <summary>The tag of the environment a new physical (AR) space shows in place of the room where no room can be seen.</summary>
+        public const string ARReplacementEnvironmentTag = "|sxr|arreplacementenvironment";
 
         /// <summary>Publishes the space state; the storage is ready from here on.</summary>
         public void Init()
@@ -148,6 +153,9 @@ namespace BelvoTo.ContentSystem
         {
             UnloadContentSpace();
             State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loading);
+            var spaceRoot = new GameObject("ContentSpace " + (space.Title ?? "new"));
+            spaceRoot.transform.SetParent(_spaceParent != null ? _spaceParent : transform, false);
+            space.transform = spaceRoot.transform;
             ActiveContentSpace = space;
             OnContentSpaceActivatedEvent?.Invoke();
 
@@ -200,6 +208,10 @@ namespace BelvoTo.ContentSystem
                 }
             }
             ActiveContentSpace = null;
+            if (space.transform != null)
+            {
+                Destroy(space.transform.gameObject);
+            }
             Loader.ReleaseAll();
             OnContentSpaceDeactivatedEvent?.Invoke();
             ContentSpaceUnloaded?.Invoke(space);
@@ -225,12 +237,15 @@ namespace BelvoTo.ContentSystem
                 onFailedSaving?.Invoke(new SynergyHttpError(SynergyErrorStatus.Error, "No space is open"));
                 return;
             }
-            var content = Encoding.UTF8.GetBytes(space.GetContentSpaceSetup().EncodeToJson());
+            var spaceSetup = space.GetContentSpaceSetup();
+            var content = Encoding.UTF8.GetBytes(spaceSetup.EncodeToJson());
             var thumbnail = customThumbnail != null ? customThumbnail.EncodeToPNG() : null;
             var fileName = (space.Title ?? "Space") + "." + FileUtilities.GetExtension(FileType.ContentSpace);
             var created = space.SpaceFile == null || saveAsNew;
             Action<BackendFileInfo> saved = file =>
             {
+                file.FileReferences = spaceSetup.GetFileReferences();
+                _ = StorageManager.UpdateInfoAsync(file);
                 space.SpaceFile = file;
                 if (created)
                 {
@@ -299,6 +314,74 @@ namespace BelvoTo.ContentSystem
             onSuccess?.Invoke();
         }
 
+        /// <summary>A copy of a space file under a new title, as a new space of the workspace.</summary>
+        public async void CopyContentSpaceFile(BackendFileInfo spaceFile, string newName, Action<BackendFileInfo> onSuccess, Action<SynergyHttpError> onError)
+        {
+            var (content, error) = await StorageManager.ReadFileBytesAsync(spaceFile);
+            if (content == null)
+            {
+                onError?.Invoke(error);
+                return;
+            }
+            var (thumbnail, _) = await StorageManager.GetThumbnailAsync(spaceFile);
+            var metaData = new Tags.CustomMetaData { Title = newName, Description = spaceFile.MetaData?.Description };
+            var fileName = newName + "." + FileUtilities.GetExtension(FileType.ContentSpace);
+            StorageManager.Upload(spaceFile.tags?.Where(t => t != FavoriteTag).ToList() ?? new List<string> { SpaceTag }, new List<string>(), fileName, content,
+                thumbnail, null, null, metaData, OperationPriority.Normal, copy =>
+                {
+                    copy.FileReferences = spaceFile.FileReferences;
+                    onSuccess?.Invoke(copy);
+                }, onError);
+        }
+
+        /// <summary>The environment of the workspace marked to stand in for the room in a new physical space, or null (the room itself is seen).</summary>
+        public async Task<BackendFileInfo> GetARReplacementEnvironment()
+        {
+            var (files, _) = await StorageManager.ListFilesAsync(new[] { ARReplacementEnvironmentTag });
+            return files?.OrderByDescending(f => f.lastModifiedWithTime).FirstOrDefault();
+        }
+
+        /// <summary>The physical space's anchor was found: the space is placed there, its floor the given height below.</summary>
+        public void OnMasterPositionFound(Vector3 position, Quaternion rotation, float floorOffset)
+        {
+            var space = ActiveContentSpace;
+            if (space?.transform == null)
+            {
+                return;
+            }
+            space.transform.SetPositionAndRotation(position, rotation);
+            space.FloorOffset = floorOffset;
+        }
+
+        /// <summary>The anchor holds still: the physical space counts as aligned with the room.</summary>
+        public void OnMasterPositionStabilized()
+        {
+            var space = ActiveContentSpace;
+            if (space == null || space.ReAligned)
+            {
+                return;
+            }
+            space.ReAligned = true;
+            ContentSpaceLoadedAnchorsSnapped?.Invoke(space);
+        }
+
+        /// <summary>Puts the user (the camera's rig) at the open space's origin, facing along it.</summary>
+        public void MovePlayerToStartPosition()
+        {
+            var camera = Camera.main;
+            var space = ActiveContentSpace;
+            if (camera == null || space?.transform == null)
+            {
+                return;
+            }
+            var rig = camera.transform.parent != null ? camera.transform.parent : camera.transform;
+            rig.SetPositionAndRotation(space.transform.position, Quaternion.Euler(0f, space.transform.eulerAngles.y, 0f));
+        }
+
+        /// <summary>The scene objects of the open space's environment.</summary>
+        public List<GameObject> GetEnvironmentRootObjects() =>
+            ActiveContentSpace?.GetEnvironmentViewers().OfType<ViewerRoot>().Where(v => v != null).Select(v => v.gameObject).ToList() ?? new List<GameObject>();
+
         #endregion
 
         #region Viewers
@@ -310,7 +393,7 @@ namespace BelvoTo.ContentSystem
             {
                 setup.UniqueId = GetAvailableViewerId();
             }
-            var parent = _spaceParent != null ? _spaceParent : transform;
+            var parent = ActiveContentSpace?.transform != null ? ActiveContentSpace.transform : _spaceParent != null ? _spaceParent : transform;
             var root = _viewerSpawner.Spawn(setup, parent);
             ActiveContentSpace?.AddViewer(root, category);
             return root;

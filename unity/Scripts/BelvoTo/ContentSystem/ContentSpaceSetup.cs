@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BelvoTo.InternalBackend;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -34,6 +35,23 @@ namespace BelvoTo.ContentSystem
         public bool IsARSpace() => IsAR;
 
         public BackendFileInfo GetEnvironmentInfo() => Environment;
+
+        /// <summary>The ids of the workspace files the space shows: its environment and each viewer's content.</summary>
+        public List<string> GetFileReferences()
+        {
+            var ids = new List<string>();
+            if (Environment?.id != null)
+                ids.Add(Environment.id);
+            foreach (var setup in (Viewers ?? new List<ContentViewerSetup>()).SelectMany(v => v.ContentSetups))
+            {
+                for (var content = setup; content != null; content = content.ChildSetup)
+                {
+                    if (content.File?.id != null && !ids.Contains(content.File.id))
+                        ids.Add(content.File.id);
+                }
+            }
+            return ids;
+        }
 
         /// <summary>
         /// How space files are read and written: a viewer setup names its kind, and only the content

@@ -7,7 +7,9 @@ using System.Threading.Tasks;
 using BelvoTo.ContentSystem.Tags;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
+using Modules.BackendConnection;
 using Newtonsoft.Json;
+using Synergy.SynergyAppState;
 using UnityEngine;
 
 namespace BelvoTo.ContentSystem
@@ -22,7 +24,11 @@ namespace BelvoTo.ContentSystem
     public class StorageManager
     {
         private const string IndexFileName = "index.json";
+        private readonly Dictionary<string, GameObject> _unityObjects = new Dictionary<string, GameObject>();
         private BackendConnection _backend;
+
+        /// <summary>A request for content failed at the backend.</summary>
+        public event Action<SynergyHttpError> OnContentError;
         private bool _offline;
         private string _workspace = "default";
 
@@ -197,8 +203,10 @@ namespace BelvoTo.ContentSystem
                 }
                 if (Online)
                 {
-                    var payload = metaData != null ? JsonConvert.SerializeObject(metaData) : null;
-                    var (uploaded, error) = await _backend.UploadFile(existing?.id, fileName, content, tags, thumbnail, metadataFile, payload);
+                    // The backend keeps the file's metadata (title, memory…) from the "metadata" part and its
+                    // payload as it is; the content metadata file stays in the cache beside the file.
+                    var metaDataBytes = metaData != null ? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(metaData)) : null;
+                    var (uploaded, error) = await _backend.UploadFile(existing?.id, fileName, content, tags, thumbnail, metaDataBytes, existing?.Payload);
                     if (error != null)
                     {
                         onError?.Invoke(error);
@@ -298,8 +306,8 @@ namespace BelvoTo.ContentSystem
                 {
                     return error;
                 }
-                var (_, uploadError) = await _backend.UploadFile(fileInfo.id, fileInfo.originalFileName, content, fileInfo.tags, null, null,
-                    fileInfo.MetaData != null ? JsonConvert.SerializeObject(fileInfo.MetaData) : null);
+                var (_, uploadError) = await _backend.UploadFile(fileInfo.id, fileInfo.originalFileName, content, fileInfo.tags, null,
+                    fileInfo.MetaData != null ? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(fileInfo.MetaData)) : null, fileInfo.Payload);
                 if (uploadError != null)
                 {
                     return uploadError;
@@ -307,6 +315,55 @@ namespace BelvoTo.ContentSystem
             }
             CacheInfo(fileInfo);
             return null;
+        }
+
+        #endregion
+
+        #region Loaded objects
+
+        /// <summary>Keeps an object made from a local content file, so the file is not loaded again; gives the object kept.</summary>
+        public GameObject InsertUnityObjectIntoCache(string localPath, GameObject gameObject)
+        {
+            if (string.IsNullOrEmpty(localPath) || gameObject == null)
+            {
+                return gameObject;
+            }
+            _unityObjects[Path.GetFullPath(localPath)] = gameObject;
+            return gameObject;
+        }
+
+        /// <summary>The object kept for a local content file, if it is still there.</summary>
+        public GameObject GetUnityObjectFromCache(string localPath)
+        {
+            if (string.IsNullOrEmpty(localPath) || !_unityObjects.TryGetValue(Path.GetFullPath(localPath), out var gameObject))
+            {
+                return null;
+            }
+            return gameObject != null ? gameObject : null;
+        }
+
+        #endregion
+
+        #region Backend requests
+
+        public string GetFullEndpointURL() => _backend?.GetFullEndpointURL();
+
+        public async Task<(PinResponse, SynergyHttpError)> GetPinResponse(string pin)
+        {
+            if (!Online)
+            {
+                return (null, new SynergyHttpError(SynergyErrorStatus.Error, "PINs need the backend"));
+            }
+            return await _backend.GetPinResponse(pin);
+        }
+
+        public async Task<(List<SynergyMeeting>, SynergyHttpError)> GetSynergyMeetings()
+        {
+            if (!Online)
+            {
+                return (new List<SynergyMeeting>(), null);
+            }
+            return await _backend.GetMeetings();
         }
 
         #endregion
@@ -333,6 +390,7 @@ namespace BelvoTo.ContentSystem
             var (bytes, error) = await _backend.DownloadFile(fileInfo.id);
             if (error != null)
             {
+                OnContentError?.Invoke(error);
                 return (null, error);
             }
             await File.WriteAllBytesAsync(path, bytes);

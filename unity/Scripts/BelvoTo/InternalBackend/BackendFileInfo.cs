@@ -22,6 +22,12 @@ namespace BelvoTo.InternalBackend
         public bool sharedReadOnlyFile;
         public CustomMetaData MetaData;
 
+        /// <summary>Data the file carries besides its content (an IoT dashboard's data points).</summary>
+        public string Payload;
+
+        /// <summary>The ids of the workspace files a space shows (its procedure, models…).</summary>
+        public List<string> FileReferences;
+
         /// <summary>A file shared from another workspace, which this one can read but not change.</summary>
         public bool IsSharedReadOnly => sharedReadOnlyFile;
 

@@ -15,9 +15,9 @@ namespace BelvoTo.ModelImportExport
     /// primitive) and a material per primitive (base colour and texture); and writes an object's
     /// hierarchy back as a .glb. Skins, morph targets and animations are not built.
     /// </summary>
-    public class GltfModelImporter
+    public class GltfModelImporter : AbstractModelImportExport
     {
-        public async Task<(bool succeeded, GameObject model, Exception exception)> LoadModelAsync(string path, Action<string, float> progress)
+        public override async Task<(bool succeeded, GameObject model, Exception exception)> LoadModelAsync(string path, Action<string, float> progress)
         {
             try
             {
@@ -167,7 +167,7 @@ namespace BelvoTo.ModelImportExport
         }
 
         /// <summary>Writes the object's hierarchy (names and transforms, and mesh positions and triangles) as a .glb.</summary>
-        public async Task<bool> ExportModelAsync(GameObject model, string path, Action<string, float> progress)
+        public override async Task<bool> ExportModelAsync(GameObject model, string path, Action<string, float> progress)
         {
             try
             {

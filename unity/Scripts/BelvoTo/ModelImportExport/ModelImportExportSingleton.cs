@@ -5,6 +5,6 @@ namespace BelvoTo.ModelImportExport
     /// <summary>The one model importer and exporter of the app.</summary>
     public class ModelImportExportSingleton : MonoSingleton<ModelImportExportSingleton>
     {
-        public GltfModelImporter Importer { get; } = new GltfModelImporter();
+        public AbstractModelImportExport Importer { get; } = new GltfModelImporter();
     }
 }

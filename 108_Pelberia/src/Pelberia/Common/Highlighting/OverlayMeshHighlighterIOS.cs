@@ -1,4 +1,3 @@
-using Pelberia.Common.PointingDevices;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;

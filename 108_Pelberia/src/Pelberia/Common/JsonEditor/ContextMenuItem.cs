@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TMPro;
 using UnityEngine.Events;
-using BelvoTo.ContentSystem.Assets;
 
 namespace Pelberia.Common.JsonEditor
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using UnityEngine;
-using BelvoTo.ContentSystem.DataManagement.InputLimiter;
+using static BelvoTo.ContentSystem.DataManagement.InputLimiter;
 
 namespace Pelberia.Common.JsonEditor
 {

@@ -12,7 +12,6 @@ using UnityEngine.Serialization;
 using System.Text;
 using TMPro;
 using BelvoTo.Synergy.Shared;
-using Pelberia.Common.Dependencies;
 using Pelberia.Common.Procedures;
 using Pelberia.Common.Setup;
 using Synergy.StateManager;
@@ -1100,7 +1099,7 @@ namespace Pelberia.Common.JsonEditor
 #pragma warning disable CS4014
             // The returned task is not awaited on purpose, so selection runs alongside the value
             // change.
-            _tracker.Window.Manager.SetSelectedItemManually(_tracker);
+            _tracker.Window.Manager.SetSelectedItemManually(_tracker, null, false);
 #pragma warning restore CS4014
             Debug.Log("Tried to change null toggle state " + _nullToggle.isOn);
             if (_nullToggle.isOn)

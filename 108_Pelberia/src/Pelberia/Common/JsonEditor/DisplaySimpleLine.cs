@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using TMPro;
 using BelvoTo.ContentSystem;
 using BelvoTo.ContentSystem.DataManagement;
-using BelvoTo.DataStructure;
 using Pelberia.Common.Procedures;
 
 namespace Pelberia.Common.JsonEditor

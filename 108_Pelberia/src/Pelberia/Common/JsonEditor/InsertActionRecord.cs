@@ -91,7 +91,7 @@ namespace Pelberia.Common.JsonEditor
             }
 
             ExpandAfterInsert = expandAfterInsert;
-            _window = listTracker.Window;
+            asl = listTracker.Window;
             _insertInfo = insertInfo;
             CopyInfo copyInfo = CopyInfo.UnpackInfo(_insertInfo);
             // The element address is the list address plus the last index stored in the insert

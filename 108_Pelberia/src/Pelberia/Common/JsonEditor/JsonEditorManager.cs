@@ -142,7 +142,7 @@ namespace Pelberia.Common.JsonEditor
             {
                 case null:
                     if (allowClear)
-                        setup.SetInspectorContent(null);
+                        setup.SetInspectorContent(null, null);
                     break;
                 case {} when item.Window.WindowID != "TOPHIERARCHY":
                     break;
@@ -154,9 +154,7 @@ namespace Pelberia.Common.JsonEditor
                             break;
                         case EventGroup _:
                         case EventConfiguration _:
-                            // New searches are allowed only for event configurations, not for
-                            // event groups.
-                            setup.SetInspectorContent(item, "EVENTS", allowNewSearch: item.Value is EventConfiguration);
+                            setup.SetInspectorContent(item, "EVENTS");
                             break;
                         case BaseContentConfiguration _:
                             setup.SetInspectorContent(item, "CONTENT");

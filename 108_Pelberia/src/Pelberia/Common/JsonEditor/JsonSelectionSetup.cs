@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Common.JsonModel.Rpn;
 using TMPro;
 using UnityEngine;
 

@@ -75,7 +75,7 @@ namespace Pelberia.Common.JsonEditor
         {
             foreach (var frame in _frames)
             {
-                frame.Initialize(this, typeof(string));
+                frame.Initialize(this, typeof(string), null, null);
             }
         }
 

@@ -618,7 +618,7 @@ namespace Pelberia.Common.JsonEditor
                 return;
             }
 
-            if (frame.TryGetTrackerFromAddress(address, out var tracker, out var scrollHeight, inExpandMode: false, inPermanentExpand: false, isRecentlyAdded: false))
+            if (frame.TryGetTrackerFromAddress(address, out var tracker, out var scrollHeight, false, false, false))
             {
                 Manager.SetSelectedItemInternal(tracker, record.NewlyAdded);
 
@@ -643,7 +643,7 @@ namespace Pelberia.Common.JsonEditor
                 if (address == null)
                     return;
 
-                if (ActiveFrame.TryGetTrackerFromAddress(address, out var tracker, out float scrollHeight, inExpandMode: false, inPermanentExpand: false, isRecentlyAdded: false))
+                if (ActiveFrame.TryGetTrackerFromAddress(address, out var tracker, out float scrollHeight, false, false, false))
                 {
                     if (insertRecord.ExpandAfterInsert)
                         tracker.ExpandedState = TypeInstanceTracker.ExpansionState.Expanded;
@@ -675,7 +675,7 @@ namespace Pelberia.Common.JsonEditor
 
         private TypeInstanceTracker GetTrackerFromAddress(List<string> address)
         {
-            if (!ActiveFrame.TryGetTrackerFromAddress(address, out var tracker, out float height, inExpandMode: false, inPermanentExpand: false, isRecentlyAdded: false))
+            if (!ActiveFrame.TryGetTrackerFromAddress(address, out var tracker, out float height, false, false, false))
                 return null;
 
             return tracker;
@@ -693,7 +693,7 @@ namespace Pelberia.Common.JsonEditor
 
             if (tracker == null)
             {
-                if (!ActiveFrame.TryGetTrackerFromAddress(_focusHandler.ElementAddress, out tracker, out scrollHeight, inExpandMode: _focusHandler.ShouldExpand, inPermanentExpand: _focusHandler.ShouldExpandPerm, isRecentlyAdded: false))
+                if (!ActiveFrame.TryGetTrackerFromAddress(_focusHandler.ElementAddress, out tracker, out scrollHeight, _focusHandler.ShouldExpand, _focusHandler.ShouldExpandPerm, false))
                 {
                     _focusHandler.ClearFocus();
                     return false;

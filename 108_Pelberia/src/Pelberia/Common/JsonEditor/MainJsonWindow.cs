@@ -1,5 +1,4 @@
 using System;
-using Pelberia.Common.Procedures.Components;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using Common.CVI;
 using Common.Procedures.Utility;
 using UnityEngine;
 using UnityEngine.UI;
-using BelvoTo.Collections;
 using BelvoTo.Utilities;
 using Pelberia.Common.Procedures;
 using Synergy.StateManager;

@@ -170,7 +170,7 @@ namespace Pelberia.Common.JsonEditor
         
         private void OnSkipButtonClicked()
         {
-            EventState eventState = _currentEventState.EnabledEventStates.GetValueOrDefault(EventConfiguration.UID, null);
+            EventState eventState = _currentEventState.EnabledEventStates.GetValueOrDefault(EventConfiguration.UID);
             // Skipping needs both a live state for the event and a known current step.
             if (eventState == null || _currentStepIndex < 0)
                 return;

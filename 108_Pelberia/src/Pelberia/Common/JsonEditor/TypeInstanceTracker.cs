@@ -631,7 +631,7 @@ namespace Pelberia.Common.JsonEditor
 
             // When the cached height is still valid and the manager only needs a non-visual layout
             // level, the subtree is left as is.
-            if (HeightKnown == true && Window.Manager.LayoutLevel <= JsonEditorManager.PossibleLayoutLevel.NonVisual) {
+            if (HeightKnown == true && Window.Manager.LayoutLevel <= JsonWindow.LayoutLevel.Scroll) {
                 return;
             }
 
@@ -696,7 +696,7 @@ namespace Pelberia.Common.JsonEditor
             if (this == _window.Drag.CurrentlyDragged) {
                 return 0;
             }
-            if (HeightKnown == true && Window.Manager.LayoutLevel <= JsonEditorManager.PossibleLayoutLevel.NonVisual) {
+            if (HeightKnown == true && Window.Manager.LayoutLevel <= JsonWindow.LayoutLevel.Scroll) {
                 return _height;
             }
 

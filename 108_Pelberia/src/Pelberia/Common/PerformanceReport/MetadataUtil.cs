@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using Modules.BackendConnection.USAnalytics;
 using Newtonsoft.Json;
 using SynergyXR.ContentProcessingModule.ContentMetadata;
 using SynergyXR.ContentProcessingModule.Types;

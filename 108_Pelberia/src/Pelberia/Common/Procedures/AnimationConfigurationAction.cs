@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using UnityEngine;
-using BelvoTo.ContentSystem.Configurations;
 using BelvoTo.Utilities;
 using Pelberia.Common.JsonEditor;
 using Animation = UnityEngine.Animation;

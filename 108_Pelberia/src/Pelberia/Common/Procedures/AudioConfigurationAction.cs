@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BelvoTo.ContentSystem.Configurations;
 using Pelberia.Common.JsonEditor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

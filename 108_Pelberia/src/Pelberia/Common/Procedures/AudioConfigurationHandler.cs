@@ -3,7 +3,6 @@ using System.Collections;
 using System.Threading;
 using System.Threading.Tasks;
 using Synergy.StateManager;
-using MeltaTro.ProductScripts;
 using UnityEngine;
 using BelvoTo.Utilities;
 
@@ -213,7 +212,7 @@ namespace Pelberia.Common.Procedures
             SynergyStateManager.Subscribe(this, () =>
             {
                 _audioSource.volume = GetVolume();
-            }, Synergy.StateManager.SynergyState.Instance.ProcedurePlayer.Volume);
+            }, _procedurePlayer.State.Volume);
         }
 
         private float GetVolume()

@@ -1,8 +1,6 @@
 using Newtonsoft.Json; 
 using Photon.Pun;
 using Pelberia.Common.Highlighting;
-using Pelberia.Common.Platform.IOInput;
-using Pelberia.Common.Procedures.Animation;
 using Synergy.SynergyAppState;
 using System;
 using System.Collections.Generic;

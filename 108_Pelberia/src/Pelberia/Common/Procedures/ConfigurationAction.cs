@@ -6,7 +6,6 @@ using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Procedure;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -123,11 +123,11 @@ namespace Pelberia.Common.Procedures
                 
                 if (success)
                 {
-                    _audioPlayer.SetAudioToPath(filePath);
+                    _audioPlayer.SetAudioToPath(filePath, false);
                     return;
                 }
             }
-            _audioPlayer.SetAudioToPath(null);
+            _audioPlayer.SetAudioToPath(null, false);
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Pelberia.Common.Procedures
         {
             RefreshOptions();
 
-            DoSelect();
+            DoSelect(false);
             SetValue(GetCurrentDropdownValue());
         }
 

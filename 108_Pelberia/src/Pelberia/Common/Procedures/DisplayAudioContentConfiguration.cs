@@ -113,7 +113,7 @@ namespace Pelberia.Common.Procedures
             if (_imageLoaderAndDisplayer == null)
                 return;
             // Locked or lower modes show no waveform image.
-            if (_player.State.Mode.Value <= ProcedureManagerState.PlayerMode.Locked)
+            if (_player.State.Mode.Value <= Synergy.SynergyAppState.ProcedurePlayerMode.EditLocked)
             {
                 _imageLoaderAndDisplayer.SetImageToPath(null);
                 return;

@@ -420,7 +420,7 @@ namespace Pelberia.Common.Procedures
         }
         private void NewVariantFromBackend()
         {
-            Setup.CommonWristMenuSetup.ContentThumbnailBrowserInstance.OpenBrowser(_contentType, true, SpawnSelectedVariantFromBackend);
+            Pelberia.Common.Setup.CommonWristMenuSetup.ContentThumbnailBrowserInstance.OpenBrowser(_contentType, true, SpawnSelectedVariantFromBackend);
         }
         private async void SpawnSelectedVariantFromBackend(BackendFileInfo file)
         {
@@ -492,7 +492,7 @@ namespace Pelberia.Common.Procedures
         }
         private void OverwriteBackendClicked()
        {
-          Setup.CommonWristMenuSetup.ContentThumbnailBrowserInstance.OpenBrowser(_contentType, true, ReplaceFromBackend);
+          Pelberia.Common.Setup.CommonWristMenuSetup.ContentThumbnailBrowserInstance.OpenBrowser(_contentType, true, ReplaceFromBackend);
        }
 
        /// <summary>

@@ -4,7 +4,6 @@ using Common.CVI;
 using UnityEngine;
 using UnityEngine.UI;
 using Pelberia.Common.JsonEditor;
-using BelvoTo.Json;
 
 namespace Pelberia.Common.Procedures
 {

@@ -13,7 +13,6 @@ using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem;
-using BelvoTo.ContentSystem.Cache;
 using BelvoTo.ContentSystem.Viewers;
 using BelvoTo.InternalBackend;
 using BelvoTo.UnityUtil;

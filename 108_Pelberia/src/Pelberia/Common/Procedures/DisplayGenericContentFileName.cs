@@ -1,6 +1,4 @@
 using Pelberia.Common.JsonEditor;
-using Synergy.Utility;
-using Synergy.Utility.Search;
 using UnityEngine;
 
 namespace Pelberia.Common.Procedures

@@ -59,7 +59,7 @@ namespace Pelberia.Common.Procedures
         private void OnValueChanged(int arg0)
         {
             D currentSelection = GetCurrentDropdownValue();
-            DoSelect();
+            DoSelect(false);
             SetValue(currentSelection);
         }
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using Common.CVI;
 using Pelberia.Common.JsonEditor;
-using Pelberia.Common.Pulse;
 using Pelberia.Common.Setup;
 using Synergy.Modules.PopupSystem;
 using Synergy.StateManager;

@@ -1,5 +1,4 @@
 using Pelberia.Common.JsonEditor;
-using Synergy.Utility.Search;
 using System.Text;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using Pelberia.Common.JsonEditor;
-using MeltaTro.ProductScripts;
 using UnityEngine;
 using Pelberia.Common.Setup;
 

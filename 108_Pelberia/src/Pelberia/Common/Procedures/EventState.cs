@@ -219,7 +219,7 @@ namespace Pelberia.Common.Procedures
                     _operationHandlers.RemoveAt(0);
 
                     // We have to always call the operation even when the operation is stopped because some operations such as video are still stopping (reducing the volume of the background music)
-                    var executeFinishTask = currentOperationHandler.ExecuteFinish(platform, isEventFinish: IsStopped, transitionType, player.GetHardResetCancellationToken());
+                    var executeFinishTask = currentOperationHandler.ExecuteFinish(platform, IsStopped, transitionType, player.GetHardResetCancellationToken());
 
                     // A stopped event does not wait for finish tasks, but they are still started.
                     if(!IsStopped)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Synergy.StateManager;
 using UnityEngine;
-using static FlagTab;
+using static Pelberia.Common.Procedures.FlagTab;
 
 namespace Pelberia.Common.Procedures
 {

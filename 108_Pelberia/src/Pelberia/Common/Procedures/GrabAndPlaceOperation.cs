@@ -1,10 +1,7 @@
 using Pelberia.Common.Highlighting;
-using Pelberia.Common.Platform.IOInput;
-using Pelberia.Common.Procedures.Animation;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BelvoTo.GenericMonoBehaviours;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 

@@ -1,12 +1,12 @@
 using Photon.Pun;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.Procedures.HandEmulation;
-using Pelberia.Common.Xr;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using UnityEngine;
+using static UnityEngine.Object;
 using BelvoTo.Synergy.Common.MRTKIntegration;
 using Pelberia.Common.Setup;
 using static Pelberia.Common.Procedures.PressOperation;
@@ -188,7 +188,7 @@ namespace Pelberia.Common.Procedures
             _offsetTransformConstraint.SetOperationNonVrRotation(rotationSettingTarget.Value, Operation.NonVrRotation != null);
 
             _objectInteractionHelper = _objectToGrab.EnsureComponent<ObjectInteractionHelper>();
-            _placementIndicator = (_highlighter.SetupHighlightPlacementIndicator(_highlightSettings) as InteractivePlacementIndicator);
+            _placementIndicator = (_highlighter.SetupHighlightPlacementIndicator(_highlightSettings, false) as InteractivePlacementIndicator);
 
             // Hand previews are created only in the editor, reusing any emulator already under the
             // object.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using Newtonsoft.Json;
-using MeltaTro.ProductScripts;
 using UnityEngine;
 using Common.CVI;
 

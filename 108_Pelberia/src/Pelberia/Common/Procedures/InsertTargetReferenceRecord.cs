@@ -17,10 +17,10 @@ namespace Pelberia.Common.Procedures
         {
         }
 
-        public override object Do()
+        public override void Do()
         {
             // Kept as an override point; currently identical to the base.
-            return base.Do();
+            base.Do();
         }
     }
 }

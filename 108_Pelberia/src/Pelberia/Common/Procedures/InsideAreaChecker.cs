@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Common.Procedures.Utility;
 using Pelberia.Common.JsonEditor;
-using Pelberia.Common.Logging;
 using UnityEngine;
 using UnityEngine.Serialization;
-using BelvoTo.CallbackGuardian;
 
 namespace Pelberia.Common.Procedures
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Common.Behaviors.TransformControl;
 using Synergy.Modules.PopupSystem;
 using Synergy.StateManager;
 using TMPro;
@@ -15,9 +14,7 @@ using UnityEngine.Networking;
 using BelvoTo.ContentSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
-using BelvoTo.LocalizationSystem;
 using BelvoTo.Utilities;
-using BelvoTo.VisualScripting.AppCore.Environment;
 using Pelberia.Common.Localization;
 using Modules.BackendConnection.FileUpload;
 
@@ -394,7 +391,7 @@ namespace Pelberia.Common.Procedures
             return (loadError == null, clip);
         }
 
-        public (bool, string) GetImagePath(string fileName, string specificBundle = null)
+        public (bool found, string path) GetImagePath(string fileName, string specificBundle = null)
         {
             if (GetFileExtensionAndPath(fileName, LocalizedBundle.ContentGroupId.Image, out _, out string imagePath, specificBundle))
             {
@@ -410,7 +407,7 @@ namespace Pelberia.Common.Procedures
             }
             return (false, null);
         }
-        public (bool, string) GetContentPath(string fileName, ContentType contentType, string specificBundle = null)
+        public (bool found, string path) GetContentPath(string fileName, ContentType contentType, string specificBundle = null)
         {
             if (GetFileExtensionAndPath(fileName, ContentConfiguration.GetContentGroupId(contentType), out _, out string groupPath, specificBundle))
             {

@@ -9,7 +9,6 @@ using BelvoTo.XRCore;
 using DG.Tweening;
 using System.Threading;
 using Pelberia.Common.JsonEditor;
-using Pelberia.Common.Logging;
 using Object = UnityEngine.Object;
 
 namespace Pelberia.Common.Procedures
@@ -68,7 +67,7 @@ namespace Pelberia.Common.Procedures
             if (lookAtTarget.GetComponentInChildren<Collider>() == null)
             {
                 var newCollider = ProcedureColliderUtility.AddBoxCollider(lookAtTarget.transform);
-                _collider = newCollider.Collider;
+                _collider = newCollider.newCollider;
                 
                 _procedurePlayer.VisualizeColliderIfEditor(_collider);
             }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Procedures;
-using Pelberia.Common.TeleportManagement.MonoBehaviours;
-using Pelberia.Common.Xr;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Rendering;

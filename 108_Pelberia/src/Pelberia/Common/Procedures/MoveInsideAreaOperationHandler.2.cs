@@ -32,7 +32,7 @@ namespace Pelberia.Common.Procedures {
             // inside the area is enough.
             AllContactPointsMustEnter = Operation.InvertCollider ?? false;
 
-            RegisterOperationStateFunctions(GetMoveInsideAreaState,
+            RegisterOperationStateFunctions<MoveInsideAreaState, MoveInsideAreaStateChangeRequest>(GetMoveInsideAreaState,
                 SetMoveInsideAreaState, ApplyMoveInsideAreaStateChange);
         }
 

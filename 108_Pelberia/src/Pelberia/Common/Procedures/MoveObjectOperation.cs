@@ -223,7 +223,7 @@ namespace Pelberia.Common.Procedures {
 			GrabbableHighlighter = _objectToGrab.GetComponent<Highlighter>();
 
 			if (GrabbableHighlighter != null) {
-				GrabbableHighlighter.UpdateBlockDrawing(true, immediate: true);
+				GrabbableHighlighter.UpdateBlockDrawing(true, true);
 			}
 
 			// Add handpose override
@@ -276,7 +276,7 @@ namespace Pelberia.Common.Procedures {
 			// Only show the regular impulse if the target is not grabbable already
 			if (_grabbableController != null && !_grabbableController.IsGrabbed && _mustHoldGrabbable) {
 				// Force to highlight the area that has to be grabbed first
-				_highlighter.UpdateBlockDrawing(true, immediate: true);
+				_highlighter.UpdateBlockDrawing(true, true);
 				_objectInteractionHelper.UpdateNearGrabbablesState(false);
 			}
 		}
@@ -359,7 +359,7 @@ namespace Pelberia.Common.Procedures {
 		}
 
 		private void OnGrabbableUpdated(bool held, IMixedRealityPointer pointer) {
-			_highlighter.UpdateBlockDrawing(!held, immediate: true);
+			_highlighter.UpdateBlockDrawing(!held, true);
 			_placementIndicator?.Show();
 			_objectInteractionHelper?.UpdateNearGrabbablesState(held);
 
@@ -391,7 +391,7 @@ namespace Pelberia.Common.Procedures {
 			// Finish the fall back press operation and destroy the component
 			_fallbackPressOperationHandler?.CleanUp(onlyCleanup);
 
-			_highlighter?.DisableAll(immediate: true);
+			_highlighter?.DisableAll(true);
 
 			//Just to double check everything is released, maybe the actions fails
 			Debug.Log(" Operation Target Transform Release " + Operation.Target);
@@ -457,7 +457,7 @@ namespace Pelberia.Common.Procedures {
 			}
 			// This assumes the target has a parent, because the transform is driven relative to
 			// the parent object.
-			TransformController.Setup(_objectToGrab, _objectToGrab.transform.parent.gameObject, transformConfigurationAction, _procedurePlayer, cancellationToken, onDone: () => done = true);
+			TransformController.Setup(_objectToGrab, _objectToGrab.transform.parent.gameObject, transformConfigurationAction, _procedurePlayer, cancellationToken, false, () => done = true);
 
 			while (!done && !cancellationToken.IsCancellationRequested) {
 				time += Time.deltaTime;
@@ -468,7 +468,7 @@ namespace Pelberia.Common.Procedures {
 
 				// Update the progress for all the progress handlers
 				foreach (var actionHandler in _progressActionHandlers) {
-					actionHandler.UpdateProgress(progress);
+					actionHandler.UpdateProgress(progress, false);
 				}
 
 				await Task.Yield();
@@ -484,7 +484,7 @@ namespace Pelberia.Common.Procedures {
 		void OnProgressUpdated(float progress, bool destinationReached) {
 			_latestProgress = progress;
 			foreach (var actionHandler in _progressActionHandlers) {
-				actionHandler.UpdateProgress(progress);
+				actionHandler.UpdateProgress(progress, false);
 			}
 
 			// Ready only while the object is both at the destination and held; reaching the spot

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelberia.Common.Logging;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
-using Pelberia.Common.Logging;
 using Pelberia.Common.Multiplayer;
 using Synergy.SynergyAppState;
 using Synergy.StateManager;

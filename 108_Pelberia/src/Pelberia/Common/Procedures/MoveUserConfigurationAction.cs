@@ -9,15 +9,10 @@ using Newtonsoft.Json;
 using Photon.Realtime;
 using Pelberia.Common;
 using Pelberia.Common.Multiplayer;
-using Pelberia.Common.Networking.Multiplayer;
 using Pelberia.Common.Procedures;
-using Pelberia.Common.TeleportManagement.DataStructures;
-using Pelberia.Common.Xr;
-using Pelberia.Common.XrITPros;
 using Synergy.SynergyAppState;
 using Synergy.StateManager;
 using UnityEngine;
-using BelvoTo.BackendConnection;
 using BelvoTo.ContentSystem.DataManagement;
 using BelvoTo.CSharpUtil;
 

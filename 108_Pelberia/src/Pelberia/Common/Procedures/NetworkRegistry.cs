@@ -4,7 +4,6 @@ using Microsoft.MixedReality.Toolkit.UI;
 using Photon.Pun;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Synergy.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.Multiplayer.PhotonImplementation;

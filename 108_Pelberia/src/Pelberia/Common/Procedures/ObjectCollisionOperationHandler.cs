@@ -1,4 +1,3 @@
-using Pelberia.Common.Logging;
 using Synergy.SynergyAppState;
 using System.Threading;
 using System.Threading.Tasks;

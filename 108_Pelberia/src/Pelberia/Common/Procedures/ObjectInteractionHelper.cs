@@ -418,7 +418,7 @@ namespace Pelberia.Common.Procedures
             var transformController = GetComponent<TransformController>();
             if (transformController != null)
             {
-                transformController.End(triggerInterpolation: true);
+                transformController.End(true);
             }
 
             _interacting = true;

@@ -16,7 +16,6 @@ using BelvoTo.ContentSystem.DataManagement;
 using BelvoTo.ContentSystem.Tags;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
-using BelvoTo.InternalBackend.Loading;
 using BelvoTo.Multiplayer;
 using BelvoTo.Synergy.Shared;
 using BelvoTo.Utilities;

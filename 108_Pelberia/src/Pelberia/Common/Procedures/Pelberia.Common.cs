@@ -591,10 +591,10 @@ namespace Pelberia.Common.Procedures
                         eventConfiguration.Steps = new List<EventStep>();
                     }
 
-                    // OnActivation maps to OnEnter, any other trigger to OnExit; the same rule
-                    // applies to deactivation.
-                    var activateStep = AddStep(eventConfiguration, activateOperations, eventConfiguration.OnActivateActions ?? new List<ConfigurationAction>(), eventConfiguration.ActivateTrigger == ActivateTriggerTypes.OnActivation ? MoveInsideAreaOperation.CompletionTrigger.OnEnter : MoveInsideAreaOperation.CompletionTrigger.OnExit);
-                    var deactivateStep = AddStep(eventConfiguration, deactivateOperations, eventConfiguration.OnDeactivateActions ?? new List<ConfigurationAction>(), eventConfiguration.DeactivateTrigger == DeactivateTriggerTypes.OnDeactivation ? MoveInsideAreaOperation.CompletionTrigger.OnEnter : MoveInsideAreaOperation.CompletionTrigger.OnExit);
+                    // The first trigger value (the former OnActivation) maps to OnEnter, any other to
+                    // OnExit; the same rule applies to deactivation.
+                    var activateStep = AddStep(eventConfiguration, activateOperations, eventConfiguration.OnActivateActions ?? new List<ConfigurationAction>(), eventConfiguration.ActivateTrigger == EventConfiguration.EventActivateTrigger.WhenOnePlayerActivates ? MoveInsideAreaOperation.CompletionTrigger.OnEnter : MoveInsideAreaOperation.CompletionTrigger.OnExit);
+                    var deactivateStep = AddStep(eventConfiguration, deactivateOperations, eventConfiguration.OnDeactivateActions ?? new List<ConfigurationAction>(), eventConfiguration.DeactivateTrigger == EventConfiguration.EventDeactivateTrigger.WhenOnePlayerDeactivates ? MoveInsideAreaOperation.CompletionTrigger.OnEnter : MoveInsideAreaOperation.CompletionTrigger.OnExit);
 
                     foreach (var operation in activateOperations)
                     {

@@ -4,9 +4,6 @@ using Pelberia.Common.Procedures;
 using Pelberia.Common.JsonEditor;
 using Newtonsoft.Json;
 using System.Text;
-using Pelberia.Common.TeleportManagement.DataStructures;
-using Pelberia.Common.Video;
-using Pelberia.Common.XrITPros;
 using Synergy.StateManager;
 using UnityEngine;
 

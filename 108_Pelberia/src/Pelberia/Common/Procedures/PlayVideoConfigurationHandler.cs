@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Synergy.StateManager;
-using Synergy.XR.Map;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Dordevo.Highlighting;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Pelberia.Common.Highlighting;
@@ -97,7 +96,7 @@ namespace Pelberia.Common.Procedures
                 _highlighter.SetupHighlightProgressIndicator(_highlightSettings, Operation.ProgressIndicatorOffset ?? Vector3.zero, Operation.ProgressIndicatorHeightOffset ?? 0.2f, ProgressIndicatorIcon.Press);
             }
 
-            _placementIndicator = _highlighter.SetupHighlightPlacementIndicator(_highlightSettings) as
+            _placementIndicator = _highlighter.SetupHighlightPlacementIndicator(_highlightSettings, false) as
                 InteractivePlacementIndicator;
             
             // An operation with no press type behaves as a distance press, which also switches the

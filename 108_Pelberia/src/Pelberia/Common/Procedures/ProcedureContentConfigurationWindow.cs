@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Common.Procedures.UI;
 using SynergyXR.ContentProcessingModule.Analyzer;
 using SynergyXR.ContentProcessingModule.ContentMetadata;
-using MeltaTro.Extensions2.DataStructure;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Setup;
 using Pelberia.Common.Undo;
@@ -14,7 +13,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem;
 using BelvoTo.Utilities;
-using ListExtensions = MeltaTro.Extensions2.DataStructure.ListExtensions;
 
 namespace Pelberia.Common.Procedures
 {

@@ -6,14 +6,13 @@ using System.Threading.Tasks;
 
 using UnityEngine;
 
-using Synergy.Modules.UI;
 using Synergy.Modules.PopupSystem;
 using Synergy.StateManager;
 using BelvoTo.Utilities;
 using BelvoTo.InternalBackend;
 using SynergyXR.ContentProcessingModule.Types;
+using ContentType = SynergyXR.ContentProcessingModule.Types.ContentType;
 using Common.CVI;
-using BelvoTo.Json;
 using SynergyXR.ContentProcessingModule.ContentMetadata;
 using SynergyXR.ContentProcessingModule.Analyzer;
 using Pelberia.Common.PerformanceReport;
@@ -295,7 +294,7 @@ namespace Pelberia.Common.Procedures
             // A missing report is treated as a validation failure rather than an empty report.
             if (contentReport == null)
             {
-                ContentGatekeeper.ShowValidationError();
+                ContentGatekeeper.ShowValidationError(null);
                 return;
             }
 

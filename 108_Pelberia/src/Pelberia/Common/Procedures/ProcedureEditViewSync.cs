@@ -8,15 +8,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using Pelberia.Common;
-using Pelberia.Common.Collision;
-using Pelberia.Common.DebugInfo;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
-using Pelberia.Common.JsonUtils;
 using Pelberia.Common.Procedures.HandEmulation;
-using Pelberia.Common.Util;
-using Pelberia.Common.SystemProcedureActions;
-using Pelberia.Common.Configuration;
 using Pelberia.Common.Multiplayer;
 using Pelberia.Common.Multiplayer.Avatars;
 using Synergy.StateManager;
@@ -698,7 +692,7 @@ namespace Pelberia.Common.Procedures
             {
                 // The handler may shift the time target before playback advances. Select must run
                 // after the jump so that gizmos bind to objects at that moment.
-                typeHandler.ModifyTime(timeTarget, selectedChildren);
+                typeHandler.ModifyTime(timeTarget, selectedChildren, true);
                 await GoToHandlerTime(timeTarget);
 
                 _procedureEditor.WindowManager.HandlerSelection = handlerSelection; // This will call the FollowInitialSelection
@@ -1007,7 +1001,7 @@ namespace Pelberia.Common.Procedures
                     _highlighter = _currentChildObject.AddComponent<Highlighter>();
                     _highlighter.SetupSimple(
                         new HighlightOverrideSettings { ShowHighlight = true, ShowPlacementIndicator = true },
-                        useMeshCenterAsHighlightPosition: ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseBoundsCenterAsHighlightPosition, _procedureEditor.CurrentLivePlayer));
+                        useBoundsCenterAsHighlightIndicator: ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseBoundsCenterAsHighlightPosition, _procedureEditor.CurrentLivePlayer));
                     _highlighter.SetMeshRoot(_currentManipulatedObject.transform);
                     _highlighter.SetupHighlightPlacementIndicator(highlightSettings, false);
                 }
@@ -1018,7 +1012,7 @@ namespace Pelberia.Common.Procedures
                     _highlighter.SetupSimple(
                         new HighlightOverrideSettings { ShowHighlight = true, ShowProgressIndicator = true },
                         childInfo.HighlightOffsetTracker?.Value as Vector3?,
-                        useMeshCenterAsHighlightPosition: ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseBoundsCenterAsHighlightPosition, _procedureEditor.CurrentLivePlayer));
+                        useBoundsCenterAsHighlightIndicator: ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseBoundsCenterAsHighlightPosition, _procedureEditor.CurrentLivePlayer));
                     var icon = childInfo.ProgressCustomIcon;
                     if (childInfo.ProgressIconTracker != null)
                         icon = (ProgressIndicatorIcon?)childInfo.ProgressIconTracker.Value ?? ProgressIndicatorIcon.Check;
@@ -1039,7 +1033,7 @@ namespace Pelberia.Common.Procedures
                     _highlighter = _currentChildObject.AddComponent<Highlighter>();
                     _highlighter.SetupSimple(
                         new HighlightOverrideSettings { ShowHighlightSocket = true, ShowThroughGeometry = true },
-                        useMeshCenterAsHighlightPosition: ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseBoundsCenterAsHighlightPosition, _procedureEditor.CurrentLivePlayer));
+                        useBoundsCenterAsHighlightIndicator: ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseBoundsCenterAsHighlightPosition, _procedureEditor.CurrentLivePlayer));
                     _highlighter.SetMeshRoot(_currentManipulatedObject.transform);
                     _highlighter.SetupSocket(highlightSettings, _currentChildObject.transform);
                     _highlighter.EnableSocket();
@@ -2382,7 +2376,7 @@ namespace Pelberia.Common.Procedures
         /// is not empty is reported as an Error. With no handler, or an empty message, the result
         /// is (None, null).
         /// </summary>
-        public (ValidationErrorLevel level, string message) GetCachedErrorDescriptions(TypeInstanceTracker tracker)
+        public (ValidationErrorLevel level, string description) GetCachedErrorDescriptions(TypeInstanceTracker tracker)
         {
             if (!_cachedErrors.TryGetValue(tracker, out ErrorDescriptionBundle cachedDesc))
             {

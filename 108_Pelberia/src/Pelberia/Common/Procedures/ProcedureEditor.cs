@@ -15,23 +15,15 @@ using BelvoTo.InternalBackend;
 using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Common.PerformanceReport;
-using BelvoTo.InternalBackend.Procedures;
-using Pelberia.Common.ExtendedScriptableObjects;
 using System;
 using System.IO;
 using Common.CVI;
-using Common.CVI.CVITabs;
-using SynergyXR.Utilities;
 using Pelberia.Common.VoiceGuidance;
 using Common.Procedures;
 using BelvoTo.InternalBackend.Analytics;
-using Pelberia.Common.PerformanceReport.ContentMetadataReport;
-using Modules.BackendConnection.USAnalytics;
-using BelvoTo.InternalBackend.Connectors.PhotonVRVoice;
 using SynergyXR.Util;
 using Modules.BackendConnection.FileUpload;
 using SynergyXR.ContentProcessingModule.Analyzer;
-using SynergyXR.ContentProcessingModule.Spaces;
 using SynergyXR.ContentProcessingModule.Util;
 using SynergyXR.ContentProcessingModule.ContentMetadata;
 using SynergyXR.ContentProcessingModule.Validation;
@@ -330,7 +322,7 @@ namespace Pelberia.Common.Procedures
             // A null result means the format count maps to no known version, and that is treated
             // as newer than this app, the same as a procedure made by a later version.
             var procedureSynergyVersion = ProcedureVersioningUtils.GetFirstVersionForInternalTarget(_procedure.InternalFormatCount);
-            var currentSynergyVersion = MonoSingleton<ApplicationInformationUtility>.Instance.GetVersionArray();
+            var currentSynergyVersion = ApplicationInformationUtility.Instance.GetVersionArray();
             if (procedureSynergyVersion == null || ApplicationInformationUtility.VersionCompare(procedureSynergyVersion, currentSynergyVersion) > 0)
             {
                 
@@ -846,7 +838,7 @@ namespace Pelberia.Common.Procedures
             }
 
             if ((_managerState.ProcedureMode.Value == ProcedureManagerState.Mode.Edit && !string.IsNullOrEmpty(_managerState.ProcedureEditRootPath)) == false)
-                _jsonEditorManager.SetEditedObject(null);
+                _jsonEditorManager.SetEditedObject(null, null);
         }
 
         private void OnActiveWindowsChanged(List<JsonWindow> windows)
@@ -866,7 +858,7 @@ namespace Pelberia.Common.Procedures
             if (PlatformState.IsQuitting)
                 return;
 
-            _jsonEditorManager.SetEditedObject(null);
+            _jsonEditorManager.SetEditedObject(null, null);
         }
         private async Task ShowProcedure(bool resumeFromPlay = false)
         {
@@ -1212,7 +1204,7 @@ namespace Pelberia.Common.Procedures
         {
             if (_mainWindowPrefab != null)
             {
-                var window = await _jsonEditorManager.SpawnNewWindow(WindowTop, MainWindowBottom, _mainWindowPrefab, transformTarget: _procedure);
+                var window = await _jsonEditorManager.SpawnNewWindow(WindowTop, MainWindowBottom, _mainWindowPrefab, null, _procedure);
 
                 MainJsonWindow mainWindow = window as MainJsonWindow;
 
@@ -1227,7 +1219,7 @@ namespace Pelberia.Common.Procedures
             {
                 // Created inactive; SetTopLevel turns it on only when the current setup uses a
                 // top-level root.
-                JsonWindow topHierarchy = await _jsonEditorManager.SpawnNewWindow(WindowTop, SecondaryWindowBottom, _topHierachyPrefab);
+                JsonWindow topHierarchy = await _jsonEditorManager.SpawnNewWindow(WindowTop, SecondaryWindowBottom, _topHierachyPrefab, null, null);
                 topHierarchy.gameObject.SetActive(false);
 
                 return topHierarchy;
@@ -1252,7 +1244,7 @@ namespace Pelberia.Common.Procedures
             {
                 Debug.Log("JsonEditorManager use " + (_jsonEditorManager?.name ?? "NULL") + " liveplayer " + (_livePlayer?.name ?? "NULL"));
 
-                return await _jsonEditorManager.SpawnNewWindow(WindowTop, SecondaryWindowBottom, _hierarchyWindowPrefab, transformTarget: _livePlayer?.ProcedureElementsParent?.GetComponent<ElementsParent>());
+                return await _jsonEditorManager.SpawnNewWindow(WindowTop, SecondaryWindowBottom, _hierarchyWindowPrefab, null, _livePlayer?.ProcedureElementsParent?.GetComponent<ElementsParent>());
             }
             return null;
         }
@@ -1262,7 +1254,7 @@ namespace Pelberia.Common.Procedures
             if (_contentHierarchyWindowPrefab != null)
             {
                 ShowAnimControlIfAnimation(objRoot?.TargetTransform.gameObject, false);
-                return await _jsonEditorManager.SpawnNewWindow(WindowTop, SecondaryWindowBottom, _contentHierarchyWindowPrefab, transformTarget: objRoot);
+                return await _jsonEditorManager.SpawnNewWindow(WindowTop, SecondaryWindowBottom, _contentHierarchyWindowPrefab, null, objRoot);
             }
             return null;
         }
@@ -1494,7 +1486,7 @@ namespace Pelberia.Common.Procedures
 
         public void RefreshHierarchyIfShown()
         {
-            var elementsParentWindow = _jsonEditorManager.FindActiveWindow<JsonWindow>(_hierarchyWindowPrefab);
+            var elementsParentWindow = _jsonEditorManager.FindActiveWindow(_hierarchyWindowPrefab);
 
             if (elementsParentWindow != null)
             {
@@ -1820,7 +1812,7 @@ namespace Pelberia.Common.Procedures
                 showColliders, out var hitRoot, out var hitChild))
             {
                 _previouslySelectedComponents.Clear();
-                _jsonEditorManager.SetSelectedItemManually(null);
+                _jsonEditorManager.SetSelectedItemManually(null, null, false);
         
                 if (isSelectingContentPhoto)
                 {
@@ -1955,7 +1947,7 @@ namespace Pelberia.Common.Procedures
             tracker.ExpandParents(false);
             if (select)
             {
-                _jsonEditorManager.SetSelectedItemManually(tracker);
+                _jsonEditorManager.SetSelectedItemManually(tracker, null, false);
             }
             window.FocusTracker(tracker, FocusHandler.FocusState.SignalChange | FocusHandler.FocusState.Scroll);
             window.RequestLayout(JsonWindow.LayoutLevel.Structure);

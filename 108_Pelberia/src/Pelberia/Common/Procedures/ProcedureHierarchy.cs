@@ -114,9 +114,8 @@ namespace Pelberia.Common.Procedures
                     }
                     else
                     {
-                        // The lookup uses the UID without its prefix and skips objects loaded
-                        // through persistence.
-                        var go = referenceManager.GetGameObject(ProcedureIDSet.RemovePrefix(instance.UID), includePersistenceLoaded: false);
+                        // The lookup uses the UID without its prefix.
+                        var go = referenceManager.GetGameObject(ProcedureIDSet.RemovePrefix(instance.UID));
                         if (go == null)
                         {
                             errorMsg = $"No live alias \"{alias}\"";

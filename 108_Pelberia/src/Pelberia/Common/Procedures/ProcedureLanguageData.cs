@@ -803,8 +803,7 @@ namespace Pelberia.Common.Procedures
                                          new PopupButton("Skip", null, StylableButton.ColorTheme.Blue),
                                          new PopupButton("Always skip this text", null, StylableButton.ColorTheme.Blue)
                                      }
-                                 },
-                                 null
+                                 }
                                 );
 
                             // The indices follow the Buttons order: 0 Retry, 1 Skip, 2 Always

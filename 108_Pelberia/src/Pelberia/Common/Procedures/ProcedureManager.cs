@@ -27,8 +27,6 @@ using Common.CVI;
 using BelvoTo.ContentSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
-using BelvoTo.GenericMonoBehaviours;
-using BelvoTo.Json;
 using BelvoTo.Utilities;
 using BelvoTo.XRCore.Emulators;
 using Pelberia.Common.UI;
@@ -281,7 +279,7 @@ namespace Pelberia.Common.Procedures {
         /// </summary>
         private async void OnEditModeChanged() {
             if(_state.ProcedureMode.Value != ProcedureManagerState.Mode.Edit) {
-                _navigationInputState?.MovementLock.UnlockForKey(this);
+                _navigationInputState?.MovementLock.UnlockForKey(nameof(ProcedureManager));
                 SwitchRTGCamera(false);
                 return;
             }
@@ -296,7 +294,7 @@ namespace Pelberia.Common.Procedures {
             _oldMode = cur;
             switch (cur) {
                 case ProcedureManagerState.EditMode.EditOnly:
-                    _navigationInputState.MovementLock.LockForKey(this);
+                    _navigationInputState.MovementLock.LockForKey(nameof(ProcedureManager));
                     SwitchRTGCamera(true);
                     break;
 
@@ -305,7 +303,7 @@ namespace Pelberia.Common.Procedures {
                     if(player != null) {
                         player.RequestInitialPlayState(ProcedureTransitionType.Play);
                     }
-                    _navigationInputState?.MovementLock.UnlockForKey(this);
+                    _navigationInputState?.MovementLock.UnlockForKey(nameof(ProcedureManager));
                     SwitchRTGCamera(false);
                     break;
 
@@ -320,12 +318,12 @@ namespace Pelberia.Common.Procedures {
                     await p.LocalizedLoader.Refresh();
                     p.RequestInitialPlayState(ProcedureTransitionType.JumpFromEditor, false, testPlayTarget, testPlayTarget);
 
-                    _navigationInputState?.MovementLock.UnlockForKey(this);
+                    _navigationInputState?.MovementLock.UnlockForKey(nameof(ProcedureManager));
                     SwitchRTGCamera(false);
                     break;
 
                 case ProcedureManagerState.EditMode.None:
-                    _navigationInputState?.MovementLock.UnlockForKey(this);
+                    _navigationInputState?.MovementLock.UnlockForKey(nameof(ProcedureManager));
                     SwitchRTGCamera(false);
                     break;
             }

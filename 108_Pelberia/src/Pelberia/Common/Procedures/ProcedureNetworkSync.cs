@@ -16,6 +16,7 @@ using BelvoTo.UnityUtil;
 using UnityEngine.UI;
 using BelvoTo.Multiplayer.PhotonImplementation;
 using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Pelberia.Common.Procedures
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RTG;
-using Pelberia.Common.ContentCreation;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer;
 using UnityEngine;

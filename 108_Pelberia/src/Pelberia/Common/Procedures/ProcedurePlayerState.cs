@@ -8,9 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Pelberia.Common.Procedures;
 using UnityEngine;
-using BelvoTo.BackendConnection;
 using BelvoTo.ContentSystem.Viewers;
-using BelvoTo.GenericMonoBehaviours;
 
 namespace Pelberia.Common.Procedures
 {

@@ -102,7 +102,7 @@ public class ProcedureReferenceManager
         key = AddToDictionary(key, contentBehaviour.gameObject);
         _transformToAlias[contentBehaviour.transform] = contentInstance.Alias;
 
-        contentBehaviour.gameObject.EnsureComponentRecursively();
+        HierarchyChangedNotifier.EnsureComponentRecursively(contentBehaviour.gameObject);
 
         // Then add all other things
         AddRecursively(contentBehaviour.transform, key);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RTG;
-using Pelberia.Common.ContentCreation;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer;
 using UnityEngine;
@@ -68,7 +67,7 @@ namespace Pelberia.Common.Procedures
 			ProcedureViewer viewer = player.GetViewerRootTransform().GetComponent<ProcedureViewer>();
 			// The panel is repositioned only on the action timeline; the title and highlight
 			// colours refresh on every timeline.
-			if (timeTarget.Timeline == Timeline.Action) {
+			if (timeTarget.Timeline == TimelineType.Main) {
 				viewer.GetProcedureUI().RefreshPosition(procedureData);
 			}
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Dordevo.Highlighting;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
@@ -16,8 +15,6 @@ using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem;
-using BelvoTo.GenericMonoBehaviours;
-using BelvoTo.Synergy.Common.Setup;
 using BelvoTo.Utilities;
 using Screen = UnityEngine.Screen;
 
@@ -107,7 +104,7 @@ namespace Pelberia.Common.Procedures
             Counter = _counter++;
             _state = new QuizState();
             Operation = operation;
-            RegisterOperationStateFunctions(GetQuizState, SetQuizState, ApplyQuizChange);
+            RegisterOperationStateFunctions<QuizState, QuizStateChangeRequest>(GetQuizState, SetQuizState, ApplyQuizChange);
             
         }
 

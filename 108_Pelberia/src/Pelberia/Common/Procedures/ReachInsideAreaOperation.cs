@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Pelberia.Common.GBWG;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer.Planning;
 using Pelberia.Common.Multiplayer.Session;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
-using BelvoTo.Localization;
-using BelvoTo.Networking;
 using BelvoTo.Synergy.Common.MRTKIntegration;
 using BelvoTo.Utilities;
 using BelvoTo.XRCore;

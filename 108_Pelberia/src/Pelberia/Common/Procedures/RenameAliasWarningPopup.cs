@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using System;
 using System.Collections.Generic;
-using Synergy.Bridge;
 using Synergy.Modules.PopupSystem;
 using Pelberia.Common.Multiplayer;
 using BelvoTo.Synergy.Shared;

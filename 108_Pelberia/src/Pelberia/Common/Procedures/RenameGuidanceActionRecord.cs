@@ -43,19 +43,19 @@ namespace Pelberia.Common.Procedures
             _valid = true;
         }
 
-        public override object Do()
+        public override void Do()
         {
             // Keys and voice files are renamed before the base sets the new id.
             RenameGuidanceId(_oldId, _newId);
-            return base.Do();
+            base.Do();
         }
 
-        public override object Undo()
+        public override void Undo()
         {
             // Undo renames back and reapplies the remembered texts; Do passes none, so texts keep
             // their current values.
             RenameGuidanceId(_newId, _oldId, _rememberedValues);
-            return base.Undo();
+            base.Undo();
         }
 
         private void RenameGuidanceId(string oldId, string newId, List<ProcedureLanguageData.KeyInfo> newValues = null)
@@ -69,7 +69,7 @@ namespace Pelberia.Common.Procedures
                     newValues == null ? null : newValues.FirstOrDefault(ki => ki.BundleName == localizedBundle.Name);
                 langData.RenameKeyAndMaybeChangeValue(oldId, newId, newInfo);
                 
-                localizedBundle.RenameFile(oldId, newId, "Voice", _tempFile + localizedBundle.Name);
+                localizedBundle.RenameFile(oldId, newId, "Voice", _tempFile + localizedBundle.Name, LocalizedBundle.ContentGroupId.Voice);
 
                 // Refreshed after each rename so lookups see the new key.
                 localizedBundle.RefreshNormalDictionary();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dordevo.Highlighting;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;

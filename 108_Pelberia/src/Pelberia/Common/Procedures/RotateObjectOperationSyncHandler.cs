@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RTG;
-using Pelberia.Common.ContentCreation;
 using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using UnityEngine;

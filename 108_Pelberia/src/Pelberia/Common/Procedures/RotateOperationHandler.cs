@@ -10,10 +10,8 @@ using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
 using Pelberia.Common;
-using Pelberia.Common.AssetInteractions;
 using Pelberia.Common.Highlighting;
 using PlatformType = Synergy.SynergyAppState.PlatformState.Type;
-using Pelberia.Common.MRTKIntegration;
 using Pelberia.Common.Multiplayer;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Procedures;
@@ -162,7 +160,7 @@ namespace Pelberia.Common.Procedures
                         _objectInteractionHelper = _objectToGrab.GetComponent<ObjectInteractionHelper>();
                         if (_objectInteractionHelper != null)
                         {
-                            _objectInteractionHelper.ChangedOwner();
+                            _objectInteractionHelper.ChangedOwner(false);
                         }
                         RequestFinish(true);
                     }
@@ -210,7 +208,7 @@ namespace Pelberia.Common.Procedures
             _objectInteractionHelper = _objectToGrab.EnsureComponent<ObjectInteractionHelper>();
             _objectInteractionHelper.Setup(procedurePlayer,_objectToGrab, _highlighter,
                 _highlightSettings,
-                showAssembled: true, grabbableHighlight: false, interactionType: PressOperation.PressInteractionType.Grab, OnInteractionStarted, OnInterActionEnded,
+                true, false, PressOperation.PressInteractionType.Grab, OnInteractionStarted, OnInterActionEnded,
                 () =>
                 {
                     _hoveringTarget = true;
@@ -367,7 +365,7 @@ namespace Pelberia.Common.Procedures
                 _placementIndicator.ShowCircleIndicator = false;
             }
 
-            _objectInteractionHelper?.ChangedOwner();
+            _objectInteractionHelper?.ChangedOwner(false);
             _fallbackPressOperationHandler?.CleanUp(onlyCleanup);
             _highlighter?.DisableAll();
 
@@ -474,7 +472,7 @@ namespace Pelberia.Common.Procedures
                 var progress = Mathf.Lerp(_latestProgress, 1, time / duration);
                 foreach (var handler in _progressActionHandlers)
                 {
-                    handler.UpdateProgress(progress);
+                    handler.UpdateProgress(progress, false);
                 }
 
                 await Task.Yield();
@@ -492,14 +490,14 @@ namespace Pelberia.Common.Procedures
             _latestProgress = progress;
             foreach (var handler in _progressActionHandlers)
             {
-                handler.UpdateProgress(progress);
+                handler.UpdateProgress(progress, false);
             }
             
             // Ready needs both the destination and an active grab. Any other update clears
             // readiness, so moving away again undoes it.
             if (destinationReached && _grabbed)
             {
-                RequestReadyToFinish();
+                RequestReadyToFinish(true);
             }
             else
             {

@@ -28,7 +28,7 @@ namespace Pelberia.Common.Procedures
             {
                 _valid = false;
 
-                var manager = StateManager.SynergyStateManager.GetSingleton<ProcedureManagerState>();
+                var manager = Synergy.StateManager.SynergyStateManager.GetSingleton<ProcedureManagerState>();
                 _viewer = manager.CurrentProcedureViewer;
                 _player = _viewer.GetProcedurePlayer();
                 var parentTransform = _viewer.GetViewerRootTransform();

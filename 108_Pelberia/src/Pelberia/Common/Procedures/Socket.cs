@@ -1,5 +1,4 @@
 using Synergy.Shared.Utils.Extensions;
-using Pelberia.Common.Procedures.Elements;
 using Pelberia.Common.Setup;
 using Synergy.SynergyAppState;
 using System;

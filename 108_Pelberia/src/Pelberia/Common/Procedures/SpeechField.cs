@@ -16,7 +16,6 @@ using UnityEngine.UI;
 using BelvoTo.ContentSystem.DataManagement;
 using BelvoTo.Utilities;
 using BelvoTo.UnityUtil;
-using static SynergyXR.Analytics.AnalyticsManager;
 
 namespace Pelberia.Common.Procedures
 {
@@ -331,7 +330,7 @@ namespace Pelberia.Common.Procedures
 		}
 		public void PreviewAudioPath(string audioPath)
 		{
-			_audioPlayer.SetAudioToPath(audioPath);
+			_audioPlayer.SetAudioToPath(audioPath, false);
 		}
 		private async Task RefreshAudioFile(bool forceRefresh = false)
 		{

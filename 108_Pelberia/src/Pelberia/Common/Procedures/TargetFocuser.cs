@@ -1,15 +1,11 @@
 using Newtonsoft.Json.Linq;
-using Synergy.SharedImplementation.Setup;
-using Synergy.SharedInterface.General;
 using TMPro;
 using UnityEngine;
 using UnityEngine.WSA;
-using static PhotonEventLabels;
 using Pelberia.Common.JsonEditor;
 using UnityEngine.UI;
 using RuntimeTransformGizmos;
 using BelvoTo.ContentSystem.DataManagement;
-using PhotonMultiplayer;
 
 namespace Pelberia.Common.Procedures
 {

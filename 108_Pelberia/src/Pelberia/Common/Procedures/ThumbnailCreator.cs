@@ -101,8 +101,7 @@ namespace Pelberia.Common.Procedures
             // The Rect passes end values in the width and height slots.
             Texture2D croppedTexture = ContentUtilities.CropTextureInPlace(unscaledTexture, new Rect(cropXStart, cropYStart, cropXEnd, cropYEnd));
             Texture2D scaledTexture = ContentUtilities.ScaleTexture(croppedTexture, _thumbnailTargetSize.x, _thumbnailTargetSize.y);
-            // JPEG quality comes from the manager state.
-            byte[] bytes = scaledTexture.EncodeToJPG(ProcedureManagerState.GetManager().OutputJpegQuality);
+            byte[] bytes = scaledTexture.EncodeToJPG();
             // Creates the folder if needed; a path without a directory part throws.
             Directory.CreateDirectory(Path.GetDirectoryName(_destinationFilePath) ?? throw new InvalidOperationException());
             await File.WriteAllBytesAsync(_destinationFilePath, bytes);

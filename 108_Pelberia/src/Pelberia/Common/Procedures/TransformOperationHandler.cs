@@ -167,7 +167,7 @@ namespace Pelberia.Common.Procedures
             _highlighter.SetupSettings(overridenSettings, Operation.HighlightOffset,
                 ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType
                     .UseBoundsCenterAsHighlightPosition, procedurePlayer));
-            _placementIndicator = _highlighter.SetupHighlightPlacementIndicator(_highlightSettings) as InteractivePlacementIndicator;
+            _placementIndicator = _highlighter.SetupHighlightPlacementIndicator(_highlightSettings, true) as InteractivePlacementIndicator;
             // The indicator gets the free axis and whether Distance points the negative way, so it
             // can show the direction to move or turn.
             _placementIndicator?.CompleteSetup(!moveTransformMode, _objectToGrab.transform, axis, Operation.Distance < 0);
@@ -391,7 +391,7 @@ namespace Pelberia.Common.Procedures
             // Auto-play speed is used as a duration in seconds. Off VR and not auto-playing,
             // NonVRCompletionDuration applies, with a default of 1 second.
             var duration = _procedurePlayer.CurrentAutoPlaySpeed;
-            if (_procedurePlayer.IsAutoPlaying == false && platform != PlatformState.Type.VR)
+            if (_procedurePlayer.IsAutoPlaying == ProcedurePlayer.AutoPlayMode.Off && platform != PlatformState.Type.VR)
             {
                 duration = Operation.NonVRCompletionDuration ?? 1;
             }
@@ -424,7 +424,7 @@ namespace Pelberia.Common.Procedures
 
                 foreach (var actionHandler in _progressActionHandlers)
                 {
-                    actionHandler.UpdateProgress(progress);
+                    actionHandler.UpdateProgress(progress, false);
                 }
                 await Task.Yield();
             }
@@ -446,7 +446,7 @@ namespace Pelberia.Common.Procedures
             _latestProgress = progress;
             foreach (var actionHandler in _progressActionHandlers)
             {
-                actionHandler.UpdateProgress(progress);
+                actionHandler.UpdateProgress(progress, false);
             }
 
             if (destinationReached)

@@ -8,9 +8,7 @@ using BelvoTo.Synergy.Common.MRTKIntegration;
 using Microsoft.MixedReality.Toolkit;
 using System;
 using Photon.Pun;
-using IdentityClient.Management;
 using UnityEngine.Serialization;
-using IdentityClient;
 using Microsoft.MixedReality.Toolkit.Input;
 using BelvoTo.Utilities;
 using System.Threading.Tasks;
@@ -173,7 +171,7 @@ namespace Pelberia.Common.Procedures
             {
                 _offsetTransformConstraint = toolObject.EnsureComponent<OffsetTransformConstraint>();
                 _offsetTransformConstraint.enabled = true;
-                _offsetTransformConstraint.SetGrabPointData(operation.RightGrabPoints, operation.LeftGrabPoints, null, ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.ScaleGrabPointPositionsWithObject, procedurePlayer), applyPositionOffsetAtEnd: false);
+                _offsetTransformConstraint.SetGrabPointData(operation.RightGrabPoints, operation.LeftGrabPoints, null, ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.ScaleGrabPointPositionsWithObject, procedurePlayer), false);
 
                 _placementIndicator =  _mainHighlighter.SetupHighlightPlacementIndicator(_highlightSettings, false) as InteractivePlacementIndicator;
                 _objectInteractionHelper = toolObject.EnsureComponent<ObjectInteractionHelper>();

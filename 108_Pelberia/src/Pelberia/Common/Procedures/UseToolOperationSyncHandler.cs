@@ -74,10 +74,7 @@ namespace Pelberia.Common.Procedures
                             "ProgressIndicatorOffset",
                             "ProgressIndicatorHeightOffset",
                             "ProgressIndicatorIcon",
-                            "Duration",
-                            overrideDefaultSize: 0.5f,
-                            overriderSizeMode: true,
-                            progressIndicatorIcon: ProgressIndicatorIcon.Eye);
+                            "Duration", 1f, false, ProgressIndicatorIcon.Eye);
                         tInfo.SetCustomChild(piChild);
                         break;
                     case "SocketOffsetPosition":

@@ -1,5 +1,4 @@
 using System;
-using Pelberia.Common.JobScheduler;
 using SynergyXR.ContentProcessingModule.Types;
 using BelvoTo.InternalBackend;
 

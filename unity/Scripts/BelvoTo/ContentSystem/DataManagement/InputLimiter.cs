@@ -1,11 +1,16 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using UnityEngine;
 
 namespace BelvoTo.ContentSystem.DataManagement
 {
-    /// <summary>Keeps typed values to what their fields hold: numbers to a precision, texts escaped for one line.</summary>
-    public static class InputLimiter
+    /// <summary>
+    /// Keeps typed values to what their fields hold: numbers to a precision, texts escaped for one
+    /// line. The JSON editor puts one on each of its input fields; its displays limit the values
+    /// through the static helpers.
+    /// </summary>
+    public class InputLimiter : MonoBehaviour
     {
         /// <summary>How many decimals a number field shows.</summary>
         public enum PrecisionType
@@ -51,6 +56,11 @@ namespace BelvoTo.ContentSystem.DataManagement
         public static string LimitNumberPrecision(string text, PrecisionType? precision)
         {
             return GetFloat(text, out var value) ? FloatToPrecision(value, precision) : text;
+        }
+
+        public static string LimitNumberPrecision(string text, int decimals)
+        {
+            return GetFloat(text, out var value) ? FloatToPrecision(value, decimals) : text;
         }
 
         /// <summary>

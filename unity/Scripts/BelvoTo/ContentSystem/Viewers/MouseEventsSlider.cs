@@ -4,20 +4,23 @@ using UnityEngine.UI;
 
 namespace BelvoTo.ContentSystem.Viewers
 {
-    /// <summary>A slider that also tells when the user starts and stops dragging it (a progress bar the user scrubs).</summary>
+    /// <summary>
+    /// A slider that also tells when the user starts and stops dragging it, with its value then (a
+    /// progress bar the user scrubs).
+    /// </summary>
     public class MouseEventsSlider : Slider, IBeginDragHandler, IEndDragHandler
     {
-        public event Action DragBegin;
-        public event Action DragEnd;
+        public event Action<float> DragBegin;
+        public event Action<float> DragEnd;
 
         public void OnBeginDrag(PointerEventData eventData)
         {
-            DragBegin?.Invoke();
+            DragBegin?.Invoke(value);
         }
 
         public void OnEndDrag(PointerEventData eventData)
         {
-            DragEnd?.Invoke();
+            DragEnd?.Invoke(value);
         }
     }
 }

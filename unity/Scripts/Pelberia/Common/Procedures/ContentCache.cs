@@ -178,13 +178,24 @@ namespace Pelberia.Common.Procedures
                     video.enabled = false;
                     break;
                 default:
-                    var (succeeded, loadedModel, exception) = await MonoSingleton<ModelImportExportSingleton>.Instance.Importer.LoadModelAsync(path, null);
-                    if (!succeeded)
+                    // A model the editor made from this file already (a new import) is copied, not read again.
+                    var cached = ContentSystemManager.Instance != null ? ContentSystemManager.Instance.StorageManager?.GetUnityObjectFromCache(path) : null;
+                    if (cached != null)
                     {
-                        Object.Destroy(root);
-                        throw exception ?? new Exception("the model could not be read");
+                        model = Object.Instantiate(cached);
+                        model.name = cached.name;
+                        model.SetActive(true);
                     }
-                    model = loadedModel;
+                    else
+                    {
+                        var (succeeded, loadedModel, exception) = await MonoSingleton<ModelImportExportSingleton>.Instance.Importer.LoadModelAsync(path, null);
+                        if (!succeeded)
+                        {
+                            Object.Destroy(root);
+                            throw exception ?? new Exception("the model could not be read");
+                        }
+                        model = loadedModel;
+                    }
                     model.transform.SetParent(root.transform, false);
                     ModelCleaner.CleanNameRecursively(model.transform);
                     break;

@@ -293,6 +293,9 @@ namespace Pelberia.Common.Procedures
             State.StepIndex.Set(State.StepIndex.Value, true);
         }
 
+        /// <summary>The transform of the viewer showing the procedure (the player itself before it has one).</summary>
+        public Transform GetViewerRootTransform() => Viewer != null ? Viewer.GetViewerRootTransform() : transform;
+
         public bool IsLocked() => Viewer != null && Viewer.IsLocked;
 
         private void SetViewerLocked(bool locked)

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BelvoTo.InternalBackend;
 using Pelberia.Common.Highlighting;
+using Pelberia.Common.Procedures.HandEmulation;
 using Pelberia.Common.VoiceGuidance;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
@@ -49,7 +50,7 @@ namespace Pelberia.Common.Procedures
             }
         }
 
-        [SerializeField] private GameObject _handEmulatorPrefab;
+        [SerializeField] private HandEmulator _handEmulatorPrefab;
         [SerializeField] private ProcedurePrefabs _procedurePrefabs;
         [SerializeField] private HighlightSettings _highlightSettings;
         [SerializeField] private LocalizedFlagLibrary _localizedFlagLibrary;
@@ -79,7 +80,7 @@ namespace Pelberia.Common.Procedures
         public ProcedureStateCache StateCache { get; } = new ProcedureStateCache();
         public Dictionary<string, AudioConfigurationHandler> AudioHandlers { get; } = new Dictionary<string, AudioConfigurationHandler>();
 
-        public GameObject HandEmulatorPrefab => _handEmulatorPrefab;
+        public HandEmulator HandEmulatorPrefab => _handEmulatorPrefab;
         public ProcedurePrefabs ProcedurePrefabs => _procedurePrefabs;
         public HighlightSettings HighlightSettings => _highlightSettings;
         public LocalizedFlagLibrary LocalizedFlagLibrary => _localizedFlagLibrary;
