@@ -121,9 +121,9 @@ namespace BelvoTo.ContentSystem
         #region Spaces
 
         /// <summary>Opens a new space (not saved yet) with the environment, which loads into it.</summary>
-        public Task<bool> CreateContentSpace(BackendFileInfo environment, string title)
+        public Task<bool> CreateContentSpace(BackendFileInfo environment, string title, bool isPhysicalSpace = false)
         {
-            var setup = new ContentSpaceSetup { Title = title, Environment = environment };
+            var setup = new ContentSpaceSetup { Title = title, Environment = environment, IsAR = isPhysicalSpace };
             return ActivateContentSpace(new ContentSpace(null, setup));
         }
 

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BelvoTo.InternalBackend;
+using BelvoTo.Multiplayer;
+using Photon.Pun;
+using Photon.Realtime;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
+using UnityEngine;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace Pelberia.Common.Multiplayer.Avatars
+{
+    /// <summary>
+    /// The matchmaker over Photon: connects (offline when no Photon server is reachable, as here),
+    /// lists the live sessions, and enters and leaves a session's room, telling the user state
+    /// how connected the app is.
+    /// </summary>
+    public class PhotonMatchMaker : MonoBehaviour, IMatchMaker, IConnectionCallbacks, IMatchmakingCallbacks
+    {
+        private SynergyUserState.NetworkState _state = SynergyUserState.NetworkState.Unknown;
+        private SynergyUserState.NetworkState _stateOutsideRoom = SynergyUserState.NetworkState.LoggedInAndSynched;
+        private readonly Dictionary<string, RoomEntry> _rooms = new Dictionary<string, RoomEntry>();
+
+        public event Action<SynergyUserState.NetworkState, SynergyUserState.NetworkState> ConnectionStateChanged;
+        public event Action EventJoinRoomSucceeded;
+        public event Action EventLeftRoom;
+        public event Action<RoomEntry[]> EventRoomListUpdated;
+
+        public SynergyUserState.NetworkState State => _state;
+        public bool DidUpdateSessions { get; private set; }
+
+        public string UserDisplayName =>
+            SynergyStateManager.GetSingleton<SynergyBackendUserSettings>(false)?.UserDisplayName.Value is { Length: > 0 } name
+                ? name
+                : SynergyStateManager.GetSingleton<SynergyUserState>(false)?.UserLoginName.Value ?? "";
+
+        private void Awake()
+        {
+            MatchMakerReference.Implementation = this;
+        }
+
+        private void OnEnable() => PhotonNetwork.AddCallbackTarget(this);
+
+        private void OnDisable() => PhotonNetwork.RemoveCallbackTarget(this);
+
+        public IEnumerable<RoomEntry> GetLatestRoomList() => _rooms.Values.ToList();
+
+        /// <summary>Enters the session's room (made when nobody is in it), with its properties for those who list it.</summary>
+        public bool JoinOrCreateSession(string sessionName, int maxPlayers, string password, Dictionary<string, object> properties)
+        {
+            if (!PhotonNetwork.IsConnected)
+                PhotonNetwork.ConnectUsingSettings();
+            if (PhotonNetwork.InRoom)
+                PhotonNetwork.LeaveRoom();
+            var roomProperties = new Hashtable();
+            foreach (var property in properties ?? new Dictionary<string, object>())
+                roomProperties[property.Key] = property.Value;
+            var userState = SynergyStateManager.GetSingleton<SynergyUserState>(false);
+            if (userState != null && userState.ConnectionState.Value < SynergyUserState.NetworkState.JoiningOrCreatingServerRoom)
+                _stateOutsideRoom = userState.ConnectionState.Value;
+            SetState(SynergyUserState.NetworkState.JoiningOrCreatingServerRoom);
+            if (!PhotonNetwork.JoinOrCreateRoom(sessionName, new RoomOptions { CustomRoomProperties = roomProperties }, TypedLobby.Default))
+            {
+                SetState(_stateOutsideRoom);
+                return false;
+            }
+            _rooms[sessionName] = new RoomEntry
+            {
+                Name = sessionName,
+                MaxPlayers = maxPlayers,
+                CurrentPlayers = PhotonNetwork.CurrentRoom?.PlayerCount ?? 1,
+                Password = password ?? "",
+                Refreshed = DateTime.UtcNow,
+                LobbyProperties = properties ?? new Dictionary<string, object>(),
+            };
+            UpdateRoomList();
+            return true;
+        }
+
+        public void LeaveSession()
+        {
+            if (PhotonNetwork.InRoom)
+                PhotonNetwork.LeaveRoom();
+        }
+
+        private void SetState(SynergyUserState.NetworkState state)
+        {
+            if (state == _state)
+                return;
+            var old = _state;
+            _state = state;
+            ConnectionStateChanged?.Invoke(state, old);
+        }
+
+        private void UpdateRoomList()
+        {
+            DidUpdateSessions = true;
+            EventRoomListUpdated?.Invoke(_rooms.Values.ToArray());
+        }
+
+        public void OnConnected() { }
+
+        public void OnConnectedToMaster()
+        {
+            UpdateRoomList();
+        }
+
+        public void OnDisconnected(DisconnectCause cause)
+        {
+            SetState(SynergyUserState.NetworkState.Disconnected);
+        }
+
+        public void OnCreatedRoom() { }
+
+        public void OnJoinedRoom()
+        {
+            SetState(SynergyUserState.NetworkState.Connected);
+            EventJoinRoomSucceeded?.Invoke();
+        }
+
+        public void OnLeftRoom()
+        {
+            var roomName = _rooms.Keys.FirstOrDefault();
+            if (roomName != null)
+                _rooms.Remove(roomName);
+            SetState(_stateOutsideRoom);
+            EventLeftRoom?.Invoke();
+            UpdateRoomList();
+        }
+    }
+}
