@@ -32,15 +32,11 @@ namespace Pelberia.UnityHost
 
         public static readonly IReadOnlyList<SceneObject> Objects = new List<SceneObject>
         {
-            new("CommonSceneManager", "CommonSceneManager"),
-            new("PlatformSpecificSetup", "PlatformSpecificSetup",
-                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
-                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
-            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
-            new("Setup", "PcSetupScript"),
-            new("Keyboard", "KeyboardManager"),
+            // Unity activates the whole scene before the first Awake; the host activates it root by root,
+            // in this order, so the objects the setup script looks up are active when it runs.
 
             // The managers CommonSetupScript.FindSceneReferences looks up.
+            new("Keyboard", "KeyboardManager"),
             new("Managers/PhotonMatchMaker", "PhotonMatchMaker"),
             new("Managers/MultiplayerManager", "MultiplayerManager"),
             new("Managers/MultiplayerStateManager", "MultiplayerStateManager"),
@@ -116,6 +112,49 @@ namespace Pelberia.UnityHost
             new("UI2D/LoginPanel/LogIn/Label", "TextMeshProUGUI", ("text", "Log in")),
             new("UI2D/LoginPanel/BookADemo", "Button"),
             new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
+
+            // The PIN prompt: its six character slots mirror a hidden input field, which takes the
+            // on-screen keyboard's keys while it has the focus.
+            new("UI2D/PinPrompt", "PinPrompt"),
+            new("UI2D/PinPrompt/Pin", "PinInputFieldHandler",
+                ("_firstInputchar", new SceneRef("UI2D/PinPrompt/Pin/Char1")), ("_secondInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char2")),
+                ("_thirdInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char3")), ("_fourthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char4")),
+                ("_fifthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char5")), ("_sixthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char6")),
+                ("_hiddenInputField", new SceneRef("UI2D/PinPrompt/Pin/Input"))),
+            new("UI2D/PinPrompt/Pin/Input", "TMP_InputField", ("textComponent", new SceneRef("UI2D/PinPrompt/Pin/Input/Text"))),
+            new("UI2D/PinPrompt/Pin/Input/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char1", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char1/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char1/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char1/Caret"))),
+            new("UI2D/PinPrompt/Pin/Char1/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char1/Outline", "Image"),
+            new("UI2D/PinPrompt/Pin/Char1/Caret", "Image"),
+            new("UI2D/PinPrompt/Pin/Char2", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char2/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char2/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char2/Caret"))),
+            new("UI2D/PinPrompt/Pin/Char2/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char2/Outline", "Image"),
+            new("UI2D/PinPrompt/Pin/Char2/Caret", "Image"),
+            new("UI2D/PinPrompt/Pin/Char3", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char3/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char3/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char3/Caret"))),
+            new("UI2D/PinPrompt/Pin/Char3/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char3/Outline", "Image"),
+            new("UI2D/PinPrompt/Pin/Char3/Caret", "Image"),
+            new("UI2D/PinPrompt/Pin/Char4", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char4/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char4/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char4/Caret"))),
+            new("UI2D/PinPrompt/Pin/Char4/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char4/Outline", "Image"),
+            new("UI2D/PinPrompt/Pin/Char4/Caret", "Image"),
+            new("UI2D/PinPrompt/Pin/Char5", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char5/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char5/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char5/Caret"))),
+            new("UI2D/PinPrompt/Pin/Char5/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char5/Outline", "Image"),
+            new("UI2D/PinPrompt/Pin/Char5/Caret", "Image"),
+            new("UI2D/PinPrompt/Pin/Char6", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char6/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char6/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char6/Caret"))),
+            new("UI2D/PinPrompt/Pin/Char6/Text", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Pin/Char6/Outline", "Image"),
+            new("UI2D/PinPrompt/Pin/Char6/Caret", "Image"),
+
+            // The start: the scene manager, the platform setup and the setup script.
+            new("CommonSceneManager", "CommonSceneManager"),
+            new("PlatformSpecificSetup", "PlatformSpecificSetup",
+                ("_platform", "Pc"), ("_initialPlatformSubState", "Unity"),
+                ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
+            new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
+            new("Setup", "PcSetupScript"),
         };
     }
 
