@@ -35,6 +35,9 @@ namespace Pelberia.UnityHost
             // Unity activates the whole scene before the first Awake; the host activates it root by root,
             // in this order, so the objects the setup script looks up are active when it runs.
 
+            // Where the backend is: publishes the endpoints the version check fills.
+            new("Managers/BackendEnvironmentSetup", "BackendEnvironmentSetup"),
+
             // The managers CommonSetupScript.FindSceneReferences looks up.
             new("Keyboard", "KeyboardManager"),
             new("Managers/PhotonMatchMaker", "PhotonMatchMaker"),

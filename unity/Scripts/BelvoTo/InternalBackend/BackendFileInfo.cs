@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using BelvoTo.ContentSystem.Tags;
 
 namespace BelvoTo.InternalBackend
@@ -21,8 +22,9 @@ namespace BelvoTo.InternalBackend
         public string workspaceIdentifier;
         public bool sharedReadOnlyFile;
         public CustomMetaData MetaData;
-
-        /// <summary>Data the file carries besides its content (an IoT dashboard's data points).</summary>
+        /// <summary>
+        /// Data the file carries besides its content (e.g. an IoT dashboard's devices), as JSON.
+        /// </summary>
         public string Payload;
 
         /// <summary>The ids of the workspace files a space shows (its procedure, models…).</summary>
@@ -31,14 +33,16 @@ namespace BelvoTo.InternalBackend
         /// <summary>A file shared from another workspace, which this one can read but not change.</summary>
         public bool IsSharedReadOnly => sharedReadOnlyFile;
 
-        /// <summary>The title the file is shown by: its given title, else its file name without extension.</summary>
+        /// <summary>
+        /// The title the user gave the file, else its original name without the extension.
+        /// </summary>
         public string GetDisplayTitle()
         {
             if (!string.IsNullOrEmpty(MetaData?.Title))
             {
                 return MetaData.Title;
             }
-            return System.IO.Path.GetFileNameWithoutExtension(originalFileName ?? fileName ?? "");
+            return string.IsNullOrEmpty(originalFileName) ? fileName : Path.GetFileNameWithoutExtension(originalFileName);
         }
     }
 }

@@ -1,6 +1,9 @@
 namespace BelvoTo.InternalBackend
 {
-    /// <summary>How soon a storage request is served among those waiting; the user's own requests first.</summary>
+    /// <summary>
+    /// How soon a backend request should run next to the others waiting: the user's own requests
+    /// first, background work last.
+    /// </summary>
     public enum OperationPriority
     {
         Low,

@@ -3,15 +3,17 @@ using System.Collections.Generic;
 
 namespace BelvoTo.InternalBackend
 {
-    /// <summary>A live session (room) as the matchmaker lists it: its name, how full it is, its password and the properties it was opened with.</summary>
+    /// <summary>
+    /// A live multi-user session (a room of the match maker) as the session lists show it: its
+    /// name, players, password, lobby properties and when it was last seen.
+    /// </summary>
     public struct RoomEntry
     {
         public string Name;
         public int CurrentPlayers;
         public int MaxPlayers;
-        /// <summary>The password's hash (empty for an open session).</summary>
         public string Password;
+        public Dictionary<string, string> LobbyProperties;
         public DateTime Refreshed;
-        public Dictionary<string, object> LobbyProperties;
     }
 }

@@ -46,7 +46,6 @@ namespace Modules.BackendConnection.FileUpload
             {
                 progress?.Invoke(UploadStatus.Processing, 1f);
                 progress?.Invoke(UploadStatus.Publishing, 1f);
-                progress?.Invoke(UploadStatus.Done, 1f);
             }
             return result;
         }

@@ -1,11 +1,12 @@
 namespace Modules.BackendConnection.FileUpload
 {
-    /// <summary>Where an upload is: the file going up, the backend processing it, then publishing it.</summary>
+    /// <summary>
+    /// The stage of a file upload: sent to the backend, then processed by it, then published.
+    /// </summary>
     public enum UploadStatus
     {
         Uploading,
         Processing,
         Publishing,
-        Done,
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BelvoTo.ContentSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.Multiplayer;
@@ -76,12 +77,12 @@ namespace Pelberia.Common.Multiplayer
         }
 
         public async void JoinLiveContentSpaceSession(string roomName, int maxPlayers, int currentPlayers, DateTime refreshed, string password,
-            Dictionary<string, object> lobbyProperties, Action onFailed)
+            Dictionary<string, string> lobbyProperties, Action onFailed)
         {
             SplitSessionId(roomName, out _, out var type, out var id);
             var storage = MonoSingleton<ContentSpaceManager>.Instance.StorageManager;
             var (file, _) = await storage.GetNewestFileInfoAsync(id);
-            if (file == null || !EnterRoom(roomName, maxPlayers, password, lobbyProperties))
+            if (file == null || !EnterRoom(roomName, maxPlayers, password, lobbyProperties?.ToDictionary(p => p.Key, p => (object)p.Value)))
             {
                 onFailed?.Invoke();
                 return;

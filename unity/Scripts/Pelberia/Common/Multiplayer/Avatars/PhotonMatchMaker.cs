@@ -73,7 +73,7 @@ namespace Pelberia.Common.Multiplayer.Avatars
                 CurrentPlayers = PhotonNetwork.CurrentRoom?.PlayerCount ?? 1,
                 Password = password ?? "",
                 Refreshed = DateTime.UtcNow,
-                LobbyProperties = properties ?? new Dictionary<string, object>(),
+                LobbyProperties = (properties ?? new Dictionary<string, object>()).ToDictionary(p => p.Key, p => p.Value?.ToString()),
             };
             UpdateRoomList();
             return true;
