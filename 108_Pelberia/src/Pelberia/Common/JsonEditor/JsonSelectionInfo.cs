@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelberia.Common.Multiplayer.Annotations;
 using UnityEngine;
 
 namespace Pelberia.Common.JsonEditor {
