@@ -111,9 +111,13 @@ namespace BelvoTo.ContentSystem
                 .ToList());
         }
 
-        public void ListAllContentSpaces(Action<List<BackendFileInfo>> onSuccess, bool forceRefresh = false, Action<SynergyHttpError> onError = null)
+        /// <summary>
+        /// The workspace's spaces (with those shared with it). Additive reloads keep what was listed
+        /// before until the new listing is in, which a listing from the backend always does here.
+        /// </summary>
+        public void ListAllContentSpaces(Action<List<BackendFileInfo>> onSuccess, bool additive = false, Action<SynergyHttpError> errorCall = null)
         {
-            ListAllContentOfType(ContentType.Room, onSuccess, null, onError, null, true, forceRefresh);
+            ListAllContentOfType(ContentType.Room, onSuccess, null, errorCall, null, true);
         }
 
         #endregion
@@ -385,6 +389,44 @@ namespace BelvoTo.ContentSystem
         #endregion
 
         #region Viewers
+
+        /// <summary>A file that is no workspace file, standing for a viewer that shows no file (a web browser, a text note…).</summary>
+        private static BackendFileInfo GenerateBuiltInViewerFileInfo(FileType fileType, string title)
+        {
+            var extension = FileUtilities.GetExtension(fileType);
+            return new BackendFileInfo
+            {
+                id = "builtin-" + extension + "-" + Guid.NewGuid().ToString("N"),
+                fileName = title,
+                originalFileName = title + "." + extension,
+                fileExtension = extension,
+                MetaData = new Tags.CustomMetaData { Title = title },
+            };
+        }
+
+        public static BackendFileInfo GenerateWebBrowserFileInfo() => GenerateBuiltInViewerFileInfo(FileType.WebBrowser, "Web browser");
+
+        public static BackendFileInfo GenerateTextViewerFileInfo() => GenerateBuiltInViewerFileInfo(FileType.Text, "Text");
+
+        public static BackendFileInfo GenerateEmptyViewerFileInfo() => GenerateBuiltInViewerFileInfo(FileType.Empty, "Empty");
+
+        /// <summary>One end of a measurement: its viewer id, the ids of the ends it measures to, and the axis it keeps to.</summary>
+        public static BackendFileInfo GenerateMeasurementViewerFileInfo<TLock>(string viewerId, List<string> linkedViewerIds, TLock lockMode)
+        {
+            var info = GenerateBuiltInViewerFileInfo(FileType.Measurement, "Measurement");
+            info.id = "builtin-measurement-" + viewerId;
+            info.FileReferences = linkedViewerIds?.ToList() ?? new List<string>();
+            info.Payload = lockMode?.ToString();
+            return info;
+        }
+
+        /// <summary>A manager that works beside the space manager (on it, under it, or elsewhere in the scene).</summary>
+        public static T GetManager<T>() where T : Component
+        {
+            var manager = SafeInstance;
+            var found = manager != null ? manager.GetComponentInChildren<T>(true) : null;
+            return found != null ? found : FindObjectOfType<T>();
+        }
 
         /// <summary>Spawns a viewer of the setup in the open space (its content loads after).</summary>
         public ViewerRoot SpawnViewer(ContentViewerSetup setup, ViewerCategory category = ViewerCategory.Permanent)

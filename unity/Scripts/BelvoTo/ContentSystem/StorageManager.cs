@@ -332,6 +332,25 @@ namespace BelvoTo.ContentSystem
             return gameObject;
         }
 
+        /// <summary>
+        /// Whether showing the file means loading it into memory anew: not when an object made from
+        /// it is kept, or a viewer of the open space (other than the one asking) shows it already.
+        /// </summary>
+        public bool WillCauseANewObjectToLoad(BackendFileInfo fileInfo, ContentType asType, string askingViewerId)
+        {
+            if (fileInfo?.id == null)
+            {
+                return false;
+            }
+            if (GetUnityObjectFromCache(GetLocalPath(fileInfo)) != null)
+            {
+                return false;
+            }
+            var space = ContentSpaceManager.SafeInstance?.ActiveContentSpace;
+            return space == null || !space.GetPermanentViewers().Concat(space.GetEnvironmentViewers())
+                .Any(viewer => viewer.UniqueID != askingViewerId && viewer.GetContentSetups()?.Any(setup => setup.File?.id == fileInfo.id) == true);
+        }
+
         /// <summary>The object kept for a local content file, if it is still there.</summary>
         public GameObject GetUnityObjectFromCache(string localPath)
         {

@@ -14,7 +14,6 @@ using BelvoTo.ContentSystem.Viewers;
 using BelvoTo.Utilities;
 using Synergy.SynergyAppState;
 using Pelberia.Common.Setup;
-using Synergy.Shared.UI;
 using static Synergy.Modules.PopupSystem.PopupSettings;
 using Pelberia.Common.UI;
 using Synergy.Modules.PopupSystem;

@@ -1,4 +1,3 @@
-using Pelberia.Common.Multiplayer.Photon;
 using Photon.Pun;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer.Planning;
-using Pelberia.Common.Multiplayer.Session;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;

@@ -9,7 +9,6 @@ using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Multiplayer.Planning;
-using Pelberia.Common.Multiplayer.Session;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using BelvoTo.Synergy.Common.MRTKIntegration;

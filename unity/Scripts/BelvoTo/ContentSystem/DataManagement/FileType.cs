@@ -8,5 +8,10 @@ namespace BelvoTo.ContentSystem.DataManagement
         ContentSpace,
         Metadata,
         Thumbnail,
+        /// <summary>The built-in viewers that show no workspace file.</summary>
+        WebBrowser,
+        Text,
+        Empty,
+        Measurement,
     }
 }

@@ -17,6 +17,14 @@ namespace BelvoTo.ContentSystem.DataManagement
                     return "space";
                 case FileType.Metadata:
                     return "metadata";
+                case FileType.WebBrowser:
+                    return "sxrweb";
+                case FileType.Text:
+                    return "sxrtext";
+                case FileType.Empty:
+                    return "sxrempty";
+                case FileType.Measurement:
+                    return "sxrmeasure";
                 default:
                     return "thumbnail";
             }
@@ -53,6 +61,14 @@ namespace BelvoTo.ContentSystem.DataManagement
                     return ContentType.Room;
                 case "json":
                     return ContentType.Document;
+                case "sxrweb":
+                    return ContentType.WebBrowser;
+                case "sxrtext":
+                    return ContentType.Note;
+                case "sxrempty":
+                    return ContentType.EmptyViewer;
+                case "sxrmeasure":
+                    return ContentType.Measurement;
                 default:
                     return ContentType.None;
             }

@@ -60,5 +60,10 @@ namespace BelvoTo.ContentSystem.DataManagement.Memory
             FileInfo = fileInfo;
             AllocationSize = allocationSize;
         }
+
+        /// <summary>What the user is told: which content did not fit and how much it needs against what is left.</summary>
+        public string Message =>
+            $"Not enough memory to load {FileInfo?.GetDisplayTitle() ?? "the content"}: it needs {MemoryUtil.ConvertBytesToMegabytes(AllocationSize):F0} MB " +
+            $"and {MemoryUtil.ConvertBytesToMegabytes(MemoryManager.MemoryReader.AvailableForAllocation()):F0} MB is free.";
     }
 }

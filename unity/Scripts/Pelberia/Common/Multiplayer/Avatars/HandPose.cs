@@ -12,6 +12,9 @@ namespace Pelberia.Common.Multiplayer.Avatars
         Pinch,
         PushButton,
         RightHandPointing,
+        Move,
+        /// <summary>A pose still to be chosen: the hand keeps its default shape.</summary>
+        Todo,
         GRAB = Grab,
     }
 }
