@@ -186,8 +186,15 @@ namespace Pelberia.UnityHost
                     if (index < 0 || index >= dropdown.options.Count) return $"No item {parts[2]} in {parts[1]}";
                     dropdown.value = index;
                     return $"Picked {dropdown.options[index].text} in {parts[1]}";
+                case "choose" when parts.Length >= 2:
+                    // The open file dialog's pick: one path, or several separated by '|'.
+                    return SimpleFileBrowser.FileBrowser.Submit(line.Trim().Substring(parts[0].Length).Trim().Split('|', StringSplitOptions.RemoveEmptyEntries));
+                case "dismiss":
+                    if (!SimpleFileBrowser.FileBrowser.IsOpen) return "No file dialog is open";
+                    SimpleFileBrowser.FileBrowser.HideDialog(true);
+                    return "Dismissed the file dialog";
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | wait SECONDS | quit";
             }
         }
 
@@ -222,6 +229,10 @@ namespace Pelberia.UnityHost
             {
                 var line = Describe(go);
                 if (line != null) text.AppendLine($"{PathOf(go)}: {line}");
+            }
+            if (SimpleFileBrowser.FileBrowser.IsOpen)
+            {
+                text.AppendLine($"[file dialog] \"{SimpleFileBrowser.FileBrowser.Title}\" (choose FILE or dismiss)");
             }
             return text.ToString().TrimEnd();
         }

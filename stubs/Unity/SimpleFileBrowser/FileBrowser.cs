@@ -1,7 +1,10 @@
-// Stand-in for Simple File Browser (yasirkula, namespace SimpleFileBrowser): the file dialog API. No dialog is drawn and no
-// user picks: a dialog shown stays open with its settings until HideDialog closes it (calling the cancel callback when
-// asked); the filters set are kept for the next dialog.
+// Stand-in for Simple File Browser (yasirkula, namespace SimpleFileBrowser): the file dialog API. No dialog is drawn: a
+// dialog shown stays open with its settings until the user's pick arrives (Submit, what the dialog's button does with the
+// paths chosen, which must exist for a load dialog and match its pick mode) or HideDialog closes it (calling the cancel
+// callback when asked); the filters set are kept for the next dialog.
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace SimpleFileBrowser
 {
@@ -36,6 +39,9 @@ namespace SimpleFileBrowser
         private static readonly List<Filter> s_Filters = new List<Filter>();
         private static bool s_ShowAllFilesFilter = true;
         private static OnCancel s_OnCancel;
+        private static OnSuccess s_OnSuccess;
+        private static PickMode s_PickMode;
+        private static bool s_IsSave;
 
         private static string s_DefaultFilter;
 
@@ -63,20 +69,57 @@ namespace SimpleFileBrowser
 
         public static bool ShowLoadDialog(OnSuccess onSuccess, OnCancel onCancel, PickMode pickMode, bool allowMultiSelection = false,
             string initialPath = null, string initialFilename = null, string title = "Load", string loadButtonText = "Select")
-            => ShowDialog(onCancel);
+            => ShowDialog(onSuccess, onCancel, pickMode, false, title);
 
         public static bool ShowSaveDialog(OnSuccess onSuccess, OnCancel onCancel, PickMode pickMode, bool allowMultiSelection = false,
             string initialPath = null, string initialFilename = null, string title = "Save", string saveButtonText = "Save")
-            => ShowDialog(onCancel);
+            => ShowDialog(onSuccess, onCancel, pickMode, true, title);
+
+        /// <summary>The open dialog's title (what it asks for), or null.</summary>
+        public static string Title { get; private set; }
 
         /// <summary>Only one dialog is open at a time.</summary>
-        private static bool ShowDialog(OnCancel onCancel)
+        private static bool ShowDialog(OnSuccess onSuccess, OnCancel onCancel, PickMode pickMode, bool isSave, string title)
         {
             if (IsOpen)
                 return false;
             IsOpen = true;
+            s_OnSuccess = onSuccess;
             s_OnCancel = onCancel;
+            s_PickMode = pickMode;
+            s_IsSave = isSave;
+            Title = title;
             return true;
+        }
+
+        /// <summary>
+        /// The user picks these paths and confirms: the dialog closes and hands them on. A load
+        /// dialog takes only paths that exist as what it picks (files or folders); otherwise it
+        /// stays open and the answer says why.
+        /// </summary>
+        public static string Submit(params string[] paths)
+        {
+            if (!IsOpen)
+                return "No file dialog is open";
+            if (paths == null || paths.Length == 0)
+                return "No path chosen";
+            paths = paths.Select(Path.GetFullPath).ToArray();
+            if (!s_IsSave)
+            {
+                foreach (var path in paths)
+                {
+                    bool isFile = File.Exists(path), isFolder = Directory.Exists(path);
+                    if (s_PickMode == PickMode.Files && !isFile || s_PickMode == PickMode.Folders && !isFolder || !isFile && !isFolder)
+                        return $"{path} is no {(s_PickMode == PickMode.Folders ? "folder" : "file")} to pick";
+                }
+            }
+            IsOpen = false;
+            Title = null;
+            OnSuccess onSuccess = s_OnSuccess;
+            s_OnSuccess = null;
+            s_OnCancel = null;
+            onSuccess?.Invoke(paths);
+            return "Picked " + string.Join(", ", paths);
         }
 
         public static void HideDialog(bool invokeCancelCallback = false)
@@ -84,8 +127,10 @@ namespace SimpleFileBrowser
             if (!IsOpen)
                 return;
             IsOpen = false;
+            Title = null;
             OnCancel onCancel = s_OnCancel;
             s_OnCancel = null;
+            s_OnSuccess = null;
             if (invokeCancelCallback)
                 onCancel?.Invoke();
         }
