@@ -1,4 +1,3 @@
-using System.Net;
 using BelvoTo.InternalBackend.Analytics;
 
 namespace BelvoTo.InternalBackend
@@ -16,21 +15,30 @@ namespace BelvoTo.InternalBackend
         {
         }
 
-        public SynergyHttpError(SynergyErrorStatus errorStatus, string errorText)
+        /// <summary>An error of the app's own kinds; reported in the log when it is one to report.</summary>
+        public SynergyHttpError(SynergyErrorStatus errorStatus, string errorText, bool throwError = false)
         {
             ErrorStatus = errorStatus;
             ErrorText = errorText;
             StatusCode = (long)errorStatus;
+            Report(throwError);
         }
 
-        /// <summary>
-        /// An error for the HTTP status the server answered with; its status keeps the code.
-        /// </summary>
-        public SynergyHttpError(HttpStatusCode statusCode, string errorText)
+        /// <summary>A request that came back with an HTTP status other than success.</summary>
+        public SynergyHttpError(System.Net.HttpStatusCode statusCode, string errorText, bool throwError = false)
         {
-            ErrorStatus = (SynergyErrorStatus)(int)statusCode;
-            ErrorText = errorText;
             StatusCode = (long)statusCode;
+            ErrorStatus = System.Enum.IsDefined(typeof(SynergyErrorStatus), (int)statusCode) ? (SynergyErrorStatus)(int)statusCode : SynergyErrorStatus.Error;
+            ErrorText = errorText;
+            Report(throwError);
+        }
+
+        private void Report(bool report)
+        {
+            if (report)
+            {
+                UnityEngine.Debug.LogError("[SynergyHttpError] " + this);
+            }
         }
 
         /// <summary>

@@ -246,7 +246,7 @@ namespace Pelberia.Common.Procedures
                 Debug.Log("[ProcedureViewer] Migrating procedure viewer from old format to new format...");
                 string json = JsonHelper.ToJson(_viewerRoot.ContentViewerSetup, false, TypeNameHandling.Auto, NullValueHandling.Include);
                 
-                _viewerRoot.ContentViewerSetup = JsonHelper.FromJson<ProcedureViewerSetup>(json, ContentSpaceSetup.RestrictedJsonTypes) as ContentViewerSetup;
+                _viewerRoot.ContentViewerSetup = JsonHelper.FromJson(json, typeof(ProcedureViewerSetup), ContentSpaceSetup.RestrictedJsonTypes) as ContentViewerSetup;
             }
 
             // The component is created only once, so a repeat Setup reuses the existing sync
@@ -325,7 +325,7 @@ namespace Pelberia.Common.Procedures
             {
                 _procedurePlayer.State.Mode.Set(ProcedurePlayerMode.ERROR);
                 loadingSystem.ReleaseReservedMemory(this);
-                return (false, new BelvoTo.InternalBackend.SynergyHttpError(BelvoTo.InternalBackend.SynergyErrorStatus.UpgradeRequired, versionCheckMessage, true));
+                return (false, new BelvoTo.InternalBackend.SynergyHttpError(BelvoTo.InternalBackend.Analytics.SynergyErrorStatus.UpgradeRequired, versionCheckMessage, true));
             }
 
             _contentMenu = _viewerRoot.UIRoot.GetComponentInChildren<ContentEditMenu>();
