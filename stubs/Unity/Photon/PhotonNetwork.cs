@@ -73,6 +73,12 @@ namespace Photon.Pun
 
         public static Player LocalPlayer => NetworkingClient.LocalPlayer;
 
+        public static string NickName
+        {
+            get => LocalPlayer.NickName;
+            set => LocalPlayer.NickName = value;
+        }
+
         public static Room CurrentRoom => NetworkingClient.CurrentRoom;
 
         public static bool InRoom => CurrentRoom != null;

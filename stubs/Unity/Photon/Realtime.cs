@@ -31,11 +31,34 @@ namespace Photon.Realtime
 
         public int ActorNumber { get; internal set; }
 
-        public override string ToString() => "#" + ActorNumber.ToString("00");
+        public string NickName { get; set; } = "";
+
+        public Hashtable CustomProperties { get; } = new Hashtable();
+
+        /// <summary>Merges the properties (a null value removes one) and tells the in-room callback targets.</summary>
+        public bool SetCustomProperties(Hashtable propertiesToSet)
+        {
+            if (propertiesToSet == null || propertiesToSet.Count == 0)
+                return false;
+            foreach (KeyValuePair<object, object> property in propertiesToSet)
+            {
+                if (property.Value == null)
+                    CustomProperties.Remove(property.Key);
+                else
+                    CustomProperties[property.Key] = property.Value;
+            }
+            if (Pun.PhotonNetwork.InRoom)
+                Pun.PhotonNetwork.NetworkingClient.Raise<IInRoomCallbacks>(t => t.OnPlayerPropertiesUpdate(this, propertiesToSet));
+            return true;
+        }
+
+        public override string ToString() => "#" + ActorNumber.ToString("00") + " '" + NickName + "'";
     }
 
     public class RoomOptions
     {
+        public int MaxPlayers { get; set; }
+
         public Hashtable CustomRoomProperties { get; set; }
     }
 
@@ -51,12 +74,15 @@ namespace Photon.Realtime
         internal Room(string name, RoomOptions options)
         {
             Name = name;
+            MaxPlayers = options?.MaxPlayers ?? 0;
             if (options?.CustomRoomProperties != null)
                 foreach (KeyValuePair<object, object> property in options.CustomRoomProperties)
                     CustomProperties[property.Key] = property.Value;
         }
 
         public string Name { get; }
+
+        public int MaxPlayers { get; }
 
         public Hashtable CustomProperties { get; } = new Hashtable();
 

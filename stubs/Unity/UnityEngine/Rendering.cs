@@ -217,6 +217,9 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
         public Gradient colorGradient { get; set; } = new Gradient();
         public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
+        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
+        public Vector3 GetPosition(int index) => m_Positions[index];
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
         protected override Bounds LocalBounds
         {
             get

@@ -17,7 +17,7 @@ using System.Linq;
 using Synergy.Shared.ARFoundation;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using BelvoTo.Common.Multiplayer.WebBrowserViewer;
+using static BelvoTo.Common.Multiplayer.WebBrowserViewer;
 using BelvoTo.ContentSystem;
 using BelvoTo.GenericWristMenu;
 using BelvoTo.Lighting;

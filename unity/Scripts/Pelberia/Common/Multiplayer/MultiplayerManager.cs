@@ -1,86 +1,180 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ExitGames.Client.Photon;
 using Photon.Pun;
 using Photon.Realtime;
+using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using UnityEngine;
 
 namespace Pelberia.Common.Multiplayer
 {
     /// <summary>
-    /// The session (Photon room) the user is in: who is in it, and when the user joins or leaves it
-    /// or someone else leaves. Follows the room through Photon's callbacks.
+    /// The users of the session the local user is in: each player's name, email and platform
+    /// travel as player properties, so every participant sees who is there and on what device.
     /// </summary>
     public class MultiplayerManager : MonoBehaviour, IMatchmakingCallbacks, IInRoomCallbacks
     {
-        /// <summary>A user in the session as the others see them.</summary>
+        private const string UserIdKey = "UserId";
+        private const string UserNameKey = "UserName";
+        private const string UserEmailKey = "UserEmail";
+        private const string PlatformKey = "Platform";
+
+        /// <summary>A participant of the session as the player properties describe it.</summary>
         public struct SessionUser
         {
             public int ActorNumber;
+            public string UserId;
             public string UserName;
             public string UserEmailName;
             public PlatformState.Type Platform;
+            public Player PhotonPlayer;
         }
 
         public event Action JoinedSession;
         public event Action LeftSession;
-        /// <summary>The user's id and name.</summary>
+        /// <summary>Another user left: their user id and name.</summary>
         public event Action<string, string> UserLeftSession;
         public event Action PlayerPropsChanged;
 
-        /// <summary>This user in the session, when in one.</summary>
-        public SessionUser? localSessionUser => InSession() ? ToSessionUser(PhotonNetwork.LocalPlayer) : (SessionUser?)null;
+        private readonly Dictionary<int, SessionUser> _usersByActor = new Dictionary<int, SessionUser>();
+        private SynergyUserState _userState;
+        private PlatformState _platformState;
 
-        private void OnEnable() => PhotonNetwork.AddCallbackTarget(this);
+        /// <summary>The local user while in a session.</summary>
+        public SessionUser? localSessionUser { get; private set; }
 
-        private void OnDisable() => PhotonNetwork.RemoveCallbackTarget(this);
-
-        public bool InSession() => PhotonNetwork.InRoom;
-
-        public IReadOnlyList<SessionUser> GetActiveSessionUsers() =>
-            PhotonNetwork.InRoom ? PhotonNetwork.PlayerList.Select(ToSessionUser).ToList() : new List<SessionUser>();
-
-        /// <summary>Takes an object spawned for the session out of it (for everyone).</summary>
-        public void DeleteObject(GameObject obj)
+        private void Awake()
         {
-            if (obj == null)
-                return;
-            if (obj.GetComponent<PhotonView>() != null && PhotonNetwork.InRoom)
-                PhotonNetwork.Destroy(obj);
-            else
-                Destroy(obj);
+            PhotonNetwork.AddCallbackTarget(this);
+            SynergyStateManager.WaitForSingleton<SynergyUserState>(this, () => _userState = SynergyStateManager.GetSingleton<SynergyUserState>());
+            SynergyStateManager.WaitForSingleton<PlatformState>(this, () => _platformState = SynergyStateManager.GetSingleton<PlatformState>());
         }
 
-        /// <summary>The local user carries their own sign-in name and platform; others are known by their number.</summary>
+        private void OnDestroy()
+        {
+            PhotonNetwork.RemoveCallbackTarget(this);
+            SynergyStateManager.ClearAllSubscriptions(this);
+        }
+
+        public bool InSession()
+        {
+            return PhotonNetwork.InRoom;
+        }
+
+        /// <summary>The users of the session (the local one included), by actor number.</summary>
+        public IReadOnlyList<SessionUser> GetActiveSessionUsers()
+        {
+            if (!PhotonNetwork.InRoom)
+            {
+                return Array.Empty<SessionUser>();
+            }
+            return PhotonNetwork.PlayerList.Select(ToSessionUser).ToList();
+        }
+
+        /// <summary>
+        /// Removes a networked object for everyone; only its owner may, so another user's object
+        /// is handed to the local user first.
+        /// </summary>
+        public void DeleteObject(GameObject networkedObject)
+        {
+            if (networkedObject == null)
+            {
+                return;
+            }
+            var view = networkedObject.GetComponent<PhotonView>();
+            if (view == null || !InSession())
+            {
+                Destroy(networkedObject);
+                return;
+            }
+            if (!view.IsMine)
+            {
+                view.TransferOwnership(PhotonNetwork.LocalPlayer);
+            }
+            PhotonNetwork.Destroy(networkedObject);
+        }
+
         private static SessionUser ToSessionUser(Player player)
         {
-            bool local = player == PhotonNetwork.LocalPlayer;
-            var userState = local ? Synergy.StateManager.SynergyStateManager.GetSingleton<SynergyUserState>(false) : null;
-            var platform = local ? Synergy.StateManager.SynergyStateManager.GetSingleton<PlatformState>(false) : null;
+            var properties = player.CustomProperties;
             return new SessionUser
             {
                 ActorNumber = player.ActorNumber,
-                UserName = userState?.UserLoginName.Value ?? player.ToString(),
-                UserEmailName = userState?.UserLoginName.Value,
-                Platform = platform?.PlatformType ?? PlatformState.Type.DESKTOP,
+                UserId = properties[UserIdKey] as string ?? "",
+                UserName = properties[UserNameKey] as string ?? player.NickName,
+                UserEmailName = properties[UserEmailKey] as string ?? "",
+                Platform = properties[PlatformKey] is int platform ? (PlatformState.Type)platform : PlatformState.Type.NotSet,
+                PhotonPlayer = player,
             };
         }
 
-        public void OnJoinedRoom() => JoinedSession?.Invoke();
-        public void OnLeftRoom() => LeftSession?.Invoke();
-        public void OnCreatedRoom() { }
-
-        public void OnPlayerEnteredRoom(Player newPlayer) => PlayerPropsChanged?.Invoke();
-
-        public void OnPlayerLeftRoom(Player otherPlayer)
+        /// <summary>Tells the other participants who the local user is.</summary>
+        private void PublishLocalUser()
         {
-            var user = ToSessionUser(otherPlayer);
-            UserLeftSession?.Invoke(otherPlayer.ActorNumber.ToString(), user.UserName);
+            var local = PhotonNetwork.LocalPlayer;
+            local.SetCustomProperties(new Hashtable
+            {
+                { UserIdKey, _userState?.HashUserName.Value ?? "" },
+                { UserNameKey, string.IsNullOrEmpty(local.NickName) ? _userState?.UserName.Value ?? "" : local.NickName },
+                { UserEmailKey, _userState?.UserLoginName.Value ?? "" },
+                { PlatformKey, (int)(_platformState?.PlatformType ?? PlatformState.Type.NotSet) },
+            });
+            localSessionUser = ToSessionUser(local);
         }
 
-        public void OnRoomPropertiesUpdate(ExitGames.Client.Photon.Hashtable propertiesThatChanged) { }
-        public void OnPlayerPropertiesUpdate(Player targetPlayer, ExitGames.Client.Photon.Hashtable changedProps) => PlayerPropsChanged?.Invoke();
-        public void OnMasterClientSwitched(Player newMasterClient) { }
+        void IMatchmakingCallbacks.OnCreatedRoom()
+        {
+        }
+
+        void IMatchmakingCallbacks.OnJoinedRoom()
+        {
+            PublishLocalUser();
+            _usersByActor.Clear();
+            foreach (var user in GetActiveSessionUsers())
+            {
+                _usersByActor[user.ActorNumber] = user;
+            }
+            JoinedSession?.Invoke();
+        }
+
+        void IMatchmakingCallbacks.OnLeftRoom()
+        {
+            _usersByActor.Clear();
+            localSessionUser = null;
+            LeftSession?.Invoke();
+        }
+
+        void IInRoomCallbacks.OnPlayerEnteredRoom(Player newPlayer)
+        {
+            _usersByActor[newPlayer.ActorNumber] = ToSessionUser(newPlayer);
+            PlayerPropsChanged?.Invoke();
+        }
+
+        void IInRoomCallbacks.OnPlayerLeftRoom(Player otherPlayer)
+        {
+            var user = _usersByActor.TryGetValue(otherPlayer.ActorNumber, out var known) ? known : ToSessionUser(otherPlayer);
+            _usersByActor.Remove(otherPlayer.ActorNumber);
+            UserLeftSession?.Invoke(user.UserId, user.UserName);
+        }
+
+        void IInRoomCallbacks.OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
+        {
+        }
+
+        void IInRoomCallbacks.OnPlayerPropertiesUpdate(Player targetPlayer, Hashtable changedProps)
+        {
+            _usersByActor[targetPlayer.ActorNumber] = ToSessionUser(targetPlayer);
+            if (targetPlayer == PhotonNetwork.LocalPlayer)
+            {
+                localSessionUser = _usersByActor[targetPlayer.ActorNumber];
+            }
+            PlayerPropsChanged?.Invoke();
+        }
+
+        void IInRoomCallbacks.OnMasterClientSwitched(Player newMasterClient)
+        {
+        }
     }
 }

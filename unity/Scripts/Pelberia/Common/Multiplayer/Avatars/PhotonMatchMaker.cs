@@ -22,6 +22,8 @@ namespace Pelberia.Common.Multiplayer.Avatars
         private SynergyUserState.NetworkState _state = SynergyUserState.NetworkState.Unknown;
         private SynergyUserState.NetworkState _stateOutsideRoom = SynergyUserState.NetworkState.LoggedInAndSynched;
         private readonly Dictionary<string, RoomEntry> _rooms = new Dictionary<string, RoomEntry>();
+        private readonly Dictionary<int, GameObject> _networkedPlayers = new Dictionary<int, GameObject>();
+        private SynergyUserState _userState;
 
         public event Action<SynergyUserState.NetworkState, SynergyUserState.NetworkState> ConnectionStateChanged;
         public event Action EventJoinRoomSucceeded;
@@ -39,6 +41,51 @@ namespace Pelberia.Common.Multiplayer.Avatars
         private void Awake()
         {
             MatchMakerReference.Implementation = this;
+            SynergyStateManager.WaitForSingleton<SynergyUserState>(this, () =>
+            {
+                _userState = SynergyStateManager.GetSingleton<SynergyUserState>();
+                SynergyStateManager.Subscribe(this, OnLoginStateChanged, _userState.UserLoginState);
+            });
+        }
+
+        private void OnDestroy()
+        {
+            SynergyStateManager.ClearAllSubscriptions(this);
+        }
+
+        /// <summary>
+        /// The Photon step of the login: once the workspace is ready the app connects under the
+        /// user's name, and the login moves on when the connection stands. Logging out disconnects.
+        /// </summary>
+        private void OnLoginStateChanged()
+        {
+            var loginState = _userState.UserLoginState.Value;
+            if (loginState == SynergyUserState.LoginState.Ready && !PhotonNetwork.IsConnected)
+            {
+                _userState.UserLoginState.Set(SynergyUserState.LoginState.PhotonSyncWait);
+                PhotonNetwork.NickName = UserDisplayName;
+                SetState(SynergyUserState.NetworkState.Connecting);
+                _userState.PhotonState.Set(SynergyUserState.PhotonConnectionState.Connecting);
+                PhotonNetwork.ConnectUsingSettings();
+            }
+            else if (loginState <= SynergyUserState.LoginState.NotLoggedIn && PhotonNetwork.IsConnected)
+            {
+                PhotonNetwork.Disconnect();
+            }
+        }
+
+        /// <summary>Registers the object that stands for a user in the session (their avatar).</summary>
+        public void RegisterNetworkedPlayer(int actorNumber, GameObject playerObject)
+        {
+            _networkedPlayers[actorNumber] = playerObject;
+        }
+
+        /// <summary>The objects of the users in the session, by actor number.</summary>
+        public Dictionary<int, GameObject> GetNetworkedPlayersObjects()
+        {
+            foreach (var gone in _networkedPlayers.Where(p => p.Value == null).Select(p => p.Key).ToList())
+                _networkedPlayers.Remove(gone);
+            return new Dictionary<int, GameObject>(_networkedPlayers);
         }
 
         private void OnEnable() => PhotonNetwork.AddCallbackTarget(this);
@@ -104,11 +151,20 @@ namespace Pelberia.Common.Multiplayer.Avatars
 
         public void OnConnectedToMaster()
         {
+            SetState(SynergyUserState.NetworkState.ConnectedToMasterServer);
+            if (_userState != null)
+            {
+                _userState.PhotonState.Set(SynergyUserState.PhotonConnectionState.Connected);
+                _userState.CallbackHandler?.PhotonParametersUnpacked();
+            }
             UpdateRoomList();
+            SetState(SynergyUserState.NetworkState.LoggedInAndSynched);
         }
 
         public void OnDisconnected(DisconnectCause cause)
         {
+            _networkedPlayers.Clear();
+            _userState?.PhotonState.Set(SynergyUserState.PhotonConnectionState.Disconnected);
             SetState(SynergyUserState.NetworkState.Disconnected);
         }
 
@@ -122,6 +178,7 @@ namespace Pelberia.Common.Multiplayer.Avatars
 
         public void OnLeftRoom()
         {
+            _networkedPlayers.Clear();
             var roomName = _rooms.Keys.FirstOrDefault();
             if (roomName != null)
                 _rooms.Remove(roomName);
