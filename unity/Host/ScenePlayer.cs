@@ -193,8 +193,16 @@ namespace Pelberia.UnityHost
                     if (!SimpleFileBrowser.FileBrowser.IsOpen) return "No file dialog is open";
                     SimpleFileBrowser.FileBrowser.HideDialog(true);
                     return "Dismissed the file dialog";
+                case "key" when parts.Length >= 2:
+                    return XrInput.Key(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
+                case "scroll" when parts.Length >= 2:
+                    return XrInput.Scroll(new[] { parts[1] });
+                case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
+                    return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "where" when parts.Length >= 2:
+                    return XrInput.Where(Find(parts[1]), parts[1]);
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
             }
         }
 

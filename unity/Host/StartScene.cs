@@ -28,7 +28,7 @@ namespace Pelberia.UnityHost
         public const int BasicLightProbes = 16;
 
         /// <summary>The objects kept when the start scene is unloaded (PlatformSpecificSetup.ObjectsToKeepAfterLoad).</summary>
-        private static readonly SceneRef[] Kept = { new("Setup"), new("Keyboard"), new("Managers"), new("UI2D") };
+        private static readonly SceneRef[] Kept = { new("Setup"), new("Keyboard"), new("Managers"), new("UI2D"), new("Rig") };
 
         public static readonly IReadOnlyList<SceneObject> Objects = new List<SceneObject>
         {
@@ -70,6 +70,14 @@ namespace Pelberia.UnityHost
             new("Managers/AudioManager", "AudioManagerBase"),
             new("Managers/RTGApp", "RTGApp"),
             new("Managers/RTGApp/FocusCamera", "RTFocusCamera"),
+
+            // The user's rig: the feet the keys walk and teleports move, the head camera on them,
+            // and the XR managers that find the rig (on desktops the camera is the head).
+            new("Rig", "CoreMovementController", ("_headTransform", new SceneRef("Rig/Head"))),
+            new("Rig/Head", "Camera", ("tag", "MainCamera")),
+            new("Managers/XRDeviceManager", "BaseXRDeviceManager", ("_cameraRigHead", new SceneRef("Rig/Head"))),
+            new("Managers/TeleportManager", "TeleportManager", ("_movementController", new SceneRef("Rig"))),
+            new("Managers/ToolManager", "ToolManager"),
 
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),

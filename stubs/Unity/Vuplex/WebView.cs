@@ -1,5 +1,5 @@
 // Stand-in for Vuplex 3D WebView (namespace Vuplex.WebView): the canvas web view prefab, its IWebView, options and event
-// arguments. Nothing is rendered and no page is fetched: the web view keeps the URL it is sent to and raises its load
+// arguments. Nothing is rendered and no page is fetched: the web view keeps the URL it is sent to, how far it is scrolled and what is typed into it, and raises its load
 // events for it (load started, URL changed, load finished), so the scripts' handlers run as after a successful load.
 using System;
 using System.Threading.Tasks;
@@ -81,10 +81,19 @@ namespace Vuplex.WebView
         void SendKey(string key);
     }
 
-    /// <summary>A web view without a browser engine: it goes to each URL at once and reports the load as done.</summary>
-    internal class HeadlessWebView : IWebView
+    /// <summary>
+    /// A web view without a browser engine: it goes to each URL at once and reports the load as done, keeps how far
+    /// the page is scrolled, and keeps what is typed into it (Backspace takes the last character off).
+    /// </summary>
+    public class HeadlessWebView : IWebView
     {
         public string Url { get; private set; }
+
+        /// <summary>How far the page is scrolled, in pixels from its top left.</summary>
+        public Vector2 ScrollOffset { get; private set; }
+
+        /// <summary>The text typed into the page since it was loaded.</summary>
+        public string TypedText { get; private set; } = "";
 
         public event EventHandler<ProgressChangedEventArgs> LoadProgressChanged;
         public event EventHandler<UrlChangedEventArgs> UrlChanged;
@@ -101,6 +110,8 @@ namespace Vuplex.WebView
             if (Url != url)
             {
                 Url = url;
+                ScrollOffset = Vector2.zero;
+                TypedText = "";
                 UrlChanged?.Invoke(this, new UrlChangedEventArgs(url));
             }
             LoadProgressChanged?.Invoke(this, new ProgressChangedEventArgs(ProgressChangeType.Finished, 1f));
@@ -114,14 +125,23 @@ namespace Vuplex.WebView
             LoadProgressChanged?.Invoke(this, new ProgressChangedEventArgs(ProgressChangeType.Finished, 1f));
         }
 
-        /// <summary>No page is laid out, so there is nothing to scroll.</summary>
+        /// <summary>Scrolls the page, which cannot go above or left of its start.</summary>
         public void Scroll(Vector2 scrollDelta)
         {
+            if (Url == null)
+                return;
+            ScrollOffset = Vector2.Max(Vector2.zero, ScrollOffset + scrollDelta);
         }
 
-        /// <summary>No page has a focused field to type into.</summary>
+        /// <summary>Types a character (or a named key) into the page.</summary>
         public void SendKey(string key)
         {
+            if (Url == null || string.IsNullOrEmpty(key))
+                return;
+            if (key == "Backspace")
+                TypedText = TypedText.Length > 0 ? TypedText.Substring(0, TypedText.Length - 1) : "";
+            else if (key.Length == 1)
+                TypedText += key;
         }
     }
 

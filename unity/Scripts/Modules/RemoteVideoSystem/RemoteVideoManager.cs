@@ -42,10 +42,15 @@ namespace Modules.RemoteVideoSystem
             return (float)RemoteTexture.width / RemoteTexture.height;
         }
 
-        public void RequestConnect(int actorNumber)
+        /// <summary>Asks a user of the session for a video link; false when they are not in the session.</summary>
+        public bool RequestConnect(int actorNumber)
         {
+            if (!Send(actorNumber, RemoteVideoPackageType.Request, (int)RemoteVideoRequest.Connect))
+            {
+                return false;
+            }
             PendingActor = actorNumber;
-            Send(actorNumber, RemoteVideoPackageType.Request, (int)RemoteVideoRequest.Connect);
+            return true;
         }
 
         public void Disconnect()
@@ -69,15 +74,16 @@ namespace Modules.RemoteVideoSystem
             Send(actorNumber, RemoteVideoPackageType.Response, (int)(accept ? RemoteVideoResponse.Accept : RemoteVideoResponse.Decline));
         }
 
-        private void Send(int actorNumber, RemoteVideoPackageType type, int content)
+        private bool Send(int actorNumber, RemoteVideoPackageType type, int content)
         {
             var player = PhotonNetwork.CurrentRoom?.GetPlayer(actorNumber);
             if (player == null || _photonView == null)
             {
                 Debug.LogWarning($"[RemoteVideoManager] No user {actorNumber} in the session to send the {type} to");
-                return;
+                return false;
             }
             _photonView.RPC(nameof(RpcReceivePackage), player, (int)type, PhotonNetwork.LocalPlayer.ActorNumber, content);
+            return true;
         }
 
         [PunRPC]

@@ -62,12 +62,15 @@ namespace Pelberia.Common.VideoChat
 
         public void StartCall(MultiplayerManager.SessionUser sessionUser)
         {
+            if (_remoteVideoManager != null && !_remoteVideoManager.RequestConnect(sessionUser.ActorNumber))
+            {
+                return;
+            }
             gameObject.SetActive(true);
             if (_usersList != null) _usersList.SetActive(false);
             if (_callView != null) _callView.SetActive(true);
             _header?.SetTitle("Calling " + sessionUser.UserName);
             SetSessionUser(sessionUser);
-            _remoteVideoManager?.RequestConnect(sessionUser.ActorNumber);
             OnStartCall?.Invoke(sessionUser);
             OnCallStateUpdated?.Invoke();
         }

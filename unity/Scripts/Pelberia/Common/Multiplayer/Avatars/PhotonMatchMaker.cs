@@ -104,9 +104,9 @@ namespace Pelberia.Common.Multiplayer.Avatars
             var roomProperties = new Hashtable();
             foreach (var property in properties ?? new Dictionary<string, object>())
                 roomProperties[property.Key] = property.Value;
-            var userState = SynergyStateManager.GetSingleton<SynergyUserState>(false);
-            if (userState != null && userState.ConnectionState.Value < SynergyUserState.NetworkState.JoiningOrCreatingServerRoom)
-                _stateOutsideRoom = userState.ConnectionState.Value;
+            // The state to go back to on leaving is this match maker's own (the user state only mirrors it).
+            if (_state < SynergyUserState.NetworkState.JoiningOrCreatingServerRoom)
+                _stateOutsideRoom = _state;
             SetState(SynergyUserState.NetworkState.JoiningOrCreatingServerRoom);
             if (!PhotonNetwork.JoinOrCreateRoom(sessionName, new RoomOptions { CustomRoomProperties = roomProperties }, TypedLobby.Default))
             {
