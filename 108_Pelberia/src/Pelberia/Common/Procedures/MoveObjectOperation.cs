@@ -229,7 +229,7 @@ namespace Pelberia.Common.Procedures {
 			// Add handpose override
 			_handPoseOverrider = _objectToGrab.AddComponent<MRTK_HandPoseOverrider>();
 
-			_handPoseOverrider.Setup(defaultHandPose: HandPose.Todo, grabHandPose: Operation.HandPoseType, ignoredHandPoses: new List<HandPose>() { HandPose.Todo }, false);
+			_handPoseOverrider.Setup(HandPose.Todo, Operation.HandPoseType, new List<HandPose>() { HandPose.Todo }, false);
 
 			_highlightSettings = procedurePlayer.HighlightSettings;
 			_highlighter = _objectToGrab.AddComponent<Highlighter>();

@@ -1,4 +1,3 @@
-using Synergy.Shared.Utils.Extensions;
 using Pelberia.Common.Setup;
 using Synergy.SynergyAppState;
 using System;
