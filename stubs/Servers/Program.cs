@@ -27,5 +27,6 @@ EditorRoutes.Map(app, store);
 VideoExpressRoutes.Map(app, store);
 UploadRoutes.Map(app, store);
 XrBackendRoutes.Map(app, store);
+XrSpeechRoutes.Map(app, store);
 
 app.Run();

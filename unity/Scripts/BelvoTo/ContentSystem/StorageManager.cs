@@ -376,6 +376,26 @@ namespace BelvoTo.ContentSystem
             return await _backend.GetPinResponse(pin);
         }
 
+        /// <summary>The voices speech can be made with (the speech service's JSON list).</summary>
+        public async Task<(string, SynergyHttpError)> RunVoiceListRequest()
+        {
+            if (!Online)
+            {
+                return (null, new SynergyHttpError(SynergyErrorStatus.Error, "Text to speech needs the backend"));
+            }
+            return await _backend.GetSpeechVoices();
+        }
+
+        /// <summary>Speech made from the SSML text by the backend's speech service, in the output format asked for.</summary>
+        public async Task<(byte[], SynergyHttpError)> RunTextToSpeechRequest(string ssml, string outputFormat, OperationPriority priority)
+        {
+            if (!Online)
+            {
+                return (null, new SynergyHttpError(SynergyErrorStatus.Error, "Text to speech needs the backend"));
+            }
+            return await _backend.SynthesizeSpeech(ssml, outputFormat);
+        }
+
         public async Task<(List<SynergyMeeting>, SynergyHttpError)> GetSynergyMeetings()
         {
             if (!Online)

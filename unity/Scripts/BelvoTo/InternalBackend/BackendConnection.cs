@@ -169,6 +169,36 @@ namespace BelvoTo.InternalBackend
             return GetAsync<PinResponse>("/pins/" + Uri.EscapeDataString(pin ?? ""), cancellationToken);
         }
 
+        /// <summary>The speech service's voices, as the JSON list it answers with.</summary>
+        public async Task<(string, SynergyHttpError)> GetSpeechVoices(CancellationToken cancellationToken = default)
+        {
+            var (response, error) = await SendRawAsync(HttpMethod.Get, "/speech/voices", null, cancellationToken);
+            if (error != null)
+            {
+                return (null, error);
+            }
+            using (response)
+            {
+                return (await USBackendTools.UnpackResponseString(response), null);
+            }
+        }
+
+        /// <summary>Speech for the SSML text, as audio in the output format named (e.g. "raw-48khz-16bit-mono-pcm").</summary>
+        public async Task<(byte[], SynergyHttpError)> SynthesizeSpeech(string ssml, string outputFormat, CancellationToken cancellationToken = default)
+        {
+            var content = new StringContent(ssml ?? "", Encoding.UTF8, "application/ssml+xml");
+            content.Headers.Add("X-Output-Format", outputFormat);
+            var (response, error) = await SendRawAsync(HttpMethod.Post, "/speech/synthesize", content, cancellationToken);
+            if (error != null)
+            {
+                return (null, error);
+            }
+            using (response)
+            {
+                return (await response.Content.ReadAsByteArrayAsync(), null);
+            }
+        }
+
         private string WorkspacePath(string path)
         {
             return "/workspaces/" + Uri.EscapeDataString(_workspaceId ?? "") + path;
