@@ -20,7 +20,7 @@ namespace BelvoTo.ContentSystem
     /// space (its environment and the content placed in it), and tells the app as a space loads,
     /// activates, unloads or fails to load.
     /// </summary>
-    public class ContentSpaceManager : MonoSingleton<ContentSpaceManager>
+    public class ContentSpaceManager : MonoSingleton<ContentSpaceManager>, ProcedureActiveState.ICallbackHandler
     {
         public enum ContentSpaceLoadFailedReason
         {
@@ -37,6 +37,8 @@ namespace BelvoTo.ContentSystem
         [SerializeField] private Transform _spaceParent;
 
         private ContentSpaceManagerState _state;
+        private ProcedureActiveState _procedureActiveState;
+        private int _procedureViewers;
         private StorageManager _storageManager;
         private int _nextViewerId = 1;
 
@@ -72,6 +74,8 @@ namespace BelvoTo.ContentSystem
             {
                 _state = new ContentSpaceManagerState();
                 _state.Publish();
+                _procedureActiveState = new ProcedureActiveState { CallbackHandler = this };
+                _procedureActiveState.Publish();
             }
             StorageManagerInitialized?.Invoke();
         }
@@ -86,6 +90,18 @@ namespace BelvoTo.ContentSystem
                 }
                 return _state;
             }
+        }
+
+        void ProcedureActiveState.ICallbackHandler.ProcedureViewerAdded()
+        {
+            _procedureViewers++;
+            _procedureActiveState.AnyProceduresInSpace.Set(true);
+        }
+
+        void ProcedureActiveState.ICallbackHandler.ProcedureViewerRemoved()
+        {
+            _procedureViewers = Math.Max(0, _procedureViewers - 1);
+            _procedureActiveState.AnyProceduresInSpace.Set(_procedureViewers > 0);
         }
 
         #region Listing

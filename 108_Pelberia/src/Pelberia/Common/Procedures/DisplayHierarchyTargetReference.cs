@@ -6,6 +6,7 @@ using Synergy.Modules.PopupSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.Utilities;
+using BelvoTo.Synergy.Shared;
 using static Pelberia.Common.JsonEditor.TypeInstanceTracker;
 
 namespace Pelberia.Common.Procedures
