@@ -239,7 +239,7 @@ namespace Pelberia.Common
             }
 
             // Build a dictionary for quick lookup of timestamps from the existing list
-            var existingMap = new Dictionary<string, System.DateTime>(existingList.Count);
+            var existingMap = new Dictionary<string, string>(existingList.Count);
             foreach (var item in existingList)
             {
                 if (item.id != null)

@@ -396,7 +396,7 @@ namespace BelvoTo.ContentSystem
             return await _backend.SynthesizeSpeech(ssml, outputFormat);
         }
 
-        public async Task<(List<SynergyMeeting>, SynergyHttpError)> GetSynergyMeetings()
+        public async Task<(IEnumerable<SynergyMeeting>, SynergyHttpError)> GetSynergyMeetings()
         {
             if (!Online)
             {

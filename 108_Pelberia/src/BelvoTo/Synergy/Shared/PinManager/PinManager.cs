@@ -136,7 +136,7 @@ namespace BelvoTo.Synergy.Shared.PinManager
 
                     var session = CMDLineParamManager.GetMultiuserTrainingSession(
                         matchMaker.GetLatestRoomList().ToList(), 
-                        pinResponse.MultiuserTrainingId);
+                        pinResponse.MultiuserTrainingId, null);
                     
                     // If no room matches the training id, execution falls through and starts the
                     // space instead.
@@ -169,9 +169,9 @@ namespace BelvoTo.Synergy.Shared.PinManager
                     fileInfo, 
                     fileInfo.MetaData.Title ?? "", 
                     pinResponse.MultiuserTrainingId ?? "",
-                    expectedMaxPlayersAmount: 25,
-                    isVoiceChatEnabled: false,
-                    spaceProperties: isMultiuserSession ?
+                    25,
+                    false,
+                    isMultiuserSession ?
                         new()
                         {
                             {"TrainingSpaceMultiuserId", pinResponse.MultiuserTrainingId}
