@@ -32,6 +32,11 @@ namespace BelvoTo.ContentSystem
             {
                 ContentType.Procedure => new ProcedureViewerSetup(),
                 ContentType.Model => new ModelViewerSetup(),
+                ContentType.Measurement => new BelvoTo.Utilities.MeasurementViewerSetup
+                {
+                    LinkedViewerIds = fileInfo.FileReferences ?? new List<string>(),
+                    AxisLock = fileInfo.Payload,
+                },
                 _ => new ContentViewerSetup(),
             };
             setup.Title = fileInfo?.GetDisplayTitle();

@@ -2,7 +2,6 @@ using BelvoTo.ContentSystem;
 using BelvoTo.Multiplayer;
 using BelvoTo.UiKeyboard;
 using Pelberia.Common.Multiplayer;
-using Pelberia.Common.Multiplayer.UI;
 using Pelberia.Common.Setup;
 using UnityEngine;
 using UnityEngine.UI;
