@@ -9,7 +9,7 @@ namespace BelvoTo.XRCore.Emulators
     public class CoreMovementController : MonoBehaviour
     {
         /// <summary>Where the rig stands and how the head is turned on it.</summary>
-        public struct Pose
+        public class Pose
         {
             public Vector3 FootPosition;
             public Quaternion FootRotation;
