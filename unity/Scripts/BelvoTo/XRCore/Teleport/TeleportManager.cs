@@ -46,13 +46,14 @@ namespace BelvoTo.XRCore.Teleport
             OnTeleportRayActive?.Invoke();
         }
 
+        /// <summary>Puts the rig's feet on the target, facing as the rotation faces.</summary>
+        public void TeleportAction(Vector3 targetPosition, Quaternion worldRotation, bool instant) =>
+            TeleportAction(targetPosition, worldRotation * Vector3.forward, instant);
+
         /// <summary>
         /// Puts the rig's feet on the target, facing the direction (level with the floor; a zero
         /// direction keeps the facing).
         /// </summary>
-        public void TeleportAction(Vector3 targetPosition, Quaternion worldRotation, bool instant) =>
-            TeleportAction(targetPosition, worldRotation * Vector3.forward, instant);
-
         public void TeleportAction(Vector3 targetPosition, Vector3 worldDirection, bool instant)
         {
             var rig = Rig;
