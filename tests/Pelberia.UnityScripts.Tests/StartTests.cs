@@ -9,7 +9,7 @@ namespace Pelberia.UnityScripts.Tests
     /// The app's start, through the start scene's objects as the host builds them and the engine
     /// stand-in's player loop.
     /// </summary>
-    public class StartTests
+    public class StartTests : System.IDisposable
     {
         [Fact]
         public void TheStartLoadsTheScenesUpToTheContentSceneAndOpensTheReception()
@@ -38,6 +38,16 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Contains("UI2D/LoginPanel/Fields/Email: input field \"\" (placeholder \"Email\")", listing);
             Assert.Contains("UI2D/LoginPanel/Fields/Continue: button \"Continue\"", listing);
             Assert.Contains("UI2D/LoginPanel/BookADemo: button \"Book a demo\"", listing);
+        }
+
+        /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>
+        public void Dispose()
+        {
+            foreach (var root in Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
+            {
+                Object.Destroy(root.gameObject);
+            }
+            PlayerLoop.RunFrame();
         }
     }
 }
