@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SynergyXR.ContentProcessingModule.Analyzer;
 using SynergyXR.ContentProcessingModule.ContentMetadata;
-using SynergyXR.ContentProcessingModule.Processing.Content;
 using SynergyXR.ContentProcessingModule.Util;
 using SynergyXR.ContentProcessingModule.Validation;
 using UnityEngine;

@@ -158,7 +158,7 @@ namespace BelvoTo.ContentSystem
             }
         }
 
-        public async Task<BackendFileInfo> GetLatestInfo(string id) => (await GetNewestFileInfoAsync(id)).Item1;
+        public Task<(BackendFileInfo, SynergyHttpError)> GetLatestInfo(string id) => GetNewestFileInfoAsync(id);
 
         #endregion
 
