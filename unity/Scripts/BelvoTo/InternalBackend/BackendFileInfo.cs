@@ -33,6 +33,13 @@ namespace BelvoTo.InternalBackend
         /// <summary>A file shared from another workspace, which this one can read but not change.</summary>
         public bool IsSharedReadOnly => sharedReadOnlyFile;
 
+        /// <summary>When the file was last changed, as a list shows it (e.g. "2025-03-14 09:30"), in local time.</summary>
+        public string lastModifiedFormatted =>
+            System.DateTime.TryParse(lastModifiedWithTime ?? lastModified, System.Globalization.CultureInfo.InvariantCulture,
+                System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out var date)
+                ? date.ToLocalTime().ToString("yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture)
+                : lastModified;
+
         /// <summary>
         /// The title the user gave the file, else its original name without the extension.
         /// </summary>

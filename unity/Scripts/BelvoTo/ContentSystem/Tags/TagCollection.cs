@@ -12,10 +12,25 @@ namespace BelvoTo.ContentSystem.Tags
         public const string TEMP_FILTER_TAGS = "TempFilter";
     }
 
-    /// <summary>A tag in one of the collections.</summary>
+    /// <summary>A tag in one of the collections of its manager.</summary>
     public class TagContainer
     {
-        public string Tag;
-        public string Collection;
+        private readonly TagCollectionManager _manager;
+
+        public TagContainer(TagCollectionManager manager, string tag, string collection)
+        {
+            _manager = manager;
+            Tag = tag;
+            Collection = collection;
+        }
+
+        public string Tag { get; }
+        public string Collection { get; internal set; }
+
+        /// <summary>Moves the tag to that collection (e.g. picks it: <see cref="TagCollection.SELECTED_TAGS"/>).</summary>
+        public void SetTagState(string collection)
+        {
+            _manager.AddTag(Tag, collection);
+        }
     }
 }
