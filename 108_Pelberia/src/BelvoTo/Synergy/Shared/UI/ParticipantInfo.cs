@@ -3,7 +3,6 @@ using UnityEngine;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;
 using BelvoTo.ContentSystem.PermissionSystem;
-using BelvoTo.ContentSystemManager;
 using BelvoTo.Multiplayer;
 using Player = Photon.Realtime.Player;
 
