@@ -186,8 +186,23 @@ namespace Pelberia.UnityHost
                     if (index < 0 || index >= dropdown.options.Count) return $"No item {parts[2]} in {parts[1]}";
                     dropdown.value = index;
                     return $"Picked {dropdown.options[index].text} in {parts[1]}";
+                case "choose" when parts.Length >= 2:
+                    // The open file dialog's pick: one path, or several separated by '|'.
+                    return SimpleFileBrowser.FileBrowser.Submit(line.Trim().Substring(parts[0].Length).Trim().Split('|', StringSplitOptions.RemoveEmptyEntries));
+                case "dismiss":
+                    if (!SimpleFileBrowser.FileBrowser.IsOpen) return "No file dialog is open";
+                    SimpleFileBrowser.FileBrowser.HideDialog(true);
+                    return "Dismissed the file dialog";
+                case "key" when parts.Length >= 2:
+                    return XrInput.Key(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
+                case "scroll" when parts.Length >= 2:
+                    return XrInput.Scroll(new[] { parts[1] });
+                case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
+                    return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "where" when parts.Length >= 2:
+                    return XrInput.Where(Find(parts[1]), parts[1]);
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
             }
         }
 
@@ -222,6 +237,10 @@ namespace Pelberia.UnityHost
             {
                 var line = Describe(go);
                 if (line != null) text.AppendLine($"{PathOf(go)}: {line}");
+            }
+            if (SimpleFileBrowser.FileBrowser.IsOpen)
+            {
+                text.AppendLine($"[file dialog] \"{SimpleFileBrowser.FileBrowser.Title}\" (choose FILE or dismiss)");
             }
             return text.ToString().TrimEnd();
         }

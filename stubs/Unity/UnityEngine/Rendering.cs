@@ -189,6 +189,7 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
+        public bool updateWhenOffscreen { get; set; }
         protected override Bounds LocalBounds => sharedMesh?.bounds ?? default;
         public void BakeMesh(Mesh mesh) => BakeMesh(mesh, false);
         // The mesh as it stands (no bones move here), scaled by the renderer's world scale when asked.
@@ -216,6 +217,9 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
         public Gradient colorGradient { get; set; } = new Gradient();
         public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
+        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
+        public Vector3 GetPosition(int index) => m_Positions[index];
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
         protected override Bounds LocalBounds
         {
             get

@@ -14,7 +14,6 @@ using BelvoTo.ContentSystem.Viewers;
 using BelvoTo.Utilities;
 using Synergy.SynergyAppState;
 using Pelberia.Common.Setup;
-using Synergy.Shared.UI;
 using static Synergy.Modules.PopupSystem.PopupSettings;
 using Pelberia.Common.UI;
 using Synergy.Modules.PopupSystem;
@@ -1067,7 +1066,7 @@ namespace Pelberia.Common.Procedures
             contentSpaceManager.ActiveContentSpace.Title = spaceName;
             contentSpaceManager.SaveContentSpace(spawnVRPanorama?.TakeThumbnail(), spawnVRPanorama?.PanoThumbnailImage, false,
                 savedFile => OnContentSpaceSaved(savedFile, saveCompletion),
-                errorMessage: msg =>
+                onFailedSaving: msg =>
                 {
                     CloseAndReport("Could not create procedure", msg.ToString());
                     saveCompletion.SetResult(null);

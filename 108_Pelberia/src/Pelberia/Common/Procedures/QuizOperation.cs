@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Dordevo.Highlighting;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
@@ -11,13 +10,10 @@ using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Multiplayer.Planning;
-using Pelberia.Common.Multiplayer.Session;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem;
-using BelvoTo.GenericMonoBehaviours;
-using BelvoTo.Synergy.Common.Setup;
 using BelvoTo.Utilities;
 using Screen = UnityEngine.Screen;
 
@@ -107,7 +103,7 @@ namespace Pelberia.Common.Procedures
             Counter = _counter++;
             _state = new QuizState();
             Operation = operation;
-            RegisterOperationStateFunctions(GetQuizState, SetQuizState, ApplyQuizChange);
+            RegisterOperationStateFunctions<QuizState, QuizStateChangeRequest>(GetQuizState, SetQuizState, ApplyQuizChange);
             
         }
 

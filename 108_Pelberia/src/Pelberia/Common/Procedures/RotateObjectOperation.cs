@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dordevo.Highlighting;
 using Microsoft.MixedReality.Toolkit;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.UI;
@@ -10,7 +9,6 @@ using Pelberia.Common.Highlighting;
 using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Multiplayer.Planning;
-using Pelberia.Common.Multiplayer.Session;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using BelvoTo.Synergy.Common.MRTKIntegration;

@@ -1,8 +1,10 @@
+using System.Collections.Generic;
+
 namespace BelvoTo.ContentSystem.Tags
 {
     /// <summary>
-    /// What the user gave a file on upload, kept with it by the backend: its title and
-    /// description, a link for more information, and the memory it takes once loaded.
+    /// What is told about a workspace file besides its name: its title and description, where to
+    /// read more, the memory its content takes once loaded, and how it was uploaded.
     /// </summary>
     public class CustomMetaData
     {
@@ -10,5 +12,6 @@ namespace BelvoTo.ContentSystem.Tags
         public string Description;
         public string InfoUrl;
         public long MemoryUsage;
+        public List<string> UploadChoices;
     }
 }
