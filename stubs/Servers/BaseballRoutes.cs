@@ -1,9 +1,144 @@
-// Stand-in of Baseball's data routes.
+// Stand-in of Baseball's data routes, as 064's web providers call them through 020's commands: the user-scoped
+// leagues, seasons and teams of the sport area, the games (of the caller's team, searched, by ids), and the baseball
+// area's game players, umpires and consolidated (play-by-play) events. The records are the store's "leagues",
+// "seasons", "teams" and "games" (shared with the other programs), "players", "baseballgameplayers",
+// "baseballgameumpires", "baseballevents" (BaseballEventEntity documents: pitches with their metrics, plate
+// appearance results, batted balls with the fielders' touches) and "baseballannotations", seeded from Data/baseball.json.
+using Newtonsoft.Json.Linq;
+
 namespace Pelberia.Servers;
 
 public static class BaseballRoutes
 {
+    /// <summary>LanvaLix.Sport.GameStatus in order: the client may post the statuses by number or by name.</summary>
+    private static readonly string[] GameStatuses =
+    {
+        "None", "Unknown", "CompletedEarly", "Final", "InProgress", "Postponed", "PreGame", "Preview", "Warmup", "Cancelled",
+        "GameOver", "DelayedStart", "Delayed",
+    };
+
     public static void Map(WebApplication app, Store store)
     {
+        MapSport(SharedAreas.SignedIn(app.MapGroup("/sport/api"), store), store);
+        MapBaseball(SharedAreas.SignedIn(app.MapGroup("/baseball/api"), store), store);
     }
+
+    private static void MapSport(RouteGroupBuilder sport, Store store)
+    {
+        sport.MapGet("/sports/{sport}/leagues/userscoped", (HttpRequest request, string sport) =>
+        {
+            var leagues = UserLeagues(store, request);
+            return Wire.Paged(store.Where("leagues", l => Id(l["Sport"]) == sport && leagues.Contains((string)l["Id"])), request);
+        });
+
+        sport.MapGet("/leagues/{league}/seasons/userscoped", (HttpRequest request, string league) =>
+            Wire.Paged(UserLeagues(store, request).Contains(league) ? store.Where("seasons", s => Id(s["League"]) == league) : Enumerable.Empty<JObject>(), request));
+
+        // The teams of the sport in the season's league, where the caller may see that league.
+        sport.MapGet("/sports/{sport}/teams/userscoped", (HttpRequest request, string sport) =>
+        {
+            var season = store.Find("seasons", (string)request.Query["seasonId"] ?? "");
+            var leagues = UserLeagues(store, request);
+            return Wire.Paged(store.Where("teams", t => Id(t["Sport"]) == sport && leagues.Contains(Id(t["League"]))
+                && (season == null || Id(t["League"]) == Id(season["League"]))), request);
+        });
+
+        // The games of the caller's team whose status is one of those posted.
+        sport.MapPost("/games/status/multiple/currentuserteam", async (HttpRequest request) =>
+        {
+            var statuses = (await Wire.Body(request) as JArray ?? new JArray()).Select(StatusName).ToHashSet(StringComparer.OrdinalIgnoreCase);
+            var team = Id(Caller(store, request)?["Team"]);
+            return Wire.Paged(store.Where("games", g => team != null && (Id(g["HomeTeam"]) == team || Id(g["AwayTeam"]) == team)
+                && statuses.Contains(StatusName(g["Status"]))).OrderByDescending(g => (DateTime?)g["Date"]), request);
+        });
+
+        sport.MapGet("/games/search", (HttpRequest request) =>
+        {
+            var q = request.Query;
+            string sportId = q["sportId"];
+            var teams = Ids(q, "teamIds");
+            var opponents = Ids(q, "team2Ids");
+            var begin = DateTime.TryParse(q["beginDate"], out var b) ? b.Date : (DateTime?)null;
+            var end = DateTime.TryParse(q["endDate"], out var e) ? e.Date.AddDays(1) : (DateTime?)null;
+            bool Plays(JObject g, string[] ids) => ids.Length == 0 || ids.Contains(Id(g["HomeTeam"])) || ids.Contains(Id(g["AwayTeam"]));
+            return Wire.Paged(store.Where("games", g => (string.IsNullOrEmpty(sportId) || Id(g["Sport"]) == sportId)
+                && In(g["League"], Ids(q, "leagueIds")) && In(g["Season"], Ids(q, "seasonIds"))
+                && Plays(g, teams) && Plays(g, opponents)
+                && (begin == null || (DateTime)g["Date"] >= begin) && (end == null || (DateTime)g["Date"] < end))
+                .OrderBy(g => (DateTime?)g["Date"]), request);
+        });
+
+        sport.MapPost("/games/bulk/get", async (HttpRequest request) => Wire.Paged(ByIds(store, "games", await Wire.Body(request)), request));
+        sport.MapGet("/games/iid/{iid}", (uint iid) => Found(store.Where("games", g => (uint?)g["Iid"] == iid).FirstOrDefault(), "game"));
+        sport.MapGet("/games/public/{id}", (string id) => Found(store.Find("games", id), "game"));
+        sport.MapGet("/games/{id}", (string id) => Found(store.Find("games", id), "game"));
+        sport.MapGet("/games/{id}/linked", (HttpRequest request, string id) =>
+            Wire.Paged(store.Where("games", g => Id(g["LinkedGame"]) == id), request));
+
+        // The annotations of the documents posted (games, sessions), by the id they name.
+        sport.MapPost("/annotations/getbyparent/{type}", async (HttpRequest request, string type) =>
+        {
+            var ids = (await Wire.Body(request) as JArray)?.Values<string>().ToHashSet() ?? new HashSet<string>();
+            return Wire.Paged(store.Where("baseballannotations", a => ids.Contains((string)a["GameId"] ?? Id(a["Parent"]) ?? "")), request);
+        });
+    }
+
+    private static void MapBaseball(RouteGroupBuilder baseball, Store store)
+    {
+        baseball.MapGet("/games/{game}/gameplayers", (HttpRequest request, string game) =>
+            Wire.Paged(store.Where("baseballgameplayers", p => Id(p["Game"]) == game), request));
+        baseball.MapPost("/gameplayers/bulk/get", async (HttpRequest request) =>
+            Wire.Paged(ByIds(store, "baseballgameplayers", await Wire.Body(request)), request));
+        baseball.MapGet("/games/{game}/gameumpires", (HttpRequest request, string game) =>
+            Wire.Paged(store.Where("baseballgameumpires", p => Id(p["Game"]) == game), request));
+
+        // A game's events of one data source in game order; onlyAtbats keeps each plate appearance's last event.
+        foreach (var route in new[] { "consolidatedevents", "publicconsolidatedevents" })
+            baseball.MapGet($"/games/{{game}}/{{source}}/{route}", (HttpRequest request, string game, string source) =>
+            {
+                var onlyAtbats = string.Equals(request.Query["onlyAtbats"], "true", StringComparison.OrdinalIgnoreCase);
+                return Wire.Paged(GameEvents(store, game, source).Where(e => !onlyAtbats || (bool?)e["LastEventInAtbat"] == true), request);
+            });
+        foreach (var route in new[] { "bulk", "publicbulk" })
+            baseball.MapPost($"/consolidatedevents/{route}/get", async (HttpRequest request) =>
+                Wire.Paged(ByIds(store, "baseballevents", await Wire.Body(request)), request));
+    }
+
+    internal static IEnumerable<JObject> GameEvents(Store store, string game, string source) =>
+        store.Where("baseballevents", e => Id(e["Game"]) == game && string.Equals((string)e["Datasource"], source, StringComparison.OrdinalIgnoreCase))
+            .OrderBy(e => (int?)e["EventNumInGame"]);
+
+    /// <summary>The leagues the caller may see: the user's own league and those of the games of the user's team.</summary>
+    internal static HashSet<string> UserLeagues(Store store, HttpRequest request)
+    {
+        var caller = Caller(store, request);
+        var team = Id(caller?["Team"]);
+        var leagues = store.Where("games", g => team != null && (Id(g["HomeTeam"]) == team || Id(g["AwayTeam"]) == team))
+            .Select(g => Id(g["League"])).ToHashSet();
+        if (Id(caller?["League"]) is { } own)
+            leagues.Add(own);
+        return leagues;
+    }
+
+    private static string StatusName(JToken status) =>
+        status?.Type == JTokenType.Integer && (int)status >= 0 && (int)status < GameStatuses.Length ? GameStatuses[(int)status] : (string)status;
+
+    internal static JObject Caller(Store store, HttpRequest request) => store.Find("users", Wire.UserId(request) ?? "");
+
+    internal static string Id(JToken reference) => reference is JObject ? (string)reference["Id"] : null;
+
+    /// <summary>The values of a query key, given plain or indexed (teamIds[0], teamIds[1], ...).</summary>
+    private static string[] Ids(IQueryCollection query, string key) =>
+        query.Where(p => string.Equals(p.Key, key, StringComparison.OrdinalIgnoreCase) || p.Key.StartsWith(key + "[", StringComparison.OrdinalIgnoreCase))
+            .SelectMany(p => p.Value.ToArray()).Where(v => !string.IsNullOrEmpty(v)).ToArray();
+
+    private static bool In(JToken reference, string[] ids) => ids.Length == 0 || ids.Contains(Id(reference), StringComparer.OrdinalIgnoreCase);
+
+    internal static IEnumerable<JObject> ByIds(Store store, string collection, JToken ids)
+    {
+        var wanted = (ids as JArray)?.Values<string>().ToHashSet(StringComparer.OrdinalIgnoreCase) ?? new HashSet<string>();
+        return store.Where(collection, d => wanted.Contains((string)d["Id"] ?? ""));
+    }
+
+    private static IResult Found(JObject document, string what) => document == null ? Wire.Fail($"The {what} was not found.") : Wire.Ok(document);
 }

@@ -128,6 +128,23 @@ public static class SharedAreas
             return Wire.Ok((string)store.Add(storages, storage)["Id"]);
         });
 
+        // Several storages stored or changed at once (Baseball's configuration provider): their ids, in order.
+        config.MapMethods("/applicationstorages/bulk", new[] { "POST", "PUT" }, async (HttpRequest request) =>
+        {
+            var list = (Plain(await Wire.Body(request)) as JArray)?.OfType<JObject>().ToList() ?? new List<JObject>();
+            var caller = Caller(store, request);
+            foreach (var storage in list)
+            {
+                storage["Owner"] = new JObject { ["Id"] = caller["Id"], ["Iid"] = caller["Iid"], ["Team"] = caller["Team"] == null ? null : new JObject { ["Id"] = Id(caller["Team"]) } };
+                storage["Updated"] = DateTime.UtcNow;
+                if (store.Find(storages, (string)storage["Id"] ?? "") is { } stored)
+                    store.Replace(storages, storage);
+                else
+                    store.Add(storages, storage);
+            }
+            return Wire.Ok(new JArray(list.Select(s => s["Id"])));
+        });
+
         config.MapPut("/applicationstorages", async (HttpRequest request) =>
         {
             if (Plain(await Wire.Body(request)) is not JObject storage)
@@ -258,7 +275,7 @@ public static class SharedAreas
     }
 
     /// <summary>Lets through only a caller whose bearer token names a known user and has not expired (401 otherwise).</summary>
-    private static RouteGroupBuilder SignedIn(RouteGroupBuilder group, Store store)
+    internal static RouteGroupBuilder SignedIn(RouteGroupBuilder group, Store store)
     {
         group.AddEndpointFilter(async (context, next) =>
         {
