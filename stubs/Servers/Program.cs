@@ -23,6 +23,8 @@ Identity.Map(app, store);
 SharedAreas.Map(app, store);
 TelvaRiaRoutes.Map(app, store);
 BaseballRoutes.Map(app, store);
+BaseballReportRoutes.Map(app, store);
+BaseballPracticeRoutes.Map(app, store);
 EditorRoutes.Map(app, store);
 VideoExpressRoutes.Map(app, store);
 UploadRoutes.Map(app, store);

@@ -23,7 +23,7 @@ public sealed class InZoneByOptionFilter : DataFilterValueFacetGroup<InZoneOptio
 		Init(Zones);
 
 		// Facets come only from the enum values, so an empty list is enough.
-		base.CreateFacets([]);
+		base.CreateFacets(Array.Empty<IMultiGameAtBatEvent>());
 	}
 
 	private readonly DataFilter _dataFilter;

@@ -1,6 +1,15 @@
+using System;
+using System.Linq;
+using System.Reactive.Linq;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
+using Avalonia.LogicalTree;
 using Avalonia.Markup.Xaml;
+using ReactiveUI;
+using Splat;
+using Pelberia.Common;
+using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Controls;
 using Pelberia.Views;
@@ -18,9 +27,54 @@ public sealed partial class DataFilterView : NavigationViewBase<DataFilterViewMo
     /// </summary>
     private const double EditorColumnWidth = 560;
 
+    private IDisposable _ownerFilter;
+
     public DataFilterView()
     {
         InitializeComponent();
+    }
+
+    /// <summary>
+    /// The panel edits the data filter of the screen that hosts it (its owner view model: the
+    /// multi-game, multi-practice or data panel screen): it takes the filter panel view model of
+    /// the owner's mode from the locator, and that view model takes the owner's filter as its
+    /// model whenever it changes.
+    /// </summary>
+    protected override void OnAttachedToLogicalTree(LogicalTreeAttachmentEventArgs e)
+    {
+        base.OnAttachedToLogicalTree(e);
+        _ownerFilter?.Dispose();
+        var host = this.GetLogicalAncestors().OfType<UserControl>().FirstOrDefault();
+        _ownerFilter = host?.GetObservable(DataContextProperty)
+            .OfType<IDataFilterOwnerViewModel>()
+            .Select(owner =>
+            {
+                TakeViewModel(owner.DataFilterMode);
+                return owner.WhenAnyValue(o => o.DataFilter);
+            })
+            .Switch()
+            .Subscribe(filter =>
+            {
+                if (ViewModel is not null && filter is not null)
+                    ViewModel.Model = filter;
+            });
+    }
+
+    private void TakeViewModel(DataFilterMode mode)
+    {
+        if (ViewModel is not null)
+            return;
+        var type = mode == DataFilterMode.MultiPractice ? typeof(MultiPracticeDataFilterViewModel) : typeof(MultiGameDataFilterViewModel);
+        ViewModel = Locator.Current.GetService(type) as DataFilterViewModel;
+        if (ViewModel is IInitializeAsync { IsInitialized: false } initializer)
+            _ = initializer.InitializeAsync();
+    }
+
+    protected override void OnDetachedFromLogicalTree(LogicalTreeAttachmentEventArgs e)
+    {
+        _ownerFilter?.Dispose();
+        _ownerFilter = null;
+        base.OnDetachedFromLogicalTree(e);
     }
 
     /// <summary>

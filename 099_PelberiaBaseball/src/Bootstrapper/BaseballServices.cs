@@ -45,6 +45,10 @@ internal static class BaseballServices
         container.Register<ILocalizationStateProvider, MessageBusLocalizationStateProvider>(new PerContainerLifetime());
         container.Register<IMultiGameDataFilterStateProvider, MessageBusMultiGameDataFilterStateProvider>(new PerContainerLifetime());
         container.Register<IMultiPracticeDataFilterStateProvider, MessageBusMultiPracticeDataFilterStateProvider>(new PerContainerLifetime());
+        // The filter views and the data panel's reports take the multi-game screen's filter and chart states; the
+        // multi-practice screen's filter views are made by its own view model factory, over its own states (below).
+        container.Register<IDataFilterStateProvider>(f => f.GetInstance<IMultiGameDataFilterStateProvider>());
+        container.Register<IMultiEntityStateProvider>(f => f.GetInstance<IMultiGameStateProvider>());
         container.Register<IDataPanelStateProvider, MessageBusDataPanelStateProvider>(new PerContainerLifetime());
 
         // The web client over the configured server, and the data provider over it and the local
@@ -104,8 +108,18 @@ internal static class BaseballServices
             factory.Init(type => (Pelberia.Common.IViewModel)f.Create(type));
             return factory;
         }, new PerContainerLifetime());
+        container.Register<IMultiPracticeViewModelFactory>(f =>
+        {
+            var factory = new MultiPracticeViewModelFactory();
+            factory.Init(type => CreateOver(f, type, f.GetInstance<IMultiPracticeDataFilterStateProvider>(), f.GetInstance<IMultiPracticeStateProvider>()));
+            return factory;
+        }, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
+        // The data filter panels of the multi-game (and data panel) and multi-practice screens, on the UI thread's dispatcher.
+        container.Register<Avalonia.Threading.IDispatcher>(_ => Avalonia.Threading.Dispatcher.UIThread, new PerContainerLifetime());
+        container.Register<Pelberia.Baseball.Core.ViewModels.DataFilters.MultiGameDataFilterViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.DataFilters.MultiPracticeDataFilterViewModel>();
 
         // The message box view model is both the main window's message box and the app's
         // notification service.
@@ -119,6 +133,18 @@ internal static class BaseballServices
 
         RegisterRootViewModels(container);
         RegisterViews(container);
+    }
+
+    /// <summary>
+    /// A view model made with the given filter and chart states in place of those its constructor asks for, and the
+    /// container's services for the rest.
+    /// </summary>
+    private static Pelberia.Common.IViewModel CreateOver(IServiceFactory f, Type type, IDataFilterStateProvider filterState, IMultiEntityStateProvider chartState)
+    {
+        var constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length).First();
+        return (Pelberia.Common.IViewModel)constructor.Invoke(constructor.GetParameters()
+            .Select(p => p.ParameterType == typeof(IDataFilterStateProvider) ? filterState
+                : p.ParameterType == typeof(IMultiEntityStateProvider) ? chartState : f.GetInstance(p.ParameterType)).ToArray());
     }
 
     /// <summary>

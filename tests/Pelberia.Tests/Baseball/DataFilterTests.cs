@@ -13,7 +13,7 @@ public class DataFilterTests
         "Sam", "Brook" + iid, Hand.Right, Hand.Left, null, null, null);
 
     // The divisions the division filter names, each under its own id.
-    private static IDbConstantsService DbConstants() => FakeOf.Create<IDbConstantsService>(
+    internal static IDbConstantsService DbConstants() => FakeOf.Create<IDbConstantsService>(
         new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
             .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
             .ToArray());

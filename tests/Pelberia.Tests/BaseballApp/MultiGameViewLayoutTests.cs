@@ -2,14 +2,18 @@ using System.Reflection;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Pelberia.Baseball.App;
+using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.App.MultiGame;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.Scouting;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.UIModel;
+using Pelberia.Baseball.Core.ViewModels;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Data.DataExport;
 using Pelberia.Baseball.Data.Offline;
@@ -114,5 +118,28 @@ public class MultiGameViewLayoutTests
         vm.SelectedReport = ReportOfTwoCharts(DataFilterMode.MultiPractice);
 
         Assert.Equal(2, ChartList(Shown(new MultiPracticeView { ViewModel = vm })).ItemCount);
+    }
+
+    // The screen's data filter panel takes the filter panel of the screen's mode, which edits the screen's data filter.
+    [AvaloniaFact]
+    public void The_multi_game_filter_panel_edits_the_screens_data_filter()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var filterState = new MessageBusMultiGameDataFilterStateProvider(Bus);
+        var factory = new MultiGameViewModelFactory();
+        factory.Init(_ => null!);
+        Locator.CurrentMutable.Register(() => new MultiGameDataFilterViewModel(filterState, None<ILocalizationService>(), new MessageBusLocalizationStateProvider(Bus),
+            new MessageBusDataPanelStateProvider(Bus), new MessageBusNavigationStateProvider(Bus), new MessageBusMultiGameStateProvider(Bus), None<IConfigurationProvider>(),
+            factory, appState, Dispatcher.UIThread), typeof(MultiGameDataFilterViewModel));
+        var vm = new MultiGameViewModel(None<IDataService>(), filterState, new MessageBusNavigationStateProvider(Bus),
+            new MessageBusMultiGameStateProvider(Bus), new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(), None<IScoutingContextBuilder>());
+        var filter = new DataFilter(Pelberia.Tests.Baseball.DataFilterTests.DbConstants());
+        vm.DataFilter = filter;
+
+        var panel = Shown(new MultiGameView { ViewModel = vm }).GetLogicalDescendants().OfType<DataFilterView>().Single();
+
+        var panelViewModel = Assert.IsType<MultiGameDataFilterViewModel>(panel.ViewModel);
+        Assert.Same(filter, panelViewModel.Model);
     }
 }

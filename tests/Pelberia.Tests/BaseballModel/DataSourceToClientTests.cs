@@ -15,6 +15,8 @@ public class DataSourceToClientTests
         Assert.Equal(Source.Bullpen, DataSourceType.Bullpen.ToSynergyClient());
         Assert.Equal(Source.Toolkit, DataSourceType.Toolkit.ToSynergyClient());
         Assert.Equal(Source.VChat, DataSourceType.Gapstat.ToSynergyClient());
-        Assert.ThrowsAny<Exception>(() => DataSourceType.Shared.ToSynergyClient());
+        // Shared data, offered by the multi-practice filter too, is read where practice-only reports are.
+        Assert.Equal(Source.Local, DataSourceType.Shared.ToSynergyClient());
+        Assert.ThrowsAny<Exception>(() => DataSourceType.Unknown.ToSynergyClient());
     }
 }

@@ -28,8 +28,8 @@ namespace Pelberia.Baseball.Model
 		/// <returns></returns>
 		public static LanvaLix.Source ToSynergyClient(this DataSourceType type)
 		{
-			// Only the sources the Source enum knows are mapped; every other kind (Shared among
-			// them) throws rather than guessing.
+			// Only the sources the Source enum knows are mapped; every other kind throws rather than
+			// guessing.
 			switch (type)
 			{
 				case DataSourceType.Bullpen:
@@ -56,7 +56,10 @@ namespace Pelberia.Baseball.Model
 					return LanvaLix.Source.Baseball;
 				// Practice and local data: practice-only reports are taken only from the Local
 				// source. Service is the multi-practice charts' default source.
+				// Shared data, which the multi-game and multi-practice filters offer to users with
+				// shared access, is read as Local: the only source the practice-only reports take.
 				case DataSourceType.Practice:
+				case DataSourceType.Shared:
 				case DataSourceType.Service:
 				case DataSourceType.Local:
 				case DataSourceType.Localdb:

@@ -427,10 +427,9 @@ public abstract partial class DataFilterViewModel : AsyncViewModelBase<DataFilte
 
 		Sources.SelectedChanged.Subscribe(v =>
 		{
-			// Empty property pattern: the handler runs only when Model is not null.
-			if (Model is
-				{
-				})
+			// The handler runs only when Model is not null and a source is chosen (a filter whose
+			// source is not among those offered, e.g. the multi-game screen's Server, selects none).
+			if (Model is { } && v is not null)
 			{
 				// Player editors stay open across a source change. Any other open editor is
 				// closed.

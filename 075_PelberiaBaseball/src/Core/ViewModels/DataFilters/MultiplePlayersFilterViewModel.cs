@@ -144,14 +144,14 @@ public partial class MultiplePlayersFilterViewModel : LoadableFacetDataFilterVie
         base.InitViewModelData();
 
         // Selected seasons sort first, then by player name and newest season, and are grouped per
-        // player; stays null when the filter has no facet group.
+        // player; none while the filter has no facet group.
         var playerSeasons = FilterVisibleFacets?.Cast<ISelectableModel<PlayerSeasonId>>()
                                                 .OrderByDescending(v => v.IsSelected)
                                                 .ThenBy(v => v.Model.Name)
                                                 .ThenByDescending(v => v.Model.Season.Iid)
                                                 .GroupBy(v => v.Model.Player);
 
-        MultiplePlayersSharedFilterControlViewModel.InitPlayerSeasonViewModels(playerSeasons);
+        MultiplePlayersSharedFilterControlViewModel.InitPlayerSeasonViewModels(playerSeasons ?? []);
     }
 
     internal override void OnNavigated(DataFilterMenuItem menuItem)

@@ -1,0 +1,426 @@
+// Stand-in of Baseball's report area (the baseball API's report, playlist and multi-game routes, as 020's report
+// commands call them for 075's data panel reports and the multi-game charts). Each request carries the program's
+// expressions (076's expression language: "field op value" terms joined by and/or, match(list, condition) and a
+// closing "group a, b"), evaluated by PossessionQuery over a flat view of each stored play-by-play event
+// ("baseballevents", or "baseballpracticeevents" for the practice routes): the view names the event's fields by the
+// program's keywords (ExpressionKeywords), an enum field holding both its name and its number. A report answers one
+// row for each expression (its index is the row's Idd) and each group the expression asks for, with what the report's
+// kind counts over that group's events; a playlist or multi-game render answers the matching events themselves.
+using Newtonsoft.Json.Linq;
+
+namespace Pelberia.Servers;
+
+public static class BaseballReportRoutes
+{
+    private static readonly string[] PitchKinds =
+    {
+        "None", "Unknown", "Changeup", "Curveball", "Cutter", "Eephus", "Fastball", "Forkball", "FastballFourSeam", "KnuckleCurve",
+        "Knuckleball", "Screwball", "Sinker", "Slider", "Splitter", "FastballTwoSeam", "AutomaticBall", "IntentionalBall", "Pitchout",
+        "Gyroball", "Riseball", "DropBall", "BackdoorCurve", "DropCurve", "OffSpeed", "Slurve", "Sweeper",
+    };
+
+    private static readonly string[] EventTypes =
+    {
+        "Unknown", "Pitch", "Pickoff", "Balk", "Replay", "Challenge", "Other", "InterruptionOfPlay", "AutomaticIntentionalWalk", "Action",
+        "InitialPlateAppearanceMovements", "RunnerLeftEarly", "PlateAppearance", "Substitution", "BallEvent", "PlayerSub",
+        "TrainingWorkoutEvent", "SubstituteGroupOfPlayers", "Testing", "Training", "Annotation", "Combined", "Out", "Play", "RunLastOut",
+        "Runner", "StartAtBat", "UmpireChange",
+    };
+
+    private static readonly string[] Trajectories =
+    {
+        "None", "Unknown", "Bunt", "BuntFlyBall", "BuntGroundBall", "BuntLineDrive", "BuntPopup", "FlyBall", "GroundBall", "LineDrive",
+        "Popup", "Flare", "BuntFlare",
+    };
+
+    private static readonly string[] FieldZones =
+    {
+        "Unknown", "InfieldLeft", "InfieldCenter", "InfieldRight", "OutfieldLeft", "OutfieldLeftCenter", "OutfieldCenter",
+        "OutfieldRightCenter", "OutfieldRight", "FoulTerritoryInfieldLeft", "FoulTerritoryInfieldRight", "FoulTerritoryOutfieldLeft",
+        "FoulTerritoryOutfieldRight", "InfieldLeftFoulLine", "InfieldRightFoulLine", "OutfieldLeftFoulLine", "OutfieldRightFoulLine",
+        "HomePlate", "HomeRunLeft", "HomeRunLeftCenter", "HomeRunCenter", "HomeRunRightCenter", "HomeRunRight", "HomeRunLeftFoulLine",
+        "HomeRunRightFoulLine",
+    };
+
+    private static readonly string[] Positions =
+    {
+        "Batter", "Pitcher", "Catcher", "FirstBase", "SecondBase", "ThirdBase", "ShortStop", "LeftField", "CenterField", "RightField",
+        "DesignatedHitter", "Unknown",
+    };
+
+    private static readonly string[] PlateAppearanceResults =
+    {
+        "None", "Unknown", "BatterInterference", "BuntGroundedIntoDoublePlay", "BuntGroundout", "BuntLineout", "BuntPopout",
+        "BuntPopupIntoDoublePlay", "CatcherInterference", "Double", "DoublePlay", "FanInterference", "FieldersChoice", "FieldersChoiceOut",
+        "FieldError", "FlyBallIntoDoublePlay", "Flyout", "Forceout", "GroundedIntoDoublePlay", "GroundedIntoTriplePlay", "Groundout",
+        "GroundRuleDouble", "HitByPitch", "HomeRun", "IntentionalWalk", "LinedIntoDoublePlay", "LinedIntoTriplePlay", "Lineout", "Popout",
+        "PoppedIntoDoublePlay", "RunnerOut", "SacrificeBunt", "SacrificeBuntDoublePlay", "SacrificeFly", "SacrificeFlyDoublePlay", "Single",
+        "Strikeout", "StrikeoutDoublePlay", "Triple", "TriplePlay", "Walk",
+    };
+
+    /// <summary>The legacy pitch type (the "pitchtype" keyword, LanvaLix.Baseball.PitchType) of a pitch result.</summary>
+    private static readonly Dictionary<string, int> LegacyPitchTypes = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["Ball"] = 3, ["StrikeTaken"] = 5, ["Foul"] = 7, ["HitByPitch"] = 12, ["Bip"] = 13, ["BallInPlay"] = 13, ["StrikeSwinging"] = 21,
+        ["SwingingStrike"] = 21, ["Strike"] = 19,
+    };
+
+    private static readonly HashSet<string> Hits = new(StringComparer.OrdinalIgnoreCase) { "Single", "Double", "GroundRuleDouble", "Triple", "HomeRun", "HomeRunInsideThePark" };
+    private static readonly HashSet<string> Walks = new(StringComparer.OrdinalIgnoreCase) { "Walk", "IntentionalWalk" };
+    private static readonly HashSet<string> NotAtBats = new(StringComparer.OrdinalIgnoreCase) { "Walk", "IntentionalWalk", "HitByPitch", "SacrificeBunt", "SacrificeFly", "CatcherInterference" };
+
+    public static void Map(WebApplication app, Store store)
+    {
+        var baseball = SharedAreas.SignedIn(app.MapGroup("/baseball/api"), store);
+
+        // The events each expression matches, of the kinds asked for, each under its expression's index.
+        foreach (var route in new[] { "eventreport/multigame/render/{source}", "eventreport/render/{source}" })
+            baseball.MapPost(route, async (HttpRequest request) =>
+            {
+                var descriptor = await Wire.Body(request) as JObject ?? new JObject();
+                return Wire.Paged(Matching(store, "baseballevents", descriptor["Expressions"], descriptor["EventTypes"])
+                    .Select(m => new JObject { ["Id"] = new JObject { ["Idd"] = m.Index }, ["Item"] = m.Event }), request);
+            });
+        baseball.MapPost("practiceeventreport/multisession/render/{source}", async (HttpRequest request) =>
+        {
+            var descriptor = await Wire.Body(request) as JObject ?? new JObject();
+            return Wire.Paged(Matching(store, "baseballpracticeevents", descriptor["Expressions"], descriptor["EventTypes"])
+                .Select(m => new JObject { ["Id"] = new JObject { ["Idd"] = m.Index }, ["Item"] = m.Event }), request);
+        });
+
+        // The reports: one row per expression and group.
+        foreach (var (route, kind) in new[]
+                 {
+                     ("pitchcountreport", "count"), ("pitchcountreport/fielder", "count"), ("pitchsummaryreport", "summary"),
+                     ("pickoffcountreport", "pickoff"), ("plateappearancereport", "plateappearance"), ("platedisciplinereport", "summary"),
+                 })
+            baseball.MapPost($"{route}/render/{{source}}", async (HttpRequest request) =>
+            {
+                var body = await Wire.Body(request);
+                var expressions = body is JObject descriptor ? descriptor["Expressions"] : body;
+                return Wire.Json(new JArray(Report(store, "baseballevents", expressions, kind)));
+            });
+
+        // The playlists: the events the descriptor's expressions match, in game order.
+        baseball.MapPost("{playlist}/render/{source}", async (HttpRequest request, string playlist) =>
+        {
+            if (!playlist.EndsWith("playlist", StringComparison.OrdinalIgnoreCase))
+                return Results.NotFound();
+            var descriptor = await Wire.Body(request) as JObject ?? new JObject();
+            var expressions = descriptor["Expressions"] ?? descriptor["Expression"] ?? new JArray(descriptor.Properties()
+                .Where(p => p.Value.Type == JTokenType.String).Select(p => p.Value));
+            return Wire.Paged(Matching(store, "baseballevents", expressions, null).Select(m => m.Event).Distinct(), request);
+        });
+    }
+
+    /// <summary>The events of a collection that each expression matches, with the expression's index.</summary>
+    internal static IEnumerable<(int Index, JObject Event)> Matching(Store store, string collection, JToken expressions, JToken eventTypes)
+    {
+        var kinds = (eventTypes as JArray)?.Select(t => Enum(EventTypes, t)).ToHashSet();
+        var events = store.All(collection).Where(e => kinds == null || kinds.Count == 0 || kinds.Contains(Enum(EventTypes, e["EventType"])))
+            .Select(e => (Event: e, View: View(store, e))).ToList();
+        var texts = Texts(expressions);
+        for (var i = 0; i < texts.Count; i++)
+        {
+            var query = PossessionQuery.Parse(texts[i]);
+            foreach (var e in events.Where(e => query.Filter(e.View)).OrderBy(e => (string)e.Event["Game"]?["Id"]).ThenBy(e => (int?)e.Event["EventNumInGame"]))
+                yield return (i, e.Event);
+        }
+    }
+
+    /// <summary>A report's rows: for each expression and each group of its matching events, the group's ids and counts.</summary>
+    internal static IEnumerable<JObject> Report(Store store, string collection, JToken expressions, string kind)
+    {
+        var events = store.All(collection).Select(e => (Event: e, View: View(store, e))).ToList();
+        var texts = Texts(expressions);
+        for (var i = 0; i < texts.Count; i++)
+        {
+            var query = PossessionQuery.Parse(texts[i]);
+            var matching = events.Where(e => query.Filter(e.View)).ToList();
+            var groups = matching.GroupBy(e => string.Join("|", query.Groups.Select(g => Key(e.View, g))));
+            foreach (var group in groups)
+            {
+                var first = group.First();
+                var row = Data(group.Select(e => e.Event).ToList(), kind);
+                var id = new JObject { ["Idd"] = i };
+                foreach (var field in query.Groups)
+                    Identify(row, id, first.Event, first.View, field);
+                row["Id"] = id;
+                yield return row;
+            }
+        }
+    }
+
+    private static List<string> Texts(JToken expressions) =>
+        expressions switch
+        {
+            JArray list => list.Select(t => (string)t ?? "").ToList(),
+            JValue value when value.Type == JTokenType.String => new List<string> { (string)value },
+            _ => new List<string>(),
+        };
+
+    private static string Key(JObject view, string field) => string.Join(",", PossessionQuery.Values(view, field).Select(v => v.ToString()));
+
+    /// <summary>Names a group in the row: its number in the id and its reference beside it.</summary>
+    private static void Identify(JObject row, JObject id, JObject e, JObject view, string field)
+    {
+        switch (field.ToLowerInvariant())
+        {
+            case "pitchkind":
+                id["Kind"] = Enum(PitchKinds, e["Pitch"]?["PitchKind"]);
+                row["Kind"] = (string)e["Pitch"]?["PitchKind"];
+                break;
+            case "pitchtype":
+                id["Type"] = LegacyPitchTypes.GetValueOrDefault((string)e["Pitch"]?["PitchResult"] ?? "");
+                break;
+            case "batter":
+            case "pitcher":
+            case "catcher":
+                var player = Player(e, field.ToLowerInvariant());
+                id["Playerid"] = player?["Iid"];
+                row["Player"] = player;
+                break;
+            case "game":
+                id["Gameid"] = e["Game"]?["Iid"];
+                row["Game"] = e["Game"];
+                break;
+            case "offensiveteam":
+            case "defensiveteam":
+                var team = e[field.ToLowerInvariant() == "offensiveteam" ? "OffenseTeam" : "DefenseTeam"];
+                id["Teamid"] = team?["Iid"];
+                row["Team"] = team;
+                break;
+        }
+    }
+
+    /// <summary>What a report of the kind counts over a group's events.</summary>
+    private static JObject Data(List<JObject> events, string kind)
+    {
+        var pitches = events.Where(e => e["Pitch"] is JObject).ToList();
+        switch (kind)
+        {
+            case "count":
+                return CountGrid(pitches);
+            case "pickoff":
+                var pickoffs = events.Where(e => e["PickoffAttempt"] is JObject).ToList();
+                var grid = CountGrid(pickoffs);
+                grid["ZeroOut"] = pickoffs.Count(e => (int?)e["PrevOuts"] == 0);
+                grid["OneOut"] = pickoffs.Count(e => (int?)e["PrevOuts"] == 1);
+                grid["TwoOut"] = pickoffs.Count(e => (int?)e["PrevOuts"] == 2);
+                grid["HitterAhead"] = grid["Behind"];
+                grid["PitcherAhead"] = grid["Ahead"];
+                grid["TwoStrikesExcludingThreeTwo"] = (int)grid["TwoStrikes"] - (int)grid["ThreeTwo"];
+                return grid;
+            case "summary":
+                bool Result(JObject e, params string[] results) => results.Contains((string)e["Pitch"]?["PitchResult"], StringComparer.OrdinalIgnoreCase);
+                var swings = pitches.Where(e => Result(e, "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay")).ToList();
+                return new JObject
+                {
+                    ["Overall"] = CountGrid(pitches),
+                    ["Ball"] = CountGrid(pitches.Where(e => Result(e, "Ball", "HitByPitch"))),
+                    ["Strike"] = CountGrid(pitches.Where(e => !Result(e, "Ball", "HitByPitch"))),
+                    ["Swing"] = CountGrid(swings),
+                    ["Miss"] = CountGrid(pitches.Where(e => Result(e, "StrikeSwinging", "SwingingStrike"))),
+                    ["Chase"] = CountGrid(swings.Where(e => !InZone(e))),
+                    ["Bip"] = CountGrid(pitches.Where(e => Result(e, "Bip", "BallInPlay"))),
+                };
+            default:
+                return PlateAppearances(events);
+        }
+    }
+
+    /// <summary>The pitches of a group by the count they were thrown in.</summary>
+    private static JObject CountGrid(IEnumerable<JObject> pitches)
+    {
+        var list = pitches.ToList();
+        int Balls(JObject e) => (int?)e["Count"]?["Balls"] ?? 0;
+        int Strikes(JObject e) => (int?)e["Count"]?["Strikes"] ?? 0;
+        int At(int b, int s) => list.Count(e => Balls(e) == b && Strikes(e) == s);
+        var names = new[] { "Zero", "One", "Two", "Three" };
+        var grid = new JObject
+        {
+            ["Total"] = list.Count,
+            ["Ahead"] = list.Count(e => Strikes(e) > Balls(e)),
+            ["Behind"] = list.Count(e => Balls(e) > Strikes(e)),
+            ["Even"] = list.Count(e => Balls(e) == Strikes(e)),
+            ["TwoStrikes"] = list.Count(e => Strikes(e) == 2),
+            ["TwoStrikesExclThreeTwo"] = list.Count(e => Strikes(e) == 2 && Balls(e) != 3),
+            ["HittersCount"] = list.Count(e => Balls(e) > Strikes(e)),
+            ["FirstPitchStrikes"] = list.Count(e => Balls(e) == 0 && Strikes(e) == 0
+                && !new[] { "Ball", "HitByPitch" }.Contains((string)e["Pitch"]?["PitchResult"], StringComparer.OrdinalIgnoreCase)),
+        };
+        for (var b = 0; b <= 3; b++)
+            for (var s = 0; s <= 2; s++)
+                grid[names[b] + names[s]] = At(b, s);
+        return grid;
+    }
+
+    /// <summary>The plate appearances ending among a group's events, with the box score line they make.</summary>
+    private static JObject PlateAppearances(List<JObject> events)
+    {
+        var ends = events.Where(e => (bool?)e["LastEventInAtbat"] == true && !string.IsNullOrEmpty((string)e["PlateAppearanceResult"])).ToList();
+        var pitches = events.Where(e => e["Pitch"] is JObject).ToList();
+        int Count(params string[] results) => ends.Count(e => results.Contains((string)e["PlateAppearanceResult"], StringComparer.OrdinalIgnoreCase));
+        string Result(JObject e) => (string)e["PitchResult"] ?? (string)e["Pitch"]?["PitchResult"];
+        var pa = ends.Count;
+        var ab = ends.Count(e => !NotAtBats.Contains((string)e["PlateAppearanceResult"]));
+        var hits = ends.Count(e => Hits.Contains((string)e["PlateAppearanceResult"]));
+        var singles = Count("Single");
+        var doubles = Count("Double", "GroundRuleDouble");
+        var triples = Count("Triple");
+        var homeRuns = Count("HomeRun", "HomeRunInsideThePark");
+        var walks = ends.Count(e => Walks.Contains((string)e["PlateAppearanceResult"]));
+        var hbp = Count("HitByPitch");
+        var sf = Count("SacrificeFly");
+        var bip = ends.Count(e => e["Contact"] is JObject);
+        var swings = pitches.Count(e => new[] { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" }.Contains(Result(e), StringComparer.OrdinalIgnoreCase));
+        var misses = pitches.Count(e => new[] { "StrikeSwinging", "SwingingStrike" }.Contains(Result(e), StringComparer.OrdinalIgnoreCase));
+        double Ratio(double a, double b) => b == 0 ? 0 : Math.Round(a / b, 3);
+        var obp = Ratio(hits + walks + hbp, ab + walks + hbp + sf);
+        var slg = Ratio(singles + 2 * doubles + 3 * triples + 4 * homeRuns, ab);
+        return new JObject
+        {
+            ["TP"] = pitches.Count, ["PA"] = pa, ["BF"] = pa, ["G"] = events.Select(e => (string)e["Game"]?["Id"]).Distinct().Count(), ["AB"] = ab,
+            ["R"] = ends.Sum(e => (bool?)e["Score"] == true ? 1 : 0), ["H"] = hits, ["Single"] = singles, ["Double"] = doubles,
+            ["Triple"] = triples, ["HR"] = homeRuns, ["RBI"] = ends.Sum(e => (int?)e["Rbi"] ?? 0), ["BB"] = walks, ["IBB"] = Count("IntentionalWalk"),
+            ["HBP"] = hbp, ["SO"] = Count("Strikeout"), ["K"] = Count("Strikeout"), ["SH"] = Count("SacrificeBunt"), ["SF"] = sf,
+            ["Sac"] = Count("SacrificeBunt", "SacrificeFly"), ["ROE"] = Count("FieldError"), ["BIP"] = bip,
+            ["BIPSafe"] = ends.Count(e => e["Contact"] is JObject && Hits.Contains((string)e["PlateAppearanceResult"])),
+            ["BIPOut"] = ends.Count(e => e["Contact"] is JObject && !Hits.Contains((string)e["PlateAppearanceResult"])),
+            ["NonBIP"] = pa - bip, ["NonBIPSafe"] = walks + hbp, ["NonBIPOut"] = Count("Strikeout"),
+            ["Swing"] = swings, ["SwingAndMiss"] = misses, ["Miss"] = misses, ["Contact"] = swings - misses,
+            ["Chase"] = pitches.Count(e => !InZone(e) && new[] { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" }.Contains(Result(e), StringComparer.OrdinalIgnoreCase)),
+            ["Fouls"] = pitches.Count(e => string.Equals(Result(e), "Foul", StringComparison.OrdinalIgnoreCase)),
+            ["FlyOuts"] = Count("Flyout"), ["GroundOut"] = Count("Groundout"), ["LineOut"] = Count("Lineout"), ["PopOut"] = Count("Popout"),
+            ["AVG"] = Ratio(hits, ab), ["OBP"] = obp, ["SLG"] = slg, ["OPS"] = Math.Round(obp + slg, 3),
+        };
+    }
+
+    /// <summary>A pitch in the strike zone (zones 1 to 9).</summary>
+    private static bool InZone(JObject e) => (int?)e["Pitch"]?["PitchZone"] is >= 1 and <= 9;
+
+    private static JToken Player(JObject e, string role) => role switch
+    {
+        "batter" => e["Batter"],
+        "catcher" => e["Catcher"] ?? e["Defense"]?["Lineup"]?["Catcher"],
+        _ => e["Pitcher"] ?? e["Defense"]?["Lineup"]?["Pitcher"],
+    };
+
+    /// <summary>An enum value (by name or number) as its number in the enum's names; -1 where it names none.</summary>
+    private static int Enum(string[] names, JToken value) =>
+        value?.Type == JTokenType.Integer ? (int)value : Array.FindIndex(names, n => string.Equals(n, (string)value, StringComparison.OrdinalIgnoreCase));
+
+    /// <summary>Both forms of an enum value, so an expression may name it or give its number.</summary>
+    private static JToken Both(string[] names, JToken value) =>
+        value == null || value.Type == JTokenType.Null ? null : new JArray((string)value, Enum(names, value));
+
+    private static JToken Ids(params JToken[] references) =>
+        new JArray(references.Where(r => r is JObject).Select(r => r["Id"]).Where(id => id != null));
+
+    /// <summary>A copy of a document without its null fields, so that a path through one reads as missing.</summary>
+    private static JObject WithoutNulls(JObject document)
+    {
+        var copy = (JObject)document.DeepClone();
+        foreach (var empty in copy.Descendants().OfType<JProperty>().Where(p => p.Value.Type == JTokenType.Null).ToList())
+            empty.Remove();
+        return copy;
+    }
+
+    /// <summary>The event as the expressions read it: each keyword a field of the event, its game or its players.</summary>
+    internal static JObject View(Store store, JObject e)
+    {
+        e = WithoutNulls(e);
+        var game = store.Find("games", (string)e["Game"]?["Id"] ?? "") ?? store.Find("practicesessions", (string)e["Session"]?["Id"] ?? "");
+        var pitch = e["Pitch"] as JObject;
+        var contact = e["Contact"] as JObject;
+        var start = e["Runners"]?["RunnerConfigurationStart"];
+        var end = e["Runners"]?["RunnerConfigurationEnd"];
+        var balls = (int?)e["Count"]?["Balls"] ?? 0;
+        var strikes = (int?)e["Count"]?["Strikes"] ?? 0;
+        var pitcher = Player(e, "pitcher");
+        var catcher = Player(e, "catcher");
+        var touches = new JArray((e["Touches"] as JArray ?? new JArray()).OfType<JObject>().Select(t => new JObject
+        {
+            ["fielder"] = t["Fielder"]?["Id"],
+            ["fielderposition"] = Both(Positions, t["Fielder"]?["Position"] ?? t["NearPosition"]),
+            ["fieldertouchorder"] = t["TouchOrder"],
+        }));
+        var view = new JObject
+        {
+            ["game"] = e["Game"]?["Id"] ?? e["Session"]?["Id"],
+            ["eventtype"] = Both(EventTypes, e["EventType"]),
+            ["batter"] = e["Batter"]?["Id"],
+            ["pitcher"] = pitcher?["Id"],
+            ["catcher"] = catcher?["Id"] ?? "<null>",
+            ["fielder"] = new JArray(touches.Select(t => t["fielder"]).Where(f => f != null)),
+            ["touches"] = touches,
+            ["onb1"] = start?["RunnerOn1b"]?["Id"] ?? "0",
+            ["onb2"] = start?["RunnerOn2b"]?["Id"] ?? "0",
+            ["onb3"] = start?["RunnerOn3b"]?["Id"] ?? "0",
+            ["endonb1"] = end?["RunnerOn1b"]?["Id"] ?? "0",
+            ["endonb2"] = end?["RunnerOn2b"]?["Id"] ?? "0",
+            ["endonb3"] = end?["RunnerOn3b"]?["Id"] ?? "0",
+            ["outs"] = e["PrevOuts"] ?? e["Outs"],
+            ["prevouts"] = e["PrevOuts"],
+            ["balls"] = balls,
+            ["strikes"] = strikes,
+            ["batterahead"] = balls > strikes,
+            ["batterbehind"] = strikes > balls,
+            ["pitcherahead"] = strikes > balls,
+            ["battereven"] = balls == strikes,
+            ["inning"] = e["Inning"],
+            ["top"] = e["InningTop"],
+            ["lastpitch"] = e["LastEventInAtbat"] ?? false,
+            ["pitchnumber"] = e["PitchNumInPlateAppearance"],
+            ["atbat"] = e["EventId"],
+            ["offensiveteam"] = e["OffenseTeam"]?["Id"],
+            ["defensiveteam"] = e["DefenseTeam"]?["Id"],
+            ["sourceteamid"] = Ids(e["OffenseTeam"], e["DefenseTeam"]),
+            ["league"] = game?["League"]?["Id"],
+            ["season"] = game?["Season"]?["Id"],
+            ["competition"] = game?["Competition"]?["Id"],
+            ["date"] = game?["Date"],
+            ["batterstand"] = e["Batter"]?["Bats"],
+            ["pitcherthrows"] = pitcher?["Throws"],
+            ["batterorder"] = e["Batter"]?["BattingOrder"],
+            ["batterposition"] = Both(Positions, e["Batter"]?["Position"]),
+            ["atbattype"] = Both(PlateAppearanceResults, e["PlateAppearanceResult"]),
+            ["label"] = new JArray((e["Labels"] as JArray ?? new JArray()).Select(l => l is JObject ? l["Id"] : l)),
+        };
+        if (pitch != null)
+        {
+            view["pitchkind"] = Both(PitchKinds, pitch["PitchKind"]);
+            view["pitchtype"] = LegacyPitchTypes.TryGetValue((string)pitch["PitchResult"] ?? "", out var legacy) ? legacy : 1;
+            view["pitchresult"] = pitch["PitchResult"];
+            view["zone"] = pitch["PitchZone"];
+            view["startspeed"] = pitch["PitchSpeedMph"];
+            view["effectivespeed"] = pitch["EffectiveSpeedMph"];
+            view["pitchhomeplatespeed"] = pitch["PlateSpeedMph"];
+            view["spinrate"] = pitch["SpinRpm"];
+            view["extensionfeet"] = pitch["ExtensionFeet"];
+            view["breakx"] = pitch["BreakInchesHorizontal"];
+            view["breaky"] = pitch["BreakInchesVertical"];
+            view["breakinchesverticalinduced"] = pitch["BreakInchesVerticalInduced"];
+            view["verticalapproachangle"] = pitch["VerticalApproachAngle"];
+            view["horizontalapproachangle"] = pitch["HorizontalApproachAngle"];
+            view["pitchreleaseheight"] = pitch["ReleasePositionInchesVertical"];
+            view["pitchreleaseside"] = pitch["ReleasePositionInchesHorizontal"];
+        }
+        if (contact != null)
+        {
+            view["trajectory"] = Both(Trajectories, contact["ContactType"]);
+            view["fieldzone"] = Both(FieldZones, contact["FieldZone"]);
+            view["hardsoft"] = contact["ContactImpact"];
+            view["exitspeed"] = contact["ExitSpeedMph"];
+            view["launchangle"] = contact["LaunchAngleDegrees"];
+            view["hitexitdirectionangle"] = contact["ExitDirectionAngle"];
+            view["hitspinrate"] = contact["SpinRpm"];
+            view["hitdistancefeet"] = contact["DistanceFeet"];
+            view["distancelasttracked"] = contact["DistanceFeet"];
+            view["hangtime"] = contact["BallHangTimeMillis"];
+        }
+        foreach (var property in view.Properties().Where(p => p.Value.Type == JTokenType.Null).ToList())
+            property.Remove();
+        return view;
+    }
+}
