@@ -52,6 +52,25 @@ public static class BaseballPracticeRoutes
         // A session's events in the order they were logged; the source names the kind of data, which the stored events share.
         baseball.MapGet("/practice-events/session/{session}/{source}", (HttpRequest request, string session) =>
             Wire.Paged(SessionEvents(store, session), request));
+        // The sessions' substitutions, paged by the body's skip and take.
+        baseball.MapPost("/practice-events/sessions/substitutions", async (HttpRequest request) =>
+        {
+            var body = await Wire.Body(request) as JObject ?? new JObject();
+            var sessions = Set(body["SessionIds"]);
+            var substitutions = Live(store, "baseballpracticeevents")
+                .Where(e => sessions.Contains(Id(e["Session"]) ?? "") && (string)e["EventType"] is "Substitution" or "13").ToList();
+            return Wire.Json(new JObject
+            {
+                ["Failed"] = false, ["Errors"] = new JArray(), ["TotalRecords"] = substitutions.Count,
+                ["Result"] = new JArray(substitutions.Skip((int?)body["Skip"] ?? 0).Take((int?)body["Take"] ?? substitutions.Count)),
+            });
+        });
+        // The annotations of the sessions (or games) posted, by the parent they name.
+        baseball.MapPost("/annotations/getbyparent/{type}", async (HttpRequest request) =>
+        {
+            var parents = Set(await Wire.Body(request));
+            return Wire.Paged(store.Where("baseballannotations", a => parents.Contains((string)a["GameId"] ?? Id(a["Parent"]) ?? "")), request);
+        });
         baseball.MapPut("/practice-events/save", async (HttpRequest request) =>
         {
             var saved = new JArray();
