@@ -1,19 +1,23 @@
 using DynamicData;
+using Pelberia.Controls;
+using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
 using System.Reactive.Disposables;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Services.Tagging;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 
 /// <summary>
-/// The panel listing the user's tagging templates, a row per template of the repository.
+/// The panel listing the user's tagging templates, a row per template of the repository; the
+/// team's templates load when the edits lists do (after sign-in, View > Refresh).
 /// </summary>
 public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplateRowViewModel>
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
-        ITaggingTemplateRepository taggingTemplateRepository)
+        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging)
         : base(placement, appBroker, infrastructureBroker)
     {
         Header.Title = "Tagging Templates";
@@ -21,7 +25,20 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
             .RemoveKey()
             .PopulateInto(ItemsSourceList)
             .DisposeWith(Disposables);
+        EventManager.GetEvent<RefreshEditsEvent>()
+            .SubscribeAsync(async _ =>
+            {
+                IsLoading = true;
+                await tagging.LoadTemplatesAsync();
+                IsLoading = false;
+            }, ThreadOption.UIThread, filter: args => args.EditType is null)
+            .DisposeWith(Disposables);
     }
+
+    /// <summary>
+    /// The rows the panel's grid shows.
+    /// </summary>
+    public ListProxy<TaggingTemplateRowViewModel> DisplayedRowsView => ItemsProxy;
 
     protected override void OnSelectedItemsChanged()
     {

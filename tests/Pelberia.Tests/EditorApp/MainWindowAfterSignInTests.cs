@@ -106,6 +106,19 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    [AvaloniaFact]
+    public void The_tagging_templates_tab_lists_the_teams_templates_once_signed_in()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+
+        Assert.NotNull(RunUntil(() => editor.Text("Half court offense")));
+        Assert.False(viewModel.TaggingTemplatesPanel.IsLoading);
+        Assert.Empty(editor.Errors);
+    }
+
     // The sign-in dialog's web view goes to the identity server's page and is sent back with the
     // code; the program's own sign-in takes the user's tokens, and the main window shows the edits.
     [AvaloniaFact]
@@ -272,6 +285,10 @@ public class MainWindowAfterSignInTests
                 Sport = new DocumentRef { Id = sport.Id }
             };
             _records[typeof(League)] = league;
+            _byCommand["GetByUserTeam"] = new global::LanvaLix.Config.TaggingTemplateRef
+            {
+                Id = "template1", Title = "Half court offense", Created = DateTime.UtcNow, Updated = DateTime.UtcNow
+            };
             _byCommand["GetDeletedEdits"] = new global::LanvaLix.Editor.CustomerEdit
             {
                 Id = "edit0", Title = "Old drill", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,

@@ -117,4 +117,45 @@ public class PlayerDockingTests : IDisposable
         Assert.Equal(new KeyGesture(Key.D, KeyModifiers.Control), gestures["Duplicate"]);
         canvas.ContextMenu.Close();
     }
+
+    // The canvas menu's Delete, clipboard image and slide items bind the canvas's own members; the
+    // slide items stand hidden while no slide is on the canvas.
+    [AvaloniaFact]
+    public void The_canvas_menu_binds_the_delete_key_the_clipboard_image_and_the_slide_commands()
+    {
+        var canvas = Player.FindControl<Control>("CanvasView")!;
+        var viewModel = (TextOverlayCanvasViewModelEx)canvas.DataContext!;
+        viewModel.IsVisible = true;
+        Dispatcher.UIThread.RunJobs();
+        canvas.ContextMenu!.Open(canvas);
+        Dispatcher.UIThread.RunJobs();
+
+        var items = canvas.ContextMenu.Items.OfType<MenuItem>().ToDictionary(i => (string)i.Header!);
+        Assert.Equal(new KeyGesture(Key.Delete), items["Delete"].InputGesture);
+        Assert.Same(viewModel.ChangeImageFromClipboardCommand, items["Change Image"].Items.OfType<MenuItem>().Single(i => (string?)i.Header == "From clipboard...").Command);
+        Assert.Same(viewModel.SaveSlideAsTemplateCommand, items["Save slide as template..."].Command);
+        Assert.Same(viewModel.ChangeSlideTemplateCommand, items["Change slide template..."].Command);
+        Assert.False(viewModel.IsSlideMode);
+        Assert.False(items["Save slide as template..."].IsVisible);
+        canvas.ContextMenu.Close();
+    }
+
+    // The player's control panel hosts the text overlay bar over the canvas while the canvas's side
+    // bar is expanded (as the control panel's open and close bar commands and the edit text overlay key set it).
+    [AvaloniaFact]
+    public void The_control_panel_shows_the_text_overlay_bar_while_the_canvas_side_bar_is_expanded()
+    {
+        var panel = Player.FindControl<ControlPanel>("PlayerControlPanel")!;
+        var bar = panel.FindControl<Pelberia.Client.Controls.TextOverlay.Avalonia.Controls.TextOverlayBar>("TextOverlayBar")!;
+        Assert.Same(panel.ViewModel.TextOverlayCanvas, bar.DataContext);
+        Assert.False(bar.IsVisible);
+
+        panel.ViewModel.TextOverlayCanvas.RequestOpenEditTextOverlayFlyout();
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(bar.IsVisible);
+
+        panel.ViewModel.CloseTextOverlayBarCommand.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(bar.IsVisible);
+    }
 }

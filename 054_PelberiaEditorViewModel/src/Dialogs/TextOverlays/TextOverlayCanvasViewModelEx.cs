@@ -1,4 +1,6 @@
 using System.Collections.Immutable;
+using System.Windows.Input;
+using ReactiveUI;
 using Pelberia.Client;
 using Pelberia.Client.Controls.Skia.ViewModels;
 using Pelberia.Client.Controls.TextOverlay.ViewModels;
@@ -11,6 +13,7 @@ using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
@@ -56,7 +59,37 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
             false);
         _contentChangedSubscription = infrastructureBroker.EventManager.GetEvent<MediaPlayerContentChangedEvent>()
             .Subscribe(args => _ = OnContentChanged(args.NewContent as CustomerClipRowBaseViewModel), ThreadOption.UIThread);
+        ChangeImageFromClipboardCommand = ReactiveCommand.CreateFromTask(DoChangeImageFromClipboard, this.WhenAnyValue(x => x.IsReadOnly, ro => !ro));
+        var isSlide = this.WhenAnyValue(x => x.IsSlideMode);
+        SaveSlideAsTemplateCommand = ReactiveCommand.CreateFromTask(DoSaveSlideAsTemplate, isSlide);
+        ChangeSlideTemplateCommand = ReactiveCommand.CreateFromTask(DoChangeSlideTemplate, isSlide);
     }
+
+    /// <summary>
+    /// The image of the selected image shape is taken from the image on the clipboard (written to
+    /// a file, as a browsed image is a file).
+    /// </summary>
+    public ICommand ChangeImageFromClipboardCommand { get; }
+
+    /// <summary>
+    /// The canvas shows a slide (a slide's overlays are its layout).
+    /// </summary>
+    public bool IsSlideMode => _content?.IsSlide == true;
+
+    /// <summary>
+    /// A slide without an image is drawn on the canvas's background colour, which it may change.
+    /// </summary>
+    public bool CanChangeSlideColor => _content is SlideRowViewModel { HasImage: false };
+
+    /// <summary>
+    /// The slide's layout (its overlays) is kept as a slide layout template under a name the user gives.
+    /// </summary>
+    public ICommand SaveSlideAsTemplateCommand { get; }
+
+    /// <summary>
+    /// The slide's auto title dialog, where a slide layout template is picked for it.
+    /// </summary>
+    public ICommand ChangeSlideTemplateCommand { get; }
 
     public override ISimpleTextOverlayProvider SimpleTextOverlayProvider => this;
 
@@ -104,6 +137,61 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         IsDirty = isDirty;
         LoadToolBarSetup(newContent?.SportsData?.Sport);
         this.RaisePropertyChanged(nameof(CanUserEditSimpleTextOverlay));
+        this.RaisePropertyChanged(nameof(IsSlideMode));
+        this.RaisePropertyChanged(nameof(CanChangeSlideColor));
+    }
+
+    private async Task DoChangeImageFromClipboard()
+    {
+        var clipboard = _infrastructureBroker.Container.GetServiceOrDefault<IClipboardProvider>();
+        var fileSystem = _infrastructureBroker.Container.GetServiceOrDefault<IFileSystemHelper>();
+        if (clipboard is null || fileSystem is null || !await clipboard.HasClipboardImage())
+        {
+            return;
+        }
+
+        var image = await clipboard.GetClipboardImage();
+        if (image is not { Length: > 0 })
+        {
+            return;
+        }
+
+        var folder = Path.Combine(Path.GetTempPath(), "ImageCache");
+        fileSystem.DirectoryEnsureExists(folder);
+        var path = Path.Combine(folder, Path.GetRandomFileName() + ".png");
+        await fileSystem.WriteAllBytesAsync(path, image);
+        ImageProperties.ImagePath.Value = path;
+        ImageProperties.ImageOriginalFileName.Value = Path.GetFileNameWithoutExtension(path);
+    }
+
+    private async Task DoSaveSlideAsTemplate()
+    {
+        if (_content is not SlideRowViewModel slide)
+        {
+            return;
+        }
+
+        await SaveTextOverlayIfDirty();
+        var viewModel = new EnterNameDialogViewModel("Save Slide as Template", slide.Title ?? string.Empty, string.Empty,
+            EnterNameDialogViewModel.StringNotEmptyValidation, _infrastructureBroker, _appBroker);
+        var name = await _infrastructureBroker.DialogService.OpenEnterNameDialogAsync(viewModel);
+        if (string.IsNullOrEmpty(name))
+        {
+            return;
+        }
+
+        await _infrastructureBroker.Container.GetService<ISlideLayoutTemplatesRepository>().Add(slide.SlideId, name, slide.TextOverlayJson);
+    }
+
+    private async Task DoChangeSlideTemplate()
+    {
+        if (_content is not { IsSlide: true } slide)
+        {
+            return;
+        }
+
+        await SaveTextOverlayIfDirty();
+        await _infrastructureBroker.Container.GetService<IAutoTitleService>().TryAutoTile([slide]);
     }
 
     public async Task SaveTextOverlayIfDirty(bool stopTimer = true, bool startTimer = true)

@@ -4,6 +4,7 @@ using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.ViewModel.Dialogs;
 using LanvaLix.Config;
+using Pelberia.Editor.ViewModel.Extensions;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
@@ -35,9 +36,11 @@ public class TaggingTemplateRowViewModel : ReactiveObject
 
     public string Title => DocumentRef.Title;
 
-    public DateTime CreatedOn => DocumentRef.Created;
+    public string Creator => DocumentRef.Owner?.ToUserFullName();
 
-    public DateTime ModifiedOn => DocumentRef.Updated;
+    public DateTime Created => DocumentRef.Created;
+
+    public DateTime Updated => DocumentRef.Updated;
 
     public bool EnableProperties { get; }
 
@@ -49,7 +52,8 @@ public class TaggingTemplateRowViewModel : ReactiveObject
     {
         DocumentRef = templateRef;
         this.RaisePropertyChanged(nameof(Title));
-        this.RaisePropertyChanged(nameof(CreatedOn));
-        this.RaisePropertyChanged(nameof(ModifiedOn));
+        this.RaisePropertyChanged(nameof(Creator));
+        this.RaisePropertyChanged(nameof(Created));
+        this.RaisePropertyChanged(nameof(Updated));
     }
 }

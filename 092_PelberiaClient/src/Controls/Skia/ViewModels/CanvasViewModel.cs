@@ -103,6 +103,8 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
         HotKey.Configuration.CtrlOrCmdPlatformModifier,
         Key.D);
 
+    public HotKey HotKeyDelete { get; } = new(Key.Delete);
+
     #endregion
 
     public CanvasViewModel(
