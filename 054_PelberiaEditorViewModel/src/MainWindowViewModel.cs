@@ -8,9 +8,11 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Panels.Messaging;
+using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
 namespace Pelberia.Editor.ViewModel;
 
@@ -62,6 +64,11 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // A tagging template opens (File > New > Tagging template, a template of the Tagging
+        // Templates tab) in a tagging pane of the top right area, its canvas over the playing content.
+        events.GetEvent<OpenTaggingPaneEvent>()
+            .Subscribe(args => TopRightPanelGroup.AddPanel(CreateTaggingPane(container, args)), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
             .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
@@ -112,6 +119,29 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         }
 
         TopRightPanelGroup.AddPanel(create());
+    }
+
+    private static TaggingTemplateViewModel CreateTaggingPane(IDependencyInjectionContainer container, OpenTaggingPaneEventArgs args)
+    {
+        var canvas = container.CreateInstance<SharedHotkeyTaggingCanvasViewModel>();
+        var templateId = args.TemplateIdToLoadFromServer ?? Guid.NewGuid().ToString();
+        if (args.TemplateIdToLoadFromServer is not null)
+        {
+            _ = LoadTemplate(container, canvas, templateId);
+        }
+
+        return container.CreateInstance<TaggingTemplateViewModel>(PanelPlacement.TopRight, args.CurrentContent, args.CurrentPanelHost,
+            args.StreamPlaybackMode, ("templateId", templateId), ("templateName", args.TemplateName ?? "New Template"), canvas);
+    }
+
+    private static async Task LoadTemplate(IDependencyInjectionContainer container, SharedHotkeyTaggingCanvasViewModel canvas, string templateId)
+    {
+        var model = await container.CreateInstance<TaggingModelLoader>().Load(new LanvaLix.Config.TaggingTemplateRef { Id = templateId });
+        if (model is not null)
+        {
+            canvas.BackgroundColor = model.BackgroundColor;
+            canvas.Shapes.AddRange(model.Shapes);
+        }
     }
 
     private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,

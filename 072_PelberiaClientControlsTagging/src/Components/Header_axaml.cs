@@ -82,7 +82,7 @@ namespace Pelberia.Client.Controls.Tagging.Components {
                     border.Child = presenter;
                     // Forwards the templated control's Content, so this template only shows
                     // content when applied to a ContentControl.
-                    presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
+                    presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
                     return border;
                 });
             }

@@ -19,7 +19,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
     public class ShapeFactory : ITaggingShapeFactory
     {
         /// <summary>
-        /// Default auto-clip lead and lag times, applied only to Action configurations; units are
+        /// Default auto-clip lead and lag times, applied only to Action and AutoClip configurations; units are
         /// whatever LeadTime and LagTime use.
         /// </summary>
         public const ushort AutoClipDefaultLeadTime = 10;
@@ -40,6 +40,8 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                     throw new InvalidOperationException( "Obsolete, should not be used" );
                 case ShapeType.ActionMaster:
                 case ShapeType.Action:
+                case ShapeType.AutoClip:
+                case ShapeType.Label:
                 case ShapeType.ManualClip:
                     shape = new ButtonShape( configuration as IExtendedShapeConfiguration, shapeId, type, bounds );
                     break;
@@ -164,6 +166,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 case ShapeType.ManualClip:
                     return configuration;
                 case ShapeType.Action:
+                case ShapeType.AutoClip:
                     configuration.LagTime = AutoClipDefaultLagTime;
                     configuration.LeadTime = AutoClipDefaultLeadTime;
                     // Falls through so that Action, after its timing is set, is wrapped like
@@ -182,6 +185,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 case ShapeType.ShapeLink:
                     return new LinkShapeConfigurationViewModel();
                 case ShapeType.ActionMaster:
+                case ShapeType.Label:
                     // Wraps the manual-clip base, so the manual-clip configuration type is
                     // returned only for ManualClip.
                     return new ExtendedShapeConfigurationViewModel( configuration );

@@ -119,6 +119,21 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    [AvaloniaFact]
+    public void New_tagging_template_opens_a_tagging_pane_beside_the_player()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        var item = editor.MenuItem("File", "New").Items.OfType<MenuItem>().Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.TaggingTemplateMenu);
+        item.Command!.Execute(item.CommandParameter);
+
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel);
+        Assert.Equal("New Template", pane?.Name);
+        Assert.Empty(editor.Errors);
+    }
+
     // The sign-in dialog's web view goes to the identity server's page and is sent back with the
     // code; the program's own sign-in takes the user's tokens, and the main window shows the edits.
     [AvaloniaFact]
@@ -276,7 +291,7 @@ public class MainWindowAfterSignInTests
             _records[typeof(User)] = new User
             {
                 Id = "user", Iid = 7, Username = userName, First = "Pat", Last = "Coach",
-                Scope = ["coaches_station", "allow_league_12"], Created = DateTime.UtcNow
+                Scope = ["coaches_station", "allow_league_12", "tagging"], Created = DateTime.UtcNow
             };
             _records[typeof(Sport)] = sport;
             _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
