@@ -2,6 +2,7 @@ using ReactiveUI;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
@@ -62,6 +63,14 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // An edit opened from a list, a link or an import becomes an edit pane in the bottom area
+        // (read-only and sidebar edits on the right); an edit already open comes to the front.
+        events.GetEvent<OpenEditEvent>()
+            .SubscribeAsync(args => OpenEdit(events, panelFactory, args), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        events.GetEvent<EditFocusRequestEvent>()
+            .Subscribe(args => FocusEdit(args.EditRef?.Edit?.Data?.Id ?? args.EditId), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
             .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
@@ -112,6 +121,25 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         }
 
         TopRightPanelGroup.AddPanel(create());
+    }
+
+    private async Task OpenEdit(IEventManager events, IPanelFactory panelFactory, OpenEditEventArgs args)
+    {
+        var group = GetPanelGroup(args.Placement ?? PanelPlacement.None)
+                    ?? (args.Placement is PanelPlacement.Preview or PanelPlacement.Sidebar ? BottomRightPanelGroup : BottomLeftPanelGroup);
+        var pane = panelFactory.CreateEditPanel(group.Placement, args.EditRef, args.CacheOnly, null);
+        if (args.EditRef is EditActiveReference { Edit.Data.Id: { } editId })
+            events.Raise<OpeningExistingEditEvent, OpeningExistingEditEventArgs>(new OpeningExistingEditEventArgs(editId, group.Placement, args.CacheOnly));
+        group.AddPanel(pane, args.SelectPanel);
+        if (!await pane.Init(args.EditRef, args.EditFilterRef))
+            group.RemovePanel(pane);
+    }
+
+    private void FocusEdit(string editId)
+    {
+        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId == editId);
+        if (open?.ParentGroup is { } group)
+            group.SelectedPanel = open;
     }
 
     private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,

@@ -131,6 +131,7 @@ namespace Pelberia.Editor.Infrastructure
             container.GetService<IMediaSyncService>().Start();
             container.GetService<RefreshCredentialsService>();
             container.GetService<CreateNewEditService>();
+            container.GetService<Pelberia.Editor.Services.Interfaces.IContentManagementService>();
             container.GetService<UnseenEditsHandlerService>();
             container.GetService<IReportingService>().Start();
             container.GetService<IInvalidConversionsCleanupService>().Cleanup();

@@ -33,7 +33,7 @@ public class EditLivePreviewControlViewModel : ReactiveObject, ILivePreviewContr
   {
     foreach (var propertyName in propertyNames)
     {
-      this.RaisePropertyChanged(propertyName);
+      IReactiveObjectExtensions.RaisePropertyChanged(this, propertyName);
     }
   }
 

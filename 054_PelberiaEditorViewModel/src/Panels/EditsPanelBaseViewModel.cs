@@ -148,6 +148,11 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     public IDelegateCommand AddNewFolderCommand { get; }
     public IDelegateCommand DeleteFolderCommand { get; }
     public IDelegateCommand OpenEditCommand { get; }
+    /// <summary>The grids' double click and Enter key open the selected edit.</summary>
+    public IDelegateCommand EditRowDoubleClickCommand => OpenEditCommand;
+    public IDelegateCommand OpenLowerLeftCommand => OpenEditCommand;
+    /// <summary>The grid's extended selection, as the grid's selection behaviour names it.</summary>
+    public Utilities.ObservableCollectionEx<T> SelectedRows => SelectedItems;
     public IDelegateCommand EditNameCommand { get; }
     public IDelegateCommand DuplicateCommand { get; }
     public IDelegateCommand DownloadCommand { get; }

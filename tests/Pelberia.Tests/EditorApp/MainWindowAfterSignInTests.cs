@@ -269,7 +269,7 @@ public class MainWindowAfterSignInTests
             _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
             {
                 Id = "edit1", Title = "Practice reel", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
-                Sport = new DocumentRef { Id = sport.Id }
+                Sport = new DocumentRef { Id = sport.Id }, Segments = [], Bookmarks = []
             };
             _records[typeof(League)] = league;
             _byCommand["GetDeletedEdits"] = new global::LanvaLix.Editor.CustomerEdit

@@ -120,8 +120,9 @@ public static class AppBootstrapper
         // The panels' services (edits, panes and their docking by drag, content management, publishing, slide templates,
         // auto titles, the layout options, the condensed playback) and the panel view models
         // the panels take.
-        container.RegisterSingleton<Pelberia.Editor.Services.Interfaces.IContentManagementService, Pelberia.Editor.Services.Content.ContentManagementService>();
+        container.RegisterSingleton<Pelberia.Editor.Services.Interfaces.IContentManagementService, Pelberia.Editor.ViewModel.Services.Content.ManagedContentManagementService>();
         container.RegisterSingleton<Pelberia.Editor.Services.IPaneService, Pelberia.Editor.Services.PaneService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Playlist.PlaylistUserTagCategoryColumnCoordinator>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.Tools.DockingOverlayService>();
         container.RegisterSingleton<Pelberia.Editor.Interfaces.IContentManagementUserInteraction, Pelberia.Editor.ViewModel.Services.Dialogs.ContentManagementUserInteraction>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.ITeamMembersLabelService, Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.TeamMembersLabelService>();
@@ -152,6 +153,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.MediaSyncStatsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Panels.Content.PaneHeaderSharedActionsViewModel>();
+        container.RegisterTransient<Pelberia.Client.Controls.ShotChart.ViewModels.ShotChartViewModel>();
 
         // The playback stats (watched clips) and the waiting dialog of a live capture start.
         container.RegisterSingleton<Pelberia.Editor.Services.Content.IStatsReportingService, Pelberia.Editor.Services.Stats.StatsReportingService>();
