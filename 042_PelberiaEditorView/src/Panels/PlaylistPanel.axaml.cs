@@ -162,7 +162,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         // The grid is read-only whenever the view model reports CanEdit as false.
         gridPlayList.Bind(DataGrid.IsReadOnlyProperty, new Binding("!CanEdit"));
         gridPlayList.Bind(DataGrid.ItemsSourceProperty, new Binding("ItemsProxy"));
-        gridPlayList.Bind(PlaylistGridView.PlaylistColumnsProperty, new Binding("Columns"));
+        gridPlayList.Bind(PlaylistGridView.PlaylistColumnsProperty, new Binding("PlaylistColumns"));
         gridPlayList.SetValue(DataGrid.RowGroupThemeProperty, FindStaticResource("RowGroupTheme"));
         gridPlayList.UseCustomFilters = true;
         // Single selection is synced both ways here. The full extended selection reaches
