@@ -1,4 +1,6 @@
+using System.Windows.Input;
 using DynamicData;
+using ReactiveUI;
 using Pelberia.Controls;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
@@ -33,7 +35,27 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
                 IsLoading = false;
             }, ThreadOption.UIThread, filter: args => args.EditType is null)
             .DisposeWith(Disposables);
+        OpenSelectedTemplateInEditor = ReactiveCommand.Create(() =>
+        {
+            if (SelectedTemplateTableRow is { } row)
+            {
+                tagging.FocusOrOpenTemplate(row.DocumentRef);
+            }
+        });
     }
+
+    /// <summary>
+    /// The grid's current row, which a double click or Enter opens in a tagging pane.
+    /// </summary>
+    public TaggingTemplateRowViewModel? SelectedTemplateTableRow
+    {
+        get => _selectedTemplateTableRow;
+        set => this.RaiseAndSetIfChanged(ref _selectedTemplateTableRow, value);
+    }
+
+    private TaggingTemplateRowViewModel? _selectedTemplateTableRow;
+
+    public ICommand OpenSelectedTemplateInEditor { get; }
 
     /// <summary>
     /// The rows the panel's grid shows.

@@ -116,6 +116,12 @@ public class MainWindowAfterSignInTests
 
         Assert.NotNull(RunUntil(() => editor.Text("Half court offense")));
         Assert.False(viewModel.TaggingTemplatesPanel.IsLoading);
+
+        // A double click on the template opens it in a tagging pane beside the player.
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel);
+        Assert.Equal(("template1", "Half court offense"), (pane?.TemplateId, pane?.Name));
         Assert.Empty(editor.Errors);
     }
 
