@@ -8,11 +8,8 @@ using System.Collections.Generic;
 using BelvoTo.Utilities;
 using Common.Audio.Scripts;
 using System;
-using Common.Scripts;
 using Common.CVI;
-using Synergy.MeltaTro;
 using Synergy.StateManager;
-using Common.UIInput;
 
 /// <summary>
 /// List row for the room's ambient sound: shows the volume, switches to a slider on hover or tap,

@@ -13,11 +13,9 @@ using BelvoTo.InternalBackend.Analytics;
 using Pelberia.Common.Multiplayer;
 
 using Pelberia.Common.Procedures;
-using Pelberia.Common.ContentManagement;
 
 using Synergy.StateManager;
 using Modules.SynergyXR_SynergyAppState;
-using BelvoTo.ContentSystem.Environment;
 using static UiKeyboard;
 
 /// <summary>

@@ -7,11 +7,9 @@ using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
-using BelvoTo.AssetSystemShared;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.Utilities;
-using Utility;
 
 namespace Pelberia.Common
 {

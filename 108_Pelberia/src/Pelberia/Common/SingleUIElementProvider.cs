@@ -11,8 +11,6 @@ using UnityEngine.SceneManagement;
 using BelvoTo.GenericMonoBehaviours.ScreenOverlaySystem;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Pelberia.XR;
-using Logger = BelvoTo.CSharpUtil.Logger;
 
 #endregion
 

@@ -278,6 +278,16 @@ namespace BelvoTo.ContentSystem
             onSuccess?.Invoke();
         }
 
+        /// <summary>Deletes everything cached for offline use, in every workspace.</summary>
+        public void DeleteOfflineCache()
+        {
+            var root = Path.Combine(Application.persistentDataPath, "ContentStorage");
+            if (Directory.Exists(root))
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         /// <summary>Forgets a file's listing and everything cached of it.</summary>
         public void RemoveInfoFromOfflineCache(string id)
         {

@@ -15,7 +15,7 @@ namespace Synergy.SynergyAppState
         public interface ICallbackHandler
         {
             void StartExistingContentSpaceSession(BackendFileInfo space, string sessionName = "", string password = "",
-                int maxPlayers = 25, bool isPhysicalSpace = false, Dictionary<string, object> properties = null);
+                int maxPlayers = 25, bool isPhysicalSpace = false, Dictionary<string, string> properties = null);
             void StartNewContentSpaceSession(BackendFileInfo environment, string sessionName, string password, int maxPlayers,
                 bool isPhysicalSpace = false, bool openEditor = false);
             void JoinLiveContentSpaceSession(string roomName, int maxPlayers, int currentPlayers, DateTime refreshed,

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Common.CVI;
 using Modules.SynergyXR_SynergyAppState;
 using Pelberia;

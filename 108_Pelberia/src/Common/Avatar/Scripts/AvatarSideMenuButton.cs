@@ -3,7 +3,6 @@ using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuplex.WebView;
-using Synergy.Shared.Utils;
 
 namespace Common.Avatar.Scripts
 {

@@ -53,10 +53,10 @@ namespace Pelberia.Common.Multiplayer
         }
 
         public async void StartExistingContentSpaceSession(BackendFileInfo space, string sessionName = "", string password = "", int maxPlayers = 25,
-            bool isPhysicalSpace = false, Dictionary<string, object> properties = null)
+            bool isPhysicalSpace = false, Dictionary<string, string> properties = null)
         {
             if (!EnterRoom(MakeSessionId(string.IsNullOrEmpty(sessionName) ? space?.GetDisplayTitle() : sessionName, SpaceSessionType, space?.id),
-                    maxPlayers, password, properties))
+                    maxPlayers, password, properties?.ToDictionary(p => p.Key, p => (object)p.Value)))
                 return;
             _sessionState.AuthorInSession.Set(true);
             if (!await MonoSingleton<ContentSpaceManager>.Instance.LoadContentSpace(space))

@@ -8,7 +8,6 @@ using Pelberia.Common;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Procedures;
 using Pelberia.Common.Setup;
-using Synergy.Shared.Scripts;
 using Synergy.SynergyAppState;
 using System.Collections.Generic;
 using UnityEngine;

@@ -10,7 +10,6 @@ using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using UnityEngine;
 using BelvoTo.ContentSystem;
-using BelvoTo.ContentSystem.Widgets;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.UnityUtil;

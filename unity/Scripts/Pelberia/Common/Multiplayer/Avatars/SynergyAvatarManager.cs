@@ -1,6 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using BelvoTo.ContentSystem;
+using BelvoTo.InternalBackend;
 using BelvoTo.Multiplayer;
+using BelvoTo.Utilities;
 using Photon.Pun;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
 using UnityEngine;
 
 namespace Pelberia.Common.Multiplayer.Avatars
@@ -12,7 +19,20 @@ namespace Pelberia.Common.Multiplayer.Avatars
     /// </summary>
     public class SynergyAvatarManager : MonoBehaviour
     {
+        /// <summary>A group of equipment the equipment browser shows under its name: the files tagged with one of its tags.</summary>
+        [Serializable]
+        public class EquipmentCategory
+        {
+            public string CategoryName;
+            public List<string> CategoryTags = new List<string>();
+        }
+
         [SerializeField, Tooltip("Resource path of the networked avatar prefab.")] private string _avatarResource = "NetworkedAvatar";
+        [SerializeField, Tooltip("Resource path of the avatar model the menus preview.")] private string _avatarModelResource = "AvatarModel";
+        [SerializeField] private AvatarCameraBox _cameraBox;
+        [SerializeField] private List<EquipmentCategory> _equipmentMap = new List<EquipmentCategory>();
+
+        private AvatarState _avatarState;
 
         private IMatchMaker _matchMaker;
         private StorageManager _storageManager;
@@ -20,6 +40,62 @@ namespace Pelberia.Common.Multiplayer.Avatars
 
         /// <summary>The local user's avatar in the session, or null outside one.</summary>
         public GameObject LocalAvatar { get; private set; }
+
+        public AvatarCameraBox CameraBox => _cameraBox;
+
+        public List<EquipmentCategory> EquipmentMap => _equipmentMap;
+
+        /// <summary>The settings the local avatar wears, changed by the avatar menus until saved or reverted.</summary>
+        public AvatarSettings CurrentSettings => MonoSingleton<CurrentPlayerSettings>.Instance.AvatarSettings;
+
+        private void Awake()
+        {
+            _avatarState = new AvatarState();
+            _avatarState.Manager.Set(this);
+            _avatarState.Publish();
+        }
+
+        /// <summary>The equipment category tag among a file's tags, or null.</summary>
+        public string GetCategoryTag(IEnumerable<string> tags)
+        {
+            return tags?.FirstOrDefault(tag => _equipmentMap.Any(category => category.CategoryTags.Contains(tag)));
+        }
+
+        /// <summary>Spawns an avatar model (not shared with the session) dressed in the settings.</summary>
+        public bool TrySpawnAvatarModel(AvatarSettings settings, out SynergyAvatar avatar, Transform parent = null, List<string> equipmentIds = null)
+        {
+            avatar = null;
+            var prefab = Resources.Load<GameObject>(_avatarModelResource);
+            if (prefab == null)
+            {
+                Debug.LogWarning($"[SynergyAvatarManager] No avatar model at {_avatarModelResource}");
+                return false;
+            }
+            avatar = Instantiate(prefab, parent).GetComponent<SynergyAvatar>();
+            if (avatar == null)
+            {
+                return false;
+            }
+            avatar.SetAvatarSettings(settings);
+            if (equipmentIds != null)
+            {
+                _ = avatar.UpdateEquipment(equipmentIds);
+            }
+            return true;
+        }
+
+        /// <summary>Keeps what the avatar menus changed as the user's avatar settings.</summary>
+        public void SaveCurrentSettings()
+        {
+            SynergyStateManager.GetSingleton<SynergyBackendUserSettings>()?.AvatarSettings.Set(CurrentSettings.Clone());
+        }
+
+        /// <summary>Drops what the avatar menus changed: the avatar wears the user's saved settings again.</summary>
+        public void RevertCurrentSettings()
+        {
+            var saved = SynergyStateManager.GetSingleton<SynergyBackendUserSettings>()?.AvatarSettings.Value;
+            MonoSingleton<CurrentPlayerSettings>.Instance.AvatarSettings = saved != null ? saved.Clone() : new AvatarSettings();
+        }
 
         public void Initialize(IMatchMaker matchMaker, StorageManager storageManager, SynergyMultiplayerManager multiplayer)
         {
@@ -40,6 +116,7 @@ namespace Pelberia.Common.Multiplayer.Avatars
 
         private void OnDestroy()
         {
+            _avatarState?.UnPublish();
             if (_matchMaker != null)
             {
                 _matchMaker.EventJoinRoomSucceeded -= OnJoinedRoom;
