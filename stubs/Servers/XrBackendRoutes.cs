@@ -308,6 +308,7 @@ public static class XrBackendRoutes
             return Wire.Json(new JObject
             {
                 ["Username"] = (string)user["Username"],
+                ["DisplayName"] = $"{user["First"]} {user["Last"]}".Trim(),
                 ["UserAccessResponse"] = new JObject { ["organizationAccess"] = organisations, ["EditLocked"] = xrUser?["EditLocked"] ?? false },
             });
         });

@@ -45,7 +45,9 @@ namespace Pelberia.Common
             List<string> requiredTags,
             List<string> excludedTags,
             ThumbnailModifier thumbnailModifier = null, 
-            bool providerShowsFeatured = true) : base(thumbnailPrefab, requiredTags, excludedTags)
+            bool providerShowsFeatured = true,
+            // The content restrictions module the browser passes this for is not in the tree; the flag is kept for it.
+            bool useRestrictions = false) : base(thumbnailPrefab, requiredTags, excludedTags)
         {
             _browser = browser;
             _onExistingSpaceClicked = onExistingSpaceClicked;

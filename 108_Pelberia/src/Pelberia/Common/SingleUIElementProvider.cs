@@ -8,7 +8,6 @@ using UnityEngine;
 using BelvoTo.CSharpUtil;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using BelvoTo.GenericMonoBehaviours.ScreenOverlaySystem;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
 

@@ -288,6 +288,79 @@ namespace BelvoTo.ContentSystem
             }
         }
 
+        /// <summary>Forgets every file cached in the current workspace and the objects made from them.</summary>
+        public void ClearCache()
+        {
+            _unityObjects.Clear();
+            var folder = Path.Combine(Application.persistentDataPath, "ContentStorage", _workspace);
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private string OfflineListPath => Path.Combine(WorkspaceFolder, "offline.json");
+
+        /// <summary>The ids of the spaces stored for offline use in the current workspace.</summary>
+        public List<string> GetOfflineSpaceIds()
+        {
+            return File.Exists(OfflineListPath) ? JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(OfflineListPath)) ?? new List<string>() : new List<string>();
+        }
+
+        public void ClearDownloadListOffline()
+        {
+            if (File.Exists(OfflineListPath))
+            {
+                File.Delete(OfflineListPath);
+            }
+        }
+
+        /// <summary>
+        /// Downloads a space's file into the cache and lists it as stored for offline use. The
+        /// environment names the content environment to fall back to offline.
+        /// </summary>
+        public async void StoreSpaceForOfflineUse(BackendFileInfo space, string environment, Action onDone, Action<OfflineProgressError> onError, Action<float> onProgress)
+        {
+            onProgress?.Invoke(0f);
+            var (_, error) = await ReadFileBytesAsync(space);
+            if (error != null)
+            {
+                Debug.LogWarning($"[StorageManager] The space {space?.GetDisplayTitle()} could not be stored for offline use ({environment}): {error.ErrorText}");
+                onError?.Invoke(new OfflineProgressError(OfflineErrorType.Space));
+                return;
+            }
+            CacheInfo(space);
+            var ids = GetOfflineSpaceIds();
+            if (!ids.Contains(space.id))
+            {
+                ids.Add(space.id);
+                File.WriteAllText(OfflineListPath, JsonConvert.SerializeObject(ids));
+            }
+            onProgress?.Invoke(1f);
+            onDone?.Invoke();
+        }
+
+        /// <summary>Downloads the workspace's tips files into the cache, so the tips show offline.</summary>
+        public async void DownloadOfflineTips(Action onDone, Action<OfflineProgressError> onError, Action<float> onProgress)
+        {
+            var (files, error) = await ListFilesAsync(new[] { Synergy.Shared.TipsAndTricks.TipsManager.TipsTag });
+            if (error != null)
+            {
+                onError?.Invoke(new OfflineProgressError(OfflineErrorType.ContentFetching));
+                return;
+            }
+            for (int i = 0; i < files.Count; i++)
+            {
+                if ((await ReadFileBytesAsync(files[i])).Item2 != null)
+                {
+                    onError?.Invoke(new OfflineProgressError(OfflineErrorType.ContentNotFound));
+                    return;
+                }
+                onProgress?.Invoke((i + 1f) / files.Count);
+            }
+            onDone?.Invoke();
+        }
+
         /// <summary>Forgets a file's listing and everything cached of it.</summary>
         public void RemoveInfoFromOfflineCache(string id)
         {

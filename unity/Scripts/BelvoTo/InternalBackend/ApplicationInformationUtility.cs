@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BelvoTo.Utilities;
 using UnityEngine;
 
 namespace BelvoTo.InternalBackend
@@ -8,25 +9,22 @@ namespace BelvoTo.InternalBackend
     /// The running app's version (Application.version, "major.minor.build") and comparisons of
     /// versions given as numbers or as text.
     /// </summary>
-    public class ApplicationInformationUtility
+    public class ApplicationInformationUtility : MonoSingleton<ApplicationInformationUtility>
     {
-        private static ApplicationInformationUtility _instance;
-
-        public static ApplicationInformationUtility Instance => _instance ??= new ApplicationInformationUtility(Application.version);
-
-        public readonly string VersionString;
-        public readonly int VersionMajor;
-        public readonly int VersionMinor;
-        public readonly int VersionBuild;
-
-        private ApplicationInformationUtility(string version)
+        /// <summary>What the app tells about itself to the backend.</summary>
+        public class ApplicationClientInformation
         {
-            var parts = GetVersionFromString(version);
-            VersionMajor = parts[0];
-            VersionMinor = parts[1];
-            VersionBuild = parts[2];
-            VersionString = $"{VersionMajor}.{VersionMinor}.{VersionBuild}";
+            public string Version;
         }
+
+        private int[] Parts => GetVersionFromString(Application.version);
+
+        public string VersionString => $"{VersionMajor}.{VersionMinor}.{VersionBuild}";
+        public int VersionMajor => Parts[0];
+        public int VersionMinor => Parts[1];
+        public int VersionBuild => Parts[2];
+
+        public ApplicationClientInformation ClientInformation => new ApplicationClientInformation { Version = VersionString };
 
         public int[] GetVersionArray()
         {

@@ -112,6 +112,16 @@ namespace BelvoTo.InternalBackend
             return GetBytesAsync(WorkspacePath("/files/" + Uri.EscapeDataString(fileId) + "/content"), cancellationToken);
         }
 
+        /// <summary>Reads data the backend keeps for a while under a path of the workspace's temporary storage.</summary>
+        public async void GetTemporaryStoredData(string path, Action<byte[]> onSuccess, Action<SynergyHttpError> onError, OperationPriority priority)
+        {
+            var (bytes, error) = await GetBytesAsync(WorkspacePath("/temporary/" + Uri.EscapeDataString(path ?? "")), CancellationToken.None);
+            if (error != null)
+                onError?.Invoke(error);
+            else
+                onSuccess?.Invoke(bytes);
+        }
+
         public Task<(byte[], SynergyHttpError)> DownloadThumbnail(string fileId, CancellationToken cancellationToken = default)
         {
             return GetBytesAsync(WorkspacePath("/files/" + Uri.EscapeDataString(fileId) + "/thumbnail"), cancellationToken);

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using BelvoTo.InternalBackend;
 using BelvoTo.ContentSystem;
 using BelvoTo.Multiplayer;
 using BelvoTo.Utilities;
@@ -35,6 +37,29 @@ namespace BelvoTo.UiKeyboard
                 return;
             _contentSpaceManager.SaveContentSpace(onFinished: file => Tell("Space saved", $"{file.GetDisplayTitle()} is saved."),
                 onFailedSaving: error => Tell("Could not save the space", error.ToString()));
+        }
+
+        /// <summary>
+        /// Saves the open space (with the thumbnail given, else one taken now), then closes the
+        /// window if asked and runs onSaved; a failure goes to onFailed, or is told to the user.
+        /// </summary>
+        public void SaveSpace(Action onSaved, Action<SynergyHttpError> onFailed, bool closeWindow, Texture2D customThumbnail)
+        {
+            if (_contentSpaceManager?.ActiveContentSpace == null)
+                return;
+            _contentSpaceManager.SaveContentSpace(customThumbnail, onFinished: _ =>
+                {
+                    if (closeWindow)
+                        gameObject.SetActive(false);
+                    onSaved?.Invoke();
+                },
+                onFailedSaving: error =>
+                {
+                    if (onFailed != null)
+                        onFailed(error);
+                    else
+                        Tell("Could not save the space", error.ToString());
+                });
         }
 
         /// <summary>Leaves the space; its author is asked first whether to save it.</summary>

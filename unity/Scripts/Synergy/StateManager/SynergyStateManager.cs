@@ -96,7 +96,7 @@ namespace Synergy.StateManager
         /// current state. Each call adds a subscription; Unsubscribe or ClearAllSubscriptions
         /// removes them.
         /// </summary>
-        public static void Subscribe<TOwner>(TOwner owner, Action callback, params StateFieldBase[] fields) where TOwner : class
+        public static void Subscribe<TOwner>(this TOwner owner, Action callback, params StateFieldBase[] fields) where TOwner : class
         {
             var subscribed = fields?.Where(field => field != null).ToArray() ?? Array.Empty<StateFieldBase>();
             if (callback == null || subscribed.Length == 0)
@@ -126,7 +126,7 @@ namespace Synergy.StateManager
         /// <summary>
         /// Removes every subscription of the owner and the waits it still has open.
         /// </summary>
-        public static void ClearAllSubscriptions<TOwner>(TOwner owner) where TOwner : class
+        public static void ClearAllSubscriptions<TOwner>(this TOwner owner) where TOwner : class
         {
             RemoveWhere(s => ReferenceEquals(s.Owner, owner));
             Waiters.RemoveAll(w => ReferenceEquals(w.Owner, owner));

@@ -28,6 +28,7 @@ using SynergyXR.ContentProcessingModule.Util;
 using SynergyXR.ContentProcessingModule.ContentMetadata;
 using SynergyXR.ContentProcessingModule.Validation;
 using Pelberia.Common.Setup;
+using Pelberia.Common.Procedures.Analyzer;
 using Pelberia.Logger;
 
 namespace Pelberia.Common.Procedures

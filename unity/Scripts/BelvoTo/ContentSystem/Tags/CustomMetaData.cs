@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SynergyXR.ContentProcessingModule.ContentMetadata;
 
 namespace BelvoTo.ContentSystem.Tags
 {
@@ -13,5 +14,7 @@ namespace BelvoTo.ContentSystem.Tags
         public string InfoUrl;
         public long MemoryUsage;
         public List<string> UploadChoices;
+        /// <summary>What was measured of a model file's content.</summary>
+        public ModelMetadata ModelMetaData;
     }
 }

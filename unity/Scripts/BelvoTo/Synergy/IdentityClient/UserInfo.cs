@@ -7,6 +7,8 @@ namespace BelvoTo.Synergy.IdentityClient
     public class UserInfo
     {
         public string Username;
+        /// <summary>The user's name as the organisation knows them.</summary>
+        public string DisplayName;
         public UserAccessResponse UserAccessResponse;
     }
 }

@@ -107,6 +107,19 @@ namespace SynergyXR.ContentProcessingModule.ContentMetadata
                 {
                     metadata.DrawCallCount++;
                     var vertices = Count(primitive["attributes"]?["POSITION"]);
+                    var position = primitive["attributes"]?["POSITION"] != null ? accessors[(int)primitive["attributes"]["POSITION"]] : null;
+                    if (position?["min"] is JArray min && position["max"] is JArray max && min.Count == 3 && max.Count == 3)
+                    {
+                        var box = new UnityEngine.Bounds();
+                        box.SetMinMax(new UnityEngine.Vector3((float)min[0], (float)min[1], (float)min[2]), new UnityEngine.Vector3((float)max[0], (float)max[1], (float)max[2]));
+                        if (metadata.Bounds.HasValue)
+                        {
+                            var all = metadata.Bounds.Value;
+                            all.Encapsulate(box);
+                            box = all;
+                        }
+                        metadata.Bounds = box;
+                    }
                     var indices = primitive["indices"] != null ? Count(primitive["indices"]) : vertices;
                     var mode = (int?)primitive["mode"] ?? 4;
                     metadata.TriangleCount += mode == 4 ? indices / 3 : Math.Max(0, indices - 2);

@@ -12,5 +12,7 @@ namespace SynergyXR.ContentProcessingModule.ContentMetadata
         public List<ImageMetadata> Textures = new List<ImageMetadata>();
         /// <summary>The names of the model's animations.</summary>
         public List<string> Animations = new List<string>();
+        /// <summary>The box the model's meshes take, where the file tells it.</summary>
+        public UnityEngine.Bounds? Bounds;
     }
 }

@@ -203,7 +203,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
             // In VR, unless dragging with both pointers is allowed, drags that carry no input
             // action are ignored.
-            if (_allowToDragWithBothPointers == false && _platformState.IsVR.Value)
+            if (_allowToDragWithBothPointers == false && PlatformSpecificSetup.State.IsVR.Value)
             {
                 if (eventData.MixedRealityInputAction == MixedRealityInputAction.None)
                     return;

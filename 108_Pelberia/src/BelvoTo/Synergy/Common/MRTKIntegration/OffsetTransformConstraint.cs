@@ -139,8 +139,8 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             }
 
             _handPoseOverrider = gameObject.EnsureComponent<MRTK_HandPoseOverrider>();
-            _handPoseOverrider.Setup(_rightGrabPoints, _leftGrabPoints, offhandPose: HandPose.HandClosed,
-                activeHandPose: HandPose.Open, whitelistedPoses: new List<HandPose> { HandPose.HandClosed });
+            _handPoseOverrider.Setup(_rightGrabPoints, _leftGrabPoints, HandPose.HandClosed,
+                HandPose.Open, new List<HandPose> { HandPose.HandClosed });
         }
 
         /// <summary>

@@ -84,6 +84,26 @@ namespace Pelberia.Common.Multiplayer.Avatars
             return true;
         }
 
+        /// <summary>Puts a piece of equipment a procedure hands out on the local avatar.</summary>
+        public void AddProcedureEquipment(string equipmentId)
+        {
+            var avatar = LocalAvatar != null ? LocalAvatar.GetComponent<SynergyAvatar>() : null;
+            if (avatar != null && !avatar.EquipmentIds.Contains(equipmentId))
+            {
+                _ = avatar.UpdateEquipment(avatar.EquipmentIds.Append(equipmentId).ToList());
+            }
+        }
+
+        /// <summary>Takes a piece of equipment a procedure handed out off the local avatar.</summary>
+        public void RemoveProcedureEquipment(string equipmentId)
+        {
+            var avatar = LocalAvatar != null ? LocalAvatar.GetComponent<SynergyAvatar>() : null;
+            if (avatar != null && avatar.EquipmentIds.Contains(equipmentId))
+            {
+                _ = avatar.UpdateEquipment(avatar.EquipmentIds.Where(id => id != equipmentId).ToList());
+            }
+        }
+
         /// <summary>Keeps what the avatar menus changed as the user's avatar settings.</summary>
         public void SaveCurrentSettings()
         {
