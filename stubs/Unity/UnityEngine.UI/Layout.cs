@@ -63,6 +63,14 @@ namespace UnityEngine.UI
                 m_Content.anchoredPosition = position;
             }
         }
+
+        /// <summary>The content's scrolling speed (nothing scrolls by itself here, so it moves only when set).</summary>
+        public Vector2 velocity { get; set; }
+
+        public virtual void StopMovement()
+        {
+            velocity = Vector2.zero;
+        }
     }
 
     public abstract class LayoutGroup : UIBehaviour

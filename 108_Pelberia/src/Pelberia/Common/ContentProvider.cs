@@ -1,4 +1,3 @@
-using Synergy.Shared.Utils;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using System;

@@ -1,6 +1,5 @@
 using Synergy.Modules;
 using Synergy.SynergyAppState;
-using Synergy.TagSystem;
 using UnityEngine;
 using BelvoTo.ContentSystem.GenericBrowser;
 using BelvoTo.InternalBackend;

@@ -1,5 +1,4 @@
 using Synergy.SynergyAppState;
-using Synergy.TagSystem;
 using System;
 using TMPro;
 using UnityEngine;

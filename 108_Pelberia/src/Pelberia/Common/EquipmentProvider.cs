@@ -9,7 +9,6 @@ using BelvoTo.Utilities;
 using UnityEngine.Networking;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Synergy.TagSystem;
 
 namespace Pelberia.Common
 {

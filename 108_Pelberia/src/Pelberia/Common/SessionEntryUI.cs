@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem.GenericBrowser;
-using BelvoTo.ContentSystem.GenericBrowser.UI;
 using TorvoLia.UnityUtil;
 
 namespace Pelberia.Common

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using BelvoTo.ContentSystem;
+using BelvoTo.ContentSystem.GenericBrowser;
+using BelvoTo.InternalBackend;
+using Newtonsoft.Json.Linq;
+using Pelberia.Common;
+using Pelberia.Common.UserManagement;
+using Synergy.SynergyAppState;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Pelberia.UnityScripts.Tests
+{
+    /// <summary>
+    /// A browser's list filled from the workspace's files on the backend stand-in, through the
+    /// scripts that do it in the app: the prefetch of the space list, a space provider and the
+    /// browser frame with its tiles.
+    /// </summary>
+    public class BrowserTests
+    {
+        [Fact]
+        public async Task TheNewSpaceBrowserListsTheWorkspacesSpacesFromTheBackendSortsSearchesAndLaunchesOne()
+        {
+            var backend = XrBackend.Start();
+            var endpoints = new BackendEnvironmentSetup.EndpointsState();
+            endpoints.Publish();
+            var userState = new SynergyUserState();
+            userState.Publish(true);
+            var roots = new List<GameObject>();
+            try
+            {
+                await new VersionChecker(userState).VersionCheck(_ => { }, _ => false);
+                var token = await SignIn("trainer@xr.example", "Trainer-2025");
+                var contentSystem = ContentSystemManager.Instance;
+                contentSystem.InitReferences(_ => Task.FromResult(token));
+                contentSystem.StorageManager.SetWorkspace("ws-assembly");
+                var spaceManager = ContentSpaceManager.Instance;
+                roots.Add(contentSystem.gameObject);
+                roots.Add(spaceManager.gameObject);
+                var prefetch = new GameObject("PrefetchManager").AddComponent<PrefetchManager>();
+                roots.Add(prefetch.gameObject);
+                prefetch.Init(spaceManager);
+                var spaceList = Synergy.StateManager.SynergyStateManager.GetSingleton<SpaceListState>();
+
+                var frame = new GameObject("BrowserFrame", typeof(RectTransform)).AddComponent<GenericBrowserFrame>();
+                roots.Add(frame.gameObject);
+                frame.Init();
+                NewSpaceDataEntry launched = null;
+                var provider = new NewSpaceProvider(TilePrefab(roots), spaceList, (entry, _) => launched = entry, null,
+                    new List<string> { "ContentSpace" }, new List<string>());
+                var headline = new HeadlineProvider("New space", HeadlinePrefab(roots), new Vector2(400, 40));
+                void Layout()
+                {
+                    frame.BeginLayout();
+                    frame.AddProvider(headline);
+                    frame.AddProvider(provider);
+                    frame.EndLayout();
+                }
+                provider.OnEntriesUpdated += Layout;
+                frame.State.CallbackHandler.SetSortMode(ThumbnailSortMode.Name, true);
+                Layout();
+                Assert.Empty(frame.Tiles);
+
+                // Signed in with the workspace confirmed, the prefetch lists the workspace's spaces.
+                userState.UserLoginState.Set(SynergyUserState.LoginState.LoggedInAndConfirmedWorkspace);
+                var deadline = DateTime.UtcNow.AddSeconds(20);
+                while (spaceList.RoomAvailable.Value != Availability.Valid && DateTime.UtcNow < deadline)
+                {
+                    PlayerLoop.RunFrame();
+                    await Task.Delay(20);
+                }
+                Assert.Equal(new[] { "New space", "Pump hall", "Training bay" }, Texts(frame));
+
+                frame.State.CallbackHandler.SetOrToggleSortMode(ThumbnailSortMode.Name, true);
+                Layout();
+                Assert.Equal(new[] { "New space", "Training bay", "Pump hall" }, Texts(frame));
+
+                // A search keeps the matching tiles; with none left the headline goes too.
+                frame.State.CallbackHandler.SetSearchString("Bay");
+                Assert.Equal(new[] { "New space", "Training <mark=#ffff00ff>bay</mark>" }, Texts(frame));
+                frame.State.CallbackHandler.SetSearchString("turbine");
+                Assert.Empty(frame.Tiles);
+
+                frame.State.CallbackHandler.SetSearchString("");
+                PlayerLoop.RunFrame();
+                frame.Tiles[1].GetComponentInChildren<Button>().onClick.Invoke();
+                Assert.Equal("f-space-training-bay", launched.FileInfo.id);
+                provider.Dispose();
+            }
+            finally
+            {
+                foreach (var root in roots)
+                {
+                    UnityEngine.Object.DestroyImmediate(root);
+                }
+                userState.UnPublish();
+                endpoints.UnPublish();
+            }
+        }
+
+        /// <summary>The user's token from the identity server, as the app's password sign-in gets it.</summary>
+        private static async Task<string> SignIn(string user, string password)
+        {
+            using var http = new HttpClient();
+            var response = await http.PostAsync(BackendEnvironmentSetup.GetIdentityServerUrl().TrimEnd('/') + "/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["Username"] = user,
+                ["Password"] = password,
+                ["grant_type"] = "password",
+                ["scope"] = "openid offline_access",
+                ["client_id"] = BackendEnvironmentSetup.GetClientId(),
+                ["client_secret"] = BackendEnvironmentSetup.GetClientSecret(),
+            }));
+            return (string)JObject.Parse(await response.Content.ReadAsStringAsync())["access_token"];
+        }
+
+        private static string[] Texts(GenericBrowserFrame frame) =>
+            frame.Tiles.Select(tile => tile.GetComponentInChildren<TMP_Text>().text).ToArray();
+
+        private static RectTransform TilePrefab(List<GameObject> roots)
+        {
+            var tile = new GameObject("NewSpaceEntry", typeof(RectTransform));
+            roots.Add(tile);
+            tile.SetActive(false);
+            var ui = tile.AddComponent<NewSpaceEntryUI>();
+            Set(ui, "_spaceName", Child<TextMeshProUGUI>(tile, "Name"));
+            Set(ui, "_description", Child<TextMeshProUGUI>(tile, "Description"));
+            Set(ui, "_launchBtn", Child<Button>(tile, "Launch"));
+            return (RectTransform)tile.transform;
+        }
+
+        private static RectTransform HeadlinePrefab(List<GameObject> roots)
+        {
+            var headline = new GameObject("Headline", typeof(RectTransform));
+            roots.Add(headline);
+            headline.SetActive(false);
+            Child<TextMeshProUGUI>(headline, "Title");
+            return (RectTransform)headline.transform;
+        }
+
+        private static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            var info = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            info.SetValue(target, value);
+        }
+    }
+}
