@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -66,14 +67,10 @@ namespace Pelberia.UnityScripts.Tests
                 Layout();
                 Assert.Empty(frame.Tiles);
 
-                // Signed in with the workspace confirmed, the prefetch lists the workspace's spaces.
-                userState.UserLoginState.Set(SynergyUserState.LoginState.LoggedInAndConfirmedWorkspace);
-                var deadline = DateTime.UtcNow.AddSeconds(20);
-                while (spaceList.RoomAvailable.Value != Availability.Valid && DateTime.UtcNow < deadline)
-                {
-                    PlayerLoop.RunFrame();
-                    await Task.Delay(20);
-                }
+                // Signed in with the workspace confirmed, the prefetch lists the workspace's spaces
+                // (in a frame, as in the app, so its requests answer on the player loop).
+                frame.StartCoroutine(InFrame(() => userState.UserLoginState.Set(SynergyUserState.LoginState.LoggedInAndConfirmedWorkspace)));
+                Assert.True(PlayerLoop.Run(() => spaceList.RoomAvailable.Value == Availability.Valid, 20f));
                 Assert.Equal(new[] { "New space", "Pump hall", "Training bay" }, Texts(frame));
 
                 frame.State.CallbackHandler.SetOrToggleSortMode(ThumbnailSortMode.Name, true);
@@ -117,6 +114,12 @@ namespace Pelberia.UnityScripts.Tests
                 ["client_secret"] = BackendEnvironmentSetup.GetClientSecret(),
             }));
             return (string)JObject.Parse(await response.Content.ReadAsStringAsync())["access_token"];
+        }
+
+        private static IEnumerator InFrame(Action action)
+        {
+            yield return null;
+            action();
         }
 
         private static string[] Texts(GenericBrowserFrame frame) =>
