@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.InternalBackend;
-using Button = Common.CVI.Button;
 
 /// <summary>
 /// Checkable row for one IoT data point; selection can be vetoed by the IsAllowedToSelectDataPoint

@@ -1,7 +1,6 @@
 using System;
 using TMPro;
 using UnityEngine;
-using UnityExtensions;
 using BelvoTo.InternalBackend;
 
 /// <summary>

@@ -9,11 +9,9 @@ using Synergy.StateManager;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using BelvoTo.ContentProcessing;
 using BelvoTo.ContentSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.InternalBackend.Analytics;
-using BelvoTo.Json;
 using BelvoTo.Utilities;
 using TorvoLia.UnityUtil;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DG.Tweening;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Pelberia.XR;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -3,11 +3,9 @@
 using System;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Pelberia.XR;
 using UnityEngine;
 using UnityEngine.Events;
 using BelvoTo.InternalBackend;
-using Logger = BelvoTo.CSharpUtil.Logger;
 
 #endregion
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem.GenericBrowser;
-using Synergy.SynergyAppState.UI;
 
 namespace Pelberia.Common
 {

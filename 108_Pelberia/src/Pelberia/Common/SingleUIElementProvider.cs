@@ -8,11 +8,8 @@ using UnityEngine;
 using BelvoTo.CSharpUtil;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using BelvoTo.GenericMonoBehaviours.ScreenOverlaySystem;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Pelberia.XR;
-using Logger = BelvoTo.CSharpUtil.Logger;
 
 #endregion
 
