@@ -14,10 +14,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.CSharpUtil.BuildInfo;
 using BelvoTo.ContentSystem.DataManagement.Memory;
-using BelvoTo.ContentSystem.DataManagement.Memory.MemoryManager;
+using static BelvoTo.ContentSystem.DataManagement.Memory.MemoryManager;
 using BelvoTo.InternalBackend;
 using BelvoTo.Common;
-using BelvoTo.ContentSystem.DataManagement.Memory.MemoryError;
 
 namespace Pelberia.Common.UI
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BelvoTo.Synergy.Shared.TipsAndTricks
 {
@@ -12,5 +13,7 @@ namespace BelvoTo.Synergy.Shared.TipsAndTricks
         public string shortDescription;
         public string longDescription;
         public string image;
+        /// <summary>The platforms the tip is for (PlatformState.Type names); none: all.</summary>
+        public List<string> platforms;
     }
 }

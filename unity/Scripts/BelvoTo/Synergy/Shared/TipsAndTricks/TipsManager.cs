@@ -1,5 +1,9 @@
+using System;
+using System.Linq;
 using System.Threading.Tasks;
 using BelvoTo.ContentSystem;
+using BelvoTo.InternalBackend;
+using Synergy.SynergyAppState;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -41,6 +45,34 @@ namespace BelvoTo.Synergy.Shared.TipsAndTricks
             {
                 Debug.LogWarning("[TipsManager] The tips could not be read: " + e.Message);
             }
+        }
+
+        /// <summary>A tip's picture: the workspace file the tip names, its bytes as stored.</summary>
+        public async void GetTipsImage(string imageFileId, Action<byte[]> onSuccess, Action<SynergyHttpError> onError)
+        {
+            if (string.IsNullOrEmpty(imageFileId))
+            {
+                return;
+            }
+            var (info, error) = await _storageManager.GetNewestFileInfoAsync(imageFileId);
+            byte[] bytes = null;
+            if (error == null)
+            {
+                (bytes, error) = await _storageManager.ReadFileBytesAsync(info);
+            }
+            if (error != null)
+            {
+                onError?.Invoke(error);
+                return;
+            }
+            onSuccess?.Invoke(bytes);
+        }
+
+        /// <summary>A tip names the platforms it is for; one that names none is for all.</summary>
+        public bool IsTipIncludedOnPlatform(Tip tip, PlatformState.Type platform)
+        {
+            return tip.platforms == null || tip.platforms.Count == 0 ||
+                   tip.platforms.Any(name => string.Equals(name, platform.ToString(), StringComparison.OrdinalIgnoreCase));
         }
     }
 }
