@@ -25,19 +25,30 @@ namespace Pelberia.UnityScripts.Tests
             Assert.NotNull(Object.FindObjectsOfType<Pelberia.Common.Setup.CommonSceneManager>().SingleOrDefault());
         }
 
-        [Fact(Skip = "PlatformSpecificSetup, the setup script and its managers are not in the build yet: CommonSetupScript names most of the app's managers, whose classes the tree lacks")]
-        public void TheStartReachesTheLoginPanel()
+        [Fact]
+        public void TheStartReachesTheLoginPanelAndTheUserSignsIn()
         {
+            XrBackend.Start();
             ScenePlayer.LoadStartScene();
+            Synergy.SynergyAppState.SynergyUserState UserState() =>
+                Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false);
 
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
-                Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false)?.UserLoginState.Value ==
-                Synergy.SynergyAppState.SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+                UserState()?.UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
 
             var listing = ScenePlayer.ListActiveUi();
             Assert.Contains("UI2D/LoginPanel/Fields/Email: input field \"\" (placeholder \"Email\")", listing);
             Assert.Contains("UI2D/LoginPanel/Fields/Continue: button \"Continue\"", listing);
             Assert.Contains("UI2D/LoginPanel/BookADemo: button \"Book a demo\"", listing);
+
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
+
+            Assert.True(PlayerLoop.Run(() => UserState().UserOrganizationInfo.Value != null, 10f));
+            Assert.Equal("trainer@xr.example", UserState().UserLoginName.Value);
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>

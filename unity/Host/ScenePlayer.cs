@@ -145,6 +145,10 @@ namespace Pelberia.UnityHost
                     var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
                     foreach (var item in references) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
+                case SceneAsset asset:
+                    var instance = ScriptableObject.CreateInstance(type);
+                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, fieldValue);
+                    return instance;
                 case string text when type.IsEnum:
                     return Enum.Parse(type, text);
                 default:

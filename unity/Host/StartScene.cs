@@ -54,15 +54,20 @@ namespace Pelberia.UnityHost
             new("Managers/ContentBoardSync", "ContentBoardSync"),
             new("Managers/AttentionPingManager", "AttentionPingManager"),
             new("Managers/NavigationInput", "NavigationInputBase"),
-            new("Managers/VideoChatUIManager", "VideoChatUIManager"),
+            new("Managers/VideoChatUIManager", "VideoChatUIManager",
+                ("_userListPanel", new SceneRef("UI2D/VideoChat/UserList")), ("_videoChatScreenController", new SceneRef("UI2D/VideoChat/Screen")),
+                ("_videoChatCaptureFrameUploader", new SceneRef("UI2D/VideoChat/CaptureUploader"))),
             new("Managers/InternetBrowserManager", "InternetBrowserManager"),
             new("Managers/AvatarManager", "SynergyAvatarManager"),
             new("Managers/InWorldSettingsUI", "InWorldSettingsUI"),
             new("Managers/TipsManager", "TipsManager"),
-            new("Managers/UserManager", "UserManager"),
+            new("Managers/UserManager", "UserManager",
+                ("_identityProviderAuthenticationData", new SceneAsset(("Scope", "openid offline_access"))),
+                ("_entraIdAuthenticationData", new SceneAsset(("Scope", "{clientId}/.default offline_access")))),
             new("Managers/PrefetchManager", "PrefetchManager"),
             new("Managers/ProcedureManager", "ProcedureManager"),
             new("Managers/ModelLayerUiPlatformSetup", "ModelLayerUiPlatformSetup"),
+            new("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner"),
             new("Managers/PinManager", "PinManager"),
             new("Managers/LmsManager", "LmsManager"),
             new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher"),
@@ -83,6 +88,14 @@ namespace Pelberia.UnityHost
             new("UI2D", "Canvas"),
             new("UI2D/ProcedureEditor", "ProcedureEditor"),
             new("UI2D/AvatarConfigurator", "AvatarConfigurator"),
+
+            // The video chat's list of the session's users and its call screen (closed until a call).
+            new("UI2D/VideoChat/UserList", "UIScrollList"),
+            new("UI2D/VideoChat/Screen", "VideoChatScreenController") { Active = false },
+            new("UI2D/VideoChat/CaptureUploader", "VideoChatCaptureFrameUploader",
+                ("_imageCaptureUploaderUI", new SceneRef("UI2D/VideoChat/CaptureUploader/Form")), ("_tagSearchInputField", new SceneRef("UI2D/VideoChat/CaptureUploader/Form/TagSearch"))),
+            new("UI2D/VideoChat/CaptureUploader/Form", "ImageCaptureUploaderUI", ("tagSearchInputField", new SceneRef("UI2D/VideoChat/CaptureUploader/Form/TagSearch"))),
+            new("UI2D/VideoChat/CaptureUploader/Form/TagSearch", "TMP_InputField"),
 
             // The login panel: its controller and the fields and buttons it is wired to.
             new("UI2D/LoginPanel", "LoginPanelController",
@@ -126,7 +139,7 @@ namespace Pelberia.UnityHost
 
             // The PIN prompt: its six character slots mirror a hidden input field, which takes the
             // on-screen keyboard's keys while it has the focus.
-            new("UI2D/PinPrompt", "PinPrompt"),
+            new("UI2D/PinPrompt", "PinPrompt", ("_inputFieldHandler", new SceneRef("UI2D/PinPrompt/Pin"))),
             new("UI2D/PinPrompt/Pin", "PinInputFieldHandler",
                 ("_firstInputchar", new SceneRef("UI2D/PinPrompt/Pin/Char1")), ("_secondInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char2")),
                 ("_thirdInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char3")), ("_fourthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char4")),
@@ -187,4 +200,15 @@ namespace Pelberia.UnityHost
 
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
+
+    /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>
+    public sealed class SceneAsset
+    {
+        public SceneAsset(params (string Field, object Value)[] fields)
+        {
+            Fields = fields;
+        }
+
+        public (string Field, object Value)[] Fields { get; }
+    }
 }

@@ -171,7 +171,7 @@ namespace Pelberia.Common.UserManagement
                     var tryLoginResult = await authenticationProvider.TryLoginWithRefreshToken(_cancellationTokenSource.Token);
                     
                     // Only handle the result if no other state switch happened during the refresh login
-                    if (_userState.UserLoginState == SynergyUserState.LoginState.AttemptingRefreshTokenLogin)
+                    if (_userState.UserLoginState == SynergyUserState.LoginState.LoggingInWithRefreshToken)
                     {
                         var canPerformReLogin = hasRefreshToken;
                         await HandleLoginResult(tryLoginResult, canPerformReLogin);

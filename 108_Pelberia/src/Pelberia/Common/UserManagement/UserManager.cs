@@ -282,7 +282,7 @@ namespace Pelberia.Common.UserManagement
         {
             // Login name and password flag may only change in Ready or after a login error; during
             // an active login attempt the request is logged and dropped.
-            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready ||
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready || _userState.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.LoginError ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.RegistrationError ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.CloudLoginError)
@@ -297,7 +297,7 @@ namespace Pelberia.Common.UserManagement
 
         void SynergyUserState.ICallbackHandler.UserSetPasswordGiven(bool passwordEntered)
         {
-            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready ||
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready || _userState.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.LoginError ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.RegistrationError ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.CloudLoginError)
@@ -330,7 +330,7 @@ namespace Pelberia.Common.UserManagement
 
             // Unlike password login, SSO is also accepted in EntraIdLoginWait, the state the SSO
             // flow sits in while waiting for this result.
-            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready || _userState.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword
                 || _userState.UserLoginState.Value == SynergyUserState.LoginState.LoginError
                 || _userState.UserLoginState.Value == SynergyUserState.LoginState.RegistrationError
                 || _userState.UserLoginState.Value == SynergyUserState.LoginState.CloudLoginError
@@ -360,7 +360,7 @@ namespace Pelberia.Common.UserManagement
                 return;
             }
             
-            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready ||
+            if (_userState.UserLoginState.Value == SynergyUserState.LoginState.Ready || _userState.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.LoginError ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.RegistrationError ||
                 _userState.UserLoginState.Value == SynergyUserState.LoginState.CloudLoginError)
@@ -432,7 +432,7 @@ namespace Pelberia.Common.UserManagement
         void SynergyUserState.ICallbackHandler.RequestStayLogin(bool enabled)
         {
             // Stay-logged-in may only be toggled before a login attempt starts.
-            if (_userState.UserLoginState == SynergyUserState.LoginState.Ready)
+            if (_userState.UserLoginState == SynergyUserState.LoginState.Ready || _userState.UserLoginState == SynergyUserState.LoginState.PromptForUsernameAndPassword)
             {
                 _userState.UserWillAutoLogin.Set(enabled, false);
             }
