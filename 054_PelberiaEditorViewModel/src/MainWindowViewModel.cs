@@ -36,17 +36,8 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         BottomLeftPanelGroup = CreatePanelGroup(container, PanelPlacement.BottomLeft, appMenuViewModel);
         BottomRightPanelGroup = CreatePanelGroup(container, PanelPlacement.BottomRight, appMenuViewModel);
 
-        CustomEditsPanel = container.CreateInstance<CustomerEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
-        SourceEditsPanel = container.CreateInstance<SourceEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
-        VideoAssetsPanel = container.CreateInstance<VideoAssetsPanelViewModel>(PanelPlacement.TopLeftBottom);
-        TaggingTemplatesPanel = container.CreateInstance<TaggingTemplatesPanelViewModel>(PanelPlacement.TopLeftBottom);
         PlayerDockPane = container.CreateInstance<PlayerDockPaneViewModel>();
-
-        // The custom edits stay the selected tab of the left column.
-        TopLeftBottomPanelGroup.AddPanel(SourceEditsPanel, false);
-        TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
-        TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
-        TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
+        AddLeftColumnPanels(container);
 
         appMenuViewModel.Initialize(this);
 
@@ -62,6 +53,16 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // Log Out closes every panel; the next sign-in makes the left column's panels again.
+        events.GetEvent<ApplicationLoginEvent>()
+            .Subscribe(_ =>
+            {
+                if (TopLeftBottomPanelGroup.IsEmpty)
+                {
+                    AddLeftColumnPanels(container);
+                }
+            }, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
             .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
@@ -70,13 +71,13 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
 
     public TaggingViewModel Tagging { get; }
 
-    public CustomerEditsPanelViewModel CustomEditsPanel { get; }
+    public CustomerEditsPanelViewModel CustomEditsPanel { get; private set; }
 
-    public SourceEditsPanelViewModel SourceEditsPanel { get; }
+    public SourceEditsPanelViewModel SourceEditsPanel { get; private set; }
 
-    public TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; }
+    public TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; private set; }
 
-    public VideoAssetsPanelViewModel VideoAssetsPanel { get; }
+    public VideoAssetsPanelViewModel VideoAssetsPanel { get; private set; }
 
     /// <summary>The docked player's place in the window.</summary>
     public PlayerDockPaneViewModel PlayerDockPane { get; }
@@ -112,6 +113,20 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         }
 
         TopRightPanelGroup.AddPanel(create());
+    }
+
+    private void AddLeftColumnPanels(IDependencyInjectionContainer container)
+    {
+        CustomEditsPanel = container.CreateInstance<CustomerEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        SourceEditsPanel = container.CreateInstance<SourceEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        VideoAssetsPanel = container.CreateInstance<VideoAssetsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        TaggingTemplatesPanel = container.CreateInstance<TaggingTemplatesPanelViewModel>(PanelPlacement.TopLeftBottom);
+
+        // The custom edits stay the selected tab of the left column.
+        TopLeftBottomPanelGroup.AddPanel(SourceEditsPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
     }
 
     private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,

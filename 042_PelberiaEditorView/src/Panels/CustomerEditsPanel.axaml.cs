@@ -94,8 +94,8 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		busyIndicator.Content = splitPane;
 		nameScope.Register("SplitPane", splitPane);
 		// The splitter can only be dragged while the panel is docked.
-		splitPane.Bind(SplitPane.AllowResizeProperty, new Binding("InteractionViewModel.IsInDocking"));
-		splitPane.Bind(SplitPane.DragCompletedCommandProperty, new Binding("InteractionViewModel.SplitPaneDragCompletedCommand"));
+		splitPane.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsEditFoldersPaneExpanded"));
+		splitPane.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.FoldersPaneDragCompleted"));
 		splitPane.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource("P8"));
 		// Set after the brush so the line colour is ready if visibility is later switched on.
 		splitPane.SplitterLineVisibility = SplitterLineVisibility.Hidden;
@@ -111,13 +111,13 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		nameScope.Register("SplitPaneLeftContent", leftContent);
 		// Two-way and negated: the pane is empty exactly when the panel is not docked, and
 		// collapsing the pane by hand writes false back to IsInDocking.
-		leftContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!InteractionViewModel.IsInDocking")
+		leftContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!LayoutOptions.IsEditFoldersPaneExpanded")
 		{
 			Mode = BindingMode.TwoWay
 		});
 		// If the stored length cannot be read, the pane falls back to a one-pixel width instead of
 		// an undefined length.
-		leftContent.Bind(SplitPaneContent.LengthProperty, new Binding("InteractionViewModel.CustomerEditsViewModelSplitPaneLeftContentLength")
+		leftContent.Bind(SplitPaneContent.LengthProperty, new Binding("LayoutOptions.EditFoldersPaneWidth")
 		{
 			FallbackValue = CommonGridLength.OnePixelValue,
 			Mode = BindingMode.TwoWay
@@ -125,7 +125,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 
 		var folders = new FoldersPanel();
 		leftContent.Content = folders;
-		folders.Bind(DataContextProperty, new Binding("Folders"));
+		folders.Bind(DataContextProperty, new Binding("EditsFolders"));
 		folders.Name = "Folders";
 		nameScope.Register("Folders", folders);
 		folders.Bind(FoldersPanel.IsAttentionProperty, new Binding("IsAttention"));

@@ -90,8 +90,8 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
 
         var splitPane = new HorizontalSplitPane { Name = "SplitFoldersAndContent" };
         nameScope.Register("SplitFoldersAndContent", splitPane);
-        splitPane.Bind(SplitPane.AllowResizeProperty, new Binding("FoldersSplit.IsExpanded"));
-        splitPane.Bind(SplitPane.DragCompletedCommandProperty, new Binding("FoldersSplit.DragCompletedCommand"));
+        splitPane.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsVideoAssetsFoldersExpanded"));
+        splitPane.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.VideoAssetsFoldersPaneDragCompleted"));
         splitPane.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource("P8"));
         splitPane.SplitterLineVisibility = SplitterLineVisibility.Visible;
         busyIndicator.Content = splitPane;
@@ -103,8 +103,8 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
             CollapsedLength = new GridLength(15, GridUnitType.Pixel)
         };
         nameScope.Register("SplitFoldersAndContentFormerContent", foldersContent);
-        foldersContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!FoldersSplit.IsExpanded") { Mode = BindingMode.TwoWay });
-        foldersContent.Bind(SplitPaneContent.LengthProperty, new Binding("FoldersSplit.Length")
+        foldersContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!LayoutOptions.IsVideoAssetsFoldersExpanded") { Mode = BindingMode.TwoWay });
+        foldersContent.Bind(SplitPaneContent.LengthProperty, new Binding("LayoutOptions.VideoAssetsFoldersPaneWidth")
         {
             FallbackValue = CommonGridLength.OnePixelValue,
             Mode = BindingMode.TwoWay
@@ -113,7 +113,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
 
         var folders = new FoldersPanel { Name = "Folders" };
         nameScope.Register("Folders", folders);
-        folders.Bind(DataContextProperty, new Binding("Folders"));
+        folders.Bind(DataContextProperty, new Binding("VideoAssetsFolders"));
         folders.Bind(FoldersPanel.IsAttentionProperty, new Binding("IsAttention"));
         folders.Bind(FoldersPanel.IsExpandedProperty, new Binding("!IsEmpty") { Source = foldersContent, Mode = BindingMode.TwoWay });
         foldersContent.Content = folders;

@@ -83,6 +83,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         _editAvailableOfflineService = editAvailableOfflineService;
         _teamSitePublishService = teamSitePublishService;
         MediaUploadReminder = mediaUploadReminder;
+        LayoutOptions = layoutOptions;
         User = contextBroker.UserContext;
         ScopeAccess = contextBroker.ScopeAccess;
         Options = contextBroker.OptionsProvider;
@@ -140,6 +141,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     public IInfoDialogProvider InfoDialogProvider { get; }
     public IInfoBubbleProvider InfoBubbleProvider { get; }
 
+    /// <summary>The folder pane's width and expanded state, which the panel's split pane binds.</summary>
+    public LayoutOptionsViewModel LayoutOptions { get; }
     public EditsFoldersViewModel EditsFolders { get; protected set; }
     protected EditsFolderService EditsFolderService { get; set; }
     protected FolderViewModelFactory FolderViewModelFactory { get; set; }

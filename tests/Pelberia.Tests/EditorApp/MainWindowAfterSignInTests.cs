@@ -106,6 +106,28 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // Log Out closes every pane; the next sign-in makes the left column's panes again, and the
+    // custom edits' folder pane lists the user's folders under Desktop.
+    [AvaloniaFact]
+    public void Signing_in_again_after_log_out_brings_back_the_left_column_and_its_folders()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var first = viewModel.CustomEditsPanel;
+
+        editor.MenuItem("File", "Log Out").Command!.Execute(null);
+        var login = RunUntil(() => viewModel.TopLeftBottomPanelGroup.IsEmpty ? editor.Dialogs.GetAllDialogs().OfType<IdentityServerLoginDialogViewModel>().FirstOrDefault() : null);
+        login!.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+
+        Assert.NotNull(RunUntil(() => viewModel.CustomEditsPanel != first ? editor.Text("Practice reel") : null));
+        Assert.All(new[] { "Timelines", "Video Assets", "Tagging Templates", "Custom Edits" }, tab => Assert.NotNull(editor.Text(tab)));
+        var folders = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.FoldersPanel>()
+            .Select(f => f.DataContext).OfType<Pelberia.Editor.ViewModel.Panels.Folders.EditsFoldersViewModel>().First();
+        Assert.Equal("Scouting", RunUntil(() => folders.RootFolders.FirstOrDefault()?.Folders.FirstOrDefault())?.Name);
+        Assert.Empty(editor.Errors);
+    }
+
     // The sign-in dialog's web view goes to the identity server's page and is sent back with the
     // code; the program's own sign-in takes the user's tokens, and the main window shows the edits.
     [AvaloniaFact]
@@ -170,7 +192,7 @@ public class MainWindowAfterSignInTests
             {
                 var authentication = Fake<IAuthentication>(out _, (m, args) => m.Name == nameof(IAuthentication.Login) && args[0] is IBrowser browser
                     ? SignIn(browser, (IIdentityServerConfiguration)args[1])
-                    : null);
+                    : m.Name == nameof(IAuthentication.Logout) ? Task.CompletedTask : null);
                 container.RegisterSingleton(() => authentication);
             }
             else
@@ -272,6 +294,10 @@ public class MainWindowAfterSignInTests
                 Sport = new DocumentRef { Id = sport.Id }
             };
             _records[typeof(League)] = league;
+            _records[typeof(global::LanvaLix.Editor.EditorFolder)] = new global::LanvaLix.Editor.EditorFolder
+            {
+                Id = "folder1", Title = "Scouting", ContentType = global::LanvaLix.Editor.EditorFolderContentType.CustomEdit, Created = DateTime.UtcNow
+            };
             _byCommand["GetDeletedEdits"] = new global::LanvaLix.Editor.CustomerEdit
             {
                 Id = "edit0", Title = "Old drill", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
