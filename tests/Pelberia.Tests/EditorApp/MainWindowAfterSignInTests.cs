@@ -23,6 +23,7 @@ using Pelberia.Editor.Avalonia.Views;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.LocalData;
 using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
@@ -125,6 +126,12 @@ public class MainWindowAfterSignInTests
         var folders = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.FoldersPanel>()
             .Select(f => f.DataContext).OfType<Pelberia.Editor.ViewModel.Panels.Folders.EditsFoldersViewModel>().First();
         Assert.Equal("Scouting", RunUntil(() => folders.RootFolders.FirstOrDefault()?.Folders.FirstOrDefault())?.Name);
+        // The folder tree's context menu holds the panel's folder items.
+        var tree = editor.Window.GetVisualDescendants().OfType<TreeView>().First(t => t.DataContext == folders);
+        tree.ContextMenu!.Open(tree);
+        Assert.Contains(RunUntil(() => tree.ContextMenu.ItemsSource?.Cast<object>().ToList()) ?? [],
+            item => item is ContextMenuItemViewModel { Text: "New Folder" } || (item as MenuItem)?.Header as string == "New Folder");
+        tree.ContextMenu.Close();
         Assert.Empty(editor.Errors);
     }
 

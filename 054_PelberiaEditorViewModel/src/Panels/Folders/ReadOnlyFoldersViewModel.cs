@@ -16,7 +16,7 @@ namespace Pelberia.Editor.ViewModel.Panels.Folders;
 /// models are kept by id across changes, so a selection or an expanded folder survives a reload.
 /// Choosing another folder asks the panel to refresh its list.
 /// </summary>
-public class ReadOnlyFoldersViewModel : ReactiveObject, IDragDropTargetProvider, IDisposable
+public class ReadOnlyFoldersViewModel : ReactiveObject, IDragDropTargetProvider, Interfaces.IContextMenuProvider, IDisposable
 {
     private readonly IReadOnlyFolderService _folderService;
     private readonly FolderViewModelFactory _folderViewModelFactory;
@@ -39,6 +39,11 @@ public class ReadOnlyFoldersViewModel : ReactiveObject, IDragDropTargetProvider,
     public string Description { get; }
 
     public IEnumerable<ContextMenuItemViewModel> ContextMenuItems { get; }
+
+    /// <summary>The folder tree's context menu shows the panel's folder items.</summary>
+    IEnumerable<ContextMenuItemViewModel> Interfaces.IContextMenuProvider.MenuItems => ContextMenuItems;
+
+    bool Interfaces.IContextMenuProvider.CanShowMenu => ContextMenuItems?.Any() == true;
 
     public ObservableCollection<FolderViewModel> RootFolders { get; } = [];
 
