@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using BelvoTo.ContentSystem;
 using BelvoTo.ContentSystem.GenericBrowser;
 using BelvoTo.InternalBackend;
+using BelvoTo.UnityUtil;
 using Newtonsoft.Json.Linq;
 using Pelberia.Common;
 using Pelberia.Common.UserManagement;
@@ -14,6 +15,7 @@ using Synergy.SynergyAppState;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Vuplex.WebView;
 
 namespace Pelberia.UnityScripts.Tests
 {
@@ -98,6 +100,63 @@ namespace Pelberia.UnityScripts.Tests
                 userState.UnPublish();
                 endpoints.UnPublish();
             }
+        }
+
+        [Fact]
+        public async Task TheSingleSignOnPageGivesTheCodeTheProviderSendsBackAndRefusesAUserOfTheIdentityServer()
+        {
+            XrBackend.Start();
+            var endpoints = new BackendEnvironmentSetup.EndpointsState();
+            endpoints.Publish();
+            var userState = new SynergyUserState();
+            userState.Publish(true);
+            var sso = SsoController.Instance;
+            try
+            {
+                await new VersionChecker(userState).VersionCheck(_ => { }, _ => false);
+                var results = new List<(SsoController.SsoLoginResultType Event, SsoController.SsoLoginRecord Record)>();
+                sso.OnResult += results.Add;
+
+                sso.StartCoroutine(InFrame(() => sso.ShowBrowser(SsoController.SsoProviderType.Entra, "inspector@xr.example")));
+                Assert.True(PlayerLoop.Run(() => sso.WebView?.Url != null, 5f));
+                Assert.StartsWith(BackendEnvironmentSetup.GetEntraIdAuthorizeUrl() + "?", sso.WebView.Url);
+                await FollowRedirect(sso.WebView);
+                var (result, record) = Assert.Single(results);
+                Assert.Equal(SsoController.SsoLoginResultType.Success, result);
+                Assert.Null(sso.WebView);
+
+                // The code and the verifier of the challenge it was asked with give the user's tokens.
+                var tokenBrowser = new GameObject("SsoAuthBrowser").AddComponent<Synergy.Shared.Helpers.SsoAuthBrowser>();
+                var tokens = await tokenBrowser.PostAsync("token", new Dictionary<string, string>
+                {
+                    ["grant_type"] = "authorization_code",
+                    ["code"] = record.Code,
+                    ["code_verifier"] = record.OathChallenge.Item2,
+                    ["redirect_uri"] = BackendEnvironmentSetup.GetEntraIdTokenUrl(),
+                }, default);
+                UnityEngine.Object.DestroyImmediate(tokenBrowser.gameObject);
+                Assert.True(tokens.Success, tokens.Result);
+
+                // A user who signs in with a password is sent back without a code.
+                sso.StartCoroutine(InFrame(() => sso.ShowBrowser(SsoController.SsoProviderType.Entra, "trainer@xr.example")));
+                Assert.True(PlayerLoop.Run(() => sso.WebView?.Url != null, 5f));
+                await FollowRedirect(sso.WebView);
+                Assert.Equal(SsoController.SsoLoginResultType.Error, results[1].Event);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(sso.gameObject);
+                userState.UnPublish();
+                endpoints.UnPublish();
+            }
+        }
+
+        /// <summary>What the browser does with the sign-in page: goes where the provider sends it.</summary>
+        private static async Task FollowRedirect(IWebView webView)
+        {
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            var response = await http.GetAsync(webView.Url);
+            webView.LoadUrl(response.Headers.Location.ToString());
         }
 
         /// <summary>The user's token from the identity server, as the app's password sign-in gets it.</summary>

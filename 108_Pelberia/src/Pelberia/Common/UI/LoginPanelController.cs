@@ -18,7 +18,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using BelvoTo.ContentSystem;
-using BelvoTo.Json;
 using BelvoTo.Synergy.IdentityClient;
 using BelvoTo.UnityUtil;
 using BelvoTo.Utilities;
