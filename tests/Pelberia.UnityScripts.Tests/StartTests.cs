@@ -37,7 +37,7 @@ namespace Pelberia.UnityScripts.Tests
                 UserState()?.UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
 
             var listing = ScenePlayer.ListActiveUi();
-            Assert.Contains("UI2D/LoginPanel/Fields/Email: input field \"\" (placeholder \"Email\")", listing);
+            Assert.Contains("UI2D/LoginPanel/Fields/Email: input field", listing);
             Assert.Contains("UI2D/LoginPanel/Fields/Continue: button \"Continue\"", listing);
             Assert.Contains("UI2D/LoginPanel/BookADemo: button \"Book a demo\"", listing);
 

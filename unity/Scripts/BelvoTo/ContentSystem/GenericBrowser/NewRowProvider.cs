@@ -6,8 +6,8 @@ using UnityEngine;
 namespace BelvoTo.ContentSystem.GenericBrowser
 {
     /// <summary>
-    /// A break in a browser frame's rows: one tile of the new-row prefab, so the providers after
-    /// it start on a row of their own. It is not content and is never searched away.
+    /// Ends a row of a browser frame's tiles: one tile of the new-row prefab (as wide as the list),
+    /// so the tiles of the providers after it start on a row of their own.
     /// </summary>
     public class NewRowProvider : IEntryProvider
     {
@@ -17,11 +17,14 @@ namespace BelvoTo.ContentSystem.GenericBrowser
         }
 
         private readonly RectTransform _prefab;
-        private readonly List<BaseDataEntry> _entries = new List<BaseDataEntry> { new NewRowEntry() };
+        private readonly List<BaseDataEntry> _entries;
 
         public NewRowProvider(RectTransform prefab)
         {
             _prefab = prefab;
+            var entry = new NewRowEntry();
+            entry.Init(prefab != null ? prefab.sizeDelta : Vector2.zero);
+            _entries = new List<BaseDataEntry> { entry };
         }
 
         public RectTransform GetPrefab() => _prefab;
