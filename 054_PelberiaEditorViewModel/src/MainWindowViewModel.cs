@@ -53,7 +53,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
-        // Log Out closes every panel; the next sign-in makes the left column's panels again.
+        // Log Out closes every pane; the next sign-in makes the left column's panes again.
         events.GetEvent<ApplicationLoginEvent>()
             .Subscribe(_ =>
             {
@@ -61,6 +61,16 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
                 {
                     AddLeftColumnPanels(container);
                 }
+            }, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        // A change of sport resets the app, which closes every pane (each group took its list of
+        // panes to close before this runs): the left column's panes are made again and load the
+        // sport's edits.
+        events.GetEvent<ApplicationResetEvent>()
+            .Subscribe(_ =>
+            {
+                AddLeftColumnPanels(container);
+                events.Raise<RefreshEditsEvent, EditTypeEventArgs>(new EditTypeEventArgs());
             }, ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.

@@ -135,6 +135,23 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // A change of sport resets the app: every pane closes and the left column's panes are made
+    // again with the sport's edits.
+    [AvaloniaFact]
+    public void A_change_of_sport_makes_the_left_column_again_with_the_edits()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var first = viewModel.CustomEditsPanel;
+
+        DependencyResolver.Get<IEventManager>().Raise<Pelberia.Editor.Model.Events.ApplicationResetEvent>();
+
+        Assert.NotNull(RunUntil(() => viewModel.CustomEditsPanel != first && !viewModel.TopLeftBottomPanelGroup.Panels.Contains(first) ? editor.Text("Practice reel") : null));
+        Assert.Equal(4, viewModel.TopLeftBottomPanelGroup.Panels.Count);
+        Assert.Empty(editor.Errors);
+    }
+
     // The sign-in dialog's web view goes to the identity server's page and is sent back with the
     // code; the program's own sign-in takes the user's tokens, and the main window shows the edits.
     [AvaloniaFact]
