@@ -91,7 +91,11 @@ public class MainWindowAfterSignInTests
         editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
 
         Assert.NotNull(RunUntil(() => editor.Text("Old drill")));
-        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        var deleted = Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        // Choosing the deleted edit in its grid enables Restore Edit.
+        editor.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DeletedEditsGridView").SelectedIndex = 0;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(deleted.RestoreCommand.CanExecute(null));
 
         editor.MenuItem("Help", "What's New").Command!.Execute(null);
 
