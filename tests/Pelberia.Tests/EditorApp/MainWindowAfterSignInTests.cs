@@ -91,7 +91,11 @@ public class MainWindowAfterSignInTests
         editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
 
         Assert.NotNull(RunUntil(() => editor.Text("Old drill")));
-        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        var deleted = Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        // Choosing the deleted edit in its grid enables Restore Edit.
+        editor.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DeletedEditsGridView").SelectedIndex = 0;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(deleted.RestoreCommand.CanExecute(null));
 
         editor.MenuItem("Help", "What's New").Command!.Execute(null);
 
@@ -132,6 +136,23 @@ public class MainWindowAfterSignInTests
         Assert.Contains(RunUntil(() => tree.ContextMenu.ItemsSource?.Cast<object>().ToList()) ?? [],
             item => item is ContextMenuItemViewModel { Text: "New Folder" } || (item as MenuItem)?.Header as string == "New Folder");
         tree.ContextMenu.Close();
+        Assert.Empty(editor.Errors);
+    }
+
+    // A change of sport resets the app: every pane closes and the left column's panes are made
+    // again with the sport's edits.
+    [AvaloniaFact]
+    public void A_change_of_sport_makes_the_left_column_again_with_the_edits()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var first = viewModel.CustomEditsPanel;
+
+        DependencyResolver.Get<IEventManager>().Raise<Pelberia.Editor.Model.Events.ApplicationResetEvent>();
+
+        Assert.NotNull(RunUntil(() => viewModel.CustomEditsPanel != first && !viewModel.TopLeftBottomPanelGroup.Panels.Contains(first) ? editor.Text("Practice reel") : null));
+        Assert.Equal(4, viewModel.TopLeftBottomPanelGroup.Panels.Count);
         Assert.Empty(editor.Errors);
     }
 
