@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using BelvoTo.Utilities;
 using Common.Audio.Scripts;
 using System;
-using Common.Scripts;
 using Common.CVI;
 using Synergy.MeltaTro;
 using Synergy.StateManager;

@@ -13,7 +13,6 @@ using BelvoTo.InternalBackend.Analytics;
 using Pelberia.Common.Multiplayer;
 
 using Pelberia.Common.Procedures;
-using Pelberia.Common.ContentManagement;
 
 using Synergy.StateManager;
 using Modules.SynergyXR_SynergyAppState;

@@ -15,7 +15,6 @@ using Synergy.SynergyAppState;
 using com.vuplex.webview;
 using Pelberia.Common.Setup;
 using Synergy.Modules.PopupSystem;
-using static ContentProcessing.VirtualScreenStateHandler;
 
 namespace Pelberia.Common
 {

@@ -5,7 +5,6 @@ using RuntimeTransformGizmos;
 using Pelberia.Common.Multiplayer;
 using Pelberia.Common.Setup;
 using Synergy.StateManager;
-using Synergy.XRInteraction;
 using UnityEngine;
 using BelvoTo.ContentSystem;
 using BelvoTo.ContentSystem.GenericBrowser;
