@@ -103,6 +103,58 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void AFailedListingShowsItsErrorUntilTheNextListingWhoseFilesWithAnExcludedTagStayOut()
+        {
+            var roots = new List<GameObject>();
+            try
+            {
+                var frame = new GameObject("BrowserFrame", typeof(RectTransform)).AddComponent<GenericBrowserFrame>();
+                roots.Add(frame.gameObject);
+                var message = Child<TextMeshProUGUI>(frame.gameObject, "NoContent");
+                var loading = new GameObject("Loading");
+                roots.Add(loading);
+                Set(frame, "_noContentText", message);
+                Set(frame, "_loadingIndicator", loading);
+                frame.Init();
+                var spaceList = new SpaceListState();
+                var provider = new NewSpaceProvider(TilePrefab(roots), spaceList, (_, _) => { }, null,
+                    new List<string> { "ContentSpace" }, new List<string> { "TrainingSpace" });
+                provider.OnEntriesUpdated += () =>
+                {
+                    frame.BeginLayout();
+                    frame.AddProvider(provider);
+                    frame.EndLayout();
+                };
+
+                spaceList.RoomAvailable.Set(Availability.Busy);
+                Assert.True(loading.activeSelf);
+                Assert.False(message.gameObject.activeSelf);
+
+                spaceList.RoomAvailable.Set(Availability.Error);
+                Assert.False(loading.activeSelf);
+                Assert.Equal("Failed to get room List", message.text);
+                Assert.True(message.gameObject.activeSelf);
+
+                spaceList.RoomList.Set(new List<BackendFileInfo>
+                {
+                    new BackendFileInfo { id = "s1", fileName = "Pump hall", tags = new List<string> { "ContentSpace" } },
+                    new BackendFileInfo { id = "s2", fileName = "Training bay", tags = new List<string> { "ContentSpace", "TrainingSpace" } },
+                });
+                spaceList.RoomAvailable.Set(Availability.Valid);
+                Assert.Equal(new[] { "Pump hall" }, Texts(frame));
+                Assert.False(message.gameObject.activeSelf);
+                provider.Dispose();
+            }
+            finally
+            {
+                foreach (var root in roots)
+                {
+                    UnityEngine.Object.DestroyImmediate(root);
+                }
+            }
+        }
+
+        [Fact]
         public async Task TheSingleSignOnPageGivesTheCodeTheProviderSendsBackAndRefusesAUserOfTheIdentityServer()
         {
             XrBackend.Start();
