@@ -48,7 +48,10 @@ namespace BelvoTo.ContentSystem.GenericBrowser
             {
                 return;
             }
-            _content ??= (RectTransform)transform;
+            if (_content == null)
+            {
+                _content = (RectTransform)transform;
+            }
             State = new BrowserFrameState { CallbackHandler = this };
             if (_invisibleCloseBtn != null)
             {

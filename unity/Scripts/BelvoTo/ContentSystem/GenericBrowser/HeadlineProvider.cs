@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BelvoTo.InternalBackend;
 using Synergy.SynergyAppState;
 using TMPro;
@@ -62,7 +63,8 @@ namespace BelvoTo.ContentSystem.GenericBrowser
                     text.fontSize = _fontSize.Value;
                 }
             }
-            var image = tile.GetComponentInChildren<Image>(true);
+            // The icon is an image below the tile (the tile's own image is its background).
+            var image = tile.GetComponentsInChildren<Image>(true).FirstOrDefault(i => i.transform != tile);
             if (image != null)
             {
                 image.sprite = _icon;
