@@ -1,5 +1,4 @@
 using UnityEngine;
-using BelvoTo.SpatialAnchorsExtension;
 using BelvoTo.XRCore;
 
 namespace Pelberia.Common.MainMenu
