@@ -16,7 +16,6 @@ using Pelberia.Common.Procedures;
 
 using Synergy.StateManager;
 using Modules.SynergyXR_SynergyAppState;
-using BelvoTo.ContentSystem.Environment;
 using static UiKeyboard;
 
 /// <summary>
