@@ -1,5 +1,4 @@
 using System.Collections;
-using Pelberia.Common.Configuration;
 using Common.CVI;
 using Pelberia.Common.Highlighting;
 using Synergy.StateManager;

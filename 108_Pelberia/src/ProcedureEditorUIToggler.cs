@@ -32,7 +32,7 @@ public class ProcedureEditorUIToggler : MonoBehaviour
         if (menu != null)
         {
             // Slide media is excluded, so editor controls never appear for slides.
-            isSlide = menu.ViewerRoot.MediaType == BelvoTo.ContentSystem.ContentPlayer.Type.Slide;
+            isSlide = menu.ViewerRoot.MediaType == BelvoTo.ContentSystem.ContentType.Slide;
         }
         // Elements are only switched on, never off here. Leaving edit mode does not hide them
         // again.

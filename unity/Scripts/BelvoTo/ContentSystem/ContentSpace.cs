@@ -50,7 +50,11 @@ namespace BelvoTo.ContentSystem
         public bool ReAligned { get; set; }
         /// <summary>How far the room's floor is below the space's origin, in metres.</summary>
         public float FloorOffset { get; set; }
-        public EnvironmentSettings EnvironmentSettings => _setup.EnvironmentSettings ??= EnvironmentSettings.DefaultEnvironmentSettings;
+        public EnvironmentSettings EnvironmentSettings
+        {
+            get => _setup.EnvironmentSettings ??= EnvironmentSettings.DefaultEnvironmentSettings;
+            set => _setup.EnvironmentSettings = value;
+        }
         public BackendFileInfo Environment => _setup.Environment;
 
         public List<IContentViewer> GetPermanentViewers() => _permanentViewers.ToList();

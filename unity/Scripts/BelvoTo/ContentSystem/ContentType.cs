@@ -35,6 +35,7 @@ namespace BelvoTo.ContentSystem
         AvatarVisual,
         PortableFacilityDescription,
         Screenspace,
+        Slide,
         /// <summary>No content kind: a setting that must not pick one.</summary>
         DONT_USE,
 

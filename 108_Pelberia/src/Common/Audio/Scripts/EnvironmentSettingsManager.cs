@@ -7,7 +7,6 @@ using Synergy.SynergyAppState;
 using UnityEngine;
 using UnityEngine.Assertions;
 using BelvoTo.ContentSystem;
-using BelvoTo.Shared.InternalBackend.Models;
 using BelvoTo.UnityUtil;
 using BelvoTo.Utilities;
 

@@ -26,6 +26,8 @@ namespace Pelberia.Common.Highlighting
         private HighlightSettings _highlightSettings;
         private Renderer _renderer;
         public bool IgnoreHighlighting => false;
+        public bool ShowCircleIndicator { private get; set; }
+        public bool ShowArrows { private get; set; }
         
         private void LateUpdate()
         {

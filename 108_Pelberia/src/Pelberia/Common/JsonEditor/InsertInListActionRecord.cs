@@ -59,16 +59,16 @@ namespace Pelberia.Common.JsonEditor
             _valid = true;
         }
         
-        public override object Do()
+        public override void Do()
         {
-            return DoInsertInList(_undoStack, _toAddress, _toListId, _toIndex, _valueType, _valueJS);
+            DoInsertInList(_undoStack, _toAddress.Append(_toListId).ToList(), _toIndex, _valueType, _valueJS);
         }
 
-        public override object Undo()
+        public override void Undo()
         {
             // Undo removes at the same index, so this only matches if the list has the same
             // contents as right after Do.
-            return DoDeleteFromList(_undoStack, _toAddress, _toListId, _toIndex);
+            DoDeleteFromList(_undoStack, _toAddress.Append(_toListId).ToList(), _toIndex);
         }
 
         protected override JsonWindow GetElementWindow()

@@ -10,7 +10,6 @@ using Synergy.SynergyAppState;
 using Pelberia.Common.Setup;
 using UnityEngine;
 using Synergy.StateManager;
-using Pelberia.Common.Drawing;
 using BelvoTo.ModelImportExport;
 using BelvoTo.UnityUtil;
 using UnityEngine.UI;

@@ -18,7 +18,9 @@ namespace BelvoTo.ContentSystem.Viewers
 
         public BackendFileInfo FileInfo => _fileInfo;
 
-        public virtual Collider ContentCollider => GetComponentInChildren<Collider>();
+        public virtual BoxCollider ContentCollider => GetComponentInChildren<BoxCollider>();
+
+        public int Layer => gameObject.layer;
 
         public virtual void Setup(Transform contentParent, IContentViewer viewerRoot, ContentSetup contentSetup, out SynergyHttpError setupError)
         {

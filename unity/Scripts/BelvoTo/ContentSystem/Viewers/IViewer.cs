@@ -6,9 +6,11 @@ namespace BelvoTo.ContentSystem.Viewers
     public interface IViewer
     {
         /// <summary>The collider the content is grabbed and highlighted by.</summary>
-        Collider ContentCollider { get; }
+        BoxCollider ContentCollider { get; }
         /// <summary>The size of the box around the content.</summary>
         Vector3 GetBoundsSize();
         bool Is3DViewer();
+        /// <summary>The layer of the viewer's object.</summary>
+        int Layer { get; }
     }
 }

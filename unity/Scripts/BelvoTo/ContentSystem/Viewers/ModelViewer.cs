@@ -22,7 +22,7 @@ namespace BelvoTo.ContentSystem.Viewers
         public bool IsEnvironmentViewer { get; set; }
         public bool IsEnvironmentLocked => _viewerRoot != null && _viewerRoot.IsEnvironmentLocked;
 
-        public override Collider ContentCollider => _collider;
+        public override BoxCollider ContentCollider => _collider;
 
         public override async Task<(bool, SynergyHttpError)> LoadContentAsync()
         {

@@ -658,14 +658,23 @@ namespace Pelberia.Common.Procedures
             }
         }
 
-        /// <summary>Finishes the handlers of the operations the target has completed and are not yet.</summary>
+        /// <summary>Finishes the handlers of the operations the target has completed and are not yet;
+        /// those still waiting for the user are completed by the player (quickly).</summary>
         private async Task CompleteOperations(StateTarget target, PlatformState.Type platform, ProcedureTransitionType transitionType, CancellationToken token)
         {
             foreach (var pointer in State.CurrentOperationHandlers.Value?.ToList() ?? new List<ProcedurePlayerState.OperationHandlerPointer>())
             {
                 if (target.OperationsCompleted.Contains(pointer.OperationIndex) && !pointer.OperationHandler.IsCompleted)
                 {
-                    await pointer.OperationHandler.ExecuteFinish(platform, false, transitionType, token);
+                    IsAutoPlaying = AutoPlayMode.Quick;
+                    try
+                    {
+                        await pointer.OperationHandler.ExecuteFinish(platform, false, transitionType, token);
+                    }
+                    finally
+                    {
+                        IsAutoPlaying = AutoPlayMode.Off;
+                    }
                 }
             }
             State.CurrentOperationHandlers.Set(State.CurrentOperationHandlers.Value, true);

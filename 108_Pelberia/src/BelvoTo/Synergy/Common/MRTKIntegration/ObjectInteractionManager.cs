@@ -325,7 +325,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 			if (hitGo == null)
 				return false;
 
-			var hitParentKeyboard = hitGo.GetComponentInParent<UiKeyboard>() != null;
+			var hitParentKeyboard = hitGo.GetComponentInParent<global::UiKeyboard>() != null;
 			// A key counts if the hit object contains one, and a keyboard counts if it is an
 			// ancestor.
 			var hitChildKey = hitGo.GetComponentInChildren<UiKeyboardKey>() != null;

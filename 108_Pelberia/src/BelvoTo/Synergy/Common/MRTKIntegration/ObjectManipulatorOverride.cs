@@ -4,19 +4,14 @@ using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.Physics;
 using Microsoft.MixedReality.Toolkit.UI;
 using UnityEngine;
-using BelvoTo.Synergy.Common.Synchronization;
-using BelvoTo.Synergy.Common.Synchronization.Synchronizables;
 using Pelberia.Common.Setup;
-using Pelberia.Common.Tools;
 using DG.Tweening;
 using Pelberia.Common.Procedures;
-using BelvoTo.Logging;
 using Photon.Pun;
 using Pelberia.Common;
 using System.Linq;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
-using Synergy.StateManager.StateParts;
 using BelvoTo.Synergy.Shared;
 
 namespace BelvoTo.Synergy.Common.MRTKIntegration
@@ -208,7 +203,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
             // In VR, unless dragging with both pointers is allowed, drags that carry no input
             // action are ignored.
-            if (_allowToDragWithBothPointers == false && _platformState.IsVR.Value)
+            if (_allowToDragWithBothPointers == false && _platform.PlatformType == PlatformState.Type.Vr)
             {
                 if (eventData.MixedRealityInputAction == MixedRealityInputAction.None)
                     return;

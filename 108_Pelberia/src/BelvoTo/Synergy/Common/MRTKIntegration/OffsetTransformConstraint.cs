@@ -8,7 +8,6 @@ using Pelberia.Common;
 using Pelberia.Common.Multiplayer.Avatars;
 using Pelberia.Common.Procedures;
 using Pelberia.Common.Setup;
-using Synergy.Shared.Scripts;
 using Synergy.SynergyAppState;
 using System.Collections.Generic;
 using UnityEngine;
@@ -140,8 +139,8 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             }
 
             _handPoseOverrider = gameObject.EnsureComponent<MRTK_HandPoseOverrider>();
-            _handPoseOverrider.Setup(_rightGrabPoints, _leftGrabPoints, offhandPose: HandPose.HandClosed,
-                activeHandPose: HandPose.Open, whitelistedPoses: new List<HandPose> { HandPose.HandClosed });
+            _handPoseOverrider.Setup(_rightGrabPoints, _leftGrabPoints, defaultFocusHandPose: HandPose.HandClosed,
+                defaultPointerDownHandPose: HandPose.Open, ignoreFeedforwardHandPoses: new List<HandPose> { HandPose.HandClosed });
         }
 
         /// <summary>

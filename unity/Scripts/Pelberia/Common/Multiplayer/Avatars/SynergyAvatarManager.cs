@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BelvoTo.ContentSystem;
 using BelvoTo.Multiplayer;
 using Photon.Pun;
@@ -61,6 +62,19 @@ namespace Pelberia.Common.Multiplayer.Avatars
         private void OnLeftRoom()
         {
             LocalAvatar = null;
+        }
+
+        /// <summary>The equipment a procedure has put on the local user (by equipment id).</summary>
+        public HashSet<string> ProcedureEquipment { get; } = new HashSet<string>();
+
+        public void AddProcedureEquipment(string equipmentId)
+        {
+            ProcedureEquipment.Add(equipmentId);
+        }
+
+        public void RemoveProcedureEquipment(string equipmentId)
+        {
+            ProcedureEquipment.Remove(equipmentId);
         }
     }
 }
