@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Synergy.SynergyAppState
 {
     /// <summary>
-    /// The object the user works on (selected by a click or a grab; null when none) and the object under
-    /// the pointer while it is pressed, as ObjectInteractionManager publishes them.
+    /// The object the user selected to work on (the active object, whose menu shows) and the one
+    /// the pointer went down on; ObjectInteractionManager publishes it and is its CallbackHandler.
     /// </summary>
     public class ObjectInteractionState : StateHolder<ObjectInteractionState>
     {
@@ -13,9 +13,9 @@ namespace Synergy.SynergyAppState
         {
         }
 
-        public StateField<GameObject> ActiveObject = new StateField<GameObject>(null);
-        public StateField<GameObject> PointerDownObject = new StateField<GameObject>(null);
+        public ICallbackHandler CallbackHandler;
 
-        public ICallbackHandler CallbackHandler { get; set; }
+        public StateField<GameObject> ActiveObject = new StateField<GameObject>(null, nameof(ActiveObject));
+        public StateField<GameObject> PointerDownObject = new StateField<GameObject>(null, nameof(PointerDownObject));
     }
 }

@@ -10,7 +10,7 @@ namespace BelvoTo.ContentSystem.Viewers
         /// <summary>The size of the box around the content.</summary>
         Vector3 GetBoundsSize();
         bool Is3DViewer();
-        /// <summary>The layer of the viewer's object.</summary>
+        /// <summary>The layer the viewer's object is on.</summary>
         int Layer { get; }
     }
 }

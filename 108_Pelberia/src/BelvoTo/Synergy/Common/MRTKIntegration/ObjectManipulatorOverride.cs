@@ -203,7 +203,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
             // In VR, unless dragging with both pointers is allowed, drags that carry no input
             // action are ignored.
-            if (_allowToDragWithBothPointers == false && _platform.PlatformType == PlatformState.Type.Vr)
+            if (_allowToDragWithBothPointers == false && PlatformSpecificSetup.State.IsVR.Value)
             {
                 if (eventData.MixedRealityInputAction == MixedRealityInputAction.None)
                     return;

@@ -4,9 +4,8 @@ using UnityEngine;
 namespace BelvoTo.Synergy.Common.MRTKIntegration
 {
     /// <summary>
-    /// Sits on the move/rotate gizmo that ObjectManipulatorGizmo spawns beside a viewer: knows the
-    /// viewer it manipulates (so a hit on the gizmo counts as a hit on that viewer) and shows or
-    /// hides the gizmo.
+    /// The gizmo spawned beside a viewer to move it: it knows the viewer it works on (so a hit on
+    /// the gizmo counts as a hit on the viewer) and is shown or hidden as a whole.
     /// </summary>
     public class ObjectManipulatorGizmoController : MonoBehaviour
     {
