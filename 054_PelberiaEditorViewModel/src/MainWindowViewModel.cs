@@ -39,17 +39,8 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         BottomLeftPanelGroup = CreatePanelGroup(container, PanelPlacement.BottomLeft, appMenuViewModel);
         BottomRightPanelGroup = CreatePanelGroup(container, PanelPlacement.BottomRight, appMenuViewModel);
 
-        CustomEditsPanel = container.CreateInstance<CustomerEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
-        SourceEditsPanel = container.CreateInstance<SourceEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
-        VideoAssetsPanel = container.CreateInstance<VideoAssetsPanelViewModel>(PanelPlacement.TopLeftBottom);
-        TaggingTemplatesPanel = container.CreateInstance<TaggingTemplatesPanelViewModel>(PanelPlacement.TopLeftBottom);
         PlayerDockPane = container.CreateInstance<PlayerDockPaneViewModel>();
-
-        // The custom edits stay the selected tab of the left column.
-        TopLeftBottomPanelGroup.AddPanel(SourceEditsPanel, false);
-        TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
-        TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
-        TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
+        AddLeftColumnPanels(container);
 
         appMenuViewModel.Initialize(this);
 
@@ -65,10 +56,15 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
-        // A tagging template opens (File > New > Tagging template, a template of the Tagging
-        // Templates tab) in a tagging pane of the top right area, its canvas over the playing content.
-        events.GetEvent<OpenTaggingPaneEvent>()
-            .Subscribe(args => TopRightPanelGroup.AddPanel(CreateTaggingPane(container, args)), ThreadOption.UIThread)
+        // Log Out closes every pane; the next sign-in makes the left column's panes again.
+        events.GetEvent<ApplicationLoginEvent>()
+            .Subscribe(_ =>
+            {
+                if (TopLeftBottomPanelGroup.IsEmpty)
+                {
+                    AddLeftColumnPanels(container);
+                }
+            }, ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // An edit opened from a list, a link or an import becomes an edit pane in the bottom area
         // (read-only and sidebar edits on the right); an edit already open comes to the front.
@@ -78,6 +74,21 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<EditFocusRequestEvent>()
             .Subscribe(args => FocusEdit(args.EditRef?.Edit?.Data?.Id ?? args.EditId), ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // A change of sport resets the app, which closes every pane (each group took its list of
+        // panes to close before this runs): the left column's panes are made again and load the
+        // sport's edits.
+        events.GetEvent<ApplicationResetEvent>()
+            .Subscribe(_ =>
+            {
+                AddLeftColumnPanels(container);
+                events.Raise<RefreshEditsEvent, EditTypeEventArgs>(new EditTypeEventArgs());
+            }, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        // A tagging template opens (File > New > Tagging template, a template of the Tagging
+        // Templates tab) in a tagging pane of the top right area, its canvas over the playing content.
+        events.GetEvent<OpenTaggingPaneEvent>()
+            .Subscribe(args => TopRightPanelGroup.AddPanel(CreateTaggingPane(container, args)), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
             .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
@@ -86,13 +97,13 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
 
     public TaggingViewModel Tagging { get; }
 
-    public CustomerEditsPanelViewModel CustomEditsPanel { get; }
+    public CustomerEditsPanelViewModel CustomEditsPanel { get; private set; }
 
-    public SourceEditsPanelViewModel SourceEditsPanel { get; }
+    public SourceEditsPanelViewModel SourceEditsPanel { get; private set; }
 
-    public TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; }
+    public TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; private set; }
 
-    public VideoAssetsPanelViewModel VideoAssetsPanel { get; }
+    public VideoAssetsPanelViewModel VideoAssetsPanel { get; private set; }
 
     /// <summary>The docked player's place in the window.</summary>
     public PlayerDockPaneViewModel PlayerDockPane { get; }
@@ -130,6 +141,39 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         TopRightPanelGroup.AddPanel(create());
     }
 
+    private void AddLeftColumnPanels(IDependencyInjectionContainer container)
+    {
+        CustomEditsPanel = container.CreateInstance<CustomerEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        SourceEditsPanel = container.CreateInstance<SourceEditsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        VideoAssetsPanel = container.CreateInstance<VideoAssetsPanelViewModel>(PanelPlacement.TopLeftBottom);
+        TaggingTemplatesPanel = container.CreateInstance<TaggingTemplatesPanelViewModel>(PanelPlacement.TopLeftBottom);
+
+        // The custom edits stay the selected tab of the left column.
+        TopLeftBottomPanelGroup.AddPanel(SourceEditsPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
+        TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
+    }
+
+    private async Task OpenEdit(IEventManager events, IPanelFactory panelFactory, OpenEditEventArgs args)
+    {
+        var group = GetPanelGroup(args.Placement ?? PanelPlacement.None)
+                    ?? (args.Placement is PanelPlacement.Preview or PanelPlacement.Sidebar ? BottomRightPanelGroup : BottomLeftPanelGroup);
+        var pane = panelFactory.CreateEditPanel(group.Placement, args.EditRef, args.CacheOnly, null);
+        if (args.EditRef is EditActiveReference { Edit.Data.Id: { } editId })
+            events.Raise<OpeningExistingEditEvent, OpeningExistingEditEventArgs>(new OpeningExistingEditEventArgs(editId, group.Placement, args.CacheOnly));
+        group.AddPanel(pane, args.SelectPanel);
+        if (!await pane.Init(args.EditRef, args.EditFilterRef))
+            group.RemovePanel(pane);
+    }
+
+    private void FocusEdit(string editId)
+    {
+        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId == editId);
+        if (open?.ParentGroup is { } group)
+            group.SelectedPanel = open;
+    }
+
     private static TaggingTemplateViewModel CreateTaggingPane(IDependencyInjectionContainer container, OpenTaggingPaneEventArgs args)
     {
         var canvas = container.CreateInstance<SharedHotkeyTaggingCanvasViewModel>();
@@ -151,25 +195,6 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
             canvas.BackgroundColor = model.BackgroundColor;
             canvas.Shapes.AddRange(model.Shapes);
         }
-    }
-
-    private async Task OpenEdit(IEventManager events, IPanelFactory panelFactory, OpenEditEventArgs args)
-    {
-        var group = GetPanelGroup(args.Placement ?? PanelPlacement.None)
-                    ?? (args.Placement is PanelPlacement.Preview or PanelPlacement.Sidebar ? BottomRightPanelGroup : BottomLeftPanelGroup);
-        var pane = panelFactory.CreateEditPanel(group.Placement, args.EditRef, args.CacheOnly, null);
-        if (args.EditRef is EditActiveReference { Edit.Data.Id: { } editId })
-            events.Raise<OpeningExistingEditEvent, OpeningExistingEditEventArgs>(new OpeningExistingEditEventArgs(editId, group.Placement, args.CacheOnly));
-        group.AddPanel(pane, args.SelectPanel);
-        if (!await pane.Init(args.EditRef, args.EditFilterRef))
-            group.RemovePanel(pane);
-    }
-
-    private void FocusEdit(string editId)
-    {
-        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId == editId);
-        if (open?.ParentGroup is { } group)
-            group.SelectedPanel = open;
     }
 
     private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,

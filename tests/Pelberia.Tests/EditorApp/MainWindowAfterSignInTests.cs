@@ -23,6 +23,7 @@ using Pelberia.Editor.Avalonia.Views;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.Services.LocalData;
 using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
@@ -90,7 +91,11 @@ public class MainWindowAfterSignInTests
         editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
 
         Assert.NotNull(RunUntil(() => editor.Text("Old drill")));
-        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        var deleted = Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        // Choosing the deleted edit in its grid enables Restore Edit.
+        editor.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DeletedEditsGridView").SelectedIndex = 0;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(deleted.RestoreCommand.CanExecute(null));
 
         editor.MenuItem("Help", "What's New").Command!.Execute(null);
 
@@ -103,6 +108,51 @@ public class MainWindowAfterSignInTests
         Assert.Equal(3, viewModel.TopRightPanelGroup.Panels.Count);
         var panes = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.DockPaneGroup>().Single(g => g.DataContext == viewModel.TopRightPanelGroup).Panes;
         Assert.Equal(viewModel.TopRightPanelGroup.Panels, panes.Select(p => p.ViewModel));
+        Assert.Empty(editor.Errors);
+    }
+
+    // Log Out closes every pane; the next sign-in makes the left column's panes again, and the
+    // custom edits' folder pane lists the user's folders under Desktop.
+    [AvaloniaFact]
+    public void Signing_in_again_after_log_out_brings_back_the_left_column_and_its_folders()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var first = viewModel.CustomEditsPanel;
+
+        editor.MenuItem("File", "Log Out").Command!.Execute(null);
+        var login = RunUntil(() => viewModel.TopLeftBottomPanelGroup.IsEmpty ? editor.Dialogs.GetAllDialogs().OfType<IdentityServerLoginDialogViewModel>().FirstOrDefault() : null);
+        login!.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+
+        Assert.NotNull(RunUntil(() => viewModel.CustomEditsPanel != first ? editor.Text("Practice reel") : null));
+        Assert.All(new[] { "Timelines", "Video Assets", "Tagging Templates", "Custom Edits" }, tab => Assert.NotNull(editor.Text(tab)));
+        var folders = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.FoldersPanel>()
+            .Select(f => f.DataContext).OfType<Pelberia.Editor.ViewModel.Panels.Folders.EditsFoldersViewModel>().First();
+        Assert.Equal("Scouting", RunUntil(() => folders.RootFolders.FirstOrDefault()?.Folders.FirstOrDefault())?.Name);
+        // The folder tree's context menu holds the panel's folder items.
+        var tree = editor.Window.GetVisualDescendants().OfType<TreeView>().First(t => t.DataContext == folders);
+        tree.ContextMenu!.Open(tree);
+        Assert.Contains(RunUntil(() => tree.ContextMenu.ItemsSource?.Cast<object>().ToList()) ?? [],
+            item => item is ContextMenuItemViewModel { Text: "New Folder" } || (item as MenuItem)?.Header as string == "New Folder");
+        tree.ContextMenu.Close();
+        Assert.Empty(editor.Errors);
+    }
+
+    // A change of sport resets the app: every pane closes and the left column's panes are made
+    // again with the sport's edits.
+    [AvaloniaFact]
+    public void A_change_of_sport_makes_the_left_column_again_with_the_edits()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var first = viewModel.CustomEditsPanel;
+
+        DependencyResolver.Get<IEventManager>().Raise<Pelberia.Editor.Model.Events.ApplicationResetEvent>();
+
+        Assert.NotNull(RunUntil(() => viewModel.CustomEditsPanel != first && !viewModel.TopLeftBottomPanelGroup.Panels.Contains(first) ? editor.Text("Practice reel") : null));
+        Assert.Equal(4, viewModel.TopLeftBottomPanelGroup.Panels.Count);
         Assert.Empty(editor.Errors);
     }
 
@@ -204,7 +254,7 @@ public class MainWindowAfterSignInTests
             {
                 var authentication = Fake<IAuthentication>(out _, (m, args) => m.Name == nameof(IAuthentication.Login) && args[0] is IBrowser browser
                     ? SignIn(browser, (IIdentityServerConfiguration)args[1])
-                    : null);
+                    : m.Name == nameof(IAuthentication.Logout) ? Task.CompletedTask : null);
                 container.RegisterSingleton(() => authentication);
             }
             else
@@ -306,6 +356,10 @@ public class MainWindowAfterSignInTests
                 Sport = new DocumentRef { Id = sport.Id }, Segments = [], Bookmarks = []
             };
             _records[typeof(League)] = league;
+            _records[typeof(global::LanvaLix.Editor.EditorFolder)] = new global::LanvaLix.Editor.EditorFolder
+            {
+                Id = "folder1", Title = "Scouting", ContentType = global::LanvaLix.Editor.EditorFolderContentType.CustomEdit, Created = DateTime.UtcNow
+            };
             _byCommand["GetByUserTeam"] = new global::LanvaLix.Config.TaggingTemplateRef
             {
                 Id = "template1", Title = "Half court offense", Created = DateTime.UtcNow, Updated = DateTime.UtcNow
