@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using BelvoTo.InternalBackend;
 using BelvoTo.ContentSystem;
 using BelvoTo.ContentSystem.Viewers;
 using Pelberia.Common;
+using Pelberia.Common.JsonEditor;
 using Pelberia.Common.Procedures;
+using Pelberia.Common.Setup;
+using Pelberia.Common.Undo;
+using Pelberia.UnityHost;
+using Synergy.CsharpUtil.AsyncHelpers;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using UnityEngine;
@@ -30,7 +36,6 @@ namespace Pelberia.UnityScripts.Tests
   ] } ]
 }";
 
-        private readonly List<GameObject> _roots = new List<GameObject>();
         private readonly List<Synergy.StateManager.StateHolderBase> _states = new List<Synergy.StateManager.StateHolderBase>();
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "procedure-jobs-" + Guid.NewGuid().ToString("N"));
 
@@ -54,6 +59,27 @@ namespace Pelberia.UnityScripts.Tests
             player.UserNextStep();
             Assert.True(PlayerLoop.Run(() => player.State.IsCompleted.Value));
             Assert.Equal(1, player.State.StepIndex.Value);
+        }
+
+        [Fact]
+        public void AStepsNameChangedInTheJsonEditorIsUndoneAndRedone()
+        {
+            // The editor's records take the window setup of the procedure editor that the setup script found.
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => CommonSetupScript.StaticReference?.ProcedureEditor != null));
+            var procedure = Procedure.DeserializeProcedure(ProcedureJson);
+            var undo = new UndoStack(procedure, Procedure.GetProcedureDeserializeSettings(), new AsyncActorBlocker());
+
+            var name = new List<string> { "StepGroups", "0", "Steps", "1", "ID" };
+            undo.RecordAndPerformAction(new SetActionRecord(undo, name, "Let the pump settle", typeof(string)));
+            Assert.Equal("Let the pump settle", procedure.StepGroups[0].Steps[1].ID);
+
+            undo.UserUndo();
+            Assert.Equal("Let it settle", procedure.StepGroups[0].Steps[1].ID);
+            Assert.False(undo.IsDirty);
+
+            undo.UserRedo();
+            Assert.Equal("Let the pump settle", procedure.StepGroups[0].Steps[1].ID);
         }
 
         [Fact]
@@ -82,7 +108,6 @@ namespace Pelberia.UnityScripts.Tests
             Publish(new ProcedureManagerState()).ProcedureMode.Set(ProcedureManagerState.Mode.Normal);
             // The space the procedure is in: its manager publishes the space's states.
             var managers = new GameObject("Managers");
-            _roots.Add(managers);
             managers.AddComponent<ContentSpaceManager>().Init();
             _states.Add(SynergyStateManager.GetSingleton<ContentSpaceManagerState>());
             _states.Add(SynergyStateManager.GetSingleton<ProcedureActiveState>());
@@ -98,7 +123,6 @@ namespace Pelberia.UnityScripts.Tests
 
             // The procedure's viewer as its setup in a space leaves it: its file, and its player beside it.
             var root = new GameObject("ViewerRoot");
-            _roots.Add(root);
             var viewerRoot = root.AddComponent<ViewerRoot>();
             var procedureObject = new GameObject("Procedure");
             procedureObject.transform.SetParent(root.transform, false);
@@ -119,9 +143,9 @@ namespace Pelberia.UnityScripts.Tests
 
         public void Dispose()
         {
-            foreach (var root in _roots)
+            foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
             {
-                UnityEngine.Object.Destroy(root);
+                UnityEngine.Object.Destroy(root.gameObject);
             }
             PlayerLoop.RunFrame();
             foreach (var state in _states)
