@@ -91,7 +91,11 @@ public class MainWindowAfterSignInTests
         editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
 
         Assert.NotNull(RunUntil(() => editor.Text("Old drill")));
-        Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        var deleted = Assert.IsType<DeletedEditsPaneViewModel>(viewModel.TopRightPanelGroup.SelectedPanel);
+        // Choosing the deleted edit in its grid enables Restore Edit.
+        editor.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DeletedEditsGridView").SelectedIndex = 0;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(deleted.RestoreCommand.CanExecute(null));
 
         editor.MenuItem("Help", "What's New").Command!.Execute(null);
 
@@ -135,6 +139,23 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // A change of sport resets the app: every pane closes and the left column's panes are made
+    // again with the sport's edits.
+    [AvaloniaFact]
+    public void A_change_of_sport_makes_the_left_column_again_with_the_edits()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var first = viewModel.CustomEditsPanel;
+
+        DependencyResolver.Get<IEventManager>().Raise<Pelberia.Editor.Model.Events.ApplicationResetEvent>();
+
+        Assert.NotNull(RunUntil(() => viewModel.CustomEditsPanel != first && !viewModel.TopLeftBottomPanelGroup.Panels.Contains(first) ? editor.Text("Practice reel") : null));
+        Assert.Equal(4, viewModel.TopLeftBottomPanelGroup.Panels.Count);
+        Assert.Empty(editor.Errors);
+    }
+
     [AvaloniaFact]
     public void The_tagging_templates_tab_lists_the_teams_templates_once_signed_in()
     {
@@ -145,6 +166,21 @@ public class MainWindowAfterSignInTests
 
         Assert.NotNull(RunUntil(() => editor.Text("Half court offense")));
         Assert.False(viewModel.TaggingTemplatesPanel.IsLoading);
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void New_tagging_template_opens_a_tagging_pane_beside_the_player()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        var item = editor.MenuItem("File", "New").Items.OfType<MenuItem>().Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.TaggingTemplateMenu);
+        item.Command!.Execute(item.CommandParameter);
+
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel);
+        Assert.Equal("New Template", pane?.Name);
         Assert.Empty(editor.Errors);
     }
 
@@ -305,13 +341,13 @@ public class MainWindowAfterSignInTests
             _records[typeof(User)] = new User
             {
                 Id = "user", Iid = 7, Username = userName, First = "Pat", Last = "Coach",
-                Scope = ["coaches_station", "allow_league_12"], Created = DateTime.UtcNow
+                Scope = ["coaches_station", "allow_league_12", "tagging"], Created = DateTime.UtcNow
             };
             _records[typeof(Sport)] = sport;
             _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
             {
                 Id = "edit1", Title = "Practice reel", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
-                Sport = new DocumentRef { Id = sport.Id }
+                Sport = new DocumentRef { Id = sport.Id }, Segments = [], Bookmarks = []
             };
             _records[typeof(League)] = league;
             _records[typeof(global::LanvaLix.Editor.EditorFolder)] = new global::LanvaLix.Editor.EditorFolder
