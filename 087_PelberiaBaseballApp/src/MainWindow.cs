@@ -275,7 +275,7 @@ public sealed class MainWindow : SynergyWindow
             {
                 new Binding("Model"),
                 new Binding("Name"),
-                new Binding("$parent[WatermarkDropDown].DataContext.PlayListNameDictionary")
+                new Binding("DataContext.PlayListNameDictionary") { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(Pelberia.Controls.WatermarkDropDown) } }
             }
         });
         return textBlock;

@@ -106,6 +106,8 @@ internal static class BaseballServices
         }, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
+        // The single game view's game choice (its side panel).
+        container.Register<Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel>();
 
         // The message box view model is both the main window's message box and the app's
         // notification service.

@@ -191,7 +191,7 @@ namespace Pelberia.Controls
             // PopupOpened from being attached twice.
             if (_popup != null) _popup.Opened -= PopupOpened;
             _searchTextBox = e.NameScope.Find<TextBox>("PART_Search");
-            _searchTextBox.GetObservable(TextBox.TextProperty).Subscribe(KeepFirstLineOnly);
+            _searchTextBox?.GetObservable(TextBox.TextProperty).Subscribe(KeepFirstLineOnly);
             _popup = e.NameScope.Find<Popup>("PART_Popup");
             _popup.Opened += PopupOpened;         
         }

@@ -68,6 +68,8 @@ namespace Pelberia.Controls
             });
         }
 
+        protected override Type StyleKeyOverride => typeof(ComboBox);
+
         public WatermarkDropDown()
         {
             DropDownHelper.SetInfo(this, new DropDownHelper());

@@ -510,7 +510,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
             set => this.RaiseAndSetIfChanged(ref _isDataLoading, value);
         }
         private int _selectedMonth;
-        private int SelectedMonth
+        public int SelectedMonth
         {
             get => _selectedMonth;
             set => this.RaiseAndSetIfChanged(ref _selectedMonth, value);
