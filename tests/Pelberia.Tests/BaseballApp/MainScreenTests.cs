@@ -256,6 +256,19 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(view.IsEffectivelyVisible);
     });
 
+    // The game screen's chooser has its view model: it offers the data sources and picks one.
+    [AvaloniaFact]
+    public Task The_game_chooser_offers_the_data_sources() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<GameView>(await Pick(window, router, "SingleGameButton"));
+        var sources = view.GetLogicalDescendants().OfType<ChooseGameControl>().Single().FindControl<Pelberia.Controls.WatermarkDropDown>("DatasourceDropDown")!;
+
+        await Until(() => sources.SelectedItem != null);
+
+        Assert.True(sources.ItemCount >= 2);
+        Assert.NotNull(sources.SelectedItem);
+    });
+
     // The practice button opens the practice screen; opening it loads the sessions the server
     // gives (none here) and keeps them in the user's offline store.
     [AvaloniaFact]
