@@ -54,15 +54,20 @@ namespace Pelberia.UnityHost
             new("Managers/ContentBoardSync", "ContentBoardSync"),
             new("Managers/AttentionPingManager", "AttentionPingManager"),
             new("Managers/NavigationInput", "NavigationInputBase"),
-            new("Managers/VideoChatUIManager", "VideoChatUIManager"),
+            new("Managers/VideoChatUIManager", "VideoChatUIManager",
+                ("_userListPanel", new SceneRef("UI2D/VideoChat/UserList")), ("_videoChatScreenController", new SceneRef("UI2D/VideoChat/Screen")),
+                ("_videoChatCaptureFrameUploader", new SceneRef("UI2D/VideoChat/CaptureUploader"))),
             new("Managers/InternetBrowserManager", "InternetBrowserManager"),
             new("Managers/AvatarManager", "SynergyAvatarManager"),
             new("Managers/InWorldSettingsUI", "InWorldSettingsUI"),
             new("Managers/TipsManager", "TipsManager"),
-            new("Managers/UserManager", "UserManager"),
+            new("Managers/UserManager", "UserManager",
+                ("_identityProviderAuthenticationData", new SceneAsset(("Scope", "openid offline_access"))),
+                ("_entraIdAuthenticationData", new SceneAsset(("Scope", "{clientId}/.default offline_access")))),
             new("Managers/PrefetchManager", "PrefetchManager"),
             new("Managers/ProcedureManager", "ProcedureManager"),
             new("Managers/ModelLayerUiPlatformSetup", "ModelLayerUiPlatformSetup"),
+            new("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner"),
             new("Managers/PinManager", "PinManager"),
             new("Managers/LmsManager", "LmsManager"),
             new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher"),
@@ -78,11 +83,25 @@ namespace Pelberia.UnityHost
             new("Managers/XRDeviceManager", "BaseXRDeviceManager", ("_cameraRigHead", new SceneRef("Rig/Head"))),
             new("Managers/TeleportManager", "TeleportManager", ("_movementController", new SceneRef("Rig"))),
             new("Managers/ToolManager", "ToolManager"),
+            new("Managers/PhotoBooth", "ModelPhotoBoothController"),
 
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),
-            new("UI2D/ProcedureEditor", "ProcedureEditor"),
+            new("UI2D/EventSystem", "EventSystem"),
+            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth"))),
+            new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows"))),
+            new("UI2D/ProcedureEditor", "ProcedureModelImport"),
+            new("UI2D/ProcedureEditor", "ProcedureEditViewSync"),
+            new("UI2D/ProcedureEditor/Windows", "RectTransform"),
             new("UI2D/AvatarConfigurator", "AvatarConfigurator"),
+
+            // The video chat's list of the session's users and its call screen (closed until a call).
+            new("UI2D/VideoChat/UserList", "UIScrollList"),
+            new("UI2D/VideoChat/Screen", "VideoChatScreenController") { Active = false },
+            new("UI2D/VideoChat/CaptureUploader", "VideoChatCaptureFrameUploader",
+                ("_imageCaptureUploaderUI", new SceneRef("UI2D/VideoChat/CaptureUploader/Form")), ("_tagSearchInputField", new SceneRef("UI2D/VideoChat/CaptureUploader/Form/TagSearch"))),
+            new("UI2D/VideoChat/CaptureUploader/Form", "ImageCaptureUploaderUI", ("tagSearchInputField", new SceneRef("UI2D/VideoChat/CaptureUploader/Form/TagSearch"))),
+            new("UI2D/VideoChat/CaptureUploader/Form/TagSearch", "TMP_InputField"),
 
             // The login panel: its controller and the fields and buttons it is wired to.
             new("UI2D/LoginPanel", "LoginPanelController",
@@ -126,12 +145,40 @@ namespace Pelberia.UnityHost
 
             // The PIN prompt: its six character slots mirror a hidden input field, which takes the
             // on-screen keyboard's keys while it has the focus.
-            new("UI2D/PinPrompt", "PinPrompt"),
+            new("UI2D/PinPrompt", "PinPrompt",
+                ("_inputFieldHandler", new SceneRef("UI2D/PinPrompt/Pin")), ("_pinPromptParent", new SceneRef("UI2D/PinPrompt")),
+                ("_mainCloseButton", new SceneRef("UI2D/PinPrompt/Close")), ("_closeImmediateButton", new SceneRef("UI2D/PinPrompt/CloseNow")),
+                ("_closePreviewImmediateButton", new SceneRef("UI2D/PinPrompt/Preview/CloseNow")),
+                ("_instructionText", new SceneRef("UI2D/PinPrompt/Instruction")), ("_wrongPinText", new SceneRef("UI2D/PinPrompt/WrongPin")),
+                ("_inputFormAnimation", new SceneRef("UI2D/PinPrompt/Pin")), ("_inputFormCanvasGroup", new SceneRef("UI2D/PinPrompt/Pin")),
+                ("_loadingSpinner", new SceneRef("UI2D/PinPrompt/Spinner")),
+                ("_previewParent", new SceneRef("UI2D/PinPrompt/Preview")), ("_enterButton", new SceneRef("UI2D/PinPrompt/Preview/Enter")),
+                ("_previewCloseButton", new SceneRef("UI2D/PinPrompt/Preview/Close")), ("_previewImage", new SceneRef("UI2D/PinPrompt/Preview/Image")),
+                ("_spaceTitle", new SceneRef("UI2D/PinPrompt/Preview/Title")),
+                ("_closePopupParent", new SceneRef("UI2D/PinPrompt/ClosePopup")), ("_confirmCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Confirm")),
+                ("_ignoreCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Ignore"))),
+            new("UI2D/PinPrompt/Instruction", "TextMeshProUGUI", ("text", "Enter the code of the space")),
+            new("UI2D/PinPrompt/WrongPin", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Close", "Button"),
+            new("UI2D/PinPrompt/CloseNow", "Button"),
+            new("UI2D/PinPrompt/Spinner", null) { Active = false },
+            new("UI2D/PinPrompt/Preview", null) { Active = false },
+            new("UI2D/PinPrompt/Preview/Title", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Preview/Image", "Image"),
+            new("UI2D/PinPrompt/Preview/Enter", "Button"),
+            new("UI2D/PinPrompt/Preview/Enter/Label", "TextMeshProUGUI", ("text", "Enter")),
+            new("UI2D/PinPrompt/Preview/Close", "Button"),
+            new("UI2D/PinPrompt/Preview/CloseNow", "Button"),
+            new("UI2D/PinPrompt/ClosePopup", null) { Active = false },
+            new("UI2D/PinPrompt/ClosePopup/Confirm", "Button"),
+            new("UI2D/PinPrompt/ClosePopup/Ignore", "Button"),
             new("UI2D/PinPrompt/Pin", "PinInputFieldHandler",
                 ("_firstInputchar", new SceneRef("UI2D/PinPrompt/Pin/Char1")), ("_secondInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char2")),
                 ("_thirdInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char3")), ("_fourthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char4")),
                 ("_fifthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char5")), ("_sixthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char6")),
                 ("_hiddenInputField", new SceneRef("UI2D/PinPrompt/Pin/Input"))),
+            new("UI2D/PinPrompt/Pin", "Animation"),
+            new("UI2D/PinPrompt/Pin", "CanvasGroup"),
             new("UI2D/PinPrompt/Pin/Input", "TMP_InputField", ("textComponent", new SceneRef("UI2D/PinPrompt/Pin/Input/Text"))),
             new("UI2D/PinPrompt/Pin/Input/Text", "TextMeshProUGUI"),
             new("UI2D/PinPrompt/Pin/Char1", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char1/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char1/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char1/Caret"))),
@@ -187,4 +234,15 @@ namespace Pelberia.UnityHost
 
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
+
+    /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>
+    public sealed class SceneAsset
+    {
+        public SceneAsset(params (string Field, object Value)[] fields)
+        {
+            Fields = fields;
+        }
+
+        public (string Field, object Value)[] Fields { get; }
+    }
 }
