@@ -60,11 +60,32 @@ public class EditorStartServicesTests
         var data = Fake<Pelberia.Data.Queries.IDataProvider>(out _, (m, _) => m.Name == "get_ChatMessages" ? chat : null);
         // An aggregator with no change stream: only the stored messages come in.
         var aggregator = (Pelberia.Data.Composition.DataAggregator)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Pelberia.Data.Composition.DataAggregator));
-        var service = new MessagingService(data, aggregator, null);
+        var service = new MessagingService(data, aggregator, null, Fake<Pelberia.Data.IUserContext>(out _));
 
         service.Start();
 
         var thread = service.GetMessageStatsForEdit("e1").ClipStats["c1"];
         Assert.Equal((2, 1, "b"), (thread.TotalMessages, thread.UnreadMessages, thread.LastMessage.DisplayTextWithInitials));
+    }
+
+    // The service starts before anyone signs in; the signed-in user's messages load then.
+    [Fact]
+    public void The_messages_load_once_a_user_signs_in()
+    {
+        var signedIn = false;
+        var stored = new[] { new ChatMessage { Id = "m1", EditId = "e1", ClipId = "c1", Text = "a", Created = new DateTime(2026, 1, 1) } };
+        var chat = Fake<Pelberia.Data.Queries.IDataChatMessagesProvider>(out _, (m, _) => m.Name == "Search" ? Task.FromResult<IEnumerable<ChatMessage>>(signedIn ? stored : []) : null);
+        var data = Fake<Pelberia.Data.Queries.IDataProvider>(out _, (m, _) => m.Name == "get_ChatMessages" ? chat : null);
+        var aggregator = (Pelberia.Data.Composition.DataAggregator)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Pelberia.Data.Composition.DataAggregator));
+        Action? loaded = null;
+        var user = Fake<Pelberia.Data.IUserContext>(out _, (m, a) => { if (m.Name == "add_Loaded") loaded += (Action)a[0]; return null; });
+        var service = new MessagingService(data, aggregator, null, user);
+
+        service.Start();
+        Assert.Empty(service.Messages.Items);
+        signedIn = true;
+        loaded!();
+
+        Assert.Equal("a", Assert.Single(service.Messages.Items).Text);
     }
 }

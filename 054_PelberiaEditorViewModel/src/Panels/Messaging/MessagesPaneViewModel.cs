@@ -159,6 +159,15 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
 
         AllThreads = allThreads;
 
+        // A thread shows once its edit and clip are in the cache: each thread asks for them, and
+        // each answer filters the threads again.
+        editAndClipInfoCache.ThreadInfoChanges
+            .Subscribe(_ => _forceRefilterSubject.OnNext(FilterText))
+            .DisposeWith(Disposables);
+        _messagingService.Threads.Connect()
+            .Subscribe(changes => changes.ToList().ForEach(c => editAndClipInfoCache.RequestThreadInfo(c.Key).Forget()))
+            .DisposeWith(Disposables);
+
         this
             .WhenAnyValue(x => x.SelectedThread)
             .ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)

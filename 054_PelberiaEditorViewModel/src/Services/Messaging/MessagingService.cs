@@ -19,14 +19,16 @@ public class MessagingService : IMessagingService, IDisposable
     private readonly IDataProvider _dataProvider;
     private readonly IDataAggregator _dataAggregator;
     private readonly IdFactory _idFactory;
+    private readonly IUserContext _userContext;
     private readonly SourceCache<ChatMessage, string> _messages = new(m => m.Id);
     private readonly SourceCache<ThreadModel, ThreadKey> _threads = new(t => t.Key);
     private readonly SourceCache<EditMessageStats, string> _editStats = new(s => s.EditId);
     private readonly Subject<ThreadReadMarker> _readMarkers = new();
     private readonly CompositeDisposable _disposables = new();
 
-    public MessagingService(IDataProvider dataProvider, IDataAggregator dataAggregator, IdFactory idFactory)
+    public MessagingService(IDataProvider dataProvider, IDataAggregator dataAggregator, IdFactory idFactory, IUserContext userContext)
     {
+        _userContext = userContext;
         _dataProvider = dataProvider;
         _dataAggregator = dataAggregator;
         _idFactory = idFactory;
@@ -49,6 +51,8 @@ public class MessagingService : IMessagingService, IDisposable
             .DisposeWith(_disposables);
 
         Load().Forget();
+        // The service starts before anyone signs in: each signed-in user's messages load then.
+        _userContext.Loaded += () => Load().Forget();
     }
 
     private async Task Load()
