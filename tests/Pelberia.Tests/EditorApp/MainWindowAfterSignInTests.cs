@@ -198,6 +198,24 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // An access token about to expire is renewed with the stored refresh token (the identity
+    // server's refresh grant) before the next data call.
+    [AvaloniaFact]
+    public async Task An_access_token_about_to_expire_is_renewed_with_the_refresh_token()
+    {
+        using var identity = new LocalIdentityServer();
+        using var editor = new SignedInEditor(identity: identity);
+        RunUntil(() => editor.Text("Practice reel"));
+        var tokens = (LoginTokenSet)DependencyResolver.Get<IUserContext>().Current.Tokens;
+        tokens.AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddSeconds(10);
+
+        Assert.True(await DependencyResolver.Get<Pelberia.Editor.Services.Interfaces.IAccessTokenRefresher>().RefreshAsync(CancellationToken.None));
+
+        Assert.Contains("grant_type=refresh_token", identity.LastGrant);
+        Assert.True(DependencyResolver.Get<IUserContext>().Current.Tokens.AccessTokenExpiresAt > DateTimeOffset.UtcNow.AddMinutes(30));
+        Assert.Empty(editor.Errors);
+    }
+
     /// <summary>
     /// The program started as its Main starts it (but the updater), with doubles of the identity
     /// server and the web client only, and the user signed in through the sign-in dialog (or, given
