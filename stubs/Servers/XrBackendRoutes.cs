@@ -6,11 +6,11 @@
 //   (/auth, Identity.cs) give the tokens for a code it is handed; refresh tokens go to the identity stand-in as they come;
 // - a plain stand-in of the Entra ID sign-in service (/xr/entra: authorize answers at once with a code for the user the
 //   login hint names, token trades it with PKCE, or a refresh token, for tokens of its own);
-// - the storage API (/xr/storage/api/v3): the signed-in user with their organisations and workspaces, a workspace's settings,
+// - the storage API (/xr/storage/api/v3): the signed-in user with their organisations and workspaces, their settings, a workspace's settings,
 //   its files (listed by tags, read, thumbnails, uploaded with thumbnail and metadata, replaced, deleted), its meetings and
 //   their minutes, PINs, the shared settings (validation constants, QR launch parameters) and analytics events (kept).
 // Records come from Data/xr.json ("xrusers", "xrorganizations", "xrworkspaces", "xrfiles", "xrmeetings", "xrpins",
-// "xrsettings", "xrqrlaunch", "xrversions"); the user and client themselves are the shared "users" and "clients".
+// "xrsettings", "xrqrlaunch", "xrversions", "xrusersettings"); the user and client themselves are the shared "users" and "clients".
 using System.Net.WebSockets;
 using System.Security.Cryptography;
 using System.Text;
@@ -311,6 +311,33 @@ public static class XrBackendRoutes
                 ["DisplayName"] = $"{user["First"]} {user["Last"]}".Trim(),
                 ["UserAccessResponse"] = new JObject { ["organizationAccess"] = organisations, ["EditLocked"] = xrUser?["EditLocked"] ?? false },
             });
+        });
+
+        // The user's own settings (display name, avatar, browser settings, last workspace, ...), kept as the app sends them.
+        api.MapGet("/users/me/settings", (HttpRequest request) =>
+        {
+            var user = Caller(store, request);
+            if (user == null)
+                return Results.Unauthorized();
+            var settings = (JObject)store.Find("xrusersettings", (string)user["Id"])?.DeepClone() ?? new JObject();
+            settings.Remove("Id");
+            return Wire.Json(settings);
+        });
+
+        api.MapPut("/users/me/settings", async (HttpRequest request) =>
+        {
+            var user = Caller(store, request);
+            if (user == null)
+                return Results.Unauthorized();
+            if (await Wire.Body(request) is not JObject settings)
+                return Results.BadRequest();
+            settings["Id"] = (string)user["Id"];
+            lock (store.Gate)
+            {
+                if (!store.Replace("xrusersettings", settings))
+                    store.Add("xrusersettings", settings);
+            }
+            return Results.Ok();
         });
 
         api.MapGet("/workspaces/{workspace}/settings", (HttpRequest request, string workspace) =>

@@ -26,7 +26,7 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
-        public void TheStartReachesTheLoginPanelAndTheUserSignsIn()
+        public void TheStartReachesTheLoginPanelAndTheUserSignsInAndPicksAWorkspace()
         {
             XrBackend.Start();
             ScenePlayer.LoadStartScene();
@@ -49,6 +49,21 @@ namespace Pelberia.UnityScripts.Tests
 
             Assert.True(PlayerLoop.Run(() => UserState().UserOrganizationInfo.Value != null, 10f));
             Assert.Equal("trainer@xr.example", UserState().UserLoginName.Value);
+
+            // The user's settings come from the backend, and past the intro's controls the workspaces are listed (the guest one left out).
+            Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == Synergy.SynergyAppState.SynergyUserState.IntroSubState.ControlExplanation, 10f));
+            Assert.Equal("Mika", Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyBackendUserSettings>().UserDisplayName.Value);
+            ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
+            const string workspaces = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/";
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(workspaces + "Workspace(Clone)") != null, 5f));
+            listing = ScenePlayer.ListActiveUi();
+            Assert.Contains("UI2D/WorkspaceSelection/List/Organization(Clone)/Title: text \"Harbor Works\"", listing);
+            Assert.Contains(workspaces + "Workspace(Clone): button \"Assembly training\"\n" + workspaces + "Workspace(Clone): button \"Maintenance\"", listing.Replace("\r", ""));
+            Assert.DoesNotContain("Visitors", listing);
+
+            ScenePlayer.Execute("press " + workspaces + "Workspace(Clone)");
+            Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.WorkspaceJoined, 10f));
+            Assert.Equal("ws-assembly", UserState().SelectedWorkSpace.Value.WorkspaceId);
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -21,6 +22,8 @@ namespace Pelberia.UnityHost
     /// </summary>
     public static class ScenePlayer
     {
+        private static SynchronizationContext _loopContext;
+
         private static readonly Assembly[] ScriptAssemblies =
         {
             typeof(Synergy.StateManager.SynergyStateManager).Assembly,
@@ -48,6 +51,7 @@ namespace Pelberia.UnityHost
 
             private void Start()
             {
+                _loopContext = SynchronizationContext.Current;
                 Missing = BuildObjects();
                 Destroy(gameObject);
             }
@@ -128,6 +132,13 @@ namespace Pelberia.UnityHost
             var property = field == null ? script.GetType().GetProperty(name, flags) : null;
             var type = field?.FieldType ?? property?.PropertyType;
             if (type == null) throw new InvalidOperationException($"{script.GetType().Name} has no field {name}");
+            if (value is SceneCall call)
+            {
+                var target = objects[call.Path].GetComponent(FindScriptType(call.Script));
+                var method = target.GetType().GetMethod(call.Method, flags, Type.EmptyTypes);
+                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, null));
+                return;
+            }
             var converted = Convert(value, type, objects);
             if (field != null) field.SetValue(script, converted);
             else property.SetValue(script, converted);
@@ -161,6 +172,21 @@ namespace Pelberia.UnityHost
         /// list. Returns what to print.
         /// </summary>
         public static string Execute(string line)
+        {
+            // The player hands input to the scripts within a frame, so what they await goes on in the player loop.
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(_loopContext);
+            try
+            {
+                return Deliver(line);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private static string Deliver(string line)
         {
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return "";

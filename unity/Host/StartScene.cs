@@ -61,6 +61,7 @@ namespace Pelberia.UnityHost
             new("Managers/AvatarManager", "SynergyAvatarManager"),
             new("Managers/InWorldSettingsUI", "InWorldSettingsUI"),
             new("Managers/TipsManager", "TipsManager"),
+            new("Managers/BackendUserSettingsManager", "BackendUserSettingsManager"),
             new("Managers/UserManager", "UserManager",
                 ("_identityProviderAuthenticationData", new SceneAsset(("Scope", "openid offline_access"))),
                 ("_entraIdAuthenticationData", new SceneAsset(("Scope", "{clientId}/.default offline_access")))),
@@ -88,12 +89,19 @@ namespace Pelberia.UnityHost
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),
             new("UI2D/EventSystem", "EventSystem"),
-            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth"))),
+            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock"))),
             new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows"))),
             new("UI2D/ProcedureEditor", "ProcedureModelImport"),
             new("UI2D/ProcedureEditor", "ProcedureEditViewSync"),
             new("UI2D/ProcedureEditor/Windows", "RectTransform"),
-            new("UI2D/AvatarConfigurator", "AvatarConfigurator"),
+            // The editor's dock (closed until a procedure is edited) and the window bar whose height places the windows.
+            new("UI2D/ProcedureEditor/Dock", "ProcedureEditDock", ("_windowBar", new SceneRef("UI2D/ProcedureEditor/Dock/WindowBar"))) { Active = false },
+            new("UI2D/ProcedureEditor/Dock/WindowBar", "RectTransform"),
+            new("UI2D/ProcedureEditor/Dock/WindowBar", "ProcedureSharedWindowBar"),
+            new("UI2D/AvatarConfigurator", "AvatarConfigurator",
+                ("_avatarDisplayName", new SceneRef("UI2D/AvatarConfigurator/DisplayName")), ("_closeCrossButton", new SceneRef("UI2D/AvatarConfigurator/Close"))),
+            new("UI2D/AvatarConfigurator/DisplayName", "TMP_InputField"),
+            new("UI2D/AvatarConfigurator/Close", "Button"),
 
             // The video chat's list of the session's users and its call screen (closed until a call).
             new("UI2D/VideoChat/UserList", "UIScrollList"),
@@ -142,6 +150,34 @@ namespace Pelberia.UnityHost
             new("UI2D/LoginPanel/LogIn/Label", "TextMeshProUGUI", ("text", "Log in")),
             new("UI2D/LoginPanel/BookADemo", "Button"),
             new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
+
+            // The intro's explanation of the controls, which goes on to the workspace list.
+            new("UI2D/ControlExplanation", "ControlExplanationController"),
+            new("UI2D/ControlExplanation/Continue", "Button",
+                ("onClick", new SceneCall("UI2D/ControlExplanation", "ControlExplanationController", "ContinueFromControlExplanation"))),
+            new("UI2D/ControlExplanation/Continue/Label", "TextMeshProUGUI", ("text", "Continue")),
+
+            // The workspace list after the login: a section per organisation with a button per workspace,
+            // made from the prefabs below (kept under an inactive object, as prefabs are outside the scene).
+            new("UI2D/WorkspaceSelection", "WorkspaceSelectionController",
+                ("_workspacesParent", new SceneRef("UI2D/WorkspaceSelection/List")),
+                ("_workspaceButtonTemplate", new SceneRef("UI2D/Prefabs/Workspace")), ("_sectionPrefab", new SceneRef("UI2D/Prefabs/Organization")),
+                ("_logoutButton", new SceneRef("UI2D/WorkspaceSelection/LogOut")), ("_backButton", new SceneRef("UI2D/WorkspaceSelection/Back"))),
+            new("UI2D/WorkspaceSelection/Title", "TextMeshProUGUI", ("text", "Workspaces")),
+            new("UI2D/WorkspaceSelection/List", "RectTransform"),
+            new("UI2D/WorkspaceSelection/Back", "Button"),
+            new("UI2D/WorkspaceSelection/Back/Label", "TextMeshProUGUI", ("text", "Back")),
+            new("UI2D/WorkspaceSelection/LogOut", "Button"),
+            new("UI2D/WorkspaceSelection/LogOut/Label", "TextMeshProUGUI", ("text", "Log out")),
+            new("UI2D/Prefabs", null) { Active = false },
+            new("UI2D/Prefabs/Organization", "SectionListEntry",
+                ("_title", new SceneRef("UI2D/Prefabs/Organization/Title")), ("_childParent", new SceneRef("UI2D/Prefabs/Organization/Workspaces"))),
+            new("UI2D/Prefabs/Organization/Title", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/Organization/Workspaces", "RectTransform"),
+            new("UI2D/Prefabs/Workspace", "Button"),
+            new("UI2D/Prefabs/Workspace", "WorkspaceSelectionButton",
+                ("_workspace", new SceneRef("UI2D/Prefabs/Workspace/Label")), ("_button", new SceneRef("UI2D/Prefabs/Workspace"))),
+            new("UI2D/Prefabs/Workspace/Label", "TextMeshProUGUI"),
 
             // The PIN prompt: its six character slots mirror a hidden input field, which takes the
             // on-screen keyboard's keys while it has the focus.
@@ -234,6 +270,9 @@ namespace Pelberia.UnityHost
 
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
+
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method without parameters of a script on an object.</summary>
+    public sealed record SceneCall(string Path, string Script, string Method);
 
     /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>
     public sealed class SceneAsset

@@ -16,7 +16,7 @@ namespace BelvoTo.InternalBackend
 {
     /// <summary>
     /// The app's client of the backend's storage API (BackendEnvironmentSetup.GetStorageUrl):
-    /// the signed-in user and their organisations, the selected workspace's settings, its files
+    /// the signed-in user, their organisations and settings, the selected workspace's settings, its files
     /// (listed, read, uploaded with their thumbnail and metadata, changed, deleted), meetings and
     /// their minutes, PINs, and the settings every workspace shares. Each request carries the
     /// signed-in user's access token; each answer comes back as (result, error), error null on
@@ -70,6 +70,18 @@ namespace BelvoTo.InternalBackend
             var (userInfo, error) = await GetAsync<UserInfo>("/users/me", cancellationToken);
             _userInfo = userInfo;
             return (userInfo, error);
+        }
+
+        /// <summary>The signed-in user's settings (every workspace's).</summary>
+        public Task<(UserSettings, SynergyHttpError)> GetUserSettingsAsync(CancellationToken cancellationToken = default)
+        {
+            return GetAsync<UserSettings>("/users/me/settings", cancellationToken);
+        }
+
+        public async Task<SynergyHttpError> SaveUserSettingsAsync(UserSettings settings, CancellationToken cancellationToken = default)
+        {
+            var (_, error) = await SendAsync<object>(HttpMethod.Put, "/users/me/settings", JsonContent(settings), cancellationToken);
+            return error;
         }
 
         /// <summary>
