@@ -28,7 +28,7 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void TheStartReachesTheLoginPanelAndTheUserSignsInAndPicksAWorkspace()
         {
-            XrBackend.Start();
+            var backend = XrBackend.Start();
             ScenePlayer.LoadStartScene();
             Synergy.SynergyAppState.SynergyUserState UserState() =>
                 Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false);
@@ -64,6 +64,7 @@ namespace Pelberia.UnityScripts.Tests
             ScenePlayer.Execute("press " + workspaces + "Workspace(Clone)");
             Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.WorkspaceJoined, 10f));
             Assert.Equal("ws-assembly", UserState().SelectedWorkSpace.Value.WorkspaceId);
+            Assert.True(PlayerLoop.Run(() => (string)backend.Store.Find("xrusersettings", "u-xr-trainer")["LatestWorkspaceId"] == "ws-assembly", 5f));
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>
