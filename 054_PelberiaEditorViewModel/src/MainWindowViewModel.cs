@@ -2,15 +2,18 @@ using ReactiveUI;
 using System.Reactive.Disposables;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Panels.Messaging;
+using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
 namespace Pelberia.Editor.ViewModel;
 
@@ -53,7 +56,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenLearningPaneEvent>()
             .Subscribe(_ => OpenPane(() => panelFactory.CreateLearningPanel(PanelPlacement.TopRight)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
-        // Log Out closes every panel; the next sign-in makes the left column's panels again.
+        // Log Out closes every pane; the next sign-in makes the left column's panes again.
         events.GetEvent<ApplicationLoginEvent>()
             .Subscribe(_ =>
             {
@@ -62,6 +65,29 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
                     AddLeftColumnPanels(container);
                 }
             }, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        // An edit opened from a list, a link or an import becomes an edit pane in the bottom area
+        // (read-only and sidebar edits on the right); an edit already open comes to the front.
+        events.GetEvent<OpenEditEvent>()
+            .SubscribeAsync(args => OpenEdit(events, panelFactory, args), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        events.GetEvent<EditFocusRequestEvent>()
+            .Subscribe(args => FocusEdit(args.EditRef?.Edit?.Data?.Id ?? args.EditId), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        // A change of sport resets the app, which closes every pane (each group took its list of
+        // panes to close before this runs): the left column's panes are made again and load the
+        // sport's edits.
+        events.GetEvent<ApplicationResetEvent>()
+            .Subscribe(_ =>
+            {
+                AddLeftColumnPanels(container);
+                events.Raise<RefreshEditsEvent, EditTypeEventArgs>(new EditTypeEventArgs());
+            }, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        // A tagging template opens (File > New > Tagging template, a template of the Tagging
+        // Templates tab) in a tagging pane of the top right area, its canvas over the playing content.
+        events.GetEvent<OpenTaggingPaneEvent>()
+            .Subscribe(args => TopRightPanelGroup.AddPanel(CreateTaggingPane(container, args)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
@@ -127,6 +153,48 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
         TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
         TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
+    }
+
+    private async Task OpenEdit(IEventManager events, IPanelFactory panelFactory, OpenEditEventArgs args)
+    {
+        var group = GetPanelGroup(args.Placement ?? PanelPlacement.None)
+                    ?? (args.Placement is PanelPlacement.Preview or PanelPlacement.Sidebar ? BottomRightPanelGroup : BottomLeftPanelGroup);
+        var pane = panelFactory.CreateEditPanel(group.Placement, args.EditRef, args.CacheOnly, null);
+        if (args.EditRef is EditActiveReference { Edit.Data.Id: { } editId })
+            events.Raise<OpeningExistingEditEvent, OpeningExistingEditEventArgs>(new OpeningExistingEditEventArgs(editId, group.Placement, args.CacheOnly));
+        group.AddPanel(pane, args.SelectPanel);
+        if (!await pane.Init(args.EditRef, args.EditFilterRef))
+            group.RemovePanel(pane);
+    }
+
+    private void FocusEdit(string editId)
+    {
+        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId == editId);
+        if (open?.ParentGroup is { } group)
+            group.SelectedPanel = open;
+    }
+
+    private static TaggingTemplateViewModel CreateTaggingPane(IDependencyInjectionContainer container, OpenTaggingPaneEventArgs args)
+    {
+        var canvas = container.CreateInstance<SharedHotkeyTaggingCanvasViewModel>();
+        var templateId = args.TemplateIdToLoadFromServer ?? Guid.NewGuid().ToString();
+        if (args.TemplateIdToLoadFromServer is not null)
+        {
+            _ = LoadTemplate(container, canvas, templateId);
+        }
+
+        return container.CreateInstance<TaggingTemplateViewModel>(PanelPlacement.TopRight, args.CurrentContent, args.CurrentPanelHost,
+            args.StreamPlaybackMode, ("templateId", templateId), ("templateName", args.TemplateName ?? "New Template"), canvas);
+    }
+
+    private static async Task LoadTemplate(IDependencyInjectionContainer container, SharedHotkeyTaggingCanvasViewModel canvas, string templateId)
+    {
+        var model = await container.CreateInstance<TaggingModelLoader>().Load(new LanvaLix.Config.TaggingTemplateRef { Id = templateId });
+        if (model is not null)
+        {
+            canvas.BackgroundColor = model.BackgroundColor;
+            canvas.Shapes.AddRange(model.Shapes);
+        }
     }
 
     private PanelGroupViewModel CreatePanelGroup(IDependencyInjectionContainer container, PanelPlacement placement,
