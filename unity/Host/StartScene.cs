@@ -54,15 +54,21 @@ namespace Pelberia.UnityHost
             new("Managers/ContentBoardSync", "ContentBoardSync"),
             new("Managers/AttentionPingManager", "AttentionPingManager"),
             new("Managers/NavigationInput", "NavigationInputBase"),
-            new("Managers/VideoChatUIManager", "VideoChatUIManager"),
+            new("Managers/VideoChatUIManager", "VideoChatUIManager",
+                ("_userListPanel", new SceneRef("UI2D/VideoChat/UserList")), ("_videoChatScreenController", new SceneRef("UI2D/VideoChat/Screen")),
+                ("_videoChatCaptureFrameUploader", new SceneRef("UI2D/VideoChat/CaptureUploader"))),
             new("Managers/InternetBrowserManager", "InternetBrowserManager"),
             new("Managers/AvatarManager", "SynergyAvatarManager"),
             new("Managers/InWorldSettingsUI", "InWorldSettingsUI"),
             new("Managers/TipsManager", "TipsManager"),
-            new("Managers/UserManager", "UserManager"),
+            new("Managers/BackendUserSettingsManager", "BackendUserSettingsManager"),
+            new("Managers/UserManager", "UserManager",
+                ("_identityProviderAuthenticationData", new SceneAsset(("Scope", "openid offline_access"))),
+                ("_entraIdAuthenticationData", new SceneAsset(("Scope", "{clientId}/.default offline_access")))),
             new("Managers/PrefetchManager", "PrefetchManager"),
             new("Managers/ProcedureManager", "ProcedureManager"),
             new("Managers/ModelLayerUiPlatformSetup", "ModelLayerUiPlatformSetup"),
+            new("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner"),
             new("Managers/PinManager", "PinManager"),
             new("Managers/LmsManager", "LmsManager"),
             new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher"),
@@ -78,11 +84,32 @@ namespace Pelberia.UnityHost
             new("Managers/XRDeviceManager", "BaseXRDeviceManager", ("_cameraRigHead", new SceneRef("Rig/Head"))),
             new("Managers/TeleportManager", "TeleportManager", ("_movementController", new SceneRef("Rig"))),
             new("Managers/ToolManager", "ToolManager"),
+            new("Managers/PhotoBooth", "ModelPhotoBoothController"),
 
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),
-            new("UI2D/ProcedureEditor", "ProcedureEditor"),
-            new("UI2D/AvatarConfigurator", "AvatarConfigurator"),
+            new("UI2D/EventSystem", "EventSystem"),
+            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock"))),
+            new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows"))),
+            new("UI2D/ProcedureEditor", "ProcedureModelImport"),
+            new("UI2D/ProcedureEditor", "ProcedureEditViewSync"),
+            new("UI2D/ProcedureEditor/Windows", "RectTransform"),
+            // The editor's dock (closed until a procedure is edited) and the window bar whose height places the windows.
+            new("UI2D/ProcedureEditor/Dock", "ProcedureEditDock", ("_windowBar", new SceneRef("UI2D/ProcedureEditor/Dock/WindowBar"))) { Active = false },
+            new("UI2D/ProcedureEditor/Dock/WindowBar", "RectTransform"),
+            new("UI2D/ProcedureEditor/Dock/WindowBar", "ProcedureSharedWindowBar"),
+            new("UI2D/AvatarConfigurator", "AvatarConfigurator",
+                ("_avatarDisplayName", new SceneRef("UI2D/AvatarConfigurator/DisplayName")), ("_closeCrossButton", new SceneRef("UI2D/AvatarConfigurator/Close"))),
+            new("UI2D/AvatarConfigurator/DisplayName", "TMP_InputField"),
+            new("UI2D/AvatarConfigurator/Close", "Button"),
+
+            // The video chat's list of the session's users and its call screen (closed until a call).
+            new("UI2D/VideoChat/UserList", "UIScrollList"),
+            new("UI2D/VideoChat/Screen", "VideoChatScreenController") { Active = false },
+            new("UI2D/VideoChat/CaptureUploader", "VideoChatCaptureFrameUploader",
+                ("_imageCaptureUploaderUI", new SceneRef("UI2D/VideoChat/CaptureUploader/Form")), ("_tagSearchInputField", new SceneRef("UI2D/VideoChat/CaptureUploader/Form/TagSearch"))),
+            new("UI2D/VideoChat/CaptureUploader/Form", "ImageCaptureUploaderUI", ("tagSearchInputField", new SceneRef("UI2D/VideoChat/CaptureUploader/Form/TagSearch"))),
+            new("UI2D/VideoChat/CaptureUploader/Form/TagSearch", "TMP_InputField"),
 
             // The login panel: its controller and the fields and buttons it is wired to.
             new("UI2D/LoginPanel", "LoginPanelController",
@@ -124,14 +151,70 @@ namespace Pelberia.UnityHost
             new("UI2D/LoginPanel/BookADemo", "Button"),
             new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
 
+            // The intro's explanation of the controls, which goes on to the workspace list.
+            new("UI2D/ControlExplanation", "ControlExplanationController"),
+            new("UI2D/ControlExplanation/Continue", "Button",
+                ("onClick", new SceneCall("UI2D/ControlExplanation", "ControlExplanationController", "ContinueFromControlExplanation"))),
+            new("UI2D/ControlExplanation/Continue/Label", "TextMeshProUGUI", ("text", "Continue")),
+
+            // The workspace list after the login: a section per organisation with a button per workspace,
+            // made from the prefabs below (kept under an inactive object, as prefabs are outside the scene).
+            new("UI2D/WorkspaceSelection", "WorkspaceSelectionController",
+                ("_workspacesParent", new SceneRef("UI2D/WorkspaceSelection/List")),
+                ("_workspaceButtonTemplate", new SceneRef("UI2D/Prefabs/Workspace")), ("_sectionPrefab", new SceneRef("UI2D/Prefabs/Organization")),
+                ("_logoutButton", new SceneRef("UI2D/WorkspaceSelection/LogOut")), ("_backButton", new SceneRef("UI2D/WorkspaceSelection/Back"))),
+            new("UI2D/WorkspaceSelection/Title", "TextMeshProUGUI", ("text", "Workspaces")),
+            new("UI2D/WorkspaceSelection/List", "RectTransform"),
+            new("UI2D/WorkspaceSelection/Back", "Button"),
+            new("UI2D/WorkspaceSelection/Back/Label", "TextMeshProUGUI", ("text", "Back")),
+            new("UI2D/WorkspaceSelection/LogOut", "Button"),
+            new("UI2D/WorkspaceSelection/LogOut/Label", "TextMeshProUGUI", ("text", "Log out")),
+            new("UI2D/Prefabs", null) { Active = false },
+            new("UI2D/Prefabs/Organization", "SectionListEntry",
+                ("_title", new SceneRef("UI2D/Prefabs/Organization/Title")), ("_childParent", new SceneRef("UI2D/Prefabs/Organization/Workspaces"))),
+            new("UI2D/Prefabs/Organization/Title", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/Organization/Workspaces", "RectTransform"),
+            new("UI2D/Prefabs/Workspace", "Button"),
+            new("UI2D/Prefabs/Workspace", "WorkspaceSelectionButton",
+                ("_workspace", new SceneRef("UI2D/Prefabs/Workspace/Label")), ("_button", new SceneRef("UI2D/Prefabs/Workspace"))),
+            new("UI2D/Prefabs/Workspace/Label", "TextMeshProUGUI"),
+
             // The PIN prompt: its six character slots mirror a hidden input field, which takes the
             // on-screen keyboard's keys while it has the focus.
-            new("UI2D/PinPrompt", "PinPrompt"),
+            new("UI2D/PinPrompt", "PinPrompt",
+                ("_inputFieldHandler", new SceneRef("UI2D/PinPrompt/Pin")), ("_pinPromptParent", new SceneRef("UI2D/PinPrompt")),
+                ("_mainCloseButton", new SceneRef("UI2D/PinPrompt/Close")), ("_closeImmediateButton", new SceneRef("UI2D/PinPrompt/CloseNow")),
+                ("_closePreviewImmediateButton", new SceneRef("UI2D/PinPrompt/Preview/CloseNow")),
+                ("_instructionText", new SceneRef("UI2D/PinPrompt/Instruction")), ("_wrongPinText", new SceneRef("UI2D/PinPrompt/WrongPin")),
+                ("_inputFormAnimation", new SceneRef("UI2D/PinPrompt/Pin")), ("_inputFormCanvasGroup", new SceneRef("UI2D/PinPrompt/Pin")),
+                ("_loadingSpinner", new SceneRef("UI2D/PinPrompt/Spinner")),
+                ("_previewParent", new SceneRef("UI2D/PinPrompt/Preview")), ("_enterButton", new SceneRef("UI2D/PinPrompt/Preview/Enter")),
+                ("_previewCloseButton", new SceneRef("UI2D/PinPrompt/Preview/Close")), ("_previewImage", new SceneRef("UI2D/PinPrompt/Preview/Image")),
+                ("_spaceTitle", new SceneRef("UI2D/PinPrompt/Preview/Title")),
+                ("_closePopupParent", new SceneRef("UI2D/PinPrompt/ClosePopup")), ("_confirmCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Confirm")),
+                ("_ignoreCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Ignore"))),
+            new("UI2D/PinPrompt/Instruction", "TextMeshProUGUI", ("text", "Enter the code of the space")),
+            new("UI2D/PinPrompt/WrongPin", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Close", "Button"),
+            new("UI2D/PinPrompt/CloseNow", "Button"),
+            new("UI2D/PinPrompt/Spinner", null) { Active = false },
+            new("UI2D/PinPrompt/Preview", null) { Active = false },
+            new("UI2D/PinPrompt/Preview/Title", "TextMeshProUGUI"),
+            new("UI2D/PinPrompt/Preview/Image", "Image"),
+            new("UI2D/PinPrompt/Preview/Enter", "Button"),
+            new("UI2D/PinPrompt/Preview/Enter/Label", "TextMeshProUGUI", ("text", "Enter")),
+            new("UI2D/PinPrompt/Preview/Close", "Button"),
+            new("UI2D/PinPrompt/Preview/CloseNow", "Button"),
+            new("UI2D/PinPrompt/ClosePopup", null) { Active = false },
+            new("UI2D/PinPrompt/ClosePopup/Confirm", "Button"),
+            new("UI2D/PinPrompt/ClosePopup/Ignore", "Button"),
             new("UI2D/PinPrompt/Pin", "PinInputFieldHandler",
                 ("_firstInputchar", new SceneRef("UI2D/PinPrompt/Pin/Char1")), ("_secondInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char2")),
                 ("_thirdInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char3")), ("_fourthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char4")),
                 ("_fifthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char5")), ("_sixthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char6")),
                 ("_hiddenInputField", new SceneRef("UI2D/PinPrompt/Pin/Input"))),
+            new("UI2D/PinPrompt/Pin", "Animation"),
+            new("UI2D/PinPrompt/Pin", "CanvasGroup"),
             new("UI2D/PinPrompt/Pin/Input", "TMP_InputField", ("textComponent", new SceneRef("UI2D/PinPrompt/Pin/Input/Text"))),
             new("UI2D/PinPrompt/Pin/Input/Text", "TextMeshProUGUI"),
             new("UI2D/PinPrompt/Pin/Char1", "PinInputChar", ("_displayText", new SceneRef("UI2D/PinPrompt/Pin/Char1/Text")), ("_inputOutline", new SceneRef("UI2D/PinPrompt/Pin/Char1/Outline")), ("_customCaret", new SceneRef("UI2D/PinPrompt/Pin/Char1/Caret"))),
@@ -187,4 +270,18 @@ namespace Pelberia.UnityHost
 
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
+
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method without parameters of a script on an object.</summary>
+    public sealed record SceneCall(string Path, string Script, string Method);
+
+    /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>
+    public sealed class SceneAsset
+    {
+        public SceneAsset(params (string Field, object Value)[] fields)
+        {
+            Fields = fields;
+        }
+
+        public (string Field, object Value)[] Fields { get; }
+    }
 }

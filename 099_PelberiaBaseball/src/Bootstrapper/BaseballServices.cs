@@ -116,6 +116,8 @@ internal static class BaseballServices
         }, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
+        // The single game view's game choice (its side panel).
+        container.Register<Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel>();
         // The data filter panels of the multi-game (and data panel) and multi-practice screens, on the UI thread's dispatcher.
         container.Register<Avalonia.Threading.IDispatcher>(_ => Avalonia.Threading.Dispatcher.UIThread, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.DataFilters.MultiGameDataFilterViewModel>();

@@ -16,7 +16,7 @@ namespace BelvoTo.InternalBackend
 {
     /// <summary>
     /// The app's client of the backend's storage API (BackendEnvironmentSetup.GetStorageUrl):
-    /// the signed-in user and their organisations, the selected workspace's settings, its files
+    /// the signed-in user, their organisations and settings, the selected workspace's settings, its files
     /// (listed, read, uploaded with their thumbnail and metadata, changed, deleted), meetings and
     /// their minutes, PINs, and the settings every workspace shares. Each request carries the
     /// signed-in user's access token; each answer comes back as (result, error), error null on
@@ -72,6 +72,18 @@ namespace BelvoTo.InternalBackend
             return (userInfo, error);
         }
 
+        /// <summary>The signed-in user's settings (every workspace's).</summary>
+        public Task<(UserSettings, SynergyHttpError)> GetUserSettingsAsync(CancellationToken cancellationToken = default)
+        {
+            return GetAsync<UserSettings>("/users/me/settings", cancellationToken);
+        }
+
+        public async Task<SynergyHttpError> SaveUserSettingsAsync(UserSettings settings, CancellationToken cancellationToken = default)
+        {
+            var (_, error) = await SendAsync<object>(HttpMethod.Put, "/users/me/settings", JsonContent(settings), cancellationToken);
+            return error;
+        }
+
         /// <summary>
         /// The selected workspace's settings, handed to onSuccess or onError; onProgress hears 0
         /// when the request starts and 1 when it is answered.
@@ -110,6 +122,16 @@ namespace BelvoTo.InternalBackend
         public Task<(byte[], SynergyHttpError)> DownloadFile(string fileId, CancellationToken cancellationToken = default)
         {
             return GetBytesAsync(WorkspacePath("/files/" + Uri.EscapeDataString(fileId) + "/content"), cancellationToken);
+        }
+
+        /// <summary>Reads data the backend keeps for a while under a path of the workspace's temporary storage.</summary>
+        public async void GetTemporaryStoredData(string path, Action<byte[]> onSuccess, Action<SynergyHttpError> onError, OperationPriority priority)
+        {
+            var (bytes, error) = await GetBytesAsync(WorkspacePath("/temporary/" + Uri.EscapeDataString(path ?? "")), CancellationToken.None);
+            if (error != null)
+                onError?.Invoke(error);
+            else
+                onSuccess?.Invoke(bytes);
         }
 
         public Task<(byte[], SynergyHttpError)> DownloadThumbnail(string fileId, CancellationToken cancellationToken = default)
