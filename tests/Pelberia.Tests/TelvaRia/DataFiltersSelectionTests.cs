@@ -1,3 +1,5 @@
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using ReactiveUI;
 using TelvaRia.Core.Services;
 using TelvaRia.Core.Services.StateProvider.Filters;
@@ -39,5 +41,42 @@ public class DataFiltersSelectionTests
         applied.ApplyTeamFilter.Send(new TeamFilterArgs(new TeamFilter(), null!, null!, null!, null!, null!, false));
 
         Assert.Same(selection.Model, Assert.Single(published));
+    }
+
+    private sealed class TwoFilters : IFilteringItemsFactory, IFiltersAvailabilityService
+    {
+        public IFilterViewModel<IDataFilter>[] Filters = Array.Empty<IFilterViewModel<IDataFilter>>();
+        public IReadOnlyCollection<IFilterViewModel<IDataFilter>> CreateFilterViewModels() => Filters;
+        public IReadOnlyCollection<ITagsViewModel<IDataFilter>> CreateTagViewModels() => Array.Empty<ITagsViewModel<IDataFilter>>();
+        public void UpdateFilterAvailability(IDataFilter dataFilter) { }
+        public void UpdateFiltersAvailability(IReadOnlyCollection<IDataFilter> dataFilters) { }
+    }
+
+    // Reset clears each filter that holds a choice, also the games filter that the team filter's
+    // clear leaves without its team (it counts as empty then, and kept its games).
+    [AvaloniaFact]
+    public void Reset_clears_a_filter_that_the_team_filters_clear_left_without_its_team()
+    {
+        bool teamSet = true, gamesChosen = true;
+        IFilterViewModel<IDataFilter> Filter(Func<bool> isEmpty, Action clear)
+        {
+            var model = SavedStatesTests.Make<IDataFilter>((m, _) => m.Name == "get_IsEmpty" ? isEmpty() : null);
+            return SavedStatesTests.Make<IFilterViewModel<IDataFilter>>((m, _) =>
+            {
+                if (m.Name == "ClearFilter") clear();
+                return m.Name == "get_Model" ? model : null;
+            });
+        }
+        var filters = new TwoFilters();
+        filters.Filters = new[] { Filter(() => !teamSet, () => teamSet = false), Filter(() => !teamSet || !gamesChosen, () => gamesChosen = false) };
+        var bus = new MessageBus();
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        _ = new DataFiltersSelectionViewModel(filters, new MessageBusFiltersRoutingStateProvider(bus), applied,
+            new MessageBusTagReportsStateProvider(bus), new DataFiltersFactory(null!), null!, new ApplicationStateProvider(bus), filters);
+
+        applied.ResetAllFilters.Send();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.False(gamesChosen);
     }
 }

@@ -167,6 +167,29 @@ public class SharedControlsTests
         Assert.Equal(-1, combo.SelectedIndex);
     }
 
+    // A report cell stacks the main row's figure over the comparison row's, which shows only while
+    // the comparison row is turned on.
+    [AvaloniaFact]
+    public void Report_cell_shows_the_comparison_row_only_when_turned_on()
+    {
+        using var themes = new ProgramThemes();
+        var cell = new global::TelvaRia.Controls.StackedTemplatesPresenter
+        {
+            ContentItems = new[] { "12", "9" },
+            ItemTemplate = new Avalonia.Controls.Templates.FuncDataTemplate<string>((v, _) => new TextBlock { Text = v }),
+        };
+        var window = new Window { Content = cell };
+        window.Styles.Add(new global::TelvaRia.Controls.DefaultStyles());
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        string[] Shown() => Find<TextBlock>(cell).Where(t => t.IsEffectivelyVisible).Select(t => t.Text!).ToArray();
+
+        Assert.Equal(new[] { "12" }, Shown());
+        cell.ShowComparisonRow = true;
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { "12", "9" }, Shown());
+    }
+
     // Ticking an item of the quick view underlines the shots that item matches.
     [AvaloniaFact]
     public void Quick_view_underlines_the_shots_of_the_ticked_item()

@@ -139,12 +139,13 @@ namespace TelvaRia.Core.ViewModels.Filters
 
 		/// <summary>
 		/// Only non-empty filters are cleared, which avoids clear notifications from filters that
-		/// have nothing to clear.
+		/// have nothing to clear. They are chosen before any is cleared: clearing the team leaves
+		/// the team-dependent filters empty of a team, not of their choices.
 		/// </summary>
 		private void OnResetAllFilters()
 		{
 			// Reset every active filter
-			DataFilters.Where(f => !f.Model.IsEmpty).DoNow(f => f.ClearFilter());
+			DataFilters.Where(f => !f.Model.IsEmpty).ToArray().DoNow(f => f.ClearFilter());
 		}
 
 		private void OnCurrentViewChanged()
