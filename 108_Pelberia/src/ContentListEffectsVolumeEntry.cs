@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Synergy.SynergyAppState;
 using Synergy.StateManager;
 using TMPro;
-using UI.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 using BelvoTo.Utilities;

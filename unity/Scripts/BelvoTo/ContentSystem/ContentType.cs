@@ -38,6 +38,8 @@ namespace BelvoTo.ContentSystem
         Slide,
         /// <summary>No content kind: a setting that must not pick one.</summary>
         DONT_USE,
+        /// <summary>A tree house: content that the object gizmo handles with its smaller gizmo.</summary>
+        TREEHOUSE,
 
         MODEL = Model,
         Model3D = Model,

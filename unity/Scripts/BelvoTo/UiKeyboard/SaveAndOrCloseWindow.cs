@@ -40,6 +40,15 @@ namespace BelvoTo.UiKeyboard
         }
 
         /// <summary>
+        /// Saves the open space, then runs onSaved (a failure goes to onFailed, or is told to the user); the space's
+        /// viewers (includeCvis) are always saved with it here.
+        /// </summary>
+        public void SaveSpaceFlow(Action onSaved, Action<SynergyHttpError> onFailed, bool includeCvis, Texture2D customThumbnail)
+        {
+            SaveSpace(onSaved, onFailed, false, customThumbnail);
+        }
+
+        /// <summary>
         /// Saves the open space (with the thumbnail given, else one taken now), then closes the
         /// window if asked and runs onSaved; a failure goes to onFailed, or is told to the user.
         /// </summary>

@@ -8,7 +8,7 @@ namespace Synergy.StateManager
     /// </summary>
     public class AggregatedLockedStateField : StateField<bool>
     {
-        private readonly HashSet<string> _lockedKeys = new HashSet<string>();
+        private readonly HashSet<object> _lockedKeys = new HashSet<object>();
         private int _keyCounter;
 
         public AggregatedLockedStateField() : base(false)
@@ -23,13 +23,13 @@ namespace Synergy.StateManager
             return "lock" + (++_keyCounter);
         }
 
-        public void LockForKey(string key)
+        public void LockForKey(object key)
         {
             _lockedKeys.Add(key);
             Set(_lockedKeys.Count > 0);
         }
 
-        public void SetLockedForKey(string key, bool locked)
+        public void SetLockedForKey(object key, bool locked)
         {
             if (locked)
             {
@@ -41,7 +41,7 @@ namespace Synergy.StateManager
             }
         }
 
-        public void UnlockForKey(string key)
+        public void UnlockForKey(object key)
         {
             _lockedKeys.Remove(key);
             Set(_lockedKeys.Count > 0);

@@ -78,7 +78,7 @@ namespace Pelberia.Common.ContentSystem
         private Transform _toggleChild;
 
         private readonly Dictionary<string, ModelLayerButton> _toggleButtonList = new Dictionary<string, ModelLayerButton>();
-        private Modules.PopupSystem.SynergyPopup _fadePopup;
+        private Synergy.Modules.PopupSystem.SynergyPopup _fadePopup;
         private bool _pinned = true;
 
         private ModelLayerButton _lastButton;

@@ -2,11 +2,9 @@ using System;
 using Microsoft.MixedReality.Toolkit.Experimental.UI;
 using Microsoft.MixedReality.Toolkit.UI;
 using Newtonsoft.Json;
-using Synergy.ApplicationStateSystem.TypeWriter;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using UnityEngine;
-using PysicsInputBlocker = Synergy.Interaction.PhysicsInputBlocker;
 
 namespace Pelberia.Common.UI
 {

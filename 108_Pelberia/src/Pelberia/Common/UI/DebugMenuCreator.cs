@@ -2,8 +2,6 @@ using Microsoft.MixedReality.Toolkit.Input.Utilities;
 using StompyRobot.SRDebugger;
 using Pelberia.Common;
 using Pelberia.Common.MemoryDebug;
-using Synergy.Connection.Telemetry;
-using Synergy.Interaction;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using Synergy.TestRunner;

@@ -5,7 +5,6 @@ using Photon.Pun;
 using StompyRobot.SRDebugger;
 using Pelberia.Common;
 using Pelberia.Common.MemoryDebug;
-using Synergy.Connection.Multiplayer.Adapter;
 using Synergy.StateManager;
 using Synergy.SynergyAppState;
 using Synergy.TestRunner;

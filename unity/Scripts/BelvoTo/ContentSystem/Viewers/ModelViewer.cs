@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BelvoTo.InternalBackend;
 using BelvoTo.ModelImportExport;
 using BelvoTo.Utilities;
+using Modules.SynergyXR_SynergyAppState.Scripts.ModelLayerState;
 using UnityEngine;
 
 namespace BelvoTo.ContentSystem.Viewers
@@ -18,6 +19,7 @@ namespace BelvoTo.ContentSystem.Viewers
         private BoxCollider _collider;
 
         public GameObject Model { get; private set; }
+        public ModelLayerState ModelLayerState { get; } = new ModelLayerState();
         public Vector3 MinContentSize => _minContentSize;
         public bool IsEnvironmentViewer { get; set; }
         public bool IsEnvironmentLocked => _viewerRoot != null && _viewerRoot.IsEnvironmentLocked;

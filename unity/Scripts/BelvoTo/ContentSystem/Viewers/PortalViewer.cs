@@ -12,14 +12,14 @@ namespace BelvoTo.ContentSystem.Viewers
 
         public GameObject PortalFrame => _portalFrame;
 
-        /// <summary>The portal knows its destination (the space file, and its title).</summary>
-        public event Action<BackendFileInfo, string> OnPortalSetupEvent;
+        /// <summary>The portal knows its destination (the space file).</summary>
+        public event Action<BackendFileInfo> OnPortalSetupEvent;
         /// <summary>The user clicked the portal to go to its destination.</summary>
         public event Action<BackendFileInfo, string> OnPortalClickedEvent;
 
         public override Task<(bool, SynergyHttpError)> LoadContentAsync()
         {
-            OnPortalSetupEvent?.Invoke(_fileInfo, _fileName);
+            OnPortalSetupEvent?.Invoke(_fileInfo);
             return Task.FromResult((true, (SynergyHttpError)null));
         }
 

@@ -117,7 +117,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         {
             // TREEHOUSE content gets the smaller gizmo; every other content type gets the standard
             // prefab.
-            if (_viewerRoot.GetContentType() == AssetTypes.EContentType.TREEHOUSE)
+            if (_viewerRoot.GetContentType() == ContentType.TREEHOUSE)
             {
                 _selectedGizmoType = _miniGizmo;
             }
