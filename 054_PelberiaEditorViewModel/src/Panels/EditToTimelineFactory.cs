@@ -82,13 +82,13 @@ namespace Pelberia.Editor.ViewModel.Panels
             var edit = editState.Data;
 
             // Tag perspectives matrix uses a higher-level game clip collection type.
-            if (viewType == PresentationViewType.TagPerspectivesMatrix)
+            if (viewType == PresentationViewType.Matrix)
             {
                 // The view type is checked before the edit type, so the matrix view serves every
                 // edit type.
                 if (typeof(TTimelineItem) != typeof(CustomerClipSelectionViewModel))
                 {
-                    throw new ArgumentException($"{nameof(TTimelineItem)} must be {nameof(CustomerClipSelectionViewModel)} for {nameof(viewType)}={PresentationViewType.TagPerspectivesMatrix}.");
+                    throw new ArgumentException($"{nameof(TTimelineItem)} must be {nameof(CustomerClipSelectionViewModel)} for {nameof(viewType)}={PresentationViewType.Matrix}.");
                 }
 
                 // The type check above makes this cast non-null.

@@ -155,7 +155,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             // depends on the bridge, so it is re-evaluated after the bridge is created.
             if (_bridge == null)
             {
-                _bridge = await TimelineAbstractFactory.Create<CustomerClipRowBaseViewModel>(Edit, PresentationViewType.Playlist);
+                _bridge = await TimelineAbstractFactory.Create<CustomerClipRowBaseViewModel>(Edit, ViewType);
                 AddNewSegmentCommand.RaiseCanExecuteChanged();
             }
             else
