@@ -1,10 +1,13 @@
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
 using UnityEngine;
 
 namespace BelvoTo.XRCore.Emulators
 {
     /// <summary>
     /// Moves the user's rig without a headset: the keys walk the feet (W/S forward and back, A/D
-    /// sideways, Q/E turn) at the walking speed, and the head looks around on the rig.
+    /// sideways, Q/E turn) at the walking speed, and the head looks around on the rig. The keys do
+    /// nothing while the movement input is locked.
     /// </summary>
     public class CoreMovementController : MonoBehaviour
     {
@@ -66,6 +69,10 @@ namespace BelvoTo.XRCore.Emulators
 
         private void Update()
         {
+            if (SynergyStateManager.GetSingleton<NavigationInputState>(false)?.MovementLock.Value == true)
+            {
+                return;
+            }
             var foot = FootTransform;
             float forward = Axis(KeyCode.W, KeyCode.UpArrow) - Axis(KeyCode.S, KeyCode.DownArrow);
             float sideways = Axis(KeyCode.D, KeyCode.RightArrow) - Axis(KeyCode.A, KeyCode.LeftArrow);
