@@ -61,6 +61,7 @@ namespace Pelberia.UnityHost
             new("Managers/AvatarManager", "SynergyAvatarManager"),
             new("Managers/InWorldSettingsUI", "InWorldSettingsUI"),
             new("Managers/TipsManager", "TipsManager"),
+            new("Managers/BackendUserSettingsManager", "BackendUserSettingsManager"),
             new("Managers/UserManager", "UserManager",
                 ("_identityProviderAuthenticationData", new SceneAsset(("Scope", "openid offline_access"))),
                 ("_entraIdAuthenticationData", new SceneAsset(("Scope", "{clientId}/.default offline_access")))),
@@ -88,12 +89,67 @@ namespace Pelberia.UnityHost
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),
             new("UI2D/EventSystem", "EventSystem"),
-            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth"))),
+            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock"))),
             new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows"))),
             new("UI2D/ProcedureEditor", "ProcedureModelImport"),
             new("UI2D/ProcedureEditor", "ProcedureEditViewSync"),
             new("UI2D/ProcedureEditor/Windows", "RectTransform"),
-            new("UI2D/AvatarConfigurator", "AvatarConfigurator"),
+            // The editor's dock (closed until a procedure is edited) and the window bar whose height places the windows.
+            new("UI2D/ProcedureEditor/Dock", "ProcedureEditDock", ("_windowBar", new SceneRef("UI2D/ProcedureEditor/Dock/WindowBar"))) { Active = false },
+            new("UI2D/ProcedureEditor/Dock/WindowBar", "RectTransform"),
+            new("UI2D/ProcedureEditor/Dock/WindowBar", "ProcedureSharedWindowBar"),
+            // The avatar configurator (closed until the flow opens it): its part menus, side buttons, name field and preview.
+            new("UI2D/AvatarConfigurator", "AvatarConfigurator",
+                ("_background", new SceneRef("UI2D/AvatarConfigurator/Background")), ("_rootMenuCanvasGroup", new SceneRef("UI2D/AvatarConfigurator/Menu")),
+                ("_faceMenu", new SceneRef("UI2D/AvatarConfigurator/Menu/Face")), ("_hairMenu", new SceneRef("UI2D/AvatarConfigurator/Menu/Hair")),
+                ("_clothesMenu", new SceneRef("UI2D/AvatarConfigurator/Menu/Clothes")), ("_accesoriesMenu", new SceneRef("UI2D/AvatarConfigurator/Menu/Accessories")),
+                ("_faceButton", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Face")), ("_hairButton", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Hair")),
+                ("_clothesButton", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Clothes")), ("_accessoriesButton", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Accessories")),
+                ("_avatarDisplayName", new SceneRef("UI2D/AvatarConfigurator/Menu/DisplayName")), ("_saveButton", new SceneRef("UI2D/AvatarConfigurator/Menu/Save")),
+                ("_closeButton", new SceneRef("UI2D/AvatarConfigurator/Menu/CloseMenu")), ("_closeCrossButton", new SceneRef("UI2D/AvatarConfigurator/Menu/Close")),
+                ("_avatarDragHandler", new SceneRef("UI2D/AvatarConfigurator/Menu/Preview")), ("_avatarScroller", new SceneRef("UI2D/AvatarConfigurator/Menu/Scroller"))),
+            new("UI2D/AvatarConfigurator/Background", "CanvasGroup"),
+            new("UI2D/AvatarConfigurator/Menu", "CanvasGroup"),
+            new("UI2D/AvatarConfigurator/Menu/Face", "CanvasGroup"),
+            new("UI2D/AvatarConfigurator/Menu/Face", "AvatarConfiguratorSubMenu", ("_menuType", "Face"),
+                ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Menu/Face")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Menu/Face"))),
+            new("UI2D/AvatarConfigurator/Menu/Hair", "CanvasGroup"),
+            new("UI2D/AvatarConfigurator/Menu/Hair", "AvatarConfiguratorSubMenu", ("_menuType", "Hair"),
+                ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Menu/Hair")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Menu/Hair"))),
+            new("UI2D/AvatarConfigurator/Menu/Clothes", "CanvasGroup"),
+            new("UI2D/AvatarConfigurator/Menu/Clothes", "AvatarConfiguratorSubMenu", ("_menuType", "Clothes"),
+                ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Menu/Clothes")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Menu/Clothes"))),
+            new("UI2D/AvatarConfigurator/Menu/Accessories", "CanvasGroup"),
+            new("UI2D/AvatarConfigurator/Menu/Accessories", "AvatarConfiguratorSubMenu", ("_menuType", "Accessories"),
+                ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Menu/Accessories")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Menu/Accessories"))),
+            new("UI2D/AvatarConfigurator/Menu/Side/Face", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Face", "Image"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Face", "AvatarSideMenuButton", ("_button", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Face")),
+                ("_image", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Face")), ("_backgroundImage", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Face/Background"))),
+            new("UI2D/AvatarConfigurator/Menu/Side/Face/Background", null),
+            new("UI2D/AvatarConfigurator/Menu/Side/Hair", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Hair", "Image"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Hair", "AvatarSideMenuButton", ("_button", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Hair")),
+                ("_image", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Hair")), ("_backgroundImage", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Hair/Background"))),
+            new("UI2D/AvatarConfigurator/Menu/Side/Hair/Background", null),
+            new("UI2D/AvatarConfigurator/Menu/Side/Clothes", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Clothes", "Image"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Clothes", "AvatarSideMenuButton", ("_button", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Clothes")),
+                ("_image", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Clothes")), ("_backgroundImage", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Clothes/Background"))),
+            new("UI2D/AvatarConfigurator/Menu/Side/Clothes/Background", null),
+            new("UI2D/AvatarConfigurator/Menu/Side/Accessories", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Accessories", "Image"),
+            new("UI2D/AvatarConfigurator/Menu/Side/Accessories", "AvatarSideMenuButton", ("_button", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Accessories")),
+                ("_image", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Accessories")), ("_backgroundImage", new SceneRef("UI2D/AvatarConfigurator/Menu/Side/Accessories/Background"))),
+            new("UI2D/AvatarConfigurator/Menu/Side/Accessories/Background", null),
+            new("UI2D/AvatarConfigurator/Menu/DisplayName", "TMP_InputField"),
+            new("UI2D/AvatarConfigurator/Menu/Save", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/Save/Label", "TextMeshProUGUI", ("text", "Save")),
+            new("UI2D/AvatarConfigurator/Menu/CloseMenu", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/CloseMenu/Label", "TextMeshProUGUI", ("text", "Close")),
+            new("UI2D/AvatarConfigurator/Menu/Close", "Button"),
+            new("UI2D/AvatarConfigurator/Menu/Preview", "DragSensor"),
+            new("UI2D/AvatarConfigurator/Menu/Scroller", "AvatarScroller", ("_linearDrive", new SceneRef[0])),
 
             // The video chat's list of the session's users and its call screen (closed until a call).
             new("UI2D/VideoChat/UserList", "UIScrollList"),
@@ -142,6 +198,34 @@ namespace Pelberia.UnityHost
             new("UI2D/LoginPanel/LogIn/Label", "TextMeshProUGUI", ("text", "Log in")),
             new("UI2D/LoginPanel/BookADemo", "Button"),
             new("UI2D/LoginPanel/BookADemo/Label", "TextMeshProUGUI", ("text", "Book a demo")),
+
+            // The intro's explanation of the controls, which goes on to the workspace list.
+            new("UI2D/ControlExplanation", "ControlExplanationController"),
+            new("UI2D/ControlExplanation/Continue", "Button",
+                ("onClick", new SceneCall("UI2D/ControlExplanation", "ControlExplanationController", "ContinueFromControlExplanation"))),
+            new("UI2D/ControlExplanation/Continue/Label", "TextMeshProUGUI", ("text", "Continue")),
+
+            // The workspace list after the login: a section per organisation with a button per workspace,
+            // made from the prefabs below (kept under an inactive object, as prefabs are outside the scene).
+            new("UI2D/WorkspaceSelection", "WorkspaceSelectionController",
+                ("_workspacesParent", new SceneRef("UI2D/WorkspaceSelection/List")),
+                ("_workspaceButtonTemplate", new SceneRef("UI2D/Prefabs/Workspace")), ("_sectionPrefab", new SceneRef("UI2D/Prefabs/Organization")),
+                ("_logoutButton", new SceneRef("UI2D/WorkspaceSelection/LogOut")), ("_backButton", new SceneRef("UI2D/WorkspaceSelection/Back"))),
+            new("UI2D/WorkspaceSelection/Title", "TextMeshProUGUI", ("text", "Workspaces")),
+            new("UI2D/WorkspaceSelection/List", "RectTransform"),
+            new("UI2D/WorkspaceSelection/Back", "Button"),
+            new("UI2D/WorkspaceSelection/Back/Label", "TextMeshProUGUI", ("text", "Back")),
+            new("UI2D/WorkspaceSelection/LogOut", "Button"),
+            new("UI2D/WorkspaceSelection/LogOut/Label", "TextMeshProUGUI", ("text", "Log out")),
+            new("UI2D/Prefabs", null) { Active = false },
+            new("UI2D/Prefabs/Organization", "SectionListEntry",
+                ("_title", new SceneRef("UI2D/Prefabs/Organization/Title")), ("_childParent", new SceneRef("UI2D/Prefabs/Organization/Workspaces"))),
+            new("UI2D/Prefabs/Organization/Title", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/Organization/Workspaces", "RectTransform"),
+            new("UI2D/Prefabs/Workspace", "Button"),
+            new("UI2D/Prefabs/Workspace", "WorkspaceSelectionButton",
+                ("_workspace", new SceneRef("UI2D/Prefabs/Workspace/Label")), ("_button", new SceneRef("UI2D/Prefabs/Workspace"))),
+            new("UI2D/Prefabs/Workspace/Label", "TextMeshProUGUI"),
 
             // The PIN prompt: its six character slots mirror a hidden input field, which takes the
             // on-screen keyboard's keys while it has the focus.
@@ -234,6 +318,9 @@ namespace Pelberia.UnityHost
 
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
+
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method without parameters of a script on an object.</summary>
+    public sealed record SceneCall(string Path, string Script, string Method);
 
     /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>
     public sealed class SceneAsset
