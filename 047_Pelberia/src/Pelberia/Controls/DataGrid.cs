@@ -239,7 +239,7 @@ namespace Pelberia.Controls {
         }
 
         private static void BindColumnWidths(ColumnDefinition cd, DataGridColumn c) {
-            c.SetColumnDefitionWidth(cd);
+            c.GetObservable(DataGridColumn.ActualWidthProperty).Subscribe(_ => c.SetColumnDefitionWidth(cd));
         }
     }
 }

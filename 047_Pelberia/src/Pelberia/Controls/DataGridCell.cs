@@ -45,6 +45,8 @@ namespace Pelberia.Controls {
             _cellTemplateProperty = cellTemplateProperty;
             _contentProperty = contentProperty;
             _cellKey = cellKey;
+            var index = owner.Columns.IndexOf(column);
+            this[Grid.ColumnProperty] = index < owner.FrozenColumnCount ? index : index - owner.FrozenColumnCount;
         }
 
         internal bool IsCellInitialized {

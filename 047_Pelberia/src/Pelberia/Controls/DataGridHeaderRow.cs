@@ -65,6 +65,7 @@ namespace Pelberia.Controls
                         Width = 5
 
                     };
+                    splitter[Grid.ColumnProperty] = cell[Grid.ColumnProperty];
 
                     panel.Children.Add(splitter);
                 }
@@ -73,6 +74,22 @@ namespace Pelberia.Controls
             }
 
             _dataGrid.RowCellsGenerated(this);
+        }
+
+        protected override Size MeasureOverride(Size availableSize)
+        {
+            MeasureColumnsBegin(availableSize);
+            var result = base.MeasureOverride(availableSize);
+            MeasureColumnsEnd(availableSize, result);
+            return result;
+        }
+
+        protected override Size ArrangeOverride(Size finalSize)
+        {
+            ArrangeColumnsBegin(finalSize);
+            var result = base.ArrangeOverride(finalSize);
+            ArrangeColumnsEnd(finalSize, result);
+            return result;
         }
 
         internal void MeasureColumnsBegin(Size availableSize)
