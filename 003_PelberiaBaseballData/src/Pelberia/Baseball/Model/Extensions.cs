@@ -105,6 +105,9 @@ namespace Pelberia.Baseball.Model
         {
             switch (value)
             {
+                // The game chooser's sources (Schedule, Teams) read the games' own logged events.
+                case DataSourceType.Schedule:
+                case DataSourceType.Teams:
                 case DataSourceType.Pelberia:
                     return LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia;
                 case DataSourceType.MLB:
