@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -64,11 +65,27 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void AStepsNameChangedInTheJsonEditorIsUndoneAndRedone()
         {
-            // The editor's records take the window setup of the procedure editor that the setup script found.
+            // In edit mode the procedure manager makes the loaded viewer current and the start scene's editor sets its procedure up.
+            // The states an earlier start left published go, so the editor takes this start's.
+            UnPublishStartStates();
+            XrBackend.Start();
             ScenePlayer.LoadStartScene();
-            Assert.True(PlayerLoop.Run(() => CommonSetupScript.StaticReference?.ProcedureEditor != null));
-            var procedure = Procedure.DeserializeProcedure(ProcedureJson);
-            var undo = new UndoStack(procedure, Procedure.GetProcedureDeserializeSettings(), new AsyncActorBlocker());
+            var editor = ScenePlayer.Find("UI2D/ProcedureEditor").GetComponent<ProcedureEditor>();
+            Assert.True(PlayerLoop.Run(() => CommonSetupScript.StaticReference.ProcedureEditor == editor && editor.ManagerState != null &&
+                SynergyStateManager.GetSingleton<SynergyUserState>().UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword));
+            var manager = editor.ManagerState.ProcedureManager;
+            var viewer = ProcedureFileViewer();
+            IEnumerator OpenInASpace()
+            {
+                yield return null;
+                manager.ChangeProcedureMode(ProcedureManagerState.Mode.Edit);
+                _ = CommonSetupScript.StaticReference.ContentSpaceManager.CreateContentSpace(null, "Pump room");
+                _ = manager.LoadedProcedure(viewer);
+            }
+            viewer.StartCoroutine(OpenInASpace());
+            Assert.True(PlayerLoop.Run(() => editor.UndoStack != null && editor.CurrentLivePlayer != null));
+            var procedure = viewer.GetProcedure();
+            var undo = editor.UndoStack;
 
             var name = new List<string> { "StepGroups", "0", "Steps", "1", "ID" };
             undo.RecordAndPerformAction(new SetActionRecord(undo, name, "Let the pump settle", typeof(string)));
@@ -104,41 +121,55 @@ namespace Pelberia.UnityScripts.Tests
         {
             Publish(new PlatformState(PlatformState.Type.Pc, PlatformState.SubState.Space));
             Publish(new SynergyUserState());
-            Publish(new AnchorAlignmentState());
             Publish(new ProcedureManagerState()).ProcedureMode.Set(ProcedureManagerState.Mode.Normal);
             // The space the procedure is in: its manager publishes the space's states.
             var managers = new GameObject("Managers");
             managers.AddComponent<ContentSpaceManager>().Init();
             _states.Add(SynergyStateManager.GetSingleton<ContentSpaceManagerState>());
             _states.Add(SynergyStateManager.GetSingleton<ProcedureActiveState>());
-            Directory.CreateDirectory(_folder);
-            var file = Path.Combine(_folder, "pump-check.sxrp");
-            File.WriteAllText(file, ProcedureJson);
+            var viewer = ProcedureFileViewer();
 
-            var load = ProcedureFileUtils.LoadProcedure(file);
+            var load = ProcedureFileUtils.LoadProcedure(viewer.State.EditorProcedureFilePath.Value);
             Assert.True(PlayerLoop.Run(() => load.IsCompleted));
             var (procedure, loadError, _) = load.Result;
             Assert.Null(loadError);
             Assert.IsType<WaitOperation>(procedure.StepGroups[0].Steps[1].Operations[0]);
 
-            // The procedure's viewer as its setup in a space leaves it: its file, and its player beside it.
-            var root = new GameObject("ViewerRoot");
-            var viewerRoot = root.AddComponent<ViewerRoot>();
-            var procedureObject = new GameObject("Procedure");
-            procedureObject.transform.SetParent(root.transform, false);
-            var player = procedureObject.AddComponent<ProcedurePlayer>();
-            var viewer = procedureObject.AddComponent<ProcedureViewer>();
-            Set(viewer, "_viewerRoot", viewerRoot);
-            Set(viewer, "_fileInfo", new BackendFileInfo { originalFileName = "pump-check.sxrp" });
-            Set(viewer, "_procedurePlayer", player);
-            player.Init(viewer, null);
-            // Opened from its file, the procedure's languages are read from the folder beside it.
-            var viewerState = new ProcedureViewerState(viewer);
-            viewerState.EditorProcedureFolder.Set(_folder);
-            var setup = player.SetupAsync(procedure, viewerState, CancellationToken.None, false);
+            var player = viewer.GetProcedurePlayer();
+            var setup = player.SetupAsync(procedure, viewer.State, CancellationToken.None, false);
             Assert.True(PlayerLoop.Run(() => setup.IsCompleted));
             Assert.Equal((true, null), setup.Result);
             return player;
+        }
+
+        /// <summary>The procedure's viewer as its setup in a space leaves it: its file, and its player beside it.</summary>
+        private ProcedureViewer ProcedureFileViewer()
+        {
+            Publish(new AnchorAlignmentState());
+            Directory.CreateDirectory(_folder);
+            var file = Path.Combine(_folder, "pump-check.sxrp");
+            File.WriteAllText(file, ProcedureJson);
+
+            // The editor's handlers find the viewer on its root.
+            var root = new GameObject("ViewerRoot");
+            var viewerRoot = root.AddComponent<ViewerRoot>();
+            var player = root.AddComponent<ProcedurePlayer>();
+            var viewer = root.AddComponent<ProcedureViewer>();
+            Set(viewer, "_viewerRoot", viewerRoot);
+            Set(viewer, "_fileInfo", new BackendFileInfo { originalFileName = "pump-check.sxrp" });
+            Set(viewer, "_procedurePlayer", player);
+            Set(viewer, "_text", root.AddComponent<TMPro.TextMeshProUGUI>());
+            var panel = new GameObject("Panel").AddComponent<ProcedureUI>();
+            panel.transform.SetParent(root.transform, false);
+            Set(panel, "_canvasGameObject", new GameObject("Canvas"));
+            Set(viewer, "_procedureUI", panel);
+            Set(viewer, "_procedureManagerState", SynergyStateManager.GetSingleton<ProcedureManagerState>());
+            player.Init(viewer, null);
+            // Opened from its file, the procedure's languages are read from the folder beside it.
+            viewer.State = new ProcedureViewerState(viewer);
+            viewer.State.EditorProcedureFolder.Set(_folder);
+            viewer.State.EditorProcedureFilePath.Set(file);
+            return viewer;
         }
 
         public void Dispose()
@@ -152,6 +183,7 @@ namespace Pelberia.UnityScripts.Tests
             {
                 state.UnPublish();
             }
+            UnPublishStartStates();
             if (Directory.Exists(_folder))
             {
                 Directory.Delete(_folder, true);
@@ -168,6 +200,22 @@ namespace Pelberia.UnityScripts.Tests
                 type = type.BaseType;
             }
             info.SetValue(target, value);
+        }
+
+        /// <summary>The managers' states a start publishes, which outlive its scene.</summary>
+        private static void UnPublishStartStates()
+        {
+            UnPublishAll<ProcedureManagerState>();
+            UnPublishAll<SynergyUserState>();
+            UnPublishAll<ContentSpaceManagerState>();
+        }
+
+        private static void UnPublishAll<T>() where T : Synergy.StateManager.StateHolderBase
+        {
+            while (SynergyStateManager.GetSingleton<T>(false) is { } state)
+            {
+                state.UnPublish();
+            }
         }
 
         private T Publish<T>(T state) where T : Synergy.StateManager.StateHolderBase
