@@ -166,6 +166,12 @@ public class MainWindowAfterSignInTests
 
         Assert.NotNull(RunUntil(() => editor.Text("Half court offense")));
         Assert.False(viewModel.TaggingTemplatesPanel.IsLoading);
+
+        // A double click on the template opens it in a tagging pane beside the player.
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel);
+        Assert.Equal(("template1", "Half court offense"), (pane?.TemplateId, pane?.Name));
         Assert.Empty(editor.Errors);
     }
 
@@ -195,6 +201,24 @@ public class MainWindowAfterSignInTests
         Assert.NotNull(RunUntil(() => editor.Text("Practice reel")));
         Assert.Contains("/authorize", identity.Paths);
         Assert.Contains("/token", identity.Paths);
+        Assert.Empty(editor.Errors);
+    }
+
+    // An access token about to expire is renewed with the stored refresh token (the identity
+    // server's refresh grant) before the next data call.
+    [AvaloniaFact]
+    public async Task An_access_token_about_to_expire_is_renewed_with_the_refresh_token()
+    {
+        using var identity = new LocalIdentityServer();
+        using var editor = new SignedInEditor(identity: identity);
+        RunUntil(() => editor.Text("Practice reel"));
+        var tokens = (LoginTokenSet)DependencyResolver.Get<IUserContext>().Current.Tokens;
+        tokens.AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddSeconds(10);
+
+        Assert.True(await DependencyResolver.Get<Pelberia.Editor.Services.Interfaces.IAccessTokenRefresher>().RefreshAsync(CancellationToken.None));
+
+        Assert.Contains("grant_type=refresh_token", identity.LastGrant);
+        Assert.True(DependencyResolver.Get<IUserContext>().Current.Tokens.AccessTokenExpiresAt > DateTimeOffset.UtcNow.AddMinutes(30));
         Assert.Empty(editor.Errors);
     }
 
