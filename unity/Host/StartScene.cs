@@ -89,15 +89,11 @@ namespace Pelberia.UnityHost
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),
             new("UI2D/EventSystem", "EventSystem"),
-            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock"))),
+            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth"))),
             new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows"))),
             new("UI2D/ProcedureEditor", "ProcedureModelImport"),
             new("UI2D/ProcedureEditor", "ProcedureEditViewSync"),
             new("UI2D/ProcedureEditor/Windows", "RectTransform"),
-            // The editor's dock (closed until a procedure is edited) and the window bar whose height places the windows.
-            new("UI2D/ProcedureEditor/Dock", "ProcedureEditDock", ("_windowBar", new SceneRef("UI2D/ProcedureEditor/Dock/WindowBar"))) { Active = false },
-            new("UI2D/ProcedureEditor/Dock/WindowBar", "RectTransform"),
-            new("UI2D/ProcedureEditor/Dock/WindowBar", "ProcedureSharedWindowBar"),
             // The avatar configurator (closed until the flow opens it): its part menus, side buttons, name field and preview.
             new("UI2D/AvatarConfigurator", "AvatarConfigurator",
                 ("_background", new SceneRef("UI2D/AvatarConfigurator/Background")), ("_rootMenuCanvasGroup", new SceneRef("UI2D/AvatarConfigurator/Menu")),
