@@ -494,7 +494,9 @@ namespace Pelberia.Baseball.DataBuilders
                     // the 2018 season or later.
                     return game.LogDate.HasValue || game.Season.Year >= 2018;
                 // The sources the game events builder reads (see IsGameEventToProcess) log each
-                // pick-off attempt as its own event.
+                // pick-off attempt as its own event; the game chooser's sources read the Pelberia events.
+                case DataSourceType.Schedule:
+                case DataSourceType.Teams:
                 case DataSourceType.Pelberia:
                 case DataSourceType.Mlb:
                 case DataSourceType.Team:

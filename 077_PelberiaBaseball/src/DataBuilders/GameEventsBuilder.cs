@@ -496,6 +496,8 @@ namespace Pelberia.Baseball.DataBuilders
 
             switch (DataSource)
             {
+                case DataSourceType.Schedule:
+                case DataSourceType.Teams:
                 case DataSourceType.Pelberia:
                     return null;
                 case DataSourceType.Mlb:
