@@ -27,6 +27,7 @@ public partial class DataFilter : ILoadableDataFilter
     {
         var filter = new DataFilter(dbConstantsService) { DataSourceType = dataSourceType, Mode = mode, IsNew = true };
         filter.EventTypesFilter.SetDefaultSelection(true);
+        filter.MainPlayerFilter.Reset();
         return filter;
     }
 

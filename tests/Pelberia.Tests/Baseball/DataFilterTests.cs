@@ -43,6 +43,16 @@ public class DataFilterTests
     }
 
     [Fact]
+    public void NewScreenFilterHasNoMainPlayerUntilOneIsChosen()
+    {
+        // The multi-game screen opens over a new filter: its player menus open the main player editor.
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+
+        Assert.True(dataFilter.MainPlayerFilter.IsEmpty);
+        Assert.False(dataFilter.MainPlayerFilter.IsFiltered(Pitch()));
+    }
+
+    [Fact]
     public void MainPlayerFilterKeepsTheEventsOfThePlayerInTheChosenRoleAndSurvivesSaveAndLoad()
     {
         var sam = NewPlayer("64e700000000000000000001", 1);

@@ -157,6 +157,9 @@ public partial class MultiplePlayersFilterViewModel : LoadableFacetDataFilterVie
     internal override void OnNavigated(DataFilterMenuItem menuItem)
     {
         PlayerType = menuItem.GetPlayerFilterType();
+        // The data filter holds a players filter per role once that role's editor first opens.
+        if (Model.GetMultiplePlayersFilterByType(PlayerType) is null)
+            ((IApplyableToPitcherOrBatter)Model.AddMultiplePlayersFilter()).ApplyToPlayerType = PlayerType;
         MainPlayerName = Model.MainPlayerFilter.Name;
 
         base.OnNavigated(menuItem);
