@@ -201,10 +201,10 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         Grid.SetRow(videoGrid, 1);
         HotKeyBehavior.SetKeyHandler(videoGrid, KeyHandlers.GridViewKeyHandler);
         videoGrid.SetValue(ContextMenuProperty, FindStaticResource("DataGridContextMenu"));
-        videoGrid.Bind(GridView.FilterOptionsProperty, new Binding("FilterOptions"));
+        videoGrid.Bind(GridView.FilterOptionsProperty, new Binding("FilterOptionsProvider"));
         videoGrid.Bind(GridView.FiltersProperty, new Binding("Filters"));
-        videoGrid.Bind(DataGrid.ItemsSourceProperty, new Binding("Assets"));
-        videoGrid.Bind(DataGrid.SelectedItemProperty, new Binding("SelectedAsset") { Mode = BindingMode.TwoWay });
+        videoGrid.Bind(DataGrid.ItemsSourceProperty, new Binding("ItemsProxy"));
+        videoGrid.Bind(DataGrid.SelectedItemProperty, new Binding("SelectedItem") { Mode = BindingMode.TwoWay });
         layoutGrid.Children.Add(videoGrid);
 
         var behaviors = Interaction.GetBehaviors(videoGrid);
