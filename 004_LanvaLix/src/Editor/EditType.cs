@@ -48,7 +48,7 @@ namespace LanvaLix.Editor
         Playlist = -6,
         ManualEdit = -7,
         Compilation = -8,
-        Hls = -9,
+        Hls = Video,            // a video edit (live capture, imported video): its video is an HLS asset
         CoverageTimeline = -10,
         AutomaticPlaylist = -11,
         Document = -12,
