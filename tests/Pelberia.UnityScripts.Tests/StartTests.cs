@@ -65,6 +65,28 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.WorkspaceJoined, 10f));
             Assert.Equal("ws-assembly", UserState().SelectedWorkSpace.Value.WorkspaceId);
             Assert.True(PlayerLoop.Run(() => (string)backend.Store.Find("xrusersettings", "u-xr-trainer")["LatestWorkspaceId"] == "ws-assembly", 5f));
+
+            // The session browser of the joined workspace: from its main menu the new space list shows the
+            // workspace's spaces, and one started from its launch menu is loaded.
+            const string browser = "UI2D/SessionBrowser/";
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
+            ScenePlayer.Execute("press " + browser + "Back");
+            // Leaving the training page fetches the meetings, and the planned one may be offered in a popup first.
+            if (PlayerLoop.Run(() => ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button") != null, 2f))
+            {
+                ScenePlayer.Execute("press PopupManager/PopupCanvas/RequestPopup/Buttons/Button");
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press " + browser + "Back").StartsWith("Pressed"), 3f));
+            }
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "Frame/MainMenuButton(Clone): button \"NEW VIRTUAL\""), 5f));
+            Assert.Equal("Pressed " + browser + "Frame/MainMenuButton(Clone)", ScenePlayer.Execute("press " + browser + "Frame/MainMenuButton(Clone)"));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(browser + "Frame/NewSpaceEntry(Clone)") != null, 5f));
+            Assert.Contains(browser + "Frame/NewSpaceEntry(Clone): button \"Pump hall\"\n" + browser + "Frame/NewSpaceEntry(Clone): button \"Training bay\"",
+                ScenePlayer.ListActiveUi().Replace("\r", ""));
+            ScenePlayer.Execute("press " + browser + "Frame/NewSpaceEntry(Clone)");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "Launch/Start: button \"Start\"\n"), 5f));
+            ScenePlayer.Execute("press " + browser + "Launch/Start");
+            Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
+                Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 10f));
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>
