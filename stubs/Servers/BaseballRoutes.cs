@@ -1,6 +1,6 @@
 // Stand-in of Baseball's data routes, as 064's web providers call them through 020's commands: the user-scoped
 // leagues, seasons and teams of the sport area, the games (of the caller's team, searched, by ids), and the baseball
-// area's game players, umpires and consolidated (play-by-play) events. The records are the store's "leagues",
+// area's game players, umpires, consolidated (play-by-play) events and player/team search. The records are the store's "leagues",
 // "seasons", "teams" and "games" (shared with the other programs), "players", "baseballgameplayers",
 // "baseballgameumpires", "baseballevents" (BaseballEventEntity documents: pitches with their metrics, plate
 // appearance results, batted balls with the fielders' touches) and "baseballannotations", seeded from Data/baseball.json.
@@ -102,7 +102,72 @@ public static class BaseballRoutes
         foreach (var route in new[] { "bulk", "publicbulk" })
             baseball.MapPost($"/consolidatedevents/{route}/get", async (HttpRequest request) =>
                 Wire.Paged(ByIds(store, "baseballevents", await Wire.Body(request)), request));
+        MapSearch(baseball, store);
     }
+
+    /// <summary>
+    /// The player and team suggestions: stored players (pitchers only for the Pitcher type) and teams of the sport whose
+    /// names contain the text, narrowed by league and team, best score (name starting with the text) first.
+    /// </summary>
+    private static void MapSearch(RouteGroupBuilder baseball, Store store)
+    {
+        baseball.MapGet("/search/players", (HttpRequest request) =>
+        {
+            var q = request.Query;
+            string text = q["text"], type = q["playerType"], league = q["leagueId"], team = q["teamId"];
+            var hits = store.Where("players", p => Id(p["Sport"]) == (string)q["sportId"]
+                    && (type != "Pitcher" || (string)p["DefaultPosition"]?["Name"] == "Pitcher")
+                    && (string.IsNullOrEmpty(team) || Id(p["Team"]) == team))
+                .Select(p => (Player: p, Team: store.Find("teams", Id(p["Team"]) ?? ""), Score: Score(text, (string)p["FirstName"], (string)p["LastName"], (string)p["Name"])))
+                .Where(h => h.Score > 0 && (string.IsNullOrEmpty(league) || Id(h.Team?["League"]) == league))
+                .OrderByDescending(h => h.Score)
+                .Select(h => new JObject
+                {
+                    ["PlayerId"] = h.Player["Id"], ["FirstName"] = h.Player["FirstName"], ["LastName"] = h.Player["LastName"],
+                    ["Position"] = h.Player["DefaultPosition"]?["Name"], ["Bats"] = h.Player["Bats"], ["Throws"] = h.Player["Throws"],
+                    ["JerseyNumber"] = h.Player["Number"], ["LeagueRef"] = LeagueRef(h.Team), ["LastPlayedSeasonRef"] = SeasonRef(store, h.Team),
+                    ["TeamRef"] = h.Team == null ? null : new JObject { ["Id"] = h.Team["Id"], ["Iid"] = h.Team["Iid"], ["Name"] = h.Team["Name"], ["Abbr"] = h.Team["Abbreviation"] },
+                    ["ResultScore"] = h.Score,
+                });
+            return Wire.Paged(hits, request);
+        });
+        baseball.MapGet("/search/teams", (HttpRequest request) =>
+        {
+            var q = request.Query;
+            string text = q["text"], league = q["leagueId"];
+            var hits = store.Where("teams", t => Id(t["Sport"]) == (string)q["sportId"] && (string.IsNullOrEmpty(league) || Id(t["League"]) == league))
+                .Select(t => (Team: t, Score: Score(text, (string)t["Name"], (string)t["FullName"], (string)t["Abbreviation"])))
+                .Where(h => h.Score > 0)
+                .OrderByDescending(h => h.Score)
+                .Select(h => new JObject
+                {
+                    ["LeagueRef"] = LeagueRef(h.Team), ["LastPlayedSeasonRef"] = SeasonRef(store, h.Team),
+                    ["TeamRef"] = new JObject { ["Id"] = h.Team["Id"], ["Iid"] = h.Team["Iid"], ["Name"] = h.Team["Name"], ["NameAbbr"] = h.Team["Abbreviation"] },
+                    ["ResultScore"] = h.Score,
+                });
+            return Wire.Paged(hits, request);
+        });
+    }
+
+    /// <summary>1 where a name starts with the text, 0.5 where one contains it, else 0.</summary>
+    private static double Score(string text, params string[] names)
+    {
+        if (string.IsNullOrWhiteSpace(text))
+            return 0;
+        text = text.Trim();
+        if (names.Any(n => n?.StartsWith(text, StringComparison.OrdinalIgnoreCase) == true))
+            return 1;
+        return names.Any(n => n?.Contains(text, StringComparison.OrdinalIgnoreCase) == true) ? 0.5 : 0;
+    }
+
+    private static JObject LeagueRef(JObject team) => team?["League"] is JObject league
+        ? new JObject { ["Id"] = league["Id"], ["Iid"] = league["Iid"], ["Name"] = league["Name"], ["NameAbbrev"] = league["Abbr"] }
+        : null;
+
+    /// <summary>The team's league's default season.</summary>
+    private static JObject SeasonRef(Store store, JObject team) =>
+        store.Where("seasons", s => team != null && Id(s["League"]) == Id(team["League"])).OrderByDescending(s => (bool?)s["IsDefault"] == true)
+            .Select(s => new JObject { ["Id"] = s["Id"], ["Iid"] = s["Iid"], ["Name"] = s["Name"] }).FirstOrDefault();
 
     internal static IEnumerable<JObject> GameEvents(Store store, string game, string source) =>
         store.Where("baseballevents", e => Id(e["Game"]) == game && string.Equals((string)e["Datasource"], source, StringComparison.OrdinalIgnoreCase))
