@@ -5,7 +5,8 @@
 // ("baseballevents", or "baseballpracticeevents" for the practice routes): the view names the event's fields by the
 // program's keywords (ExpressionKeywords), an enum field holding both its name and its number. A report answers one
 // row for each expression (its index is the row's Idd) and each group the expression asks for, with what the report's
-// kind counts over that group's events; a playlist or multi-game render answers the matching events themselves.
+// kind counts over that group's events; a playlist or multi-game render answers the matching events themselves, a pitcher
+// or batter report the players of those events.
 using Newtonsoft.Json.Linq;
 
 namespace Pelberia.Servers;
@@ -87,6 +88,13 @@ public static class BaseballReportRoutes
             return Wire.Paged(Matching(store, "baseballpracticeevents", descriptor["Expressions"], descriptor["EventTypes"])
                 .Select(m => new JObject { ["Id"] = new JObject { ["Idd"] = m.Index }, ["Item"] = m.Event }), request);
         });
+
+        // The pitchers (batters) of the events each expression matches: a row per expression and stored player.
+        foreach (var (route, role) in new[] { ("eventpitcherreports", "pitcher"), ("eventbatterreports", "batter") })
+            baseball.MapPost($"{route}/render/{{source}}", async (HttpRequest request) =>
+                Wire.Paged(Matching(store, "baseballevents", await Wire.Body(request), null)
+                    .Select(m => (m.Index, Player: store.Find("players", (string)Player(m.Event, role)?["Id"] ?? ""))).Where(m => m.Player != null)
+                    .DistinctBy(m => (m.Index, (string)m.Player["Id"])).Select(m => new JObject { ["id"] = new JObject { ["Idd"] = m.Index }, ["Item"] = m.Player }), request));
 
         // The reports: one row per expression and group.
         foreach (var (route, kind) in new[]

@@ -1,5 +1,5 @@
 // Stand-in of Baseball's data routes, as 064's web providers call them through 020's commands: the user-scoped
-// leagues, seasons and teams of the sport area, the games (of the caller's team, searched, by ids), and the baseball
+// leagues, seasons and teams of the sport area, the games (of the caller's team, searched, by ids), players by ids, and the baseball
 // area's game players, umpires, consolidated (play-by-play) events and player/team search. The records are the store's "leagues",
 // "seasons", "teams" and "games" (shared with the other programs), "players", "baseballgameplayers",
 // "baseballgameumpires", "baseballevents" (BaseballEventEntity documents: pitches with their metrics, plate
@@ -68,6 +68,7 @@ public static class BaseballRoutes
                 .OrderBy(g => (DateTime?)g["Date"]), request);
         });
 
+        sport.MapPost("/players/bulk/get", async (HttpRequest request) => Wire.Paged(ByIds(store, "players", await Wire.Body(request)), request));
         sport.MapPost("/games/bulk/get", async (HttpRequest request) => Wire.Paged(ByIds(store, "games", await Wire.Body(request)), request));
         sport.MapGet("/games/iid/{iid}", (uint iid) => Found(store.Where("games", g => (uint?)g["Iid"] == iid).FirstOrDefault(), "game"));
         sport.MapGet("/games/public/{id}", (string id) => Found(store.Find("games", id), "game"));

@@ -19,4 +19,11 @@ public class DataSourceToClientTests
         Assert.Equal(Source.Local, DataSourceType.Shared.ToSynergyClient());
         Assert.ThrowsAny<Exception>(() => DataSourceType.Unknown.ToSynergyClient());
     }
+
+    // The player editor's search asks for the multi-game charts' default source by the games' own events.
+    [Fact]
+    public void ServerSourceSearchesTheGamesOwnEvents()
+    {
+        Assert.Equal(LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia, DataSourceType.Server.ToSynergyClientConsolidated());
+    }
 }
