@@ -87,6 +87,7 @@ namespace Pelberia.UnityScripts.Tests
             ScenePlayer.Execute("press " + browser + "Launch/Start");
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 10f));
+            Assert.NotNull(Object.FindObjectOfType<Pelberia.Common.Multiplayer.Avatars.SynergyAvatarManager>().LocalAvatar.GetComponent<Pelberia.Common.Multiplayer.Avatars.SynergyAvatar>());
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>

@@ -236,6 +236,16 @@ namespace Pelberia.UnityHost
             new("UI2D/Prefabs/Workspace", "WorkspaceSelectionButton",
                 ("_workspace", new SceneRef("UI2D/Prefabs/Workspace/Label")), ("_button", new SceneRef("UI2D/Prefabs/Workspace"))),
             new("UI2D/Prefabs/Workspace/Label", "TextMeshProUGUI"),
+            // The user's avatar SynergyAvatarManager spawns in a session through PhotonNetwork.Instantiate.
+            new("UI2D/Prefabs/NetworkedAvatar", "PhotonView"),
+            new("UI2D/Prefabs/NetworkedAvatar", "SynergyAvatar",
+                ("_head", new SceneRef("UI2D/Prefabs/NetworkedAvatar/Head")), ("_equipmentRoot", new SceneRef("UI2D/Prefabs/NetworkedAvatar/Equipment")),
+                ("_leftHandTrackerObject", new SceneRef("UI2D/Prefabs/NetworkedAvatar/LeftHand")), ("_rightHandTrackerObject", new SceneRef("UI2D/Prefabs/NetworkedAvatar/RightHand"))),
+            new("UI2D/Prefabs/NetworkedAvatar", "SynergyAvatarController", ("_avatar", new SceneRef("UI2D/Prefabs/NetworkedAvatar"))),
+            new("UI2D/Prefabs/NetworkedAvatar/Head", null),
+            new("UI2D/Prefabs/NetworkedAvatar/Equipment", null),
+            new("UI2D/Prefabs/NetworkedAvatar/LeftHand", null),
+            new("UI2D/Prefabs/NetworkedAvatar/RightHand", null),
 
             // The session browser the user reaches in the joined workspace: its pages (the main menu, the new, saved,
             // live, training and offline space lists) in one browser frame, the side bar, search and sort, and the
