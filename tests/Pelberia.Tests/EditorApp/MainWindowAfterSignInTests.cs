@@ -173,6 +173,8 @@ public class MainWindowAfterSignInTests
         var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel);
         Assert.Equal(("template1", "Half court offense"), (pane?.TemplateId, pane?.Name));
         Assert.Empty(editor.Errors);
+        // The canvas saves its panel options 2 s after it opens: disposed before the test's stores go.
+        pane!.TaggingCanvas.Dispose();
     }
 
     [AvaloniaFact]
@@ -188,6 +190,8 @@ public class MainWindowAfterSignInTests
         var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel);
         Assert.Equal("New Template", pane?.Name);
         Assert.Empty(editor.Errors);
+        // The canvas saves its panel options 2 s after it opens: disposed before the test's stores go.
+        pane!.TaggingCanvas.Dispose();
     }
 
     // The sign-in dialog's web view goes to the identity server's page and is sent back with the
