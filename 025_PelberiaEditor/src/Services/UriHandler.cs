@@ -334,6 +334,7 @@ namespace Pelberia.Editor.Services
 				MaxClipCount = maxClips,
 				Profile = profile,
 				PlaylistType = new PlaylistType(
+					isTransient: true,
 					openingModes: PlaylistOpeningModes.ForceOpen | PlaylistOpeningModes.Overwrite | (isNewMatchOpen ? PlaylistOpeningModes.IsNewMatch : PlaylistOpeningModes.CreateNew)),
 				PlaylistId = parameters[Constants.WebQuery.TeamSite.PlaylistId],
 				PlaylistOrder = GetPlaylistOrder(parameters)

@@ -351,9 +351,9 @@ namespace Pelberia.Editor.ViewModel.Panels
                 return;
             }
 
-
-
-
+            // A transient edit has no stored id to share a provider under; saving it makes one.
+            if (IsTransient)
+                return;
 
             // The provider is shared per edit through a counter; the selection view model is added
             // to Disposables so it is disposed with the panel.

@@ -374,6 +374,7 @@ public class MainWindowAfterSignInTests
                 Sport = new DocumentRef { Id = sport.Id }, Segments = [], Bookmarks = []
             };
             _records[typeof(League)] = league;
+            _records[typeof(global::LanvaLix.Editor.Playlist)] = new global::LanvaLix.Editor.BasketballPlaylist { Id = "playlist1", Clips = [] };
             _records[typeof(global::LanvaLix.Editor.EditorFolder)] = new global::LanvaLix.Editor.EditorFolder
             {
                 Id = "folder1", Title = "Scouting", ContentType = global::LanvaLix.Editor.EditorFolderContentType.CustomEdit, Created = DateTime.UtcNow
