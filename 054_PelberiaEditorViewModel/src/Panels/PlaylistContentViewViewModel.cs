@@ -158,7 +158,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             // and have at least one clip. In every other case the clips pass through unchanged,
             // and that includes null.
             if (PlaylistType.IsTransient && !PlaylistType.SkipEvaluatingTags && _clips != null && _clips.Any())
-                clips = await _contentManagementService.AppendEventTags(_clips).ConfigureAwait(false);
+                clips = await _contentManagementService.AppendEventTags(_clips);
             else
                 clips = _clips;
 

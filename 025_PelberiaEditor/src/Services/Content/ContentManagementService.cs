@@ -1201,7 +1201,8 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             EditType = editRef.PlaylistType.OpeningModes.HasFlag(PlaylistOpeningModes.DurationalRecording) ? EditType.Duration : EditType.Custom,
             User = _user.Current.ToRefModel(),
             Extended = new Dictionary<string, object>(),
-            MediaSources = new List<MediaSource>()
+            MediaSources = new List<MediaSource>(),
+            Segments = new List<Segment>()
         };
 
         if (!string.IsNullOrEmpty(editRef.PlayerId) && editRef.PlayerId != 0.ToString())
