@@ -1,6 +1,6 @@
 // Stand-in of Baseball's data routes, as 064's web providers call them through 020's commands: the user-scoped
 // leagues, seasons and teams of the sport area, the games (of the caller's team, searched, by ids), players by ids, and the baseball
-// area's game players, umpires, consolidated (play-by-play) events and player/team search. The records are the store's "leagues",
+// area's game players, umpires, consolidated (play-by-play) events, players' rosters and player/team search. The records are the store's "leagues",
 // "seasons", "teams" and "games" (shared with the other programs), "players", "baseballgameplayers",
 // "baseballgameumpires", "baseballevents" (BaseballEventEntity documents: pitches with their metrics, plate
 // appearance results, batted balls with the fielders' touches) and "baseballannotations", seeded from Data/baseball.json.
@@ -103,6 +103,14 @@ public static class BaseballRoutes
         foreach (var route in new[] { "bulk", "publicbulk" })
             baseball.MapPost($"/consolidatedevents/{route}/get", async (HttpRequest request) =>
                 Wire.Paged(ByIds(store, "baseballevents", await Wire.Body(request)), request));
+        // The roster rows of the posted players: each player on his stored team, in its league, as its latest roster.
+        baseball.MapPost("/players/roster/bulk/get", async (HttpRequest request) =>
+            Wire.Paged(ByIds(store, "players", await Wire.Body(request)).Select(p => (Player: p, Team: store.Find("teams", Id(p["Team"]) ?? "")))
+                .Select(r => new JObject
+                {
+                    ["Id"] = $"roster-{r.Player["Id"]}", ["Team"] = r.Player["Team"], ["Position"] = r.Player["DefaultPosition"], ["Number"] = r.Player["Number"],
+                    ["Sport"] = r.Player["Sport"], ["League"] = r.Team?["League"], ["IsLatest"] = true, ["Player"] = r.Player,
+                }), request));
         MapSearch(baseball, store);
     }
 

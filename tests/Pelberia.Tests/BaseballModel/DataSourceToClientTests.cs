@@ -24,6 +24,6 @@ public class DataSourceToClientTests
     [Fact]
     public void ServerSourceSearchesTheGamesOwnEvents()
     {
-        Assert.Equal(LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia, DataSourceType.Server.ToSynergyClientConsolidated());
+        Assert.Equal(global::LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia, DataSourceType.Server.ToSynergyClientConsolidated());
     }
 }
