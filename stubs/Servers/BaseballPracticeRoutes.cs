@@ -5,6 +5,7 @@
 // "trainingworkoutlabels", seeded from Data/baseball-practice.json. Each collection answers the read-write commands
 // (get one, get by ids, list, create, update, delete, restore); a deleted record is kept, marked, until restored.
 using Newtonsoft.Json.Linq;
+using static Pelberia.Servers.SharedAreas;
 
 namespace Pelberia.Servers;
 
@@ -144,7 +145,7 @@ public static class BaseballPracticeRoutes
     /// <summary>A record without an owner is the caller's (and so of the caller's team).</summary>
     private static JObject Owned(Store store, HttpRequest request, JObject item)
     {
-        if (item["Owner"] is not JObject && BaseballRoutes.Caller(store, request) is { } caller)
+        if (item["Owner"] is not JObject && Caller(store, request) is { } caller)
             item["Owner"] = new JObject { ["Id"] = caller["Id"], ["Iid"] = caller["Iid"], ["Team"] = new JObject { ["Id"] = Id(caller["Team"]), ["Iid"] = caller["Team"]?["Iid"] } };
         return item;
     }
@@ -157,18 +158,13 @@ public static class BaseballPracticeRoutes
     /// <summary>The records owned by the caller's team.</summary>
     private static IEnumerable<JObject> TeamRecords(Store store, string collection, HttpRequest request)
     {
-        var team = Id(BaseballRoutes.Caller(store, request)?["Team"]);
+        var team = Id(Caller(store, request)?["Team"]);
         return Live(store, collection).Where(d => team != null && Id(d["Owner"]?["Team"]) == team);
     }
 
     private static bool SameEnum(JToken a, JToken b, string[] names) =>
-        Index(a, names) == Index(b, names);
-
-    private static int Index(JToken value, string[] names) =>
-        value?.Type == JTokenType.Integer ? (int)value : Array.FindIndex(names, n => string.Equals(n, (string)value, StringComparison.OrdinalIgnoreCase));
+        BaseballReportRoutes.Enum(names, a) == BaseballReportRoutes.Enum(names, b);
 
     private static HashSet<string> Set(JToken ids) =>
         (ids as JArray)?.Values<string>().Where(i => i != null).ToHashSet(StringComparer.OrdinalIgnoreCase) ?? new HashSet<string>();
-
-    private static string Id(JToken reference) => reference is JObject ? (string)reference["Id"] : null;
 }

@@ -315,7 +315,7 @@ public static class BaseballReportRoutes
     };
 
     /// <summary>An enum value (by name or number) as its number in the enum's names; -1 where it names none.</summary>
-    private static int Enum(string[] names, JToken value) =>
+    internal static int Enum(string[] names, JToken value) =>
         value?.Type == JTokenType.Integer ? (int)value : Array.FindIndex(names, n => string.Equals(n, (string)value, StringComparison.OrdinalIgnoreCase));
 
     /// <summary>Both forms of an enum value, so an expression may name it or give its number.</summary>

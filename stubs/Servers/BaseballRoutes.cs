@@ -5,6 +5,7 @@
 // "baseballgameumpires", "baseballevents" (BaseballEventEntity documents: pitches with their metrics, plate
 // appearance results, batted balls with the fielders' touches) and "baseballannotations", seeded from Data/baseball.json.
 using Newtonsoft.Json.Linq;
+using static Pelberia.Servers.SharedAreas;
 
 namespace Pelberia.Servers;
 
@@ -196,10 +197,6 @@ public static class BaseballRoutes
 
     private static string StatusName(JToken status) =>
         status?.Type == JTokenType.Integer && (int)status >= 0 && (int)status < GameStatuses.Length ? GameStatuses[(int)status] : (string)status;
-
-    internal static JObject Caller(Store store, HttpRequest request) => store.Find("users", Wire.UserId(request) ?? "");
-
-    internal static string Id(JToken reference) => reference is JObject ? (string)reference["Id"] : null;
 
     /// <summary>The values of a query key, given plain or indexed (teamIds[0], teamIds[1], ...).</summary>
     private static string[] Ids(IQueryCollection query, string key) =>

@@ -287,9 +287,9 @@ public static class SharedAreas
         return group;
     }
 
-    private static JObject Caller(Store store, HttpRequest request) => store.Find("users", Wire.UserId(request));
+    internal static JObject Caller(Store store, HttpRequest request) => store.Find("users", Wire.UserId(request));
 
-    private static string Id(JToken reference) => reference is JObject ? (string)reference["Id"] : null;
+    internal static string Id(JToken reference) => reference is JObject ? (string)reference["Id"] : null;
 
     /// <summary>The values of a query key, given plain or indexed (leagueids[0], leagueids[1], ...).</summary>
     private static string[] Ids(IQueryCollection query, string key) =>
