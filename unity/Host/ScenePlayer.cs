@@ -157,9 +157,15 @@ namespace Pelberia.UnityHost
                     foreach (var item in references) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
                 case SceneAsset asset:
-                    var instance = ScriptableObject.CreateInstance(type);
-                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, fieldValue);
+                    // An asset of a ScriptableObject's type, or a serializable class's value kept in the field.
+                    var instance = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type);
+                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, Convert(fieldValue, type.GetField(name).FieldType, objects));
                     return instance;
+                case SceneAsset[] assets:
+                    var assetType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                    var values = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(assetType));
+                    foreach (var item in assets) values.Add(Convert(item, assetType, objects));
+                    return type.IsArray ? values.GetType().GetMethod("ToArray").Invoke(values, null) : values;
                 case string text when type.IsEnum:
                     return Enum.Parse(type, text);
                 default:
@@ -195,6 +201,8 @@ namespace Pelberia.UnityHost
                 case "list":
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
+                    // The rest of the line is the path: the names of objects the scripts make may hold spaces.
+                    parts[1] = line.Trim().Substring(parts[0].Length).Trim();
                     var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
                     if (clickable == null) return $"No button at {parts[1]}";
                     var cover = CoveredBy(Find(parts[1]));
@@ -250,10 +258,16 @@ namespace Pelberia.UnityHost
                 !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
         }
 
-        /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
+        /// <summary>
+        /// The active game object at that path (names from its root down, separated by '/'); a path ending
+        /// in #N names the Nth of the objects at that path (from 1), as the list shows them.
+        /// </summary>
         public static GameObject Find(string path)
         {
-            return Roots().SelectMany(Descendants).FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out var nth) && nth > 0) path = path.Substring(0, hash);
+            else nth = 1;
+            return Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && PathOf(go) == path).Skip(nth - 1).FirstOrDefault();
         }
 
         /// <summary>

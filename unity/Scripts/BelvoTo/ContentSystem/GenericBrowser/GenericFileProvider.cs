@@ -79,7 +79,11 @@ namespace BelvoTo.ContentSystem.GenericBrowser
             _entries = entries;
             _contentReady = true;
             ResetView = resetView;
-            OnEntriesUpdated?.Invoke();
+            // Filtering the list again (no reset) is asked for by the page that lays the entries out next.
+            if (resetView)
+            {
+                OnEntriesUpdated?.Invoke();
+            }
         }
 
         protected void HandleErrorResult(string error, int requestCounter)
