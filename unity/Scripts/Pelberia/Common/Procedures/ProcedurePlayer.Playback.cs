@@ -841,6 +841,7 @@ namespace Pelberia.Common.Procedures
             var wrappers = JsonConvert.DeserializeObject<List<BaseOperationHandler.OperationInfoWrapper>>(networkMessage.MessageList ?? "[]")
                            ?? new List<BaseOperationHandler.OperationInfoWrapper>();
             var newStates = new List<BaseOperationHandler.OperationInfoWrapper>();
+            var operationDone = false;
             foreach (var wrapper in wrappers)
             {
                 var funcGroup = handler.GetFuncGroup(wrapper.ChangeType);
@@ -848,7 +849,8 @@ namespace Pelberia.Common.Procedures
                 {
                     continue;
                 }
-                var (newState, _) = funcGroup.ApplyChange(funcGroup.GetState(), wrapper.ChangeOrState, selfInit);
+                var (newState, done) = funcGroup.ApplyChange(funcGroup.GetState(), wrapper.ChangeOrState, selfInit);
+                operationDone |= done;
                 newStates.Add(new BaseOperationHandler.OperationInfoWrapper(wrapper.ChangeType, newState));
             }
             networkMessage.MessageList = JsonHelper.ToJson(newStates, false, TypeNameHandling.Auto);
@@ -860,6 +862,11 @@ namespace Pelberia.Common.Procedures
             else
             {
                 SetOperationState(networkMessage);
+            }
+            // A change that leaves the operation's state done (a question completed) finishes the operation.
+            if (operationDone)
+            {
+                handler.RequestFinishExternal();
             }
         }
 
