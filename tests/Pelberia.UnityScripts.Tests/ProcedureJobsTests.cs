@@ -97,6 +97,14 @@ namespace Pelberia.UnityScripts.Tests
 
             undo.UserRedo();
             Assert.Equal("Let the pump settle", procedure.StepGroups[0].Steps[1].ID);
+
+            // Saved to its file, the procedure opens again with the change.
+            var save = manager.SaveToLocalFile();
+            Assert.True(PlayerLoop.Run(() => save.IsCompleted));
+            Assert.Equal((true, null), save.Result);
+            var reopened = ProcedureFileUtils.LoadProcedure(viewer.State.EditorProcedureFilePath.Value);
+            Assert.True(PlayerLoop.Run(() => reopened.IsCompleted));
+            Assert.Equal("Let the pump settle", reopened.Result.Item1.StepGroups[0].Steps[1].ID);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace BelvoTo.UnityUtil
 {
     /// <summary>
     /// Newtonsoft JSON with the app's defaults: nulls left out and no type names unless asked for, and Unity
-    /// colours written as their four channels.
+    /// colours and vectors written as their channels and axes.
     /// </summary>
     public static class JsonHelper
     {
@@ -18,14 +18,14 @@ namespace BelvoTo.UnityUtil
             {
                 TypeNameHandling = typeNameHandling,
                 NullValueHandling = nullValueHandling,
-                Converters = { new ColorConverter() },
+                Converters = { new ColorConverter(), new Vector3Converter() },
             };
             return JsonConvert.SerializeObject(value, typeof(T), indented ? Formatting.Indented : Formatting.None, settings);
         }
 
         public static T FromJson<T>(string json)
         {
-            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { Converters = { new ColorConverter() } });
+            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { Converters = { new ColorConverter(), new Vector3Converter() } });
         }
 
         public static object FromJson(string json, Type type, JsonSerializerSettings settings)
@@ -59,6 +59,32 @@ namespace BelvoTo.UnityUtil
                     channels.Value<float?>("g") ?? 0f,
                     channels.Value<float?>("b") ?? 0f,
                     channels.Value<float?>("a") ?? 1f);
+            }
+        }
+
+        /// <summary>A Unity Vector3 (or a Vector3? that has one) as {"x":..,"y":..,"z":..}; its computed properties (normalized, magnitude) are not written.</summary>
+        public class Vector3Converter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) => objectType == typeof(Vector3) || objectType == typeof(Vector3?);
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                var vector = (Vector3)value;
+                writer.WriteStartObject();
+                writer.WritePropertyName("x");
+                writer.WriteValue(vector.x);
+                writer.WritePropertyName("y");
+                writer.WriteValue(vector.y);
+                writer.WritePropertyName("z");
+                writer.WriteValue(vector.z);
+                writer.WriteEndObject();
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null) return objectType == typeof(Vector3?) ? null : existingValue ?? Vector3.zero;
+                JObject axes = JObject.Load(reader);
+                return new Vector3(axes.Value<float?>("x") ?? 0f, axes.Value<float?>("y") ?? 0f, axes.Value<float?>("z") ?? 0f);
             }
         }
     }
