@@ -238,7 +238,8 @@ namespace Pelberia.UnityHost
                 case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
                     return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
                 case "where" when parts.Length >= 2:
-                    return XrInput.Where(Find(parts[1]), parts[1]);
+                    var at = line.Trim().Substring(parts[0].Length).Trim();
+                    return XrInput.Where(Find(at), at);
                 default:
                     return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
             }
