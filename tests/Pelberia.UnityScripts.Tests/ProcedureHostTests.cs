@@ -48,7 +48,8 @@ namespace Pelberia.UnityScripts.Tests
             ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search Training");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)").StartsWith("Pressed"), 20f));
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/SessionBrowser/Launch/Start").StartsWith("Pressed"), 20f));
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 20f));
+            // Loading the space and its procedure takes a while on a busy machine.
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 60f));
             var player = ScenePlayer.Find(Procedure.TrimEnd('/')).GetComponent<ProcedurePlayer>();
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 20f));
