@@ -124,6 +124,26 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1));
         }
 
+        [Fact]
+        public void PreviousFromTheCompletedProcedureGoesBackToItsLastStepAndThenToTheOneBefore()
+        {
+            var player = LoadedPlayer();
+            player.UserPlayProcedure();
+            Assert.True(PlayerLoop.Run(() => player.State.IsStarted.Value));
+            player.UserNextStep();
+            Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1));
+            player.UserNextStep();
+            Assert.True(PlayerLoop.Run(() => player.State.IsCompleted.Value));
+
+            _ = player.UserPreviousStep();
+            Assert.True(PlayerLoop.Run(() => !player.State.IsCompleted.Value && player.State.StepIndex.Value == 1));
+
+            // Going back leaves the last step's 30 s wait at once.
+            _ = player.UserPreviousStep();
+            Assert.True(PlayerLoop.Run(() => player.State.IsStarted.Value && player.State.StepIndex.Value == 0, 3f));
+            Assert.False(player.State.IsCompleted.Value);
+        }
+
         /// <summary>The procedure file read and set up in a player, as a space with the procedure leaves it.</summary>
         private ProcedurePlayer LoadedPlayer()
         {

@@ -685,7 +685,9 @@ namespace Pelberia.Common.Procedures
         private async Task FinishCurrentStep(PlatformState.Type platform, ProcedureTransitionType transitionType, bool onlyCleanup, CancellationToken token = default)
         {
             var pointers = State.CurrentOperationHandlers.Value ?? new List<ProcedurePlayerState.OperationHandlerPointer>();
-            if (pointers.Count > 0 && !onlyCleanup)
+            // The step left is cut short, also when it is only cleaned up (going back), so its handlers'
+            // start sequences (a timed wait) do not hold the transition.
+            if (pointers.Count > 0)
             {
                 IsAutoPlaying = AutoPlayMode.Quick;
             }
