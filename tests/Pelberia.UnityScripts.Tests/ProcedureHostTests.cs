@@ -35,21 +35,24 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)").StartsWith("Pressed"), 20f));
             Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.WorkspaceJoined, 20f));
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 20f));
-            ScenePlayer.Execute("press UI2D/SessionBrowser/Back");
-            if (PlayerLoop.Run(() => ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button") != null, 2f))
+            // The planned meeting's popup, offered once the meetings are fetched, is put off wherever it comes up.
+            bool Press(string path)
             {
-                ScenePlayer.Execute("press PopupManager/PopupCanvas/RequestPopup/Buttons/Button");
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/SessionBrowser/Back").StartsWith("Pressed"), 3f));
+                if (ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)") != null)
+                {
+                    ScenePlayer.Execute("press PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");
+                }
+                return ScenePlayer.Execute("press " + path).StartsWith("Pressed");
             }
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Back"), 20f));
 
             // The main menu's OPEN card lists the saved spaces; Training bay, started, brings its procedure.
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/Frame/MainMenuButton(Clone): button \"OPEN\""), 20f));
-            ScenePlayer.Execute("press UI2D/SessionBrowser/Frame/MainMenuButton(Clone)#3");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/Frame/MainMenuButton(Clone): button \"OPEN\"") &&
+                Press("UI2D/SessionBrowser/Frame/MainMenuButton(Clone)#3"), 20f));
             ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search Training");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)").StartsWith("Pressed"), 20f));
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/SessionBrowser/Launch/Start").StartsWith("Pressed"), 20f));
-            // Loading the space and its procedure takes a while on a busy machine.
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 60f));
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)"), 20f));
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Launch/Start"), 20f));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 20f));
             var player = ScenePlayer.Find(Procedure.TrimEnd('/')).GetComponent<ProcedurePlayer>();
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 20f));
