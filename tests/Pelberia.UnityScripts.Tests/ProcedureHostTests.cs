@@ -1,4 +1,6 @@
 using System.Linq;
+using BelvoTo.ContentSystem;
+using BelvoTo.ContentSystem.Viewers;
 using Pelberia.Common.Procedures;
 using Pelberia.UnityHost;
 using UnityEngine;
@@ -6,8 +8,8 @@ using UnityEngine;
 namespace Pelberia.UnityScripts.Tests
 {
     /// <summary>
-    /// A procedure opened in the host as a user opens it: the saved space that holds it is started from
-    /// the session browser, and the procedure is played through its panel and question windows.
+    /// Saved spaces started in the host as a user starts them from the session browser: the procedure one
+    /// holds is played through its panel and question windows, and the content another holds shows in its viewers.
     /// </summary>
     public class ProcedureHostTests : System.IDisposable
     {
@@ -16,6 +18,43 @@ namespace Pelberia.UnityScripts.Tests
 
         [Fact]
         public void TheSavedSpacesProcedureIsPlayedAndItsQuestionsAnsweredToItsEnd()
+        {
+            StartSavedSpace("Training");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 20f));
+            var player = ScenePlayer.Find(Procedure.TrimEnd('/')).GetComponent<ProcedurePlayer>();
+
+            // A wrong answer is confirmed and completed, and the next question follows; the right one ends the procedure.
+            ScenePlayer.Execute("press " + Procedure + "Panel/Play");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Is the outlet valve open?\""), 20f));
+            Assert.Equal("Pressed " + Question + "Answers/Answer(Clone)#2", ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)#2"));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Confirm: button \"Confirm\"\n"), 20f));
+            ScenePlayer.Execute("press " + Question + "Confirm");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Question + "Feedback/Wrong/Answer(Clone)") != null, 20f));
+            ScenePlayer.Execute("press " + Question + "Feedback/Complete");
+            Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1 &&
+                ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Which outlet pressure is safe?\""), 20f));
+            Assert.False(player.State.IsCompleted.Value);
+            ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)#1");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Confirm: button \"Confirm\"\n"), 20f));
+            ScenePlayer.Execute("press " + Question + "Confirm");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press " + Question + "Feedback/Complete").StartsWith("Pressed"), 20f));
+            Assert.True(PlayerLoop.Run(() => player.State.IsCompleted.Value, 20f));
+        }
+
+        [Fact]
+        public void TheSavedSpacesModelImageAndDocumentShowInTheirViewers()
+        {
+            StartSavedSpace("Pump");
+
+            var viewers = ContentSpaceManager.Instance.ActiveContentSpace.GetPermanentViewers().OfType<ViewerRoot>().ToDictionary(v => v.ContentViewerSetup.Title, v => v.Viewer);
+            Assert.Equal(new[] { "Outlet valve", "Pressure gauge", "Pump manual" }, viewers.Keys.OrderBy(t => t));
+            Assert.Equal("Valve", ((ModelViewer)viewers["Outlet valve"]).Model.transform.GetChild(0).name);
+            Assert.Equal(4, ((Base2DViewer)viewers["Pressure gauge"]).Texture.width);
+            Assert.Equal(2, ((DocumentViewer)viewers["Pump manual"]).PageCount);
+        }
+
+        /// <summary>Signs in, joins the workspace and starts the saved space found by the search words, as a user does in the host.</summary>
+        private static void StartSavedSpace(string search)
         {
             XrBackend.Start();
             ScenePlayer.LoadStartScene();
@@ -46,33 +85,14 @@ namespace Pelberia.UnityScripts.Tests
             }
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Back"), 20f));
 
-            // The main menu's OPEN card lists the saved spaces; Training bay, started, brings its procedure.
+            // The main menu's OPEN card lists the saved spaces; the one searched for is started.
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/Frame/MainMenuButton(Clone): button \"OPEN\"") &&
                 Press("UI2D/SessionBrowser/Frame/MainMenuButton(Clone)#3"), 20f));
-            ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search Training");
+            ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search " + search);
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)"), 20f));
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Launch/Start"), 20f));
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 20f));
-            var player = ScenePlayer.Find(Procedure.TrimEnd('/')).GetComponent<ProcedurePlayer>();
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 20f));
-
-            // A wrong answer is confirmed and completed, and the next question follows; the right one ends the procedure.
-            ScenePlayer.Execute("press " + Procedure + "Panel/Play");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Is the outlet valve open?\""), 20f));
-            Assert.Equal("Pressed " + Question + "Answers/Answer(Clone)#2", ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)#2"));
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Confirm: button \"Confirm\"\n"), 20f));
-            ScenePlayer.Execute("press " + Question + "Confirm");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Question + "Feedback/Wrong/Answer(Clone)") != null, 20f));
-            ScenePlayer.Execute("press " + Question + "Feedback/Complete");
-            Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1 &&
-                ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Which outlet pressure is safe?\""), 20f));
-            Assert.False(player.State.IsCompleted.Value);
-            ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)#1");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Confirm: button \"Confirm\"\n"), 20f));
-            ScenePlayer.Execute("press " + Question + "Confirm");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press " + Question + "Feedback/Complete").StartsWith("Pressed"), 20f));
-            Assert.True(PlayerLoop.Run(() => player.State.IsCompleted.Value, 20f));
         }
 
         public void Dispose()
