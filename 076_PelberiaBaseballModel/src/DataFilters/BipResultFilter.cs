@@ -121,6 +121,21 @@ namespace Pelberia.Baseball.Model.DataFilters
             /// </summary>
             internal static readonly Dictionary<BipSafeResultFilterOption, ICollection<AtBatResult>> Mapping;
 
+            static BipSafeResultFilter()
+            {
+                Mapping = new Dictionary<BipSafeResultFilterOption, ICollection<AtBatResult>>();
+                InitializeMapping(BipSafeResultFilterOption.Single, AtBatResult.Single);
+                InitializeMapping(BipSafeResultFilterOption.Double, AtBatResult.Double, AtBatResult.GroundRuleDouble);
+                InitializeMapping(BipSafeResultFilterOption.Triple, AtBatResult.Triple);
+                InitializeMapping(BipSafeResultFilterOption.HomeRun, AtBatResult.HomeRun, AtBatResult.HomeRunInsideThePark);
+                InitializeMapping(BipSafeResultFilterOption.FieldersChoiceSafe, AtBatResult.FieldersChoiceSafe);
+                InitializeMapping(BipSafeResultFilterOption.Error, AtBatResult.FieldError, AtBatResult.ErrorThrow, AtBatResult.ReachedOnError);
+                InitializeMapping(BipSafeResultFilterOption.AllHits, AtBatResult.Single, AtBatResult.Double, AtBatResult.GroundRuleDouble,
+                    AtBatResult.Triple, AtBatResult.HomeRun, AtBatResult.HomeRunInsideThePark);
+                InitializeMapping(BipSafeResultFilterOption.AllExtraBaseHits, AtBatResult.Double, AtBatResult.GroundRuleDouble, AtBatResult.Triple,
+                    AtBatResult.HomeRun, AtBatResult.HomeRunInsideThePark);
+            }
+
             #region Declaration
 
             internal BipSafeResultFilter(DataFilter dataFilter)
@@ -233,6 +248,25 @@ namespace Pelberia.Baseball.Model.DataFilters
             internal static readonly IEnumerable<BipOutResultFilterOption> ValuesWithoutAll;
             private static readonly IEnumerable<BipOutResultFilterOption> ValuesWithAll;
             internal static readonly Dictionary<BipOutResultFilterOption, ICollection<AtBatResult>> Mapping;
+
+            static BipOutResultFilter()
+            {
+                Mapping = new Dictionary<BipOutResultFilterOption, ICollection<AtBatResult>>();
+                InitializeMapping(BipOutResultFilterOption.Out, AtBatResult.Flyout, AtBatResult.Forceout, AtBatResult.Groundout, AtBatResult.Lineout,
+                    AtBatResult.Popout, AtBatResult.BuntGroundout, AtBatResult.BuntLineout, AtBatResult.BuntPopout, AtBatResult.InfieldFlyRule,
+                    AtBatResult.FoulOut, AtBatResult.BuntOut);
+                InitializeMapping(BipOutResultFilterOption.FieldersChoiceOut, AtBatResult.FieldersChoiceOut);
+                InitializeMapping(BipOutResultFilterOption.DoublePlay, AtBatResult.DoublePlay, AtBatResult.BuntGroundedIntoDoublePlay,
+                    AtBatResult.BuntPopupIntoDoublePlay, AtBatResult.BuntLinedIntoDoublePlay, AtBatResult.FlyBallIntoDoublePlay,
+                    AtBatResult.GroundedIntoDoublePlay, AtBatResult.LinedIntoDoublePlay, AtBatResult.PoppedIntoDoublePlay,
+                    AtBatResult.SacrificeBuntDoublePlay, AtBatResult.SacrificeFlyDoublePlay);
+                InitializeMapping(BipOutResultFilterOption.TriplePlay, AtBatResult.TriplePlay, AtBatResult.GroundedIntoTriplePlay, AtBatResult.LinedIntoTriplePlay);
+                InitializeMapping(BipOutResultFilterOption.SacrificeFly, AtBatResult.SacrificeFly, AtBatResult.SacrificeFlyDoublePlay);
+                InitializeMapping(BipOutResultFilterOption.SacrificeBunt, AtBatResult.SacrificeBunt, AtBatResult.SacrificeBuntDoublePlay);
+                InitializeMapping(BipOutResultFilterOption.Other, AtBatResult.OtherOut, AtBatResult.RunnerOut, AtBatResult.InPlayOut);
+                ValuesWithoutAll = Mapping.Keys.ToArray();
+                ValuesWithAll = ValuesWithoutAll.Append(BipOutResultFilterOption.AllOuts).ToArray();
+            }
 
             #region Declaration
 

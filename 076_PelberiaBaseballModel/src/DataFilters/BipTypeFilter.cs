@@ -91,6 +91,19 @@ public sealed class BipTypeFilter : DataFilterValueFacetGroup<BipTypeFilterOptio
     /// </summary>
     internal static readonly Dictionary<BipTypeFilterOption, ICollection<HitTrajectory>> Mapping = [];
 
+    static BipTypeFilter()
+    {
+        InitializeMapping(BipTypeFilterOption.GroundBall, HitTrajectory.GroundBall);
+        InitializeMapping(BipTypeFilterOption.LineDrive, HitTrajectory.LineDrive);
+        InitializeMapping(BipTypeFilterOption.FlyBall, HitTrajectory.FlyBall);
+        InitializeMapping(BipTypeFilterOption.Flare, HitTrajectory.Flare);
+        InitializeMapping(BipTypeFilterOption.Popup, HitTrajectory.Popup);
+        InitializeMapping(BipTypeFilterOption.Bunt, HitTrajectory.Bunt, HitTrajectory.BuntFlyBall, HitTrajectory.BuntGroundBall,
+            HitTrajectory.BuntLineDrive, HitTrajectory.BuntPopup, HitTrajectory.BuntFlare);
+        InitializeMapping(BipTypeFilterOption.Other, HitTrajectory.None, HitTrajectory.Unknown);
+        InitializeMapping(BipTypeFilterOption.AllFlyBalls, HitTrajectory.FlyBall, HitTrajectory.Flare, HitTrajectory.Popup);
+    }
+
     private static void InitializeMapping(BipTypeFilterOption option, params HitTrajectory[] results)
     {
         Mapping.Add(option, new HashSet<HitTrajectory>(results));

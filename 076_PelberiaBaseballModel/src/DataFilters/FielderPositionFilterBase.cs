@@ -19,6 +19,23 @@ public abstract class FielderPositionFilterBase : DataFilterValueFacetGroup<Fiel
 
     protected readonly DataFilter DataFilter;
 
+    static FielderPositionFilterBase()
+    {
+        Mapping = new Dictionary<FielderPositionFilterOption, ICollection<FieldPosition>>();
+        InitializeMapping(FielderPositionFilterOption.AsPitcher, FieldPosition.Pitcher);
+        InitializeMapping(FielderPositionFilterOption.AsCatcher, FieldPosition.Catcher);
+        InitializeMapping(FielderPositionFilterOption.AsFirstBase, FieldPosition.FirstBaseman);
+        InitializeMapping(FielderPositionFilterOption.AsSecondBase, FieldPosition.SecondBaseman);
+        InitializeMapping(FielderPositionFilterOption.AsThirdBase, FieldPosition.ThirdBaseman);
+        InitializeMapping(FielderPositionFilterOption.AsShortStop, FieldPosition.ShortStop);
+        InitializeMapping(FielderPositionFilterOption.AsLeftFielder, FieldPosition.LeftField);
+        InitializeMapping(FielderPositionFilterOption.AsCenterFielder, FieldPosition.CenterField);
+        InitializeMapping(FielderPositionFilterOption.AsRightFielder, FieldPosition.RightField);
+        InitializeMapping(FielderPositionFilterOption.AsINF, FieldPosition.FirstBaseman, FieldPosition.SecondBaseman, FieldPosition.ThirdBaseman,
+            FieldPosition.ShortStop);
+        InitializeMapping(FielderPositionFilterOption.AsOF, FieldPosition.LeftField, FieldPosition.CenterField, FieldPosition.RightField);
+    }
+
     internal FielderPositionFilterBase(DataFilter dataFilter)
     {
         ArgumentNullException.ThrowIfNull(dataFilter, nameof(dataFilter));

@@ -25,7 +25,7 @@ public sealed class FielderThrowTypeFilter : DataFilterValueFacetGroup<ThrowType
 
         // The predicate is registered before the facets are built from an empty event set.
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, ThrowType>(IsFiltered));
-        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         // ShortSummary is derived from Selected, so bindings are told to refresh on every
         // selection change.
@@ -69,6 +69,14 @@ public sealed class FielderThrowTypeFilter : DataFilterValueFacetGroup<ThrowType
             ThrowType.Unknown => DataFilterResources.Unknown,
             _ => throw new ArgumentOutOfRangeException(nameof(value), value, null),
         };
+
+    /// <summary>The facets are the throw types ranked above, built once; reloads keep them.</summary>
+    public override void CreateFacets(IEnumerable<IMultiGameAtBatEvent> items, bool preserveSelection = false)
+    {
+    }
+
+    protected override IEnumerable<ThrowType> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items)
+        => Enum.GetValues<ThrowType>().Where(v => GetOrder(v) != int.MaxValue).OrderBy(GetOrder);
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
     {

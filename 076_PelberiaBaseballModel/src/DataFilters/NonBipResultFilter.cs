@@ -32,6 +32,21 @@ public sealed class NonBipResultFilter: DataFilterValueFacetGroup<NonBipResultFi
     /// </summary>
     internal static readonly Dictionary<NonBipResultFilterOption, ICollection<AtBatResult>> Mapping = new Dictionary<NonBipResultFilterOption, ICollection<AtBatResult>>();
         
+    static NonBipResultFilter()
+    {
+        InitializeMapping(NonBipResultFilterOption.Strikeout, AtBatResult.Strikeout, AtBatResult.StrikeoutDoublePlay, AtBatResult.StrikeoutLooking,
+            AtBatResult.StrikeoutSwinging, AtBatResult.StrikeoutSafeWildPitch, AtBatResult.StrikeoutSafePassedBall);
+        InitializeMapping(NonBipResultFilterOption.Walk, AtBatResult.Walk);
+        InitializeMapping(NonBipResultFilterOption.IntentionalWalk, AtBatResult.IntentionalWalk);
+        InitializeMapping(NonBipResultFilterOption.HitByPitch, AtBatResult.HitByPitch);
+        InitializeMapping(NonBipResultFilterOption.Interference, AtBatResult.BatterInterference, AtBatResult.CatcherInterference,
+            AtBatResult.FanInterference, AtBatResult.FielderInterference, AtBatResult.RunnerInterference);
+        InitializeMapping(NonBipResultFilterOption.BatterOutOfBox, AtBatResult.BatterOutOfBox);
+        InitializeMapping(NonBipResultFilterOption.Other, AtBatResult.CaughtStealing, AtBatResult.PickedOff, AtBatResult.Balk,
+            AtBatResult.PassedBall, AtBatResult.WildPitch, AtBatResult.RunnerOutAdvanceOnWildPitch, AtBatResult.DefensiveIndifference);
+        ValuesWithoutOther = Mapping.Keys.Where(option => option != NonBipResultFilterOption.Other).ToArray();
+    }
+
     public override string Summary =>
         $"\n{DataFilterResources.NonBIPResult}: {string.Join(", ", Selected.Select(s => EnumToString(s, isShort: false)))}";
 

@@ -70,9 +70,9 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
             TotalPitcherPitchesAfter = dbEvent.PitcherInfo.PitchesCount;
         }
 
-        // Contact is dereferenced here without a null check, unlike the FieldZone line above.
-        // Solid is folded into Medium, so this model never holds Solid.
-        HitQuality = (HitQuality)dbEvent.Contact.ContactImpact;
+        // A pitch with no contact has no hit quality. Solid is folded into Medium, so this model
+        // never holds Solid.
+        HitQuality = (HitQuality)(dbEvent.Contact?.ContactImpact ?? default);
         if (HitQuality == HitQuality.Solid)
             HitQuality = HitQuality.Medium;
 
@@ -153,7 +153,7 @@ internal sealed class MultiGamePitch : MultiGameEvent, ITrackManPitch, IEquatabl
             TotalPitcherPitchesAfter = dbSessionEvent.PitcherInfo.PitchesCount;
         }
 
-        HitQuality = (HitQuality)dbSessionEvent.Contact.ContactImpact;
+        HitQuality = (HitQuality)(dbSessionEvent.Contact?.ContactImpact ?? default);
         if (HitQuality == HitQuality.Solid)
             HitQuality = HitQuality.Medium;
 

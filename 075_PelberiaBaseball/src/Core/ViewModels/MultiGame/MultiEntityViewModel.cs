@@ -402,14 +402,7 @@ public abstract partial class MultiEntityViewModel : ZoneSprayChartsViewModelBas
         if (SelectedChart is not null)
         {
             var chart = SelectedChart;
-            if (chart.DataFilter.IsNew)
-            {
-                // Reset the filter menu after new filter applying
-                InvokeOnUI(() =>
-                {
-                    _dataFilterState.SelectedMenu.Send(DataFilterMenuItem.None);
-                });
-            }
+            var isNew = chart.DataFilter.IsNew;
 
             // A server fetch is needed only when a server-side facet or the token changed;
             // local-only edits just reapply the filter to the loaded data.
@@ -420,6 +413,15 @@ public abstract partial class MultiEntityViewModel : ZoneSprayChartsViewModelBas
             // before they are committed.
             chart.DataFilter.EndEdit();
             filter.UpdateLastValidState(true);
+            if (isNew)
+            {
+                // Reset the filter menu after new filter applying: the scheduler runs it at once on the UI
+                // thread, and the closing editor cancels a filter edit that is not ended yet.
+                InvokeOnUI(() =>
+                {
+                    _dataFilterState.SelectedMenu.Send(DataFilterMenuItem.None);
+                });
+            }
             if (loadServerData)
             {
                 await LoadChartsData([chart], true);
