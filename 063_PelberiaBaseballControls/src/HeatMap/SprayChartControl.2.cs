@@ -19,7 +19,6 @@ namespace Pelberia.Baseball.Controls.HeatMap
 
         public event EventHandler<PitchSelectionEventArgs>? ZoneSelectionChanged;
 
-        private PitchesPresenterBase<IAtBatEventEx, HMPitchGroup>? _sprayPresenter;
         public PitchesPresenterBase<IAtBatEventEx, HMPitchGroup>? SprayChartPitchesPresenter => _sprayPresenter;
 
         protected override void OnApplyTemplate(TemplateAppliedEventArgs e)

@@ -92,7 +92,8 @@ internal static class BaseballServices
         container.Register<IVideoTelemetry, VideoTelemetry>(new PerContainerLifetime());
         // The multi-game and multi-practice chart views get their view models, and the services
         // those take, from the locator.
-        container.Register<IChartsSettingsService, ChartsSettingsService>(new PerContainerLifetime());
+        container.Register<IChartsSettingsService>(_ => new ChartsSettingsService(Converters.GetBrushForPitchType, Converters.GetBrushForHitResult),
+            new PerContainerLifetime());
         container.Register<IZoneSprayChartNamingService, ZoneSprayChartNamingService>(new PerContainerLifetime());
         container.Register<IScoutingContextBuilder, Pelberia.Baseball.Core.Services.Scouting.ScoutingContextBuilder>(new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Data.DataExport.ICsvExportHelper, Pelberia.Baseball.Data.DataExport.CsvExportHelper>(new PerContainerLifetime());
