@@ -5,8 +5,8 @@
 // ("baseballevents", or "baseballpracticeevents" for the practice routes): the view names the event's fields by the
 // program's keywords (ExpressionKeywords), an enum field holding both its name and its number. A report answers one
 // row for each expression (its index is the row's Idd) and each group the expression asks for, with what the report's
-// kind counts over that group's events; a playlist or multi-game render answers the matching events themselves, a pitcher
-// or batter report the players of those events.
+// kind counts over that group's events (an event box score counts plate appearances, its "eventtype" their result); a
+// playlist or multi-game render answers the matching events themselves, a pitcher or batter report the players of those events.
 using Newtonsoft.Json.Linq;
 
 namespace Pelberia.Servers;
@@ -42,6 +42,8 @@ public static class BaseballReportRoutes
         "HomePlate", "HomeRunLeft", "HomeRunLeftCenter", "HomeRunCenter", "HomeRunRightCenter", "HomeRunRight", "HomeRunLeftFoulLine",
         "HomeRunRightFoulLine",
     };
+
+    private static readonly string[] HardSofts = { "None", "Hard", "Soft", "VeryHard", "Medium", "VerySoft" };
 
     private static readonly string[] Positions =
     {
@@ -101,6 +103,11 @@ public static class BaseballReportRoutes
                  {
                      ("pitchcountreport", "count"), ("pitchcountreport/fielder", "count"), ("pitchsummaryreport", "summary"),
                      ("pickoffcountreport", "pickoff"), ("plateappearancereport", "plateappearance"), ("platedisciplinereport", "summary"),
+                     ("eventboxscorereport", "eventboxscore"), ("userscoped/eventboxscorereport", "eventboxscore"),
+                     ("pitchboxscorereport", "pitchboxscore"), ("bipreport", "bip"), ("hittingreport", "hitting"), ("pitchingreport", "pitching"),
+                     ("fieldingreport", "fielding"), ("fieldingreport/fielder", "fielding"), ("fieldingreport/fielder/direction", "fielding"),
+                     ("fieldingreport/fielder/extraeffort", "fielding"), ("throwingreport", "throwing"), ("baserunningreport", "baserunning"),
+                     ("buntsreport", "bunts"), ("buntsreport/fielders", "bunts"),
                  })
             baseball.MapPost($"{route}/render/{{source}}", async (HttpRequest request) =>
             {
@@ -140,6 +147,12 @@ public static class BaseballReportRoutes
     internal static IEnumerable<JObject> Report(Store store, string collection, JToken expressions, string kind)
     {
         var events = store.All(collection).Select(e => (Event: e, View: View(store, e))).ToList();
+        if (kind == "eventboxscore")
+        {
+            // An event box score counts plate appearances: its "eventtype" is the plate appearance's result.
+            events = events.Where(e => e.View["atbattype"] != null).ToList();
+            events.ForEach(e => e.View["eventtype"] = e.View["atbattype"]);
+        }
         var texts = Texts(expressions);
         for (var i = 0; i < texts.Count; i++)
         {
@@ -151,6 +164,8 @@ public static class BaseballReportRoutes
                 var first = group.First();
                 var row = Data(group.Select(e => e.Event).ToList(), kind);
                 var id = new JObject { ["Idd"] = i };
+                foreach (var any in AnyValues.GetValueOrDefault(kind, Array.Empty<string>()))
+                    id[any] = -1;
                 foreach (var field in query.Groups)
                     Identify(row, id, first.Event, first.View, field);
                 row["Id"] = id;
@@ -192,6 +207,15 @@ public static class BaseballReportRoutes
                 id["Gameid"] = e["Game"]?["Iid"];
                 row["Game"] = e["Game"];
                 break;
+            case "trajectory":
+            case "hardsoft":
+            case "fieldingthrowtoposition":
+                id[field.ToLowerInvariant() switch { "trajectory" => "Trajectory", "hardsoft" => "HardSoft", _ => "ThrowToPosition" }] =
+                    PossessionQuery.Values(view, field).Select(v => (int?)(v.Type == JTokenType.Integer ? v : null)).FirstOrDefault(v => v != null) ?? 0;
+                break;
+            case "eventtype":
+                id["Type"] = PossessionQuery.Values(view, field).Select(v => (int?)(v.Type == JTokenType.Integer ? v : null)).FirstOrDefault(v => v != null) ?? 0;
+                break;
             case "offensiveteam":
             case "defensiveteam":
                 var team = e[field.ToLowerInvariant() == "offensiveteam" ? "OffenseTeam" : "DefenseTeam"];
@@ -232,9 +256,237 @@ public static class BaseballReportRoutes
                     ["Chase"] = CountGrid(swings.Where(e => !InZone(e))),
                     ["Bip"] = CountGrid(pitches.Where(e => Result(e, "Bip", "BallInPlay"))),
                 };
+            case "eventboxscore":
+                return new JObject { ["Total"] = events.Count };
+            case "pitchboxscore":
+                bool Is(JObject e, params string[] results) => results.Contains((string)e["Pitch"]?["PitchResult"], StringComparer.OrdinalIgnoreCase);
+                var swung = pitches.Where(e => Is(e, Swings)).ToList();
+                return new JObject
+                {
+                    ["Total"] = pitches.Count, ["Ball"] = pitches.Count(e => Is(e, "Ball", "HitByPitch")), ["Strike"] = pitches.Count(e => !Is(e, "Ball", "HitByPitch")),
+                    ["Swing"] = swung.Count, ["Miss"] = swung.Count(e => Is(e, "StrikeSwinging", "SwingingStrike")), ["Chase"] = swung.Count(e => !InZone(e)),
+                    ["AverageSpeed"] = pitches.Select(e => (double?)e["Pitch"]?["PitchSpeedMph"]).Where(v => v != null).DefaultIfEmpty().Average(),
+                };
+            case "bip":
+                return BallsInPlay(pitches);
+            case "hitting":
+                return ByTrajectory(events.Where(e => e["Contact"] is JObject).ToList(), HittingGrid);
+            case "pitching":
+                return Pitching(pitches);
+            case "fielding":
+                return ByTrajectory(events.Where(e => e["Touches"] is JArray { Count: > 0 }).ToList(), FieldingGrid);
+            case "throwing":
+                var thrown = events.Where(e => e["Contact"] is JObject).ToList();
+                return new JObject
+                {
+                    ["Overall"] = ThrowingGrid(thrown),
+                    ["BipSafe"] = ThrowingGrid(thrown.Where(e => Safe(e))),
+                    ["BipOut"] = ThrowingGrid(thrown.Where(e => !Safe(e))),
+                    ["BipThrowingError"] = ThrowingGrid(thrown.Where(e => Result(e, "ErrorThrow"))),
+                };
+            case "baserunning":
+                return BaseRunning(events);
+            case "bunts":
+                return Bunts(events);
             default:
                 return PlateAppearances(events);
         }
+    }
+
+    /// <summary>The id fields a report reads as "any" (-1) where the expression does not group by them.</summary>
+    private static readonly Dictionary<string, string[]> AnyValues = new()
+    {
+        ["eventboxscore"] = new[] { "Trajectory", "Type" },
+        ["pitchboxscore"] = new[] { "Kind" },
+        ["fielding"] = new[] { "HardSoft", "FieldingType", "FieldingExtraEffort", "FieldingDirections" },
+    };
+
+    private static readonly string[] Swings = { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" };
+    private static readonly HashSet<string> Fastballs = new(StringComparer.OrdinalIgnoreCase) { "Fastball", "FastballFourSeam", "FastballTwoSeam" };
+    private static readonly HashSet<string> BreakingBalls = new(StringComparer.OrdinalIgnoreCase)
+        { "Curveball", "Slider", "Cutter", "KnuckleCurve", "Slurve", "Sweeper", "BackdoorCurve", "DropCurve", "Screwball", "Gyroball", "Sinker" };
+    private static readonly HashSet<string> OffSpeed = new(StringComparer.OrdinalIgnoreCase) { "Changeup", "Splitter", "Forkball", "OffSpeed", "Eephus", "Knuckleball" };
+    private static readonly HashSet<string> SafeOnBall = new(StringComparer.OrdinalIgnoreCase) { "FieldError", "ErrorThrow", "FieldersChoice", "FieldersChoiceSafe" };
+    private static readonly string[] Trajectory = { "GroundBall", "LineDrive", "FlyBall", "Flare", "Popup" };
+
+    private static bool Result(JObject e, params string[] results) => results.Contains((string)e["PlateAppearanceResult"], StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>A ball in play on which the batter reached base.</summary>
+    private static bool Safe(JObject e) => Hits.Contains((string)e["PlateAppearanceResult"] ?? "") || SafeOnBall.Contains((string)e["PlateAppearanceResult"] ?? "");
+
+    private static string ContactType(JObject e) => (string)e["Contact"]?["ContactType"] ?? "";
+
+    /// <summary>A report's grids by the ball in play's trajectory (bunts together, the rest as Other).</summary>
+    private static JObject ByTrajectory(List<JObject> events, Func<IEnumerable<JObject>, JObject> grid)
+    {
+        var result = new JObject
+        {
+            ["Overall"] = grid(events),
+            ["Bunt"] = grid(events.Where(e => ContactType(e).StartsWith("Bunt", StringComparison.OrdinalIgnoreCase))),
+            ["Other"] = grid(events.Where(e => !ContactType(e).StartsWith("Bunt", StringComparison.OrdinalIgnoreCase) && !Trajectory.Contains(ContactType(e)))),
+        };
+        foreach (var trajectory in Trajectory)
+            result[trajectory == "Popup" ? "PopUp" : trajectory] = grid(events.Where(e => ContactType(e) == trajectory));
+        return result;
+    }
+
+    /// <summary>The balls in play of a group by how hard they were hit.</summary>
+    private static JObject HittingGrid(IEnumerable<JObject> events)
+    {
+        var list = events.ToList();
+        int Impact(params string[] impacts) => list.Count(e => impacts.Contains((string)e["Contact"]?["ContactImpact"], StringComparer.OrdinalIgnoreCase));
+        return new JObject
+        {
+            ["AllBIP"] = list.Count, ["HardHit"] = Impact("Hard", "VeryHard"), ["MediumHit"] = Impact("Medium"), ["SoftHit"] = Impact("Soft"),
+            ["VerySoftHit"] = Impact("VerySoft"), ["OtherHit"] = list.Count - Impact("Hard", "VeryHard", "Medium", "Soft", "VerySoft"),
+        };
+    }
+
+    /// <summary>The fielders' touches of a group's balls in play, by how the play ended.</summary>
+    private static JObject FieldingGrid(IEnumerable<JObject> events)
+    {
+        var list = events.ToList();
+        var outs = list.Where(e => !Safe(e)).ToList();
+        var safe = list.Where(Safe).ToList();
+        var doublePlays = outs.Count(e => ((string)e["PlateAppearanceResult"] ?? "").Contains("Play", StringComparison.OrdinalIgnoreCase));
+        var sacrifices = outs.Count(e => Result(e, "SacrificeBunt", "SacrificeFly"));
+        var fcOuts = outs.Count(e => Result(e, "FieldersChoiceOut"));
+        var hits = safe.Count(e => Hits.Contains((string)e["PlateAppearanceResult"]));
+        var fcSafe = safe.Count(e => Result(e, "FieldersChoice", "FieldersChoiceSafe"));
+        var errors = safe.Count(e => Result(e, "FieldError", "ErrorThrow"));
+        return new JObject
+        {
+            ["AllFieldingTouches"] = list.Sum(e => ((JArray)e["Touches"]).Count), ["BipOut"] = outs.Count, ["AllOut"] = outs.Count - fcOuts - sacrifices - doublePlays,
+            ["FCOut"] = fcOuts, ["Sacrifice"] = sacrifices, ["DoubleOrTriplePlay"] = doublePlays, ["OtherOut"] = 0,
+            ["BipSafe"] = safe.Count, ["Hits"] = hits, ["FCSafe"] = fcSafe, ["FieldingErrors"] = errors, ["OtherSafe"] = safe.Count - hits - fcSafe - errors,
+        };
+    }
+
+    /// <summary>The throws the fielders made on a group's balls in play, by the base thrown to.</summary>
+    private static JObject ThrowingGrid(IEnumerable<JObject> events)
+    {
+        var throws = events.SelectMany(e => (e["Touches"] as JArray ?? new JArray()).OfType<JObject>()).Select(t => t["Thrown"]).OfType<JObject>()
+            .Select(t => (string)t["ThrowToBase"] ?? "").ToList();
+        int To(params string[] bases) => throws.Count(b => bases.Contains(b, StringComparer.OrdinalIgnoreCase));
+        return new JObject
+        {
+            ["AllThrows"] = throws.Count, ["ToFirstBase"] = To("FirstBase"), ["ToSecondBase"] = To("SecondBase"), ["ToThirdBase"] = To("ThirdBase"),
+            ["ToHome"] = To("HomePlate", "Home"), ["ToCutoff"] = throws.Count - To("FirstBase", "SecondBase", "ThirdBase", "HomePlate", "Home"),
+        };
+    }
+
+    /// <summary>A group's pitches by their result and the trajectory of the ball in play, each by the kind of pitch.</summary>
+    private static JObject Pitching(List<JObject> pitches)
+    {
+        JObject Grid(IEnumerable<JObject> some)
+        {
+            var kinds = some.Select(e => (string)e["Pitch"]?["PitchKind"] ?? "").ToList();
+            var fastballs = kinds.Count(Fastballs.Contains);
+            var breaking = kinds.Count(BreakingBalls.Contains);
+            var offSpeed = kinds.Count(OffSpeed.Contains);
+            return new JObject
+            {
+                ["AllPitches"] = kinds.Count, ["Fastballs"] = fastballs, ["BreakingBalls"] = breaking, ["OffSpeed"] = offSpeed,
+                ["Other"] = kinds.Count - fastballs - breaking - offSpeed,
+            };
+        }
+        bool Is(JObject e, params string[] results) => results.Contains((string)e["Pitch"]?["PitchResult"], StringComparer.OrdinalIgnoreCase);
+        var result = ByTrajectory(pitches.Where(e => e["Contact"] is JObject).ToList(), Grid);
+        result["Overall"] = Grid(pitches);
+        result["Ball"] = Grid(pitches.Where(e => Is(e, "Ball", "HitByPitch")));
+        result["Strike"] = Grid(pitches.Where(e => !Is(e, "Ball", "HitByPitch")));
+        result["Swing"] = Grid(pitches.Where(e => Is(e, Swings)));
+        result["SwingAndMiss"] = Grid(pitches.Where(e => Is(e, "StrikeSwinging", "SwingingStrike")));
+        result["Foul"] = Grid(pitches.Where(e => Is(e, "Foul")));
+        result["Bip"] = Grid(pitches.Where(e => Is(e, "Bip", "BallInPlay")));
+        return result;
+    }
+
+    /// <summary>A group's pitches and balls in play by outcome, each with the batting average, BABIP and slugging of its plate appearances.</summary>
+    private static JObject BallsInPlay(List<JObject> pitches)
+    {
+        JObject Count(IEnumerable<JObject> some)
+        {
+            var list = some.ToList();
+            var ends = list.Where(e => !string.IsNullOrEmpty((string)e["PlateAppearanceResult"])).ToList();
+            int Of(params string[] results) => ends.Count(e => results.Contains((string)e["PlateAppearanceResult"], StringComparer.OrdinalIgnoreCase));
+            var ab = ends.Count(e => !NotAtBats.Contains((string)e["PlateAppearanceResult"]));
+            var hits = ends.Count(e => Hits.Contains((string)e["PlateAppearanceResult"]));
+            var homeRuns = Of("HomeRun", "HomeRunInsideThePark");
+            var bases = Of("Single") + 2 * Of("Double", "GroundRuleDouble") + 3 * Of("Triple") + 4 * homeRuns;
+            double Ratio(double a, double b) => b <= 0 ? 0 : Math.Round(a / b, 3);
+            return new JObject
+            {
+                ["Count"] = list.Count, ["Avg"] = Ratio(hits, ab), ["BaBip"] = Ratio(hits - homeRuns, ab - Of("Strikeout") - homeRuns + Of("SacrificeFly")),
+                ["Slg"] = Ratio(bases, ab),
+            };
+        }
+        var bip = pitches.Where(e => e["Contact"] is JObject).ToList();
+        var safe = bip.Where(Safe).ToList();
+        var outs = bip.Where(e => !Safe(e)).ToList();
+        return new JObject
+        {
+            ["TotalPitches"] = pitches.Count, ["Pitches"] = Count(pitches), ["Bip"] = Count(bip),
+            ["GroundBall"] = Count(bip.Where(e => ContactType(e) == "GroundBall")), ["LineDrive"] = Count(bip.Where(e => ContactType(e) == "LineDrive")),
+            ["FlyBall"] = Count(bip.Where(e => ContactType(e) == "FlyBall")), ["Flare"] = Count(bip.Where(e => ContactType(e) == "Flare")),
+            ["PopUp"] = Count(bip.Where(e => ContactType(e) == "Popup")), ["Bunt"] = Count(bip.Where(e => ContactType(e).StartsWith("Bunt"))),
+            ["BipSafe"] = Count(safe), ["H"] = Count(safe.Where(e => Hits.Contains((string)e["PlateAppearanceResult"]))),
+            ["Single"] = Count(safe.Where(e => Result(e, "Single"))), ["Double"] = Count(safe.Where(e => Result(e, "Double", "GroundRuleDouble"))),
+            ["Triple"] = Count(safe.Where(e => Result(e, "Triple"))), ["Hr"] = Count(safe.Where(e => Result(e, "HomeRun", "HomeRunInsideThePark"))),
+            ["Roe"] = Count(safe.Where(e => Result(e, "FieldError", "ErrorThrow"))), ["FcSafe"] = Count(safe.Where(e => Result(e, "FieldersChoice", "FieldersChoiceSafe"))),
+            ["BipSafeOther"] = Count(Array.Empty<JObject>()), ["BipOut"] = Count(outs),
+            ["Out"] = Count(outs.Where(e => Result(e, "Flyout", "Groundout", "Lineout", "Popout", "Forceout"))),
+            ["FcOut"] = Count(outs.Where(e => Result(e, "FieldersChoiceOut"))), ["Sac"] = Count(outs.Where(e => Result(e, "SacrificeBunt"))),
+            ["Sf"] = Count(outs.Where(e => Result(e, "SacrificeFly"))),
+            ["DoublePlay"] = Count(outs.Where(e => ((string)e["PlateAppearanceResult"] ?? "").Contains("Play", StringComparison.OrdinalIgnoreCase))),
+            ["BipOutOther"] = Count(Array.Empty<JObject>()),
+        };
+    }
+
+    /// <summary>The stolen bases and their attempts of a group's events, by the count they came in.</summary>
+    private static JObject BaseRunning(List<JObject> events)
+    {
+        JObject Grid(IEnumerable<JObject> some)
+        {
+            var steals = some.SelectMany(e => e["Runners"]?["Steals"] as JArray ?? new JArray()).OfType<JObject>().ToList();
+            var stolen = steals.Count(s => (bool?)s["Safe"] == true);
+            return new JObject { ["SbAttempts"] = steals.Count, ["Sb"] = stolen, ["Cs"] = steals.Count - stolen, ["Rg"] = 0, ["Di"] = 0 };
+        }
+        int Balls(JObject e) => (int?)e["Count"]?["Balls"] ?? 0;
+        int Strikes(JObject e) => (int?)e["Count"]?["Strikes"] ?? 0;
+        var names = new[] { "Zero", "One", "Two", "Three" };
+        var result = new JObject
+        {
+            ["Overall"] = Grid(events), ["Ahead"] = Grid(events.Where(e => Strikes(e) > Balls(e))), ["Behind"] = Grid(events.Where(e => Balls(e) > Strikes(e))),
+            ["Even"] = Grid(events.Where(e => Balls(e) == Strikes(e))), ["FirstPitchStrikes"] = Grid(events.Where(e => Balls(e) == 0 && Strikes(e) == 0)),
+            ["HittersCount"] = Grid(events.Where(e => Balls(e) > Strikes(e))), ["TwoStrikes"] = Grid(events.Where(e => Strikes(e) == 2)),
+            ["TwoStrikesExclThreeTwo"] = Grid(events.Where(e => Strikes(e) == 2 && Balls(e) != 3)),
+        };
+        for (var b = 0; b <= 3; b++)
+            for (var s = 0; s <= 2; s++)
+                result[names[b] + names[s]] = Grid(events.Where(e => Balls(e) == b && Strikes(e) == s));
+        return result;
+    }
+
+    /// <summary>The bunts of a group's plate appearances: shown, offered, put in play and how they ended.</summary>
+    private static JObject Bunts(List<JObject> events)
+    {
+        var bunts = events.Where(e => ContactType(e).StartsWith("Bunt", StringComparison.OrdinalIgnoreCase)).ToList();
+        var sacrifices = bunts.Where(e => Result(e, "SacrificeBunt", "SacrificeBuntDoublePlay")).ToList();
+        var hitBunts = bunts.Except(sacrifices).ToList();
+        JObject Grid(List<JObject> some, string success, Func<JObject, bool> succeeded) => new()
+        {
+            ["ShowingBunt"] = some.Count, ["Attempt"] = some.Count, ["Bip"] = some.Count, [success] = some.Count(succeeded), ["Other"] = some.Count(e => !succeeded(e)),
+        };
+        var empty = new List<JObject>();
+        return new JObject
+        {
+            ["Overall"] = new JObject { ["ShowingBunt"] = bunts.Count, ["Offer"] = bunts.Count, ["Result"] = bunts.Count(e => (bool?)e["LastEventInAtbat"] == true), ["Bip"] = bunts.Count },
+            ["SacrificeBuntAttemptAll"] = Grid(sacrifices, "Success", _ => true), ["SacrificeBuntAttemptNormal"] = Grid(sacrifices, "Success", _ => true),
+            ["SacrificeBuntAttemptSafety"] = Grid(empty, "Success", _ => true), ["SacrificeBuntAttemptSuicide"] = Grid(empty, "Success", _ => true),
+            ["HitBuntAttemptAll"] = Grid(hitBunts, "Hit", Safe), ["HitBuntAttemptStandard"] = Grid(hitBunts, "Hit", Safe),
+            ["HitBuntAttemptDrag"] = Grid(empty, "Hit", Safe), ["HitBuntAttemptPush"] = Grid(empty, "Hit", Safe),
+        };
     }
 
     /// <summary>The pitches of a group by the count they were thrown in.</summary>
@@ -418,7 +670,7 @@ public static class BaseballReportRoutes
         {
             view["trajectory"] = Both(Trajectories, contact["ContactType"]);
             view["fieldzone"] = Both(FieldZones, contact["FieldZone"]);
-            view["hardsoft"] = contact["ContactImpact"];
+            view["hardsoft"] = Both(HardSofts, contact["ContactImpact"]);
             view["exitspeed"] = contact["ExitSpeedMph"];
             view["launchangle"] = contact["LaunchAngleDegrees"];
             view["hitexitdirectionangle"] = contact["ExitDirectionAngle"];

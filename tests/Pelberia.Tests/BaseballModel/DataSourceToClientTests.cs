@@ -20,10 +20,11 @@ public class DataSourceToClientTests
         Assert.ThrowsAny<Exception>(() => DataSourceType.Unknown.ToSynergyClient());
     }
 
-    // The player editor's search asks for the multi-game charts' default source by the games' own events.
+    // The player editor's search asks for the multi-game charts' and the data panel's default sources by the games' own events.
     [Fact]
     public void ServerSourceSearchesTheGamesOwnEvents()
     {
         Assert.Equal(global::LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia, DataSourceType.Server.ToSynergyClientConsolidated());
+        Assert.Equal(global::LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia, DataSourceType.MultiGame.ToSynergyClientConsolidated());
     }
 }

@@ -105,11 +105,12 @@ namespace Pelberia.Baseball.Model
         {
             switch (value)
             {
-                // The game chooser's sources (Schedule, Teams) and the multi-game charts' Server read the games' own logged events.
+                // The game chooser's sources (Schedule, Teams), the multi-game charts' Server and the data panel's MultiGame read the games' own logged events.
                 case DataSourceType.Schedule:
                 case DataSourceType.Teams:
                 case DataSourceType.Pelberia:
                 case DataSourceType.Server:
+                case DataSourceType.MultiGame:
                     return LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia;
                 case DataSourceType.MLB:
                 case DataSourceType.Mlb:
