@@ -101,8 +101,10 @@ public static class SharedAreas
     {
         const string storages = "applicationstorages";
 
+        // The user's own storages and those their owners shared with the user (a permission naming the user).
         config.MapGet("/{userId}/{appId}/{directory}/applicationstorages", (HttpRequest request, string userId, string appId, string directory) =>
-            Wire.Paged(store.Where(storages, s => (string)s["Userid"] == userId && InDirectory(s, appId, directory)), request));
+            Wire.Paged(store.Where(storages, s => ((string)s["Userid"] == userId
+                || (s["Permissions"] as JArray ?? new JArray()).Any(p => (string)p["UserId"] == userId)) && InDirectory(s, appId, directory)), request));
 
         config.MapGet("/teams/{teamId}/{appId}/{directory}/applicationstorages", (HttpRequest request, string teamId, string appId, string directory) =>
             Wire.Paged(store.Where(storages, s => TeamOf(store, s) == teamId && InDirectory(s, appId, directory)), request));
@@ -156,6 +158,12 @@ public static class SharedAreas
             storage["Updated"] = DateTime.UtcNow;
             store.Replace(storages, storage);
             return Wire.Ok();
+        });
+
+        config.MapDelete("/applicationstorages/bulk", async (HttpRequest request) =>
+        {
+            var ids = (await Wire.Body(request) as JArray ?? new JArray()).Select(id => (string)id).ToList();
+            return ids.Count(id => store.Remove(storages, id)) == ids.Count ? Wire.Ok() : Wire.Fail("Some application storages were not found.");
         });
 
         config.MapDelete("/applicationstorages/{id}", (string id) =>

@@ -232,11 +232,15 @@ namespace Pelberia.Baseball.App.DataFilters
 
         private void AutoCompleteControlOnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Must run before the text is cleared on the next line, or null would be stored
-            // instead of the chosen text.
+            // Must run before the text is cleared, or null would be stored instead of the chosen text.
+            // The text is cleared and the list closed after the selection has reached the view model:
+            // clearing the text clears the box's selected item, which the binding would pass on instead.
             _lastSelection = autoCompleteControl.Text;
-            ClearAfterSearchFinish();
-            autoCompleteControl.IsDropDownOpen = false;
+            Avalonia.Threading.Dispatcher.UIThread.Post(() =>
+            {
+                ClearAfterSearchFinish();
+                autoCompleteControl.IsDropDownOpen = false;
+            });
         }
 
         private void ClearAfterSearchFinish()
