@@ -221,9 +221,12 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
                 OnEditLoaded(row);
             }
 
+            _isLoaded = true;
             await OnRefreshCompleted();
         });
     }
+
+    private bool _isLoaded;
 
     protected virtual Task<IEnumerable<CustomerEditState>> GetAllEditsAsync() => DataProvider.Edits.GetAll();
 
@@ -288,7 +291,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     {
         switch (operation.Action)
         {
-            case CustomerEditOperation.OperationState.AddData:
+            // Edits added before the panel's first load are listed by that load.
+            case CustomerEditOperation.OperationState.AddData when _isLoaded:
                 AddEdits(operation.Edits.Where(x => CanHandleEditType(x.Data.EditType)
                                                     && Items.All(row => row.EditId != x.Data.Id)));
                 break;

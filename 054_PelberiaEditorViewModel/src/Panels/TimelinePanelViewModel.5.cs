@@ -277,7 +277,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
         // Auto-play is skipped in live preview, without a row perspective, or when the player
         // already has media, so the current playback is never replaced.
         if (_mediaControlState.IsLivePreview ||
-            Perspectives.SelectedRowPerspective == null ||
+            Perspectives?.SelectedRowPerspective == null ||
             PlayerState.HasMedia)
         {
             return;

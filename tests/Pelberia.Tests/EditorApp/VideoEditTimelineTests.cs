@@ -3,7 +3,10 @@ using LanvaLix.Editor;
 using Pelberia.Data;
 using Pelberia.Editor;
 using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 
@@ -23,5 +26,45 @@ public class VideoEditTimelineTests
         var bridge = await DependencyResolver.Container.GetService<ITimelineContentBridgeFactory>().Create<CustomerClipRowBaseViewModel>(edit, PresentationViewType.Timeline);
 
         Assert.IsType<TeamSourceEditTimelineBridge>(bridge);
+    }
+
+    [AvaloniaFact]
+    public void A_new_video_edit_opens_in_an_edit_pane_that_loads_without_a_failure()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        // The edit that a live capture or a video import asks for once its dialog is accepted.
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(new EditDataEventArgs(EditType.Video) { Title = "Capture" });
+
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel);
+        Assert.NotNull(RunUntil(() => pane!.View?.IsInitialized == true ? pane : null));
+        // The view's auto-play runs once it is initialized; a failure there closes the pane.
+        var settled = DateTime.UtcNow.AddSeconds(2);
+        RunUntil(() => DateTime.UtcNow > settled ? pane : null);
+        Assert.Equal(EditType.Video, pane!.Edit.Data.EditType);
+        Assert.Same(pane, viewModel.BottomLeftPanelGroup.SelectedPanel);
+        Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void File_new_live_capture_opens_the_capture_dialog_with_the_sdk_devices_and_refuses_an_empty_video_name()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+
+        DependencyResolver.Container.GetService<AppMenuViewModel>().FileCreateLiveCaptureEditCommand.Execute(null);
+
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateLiveCaptureEditDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("Stand-in camera", dialog.SelectedIngestionSource!.Device.NameDisplay);
+        dialog.EditName = "Practice";
+        Assert.True(dialog.HasErrors);
+        dialog.VideoName = "Practice";
+        Assert.False(dialog.HasErrors);
+        Assert.Empty(editor.Errors);
     }
 }

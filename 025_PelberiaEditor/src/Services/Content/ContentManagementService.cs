@@ -853,7 +853,10 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
                     EditType = args.EditType,
                     ClipCount = args.Clips?.Length ?? 0,
                     User = _user.Current.ToRefModel(),
-                    Extended = new Dictionary<string, object>()
+                    Extended = new Dictionary<string, object>(),
+                    Segments = new List<Segment>(),
+                    Bookmarks = new List<Bookmark>(),
+                    MediaSources = string.IsNullOrEmpty(args.AssetId) ? null : [new StreamMediaSource(new HyperAssetLookup { AssetID = args.AssetId })]
                 };
 
                 var newEditState = new CustomerEditState(newEdit);
