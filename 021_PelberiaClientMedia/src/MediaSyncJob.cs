@@ -57,7 +57,11 @@ public class MediaSyncJob : ReactiveObject, IPropertyBagProvider, IDisposable
     private DateTime RetryAt { get; set; }
     private uint RetriesLeft { get; set; } = 3;
 
-    internal CancellationToken CancellationToken => _cancellationToken.Token;
+    /// <summary>
+    /// Taken once from its source, so a job disposed while the sync service still holds it (a live
+    /// capture's job, which the capture disposes when it ends) still answers its token.
+    /// </summary>
+    internal CancellationToken CancellationToken { get; }
 
     private ILogger Logger { get; }
 
@@ -66,6 +70,7 @@ public class MediaSyncJob : ReactiveObject, IPropertyBagProvider, IDisposable
         _id = id ?? Guid.NewGuid();
         Logger = Log.ForContext("MediaSyncJobId", _id);
         _cancellationToken = new CancellationTokenSource().DisposeWith(Subscriptions);
+        CancellationToken = _cancellationToken.Token;
         // Skip(1) drops the value WhenAnyValue emits on subscribe, so OnStateChanged fires only on
         // real changes.
         this.WhenAnyValue(x => x.State).Skip(1).Subscribe(_ =>

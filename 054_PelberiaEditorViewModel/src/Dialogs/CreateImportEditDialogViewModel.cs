@@ -53,7 +53,7 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
     private readonly ILastUsedPathsService _lastUsedPathsService;
 
-    private MediaFileInfoViewModel? _mediaFileInfo;
+    private MediaFileInfoViewModel? _mediaFileInfo = new();
     public List<ImportAction> ImportActions { get; set; }
 
     [Reactive]
