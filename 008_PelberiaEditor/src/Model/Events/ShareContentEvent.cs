@@ -66,10 +66,12 @@ namespace Pelberia.Editor.Model.Events
             Email,
             ExportLocal,
             Csv,
-            Send,
-            Link,
             Export,
-            ExportAndShareViaSynergy
+            ExportAndShareViaSynergy,
+            // The panes' Share (send in the Editor) and Create Link (by e-mail) requests, which the
+            // content panels handle as Synergy and Email.
+            Send = Synergy,
+            Link = Email
         }
     }
 

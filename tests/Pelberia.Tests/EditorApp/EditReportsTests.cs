@@ -1,0 +1,58 @@
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
+using Pelberia.Editor.ViewModel.Panels;
+
+using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// An open edit's reports and share link, through the commands its pane's menu binds (a context menu).
+public class EditReportsTests
+{
+    private static DynamicPaneViewModel OpenPracticeReel(SignedInEditor editor)
+    {
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var row = RunUntil(() => editor.Text("Practice reel"))!;
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var point = row.TranslatePoint(new Point(row.Bounds.Width / 2, row.Bounds.Height / 2), editor.Window)!.Value;
+        editor.Window.MouseMove(point);
+        for (var click = 0; click < 2; click++)
+        {
+            editor.Window.MouseDown(point, MouseButton.Left);
+            editor.Window.MouseUp(point, MouseButton.Left);
+        }
+        return RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel is DynamicPaneViewModel { IsInitialized: true } p ? p : null)!;
+    }
+
+    [AvaloniaFact]
+    public void Create_link_of_an_open_edit_reaches_its_playlist_which_refuses_to_share_an_empty_edit()
+    {
+        using var editor = new SignedInEditor();
+        var pane = OpenPracticeReel(editor);
+
+        pane.SendEditViaEmailCommand.Execute(null);
+
+        var refusal = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!;
+        Assert.Equal("Edit (Practice reel) is empty and cannot be sent.", refusal.Message);
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void Print_user_tags_of_an_open_edit_opens_the_report_preview_with_its_pages()
+    {
+        using var editor = new SignedInEditor();
+        var pane = OpenPracticeReel(editor);
+
+        pane.PrintUserTagsCommand.Execute(null);
+
+        var preview = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ReportPreviewDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("User Tags", preview.Preview.Description);
+        Assert.NotNull(RunUntil(() => preview.Preview.StreamContainers.FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+}
