@@ -43,6 +43,19 @@ public class EditReportsTests
     }
 
     [AvaloniaFact]
+    public void Export_of_an_open_edit_opens_the_export_dialog_for_the_edit()
+    {
+        using var editor = new SignedInEditor();
+        var pane = OpenPracticeReel(editor);
+
+        pane.ExportEditCommand.Execute(null);
+
+        var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("Practice reel", export.EditFolder);
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
     public void Print_user_tags_of_an_open_edit_opens_the_report_preview_with_its_pages()
     {
         using var editor = new SignedInEditor();
