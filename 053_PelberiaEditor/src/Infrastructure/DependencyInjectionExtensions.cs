@@ -67,13 +67,30 @@ namespace Pelberia.Editor.Infrastructure
 
             // Themes and the window logo, over the application's resources
             container.RegisterSingleton<IThemeConfigProvider>(() => new ThemesFileConfigProvider(container.GetService<IThemeProvider>()));
-            container.RegisterSingleton<IThemeTarget>(() => new AvaloniaThemeTarget(
-                container.GetService<IThemeConfigProvider>(), global::Avalonia.Application.Current!.Resources));
+            // The theme's colours go to the application's resources and to the Skia views' colour table.
+            container.RegisterSingleton<IThemeTarget>(() => new CompositeThemeTarget(
+                new AvaloniaThemeTarget(container.GetService<IThemeConfigProvider>(), global::Avalonia.Application.Current!.Resources),
+                new Pelberia.Themes.Skia.SkiaThemeTarget()));
             container.RegisterSingleton<ILogoProvider>(() => new LogoProvider(
                 global::Avalonia.Application.Current!, container.GetService<IEventManager>(), container.GetService<IScopeAccessProvider>()));
 
             container.RegisterSingleton<AppActivityMonitor>();
             container.RegisterSingleton<CreateNewEditService>();
+            // The playlist columns' value converters, under the contracts the columns name.
+            container.RegisterSingleton<ITimeSpanToStringConverter, Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter>();
+            container.RegisterSingleton<ITimeSpanToStringWithHundredsConverter>(() => new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DecimalPlaces = DurationDecimalPlaces.Two });
+            container.RegisterSingleton<IDurationToStringConverter, Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter>();
+            container.RegisterSingleton<IGameClockToStringConverter, Pelberia.Editor.View.ValueConverters.GameClockToStringConverter>();
+            container.RegisterSingleton<IGameDateToStringConverter, Pelberia.Editor.View.ValueConverters.GameDateToStringConverter>();
+            container.RegisterSingleton<IGamePeriodToStringConverter, Pelberia.Editor.View.ValueConverters.GamePeriodToStringConverter>();
+            container.RegisterSingleton<IRoundingNumberConverter, Pelberia.Editor.View.ValueConverters.RoundingNumberConverter>();
+            container.RegisterSingleton<IPelberiaStringToExportConverter, Pelberia.Editor.View.ValueConverters.SynergyStringToExportConverter>();
+            container.RegisterSingleton<ITagsConverter, Pelberia.Editor.View.ValueConverters.TagsConverter>();
+            container.RegisterSingleton<ISportExcludingPlayTypeAndPlayCallTagsConverter, Pelberia.Editor.View.ValueConverters.SportExcludingPlayTypeAndPlayCallTagsConverter>();
+            container.RegisterSingleton<IPlayerTagsConverter, Pelberia.Editor.View.ValueConverters.PlayerTagsConverter>();
+            container.RegisterSingleton<IPlayTypeConverter, Pelberia.Editor.View.ValueConverters.PlayTypeConverter>();
+            container.RegisterSingleton<IPlayCallConverter, Pelberia.Editor.View.ValueConverters.PlayCallConverter>();
+            container.RegisterSingleton<ITeamTagsConverter, Pelberia.Editor.View.ValueConverters.TeamTagsConverter>();
             container.RegisterSingleton<IMessagingService, MessagingService>();
             container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IFilterPopupService, Pelberia.Editor.View.Services.FilterPopupService>();
             container.RegisterSingleton<Pelberia.Editor.View.Services.IPlayerHostService, Pelberia.Editor.View.Services.PlayerHostService>();
