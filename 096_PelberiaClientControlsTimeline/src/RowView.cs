@@ -1,4 +1,8 @@
 using System.Collections.Specialized;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using ReactiveUI;
+using Pelberia.Client.Skia.Extensions;
 using SkiaSharp;
 using Pelberia.Client.Controls.Timeline.Primitives;
 using Pelberia.Client.Controls.Timeline.Styles;
@@ -13,7 +17,7 @@ using Pelberia.Client.Skia.Utilities;
 
 namespace Pelberia.Client.Controls.Timeline;
 
-internal class RowView(BaseTimelineViewModel context, RowViewModel dataContext, INativeHost host) : Grid, IVScrollable
+internal class RowView : Grid, IVScrollable
 {
 	private const string RowNumberColumnName = "RowNumber";
 	private const string NameColumnName = "Name";
@@ -21,7 +25,7 @@ internal class RowView(BaseTimelineViewModel context, RowViewModel dataContext, 
 	private const string ClipsCountColumnName = "ClipsCount";
 	private const string IncidentsColumnName = "Incidents";
 
-	protected readonly BaseTimelineViewModel _context = context;
+	protected readonly BaseTimelineViewModel _context;
 	private double _vScrollOffset = 0;
 
 	private const int NumberColumnIndex = 0;
@@ -36,9 +40,9 @@ internal class RowView(BaseTimelineViewModel context, RowViewModel dataContext, 
 	public int IncidentsColumnIndex => GetColumnDefinitions().IndexOf(c => c.Name == IncidentsColumnName);
 	private int HeaderColumnsCount => GetColumnDefinitions().Count(c => c.Name != IncidentsColumnName);
 
-	protected INativeHost Host { get; } = host;
+	protected INativeHost Host { get; }
 	protected ColorBrush FadingFillBrush { get; }
-	public RowViewModel DataContext { get; } = dataContext;
+	public RowViewModel DataContext { get; }
 
 	internal bool IsVisible => DataContext.IsVisible;
 
@@ -61,6 +65,29 @@ internal class RowView(BaseTimelineViewModel context, RowViewModel dataContext, 
 			parentAbsoluteFrame.Location + LayoutFrame.Location + new SKPoint(0, Convert.ToSingle(_vScrollOffset)),
 			new SKSize(LayoutFrame.Size.Width, LayoutFrame.Size.Height)
 		);
+	}
+
+	/// <summary>
+	/// The row lays out its header and incident cells as it is built, and follows the timeline's
+	/// scale, position and header width, the host's focus and its row's selection, hover and incidents.
+	/// </summary>
+	public RowView(BaseTimelineViewModel context, RowViewModel dataContext, INativeHost host)
+	{
+		_context = context;
+		DataContext = dataContext;
+		Host = host;
+
+		DefineLayout();
+		DefineViews();
+
+		_context.Timing.WhenAnyValue(t => t.Scale).Subscribe(OnScaleChanged).DisposeWith(Disposables);
+		_context.Timing.WhenAnyValue(t => t.Position).Subscribe(OnPositionChanged).DisposeWith(Disposables);
+		_context.WhenAnyValue(c => c.HeaderExtraHorizontalSpace).Skip(1).Subscribe(OnHeaderSizeChanged).DisposeWith(Disposables);
+		Host.WhenAnyValue(h => h.IsKeyboardFocusWithin).Subscribe(OnKeyboardFocusChanged).DisposeWith(Disposables);
+		DataContext.WhenAnyValue(r => r.IsSelected).Subscribe(OnIsSelectedChanged).DisposeWith(Disposables);
+		DataContext.WhenAnyValue(r => r.IsMouseOver).Subscribe(OnIsMouseOverChanged).DisposeWith(Disposables);
+		DataContext.WhenAnyValue(r => r.FillVariant).Subscribe(OnFillVariantChanged).DisposeWith(Disposables);
+		DataContext.Incidents.AggregateBuffer().Subscribe(OnIncidentsCollectionChanged).DisposeWith(Disposables);
 	}
 
 	private void DefineLayout()

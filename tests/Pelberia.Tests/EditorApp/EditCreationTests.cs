@@ -6,6 +6,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using Avalonia.Headless.XUnit;
+using Avalonia.VisualTree;
 
 using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
@@ -35,6 +36,36 @@ public class EditCreationTests
 
         var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel);
         Assert.Equal("Zone press", pane!.Header.Title);
+        Assert.Empty(editor.Errors);
+    }
+}
+
+// An open edit's Timeline view, as its view tab shows it.
+public class EditTimelineViewTests
+{
+    [AvaloniaFact]
+    public void The_timeline_tab_of_an_open_edit_shows_its_timeline_with_the_clips_row()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Timeline);
+
+        var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.TimelinePanel>().FirstOrDefault())!;
+        var timeline = ((TimelineContentViewViewModel)view.DataContext!).TimelinePanel.Timeline;
+        var row = RunUntil(() => timeline.Rows.FirstOrDefault())!;
+
+        // A right click on the row's name opens the row's menu: the row is drawn where the timeline lays it out.
+        var presenter = view.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().Single();
+        var rightClick = new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(100, (float)timeline.HeaderHeight + 10), button: Pelberia.Client.Skia.Interfaces.MouseButton.Right);
+        object? hit = null;
+        Assert.NotNull(RunUntil(() => presenter.ContextMenuProvider.ShouldOpenMenuOnRightClick(rightClick, out hit) ? hit : null));
+        Assert.Same(row, hit);
         Assert.Empty(editor.Errors);
     }
 }
