@@ -123,9 +123,10 @@ namespace Pelberia.Editor.ViewModel.Panels
                     }
 
                 // This guarded case must stay above the plain Synergy case. HLS-backed Synergy
-                // edits share the HLS team-source bridge.
+                // edits and the team's own timelines over their video assets share the HLS team-source bridge.
                 case EditType.PelberiaSourceEdit when edit.GetIsHlsSynergyEdit():
                 case EditType.Hls:
+                case EditType.TeamSourceEdit:
                     return new TeamSourceEditTimelineBridge(editState,
                         _assetLocator,
                         _mediaAssetInfoService,
