@@ -1,41 +1,79 @@
+using LanvaLix.Editor;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
 using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
-using LanvaLix.Editor;
 
 namespace Pelberia.Editor.Services;
 
 /// <summary>
-/// Turns a new-edit request from the menus and panels into the create-edit event. A live capture
-/// or video import request first opens its dialog, starts the capture or the import of each
-/// file, and asks for the edit the dialog chose (none for capture or import only) with the new
-/// video asset.
+/// Turns a new-edit request from the menus and panels into the create-edit event. A new custom
+/// edit or timeline is first named in the edit name dialog, which also offers where it opens (the
+/// last choice is kept in the view options). A live capture or video import request first opens
+/// its dialog, starts the capture or the import of each file, and asks for the edit the dialog
+/// chose (none for capture or import only) with the new video asset.
 /// </summary>
 public class CreateNewEditService : ServiceWithEvents
 {
     private readonly IDependencyInjectionContainer _container;
     private readonly IDialogService _dialogService;
     private readonly ILiveCaptureService _liveCaptureService;
+    private readonly IUserConfigurationService _userConfiguration;
 
     public CreateNewEditService(IEventManager eventManager, IDependencyInjectionContainer container, IDialogService dialogService,
-        ILiveCaptureService liveCaptureService) : base(eventManager)
+        ILiveCaptureService liveCaptureService, IUserConfigurationService userConfiguration) : base(eventManager)
     {
         _container = container;
         _dialogService = dialogService;
         _liveCaptureService = liveCaptureService;
-        Subscribe<NewEditRequestEvent, EditDataEventArgs>(args =>
+        _userConfiguration = userConfiguration;
+        SubscribeAsync<NewEditRequestEvent, EditDataEventArgs>(OnNewEditRequest);
+    }
+
+    private async Task OnNewEditRequest(EditDataEventArgs args)
+    {
+        if (args.IsLiveCapture)
         {
-            if (args.IsLiveCapture)
-                _ = CreateLiveCaptureEdit(args);
-            else if (args.IsImportVideo)
-                _ = CreateImportVideoEdit(args);
+            await CreateLiveCaptureEdit(args);
+            return;
+        }
+
+        if (args.IsImportVideo)
+        {
+            await CreateImportVideoEdit(args);
+            return;
+        }
+
+        if (!string.IsNullOrEmpty(args.Title))
+        {
+            EventsManager.Raise<CreateNewEditEvent, EditDataEventArgs>(args);
+            return;
+        }
+
+        var isTimeline = args.EditType != EditType.CustomEdit;
+        var options = _userConfiguration.Options.Current.ViewOptions;
+        var placement = args.Placement ?? (isTimeline ? options.NewTimelineOpenToPlacement : options.NewCustomEditOpenToPlacement);
+        var dialog = await _dialogService.OpenEnterEditNameWithOpenToDialogAsync(isTimeline ? "New Timeline" : "New Custom Edit", placement);
+        if (!dialog.Accepted)
+        {
+            return;
+        }
+
+        _userConfiguration.Options.Current.Update(x =>
+        {
+            if (isTimeline)
+                x.NewTimelineOpenToPlacement = dialog.SelectedPlacement;
             else
-                EventsManager.Raise<CreateNewEditEvent, EditDataEventArgs>(args);
+                x.NewCustomEditOpenToPlacement = dialog.SelectedPlacement;
         });
+        await _userConfiguration.SaveViewOptions();
+
+        EventsManager.Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(args.EditType, placement: dialog.SelectedPlacement) { Title = dialog.Name.Trim(), Clips = args.Clips });
     }
 
     private async Task CreateLiveCaptureEdit(EditDataEventArgs args)
