@@ -135,8 +135,10 @@ namespace Pelberia.UnityHost
             if (value is SceneCall call)
             {
                 var target = objects[call.Path].GetComponent(FindScriptType(call.Script));
-                var method = target.GetType().GetMethod(call.Method, flags, Type.EmptyTypes);
-                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, null));
+                // A method whose parameters all have defaults is called with them (Unity's listeners pass a serialized value).
+                var method = target.GetType().GetMethods(flags).First(m => m.Name == call.Method && m.GetParameters().All(p => p.IsOptional));
+                var arguments = method.GetParameters().Select(p => p.DefaultValue).ToArray();
+                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, arguments));
                 return;
             }
             var converted = Convert(value, type, objects);
@@ -195,12 +197,14 @@ namespace Pelberia.UnityHost
                 case "list":
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
-                    var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
-                    if (clickable == null) return $"No button at {parts[1]}";
-                    var cover = CoveredBy(Find(parts[1]));
-                    if (cover != null) return $"{parts[1]} is covered by {PathOf(cover)}";
+                    // The path is the rest of the line (popup buttons are named "Button (1)", ...).
+                    var pressed = line.Trim().Substring(parts[0].Length).Trim();
+                    var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
+                    if (clickable == null) return $"No button at {pressed}";
+                    var cover = CoveredBy(Find(pressed));
+                    if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
                     clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-                    return $"Pressed {parts[1]}";
+                    return $"Pressed {pressed}";
                 case "type" when parts.Length >= 2:
                     var field = Find(parts[1])?.GetComponent<TMP_InputField>();
                     if (field == null) return $"No input field at {parts[1]}";

@@ -27,6 +27,10 @@ namespace Pelberia.UnityHost
         /// <summary>Light probes the basic lighting scene bakes (CommonSceneManager counts on 16).</summary>
         public const int BasicLightProbes = 16;
 
+        /// <summary>The picture a space's preview shows when the space has no thumbnail (an asset outside the scene).</summary>
+        private static readonly UnityEngine.Sprite FallbackThumbnail =
+            UnityEngine.Sprite.Create(new UnityEngine.Texture2D(2, 2), new UnityEngine.Rect(0, 0, 2, 2), UnityEngine.Vector2.one * 0.5f);
+
         /// <summary>The objects kept when the start scene is unloaded (PlatformSpecificSetup.ObjectsToKeepAfterLoad).</summary>
         private static readonly SceneRef[] Kept = { new("Setup"), new("Keyboard"), new("Managers"), new("UI2D"), new("Rig") };
 
@@ -71,7 +75,7 @@ namespace Pelberia.UnityHost
             new("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner"),
             new("Managers/PinManager", "PinManager"),
             new("Managers/LmsManager", "LmsManager"),
-            new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher"),
+            new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher", ("_fallbackThumbnail", FallbackThumbnail)),
             new("Managers/MeetingsManager", "MeetingsManager"),
             new("Managers/AudioManager", "AudioManagerBase"),
             new("Managers/RTGApp", "RTGApp"),
@@ -251,7 +255,7 @@ namespace Pelberia.UnityHost
             // live, training and offline space lists) in one browser frame, the side bar, search and sort, and the
             // launch menu of a space; its tiles are made from the prefabs below.
             new("UI2D/SessionBrowser", "SessionBrowser",
-                ("_sessionEntryPrefab", new SceneRef("UI2D/Prefabs/SessionEntry")), ("_newSpaceEntryPrefab", new SceneRef("UI2D/Prefabs/NewSpaceEntry")), ("_existingSpaceEntryPrefab", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry")), ("_templateSpaceEntryPrefab", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry")), ("_mainMenuButtonPrefab", new SceneRef("UI2D/Prefabs/MainMenuButton")), ("_activeMeetingEntryPrefab", new SceneRef("UI2D/Prefabs/SessionEntry")), ("_headlinePrefab", new SceneRef("UI2D/Prefabs/Headline")), ("_newRowPrefab", new SceneRef("UI2D/Prefabs/NewRow")), ("_browserFrame", new SceneRef("UI2D/SessionBrowser/Frame")), ("_sideBar", new SceneRef("UI2D/SessionBrowser/SideBar")), ("_searchField", new SceneRef("UI2D/SessionBrowser/SearchBar/Search")), ("_sessionSortDropdown", new SceneRef("UI2D/SessionBrowser/Sort")), ("_userNameText", new SceneRef("UI2D/SessionBrowser/UserName")), ("_userNameTextUserMenu", new SceneRef("UI2D/SessionBrowser/UserName")), ("_userBackendText", new SceneRef("UI2D/SessionBrowser/Backend")), ("_userBackendTextUserMenu", new SceneRef("UI2D/SessionBrowser/Backend")), ("_listOccluder", new SceneRef("UI2D/SessionBrowser/Occluder")), ("_noLiveMeetingsTextHolder", new SceneRef("UI2D/SessionBrowser/NoLiveMeetings")), ("_noPlannedMeetingsTextHolder", new SceneRef("UI2D/SessionBrowser/NoPlannedMeetings")), ("_listRectHolder", new SceneRef("UI2D/SessionBrowser/Frame")), ("_searchAndSortBar", new SceneRef("UI2D/SessionBrowser/SearchBar")), ("_searchOpenButton", new SceneRef("UI2D/SessionBrowser/SearchBar/Open")), ("_searchCloseButton", new SceneRef("UI2D/SessionBrowser/SearchBar/Close")), ("_btnBackFromNewSession", new SceneRef("UI2D/SessionBrowser/Back")), ("_btnBackFromLiveSession", new SceneRef("UI2D/SessionBrowser/Back")), ("_btnBackFromTrainingSpace", new SceneRef("UI2D/SessionBrowser/Back")), ("_logoutBtn", new SceneRef("UI2D/SessionBrowser/LogOut")), ("_mainMenuMode", new SceneRef("UI2D/SessionBrowser/Pages/MainMenu")), ("_joinSessionMode", new SceneRef("UI2D/SessionBrowser/Pages/Sessions")), ("_newSpaceMode", new SceneRef("UI2D/SessionBrowser/Pages/Spaces")), ("_trainingSpaceMode", new SceneRef("UI2D/SessionBrowser/Pages/Training")), ("_offlineSpaceMode", new SceneRef("UI2D/SessionBrowser/Pages/Offline")), ("_startNewSessionLayout", new SceneRef("UI2D/SessionBrowser/Launch")), ("_toggleableNewSessionBar", new SceneRef("UI2D/SessionBrowser/Pages/Spaces/Tabs")), ("_toggleableLiveSessionBar", new SceneRef("UI2D/SessionBrowser/Pages/Sessions/Tabs")), ("_toggleableTrainingSessionBar", new SceneRef("UI2D/SessionBrowser/Pages/Training/Tabs")), ("_screenSpaceOccluder", new SceneRef("UI2D/SessionBrowser/Occluder")), ("_pinPromptLayout", new SceneRef("UI2D/PinPrompt")), ("_pinPrompt", new SceneRef("UI2D/PinPrompt")), ("_userMenu", new SceneRef("UI2D/SessionBrowser/UserMenu")), ("_userMenuScript", new SceneRef("UI2D/SessionBrowser/UserMenu")),
+                ("_sessionEntryPrefab", new SceneRef("UI2D/Prefabs/SessionEntry")), ("_newSpaceEntryPrefab", new SceneRef("UI2D/Prefabs/NewSpaceEntry")), ("_existingSpaceEntryPrefab", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry")), ("_templateSpaceEntryPrefab", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry")), ("_mainMenuButtonPrefab", new SceneRef("UI2D/Prefabs/MainMenuButton")), ("_activeMeetingEntryPrefab", new SceneRef("UI2D/Prefabs/MeetingEntry")), ("_headlinePrefab", new SceneRef("UI2D/Prefabs/Headline")), ("_newRowPrefab", new SceneRef("UI2D/Prefabs/NewRow")), ("_browserFrame", new SceneRef("UI2D/SessionBrowser/Frame")), ("_sideBar", new SceneRef("UI2D/SessionBrowser/SideBar")), ("_searchField", new SceneRef("UI2D/SessionBrowser/SearchBar/Search")), ("_sessionSortDropdown", new SceneRef("UI2D/SessionBrowser/Sort")), ("_userNameText", new SceneRef("UI2D/SessionBrowser/UserName")), ("_userNameTextUserMenu", new SceneRef("UI2D/SessionBrowser/UserName")), ("_userBackendText", new SceneRef("UI2D/SessionBrowser/Backend")), ("_userBackendTextUserMenu", new SceneRef("UI2D/SessionBrowser/Backend")), ("_listOccluder", new SceneRef("UI2D/SessionBrowser/Occluder")), ("_noLiveMeetingsTextHolder", new SceneRef("UI2D/SessionBrowser/NoLiveMeetings")), ("_noPlannedMeetingsTextHolder", new SceneRef("UI2D/SessionBrowser/NoPlannedMeetings")), ("_listRectHolder", new SceneRef("UI2D/SessionBrowser/Frame")), ("_searchAndSortBar", new SceneRef("UI2D/SessionBrowser/SearchBar")), ("_searchOpenButton", new SceneRef("UI2D/SessionBrowser/SearchBar/Open")), ("_searchCloseButton", new SceneRef("UI2D/SessionBrowser/SearchBar/Close")), ("_btnBackFromNewSession", new SceneRef("UI2D/SessionBrowser/Back")), ("_btnBackFromLiveSession", new SceneRef("UI2D/SessionBrowser/Back")), ("_btnBackFromTrainingSpace", new SceneRef("UI2D/SessionBrowser/Back")), ("_logoutBtn", new SceneRef("UI2D/SessionBrowser/LogOut")), ("_mainMenuMode", new SceneRef("UI2D/SessionBrowser/Pages/MainMenu")), ("_joinSessionMode", new SceneRef("UI2D/SessionBrowser/Pages/Sessions")), ("_newSpaceMode", new SceneRef("UI2D/SessionBrowser/Pages/Spaces")), ("_trainingSpaceMode", new SceneRef("UI2D/SessionBrowser/Pages/Training")), ("_offlineSpaceMode", new SceneRef("UI2D/SessionBrowser/Pages/Offline")), ("_startNewSessionLayout", new SceneRef("UI2D/SessionBrowser/Launch")), ("_toggleableNewSessionBar", new SceneRef("UI2D/SessionBrowser/Pages/Spaces/Tabs")), ("_toggleableLiveSessionBar", new SceneRef("UI2D/SessionBrowser/Pages/Sessions/Tabs")), ("_toggleableTrainingSessionBar", new SceneRef("UI2D/SessionBrowser/Pages/Training/Tabs")), ("_screenSpaceOccluder", new SceneRef("UI2D/SessionBrowser/Occluder")), ("_pinPromptLayout", new SceneRef("UI2D/PinPrompt")), ("_pinPrompt", new SceneRef("UI2D/PinPrompt")), ("_userMenu", new SceneRef("UI2D/SessionBrowser/UserMenu")), ("_userMenuScript", new SceneRef("UI2D/SessionBrowser/UserMenu")),
                 // The cards' pictures (assets outside the scene): none here, in the number the cards take.
                 ("_crossPlatformSprites", new List<UnityEngine.Sprite>(new UnityEngine.Sprite[5])), ("_handheldOnlySprites", new List<UnityEngine.Sprite>(new UnityEngine.Sprite[4]))),
             new("UI2D/SessionBrowser/Frame", "RectTransform"),
@@ -310,6 +314,8 @@ namespace Pelberia.UnityHost
             new("UI2D/SessionBrowser/Pages/Training/Tabs/TemplateSpace/Highlight", null),
             new("UI2D/SessionBrowser/Pages/Offline", null),
             new("UI2D/SessionBrowser/UserMenu", "UserMenu", ("_background", new SceneRef("UI2D/SessionBrowser/UserMenu/Background")), ("_rootMenuCanvasGroup", new SceneRef("UI2D/SessionBrowser/UserMenu/Root")), ("_workspaceMenuCanvasGroup", new SceneRef("UI2D/SessionBrowser/UserMenu/Workspaces")), ("_analyticsCanvasGroup", new SceneRef("UI2D/SessionBrowser/UserMenu/Analytics")), ("_changeWorkspaceButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ChangeWorkspace")), ("_manageWorkspaceButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ManageWorkspace")), ("_tipsTricksButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/TipsTricks")), ("_goOfflineButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/GoOffline")), ("_procedureBuilderButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ProcedureBuilder")), ("_nameAvatarButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/NameAvatar")), ("_legalAnalyticsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/LegalAnalytics")), ("_termsConditionsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/TermsConditions")), ("_mozillaLicenseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/MozillaLicense")), ("_apacheLicenseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ApacheLicense")), ("_deleteUserButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/DeleteUser")), ("_optOutAnalyticsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/OptOutAnalytics")), ("_exitOfflineModeBtn", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ExitOfflineMode")), ("_tipsTricksCloseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/TipsTricksClose")), ("_closeButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/Close")), ("_closeWorkspaceSelectionButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/CloseWorkspaceSelection")), ("_closeLegalAnalyticsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/CloseLegalAnalytics")), ("_fullScreenCloseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/FullScreenClose")), ("_unityAnalytics", new SceneRef("UI2D/SessionBrowser/UserMenu/Analytics/UnityAnalytics")), ("_optOutAnalyticsToggle", new SceneRef("UI2D/SessionBrowser/UserMenu/Analytics/OptOut")), ("_rootMenu", new SceneRef("UI2D/SessionBrowser/UserMenu/RootMenu")), ("_tipsTricksDisplay", new SceneRef("UI2D/SessionBrowser/UserMenu/TipsTricksDisplay")), ("_downloadSpacesForOfflineMenu", new SceneRef("UI2D/SessionBrowser/UserMenu/DownloadSpacesForOfflineMenu")), ("_procedureBuilderMenu", new SceneRef("UI2D/SessionBrowser/UserMenu/ProcedureBuilderMenu")), ("_mainMenuUiRect", new SceneRef("UI2D/SessionBrowser/UserMenu/Root")), ("_versionText", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/Version"))),
+            // The user's name opens the user menu.
+            new("UI2D/SessionBrowser/UserName", "Button", ("onClick", new SceneCall("UI2D/SessionBrowser/UserMenu", "UserMenu", "OpenMenu"))),
             new("UI2D/SessionBrowser/UserMenu/Background", "CanvasGroup"),
             new("UI2D/SessionBrowser/UserMenu/Root", "CanvasGroup"),
             new("UI2D/SessionBrowser/UserMenu/Workspaces", "CanvasGroup"),
@@ -318,6 +324,7 @@ namespace Pelberia.UnityHost
             new("UI2D/SessionBrowser/UserMenu/Root/ManageWorkspace", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/TipsTricks", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/GoOffline", "Button"),
+            new("UI2D/SessionBrowser/UserMenu/Root/GoOffline/Label", "TextMeshProUGUI", ("text", "Go offline")),
             new("UI2D/SessionBrowser/UserMenu/Root/ProcedureBuilder", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/NameAvatar", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/LegalAnalytics", "Button"),
@@ -325,6 +332,7 @@ namespace Pelberia.UnityHost
             new("UI2D/SessionBrowser/UserMenu/Root/MozillaLicense", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/ApacheLicense", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/DeleteUser", "Button"),
+            new("UI2D/SessionBrowser/UserMenu/Root/DeleteUser/Label", "TextMeshProUGUI", ("text", "Delete user")),
             new("UI2D/SessionBrowser/UserMenu/Root/OptOutAnalytics", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/ExitOfflineMode", "Button"),
             new("UI2D/SessionBrowser/UserMenu/Root/TipsTricksClose", "Button"),
@@ -386,6 +394,21 @@ namespace Pelberia.UnityHost
             new("UI2D/Prefabs/SessionEntry/Open", null) { Active = false },
             new("UI2D/Prefabs/SessionEntry/Password/Submit", "Button"),
             new("UI2D/Prefabs/SessionEntry/Password/Input", "TMP_InputField"),
+            // A meeting's card (planned, about to start or live), its start button joining the meeting.
+            new("UI2D/Prefabs/MeetingEntry", "RectTransform"),
+            new("UI2D/Prefabs/MeetingEntry", "Button"),
+            new("UI2D/Prefabs/MeetingEntry", "MeetingsEntryUI", ("_thumbnail", new SceneRef("UI2D/Prefabs/MeetingEntry/Mask/Thumbnail")), ("_mask", new SceneRef("UI2D/Prefabs/MeetingEntry/Mask")), ("_generalOverlay", new SceneRef("UI2D/Prefabs/MeetingEntry/Overlay")), ("_startButton", new SceneRef("UI2D/Prefabs/MeetingEntry")), ("_hoverElement", new SceneRef("UI2D/Prefabs/MeetingEntry")), ("_title", new SceneRef("UI2D/Prefabs/MeetingEntry/Mask/Title/Text")), ("_scheduledTime", new SceneRef("UI2D/Prefabs/MeetingEntry/Mask/Time")), ("_participantNumber", new SceneRef("UI2D/Prefabs/MeetingEntry/Mask/Participants/Text")), ("_inactiveOverlayParent", new SceneRef("UI2D/Prefabs/MeetingEntry/Planned")), ("_timeToMeetingText", new SceneRef("UI2D/Prefabs/MeetingEntry/Planned/TimeTo")), ("_aboutToStartOverlay", new SceneRef("UI2D/Prefabs/MeetingEntry/AboutToStart")), ("_aboutToStartTime", new SceneRef("UI2D/Prefabs/MeetingEntry/AboutToStart/Time")), ("_liveNowOverlay", new SceneRef("UI2D/Prefabs/MeetingEntry/LiveNow"))),
+            new("UI2D/Prefabs/MeetingEntry", "OnHoverElement"),
+            new("UI2D/Prefabs/MeetingEntry/Mask/Thumbnail", "Image"),
+            new("UI2D/Prefabs/MeetingEntry/Mask/Title/Text", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/MeetingEntry/Mask/Time", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/MeetingEntry/Mask/Participants/Text", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/MeetingEntry/Overlay", null),
+            new("UI2D/Prefabs/MeetingEntry/Planned", null),
+            new("UI2D/Prefabs/MeetingEntry/Planned/TimeTo", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/MeetingEntry/AboutToStart", null),
+            new("UI2D/Prefabs/MeetingEntry/AboutToStart/Time", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/MeetingEntry/LiveNow", null),
             new("UI2D/Prefabs/MainMenuButton", "RectTransform"),
             new("UI2D/Prefabs/MainMenuButton", "MainMenuButtonDisplay", ("_button", new SceneRef("UI2D/Prefabs/MainMenuButton")), ("_image", new SceneRef("UI2D/Prefabs/MainMenuButton/Image")), ("_subtitle", new SceneRef("UI2D/Prefabs/MainMenuButton/Subtitle")), ("_handheldOnly", new SceneRef("UI2D/Prefabs/MainMenuButton/HandheldOnly")), ("_sessionCount", new SceneRef("UI2D/Prefabs/MainMenuButton/Count")), ("_title", new SceneRef("UI2D/Prefabs/MainMenuButton/Title")), ("_buttonEffect", new SceneRef("UI2D/Prefabs/MainMenuButton"))),
             new("UI2D/Prefabs/MainMenuButton", "MainMenuButtonEffect", ("_objectToZoom", new SceneRef("UI2D/Prefabs/MainMenuButton/Image")), ("_subtitleText", new SceneRef("UI2D/Prefabs/MainMenuButton/Subtitle")),
@@ -422,7 +445,7 @@ namespace Pelberia.UnityHost
                 ("_previewCloseButton", new SceneRef("UI2D/PinPrompt/Preview/Close")), ("_previewImage", new SceneRef("UI2D/PinPrompt/Preview/Image")),
                 ("_spaceTitle", new SceneRef("UI2D/PinPrompt/Preview/Title")),
                 ("_closePopupParent", new SceneRef("UI2D/PinPrompt/ClosePopup")), ("_confirmCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Confirm")),
-                ("_ignoreCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Ignore"))),
+                ("_ignoreCloseButton", new SceneRef("UI2D/PinPrompt/ClosePopup/Ignore")), ("_fallbackThumbnail", FallbackThumbnail)),
             new("UI2D/PinPrompt/Instruction", "TextMeshProUGUI", ("text", "Enter the code of the space")),
             new("UI2D/PinPrompt/WrongPin", "TextMeshProUGUI"),
             new("UI2D/PinPrompt/Close", "Button"),
@@ -443,7 +466,8 @@ namespace Pelberia.UnityHost
                 ("_thirdInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char3")), ("_fourthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char4")),
                 ("_fifthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char5")), ("_sixthInputChar", new SceneRef("UI2D/PinPrompt/Pin/Char6")),
                 ("_hiddenInputField", new SceneRef("UI2D/PinPrompt/Pin/Input"))),
-            new("UI2D/PinPrompt/Pin", "Animation"),
+            // The prompt's clip the form shakes with when a PIN is refused.
+            new("UI2D/PinPrompt/Pin", "Animation", ("clip", new UnityEngine.AnimationClip { name = "WrongPinAnimation", length = 0.5f })),
             new("UI2D/PinPrompt/Pin", "CanvasGroup"),
             new("UI2D/PinPrompt/Pin/Input", "TMP_InputField", ("textComponent", new SceneRef("UI2D/PinPrompt/Pin/Input/Text"))),
             new("UI2D/PinPrompt/Pin/Input/Text", "TextMeshProUGUI"),
@@ -501,7 +525,7 @@ namespace Pelberia.UnityHost
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
 
-    /// <summary>A listener the scene adds to an event field (a button's onClick): a method without parameters of a script on an object.</summary>
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method of a script on an object, without parameters or with their defaults.</summary>
     public sealed record SceneCall(string Path, string Script, string Method);
 
     /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>

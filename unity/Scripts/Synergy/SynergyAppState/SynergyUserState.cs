@@ -108,7 +108,6 @@ namespace Synergy.SynergyAppState
             LoadedTargetWorkspace,
             Ready,
             GuestMode,
-            DemoMode,
             GET_FILE_LIST_SUCCESFULLY,
             GotResource,
             WorkspaceJoined,
@@ -121,6 +120,8 @@ namespace Synergy.SynergyAppState
             LoggedInAndConfirmedWorkspace = Ready,
             OnOrganizationSelect = DisconnectedWait,
             LoggedInOffline = OfflineLoggedIn,
+            // The meeting lists refresh in this state: the user is in their workspace.
+            DemoMode = WorkspaceJoined,
         }
 
         public enum FlowState
