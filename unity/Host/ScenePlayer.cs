@@ -254,10 +254,16 @@ namespace Pelberia.UnityHost
                 !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
         }
 
-        /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
+        /// <summary>
+        /// The active game object at that path (names from its root down, separated by '/'); "PATH[N]" names the
+        /// Nth, from 1, of the active objects at that path (siblings may share a name, as a list's tiles do).
+        /// </summary>
         public static GameObject Find(string path)
         {
-            return Roots().SelectMany(Descendants).FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+            var numbered = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)\[(\d+)\]$");
+            int skip = numbered.Success ? int.Parse(numbered.Groups[2].Value, CultureInfo.InvariantCulture) - 1 : 0;
+            if (numbered.Success) path = numbered.Groups[1].Value;
+            return Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && PathOf(go) == path).Skip(skip).FirstOrDefault();
         }
 
         /// <summary>

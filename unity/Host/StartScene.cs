@@ -259,7 +259,8 @@ namespace Pelberia.UnityHost
                 // The cards' pictures (assets outside the scene): none here, in the number the cards take.
                 ("_crossPlatformSprites", new List<UnityEngine.Sprite>(new UnityEngine.Sprite[5])), ("_handheldOnlySprites", new List<UnityEngine.Sprite>(new UnityEngine.Sprite[4]))),
             new("UI2D/SessionBrowser/Frame", "RectTransform"),
-            new("UI2D/SessionBrowser/Frame", "GenericBrowserFrame"),
+            new("UI2D/SessionBrowser/Frame", "GenericBrowserFrame", ("_invisibleCloseBtn", new SceneRef("UI2D/SessionBrowser/Frame/CloseArea"))),
+            new("UI2D/SessionBrowser/Frame/CloseArea", "Button") { Active = false },
             new("UI2D/SessionBrowser/SideBar", "RectTransform"),
             new("UI2D/SessionBrowser/SideBar", "GenericBrowserFrame"),
             new("UI2D/SessionBrowser/UserName", "TextMeshProUGUI"),
@@ -382,6 +383,11 @@ namespace Pelberia.UnityHost
             new("UI2D/Prefabs/ExistingSpaceEntry/Unfeature", "Button"),
             new("UI2D/Prefabs/ExistingSpaceEntry/Featured", "Image"),
             new("UI2D/Prefabs/ExistingSpaceEntry/Occluder", null) { Active = false },
+            // The occluder tells a user without the permission why the card's buttons are off.
+            new("UI2D/Prefabs/ExistingSpaceEntry/Occluder", "Button"),
+            new("UI2D/Prefabs/ExistingSpaceEntry/Occluder", "HandheldOnlyInfo", ("_button", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry/Occluder")), ("_text", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry/Occluder/Text")), ("_shakeAnimation", new SceneRef("UI2D/Prefabs/ExistingSpaceEntry/Occluder/Icon"))),
+            new("UI2D/Prefabs/ExistingSpaceEntry/Occluder/Icon", "Animation"),
+            new("UI2D/Prefabs/ExistingSpaceEntry/Occluder/Text", "TextMeshProUGUI"),
             new("UI2D/Prefabs/SessionEntry", "RectTransform"),
             new("UI2D/Prefabs/SessionEntry", "SessionEntryUI", ("_sessionName", new SceneRef("UI2D/Prefabs/SessionEntry/Name")), ("_creatorName", new SceneRef("UI2D/Prefabs/SessionEntry/Creator")), ("_playerAmount", new SceneRef("UI2D/Prefabs/SessionEntry/Players")), ("_startSessionBtn", new SceneRef("UI2D/Prefabs/SessionEntry")), ("_loadingOverlay", new SceneRef("UI2D/Prefabs/SessionEntry/Loading")), ("_hoverOverlay", new SceneRef("UI2D/Prefabs/SessionEntry/Hover")), ("_passwordSubmitBtn", new SceneRef("UI2D/Prefabs/SessionEntry/Password/Submit")), ("_passwordInputField", new SceneRef("UI2D/Prefabs/SessionEntry/Password/Input")), ("_passwordProtectedUI", new SceneRef("UI2D/Prefabs/SessionEntry/Password")), ("_openSessionUI", new SceneRef("UI2D/Prefabs/SessionEntry/Open")), ("_passwordSessionUI", new SceneRef("UI2D/Prefabs/SessionEntry/Password"))),
             new("UI2D/Prefabs/SessionEntry", "Button"),

@@ -79,7 +79,11 @@ namespace BelvoTo.ContentSystem.GenericBrowser
             _entries = entries;
             _contentReady = true;
             ResetView = resetView;
-            OnEntriesUpdated?.Invoke();
+            // A refiltering without a reset is the browser's own while it lays out its providers: it is not told again.
+            if (resetView)
+            {
+                OnEntriesUpdated?.Invoke();
+            }
         }
 
         protected void HandleErrorResult(string error, int requestCounter)

@@ -23,11 +23,11 @@ namespace BelvoTo.ContentSystem.Tags
         /// <summary>The kinds of ready-made spaces shown apart from the user's own saved ones, each under its own headline.</summary>
         public static List<string> DemoViewSpaces => new List<string> { TemplateSpace, DemoSpace };
 
-        /// <summary>Spaces that are not the user's saved spaces (templates, demos, training and featured ones).</summary>
-        public static List<string> TemplateLikeSpaces => new List<string> { TemplateSpace, DemoSpace, TrainingSpace, FeaturedSpace };
+        /// <summary>Ready-made spaces (templates and demos), which the training and featured lists, requiring their own tags, leave out.</summary>
+        public static List<string> TemplateLikeSpaces => new List<string> { TemplateSpace, DemoSpace };
 
-        /// <summary>What the list of saved spaces leaves out: the template-like ones and the favourites, which have their own list.</summary>
-        public static List<string> CommonExcludesPlusFavorites => TemplateLikeSpaces.Append(FavoriteSpace).ToList();
+        /// <summary>What the list of saved spaces leaves out: the template-like, training and featured ones and the favourites, which have their own lists.</summary>
+        public static List<string> CommonExcludesPlusFavorites => TemplateLikeSpaces.Append(TrainingSpace).Append(FeaturedSpace).Append(FavoriteSpace).ToList();
 
         /// <summary>Spaces placed over the real surroundings by a quick AR placement.</summary>
         public static List<string> ContainsARTags => new List<string> { QuickArSpace };
