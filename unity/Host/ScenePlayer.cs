@@ -233,10 +233,14 @@ namespace Pelberia.UnityHost
                     return XrInput.Scroll(new[] { parts[1] });
                 case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
                     return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "open" when parts.Length >= 2:
+                    // A link the system hands the running app (a deep link or a scanned code's address).
+                    Application.OpenDeepLink(parts[1]);
+                    return $"Opened {parts[1]}";
                 case "where" when parts.Length >= 2:
                     return XrInput.Where(Find(parts[1]), parts[1]);
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
             }
         }
 

@@ -77,6 +77,10 @@ namespace Pelberia.UnityHost
             new("Managers/LmsManager", "LmsManager"),
             new("Managers/SpacePreviewInfoFetcher", "SpacePreviewInfoFetcher", ("_fallbackThumbnail", FallbackThumbnail)),
             new("Managers/MeetingsManager", "MeetingsManager"),
+            // Where deep links and the command line's launch and auto-test arguments come in.
+            new("Managers/SpecialStateEntryPoint", "AutoTestUIManager"),
+            new("Managers/SpecialStateEntryPoint", "CMDLineParamManager", ("_autoTestManager", new SceneRef("Managers/SpecialStateEntryPoint"))),
+            new("Managers/SpecialStateEntryPoint", "SpecialStateEntryPoint"),
             new("Managers/AudioManager", "AudioManagerBase"),
             new("Managers/RTGApp", "RTGApp"),
             new("Managers/RTGApp/FocusCamera", "RTFocusCamera"),

@@ -33,6 +33,8 @@ namespace BelvoTo.Common
         public void Init(ContentSpaceManager contentSpaceManager, StorageManager storageManager, IMatchMaker matchMaker)
         {
             _contentSpaceManager = contentSpaceManager;
+            // The LMS launch state the launchers (command line, deep links) fill and the training views read.
+            new global::Synergy.SynergyAppState.LmsStateHolder().Publish();
         }
 
         public void SendQuestionAnswer(ProcedureQuestionAnswer answer)
