@@ -1,0 +1,182 @@
+using System.Linq;
+using BelvoTo.Utilities;
+using Newtonsoft.Json.Linq;
+using Pelberia.UnityHost;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
+using UnityEngine;
+
+namespace Pelberia.UnityScripts.Tests
+{
+    /// <summary>
+    /// The jobs on the app's backend, from the start scene as the host builds it, by the scene's own
+    /// controls, against the backend stand-in: the account, the saved spaces, the PIN and the meetings.
+    /// </summary>
+    public class BackendJobsTests : System.IDisposable
+    {
+        private const string Browser = "UI2D/SessionBrowser/";
+        private readonly XrBackend _backend = XrBackend.Start();
+        private readonly JObject _user;
+        private readonly JObject _settings;
+
+        public BackendJobsTests()
+        {
+            _user = (JObject)_backend.Store.Find("users", "u-xr-trainer").DeepClone();
+            _settings = (JObject)_backend.Store.Find("xrusersettings", "u-xr-trainer").DeepClone();
+        }
+
+        [Fact]
+        public void AUserWhoStaysLoggedInKeepsTheTokenUntilTheUserMenuDeletesTheAccountAndTheAppsEventsAreKept()
+        {
+            SignIn(stayLoggedIn: true);
+            Assert.False(string.IsNullOrEmpty(LoginHolder.GetRefreshToken()));
+
+            Press(Browser + "UserName");
+            Press(Browser + "UserMenu/Root/DeleteUser");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Delete user?\""), 5f));
+            Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Confirm delete\""), 5f));
+            Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");
+
+            Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 10f));
+            Assert.Null(_backend.Store.Find("users", "u-xr-trainer"));
+            Assert.True(string.IsNullOrEmpty(LoginHolder.GetRefreshToken()));
+            Assert.True(PlayerLoop.Run(() => _backend.Store.All("xranalytics").Any(e => (string)e["name"] == "LoginStateChanged"), 10f));
+        }
+
+        [Fact]
+        public void ASavedSpaceIsCopiedUnderANewNameAndTheCopyIsStarted()
+        {
+            SignIn();
+            GoToMainMenu();
+            Press(Browser + "Frame/MainMenuButton(Clone)[3]");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/ExistingSpaceEntry(Clone): button \"Pump hall\""), 5f));
+
+            Press(Browser + "Frame/ExistingSpaceEntry(Clone)/Duplicate");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Browser + "Frame/InputPopup/Input") != null, 5f));
+            ScenePlayer.Execute("type " + Browser + "Frame/InputPopup/Input Pump hall for Monday");
+            Press(Browser + "Frame/InputPopup/Buttons/Button (1)");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/ExistingSpaceEntry(Clone): button \"Pump hall for Monday\""), 10f));
+            Assert.Single(_backend.Store.Where("xrfiles", f => (string)f["fileName"] == "Pump hall for Monday"));
+
+            Press(Browser + "Frame/ExistingSpaceEntry(Clone)[2]");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Launch/SpaceName: text \"Pump hall for Monday\""), 5f));
+            Press(Browser + "Launch/Start");
+            Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
+        }
+
+        [Fact]
+        public void ThePinPromptRefusesAWrongPinAndPreviewsThePinsSpaceWhichItEnters()
+        {
+            SignIn();
+            Press(Browser + "SideBar/MainMenuButton(Clone)");
+            TypeKeys("AB1234");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/WrongPin: text \"Invalid - Please double-check your entry code\""), 5f));
+
+            TypeKeys("HW4829");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Preview/Title: text \"Training bay\""), 5f));
+            Press("UI2D/PinPrompt/Preview/Enter");
+            Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
+        }
+
+        [Fact]
+        public void ThePlannedMeetingsPopupLeadsToTheLiveMeetingsWhoseActiveMeetingIsJoined()
+        {
+            SignIn();
+            Press(Browser + "Back");
+            // The planned meeting is offered in a popup that leads to the meetings.
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Planned session available\""), 5f));
+            Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MeetingEntry(Clone): button \"Weekly assembly review\""), 5f));
+            Assert.DoesNotContain("Safety walkthrough", ScenePlayer.ListActiveUi());
+            Press(Browser + "Frame/MeetingEntry(Clone)");
+            Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
+        }
+
+        private static SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
+
+        private static bool SpaceLoaded() =>
+            SynergyStateManager.GetSingleton<ContentSpaceManagerState>().LoadState.Value == ContentSpaceManagerState.SpaceLoadState.Ready;
+
+        private static void Press(string path)
+        {
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press " + path) == "Pressed " + path, 5f), "No button at " + path);
+        }
+
+        private static void TypeKeys(string keys)
+        {
+            foreach (var key in keys)
+            {
+                Press("Keyboard/UiKeyboard/Keys/Key_" + key);
+            }
+        }
+
+        /// <summary>The user signs in at the login panel and joins Assembly training (through the intro's steps while it runs).</summary>
+        private static void SignIn(bool stayLoggedIn = false)
+        {
+            UnPublishStates();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            Press("UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            if (stayLoggedIn)
+            {
+                Press("UI2D/LoginPanel/StayLoggedIn");
+            }
+            Press("UI2D/LoginPanel/LogIn");
+
+            const string workspace = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)";
+            Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
+                ScenePlayer.Find(workspace) != null || UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceJoined, 10f));
+            if (UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation)
+            {
+                Press("UI2D/ControlExplanation/Continue");
+            }
+            if (UserState().UserLoginState.Value != SynergyUserState.LoginState.WorkspaceJoined)
+            {
+                Press(workspace);
+            }
+            Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceJoined, 10f));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
+        }
+
+        /// <summary>From the training page the browser goes back to its main menu; the planned-meeting popup may ask first.</summary>
+        private static void GoToMainMenu()
+        {
+            Press(Browser + "Back");
+            if (PlayerLoop.Run(() => ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)") != null, 2f))
+            {
+                Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");
+            }
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MainMenuButton(Clone): button \"OPEN\""), 5f));
+        }
+
+        /// <summary>The PIN's states, which the start scene's managers publish at their start, go with the scene as they would with the app.</summary>
+        private static void UnPublishStates()
+        {
+            SynergyStateManager.GetSingleton<PinStateHolder>(expectedToExist: false)?.UnPublish();
+            SynergyStateManager.GetSingleton<SpacePreviewInfoState>(expectedToExist: false)?.UnPublish();
+        }
+
+        /// <summary>The start scene's objects go, and the backend's user, settings and files are as the data has them.</summary>
+        public void Dispose()
+        {
+            foreach (var root in Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
+            {
+                Object.Destroy(root.gameObject);
+            }
+            PlayerLoop.RunFrame();
+            UnPublishStates();
+            LoginHolder.SetRefreshToken(null);
+            if (!_backend.Store.Replace("users", (JObject)_user.DeepClone()))
+            {
+                _backend.Store.Add("users", (JObject)_user.DeepClone());
+            }
+            _backend.Store.Replace("xrusersettings", (JObject)_settings.DeepClone());
+            _backend.Store.Remove("xrfiles", _backend.Store.Where("xrfiles", f => (string)f["fileName"] == "Pump hall for Monday").FirstOrDefault()?["id"]?.ToString() ?? "", "id");
+        }
+    }
+}
