@@ -135,8 +135,10 @@ namespace Pelberia.UnityHost
             if (value is SceneCall call)
             {
                 var target = objects[call.Path].GetComponent(FindScriptType(call.Script));
-                var method = target.GetType().GetMethod(call.Method, flags, Type.EmptyTypes);
-                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, null));
+                // A method whose parameters all have defaults is called with them (Unity's listeners pass a serialized value).
+                var method = target.GetType().GetMethods(flags).First(m => m.Name == call.Method && m.GetParameters().All(p => p.IsOptional));
+                var arguments = method.GetParameters().Select(p => p.DefaultValue).ToArray();
+                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, arguments));
                 return;
             }
             var converted = Convert(value, type, objects);
@@ -195,12 +197,14 @@ namespace Pelberia.UnityHost
                 case "list":
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
-                    var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
-                    if (clickable == null) return $"No button at {parts[1]}";
-                    var cover = CoveredBy(Find(parts[1]));
-                    if (cover != null) return $"{parts[1]} is covered by {PathOf(cover)}";
+                    // The path is the rest of the line (popup buttons are named "Button (1)", ...).
+                    var pressed = line.Trim().Substring(parts[0].Length).Trim();
+                    var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
+                    if (clickable == null) return $"No button at {pressed}";
+                    var cover = CoveredBy(Find(pressed));
+                    if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
                     clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-                    return $"Pressed {parts[1]}";
+                    return $"Pressed {pressed}";
                 case "type" when parts.Length >= 2:
                     var field = Find(parts[1])?.GetComponent<TMP_InputField>();
                     if (field == null) return $"No input field at {parts[1]}";
@@ -229,10 +233,14 @@ namespace Pelberia.UnityHost
                     return XrInput.Scroll(new[] { parts[1] });
                 case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
                     return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "open" when parts.Length >= 2:
+                    // A link the system hands the running app (a deep link or a scanned code's address).
+                    Application.OpenDeepLink(parts[1]);
+                    return $"Opened {parts[1]}";
                 case "where" when parts.Length >= 2:
                     return XrInput.Where(Find(parts[1]), parts[1]);
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
             }
         }
 
@@ -250,10 +258,16 @@ namespace Pelberia.UnityHost
                 !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
         }
 
-        /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
+        /// <summary>
+        /// The active game object at that path (names from its root down, separated by '/'); "PATH[N]" names the
+        /// Nth, from 1, of the active objects at that path (siblings may share a name, as a list's tiles do).
+        /// </summary>
         public static GameObject Find(string path)
         {
-            return Roots().SelectMany(Descendants).FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+            var numbered = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)\[(\d+)\]$");
+            int skip = numbered.Success ? int.Parse(numbered.Groups[2].Value, CultureInfo.InvariantCulture) - 1 : 0;
+            if (numbered.Success) path = numbered.Groups[1].Value;
+            return Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && PathOf(go) == path).Skip(skip).FirstOrDefault();
         }
 
         /// <summary>
