@@ -159,9 +159,15 @@ namespace Pelberia.UnityHost
                     foreach (var item in references) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
                 case SceneAsset asset:
-                    var instance = ScriptableObject.CreateInstance(type);
-                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, fieldValue);
+                    // An asset of a ScriptableObject's type, or a serializable class's value kept in the field.
+                    var instance = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type);
+                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, Convert(fieldValue, type.GetField(name).FieldType, objects));
                     return instance;
+                case SceneAsset[] assets:
+                    var assetType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                    var values = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(assetType));
+                    foreach (var item in assets) values.Add(Convert(item, assetType, objects));
+                    return type.IsArray ? values.GetType().GetMethod("ToArray").Invoke(values, null) : values;
                 case string text when type.IsEnum:
                     return Enum.Parse(type, text);
                 default:
@@ -238,7 +244,8 @@ namespace Pelberia.UnityHost
                     Application.OpenDeepLink(parts[1]);
                     return $"Opened {parts[1]}";
                 case "where" when parts.Length >= 2:
-                    return XrInput.Where(Find(parts[1]), parts[1]);
+                    var at = line.Trim().Substring(parts[0].Length).Trim();
+                    return XrInput.Where(Find(at), at);
                 default:
                     return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
             }
