@@ -88,6 +88,28 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 10f));
             Assert.NotNull(Object.FindObjectOfType<Pelberia.Common.Multiplayer.Avatars.SynergyAvatarManager>().LocalAvatar.GetComponent<Pelberia.Common.Multiplayer.Avatars.SynergyAvatar>());
+
+            // In the space the in-session menu shows: its participant list holds the user, its attention ping and web
+            // browser appear before them, and leaving (cancelled once in its popup) closes the space and the menu.
+            Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState LoadState() =>
+                Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value;
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/WristMenu/Main/Participants") != null, 5f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Participants");
+            Assert.Contains("ParticipantList(Clone)/List/ParticipantEntry(Clone): button \"Mika (you)\"", ScenePlayer.ListActiveUi());
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Ping");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("AttentionPing(Clone)") != null, 2f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Browser");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/WebBrowser(Clone)/View: web view \"http://localhost:5080/xr/portal\" scrolled 0 px"), 5f));
+            const string popupButtons = "PopupManager/PopupCanvas/RequestPopup/Buttons/";
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Leave");
+            Assert.Contains(popupButtons + "Button: button \"Cancel\"", ScenePlayer.ListActiveUi());
+            ScenePlayer.Execute("press " + popupButtons + "Button");
+            PlayerLoop.Run(() => false, 0.5f);
+            Assert.Equal(Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, LoadState());
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Leave");
+            Assert.Equal("Pressed " + popupButtons + "Button (1)", ScenePlayer.Execute("press " + popupButtons + "Button (1)"));
+            Assert.True(PlayerLoop.Run(() => LoadState() == Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Idle, 5f));
+            Assert.Null(ScenePlayer.Find("UI2D/WristMenu/Main"));
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>

@@ -151,14 +151,15 @@ namespace Pelberia.UnityHost
                 case SceneRef reference:
                     var go = objects[reference.Path];
                     return type == typeof(GameObject) ? go : go.GetComponent(type);
-                case SceneRef[] references:
+                case SceneRef[] or SceneAsset[]:
                     var itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                     var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
-                    foreach (var item in references) list.Add(Convert(item, itemType, objects));
+                    foreach (var item in (object[])value) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
                 case SceneAsset asset:
-                    var instance = ScriptableObject.CreateInstance(type);
-                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, fieldValue);
+                    // A ScriptableObject asset, or a serializable class's value (its fields may refer to the scene's objects).
+                    var instance = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type);
+                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, Convert(fieldValue, type.GetField(name).FieldType, objects));
                     return instance;
                 case string text when type.IsEnum:
                     return Enum.Parse(type, text);
@@ -195,6 +196,8 @@ namespace Pelberia.UnityHost
                 case "list":
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
+                    // The path is the rest of the line: a copy's name may hold a space ("Button (1)").
+                    parts[1] = line.Trim().Substring("press".Length).Trim();
                     var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
                     if (clickable == null) return $"No button at {parts[1]}";
                     var cover = CoveredBy(Find(parts[1]));
@@ -283,6 +286,10 @@ namespace Pelberia.UnityHost
                 var placeholder = (field.placeholder as TMP_Text)?.text;
                 return $"input field \"{(field.contentType == TMP_InputField.ContentType.Password ? new string('*', field.text.Length) : field.text)}\"" +
                        (placeholder != null ? $" (placeholder \"{placeholder}\")" : "") + (field.interactable ? "" : " disabled");
+            }
+            if (go.GetComponent<Vuplex.WebView.CanvasWebViewPrefab>()?.WebView is Vuplex.WebView.HeadlessWebView page)
+            {
+                return $"web view \"{page.Url}\" scrolled {page.ScrollOffset.y} px";
             }
             if (go.GetComponent<TMP_Dropdown>() is { } dropdown)
             {

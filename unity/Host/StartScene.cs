@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Pelberia.UnityHost
 {
@@ -479,7 +480,7 @@ namespace Pelberia.UnityHost
                 ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
             new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
             new("Setup", "PcSetupScript"),
-        };
+        }.Concat(SessionMenu.Objects).ToList();
     }
 
     /// <summary>A game object of the scene (its path) with one script and the fields the scene sets on it.</summary>
