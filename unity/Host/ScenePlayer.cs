@@ -135,8 +135,10 @@ namespace Pelberia.UnityHost
             if (value is SceneCall call)
             {
                 var target = objects[call.Path].GetComponent(FindScriptType(call.Script));
-                var method = target.GetType().GetMethod(call.Method, flags, Type.EmptyTypes);
-                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, null));
+                // A method without parameters, or whose parameters all have defaults (called with those).
+                var method = target.GetType().GetMethods(flags).First(m => m.Name == call.Method && m.GetParameters().All(p => p.IsOptional));
+                var arguments = method.GetParameters().Select(p => p.DefaultValue).ToArray();
+                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, arguments));
                 return;
             }
             var converted = Convert(value, type, objects);

@@ -62,10 +62,52 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/ParticipantEntry/Mute", "SynergyTooltipTrigger"),
                 new SceneObject(Prefabs + "/ParticipantEntry/MuteSpinner", null) { Active = false },
             },
+            // The space's content list: a row per viewer (lock, unlock, delete), and the environment's audio settings.
             ListWindow("ContentList", "ContentListWindow", null,
-                ("_lockAllContentBtn", new SceneRef(Prefabs + "/ContentList/LockAll")), ("_unlockAllContentBtn", new SceneRef(Prefabs + "/ContentList/UnlockAll"))),
+                ("_lockAllContentBtn", new SceneRef(Prefabs + "/ContentList/LockAll")), ("_unlockAllContentBtn", new SceneRef(Prefabs + "/ContentList/UnlockAll")),
+                ("AllowedTypes", new List<BelvoTo.ContentSystem.ContentType> { BelvoTo.ContentSystem.ContentType.WebBrowser, BelvoTo.ContentSystem.ContentType.Measurement }),
+                ("_iconList", new SceneAsset[0]), ("_objectEntryPrefab", new SceneRef(Prefabs + "/ContentEntry")),
+                ("_environmentSpatialFalloffEntryPrefab", new SceneRef(Prefabs + "/FalloffEntry"))),
             new[]
             {
+                new SceneObject(Prefabs + "/ContentEntry", "HighlightSettings"),
+                new SceneObject(Prefabs + "/ContentEntry", "OverlayButtonMeshHolder"),
+                new SceneObject(Prefabs + "/ContentEntry", "OverlayMeshHighlighter", ("_meshHolder", new SceneRef(Prefabs + "/ContentEntry")),
+                    ("_highlightSettings", new SceneRef(Prefabs + "/ContentEntry")), ("_toggle", new SceneRef(Prefabs + "/ContentEntry/Highlight"))),
+                new SceneObject(Prefabs + "/ContentEntry", "ContentListObjectEntry", ("_nameTxt", new SceneRef(Prefabs + "/ContentEntry/Name")),
+                    ("_makeEnvironmentBtn", new SceneRef(Prefabs + "/ContentEntry/Normal/Pin")), ("_makeNormalBtn", new SceneRef(Prefabs + "/ContentEntry/Normal/Unpin")),
+                    ("_lockContentBtn", new SceneRef(Prefabs + "/ContentEntry/Normal/Lock")), ("_unlockContentBtn", new SceneRef(Prefabs + "/ContentEntry/Normal/Unlock")),
+                    ("_lockBtnTooltip", new SceneRef(Prefabs + "/ContentEntry/Normal/Lock")), ("_unlockBtnTooltip", new SceneRef(Prefabs + "/ContentEntry/Normal/Unlock")),
+                    ("_openDeleteMenuBtn", new SceneRef(Prefabs + "/ContentEntry/Normal/Delete")), ("_normalMenu", new SceneRef(Prefabs + "/ContentEntry/Normal")),
+                    ("_deleteMenu", new SceneRef(Prefabs + "/ContentEntry/DeleteMenu")), ("_deleteBtn", new SceneRef(Prefabs + "/ContentEntry/DeleteMenu/Delete")),
+                    ("_closeDeleteMenuBtn", new SceneRef(Prefabs + "/ContentEntry/DeleteMenu/Cancel")), ("_meshHolder", new SceneRef(Prefabs + "/ContentEntry")),
+                    ("_meshHighlighter", new SceneRef(Prefabs + "/ContentEntry"))),
+                new SceneObject(Prefabs + "/ContentEntry/Name", "TextMeshProUGUI"),
+                new SceneObject(Prefabs + "/ContentEntry/Highlight", "Toggle"),
+                new SceneObject(Prefabs + "/ContentEntry/DeleteMenu", null) { Active = false },
+            },
+            EntryButton("ContentEntry/Normal/Lock", "Lock", tooltip: true),
+            EntryButton("ContentEntry/Normal/Unlock", "Unlock", tooltip: true),
+            EntryButton("ContentEntry/Normal/Pin", "Pin to the room"),
+            EntryButton("ContentEntry/Normal/Unpin", "Unpin"),
+            EntryButton("ContentEntry/Normal/Delete", "Delete"),
+            EntryButton("ContentEntry/DeleteMenu/Delete", "Delete"),
+            EntryButton("ContentEntry/DeleteMenu/Cancel", "Cancel"),
+            new[]
+            {
+                new SceneObject(Prefabs + "/FalloffEntry", "ContentListEnvironmentSpatialFalloffEntry", ("_normalMode", new SceneRef(Prefabs + "/FalloffEntry/Normal")),
+                    ("_distanceMode", new SceneRef(Prefabs + "/FalloffEntry/Distance")), ("_distanceModeCanvasGroup", new SceneRef(Prefabs + "/FalloffEntry/Distance")),
+                    ("_slider", new SceneRef(Prefabs + "/FalloffEntry/Distance/Slider")), ("_sliderBarImage", new SceneRef(Prefabs + "/FalloffEntry/Distance/Slider")),
+                    ("_sliderKnobImage", new SceneRef(Prefabs + "/FalloffEntry/Distance/Slider")), ("_distanceText", new SceneRef(Prefabs + "/FalloffEntry/Normal/Distance")),
+                    ("_distanceThresholds", new List<int> { 25, 50 }), ("_distanceIcons", new List<Sprite> { null, null, null }),
+                    ("_distanceImage1", new SceneRef(Prefabs + "/FalloffEntry/Normal/Icon")), ("_distanceImage2", new SceneRef(Prefabs + "/FalloffEntry/Distance/Icon"))),
+                new SceneObject(Prefabs + "/FalloffEntry/Normal/Title", "TextMeshProUGUI", ("text", "Audio falloff")),
+                new SceneObject(Prefabs + "/FalloffEntry/Normal/Distance", "TextMeshProUGUI"),
+                new SceneObject(Prefabs + "/FalloffEntry/Normal/Icon", "Image"),
+                new SceneObject(Prefabs + "/FalloffEntry/Distance", "CanvasGroup") { Active = false },
+                new SceneObject(Prefabs + "/FalloffEntry/Distance/Slider", "Slider"),
+                new SceneObject(Prefabs + "/FalloffEntry/Distance/Slider", "Image"),
+                new SceneObject(Prefabs + "/FalloffEntry/Distance/Icon", "Image"),
                 new SceneObject(Prefabs + "/ContentList/LockAll", "Button"),
                 new SceneObject(Prefabs + "/ContentList/LockAll/Label", "TextMeshProUGUI", ("text", "Lock all")),
                 new SceneObject(Prefabs + "/ContentList/UnlockAll", "Button"),
@@ -96,6 +138,36 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/TipsAndTricks/Details", "RectTransform"),
                 new SceneObject(Prefabs + "/TipsAndTricks/Close", "Button"),
                 new SceneObject(Prefabs + "/TipsAndTricks/PlatformOnly", "Toggle"),
+            },
+
+            // The environment's audio settings, shared in the session through their room object.
+            new[]
+            {
+                new SceneObject("Managers/EnvironmentSettingsManager", "EnvironmentSettingsManager",
+                    ("_environmentSettingsNetworkSyncPrefab", new SceneRef(Prefabs + "/EnvironmentSettingsSync"))),
+                new SceneObject(Prefabs + "/EnvironmentSettingsSync", "PhotonView"),
+                new SceneObject(Prefabs + "/EnvironmentSettingsSync", "EnvironmentSettingsNetworkSync"),
+            },
+
+            // The avatar model the configurator previews (a blank one: the tree has no avatar art), the camera box
+            // that films it, and the configurator's image of it.
+            new[]
+            {
+                new SceneObject("Managers/AvatarManager", "SynergyAvatarManager", ("_cameraBox", new SceneRef("Managers/AvatarManager/CameraBox"))),
+                new SceneObject("Managers/AvatarManager/CameraBox", "AvatarCameraBox", ("_camera", new SceneRef("Managers/AvatarManager/CameraBox/Camera")),
+                    ("_avatarAnchor", new SceneRef("Managers/AvatarManager/CameraBox/Anchor")), ("_halo", new SceneRef("Managers/AvatarManager/CameraBox/Halo"))),
+                new SceneObject("Managers/AvatarManager/CameraBox/Camera", "Camera"),
+                new SceneObject("Managers/AvatarManager/CameraBox/Anchor", null),
+                new SceneObject("Managers/AvatarManager/CameraBox/Halo", null) { Active = false },
+                new SceneObject("UI2D/AvatarConfigurator/Menu/Preview", "RawImage"),
+                new SceneObject("UI2D/AvatarConfigurator", "AvatarConfigurator", ("_avatarImage", new SceneRef("UI2D/AvatarConfigurator/Menu/Preview"))),
+                new SceneObject(Prefabs + "/AvatarModel", "SynergyAvatar",
+                    ("_head", new SceneRef(Prefabs + "/AvatarModel/Head")), ("_equipmentRoot", new SceneRef(Prefabs + "/AvatarModel/Equipment")),
+                    ("_leftHandTrackerObject", new SceneRef(Prefabs + "/AvatarModel/LeftHand")), ("_rightHandTrackerObject", new SceneRef(Prefabs + "/AvatarModel/RightHand"))),
+                new SceneObject(Prefabs + "/AvatarModel/Head", null),
+                new SceneObject(Prefabs + "/AvatarModel/Equipment", null),
+                new SceneObject(Prefabs + "/AvatarModel/LeftHand", null),
+                new SceneObject(Prefabs + "/AvatarModel/RightHand", null),
             },
 
             // The attention ping's beacon, which the ping manager spawns in the session by its name.
@@ -134,6 +206,18 @@ namespace Pelberia.UnityHost
                 new SceneObject($"{Menu}/{path}", "WristButton", fields.Prepend(("_function", function)).ToArray()),
                 new SceneObject($"{Menu}/{path}/Label", "TextMeshProUGUI", ("text", label)),
             };
+        }
+
+        /// <summary>A button of a list entry's prefab, with its label (and tooltip).</summary>
+        private static SceneObject[] EntryButton(string path, string label, bool tooltip = false)
+        {
+            var objects = new List<SceneObject>
+            {
+                new SceneObject($"{Prefabs}/{path}", "Button"),
+                new SceneObject($"{Prefabs}/{path}/Label", "TextMeshProUGUI", ("text", label)),
+            };
+            if (tooltip) objects.Add(new SceneObject($"{Prefabs}/{path}", "SynergyTooltipTrigger"));
+            return objects.ToArray();
         }
 
         /// <summary>A list window's prefab: the window with its close button and list (rows of the entry prefab, sections as the workspace list's).</summary>

@@ -136,7 +136,8 @@ namespace Synergy.SynergyAppState
             SetupProfile,
             EditProfile,
             NameAvatarSelect,
-            AvatarConfigurator,
+            // The user menu's "name and avatar" opens the avatar configurator.
+            AvatarConfigurator = NameAvatarSelect,
             AvatarCustomization,
             ChangingWorkSpace,
             WorkspaceChange,
