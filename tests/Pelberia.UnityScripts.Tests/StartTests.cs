@@ -70,6 +70,17 @@ namespace Pelberia.UnityScripts.Tests
             // workspace's spaces, and one started from its launch menu is loaded.
             const string browser = "UI2D/SessionBrowser/";
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
+            // The user menu's name and avatar button opens the avatar configurator on its face page; its hair page
+            // replaces it, and the name saved there is the user's display name.
+            ScenePlayer.Execute("press " + browser + "UserMenuButton");
+            ScenePlayer.Execute("press " + browser + "UserMenu/Root/NameAvatar");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Face") != null, 2f));
+            ScenePlayer.Execute("press UI2D/AvatarConfigurator/Background/Side/Hair");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Hair") != null && ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Face") == null, 2f));
+            ScenePlayer.Execute("type UI2D/AvatarConfigurator/Background/DisplayName Mika H");
+            Assert.Equal("Pressed UI2D/AvatarConfigurator/Background/Save", ScenePlayer.Execute("press UI2D/AvatarConfigurator/Background/Save"));
+            Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("UI2D/AvatarConfigurator/"), 2f));
+            Assert.Equal("Mika H", Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyBackendUserSettings>().UserDisplayName.Value);
             ScenePlayer.Execute("press " + browser + "Back");
             // Leaving the training page fetches the meetings, and the planned one may be offered in a popup first.
             if (PlayerLoop.Run(() => ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button") != null, 2f))

@@ -202,6 +202,7 @@ namespace Pelberia.UnityHost
                     parts[1] = line.Trim().Substring("press".Length).Trim();
                     var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
                     if (clickable == null) return $"No button at {parts[1]}";
+                    if (FadedOut(Find(parts[1]))) return $"{parts[1]} is faded out";
                     var cover = CoveredBy(Find(parts[1]));
                     if (cover != null) return $"{parts[1]} is covered by {PathOf(cover)}";
                     clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
@@ -255,6 +256,12 @@ namespace Pelberia.UnityHost
                 !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
         }
 
+        /// <summary>Whether a canvas group over the object has faded it out and lets the pointer through (a closed menu page).</summary>
+        private static bool FadedOut(GameObject go)
+        {
+            return go.GetComponentsInParent<CanvasGroup>().Any(group => group.alpha <= 0f && !group.blocksRaycasts);
+        }
+
         /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
         public static GameObject Find(string path)
         {
@@ -268,7 +275,7 @@ namespace Pelberia.UnityHost
         public static string ListActiveUi()
         {
             var text = new StringBuilder();
-            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy))
+            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && !FadedOut(go)))
             {
                 var line = Describe(go);
                 if (line != null) text.AppendLine($"{PathOf(go)}: {line}");
