@@ -11,6 +11,12 @@ namespace Pelberia.UnityScripts.Tests
     /// </summary>
     public class StartTests : System.IDisposable
     {
+        /// <summary>The objects other tests left (managers made on first use) go first, so the start scene's own are the ones found.</summary>
+        public StartTests()
+        {
+            Dispose();
+        }
+
         [Fact]
         public void TheStartLoadsTheScenesUpToTheContentSceneAndOpensTheReception()
         {
@@ -111,6 +117,19 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("AttentionPing(Clone)") != null, 2f));
             ScenePlayer.Execute("press UI2D/WristMenu/Main/Browser");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/WebBrowser(Clone)/View: web view \"http://localhost:5080/xr/portal\" scrolled 0 px"), 5f));
+            // The hand drags the browser's viewer; locked from the content list (the lock comes back through the room), it stays.
+            var viewer = Object.FindObjectsOfType<BelvoTo.ContentSystem.Viewers.ViewerRoot>().Single(v => v.name == "ViewerRoot Web browser").transform;
+            var viewerPath = $"Managers/ContentSpaceManager/{viewer.parent.name}/{viewer.name}";
+            var start = viewer.position;
+            Assert.StartsWith("Dragging", ScenePlayer.Execute($"drag {viewerPath} 0.5 0 0"));
+            Assert.True(PlayerLoop.Run(() => viewer.position == start + new Vector3(0.5f, 0f, 0f), 3f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Environment");
+            const string entry = "ContentList(Clone)/List/Organization(Clone)/Workspaces/ContentEntry(Clone)/Normal/";
+            ScenePlayer.Execute("press " + entry + "Lock");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(entry + "Unlock") != null, 2f));
+            ScenePlayer.Execute($"drag {viewerPath} 0 0.5 0");
+            PlayerLoop.Run(() => false, 0.5f);
+            Assert.Equal(start + new Vector3(0.5f, 0f, 0f), viewer.position);
             const string popupButtons = "PopupManager/PopupCanvas/RequestPopup/Buttons/";
             ScenePlayer.Execute("press UI2D/WristMenu/Main/Leave");
             Assert.Contains(popupButtons + "Button: button \"Cancel\"", ScenePlayer.ListActiveUi());

@@ -233,10 +233,14 @@ namespace Pelberia.UnityHost
                     return XrInput.Key(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
                 case "scroll" when parts.Length >= 2:
                     return XrInput.Scroll(new[] { parts[1] });
-                case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
-                    return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "drag" when parts.Length >= 3 && line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length >= 5:
+                    // The path is all but the last three words (the move), and may hold spaces like press's.
+                    var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var dragged = string.Join(" ", words.Skip(1).Take(words.Length - 4));
+                    return XrInput.Drag(Find(dragged), dragged, words.Skip(words.Length - 3).ToArray());
                 case "where" when parts.Length >= 2:
-                    return XrInput.Where(Find(parts[1]), parts[1]);
+                    var placed = line.Trim().Substring("where".Length).Trim();
+                    return XrInput.Where(Find(placed), placed);
                 default:
                     return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
             }

@@ -183,8 +183,22 @@ namespace Pelberia.UnityHost
             new[]
             {
                 new SceneObject("Managers/ContentSpaceManager", "ContentSpaceManager", ("_viewerSpawner", new SceneRef("Managers/ModelLayerUiPlatformSetup"))),
-                new SceneObject("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner",
+                new SceneObject("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner", ("_viewerRootPrefab", new SceneRef(Prefabs + "/ViewerRoot")),
                     ("_viewerPrefabs", new[] { new SceneAsset(("ContentType", "WebBrowser"), ("Prefab", new SceneRef(Prefabs + "/WebBrowserViewer"))) })),
+                // A viewer's root: the hand grabs and moves it, within its bounds, unless it is locked.
+                new SceneObject(Prefabs + "/ViewerRoot", "BoxCollider"),
+                new SceneObject(Prefabs + "/ViewerRoot", "CommonViewerRoot", ("_uiRoot", new SceneRef(Prefabs + "/ViewerRoot/UI"))),
+                new SceneObject(Prefabs + "/ViewerRoot", "BoundsControlOverride", ("_boundsOverride", new SceneRef(Prefabs + "/ViewerRoot")),
+                    ("_scaleHandlesConfig", new SceneAsset()), ("_rotationHandlesConfig", new SceneAsset()), ("_translationHandlesConfig", new SceneAsset())),
+                new SceneObject(Prefabs + "/ViewerRoot", "ObjectManipulatorOverride", ("_ignoreInputActions", new SceneAsset[0]), ("_ignoreInputActionsVr", new SceneAsset[0])),
+                new SceneObject(Prefabs + "/ViewerRoot", "InteractionController"),
+                new SceneObject(Prefabs + "/ViewerRoot", "Rigidbody"),
+                new SceneObject(Prefabs + "/ViewerRoot", "MRTK_Bounds_Override", new[] { "_boundingBoxPermission", "_defaultBoxDisplayConfig", "_procedureBoxDisplayConfig",
+                    "_gizmoInteractionBoxDisplayConfig", "_emptyBoxdisplayConfiguration", "_2DTranslationHandlesConfiguration", "_3DTranslationHandlesConfiguration",
+                    "_emptyTranslationHandlesConfiguration", "_2DRotationHandlesConfiguration", "_3DRotationHandlesConfiguration", "_procedureRotationHandlesConfiguration",
+                    "_emptyRotationHandlesConfiguration", "_defaultScaleHandlesConfiguration", "_procedureScaleHandlesConfiguration", "_emptyScaleHandlesConfiguration",
+                }.Select(asset => (asset, (object)new SceneAsset())).Append(("_MRTKHandlesLayer", "Default")).ToArray()),
+                new SceneObject(Prefabs + "/ViewerRoot/UI", "ContentEditMenu"),
                 new SceneObject("Managers/InternetBrowserManager", "InternetBrowserManager", ("_homeAddress", "http://localhost:5080/xr/portal")),
                 new SceneObject(Prefabs + "/WebBrowserViewer", "WebBrowserViewer", ("_browserPrefab", new SceneRef(Prefabs + "/WebBrowser"))),
                 new SceneObject(Prefabs + "/WebBrowser", "RectTransform"),

@@ -36,7 +36,11 @@ namespace Pelberia.Common.Setup
         {
             if (_commonSetup != null)
             {
-                DestroyWristMenu(_wristMenu);
+                // The menu may have gone first when the whole scene goes.
+                if (_wristMenu != null)
+                {
+                    DestroyWristMenu(_wristMenu);
+                }
                 base.OnDestroy();
             }
         }

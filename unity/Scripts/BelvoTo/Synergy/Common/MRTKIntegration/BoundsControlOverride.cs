@@ -123,14 +123,17 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             }
         }
 
-        /// <summary>Ends a handle drag in progress and builds the rig again from the current bounds and handle settings.</summary>
+        /// <summary>
+        /// Ends a handle drag in progress and builds the rig again from the current bounds and handle settings,
+        /// without telling the rig's listeners: they call this from their rig update.
+        /// </summary>
         public void Deactivate()
         {
             if (_grabbedHandle != null)
             {
                 EndDrag();
             }
-            CreateRig();
+            CreateRig(notify: false);
         }
 
         /// <summary>The scale the listeners settled on for the scaling in progress.</summary>
@@ -161,7 +164,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             return false;
         }
 
-        private void CreateRig()
+        private void CreateRig(bool notify = true)
         {
             if (_rigRoot != null)
             {
@@ -188,7 +191,10 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             AddAxisHandles(_rotationHandles, "rotate", _rotationHandlesConfig, center, extents, CursorContextInfo.CursorAction.Rotate, true);
             AddAxisHandles(_translationHandles, "move", _translationHandlesConfig, center, extents, CursorContextInfo.CursorAction.Move, false);
             _rigRoot.gameObject.SetActive(_active);
-            OnRigUpdated?.Invoke();
+            if (notify)
+            {
+                OnRigUpdated?.Invoke();
+            }
         }
 
         /// <summary>Rotation handles sit on the middle of the edges around their axis; move handles on the faces along it.</summary>
