@@ -153,10 +153,10 @@ namespace Pelberia.UnityHost
                 case SceneRef reference:
                     var go = objects[reference.Path];
                     return type == typeof(GameObject) ? go : go.GetComponent(type);
-                case SceneRef[] references:
+                case SceneRef[] or SceneAsset[]:
                     var itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                     var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
-                    foreach (var item in references) list.Add(Convert(item, itemType, objects));
+                    foreach (var item in (object[])value) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
                 case SceneAsset asset:
                     // An asset of a ScriptableObject's type, or a serializable class's value kept in the field.
@@ -207,6 +207,7 @@ namespace Pelberia.UnityHost
                     var pressed = line.Trim().Substring(parts[0].Length).Trim();
                     var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
                     if (clickable == null) return $"No button at {pressed}";
+                    if (FadedOut(Find(pressed))) return $"{pressed} is faded out";
                     var cover = CoveredBy(Find(pressed));
                     if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
                     clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
@@ -237,8 +238,11 @@ namespace Pelberia.UnityHost
                     return XrInput.Key(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
                 case "scroll" when parts.Length >= 2:
                     return XrInput.Scroll(new[] { parts[1] });
-                case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
-                    return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "drag" when parts.Length >= 3 && line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length >= 5:
+                    // The path is all but the last three words (the move), and may hold spaces like press's.
+                    var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var dragged = string.Join(" ", words.Skip(1).Take(words.Length - 4));
+                    return XrInput.Drag(Find(dragged), dragged, words.Skip(words.Length - 3).ToArray());
                 case "open" when parts.Length >= 2:
                     // A link the system hands the running app (a deep link or a scanned code's address).
                     Application.OpenDeepLink(parts[1]);
@@ -265,6 +269,12 @@ namespace Pelberia.UnityHost
                 !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
         }
 
+        /// <summary>Whether a canvas group over the object has faded it out and lets the pointer through (a closed menu page).</summary>
+        private static bool FadedOut(GameObject go)
+        {
+            return go.GetComponentsInParent<CanvasGroup>().Any(group => group.alpha <= 0f && !group.blocksRaycasts);
+        }
+
         /// <summary>
         /// The active game object at that path (names from its root down, separated by '/'); "PATH[N]" names the
         /// Nth, from 1, of the active objects at that path (siblings may share a name, as a list's tiles do).
@@ -284,7 +294,7 @@ namespace Pelberia.UnityHost
         public static string ListActiveUi()
         {
             var text = new StringBuilder();
-            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy))
+            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && !FadedOut(go)))
             {
                 var line = Describe(go);
                 if (line != null) text.AppendLine($"{PathOf(go)}: {line}");
@@ -304,6 +314,10 @@ namespace Pelberia.UnityHost
                 var placeholder = (field.placeholder as TMP_Text)?.text;
                 return $"input field \"{(field.contentType == TMP_InputField.ContentType.Password ? new string('*', field.text.Length) : field.text)}\"" +
                        (placeholder != null ? $" (placeholder \"{placeholder}\")" : "") + (field.interactable ? "" : " disabled");
+            }
+            if (go.GetComponent<Vuplex.WebView.CanvasWebViewPrefab>()?.WebView is Vuplex.WebView.HeadlessWebView page)
+            {
+                return $"web view \"{page.Url}\" scrolled {page.ScrollOffset.y} px";
             }
             if (go.GetComponent<TMP_Dropdown>() is { } dropdown)
             {
