@@ -253,7 +253,11 @@ namespace Pelberia.UnityHost
         /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
         public static GameObject Find(string path)
         {
-            return Roots().SelectMany(Descendants).FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+            // PATH#N names the Nth active object of that path (siblings made from one prefab share a name).
+            int hash = path.LastIndexOf('#'), nth = 1;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
+            else nth = 1;
+            return Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && PathOf(go) == path).Skip(nth - 1).FirstOrDefault();
         }
 
         /// <summary>

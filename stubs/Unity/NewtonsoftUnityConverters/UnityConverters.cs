@@ -1,6 +1,6 @@
 // Stand-in for Newtonsoft.Json-for-Unity.Converters (jilleJr, namespace Newtonsoft.Json.UnityConverters): once the
 // engine loads it puts JSON converters for Unity's value types into JsonConvert.DefaultSettings, so a Vector3,
-// Quaternion, Bounds… is written as its fields ({"x":..,"y":..,"z":..}) instead of looping through its computed
+// Quaternion, Bounds… (plain or nullable) is written as its fields ({"x":..,"y":..,"z":..}) instead of looping through its computed
 // properties (normalized, eulerAngles…). Only the types the XR app's data holds.
 using System;
 using System.Runtime.CompilerServices;
@@ -32,35 +32,38 @@ namespace Newtonsoft.Json.UnityConverters
         }
     }
 
-    /// <summary>A struct written and read as the named fields or properties, each a number.</summary>
-    public class FieldsConverter<T> : JsonConverter<T> where T : struct
+    /// <summary>A struct (or a nullable one) written and read as the named fields or properties, each a number.</summary>
+    public class FieldsConverter<T> : JsonConverter where T : struct
     {
         private readonly string[] _names;
 
         public FieldsConverter(params string[] names) { _names = names; }
 
-        public override void WriteJson(JsonWriter writer, T value, JsonSerializer serializer)
+        public override bool CanConvert(Type objectType) => objectType == typeof(T) || objectType == typeof(T?);
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
+            if (value == null) { writer.WriteNull(); return; }
             writer.WriteStartObject();
             foreach (var name in _names)
             {
                 writer.WritePropertyName(name);
-                writer.WriteValue(Get(value, name));
+                writer.WriteValue(Get((T)value, name));
             }
             writer.WriteEndObject();
         }
 
-        public override T ReadJson(JsonReader reader, Type objectType, T existingValue, bool hasExistingValue, JsonSerializer serializer)
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            if (reader.TokenType == JsonToken.Null) return existingValue;
+            if (reader.TokenType == JsonToken.Null) return objectType == typeof(T) ? existingValue ?? default(T) : null;
             var obj = JObject.Load(reader);
-            object boxed = hasExistingValue ? existingValue : default(T);
+            object boxed = existingValue is T existing ? existing : default(T);
             foreach (var name in _names)
             {
                 var token = obj[name];
                 if (token != null) Set(boxed, name, token);
             }
-            return (T)boxed;
+            return boxed;
         }
 
         private static object Get(T value, string name)
@@ -81,22 +84,26 @@ namespace Newtonsoft.Json.UnityConverters
         }
     }
 
-    /// <summary>Bounds as their centre and size.</summary>
-    public class BoundsConverter : JsonConverter<Bounds>
+    /// <summary>Bounds (or nullable ones) as their centre and size.</summary>
+    public class BoundsConverter : JsonConverter
     {
-        public override void WriteJson(JsonWriter writer, Bounds value, JsonSerializer serializer)
+        public override bool CanConvert(Type objectType) => objectType == typeof(Bounds) || objectType == typeof(Bounds?);
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
+            if (value == null) { writer.WriteNull(); return; }
+            var bounds = (Bounds)value;
             writer.WriteStartObject();
             writer.WritePropertyName("center");
-            serializer.Serialize(writer, value.center);
+            serializer.Serialize(writer, bounds.center);
             writer.WritePropertyName("size");
-            serializer.Serialize(writer, value.size);
+            serializer.Serialize(writer, bounds.size);
             writer.WriteEndObject();
         }
 
-        public override Bounds ReadJson(JsonReader reader, Type objectType, Bounds existingValue, bool hasExistingValue, JsonSerializer serializer)
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            if (reader.TokenType == JsonToken.Null) return existingValue;
+            if (reader.TokenType == JsonToken.Null) return objectType == typeof(Bounds) ? existingValue ?? default(Bounds) : null;
             var obj = JObject.Load(reader);
             return new Bounds(obj["center"]?.ToObject<Vector3>(serializer) ?? Vector3.zero, obj["size"]?.ToObject<Vector3>(serializer) ?? Vector3.zero);
         }

@@ -33,26 +33,34 @@ namespace BelvoTo.UnityUtil
             return JsonConvert.DeserializeObject(json, type, settings);
         }
 
-        /// <summary>A Unity Color as {"r":..,"g":..,"b":..,"a":..}; its computed properties are not written.</summary>
-        public class ColorConverter : JsonConverter<Color>
+        /// <summary>A Unity Color (or a nullable one) as {"r":..,"g":..,"b":..,"a":..}; its computed properties are not written.</summary>
+        public class ColorConverter : JsonConverter
         {
-            public override void WriteJson(JsonWriter writer, Color value, JsonSerializer serializer)
+            public override bool CanConvert(Type objectType) => objectType == typeof(Color) || objectType == typeof(Color?);
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {
+                if (value == null)
+                {
+                    writer.WriteNull();
+                    return;
+                }
+                var color = (Color)value;
                 writer.WriteStartObject();
                 writer.WritePropertyName("r");
-                writer.WriteValue(value.r);
+                writer.WriteValue(color.r);
                 writer.WritePropertyName("g");
-                writer.WriteValue(value.g);
+                writer.WriteValue(color.g);
                 writer.WritePropertyName("b");
-                writer.WriteValue(value.b);
+                writer.WriteValue(color.b);
                 writer.WritePropertyName("a");
-                writer.WriteValue(value.a);
+                writer.WriteValue(color.a);
                 writer.WriteEndObject();
             }
 
-            public override Color ReadJson(JsonReader reader, Type objectType, Color existingValue, bool hasExistingValue, JsonSerializer serializer)
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
-                if (reader.TokenType == JsonToken.Null) return existingValue;
+                if (reader.TokenType == JsonToken.Null) return objectType == typeof(Color) ? existingValue ?? default(Color) : null;
                 JObject channels = JObject.Load(reader);
                 return new Color(
                     channels.Value<float?>("r") ?? 0f,

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BelvoTo.UnityUtil;
+using Pelberia.Common.Procedures;
+using Pelberia.Common.VoiceGuidance;
+using Pelberia.UnityHost;
+using Synergy.StateManager;
+using Synergy.SynergyAppState;
+using UnityEngine;
+
+namespace Pelberia.UnityScripts.Tests
+{
+    /// <summary>
+    /// The UI kit's jobs that rest on more than one script: the suggested space a workspace offers in the
+    /// start scene, the voice guidance's Excel export read back by its import, and Unity values in the
+    /// procedures' JSON.
+    /// </summary>
+    public class UiJobsTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "ui-jobs-" + Guid.NewGuid().ToString("N"));
+
+        [Fact]
+        public void AWorkspacesSuggestedSpaceIsOfferedOnJoiningItAndItsCloseButtonAsksBeforeTheUserJoinsIt()
+        {
+            var backend = XrBackend.Start();
+            var settings = backend.Store.Find("xrusersettings", "u-xr-trainer");
+            var latestWorkspace = settings["LatestWorkspaceId"];
+            try
+            {
+                ScenePlayer.LoadStartScene();
+                SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                    UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+                ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+                ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
+                Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
+                    UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceSelection, 10f));
+                ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
+
+                // Maintenance names its workshop as the space to join.
+                const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)#2";
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(maintenance) != null, 5f));
+                ScenePlayer.Execute("press " + maintenance);
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/KioskMode/Main/SpaceName: text \"Workshop\""), 10f));
+                Assert.Contains("UI2D/KioskMode/Main/Header: text \"Suggested space\"", ScenePlayer.ListActiveUi());
+
+                // Closing asks first; joining from there starts a session in the space.
+                Assert.Null(ScenePlayer.Find("UI2D/KioskMode/ConfirmClose/Join"));
+                ScenePlayer.Execute("press UI2D/KioskMode/Main/Close");
+                Assert.NotNull(ScenePlayer.Find("UI2D/KioskMode/ConfirmClose/Join"));
+                ScenePlayer.Execute("press UI2D/KioskMode/ConfirmClose/Join");
+                Assert.True(PlayerLoop.Run(() => SynergyStateManager.GetSingleton<ContentSpaceManagerState>().LoadState.Value ==
+                    ContentSpaceManagerState.SpaceLoadState.Ready, 10f));
+                Assert.Equal("ws-maintenance", UserState().SelectedWorkSpace.Value.WorkspaceId);
+            }
+            finally
+            {
+                settings["LatestWorkspaceId"] = latestWorkspace;
+            }
+        }
+
+        [Fact]
+        public void TheVoiceGuidanceExportedToExcelIsReadBackByItsImportWithoutWarnings()
+        {
+            var procedure = Procedure.DeserializeProcedure(@"{ ""Title"": ""Pump check"", ""ID"": ""pump-check"", ""Languages"": [ { ""Locale"": ""en_us"" } ],
+                ""StepGroups"": [ { ""ID"": ""Check"", ""Steps"": [ { ""ID"": ""Open the valve"", ""UID"": ""s#valve"" }, { ""ID"": ""Start the pump"", ""UID"": ""s#start"" } ] } ] }");
+            var bundle = new LocalizedBundle(Path.Combine(_folder, "en_us"));
+            bundle.LanguageData = new ProcedureLanguageData(bundle.BundlePath, "en_us", bundle);
+            bundle.SpeechDictionary["valve"] = "Turn the valve to the left";
+            var bundles = new List<LocalizedBundle> { bundle };
+            var file = Path.Combine(_folder, "speech.xlsx");
+
+            VoiceGuidanceImportExport.ExportSpeech(file, procedure, bundles).GetAwaiter().GetResult();
+            var entries = VoiceGuidanceImportExport.ImportSpeech(file);
+
+            // A step without speech has no row.
+            var entry = Assert.Single(entries);
+            Assert.Equal((VoiceGuidanceImportExport.VoiceSheet.StepGuidance, "en_us", "s#valve", "Turn the valve to the left"),
+                (entry.Sheet, entry.Locale, entry.VoiceId, entry.Text));
+            Assert.Empty(VoiceGuidanceImportExport.GetImportSpeechWarnings(entries, procedure, bundles).GetAwaiter().GetResult());
+        }
+
+        [Fact]
+        public void ATransformActionsOptionalPositionIsWrittenAsItsCoordinatesAndReadBack()
+        {
+            var action = new TransformConfigurationAction { Target = "Pump", Position = new Vector3(1f, 2f, 3f) };
+
+            var json = JsonHelper.ToJson(action);
+            Assert.Contains("\"Position\":{\"x\":1.0,\"y\":2.0,\"z\":3.0}", json);
+            var read = JsonHelper.FromJson<TransformConfigurationAction>(json);
+            Assert.Equal(new Vector3(1f, 2f, 3f), read.Position);
+            Assert.Null(read.Rotation);
+        }
+
+        /// <summary>The start scene's objects and the run's files go.</summary>
+        public void Dispose()
+        {
+            foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
+            {
+                UnityEngine.Object.Destroy(root.gameObject);
+            }
+            PlayerLoop.RunFrame();
+            if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
+        }
+    }
+}
