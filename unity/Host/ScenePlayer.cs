@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Common.CVI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -298,13 +299,21 @@ namespace Pelberia.UnityHost
             }
             if (go.GetComponent<Button>() is { } button)
             {
-                return $"button \"{label}\"" + (button.interactable ? "" : " disabled");
+                return $"button \"{label}\"" + (button.interactable ? "" : " disabled") + StyleColor(go);
             }
             if (go.GetComponent<TMP_Text>() is { } own && go.GetComponentInParent<Selectable>() == null)
             {
-                return $"text \"{own.text}\"";
+                return $"text \"{own.text}\"" + StyleColor(go);
             }
             return null;
+        }
+
+        /// <summary>The colour the style sheet gave a stylable control: a button's background, else its text's.</summary>
+        private static string StyleColor(GameObject go)
+        {
+            Color? color = go.GetComponent<StylableButton>() != null ? go.GetComponent<Button>().targetGraphic?.color
+                : go.GetComponentInChildren<StylableText>() is { } text ? text.GetComponent<TMP_Text>().color : null;
+            return color is { } c ? $" #{(int)Math.Round(c.r * 255):X2}{(int)Math.Round(c.g * 255):X2}{(int)Math.Round(c.b * 255):X2}" : "";
         }
 
         private static IEnumerable<GameObject> Roots()
