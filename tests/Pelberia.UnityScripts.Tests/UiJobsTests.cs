@@ -2,8 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using BelvoTo.InternalBackend;
+using BelvoTo.InternalBackend.Analytics;
 using BelvoTo.UnityUtil;
 using Pelberia.Common.Procedures;
+using Pelberia.Common.UserManagement;
 using Pelberia.Common.VoiceGuidance;
 using Pelberia.UnityHost;
 using Synergy.StateManager;
@@ -14,8 +20,8 @@ namespace Pelberia.UnityScripts.Tests
 {
     /// <summary>
     /// The UI kit's jobs that rest on more than one script: the suggested space a workspace offers in the
-    /// start scene, the voice guidance's Excel export read back by its import, and Unity values in the
-    /// procedures' JSON.
+    /// start scene, the voice guidance's Excel export read back by its import, Unity values in the
+    /// procedures' JSON, and the version check against a backend that does not answer.
     /// </summary>
     public class UiJobsTests : IDisposable
     {
@@ -95,6 +101,40 @@ namespace Pelberia.UnityScripts.Tests
             var read = JsonHelper.FromJson<TransformConfigurationAction>(json);
             Assert.Equal(new Vector3(1f, 2f, 3f), read.Position);
             Assert.Null(read.Rotation);
+        }
+
+        [Fact]
+        public async Task AVersionCheckAgainstABackendThatDoesNotAnswerReportsEachFailedRoundUntilTheCallerGivesUp()
+        {
+            // A port of this machine that nothing listens on.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            PlayerPrefs.SetString(BackendEnvironmentSetup.BackendUrlPref, $"http://127.0.0.1:{port}");
+            var endpoints = new BackendEnvironmentSetup.EndpointsState();
+            endpoints.Publish();
+            var userState = new SynergyUserState();
+            userState.Publish(true);
+            try
+            {
+                int rounds = 0;
+                SynergyHttpError error = null;
+                bool checkedVersion = false;
+                await new VersionChecker(userState).VersionCheck(_ => checkedVersion = true, e => { error = e; return ++rounds < 2; });
+
+                Assert.False(checkedVersion);
+                Assert.Equal(2, rounds);
+                Assert.Equal(SynergyErrorStatus.Error_400, error.ErrorStatus);
+                Assert.Null(userState.VersionResponse.Value);
+                Assert.Null(endpoints.Endpoints.Value);
+            }
+            finally
+            {
+                userState.UnPublish();
+                endpoints.UnPublish();
+                XrBackend.Start();
+            }
         }
 
         /// <summary>The start scene's objects and the run's files go.</summary>
