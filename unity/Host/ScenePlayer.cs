@@ -197,10 +197,14 @@ namespace Pelberia.UnityHost
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
                     var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
-                    if (clickable == null) return $"No button at {parts[1]}";
+                    var inputField = Find(parts[1])?.GetComponent<TMP_InputField>();
+                    if (clickable == null && inputField == null) return $"No button at {parts[1]}";
                     var cover = CoveredBy(Find(parts[1]));
                     if (cover != null) return $"{parts[1]} is covered by {PathOf(cover)}";
-                    clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+                    var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+                    // A click on an input field selects it as the pointer goes down, which gives it the focus.
+                    inputField?.OnPointerDown(click);
+                    clickable?.OnPointerClick(click);
                     return $"Pressed {parts[1]}";
                 case "type" when parts.Length >= 2:
                     var field = Find(parts[1])?.GetComponent<TMP_InputField>();
