@@ -196,6 +196,8 @@ namespace Pelberia.UnityHost
                 case "list":
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
+                    // The path is the rest of the line: names made by instantiating hold a space ("Button (1)").
+                    parts[1] = line.Trim().Substring(parts[0].Length).Trim();
                     var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
                     var inputField = Find(parts[1])?.GetComponent<TMP_InputField>();
                     if (clickable == null && inputField == null) return $"No button at {parts[1]}";
