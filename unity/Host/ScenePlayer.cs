@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Common.CVI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -206,11 +207,15 @@ namespace Pelberia.UnityHost
                     // The path is the rest of the line (popup buttons are named "Button (1)", ...).
                     var pressed = line.Trim().Substring(parts[0].Length).Trim();
                     var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
-                    if (clickable == null) return $"No button at {pressed}";
+                    var inputField = Find(pressed)?.GetComponent<TMP_InputField>();
+                    if (clickable == null && inputField == null) return $"No button at {pressed}";
                     if (FadedOut(Find(pressed))) return $"{pressed} is faded out";
                     var cover = CoveredBy(Find(pressed));
                     if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
-                    clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+                    var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+                    // A click on an input field selects it as the pointer goes down, which gives it the focus.
+                    inputField?.OnPointerDown(click);
+                    clickable?.OnPointerClick(click);
                     return $"Pressed {pressed}";
                 case "type" when parts.Length >= 2:
                     var field = Find(parts[1])?.GetComponent<TMP_InputField>();
@@ -329,13 +334,21 @@ namespace Pelberia.UnityHost
             }
             if (go.GetComponent<Button>() is { } button)
             {
-                return $"button \"{label}\"" + (button.interactable ? "" : " disabled");
+                return $"button \"{label}\"" + (button.interactable ? "" : " disabled") + StyleColor(go);
             }
             if (go.GetComponent<TMP_Text>() is { } own && go.GetComponentInParent<Selectable>() == null)
             {
-                return $"text \"{own.text}\"";
+                return $"text \"{own.text}\"" + StyleColor(go);
             }
             return null;
+        }
+
+        /// <summary>The colour the style sheet gave a stylable control: a button's background, else its text's.</summary>
+        private static string StyleColor(GameObject go)
+        {
+            Color? color = go.GetComponent<StylableButton>() != null ? go.GetComponent<Button>().targetGraphic?.color
+                : go.GetComponentInChildren<StylableText>() is { } text ? text.GetComponent<TMP_Text>().color : null;
+            return color is { } c ? $" #{(int)Math.Round(c.r * 255):X2}{(int)Math.Round(c.g * 255):X2}{(int)Math.Round(c.b * 255):X2}" : "";
         }
 
         private static IEnumerable<GameObject> Roots()
