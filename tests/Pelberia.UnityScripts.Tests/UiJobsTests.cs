@@ -49,7 +49,7 @@ namespace Pelberia.UnityScripts.Tests
                 ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
 
                 // Maintenance names its workshop as the space to join.
-                const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)#2";
+                const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)[2]";
                 Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(maintenance) != null, 5f));
                 ScenePlayer.Execute("press " + maintenance);
                 Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/KioskMode/Main/SpaceName: text \"Workshop\""), 10f));
