@@ -164,11 +164,6 @@ namespace Pelberia.UnityHost
                     var instance = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type);
                     foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, Convert(fieldValue, type.GetField(name).FieldType, objects));
                     return instance;
-                case SceneAsset[] assets:
-                    var assetType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                    var values = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(assetType));
-                    foreach (var item in assets) values.Add(Convert(item, assetType, objects));
-                    return type.IsArray ? values.GetType().GetMethod("ToArray").Invoke(values, null) : values;
                 case string text when type.IsEnum:
                     return Enum.Parse(type, text);
                 default:
