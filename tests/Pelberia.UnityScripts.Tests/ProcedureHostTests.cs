@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Pelberia.UnityScripts.Tests
 {
     /// <summary>
-    /// Saved spaces started in the host as a user starts them from the session browser: the procedure one
-    /// holds is played through its panel and question windows, and the content another holds shows in its viewers.
+    /// Spaces started in the host as a user starts them from the session browser: the procedure the training
+    /// space holds is played through its panel and question windows, and the content a saved space holds shows in its viewers.
     /// </summary>
     public class ProcedureHostTests : System.IDisposable
     {
@@ -19,14 +19,14 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void TheSavedSpacesProcedureIsPlayedAndItsQuestionsAnsweredToItsEnd()
         {
-            StartSavedSpace("Training");
+            StartSavedSpace("TRAINING", 5, null);
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 20f));
             var player = ScenePlayer.Find(Procedure.TrimEnd('/')).GetComponent<ProcedurePlayer>();
 
             // A wrong answer is confirmed and completed, and the next question follows; the right one ends the procedure.
             ScenePlayer.Execute("press " + Procedure + "Panel/Play");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Is the outlet valve open?\""), 20f));
-            Assert.Equal("Pressed " + Question + "Answers/Answer(Clone)#2", ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)#2"));
+            Assert.Equal("Pressed " + Question + "Answers/Answer(Clone)[2]", ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)[2]"));
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Confirm: button \"Confirm\"\n"), 20f));
             ScenePlayer.Execute("press " + Question + "Confirm");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Question + "Feedback/Wrong/Answer(Clone)") != null, 20f));
@@ -34,7 +34,7 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1 &&
                 ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Which outlet pressure is safe?\""), 20f));
             Assert.False(player.State.IsCompleted.Value);
-            ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)#1");
+            ScenePlayer.Execute("press " + Question + "Answers/Answer(Clone)[1]");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Question + "Confirm: button \"Confirm\"\n"), 20f));
             ScenePlayer.Execute("press " + Question + "Confirm");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press " + Question + "Feedback/Complete").StartsWith("Pressed"), 20f));
@@ -44,7 +44,7 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void TheSavedSpacesModelImageAndDocumentShowInTheirViewers()
         {
-            StartSavedSpace("Pump");
+            StartSavedSpace("OPEN", 3, "Pump");
 
             var viewers = ContentSpaceManager.Instance.ActiveContentSpace.GetPermanentViewers().OfType<ViewerRoot>().ToDictionary(v => v.ContentViewerSetup.Title, v => v.Viewer);
             Assert.Equal(new[] { "Outlet valve", "Pressure gauge", "Pump manual" }, viewers.Keys.OrderBy(t => t));
@@ -53,8 +53,11 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Equal(2, ((DocumentViewer)viewers["Pump manual"]).PageCount);
         }
 
-        /// <summary>Signs in, joins the workspace and starts the saved space found by the search words, as a user does in the host.</summary>
-        private static void StartSavedSpace(string search)
+        /// <summary>
+        /// Signs in, joins the workspace and starts the first space that the main menu's card (its title and place)
+        /// lists, after the search words if any, as a user does in the host.
+        /// </summary>
+        private static void StartSavedSpace(string card, int place, string search)
         {
             XrBackend.Start();
             ScenePlayer.LoadStartScene();
@@ -85,10 +88,13 @@ namespace Pelberia.UnityScripts.Tests
             }
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Back"), 20f));
 
-            // The main menu's OPEN card lists the saved spaces; the one searched for is started.
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/Frame/MainMenuButton(Clone): button \"OPEN\"") &&
-                Press("UI2D/SessionBrowser/Frame/MainMenuButton(Clone)#3"), 20f));
-            ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search " + search);
+            // The main menu's card lists its spaces (OPEN the saved ones, TRAINING the training spaces).
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/Frame/MainMenuButton(Clone): button \"" + card + "\"") &&
+                Press($"UI2D/SessionBrowser/Frame/MainMenuButton(Clone)[{place}]"), 20f));
+            if (search != null)
+            {
+                ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search " + search);
+            }
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)"), 20f));
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Launch/Start"), 20f));
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==

@@ -79,7 +79,7 @@ namespace BelvoTo.ContentSystem.GenericBrowser
             _entries = entries;
             _contentReady = true;
             ResetView = resetView;
-            // Filtering the list again (no reset) is asked for by the page that lays the entries out next.
+            // A refiltering without a reset is the browser's own while it lays out its providers: it is not told again.
             if (resetView)
             {
                 OnEntriesUpdated?.Invoke();
