@@ -28,6 +28,7 @@ public sealed partial class DataFilterView : NavigationViewBase<DataFilterViewMo
     private const double EditorColumnWidth = 560;
 
     private IDisposable _ownerFilter;
+    private IDisposable _shown;
 
     public DataFilterView()
     {
@@ -58,6 +59,18 @@ public sealed partial class DataFilterView : NavigationViewBase<DataFilterViewMo
                 if (ViewModel is not null && filter is not null)
                     ViewModel.Model = filter;
             });
+
+        // The main window's view host keeps the screens it has shown and hides all but one: the panel of a hidden
+        // screen lets go of its filter, so that the filter bus's messages (menu, apply, cancel) are left to the panel
+        // of the screen shown, and takes it again when its screen is shown.
+        _shown?.Dispose();
+        var screen = this.GetLogicalAncestors().OfType<Control>()
+            .LastOrDefault(c => c.GetLogicalParent() is Panel panel && panel.GetLogicalParent() is Pelberia.Controls.RoutedViewHost);
+        _shown = screen?.GetObservable(IsVisibleProperty).Skip(1).Subscribe(shown =>
+        {
+            if (ViewModel is not null)
+                ViewModel.Model = shown ? (host?.DataContext as IDataFilterOwnerViewModel)?.DataFilter : null;
+        });
     }
 
     private void TakeViewModel(DataFilterMode mode)
@@ -74,6 +87,8 @@ public sealed partial class DataFilterView : NavigationViewBase<DataFilterViewMo
     {
         _ownerFilter?.Dispose();
         _ownerFilter = null;
+        _shown?.Dispose();
+        _shown = null;
         base.OnDetachedFromLogicalTree(e);
     }
 
