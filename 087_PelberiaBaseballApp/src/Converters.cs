@@ -1066,10 +1066,11 @@ public static partial class Converters
 																																   });
 
 	/// <remarks>
-	/// 0: PitchType
-	/// 1: Avg Speed
+	/// 0: the average speed, as the report rows hold it
+	/// 1: the velocity unit (bound so that the text follows a change of unit)
 	/// </remarks>
-	public static IMultiValueConverter PitchTypeNameAndSpeedAvgConverter { get; } = new FuncMultiValueConverter<object, string>(l => $"{Localization.Localize((PitchType)l.ToList()[0], false)}; {(double)l.ToList()[1]}MPH");
+	public static IMultiValueConverter PitchTypeNameAndSpeedAvgConverter { get; } = new FuncMultiValueConverter<object, string>(l =>
+		l.FirstOrDefault() is double speed && speed != 0 ? Localization.VelocityText(speed) : EmDash);
 
 	/// <summary>
 	/// Shows the em dash for a missing pitch, an Unknown type, or a pitch with no modifier and zero

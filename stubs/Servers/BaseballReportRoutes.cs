@@ -116,6 +116,10 @@ public static class BaseballReportRoutes
                 return Wire.Json(new JArray(Report(store, "baseballevents", expressions, kind)));
             });
 
+        // The plate appearance report asked with a descriptor (its expressions and event types).
+        baseball.MapPost("plateappearancereport/descriptor/{source}", async (HttpRequest request) =>
+            Wire.Json(new JArray(Report(store, "baseballevents", (await Wire.Body(request))?["Expressions"], "plateappearance"))));
+
         // The playlists: the events the descriptor's expressions match, in game order.
         baseball.MapPost("{playlist}/render/{source}", async (HttpRequest request, string playlist) =>
         {

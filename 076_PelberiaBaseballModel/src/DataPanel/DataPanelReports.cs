@@ -23,9 +23,10 @@ public enum DataPanelReports
     Default = BasicStats,
 
     // Named by the multi-game view models of 075 (All stands for every report and is turned into
-    // HR for a chart; Game is the report type of a chart saved without report data).
+    // HR for a chart; Game is the report type of a chart saved without report data). HR, a new
+    // chart's report type, is no data panel report: the data panel keeps its selected report for it.
     All = 15,
-    HR = 16,
+    HR = None,
     MultiGameList = 17,
     Game = 18,
 }
