@@ -69,3 +69,28 @@ public class EditTimelineViewTests
         Assert.Empty(editor.Errors);
     }
 }
+
+// An open edit's Matrix view and its CSV export.
+public class EditMatrixViewTests
+{
+    [AvaloniaFact]
+    public void The_matrix_tab_shows_the_matrix_and_its_csv_export_writes_the_file()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Matrix);
+
+        var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.MatrixPanel>().FirstOrDefault())!;
+        var matrix = ((MatrixContentViewViewModel)view.DataContext!).MatrixPanel;
+        matrix.ExportMatrixCsvCommand.Execute(null);
+        var root = DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().VendorRoot;
+        Assert.NotNull(RunUntil(() => Directory.GetFiles(root, "Practice reel*.csv", SearchOption.AllDirectories).FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+}

@@ -71,6 +71,8 @@ public static class AppBootstrapper
                 });
         });
 
+        // Views that Avalonia builds through their parameterless constructors ask Splat's locator for the container.
+        Splat.Locator.CurrentMutable.Register(() => container, typeof(IDependencyInjectionContainer));
         container.RegisterInfrastructure();
         // The data set registers its aggregator under its class; the services take the interface.
         container.RegisterSingleton<IDataAggregator>(() => container.GetService<DataAggregator>());
