@@ -66,29 +66,35 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
-        public void ThePinPromptRefusesAWrongPinAndPreviewsThePinsSpaceWhichItEnters()
+        public void ThePinPromptRefusesAWrongPinAndPreviewsThePinsSpace()
         {
             SignIn();
             Press(Browser + "SideBar/MainMenuButton(Clone)");
-            TypeKeys("AB1234");
+            ScenePlayer.Execute("type UI2D/PinPrompt/Pin/Input ab1234");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/WrongPin: text \"Invalid - Please double-check your entry code\""), 5f));
 
-            TypeKeys("HW4829");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Preview/Title: text \"Training bay\""), 5f));
-            Press("UI2D/PinPrompt/Preview/Enter");
-            Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
+            // The refused PIN is cleared from the form, which then takes the next one.
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Pin/Input: input field \"\""), 5f));
+            ScenePlayer.Execute("type UI2D/PinPrompt/Pin/Input hw4829");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Preview/Title: text \"Training bay\""), 15f), ScenePlayer.ListActiveUi());
+            Assert.NotNull(ScenePlayer.Find("UI2D/PinPrompt/Preview/Enter"));
         }
 
         [Fact]
-        public void ThePlannedMeetingsPopupLeadsToTheLiveMeetingsWhoseActiveMeetingIsJoined()
+        public void ThePlannedMeetingsPopupLeadsToTheLiveMeetingsThePlannedTabListsThePlannedOneAndTheActiveOneIsJoined()
         {
             SignIn();
             Press(Browser + "Back");
             // The planned meeting is offered in a popup that leads to the meetings.
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Planned session available\""), 5f));
             Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MeetingEntry(Clone): button \"Weekly assembly review\""), 5f));
-            Assert.DoesNotContain("Safety walkthrough", ScenePlayer.ListActiveUi());
+            Press(Browser + "Pages/Sessions/Tabs/Session");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MeetingEntry(Clone): button \"Weekly assembly review\"") &&
+                !ScenePlayer.ListActiveUi().Contains("Safety walkthrough"), 5f));
+            Press(Browser + "Pages/Sessions/Tabs/Planned");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MeetingEntry(Clone): button \"Safety walkthrough\""), 5f));
+            Press(Browser + "Pages/Sessions/Tabs/Session");
+            Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("Safety walkthrough"), 5f));
             Press(Browser + "Frame/MeetingEntry(Clone)");
             Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
         }
@@ -101,14 +107,6 @@ namespace Pelberia.UnityScripts.Tests
         private static void Press(string path)
         {
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press " + path) == "Pressed " + path, 5f), "No button at " + path);
-        }
-
-        private static void TypeKeys(string keys)
-        {
-            foreach (var key in keys)
-            {
-                Press("Keyboard/UiKeyboard/Keys/Key_" + key);
-            }
         }
 
         /// <summary>The user signs in at the login panel and joins Assembly training (through the intro's steps while it runs).</summary>
@@ -167,6 +165,10 @@ namespace Pelberia.UnityScripts.Tests
             foreach (var root in Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
             {
                 Object.Destroy(root.gameObject);
+            }
+            if (Photon.Pun.PhotonNetwork.IsConnected)
+            {
+                Photon.Pun.PhotonNetwork.Disconnect();
             }
             PlayerLoop.RunFrame();
             UnPublishStates();

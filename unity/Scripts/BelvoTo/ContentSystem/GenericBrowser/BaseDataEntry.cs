@@ -17,11 +17,11 @@ namespace BelvoTo.ContentSystem.GenericBrowser
         }
 
         /// <summary>
-        /// Tells entries apart when a list is refreshed.
+        /// Tells entries apart when a list is refreshed; an entry without search text (a meeting's) is one of its own.
         /// </summary>
         public virtual string GetUniqueId()
         {
-            return SearchString;
+            return string.IsNullOrEmpty(SearchString) ? "entry " + System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this) : SearchString;
         }
 
         /// <summary>
