@@ -140,6 +140,15 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/TipsAndTricks/PlatformOnly", "Toggle"),
             },
 
+            // The drawing tools the tool manager spawns in the session by their names.
+            new[]
+            {
+                new SceneObject(Prefabs + "/Brush", "PhotonView"),
+                new SceneObject(Prefabs + "/Brush", "PaintBrushBase"),
+                new SceneObject(Prefabs + "/Eraser", "PhotonView"),
+                new SceneObject(Prefabs + "/Eraser", "EraseBrushBase"),
+            },
+
             // The environment's audio settings, shared in the session through their room object.
             new[]
             {

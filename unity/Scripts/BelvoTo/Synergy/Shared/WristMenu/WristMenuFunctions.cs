@@ -66,7 +66,8 @@ namespace BelvoTo.Synergy.Shared.WristMenu
             foreach (var button in _buttons)
             {
                 var pressed = button;
-                button.Button.onClick.AddListener(() => Press(pressed, null));
+                // A click is the event system's event (the grabbing functions read it).
+                button.Button.onClick.AddListener(() => Press(pressed, new BaseEventData(EventSystem.current)));
             }
             foreach (var group in GetComponentsInChildren<WristMenuGroup>(true))
             {
