@@ -11,10 +11,18 @@ namespace Pelberia.UnityScripts.Tests
     /// </summary>
     public class StartTests : System.IDisposable
     {
-        /// <summary>The objects other tests left (managers made on first use) go first, so the start scene's own are the ones found.</summary>
+        /// <summary>
+        /// The objects and scenes other tests left (managers made on first use, a space's scenes) go first, so the start
+        /// scene's own are the ones found.
+        /// </summary>
         public StartTests()
         {
             Dispose();
+            foreach (var path in StartScene.BuildScenes)
+            {
+                if (SceneManager.GetSceneByPath(path).isLoaded) SceneManager.UnloadSceneAsync(SceneManager.GetSceneByPath(path));
+            }
+            PlayerLoop.Run(() => StartScene.BuildScenes.All(path => !SceneManager.GetSceneByPath(path).isLoaded), 2f);
         }
 
         [Fact]
@@ -127,6 +135,11 @@ namespace Pelberia.UnityScripts.Tests
             const string entry = "ContentList(Clone)/List/Organization(Clone)/Workspaces/ContentEntry(Clone)/Normal/";
             ScenePlayer.Execute("press " + entry + "Lock");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(entry + "Unlock") != null, 2f));
+            // The environment's audio falloff is switched from the content list.
+            var environment = BelvoTo.Utilities.MonoSingleton<global::Common.Audio.Scripts.EnvironmentSettingsManager>.Instance;
+            bool falloff = environment.SpatialFalloffEnabled;
+            ScenePlayer.Execute("press ContentList(Clone)/List/Organization(Clone)/Workspaces/FalloffEntry(Clone)/Normal/Toggle");
+            Assert.Equal(!falloff, environment.SpatialFalloffEnabled);
             ScenePlayer.Execute($"drag {viewerPath} 0 0.5 0");
             PlayerLoop.Run(() => false, 0.5f);
             Assert.Equal(start + new Vector3(0.5f, 0f, 0f), viewer.position);

@@ -134,11 +134,9 @@ namespace Pelberia.UnityHost
             if (type == null) throw new InvalidOperationException($"{script.GetType().Name} has no field {name}");
             if (value is SceneCall call)
             {
+                // A persistent listener, which a copy of the object (a prefab's instance) keeps, aimed at the copy.
                 var target = objects[call.Path].GetComponent(FindScriptType(call.Script));
-                // A method without parameters, or whose parameters all have defaults (called with those).
-                var method = target.GetType().GetMethods(flags).First(m => m.Name == call.Method && m.GetParameters().All(p => p.IsOptional));
-                var arguments = method.GetParameters().Select(p => p.DefaultValue).ToArray();
-                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(script) : property.GetValue(script))).AddListener(() => method.Invoke(target, arguments));
+                ((UnityEngine.Events.UnityEventBase)(field != null ? field.GetValue(script) : property.GetValue(script))).AddPersistentListener(target, call.Method);
                 return;
             }
             var converted = Convert(value, type, objects);

@@ -505,7 +505,7 @@ namespace Pelberia.UnityHost
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
 
-    /// <summary>A listener the scene adds to an event field (a button's onClick): a method without parameters of a script on an object.</summary>
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method of a script on an object, taking the event's arguments or none.</summary>
     public sealed record SceneCall(string Path, string Script, string Method);
 
     /// <summary>An asset a field refers to (a ScriptableObject of the field's type), with the values of its fields.</summary>
