@@ -86,7 +86,7 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
             // The user menu's name and avatar button opens the avatar configurator on its face page; its hair page
             // replaces it, and the name saved there is the user's display name.
-            ScenePlayer.Execute("press " + browser + "UserMenuButton");
+            ScenePlayer.Execute("press " + browser + "UserName");
             ScenePlayer.Execute("press " + browser + "UserMenu/Root/NameAvatar");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Face") != null, 2f));
             ScenePlayer.Execute("press UI2D/AvatarConfigurator/Background/Side/Hair");

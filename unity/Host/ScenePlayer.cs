@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Common.CVI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -157,7 +158,7 @@ namespace Pelberia.UnityHost
                     foreach (var item in (object[])value) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
                 case SceneAsset asset:
-                    // A ScriptableObject asset, or a serializable class's value (its fields may refer to the scene's objects).
+                    // An asset of a ScriptableObject's type, or a serializable class's value kept in the field.
                     var instance = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type);
                     foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, Convert(fieldValue, type.GetField(name).FieldType, objects));
                     return instance;
@@ -196,15 +197,19 @@ namespace Pelberia.UnityHost
                 case "list":
                     return ListActiveUi();
                 case "press" when parts.Length >= 2:
-                    // The path is the rest of the line: a copy's name may hold a space ("Button (1)").
-                    parts[1] = line.Trim().Substring("press".Length).Trim();
-                    var clickable = Find(parts[1])?.GetComponent<IPointerClickHandler>();
-                    if (clickable == null) return $"No button at {parts[1]}";
-                    if (FadedOut(Find(parts[1]))) return $"{parts[1]} is faded out";
-                    var cover = CoveredBy(Find(parts[1]));
-                    if (cover != null) return $"{parts[1]} is covered by {PathOf(cover)}";
-                    clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
-                    return $"Pressed {parts[1]}";
+                    // The path is the rest of the line (popup buttons are named "Button (1)", ...).
+                    var pressed = line.Trim().Substring(parts[0].Length).Trim();
+                    var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
+                    var inputField = Find(pressed)?.GetComponent<TMP_InputField>();
+                    if (clickable == null && inputField == null) return $"No button at {pressed}";
+                    if (FadedOut(Find(pressed))) return $"{pressed} is faded out";
+                    var cover = CoveredBy(Find(pressed));
+                    if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
+                    var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+                    // A click on an input field selects it as the pointer goes down, which gives it the focus.
+                    inputField?.OnPointerDown(click);
+                    clickable?.OnPointerClick(click);
+                    return $"Pressed {pressed}";
                 case "type" when parts.Length >= 2:
                     var field = Find(parts[1])?.GetComponent<TMP_InputField>();
                     if (field == null) return $"No input field at {parts[1]}";
@@ -236,11 +241,15 @@ namespace Pelberia.UnityHost
                     var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     var dragged = string.Join(" ", words.Skip(1).Take(words.Length - 4));
                     return XrInput.Drag(Find(dragged), dragged, words.Skip(words.Length - 3).ToArray());
+                case "open" when parts.Length >= 2:
+                    // A link the system hands the running app (a deep link or a scanned code's address).
+                    Application.OpenDeepLink(parts[1]);
+                    return $"Opened {parts[1]}";
                 case "where" when parts.Length >= 2:
-                    var placed = line.Trim().Substring("where".Length).Trim();
-                    return XrInput.Where(Find(placed), placed);
+                    var at = line.Trim().Substring(parts[0].Length).Trim();
+                    return XrInput.Where(Find(at), at);
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
             }
         }
 
@@ -264,10 +273,16 @@ namespace Pelberia.UnityHost
             return go.GetComponentsInParent<CanvasGroup>().Any(group => group.alpha <= 0f && !group.blocksRaycasts);
         }
 
-        /// <summary>The active game object at that path (names from its root down, separated by '/').</summary>
+        /// <summary>
+        /// The active game object at that path (names from its root down, separated by '/'); "PATH[N]" names the
+        /// Nth, from 1, of the active objects at that path (siblings may share a name, as a list's tiles do).
+        /// </summary>
         public static GameObject Find(string path)
         {
-            return Roots().SelectMany(Descendants).FirstOrDefault(go => go.activeInHierarchy && PathOf(go) == path);
+            var numbered = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)\[(\d+)\]$");
+            int skip = numbered.Success ? int.Parse(numbered.Groups[2].Value, CultureInfo.InvariantCulture) - 1 : 0;
+            if (numbered.Success) path = numbered.Groups[1].Value;
+            return Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && PathOf(go) == path).Skip(skip).FirstOrDefault();
         }
 
         /// <summary>
@@ -312,13 +327,21 @@ namespace Pelberia.UnityHost
             }
             if (go.GetComponent<Button>() is { } button)
             {
-                return $"button \"{label}\"" + (button.interactable ? "" : " disabled");
+                return $"button \"{label}\"" + (button.interactable ? "" : " disabled") + StyleColor(go);
             }
             if (go.GetComponent<TMP_Text>() is { } own && go.GetComponentInParent<Selectable>() == null)
             {
-                return $"text \"{own.text}\"";
+                return $"text \"{own.text}\"" + StyleColor(go);
             }
             return null;
+        }
+
+        /// <summary>The colour the style sheet gave a stylable control: a button's background, else its text's.</summary>
+        private static string StyleColor(GameObject go)
+        {
+            Color? color = go.GetComponent<StylableButton>() != null ? go.GetComponent<Button>().targetGraphic?.color
+                : go.GetComponentInChildren<StylableText>() is { } text ? text.GetComponent<TMP_Text>().color : null;
+            return color is { } c ? $" #{(int)Math.Round(c.r * 255):X2}{(int)Math.Round(c.g * 255):X2}{(int)Math.Round(c.b * 255):X2}" : "";
         }
 
         private static IEnumerable<GameObject> Roots()

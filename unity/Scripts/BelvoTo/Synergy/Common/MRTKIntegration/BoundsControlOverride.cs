@@ -76,6 +76,11 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             get => _boundsOverride;
             set
             {
+                // The rig is built again only for another collider (its listeners set the same one from their rig update).
+                if (_boundsOverride == value)
+                {
+                    return;
+                }
                 _boundsOverride = value;
                 CreateRig();
             }
