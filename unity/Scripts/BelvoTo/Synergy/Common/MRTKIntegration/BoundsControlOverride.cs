@@ -76,8 +76,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             get => _boundsOverride;
             set
             {
-                // As the toolkit's bounds control, the rig is built again only for another collider (the rig's
-                // listeners set it again when told of the rig).
+                // The rig is built again only for another collider (its listeners set the same one from their rig update).
                 if (_boundsOverride == value)
                 {
                     return;
