@@ -111,6 +111,52 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // Help > About opens the about dialog over the main window (once the hotkeys notice is closed), and Close closes it.
+    [AvaloniaFact]
+    public void Help_about_opens_the_about_dialog_and_closes_it()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+
+        editor.Window.GetVisualDescendants().OfType<MenuItem>().Single(m => (string?)m.Header == "Help").Items.OfType<MenuItem>()
+            .Single(m => m.Header is string header && header.StartsWith("About ")).Command!.Execute(null);
+
+        var about = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AboutDialogViewModel>().FirstOrDefault())!;
+        Assert.StartsWith("About ", about.Title);
+        about.GoBack();
+        Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<AboutDialogViewModel>());
+        Assert.Empty(editor.Errors);
+    }
+
+    // View > Messages opens the messages pane; what is typed in its message box for a thread and sent goes to
+    // the server's chat messages and becomes the thread's last message.
+    [AvaloniaFact]
+    public void A_message_sent_from_the_messages_pane_is_stored_on_the_server()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+
+        editor.MenuItem("View", "Messages").Command!.Execute(null);
+        var messages = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.Panels.Messaging.MessagesPaneViewModel)!;
+        // The thread's composer (the list shows a thread once its clip is in the local store).
+        var service = DependencyResolver.Get<Pelberia.Editor.ViewModel.Services.Messaging.IMessagingService>();
+        var thread = RunUntil(() => service.Threads.Items.FirstOrDefault())!;
+        messages.MessageEditor.Key = thread.Key;
+        messages.MessageEditor.CurrentMessage = "Watch the weak side";
+        messages.MessageEditor.SendMessageCommand.Execute().Subscribe();
+
+        Assert.NotNull(RunUntil(() => service.Threads.Lookup(thread.Key).Value.LastMessage?.DisplayTextWithInitials == "Watch the weak side" ? thread : null));
+        Assert.Equal(string.Empty, messages.MessageEditor.CurrentMessage);
+        var calls = editor.Server.Calls;
+        var sent = RunUntil(() => Locked(calls).Select(c => c.Args.OfType<IEnumerable<global::LanvaLix.Editor.ChatMessage>>().SelectMany(m => m)
+            .Concat(c.Args.OfType<global::LanvaLix.Editor.ChatMessage>()).FirstOrDefault(m => m.Text == "Watch the weak side")).FirstOrDefault(m => m != null));
+        Assert.Equal("edit1", sent?.EditId);
+        static (string Method, object[] Args)[] Locked(List<(string, object[])> calls) { lock (calls) return calls.ToArray(); }
+        Assert.Empty(editor.Errors);
+    }
+
     // Log Out closes every pane; the next sign-in makes the left column's panes again, and the
     // custom edits' folder pane lists the user's folders under Desktop.
     [AvaloniaFact]
@@ -286,7 +332,7 @@ public class MainWindowAfterSignInTests
                 var settings = new AppConfigurationService();
                 container.RegisterSingleton(() => Fake<IAppConfigurationService>(out _, (m, args) => m.Name == "get_AuthorityUrl" ? identity.Authority : m.Invoke(settings, args)));
             }
-            var server = new Server(_userName);
+            var server = Server = new Server(_userName);
             container.RegisterSingleton(() => Fake<IClientFactory>(out _, (m, _) => m.ReturnType == typeof(ISynergyClient) ? server.Client : null));
 
             // The root services but the updater (Velopack's, which the program's Main starts).
@@ -309,6 +355,8 @@ public class MainWindowAfterSignInTests
         public IDialogService Dialogs { get; }
 
         public MainWindow Window { get; }
+
+        public Server Server { get; }
 
         public TextBlock? Text(string text) => Window.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == text);
 
@@ -356,9 +404,12 @@ public class MainWindowAfterSignInTests
         }
     }
 
-    /// <summary>The web client's double: every command group answers with an empty success, but for the user's own records.</summary>
-    private sealed class Server
+    /// <summary>The web client's double: every command group answers with an empty success, but for the user's own records (and a new id for a created one).</summary>
+    internal sealed class Server
     {
+        // The calls of the web client's command groups, in order.
+        public List<(string Method, object[] Args)> Calls { get; } = new();
+
         private readonly Dictionary<Type, object> _records = new();
         private readonly Dictionary<string, object> _byCommand = new();
 
@@ -383,6 +434,10 @@ public class MainWindowAfterSignInTests
             {
                 Id = "folder1", Title = "Scouting", ContentType = global::LanvaLix.Editor.EditorFolderContentType.CustomEdit, Created = DateTime.UtcNow
             };
+            _records[typeof(global::LanvaLix.Editor.ChatMessage)] = new global::LanvaLix.Editor.ChatMessage
+            {
+                Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, IsReadByCurrentUser = true
+            };
             _byCommand["GetByUserTeam"] = new global::LanvaLix.Config.TaggingTemplateRef
             {
                 Id = "template1", Title = "Half court offense", Created = DateTime.UtcNow, Updated = DateTime.UtcNow
@@ -406,8 +461,9 @@ public class MainWindowAfterSignInTests
         private object Group(Type type)
         {
             var proxy = DispatchProxy.Create(type, typeof(Recorder));
-            ((Recorder)proxy).Answer = (m, _) =>
+            ((Recorder)proxy).Answer = (m, args) =>
             {
+                lock (Calls) Calls.Add((m.Name, args));
                 var result = m.ReturnType;
                 if (result.IsInterface && !result.IsGenericType) return Group(result);
                 if (!result.IsGenericType || result.GetGenericTypeDefinition() != typeof(Task<>)) return null;
@@ -424,7 +480,8 @@ public class MainWindowAfterSignInTests
                 else if (response.GetGenericTypeDefinition() == typeof(Response<>))
                 {
                     value = Activator.CreateInstance(response)!;
-                    response.GetProperty("Result")!.SetValue(value, _records.GetValueOrDefault(item) ?? Empty(item));
+                    // A created record gets a new id from the server.
+                    response.GetProperty("Result")!.SetValue(value, _records.GetValueOrDefault(item) ?? Empty(item) ?? (item == typeof(string) ? Guid.NewGuid().ToString("N") : null));
                 }
                 else return null;
                 return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(response).Invoke(null, [value]);
