@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Common.CVI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -153,14 +154,15 @@ namespace Pelberia.UnityHost
                 case SceneRef reference:
                     var go = objects[reference.Path];
                     return type == typeof(GameObject) ? go : go.GetComponent(type);
-                case SceneRef[] references:
+                case SceneRef[] or SceneAsset[]:
                     var itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                     var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
-                    foreach (var item in references) list.Add(Convert(item, itemType, objects));
+                    foreach (var item in (object[])value) list.Add(Convert(item, itemType, objects));
                     return type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
                 case SceneAsset asset:
-                    var instance = ScriptableObject.CreateInstance(type);
-                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, fieldValue);
+                    // An asset of a ScriptableObject's type, or a serializable class's value kept in the field.
+                    var instance = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type);
+                    foreach (var (name, fieldValue) in asset.Fields) type.GetField(name).SetValue(instance, Convert(fieldValue, type.GetField(name).FieldType, objects));
                     return instance;
                 case string text when type.IsEnum:
                     return Enum.Parse(type, text);
@@ -200,10 +202,15 @@ namespace Pelberia.UnityHost
                     // The path is the rest of the line (popup buttons are named "Button (1)", ...).
                     var pressed = line.Trim().Substring(parts[0].Length).Trim();
                     var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
-                    if (clickable == null) return $"No button at {pressed}";
+                    var inputField = Find(pressed)?.GetComponent<TMP_InputField>();
+                    if (clickable == null && inputField == null) return $"No button at {pressed}";
+                    if (FadedOut(Find(pressed))) return $"{pressed} is faded out";
                     var cover = CoveredBy(Find(pressed));
                     if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
-                    clickable.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+                    var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+                    // A click on an input field selects it as the pointer goes down, which gives it the focus.
+                    inputField?.OnPointerDown(click);
+                    clickable?.OnPointerClick(click);
                     return $"Pressed {pressed}";
                 case "type" when parts.Length >= 2:
                     var field = Find(parts[1])?.GetComponent<TMP_InputField>();
@@ -231,14 +238,18 @@ namespace Pelberia.UnityHost
                     return XrInput.Key(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
                 case "scroll" when parts.Length >= 2:
                     return XrInput.Scroll(new[] { parts[1] });
-                case "drag" when parts.Length >= 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
-                    return XrInput.Drag(Find(parts[1]), parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "drag" when parts.Length >= 3 && line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length >= 5:
+                    // The path is all but the last three words (the move), and may hold spaces like press's.
+                    var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var dragged = string.Join(" ", words.Skip(1).Take(words.Length - 4));
+                    return XrInput.Drag(Find(dragged), dragged, words.Skip(words.Length - 3).ToArray());
                 case "open" when parts.Length >= 2:
                     // A link the system hands the running app (a deep link or a scanned code's address).
                     Application.OpenDeepLink(parts[1]);
                     return $"Opened {parts[1]}";
                 case "where" when parts.Length >= 2:
-                    return XrInput.Where(Find(parts[1]), parts[1]);
+                    var at = line.Trim().Substring(parts[0].Length).Trim();
+                    return XrInput.Where(Find(at), at);
                 default:
                     return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
             }
@@ -256,6 +267,12 @@ namespace Pelberia.UnityHost
             return drawn.FirstOrDefault(go => go.GetComponent<Graphic>() is { raycastTarget: true } &&
                 go.transform is RectTransform { anchorMin: { x: 0f, y: 0f }, anchorMax: { x: 1f, y: 1f } } &&
                 !target.transform.IsChildOf(go.transform) && DrawOrder(go).CompareTo(targetOrder) > 0);
+        }
+
+        /// <summary>Whether a canvas group over the object has faded it out and lets the pointer through (a closed menu page).</summary>
+        private static bool FadedOut(GameObject go)
+        {
+            return go.GetComponentsInParent<CanvasGroup>().Any(group => group.alpha <= 0f && !group.blocksRaycasts);
         }
 
         /// <summary>
@@ -277,7 +294,7 @@ namespace Pelberia.UnityHost
         public static string ListActiveUi()
         {
             var text = new StringBuilder();
-            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy))
+            foreach (var go in Roots().SelectMany(Descendants).Where(go => go.activeInHierarchy && !FadedOut(go)))
             {
                 var line = Describe(go);
                 if (line != null) text.AppendLine($"{PathOf(go)}: {line}");
@@ -298,6 +315,10 @@ namespace Pelberia.UnityHost
                 return $"input field \"{(field.contentType == TMP_InputField.ContentType.Password ? new string('*', field.text.Length) : field.text)}\"" +
                        (placeholder != null ? $" (placeholder \"{placeholder}\")" : "") + (field.interactable ? "" : " disabled");
             }
+            if (go.GetComponent<Vuplex.WebView.CanvasWebViewPrefab>()?.WebView is Vuplex.WebView.HeadlessWebView page)
+            {
+                return $"web view \"{page.Url}\" scrolled {page.ScrollOffset.y} px";
+            }
             if (go.GetComponent<TMP_Dropdown>() is { } dropdown)
             {
                 return $"dropdown \"{(dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : "")}\"";
@@ -308,13 +329,21 @@ namespace Pelberia.UnityHost
             }
             if (go.GetComponent<Button>() is { } button)
             {
-                return $"button \"{label}\"" + (button.interactable ? "" : " disabled");
+                return $"button \"{label}\"" + (button.interactable ? "" : " disabled") + StyleColor(go);
             }
             if (go.GetComponent<TMP_Text>() is { } own && go.GetComponentInParent<Selectable>() == null)
             {
-                return $"text \"{own.text}\"";
+                return $"text \"{own.text}\"" + StyleColor(go);
             }
             return null;
+        }
+
+        /// <summary>The colour the style sheet gave a stylable control: a button's background, else its text's.</summary>
+        private static string StyleColor(GameObject go)
+        {
+            Color? color = go.GetComponent<StylableButton>() != null ? go.GetComponent<Button>().targetGraphic?.color
+                : go.GetComponentInChildren<StylableText>() is { } text ? text.GetComponent<TMP_Text>().color : null;
+            return color is { } c ? $" #{(int)Math.Round(c.r * 255):X2}{(int)Math.Round(c.g * 255):X2}{(int)Math.Round(c.b * 255):X2}" : "";
         }
 
         private static IEnumerable<GameObject> Roots()
