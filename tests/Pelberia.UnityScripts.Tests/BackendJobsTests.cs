@@ -31,7 +31,7 @@ namespace Pelberia.UnityScripts.Tests
             SignIn(stayLoggedIn: true);
             Assert.False(string.IsNullOrEmpty(LoginHolder.GetRefreshToken()));
 
-            Press(Browser + "UserMenuButton");
+            Press(Browser + "UserName");
             Press(Browser + "UserMenu/Root/DeleteUser");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Delete user?\""), 5f));
             Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");

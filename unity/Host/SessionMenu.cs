@@ -102,6 +102,9 @@ namespace Pelberia.UnityHost
                     ("_distanceThresholds", new List<int> { 25, 50 }), ("_distanceIcons", new List<Sprite> { null, null, null }),
                     ("_distanceImage1", new SceneRef(Prefabs + "/FalloffEntry/Normal/Icon")), ("_distanceImage2", new SceneRef(Prefabs + "/FalloffEntry/Distance/Icon"))),
                 new SceneObject(Prefabs + "/FalloffEntry/Normal/Title", "TextMeshProUGUI", ("text", "Audio falloff")),
+                new SceneObject(Prefabs + "/FalloffEntry/Normal/Toggle", "Button",
+                    ("onClick", new SceneCall(Prefabs + "/FalloffEntry", "ContentListEnvironmentSpatialFalloffEntry", "OnDistanceButtonPressed"))),
+                new SceneObject(Prefabs + "/FalloffEntry/Normal/Toggle/Label", "TextMeshProUGUI", ("text", "Falloff on/off")),
                 new SceneObject(Prefabs + "/FalloffEntry/Normal/Distance", "TextMeshProUGUI"),
                 new SceneObject(Prefabs + "/FalloffEntry/Normal/Icon", "Image"),
                 new SceneObject(Prefabs + "/FalloffEntry/Distance", "CanvasGroup") { Active = false },
@@ -138,6 +141,15 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/TipsAndTricks/Details", "RectTransform"),
                 new SceneObject(Prefabs + "/TipsAndTricks/Close", "Button"),
                 new SceneObject(Prefabs + "/TipsAndTricks/PlatformOnly", "Toggle"),
+            },
+
+            // The drawing tools the tool manager spawns in the session by their names.
+            new[]
+            {
+                new SceneObject(Prefabs + "/Brush", "PhotonView"),
+                new SceneObject(Prefabs + "/Brush", "PaintBrushBase"),
+                new SceneObject(Prefabs + "/Eraser", "PhotonView"),
+                new SceneObject(Prefabs + "/Eraser", "EraseBrushBase"),
             },
 
             // The environment's audio settings, shared in the session through their room object.
@@ -184,7 +196,8 @@ namespace Pelberia.UnityHost
             {
                 new SceneObject("Managers/ContentSpaceManager", "ContentSpaceManager", ("_viewerSpawner", new SceneRef("Managers/ModelLayerUiPlatformSetup"))),
                 new SceneObject("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner", ("_viewerRootPrefab", new SceneRef(Prefabs + "/ViewerRoot")),
-                    ("_viewerPrefabs", new[] { new SceneAsset(("ContentType", "WebBrowser"), ("Prefab", new SceneRef(Prefabs + "/WebBrowserViewer"))) })),
+                    ("_viewerPrefabs", new[] { new SceneAsset(("ContentType", "WebBrowser"), ("Prefab", new SceneRef(Prefabs + "/WebBrowserViewer"))),
+                        new SceneAsset(("ContentType", "Procedure"), ("Prefab", new SceneRef(Prefabs + "/ProcedureViewer"))) })),
                 // A viewer's root: the hand grabs and moves it, within its bounds, unless it is locked.
                 new SceneObject(Prefabs + "/ViewerRoot", "BoxCollider"),
                 new SceneObject(Prefabs + "/ViewerRoot", "CommonViewerRoot", ("_uiRoot", new SceneRef(Prefabs + "/ViewerRoot/UI"))),

@@ -76,7 +76,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             get => _boundsOverride;
             set
             {
-                // As the toolkit's bounds control: the rig is rebuilt when the collider changes (its rebuild is heard by who sets it).
+                // The rig is built again only for another collider (its listeners set the same one from their rig update).
                 if (_boundsOverride == value)
                 {
                     return;
