@@ -519,11 +519,7 @@ namespace Pelberia.UnityHost
 
             // Procedures in a space: the viewer spawner makes a procedure's viewer from these prefabs (its root, grabbable,
             // with the viewer's menu; the viewer with its player and panel; the question window and its answer row).
-            new("Managers/ContentSpaceManager", "ContentSpaceManager", ("_viewerSpawner", new SceneRef("Managers/ModelLayerUiPlatformSetup"))),
-            new("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner", ("_viewerRootPrefab", new SceneRef("UI2D/Prefabs/ViewerRoot")),
-                ("_viewerPrefabs", new[] { new SceneAsset(("ContentType", "Procedure"), ("Prefab", new SceneRef("UI2D/Prefabs/ProcedureViewer"))) })),
-            new("UI2D/Prefabs/ViewerRoot", "CommonViewerRoot", ("_uiRoot", new SceneRef("UI2D/Prefabs/ViewerRoot/UI"))),
-            new("UI2D/Prefabs/ViewerRoot", "ObjectManipulatorOverride"),
+            // (The viewer root prefab and the spawner's list of viewer prefabs are in SessionMenu.)
             new("UI2D/Prefabs/ViewerRoot/UI", "ContentEditMenu", ("_viewerRoot", new SceneRef("UI2D/Prefabs/ViewerRoot"))),
             new("UI2D/Prefabs/ProcedureViewer", "ProcedurePrefabs", ("QuestionWindowPrefab", new SceneRef("UI2D/Prefabs/QuestionWindow"))),
             new("UI2D/Prefabs/ProcedureViewer", "ProcedurePlayer", ("_procedurePrefabs", new SceneRef("UI2D/Prefabs/ProcedureViewer")),
@@ -705,7 +701,7 @@ namespace Pelberia.UnityHost
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
 
-    /// <summary>A listener the scene adds to an event field (a button's onClick): a method of a script on an object, without parameters or with their defaults.</summary>
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method of a script on an object, taking the event's arguments or none.</summary>
     public sealed record SceneCall(string Path, string Script, string Method);
 
     /// <summary>An asset a field refers to (a ScriptableObject of the field's type) or a serializable value it holds, with the values of its fields.</summary>

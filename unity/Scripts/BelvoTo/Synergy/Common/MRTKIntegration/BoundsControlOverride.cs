@@ -76,6 +76,12 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             get => _boundsOverride;
             set
             {
+                // As the toolkit's bounds control, the rig is built again only for another collider (the rig's
+                // listeners set it again when told of the rig).
+                if (_boundsOverride == value)
+                {
+                    return;
+                }
                 _boundsOverride = value;
                 CreateRig();
             }
