@@ -63,6 +63,13 @@ public partial class DataFilter : ILoadableDataFilter
         set => this.RaiseAndSetIfChanged(ref _isNew, value);
     }
 
+    /// <summary>Ends the edit of every filter: the filter is applied, so it is no longer new.</summary>
+    public override void EndEdit()
+    {
+        base.EndEdit();
+        IsNew = false;
+    }
+
     /// <summary>The token of the server-side selections the events were loaded for; null until loaded.</summary>
     public object? LoadedToken
     {

@@ -20,7 +20,7 @@ public partial class DataFilter : CompositeDataFilter
     private readonly List<MultiplePlayersFilter> _multiplePlayersFilters = new();
     private readonly IDbConstantsService _dbConstantsService;
 
-    public DataFilter(IDbConstantsService dbConstantsService) : base(false)
+    public DataFilter(IDbConstantsService dbConstantsService) : base(true)
     {
         _dbConstantsService = dbConstantsService;
         MainPlayerFilter = new PlayerFilter(this);
@@ -199,6 +199,13 @@ public partial class DataFilter : CompositeDataFilter
             BatterBearingFilter,
             BaserunnerMovementFilter);
         Pitches = new FilterableCollection<IMultiGameAtBatEvent>(Array.Empty<IMultiGameAtBatEvent>(), this);
+
+        // The seasons and the score are the main player's, in the role he is chosen in.
+        MainPlayerFilter.WhenAnyValue(f => f.PlayerType).Subscribe(type =>
+        {
+            ((IApplyableToPitcherOrBatter)PlayerSeasonsFilter).ApplyToPlayerType = type;
+            ScoreFilter.ApplyToPlayerType = type;
+        });
     }
 
     /// <summary>The events the filter works on, and those of them it lets through.</summary>

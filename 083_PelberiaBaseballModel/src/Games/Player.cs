@@ -78,6 +78,8 @@ namespace Pelberia.Baseball.Model.Games
         public override string ToString() => FullName;
 
         /// <summary>The seasons and leagues the player played, as loaded for the data filter.</summary>
-        public PlayerHistory History { get; } = new PlayerHistory();
+        public PlayerHistory History => _history ??= new PlayerHistory(Id);
+
+        private PlayerHistory _history;
     }
 }

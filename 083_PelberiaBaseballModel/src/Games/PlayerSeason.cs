@@ -15,6 +15,9 @@ namespace Pelberia.Baseball.Model.Games
 
         public Team Team { get; }
 
+        /// <summary>The player who played the season.</summary>
+        public EntityId Player { get; init; }
+
         public PlayerStatistics Statistics { get; set; } = new PlayerStatistics();
     }
 

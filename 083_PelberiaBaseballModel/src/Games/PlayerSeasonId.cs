@@ -23,6 +23,7 @@ namespace Pelberia.Baseball.Model.Games
 
         public static PlayerSeasonId From(PlayerSeason playerSeason) => new PlayerSeasonId
         {
+            Player = playerSeason.Player,
             Team = playerSeason.Team?.Id ?? EntityId.Empty,
             Season = playerSeason.Season?.Id ?? EntityId.Empty,
             League = playerSeason.Season?.League?.Id ?? EntityId.Empty,

@@ -11,10 +11,14 @@ public sealed class PlayerHistory
 {
     private readonly ReactiveList<PlayerLeague> _leagues = new();
 
-    public PlayerHistory()
+    public PlayerHistory(EntityId player)
     {
+        Player = player;
         Seasons = new PlayerSeasonsCollection(this);
     }
+
+    /// <summary>The player whose seasons these are.</summary>
+    public EntityId Player { get; }
 
     public IPlayerSeasonsCollection Seasons { get; }
 
@@ -58,7 +62,7 @@ public sealed class PlayerHistory
 
         public PlayerSeason Add(Season season, Team team)
         {
-            var playerSeason = new PlayerSeason(season, team);
+            var playerSeason = new PlayerSeason(season, team) { Player = _history.Player };
             Add(playerSeason);
             _history.AddLeagueOf(season);
             return playerSeason;
