@@ -72,4 +72,31 @@ public class DataFilterTests
         Assert.Equal((PlayerFilterType.Batter, sam.Id), (reloaded.MainPlayerFilter.PlayerType, reloaded.MainPlayerFilter.PlayerId));
         Assert.True(reloaded.MainPlayerFilter.IsFiltered(Pitch(batter: other)));
     }
+
+    // The multi-game screen's filter with a pitcher applied over his season: a pitch result chosen after it
+    // keeps only his balls in play, as all of the screen's filters must let an event through.
+    [Fact]
+    public void AppliedPitchResultKeepsOnlyTheAppliedPitchersBallsInPlay()
+    {
+        var walsh = NewPlayer("bp-nfc-9", 9);
+        var other = NewPlayer("bp-riv-9", 10);
+        var season = new Season(new EntityId("s-baseball-2025", 2025), "2025", new League(new EntityId("lg-college", 90), "College", "NCAA"));
+        walsh.History.Seasons.Add(season, new Team(new EntityId("t-northfield", 502), "Northfield College", "Northfield", "NFC"));
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        dataFilter.MainPlayerFilter.PlayerType = PlayerFilterType.Pitcher;
+        dataFilter.MainPlayerFilter.PlayerId = walsh.Id;
+        dataFilter.MainPlayerFilter.Facet.IsSelected = true;
+        dataFilter.PlayerSeasonsFilter.CreateFacets(walsh.History.Seasons.GetIds());
+        dataFilter.PlayerSeasonsFilter.AllFacets.ToList().ForEach(f => f.IsSelected = true);
+        IMultiGameAtBatEvent Thrown(Player pitcher, PitchResult result) => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("Result", result), ("PitcherShift.Player", pitcher),
+            ("AtBat.InningHalf.Inning.Game.Season", season));
+        var events = new[] { Thrown(walsh, PitchResult.HitIntoPlay), Thrown(walsh, PitchResult.Ball), Thrown(other, PitchResult.HitIntoPlay) };
+        dataFilter.PitchResultFilter.CreateFacets(events, false);
+        dataFilter.PitchResultFilter[PitchResultFilterOption.BallInPlay] = true;
+        dataFilter.EndEdit();
+
+        Assert.False(dataFilter.IsNew);
+        Assert.Equal(new[] { false, true, true }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
+    }
 }

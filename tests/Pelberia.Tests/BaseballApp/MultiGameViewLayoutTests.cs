@@ -142,4 +142,56 @@ public class MultiGameViewLayoutTests
         var panelViewModel = Assert.IsType<MultiGameDataFilterViewModel>(panel.ViewModel);
         Assert.Same(filter, panelViewModel.Model);
     }
+
+    // The data service of the program's screens: every call completes at once, and the multi-game events are asked for
+    // the main players of the filters they are given.
+    public class AskedEvents : DispatchProxy
+    {
+        public static readonly List<EntityId> Players = new();
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            if (method!.Name == "get_Games")
+                return DispatchProxy.Create<IGamesDataService, AskedEvents>();
+            if (method.Name == nameof(IGamesDataService.GetMultiGameEvents))
+            {
+                var filters = (DataFilter[])args![0]!;
+                Players.AddRange(filters.Select(f => f.MainPlayerFilter.PlayerId));
+                return Task.FromResult<IReadOnlyDictionary<DataFilter, IEnumerable<IMultiGameGame>>>(filters.ToDictionary(f => f, _ => Enumerable.Empty<IMultiGameGame>()));
+            }
+            if (method.ReturnType == typeof(Task))
+                return Task.CompletedTask;
+            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+    }
+
+    // A pitcher chosen with his seasons and applied: the seasons editor closes as the new chart is made, and the screen
+    // asks the servers for that pitcher's multi-game events (the closing editor no longer takes back the open player edit).
+    [AvaloniaFact]
+    public void Applying_a_new_pitcher_asks_for_his_multi_game_events()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var filterState = new MessageBusMultiGameDataFilterStateProvider(new MessageBus());
+        var vm = new MultiGameViewModel(DispatchProxy.Create<IDataService, AskedEvents>(), filterState, new MessageBusNavigationStateProvider(Bus),
+            new MessageBusMultiGameStateProvider(Bus), new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(),
+            DispatchProxy.Create<IScoutingContextBuilder, AskedEvents>());
+        var seasons = new PlayerSeasonsFilterViewModel(None<IDataService>(), filterState, None<INotificationService>(), None<IConfigurationProvider>());
+        // The filter panel tells its open editor where it goes next (DataFilterViewModel.ShowMenu).
+        var navigatingTo = typeof(PlayerSeasonsFilterViewModel).GetMethod("OnNavigatingTo", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        filterState.SelectedMenu.Listen(seasons, menu => navigatingTo.Invoke(seasons, [menu]));
+        var filter = DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        vm.DataFilter = seasons.Model = filter;
+        filter.MainPlayerFilter.BeginEdit();
+        filter.MainPlayerFilter.PlayerType = PlayerFilterType.Pitcher;
+        (filter.MainPlayerFilter.PlayerId, filter.MainPlayerFilter.Name) = (new EntityId("bp-nfc-9", 9), "Cole Walsh");
+        filter.MainPlayerFilter.Facet.IsSelected = true;
+        AskedEvents.Players.Clear();
+
+        filterState.CompleteFilter.Send(DataFilterMenuItem.Pitchers, filter);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(new[] { new EntityId("bp-nfc-9", 9) }, AskedEvents.Players);
+        Assert.Single(vm.SelectedReport!.Charts);
+    }
 }
