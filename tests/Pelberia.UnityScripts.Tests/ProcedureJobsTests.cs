@@ -97,6 +97,14 @@ namespace Pelberia.UnityScripts.Tests
 
             undo.UserRedo();
             Assert.Equal("Let the pump settle", procedure.StepGroups[0].Steps[1].ID);
+
+            // Saved to its file, the procedure opens again with the change.
+            var save = manager.SaveToLocalFile();
+            Assert.True(PlayerLoop.Run(() => save.IsCompleted));
+            Assert.Equal((true, null), save.Result);
+            var reopened = ProcedureFileUtils.LoadProcedure(viewer.State.EditorProcedureFilePath.Value);
+            Assert.True(PlayerLoop.Run(() => reopened.IsCompleted));
+            Assert.Equal("Let the pump settle", reopened.Result.Item1.StepGroups[0].Steps[1].ID);
         }
 
         [Fact]
@@ -114,6 +122,26 @@ namespace Pelberia.UnityScripts.Tests
             player.ChangeJumpMode(true);
             player.UserSetAbsoluteStep(1);
             Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1));
+        }
+
+        [Fact]
+        public void PreviousFromTheCompletedProcedureGoesBackToItsLastStepAndThenToTheOneBefore()
+        {
+            var player = LoadedPlayer();
+            player.UserPlayProcedure();
+            Assert.True(PlayerLoop.Run(() => player.State.IsStarted.Value));
+            player.UserNextStep();
+            Assert.True(PlayerLoop.Run(() => player.State.StepIndex.Value == 1));
+            player.UserNextStep();
+            Assert.True(PlayerLoop.Run(() => player.State.IsCompleted.Value));
+
+            _ = player.UserPreviousStep();
+            Assert.True(PlayerLoop.Run(() => !player.State.IsCompleted.Value && player.State.StepIndex.Value == 1));
+
+            // Going back leaves the last step's 30 s wait at once.
+            _ = player.UserPreviousStep();
+            Assert.True(PlayerLoop.Run(() => player.State.IsStarted.Value && player.State.StepIndex.Value == 0, 3f));
+            Assert.False(player.State.IsCompleted.Value);
         }
 
         /// <summary>The procedure file read and set up in a player, as a space with the procedure leaves it.</summary>

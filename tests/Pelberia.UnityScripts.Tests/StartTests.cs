@@ -11,6 +11,20 @@ namespace Pelberia.UnityScripts.Tests
     /// </summary>
     public class StartTests : System.IDisposable
     {
+        /// <summary>
+        /// The objects and scenes other tests left (managers made on first use, a space's scenes) go first, so the start
+        /// scene's own are the ones found.
+        /// </summary>
+        public StartTests()
+        {
+            Dispose();
+            foreach (var path in StartScene.BuildScenes)
+            {
+                if (SceneManager.GetSceneByPath(path).isLoaded) SceneManager.UnloadSceneAsync(SceneManager.GetSceneByPath(path));
+            }
+            PlayerLoop.Run(() => StartScene.BuildScenes.All(path => !SceneManager.GetSceneByPath(path).isLoaded), 2f);
+        }
+
         [Fact]
         public void TheStartLoadsTheScenesUpToTheContentSceneAndOpensTheReception()
         {
@@ -70,6 +84,17 @@ namespace Pelberia.UnityScripts.Tests
             // workspace's spaces, and one started from its launch menu is loaded.
             const string browser = "UI2D/SessionBrowser/";
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
+            // The user menu's name and avatar button opens the avatar configurator on its face page; its hair page
+            // replaces it, and the name saved there is the user's display name.
+            ScenePlayer.Execute("press " + browser + "UserName");
+            ScenePlayer.Execute("press " + browser + "UserMenu/Root/NameAvatar");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Face") != null, 2f));
+            ScenePlayer.Execute("press UI2D/AvatarConfigurator/Background/Side/Hair");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Hair") != null && ScenePlayer.Find("UI2D/AvatarConfigurator/Background/Face") == null, 2f));
+            ScenePlayer.Execute("type UI2D/AvatarConfigurator/Background/DisplayName Mika H");
+            Assert.Equal("Pressed UI2D/AvatarConfigurator/Background/Save", ScenePlayer.Execute("press UI2D/AvatarConfigurator/Background/Save"));
+            Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("UI2D/AvatarConfigurator/"), 2f));
+            Assert.Equal("Mika H", Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyBackendUserSettings>().UserDisplayName.Value);
             ScenePlayer.Execute("press " + browser + "Back");
             // Leaving the training page fetches the meetings, and the planned one may be offered in a popup first.
             if (PlayerLoop.Run(() => ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button") != null, 2f))
@@ -88,6 +113,46 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 10f));
             Assert.NotNull(Object.FindObjectOfType<Pelberia.Common.Multiplayer.Avatars.SynergyAvatarManager>().LocalAvatar.GetComponent<Pelberia.Common.Multiplayer.Avatars.SynergyAvatar>());
+
+            // In the space the in-session menu shows: its participant list holds the user, its attention ping and web
+            // browser appear before them, and leaving (cancelled once in its popup) closes the space and the menu.
+            Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState LoadState() =>
+                Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value;
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/WristMenu/Main/Participants") != null, 5f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Participants");
+            Assert.Contains("ParticipantList(Clone)/List/ParticipantEntry(Clone): button \"Mika (you)\"", ScenePlayer.ListActiveUi());
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Ping");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("AttentionPing(Clone)") != null, 2f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Browser");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/WebBrowser(Clone)/View: web view \"http://localhost:5080/xr/portal\" scrolled 0 px"), 5f));
+            // The hand drags the browser's viewer; locked from the content list (the lock comes back through the room), it stays.
+            var viewer = Object.FindObjectsOfType<BelvoTo.ContentSystem.Viewers.ViewerRoot>().Single(v => v.name == "ViewerRoot Web browser").transform;
+            var viewerPath = $"Managers/ContentSpaceManager/{viewer.parent.name}/{viewer.name}";
+            var start = viewer.position;
+            Assert.StartsWith("Dragging", ScenePlayer.Execute($"drag {viewerPath} 0.5 0 0"));
+            Assert.True(PlayerLoop.Run(() => viewer.position == start + new Vector3(0.5f, 0f, 0f), 3f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Environment");
+            const string entry = "ContentList(Clone)/List/Organization(Clone)/Workspaces/ContentEntry(Clone)/Normal/";
+            ScenePlayer.Execute("press " + entry + "Lock");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(entry + "Unlock") != null, 2f));
+            // The environment's audio falloff is switched from the content list.
+            var environment = BelvoTo.Utilities.MonoSingleton<global::Common.Audio.Scripts.EnvironmentSettingsManager>.Instance;
+            bool falloff = environment.SpatialFalloffEnabled;
+            ScenePlayer.Execute("press ContentList(Clone)/List/Organization(Clone)/Workspaces/FalloffEntry(Clone)/Normal/Toggle");
+            Assert.Equal(!falloff, environment.SpatialFalloffEnabled);
+            ScenePlayer.Execute($"drag {viewerPath} 0 0.5 0");
+            PlayerLoop.Run(() => false, 0.5f);
+            Assert.Equal(start + new Vector3(0.5f, 0f, 0f), viewer.position);
+            const string popupButtons = "PopupManager/PopupCanvas/RequestPopup/Buttons/";
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Leave");
+            Assert.Contains(popupButtons + "Button: button \"Cancel\"", ScenePlayer.ListActiveUi());
+            ScenePlayer.Execute("press " + popupButtons + "Button");
+            PlayerLoop.Run(() => false, 0.5f);
+            Assert.Equal(Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, LoadState());
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Leave");
+            Assert.Equal("Pressed " + popupButtons + "Button (1)", ScenePlayer.Execute("press " + popupButtons + "Button (1)"));
+            Assert.True(PlayerLoop.Run(() => LoadState() == Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Idle, 5f));
+            Assert.Null(ScenePlayer.Find("UI2D/WristMenu/Main"));
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>

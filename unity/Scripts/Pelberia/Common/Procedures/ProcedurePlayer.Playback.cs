@@ -685,7 +685,9 @@ namespace Pelberia.Common.Procedures
         private async Task FinishCurrentStep(PlatformState.Type platform, ProcedureTransitionType transitionType, bool onlyCleanup, CancellationToken token = default)
         {
             var pointers = State.CurrentOperationHandlers.Value ?? new List<ProcedurePlayerState.OperationHandlerPointer>();
-            if (pointers.Count > 0 && !onlyCleanup)
+            // The step left is cut short, also when it is only cleaned up (going back), so its handlers'
+            // start sequences (a timed wait) do not hold the transition.
+            if (pointers.Count > 0)
             {
                 IsAutoPlaying = AutoPlayMode.Quick;
             }
@@ -841,6 +843,7 @@ namespace Pelberia.Common.Procedures
             var wrappers = JsonConvert.DeserializeObject<List<BaseOperationHandler.OperationInfoWrapper>>(networkMessage.MessageList ?? "[]")
                            ?? new List<BaseOperationHandler.OperationInfoWrapper>();
             var newStates = new List<BaseOperationHandler.OperationInfoWrapper>();
+            var operationDone = false;
             foreach (var wrapper in wrappers)
             {
                 var funcGroup = handler.GetFuncGroup(wrapper.ChangeType);
@@ -848,7 +851,8 @@ namespace Pelberia.Common.Procedures
                 {
                     continue;
                 }
-                var (newState, _) = funcGroup.ApplyChange(funcGroup.GetState(), wrapper.ChangeOrState, selfInit);
+                var (newState, done) = funcGroup.ApplyChange(funcGroup.GetState(), wrapper.ChangeOrState, selfInit);
+                operationDone |= done;
                 newStates.Add(new BaseOperationHandler.OperationInfoWrapper(wrapper.ChangeType, newState));
             }
             networkMessage.MessageList = JsonHelper.ToJson(newStates, false, TypeNameHandling.Auto);
@@ -860,6 +864,11 @@ namespace Pelberia.Common.Procedures
             else
             {
                 SetOperationState(networkMessage);
+            }
+            // A change that leaves the operation's state done (a question completed) finishes the operation.
+            if (operationDone)
+            {
+                handler.RequestFinishExternal();
             }
         }
 
