@@ -31,8 +31,8 @@ namespace Pelberia.UnityScripts.Tests
         public void AWorkspacesSuggestedSpaceIsOfferedOnJoiningItAndItsCloseButtonAsksBeforeTheUserJoinsIt()
         {
             var backend = XrBackend.Start();
-            var settings = backend.Store.Find("xrusersettings", "u-xr-trainer");
-            var latestWorkspace = settings["LatestWorkspaceId"];
+            Newtonsoft.Json.Linq.JObject Settings() => backend.Store.Find("xrusersettings", "u-xr-trainer");
+            var latestWorkspace = (string)Settings()["LatestWorkspaceId"];
             try
             {
                 ScenePlayer.LoadStartScene();
@@ -63,10 +63,12 @@ namespace Pelberia.UnityScripts.Tests
                 Assert.True(PlayerLoop.Run(() => SynergyStateManager.GetSingleton<ContentSpaceManagerState>().LoadState.Value ==
                     ContentSpaceManagerState.SpaceLoadState.Ready, 10f));
                 Assert.Equal("ws-maintenance", UserState().SelectedWorkSpace.Value.WorkspaceId);
+                // Kept as the user's last workspace, which the other tests' sign-ins do not expect: set back below.
+                Assert.True(PlayerLoop.Run(() => (string)Settings()["LatestWorkspaceId"] == "ws-maintenance", 5f));
             }
             finally
             {
-                settings["LatestWorkspaceId"] = latestWorkspace;
+                Settings()["LatestWorkspaceId"] = latestWorkspace;
             }
         }
 
