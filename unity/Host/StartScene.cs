@@ -327,8 +327,6 @@ namespace Pelberia.UnityHost
             new("UI2D/SessionBrowser/Pages/Training/Tabs/TemplateSpace/Label", "StylableText"),
             new("UI2D/SessionBrowser/Pages/Training/Tabs/TemplateSpace/Highlight", null),
             new("UI2D/SessionBrowser/Pages/Offline", null),
-            new("UI2D/SessionBrowser/UserMenuButton", "Button", ("onClick", new SceneCall("UI2D/SessionBrowser/UserMenu", "UserMenu", "OpenMenu"))),
-            new("UI2D/SessionBrowser/UserMenuButton/Label", "TextMeshProUGUI", ("text", "Menu")),
             new("UI2D/SessionBrowser/UserMenu", "UserMenu", ("_background", new SceneRef("UI2D/SessionBrowser/UserMenu/Background")), ("_rootMenuCanvasGroup", new SceneRef("UI2D/SessionBrowser/UserMenu/Root")), ("_workspaceMenuCanvasGroup", new SceneRef("UI2D/SessionBrowser/UserMenu/Workspaces")), ("_analyticsCanvasGroup", new SceneRef("UI2D/SessionBrowser/UserMenu/Analytics")), ("_changeWorkspaceButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ChangeWorkspace")), ("_manageWorkspaceButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ManageWorkspace")), ("_tipsTricksButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/TipsTricks")), ("_goOfflineButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/GoOffline")), ("_procedureBuilderButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ProcedureBuilder")), ("_nameAvatarButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/NameAvatar")), ("_legalAnalyticsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/LegalAnalytics")), ("_termsConditionsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/TermsConditions")), ("_mozillaLicenseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/MozillaLicense")), ("_apacheLicenseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ApacheLicense")), ("_deleteUserButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/DeleteUser")), ("_optOutAnalyticsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/OptOutAnalytics")), ("_exitOfflineModeBtn", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/ExitOfflineMode")), ("_tipsTricksCloseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/TipsTricksClose")), ("_closeButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/Close")), ("_closeWorkspaceSelectionButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/CloseWorkspaceSelection")), ("_closeLegalAnalyticsButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/CloseLegalAnalytics")), ("_fullScreenCloseButton", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/FullScreenClose")), ("_unityAnalytics", new SceneRef("UI2D/SessionBrowser/UserMenu/Analytics/UnityAnalytics")), ("_optOutAnalyticsToggle", new SceneRef("UI2D/SessionBrowser/UserMenu/Analytics/OptOut")), ("_rootMenu", new SceneRef("UI2D/SessionBrowser/UserMenu/RootMenu")), ("_tipsTricksDisplay", new SceneRef("UI2D/SessionBrowser/UserMenu/TipsTricksDisplay")), ("_downloadSpacesForOfflineMenu", new SceneRef("UI2D/SessionBrowser/UserMenu/DownloadSpacesForOfflineMenu")), ("_procedureBuilderMenu", new SceneRef("UI2D/SessionBrowser/UserMenu/ProcedureBuilderMenu")), ("_mainMenuUiRect", new SceneRef("UI2D/SessionBrowser/UserMenu/Root")), ("_versionText", new SceneRef("UI2D/SessionBrowser/UserMenu/Root/Version"))),
             // The user's name opens the user menu.
             new("UI2D/SessionBrowser/UserName", "Button", ("onClick", new SceneCall("UI2D/SessionBrowser/UserMenu", "UserMenu", "OpenMenu"))),
@@ -519,11 +517,7 @@ namespace Pelberia.UnityHost
 
             // Procedures in a space: the viewer spawner makes a procedure's viewer from these prefabs (its root, grabbable,
             // with the viewer's menu; the viewer with its player and panel; the question window and its answer row).
-            new("Managers/ContentSpaceManager", "ContentSpaceManager", ("_viewerSpawner", new SceneRef("Managers/ModelLayerUiPlatformSetup"))),
-            new("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner", ("_viewerRootPrefab", new SceneRef("UI2D/Prefabs/ViewerRoot")),
-                ("_viewerPrefabs", new[] { new SceneAsset(("ContentType", "Procedure"), ("Prefab", new SceneRef("UI2D/Prefabs/ProcedureViewer"))) })),
-            new("UI2D/Prefabs/ViewerRoot", "CommonViewerRoot", ("_uiRoot", new SceneRef("UI2D/Prefabs/ViewerRoot/UI"))),
-            new("UI2D/Prefabs/ViewerRoot", "ObjectManipulatorOverride"),
+            // (The viewer root prefab and the spawner's list of viewer prefabs are in SessionMenu.)
             new("UI2D/Prefabs/ViewerRoot/UI", "ContentEditMenu", ("_viewerRoot", new SceneRef("UI2D/Prefabs/ViewerRoot"))),
             new("UI2D/Prefabs/ProcedureViewer", "ProcedurePrefabs", ("QuestionWindowPrefab", new SceneRef("UI2D/Prefabs/QuestionWindow"))),
             new("UI2D/Prefabs/ProcedureViewer", "ProcedurePlayer", ("_procedurePrefabs", new SceneRef("UI2D/Prefabs/ProcedureViewer")),
@@ -705,7 +699,7 @@ namespace Pelberia.UnityHost
     /// <summary>A field's reference to another object of the scene (the object, or its script of the field's type).</summary>
     public sealed record SceneRef(string Path);
 
-    /// <summary>A listener the scene adds to an event field (a button's onClick): a method of a script on an object, without parameters or with their defaults.</summary>
+    /// <summary>A listener the scene adds to an event field (a button's onClick): a method of a script on an object, taking the event's arguments or none.</summary>
     public sealed record SceneCall(string Path, string Script, string Method);
 
     /// <summary>An asset a field refers to (a ScriptableObject of the field's type) or a serializable value it holds, with the values of its fields.</summary>
