@@ -2492,7 +2492,7 @@ namespace Pelberia.Baseball.Resources.Core {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to dddd, MMM dd, yyyy.
+        ///   Looks up a localized string similar to {0}, {1} {2}, {3}.
         /// </summary>
         public static string LongDateFormat {
             get {
@@ -2501,7 +2501,7 @@ namespace Pelberia.Baseball.Resources.Core {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to MMM dd, yyyy.
+        ///   Looks up a localized string similar to {0} {1}, {2}.
         /// </summary>
         public static string LongDateWithoutNameDayFormat {
             get {
@@ -4269,7 +4269,7 @@ namespace Pelberia.Baseball.Resources.Core {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Short Date Format.
+        ///   Looks up a localized string similar to {0}, {1} {2}.
         /// </summary>
         public static string ShortDateFormat {
             get {

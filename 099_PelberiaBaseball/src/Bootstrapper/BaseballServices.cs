@@ -133,6 +133,13 @@ internal static class BaseballServices
         container.Register<MainViewModel>(new PerContainerLifetime());
         // The main window's settings panel, opened by the menu's Settings.
         container.Register<SettingsViewModel>(new PerContainerLifetime());
+        // The main window's connection prompt answers the data provider's retry questions.
+        container.Register(f =>
+        {
+            var connectionHealth = new ConnectionHealthViewModel(f.GetInstance<IApplicationStateProvider>());
+            f.GetInstance<IBaseballDataProvider>().RegisterRetryQueryConfirmation(f.GetInstance<Pelberia.Common.Security.IAuthenticationService>(), connectionHealth.ConfirmRetry);
+            return connectionHealth;
+        }, new PerContainerLifetime());
 
         RegisterRootViewModels(container);
         RegisterViews(container);

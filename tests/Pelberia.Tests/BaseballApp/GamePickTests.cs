@@ -1,5 +1,7 @@
+using System.Globalization;
 using LanvaLix.Baseball.Consolidated;
 using LanvaLix.Baseball.Consolidated.Source;
+using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.Model;
@@ -24,5 +26,14 @@ public class GamePickTests
         await Record.ExceptionAsync(() => new Games(provider).LoadGameWithDetails(false, "g1", DataSourceType.Schedule));
 
         Assert.Equal(Datasource.Pelberia, asked);
+    }
+
+    // The game list's date column reads the game's day of the week, month and day.
+    [Fact]
+    public void TheGameListShowsTheGamesDate()
+    {
+        var date = new UsaLocalizationService().GetCustomShortDate(new DateTime(2025, 6, 7));
+
+        Assert.Equal($"{Pelberia.Baseball.Resources.Core.Master.DayOfWeekShortSat}, {CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(6)} 7", date);
     }
 }

@@ -310,6 +310,7 @@ public class MainScreenTests(BaseballProgram program)
     [AvaloniaFact]
     public Task The_settings_menu_opens_the_settings_panel() => SignedIn(async (window, main, router) =>
     {
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.Settings, window.FindControl<MenuItem>("settingsMenuItem")!.Header);
         window.FindControl<MenuItem>("settingsMenuItem")!.Command!.Execute(null);
         var panel = Assert.IsType<SettingsControl>(window.FindControl<Pelberia.Controls.OverlayControl>("settingsOverlay")!.Content);
         var settings = Assert.IsType<SettingsViewModel>(panel.DataContext);
@@ -372,5 +373,19 @@ public class MainScreenTests(BaseballProgram program)
             program.EditorInstalled = true;
         }
     });
-}
 
+    // A query that fails while online asks the connection prompt over the main screen; its Cancel
+    // answers that the query is not retried.
+    [AvaloniaFact]
+    public Task A_lost_connection_asks_whether_to_retry() => SignedIn(async (window, main, router) =>
+    {
+        var provider = AppContainer.Current.Container.GetInstance<Pelberia.Baseball.Data.Offline.OfflineBaseballDataProvider>();
+        var answer = provider.ConfirmRetry(new HttpRequestException("lost"), ping: true, CancellationToken.None);
+        var prompt = window.FindControl<Pelberia.Controls.OverlayControl>("connectionHealthOverlay")!;
+        await Until(() => prompt.IsEffectivelyVisible);
+
+        Assert.IsType<ConnectionHealthControl>(prompt.Content);
+        Assert.IsType<ConnectionHealthViewModel>(prompt.DataContext).CancelCommand.Execute(null);
+        Assert.False(await answer);
+    });
+}
