@@ -337,6 +337,20 @@ public class MainScreenTests(BaseballProgram program)
         Assert.False(about.IsEffectivelyVisible);
     });
 
+    // The menu's Release Notes opens the release notes panel over the main screen; its OK closes it.
+    [AvaloniaFact]
+    public Task The_release_notes_menu_opens_the_release_notes() => SignedIn(async (window, main, router) =>
+    {
+        window.FindControl<MenuItem>("releaseNotesMenuItem")!.Command!.Execute(null);
+        var panel = window.FindControl<Pelberia.Controls.OverlayControl>("releaseNotesOverlay")!;
+        await Until(() => panel.IsEffectivelyVisible);
+
+        Assert.IsType<ReleaseNotesView>(panel.Content);
+        ((System.Windows.Input.ICommand)main.ReleaseNotesViewModel.CloseReleaseNotesCommand).Execute(null);
+        await Until(() => !panel.IsEffectivelyVisible);
+        Assert.False(panel.IsVisible);
+    });
+
     // The Editor button turns on edit mode, which opens the Editor through its URI scheme.
     [AvaloniaFact]
     public Task The_editor_button_opens_the_editor() => SignedIn(async (window, main, router) =>
