@@ -65,25 +65,8 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void AStepsNameChangedInTheJsonEditorIsUndoneAndRedone()
         {
-            // In edit mode the procedure manager makes the loaded viewer current and the start scene's editor sets its procedure up.
-            // The states an earlier start left published go, so the editor takes this start's.
-            UnPublishStartStates();
-            XrBackend.Start();
-            ScenePlayer.LoadStartScene();
-            var editor = ScenePlayer.Find("UI2D/ProcedureEditor").GetComponent<ProcedureEditor>();
-            Assert.True(PlayerLoop.Run(() => CommonSetupScript.StaticReference.ProcedureEditor == editor && editor.ManagerState != null &&
-                SynergyStateManager.GetSingleton<SynergyUserState>().UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword));
+            var (editor, viewer) = EditedProcedure();
             var manager = editor.ManagerState.ProcedureManager;
-            var viewer = ProcedureFileViewer();
-            IEnumerator OpenInASpace()
-            {
-                yield return null;
-                manager.ChangeProcedureMode(ProcedureManagerState.Mode.Edit);
-                _ = CommonSetupScript.StaticReference.ContentSpaceManager.CreateContentSpace(null, "Pump room");
-                _ = manager.LoadedProcedure(viewer);
-            }
-            viewer.StartCoroutine(OpenInASpace());
-            Assert.True(PlayerLoop.Run(() => editor.UndoStack != null && editor.CurrentLivePlayer != null));
             var procedure = viewer.GetProcedure();
             var undo = editor.UndoStack;
 
@@ -105,6 +88,70 @@ namespace Pelberia.UnityScripts.Tests
             var reopened = ProcedureFileUtils.LoadProcedure(viewer.State.EditorProcedureFilePath.Value);
             Assert.True(PlayerLoop.Run(() => reopened.IsCompleted));
             Assert.Equal("Let the pump settle", reopened.Result.Item1.StepGroups[0].Steps[1].ID);
+        }
+
+        [Fact]
+        public void AValueOfTheWrongKindTypedIntoTheJsonEditorIsRefusedAndARightOneTakenAndUndone()
+        {
+            var (editor, viewer) = EditedProcedure();
+            // Edited only (as a locked viewer is), the editor opens its windows from the start scene's window prefabs, the
+            // procedure in the main window.
+            editor.ManagerState.ProcedureEditMode.Set(ProcedureManagerState.EditMode.EditOnly);
+            // The procedure manager lets the windows update once a user has signed in, which none does here.
+            JsonEditorManager.UpdateAllowedFunc = null;
+            _ = editor.ShowProcedureWindows();
+            var windows = ScenePlayer.Find("UI2D/ProcedureEditor").GetComponent<JsonEditorManager>();
+            JsonWindow main = null;
+            Assert.True(PlayerLoop.Run(() => (main = windows.GetWindowFromId("MAIN")) != null && main.ActiveFrame?.Tracker != null));
+
+            // The first step's wait is scrolled to, and its duration shows as a line with an input field.
+            var duration = new List<string> { "StepGroups", "0", "Steps", "0", "Operations", "0", "Duration" };
+            Assert.True(main.ActiveFrame.TryGetTrackerFromAddress(duration, out var tracker, out var above, true));
+            main.ActiveFrame.SetScrollHeight(above, tracker.Height);
+            main.RequestLayout();
+            DisplaySimpleLine line = null;
+            Assert.True(PlayerLoop.Run(() => (line = UnityEngine.Object.FindObjectsOfType<DisplaySimpleLine>().FirstOrDefault(l => l.Tracker == tracker)) != null));
+            var input = line.GetComponentInChildren<TMPro.TMP_InputField>(true);
+            var wait = (WaitOperation)viewer.GetProcedure().StepGroups[0].Steps[0].Operations[0];
+            void Type(string text)
+            {
+                input.OnSelect(new UnityEngine.EventSystems.BaseEventData(null));
+                input.text = text;
+                input.OnDeselect(new UnityEngine.EventSystems.BaseEventData(null));
+                PlayerLoop.RunFrame();
+            }
+
+            Type("half a minute");
+            Assert.Equal(30f, wait.Duration);
+            Type("45");
+            Assert.Equal(45f, wait.Duration);
+            editor.UndoStack.UserUndo();
+            Assert.Equal(30f, wait.Duration);
+        }
+
+        /// <summary>The start scene's procedure editor with the procedure file opened in a space in edit mode.</summary>
+        private (ProcedureEditor, ProcedureViewer) EditedProcedure()
+        {
+            // In edit mode the procedure manager makes the loaded viewer current and the start scene's editor sets its procedure up.
+            // The states an earlier start left published go, so the editor takes this start's.
+            UnPublishStartStates();
+            XrBackend.Start();
+            ScenePlayer.LoadStartScene();
+            var editor = ScenePlayer.Find("UI2D/ProcedureEditor").GetComponent<ProcedureEditor>();
+            Assert.True(PlayerLoop.Run(() => CommonSetupScript.StaticReference.ProcedureEditor == editor && editor.ManagerState != null &&
+                SynergyStateManager.GetSingleton<SynergyUserState>().UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword));
+            var manager = editor.ManagerState.ProcedureManager;
+            var viewer = ProcedureFileViewer();
+            IEnumerator OpenInASpace()
+            {
+                yield return null;
+                manager.ChangeProcedureMode(ProcedureManagerState.Mode.Edit);
+                _ = CommonSetupScript.StaticReference.ContentSpaceManager.CreateContentSpace(null, "Pump room");
+                _ = manager.LoadedProcedure(viewer);
+            }
+            viewer.StartCoroutine(OpenInASpace());
+            Assert.True(PlayerLoop.Run(() => editor.UndoStack != null && editor.CurrentLivePlayer != null));
+            return (editor, viewer);
         }
 
         [Fact]

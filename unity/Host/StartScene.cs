@@ -99,11 +99,15 @@ namespace Pelberia.UnityHost
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
             new("UI2D", "Canvas"),
             new("UI2D/EventSystem", "EventSystem"),
-            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock"))),
-            new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows"))),
+            new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock")),
+                ("_leftSideArea", new SceneRef("UI2D/ProcedureEditor/LeftArea")), ("_mainWindowPrefab", new SceneRef(JsonWindows + "/Main")), ("_topHierachyPrefab", new SceneRef(JsonWindows + "/TopHierarchy")),
+                ("_hierarchyWindowPrefab", new SceneRef(JsonWindows + "/Hierarchy")), ("_contentHierarchyWindowPrefab", new SceneRef(JsonWindows + "/ContentHierarchy"))),
+            new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows")), ("_procedureEditorHotkeys", new SceneRef("UI2D/ProcedureEditor"))),
+            new("UI2D/ProcedureEditor", "ProcedureEditorHotkeys"),
             new("UI2D/ProcedureEditor", "ProcedureModelImport"),
             new("UI2D/ProcedureEditor", "ProcedureEditViewSync"),
-            new("UI2D/ProcedureEditor/Windows", "RectTransform"),
+            new("UI2D/ProcedureEditor/LeftArea", "RectTransform"),
+            new("UI2D/ProcedureEditor/Windows", "RectTransform", ("sizeDelta", new UnityEngine.Vector2(1920, 1080))),
             // The editor's dock (closed until a procedure is edited) and the window bar whose height places the windows.
             new("UI2D/ProcedureEditor/Dock", "ProcedureEditDock", ("_windowBar", new SceneRef("UI2D/ProcedureEditor/Dock/WindowBar")),
                 ("_procedureNameText", new SceneRef("UI2D/ProcedureEditor/Dock/Title/Name/Text"))) { Active = false },
@@ -677,7 +681,83 @@ namespace Pelberia.UnityHost
                 ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
             new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
             new("Setup", "PcSetupScript"),
-        }.Concat(SessionMenu.Objects).ToList();
+        }.Concat(SessionMenu.Objects).Concat(JsonEditorWindows()).ToList();
+
+        private const string JsonWindows = "UI2D/Prefabs/JsonWindows";
+
+        /// <summary>
+        /// The JSON editor's windows, which the procedure editor spawns in its window area: the main window (a frame for the
+        /// procedure and for each editor mode, the report's last), the top hierarchy, the scene and the content hierarchies.
+        /// Each frame lays out its rows from the display prefabs: objects and lists fold, simple values are a line with an
+        /// input field, flags a toggle, choices a dropdown (the later in the list wins for a type).
+        /// </summary>
+        private static IEnumerable<SceneObject> JsonEditorWindows()
+        {
+            const string displays = JsonWindows + "/Displays";
+            var row = ("sizeDelta", (object)new UnityEngine.Vector2(600, 20));
+            var objects = new List<SceneObject>
+            {
+                new(displays, "DisplayTypeListHolder", ("Prefabs", new[] { new SceneRef(displays + "/Foldable"), new SceneRef(displays + "/List"),
+                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum") })),
+                new(displays + "/Foldable", "RectTransform", row),
+                new(displays + "/Foldable", "DisplayFoldable", ("_label", new SceneRef(displays + "/Foldable/Label")), ("_childParent", new SceneRef(displays + "/Foldable/Children"))),
+                new(displays + "/Foldable/Label", "TextMeshProUGUI"),
+                new(displays + "/Foldable/Children", "RectTransform"),
+                new(displays + "/List", "RectTransform", row),
+                new(displays + "/List", "DisplayFoldableList", ("_label", new SceneRef(displays + "/List/Label")), ("_childParent", new SceneRef(displays + "/List/Children"))),
+                new(displays + "/List/Label", "TextMeshProUGUI"),
+                new(displays + "/List/Children", "RectTransform"),
+                new(displays + "/Line", "RectTransform", row),
+                new(displays + "/Line", "DisplaySimpleLine", ("_label", new SceneRef(displays + "/Line/Label")), ("_valueInput", new SceneRef(displays + "/Line/Value")), ("_nullToggle", new SceneRef(displays + "/Line/Null"))),
+                new(displays + "/Line/Null", "Toggle"),
+                new(displays + "/Line/Label", "TextMeshProUGUI"),
+                new(displays + "/Line/Value", "TMP_InputField"),
+                new(displays + "/Bool", "RectTransform", row),
+                new(displays + "/Bool", "DisplayBool", ("_label", new SceneRef(displays + "/Bool/Label")), ("_boolToggle", new SceneRef(displays + "/Bool/Value")), ("_nullToggle", new SceneRef(displays + "/Bool/Null"))),
+                new(displays + "/Bool/Null", "Toggle"),
+                new(displays + "/Bool/Label", "TextMeshProUGUI"),
+                new(displays + "/Bool/Value", "Toggle"),
+                new(displays + "/Enum", "RectTransform", row),
+                new(displays + "/Enum", "DisplayEnum", ("_label", new SceneRef(displays + "/Enum/Label")), ("_dropdown", new SceneRef(displays + "/Enum/Value")),
+                    ("_nullToggle", new SceneRef(displays + "/Enum/Null"))),
+                new(displays + "/Enum/Value", "TMP_Dropdown"),
+                new(displays + "/Enum/Null", "Toggle"),
+                new(displays + "/Enum/Label", "TextMeshProUGUI"),
+            };
+            SceneObject Window(string name, string script, string id, params (string Field, object Value)[] fields) =>
+                new(JsonWindows + "/" + name, script, new (string, object)[] { ("WindowID", id), ("_maximizedElements", new SceneRef[0]),
+                    ("_titleText", new SceneRef(JsonWindows + "/" + name + "/Title")), ("ExpandVertically", true) }.Concat(fields).ToArray());
+            IEnumerable<SceneObject> Frame(string window, string frame, string mode)
+            {
+                var path = JsonWindows + "/" + window + "/" + frame;
+                // The frame and its scroll view fill the window.
+                var fill = new (string, object)[] { ("anchorMin", UnityEngine.Vector2.zero), ("anchorMax", UnityEngine.Vector2.one), ("sizeDelta", UnityEngine.Vector2.zero) };
+                yield return new(path, "RectTransform", fill);
+                yield return new(path + "/Scroll", "RectTransform", fill);
+                yield return new(path + "/Scroll/Content", "RectTransform");
+                yield return new(path + "/Scrollbar", "Scrollbar");
+                yield return new(path + "/Pool", "RectTransform");
+                yield return new(path, "JsonWindowFrame", ("FrameID", frame), ("WindowMode", mode), ("_contentParent", new SceneRef(path + "/Scroll/Content")),
+                    ("_frameParent", new SceneRef(path)), ("_verticalScroller", new SceneRef(path + "/Scrollbar")), ("_scrollWindowRect", new SceneRef(path + "/Scroll")),
+                    ("_defaultPrefabs", new SceneRef(displays)), ("_poolParent", new SceneRef(path + "/Pool")));
+            }
+            string[] modes = { "ContentList", "Steps", "Events", "Misc", "Report" };
+            objects.Add(Window("Main", "MainJsonWindow", "MAIN", ("_frames", modes.Select(m => new SceneRef(JsonWindows + "/Main/" + m)).ToArray())));
+            objects.AddRange(modes.SelectMany(m => Frame("Main", m, m)));
+            objects.Add(Window("TopHierarchy", "TopHierarchyWindow", "TOPHIERARCHY", ("_frames", new[] { new SceneRef(JsonWindows + "/TopHierarchy/Top") })));
+            objects.AddRange(Frame("TopHierarchy", "Top", "None"));
+            foreach (var (name, id, mode) in new[] { ("Hierarchy", "HIERARCHY", "None"), ("ContentHierarchy", "CONTENTHIERARCHY", "ContentEditHierarchy") })
+            {
+                objects.Add(Window(name, "JsonEditWindow", id, ("_windowFrame", new SceneRef(JsonWindows + "/" + name + "/Frame"))));
+                objects.AddRange(Frame(name, "Frame", mode));
+            }
+            foreach (var name in new[] { "Main", "TopHierarchy", "Hierarchy", "ContentHierarchy" })
+            {
+                objects.Add(new(JsonWindows + "/" + name, "RectTransform"));
+                objects.Add(new(JsonWindows + "/" + name + "/Title", "TextMeshProUGUI"));
+            }
+            return objects;
+        }
     }
 
     /// <summary>A game object of the scene (its path) with one script and the fields the scene sets on it.</summary>
