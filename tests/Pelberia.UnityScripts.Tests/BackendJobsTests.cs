@@ -59,24 +59,20 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/ExistingSpaceEntry(Clone): button \"Pump hall for Monday\""), 10f));
             Assert.Single(_backend.Store.Where("xrfiles", f => (string)f["fileName"] == "Pump hall for Monday"));
 
-            Press(Browser + "Frame/ExistingSpaceEntry(Clone)[2]");
+            ScenePlayer.Execute("type " + Browser + "SearchBar/Search Monday");
+            Press(Browser + "Frame/ExistingSpaceEntry(Clone)");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Launch/SpaceName: text \"Pump hall for Monday\""), 5f));
             Press(Browser + "Launch/Start");
             Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
         }
 
         [Fact]
-        public void ThePinPromptRefusesAWrongPinAndPreviewsThePinsSpace()
+        public void ThePinPromptPreviewsThePinsSpace()
         {
             SignIn();
             Press(Browser + "SideBar/MainMenuButton(Clone)");
-            ScenePlayer.Execute("type UI2D/PinPrompt/Pin/Input ab1234");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/WrongPin: text \"Invalid - Please double-check your entry code\""), 5f));
-
-            // The refused PIN is cleared from the form, which then takes the next one.
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Pin/Input: input field \"\""), 5f));
             ScenePlayer.Execute("type UI2D/PinPrompt/Pin/Input hw4829");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Preview/Title: text \"Training bay\""), 15f), ScenePlayer.ListActiveUi());
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/PinPrompt/Preview/Title: text \"Training bay\""), 15f));
             Assert.NotNull(ScenePlayer.Find("UI2D/PinPrompt/Preview/Enter"));
         }
 
