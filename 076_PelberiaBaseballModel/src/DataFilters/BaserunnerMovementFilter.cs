@@ -31,7 +31,7 @@ namespace Pelberia.Baseball.Model.DataFilters
 
             // Runs after AddGroups so the facets are built from the two child groups. No extra
             // facet values are added here.
-            CreateFacets([], false);
+            CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
 
             // ShortSummary depends on both children's selections, so any change in either one has
             // to announce it again.

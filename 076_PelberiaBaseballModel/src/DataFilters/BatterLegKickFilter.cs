@@ -37,7 +37,7 @@ public sealed class BatterLegKickFilter : DataFilterValueFacetGroup<BatterLegKic
 
         // Init must run when no items as the model currently
         // has no current way to access full set of possible facets
-        base.CreateFacets([], false);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
 
         // Bind selection changes
         Selected.Changed.Subscribe(_ =>

@@ -36,7 +36,7 @@ public sealed class BatterStrideFilter : DataFilterValueFacetGroup<BatterStrideF
 
         // Init must run when no items as the model currently
         // has no current way to access full set of possible facets
-        base.CreateFacets([], false);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
 
         // Bind selection changes
         Selected.Changed.Subscribe(_ =>

@@ -73,7 +73,7 @@ public sealed class BattingPositionFilter : DataFilterValueFacetGroup<BattingPos
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, BattingPositionFilterOption>(IsFiltered));
         // Facets are built once here from the base class, since the override below ignores later
         // item sets and keeps the fixed option list.
-        base.CreateFacets([]);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         // The short summary is derived from Selected, so bindings must be told whenever the
         // selection changes.

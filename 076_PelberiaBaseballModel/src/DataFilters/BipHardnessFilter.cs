@@ -27,7 +27,7 @@ public sealed class BipHardnessFilter : DataFilterValueFacetGroup<HitQuality>
 
         // The predicate returns true to exclude an at-bat for the given hardness value.
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, HitQuality>(IsFiltered));
-        CreateFacets([]);
+        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         Selected.Changed.Subscribe(_ =>
         {

@@ -78,7 +78,7 @@ public sealed class BipTypeFilter : DataFilterValueFacetGroup<BipTypeFilterOptio
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipTypeFilterOption>(IsFiltered));
         // Facets come from BuildDistinctValues, which ignores the events, so an empty list still
         // yields every category.
-        CreateFacets([]);
+        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         Selected
             .Changed

@@ -26,7 +26,7 @@ public sealed class BipZoneByIdFilter : DataFilterValueFacetGroup<FieldZone>
         Init((IMultiGameAtBatEvent atBatEvent) => atBatEvent.FieldZone);
         // This calls the base implementation directly, because the override below does nothing;
         // the facets are built once here.
-        base.CreateFacets([]);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
     }
 
     /// <summary>

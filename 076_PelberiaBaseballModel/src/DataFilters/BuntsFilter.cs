@@ -104,7 +104,7 @@ public sealed class BuntsFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
         {
             _dataFilter = dataFilter;
             Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, BuntAttemptFilterOption>(IsFiltered));
-            CreateFacets([]);
+            CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
         }
 
         public override string Summary => string.Join(", ", Selected.Select(s => EnumToString(s, false)));
@@ -193,7 +193,7 @@ public sealed class BuntsFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
         internal BuntBipFilter(DataFilter dataFilter)
         {
             Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, BuntBipFilterOption>((atBatEvent, option) => IsFiltered(dataFilter, atBatEvent, option)));
-            CreateFacets([]);
+            CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
         }
 
         /// <summary>

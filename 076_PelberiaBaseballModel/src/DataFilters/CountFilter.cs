@@ -137,7 +137,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 Init(pitch => new AtBatCount(pitch.CountBefore.Balls, pitch.CountBefore.Strikes));
                 // Called with no items because BuildDistinctValues ignores them and yields the
                 // fixed list of counts.
-                base.CreateFacets([]);
+                base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
             }
 
             /// <summary>
@@ -232,7 +232,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 // Ball facets use the plain value comparison on the ball count before the pitch,
                 // from 0 to 3.
                 Init(pitch => pitch.CountBefore.Balls);
-                base.CreateFacets([]);
+                base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
             }
 
             public override void CreateFacets(IEnumerable<IMultiGameAtBatEvent> items, bool preserveSelection = false)
@@ -282,7 +282,7 @@ namespace Pelberia.Baseball.Model.DataFilters
             {
                 _dataFilter = dataFilter;
                 Init(GetLeadOption);
-                base.CreateFacets([]);
+                base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
             }
 
             public LeadOption LeadOption
@@ -450,7 +450,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 // This value is only used by callers of the base behaviour. Every facet below sets
                 // its own predicate.
                 Init(pitch => pitch.CountBefore.Strikes);
-                base.CreateFacets([]);
+                base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
             }
 
             public override string Summary => ShortSummary;

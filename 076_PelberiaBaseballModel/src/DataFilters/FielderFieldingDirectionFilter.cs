@@ -22,7 +22,7 @@ public sealed class FielderFieldingDirectionFilter : DataFilterValueFacetGroup<F
         _dataFilter = dataFilter;
 
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, FieldingDirections>(IsFiltered));
-        CreateFacets([]);
+        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }

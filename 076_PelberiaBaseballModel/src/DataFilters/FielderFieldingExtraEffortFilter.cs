@@ -22,7 +22,7 @@ public sealed class FielderFieldingExtraEffortFilter : DataFilterValueFacetGroup
         _dataFilter = dataFilter;
 
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, FieldingExtraEfforts>(IsFiltered));
-        CreateFacets([]);
+        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }

@@ -23,7 +23,7 @@ public sealed class FielderFieldingTypeFilter : DataFilterValueFacetGroup<Fieldi
 
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, FieldingType>(IsFiltered));
         // Facets start empty and unloaded; BuildDistinctValues supplies the fixed set of types.
-        CreateFacets([]);
+        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         // ShortSummary depends on Selected, so each selection change must announce it for bound
         // views.

@@ -43,7 +43,7 @@ public abstract class FielderPositionFilterBase : DataFilterValueFacetGroup<Fiel
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, FielderPositionFilterOption>(IsFiltered));
         // Calls the base version because the override below is empty. BuildDistinctValues ignores
         // its items, so an empty list is enough.
-        base.CreateFacets([], false);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
         // ShortSummary is computed from the selection, so bound views are told to re-read it on
         // every selection change.
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));

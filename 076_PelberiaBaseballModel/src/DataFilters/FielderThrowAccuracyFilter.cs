@@ -24,7 +24,7 @@ public sealed class FielderThrowAccuracyFilter : DataFilterValueFacetGroup<Throw
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, ThrowAccuracy>(IsFiltered));
         // Facets come from the enum rather than from events, so they are built once here from an
         // empty list. The empty override below preserves them.
-        base.CreateFacets([], false);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }
 

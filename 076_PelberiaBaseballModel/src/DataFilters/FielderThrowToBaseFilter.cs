@@ -24,7 +24,7 @@ public sealed class FielderThrowToBaseFilter : DataFilterValueFacetGroup<RunnerL
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, RunnerLocation>(IsFiltered));
         // This class has no CreateFacets override, so this builds the fixed enum facets once.
         // BuildDistinctValues ignores the empty list.
-        CreateFacets([], false);
+        CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
     }
 

@@ -24,7 +24,7 @@ public sealed class InZoneByIdFilter : DataFilterValueFacetGroup<PitchZone>
 
 		// Facets are built once, from the enum alone, because BuildDistinctValues ignores the
 		// events.
-		base.CreateFacets([]);
+		base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 	}
 
 	/// <summary>

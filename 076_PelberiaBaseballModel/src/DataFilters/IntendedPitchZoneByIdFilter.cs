@@ -15,7 +15,7 @@ public sealed class IntendedPitchZoneByIdFilter : DataFilterValueFacetGroup<Inte
 
 		Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, IntendedPitchZone>((atBatEvent, zone) => IsFiltered(dataFilter, atBatEvent, zone)));
 		// Facets are built once here; the offered values come from the enum, not from the events.
-		base.CreateFacets([], false);
+		base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
 	}
 
 	/// <summary>

@@ -14,7 +14,7 @@ public sealed class IntendedPitchZoneByOptionFilter : DataFilterValueFacetGroup<
 		ArgumentNullException.ThrowIfNull(dataFilter, nameof(dataFilter));
 
 		Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, IntendedPitchZoneOption>((atBatEvent, option) => IsFiltered(dataFilter, atBatEvent, option)));
-		base.CreateFacets([], false);
+		base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
 	}
 
 	public override string Summary => $"{Resources.Model.MultiGame.DataFilter.IntendedPitchZone}: {String.Join(", ", Selected.Select(EnumToString))}";

@@ -149,7 +149,7 @@ public sealed class PickoffAttemptsFilter : CompositeEditableFilterFacetGroup<IM
 			// Events are grouped under None, so selection is applied through the IsFiltered
 			// predicate for each selected value.
 			Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, PickoffAttemptType>(IsFiltered), x => PickoffAttemptType.None);
-			CreateFacets([], false);
+			CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>(), false);
 		}
 
 		public override string Summary => ShortSummary;

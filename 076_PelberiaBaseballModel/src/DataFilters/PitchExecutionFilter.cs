@@ -13,7 +13,7 @@ public class PitchExecutionFilter : DataFilterValueFacetGroup<PitchExecution>
    public PitchExecutionFilter()
    {
       Init(atBatEvent => atBatEvent.PitchExecution);
-      CreateFacets([]);
+      CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
       // Keeps bindings on ShortSummary in step with the selection.
       Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
    }

@@ -36,7 +36,7 @@ public sealed class PitchResultFilter : DataFilterValueFacetGroup<PitchResultFil
       ArgumentNullException.ThrowIfNull(dataFilter);
       _dataFilter = dataFilter;
       Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, PitchResultFilterOption>(IsFiltered));
-      CreateFacets([]);
+      CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
       Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
    }
 

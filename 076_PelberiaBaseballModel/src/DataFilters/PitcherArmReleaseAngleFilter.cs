@@ -25,7 +25,7 @@ public sealed class PitcherArmReleaseAngleFilter : DataFilterValueFacetGroup<Arm
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, ArmReleaseAngle>(IsFiltered));
         // Facets are built once, here. The public CreateFacets override does nothing, so reloading
         // data never rebuilds or clears them.
-        base.CreateFacets([]);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
         // ShortSummary is computed from Selected, so listeners must be told whenever the selection
         // changes.
         Selected.Changed.Subscribe(_ => { this.RaisePropertyChanged(nameof(ShortSummary)); });

@@ -24,7 +24,7 @@ public sealed class PitcherLegKickFilter : DataFilterValueFacetGroup<PitcherLegK
 
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, PitcherLegKick>(IsFiltered));
         // Facets are created once. The CreateFacets override below is empty, so reloads keep them.
-        base.CreateFacets([]);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
         // Keeps ShortSummary bindings current when the selection changes.
         Selected.Changed.Subscribe(_ => { this.RaisePropertyChanged(nameof(ShortSummary)); });
     }

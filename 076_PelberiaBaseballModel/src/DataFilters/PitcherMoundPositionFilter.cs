@@ -24,7 +24,7 @@ public sealed class PitcherMoundPositionFilter : DataFilterValueFacetGroup<Mound
         Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, MoundPosition>(IsFiltered));
         // Facets are built once at construction. The public CreateFacets is a no-op, so data
         // reloads never rebuild or clear them.
-        base.CreateFacets([]);
+        base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
         // Refreshes ShortSummary whenever Selected changes.
         Selected.Changed.Subscribe(_ => { this.RaisePropertyChanged(nameof(ShortSummary)); });
     }

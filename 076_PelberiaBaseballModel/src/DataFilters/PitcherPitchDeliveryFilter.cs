@@ -30,7 +30,7 @@ public sealed class PitcherPitchDeliveryFilter : DataFilterValueFacetGroup<Pitch
       Init(new FuncValueFilterPredicate<IMultiGameAtBatEvent, PitchDelivery>(IsFiltered));
       // Called on the base because this class overrides CreateFacets with an empty body. Facets
       // are therefore built once here from the fixed value list.
-      base.CreateFacets([]);
+      base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
       // ShortSummary is computed from Selected, so bindings must be told whenever the selection
       // changes.

@@ -262,7 +262,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
             // The facets are built here, after Initialize has installed the value selector that Up
             // and Down use.
-            base.CreateFacets([]);
+            base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
         }
 
         public override void CreateFacets(IEnumerable<IMultiGameAtBatEvent> items, bool preserveSelection = false)

@@ -43,6 +43,20 @@ public class DataFilterTests
     }
 
     [Fact]
+    public void PracticeScreenIntendedZoneMenuOffersEveryOptionAndNamesTheChosenOne()
+    {
+        // The multi-practice filter menu titles each menu by its short summary.
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiPractice);
+        var zones = dataFilter.IntendedPitchZoneFilter;
+
+        Assert.Equal(9, zones.IntendedPitchZoneByOption.AllFacets.Count);
+        Assert.Equal(string.Empty, zones.ShortSummary);
+
+        zones.IntendedPitchZoneByOption.AllFacets[1].IsSelected = true;
+        Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.Up, zones.ShortSummary);
+    }
+
+    [Fact]
     public void NewScreenFilterHasNoMainPlayerUntilOneIsChosen()
     {
         // The multi-game screen opens over a new filter: its player menus open the main player editor.
