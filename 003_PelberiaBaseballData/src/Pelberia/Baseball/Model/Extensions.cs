@@ -129,6 +129,9 @@ namespace Pelberia.Baseball.Model
                     return LanvaLix.Baseball.Consolidated.Source.Datasource.PelberiaPitchChartsAway;
                 case DataSourceType.Consolidated:
                     return LanvaLix.Baseball.Consolidated.Source.Datasource.Master;
+                // The multi-practice charts' Service reads the practice sessions' logged events.
+                case DataSourceType.Service:
+                    return LanvaLix.Baseball.Consolidated.Source.Datasource.PracticeEvent;
 
                 default:
                     throw new NotSupportedException<DataSourceType>(value);
