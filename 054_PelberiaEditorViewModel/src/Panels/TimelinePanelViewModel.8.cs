@@ -61,10 +61,10 @@ IShotChartPanel
         // The auto clock runs for standard edits and for live edits whose game is no longer live;
         // a game still in progress is driven by the live head instead.
         Timeline.UseAutoClock = edit.Data.EditType == EditType.Standard || edit.Data.EditType == EditType.Live && !edit.GetIsLiveGame();
-        // Segments and bookmarks are allowed under the same condition as the auto clock, except
-        // that standard edits are excluded.
-        Timeline.CanHaveSegments = edit.Data.EditType == EditType.Live && !edit.GetIsLiveGame();
-        Timeline.CanHaveBookmarks = edit.Data.EditType == EditType.Live && !edit.GetIsLiveGame();
+        // Segments and bookmarks are allowed on the edits whose bridge loads and stores them (the
+        // team's timelines over their video: team-source and video edits) once no game is live.
+        Timeline.CanHaveSegments = edit.Data.EditType is EditType.Live or EditType.TeamSourceEdit or EditType.Hls && !edit.GetIsLiveGame();
+        Timeline.CanHaveBookmarks = Timeline.CanHaveSegments;
         await Init(edit).ConfigureAwait(false);
         HasCustomPerspectives = Edit?.Data.EditType is EditType.Schedule or EditType.Standard or EditType.Live;
         // This runs after the base Init so that Edit is set before the clips are loaded.

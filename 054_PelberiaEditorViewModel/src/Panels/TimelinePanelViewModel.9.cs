@@ -170,6 +170,8 @@ public sealed partial class TimelinePanelViewModel
         {
             IsLoading = true
         };
+        // The edit's timeline opens fitted to the view's width.
+        Timeline.Timing.ScaleMode = ScaleMode.AutoScale;
 
         ShotChart = shotChart;
         shotChart.Mode = ShotChartMode.Play;
