@@ -999,7 +999,8 @@ public static partial class Converters
 	public static IValueConverter BasicStatsReportRowsNonBipResultNameTabul { get; } = new FuncValueConverter<AtBatResult, string>(v => Localization.Localize(v));
 
 	public static IValueConverter FormatStringReportPlateAppearance { get; } = new FuncValueConverter<int, string>(v => string.Format(ReportPA, v));
-	public static IValueConverter FormatStringReportBasicStats { get; } = new FuncValueConverter<int, string>(v => string.Format(ReportBS, v));
+	// The basic stats cells hold report values: a count, or a percentage in the percentage columns.
+	public static IValueConverter FormatStringReportBasicStats => DataReportValueToStringRowsFormat;
 	public static IValueConverter FormatColorStringBS { get; } = new FuncValueConverter<int, string>(v => string.Format("{0:#.###}", v));
 	public static IValueConverter FormatStringToBold { get; } = new FuncValueConverter<int, string>(v => v + "< >");
 

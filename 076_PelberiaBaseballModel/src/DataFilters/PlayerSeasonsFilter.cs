@@ -26,7 +26,9 @@ public sealed class PlayerSeasonsFilter : PlayerSeasonsFilterBase, ILoadableData
 
         // IsValid depends on IsEmpty, so a change to IsEmpty must also announce IsValid to
         // bindings.
+        // IsValid also depends on the main player, so picking one announces it as well.
         this.WhenAnyValue(f => f.IsEmpty)
+            .Merge(parent?.MainPlayerFilter?.Facet.WhenAnyValue(f => f.PlayerId).Select(_ => false) ?? Observable.Empty<bool>())
             .Subscribe(_ =>
             {
                 this.RaisePropertyChanged(nameof(IsValid));

@@ -226,7 +226,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
     public string? FilterCriteria => DataFilter?.GetVelocitySummary();
 
     [ReactiveAttribute]
-    public bool IsOnlineMode { get; private set; }
+    public partial bool IsOnlineMode { get; private set; }
 
     public static string Formatter { get; } = " {0}";
 
@@ -237,7 +237,7 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
     /// Gets or sets the selected data report.
     /// </summary>
     [ReactiveAttribute]
-    public DataPanelReports SelectedDataReport { get; set; }
+    public partial DataPanelReports SelectedDataReport { get; set; }
 
     protected override bool IsChartDataNeeded => false;
 
