@@ -195,7 +195,7 @@ public static class BaseballReportRoutes
         {
             case "pitchkind":
                 id["Kind"] = Enum(PitchKinds, e["Pitch"]?["PitchKind"]);
-                row["Kind"] = (string)e["Pitch"]?["PitchKind"];
+                row["Kind"] = Enum(PitchKinds, e["Pitch"]?["PitchKind"]);
                 break;
             case "pitchtype":
                 id["Type"] = LegacyPitchTypes.GetValueOrDefault((string)e["Pitch"]?["PitchResult"] ?? "");
