@@ -102,7 +102,7 @@ public static class BaseballReportRoutes
         foreach (var (route, kind) in new[]
                  {
                      ("pitchcountreport", "count"), ("pitchcountreport/fielder", "count"), ("pitchsummaryreport", "summary"),
-                     ("pickoffcountreport", "pickoff"), ("plateappearancereport", "plateappearance"), ("platedisciplinereport", "summary"),
+                     ("pickoffcountreport", "pickoff"), ("plateappearancereport", "plateappearance"), ("platedisciplinereport", "platediscipline"),
                      ("eventboxscorereport", "eventboxscore"), ("userscoped/eventboxscorereport", "eventboxscore"),
                      ("pitchboxscorereport", "pitchboxscore"), ("bipreport", "bip"), ("hittingreport", "hitting"), ("pitchingreport", "pitching"),
                      ("fieldingreport", "fielding"), ("fieldingreport/fielder", "fielding"), ("fieldingreport/fielder/direction", "fielding"),
@@ -259,6 +259,17 @@ public static class BaseballReportRoutes
                     ["Miss"] = CountGrid(pitches.Where(e => Result(e, "StrikeSwinging", "SwingingStrike"))),
                     ["Chase"] = CountGrid(swings.Where(e => !InZone(e))),
                     ["Bip"] = CountGrid(pitches.Where(e => Result(e, "Bip", "BallInPlay"))),
+                };
+            case "platediscipline":
+                bool Took(JObject e, params string[] results) => results.Contains((string)e["Pitch"]?["PitchResult"], StringComparer.OrdinalIgnoreCase);
+                JObject Counted(IEnumerable<JObject> some) => new JObject { ["Count"] = some.Count() };
+                return new JObject
+                {
+                    ["TotalPitches"] = pitches.Count, ["Pitches"] = Counted(pitches), ["NoSwing"] = Counted(pitches.Where(e => !Took(e, Swings))),
+                    ["Ball"] = Counted(pitches.Where(e => Took(e, "Ball", "HitByPitch"))), ["Strike"] = Counted(pitches.Where(e => Took(e, "StrikeTaken", "Strike"))),
+                    ["Swing"] = Counted(pitches.Where(e => Took(e, Swings))), ["SwingAndMiss"] = Counted(pitches.Where(e => Took(e, "StrikeSwinging", "SwingingStrike"))),
+                    ["Foul"] = Counted(pitches.Where(e => Took(e, "Foul"))), ["Bip"] = Counted(pitches.Where(e => Took(e, "Bip", "BallInPlay"))),
+                    ["AverageSpeed"] = pitches.Select(e => (double?)e["Pitch"]?["PitchSpeedMph"]).Where(v => v != null).DefaultIfEmpty().Average(),
                 };
             case "eventboxscore":
                 return new JObject { ["Total"] = events.Count };
