@@ -199,11 +199,12 @@ namespace Pelberia.UnityHost
                 case "press" when parts.Length >= 2:
                     // The path is the rest of the line (popup buttons are named "Button (1)", ...).
                     var pressed = line.Trim().Substring(parts[0].Length).Trim();
-                    var clickable = Find(pressed)?.GetComponent<IPointerClickHandler>();
-                    var inputField = Find(pressed)?.GetComponent<TMP_InputField>();
+                    var target = Find(pressed);
+                    var clickable = target?.GetComponent<IPointerClickHandler>();
+                    var inputField = target?.GetComponent<TMP_InputField>();
                     if (clickable == null && inputField == null) return $"No button at {pressed}";
-                    if (FadedOut(Find(pressed))) return $"{pressed} is faded out";
-                    var cover = CoveredBy(Find(pressed));
+                    if (FadedOut(target)) return $"{pressed} is faded out";
+                    var cover = CoveredBy(target);
                     if (cover != null) return $"{pressed} is covered by {PathOf(cover)}";
                     var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
                     // A click on an input field selects it as the pointer goes down, which gives it the focus.
