@@ -109,6 +109,7 @@ namespace Pelberia.UnityScripts.Tests
         private static void SignIn(bool stayLoggedIn = false)
         {
             UnPublishStates();
+            StartTests.ClearLeftovers();
             ScenePlayer.LoadStartScene();
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
                 UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));

@@ -60,6 +60,7 @@ namespace Pelberia.UnityScripts.Tests
         private static void StartSavedSpace(string card, int place, string search)
         {
             XrBackend.Start();
+            StartTests.ClearLeftovers();
             ScenePlayer.LoadStartScene();
             Synergy.SynergyAppState.SynergyUserState UserState() =>
                 Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false);

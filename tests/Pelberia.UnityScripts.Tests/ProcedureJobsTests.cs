@@ -136,6 +136,7 @@ namespace Pelberia.UnityScripts.Tests
             // The states an earlier start left published go, so the editor takes this start's.
             UnPublishStartStates();
             XrBackend.Start();
+            StartTests.ClearLeftovers();
             ScenePlayer.LoadStartScene();
             var editor = ScenePlayer.Find("UI2D/ProcedureEditor").GetComponent<ProcedureEditor>();
             Assert.True(PlayerLoop.Run(() => CommonSetupScript.StaticReference.ProcedureEditor == editor && editor.ManagerState != null &&

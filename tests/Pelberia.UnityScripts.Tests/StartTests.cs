@@ -17,7 +17,13 @@ namespace Pelberia.UnityScripts.Tests
         /// </summary>
         public StartTests()
         {
-            Dispose();
+            ClearLeftovers();
+        }
+
+        /// <summary>The objects and build scenes an earlier test left go, before a test loads the start scene.</summary>
+        internal static void ClearLeftovers()
+        {
+            DestroyRoots();
             foreach (var path in StartScene.BuildScenes)
             {
                 if (SceneManager.GetSceneByPath(path).isLoaded) SceneManager.UnloadSceneAsync(SceneManager.GetSceneByPath(path));
@@ -156,7 +162,9 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         /// <summary>The start scene's objects go, so the other tests' scenes hold only their own.</summary>
-        public void Dispose()
+        public void Dispose() => DestroyRoots();
+
+        private static void DestroyRoots()
         {
             foreach (var root in Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null))
             {

@@ -35,6 +35,7 @@ namespace Pelberia.UnityScripts.Tests
             var latestWorkspace = (string)Settings()["LatestWorkspaceId"];
             try
             {
+                StartTests.ClearLeftovers();
                 ScenePlayer.LoadStartScene();
                 SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
                 Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
