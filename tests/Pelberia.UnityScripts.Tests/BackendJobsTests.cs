@@ -149,11 +149,14 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MainMenuButton(Clone): button \"OPEN\""), 5f));
         }
 
-        /// <summary>The PIN's states, which the start scene's managers publish at their start, go with the scene as they would with the app.</summary>
+        /// <summary>
+        /// The PIN's states, which the start scene's managers publish at their start, go with the scene as they would with the app:
+        /// those of every scene other tests started too, or the PIN prompt would find one of theirs.
+        /// </summary>
         private static void UnPublishStates()
         {
-            SynergyStateManager.GetSingleton<PinStateHolder>(expectedToExist: false)?.UnPublish();
-            SynergyStateManager.GetSingleton<SpacePreviewInfoState>(expectedToExist: false)?.UnPublish();
+            while (SynergyStateManager.GetSingleton<PinStateHolder>(expectedToExist: false) is { } pin) pin.UnPublish();
+            while (SynergyStateManager.GetSingleton<SpacePreviewInfoState>(expectedToExist: false) is { } preview) preview.UnPublish();
         }
 
         /// <summary>The start scene's objects go, and the backend's user, settings and files are as the data has them.</summary>

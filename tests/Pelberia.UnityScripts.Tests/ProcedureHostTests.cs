@@ -57,7 +57,7 @@ namespace Pelberia.UnityScripts.Tests
         /// Signs in, joins the workspace and starts the first space that the main menu's card (its title and place)
         /// lists, after the search words if any, as a user does in the host.
         /// </summary>
-        private static void StartSavedSpace(string card, int place, string search)
+        internal static void StartSavedSpace(string card, int place, string search)
         {
             XrBackend.Start();
             StartTests.ClearLeftovers();

@@ -21,7 +21,7 @@ namespace Pelberia.UnityHost
             {
                 Console.WriteLine($"[Host] {missing.Count} scripts of the start scene are not in the build yet: {string.Join(", ", missing)}");
             }
-            Console.WriteLine("[Host] Running. Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit");
+            Console.WriteLine("[Host] Running. Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | mouse X Y | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit");
 
             var commands = new BlockingCollection<string>();
             var reader = new Thread(() =>

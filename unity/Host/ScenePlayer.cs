@@ -212,11 +212,29 @@ namespace Pelberia.UnityHost
                     clickable?.OnPointerClick(click);
                     return $"Pressed {pressed}";
                 case "type" when parts.Length >= 2:
-                    var field = Find(parts[1])?.GetComponent<TMP_InputField>();
-                    if (field == null) return $"No input field at {parts[1]}";
+                    // The path may hold spaces, like press's: it is the longest run of words that names an object; the rest is the text.
+                    var typeWords = line.Trim().Split(' ');
+                    var typedPath = parts[1];
+                    var text = parts.Length > 2 ? parts[2] : "";
+                    for (int n = typeWords.Length - 1; n > 1; n--)
+                    {
+                        if (Find(string.Join(" ", typeWords.Skip(1).Take(n))) == null) continue;
+                        typedPath = string.Join(" ", typeWords.Skip(1).Take(n));
+                        text = string.Join(" ", typeWords.Skip(1 + n));
+                        break;
+                    }
+                    if (Find(typedPath)?.GetComponent<Vuplex.WebView.CanvasWebViewPrefab>() is { } page)
+                    {
+                        // A web page takes the keys typed once it is clicked.
+                        page.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+                        Input.TypeText(text);
+                        return $"Typed into {typedPath}";
+                    }
+                    var field = Find(typedPath)?.GetComponent<TMP_InputField>();
+                    if (field == null) return $"No input field at {typedPath}";
                     field.OnSelect(new BaseEventData(EventSystem.current));
-                    field.text = parts.Length > 2 ? parts[2] : "";
-                    return $"Typed into {parts[1]}";
+                    field.text = text;
+                    return $"Typed into {typedPath}";
                 case "pick" when parts.Length >= 3:
                     var dropdown = Find(parts[1])?.GetComponent<TMP_Dropdown>();
                     if (dropdown == null) return $"No dropdown at {parts[1]}";
@@ -235,6 +253,8 @@ namespace Pelberia.UnityHost
                     return "Dismissed the file dialog";
                 case "key" when parts.Length >= 2:
                     return XrInput.Key(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
+                case "mouse" when parts.Length >= 3:
+                    return XrInput.Mouse(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
                 case "scroll" when parts.Length >= 2:
                     return XrInput.Scroll(new[] { parts[1] });
                 case "drag" when parts.Length >= 3 && line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Length >= 5:
@@ -250,7 +270,7 @@ namespace Pelberia.UnityHost
                     var at = line.Trim().Substring(parts[0].Length).Trim();
                     return XrInput.Where(Find(at), at);
                 default:
-                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
+                    return "Commands: list | press PATH | type PATH TEXT | pick PATH ITEM | choose FILE[|FILE] | dismiss | key KEY [SECONDS] | mouse X Y | scroll STEPS | drag PATH X Y Z | where PATH | open URL | wait SECONDS | quit";
             }
         }
 
@@ -288,7 +308,7 @@ namespace Pelberia.UnityHost
 
         /// <summary>
         /// Every active object that shows something of the UI: buttons, toggles, fields and
-        /// dropdowns with their texts, and texts of their own.
+        /// dropdowns with their texts, texts of their own, web views and drawn strokes.
         /// </summary>
         public static string ListActiveUi()
         {
@@ -316,7 +336,11 @@ namespace Pelberia.UnityHost
             }
             if (go.GetComponent<Vuplex.WebView.CanvasWebViewPrefab>()?.WebView is Vuplex.WebView.HeadlessWebView page)
             {
-                return $"web view \"{page.Url}\" scrolled {page.ScrollOffset.y} px";
+                return $"web view \"{page.Url}\" scrolled {page.ScrollOffset.y} px" + (page.TypedText.Length > 0 ? $", typed \"{page.TypedText}\"" : "");
+            }
+            if (go.GetComponent<LineRenderer>() is { } stroke)
+            {
+                return $"stroke of {stroke.positionCount} points";
             }
             if (go.GetComponent<TMP_Dropdown>() is { } dropdown)
             {

@@ -27,6 +27,7 @@ namespace Pelberia.UnityHost
                 new SceneObject(Menu, "WristMenu"),
                 new SceneObject(Menu + "/Main", "WristMenuGroup", ("_isDefault", true)),
                 new SceneObject(Menu + "/Drawing", "WristMenuGroup") { Active = false },
+                new SceneObject(Menu + "/Beacons", "WristMenuGroup") { Active = false },
             },
             Button("Main/Participants", "ParticipantList", "Participants"),
             Button("Main/Environment", "EnvironmentList", "Environment"),
@@ -34,6 +35,7 @@ namespace Pelberia.UnityHost
             Button("Main/Browser", "WebBrowser", "Web browser"),
             Button("Main/Measure", "Measurement", "Measure"),
             Button("Main/Drawing", "OpenGroup", "Drawing", ("_group", new SceneRef(Menu + "/Drawing"))),
+            Button("Main/Beacons", "OpenGroup", "Beacons", ("_group", new SceneRef(Menu + "/Beacons"))),
             Button("Main/Call", "VideoCallStart", "Call"),
             Button("Main/EndCall", "VideoCallStop", "End call"),
             Button("Main/MuteOthers", "MuteAllOthers", "Mute others"),
@@ -42,6 +44,11 @@ namespace Pelberia.UnityHost
             Button("Drawing/Eraser", "Eraser", "Eraser"),
             Button("Drawing/Board", "Board", "Board"),
             Button("Drawing/Back", "OpenGroup", "Back", ("_group", new SceneRef(Menu + "/Main"))),
+            Button("Beacons/Standard", "BeaconStandard", "Beacon"),
+            Button("Beacons/Arrow", "BeaconArrow", "Arrow"),
+            Button("Beacons/Circle", "BeaconCircle", "Circle"),
+            Button("Beacons/DeleteAll", "BeaconDeleteAll", "Delete all"),
+            Button("Beacons/Back", "OpenGroup", "Back", ("_group", new SceneRef(Menu + "/Main"))),
 
             // The list windows the setup spawns, their rows, and the tips window.
             ListWindow("ParticipantList", "ParticipantListWindow", Prefabs + "/ParticipantEntry"),
@@ -143,13 +150,23 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/TipsAndTricks/PlatformOnly", "Toggle"),
             },
 
-            // The drawing tools the tool manager spawns in the session by their names.
+            // The drawing tools the tool manager spawns in the session by their names (the eraser's told apart from the
+            // menu's Eraser button, as resources are found by name): the hand grabs one and it is
+            // held until let go; the pen, held, spawns its tip, which draws. The interaction manager publishes what is held.
             new[]
             {
                 new SceneObject(Prefabs + "/Brush", "PhotonView"),
                 new SceneObject(Prefabs + "/Brush", "PaintBrushBase"),
-                new SceneObject(Prefabs + "/Eraser", "PhotonView"),
-                new SceneObject(Prefabs + "/Eraser", "EraseBrushBase"),
+                new SceneObject(Prefabs + "/Brush", "ObjectManipulator", ("onManipulationStarted", new SceneCall(Prefabs + "/Brush", "PaintBrushBase", "Grab")),
+                    ("onManipulationEnded", new SceneCall(Prefabs + "/Brush", "PaintBrushBase", "Release"))),
+                new SceneObject(Prefabs + "/DrawingPenTip", "DrawingPenTip"),
+                new SceneObject(Prefabs + "/DrawingPenTip", "DrawingSynchronizer"),
+                new SceneObject(Prefabs + "/DrawingPenTip", "SynergyDrawingImplementor"),
+                new SceneObject(Prefabs + "/EraserTool", "PhotonView"),
+                new SceneObject(Prefabs + "/EraserTool", "EraseBrushBase"),
+                new SceneObject(Prefabs + "/EraserTool", "ObjectManipulator", ("onManipulationStarted", new SceneCall(Prefabs + "/EraserTool", "EraseBrushBase", "Grab")),
+                    ("onManipulationEnded", new SceneCall(Prefabs + "/EraserTool", "EraseBrushBase", "Release"))),
+                new SceneObject("Managers/ObjectInteractionManager", "ObjectInteractionManager"),
             },
 
             // The environment's audio settings, shared in the session through their room object.
@@ -182,9 +199,15 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/AvatarModel/RightHand", null),
             },
 
-            // The attention ping's beacon, which the ping manager spawns in the session by its name.
+            // The attention ping's beacon, which the ping manager spawns in the session by its name, and the beacons the
+            // beacon manager places (each follows the mouse until a click puts it down).
+            Beacon("BeaconStandard"),
+            Beacon("BeaconArrow"),
+            Beacon("BeaconCircle"),
             new[]
             {
+                new SceneObject("Managers/BeaconManager", "BeaconManager", ("_standardBeaconPrefab", new SceneRef(Prefabs + "/BeaconStandard")),
+                    ("_arrowBeaconPrefab", new SceneRef(Prefabs + "/BeaconArrow")), ("_circleBeaconPrefab", new SceneRef(Prefabs + "/BeaconCircle"))),
                 new SceneObject("Managers/AttentionPingManager", "AttentionPingManager", ("_drawAttentionBeaconPrefab", new SceneRef(Prefabs + "/AttentionPing"))),
                 new SceneObject(Prefabs + "/AttentionPing", "PhotonView"),
                 new SceneObject(Prefabs + "/AttentionPing", "AttentionPingController"),
@@ -232,6 +255,17 @@ namespace Pelberia.UnityHost
                 new SceneObject($"{Menu}/{path}", "Button"),
                 new SceneObject($"{Menu}/{path}", "WristButton", fields.Prepend(("_function", function)).ToArray()),
                 new SceneObject($"{Menu}/{path}/Label", "TextMeshProUGUI", ("text", label)),
+            };
+        }
+
+        /// <summary>A beacon's prefab: it is placed and coloured.</summary>
+        private static SceneObject[] Beacon(string name)
+        {
+            return new[]
+            {
+                new SceneObject($"{Prefabs}/{name}", "PhotonView"),
+                new SceneObject($"{Prefabs}/{name}", "BeaconController"),
+                new SceneObject($"{Prefabs}/{name}", "BeaconColorController"),
             };
         }
 

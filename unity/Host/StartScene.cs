@@ -93,7 +93,7 @@ namespace Pelberia.UnityHost
             new("Rig/Head", "Transform", ("localPosition", new UnityEngine.Vector3(0f, 1.7f, 0f))),
             new("Managers/XRDeviceManager", "BaseXRDeviceManager", ("_cameraRigHead", new SceneRef("Rig/Head"))),
             new("Managers/TeleportManager", "TeleportManager", ("_movementController", new SceneRef("Rig"))),
-            new("Managers/ToolManager", "ToolManager"),
+            new("Managers/ToolManager", "ToolManager", ("_eraserResource", "EraserTool")),
             new("Managers/PhotoBooth", "ModelPhotoBoothController"),
 
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.

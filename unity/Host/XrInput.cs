@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 namespace Pelberia.UnityHost
 {
     /// <summary>
-    /// The player's input beyond the UI: a key held for a while, the mouse wheel, and a hand (the
+    /// The player's input beyond the UI: a key held for a while, the mouse pointer and wheel, and a hand (the
     /// toolkit's pointer) that grabs an object, moves it and lets go; and where an object is.
     /// </summary>
     public static class XrInput
@@ -35,6 +35,13 @@ namespace Pelberia.UnityHost
         {
             yield return new WaitForSeconds(seconds);
             Input.ReleaseKey(key);
+        }
+
+        /// <summary>mouse X Y: moves the mouse pointer to that screen point (in pixels from the bottom left).</summary>
+        public static string Mouse(string[] arguments)
+        {
+            Input.mousePosition = new Vector3(float.Parse(arguments[0], CultureInfo.InvariantCulture), float.Parse(arguments[1], CultureInfo.InvariantCulture), 0f);
+            return $"Mouse at {Input.mousePosition}";
         }
 
         /// <summary>scroll STEPS: turns the mouse wheel (positive up).</summary>

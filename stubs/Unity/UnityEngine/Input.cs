@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (the legacy input manager), KeyCode and Touch: no device is read; the host presses
-// and releases keys and mouse buttons, moves the mouse and sets touches (the Press*/Release*/Set* members), and the
+// and releases keys and mouse buttons, moves the mouse, types text and sets touches (the Press*/Release*/Type*/Set* members), and the
 // scripts see them as Unity reports them: held, and down or up on the frame that follows the change.
 using System;
 using System.Collections.Generic;
@@ -41,6 +41,11 @@ namespace UnityEngine
         private static Vector2 s_PendingScroll;
 
         public static void ScrollWheel(Vector2 delta) { lock (s_Held) s_PendingScroll += delta; }
+        /// <summary>The characters typed during the last frame (the host types with TypeText).</summary>
+        public static string inputString { get; private set; } = "";
+        private static string s_PendingText = "";
+
+        public static void TypeText(string text) { lock (s_Held) s_PendingText += text; }
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static int touchCount => s_Touches.Length;
 
@@ -66,6 +71,8 @@ namespace UnityEngine
                 s_PendingDown.Clear(); s_PendingUp.Clear();
                 mouseScrollDelta = s_PendingScroll;
                 s_PendingScroll = Vector2.zero;
+                inputString = s_PendingText;
+                s_PendingText = "";
             }
         }
     }

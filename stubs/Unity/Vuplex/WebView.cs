@@ -1,5 +1,6 @@
 // Stand-in for Vuplex 3D WebView (namespace Vuplex.WebView): the canvas web view prefab, its IWebView, options and event
-// arguments. Nothing is rendered and no page is fetched: the web view keeps the URL it is sent to, how far it is scrolled and what is typed into it, and raises its load
+// arguments. Nothing is rendered and no page is fetched: the web view keeps the URL it is sent to, how far it is scrolled and what is typed into it (the keys typed
+// once the page is clicked), and raises its load
 // events for it (load started, URL changed, load finished), so the scripts' handlers run as after a successful load.
 using System;
 using System.Threading.Tasks;
@@ -145,9 +146,14 @@ namespace Vuplex.WebView
         }
     }
 
-    /// <summary>Base of the web view prefabs: the web view, once initialized, and its input settings.</summary>
-    public abstract class BaseWebViewPrefab : MonoBehaviour
+    /// <summary>
+    /// Base of the web view prefabs: the web view, once initialized, and its input settings. As on the desktop, a click
+    /// on the page gives it the focus, and the keys then typed go to the page.
+    /// </summary>
+    public abstract class BaseWebViewPrefab : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
     {
+        private bool m_Focused;
+
         private readonly TaskCompletionSource<bool> m_Initialized = new TaskCompletionSource<bool>();
 
         public IWebView WebView { get; private set; }
@@ -156,6 +162,23 @@ namespace Vuplex.WebView
         public DragMode DragMode { get; set; } = DragMode.DragToScroll;
         public float DragThreshold { get; set; } = 20f;
         public bool NativeOnScreenKeyboardEnabled { get; set; }
+        public bool KeyboardEnabled { get; set; } = true;
+        public bool ClickingEnabled { get; set; } = true;
+
+        public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            m_Focused = ClickingEnabled || m_Focused;
+        }
+
+        protected virtual void Update()
+        {
+            if (!KeyboardEnabled || !m_Focused || WebView == null)
+                return;
+            foreach (char typed in Input.inputString)
+            {
+                WebView.SendKey(typed == '\b' ? "Backspace" : typed == '\n' || typed == '\r' ? "Enter" : typed.ToString());
+            }
+        }
 
         protected virtual void Start()
         {

@@ -1,0 +1,74 @@
+using System.Linq;
+using Pelberia.UnityHost;
+using UnityEngine;
+
+namespace Pelberia.UnityScripts.Tests
+{
+    /// <summary>
+    /// The in-session menu's remote support and drawing tools and the web browser, in a space started in the host
+    /// as a user starts it, by the host's input: the menu's buttons, the mouse, the hand's drag and the keys.
+    /// </summary>
+    public class SessionToolsHostTests : System.IDisposable
+    {
+        [Fact]
+        public void ABeaconFollowsTheMouseUntilAClickPutsItDownAndDeleteAllTakesItAway()
+        {
+            ProcedureHostTests.StartSavedSpace("OPEN", 3, "Pump");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WristMenu/Main/Beacons").StartsWith("Pressed"), 5f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Beacons/Arrow");
+            ScenePlayer.Execute("mouse 100 100");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("BeaconArrow(Clone)") != null, 2f));
+            var beacon = ScenePlayer.Find("BeaconArrow(Clone)").transform;
+            PlayerLoop.Run(() => false, 0.2f);
+            var atCorner = beacon.position;
+            ScenePlayer.Execute("mouse 960 540");
+            Assert.True(PlayerLoop.Run(() => beacon.position != atCorner, 2f));
+            Assert.Equal(0f, beacon.position.x, 3);
+
+            ScenePlayer.Execute("key Mouse0");
+            PlayerLoop.Run(() => false, 0.3f);
+            var placed = beacon.position;
+            ScenePlayer.Execute("mouse 100 100");
+            PlayerLoop.Run(() => false, 0.3f);
+            Assert.Equal(placed, beacon.position);
+
+            ScenePlayer.Execute("press UI2D/WristMenu/Beacons/DeleteAll");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("BeaconArrow(Clone)") == null, 2f));
+        }
+
+        [Fact]
+        public void ThePenDrawsAStrokeThatTheEraserTakesAwayAndTheWebBrowsersPageTakesTheAddressTyped()
+        {
+            ProcedureHostTests.StartSavedSpace("OPEN", 3, "Pump");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WristMenu/Main/Drawing").StartsWith("Pressed"), 5f));
+            ScenePlayer.Execute("press UI2D/WristMenu/Drawing/Pen");
+            var pen = ScenePlayer.Find("Brush(Clone)").transform;
+            var start = pen.position;
+            ScenePlayer.Execute("drag Brush(Clone) 0.3 0 0");
+            Assert.True(PlayerLoop.Run(() => pen.position == start + new Vector3(0.3f, 0f, 0f) && pen.childCount == 0, 3f));
+            Assert.Contains("/Drawings/Stroke: stroke of 11 points", ScenePlayer.ListActiveUi());
+
+            // The eraser appears where the pen did, on the stroke's start.
+            ScenePlayer.Execute("press UI2D/WristMenu/Drawing/Eraser");
+            ScenePlayer.Execute("drag EraserTool(Clone) 0 -0.2 0");
+            Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("/Drawings/Stroke"), 3f));
+
+            ScenePlayer.Execute("press UI2D/WristMenu/Drawing/Back");
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Browser");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/WebBrowser(Clone)/View: web view"), 5f));
+            var page = ScenePlayer.ListActiveUi().Split('\n').Single(line => line.Contains("/WebBrowser(Clone)/View: web view"));
+            ScenePlayer.Execute($"type {page.Substring(0, page.IndexOf(": web view"))} harbor.example/manuals");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("scrolled 0 px, typed \"harbor.example/manuals\""), 2f));
+        }
+
+        public void Dispose()
+        {
+            Input.mousePosition = Vector3.zero;
+            StartTests.ClearLeftovers();
+            if (Photon.Pun.PhotonNetwork.IsConnected)
+            {
+                Photon.Pun.PhotonNetwork.Disconnect();
+            }
+        }
+    }
+}
