@@ -289,7 +289,7 @@ public sealed class MainWindow : SynergyWindow
         };
         scope.Register("PART_ContentPresenter", contentPresenter);
         global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
         global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
         global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
 

@@ -305,8 +305,8 @@ public class MainScreenTests(BaseballProgram program)
         tabs.SelectedIndex = 1;
         Assert.False(saved.IsMyReportTab);
     });
-    // The menu's Settings opens the settings panel over the main screen, loaded with the stored
-    // settings; its Cancel closes it.
+    // The menu's Settings opens the settings panel over the main screen (laid out in the overlay),
+    // loaded with the stored settings; its Cancel closes it.
     [AvaloniaFact]
     public Task The_settings_menu_opens_the_settings_panel() => SignedIn(async (window, main, router) =>
     {
@@ -314,8 +314,10 @@ public class MainScreenTests(BaseballProgram program)
         window.FindControl<MenuItem>("settingsMenuItem")!.Command!.Execute(null);
         var panel = Assert.IsType<SettingsControl>(window.FindControl<Pelberia.Controls.OverlayControl>("settingsOverlay")!.Content);
         var settings = Assert.IsType<SettingsViewModel>(panel.DataContext);
-        await Until(() => panel.IsEffectivelyVisible);
+        await Until(() => panel.IsEffectivelyVisible && panel.Bounds.Width > 0);
 
+        Assert.Same(window, panel.GetVisualRoot());
+        Assert.True(panel.Bounds.Height > 0);
         Assert.True(settings.IsOpened);
         Assert.NotNull(settings.SelectedVideoQuality);
         settings.CancelCommand.Execute(null);
