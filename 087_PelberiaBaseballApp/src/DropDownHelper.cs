@@ -37,7 +37,7 @@ namespace Pelberia.Baseball.App
                         var popup = e.EventArgs.NameScope.Get<Popup>("PART_Popup");
                         if (popup != null)
                         {
-                            popup.MaxHeight = 1d;
+                            popup.MaxHeight = ((WatermarkDropDown)v.Sender).MaxDropDownHeight;
                         }
                     });
             });

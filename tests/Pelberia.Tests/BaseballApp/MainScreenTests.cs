@@ -256,7 +256,8 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(view.IsEffectivelyVisible);
     });
 
-    // The game screen's chooser has its view model: it offers the data sources and picks one.
+    // The game screen's chooser has its view model: it offers the data sources and picks one; its
+    // league list opens as high as a drop-down's list.
     [AvaloniaFact]
     public Task The_game_chooser_offers_the_data_sources() => SignedIn(async (window, main, router) =>
     {
@@ -267,6 +268,11 @@ public class MainScreenTests(BaseballProgram program)
 
         Assert.True(sources.ItemCount >= 2);
         Assert.NotNull(sources.SelectedItem);
+        var chooser = new Window { Content = new ChooseGameControl() };
+        chooser.Show();
+        var leagues = chooser.GetVisualDescendants().OfType<Pelberia.Controls.WatermarkDropDown>().Single(d => d.Name == "leaguesDropDown");
+        Assert.Equal(leagues.MaxDropDownHeight, leagues.GetVisualDescendants().OfType<Avalonia.Controls.Primitives.Popup>().Single().MaxHeight);
+        chooser.Close();
     });
 
     // The practice button opens the practice screen; opening it loads the sessions the server
