@@ -15,6 +15,9 @@ namespace Pelberia.UnityScripts.Tests
     {
         private const string Procedure = "Managers/ContentSpaceManager/ContentSpace Training bay/ViewerRoot Pump check/ProcedureViewer(Clone)/";
         private const string Question = Procedure + "Helpers/QuestionWindow(Clone)/";
+        private const string Builder = "UI2D/SessionBrowser/UserMenu/ProcedureBuilderMenu/";
+        private const string Steps = "UI2D/ProcedureEditor/Windows/Main(Clone)/ContentList/Scroll/Content/[Foldable]/Children/[List]/Children/[Foldable]/Children/[List]/Children/[Step]/";
+        private const string Dock = "UI2D/ProcedureEditor/Dock/InSession/Left/";
 
         [Fact]
         public void TheSavedSpacesProcedureIsPlayedAndItsQuestionsAnsweredToItsEnd()
@@ -53,40 +56,65 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Equal(2, ((DocumentViewer)viewers["Pump manual"]).PageCount);
         }
 
+        [Fact]
+        public void TheInSessionMenusSpaceReportListsTheSpacesContentBySection()
+        {
+            StartSavedSpace("OPEN", 3, "Pump");
+
+            Assert.Equal("Pressed UI2D/WristMenu/Main/Report", ScenePlayer.Execute("press UI2D/WristMenu/Main/Report"));
+            const string entries = "SpaceReport(Clone)/List/Organization(Clone)/Workspaces/";
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(entries + "SpaceReportEntry(Clone)/Description: button \"Outlet valve\""), 20f));
+            var list = ScenePlayer.ListActiveUi();
+            Assert.Contains("SpaceReport(Clone)/List/Organization(Clone)/Title: text \"Report overview\"", list);
+            Assert.Contains(entries + "SpaceReportHeader(Clone)/Title: text \"Images\"", list);
+            Assert.Contains(entries + "SpaceReportEntry(Clone)/Description: button \"Pressure gauge\"", list);
+        }
+
+        [Fact]
+        public void ANewProcedureMadeInTheBuilderIsWrittenToItsFolderAndOpenedInANewSession()
+        {
+            SignIn();
+            OpenBuilderPage("New");
+            ScenePlayer.Execute("type " + Builder + "New/Name Valve check");
+            ScenePlayer.Execute("type " + Builder + "New/SpaceName Valve room");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "New/Create: button \"Create\"\n") && Press(Builder + "New/Create"), 20f));
+
+            // The procedure is written into its folder under the builder's, uploaded, and opened in the new session's space, which is saved.
+            ProcedureViewer viewer = null;
+            Assert.True(PlayerLoop.Run(() => (viewer = Object.FindObjectsOfType<ProcedureViewer>().FirstOrDefault(v => v.GetProcedure()?.Title == "Valve check")) != null &&
+                ContentSpaceManager.Instance.ActiveContentSpace?.SpaceFile?.GetDisplayTitle() == "Valve room", 30f));
+            var file = viewer.State.EditorProcedureFilePath.Value;
+            Assert.Equal(System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Valve check"), System.IO.Path.GetDirectoryName(file));
+            Assert.True(System.IO.File.Exists(file));
+        }
+
+        [Fact]
+        public void StepsAddedAndDeletedInTheEditorsMainWindowAreUndoneAndRedoneFromItsDock()
+        {
+            // The training space's procedure opened from the builder's list is edited in the main window.
+            SignIn();
+            OpenBuilderPage("Open");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "Open/OpenProcedure: button \"Open\"\n") && Press(Builder + "Open/OpenProcedure"), 20f));
+            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[2]") &&
+                ScenePlayer.Find(Steps + "AddAfter[2]") != null, 30f));
+            var steps = Object.FindObjectsOfType<ProcedureViewer>().Single().GetProcedure().StepGroups[0].Steps;
+            Assert.Equal(new[] { "Valve question", "Pressure question" }, steps.Select(s => s.ID));
+
+            Assert.True(Press(Steps + "AddAfter[2]"));
+            Assert.Equal(3, steps.Count);
+            Assert.True(Press(Steps + "Delete[1]"));
+            Assert.True(PlayerLoop.Run(() => steps.Count == 2 && steps[0].ID == "Pressure question"));
+            Assert.True(PlayerLoop.Run(() => Press(Dock + "Undo") && steps.Count == 3 && steps[0].ID == "Valve question"));
+            Assert.True(PlayerLoop.Run(() => Press(Dock + "Redo") && steps.Count == 2));
+        }
+
         /// <summary>
         /// Signs in, joins the workspace and starts the first space that the main menu's card (its title and place)
         /// lists, after the search words if any, as a user does in the host.
         /// </summary>
         private static void StartSavedSpace(string card, int place, string search)
         {
-            XrBackend.Start();
-            StartTests.ClearLeftovers();
-            ScenePlayer.LoadStartScene();
-            Synergy.SynergyAppState.SynergyUserState UserState() =>
-                Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false);
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
-                UserState()?.UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
-            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
-            ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 20f));
-            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
-            ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
-
-            // Past the intro's controls the workspace is picked and joined, and the session browser opens.
-            Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == Synergy.SynergyAppState.SynergyUserState.IntroSubState.ControlExplanation, 20f));
-            ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)").StartsWith("Pressed"), 20f));
-            Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.WorkspaceJoined, 20f));
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 20f));
-            // The planned meeting's popup, offered once the meetings are fetched, is put off wherever it comes up.
-            bool Press(string path)
-            {
-                if (ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)") != null)
-                {
-                    ScenePlayer.Execute("press PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");
-                }
-                return ScenePlayer.Execute("press " + path).StartsWith("Pressed");
-            }
+            SignIn();
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Back"), 20f));
 
             // The main menu's card lists its spaces (OPEN the saved ones, TRAINING the training spaces).
@@ -100,6 +128,49 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Launch/Start"), 20f));
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 20f));
+        }
+
+        /// <summary>Signs in and joins the workspace, past the intro's controls, until the session browser shows.</summary>
+        private static void SignIn()
+        {
+            // The states an earlier start left published go, so this start's procedure editor takes this start's.
+            ProcedureJobsTests.UnPublishStartStates();
+            XrBackend.Start();
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Synergy.SynergyAppState.SynergyUserState UserState() =>
+                Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false);
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
+
+            Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == Synergy.SynergyAppState.SynergyUserState.IntroSubState.ControlExplanation, 20f));
+            ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)").StartsWith("Pressed"), 20f));
+            Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == Synergy.SynergyAppState.SynergyUserState.LoginState.WorkspaceJoined, 20f));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/SessionBrowser/SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 20f));
+        }
+
+        /// <summary>Presses a control, first putting off a popup's request (the planned meeting's, wherever it comes up) with its second button.</summary>
+        private static bool Press(string path)
+        {
+            if (ScenePlayer.Find("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)") != null)
+            {
+                ScenePlayer.Execute("press PopupManager/PopupCanvas/RequestPopup/Buttons/Button (1)");
+            }
+            return ScenePlayer.Execute("press " + path).StartsWith("Pressed");
+        }
+
+        /// <summary>Opens a page of the user menu's procedure builder (New or Open).</summary>
+        private static void OpenBuilderPage(string page)
+        {
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/UserName"), 20f));
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/UserMenu/Root/ProcedureBuilder"), 20f));
+            Assert.True(PlayerLoop.Run(() => Press(Builder + "Selection/" + page), 20f));
         }
 
         public void Dispose()

@@ -279,7 +279,7 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         /// <summary>The managers' states a start publishes, which outlive its scene.</summary>
-        private static void UnPublishStartStates()
+        internal static void UnPublishStartStates()
         {
             UnPublishAll<ProcedureManagerState>();
             UnPublishAll<SynergyUserState>();

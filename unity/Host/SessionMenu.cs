@@ -33,6 +33,7 @@ namespace Pelberia.UnityHost
             Button("Main/Ping", "AttentionPing", "Attention ping"),
             Button("Main/Browser", "WebBrowser", "Web browser"),
             Button("Main/Measure", "Measurement", "Measure"),
+            Button("Main/Report", "SpaceReport", "Space report"),
             Button("Main/Drawing", "OpenGroup", "Drawing", ("_group", new SceneRef(Menu + "/Drawing"))),
             Button("Main/Call", "VideoCallStart", "Call"),
             Button("Main/EndCall", "VideoCallStop", "End call"),
@@ -116,7 +117,17 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/ContentList/UnlockAll", "Button"),
                 new SceneObject(Prefabs + "/ContentList/UnlockAll/Label", "TextMeshProUGUI", ("text", "Unlock all")),
             },
-            ListWindow("SpaceReport", "SpaceReportWindow", null),
+            // The space report: its sections' headers and entries (an entry's details fold out as entries of the child prefab).
+            ListWindow("SpaceReport", "SpaceReportWindow", Prefabs + "/SpaceReportEntry", ("_headerPrefab", new SceneRef(Prefabs + "/SpaceReportHeader"))),
+            ReportEntry("SpaceReportEntry", "SpaceReportChildEntry"),
+            ReportEntry("SpaceReportChildEntry", "SpaceReportChildEntry"),
+            new[]
+            {
+                new SceneObject(Prefabs + "/SpaceReportHeader", "SpaceReportHeaderView", ("_icon", new SceneRef(Prefabs + "/SpaceReportHeader/Icon")),
+                    ("_iconHolder", new SceneRef(Prefabs + "/SpaceReportHeader/Icon")), ("_titleText", new SceneRef(Prefabs + "/SpaceReportHeader/Title"))),
+                new SceneObject(Prefabs + "/SpaceReportHeader/Icon", "Image"),
+                new SceneObject(Prefabs + "/SpaceReportHeader/Title", "TextMeshProUGUI"),
+            },
             ListWindow("IotDeviceList", "IotDeviceListWindow", null),
             ListWindow("IotDataPointList", "IotDataPointListWindow", null, ("_placeButton", new SceneRef(Prefabs + "/IotDataPointList/Place")),
                 ("_backButton", new SceneRef(Prefabs + "/IotDataPointList/Back")), ("_counterText", new SceneRef(Prefabs + "/IotDataPointList/Counter"))),
@@ -198,8 +209,9 @@ namespace Pelberia.UnityHost
                 new SceneObject("Managers/ModelLayerUiPlatformSetup", "ContentViewerSpawner", ("_viewerRootPrefab", new SceneRef(Prefabs + "/ViewerRoot")),
                     ("_viewerPrefabs", new[] { new SceneAsset(("ContentType", "WebBrowser"), ("Prefab", new SceneRef(Prefabs + "/WebBrowserViewer"))),
                         new SceneAsset(("ContentType", "Procedure"), ("Prefab", new SceneRef(Prefabs + "/ProcedureViewer"))) })),
-                // A viewer's root: the hand grabs and moves it, within its bounds, unless it is locked.
+                // A viewer's root: the hand grabs and moves it, within its bounds, unless it is locked; its messages go through its view.
                 new SceneObject(Prefabs + "/ViewerRoot", "BoxCollider"),
+                new SceneObject(Prefabs + "/ViewerRoot", "PhotonView"),
                 new SceneObject(Prefabs + "/ViewerRoot", "CommonViewerRoot", ("_uiRoot", new SceneRef(Prefabs + "/ViewerRoot/UI"))),
                 new SceneObject(Prefabs + "/ViewerRoot", "BoundsControlOverride", ("_boundsOverride", new SceneRef(Prefabs + "/ViewerRoot")),
                     ("_scaleHandlesConfig", new SceneAsset()), ("_rotationHandlesConfig", new SceneAsset()), ("_translationHandlesConfig", new SceneAsset())),
@@ -245,6 +257,28 @@ namespace Pelberia.UnityHost
             };
             if (tooltip) objects.Add(new SceneObject($"{Prefabs}/{path}", "SynergyTooltipTrigger"));
             return objects.ToArray();
+        }
+
+        /// <summary>A space report entry's prefab: its description (a button), value, fold buttons, issue marks and child entries.</summary>
+        private static SceneObject[] ReportEntry(string name, string child)
+        {
+            string path = $"{Prefabs}/{name}";
+            return new[]
+            {
+                new SceneObject(path, "SpaceReportEntryView", ("_childContainer", new SceneRef(path + "/Children")), ("_childPrefab", new SceneRef($"{Prefabs}/{child}")),
+                    ("_descriptionButton", new SceneRef(path + "/Description")), ("_foldInButton", new SceneRef(path + "/FoldIn")), ("_foldOutButton", new SceneRef(path + "/FoldOut")),
+                    ("_descriptionText", new SceneRef(path + "/Description/Label")), ("_valueText", new SceneRef(path + "/Value")),
+                    ("_warningImage", new SceneRef(path + "/Warning")), ("_errorImage", new SceneRef(path + "/Error")), ("_indentObject", new SceneRef(path + "/Indent"))),
+                new SceneObject(path + "/Description", "Button"),
+                new SceneObject(path + "/Description/Label", "TextMeshProUGUI"),
+                new SceneObject(path + "/Value", "TextMeshProUGUI"),
+                new SceneObject(path + "/FoldIn", "Button"),
+                new SceneObject(path + "/FoldOut", "Button"),
+                new SceneObject(path + "/Children", "RectTransform"),
+                new SceneObject(path + "/Warning", null),
+                new SceneObject(path + "/Error", null),
+                new SceneObject(path + "/Indent", null),
+            };
         }
 
         /// <summary>A list window's prefab: the window with its close button and list (rows of the entry prefab, sections as the workspace list's).</summary>

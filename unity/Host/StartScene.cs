@@ -101,7 +101,13 @@ namespace Pelberia.UnityHost
             new("UI2D/EventSystem", "EventSystem"),
             new("UI2D/ProcedureEditor", "ProcedureEditor", ("_contentPhotoBooth", new SceneRef("Managers/PhotoBooth")), ("_dock", new SceneRef("UI2D/ProcedureEditor/Dock")),
                 ("_leftSideArea", new SceneRef("UI2D/ProcedureEditor/LeftArea")), ("_mainWindowPrefab", new SceneRef(JsonWindows + "/Main")), ("_topHierachyPrefab", new SceneRef(JsonWindows + "/TopHierarchy")),
-                ("_hierarchyWindowPrefab", new SceneRef(JsonWindows + "/Hierarchy")), ("_contentHierarchyWindowPrefab", new SceneRef(JsonWindows + "/ContentHierarchy"))),
+                ("_hierarchyWindowPrefab", new SceneRef(JsonWindows + "/Hierarchy")), ("_contentHierarchyWindowPrefab", new SceneRef(JsonWindows + "/ContentHierarchy")),
+                ("_physicalSpacePrefab", new SceneRef("UI2D/Prefabs/PhysicalSpace"))),
+            // A physical space's marker, which the editor places at the space's origin: its QR code (front and back).
+            new("UI2D/Prefabs/PhysicalSpace", "PhysicalSpaceHolder", ("_qrCode", new SceneRef("UI2D/Prefabs/PhysicalSpace/QrCode")),
+                ("_qrCodeSpriteRenderer", new SceneRef("UI2D/Prefabs/PhysicalSpace/QrCode")), ("_qrCodeBackFaceRenderer", new SceneRef("UI2D/Prefabs/PhysicalSpace/QrCode/Back"))),
+            new("UI2D/Prefabs/PhysicalSpace/QrCode", "SpriteRenderer"),
+            new("UI2D/Prefabs/PhysicalSpace/QrCode/Back", "SpriteRenderer"),
             new("UI2D/ProcedureEditor", "JsonEditorManager", ("_windowParent", new SceneRef("UI2D/ProcedureEditor/Windows")), ("_procedureEditorHotkeys", new SceneRef("UI2D/ProcedureEditor"))),
             new("UI2D/ProcedureEditor", "ProcedureEditorHotkeys"),
             new("UI2D/ProcedureEditor", "ProcedureModelImport"),
@@ -110,7 +116,24 @@ namespace Pelberia.UnityHost
             new("UI2D/ProcedureEditor/Windows", "RectTransform", ("sizeDelta", new UnityEngine.Vector2(1920, 1080))),
             // The editor's dock (closed until a procedure is edited) and the window bar whose height places the windows.
             new("UI2D/ProcedureEditor/Dock", "ProcedureEditDock", ("_windowBar", new SceneRef("UI2D/ProcedureEditor/Dock/WindowBar")),
-                ("_procedureNameText", new SceneRef("UI2D/ProcedureEditor/Dock/Title/Name/Text"))) { Active = false },
+                ("_procedureNameText", new SceneRef("UI2D/ProcedureEditor/Dock/Title/Name/Text")), ("_generalText", new SceneRef("UI2D/ProcedureEditor/Dock/General")),
+                ("_inSessionGroup", new SceneRef("UI2D/ProcedureEditor/Dock/InSession")), ("_leftGroup", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Left")),
+                ("_menuGroup", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Menu")), ("_playButton", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Play")),
+                ("_stopButton", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Stop")), ("_undoButton", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Left/Undo")),
+                ("_redoButton", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Left/Redo")), ("_environmentSoundToggle", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Sound")),
+                ("_environmentSoundOnGraphic", new SceneRef("UI2D/ProcedureEditor/Dock/InSession/Sound/Muted"))) { Active = false },
+            new("UI2D/ProcedureEditor/Dock/General", "TextMeshProUGUI"),
+            new("UI2D/ProcedureEditor/Dock/InSession/Menu", null),
+            new("UI2D/ProcedureEditor/Dock/InSession/Sound", "Toggle"),
+            new("UI2D/ProcedureEditor/Dock/InSession/Sound/Muted", null),
+            new("UI2D/ProcedureEditor/Dock/InSession/Play", "Button"),
+            new("UI2D/ProcedureEditor/Dock/InSession/Play/Label", "TextMeshProUGUI", ("text", "Play")),
+            new("UI2D/ProcedureEditor/Dock/InSession/Stop", "Button"),
+            new("UI2D/ProcedureEditor/Dock/InSession/Stop/Label", "TextMeshProUGUI", ("text", "Stop")),
+            new("UI2D/ProcedureEditor/Dock/InSession/Left/Undo", "Button"),
+            new("UI2D/ProcedureEditor/Dock/InSession/Left/Undo/Label", "TextMeshProUGUI", ("text", "Undo")),
+            new("UI2D/ProcedureEditor/Dock/InSession/Left/Redo", "Button"),
+            new("UI2D/ProcedureEditor/Dock/InSession/Left/Redo/Label", "TextMeshProUGUI", ("text", "Redo")),
             new("UI2D/ProcedureEditor/Dock/Title", "RectTransform"),
             new("UI2D/ProcedureEditor/Dock/Title/Name/Text", "TextMeshProUGUI"),
             new("UI2D/ProcedureEditor/Dock/WindowBar", "RectTransform"),
@@ -363,7 +386,6 @@ namespace Pelberia.UnityHost
             new("UI2D/SessionBrowser/UserMenu/RootMenu", null),
             new("UI2D/SessionBrowser/UserMenu/TipsTricksDisplay", null),
             new("UI2D/SessionBrowser/UserMenu/DownloadSpacesForOfflineMenu", null),
-            new("UI2D/SessionBrowser/UserMenu/ProcedureBuilderMenu", null),
             new("UI2D/SessionBrowser/UserMenu/Root", "RectTransform"),
             new("UI2D/SessionBrowser/UserMenu/Root/Version", "TextMeshProUGUI"),
             new("UI2D/SessionBrowser/Launch", "StartNewSessionMenu", ("_thumbnailHolder", new SceneRef("UI2D/SessionBrowser/Launch/Thumbnail")), ("_placeholderThumbnailHolder", new SceneRef("UI2D/SessionBrowser/Launch/Placeholder")), ("_invisibleCloseBtn", new SceneRef("UI2D/SessionBrowser/Launch/CloseArea")), ("_cancelButton", new SceneRef("UI2D/SessionBrowser/Launch/Cancel")), ("_startNewSessionBtn", new SceneRef("UI2D/SessionBrowser/Launch/Start")), ("_spaceNameTextField", new SceneRef("UI2D/SessionBrowser/Launch/SpaceName")), ("_usernameText", new SceneRef("UI2D/SessionBrowser/Launch/UserName")), ("_sessionNameInputField", new SceneRef("UI2D/SessionBrowser/Launch/SessionName")), ("_passwordInputField", new SceneRef("UI2D/SessionBrowser/Launch/Password")), ("_passwordOffUI", new SceneRef("UI2D/SessionBrowser/Launch/PasswordOff")), ("_passwordOnUI", new SceneRef("UI2D/SessionBrowser/Launch/PasswordOn")), ("_noAddressablePanel", new SceneRef("UI2D/SessionBrowser/Launch/NoAddressable")), ("_noAddressableText", new SceneRef("UI2D/SessionBrowser/Launch/NoAddressable/Text")), ("_pleaseWaitUi", new SceneRef("UI2D/SessionBrowser/Launch/PleaseWait"))) { Active = false },
@@ -528,6 +550,7 @@ namespace Pelberia.UnityHost
                 ("_voiceGuidancePlayer", new SceneRef("UI2D/Prefabs/ProcedureViewer/Voice")), ("_elementsParent", new SceneRef("UI2D/Prefabs/ProcedureViewer/Elements")),
                 ("_procedureHelpersParent", new SceneRef("UI2D/Prefabs/ProcedureViewer/Helpers"))),
             new("UI2D/Prefabs/ProcedureViewer", "ProcedureViewer", ("_text", new SceneRef("UI2D/Prefabs/ProcedureViewer/Title"))),
+            new("UI2D/Prefabs/ProcedureViewer", "LocalizedFlagLibrary"),
             new("UI2D/Prefabs/ProcedureViewer/Title", "TextMeshProUGUI"),
             new("UI2D/Prefabs/ProcedureViewer/Voice", "AudioSource"),
             new("UI2D/Prefabs/ProcedureViewer/Voice", "VoiceGuidancePlayer", ("_audioSource", new SceneRef("UI2D/Prefabs/ProcedureViewer/Voice"))),
@@ -681,7 +704,7 @@ namespace Pelberia.UnityHost
                 ("InSessionMenu", new SceneRef("PlatformSpecificSetup/InSessionMenu")), ("ObjectsToKeepAfterLoad", Kept)),
             new("PlatformSpecificSetup/InSessionMenu", "PcInSessionMenuSetup"),
             new("Setup", "PcSetupScript"),
-        }.Concat(SessionMenu.Objects).Concat(JsonEditorWindows()).ToList();
+        }.Concat(SessionMenu.Objects).Concat(JsonEditorWindows()).Concat(ProcedureBuilder.Objects()).ToList();
 
         private const string JsonWindows = "UI2D/Prefabs/JsonWindows";
 
@@ -698,13 +721,15 @@ namespace Pelberia.UnityHost
             var objects = new List<SceneObject>
             {
                 new(displays, "DisplayTypeListHolder", ("Prefabs", new[] { new SceneRef(displays + "/Foldable"), new SceneRef(displays + "/List"),
-                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum") })),
+                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum"), new SceneRef(displays + "/Step") })),
                 new(displays + "/Foldable", "RectTransform", row),
-                new(displays + "/Foldable", "DisplayFoldable", ("_label", new SceneRef(displays + "/Foldable/Label")), ("_childParent", new SceneRef(displays + "/Foldable/Children"))),
+                new(displays + "/Foldable", "DisplayFoldable", ("_label", new SceneRef(displays + "/Foldable/Label")), ("_childParent", new SceneRef(displays + "/Foldable/Children")),
+                    ("_expandToggle", new SceneRef(displays + "/Foldable/Expand"))),
                 new(displays + "/Foldable/Label", "TextMeshProUGUI"),
                 new(displays + "/Foldable/Children", "RectTransform"),
                 new(displays + "/List", "RectTransform", row),
-                new(displays + "/List", "DisplayFoldableList", ("_label", new SceneRef(displays + "/List/Label")), ("_childParent", new SceneRef(displays + "/List/Children"))),
+                new(displays + "/List", "DisplayFoldableList", ("_label", new SceneRef(displays + "/List/Label")), ("_childParent", new SceneRef(displays + "/List/Children")),
+                    ("_expandToggle", new SceneRef(displays + "/List/Expand"))),
                 new(displays + "/List/Label", "TextMeshProUGUI"),
                 new(displays + "/List/Children", "RectTransform"),
                 new(displays + "/Line", "RectTransform", row),
@@ -723,7 +748,25 @@ namespace Pelberia.UnityHost
                 new(displays + "/Enum/Value", "TMP_Dropdown"),
                 new(displays + "/Enum/Null", "Toggle"),
                 new(displays + "/Enum/Label", "TextMeshProUGUI"),
+                // A step folds like an object, with its buttons: play from it, add a step before or after it, delete it.
+                new(displays + "/Step", "RectTransform", row),
+                new(displays + "/Step", "DisplayFoldableStep", ("_limitedToType", "Step"), ("_label", new SceneRef(displays + "/Step/Label")),
+                    ("_childParent", new SceneRef(displays + "/Step/Children")), ("_icon", new SceneRef(displays + "/Step/Icon")),
+                    ("_iconSuperscript", new SceneRef(displays + "/Step/Icon/Count")), ("_playFromStepButton", new SceneRef(displays + "/Step/Play")),
+                    ("_addElementBeforeButton", new SceneRef(displays + "/Step/AddBefore")), ("_addElementAfterButton", new SceneRef(displays + "/Step/AddAfter")),
+                    ("_deleteButton", new SceneRef(displays + "/Step/Delete")), ("_expandToggle", new SceneRef(displays + "/Step/Expand"))),
+                new(displays + "/Step/Label", "TextMeshProUGUI"),
+                new(displays + "/Step/Children", "RectTransform"),
+                new(displays + "/Step/Icon", "Image"),
+                new(displays + "/Step/Icon/Count", "TextMeshProUGUI"),
             };
+            // Objects, lists and steps fold by their expand toggle.
+            objects.AddRange(new[] { "Foldable", "List", "Step" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
+            foreach (var (button, label) in new[] { ("Play", "Play from here"), ("AddBefore", "Add step before"), ("AddAfter", "Add step after"), ("Delete", "Delete") })
+            {
+                objects.Add(new(displays + "/Step/" + button, "Button"));
+                objects.Add(new(displays + "/Step/" + button + "/Label", "TextMeshProUGUI", ("text", label)));
+            }
             SceneObject Window(string name, string script, string id, params (string Field, object Value)[] fields) =>
                 new(JsonWindows + "/" + name, script, new (string, object)[] { ("WindowID", id), ("_maximizedElements", new SceneRef[0]),
                     ("_titleText", new SceneRef(JsonWindows + "/" + name + "/Title")), ("ExpandVertically", true) }.Concat(fields).ToArray());
@@ -758,6 +801,94 @@ namespace Pelberia.UnityHost
             }
             return objects;
         }
+    }
+
+    /// <summary>
+    /// The user menu's procedure builder menu (closed): its first page chooses a new procedure or an existing one; the new
+    /// procedure's page takes its name, folder, space and name of the space, and in its advanced section a template (a
+    /// procedure of the workspace, or a local file); the open page picks a space with a procedure and the folder to edit it in.
+    /// </summary>
+    public static class ProcedureBuilder
+    {
+        private const string Menu = "UI2D/SessionBrowser/UserMenu/ProcedureBuilderMenu";
+
+        public static IEnumerable<SceneObject> Objects()
+        {
+            var objects = new List<SceneObject>
+            {
+                new(Menu, "ProcedureBuilderMenu", ("_selectionMenu", new SceneRef(Menu + "/Selection")), ("_newProcedureMenuController", new SceneRef(Menu + "/New")),
+                    ("_openProcedureMenuController", new SceneRef(Menu + "/Open")), ("_closePanel", new SceneRef(Menu + "/Backdrop"))) { Active = false },
+                new(Menu + "/Backdrop", "EventTrigger"),
+                new(Menu + "/Selection", "ProcedureMenuSelectionMenu", ("_newProcedureButton", new SceneRef(Menu + "/Selection/New")),
+                    ("_openProcedureButton", new SceneRef(Menu + "/Selection/Open")), ("_closeButton", new SceneRef(Menu + "/Selection/Close"))),
+                new(Menu + "/New", "NewProcedureMenuController", Advanced("New").Concat(new (string, object)[]
+                {
+                    ("_closeButton", new SceneRef(Menu + "/New/Close")), ("_createProcedureButton", new SceneRef(Menu + "/New/Create")),
+                    ("_procedureNameInput", new SceneRef(Menu + "/New/Name")), ("_setLocalPathInput", new SceneRef(Menu + "/New/Folder")),
+                    ("_setLocalPathFileBrowserButton", new SceneRef(Menu + "/New/Browse")), ("_resetLocalPathButton", new SceneRef(Menu + "/New/ResetFolder")),
+                    ("_spaceNameInput", new SceneRef(Menu + "/New/SpaceName")), ("_setEnvironmentDropdown", new SceneRef(Menu + "/New/Space")),
+                    ("_physicalSpaceOptions", new SceneRef(Menu + "/New/Physical")), ("_qrCodeNoneToggle", new SceneRef(Menu + "/New/Physical/NoQr")),
+                    ("_qrCodeWallMountedToggle", new SceneRef(Menu + "/New/Physical/WallQr")), ("_qrCodeFloorMountedToggle", new SceneRef(Menu + "/New/Physical/FloorQr")),
+                    ("_useTemplateCheckbox", new SceneRef(Menu + "/New/Advanced/UseTemplate")), ("_backendCanvasGroup", new SceneRef(Menu + "/New/Advanced/Workspace")),
+                    ("_localCanvasGroup", new SceneRef(Menu + "/New/Advanced/Local")), ("_fromBackendRadioButton", new SceneRef(Menu + "/New/Advanced/Workspace/Pick")),
+                    ("_fromBackendDropdown", new SceneRef(Menu + "/New/Advanced/Workspace/Procedure")), ("_fromLocalRadioButton", new SceneRef(Menu + "/New/Advanced/Local/Pick")),
+                    ("_fromLocalInput", new SceneRef(Menu + "/New/Advanced/Local/File")), ("_fromLocalInputFileBrowserButton", new SceneRef(Menu + "/New/Advanced/Local/Browse")),
+                }).ToArray()),
+                new(Menu + "/New/Physical", "RectTransform", ("sizeDelta", new UnityEngine.Vector2(600, 100))),
+                new(Menu + "/New/Advanced/Workspace", "CanvasGroup"),
+                new(Menu + "/New/Advanced/Local", "CanvasGroup"),
+                new(Menu + "/Open", "OpenProcedureMenuController", Advanced("Open").Concat(new (string, object)[]
+                {
+                    ("_selectRoomDropdown", new SceneRef(Menu + "/Open/Space")), ("_setLocalPathInput", new SceneRef(Menu + "/Open/Folder")),
+                    ("_setLocalPathFileBrowserButton", new SceneRef(Menu + "/Open/Browse")), ("_overwriteLocalCopyCheckbox", new SceneRef(Menu + "/Open/Advanced/Overwrite")),
+                    ("_closeButton", new SceneRef(Menu + "/Open/Close")), ("_openProcedureButton", new SceneRef(Menu + "/Open/OpenProcedure")),
+                    ("_resetLocalPathButton", new SceneRef(Menu + "/Open/ResetFolder")), ("_loadingSpacesSpinner", new SceneRef(Menu + "/Open/Loading")),
+                    ("_noProceduresLabel", new SceneRef(Menu + "/Open/NoProcedures")),
+                }).ToArray()),
+                new(Menu + "/Open/Folder", "SynergyTooltipTrigger"),
+                new(Menu + "/Open/Loading", null),
+                new(Menu + "/Open/NoProcedures", "TextMeshProUGUI", ("text", "No spaces with procedures")),
+            };
+            foreach (var (path, label) in new[] { ("Selection/New", "New procedure"), ("Selection/Open", "Open procedure"), ("Selection/Close", "Close"),
+                ("New/Close", "Back"), ("New/Create", "Create"), ("New/Browse", "Browse"), ("New/ResetFolder", "Reset folder"), ("New/Advanced/Local/Browse", "Browse"),
+                ("Open/Close", "Back"), ("Open/OpenProcedure", "Open"), ("Open/Browse", "Browse"), ("Open/ResetFolder", "Reset folder"),
+                ("New/AdvancedButton", "Advanced"), ("Open/AdvancedButton", "Advanced") })
+            {
+                objects.Add(new(Menu + "/" + path, "Button"));
+                objects.Add(new(Menu + "/" + path + "/Label", "TextMeshProUGUI", ("text", label)));
+            }
+            foreach (var path in new[] { "New/Name", "New/Folder", "New/SpaceName", "New/Advanced/Local/File", "Open/Folder" })
+            {
+                objects.Add(new(Menu + "/" + path, "TMP_InputField"));
+            }
+            foreach (var (path, script) in new[] { ("New/Space", "TMP_Dropdown"), ("New/Advanced/Workspace/Procedure", "TMP_Dropdown"), ("Open/Space", "UpdatableDropdown") })
+            {
+                objects.Add(new(Menu + "/" + path, script, ("m_CaptionText", new SceneRef(Menu + "/" + path + "/Label"))));
+                objects.Add(new(Menu + "/" + path + "/Label", "TextMeshProUGUI"));
+            }
+            foreach (var path in new[] { "New/Physical/NoQr", "New/Physical/WallQr", "New/Physical/FloorQr", "New/Advanced/UseTemplate", "New/Advanced/Workspace/Pick",
+                "New/Advanced/Local/Pick", "Open/Advanced/Overwrite" })
+            {
+                objects.Add(new(Menu + "/" + path, "Toggle"));
+            }
+            foreach (var page in new[] { "New", "Open" })
+            {
+                objects.Add(new(Menu + "/" + page, "RectTransform", ("sizeDelta", new UnityEngine.Vector2(600, 600))));
+                objects.Add(new(Menu + "/" + page + "/Advanced", null) { Active = false });
+                objects.Add(new(Menu + "/" + page + "/AdvancedButton/Collapsed", null));
+                objects.Add(new(Menu + "/" + page + "/AdvancedButton/Expanded", null) { Active = false });
+            }
+            return objects;
+        }
+
+        /// <summary>A page's advanced section, folded under its button.</summary>
+        private static (string, object)[] Advanced(string page) => new (string, object)[]
+        {
+            ("_menuPanel", new SceneRef(Menu + "/" + page)), ("_advancedSectionButton", new SceneRef(Menu + "/" + page + "/AdvancedButton")),
+            ("_advancedButtonCollapsedIcon", new SceneRef(Menu + "/" + page + "/AdvancedButton/Collapsed")),
+            ("_advancedButtonExpandedIcon", new SceneRef(Menu + "/" + page + "/AdvancedButton/Expanded")),
+            ("_advancedSectionButtonText", new SceneRef(Menu + "/" + page + "/AdvancedButton/Label")), ("_advancedSectionObject", new SceneRef(Menu + "/" + page + "/Advanced")),
+        };
     }
 
     /// <summary>A game object of the scene (its path) with one script and the fields the scene sets on it.</summary>

@@ -202,6 +202,14 @@ namespace BelvoTo.ContentSystem
                 var viewer = SpawnViewer(viewerSetup, ViewerCategory.Permanent);
                 await viewer.LoadContentAsync();
             }
+            // Edited, the space stays loading until the procedure editor has opened the space's procedure (or gave up on it).
+            var procedures = SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false);
+            var editor = Pelberia.Common.Setup.CommonSetupScript.StaticReference?.ProcedureEditor;
+            for (var start = Time.time; procedures?.ProcedureMode.Value == Pelberia.Common.Procedures.ProcedureManagerState.Mode.Edit && procedures.CurrentIProcedureViewer.Value != null &&
+                 editor != null && !editor.ProcedureOpened && Time.time - start < 30;)
+            {
+                await Task.Yield();
+            }
             State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loaded);
             ContentSpaceLoaded?.Invoke(space);
             ContentSpaceLoadedAnchorsSnapped?.Invoke(space);

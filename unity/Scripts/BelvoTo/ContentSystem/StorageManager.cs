@@ -213,7 +213,7 @@ namespace BelvoTo.ContentSystem
                         return;
                     }
                     info = uploaded;
-                    info.MetaData ??= metaData;
+                    info.MetaData ??= metaData ?? new CustomMetaData();
                 }
                 else
                 {

@@ -189,7 +189,7 @@ namespace Pelberia.Common.Procedures
         }
 
         /// <summary>
-        /// Leaves the open procedure unless the space is at least Loading and the connection state
+        /// Leaves the open procedure when the space is not at least Loading or the connection state
         /// is Failed or AuthFailed. When no procedure is open and the space is loading, a loading
         /// spinner is shown.
         /// </summary>
@@ -197,7 +197,7 @@ namespace Pelberia.Common.Procedures
         {
             if (_contentSpaceState == null 
                 || _contentSpaceState.LoadState.Value < ContentSpaceManagerState.SpaceLoadState.Loading
-                || _userState == null || (_userState.ConnectionState.Value != SynergyUserState.NetworkState.Failed && _userState.ConnectionState.Value != SynergyUserState.NetworkState.AuthFailed))
+                || _userState == null || _userState.ConnectionState.Value == SynergyUserState.NetworkState.Failed || _userState.ConnectionState.Value == SynergyUserState.NetworkState.AuthFailed)
             {
                 if (_procedure != null)
                     Exit();
