@@ -91,12 +91,7 @@ namespace Pelberia.UnityScripts.Tests
         [Fact]
         public void StepsAddedAndDeletedInTheEditorsMainWindowAreUndoneAndRedoneFromItsDock()
         {
-            // The training space's procedure opened from the builder's list is edited in the main window.
-            SignIn();
-            OpenBuilderPage("Open");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "Open/OpenProcedure: button \"Open\"\n") && Press(Builder + "Open/OpenProcedure"), 20f));
-            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[2]") &&
-                ScenePlayer.Find(Steps + "AddAfter[2]") != null, 30f));
+            OpenTrainingProcedureInTheEditor();
             var steps = Object.FindObjectsOfType<ProcedureViewer>().Single().GetProcedure().StepGroups[0].Steps;
             Assert.Equal(new[] { "Valve question", "Pressure question" }, steps.Select(s => s.ID));
 
@@ -106,6 +101,33 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => steps.Count == 2 && steps[0].ID == "Pressure question"));
             Assert.True(PlayerLoop.Run(() => Press(Dock + "Undo") && steps.Count == 3 && steps[0].ID == "Valve question"));
             Assert.True(PlayerLoop.Run(() => Press(Dock + "Redo") && steps.Count == 2));
+        }
+
+        [Fact]
+        public void PlayedFromItsSecondStepInTheEditorTheProcedurePlaysTheFirstByItselfAndAsksTheSecondsQuestion()
+        {
+            OpenTrainingProcedureInTheEditor();
+            var player = Object.FindObjectsOfType<ProcedurePlayer>().Single();
+
+            // Speech the servers cannot make is skipped (each text asks once).
+            Assert.True(Press(Steps + "Play[2]"));
+            Assert.True(PlayerLoop.Run(() => (Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button (2)") || true) && player.State.StepIndex.Value == 1 &&
+                ScenePlayer.ListActiveUi().Contains(Question + "Question: text \"Which outlet pressure is safe?\""), 60f));
+            var editMode = Synergy.StateManager.SynergyStateManager.GetSingleton<ProcedureManagerState>().ProcedureEditMode;
+            Assert.Equal(ProcedureManagerState.EditMode.TestPlay, editMode.Value);
+
+            // The dock's Stop ends the play and the editor edits again.
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/ProcedureEditor/Dock/InSession/Stop") && editMode.Value == ProcedureManagerState.EditMode.EditOnly, 20f));
+        }
+
+        /// <summary>Opens the training space's procedure from the builder's list in the editor, its first step group's steps shown in the main window.</summary>
+        private static void OpenTrainingProcedureInTheEditor()
+        {
+            SignIn();
+            OpenBuilderPage("Open");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "Open/OpenProcedure: button \"Open\"\n") && Press(Builder + "Open/OpenProcedure"), 20f));
+            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[2]") &&
+                ScenePlayer.Find(Steps + "AddAfter[2]") != null, 30f));
         }
 
         /// <summary>
@@ -180,6 +202,8 @@ namespace Pelberia.UnityScripts.Tests
                 Object.Destroy(root.gameObject);
             }
             PlayerLoop.RunFrame();
+            // A procedure left in edit mode would keep the next start's editor loading.
+            ProcedureJobsTests.UnPublishStartStates();
         }
     }
 }

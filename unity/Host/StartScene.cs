@@ -40,6 +40,12 @@ namespace Pelberia.UnityHost
             // Unity activates the whole scene before the first Awake; the host activates it root by root,
             // in this order, so the objects the setup script looks up are active when it runs.
 
+            // The user's rig: the feet the keys walk and teleports move, the head camera on them (first, so the
+            // managers that look it up when they wake find it).
+            new("Rig", "CoreMovementController", ("_headTransform", new SceneRef("Rig/Head"))),
+            new("Rig/Head", "Camera", ("tag", "MainCamera")),
+            new("Rig/Head", "Transform", ("localPosition", new UnityEngine.Vector3(0f, 1.7f, 0f))),
+
             // Where the backend is: publishes the endpoints the version check fills.
             new("Managers/BackendEnvironmentSetup", "BackendEnvironmentSetup"),
 
@@ -85,12 +91,9 @@ namespace Pelberia.UnityHost
             new("Managers/AudioManager", "AudioManagerBase"),
             new("Managers/RTGApp", "RTGApp"),
             new("Managers/RTGApp/FocusCamera", "RTFocusCamera"),
+            new("Managers/RTGApp/Gizmos", "RTGizmosEngine"),
 
-            // The user's rig: the feet the keys walk and teleports move, the head camera on them,
-            // and the XR managers that find the rig (on desktops the camera is the head).
-            new("Rig", "CoreMovementController", ("_headTransform", new SceneRef("Rig/Head"))),
-            new("Rig/Head", "Camera", ("tag", "MainCamera")),
-            new("Rig/Head", "Transform", ("localPosition", new UnityEngine.Vector3(0f, 1.7f, 0f))),
+            // The XR managers that find the user's rig (below).
             new("Managers/XRDeviceManager", "BaseXRDeviceManager", ("_cameraRigHead", new SceneRef("Rig/Head"))),
             new("Managers/TeleportManager", "TeleportManager", ("_movementController", new SceneRef("Rig"))),
             new("Managers/ToolManager", "ToolManager"),
