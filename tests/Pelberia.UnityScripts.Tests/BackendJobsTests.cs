@@ -108,7 +108,6 @@ namespace Pelberia.UnityScripts.Tests
         /// <summary>The user signs in at the login panel and joins Assembly training (through the intro's steps while it runs).</summary>
         private static void SignIn(bool stayLoggedIn = false)
         {
-            UnPublishStates();
             StartTests.ClearLeftovers();
             ScenePlayer.LoadStartScene();
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
@@ -149,13 +148,6 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MainMenuButton(Clone): button \"OPEN\""), 5f));
         }
 
-        /// <summary>The PIN's states, which the start scene's managers publish at their start, go with the scene as they would with the app.</summary>
-        private static void UnPublishStates()
-        {
-            SynergyStateManager.GetSingleton<PinStateHolder>(expectedToExist: false)?.UnPublish();
-            SynergyStateManager.GetSingleton<SpacePreviewInfoState>(expectedToExist: false)?.UnPublish();
-        }
-
         /// <summary>The start scene's objects go, and the backend's user, settings and files are as the data has them.</summary>
         public void Dispose()
         {
@@ -168,7 +160,7 @@ namespace Pelberia.UnityScripts.Tests
                 Photon.Pun.PhotonNetwork.Disconnect();
             }
             PlayerLoop.RunFrame();
-            UnPublishStates();
+            StartTests.UnPublishStates();
             LoginHolder.SetRefreshToken(null);
             if (!_backend.Store.Replace("users", (JObject)_user.DeepClone()))
             {

@@ -1,5 +1,6 @@
 using System.Linq;
 using Pelberia.UnityHost;
+using Synergy.StateManager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -20,7 +21,7 @@ namespace Pelberia.UnityScripts.Tests
             ClearLeftovers();
         }
 
-        /// <summary>The objects and build scenes an earlier test left go, before a test loads the start scene.</summary>
+        /// <summary>The objects, build scenes and published states an earlier test left go, before a test loads the start scene.</summary>
         internal static void ClearLeftovers()
         {
             DestroyRoots();
@@ -29,6 +30,24 @@ namespace Pelberia.UnityScripts.Tests
                 if (SceneManager.GetSceneByPath(path).isLoaded) SceneManager.UnloadSceneAsync(SceneManager.GetSceneByPath(path));
             }
             PlayerLoop.Run(() => StartScene.BuildScenes.All(path => !SceneManager.GetSceneByPath(path).isLoaded), 2f);
+            UnPublishStates();
+        }
+
+        /// <summary>
+        /// Every state the scripts published goes, as the app starts with none: a script of the next start scene that
+        /// awaits a state in its Awake, before the scene's managers publish theirs, would get an earlier scene's (the
+        /// PIN prompt sent its PIN through a destroyed PIN manager and asked a destroyed fetcher for its preview).
+        /// </summary>
+        internal static void UnPublishStates()
+        {
+            var getSingleton = typeof(SynergyStateManager).GetMethod(nameof(SynergyStateManager.GetSingleton), new[] { typeof(bool) });
+            foreach (var type in typeof(SynergyStateManager).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(StateHolderBase).IsAssignableFrom(t)))
+            {
+                while (getSingleton.MakeGenericMethod(type).Invoke(null, new object[] { false }) is StateHolderBase state)
+                {
+                    state.UnPublish();
+                }
+            }
         }
 
         [Fact]
