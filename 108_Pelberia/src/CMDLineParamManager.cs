@@ -437,7 +437,7 @@ public class CMDLineParamManager : MonoBehaviour
             }
 
             // wait for connection
-            await TaskUtil.WaitForCondition(() => _userState.ConnectionState.Value == SynergyUserState.NetworkState.Connected);
+            await TaskUtil.WaitForCondition(() => _userState.ConnectionState.Value == SynergyUserState.NetworkState.LoggedInAndSynched);
             Debug.Log("[Training Launcher] Connected");
 
             // select workspace
@@ -458,7 +458,7 @@ public class CMDLineParamManager : MonoBehaviour
             await TaskUtil.WaitForCondition(() => _userState.UserLoginState.Value == SynergyUserState.LoginState.HasAppSettings);
 
             // wait for connection
-            await TaskUtil.WaitForCondition(() => _userState.ConnectionState.Value == SynergyUserState.NetworkState.Connected);
+            await TaskUtil.WaitForCondition(() => _userState.ConnectionState.Value == SynergyUserState.NetworkState.LoggedInAndSynched);
             Debug.Log("[Training Launcher] Launched into workspace: " + arguments.WorkspaceId);
 
             return true;

@@ -77,6 +77,14 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void ADeepLinkStartsASessionInTheSpaceOfItsLaunchRecord()
+        {
+            SignIn();
+            ScenePlayer.Execute("open sxr://launch?id=qr-pump-hall");
+            Assert.True(PlayerLoop.Run(() => SpaceLoaded() && BelvoTo.ContentSystem.ContentSpaceManager.Instance.ActiveContentSpace.Title == "Pump hall", 10f));
+        }
+
+        [Fact]
         public void ThePlannedMeetingsPopupLeadsToTheLiveMeetingsThePlannedTabListsThePlannedOneAndTheActiveOneIsJoined()
         {
             SignIn();
@@ -155,12 +163,14 @@ namespace Pelberia.UnityScripts.Tests
             {
                 Object.Destroy(root.gameObject);
             }
+            PlayerLoop.RunFrame();
+            // Once the scene's scripts are gone, so that none hears the room left outside the player loop.
             if (Photon.Pun.PhotonNetwork.IsConnected)
             {
                 Photon.Pun.PhotonNetwork.Disconnect();
             }
-            PlayerLoop.RunFrame();
             StartTests.UnPublishStates();
+            Application.absoluteURL = "";
             LoginHolder.SetRefreshToken(null);
             if (!_backend.Store.Replace("users", (JObject)_user.DeepClone()))
             {

@@ -104,7 +104,6 @@ namespace Synergy.SynergyAppState
             LoadingApplicationSettings,
             ApplicationSettingsFailed,
             ApplyingAppSettings,
-            HasAppSettings,
             LoadedTargetWorkspace,
             Ready,
             GuestMode,
@@ -122,6 +121,8 @@ namespace Synergy.SynergyAppState
             LoggedInOffline = OfflineLoggedIn,
             // The meeting lists refresh in this state: the user is in their workspace.
             DemoMode = WorkspaceJoined,
+            // The workspace's settings are applied and the user is in it: the launchers go on from here.
+            HasAppSettings = WorkspaceJoined,
         }
 
         public enum FlowState
