@@ -281,17 +281,17 @@ public sealed class MainWindow : SynergyWindow
         return textBlock;
     });
 
-    public static IControlTemplate OverlayTemplate { get; } = new FuncControlTemplate((_, scope) =>
+    public static IControlTemplate OverlayTemplate { get; } = new FuncControlTemplate((parent, scope) =>
     {
         var contentPresenter = new ContentPresenter
         {
             Name = "PART_ContentPresenter"
         };
         scope.Register("PART_ContentPresenter", contentPresenter);
-        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
-        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.BackgroundProperty, parent.GetObservable(TemplatedControl.BackgroundProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, parent.GetObservable(ContentControl.ContentProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, parent.GetObservable(ContentControl.ContentTemplateProperty));
+        global::Avalonia.AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.PaddingProperty, parent.GetObservable(TemplatedControl.PaddingProperty));
 
         return new Grid
         {

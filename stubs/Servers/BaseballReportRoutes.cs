@@ -126,9 +126,12 @@ public static class BaseballReportRoutes
             if (!playlist.EndsWith("playlist", StringComparison.OrdinalIgnoreCase))
                 return Results.NotFound();
             var descriptor = await Wire.Body(request) as JObject ?? new JObject();
-            var expressions = descriptor["Expressions"] ?? descriptor["Expression"] ?? new JArray(descriptor.Properties()
-                .Where(p => p.Value.Type == JTokenType.String).Select(p => p.Value));
-            return Wire.Paged(Matching(store, "baseballevents", expressions, null).Select(m => m.Event).Distinct(), request);
+            // A report row's descriptor names its expression in lower case and its pitch kind (-1 for all kinds).
+            var expressions = descriptor.GetValue("Expressions", StringComparison.OrdinalIgnoreCase) ?? descriptor.GetValue("Expression", StringComparison.OrdinalIgnoreCase)
+                ?? new JArray(descriptor.Properties().Where(p => p.Value.Type == JTokenType.String && !p.Name.StartsWith('$')).Select(p => p.Value));
+            var kind = (int?)descriptor.GetValue("Kind", StringComparison.OrdinalIgnoreCase) ?? -1;
+            return Wire.Paged(Matching(store, "baseballevents", expressions, null).Select(m => m.Event)
+                .Where(e => kind < 0 || Enum(PitchKinds, e["Pitch"]?["PitchKind"]) == kind).Distinct(), request);
         });
     }
 

@@ -52,6 +52,10 @@ namespace Pelberia.Baseball.DataBuilders
             Pelberia.Baseball.Model.DataSourceType result;
             switch (value)
             {
+                // The games' own logged events (what ToSynergyClientConsolidated asks for Pelberia).
+                case global::LanvaLix.Baseball.Consolidated.Source.Datasource.Pelberia:
+                    result = Pelberia.Baseball.Model.DataSourceType.Pelberia;
+                    break;
                 case global::LanvaLix.Baseball.Consolidated.Source.Datasource.BaseballBattingTraining:
                     result = Pelberia.Baseball.Model.DataSourceType.BaseballBattingTraining;
                     break;

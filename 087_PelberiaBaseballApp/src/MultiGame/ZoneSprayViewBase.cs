@@ -65,20 +65,20 @@ public abstract class ZoneSprayViewBase : UserControl
     {
         csvComboBox = new ComboBox { ItemsSource = ZoneSprayVisualizationViewModelBase.CsvOptions, PlaceholderText = "CSV", MinWidth = 120 };
         pdfComboBox = new ComboBox { ItemsSource = ZoneSprayVisualizationViewModelBase.PdfOptions, PlaceholderText = "PDF", MinWidth = 120 };
-        filterCriteriaText = new TextBlock { TextWrapping = Avalonia.Media.TextWrapping.Wrap, VerticalAlignment = VerticalAlignment.Center };
+        filterCriteriaText = new TextBlock { Name = "filterCriteriaText", TextWrapping = Avalonia.Media.TextWrapping.Wrap, VerticalAlignment = VerticalAlignment.Center };
         filterCriteriaText.Bind(TextBlock.TextProperty, new Binding("FilterCriteria"));
 
         zoneView = new ZoneView { Width = 300 };
         zoneView.Bind(DataContextProperty, new Binding("ZoneViewModel"));
-        zoneViewPanel = new Panel { Children = { zoneView } };
+        zoneViewPanel = new Panel { Name = "zoneViewPanel", Children = { zoneView } };
         (btnIncreaseSize, btnDecreaseSize) = (new Button { Content = "+" }, new Button { Content = "-" });
         zonePanel = new DockPanel { Children = { SizeButtons(btnIncreaseSize, btnDecreaseSize), zoneViewPanel } };
 
-        sprayView = new SprayView { Width = 300 };
+        sprayView = new SprayView { Name = "sprayView", Width = 300 };
         sprayView.Bind(DataContextProperty, new Binding("SprayViewModel"));
         sprayScale = new LayoutTransformControl { Child = sprayView };
         (btnIncSprayScale, btnDecSprayScale) = (new Button { Content = "+" }, new Button { Content = "-" });
-        infieldSprayView = new SprayView { Width = 300 };
+        infieldSprayView = new SprayView { Name = "infieldSprayView", Width = 300 };
         infieldSprayView.Bind(DataContextProperty, new Binding("InfieldSprayViewModel"));
         infieldSprayScale = new LayoutTransformControl { Child = infieldSprayView };
         (btnIncInfieldScale, btnDecInfieldScale) = (new Button { Content = "+" }, new Button { Content = "-" });
@@ -96,11 +96,18 @@ public abstract class ZoneSprayViewBase : UserControl
         pitchStats = new StatsTotalsView();
         pitchStats.Bind(DataContextProperty, new Binding("StatsViewModel"));
 
-        var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { csvComboBox, pdfComboBox, filterCriteriaText } };
+        // The PDF report finds the filter criteria, the legend and the stats by these panels' names.
+        var filterSelection = new Panel { Name = "filterSelection", Children = { filterCriteriaText } };
+        var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { csvComboBox, pdfComboBox, filterSelection, new Panel { Name = "legend" } } };
         var charts = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 16, Children = { zonePanel, sprayPanel } };
         DockPanel.SetDock(header, Dock.Top);
-        DockPanel.SetDock(pitchStats, Dock.Bottom);
-        Content = new DockPanel { Children = { header, pitchStats, charts } };
+        var pitchStatsPanel = new Panel { Name = "pitchStats", Children = { pitchStats } };
+        DockPanel.SetDock(pitchStatsPanel, Dock.Bottom);
+        Content = new DockPanel { Children = { header, pitchStatsPanel, charts } };
+        var names = new NameScope();
+        foreach (var named in new Control[] { zoneViewPanel, sprayView, infieldSprayView })
+            names.Register(named.Name!, named);
+        NameScope.SetNameScope(this, names);
     }
 
     private static StackPanel SizeButtons(Button increase, Button decrease)

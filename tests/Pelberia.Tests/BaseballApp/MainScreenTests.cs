@@ -402,4 +402,23 @@ public class MainScreenTests(BaseballProgram program)
         Assert.IsType<ConnectionHealthViewModel>(prompt.DataContext).CancelCommand.Execute(null);
         Assert.False(await answer);
     });
+
+    // A message the program shows (here the CSV export's) opens the main window's message box with its caption,
+    // text and button; OK answers it and closes the box.
+    [AvaloniaFact]
+    public Task A_message_shows_in_the_main_windows_message_box() => SignedIn(async (window, main, router) =>
+    {
+        var messages = AppContainer.Current.Container.GetInstance<Pelberia.Common.Services.INotificationService>();
+        var answer = messages.ShowMessage("The CSV files export operation was successful.", "CSV Export");
+        var box = window.FindControl<Pelberia.Controls.OverlayControl>("messageBoxOverlay")!;
+        await Until(() => box.IsEffectivelyVisible);
+        window.UpdateLayout();
+
+        var shown = box.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible && t.Bounds.Width > 0).Select(t => t.Text).ToList();
+        Assert.Contains("CSV Export", shown);
+        Assert.Contains("The CSV files export operation was successful.", shown);
+        box.GetVisualDescendants().OfType<Button>().Single().Command!.Execute(null);
+        Assert.True(await answer);
+        Assert.False(box.IsEffectivelyVisible);
+    });
 }
