@@ -95,7 +95,7 @@ public static class EditorRoutes
             return Wire.Ok();
         }
         app.MapPost(edits + "/setsegments", (HttpRequest request) => SetList(request, "Segments"));
-        app.MapPost(edits + "/setbookmarks", (HttpRequest request) => SetList(request, "Bookmarks"));
+        app.MapPost(edits + "/bookmarks", (HttpRequest request) => SetList(request, "Bookmarks"));
         app.MapPut(edits + "/SetSharedWith", async (HttpRequest request) =>
         {
             var share = (JObject)await Wire.Body(request);

@@ -120,6 +120,8 @@ namespace Pelberia.Editor.View.Controls
         public DockPane()
         {
             InitializeComponent(true);
+            // The header's menu: the panel's context menu items.
+            ContextMenu = HeaderContextMenu;
         }
 
         /// <summary>

@@ -1,9 +1,12 @@
 using Avalonia;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.VisualTree;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Panels;
 
 using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
@@ -24,6 +27,26 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    [AvaloniaFact]
+    public void Right_clicking_an_open_edits_header_opens_its_menu_whose_close_closes_the_pane()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var header = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.DynamicPaneView>().Single();
+
+        Click(editor, header.GetVisualDescendants().OfType<TextBlock>().First(), MouseButton.Right);
+
+        var menu = RunUntil(() => header.ContextMenu is { IsOpen: true, ItemCount: > 0 } open ? open : null)!;
+        menu.Items.OfType<MenuItem>().Single(i => (string?)i.Header == "Close").Command!.Execute(null);
+        Assert.NotNull(RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Contains(pane) ? null : pane));
+        Assert.Empty(editor.Errors);
+    }
+
     // The program signed in, its new user's notice closed and the custom edits shown.
     private static SignedInEditor SignedIn()
     {
@@ -33,12 +56,12 @@ public class EditorJobsTests
         return editor;
     }
 
-    private static void Click(SignedInEditor editor, Visual target)
+    private static void Click(SignedInEditor editor, Visual target, MouseButton button = MouseButton.Left)
     {
         var point = target.TranslatePoint(new Point(target.Bounds.Width / 2, target.Bounds.Height / 2), editor.Window)!.Value;
         editor.Window.MouseMove(point);
-        editor.Window.MouseDown(point, MouseButton.Left);
-        editor.Window.MouseUp(point, MouseButton.Left);
+        editor.Window.MouseDown(point, button);
+        editor.Window.MouseUp(point, button);
         Avalonia.Threading.Dispatcher.UIThread.RunJobs();
     }
 }

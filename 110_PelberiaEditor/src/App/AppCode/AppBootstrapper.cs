@@ -160,11 +160,12 @@ public static class AppBootstrapper
         // The playback stats (watched clips) and the waiting dialog of a live capture start.
         container.RegisterSingleton<Pelberia.Editor.Services.Content.IStatsReportingService, Pelberia.Editor.Services.Stats.StatsReportingService>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IWaitingConnectionService, Pelberia.Editor.ViewModel.Services.Dialogs.WaitingConnectionService>();
-        // The services the panes and dialogs take that no set registers: the panels' rows, trims,
+        // The services the panes and dialogs take that no set registers: the panels' rows, trims, copied clips,
         // text overlays, filters, tags, shot charts, timeline and matrix perspectives, the
         // sport context of a timeline (one per panel), the options' export folder and cache, the
         // live preview, the slide import, the tagging canvas and the messages.
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IClipTrimService, Pelberia.Editor.ViewModel.Services.ClipTrimService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard, Pelberia.Editor.ViewModel.Services.ClipRowsClipboard>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.SlideRowViewModelFactory>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IPlaylistRowFactory, Pelberia.Editor.ViewModel.Services.PlaylistRowFactory>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.IBulkTextOverlayService, Pelberia.Editor.ViewModel.Services.BulkTextOverlayService>();
