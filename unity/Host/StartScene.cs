@@ -96,7 +96,7 @@ namespace Pelberia.UnityHost
             // The XR managers that find the user's rig (below).
             new("Managers/XRDeviceManager", "BaseXRDeviceManager", ("_cameraRigHead", new SceneRef("Rig/Head"))),
             new("Managers/TeleportManager", "TeleportManager", ("_movementController", new SceneRef("Rig"))),
-            new("Managers/ToolManager", "ToolManager"),
+            new("Managers/ToolManager", "ToolManager", ("_eraserResource", "EraserTool")),
             new("Managers/PhotoBooth", "ModelPhotoBoothController"),
 
             // The desktop UI; the platform-specific lookups find their scripts under a "2D" name.
