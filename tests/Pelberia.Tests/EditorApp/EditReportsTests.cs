@@ -34,6 +34,7 @@ public class EditReportsTests
     {
         using var editor = new SignedInEditor();
         var pane = OpenPracticeReel(editor);
+        RunUntil(() => pane.SendEditViaEmailCommand.CanExecute(null) ? pane : null);
 
         pane.SendEditViaEmailCommand.Execute(null);
 
