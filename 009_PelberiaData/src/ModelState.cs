@@ -24,12 +24,13 @@ public abstract class ModelState<T> : IModelState where T : class
 
     /// <summary>
     /// A copy of this state over a deep copy of its data, with its own transient id. With
-    /// resetIds the copy's model drops its server id, so it is saved as a new model.
+    /// resetIds the copy's model (a clip's customer clip) drops its server id, so it is saved as a new model.
     /// </summary>
     public ModelState<T> Clone(bool resetIds)
     {
         var data = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(Data, CloneSettings), CloneSettings);
-        if (resetIds && data is LanvaLix.IDocument entity)
+        // A clip's record is the customer clip it holds.
+        if (resetIds && (data as LanvaLix.IDocument ?? (data as LanvaLix.Editor.EditorClip)?.CustomerClip) is { } entity)
         {
             entity.Id = null;
         }

@@ -92,7 +92,8 @@ public static class EditorRoutes
                 return Wire.Fail("No edit has that id.");
             edit[field] = await Wire.Body(request) ?? new JArray();
             edit["Updated"] = DateTime.UtcNow;
-            return Wire.Ok();
+            // The client posts the list and reads it back as the answer.
+            return Wire.Json(edit[field]);
         }
         app.MapPost(edits + "/setsegments", (HttpRequest request) => SetList(request, "Segments"));
         app.MapPost(edits + "/bookmarks", (HttpRequest request) => SetList(request, "Bookmarks"));

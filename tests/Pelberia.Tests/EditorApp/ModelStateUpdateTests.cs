@@ -16,4 +16,18 @@ public class ModelStateUpdateTests
         Assert.Equal("New", edit.Data.Title);
         Assert.Equal(3u, edit.Version);
     }
+
+    // A playlist's Duplicate and Paste save copies of the selected clips: a copy is a new clip on the
+    // server, so deleting it later leaves the original.
+    [Fact]
+    public void A_copy_of_a_clip_drops_its_id_and_keeps_its_content()
+    {
+        var clip = new CustomerClipState(new EditorClip { CustomerClip = new CustomerClip { Id = "c1", Title = "Corner three" } });
+
+        var copy = (CustomerClipState)clip.Clone(true);
+
+        Assert.Null(copy.Data.CustomerClip.Id);
+        Assert.Equal("Corner three", copy.Data.CustomerClip.Title);
+        Assert.Equal("c1", clip.Data.CustomerClip.Id);
+    }
 }
