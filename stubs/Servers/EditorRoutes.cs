@@ -699,8 +699,9 @@ public static class EditorRoutes
     // A clip as the edit's playlist carries it: with its media, its text overlay, the tags of its event and its angles.
     private static JObject EditorClip(Store store, JObject clip)
     {
-        var eventId = (string)clip["Event"]?["Id"];
-        var eventIid = (uint?)clip["Event"]?["Iid"] ?? 0;
+        // A slide has no event (null).
+        var eventId = (string)(clip["Event"] as JObject)?["Id"];
+        var eventIid = (uint?)(clip["Event"] as JObject)?["Iid"] ?? 0;
         return new JObject
         {
             ["CustomerClip"] = clip,

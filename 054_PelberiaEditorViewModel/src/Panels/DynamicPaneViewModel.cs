@@ -1037,6 +1037,8 @@ namespace Pelberia.Editor.ViewModel.Panels
         public override void Activate()
         {
             base.Activate();
+            // The pane's chosen view (its playlist, timeline, ...) takes the keys with the pane.
+            ActivateView(CancellationToken.None);
 
             // The fade-out alert is requested only on the first successful activation of the pane.
             if (RaiseActivationEvents() && !Activated)

@@ -1171,7 +1171,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             ActionKeys.NextClip when IsPlaybackPanel && IsPlaying => InvokeAsHandled(() => PlayNext(true)),
             ActionKeys.PreviousClip when IsPlaybackPanel && IsPlaying => InvokeAsHandled(() => PlayPrevious(true)),
             ActionKeys.DeleteClips when IsActivePanel && CanEdit && HasSelection => InvokeAsHandled(() => DoDeleteClips().Forget(e => Log.Error(e, "Delete error"))),
-            ActionKeys.AddTitle when IsActivePanel && CanEdit && CanUseTitleSlides => InvokeAsHandled(() => DoAddTextSlide().Forget(e => Log.Error(e, "Add title error"))),
+            ActionKeys.AddSlide when IsActivePanel && CanEdit && CanUseTitleSlides => InvokeAsHandled(() => DoAddTextSlide().Forget(e => Log.Error(e, "Add title error"))),
             ActionKeys.AddClipToProject when IsActivePanel && HasSelection => TryHandleAddClipToEdit(),
             ActionKeys.FlagClips when IsActivePanel && CanToggleFlagClips() => InvokeAsHandled(() => DoToggleFlagClips().Forget(e => Log.Error(e, "Flag clips error"))),
             ActionKeys.EditAutoTitle when IsActivePanel => EditAutoTitleCommand.ExecuteIfCan(),

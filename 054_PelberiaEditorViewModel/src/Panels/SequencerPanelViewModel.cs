@@ -752,7 +752,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             case ActionKeys.DeleteClip when IsActivePanel && HasSelection && CanDeleteClips():
                 return InvokeAsHandled(() => DoDeleteClips());
 
-            case ActionKeys.AddCustomerMessage when IsActivePanel && CanEdit && CanUseTitleSlides:
+            case ActionKeys.AddSlide when IsActivePanel && CanEdit && CanUseTitleSlides:
                 return InvokeAsHandled(() => DoAddTextSlide());
 
             case ActionKeys.AddToEdit when IsActivePanel && HasSelection:

@@ -81,7 +81,7 @@ public static class ActionKeysExtensions
         [ActionKeys.Library] = "Media mode",
         [ActionKeys.Statistics] = "Stopwatch",
         [ActionKeys.DeleteBib] = "Delete",
-        [ActionKeys.AddTitle] = "Add title slide",
+        [ActionKeys.AddSlide] = "Add title slide",
         [ActionKeys.BibNumberEntry] = "Edit clip details",
         [ActionKeys.AddOverlay] = "Add text overlay",
         [ActionKeys.StartNewClip1] = "Start new clip",
