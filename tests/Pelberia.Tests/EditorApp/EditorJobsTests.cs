@@ -47,6 +47,27 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    [AvaloniaFact]
+    public void The_add_slide_hot_key_in_an_open_edits_playlist_asks_for_the_text_slide()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+
+        // A click in the playlist makes its pane the active one; A is the default layout's add-slide key.
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+
+        Assert.NotNull(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+
     // The program signed in, its new user's notice closed and the custom edits shown.
     private static SignedInEditor SignedIn()
     {
