@@ -34,7 +34,7 @@ public class ChangesStore<T>(Func<ILocalDatabase> dbFactory, IdFactory idFactory
         // built here.
         var changes = entities.Select(entity => _changeFactory.Create(entity, ChangeType.Add)).ToList();
 
-        await db.Store(changes);
+        await db.Store<Change<T>>(changes);
         return await GetChangesByEntities(entities);
     }
 
@@ -50,7 +50,7 @@ public class ChangesStore<T>(Func<ILocalDatabase> dbFactory, IdFactory idFactory
         var db = _database.Value;
         var changes = entities.Select(entity => _changeFactory.Create(entity, ChangeType.Update)).ToList();
 
-        await db.Store(changes);
+        await db.Store<Change<T>>(changes);
         return await GetChangesByEntities(entities);
     }
     /// <summary>
@@ -67,7 +67,7 @@ public class ChangesStore<T>(Func<ILocalDatabase> dbFactory, IdFactory idFactory
     {
         var db = _database.Value;
         var changes = entitiesId.Select(entityId => _changeFactory.Delete(entityId)).ToList();
-        await db.Store(changes);
+        await db.Store<Change<T>>(changes);
         return await GetChangesByEntities(entitiesId);
     }
     
@@ -183,6 +183,6 @@ public class ChangesStore<T>(Func<ILocalDatabase> dbFactory, IdFactory idFactory
             }
             change.ChangedEntityId = newEntityId;
         }
-        await db.Store(changes);
+        await db.Store<Change<T>>(changes);
     }
 }
