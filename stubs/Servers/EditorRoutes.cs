@@ -92,7 +92,8 @@ public static class EditorRoutes
                 return Wire.Fail("No edit has that id.");
             edit[field] = await Wire.Body(request) ?? new JArray();
             edit["Updated"] = DateTime.UtcNow;
-            return Wire.Ok();
+            // The client posts the list and reads it back as the answer.
+            return Wire.Json(edit[field]);
         }
         app.MapPost(edits + "/setsegments", (HttpRequest request) => SetList(request, "Segments"));
         app.MapPost(edits + "/bookmarks", (HttpRequest request) => SetList(request, "Bookmarks"));
@@ -698,8 +699,9 @@ public static class EditorRoutes
     // A clip as the edit's playlist carries it: with its media, its text overlay, the tags of its event and its angles.
     private static JObject EditorClip(Store store, JObject clip)
     {
-        var eventId = (string)clip["Event"]?["Id"];
-        var eventIid = (uint?)clip["Event"]?["Iid"] ?? 0;
+        // A slide has no event (null).
+        var eventId = (string)(clip["Event"] as JObject)?["Id"];
+        var eventIid = (uint?)(clip["Event"] as JObject)?["Iid"] ?? 0;
         return new JObject
         {
             ["CustomerClip"] = clip,
