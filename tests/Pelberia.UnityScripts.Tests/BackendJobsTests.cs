@@ -77,6 +77,14 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void ADeepLinkStartsASessionInTheSpaceOfItsLaunchRecord()
+        {
+            SignIn();
+            ScenePlayer.Execute("open sxr://launch?id=qr-pump-hall");
+            Assert.True(PlayerLoop.Run(() => SpaceLoaded() && BelvoTo.ContentSystem.ContentSpaceManager.Instance.ActiveContentSpace.Title == "Pump hall", 10f));
+        }
+
+        [Fact]
         public void ThePlannedMeetingsPopupLeadsToTheLiveMeetingsThePlannedTabListsThePlannedOneAndTheActiveOneIsJoined()
         {
             SignIn();
@@ -108,7 +116,6 @@ namespace Pelberia.UnityScripts.Tests
         /// <summary>The user signs in at the login panel and joins Assembly training (through the intro's steps while it runs).</summary>
         private static void SignIn(bool stayLoggedIn = false)
         {
-            UnPublishStates();
             StartTests.ClearLeftovers();
             ScenePlayer.LoadStartScene();
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
@@ -149,16 +156,6 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/MainMenuButton(Clone): button \"OPEN\""), 5f));
         }
 
-        /// <summary>
-        /// The PIN's states, which the start scene's managers publish at their start, go with the scene as they would with the app:
-        /// those of every scene other tests started too, or the PIN prompt would find one of theirs.
-        /// </summary>
-        private static void UnPublishStates()
-        {
-            while (SynergyStateManager.GetSingleton<PinStateHolder>(expectedToExist: false) is { } pin) pin.UnPublish();
-            while (SynergyStateManager.GetSingleton<SpacePreviewInfoState>(expectedToExist: false) is { } preview) preview.UnPublish();
-        }
-
         /// <summary>The start scene's objects go, and the backend's user, settings and files are as the data has them.</summary>
         public void Dispose()
         {
@@ -166,12 +163,14 @@ namespace Pelberia.UnityScripts.Tests
             {
                 Object.Destroy(root.gameObject);
             }
+            PlayerLoop.RunFrame();
+            // Once the scene's scripts are gone, so that none hears the room left outside the player loop.
             if (Photon.Pun.PhotonNetwork.IsConnected)
             {
                 Photon.Pun.PhotonNetwork.Disconnect();
             }
-            PlayerLoop.RunFrame();
-            UnPublishStates();
+            StartTests.UnPublishStates();
+            Application.absoluteURL = "";
             LoginHolder.SetRefreshToken(null);
             if (!_backend.Store.Replace("users", (JObject)_user.DeepClone()))
             {
