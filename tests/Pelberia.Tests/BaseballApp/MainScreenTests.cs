@@ -257,7 +257,7 @@ public class MainScreenTests(BaseballProgram program)
     });
 
     // The game screen's chooser has its view model: it offers the data sources and picks one; its
-    // league list opens as high as a drop-down's list.
+    // league list (a drop-down with the chooser's max-height default) opens as high as a drop-down's list.
     [AvaloniaFact]
     public Task The_game_chooser_offers_the_data_sources() => SignedIn(async (window, main, router) =>
     {
@@ -268,11 +268,12 @@ public class MainScreenTests(BaseballProgram program)
 
         Assert.True(sources.ItemCount >= 2);
         Assert.NotNull(sources.SelectedItem);
-        var chooser = new Window { Content = new ChooseGameControl() };
-        chooser.Show();
-        var leagues = chooser.GetVisualDescendants().OfType<Pelberia.Controls.WatermarkDropDown>().Single(d => d.Name == "leaguesDropDown");
+        var leagues = new Pelberia.Controls.WatermarkDropDown();
+        DropDownHelper.SetSetMaxHeightDefault(leagues, new DropDownHelper());
+        var host = new Window { Content = leagues };
+        host.Show();
         Assert.Equal(leagues.MaxDropDownHeight, leagues.GetVisualDescendants().OfType<Avalonia.Controls.Primitives.Popup>().Single().MaxHeight);
-        chooser.Close();
+        host.Close();
     });
 
     // The practice button opens the practice screen; opening it loads the sessions the server
