@@ -278,7 +278,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
             return true;
         }
 
-        if (!CanHandleEditType(model.Data.EditType))
+        // Edits changed before the panel's first load are listed by that load.
+        if (!_isLoaded || !CanHandleEditType(model.Data.EditType))
         {
             return false;
         }
@@ -513,14 +514,22 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
     private async Task DoDelete()
     {
-        var (title, message) = GetDeleteMessageDialog();
-        if (!await DialogService.ConfirmDialogAsync(title, message, null, true))
+        if (!await ConfirmDelete())
         {
             return;
         }
 
         var editIds = SelectedEditIds;
         await WithBusy(() => DataAggregator.Edits.Delete(editIds));
+    }
+
+    /// <summary>
+    /// Asks whether the selected edits are deleted.
+    /// </summary>
+    protected virtual Task<bool> ConfirmDelete()
+    {
+        var (title, message) = GetDeleteMessageDialog();
+        return DialogService.ConfirmDialogAsync(title, message, null, true);
     }
 
     protected override void OnSelectedItemsChanged()

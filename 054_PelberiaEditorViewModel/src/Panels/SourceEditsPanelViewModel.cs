@@ -33,6 +33,7 @@ using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Services;
 using Pelberia.Editor.ViewModel.Services.Messaging;
 using Pelberia.Editor.ViewModel.Services.TempEditAutoSaving;
+using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix;
@@ -200,6 +201,32 @@ public partial class SourceEditsPanelViewModel : EditsPanelBaseViewModel<SourceE
     protected override (string title, string message) GetDeleteMessageDialog()
     {
         return (Strings.DeleteTimelinesConfirmTitle, Strings.DeleteTimelinesConfirmMessage);
+    }
+
+    /// <summary>
+    /// A selection holding a published timeline is deleted through the delete-published dialog,
+    /// whose check box also unpublishes it.
+    /// </summary>
+    protected override async Task<bool> ConfirmDelete()
+    {
+        var edits = SelectedItems.Select(x => x.GetModel()).ToList();
+        if (!_teamSitePublishService.CanUnpublish(edits))
+        {
+            return await base.ConfirmDelete();
+        }
+
+        var dialog = await DialogService.NavigateToAsync(new DeletePublishedTimelineDialogViewModel(InfrastructureBroker, AppBroker));
+        if (!dialog.Accepted)
+        {
+            return false;
+        }
+
+        if (dialog.IsUnpublishEnabled)
+        {
+            await _teamSitePublishService.Unpublish(edits, false);
+        }
+
+        return true;
     }
 
     /// <summary>

@@ -12,9 +12,11 @@ using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.Services;
+using Pelberia.Editor.Services.Content;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.View.Media;
@@ -136,6 +138,23 @@ public class MediaPlayerHostTests
         {
             DependencyResolver.Container = previous;
         }
+    }
+
+    // A clip the playlist loads keeps the player's playback rate (the first load starts at the normal rate).
+    [Fact]
+    public async Task A_clip_loaded_by_the_playlist_keeps_the_players_rate()
+    {
+        var player = new SlidePlayerViewModel(new ReactiveEventManager(), new HistoricalScheduler());
+        var service = new MediaPlaybackService(new ReactiveEventManager(), Null<IDispatcher>(), Null<IStatsReportingService>(), Null<ISessionPlaybackRatePreference>());
+        service.RegisterPlayer(player);
+        service.RegisterControlPanel(Null<IMediaControlPanel>());
+        MediaPlayerLoadContentEventArgs Load(Slide slide) => new(StreamPlaybackMode.Single) { Content = slide, AutoPlay = false, PlaybackRateBehaviorMode = PlaybackRateBehaviorMode.PreservePlaybackRate };
+
+        await service.MediaPlayerLoadContentHandler(Load(new Slide(2000)));
+        Assert.Equal(1, player.PlaybackRate);
+        player.SetRate(2);
+        await service.MediaPlayerLoadContentHandler(Load(new Slide(3000)));
+        Assert.Equal((2d, 3000d), (player.PlaybackRate, player.Duration));
     }
 
     // A playing slide runs its clock to the end and stops there; a marker that pauses stops the clock on it.

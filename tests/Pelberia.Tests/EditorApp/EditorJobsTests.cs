@@ -7,6 +7,7 @@ using Avalonia.VisualTree;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.ViewModel.Dialogs;
 
 using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
@@ -69,6 +70,27 @@ public class EditorJobsTests
     }
 
     // The program signed in, its new user's notice closed and the custom edits shown.
+    // Deleting a timeline published to the team site asks the delete-published dialog, whose Also unpublish
+    // deletes the timeline's practice session on the server.
+    [AvaloniaFact]
+    public void Deleting_a_published_timeline_unpublishes_it_through_its_dialog()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        var row = RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault(r => r.IsPublishedToTeamSite))!;
+        panel.SelectedItems.Add(row);
+
+        panel.DeleteCommand.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<DeletePublishedTimelineDialogViewModel>().FirstOrDefault())!;
+        dialog.AcceptCommand.Execute(null);
+
+        var calls = editor.Server.Calls;
+        Assert.NotNull(RunUntil(() => { lock (calls) return calls.FirstOrDefault(c => c.Method == "Delete" && Equals(c.Args[0], "session1")).Method; }));
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

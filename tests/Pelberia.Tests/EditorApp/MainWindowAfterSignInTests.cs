@@ -438,6 +438,10 @@ public class MainWindowAfterSignInTests
             {
                 Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, IsReadByCurrentUser = true
             };
+            _records[typeof(global::LanvaLix.Editor.PracticeSession)] = new global::LanvaLix.Editor.PracticeSession
+            {
+                Id = "session1", Title = "Practice reel", EditId = "edit1", Date = DateTime.UtcNow, Updated = DateTime.UtcNow
+            };
             _byCommand["GetByUserTeam"] = new global::LanvaLix.Config.TaggingTemplateRef
             {
                 Id = "template1", Title = "Half court offense", Created = DateTime.UtcNow, Updated = DateTime.UtcNow
