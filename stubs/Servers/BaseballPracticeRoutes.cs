@@ -34,11 +34,11 @@ public static class BaseballPracticeRoutes
             Wire.Paged(TeamRecords(store, "trainingworkoutlabels", request), request));
 
         baseball.MapGet("/training-workout-groups/session/{session}", (HttpRequest request, string session) =>
-            Wire.Paged(Live(store, "trainingworkoutgroups").Where(g => Id(g["Session"]) == session).OrderBy(g => (int?)g["Index"]), request));
+            Wire.Paged(Groups(store).Where(g => Id(g["Session"]) == session).OrderBy(g => (int?)g["Index"]), request));
         baseball.MapPost("/training-workout-groups/by-sessions", async (HttpRequest request) =>
         {
             var sessions = Set(await Wire.Body(request));
-            return Wire.Paged(Live(store, "trainingworkoutgroups").Where(g => sessions.Contains(Id(g["Session"]) ?? "")), request);
+            return Wire.Paged(Groups(store).Where(g => sessions.Contains(Id(g["Session"]) ?? "")), request);
         });
 
         baseball.MapGet("/practice-session-players/session/{session}", (HttpRequest request, string session) =>
@@ -152,6 +152,15 @@ public static class BaseballPracticeRoutes
 
     internal static IEnumerable<JObject> SessionEvents(Store store, string session) =>
         Live(store, "baseballpracticeevents").Where(e => Id(e["Session"]) == session).OrderBy(e => (int?)e["EventNumInGame"]);
+
+    /// <summary>The workout groups, each with its practice session's record in place of the session's reference, as the client reads it.</summary>
+    private static IEnumerable<JObject> Groups(Store store) => Live(store, "trainingworkoutgroups").Select(g =>
+    {
+        var group = (JObject)g.DeepClone();
+        if (store.Find("practicesessions", Id(g["Session"]) ?? "") is { } session)
+            group["Session"] = session.DeepClone();
+        return group;
+    });
 
     private static IEnumerable<JObject> Live(Store store, string collection) => store.Where(collection, d => d[Deleted] == null);
 

@@ -79,8 +79,9 @@ public sealed class GameTypeFilter : DataFilterValueFacetGroup<EntityRefFilterIn
         if (DataFilter.Mode == DataFilterMode.Print) return Array.Empty<EntityRefFilterInfo>();
         if (items is null || !items.Any()) return Array.Empty<EntityRefFilterInfo>();
         // Keyed by competition id only, so if one competition appears under two leagues, the first
-        // league abbreviation met is the one shown.
+        // league abbreviation met is the one shown. A practice session has no competition and gives no game type.
         var competitions = items.Select(p => new Tuple<Competition, string>(p.AtBat.InningHalf.Inning.Game.Competition, p.AtBat.InningHalf.Inning.Game.Season.League.Abbreviation))
+            .Where(c => c.Item1 is not null)
             .DistinctBy(c => c.Item1.Id)
             .ToArray();
         // League abbreviation is compared ordinally, then competitions within a league follow the

@@ -16,6 +16,7 @@ public class DataFilterTests
     internal static IDbConstantsService DbConstants() => FakeOf.Create<IDbConstantsService>(
         new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
             .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
+            .Concat(new[] { "College", "JuniorCollege" }.Select((name, i) => (name, (object?)new League(new EntityId($"l-{name}", 90u + (uint)i), name, name))))
             .ToArray());
 
     private static IMultiGameAtBatEvent Pitch(int pitcherPitches = 0, Player? batter = null) => FakeOf.Create<IMultiGameAtBatEvent>(

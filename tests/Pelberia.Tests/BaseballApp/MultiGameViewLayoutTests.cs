@@ -28,6 +28,9 @@ using Pelberia.Controls.Wrappers;
 using ReactiveUI;
 using Splat;
 using Empty = Pelberia.Tests.BaseballApp.ApplicationControllerTests.NoOffline;
+using Db = Pelberia.Baseball.DataContracts;
+using DbSource = Pelberia.Baseball.DataContracts.Source;
+using DbPractice = Pelberia.Baseball.DataContracts.Baseball.Practice;
 
 namespace Pelberia.Tests.BaseballApp;
 
@@ -153,11 +156,14 @@ public class MultiGameViewLayoutTests
         {
             if (method!.Name == "get_Games")
                 return DispatchProxy.Create<IGamesDataService, AskedEvents>();
-            if (method.Name == nameof(IGamesDataService.GetMultiGameEvents))
+            if (method.Name == "get_PracticeSessions")
+                return DispatchProxy.Create<IPracticeSessionsDataService, AskedEvents>();
+            if (method.Name is nameof(IGamesDataService.GetMultiGameEvents) or nameof(IPracticeSessionsDataService.GetMultiSessionEvents))
             {
                 var filters = (DataFilter[])args![0]!;
                 Players.AddRange(filters.Select(f => f.MainPlayerFilter.PlayerId));
-                return Task.FromResult<IReadOnlyDictionary<DataFilter, IEnumerable<IMultiGameGame>>>(filters.ToDictionary(f => f, _ => Enumerable.Empty<IMultiGameGame>()));
+                var games = method.Name == nameof(IPracticeSessionsDataService.GetMultiSessionEvents) ? [BullpenOfOnePitch()] : Enumerable.Empty<IMultiGameGame>();
+                return Task.FromResult<IReadOnlyDictionary<DataFilter, IEnumerable<IMultiGameGame>>>(filters.ToDictionary(f => f, _ => games));
             }
             if (method.ReturnType == typeof(Task))
                 return Task.CompletedTask;
@@ -193,5 +199,73 @@ public class MultiGameViewLayoutTests
 
         Assert.Equal(new[] { new EntityId("bp-nfc-9", 9) }, AskedEvents.Players);
         Assert.Single(vm.SelectedReport!.Charts);
+    }
+
+    // A bullpen session (a practice has no competition) holding one pitch of the pitcher, as the session builder makes it.
+    static IMultiGameGame BullpenOfOnePitch()
+    {
+        var builder = typeof(EntityId).Assembly.GetType("Pelberia.Baseball.Data.MultiSessionBuilder")!;
+        var session = new DbPractice.PracticeSession
+        {
+            Id = "ps-1", Type = global::LanvaLix.Baseball.Practice.PracticeSessionType.Bullpen, Date = new DateTime(2025, 3, 10), Labels = [],
+            League = new Db.MonikerRef { Id = "l1", Name = "College" }, Season = new Db.BasicMonikerRef { Id = "y1", Name = "2025" },
+        };
+        session.HomeTeam = session.AwayTeam = new Db.Sport.TeamRef
+        {
+            Id = "t1", Name = "Northfield", Division = new Db.MonikerRef { Id = "d1", Name = "North" }, Conference = new Db.MonikerRef { Id = "c1", Name = "Summit" },
+        };
+        var pitcher = new DbSource.LineupEntry { Id = "bp-nfc-9", NameLast = "Walsh", Position = global::LanvaLix.Baseball.Consolidated.Source.Position.Pitcher, GamePlayerRef = new Db.DocumentRef { Id = "psp-9" } };
+        var pitch = new DbPractice.PracticeEventEntity
+        {
+            Id = "e1", EventId = "ab1", EventType = global::LanvaLix.Baseball.Consolidated.Source.EventType.Pitch, Inning = 1, InningTop = true, EventNumInGame = 1, Session = session,
+            Pitch = new DbSource.Pitch(), Runners = new DbSource.Runners(), Count = new DbSource.Count(), EventLineup = [],
+            Defense = new DbSource.Defense { Lineup = new DbSource.DefensiveLineup { Pitcher = pitcher } },
+        };
+        var game = builder.GetMethod("BuildPracticeSession", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [session, null])!;
+        var events = Activator.CreateInstance(builder, BindingFlags.Instance | BindingFlags.NonPublic, null, [DataSourceType.Service, game, new[] { pitch }], null);
+        builder.GetMethod("BuildSessionDetails", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(events, null);
+        return (IMultiGameGame)game;
+    }
+
+    // The same on the multi-practice screen: his seasons applied, it asks for his practice sessions' events and charts his pitches.
+    [AvaloniaFact]
+    public void Applying_a_new_pitcher_asks_for_his_practice_events()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var filterState = new MessageBusMultiPracticeDataFilterStateProvider(new MessageBus());
+        var chartState = new MessageBusMultiPracticeStateProvider(new MessageBus());
+        var vm = new MultiPracticeViewModel(DispatchProxy.Create<IDataService, AskedEvents>(), filterState, new MessageBusNavigationStateProvider(Bus),
+            chartState, new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(),
+            DispatchProxy.Create<IScoutingContextBuilder, AskedEvents>());
+        var filter = DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(), DataSourceType.Service, DataFilterMode.MultiPractice);
+        vm.DataFilter = filter;
+        filter.MainPlayerFilter.BeginEdit();
+        filter.MainPlayerFilter.PlayerType = PlayerFilterType.Pitcher;
+        (filter.MainPlayerFilter.PlayerId, filter.MainPlayerFilter.Name) = (new EntityId("bp-nfc-9", 9), "Cole Walsh");
+        filter.MainPlayerFilter.Facet.IsSelected = true;
+        AskedEvents.Players.Clear();
+
+        // The batting positions' options, as the program's start maps them (once, for the sport), for this test only.
+        var positions = (System.Collections.IDictionary)typeof(BattingPositionFilter).GetField("Mapping", BindingFlags.Static | BindingFlags.NonPublic)!.GetValue(null)!;
+        var mapped = positions.Count == 0;
+        if (mapped)
+            BattingPositionFilter.InitBattingPositionFilter(true);
+        try
+        {
+            filterState.CompleteFilter.Send(DataFilterMenuItem.Pitchers, filter);
+            Dispatcher.UIThread.RunJobs();
+        }
+        finally
+        {
+            if (mapped)
+                positions.Clear();
+        }
+
+        Assert.Equal(new[] { new EntityId("bp-nfc-9", 9) }, AskedEvents.Players);
+        Assert.Single(vm.SelectedReport!.Charts);
+        Assert.Single(vm.SelectedChart!.Pitches);
+        // The charts loaded without an error (the filters' options are made over a practice, which has no competition).
+        Assert.Equal(Tuple.Create(false, false), chartState.DataFilterLoadingState.GetCurrentOrDefault());
     }
 }
