@@ -26,6 +26,7 @@ namespace Pelberia.Common.Collections
         /// it with its own tuple to tell whether it is still the current one.
         /// </summary>
         private (DateTime, object) _loadTokenTuple;
+        private int _loadCount;
         /// <summary>
         /// Set only when a load runs with a cancellable source. It cancels that source and then
         /// clears itself, so it runs at most once per load.
@@ -193,6 +194,7 @@ namespace Pelberia.Common.Collections
 
             var loadTokenTuple = (DateTime.Now, loadToken);
             _loadTokenTuple = loadTokenTuple;
+            var loadNumber = ++_loadCount;
 
             IsLoading = true;
 
@@ -207,7 +209,9 @@ namespace Pelberia.Common.Collections
                 // empty, yet IsLoading is still reset and Loaded still fires.
                 var result = await _load.Invoke(token);
 
-                if (result == null)
+                // A load started meanwhile has cleared the items and adds its own, so this older
+                // result is not added beside it.
+                if (result == null || ClearItemsBeforeLoad && loadNumber != _loadCount)
                     return;
 
                 result = _loadPredicate.Invoke(result);
