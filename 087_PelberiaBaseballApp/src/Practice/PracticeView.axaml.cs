@@ -180,7 +180,7 @@ namespace Pelberia.Baseball.App.Practice
         /// <summary>
         /// Requires both the training flag and the workout type. A null view model yields false.
         /// </summary>
-        public static readonly IValueConverter TrainingWorkoutConverter = new FuncValueConverter<SelectablePracticeSessionViewModel, bool>(vm => vm?.Model.IsTrainingGame == true && vm.Model.PracticeType == PracticeSessionType.TrainingWorkout);
+        public static readonly IValueConverter TrainingWorkoutConverter = new FuncValueConverter<SelectablePracticeSessionViewModel, bool>(vm => vm?.Model.PracticeType == PracticeSessionType.TrainingWorkout);
 
         public static readonly IValueConverter GameFullNameConverter = new FuncValueConverter<SelectablePracticeSessionViewModel, string?>(vm => vm?.GetFullSessionName());
 
