@@ -270,15 +270,21 @@ public class MainScreenTests(BaseballProgram program)
     });
 
     // The practice button opens the practice screen; opening it loads the sessions the server
-    // gives (none here) and keeps them in the user's offline store.
+    // gives (none here) and keeps them in the user's offline store. Its sim game, batting practice,
+    // bullpen and workout grids list the view model's sessions of their kind.
     [AvaloniaFact]
     public Task The_practice_button_opens_the_practice_screen() => SignedIn(async (window, main, router) =>
     {
         var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
 
-        Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
         Assert.Same(main.CurrentViewModel, view.ViewModel);
         Assert.True(view.IsEffectivelyVisible);
+        var grids = view.GetLogicalDescendants().OfType<UserControl>().ToArray();
+        Assert.Same(practice.SimGame, grids.OfType<SimGameGrid>().Single().DataContext);
+        Assert.Same(practice.BattingPractice, grids.OfType<BattingPracticeGrid>().Single().DataContext);
+        Assert.Same(practice.Bullpen, grids.OfType<BullpenGrid>().Single().DataContext);
+        Assert.Same(practice.TrainingWorkout, grids.OfType<TrainingWorkoutGrid>().Single().DataContext);
     });
 
     // The reports button opens the reports panel: the data panel view over the multi-game reports.
