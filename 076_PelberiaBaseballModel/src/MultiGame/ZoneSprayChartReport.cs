@@ -20,7 +20,8 @@ public class ZoneSprayChartReport : ReactiveObject
     private ZoneSprayChartsLoadState _chartsLoadState;
     private bool _isDataFilterExpanded;
     private string _language;
-    private bool _isReadOnly;
+    // True where the signed-in user owns the report (as the screens set it for a loaded report): a report made here is its maker's to save.
+    private bool _isReadOnly = true;
     private bool _isDirty;
     private DataFilterMenuItem? _dataFilterMenuItem;
     private double? _dataFilterScrollPosition;

@@ -199,8 +199,9 @@ public abstract class ReportTabsControlBase : UserControl
     protected override void OnInitialized()
     {
         base.OnInitialized();
+        // The strip is initialized before it joins a window; the window's state is read once it is there.
         var window = GetWindow();
-        _prevWindowState = window.WindowState;
+        _prevWindowState = window?.WindowState ?? default;
     }
 
     private Window? GetWindow()

@@ -117,6 +117,8 @@ internal static class BaseballServices
         }, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameReportTabViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameSaveReportDialogViewModel>();
         // The single game view's game choice (its side panel).
         container.Register<Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel>();
         // The data filter panels of the multi-game (and data panel) and multi-practice screens, on the UI thread's dispatcher.

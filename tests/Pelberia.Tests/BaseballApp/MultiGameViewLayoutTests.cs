@@ -37,6 +37,15 @@ public class MultiGameViewLayoutTests
     static readonly IMessageBus Bus = MessageBus.Current;
     static readonly ChartsSettingsService Charts = new(_ => Avalonia.Media.Brushes.Red, _ => Avalonia.Media.Brushes.Blue);
 
+    // The screen's report tab strip keeps its scroll position in the navigation state, and its save dialog has its view
+    // model, that the screen takes from the locator.
+    static MultiGameViewLayoutTests()
+    {
+        Locator.CurrentMutable.RegisterConstant<INavigationStateProvider>(new MessageBusNavigationStateProvider(Bus));
+        Locator.CurrentMutable.Register(() => new MultiGameSaveReportDialogViewModel(new MessageBusMultiGameStateProvider(Bus), None<Pelberia.Baseball.App.IApplicationStateProvider>()),
+            typeof(MultiGameSaveReportDialogViewModel));
+    }
+
     static Control Shown(Control view)
     {
         new Window { Content = view, Width = 1000, Height = 700 }.Show();
@@ -88,7 +97,9 @@ public class MultiGameViewLayoutTests
     }
 
     // The chart list beside the data filter panel.
-    static ItemsControl ChartList(Control view) => ((Panel)((UserControl)view).Content!).Children.OfType<ItemsControl>().Single();
+    // (The multi-game screen lays it over its save dialog.)
+    static ItemsControl ChartList(Control view) => (Panel)((UserControl)view).Content! is var root && root.Children.OfType<ItemsControl>().SingleOrDefault() is { } list
+        ? list : ((Panel)root.Children[0]).Children.OfType<ItemsControl>().Single();
 
     // The screen lists the charts of the selected report, and a chart added to it joins the list.
     [AvaloniaFact]

@@ -142,7 +142,8 @@ public abstract class ReportTabViewModel : SelectableViewModel<ZoneSprayChartRep
         _chartState.ToSaveReport.AsObservable(this).SubscribeAsync(async report =>
         {
             this._reportNames.Clear();
-            if (this.reportsToRequestToSaveReport == report)
+            // The bus hands a new tab the message's empty latest value (null), which is no request.
+            if (report is not null && this.reportsToRequestToSaveReport == report)
             {
                 await this.SaveTab(report, default!);
                 this.reportsToRequestToSaveReport = null;
@@ -214,11 +215,12 @@ public abstract class ReportTabViewModel : SelectableViewModel<ZoneSprayChartRep
 
     /// <summary>
     /// Adding, deleting or visually filtering a chart cannot be undone. Undo history is cleared so
-    /// earlier filter snapshots are not replayed on a changed chart set.
+    /// earlier filter snapshots are not replayed on a changed chart set. A tab made before any chart
+    /// changed is handed the messages' empty latest value (null), which concerns no report.
     /// </summary>
     private void OnChartChange(UIModel.ZoneSprayChart chart)
     {
-        if (chart.Report == Model)
+        if (chart is not null && chart.Report == Model)
         {
             this.Model.IsDirty = true;
             this.Model.History.Clear();
