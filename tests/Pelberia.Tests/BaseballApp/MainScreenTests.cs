@@ -299,7 +299,7 @@ public class MainScreenTests(BaseballProgram program)
     {
         var view = Assert.IsType<SavedReportsView>(await Pick(window, router, "SavedReportsButton"));
         var saved = Assert.IsType<SavedReportsViewModel>(main.CurrentViewModel);
-        var tabs = Assert.IsType<TabControl>(view.Content);
+        var tabs = view.GetLogicalDescendants().OfType<TabControl>().Single();
 
         Assert.Equal(0, tabs.SelectedIndex);
         tabs.SelectedIndex = 1;
