@@ -119,6 +119,7 @@ internal static class BaseballServices
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameReportTabViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameSaveReportDialogViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.Persistence.ShareReportViewModel>();
         // The single game view's game choice (its side panel).
         container.Register<Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel>();
         // The data filter panels of the multi-game (and data panel) and multi-practice screens, on the UI thread's dispatcher.

@@ -14,7 +14,7 @@ namespace Pelberia.Baseball.Core.ViewModels.Persistence
     /// <summary>
     /// Edits which users may see a report and tracks changes against the last saved list of users.
     /// </summary>
-    internal class ReportPermissionViewModel : ViewModelBase
+    public class ReportPermissionViewModel : ViewModelBase
     {
         private readonly IReactiveDerivedList<SelectableModel<User>> _selectedUsers;
 
@@ -35,13 +35,13 @@ namespace Pelberia.Baseball.Core.ViewModels.Persistence
         /// </summary>
         private CompositeDisposable _compositeSelectionDisposable = new();
 
-        internal SelectionModel<SelectableModel<User>> SelectionModel { get; private set; } = new();
+        public SelectionModel<SelectableModel<User>> SelectionModel { get; private set; } = new();
 
         /// <summary>
         /// Change tracking is on so the ItemChanged and derived list follow IsSelected changes on
         /// each entry.
         /// </summary>
-        internal ReactiveList<SelectableModel<User>> UserPermissions { get; } =
+        public ReactiveList<SelectableModel<User>> UserPermissions { get; } =
             new() { ChangeTrackingEnabled = true };
 
         internal ReportPermissionViewModel(Report report, User? user, IEnumerable<User> permissions)
@@ -78,16 +78,16 @@ namespace Pelberia.Baseball.Core.ViewModels.Persistence
 
         internal IObservable<bool> IsAnyItemSelectedObservable { get; }
 
-        internal Report Model { get; }
+        public Report Model { get; }
 
         internal User? User { get; }
 
-        internal ICommand SelectDeselectAllCommand { get; }
+        public ICommand SelectDeselectAllCommand { get; }
 
         /// <summary>
         /// False when the list is empty, so select-all on an empty list never shows as checked.
         /// </summary>
-        internal bool AreAllSelected => UserPermissions is { } && UserPermissions.Any() &&
+        public bool AreAllSelected => UserPermissions is { } && UserPermissions.Any() &&
                                         UserPermissions.All(u => u.IsSelected);
 
         internal IReactiveDerivedList<SelectableModel<User>> SelectedUsers => _selectedUsers;

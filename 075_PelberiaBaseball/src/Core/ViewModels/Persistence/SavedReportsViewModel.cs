@@ -33,6 +33,8 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
     private IReadOnlyList<SelectableModel<Report>> _orderedReports = [];
     private string[] _knownReportIds = [];
     private User? _currentUser;
+    private IEnumerable<User> _users = [];
+    private ShareReportModel? _shareReportModel;
     private SortOrder _orderByReportName;
     private SortOrder _orderBySource;
     private SortOrder _orderByUserName;
@@ -49,9 +51,16 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
 
         appState.Changed.Select(x => x.New.User).StartWith(appState.Current.User).Subscribe(user => CurrentUser = user).DisposeWith(this);
         _reportNotifications.KnownReportIdsObservable.Subscribe(ids => KnownReportIds = ids ?? []).DisposeWith(this);
+        // The share dialog closes (its changes saved or dropped): the list shows the reports' sharing again.
+        _savedReportState.CloseShareReportPermissionView.Listen(this, async _ =>
+        {
+            ShareReportModel = null;
+            await LoadAsync();
+        }).DisposeWith(this);
 
         OpenCommand = ReactiveCommandFactory.Create(Open);
         DeleteCommand = ReactiveCommandFactory.CreateAsyncTask(DeleteAsync);
+        ShareCommand = ReactiveCommandFactory.CreateAsyncTask(ShareAsync);
         SelectDeselectAllCommand = ReactiveCommandFactory.Create(() =>
         {
             var select = !AreAllSelected;
@@ -101,9 +110,19 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
         private set => this.RaiseAndSetIfChanged(ref _currentUser, value);
     }
 
-    public IEnumerable<User> Users => [];
+    /// <summary>The users of the user's team, with whom reports are shared.</summary>
+    public IEnumerable<User> Users
+    {
+        get => _users;
+        private set => this.RaiseAndSetIfChanged(ref _users, value);
+    }
 
-    public ShareReportModel? ShareReportModel => null;
+    /// <summary>The reports the share dialog edits the permissions of, while it is open.</summary>
+    public ShareReportModel? ShareReportModel
+    {
+        get => _shareReportModel;
+        private set => this.RaiseAndSetIfChanged(ref _shareReportModel, value);
+    }
 
     public SortOrder OrderByReportName { get => _orderByReportName; private set => this.RaiseAndSetIfChanged(ref _orderByReportName, value); }
 
@@ -116,6 +135,8 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
     public ICommand OpenCommand { get; }
 
     public ICommand DeleteCommand { get; }
+
+    public ICommand ShareCommand { get; }
 
     public ICommand SelectDeselectAllCommand { get; }
 
@@ -176,6 +197,32 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
 
         await _dataService.Reports.DeleteReports(ids);
         await LoadAsync();
+    }
+
+    /// <summary>Opens the share dialog over the ticked reports of the user's own (all of them where none is ticked).</summary>
+    private async Task ShareAsync()
+    {
+        var mine = Picked.Select(r => r.Model).Where(IsMine).ToArray();
+        if (mine.Length == 0)
+        {
+            mine = _reports.Where(IsMine).ToArray();
+        }
+
+        if (mine.Length == 0 || CurrentUser is null)
+        {
+            return;
+        }
+
+        var team = await _dataService.Teams.LoadTeamUsers();
+        Users = team.Select(u => new User((EntityId)u.Id, u.Username, (EntityId)u.Team?.Id) { FirstName = u.First, LastName = u.Last }).ToArray();
+        ShareReportModel = new ShareReportModel
+        {
+            CurrentUser = CurrentUser,
+            SavedReports = mine,
+            Users = Users,
+            OrderByColumn = SavedReportsColumns.None,
+            SortOrder = SortOrder.Descending,
+        };
     }
 
     private void Sort(SavedReportsColumns column)

@@ -112,13 +112,13 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 	public partial bool IsOnlineMode { get; private set; }
 
 	[Reactive]
-	internal partial IEnumerable<ReportPermissionViewModel> SavedReports { get; set; } = default!;
+	public partial IEnumerable<ReportPermissionViewModel> SavedReports { get; set; } = default!;
 
 	/// <summary>
 	/// The previous report gets OnDeselected before the new value is stored. Assigning the same
 	/// report again does not deselect it.
 	/// </summary>
-	internal ReportPermissionViewModel? SelectedReport
+	public ReportPermissionViewModel? SelectedReport
 	{
 		get => _selectedReport;
 		set
