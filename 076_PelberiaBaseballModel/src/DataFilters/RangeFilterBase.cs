@@ -42,7 +42,9 @@ public abstract class RangeFilterBase<T> : RangeFilterFacetGroup<T>, IDataFilter
         var ranges = LoadFromInternal(source);
         if (ranges == null || ranges.Length == 0)
         {
-            Reset();
+            // Saved empty, it is loaded empty: the next data update spans it over the whole range (a
+            // reset before the data came would fix it at the group's bounds before any data).
+            ClearFacets();
             return;
         }
 

@@ -113,4 +113,17 @@ public class DataFilterTests
         Assert.False(dataFilter.IsNew);
         Assert.Equal(new[] { false, true, true }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
     }
+    // A range filter saved without a range (as a report saves an untouched one) is loaded without one: a saved
+    // report opened again does not narrow its charts to the filter's bounds before any data (exit velocity 70-0).
+    [Fact]
+    public void A_range_filter_saved_empty_is_loaded_empty()
+    {
+        var saved = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame).CreateSelectionSource();
+        var opened = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+
+        opened.BatterExitVelocityFilter.LoadFrom(saved);
+
+        Assert.Equal(string.Empty, opened.BatterExitVelocityFilter.Summary);
+        Assert.True(opened.BatterExitVelocityFilter.IsEmpty);
+    }
 }
