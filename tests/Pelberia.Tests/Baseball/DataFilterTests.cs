@@ -16,6 +16,7 @@ public class DataFilterTests
     internal static IDbConstantsService DbConstants() => FakeOf.Create<IDbConstantsService>(
         new[] { "AmericanLeagueEast", "AmericanLeagueCentral", "AmericanLeagueWest", "NationalLeagueEast", "NationalLeagueCentral", "NationalLeagueWest", "NpbCnt", "NpbPac" }
             .Select((name, i) => (name, (object?)new Division(new EntityId($"64e7000000000000000001{i:00}", (uint)i + 1), name, name, null!)))
+            .Concat(new[] { "College", "JuniorCollege" }.Select((name, i) => (name, (object?)new League(new EntityId($"l-{name}", 90u + (uint)i), name, name))))
             .ToArray());
 
     private static IMultiGameAtBatEvent Pitch(int pitcherPitches = 0, Player? batter = null) => FakeOf.Create<IMultiGameAtBatEvent>(
@@ -112,5 +113,18 @@ public class DataFilterTests
 
         Assert.False(dataFilter.IsNew);
         Assert.Equal(new[] { false, true, true }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
+    }
+    // A range filter saved without a range (as a report saves an untouched one) is loaded without one: a saved
+    // report opened again does not narrow its charts to the filter's bounds before any data (exit velocity 70-0).
+    [Fact]
+    public void A_range_filter_saved_empty_is_loaded_empty()
+    {
+        var saved = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame).CreateSelectionSource();
+        var opened = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+
+        opened.BatterExitVelocityFilter.LoadFrom(saved);
+
+        Assert.Equal(string.Empty, opened.BatterExitVelocityFilter.Summary);
+        Assert.True(opened.BatterExitVelocityFilter.IsEmpty);
     }
 }
