@@ -35,10 +35,6 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
     private User? _currentUser;
     private IEnumerable<User> _users = [];
     private ShareReportModel? _shareReportModel;
-    private SortOrder _orderByReportName;
-    private SortOrder _orderBySource;
-    private SortOrder _orderByUserName;
-    private SortOrder _orderByModifiedOn = SortOrder.Descending;
 
     public SavedReportsViewModel(ISavedReportStateProvider savedReportState, IReportNotificationService reportNotifications,
         IDataService dataService, INotificationService notifications, IApplicationStateProvider appState)
@@ -124,13 +120,23 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
         private set => this.RaiseAndSetIfChanged(ref _shareReportModel, value);
     }
 
-    public SortOrder OrderByReportName { get => _orderByReportName; private set => this.RaiseAndSetIfChanged(ref _orderByReportName, value); }
+    public SortOrder OrderByReportName => OrderOf(SavedReportsColumns.ReportName);
 
-    public SortOrder OrderBySource { get => _orderBySource; private set => this.RaiseAndSetIfChanged(ref _orderBySource, value); }
+    public SortOrder OrderBySource => OrderOf(SavedReportsColumns.Source);
 
-    public SortOrder OrderByUserName { get => _orderByUserName; private set => this.RaiseAndSetIfChanged(ref _orderByUserName, value); }
+    public SortOrder OrderByUserName => OrderOf(SavedReportsColumns.UserName);
 
-    public SortOrder OrderByModifiedOn { get => _orderByModifiedOn; private set => this.RaiseAndSetIfChanged(ref _orderByModifiedOn, value); }
+    public SortOrder OrderByModifiedOn => OrderOf(SavedReportsColumns.ModifiedOn);
+
+    /// <summary>The column the saved report state orders by; none chosen stands for the newest first.</summary>
+    private SavedReportsColumns OrderByColumn => _savedReportState.SavedReportsOrdering.OrderByColumn is SavedReportsColumns.None
+        ? SavedReportsColumns.ModifiedOn
+        : _savedReportState.SavedReportsOrdering.OrderByColumn;
+
+    private SortOrder OrderOf(SavedReportsColumns column) =>
+        column != OrderByColumn ? SortOrder.None
+        : _savedReportState.SavedReportsOrdering.OrderByColumn is SavedReportsColumns.None ? SortOrder.Descending
+        : _savedReportState.SavedReportsOrdering.SortOrder;
 
     public ICommand OpenCommand { get; }
 
@@ -227,30 +233,30 @@ public sealed class SavedReportsViewModel : RoutableViewModelBase, ISavedReports
 
     private void Sort(SavedReportsColumns column)
     {
-        var current = column switch
-        {
-            SavedReportsColumns.ReportName => OrderByReportName,
-            SavedReportsColumns.Source => OrderBySource,
-            SavedReportsColumns.UserName => OrderByUserName,
-            _ => OrderByModifiedOn,
-        };
+        column = column is SavedReportsColumns.None ? SavedReportsColumns.ModifiedOn : column;
         // A column's first click sorts it ascending, each later click flips it; the others show no order.
-        var order = current == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
-        OrderByReportName = column == SavedReportsColumns.ReportName ? order : SortOrder.None;
-        OrderBySource = column == SavedReportsColumns.Source ? order : SortOrder.None;
-        OrderByUserName = column == SavedReportsColumns.UserName ? order : SortOrder.None;
-        OrderByModifiedOn = column is SavedReportsColumns.ModifiedOn or SavedReportsColumns.None ? order : SortOrder.None;
+        var ordering = _savedReportState.SavedReportsOrdering;
+        ordering.SortOrder = OrderOf(column) == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
+        ordering.OrderByColumn = column;
+        _savedReportState.SavedReportsOrdering = ordering;
+        this.RaisePropertyChanged(nameof(OrderByReportName));
+        this.RaisePropertyChanged(nameof(OrderBySource));
+        this.RaisePropertyChanged(nameof(OrderByUserName));
+        this.RaisePropertyChanged(nameof(OrderByModifiedOn));
         Order();
     }
 
     private void Order()
     {
         var reports = _reports.Where(r => IsMine(r) == IsMyReportTab);
-        Func<Report, object?> key = OrderByReportName != SortOrder.None ? r => r.Name
-            : OrderBySource != SortOrder.None ? r => r.DataFilterMode
-            : OrderByUserName != SortOrder.None ? r => r.User?.Name
-            : r => r.LastUpdateTime;
-        var descending = new[] { OrderByReportName, OrderBySource, OrderByUserName, OrderByModifiedOn }.Contains(SortOrder.Descending);
+        Func<Report, object?> key = OrderByColumn switch
+        {
+            SavedReportsColumns.ReportName => r => r.Name,
+            SavedReportsColumns.Source => r => r.DataFilterMode,
+            SavedReportsColumns.UserName => r => r.User?.Name,
+            _ => r => r.LastUpdateTime,
+        };
+        var descending = OrderOf(OrderByColumn) == SortOrder.Descending;
         OrderedReports = (descending ? reports.OrderByDescending(key) : reports.OrderBy(key)).Select(r => new SelectableModel<Report>(r)).ToArray();
         this.RaisePropertyChanged(nameof(AreAllSelected));
     }
