@@ -183,7 +183,7 @@ public static class EditorRoutes
             Wire.Ok(new JObject
             {
                 ["Items"] = PageObject(store.Where("clips", c => (string)c["Edit"]?["Id"] == editId).OrderBy(c => (int?)c["Order"] ?? 0)
-                    .Select(c => EditorClip(store, c)), request),
+                    .Select(c => EditorClip(store, Served(c, request))), request),
                 ["Metadata"] = new JArray(),
             });
         app.MapGet(clips + "/GetPlaylist/{editId}", (string editId, HttpRequest request) =>
@@ -541,6 +541,7 @@ public static class EditorRoutes
             ? Results.Bytes(video.Bytes, video.Extension == ".ts" ? "video/mp2t" : "video/mp4", enableRangeProcessing: true) : Results.NotFound();
         app.MapGet("/delivery/{assetId}/hls/video{extension}", (string assetId, string extension) => Bytes(assetId));
         app.MapGet("/delivery/{assetId}/mp4", Bytes);
+        app.MapGet("/delivery/{assetId}/{name}.mp4", (string assetId, string name) => Bytes(assetId));
         app.MapGet("/delivery/{assetId}", Bytes);
     }
 
@@ -694,6 +695,18 @@ public static class EditorRoutes
     {
         if (editId != null && store.Find("edits", editId) is { } edit)
             edit["Updated"] = DateTime.UtcNow;
+    }
+
+    // A clip whose file the servers hold (a media source at a path of theirs, e.g. an asset's MP4 at the delivery route)
+    // is served with that file at the servers' own address.
+    private static JObject Served(JObject clip, HttpRequest request)
+    {
+        if (!(clip["MediaSources"] as JArray ?? new JArray()).Any(m => ((string)m["MediaIdentifier"])?.StartsWith('/') == true))
+            return clip;
+        var served = (JObject)clip.DeepClone();
+        foreach (var source in ((JArray)served["MediaSources"]).OfType<JObject>().Where(m => ((string)m["MediaIdentifier"])?.StartsWith('/') == true))
+            source["MediaIdentifier"] = $"{request.Scheme}://{request.Host}{source["MediaIdentifier"]}";
+        return served;
     }
 
     // A clip as the edit's playlist carries it: with its media, its text overlay, the tags of its event and its angles.

@@ -123,11 +123,11 @@ public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResource
     }
 
     /// <summary>
-    /// Filtered video sources come first; the model's plain Video source is used only when none
+    /// Filtered video sources come first; the model's plain file source is used only when none
     /// matches.
     /// </summary>
     public override IResourceMediaSource? GetMediaSource() => RetrieveVideoSource<IResourceMediaSource>(FilteredVideoSources()) ??             // Video
-                                                              RetrieveMediaSource<IResourceMediaSource>(MediaSourceType.Video);            // Video Source
+                                                              RetrieveMediaSource<IResourceMediaSource>(MediaSourceType.File);             // File source
 
     public IEnumerable<IResourceMediaSource> GetMediaSources()
     {
@@ -137,7 +137,7 @@ public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResource
             return videoSources;
         }
 
-        return RetrieveMediaSources<IResourceMediaSource>(MediaSourceType.Video);
+        return RetrieveMediaSources<IResourceMediaSource>(MediaSourceType.File);
     }
 
     public override CustomerClipRowBaseViewModel Clone()

@@ -4,6 +4,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.VisualTree;
+using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
@@ -66,6 +67,28 @@ public class EditorJobsTests
         editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
 
         Assert.NotNull(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A media clip plays the file stored as its file source (here the servers' copy): its row gives that file's place in the video cache.
+    [AvaloniaFact]
+    public void A_media_clip_plays_its_file_source_from_the_video_cache()
+    {
+        using var editor = SignedIn();
+        var clip = new Pelberia.Data.CustomerClipState(new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip
+            {
+                Title = "Drill", Timings = new global::LanvaLix.Editor.ClipTimings(),
+                MediaSources = [new global::LanvaLix.Editor.MediaSource { MediaIdentifier = "http://localhost/delivery/a1/drill.mp4", SourceType = global::LanvaLix.Editor.MediaSourceType.File }]
+            },
+            Tags = []
+        });
+
+        var row = Assert.IsType<MediaClipRowViewModel>(Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.IPlaylistRowFactory>().Create(clip, null));
+
+        var cache = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().LocalVideoCache;
+        Assert.Equal(Path.Combine(cache, "drill.mp4"), row.GetMediaPath());
         Assert.Empty(editor.Errors);
     }
 
