@@ -461,12 +461,18 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     }
 
     /// <summary>
-    /// Send, link and export are done by the panel that shows the edit, found by the edit's panel
-    /// descriptor (the same id an edit panel gives itself).
+    /// A link to the edit is asked of the share service, as an edit panel asks it for its edit; send
+    /// and export are done by the panel that shows the edit, found by the edit's panel descriptor.
     /// </summary>
     private void RequestShare(ShareEditRequestEventArgs.OperationType type)
     {
         var edit = SelectedItem!.GetModel();
+        if (type == ShareEditRequestEventArgs.OperationType.Link)
+        {
+            EventManager.GetEvent<ShareContentEvent>().Publish(new ShareContentViaEmailEventArgs().AddEdit(edit.Data.Id, edit.Data.Title));
+            return;
+        }
+
         var descriptor = new PanelDescriptor(Placement)
         {
             Id = edit.GetHashCode(),

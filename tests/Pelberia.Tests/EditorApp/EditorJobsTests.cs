@@ -70,6 +70,50 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Create Link on a row of the Timelines list shows the edit's invite URL.
+    [AvaloniaFact]
+    public void Create_link_on_a_timelines_row_shows_the_edits_invite_url()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
+
+        panel.CreateLinkCommand.Execute(null);
+
+        var link = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ShareURLDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("Create Link - Practice reel", link.Title);
+        Assert.Contains("=", link.Url);
+        Assert.Empty(editor.Errors);
+    }
+
+    // Ctrl+D in an open edit's playlist duplicates the selected clip (here a text slide the A hot key added).
+    [AvaloniaFact]
+    public void Ctrl_D_in_an_open_edits_playlist_duplicates_the_selected_clip()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => panel.ItemsProxy.OfType<CustomerClipRowBaseViewModel>().SingleOrDefault())!;
+        panel.SelectedItems.Add(slide);
+
+        editor.Window.KeyPressQwerty(PhysicalKey.D, RawInputModifiers.Control);
+
+        Assert.NotNull(RunUntil(() => panel.ItemsProxy.OfType<CustomerClipRowBaseViewModel>().Count() == 2 ? panel : null));
+        Assert.Empty(editor.Errors);
+    }
+
     // A media clip plays the file stored as its file source (here the servers' copy): its row gives that file's place in the video cache.
     [AvaloniaFact]
     public void A_media_clip_plays_its_file_source_from_the_video_cache()
