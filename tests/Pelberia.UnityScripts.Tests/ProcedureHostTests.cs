@@ -45,6 +45,19 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void ALanguagePickedOnTheProcedurePanelShowsTheStepsGuidanceInIt()
+        {
+            StartSavedSpace("TRAINING", 5, null);
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Procedure + "Panel/Play") != null, 20f));
+            ScenePlayer.Execute("press " + Procedure + "Panel/Play");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Procedure + "Panel/Scroll/Guidance: text \"Check the outlet valve before the pump starts.\""), 20f));
+
+            // The procedure's second language (its bundle from the servers) takes the guidance's place.
+            Assert.StartsWith("Picked ", ScenePlayer.Execute("pick " + Procedure + "Panel/Language 1"));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Procedure + "Panel/Scroll/Guidance: text \"Prüfen Sie das Auslassventil, bevor die Pumpe startet.\""), 20f));
+        }
+
+        [Fact]
         public void TheSavedSpacesModelImageAndDocumentShowInTheirViewers()
         {
             StartSavedSpace("OPEN", 3, "Pump");
@@ -68,11 +81,20 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Contains("SpaceReport(Clone)/List/Organization(Clone)/Title: text \"Report overview\"", list);
             Assert.Contains(entries + "SpaceReportHeader(Clone)/Title: text \"Images\"", list);
             Assert.Contains(entries + "SpaceReportEntry(Clone)/Description: button \"Pressure gauge\"", list);
+            // The content's sizes come from its files: the valve's memory, and the download of the valve and gauge together.
+            Assert.Contains(entries + "SpaceReportEntry(Clone)/Value: text \"24 KB\"", list);
+            Assert.Contains(entries + "SpaceReportEntry(Clone)/Value: text \"761 B\"", list);
         }
 
         [Fact]
-        public void ANewProcedureMadeInTheBuilderIsWrittenToItsFolderAndOpenedInANewSession()
+        public void ANewProcedureMadeInTheBuilderIsWrittenToItsFolderAndOpenedInTheEditorInANewSession()
         {
+            // An earlier run's procedure of that name would give this one a numbered folder.
+            var folder = System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Valve check");
+            if (System.IO.Directory.Exists(folder))
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
             SignIn();
             OpenBuilderPage("New");
             ScenePlayer.Execute("type " + Builder + "New/Name Valve check");
@@ -84,8 +106,11 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => (viewer = Object.FindObjectsOfType<ProcedureViewer>().FirstOrDefault(v => v.GetProcedure()?.Title == "Valve check")) != null &&
                 ContentSpaceManager.Instance.ActiveContentSpace?.SpaceFile?.GetDisplayTitle() == "Valve room", 30f));
             var file = viewer.State.EditorProcedureFilePath.Value;
-            Assert.Equal(System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Valve check"), System.IO.Path.GetDirectoryName(file));
+            Assert.Equal(folder, System.IO.Path.GetDirectoryName(file));
             Assert.True(System.IO.File.Exists(file));
+            // The editor opens it: its main window and the dock's title.
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/ProcedureEditor/Windows/Main(Clone)") != null &&
+                ScenePlayer.ListActiveUi().Contains("UI2D/ProcedureEditor/Dock/Title/Name/Text: text \"Valve check\""), 30f));
         }
 
         [Fact]
@@ -126,7 +151,8 @@ namespace Pelberia.UnityScripts.Tests
             SignIn();
             OpenBuilderPage("Open");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "Open/OpenProcedure: button \"Open\"\n") && Press(Builder + "Open/OpenProcedure"), 20f));
-            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[2]") &&
+            // The lists' rows fold: the procedure's two languages, then its step group.
+            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[3]") &&
                 ScenePlayer.Find(Steps + "AddAfter[2]") != null, 30f));
         }
 

@@ -236,14 +236,19 @@ namespace Pelberia.UnityHost
                     field.text = text;
                     return $"Typed into {typedPath}";
                 case "pick" when parts.Length >= 3:
-                    var dropdown = Find(parts[1])?.GetComponent<TMP_Dropdown>();
-                    if (dropdown == null) return $"No dropdown at {parts[1]}";
-                    int index = int.TryParse(parts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out var number)
+                    // The path may hold spaces, like type's: the longest run of words that names an object; the rest is the item.
+                    var pickWords = line.Trim().Split(' ');
+                    var pickedPath = Enumerable.Range(2, Math.Max(0, pickWords.Length - 2)).Reverse()
+                        .Select(n => string.Join(" ", pickWords.Skip(1).Take(n))).FirstOrDefault(p => Find(p) != null) ?? parts[1];
+                    var item = line.Trim().Substring(parts[0].Length).Trim().Substring(pickedPath.Length).Trim();
+                    var dropdown = Find(pickedPath)?.GetComponent<TMP_Dropdown>();
+                    if (dropdown == null) return $"No dropdown at {pickedPath}";
+                    int index = int.TryParse(item, NumberStyles.Integer, CultureInfo.InvariantCulture, out var number)
                         ? number
-                        : dropdown.options.FindIndex(o => o.text == parts[2]);
-                    if (index < 0 || index >= dropdown.options.Count) return $"No item {parts[2]} in {parts[1]}";
+                        : dropdown.options.FindIndex(o => o.text == item);
+                    if (index < 0 || index >= dropdown.options.Count) return $"No item {item} in {pickedPath}";
                     dropdown.value = index;
-                    return $"Picked {dropdown.options[index].text} in {parts[1]}";
+                    return $"Picked {dropdown.options[index].text} in {pickedPath}";
                 case "choose" when parts.Length >= 2:
                     // The open file dialog's pick: one path, or several separated by '|'.
                     return SimpleFileBrowser.FileBrowser.Submit(line.Trim().Substring(parts[0].Length).Trim().Split('|', StringSplitOptions.RemoveEmptyEntries));

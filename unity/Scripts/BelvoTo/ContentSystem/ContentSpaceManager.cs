@@ -202,20 +202,50 @@ namespace BelvoTo.ContentSystem
                 var viewer = SpawnViewer(viewerSetup, ViewerCategory.Permanent);
                 await viewer.LoadContentAsync();
             }
-            // Edited, the space stays loading until the procedure editor has opened the space's procedure (or gave up on it).
-            var procedures = SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false);
-            var editor = Pelberia.Common.Setup.CommonSetupScript.StaticReference?.ProcedureEditor;
-            for (var start = Time.time; procedures?.ProcedureMode.Value == Pelberia.Common.Procedures.ProcedureManagerState.Mode.Edit && procedures.CurrentIProcedureViewer.Value != null &&
-                 editor != null && !editor.ProcedureOpened && Time.time - start < 30;)
-            {
-                await Task.Yield();
-            }
+            await WaitForProcedureEditor();
             State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loaded);
             ContentSpaceLoaded?.Invoke(space);
             ContentSpaceLoadedAnchorsSnapped?.Invoke(space);
             State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Ready);
             Debug.Log($"[ContentSpaceManager] Space {space.Title} loaded with {viewers.Count} viewers");
             return true;
+        }
+
+        /// <summary>Edited, the space stays loading until the procedure editor has opened the space's procedure (or gave up on it).</summary>
+        private async Task WaitForProcedureEditor()
+        {
+            var procedures = SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false);
+            var editor = Pelberia.Common.Setup.CommonSetupScript.StaticReference?.ProcedureEditor;
+            for (var start = Time.time; IsEditing(procedures) && procedures.CurrentIProcedureViewer.Value != null &&
+                 editor != null && !editor.ProcedureOpened && Time.time - start < 30;)
+            {
+                await Task.Yield();
+            }
+        }
+
+        private static bool IsEditing(Pelberia.Common.Procedures.ProcedureManagerState procedures) =>
+            procedures?.ProcedureMode.Value == Pelberia.Common.Procedures.ProcedureManagerState.Mode.Edit;
+
+        /// <summary>
+        /// Loads the content of a viewer spawned into the open space. A procedure spawned while editing (the procedure
+        /// builder's new one) loads as a space's own: the space is loading again until the editor has opened it.
+        /// </summary>
+        public async Task<bool> LoadSpawnedViewerAsync(ViewerRoot root)
+        {
+            bool edited = root.ContentViewerSetup is ProcedureViewerSetup && State.LoadState.Value == ContentSpaceManagerState.SpaceLoadState.Ready &&
+                          IsEditing(SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false));
+            if (edited)
+            {
+                State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loading);
+            }
+            var loaded = await root.LoadContentAsync();
+            if (edited)
+            {
+                await WaitForProcedureEditor();
+                State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loaded);
+                State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Ready);
+            }
+            return loaded;
         }
 
         /// <summary>Closes the open space: its viewers go.</summary>

@@ -97,7 +97,7 @@ namespace BelvoTo.Utilities
             root.transform.SetPositionAndRotation(setup.Position, Quaternion.Euler(setup.Rotation));
             setup.Position = root.transform.localPosition;
             setup.Rotation = root.transform.localRotation.eulerAngles;
-            if (!await root.LoadContentAsync())
+            if (!await manager.LoadSpawnedViewerAsync(root))
             {
                 Debug.LogWarning($"[ContentNetworkSpawner] The content of {setup.Title} could not be loaded");
             }
