@@ -90,10 +90,20 @@ namespace BelvoTo.ContentSystem
             File.WriteAllText(IndexPath, JsonConvert.SerializeObject(index, Formatting.Indented));
         }
 
-        private void CacheInfo(BackendFileInfo info)
+        /// <summary>
+        /// Keeps a file's listing in the index. A listing read from the backend (listed) keeps the md5 of the version
+        /// in the cache, so a file changed on the backend is downloaded again when it is read.
+        /// </summary>
+        private void CacheInfo(BackendFileInfo info, bool listed = false)
         {
             var index = ReadIndex();
+            var cachedMd5 = index.FirstOrDefault(other => other.id == info.id)?.md5;
             index.RemoveAll(other => other.id == info.id);
+            if (listed && cachedMd5 != null && cachedMd5 != info.md5)
+            {
+                info = JsonConvert.DeserializeObject<BackendFileInfo>(JsonConvert.SerializeObject(info));
+                info.md5 = cachedMd5;
+            }
             index.Add(info);
             WriteIndex(index);
         }
@@ -123,7 +133,7 @@ namespace BelvoTo.ContentSystem
                 }
                 foreach (var file in files)
                 {
-                    CacheInfo(file);
+                    CacheInfo(file, true);
                 }
                 return (files, null);
             }
@@ -137,7 +147,7 @@ namespace BelvoTo.ContentSystem
                 var (info, error) = await _backend.GetFileInfo(id);
                 if (info != null)
                 {
-                    CacheInfo(info);
+                    CacheInfo(info, true);
                 }
                 return (info, error);
             }
