@@ -403,7 +403,7 @@ public class CMDLineParamManager : MonoBehaviour
             {
                 Debug.Log("[Training Launcher] Leaving current session");
                 _sessionState.CallbackHandler.LeaveCurrentSpace();
-                await TaskUtil.WaitForCondition(() => _userState.ConnectionState.Value == SynergyUserState.NetworkState.Connected);
+                await TaskUtil.WaitForCondition(() => _userState.ConnectionState.Value != SynergyUserState.NetworkState.InSession);
             }
 
             if (changeAutolaunchState)

@@ -45,6 +45,25 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void ForgotPasswordAsksTheIdentityServerForAResetOfTheTypedEmailAndItsOkGivesTheLoginBack()
+        {
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            Press("UI2D/LoginPanel/Fields/Continue");
+            Press("UI2D/LoginPanel/Fields/ForgotPassword");
+
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Check your email\""), 10f));
+            Assert.Contains(_backend.Store.All("xrpasswordresets"), r => (string)r["Email"] == "trainer@xr.example" && (string)r["User"] == "u-xr-trainer");
+            Press("PopupManager/PopupCanvas/RequestPopup/Buttons/Button");
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            Press("UI2D/LoginPanel/LogIn");
+            Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value >= SynergyUserState.LoginState.LoggedIn, 10f));
+        }
+
+        [Fact]
         public void ASavedSpaceIsCopiedUnderANewNameAndTheCopyIsStarted()
         {
             SignIn();
@@ -77,11 +96,13 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
-        public void ADeepLinkStartsASessionInTheSpaceOfItsLaunchRecord()
+        public void ADeepLinkStartsASessionInTheSpaceOfItsLaunchRecordAndASecondLinkLeavesItForItsOwn()
         {
             SignIn();
             ScenePlayer.Execute("open sxr://launch?id=qr-pump-hall");
             Assert.True(PlayerLoop.Run(() => SpaceLoaded() && BelvoTo.ContentSystem.ContentSpaceManager.Instance.ActiveContentSpace.Title == "Pump hall", 10f));
+            ScenePlayer.Execute("open sxr://launch?id=qr-training-bay");
+            Assert.True(PlayerLoop.Run(() => SpaceLoaded() && BelvoTo.ContentSystem.ContentSpaceManager.Instance.ActiveContentSpace.Title == "Training bay", 10f));
         }
 
         [Fact]

@@ -144,11 +144,28 @@ namespace BelvoTo.ContentSystem
         public Task<bool> CreateContentSpace(BackendFileInfo environment, string title, bool isPhysicalSpace = false)
         {
             var setup = new ContentSpaceSetup { Title = title, Environment = environment, IsAR = isPhysicalSpace };
-            return ActivateContentSpace(new ContentSpace(null, setup));
+            return InLoadingBox(() => ActivateContentSpace(new ContentSpace(null, setup)));
         }
 
         /// <summary>Opens a space of the workspace: reads its file and spawns its environment and viewers.</summary>
-        public async Task<bool> LoadContentSpace(BackendFileInfo spaceFile)
+        public Task<bool> LoadContentSpace(BackendFileInfo spaceFile) => InLoadingBox(() => ReadAndActivateContentSpace(spaceFile));
+
+        /// <summary>The user is in the loading box (its state LoadingFile) while a space's files load, and out of it once the space is open or failed.</summary>
+        private async Task<bool> InLoadingBox(Func<Task<bool>> load)
+        {
+            var userState = SynergyStateManager.GetSingleton<SynergyUserState>(false);
+            userState?.UserLoadingBoxState.Set(SynergyUserState.LoadingBoxState.LoadingFile);
+            try
+            {
+                return await load();
+            }
+            finally
+            {
+                userState?.UserLoadingBoxState.Set(SynergyUserState.LoadingBoxState.Normal);
+            }
+        }
+
+        private async Task<bool> ReadAndActivateContentSpace(BackendFileInfo spaceFile)
         {
             var json = spaceFile == null ? null : await StorageManager.ReadFileAsAsciiStringAsync(spaceFile);
             if (json == null)

@@ -209,7 +209,8 @@ namespace Synergy.SynergyAppState
             ConnectedToRoom,
             IN_ROOM,
             Connected,
-            InSession,
+            // In a session's room: the match maker reports Connected there.
+            InSession = Connected,
             CONNECTED = Connected,
             DISCONNECTED = Disconnected,
         }

@@ -334,6 +334,12 @@ namespace Pelberia.Common.UI
                 case SynergyUserState.LoginState.ResetPasswordInProgress:
                     break;
 
+                case SynergyUserState.LoginState.ShowForgotPasswordSuccess:
+                case SynergyUserState.LoginState.ShowForgotPasswordError:
+                    _passwordField.text = "";
+                    ShowForgotPasswordResult(_userState.UserLoginState.Value == SynergyUserState.LoginState.ShowForgotPasswordSuccess);
+                    break;
+
                 default:
                     _passwordField.text = "";
                     break;
@@ -766,6 +772,25 @@ namespace Pelberia.Common.UI
         {
             Debug.Log("User requesting password - Forgot password");
             _userState?.CallbackHandler?.UserForgotPassword(_nameField.text);
+        }
+
+        /// <summary>
+        /// The outcome of a password reset request is shown over the prompt; its Ok gives the
+        /// prompt back, so the user can log in.
+        /// </summary>
+        private void ShowForgotPasswordResult(bool sent)
+        {
+            CloseActivePopup();
+            _activePopup = MonoSingleton<PopupManager>.Instance.CallRequestPopup(new RequestPopupSettings()
+            {
+                Header = sent ? "Check your email" : "Password not reset",
+                Message = sent ? "An email to reset your password has been sent to " + _nameField.text + "." : "The password could not be reset. Please try again later.",
+                MessageType = sent ? PopupManager.MessageType.NeutralConfirmation : PopupManager.MessageType.Critical,
+                Buttons = new List<PopupButton>()
+                {
+                    new PopupButton("Ok", () => _userState.UserLoginState.Set(SynergyUserState.LoginState.PromptForUsernameAndPassword))
+                }
+            });
         }
 
         private void SetPasswordVisible(bool visible)
