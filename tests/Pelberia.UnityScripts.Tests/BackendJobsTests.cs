@@ -86,6 +86,23 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void GoOfflineListsTheTrainingSpacesAndOffersToGoOfflineOnceAPressedOneIsDownloaded()
+        {
+            const string menu = Browser + "UserMenu/DownloadSpacesForOfflineMenu/";
+            SignIn();
+            Press(Browser + "UserName");
+            Press(Browser + "UserMenu/Root/GoOffline");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(menu + "Frame/ExistingSpaceEntry(Clone): button \"Training bay\""), 5f));
+            Assert.Contains(menu + "GoOffline: button \"Go offline\" disabled", ScenePlayer.ListActiveUi());
+
+            Press(menu + "Frame/ExistingSpaceEntry(Clone)");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(menu + "Downloads/DownloadProgress(Clone)/Name: text \"Training bay\"") &&
+                !ScenePlayer.ListActiveUi().Contains(menu + "GoOffline: button \"Go offline\" disabled"), 10f));
+            Assert.Contains("f-space-training-bay", BelvoTo.ContentSystem.ContentSpaceManager.Instance.StorageManager.GetOfflineSpaceIds());
+            Press(menu + "Close");
+        }
+
+        [Fact]
         public void ThePinPromptPreviewsThePinsSpace()
         {
             SignIn();

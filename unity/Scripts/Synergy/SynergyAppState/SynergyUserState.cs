@@ -149,7 +149,8 @@ namespace Synergy.SynergyAppState
             LoadingTrainingFromLms,
             BreakNetworkConnection,
             Offline,
-            OfflineDownloadSpaces,
+            // The user menu's Go offline opens the offline download menu in this state.
+            OfflineDownloadSpaces = DownloadMenu,
         }
 
         public enum IntroSubState
@@ -196,7 +197,8 @@ namespace Synergy.SynergyAppState
             WorkspaceConnected,
             OutOfSynch,
             LoggedInAndSynched,
-            Normal,
+            // Connected as the session browser is, outside a session (the offline download menu needs it).
+            Normal = LoggedInAndSynched,
             READY,
             COMPLETED,
             JoiningOrCreatingServerRoom,
