@@ -144,11 +144,28 @@ namespace BelvoTo.ContentSystem
         public Task<bool> CreateContentSpace(BackendFileInfo environment, string title, bool isPhysicalSpace = false)
         {
             var setup = new ContentSpaceSetup { Title = title, Environment = environment, IsAR = isPhysicalSpace };
-            return ActivateContentSpace(new ContentSpace(null, setup));
+            return InLoadingBox(() => ActivateContentSpace(new ContentSpace(null, setup)));
         }
 
         /// <summary>Opens a space of the workspace: reads its file and spawns its environment and viewers.</summary>
-        public async Task<bool> LoadContentSpace(BackendFileInfo spaceFile)
+        public Task<bool> LoadContentSpace(BackendFileInfo spaceFile) => InLoadingBox(() => ReadAndActivateContentSpace(spaceFile));
+
+        /// <summary>The user is in the loading box (its state LoadingFile) while a space's files load, and out of it once the space is open or failed.</summary>
+        private async Task<bool> InLoadingBox(Func<Task<bool>> load)
+        {
+            var userState = SynergyStateManager.GetSingleton<SynergyUserState>(false);
+            userState?.UserLoadingBoxState.Set(SynergyUserState.LoadingBoxState.LoadingFile);
+            try
+            {
+                return await load();
+            }
+            finally
+            {
+                userState?.UserLoadingBoxState.Set(SynergyUserState.LoadingBoxState.Normal);
+            }
+        }
+
+        private async Task<bool> ReadAndActivateContentSpace(BackendFileInfo spaceFile)
         {
             var json = spaceFile == null ? null : await StorageManager.ReadFileAsAsciiStringAsync(spaceFile);
             if (json == null)
@@ -202,20 +219,50 @@ namespace BelvoTo.ContentSystem
                 var viewer = SpawnViewer(viewerSetup, ViewerCategory.Permanent);
                 await viewer.LoadContentAsync();
             }
-            // Edited, the space stays loading until the procedure editor has opened the space's procedure (or gave up on it).
-            var procedures = SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false);
-            var editor = Pelberia.Common.Setup.CommonSetupScript.StaticReference?.ProcedureEditor;
-            for (var start = Time.time; procedures?.ProcedureMode.Value == Pelberia.Common.Procedures.ProcedureManagerState.Mode.Edit && procedures.CurrentIProcedureViewer.Value != null &&
-                 editor != null && !editor.ProcedureOpened && Time.time - start < 30;)
-            {
-                await Task.Yield();
-            }
+            await WaitForProcedureEditor();
             State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loaded);
             ContentSpaceLoaded?.Invoke(space);
             ContentSpaceLoadedAnchorsSnapped?.Invoke(space);
             State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Ready);
             Debug.Log($"[ContentSpaceManager] Space {space.Title} loaded with {viewers.Count} viewers");
             return true;
+        }
+
+        /// <summary>Edited, the space stays loading until the procedure editor has opened the space's procedure (or gave up on it).</summary>
+        private async Task WaitForProcedureEditor()
+        {
+            var procedures = SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false);
+            var editor = Pelberia.Common.Setup.CommonSetupScript.StaticReference?.ProcedureEditor;
+            for (var start = Time.time; IsEditing(procedures) && procedures.CurrentIProcedureViewer.Value != null &&
+                 editor != null && !editor.ProcedureOpened && Time.time - start < 30;)
+            {
+                await Task.Yield();
+            }
+        }
+
+        private static bool IsEditing(Pelberia.Common.Procedures.ProcedureManagerState procedures) =>
+            procedures?.ProcedureMode.Value == Pelberia.Common.Procedures.ProcedureManagerState.Mode.Edit;
+
+        /// <summary>
+        /// Loads the content of a viewer spawned into the open space. A procedure spawned while editing (the procedure
+        /// builder's new one) loads as a space's own: the space is loading again until the editor has opened it.
+        /// </summary>
+        public async Task<bool> LoadSpawnedViewerAsync(ViewerRoot root)
+        {
+            bool edited = root.ContentViewerSetup is ProcedureViewerSetup && State.LoadState.Value == ContentSpaceManagerState.SpaceLoadState.Ready &&
+                          IsEditing(SynergyStateManager.GetSingleton<Pelberia.Common.Procedures.ProcedureManagerState>(false));
+            if (edited)
+            {
+                State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loading);
+            }
+            var loaded = await root.LoadContentAsync();
+            if (edited)
+            {
+                await WaitForProcedureEditor();
+                State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Loaded);
+                State.LoadState.Set(ContentSpaceManagerState.SpaceLoadState.Ready);
+            }
+            return loaded;
         }
 
         /// <summary>Closes the open space: its viewers go.</summary>
