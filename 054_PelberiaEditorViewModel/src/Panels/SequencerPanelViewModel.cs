@@ -770,7 +770,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             case ActionKeys.ExportEdit when IsActivePanel:
                 return ExportEditCommand.ExecuteIfCan();
 
-            case ActionKeys.Cut or ActionKeys.Copy or ActionKeys.Paste when IsActivePanel:
+            case ActionKeys.Cut or ActionKeys.Copy or ActionKeys.Paste or ActionKeys.Duplicate when IsActivePanel:
                 return TryHandleClipboardAction(action);
 
             case ActionKeys.SelectAll when IsActivePanel:
