@@ -34,6 +34,7 @@ public partial class OptionsDialog : DialogBase
         // Each template call builds a fresh row, so no control instance is shared between items.
         Resources["AppActionTemplate"] = new FuncDataTemplate<AppAction>((_, _) => BuildAppActionRow());
         Resources["AppActionHotKeyTemplate"] = new FuncDataTemplate<AppAction>((_, _) => BuildAppActionHotKeys());
+        Resources["HotkeysRowGroupExpanderButtonTheme"] = CreateExpanderToggleTheme();
     }
 
     private Control BuildFooter()
@@ -129,7 +130,7 @@ public partial class OptionsDialog : DialogBase
     /// The hot keys of one action: the primary and alternate key buttons, which open the assign
     /// dialog through the view model's commands, or the fixed shortcut text of a system hot key.
     /// </summary>
-    private static Control BuildAppActionHotKeys()
+    private Control BuildAppActionHotKeys()
     {
         var grid = new Grid { ColumnDefinitions = new ColumnDefinitions("*,12,*") };
         grid.Children.Add(BuildHotKeyButton(0, "Key", "AssignHotKeyCommand"));
@@ -143,12 +144,14 @@ public partial class OptionsDialog : DialogBase
         return grid;
     }
 
-    private static Button BuildHotKeyButton(int column, string hotKeyPath, string commandName)
+    private Button BuildHotKeyButton(int column, string hotKeyPath, string commandName)
     {
         var button = new Button { Width = 145, Height = 32 };
         Grid.SetColumn(button, column);
         button.Bind(Visual.IsVisibleProperty, new Binding("IsSystemHotkey") { Converter = BoolConverters.Not });
         button.Bind(ContentControl.ContentProperty, new Binding(hotKeyPath) { Converter = new HotKeyDescriptionSelector() });
+        // The key's text shows as its parts (a chip per key), an unassigned key as "(Add)".
+        button.ContentTemplate = new FuncDataTemplate<object>((_, _) => BuildHotKeyParts());
         button.Bind(Button.CommandProperty, new Binding("DataContext." + commandName)
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(GridView) }
@@ -157,11 +160,23 @@ public partial class OptionsDialog : DialogBase
         return button;
     }
 
+    private Control BuildHotKeyParts()
+    {
+        var parts = new ItemsControl
+        {
+            ItemsPanel = new FuncTemplate<Panel?>(() => new StackPanel { Orientation = Orientation.Horizontal }),
+            ItemTemplate = new FuncDataTemplate<HotKeyDisplaySegment>((_, _) => CreateHotkeyPartView())
+        };
+        parts.Bind(ItemsControl.ItemsSourceProperty, new Binding { Converter = (IValueConverter)Resources["HotKeyDescriptionToSegmentsConverter"]! });
+        return parts;
+    }
+
     /// <summary>
     /// The hot-key list's columns: the action's name beside its hot keys.
     /// </summary>
     private void AddAppActionColumns(DataGrid hotkeys)
     {
+        hotkeys.RowGroupTheme = CreateRowGroupHeaderTheme();
         hotkeys.Columns.Add(new DataGridTemplateColumn
         {
             Header = "Action",

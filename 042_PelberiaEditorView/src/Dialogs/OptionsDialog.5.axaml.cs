@@ -37,7 +37,7 @@ public partial class OptionsDialog : DialogBase
             Child = chipText
         };
         chip.Classes.Add("HotkeyChipBorder");
-        chip.Bind(Visual.IsVisibleProperty, new Binding("IsKey"));
+        chip.Bind(Visual.IsVisibleProperty, new Binding("IsChip"));
         root.Children.Add(chip);
 
         var plainText = new TextBlock
@@ -47,7 +47,7 @@ public partial class OptionsDialog : DialogBase
         };
         // Negating the same IsKey binding keeps the two views from ever showing together or both
         // hiding.
-        plainText.Bind(Visual.IsVisibleProperty, new Binding("IsKey") { Converter = BoolConverters.Not });
+        plainText.Bind(Visual.IsVisibleProperty, new Binding("IsChip") { Converter = BoolConverters.Not });
         plainText.Bind(TextBlock.TextProperty, new Binding("Text"));
         root.Children.Add(plainText);
 
@@ -135,7 +135,7 @@ public partial class OptionsDialog : DialogBase
         // With Stretch.None the geometry keeps its own coordinates inside the 8x8 box instead of
         // being scaled.
         arrow.SetValue(Shape.StretchProperty, Stretch.None, BindingPriority.Template);
-        arrow.Bind(Shape.StrokeProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+        arrow.Bind(Shape.StrokeProperty, (IBinding)new TemplateBinding(TemplatedControl.ForegroundProperty));
         arrow.SetValue(Shape.StrokeJoinProperty, PenLineJoin.Round, BindingPriority.Template);
         arrow.SetValue(Shape.StrokeLineCapProperty, PenLineCap.Round, BindingPriority.Template);
         arrow.SetValue(Shape.StrokeThicknessProperty, 1d, BindingPriority.Template);
@@ -145,11 +145,11 @@ public partial class OptionsDialog : DialogBase
         presenter.SetValue(Grid.ColumnProperty, 1, BindingPriority.Template);
         presenter.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Left, BindingPriority.Template);
         presenter.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-        presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-        presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
+        presenter.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
+        presenter.Bind(ContentPresenter.ContentTemplateProperty, (IBinding)new TemplateBinding(ContentControl.ContentTemplateProperty));
         // Text inside the content inherits the toggle's Foreground, keeping label and arrow the
         // same colour.
-        presenter.Bind(TextElement.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+        presenter.Bind(TextElement.ForegroundProperty, (IBinding)new TemplateBinding(TemplatedControl.ForegroundProperty));
         root.Children.Add(presenter);
 
         return root;

@@ -49,11 +49,11 @@ namespace Pelberia.Editor.View.Dialogs
         expanderButton.SetValue(Layoutable.MarginProperty, new Thickness(2, 0, 0, 0), BindingPriority.Template);
         expanderButton.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Stretch, BindingPriority.Template);
         expanderButton.SetValue(ContentControl.HorizontalContentAlignmentProperty, HorizontalAlignment.Left, BindingPriority.Template);
-        expanderButton.Bind(TemplatedControl.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+        expanderButton.Bind(TemplatedControl.BackgroundProperty, (IBinding)new TemplateBinding(TemplatedControl.BackgroundProperty));
         // Content binds to the group's Key through the data context, so the header text is
         // whatever value the rows were grouped by.
         expanderButton.Bind(ContentControl.ContentProperty, new Binding("Key") { Priority = BindingPriority.Template });
-        expanderButton.Bind(TemplatedControl.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
+        expanderButton.Bind(TemplatedControl.ForegroundProperty, (IBinding)new TemplateBinding(TemplatedControl.ForegroundProperty));
         // The theme resource is looked up once per template instantiation; if it is missing, the
         // cast yields null and the button falls back to its default theme.
         expanderButton.SetValue(StyledElement.ThemeProperty, this.FindResource("HotkeysRowGroupExpanderButtonTheme") as ControlTheme, BindingPriority.Template);

@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Documents;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Input;
@@ -60,6 +61,24 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         var nameScope = new NameScope();
         Name = "Root";
         nameScope.Register("Root", this);
+
+        // The clip grid's cell templates its columns name: the # column's clip cell (the clip's order,
+        // play, download and error state, with the converters it takes) and the title's text and its
+        // auto-suggest editor.
+        Resources["MatchingEnumToBoolConverter"] = new Pelberia.Editor.View.ValueConverters.MatchingEnumToBoolConverter();
+        Resources["ValueNotNullToBoolConverter"] = new Pelberia.Themes.Avalonia.ValueConverters.ValueNotNullToBoolConverter();
+        Resources["ProgressCellTemplate"] = new FuncControlTemplate<DataGridCell>((cell, _) => CreateClipCellTemplate().Build(cell.DataContext)!);
+        Resources["TitleCellTemplate"] = CodeDataTemplate.Of<CustomerClipRowBaseViewModel>(() => new Panel
+        {
+            Children = { new TextBlock { Margin = (Thickness)FindStaticResource("DataGridTextColumnCellTextBlockMargin"), [!TextBlock.TextProperty] = new Binding("Title") } }
+        });
+        Resources["AutoSuggestEditingTemplate"] = CodeDataTemplate.Of<CustomerClipRowBaseViewModel>(() => new AutoSuggestTextBox
+        {
+            Classes = { "ToolTipValidationError" },
+            Padding = new Thickness(5, 0, 5, 0),
+            VerticalAlignment = VerticalAlignment.Stretch,
+            VerticalContentAlignment = VerticalAlignment.Center
+        });
 
         InitializeStyles();
 

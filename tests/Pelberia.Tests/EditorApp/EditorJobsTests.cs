@@ -69,6 +69,35 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A text slide added to an open edit's playlist shows its order in the # cell and its title in the Title cell.
+    [AvaloniaFact]
+    public void A_playlist_row_shows_its_order_and_title()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        var slide = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+
+        slide.ContentTitle = "Zone press";
+        slide.AcceptCommand.Execute(null);
+
+        var added = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>()
+            .FirstOrDefault(r => r.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "Zone press")))!;
+        Assert.Equal("1", added.GetVisualDescendants().OfType<TextBlock>().Single(t => t.Name == "orderText").Text);
+        // The edit's clip count follows a second later.
+        var calls = editor.Server.Calls;
+        Assert.NotNull(RunUntil(() => { lock (calls) return calls.SelectMany(c => c.Args).OfType<IEnumerable<global::LanvaLix.Editor.CustomerEdit>>().SelectMany(e => e).FirstOrDefault(e => e.ClipCount == 1); }));
+        Assert.Empty(editor.Errors);
+    }
+
     // The program signed in, its new user's notice closed and the custom edits shown.
     // Deleting a timeline published to the team site asks the delete-published dialog, whose Also unpublish
     // deletes the timeline's practice session on the server.
@@ -89,6 +118,57 @@ public class EditorJobsTests
         var calls = editor.Server.Calls;
         Assert.NotNull(RunUntil(() => { lock (calls) return calls.FirstOrDefault(c => c.Method == "Delete" && Equals(c.Args[0], "session1")).Method; }));
         Assert.Empty(editor.Errors);
+    }
+
+    // Tools > Options, Hot keys: a searched action of the default layout shows its name, its key and "(Add)" for no alternate key.
+    [AvaloniaFact]
+    public void The_options_hot_keys_tab_names_the_default_layouts_actions_and_their_keys()
+    {
+        using var editor = SignedIn();
+        var dialog = OpenHotKeys(editor);
+
+        dialog.GetVisualDescendants().OfType<TextBox>().Single(t => t.Watermark == "Search").Text = "trim";
+
+        var row = RunUntil(() => dialog.GetVisualDescendants().OfType<DataGridRow>()
+            .FirstOrDefault(r => r.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "Trim start point (IN)")))!;
+        Assert.Equal(new[] { "I", "(Add)" }, row.GetVisualDescendants().OfType<Button>().Where(b => b.Width == 145)
+            .Select(b => string.Concat(b.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text))));
+        dialog.Close();
+        Assert.Empty(editor.Errors);
+    }
+
+    // The hot keys' section header folds its section by its arrow button, themed by the options dialog.
+    [AvaloniaFact]
+    public void A_hot_keys_section_header_of_the_options_folds_its_rows()
+    {
+        using var editor = SignedIn();
+        var dialog = OpenHotKeys(editor);
+        var header = RunUntil(() => dialog.GetVisualDescendants().OfType<DataGridRowGroupHeader>().FirstOrDefault())!;
+        var expander = header.GetVisualDescendants().OfType<Avalonia.Controls.Primitives.ToggleButton>().Single(b => b.Name == "PART_ExpanderButton");
+        Assert.Same(dialog.Resources["HotkeysRowGroupExpanderButtonTheme"], expander.Theme);
+        Assert.Equal("Edits", expander.Content);
+
+        bool EditsShow() => dialog.GetVisualDescendants().OfType<DataGridRow>()
+            .Any(r => r.IsVisible && r.DataContext is Pelberia.Editor.Model.Configuration.AppAction { HotkeySection: "Edits" });
+        Assert.True(EditsShow());
+
+        var arrow = expander.TranslatePoint(new Point(10, expander.Bounds.Height / 2), dialog)!.Value;
+        dialog.MouseDown(arrow, MouseButton.Left);
+        dialog.MouseUp(arrow, MouseButton.Left);
+
+        Assert.NotNull(RunUntil(() => EditsShow() ? null : header));
+        dialog.Close();
+        Assert.Empty(editor.Errors);
+    }
+
+    private static Pelberia.Editor.View.Dialogs.OptionsDialog OpenHotKeys(SignedInEditor editor)
+    {
+        var options = RunUntil(() => editor.MenuItem("Tools", "Options...").Command is { } command && command.CanExecute(null) ? command : null)!;
+        options.Execute(null);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<OptionsDialogViewModel>().FirstOrDefault());
+        var dialog = (Pelberia.Editor.View.Dialogs.OptionsDialog)editor.Dialogs.GetCurrentNavigationItem().Dialog;
+        dialog.FindControl<TabControl>("PART_Tabs")!.SelectedIndex = 1;
+        return dialog;
     }
 
     private static SignedInEditor SignedIn()

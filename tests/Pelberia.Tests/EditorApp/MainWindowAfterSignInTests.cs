@@ -426,7 +426,7 @@ public class MainWindowAfterSignInTests
             _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
             {
                 Id = "edit1", Title = "Practice reel", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
-                Sport = new DocumentRef { Id = sport.Id }, Segments = [], Bookmarks = []
+                Sport = new DocumentRef { Id = sport.Id }, User = new global::LanvaLix.Security.UserRef { Id = "user" }, Segments = [], Bookmarks = []
             };
             _records[typeof(League)] = league;
             _records[typeof(global::LanvaLix.Editor.Playlist)] = new global::LanvaLix.Editor.BasketballPlaylist { Id = "playlist1", Clips = [] };

@@ -1,0 +1,9 @@
+namespace Pelberia.Editor.View.Panels;
+
+/// <summary>
+/// The playlist panel's client extension, which PlaylistPanel.4 holds a field of; nothing of the
+/// panel calls a member of it.
+/// </summary>
+public interface IPlaylistClientExtension
+{
+}
