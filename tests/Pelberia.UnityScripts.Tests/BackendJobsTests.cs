@@ -69,7 +69,7 @@ namespace Pelberia.UnityScripts.Tests
             SignIn();
             GoToMainMenu();
             Press(Browser + "Frame/MainMenuButton(Clone)[3]");
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/ExistingSpaceEntry(Clone): button \"Pump hall\""), 5f));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/ExistingSpaceEntry(Clone): button \"Pump hall\""), 5f), XrBackend.Diagnosis());
 
             Press(Browser + "Frame/ExistingSpaceEntry(Clone)/Duplicate");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(Browser + "Frame/InputPopup/Input") != null, 5f));

@@ -172,7 +172,7 @@ namespace Pelberia.UnityScripts.Tests
             {
                 ScenePlayer.Execute("type UI2D/SessionBrowser/SearchBar/Search " + search);
             }
-            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)"), 20f));
+            Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Frame/ExistingSpaceEntry(Clone)"), 20f), XrBackend.Diagnosis());
             Assert.True(PlayerLoop.Run(() => Press("UI2D/SessionBrowser/Launch/Start"), 20f));
             Assert.True(PlayerLoop.Run(() => Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.ContentSpaceManagerState>().LoadState.Value ==
                 Synergy.SynergyAppState.ContentSpaceManagerState.SpaceLoadState.Ready, 20f));

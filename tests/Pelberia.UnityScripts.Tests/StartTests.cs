@@ -129,7 +129,7 @@ namespace Pelberia.UnityScripts.Tests
             }
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(browser + "Frame/MainMenuButton(Clone): button \"NEW VIRTUAL\""), 5f));
             Assert.Equal("Pressed " + browser + "Frame/MainMenuButton(Clone)", ScenePlayer.Execute("press " + browser + "Frame/MainMenuButton(Clone)"));
-            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(browser + "Frame/NewSpaceEntry(Clone)") != null, 5f));
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(browser + "Frame/NewSpaceEntry(Clone)") != null, 5f), XrBackend.Diagnosis());
             Assert.Contains(browser + "Frame/NewSpaceEntry(Clone): button \"Pump hall\"\n" + browser + "Frame/NewSpaceEntry(Clone): button \"Training bay\"",
                 ScenePlayer.ListActiveUi().Replace("\r", ""));
             ScenePlayer.Execute("press " + browser + "Frame/NewSpaceEntry(Clone)");

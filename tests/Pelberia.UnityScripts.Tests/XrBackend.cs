@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using BelvoTo.InternalBackend;
 using Microsoft.AspNetCore.Builder;
@@ -26,7 +27,31 @@ namespace Pelberia.UnityScripts.Tests
         {
             var backend = Shared.Value;
             PlayerPrefs.SetString(BackendEnvironmentSetup.BackendUrlPref, backend.Url);
+            Application.logMessageReceived -= KeepError;
+            Application.logMessageReceived += KeepError;
             return backend;
+        }
+
+        private static readonly List<string> Errors = new List<string>();
+
+        /// <summary>Where the space lists and the sign-in stand, and the app's last errors: what a wait that ran out says.</summary>
+        internal static string Diagnosis()
+        {
+            var lists = Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SpaceListState>(expectedToExist: false);
+            var user = Synergy.StateManager.SynergyStateManager.GetSingleton<Synergy.SynergyAppState.SynergyUserState>(expectedToExist: false);
+            lock (Errors)
+            {
+                return $"spaces {lists?.SpaceAvailable.Value}, rooms {lists?.RoomAvailable.Value}, login {user?.UserLoginState.Value}, connection {user?.ConnectionState.Value}; " +
+                    string.Join(" | ", Errors.Skip(System.Math.Max(0, Errors.Count - 4)));
+            }
+        }
+
+        private static void KeepError(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                lock (Errors) Errors.Add(condition.Length > 200 ? condition.Substring(0, 200) : condition);
+            }
         }
 
         private XrBackend()
