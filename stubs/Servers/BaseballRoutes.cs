@@ -103,7 +103,7 @@ public static class BaseballRoutes
             });
         foreach (var route in new[] { "bulk", "publicbulk" })
             baseball.MapPost($"/consolidatedevents/{route}/get", async (HttpRequest request) =>
-                Wire.Paged(ByIds(store, "baseballevents", await Wire.Body(request)), request));
+                Wire.Paged(ByIds(store, "baseballevents", await Wire.Body(request)).Select(e => WithGame(store, e)), request));
         // The roster rows of the posted players: each player on his stored team, in its league, as its latest roster.
         baseball.MapPost("/players/roster/bulk/get", async (HttpRequest request) =>
             Wire.Paged(ByIds(store, "players", await Wire.Body(request)).Select(p => (Player: p, Team: store.Find("teams", Id(p["Team"]) ?? "")))
@@ -178,6 +178,25 @@ public static class BaseballRoutes
     private static JObject SeasonRef(Store store, JObject team) =>
         store.Where("seasons", s => team != null && Id(s["League"]) == Id(team["League"])).OrderByDescending(s => (bool?)s["IsDefault"] == true)
             .Select(s => new JObject { ["Id"] = s["Id"], ["Iid"] = s["Iid"], ["Name"] = s["Name"] }).FirstOrDefault();
+
+    /// <summary>
+    /// The event with its game reference as the consolidated events carry it: the stored game's date, number, teams and
+    /// league beside its id (the events are stored with the game's id alone).
+    /// </summary>
+    private static JObject WithGame(Store store, JObject e)
+    {
+        if (store.Find("games", Id(e["Game"]) ?? "") is not { } game)
+            return e;
+        static JObject Team(JToken team) => team is JObject t ? new JObject { ["Id"] = t["Id"], ["Iid"] = t["Iid"], ["Name"] = t["Name"], ["NameAbbr"] = t["Abbr"] } : null;
+        var copy = (JObject)e.DeepClone();
+        copy["Game"] = new JObject
+        {
+            ["Id"] = game["Id"], ["Iid"] = game["Iid"], ["Date"] = game["Date"], ["GameNumber"] = game["GameNumber"] ?? 0,
+            ["AwayTeam"] = Team(game["AwayTeam"]), ["HomeTeam"] = Team(game["HomeTeam"]),
+            ["League"] = game["League"] is JObject l ? new JObject { ["Id"] = l["Id"], ["Iid"] = l["Iid"], ["Name"] = l["Name"], ["NameAbbrev"] = l["Abbr"] } : null,
+        };
+        return copy;
+    }
 
     internal static IEnumerable<JObject> GameEvents(Store store, string game, string source) =>
         store.Where("baseballevents", e => Id(e["Game"]) == game && string.Equals((string)e["Datasource"], source, StringComparison.OrdinalIgnoreCase))

@@ -93,6 +93,10 @@ namespace Pelberia.Baseball.App.Practice
                 // The team block may have been skipped, so the collection may not exist yet.
                 _disposables ??= new CompositeDisposable();
                 _disposables.Add(ViewModel.SelectLabelCommand.Subscribe(_ => labelsAutoComplete.Text = null));
+                // The box's list (its default template holds no menu of its own) picks a label as the box's
+                // selected item, which is the view model's label choice.
+                _disposables.Add(labelsAutoComplete.GetObservable(AutoCompleteBox.SelectedItemProperty).OfType<string>()
+                    .Subscribe(label => ViewModel.SelectLabelCommand.Execute(label).Subscribe()));
                 _disposables.Add(Disposable.Create(() => _labelsAutoCompleteBehavior.Detach()));
             }
         }
