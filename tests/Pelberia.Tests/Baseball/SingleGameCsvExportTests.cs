@@ -7,7 +7,11 @@ using Pelberia.Baseball.Data.DataExport;
 using Pelberia.Baseball.Data.Service;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.DataContracts;
+using Pelberia.Baseball.Core.UIModel;
+using Pelberia.Baseball.Core.ViewModels.MultiGame;
 using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Common.Services;
 using Pelberia.Controls.Wrappers;
@@ -87,6 +91,51 @@ public class SingleGameCsvExportTests
             using var csv = new CsvReader(new StreamReader(path), CultureInfo.InvariantCulture);
             var rows = csv.GetRecords<dynamic>().Cast<IDictionary<string, object>>().ToArray();
             Assert.Equal(new[] { "1", "2", "3" }, rows.Select(r => r["pitchNumInPlateAppearance"].ToString()));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    // The events of two games as the servers give them by id: each event's game reference names its date, league and teams.
+    private sealed class GameEvents : IEventsDataService
+    {
+        public Task<IEnumerable<global::LanvaLix.Baseball.Consolidated.BaseballEventEntity>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default) =>
+            Task.FromResult(ids.Select(id => new global::LanvaLix.Baseball.Consolidated.BaseballEventEntity
+            {
+                Id = id, EventType = EventType.Pitch, EventNumInGame = 1,
+                Game = new global::LanvaLix.Baseball.Consolidated.GameRef
+                {
+                    Id = "g" + id, Date = new DateTime(2025, 6, id == "e1" ? 13 : 6),
+                    League = new global::LanvaLix.Baseball.Consolidated.LeagueRef { Id = "l", Name = "College" },
+                    AwayTeam = new global::LanvaLix.Baseball.Consolidated.TeamRef { Id = "a", Name = id == "e1" ? "Granite Bay" : "Riverton" },
+                    HomeTeam = new global::LanvaLix.Baseball.Consolidated.TeamRef { Id = "h", Name = "Northfield" },
+                },
+            }));
+    }
+
+    // The multi-game export writes the chart's pitches with their game's date, league and teams, game by game.
+    [Fact]
+    public async Task MultiGameRowsNameTheirGamesDateLeagueAndTeamsInGameOrder()
+    {
+        var filter = DataFilter.CreateNew(DataFilterTests.DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        filter.MainPlayerFilter.BeginEdit();
+        (filter.MainPlayerFilter.PlayerId, filter.MainPlayerFilter.Name) = (new EntityId("p", 9), "Cole Walsh");
+        var chart = new ZoneSprayChart(null!, filter, default, DataPanelReports.Count, true, true);
+        chart.AllPitches.AddRange(new[] { "e1", "e2" }.Select(id => FakeOf.Create<IAtBatEventEx>(("IsVisible", true), ("AtBatEvent.Id", new EntityId(id)))));
+        var view = FakeOf.Create<IMultiVisualizationViewModel>(("DataService", FakeOf.Create<IDataService>(("Events", new GameEvents()))),
+            ("CsvExportHelper", new CsvExportHelper()), ("NotificationService", DispatchProxy.Create<INotificationService, Answered>()), ("Model", chart));
+        var exporter = new MultiGameCsvExporter(FakeOf.Create<IWindowWrapper>(), view, MultiGameCsvExportType.Events);
+        var path = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.csv");
+        try
+        {
+            await exporter.ExportToCsvFile(path);
+
+            using var csv = new CsvReader(new StreamReader(path), CultureInfo.InvariantCulture);
+            var rows = csv.GetRecords<dynamic>().Cast<IDictionary<string, object>>().ToArray();
+            Assert.Equal(new[] { "2025-06-06 College Riverton Northfield", "2025-06-13 College Granite Bay Northfield" },
+                rows.Select(r => $"{r["gameDate"]} {r["leagueName"]} {r["awayTeam"]} {r["homeTeam"]}"));
         }
         finally
         {

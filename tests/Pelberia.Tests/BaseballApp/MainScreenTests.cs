@@ -294,6 +294,21 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Same(practice.TrainingWorkout, grids.OfType<TrainingWorkoutGrid>().Single().DataContext);
     });
 
+    // A label picked from the practice screen's Labels search (its list's pick is the box's selected item) is the
+    // screen's label filter; its remove button clears it.
+    [AvaloniaFact]
+    public Task A_label_picked_from_the_practice_labels_search_filters_the_sessions() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+
+        view.FindControl<AutoCompleteBox>("labelsAutoComplete")!.SelectedItem = "Drive";
+
+        Assert.Equal("Drive", practice.SelectedLabel);
+        ((System.Windows.Input.ICommand)practice.RemoveLabelCommand).Execute(null);
+        Assert.Null(practice.SelectedLabel);
+    });
+
     // The reports button opens the reports panel: the data panel view over the multi-game reports.
     [AvaloniaFact]
     public Task The_reports_button_opens_the_reports_panel() => SignedIn(async (window, main, router) =>

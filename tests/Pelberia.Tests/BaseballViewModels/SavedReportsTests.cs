@@ -1,5 +1,12 @@
 using System.Reactive.Linq;
 using System.Reflection;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Pelberia.Baseball.Controls;
+using Pelberia.Baseball.Core.Services.Telemetry;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.ReportNotificationService;
@@ -64,5 +71,49 @@ public class SavedReportsTests
 
         Assert.True(state.IsMGLoadReportPending);
         Assert.Equal("r1", Assert.Single(state.LoadReports.GetCurrentOrDefault()).Id);
+    }
+
+    // The servers' saved reports service: the reports whose permissions the share dialog stores.
+    public class Updates : DispatchProxy
+    {
+        public readonly List<Report> Stored = [];
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            if (method!.Name == "UpdateReports") Stored.AddRange((IEnumerable<Report>)args![0]!);
+            return method.ReturnType == typeof(Task) ? Task.CompletedTask : null;
+        }
+    }
+
+    // In the share dialog the Add User button (063's combo button in the app's theme) adds the user picked in the
+    // drop-down to the report with its picked option, and Apply stores the report with a permission naming that user.
+    [AvaloniaFact]
+    public async Task The_add_user_button_shares_the_report_with_the_picked_user()
+    {
+        var reports = DispatchProxy.Create<IReportsDataService, Updates>();
+        var share = new ShareReportViewModel(DispatchProxy.Create<INotificationService, Empty>(), new MessageBusSavedReportStateProvider(new MessageBus()),
+            Pelberia.Tests.Baseball.FakeOf.Create<IDataService>(("Reports", reports)), DispatchProxy.Create<IMultiGameStateProvider, Empty>(),
+            DispatchProxy.Create<IMultiPracticeStateProvider, Empty>(), DispatchProxy.Create<IApplicationStateProvider, SignedIn>(), DispatchProxy.Create<ISingleGameTelemetry, Empty>());
+        var assistant = new User(new EntityId("u2"), "assistant", new EntityId("t1"));
+        var report = Saved("r1", "Walsh zone", "u1");
+        report.Permissions = [];
+        share.Model = new ShareReportModel { CurrentUser = Coach, SavedReports = [report], Users = [Coach, assistant] };
+        var add = new ComboButton { Command = share.AddUserEmailCommand, ItemsSource = new[] { "Add User", "Add user to all reports" }, SelectedIndex = 0 };
+        var window = new Window();
+        window.Styles.Add(new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") });
+        window.Content = add;
+        window.Show();
+
+        share.SelectedUser = assistant;
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+        var button = add.GetVisualDescendants().OfType<Button>().Single(b => b.Name == "PART_Button");
+        Assert.True(button.IsEffectivelyEnabled);
+        button.Command!.Execute(button.CommandParameter);
+        for (var i = 0; i < 40 && share.SelectedReport!.UserPermissions.Count == 0; i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
+        share.ShareReportCommand.Execute(null);
+        for (var i = 0; i < 40 && ((Updates)(object)reports).Stored.Count == 0; i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
+        window.Close();
+
+        Assert.Equal("u2", Assert.Single(Assert.Single(((Updates)(object)reports).Stored).Permissions).UserId);
     }
 }
