@@ -38,8 +38,12 @@ public abstract class FileSyncProvider<TJob> : MediaSyncProviderBase<TJob> where
         if (string.IsNullOrEmpty(filename) || filename.IndexOfAny(Path.GetInvalidFileNameChars()) > 0)
             throw new InvalidDataException("Path to file not valid");
 
-        // A rooted job path is used as it is and ignores RootPath.
-        if (!string.IsNullOrEmpty(jobPath) && Path.IsPathRooted(jobPath)) return jobPath;
+        // A rooted job path is used as it is and ignores RootPath; its folder is made as RootPath is below.
+        if (!string.IsNullOrEmpty(jobPath) && Path.IsPathRooted(jobPath))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(jobPath)!);
+            return jobPath;
+        }
         
         var rl = Path.Combine(RootPath, jobPath);
         if (!Directory.Exists(RootPath))
