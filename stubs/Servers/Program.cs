@@ -30,5 +30,6 @@ VideoExpressRoutes.Map(app, store);
 UploadRoutes.Map(app, store);
 XrBackendRoutes.Map(app, store);
 XrSpeechRoutes.Map(app, store);
+UpdateRoutes.Map(app, store);
 
 app.Run();

@@ -122,6 +122,10 @@ internal static class BaseballServices
         container.Register<Pelberia.Baseball.Core.ViewModels.Persistence.ShareReportViewModel>();
         // The single game view's game choice (its side panel).
         container.Register<Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel>();
+        // The practice screen's session screens (sim game, batting practice, bullpen).
+        container.Register<Pelberia.Baseball.Core.ViewModels.Practice.SimGameViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.Practice.BattingPracticeViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.Practice.BullpenViewModel>();
         // The data filter panels of the multi-game (and data panel) and multi-practice screens, on the UI thread's dispatcher.
         container.Register<Avalonia.Threading.IDispatcher>(_ => Avalonia.Threading.Dispatcher.UIThread, new PerContainerLifetime());
         container.Register<Pelberia.Baseball.Core.ViewModels.DataFilters.MultiGameDataFilterViewModel>();

@@ -294,6 +294,25 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Same(practice.TrainingWorkout, grids.OfType<TrainingWorkoutGrid>().Single().DataContext);
     });
 
+    // A session opened on the practice screen shows the screen of its kind (bullpen, sim game),
+    // over a view model of its own.
+    [AvaloniaFact]
+    public Task An_opened_practice_session_shows_its_own_screen() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+
+        practice.Model = new Pelberia.Baseball.Model.Practice.PracticeSession(Pelberia.Baseball.Model.Practice.PracticeSessionType.Bullpen);
+        await Until(() => view.GetVisualDescendants().OfType<BullpenView>().Any());
+        var bullpen = Assert.IsType<BullpenViewModel>(view.GetVisualDescendants().OfType<BullpenView>().Single().DataContext);
+        Assert.Same(practice.SelectedViewModel, bullpen);
+
+        practice.Model = new Pelberia.Baseball.Model.Practice.PracticeSession(Pelberia.Baseball.Model.Practice.PracticeSessionType.SimGame);
+        await Until(() => view.GetVisualDescendants().OfType<SimGameView>().Any());
+        Assert.Same(practice.SelectedViewModel, Assert.IsType<SimGameViewModel>(view.GetVisualDescendants().OfType<SimGameView>().Single().DataContext));
+        Assert.Empty(view.GetVisualDescendants().OfType<BullpenView>());
+    });
+
     // The reports button opens the reports panel: the data panel view over the multi-game reports.
     [AvaloniaFact]
     public Task The_reports_button_opens_the_reports_panel() => SignedIn(async (window, main, router) =>
@@ -364,6 +383,46 @@ public class MainScreenTests(BaseballProgram program)
         ((System.Windows.Input.ICommand)main.ReleaseNotesViewModel.CloseReleaseNotesCommand).Execute(null);
         await Until(() => !panel.IsEffectivelyVisible);
         Assert.False(panel.IsVisible);
+    });
+
+    // A first run (no version stored) only records the running version; a sign-in after the version
+    // changed opens the release notes panel as the application update.
+    [AvaloniaFact]
+    public Task Signing_in_after_a_version_change_opens_the_release_notes() => SignedIn(async (window, main, router) =>
+    {
+        var configuration = App.GetInstance<Pelberia.Baseball.Core.Services.IConfigurationProvider>();
+        async Task SignInAgain(string? lastVersion)
+        {
+            main.LogOutCommand.Execute(null);
+            await Until(() => main.CurrentViewModel is LoginViewModel);
+            configuration.LastAppRunVersion = lastVersion!;
+            await ((LoginViewModel)main.CurrentViewModel).Login();
+            await Until(() => main.IsLoggedIn && configuration.LastAppRunVersion == configuration.CurrentAppVersion);
+        }
+
+        await SignInAgain(null);
+        Assert.Equal(configuration.CurrentAppVersion, configuration.LastAppRunVersion);
+        Assert.False(main.ReleaseNotesViewModel.IsVisible);
+
+        await SignInAgain("0.9.0.0");
+        Assert.True(main.ReleaseNotesViewModel.IsVisible);
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.ApplicationUpdate, main.ReleaseNotesViewModel.Title);
+        ((System.Windows.Input.ICommand)main.ReleaseNotesViewModel.CloseReleaseNotesCommand).Execute(null);
+    });
+
+    // The menu's Check for Updates reads the update server's release feed; where the settings name
+    // none it says in a message box that the check failed.
+    [AvaloniaFact]
+    public Task Check_for_updates_says_when_the_feed_cannot_be_read() => SignedIn(async (window, main, router) =>
+    {
+        var box = App.GetInstance<MessageBoxViewModel>();
+        window.FindControl<MenuItem>("checkForUpdatesMenuItem")!.Command!.Execute(null);
+        await Until(() => box.IsOpen);
+
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.VelopackUpdateCheckFailed, box.Text);
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.CheckForUpdates, box.Caption);
+        box.Buttons.Single().Command.Execute(null);
+        await Until(() => !box.IsOpen);
     });
 
     // The Editor button turns on edit mode, which opens the Editor through its URI scheme.

@@ -1614,7 +1614,7 @@ namespace Pelberia.Baseball.Core.ViewModels
             string currentAppVersion = _configurationProvider.CurrentAppVersion;
 
             // We must update underlying version no matter what.
-            if (lastAppRunVersion is null)
+            if (string.IsNullOrEmpty(lastAppRunVersion))
             {
                 _configurationProvider.LastAppRunVersion = currentAppVersion;
 

@@ -128,6 +128,13 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
     [Reactive]
     public partial SelectablePracticeSessionViewModel SelectedPracticeSession { get; set; }
 
+    /// <summary>
+    /// The screen of the open session: a sim game, batting practice or bullpen view model, made
+    /// when the session is opened, which takes the session the practice state sends.
+    /// </summary>
+    [Reactive]
+    public partial object SelectedViewModel { get; private set; }
+
     string IRoutableViewModel.UrlPathSegment => null;
 
     IScreen IRoutableViewModel.HostScreen => null;
@@ -155,7 +162,10 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
         ILocalizationStateProvider localizationStateProvider,
         IConfigurationProvider configurationProvider,
         IPracticeSessionSearchHelper searchHelper,
-        ISingleGameTelemetry singleGameTelemetry)
+        ISingleGameTelemetry singleGameTelemetry,
+        Func<SimGameViewModel> simGameSession,
+        Func<BattingPracticeViewModel> battingPracticeSession,
+        Func<BullpenViewModel> bullpenSession)
     {
         ArgumentNullException.ThrowIfNull(stateProvider);
         ArgumentNullException.ThrowIfNull(appState);
@@ -225,6 +235,22 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
         BattingPractice.DisposeWith(this);
         Bullpen.DisposeWith(this);
         TrainingWorkout.DisposeWith(this);
+
+        // One session screen at a time: they share the practice state, so the screen of the
+        // previous session is disposed before the opened session's screen takes the state's game.
+        this.WhenAnyValue(vm => vm.Model)
+            .Subscribe(session =>
+            {
+                (SelectedViewModel as IDisposable)?.Dispose();
+                SelectedViewModel = session?.PracticeType switch
+                {
+                    PracticeSessionType.SimGame => simGameSession(),
+                    PracticeSessionType.BattingPractice => battingPracticeSession(),
+                    PracticeSessionType.Bullpen => bullpenSession(),
+                    _ => null
+                };
+            })
+            .DisposeWith(this);
 
         var isQueryValidObservable = this.WhenAnyValue(vm => vm.Leagues.HasSelection,
                                                        vm => vm.Seasons.HasSelection,
