@@ -104,11 +104,13 @@ public sealed class ApplicationController : ApplicationControllerBase, IApplicat
         try
         {
             // Going online requires a fresh sign-in; any failure reports SwitchToCloudFailed and leaves
-            // the client offline with the data source unchanged.
+            // the client offline over the signed-in user's data (a sign-in under another account
+            // has made that account's profile current).
             user = await LogInToGoOnline();
         }
         catch
         {
+            await ConfigureDataProvider(State.Current.User, true);
             NextAppOfflineState(offline: true,
                 reason: ApplicationStateChangeReason.SwitchToCloudFailed);
             return;

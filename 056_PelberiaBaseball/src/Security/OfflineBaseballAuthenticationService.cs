@@ -115,6 +115,10 @@ public sealed class OfflineBaseballAuthenticationService : BaseballAuthenticatio
                 throw new LoginFailedException();
             }
 
+            // The user's local database opens with the user, which may be the first it keeps.
+            if (!_userContext.HasCurrent)
+                _userContext.Set(result);
+
             try
             {
                 await _usersProvider.Local.SaveMeUser(result);

@@ -24,6 +24,7 @@ internal static class BaseballCollectionNamer
         CollectionNamer.RegisterSharedName(typeof(HistoricalPlayerDataEntity), "HistoricalPlayerData");
 
         // The baseball kinds the offline provider keeps locally, and their pending changes.
+        CollectionNamer.RegisterSharedName(typeof(LanvaLix.Security.User), "Users");
         CollectionNamer.RegisterSharedName(typeof(LanvaLix.Sport.Player), "Players");
         CollectionNamer.RegisterSharedName(typeof(LanvaLix.Sport.BaseballGamePlayer), "GamePlayers");
         CollectionNamer.RegisterSharedName(typeof(LanvaLix.Sport.BaseballGameUmpire), "GameUmpires");

@@ -63,7 +63,7 @@ internal static class BaseballServices
             var configuration = f.GetInstance<IOfflineConfiguration>();
             var collectionNamer = new CollectionNamer();
             return new LocalDatabaseFactory(new BaseballLocalUserContext(userContext),
-                _ => Path.Combine(configuration.GetUserAppDir(userContext.Current!.UserName), configuration.EnvironmentFolderName, userContext.Current.UserName, "Offline"),
+                _ => userContext.Current is null ? null : Path.Combine(configuration.GetUserAppDir(userContext.Current.UserName), configuration.EnvironmentFolderName, userContext.Current.UserName, "Offline"),
                 new Pelberia.Data.Local.LiteDb.LiteDbProxyFactory(), new PathHelper(), new HostVersionInfo(configuration.EnvironmentName),
                 new LocalDatabaseConfigurator(collectionNamer), collectionNamer);
         });

@@ -45,5 +45,10 @@ public sealed class OfflineBaseballAuthenticationServiceUserContext : IOfflineBa
         _userContext.Current = new UserProfile(user, team);
     }
 
+    public void Set(LanvaLix.Security.User user)
+    {
+        _userContext.Current = new UserProfile(user);
+    }
+
     #endregion --> Public
 }

@@ -1,5 +1,6 @@
 using System.Reflection;
 using Pelberia.Baseball.App;
+using Pelberia.Baseball.Data;
 using Pelberia.Baseball.Data.Offline;
 using Pelberia.Baseball.Data.Provider;
 using Pelberia.Baseball.Model;
@@ -46,5 +47,69 @@ public class ApplicationControllerTests
         Assert.Equal(1, ((Refused)(object)auth).RefreshTokenCleared);
         Assert.Null(controller.State.Current.User);
         Assert.True(controller.IsLoginEnabled);
+    }
+
+    // The identity server signs in the analyst, then another account.
+    public class Accounts : DispatchProxy
+    {
+        public readonly List<User> Users = [new(new("u1", 1), "analyst", new("t1", 1)), new(new("u2", 2), "coach", new("t1", 1))];
+        public int Logins, Logouts;
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
+        {
+            "Login" => Task.FromResult<(User user, bool offline)>((Users[Math.Min(Logins++, 1)], false)),
+            "Logout" => Task.FromResult(++Logouts > 0),
+            _ => Empty(method.ReturnType),
+        };
+    }
+
+    // The data provider, configured for a user online or offline.
+    public class Configured : DispatchProxy
+    {
+        public readonly List<(string? user, bool offline)> Calls = [];
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            if (method!.Name == "Configure") Calls.Add(((args![0] as User)?.Username, (bool)args[1]!));
+            return Empty(method.ReturnType);
+        }
+    }
+
+    // The offline state file's folder.
+    public class StateFolder : DispatchProxy
+    {
+        public string Folder = "";
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            method!.Name == "get_AppOfflineStateFolder" ? Folder : Empty(method.ReturnType);
+    }
+
+    static object? Empty(Type type) =>
+        type == typeof(Task) ? Task.CompletedTask
+        : type == typeof(Task<bool>) ? Task.FromResult(true)
+        : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+
+    // Signed in online, the app goes offline when the offline state file says so; going online again
+    // under another account fails the switch, signs that account out and configures the data for
+    // the signed-in user offline again.
+    [Fact]
+    public async Task Going_online_under_another_account_stays_offline_over_the_users_data()
+    {
+        var auth = DispatchProxy.Create<IBaseballAuthenticationService, Accounts>();
+        var accounts = (Accounts)(object)auth;
+        var data = DispatchProxy.Create<IBaseballDataProvider, Configured>();
+        var configuration = DispatchProxy.Create<IOfflineConfiguration, StateFolder>();
+        var folder = ((StateFolder)(object)configuration).Folder = Directory.CreateTempSubdirectory().FullName;
+        using var controller = new ApplicationController(new Lazy<IBaseballDataProvider>(() => data), auth, configuration);
+        async Task Until(Func<bool> done) { for (var i = 0; i < 200 && !done(); i++) await Task.Delay(50); }
+
+        await controller.Login(false, Task.FromResult);
+        new OfflineSessionState("u1", "analyst", OfflineDataMode.ForcedOffline).Save(folder);
+        await Until(() => controller.State.Current.Offline);
+        new OfflineSessionState("u1", "analyst", OfflineDataMode.ForcedOnline).Save(folder);
+        await Until(() => accounts.Logins == 2 && !controller.State.Current.SwitchingToCloud);
+
+        Assert.Equal(1, accounts.Logouts);
+        Assert.Equal("analyst", controller.State.Current.User!.Username);
+        Assert.True(controller.State.Current.Offline);
+        Assert.Equal([("analyst", false), ("analyst", true), ("analyst", true)], ((Configured)(object)data).Calls);
+        Directory.Delete(folder, true);
     }
 }
