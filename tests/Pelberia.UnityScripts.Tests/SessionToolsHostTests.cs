@@ -61,6 +61,30 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("scrolled 0 px, typed \"harbor.example/manuals\""), 2f));
         }
 
+        [Fact]
+        public void TheIotButtonListsTheDevicesAndADevicesDataPointsAndTheScreenshotIsUploadedUnderItsName()
+        {
+            ProcedureHostTests.StartSavedSpace("OPEN", 3, "Pump");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WristMenu/Main/Iot").StartsWith("Pressed"), 5f));
+            const string devices = "IotDeviceList(Clone)/List/Organization(Clone)/Workspaces/";
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(devices + "IotDeviceEntry(Clone): button \"Pump sensors\""), 5f));
+            ScenePlayer.Execute("press " + devices + "IotDeviceEntry(Clone)");
+            const string points = "IotDataPointList(Clone)/List/Organization(Clone)/Workspaces/IotDataPointEntry(Clone)";
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(points + ": button \"Shaft speed (rpm)\""), 2f));
+            ScenePlayer.Execute($"press {points}[2]");
+            Assert.Contains("IotDataPointList(Clone)/Counter: text \"1 / 10\"", ScenePlayer.ListActiveUi());
+
+            // The screenshot is taken after its countdown and uploaded under the name typed.
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Screenshot");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("ScreenshotUploader(Clone)/Form/Title") != null, 6f));
+            ScenePlayer.Execute("type ScreenshotUploader(Clone)/Form/Title Valve check");
+            ScenePlayer.Execute("press ScreenshotUploader(Clone)/Form/Upload");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Image uploaded\""), 5f));
+            var store = XrBackend.Start().Store;
+            var uploaded = store.All("xrfiles").Single(file => (string)file["originalFileName"] == "Valve check.jpg");
+            store.Remove("xrfiles", (string)uploaded["id"], "id");
+        }
+
         public void Dispose()
         {
             Input.mousePosition = Vector3.zero;

@@ -61,7 +61,7 @@ namespace Pelberia.UnityHost
             new("Managers/ContentNetworkSpawner", "ContentNetworkSpawner"),
             new("Managers/DrawingSystem", "DrawingSystem"),
             new("Managers/DrawingSpawner", "DrawingSpawner"),
-            new("Managers/FunctionManager", "FunctionManager"),
+            new("Managers/FunctionManager", "FunctionManager", ("_screenshotUploadPrefab", new SceneRef("UI2D/Prefabs/ScreenshotUploader"))),
             new("Managers/ContentBoardSync", "ContentBoardSync"),
             new("Managers/AttentionPingManager", "AttentionPingManager"),
             new("Managers/NavigationInput", "NavigationInputBase"),
