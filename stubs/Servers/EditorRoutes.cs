@@ -329,7 +329,12 @@ public static class EditorRoutes
         const string practice = Editor + "/practicesessions";
         app.MapGet(practice + "/GetByEditId/{editId}", (string editId) =>
             Wire.Ok(store.Where("practicesessions", p => (string)p["EditId"] == editId).FirstOrDefault()));
-        Crud(app, store, practice, "practicesessions", Stamp(store, "Owner"), (request, p) => Owned(p, Wire.UserId(request)));
+        // A posted create request is stored as the practice session it makes (its own type name dropped).
+        Crud(app, store, practice, "practicesessions", (request, p) =>
+        {
+            p.Remove("$type");
+            return Stamp(store, "Owner")(request, p);
+        }, (request, p) => Owned(p, Wire.UserId(request)));
 
         const string chat = Editor + "/chatmessages";
         app.MapPost(chat + "/search", async (HttpRequest request) =>

@@ -29,9 +29,11 @@ namespace LanvaLix.Editor
         Report = 2097152,
         Story = 4194304,
         Xml = 8388608,
-        Automatica = 16777216,
-        Interactive = 33554432,
-        Quick = 67108864,
+        // The game edit kinds the timeline's row perspectives are chosen by: the panel names them
+        // Live, Standard and Schedule.
+        Automatica = Live,
+        Interactive = Standard,
+        Quick = Schedule,
         XmpMetadataInPlace = 134217728,
         Timeline = 268435456,
         PlayerClip = 536870912,
@@ -41,7 +43,7 @@ namespace LanvaLix.Editor
         Instance = 16,
         // Edit kinds of another API version that the editor panels test; negative so that they
         // share no bit with the stored and query values above.
-        Live = -2,
+        Live = TeamSourceEdit,  // a team's game timeline (a live game's edit is one while the game runs)
         Standard = -3,
         Schedule = -4,
         Practice = -5,

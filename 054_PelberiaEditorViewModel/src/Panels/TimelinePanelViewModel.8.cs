@@ -63,7 +63,7 @@ IShotChartPanel
         Timeline.UseAutoClock = edit.Data.EditType == EditType.Standard || edit.Data.EditType == EditType.Live && !edit.GetIsLiveGame();
         // Segments and bookmarks are allowed on the edits whose bridge loads and stores them (the
         // team's timelines over their video: team-source and video edits) once no game is live.
-        Timeline.CanHaveSegments = edit.Data.EditType is EditType.Live or EditType.TeamSourceEdit or EditType.Hls && !edit.GetIsLiveGame();
+        Timeline.CanHaveSegments = edit.Data.EditType is EditType.Live or EditType.Hls && !edit.GetIsLiveGame();
         Timeline.CanHaveBookmarks = Timeline.CanHaveSegments;
         await Init(edit).ConfigureAwait(false);
         HasCustomPerspectives = Edit?.Data.EditType is EditType.Schedule or EditType.Standard or EditType.Live;

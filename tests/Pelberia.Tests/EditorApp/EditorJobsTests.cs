@@ -4,6 +4,11 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.VisualTree;
+using LanvaLix.Editor;
+using Pelberia.Editor;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
@@ -88,6 +93,24 @@ public class EditorJobsTests
 
         var calls = editor.Server.Calls;
         Assert.NotNull(RunUntil(() => { lock (calls) return calls.FirstOrDefault(c => c.Method == "Delete" && Equals(c.Args[0], "session1")).Method; }));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A game's timeline (the team's timeline of a game, as the servers give it) opens its Timeline view
+    // with the row perspectives of its kind, the first one chosen, so its rows show the game's events.
+    [AvaloniaFact]
+    public void A_game_timelines_timeline_view_takes_its_row_perspectives()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.TeamSourceEdit) { Title = "Harbor City vs Bayside" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Timeline))!;
+
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.Perspectives.SelectedRowPerspective: not null } t ? t.TimelinePanel : null)!;
+        Assert.Equal(["Classic", "Players"], timeline.Perspectives.RowPerspectives.Select(p => p.Title));
         Assert.Empty(editor.Errors);
     }
 

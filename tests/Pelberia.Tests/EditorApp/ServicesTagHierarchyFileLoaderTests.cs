@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy;
+using Pelberia.Editor.Infrastructure.Services.Sports.Basketball;
+using Pelberia.Editor.ViewModel.Extensions;
 using Pelberia.Editor.ViewModel.Services.Tagging;
 
 namespace Pelberia.Tests.EditorApp;
@@ -35,5 +37,16 @@ public class ServicesTagHierarchyFileLoaderTests
         Assert.Equal("Made", Assert.Single(shot.Tags).Name);
         var sum = Assert.IsType<SumNodeDefinition>(Assert.Single(calculated));
         Assert.Equal(2, sum.SumParts.Single().Multiplier);
+    }
+
+    // The basketball file the repository asks for by name ships with the program: its box score
+    // hierarchy holds the tags a team site publish counts, so a practice edit tagged with them publishes.
+    [Fact]
+    public void The_basketball_hierarchy_file_holds_the_box_score_that_team_site_publishing_counts()
+    {
+        var (hierarchies, _) = TagHierarchyFileLoader.LoadHierarchy("BasketballTagHierarchy.xml");
+
+        var boxScore = Assert.Single(hierarchies.GetBoxScoreHierarchies());
+        Assert.Contains(boxScore.Tags.Flatten(), t => t.Id == BasketballTagHierarchyConstants.TwoFGMNodeId);
     }
 }

@@ -16,10 +16,13 @@ namespace Pelberia.Controls
 
         internal virtual bool IsConform(object item) => _filters.Values.ToArray().All(filter => filter(item));
 
-        /// <summary>Sets the sender's filter, replacing the one it set before.</summary>
+        /// <summary>Sets the sender's filter, replacing the one it set before; a null filter drops it.</summary>
         public void AddOrUpdate(object sender, ItemFilterDelegate filter)
         {
-            _filters[sender] = filter;
+            if (filter == null)
+                _filters.Remove(sender);
+            else
+                _filters[sender] = filter;
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
