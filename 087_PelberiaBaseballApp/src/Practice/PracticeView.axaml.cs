@@ -82,6 +82,9 @@ namespace Pelberia.Baseball.App.Practice
                 _disposables = new CompositeDisposable
                 {
                     ViewModel.SelectSearchItemCommand.Subscribe(_ => autoComplete.Text = null),
+                    // As for the labels: the box's list picks a player or team as the box's selected item.
+                    autoComplete.GetObservable(AutoCompleteBox.SelectedItemProperty).OfType<PracticeSessionSearchItem>()
+                        .Subscribe(item => ViewModel.SelectSearchItemCommand.Execute(item).Subscribe()),
                     Disposable.Create(() => _autoCompleteBehavior.Detach())
                 };
             }

@@ -309,6 +309,22 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Null(practice.SelectedLabel);
     });
 
+    // A team picked from the practice screen's player and team search (its list's pick is the box's selected item)
+    // becomes the screen's team filter.
+    [AvaloniaFact]
+    public Task A_team_picked_from_the_practice_search_is_the_team_filter() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        var team = new Pelberia.Baseball.Model.Games.Team(new Pelberia.Baseball.Model.EntityId("t-northfield", 502), "Northfield College", "Northfield", "NFC");
+
+        view.FindControl<AutoCompleteBox>("autoComplete")!.SelectedItem =
+            new Pelberia.Baseball.Model.Practice.PracticeSessionSearchItem(null, null, team, null, null, default);
+
+        Assert.Same(team, practice.Teams.Selected);
+        practice.Teams.Selected = null;
+    });
+
     // The reports button opens the reports panel: the data panel view over the multi-game reports.
     [AvaloniaFact]
     public Task The_reports_button_opens_the_reports_panel() => SignedIn(async (window, main, router) =>
