@@ -1088,9 +1088,9 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
         }
 
         private void SetPlayersActive(bool activate, params int[] indexes) {
-            foreach (int index in indexes) {
-                // Indexes 0–3 assume State.PlayerStates holds four entries; ElementAt throws
-                // otherwise.
+            // A layout names up to four panes; the side-by-side player has two, and the panes it
+            // lacks are left out.
+            foreach (int index in indexes.Where(i => i < State.PlayerStates.Length)) {
                 AnglePlayerState playerState = State.PlayerStates.ElementAt(index);
                 playerState.IsActive = activate;
                 RawSetActive(index, activate);

@@ -247,6 +247,15 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         _playlistWithPickoffs = new List<IReactiveList<VideoAsset>>(Enumerable.Range(0, playersCount).Select(s => new ReactiveList<VideoAsset>()));
         _playlists = [];
         _filteredDataPanelAssets = [];
+        // Each player's playlist and data panel assets, kept or left out by that side's pickoff choice.
+        for (var i = 0; i < playersCount; i++)
+        {
+            var playerIndex = i;
+            var dataPanelAssets = new ReactiveList<VideoAsset>();
+            _dataPanelAssets.Add(dataPanelAssets);
+            _playlists.Add(_playlistWithPickoffs[i].CreateDerivedCollection(p => p, a => IsPickoffForPlayer(a, playerIndex)));
+            _filteredDataPanelAssets.Add(dataPanelAssets.CreateDerivedCollection(a => a, a => IsPickoffForPlayer(a, playerIndex)));
+        }
 
         // SelectedPlayList and SelectedVideoIndex read the selected side, so they change with it.
         this.WhenAnyValue(vm => vm.SelectedPlayerIndex)
