@@ -102,7 +102,7 @@ public sealed partial class SettingsControl : UserControl
             clearVideoCacheOnCloseYesRadioButton.Content = Master.MessageBoxYes;
             clearVideoCacheOnCloseNoRadioButton.Content = Master.MessageBoxNo;
             clearVideoCacheOnCloseTextBlock.Text = Master.ClearVideoCacheOnClose;
-            diskUsageText.Text = Master.DiskUsage;
+            diskUsageText.Text = Master.DiskUsage + Master.Colon;
         });
     }
 

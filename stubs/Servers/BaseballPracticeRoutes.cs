@@ -110,7 +110,8 @@ public static class BaseballPracticeRoutes
         group.MapPost($"/{path}/bulk/get", async (HttpRequest request) =>
         {
             var ids = Set(await Wire.Body(request));
-            return Wire.Paged(Live(store, collection).Where(d => ids.Contains((string)d["Id"] ?? "")), request);
+            return Wire.Paged(Live(store, collection).Where(d => ids.Contains((string)d["Id"] ?? ""))
+                .Select(d => collection == "baseballpracticeevents" ? WithSession(store, d) : d), request);
         });
         group.MapPost($"/{path}", async (HttpRequest request) =>
             await Wire.Body(request) is JObject item ? Wire.Ok(store.Add(collection, Owned(store, request, item))["Id"]) : Wire.Fail("A record is expected."));
@@ -152,6 +153,19 @@ public static class BaseballPracticeRoutes
 
     internal static IEnumerable<JObject> SessionEvents(Store store, string session) =>
         Live(store, "baseballpracticeevents").Where(e => Id(e["Session"]) == session).OrderBy(e => (int?)e["EventNumInGame"]);
+
+    /// <summary>
+    /// The event with its practice session's record in place of the session's reference, as the events asked for by id
+    /// carry it (its date, teams and league; the events are stored with the session's id alone).
+    /// </summary>
+    private static JObject WithSession(Store store, JObject e)
+    {
+        if (store.Find("practicesessions", Id(e["Session"]) ?? "") is not { } session)
+            return e;
+        var copy = (JObject)e.DeepClone();
+        copy["Session"] = session.DeepClone();
+        return copy;
+    }
 
     /// <summary>The workout groups, each with its practice session's record in place of the session's reference, as the client reads it.</summary>
     private static IEnumerable<JObject> Groups(Store store) => Live(store, "trainingworkoutgroups").Select(g =>
