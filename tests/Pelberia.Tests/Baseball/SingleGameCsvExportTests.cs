@@ -142,4 +142,48 @@ public class SingleGameCsvExportTests
             File.Delete(path);
         }
     }
+
+    // The practice events as the servers give them by id: each event carries its practice session.
+    private sealed class PracticeEvents : IPracticeSessionEventsDataService
+    {
+        public Task<IEnumerable<global::LanvaLix.Baseball.Practice.PracticeEventEntity>> GetById(IEnumerable<string> ids, CancellationToken cancellation = default) =>
+            Task.FromResult(ids.Select(id => new global::LanvaLix.Baseball.Practice.PracticeEventEntity
+            {
+                Id = id, EventType = EventType.Pitch, EventNumInGame = 1,
+                Session = new global::LanvaLix.Baseball.Practice.PracticeSession
+                {
+                    Id = "s" + id, Type = global::LanvaLix.Baseball.Practice.PracticeSessionType.Bullpen, Date = new DateTime(2025, 3, id == "e1" ? 12 : 10),
+                    League = new global::LanvaLix.MonikerRef { Id = "l", Name = "College" },
+                    AwayTeam = new global::LanvaLix.Sport.TeamRef { Id = "n", Name = "Northfield" }, HomeTeam = new global::LanvaLix.Sport.TeamRef { Id = "n", Name = "Northfield" },
+                },
+            }));
+    }
+
+    // The multi-practice export writes the chart's pitches with their session's date, type, league and teams, session by session.
+    [Fact]
+    public async Task MultiPracticeRowsNameTheirSessionsDateTypeLeagueAndTeams()
+    {
+        var filter = DataFilter.CreateNew(DataFilterTests.DbConstants(), DataSourceType.Server, DataFilterMode.MultiPractice);
+        filter.MainPlayerFilter.BeginEdit();
+        (filter.MainPlayerFilter.PlayerId, filter.MainPlayerFilter.Name) = (new EntityId("p", 9), "Cole Walsh");
+        var chart = new ZoneSprayChart(null!, filter, default, DataPanelReports.Count, true, true);
+        chart.AllPitches.AddRange(new[] { "e1", "e2" }.Select(id => FakeOf.Create<IAtBatEventEx>(("IsVisible", true), ("AtBatEvent.Id", new EntityId(id)))));
+        var view = FakeOf.Create<IMultiVisualizationViewModel>(("DataService", FakeOf.Create<IDataService>(("PracticeSessionEvents", new PracticeEvents()))),
+            ("CsvExportHelper", new CsvExportHelper()), ("NotificationService", DispatchProxy.Create<INotificationService, Answered>()), ("Model", chart));
+        var exporter = new MultiGameCsvExporter(FakeOf.Create<IWindowWrapper>(), view, MultiGameCsvExportType.Events);
+        var path = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid()}.csv");
+        try
+        {
+            await exporter.ExportToCsvFile(path);
+
+            using var csv = new CsvReader(new StreamReader(path), CultureInfo.InvariantCulture);
+            var rows = csv.GetRecords<dynamic>().Cast<IDictionary<string, object>>().ToArray();
+            Assert.Equal(new[] { "2025-03-10 Bullpen College Northfield Northfield", "2025-03-12 Bullpen College Northfield Northfield" },
+                rows.Select(r => $"{r["practiceDate"]} {r["practiceType"]} {r["leagueName"]} {r["awayTeam"]} {r["homeTeam"]}"));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }

@@ -112,4 +112,38 @@ public class ApplicationControllerTests
         Assert.Equal([("analyst", false), ("analyst", true), ("analyst", true)], ((Configured)(object)data).Calls);
         Directory.Delete(folder, true);
     }
+
+    // The identity server can't be reached (its discovery document fails to load).
+    public class Unreachable : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
+        {
+            "Login" => Task.FromException<bool>(new InvalidOperationException("Error loading discovery document")),
+            "InterceptRefresh" => System.Reactive.Disposables.Disposable.Empty,
+            _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
+        };
+    }
+
+    // Remembered and without the servers, the user kept in the local store signs in offline if he is an administrator.
+    [Theory]
+    [InlineData(global::LanvaLix.Security.UserType.Admin, true)]
+    [InlineData(global::LanvaLix.Security.UserType.Standard, false)]
+    public async Task Only_an_administrator_signs_in_offline_over_his_local_store(global::LanvaLix.Security.UserType type, bool signsIn)
+    {
+        var kept = new global::LanvaLix.Security.User { Id = "u-admin", Iid = 9, Username = "admin", Type = type, Scope = [], Team = new global::LanvaLix.Sport.TeamRef { Id = "t1", Iid = 1 } };
+        var auth = new OfflineBaseballAuthenticationService(DispatchProxy.Create<IAuthenticationService, Unreachable>(),
+            Pelberia.Tests.Baseball.FakeOf.Create<Pelberia.Client.ISynergyClient>(),
+            Pelberia.Tests.Baseball.FakeOf.Create<ISecurityDataProvider>(("Local.GetMeUser", Task.FromResult(kept))),
+            Pelberia.Tests.Baseball.FakeOf.Create<ITeamDataProvider>(),
+            Pelberia.Tests.Baseball.FakeOf.Create<IOfflineBaseballAuthenticationServiceUserContext>());
+
+        if (!signsIn)
+        {
+            await Assert.ThrowsAsync<LoginFailedException>(() => auth.Login(true));
+            return;
+        }
+        var (user, offline) = await auth.Login(true);
+        Assert.True(offline);
+        Assert.Equal(("admin", UserRole.Administrator), (user.Username, user.Role));
+    }
 }

@@ -367,6 +367,11 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(panel.Bounds.Height > 0);
         Assert.True(settings.IsOpened);
         Assert.NotNull(settings.SelectedVideoQuality);
+        // The cache's disk use reads as its label, a colon and then the size, apart.
+        var diskUsage = panel.FindControl<TextBlock>("diskUsageText")!;
+        var row = (StackPanel)diskUsage.Parent!;
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.DiskUsage + ":", diskUsage.Text);
+        Assert.True(row.Children[1].Bounds.X > diskUsage.Bounds.Right);
         settings.CancelCommand.Execute(null);
         await Until(() => !panel.IsEffectivelyVisible);
         Assert.False(settings.IsOpened);
