@@ -69,9 +69,10 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // A text slide added to an open edit's playlist shows its order in the # cell and its title in the Title cell.
+    // A text slide added to an open edit's playlist shows its order in the # cell, without the error mark, its
+    // title in the Title cell and its duration in the Duration cell, among the playlist's further columns.
     [AvaloniaFact]
-    public void A_playlist_row_shows_its_order_and_title()
+    public void A_playlist_row_shows_its_order_title_and_duration()
     {
         using var editor = SignedIn();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
@@ -92,6 +93,10 @@ public class EditorJobsTests
         var added = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>()
             .FirstOrDefault(r => r.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "Zone press")))!;
         Assert.Equal("1", added.GetVisualDescendants().OfType<TextBlock>().Single(t => t.Name == "orderText").Text);
+        Assert.False(added.GetVisualDescendants().OfType<Control>().Single(c => c.Name == "mediaErrorIcon").IsVisible);
+        Assert.Equal(new[] { "Chat", "Text Overlay", "Duration" }, playlist.Columns.Select(c => c.Header as string)
+            .Where(h => h is "Chat" or "Text Overlay" or "Duration"));
+        Assert.Matches(@"\d", ((TextBlock)playlist.Columns.Single(c => c.Header as string == "Duration").GetCellContent(added)!).Text);
         // The edit's clip count follows a second later.
         var calls = editor.Server.Calls;
         Assert.NotNull(RunUntil(() => { lock (calls) return calls.SelectMany(c => c.Args).OfType<IEnumerable<global::LanvaLix.Editor.CustomerEdit>>().SelectMany(e => e).FirstOrDefault(e => e.ClipCount == 1); }));
