@@ -328,6 +328,22 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Null(practice.SelectedLabel);
     });
 
+    // A team picked from the practice screen's player and team search (its list's pick is the box's selected item)
+    // becomes the screen's team filter.
+    [AvaloniaFact]
+    public Task A_team_picked_from_the_practice_search_is_the_team_filter() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        var team = new Pelberia.Baseball.Model.Games.Team(new Pelberia.Baseball.Model.EntityId("t-northfield", 502), "Northfield College", "Northfield", "NFC");
+
+        view.FindControl<AutoCompleteBox>("autoComplete")!.SelectedItem =
+            new Pelberia.Baseball.Model.Practice.PracticeSessionSearchItem(null, null, team, null, null, default);
+
+        Assert.Same(team, practice.Teams.Selected);
+        practice.Teams.Selected = null;
+    });
+
     // The reports button opens the reports panel: the data panel view over the multi-game reports.
     [AvaloniaFact]
     public Task The_reports_button_opens_the_reports_panel() => SignedIn(async (window, main, router) =>
@@ -367,6 +383,11 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(panel.Bounds.Height > 0);
         Assert.True(settings.IsOpened);
         Assert.NotNull(settings.SelectedVideoQuality);
+        // The cache's disk use reads as its label, a colon and then the size, apart.
+        var diskUsage = panel.FindControl<TextBlock>("diskUsageText")!;
+        var row = (StackPanel)diskUsage.Parent!;
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.DiskUsage + ":", diskUsage.Text);
+        Assert.True(row.Children[1].Bounds.X > diskUsage.Bounds.Right);
         settings.CancelCommand.Execute(null);
         await Until(() => !panel.IsEffectivelyVisible);
         Assert.False(settings.IsOpened);

@@ -4,6 +4,11 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.VisualTree;
+using LanvaLix.Editor;
+using Pelberia.Editor;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Events;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
@@ -103,6 +108,72 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Create Link on a row of the Timelines list shows the edit's invite URL.
+    [AvaloniaFact]
+    public void Create_link_on_a_timelines_row_shows_the_edits_invite_url()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
+
+        panel.CreateLinkCommand.Execute(null);
+
+        var link = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ShareURLDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("Create Link - Practice reel", link.Title);
+        Assert.Contains("=", link.Url);
+        Assert.Empty(editor.Errors);
+    }
+
+    // Ctrl+D in an open edit's playlist duplicates the selected clip (here a text slide the A hot key added).
+    [AvaloniaFact]
+    public void Ctrl_D_in_an_open_edits_playlist_duplicates_the_selected_clip()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => panel.ItemsProxy.OfType<CustomerClipRowBaseViewModel>().SingleOrDefault())!;
+        panel.SelectedItems.Add(slide);
+
+        editor.Window.KeyPressQwerty(PhysicalKey.D, RawInputModifiers.Control);
+
+        Assert.NotNull(RunUntil(() => panel.ItemsProxy.OfType<CustomerClipRowBaseViewModel>().Count() == 2 ? panel : null));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A media clip plays the file stored as its file source (here the servers' copy): its row gives that file's place in the video cache.
+    [AvaloniaFact]
+    public void A_media_clip_plays_its_file_source_from_the_video_cache()
+    {
+        using var editor = SignedIn();
+        var clip = new Pelberia.Data.CustomerClipState(new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip
+            {
+                Title = "Drill", Timings = new global::LanvaLix.Editor.ClipTimings(),
+                MediaSources = [new global::LanvaLix.Editor.MediaSource { MediaIdentifier = "http://localhost/delivery/a1/drill.mp4", SourceType = global::LanvaLix.Editor.MediaSourceType.File }]
+            },
+            Tags = []
+        });
+
+        var row = Assert.IsType<MediaClipRowViewModel>(Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.IPlaylistRowFactory>().Create(clip, null));
+
+        var cache = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().LocalVideoCache;
+        Assert.Equal(Path.Combine(cache, "drill.mp4"), row.GetMediaPath());
+        Assert.Empty(editor.Errors);
+    }
+
     // The program signed in, its new user's notice closed and the custom edits shown.
     // Deleting a timeline published to the team site asks the delete-published dialog, whose Also unpublish
     // deletes the timeline's practice session on the server.
@@ -122,6 +193,24 @@ public class EditorJobsTests
 
         var calls = editor.Server.Calls;
         Assert.NotNull(RunUntil(() => { lock (calls) return calls.FirstOrDefault(c => c.Method == "Delete" && Equals(c.Args[0], "session1")).Method; }));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A game's timeline (the team's timeline of a game, as the servers give it) opens its Timeline view
+    // with the row perspectives of its kind, the first one chosen, so its rows show the game's events.
+    [AvaloniaFact]
+    public void A_game_timelines_timeline_view_takes_its_row_perspectives()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.TeamSourceEdit) { Title = "Harbor City vs Bayside" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Timeline))!;
+
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.Perspectives.SelectedRowPerspective: not null } t ? t.TimelinePanel : null)!;
+        Assert.Equal(["Classic", "Players"], timeline.Perspectives.RowPerspectives.Select(p => p.Title));
         Assert.Empty(editor.Errors);
     }
 
