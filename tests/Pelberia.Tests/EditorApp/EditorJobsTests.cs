@@ -211,6 +211,8 @@ public class EditorJobsTests
 
         var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.Perspectives.SelectedRowPerspective: not null } t ? t.TimelinePanel : null)!;
         Assert.Equal(["Classic", "Players"], timeline.Perspectives.RowPerspectives.Select(p => p.Title));
+        // The timeline is loaded before the program is closed.
+        Assert.NotNull(RunUntil(() => timeline.IsLoading ? null : timeline));
         Assert.Empty(editor.Errors);
     }
 
@@ -244,7 +246,7 @@ public class EditorJobsTests
 
         bool EditsShow() => dialog.GetVisualDescendants().OfType<DataGridRow>()
             .Any(r => r.IsVisible && r.DataContext is Pelberia.Editor.Model.Configuration.AppAction { HotkeySection: "Edits" });
-        Assert.True(EditsShow());
+        Assert.NotNull(RunUntil(() => EditsShow() ? header : null));
 
         var arrow = expander.TranslatePoint(new Point(10, expander.Bounds.Height / 2), dialog)!.Value;
         dialog.MouseDown(arrow, MouseButton.Left);
