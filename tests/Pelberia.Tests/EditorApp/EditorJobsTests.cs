@@ -121,6 +121,49 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Send and Export on a row of the Timelines list open the share and export dialogs for its edit.
+    [AvaloniaFact]
+    public void Send_and_export_on_a_timelines_row_open_their_dialogs()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
+
+        panel.SendEditCommand.Execute(null);
+        // The test server's team has no other member, which the share service says.
+        var send = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!;
+        Assert.Equal("Edit Sharing", send.Title);
+        send.GoBack();
+
+        panel.ExportCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A clip's tooltip in the Sequencer and Timeline views shows the clip, by the app's template for it.
+    [AvaloniaFact]
+    public void A_clips_tooltip_shows_its_title_and_comments()
+    {
+        var app = new Pelberia.Editor.Avalonia.App();
+        app.Initialize();
+        var tip = new Pelberia.Editor.ViewModel.Timeline.ToolTipIncidentViewModel(new Pelberia.Editor.ViewModel.Model.CustomerClipTooltipData
+        {
+            IncidentTitle = "3",
+            Comments = "Fast break",
+        });
+        var template = app.DataTemplates.First(t => t.Match(tip));
+        var window = new Window { Content = template.Build(tip), DataContext = tip };
+        window.Show();
+        window.UpdateLayout();
+
+        var texts = window.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text).ToList();
+        window.Close();
+        Assert.Equal(["Clip 3", "Fast break"], texts);
+    }
+
     // Ctrl+D in an open edit's playlist duplicates the selected clip (here a text slide the A hot key added).
     [AvaloniaFact]
     public void Ctrl_D_in_an_open_edits_playlist_duplicates_the_selected_clip()
