@@ -15,22 +15,12 @@ namespace Pelberia.Tests
     /// Each test leaves Avalonia's queue of controls awaiting their Loaded event empty: a control left
     /// in it waits on the test's dispatcher, which goes with the test, and while it waits no control
     /// of a later test is queued to the new one (a window never loaded, so its view model was never
-    /// activated). The Editor grids' throttled column re-apply waits on the dispatcher too (the
-    /// behaviors' own scheduler hook), so it never runs on a pool thread once its test has ended
-    /// (it read a grid from there: the test host crashed, or a later window was never laid out).
+    /// activated).
     /// </summary>
     public sealed class FreshLoadedQueueAttribute : BeforeAfterTestAttribute
     {
         private static readonly MethodInfo Reset = typeof(Avalonia.Controls.Control)
             .GetMethod("ResetLoadedQueueForUnitTests", BindingFlags.NonPublic | BindingFlags.Static)!;
-
-        static FreshLoadedQueueAttribute()
-        {
-            foreach (var behavior in new[] { typeof(Pelberia.Editor.View.Behaviors.PersistingColumnsPositionDataGridBehavior), typeof(Pelberia.Editor.View.Behaviors.PersistingColumnsVisibilityDataGridBehavior) })
-            {
-                behavior.GetProperty("ApplyRequestThrottleScheduler", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, Avalonia.ReactiveUI.AvaloniaScheduler.Instance);
-            }
-        }
 
         public override void After(MethodInfo methodUnderTest) => Reset.Invoke(null, null);
     }

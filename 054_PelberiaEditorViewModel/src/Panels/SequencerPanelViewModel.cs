@@ -192,8 +192,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             IsScrubbingInContentAllowed = false
         };
 
-        // The sequencer opens fitted to the view's width, as the edit's Timeline view does.
-        this.Timeline.Timing.ScaleMode = ScaleMode.AutoScale;
+        this.Timeline.Timing.ScaleMode = ScaleMode.NoMarkerLines;
         this.Timeline.IncidentBorders = BorderSides.None;
 
         ShotChart = shotChart;
