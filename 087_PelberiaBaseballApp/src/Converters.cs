@@ -963,7 +963,7 @@ public static partial class Converters
 
 	public static IValueConverter StringsFormatCountInCell { get; } = new FuncValueConverter<object, string>(v => string.Format(CountOf, v));
 
-	public static IValueConverter BasicStatsReportRowsPitchTypeName { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
+	public static IValueConverter BasicStatsReportRowsPitchTypeName { get; } = new FuncValueConverter<Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS, string>(v => Enum.TryParse(v.ToString(), out PitchType pt) ? Localization.Localize(pt, false) : v.ToString());
 	public static IValueConverter BasicStatsReportRowsPitchTypeNameTabul { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
 
 	public static IValueConverter BasicStatsReportRowsPitchResultName { get; } = new FuncValueConverter<PitchResult, string>(v => Localization.Localize(v));

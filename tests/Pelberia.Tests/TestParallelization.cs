@@ -22,6 +22,26 @@ namespace Pelberia.Tests
         private static readonly MethodInfo Reset = typeof(Avalonia.Controls.Control)
             .GetMethod("ResetLoadedQueueForUnitTests", BindingFlags.NonPublic | BindingFlags.Static)!;
 
+        private static readonly System.Type MediaContext = typeof(Avalonia.Visual).Assembly.GetType("Avalonia.Media.MediaContext")!;
+        private static readonly FieldInfo MediaContextDispatcher = MediaContext.GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)!;
+        private static readonly PropertyInfo Locator = typeof(Avalonia.AvaloniaLocator).GetProperty("CurrentMutable", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)!;
+        private static readonly FieldInfo UIThread = typeof(Avalonia.Threading.Dispatcher).GetField("s_uiThread", BindingFlags.NonPublic | BindingFlags.Static)!;
+
+        /// <summary>
+        /// A media context made while no test's locator scope was open (a control touched between two
+        /// tests) stays in the locator that each test's own falls back on, and posts its renders, and
+        /// so every layout pass, to a dispatcher gone with its test: no later window's new page was
+        /// ever laid out. Each test whose media context is not of its own dispatcher gets a new one.
+        /// </summary>
+        public override void Before(MethodInfo methodUnderTest)
+        {
+            var locator = Locator.GetValue(null)!;
+            var context = locator.GetType().GetMethod("GetService", new[] { typeof(System.Type) })!.Invoke(locator, new object[] { MediaContext });
+            if (context == null || MediaContextDispatcher.GetValue(context) == UIThread.GetValue(null)) return;
+            var bind = locator.GetType().GetMethod("Bind")!.MakeGenericMethod(MediaContext).Invoke(locator, null)!;
+            bind.GetType().GetMethod("ToConstant")!.MakeGenericMethod(MediaContext).Invoke(bind, new object?[] { null });
+        }
+
         public override void After(MethodInfo methodUnderTest) => Reset.Invoke(null, null);
     }
 }

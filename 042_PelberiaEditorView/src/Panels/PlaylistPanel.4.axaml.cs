@@ -96,9 +96,9 @@ namespace Pelberia.Editor.View.Panels
                 // icons, indicators and corner marker are drawn over it.
                 var content = new Grid();
                 root.Children.Add(content);
-                // The cell-wide tooltip shows the same ErrorMessage that switches on the error
+                // The cell-wide tooltip shows the same MediaSyncError that switches on the error
                 // marker, so hovering a failed row explains the failure.
-                content.Bind(ToolTip.TipProperty, new Binding("ErrorMessage"));
+                content.Bind(ToolTip.TipProperty, new Binding("MediaSyncError"));
 
                 // Download progress
                 var progressDownload = new ProgressBar { Name = "progressDownload" };
@@ -191,7 +191,7 @@ namespace Pelberia.Editor.View.Panels
                     Converter = this.FindResource("MatchingEnumToBoolConverter") as IValueConverter,
                     ConverterParameter = MediaSyncJobState.Canceled
                 });
-                errorVisibility.Bindings.Add(new Binding("ErrorMessage")
+                errorVisibility.Bindings.Add(new Binding("MediaSyncError")
                 {
                     Converter = this.FindResource("ValueNotNullToBoolConverter") as IValueConverter
                 });

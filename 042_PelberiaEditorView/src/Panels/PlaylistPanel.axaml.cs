@@ -79,6 +79,23 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
             VerticalAlignment = VerticalAlignment.Stretch,
             VerticalContentAlignment = VerticalAlignment.Center
         });
+        // The further columns' cells, as the left-out markup draws them: a trimmed text of the row's
+        // value (the time columns through the duration converters of Playlist.Panel.axaml, In and Out
+        // Point as PlaylistPanel.axaml's InPointTemplate and OutPointTemplate, the text overlay as
+        // PlaylistPanel.2.axaml's), and text boxes to edit them, read-only where the row says so.
+        var durationWithZeros = new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DefaultValue = Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter.DefaultValueType.Zeros };
+        var duration = new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DefaultValue = Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter.DefaultValueType.Empty };
+        Resources["ChatCellTemplate"] = TextCellTemplate("LastMessageText", null);
+        Resources["TextOverlayCellTemplate"] = TextCellTemplate("SimpleTextOverlay", null);
+        Resources["TextOverlayEditingCellTemplate"] = EditingCellTemplate("IsSlide");
+        Resources["DurationCellTemplate"] = TextCellTemplate("Duration", durationWithZeros);
+        Resources["DurationEditingCellTemplate"] = EditingCellTemplate("DurationIsReadOnly");
+        Resources["InPointCellTemplate"] = TextCellTemplate("InPointTime", duration);
+        Resources["InPointEditingCellTemplate"] = EditingCellTemplate(null);
+        Resources["OutPointCellTemplate"] = TextCellTemplate("OutPointTime", duration);
+        Resources["OutPointEditingCellTemplate"] = EditingCellTemplate(null);
+        Resources["MediaInPointCellTemplate"] = TextCellTemplate("MediaInPointTime", duration);
+        Resources["MediaOutPointCellTemplate"] = TextCellTemplate("MediaOutPointTime", duration);
 
         InitializeStyles();
 
@@ -157,6 +174,39 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         NameScope.SetNameScope(this, nameScope);
         nameScope.Complete();
     }
+
+    private global::Avalonia.Markup.Xaml.Templates.DataTemplate TextCellTemplate(string path, global::Avalonia.Data.Converters.IValueConverter? converter) =>
+        CodeDataTemplate.Of<CustomerClipRowBaseViewModel>(() =>
+        {
+            var textBlock = new TextBlock
+            {
+                Margin = (Thickness)FindStaticResource("DataGridTextColumnCellTextBlockMargin"),
+                VerticalAlignment = VerticalAlignment.Center,
+                IsHitTestVisible = false,
+                TextTrimming = global::Avalonia.Media.TextTrimming.CharacterEllipsis,
+                [!TextBlock.TextProperty] = new Binding(path) { Converter = converter, Mode = BindingMode.OneWay }
+            };
+            return textBlock;
+        });
+
+    // The column binds the box's text to the row's value; readOnlyPath names the row's member that
+    // makes it read-only.
+    private static global::Avalonia.Markup.Xaml.Templates.DataTemplate EditingCellTemplate(string? readOnlyPath) =>
+        CodeDataTemplate.Of<CustomerClipRowBaseViewModel>(() =>
+        {
+            var textBox = new TextBox
+            {
+                Classes = { "ToolTipValidationError" },
+                Padding = new Thickness(5, 0, 5, 0),
+                VerticalAlignment = VerticalAlignment.Stretch,
+                VerticalContentAlignment = VerticalAlignment.Center
+            };
+            if (readOnlyPath != null)
+            {
+                textBox.Bind(TextBox.IsReadOnlyProperty, CreateCellBinding("DataContext." + readOnlyPath));
+            }
+            return textBox;
+        });
 
     private void InitializePlaylistGrid(NameScope nameScope)
     {

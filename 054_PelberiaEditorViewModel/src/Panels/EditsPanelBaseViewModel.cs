@@ -36,6 +36,10 @@ using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 using LanvaLix.Editor;
 using System.Reactive.Disposables;
+using Pelberia.Editor.Model.Content.Interfaces;
+using Pelberia.Editor.Services.Sports;
+using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
+using Pelberia.Editor.ViewModel.Services.Export;
 
 namespace Pelberia.Editor.ViewModel.Panels;
 
@@ -107,7 +111,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         OpenMatrixCommand = new AsyncCommand(DoOpenMatrix, () => HasSelection);
         SendEditCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Send), () => IsSingleSelectedItem);
         CreateLinkCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Link), () => IsSingleSelectedItem);
-        ExportCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Export), () => IsSingleSelectedItem);
+        ExportCommand = new AsyncCommand(DoExport, () => IsSingleSelectedItem);
         PrintEditCommand = MvvmManager.CreateCommand(DoPrintEdit, () => HasSelection);
 
         // Edit writes of any panel reach the list: added edits become rows, deleted ones leave it,
@@ -461,28 +465,31 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     }
 
     /// <summary>
-    /// A link to the edit is asked of the share service, as an edit panel asks it for its edit; send
-    /// and export are done by the panel that shows the edit, found by the edit's panel descriptor.
+    /// A link to the edit and its sending are asked of the share service, as an edit panel asks it
+    /// for its edit.
     /// </summary>
     private void RequestShare(ShareEditRequestEventArgs.OperationType type)
     {
         var edit = SelectedItem!.GetModel();
-        if (type == ShareEditRequestEventArgs.OperationType.Link)
-        {
-            EventManager.GetEvent<ShareContentEvent>().Publish(new ShareContentViaEmailEventArgs().AddEdit(edit.Data.Id, edit.Data.Title));
-            return;
-        }
+        ShareContentEventArgs args = type == ShareEditRequestEventArgs.OperationType.Link
+            ? new ShareContentViaEmailEventArgs()
+            : new ShareContentViaSynergyEventArgs();
+        EventManager.GetEvent<ShareContentEvent>().Publish(args.AddEdit(edit.Data.Id, edit.Data.Title));
+    }
 
-        var descriptor = new PanelDescriptor(Placement)
-        {
-            Id = edit.GetHashCode(),
-            EditType = edit.Data.EditType,
-            PlaylistType = new PlaylistType()
-        };
-        ShareEditRequestEventArgs args = type == ShareEditRequestEventArgs.OperationType.Export
-            ? new ExportEditRequestEventArgs(descriptor, type, false)
-            : new ShareEditRequestEventArgs(descriptor, type);
-        EventManager.Raise<ShareEditRequestEvent, ShareEditRequestEventArgs>(args);
+    /// <summary>
+    /// The edit's clips are handed to the export dialog with the list's export collector, as an edit
+    /// panel hands its own.
+    /// </summary>
+    private async Task DoExport()
+    {
+        var edit = SelectedItem!.GetModel();
+        var clips = (await DataProvider.Clips.GetClips(edit.Data.Id)).OrderBy(x => x.Data.CustomerClip.Order).ToList();
+        var rowFactory = DependencyResolver.Get<IPlaylistRowFactory>();
+        var collector = new EditsPanelExportCollector(edit.Data, clips.Select(c => rowFactory.Create(c, edit)).OfType<IExportContent>().ToList(),
+            DependencyResolver.Get<IHyperManagerService>());
+        EventManager.Raise<ExportEditEvent, ExportEditEventArgs>(new ExportEditEventArgs(edit, clips.Select(c => c.Data).ToList(), null,
+            collector, new PlaylistType(), PlaylistViewsProvider.GetView(User, edit.Data.EditType), !collector.IsAnyClipSelected()));
     }
 
     private void DoPrintEdit()

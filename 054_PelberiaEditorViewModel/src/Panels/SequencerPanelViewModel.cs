@@ -192,7 +192,8 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             IsScrubbingInContentAllowed = false
         };
 
-        this.Timeline.Timing.ScaleMode = ScaleMode.NoMarkerLines;
+        // The sequencer opens fitted to the view's width, as the edit's Timeline view does.
+        this.Timeline.Timing.ScaleMode = ScaleMode.AutoScale;
         this.Timeline.IncidentBorders = BorderSides.None;
 
         ShotChart = shotChart;

@@ -12,6 +12,7 @@ using Avalonia.Controls.Metadata;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data.Converters;
 using Avalonia.Data.Core.Plugins;
+using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.LogicalTree;
 using Avalonia.Markup.Xaml;
@@ -56,6 +57,8 @@ namespace Pelberia.Baseball.App.DataFilters
         private IDisposable _disposable;
         private Popup _popup;
         private string _lastSelection;
+        private bool _pointerPressed;
+        private bool _closeOnRelease;
 
         public PlayerFilterView(): base()
         {
@@ -116,6 +119,16 @@ namespace Pelberia.Baseball.App.DataFilters
             autoCompleteControl.AsyncPopulator = PopulateAsync;
 
             autoCompleteControl.SelectionChanged += AutoCompleteControlOnSelectionChanged;
+            autoCompleteControl.AddHandler(PointerPressedEvent, (_, _) => _pointerPressed = true, RoutingStrategies.Tunnel, true);
+            autoCompleteControl.AddHandler(PointerReleasedEvent, (_, _) =>
+            {
+                _pointerPressed = false;
+                if (_closeOnRelease)
+                {
+                    _closeOnRelease = false;
+                    CloseAfterSelection();
+                }
+            }, RoutingStrategies.Tunnel, true);
 
             var cd = new CompositeDisposable();
             _disposable = cd;
@@ -235,7 +248,17 @@ namespace Pelberia.Baseball.App.DataFilters
             // Must run before the text is cleared, or null would be stored instead of the chosen text.
             // The text is cleared and the list closed after the selection has reached the view model:
             // clearing the text clears the box's selected item, which the binding would pass on instead.
+            // A result picked by the pointer closes the list once the button is released over it: closed between
+            // press and release, the list kept the pointer, and the next click anywhere went to it.
             _lastSelection = autoCompleteControl.Text;
+            if (_pointerPressed)
+                _closeOnRelease = true;
+            else
+                CloseAfterSelection();
+        }
+
+        private void CloseAfterSelection()
+        {
             Avalonia.Threading.Dispatcher.UIThread.Post(() =>
             {
                 ClearAfterSearchFinish();

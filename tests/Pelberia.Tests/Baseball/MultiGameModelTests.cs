@@ -62,6 +62,19 @@ public class MultiGameModelTests
         Assert.Equal((0, 0), (velocity.Score.Away, velocity.Score.Home));
     }
 
+    // A practice session's ball in play lands on the multi-practice spray chart at its at-bat's landing point.
+    [Fact]
+    public void PracticeBallInPlayLandsOnTheSprayChart()
+    {
+        var ball = FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", (object)AtBatEventType.Pitch), ("Result", Pelberia.Baseball.Model.Games.PitchResult.HitIntoPlay),
+            ("AtBat.InningHalf.Inning.Game.SessionType", PracticeSessionType.BattingPractice), ("AtBat.HitFallPositionX", 0.3), ("AtBat.HitFallPositionY", 0.6));
+
+        var eventEx = Pelberia.Baseball.Core.UIModel.MultiPracticeAtBatEventEx.Create(ball);
+
+        Assert.True(eventEx.HasHitFallPosition);
+        Assert.Equal(new Avalonia.Point(0.3, 0.6), eventEx.HitFallPosition);
+    }
+
     // Sign-in refuses a customer, limited or full user who lacks the client's required scope.
     [Fact]
     public void SignInNeedsTheRequiredScopeForCustomerRoles()

@@ -36,4 +36,12 @@ public class GamePickTests
 
         Assert.Equal($"{Pelberia.Baseball.Resources.Core.Master.DayOfWeekShortSat}, {CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(6)} 7", date);
     }
+
+    // A play's title in the video playlist (and a player's later shift) names its half inning by its number.
+    [Fact]
+    public void APlaysHalfInningReadsTopOrBottomAndItsNumber()
+    {
+        Assert.Equal("T3", new UsaLocalizationService().GetInningHalf(Pelberia.Baseball.Model.Games.InningHalfKind.Top, 3));
+        Assert.Equal("B3", new UsaLocalizationService().GetInningHalf(Pelberia.Baseball.Model.Games.InningHalfKind.Bottom, 3));
+    }
 }

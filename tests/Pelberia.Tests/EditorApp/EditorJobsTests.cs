@@ -74,9 +74,10 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // A text slide added to an open edit's playlist shows its order in the # cell and its title in the Title cell.
+    // A text slide added to an open edit's playlist shows its order in the # cell, without the error mark, its
+    // title in the Title cell and its duration in the Duration cell, among the playlist's further columns.
     [AvaloniaFact]
-    public void A_playlist_row_shows_its_order_and_title()
+    public void A_playlist_row_shows_its_order_title_and_duration()
     {
         using var editor = SignedIn();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
@@ -97,6 +98,10 @@ public class EditorJobsTests
         var added = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>()
             .FirstOrDefault(r => r.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "Zone press")))!;
         Assert.Equal("1", added.GetVisualDescendants().OfType<TextBlock>().Single(t => t.Name == "orderText").Text);
+        Assert.False(added.GetVisualDescendants().OfType<Control>().Single(c => c.Name == "mediaErrorIcon").IsVisible);
+        Assert.Equal(new[] { "Chat", "Text Overlay", "Duration" }, playlist.Columns.Select(c => c.Header as string)
+            .Where(h => h is "Chat" or "Text Overlay" or "Duration"));
+        Assert.Matches(@"\d", ((TextBlock)playlist.Columns.Single(c => c.Header as string == "Duration").GetCellContent(added)!).Text);
         // The edit's clip count follows a second later.
         var calls = editor.Server.Calls;
         Assert.NotNull(RunUntil(() => { lock (calls) return calls.SelectMany(c => c.Args).OfType<IEnumerable<global::LanvaLix.Editor.CustomerEdit>>().SelectMany(e => e).FirstOrDefault(e => e.ClipCount == 1); }));
@@ -119,6 +124,49 @@ public class EditorJobsTests
         Assert.Equal("Create Link - Practice reel", link.Title);
         Assert.Contains("=", link.Url);
         Assert.Empty(editor.Errors);
+    }
+
+    // Send and Export on a row of the Timelines list open the share and export dialogs for its edit.
+    [AvaloniaFact]
+    public void Send_and_export_on_a_timelines_row_open_their_dialogs()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
+
+        panel.SendEditCommand.Execute(null);
+        // The test server's team has no other member, which the share service says.
+        var send = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!;
+        Assert.Equal("Edit Sharing", send.Title);
+        send.GoBack();
+
+        panel.ExportCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A clip's tooltip in the Sequencer and Timeline views shows the clip, by the app's template for it.
+    [AvaloniaFact]
+    public void A_clips_tooltip_shows_its_title_and_comments()
+    {
+        var app = new Pelberia.Editor.Avalonia.App();
+        app.Initialize();
+        var tip = new Pelberia.Editor.ViewModel.Timeline.ToolTipIncidentViewModel(new Pelberia.Editor.ViewModel.Model.CustomerClipTooltipData
+        {
+            IncidentTitle = "3",
+            Comments = "Fast break",
+        });
+        var template = app.DataTemplates.First(t => t.Match(tip));
+        var window = new Window { Content = template.Build(tip), DataContext = tip };
+        window.Show();
+        window.UpdateLayout();
+
+        var texts = window.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text).ToList();
+        window.Close();
+        Assert.Equal(["Clip 3", "Fast break"], texts);
     }
 
     // Ctrl+D in an open edit's playlist duplicates the selected clip (here a text slide the A hot key added).
@@ -206,6 +254,8 @@ public class EditorJobsTests
 
         var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.Perspectives.SelectedRowPerspective: not null } t ? t.TimelinePanel : null)!;
         Assert.Equal(["Classic", "Players"], timeline.Perspectives.RowPerspectives.Select(p => p.Title));
+        // The timeline is loaded before the program is closed.
+        Assert.NotNull(RunUntil(() => timeline.IsLoading ? null : timeline));
         Assert.Empty(editor.Errors);
     }
 
@@ -239,7 +289,7 @@ public class EditorJobsTests
 
         bool EditsShow() => dialog.GetVisualDescendants().OfType<DataGridRow>()
             .Any(r => r.IsVisible && r.DataContext is Pelberia.Editor.Model.Configuration.AppAction { HotkeySection: "Edits" });
-        Assert.True(EditsShow());
+        Assert.NotNull(RunUntil(() => EditsShow() ? header : null));
 
         var arrow = expander.TranslatePoint(new Point(10, expander.Bounds.Height / 2), dialog)!.Value;
         dialog.MouseDown(arrow, MouseButton.Left);

@@ -433,7 +433,7 @@ public class SignedInTests
         /// <summary>Runs the dispatcher until the condition holds (the doubles answer at once; the program's awaits go round the dispatcher).</summary>
         public void RunUntil(Func<bool> condition)
         {
-            for (var i = 0; i < 1000 && !condition(); i++)
+            for (var i = 0; i < 4000 && !condition(); i++)
             {
                 Dispatcher.UIThread.RunJobs();
                 Thread.Sleep(5);

@@ -27,6 +27,12 @@ namespace Pelberia.Baseball.Core.UIModel
             {
                 switch (atBatEvent.AtBat.InningHalf.Inning.Game.SessionType)
                 {
+                    // The practice screen's kinds are logged from video, their pitches carrying
+                    // game results and their batted balls the at-bat's landing point.
+                    case Model.Practice.PracticeSessionType.SimGame:
+                    case Model.Practice.PracticeSessionType.BattingPractice:
+                    case Model.Practice.PracticeSessionType.Bullpen:
+                    case Model.Practice.PracticeSessionType.TrainingWorkout:
                     case Model.Practice.PracticeSessionType.Video:
                         {
                             var hasHitFallPosition = PitchResultMapper.IsHit(atBatEvent.Result);
