@@ -8,6 +8,7 @@ using Avalonia.Markup.Xaml.Styling;
 using Avalonia.ReactiveUI;
 using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Pelberia.Editor;
 using Pelberia.Editor.App.AppCode;
 using Pelberia.Editor.Infrastructure.Composition;
@@ -138,6 +139,26 @@ public class PlayerDockingTests : IDisposable
         Assert.False(viewModel.IsSlideMode);
         Assert.False(items["Save slide as template..."].IsVisible);
         canvas.ContextMenu.Close();
+    }
+
+    // A speed chosen in the speed button's flyout moves the flyout slider's thumb to that speed.
+    [AvaloniaFact]
+    public void The_speed_flyouts_slider_thumb_stands_at_the_chosen_speed()
+    {
+        var speed = Player.GetVisualDescendants().OfType<PlaybackSpeedFlyoutButton>().Single();
+        var trigger = speed.FindControl<Button>("TriggerButton")!;
+        trigger.Flyout!.ShowAt(trigger);
+        Dispatcher.UIThread.RunJobs();
+        var flyout = (Control)((Flyout)trigger.Flyout).Content!;
+        var twice = flyout.GetVisualDescendants().OfType<Button>().Single(b => b.CommandParameter is 2.0);
+
+        twice.Command!.Execute(twice.CommandParameter);
+        Dispatcher.UIThread.RunJobs();
+
+        var track = flyout.GetVisualDescendants().OfType<Avalonia.Controls.Primitives.Track>().Single();
+        Assert.Equal("2x", trigger.Content);
+        Assert.Equal(0.6, track.Value, 3);
+        trigger.Flyout.Hide();
     }
 
     // The player's control panel hosts the text overlay bar over the canvas while the canvas's side
