@@ -247,7 +247,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         behaviors.Add(restrictDoubleClickBehavior);
 
         var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.PlayCommand") { Source = gridPlayList });
+        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.RowActivatedCommand") { Source = gridPlayList });
         behaviors.Add(doubleTappedBehavior);
 
         var cellEditEndingTrigger = new EventTriggerBehavior { EventName = "CellEditEnding" };
@@ -263,7 +263,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         behaviors.Add(new EditFirstEditableCellOfSelectedRowOnTab());
 
         var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.PlayCommand") { Source = gridPlayList });
+        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.RowActivatedCommand") { Source = gridPlayList });
         behaviors.Add(enterKeyBehavior);
 
         behaviors.Add(new CancelStopEditingWithValidationErrorsBehavior());

@@ -195,6 +195,38 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A double click on an open edit's playlist row plays its clip in the player (here a text slide the A hot key added).
+    [AvaloniaFact]
+    public void Double_clicking_a_playlist_row_plays_its_clip()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.ContentTitle = "Zone press";
+        dialog.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.Bounds.Width > 0 && r.DataContext is CustomerClipRowBaseViewModel))!;
+        string? loaded = null;
+        using var loads = DependencyResolver.Container.GetService<IEventManager>().GetEvent<MediaPlayerLoadContentEvent>().Subscribe(e => loaded = e.Content?.Title);
+
+        var cell = slide.TranslatePoint(new Point(10, slide.Bounds.Height / 2), editor.Window)!.Value;
+        editor.Window.MouseDown(cell, MouseButton.Left);
+        editor.Window.MouseUp(cell, MouseButton.Left);
+        editor.Window.MouseDown(cell, MouseButton.Left);
+        editor.Window.MouseUp(cell, MouseButton.Left);
+
+        Assert.NotNull(RunUntil(() => loaded == "Zone press" ? loaded : null));
+        Assert.Empty(editor.Errors);
+    }
+
     // A media clip plays the file stored as its file source (here the servers' copy): its row gives that file's place in the video cache.
     [AvaloniaFact]
     public void A_media_clip_plays_its_file_source_from_the_video_cache()
