@@ -27,6 +27,9 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
     private readonly Dictionary<PanelPlacement, PanelGroupViewModel> _panelGroups = new();
     private ContentScaleViewModel _contentScale = new();
 
+    /// <summary>The main window stays open on Escape (and Ctrl/Cmd+W), which close the dialogs.</summary>
+    public override bool IsCloseableByEscape => false;
+
     public MainWindowViewModel(InfrastructureBroker infrastructureBroker, AppBroker appBroker,
         AppMenuViewModel appMenuViewModel, TaggingViewModel tagging, IPanelFactory panelFactory)
         : base(infrastructureBroker, appBroker)

@@ -21,6 +21,16 @@ namespace Pelberia.Tests.EditorApp;
 // The Editor's jobs as a user runs them in the signed-in main window, by its own controls.
 public class EditorJobsTests
 {
+    // Escape closes dialogs, not the signed-in main window.
+    [AvaloniaFact]
+    public void Escape_leaves_the_main_window_open()
+    {
+        using var editor = SignedIn();
+        editor.Window.KeyPressQwerty(PhysicalKey.Escape, RawInputModifiers.None);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Assert.True(editor.Window.IsVisible);
+    }
+
     [AvaloniaFact]
     public void Pressing_a_tab_of_the_left_column_shows_its_panel()
     {
