@@ -1,7 +1,8 @@
 // Stand-in of the XR backend's text-to-speech service (/xr/storage/api/v3/speech), which the app's voice guidance calls:
 // the voices it can speak with (listed as the speech service lists them) and speech for an SSML text, in the output format
 // the request names. The speech is really made, by FFmpeg's Flite voices (the flite filter) over the text inside the SSML;
-// raw PCM formats ("raw-48khz-16bit-mono-pcm") come back as headerless 16-bit mono samples at the rate named, others as WAV.
+// raw PCM formats ("raw-48khz-16bit-mono-pcm") come back as headerless 16-bit mono samples at the rate named, others as WAV;
+// an SSML text without words gets an empty answer, which the app turns into a silent clip.
 // Signed-in callers only.
 using System.Diagnostics;
 using System.Net;
@@ -52,12 +53,12 @@ public static class XrSpeechRoutes
             var ssml = await reader.ReadToEndAsync();
             var voiceName = Regex.Match(ssml, "<voice[^>]*name=['\"]([^'\"]+)['\"]").Groups[1].Value;
             var text = WebUtility.HtmlDecode(Regex.Replace(ssml, "<[^>]+>", " ")).Trim();
-            if (text.Length == 0)
-                return Results.BadRequest("No text to speak");
             var voice = Voices.FirstOrDefault(v => v.ShortName == voiceName).Flite ?? "slt";
             string format = request.Headers["X-Output-Format"];
             var rate = Regex.Match(format ?? "", @"(\d+)khz") is { Success: true } m ? int.Parse(m.Groups[1].Value) * 1000 : 16000;
             bool raw = (format ?? "").StartsWith("raw-");
+            if (text.Length == 0)
+                return Results.Bytes(Array.Empty<byte>(), raw ? "audio/pcm" : "audio/wav");
 
             var textFile = Path.GetTempFileName();
             try

@@ -145,6 +145,19 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => Press("UI2D/ProcedureEditor/Dock/InSession/Stop") && editMode.Value == ProcedureManagerState.EditMode.EditOnly, 20f));
         }
 
+        [Fact]
+        public void PlayedInTheEditorTheFirstStepsGuidanceIsSpokenAndItsVoicePlays()
+        {
+            OpenTrainingProcedureInTheEditor();
+            var player = Object.FindObjectsOfType<ProcedurePlayer>().Single();
+            var voice = player.VoiceGuidancePlayer.GetComponent<AudioSource>();
+
+            // The test play first makes the speech of each text (the servers' speech, converted by the build's FFmpeg).
+            Assert.True(Press(Steps + "Play"));
+            Assert.True(PlayerLoop.Run(() => voice.isPlaying && voice.clip?.name == "Valve question" && voice.clip.length > 1f, 60f), XrBackend.Diagnosis());
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Pump check", "data", "de_de", "Voice", "Valve question.ogg")));
+        }
+
         /// <summary>Opens the training space's procedure from the builder's list in the editor, its first step group's steps shown in the main window.</summary>
         private static void OpenTrainingProcedureInTheEditor()
         {

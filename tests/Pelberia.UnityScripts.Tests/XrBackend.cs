@@ -63,6 +63,7 @@ namespace Pelberia.UnityScripts.Tests
             Store = Store.Load(Path.Combine(AppContext.BaseDirectory, "Data"));
             Identity.Map(app, Store);
             XrBackendRoutes.Map(app, Store);
+            XrSpeechRoutes.Map(app, Store);
             app.StartAsync().GetAwaiter().GetResult();
             Url = app.Urls.First();
         }
