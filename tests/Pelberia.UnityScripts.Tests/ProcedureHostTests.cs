@@ -158,14 +158,43 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Pump check", "data", "de_de", "Voice", "Valve question.ogg")));
         }
 
+        [Fact]
+        public void TheProceduresTextsExportedToAnExcelFileAndChangedThereAreImportedBackAndUndone()
+        {
+            OpenTrainingProcedureInTheEditor();
+            var texts = Synergy.StateManager.SynergyStateManager.GetSingleton<ProcedureManagerState>().CurrentProcedureViewer.State.GetLanguageDataFromLocale("en_us");
+            const string languages = "UI2D/ProcedureEditor/Windows/Main(Clone)/ContentList/Scroll/Content/[Foldable]/Children/[Languages]/";
+            var file = System.IO.Path.Combine(Application.temporaryCachePath, "Pump check texts.xlsx");
+            System.IO.File.Delete(file);
+
+            Assert.True(Press(languages + "Export"));
+            ScenePlayer.Execute("choose " + file);
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("FadePopup/Message: text \"Successfully exported Pump check texts.xlsx.\""), 60f));
+
+            // The step's English guidance changed in the file's step sheet.
+            using (var excel = System.IO.Compression.ZipFile.Open(file, System.IO.Compression.ZipArchiveMode.Update))
+            {
+                var sheet = excel.GetEntry("xl/worksheets/sheet1.xml");
+                string xml;
+                using (var reader = new System.IO.StreamReader(sheet.Open())) xml = reader.ReadToEnd();
+                sheet.Delete();
+                using var writer = new System.IO.StreamWriter(excel.CreateEntry("xl/worksheets/sheet1.xml").Open());
+                writer.Write(xml.Replace("Check the outlet valve before", "Check the outlet valve twice before"));
+            }
+            Assert.True(Press(languages + "Import"));
+            ScenePlayer.Execute("choose " + file);
+            Assert.True(PlayerLoop.Run(() => texts.GetXMLTextForKey("Valve question") == "Check the outlet valve twice before the pump starts.", 20f));
+            Assert.True(PlayerLoop.Run(() => Press(Dock + "Undo") && texts.GetXMLTextForKey("Valve question") == "Check the outlet valve before the pump starts.", 20f));
+        }
+
         /// <summary>Opens the training space's procedure from the builder's list in the editor, its first step group's steps shown in the main window.</summary>
         private static void OpenTrainingProcedureInTheEditor()
         {
             SignIn();
             OpenBuilderPage("Open");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "Open/OpenProcedure: button \"Open\"\n") && Press(Builder + "Open/OpenProcedure"), 20f));
-            // The lists' rows fold: the procedure's two languages, then its step group.
-            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[3]") &&
+            // The lists' rows fold (the procedure's languages are a list of their own): its step group.
+            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand") &&
                 ScenePlayer.Find(Steps + "AddAfter[2]") != null, 30f));
         }
 

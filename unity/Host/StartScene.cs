@@ -752,7 +752,8 @@ namespace Pelberia.UnityHost
         /// The JSON editor's windows, which the procedure editor spawns in its window area: the main window (a frame for the
         /// procedure and for each editor mode, the report's last), the top hierarchy, the scene and the content hierarchies.
         /// Each frame lays out its rows from the display prefabs: objects and lists fold, simple values are a line with an
-        /// input field, flags a toggle, choices a dropdown (the later in the list wins for a type).
+        /// input field, flags a toggle, choices a dropdown, the procedure's languages a list with the Excel import and export
+        /// of their texts (the later in the list wins for a type).
         /// </summary>
         private static IEnumerable<SceneObject> JsonEditorWindows()
         {
@@ -761,7 +762,8 @@ namespace Pelberia.UnityHost
             var objects = new List<SceneObject>
             {
                 new(displays, "DisplayTypeListHolder", ("Prefabs", new[] { new SceneRef(displays + "/Foldable"), new SceneRef(displays + "/List"),
-                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum"), new SceneRef(displays + "/Step") })),
+                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum"), new SceneRef(displays + "/Step"),
+                    new SceneRef(displays + "/Languages") })),
                 new(displays + "/Foldable", "RectTransform", row),
                 new(displays + "/Foldable", "DisplayFoldable", ("_label", new SceneRef(displays + "/Foldable/Label")), ("_childParent", new SceneRef(displays + "/Foldable/Children")),
                     ("_expandToggle", new SceneRef(displays + "/Foldable/Expand"))),
@@ -799,13 +801,21 @@ namespace Pelberia.UnityHost
                 new(displays + "/Step/Children", "RectTransform"),
                 new(displays + "/Step/Icon", "Image"),
                 new(displays + "/Step/Icon/Count", "TextMeshProUGUI"),
+                // The procedure's languages fold like a list, with their buttons: import the texts of an Excel file, export them to one.
+                new(displays + "/Languages", "RectTransform", row),
+                new(displays + "/Languages", "DisplayLanguageList", ("_fieldPrefixes", new List<string> { "Procedure.Languages" }), ("_label", new SceneRef(displays + "/Languages/Label")),
+                    ("_childParent", new SceneRef(displays + "/Languages/Children")), ("_expandToggle", new SceneRef(displays + "/Languages/Expand")),
+                    ("_importButton", new SceneRef(displays + "/Languages/Import")), ("_exportButton", new SceneRef(displays + "/Languages/Export"))),
+                new(displays + "/Languages/Label", "TextMeshProUGUI"),
+                new(displays + "/Languages/Children", "RectTransform"),
             };
             // Objects, lists and steps fold by their expand toggle.
-            objects.AddRange(new[] { "Foldable", "List", "Step" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
-            foreach (var (button, label) in new[] { ("Play", "Play from here"), ("AddBefore", "Add step before"), ("AddAfter", "Add step after"), ("Delete", "Delete") })
+            objects.AddRange(new[] { "Foldable", "List", "Step", "Languages" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
+            foreach (var (button, label) in new[] { ("Step/Play", "Play from here"), ("Step/AddBefore", "Add step before"), ("Step/AddAfter", "Add step after"), ("Step/Delete", "Delete"),
+                ("Languages/Import", "Import"), ("Languages/Export", "Export") })
             {
-                objects.Add(new(displays + "/Step/" + button, "Button"));
-                objects.Add(new(displays + "/Step/" + button + "/Label", "TextMeshProUGUI", ("text", label)));
+                objects.Add(new(displays + "/" + button, "Button"));
+                objects.Add(new(displays + "/" + button + "/Label", "TextMeshProUGUI", ("text", label)));
             }
             SceneObject Window(string name, string script, string id, params (string Field, object Value)[] fields) =>
                 new(JsonWindows + "/" + name, script, new (string, object)[] { ("WindowID", id), ("_maximizedElements", new SceneRef[0]),
