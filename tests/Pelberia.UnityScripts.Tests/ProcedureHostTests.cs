@@ -159,6 +159,23 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void ALanguageAddedInTheEditorGetsItsBundleFolderAndIsUndone()
+        {
+            OpenTrainingProcedureInTheEditor();
+            const string languages = "UI2D/ProcedureEditor/Windows/Main(Clone)/ContentList/Scroll/Content/[Foldable]/Children/[Languages]/";
+            int Rows() => ScenePlayer.ListActiveUi().Split('\n').Count(line => line.StartsWith(languages + "Children/[Foldable]/Label"));
+
+            // The languages the speech service has voices for are offered; one the procedure has is refused.
+            ScenePlayer.Execute("pick " + languages + "Add English (United States)");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Message: text \"The language en_us has already been added\""), 20f));
+            ScenePlayer.Execute("press PopupManager/PopupCanvas/RequestPopup/Buttons/Button");
+            Assert.StartsWith("Picked ", ScenePlayer.Execute("pick " + languages + "Add English (United Kingdom)"));
+            Assert.True(PlayerLoop.Run(() => Rows() == 3, 20f));
+            Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(ProcedureMenuController.DefaultLocalPath, "Pump check", "data", "en_gb")));
+            Assert.True(PlayerLoop.Run(() => Press(Dock + "Undo") && Rows() == 2, 20f));
+        }
+
+        [Fact]
         public void TheProceduresTextsExportedToAnExcelFileAndChangedThereAreImportedBackAndUndone()
         {
             OpenTrainingProcedureInTheEditor();

@@ -805,8 +805,13 @@ namespace Pelberia.UnityHost
                 new(displays + "/Languages", "RectTransform", row),
                 new(displays + "/Languages", "DisplayLanguageList", ("_fieldPrefixes", new List<string> { "Procedure.Languages" }), ("_label", new SceneRef(displays + "/Languages/Label")),
                     ("_childParent", new SceneRef(displays + "/Languages/Children")), ("_expandToggle", new SceneRef(displays + "/Languages/Expand")),
-                    ("_importButton", new SceneRef(displays + "/Languages/Import")), ("_exportButton", new SceneRef(displays + "/Languages/Export"))),
+                    ("_importButton", new SceneRef(displays + "/Languages/Import")), ("_exportButton", new SceneRef(displays + "/Languages/Export")),
+                    ("_chooseNewElementDropdown", new SceneRef(displays + "/Languages/Add"))),
                 new(displays + "/Languages/Label", "TextMeshProUGUI"),
+                // Its dropdown adds a language (the languages the app knows), drawn over its button.
+                new(displays + "/Languages/Add/Button", "Image"),
+                new(displays + "/Languages/Add/Button", "Button"),
+                new(displays + "/Languages/Add", "TMP_Dropdown", ("targetGraphic", new SceneRef(displays + "/Languages/Add/Button"))),
                 new(displays + "/Languages/Children", "RectTransform"),
             };
             // Objects, lists and steps fold by their expand toggle.
