@@ -196,7 +196,7 @@ public partial class CreateImportEditDialog : DialogBase
             SelectionMode = DataGridSelectionMode.Single
         };
         nameScope.Register("FilesGridView", filesGridView);
-        filesGridView.Bind(GridView.IsEditingProperty, new Binding("IsEditing") { Mode = BindingMode.OneWayToSource });
+        filesGridView.Bind(GridView.IsEditingProperty, new Binding("IsFilesGridEditing") { Mode = BindingMode.OneWayToSource });
         filesGridView.Bind(InputElement.IsEnabledProperty, ConvertedBinding("Files.Count", "ListEmptyToBoolConverterInverted"));
         filesGridView.Bind(DataGrid.ItemsSourceProperty, new Binding("Files"));
         filesGridView.Bind(DataGrid.SelectedItemProperty, new Binding("SelectedFile") { Mode = BindingMode.TwoWay });
@@ -208,7 +208,7 @@ public partial class CreateImportEditDialog : DialogBase
         filesBehaviors.Add(new ImportGridViewFileNamesDropBehavior());
 
         var deleteKeyBinding = new KeyBinding();
-        deleteKeyBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.RemoveFileCommand") { Source = filesGridView });
+        deleteKeyBinding.Bind(KeyBinding.CommandProperty, new Binding("DataContext.RemoveFileViewModelCommand") { Source = filesGridView });
         deleteKeyBinding.Bind(KeyBinding.CommandParameterProperty, new Binding("DataContext.SelectedFile") { Source = filesGridView });
         deleteKeyBinding.Gesture = KeyGesture.Parse("Delete");
         filesGridView.KeyBindings.Add(deleteKeyBinding);
@@ -335,7 +335,7 @@ public partial class CreateImportEditDialog : DialogBase
         Grid.SetColumn(editNameTextBox, 2);
         editNameTextBox.Bind(InputElement.IsEnabledProperty, new Binding("CanEditName"));
         editNameTextBox.Bind(Visual.IsVisibleProperty, new Binding("CanEditName"));
-        editNameTextBox.Bind(TextBox.TextProperty, new Binding("Name"));
+        editNameTextBox.Bind(TextBox.TextProperty, new Binding("EditName"));
         importGrid.Children.Add(editNameTextBox);
 
         var disabledNameTextBox = new TextBox
@@ -361,8 +361,8 @@ public partial class CreateImportEditDialog : DialogBase
         importGrid.Children.Add(optionsPanel);
 
         var expressCheckBox = new CheckBox();
-        expressCheckBox.Bind(Button.CommandProperty, new Binding("ToggleExpressCommand"));
-        expressCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IsExpress") { Mode = BindingMode.OneWay });
+        expressCheckBox.Bind(Button.CommandProperty, new Binding("ToggleTransmuxCommand"));
+        expressCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IsTransmux") { Mode = BindingMode.OneWay });
         var expressContent = new DockPanel();
         var expressInfoButton = new ImageButton
         {
@@ -383,13 +383,13 @@ public partial class CreateImportEditDialog : DialogBase
         optionsPanel.Children.Add(expressCheckBox);
 
         var includeAudioCheckBox = new CheckBox { Content = "Include Audio" };
-        includeAudioCheckBox.Bind(Button.CommandProperty, new Binding("ToggleIncludeAudioCommand"));
-        includeAudioCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IncludeAudio") { Mode = BindingMode.OneWay });
+        includeAudioCheckBox.Bind(Button.CommandProperty, new Binding("ToggleAudioCommand"));
+        includeAudioCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IsIncludeAudio") { Mode = BindingMode.OneWay });
         optionsPanel.Children.Add(includeAudioCheckBox);
 
         var uploadNowCheckBox = new CheckBox { Content = "Upload Now" };
         uploadNowCheckBox.Bind(Button.CommandProperty, new Binding("ToggleUploadNowCommand"));
-        uploadNowCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("UploadNow") { Mode = BindingMode.OneWay });
+        uploadNowCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("DoUploadToCloud") { Mode = BindingMode.OneWay });
         optionsPanel.Children.Add(uploadNowCheckBox);
 
         // Right side: preview of the selected file
@@ -404,7 +404,7 @@ public partial class CreateImportEditDialog : DialogBase
             Background = (IBrush?)FindStaticResource("P11")
         };
         Grid.SetRow(previewGrid, 0);
-        previewGrid.Bind(InputElement.IsEnabledProperty, new Binding("SelectedFile.FilePath") { Converter = ObjectConverters.IsNotNull });
+        previewGrid.Bind(InputElement.IsEnabledProperty, new Binding("SelectedFile.FileInfo.FullName") { Converter = ObjectConverters.IsNotNull });
         previewArea.Children.Add(previewGrid);
 
         var previewControl = new LivePreview
@@ -419,8 +419,8 @@ public partial class CreateImportEditDialog : DialogBase
         Grid.SetRow(previewControl, 0);
         Grid.SetColumn(previewControl, 0);
         Grid.SetColumnSpan(previewControl, 6);
-        previewControl.Bind(LivePreview.PlayAudioProperty, new Binding("!IsMuted"));
-        previewControl.Bind(LivePreview.PreviewUrlProperty, new Binding("SelectedFile.FilePath"));
+        previewControl.Bind(LivePreview.PlayAudioProperty, new Binding("!IsPreviewMuted"));
+        previewControl.Bind(LivePreview.PreviewUrlProperty, new Binding("SelectedFile.FileInfo.FullName"));
 
         var tappedTrigger = new EventTriggerBehavior { EventName = "Tapped" };
         var togglePlayPauseAction = new InvokeCommandAction();
@@ -520,11 +520,11 @@ public partial class CreateImportEditDialog : DialogBase
             RowDefinitions = new RowDefinitions("Auto,Auto,Auto,Auto,Auto"),
             ColumnDefinitions = new ColumnDefinitions("Auto,Auto")
         };
-        AddInfoRow(mediaInfoGrid, 0, "Format Name:", new Binding("MediaInfo.FormatName"));
-        AddInfoRow(mediaInfoGrid, 1, "Duration:", ConvertedBinding("MediaInfo.Duration", "DurationToStringConverter"));
-        AddInfoRow(mediaInfoGrid, 2, "Video Codec:", new Binding("MediaInfo.VideoCodec"));
-        AddInfoRow(mediaInfoGrid, 3, "Audio Codec:", new Binding("MediaInfo.AudioCodec"));
-        AddInfoRow(mediaInfoGrid, 4, "Video Specifications:", new Binding("MediaInfo.VideoSpecifications"));
+        AddInfoRow(mediaInfoGrid, 0, "Format Name:", new Binding("MediaFileInfo.Format"));
+        AddInfoRow(mediaInfoGrid, 1, "Duration:", ConvertedBinding("MediaFileInfo.Duration", "DurationToStringConverter"));
+        AddInfoRow(mediaInfoGrid, 2, "Video Codec:", new Binding("MediaFileInfo.VideoCodec"));
+        AddInfoRow(mediaInfoGrid, 3, "Audio Codec:", new Binding("MediaFileInfo.AudioCodec"));
+        AddInfoRow(mediaInfoGrid, 4, "Video Specifications:", new Binding("MediaFileInfo.VideoSpecs"));
 
         var mediaInfoFlyout = new Flyout
         {

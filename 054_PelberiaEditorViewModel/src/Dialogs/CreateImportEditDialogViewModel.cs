@@ -90,6 +90,8 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
     public ICommand ToggleTransmuxCommand { get; }
 
+    public ICommand ToggleUploadNowCommand { get; }
+
     [Reactive]
     public partial IValidationState SelectedFilesValidationState { get; set; } = ValidationState.Valid;
 
@@ -139,6 +141,7 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
         ToggleAudioCommand = ReactiveCommand.Create(() => IsIncludeAudio = !IsIncludeAudio).DisposeWith(Disposables);
         ToggleTransmuxCommand = ReactiveCommand.Create(() => IsTransmux = !IsTransmux).DisposeWith(Disposables);
+        ToggleUploadNowCommand = ReactiveCommand.Create(() => DoUploadToCloud = !DoUploadToCloud).DisposeWith(Disposables);
 
         List<ImportAction> importActions = [];
 
