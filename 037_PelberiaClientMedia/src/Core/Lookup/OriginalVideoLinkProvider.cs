@@ -74,6 +74,8 @@ namespace Pelberia.Client.Media.Core.Lookup
         .ExecuteAndCapture(() =>
         {
           var json = Newtonsoft.Json.JsonConvert.SerializeObject(data);
+          // A lazy import's link is the first file of its asset's folder.
+          Directory.CreateDirectory(Path.GetDirectoryName(filePath)!);
           File.WriteAllText(filePath, json);
         });
 
