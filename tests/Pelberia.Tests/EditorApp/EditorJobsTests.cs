@@ -300,6 +300,45 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // File > Import > Import video: a video dropped on the Import Video dialog is read by the media analyser (the
+    // Vid SDK's ffprobe), and with Upload Now off the import links the original file, so the Video Assets panel lists
+    // the new asset with its original video as its copy on this machine.
+    [AvaloniaFact]
+    public void An_imported_video_shows_in_the_video_assets_panel_with_its_original_file()
+    {
+        var folder = Directory.CreateTempSubdirectory("editor-import-").FullName;
+        var video = Path.Combine(folder, "Zone press.mp4");
+        using (var ffmpeg = System.Diagnostics.Process.Start("ffmpeg", ["-loglevel", "error", "-f", "lavfi", "-i", "testsrc=duration=2:size=160x120:rate=25", "-pix_fmt", "yuv420p", video]))
+        {
+            ffmpeg.WaitForExit();
+        }
+        // The analyser looks in the Vid SDK's folder, as the source manager's start (the program's root services) sets it.
+        using var editor = new SignedInEditor(container => container.GetService<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>().FFToolPath =
+            Path.GetDirectoryName(Pelberia.Asset.EncodeClient.VidSdkEncoder.GetVidSdkPath())!);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        // The double's token lasts the test: the asset's cloud check asks the servers (none here) without refreshing it.
+        ((Pelberia.Data.Authentication.LoginTokenSet)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddHours(1);
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var importVideo = editor.MenuItem("File", "Import").Items.OfType<MenuItem>()
+            .Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.ImportVideoShortMenu);
+        RunUntil(() => importVideo.Command is { } command && command.CanExecute(importVideo.CommandParameter) ? command : null)!.Execute(importVideo.CommandParameter);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateImportEditDialogViewModel>().FirstOrDefault())!;
+
+        var dropped = ((Pelberia.Client.Controls.Avalonia.DragDrop.IDragDropTarget<Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData>)dialog)
+            .AcceptDrop(null!, new Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData([video]));
+        RunUntil(() => dropped.IsCompleted && dialog.AcceptCommand.CanExecute(null) ? dialog : null);
+        Assert.Equal(TimeSpan.FromSeconds(2), dialog.Files.Single().MediaInfo!.Duration);
+        Assert.Equal("Zone press", dialog.EditName);
+        dialog.ToggleUploadNowCommand.Execute(null);
+        dialog.AcceptCommand.Execute(null);
+
+        var asset = RunUntil(() => viewModel.VideoAssetsPanel.ItemsProxy.FirstOrDefault(a => a.Name == "Zone press"
+            && a.LocalStatus == Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel.LocalAssetStatus.OriginalVideo));
+        Assert.NotNull(asset);
+        Assert.Empty(editor.Errors);
+        Directory.Delete(folder, true);
+    }
+
     private static Pelberia.Editor.View.Dialogs.OptionsDialog OpenHotKeys(SignedInEditor editor)
     {
         var options = RunUntil(() => editor.MenuItem("Tools", "Options...").Command is { } command && command.CanExecute(null) ? command : null)!;
