@@ -158,7 +158,7 @@ public partial class CreateImportEditDialog : DialogBase
         };
         addGameButton.Classes.Add("DialogButtonStyle");
         Grid.SetColumn(addGameButton, 2);
-        addGameButton.Bind(Button.CommandProperty, new Binding("AddGameCommand"));
+        addGameButton.Bind(Button.CommandProperty, new Binding("ShowAddGameOptionsCommand"));
         addGameButton.Bind(ContentControl.ContentProperty, new Binding("SelectedGame")
         {
             Converter = (IValueConverter?)FindStaticResource("GameAbbreviationConverter"),

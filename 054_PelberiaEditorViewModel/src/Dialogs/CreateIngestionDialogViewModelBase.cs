@@ -2,6 +2,7 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using System.Reactive.Disposables;
 using Serilog;
+using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
 using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Brokers;
@@ -11,7 +12,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs;
 
 /// <summary>
 /// The shared state of the dialogs that bring video into the Editor: the edit to create (its
-/// name, game type and game), whether an edit is created at all, and the upload choice. A dialog
+/// name, event type and game, the game picked for an official one), whether an edit is created at all, and the upload choice. A dialog
 /// opened with an edit name adds to that edit, and its name cannot be changed.
 /// </summary>
 public abstract partial class CreateIngestionDialogViewModelBase : DialogValidationViewModel
@@ -28,6 +29,7 @@ public abstract partial class CreateIngestionDialogViewModelBase : DialogValidat
         this.WhenAnyValue(x => x.IsCreateEditEnabled)
             .Subscribe(_ => this.RaisePropertyChanged(nameof(CanEditName)))
             .DisposeWith(Disposables);
+        ShowAddGameOptionsCommand = ReactiveCommand.CreateFromTask(ShowAddGameOptions).DisposeWith(Disposables);
     }
 
     protected IScopeAccessProvider ScopeAccessProvider { get; }
@@ -61,4 +63,34 @@ public abstract partial class CreateIngestionDialogViewModelBase : DialogValidat
 
     [Reactive]
     public partial bool IsPreviewMuted { get; set; }
+
+    public IReadOnlyList<GameType> EventTypes { get; } = [GameType.Practice, GameType.Exhibition, GameType.Official];
+
+    public GameType SelectedEventType
+    {
+        get => Type;
+        set
+        {
+            Type = value;
+            this.RaisePropertyChanged();
+        }
+    }
+
+    public SportEventRef? SelectedGame => AssignedGame;
+
+    public ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> ShowAddGameOptionsCommand { get; }
+
+    /// <summary>
+    /// Only the official event type takes a game: the game chooser assigns it.
+    /// </summary>
+    private async Task ShowAddGameOptions()
+    {
+        var picker = (IGamePickerProvider)InfrastructureBroker.Container.GetService(typeof(IGamePickerProvider));
+        var game = await picker.PickGame();
+        if (game != null)
+        {
+            AssignedGame = new SportEventRef { Id = game.Id, Iid = game.Iid, Type = nameof(LanvaLix.Sport.Game), Sport = game.Sport };
+            this.RaisePropertyChanged(nameof(SelectedGame));
+        }
+    }
 }

@@ -49,7 +49,6 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
         OpenTo = PanelPlacement.ShowOnlyLivePanel;
         DoUploadToCloud = true;
 
-        ShowAddGameOptionsCommand = ReactiveCommand.CreateFromTask(ShowAddGameOptions).DisposeWith(Disposables);
         SelectPanelPlacementCommand = ReactiveCommand.Create<PanelPlacement>(p => { OpenTo = p; }).DisposeWith(Disposables);
         TogglePerfModeCommand = ReactiveCommand.Create(() => { IsPerfMode = !IsPerfMode; }).DisposeWith(Disposables);
         ToggleUploadCommand = ReactiveCommand.Create(() => { DoUploadToCloud = !DoUploadToCloud; }).DisposeWith(Disposables);
@@ -119,22 +118,6 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
 
     [Reactive]
     public partial string VideoName { get; set; } = string.Empty;
-
-    public IReadOnlyList<GameType> EventTypes { get; } = [GameType.Practice, GameType.Exhibition, GameType.Official];
-
-    public GameType SelectedEventType
-    {
-        get => Type;
-        set
-        {
-            Type = value;
-            this.RaisePropertyChanged();
-        }
-    }
-
-    public LanvaLix.Sport.SportEventRef? SelectedGame => AssignedGame;
-
-    public ReactiveCommand<Unit, Unit> ShowAddGameOptionsCommand { get; }
 
     [Reactive]
     public partial IReadOnlyList<IngestionSource> IngestionSources { get; private set; } = [];
@@ -270,20 +253,6 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
         }
 
         base.Accept();
-    }
-
-    /// <summary>
-    /// Only the official event type takes a game: the game chooser assigns it.
-    /// </summary>
-    private async Task ShowAddGameOptions()
-    {
-        var picker = (IGamePickerProvider)InfrastructureBroker.Container.GetService(typeof(IGamePickerProvider));
-        var game = await picker.PickGame();
-        if (game != null)
-        {
-            AssignedGame = new LanvaLix.Sport.SportEventRef { Id = game.Id, Iid = game.Iid, Type = nameof(LanvaLix.Sport.Game), Sport = game.Sport };
-            this.RaisePropertyChanged(nameof(SelectedGame));
-        }
     }
 
     private void OnSourcesChanged()
