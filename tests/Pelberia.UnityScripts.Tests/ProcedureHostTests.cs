@@ -145,14 +145,42 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => Press("UI2D/ProcedureEditor/Dock/InSession/Stop") && editMode.Value == ProcedureManagerState.EditMode.EditOnly, 20f));
         }
 
+        [Fact]
+        public void TheLanguageListRefusesALanguageTheProcedureHasAddsAnotherAndItsExcelExportIsImportedBack()
+        {
+            OpenTrainingProcedureInTheEditor();
+            const string languages = "UI2D/ProcedureEditor/Windows/Main(Clone)/ContentList/Scroll/Content/[Foldable]/Children/[Languages]/";
+            var procedure = Object.FindObjectsOfType<ProcedureViewer>().Single().GetProcedure();
+            const string popup = "PopupManager/PopupCanvas/RequestPopup/";
+
+            // The list offers the languages the speech service speaks; the procedure's own is refused.
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("pick " + languages + "Add English (United States)").StartsWith("Picked "), 20f),
+                string.Join(",", ScenePlayer.Find(languages + "Add").GetComponent<TMPro.TMP_Dropdown>().options.Select(o => o.text)) + XrBackend.Diagnosis());
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("The language en_us has already been added"), 10f), ScenePlayer.ListActiveUi());
+            Assert.Equal("Pressed " + popup + "Buttons/Button", ScenePlayer.Execute("press " + popup + "Buttons/Button"));
+            Assert.StartsWith("Picked ", ScenePlayer.Execute("pick " + languages + "Add English (United Kingdom)"));
+            Assert.True(PlayerLoop.Run(() => BelvoTo.UnityUtil.JsonHelper.ToJson(procedure).Contains("{\"Locale\":\"en_gb\""), 10f));
+
+            // Its speech goes to an Excel file through the export's file dialog, and comes back through the import's.
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "speech-" + System.Guid.NewGuid().ToString("N") + ".xlsx");
+            Assert.True(PlayerLoop.Run(() => Press(languages + "Export"), 20f), ScenePlayer.ListActiveUi());
+            var chosen = ScenePlayer.Execute("choose " + file);
+            // Speech the servers cannot make is skipped (each text asks once).
+            Assert.True(PlayerLoop.Run(() => (Press(popup + "Buttons/Button (1)") || true) && System.IO.File.Exists(file), 30f), chosen + XrBackend.Diagnosis());
+            Assert.True(PlayerLoop.Run(() => Press(languages + "Import"), 20f), ScenePlayer.ListActiveUi());
+            ScenePlayer.Execute("choose " + file);
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("Successfully imported"), 20f), ScenePlayer.ListActiveUi());
+            System.IO.File.Delete(file);
+        }
+
         /// <summary>Opens the training space's procedure from the builder's list in the editor, its first step group's steps shown in the main window.</summary>
         private static void OpenTrainingProcedureInTheEditor()
         {
             SignIn();
             OpenBuilderPage("Open");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Builder + "Open/OpenProcedure: button \"Open\"\n") && Press(Builder + "Open/OpenProcedure"), 20f));
-            // The lists' rows fold: the procedure's two languages, then its step group.
-            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand[3]") &&
+            // The lists' rows fold: the step group's (the languages are a list of their own).
+            Assert.True(PlayerLoop.Run(() => Press(Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length) + "Expand") &&
                 ScenePlayer.Find(Steps + "AddAfter[2]") != null, 30f));
         }
 

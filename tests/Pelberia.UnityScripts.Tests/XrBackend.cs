@@ -12,7 +12,7 @@ using UnityEngine;
 namespace Pelberia.UnityScripts.Tests
 {
     /// <summary>
-    /// The XR app's backend stand-in (with the identity stand-in its sign-in goes through), started
+    /// The XR app's backend stand-in (with the identity stand-in its sign-in goes through, and its speech service), started
     /// in-process on a free port of this machine over the stand-in's data, once for the tests; the
     /// app's backend setting points at it.
     /// </summary>
@@ -63,6 +63,7 @@ namespace Pelberia.UnityScripts.Tests
             Store = Store.Load(Path.Combine(AppContext.BaseDirectory, "Data"));
             Identity.Map(app, Store);
             XrBackendRoutes.Map(app, Store);
+            XrSpeechRoutes.Map(app, Store);
             app.StartAsync().GetAwaiter().GetResult();
             Url = app.Urls.First();
         }

@@ -349,7 +349,7 @@ namespace Pelberia.UnityHost
             }
             if (go.GetComponent<TMP_Dropdown>() is { } dropdown)
             {
-                return $"dropdown \"{(dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : "")}\"";
+                return $"dropdown \"{(dropdown.value >= 0 && dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : "")}\"";
             }
             if (go.GetComponent<Toggle>() is { } toggle)
             {

@@ -761,7 +761,8 @@ namespace Pelberia.UnityHost
             var objects = new List<SceneObject>
             {
                 new(displays, "DisplayTypeListHolder", ("Prefabs", new[] { new SceneRef(displays + "/Foldable"), new SceneRef(displays + "/List"),
-                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum"), new SceneRef(displays + "/Step") })),
+                    new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum"), new SceneRef(displays + "/Step"),
+                    new SceneRef(displays + "/Languages") })),
                 new(displays + "/Foldable", "RectTransform", row),
                 new(displays + "/Foldable", "DisplayFoldable", ("_label", new SceneRef(displays + "/Foldable/Label")), ("_childParent", new SceneRef(displays + "/Foldable/Children")),
                     ("_expandToggle", new SceneRef(displays + "/Foldable/Expand"))),
@@ -799,9 +800,28 @@ namespace Pelberia.UnityHost
                 new(displays + "/Step/Children", "RectTransform"),
                 new(displays + "/Step/Icon", "Image"),
                 new(displays + "/Step/Icon/Count", "TextMeshProUGUI"),
+                // The procedure's languages: a list whose add dropdown offers the languages a procedure can have (with their flags),
+                // and whose buttons export the procedure's speech to an Excel file and import it back.
+                new(displays + "/Languages", "RectTransform", row),
+                new(displays + "/Languages", "DisplayLanguageList", ("_fieldPrefixes", new List<string> { "Procedure.Languages" }), ("_label", new SceneRef(displays + "/Languages/Label")),
+                    ("_childParent", new SceneRef(displays + "/Languages/Children")), ("_expandToggle", new SceneRef(displays + "/Languages/Expand")),
+                    ("_chooseNewElementDropdown", new SceneRef(displays + "/Languages/Add")), ("_importButton", new SceneRef(displays + "/Languages/Import")),
+                    ("_exportButton", new SceneRef(displays + "/Languages/Export"))),
+                new(displays + "/Languages/Label", "TextMeshProUGUI"),
+                new(displays + "/Languages/Children", "RectTransform"),
+                new(displays + "/Languages/Add/Button", "Image"),
+                new(displays + "/Languages/Add/Button", "Button"),
+                new(displays + "/Languages/Add/Button/Label", "TextMeshProUGUI", ("text", "Add language")),
+                new(displays + "/Languages/Add", "TMP_Dropdown", ("targetGraphic", new SceneRef(displays + "/Languages/Add/Button")),
+                    ("placeholder", new SceneRef(displays + "/Languages/Add/Button/Label"))),
             };
+            foreach (var (button, label) in new[] { ("Import", "Import Excel"), ("Export", "Export Excel") })
+            {
+                objects.Add(new(displays + "/Languages/" + button, "Button"));
+                objects.Add(new(displays + "/Languages/" + button + "/Label", "TextMeshProUGUI", ("text", label)));
+            }
             // Objects, lists and steps fold by their expand toggle.
-            objects.AddRange(new[] { "Foldable", "List", "Step" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
+            objects.AddRange(new[] { "Foldable", "List", "Step", "Languages" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
             foreach (var (button, label) in new[] { ("Play", "Play from here"), ("AddBefore", "Add step before"), ("AddAfter", "Add step after"), ("Delete", "Delete") })
             {
                 objects.Add(new(displays + "/Step/" + button, "Button"));

@@ -1,5 +1,5 @@
-// Stand-in for TextMeshPro's dropdown (com.unity.textmeshpro, namespace TMPro): TMP_Dropdown with its options, value and
-// onValueChanged, and the list it opens. Show builds the list from the template the way TextMeshPro does (through the
+// Stand-in for TextMeshPro's dropdown (com.unity.textmeshpro, namespace TMPro): TMP_Dropdown with its options, value (-1,
+// nothing picked, where it has a placeholder) and onValueChanged, and the list it opens. Show builds the list from the template the way TextMeshPro does (through the
 // overridable CreateDropdownList, CreateItem and CreateBlocker), one item per option; picking an item's toggle sets the
 // value and hides the list. Nothing is drawn and the list does not fade.
 using System;
@@ -70,6 +70,7 @@ namespace TMPro
         [SerializeField] private RectTransform m_Template;
         [SerializeField] private TMP_Text m_CaptionText;
         [SerializeField] private TMP_Text m_ItemText;
+        [SerializeField] private Graphic m_Placeholder;
         [SerializeField] private int m_Value;
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
@@ -93,6 +94,9 @@ namespace TMPro
         }
 
         public TMP_Text itemText { get => m_ItemText; set => m_ItemText = value; }
+
+        /// <summary>Shown while nothing is picked: with one, the value may be -1 (no option).</summary>
+        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
 
         public List<OptionData> options
         {
@@ -122,7 +126,7 @@ namespace TMPro
         {
             if (newValue == m_Value || options.Count == 0)
                 return;
-            m_Value = Mathf.Clamp(newValue, 0, options.Count - 1);
+            m_Value = Mathf.Clamp(newValue, m_Placeholder != null ? -1 : 0, options.Count - 1);
             RefreshShownValue();
             if (sendCallback)
                 m_OnValueChanged.Invoke(m_Value);
@@ -174,7 +178,7 @@ namespace TMPro
         public void ClearOptions()
         {
             options.Clear();
-            m_Value = 0;
+            m_Value = m_Placeholder != null ? -1 : 0;
             RefreshShownValue();
         }
 
