@@ -139,6 +139,17 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("Safety walkthrough"), 5f));
             Press(Browser + "Frame/MeetingEntry(Clone)");
             Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
+
+            // The in-session menu's screenshot goes to the workspace as the meeting's minutes, described as its screenshot.
+            Press("UI2D/WristMenu/Main/Screenshot");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("ScreenshotUploader(Clone)/Form/Title") != null, 6f));
+            ScenePlayer.Execute("type ScreenshotUploader(Clone)/Form/Title Review board");
+            Press("ScreenshotUploader(Clone)/Form/Upload");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Image uploaded\""), 5f));
+            var store = XrBackend.Start().Store;
+            var minutes = store.All("xrfiles").Single(file => (string)file["originalFileName"] == "Review board.jpg");
+            store.Remove("xrfiles", (string)minutes["id"], "id");
+            Assert.Equal("Screenshot of meeting \"Weekly assembly review\"", (string)minutes["MetaData"]["Description"]);
         }
 
         private static SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);

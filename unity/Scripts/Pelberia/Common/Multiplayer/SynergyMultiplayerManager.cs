@@ -98,9 +98,15 @@ namespace Pelberia.Common.Multiplayer
             }
         }
 
+        /// <summary>
+        /// The meeting's session in its space; its room carries the meeting's title as its "DisplayName", by which the
+        /// screenshots taken in it (the meeting's minutes) are described.
+        /// </summary>
         public void StartNewSynergyMeeting(BackendFileInfo space, SynergyMeeting meeting)
         {
-            StartExistingContentSpaceSession(space, MakeSessionId(meeting?.title ?? space?.GetDisplayTitle(), MeetingSessionType, meeting?.id));
+            string title = meeting?.title ?? space?.GetDisplayTitle();
+            StartExistingContentSpaceSession(space, MakeSessionId(title, MeetingSessionType, meeting?.id),
+                properties: new Dictionary<string, string> { { "DisplayName", title } });
         }
 
         public void LeaveCurrentSpace()
