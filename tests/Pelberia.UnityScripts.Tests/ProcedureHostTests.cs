@@ -166,7 +166,7 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => Press(languages + "Export"), 20f), ScenePlayer.ListActiveUi());
             var chosen = ScenePlayer.Execute("choose " + file);
             // Speech the servers cannot make is skipped (each text asks once).
-            Assert.True(PlayerLoop.Run(() => (Press(popup + "Buttons/Button (1)") || true) && System.IO.File.Exists(file), 30f), chosen + XrBackend.Diagnosis());
+            Assert.True(PlayerLoop.Run(() => (Press(popup + "Buttons/Button (1)") || true) && ScenePlayer.ListActiveUi().Contains("Successfully exported"), 30f), chosen + XrBackend.Diagnosis());
             Assert.True(PlayerLoop.Run(() => Press(languages + "Import"), 20f), ScenePlayer.ListActiveUi());
             ScenePlayer.Execute("choose " + file);
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("Successfully imported"), 20f), ScenePlayer.ListActiveUi());

@@ -229,6 +229,8 @@ namespace Pelberia.UnityScripts.Tests
             // The editor's handlers find the viewer on its root.
             var root = new GameObject("ViewerRoot");
             var viewerRoot = root.AddComponent<ViewerRoot>();
+            // The player's flags, which the editor's language list shows beside the languages (the viewer's prefab holds them).
+            root.AddComponent<LocalizedFlagLibrary>();
             var player = root.AddComponent<ProcedurePlayer>();
             var viewer = root.AddComponent<ProcedureViewer>();
             Set(viewer, "_viewerRoot", viewerRoot);
