@@ -152,6 +152,38 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Equal("Screenshot of meeting \"Weekly assembly review\"", (string)minutes["MetaData"]["Description"]);
         }
 
+        [Fact]
+        public void ARuntestArgumentSignsInWithItsCredentialsJoinsItsWorkspaceAndPlaysItsTestSequence()
+        {
+            // The host started as the build machine starts the app, its backend setting pointing at the stand-in.
+            var home = System.Environment.GetEnvironmentVariable("HOME");
+            var data = System.IO.Path.Combine(home, ".local", "share", "DefaultCompany", "Pelberia.UnityHost");
+            System.IO.Directory.CreateDirectory(data);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "PlayerPrefs.json"),
+                new JObject { ["Strings"] = new JObject { [BelvoTo.InternalBackend.BackendEnvironmentSetup.BackendUrlPref] = _backend.Url } }.ToString());
+            var output = System.IO.Path.Combine(home, "autotest-" + System.Guid.NewGuid().ToString("N"));
+            var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+            start.ArgumentList.Add(typeof(ScenePlayer).Assembly.Location);
+            start.ArgumentList.Add($"runtest|trainer@xr.example|Trainer-2025|ws-assembly|smoke|{output}");
+            using var host = System.Diagnostics.Process.Start(start);
+            host.OutputDataReceived += (_, _) => { };
+            host.BeginOutputReadLine();
+            try
+            {
+                var log = System.IO.Path.Combine(output, "smoke.log");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => System.IO.File.Exists(log), 90000));
+                Assert.StartsWith("Test smoke started at 1920x1080", System.IO.File.ReadAllText(log));
+            }
+            finally
+            {
+                host.StandardInput.WriteLine("quit");
+                if (!host.WaitForExit(10000))
+                {
+                    host.Kill();
+                }
+            }
+        }
+
         private static SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
 
         private static bool SpaceLoaded() =>

@@ -85,7 +85,6 @@ namespace Synergy.SynergyAppState
             EntraIdLoginWait,
             PingLogin,
             LoggingIn,
-            UserLoginInProgress,
             LoginInProgress,
             SsoLoginInProgress,
             ReLoginInProgress,
@@ -96,7 +95,6 @@ namespace Synergy.SynergyAppState
             LoggedInWithUserName,
             CheckingIfUserHasSingleWorkspaceAndOrganization,
             GameSyncWait,
-            WorkspaceInfoLoaded,
             WorkspaceSelection,
             DisconnectedWait,
             WorkspaceSwitch,
@@ -123,6 +121,10 @@ namespace Synergy.SynergyAppState
             DemoMode = WorkspaceJoined,
             // The workspace's settings are applied and the user is in it: the launchers go on from here.
             HasAppSettings = WorkspaceJoined,
+            // The launchers set this before they sign the user in with the credentials they were given: the login takes them here.
+            UserLoginInProgress = PromptForUsernameAndPassword,
+            // The workspace the auto-test picked is loaded and the user is in it.
+            WorkspaceInfoLoaded = WorkspaceJoined,
         }
 
         public enum FlowState

@@ -55,7 +55,7 @@ namespace Pelberia.Common.Multiplayer.Avatars
 
         /// <summary>
         /// The Photon step of the login: once the workspace is ready the app connects under the
-        /// user's name, and the login moves on when the connection stands. Logging out disconnects.
+        /// user's name (if it is not connected yet), and the login moves on when the connection stands. Logging out disconnects.
         /// </summary>
         private void OnLoginStateChanged()
         {
@@ -67,6 +67,12 @@ namespace Pelberia.Common.Multiplayer.Avatars
                 SetState(SynergyUserState.NetworkState.Connecting);
                 _userState.PhotonState.Set(SynergyUserState.PhotonConnectionState.Connecting);
                 PhotonNetwork.ConnectUsingSettings();
+            }
+            else if (loginState == SynergyUserState.LoginState.Ready)
+            {
+                // Another workspace picked while connected: the connection stands, so the login moves on at once.
+                _userState.UserLoginState.Set(SynergyUserState.LoginState.PhotonSyncWait);
+                _userState.CallbackHandler?.PhotonParametersUnpacked();
             }
             else if (loginState <= SynergyUserState.LoginState.NotLoggedIn && PhotonNetwork.IsConnected)
             {
