@@ -139,6 +139,49 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("Safety walkthrough"), 5f));
             Press(Browser + "Frame/MeetingEntry(Clone)");
             Assert.True(PlayerLoop.Run(() => SpaceLoaded(), 10f));
+
+            // The in-session menu's screenshot goes to the workspace as the meeting's minutes, described as its screenshot.
+            Press("UI2D/WristMenu/Main/Screenshot");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("ScreenshotUploader(Clone)/Form/Title") != null, 6f));
+            ScenePlayer.Execute("type ScreenshotUploader(Clone)/Form/Title Review board");
+            Press("ScreenshotUploader(Clone)/Form/Upload");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("RequestPopup/Header: text \"Image uploaded\""), 5f));
+            var store = XrBackend.Start().Store;
+            var minutes = store.All("xrfiles").Single(file => (string)file["originalFileName"] == "Review board.jpg");
+            store.Remove("xrfiles", (string)minutes["id"], "id");
+            Assert.Equal("Screenshot of meeting \"Weekly assembly review\"", (string)minutes["MetaData"]["Description"]);
+        }
+
+        [Fact]
+        public void ARuntestArgumentSignsInWithItsCredentialsJoinsItsWorkspaceAndPlaysItsTestSequence()
+        {
+            // The host started as the build machine starts the app, its backend setting pointing at the stand-in.
+            var home = System.Environment.GetEnvironmentVariable("HOME");
+            var data = System.IO.Path.Combine(home, ".local", "share", "DefaultCompany", "Pelberia.UnityHost");
+            System.IO.Directory.CreateDirectory(data);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "PlayerPrefs.json"),
+                new JObject { ["Strings"] = new JObject { [BelvoTo.InternalBackend.BackendEnvironmentSetup.BackendUrlPref] = _backend.Url } }.ToString());
+            var output = System.IO.Path.Combine(home, "autotest-" + System.Guid.NewGuid().ToString("N"));
+            var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+            start.ArgumentList.Add(typeof(ScenePlayer).Assembly.Location);
+            start.ArgumentList.Add($"runtest|trainer@xr.example|Trainer-2025|ws-assembly|smoke|{output}");
+            using var host = System.Diagnostics.Process.Start(start);
+            host.OutputDataReceived += (_, _) => { };
+            host.BeginOutputReadLine();
+            try
+            {
+                var log = System.IO.Path.Combine(output, "smoke.log");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => System.IO.File.Exists(log), 90000));
+                Assert.StartsWith("Test smoke started at 1920x1080", System.IO.File.ReadAllText(log));
+            }
+            finally
+            {
+                host.StandardInput.WriteLine("quit");
+                if (!host.WaitForExit(10000))
+                {
+                    host.Kill();
+                }
+            }
         }
 
         private static SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);

@@ -801,23 +801,25 @@ namespace Pelberia.UnityHost
                 new(displays + "/Step/Children", "RectTransform"),
                 new(displays + "/Step/Icon", "Image"),
                 new(displays + "/Step/Icon/Count", "TextMeshProUGUI"),
-                // The procedure's languages fold like a list, with their buttons: import the texts of an Excel file, export them to one.
+                // The procedure's languages: a list whose add dropdown offers the languages a procedure can have (with their flags),
+                // and whose buttons export the procedure's speech to an Excel file and import it back.
                 new(displays + "/Languages", "RectTransform", row),
                 new(displays + "/Languages", "DisplayLanguageList", ("_fieldPrefixes", new List<string> { "Procedure.Languages" }), ("_label", new SceneRef(displays + "/Languages/Label")),
                     ("_childParent", new SceneRef(displays + "/Languages/Children")), ("_expandToggle", new SceneRef(displays + "/Languages/Expand")),
-                    ("_importButton", new SceneRef(displays + "/Languages/Import")), ("_exportButton", new SceneRef(displays + "/Languages/Export")),
-                    ("_chooseNewElementDropdown", new SceneRef(displays + "/Languages/Add"))),
+                    ("_chooseNewElementDropdown", new SceneRef(displays + "/Languages/Add")), ("_importButton", new SceneRef(displays + "/Languages/Import")),
+                    ("_exportButton", new SceneRef(displays + "/Languages/Export"))),
                 new(displays + "/Languages/Label", "TextMeshProUGUI"),
-                // Its dropdown adds a language (the languages the app knows), drawn over its button.
+                new(displays + "/Languages/Children", "RectTransform"),
                 new(displays + "/Languages/Add/Button", "Image"),
                 new(displays + "/Languages/Add/Button", "Button"),
-                new(displays + "/Languages/Add", "TMP_Dropdown", ("targetGraphic", new SceneRef(displays + "/Languages/Add/Button"))),
-                new(displays + "/Languages/Children", "RectTransform"),
+                new(displays + "/Languages/Add/Button/Label", "TextMeshProUGUI", ("text", "Add language")),
+                new(displays + "/Languages/Add", "TMP_Dropdown", ("targetGraphic", new SceneRef(displays + "/Languages/Add/Button")),
+                    ("placeholder", new SceneRef(displays + "/Languages/Add/Button/Label"))),
             };
             // Objects, lists and steps fold by their expand toggle.
             objects.AddRange(new[] { "Foldable", "List", "Step", "Languages" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
             foreach (var (button, label) in new[] { ("Step/Play", "Play from here"), ("Step/AddBefore", "Add step before"), ("Step/AddAfter", "Add step after"), ("Step/Delete", "Delete"),
-                ("Languages/Import", "Import"), ("Languages/Export", "Export") })
+                ("Languages/Import", "Import Excel"), ("Languages/Export", "Export Excel") })
             {
                 objects.Add(new(displays + "/" + button, "Button"));
                 objects.Add(new(displays + "/" + button + "/Label", "TextMeshProUGUI", ("text", label)));
