@@ -531,4 +531,25 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(await answer);
         Assert.False(box.IsEffectivelyVisible);
     });
+
+    // The side-by-side view's playlists (each as high as the place the view leaves it under the
+    // players) show their plays' rows, light on the players' dark, under no column headers.
+    [AvaloniaFact]
+    public Task The_side_by_side_playlists_show_their_rows() => program.Run(async desktop =>
+    {
+        var view = new SideBySideVideoView { ViewModel = App.GetInstance<SideBySideVideoViewModel>() };
+        var window = new Window { Content = view, Width = 1200, Height = 1000 };
+        window.Show();
+        var list = view.FindControl<Pelberia.Controls.DataGrid>("leftPlayList")!;
+        list.ItemsSource = new[] { "first play", "second play" };
+        await Until(() => list.GetVisualDescendants().OfType<Pelberia.Controls.DataGridRow>().Any(r => r.DataContext is "first play"));
+        window.UpdateLayout();
+
+        var row = list.GetVisualDescendants().OfType<Pelberia.Controls.DataGridRow>().First(r => r.DataContext is "first play");
+        var top = row.TranslatePoint(default, list)!.Value.Y;
+        Assert.True(row.Bounds.Height > 0 && top >= 0 && top + row.Bounds.Height <= list.Bounds.Height);
+        Assert.Equal(Avalonia.Media.Colors.Black, Assert.IsAssignableFrom<Avalonia.Media.ISolidColorBrush>(row.Background).Color);
+        Assert.Equal(Avalonia.Media.Colors.White, Assert.IsAssignableFrom<Avalonia.Media.ISolidColorBrush>(row.Foreground).Color);
+        window.Close();
+    });
 }
