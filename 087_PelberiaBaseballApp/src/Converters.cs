@@ -797,8 +797,9 @@ public static partial class Converters
 	/// </summary>
 	public static IValueConverter PitchVelocityRangeToString { get; } = new FuncValueConverter<Pelberia.Baseball.Model.Range<int>, string>(v => v == null || (v.Maximum == 0 && v.Minimum == 0) || v.Maximum < v.Minimum ? EmDash : (v.Maximum == v.Minimum ? Localization.ConvertVelocityInCurrentUnit(v.Minimum) + string.Empty : Localization.ConvertVelocityInCurrentUnit(v.Minimum) + SummaryColumnSeparator + Localization.ConvertVelocityInCurrentUnit(v.Maximum)));
 
-	public static IValueConverter IsPitchViewModel { get; } = new FuncValueConverter<object, bool>(p => IsReadOnlyPitch(p));
-	public static IValueConverter IsPitchViewModelRespectingModifiers { get; } = new FuncValueConverter<object, bool>(p => IsReadOnlyPitch(p, true));
+	// The views hand these a pitch's view model (a row of the at-bat's pitches): its pitch is the model.
+	public static IValueConverter IsPitchViewModel { get; } = new FuncValueConverter<object, bool>(p => IsReadOnlyPitch(p is Pelberia.Baseball.Core.ViewModels.Games.PitchViewModel vm ? vm.Model : p));
+	public static IValueConverter IsPitchViewModelRespectingModifiers { get; } = new FuncValueConverter<object, bool>(p => IsReadOnlyPitch(p is Pelberia.Baseball.Core.ViewModels.Games.PitchViewModel vm ? vm.Model : p, true));
 
 	// NOTE: ensures we have a hold of the pitch no matter what is coming in.
 	private static bool IsReadOnlyPitch(object p)
@@ -1088,7 +1089,9 @@ public static partial class Converters
 
 	public static IMultiValueConverter PitchTypeWithOutModifierNameEmptyEmDash { get; } = new FuncMultiValueConverter<object, string>(l =>
 																			  {
-																				  var t = (PitchType)l.ToList()[0];
+																				  // A cell's bindings are first evaluated before its row's pitch reaches it (no pitch type yet).
+																				  if (l.First() is not PitchType t)
+																					  return null;
 
 																				  return t == PitchType.Overall ? EmDash : $"{t.LocalizeByTemplate()}";
 																			  });

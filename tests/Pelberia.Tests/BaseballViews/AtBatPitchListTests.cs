@@ -1,0 +1,68 @@
+using System.Globalization;
+using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using Avalonia.Headless.XUnit;
+using Avalonia.VisualTree;
+using LanvaLix.Baseball.Consolidated.Source;
+using Pelberia.Baseball.App;
+using Pelberia.Baseball.App.Game;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.ViewModels.Games;
+using Pelberia.Baseball.DataBuilders;
+using Pelberia.Baseball.DataContracts;
+using Pelberia.Baseball.DataContracts.Source;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Tests.Baseball;
+using DbPitch = Pelberia.Baseball.DataContracts.Source.Pitch;
+using Defense = Pelberia.Baseball.DataContracts.Source.Defense;
+using DefensiveLineup = Pelberia.Baseball.DataContracts.Source.DefensiveLineup;
+using EventType = LanvaLix.Baseball.Consolidated.Source.EventType;
+using LineupEntry = Pelberia.Baseball.DataContracts.Source.LineupEntry;
+using PitchType = Pelberia.Baseball.Model.Games.PitchType;
+using Position = LanvaLix.Baseball.Consolidated.Source.Position;
+using Runners = Pelberia.Baseball.DataContracts.Source.Runners;
+
+namespace Pelberia.Tests.BaseballViews;
+
+// The single game's at-bat pitch list (its Pictures List layout) draws a pitch row's Pitch Type
+// cell from the list's own column template: the pitch's type, shown for a pitch.
+public class AtBatPitchListTests
+{
+    [AvaloniaFact]
+    public void A_pitch_rows_pitch_type_cell_shows_the_pitch_type()
+    {
+        var league = new League(new EntityId("l", 1), "League", "L");
+        var game = new Game(new EntityId("g", 1), new DateTime(2025, 6, 13), new Team(new EntityId("a", 1), "Away", "Away", "AW"),
+            new Team(new EntityId("h", 1), "Home", "Home", "HO"), new Season(new EntityId("s", 1), "2025", league), new Competition(new EntityId("c", 1), "Season"));
+        var pitcher = new LineupEntry { Id = "p1", NameLast = "Pitcher", Position = Position.Pitcher, GamePlayerRef = new DocumentRef { Id = "gp1" } };
+        var batter = new LineupEntry { Id = "b1", NameLast = "Batter", BattingOrder = 1, Position = Position.Catcher, GamePlayerRef = new DocumentRef { Id = "gb1" } };
+        new GameEventsBuilder(DataSourceType.Pelberia, game, null, new[]
+        {
+            new BatballEventEntity
+            {
+                Id = "e1", EventType = EventType.Pitch, EventId = "ab1", Inning = 1, InningTop = true, EventNumInGame = 1,
+                InningHalfPlateAppearanceNumber = 1, Batter = batter, Runners = new Runners(),
+                Defense = new Defense { Lineup = new DefensiveLineup { Pitcher = pitcher } }, Pitch = new DbPitch { PitchResult = global::LanvaLix.Baseball.Consolidated.Source.PitchResult.Ball },
+            },
+        }).BuildEvents();
+        var pitch = game.AtBats.Single().Pitches.Single();
+        pitch.PitchType = PitchType.Fastball;
+        var row = new PitchViewModel(FakeOf.Create<INavigationStateProvider>());
+        row.SetModel(pitch);
+
+        var templates = (ColumnTemplateConverter)new AtBatPitcherListViewControl().Resources["ColumnTemplateConverter"]!;
+        var cell = new ContentControl
+        {
+            ContentTemplate = (IDataTemplate)templates.Convert(SelectableColumn.PitchType, typeof(IDataTemplate), null, CultureInfo.InvariantCulture),
+            Content = row,
+        };
+        var window = new Window { Content = cell };
+        window.Show();
+
+        var text = cell.GetVisualDescendants().OfType<TextBlock>().Single();
+        Assert.True(text.IsVisible);
+        Assert.StartsWith("Fastball", text.Text);
+        window.Close();
+    }
+}
