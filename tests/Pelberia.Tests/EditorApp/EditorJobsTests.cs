@@ -381,6 +381,82 @@ public class EditorJobsTests
         Directory.Delete(folder, true);
     }
 
+    // With Upload Now on, the imported video is converted to HLS by the Vid SDK tool (its stand-in hands it to ffmpeg),
+    // its playlists and segments go up to the asset upload service (a local listener here, storing each file's bytes
+    // by its path), and the asset is recorded as uploaded.
+    [AvaloniaFact]
+    public void An_imported_video_with_upload_now_is_converted_and_uploaded()
+    {
+        var folder = Directory.CreateTempSubdirectory("editor-upload-").FullName;
+        var video = Path.Combine(folder, "Press break.mp4");
+        using (var ffmpeg = System.Diagnostics.Process.Start("ffmpeg", ["-loglevel", "error", "-f", "lavfi", "-i", "testsrc=duration=2:size=160x120:rate=25", "-pix_fmt", "yuv420p", video]))
+        {
+            ffmpeg.WaitForExit();
+        }
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        var root = $"http://localhost:{((System.Net.IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        var paths = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        var stored = new System.Collections.Concurrent.ConcurrentDictionary<string, byte[]>();
+        using var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(root);
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                System.Net.HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); }
+                catch { return; }
+                var path = context.Request.Url!.AbsolutePath;
+                var body = new MemoryStream();
+                await context.Request.InputStream.CopyToAsync(body);
+                var reply = "{\"id\":\"u1\"}";
+                if (path == "/api/v3/upload/u1/files")
+                {
+                    var id = $"f{paths.Count}";
+                    paths[id] = System.Text.Json.JsonDocument.Parse(body.ToArray()).RootElement.GetProperty("relativeFilePath").GetString()!;
+                    reply = $"{{\"id\":\"{id}\",\"preSignedUrl\":\"{root}s3/{id}\"}}";
+                }
+                else if (path.StartsWith("/s3/"))
+                {
+                    stored[paths[path[4..]]] = body.ToArray();
+                    context.Response.Headers["ETag"] = $"\"{path[4..]}\"";
+                    context.Response.Headers["x-amz-checksum-crc32c"] = context.Request.Headers["x-amz-checksum-crc32c"];
+                }
+                var bytes = System.Text.Encoding.UTF8.GetBytes(reply);
+                await context.Response.OutputStream.WriteAsync(bytes);
+                context.Response.Close();
+            }
+        });
+        using var editor = new SignedInEditor(container =>
+        {
+            container.GetService<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>().FFToolPath =
+                Path.GetDirectoryName(Pelberia.Asset.EncodeClient.VidSdkEncoder.GetVidSdkPath())!;
+            container.GetService<Pelberia.Asset.UploadService.Client.UploadManagerOptions>().UploadApi.Url = root;
+        });
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        ((Pelberia.Data.Authentication.LoginTokenSet)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddHours(1);
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var importVideo = editor.MenuItem("File", "Import").Items.OfType<MenuItem>()
+            .Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.ImportVideoShortMenu);
+        RunUntil(() => importVideo.Command is { } command && command.CanExecute(importVideo.CommandParameter) ? command : null)!.Execute(importVideo.CommandParameter);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateImportEditDialogViewModel>().FirstOrDefault())!;
+        var dropped = ((Pelberia.Client.Controls.Avalonia.DragDrop.IDragDropTarget<Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData>)dialog)
+            .AcceptDrop(null!, new Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData([video]));
+        RunUntil(() => dropped.IsCompleted && dialog.AcceptCommand.CanExecute(null) ? dialog : null);
+        dialog.AcceptCommand.Execute(null);
+
+        var asset = RunUntil(() => viewModel.VideoAssetsPanel.ItemsProxy.FirstOrDefault(a => a.Name == "Press break" && a.Model.Uploaded));
+        Assert.NotNull(asset);
+        Assert.Equal(100, asset.Model.UploadProgress);
+        Assert.Contains(stored, f => f.Key.EndsWith("master.m3u8") && System.Text.Encoding.UTF8.GetString(f.Value).Contains("index.m3u8"));
+        Assert.Contains(stored, f => f.Key.EndsWith(".ts") && f.Value.Length > 0);
+        Assert.Empty(editor.Errors);
+        Directory.Delete(folder, true);
+    }
+
     private static Pelberia.Editor.View.Dialogs.OptionsDialog OpenHotKeys(SignedInEditor editor)
     {
         var options = RunUntil(() => editor.MenuItem("Tools", "Options...").Command is { } command && command.CanExecute(null) ? command : null)!;
