@@ -507,8 +507,9 @@ public static class EditorRoutes
             await Wire.Body(request) is JObject asset ? Results.Text((string)store.Add("assets", NewAsset(store, request, asset))["Id"]) : Wire.Fail("No asset was sent."));
         app.MapPost(assets + "/bulk", async (HttpRequest request) =>
             Wire.Json(new JArray((await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().Select(a => store.Add("assets", NewAsset(store, request, a))["Id"]))));
+        // The program sends its asset record without its owner (the server sets it), so the stored owner stays.
         app.MapPut(assets, async (HttpRequest request) =>
-            Wire.Json(await Wire.Body(request) is JObject asset && store.Replace("assets", asset)));
+            Wire.Json(await Wire.Body(request) is JObject asset && store.Replace("assets", Owned(asset, store.Find("assets", (string)asset["Id"])))));
         // A deleted asset is kept, marked, so that it can be restored.
         app.MapDelete(assets + "/{id}", (string id) =>
         {
@@ -791,8 +792,19 @@ public static class EditorRoutes
     {
         var user = store.Find("users", Wire.UserId(request));
         asset["Created"] = DateTime.UtcNow;
-        asset["User"] ??= user == null ? null : new JObject { ["Id"] = user["Id"], ["Iid"] = user["Iid"], ["Username"] = user["Username"] };
-        asset["Team"] ??= user?["Team"]?.DeepClone();
+        return Owned(asset, new JObject
+        {
+            ["User"] = user == null ? null : new JObject { ["Id"] = user["Id"], ["Iid"] = user["Iid"], ["Username"] = user["Username"] },
+            ["Team"] = user?["Team"]?.DeepClone(),
+        });
+    }
+
+    // The asset's user and team, where it names none (absent or null), are the owner's.
+    private static JObject Owned(JObject asset, JObject owner)
+    {
+        foreach (var field in new[] { "User", "Team" })
+            if (asset[field] is null or { Type: JTokenType.Null })
+                asset[field] = owner?[field]?.DeepClone();
         return asset;
     }
 
