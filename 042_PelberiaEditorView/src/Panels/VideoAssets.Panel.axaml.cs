@@ -314,7 +314,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         {
             Header = "File Size",
             MinWidth = 81,
-            Binding = new Binding("FileSize")
+            Binding = new Binding("SizeOnDisk")
             {
                 Converter = (IValueConverter)FindStaticResource("LongToReadableFileSizeValueConverter"),
                 Mode = BindingMode.OneWay

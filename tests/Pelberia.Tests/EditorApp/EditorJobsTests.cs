@@ -344,7 +344,7 @@ public class EditorJobsTests
 
     // File > Import > Import video: a video dropped on the Import Video dialog is read by the media analyser (the
     // Vid SDK's ffprobe), and with Upload Now off the import links the original file, so the Video Assets panel lists
-    // the new asset with its original video as its copy on this machine.
+    // the new asset with its original video as its copy on this machine, its path linked in the Location column.
     [AvaloniaFact]
     public void An_imported_video_shows_in_the_video_assets_panel_with_its_original_file()
     {
@@ -377,6 +377,11 @@ public class EditorJobsTests
         var asset = RunUntil(() => viewModel.VideoAssetsPanel.ItemsProxy.FirstOrDefault(a => a.Name == "Zone press"
             && a.LocalStatus == Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel.LocalAssetStatus.OriginalVideo));
         Assert.NotNull(asset);
+        // Its Location cell links the original file, with neither the checking spinner nor the error mark.
+        Click(editor, editor.Text("Video Assets")!);
+        var link = RunUntil(() => editor.Text(video) is { IsEffectivelyVisible: true } text ? text : null);
+        Assert.True(link!.Classes.Contains("HyperLink"));
+        Assert.False(asset!.Location.HasError);
         Assert.Empty(editor.Errors);
         Directory.Delete(folder, true);
     }

@@ -19,12 +19,21 @@ public class AssetViewModel : ReactiveObject, IDisposable
     private ReactiveHyperAssetMap? _assetMap;
     private bool _isLiveAsset;
     private bool _isPlaying;
+    private readonly ObservableAsPropertyHelper<AssetProcessingState> _operationState;
 
     public AssetViewModel(Asset model, IAssetOperationsMonitor assetOperationsMonitor)
     {
         Model = model ?? throw new ArgumentNullException(nameof(model));
         AssetOperationsMonitor = assetOperationsMonitor ?? throw new ArgumentNullException(nameof(assetOperationsMonitor));
         _name = model.Name;
+        _operationState = assetOperationsMonitor.AssetProcessingStateObservable.ToProperty(this, x => x.OperationState);
+        this.WhenAnyValue(x => x.OperationState).Subscribe(_ =>
+        {
+            this.RaisePropertyChanged(nameof(IsIdle));
+            this.RaisePropertyChanged(nameof(Location));
+        });
+        this.WhenAnyValue(x => x.AssetMap!.LocalPermanent, x => x.AssetMap!.LocalCache, x => x.AssetMap!.Remote)
+            .Subscribe(_ => this.RaisePropertyChanged(nameof(Location)));
     }
 
     public Asset Model { get; }
@@ -77,6 +86,7 @@ public class AssetViewModel : ReactiveObject, IDisposable
         {
             this.RaiseAndSetIfChanged(ref _state, value);
             this.RaisePropertyChanged(nameof(LocalStatus));
+            this.RaisePropertyChanged(nameof(Location));
         }
     }
 
@@ -135,6 +145,34 @@ public class AssetViewModel : ReactiveObject, IDisposable
     }
 
     /// <summary>
+    /// What the asset's jobs do now (its operations monitor's state): an import, upload or download
+    /// runs unless it is None or Error.
+    /// </summary>
+    public AssetProcessingState OperationState => _operationState.Value;
+
+    public bool IsIdle => OperationState is AssetProcessingState.None or AssetProcessingState.Error;
+
+    /// <summary>
+    /// The original video's path while the permanent copy links one, else where the copies are (as
+    /// the media list names them); checking while the asset is resolved or saved, with an error
+    /// once an operation or a job of the asset failed.
+    /// </summary>
+    public AssetLocation Location
+    {
+        get
+        {
+            var original = AssetMap?.LocalPermanent?.IsOriginalVideoPresent == true ? AssetMap.LocalPermanent.OriginalVideoPath : null;
+            var onLocal = LocalStatus is LocalAssetStatus.Complete or LocalAssetStatus.CompleteCache;
+            var onRemote = AssetMap?.Remote?.IsFullInstance == true;
+            var path = original ?? (onLocal && onRemote ? "My Computer | Cloud" : onLocal ? "My Computer" : onRemote ? "Cloud" : null);
+            var hasError = State == AssetProcessingState.Error || OperationState == AssetProcessingState.Error;
+            return new AssetLocation(path, original != null && File.Exists(original),
+                State is AssetProcessingState.Resolving or AssetProcessingState.ScheduledResolving or AssetProcessingState.Saving,
+                hasError, hasError ? LocationStatus.UnknownError : State == AssetProcessingState.Saving ? LocationStatus.Finalizing : LocationStatus.Ok);
+        }
+    }
+
+    /// <summary>
     /// Runs the work with State set to the given state, then back to None; a failure sets State to
     /// Error, keeps its message in Error, and is thrown on to the caller.
     /// </summary>
@@ -175,5 +213,9 @@ public class AssetViewModel : ReactiveObject, IDisposable
     /// <summary>
     /// The operations monitor is shared by every view model of the asset and outlives this one.
     /// </summary>
-    public void Dispose() => _assetMap?.Dispose();
+    public void Dispose()
+    {
+        _assetMap?.Dispose();
+        _operationState.Dispose();
+    }
 }
