@@ -791,8 +791,9 @@ public static class EditorRoutes
     {
         var user = store.Find("users", Wire.UserId(request));
         asset["Created"] = DateTime.UtcNow;
-        asset["User"] ??= user == null ? null : new JObject { ["Id"] = user["Id"], ["Iid"] = user["Iid"], ["Username"] = user["Username"] };
-        asset["Team"] ??= user?["Team"]?.DeepClone();
+        // A reference sent as null (a JSON null, not a missing one) is the caller's too.
+        asset["User"] = asset["User"] as JObject ?? (user == null ? null : new JObject { ["Id"] = user["Id"], ["Iid"] = user["Iid"], ["Username"] = user["Username"] });
+        asset["Team"] = asset["Team"] as JObject ?? user?["Team"]?.DeepClone();
         return asset;
     }
 
