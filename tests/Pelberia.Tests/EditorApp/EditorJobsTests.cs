@@ -3,6 +3,7 @@ using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using LanvaLix.Editor;
 using Pelberia.Editor;
@@ -342,7 +343,7 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // File > Import > Import video: a video dropped on the Import Video dialog is read by the media analyser (the
+    // File > Import > Import video: its Add Game opens the game chooser with the user's leagues; a video dropped on the Import Video dialog is read by the media analyser (the
     // Vid SDK's ffprobe), and with Upload Now off the import links the original file, so the Video Assets panel lists
     // the new asset with its original video as its copy on this machine, its path linked in the Location column.
     [AvaloniaFact]
@@ -365,6 +366,12 @@ public class EditorJobsTests
             .Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.ImportVideoShortMenu);
         RunUntil(() => importVideo.Command is { } command && command.CanExecute(importVideo.CommandParameter) ? command : null)!.Execute(importVideo.CommandParameter);
         var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateImportEditDialogViewModel>().FirstOrDefault())!;
+        // Add Game opens the game chooser, its League list holding the user's leagues.
+        dialog.ShowAddGameOptionsCommand.Execute().Subscribe();
+        var chooser = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<GameSelectionViewModel>().FirstOrDefault())!;
+        var leagues = RunUntil(() => ((Control)editor.Dialogs.GetCurrentNavigationItem().Dialog).GetLogicalDescendants().OfType<ComboBox>().FirstOrDefault(c => c.ItemCount > 0));
+        Assert.Equal("League", ((global::LanvaLix.Sport.League)leagues!.Items[0]!).Name);
+        chooser.GoBack();
 
         var dropped = ((Pelberia.Client.Controls.Avalonia.DragDrop.IDragDropTarget<Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData>)dialog)
             .AcceptDrop(null!, new Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData([video]));
@@ -380,7 +387,7 @@ public class EditorJobsTests
         // Its Location cell links the original file, with neither the checking spinner nor the error mark.
         Click(editor, editor.Text("Video Assets")!);
         var link = RunUntil(() => editor.Text(video) is { IsEffectivelyVisible: true } text ? text : null);
-        Assert.True(link!.Classes.Contains("HyperLink"));
+        Assert.Contains("HyperLink", link!.Classes);
         Assert.False(asset!.Location.HasError);
         Assert.Empty(editor.Errors);
         Directory.Delete(folder, true);
