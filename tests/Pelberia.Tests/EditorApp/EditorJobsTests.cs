@@ -343,9 +343,10 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // File > Import > Import video: its Add Game opens the game chooser with the user's leagues; a video dropped on the Import Video dialog is read by the media analyser (the
-    // Vid SDK's ffprobe), and with Upload Now off the import links the original file, so the Video Assets panel lists
-    // the new asset with its original video as its copy on this machine, its path linked in the Location column.
+    // File > Import > Import video: its Add Game opens the game chooser with the user's leagues; a video dropped on the
+    // Import Video dialog is read by the media analyser (the Vid SDK's ffprobe), and with Upload Now off the import links
+    // the original file, so the Video Assets panel lists the new asset with its original video as its copy on this
+    // machine, its path linked in the Location column.
     [AvaloniaFact]
     public void An_imported_video_shows_in_the_video_assets_panel_with_its_original_file()
     {
