@@ -79,8 +79,14 @@ namespace Pelberia.Data.Local.LiteDb
 
 		public ICollectionProxy<T> GetCollection<T>(string collectionName)
 		{
-			// New documents without an id get an ObjectId.
-			var innerCollection = _liteDb.GetCollection<T>(collectionName, BsonAutoId.ObjectId);
+			// New documents without an id get an ObjectId. LiteDB maps a type on its first
+			// collection and lets other threads read the map before it is filled, so collections
+			// are made one at a time.
+			ILiteCollection<T> innerCollection;
+			lock (BsonMapper.Global)
+			{
+				innerCollection = _liteDb.GetCollection<T>(collectionName, BsonAutoId.ObjectId);
+			}
 			var collection = new LiteDbCollectionProxy<T>(innerCollection);
 			if (_sharedMode)
 			{
