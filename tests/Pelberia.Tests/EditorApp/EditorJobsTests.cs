@@ -27,9 +27,11 @@ public class EditorJobsTests
     public void Escape_leaves_the_main_window_open()
     {
         using var editor = SignedIn();
+        var closed = false;
+        editor.Window.Closed += (_, _) => closed = true;
         editor.Window.KeyPressQwerty(PhysicalKey.Escape, RawInputModifiers.None);
         Avalonia.Threading.Dispatcher.UIThread.RunJobs();
-        Assert.True(editor.Window.IsVisible);
+        Assert.False(closed);
     }
 
     [AvaloniaFact]
