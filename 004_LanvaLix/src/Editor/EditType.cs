@@ -58,7 +58,7 @@ namespace LanvaLix.Editor
         AssetClipEdit = -14,
         Normal = -15,
         Compare = -16,
-        Edit = -17,
+        Edit = CustomEdit,      // a custom edit, as the Custom Edits panel's new-edit button names it
         Tag = -18,
         Summary = -19,
         OutputPackage = -20,
