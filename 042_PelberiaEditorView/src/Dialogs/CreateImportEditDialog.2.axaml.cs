@@ -388,7 +388,7 @@ public partial class CreateImportEditDialog : DialogBase
         optionsPanel.Children.Add(includeAudioCheckBox);
 
         var uploadNowCheckBox = new CheckBox { Content = "Upload Now" };
-        uploadNowCheckBox.Bind(Button.CommandProperty, new Binding("ToggleUploadNowCommand"));
+        uploadNowCheckBox.Bind(Button.CommandProperty, new Binding("ToggleUploadCommand"));
         uploadNowCheckBox.Bind(ToggleButton.IsCheckedProperty, new Binding("DoUploadToCloud") { Mode = BindingMode.OneWay });
         optionsPanel.Children.Add(uploadNowCheckBox);
 

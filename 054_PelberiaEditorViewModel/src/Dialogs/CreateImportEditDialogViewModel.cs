@@ -90,8 +90,6 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
     public ICommand ToggleTransmuxCommand { get; }
 
-    public ICommand ToggleUploadNowCommand { get; }
-
     [Reactive]
     public partial IValidationState SelectedFilesValidationState { get; set; } = ValidationState.Valid;
 
@@ -141,7 +139,6 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
         ToggleAudioCommand = ReactiveCommand.Create(() => IsIncludeAudio = !IsIncludeAudio).DisposeWith(Disposables);
         ToggleTransmuxCommand = ReactiveCommand.Create(() => IsTransmux = !IsTransmux).DisposeWith(Disposables);
-        ToggleUploadNowCommand = ReactiveCommand.Create(() => DoUploadToCloud = !DoUploadToCloud).DisposeWith(Disposables);
 
         List<ImportAction> importActions = [];
 

@@ -30,6 +30,7 @@ public abstract partial class CreateIngestionDialogViewModelBase : DialogValidat
             .Subscribe(_ => this.RaisePropertyChanged(nameof(CanEditName)))
             .DisposeWith(Disposables);
         ShowAddGameOptionsCommand = ReactiveCommand.CreateFromTask(ShowAddGameOptions).DisposeWith(Disposables);
+        ToggleUploadCommand = ReactiveCommand.Create(() => { DoUploadToCloud = !DoUploadToCloud; }).DisposeWith(Disposables);
     }
 
     protected IScopeAccessProvider ScopeAccessProvider { get; }
@@ -60,6 +61,8 @@ public abstract partial class CreateIngestionDialogViewModelBase : DialogValidat
 
     [Reactive]
     public partial bool DoUploadToCloud { get; set; }
+
+    public ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> ToggleUploadCommand { get; }
 
     [Reactive]
     public partial bool IsPreviewMuted { get; set; }

@@ -51,7 +51,6 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
 
         SelectPanelPlacementCommand = ReactiveCommand.Create<PanelPlacement>(p => { OpenTo = p; }).DisposeWith(Disposables);
         TogglePerfModeCommand = ReactiveCommand.Create(() => { IsPerfMode = !IsPerfMode; }).DisposeWith(Disposables);
-        ToggleUploadCommand = ReactiveCommand.Create(() => { DoUploadToCloud = !DoUploadToCloud; }).DisposeWith(Disposables);
         StartAudioPreviewCommand = ReactiveCommand.Create(() => { IsAudioPreviewing = true; },
             this.WhenAnyValue(x => x.IsAudioPreviewAvailable)).DisposeWith(Disposables);
         StopAudioPreviewCommand = ReactiveCommand.Create(() => { IsAudioPreviewing = false; }).DisposeWith(Disposables);
@@ -176,8 +175,6 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
     public ReactiveCommand<Unit, Unit> TogglePerfModeCommand { get; }
 
     public bool IsUploadNow => DoUploadToCloud;
-
-    public ReactiveCommand<Unit, Unit> ToggleUploadCommand { get; }
 
     [Reactive]
     public partial bool IsPreviewAvailable { get; set; }

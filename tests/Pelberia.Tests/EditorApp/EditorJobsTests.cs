@@ -381,7 +381,7 @@ public class EditorJobsTests
         RunUntil(() => dropped.IsCompleted && dialog.AcceptCommand.CanExecute(null) ? dialog : null);
         Assert.Equal(TimeSpan.FromSeconds(2), dialog.Files.Single().MediaInfo!.Duration);
         Assert.Equal("Zone press", dialog.EditName);
-        dialog.ToggleUploadNowCommand.Execute(null);
+        ((System.Windows.Input.ICommand)dialog.ToggleUploadCommand).Execute(null);
         dialog.AcceptCommand.Execute(null);
 
         var asset = RunUntil(() => viewModel.VideoAssetsPanel.ItemsProxy.FirstOrDefault(a => a.Name == "Zone press"
