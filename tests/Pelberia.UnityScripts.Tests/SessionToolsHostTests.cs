@@ -37,7 +37,7 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
-        public void ThePenDrawsAStrokeThatTheEraserTakesAwayAndTheWebBrowsersPageTakesTheAddressTyped()
+        public void ThePenDrawsAStrokeThatTheEraserTakesAwayTheMeasurementGivesItsLengthAndTheWebBrowsersPageTakesTheTyping()
         {
             ProcedureHostTests.StartSavedSpace("OPEN", 3, "Pump");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.Execute("press UI2D/WristMenu/Main/Drawing").StartsWith("Pressed"), 5f));
@@ -54,6 +54,13 @@ namespace Pelberia.UnityScripts.Tests
             Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("/Drawings/Stroke"), 3f));
 
             ScenePlayer.Execute("press UI2D/WristMenu/Drawing/Back");
+            // The measurement's ends are placed half a metre apart; its label follows the end dragged.
+            ScenePlayer.Execute("press UI2D/WristMenu/Main/Measure");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/Measurement/Label: text \"50.0 cm\""), 3f));
+            var label = ScenePlayer.ListActiveUi().Split('\n').Single(line => line.Contains("/Measurement/Label: text"));
+            ScenePlayer.Execute($"drag {label.Substring(0, label.IndexOf("/Measurement viewer/"))}[2] 0 0.5 0");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/Measurement/Label: text \"70.7 cm\""), 3f));
+
             ScenePlayer.Execute("press UI2D/WristMenu/Main/Browser");
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("/WebBrowser(Clone)/View: web view"), 5f));
             var page = ScenePlayer.ListActiveUi().Split('\n').Single(line => line.Contains("/WebBrowser(Clone)/View: web view"));

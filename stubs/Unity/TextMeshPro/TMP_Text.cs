@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro's text components (com.unity.textmeshpro, namespace TMPro): TMP_Text, TextMeshProUGUI,
+// Stand-in for TextMeshPro's text components (com.unity.textmeshpro, namespace TMPro): TMP_Text, TextMeshProUGUI, TextMeshPro,
 // FontStyles, TMP_TextInfo and TMPro_ExtensionMethods. No glyphs are laid out or drawn: the text, style and size are kept, OnPreRenderText is
 // raised once a frame after the text changed (where TextMeshPro rebuilds its mesh), and the preferred size is
 // estimated from the characters and the font size.
@@ -111,6 +111,11 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text
+    {
+    }
+
+    /// <summary>A text in the world, not on a canvas.</summary>
+    public class TextMeshPro : TMP_Text
     {
     }
 

@@ -481,11 +481,14 @@ namespace BelvoTo.ContentSystem
 
         public static BackendFileInfo GenerateEmptyViewerFileInfo() => GenerateBuiltInViewerFileInfo(FileType.Empty, "Empty");
 
+        /// <summary>What a measurement end's file id starts with; its viewer id follows.</summary>
+        public const string MeasurementFileIdPrefix = "builtin-measurement-";
+
         /// <summary>One end of a measurement: its viewer id, the ids of the ends it measures to, and the axis it keeps to.</summary>
         public static BackendFileInfo GenerateMeasurementViewerFileInfo<TLock>(string viewerId, List<string> linkedViewerIds, TLock lockMode)
         {
             var info = GenerateBuiltInViewerFileInfo(FileType.Measurement, "Measurement");
-            info.id = "builtin-measurement-" + viewerId;
+            info.id = MeasurementFileIdPrefix + viewerId;
             info.FileReferences = linkedViewerIds?.ToList() ?? new List<string>();
             info.Payload = lockMode?.ToString();
             return info;

@@ -34,6 +34,8 @@ namespace BelvoTo.ContentSystem
                 ContentType.Model => new ModelViewerSetup(),
                 ContentType.Measurement => new BelvoTo.Utilities.MeasurementViewerSetup
                 {
+                    // The viewer id the other end names it by.
+                    UniqueId = fileInfo.id?.StartsWith(ContentSpaceManager.MeasurementFileIdPrefix) == true ? fileInfo.id.Substring(ContentSpaceManager.MeasurementFileIdPrefix.Length) : null,
                     LinkedViewerIds = fileInfo.FileReferences ?? new List<string>(),
                     AxisLock = fileInfo.Payload,
                 },

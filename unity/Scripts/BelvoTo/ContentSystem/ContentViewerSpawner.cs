@@ -94,6 +94,8 @@ namespace BelvoTo.ContentSystem
                     return typeof(VideoViewer);
                 case ContentType.Portal:
                     return typeof(PortalViewer);
+                case ContentType.Measurement:
+                    return typeof(MeasurementHandleViewer);
                 default:
                     return null;
             }

@@ -10,8 +10,9 @@ namespace BelvoTo.Utilities
 {
     /// <summary>
     /// Spawns viewers in the open space for everyone in the session: the master of the session
-    /// gives each new viewer its id and every user's space spawns it where it was asked for (under
-    /// a parent viewer when one is named; users joining later get it too). Outside a session the
+    /// gives each new viewer its id (the one its asker gave it, if no viewer has it yet) and every
+    /// user's space spawns it where it was asked for (under a parent viewer when one is named;
+    /// users joining later get it too). Outside a session the
     /// viewer is spawned here only. The asker gets the new viewer's id once its content is loaded.
     /// </summary>
     [RequireComponent(typeof(PhotonView))]
@@ -47,7 +48,7 @@ namespace BelvoTo.Utilities
             }
             else
             {
-                Spawn(json, manager.GetAvailableViewerId(), parentId, PhotonNetwork.LocalPlayer.ActorNumber, request);
+                Spawn(json, IdFor(setup.UniqueId), parentId, PhotonNetwork.LocalPlayer.ActorNumber, request);
             }
         }
 
@@ -69,9 +70,13 @@ namespace BelvoTo.Utilities
         [PunRPC]
         private void RpcRequestSpawn(string setupJson, string parentId, int requester, int request)
         {
-            var id = ContentSpaceManager.Instance.GetAvailableViewerId();
+            var id = IdFor(JsonConvert.DeserializeObject<ContentViewerSetup>(setupJson, ContentSpaceSetup.RestrictedJsonTypes).UniqueId);
             View.RPC(nameof(RpcSpawn), RpcTarget.AllBuffered, setupJson, id, parentId, requester, request);
         }
+
+        /// <summary>The id the asker gave the viewer (others may name it by that id) unless a viewer has it; else a new one.</summary>
+        private static string IdFor(string askedId) =>
+            !string.IsNullOrEmpty(askedId) && ContentSpaceManager.Instance.GetViewer(askedId) == null ? askedId : ContentSpaceManager.Instance.GetAvailableViewerId();
 
         [PunRPC]
         private void RpcSpawn(string setupJson, string id, string parentId, int requester, int request)
