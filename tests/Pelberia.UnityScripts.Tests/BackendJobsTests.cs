@@ -86,6 +86,25 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void ASavedSpaceIsDeletedOnceItsDeletionIsConfirmed()
+        {
+            var space = (JObject)_backend.Store.Find("xrfiles", "f-space-pump-hall", "id").DeepClone();
+            space["id"] = "f-space-old-layout";
+            space["fileName"] = space["MetaData"]["Title"] = "Old layout";
+            _backend.Store.Add("xrfiles", space, "id");
+            SignIn();
+            GoToMainMenu();
+            Press(Browser + "Frame/MainMenuButton(Clone)[3]");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "Frame/ExistingSpaceEntry(Clone): button \"Old layout\""), 5f));
+            ScenePlayer.Execute("type " + Browser + "SearchBar/Search Old");
+            Press(Browser + "Frame/ExistingSpaceEntry(Clone)/Delete");
+            Assert.Contains(Browser + "Frame/RequestPopup/Message: text \"Delete Old layout?\"", ScenePlayer.ListActiveUi());
+            Press(Browser + "Frame/RequestPopup/Buttons/Button (1)");
+            Assert.True(PlayerLoop.Run(() => _backend.Store.Find("xrfiles", "f-space-old-layout", "id") == null, 10f));
+            Assert.True(PlayerLoop.Run(() => !ScenePlayer.ListActiveUi().Contains("\"Old layout\""), 10f));
+        }
+
+        [Fact]
         public void GoOfflineListsTheTrainingSpacesAndOffersToGoOfflineOnceAPressedOneIsDownloaded()
         {
             const string menu = Browser + "UserMenu/DownloadSpacesForOfflineMenu/";
@@ -259,6 +278,7 @@ namespace Pelberia.UnityScripts.Tests
             }
             _backend.Store.Replace("xrusersettings", (JObject)_settings.DeepClone());
             _backend.Store.Remove("xrfiles", _backend.Store.Where("xrfiles", f => (string)f["fileName"] == "Pump hall for Monday").FirstOrDefault()?["id"]?.ToString() ?? "", "id");
+            _backend.Store.Remove("xrfiles", "f-space-old-layout", "id");
         }
     }
 }
