@@ -94,6 +94,9 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterSingleton<IMessagingService, MessagingService>();
             container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IFilterPopupService, Pelberia.Editor.View.Services.FilterPopupService>();
             container.RegisterSingleton<Pelberia.Editor.View.Services.IPlayerHostService, Pelberia.Editor.View.Services.PlayerHostService>();
+            // The context menus of the Skia views (timeline, matrix, tagging canvas) and of the custom menu item views.
+            container.RegisterSingleton<Pelberia.Editor.View.Services.IContextMenuService, Pelberia.Editor.View.Services.ContextMenuService>();
+            container.RegisterSingleton<Pelberia.Client.Controls.Tagging.Avalonia.ContextMenu.ITaggingShapesContextMenuViewFactory, Pelberia.Editor.View.Services.TaggingShapesContextMenuViewFactory>();
             // The player host's status line, and the player window that undocking opens.
             container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Media.VideoPlayerStatusTextViewModel>();
             container.RegisterTransient<Pelberia.Editor.ViewModel.Dialogs.PlayerDialogViewModel>();
