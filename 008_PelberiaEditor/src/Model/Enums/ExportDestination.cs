@@ -8,7 +8,8 @@ public enum ExportDestination
     Folder,
     DaltatoEdit,
     Csv,
-    Library,
-    Editor,
-    Download
+    Download,
+    // The export dialog's names: its clips (MP4) go to a folder, its copy of the edit is the edit file.
+    Library = DaltatoEdit,
+    Editor = Folder
 }
