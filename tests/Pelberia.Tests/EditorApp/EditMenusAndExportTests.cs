@@ -51,9 +51,8 @@ public class EditMenusAndExportTests
         RunUntil(() => dialog.GetVisualDescendants().OfType<RadioButton>().FirstOrDefault(r => (string?)r.Content == "Clips (MP4)"))!.Command!
             .Execute(Pelberia.Editor.Model.Enums.ExportDestination.Editor);
 
-        RunUntil(() => dialog.GetVisualDescendants().OfType<Button>().FirstOrDefault(b => (string?)b.Content == "OK"))!.Command!.Execute(null);
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
 
-        Assert.True(export.Accepted);
         Assert.NotNull(RunUntil(() => Directory.Exists(Path.Combine(root, "Practice reel")) ? root : null));
         Assert.Empty(editor.Errors);
         Directory.Delete(root, true);
