@@ -83,7 +83,7 @@ namespace Pelberia.Baseball.Data.Service {
             else {
                 var predicate = new Predicate<SavedColumn>((SavedColumn x) => x.Context == context);
                 if (this._savedColumns.Columns.Find(predicate) != null) {
-                    this._savedColumns.Columns.Remove(column);
+                    this._savedColumns.Columns.Remove(this._savedColumns.Columns.Find(predicate));
                 }
             }
 
