@@ -89,6 +89,10 @@ public sealed partial class DataFilterView : NavigationViewBase<DataFilterViewMo
         _ownerFilter = null;
         _shown?.Dispose();
         _shown = null;
+        // A panel taken off its screen (the screen's view made again) lets go of its filter too, so
+        // that the filter bus's messages are left to the panel that replaced it.
+        if (ViewModel is not null)
+            ViewModel.Model = null;
         base.OnDetachedFromLogicalTree(e);
     }
 

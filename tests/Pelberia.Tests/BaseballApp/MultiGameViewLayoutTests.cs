@@ -134,7 +134,8 @@ public class MultiGameViewLayoutTests
         Assert.Equal(2, ChartList(Shown(new MultiPracticeView { ViewModel = vm })).ItemCount);
     }
 
-    // The screen's data filter panel takes the filter panel of the screen's mode, which edits the screen's data filter.
+    // The screen's data filter panel takes the filter panel of the screen's mode, which edits the screen's data filter
+    // while the panel is on the screen.
     [AvaloniaFact]
     public void The_multi_game_filter_panel_edits_the_screens_data_filter()
     {
@@ -151,10 +152,16 @@ public class MultiGameViewLayoutTests
         var filter = new DataFilter(Pelberia.Tests.Baseball.DataFilterTests.DbConstants());
         vm.DataFilter = filter;
 
-        var panel = Shown(new MultiGameView { ViewModel = vm }).GetLogicalDescendants().OfType<DataFilterView>().Single();
+        var screen = Shown(new MultiGameView { ViewModel = vm });
+        var panel = screen.GetLogicalDescendants().OfType<DataFilterView>().Single();
 
         var panelViewModel = Assert.IsType<MultiGameDataFilterViewModel>(panel.ViewModel);
         Assert.Same(filter, panelViewModel.Model);
+
+        // Taken off (the screen's view made again), the panel lets go of the filter, so its view model no longer
+        // answers the filter bus beside the new panel's.
+        ((Window)screen.Parent!).Content = null;
+        Assert.Null(panelViewModel.Model);
     }
 
     // The data service of the program's screens: every call completes at once, and the multi-game events are asked for
