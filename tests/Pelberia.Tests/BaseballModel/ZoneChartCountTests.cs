@@ -21,14 +21,19 @@ public class ZoneChartCountTests
         return pitch;
     }
 
-    [Fact]
-    public void PitchesAreGroupedByZoneCellAndRecountedAfterAFilter()
+    private static ZoneChartViewModel Zone()
     {
         var parent = (ZoneSprayVisualizationViewModelBase)RuntimeHelpers.GetUninitializedObject(typeof(MultiGameVisualizationViewModel));
         GC.SuppressFinalize(parent);
         var settings = FakeOf.Create<IChartsSettingsService>(("PitchChartBrushSet", new BrushSet("b", [])));
-        using var zone = (ZoneChartViewModel)typeof(ZoneChartViewModel).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0]
+        return (ZoneChartViewModel)typeof(ZoneChartViewModel).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0]
             .Invoke([parent, null, settings]);
+    }
+
+    [Fact]
+    public void PitchesAreGroupedByZoneCellAndRecountedAfterAFilter()
+    {
+        using var zone = Zone();
         var chart = new ZoneSprayChart();
         AtBatEventEx[] pitches = [Pitch(true, 1, 1), Pitch(true, 2, 2), Pitch(true, -40, -40), Pitch(false, 0, 0)];
         chart.AllPitches.AddRange(pitches);
@@ -46,5 +51,19 @@ public class ZoneChartCountTests
         zone.FilterApplied();
 
         Assert.Equal([1, 1], groups.Select(g => g.VisiblePitchesCount));
+    }
+
+    // A chart whose pitches were loaded before (its screen's view made again on coming back to it)
+    // shows them as soon as the zone chart is given it.
+    [Fact]
+    public void AChartGivenWithItsPitchesShowsThemAtOnce()
+    {
+        using var zone = Zone();
+        var chart = new ZoneSprayChart();
+        chart.AllPitches.AddRange([Pitch(true, 1, 1), Pitch(true, -40, -40)]);
+
+        zone.Model = chart;
+
+        Assert.Equal(2, zone.Items.Sum(g => g.VisiblePitchesCount));
     }
 }

@@ -37,6 +37,16 @@ public abstract class ZoneSprayGroupChartViewModel : ZoneSprayLegendChartViewMod
 
     protected override void SetIsLegendVisible(bool value) => _isLegendVisible = value;
 
+    /// <summary>
+    /// A chart given a model that already holds its events (its screen's view made again on coming
+    /// back to it) groups them at once; a new chart's model is grouped when its data has loaded.
+    /// </summary>
+    protected override void OnModelChanged()
+    {
+        base.OnModelChanged();
+        ProcessData();
+    }
+
     /// <summary>The event has the point this chart places it by.</summary>
     protected abstract bool HasPoint(IAtBatEventEx atBatEvent);
 
