@@ -123,10 +123,12 @@ namespace Pelberia.Editor.ViewModel.Panels
                     }
 
                 // This guarded case must stay above the plain Synergy case. HLS-backed Synergy
-                // edits and the team's own timelines over their video assets share the HLS team-source bridge.
+                // edits and the team's own timelines over their video assets (its games' and its practices')
+                // share the HLS team-source bridge.
                 case EditType.PelberiaSourceEdit when edit.GetIsHlsSynergyEdit():
                 case EditType.Hls:
                 case EditType.TeamSourceEdit:
+                case EditType.Practice:
                     return new TeamSourceEditTimelineBridge(editState,
                         _assetLocator,
                         _mediaAssetInfoService,

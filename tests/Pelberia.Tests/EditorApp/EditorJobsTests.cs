@@ -304,6 +304,21 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A practice edit (the kind Team Site publishes) opens on its Timeline view, the team's timeline over its video.
+    [AvaloniaFact]
+    public void A_practice_edit_opens_on_its_timeline_view()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.Practice) { Title = "Thursday shootaround" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+
+        Assert.NotNull(RunUntil(() => pane.View is { ViewType: PresentationViewType.Timeline, IsInitialized: true } view ? view : null));
+        Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
+        Assert.Empty(editor.Errors);
+    }
+
     // Tools > Options, Hot keys: a searched action of the default layout shows its name, its key and "(Add)" for no alternate key.
     [AvaloniaFact]
     public void The_options_hot_keys_tab_names_the_default_layouts_actions_and_their_keys()
