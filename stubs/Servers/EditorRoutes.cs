@@ -532,20 +532,25 @@ public static class EditorRoutes
             return Wire.Json(new JObject { ["AssetIds"] = new JArray(ids.Where(id => store.Find("assets", id, "AssetId") is { } a && !IsDeleted(a) && (bool?)a["Uploaded"] == true)) });
         });
 
-        // VideoDeliveryHost: {host}{assetId}/hls/master.m3u8, its one rendition and segment, and the video file itself.
-        app.MapGet("/delivery/{assetId}/hls/master.m3u8", (string assetId) =>
+        // VideoDeliveryHost: {host}{assetId}/hls/master.m3u8, its one rendition and segment, and the video file itself;
+        // an asset uploaded as HLS has its own playlists and segments served as stored, each at its path under the asset.
+        IResult Hls(string assetId, string path, Func<IResult> made) => StoredHlsFile(store, assetId, path) is { } stored
+            ? Results.Bytes(File.ReadAllBytes(stored), path.EndsWith(".m3u8") ? "application/vnd.apple.mpegurl" : path.EndsWith(".ts") ? "video/mp2t" : "video/mp4", enableRangeProcessing: true)
+            : made();
+        app.MapGet("/delivery/{assetId}/hls/master.m3u8", (string assetId) => Hls(assetId, "hls/master.m3u8", () =>
             Video(store, assetId) is not { } video ? Results.NotFound()
-                : Results.Text($"#EXTM3U\n#EXT-X-VERSION:3\n#EXT-X-STREAM-INF:BANDWIDTH={Bandwidth(video)},RESOLUTION={video.Asset["Width"] ?? 1280}x{video.Asset["Height"] ?? 720}\nindex.m3u8\n", "application/vnd.apple.mpegurl"));
-        app.MapGet("/delivery/{assetId}/hls/index.m3u8", (string assetId) =>
+                : Results.Text($"#EXTM3U\n#EXT-X-VERSION:3\n#EXT-X-STREAM-INF:BANDWIDTH={Bandwidth(video)},RESOLUTION={video.Asset["Width"] ?? 1280}x{video.Asset["Height"] ?? 720}\nindex.m3u8\n", "application/vnd.apple.mpegurl")));
+        app.MapGet("/delivery/{assetId}/hls/index.m3u8", (string assetId) => Hls(assetId, "hls/index.m3u8", () =>
         {
             if (Video(store, assetId) is not { } video)
                 return Results.NotFound();
             var seconds = Seconds(video.Asset);
             return Results.Text($"#EXTM3U\n#EXT-X-VERSION:3\n#EXT-X-TARGETDURATION:{Math.Max(1, (int)Math.Ceiling(seconds))}\n#EXT-X-MEDIA-SEQUENCE:0\n#EXTINF:{seconds.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture)},\nvideo{video.Extension}\n#EXT-X-ENDLIST\n", "application/vnd.apple.mpegurl");
-        });
+        }));
         IResult Bytes(string assetId) => Video(store, assetId) is { } video
             ? Results.Bytes(video.Bytes, video.Extension == ".ts" ? "video/mp2t" : "video/mp4", enableRangeProcessing: true) : Results.NotFound();
-        app.MapGet("/delivery/{assetId}/hls/video{extension}", (string assetId, string extension) => Bytes(assetId));
+        app.MapGet("/delivery/{assetId}/hls/video{extension}", (string assetId, string extension) => Hls(assetId, "hls/video" + extension, () => Bytes(assetId)));
+        app.MapGet("/delivery/{assetId}/hls/{*path}", (string assetId, string path) => Hls(assetId, "hls/" + path, () => Results.NotFound()));
         app.MapGet("/delivery/{assetId}/mp4", Bytes);
         app.MapGet("/delivery/{assetId}/{name}.mp4", (string assetId, string name) => Bytes(assetId));
         app.MapGet("/delivery/{assetId}", Bytes);
@@ -816,17 +821,31 @@ public static class EditorRoutes
         var asset = store.Find("assets", assetId, "AssetId") ?? store.Find("assets", assetId);
         if (asset == null || IsDeleted(asset))
             return null;
+        foreach (var (file, path) in StoredFiles(store, asset))
+            return (asset, File.ReadAllBytes(path), Path.GetExtension((string)file["relativeFilePath"] ?? ".mp4"));
+        var shipped = (string)asset["File"] is { Length: > 0 } name ? Path.Combine(AppContext.BaseDirectory, "Data", name) : null;
+        return shipped != null && File.Exists(shipped) ? (asset, File.ReadAllBytes(shipped), Path.GetExtension(shipped)) : null;
+    }
+
+    // Where the file of an asset's finished upload at a relative path (an HLS upload's hls/master.m3u8, its playlists and
+    // segments) is stored, or null.
+    private static string StoredHlsFile(Store store, string assetId, string relativePath) =>
+        (store.Find("assets", assetId, "AssetId") ?? store.Find("assets", assetId)) is { } asset && !IsDeleted(asset)
+            ? StoredFiles(store, asset).FirstOrDefault(f => (string)f.File["relativeFilePath"] == relativePath).Path
+            : null;
+
+    // The finished files of the asset's finished uploads (the latest upload first) whose bytes are stored, and where.
+    private static IEnumerable<(JObject File, string Path)> StoredFiles(Store store, JObject asset)
+    {
         static string Safe(string name) => string.Concat(name.Select(c => char.IsLetterOrDigit(c) || c == '-' ? c : '_'));
         foreach (var upload in store.Where("assetUploads", u => (string)u["status"] == "finished"
                      && ((string)u["assetId"] == (string)asset["AssetId"] || (string)u["assetId"] == (string)asset["Id"])).Reverse())
-            foreach (var file in (upload["files"] as JArray ?? new JArray()).Where(f => (string)f["status"] == "finished"))
+            foreach (var file in (upload["files"] as JArray ?? new JArray()).OfType<JObject>().Where(f => (string)f["status"] == "finished"))
             {
                 var path = Path.Combine(UploadRoutes.Root ?? "", Safe((string)upload["id"]), Safe((string)file["id"]), "content");
                 if (File.Exists(path))
-                    return (asset, File.ReadAllBytes(path), Path.GetExtension((string)file["relativeFilePath"] ?? ".mp4"));
+                    yield return (file, path);
             }
-        var shipped = (string)asset["File"] is { Length: > 0 } name ? Path.Combine(AppContext.BaseDirectory, "Data", name) : null;
-        return shipped != null && File.Exists(shipped) ? (asset, File.ReadAllBytes(shipped), Path.GetExtension(shipped)) : null;
     }
 
     private static double Seconds(JObject asset) =>
