@@ -389,6 +389,9 @@ public class EditorJobsTests
         var chooser = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<GameSelectionViewModel>().FirstOrDefault())!;
         var leagues = RunUntil(() => ((Control)editor.Dialogs.GetCurrentNavigationItem().Dialog).GetLogicalDescendants().OfType<ComboBox>().FirstOrDefault(c => c.ItemCount > 0));
         Assert.Equal("League", ((global::LanvaLix.Sport.League)leagues!.Items[0]!).Name);
+        // Its OK waits for a game to be picked.
+        var ok = ((Control)editor.Dialogs.GetCurrentNavigationItem().Dialog).GetVisualDescendants().OfType<Button>().Single(b => (string?)b.Content == "OK");
+        Assert.False(ok.IsEffectivelyEnabled);
         chooser.GoBack();
 
         var dropped = ((Pelberia.Client.Controls.Avalonia.DragDrop.IDragDropTarget<Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData>)dialog)
