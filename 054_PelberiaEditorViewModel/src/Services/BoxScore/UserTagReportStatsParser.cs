@@ -38,6 +38,7 @@ namespace Pelberia.Editor.ViewModel.Services.BoxScore
         public void InitConfiguration(Dictionary<EditorClip, EventTag[]> availableClipsAndTheirTags)
         {
             TryInitHierarchies();
+            _userTagsHierarchy ??= _allHierarchies.FirstOrDefault(h => h.Name == Pelberia.Editor.ViewModel.Dialogs.TagsWithStorageSelectionTabViewModel.UserTagsHierarchyName);
             var comparer = new DistinctTagComparer(_allHierarchies);
 
             // initialize the configuration with the set of user tags in the available clips
