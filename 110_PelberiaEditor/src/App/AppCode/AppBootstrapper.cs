@@ -111,9 +111,14 @@ public static class AppBootstrapper
         container.RegisterSingleton<IContentHelper, ContentHelper>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.Services.Media.Local.IEditLevelSyncService, EditLevelSyncService>();
         container.RegisterSingleton<IUnseenEditsMarkerService, UnseenEditsMarkerService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ISportReportStatsParser, Pelberia.Editor.ViewModel.Services.BoxScore.BasketballBoxScoreStatsParser>();
         container.RegisterSingleton<IReportDataService, ReportDataService>();
         container.RegisterSingleton<BoxScoreReportDataProvider>();
-        container.RegisterSingleton<ShotChartReportDataProvider>();
+        // Made with its data provider and shot chart adapters (its parameterless constructor builds no chart).
+        container.RegisterSingleton(() => new ShotChartReportDataProvider(
+            container.GetService<Pelberia.Data.Queries.IDataProvider>(),
+            container.GetService<Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters.IShotChartAdapterFactory>(),
+            container.GetService<Pelberia.Editor.Services.Sports.ISportsContentAdapterFactory>()));
         container.RegisterSingleton<UserTagsReportDataProvider>();
         container.RegisterSingleton<IReportingService, ReportingService>();
         container.RegisterSingleton<UnseenEditsHandlerService>();
