@@ -7,15 +7,15 @@ namespace Pelberia.Editor.ViewModel.Extensions
     {
         public static ShotChartSport ToShotChartSport(this Sport sport) 
         {
-            // Only this sport id maps to Unsupported; every other sport, including unknown ones, maps
-            // to Basketball.
+            // Only basketball (the sport id the report data service's shot chart check names) has
+            // shot charts; every other sport is unsupported.
             if (sport.Id == "570aaedc46c5d11de0f8c0bc")
             {
-                return ShotChartSport.Unsupported;
+                return ShotChartSport.Basketball;
             }
             else
             {
-                return ShotChartSport.Basketball;
+                return ShotChartSport.Unsupported;
             }
         }
     }
