@@ -33,9 +33,11 @@ namespace Pelberia.Editor.Services.LocalData
             _hostLocation = hostLocation ?? throw new ArgumentNullException(nameof(hostLocation));
             _storageManager = storageManager ?? throw new ArgumentNullException(nameof(storageManager));
 
-            // On macOS the default root is the user profile; elsewhere it is the Documents folder.
+            // On macOS the default root is the user profile; elsewhere it is the Documents folder, named also
+            // where it does not exist yet (the folders below it are made as they are written).
             DefaultRoot = Environment.GetFolderPath(
-              PlatformHelper.IsOsx ? Environment.SpecialFolder.UserProfile : Environment.SpecialFolder.MyDocuments);
+              PlatformHelper.IsOsx ? Environment.SpecialFolder.UserProfile : Environment.SpecialFolder.MyDocuments,
+              Environment.SpecialFolderOption.DoNotVerify);
 
             // Root is fixed here; later SetRootDirectory calls change StoredRoot only, so a new
             // root takes effect on the next construction.
