@@ -133,6 +133,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.Tools.DockingOverlayService>();
         container.RegisterSingleton<Pelberia.Editor.Interfaces.IContentManagementUserInteraction, Pelberia.Editor.ViewModel.Services.Dialogs.ContentManagementUserInteraction>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.ITeamMembersLabelService, Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.TeamMembersLabelService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.TeamMemberLabeling.TeamMemberLabelsViewModel>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IGamePickerProvider, Pelberia.Editor.ViewModel.Services.Dialogs.GamePickerProvider>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.ICondensePlaybackHandlerNoContent, Pelberia.Editor.ViewModel.CondensePlaybackHandlerNoContent>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ICondensePlaybackSessionState, Pelberia.Editor.ViewModel.Services.CondensePlaybackSessionState>();
