@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.VisualTree;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.ViewModel.Dialogs.Reporting;
@@ -67,6 +68,24 @@ public class EditReportsTests
         var preview = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ReportPreviewDialogViewModel>().FirstOrDefault())!;
         Assert.Equal("User Tags", preview.Preview.Description);
         Assert.NotNull(RunUntil(() => preview.Preview.StreamContainers.FirstOrDefault()));
+        Assert.Empty(editor.Errors);
+    }
+
+    // The preview's OK (its window's button row) accepts the report, which then goes on to the PDF's save dialog.
+    [AvaloniaFact]
+    public void The_report_previews_ok_button_accepts_the_report()
+    {
+        using var editor = new SignedInEditor();
+        var pane = OpenPracticeReel(editor);
+        pane.PrintUserTagsCommand.Execute(null);
+        var preview = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ReportPreviewDialogViewModel>().FirstOrDefault())!;
+        RunUntil(() => preview.Preview.StreamContainers.FirstOrDefault());
+
+        var window = (Avalonia.Controls.Control)editor.Dialogs.GetCurrentNavigationItem().Dialog;
+        var ok = RunUntil(() => window.GetVisualDescendants().OfType<Avalonia.Controls.Button>().FirstOrDefault(b => (string?)b.Content == "OK"))!;
+        ok.Command!.Execute(null);
+
+        Assert.NotNull(RunUntil(() => preview.Accepted ? preview : null));
         Assert.Empty(editor.Errors);
     }
 }
