@@ -155,7 +155,8 @@ public abstract partial class SelectionDialogViewModel : DialogViewModel
 
     public virtual async Task Initialize()
     {
-        await AddTabs(GetAllTabs());
+        // The tabs are made once: AddTabs lists, watches and initializes the same ones.
+        await AddTabs(GetAllTabs().ToArray());
     }
 
     /// <summary>
