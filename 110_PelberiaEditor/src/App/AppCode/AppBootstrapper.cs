@@ -111,9 +111,14 @@ public static class AppBootstrapper
         container.RegisterSingleton<IContentHelper, ContentHelper>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.Services.Media.Local.IEditLevelSyncService, EditLevelSyncService>();
         container.RegisterSingleton<IUnseenEditsMarkerService, UnseenEditsMarkerService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ISportReportStatsParser, Pelberia.Editor.ViewModel.Services.BoxScore.BasketballBoxScoreStatsParser>();
         container.RegisterSingleton<IReportDataService, ReportDataService>();
         container.RegisterSingleton<BoxScoreReportDataProvider>();
-        container.RegisterSingleton<ShotChartReportDataProvider>();
+        // Made with its data provider and shot chart adapters (its parameterless constructor builds no chart).
+        container.RegisterSingleton(() => new ShotChartReportDataProvider(
+            container.GetService<Pelberia.Data.Queries.IDataProvider>(),
+            container.GetService<Pelberia.Editor.ViewModel.ViewModel.Panels.ShotChart.Adapters.IShotChartAdapterFactory>(),
+            container.GetService<Pelberia.Editor.Services.Sports.ISportsContentAdapterFactory>()));
         container.RegisterSingleton<UserTagsReportDataProvider>();
         container.RegisterSingleton<IReportingService, ReportingService>();
         container.RegisterSingleton<UnseenEditsHandlerService>();
@@ -128,6 +133,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.Tools.DockingOverlayService>();
         container.RegisterSingleton<Pelberia.Editor.Interfaces.IContentManagementUserInteraction, Pelberia.Editor.ViewModel.Services.Dialogs.ContentManagementUserInteraction>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.ITeamMembersLabelService, Pelberia.Editor.ViewModel.Services.TeamMemberLabeling.TeamMembersLabelService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.TeamMemberLabeling.TeamMemberLabelsViewModel>();
         container.RegisterSingleton<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.IGamePickerProvider, Pelberia.Editor.ViewModel.Services.Dialogs.GamePickerProvider>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.ICondensePlaybackHandlerNoContent, Pelberia.Editor.ViewModel.CondensePlaybackHandlerNoContent>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ICondensePlaybackSessionState, Pelberia.Editor.ViewModel.Services.CondensePlaybackSessionState>();
