@@ -30,7 +30,8 @@ public class EncodingStartMonitor : IEncodingStartMonitor
     /// </summary>
     public async Task<bool> Monitor(string assetId, CancellationToken ct = default)
     {
-        var builder = _localStoragePathBuilderFactory.Create(permanent: false);
+        // The capture writes to the permanent store, under the asset's hls folder.
+        var builder = _localStoragePathBuilderFactory.Create(permanent: true);
 
         var outputMediaFolder = builder.GetPath(assetId);
 
@@ -44,7 +45,7 @@ public class EncodingStartMonitor : IEncodingStartMonitor
         var tcs = new TaskCompletionSource<bool>();
         // Cancellation completes the wait instead of faulting it, so callers see a normal result.
         using var cancellationRegistration = ct.Register(() => tcs.TrySetResult(true));
-        using var fileWatcher = _fileSystemWatcherFactory.Create(outputMediaFolder, "*.ts", TimeSpan.FromSeconds(0.5));
+        using var fileWatcher = _fileSystemWatcherFactory.Create(outputMediaFolder, "*.ts", TimeSpan.FromSeconds(0.5), includeSubDir: true);
         fileWatcher.Created += filename => HandleFile(filename);
         fileWatcher.Changed += filename => HandleFile(filename);
         res = await tcs.Task;

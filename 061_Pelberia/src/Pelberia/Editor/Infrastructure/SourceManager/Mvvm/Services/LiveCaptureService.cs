@@ -150,22 +150,23 @@ public class LiveCaptureService : ILiveCaptureService
 
         void HandleOnStateChanged(MediaSyncJobState state)
         {
-            // The completion source is created only on Pausing. Stopping is done by cancel, which
-            // is expected to pass through Pausing, so a stop request made before any such
-            // transition returns at once.
-            if (state == MediaSyncJobState.Pausing && _stopCaptureCompleted == null)
+            // The completion source is created once the capture runs (InProgress) or pauses. Stopping
+            // is done by cancel, so a stop request made before any such transition returns at once.
+            if (state is MediaSyncJobState.InProgress or MediaSyncJobState.Pausing && _stopCaptureCompleted == null)
             {
                 _stopCaptureCompleted = new TaskCompletionSource<bool>();
             }
 
             switch (state)
             {
+                case MediaSyncJobState.Pending:
+                case MediaSyncJobState.InProgress:
                 case MediaSyncJobState.Pausing:
                 case MediaSyncJobState.Finalizing:
                     break;
                 default:
                 {
-                    // Any state other than Pausing or Finalizing counts as terminal here. Only
+                    // Any state other than waiting, running, Pausing or Finalizing counts as terminal here. Only
                     // Ended and Failed record an exception; Ended is included as well, because
                     // ending before a connection is an error for the caller.
                     if (state is MediaSyncJobState.Ended or MediaSyncJobState.Failed)
