@@ -40,6 +40,41 @@ public class EditCreationTests
     }
 }
 
+// A live capture from the Vid SDK tool's stand-in camera, started by File > New > Live capture.
+public class LiveCaptureTests
+{
+    [AvaloniaFact]
+    public void A_live_capture_records_from_the_stand_in_camera_and_opens_its_timeline_until_stopped()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        ((Pelberia.Data.Authentication.LoginTokenSet)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddHours(1);
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        RunUntil(() => DependencyResolver.Container.GetService<AppMenuViewModel>().FileCreateLiveCaptureEditCommand is { } c && c.CanExecute(null) ? c : null)!.Execute(null);
+
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateLiveCaptureEditDialogViewModel>().FirstOrDefault(d => d.SelectedIngestionSource != null))!;
+        Assert.Equal("Stand-in camera", dialog.SelectedIngestionSource.Name);
+        dialog.VideoName = "Court cam";
+        dialog.DoUploadToCloud = false;
+        Assert.False(dialog.AcceptCommand.CanExecute(null));
+        dialog.EditName = "Court cam edit";
+        dialog.AcceptCommand.Execute(null);
+
+        // The capture connects once its second segment is written, and its timeline opens.
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.Header.Title == "Court cam edit"));
+        Assert.NotNull(pane);
+        var captures = DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Services.LiveCapture.ILiveCaptureStateService>();
+        Assert.True(captures.IsLiveCaptureRunning);
+        var asset = viewModel.VideoAssetsPanel.ItemsProxy.Single(a => a.Name == "Court cam");
+
+        var stop = DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.ILiveCaptureService>().StopLiveCapture(asset.AssetId);
+        RunUntil(() => stop.IsCompleted && !captures.IsLiveCaptureRunning ? stop : null);
+        var playlist = DependencyResolver.Container.GetService<Pelberia.Client.Media.Core.Lookup.ILocalStoragePathBuilderFactory>().Create(true).GetMasterPlaylistPath(asset.AssetId);
+        Assert.Contains("#EXT-X-ENDLIST", File.ReadAllText(Path.Combine(Path.GetDirectoryName(playlist)!, "index.m3u8")));
+        Assert.Empty(editor.Errors);
+    }
+}
+
 // An open edit's Timeline view, as its view tab shows it.
 public class EditTimelineViewTests
 {

@@ -420,7 +420,7 @@ public class MainWindowAfterSignInTests
             _records[typeof(User)] = new User
             {
                 Id = "user", Iid = 7, Username = userName, First = "Pat", Last = "Coach",
-                Scope = ["coaches_station", "allow_league_12", "tagging", "ability_to_share_edits", "send_to_local_machine", "title_slides", "import_video"], Created = DateTime.UtcNow
+                Scope = ["coaches_station", "allow_league_12", "tagging", "ability_to_share_edits", "send_to_local_machine", "title_slides", "import_video", "local_capture"], Created = DateTime.UtcNow
             };
             _records[typeof(Sport)] = sport;
             _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
