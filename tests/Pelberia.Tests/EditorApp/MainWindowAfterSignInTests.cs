@@ -96,6 +96,11 @@ public class MainWindowAfterSignInTests
         editor.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DeletedEditsGridView").SelectedIndex = 0;
         Dispatcher.UIThread.RunJobs();
         Assert.True(deleted.RestoreCommand.CanExecute(null));
+        // The pane's Restore Edit button shows its glyph and restores the chosen edit.
+        var restore = editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().Single(b => b.Command == deleted.RestoreCommand);
+        Assert.NotEmpty(restore.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>());
+        restore.Command!.Execute(null);
+        Assert.Equal(["edit0"], (IEnumerable<string>)RunUntil(() => editor.Server.Calls.ToList().FirstOrDefault(c => c.Method == "RestoreMyEdits").Args)![0]);
 
         editor.MenuItem("Help", "What's New").Command!.Execute(null);
 
