@@ -150,7 +150,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
             ImageWidth = 17
         };
         createEditButton.Classes.Add("PaneHeaderImageButtonStyle");
-        createEditButton.Bind(Button.CommandProperty, new Binding("CreateEditWithSelectedAssetsCommand"));
+        createEditButton.Bind(Button.CommandProperty, new Binding("CreateEditCommand"));
         createEditButton.SetValue(ImageButton.DataProperty, FindStaticResource("AddRow"));
         ToolTip.SetTip(createEditButton, Pelberia.Editor.ViewModel.Resources.Strings.CreateEditWithSelectedAssetsMenu);
         toolBar.Items.Add(createEditButton);
@@ -224,7 +224,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         behaviors.Add(new ContextMenuDisabledIfDeselected());
         behaviors.Add(new PersistingColumnsPositionDataGridBehavior { GridName = "VideoAssets", Placement = PanelPlacement.Left });
         var multiSelectBehavior = new MultiSelectDataGridBehavior();
-        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedAssets") { Source = videoGrid });
+        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedItems") { Source = videoGrid });
         behaviors.Add(multiSelectBehavior);
         var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
         restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.Folders.SelectedFolder.VerticalScrollOffset") { Source = videoGrid, Mode = BindingMode.TwoWay });
