@@ -96,6 +96,11 @@ public class MainWindowAfterSignInTests
         editor.Window.GetVisualDescendants().OfType<DataGrid>().Single(g => g.Name == "DeletedEditsGridView").SelectedIndex = 0;
         Dispatcher.UIThread.RunJobs();
         Assert.True(deleted.RestoreCommand.CanExecute(null));
+        // The pane's Restore Edit button shows its glyph and restores the chosen edit.
+        var restore = editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().Single(b => b.Command == deleted.RestoreCommand);
+        Assert.NotEmpty(restore.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>());
+        restore.Command!.Execute(null);
+        Assert.Equal(["edit0"], (IEnumerable<string>)RunUntil(() => editor.Server.Calls.ToList().FirstOrDefault(c => c.Method == "RestoreMyEdits").Args)![0]);
 
         editor.MenuItem("Help", "What's New").Command!.Execute(null);
 
@@ -420,7 +425,7 @@ public class MainWindowAfterSignInTests
             _records[typeof(User)] = new User
             {
                 Id = "user", Iid = 7, Username = userName, First = "Pat", Last = "Coach",
-                Scope = ["coaches_station", "allow_league_12", "tagging", "ability_to_share_edits", "send_to_local_machine", "title_slides", "import_video"], Created = DateTime.UtcNow
+                Scope = ["coaches_station", "allow_league_12", "tagging", "ability_to_share_edits", "send_to_local_machine", "title_slides", "import_video", "local_capture"], Created = DateTime.UtcNow
             };
             _records[typeof(Sport)] = sport;
             _records[typeof(global::LanvaLix.Editor.CustomerEdit)] = new global::LanvaLix.Editor.CustomerEdit
