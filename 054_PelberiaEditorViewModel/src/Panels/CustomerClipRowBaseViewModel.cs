@@ -50,7 +50,8 @@ public abstract class CustomerClipRowBaseViewModel
         IPlaybackTimings,
         IShuffleItem,
         IDisposable,
-        IClipWithWatchStats
+        IClipWithWatchStats,
+        IExportContent
 {
     private readonly HashSet<string> _userTagCategorySortKeys = new(StringComparer.Ordinal);
 

@@ -24,7 +24,7 @@ namespace Pelberia.Editor.ViewModel.Panels;
 /// Playlist row for a file-backed media clip; the cache path and fallback copy come from its video
 /// sources.
 /// </summary>
-public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResourceFallbackContent
+public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResourceFallbackContent, IExportMediaContent
 {
     private readonly IStorageLocator _storageLocator;
     private readonly IScopeAccessProvider _scopeAccess;

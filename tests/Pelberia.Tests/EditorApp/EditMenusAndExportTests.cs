@@ -5,6 +5,7 @@ using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.VisualTree;
+using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
@@ -37,11 +38,28 @@ public class EditMenusAndExportTests
         pane.TaggingCanvas.Dispose();
     }
 
-    // The export dialog's OK with Clips (MP4) starts the edit's export into the folder named under its location.
+    // The export dialog's OK with Clips (MP4) exports the edit's clips into the folder named under its location:
+    // a media clip whose file is in the video cache becomes video/1.mp4 there (the Vid SDK tool's stand-in hands it to ffmpeg).
     [AvaloniaFact]
     public void OK_on_the_export_dialog_exports_the_edits_clips_into_its_folder()
     {
         using var editor = SignedIn();
+        var cache = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().LocalVideoCache;
+        Directory.CreateDirectory(cache);
+        using (var ffmpeg = System.Diagnostics.Process.Start("ffmpeg", ["-loglevel", "error", "-y", "-f", "lavfi", "-i", "testsrc=duration=2:size=160x120:rate=25", "-pix_fmt", "yuv420p", Path.Combine(cache, "drill.mp4")]))
+        {
+            ffmpeg.WaitForExit();
+        }
+        var clip = new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip
+            {
+                Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 },
+                MediaSources = [new global::LanvaLix.Editor.MediaSource { MediaIdentifier = "http://localhost/delivery/a1/drill.mp4", SourceType = global::LanvaLix.Editor.MediaSourceType.File }]
+            },
+            Tags = []
+        };
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([clip], 1) });
         var pane = OpenPracticeReel(editor);
         var root = Directory.CreateTempSubdirectory("editor-export-").FullName;
         pane.ExportEditCommand.Execute(null);
@@ -53,7 +71,8 @@ public class EditMenusAndExportTests
 
         RunUntil(() => dialog.GetVisualDescendants().OfType<Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
 
-        Assert.NotNull(RunUntil(() => Directory.Exists(Path.Combine(root, "Practice reel")) ? root : null));
+        // The folder the dialog names: the edit's title, numbered where the location it opened with (the last export's) holds one.
+        Assert.NotNull(RunUntil(() => File.Exists(Path.Combine(root, export.EditFolder!, "video", "1.mp4")) ? root : null));
         Assert.Empty(editor.Errors);
         Directory.Delete(root, true);
     }

@@ -456,6 +456,9 @@ public class MainWindowAfterSignInTests
 
         public ISynergyClient Client { get; }
 
+        // A record the server gives from now on for its type (e.g. an edit's playlist of clips).
+        public void Keep(object record) => _records[record.GetType()] = record;
+
         // A list the server has nothing in.
         private static object? Empty(Type type) =>
             type.IsArray ? Array.CreateInstance(type.GetElementType()!, 0)

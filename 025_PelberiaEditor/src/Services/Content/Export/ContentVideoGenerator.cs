@@ -220,6 +220,7 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
             case MediaContentType.LiveCameraVideo:
             case MediaContentType.LiveCameraImage:
             case MediaContentType.LocationVideo:
+            case MediaContentType.Media:
                 input = AddCachedContent(item as IExportMediaContent);
                 break;
 
