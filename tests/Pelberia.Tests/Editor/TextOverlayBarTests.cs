@@ -128,4 +128,26 @@ public class TextOverlayBarTests : IDisposable
         Assert.Equal("Circle", _canvas.CustomizedToolMenu?.Name);
         window.Close();
     }
+
+    // The edit text overlay hot key's request opens the bar's text box in its flyout, focused (the canvas gives
+    // that box's focus nothing to run).
+    [AvaloniaFact]
+    public void The_edit_text_overlay_request_opens_the_bars_text_box_focused()
+    {
+        Play(new Clip("Basketball"));
+        var window = new Window { Content = new TextOverlayBar { DataContext = _canvas }, Width = 1400, Height = 600 };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        var errors = new List<Exception>();
+        DispatcherUnhandledExceptionEventHandler failed = (_, e) => { errors.Add(e.Exception); e.Handled = true; };
+        Dispatcher.UIThread.UnhandledException += failed;
+
+        _canvas.RequestOpenEditTextOverlayFlyout();
+        Dispatcher.UIThread.RunJobs();
+        Dispatcher.UIThread.UnhandledException -= failed;
+
+        Assert.IsType<Pelberia.Themes.Avalonia.Controls.TextBoxEx>(window.FocusManager?.GetFocusedElement());
+        Assert.Empty(errors);
+        window.Close();
+    }
 }
