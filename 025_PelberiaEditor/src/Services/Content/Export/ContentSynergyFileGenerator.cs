@@ -103,6 +103,7 @@ namespace Pelberia.Editor.Services.Content.Export
                 case MediaContentType.Website:
                 case MediaContentType.Image:
                 case MediaContentType.Vod:
+                case MediaContentType.Media:
                     return Task.FromResult(CopyCachedContent(fileWriter, item as IExportMediaContent, token));
                 
                 case MediaContentType.Livestream:
