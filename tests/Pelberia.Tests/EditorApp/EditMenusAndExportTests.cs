@@ -44,6 +44,32 @@ public class EditMenusAndExportTests
     public void OK_on_the_export_dialog_exports_the_edits_clips_into_its_folder()
     {
         using var editor = SignedIn();
+        var (export, root) = ExportMediaClip(editor, "Clips (MP4)", Pelberia.Editor.Model.Enums.ExportDestination.Editor);
+
+        // The folder the dialog names: the edit's title, numbered where the location it opened with (the last export's) holds one.
+        Assert.NotNull(RunUntil(() => File.Exists(Path.Combine(root, export.EditFolder!, "video", "1.mp4")) ? root : null));
+        Assert.Empty(editor.Errors);
+        Directory.Delete(root, true);
+    }
+
+    // Copy of Edit writes the edit file with the media clip's file in it: its progress dialog reports the export available.
+    [AvaloniaFact]
+    public void Copy_of_edit_writes_the_edit_file_with_its_clips_media()
+    {
+        using var editor = SignedIn();
+        var (export, root) = ExportMediaClip(editor, "Copy of Edit", Pelberia.Editor.Model.Enums.ExportDestination.Library);
+
+        var progress = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportMediaDialogViewModel>().FirstOrDefault(d => d.Completed))!;
+        Assert.Equal(Pelberia.Editor.Services.Content.Interfaces.ExportResult.Success, progress.Result);
+        Assert.True(File.Exists(Path.Combine(root, export.EditFolder + ".sstedit")));
+        Assert.Empty(editor.Errors);
+        Directory.Delete(root, true);
+    }
+
+    // The Practice reel holds a media clip whose file is in the video cache; its export dialog, pointed at a new
+    // location, is accepted with the given choice.
+    private static (ExportEditDialogViewModel, string) ExportMediaClip(SignedInEditor editor, string choice, Pelberia.Editor.Model.Enums.ExportDestination destination)
+    {
         var cache = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().LocalVideoCache;
         Directory.CreateDirectory(cache);
         using (var ffmpeg = System.Diagnostics.Process.Start("ffmpeg", ["-loglevel", "error", "-y", "-f", "lavfi", "-i", "testsrc=duration=2:size=160x120:rate=25", "-pix_fmt", "yuv420p", Path.Combine(cache, "drill.mp4")]))
@@ -66,15 +92,10 @@ public class EditMenusAndExportTests
         var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;
         export.RootPath = root;
         var dialog = RunUntil(() => editor.Dialogs.GetCurrentNavigationItem()?.Dialog as Pelberia.Editor.View.Dialogs.ExportEditDialog)!;
-        RunUntil(() => dialog.GetVisualDescendants().OfType<RadioButton>().FirstOrDefault(r => (string?)r.Content == "Clips (MP4)"))!.Command!
-            .Execute(Pelberia.Editor.Model.Enums.ExportDestination.Editor);
+        RunUntil(() => dialog.GetVisualDescendants().OfType<RadioButton>().FirstOrDefault(r => (string?)r.Content == choice))!.Command!.Execute(destination);
 
         RunUntil(() => dialog.GetVisualDescendants().OfType<Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
-
-        // The folder the dialog names: the edit's title, numbered where the location it opened with (the last export's) holds one.
-        Assert.NotNull(RunUntil(() => File.Exists(Path.Combine(root, export.EditFolder!, "video", "1.mp4")) ? root : null));
-        Assert.Empty(editor.Errors);
-        Directory.Delete(root, true);
+        return (export, root);
     }
 
     private static DynamicPaneViewModel OpenPracticeReel(SignedInEditor editor)
