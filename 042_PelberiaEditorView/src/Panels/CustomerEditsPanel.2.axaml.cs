@@ -141,9 +141,9 @@ namespace Pelberia.Editor.View.Panels
                 ColumnDefinitions = new ColumnDefinitions("Auto,Auto"),
                 Height = 25
             };
-            // Only a null DownloadProgress hides the progress bar and cancel button. A value of 0
+            // Only a null EditLevelSyncProgress (no sync job of the edit) hides the progress bar and cancel button. A value of 0
             // still shows them, so a download that has started at 0% stays visible.
-            downloadGrid.Bind(Visual.IsVisibleProperty, new Binding("DownloadProgress") { Converter = Converter("ValueNotNullToBoolConverter") });
+            downloadGrid.Bind(Visual.IsVisibleProperty, new Binding("EditLevelSyncProgress") { Converter = Converter("ValueNotNullToBoolConverter") });
             rightPanel.Children.Add(downloadGrid);
 
             // MinWidth 32 is larger than Width 25, so the bar lays out at 32 wide, which leaves
@@ -161,7 +161,7 @@ namespace Pelberia.Editor.View.Panels
             ToolTip.SetTip(downloadProgress, "Downloading...");
             // The nullable int is turned into a double for the 0–100 range. Values outside that
             // range are clamped by the range control.
-            downloadProgress.Bind(RangeBase.ValueProperty, new Binding("DownloadProgress") { Converter = Converter("NullableIntToDoubleConverter") });
+            downloadProgress.Bind(RangeBase.ValueProperty, new Binding("EditLevelSyncProgress") { Converter = Converter("NullableIntToDoubleConverter") });
             downloadGrid.Children.Add(downloadProgress);
 
             var cancelDownloadButton = new ImageButton
@@ -171,7 +171,7 @@ namespace Pelberia.Editor.View.Panels
             };
             cancelDownloadButton.Classes.Add("StopLiveCapture");
             Grid.SetColumn(cancelDownloadButton, 1);
-            cancelDownloadButton.Bind(Button.CommandProperty, new Binding("CancelDownloadCommand"));
+            cancelDownloadButton.Bind(Button.CommandProperty, new Binding("CancelSyncEditCommand"));
             // Set once from resources, like the unseen dot's fill, rather than bound.
             cancelDownloadButton.SetValue(ImageButton.DataProperty, this.FindResource("CancelSmall"));
             ToolTip.SetTip(cancelDownloadButton, "Cancel Download");

@@ -160,14 +160,14 @@ namespace Pelberia.Editor.View.Panels
             ToolTip.SetTip(liveMarker, "Live");
             statusPanel.Children.Add(liveMarker);
 
-            // Visible only while DownloadProgress is non-null; a null value hides both the bar and
+            // Visible only while EditLevelSyncProgress is non-null (a sync job of the edit runs); a null value hides both the bar and
             // the cancel button.
             var downloadGrid = new Grid
             {
                 ColumnDefinitions = new ColumnDefinitions("Auto,Auto"),
                 Height = 25
             };
-            downloadGrid.Bind(Visual.IsVisibleProperty, new Binding("DownloadProgress")
+            downloadGrid.Bind(Visual.IsVisibleProperty, new Binding("EditLevelSyncProgress")
             {
                 Converter = (IValueConverter)FindStaticResource("ValueNotNullToBoolConverter")
             });
@@ -185,9 +185,9 @@ namespace Pelberia.Editor.View.Panels
             };
             Grid.SetColumn(downloadProgress, 0);
             ToolTip.SetTip(downloadProgress, "Downloading...");
-            // DownloadProgress is a nullable int on the 0..100 scale set by Minimum and Maximum;
+            // EditLevelSyncProgress is a nullable int on the 0..100 scale set by Minimum and Maximum;
             // the converter turns it into the double that ProgressBar.Value takes.
-            downloadProgress.Bind(ProgressBar.ValueProperty, new Binding("DownloadProgress")
+            downloadProgress.Bind(ProgressBar.ValueProperty, new Binding("EditLevelSyncProgress")
             {
                 Converter = (IValueConverter)FindStaticResource("NullableIntToDoubleConverter")
             });
@@ -196,7 +196,7 @@ namespace Pelberia.Editor.View.Panels
             var cancelDownloadButton = new ImageButton();
             cancelDownloadButton.Classes.Add("StopLiveCapture");
             Grid.SetColumn(cancelDownloadButton, 1);
-            cancelDownloadButton.Bind(Button.CommandProperty, new Binding("CancelDownloadCommand"));
+            cancelDownloadButton.Bind(Button.CommandProperty, new Binding("CancelSyncEditCommand"));
             cancelDownloadButton.SetValue(ImageButton.DataProperty, FindStaticResource("CancelSmall"));
             cancelDownloadButton.ImageHeight = 16;
             cancelDownloadButton.ImageWidth = 16;

@@ -490,6 +490,23 @@ public class EditorJobsTests
         Directory.Delete(folder, true);
     }
 
+    // A custom edit's row shows the edit's sync progress only while a sync job of the edit runs.
+    [AvaloniaFact]
+    public void A_custom_edit_row_shows_its_sync_progress_only_while_the_edit_syncs()
+    {
+        using var editor = SignedIn();
+        var bar = RunUntil(() => editor.Window.GetVisualDescendants().OfType<ProgressBar>()
+            .FirstOrDefault(p => p.DataContext is CustomerEditRowViewModel { Title: "Practice reel" }))!;
+        Assert.False(bar.IsEffectivelyVisible);
+
+        ((CustomerEditRowViewModel)bar.DataContext!).EditLevelSyncProgress = 40;
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+
+        Assert.True(bar.IsEffectivelyVisible);
+        Assert.Equal(40, bar.Value);
+        Assert.Empty(editor.Errors);
+    }
+
     private static Pelberia.Editor.View.Dialogs.OptionsDialog OpenHotKeys(SignedInEditor editor)
     {
         var options = RunUntil(() => editor.MenuItem("Tools", "Options...").Command is { } command && command.CanExecute(null) ? command : null)!;
