@@ -24,8 +24,10 @@ public class TaggingTemplateViewModel : global::Pelberia.Editor.ViewModel.Abstra
         TemplateId = templateId;
         Name = templateName;
         TaggingCanvas = taggingCanvas;
-        Header.Title = templateName;
+        Header = new TaggingTemplateHeaderViewModel(templateName, taggingCanvas);
     }
+
+    public override TaggingTemplateHeaderViewModel Header { get; }
 
     public IPlaybackContent Content { get; }
 
