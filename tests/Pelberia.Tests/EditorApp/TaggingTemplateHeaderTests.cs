@@ -1,0 +1,49 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
+using Pelberia.Client.Skia.Primitives;
+using Pelberia.Editor.ViewModel;
+
+using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// The tagging pane's header over a template's canvas, and the template's export to a file and import back.
+public class TaggingTemplateHeaderTests
+{
+    // The header's Edit turns the canvas's edit mode on, its M tool draws manual clips, and the
+    // template with its shape goes to a file and comes back from it as a new template on the server.
+    [AvaloniaFact]
+    public async Task The_header_edits_the_canvas_and_the_template_is_exported_and_imported()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+
+        var edit = RunUntil(() => header.GetLogicalDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().FirstOrDefault(b => (string?)b.Content == "Edit"))!;
+        edit.Command!.Execute(edit.CommandParameter);
+        Assert.True(RunUntil(() => pane.TaggingCanvas.IsEditing ? "editing" : null) != null);
+        var manualClip = RunUntil(() => header.GetLogicalDescendants().OfType<RadioButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Draw Manual Clip" && b.IsEffectivelyVisible))!;
+        manualClip.Command!.Execute(manualClip.CommandParameter);
+        Assert.Equal(ShapeType.ManualClip, pane.TaggingCanvas.NewShapeType);
+        Assert.True(manualClip.IsChecked);
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>()).FirstOrDefault(p => p.Bounds.Width > 0));
+        pane.TaggingCanvas.CreateNewShapeAtLocation(ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+
+        var file = Path.Combine(Directory.CreateTempSubdirectory("tagging-export-").FullName, "Half court offense.ssttmpl");
+        await viewModel.Tagging.ExportTemplateToFileAsync(pane, file);
+        var imported = await viewModel.Tagging.ImportTemplateFromFileAsync(file);
+
+        Assert.Equal("Half court offense", imported?.Title);
+        Assert.Equal(File.ReadAllText(file), imported!.Data);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+        Directory.Delete(Path.GetDirectoryName(file)!, true);
+    }
+}
