@@ -16,8 +16,8 @@ public class PracticeTypeFilter : DataFilterValueFacetGroup<PracticeSessionType>
     {
         // The facet value is the session type of the game the event belongs to.
         Init(atBatEvent => atBatEvent.AtBat.InningHalf.Inning.Game.SessionType);
-        // The base facets are built once here from no events; the override below ignores later
-        // calls, so the facet set never changes.
+        // The facets are built once here from the session types the filter names; the override
+        // below ignores later calls, so the facet set never changes.
         base.CreateFacets(Enumerable.Empty<IMultiGameAtBatEvent>());
 
         Selected.Changed.Subscribe(_ => this.RaisePropertyChanged(nameof(ShortSummary)));
@@ -30,6 +30,10 @@ public class PracticeTypeFilter : DataFilterValueFacetGroup<PracticeSessionType>
     public override void CreateFacets(System.Collections.Generic.IEnumerable<IMultiGameAtBatEvent> items, bool preserveSelection = false)
     {
     }
+
+    /// <summary>The session types the filter names, whatever the events hold.</summary>
+    protected override System.Collections.Generic.IEnumerable<PracticeSessionType> BuildDistinctValues(System.Collections.Generic.IEnumerable<IMultiGameAtBatEvent> items) =>
+        [PracticeSessionType.SimGame, PracticeSessionType.BattingPractice, PracticeSessionType.Bullpen];
 
     protected override void TrueSaveSelectionState(Persistance.DataFilterSelectionState selectionState)
     {

@@ -3,6 +3,8 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Baseball.Model.Practice;
+using Pelberia.Common;
 
 namespace Pelberia.Tests.Baseball;
 
@@ -126,5 +128,24 @@ public class DataFilterTests
 
         Assert.Equal(string.Empty, opened.BatterExitVelocityFilter.Summary);
         Assert.True(opened.BatterExitVelocityFilter.IsEmpty);
+    }
+    // The multi-practice filter's Practice type menu offers the session types it names, and a ticked one
+    // keeps only the events of sessions of that type.
+    [Fact]
+    public void Practice_type_offers_the_session_types_and_keeps_the_ticked_ones_events()
+    {
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiPractice);
+        var types = dataFilter.PracticeTypeFilter;
+        Assert.Equal(new[] { PracticeSessionType.SimGame, PracticeSessionType.BattingPractice, PracticeSessionType.Bullpen },
+            types.AllFacets.Cast<ISelectableModel<PracticeSessionType>>().Select(f => f.Model).ToArray());
+
+        IMultiGameAtBatEvent In(PracticeSessionType type) => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("AtBat.InningHalf.Inning.Game.SessionType", type));
+        var events = new[] { In(PracticeSessionType.SimGame), In(PracticeSessionType.Bullpen) };
+        types[PracticeSessionType.Bullpen] = true;
+        dataFilter.EndEdit();
+
+        Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.Bullpen, types.ShortSummary);
+        Assert.Equal(new[] { true, false }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
     }
 }
