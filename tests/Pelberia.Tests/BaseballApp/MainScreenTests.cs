@@ -368,6 +368,28 @@ public class MainScreenTests(BaseballProgram program)
         tabs.SelectedIndex = 1;
         Assert.False(saved.IsMyReportTab);
     });
+
+    // A saved report loaded from the saved reports screen (picked by its button) opens in the
+    // multi-game screen, and the menu bar marks that screen's button, no longer the saved reports one.
+    [AvaloniaFact]
+    public Task A_loaded_saved_report_marks_the_multi_game_button() => SignedIn(async (window, main, router) =>
+    {
+        // The button's click: it checks the button (its group lets the others go) and runs its command.
+        var button = window.FindControl<RadioButton>("SavedReportsButton")!;
+        button.IsChecked = true;
+        button.Command!.Execute(null);
+        await Until(() => router.CacheProvider.CurrentView is SavedReportsView);
+        Assert.False(window.FindControl<RadioButton>("PitchSprayButton")!.IsChecked);
+
+        // What the screen's Load sends for a ticked multi-game report.
+        var state = App.GetInstance<Pelberia.Baseball.Core.Services.ISavedReportStateProvider>();
+        state.IsMGLoadReportPending = true;
+        state.LoadReports.Send([new Pelberia.Baseball.Model.Persistance.Report { Id = "r1", Name = "Walsh zone", DataFilterMode = Pelberia.Baseball.Model.DataFilters.DataFilterMode.MultiGame }]);
+        await Until(() => router.CacheProvider.CurrentView is MultiGameView);
+
+        Assert.True(window.FindControl<RadioButton>("PitchSprayButton")!.IsChecked);
+        Assert.False(button.IsChecked);
+    });
     // The menu's Settings opens the settings panel over the main screen (laid out in the overlay),
     // loaded with the stored settings; its Cancel closes it.
     [AvaloniaFact]
