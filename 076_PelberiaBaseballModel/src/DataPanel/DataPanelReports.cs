@@ -24,9 +24,10 @@ public enum DataPanelReports
 
     // Named by the multi-game view models of 075 (All stands for every report and is turned into
     // HR for a chart; Game is the report type of a chart saved without report data). HR, a new
-    // chart's report type, is no data panel report: the data panel keeps its selected report for it.
+    // chart's report type, and Game are no data panel reports: the data panel keeps its selected
+    // report for them.
     All = 15,
     HR = None,
     MultiGameList = 17,
-    Game = 18,
+    Game = None,
 }
