@@ -48,7 +48,9 @@ public class TextBoxGotFocusCommandBehavior : Behavior<TextBox>
 
     private void OnAssociatedObjectGotFocus(object? sender, GotFocusEventArgs e)
     {
-        if (Command != null && Command.CanExecute(null))
+        // Command must be bound before the first focus, because it is dereferenced without a null
+        // check.
+        if (Command!.CanExecute(null))
         {
             Command.Execute(null); // NOSONAR
         }

@@ -41,7 +41,7 @@ namespace Pelberia.Tests.Editor;
 // and a tool clicked in the bar is armed, the held modifier read from the keys the app saw go down.
 public class TextOverlayBarTests : IDisposable
 {
-    private sealed class Clip(string sport) : CustomerClipRowBaseViewModel(new CustomerClipState(new EditorClip()),
+    private sealed class Clip(string sport) : CustomerClipRowBaseViewModel(new CustomerClipState(new EditorClip { CustomerClip = new CustomerClip() }),
         Fake<ISportsContent>(out _, (m, _) => m.Name == "get_Sport" ? sport : null), null!, null!, null!)
     {
         public override MediaContentType ContentType => default;
@@ -58,6 +58,7 @@ public class TextOverlayBarTests : IDisposable
     private readonly IDependencyInjectionContainer _previous = DependencyResolver.Container;
     private readonly SplatDependencyInjectionContainer _container = new();
     private readonly TextOverlayCanvasViewModelEx _canvas;
+    private readonly List<(string Method, object[] Args)> _playerCalls;
 
     public TextOverlayBarTests()
     {
@@ -74,7 +75,7 @@ public class TextOverlayBarTests : IDisposable
         _container.RegisterSingleton(() => new KeyboardWatcher(keys));
         DependencyResolver.Container = _container;
         var options = Fake<IOptionsProvider>(out _, (m, _) => m.Name == "get_Current" ? new AppUserOptions() : null);
-        _canvas = new TextOverlayCanvasViewModelEx(Fake<IPlatformDialogService>(out _), Fake<ITextOverlayMediaPlayer>(out _),
+        _canvas = new TextOverlayCanvasViewModelEx(Fake<IPlatformDialogService>(out _), Fake<ITextOverlayMediaPlayer>(out _playerCalls),
             new TextOverlayClickOperationsProvider(), new ImmediateSchedulers(), new ShapesClipboard(), new ShapeFactory(),
             Fake<ITextOverlayRegistryService>(out _), Fake<IBulkTextOverlayService>(out _),
             Fake<IUserConfigurationService>(out _, (m, _) => m.Name == "get_Options" ? options : null),
@@ -129,25 +130,28 @@ public class TextOverlayBarTests : IDisposable
         window.Close();
     }
 
-    // The edit text overlay hot key's request opens the bar's text box in its flyout, focused (the canvas gives
-    // that box's focus nothing to run).
+    // The edit text overlay hot key's request opens the bar's text box focused, which pauses the player; the text
+    // typed there becomes the clip's text overlay, and Enter closes the box.
     [AvaloniaFact]
-    public void The_edit_text_overlay_request_opens_the_bars_text_box_focused()
+    public void Text_typed_in_the_bars_text_box_becomes_the_clips_text_overlay()
     {
-        Play(new Clip("Basketball"));
+        var clip = new Clip("Basketball");
+        Play(clip);
         var window = new Window { Content = new TextOverlayBar { DataContext = _canvas }, Width = 1400, Height = 600 };
         window.Show();
         Dispatcher.UIThread.RunJobs();
-        var errors = new List<Exception>();
-        DispatcherUnhandledExceptionEventHandler failed = (_, e) => { errors.Add(e.Exception); e.Handled = true; };
-        Dispatcher.UIThread.UnhandledException += failed;
 
         _canvas.RequestOpenEditTextOverlayFlyout();
         Dispatcher.UIThread.RunJobs();
-        Dispatcher.UIThread.UnhandledException -= failed;
+        var box = Assert.IsType<Pelberia.Themes.Avalonia.Controls.TextBoxEx>(window.FocusManager?.GetFocusedElement());
+        Assert.Contains(_playerCalls, c => c.Method == "Pause");
+        var popup = TopLevel.GetTopLevel(box)!;
+        popup.KeyTextInput("Hands up");
+        popup.KeyPress(Avalonia.Input.Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
+        Dispatcher.UIThread.RunJobs();
 
-        Assert.IsType<Pelberia.Themes.Avalonia.Controls.TextBoxEx>(window.FocusManager?.GetFocusedElement());
-        Assert.Empty(errors);
+        Assert.Equal("Hands up", clip.SimpleTextOverlay);
+        Assert.False(_canvas.IsEditTextOverlayButtonFlyoutOpen);
         window.Close();
     }
 }

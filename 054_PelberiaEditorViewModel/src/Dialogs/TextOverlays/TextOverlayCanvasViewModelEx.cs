@@ -63,6 +63,10 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         var isSlide = this.WhenAnyValue(x => x.IsSlideMode);
         SaveSlideAsTemplateCommand = ReactiveCommand.CreateFromTask(DoSaveSlideAsTemplate, isSlide);
         ChangeSlideTemplateCommand = ReactiveCommand.CreateFromTask(DoChangeSlideTemplate, isSlide);
+        // The bar's text box pauses the player while the clip's text overlay is typed; leaving the box
+        // closes its flyout, keeping the text, as Enter and Tab do.
+        SimpleTextOverlayTextBoxGotFocusCommand = CreateCommand(() => MediaPlayer.Pause());
+        SimpleTextOverlayTextBoxLostFocusCommand = CreateCommand(DoCloseEditTextOverlayButtonFlyout);
     }
 
     /// <summary>
@@ -106,6 +110,7 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
             if (_content is not null)
             {
                 _content.SimpleTextOverlay = value;
+                this.RaisePropertyChanged();
             }
         }
     }
@@ -137,6 +142,7 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         IsDirty = isDirty;
         LoadToolBarSetup(newContent?.SportsData?.Sport);
         this.RaisePropertyChanged(nameof(CanUserEditSimpleTextOverlay));
+        this.RaisePropertyChanged(nameof(SimpleTextOverlay));
         this.RaisePropertyChanged(nameof(IsSlideMode));
         this.RaisePropertyChanged(nameof(CanChangeSlideColor));
     }
