@@ -15,6 +15,8 @@ namespace Pelberia.Themes.Avalonia.Controls;
 /// </summary>
 public class TextBoxEx : TextBox
 {
+    protected override Type StyleKeyOverride => typeof(TextBox);
+
     public event EventHandler<string>? TextCommitted;
 
     /// <summary>
