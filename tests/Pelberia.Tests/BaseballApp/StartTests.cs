@@ -28,8 +28,10 @@ public class StartTests(BaseballProgram program)
             var signIn = AppContainer.Current.Container.GetInstance<IBaseballAuthenticationService>("Real");
             Assert.IsType<OfflineBaseballAuthenticationService>(signIn);
             Assert.IsType<LoginViewModel>(AppContainer.Current.GetInstance<ILoginViewModel>());
-            // The multi-game chart view gets its view model from the locator.
-            Assert.NotNull(AppContainer.Current.GetInstance<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>());
+            // The multi-game chart view gets its view model from the locator (let go here: without its
+            // chart it would still hear the app's chart state in the tests that follow).
+            using var chart = AppContainer.Current.GetInstance<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameVisualizationViewModel>();
+            Assert.NotNull(chart);
         }
         finally
         {
