@@ -19,7 +19,8 @@ public class TaggingTemplateHeaderViewModel : HeaderViewModel
 {
     private static readonly Dictionary<string, string[]> CanvasToHeader = new()
     {
-        [nameof(SharedHotkeyTaggingCanvasViewModel.NewShapeType)] = [nameof(SelectedShapeType)],
+        // The court is set with the shot chart's shape type, without a notification of its own.
+        [nameof(SharedHotkeyTaggingCanvasViewModel.NewShapeType)] = [nameof(SelectedShapeType), nameof(SelectedShotChartCourt)],
         [nameof(SharedHotkeyTaggingCanvasViewModel.IsEditing)] = [nameof(IsEditMode), nameof(IsShotChartEnabled), nameof(IsShotChartVisible)],
         [nameof(SharedHotkeyTaggingCanvasViewModel.ToggleModeTooltip)] = [nameof(EditModeToolTip)],
         [nameof(SharedHotkeyTaggingCanvasViewModel.IsDocked)] = [nameof(IsDocked)],
@@ -96,12 +97,6 @@ public class TaggingTemplateHeaderViewModel : HeaderViewModel
             {
                 this.RaisePropertyChanged(headerName);
             }
-        }
-
-        // The court is set with the shot chart's shape type, without a notification of its own.
-        if (e.PropertyName == nameof(SharedHotkeyTaggingCanvasViewModel.NewShapeType))
-        {
-            this.RaisePropertyChanged(nameof(SelectedShotChartCourt));
         }
     }
 }
