@@ -140,6 +140,9 @@ internal static class BaseballServices
         container.Register<MainViewModel>(new PerContainerLifetime());
         // The main window's settings panel, opened by the menu's Settings.
         container.Register<SettingsViewModel>(new PerContainerLifetime());
+        // The main window's video cache dialog, opened by the video views' cache info and, while a
+        // play's video is open, when the cache is over its limit or the disk runs short.
+        container.Register<VideoCacheViewModel>(new PerContainerLifetime());
         // The main window's connection prompt answers the data provider's retry questions.
         container.Register(f =>
         {

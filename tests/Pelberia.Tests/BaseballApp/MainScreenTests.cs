@@ -415,6 +415,29 @@ public class MainScreenTests(BaseballProgram program)
         Assert.False(settings.IsOpened);
     });
 
+    // The video views' cache info (the navigation's ShowInfoCache) opens the video cache dialog over
+    // the main screen with the cache's size; its Delete All empties the cache folder and closes it.
+    [AvaloniaFact]
+    public Task The_cache_info_opens_the_video_cache_dialog() => SignedIn(async (window, main, router) =>
+    {
+        var folder = App.GetInstance<Pelberia.Baseball.Video.Configuration.IVideoConfigurationProvider>().VideoCacheFolder;
+        var file = Path.Combine(folder, "clip", "seg0.ts");
+        Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+        File.WriteAllBytes(file, new byte[1000]);
+        var overlay = window.FindControl<Pelberia.Controls.OverlayControl>("videoCacheOverlay")!;
+        var cache = Assert.IsType<VideoCacheViewModel>(overlay.DataContext);
+
+        App.GetInstance<Pelberia.Baseball.Core.Services.INavigationStateProvider>().ShowInfoCache.Send();
+        await Until(() => overlay.IsEffectivelyVisible && cache.SizeCache == 1000);
+
+        Assert.IsType<VideoCacheControl>(overlay.Content);
+        var remove = overlay.GetLogicalDescendants().OfType<Button>().First(b => b.Command == cache.RemoveCommand);
+        Assert.Equal(Pelberia.Baseball.Resources.Core.Master.DeleteAll, remove.Content);
+        remove.Command!.Execute(null);
+        await Until(() => !overlay.IsEffectivelyVisible);
+        Assert.False(File.Exists(file));
+    });
+
     // The menu's About shows the about box with the version; its button closes it.
     [AvaloniaFact]
     public Task The_about_menu_shows_the_about_box() => SignedIn(async (window, main, router) =>
