@@ -133,8 +133,9 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
     public bool CanExecuteTagHotkey => !IsEditing && CanUseTaggingMode;
 
     /// <summary>
-    /// The order matters: base handling comes first, then the edit mode and hierarchy shortcuts,
-    /// which also work while editing. Tag hotkeys are handled last, and only outside edit mode.
+    /// The order matters: base handling comes first, then the edit mode, hierarchy and save
+    /// shortcuts, which also work while editing. Tag hotkeys are handled last, and only outside
+    /// edit mode.
     /// </summary>
     public override bool KeyDown(ActionKeys action, HotKey hotKey)
     {
@@ -156,6 +157,11 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
         if (action == ActionKeys.OpenTaggingHierarchy)
         {
             return TryShowTagHierarchyIfPossible();
+        }
+
+        if (hotKey == HotKeySave && SaveCommand is not null)
+        {
+            return SaveCommand.ExecuteIfCan();
         }
 
         if (IsEditing)

@@ -254,7 +254,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
 
         public ICommand ScaleByCommand { get; }
 
-        public ICommand SaveCommand { get; }
+        public ICommand SaveCommand { get; set; }
         /// <summary>
         /// Setting this also pushes the value to every current shape that has an action
         /// configuration. Shapes added afterwards are not updated by this setter.

@@ -1,5 +1,7 @@
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using Pelberia.Client.Skia.Primitives;
@@ -9,7 +11,7 @@ using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
 namespace Pelberia.Tests.EditorApp;
 
-// The tagging pane's header over a template's canvas, and the template's export to a file and import back.
+// The tagging pane's header over a template's canvas, the template's save, and its export to a file and import back.
 public class TaggingTemplateHeaderTests
 {
     // The header's Edit turns the canvas's edit mode on, its M tool draws manual clips, and the
@@ -45,5 +47,33 @@ public class TaggingTemplateHeaderTests
         Assert.Empty(editor.Errors);
         pane.TaggingCanvas.Dispose();
         Directory.Delete(Path.GetDirectoryName(file)!, true);
+    }
+
+    // Ctrl+S on the canvas of an open template stores its shapes, one drawn there among them, as the
+    // template's data on the server.
+    [AvaloniaFact]
+    public void Ctrl_S_on_the_canvas_stores_its_shapes_as_the_templates_data()
+    {
+        using var editor = new SignedInEditor();
+        editor.Server.Keep(new global::LanvaLix.Config.TaggingTemplate { Id = "template1", Title = "Half court offense" });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var canvasHost = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Control>()).FirstOrDefault(c => c.Name == "CanvasHost" && c.Bounds.Width > 0))!;
+        pane.TaggingCanvas.IsEditing = true;
+        pane.TaggingCanvas.CreateNewShapeAtLocation(ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+
+        canvasHost.Focus();
+        editor.Window.KeyPressQwerty(PhysicalKey.S, RawInputModifiers.Control);
+
+        var update = RunUntil(() => { lock (editor.Server.Calls) return editor.Server.Calls.Where(c => c.Method == "Update").Select(c => c.Args[0]).OfType<global::LanvaLix.Config.TaggingTemplate>().FirstOrDefault(); })!;
+        Assert.Equal("template1", update.Id);
+        Assert.Contains("<Name>Half court offense</Name>", update.Data);
+        Assert.Contains("Untagged", update.Data);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
     }
 }

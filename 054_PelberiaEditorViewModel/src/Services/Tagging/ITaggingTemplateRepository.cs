@@ -38,6 +38,16 @@ public interface ITaggingTemplateRepository
     Task RenameTemplate(string templateId, string title);
 
     /// <summary>
+    /// Stores the template, its data included, on the servers.
+    /// </summary>
+    Task UpdateTemplate(TaggingTemplate template);
+
+    /// <summary>
+    /// Creates a template of the user's team with the given id, title and data on the servers.
+    /// </summary>
+    Task<TaggingTemplate> CreateTemplate(string templateId, string title, string data);
+
+    /// <summary>
     /// Marks the template as a system template or clears the mark.
     /// </summary>
     Task SetTemplateIsSystem(string templateId, bool isSystem);

@@ -190,6 +190,26 @@ public class TaggingTemplateRepository : ServiceBase, ITaggingTemplateRepository
         _taggingTemplates.AddOrUpdate(template.ToTemplateRef());
     }
 
+    public Task UpdateTemplate(TaggingTemplate template) => _dataAggregator.EventTags.UpdateTemplate(template);
+
+    public async Task<TaggingTemplate> CreateTemplate(string templateId, string title, string data)
+    {
+        // Made as a duplicate is, for the current user's team and with the user as its owner.
+        var template = new TaggingTemplate
+        {
+            Id = templateId,
+            Created = DateTime.Now,
+            Title = title,
+            Team = _userContext.Current is null ? null : new MonikerRef { Id = _userContext.Current.TeamId },
+            Data = data,
+            UserOwner = _userContext.Current?.ToRefModel()
+        };
+
+        await _dataAggregator.EventTags.CreateTemplate(template).ConfigureAwait(false);
+
+        return template;
+    }
+
     public async Task SetTemplateIsSystem(string templateId, bool isSystem)
     {
         var template = await _dataProvider.EventTags.GetTemplate(templateId).ConfigureAwait(false);

@@ -120,6 +120,29 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 			taggingTemplateRepository.UpdateTaggingTemplate(template);
 		}
 
+		/// <summary>
+		/// Stores the canvas's shapes as the template's data on the servers. A new template, which
+		/// the servers do not hold yet, is created there under its pane's id and listed.
+		/// </summary>
+		public async Task SaveTemplateAsync(TaggingTemplateViewModel template)
+		{
+			using var stream = new MemoryStream();
+			taggingSerializer.Serialize(stream, template.TaggingCanvas, template.TemplateId, template.Name);
+			var data = System.Text.Encoding.UTF8.GetString(stream.ToArray());
+
+			var savedTemplate = await taggingTemplateRepository.GetTemplate(template.TemplateId);
+			if (savedTemplate == null)
+			{
+				AddTemplate(await taggingTemplateRepository.CreateTemplate(template.TemplateId, template.Name, data));
+				return;
+			}
+
+			savedTemplate.Data = data;
+			await taggingTemplateRepository.UpdateTemplate(savedTemplate);
+
+			OnTemplateSaved(savedTemplate);
+		}
+
 		public async Task RenameTemplateAsync(string templateId, string title)
 		{
 			await taggingTemplateRepository.RenameTemplate(templateId, title);

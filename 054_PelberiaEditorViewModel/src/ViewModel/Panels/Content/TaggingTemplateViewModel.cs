@@ -5,6 +5,8 @@ using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
+using ReactiveUI;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
@@ -15,7 +17,7 @@ public class TaggingTemplateViewModel : global::Pelberia.Editor.ViewModel.Abstra
 {
     public TaggingTemplateViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
         IPlaybackContent content, PanelDescriptor contentPanel, StreamPlaybackMode playbackMode,
-        string templateId, string templateName, SharedHotkeyTaggingCanvasViewModel taggingCanvas)
+        string templateId, string templateName, SharedHotkeyTaggingCanvasViewModel taggingCanvas, TaggingViewModel tagging)
         : base(placement, appBroker, infrastructureBroker)
     {
         Content = content;
@@ -25,6 +27,8 @@ public class TaggingTemplateViewModel : global::Pelberia.Editor.ViewModel.Abstra
         Name = templateName;
         TaggingCanvas = taggingCanvas;
         Header = new TaggingTemplateHeaderViewModel(templateName, taggingCanvas);
+        // The canvas's save (Ctrl+S) stores its shapes as the template's data.
+        taggingCanvas.SaveCommand = ReactiveCommand.CreateFromTask(() => tagging.SaveTemplateAsync(this));
     }
 
     public override TaggingTemplateHeaderViewModel Header { get; }
