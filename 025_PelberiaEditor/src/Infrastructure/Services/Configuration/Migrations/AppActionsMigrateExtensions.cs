@@ -49,8 +49,9 @@ public static class AppActionsMigrateExtensions
         // and user bindings stay as they are.
         actions.AddRange(defaultAppActions.Where(da => actions.TrueForAll(ea => ea.ActionKey != da.ActionKey)));
 
-        // Runs after the defaults are merged, so defaults without a description are dropped too.
-        actions.RemoveAll(a => string.IsNullOrEmpty(a.Description));
+        // Drops stored actions without a description that the default layout no longer has; the
+        // defaults stay, as they do when nothing is stored.
+        actions.RemoveAll(a => string.IsNullOrEmpty(a.Description) && defaultAppActions.All(da => da.ActionKey != a.ActionKey));
         return actions;
     }
 }
