@@ -24,6 +24,14 @@ public static class MenuItemPopupBehavior
             // The content becomes the one item of the submenu, so opening the item shows it.
             item.ItemsSource = e.NewValue is Control content ? new[] { content } : null;
         });
+        // The placeholder child its owners give it afterwards, so that its submenu opens, is shown as the content.
+        ItemsControl.ItemsSourceProperty.Changed.AddClassHandler<MenuItem>((item, e) =>
+        {
+            if (GetCustomPopupContent(item) is { } content && e.NewValue is not Control[])
+            {
+                item.ItemsSource = new[] { content };
+            }
+        });
         PopupPlacementModeProperty.Changed.AddClassHandler<MenuItem>((item, _) => ApplyPlacement(item));
         MenuItem.TemplateAppliedEvent.AddClassHandler<MenuItem>((item, _) => ApplyPlacement(item));
     }

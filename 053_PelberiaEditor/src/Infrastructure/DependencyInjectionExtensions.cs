@@ -97,6 +97,11 @@ namespace Pelberia.Editor.Infrastructure
             // The context menus of the Skia views (timeline, matrix, tagging canvas) and of the custom menu item views.
             container.RegisterSingleton<Pelberia.Editor.View.Services.IContextMenuService, Pelberia.Editor.View.Services.ContextMenuService>();
             container.RegisterSingleton<Pelberia.Client.Controls.Tagging.Avalonia.ContextMenu.ITaggingShapesContextMenuViewFactory, Pelberia.Editor.View.Services.TaggingShapesContextMenuViewFactory>();
+            // The custom menu item views, one per menu item, under the contracts their item view models name.
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.ColorPickerContextMenuItemView>("ColorPickerMenuItemCustomView");
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.OutlinePickerContextMenuItemView>("OutlinePickerMenuItemCustomView");
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.TaggingCanvasTagsGroupContextMenuItemView>("TaggingCanvasTagsGroupContextMenuItemView");
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.AddClipTagsGroupContextMenuItemView>("AddClipTagsGroupContextMenuItemView");
             // The player host's status line, and the player window that undocking opens.
             container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Media.VideoPlayerStatusTextViewModel>();
             container.RegisterTransient<Pelberia.Editor.ViewModel.Dialogs.PlayerDialogViewModel>();
