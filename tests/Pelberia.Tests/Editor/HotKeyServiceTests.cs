@@ -3,6 +3,8 @@ using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.Services;
 using Pelberia.Editor.Services.Interfaces;
+using Pelberia.Editor.Infrastructure.Services.Configuration.Migrations;
+using Pelberia.Editor.Services.Configuration;
 
 namespace Pelberia.Tests.Editor;
 
@@ -55,5 +57,18 @@ public class HotKeyServiceTests
         Assert.True(actions.Execute(ActionKeys.MediaStop, HotKey.None.WithKeyUp()));
 
         Assert.Equal(ActionKeys.TogglePlay, Assert.Single(recorder.Received).Item1);
+    }
+
+    // The next start reads back the hot keys the first one stored: the layout's Alt+T still opens the text overlay box,
+    // though the action has no description of its own.
+    [Fact]
+    public void The_stored_hot_keys_read_back_at_the_next_start_keep_the_edit_text_overlay_key()
+    {
+        HotKey.Init(new Pelberia.Client.Skia.Services.AvaloniaHotKeyConfig());
+        var stored = new StorageEntity<List<AppAction.OldV1>> { Data = new SynergyLayout().Select(a => a.ToV1()).ToList() };
+
+        var actions = stored.Migrate(new SynergyLayout().ToList())!.Data;
+
+        Assert.Equal(new HotKey(ModifierKeys.Alt, Key.T), actions.Single(a => a.ActionKey == ActionKeys.EditTextOverlay).Key);
     }
 }

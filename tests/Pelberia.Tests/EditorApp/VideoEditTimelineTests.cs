@@ -1,4 +1,8 @@
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
 using LanvaLix.Editor;
 using Pelberia.Data;
 using Pelberia.Editor;
@@ -9,6 +13,10 @@ using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
+using Pelberia.Editor.ViewModel.Abstract;
+using Pelberia.Editor.View.Services;
+using Pelberia.Client.Controls.Avalonia.Controls;
+using SkiaSharp;
 
 using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
@@ -66,5 +74,31 @@ public class VideoEditTimelineTests
         dialog.VideoName = "Practice";
         Assert.False(dialog.HasErrors);
         Assert.Empty(editor.Errors);
+    }
+
+    // A timeline row's Flag row item opens its colour palette in the row's menu, and a colour picked there runs
+    // the item's flag command with it.
+    [AvaloniaFact]
+    public void The_flag_row_item_opens_its_colour_palette_and_a_colour_picked_flags_with_it()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        SKColor? flagged = null;
+        var flag = new ColorPickerContextMenuItemViewModel("Flag row", ReactiveUI.ReactiveCommand.Create<SKColor>(c => flagged = c), null);
+        var menu = DependencyResolver.Container.GetService<IContextMenuService>().CreateContextMenuWithCustomViews([flag]);
+        var host = new Window { Content = new Border { ContextMenu = menu }, Width = 800, Height = 600 };
+        host.Show();
+        menu.Open(host.Content as Control);
+        var item = menu.Items.OfType<MenuItem>().Single(i => (string?)i.Header == "Flag row");
+
+        item.IsSubMenuOpen = true;
+        var palette = RunUntil(() => item.GetLogicalDescendants().OfType<ColorPickerPalette>().FirstOrDefault(p => p.IsVisible && p.SelectColorCommand != null))!;
+        var hue = Pelberia.Controls.ViewModels.VariantsViewModel.VerticalHueSets.First();
+        var swatch = palette.GetVisualDescendants().OfType<Button>().First(b => (string?)ToolTip.GetTip(b) == hue);
+        swatch.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+        var color = Avalonia.Media.Color.Parse(hue);
+        Assert.Equal(new SKColor(color.R, color.G, color.B, color.A), flagged);
+        menu.Close();
+        host.Close();
     }
 }
