@@ -6,6 +6,7 @@ using Pelberia.Editor.Data;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.Model.Extensions;
 using Pelberia.Editor.Model.Services.Interfaces;
 using Pelberia.Editor.Mvvm;
 using Pelberia.Editor.Services.Interfaces;
@@ -35,8 +36,9 @@ public class PlaylistRowFactory(
     ISchedulerProvider schedulerProvider) : IPlaylistRowFactory
 {
     /// <summary>
-    /// The kind of a stored clip: a slide id makes a slide; a stream or archive source a stream
-    /// clip; segment sources or camera angles (a game clip) a segmented clip; anything else media.
+    /// The kind of a stored clip: a slide id makes a slide; a stream or archive source, or a hyper
+    /// asset in its clip angle, a stream clip; segment sources or other camera angles (a game clip) a
+    /// segmented clip; anything else media.
     /// </summary>
     public static MediaContentType KindOf(CustomerClipState clip)
     {
@@ -44,7 +46,7 @@ public class PlaylistRowFactory(
         if (!string.IsNullOrEmpty(customerClip?.SlideID))
             return MediaContentType.ImageSlide;
         var types = customerClip?.MediaSources?.Select(ms => ms.SourceType).ToList() ?? [];
-        if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive))
+        if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive) || clip.HasHyperAssetClipVideoAngle())
             return MediaContentType.StreamClip;
         if (types.Contains(MediaSourceType.MP4Segment) || types.Contains(MediaSourceType.Segment) || (clip.Data.Angles?.Any() ?? false))
             return MediaContentType.SegmentMedia;

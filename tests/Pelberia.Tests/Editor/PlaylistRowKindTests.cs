@@ -12,7 +12,7 @@ public class PlaylistRowKindTests
         new(new EditorClip
         {
             CustomerClip = new CustomerClip { SlideID = slideId, MediaSources = source is { } t ? [new MediaSource { SourceType = t }] : [] },
-            Angles = angles ? [new VideoAngle()] : null
+            Angles = angles ? [new VideoAngle { Angle = new global::LanvaLix.BasicMonikerRef { Name = "Broadcast" } }] : null
         });
 
     [Fact]

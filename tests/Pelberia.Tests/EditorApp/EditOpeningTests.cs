@@ -1,7 +1,9 @@
 using Avalonia;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.VisualTree;
 using Pelberia.Client.Communication.Interfaces;
 using Pelberia.Client;
 using Pelberia.Data;
@@ -65,5 +67,41 @@ public class EditOpeningTests
         Assert.Equal("Web Edit", pane!.Header.Title);
         Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
         Assert.Empty(editor.Errors);
+    }
+
+    // A team site playlist's clip whose video is a hyper asset in its clip angle opens as a stream clip of that
+    // asset, so the player is handed the asset's stream rather than no media.
+    [AvaloniaFact]
+    public void A_linked_playlists_hyper_asset_clip_opens_as_a_stream_clip_of_its_asset()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var container = DependencyResolver.Container;
+        var playlist = (global::LanvaLix.Editor.BasketballPlaylist)editor.Server.Client.Editor.Playlists.Get("playlist1", default).GetAwaiter().GetResult().Result;
+        playlist.Clips = [new global::LanvaLix.Editor.BasketballPlaylistClip
+        {
+            Id = "event1", Iid = 1, Order = 1, Duration = 8000, Game = new global::LanvaLix.Sport.GameRef { Id = "game1", Date = DateTime.UtcNow },
+            Angles = [new global::LanvaLix.Assets.VideoAngle
+            {
+                Angle = new global::LanvaLix.BasicMonikerRef { Name = "Clips" },
+                VideoSources = [new global::LanvaLix.Assets.HyperAsset
+                {
+                    Asset = new global::LanvaLix.Assets.AssetRef { AssetId = "asset1" },
+                    EventTimings = [new global::LanvaLix.Assets.EventTiming { StartTime = TimeSpan.FromSeconds(10), EndTime = TimeSpan.FromSeconds(18) }]
+                }]
+            }]
+        }];
+        var settings = Fake<IAppConfigurationService>(out _, (m, _) => m.Name == "get_CustomUriScheme" ? "pelberiaeditor" : null);
+        var links = new UriHandler(container.GetService<IEventManager>(), container.GetService<ICommServiceDataDeserializer>(),
+            container.GetService<ActivePanelManager>(), settings, container.GetService<IUserContext>(), container.GetService<IFileSystemHelper>());
+
+        Assert.True(links.Handle("pelberiaeditor:OpenEdit?playlistId=playlist1"));
+
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        var rows = RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistPanelViewModel>().FirstOrDefault())!;
+        var row = RunUntil(() => rows.ItemsProxy.OfType<StreamClipRowViewModel>().FirstOrDefault());
+        Assert.Equal("asset1", row!.AssetID);
     }
 }
