@@ -44,7 +44,7 @@ public class EditCreationTests
 public class LiveCaptureTests
 {
     [AvaloniaFact]
-    public void A_live_capture_records_from_the_stand_in_camera_and_opens_its_timeline_until_stopped()
+    public void A_live_capture_records_from_the_stand_in_camera_and_opens_its_timeline_until_its_video_assets_row_stops_it()
     {
         using var editor = new SignedInEditor();
         RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
@@ -67,8 +67,12 @@ public class LiveCaptureTests
         Assert.True(captures.IsLiveCaptureRunning);
         var asset = viewModel.VideoAssetsPanel.ItemsProxy.Single(a => a.Name == "Court cam");
 
-        var stop = DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services.ILiveCaptureService>().StopLiveCapture(asset.AssetId);
-        RunUntil(() => stop.IsCompleted && !captures.IsLiveCaptureRunning ? stop : null);
+        // The Video Assets row shows the running capture with its Stop button, which stops it.
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.VideoAssetsPanel;
+        var stop = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>()
+            .FirstOrDefault(b => b.DataContext is Pelberia.Editor.Infrastructure.SourceManager.Mvvm.ViewModel.AssetOperationViewModel { IsPauseSupported: true } && b.IsEffectivelyVisible && (string?)Avalonia.Controls.ToolTip.GetTip(b) == "Stop"))!;
+        stop.Command!.Execute(null);
+        RunUntil(() => !captures.IsLiveCaptureRunning ? captures : null);
         var playlist = DependencyResolver.Container.GetService<Pelberia.Client.Media.Core.Lookup.ILocalStoragePathBuilderFactory>().Create(true).GetMasterPlaylistPath(asset.AssetId);
         Assert.Contains("#EXT-X-ENDLIST", File.ReadAllText(Path.Combine(Path.GetDirectoryName(playlist)!, "index.m3u8")));
         Assert.Empty(editor.Errors);

@@ -1,5 +1,8 @@
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Interfaces.Services;
 using Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model;
+using DynamicData;
+using DynamicData.Binding;
+using System.Reactive.Linq;
 using LanvaLix.Assets;
 using ReactiveUI;
 using Serilog;
@@ -20,8 +23,9 @@ public class AssetViewModel : ReactiveObject, IDisposable
     private bool _isLiveAsset;
     private bool _isPlaying;
     private readonly ObservableAsPropertyHelper<AssetProcessingState> _operationState;
+    private readonly IDisposable? _operations;
 
-    public AssetViewModel(Asset model, IAssetOperationsMonitor assetOperationsMonitor)
+    public AssetViewModel(Asset model, IAssetOperationsMonitor assetOperationsMonitor, IAssetOperationViewModelFactory? assetOperationViewModelFactory = null)
     {
         Model = model ?? throw new ArgumentNullException(nameof(model));
         AssetOperationsMonitor = assetOperationsMonitor ?? throw new ArgumentNullException(nameof(assetOperationsMonitor));
@@ -34,7 +38,22 @@ public class AssetViewModel : ReactiveObject, IDisposable
         });
         this.WhenAnyValue(x => x.AssetMap!.LocalPermanent, x => x.AssetMap!.LocalCache, x => x.AssetMap!.Remote)
             .Subscribe(_ => this.RaisePropertyChanged(nameof(Location)));
+        if (assetOperationViewModelFactory != null)
+        {
+            _operations = assetOperationsMonitor.ConnectJobs()
+                .Transform(data => assetOperationViewModelFactory.Create(data.Job, this))
+                .DisposeMany()
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(CurrentOperation)
+                .Subscribe();
+        }
     }
+
+    /// <summary>
+    /// The jobs the asset's operations monitor holds, one operation each (a running capture with
+    /// its Stop, Pause and Resume); the asset lists show them while the asset is not idle.
+    /// </summary>
+    public ObservableCollectionExtended<AssetOperationViewModel> CurrentOperation { get; } = new();
 
     public Asset Model { get; }
 
@@ -217,5 +236,6 @@ public class AssetViewModel : ReactiveObject, IDisposable
     {
         _assetMap?.Dispose();
         _operationState.Dispose();
+        _operations?.Dispose();
     }
 }
