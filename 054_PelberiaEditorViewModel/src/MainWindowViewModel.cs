@@ -67,6 +67,10 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
                 {
                     AddLeftColumnPanels(container);
                 }
+                else
+                {
+                    AddCamerasPanel(container);
+                }
             }, ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // An edit opened from a list, a link or an import becomes an edit pane in the bottom area
@@ -156,6 +160,21 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         TopLeftBottomPanelGroup.AddPanel(VideoAssetsPanel, false);
         TopLeftBottomPanelGroup.AddPanel(TaggingTemplatesPanel, false);
         TopLeftBottomPanelGroup.AddPanel(CustomEditsPanel);
+        AddCamerasPanel(container);
+    }
+
+    /// <summary>
+    /// The Camera tab (the SACS games; the left column's panels the app names are custom edits,
+    /// source edits, tagging templates, videos and cameras) stands there for a signed-in user whose
+    /// scopes open the camera panel.
+    /// </summary>
+    private void AddCamerasPanel(IDependencyInjectionContainer container)
+    {
+        if (container.GetService<Pelberia.Editor.Model.Services.Interfaces.IScopeAccessProvider>().CameraPanel
+            && !TopLeftBottomPanelGroup.Panels.OfType<SacsGamesPanelViewModel>().Any())
+        {
+            TopLeftBottomPanelGroup.AddPanel(container.CreateInstance<SacsGamesPanelViewModel>(PanelPlacement.TopLeftBottom), false);
+        }
     }
 
     private async Task OpenEdit(IEventManager events, IPanelFactory panelFactory, OpenEditEventArgs args)

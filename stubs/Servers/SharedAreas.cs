@@ -87,6 +87,11 @@ public static class SharedAreas
 
         security.MapGet("/users/{id}", (string id) => Found(store.Find("users", id), "user"));
 
+        // The caller's refresh tokens of outside identity servers (the SACS login's), by client id: found or 404.
+        security.MapGet("/clients/{clientId}/external-refresh-tokens-existence", (HttpRequest request, string clientId) =>
+            store.Where("externalrefreshtokens", t => (string)t["UserId"] == Wire.UserId(request) && (string)t["ClientId"] == clientId).Any()
+                ? Wire.Ok() : Results.NotFound());
+
         security.MapPost("/fingerprints", async (HttpRequest request) =>
         {
             var fingerprint = Plain(await Wire.Body(request)) as JObject ?? new JObject();

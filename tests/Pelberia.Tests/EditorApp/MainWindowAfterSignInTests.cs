@@ -339,6 +339,7 @@ public class MainWindowAfterSignInTests
             }
             var server = Server = new Server(_userName);
             container.RegisterSingleton(() => Fake<IClientFactory>(out _, (m, _) => m.ReturnType == typeof(ISynergyClient) ? server.Client : null));
+            container.RegisterSingleton(() => Fake<IEditorExternalAssetClientFactory>(out _, (_, _) => server.ExternalAssets));
 
             // The root services but the updater (Velopack's, which the program's Main starts).
             container.StartCrossPlatformServices();
@@ -461,6 +462,15 @@ public class MainWindowAfterSignInTests
 
         public ISynergyClient Client { get; }
 
+        // The external asset service (the SACS games and arenas): a list of the record kept for its type.
+        public Pelberia.Asset.ExternalAssetService.Client.IExternalAssetApi ExternalAssets => Fake<Pelberia.Asset.ExternalAssetService.Client.IExternalAssetApi>(out _, (m, _) =>
+        {
+            if (m.ReturnType.GenericTypeArguments.FirstOrDefault() is not { IsGenericType: true } list || list.GetGenericTypeDefinition() != typeof(List<>)) return null;
+            var items = (System.Collections.IList)Activator.CreateInstance(list)!;
+            if (_records.TryGetValue(list.GenericTypeArguments[0], out var one)) items.Add(one);
+            return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(list).Invoke(null, [items]);
+        });
+
         // A record the server gives from now on for its type (e.g. an edit's playlist of clips).
         public void Keep(object record) => _records[record.GetType()] = record;
 
@@ -480,6 +490,8 @@ public class MainWindowAfterSignInTests
                 if (result.IsInterface && !result.IsGenericType) return Group(result);
                 if (!result.IsGenericType || result.GetGenericTypeDefinition() != typeof(Task<>)) return null;
                 var response = result.GenericTypeArguments[0];
+                // A plain Response: the command succeeded (e.g. the user's external refresh token exists).
+                if (response == typeof(Response)) return Task.FromResult(new Response());
                 if (!response.IsGenericType) return null;
                 var item = response.GenericTypeArguments[0];
                 object value;
