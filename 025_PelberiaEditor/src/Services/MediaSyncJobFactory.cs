@@ -114,7 +114,7 @@ namespace Pelberia.Editor.Services
             var assetRef = content.GetMediaSource().AssetRef;
             switch (content.ContentType)
             {
-                case MediaContentType.Video:
+                case MediaContentType.StreamClip:
                     // Live streams have no fixed range to download, so they complete at once.
                     // Validation also skips the range check for them.
                     if (content is IStreamPlaybackLiveState { IsLive: true })
@@ -136,8 +136,8 @@ namespace Pelberia.Editor.Services
                         DownloadTarget.Cache,
                         jobId);
                 
-                case MediaContentType.Audio:
-                    // Audio is requested with a zero start and end, not a clipped range.
+                case MediaContentType.FullStream:
+                    // A full stream is requested with a zero start and end, not a clipped range.
                     return new DownloadHyperMediaSyncJob(
                         assetRef,
                         0,

@@ -70,7 +70,7 @@ public class EditOpeningTests
     }
 
     // A team site playlist's clip whose video is a hyper asset in its clip angle opens as a stream clip of that
-    // asset, so the player is handed the asset's stream rather than no media.
+    // asset, so the player is handed the asset's stream rather than no media, and its media sync caches that stream.
     [AvaloniaFact]
     public void A_linked_playlists_hyper_asset_clip_opens_as_a_stream_clip_of_its_asset()
     {
@@ -95,6 +95,8 @@ public class EditOpeningTests
         var settings = Fake<IAppConfigurationService>(out _, (m, _) => m.Name == "get_CustomUriScheme" ? "pelberiaeditor" : null);
         var links = new UriHandler(container.GetService<IEventManager>(), container.GetService<ICommServiceDataDeserializer>(),
             container.GetService<ActivePanelManager>(), settings, container.GetService<IUserContext>(), container.GetService<IFileSystemHelper>());
+        var syncJobs = new System.Collections.Concurrent.ConcurrentQueue<Pelberia.Client.Media.MediaSyncJob>();
+        container.GetService<Pelberia.Client.Media.Interfaces.IMediaSyncService>().JobRegistered += syncJobs.Enqueue;
 
         Assert.True(links.Handle("pelberiaeditor:OpenEdit?playlistId=playlist1"));
 
@@ -103,5 +105,9 @@ public class EditOpeningTests
         var rows = RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistPanelViewModel>().FirstOrDefault())!;
         var row = RunUntil(() => rows.ItemsProxy.OfType<StreamClipRowViewModel>().FirstOrDefault());
         Assert.Equal("asset1", row!.AssetID);
+        // Its media sync downloads the asset's stream over the clip's range (not a failed job of an unknown content type).
+        var download = RunUntil(() => syncJobs.OfType<Pelberia.Client.Media.DownloadHyperMediaSyncJob>().FirstOrDefault());
+        Assert.Equal("asset1", download!.Asset.AssetID);
+        Assert.True(download.Start <= 10000 && download.End >= 18000);
     }
 }
