@@ -96,6 +96,18 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         events.GetEvent<OpenTaggingPaneEvent>()
             .Subscribe(args => TopRightPanelGroup.AddPanel(CreateTaggingPane(container, args)), ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // A notification's button (custom edits, source edits, video assets) or the control panel's
+        // tagging action with no template open brings that tab of the left column to the front.
+        events.GetEvent<SelectMainWindowTopRightPanelEvent>()
+            .Subscribe(args => TopLeftBottomPanelGroup.SelectedPanel = args.Panel switch
+            {
+                SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.CustomEdits => CustomEditsPanel,
+                SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.SourceEdits => SourceEditsPanel,
+                SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.TaggingTemplates => TaggingTemplatesPanel,
+                SelectMainWindowTopRightPanelEventArgs.MainWindowTopRightPanels.Videos => VideoAssetsPanel,
+                _ => TopLeftBottomPanelGroup.Panels.OfType<SacsGamesPanelViewModel>().FirstOrDefault() ?? TopLeftBottomPanelGroup.SelectedPanel
+            }, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
             .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
