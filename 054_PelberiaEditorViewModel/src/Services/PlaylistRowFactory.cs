@@ -35,13 +35,14 @@ public class PlaylistRowFactory(
     ISchedulerProvider schedulerProvider) : IPlaylistRowFactory
 {
     /// <summary>
-    /// The kind of a stored clip: a slide id makes a slide; a stream or archive source a stream
-    /// clip; segment sources or camera angles (a game clip) a segmented clip; anything else media.
+    /// The kind of a stored clip: a slide id, or the image type of an image slide whose image is
+    /// not uploaded yet, makes a slide; a stream or archive source a stream clip; segment sources
+    /// or camera angles (a game clip) a segmented clip; anything else media.
     /// </summary>
     public static MediaContentType KindOf(CustomerClipState clip)
     {
         var customerClip = clip.Data.CustomerClip;
-        if (!string.IsNullOrEmpty(customerClip?.SlideID))
+        if (!string.IsNullOrEmpty(customerClip?.SlideID) || !string.IsNullOrEmpty(customerClip?.ImageType))
             return MediaContentType.ImageSlide;
         var types = customerClip?.MediaSources?.Select(ms => ms.SourceType).ToList() ?? [];
         if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive))

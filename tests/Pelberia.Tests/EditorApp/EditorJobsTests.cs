@@ -87,6 +87,45 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // An image file dropped on an open edit's playlist opens the Add Image Slides dialog with it; Add puts the
+    // image slide in the playlist, named after the file.
+    [AvaloniaFact]
+    public void An_image_dropped_on_the_playlist_is_added_as_an_image_slide()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var image = Path.Combine(Directory.CreateTempSubdirectory("editor-slides-").FullName, "Press break.png");
+        using (var bitmap = new SkiaSharp.SKBitmap(64, 36))
+        using (var file = File.Create(image))
+        {
+            bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 100);
+        }
+
+        var files = new DataObject();
+#pragma warning disable CS0618 // the file names format the playlist's drop behaviour reads
+        files.Set(DataFormats.FileNames, new[] { image });
+#pragma warning restore CS0618
+        // The file dragged from the system's file manager onto the playlist's grid (its drop behaviours hear it).
+        var point = new Point(playlist.Bounds.Width / 2, 40);
+        playlist.RaiseEvent(new DragEventArgs(Avalonia.Input.DragDrop.DragEnterEvent, files, playlist, point, KeyModifiers.None));
+        playlist.RaiseEvent(new DragEventArgs(Avalonia.Input.DragDrop.DropEvent, files, playlist, point, KeyModifiers.None));
+
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ImportSlideDialogViewModel>().FirstOrDefault(d => d.Files.Count == 1))!;
+        Assert.Equal("Add Image Slides", dialog.Title);
+        dialog.AcceptCommand.Execute(null);
+        var playlistPanel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Assert.NotNull(RunUntil(() => playlistPanel.ItemsProxy.OfType<SlideRowViewModel>().FirstOrDefault(s => s.Title == "Press break")));
+        Assert.Empty(editor.Errors);
+        Directory.Delete(Path.GetDirectoryName(image)!, true);
+    }
+
     // A text slide added to an open edit's playlist shows its order in the # cell, without the error mark, its
     // title in the Title cell and its duration in the Duration cell, among the playlist's further columns.
     [AvaloniaFact]
