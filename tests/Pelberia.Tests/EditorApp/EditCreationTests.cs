@@ -96,7 +96,7 @@ public class EditTimelineViewTests
         var row = RunUntil(() => timeline.Rows.FirstOrDefault())!;
 
         // A right click on the row's name opens the row's menu: the row is drawn where the timeline lays it out.
-        var presenter = view.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().Single();
+        var presenter = RunUntil(() => view.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().FirstOrDefault(p => p.ContextMenuProvider != null))!;
         var rightClick = new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(100, (float)timeline.HeaderHeight + 10), button: Pelberia.Client.Skia.Interfaces.MouseButton.Right);
         object? hit = null;
         Assert.NotNull(RunUntil(() => presenter.ContextMenuProvider.ShouldOpenMenuOnRightClick(rightClick, out hit) ? hit : null));
@@ -127,5 +127,53 @@ public class EditMatrixViewTests
         var root = DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().VendorRoot;
         Assert.NotNull(RunUntil(() => Directory.GetFiles(root, "Practice reel*.csv", SearchOption.AllDirectories).FirstOrDefault()));
         Assert.Empty(editor.Errors);
+    }
+
+    // The matrix's menu Export, with CSV only (the user may export playlist data), writes Export.csv: a row per clip
+    // under the playlist's column headers, each cell the text the column shows (a clip without tags keeps its columns).
+    [AvaloniaFact]
+    public void The_matrix_menus_export_as_csv_only_writes_a_row_per_clip_under_the_columns()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Grant("export_playlist_data");
+        var login = (Pelberia.Editor.ViewModel.Dialogs.IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 } },
+            Tags = []
+        }], 1) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Matrix);
+        var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.MatrixPanel>().FirstOrDefault())!;
+        var presenter = RunUntil(() => view.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().FirstOrDefault(p => p.ContextMenuProvider != null))!;
+
+        var menu = (Avalonia.Controls.ContextMenu)presenter.ContextMenuProvider.GetMenuControl(
+            new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(10, 10), button: Pelberia.Client.Skia.Interfaces.MouseButton.Right), null).Result!;
+        menu.Items.OfType<Avalonia.Controls.MenuItem>().Single(i => (string?)i.Header == Pelberia.Editor.ViewModel.Resources.Strings.ExportMenu).Command!.Execute(null);
+        var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;
+        var root = Directory.CreateTempSubdirectory("editor-csv-").FullName;
+        export.RootPath = root;
+        var dialog = RunUntil(() => editor.Dialogs.GetCurrentNavigationItem()?.Dialog as Pelberia.Editor.View.Dialogs.ExportEditDialog)!;
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.RadioButton>().FirstOrDefault(r => (string?)r.Content == "CSV only"))!
+            .Command!.Execute(Pelberia.Editor.Model.Enums.ExportDestination.Csv);
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
+
+        var file = Path.Combine(root, export.EditFolder!, "Export.csv");
+        Assert.NotNull(RunUntil(() => File.Exists(file) ? file : null));
+        using var csv = new CsvHelper.CsvReader(new StringReader(File.ReadAllText(file)), System.Globalization.CultureInfo.InvariantCulture);
+        csv.Read();
+        csv.ReadHeader();
+        Assert.True(csv.Read());
+        Assert.Equal(csv.HeaderRecord!.Length, csv.Parser.Count);
+        Assert.Equal("Drill", csv.GetField("Title"));
+        Assert.False(csv.Read());
+        Assert.Empty(editor.Errors);
+        Directory.Delete(root, true);
     }
 }

@@ -461,6 +461,9 @@ public class MainWindowAfterSignInTests
 
         public ISynergyClient Client { get; }
 
+        // A scope the server's user has from the sign-in on (given before the user signs in).
+        public void Grant(string scope) => ((User)_records[typeof(User)]).Scope.Add(scope);
+
         // A record the server gives from now on for its type (e.g. an edit's playlist of clips).
         public void Keep(object record) => _records[record.GetType()] = record;
 

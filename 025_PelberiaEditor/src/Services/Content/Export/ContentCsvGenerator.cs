@@ -1,5 +1,6 @@
 using System.Globalization;
 using Pelberia.Client;
+using Pelberia.Editor.Infrastructure.Services.Sports;
 using Pelberia.Editor.Model;
 using Pelberia.Editor.Model.Content.Interfaces;
 using Pelberia.Editor.Services.Content.Interfaces;
@@ -8,7 +9,7 @@ namespace Pelberia.Editor.Services.Content.Export;
 
 /// <summary>
 /// Writes the exported playlist rows to a CSV file: one column per visible playlist column, headed
-/// by its header, each cell the value the column shows for the row.
+/// by its header, each cell the value the column shows for the row, as its text.
 /// </summary>
 internal class ContentCsvGenerator : IContentGenerator
 {
@@ -32,7 +33,7 @@ internal class ContentCsvGenerator : IContentGenerator
     {
         var columns = _playlist.Columns.Where(c => c.IsVisible).ToList();
         var rows = items.OfType<IPlaylistViewColumnContent>()
-            .Select(row => columns.Select(c => c.GetValue(c.GetSelectorSource(row)) ?? string.Empty).ToList())
+            .Select(row => columns.Select(c => c.GetConvertedValue(row, preferAsString: true) ?? string.Empty).ToList())
             .ToList();
 
         _writtenFile = await new CsvFileWriter(_fileSystemHelper)
