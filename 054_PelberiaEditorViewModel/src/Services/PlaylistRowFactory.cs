@@ -36,14 +36,15 @@ public class PlaylistRowFactory(
     ISchedulerProvider schedulerProvider) : IPlaylistRowFactory
 {
     /// <summary>
-    /// The kind of a stored clip: a slide id makes a slide; a stream or archive source, or a hyper
-    /// asset in its clip angle, a stream clip; segment sources or other camera angles (a game clip) a
-    /// segmented clip; anything else media.
+    /// The kind of a stored clip: a slide id, or the image type of an image slide whose image is
+    /// not uploaded yet, makes a slide; a stream or archive source, or a hyper asset in its clip
+    /// angle, a stream clip; segment sources or other camera angles (a game clip) a segmented clip;
+    /// anything else media.
     /// </summary>
     public static MediaContentType KindOf(CustomerClipState clip)
     {
         var customerClip = clip.Data.CustomerClip;
-        if (!string.IsNullOrEmpty(customerClip?.SlideID))
+        if (!string.IsNullOrEmpty(customerClip?.SlideID) || !string.IsNullOrEmpty(customerClip?.ImageType))
             return MediaContentType.ImageSlide;
         var types = customerClip?.MediaSources?.Select(ms => ms.SourceType).ToList() ?? [];
         if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive) || clip.HasHyperAssetClipVideoAngle())
