@@ -116,6 +116,26 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // The main window's status bar shows the disk usage (the drive's free space, its flyout's Imports, Exports and
+    // Video Cache) and the offline indicator's icon for the web service's state.
+    [AvaloniaFact]
+    public void The_status_bar_shows_the_disk_usage_and_the_offline_indicator()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+
+        var disk = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.DiskUsageStats>().Single();
+        var usage = Assert.IsType<Pelberia.Editor.ViewModel.Tools.DiskUsageStatsViewModel>(disk.DataContext);
+        Assert.NotNull(RunUntil(() => usage.DiskUsage.FreeSpaceOnDisk.HasValue ? disk : null));
+        Assert.Equal(["Imports", "Exports", "Video Cache"], usage.DiskSpaceDetails.Select(d => d.Title));
+        var indicator = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.OfflineIndicator>().Single();
+        var online = Assert.IsType<Pelberia.Editor.ViewModel.Tools.OfflineIndicatorViewModel>(indicator.DataContext).IsOnline;
+        Assert.Equal(DependencyResolver.Get<IOnline>().IsConnected, online);
+        var shown = indicator.GetVisualDescendants().OfType<Grid>().Where(g => g.IsVisible && ToolTip.GetTip(g) is string).Select(ToolTip.GetTip);
+        Assert.Equal([online ? "Online" : "Offline"], shown);
+        Assert.Empty(editor.Errors);
+    }
+
     // Help > About opens the about dialog over the main window (once the hotkeys notice is closed), and Close closes it.
     [AvaloniaFact]
     public void Help_about_opens_the_about_dialog_and_closes_it()

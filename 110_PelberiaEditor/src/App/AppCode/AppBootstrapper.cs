@@ -159,6 +159,8 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IRegistryQuery>(() => container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry>());
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Panels.EditRowFactory>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.MediaSyncStatsViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.DiskUsageStatsViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.OfflineIndicatorViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Panels.Content.PaneHeaderSharedActionsViewModel>();
         container.RegisterTransient<Pelberia.Client.Controls.ShotChart.ViewModels.ShotChartViewModel>();
