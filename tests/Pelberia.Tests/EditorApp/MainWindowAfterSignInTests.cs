@@ -391,6 +391,8 @@ public class MainWindowAfterSignInTests
         public void Dispose()
         {
             Window.Close();
+            // The status bar's disk usage measures the storage on a timer until it is disposed.
+            DependencyResolver.Get<Pelberia.Editor.ViewModel.Tools.DiskUsageStatsViewModel>().Dispose();
             _desktop.Dispose();
             EventManagerExtensions.AppInitialized = false;
             var data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
