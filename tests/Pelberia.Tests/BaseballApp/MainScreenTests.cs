@@ -556,10 +556,13 @@ public class MainScreenTests(BaseballProgram program)
 
     // The side-by-side view's playlists (each as high as the place the view leaves it under the
     // players) show their plays' rows, light on the players' dark, under no column headers.
+    // The view model goes with the test, and its players with it: their cache bar's timer would
+    // tick on into the tests that follow, past this test's dispatcher.
     [AvaloniaFact]
     public Task The_side_by_side_playlists_show_their_rows() => program.Run(async desktop =>
     {
-        var view = new SideBySideVideoView { ViewModel = App.GetInstance<SideBySideVideoViewModel>() };
+        using var viewModel = App.GetInstance<SideBySideVideoViewModel>();
+        var view = new SideBySideVideoView { ViewModel = viewModel };
         var window = new Window { Content = view, Width = 1200, Height = 1000 };
         window.Show();
         var list = view.FindControl<Pelberia.Controls.DataGrid>("leftPlayList")!;

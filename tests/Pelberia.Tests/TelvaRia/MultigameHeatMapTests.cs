@@ -62,6 +62,10 @@ public class MultigameHeatMapTests : IDisposable
     }
 
     // The courts are rasterised to find their cells, which needs the program's Skia renderer.
+    // A heat map's zoom slider takes its value as the window first lays it out, and the heat map
+    // hands that value to the UI scheduler at its next 50 ms sample, from a timer thread. It is let
+    // through here, while this test's dispatcher is the UI one: after the test it would make a UI
+    // dispatcher of its own, and one made as the next test's session starts cannot run that test.
     private static T Show<T>(T content) where T : Control
     {
         Avalonia.Skia.SkiaPlatform.Initialize();
@@ -69,6 +73,7 @@ public class MultigameHeatMapTests : IDisposable
         window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
         window.Styles.Add(new global::TelvaRia.Controls.DefaultStyles());
         window.Show();
+        Thread.Sleep(150);
         Dispatcher.UIThread.RunJobs();
         return content;
     }
