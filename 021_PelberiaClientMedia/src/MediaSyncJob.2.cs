@@ -35,11 +35,11 @@ public enum MediaSyncJobState
     Completed = Done,
     Ended = Done,
     Failure = Failed,
-    Downloading = 13,
-    Processing = 14,
-    Queued = 15,
-    NotStarted = 16,
-    TimedOut = 17
+    Downloading = InProgress,
+    Processing = InProgress,
+    Queued = Pending,
+    NotStarted = Unknown,
+    TimedOut = Error
 }
 
 /// <summary>

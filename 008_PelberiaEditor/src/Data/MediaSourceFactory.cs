@@ -17,7 +17,7 @@ namespace Pelberia.Editor.Data
             {
                 MediaSourceType.Segment => new SegmentMediaSource(source),
                 MediaSourceType.File or MediaSourceType.Image => new ResourceMediaSource(source),
-                MediaSourceType.Stream => new StreamMediaSource(source),
+                MediaSourceType.Stream or MediaSourceType.HyperAsset => new StreamMediaSource(source),
                 _ => null
             };
         }

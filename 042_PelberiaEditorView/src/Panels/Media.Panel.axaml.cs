@@ -151,7 +151,7 @@ public partial class MediaPanel : UserControl
 
         var busyIndicator = new BusyIndicator();
         Content = busyIndicator;
-        busyIndicator.Bind(BusyIndicator.IsBusyProperty, new Binding("IsBusy"));
+        busyIndicator.Bind(BusyIndicator.IsBusyProperty, new Binding("IsLoading"));
 
         var grid = new Grid();
         busyIndicator.Content = grid;
@@ -162,11 +162,11 @@ public partial class MediaPanel : UserControl
         gridView.BorderThickness = new Thickness(0, 1, 0, 0);
         gridView.CanUserReorderColumns = false;
         gridView.CanUserResizeColumns = true;
-        gridView.Bind(DataGrid.CanUserSortColumnsProperty, new Binding("CanUserSortColumns"));
+        gridView.Bind(DataGrid.CanUserSortColumnsProperty, new Binding("CanSort"));
         gridView.ContextMenu = GetStaticResource("DataGridContextMenu") as ContextMenu;
         gridView.IsReadOnly = true;
-        gridView.Bind(DataGrid.ItemsSourceProperty, new Binding("MediaItems"));
-        gridView.Bind(DataGrid.SelectedItemProperty, new Binding("SelectedMedia") { Mode = BindingMode.TwoWay });
+        gridView.Bind(DataGrid.ItemsSourceProperty, new Binding("ItemsProxy"));
+        gridView.Bind(DataGrid.SelectedItemProperty, new Binding("SelectedItem") { Mode = BindingMode.TwoWay });
         gridView.SelectionMode = DataGridSelectionMode.Extended;
 
         var nameColumn = new GridViewDataColumn
@@ -186,7 +186,7 @@ public partial class MediaPanel : UserControl
             Width = new DataGridLength(1.5, DataGridLengthUnitType.Star),
             MinWidth = 100
         };
-        dateColumn.Binding = new Binding("Date")
+        dateColumn.Binding = new Binding("LastModifiedDate")
         {
             Mode = BindingMode.OneWay,
             Converter = GetStaticResource("DateToLocalStringConverter") as IValueConverter
@@ -242,7 +242,7 @@ public partial class MediaPanel : UserControl
             MinWidth = 80,
             CanUserSort = false
         };
-        sizeColumn.DataMemberBinding = new Binding("Size")
+        sizeColumn.DataMemberBinding = new Binding("SizeOnDisk")
         {
             Converter = GetStaticResource("LongToReadableFileSizeValueConverter") as IValueConverter,
             Mode = BindingMode.OneWay
@@ -254,13 +254,13 @@ public partial class MediaPanel : UserControl
         var behaviors = Interaction.GetBehaviors(gridView);
 
         var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("OpenCommand"));
+        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.RowActivatedCommand") { Source = gridView });
         behaviors.Add(doubleTappedBehavior);
 
         behaviors.Add(new SmartSortBehavior());
 
         var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("OpenCommand"));
+        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.RowActivatedCommand") { Source = gridView });
         behaviors.Add(enterKeyBehavior);
 
         behaviors.Add(new AutoScrollWhenDraggingBehavior());
@@ -270,7 +270,7 @@ public partial class MediaPanel : UserControl
         behaviors.Add(new PreventingLeftClickDeselectionDataGridBehavior());
 
         var multiSelectBehavior = new MultiSelectDataGridBehavior();
-        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("SelectedItems"));
+        multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedItems") { Source = gridView });
         behaviors.Add(multiSelectBehavior);
 
         NameScope.SetNameScope(this, nameScope);

@@ -54,13 +54,13 @@ public partial class MediaPanel : UserControl
     }
 
     /// <summary>
-    /// Builds a new binding on SyncState that is true only when it equals the given state. The
+    /// Builds a new binding on MediaSyncState that is true only when it equals the given state. The
     /// converter is looked up as a resource at the time this is called, so if it cannot be resolved
     /// the cast yields null and the binding runs with no converter.
     /// </summary>
     private Binding SyncStateIs(MediaSyncJobState state)
     {
-        return new Binding("SyncState")
+        return new Binding("MediaSyncState")
         {
             Converter = this.FindResource("MatchingEnumToBoolConverter") as IValueConverter,
             ConverterParameter = state
@@ -69,7 +69,7 @@ public partial class MediaPanel : UserControl
 
     /// <summary>
     /// Combines one OneWay state test per entry with a logical Or, so the result is true when
-    /// SyncState equals any of the given states. With no states the Or has no inputs to combine.
+    /// MediaSyncState equals any of the given states. With no states the Or has no inputs to combine.
     /// </summary>
     private MultiBinding SyncStateIsAny(params MediaSyncJobState[] states)
     {
@@ -115,7 +115,7 @@ public partial class MediaPanel : UserControl
             [!Visual.IsVisibleProperty] = new Binding("!IsLive"),
             Maximum = 100,
             Minimum = 0,
-            [!RangeBase.ValueProperty] = new Binding("SyncProgress")
+            [!RangeBase.ValueProperty] = new Binding("DownloadProgress")
         };
 
         // The fill takes the templated parent's Background, so it only shows when the cell is used
@@ -149,7 +149,7 @@ public partial class MediaPanel : UserControl
                     Classes = { "txtProgress" },
                     VerticalAlignment = VerticalAlignment.Center,
                     [!TextBlock.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty),
-                    [!TextBlock.TextProperty] = new Binding("SyncProgress")
+                    [!TextBlock.TextProperty] = new Binding("DownloadProgress")
                 },
                 new TextBlock
                 {
@@ -161,7 +161,7 @@ public partial class MediaPanel : UserControl
                 new Button
                 {
                     Classes = { "ForHyperLink" },
-                    [!Button.CommandProperty] = new Binding("CancelSyncCommand"),
+                    [!Button.CommandProperty] = new Binding("StopDownloadCommand"),
                     Content = stopLink
                 }
             }
@@ -200,7 +200,7 @@ public partial class MediaPanel : UserControl
                 new Button
                 {
                     Classes = { "ForHyperLink" },
-                    [!Button.CommandProperty] = new Binding("CancelSyncCommand"),
+                    [!Button.CommandProperty] = new Binding("StopDownloadCommand"),
                     Content = cancelLink
                 }
             }
@@ -229,7 +229,7 @@ public partial class MediaPanel : UserControl
             Content = new Button
             {
                 Classes = { "ForHyperLink" },
-                [!Button.CommandProperty] = new Binding("StartSyncCommand"),
+                [!Button.CommandProperty] = new Binding("StartDownloadCommand"),
                 Content = startLink
             }
         };
@@ -246,7 +246,7 @@ public partial class MediaPanel : UserControl
                     HorizontalAlignment = HorizontalAlignment.Center,
                     VerticalAlignment = VerticalAlignment.Center,
                     IsHitTestVisible = false,
-                    [!TextBlock.TextProperty] = new Binding("SyncProgress")
+                    [!TextBlock.TextProperty] = new Binding("DownloadProgress")
                 },
                 new TextBlock
                 {
@@ -258,13 +258,13 @@ public partial class MediaPanel : UserControl
             }
         };
 
-        // Shown only for Completed, with SyncStatusText as the tooltip. The text is not
+        // Shown only for Completed, with MediaSyncError as the tooltip. The text is not
         // hit-testable, so the pointer passes through to this grid, which shows the tooltip.
         var root = new Grid
         {
             Name = "root",
             [!Visual.IsVisibleProperty] = SyncStateIs(MediaSyncJobState.Completed),
-            [!ToolTip.TipProperty] = new Binding("SyncStatusText"),
+            [!ToolTip.TipProperty] = new Binding("MediaSyncError"),
             Children = { txtState }
         };
 
@@ -287,7 +287,7 @@ public partial class MediaPanel : UserControl
                 HorizontalAlignment = HorizontalAlignment.Center,
                 VerticalAlignment = VerticalAlignment.Center,
                 Orientation = Orientation.Horizontal,
-                [!ToolTip.TipProperty] = new Binding("SyncStatusText"),
+                [!ToolTip.TipProperty] = new Binding("MediaSyncError"),
                 Children =
                 {
                     new TextBlock
@@ -300,7 +300,7 @@ public partial class MediaPanel : UserControl
                     new Button
                     {
                         Classes = { "ForHyperLink" },
-                        [!Button.CommandProperty] = new Binding("StartSyncCommand"),
+                        [!Button.CommandProperty] = new Binding("StartDownloadCommand"),
                         Content = startFailedLink
                     }
                 }
@@ -317,7 +317,7 @@ public partial class MediaPanel : UserControl
         };
 
         // When sync is unavailable, this hides both the live marker and every state view, whatever
-        // SyncState holds.
+        // MediaSyncState holds.
         var contentGrid = new Grid
         {
             [!Visual.IsVisibleProperty] = new Binding("!IsSyncUnavailable"),

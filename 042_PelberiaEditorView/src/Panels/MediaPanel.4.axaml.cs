@@ -31,9 +31,9 @@ namespace Pelberia.Editor.View.Panels
 
 			var content = new Grid();
 			root.Children.Add(content);
-			// Hides both local and remote panels while nothing is selected, so the SelectedMedia.*
+			// Hides both local and remote panels while the row has no asset, so the AssetViewModel.*
 			// bindings below are never shown with no source.
-			content.Bind(Visual.IsVisibleProperty, new Binding("SelectedMedia") { Converter = ObjectConverters.IsNotNull });
+			content.Bind(Visual.IsVisibleProperty, new Binding("AssetViewModel") { Converter = ObjectConverters.IsNotNull });
 
 			// Operations for media that is available locally.
 			var localPanel = new StackPanel();
@@ -46,15 +46,15 @@ namespace Pelberia.Editor.View.Panels
 
 			var localOperations = new ContentControl();
 			localPanel.Children.Add(localOperations);
-			localOperations.Bind(ContentControl.ContentProperty, new Binding("SelectedMedia.LocalOperations"));
+			localOperations.Bind(ContentControl.ContentProperty, new Binding("AssetViewModel.CurrentOperation"));
 			// The template comes from a resource lookup and follows it, so it updates if the
 			// resource changes or is found only after attach.
 			localOperations.Bind(ContentControl.ContentTemplateProperty, localOperations.GetResourceObservable("LocalOperationsTemplate"));
 			// Local operations hide while the media is busy; the Convert and Upload link keeps its
 			// own visibility rule.
-			localOperations.Bind(Visual.IsVisibleProperty, new Binding("!SelectedMedia.IsBusy"));
+			localOperations.Bind(Visual.IsVisibleProperty, new Binding("AssetViewModel.IsIdle"));
 
-			localPanel.Children.Add(CreateHyperLinkButton(110d, "Convert and Upload", "ConvertAndUploadCommand", "SelectedMedia.CanConvertAndUpload"));
+			localPanel.Children.Add(CreateHyperLinkButton(110d, "Convert and Upload", "ConvertAndUploadAssetCommand", "SelectedMedia.CanConvertAndUpload"));
 
 			// Operations for media that lives on the server.
 			var remotePanel = new StackPanel();
@@ -70,13 +70,13 @@ namespace Pelberia.Editor.View.Panels
 
 			var remoteOperations = new ContentControl();
 			remotePanel.Children.Add(remoteOperations);
-			remoteOperations.Bind(ContentControl.ContentProperty, new Binding("SelectedMedia.RemoteOperations"));
+			remoteOperations.Bind(ContentControl.ContentProperty, new Binding("AssetViewModel.CurrentOperation"));
 			remoteOperations.Bind(ContentControl.ContentTemplateProperty, remoteOperations.GetResourceObservable("RemoteOperationsTemplate"));
 			// The status message and the remote operations are mutually exclusive;
 			// HasStatusMessage decides which one shows.
 			remoteOperations.Bind(Visual.IsVisibleProperty, new Binding("!SelectedMedia.HasStatusMessage"));
 
-			remotePanel.Children.Add(CreateHyperLinkButton(90d, "Upload", "UploadCommand", "SelectedMedia.CanUpload"));
+			remotePanel.Children.Add(CreateHyperLinkButton(90d, "Upload", "UploadAssetCommand", "SelectedMedia.CanUpload"));
 
 			var rightGridLine = new Rectangle { Name = "PART_RightGridLine" };
 			root.Children.Add(rightGridLine);

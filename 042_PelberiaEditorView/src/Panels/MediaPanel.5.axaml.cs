@@ -67,10 +67,10 @@ public partial class MediaPanel : UserControl
                 BorderThickness = new Thickness(0.0, 0.0, 0.0, 2.0)
             };
             Grid.SetColumn(failedBorder, 0);
-            // Visible only while SyncState equals MediaSyncJobState.Failed; if the converter
+            // Visible only while MediaSyncState equals MediaSyncJobState.Failed; if the converter
             // resource is not found, the cast yields null and the binding passes the enum through
             // unconverted.
-            failedBorder.Bind(Visual.IsVisibleProperty, new Binding("SyncState")
+            failedBorder.Bind(Visual.IsVisibleProperty, new Binding("MediaSyncState")
             {
                 Converter = this.FindResource("MatchingEnumToBoolConverter") as IValueConverter,
                 ConverterParameter = MediaSyncJobState.Failed

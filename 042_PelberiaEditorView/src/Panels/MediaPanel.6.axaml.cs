@@ -67,7 +67,7 @@ public partial class MediaPanel : UserControl
                             new Button
                             {
                                 Classes = { "ForHyperLink" },
-                                [!Button.CommandProperty] = new Binding("StopAssetOperationCommandImp"),
+                                [!Button.CommandProperty] = new Binding("StopCommand"),
                                 Content = new TextBlock
                                 {
                                     Name = "stopLink",
@@ -132,7 +132,7 @@ public partial class MediaPanel : UserControl
             NameScope = new WeakReference<INameScope?>(NameScope.GetNameScope(this))
         });
         folderButton.Bind(Button.CommandParameterProperty, new Binding());
-        folderButton.Bind(Visual.IsVisibleProperty, new Binding("Location.Exists"));
+        folderButton.Bind(Visual.IsVisibleProperty, new Binding("Location.IsLink"));
         var linkText = new TextBlock
         {
             Margin = new Thickness(4),
@@ -150,8 +150,8 @@ public partial class MediaPanel : UserControl
             HorizontalAlignment = HorizontalAlignment.Left,
             VerticalAlignment = VerticalAlignment.Center
         };
-        plainText.Bind(Visual.IsVisibleProperty, new Binding("!Location.Exists"));
-        plainText.Bind(TextBlock.TextProperty, new Binding("Location.Path"));
+        plainText.Bind(Visual.IsVisibleProperty, new Binding("!Location.IsLink"));
+        plainText.Bind(TextBlock.TextProperty, new Binding("Location.Name"));
         infoGrid.Children.Add(plainText);
 
         var rightGridLine = new Rectangle

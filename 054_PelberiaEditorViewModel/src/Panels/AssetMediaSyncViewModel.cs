@@ -165,14 +165,14 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 	/// </summary>
 	public bool IsOriginalOrImporting => AssetViewModel?.LocalStatus is LocalAssetStatus.Original or LocalAssetStatus.Importing;
 
-	private AssetMediaSyncViewModel(
+	public AssetMediaSyncViewModel(
 		IMvvmManager mvvmManager,
 		ISyncJobsRegistry syncJobsRegistry,
 		IHyperManagerService hyperManagerService, 
 		IDispatcher dispatcher,
-	    MediaSourceBase mediaSource,
+	    IAssetLookup asset,
 	    ISchedulerProvider schedulerProvider) 
-		: base(mediaSource, dispatcher)
+		: base(new StreamMediaSource(asset), dispatcher)
 	{
 		_syncJobsRegistry = syncJobsRegistry;
 		_hyperManagerService = hyperManagerService;
