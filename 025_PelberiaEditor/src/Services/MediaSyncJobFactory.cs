@@ -136,8 +136,9 @@ namespace Pelberia.Editor.Services
                         DownloadTarget.Cache,
                         jobId);
                 
+                case MediaContentType.AssetMediaSync:
                 case MediaContentType.FullStream:
-                    // A full stream is requested with a zero start and end, not a clipped range.
+                    // A full stream (also a Media view's asset row) is requested with a zero start and end, not a clipped range.
                     return new DownloadHyperMediaSyncJob(
                         assetRef,
                         0,

@@ -285,6 +285,6 @@ public partial class MediaPanel : UserControl
     {
         if (this.TryFindResource(key, out var value))
             return value;
-        return Application.Current?.FindResource(key);
+        return Application.Current?.TryFindResource(key, out var appValue) == true ? appValue : null;
     }
 }
