@@ -507,6 +507,34 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // An open edit's Media view lists the edit's video assets, each row with its sync state: a video not yet on this
+    // machine offers its Start link. (The rows' asset lookup asks the remote check address over HTTP, which the
+    // doubles don't answer, so the sign-out that follows is not checked here.)
+    [AvaloniaFact]
+    public void An_open_edits_media_view_lists_its_assets_with_their_sync_state()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Keep(new CustomerEdit
+        {
+            Id = "edit1", Title = "Practice reel", EditType = EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
+            Sport = new global::LanvaLix.DocumentRef { Id = "basketball" }, User = new global::LanvaLix.Security.UserRef { Id = "user" }, Segments = [], Bookmarks = [],
+            MediaSources = [new MediaSource { MediaIdentifier = "asset1", SourceType = MediaSourceType.HyperAsset }]
+        });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = RunUntil(() => editor.Text("Practice reel"))!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Media))!;
+
+        var media = RunUntil(() => editor.Window.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.DataContext is AssetMediaSyncViewModel))!;
+        Assert.Equal("asset1", ((AssetMediaSyncViewModel)media.DataContext!).AssetID);
+        Assert.Contains(media.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "Start" && t.IsEffectivelyVisible);
+    }
+
     private static Pelberia.Editor.View.Dialogs.OptionsDialog OpenHotKeys(SignedInEditor editor)
     {
         var options = RunUntil(() => editor.MenuItem("Tools", "Options...").Command is { } command && command.CanExecute(null) ? command : null)!;
