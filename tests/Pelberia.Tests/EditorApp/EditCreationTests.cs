@@ -154,6 +154,8 @@ public class EditMatrixViewTests
             .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
         var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
         pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Matrix);
+        // The matrix shows while it still loads its clips (its menu's Export reaches it once loaded).
+        RunUntil(() => pane.View.IsInitialized ? pane.View : null);
         var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.MatrixPanel>().FirstOrDefault())!;
         var presenter = RunUntil(() => view.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().FirstOrDefault(p => p.ContextMenuProvider != null))!;
 
