@@ -392,8 +392,28 @@ public class MainWindowAfterSignInTests
         public void Dispose()
         {
             Window.Close();
+            // The panes' loads, sampled timers and canvas redraws reach the UI dispatcher from other
+            // threads: the panes and the window's content go with the test, and what they queued
+            // runs here, while this test's dispatcher is the UI one (after the test such a thread
+            // would make a UI dispatcher of its own, which cannot run the next test).
+            if (Window.DataContext is MainWindowViewModel viewModel)
+            {
+                foreach (var group in new[] { viewModel.TopLeftBottomPanelGroup, viewModel.TopRightPanelGroup, viewModel.BottomLeftPanelGroup, viewModel.BottomRightPanelGroup })
+                {
+                    foreach (var panel in group.Panels.ToList()) panel.Dispose();
+                    group.Dispose();
+                }
+                viewModel.Dispose();
+            }
+            Window.Content = null;
             // The status bar's disk usage measures the storage on a timer until it is disposed.
             DependencyResolver.Get<Pelberia.Editor.ViewModel.Tools.DiskUsageStatsViewModel>().Dispose();
+            for (var i = 0; i < 5; i++)
+            {
+                Dispatcher.UIThread.RunJobs();
+                Thread.Sleep(20);
+            }
+            Dispatcher.UIThread.RunJobs();
             _desktop.Dispose();
             EventManagerExtensions.AppInitialized = false;
             var data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
