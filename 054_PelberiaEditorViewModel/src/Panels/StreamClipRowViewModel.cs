@@ -27,7 +27,7 @@ namespace Pelberia.Editor.ViewModel.Panels
   /// <summary>
   /// Video content - both streams and videos
   /// </summary>
-  public class StreamClipRowViewModel : PlaylistTaggableRowBaseViewModel, IStreamMediaContent
+  public class StreamClipRowViewModel : PlaylistTaggableRowBaseViewModel, IStreamMediaContent, IExportStreamContent
   {
     private readonly ISchedulerProvider _schedulerProvider;
 

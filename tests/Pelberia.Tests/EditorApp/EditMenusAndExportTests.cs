@@ -86,7 +86,55 @@ public class EditMenusAndExportTests
             Tags = []
         };
         editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([clip], 1) });
-        var pane = OpenPracticeReel(editor);
+        return Export(editor, OpenPracticeReel(editor), choice, destination);
+    }
+
+    // Copy of Edit of a linked playlist's stream clip, once its media sync has cached the asset's stream, writes the
+    // edit file with the stream's segments over the clip's range.
+    [AvaloniaFact]
+    public void Copy_of_edit_writes_a_stream_clips_segments()
+    {
+        using var editor = SignedIn();
+        var container = Pelberia.Editor.DependencyResolver.Container;
+        var playlist = (global::LanvaLix.Editor.BasketballPlaylist)editor.Server.Client.Editor.Playlists.Get("playlist1", default).GetAwaiter().GetResult().Result;
+        playlist.Clips = [new global::LanvaLix.Editor.BasketballPlaylistClip
+        {
+            Id = "event1", Iid = 1, Order = 1, Duration = 4000, Game = new global::LanvaLix.Sport.GameRef { Id = "game1", Date = DateTime.UtcNow },
+            Angles = [new global::LanvaLix.Assets.VideoAngle { Angle = new global::LanvaLix.BasicMonikerRef { Name = "Clips" }, VideoSources = [new global::LanvaLix.Assets.HyperAsset
+            {
+                Asset = new global::LanvaLix.Assets.AssetRef { AssetId = "asset1" },
+                EventTimings = [new global::LanvaLix.Assets.EventTiming { StartTime = TimeSpan.FromSeconds(1), EndTime = TimeSpan.FromSeconds(5) }]
+            }] }]
+        }];
+        // The asset's stream as its download leaves it in the video cache.
+        var master = container.GetService<Pelberia.Client.Media.Core.Lookup.ILocalStoragePathBuilderFactory>().Create(false).GetMasterPlaylistPath("asset1");
+        Directory.CreateDirectory(Path.GetDirectoryName(master)!);
+        using (var ffmpeg = System.Diagnostics.Process.Start("ffmpeg", ["-loglevel", "error", "-y", "-f", "lavfi", "-i", "testsrc=duration=8:size=160x120:rate=25", "-f", "mpegts", Path.Combine(Path.GetDirectoryName(master)!, "video.ts")]))
+        {
+            ffmpeg.WaitForExit();
+        }
+        File.WriteAllText(master, "#EXTM3U\n#EXT-X-STREAM-INF:BANDWIDTH=5665,RESOLUTION=160x120\nindex.m3u8\n");
+        File.WriteAllText(Path.Combine(Path.GetDirectoryName(master)!, "index.m3u8"), "#EXTM3U\n#EXT-X-TARGETDURATION:8\n#EXTINF:8.000,\nvideo.ts\n#EXT-X-ENDLIST\n");
+        var settings = Pelberia.Tests.VideoExpress.LoginViewModelTests.Fake<Pelberia.Editor.Services.Interfaces.IAppConfigurationService>(out _, (m, _) => m.Name == "get_CustomUriScheme" ? "pelberiaeditor" : null);
+        new Pelberia.Editor.Services.UriHandler(container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>(), container.GetService<Pelberia.Client.Communication.Interfaces.ICommServiceDataDeserializer>(),
+            container.GetService<Pelberia.Editor.Services.ActivePanelManager>(), settings, container.GetService<Pelberia.Data.IUserContext>(), container.GetService<Pelberia.Client.IFileSystemHelper>())
+            .Handle("pelberiaeditor:OpenEdit?playlistId=playlist1");
+        var pane = RunUntil(() => ((MainWindowViewModel)editor.Window.DataContext!).BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        var rows = RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistPanelViewModel>().FirstOrDefault())!;
+        RunUntil(() => rows.ItemsProxy.OfType<StreamClipRowViewModel>().FirstOrDefault());
+
+        var (export, root) = Export(editor, RunUntil(() => pane.View?.IsInitialized == true ? pane : null)!, "Copy of Edit", Pelberia.Editor.Model.Enums.ExportDestination.Library);
+
+        var progress = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportMediaDialogViewModel>().FirstOrDefault(d => d.Completed))!;
+        Assert.Equal(Pelberia.Editor.Services.Content.Interfaces.ExportResult.Success, progress.Result);
+        using var edit = System.IO.Compression.ZipFile.OpenRead(Path.Combine(root, export.EditFolder + ".sstedit"));
+        Assert.Contains(edit.Entries, e => e.FullName.EndsWith(".ts"));
+        Directory.Delete(root, true);
+        Directory.Delete(Path.GetDirectoryName(master)!, true);
+    }
+
+    private static (ExportEditDialogViewModel, string) Export(SignedInEditor editor, DynamicPaneViewModel pane, string choice, Pelberia.Editor.Model.Enums.ExportDestination destination)
+    {
         var root = Directory.CreateTempSubdirectory("editor-export-").FullName;
         pane.ExportEditCommand.Execute(null);
         var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;

@@ -106,12 +106,12 @@ namespace Pelberia.Editor.Services.Content.Export
                 case MediaContentType.Media:
                     return Task.FromResult(CopyCachedContent(fileWriter, item as IExportMediaContent, token));
                 
-                case MediaContentType.Livestream:
-                    // Livestream clips copy only the segments around the clip's playback range,
-                    // whereas theater mode streams copy every segment of the asset.
+                case MediaContentType.StreamClip:
+                    // Stream clips copy only the segments around the clip's playback range,
+                    // whereas full streams copy every segment of the asset.
                     return CopyStreamContent(fileWriter, item as IExportStreamContent, token);
 
-                case MediaContentType.TheaterModeStream:
+                case MediaContentType.FullStream:
                     return  CopyFullStream(fileWriter, item as IExportStreamContent, token,
                         progressReport);
 

@@ -224,8 +224,8 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
                 input = AddCachedContent(item as IExportMediaContent);
                 break;
 
-            case MediaContentType.AssetVideo:
-            case MediaContentType.AssetImage:
+            case MediaContentType.StreamClip:
+            case MediaContentType.FullStream:
                 input = await AddStreamContent(item as IExportStreamContent, cleanup);
                 break;
 
