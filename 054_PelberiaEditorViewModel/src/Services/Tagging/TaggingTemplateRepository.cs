@@ -156,14 +156,7 @@ public class TaggingTemplateRepository : ServiceBase, ITaggingTemplateRepository
         // The new template takes its title, team and owner from the current user and this call,
         // and copies only Data from the source.
         var template = await _dataProvider.EventTags.GetTemplate(templateId).ConfigureAwait(false);
-        var duplicatedTemplate = new TaggingTemplate
-        {
-            Created = DateTime.Now,
-            Title = newTitle ?? template.Title + " Copy",
-            Team = _userContext.Current is null ? null : new MonikerRef { Id = _userContext.Current.TeamId },
-            Data = template.Data,
-            UserOwner = _userContext.Current?.ToRefModel()
-        };
+        var duplicatedTemplate = NewTemplateOfCurrentUser(newTitle ?? template.Title + " Copy", template.Data);
 
         await _dataAggregator.EventTags.CreateTemplate(duplicatedTemplate).ConfigureAwait(false);
 
@@ -195,20 +188,25 @@ public class TaggingTemplateRepository : ServiceBase, ITaggingTemplateRepository
     public async Task<TaggingTemplate> CreateTemplate(string templateId, string title, string data)
     {
         // Made as a duplicate is, for the current user's team and with the user as its owner.
-        var template = new TaggingTemplate
-        {
-            Id = templateId,
-            Created = DateTime.Now,
-            Title = title,
-            Team = _userContext.Current is null ? null : new MonikerRef { Id = _userContext.Current.TeamId },
-            Data = data,
-            UserOwner = _userContext.Current?.ToRefModel()
-        };
+        var template = NewTemplateOfCurrentUser(title, data);
+        template.Id = templateId;
 
         await _dataAggregator.EventTags.CreateTemplate(template).ConfigureAwait(false);
 
         return template;
     }
+
+    /// <summary>
+    /// A new template of the current user's team, owned by the user.
+    /// </summary>
+    private TaggingTemplate NewTemplateOfCurrentUser(string title, string data) => new()
+    {
+        Created = DateTime.Now,
+        Title = title,
+        Team = _userContext.Current is null ? null : new MonikerRef { Id = _userContext.Current.TeamId },
+        Data = data,
+        UserOwner = _userContext.Current?.ToRefModel()
+    };
 
     public async Task SetTemplateIsSystem(string templateId, bool isSystem)
     {
