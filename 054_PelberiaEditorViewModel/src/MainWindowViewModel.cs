@@ -26,6 +26,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
 {
     private readonly Dictionary<PanelPlacement, PanelGroupViewModel> _panelGroups = new();
     private ContentScaleViewModel _contentScale = new();
+    private bool _showStatusBar = true;
 
     /// <summary>The main window stays open on Escape (and Ctrl/Cmd+W), which close the dialogs.</summary>
     public override bool IsCloseableByEscape => false;
@@ -108,6 +109,11 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
                 _ => TopLeftBottomPanelGroup.Panels.OfType<SacsGamesPanelViewModel>().FirstOrDefault() ?? TopLeftBottomPanelGroup.SelectedPanel
             }, ThreadOption.UIThread)
             .DisposeWith(Disposables);
+        // The status bar hides while the player's view mode says it can't show (a docked player in
+        // full screen, the full screen theater) and comes back with the mode that shows it.
+        events.GetEvent<StatusBarVisibilityEvent>()
+            .Subscribe(args => ShowStatusBar = args.CanShow, ThreadOption.UIThread)
+            .DisposeWith(Disposables);
         // The application's messages (the bootstrapper's message callback) show as message boxes.
         events.GetEvent<ApplicationMessageBoxEvent>()
             .Subscribe(args => infrastructureBroker.DialogService.MessageBox(args.Header, args.Message), ThreadOption.UIThread)
@@ -132,6 +138,13 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
     {
         get => _contentScale;
         set => this.RaiseAndSetIfChanged(ref _contentScale, value);
+    }
+
+    /// <summary>Whether the status bar under the panes shows.</summary>
+    public bool ShowStatusBar
+    {
+        get => _showStatusBar;
+        set => this.RaiseAndSetIfChanged(ref _showStatusBar, value);
     }
 
     public PanelGroupViewModel TopLeftBottomPanelGroup { get; }
