@@ -2488,7 +2488,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
                     nameof(IsFullScreenMode),
                     nameof(IsTheaterVisible),
                     nameof(CanToggleTheater));
-                this.InvalidateCommands(DockPlayerCommand, UndockPlayerCommand, TheaterCommand);
+                this.InvalidateCommands(DockPlayerCommand, UndockPlayerCommand, TheaterCommand, FullScreenCommand, LeaveFullScreenCommand);
 
                 // A tagging request made before entering full screen is carried out once plain
                 // full screen is reached, and then cleared.
@@ -2544,6 +2544,14 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         _appActionsService.Register(this, null);
 
         SetupCommands();
+        // The commands the control state gates (the loaded content's basic controls, replay, mode
+        // switch) are asked again as it changes, as the app menu's are.
+        Observable.FromEventPattern<PropertyChangedEventHandler, PropertyChangedEventArgs>(h => ControlState.PropertyChanged += h, h => ControlState.PropertyChanged -= h)
+            .ObserveOnUI()
+            .Subscribe(_ => this.InvalidateCommands((IDelegateCommand)PlayPauseCommand, PreviousClipCommand, NextClipCommand, ReplayCommand,
+                (IDelegateCommand)ToggleModeCommand, (IDelegateCommand)ToggleZoomCommand, (IDelegateCommand)ToggleMeasureCommand, SkipCommand,
+                FullScreenCommand, TheaterCommand))
+            .DisposeWith(_subscriptions);
         SetupViewModels();
         SetupSlider();
 

@@ -584,6 +584,38 @@ public class EditorJobsTests
         return dialog;
     }
 
+    // The player's Full screen button, enabled once a clip is loaded (here a text slide the A hot key
+    // added, double clicked), hides the status bar under the panes (the player docked), and pressed
+    // again brings it back.
+    [AvaloniaFact]
+    public void The_players_full_screen_button_hides_the_status_bar_until_it_is_pressed_again()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.Bounds.Width > 0 && r.DataContext is CustomerClipRowBaseViewModel))!;
+        var cell = slide.TranslatePoint(new Point(10, slide.Bounds.Height / 2), editor.Window)!.Value;
+        editor.Window.MouseDown(cell, MouseButton.Left);
+        editor.Window.MouseUp(cell, MouseButton.Left);
+        editor.Window.MouseDown(cell, MouseButton.Left);
+        editor.Window.MouseUp(cell, MouseButton.Left);
+        var fullScreen = editor.Window.GetVisualDescendants().OfType<Button>().Single(b => b.Content as string == "Full screen");
+        var statusBar = (Visual)editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.OfflineIndicator>().Single().GetVisualParent()!;
+        Assert.True(statusBar.IsVisible);
+
+        Click(editor, RunUntil(() => fullScreen.IsEffectivelyEnabled ? fullScreen : null)!);
+        Assert.NotNull(RunUntil(() => statusBar.IsVisible ? null : statusBar));
+        Click(editor, RunUntil(() => fullScreen.IsEffectivelyEnabled ? fullScreen : null)!);
+        Assert.NotNull(RunUntil(() => statusBar.IsVisible ? statusBar : null));
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();
