@@ -37,7 +37,7 @@ namespace Pelberia.Editor.View.Controls
 			_matrixPanel = matrixPanel;
 		}
 
-		public void OnContextMenuOpening(MouseEventData rightClickData, object itemHit)
+		public override void OnContextMenuOpening(MouseEventData rightClickData, object itemHit)
 		{
 			// Selects the clicked item before the menu is built so the menu view model acts on
 			// that selection.
