@@ -171,7 +171,8 @@ public class EditMatrixViewTests
         RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
 
         var file = Path.Combine(root, export.EditFolder!, "Export.csv");
-        Assert.NotNull(RunUntil(() => File.Exists(file) ? file : null));
+        // The file is there once its rows are written (it shows as soon as the writer opens it).
+        Assert.NotNull(RunUntil(() => File.Exists(file) && File.ReadAllLines(file).Length > 1 ? file : null));
         using var csv = new CsvHelper.CsvReader(new StringReader(File.ReadAllText(file)), System.Globalization.CultureInfo.InvariantCulture);
         csv.Read();
         csv.ReadHeader();
@@ -181,5 +182,101 @@ public class EditMatrixViewTests
         Assert.False(csv.Read());
         Assert.Empty(editor.Errors);
         Directory.Delete(root, true);
+    }
+
+    // A right click on a matrix cell selects the cell before its menu opens, so the menu's Export offers the cell's
+    // clips first, and CSV only writes them.
+    [AvaloniaFact]
+    public void A_right_click_on_a_matrix_cell_selects_it_and_the_menus_export_writes_its_clips()
+    {
+        var (editor, matrix, provider, cell, click) = MatrixOverTaggedClips();
+        using var _ = editor;
+        provider.OnContextMenuOpening(click, cell);
+        var selected = Assert.Single(matrix.Bridge.GetSelectedItems());
+
+        var menu = (Avalonia.Controls.ContextMenu)provider.GetMenuControl(click, cell).Result!;
+        menu.Items.OfType<Avalonia.Controls.MenuItem>().Single(i => (string?)i.Header == Pelberia.Editor.ViewModel.Resources.Strings.ExportMenu).Command!.Execute(null);
+        var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal(Pelberia.Editor.Model.Enums.ExportContent.SelectedClips, export.ExportContent);
+        export.RootPath = Directory.CreateTempSubdirectory("editor-csv-").FullName;
+        var dialog = RunUntil(() => editor.Dialogs.GetCurrentNavigationItem()?.Dialog as Pelberia.Editor.View.Dialogs.ExportEditDialog)!;
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.RadioButton>().FirstOrDefault(r => (string?)r.Content == "CSV only"))!
+            .Command!.Execute(Pelberia.Editor.Model.Enums.ExportDestination.Csv);
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
+
+        var file = Path.Combine(export.RootPath, export.EditFolder!, "Export.csv");
+        var rows = RunUntil(() => File.Exists(file) && File.ReadAllLines(file) is { Length: > 1 } lines ? lines : null)!;
+        Assert.Equal(2, rows.Length);
+        Assert.Contains(selected.Title, rows[1]);
+        Assert.Empty(editor.Errors);
+        Directory.Delete(export.RootPath, true);
+    }
+
+    // Clips opened in a new edit (as a matrix cell or a shot chart's zone opens its clips) are listed in its pane.
+    [AvaloniaFact]
+    public void Clips_opened_in_a_new_edit_are_listed_in_its_pane()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 } },
+            Tags = []
+        }], 1) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        var reel = RunUntil(() => pane.View?.Content as PlaylistContentViewViewModel is { } p && p.ItemsProxy.Any() ? p : null)!;
+
+        reel.OpenTransientEditWithClips("Drills", reel.ItemsProxy.ToList());
+
+        var opened = RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.Header.Title == "Drills" && p.IsInitialized))!;
+        var playlist = RunUntil(() => opened.View?.Content as PlaylistContentViewViewModel is { } p && p.ItemsProxy.Any() ? p : null)!;
+        Assert.Equal("Drill", Assert.Single(playlist.ItemsProxy).Title);
+        Assert.Empty(editor.Errors);
+    }
+
+    // The signed-in Editor (who may export playlist data) with the Practice reel's Matrix view over two clips of two
+    // box score tags, and a cell holding one of them, as a right click at its place finds it.
+    private static (SignedInEditor, MatrixPanelViewModel, Pelberia.Client.Controls.Avalonia.ViewHosts.ISkiaContextMenuProvider, object, Pelberia.Client.Skia.Interfaces.MouseEventData) MatrixOverTaggedClips()
+    {
+        // The user's sport is basketball, whose tag hierarchy gives the matrix its box score rows and columns.
+        var editor = new SignedInEditor(signIn: false);
+        editor.Server.Grant("export_playlist_data");
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        editor.Server.Keep(new global::LanvaLix.Editor.CustomerEdit
+        {
+            Id = "edit1", Title = "Practice reel", EditType = global::LanvaLix.Editor.EditType.Custom, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
+            Sport = basketball, User = new global::LanvaLix.Security.UserRef { Id = "user" }, Segments = [], Bookmarks = []
+        });
+        var login = (Pelberia.Editor.ViewModel.Dialogs.IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        global::LanvaLix.Editor.EditorClip Clip(string id, string title, string nodeId, int order) => new()
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = id, Title = title, Order = order, Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 } },
+            Tags = [new global::LanvaLix.Tagging.EventTag { Id = "tag-" + id, Text = title, TagHierarchyId = "5e456a29663c6b5fc446a61f", NodeId = nodeId }]
+        };
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>(
+            [Clip(Guid.NewGuid().ToString("N"), "Corner three", "5e456a24cdfb44a81c4b2c40", 1), Clip(Guid.NewGuid().ToString("N"), "Layup", "5e456a24cdfb44a81c4b2c3d", 2)], 2) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Matrix);
+        RunUntil(() => pane.View.IsInitialized ? pane.View : null);
+        var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.MatrixPanel>().FirstOrDefault())!;
+        var matrix = ((MatrixContentViewViewModel)view.DataContext!).MatrixPanel;
+        var provider = RunUntil(() => view.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().FirstOrDefault(p => p.ContextMenuProvider != null))!.ContextMenuProvider;
+        RunUntil(() => matrix.Timeline.Incidents.Any() ? matrix : null);
+        object? cell = null;
+        var click = RunUntil(() => Enumerable.Range(0, 4000).Select(i => new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(i % 80 * 10, i / 80 * 10), button: Pelberia.Client.Skia.Interfaces.MouseButton.Right))
+            .FirstOrDefault(c => provider.ShouldOpenMenuOnRightClick(c, out cell) && cell is Pelberia.Client.Controls.Timeline.MatrixCellViewModel { Title: "1" }))!;
+        return (editor, matrix, provider, cell!, click);
     }
 }

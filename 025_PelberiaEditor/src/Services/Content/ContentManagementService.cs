@@ -387,7 +387,8 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             EditType = EditType.Custom,
             Sport = new DocumentRef(_user.Current.DefaultSport.Id),
             User = _user.Current.ToRefModel(),
-            Extended = new Dictionary<string, object>()
+            Extended = new Dictionary<string, object>(),
+            Segments = new List<Segment>()
         };
 
         var order = 1;
