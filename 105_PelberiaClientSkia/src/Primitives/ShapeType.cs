@@ -38,7 +38,6 @@ public enum ShapeType
     DynamicShell,
     Ellipse,
     // Tagging canvas shapes (buttons, labels, containers and the tagging variants of the drawn shapes).
-    Label,
     Tagging,
     ButtonTag,
     ButtonText,
@@ -52,7 +51,6 @@ public enum ShapeType
     ManualClipButtonShape,
     Container,
     VizElement,
-    Unirect,
     RectTagging,
     EllipseTagging,
     TextTagging,
@@ -79,5 +77,8 @@ public enum ShapeType
     SubtitleTextBox,
     DashedRectangle,
     DashedCircle,
-    Btd_banner
+    Btd_banner,
+    // The tagging canvas's label (and its file form's name for it) is the text box shape.
+    Label = TextBox,
+    Unirect = TextBox
 }

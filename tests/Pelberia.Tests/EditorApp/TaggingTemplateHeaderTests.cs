@@ -49,6 +49,37 @@ public class TaggingTemplateHeaderTests
         Directory.Delete(Path.GetDirectoryName(file)!, true);
     }
 
+    // A label drawn with the header's L tool goes to a template file as the file form's text box shape
+    // and comes back from it as a label.
+    [AvaloniaFact]
+    public async Task A_label_drawn_on_the_canvas_is_exported_and_imported_as_a_label()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        pane.TaggingCanvas.IsEditing = true;
+        var label = RunUntil(() => header.GetLogicalDescendants().OfType<RadioButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Draw Label" && b.IsEffectivelyVisible))!;
+        label.Command!.Execute(label.CommandParameter);
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>()).FirstOrDefault(p => p.Bounds.Width > 0));
+        pane.TaggingCanvas.CreateNewShapeAtLocation(pane.TaggingCanvas.NewShapeType, new SkiaSharp.SKPoint(40, 200));
+
+        var file = Path.Combine(Directory.CreateTempSubdirectory("tagging-label-").FullName, "Labels.ssttmpl");
+        await viewModel.Tagging.ExportTemplateToFileAsync(pane, file);
+        var imported = await viewModel.Tagging.ImportTemplateFromFileAsync(file);
+        var canvas = await Pelberia.Editor.DependencyResolver.Get<Pelberia.Client.Controls.Tagging.ViewModels.Persistence.ITaggingModelDeserializer>().Deserialize(imported!.Data);
+
+        Assert.Contains("<TextBoxShape>", imported.Data);
+        Assert.Contains(canvas!.Shapes, s => s is Pelberia.Client.Skia.Shapes.ButtonShape { ShapeType: ShapeType.Label });
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+        Directory.Delete(Path.GetDirectoryName(file)!, true);
+    }
+
     // Ctrl+S on the canvas of an open template stores its shapes, one drawn there among them, as the
     // template's data on the server.
     [AvaloniaFact]
