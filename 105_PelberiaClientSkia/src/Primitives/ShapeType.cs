@@ -57,7 +57,6 @@ public enum ShapeType
     TaggableTextBox,
     CurveOne,
     ShotChartOverlay,
-    Selection,
     LineBox,
     Tds_replay,
     // Text overlay tools.
@@ -80,5 +79,7 @@ public enum ShapeType
     Btd_banner,
     // The tagging canvas's label (and its file form's name for it) is the text box shape.
     Label = TextBox,
-    Unirect = TextBox
+    Unirect = TextBox,
+    // The tagging header's select tool draws nothing: it is the canvas's no-shape type.
+    Selection = None
 }

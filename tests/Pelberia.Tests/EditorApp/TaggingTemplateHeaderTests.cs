@@ -80,6 +80,34 @@ public class TaggingTemplateHeaderTests
         Directory.Delete(Path.GetDirectoryName(file)!, true);
     }
 
+    // The header's select tool draws nothing: a press on the canvas's empty space in edit mode starts
+    // a selection instead of a new shape.
+    [AvaloniaFact]
+    public void The_select_tool_presses_the_empty_canvas_without_drawing()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>()).FirstOrDefault(p => p.Bounds.Width > 0));
+        pane.TaggingCanvas.IsEditing = true;
+        var select = RunUntil(() => header.GetLogicalDescendants().OfType<RadioButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Drag to select" && b.IsEffectivelyVisible))!;
+        select.Command!.Execute(select.CommandParameter);
+        var shapes = pane.TaggingCanvas.Shapes.Count();
+
+        pane.TaggingCanvas.HandleOnMouseDown(new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(300, 250)));
+        pane.TaggingCanvas.HandleOnMouseUp(new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(300, 250)));
+
+        Assert.True(select.IsChecked);
+        Assert.Equal(shapes, pane.TaggingCanvas.Shapes.Count());
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
     // Ctrl+S on the canvas of an open template stores its shapes, one drawn there among them, as the
     // template's data on the server.
     [AvaloniaFact]
