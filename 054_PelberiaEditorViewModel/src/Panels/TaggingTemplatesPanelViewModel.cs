@@ -3,6 +3,7 @@ using DynamicData;
 using ReactiveUI;
 using Pelberia.Controls;
 using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model.Events;
 using System.Reactive.Disposables;
 using Pelberia.Editor.ViewModel.Brokers;
@@ -19,7 +20,7 @@ namespace Pelberia.Editor.ViewModel.Panels;
 public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplateRowViewModel>
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
-        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging)
+        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService)
         : base(placement, appBroker, infrastructureBroker)
     {
         Header.Title = "Tagging Templates";
@@ -42,7 +43,21 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
                 tagging.FocusOrOpenTemplate(row.DocumentRef);
             }
         });
+        AddNewEntryCommand = ReactiveCommand.Create(() => openTaggingPaneService.OpenTaggingPane(
+            new OpenTaggingParameters(OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.CreateNew, null)));
+        DeleteEntryCommand = ReactiveCommand.CreateFromTask(() => tagging.DeleteTemplatesAsync(SelectedItems.ToList()),
+            this.WhenAnyValue(x => x.SelectedItems.Count, count => count > 0));
     }
+
+    /// <summary>
+    /// The tool bar's add button: a new template in a tagging pane, as File > New > Tagging template.
+    /// </summary>
+    public ICommand AddNewEntryCommand { get; }
+
+    /// <summary>
+    /// The tool bar's trash button: the picked templates are deleted once confirmed.
+    /// </summary>
+    public ICommand DeleteEntryCommand { get; }
 
     /// <summary>
     /// The grid's current row, which a double click or Enter opens in a tagging pane.

@@ -108,6 +108,42 @@ public class TaggingTemplateHeaderTests
         pane.TaggingCanvas.Dispose();
     }
 
+    // The Tagging Templates tab's tool bar: its add button opens a new template in a tagging pane, and
+    // its trash button deletes the picked template on the server once its confirmations are accepted.
+    [AvaloniaFact]
+    public void The_tabs_tool_bar_adds_a_template_and_deletes_the_picked_one()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var panel = viewModel.TaggingTemplatesPanel;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = panel;
+        var row = RunUntil(() => panel.ItemsProxy.FirstOrDefault())!;
+        Pelberia.Themes.Avalonia.Controls.ImageButton? Button(System.Windows.Input.ICommand command) => editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().FirstOrDefault(b => b.Command == command);
+        var add = RunUntil(() => Button(panel.AddNewEntryCommand))!;
+        var trash = RunUntil(() => Button(panel.DeleteEntryCommand))!;
+
+        add.Command!.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        Assert.Equal("New Template", pane.Header.Title);
+        Assert.False(trash.Command!.CanExecute(null));
+        panel.SelectedItems.Add(row);
+
+        trash.Command!.Execute(null);
+        var confirm = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault())!;
+        confirm.AcceptWithDialogResult(0);
+        // The test server's template is another creator's, which a second confirmation names.
+        var ofOthers = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault(d => d != confirm))!;
+        Assert.Contains(row.Title, ofOthers.Message);
+        ofOthers.AcceptWithDialogResult(0);
+
+        Assert.NotNull(RunUntil(() => panel.ItemsProxy.Count == 0 ? panel : null));
+        Assert.NotNull(RunUntil(() => { lock (editor.Server.Calls) return editor.Server.Calls.Any(c => c.Method == "DeleteForTeam") ? panel : null; }));
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
     // Ctrl+S on the canvas of an open template stores its shapes, one drawn there among them, as the
     // template's data on the server.
     [AvaloniaFact]
