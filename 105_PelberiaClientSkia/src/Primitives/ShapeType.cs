@@ -38,7 +38,6 @@ public enum ShapeType
     DynamicShell,
     Ellipse,
     // Tagging canvas shapes (buttons, labels, containers and the tagging variants of the drawn shapes).
-    Label,
     Tagging,
     ButtonTag,
     ButtonText,
@@ -52,14 +51,12 @@ public enum ShapeType
     ManualClipButtonShape,
     Container,
     VizElement,
-    Unirect,
     RectTagging,
     EllipseTagging,
     TextTagging,
     TaggableTextBox,
     CurveOne,
     ShotChartOverlay,
-    Selection,
     LineBox,
     Tds_replay,
     // Text overlay tools.
@@ -79,5 +76,10 @@ public enum ShapeType
     SubtitleTextBox,
     DashedRectangle,
     DashedCircle,
-    Btd_banner
+    Btd_banner,
+    // The tagging canvas's label (and its file form's name for it) is the text box shape.
+    Label = TextBox,
+    Unirect = TextBox,
+    // The tagging header's select tool draws nothing: it is the canvas's no-shape type.
+    Selection = None
 }

@@ -49,6 +49,101 @@ public class TaggingTemplateHeaderTests
         Directory.Delete(Path.GetDirectoryName(file)!, true);
     }
 
+    // A label drawn with the header's L tool goes to a template file as the file form's text box shape
+    // and comes back from it as a label.
+    [AvaloniaFact]
+    public async Task A_label_drawn_on_the_canvas_is_exported_and_imported_as_a_label()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        pane.TaggingCanvas.IsEditing = true;
+        var label = RunUntil(() => header.GetLogicalDescendants().OfType<RadioButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Draw Label" && b.IsEffectivelyVisible))!;
+        label.Command!.Execute(label.CommandParameter);
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>()).FirstOrDefault(p => p.Bounds.Width > 0));
+        pane.TaggingCanvas.CreateNewShapeAtLocation(pane.TaggingCanvas.NewShapeType, new SkiaSharp.SKPoint(40, 200));
+
+        var file = Path.Combine(Directory.CreateTempSubdirectory("tagging-label-").FullName, "Labels.ssttmpl");
+        await viewModel.Tagging.ExportTemplateToFileAsync(pane, file);
+        var imported = await viewModel.Tagging.ImportTemplateFromFileAsync(file);
+        var canvas = await Pelberia.Editor.DependencyResolver.Get<Pelberia.Client.Controls.Tagging.ViewModels.Persistence.ITaggingModelDeserializer>().Deserialize(imported!.Data);
+
+        Assert.Contains("<TextBoxShape>", imported.Data);
+        Assert.Contains(canvas!.Shapes, s => s is Pelberia.Client.Skia.Shapes.ButtonShape { ShapeType: ShapeType.Label });
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+        Directory.Delete(Path.GetDirectoryName(file)!, true);
+    }
+
+    // The header's select tool draws nothing: a press on the canvas's empty space in edit mode starts
+    // a selection instead of a new shape.
+    [AvaloniaFact]
+    public void The_select_tool_presses_the_empty_canvas_without_drawing()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>()).FirstOrDefault(p => p.Bounds.Width > 0));
+        pane.TaggingCanvas.IsEditing = true;
+        var select = RunUntil(() => header.GetLogicalDescendants().OfType<RadioButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Drag to select" && b.IsEffectivelyVisible))!;
+        select.Command!.Execute(select.CommandParameter);
+        var shapes = pane.TaggingCanvas.Shapes.Count();
+
+        pane.TaggingCanvas.HandleOnMouseDown(new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(300, 250)));
+        pane.TaggingCanvas.HandleOnMouseUp(new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(300, 250)));
+
+        Assert.True(select.IsChecked);
+        Assert.Equal(shapes, pane.TaggingCanvas.Shapes.Count());
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
+    // The Tagging Templates tab's tool bar: its add button opens a new template in a tagging pane, and
+    // its trash button deletes the picked template on the server once its confirmations are accepted.
+    [AvaloniaFact]
+    public void The_tabs_tool_bar_adds_a_template_and_deletes_the_picked_one()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var panel = viewModel.TaggingTemplatesPanel;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = panel;
+        var row = RunUntil(() => panel.ItemsProxy.FirstOrDefault())!;
+        Pelberia.Themes.Avalonia.Controls.ImageButton? Button(System.Windows.Input.ICommand command) => editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().FirstOrDefault(b => b.Command == command);
+        var add = RunUntil(() => Button(panel.AddNewEntryCommand))!;
+        var trash = RunUntil(() => Button(panel.DeleteEntryCommand))!;
+
+        add.Command!.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        Assert.Equal("New Template", pane.Header.Title);
+        Assert.False(trash.Command!.CanExecute(null));
+        panel.SelectedItems.Add(row);
+
+        trash.Command!.Execute(null);
+        var confirm = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault())!;
+        confirm.AcceptWithDialogResult(0);
+        // The test server's template is another creator's, which a second confirmation names.
+        var ofOthers = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault(d => d != confirm))!;
+        Assert.Contains(row.Title, ofOthers.Message);
+        ofOthers.AcceptWithDialogResult(0);
+
+        Assert.NotNull(RunUntil(() => panel.ItemsProxy.Count == 0 ? panel : null));
+        Assert.NotNull(RunUntil(() => { lock (editor.Server.Calls) return editor.Server.Calls.Any(c => c.Method == "DeleteForTeam") ? panel : null; }));
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
     // Ctrl+S on the canvas of an open template stores its shapes, one drawn there among them, as the
     // template's data on the server.
     [AvaloniaFact]
