@@ -796,7 +796,7 @@ public static class EditorRoutes
     private static JObject NewAsset(Store store, HttpRequest request, JObject asset)
     {
         var user = store.Find("users", Wire.UserId(request));
-        asset["Created"] = DateTime.UtcNow;
+        asset["Created"] = asset["Updated"] = DateTime.UtcNow;
         return Owned(asset, new JObject
         {
             ["User"] = user == null ? null : new JObject { ["Id"] = user["Id"], ["Iid"] = user["Iid"], ["Username"] = user["Username"] },
