@@ -112,9 +112,10 @@ namespace Pelberia.Editor.Model.Extensions
                 return Enumerable.Empty<IAssetLookup>();
             }
 
-            // Only HyperAsset sources that the factory turns into StreamMediaSource give an asset;
-            // others are dropped, and duplicate references are removed.
-            return mediaSources.Where(ms => ms.SourceType == MediaSourceType.HyperAsset)
+            // Only HyperAsset sources and the Stream sources an asset's stream media source writes,
+            // which the factory turns into StreamMediaSource, give an asset; others are dropped, and
+            // duplicate references are removed.
+            return mediaSources.Where(ms => ms.SourceType is MediaSourceType.HyperAsset or MediaSourceType.Stream)
                                .Select(ms => MediaSourceFactory.Create(ms))
                                .OfType<StreamMediaSource>()
                                .Select(hs => hs.AssetRef)
