@@ -39,9 +39,9 @@ namespace Pelberia.Editor.View.Panels
 			var localPanel = new StackPanel();
 			content.Children.Add(localPanel);
 			localPanel.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Center, BindingPriority.Template);
-			// The local and remote panels bind to IsLocalSource and its negation, so exactly one
+			// The local and remote panels bind to IsOriginalOrImporting and its negation, so exactly one
 			// of them is visible at a time.
-			localPanel.Bind(Visual.IsVisibleProperty, new Binding("IsLocalSource"));
+			localPanel.Bind(Visual.IsVisibleProperty, new Binding("IsOriginalOrImporting"));
 			localPanel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal, BindingPriority.Template);
 
 			var localOperations = new ContentControl();
@@ -54,13 +54,13 @@ namespace Pelberia.Editor.View.Panels
 			// own visibility rule.
 			localOperations.Bind(Visual.IsVisibleProperty, new Binding("AssetViewModel.IsIdle"));
 
-			localPanel.Children.Add(CreateHyperLinkButton(110d, "Convert and Upload", "ConvertAndUploadAssetCommand", "SelectedMedia.CanConvertAndUpload"));
+			localPanel.Children.Add(CreateHyperLinkButton(110d, "Convert and Upload", "ConvertAndUploadAssetCommand", "CanConvertAndUpload"));
 
 			// Operations for media that lives on the server.
 			var remotePanel = new StackPanel();
 			content.Children.Add(remotePanel);
 			remotePanel.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Center, BindingPriority.Template);
-			remotePanel.Bind(Visual.IsVisibleProperty, new Binding("!IsLocalSource"));
+			remotePanel.Bind(Visual.IsVisibleProperty, new Binding("!IsOriginalOrImporting"));
 			remotePanel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal, BindingPriority.Template);
 
 			var statusText = new TextBlock();
@@ -76,7 +76,7 @@ namespace Pelberia.Editor.View.Panels
 			// HasStatusMessage decides which one shows.
 			remoteOperations.Bind(Visual.IsVisibleProperty, new Binding("!SelectedMedia.HasStatusMessage"));
 
-			remotePanel.Children.Add(CreateHyperLinkButton(90d, "Upload", "UploadAssetCommand", "SelectedMedia.CanUpload"));
+			remotePanel.Children.Add(CreateHyperLinkButton(90d, "Upload", "UploadAssetCommand", "CanUpload"));
 
 			var rightGridLine = new Rectangle { Name = "PART_RightGridLine" };
 			root.Children.Add(rightGridLine);

@@ -41,7 +41,10 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 	private long m_sizeOnDisk;
 	private bool m_isPlaying;
 	private AssetViewModel m_assetViewModel;
+	private bool m_canUpload;
+	private bool m_canConvertAndUpload;
 	private readonly IAssetViewModelSharedCommands _assetViewModelSharedCommands;
+	private readonly IAssetManager _assetManager;
 	private readonly ISyncJobsRegistry _syncJobsRegistry;
 	private readonly IHyperManagerService _hyperManagerService;
 	private readonly IDispatcher _dispatcher;
@@ -160,10 +163,22 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
     public IDelegateCommand StopDownloadCommand { get; private set; }
 
 	/// <summary>
-	/// Callers are told about changes through the explicit RaisePropertyChanged in Update, not
-	/// through a setter.
+	/// Callers are told about changes through an explicit RaisePropertyChanged (the asset's local
+	/// status followed once its view model is loaded, and Update), not through a setter.
 	/// </summary>
 	public bool IsOriginalOrImporting => AssetViewModel?.LocalStatus is LocalAssetStatus.Original or LocalAssetStatus.Importing;
+
+	public bool CanUpload
+	{
+		get => m_canUpload;
+		private set => Set(ref m_canUpload, value);
+	}
+
+	public bool CanConvertAndUpload
+	{
+		get => m_canConvertAndUpload;
+		private set => Set(ref m_canConvertAndUpload, value);
+	}
 
 	public AssetMediaSyncViewModel(
 		IMvvmManager mvvmManager,
@@ -171,9 +186,13 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 		IHyperManagerService hyperManagerService, 
 		IDispatcher dispatcher,
 	    IAssetLookup asset,
-	    ISchedulerProvider schedulerProvider) 
+	    ISchedulerProvider schedulerProvider,
+	    IAssetViewModelSharedCommands assetViewModelSharedCommands,
+	    IAssetManager assetManager) 
 		: base(new StreamMediaSource(asset), dispatcher)
 	{
+		_assetViewModelSharedCommands = assetViewModelSharedCommands;
+		_assetManager = assetManager;
 		_syncJobsRegistry = syncJobsRegistry;
 		_hyperManagerService = hyperManagerService;
 		_dispatcher = dispatcher;
@@ -188,6 +207,8 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 
 		StartDownloadCommand = mvvmManager.CreateCommand(DoStartDownload, CanStartDownload);
 		StopDownloadCommand = mvvmManager.CreateCommand(DoStopDownload, CanStopDownload);
+		UploadAssetCommand = new AsyncCommand(() => _assetViewModelSharedCommands.UploadAsync(AssetViewModel), () => CanUpload);
+		ConvertAndUploadAssetCommand = new AsyncCommand(() => _assetViewModelSharedCommands.ConvertAndUploadAsync(AssetViewModel), () => CanConvertAndUpload);
 
 		// Any change in sync state, live flag or resolving flag re-evaluates both download
 		// commands on the main thread.
@@ -231,6 +252,7 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 	public async Task Initialize()
 	{
 	    var lookup = GetAssetInfo(); 
+	    await LoadAssetViewModel(lookup.AssetID).ConfigureAwait(false);
         var hyperAssetMap = _hyperManagerService.TryGetCachedHyperAssetMapEx(lookup.AssetID); 
         if (hyperAssetMap == null) 
         {
@@ -292,6 +314,34 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
                 });
             })
             .DisposeWith(_disposables);
+    }
+
+    /// <summary>
+    /// The asset's view model from the asset manager: the upload cell shows its operations, and its
+    /// Upload and Convert and Upload follow the shared asset commands' rules for it.
+    /// </summary>
+    private async Task LoadAssetViewModel(string assetId)
+    {
+	    var assetViewModel = await _assetManager.LoadAsync(assetId).ConfigureAwait(false);
+	    if (assetViewModel == null || AssetViewModel != null)
+	    {
+		    return;
+	    }
+
+	    AssetViewModel = assetViewModel;
+	    assetViewModel.WhenAnyValue(a => a.LocalStatus)
+		    .Subscribe(_ => RaisePropertyChanged(nameof(IsOriginalOrImporting)))
+		    .DisposeWith(_disposables);
+	    _assetViewModelSharedCommands.CanExecuteForAll(new[] { assetViewModel }, AssetViewModelBulkCanExecute.Upload)
+		    .CombineLatest(_assetViewModelSharedCommands.CanExecuteForAll(new[] { assetViewModel }, AssetViewModelBulkCanExecute.ConvertAndUpload))
+		    .ObserveOnMainThread(_schedulerProvider)
+		    .Subscribe(can =>
+		    {
+			    CanUpload = can.First;
+			    CanConvertAndUpload = can.Second;
+			    this.InvalidateCommands(UploadAssetCommand, ConvertAndUploadAssetCommand);
+		    })
+		    .DisposeWith(_disposables);
     }
 
     public void ResolveMediaState()
