@@ -507,9 +507,15 @@ public static class EditorRoutes
             await Wire.Body(request) is JObject asset ? Results.Text((string)store.Add("assets", NewAsset(store, request, asset))["Id"]) : Wire.Fail("No asset was sent."));
         app.MapPost(assets + "/bulk", async (HttpRequest request) =>
             Wire.Json(new JArray((await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().Select(a => store.Add("assets", NewAsset(store, request, a))["Id"]))));
-        // The program sends its asset record without its owner (the server sets it), so the stored owner stays.
+        // The program sends its asset record without its owner (the server sets it), so the stored owner stays; the
+        // server sets when it was written.
         app.MapPut(assets, async (HttpRequest request) =>
-            Wire.Json(await Wire.Body(request) is JObject asset && store.Replace("assets", Owned(asset, store.Find("assets", (string)asset["Id"])))));
+        {
+            if (await Wire.Body(request) is not JObject asset)
+                return Wire.Json(false);
+            asset["Updated"] = DateTime.UtcNow;
+            return Wire.Json(store.Replace("assets", Owned(asset, store.Find("assets", (string)asset["Id"]))));
+        });
         // A deleted asset is kept, marked, so that it can be restored.
         app.MapDelete(assets + "/{id}", (string id) =>
         {
@@ -521,15 +527,25 @@ public static class EditorRoutes
         });
         app.MapGet(assets + "/{id}", (string id) =>
             store.Find("assets", id) is { } asset && !IsDeleted(asset) ? Wire.Ok(asset) : Wire.Fail("No asset has that id."));
-        app.MapPost(assets + "/bulk/get", async (HttpRequest request) => Wire.Paged(Documents(store, "assets", await Wire.Body(request)), request));
+        // The assets of the asset ids posted (an asset's AssetId, which the program keeps apart from its record's Id).
+        app.MapPost(assets + "/bulk/get", async (HttpRequest request) => Wire.Paged((await Wire.Body(request) as JArray ?? new JArray())
+            .Select(id => store.Find("assets", (string)id, "AssetId") ?? store.Find("assets", (string)id)).Where(a => a != null), request));
         app.MapPut(assets + "/bulk", async (HttpRequest request) =>
-            (await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().All(a => store.Replace("assets", a)) ? Wire.Ok() : Wire.Fail("No asset has that id."));
+            (await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().All(a => { a["Updated"] = DateTime.UtcNow; return store.Replace("assets", a); }) ? Wire.Ok() : Wire.Fail("No asset has that id."));
 
         // RemoteCheckUrl: of the asset ids posted ({"AssetIds": [...]}), those the server holds the video of.
         app.MapPost("/remotecheck", async (HttpRequest request) =>
         {
             var ids = ((await Wire.Body(request))?["AssetIds"] as JArray ?? new JArray()).Select(i => (string)i).ToList();
             return Wire.Json(new JObject { ["AssetIds"] = new JArray(ids.Where(id => store.Find("assets", id, "AssetId") is { } a && !IsDeleted(a) && (bool?)a["Uploaded"] == true)) });
+        });
+
+        // The operations area's full-game encodings (records "fullgameencodings": AssetId, Title, Date) of the asset ids
+        // posted, which the Media view asks for the assets that the assets area does not hold.
+        app.MapPost("/operations/api/encoder-files/getfullgameencodinginfos", async (HttpRequest request) =>
+        {
+            var ids = (await Wire.Body(request) as JArray ?? new JArray()).Select(i => (string)i).ToList();
+            return Wire.Json(new JArray(store.Where("fullgameencodings", e => ids.Contains((string)e["AssetId"]))));
         });
 
         // VideoDeliveryHost: {host}{assetId}/hls/master.m3u8, its one rendition and segment, and the video file itself;
