@@ -54,6 +54,7 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 	private IHyperAssetMapItem _remoteAssetInfo;
 	
 	private readonly CompositeDisposable _disposables = new();
+	private readonly SerialDisposable _assetViewModelSubscriptions = new();
 	public override string Id => Model.MediaIdentifier;
 	/// <summary>
 	/// Both markers are matched by exact text in SetName. Changing them changes which names are
@@ -323,25 +324,25 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
     private async Task LoadAssetViewModel(string assetId)
     {
 	    var assetViewModel = await _assetManager.LoadAsync(assetId).ConfigureAwait(false);
-	    if (assetViewModel == null || AssetViewModel != null)
+	    if (assetViewModel == null || assetViewModel == AssetViewModel)
 	    {
 		    return;
 	    }
 
+	    // The manager's reload makes new view models of its assets: the row follows the current one.
 	    AssetViewModel = assetViewModel;
-	    assetViewModel.WhenAnyValue(a => a.LocalStatus)
-		    .Subscribe(_ => RaisePropertyChanged(nameof(IsOriginalOrImporting)))
-		    .DisposeWith(_disposables);
-	    _assetViewModelSharedCommands.CanExecuteForAll(new[] { assetViewModel }, AssetViewModelBulkCanExecute.Upload)
-		    .CombineLatest(_assetViewModelSharedCommands.CanExecuteForAll(new[] { assetViewModel }, AssetViewModelBulkCanExecute.ConvertAndUpload))
-		    .ObserveOnMainThread(_schedulerProvider)
-		    .Subscribe(can =>
-		    {
-			    CanUpload = can.First;
-			    CanConvertAndUpload = can.Second;
-			    this.InvalidateCommands(UploadAssetCommand, ConvertAndUploadAssetCommand);
-		    })
-		    .DisposeWith(_disposables);
+	    _assetViewModelSubscriptions.Disposable = new CompositeDisposable(
+		    assetViewModel.WhenAnyValue(a => a.LocalStatus)
+			    .Subscribe(_ => RaisePropertyChanged(nameof(IsOriginalOrImporting))),
+		    _assetViewModelSharedCommands.CanExecuteForAll(new[] { assetViewModel }, AssetViewModelBulkCanExecute.Upload)
+			    .CombineLatest(_assetViewModelSharedCommands.CanExecuteForAll(new[] { assetViewModel }, AssetViewModelBulkCanExecute.ConvertAndUpload))
+			    .ObserveOnMainThread(_schedulerProvider)
+			    .Subscribe(can =>
+			    {
+				    CanUpload = can.First;
+				    CanConvertAndUpload = can.Second;
+				    this.InvalidateCommands(UploadAssetCommand, ConvertAndUploadAssetCommand);
+			    }));
     }
 
     public void ResolveMediaState()
@@ -496,6 +497,7 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
     public void Dispose()
     {
 	    _disposables.Dispose();
+	    _assetViewModelSubscriptions.Dispose();
     }
 
 	public IStreamMediaSource GetMediaSource() => GetModel() as StreamMediaSource;
