@@ -843,20 +843,21 @@ public static class EditorRoutes
         return shipped != null && File.Exists(shipped) ? (asset, File.ReadAllBytes(shipped), Path.GetExtension(shipped)) : null;
     }
 
-    // Where the file of an asset's finished upload at a relative path (an HLS upload's hls/master.m3u8, its playlists and
-    // segments) is stored, or null.
+    // Where the file of an asset's finished (or running live) upload at a relative path (an HLS upload's hls/master.m3u8,
+    // its playlists and segments) is stored, or null.
     private static string StoredHlsFile(Store store, string assetId, string relativePath) =>
         (store.Find("assets", assetId, "AssetId") ?? store.Find("assets", assetId)) is { } asset && !IsDeleted(asset)
             ? StoredFiles(store, asset).FirstOrDefault(f => (string)f.File["relativeFilePath"] == relativePath).Path
             : null;
 
-    // The finished files of the asset's finished uploads (the latest upload first) whose bytes are stored, and where.
+    // The finished files of the asset's finished uploads and of its live upload while it runs (the latest upload and
+    // file first: a live capture's playlist is sent again as it grows) whose bytes are stored, and where.
     private static IEnumerable<(JObject File, string Path)> StoredFiles(Store store, JObject asset)
     {
         static string Safe(string name) => string.Concat(name.Select(c => char.IsLetterOrDigit(c) || c == '-' ? c : '_'));
-        foreach (var upload in store.Where("assetUploads", u => (string)u["status"] == "finished"
+        foreach (var upload in store.Where("assetUploads", u => ((string)u["status"] == "finished" || (bool?)u["isLive"] == true)
                      && ((string)u["assetId"] == (string)asset["AssetId"] || (string)u["assetId"] == (string)asset["Id"])).Reverse())
-            foreach (var file in (upload["files"] as JArray ?? new JArray()).OfType<JObject>().Where(f => (string)f["status"] == "finished"))
+            foreach (var file in (upload["files"] as JArray ?? new JArray()).OfType<JObject>().Where(f => (string)f["status"] == "finished").Reverse())
             {
                 var path = Path.Combine(UploadRoutes.Root ?? "", Safe((string)upload["id"]), Safe((string)file["id"]), "content");
                 if (File.Exists(path))
