@@ -507,9 +507,15 @@ public static class EditorRoutes
             await Wire.Body(request) is JObject asset ? Results.Text((string)store.Add("assets", NewAsset(store, request, asset))["Id"]) : Wire.Fail("No asset was sent."));
         app.MapPost(assets + "/bulk", async (HttpRequest request) =>
             Wire.Json(new JArray((await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().Select(a => store.Add("assets", NewAsset(store, request, a))["Id"]))));
-        // The program sends its asset record without its owner (the server sets it), so the stored owner stays.
+        // The program sends its asset record without its owner (the server sets it), so the stored owner stays; the
+        // server sets when it was written.
         app.MapPut(assets, async (HttpRequest request) =>
-            Wire.Json(await Wire.Body(request) is JObject asset && store.Replace("assets", Owned(asset, store.Find("assets", (string)asset["Id"])))));
+        {
+            if (await Wire.Body(request) is not JObject asset)
+                return Wire.Json(false);
+            asset["Updated"] = DateTime.UtcNow;
+            return Wire.Json(store.Replace("assets", Owned(asset, store.Find("assets", (string)asset["Id"]))));
+        });
         // A deleted asset is kept, marked, so that it can be restored.
         app.MapDelete(assets + "/{id}", (string id) =>
         {
@@ -521,15 +527,25 @@ public static class EditorRoutes
         });
         app.MapGet(assets + "/{id}", (string id) =>
             store.Find("assets", id) is { } asset && !IsDeleted(asset) ? Wire.Ok(asset) : Wire.Fail("No asset has that id."));
-        app.MapPost(assets + "/bulk/get", async (HttpRequest request) => Wire.Paged(Documents(store, "assets", await Wire.Body(request)), request));
+        // The assets of the asset ids posted (an asset's AssetId, which the program keeps apart from its record's Id).
+        app.MapPost(assets + "/bulk/get", async (HttpRequest request) => Wire.Paged((await Wire.Body(request) as JArray ?? new JArray())
+            .Select(id => store.Find("assets", (string)id, "AssetId") ?? store.Find("assets", (string)id)).Where(a => a != null), request));
         app.MapPut(assets + "/bulk", async (HttpRequest request) =>
-            (await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().All(a => store.Replace("assets", a)) ? Wire.Ok() : Wire.Fail("No asset has that id."));
+            (await Wire.Body(request) as JArray ?? new JArray()).OfType<JObject>().All(a => { a["Updated"] = DateTime.UtcNow; return store.Replace("assets", a); }) ? Wire.Ok() : Wire.Fail("No asset has that id."));
 
         // RemoteCheckUrl: of the asset ids posted ({"AssetIds": [...]}), those the server holds the video of.
         app.MapPost("/remotecheck", async (HttpRequest request) =>
         {
             var ids = ((await Wire.Body(request))?["AssetIds"] as JArray ?? new JArray()).Select(i => (string)i).ToList();
             return Wire.Json(new JObject { ["AssetIds"] = new JArray(ids.Where(id => store.Find("assets", id, "AssetId") is { } a && !IsDeleted(a) && (bool?)a["Uploaded"] == true)) });
+        });
+
+        // The operations area's full-game encodings (records "fullgameencodings": AssetId, Title, Date) of the asset ids
+        // posted, which the Media view asks for the assets that the assets area does not hold.
+        app.MapPost("/operations/api/encoder-files/getfullgameencodinginfos", async (HttpRequest request) =>
+        {
+            var ids = (await Wire.Body(request) as JArray ?? new JArray()).Select(i => (string)i).ToList();
+            return Wire.Json(new JArray(store.Where("fullgameencodings", e => ids.Contains((string)e["AssetId"]))));
         });
 
         // VideoDeliveryHost: {host}{assetId}/hls/master.m3u8, its one rendition and segment, and the video file itself;
@@ -796,7 +812,7 @@ public static class EditorRoutes
     private static JObject NewAsset(Store store, HttpRequest request, JObject asset)
     {
         var user = store.Find("users", Wire.UserId(request));
-        asset["Created"] = DateTime.UtcNow;
+        asset["Created"] = asset["Updated"] = DateTime.UtcNow;
         return Owned(asset, new JObject
         {
             ["User"] = user == null ? null : new JObject { ["Id"] = user["Id"], ["Iid"] = user["Iid"], ["Username"] = user["Username"] },
@@ -827,20 +843,21 @@ public static class EditorRoutes
         return shipped != null && File.Exists(shipped) ? (asset, File.ReadAllBytes(shipped), Path.GetExtension(shipped)) : null;
     }
 
-    // Where the file of an asset's finished upload at a relative path (an HLS upload's hls/master.m3u8, its playlists and
-    // segments) is stored, or null.
+    // Where the file of an asset's finished (or running live) upload at a relative path (an HLS upload's hls/master.m3u8,
+    // its playlists and segments) is stored, or null.
     private static string StoredHlsFile(Store store, string assetId, string relativePath) =>
         (store.Find("assets", assetId, "AssetId") ?? store.Find("assets", assetId)) is { } asset && !IsDeleted(asset)
             ? StoredFiles(store, asset).FirstOrDefault(f => (string)f.File["relativeFilePath"] == relativePath).Path
             : null;
 
-    // The finished files of the asset's finished uploads (the latest upload first) whose bytes are stored, and where.
+    // The finished files of the asset's finished uploads and of its live upload while it runs (the latest upload and
+    // file first: a live capture's playlist is sent again as it grows) whose bytes are stored, and where.
     private static IEnumerable<(JObject File, string Path)> StoredFiles(Store store, JObject asset)
     {
         static string Safe(string name) => string.Concat(name.Select(c => char.IsLetterOrDigit(c) || c == '-' ? c : '_'));
-        foreach (var upload in store.Where("assetUploads", u => (string)u["status"] == "finished"
+        foreach (var upload in store.Where("assetUploads", u => ((string)u["status"] == "finished" || (bool?)u["isLive"] == true)
                      && ((string)u["assetId"] == (string)asset["AssetId"] || (string)u["assetId"] == (string)asset["Id"])).Reverse())
-            foreach (var file in (upload["files"] as JArray ?? new JArray()).OfType<JObject>().Where(f => (string)f["status"] == "finished"))
+            foreach (var file in (upload["files"] as JArray ?? new JArray()).OfType<JObject>().Where(f => (string)f["status"] == "finished").Reverse())
             {
                 var path = Path.Combine(UploadRoutes.Root ?? "", Safe((string)upload["id"]), Safe((string)file["id"]), "content");
                 if (File.Exists(path))
