@@ -169,6 +169,8 @@ public class PlayerDockingTests : IDisposable
         var panel = Player.FindControl<ControlPanel>("PlayerControlPanel")!;
         var bar = panel.FindControl<Pelberia.Client.Controls.TextOverlay.Avalonia.Controls.TextOverlayBar>("TextOverlayBar")!;
         Assert.Same(panel.ViewModel.TextOverlayCanvas, bar.DataContext);
+        // Its tool buttons take the dark variant of the theme, as the player's buttons do, so they show over the black player.
+        Assert.Equal(global::Avalonia.Styling.ThemeVariant.Dark, bar.ActualThemeVariant);
         Assert.False(bar.IsVisible);
 
         panel.ViewModel.TextOverlayCanvas.RequestOpenEditTextOverlayFlyout();
