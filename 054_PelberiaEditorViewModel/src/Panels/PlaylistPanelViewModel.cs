@@ -1878,9 +1878,9 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
     private Optional<CustomerClipRowBaseViewModel> CanEditClip()
     {
         var items = SelectedItems.SelectSingleOrDefault();
-        // Only a single selected media row (composite file, single file or stream) counts as an
+        // Only a single selected media row (segmented media, a media file or a stream clip) counts as an
         // editable clip.
-        if (items is not null and { ContentType: MediaContentType.CompositeFile or MediaContentType.SingleFile or MediaContentType.Stream })
+        if (items is not null and { ContentType: MediaContentType.SegmentMedia or MediaContentType.Media or MediaContentType.StreamClip })
         {
             return items;
         }

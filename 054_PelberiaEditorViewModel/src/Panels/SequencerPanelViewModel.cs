@@ -270,7 +270,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
     }
 
     private Optional<CustomerClipRowBaseViewModel> CanEditClip() =>
-        Bridge.GetSelectedItems().SelectSingleOrDefault() is { ContentType: MediaContentType.Video or MediaContentType.Chart or MediaContentType.Image } customerClip
+        Bridge.GetSelectedItems().SelectSingleOrDefault() is { ContentType: MediaContentType.SegmentMedia or MediaContentType.Media or MediaContentType.StreamClip } customerClip
             ? customerClip
             : default;
 

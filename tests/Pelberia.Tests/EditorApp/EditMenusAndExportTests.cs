@@ -66,9 +66,35 @@ public class EditMenusAndExportTests
         Directory.Delete(root, true);
     }
 
+    // Edit... on a media clip of an open edit's playlist opens the clip's auto title dialog, and the text overlay
+    // given there becomes the clip's.
+    [AvaloniaFact]
+    public void Edit_on_a_playlist_media_clip_sets_its_text_overlay_through_the_auto_title_dialog()
+    {
+        using var editor = SignedIn();
+        OpenMediaClip(editor);
+        var panel = (PlaylistPanelViewModel)RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!.DataContext!;
+        var row = RunUntil(() => panel.ItemsProxy.OfType<MediaClipRowViewModel>().FirstOrDefault())!;
+        panel.SelectedItems.Clear();
+        panel.SelectedItems.Add(row);
+
+        panel.EditAutoTitleCommand.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.SimpleTextOverlay = "Watch the corner";
+        RunUntil(() => dialog.AcceptCommand.CanExecute(null) ? dialog : null)!.AcceptCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => panel.ItemsProxy.OfType<MediaClipRowViewModel>().FirstOrDefault(r => r.SimpleTextOverlay == "Watch the corner")));
+        Assert.Empty(editor.Errors);
+    }
+
     // The Practice reel holds a media clip whose file is in the video cache; its export dialog, pointed at a new
     // location, is accepted with the given choice.
-    private static (ExportEditDialogViewModel, string) ExportMediaClip(SignedInEditor editor, string choice, Pelberia.Editor.Model.Enums.ExportDestination destination)
+    private static (ExportEditDialogViewModel, string) ExportMediaClip(SignedInEditor editor, string choice, Pelberia.Editor.Model.Enums.ExportDestination destination) =>
+        Export(editor, OpenMediaClip(editor), choice, destination);
+
+    // The Practice reel opened over a media clip whose file is in the video cache.
+    private static DynamicPaneViewModel OpenMediaClip(SignedInEditor editor)
     {
         var cache = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().LocalVideoCache;
         Directory.CreateDirectory(cache);
@@ -86,7 +112,7 @@ public class EditMenusAndExportTests
             Tags = []
         };
         editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([clip], 1) });
-        return Export(editor, OpenPracticeReel(editor), choice, destination);
+        return OpenPracticeReel(editor);
     }
 
     // Copy of Edit of a linked playlist's stream clip, once its media sync has cached the asset's stream, writes the
