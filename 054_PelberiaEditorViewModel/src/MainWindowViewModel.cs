@@ -93,9 +93,14 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
             }, ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // A tagging template opens (File > New > Tagging template, a template of the Tagging
-        // Templates tab) in a tagging pane of the top right area, its canvas over the playing content.
+        // Templates tab) in a tagging pane of the area its placement names (the top right area when
+        // it names none) or, undocked, in a window of its own, its canvas over the playing content;
+        // the open templates list it while it is open, and a template already open comes to the front.
         events.GetEvent<OpenTaggingPaneEvent>()
-            .Subscribe(args => TopRightPanelGroup.AddPanel(CreateTaggingPane(container, args)), ThreadOption.UIThread)
+            .Subscribe(args => OpenTaggingPane(container, args), ThreadOption.UIThread)
+            .DisposeWith(Disposables);
+        events.GetEvent<TaggingTemplateFocusRequestEvent>()
+            .Subscribe(args => FocusTaggingPane(args.TemplateId), ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // A notification's button (custom edits, source edits, video assets) or the control panel's
         // tagging action with no template open brings that tab of the left column to the front.
@@ -221,7 +226,33 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
             group.SelectedPanel = open;
     }
 
-    private static TaggingTemplateViewModel CreateTaggingPane(IDependencyInjectionContainer container, OpenTaggingPaneEventArgs args)
+    private void OpenTaggingPane(IDependencyInjectionContainer container, OpenTaggingPaneEventArgs args)
+    {
+        var group = args.Placement == PanelPlacement.Undocked ? null : GetPanelGroup(args.Placement) ?? TopRightPanelGroup;
+        var pane = CreateTaggingPane(container, args, group?.Placement ?? PanelPlacement.Undocked);
+        Tagging.AddToOpenedTemplates(pane);
+        pane.Closed += (_, _) => Tagging.RemoveFromOpenedTemplates(pane);
+        if (group is not null)
+        {
+            group.AddPanel(pane);
+            return;
+        }
+
+        pane.SetDocked(false);
+        var dialog = container.CreateInstance<TaggingTemplateDialogViewModel>(pane.PanelId.ToString(), pane);
+        pane.ParentDialogViewModel = dialog;
+        DialogService.NavigateTo(() => dialog);
+    }
+
+    private void FocusTaggingPane(string templateId)
+    {
+        var open = Tagging.OpenTemplates.FirstOrDefault(x => x.HasTemplateId(templateId) && x.ParentGroup is not null);
+        if (open?.ParentGroup is { } group)
+            group.SelectedPanel = open;
+    }
+
+    private static TaggingTemplateViewModel CreateTaggingPane(IDependencyInjectionContainer container, OpenTaggingPaneEventArgs args,
+        PanelPlacement placement)
     {
         var canvas = container.CreateInstance<SharedHotkeyTaggingCanvasViewModel>();
         var templateId = args.TemplateIdToLoadFromServer ?? Guid.NewGuid().ToString();
@@ -230,7 +261,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
             _ = LoadTemplate(container, canvas, templateId);
         }
 
-        return container.CreateInstance<TaggingTemplateViewModel>(PanelPlacement.TopRight, args.CurrentContent, args.CurrentPanelHost,
+        return container.CreateInstance<TaggingTemplateViewModel>(placement, args.CurrentContent, args.CurrentPanelHost,
             args.StreamPlaybackMode, ("templateId", templateId), ("templateName", args.TemplateName ?? "New Template"), canvas);
     }
 

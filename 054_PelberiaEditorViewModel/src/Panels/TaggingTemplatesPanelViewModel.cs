@@ -1,3 +1,5 @@
+using System.Reactive;
+using System.Reactive.Linq;
 using System.Windows.Input;
 using DynamicData;
 using ReactiveUI;
@@ -47,6 +49,74 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
             new OpenTaggingParameters(OpenTaggingPaneEventArgs.ExecuteWhenOpenedEnum.CreateNew, null)));
         DeleteEntryCommand = ReactiveCommand.CreateFromTask(() => tagging.DeleteTemplatesAsync(SelectedItems.ToList()),
             this.WhenAnyValue(x => x.SelectedItems.Count, count => count > 0));
+        _tagging = tagging;
+        OpenTemplateAtUpperLeftCommand = ReactiveCommand.Create(() => OpenSelectedTemplateAt(PanelPlacement.TopLeftBottom));
+        OpenTemplateAtUpperRightCommand = ReactiveCommand.Create(() => OpenSelectedTemplateAt(PanelPlacement.TopRight));
+        OpenTemplateAtBottomLeftCommand = ReactiveCommand.Create(() => OpenSelectedTemplateAt(PanelPlacement.BottomLeft));
+        OpenTemplateAtBottomRightCommand = ReactiveCommand.Create(() => OpenSelectedTemplateAt(PanelPlacement.BottomRight));
+        OpenTemplateInNewWindowCommand = ReactiveCommand.Create(() => OpenSelectedTemplateAt(PanelPlacement.Undocked));
+        // The toggles follow the selected template's open panes.
+        tagging.ConnectToOpenedTemplates().Select(_ => Unit.Default)
+            .Merge(this.WhenAnyValue(x => x.SelectedTemplateTableRow).Select(_ => Unit.Default))
+            .Subscribe(_ => this.RaisePropertyChanged(nameof(IsTopLeftOpen), nameof(IsTopRightOpen), nameof(IsBottomLeftOpen),
+                nameof(IsBottomRightOpen), nameof(IsExternalOpen)))
+            .DisposeWith(Disposables);
+    }
+
+    private readonly TaggingViewModel _tagging;
+
+    /// <summary>
+    /// The tool bar's placement buttons open the selected template in a tagging pane of that area
+    /// (the left column, the top right, bottom left or bottom right area) or in a window of its own;
+    /// a template already open there comes to the front.
+    /// </summary>
+    public ICommand OpenTemplateAtUpperLeftCommand { get; }
+
+    public ICommand OpenTemplateAtUpperRightCommand { get; }
+
+    public ICommand OpenTemplateAtBottomLeftCommand { get; }
+
+    public ICommand OpenTemplateAtBottomRightCommand { get; }
+
+    public ICommand OpenTemplateInNewWindowCommand { get; }
+
+    /// <summary>
+    /// Whether the selected template is open in that area or in a window, as the tool bar's toggles show.
+    /// </summary>
+    public bool IsTopLeftOpen => IsSelectedTemplateOpenAt(PanelPlacement.TopLeftBottom);
+
+    public bool IsTopRightOpen => IsSelectedTemplateOpenAt(PanelPlacement.TopRight);
+
+    public bool IsBottomLeftOpen => IsSelectedTemplateOpenAt(PanelPlacement.BottomLeft);
+
+    public bool IsBottomRightOpen => IsSelectedTemplateOpenAt(PanelPlacement.BottomRight);
+
+    public bool IsExternalOpen => IsSelectedTemplateOpenAt(PanelPlacement.Undocked);
+
+    private bool IsSelectedTemplateOpenAt(PanelPlacement placement) => GetSelectedTemplateOpenAt(placement) is not null;
+
+    private TaggingTemplateViewModel? GetSelectedTemplateOpenAt(PanelPlacement placement) => SelectedTemplateTableRow is { } row
+        ? _tagging.OpenTemplates.FirstOrDefault(x => x.HasTemplateId(row.DocumentRef.Id) && x.Placement == placement)
+        : null;
+
+    private void OpenSelectedTemplateAt(PanelPlacement placement)
+    {
+        if (SelectedTemplateTableRow is not { } row)
+        {
+            return;
+        }
+
+        if (GetSelectedTemplateOpenAt(placement) is { } open)
+        {
+            if (open.ParentGroup is { } group)
+            {
+                group.SelectedPanel = open;
+            }
+        }
+        else
+        {
+            _tagging.OpenTemplate(row.DocumentRef.Id, row.DocumentRef.Title, placement);
+        }
     }
 
     /// <summary>

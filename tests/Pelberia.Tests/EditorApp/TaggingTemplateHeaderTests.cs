@@ -171,4 +171,33 @@ public class TaggingTemplateHeaderTests
         Assert.Empty(editor.Errors);
         pane.TaggingCanvas.Dispose();
     }
+
+    // The tab's tool bar opens the selected template in the area each placement button names (here
+    // the bottom left) and in a window of its own, and its toggles show where it is open.
+    [AvaloniaFact]
+    public void The_tabs_placement_buttons_open_the_template_there_and_show_where_it_is_open()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var panel = viewModel.TaggingTemplatesPanel;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = panel;
+        panel.SelectedTemplateTableRow = RunUntil(() => panel.ItemsProxy.FirstOrDefault());
+        Pelberia.Themes.Avalonia.Controls.ImageToggleButton? Toggle(System.Windows.Input.ICommand command) => editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().FirstOrDefault(b => b.Command == command);
+        var lowerLeft = RunUntil(() => Toggle(panel.OpenTemplateAtBottomLeftCommand))!;
+
+        lowerLeft.Command!.Execute(null);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        Assert.Equal("template1", pane.TemplateId);
+        Assert.True(RunUntil(() => lowerLeft.IsToggled ? "toggled" : null) != null);
+        Assert.False(panel.IsTopRightOpen);
+
+        RunUntil(() => Toggle(panel.OpenTemplateInNewWindowCommand))!.Command!.Execute(null);
+        var window = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.TaggingTemplateDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("template1", window.ViewModel.TemplateId);
+        Assert.True(panel.IsExternalOpen && panel.IsBottomLeftOpen);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+        window.ViewModel.TaggingCanvas.Dispose();
+    }
 }
