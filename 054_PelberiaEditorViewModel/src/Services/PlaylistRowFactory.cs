@@ -37,7 +37,8 @@ public class PlaylistRowFactory(
 {
     /// <summary>
     /// The kind of a stored clip: a slide id, or the image type of an image slide whose image is
-    /// not uploaded yet, makes a slide; a stream or archive source, or a hyper asset in its clip
+    /// not uploaded yet, makes a slide, and so does a clip with no media source and no angle (a
+    /// text slide, which has no video); a stream or archive source, or a hyper asset in its clip
     /// angle, a stream clip; segment sources or other camera angles (a game clip) a segmented clip;
     /// anything else media.
     /// </summary>
@@ -47,6 +48,8 @@ public class PlaylistRowFactory(
         if (!string.IsNullOrEmpty(customerClip?.SlideID) || !string.IsNullOrEmpty(customerClip?.ImageType))
             return MediaContentType.ImageSlide;
         var types = customerClip?.MediaSources?.Select(ms => ms.SourceType).ToList() ?? [];
+        if (types.Count == 0 && !(clip.Data.Angles?.Any() ?? false))
+            return MediaContentType.TextSlide;
         if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive) || clip.HasHyperAssetClipVideoAngle())
             return MediaContentType.StreamClip;
         if (types.Contains(MediaSourceType.MP4Segment) || types.Contains(MediaSourceType.Segment) || (clip.Data.Angles?.Any() ?? false))

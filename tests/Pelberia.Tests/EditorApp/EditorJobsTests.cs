@@ -279,6 +279,40 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Text slides added to an open edit's playlist (the A hot key) are slides, which have no media to sync (no
+    // error mark), and the player's Next moves from the first onto the next: the slide player opens it.
+    [AvaloniaFact]
+    public void A_new_text_slide_syncs_without_error_and_the_players_next_plays_it()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        foreach (var title in new[] { "Zone press", "Fast break" })
+        {
+            Click(editor, playlist);
+            editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+            var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+            dialog.ContentTitle = title;
+            dialog.AcceptCommand.Execute(null);
+            RunUntil(() => panel.ItemsProxy.FirstOrDefault(r => r.Title == title));
+        }
+        var slides = panel.ItemsProxy.ToList();
+        Assert.All(slides, s => Assert.IsType<SlideRowViewModel>(s));
+        Assert.NotNull(RunUntil(() => slides.All(s => s.MediaSyncState == Pelberia.Client.Media.MediaSyncJobState.Done) ? slides : null));
+
+        panel.PlayItem(slides[0]);
+        var player = (Pelberia.Editor.ViewModel.Media.SlidePlayerViewModel)editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Media.SlidePlayer>().Single().MediaPlayer!;
+        RunUntil(() => player.Current?.Content == slides[0] ? player : null);
+        Click(editor, editor.Window.GetVisualDescendants().OfType<Button>().Single(b => b.Content as string == "Next"));
+
+        Assert.NotNull(RunUntil(() => player.Current?.Content == slides[1] && player.CurrentState != Pelberia.Editor.Model.Playback.MediaState.Closed ? player : null));
+        Assert.Empty(editor.Errors);
+    }
+
     // A media clip plays the file stored as its file source (here the servers' copy): its row gives that file's place in the video cache.
     [AvaloniaFact]
     public void A_media_clip_plays_its_file_source_from_the_video_cache()
