@@ -101,6 +101,7 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.ColorPickerContextMenuItemView>("ColorPickerMenuItemCustomView");
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.OutlinePickerContextMenuItemView>("OutlinePickerMenuItemCustomView");
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.TaggingCanvasTagsGroupContextMenuItemView>("TaggingCanvasTagsGroupContextMenuItemView");
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.TaggingCanvasTagsContextMenuItemView>("TaggingCanvasTagsContextMenuItemView");
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.AddClipTagsGroupContextMenuItemView>("AddClipTagsGroupContextMenuItemView");
             // The player host's status line, and the player window that undocking opens.
             container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Media.VideoPlayerStatusTextViewModel>();

@@ -4,6 +4,7 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.ViewModel;
@@ -34,6 +35,53 @@ public class EditMenusAndExportTests
 
         var menu = RunUntil(() => canvas.ContextMenuProvider.SkiaViewPresenterFrame.Children.OfType<Popup>().Select(p => p.Child).OfType<ContextMenu>().FirstOrDefault())!;
         Assert.Equal(["Display Hotkeys", "Background Color"], menu.Items.OfType<MenuItem>().Take(2).Select(i => (string?)i.Header));
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
+    // A right click on a shape drawn on a template opens its menu, whose Set tags lists the tag categories (the
+    // basketball hierarchy's Outcomes and their tags); a tag checked there is set on the shape.
+    [AvaloniaFact]
+    public void Set_tags_in_a_tagging_shapes_menu_sets_the_tag_checked_on_the_shape()
+    {
+        // The user's sport is basketball, whose tag hierarchy gives the menu its tag categories.
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var canvas = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>())
+            .FirstOrDefault(p => p.Bounds.Width > 0 && p.ContextMenuProvider != null))!;
+        pane.TaggingCanvas.IsEditing = true;
+        pane.TaggingCanvas.CreateNewShapeAtLocation(Pelberia.Client.Skia.Primitives.ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+        var shape = pane.TaggingCanvas.Shapes.Last();
+
+        pane.TaggingCanvas.IsEditing = false;
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        var (scale, scroll) = (pane.TaggingCanvas.Scale, (Pelberia.Client.Controls.Operations.IScrollContext)pane.TaggingCanvas);
+        var point = canvas.TranslatePoint(new Point(shape.Bounds.MidX * scale.X - scroll.HorizontalOffset, shape.Bounds.MidY * scale.Y - scroll.VerticalOffset), editor.Window)!.Value;
+        editor.Window.MouseMove(point);
+        editor.Window.MouseDown(point, MouseButton.Right);
+        editor.Window.MouseUp(point, MouseButton.Right);
+        var menu = RunUntil(() => canvas.ContextMenuProvider.SkiaViewPresenterFrame.Children.OfType<Popup>().Select(p => p.Child).OfType<ContextMenu>().FirstOrDefault())!;
+        var setTags = menu.Items.OfType<MenuItem>().Single(i => (string?)i.Header == "Set tags");
+        setTags.IsSubMenuOpen = true;
+        var outcomes = RunUntil(() => Pelberia.Themes.Avalonia.Controls.MenuItemPopupBehavior.GetCustomPopupContent(setTags)?
+            .GetLogicalDescendants().OfType<MenuItem>().FirstOrDefault(i => (string?)i.Header == "Outcomes"))!;
+        outcomes.IsSubMenuOpen = true;
+        var assist = RunUntil(() => Pelberia.Themes.Avalonia.Controls.MenuItemPopupBehavior.GetCustomPopupContent(outcomes)?
+            .GetVisualDescendants().OfType<CheckBox>().FirstOrDefault(c => (string?)c.Content == "Assist"))!;
+        assist.IsChecked = true;
+
+        Assert.Contains(((Pelberia.Client.Controls.Tagging.ViewModels.IShapeTagConfiguration)shape.Configuration).Tags, t => t.Name == "Assist");
         Assert.Empty(editor.Errors);
         pane.TaggingCanvas.Dispose();
     }
