@@ -74,13 +74,14 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
                 }
             }, ThreadOption.UIThread)
             .DisposeWith(Disposables);
-        // An edit opened from a list, a link or an import becomes an edit pane in the bottom area
-        // (read-only and sidebar edits on the right); an edit already open comes to the front.
+        // An edit opened from a list, a link or an import becomes an edit pane in the area its
+        // placement names, else in the bottom area (read-only and sidebar edits on the right), or in a
+        // window of its own; an edit already open (there, when a placement is named) comes to the front.
         events.GetEvent<OpenEditEvent>()
             .SubscribeAsync(args => OpenEdit(events, panelFactory, args), ThreadOption.UIThread)
             .DisposeWith(Disposables);
         events.GetEvent<EditFocusRequestEvent>()
-            .Subscribe(args => FocusEdit(args.EditRef?.Edit?.Data?.Id ?? args.EditId), ThreadOption.UIThread)
+            .Subscribe(args => FocusEdit(args.EditRef?.Edit?.Data?.Id ?? args.EditId, args.Placement), ThreadOption.UIThread)
             .DisposeWith(Disposables);
         // A change of sport resets the app, which closes every pane (each group took its list of
         // panes to close before this runs): the left column's panes are made again and load the
@@ -209,19 +210,25 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
 
     private async Task OpenEdit(IEventManager events, IPanelFactory panelFactory, OpenEditEventArgs args)
     {
-        var group = GetPanelGroup(args.Placement ?? PanelPlacement.None)
+        // Undocked (a list's Open New Window) opens the edit pane in a window of its own.
+        var group = args.Placement == PanelPlacement.Undocked ? null : GetPanelGroup(args.Placement ?? PanelPlacement.None)
                     ?? (args.Placement is PanelPlacement.Preview or PanelPlacement.Sidebar ? BottomRightPanelGroup : BottomLeftPanelGroup);
-        var pane = panelFactory.CreateEditPanel(group.Placement, args.EditRef, args.CacheOnly, null);
+        var placement = group?.Placement ?? PanelPlacement.Undocked;
+        var pane = panelFactory.CreateEditPanel(placement, args.EditRef, args.CacheOnly, null);
         if (args.EditRef is EditActiveReference { Edit.Data.Id: { } editId })
-            events.Raise<OpeningExistingEditEvent, OpeningExistingEditEventArgs>(new OpeningExistingEditEventArgs(editId, group.Placement, args.CacheOnly));
-        group.AddPanel(pane, args.SelectPanel);
+            events.Raise<OpeningExistingEditEvent, OpeningExistingEditEventArgs>(new OpeningExistingEditEventArgs(editId, placement, args.CacheOnly));
+        if (group is null)
+            pane.Undock();
+        else
+            group.AddPanel(pane, args.SelectPanel);
         if (!await pane.Init(args.EditRef, args.EditFilterRef))
-            group.RemovePanel(pane);
+            group?.RemovePanel(pane);
     }
 
-    private void FocusEdit(string editId)
+    private void FocusEdit(string editId, PanelPlacement placement)
     {
-        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId == editId);
+        var open = _panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>()
+            .FirstOrDefault(p => p.EditId == editId && (placement == PanelPlacement.None || p.Placement == placement));
         if (open?.ParentGroup is { } group)
             group.SelectedPanel = open;
     }

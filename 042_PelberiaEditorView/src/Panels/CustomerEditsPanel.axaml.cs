@@ -284,15 +284,15 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 			ToolTip.SetTip(toggleButton, tip);
 		}
 
-		AddPaneToggleButton("DockPaneCommand", "PanelTopLeft", "IsOpenUpperLeft", "Open Upper Left");
-		AddPaneToggleButton("EditRowDoubleClickCommand", "PanelTopRight", "IsOpenUpperRight", "Open Upper Right");
-		AddPaneToggleButton("DockPaneCommand", "PanelBottomLeft", "IsOpenLowerLeft", "Open Lower Left");
-		AddPaneToggleButton("DockPaneCommand", "PanelBottomRight", "IsOpenLowerRight", "Open Lower Right");
+		AddPaneToggleButton("OpenUpperLeftCommand", "PanelTopLeft", "IsOpenUpperLeft", "Open Upper Left");
+		AddPaneToggleButton("OpenUpperRightCommand", "PanelTopRight", "IsOpenUpperRight", "Open Upper Right");
+		AddPaneToggleButton("OpenLowerLeftCommand", "PanelBottomLeft", "IsOpenLowerLeft", "Open Lower Left");
+		AddPaneToggleButton("OpenLowerRightCommand", "PanelBottomRight", "IsOpenLowerRight", "Open Lower Right");
 
 		var newWindowButton = new ImageToggleButton { Padding = new Thickness(8d, 0d, 8d, 3d) };
 		toolBar.Items.Add(newWindowButton);
 		newWindowButton.Classes.Add("PaneHeaderImageButtonStyle");
-		newWindowButton.Bind(Button.CommandProperty, new Binding("UndockWindowCommand"));
+		newWindowButton.Bind(Button.CommandProperty, new Binding("OpenNewWindowCommand"));
 		newWindowButton.SetValue(ImageButton.DataProperty, FindStaticResource("UndockPaneForToolbar"));
 		newWindowButton.ImageWidth = 21d;
 		newWindowButton.Bind(ImageToggleButton.IsToggledProperty, new Binding("IsOpenNewWindow") { Mode = BindingMode.OneWay });

@@ -638,6 +638,11 @@ namespace Pelberia.Editor.ViewModel.Panels
                 .Subscribe(_ => UndockCommand.RaiseCanExecuteChanged())
                 .DisposeWith(Disposables);
 
+            // The pane service's undock of this pane moves it into a window of its own.
+            Observable.FromEvent<Pelberia.Editor.Services.PanelState>(h => _paneService.PaneStateChanged += h, h => _paneService.PaneStateChanged -= h)
+                .Subscribe(OnPaneStateChanged)
+                .DisposeWith(Disposables);
+
             // Ensures the live capture indicator is updated when live captures are started or stopped while the edit is open.
             _liveCaptureStateService.StateChanged
                 .StartWith(new List<LiveCaptureTask>())

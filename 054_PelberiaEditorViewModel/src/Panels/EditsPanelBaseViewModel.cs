@@ -101,7 +101,12 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         CreateEditCommand = MvvmManager.CreateCommand<EditType>(DoCreateEdit);
         AddNewFolderCommand = new AsyncCommand(DoAddNewFolder);
         DeleteFolderCommand = new AsyncCommand(DoDeleteFolder, () => EditsFolders?.SelectedFolder?.CanDelete ?? false);
-        OpenEditCommand = MvvmManager.CreateCommand(DoOpenEdit, () => IsSingleSelectedItem);
+        OpenEditCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.None), () => IsSingleSelectedItem);
+        OpenUpperLeftCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.TopLeftBottom), () => IsSingleSelectedItem);
+        OpenUpperRightCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.TopRight), () => IsSingleSelectedItem);
+        OpenLowerLeftCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.BottomLeft), () => IsSingleSelectedItem);
+        OpenLowerRightCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.BottomRight), () => IsSingleSelectedItem);
+        OpenNewWindowCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.Undocked), () => IsSingleSelectedItem);
         EditNameCommand = new AsyncCommand(DoEditName, () => IsSingleSelectedItem && !SelectedItem!.IsReadOnly(User.Current.UserId));
         DuplicateCommand = MvvmManager.CreateCommand(DoDuplicate, () => HasSelection);
         DownloadCommand = new AsyncCommand(() => _editAvailableOfflineService.SetAvailableOffline(SelectedEditIds), () => HasSelection);
@@ -113,6 +118,10 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         CreateLinkCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Link), () => IsSingleSelectedItem);
         ExportCommand = new AsyncCommand(DoExport, () => IsSingleSelectedItem);
         PrintEditCommand = MvvmManager.CreateCommand(DoPrintEdit, () => HasSelection);
+
+        // The tool bar's toggles follow where the selected edit is open.
+        Observable.FromEvent(h => PanelManager.EditsChanged += h, h => PanelManager.EditsChanged -= h)
+            .ObserveOnMainThread(InfrastructureBroker.SchedulerProvider).Subscribe(_ => RaiseIsOpenChanged()).DisposeWith(Disposables);
 
         // Edit writes of any panel reach the list: added edits become rows, deleted ones leave it,
         // changed ones update their row (or join the list once they are of this panel's kind).
@@ -157,7 +166,21 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     public IDelegateCommand OpenEditCommand { get; }
     /// <summary>The grids' double click and Enter key open the selected edit.</summary>
     public IDelegateCommand EditRowDoubleClickCommand => OpenEditCommand;
-    public IDelegateCommand OpenLowerLeftCommand => OpenEditCommand;
+    /// <summary>
+    /// The tool bar's placement buttons open the selected edit in an edit pane of that area (the left
+    /// column, the top right, bottom left or bottom right area) or in a window of its own; an edit
+    /// already open there comes to the front. The toggles show where the selected edit is open.
+    /// </summary>
+    public IDelegateCommand OpenUpperLeftCommand { get; }
+    public IDelegateCommand OpenUpperRightCommand { get; }
+    public IDelegateCommand OpenLowerLeftCommand { get; }
+    public IDelegateCommand OpenLowerRightCommand { get; }
+    public IDelegateCommand OpenNewWindowCommand { get; }
+    public bool IsOpenUpperLeft => IsSelectedEditOpenAt(PanelPlacement.TopLeftBottom);
+    public bool IsOpenUpperRight => IsSelectedEditOpenAt(PanelPlacement.TopRight);
+    public bool IsOpenLowerLeft => IsSelectedEditOpenAt(PanelPlacement.BottomLeft);
+    public bool IsOpenLowerRight => IsSelectedEditOpenAt(PanelPlacement.BottomRight);
+    public bool IsOpenNewWindow => IsSelectedEditOpenAt(PanelPlacement.Undocked);
     /// <summary>The grid's extended selection, as the grid's selection behaviour names it.</summary>
     public Utilities.ObservableCollectionEx<T> SelectedRows => SelectedItems;
     public IDelegateCommand EditNameCommand { get; }
@@ -441,11 +464,17 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         EventManager.GetEvent<NewEditRequestEvent>().Publish(new EditDataEventArgs(editType, placement: Placement));
     }
 
-    private void DoOpenEdit()
+    private void DoOpenEdit(PanelPlacement placement)
     {
         EventManager.GetEvent<OpenOrFocusEditEvent>().Publish(
-            new OpenOrFocusEditEventArgs(SelectedItem!.EditId, null, false, PlaylistOpeningModes.None));
+            new OpenOrFocusEditEventArgs(SelectedItem!.EditId, null, false, PlaylistOpeningModes.None, placement));
     }
+
+    private bool IsSelectedEditOpenAt(PanelPlacement placement) =>
+        IsSingleSelectedItem && PanelManager.HasOpeningOrActiveEdit(SelectedItem!.EditId, placement);
+
+    private void RaiseIsOpenChanged() => this.RaisePropertyChanged(nameof(IsOpenUpperLeft), nameof(IsOpenUpperRight),
+        nameof(IsOpenLowerLeft), nameof(IsOpenLowerRight), nameof(IsOpenNewWindow));
 
     /// <summary>
     /// Opens the clips of the selected edits, in their order, as one transient matrix edit.
@@ -549,7 +578,9 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     {
         this.InvalidateCommands(OpenEditCommand, EditNameCommand, DuplicateCommand, DownloadCommand,
             MarkAsSeenCommand, MarkAsUnseenCommand, DeleteCommand, OpenMatrixCommand, SendEditCommand,
-            CreateLinkCommand, ExportCommand, PrintEditCommand);
+            CreateLinkCommand, ExportCommand, PrintEditCommand, OpenUpperLeftCommand, OpenUpperRightCommand,
+            OpenLowerLeftCommand, OpenLowerRightCommand, OpenNewWindowCommand);
+        RaiseIsOpenChanged();
     }
 
     #endregion

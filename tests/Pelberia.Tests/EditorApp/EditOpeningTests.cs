@@ -47,6 +47,34 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // The Custom Edits tab's tool bar opens the selected edit in the area each placement button names
+    // (here the bottom right) and in a window of its own, and its toggles show where it is open.
+    [AvaloniaFact]
+    public void The_custom_edits_placement_buttons_open_the_edit_there_and_show_where_it_is_open()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var panel = viewModel.CustomEditsPanel;
+        panel.SetSelectedItem(RunUntil(() => panel.ItemsProxy.FirstOrDefault(r => r.Title == "Practice reel"))!);
+        Pelberia.Themes.Avalonia.Controls.ImageToggleButton? Toggle(System.Windows.Input.ICommand command) => editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().FirstOrDefault(b => b.Command == command);
+        var lowerRight = RunUntil(() => Toggle(panel.OpenLowerRightCommand))!;
+
+        lowerRight.Command!.Execute(null);
+        var pane = RunUntil(() => viewModel.BottomRightPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        Assert.Equal("edit1", pane.EditId);
+        Assert.True(RunUntil(() => lowerRight.IsToggled ? "toggled" : null) != null);
+        Assert.False(panel.IsOpenUpperRight);
+
+        RunUntil(() => Toggle(panel.OpenNewWindowCommand))!.Command!.Execute(null);
+        var window = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<EditPaneDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal("edit1", window.EditId);
+        Assert.True(RunUntil(() => panel.IsOpenNewWindow ? "open" : null) != null);
+        Assert.True(panel.IsOpenLowerRight);
+        Assert.Empty(editor.Errors);
+    }
+
     [AvaloniaFact]
     public void An_open_edit_link_opens_its_team_site_playlist_in_an_edit_pane()
     {

@@ -574,8 +574,8 @@ public class ManagedContentManagementService : ContentManagementService
                 AutoPlay = arg.AutoPlay
             };
 
-        // Default placement is resolved from the playlist type. A focus request ignores this and
-        // always passes Default.
+        // Default placement is resolved from the playlist type. A focus request names the preferred
+        // placement, or None (any pane of the edit) when the caller gives none.
         var placement = arg.PreferredPlacement == PanelPlacement.None ? playlistType.GetDefaultPaneType() : arg.PreferredPlacement;
         var editReference = new EditActiveReference
         {
@@ -586,12 +586,12 @@ public class ManagedContentManagementService : ContentManagementService
 
         var filter = new EditFilterReference(arg.EditId, arg.ClipId);
 
-        // An edit that is already opening or active is focused instead of opened again, which
-        // avoids a duplicate panel.
-        if (_appBroker.ActivePanelManager.HasOpeningOrActiveEdit(arg.EditId))
+        // An edit that is already opening or active (in the preferred placement, when the caller
+        // names one) is focused instead of opened again, which avoids a duplicate panel.
+        if (_appBroker.ActivePanelManager.HasOpeningOrActiveEdit(arg.EditId, arg.PreferredPlacement == PanelPlacement.None ? null : placement))
         {
             EventsManager.Raise<EditFocusRequestEvent, EditFocusRequestEventArgs>(new EditFocusRequestEventArgs(editReference,
-                PanelPlacement.None, filter, arg.AutoPlay));
+                arg.PreferredPlacement, filter, arg.AutoPlay));
         }
         else
         {
