@@ -85,7 +85,11 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         // PlaylistPanel.2.axaml's), and text boxes to edit them, read-only where the row says so.
         var durationWithZeros = new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DefaultValue = Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter.DefaultValueType.Zeros };
         var duration = new Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter { DefaultValue = Pelberia.Editor.View.ValueConverters.TimeSpanToStringConverter.DefaultValueType.Empty };
-        Resources["ChatCellTemplate"] = TextCellTemplate("LastMessageText", null);
+        // The chat cell is the clip's new-message button (its compose flyout) and last message, with
+        // the converters Playlist.Panel.axaml declares for it.
+        Resources["BoolToFontStyleConverter"] = new Pelberia.Themes.Avalonia.ValueConverters.BoolToFontStyleConverter { FalseValue = global::Avalonia.Media.FontStyle.Normal, TrueValue = global::Avalonia.Media.FontStyle.Italic };
+        Resources["MessageStatsToGeometryConverter"] = new Pelberia.Editor.View.Converters.MessageStatsToGeometryConverter();
+        Resources["ChatCellTemplate"] = CodeDataTemplate.Of<CustomerClipRowBaseViewModel>(BuildNewMessageButton);
         Resources["TextOverlayCellTemplate"] = TextCellTemplate("SimpleTextOverlay", null);
         Resources["TextOverlayEditingCellTemplate"] = EditingCellTemplate("IsSlide");
         Resources["DurationCellTemplate"] = TextCellTemplate("Duration", durationWithZeros);

@@ -1,7 +1,10 @@
 using System;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Primitives.PopupPositioning;
+using Avalonia.Controls.Shapes;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
@@ -28,15 +31,15 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         {
             Name = "MessageText",
             [Grid.ColumnProperty] = 1,
-            [!TextBlock.FontStyleProperty] = new Binding("MessageStats.ProcessedCount.TemplateCount")
+            [!TextBlock.FontStyleProperty] = new Binding("ClipMessageStats.LastMessage.IsSystemMessage")
             {
                 Converter = (IValueConverter?)this.FindResource("BoolToFontStyleConverter"),
             },
-            [!TextBlock.TextProperty] = new Binding("NewMessageButtonText"),
+            [!TextBlock.TextProperty] = new Binding("LastMessageText"),
         };
 
         // The command and tooltip come from the panel's DataContext, but the icon comes from the
-        // row's MessageStats. The icon colour follows the caption's Foreground, so both change
+        // row's ClipMessageStats. The icon colour follows the caption's Foreground, so both change
         // together with the caption style.
         var button = new ImageButton
         {
@@ -46,7 +49,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
             VerticalAlignment = VerticalAlignment.Center,
             [!Button.CommandProperty] = new Binding("DataContext.OpenMessagingUnavailableCommand") { Source = this },
             Cursor = new Cursor(StandardCursorType.Hand),
-            [!ImageButton.DataProperty] = new Binding("MessageStats")
+            [!ImageButton.DataProperty] = new Binding("ClipMessageStats")
             {
                 Converter = (IValueConverter?)this.FindResource("MessageStatsToGeometryConverter"),
             },
@@ -57,9 +60,9 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
             [!ToolTip.TipProperty] = new Binding("DataContext.ToolTipProvider.NewMessage") { Source = this },
         };
 
-        // The flyout reports its open state into the row's IsOpen one way only, so setting IsOpen
-        // in the view model never opens or closes it. Placement is Custom, so the panel's
-        // CustomerMessagingPlacementCallback decides where it appears.
+        // The flyout reports its open state into the row's IsMessageFlyoutOpenIndication one way
+        // only, so setting it in the view model never opens or closes it. Placement is Custom, so
+        // the panel's CustomerMessagingPlacementCallback decides where it appears.
         button.Flyout = new Flyout
         {
             [!PopupFlyoutBase.CustomPopupPlacementCallbackProperty] = new Binding("CustomerMessagingPlacementCallback") { Source = this },
@@ -68,21 +71,21 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
                 "RoundFlyoutStyle",
                 "FlyoutP9BackgroundStyle"
             },
-            [!FlyoutBase.IsOpenProperty] = new Binding("DataContext.IsOpen") { Source = button, Mode = BindingMode.OneWayToSource },
+            [!FlyoutBase.IsOpenProperty] = new Binding("DataContext.IsMessageFlyoutOpenIndication") { Source = button, Mode = BindingMode.OneWayToSource },
             OverlayDismissEventPassThrough = true,
             Placement = PlacementMode.Custom,
             Content = new ComposeNewMessageControl
             {
-                [!DataContextProperty] = new Binding("DataContext.EventType") { Source = button },
+                [!DataContextProperty] = new Binding("DataContext.ComposeNewMessageViewModel") { Source = button },
                 Width = 400,
             },
         };
 
-        // The behavior reads the row's OpenMessagingAction so the flyout can be opened from the
+        // The behavior reads the row's MessageFlyoutOpenNotifier so the flyout can be opened from the
         // view model, not only by a click.
         Interaction.GetBehaviors(button).Add(new FlyoutOpenBehavior
         {
-            [!FlyoutOpenBehavior.FlyoutOpenNotifierProperty] = new Binding("DataContext.OpenMessagingAction") { Source = button, Mode = BindingMode.OneWay },
+            [!FlyoutOpenBehavior.FlyoutOpenNotifierProperty] = new Binding("DataContext.MessageFlyoutOpenNotifier") { Source = button, Mode = BindingMode.OneWay },
         });
 
         // The button takes column 0 by default, and the caption fills the rest of the row.
@@ -96,6 +99,13 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
             },
         };
     }
+
+    // The compose flyout opens under its button, towards the grid's right.
+    public CustomPopupPlacementCallback CustomerMessagingPlacementCallback => parameters =>
+    {
+        parameters.Anchor = PopupAnchor.BottomLeft;
+        parameters.Gravity = PopupGravity.BottomRight;
+    };
 
     private ControlTheme BuildToggleButtonTheme()
     {
@@ -116,4 +126,30 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
             },
         };
     }
+
+    // The row group's expander button (PlaylistPanel.3.axaml's DataGridRowGroupExpanderButtonTheme):
+    // the chevron and the group's header.
+    private static Control BuildToggleButtonTemplate() => new Grid
+    {
+        Background = Brushes.Transparent,
+        ColumnDefinitions = new ColumnDefinitions("20,*"),
+        Children =
+        {
+            new Path
+            {
+                Width = 8, Height = 8, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center,
+                Data = Geometry.Parse("M2.25,1 L5.75,4 2.25,7"), Fill = Brushes.Transparent, Stretch = Stretch.None,
+                [!Shape.StrokeProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty),
+                StrokeJoin = PenLineJoin.Round, StrokeLineCap = PenLineCap.Round, StrokeThickness = 1,
+            },
+            new ContentPresenter
+            {
+                Name = "PART_ContentPresenter", [Grid.ColumnProperty] = 1,
+                HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Center,
+                [!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty),
+                [!ContentPresenter.ContentTemplateProperty] = new TemplateBinding(ContentControl.ContentTemplateProperty),
+                [!ContentPresenter.ForegroundProperty] = new TemplateBinding(TemplatedControl.ForegroundProperty),
+            },
+        },
+    };
 }

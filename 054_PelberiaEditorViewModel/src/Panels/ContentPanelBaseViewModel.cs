@@ -588,6 +588,8 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
 
     public IDelegateCommand OpenMessagingUnavailableCommand { get; }
 
+    public Pelberia.Editor.Services.Interfaces.IAppActionToolTipProvider ToolTipProvider => AppBroker.AppActionToolTipProvider;
+
     public HotKey? AddTitleSlideHotKey => AppBroker.AppActionService.TryGetHotkeyForAppAction(ActionKeys.AddSlide);
 
     /// <summary>

@@ -653,6 +653,73 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The chat cell of an open edit's playlist row is the clip's new-message button: pressed, its box sends the message
+    // typed to the clip's chat thread on the servers.
+    [AvaloniaFact]
+    public void A_playlist_rows_new_message_button_sends_to_the_clips_thread()
+    {
+        using var editor = SignedInWithClip();
+        var compose = OpenClipChat(editor);
+
+        compose.MessageEditor.CurrentMessage = "Box out";
+        compose.MessageEditor.SendMessageCommand.Execute().Subscribe();
+
+        var calls = editor.Server.Calls;
+        var sent = RunUntil(() => { lock (calls) return calls.SelectMany(c => c.Args).OfType<ChatMessage>().FirstOrDefault(m => m.Text == "Box out"); });
+        Assert.Equal(("edit1", "clip1"), (sent?.EditId, sent?.ClipId));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A message deleted from a clip's chat leaves its thread (the data layer reports the delete by the message's id alone).
+    [AvaloniaFact]
+    public void A_message_deleted_from_a_clips_chat_leaves_its_thread()
+    {
+        using var editor = SignedInWithClip();
+        var compose = OpenClipChat(editor);
+        var message = RunUntil(() => compose.SelectedMessages.Messages.FirstOrDefault(m => m.Text == "Nice cut"))!;
+
+        compose.SelectedMessages.DeleteMessageCommand.Execute(message).Subscribe();
+
+        Assert.NotNull(RunUntil(() => compose.SelectedMessages.Messages.Count == 0 ? compose : null));
+        Assert.Empty(editor.Errors);
+    }
+
+    private static SignedInEditor SignedInWithClip()
+    {
+        var editor = new SignedInEditor(signIn: false);
+        editor.Server.Grant("clip_messaging");
+        editor.Server.Keep(new ChatMessage { Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, Owner = new global::LanvaLix.OwnerRef { Id = "user" } });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartOut = 1000 } },
+            Tags = []
+        }], 1) });
+        return editor;
+    }
+
+    // Opens Practice reel and presses its clip's new-message button in the playlist's chat column.
+    private static Pelberia.Editor.ViewModel.Messages.ComposeNewMessageViewModel OpenClipChat(SignedInEditor editor)
+    {
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel && g.GetVisualDescendants().OfType<DataGridRow>().Any()))!;
+        playlist.ScrollIntoView(((PlaylistPanelViewModel)playlist.DataContext!).ItemsProxy.OfType<object>().First(), playlist.Columns.Single(c => c.Header as string == "Chat"));
+        var button = RunUntil(() => playlist.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>()
+            .FirstOrDefault(b => b.Flyout != null && b.IsEffectivelyVisible && b.Bounds.Width > 0))!;
+        // The first press picks the row, the second opens the row's message box.
+        Click(editor, button);
+        Click(editor, button);
+        var flyout = (Flyout)button.Flyout!;
+        Assert.True(flyout.IsOpen);
+        return RunUntil(() => ((Control)flyout.Content!).DataContext as Pelberia.Editor.ViewModel.Messages.ComposeNewMessageViewModel)!;
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

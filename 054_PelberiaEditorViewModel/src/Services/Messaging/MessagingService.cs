@@ -46,8 +46,9 @@ public class MessagingService : IMessagingService, IDisposable
             .Subscribe(changes => Rebuild(changes.Select(c => KeyOf(c.Current)).Distinct().ToArray()))
             .DisposeWith(_disposables);
 
+        // A deleted message is reported carrying only its id: it leaves the cache.
         _dataAggregator.ChatMessageChanges?
-            .Subscribe(m => _messages.AddOrUpdate(m))
+            .Subscribe(m => { if (m.EditId == null) _messages.RemoveKey(m.Id); else _messages.AddOrUpdate(m); })
             .DisposeWith(_disposables);
 
         Load().Forget();
