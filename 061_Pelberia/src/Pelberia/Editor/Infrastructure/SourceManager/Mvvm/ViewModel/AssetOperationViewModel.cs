@@ -27,6 +27,7 @@ public sealed class AssetOperationViewModel : ReactiveObject, IDisposable
         _reactiveJob = new ReactiveMediaSyncJob(job);
         _progress = _reactiveJob.Progress.ToProperty(this, x => x.Progress);
         _state = _reactiveJob.State.ToProperty(this, x => x.State);
+        this.WhenAnyValue(x => x.State).Subscribe(_ => this.RaisePropertyChanged(nameof(IsProcessing))).DisposeWith(_disposables);
 
         StopCommand = ReactiveCommand.CreateFromTask(() => job is LocalCaptureIngestionJob && liveCapture != null
             ? liveCapture.StopLiveCapture(asset.AssetId)
@@ -54,6 +55,9 @@ public sealed class AssetOperationViewModel : ReactiveObject, IDisposable
     public int Progress => _progress.Value;
 
     public MediaSyncJobState State => _state.Value;
+
+    /// <summary>The asset list shows a job's row while it is waiting or running.</summary>
+    public bool IsProcessing => State is MediaSyncJobState.Pending or MediaSyncJobState.InProgress or MediaSyncJobState.Pausing or MediaSyncJobState.Finalizing;
 
     /// <summary>An upload shows its progress; a capture or any other job its spinner.</summary>
     public bool IsUploading => Job is UploadHyperMediaSyncJob;
