@@ -653,6 +653,42 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The player's full screen fills the window with the docked player: the menu and the other panes hide
+    // until Full screen is pressed again.
+    [AvaloniaFact]
+    public void The_players_full_screen_fills_the_window_with_the_player_until_it_is_pressed_again()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.Bounds.Width > 0 && r.DataContext is CustomerClipRowBaseViewModel))!;
+        var cell = slide.TranslatePoint(new Point(10, slide.Bounds.Height / 2), editor.Window)!.Value;
+        editor.Window.MouseDown(cell, MouseButton.Left);
+        editor.Window.MouseUp(cell, MouseButton.Left);
+        editor.Window.MouseDown(cell, MouseButton.Left);
+        editor.Window.MouseUp(cell, MouseButton.Left);
+        var fullScreen = editor.Window.GetVisualDescendants().OfType<Button>().Single(b => b.Content as string == "Full screen");
+        var player = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Media.MediaPlayerHost>().Single();
+        var menu = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.MainMenu>().Single();
+        var content = (Visual)editor.Window.Content!;
+
+        Click(editor, RunUntil(() => fullScreen.IsEffectivelyEnabled ? fullScreen : null)!);
+        Assert.NotNull(RunUntil(() => player.Bounds.Size == content.Bounds.Size ? player : null));
+        Assert.False(menu.IsVisible);
+        Assert.Equal(WindowState.FullScreen, editor.Window.WindowState);
+
+        Click(editor, fullScreen);
+        Assert.NotNull(RunUntil(() => menu.IsVisible && player.Bounds.Width < content.Bounds.Width ? player : null));
+        Assert.True(editor.Text("Practice reel")!.IsEffectivelyVisible);
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

@@ -31,6 +31,7 @@ namespace Pelberia.Editor.Avalonia.Views
                 var topRightContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "TopRightContent");
                 var bottomLeftContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "BottomLeftContent");
                 var bottomRightContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "BottomRightContent");
+                var bottomContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "BottomContent");
 
                 // An empty split pane collapses its area, so a group that turns invisible frees
                 // its space. WhenAnyValue emits the current value at once, which sets the starting
@@ -57,6 +58,13 @@ namespace Pelberia.Editor.Avalonia.Views
                     .Subscribe(isVisible =>
                     {
                         bottomRightContent.IsEmpty = !isVisible;
+                    });
+
+                // The bottom areas' row collapses while both of its groups are hidden.
+                viewModel.WhenAnyValue(x => x.BottomLeftPanelGroup.IsVisible, x => x.BottomRightPanelGroup.IsVisible)
+                    .Subscribe(visible =>
+                    {
+                        bottomContent.IsEmpty = !visible.Item1 && !visible.Item2;
                     });
             }
 
