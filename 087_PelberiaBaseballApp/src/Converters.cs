@@ -1098,13 +1098,12 @@ public static partial class Converters
 
 	/// <remarks>
 	/// 0: PitchType
-	/// 1: Speed
-	/// 2: Modifier
+	/// 1: Modifier
 	/// </remarks>
-	public static IMultiValueConverter PitchTypeWithModifierName { get; } = new FuncMultiValueConverter<object, string>(l =>
+	public static IMultiValueConverter PitchTypeWithModifierName { get; } = new FuncMultiValueConverter<Enum, string>(l =>
 																	{
 																		var t = l.ToList();
-																		return $"{((PitchType)t[0]).LocalizeByTemplate()} / {((PitchResultModifier)t[2]).LocalizeByTemplate()}";
+																		return $"{((PitchType)t[0]).LocalizeByTemplate()} / {((PitchResultModifier)t[1]).LocalizeByTemplate()}";
 																	});
 
 	/// <summary>

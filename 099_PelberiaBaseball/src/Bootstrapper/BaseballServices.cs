@@ -205,7 +205,10 @@ internal static class BaseballServices
         {
             foreach (var contract in view.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IViewFor<>)))
             {
-                container.Register(contract, view);
+                // Made by its own constructor: the container would fill its ViewModel property with
+                // a second view model of its own, which would go on answering the screen's messages.
+                container.Register(new ServiceRegistration { ServiceType = contract, ImplementingType = view, ServiceName = "",
+                    FactoryExpression = new Func<IServiceFactory, object>(_ => Activator.CreateInstance(view)!) });
             }
         }
 

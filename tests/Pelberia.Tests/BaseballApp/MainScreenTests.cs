@@ -256,6 +256,25 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(view.IsEffectivelyVisible);
     });
 
+    // The line score's toggle of a half inning shows its at-bats beside those of the halves
+    // already shown (the game screen's view is made without a view model of its own, which
+    // answered the toggles with an empty list).
+    [AvaloniaFact]
+    public Task A_half_innings_toggle_shows_its_at_bats() => SignedIn(async (window, main, router) =>
+    {
+        await Pick(window, router, "SingleGameButton");
+        var game = Assert.IsType<GameViewModel>(main.CurrentViewModel);
+        var model = new Pelberia.Baseball.Model.Games.Game();
+        model.AddInning().Top.AddAtBat();
+        model.AddInning().Top.AddAtBat();
+        game.Model = model;
+        await Until(() => game.AtBats.Model?.Count == 1);
+
+        game.GameInnings.Model[1].IsTopSelected = true;
+        await Until(() => game.AtBats.Model?.Count == 2);
+        Assert.Equal(2, game.AtBats.Model?.Count);
+    });
+
     // The game screen's chooser has its view model: it offers the data sources and picks one; its
     // league list (a drop-down with the chooser's max-height default) opens as high as a drop-down's list.
     [AvaloniaFact]

@@ -65,4 +65,15 @@ public class AtBatPitchListTests
         Assert.StartsWith("Fastball", text.Text);
         window.Close();
     }
+
+    // The Pictures layout's pitch row names the pitch's type and result modifier (the two values
+    // its markup binds); a value not there yet leaves the text unset instead of stopping the program.
+    [Fact]
+    public void A_pictures_layout_row_names_the_pitch_type_and_modifier()
+    {
+        var names = Converters.PitchTypeWithModifierName;
+
+        Assert.StartsWith("Fastball", (string)names.Convert(new object?[] { PitchType.Fastball, Pelberia.Baseball.Model.Games.PitchResultModifier.None }, typeof(string), null, CultureInfo.InvariantCulture)!);
+        Assert.Same(Avalonia.AvaloniaProperty.UnsetValue, names.Convert(new object?[] { Avalonia.AvaloniaProperty.UnsetValue, Pelberia.Baseball.Model.Games.PitchResultModifier.None }, typeof(string), null, CultureInfo.InvariantCulture));
+    }
 }
