@@ -18,4 +18,8 @@ public class BaseballResourcesTests
         SharedResourcesManager.HandAbbr = HandAbbr.ResourceManager;
         Assert.Equal("L", Hand.Left.GetAbbreviation());
     }
+
+    // The busy text a play's video view shows while it opens (it threw, closing the program).
+    [Fact]
+    public void The_controls_resources_find_the_busy_text() => Assert.Equal("Please wait", Pelberia.Controls.Resources.Resources.PleaseWait);
 }
