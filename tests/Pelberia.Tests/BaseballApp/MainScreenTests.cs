@@ -619,4 +619,30 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal(Avalonia.Media.Colors.White, Assert.IsAssignableFrom<Avalonia.Media.ISolidColorBrush>(row.Foreground).Color);
         window.Close();
     });
+
+    // A play's video view answers its Edit in Editor with the Editor's download where no Editor is
+    // installed (the view showed nothing).
+    [AvaloniaFact]
+    public Task The_video_views_edit_in_editor_offers_the_download() => program.Run(async desktop =>
+    {
+        program.EditorInstalled = false;
+        try
+        {
+            using var viewModel = App.GetInstance<MultiAngleVideoViewModel>();
+            var view = new MultiAngleVideoView { ViewModel = viewModel };
+            var window = new Window { Content = view, Width = 1200, Height = 800 };
+            window.Show();
+            var prompt = view.FindControl<Pelberia.Controls.OverlayControl>("editorDownloadOverlay")!;
+
+            viewModel.SendToNetEditorCommand.Execute("CF");
+            await Until(() => prompt.IsEffectivelyVisible);
+
+            Assert.True(prompt.IsEffectivelyVisible);
+            window.Close();
+        }
+        finally
+        {
+            program.EditorInstalled = true;
+        }
+    });
 }
