@@ -44,4 +44,40 @@ public class GamePickTests
         Assert.Equal("T3", new UsaLocalizationService().GetInningHalf(Pelberia.Baseball.Model.Games.InningHalfKind.Top, 3));
         Assert.Equal("B3", new UsaLocalizationService().GetInningHalf(Pelberia.Baseball.Model.Games.InningHalfKind.Bottom, 3));
     }
+
+    // The game chooser's Refresh reloads the leagues and puts back the picked league, season and
+    // team (the refresh dropped the season and team, leaving their lists empty).
+    [Avalonia.Headless.XUnit.AvaloniaFact]
+    public async Task RefreshKeepsThePickedSeasonAndTeam()
+    {
+        var league = new Pelberia.Baseball.Model.Games.League(new EntityId("l", 1), "College", "C");
+        var season = new Pelberia.Baseball.Model.Games.Season(new EntityId("s", 1), "2025", league);
+        var team = new Pelberia.Baseball.Model.Games.Team(new EntityId("t", 1), "Northfield College", "Northfield", "NFC");
+        var sport = Answers.Of<ISportDataService>(("GetScopedLeagues", _ => Task.FromResult<IEnumerable<Pelberia.Baseball.Model.Games.League>>([league])),
+            ("GetScopedSeasons", _ => Task.FromResult<IEnumerable<Pelberia.Baseball.Model.Games.Season>>([season])),
+            ("GetScopedTeamsBySeason", _ => Task.FromResult<IEnumerable<Pelberia.Baseball.Model.Games.Team>>([team])));
+        var games = Answers.Of<IGamesDataService>(("SearchGames", _ => Task.FromResult<IEnumerable<Pelberia.Baseball.Model.Games.Game>>([])));
+        var chooser = new Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel(Answers.Of<IDataService>(("get_Sport", _ => sport), ("get_Games", _ => games)),
+            new UsaLocalizationService(), new MessageBusGameStateProvider(new ReactiveUI.MessageBus()), Pelberia.Tests.Baseball.FakeOf.Create<IConfigurationProvider>(),
+            System.Reflection.DispatchProxy.Create<Pelberia.Baseball.App.IApplicationStateProvider, Pelberia.Tests.BaseballViewModels.SavedReportsTests.SignedIn>(),
+            Pelberia.Tests.Baseball.FakeOf.Create<Pelberia.Baseball.Core.Services.Telemetry.ISingleGameTelemetry>());
+        async Task Until(Func<bool> done) { for (var i = 0; i < 80 && !done(); i++) { Avalonia.Threading.Dispatcher.UIThread.RunJobs(); await Task.Delay(25); } }
+        await chooser.InitializeAsync();
+        await Until(() => chooser.Leagues.Any());
+        chooser.Leagues.Selected = league;
+        await Until(() => chooser.Seasons.Any());
+        chooser.Seasons.Selected = season;
+        await Until(() => chooser.Teams.Any());
+        chooser.Teams.Selected = team;
+        await Until(() => !chooser.LoadingGames);
+        await Task.Delay(300);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+
+        chooser.RefreshCommand.Execute(null);
+        await Until(() => chooser.Teams.Selected != null);
+
+        Assert.Same(league, chooser.Leagues.Selected);
+        Assert.Same(season, chooser.Seasons.Selected);
+        Assert.Same(team, chooser.Teams.Selected);
+    }
 }

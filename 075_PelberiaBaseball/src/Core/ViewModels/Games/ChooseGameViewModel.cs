@@ -166,7 +166,11 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
                 // Bumping the token changes the league reload hash even when the source is
                 // unchanged, so refresh forces a real reload instead of a cached result.
                 _loadLeagueTokenId++;
+                // As on a source switch, the flag keeps the cascade from dropping the remembered
+                // season and team, which the reload restores under the league.
+                _isDatasourceChanging = true;
                 ClearSelections();
+                _isDatasourceChanging = false;
 
                 var loadContext = Leagues;
                 await loadContext.Load();
