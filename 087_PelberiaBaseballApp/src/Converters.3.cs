@@ -12,6 +12,7 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame.VisualFilters;
+using Pelberia.Baseball.Model.DatePanel;
 using Pelberia.Baseball.Model.Practice;
 using System;
 using System.Globalization;
@@ -90,7 +91,7 @@ public static partial class Converters
 	/// </summary>
 	public static readonly IValueConverter PickoffAttemptsOptionName = new FuncValueConverter<object, PickoffAttemptsOption>((object v) => (v is PickoffAttemptType) ? ((PickoffAttemptType)v).ToOption() : PickoffAttemptsOption.Unknown);
 
-	public static readonly IValueConverter ReportPitchTypeName = new FuncValueConverter<PitchType, string>((PitchType value) => Localization.Localize(value, noneAsAll: false));
+	public static readonly IValueConverter ReportPitchTypeName = new FuncValueConverter<ReportPitchType, string>((ReportPitchType value) => new ConverterMethods().FormatReportPitchType(value));
 
 	public class FuncParamValueConverter<TIn, TIn1, TOut> : IValueConverter
 	{

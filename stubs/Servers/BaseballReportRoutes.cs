@@ -316,7 +316,9 @@ public static class BaseballReportRoutes
     {
         ["eventboxscore"] = new[] { "Trajectory", "Type" },
         ["pitchboxscore"] = new[] { "Kind" },
+        ["platediscipline"] = new[] { "Kind" },
         ["fielding"] = new[] { "HardSoft", "FieldingType", "FieldingExtraEffort", "FieldingDirections" },
+        ["baserunning"] = new[] { "BaseType", "StealType", "RunnerHold", "TagAttempt" },
     };
 
     private static readonly string[] Swings = { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" };

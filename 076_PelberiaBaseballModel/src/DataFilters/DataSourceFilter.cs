@@ -56,7 +56,8 @@ public sealed class DataSourceFilter : EditableFilterFacetGroup<IMultiGameAtBatE
 
     public override IFilterFacetGroupState<IMultiGameAtBatEvent> GetState() => new DataSourceFilterState(DataSourceType);
 
-    public void Reset() => DataSourceType = DataSourceType.Unknown;
+    /// <summary>The source is the screen's own (nothing offers another there): a reset of all filters keeps it.</summary>
+    public void Reset() { }
 
     public void SaveSelectionState(DataFilterSelectionState selectionState) => selectionState.DataSourceType = DataSourceType;
 

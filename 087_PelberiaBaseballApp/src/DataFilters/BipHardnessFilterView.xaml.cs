@@ -24,8 +24,8 @@ namespace Pelberia.Baseball.App.DataFilters
         /// <summary>
         /// Converter that builds the display name of a BIP hardness facet.
         /// </summary>
-        public static IValueConverter BipHardnessName { get; } = new FuncValueConverter<string, string>(
-            o => string.IsNullOrEmpty(o) ? DataFilter.BipHardness : DataFilter.BipHardness + ": " + o);
+        public static IValueConverter BipHardnessName { get; } = new FuncValueConverter<object, string>(
+            o => string.IsNullOrEmpty(o?.ToString()) ? DataFilter.BipHardness : DataFilter.BipHardness + ": " + o);
 
         /// <summary>
         ///     Initializes generated portions of Xaml.

@@ -148,4 +148,15 @@ public class DataFilterTests
         Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.Bullpen, types.ShortSummary);
         Assert.Equal(new[] { true, false }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
     }
+
+    [Fact]
+    public void ResettingAllFiltersKeepsTheScreensDataSource()
+    {
+        // Reset all filters loads the screen's charts again, asked for from the screen's source.
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        dataFilter.Reset();
+
+        Assert.Equal(DataSourceType.Server, dataFilter.DataSourceType);
+        Assert.Equal(global::LanvaLix.Source.Baseball, dataFilter.DataSourceType.ToSynergyClient());
+    }
 }
