@@ -45,6 +45,9 @@ public static class BaseballReportRoutes
 
     private static readonly string[] HardSofts = { "None", "Hard", "Soft", "VeryHard", "Medium", "VerySoft" };
 
+    // The hands by their database codes, as the left-right filter and splits ask for them.
+    private static readonly string[] Hands = { "Right", "Left", "Switch" };
+
     private static readonly string[] Positions =
     {
         "Batter", "Pitcher", "Catcher", "FirstBase", "SecondBase", "ThirdBase", "ShortStop", "LeftField", "CenterField", "RightField",
@@ -317,6 +320,7 @@ public static class BaseballReportRoutes
         ["eventboxscore"] = new[] { "Trajectory", "Type" },
         ["pitchboxscore"] = new[] { "Kind" },
         ["platediscipline"] = new[] { "Kind" },
+        ["summary"] = new[] { "Kind" },
         ["fielding"] = new[] { "HardSoft", "FieldingType", "FieldingExtraEffort", "FieldingDirections" },
         ["baserunning"] = new[] { "BaseType", "StealType", "RunnerHold", "TagAttempt" },
     };
@@ -660,8 +664,8 @@ public static class BaseballReportRoutes
             ["season"] = game?["Season"]?["Id"],
             ["competition"] = game?["Competition"]?["Id"],
             ["date"] = game?["Date"],
-            ["batterstand"] = e["Batter"]?["Bats"],
-            ["pitcherthrows"] = pitcher?["Throws"],
+            ["batterstand"] = Both(Hands, e["Batter"]?["Bats"]),
+            ["pitcherthrows"] = Both(Hands, pitcher?["Throws"] ?? store.Find("players", (string)pitcher?["Id"] ?? "")?["Throws"]),
             ["batterorder"] = e["Batter"]?["BattingOrder"],
             ["batterposition"] = Both(Positions, e["Batter"]?["Position"]),
             ["atbattype"] = Both(PlateAppearanceResults, e["PlateAppearanceResult"]),
