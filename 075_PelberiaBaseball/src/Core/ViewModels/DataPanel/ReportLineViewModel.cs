@@ -62,7 +62,7 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
     public bool IsRow => (Model.MyResultType == MajorRowAndSubRow.None)
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRow)
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRowHidden)
-                         | (Model.MyResultType == MajorRowAndSubRow.MajorRowHidden);
+                         | (Model.MyResultType == MajorRowAndSubRow.Total);
     public bool IsFirstSubRow => (Model.MyResultType == MajorRowAndSubRow.FirstSubRow);
     public bool IsSecondSubRow => (Model.MyResultType == MajorRowAndSubRow.SecondSubRow);
     public bool IsEmpty => Model.IsEmpty;
