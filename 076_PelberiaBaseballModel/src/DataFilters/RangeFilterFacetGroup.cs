@@ -178,8 +178,8 @@ public abstract class RangeFilterFacetGroup<T>
 				foreach (var item in _allFacets)
 				{
 					var facet = (RangeFilterFacet<T>)item;
-					var emptyMin = facet.IsEmptyMinimum(newMin);
-					var emptyMax = facet.IsEmptyMaximum(newMax);
+					var emptyMin = facet.IsEmptyMinimum();
+					var emptyMax = facet.IsEmptyMaximum();
 					// The new bounds are captured now, but the facets are only clamped when the
 					// disposer is disposed, after the group's Minimum, Maximum and Average have
 					// been updated.

@@ -150,13 +150,17 @@ public class DataFilterTests
     }
 
     [Fact]
-    public void ResettingAllFiltersKeepsTheScreensDataSource()
+    public void ResettingAllFiltersKeepsTheScreensDataSourceAndLeavesItsRangesUnchosen()
     {
-        // Reset all filters loads the screen's charts again, asked for from the screen's source.
+        // Reset all filters loads the screen's charts again, asked for from the screen's source,
+        // and its ranges stay unchosen over the events that come next, wherever they lie.
         var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        dataFilter.PitchCountFilter.CreateFacets(new[] { Pitch(10), Pitch(50) }, true);
         dataFilter.Reset();
+        dataFilter.PitchCountFilter.CreateFacets(new[] { Pitch(60), Pitch(120) }, true);
 
         Assert.Equal(DataSourceType.Server, dataFilter.DataSourceType);
         Assert.Equal(global::LanvaLix.Source.Baseball, dataFilter.DataSourceType.ToSynergyClient());
+        Assert.True(dataFilter.PitchCountFilter.IsEmpty);
     }
 }
