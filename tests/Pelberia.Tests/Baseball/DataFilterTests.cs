@@ -148,4 +148,19 @@ public class DataFilterTests
         Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.Bullpen, types.ShortSummary);
         Assert.Equal(new[] { true, false }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
     }
+
+    [Fact]
+    public void ResettingAllFiltersKeepsTheScreensDataSourceAndLeavesItsRangesUnchosen()
+    {
+        // Reset all filters loads the screen's charts again, asked for from the screen's source,
+        // and its ranges stay unchosen over the events that come next, wherever they lie.
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        dataFilter.PitchCountFilter.CreateFacets(new[] { Pitch(10), Pitch(50) }, true);
+        dataFilter.Reset();
+        dataFilter.PitchCountFilter.CreateFacets(new[] { Pitch(60), Pitch(120) }, true);
+
+        Assert.Equal(DataSourceType.Server, dataFilter.DataSourceType);
+        Assert.Equal(global::LanvaLix.Source.Baseball, dataFilter.DataSourceType.ToSynergyClient());
+        Assert.True(dataFilter.PitchCountFilter.IsEmpty);
+    }
 }
