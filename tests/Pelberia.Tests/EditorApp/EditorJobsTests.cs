@@ -687,6 +687,25 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The Custom Edits folder pane's New Folder names a folder under the picked one, which is stored with that parent
+    // (it was stored without one, so it came back at the top after the next load).
+    [AvaloniaFact]
+    public void New_folder_stores_the_folder_under_the_picked_folder()
+    {
+        using var editor = SignedIn();
+        var folders = ((MainWindowViewModel)editor.Window.DataContext!).CustomEditsPanel.EditsFolders;
+        folders.SelectedFolder = RunUntil(() => folders.GetFolder("folder1"));
+
+        folders.AddNewFolderCommand!.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<EnterFolderNameDialogViewModel>().FirstOrDefault())!;
+        dialog.Name = "Opponents";
+        dialog.AcceptCommand.Execute(null);
+
+        var added = RunUntil(() => folders.GetFolder("folder1")!.Folders.FirstOrDefault(f => f.Name == "Opponents"));
+        Assert.Equal("folder1", ((Pelberia.Data.EditorFolderState)added!.Model.FolderState).Data.ParentFolder?.Id);
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

@@ -68,7 +68,8 @@ namespace Pelberia.Editor.ViewModel.Panels.Folders
             {
                 Title = name,
                 ContentType = contentType,
-                Order = GetNextOrder(parentId)
+                Order = GetNextOrder(parentId),
+                ParentFolder = DocumentRefFactory.CreateOrDefault(GetModelFolderId(parentId))
             };
             var editorFolderState = editorFolder.GetNewState();
             // The document is created in the data layer before AddFolder puts it into the cache.
