@@ -416,6 +416,7 @@ public class LiveCaptureService : ILiveCaptureService
         await assetViewModel.Process(AssetProcessingState.ScheduledImport, async () =>
         {
             var mp4Ingestion = new Mp4IngestionJob(asset.AssetId, asset.Name, sourceFilePath, videoOnly: videoOnly, isTransmux: isTransmux);
+            var ingestionJob = mp4Ingestion;
             mp4Ingestion.OnStateChanged += OnMp4IngestionStateChanged;
 
             // Unhooks itself on the first state other than Pausing or Finalizing. The null check
@@ -438,12 +439,12 @@ public class LiveCaptureService : ILiveCaptureService
             }
 
 
-            // The upload job is built from mp4Ingestion even if RegisterJob returned false. If the
-            // job already reached a terminal state, the variable may be null by this point.
+            // The upload job is built from the ingestion job even if RegisterJob returned false (the
+            // handler above clears mp4Ingestion as soon as the job is queued).
             if (asset.Upload)
             {
                 var uploadJob = 
-                    new UploadLiveAssetJob(asset.AssetId, asset.Name, mp4Ingestion, new TelemetryVideoMetadata());
+                    new UploadLiveAssetJob(asset.AssetId, asset.Name, ingestionJob, new TelemetryVideoMetadata());
                 if (_mediaSyncService.RegisterJob(uploadJob))
                 {
                     await assetViewModel.AddEvent("Live Upload Scheduled ...");
