@@ -38,6 +38,33 @@ public class EditCreationTests
         Assert.Equal("Zone press", pane!.Header.Title);
         Assert.Empty(editor.Errors);
     }
+
+    // Create Edit With Selected Videos (the Video Assets tab's header button) opens a new timeline over the picked videos
+    // as the panel asks for it; its Timeline view lays out without error (the edit was made without segments, which the
+    // view's segment line read).
+    [AvaloniaFact]
+    public void A_timeline_made_with_the_selected_videos_opens_its_timeline_view()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        ((Pelberia.Data.Authentication.LoginTokenSet)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddHours(1);
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var reference = new Pelberia.Editor.Model.TeamSourceEditReference
+        {
+            Title = "Court view", SportId = "basketball", AssetIds = ["asset1"], PlaylistType = new Pelberia.Editor.Model.TeamSourceEditPlaylistType()
+        };
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenEditEvent>()
+            .Publish(new OpenEditEventArgs(reference, new Pelberia.Editor.Model.TeamSourceEditFilterReference("Court view") { AutoPlay = false }, PanelPlacement.BottomLeft));
+
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null);
+        Assert.Equal("Court view", pane!.Header.Title);
+        Assert.NotNull(pane.Edit.Data.Segments);
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Timeline);
+        var until = DateTime.UtcNow.AddSeconds(3);
+        RunUntil(() => DateTime.UtcNow > until || editor.Errors.Count > 0 ? editor : null);
+        Assert.Empty(editor.Errors);
+    }
 }
 
 // A live capture from the Vid SDK tool's stand-in camera, started by File > New > Live capture.

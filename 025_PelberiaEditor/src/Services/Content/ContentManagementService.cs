@@ -324,7 +324,8 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             MediaSources = new List<MediaSource>(assetId.Select(id => (MediaSource)(MediaSourceEx)new StreamMediaSource(new HyperAssetLookup()
             {
                 AssetID = id
-            })))
+            }))),
+            Segments = new List<Segment>()
         };
         var edit = new CustomerEditState(newEdit);
         await CreateEdit(edit);
