@@ -222,7 +222,7 @@ public enum PlaybackRateBehaviorMode
     KeepCurrent,
     ForwardDefault,
     BackwardDefault,
-    Previous,
+    Previous = KeepCurrent,
     AdaptToNewContent = Previous,
     AlwaysPlayBackward = BackwardDefault,
     AlwaysPlayForward = ForwardDefault,
