@@ -40,8 +40,8 @@ public class EditCreationTests
     }
 
     // Create Edit With Selected Videos (the Video Assets tab's header button) opens a new timeline over the picked videos
-    // as the panel asks for it; its Timeline view lays out without error (the edit was made without segments, which the
-    // view's segment line read).
+    // as the panel asks for it; its Timeline view lays out without error (the edit was made without segments and
+    // bookmarks, which the view's segment and bookmark lines read).
     [AvaloniaFact]
     public void A_timeline_made_with_the_selected_videos_opens_its_timeline_view()
     {
@@ -60,6 +60,7 @@ public class EditCreationTests
         var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null);
         Assert.Equal("Court view", pane!.Header.Title);
         Assert.NotNull(pane.Edit.Data.Segments);
+        Assert.NotNull(pane.Edit.Data.Bookmarks);
         pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Timeline);
         var until = DateTime.UtcNow.AddSeconds(3);
         RunUntil(() => DateTime.UtcNow > until || editor.Errors.Count > 0 ? editor : null);

@@ -325,7 +325,8 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             {
                 AssetID = id
             }))),
-            Segments = new List<Segment>()
+            Segments = new List<Segment>(),
+            Bookmarks = new List<Bookmark>()
         };
         var edit = new CustomerEditState(newEdit);
         await CreateEdit(edit);
