@@ -324,7 +324,9 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
             MediaSources = new List<MediaSource>(assetId.Select(id => (MediaSource)(MediaSourceEx)new StreamMediaSource(new HyperAssetLookup()
             {
                 AssetID = id
-            })))
+            }))),
+            Segments = new List<Segment>(),
+            Bookmarks = new List<Bookmark>()
         };
         var edit = new CustomerEditState(newEdit);
         await CreateEdit(edit);
