@@ -332,6 +332,64 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Empty(view.GetVisualDescendants().OfType<BullpenView>());
     });
 
+    // The stand-in servers' stored documents of a kind (their Data folder), read as the program reads
+    // their answers (its JSON serializer) and mapped to its data contracts as its data services do.
+    static IEnumerable<T> Stored<TWire, T>(string file, string kind, Func<Newtonsoft.Json.Linq.JToken, bool> where)
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "Servers", "Data", file))) dir = dir.Parent!;
+        var docs = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "Servers", "Data", file)))[kind]!.Where(where);
+        return new Pelberia.Client.Web.Transport.JsonSerializer().Deserialize<List<TWire>>(new Newtonsoft.Json.Linq.JArray(docs).ToString())
+            .Select(d => Pelberia.Baseball.Data.Mapper.DataMapper.Instance.Map<T>(d!)).ToArray();
+    }
+
+    // The stored Jun 20 game (Granite Bay 2, Northfield 2), built as the game screen's data service
+    // builds it, shows its runs in the line score (2 and 2 in the third) and its at-bats score them.
+    [AvaloniaFact]
+    public Task A_stored_games_line_score_shows_its_runs() => SignedIn(async (window, main, router) =>
+    {
+        await Pick(window, router, "SingleGameButton");
+        var game = Assert.IsType<GameViewModel>(main.CurrentViewModel);
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofGame = d => (string?)(d["Game"]?["Id"] ?? d["Id"]) == "g-bb-3";
+
+        game.Model = Pelberia.Baseball.DataBuilders.GameBuilder.LoadGameDetailsEx(null, Pelberia.Baseball.Model.DataSourceType.Pelberia,
+            Stored<global::LanvaLix.Sport.Baseball.BaseballGame, Pelberia.Baseball.DataContracts.Baseball.BatballGame>("baseball.json", "games", ofGame).Single(), null,
+            Pelberia.Baseball.Model.Games.PitchCameraLocation.Left,
+            Stored<global::LanvaLix.Sport.BaseballGamePlayer, Pelberia.Baseball.DataContracts.Sport.BatballGamePlayer>("baseball.json", "baseballgameplayers", ofGame), [],
+            Stored<global::LanvaLix.Baseball.Consolidated.BaseballEventEntity, Pelberia.Baseball.DataContracts.BatballEventEntity>("baseball.json", "baseballevents", ofGame), null);
+        await Until(() => game.GameInnings.Model?.Count == 3);
+
+        Assert.Equal(new[] { 0, 0, 2 }, game.GameInnings.Model!.Select(i => i.Model.Top.Score));
+        Assert.Equal(new[] { 0, 0, 2 }, game.GameInnings.Model!.Select(i => i.Model.Bottom.Score));
+        Assert.All(game.Model.InningHalves, half => Assert.True(half.ScoreMatchesRuns));
+    });
+
+    // The stored batting practice, built as the practice data service builds it, opens on its screen
+    // with the pitches of its first at-bat (thrown by the practice coach).
+    [AvaloniaFact]
+    public Task A_stored_batting_practice_shows_its_pitches() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofSession = d => (string?)(d["Session"]?["Id"] ?? d["Id"]) == "ps-bp-1";
+        var dbSession = Stored<global::LanvaLix.Baseball.Practice.PracticeSession, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession>("baseball-practice.json", "practicesessions", ofSession).Single();
+        var session = Pelberia.Baseball.DataBuilders.ModelBuilder.BuildPracticeSession(dbSession, new Pelberia.Common.TimeZonesProvider());
+        Pelberia.Baseball.DataBuilders.PracticeSessionBuilder.BuildPracticeSessionDetails(session,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeSessionPlayer, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSessionPlayer>("baseball-practice.json", "practicesessionplayers", ofSession),
+            [], [], dbSession,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeEventEntity, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity>("baseball-practice.json", "baseballpracticeevents", ofSession));
+
+        // As View Session hands on the loaded session.
+        practice.Model = session;
+        App.GetInstance<Pelberia.Baseball.Core.Services.IPracticeGameStateProvider>().Game.Send(session);
+        await Until(() => view.GetVisualDescendants().OfType<BattingPracticeView>().Any());
+        var battingPractice = Assert.IsType<BattingPracticeViewModel>(view.GetVisualDescendants().OfType<BattingPracticeView>().Single().DataContext);
+        await Until(() => battingPractice.AtBatDetails.Pitches.Count > 0);
+
+        Assert.Equal(18, session.AtBats.Sum(ab => ab.Pitches.Count));
+        Assert.Equal("Coach", Assert.Single(battingPractice.AtBatDetails.Pitches).Model.PitcherShift.Player.LastName);
+    });
+
     // A label picked from the practice screen's Labels search (its list's pick is the box's selected item) is the
     // screen's label filter; its remove button clears it.
     [AvaloniaFact]
