@@ -710,7 +710,7 @@ public class EditorJobsTests
     {
         using var editor = SignedInWithClip();
         var compose = OpenClipChat(editor);
-        var message = RunUntil(() => compose.SelectedMessages.Messages.FirstOrDefault(m => m.Text == "Nice cut"))!;
+        var message = RunUntil(() => compose.SelectedMessages?.Messages.FirstOrDefault(m => m.Text == "Nice cut"))!;
 
         compose.SelectedMessages.DeleteMessageCommand.Execute(message).Subscribe();
 
@@ -743,15 +743,21 @@ public class EditorJobsTests
         Click(editor, row);
         var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
             .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel && g.GetVisualDescendants().OfType<DataGridRow>().Any()))!;
-        playlist.ScrollIntoView(((PlaylistPanelViewModel)playlist.DataContext!).ItemsProxy.OfType<object>().First(), playlist.Columns.Single(c => c.Header as string == "Chat"));
+        var clip = RunUntil(() => ((PlaylistPanelViewModel)playlist.DataContext!).ItemsProxy.OfType<CustomerClipRowBaseViewModel>().FirstOrDefault(c => c.Id == "clip1"))!;
+        playlist.ScrollIntoView(clip, playlist.Columns.Single(c => c.Header as string == "Chat"));
         var button = RunUntil(() => playlist.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>()
-            .FirstOrDefault(b => b.Flyout != null && b.IsEffectivelyVisible && b.Bounds.Width > 0))!;
-        // The first press picks the row, the second opens the row's message box.
-        Click(editor, button);
-        Click(editor, button);
+            .FirstOrDefault(b => b.Flyout != null && b.IsEffectivelyVisible && b.Bounds.Width > 0 && b.DataContext == clip))!;
+        // The row's message box needs the signed-in user's profile in place (its messages name their senders
+        // among the user's team members); until then the row cannot make it.
+        RunUntil(() => { try { return clip.ComposeNewMessageViewModel; } catch (InvalidOperationException) { return null; } });
+        // A press opens the row's message box (its content is the row's compose view model); on a row not yet picked
+        // the first press may only pick it.
         var flyout = (Flyout)button.Flyout!;
+        Click(editor, button);
+        if (!flyout.IsOpen)
+            Click(editor, button);
         Assert.True(flyout.IsOpen);
-        return RunUntil(() => ((Control)flyout.Content!).DataContext as Pelberia.Editor.ViewModel.Messages.ComposeNewMessageViewModel)!;
+        return clip.ComposeNewMessageViewModel;
     }
 
     // The player's full screen fills the window with the docked player: the menu and the other panes hide
