@@ -13,6 +13,13 @@ namespace Pelberia.Editor.Services
         private readonly IMediaPlaybackService _playbackService;
         private readonly IDispatcher _dispatcher;
 
+        public MediaPlayerStateProvider(IMediaPlaybackService playbackService, IDispatcher dispatcher)
+        {
+            _playbackService = playbackService;
+            _dispatcher = dispatcher;
+            _playbackService.ActivePlayer.Subscribe(OnPlayerChanged);
+        }
+
         private IMediaPlayerControlState _activePlayer;
         protected IMediaPlayerControlState ActivePlayer
         {

@@ -313,6 +313,34 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The control panel's Play/Pause pauses a playing text slide (the player's state reaches the panel), and plays it again.
+    [AvaloniaFact]
+    public void The_control_panels_play_pause_pauses_a_playing_slide_and_plays_it_again()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.ContentTitle = "Zone press";
+        dialog.AcceptCommand.Execute(null);
+        panel.PlayItem(RunUntil(() => panel.ItemsProxy.FirstOrDefault(r => r.Title == "Zone press"))!);
+        var state = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IMediaPlayerStateProvider>();
+        var playPause = editor.Window.GetVisualDescendants().OfType<Button>().Single(b => b.Content as string == "Play/Pause");
+        RunUntil(() => state.IsPlaying ? state : null);
+
+        Click(editor, playPause);
+        Assert.NotNull(RunUntil(() => state.MediaState == Pelberia.Editor.Model.Playback.MediaState.Paused && !state.IsPlaying ? state : null));
+        Click(editor, playPause);
+        Assert.NotNull(RunUntil(() => state.IsPlaying ? state : null));
+        Assert.Empty(editor.Errors);
+    }
+
     // A media clip plays the file stored as its file source (here the servers' copy): its row gives that file's place in the video cache.
     [AvaloniaFact]
     public void A_media_clip_plays_its_file_source_from_the_video_cache()
