@@ -712,7 +712,17 @@ public static partial class Converters
 
 	public static IValueConverter PitchViewTypeToBoolConverter { get; } = new FuncValueConverter<Model.MultiGame.ZoneSprayChartPitchViewType, Model.MultiGame.ZoneSprayChartPitchViewType, bool>((v, flag) => v.HasFlag(flag));
 
-	public static IValueConverter FieldingRowName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => BipQualityAsString(v, FieldingRowGeneral.HardHit));
+	// The views bind the row (FieldingReportResult): a quality row names its quality, a sub-row its type, direction or
+	// extra effort, a major row its section.
+	public static IValueConverter FieldingRowName { get; } = new FuncValueConverter<FieldingReportResult, string>(r => r.BipQuality != FieldingRowGeneral.BIPQuality.Empty ? BipQualityAsString(r.BipQuality, FieldingRowGeneral.HardHit) :
+		r.FieldingTypeRow != FieldingRowGeneral.FieldingTypeRow.None ? ReportRowName(r.FieldingTypeRow) :
+		r.FieldingDirectionRow != FieldingRowGeneral.FieldingDirectionRow.None ? ReportRowName(r.FieldingDirectionRow) :
+		r.FieldingExtraEffortRow != FieldingRowGeneral.FieldingExtraEffortRow.None ? ReportRowName(r.FieldingExtraEffortRow) :
+		(r.FieldingRow == FieldingRowGeneral.FieldingRow.OVERALL ? Overall : r.FieldingRow == FieldingRowGeneral.FieldingRow.FIELDINGTYPE ? global::Pelberia.Baseball.Resources.Core.DataPanel.FieldingType :
+		 r.FieldingRow == FieldingRowGeneral.FieldingRow.FIELDINGDIRECTION ? FieldingDirection : r.FieldingRow == FieldingRowGeneral.FieldingRow.FIELDINGEXTRAEFFORT ? FieldingExtraEffort : string.Empty).ToUpper());
+
+	/// <summary>A report row value's data panel text under its own name, or the name where there is none.</summary>
+	private static string ReportRowName(Enum value) => global::Pelberia.Baseball.Resources.Core.DataPanel.ResourceManager.GetString(value.ToString(), global::Pelberia.Baseball.Resources.Core.DataPanel.Culture) ?? value.ToString();
 	public static IValueConverter BIPQualityName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => BipQualityAsString(v, global::Pelberia.Baseball.Resources.Core.DataPanel.BIPQuality));
 
 	/// <summary>
@@ -745,15 +755,32 @@ public static partial class Converters
 																																		v == FieldingRowGeneral.BIPQuality.None ? new Thickness(0, 0, 18, 0) : new Thickness(0, 0, 0, 0));
 
 	public static IValueConverter FlagExpanderOrTextFielding { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, bool>(v => v != FieldingRowGeneral.BIPQuality.Hard && v != FieldingRowGeneral.BIPQuality.Medium);
-	public static IValueConverter ThrowingRowName { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, string>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly ? ThrowingRowGeneral.AllBallIsFly : v == ThrowingRowGeneral.BIPQuality.Bunt ? ThrowingRowGeneral.Bunt : v == ThrowingRowGeneral.BIPQuality.Groundball ? ThrowingRowGeneral.Ground : v == ThrowingRowGeneral.BIPQuality.Linedrive ? ThrowingRowGeneral.LineDrive : v == ThrowingRowGeneral.BIPQuality.Popup ? ThrowingRowGeneral.Popup : v == ThrowingRowGeneral.BIPQuality.Flyball ? ThrowingRowGeneral.FlyBall : string.Empty);
+	// The views bind the row (ThrowingReportResult): a sub-row names its throw type, position, cutoff or accuracy, a major
+	// row its section.
+	public static IValueConverter ThrowingRowName { get; } = new FuncValueConverter<ThrowingReportResult, string>(r => r.AsCutoffYesRow != ThrowingRowGeneraL.AsCutoffYesRow.None ? ReportRowName(r.AsCutoffYesRow) :
+		r.AsCutoffRow != ThrowingRowGeneraL.AsCutoffRow.None ? ReportRowName(r.AsCutoffRow) :
+		r.ThrowTypeRow != ThrowingRowGeneraL.ThrowTypeRow.None ? ReportRowName(r.ThrowTypeRow) :
+		r.ThrowPositionRow != ThrowingRowGeneraL.ThrowPositionRow.None ? ReportRowName(r.ThrowPositionRow) :
+		r.ThrowAccuracyRow != ThrowingRowGeneraL.ThrowAccuracyRow.None ? ReportRowName(r.ThrowAccuracyRow) :
+		(r.ThrowingRow switch
+		{
+			ThrowingRowGeneraL.ThrowingRow.OVERALL => Overall,
+			ThrowingRowGeneraL.ThrowingRow.THROWNOUTBYFIELDER => ThrownOutByFielderUp,
+			ThrowingRowGeneraL.ThrowingRow.THROWTYPE => Throwtype,
+			ThrowingRowGeneraL.ThrowingRow.THROWTOPOSITION => Throwtoposition,
+			ThrowingRowGeneraL.ThrowingRow.ASCUTOFF => AsCutoffUp,
+			ThrowingRowGeneraL.ThrowingRow.THROWACCURACY => Throwaccuracy,
+			_ => string.Empty
+		}).ToUpper());
 	public static IValueConverter ThrowingRowMarginToRight { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, Thickness>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly ? new Thickness(0, 0, 24, 0) :
 																																		  v == ThrowingRowGeneral.BIPQuality.Bunt ? new Thickness(0, 0, 5, 0) :
 																																		  v == ThrowingRowGeneral.BIPQuality.Groundball ? new Thickness(0, 0, 17, 0) :
 																																		  v == ThrowingRowGeneral.BIPQuality.Linedrive ? new Thickness(0, 0, 12, 0) :
 																																		  v == ThrowingRowGeneral.BIPQuality.Flyball ? new Thickness(0, 0, 24, 0) :
 																																		  v == ThrowingRowGeneral.BIPQuality.Popup ? new Thickness(0, 0, 19, 0) : new Thickness(0, 0, 0, 0));
-	public static IValueConverter BipTypeRowName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => v == FieldingRowGeneral.BIPQuality.All_balls_Fly ? FieldingRowGeneral.AllBallFly : null);
-	public static IValueConverter AllBuntAndFlyBallsName { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, string>(v => v == FieldingRowGeneral.BIPQuality.All_balls_Fly ? FieldingRowGeneral.Bunt_AllBallFly : null);
+	// The views bind the rows' ThrowingRowGeneraL.BipType and AllBuntAndFlyBalls.
+	public static IValueConverter BipTypeRowName { get; } = new FuncValueConverter<ThrowingRowGeneraL.BipType, string>(v => v == ThrowingRowGeneraL.BipType.None ? string.Empty : ReportRowName(v));
+	public static IValueConverter AllBuntAndFlyBallsName { get; } = new FuncValueConverter<ThrowingRowGeneraL.AllBuntAndFlyBalls, string>(v => v == ThrowingRowGeneraL.AllBuntAndFlyBalls.None ? string.Empty : ReportRowName(v));
 
 	public static IValueConverter FlagExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, bool>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly || v == ThrowingRowGeneral.BIPQuality.Flyball || v == ThrowingRowGeneral.BIPQuality.Groundball || v == ThrowingRowGeneral.BIPQuality.Popup);
 	public static IValueConverter FlagSubExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, bool>(v => v == ThrowingRowGeneral.BIPQuality.Bunt || v == ThrowingRowGeneral.BIPQuality.Linedrive);
@@ -769,8 +796,9 @@ public static partial class Converters
 	public static IValueConverter FlagExpanderOrTextBuntAttempts { get; } = new FuncValueConverter<BuntAttemptsReport.PlayType, bool>(v => v == BuntAttemptsReport.PlayType.Out || v == BuntAttemptsReport.PlayType.Safe);
 	public static IValueConverter TextBoldOrNormalBuntAttempts { get; } = new FuncValueConverter<BuntAttemptsReport.PlayType, global::Avalonia.Media.FontWeight>(v => v == BuntAttemptsReport.PlayType.Attempts ? global::Avalonia.Media.FontWeight.Bold : global::Avalonia.Media.FontWeight.Normal);
 
-	public static IValueConverter HittingApproachRowName { get; } = new FuncValueConverter<HittingApproachGeneral.PlayResult, string>(v => v == HittingApproachGeneral.PlayResult.Balls ? FieldingRowGeneral.Bal : v == HittingApproachGeneral.PlayResult.Strikes ? FieldingRowGeneral.StrikesText : string.Empty);
-	public static IValueConverter HittingApproachSubRowName { get; } = new FuncValueConverter<HittingApproachGeneral.PlayResult, string>(v => v == HittingApproachGeneral.PlayResult.Balls ? HittingApproachNeg : v == HittingApproachGeneral.PlayResult.Strikes ? HittingApproachZStr : string.Empty);
+	// The views bind the row kind (Model.HittingApproachRow): its name is the HittingApproachRow converter's.
+	public static IValueConverter HittingApproachRowName => HittingApproachRow;
+	public static IValueConverter HittingApproachSubRowName { get; } = new FuncValueConverter<HittingApproachReportResult, string>(v => new ConverterMethods().FormatHittingApproach(v));
 
 	public static IValueConverter PitchDeliverySubRowName { get; } = new FuncValueConverter<HittingApproachGeneral.DeliveryType, string>(v => v == HittingApproachGeneral.DeliveryType.Pitches ? FieldingRowGeneral.Pitches : v == HittingApproachGeneral.DeliveryType.InPlay ? FieldingRowGeneral.InPlay : string.Empty);
 
@@ -779,10 +807,8 @@ public static partial class Converters
 	public static IMultiValueConverter GluedValue { get; } = new FuncMultiValueConverter<object, IEnumerable>(l => BuildGluedValue(l));
 	public static IMultiValueConverter GluedColor { get; } = new FuncMultiValueConverter<object, IBrush>(l => l != null && l.OfType<string>().FirstOrDefault() == "-" ? global::Avalonia.Media.Brushes.Transparent : new SolidColorBrush(Color.FromRgb(156, 25, 25)));
 
-	/// <summary>
-	/// Null is a valid input and names the header row; an unlisted item type throws.
-	/// </summary>
-	public static IValueConverter PickoffAttemptRowName { get; } = new FuncValueConverter<POReportGeneral.ReportData.ItemType?, string>(v => v == null ? BaserunningAttempts : v == POReportGeneral.ReportData.ItemType.Attempt ? BaseRunningPickoffAttemptsTab : v == POReportGeneral.ReportData.ItemType.Stolen ? BaseRunningPickoffAttemptsTabStolen : v == POReportGeneral.ReportData.ItemType.Caught ? BaseRunningPickoffAttemptsTabCaught : v == POReportGeneral.ReportData.ItemType.Other ? BaseRunningPickoffAttemptsTabOther : throw new ArgumentOutOfRangeException(nameof(v), v, null));
+	// The views bind the row's PickoffAttemptRow.
+	public static IValueConverter PickoffAttemptRowName { get; } = new FuncValueConverter<PickoffAttemptRow, string>(v => new ConverterMethods().FormatPickoffAttemptRow(v));
 
 	public static IValueConverter MenOnBase { get; } = new FuncValueConverter<int, string>(v => v == 0 ? string.Empty : "" + v);
 	public static IValueConverter ZeroToBlank { get; } = new FuncValueConverter<int, string>(v => v == 0 ? string.Empty : "" + v);

@@ -33,4 +33,17 @@ public class ConvertersTests
         Assert.Equal("Curveball", global::Pelberia.Baseball.App.Converters.ReportPitchTypeName.Convert(ReportPitchType.Curveball, typeof(object), null, CultureInfo.InvariantCulture));
         Assert.Equal("3 (12.5%)", global::Pelberia.Baseball.App.Converters.StringsFormatCountInCell.Convert(row.Pitches, typeof(string), null, CultureInfo.InvariantCulture));
     }
+
+    // The Fielding, Throwing, Pickoffs and Hitter Attributes reports name their rows from the row fields the views bind.
+    [Fact]
+    public void FieldingThrowingPickoffAndHitterRowsAreNamed()
+    {
+        static object? Name(Avalonia.Data.Converters.IValueConverter c, object v) => c.Convert(v, typeof(object), null, CultureInfo.InvariantCulture);
+
+        Assert.Equal("OVERALL", Name(global::Pelberia.Baseball.App.Converters.FieldingRowName, new FieldingReportResult(FieldingRowGeneral.FieldingRow.OVERALL, null!)));
+        Assert.Equal("Clean", Name(global::Pelberia.Baseball.App.Converters.FieldingRowName, new FieldingReportResult(FieldingRowGeneral.FieldingRow.FIELDINGTYPE, FieldingRowGeneral.FieldingTypeRow.Clean, null!)));
+        Assert.Equal("THROWTYPE", Name(global::Pelberia.Baseball.App.Converters.ThrowingRowName, new ThrowingReportResult(ThrowingRowGeneraL.ThrowingRow.THROWTYPE, null!)));
+        Assert.Equal("Overall POA", Name(global::Pelberia.Baseball.App.Converters.PickoffAttemptRowName, PickoffAttemptRow.OverallPOA));
+        Assert.Equal("Leg kick", Name(global::Pelberia.Baseball.App.Converters.HittingApproachRowName, HittingApproachRow.LegKick));
+    }
 }

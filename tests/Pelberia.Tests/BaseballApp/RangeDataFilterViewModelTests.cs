@@ -33,3 +33,19 @@ public class RangeDataFilterViewModelTests
         Assert.True(vm.IsValid);
     }
 }
+
+// The Innings filter screen hides its range error while its custom ranges are valid.
+public class InningsDataFilterViewModelTests
+{
+    [Fact]
+    public void The_innings_filter_screen_is_valid_while_its_custom_ranges_are()
+    {
+        var vm = new InningsDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
+        var edited = RangeDataFilterViewModelTests.NewFilter();
+        vm.Model = edited;
+        Assert.True(vm.IsValid);
+
+        edited.InningsFilter.InningCustomRanges.IsValidRanges = false;
+        Assert.False(vm.IsValid);
+    }
+}
