@@ -210,7 +210,7 @@ namespace Pelberia.Baseball.App.MultiGame
         // units are taken from the height.
         opt.ChartPreferedSize = Math.Floor((pageSize.Height - 50) / 2d);
       }
-      var infos = _view.GetVisualAncestors().OfType<ListBox>().First().GetRealizedContainers()
+      var infos = _view.GetVisualAncestors().OfType<ItemsControl>().First().GetRealizedContainers()
         .Select(c => c.GetVisualDescendants().OfType<ZoneSprayViewBase>().First())
         .ToArray()
         .Select(c => new ChartUIInfo(c, (MultiVisualizationViewModel)c.DataContext))

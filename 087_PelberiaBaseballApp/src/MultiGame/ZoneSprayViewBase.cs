@@ -1,4 +1,5 @@
 using Avalonia;
+using Humanizer;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data;
@@ -64,7 +65,7 @@ public abstract class ZoneSprayViewBase : UserControl
     protected void InitializeComponent(bool loadXaml)
     {
         csvComboBox = new ComboBox { ItemsSource = ZoneSprayVisualizationViewModelBase.CsvOptions, PlaceholderText = "CSV", MinWidth = 120 };
-        pdfComboBox = new ComboBox { ItemsSource = ZoneSprayVisualizationViewModelBase.PdfOptions, PlaceholderText = "PDF", MinWidth = 120 };
+        pdfComboBox = new ComboBox { ItemsSource = PdfTypeNames, PlaceholderText = "PDF", MinWidth = 120 };
         filterCriteriaText = new TextBlock { Name = "filterCriteriaText", TextWrapping = Avalonia.Media.TextWrapping.Wrap, VerticalAlignment = VerticalAlignment.Center };
         filterCriteriaText.Bind(TextBlock.TextProperty, new Binding("FilterCriteria"));
 
@@ -178,10 +179,14 @@ public abstract class ZoneSprayViewBase : UserControl
         vm.SelectedSendToCsvMode = null;
     }
 
+    // The PDF menu's items, one for each export kind in its order ("Single chart" ... "All charts images only"): the view
+    // model's PdfOptions are the export's confirmation captions, two of them the same text.
+    private static readonly string[] PdfTypeNames = Enum.GetValues<MultigamePdfReportType>().Select(t => t.Humanize()).ToArray();
+
     /// <summary>Saves the chart, or all charts of the report, as a PDF file the user picks.</summary>
     private async void ExportPdf(MultiVisualizationViewModel vm, string mode)
     {
-        var type = (MultigamePdfReportType)Array.IndexOf(ZoneSprayVisualizationViewModelBase.PdfOptions, mode);
+        var type = (MultigamePdfReportType)Array.IndexOf(PdfTypeNames, mode);
         using var report = new MultigamePdfReport(this, vm);
         var path = await report.SelectFilePath(type);
         if (!string.IsNullOrEmpty(path))

@@ -286,4 +286,14 @@ public class MultiGameViewLayoutTests
         // The charts loaded without an error (the filters' options are made over a practice, which has no competition).
         Assert.Equal(Tuple.Create(false, false), chartState.DataFilterLoadingState.GetCurrentOrDefault());
     }
+
+    // A chart's PDF menu names its four export kinds, each once and in the export's order (it showed the export's
+    // confirmation captions, two of them alike, so the last item exported a single chart).
+    [AvaloniaFact]
+    public void The_chart_pdf_menu_names_its_four_export_kinds()
+    {
+        var pdf = new MGZoneSprayView().GetLogicalDescendants().OfType<ComboBox>().Single(c => c.PlaceholderText == "PDF");
+
+        Assert.Equal(new[] { "Single chart", "Single chart images only", "All charts", "All charts images only" }, pdf.ItemsSource!.Cast<string>());
+    }
 }
