@@ -113,36 +113,36 @@ public sealed class BipZoneByOptionFilter : DataFilterValueFacetGroup<BipZoneOpt
       // or events in it throw or are never matched.
       switch (atBatEvent.FieldZone)
       {
-         case FieldZone.ThirdBase:
-         case FieldZone.Pitcher:
-         case FieldZone.FirstBase:
-         case FieldZone.Shortstop:
-         case FieldZone.SecondBase:
-         case FieldZone.Catcher:
+         case FieldZone.InfieldLeftFoulLine:
+         case FieldZone.InfieldCenter:
+         case FieldZone.InfieldRightFoulLine:
+         case FieldZone.InfieldLeft:
+         case FieldZone.InfieldRight:
+         case FieldZone.HomePlate:
             return BipZoneOption.AllInfield;
 
-         case FieldZone.LeftField:
-         case FieldZone.LeftCenterField:
-         case FieldZone.CenterField:
-         case FieldZone.RightCenterField:
-         case FieldZone.RightField:
-         case FieldZone.LeftSide:
-         case FieldZone.RightSide:
+         case FieldZone.OutfieldLeft:
+         case FieldZone.OutfieldLeftCenter:
+         case FieldZone.OutfieldCenter:
+         case FieldZone.OutfieldRightCenter:
+         case FieldZone.OutfieldRight:
+         case FieldZone.OutfieldLeftFoulLine:
+         case FieldZone.OutfieldRightFoulLine:
             return BipZoneOption.AllOutfield;
 
-         case FieldZone.HomeRunLeftLine:
+         case FieldZone.HomeRunLeftFoulLine:
          case FieldZone.HomeRunLeft:
-         case FieldZone.HomeRunCenterLeft:
+         case FieldZone.HomeRunLeftCenter:
          case FieldZone.HomeRunCenter:
-         case FieldZone.HomeRunCenterRight:
+         case FieldZone.HomeRunRightCenter:
          case FieldZone.HomeRunRight:
-         case FieldZone.HomeRunRightLine:
+         case FieldZone.HomeRunRightFoulLine:
             return BipZoneOption.AllHomeRuns;
 
-         case FieldZone.FoulLeftFieldDeep:
-         case FieldZone.FoulLeftField:
-         case FieldZone.FoulRightField:
-         case FieldZone.FoulRightFieldDeep:
+         case FieldZone.FoulTerritoryOutfieldLeft:
+         case FieldZone.FoulTerritoryInfieldLeft:
+         case FieldZone.FoulTerritoryInfieldRight:
+         case FieldZone.FoulTerritoryOutfieldRight:
             return BipZoneOption.Foul;
 
          case FieldZone.None:
@@ -155,57 +155,57 @@ public sealed class BipZoneByOptionFilter : DataFilterValueFacetGroup<BipZoneOpt
 
    /// <summary>
    /// Each predicate is true for events outside its zone, so "!=" lists are the zone's members. The
-   /// groups overlap: LeftCenterField belongs to both AllOutfieldLeft and AllOutfieldCenter, and
-   /// RightCenterField to both AllOutfieldCenter and AllOutfieldRight.
+   /// groups overlap: OutfieldLeftCenter belongs to both AllOutfieldLeft and AllOutfieldCenter, and
+   /// OutfieldRightCenter to both AllOutfieldCenter and AllOutfieldRight.
    /// </summary>
    protected override IValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption> CreateFacet(BipZoneOption model, Func<string> getName = null, bool selected = false)
    {
       switch (model)
       {
-         // Left side is only ThirdBase and Shortstop; Pitcher and Catcher fall in neither side,
+         // Left side is only InfieldLeftFoulLine and InfieldLeft; InfieldCenter and HomePlate fall in neither side,
          // only in AllInfield.
          case BipZoneOption.InfieldLeftSide:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-               (p, o) => p.FieldZone != FieldZone.ThirdBase && p.FieldZone != FieldZone.Shortstop), selected);
+               (p, o) => p.FieldZone != FieldZone.InfieldLeftFoulLine && p.FieldZone != FieldZone.InfieldLeft), selected);
 
          case BipZoneOption.InfieldRightSide:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-               (p, o) => p.FieldZone != FieldZone.FirstBase && p.FieldZone != FieldZone.SecondBase), selected);
+               (p, o) => p.FieldZone != FieldZone.InfieldRightFoulLine && p.FieldZone != FieldZone.InfieldRight), selected);
 
          case BipZoneOption.AllInfield:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-               (p, o) => p.FieldZone != FieldZone.ThirdBase && p.FieldZone != FieldZone.Pitcher && p.FieldZone != FieldZone.FirstBase && 
-                         p.FieldZone != FieldZone.Shortstop && p.FieldZone != FieldZone.SecondBase && p.FieldZone != FieldZone.Catcher), selected);
+               (p, o) => p.FieldZone != FieldZone.InfieldLeftFoulLine && p.FieldZone != FieldZone.InfieldCenter && p.FieldZone != FieldZone.InfieldRightFoulLine && 
+                         p.FieldZone != FieldZone.InfieldLeft && p.FieldZone != FieldZone.InfieldRight && p.FieldZone != FieldZone.HomePlate), selected);
 
-         // LeftSide is counted as outfield here and in BipZone, not as infield.
+         // OutfieldLeftFoulLine is counted as outfield here and in BipZone, not as infield.
          case BipZoneOption.AllOutfieldLeft:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-              (p, o) => p.FieldZone != FieldZone.LeftField && p.FieldZone != FieldZone.LeftCenterField && p.FieldZone != FieldZone.LeftSide), selected);
+              (p, o) => p.FieldZone != FieldZone.OutfieldLeft && p.FieldZone != FieldZone.OutfieldLeftCenter && p.FieldZone != FieldZone.OutfieldLeftFoulLine), selected);
 
          case BipZoneOption.AllOutfieldCenter:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-                (p, o) => p.FieldZone != FieldZone.LeftCenterField && p.FieldZone != FieldZone.CenterField && p.FieldZone != FieldZone.RightCenterField), selected);
+                (p, o) => p.FieldZone != FieldZone.OutfieldLeftCenter && p.FieldZone != FieldZone.OutfieldCenter && p.FieldZone != FieldZone.OutfieldRightCenter), selected);
 
          case BipZoneOption.AllOutfieldRight:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-            (p, o) => p.FieldZone != FieldZone.RightCenterField && p.FieldZone != FieldZone.RightField && p.FieldZone != FieldZone.RightSide), selected);
+            (p, o) => p.FieldZone != FieldZone.OutfieldRightCenter && p.FieldZone != FieldZone.OutfieldRight && p.FieldZone != FieldZone.OutfieldRightFoulLine), selected);
 
          case BipZoneOption.AllOutfield:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-            (p, o) => p.FieldZone != FieldZone.LeftField && p.FieldZone != FieldZone.LeftCenterField && p.FieldZone != FieldZone.CenterField &&
-                      p.FieldZone != FieldZone.RightCenterField && p.FieldZone != FieldZone.RightField &&
-                      p.FieldZone != FieldZone.LeftSide && p.FieldZone != FieldZone.RightSide), selected);
+            (p, o) => p.FieldZone != FieldZone.OutfieldLeft && p.FieldZone != FieldZone.OutfieldLeftCenter && p.FieldZone != FieldZone.OutfieldCenter &&
+                      p.FieldZone != FieldZone.OutfieldRightCenter && p.FieldZone != FieldZone.OutfieldRight &&
+                      p.FieldZone != FieldZone.OutfieldLeftFoulLine && p.FieldZone != FieldZone.OutfieldRightFoulLine), selected);
 
          case BipZoneOption.AllHomeRuns:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-               (p, o) => p.FieldZone != FieldZone.HomeRunCenter && p.FieldZone != FieldZone.HomeRunCenterLeft && p.FieldZone != FieldZone.HomeRunCenterRight && 
-                         p.FieldZone != FieldZone.HomeRunLeft && p.FieldZone != FieldZone.HomeRunLeftLine && p.FieldZone != FieldZone.HomeRunRight && 
-                         p.FieldZone != FieldZone.HomeRunRightLine), selected);
+               (p, o) => p.FieldZone != FieldZone.HomeRunCenter && p.FieldZone != FieldZone.HomeRunLeftCenter && p.FieldZone != FieldZone.HomeRunRightCenter && 
+                         p.FieldZone != FieldZone.HomeRunLeft && p.FieldZone != FieldZone.HomeRunLeftFoulLine && p.FieldZone != FieldZone.HomeRunRight && 
+                         p.FieldZone != FieldZone.HomeRunRightFoulLine), selected);
 
          case BipZoneOption.Foul:
             return new ValueFilterFacet<IMultiGameAtBatEvent, BipZoneOption>(this, model, new FuncValueFilterPredicate<IMultiGameAtBatEvent, BipZoneOption>(
-               (p, o) => p.FieldZone != FieldZone.FoulLeftFieldDeep && p.FieldZone != FieldZone.FoulRightField && p.FieldZone != FieldZone.FoulRightFieldDeep && 
-                         p.FieldZone != FieldZone.FoulLeftField), selected);
+               (p, o) => p.FieldZone != FieldZone.FoulTerritoryOutfieldLeft && p.FieldZone != FieldZone.FoulTerritoryInfieldRight && p.FieldZone != FieldZone.FoulTerritoryOutfieldRight && 
+                         p.FieldZone != FieldZone.FoulTerritoryInfieldLeft), selected);
 
          // BuildDistinctValues drops None, so this branch is reached only if a None facet is
          // created some other way; it matches events with no field zone.

@@ -5,6 +5,7 @@ using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
+using DbFieldZone = LanvaLix.Baseball.Consolidated.Source.FieldZone;
 
 namespace Pelberia.Tests.Baseball;
 
@@ -116,6 +117,21 @@ public class DataFilterTests
         Assert.False(dataFilter.IsNew);
         Assert.Equal(new[] { false, true, true }, events.Select(dataFilter.FilterPredicate.IsFiltered).ToArray());
     }
+    // The zone options match the zones the stored balls in play carry (the data contract's zones, cast as the
+    // multi-game pitch casts them): the infield right side keeps a ball hit to the right of the infield only.
+    [Fact]
+    public void BipZoneOptionKeepsTheBallsInPlayOfItsStoredZones()
+    {
+        IMultiGameAtBatEvent Hit(DbFieldZone zone) => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("FieldZone", (FieldZone)zone));
+        var events = new[] { Hit(DbFieldZone.InfieldRight), Hit(DbFieldZone.InfieldCenter) };
+        var zones = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame).BipZoneFilter;
+        ((ISelectableModel)zones.BipZoneByOption.AllFacets[1]).IsSelected = true;
+
+        Assert.Equal(new[] { false, true }, events.Select(zones.IsFiltered).ToArray());
+        Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.InfieldRightSide, zones.ShortSummary);
+    }
+
     // A range filter saved without a range (as a report saves an untouched one) is loaded without one: a saved
     // report opened again does not narrow its charts to the filter's bounds before any data (exit velocity 70-0).
     [Fact]
