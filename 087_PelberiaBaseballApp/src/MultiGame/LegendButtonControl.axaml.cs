@@ -9,8 +9,8 @@ public partial class LegendButtonControl : UserControl
 
     public LegendButtonControl()
     {
-        // Loads the XAML; its bindings need ShowLegend and ToggleShowLegendCommand from
-        // DataContext.
+        // Loads the XAML; its bindings need IsLegendVisible, ShowLegendCommand and
+        // HideLegendCommand from DataContext.
         InitializeComponent();
     }
 }

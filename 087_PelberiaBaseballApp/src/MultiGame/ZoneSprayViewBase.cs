@@ -99,7 +99,9 @@ public abstract class ZoneSprayViewBase : UserControl
 
         // The PDF report finds the filter criteria, the legend and the stats by these panels' names.
         var filterSelection = new Panel { Name = "filterSelection", Children = { filterCriteriaText } };
-        var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { csvComboBox, pdfComboBox, filterSelection, new Panel { Name = "legend" } } };
+        var legend = new Panel { Name = "legend", Children = { new HitResultsControl { DataContext = Pelberia.Baseball.UIModel.ModelEnumHelper.GetEnumValuesForUI<Pelberia.Baseball.Model.Games.HitTrajectory>() } } };
+        legend.Bind(IsVisibleProperty, new Binding("IsLegendVisible"));
+        var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { csvComboBox, pdfComboBox, filterSelection, new LegendButtonControl(), legend } };
         var charts = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 16, Children = { zonePanel, sprayPanel } };
         DockPanel.SetDock(header, Dock.Top);
         var pitchStatsPanel = new Panel { Name = "pitchStats", Children = { pitchStats } };

@@ -296,4 +296,30 @@ public class MultiGameViewLayoutTests
 
         Assert.Equal(new[] { "Single chart", "Single chart images only", "All charts", "All charts images only" }, pdf.ItemsSource!.Cast<string>());
     }
+
+    // A chart's legend button shows its legend (the spray chart's hit results) beside the filter criteria, and hides it.
+    [AvaloniaFact]
+    public void The_chart_legend_button_shows_and_hides_the_legend()
+    {
+        var vm = new MultiGameVisualizationViewModel(new MessageBusMultiGameDataFilterStateProvider(Bus), new MessageBusMultiGameStateProvider(Bus),
+            new MessageBusNavigationStateProvider(Bus), None<INotificationService>(), new MessageBusLocalizationStateProvider(Bus), Charts, None<ILocalizationService>(),
+            None<IConfigurationProvider>(), None<IDataService>(), None<ICsvExportHelper>(), new DispatcherWrapper(Dispatcher.UIThread));
+        // The chart's filter criteria read the program's units.
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        vm.Model = new ZoneSprayChart(new ZoneSprayChartReport("Walsh", true, DataFilterMode.MultiGame), DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(),
+            DataSourceType.Server, DataFilterMode.MultiGame), ZoneSprayChartReloadMode.LoadFromServerForMultiGame, Pelberia.Baseball.Model.DataPanel.DataPanelReports.HR, true, true);
+        var view = Shown(new MGZoneSprayView { DataContext = vm });
+        var legend = view.GetVisualDescendants().OfType<Panel>().Single(p => p.Name == "legend");
+        Button VisibleOf(LegendButtonControl c) => c.GetVisualDescendants().OfType<Button>().Single(b => b.IsVisible);
+        var button = view.GetVisualDescendants().OfType<LegendButtonControl>().Single();
+        Assert.False(legend.IsVisible);
+
+        VisibleOf(button).Command!.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(legend.IsVisible);
+        Assert.True(legend.GetLogicalDescendants().OfType<HitResultsControl>().Single().GetLogicalDescendants().OfType<ItemsControl>().Single().ItemCount > 1);
+
+        VisibleOf(button).Command!.Execute(null);
+        Assert.False(legend.IsVisible);
+    }
 }
