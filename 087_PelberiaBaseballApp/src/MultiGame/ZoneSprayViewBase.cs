@@ -18,7 +18,7 @@ namespace Pelberia.Baseball.App.MultiGame;
 /// <summary>
 /// The chart of one multi-game or multi-practice search: the pitch zone chart, the spray chart and
 /// the infield spray chart side by side (which of them shows follows ChartType), each with its
-/// size buttons, the CSV and PDF export choices, the filter criteria and the pitch stats. The
+/// size buttons, the chart type menu (with Edit Display, Duplicate, Delete), the CSV and PDF export choices, the filter criteria and the pitch stats. The
 /// DataContext is the chart's visualization view model.
 /// </summary>
 public abstract class ZoneSprayViewBase : UserControl
@@ -101,7 +101,7 @@ public abstract class ZoneSprayViewBase : UserControl
         var filterSelection = new Panel { Name = "filterSelection", Children = { filterCriteriaText } };
         var legend = new Panel { Name = "legend", Children = { new HitResultsControl { DataContext = Pelberia.Baseball.UIModel.ModelEnumHelper.GetEnumValuesForUI<Pelberia.Baseball.Model.Games.HitTrajectory>() } } };
         legend.Bind(IsVisibleProperty, new Binding("IsLegendVisible"));
-        var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { csvComboBox, pdfComboBox, filterSelection, new LegendButtonControl(), legend } };
+        var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { new ChartTypeComboBox(), csvComboBox, pdfComboBox, filterSelection, new LegendButtonControl(), legend } };
         var charts = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 16, Children = { zonePanel, sprayPanel } };
         DockPanel.SetDock(header, Dock.Top);
         var pitchStatsPanel = new Panel { Name = "pitchStats", Children = { pitchStats } };

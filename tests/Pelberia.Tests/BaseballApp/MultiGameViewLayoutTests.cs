@@ -40,13 +40,15 @@ public class MultiGameViewLayoutTests
     static readonly IMessageBus Bus = MessageBus.Current;
     static readonly ChartsSettingsService Charts = new(_ => Avalonia.Media.Brushes.Red, _ => Avalonia.Media.Brushes.Blue);
 
-    // The screen's report tab strip keeps its scroll position in the navigation state, and its save dialog has its view
-    // model, that the screen takes from the locator.
+    // The screen's report tab strip keeps its scroll position in the navigation state, and its save dialog and filter
+    // summary have their view models, that the screen takes from the locator.
     static MultiGameViewLayoutTests()
     {
         Locator.CurrentMutable.RegisterConstant<INavigationStateProvider>(new MessageBusNavigationStateProvider(Bus));
         Locator.CurrentMutable.Register(() => new MultiGameSaveReportDialogViewModel(new MessageBusMultiGameStateProvider(Bus), None<Pelberia.Baseball.App.IApplicationStateProvider>()),
             typeof(MultiGameSaveReportDialogViewModel));
+        Locator.CurrentMutable.Register(() => new MultiPracticeFilterSummaryViewModel(new MessageBusMultiPracticeStateProvider(Bus), None<Pelberia.Baseball.App.IApplicationStateProvider>()),
+            typeof(MultiPracticeFilterSummaryViewModel));
     }
 
     static Control Shown(Control view)
@@ -321,5 +323,42 @@ public class MultiGameViewLayoutTests
 
         VisibleOf(button).Command!.Execute(null);
         Assert.False(legend.IsVisible);
+    }
+
+    // A chart's Edit Display opens the filter summary over the screen with the chart's name and filter criteria, and
+    // Update gives the chart the link typed there and closes it.
+    [AvaloniaFact]
+    public void A_charts_edit_display_opens_its_filter_summary_and_update_keeps_the_link()
+    {
+        var chartState = new MessageBusMultiGameStateProvider(new MessageBus());
+        var filterState = new MessageBusMultiGameDataFilterStateProvider(new MessageBus());
+        Locator.CurrentMutable.Register(() => new MultiGameFilterSummaryViewModel(chartState, None<Pelberia.Baseball.App.IApplicationStateProvider>()),
+            typeof(MultiGameFilterSummaryViewModel));
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var vm = new MultiGameViewModel(None<IDataService>(), filterState, new MessageBusNavigationStateProvider(Bus),
+            chartState, new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(), None<IScoutingContextBuilder>());
+        var chart = new ZoneSprayChart(new ZoneSprayChartReport("Walsh", true, DataFilterMode.MultiGame), DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(),
+            DataSourceType.Server, DataFilterMode.MultiGame), ZoneSprayChartReloadMode.LoadFromServerForMultiGame, Pelberia.Baseball.Model.DataPanel.DataPanelReports.HR, true, true);
+        chart.Rename("Walsh 2025");
+        var chartView = new MultiGameVisualizationViewModel(filterState, chartState, new MessageBusNavigationStateProvider(Bus), None<INotificationService>(),
+            new MessageBusLocalizationStateProvider(Bus), Charts, None<ILocalizationService>(), None<IConfigurationProvider>(), None<IDataService>(), None<ICsvExportHelper>(),
+            new DispatcherWrapper(Dispatcher.UIThread)) { Model = chart };
+        var dialog = Shown(new MultiGameView { ViewModel = vm }).GetLogicalDescendants().OfType<FilterSummaryDialog>().Single();
+        Assert.False(dialog.IsEffectivelyVisible);
+
+        chartView.SelectedChartType = Pelberia.Baseball.Resources.Core.Master.EditDisplay;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(dialog.IsEffectivelyVisible);
+        var summary = Assert.IsType<MultiGameFilterSummaryViewModel>(dialog.DataContext);
+        Assert.Equal("Walsh 2025", summary.Name);
+        Assert.False(string.IsNullOrEmpty(summary.FilterCriteria));
+
+        summary.LinkUrl = "https://example.com/walsh";
+        summary.SaveCommand.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal("https://example.com/walsh", chart.LinkUrl);
+        Assert.False(dialog.IsEffectivelyVisible);
     }
 }
