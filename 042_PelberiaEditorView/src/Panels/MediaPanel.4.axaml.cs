@@ -65,16 +65,16 @@ namespace Pelberia.Editor.View.Panels
 
 			var statusText = new TextBlock();
 			remotePanel.Children.Add(statusText);
-			statusText.Bind(Visual.IsVisibleProperty, new Binding("SelectedMedia.HasStatusMessage"));
-			statusText.Bind(TextBlock.TextProperty, new Binding("SelectedMedia.StatusMessage"));
+			statusText.Bind(Visual.IsVisibleProperty, new Binding("AssetViewModel.Error") { Converter = StringConverters.IsNotNullOrEmpty });
+			statusText.Bind(TextBlock.TextProperty, new Binding("AssetViewModel.Error"));
 
 			var remoteOperations = new ContentControl();
 			remotePanel.Children.Add(remoteOperations);
 			remoteOperations.Bind(ContentControl.ContentProperty, new Binding("AssetViewModel.CurrentOperation"));
 			remoteOperations.Bind(ContentControl.ContentTemplateProperty, remoteOperations.GetResourceObservable("RemoteOperationsTemplate"));
-			// The status message and the remote operations are mutually exclusive;
-			// HasStatusMessage decides which one shows.
-			remoteOperations.Bind(Visual.IsVisibleProperty, new Binding("!SelectedMedia.HasStatusMessage"));
+			// The status message (the asset's error) and the remote operations are mutually exclusive;
+			// the error decides which one shows.
+			remoteOperations.Bind(Visual.IsVisibleProperty, new Binding("AssetViewModel.Error") { Converter = StringConverters.IsNullOrEmpty });
 
 			remotePanel.Children.Add(CreateHyperLinkButton(90d, "Upload", "UploadAssetCommand", "CanUpload"));
 

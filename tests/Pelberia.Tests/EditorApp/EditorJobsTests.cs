@@ -552,6 +552,47 @@ public class EditorJobsTests
         Directory.Delete(folder, true);
     }
 
+    // A video imported with Upload Now into a custom edit while the upload service refuses it: the edit's Media view row
+    // shows the failed upload's message in its Upload cell, in place of the upload's operations.
+    [AvaloniaFact]
+    public void A_media_view_rows_upload_cell_shows_its_failed_uploads_message()
+    {
+        var folder = Directory.CreateTempSubdirectory("editor-upload-failed-").FullName;
+        var video = Path.Combine(folder, "Baseline.mp4");
+        using (var ffmpeg = System.Diagnostics.Process.Start("ffmpeg", ["-loglevel", "error", "-f", "lavfi", "-i", "testsrc=duration=2:size=160x120:rate=25", "-pix_fmt", "yuv420p", video]))
+        {
+            ffmpeg.WaitForExit();
+        }
+        using var editor = new SignedInEditor(container =>
+        {
+            container.GetService<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>().FFToolPath =
+                Path.GetDirectoryName(Pelberia.Asset.EncodeClient.VidSdkEncoder.GetVidSdkPath())!;
+            container.GetService<Pelberia.Asset.UploadService.Client.UploadManagerOptions>().UploadApi.Url = "http://localhost:1/";
+        });
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        ((Pelberia.Data.Authentication.LoginTokenSet)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddHours(1);
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var importVideo = editor.MenuItem("File", "Import").Items.OfType<MenuItem>()
+            .Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.ImportVideoShortMenu);
+        RunUntil(() => importVideo.Command is { } command && command.CanExecute(importVideo.CommandParameter) ? command : null)!.Execute(importVideo.CommandParameter);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateImportEditDialogViewModel>().FirstOrDefault())!;
+        var dropped = ((Pelberia.Client.Controls.Avalonia.DragDrop.IDragDropTarget<Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData>)dialog)
+            .AcceptDrop(null!, new Pelberia.Client.Controls.Avalonia.DragDrop.FileNamesListData([video]));
+        RunUntil(() => dropped.IsCompleted && dialog.AcceptCommand.CanExecute(null) ? dialog : null);
+        dialog.SelectedImportAction = ImportAction.CreateCustomEdit;
+        dialog.AcceptCommand.Execute(null);
+
+        var pane = RunUntil(() => new[] { viewModel.BottomLeftPanelGroup, viewModel.BottomRightPanelGroup, viewModel.TopRightPanelGroup }
+            .SelectMany(g => g.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.Views.Any(v => v.ViewType == PresentationViewType.Media)))!;
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Media);
+        var row = RunUntil(() => editor.Window.GetVisualDescendants().OfType<DataGridRow>()
+            .FirstOrDefault(r => r.DataContext is AssetMediaSyncViewModel))!;
+        var error = RunUntil(() => ((AssetMediaSyncViewModel)row.DataContext!).AssetViewModel?.Error);
+        Assert.NotNull(error);
+        Assert.NotNull(RunUntil(() => row.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == error && t.IsEffectivelyVisible)));
+        Directory.Delete(folder, true);
+    }
+
     // With Upload Now on, the imported video is converted to HLS by the Vid SDK tool (its stand-in hands it to ffmpeg),
     // its playlists and segments go up to the asset upload service (a local listener here, storing each file's bytes
     // by its path), and the asset is recorded as uploaded.

@@ -24,6 +24,7 @@ public class AssetViewModel : ReactiveObject, IDisposable
     private bool _isPlaying;
     private readonly ObservableAsPropertyHelper<AssetProcessingState> _operationState;
     private readonly IDisposable? _operations;
+    private readonly IDisposable _jobError;
 
     public AssetViewModel(Asset model, IAssetOperationsMonitor assetOperationsMonitor, IAssetOperationViewModelFactory? assetOperationViewModelFactory = null)
     {
@@ -38,6 +39,11 @@ public class AssetViewModel : ReactiveObject, IDisposable
         });
         this.WhenAnyValue(x => x.AssetMap!.LocalPermanent, x => x.AssetMap!.LocalCache, x => x.AssetMap!.Remote)
             .Subscribe(_ => this.RaisePropertyChanged(nameof(Location)));
+        // A job of the asset that failed (an upload refused) leaves its message in Error while the monitor's state is Error.
+        _jobError = assetOperationsMonitor.AssetProcessingStateObservable
+            .CombineLatest(assetOperationsMonitor.AssetProcessingErrorObservable, (state, error) => state == AssetProcessingState.Error ? error : null)
+            .ObserveOn(RxApp.MainThreadScheduler)
+            .Subscribe(error => Error = error);
         if (assetOperationViewModelFactory != null)
         {
             _operations = assetOperationsMonitor.ConnectJobs()
@@ -110,7 +116,7 @@ public class AssetViewModel : ReactiveObject, IDisposable
     }
 
     /// <summary>
-    /// The message of the last failed operation; cleared when an operation starts.
+    /// The message of the last failed operation or job; cleared when an operation starts.
     /// </summary>
     public string? Error
     {
@@ -236,6 +242,7 @@ public class AssetViewModel : ReactiveObject, IDisposable
     {
         _assetMap?.Dispose();
         _operationState.Dispose();
+        _jobError.Dispose();
         _operations?.Dispose();
     }
 }
