@@ -115,9 +115,9 @@ public sealed class OfflineBaseballAuthenticationService : BaseballAuthenticatio
                 throw new LoginFailedException();
             }
 
-            // The user's local database opens with the user, which may be the first it keeps.
-            if (!_userContext.HasCurrent)
-                _userContext.Set(result);
+            // The user's own local database keeps him, also when a stored offline account's profile
+            // is current (another account's store must not take his record).
+            _userContext.Set(result);
 
             try
             {

@@ -146,4 +146,38 @@ public class ApplicationControllerTests
         Assert.True(offline);
         Assert.Equal(("admin", UserRole.Administrator), (user.Username, user.Role));
     }
+    // The local store notes whose profile is current when the signed-in user is saved in it.
+    public class Kept : DispatchProxy
+    {
+        public Pelberia.Baseball.Data.Offline.UserContext Context = null!;
+        public string? SavedUnder;
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            if (method!.Name == "SaveMeUser") SavedUnder = Context.Current?.UserName;
+            return Empty(method.ReturnType);
+        }
+    }
+
+    // With the administrator's offline account stored, the analyst signs in online: his record goes
+    // to his own store, not to the administrator's (whose offline sign-in reads it).
+    [Fact]
+    public async Task Another_account_signing_in_keeps_his_record_in_his_own_store()
+    {
+        var context = new Pelberia.Baseball.Data.Offline.UserContext();
+        context.Current = new Pelberia.Baseball.Data.Offline.UserProfile(new global::LanvaLix.Security.User { Id = "u-admin", Username = "admin", Scope = [] });
+        var local = DispatchProxy.Create<ISecurityDataProvider, Kept>();
+        ((Kept)(object)local).Context = context;
+        var analyst = new global::LanvaLix.Security.User { Id = "u1", Iid = 1, Username = "analyst", Type = global::LanvaLix.Security.UserType.Standard, Scope = [], Team = new global::LanvaLix.Sport.TeamRef { Id = "t1", Iid = 1 } };
+        var auth = new OfflineBaseballAuthenticationService(
+            Pelberia.Tests.Baseball.FakeOf.Create<IAuthenticationService>(("Login", Task.FromResult(true)), ("InterceptRefresh", System.Reactive.Disposables.Disposable.Empty)),
+            Pelberia.Tests.Baseball.FakeOf.Create<Pelberia.Client.ISynergyClient>(),
+            Pelberia.Tests.Baseball.FakeOf.Create<ISecurityDataProvider>(("Web.GetMeUser", Task.FromResult(analyst)), ("Local", local)),
+            Pelberia.Tests.Baseball.FakeOf.Create<ITeamDataProvider>(),
+            new OfflineBaseballAuthenticationServiceUserContext(context));
+
+        var (user, offline) = await auth.Login(false);
+
+        Assert.Equal(("analyst", false), (user.Username, offline));
+        Assert.Equal("analyst", ((Kept)(object)local).SavedUnder);
+    }
 }
