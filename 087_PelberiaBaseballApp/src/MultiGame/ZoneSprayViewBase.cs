@@ -99,7 +99,8 @@ public abstract class ZoneSprayViewBase : UserControl
 
         // The PDF report finds the filter criteria, the legend and the stats by these panels' names.
         var filterSelection = new Panel { Name = "filterSelection", Children = { filterCriteriaText } };
-        var legend = new Panel { Name = "legend", Children = { new HitResultsControl { DataContext = Pelberia.Baseball.UIModel.ModelEnumHelper.GetEnumValuesForUI<Pelberia.Baseball.Model.Games.HitTrajectory>() } } };
+        // The legend lists the trajectories up to BuntFlare; the members appended after it are other names the model's callers use.
+        var legend = new Panel { Name = "legend", Children = { new HitResultsControl { DataContext = Pelberia.Baseball.UIModel.ModelEnumHelper.GetEnumValuesForUI<Pelberia.Baseball.Model.Games.HitTrajectory>().Where(t => t <= Pelberia.Baseball.Model.Games.HitTrajectory.BuntFlare).ToArray() } } };
         legend.Bind(IsVisibleProperty, new Binding("IsLegendVisible"));
         var header = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Children = { csvComboBox, pdfComboBox, filterSelection, new LegendButtonControl(), legend } };
         var charts = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 16, Children = { zonePanel, sprayPanel } };

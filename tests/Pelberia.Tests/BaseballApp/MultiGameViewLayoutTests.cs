@@ -31,6 +31,7 @@ using Empty = Pelberia.Tests.BaseballApp.ApplicationControllerTests.NoOffline;
 using Db = Pelberia.Baseball.DataContracts;
 using DbSource = Pelberia.Baseball.DataContracts.Source;
 using DbPractice = Pelberia.Baseball.DataContracts.Baseball.Practice;
+using HitTrajectory = Pelberia.Baseball.Model.Games.HitTrajectory;
 
 namespace Pelberia.Tests.BaseballApp;
 
@@ -317,7 +318,10 @@ public class MultiGameViewLayoutTests
         VisibleOf(button).Command!.Execute(null);
         Dispatcher.UIThread.RunJobs();
         Assert.True(legend.IsVisible);
-        Assert.True(legend.GetLogicalDescendants().OfType<HitResultsControl>().Single().GetLogicalDescendants().OfType<ItemsControl>().Single().ItemCount > 1);
+        // It lists the model's trajectories up to BuntFlare (Unknown last), not the other names appended after them.
+        Assert.Equal([HitTrajectory.Bunt, HitTrajectory.BuntFlyBall, HitTrajectory.BuntGroundBall, HitTrajectory.BuntLineDrive, HitTrajectory.BuntPopup, HitTrajectory.FlyBall,
+            HitTrajectory.GroundBall, HitTrajectory.LineDrive, HitTrajectory.Popup, HitTrajectory.Flare, HitTrajectory.BuntFlare, HitTrajectory.Unknown],
+            legend.GetLogicalDescendants().OfType<HitResultsControl>().Single().GetLogicalDescendants().OfType<ItemsControl>().Single().Items.Cast<HitTrajectory>());
 
         VisibleOf(button).Command!.Execute(null);
         Assert.False(legend.IsVisible);
