@@ -136,6 +136,45 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // Outside public builds the status bar shows the frame rate that the frame rate calculator measures.
+    [AvaloniaFact]
+    public void The_status_bar_shows_the_frame_rate_outside_public_builds()
+    {
+        var calculator = Fake<Pelberia.Editor.ViewModel.Interfaces.IFrameRateCalculator>(out _, (m, args) =>
+        {
+            if (m.Name != "Subscribe") return null!;
+            ((IObserver<Pelberia.Editor.ViewModel.Model.FrameRate>)args[0]).OnNext(new(30));
+            return System.Reactive.Disposables.Disposable.Empty;
+        });
+        var development = Fake<IAppConfigurationService>(out _, (m, _) => m.Name == "get_IsPublic" ? false : null!);
+        using var editor = new SignedInEditor(container => container.RegisterSingleton(() => new Pelberia.Editor.ViewModel.Tools.FrameRateViewModel(calculator, development)));
+
+        var rate = RunUntil(() => editor.Text("30 FPS"));
+        Assert.True(rate?.IsEffectivelyVisible);
+        Assert.Empty(editor.Errors);
+    }
+
+    // The text announcement (in its dates) shows as a notification bubble over the main window, and its Dismiss
+    // takes it away and records it as shown.
+    [AvaloniaFact]
+    public void An_announcement_shows_as_a_notification_bubble_until_dismissed()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var options = DependencyResolver.Get<IUserConfigurationService>();
+        new Pelberia.Editor.ViewModel.Services.AnnouncementService(options, DependencyResolver.Get<IEventManager>())
+            .TryShowAnnouncements(true, "Basketball", Pelberia.Editor.Model.Enums.SubscriptionLevel.Editor, new DateTime(2024, 12, 1));
+
+        var bubble = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().FirstOrDefault());
+        var notification = Assert.IsType<Pelberia.Editor.ViewModel.Tools.NotificationViewModel>(bubble!.DataContext);
+        Assert.StartsWith("Watch video and create edits on the go", notification.Message);
+        Assert.True(bubble.IsEffectivelyVisible);
+        notification.DismissCommand.Execute(null);
+        Assert.NotNull(RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().Any() ? null : editor.Window));
+        Assert.Contains("Basketball_Promo_2024-11", options.Options.Current.ViewOptions.ShownAnnouncementIds!);
+        Assert.Empty(editor.Errors);
+    }
+
     // Help > About opens the about dialog over the main window (once the hotkeys notice is closed), and Close closes it.
     [AvaloniaFact]
     public void Help_about_opens_the_about_dialog_and_closes_it()

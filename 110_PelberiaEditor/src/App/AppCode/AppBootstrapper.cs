@@ -161,6 +161,8 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.MediaSyncStatsViewModel>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.DiskUsageStatsViewModel>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.OfflineIndicatorViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.FrameRateViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.NotificationsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Panels.Content.PaneHeaderSharedActionsViewModel>();
         container.RegisterTransient<Pelberia.Client.Controls.ShotChart.ViewModels.ShotChartViewModel>();
