@@ -466,7 +466,8 @@ public static partial class Converters
 
 	public static IValueConverter InningHalfName { get; } = new FuncValueConverter<InningHalf, string>(h => h?.Abbreviation);
 
-	public static IValueConverter PitchResultToString { get; } = new FuncValueConverter<Pitch, string>(p => p?.Result.ToString());
+	// Takes a pitch, or what the views bind: a pitch's Result (the pitch rows) or a result category (the pitch results legend).
+	public static IValueConverter PitchResultToString { get; } = new FuncValueConverter<object, string>(p => (p is Pitch pitch ? pitch.Result : p)?.ToString());
 
 	/// <summary>
 	/// Takes a pitch or its swing result; no pitch or an Unknown swing result shows "-".

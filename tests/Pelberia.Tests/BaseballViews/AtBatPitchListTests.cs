@@ -29,8 +29,8 @@ namespace Pelberia.Tests.BaseballViews;
 // cell from the list's own column template: the pitch's type, shown for a pitch.
 public class AtBatPitchListTests
 {
-    [AvaloniaFact]
-    public void A_pitch_rows_pitch_type_cell_shows_the_pitch_type()
+    // A pitch (a Ball) built as the game screen builds it, as a row of the at-bat's pitches.
+    static PitchViewModel BallRow()
     {
         var league = new League(new EntityId("l", 1), "League", "L");
         var game = new Game(new EntityId("g", 1), new DateTime(2025, 6, 13), new Team(new EntityId("a", 1), "Away", "Away", "AW"),
@@ -50,6 +50,13 @@ public class AtBatPitchListTests
         pitch.PitchType = PitchType.Fastball;
         var row = new PitchViewModel(FakeOf.Create<INavigationStateProvider>());
         row.SetModel(pitch);
+        return row;
+    }
+
+    [AvaloniaFact]
+    public void A_pitch_rows_pitch_type_cell_shows_the_pitch_type()
+    {
+        var row = BallRow();
 
         var templates = (ColumnTemplateConverter)new AtBatPitcherListViewControl().Resources["ColumnTemplateConverter"]!;
         var cell = new ContentControl
@@ -63,6 +70,25 @@ public class AtBatPitchListTests
         var text = cell.GetVisualDescendants().OfType<TextBlock>().Single();
         Assert.True(text.IsVisible);
         Assert.StartsWith("Fastball", text.Text);
+        window.Close();
+    }
+
+    // The Pictures layout's pitch row names the pitch's result (it showed "-" and nothing), and the
+    // pitch results legend under the game names its categories (it was blank).
+    [AvaloniaFact]
+    public void A_pictures_row_names_the_pitch_result_and_the_legend_its_categories()
+    {
+        var list = (ListBox)new AtBatCombinedViewControl().Content!;
+        var cell = new ContentControl { ContentTemplate = list.ItemTemplate, Content = new PitchViewModelWrapper { PitchViewModel = BallRow() } };
+        var legendTemplate = (IDataTemplate)((ItemsControl)new PitchResultsLegend().Content!).DataTemplates[0];
+        var legend = new StackPanel();
+        foreach (var category in PitchResultsLegend.PitchResults)
+            legend.Children.Add(new ContentControl { ContentTemplate = legendTemplate, Content = category });
+        var window = new Window { Content = new StackPanel { Children = { cell, legend } } };
+        window.Show();
+
+        Assert.Equal(2, cell.GetVisualDescendants().OfType<TextBlock>().Count(t => t.Text == "Ball"));
+        Assert.Equal(new[] { "Ball", "Strike", "Contact" }, legend.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text));
         window.Close();
     }
 
