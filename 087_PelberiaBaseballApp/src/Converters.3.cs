@@ -84,7 +84,8 @@ public static partial class Converters
 	/// </summary>
 	public static readonly IValueConverter FlagExpanderOrTextPitchHitting = new FuncValueConverter<object, double>((object v) => (!(v is PitchHittingSectionViewModel)) ? 0.0 : (0.0 - ((PitchHittingSectionViewModel)v).FlegExpanderExpandedHeight));
 
-	public static readonly IValueConverter TextBoldOrNormalFielding = new FuncValueConverter<object, FontWeight>((object v) => (!(v is FieldingPositionSectionViewModel)) ? FontWeight.Normal : FontWeight.Bold);
+	// The fielding views bind the row (FieldingReportResult): a major row reads bold.
+	public static readonly IValueConverter TextBoldOrNormalFielding = new FuncValueConverter<FieldingReportResult, FontWeight>(r => r.MyResultType == MajorRowAndSubRow.Total ? FontWeight.Bold : FontWeight.Normal);
 
 	/// <summary>
 	/// Anything that is not a PickoffAttemptType, null included, maps to Unknown.

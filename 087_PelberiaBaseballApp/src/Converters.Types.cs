@@ -215,27 +215,6 @@ public static class POReportGeneral
 	}
 }
 
-/// <summary>The ball-in-play rows of the throwing report and their labels.</summary>
-public static class ThrowingRowGeneral
-{
-	public enum BIPQuality
-	{
-		All_balls_Fly,
-		Bunt,
-		Groundball,
-		Linedrive,
-		Popup,
-		Flyball,
-	}
-
-	public static string AllBallIsFly => global::Pelberia.Baseball.Resources.Core.DataPanel.AllBallIsFly;
-	public static string Bunt => global::Pelberia.Baseball.Resources.Core.DataPanel.Bunt;
-	public static string Ground => global::Pelberia.Baseball.Resources.Core.DataPanel.GroundBall;
-	public static string LineDrive => global::Pelberia.Baseball.Resources.Core.DataPanel.LineDrive;
-	public static string Popup => global::Pelberia.Baseball.Resources.Core.DataPanel.Popup;
-	public static string FlyBall => global::Pelberia.Baseball.Resources.Core.DataPanel.FlyBall;
-}
-
 /// <summary>A base by its number as BaseRunning.ToBase counts it: home is 0.</summary>
 public enum BaseIndex
 {
@@ -260,10 +239,6 @@ public class PitchDeliveryRowViewModel
 public class PitchHittingSectionViewModel
 {
 	public double FlegExpanderExpandedHeight { get; set; }
-}
-
-public class FieldingPositionSectionViewModel
-{
 }
 
 /// <summary>The kind of a pickoff attempt filter value, whatever its base.</summary>

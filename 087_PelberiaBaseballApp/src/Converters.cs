@@ -748,14 +748,15 @@ public static partial class Converters
 				return GetRowNameBIPQuailty(value, rowName);
 		}
 	}
-	public static IValueConverter FieldingRowMarginToRight { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, Thickness>(v => v == FieldingRowGeneral.BIPQuality.MadeContact ? new Thickness(0, 0, 5, 0) :
-																																		v == FieldingRowGeneral.BIPQuality.Hard ? new Thickness(0, 0, 16, 0) :
-																																		v == FieldingRowGeneral.BIPQuality.Medium ? new Thickness(0, 0, 6, 0) :
-																																		v == FieldingRowGeneral.BIPQuality.Soft ? new Thickness(0, 0, 16, 0) :
-																																		v == FieldingRowGeneral.BIPQuality.VerySoft ? new Thickness(0, 0, 0, 0) :
-																																		v == FieldingRowGeneral.BIPQuality.None ? new Thickness(0, 0, 18, 0) : new Thickness(0, 0, 0, 0));
+	// The fielding views bind the row (FieldingReportResult): its quality styles it.
+	public static IValueConverter FieldingRowMarginToRight { get; } = new FuncValueConverter<FieldingReportResult, Thickness>(r => r.BipQuality == FieldingRowGeneral.BIPQuality.MadeContact ? new Thickness(0, 0, 5, 0) :
+																																		r.BipQuality == FieldingRowGeneral.BIPQuality.Hard ? new Thickness(0, 0, 16, 0) :
+																																		r.BipQuality == FieldingRowGeneral.BIPQuality.Medium ? new Thickness(0, 0, 6, 0) :
+																																		r.BipQuality == FieldingRowGeneral.BIPQuality.Soft ? new Thickness(0, 0, 16, 0) :
+																																		r.BipQuality == FieldingRowGeneral.BIPQuality.VerySoft ? new Thickness(0, 0, 0, 0) :
+																																		r.BipQuality == FieldingRowGeneral.BIPQuality.None ? new Thickness(0, 0, 18, 0) : new Thickness(0, 0, 0, 0));
 
-	public static IValueConverter FlagExpanderOrTextFielding { get; } = new FuncValueConverter<FieldingRowGeneral.BIPQuality, bool>(v => v != FieldingRowGeneral.BIPQuality.Hard && v != FieldingRowGeneral.BIPQuality.Medium);
+	public static IValueConverter FlagExpanderOrTextFielding { get; } = new FuncValueConverter<FieldingReportResult, bool>(r => r.BipQuality != FieldingRowGeneral.BIPQuality.Hard && r.BipQuality != FieldingRowGeneral.BIPQuality.Medium);
 	// The views bind the row (ThrowingReportResult): a sub-row names its throw type, position, cutoff or accuracy, a major
 	// row its section.
 	public static IValueConverter ThrowingRowName { get; } = new FuncValueConverter<ThrowingReportResult, string>(r => r.AsCutoffYesRow != ThrowingRowGeneraL.AsCutoffYesRow.None ? ReportRowName(r.AsCutoffYesRow) :
@@ -773,19 +774,22 @@ public static partial class Converters
 			ThrowingRowGeneraL.ThrowingRow.THROWACCURACY => Throwaccuracy,
 			_ => string.Empty
 		}).ToUpper());
-	public static IValueConverter ThrowingRowMarginToRight { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, Thickness>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly ? new Thickness(0, 0, 24, 0) :
-																																		  v == ThrowingRowGeneral.BIPQuality.Bunt ? new Thickness(0, 0, 5, 0) :
-																																		  v == ThrowingRowGeneral.BIPQuality.Groundball ? new Thickness(0, 0, 17, 0) :
-																																		  v == ThrowingRowGeneral.BIPQuality.Linedrive ? new Thickness(0, 0, 12, 0) :
-																																		  v == ThrowingRowGeneral.BIPQuality.Flyball ? new Thickness(0, 0, 24, 0) :
-																																		  v == ThrowingRowGeneral.BIPQuality.Popup ? new Thickness(0, 0, 19, 0) : new Thickness(0, 0, 0, 0));
+	// The throwing views bind the row (ThrowingReportResult): its fly ball or bunt group, else its Bip type, sets its margin.
+	public static IValueConverter ThrowingRowMarginToRight { get; } = new FuncValueConverter<ThrowingReportResult, Thickness>(r => r.AllBuntAndFlyBalls == ThrowingRowGeneraL.AllBuntAndFlyBalls.LineDrive ? new Thickness(0, 0, 12, 0) :
+																																		    r.AllBuntAndFlyBalls == ThrowingRowGeneraL.AllBuntAndFlyBalls.FlyBall ? new Thickness(0, 0, 24, 0) :
+																																		    r.AllBuntAndFlyBalls == ThrowingRowGeneraL.AllBuntAndFlyBalls.PopUp ? new Thickness(0, 0, 19, 0) :
+																																		    r.BipType == ThrowingRowGeneraL.BipType.AllFlyBalls ? new Thickness(0, 0, 24, 0) :
+																																		    r.BipType == ThrowingRowGeneraL.BipType.AllBunts ? new Thickness(0, 0, 5, 0) :
+																																		    r.BipType == ThrowingRowGeneraL.BipType.GroundBall ? new Thickness(0, 0, 17, 0) : new Thickness(0, 0, 0, 0));
 	// The views bind the rows' ThrowingRowGeneraL.BipType and AllBuntAndFlyBalls.
 	public static IValueConverter BipTypeRowName { get; } = new FuncValueConverter<ThrowingRowGeneraL.BipType, string>(v => v == ThrowingRowGeneraL.BipType.None ? string.Empty : ReportRowName(v));
 	public static IValueConverter AllBuntAndFlyBallsName { get; } = new FuncValueConverter<ThrowingRowGeneraL.AllBuntAndFlyBalls, string>(v => v == ThrowingRowGeneraL.AllBuntAndFlyBalls.None ? string.Empty : ReportRowName(v));
 
-	public static IValueConverter FlagExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, bool>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly || v == ThrowingRowGeneral.BIPQuality.Flyball || v == ThrowingRowGeneral.BIPQuality.Groundball || v == ThrowingRowGeneral.BIPQuality.Popup);
-	public static IValueConverter FlagSubExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, bool>(v => v == ThrowingRowGeneral.BIPQuality.Bunt || v == ThrowingRowGeneral.BIPQuality.Linedrive);
-	public static IValueConverter TextBoldOrNormalThrowing { get; } = new FuncValueConverter<ThrowingRowGeneral.BIPQuality, global::Avalonia.Media.FontWeight>(v => v == ThrowingRowGeneral.BIPQuality.All_balls_Fly || v == ThrowingRowGeneral.BIPQuality.Bunt ? global::Avalonia.Media.FontWeight.Bold : global::Avalonia.Media.FontWeight.Normal);
+	// A row above the Bip types (a major row) opens its sub-rows and reads bold; the Bip type groups (all fly balls, all bunts)
+	// open their fly ball and bunt rows.
+	public static IValueConverter FlagExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingReportResult, bool>(r => r.BipType == ThrowingRowGeneraL.BipType.None);
+	public static IValueConverter FlagSubExpanderOrTextThrowing { get; } = new FuncValueConverter<ThrowingRowGeneraL.BipType, bool>(v => v == ThrowingRowGeneraL.BipType.AllFlyBalls || v == ThrowingRowGeneraL.BipType.AllBunts);
+	public static IValueConverter TextBoldOrNormalThrowing { get; } = new FuncValueConverter<ThrowingReportResult, global::Avalonia.Media.FontWeight>(r => r.MyResultType == MajorRowAndSubRow.Total ? global::Avalonia.Media.FontWeight.Bold : global::Avalonia.Media.FontWeight.Normal);
 
 	// BaserunningReportRowName stands in Converters.5.cs: the views bind it to Model.BaserunningReportRow.
 

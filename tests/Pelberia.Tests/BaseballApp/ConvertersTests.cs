@@ -46,4 +46,20 @@ public class ConvertersTests
         Assert.Equal("Overall POA", Name(global::Pelberia.Baseball.App.Converters.PickoffAttemptRowName, PickoffAttemptRow.OverallPOA));
         Assert.Equal("Leg kick", Name(global::Pelberia.Baseball.App.Converters.HittingApproachRowName, HittingApproachRow.LegKick));
     }
+
+    // The Fielding and Throwing reports style their rows from the row the views bind: a major row opens its sub-rows
+    // (its toggle's arrow) and reads bold, and the all bunts Bip type row opens its bunt rows.
+    [Fact]
+    public void FieldingAndThrowingMajorRowsExpandAndReadBold()
+    {
+        static object? Style(Avalonia.Data.Converters.IValueConverter c, object v) => c.Convert(v, typeof(object), null, CultureInfo.InvariantCulture);
+        var fielding = new FieldingReportResult(FieldingRowGeneral.FieldingRow.FIELDINGTYPE, null!);
+        var throwing = new ThrowingReportResult(ThrowingRowGeneraL.ThrowingRow.THROWTYPE, null!);
+
+        Assert.Equal(true, Style(global::Pelberia.Baseball.App.Converters.FlagExpanderOrTextFielding, fielding));
+        Assert.Equal(FontWeight.Bold, Style(global::Pelberia.Baseball.App.Converters.TextBoldOrNormalFielding, fielding));
+        Assert.Equal(true, Style(global::Pelberia.Baseball.App.Converters.FlagExpanderOrTextThrowing, throwing));
+        Assert.Equal(FontWeight.Bold, Style(global::Pelberia.Baseball.App.Converters.TextBoldOrNormalThrowing, throwing));
+        Assert.Equal(true, Style(global::Pelberia.Baseball.App.Converters.FlagSubExpanderOrTextThrowing, ThrowingRowGeneraL.BipType.AllBunts));
+    }
 }
