@@ -68,13 +68,52 @@ public class EditCreationTests
     }
 }
 
-// A live capture from the Vid SDK tool's stand-in camera, started by File > New > Live capture.
+// A live capture from the Vid SDK tool's stand-in camera, started by File > New > Live capture. With Upload Now its
+// playlists and segments go up as they are written (the asset upload service a local listener here, keeping each
+// file's latest bytes by its path), and once Stop ends the recording the upload completes.
 public class LiveCaptureTests
 {
     [AvaloniaFact]
     public void A_live_capture_records_from_the_stand_in_camera_and_opens_its_timeline_until_its_video_assets_row_stops_it()
     {
-        using var editor = new SignedInEditor();
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        var root = $"http://localhost:{((System.Net.IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        var paths = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        var stored = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+        using var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(root);
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                System.Net.HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); }
+                catch { return; }
+                var path = context.Request.Url!.AbsolutePath;
+                var body = new MemoryStream();
+                await context.Request.InputStream.CopyToAsync(body);
+                var reply = "{\"id\":\"u1\"}";
+                if (path == "/api/v3/upload/u1/files")
+                {
+                    var id = $"f{paths.Count}";
+                    paths[id] = System.Text.Json.JsonDocument.Parse(body.ToArray()).RootElement.GetProperty("relativeFilePath").GetString()!;
+                    reply = $"{{\"id\":\"{id}\",\"preSignedUrl\":\"{root}s3/{id}\"}}";
+                }
+                else if (path.StartsWith("/s3/"))
+                {
+                    stored[paths[path[4..]]] = System.Text.Encoding.UTF8.GetString(body.ToArray());
+                    context.Response.Headers["ETag"] = $"\"{path[4..]}\"";
+                    context.Response.Headers["x-amz-checksum-crc32c"] = context.Request.Headers["x-amz-checksum-crc32c"];
+                }
+                await context.Response.OutputStream.WriteAsync(System.Text.Encoding.UTF8.GetBytes(reply));
+                context.Response.Close();
+            }
+        });
+        using var editor = new SignedInEditor(container =>
+            container.GetService<Pelberia.Asset.UploadService.Client.UploadManagerOptions>().UploadApi.Url = root);
         RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
         ((Pelberia.Data.Authentication.LoginTokenSet)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddHours(1);
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
@@ -83,7 +122,7 @@ public class LiveCaptureTests
         var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateLiveCaptureEditDialogViewModel>().FirstOrDefault(d => d.SelectedIngestionSource != null))!;
         Assert.Equal("Stand-in camera", dialog.SelectedIngestionSource.Name);
         dialog.VideoName = "Court cam";
-        dialog.DoUploadToCloud = false;
+        dialog.DoUploadToCloud = true;
         Assert.False(dialog.AcceptCommand.CanExecute(null));
         dialog.EditName = "Court cam edit";
         dialog.AcceptCommand.Execute(null);
@@ -103,6 +142,10 @@ public class LiveCaptureTests
         RunUntil(() => !captures.IsLiveCaptureRunning ? captures : null);
         var playlist = DependencyResolver.Container.GetService<Pelberia.Client.Media.Core.Lookup.ILocalStoragePathBuilderFactory>().Create(true).GetMasterPlaylistPath(asset.AssetId);
         Assert.Contains("#EXT-X-ENDLIST", File.ReadAllText(Path.Combine(Path.GetDirectoryName(playlist)!, "index.m3u8")));
+        // The master playlist sent names its rendition, and the upload completes with the ended playlist.
+        Assert.NotNull(RunUntil(() => asset.Model.Uploaded ? asset : null));
+        Assert.Contains("index.m3u8", stored["hls/master.m3u8"]);
+        Assert.Contains("#EXT-X-ENDLIST", stored["hls/index.m3u8"]);
         Assert.Empty(editor.Errors);
     }
 }
