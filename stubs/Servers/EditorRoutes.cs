@@ -602,7 +602,9 @@ public static class EditorRoutes
         app.MapGet(bralavan + "/games/{gameId:long}", (long gameId) =>
             store.Find("sacsgames", gameId) is { } game ? Json(game) : Results.NotFound());
         app.MapGet(bralavan + "/games/{gameId:long}/asset", (long gameId) =>
-            store.Find("sacsgames", gameId) is { } game ? Json(game["Asset"] ?? new JObject { ["GameId"] = gameId }) : Results.NotFound());
+            store.Find("sacsgames", gameId) is { } game
+                ? Json(game["Asset"] ?? new JObject { ["AssetId"] = game["AssetId"], ["BralavanGameId"] = gameId, ["Status"] = game["Status"] })
+                : Results.NotFound());
         app.MapPost(bralavan + "/games", async (HttpRequest request) =>
         {
             if (await Wire.Body(request) is not JObject game)
