@@ -14,16 +14,16 @@ public sealed class BuntsExpressionConverter : IDataFilterExpressionConverter<Bu
 {
     /// <summary>
     /// Matches balls in play with no bunt marker at all: not a sacrifice, a trajectory that is
-    /// neither None, BuntIntoPlay nor a bunt trajectory, a swing type that is not a bunt and a bunt
+    /// neither None, Unknown nor a bunt trajectory, a swing type that is not a bunt and a bunt
     /// type that is not a ball-in-play bunt.
     /// </summary>
-    public static string NoBuntBipExpression => And(SharedExpressions.NoSacrificeBunt, Build("trajectory", EnumHelper.GetValues<HitTrajectory>().Except(HitTrajectory.None, HitTrajectory.BuntIntoPlay).Where(t => !t.HasBunt()).Cast<int>().ToArray()), Build("swingtype", CompareOptions.Nin, EnumHelper.GetValues<SwingType>().Where(v => v.IsBunt()).Cast<int>().ToArray()), Build("bunttype", CompareOptions.Nin, EnumHelper.GetValues<BuntType>().Where(v => v.IsBipBunt()).Cast<int>().ToArray()));
+    public static string NoBuntBipExpression => And(SharedExpressions.NoSacrificeBunt, Build("trajectory", EnumHelper.GetValues<HitTrajectory>().Except(HitTrajectory.None, HitTrajectory.Unknown).Where(t => !t.HasBunt()).Cast<int>().ToArray()), Build("swingtype", CompareOptions.Nin, EnumHelper.GetValues<SwingType>().Where(v => v.IsBunt()).Cast<int>().ToArray()), Build("bunttype", CompareOptions.Nin, EnumHelper.GetValues<BuntType>().Where(v => v.IsBipBunt()).Cast<int>().ToArray()));
 
     /// <summary>
     /// The same as NoBuntBipExpression without the sacrifice condition and without the bunt type
     /// check.
     /// </summary>
-    public static string NoSwingTypeBipExpression => And(Build("trajectory", EnumHelper.GetValues<HitTrajectory>().Except(HitTrajectory.None, HitTrajectory.BuntIntoPlay).Where(t => !t.HasBunt()).Cast<int>().ToArray()), Build("swingtype", CompareOptions.Nin, EnumHelper.GetValues<SwingType>().Where(v => v.IsBunt()).Cast<int>().ToArray()));
+    public static string NoSwingTypeBipExpression => And(Build("trajectory", EnumHelper.GetValues<HitTrajectory>().Except(HitTrajectory.None, HitTrajectory.Unknown).Where(t => !t.HasBunt()).Cast<int>().ToArray()), Build("swingtype", CompareOptions.Nin, EnumHelper.GetValues<SwingType>().Where(v => v.IsBunt()).Cast<int>().ToArray()));
 
     /// <summary>
     /// A bunt trajectory is always required. On top of that, one of the markers in the list must
@@ -108,28 +108,28 @@ public sealed class BuntsExpressionConverter : IDataFilterExpressionConverter<Bu
                 return SharedExpressions.SacrificeBunt;
 
             case BuntBipFilterOption.BuntGroundBall:
-                return GetNoSacrificeBuntExpression(HitTrajectory.GroundBall, HitTrajectory.GroundBallBunt);
+                return GetNoSacrificeBuntExpression(HitTrajectory.GroundBall, HitTrajectory.BuntGroundBall);
 
             case BuntBipFilterOption.BuntLineDrive:
-                return GetNoSacrificeBuntExpression(HitTrajectory.LineDrive, HitTrajectory.LineDriveBunt);
+                return GetNoSacrificeBuntExpression(HitTrajectory.LineDrive, HitTrajectory.BuntLineDrive);
 
             case BuntBipFilterOption.BuntFlyBall:
                 // Fly balls include flares, so this option and BuntFlare can match the same rows.
-                return GetNoSacrificeBuntExpression([HitTrajectory.FlyBall, HitTrajectory.Flare], [HitTrajectory.FlyBallBunt, HitTrajectory.FlareBunt]);
+                return GetNoSacrificeBuntExpression([HitTrajectory.FlyBall, HitTrajectory.Flare], [HitTrajectory.BuntFlyBall, HitTrajectory.BuntFlare]);
 
             case BuntBipFilterOption.BuntPopup:
-                return GetNoSacrificeBuntExpression(HitTrajectory.PopUp, HitTrajectory.PopupBunt);
+                return GetNoSacrificeBuntExpression(HitTrajectory.Popup, HitTrajectory.BuntPopup);
 
             case BuntBipFilterOption.BuntFlare:
-                return GetNoSacrificeBuntExpression(HitTrajectory.Flare, HitTrajectory.FlareBunt);
+                return GetNoSacrificeBuntExpression(HitTrajectory.Flare, HitTrajectory.BuntFlare);
 
             case BuntBipFilterOption.AllBuntBip:
                 return GetBuntBipExpression(true);
 
-            // There are no explicit trajectories here. A None or BuntIntoPlay trajectory counts
+            // There are no explicit trajectories here. A None or Unknown trajectory counts
             // only when the swing type or bunt type marks a bunt.
             case BuntBipFilterOption.Other:
-                return GetNoSacrificeBuntExpression([], [HitTrajectory.None, HitTrajectory.BuntIntoPlay]);
+                return GetNoSacrificeBuntExpression([], [HitTrajectory.None, HitTrajectory.Unknown]);
 
             default:
                 // A new enum member must get a case here, or selecting it throws.

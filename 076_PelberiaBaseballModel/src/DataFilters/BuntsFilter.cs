@@ -275,34 +275,34 @@ public sealed class BuntsFilter : CompositeEditableFilterFacetGroup<IMultiGameAt
                     => !(atBatEvent.AtBat.Result is not (AtBatResult.SacrificeBunt or AtBatResult.SacrificeFly)
                         && atBatEvent.AtBat.HitTrajectory switch
                     {
-                        HitTrajectory.GB => true,
+                        HitTrajectory.GroundBall => true,
                         HitTrajectory.BuntGroundBall => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
                         _ => false
                     }),
                 BuntBipFilterOption.BuntLineDrive => !(atBatEvent.AtBat.Result is not (AtBatResult.SacrificeBunt or AtBatResult.SacrificeFly) && atBatEvent.AtBat.HitTrajectory switch
                     {
-                        HitTrajectory.LD => true,
+                        HitTrajectory.LineDrive => true,
                         HitTrajectory.BuntLineDrive => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
                         _ => false
                     }),
                 BuntBipFilterOption.BuntFlare => !(atBatEvent.AtBat.Result is not (AtBatResult.SacrificeBunt or AtBatResult.SacrificeFly) && atBatEvent.AtBat.HitTrajectory switch
                     {
-                        HitTrajectory.FL => true,
+                        HitTrajectory.Flare => true,
                         HitTrajectory.BuntFlare => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
                         _ => false
                     }),
                 BuntBipFilterOption.BuntFlyBall => !(atBatEvent.AtBat.Result is not (AtBatResult.SacrificeBunt or AtBatResult.SacrificeFly) && atBatEvent.AtBat.HitTrajectory switch
                     {
-                        HitTrajectory.FB => true,
-                        HitTrajectory.FL => true,
+                        HitTrajectory.FlyBall => true,
+                        HitTrajectory.Flare => true,
                         HitTrajectory.BuntFlyBall => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
                         HitTrajectory.BuntFlare => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
                         _ => false
                     }),
                 BuntBipFilterOption.BuntPopup => !(atBatEvent.AtBat.Result is not (AtBatResult.SacrificeBunt or AtBatResult.SacrificeFly) && atBatEvent.AtBat.HitTrajectory switch
                     {
-                        HitTrajectory.PU => true,
-                        HitTrajectory.BuntPopUp => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
+                        HitTrajectory.Popup => true,
+                        HitTrajectory.BuntPopup => atBatEvent.BuntType.IsBipBunt() || atBatEvent.SwingType.IsBunt(),
                         _ => false
                     }),
                 BuntBipFilterOption.AllBuntBip => atBatEvent.AtBat.Result is not (AtBatResult.SacrificeBunt or AtBatResult.SacrificeFly)

@@ -1262,29 +1262,6 @@ namespace Pelberia.Baseball.Model.Games
 
         BuntFlare,
 
-        // Named by the data filters and reports of the baseball model.
-        BuntIntoPlay,
-        GroundBallBunt,
-        LineDriveBunt,
-        FlyBallBunt,
-        FlareBunt,
-        PopUp,
-        PopupBunt,
-        GB,
-        LD,
-        FL,
-        FB,
-        PU,
-        BuntPopUp,
-        SacrificeBunt,
-        ErrorPossibilityBunt,
-        StrikeOutPitchOut,
-        BuntFoulOutBeforeFirstBase,
-        MissedByFielder,
-        UnfairBunt,
-        Other,
-        FoulOutsideStrikeZone,
-
         // Named by the zone and spray chart model and the pitch result control.
         BatBounce,
         FoulFly,

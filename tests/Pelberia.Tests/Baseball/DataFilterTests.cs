@@ -6,6 +6,7 @@ using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Baseball.Model.Practice;
 using Pelberia.Common;
 using DbFieldZone = LanvaLix.Baseball.Consolidated.Source.FieldZone;
+using DbTrajectory = LanvaLix.Baseball.Trajectory;
 
 namespace Pelberia.Tests.Baseball;
 
@@ -130,6 +131,21 @@ public class DataFilterTests
 
         Assert.Equal(new[] { false, true }, events.Select(zones.IsFiltered).ToArray());
         Assert.Equal(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.InfieldRightSide, zones.ShortSummary);
+    }
+
+    // The Bunts menu's pop-up option asks the servers for the stored pop-ups (the data contract's trajectories, cast as
+    // the multi-game at-bat casts them) and keeps them, not the ground balls, on the charts.
+    [Fact]
+    public void BuntPopupOptionAsksForAndKeepsTheStoredPopups()
+    {
+        IMultiGameAtBatEvent Hit(DbTrajectory trajectory) => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("Result", PitchResult.HitIntoPlay), ("AtBat.HitTrajectory", (HitTrajectory)trajectory));
+        var events = new[] { Hit(DbTrajectory.Popup), Hit(DbTrajectory.GroundBall) };
+        var bunts = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame).BuntsFilter;
+        bunts.BuntBip.AllFacets.Cast<ISelectableModel<BuntBipFilterOption>>().Single(f => f.Model == BuntBipFilterOption.BuntPopup).IsSelected = true;
+
+        Assert.Contains($"trajectory eq {(int)DbTrajectory.Popup}", bunts.GetStringExpression());
+        Assert.Equal(new[] { false, true }, events.Select(bunts.IsFiltered).ToArray());
     }
 
     // A range filter saved without a range (as a report saves an untouched one) is loaded without one: a saved

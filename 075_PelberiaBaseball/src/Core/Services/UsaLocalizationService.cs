@@ -338,25 +338,15 @@ namespace Pelberia.Baseball.Core.Services
             {
                 case HitTrajectory.GroundBall:
                 case HitTrajectory.BuntGroundBall:
-                case HitTrajectory.GroundBallBunt:
-                case HitTrajectory.GB:
                     return ModelResources.MultiGame.DataFilter.GB;
                 case HitTrajectory.LineDrive:
                 case HitTrajectory.BuntLineDrive:
-                case HitTrajectory.LineDriveBunt:
-                case HitTrajectory.LD:
                     return ModelResources.MultiGame.DataFilter.LD;
                 case HitTrajectory.FlyBall:
                 case HitTrajectory.BuntFlyBall:
-                case HitTrajectory.FlyBallBunt:
-                case HitTrajectory.FB:
                     return ModelResources.MultiGame.DataFilter.FB;
                 case HitTrajectory.Popup:
-                case HitTrajectory.PopUp:
                 case HitTrajectory.BuntPopup:
-                case HitTrajectory.PopupBunt:
-                case HitTrajectory.BuntPopUp:
-                case HitTrajectory.PU:
                     return ModelResources.MultiGame.DataFilter.PU;
                 default:
                     return Localize(value);

@@ -47,8 +47,8 @@ public sealed class HitTrajectoryFilter : VisualFilterBase<IAtBatEventWrapper, B
       HitTrajectory.FlyBall => BipTypeFilterOption.FlyBall,
       HitTrajectory.Flare => BipTypeFilterOption.Flare,
       HitTrajectory.Popup => BipTypeFilterOption.Popup,
-      HitTrajectory.SacrificeBunt or HitTrajectory.ErrorPossibilityBunt or HitTrajectory.StrikeOutPitchOut or HitTrajectory.BuntFoulOutBeforeFirstBase or HitTrajectory.MissedByFielder or HitTrajectory.UnfairBunt => BipTypeFilterOption.Bunt,
-      HitTrajectory.Other or HitTrajectory.FoulOutsideStrikeZone => BipTypeFilterOption.Other,
+      HitTrajectory.Bunt or HitTrajectory.BuntFlyBall or HitTrajectory.BuntGroundBall or HitTrajectory.BuntLineDrive or HitTrajectory.BuntPopup or HitTrajectory.BuntFlare => BipTypeFilterOption.Bunt,
+      HitTrajectory.None or HitTrajectory.Unknown => BipTypeFilterOption.Other,
       _ => BipTypeFilterOption.None
     };
 
