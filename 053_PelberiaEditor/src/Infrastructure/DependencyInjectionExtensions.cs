@@ -103,6 +103,7 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.TaggingCanvasTagsGroupContextMenuItemView>("TaggingCanvasTagsGroupContextMenuItemView");
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.TaggingCanvasTagsContextMenuItemView>("TaggingCanvasTagsContextMenuItemView");
             container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.AddClipTagsGroupContextMenuItemView>("AddClipTagsGroupContextMenuItemView");
+            container.RegisterTransient<Pelberia.Editor.ViewModel.Interfaces.IViewOfMenuItemWithCustomView, Pelberia.Editor.View.Panels.TaggingCanvasRenameShapeContextMenuItemView>("TaggingCanvasRenameShapeContextMenuItemView");
             // The player host's status line, and the player window that undocking opens.
             container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Media.VideoPlayerStatusTextViewModel>();
             container.RegisterTransient<Pelberia.Editor.ViewModel.Dialogs.PlayerDialogViewModel>();

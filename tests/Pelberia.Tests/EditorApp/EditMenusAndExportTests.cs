@@ -86,6 +86,45 @@ public class EditMenusAndExportTests
         pane.TaggingCanvas.Dispose();
     }
 
+    // Rename in a tagging shape's menu shows the shape's text in its box; the text typed there becomes the shape's.
+    [AvaloniaFact]
+    public void Rename_in_a_tagging_shapes_menu_renames_the_shape()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var canvas = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>())
+            .FirstOrDefault(p => p.Bounds.Width > 0 && p.ContextMenuProvider != null))!;
+        pane.TaggingCanvas.IsEditing = true;
+        pane.TaggingCanvas.CreateNewShapeAtLocation(Pelberia.Client.Skia.Primitives.ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+        var shape = pane.TaggingCanvas.Shapes.Last();
+        pane.TaggingCanvas.IsEditing = false;
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        var (scale, scroll) = (pane.TaggingCanvas.Scale, (Pelberia.Client.Controls.Operations.IScrollContext)pane.TaggingCanvas);
+        var point = canvas.TranslatePoint(new Point(shape.Bounds.MidX * scale.X - scroll.HorizontalOffset, shape.Bounds.MidY * scale.Y - scroll.VerticalOffset), editor.Window)!.Value;
+        editor.Window.MouseMove(point);
+        editor.Window.MouseDown(point, MouseButton.Right);
+        editor.Window.MouseUp(point, MouseButton.Right);
+        var menu = RunUntil(() => canvas.ContextMenuProvider.SkiaViewPresenterFrame.Children.OfType<Popup>().Select(p => p.Child).OfType<ContextMenu>().FirstOrDefault())!;
+        var rename = menu.Items.OfType<MenuItem>().Single(i => (string?)i.Header == "Rename");
+        rename.IsSubMenuOpen = true;
+        var box = RunUntil(() => Pelberia.Themes.Avalonia.Controls.MenuItemPopupBehavior.GetCustomPopupContent(rename)?
+            .GetLogicalDescendants().OfType<TextBox>().FirstOrDefault())!;
+        var text = (Pelberia.Client.Skia.Shapes.Interfaces.IShapeTextConfiguration)shape.Configuration;
+        Assert.Equal(text.Text, box.Text);
+
+        box.Text = "Pick and pop";
+
+        Assert.Equal("Pick and pop", text.Text);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
     // The export dialog's OK with Clips (MP4) exports the edit's clips into the folder named under its location:
     // a media clip whose file is in the video cache becomes video/1.mp4 there (the Vid SDK tool's stand-in hands it to ffmpeg).
     [AvaloniaFact]

@@ -323,7 +323,7 @@ public class TaggingCanvasRenameShapeContextMenuItemViewModel : ContextMenuItemV
     public System.Windows.Input.ICommand CloseMenuCommand { get; }
 
     public TaggingCanvasRenameShapeContextMenuItemViewModel(CanvasViewModel canvasViewModel, IMvvmManager mvvmManager, Action closeRequest)
-        : base("Rename", null)
+        : base("Rename", null, customChildPopupContentContract: "TaggingCanvasRenameShapeContextMenuItemView")
     {
         CanvasViewModel = canvasViewModel;
         GetInitialValues(canvasViewModel);
