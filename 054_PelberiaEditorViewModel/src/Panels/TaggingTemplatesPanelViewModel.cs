@@ -112,6 +112,11 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
             {
                 group.SelectedPanel = open;
             }
+            else if (open.ParentDialogViewModel is { } window)
+            {
+                // The dialog service brings a template's window already open forward.
+                DialogService.NavigateTo(() => window);
+            }
         }
         else
         {

@@ -200,4 +200,29 @@ public class TaggingTemplateHeaderTests
         pane.TaggingCanvas.Dispose();
         window.ViewModel.TaggingCanvas.Dispose();
     }
+
+    // Open New Window on a template already open in a window of its own brings that window to the
+    // front (a minimized one comes back) rather than opening another.
+    [AvaloniaFact]
+    public void Open_New_Window_on_a_template_open_in_a_window_brings_that_window_forward()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var panel = viewModel.TaggingTemplatesPanel;
+        panel.SelectedTemplateTableRow = RunUntil(() => panel.ItemsProxy.FirstOrDefault());
+        var opened = new List<Window>();
+        using var openedWindows = Window.WindowOpenedEvent.AddClassHandler<Window>((w, _) => opened.Add(w));
+        panel.OpenTemplateInNewWindowCommand.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.TaggingTemplateDialogViewModel>().FirstOrDefault())!;
+        var window = RunUntil(() => opened.FirstOrDefault(w => w.DataContext == dialog))!;
+        window.WindowState = WindowState.Minimized;
+
+        panel.OpenTemplateInNewWindowCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => window.WindowState == WindowState.Normal ? window : null));
+        Assert.Single(editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.TaggingTemplateDialogViewModel>());
+        Assert.Empty(editor.Errors);
+        dialog.ViewModel.TaggingCanvas.Dispose();
+    }
 }
