@@ -1085,10 +1085,6 @@ namespace Pelberia.Baseball.DataBuilders
                     return PitchResult.FoulBall;
                 case PelberiaPitchResult.Strike:
                     return PitchResult.Strike;
-                case PelberiaPitchResult.StrikeSwinging:
-                    return PitchResult.SwingingStrike;
-                case PelberiaPitchResult.StrikeTaken:
-                    return PitchResult.CalledStrike;
                 case PelberiaPitchResult.OutOfPlay:
                     return PitchResult.OutOfPlay;
                 case PelberiaPitchResult.Bip:

@@ -46,11 +46,9 @@ public class GameEventsBuilderTests
         var game = NewGame();
         var events = new[]
         {
-            PitchEvent(5, "ab2", 2, Batter2, StoredPitchResult.Bip),
+            PitchEvent(3, "ab2", 2, Batter2, StoredPitchResult.Bip),
             PitchEvent(1, "ab1", 1, Batter1, StoredPitchResult.Ball),
             PitchEvent(2, "ab1", 1, Batter1, StoredPitchResult.Foul, PitchResultModifier.FoulTip),
-            PitchEvent(3, "ab1", 1, Batter1, StoredPitchResult.StrikeTaken),
-            PitchEvent(4, "ab1", 1, Batter1, StoredPitchResult.StrikeSwinging),
         };
 
         new GameEventsBuilder(DataSourceType.Pelberia, game, null, events).BuildEvents();
@@ -58,7 +56,7 @@ public class GameEventsBuilderTests
         Assert.Empty(game.Errors);
         var atBats = game.AtBats.ToArray();
         Assert.Equal(2, atBats.Length);
-        Assert.Equal(new[] { PitchResult.Ball, PitchResult.FoulTip, PitchResult.CalledStrike, PitchResult.SwingingStrike }, atBats[0].Pitches.Select(p => p.Result));
+        Assert.Equal(new[] { PitchResult.Ball, PitchResult.FoulTip }, atBats[0].Pitches.Select(p => p.Result));
         Assert.Equal(new[] { PitchResult.HitIntoPlay }, atBats[1].Pitches.Select(p => p.Result));
         Assert.Equal(new[] { "b1", "b2" }, atBats.Select(ab => ab.Pitches[0].BatterShift.Player.Id.Id));
     }
