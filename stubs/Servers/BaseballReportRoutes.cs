@@ -45,6 +45,9 @@ public static class BaseballReportRoutes
 
     private static readonly string[] HardSofts = { "None", "Hard", "Soft", "VeryHard", "Medium", "VerySoft" };
 
+    private static readonly string[] FieldingTypes =
+        { "Unknown", "Clean", "Stop", "Deflected", "KnockedDown", "PickedUp", "Bobbled", "NotFieldedCleanly", "Barehanded", "Standard" };
+
     // The hands by their database codes, as the left-right filter and splits ask for them.
     private static readonly string[] Hands = { "Right", "Left", "Switch" };
 
@@ -219,8 +222,9 @@ public static class BaseballReportRoutes
                 break;
             case "trajectory":
             case "hardsoft":
+            case "fieldingtype":
             case "fieldingthrowtoposition":
-                id[field.ToLowerInvariant() switch { "trajectory" => "Trajectory", "hardsoft" => "HardSoft", _ => "ThrowToPosition" }] =
+                id[field.ToLowerInvariant() switch { "trajectory" => "Trajectory", "hardsoft" => "HardSoft", "fieldingtype" => "FieldingType", _ => "ThrowToPosition" }] =
                     PossessionQuery.Values(view, field).Select(v => (int?)(v.Type == JTokenType.Integer ? v : null)).FirstOrDefault(v => v != null) ?? 0;
                 break;
             case "eventtype":
@@ -319,6 +323,7 @@ public static class BaseballReportRoutes
     {
         ["eventboxscore"] = new[] { "Trajectory", "Type" },
         ["pitchboxscore"] = new[] { "Kind" },
+        ["bip"] = new[] { "Kind" },
         ["platediscipline"] = new[] { "Kind" },
         ["summary"] = new[] { "Kind" },
         ["fielding"] = new[] { "HardSoft", "FieldingType", "FieldingExtraEffort", "FieldingDirections" },
@@ -451,6 +456,7 @@ public static class BaseballReportRoutes
         return new JObject
         {
             ["TotalPitches"] = pitches.Count, ["Pitches"] = Count(pitches), ["Bip"] = Count(bip),
+            ["AverageSpeed"] = pitches.Select(e => (double?)e["Pitch"]?["PitchSpeedMph"]).Where(v => v != null).DefaultIfEmpty().Average(),
             ["GroundBall"] = Count(bip.Where(e => ContactType(e) == "GroundBall")), ["LineDrive"] = Count(bip.Where(e => ContactType(e) == "LineDrive")),
             ["FlyBall"] = Count(bip.Where(e => ContactType(e) == "FlyBall")), ["Flare"] = Count(bip.Where(e => ContactType(e) == "Flare")),
             ["PopUp"] = Count(bip.Where(e => ContactType(e) == "Popup")), ["Bunt"] = Count(bip.Where(e => ContactType(e).StartsWith("Bunt"))),
@@ -628,6 +634,7 @@ public static class BaseballReportRoutes
             ["fielder"] = t["Fielder"]?["Id"],
             ["fielderposition"] = Both(Positions, t["Fielder"]?["Position"] ?? t["NearPosition"]),
             ["fieldertouchorder"] = t["TouchOrder"],
+            ["fieldingtype"] = Both(FieldingTypes, t["Fielded"]?["Type"]),
         }));
         var view = new JObject
         {
@@ -638,6 +645,7 @@ public static class BaseballReportRoutes
             ["catcher"] = catcher?["Id"] ?? "<null>",
             ["fielder"] = new JArray(touches.Select(t => t["fielder"]).Where(f => f != null)),
             ["touches"] = touches,
+            ["fieldingtype"] = new JArray(touches.OfType<JObject>().SelectMany(t => PossessionQuery.Values(t, "fieldingtype")).Distinct(JToken.EqualityComparer)),
             ["onb1"] = start?["RunnerOn1b"]?["Id"] ?? "0",
             ["onb2"] = start?["RunnerOn2b"]?["Id"] ?? "0",
             ["onb3"] = start?["RunnerOn3b"]?["Id"] ?? "0",
