@@ -134,4 +134,16 @@ public class MultiGameModelTests
         Assert.Equal(FieldZone.OutfieldLeft, pitch.FieldZone);
         Assert.Equal(HitTrajectory.LineDrive, pitch.AtBat.HitTrajectory);
     }
+
+    // The chart's stats (and their CSV export) count a home run as a hit once, not also as a double.
+    [Fact]
+    public void AHomeRunIsNoDoubleInThePlateAppearanceStats()
+    {
+        IMultiGameAtBatEvent Ended(AtBatResult result) => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("IsLastPitchInAtBat", true), ("AtBat.Result", result));
+        var plateAppearances = new[] { Ended(AtBatResult.HomeRun), Ended(AtBatResult.Double), Ended(AtBatResult.Single) };
+
+        Assert.Equal(1, Pelberia.Baseball.UIModel.PitchStats.PAStats.Double(plateAppearances));
+        Assert.Equal(3, Pelberia.Baseball.UIModel.PitchStats.PAStats.H(plateAppearances));
+    }
 }

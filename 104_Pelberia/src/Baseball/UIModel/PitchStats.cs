@@ -102,7 +102,7 @@ namespace Pelberia.Baseball.UIModel
 
             public static int HR(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result.IsHomeRun());
             public static int Single(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Single);
-            public static int Double(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && (p.AtBat.Result == AtBatResult.HomeRun || p.AtBat.Result == AtBatResult.Double));
+            public static int Double(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result.IsDouble());
             public static int Triple(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && p.AtBat.Result == AtBatResult.Triple);
             public static int Safe(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && IsSafe(p.AtBat.Result));
             public static int Out(IEnumerable<IMultiGameAtBatEvent> pitches) => pitches.Count(p => p.IsLastPitchInAtBat && IsOut(p.AtBat.Result));
