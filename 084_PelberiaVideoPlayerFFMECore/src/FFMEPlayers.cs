@@ -1,7 +1,8 @@
 // Stand-in of the FFME players (FFMEVideoPlayer, FFMEMultianglePlayer, MediaTimelineVideoPlayer),
 // whose source is not in the tree. They sit on the stand-in engine of stubs/FFME, which decodes
 // nothing: loading an item reports it as failed (MediaFailed, state Error) and nothing plays. The
-// playlist, requested position, settings and time markers are kept as given.
+// playlist, requested position, settings and time markers are kept as given, and the rectangle the
+// media element draws its video in is the video view.
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -24,6 +25,12 @@ namespace Pelberia.VideoPlayer.FFME.Core
             HLSCache = hlsCache;
             HLSProxy = hlsProxy;
             Playlist = new ReadOnlyObservableCollection<PlaylistItem>(_playlist);
+            // The video view is the rectangle the media element draws its video in.
+            MediaElement.VideoLayoutChanged += (left, top, width, height) =>
+            {
+                (VideoViewLeft, VideoViewTop, VideoViewWidth, VideoViewHeight) = (left, top, width, height);
+                VideoLayoutChanged?.Invoke(left, top, width, height);
+            };
         }
 
         public string Name { get; }
@@ -67,10 +74,10 @@ namespace Pelberia.VideoPlayer.FFME.Core
             set => MediaElement.LowPriorityRendering = value;
         }
         public bool EnableQuickReload { get; set; }
-        public double VideoViewWidth => 0;
-        public double VideoViewHeight => 0;
-        public double VideoViewLeft => 0;
-        public double VideoViewTop => 0;
+        public double VideoViewWidth { get; private set; }
+        public double VideoViewHeight { get; private set; }
+        public double VideoViewLeft { get; private set; }
+        public double VideoViewTop { get; private set; }
         public bool IsLivePreviewAvailable => false;
         public bool IsLivePreviewActive => false;
         public int? MaxVideoRenderedHeight { get; set; }

@@ -1,6 +1,7 @@
 using System.Reactive.Concurrency;
 using System.Reflection;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Pelberia.Editor;
@@ -84,15 +85,14 @@ public class MediaPlayerHostTests
         public string ImageType => "png";
     }
 
-    // The host shows the slide player for a slide and the video player for any other content.
-    [AvaloniaFact]
-    public async Task Loading_a_slide_or_a_video_shows_its_own_player_in_the_host()
+    /// <summary>The host's players over the FFME stand-in, as the Editor registers them.</summary>
+    private static SplatDependencyInjectionContainer PlayerContainer(out RecordingPlaybackService playback)
     {
         var container = new SplatDependencyInjectionContainer();
         var events = new ReactiveEventManager();
-        var playback = new RecordingPlaybackService();
+        var players = playback = new RecordingPlaybackService();
         container.RegisterSingleton<IEventManager>(() => events);
-        container.RegisterSingleton<IMediaPlaybackService>(() => playback);
+        container.RegisterSingleton<IMediaPlaybackService>(() => players);
         container.RegisterSingleton(() => new VideoPlayerStatusTextViewModel(events, Null<IDispatcher>(),
             new MediaPlayerPositionService(events), Null<IUniversalTimer>()));
         container.RegisterSingleton<IHyperManagerService>(Null<IHyperManagerService>);
@@ -104,6 +104,47 @@ public class MediaPlayerHostTests
             var control = new FFMEVideoPlayerAdapter(engine, events, Null<IAppConfigurationService>(), Null<IDispatcher>());
             return new VideoPlayerControlView<Control>(control, (Control)engine.Control);
         });
+        return container;
+    }
+
+    // The host's size is the rectangle the player's media element draws its video in: the drawing
+    // canvas over the player and the zoom lens take it (the element's bitmap, 1000x1000 until a frame
+    // is decoded, fits 450x450 in an 800x450 window).
+    [AvaloniaFact]
+    public async Task The_host_takes_the_size_of_the_video_its_player_draws()
+    {
+        var previous = DependencyResolver.Container;
+        DependencyResolver.Container = PlayerContainer(out var playback);
+        try
+        {
+            var presenter = new MediaPlayerHostPresenter();
+            presenter.Children.Add(new Pelberia.Editor.View.Media.VideoPlayer { IsVisible = false });
+            var window = new Window { Content = presenter, Width = 800, Height = 450 };
+            window.Show();
+
+            await playback.Players.Single().LoadContentAsync(new MediaPlayerContent<IPlaybackContent> { Content = new Clip(5000), AutoPlay = false });
+            for (var frame = 0; frame < 2; frame++)
+            {
+                Dispatcher.UIThread.RunJobs();
+                AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            }
+            Dispatcher.UIThread.RunJobs();
+
+            var host = (MediaPlayerHostViewModel)presenter.DataContext!;
+            Assert.Equal((450d, 450d), (host.Width, host.Height));
+            window.Close();
+        }
+        finally
+        {
+            DependencyResolver.Container = previous;
+        }
+    }
+
+    // The host shows the slide player for a slide and the video player for any other content.
+    [AvaloniaFact]
+    public async Task Loading_a_slide_or_a_video_shows_its_own_player_in_the_host()
+    {
+        var container = PlayerContainer(out var playback);
         var previous = DependencyResolver.Container;
         DependencyResolver.Container = container;
         try

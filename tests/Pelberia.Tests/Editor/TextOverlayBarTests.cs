@@ -107,6 +107,19 @@ public class TextOverlayBarTests : IDisposable
         Assert.DoesNotContain(_canvas.TextOverlayMenuTools, t => t.Name == "Arrow line");
     }
 
+    // A circle drawn over the player is selected once made: every property group of the bar reads it (the
+    // sticker group finds no sticker in it).
+    [AvaloniaFact]
+    public void A_circle_drawn_on_the_canvas_is_selected_once_made()
+    {
+        Play(new Clip("Basketball"));
+        var circle = _canvas.CreateNewShape(ShapeType.Circle);
+        _canvas.Shapes.Add(circle);
+        _canvas.OnShapeCreated(circle);
+
+        Assert.Same(circle, Assert.Single(_canvas.SelectedShapes));
+    }
+
     [AvaloniaFact]
     public void A_tool_clicked_in_the_bar_with_the_platform_modifier_held_is_armed()
     {

@@ -32,7 +32,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.PropertyViewModels
             : base(selectedShapesObservable, newShapeTypeObservable, historyActionsRecorder, schedulerProvider)
         {
             StickerType = CreatePropertyViewModel(CanEditMultipleShapesProperties,
-                shape => ((IStickerConfiguration)((IWithShapeConfiguration)shape).Configuration).StickerType,
+                shape => shape.Configuration is IStickerConfiguration c ? c.StickerType : default,
                 SetStickerType, shouldRefresh: true, propertyName: nameof(StickerType));
             SelectStickerTypeCommand = ReactiveCommand.Create<StickerTypes>(SetStickerTypeSafe);
         }
