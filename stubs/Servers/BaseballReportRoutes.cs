@@ -6,7 +6,8 @@
 // program's keywords (ExpressionKeywords), an enum field holding both its name and its number. A report answers one
 // row for each expression (its index is the row's Idd) and each group the expression asks for, with what the report's
 // kind counts over that group's events (an event box score counts plate appearances, its "eventtype" their result); a
-// playlist or multi-game render answers the matching events themselves, a pitcher or batter report the players of those events.
+// playlist or multi-game render answers the matching events themselves (a report cell's playlist those of its row that the report
+// counts in its column), a pitcher or batter report the players of those events.
 using Newtonsoft.Json.Linq;
 
 namespace Pelberia.Servers;
@@ -126,19 +127,90 @@ public static class BaseballReportRoutes
         baseball.MapPost("plateappearancereport/descriptor/{source}", async (HttpRequest request) =>
             Wire.Json(new JArray(Report(store, "baseballevents", (await Wire.Body(request))?["Expressions"], "plateappearance"))));
 
-        // The playlists: the events the descriptor's expressions match, in game order.
+        // The playlists: the events the descriptor's expressions match, in game order; a report cell's playlist (a playlist of
+        // Playlists) the events of the cell's row (its group, by the row's ids) that the report counts in the cell's column.
         baseball.MapPost("{playlist}/render/{source}", async (HttpRequest request, string playlist) =>
         {
-            if (!playlist.EndsWith("playlist", StringComparison.OrdinalIgnoreCase))
+            if (!playlist.EndsWith("playlist", StringComparison.OrdinalIgnoreCase) && !Playlists.ContainsKey(playlist))
                 return Results.NotFound();
             var descriptor = await Wire.Body(request) as JObject ?? new JObject();
             // A report row's descriptor names its expression in lower case and its pitch kind (-1 for all kinds).
             var expressions = descriptor.GetValue("Expressions", StringComparison.OrdinalIgnoreCase) ?? descriptor.GetValue("Expression", StringComparison.OrdinalIgnoreCase)
                 ?? new JArray(descriptor.Properties().Where(p => p.Value.Type == JTokenType.String && !p.Name.StartsWith('$')).Select(p => p.Value));
+            if (Playlists.TryGetValue(playlist, out var report))
+            {
+                // The statistic comes as its number in the report's column enum.
+                var statistic = descriptor.GetValue("statistic", StringComparison.OrdinalIgnoreCase);
+                var column = statistic?.Type == JTokenType.Integer ? report.Columns.ElementAtOrDefault((int)statistic) : (string)statistic;
+                return Wire.Paged(Rows(store, "baseballevents", expressions, report.Kind).Where(r => SameRow((JObject)r.Row["Id"], descriptor))
+                    .SelectMany(r => r.Events).Where(e => Counted(Data(new List<JObject> { e }, report.Kind), column ?? ""))
+                    .OrderBy(e => (string)e["Game"]?["Id"]).ThenBy(e => (int?)e["EventNumInGame"]).Distinct(), request);
+            }
             var kind = (int?)descriptor.GetValue("Kind", StringComparison.OrdinalIgnoreCase) ?? -1;
             return Wire.Paged(Matching(store, "baseballevents", expressions, null).Select(m => m.Event)
                 .Where(e => kind < 0 || Enum(PitchKinds, e["Pitch"]?["PitchKind"]) == kind).Distinct(), request);
         });
+    }
+
+    private static string[] Cross(string[] rows, params string[] columns) => rows.SelectMany(r => columns.Select(c => r + c)).ToArray();
+
+    private static readonly string[] Counts = Cross(new[] { "Zero", "One", "Two", "Three" }, "Zero", "One", "Two");
+    private static readonly string[] ByTrajectoryRows = { "Overall", "GroundBall", "LineDrive", "FlyBall", "Flare", "PopUp", "Bunt", "Other" };
+
+    /// <summary>
+    /// The report cells' playlists: each playlist's report kind and its statistic enum's members in order, each named as the
+    /// report's row names the count (a grid's count as the grid and column names joined, e.g. SwingAndMissFastballs). A
+    /// statistic's Ahead is the report's Behind and back: the program shows the report's Behind as the pitcher ahead (for a player's
+    /// filter) and asks for that cell's plays as Ahead.
+    /// </summary>
+    private static readonly Dictionary<string, (string Kind, string[] Columns)> Playlists = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["pitchboxscoreplaylist"] = ("pitchboxscore", new[] { "None", "Ball", "Strike", "Swing", "Miss", "Chase", "Total" }),
+        ["eventboxscoreplaylist"] = ("eventboxscore", new[] { "None", "Total" }),
+        ["pitchcountplaylist"] = ("count", new[] { "None", "Total", "Behind", "Ahead", "Even", "TwoStrikes" }.Concat(Counts).ToArray()),
+        ["pitchsummaryplaylist"] = ("summary", new[] { "None" }.Concat(Cross(new[] { "Overall", "Ball", "Strike", "Swing", "Miss", "Chase", "Bip" },
+            new[] { "Total", "Behind", "Ahead", "Even", "TwoStrikes", "TwoStrikesExclThreeTwo" }.Concat(Counts).Append("HittersCount").Append("FirstPitchStrikes").ToArray())).ToArray()),
+        ["pickoffcountplaylist"] = ("pickoff", new[] { "None", "Total", "ZeroOut", "OneOut", "TwoOut", "Errors" }.Concat(Counts)
+            .Concat(new[] { "PitcherAhead", "HitterAhead", "HittersCount", "Even", "TwoStrikes", "TwoStrikesExcludingThreeTwo" }).ToArray()),
+        ["platedisciplineplaylist"] = ("platediscipline", new[] { "None", "Pitches", "NoSwing", "Ball", "Strike", "Swing", "SwingAndMiss", "Foul", "Bip" }),
+        ["bipplaylist"] = ("bip", new[]
+        {
+            "None", "Pitches", "Bip", "GroundBall", "LineDrive", "FlyBall", "Flare", "PopUp", "Bunt", "BipSafe", "H", "Single", "Double", "Triple", "Hr",
+            "Roe", "FcSafe", "BipSafeOther", "BipOut", "Out", "FcOut", "Sac", "Sf", "DoublePlay", "BipOutOther",
+        }),
+        ["hittingplaylist"] = ("hitting", new[] { "None" }.Concat(Cross(ByTrajectoryRows, "AllBIP", "HardHit", "MediumHit", "SoftHit", "VerySoftHit", "OtherHit")).ToArray()),
+        ["pitchingplaylist"] = ("pitching", new[] { "None" }.Concat(Cross(new[] { "Overall", "Ball", "Strike", "Swing", "SwingAndMiss", "Foul", "Bip" }
+            .Concat(ByTrajectoryRows.Skip(1)).ToArray(), "AllPitches", "Fastballs", "BreakingBalls", "OffSpeed", "Other")).ToArray()),
+        ["fieldingplaylist"] = ("fielding", new[] { "None" }.Concat(Cross(new[] { "Overall", "FlyBall", "LineDrive", "PopUp", "GroundBall", "Flare", "Bunt", "Other" },
+            "AllFieldingTouches", "BipOut", "AllOut", "FCOut", "Sacrifice", "DoubleOrTriplePlay", "OtherOut", "BipSafe", "Hits", "FCSafe", "FieldingErrors", "OtherSafe")).ToArray()),
+        ["throwingplaylist"] = ("throwing", new[] { "None" }.Concat(Cross(new[] { "Overall", "BipSafe", "BipOut", "BipThrowingError" },
+            "AllThrows", "ToFirstBase", "ToSecondBase", "ToThirdBase", "ToHome", "ToCutoff")).ToArray()),
+        ["baserunningplaylist"] = ("baserunning", Cross(new[] { "Overall", "Behind", "Ahead", "Even", "FirstPitchStrikes", "HittersCount", "TwoStrikes", "TwoStrikesExclThreeTwo" }
+            .Concat(Counts).ToArray(), "SbAttempts", "Sb", "Cs", "Rg", "Di")),
+        ["buntsplaylist"] = ("bunts", new[] { "None" }.Concat(Cross(new[] { "Overall" }, "ShowingBunt", "Offer", "Result", "Bip"))
+            .Concat(Cross(new[] { "SacrificeBuntAttemptAll", "SacrificeBuntAttemptNormal", "SacrificeBuntAttemptSafety", "SacrificeBuntAttemptSuicide" }, "ShowingBunt", "Attempt", "Bip", "Success", "Other"))
+            .Concat(Cross(new[] { "HitBuntAttemptAll", "HitBuntAttemptStandard", "HitBuntAttemptDrag", "HitBuntAttemptPush" }, "ShowingBunt", "Attempt", "Bip", "Hit", "Other")).ToArray()),
+        ["plateappearanceplaylistreport"] = ("plateappearance", new[]
+        {
+            "TP", "PA", "BF", "BIP", "NonBIP", "BIPSafe", "H", "Single", "Double", "Triple", "HR", "ROE", "FcSafe", "BipSafeOther", "BIPOut", "Out", "FcOut",
+            "Sac", "SF", "BipOutOther", "NonBIPSafe", "BB", "HBP", "NonBipSafeOther", "NonBIPOut", "SO", "NonBipOutOther", "Swing", "SwingAndMiss", "Chase",
+            "Miss", "Contact", "Fouls", "FlyOuts", "GroundOut", "LineOut", "PopOut", "AB", "R", "RBI", "IBB", "SH", "G", "AVG", "OBP", "SLG", "OPS",
+        }),
+    };
+
+    /// <summary>A report row of the descriptor's: each id the row names (but its expression's index) as the descriptor gives it.</summary>
+    private static bool SameRow(JObject id, JObject descriptor) =>
+        id.Properties().Where(p => p.Name != "Idd" && p.Value.Type != JTokenType.Null)
+            .All(p => JToken.DeepEquals(p.Value, descriptor.GetValue(p.Name, StringComparison.OrdinalIgnoreCase)));
+
+    /// <summary>Whether a report's counts (here an event's own) count anything in the column: its count, or its grid's.</summary>
+    private static bool Counted(JObject data, string column)
+    {
+        var value = data[column] ?? data.Properties().Where(p => p.Value is JObject && column.StartsWith(p.Name))
+            .Select(p => p.Value[column[p.Name.Length..]]).FirstOrDefault(v => v != null);
+        if (value is JObject grid)
+            value = grid["Count"];
+        return value?.Type is JTokenType.Integer or JTokenType.Float && (double)value > 0;
     }
 
     /// <summary>The events of a collection that each expression matches, with the expression's index.</summary>
@@ -157,7 +229,11 @@ public static class BaseballReportRoutes
     }
 
     /// <summary>A report's rows: for each expression and each group of its matching events, the group's ids and counts.</summary>
-    internal static IEnumerable<JObject> Report(Store store, string collection, JToken expressions, string kind)
+    internal static IEnumerable<JObject> Report(Store store, string collection, JToken expressions, string kind) =>
+        Rows(store, collection, expressions, kind).Select(r => r.Row);
+
+    /// <summary>A report's rows, each with the events of its group.</summary>
+    private static IEnumerable<(JObject Row, List<JObject> Events)> Rows(Store store, string collection, JToken expressions, string kind)
     {
         var events = store.All(collection).Select(e => (Event: e, View: View(store, e))).ToList();
         if (kind == "eventboxscore")
@@ -175,14 +251,15 @@ public static class BaseballReportRoutes
             foreach (var group in groups)
             {
                 var first = group.First();
-                var row = Data(group.Select(e => e.Event).ToList(), kind);
+                var groupEvents = group.Select(e => e.Event).ToList();
+                var row = Data(groupEvents, kind);
                 var id = new JObject { ["Idd"] = i };
                 foreach (var any in AnyValues.GetValueOrDefault(kind, Array.Empty<string>()))
                     id[any] = -1;
                 foreach (var field in query.Groups)
                     Identify(row, id, first.Event, first.View, field);
                 row["Id"] = id;
-                yield return row;
+                yield return (row, groupEvents);
             }
         }
     }
