@@ -957,9 +957,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         // else start updating the destination edit silently, update selection and save panel alert.
         if (args.ActivateDestinationPanel)
         {
-            // Both branches only place the copied rows in the grid; neither writes them to the
-            // database here.
-            await InsertRowsIntoGridAsync(args.InsertAt, false, [.. rows]);
+            await AddRows(args.InsertAt, false, [.. rows]);
         }
         else
         {
@@ -967,7 +965,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             // panel in the background does not pull focus to it (see OnSelectedItem).
             using (SuppressActivePanelChangedEvent.GetScope())
             {
-                await InsertRowsIntoGridAsync(args.InsertAt, false, [.. rows]);
+                await AddRows(args.InsertAt, false, [.. rows]);
             }
         }
 

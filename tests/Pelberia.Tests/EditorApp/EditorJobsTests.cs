@@ -884,6 +884,57 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A timeline row's Save row as Custom Edit makes a custom edit of the row's clips, which opens in an edit pane
+    // (it was made of a kind no view opens, so its pane reported that the edit failed to open).
+    [AvaloniaFact]
+    public void Save_row_as_custom_edit_opens_the_new_custom_edit()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.TeamSourceEdit) { Title = "Harbor City vs Bayside" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Timeline))!;
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.IsLoading: false } t ? t.TimelinePanel : null)!;
+        var menu = DependencyResolver.CreateInstance<Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu.TimelineRowContextMenuViewModel>(
+            timeline, new List<Pelberia.Client.Controls.Timeline.RowViewModel>());
+
+        menu.Items.Single(i => i.Text == "Save row as Custom Edit").Command!.Execute(null);
+
+        var saved = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel is DynamicPaneViewModel p && p != pane && p.View?.IsInitialized == true ? p : null)!;
+        Assert.Equal(EditType.CustomEdit, saved.Edit.Data.EditType);
+        var settled = DateTime.UtcNow.AddSeconds(1);
+        RunUntil(() => DateTime.UtcNow > settled ? saved : null);
+        Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
+        Assert.Empty(editor.Errors);
+    }
+
+    // A clip copied into an open edit's playlist (its clip menu's Add clip to edit, a copying drop) is stored with the
+    // edit (it was only put in the grid, so it had no id and was gone when the edit opened again).
+    [AvaloniaFact]
+    public void A_clip_copied_into_an_open_edits_playlist_is_stored_with_the_edit()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => panel.ItemsProxy.OfType<CustomerClipRowBaseViewModel>().SingleOrDefault(r => !string.IsNullOrEmpty(r.Id)))!;
+
+        panel.CopyContentRowsRequest(new ClipsSelectionData<Pelberia.Editor.Model.Content.Interfaces.IMediaContent>([slide], panel.GetDescriptor(), false), panel.GetDescriptor(), false);
+
+        Assert.NotNull(RunUntil(() => panel.ItemsProxy.OfType<CustomerClipRowBaseViewModel>().FirstOrDefault(r => r != slide && !string.IsNullOrEmpty(r.Id))));
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

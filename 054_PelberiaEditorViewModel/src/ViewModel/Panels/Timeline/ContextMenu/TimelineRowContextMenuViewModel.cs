@@ -213,7 +213,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu
 
             // An empty selection still raises the event, with an empty clip array and an empty
             // title.
-            var event_ = new EditDataEventArgs(EditType.Normal, false, false)
+            var event_ = new EditDataEventArgs(EditType.CustomEdit, false, false)
             {
                 Title = GetFriendlyTitleFromSelectedRows(),
                 Clips = clips
