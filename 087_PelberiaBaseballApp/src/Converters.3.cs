@@ -27,10 +27,10 @@ public static partial class Converters
 	public static double MarginMinorRow = -7.0;
 
 	/// <summary>
-	/// UnsetValue counts as absent, so a binding that has not resolved yet gives false rather than
-	/// true.
+	/// True only for null (the views show a placeholder label while there is no at-bat); a binding
+	/// that has not resolved yet (UnsetValue) gives false.
 	/// </summary>
-	public static readonly IValueConverter NullToTrueBool = new FuncValueConverter<object, bool>((object value) => value != null && value != AvaloniaProperty.UnsetValue);
+	public static readonly IValueConverter NullToTrueBool = new FuncValueConverter<object, bool>((object value) => value == null);
 
 	/// <summary>
 	/// Any non-null value hides the pitch, and only null ghosts it.

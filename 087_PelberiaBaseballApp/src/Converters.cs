@@ -815,7 +815,7 @@ public static partial class Converters
 	// The views bind the row's PickoffAttemptRow.
 	public static IValueConverter PickoffAttemptRowName { get; } = new FuncValueConverter<PickoffAttemptRow, string>(v => new ConverterMethods().FormatPickoffAttemptRow(v));
 
-	public static IValueConverter MenOnBase { get; } = new FuncValueConverter<int, string>(v => v == 0 ? string.Empty : "" + v);
+	public static IValueConverter MenOnBase { get; } = new FuncValueConverter<IReadOnlyRunnersOnBases, string>(v => v == null || v.RunnersCount == 0 ? string.Empty : "" + v.RunnersCount);
 	public static IValueConverter ZeroToBlank { get; } = new FuncValueConverter<int, string>(v => v == 0 ? string.Empty : "" + v);
 
 	/// <summary>
@@ -1134,13 +1134,14 @@ public static partial class Converters
 	public static IMultiValueConverter PitchTypeWithModifierName { get; } = new FuncMultiValueConverter<Enum, string>(l =>
 																	{
 																		var t = l.ToList();
-																		return $"{((PitchType)t[0]).LocalizeByTemplate()} / {((PitchResultModifier)t[1]).LocalizeByTemplate()}";
+																		return (PitchResultModifier)t[1] == PitchResultModifier.None ? ((PitchType)t[0]).LocalizeByTemplate() : $"{((PitchType)t[0]).LocalizeByTemplate()} / {((PitchResultModifier)t[1]).LocalizeByTemplate()}";
 																	});
 
 	/// <summary>
-	/// True when the pitch's result carries a modifier (the views bind the pitch's Modifier).
+	/// True (the speed shown) unless the pitch's result modifier hides it (an automatic, intentional or illegal ball or strike, no pitch);
+	/// the views bind the pitch's Modifier to the speed's IsVisible.
 	/// </summary>
-	public static IValueConverter HasPitchResultModifierToHideSpeedConverter { get; } = new FuncValueConverter<PitchResultModifier, bool>(m => m != PitchResultModifier.None);
+	public static IValueConverter HasPitchResultModifierToHideSpeedConverter { get; } = new FuncValueConverter<PitchResultModifier, bool>(m => m is PitchResultModifier.None or PitchResultModifier.FoulTip);
 
 	public static IValueConverter OpacityPitchEventByNoVideoAssetIdInEditorMode { get; } = new FuncValueConverter<bool, double>(hasVideo => hasVideo ? 1.0 : 0.5);
 

@@ -682,9 +682,11 @@ namespace Pelberia.Baseball.DataBuilders
                         }
                     }
 
-                    // The stored outs count is set first. For the same half inning it may be
-                    // replaced later from the previous event's outs-after.
+                    // The stored outs counts and score are set first. For the same half inning the outs
+                    // may be replaced later from the previous event's outs-after.
                     pitchEvent.OutsCountBefore = dbEvent.PrevOuts;
+                    pitchEvent.OutsCountAfter = dbEvent.Outs;
+                    pitchEvent.ScoreBefore.Set(dbEvent.AwayTeamScore, dbEvent.HomeTeamScore);
 
                     // The previous pitch event is completed here, now that its ending runner state
                     // can be worked out from the current event.

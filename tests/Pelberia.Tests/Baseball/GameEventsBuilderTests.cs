@@ -62,4 +62,22 @@ public class GameEventsBuilderTests
         Assert.Equal(new[] { PitchResult.HitIntoPlay }, atBats[1].Pitches.Select(p => p.Result));
         Assert.Equal(new[] { "b1", "b2" }, atBats.Select(ab => ab.Pitches[0].BatterShift.Player.Id.Id));
     }
+
+    // Each at-bat starts with the outs and the score its first stored event holds (the single game's
+    // rows and the quick select read every at-bat at 0 outs, 0 - 0).
+    [Fact]
+    public void AnAtBatStartsWithTheStoredOutsAndScore()
+    {
+        var game = NewGame();
+        var first = PitchEvent(1, "ab1", 1, Batter1, StoredPitchResult.Bip);
+        first.Outs = 1;
+        var second = PitchEvent(2, "ab2", 2, Batter2, StoredPitchResult.Ball);
+        (second.PrevOuts, second.Outs, second.AwayTeamScore, second.HomeTeamScore) = (1, 1, 1, 2);
+
+        new GameEventsBuilder(DataSourceType.Pelberia, game, null, new[] { first, second }).BuildEvents();
+
+        var atBat = game.AtBats.ToArray()[1];
+        Assert.Equal(1, atBat.OutsCountBefore);
+        Assert.Equal((1, 2), (atBat.ScoreBefore.Away, atBat.ScoreBefore.Home));
+    }
 }

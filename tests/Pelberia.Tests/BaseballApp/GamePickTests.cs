@@ -80,4 +80,25 @@ public class GamePickTests
         Assert.Same(season, chooser.Seasons.Selected);
         Assert.Same(team, chooser.Teams.Selected);
     }
+
+    // The game chooser opens on the month it remembers (opening it saved the current month over the
+    // remembered one, so the games list came back empty and a league's default month never held).
+    [Avalonia.Headless.XUnit.AvaloniaFact]
+    public async Task TheChooserOpensOnTheRememberedMonth()
+    {
+        var month = DateTime.UtcNow.Month % 12 + 1;
+        Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel.LastState = new() { DataSourceType = DataSourceType.Schedule, Month = month, ExcludedGamesList = [] };
+        var sport = Answers.Of<ISportDataService>(("GetScopedLeagues", _ => Task.FromResult<IEnumerable<Pelberia.Baseball.Model.Games.League>>([])));
+        var games = Answers.Of<IGamesDataService>(("SearchGames", _ => Task.FromResult<IEnumerable<Pelberia.Baseball.Model.Games.Game>>([])));
+        var chooser = new Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel(Answers.Of<IDataService>(("get_Sport", _ => sport), ("get_Games", _ => games)),
+            new UsaLocalizationService(), new MessageBusGameStateProvider(new ReactiveUI.MessageBus()), Pelberia.Tests.Baseball.FakeOf.Create<IConfigurationProvider>(),
+            System.Reflection.DispatchProxy.Create<Pelberia.Baseball.App.IApplicationStateProvider, Pelberia.Tests.BaseballViewModels.SavedReportsTests.SignedIn>(),
+            Pelberia.Tests.Baseball.FakeOf.Create<Pelberia.Baseball.Core.Services.Telemetry.ISingleGameTelemetry>());
+
+        await chooser.InitializeAsync();
+        for (var i = 0; i < 20; i++) { Avalonia.Threading.Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
+
+        Assert.Equal(month, chooser.SelectedMonth);
+        Assert.Equal(month, Pelberia.Baseball.Core.ViewModels.Games.ChooseGameViewModel.LastState.Month);
+    }
 }

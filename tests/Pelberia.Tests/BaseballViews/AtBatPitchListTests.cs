@@ -102,4 +102,22 @@ public class AtBatPitchListTests
         Assert.StartsWith("Fastball", (string)names.Convert(new object?[] { PitchType.Fastball, Pelberia.Baseball.Model.Games.PitchResultModifier.None }, typeof(string), null, CultureInfo.InvariantCulture)!);
         Assert.Same(Avalonia.AvaloniaProperty.UnsetValue, names.Convert(new object?[] { Avalonia.AvaloniaProperty.UnsetValue, Pelberia.Baseball.Model.Games.PitchResultModifier.None }, typeof(string), null, CultureInfo.InvariantCulture));
     }
+
+    // A bullpen pitch's row in its Pictures layout names the pitch type alone and shows its speed
+    // (a pitch without a result modifier read "Fastball / None" and hid the speed).
+    [AvaloniaFact]
+    public void A_bullpen_pictures_row_shows_the_pitch_type_and_speed()
+    {
+        var row = BallRow();
+        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).Speed = 88.6;
+        var list = (ListBox)new Pelberia.Baseball.App.Practice.AtBatCombinedViewForBullpenControl().Content!;
+        var cell = new ContentControl { ContentTemplate = list.ItemTemplate, Content = new PitchViewModelWrapper { PitchViewModel = row } };
+        var window = new Window { Content = cell };
+        window.Show();
+
+        var texts = cell.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text).ToArray();
+        Assert.Contains(texts, t => t?.StartsWith("Fastball") == true && !t.Contains(" / "));
+        Assert.Contains("88", texts);
+        window.Close();
+    }
 }

@@ -11,10 +11,11 @@ public class ConverterRulesTests
         converter.Convert(value, typeof(object), null, CultureInfo.InvariantCulture);
 
     [Fact]
-    public void Speed_line_shows_only_for_a_pitch_whose_result_carries_a_modifier()
+    public void Speed_line_hides_only_for_a_result_modifier_that_hides_the_speed()
     {
-        Assert.Equal(false, Convert(global::Pelberia.Baseball.App.Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.None));
+        Assert.Equal(true, Convert(global::Pelberia.Baseball.App.Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.None));
         Assert.Equal(true, Convert(global::Pelberia.Baseball.App.Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.FoulTip));
+        Assert.Equal(false, Convert(global::Pelberia.Baseball.App.Converters.HasPitchResultModifierToHideSpeedConverter, PitchResultModifier.AutomaticBall));
     }
 
     [Fact]

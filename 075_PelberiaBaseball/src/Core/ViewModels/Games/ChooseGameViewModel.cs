@@ -255,12 +255,13 @@ namespace Pelberia.Baseball.Core.ViewModels.Games
                 currentlySelectedDatasource = (DataSourceType)a;
                 SelectedDataSourceType = currentlySelectedDatasource;
 
+                // Only a switch from another source keeps the choices made under it; the first
+                // selection, when the view opens on the remembered source, leaves them to be restored.
                 if (lastSelectedDatasource != currentlySelectedDatasource)
                 {
                     GameTelemetryHelper.TrackDataSourceChanged(_singleGameTelemetry, "SingleGame", currentlySelectedDatasource);
+                    SaveLastState();
                 }
-
-                SaveLastState();
 
                 // While the flag is set, the league, season and team handlers and the
                 // default-month handler return early. ClearSelections can then null everything
