@@ -95,7 +95,7 @@ public partial class SelectTeamMembersDialog : DialogBase
         {
             Setters = { new Setter(TemplatedControl.PaddingProperty, new Thickness(8, 8, 8, 8)) }
         });
-        rootInstance.Styles.Add(new Style(x => x.OfType<TabControl>().Class("CustomTabControl").Template().OfType<Grid>().Name("PART_ItemsBar"))
+        rootInstance.Styles.Add(new Style(x => x.OfType<TabControl>().Class("CustomTabControl").Template().OfType<ItemsPresenter>().Name("PART_ItemsPresenter"))
         {
             Setters =
             {

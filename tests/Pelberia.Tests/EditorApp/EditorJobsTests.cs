@@ -200,6 +200,32 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Send on a Timelines row opens the share dialog: its one tab lists the team's members once (no tab strip),
+    // under the count of those picked of all of them.
+    [AvaloniaFact]
+    public void The_share_dialog_lists_the_teams_members_once_under_their_count()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
+        ((Pelberia.Editor.Services.Security.UserProfile)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current!).Setup(new[]
+        {
+            new global::LanvaLix.Security.UserRef { Id = "u2", First = "Dana", Last = "Reyes" },
+            new global::LanvaLix.Security.UserRef { Id = "u3", First = "Sam", Last = "Okafor" }
+        });
+
+        panel.SendEditCommand.Execute(null);
+
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<SelectTeamMembersDialogViewModel>().FirstOrDefault());
+        var dialog = (Window)editor.Dialogs.GetCurrentNavigationItem().Dialog;
+        Assert.NotNull(RunUntil(() => dialog.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == "Selected (0/2)")));
+        Assert.Single(dialog.GetVisualDescendants().OfType<Pelberia.Editor.View.Dialogs.SelectionDialogContentView>(), v => v.IsEffectivelyVisible);
+        dialog.Close();
+        Assert.Empty(editor.Errors);
+    }
+
     // A clip's tooltip in the Sequencer and Timeline views shows the clip, by the app's template for it.
     [AvaloniaFact]
     public void A_clips_tooltip_shows_its_title_and_comments()

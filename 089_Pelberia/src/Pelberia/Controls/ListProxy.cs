@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
@@ -16,7 +17,7 @@ namespace Pelberia.Controls;
 /// one is given) and raises its own collection changes: adds and removes where the view only grew
 /// or shrank, a Reset otherwise. While notifications are suspended the view is left as it is.
 /// </summary>
-public abstract class ListProxy : IList, INotifyCollectionChanged
+public abstract class ListProxy : IList, INotifyCollectionChanged, INotifyPropertyChanged
 {
     private readonly List<ListProxySortDescription> _sorting = new();
     private ListProxySortDescription? _prioritySorting;
@@ -31,6 +32,8 @@ public abstract class ListProxy : IList, INotifyCollectionChanged
     protected object SyncRoot { get; } = new();
 
     public event NotifyCollectionChangedEventHandler? CollectionChanged;
+
+    public event PropertyChangedEventHandler? PropertyChanged;
 
     public event EventHandler? SortingChanged;
 
@@ -54,6 +57,7 @@ public abstract class ListProxy : IList, INotifyCollectionChanged
     public void RaiseCollectionChanged(NotifyCollectionChangedEventArgs args)
     {
         CollectionChanged?.Invoke(this, args);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Count)));
     }
 
     /// <summary>The sort keys, primary first (the priority sort not included).</summary>
