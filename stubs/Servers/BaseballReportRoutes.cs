@@ -129,7 +129,7 @@ public static class BaseballReportRoutes
 
         // The playlists: the events the descriptor's expressions match, in game order; a report cell's playlist (a playlist of
         // Playlists) the events of the cell's row (its group, by the row's ids) that the report counts in the cell's column.
-        baseball.MapPost("{playlist}/render/{source}", async (HttpRequest request, string playlist) =>
+        Delegate playlists = async (HttpRequest request, string playlist) =>
         {
             if (!playlist.EndsWith("playlist", StringComparison.OrdinalIgnoreCase) && !Playlists.ContainsKey(playlist))
                 return Results.NotFound();
@@ -149,7 +149,10 @@ public static class BaseballReportRoutes
             var kind = (int?)descriptor.GetValue("Kind", StringComparison.OrdinalIgnoreCase) ?? -1;
             return Wire.Paged(Matching(store, "baseballevents", expressions, null).Select(m => m.Event)
                 .Where(e => kind < 0 || Enum(PitchKinds, e["Pitch"]?["PitchKind"]) == kind).Distinct(), request);
-        });
+        };
+        // A fielder's report cells (fielder, direction, extra effort) ask for theirs under the fielder paths.
+        foreach (var route in new[] { "{playlist}/render/{source}", "{playlist}/fielder/render/{source}", "{playlist}/fielder/direction/render/{source}", "{playlist}/fielder/extraeffort/render/{source}" })
+            baseball.MapPost(route, playlists);
     }
 
     private static string[] Cross(string[] rows, params string[] columns) => rows.SelectMany(r => columns.Select(c => r + c)).ToArray();
@@ -330,8 +333,8 @@ public static class BaseballReportRoutes
                 grid["ZeroOut"] = pickoffs.Count(e => (int?)e["PrevOuts"] == 0);
                 grid["OneOut"] = pickoffs.Count(e => (int?)e["PrevOuts"] == 1);
                 grid["TwoOut"] = pickoffs.Count(e => (int?)e["PrevOuts"] == 2);
-                grid["HitterAhead"] = grid["Behind"];
-                grid["PitcherAhead"] = grid["Ahead"];
+                grid["HitterAhead"] = grid["Ahead"];
+                grid["PitcherAhead"] = grid["Behind"];
                 grid["TwoStrikesExcludingThreeTwo"] = (int)grid["TwoStrikes"] - (int)grid["ThreeTwo"];
                 return grid;
             case "summary":
@@ -564,7 +567,7 @@ public static class BaseballReportRoutes
         var names = new[] { "Zero", "One", "Two", "Three" };
         var result = new JObject
         {
-            ["Overall"] = Grid(events), ["Ahead"] = Grid(events.Where(e => Strikes(e) > Balls(e))), ["Behind"] = Grid(events.Where(e => Balls(e) > Strikes(e))),
+            ["Overall"] = Grid(events), ["Ahead"] = Grid(events.Where(e => Balls(e) > Strikes(e))), ["Behind"] = Grid(events.Where(e => Strikes(e) > Balls(e))),
             ["Even"] = Grid(events.Where(e => Balls(e) == Strikes(e))), ["FirstPitchStrikes"] = Grid(events.Where(e => Balls(e) == 0 && Strikes(e) == 0)),
             ["HittersCount"] = Grid(events.Where(e => Balls(e) > Strikes(e))), ["TwoStrikes"] = Grid(events.Where(e => Strikes(e) == 2)),
             ["TwoStrikesExclThreeTwo"] = Grid(events.Where(e => Strikes(e) == 2 && Balls(e) != 3)),
@@ -596,7 +599,8 @@ public static class BaseballReportRoutes
         };
     }
 
-    /// <summary>The pitches of a group by the count they were thrown in.</summary>
+    /// <summary>The pitches of a group by the count they were thrown in (Ahead the batter's, more balls than strikes, and Behind the
+    /// pitcher's, as the program's reports read them for a player's filter; the stolen bases' Ahead and Behind alike).</summary>
     private static JObject CountGrid(IEnumerable<JObject> pitches)
     {
         var list = pitches.ToList();
@@ -607,8 +611,8 @@ public static class BaseballReportRoutes
         var grid = new JObject
         {
             ["Total"] = list.Count,
-            ["Ahead"] = list.Count(e => Strikes(e) > Balls(e)),
-            ["Behind"] = list.Count(e => Balls(e) > Strikes(e)),
+            ["Ahead"] = list.Count(e => Balls(e) > Strikes(e)),
+            ["Behind"] = list.Count(e => Strikes(e) > Balls(e)),
             ["Even"] = list.Count(e => Balls(e) == Strikes(e)),
             ["TwoStrikes"] = list.Count(e => Strikes(e) == 2),
             ["TwoStrikesExclThreeTwo"] = list.Count(e => Strikes(e) == 2 && Balls(e) != 3),
