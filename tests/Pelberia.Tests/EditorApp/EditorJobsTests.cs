@@ -405,6 +405,37 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A game timeline's clip tagged 3 Pts Attempt and 3 Pts Made shows the pair of rows once: the rows made for its
+    // tags are found again by the second pass over them.
+    [AvaloniaFact]
+    public void A_game_timeline_shows_a_clips_box_score_rows_once()
+    {
+        // The user's sport is basketball, whose tag hierarchy defines the rows.
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var outcomes = "5e456a29663c6b5fc446a61f";
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
+            Tags = [new global::LanvaLix.Tagging.EventTag { Text = "3 Pts Attempt", TagHierarchyId = outcomes, NodeId = "5e456a24cdfb44a81c4b2c40" },
+                new global::LanvaLix.Tagging.EventTag { Text = "3 Pts Made", TagHierarchyId = outcomes, NodeId = "5e456a24cdfb44a81c4b2c42" }]
+        }], 1) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.TeamSourceEdit) { Title = "Harbor City vs Bayside" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Timeline))!;
+
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel: { IsLoading: false } t } && t.Timeline.Rows.Any(r => r.Title == "3 Pts Made") ? t : null)!;
+        Assert.Single(timeline.Timeline.Rows, r => r.Title == "3 Pts Attempt");
+        Assert.Single(timeline.Timeline.Rows, r => r.Title == "3 Pts Made");
+    }
+
     // A practice edit (the kind Team Site publishes) opens on its Timeline view, the team's timeline over its video.
     [AvaloniaFact]
     public void A_practice_edit_opens_on_its_timeline_view()

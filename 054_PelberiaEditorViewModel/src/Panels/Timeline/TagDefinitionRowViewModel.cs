@@ -8,7 +8,7 @@ namespace Pelberia.Editor.ViewModel.Panels.Timeline;
 /// <summary>
 /// A row for one tag definition, matched by node id rather than by text.
 /// </summary>
-class TagDefinitionRowViewModel : CategorizedRowViewModelBase<TagDefinition>, IHierarchicalTagOrderedRow
+class TagDefinitionRowViewModel : CategorizedRowViewModelBase<TagDefinition>, IHierarchicalTagOrderedRow, IRowViewModel
 {
     public TagDefinitionRowViewModel(TagDefinition data, int tagOrderIndex, TimelineTeamType teamType, EventTag? teamTag = null,
         EventTag? playerTag = null) : base(data, teamTag, playerTag)
