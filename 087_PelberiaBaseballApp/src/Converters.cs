@@ -270,8 +270,7 @@ public static partial class Converters
 	}
 
 	/// <summary>
-	/// Only the first coordinate group is used; the 1 + 3n count rule is still enforced, so the z
-	/// value must be bound even though it is ignored.
+	/// Takes the view point, then the pitch's x and y, as every view binds them.
 	/// </summary>
 	public static IMultiValueConverter PitchPositionToRelativePoint { get; } =
 		new FuncMultiValueConverter<object, RelativePoint>(l =>
@@ -281,7 +280,7 @@ public static partial class Converters
 				return new RelativePoint(double.NaN, double.NaN, RelativeUnit.Absolute);
 			}
 
-			if (list.Count % 3 != 1)
+			if (list.Count != 3)
 			{
 				return new RelativePoint(double.NaN, double.NaN, RelativeUnit.Absolute);
 			}

@@ -1,4 +1,5 @@
 using System.Globalization;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Headless.XUnit;
@@ -7,6 +8,7 @@ using LanvaLix.Baseball.Consolidated.Source;
 using Pelberia.Baseball.App;
 using Pelberia.Baseball.App.Game;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.ViewModels;
 using Pelberia.Baseball.Core.ViewModels.Games;
 using Pelberia.Baseball.DataBuilders;
 using Pelberia.Baseball.DataContracts;
@@ -118,6 +120,62 @@ public class AtBatPitchListTests
         var texts = cell.GetVisualDescendants().OfType<TextBlock>().Where(t => t.IsEffectivelyVisible).Select(t => t.Text).ToArray();
         Assert.Contains(texts, t => t?.StartsWith("Fastball") == true && !t.Contains(" / "));
         Assert.Contains("88", texts);
+        window.Close();
+    }
+
+    // What an at-bat's details view binds for its pitch charts: the view point and the at-bat's pitches.
+    public class PitchChartData
+    {
+        public PitchViewPoint PitchViewPoint { get; set; }
+        public List<PitchViewModel> Pitches { get; set; } = [];
+        public List<PitchViewModelWrapper> PitchesWrappers { get; set; } = [];
+        public int AtBatDetailsTabStripType { get; set; } = 2;
+        public bool IsSprayChartVisible { get; set; }
+    }
+
+    // A pitch 10 right of and 20 above the middle, in a window with the app's themes.
+    static Window PitchChart(Control view, Func<PitchChartData, object> dataContext)
+    {
+        var row = BallRow();
+        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).PositionX = 10;
+        ((Pelberia.Baseball.Model.Games.Pitch)row.Model).PositionY = -20;
+        var data = new PitchChartData { Pitches = { row }, PitchesWrappers = { new PitchViewModelWrapper { PitchViewModel = row, PitchPresentationType = PitchPresentationType.Default } } };
+        view.DataContext = dataContext(data);
+        var window = new Window { Width = 1400, Height = 900 };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Styles.Add(new Avalonia.Markup.Xaml.Styling.StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") });
+        window.Content = view;
+        window.Show();
+        for (var i = 0; i < 3; i++) { Avalonia.Threading.Dispatcher.UIThread.RunJobs(); window.UpdateLayout(); }
+        return window;
+    }
+
+    // The single game's large pitch chart draws the at-bat's pitch where it was thrown (it had no
+    // theme and drew nothing), and the Pictures layout's square puts its dot there too (the view's
+    // three values, view point, x and y, were turned away and the dot sat in the corner).
+    [AvaloniaFact]
+    public void The_game_pitch_charts_place_the_pitch_at_its_location()
+    {
+        var view = new AtBatDetailsControl();
+        var window = PitchChart(view, d => d);
+
+        var item = view.FindControl<Pelberia.Controls.PositionListBox>("PitchChart")!.GetVisualDescendants().OfType<Pelberia.Controls.PositionListBoxItem>().Single();
+        Assert.Equal(new RelativePoint(0.6, 0.3, RelativeUnit.Relative), item.Position);
+        Assert.True(item.IsEffectivelyVisible);
+        var square = view.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.PitchPositionControl>().Single();
+        Assert.Equal(new RelativePoint(0.6, 0.3, RelativeUnit.Relative), square.PitchPosition);
+        window.Close();
+    }
+
+    // The bullpen's pitch chart draws the session's pitch where it was thrown.
+    [AvaloniaFact]
+    public void The_bullpen_pitch_chart_places_the_pitch_at_its_location()
+    {
+        var view = new Pelberia.Baseball.App.Practice.AtBatDetailsForBullpenControl();
+        var window = PitchChart(view, d => new { AtBatDetails = d });
+        var item = view.GetVisualDescendants().OfType<Pelberia.Controls.PositionListBoxItem>().Single();
+        Assert.Equal(new RelativePoint(0.6, 0.3, RelativeUnit.Relative), item.Position);
+        Assert.True(item.IsEffectivelyVisible);
         window.Close();
     }
 }
