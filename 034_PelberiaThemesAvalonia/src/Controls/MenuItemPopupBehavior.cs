@@ -23,6 +23,10 @@ public static class MenuItemPopupBehavior
         {
             // The content becomes the one item of the submenu, so opening the item shows it.
             item.ItemsSource = e.NewValue is Control content ? new[] { content } : null;
+            // The menu item that holds the content takes no focus (a menu focuses the item it selects, which would take
+            // the keys from a text box in the content).
+            if (e.OldValue is null)
+                item.ContainerPrepared += (_, c) => c.Container.Focusable = GetCustomPopupContent(item) is null;
         });
         // The placeholder child its owners give it afterwards, so that its submenu opens, is shown as the content.
         ItemsControl.ItemsSourceProperty.Changed.AddClassHandler<MenuItem>((item, e) =>

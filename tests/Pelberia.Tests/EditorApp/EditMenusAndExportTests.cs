@@ -86,6 +86,52 @@ public class EditMenusAndExportTests
         pane.TaggingCanvas.Dispose();
     }
 
+    // Set tags' Add User Tag box keeps the keys a click gives it, also once the menu selects the item that holds it (the
+    // pointer resting on it): the name typed there and Enter set that user tag on the shape.
+    [AvaloniaFact]
+    public void A_user_tag_typed_after_a_click_on_the_Add_User_Tag_box_is_set_on_the_shape()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var canvas = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Pelberia.Client.Controls.Avalonia.BitmapViewPresenter>())
+            .FirstOrDefault(p => p.Bounds.Width > 0 && p.ContextMenuProvider != null))!;
+        pane.TaggingCanvas.IsEditing = true;
+        pane.TaggingCanvas.CreateNewShapeAtLocation(Pelberia.Client.Skia.Primitives.ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+        var shape = pane.TaggingCanvas.Shapes.Last();
+        pane.TaggingCanvas.IsEditing = false;
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        var (scale, scroll) = (pane.TaggingCanvas.Scale, (Pelberia.Client.Controls.Operations.IScrollContext)pane.TaggingCanvas);
+        var point = canvas.TranslatePoint(new Point(shape.Bounds.MidX * scale.X - scroll.HorizontalOffset, shape.Bounds.MidY * scale.Y - scroll.VerticalOffset), editor.Window)!.Value;
+        editor.Window.MouseMove(point);
+        editor.Window.MouseDown(point, MouseButton.Right);
+        editor.Window.MouseUp(point, MouseButton.Right);
+        var menu = RunUntil(() => canvas.ContextMenuProvider.SkiaViewPresenterFrame.Children.OfType<Popup>().Select(p => p.Child).OfType<ContextMenu>().FirstOrDefault())!;
+        menu.Items.OfType<MenuItem>().Single(i => (string?)i.Header == "Set tags").IsSubMenuOpen = true;
+        var box = RunUntil(() => menu.GetLogicalDescendants().OfType<TextBox>().FirstOrDefault(b => b.Watermark == "Add User Tag" && b.Bounds.Width > 0))!;
+        var root = TopLevel.GetTopLevel(box)!;
+
+        box.Focus(NavigationMethod.Pointer);
+        // What the menu does once the pointer rests on the box: it selects the menu item that holds it.
+        box.FindAncestorOfType<MenuItem>()!.IsSelected = true;
+        root.KeyTextInput("Fast break");
+        root.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
+
+        Assert.Contains(((Pelberia.Client.Controls.Tagging.ViewModels.IShapeTagConfiguration)shape.Configuration).Tags, t => t.Name == "Fast break");
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
     // Rename in a tagging shape's menu shows the shape's text in its box; the text typed there becomes the shape's.
     [AvaloniaFact]
     public void Rename_in_a_tagging_shapes_menu_renames_the_shape()
