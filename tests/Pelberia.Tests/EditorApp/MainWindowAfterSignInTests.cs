@@ -523,9 +523,7 @@ public class MainWindowAfterSignInTests
             };
             _records[typeof(global::LanvaLix.Editor.ChatMessage)] = new global::LanvaLix.Editor.ChatMessage
             {
-                // Its owner, as the servers give every message (a message's view names its sender by it).
-                Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, IsReadByCurrentUser = true,
-                Owner = new global::LanvaLix.OwnerRef { Id = "user" }
+                Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, IsReadByCurrentUser = true
             };
             _records[typeof(global::LanvaLix.Editor.PracticeSession)] = new global::LanvaLix.Editor.PracticeSession
             {
