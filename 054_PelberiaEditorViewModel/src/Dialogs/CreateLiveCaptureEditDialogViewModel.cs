@@ -189,8 +189,8 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
     public partial string? PreviewAudioUrl { get; set; }
 
     /// <summary>
-    /// Loads the sources and starts from the values the dialog stored last: the same sources when
-    /// they are still there, else the first ones.
+    /// Loads the sources and starts from the values the dialog stored last: the same sources and
+    /// event type when they are still there, else the first ones.
     /// </summary>
     public async Task InitializeAsync()
     {
@@ -200,9 +200,9 @@ public partial class CreateLiveCaptureEditDialogViewModel : CreateIngestionDialo
         this.RaisePropertyChanged(nameof(HasAudioIngestionSources));
 
         var values = _dialogValuesStore == null ? null : await _dialogValuesStore.LoadLiveCaptureValues();
+        SelectedEventType = values != null && EventTypes.Contains(values.GameType) ? values.GameType : EventTypes[0];
         if (values != null)
         {
-            SelectedEventType = values.GameType;
             DoUploadToCloud = values.DoUploadToCloud;
             IsPerfMode = values.CapturePerformanceEnabled;
             IsPreviewing = values.IsLivePreviewEnabled;

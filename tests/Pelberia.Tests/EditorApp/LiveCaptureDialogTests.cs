@@ -45,6 +45,22 @@ public class LiveCaptureDialogTests
         Assert.False(dialog.HasErrors);
     }
 
+    // Opened with no values stored, the Event Type shows the first one offered, Practice, not a blank.
+    [Fact]
+    public async Task The_event_type_starts_at_the_first_offered()
+    {
+        var container = new SplatDependencyInjectionContainer();
+        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
+        var sources = Fake<IIngestionSourcesFactory>(out _, (m, _) => Task.FromResult<(IEnumerable<IngestionSource>, IEnumerable<IngestionSource>)>(
+            (new IngestionSource[] { Source("Camera", "cam0") }, new IngestionSource[] { new NoneAudioIngestionSource() })));
+        var dialog = new CreateLiveCaptureEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container),
+            null, Fake<IScopeAccessProvider>(out _, (m, _) => m.ReturnType == typeof(bool) ? true : null), sources);
+        await dialog.InitializeAsync();
+
+        Assert.Equal(Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model.GameType.Practice, dialog.SelectedEventType);
+        Assert.Contains(dialog.SelectedEventType, dialog.EventTypes);
+    }
+
     private static IngestionSource Source(string display, string name) =>
         new VidSdkDeviceIngestionSource(new Device { NameDisplay = display, Name = name });
 }
