@@ -172,7 +172,7 @@ public static class EditorRoutes
             }
             return Wire.Ok(ids);
         });
-        Crud(app, store, edits, "edits", Stamp(store, "User"));
+        Crud(app, store, edits, "edits", Stamp(store, "User"), shown: (e, _) => WithClipCount(store)(e));
     }
 
     // editor/api/clips: an edit's playlist (its clips with their text overlays, tags and media), slides, order and flags.
