@@ -1057,7 +1057,7 @@ public static partial class Converters
 
 	public static IValueConverter QuantityText { get; } = new FuncValueConverter<double, string>(v => v.Equals(0.0) ? EmDash : v.ToString());
 
-	public static IValueConverter ShiftResult { get; } = new FuncValueConverter<float, int>(v => (int)v);
+	public static IValueConverter ShiftResult { get; } = new FuncValueConverter<GamePlayer, string>(v => '(' + v?.GenerateShiftsDescription() + ')');
 
 	public static IValueConverter VideoButtonVisibilityConverter { get; } = new FuncValueConverter<VideoAsset, bool>(v => v != null);
 

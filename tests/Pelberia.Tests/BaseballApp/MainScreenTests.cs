@@ -313,6 +313,22 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Same(practice.TrainingWorkout, grids.OfType<TrainingWorkoutGrid>().Single().DataContext);
     });
 
+    // The practice screen's busy indicator shows while its view model is busy (loading sessions).
+    [AvaloniaFact]
+    public Task The_practice_screen_shows_its_busy_indicator() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        var indicator = view.GetLogicalDescendants().OfType<Pelberia.Controls.BusyIndicator>().Single(b => b.DataContext == practice);
+
+        using var busy = (IDisposable)typeof(Pelberia.Common.ViewModelBase).GetMethod("MakeBusy", BindingFlags.NonPublic | BindingFlags.Instance, [typeof(string), typeof(CancellationToken)])!
+            .Invoke(practice, ["Please wait", CancellationToken.None])!;
+        await Until(() => indicator.IsBusy);
+
+        Assert.True(indicator.IsBusy);
+        Assert.Equal("Please wait", indicator.Content);
+    });
+
     // A session opened on the practice screen shows the screen of its kind (bullpen, sim game),
     // over a view model of its own.
     [AvaloniaFact]
@@ -362,6 +378,28 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal(new[] { 0, 0, 2 }, game.GameInnings.Model!.Select(i => i.Model.Top.Score));
         Assert.Equal(new[] { 0, 0, 2 }, game.GameInnings.Model!.Select(i => i.Model.Bottom.Score));
         Assert.All(game.Model.InningHalves, half => Assert.True(half.ScoreMatchesRuns));
+    });
+
+    // The stored Jun 6 game's scoring pitch (Holland's double, Carter scoring) shows the score before
+    // it (0 - 0) and scores the run after it, and the quick select's players read their positions.
+    [AvaloniaFact]
+    public Task A_stored_scoring_pitch_shows_the_score_before_it() => SignedIn(async (window, main, router) =>
+    {
+        await Pick(window, router, "SingleGameButton");
+        var game = Assert.IsType<GameViewModel>(main.CurrentViewModel);
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofGame = d => (string?)(d["Game"]?["Id"] ?? d["Id"]) == "g-bb-1";
+
+        game.Model = Pelberia.Baseball.DataBuilders.GameBuilder.LoadGameDetailsEx(null, Pelberia.Baseball.Model.DataSourceType.Pelberia,
+            Stored<global::LanvaLix.Sport.Baseball.BaseballGame, Pelberia.Baseball.DataContracts.Baseball.BatballGame>("baseball.json", "games", ofGame).Single(), null,
+            Pelberia.Baseball.Model.Games.PitchCameraLocation.Left,
+            Stored<global::LanvaLix.Sport.BaseballGamePlayer, Pelberia.Baseball.DataContracts.Sport.BatballGamePlayer>("baseball.json", "baseballgameplayers", ofGame), [],
+            Stored<global::LanvaLix.Baseball.Consolidated.BaseballEventEntity, Pelberia.Baseball.DataContracts.BatballEventEntity>("baseball.json", "baseballevents", ofGame), null);
+        await Until(() => game.GameInnings.Model?.Count == 3);
+        var scoring = game.Model.InningHalves.SelectMany(h => h.PitchEvents).First(p => !p.ScoreAfter.Equals(p.ScoreBefore));
+
+        Assert.Equal((0, 0), (scoring.ScoreBefore.Away, scoring.ScoreBefore.Home));
+        Assert.Equal((0, 1), (scoring.ScoreAfter.Away, scoring.ScoreAfter.Home));
+        Assert.Matches(@"^\(.+\)$", (string)Converters.ShiftResult.Convert(scoring.BatterShift.GamePlayer, typeof(string), null, CultureInfo.InvariantCulture)!);
     });
 
     // The stored batting practice, built as the practice data service builds it, opens on its screen
