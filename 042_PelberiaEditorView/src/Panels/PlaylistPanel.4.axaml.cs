@@ -125,13 +125,13 @@ namespace Pelberia.Editor.View.Panels
                 };
                 content.Children.Add(progressClipWatched);
                 nameScope.Register("progressClipWatched", progressClipWatched);
-                progressClipWatched.Bind(Visual.IsVisibleProperty, new Binding("IsWatchedProgressVisible"));
+                progressClipWatched.Bind(Visual.IsVisibleProperty, new Binding("IsWatchedPercentSupported"));
                 progressClipWatched.Maximum = 100;
                 progressClipWatched.Minimum = 0;
                 // The watched value falls back to 0 when the source is null or the path cannot be
                 // resolved, so a clip with no watch data shows an empty strip instead of a binding
                 // error. The string "0" is converted to the double range value.
-                progressClipWatched.Bind(RangeBase.ValueProperty, new Binding("WatchedProgress")
+                progressClipWatched.Bind(RangeBase.ValueProperty, new Binding("WatchedPercent")
                 {
                     TargetNullValue = "0",
                     FallbackValue = "0"
@@ -161,7 +161,7 @@ namespace Pelberia.Editor.View.Panels
                 playIcon.Classes.Add("JumpInWhenVisible");
                 iconPanel.Children.Add(playIcon);
                 nameScope.Register("playIcon", playIcon);
-                playIcon.Bind(Visual.IsVisibleProperty, new Binding("IsPlaying"));
+                playIcon.Bind(Visual.IsVisibleProperty, new Binding("IsActive"));
 
                 var mediaErrorIcon = new Path
                 {
@@ -237,7 +237,7 @@ namespace Pelberia.Editor.View.Panels
                 content.Children.Add(indicatorPanel);
                 indicatorPanel.Bind(Visual.IsVisibleProperty, new Binding("!IsGroup"));
                 indicatorPanel.Orientation = Orientation.Horizontal;
-                indicatorPanel.Bind(ToolTip.TipProperty, new Binding("IndicatorsToolTip"));
+                indicatorPanel.Bind(ToolTip.TipProperty, new Binding("BadgesToolTip"));
 
                 var messageIndicator = new Rectangle
                 {
@@ -268,7 +268,7 @@ namespace Pelberia.Editor.View.Panels
                     Fill = this.FindResource("H7") as IBrush
                 };
                 indicatorPanel.Children.Add(annotationIndicator);
-                annotationIndicator.Bind(Visual.IsVisibleProperty, new Binding("HasAnnotations"));
+                annotationIndicator.Bind(Visual.IsVisibleProperty, new Binding("HasTextOverlay"));
 
                 var flaggedIndicator = new Rectangle
                 {
@@ -311,7 +311,7 @@ namespace Pelberia.Editor.View.Panels
                     Fill = new ImmutableSolidColorBrush(Color.Parse("#FFFFFF00"))
                 };
                 cornerPanel.Children.Add(cornerMarker);
-                cornerMarker.Bind(Visual.IsVisibleProperty, new Binding("IsModified"));
+                cornerMarker.Bind(Visual.IsVisibleProperty, new Binding("HasTrimming"));
 
                 var rightGridLine = new Rectangle
                 {

@@ -89,6 +89,8 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         // the converters Playlist.Panel.axaml declares for it.
         Resources["BoolToFontStyleConverter"] = new Pelberia.Themes.Avalonia.ValueConverters.BoolToFontStyleConverter { FalseValue = global::Avalonia.Media.FontStyle.Normal, TrueValue = global::Avalonia.Media.FontStyle.Italic };
         Resources["MessageStatsToGeometryConverter"] = new Pelberia.Editor.View.Converters.MessageStatsToGeometryConverter();
+        // The # cell's message strip, coloured as the Messages pane's unread mark (MessagesPane.axaml).
+        Resources["UnreadToMessageIndicatorBrushConverter"] = new Pelberia.Themes.Avalonia.ValueConverters.BoolToValueConverter<global::Avalonia.Media.IBrush> { FalseValue = (global::Avalonia.Media.IBrush)FindStaticResource("Transparent"), TrueValue = (global::Avalonia.Media.IBrush)FindStaticResource("HasMessage") };
         Resources["ChatCellTemplate"] = CodeDataTemplate.Of<CustomerClipRowBaseViewModel>(BuildNewMessageButton);
         Resources["TextOverlayCellTemplate"] = TextCellTemplate("SimpleTextOverlay", null);
         Resources["TextOverlayEditingCellTemplate"] = EditingCellTemplate("IsSlide");

@@ -256,12 +256,16 @@ public class EditMatrixViewTests
     }
 
     // A right click on a matrix cell selects the cell before its menu opens, so the menu's Export offers the cell's
-    // clips first, and CSV only writes them.
+    // clips first, and CSV only writes them. The tilted column title met going up from the cell is its column's.
     [AvaloniaFact]
     public void A_right_click_on_a_matrix_cell_selects_it_and_the_menus_export_writes_its_clips()
     {
         var (editor, matrix, provider, cell, click) = MatrixOverTaggedClips();
         using var _ = editor;
+        var title = Enumerable.Range(1, (int)click.Location.Y).Select(up => provider.ShouldOpenMenuOnRightClick(
+                new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(click.Location.X, click.Location.Y - up), button: Pelberia.Client.Skia.Interfaces.MouseButton.Right), out var hit) ? hit : null)
+            .OfType<Pelberia.Client.Controls.Timeline.ViewModels.MatrixColumnViewModel>().First();
+        Assert.Contains(cell, title.Incidents);
         provider.OnContextMenuOpening(click, cell);
         var selected = Assert.Single(matrix.Bridge.GetSelectedItems());
 

@@ -138,4 +138,35 @@ public class EditOpeningTests
         Assert.Equal("asset1", download!.Asset.AssetID);
         Assert.True(download.Start <= 10000 && download.End >= 18000);
     }
+
+    // A playlist row's # cell marks the row's own state: the play mark only on the clip in the player, the
+    // corner mark only on a trimmed clip, and its badges' tooltip over the state strips.
+    [AvaloniaFact]
+    public void A_playlist_rows_number_cell_marks_the_rows_own_state()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 } },
+            Tags = []
+        }], 1) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().GetEvent<Pelberia.Editor.Model.Events.OpenOrFocusEditEvent>()
+            .Publish(new Pelberia.Editor.Model.Events.OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        RunUntil(() => pane.View?.Content as PlaylistContentViewViewModel is { } p && p.ItemsProxy.Any() ? p : null);
+
+        var playIcon = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().FirstOrDefault(p => p.Name == "playIcon"))!;
+        var row = (CustomerClipRowBaseViewModel)playIcon.DataContext!;
+        var cell = playIcon.GetVisualAncestors().OfType<Grid>().First(g => g.Name == "root");
+        var strips = cell.GetVisualDescendants().OfType<StackPanel>().First(p => p.MinWidth == 15);
+        var corner = cell.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().Last();
+        Assert.Equal(row.IsActive, playIcon.IsVisible);
+        Assert.False(row.HasTrimming);
+        Assert.False(corner.IsVisible);
+        Assert.Equal(row.BadgesToolTip, ToolTip.GetTip(strips));
+        Assert.Empty(editor.Errors);
+    }
 }

@@ -77,8 +77,9 @@ public class Matrix : BaseTimeline<MatrixViewModel>
         ColumnDefinitions =
         [
             Definition.Points(1, "LeftBorder"),
-            Definition.Points(Sizing.Composition.MatrixHeaderMinColumnWidth + DataContext.HeaderExtraHorizontalSpace, "RowTitle"),
-            Definition.Points(Sizing.Composition.SplitterColumnWidth, "SplitterPadding"),
+            // The row titles' width as the rows lay out their header (RowView, by the timeline's Style).
+            Definition.Points(Timeline.Style.Sizing.Composition.MatrixHeaderMinColumnWidth + DataContext.HeaderExtraHorizontalSpace, "RowTitle"),
+            Definition.Points(Timeline.Style.Sizing.Composition.SplitterColumnWidth, "SplitterPadding"),
             Definition.Stars(1, "Content"),
             Definition.Points(1, "RightBorder"),
         ];
