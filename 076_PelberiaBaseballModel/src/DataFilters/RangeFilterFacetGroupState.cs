@@ -57,10 +57,10 @@ internal class RangeFilterFacetGroupState<T> : IFilterFacetGroupState<IMultiGame
 		var ranges = rangesParent.AllFacets.Cast<RangeFilterFacet<T>>().Select(f => new Range<T>(f.Minimum, f.Maximum)).ToArray();
 		// With fewer than two facets there is nothing to compare, so the ranges are valid.
 		if (ranges.Count() < 2)
-			return true;
+			return rangesParent.IsValidRanges = true;
 
 		// Any facet after the first that spans exactly the group's whole range makes the set
-		// invalid.
-		return !ranges.Skip(1).Any(x => Equals(x.Minimum, rangesParent.Minimum) && Equals(x.Maximum, rangesParent.Maximum));
+		// invalid. The result is kept on the group: the filter screens show its IsValidRanges.
+		return rangesParent.IsValidRanges = !ranges.Skip(1).Any(x => Equals(x.Minimum, rangesParent.Minimum) && Equals(x.Maximum, rangesParent.Maximum));
 	}
 }

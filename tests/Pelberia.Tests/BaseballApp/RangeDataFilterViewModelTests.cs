@@ -32,6 +32,25 @@ public class RangeDataFilterViewModelTests
         vm.Model = NewFilter();
         Assert.True(vm.IsValid);
     }
+
+    // A range added while editing spans the whole score range until it is narrowed: the screen shows its range
+    // error and keeps Apply off; removing that range clears the error.
+    [Fact]
+    public void An_added_range_spanning_the_whole_score_range_shows_the_range_error()
+    {
+        var vm = new ScoreDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
+        var edited = NewFilter();
+        vm.Model = edited;
+        edited.ScoreFilter.BeginEdit();
+        while (edited.ScoreFilter.Ranges.AllFacets.Count() < 2)
+            vm.AddRangeCommand.Execute(null);
+
+        Assert.False(vm.IsValid);
+        Assert.False(vm.ApplyCommand.CanExecute(null));
+
+        vm.RemoveRangeCommand.Execute(edited.ScoreFilter.Ranges.AllFacets.Last());
+        Assert.True(vm.IsValid);
+    }
 }
 
 // The Innings filter screen hides its range error while its custom ranges are valid.
