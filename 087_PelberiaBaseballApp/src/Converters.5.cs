@@ -305,7 +305,8 @@ public static partial class Converters
 		{
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.OVERALL => global::Pelberia.Baseball.Resources.Core.DataPanel.OverallUp,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BASE => global::Pelberia.Baseball.Resources.Core.DataPanel.BaseUpper,
-			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.None => global::Pelberia.Baseball.Resources.Core.DataPanel.None,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.BaseTypeNone => global::Pelberia.Baseball.Resources.Core.DataPanel.None,
+			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.First => global::Pelberia.Baseball.Resources.Core.DataPanel.FirstBase,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Second => global::Pelberia.Baseball.Resources.Core.DataPanel.SecondBase,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Third => global::Pelberia.Baseball.Resources.Core.DataPanel.ThirdBase,
 			Model.DataPanel.BaserunningReportGeneral.BaserunningReportRow.Home => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,

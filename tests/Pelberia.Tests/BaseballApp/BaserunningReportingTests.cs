@@ -56,4 +56,16 @@ public class BaserunningReportingTests
         Assert.Equal(0, rows[Row.First].Overall.SBAttempts.Count);
         Assert.Equal(0, rows[Row.BASE].Overall.SBAttempts.Count);
     }
+
+    // The Stolen Bases view names every row the report builds (the base rows None and First base too).
+    [Fact]
+    public void Every_row_of_the_report_has_a_name()
+    {
+        var reporting = new BaserunningReporting(RangeDataFilterViewModelTests.NewFilter(), null!, null!, null!);
+
+        var names = reporting.FillReportModel([]).Results
+            .Select(r => (string?)global::Pelberia.Baseball.App.Converters.BaserunningReportRowName.Convert(r.BaserunningReportRow, typeof(string), null, System.Globalization.CultureInfo.InvariantCulture));
+
+        Assert.DoesNotContain(names, string.IsNullOrEmpty);
+    }
 }
