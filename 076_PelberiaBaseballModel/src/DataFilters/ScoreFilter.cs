@@ -201,7 +201,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
 
             // A tie is read from ScoreDiff directly. Side does not matter at zero, so
             // ApplyToPlayerType is not consulted.
-            base.Init(p => p.AtBatEventType == AtBatEventType.Hit && p.ScoreDiff == 0);
+            base.Init(p => p.AtBatEventType == AtBatEventType.Pitch && p.ScoreDiff == 0);
 
             // The tie facet has one fixed value, true. Its label is empty unless that value is
             // set.
@@ -237,7 +237,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
                 return true;
             }
 
-            if (atBatEvent.AtBatEventType != AtBatEventType.Hit)
+            if (atBatEvent.AtBatEventType != AtBatEventType.Pitch)
             {
                 return true;
             }
@@ -299,7 +299,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
                 return true;
             }
 
-            if (atBatEvent.AtBatEventType != AtBatEventType.Hit)
+            if (atBatEvent.AtBatEventType != AtBatEventType.Pitch)
             {
                 return true;
             }
@@ -447,7 +447,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
                 return true;
             }
 
-            if (atBatEvent.AtBatEventType != AtBatEventType.Hit)
+            if (atBatEvent.AtBatEventType != AtBatEventType.Pitch)
             {
                 return true;
             }
@@ -563,7 +563,7 @@ public sealed partial class ScoreFilter : CompositeEditableFilterFacetGroup<IMul
                 return true;
             }
 
-            if (atBatEvent.AtBatEventType != AtBatEventType.Hit)
+            if (atBatEvent.AtBatEventType != AtBatEventType.Pitch)
             {
                 return true;
             }

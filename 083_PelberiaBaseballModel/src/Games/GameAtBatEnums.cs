@@ -42,9 +42,6 @@ namespace Pelberia.Baseball.Model.Games
         /// duplicate values.
         /// </summary>
         RunnerLeftEarly = 12,
-
-        // Named by the data filters and reports of the baseball model.
-        Hit = 13,
     }
 
     /// <summary>

@@ -47,6 +47,17 @@ public class DataFilterTests
         Assert.Equal(new[] { true, false, true }, events.Select(filter.IsFiltered).ToArray());
     }
 
+    // The score filter's Tie keeps the pitches thrown with the score level (their ScoreDiff, the stored pitch's score).
+    [Fact]
+    public void ScoreTieKeepsThePitchesThrownWithTheScoreLevel()
+    {
+        IMultiGameAtBatEvent Thrown(int scoreDiff) => FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch), ("ScoreDiff", scoreDiff));
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        dataFilter.ScoreFilter.Tie.IsSelected = true;
+
+        Assert.Equal(new[] { false, true }, new[] { Thrown(0), Thrown(-1) }.Select(dataFilter.ScoreFilter.IsFiltered).ToArray());
+    }
+
     [Fact]
     public void PracticeScreenIntendedZoneMenuOffersEveryOptionAndNamesTheChosenOne()
     {
