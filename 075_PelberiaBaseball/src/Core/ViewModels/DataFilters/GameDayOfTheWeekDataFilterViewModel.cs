@@ -1,3 +1,4 @@
+using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model.DataFilters;
@@ -16,4 +17,17 @@ public sealed class GameDayOfTheWeekDataFilterViewModel : DataFilterViewModelBas
     }
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.GameDayOfTheWeek;
+
+    /// <summary>The single days (Sunday to Saturday), the view's first column.</summary>
+    public IEnumerable<IFilterFacet<IMultiGameAtBatEvent>> GameDayOfTheWeekGroup => Filter?.AllFacets.Take(7) ?? [];
+
+    /// <summary>Midweek and Weekend, the view's second column.</summary>
+    public IEnumerable<IFilterFacet<IMultiGameAtBatEvent>> GameDayOfTheWeekAggregations => Filter?.AllFacets.Skip(7) ?? [];
+
+    protected override void OnModelChanged()
+    {
+        base.OnModelChanged();
+        this.RaisePropertyChanged(nameof(GameDayOfTheWeekGroup));
+        this.RaisePropertyChanged(nameof(GameDayOfTheWeekAggregations));
+    }
 }

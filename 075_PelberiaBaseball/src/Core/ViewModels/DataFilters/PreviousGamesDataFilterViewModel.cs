@@ -1,3 +1,4 @@
+using ReactiveUI;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Model.DataFilters;
@@ -17,4 +18,14 @@ public sealed class PreviousGamesDataFilterViewModel : ColumnsDataFilterViewMode
     }
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.PreviousGames;
+
+    /// <summary>The view's headline: previous practices on the multi-practice screen, as the games filter names its own.</summary>
+    public string Title =>
+        Model?.Mode == DataFilterMode.MultiPractice ? Pelberia.Baseball.Resources.Core.DataFilter.PreviousPractices : Pelberia.Baseball.Resources.Core.DataFilter.PreviousGames;
+
+    protected override void OnModelChanged()
+    {
+        base.OnModelChanged();
+        this.RaisePropertyChanged(nameof(Title));
+    }
 }
