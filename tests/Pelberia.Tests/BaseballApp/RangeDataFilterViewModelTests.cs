@@ -51,6 +51,16 @@ public class RangeDataFilterViewModelTests
         vm.RemoveRangeCommand.Execute(edited.ScoreFilter.Ranges.AllFacets.Last());
         Assert.True(vm.IsValid);
     }
+
+    // The menu makes a range screen before it has a model (Pitch count here, as the batter and catcher range screens).
+    [Fact]
+    public void The_pitch_count_screen_is_made_before_it_has_a_model()
+    {
+        var vm = new PitchCountDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
+        vm.Model = NewFilter();
+
+        Assert.True(vm.IsValid);
+    }
 }
 
 // The Innings filter screen hides its range error while its custom ranges are valid.

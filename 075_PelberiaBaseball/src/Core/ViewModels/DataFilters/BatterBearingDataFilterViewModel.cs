@@ -15,7 +15,7 @@ public sealed class BatterBearingDataFilterViewModel : RangeDataFilterViewModelB
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterBearingFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterBearingFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterBearing;
 }

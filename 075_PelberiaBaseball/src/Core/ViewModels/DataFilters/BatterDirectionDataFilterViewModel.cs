@@ -15,7 +15,7 @@ public sealed class BatterDirectionDataFilterViewModel : RangeDataFilterViewMode
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterDirectionFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterDirectionFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterDirection;
 }

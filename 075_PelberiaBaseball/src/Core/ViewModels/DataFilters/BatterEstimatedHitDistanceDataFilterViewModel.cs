@@ -15,7 +15,7 @@ public sealed class BatterEstimatedHitDistanceDataFilterViewModel : RangeDataFil
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterEstimatedHitDistanceFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterEstimatedHitDistanceFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterEstimatedHitDistance;
 }

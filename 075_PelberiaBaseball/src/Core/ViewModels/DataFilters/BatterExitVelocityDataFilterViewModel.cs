@@ -15,7 +15,7 @@ public sealed class BatterExitVelocityDataFilterViewModel : VelocityRangeDataFil
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterExitVelocityFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterExitVelocityFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterExitVelocity;
 }

@@ -15,7 +15,7 @@ public sealed class BatterHangTimeDataFilterViewModel : RangeDataFilterViewModel
     {
     }
 
-    protected override RangeFilterFacetGroup<TimeSpan> RangesParent => Model.BatterHangTimeFilter;
+    protected override RangeFilterFacetGroup<TimeSpan>? RangesParent => Model?.BatterHangTimeFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterHangTime;
 }

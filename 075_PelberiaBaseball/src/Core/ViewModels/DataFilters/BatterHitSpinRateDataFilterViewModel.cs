@@ -15,7 +15,7 @@ public sealed class BatterHitSpinRateDataFilterViewModel : RangeDataFilterViewMo
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterHitSpinRateFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterHitSpinRateFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterHitSpinRate;
 }

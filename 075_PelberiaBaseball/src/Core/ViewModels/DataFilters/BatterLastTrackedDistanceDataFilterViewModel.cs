@@ -15,7 +15,7 @@ public sealed class BatterLastTrackedDistanceDataFilterViewModel : RangeDataFilt
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterLastTrackedDistanceFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterLastTrackedDistanceFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterLastTrackedDistance;
 }

@@ -15,7 +15,7 @@ public sealed class BatterLaunchAngleDataFilterViewModel : RangeDataFilterViewMo
     {
     }
 
-    protected override RangeFilterFacetGroup<double> RangesParent => Model.BatterLaunchAngleFilter;
+    protected override RangeFilterFacetGroup<double>? RangesParent => Model?.BatterLaunchAngleFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.BatterLaunchAngle;
 }

@@ -17,7 +17,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
         /// <summary>
         /// The ranges edited here live in the model's catcher pop time filter.
         /// </summary>
-        protected override RangeFilterFacetGroup<TimeSpan> RangesParent => Model.CatcherPopTimeFilter;
+        protected override RangeFilterFacetGroup<TimeSpan>? RangesParent => Model?.CatcherPopTimeFilter;
 
         internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.CatcherPopTime;
     }

@@ -13,7 +13,7 @@ public sealed class HitSpeedDataFilterViewModel : VelocityRangeDataFilterViewMod
   /// <summary>
   /// The base class reads its velocity ranges from the model's hit speed facet group.
   /// </summary>
-  protected override RangeFilterFacetGroup<double> RangesParent => this.Model.HitSpeedFilter;
+  protected override RangeFilterFacetGroup<double>? RangesParent => this.Model?.HitSpeedFilter;
 
   /// <summary>
   /// Fixed menu entry that identifies this filter.

@@ -15,7 +15,7 @@ public sealed class PitchCountDataFilterViewModel : RangeDataFilterViewModelBase
     {
     }
 
-    protected override RangeFilterFacetGroup<int> RangesParent => Model.PitchCountFilter;
+    protected override RangeFilterFacetGroup<int>? RangesParent => Model?.PitchCountFilter;
 
     internal override DataFilterMenuItem MenuItem => DataFilterMenuItem.PitchCount;
 }
