@@ -32,6 +32,35 @@ public class RangeDataFilterViewModelTests
         vm.Model = NewFilter();
         Assert.True(vm.IsValid);
     }
+
+    // A range added while editing spans the whole score range until it is narrowed: the screen shows its range
+    // error and keeps Apply off; removing that range clears the error.
+    [Fact]
+    public void An_added_range_spanning_the_whole_score_range_shows_the_range_error()
+    {
+        var vm = new ScoreDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
+        var edited = NewFilter();
+        vm.Model = edited;
+        edited.ScoreFilter.BeginEdit();
+        while (edited.ScoreFilter.Ranges.AllFacets.Count() < 2)
+            vm.AddRangeCommand.Execute(null);
+
+        Assert.False(vm.IsValid);
+        Assert.False(vm.ApplyCommand.CanExecute(null));
+
+        vm.RemoveRangeCommand.Execute(edited.ScoreFilter.Ranges.AllFacets.Last());
+        Assert.True(vm.IsValid);
+    }
+
+    // The menu makes a range screen before it has a model (Pitch count here, as the batter and catcher range screens).
+    [Fact]
+    public void The_pitch_count_screen_is_made_before_it_has_a_model()
+    {
+        var vm = new PitchCountDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()));
+        vm.Model = NewFilter();
+
+        Assert.True(vm.IsValid);
+    }
 }
 
 // The Innings filter screen hides its range error while its custom ranges are valid.
