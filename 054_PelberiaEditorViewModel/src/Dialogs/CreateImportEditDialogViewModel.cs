@@ -288,8 +288,9 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
     public async Task InitializeAsync(IEnumerable<string>? presetFileNames) {
         // Any stored dialog values are fetched here; when there is no store or it has no values
-        // the result is null.
+        // the result is null. The event type starts at the stored one when it is offered, else the first.
         var valuesResult = _dialogValuesStore == null ? null : await _dialogValuesStore.LoadImportEditValues();
+        SelectedEventType = valuesResult != null && EventTypes.Contains(valuesResult.GameType) ? valuesResult.GameType : EventTypes[0];
 
         // Preset files go through the same duplicate filtering, sorting and analysis as picked
         // files.

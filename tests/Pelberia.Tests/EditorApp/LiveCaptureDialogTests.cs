@@ -61,6 +61,21 @@ public class LiveCaptureDialogTests
         Assert.Contains(dialog.SelectedEventType, dialog.EventTypes);
     }
 
+    // The Import Video dialog opened with no values stored shows the first event type offered, Practice, not a blank.
+    [Fact]
+    public async Task The_import_dialogs_event_type_starts_at_the_first_offered()
+    {
+        var container = new SplatDependencyInjectionContainer();
+        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
+        var dialog = new CreateImportEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container), null,
+            Fake<IScopeAccessProvider>(out _), Fake<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>(out _),
+            Fake<Pelberia.Editor.Infrastructure.Interfaces.IDateTimeService>(out _), Fake<Pelberia.Client.IFileSystemHelper>(out _),
+            Fake<Pelberia.Editor.ViewModel.Interfaces.ILastUsedPathsService>(out _));
+        await dialog.InitializeAsync(null);
+
+        Assert.Equal(Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model.GameType.Practice, dialog.SelectedEventType);
+    }
+
     private static IngestionSource Source(string display, string name) =>
         new VidSdkDeviceIngestionSource(new Device { NameDisplay = display, Name = name });
 }
