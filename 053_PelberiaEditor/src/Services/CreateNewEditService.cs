@@ -95,6 +95,7 @@ public class CreateNewEditService : ServiceWithEvents
     private async Task CreateImportVideoEdit(EditDataEventArgs args)
     {
         var dialog = _container.CreateInstance<CreateImportEditDialogViewModel>(("editName", string.Empty));
+        await dialog.InitializeAsync(null);
         await _dialogService.NavigateToAsync(dialog, true);
         if (!dialog.Accepted)
             return;

@@ -542,6 +542,7 @@ public class EditorJobsTests
             .Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.ImportVideoShortMenu);
         RunUntil(() => importVideo.Command is { } command && command.CanExecute(importVideo.CommandParameter) ? command : null)!.Execute(importVideo.CommandParameter);
         var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateImportEditDialogViewModel>().FirstOrDefault())!;
+        Assert.Equal(Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model.GameType.Practice, dialog.SelectedEventType);
         // Add Game opens the game chooser, its League list holding the user's leagues.
         dialog.ShowAddGameOptionsCommand.Execute().Subscribe();
         var chooser = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<GameSelectionViewModel>().FirstOrDefault())!;
