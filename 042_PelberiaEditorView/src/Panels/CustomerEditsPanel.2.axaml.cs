@@ -81,7 +81,7 @@ namespace Pelberia.Editor.View.Panels
             // The brush is looked up once when the cell is built, not bound, so a later change to
             // the "H6" resource does not reach cells that already exist.
             unseenDot.SetValue(Shape.FillProperty, this.FindResource("H6"));
-            unseenDot.Bind(Visual.IsVisibleProperty, new Binding("IsUnseen"));
+            unseenDot.Bind(Visual.IsVisibleProperty, new Binding("IsMarkedAsUnseen"));
             ToolTip.SetTip(unseenDot, "Unseen");
             statusGrid.Children.Add(unseenDot);
 
@@ -194,11 +194,11 @@ namespace Pelberia.Editor.View.Panels
                 Stretch = Stretch.Uniform
             };
             Grid.SetColumn(itemIcon, 0);
-            // Icon is a resource key string. The converter resolves it to geometry, and a null
-            // Icon also hides the path through the next-but-one binding.
-            itemIcon.Bind(Path.DataProperty, new Binding("Icon") { Converter = Converter("StringToDynamicResourceConverter") });
+            // IconResourceName is a resource key string. The converter resolves it to geometry, and a null
+            // one also hides the path through the next-but-one binding.
+            itemIcon.Bind(Path.DataProperty, new Binding("IconResourceName") { Converter = Converter("StringToDynamicResourceConverter") });
             itemIcon.Bind(Shape.FillProperty, CellForeground());
-            itemIcon.Bind(Visual.IsVisibleProperty, new Binding("Icon") { Converter = Converter("ValueNotNullToBoolConverter") });
+            itemIcon.Bind(Visual.IsVisibleProperty, new Binding("IconResourceName") { Converter = Converter("ValueNotNullToBoolConverter") });
             nameGrid.Children.Add(itemIcon);
 
             var functionKeyGrid = new Grid();
@@ -235,14 +235,14 @@ namespace Pelberia.Editor.View.Panels
                 Text = "*"
             };
             Grid.SetColumn(modifiedMarker, 2);
-            modifiedMarker.Bind(Visual.IsVisibleProperty, new Binding("IsModified"));
+            modifiedMarker.Bind(Visual.IsVisibleProperty, new Binding("MarkAsTransient"));
             nameGrid.Children.Add(modifiedMarker);
 
             var nameText = new TextBlock();
             Grid.SetColumn(nameText, 3);
-            // IsModified drives both the asterisk and the name's font style, so the two stay in
+            // MarkAsTransient drives both the asterisk and the name's font style, so the two stay in
             // step.
-            nameText.Bind(TextBlock.FontStyleProperty, new Binding("IsModified")
+            nameText.Bind(TextBlock.FontStyleProperty, new Binding("MarkAsTransient")
             {
                 Mode = BindingMode.OneWay,
                 Converter = Converter("BoolToFontStyleConverter")

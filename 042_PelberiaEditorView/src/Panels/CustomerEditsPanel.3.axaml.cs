@@ -105,7 +105,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
     /// </summary>
     private Binding CreateOfflineStateBinding(string converterParameter)
     {
-        return new Binding("AvailableOfflineState")
+        return new Binding("EditAvailableOffline")
         {
             Converter = (IValueConverter?)this.FindResource("EditAvailableOfflineStateToOfflineAvailabilityStatusInfoConverter"),
             ConverterParameter = converterParameter

@@ -407,7 +407,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		{
 			Header = "Created On",
 			MinWidth = 95d,
-			Binding = new Binding("CreatedOn")
+			Binding = new Binding("Created")
 			{
 				Mode = BindingMode.OneWay,
 				Converter = (IValueConverter?)FindStaticResource("DateToLocalStringConverter")
@@ -423,7 +423,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		{
 			Header = "Modified On",
 			MinWidth = 95d,
-			Binding = new Binding("ModifiedOn")
+			Binding = new Binding("Updated")
 			{
 				Mode = BindingMode.OneWay,
 				Converter = (IValueConverter?)FindStaticResource("DateToLocalStringConverter"),
