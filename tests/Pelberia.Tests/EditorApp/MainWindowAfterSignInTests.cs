@@ -55,6 +55,10 @@ public class MainWindowAfterSignInTests
         var viewModel = Assert.IsType<MainWindowViewModel>(window.DataContext);
         Assert.Same(viewModel.CustomEditsPanel, viewModel.TopLeftBottomPanelGroup.SelectedPanel);
         Assert.NotNull(RunUntil(() => editor.Text("Practice reel")));
+        // A saved edit's row shows its name upright, without the unsaved edit's asterisk.
+        var name = editor.Text("Practice reel")!;
+        Assert.Equal(Avalonia.Media.FontStyle.Normal, name.FontStyle);
+        Assert.DoesNotContain(((Panel)name.Parent!).Children.OfType<TextBlock>(), t => t.Text == "*" && t.IsVisible);
         Assert.All(new[] { "Timelines", "Video Assets", "Tagging Templates", "Custom Edits" }, tab => Assert.NotNull(editor.Text(tab)));
         Assert.Empty(editor.Errors);
     }
