@@ -263,6 +263,10 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 
         public override bool IsStopwatchVisible { get; protected set; }
 
+        // An angle's own controls (FullScreenVideoControls) read these from the player they show, as from the parent.
+        public bool IsSideBySideMode => _parentPlayer.IsSideBySideMode;
+        public bool AreVideoControlsEnabled => _parentPlayer.AreVideoControlsEnabled;
+
         protected override CachedSegmentsStatus GetCachedStatus()
         {
             return _player.HLSCache?.GetCachedStatus();

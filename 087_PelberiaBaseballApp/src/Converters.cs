@@ -612,9 +612,9 @@ public static partial class Converters
 	});
 
 	/// <summary>
-	/// Scales a ratio to a percentage, e.g. 0.375 becomes 37.5.
+	/// Scales a ratio to a percentage, e.g. 0.375 becomes 37.5, and a percentage back (the side-by-side opacity slider).
 	/// </summary>
-	public static IValueConverter Percentage { get; } = new FuncValueConverter<double, double?>(v => v * 100);
+	public static IValueConverter Percentage { get; } = new FuncValueConverter<double, double?>(v => v * 100, v => (v ?? 0) / 100);
 
 	public static IValueConverter WidhtMaxTextFilterSummaryFlag { get; } = new FuncValueConverter<double, double?>(v => v / 3);
 

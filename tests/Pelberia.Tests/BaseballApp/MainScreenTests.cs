@@ -716,6 +716,30 @@ public class MainScreenTests(BaseballProgram program)
         window.Close();
     });
 
+    // The side-by-side view's opacity slider (0 to 100 %) sets its player's 0-1 video opacity, its
+    // send-to-Editor button sends through the view's command, and the player's controls read the
+    // controls' flag and the mode from the player (no way out of full screen in compare mode).
+    [AvaloniaFact]
+    public Task The_side_by_side_view_binds_its_opacity_and_controls() => program.Run(async desktop =>
+    {
+        using var viewModel = App.GetInstance<SideBySideVideoViewModel>();
+        var view = new SideBySideVideoView { ViewModel = viewModel };
+        var controls = new Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls { DataContext = viewModel };
+        var window = new Window { Content = new StackPanel { Children = { controls, view } }, Width = 1200, Height = 1000 };
+        window.Show();
+        var slider = view.FindControl<Pelberia.Controls.SliderEx>("opacitySliderEx")!;
+        await Until(() => slider.DataContext == viewModel);
+
+        slider.Value = 40;
+        viewModel.VideoPlayer.AreVideoControlsEnabled = false;
+
+        Assert.Equal(0.4, viewModel.VideoPlayer.VideoOpacity, 3);
+        Assert.Same(viewModel.SendToNetEditorCommand, view.FindControl<Button>("SendToNetEditorButton")!.Command);
+        Assert.False(controls.FindControl<Pelberia.Controls.SliderEx>("sliderEx")!.IsEnabled);
+        Assert.False(controls.FindControl<Avalonia.Controls.Primitives.ToggleButton>("exitFullScreenButton")!.IsVisible);
+        window.Close();
+    });
+
     // A play's video view answers its Edit in Editor with the Editor's download where no Editor is
     // installed (the view showed nothing).
     [AvaloniaFact]

@@ -600,7 +600,8 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
     public bool AreVideoControlsEnabled
     {
         get => _areVideoControlsEnabled;
-        set => this.RaiseAndSetIfChanged(ref _areVideoControlsEnabled, value);
+        // The player's controls read it from the player, as the side-by-side view sets it there.
+        set => VideoPlayer.AreVideoControlsEnabled = this.RaiseAndSetIfChanged(ref _areVideoControlsEnabled, value);
     }
 
     public bool DataPanelVideo
