@@ -28,21 +28,7 @@ internal static class ConvertersExtensions
 		_ => global::Pelberia.Baseball.Resources.Core.DataPanel.Home,
 	};
 
-	/// <summary>The kind of a pickoff attempt filter value: attempts, pickoffs (outs) or errors.</summary>
-	public static PickoffAttemptsOption ToOption(this Pelberia.Baseball.Model.DataFilters.PickoffAttemptType value) => value switch
-	{
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsAll or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsFirstBase or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsSecondBase or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffAttemptsThirdBase => PickoffAttemptsOption.Attempts,
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutAll or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutFirstBase or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutSecondBase or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffOutThirdBase => PickoffAttemptsOption.Pickoffs,
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorAll or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorFirstBase or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorSecondBase or
-		Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.PickoffErrorThirdBase => PickoffAttemptsOption.Errors,
-		_ => PickoffAttemptsOption.Unknown,
-	};
+	/// <summary>The base of a pickoff attempt filter value: all bases, first, second or third (attempts, outs and errors alike).</summary>
+	public static PickoffAttemptsOption ToOption(this Pelberia.Baseball.Model.DataFilters.PickoffAttemptType value) =>
+		value == Pelberia.Baseball.Model.DataFilters.PickoffAttemptType.None ? PickoffAttemptsOption.Unknown : (PickoffAttemptsOption)(((int)value - 1) % 4 + 1);
 }

@@ -241,11 +241,12 @@ public class PitchHittingSectionViewModel
 	public double FlegExpanderExpandedHeight { get; set; }
 }
 
-/// <summary>The kind of a pickoff attempt filter value, whatever its base.</summary>
+/// <summary>The base of a pickoff attempt filter value, whatever its kind (the view heads each kind's column).</summary>
 public enum PickoffAttemptsOption
 {
 	Unknown,
-	Attempts,
-	Pickoffs,
-	Errors,
+	All,
+	First,
+	Second,
+	Third,
 }

@@ -593,9 +593,9 @@ public static partial class Converters
 	}
 
 	/// <summary>
-	/// True only for zero, so a non-zero count maps to false.
+	/// True for any count but -1 (none counted), so a filter option's count shows beside it.
 	/// </summary>
-	public static IValueConverter IntToBool { get; } = new FuncValueConverter<int, bool>(i => i == 0);
+	public static IValueConverter IntToBool { get; } = new FuncValueConverter<int, bool>(i => i != -1);
 
 	/// <summary>
 	/// Needs exactly two values; only the first is inspected, the second just has to be bound.

@@ -140,6 +140,7 @@ public abstract class ZoneSprayViewBase : UserControl
         decInfieldScale.Click += (_, _) => Scale(infieldSprayScaler, 1 - SizeStep);
 
         csv.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedSendToCsvMode", BindingMode.TwoWay));
+        csv.Bind(IsEnabledProperty, new Binding("Model.EnableExportDataFromMultiGame"));
         pdf.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedSendToPDFMode", BindingMode.TwoWay));
 
         this.GetObservable(ChartTypeProperty).Subscribe(type =>

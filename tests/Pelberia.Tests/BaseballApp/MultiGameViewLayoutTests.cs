@@ -365,4 +365,28 @@ public class MultiGameViewLayoutTests
         Assert.Equal("https://example.com/walsh", chart.LinkUrl);
         Assert.False(dialog.IsEffectivelyVisible);
     }
+
+    // A chart's CSV menu follows the chart's export: greyed while its stats count no pitch, enabled once they count its
+    // pitches, for a user who may export multi-game data.
+    [AvaloniaFact]
+    public void The_chart_csv_menu_is_enabled_once_its_stats_count_its_pitches()
+    {
+        var chartState = new MessageBusMultiGameStateProvider(new MessageBus());
+        var vm = new MultiGameVisualizationViewModel(new MessageBusMultiGameDataFilterStateProvider(new MessageBus()), chartState,
+            new MessageBusNavigationStateProvider(Bus), None<INotificationService>(), new MessageBusLocalizationStateProvider(Bus), Charts, None<ILocalizationService>(),
+            None<IConfigurationProvider>(), None<IDataService>(), None<ICsvExportHelper>(), new DispatcherWrapper(Dispatcher.UIThread));
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        var chart = new ZoneSprayChart(new ZoneSprayChartReport("Walsh", true, DataFilterMode.MultiGame), DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(),
+            DataSourceType.Server, DataFilterMode.MultiGame), ZoneSprayChartReloadMode.LoadFromServerForMultiGame, Pelberia.Baseball.Model.DataPanel.DataPanelReports.HR, true, true);
+        vm.Model = chart;
+        var csv = Shown(new MGZoneSprayView { DataContext = vm }).GetLogicalDescendants().OfType<ComboBox>().Single(c => c.PlaceholderText == "CSV");
+        Assert.False(csv.IsEnabled);
+
+        chart.Pitches.Source.AddRange(BullpenOfOnePitch().Events.Select(AtBatEventEx.Create));
+        chartState.DataFilterApplied.Send(chart);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(1, chart.Stats.BasicStats.PlateAppearanceStats.Count);
+        Assert.True(csv.IsEnabled);
+    }
 }

@@ -5,6 +5,9 @@ using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Filtering;
 using Pelberia.Tests.Baseball;
 using Pelberia.Tests.BaseballApp;
 using ReactiveUI;
@@ -37,5 +40,27 @@ public class FilterScreenOptionsTests
 
         Assert.Equal(9, CheckBoxes(new GameDayOfTheWeekFilterView(), days));
         Assert.Equal(24, CheckBoxes(new PickoffAttemptsFilterView(), pickoffs));
+    }
+
+    // Each pickoff option is named by its base under its kind's headline (they all read Unknown), and an option shows its
+    // count (a count showed only where it was zero).
+    [AvaloniaFact]
+    public void The_pickoff_options_name_their_base_and_show_their_count()
+    {
+        var pickoffs = new PickoffAttemptsFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))) { Model = RangeDataFilterViewModelTests.NewFilter() };
+        ((ValueFilterFacet<IMultiGameAtBatEvent, PickoffAttemptType>)pickoffs.Model.PickoffAttemptsFilter.PickoffAttemptsPitcher.AllFacets.First()).Count = 2;
+        var view = new PickoffAttemptsFilterView { DataContext = pickoffs };
+        var window = new Window();
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var boxes = view.GetVisualDescendants().OfType<CheckBox>().ToArray();
+        Assert.Equal(["All", "First", "Second", "Third"], boxes.Take(4).Select(b => b.Content?.ToString()));
+        var count = ((Panel)boxes[0].Parent!).Children.OfType<TextBlock>().Single();
+        Assert.True(count.IsVisible);
+        Assert.Equal("(2)", count.Text);
+        window.Close();
     }
 }
