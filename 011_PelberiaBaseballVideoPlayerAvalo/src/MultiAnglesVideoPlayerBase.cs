@@ -2127,7 +2127,8 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
 
         public virtual Task LoadPlaylistUnsynced(IEnumerable<VideoAsset> videoAssets, bool reload = true,
             VideoQuality videoQuality = VideoQuality.Highest, VideoAsset selected = null) {
-            return Task.CompletedTask;
+            // Loads as LoadPlayList does (reloading by default), which selects the asset the caller names.
+            return LoadPlayList(videoAssets.ToArray(), reload: reload, videoQuality: videoQuality, selected: selected);
         }
 
         public bool IsBottomShowPlayListViewMode {

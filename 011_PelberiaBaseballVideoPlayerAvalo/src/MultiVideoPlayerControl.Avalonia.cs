@@ -104,6 +104,8 @@ public partial class MultiVideoPlayerControl : UserControl
 
             // bind busy spinner visibility to the player's busy indicator
             this.busySpinner.Bind(IsVisibleProperty, state.ParentPlayer.WhenAnyValue(vm => vm.IsBusyIndicatorVisible));
+            // The controls bind the player through an FSVideoViewModel, as an angle's own controls do (no angle sync state here).
+            this.fullScreenControlMajor.DataContext = new FSVideoViewModel { VideoPlayer = player };
             this.fullScreenControlMajor.HideSyncControls();
             state.LocalizeChanged.Subscribe(_ => this.stopwatchControl.UpdateLocalize(state.ParentPlayer.State));
         }

@@ -165,6 +165,7 @@ public partial class SideBySidePlayerControl : UserControl
         });
 
         // The side-by-side player has no sync or forward/back controls in full screen.
+        fullScreenControlMajor.DataContext = new FSVideoViewModel { VideoPlayer = parentPlayer };
         fullScreenControlMajor.HideSyncControls();
         fullScreenControlMajor.DisableForwardBackwardControls();
     }

@@ -740,6 +740,66 @@ public class MainScreenTests(BaseballProgram program)
         window.Close();
     });
 
+    // The video views and their players' controls bind only what stands on their data contexts: the
+    // compare view's position slider the player's progress, the view its model from its router (the
+    // video view model holds none by name), and the players' own controls (under either view model)
+    // the player, as an angle's controls do. Each had a binding error.
+    [AvaloniaFact]
+    public Task The_video_views_and_their_player_controls_bind_what_stands() => program.Run(async desktop =>
+    {
+        var errors = new BindingErrors();
+        var sink = Avalonia.Logging.Logger.Sink;
+        Avalonia.Logging.Logger.Sink = errors;
+        try
+        {
+            using var multiAngle = App.GetInstance<MultiAngleVideoViewModel>();
+            using var viewModel = App.GetInstance<SideBySideVideoViewModel>();
+            var view = new SideBySideVideoView { ViewModel = viewModel };
+            // The players' controls (in their adorners) as the views show them, under the views' models.
+            var players = new StackPanel { Children = {
+                new Decorator { DataContext = multiAngle, Child = ((Pelberia.Baseball.VideoPlayer.Avalonia.IUIMultiAngleVideoPlayerFacade)multiAngle.VideoPlayer).Adorner },
+                new Decorator { DataContext = viewModel, Child = ((Pelberia.Baseball.VideoPlayer.Avalonia.IUIMultiAngleVideoPlayerFacade)viewModel.VideoPlayer).Adorner } } };
+            var window = new Window { DataContext = App.GetInstance<VideoViewModel>(), Content = new StackPanel { Children = { players, view } }, Width = 1200, Height = 1000 };
+            window.Show();
+            await Until(() => view.FindControl<Pelberia.Controls.SliderEx>("videoPositionSlider")!.DataContext == viewModel);
+
+            Assert.Same(viewModel, view.DataContext);
+            Assert.DoesNotContain(errors.Messages, m => m.Contains("'PlayerState' on 'Pelberia.Baseball.Core") || m.Contains("CurrentPlaybackTime")
+                || m.Contains("FrameMilliseconds") || m.Contains("'SideBySideVideoViewModel' on"));
+            window.Close();
+        }
+        finally
+        {
+            Avalonia.Logging.Logger.Sink = sink;
+        }
+    });
+
+    sealed class BindingErrors : Avalonia.Logging.ILogSink
+    {
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Messages = new();
+        public bool IsEnabled(Avalonia.Logging.LogEventLevel level, string area) => area == Avalonia.Logging.LogArea.Binding;
+        public void Log(Avalonia.Logging.LogEventLevel level, string area, object? source, string template) => Messages.Enqueue(template);
+        public void Log(Avalonia.Logging.LogEventLevel level, string area, object? source, string template, params object?[] values) =>
+            Messages.Enqueue(string.Join(" ", values));
+    }
+
+    // The compare player loads the two sides' plays as the player loads a playlist, selecting the play
+    // it is handed, so the compare view's send to the Editor can run (the load did nothing).
+    [AvaloniaFact]
+    public Task The_side_by_side_player_loads_and_selects_the_sides_plays() => program.Run(async desktop =>
+    {
+        using var viewModel = App.GetInstance<SideBySideVideoViewModel>();
+        var game = Pelberia.Tests.Baseball.FakeOf.Create<Pelberia.Baseball.Model.Games.IReadOnlyGame>();
+        var angle = new Pelberia.Baseball.Model.Games.VideoAngle("cf", 1, "CF", Pelberia.Baseball.Model.Games.VideoCameraAngle.CF);
+        Pelberia.Baseball.Model.Games.VideoAsset[] plays = [new(game, "left", TimeSpan.FromSeconds(11), angle), new(game, "right", TimeSpan.FromSeconds(11), angle)];
+
+        await viewModel.VideoPlayer.LoadPlaylistUnsynced(plays, selected: plays[0]);
+        await Until(() => viewModel.SendToNetEditorCommand.CanExecute(null));
+
+        Assert.Same(plays[0], viewModel.VideoPlayer.SelectedAsset);
+        Assert.True(viewModel.SendToNetEditorCommand.CanExecute(null));
+    });
+
     // A play's video view answers its Edit in Editor with the Editor's download where no Editor is
     // installed (the view showed nothing).
     [AvaloniaFact]
