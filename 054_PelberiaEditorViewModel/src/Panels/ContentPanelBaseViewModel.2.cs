@@ -228,13 +228,14 @@ namespace Pelberia.Editor.ViewModel.Panels
             Disposables.Add(MediaPlayerCurrentItem.MediaPlayerContent.ObserveOn(SchedulerProvider.TaskPool).Subscribe(MediaPlayerContentChanged));      
             // Only stats for this edit are taken, and the true argument also emits the current
             // value. Each change rewrites every row's stats; a clip missing from the map gets the
-            // default value, clearing stale counts.
+            // default value, clearing stale counts; a row not saved yet (no id) has no stats.
             MessagingService.EditMessageStats
                 .Connect(x => x.EditId == EditId, true)
+                .ObserveOn(SchedulerProvider.MainThread)
                 .ForEachChange(change =>
                 {
                     var messageStats = change.Current;
-                    foreach (var clipDTO in Items)
+                    foreach (var clipDTO in Items.Where(i => i.Id != null))
                     {
                         clipDTO.ClipMessageStats =
                             messageStats.ClipStats.GetValueOrDefault(clipDTO.Id);
@@ -255,7 +256,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
             var messageStats = MessagingService.GetMessageStatsForEdit(EditId);
 
-            foreach (var clipDTO in Items)
+            foreach (var clipDTO in Items.Where(i => i.Id != null))
             {
                 clipDTO.ClipMessageStats =
                     messageStats.ClipStats.GetValueOrDefault(clipDTO.Id);
