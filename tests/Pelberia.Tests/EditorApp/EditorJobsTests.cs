@@ -827,6 +827,9 @@ public class EditorJobsTests
         var calls = editor.Server.Calls;
         var sent = RunUntil(() => { lock (calls) return calls.SelectMany(c => c.Args).OfType<ChatMessage>().FirstOrDefault(m => m.Text == "Box out"); });
         Assert.Equal(("edit1", "clip1"), (sent?.EditId, sent?.ClipId));
+        // The row's chat cell then shows it as the thread's last message (the edit's message stats reach the rows).
+        Assert.NotNull(RunUntil(() => editor.Window.GetVisualDescendants().OfType<DataGridRow>().Select(r => r.DataContext)
+            .OfType<CustomerClipRowBaseViewModel>().FirstOrDefault(c => c.LastMessageText?.EndsWith("Box out") == true)));
         Assert.Empty(editor.Errors);
     }
 
