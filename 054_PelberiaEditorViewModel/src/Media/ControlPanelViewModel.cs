@@ -1108,7 +1108,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             case ActionKeys.LeaveFullScreen:
                 shouldRespond = LeaveFullScreenCommand.ExecuteIfCan();
                 break;
-            case ActionKeys.TheaterMode:
+            case ActionKeys.TheaterMode or ActionKeys.ToggleTheaterSize:
                 shouldRespond = TheaterCommand.ExecuteIfCan();
                 break;
             case ActionKeys.PlaybackRateX2:

@@ -993,6 +993,55 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // View > Zoom In scales the main window's content a tenth up, and Zoom Out back.
+    [AvaloniaFact]
+    public void View_zoom_in_scales_the_main_windows_content()
+    {
+        using var editor = SignedIn();
+        var host = editor.Window.GetVisualDescendants().OfType<LayoutTransformControl>().First();
+        var width = host.Child!.Bounds.Width;
+
+        editor.MenuItem("View", "Zoom In").Command!.Execute(null);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Assert.Equal(1.1, ((Avalonia.Media.ScaleTransform)host.LayoutTransform!).ScaleX, 3);
+        Assert.Equal(width / 1.1, host.Child.Bounds.Width, tolerance: 1);
+
+        editor.MenuItem("View", "Zoom Out").Command!.Execute(null);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Assert.Equal(width, host.Child.Bounds.Width, tolerance: 1);
+        Assert.Empty(editor.Errors);
+    }
+
+    // View > Theater Mode gives the player's row of the panes the theater mode's height (0.83 of it, the edit's row
+    // 0.17), and leaving it gives the rows their standard heights again.
+    [AvaloniaFact]
+    public void View_theater_mode_gives_the_players_row_the_most_height()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
+        var slide = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.Bounds.Width > 0 && r.DataContext is CustomerClipRowBaseViewModel))!;
+        Click(editor, slide);
+        Click(editor, slide);
+        var rows = editor.Window.GetVisualDescendants().OfType<Grid>().Single(g => g.Name == "PaneRows").RowDefinitions;
+        var standard = rows[0].Height;
+        var theater = editor.MenuItem("View", "Theater Mode");
+
+        RunUntil(() => theater.Command!.CanExecute(null) ? theater : null)!.Command!.Execute(null);
+        Assert.NotNull(RunUntil(() => rows[0].Height == new GridLength(0.83, GridUnitType.Star) ? rows : null));
+        Assert.Equal(new GridLength(0.17, GridUnitType.Star), rows[^1].Height);
+
+        theater.Command!.Execute(null);
+        Assert.NotNull(RunUntil(() => rows[0].Height == standard ? rows : null));
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

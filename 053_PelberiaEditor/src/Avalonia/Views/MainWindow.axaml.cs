@@ -4,12 +4,15 @@ using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Avalonia.Media;
 using ReactiveUI;
 using Pelberia.Client.Controls.Timeline.Styles;
 using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Themes;
 using Pelberia.Themes.Avalonia.Controls;
+using Pelberia.Themes.Avalonia.Extensions;
 using WindowBase = Pelberia.Editor.View.Dialogs.WindowBase;
 
 namespace Pelberia.Editor.Avalonia.Views
@@ -26,6 +29,17 @@ namespace Pelberia.Editor.Avalonia.Views
             {
                 InitializeComponent();
                 base.TitleInNativeMenu = "Synergy Editor";
+                // View > Zoom In / Zoom Out scale the window's content; the layout options' pane heights
+                // (theater mode's when the player is in theater mode) size the panes' top and bottom rows.
+                var contentScaleHost = global::Avalonia.Controls.ControlExtensions.FindControl<LayoutTransformControl>(this, "ContentScaleHost");
+                base.ContentScale.WhenAnyValue(x => x.Scale).Subscribe(scale => contentScaleHost.LayoutTransform = new ScaleTransform(scale, scale));
+                var paneRows = global::Avalonia.Controls.ControlExtensions.FindControl<Grid>(this, "PaneRows").RowDefinitions.ToArray();
+                DependencyResolver.Get<LayoutOptionsViewModel>().WhenAnyValue(x => x.TopPaneHeight, x => x.BottomPaneHeight)
+                    .Subscribe(heights =>
+                    {
+                        paneRows[0].Height = heights.Item1.ToAvGridLength();
+                        paneRows[2].Height = heights.Item2.ToAvGridLength();
+                    });
 
                 var topLeftBottomContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "TopLeftBottomContent");
                 var topRightContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "TopRightContent");
