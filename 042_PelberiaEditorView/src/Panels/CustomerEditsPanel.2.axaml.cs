@@ -63,11 +63,11 @@ namespace Pelberia.Editor.View.Panels
                 Width = 3,
                 VerticalAlignment = VerticalAlignment.Stretch
             };
-            // Fill and tooltip both come from Status.Message. Visibility follows Status.HasMessage
-            // instead, so the bar can be hidden while a message value is still set.
-            messageBar.Bind(Shape.FillProperty, new Binding("Status.Message") { Converter = Converter("MessageToBrushConverter") });
-            messageBar.Bind(Visual.IsVisibleProperty, new Binding("Status.HasMessage"));
-            messageBar.Bind(ToolTip.TipProperty, new Binding("Status.Message") { Converter = Converter("MessageToTooltipConverter") });
+            // Fill and tooltip both come from the row's MessageStats; the bar shows only while
+            // the stats give it a fill (a message in one of the edit's threads).
+            messageBar.Bind(Shape.FillProperty, new Binding("MessageStats") { Converter = Converter("MessageToBrushConverter") });
+            messageBar.Bind(Visual.IsVisibleProperty, new Binding(nameof(Shape.Fill)) { Source = messageBar, Converter = Converter("ValueNotNullToBoolConverter") });
+            messageBar.Bind(ToolTip.TipProperty, new Binding("MessageStats") { Converter = Converter("MessageToTooltipConverter") });
             statusGrid.Children.Add(messageBar);
 
             var unseenDot = new Ellipse

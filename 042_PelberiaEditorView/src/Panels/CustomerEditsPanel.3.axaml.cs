@@ -88,11 +88,11 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
             {
                 VerticalAlignment = VerticalAlignment.Center
             };
-            resyncButton.Bind(Button.CommandProperty, new Binding("ResyncCommand"));
+            resyncButton.Bind(Button.CommandProperty, new Binding("SyncImmediatelyCommand"));
             resyncButton.SetValue(ImageButton.DataProperty, this.FindResource("AvailableOfflineResync"));
             resyncButton.ImageStretch = Stretch.Uniform;
             resyncButton.ImageWidth = 16;
-            resyncButton.Bind(Visual.IsVisibleProperty, new Binding("CanResync"));
+            resyncButton.Bind(Visual.IsVisibleProperty, new Binding("CanSyncImmediately"));
             stackPanel.Children.Add(resyncButton);
 
             return stackPanel;

@@ -85,10 +85,10 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		});
 
 		var busyIndicator = new BusyIndicator();
-		// The busy indicator is the root content, so IsBusy overlays both the folder tree and the
+		// The busy indicator is the root content, so IsLoading overlays both the folder tree and the
 		// grid.
 		Content = busyIndicator;
-		busyIndicator.Bind(BusyIndicator.IsBusyProperty, new Binding("IsBusy"));
+		busyIndicator.Bind(BusyIndicator.IsBusyProperty, new Binding("IsLoading"));
 
 		var splitPane = new HorizontalSplitPane { Name = "SplitPane" };
 		busyIndicator.Content = splitPane;
@@ -152,18 +152,18 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		var searchBar = new SearchBar { Margin = new Thickness(0d, 4d, 0d, 4d) };
 		headerGrid.Children.Add(searchBar);
 		Grid.SetColumn(searchBar, 0);
-		searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("SearchCommand"));
-		searchBar.Bind(SearchBar.SearchTextProperty, new Binding("SearchText") { Mode = BindingMode.TwoWay });
+		searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("FilterCommand"));
+		searchBar.Bind(SearchBar.SearchTextProperty, new Binding("FilterText") { Mode = BindingMode.TwoWay });
 
 		var infoButton = new ImageButton { Margin = new Thickness(10d, 0d, 10d, 0d) };
 		headerGrid.Children.Add(infoButton);
 		infoButton.Classes.Add("InfoButtonStyle");
 		Grid.SetColumn(infoButton, 1);
-		infoButton.Bind(Button.CommandProperty, new Binding("InteractionViewModel.ShowInfoDialogCommand"));
+		infoButton.Bind(Button.CommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
 		infoButton.CommandParameter = InfoDialogKind.CustomerEdits;
 		// Shown only while the info dialog state, keyed by CustomerEdits, converts to true; the
 		// parameter has to match the command parameter above.
-		infoButton.Bind(Visual.IsVisibleProperty, new Binding("InteractionViewModel.ShowInfoDialog")
+		infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
 		{
 			Converter = (IValueConverter)InfoDialogKindDictionaryToBoolConverter.Instance,
 			ConverterParameter = InfoDialogKind.CustomerEdits
@@ -173,12 +173,12 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		headerGrid.Children.Add(toolBar);
 		Grid.SetColumn(toolBar, 2);
 		// The whole toolbar is disabled while the view model is busy.
-		toolBar.Bind(InputElement.IsEnabledProperty, new Binding("!IsBusy"));
+		toolBar.Bind(InputElement.IsEnabledProperty, new Binding("!IsLoading"));
 
 		var newEditButton = new ImageButton();
 		toolBar.Items.Add(newEditButton);
 		newEditButton.Classes.Add("PaneHeaderImageButtonStyle");
-		newEditButton.Bind(Button.CommandProperty, new Binding("ContextMenuCommand"));
+		newEditButton.Bind(Button.CommandProperty, new Binding("CreateEditCommand"));
 		newEditButton.CommandParameter = EditType.Edit;
 		newEditButton.SetValue(ImageButton.DataProperty, FindStaticResource("AddRow"));
 		newEditButton.ImageHeight = 17d;
@@ -233,7 +233,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		var makeOfflineButton = new ImageButton();
 		toolBar.Items.Add(makeOfflineButton);
 		makeOfflineButton.Classes.Add("PaneHeaderImageButtonStyle");
-		makeOfflineButton.Bind(Button.CommandProperty, new Binding("MakeAvailableOfflineCommand"));
+		makeOfflineButton.Bind(Button.CommandProperty, new Binding("DownloadCommand"));
 		makeOfflineButton.SetValue(ImageButton.DataProperty, FindStaticResource("AvailableOffline"));
 		// The two offline buttons bind to opposite states of IsOffline, so exactly one of them is
 		// visible at a time.
@@ -252,7 +252,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		var trashBinButton = new ImageButton();
 		toolBar.Items.Add(trashBinButton);
 		trashBinButton.Classes.Add("PaneHeaderImageButtonStyle");
-		trashBinButton.Bind(Button.CommandProperty, new Binding("MoveToTrashBinCommand"));
+		trashBinButton.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
 		trashBinButton.SetValue(ImageButton.DataProperty, FindStaticResource("TrashBin"));
 		// The trash button's tooltip shows the selected-row count instead of a fixed text.
 		trashBinButton.Bind(ToolTip.TipProperty, new Binding("NumberOfSelectedRows"));
@@ -312,8 +312,8 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		gridView.CanUserReorderColumns = true;
 		gridView.CanUserResizeColumns = true;
 		gridView.SetValue(Control.ContextMenuProperty, FindStaticResource("DataGridContextMenu"));
-		gridView.Bind(GridView.FilterOptionsProperty, new Binding("EditFilterOptions"));
-		gridView.Bind(GridView.FiltersProperty, new Binding("EditFilters"));
+		gridView.Bind(GridView.FilterOptionsProperty, new Binding("FilterOptionsProvider"));
+		gridView.Bind(GridView.FiltersProperty, new Binding("Filters"));
 		gridView.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
 		// The grid is left editable for the Name column's in-place rename; every other column is
 		// read-only on its own.
@@ -372,7 +372,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
 		// Two-way, so the scroll offset is written into the folder settings and restored from them
 		// later.
-		restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.Folders.Settings.CustomerEditsViewVerticalScroll")
+		restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.EditsFolders.SelectedFolder.VerticalScrollOffset")
 		{ Source = gridView, Mode = BindingMode.TwoWay });
 		behaviors.Add(restoreScrollBehavior);
 
@@ -447,7 +447,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		{
 			Header = "Offline",
 			MinWidth = 60d,
-			Binding = new Binding("OfflineAvailabilityStatus"),
+			Binding = new Binding("EditAvailableOffline"),
 			CellTemplateOverride = (DataTemplate?)FindStaticResource("OfflineCellTemplate"),
 			IsFilterable = false,
 			IsReadOnly = true

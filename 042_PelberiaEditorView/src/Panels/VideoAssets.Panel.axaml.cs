@@ -85,7 +85,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         });
 
         var busyIndicator = new BusyIndicator();
-        busyIndicator.Bind(BusyIndicator.IsBusyProperty, new Binding("IsBusy"));
+        busyIndicator.Bind(BusyIndicator.IsBusyProperty, new Binding("IsLoading"));
         Content = busyIndicator;
 
         var splitPane = new HorizontalSplitPane { Name = "SplitFoldersAndContent" };
@@ -135,13 +135,13 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
 
         var searchBar = new SearchBar { Margin = new Thickness(0, 4, 0, 4) };
         Grid.SetColumn(searchBar, 0);
-        searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("SearchCommand"));
-        searchBar.Bind(SearchBar.SearchTextProperty, new Binding("SearchText") { Mode = BindingMode.TwoWay });
+        searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("FilterCommand"));
+        searchBar.Bind(SearchBar.SearchTextProperty, new Binding("FilterText") { Mode = BindingMode.TwoWay });
         headerGrid.Children.Add(searchBar);
 
         var toolBar = new ToolBar { Margin = new Thickness(10, 0, 0, 0) };
         Grid.SetColumn(toolBar, 1);
-        toolBar.Bind(IsEnabledProperty, new Binding("!IsBusy"));
+        toolBar.Bind(IsEnabledProperty, new Binding("!IsLoading"));
         headerGrid.Children.Add(toolBar);
 
         var createEditButton = new ImageButton
@@ -227,7 +227,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedItems") { Source = videoGrid });
         behaviors.Add(multiSelectBehavior);
         var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
-        restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.Folders.SelectedFolder.VerticalScrollOffset") { Source = videoGrid, Mode = BindingMode.TwoWay });
+        restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.VideoAssetsFolders.SelectedFolder.VerticalScrollOffset") { Source = videoGrid, Mode = BindingMode.TwoWay });
         behaviors.Add(restoreScrollBehavior);
         behaviors.Add(new ScrollToSelectedOnLoadDataGridBehavior());
 

@@ -55,8 +55,8 @@ public class DeletedEditsPaneViewModel : DataPanelBaseViewModel<DeletedEditRowVi
             .Subscribe(ApplicationLogoutEventHandler)
             .DisposeWith(Disposables);
 
-        FilterCommand = ReactiveCommand.Create(
-            DoFilter).DisposeWith(Disposables);
+        // The search box runs it with its text, which a parameterless ReactiveCommand refuses.
+        FilterCommand = InfrastructureBroker.MvvmManager.CreateCommand(DoFilter);
         
         RestoreCommand = ReactiveCommand.CreateFromTask(
             DoRestore,

@@ -118,6 +118,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         CreateLinkCommand = MvvmManager.CreateCommand(() => RequestShare(ShareEditRequestEventArgs.OperationType.Link), () => IsSingleSelectedItem);
         ExportCommand = new AsyncCommand(DoExport, () => IsSingleSelectedItem);
         PrintEditCommand = MvvmManager.CreateCommand(DoPrintEdit, () => HasSelection);
+        FilterCommand = MvvmManager.CreateCommand(DoFilter);
 
         // The tool bar's toggles follow where the selected edit is open.
         Observable.FromEvent(h => PanelManager.EditsChanged += h, h => PanelManager.EditsChanged -= h)
@@ -194,6 +195,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     public IDelegateCommand CreateLinkCommand { get; }
     public IDelegateCommand ExportCommand { get; }
     public IDelegateCommand PrintEditCommand { get; }
+    /// <summary>The search box's Enter filters the list by FilterText.</summary>
+    public IDelegateCommand FilterCommand { get; }
 
     private string[] SelectedEditIds => SelectedItems.Select(x => x.EditId).ToArray();
 

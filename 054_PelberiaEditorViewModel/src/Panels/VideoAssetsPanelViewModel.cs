@@ -210,7 +210,8 @@ public sealed partial class VideoAssetsPanelViewModel : PanelBaseViewModel<Asset
 
         _assetManager.Connect().PopulateIntoSourceList(ItemsSourceList).DisposeWith(Disposables);
 
-        FilterCommand = ReactiveCommand.Create(DoFilter).DisposeWith(Disposables);
+        // The search box runs it with its text, which a parameterless ReactiveCommand refuses.
+        FilterCommand = _mvvm.CreateCommand(DoFilter);
 
         PlayAssetCommand = ReactiveCommand.Create(DoPlayAsset, filterCmd).DisposeWith(Disposables);
 
