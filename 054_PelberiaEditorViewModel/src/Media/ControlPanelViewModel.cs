@@ -1102,7 +1102,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
             case ActionKeys.ClipEnd:
                 shouldRespond = CueCommand.ExecuteIfCan(CuePosition.End);
                 break;
-            case ActionKeys.FullScreen:
+            case ActionKeys.FullScreen or ActionKeys.ToggleFullScreen:
                 shouldRespond = FullScreenCommand.ExecuteIfCan();
                 break;
             case ActionKeys.LeaveFullScreen:

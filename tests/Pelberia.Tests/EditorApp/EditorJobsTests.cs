@@ -1018,7 +1018,7 @@ public class EditorJobsTests
     // View > Theater Mode gives the player's row of the panes the theater mode's height (0.83 of it, the edit's row
     // 0.17), and leaving it gives the rows their standard heights again.
     [AvaloniaFact]
-    public void View_theater_mode_gives_the_players_row_the_most_height()
+    public void View_theater_mode_gives_the_players_row_the_most_height_and_full_screen_toggles()
     {
         using var editor = SignedIn();
         var row = editor.Text("Practice reel")!;
@@ -1042,6 +1042,13 @@ public class EditorJobsTests
 
         theater.Command!.Execute(null);
         Assert.NotNull(RunUntil(() => rows[0].Height == standard ? rows : null));
+
+        // View > Full Screen runs the same kind of toggle action under its menu's name.
+        var menu = (AppMenuViewModel)editor.MenuItem("View", "Full Screen").DataContext!;
+        menu.ViewFullScreenCommand.Execute(null);
+        Assert.NotNull(RunUntil(() => menu.IsFullScreenMode ? menu : null));
+        menu.ViewFullScreenCommand.Execute(null);
+        Assert.NotNull(RunUntil(() => menu.IsFullScreenMode ? null : menu));
         Assert.Empty(editor.Errors);
     }
 
