@@ -165,13 +165,29 @@ public class MainWindowAfterSignInTests
         new Pelberia.Editor.ViewModel.Services.AnnouncementService(options, DependencyResolver.Get<IEventManager>())
             .TryShowAnnouncements(true, "Basketball", Pelberia.Editor.Model.Enums.SubscriptionLevel.Editor, new DateTime(2024, 12, 1));
 
-        var bubble = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().FirstOrDefault());
+        var bubble = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().FirstOrDefault(b => b.DataContext is Pelberia.Editor.ViewModel.Tools.NotificationViewModel));
         var notification = Assert.IsType<Pelberia.Editor.ViewModel.Tools.NotificationViewModel>(bubble!.DataContext);
         Assert.StartsWith("Watch video and create edits on the go", notification.Message);
         Assert.True(bubble.IsEffectivelyVisible);
         notification.DismissCommand.Execute(null);
-        Assert.NotNull(RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().Any() ? null : editor.Window));
+        Assert.NotNull(RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().Any(b => b.DataContext is Pelberia.Editor.ViewModel.Tools.NotificationViewModel) ? null : editor.Window));
         Assert.Contains("Basketball_Promo_2024-11", options.Options.Current.ViewOptions.ShownAnnouncementIds!);
+        Assert.Empty(editor.Errors);
+    }
+
+    // Help > Info Buttons: Hide All hides the info buttons, then Restore All can bring them back.
+    [AvaloniaFact]
+    public void Help_info_buttons_hide_all_then_restore_all()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var items = editor.Window.GetVisualDescendants().OfType<MenuItem>().Single(m => (string?)m.Header == "Help").Items.OfType<MenuItem>()
+            .Single(m => (string?)m.Header == "Info Buttons").Items.OfType<MenuItem>().ToArray();
+
+        Assert.NotNull(RunUntil(() => items[0].Command!.CanExecute(null) ? items[0] : null));
+        items[0].Command!.Execute(null);
+        Assert.True(items[1].Command!.CanExecute(null));
         Assert.Empty(editor.Errors);
     }
 

@@ -89,6 +89,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<DataBroker>();
         container.RegisterSingleton<IAppActionService, AppActionService>();
         container.RegisterSingleton<IInfoDialogProvider, InfoDialogProvider>();
+        container.RegisterSingleton<IInfoBubbleProvider, InfoBubbleProvider>();
         container.RegisterSingleton<IRecentlyOpenItemsService, RecentlyOpenItemsService>();
         container.RegisterSingleton<ITagHierarchyRepository, TagHierarchyRepository>();
         container.RegisterSingleton<ITaggingShapeFactory, ShapeFactory>();
