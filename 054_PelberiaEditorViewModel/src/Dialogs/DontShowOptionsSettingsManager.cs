@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using ReactiveUI;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Services.Interfaces;
@@ -19,6 +21,11 @@ public abstract class DontShowOptionsSettingsManager<TKind> : ReactiveViewModel 
     protected DontShowOptionsSettingsManager(IUserConfigurationService userConfigurationService)
     {
         _userConfigurationService = userConfigurationService;
+        // The user's stored lists arrive with the options after sign-in: what shows is told anew then.
+        Observable.FromEventPattern(h => userConfigurationService.Loaded += h, h => userConfigurationService.Loaded -= h)
+            .ObserveOnUI()
+            .Subscribe(_ => this.RaisePropertyChanged(nameof(InfoButtonVisibilities)))
+            .DisposeWith(Disposables);
     }
 
     protected abstract IEnumerable<TKind> GetToggleableKinds();
