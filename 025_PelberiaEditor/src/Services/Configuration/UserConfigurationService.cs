@@ -37,6 +37,7 @@ namespace Pelberia.Editor.Services.Configuration
         private readonly IScopeAccessProvider _scopeAccess;
         private readonly IInternalInterventionsProcessor _internalInterventionsProcessor;
         private readonly IDependencyInjectionContainer _diContainer;
+        private readonly System.Threading.SemaphoreSlim _saving = new(1, 1);
 
         public IOptionsProvider Options { get; }
 
@@ -913,6 +914,21 @@ namespace Pelberia.Editor.Services.Configuration
         /// loaded into the cache.
         /// </summary>
         private async Task SaveUserData<TData>(StorageEntity<TData> entity)
+        {
+            // One save at a time, in the order asked: Help > Info Buttons saves the view options twice at once
+            // (the info dialogs' list, then both lists), and the older copy landing last lost the bubbles' list.
+            await _saving.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                await SaveUserDataNow(entity).ConfigureAwait(false);
+            }
+            finally
+            {
+                _saving.Release();
+            }
+        }
+
+        private async Task SaveUserDataNow<TData>(StorageEntity<TData> entity)
         {
             var payload = entity.ToApplicationDataEntity();
 
