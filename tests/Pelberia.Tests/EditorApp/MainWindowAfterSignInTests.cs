@@ -6,6 +6,7 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using Avalonia.LogicalTree;
 using Duende.IdentityModel.OidcClient.Browser;
 using LanvaLix;
 using LanvaLix.Security;
@@ -175,18 +176,23 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
-    // Help > Info Buttons: Hide All hides the info buttons, then Restore All can bring them back.
+    // Help > Info Buttons: Restore All shows the tip bubbles (the Custom Edits folders'), and Hide All hides them with the info buttons.
     [AvaloniaFact]
-    public void Help_info_buttons_hide_all_then_restore_all()
+    public void Help_info_buttons_restore_all_shows_the_tip_bubbles_and_hide_all_hides_them()
     {
         using var editor = new SignedInEditor();
         RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
         RunUntil(() => editor.Text("Practice reel"));
         var items = editor.Window.GetVisualDescendants().OfType<MenuItem>().Single(m => (string?)m.Header == "Help").Items.OfType<MenuItem>()
             .Single(m => (string?)m.Header == "Info Buttons").Items.OfType<MenuItem>().ToArray();
+        Assert.NotNull(RunUntil(() => items[1].Command!.CanExecute(null) ? items[1] : null));
+        items[1].Command!.Execute(null);
+        var folders = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.InfoBubbleContainer>().FirstOrDefault(c =>
+            c.InfoBubbleKind == Pelberia.Editor.Model.Configuration.InfoBubbleKind.EditsFoldersExpander && c.GetLogicalChildren().OfType<Avalonia.Controls.Primitives.Popup>().Any(p => p.IsOpen)))!;
 
-        Assert.NotNull(RunUntil(() => items[0].Command!.CanExecute(null) ? items[0] : null));
+        Assert.True(items[0].Command!.CanExecute(null));
         items[0].Command!.Execute(null);
+        Assert.Empty(folders.GetLogicalChildren().OfType<Avalonia.Controls.Primitives.Popup>());
         Assert.True(items[1].Command!.CanExecute(null));
         Assert.Empty(editor.Errors);
     }
@@ -420,6 +426,8 @@ public class MainWindowAfterSignInTests
             container.StartCrossPlatformServices();
             Dialogs = container.GetService<IDialogService>();
             beforeStart?.Invoke(container);
+            // The panes' tip bubbles hidden, as Help > Info Buttons > Hide All hides them.
+            container.GetService<IInfoBubbleProvider>().HideAll();
 
             // The App opens the main window and the sign-in dialog over it.
             app.OnFrameworkInitializationCompleted();
