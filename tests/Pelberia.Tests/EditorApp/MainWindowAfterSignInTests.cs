@@ -6,6 +6,7 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using Avalonia.LogicalTree;
 using Duende.IdentityModel.OidcClient.Browser;
 using LanvaLix;
 using LanvaLix.Security;
@@ -169,13 +170,34 @@ public class MainWindowAfterSignInTests
         new Pelberia.Editor.ViewModel.Services.AnnouncementService(options, DependencyResolver.Get<IEventManager>())
             .TryShowAnnouncements(true, "Basketball", Pelberia.Editor.Model.Enums.SubscriptionLevel.Editor, new DateTime(2024, 12, 1));
 
-        var bubble = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().FirstOrDefault());
+        var bubble = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().FirstOrDefault(b => b.DataContext is Pelberia.Editor.ViewModel.Tools.NotificationViewModel));
         var notification = Assert.IsType<Pelberia.Editor.ViewModel.Tools.NotificationViewModel>(bubble!.DataContext);
         Assert.StartsWith("Watch video and create edits on the go", notification.Message);
         Assert.True(bubble.IsEffectivelyVisible);
         notification.DismissCommand.Execute(null);
-        Assert.NotNull(RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().Any() ? null : editor.Window));
+        Assert.NotNull(RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Views.Dialogs.Info.InfoBubble>().Any(b => b.DataContext is Pelberia.Editor.ViewModel.Tools.NotificationViewModel) ? null : editor.Window));
         Assert.Contains("Basketball_Promo_2024-11", options.Options.Current.ViewOptions.ShownAnnouncementIds!);
+        Assert.Empty(editor.Errors);
+    }
+
+    // Help > Info Buttons: Restore All shows the tip bubbles (the Custom Edits folders'), and Hide All hides them with the info buttons.
+    [AvaloniaFact]
+    public void Help_info_buttons_restore_all_shows_the_tip_bubbles_and_hide_all_hides_them()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var items = editor.Window.GetVisualDescendants().OfType<MenuItem>().Single(m => (string?)m.Header == "Help").Items.OfType<MenuItem>()
+            .Single(m => (string?)m.Header == "Info Buttons").Items.OfType<MenuItem>().ToArray();
+        Assert.NotNull(RunUntil(() => items[1].Command!.CanExecute(null) ? items[1] : null));
+        items[1].Command!.Execute(null);
+        var folders = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.InfoBubbleContainer>().FirstOrDefault(c =>
+            c.InfoBubbleKind == Pelberia.Editor.Model.Configuration.InfoBubbleKind.EditsFoldersExpander && c.GetLogicalChildren().OfType<Avalonia.Controls.Primitives.Popup>().Any(p => p.IsOpen)))!;
+
+        Assert.True(items[0].Command!.CanExecute(null));
+        items[0].Command!.Execute(null);
+        Assert.Empty(folders.GetLogicalChildren().OfType<Avalonia.Controls.Primitives.Popup>());
+        Assert.True(items[1].Command!.CanExecute(null));
         Assert.Empty(editor.Errors);
     }
 
@@ -408,6 +430,8 @@ public class MainWindowAfterSignInTests
             container.StartCrossPlatformServices();
             Dialogs = container.GetService<IDialogService>();
             beforeStart?.Invoke(container);
+            // The panes' tip bubbles hidden, as Help > Info Buttons > Hide All hides them.
+            container.GetService<IInfoBubbleProvider>().HideAll();
 
             // The App opens the main window and the sign-in dialog over it.
             app.OnFrameworkInitializationCompleted();
