@@ -59,7 +59,7 @@ namespace LanvaLix.Editor
         Normal = -15,
         Compare = -16,
         Edit = CustomEdit,      // a custom edit, as the Custom Edits panel's new-edit button names it
-        Tag = -18,
+        Tag = TeamSourceEdit,   // a team's timeline of a game's tagged events, as the matrix perspectives name it
         Summary = -19,
         OutputPackage = -20,
         Stream = -21,           // the edit of a live stream's content (the control panel ends a manual clip on leaving it)

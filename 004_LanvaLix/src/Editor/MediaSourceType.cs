@@ -19,5 +19,6 @@ public enum MediaSourceType
     Image,
     Unknown,
     Video,
-    Archive
+    // The asset's stream as the stream clips name it: the hyper asset source a clip of the asset stores.
+    Archive = HyperAsset
 }

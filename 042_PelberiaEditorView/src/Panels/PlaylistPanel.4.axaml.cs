@@ -292,7 +292,7 @@ namespace Pelberia.Editor.View.Panels
                     Fill = new ImmutableSolidColorBrush(Color.Parse("#FF388E3C"))
                 };
                 indicatorPanel.Children.Add(sharedIndicator);
-                sharedIndicator.Bind(Visual.IsVisibleProperty, new Binding("IsShared"));
+                sharedIndicator.Bind(Visual.IsVisibleProperty, new Binding("IsSlide"));
 
                 // Corner marker
                 var cornerPanel = new StackPanel

@@ -38,8 +38,8 @@ public class PlaylistRowFactory(
     /// <summary>
     /// The kind of a stored clip: a slide id, or the image type of an image slide whose image is
     /// not uploaded yet, makes a slide, and so does a clip with no media source and no angle (a
-    /// text slide, which has no video); a stream or archive source, or a hyper asset in its clip
-    /// angle, a stream clip; segment sources or other camera angles (a game clip) a segmented clip;
+    /// text slide, which has no video); a stream source, an archive source without a file (a clip
+    /// of an asset, e.g. an imported XML's), or a hyper asset in its clip angle, a stream clip; segment sources or other camera angles (a game clip) a segmented clip;
     /// anything else media.
     /// </summary>
     public static MediaContentType KindOf(CustomerClipState clip)
@@ -50,7 +50,7 @@ public class PlaylistRowFactory(
         var types = customerClip?.MediaSources?.Select(ms => ms.SourceType).ToList() ?? [];
         if (types.Count == 0 && !(clip.Data.Angles?.Any() ?? false))
             return MediaContentType.TextSlide;
-        if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive) || clip.HasHyperAssetClipVideoAngle())
+        if (types.Contains(MediaSourceType.Stream) || types.Contains(MediaSourceType.Archive) && !types.Contains(MediaSourceType.File) || clip.HasHyperAssetClipVideoAngle())
             return MediaContentType.StreamClip;
         if (types.Contains(MediaSourceType.MP4Segment) || types.Contains(MediaSourceType.Segment) || (clip.Data.Angles?.Any() ?? false))
             return MediaContentType.SegmentMedia;

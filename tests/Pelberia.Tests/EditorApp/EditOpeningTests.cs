@@ -140,7 +140,7 @@ public class EditOpeningTests
     }
 
     // A playlist row's # cell marks the row's own state: the play mark only on the clip in the player, the
-    // corner mark only on a trimmed clip, and its badges' tooltip over the state strips.
+    // corner mark only on a trimmed clip, the slide strip only on a slide, and its badges' tooltip over the state strips.
     [AvaloniaFact]
     public void A_playlist_rows_number_cell_marks_the_rows_own_state()
     {
@@ -167,6 +167,8 @@ public class EditOpeningTests
         Assert.False(row.HasTrimming);
         Assert.False(corner.IsVisible);
         Assert.Equal(row.BadgesToolTip, ToolTip.GetTip(strips));
+        // The last strip, the green one, marks a slide (a clip has none).
+        Assert.Equal(row.IsSlide, strips.Children.Last().IsVisible);
         Assert.Empty(editor.Errors);
     }
 }

@@ -102,11 +102,13 @@ public class BitmapViewPresenter : SKElementCustom, INativeHost
     }
 
     /// <summary>
-    /// This presenter renders only the Background layer, the one views draw on by default.
+    /// This presenter renders the working set: the Background layer, the one views draw on by default,
+    /// then the Foreground one of the markers over them (e.g. a timeline's bookmarks, segment pins and playhead).
     /// </summary>
     protected override IEnumerable<RenderLayerType> GetSupportedLayerTypes()
     {
         yield return RenderLayerType.Background;
+        yield return RenderLayerType.Foreground;
     }
 
     public virtual void View_Invalidated(RenderLayerType layerType)

@@ -1,0 +1,139 @@
+using Avalonia.Headless.XUnit;
+using Avalonia.VisualTree;
+using LanvaLix.Editor;
+using Pelberia.Editor;
+using Pelberia.Editor.Infrastructure.Composition;
+using Pelberia.Editor.Infrastructure.Events;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Interfaces;
+using Pelberia.Editor.ViewModel.Panels;
+using SkiaSharp;
+
+using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// A game's timeline (the team's timeline of its video) as the signed-in Editor opens it.
+public class GameTimelineTests
+{
+    // A bookmark of the game timeline is drawn on its time band: the timeline's presenter paints the layer its
+    // markers (bookmarks, segment pins, the playhead) draw on, not only the background one.
+    [AvaloniaFact]
+    public void A_game_timelines_bookmark_is_drawn_on_its_time_band()
+    {
+        using var editor = SignedIn();
+        var pane = OpenGameTimeline(editor, PresentationViewType.Timeline);
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.IsLoading: false } t ? t.TimelinePanel.Timeline : null)!;
+        var presenter = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.TimelinePresenter>().FirstOrDefault(p => p.Bounds.Width > 0))!;
+        // The new timeline has no video here: its length is given.
+        timeline.Timing.Duration = 60000;
+        timeline.Bookmarks.Add(new Mark(30000));
+        var root = (Pelberia.Client.Skia.Layout.View)typeof(Pelberia.Client.Controls.Avalonia.BitmapViewPresenter)
+            .GetProperty("View", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(presenter)!;
+        var marker = RunUntil(() => Views(root).OfType<Pelberia.Client.Controls.Timeline.Views.BookmarkView>().FirstOrDefault(v => v.AbsoluteFrame.Width > 0))!;
+
+        // The presenter records each of its layers as Avalonia renders it; here they are painted into a bitmap, once the
+        // timeline is laid out, and the marker's outline shows over the band inside it.
+        var layers = (System.Collections.IEnumerable)typeof(Pelberia.Client.Controls.Avalonia.SKElementCustom)
+            .GetProperty("Layers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(presenter)!;
+        bool Drawn()
+        {
+            using var bitmap = new SKBitmap((int)presenter.Bounds.Width, (int)presenter.Bounds.Height);
+            using (var canvas = new SKCanvas(bitmap))
+            {
+                foreach (var layer in layers)
+                {
+                    presenter.OnPaintCanvas(canvas, bitmap.Info, (Pelberia.Client.Skia.Layout.RenderLayerType)layer.GetType().GetProperty("Type")!.GetValue(layer)!);
+                }
+            }
+            var frame = marker.AbsoluteFrame;
+            var inside = bitmap.GetPixel((int)frame.Left + 2, (int)frame.Top + 3);
+            return inside.Alpha > 0 && inside != bitmap.GetPixel((int)frame.Left, (int)frame.Top + 3);
+        }
+        Assert.NotNull(RunUntil(() => Drawn() ? marker : null));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A clip that an XML import (the pane menu's Import) adds to a game timeline (its sources the timeline's asset, no file) is a stream
+    // clip of that asset, so the timeline places it at its start in the asset and its media sync finds the asset.
+    [AvaloniaFact]
+    public void A_clip_imported_from_xml_into_a_game_timeline_is_a_stream_clip_of_its_asset()
+    {
+        using var editor = SignedIn();
+        var clip = new Pelberia.Data.CustomerClipState(new EditorClip
+        {
+            CustomerClip = new CustomerClip
+            {
+                Title = "Clip 1", Timings = new ClipTimings { StartIn = 40000, StartOut = 50000 },
+                MediaSources = [new MediaSource { MediaIdentifier = "asset1", SourceType = MediaSourceType.Video }, new MediaSource { MediaIdentifier = "asset1", SourceType = MediaSourceType.HyperAsset }]
+            },
+            Tags = []
+        });
+
+        var row = Assert.IsType<StreamClipRowViewModel>(DependencyResolver.Container.GetService<IPlaylistRowFactory>().Create(clip, null));
+
+        Assert.Equal("asset1", row.GetMediaSource().AssetRef.AssetID);
+        Assert.Equal(40000ul, row.GetPlaybackStartTime());
+        Assert.Empty(editor.Errors);
+    }
+
+    // The game timeline's Matrix view shows the rows of its clips' tags (a clip tagged 3 Pts Attempt and 3 Pts Made),
+    // not the notice that no clip holds tags.
+    [AvaloniaFact]
+    public void A_game_timelines_matrix_view_shows_its_clips_tags()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var outcomes = "5e456a29663c6b5fc446a61f";
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
+            Tags = [new global::LanvaLix.Tagging.EventTag { Text = "3 Pts Attempt", TagHierarchyId = outcomes, NodeId = "5e456a24cdfb44a81c4b2c40" },
+                new global::LanvaLix.Tagging.EventTag { Text = "3 Pts Made", TagHierarchyId = outcomes, NodeId = "5e456a24cdfb44a81c4b2c42" }]
+        }], 1) });
+
+        var pane = OpenGameTimeline(editor, PresentationViewType.Matrix);
+
+        var matrix = RunUntil(() => pane.View.Content is MatrixContentViewViewModel m && m.MatrixPanel.Timeline.Columns.Any(c => c.Title == "3 Pts Made") ? m.MatrixPanel.Timeline : null);
+        Assert.NotNull(matrix);
+        Assert.NotEqual(matrix!.EmptyText, matrix.EmptyStateText);
+        Assert.Empty(editor.Errors);
+    }
+
+    private sealed class Mark(double position) : Pelberia.Client.Controls.Timeline.ViewModels.BookmarkViewModel(position)
+    {
+        public override string Id => "mark";
+        public override string AssetId => "asset1";
+        public override double PositionInInterval { get; set; }
+    }
+
+    private static IEnumerable<Pelberia.Client.Skia.Layout.View> Views(Pelberia.Client.Skia.Layout.View view) =>
+        view is Pelberia.Client.Skia.Layout.BaseContainer container
+            ? container.Children.ToList().SelectMany(Views).Prepend(view)
+            : [view];
+
+    private static DynamicPaneViewModel OpenGameTimeline(SignedInEditor editor, PresentationViewType viewType)
+    {
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.TeamSourceEdit) { Title = "Harbor City vs Bayside" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == viewType))!;
+        return pane;
+    }
+
+    private static SignedInEditor SignedIn()
+    {
+        var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        return editor;
+    }
+}
