@@ -367,9 +367,9 @@ public class MultiGameViewLayoutTests
     }
 
     // A chart's CSV menu follows the chart's export: greyed while its stats count no pitch, enabled once they count its
-    // pitches, for a user who may export multi-game data.
+    // pitches, for a user who may export multi-game data; greyed again when an applied data filter hides them.
     [AvaloniaFact]
-    public void The_chart_csv_menu_is_enabled_once_its_stats_count_its_pitches()
+    public void The_chart_csv_menu_is_enabled_once_its_stats_count_its_pitches_and_follows_the_data_filter()
     {
         var chartState = new MessageBusMultiGameStateProvider(new MessageBus());
         var vm = new MultiGameVisualizationViewModel(new MessageBusMultiGameDataFilterStateProvider(new MessageBus()), chartState,
@@ -383,10 +383,23 @@ public class MultiGameViewLayoutTests
         Assert.False(csv.IsEnabled);
 
         chart.Pitches.Source.AddRange(BullpenOfOnePitch().Events.Select(AtBatEventEx.Create));
+        chart.ApplyDataFilter();
         chartState.DataFilterApplied.Send(chart);
         Dispatcher.UIThread.RunJobs();
 
         Assert.Equal(1, chart.Stats.BasicStats.PlateAppearanceStats.Count);
         Assert.True(csv.IsEnabled);
+
+        // A data filter that hides his pitch (pitcher's pickoff attempts, all bases), applied: the chart's pitches, its
+        // stats (which the CSV Stats export writes) and its CSV menu follow it as the chart does.
+        chart.DataFilter.PickoffAttemptsFilter.PickoffAttemptsPitcher.GetFacet(PickoffAttemptType.PickoffAttemptsAll).IsSelected = true;
+        chart.DataFilter.EndEdit();
+        chart.ApplyDataFilter();
+        chartState.DataFilterApplied.Send(chart);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Empty(chart.Pitches);
+        Assert.Equal(0, chart.Stats.BasicStats.PlateAppearanceStats.Count);
+        Assert.False(csv.IsEnabled);
     }
 }

@@ -10,8 +10,8 @@ namespace Pelberia.Baseball.Model.MultiGame;
 
 /// <summary>
 /// A zone/spray chart of a report tab: its data filter, its visual filter and settings, its report
-/// data and the pitches it shows. <see cref="Pitches"/> is <see cref="AllPitches"/> seen through the
-/// visual filter.
+/// data and the pitches it shows. <see cref="Pitches"/> is <see cref="AllPitches"/> that the data
+/// filter left visible, seen through the visual filter.
 /// </summary>
 /// <typeparam name="TPitch">The at-bat event wrapper the chart shows.</typeparam>
 public abstract class ZoneSprayChart<TPitch> : ReactiveObject, IZoneSprayChart<TPitch> where TPitch : IAtBatEventWrapper
@@ -149,7 +149,8 @@ public abstract class ZoneSprayChart<TPitch> : ReactiveObject, IZoneSprayChart<T
     protected abstract void CopyAllPitchesTo(IReactiveList<TPitch> allPitches);
 
     /// <summary>
-    /// The visual filter judges the wrapped at-bat events, whatever wrapper the chart holds.
+    /// The visual filter judges the wrapped at-bat events, whatever wrapper the chart holds; a pitch
+    /// the data filter hid stays out.
     /// </summary>
     private sealed class VisualFilterPredicate : IFilterPredicate<TPitch>
     {
@@ -157,6 +158,6 @@ public abstract class ZoneSprayChart<TPitch> : ReactiveObject, IZoneSprayChart<T
 
         public VisualFilterPredicate(VisualFilter filter) => _filter = filter;
 
-        public bool IsFiltered(TPitch item) => _filter.IsFiltered(item);
+        public bool IsFiltered(TPitch item) => !item.IsVisible || _filter.IsFiltered(item);
     }
 }
