@@ -470,6 +470,18 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(view.IsEffectivelyVisible);
     });
 
+    // The reports panel's Low-High legend shows the pitch chart's efficiency colours (it had no list of them and showed none).
+    [AvaloniaFact]
+    public Task The_reports_panel_legend_shows_the_efficiency_colours() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<DataPanelView>(await Pick(window, router, "ReportsButton"));
+        var legend = view.FindControl<PitchLegendEfficiencyControl>("pitchLegendEfficiencyControlName")!;
+        var swatches = legend.GetLogicalDescendants().OfType<ItemsControl>().Single().Items.Cast<Avalonia.Media.IBrush>().ToArray();
+
+        Assert.NotEmpty(swatches);
+        Assert.Equal(((MultiGameDataPanelViewModel)main.CurrentViewModel!).Efficiencies, swatches);
+    });
+
     // The saved reports button opens the saved reports on the user's own reports; the other tab
     // is kept as the user's choice.
     [AvaloniaFact]

@@ -47,4 +47,29 @@ public class SprayChartDrawTests
         // Each hit's marker.
         Assert.Equal(2, drawing.Children.Count);
     }
+
+    // The multi-game and multi-practice spray view places each group of balls in play at its cell (its PositionBinding
+    // named the balls' VisualHitFallPosition, which the groups don't have, and every group sat in the corner).
+    [AvaloniaFact]
+    public void The_spray_view_places_its_groups_at_their_cells()
+    {
+        var parent = (ZoneSprayVisualizationViewModelBase)RuntimeHelpers.GetUninitializedObject(typeof(MultiGameVisualizationViewModel));
+        GC.SuppressFinalize(parent);
+        using var spray = (SprayChartViewModel)typeof(SprayChartViewModel).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0]
+            .Invoke([parent, null, new ChartsSettingsService(_ => Brushes.Red, _ => Brushes.Blue), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))]);
+        var chart = new ZoneSprayChart();
+        chart.AllPitches.AddRange([Hit(HitTrajectory.LineDrive, -101.8, 210.5)]);
+        spray.Model = chart;
+        var view = new Pelberia.Baseball.App.MultiGame.SprayView { DataContext = spray, Width = 300 };
+        var window = new Window { Width = 800, Height = 600, Styles = { new Avalonia.Themes.Fluent.FluentTheme(),
+            new Avalonia.Markup.Xaml.Styling.StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") } } };
+        window.Content = view;
+        window.Show();
+        for (var i = 0; i < 3; i++) { Avalonia.Threading.Dispatcher.UIThread.RunJobs(); window.UpdateLayout(); }
+
+        var item = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(view).OfType<Pelberia.Controls.PositionListBoxItem>().Single();
+        Assert.NotEqual(default, spray.Items[0].VisualPosition);
+        Assert.Equal(spray.Items[0].VisualPosition, item.Position);
+        window.Close();
+    }
 }
