@@ -235,9 +235,10 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		makeOfflineButton.Classes.Add("PaneHeaderImageButtonStyle");
 		makeOfflineButton.Bind(Button.CommandProperty, new Binding("DownloadCommand"));
 		makeOfflineButton.SetValue(ImageButton.DataProperty, FindStaticResource("AvailableOffline"));
-		// The two offline buttons bind to opposite states of IsOffline, so exactly one of them is
-		// visible at a time.
-		makeOfflineButton.Bind(Visual.IsVisibleProperty, new Binding("!IsOffline"));
+		// The two offline buttons bind to opposite states of the selected edit's offline state, so
+		// exactly one of them is visible at a time (the make button while nothing is selected).
+		makeOfflineButton.Bind(Visual.IsVisibleProperty, new Binding("SelectedItem.EditAvailableOffline")
+		{ Converter = new Pelberia.Editor.View.ValueConverters.MatchingEnumToBoolConverter(), ConverterParameter = "NotAvailableOffline", FallbackValue = true });
 		ToolTip.SetTip(makeOfflineButton, "Make Available Offline");
 
 		var removeOfflineButton = new ImageButton();
@@ -246,7 +247,8 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		removeOfflineButton.Bind(Button.CommandProperty, new Binding("RemoveOfflineCommand"));
 		removeOfflineButton.SetValue(ImageButton.DataProperty, FindStaticResource("AvailableOfflineFilled"));
 		removeOfflineButton.SetValue(ImageButton.ImageForegroundProperty, FindStaticResource("H6"));
-		removeOfflineButton.Bind(Visual.IsVisibleProperty, new Binding("IsOffline"));
+		removeOfflineButton.Bind(Visual.IsVisibleProperty, new Binding("SelectedItem.EditAvailableOffline")
+		{ Converter = (IValueConverter?)FindStaticResource("NotMatchingObjectToBoolConverter"), ConverterParameter = Pelberia.Editor.Infrastructure.Services.Media.Local.EditAvailableOfflineState.NotAvailableOffline, FallbackValue = false });
 		ToolTip.SetTip(removeOfflineButton, "Remove Offline");
 
 		var trashBinButton = new ImageButton();
@@ -255,7 +257,7 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		trashBinButton.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
 		trashBinButton.SetValue(ImageButton.DataProperty, FindStaticResource("TrashBin"));
 		// The trash button's tooltip shows the selected-row count instead of a fixed text.
-		trashBinButton.Bind(ToolTip.TipProperty, new Binding("NumberOfSelectedRows"));
+		trashBinButton.Bind(ToolTip.TipProperty, new Binding("SelectedItems.Count"));
 
 		var separator = new Rectangle
 		{

@@ -81,10 +81,10 @@ namespace Pelberia.Editor.View.Panels {
                     playingIcon.Bind(global::Avalonia.Controls.Shapes.Path.DataProperty, playingIcon.GetResourceObservable("VideoPlaying"));
                     playingIcon.Bind(Shape.FillProperty, CreateCellForegroundBinding());
                     playingIcon.IsHitTestVisible = false;
-                    // The playing marker is bound to ViewModel.IsPreviewing and shows only while
-                    // the asset previews; the JumpInWhenVisible class keys its animation to that
+                    // The playing marker is bound to IsPlaying and shows only while the media
+                    // player plays the asset; the JumpInWhenVisible class keys its animation to that
                     // visibility change.
-                    playingIcon.Bind(Visual.IsVisibleProperty, new Binding("ViewModel.IsPreviewing"));
+                    playingIcon.Bind(Visual.IsVisibleProperty, new Binding("IsPlaying"));
                     return grid;
                 });
             }

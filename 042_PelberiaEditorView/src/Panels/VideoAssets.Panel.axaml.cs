@@ -166,7 +166,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         uploadButton.Classes.Add("PaneHeaderImageButtonStyle");
         uploadButton.Bind(Button.CommandProperty, new Binding("UploadCommand"));
         uploadButton.SetValue(ImageButton.DataProperty, FindStaticResource("CloudUpload"));
-        uploadButton.Bind(IsVisibleProperty, new Binding("!IsConversionRequired") { Mode = BindingMode.OneWay });
+        uploadButton.Bind(IsVisibleProperty, new Binding("!CanConvert") { Mode = BindingMode.OneWay });
         ToolTip.SetTip(uploadButton, "Upload");
         toolBar.Items.Add(uploadButton);
 
@@ -174,13 +174,13 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         convertAndUploadButton.Classes.Add("PaneHeaderImageButtonStyle");
         convertAndUploadButton.Bind(Button.CommandProperty, new Binding("ConvertAndUploadCommand"));
         convertAndUploadButton.SetValue(ImageButton.DataProperty, FindStaticResource("CloudUpload"));
-        convertAndUploadButton.Bind(IsVisibleProperty, new Binding("IsConversionRequired") { Mode = BindingMode.OneWay });
+        convertAndUploadButton.Bind(IsVisibleProperty, new Binding("CanConvert") { Mode = BindingMode.OneWay });
         ToolTip.SetTip(convertAndUploadButton, "Convert and Upload");
         toolBar.Items.Add(convertAndUploadButton);
 
         var deleteButton = new ImageButton();
         deleteButton.Classes.Add("PaneHeaderImageButtonStyle");
-        deleteButton.Bind(Button.CommandProperty, new Binding("DeleteCommand"));
+        deleteButton.Bind(Button.CommandProperty, new Binding("DeleteFromSynergyCommand"));
         deleteButton.SetValue(ImageButton.DataProperty, FindStaticResource("TrashBin"));
         deleteButton.Bind(IsEnabledProperty, new Binding("CanDelete"));
         deleteButton.Bind(ToolTip.TipProperty, new Binding("Deletion.ToolTip"));
@@ -210,13 +210,13 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         var behaviors = Interaction.GetBehaviors(videoGrid);
         behaviors.Add(new RestrictDoubleClickToEditDataGridBehavior());
         var doubleTappedBehavior = new InvokeCommandOnDoubleTappedDataGridBehavior();
-        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.OpenCommand") { Source = videoGrid });
+        doubleTappedBehavior.Bind(InvokeCommandOnDoubleTappedDataGridBehavior.CommandProperty, new Binding("DataContext.PlayAssetCommand") { Source = videoGrid });
         behaviors.Add(doubleTappedBehavior);
         behaviors.Add(new CancelStopEditingWithValidationErrorsBehavior());
         behaviors.Add(new SmartSortBehavior());
         behaviors.Add(new PreventingLeftClickDeselectionDataGridBehavior());
         var enterKeyBehavior = new KeyToCommandBehavior { Key = Key.Enter };
-        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.OpenCommand") { Source = videoGrid });
+        enterKeyBehavior.Bind(KeyToCommandBehavior.CommandProperty, new Binding("DataContext.PlayAssetCommand") { Source = videoGrid });
         behaviors.Add(enterKeyBehavior);
         behaviors.Add(new AutoScrollWhenDraggingBehavior());
         behaviors.Add(new MediaDragDropBehavior());
@@ -329,7 +329,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         {
             Header = "Type",
             MinWidth = 80,
-            Binding = new Binding("Type") { Mode = BindingMode.OneWay },
+            Binding = new Binding("Source") { Mode = BindingMode.OneWay },
             CanUserSort = true,
             IsFilterable = true,
             IsReadOnly = true

@@ -109,7 +109,9 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         OpenNewWindowCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.Undocked), () => IsSingleSelectedItem);
         EditNameCommand = new AsyncCommand(DoEditName, () => IsSingleSelectedItem && !SelectedItem!.IsReadOnly(User.Current.UserId));
         DuplicateCommand = MvvmManager.CreateCommand(DoDuplicate, () => HasSelection);
-        DownloadCommand = new AsyncCommand(() => _editAvailableOfflineService.SetAvailableOffline(SelectedEditIds), () => HasSelection);
+        // The rows read their new state afterwards (and follow it from then on).
+        DownloadCommand = new AsyncCommand(async () => { var rows = SelectedItems.ToArray(); await _editAvailableOfflineService.SetAvailableOffline(SelectedEditIds); rows.ForEach(x => x.RefreshEditAvailableOfflineState()); }, () => HasSelection);
+        RemoveOfflineCommand = MvvmManager.CreateCommand(() => _editAvailableOfflineService.ResetAvailableOffline(SelectedEditIds), () => HasSelection);
         MarkAsSeenCommand = new AsyncCommand(() => _unseenEditsMarkerService.MarkAsSeen(SelectedEditIds), () => SelectedItems.Any(x => x.IsMarkedAsUnseen));
         MarkAsUnseenCommand = new AsyncCommand(() => _unseenEditsMarkerService.MarkAsUnseen(SelectedEditIds), () => SelectedItems.Any(x => !x.IsMarkedAsUnseen));
         DeleteCommand = new AsyncCommand(DoDelete, CanDelete);
@@ -187,6 +189,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     public IDelegateCommand EditNameCommand { get; }
     public IDelegateCommand DuplicateCommand { get; }
     public IDelegateCommand DownloadCommand { get; }
+    public IDelegateCommand RemoveOfflineCommand { get; }
     public IDelegateCommand MarkAsSeenCommand { get; }
     public IDelegateCommand MarkAsUnseenCommand { get; }
     public IDelegateCommand DeleteCommand { get; }
@@ -579,7 +582,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
     protected override void OnSelectedItemsChanged()
     {
-        this.InvalidateCommands(OpenEditCommand, EditNameCommand, DuplicateCommand, DownloadCommand,
+        this.InvalidateCommands(OpenEditCommand, EditNameCommand, DuplicateCommand, DownloadCommand, RemoveOfflineCommand,
             MarkAsSeenCommand, MarkAsUnseenCommand, DeleteCommand, OpenMatrixCommand, SendEditCommand,
             CreateLinkCommand, ExportCommand, PrintEditCommand, OpenUpperLeftCommand, OpenUpperRightCommand,
             OpenLowerLeftCommand, OpenLowerRightCommand, OpenNewWindowCommand);
