@@ -2159,7 +2159,10 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
 
         public string[] SelectedPlaylistItemAssetIds => new string[0];
 
-        public virtual double VideoOpacity { get; set; }
+        private double _videoOpacity;
+
+        // The side-by-side view's opacity sliders set it; its view model hands each change on to the overlay.
+        public virtual double VideoOpacity { get => _videoOpacity; set => this.RaiseAndSetIfChanged(ref _videoOpacity, value); }
 
         // ==========================================================
         //  Telemetry helpers.

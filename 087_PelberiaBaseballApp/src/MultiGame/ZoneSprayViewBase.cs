@@ -71,7 +71,8 @@ public abstract class ZoneSprayViewBase : UserControl
 
         zoneView = new ZoneView { Width = 300 };
         zoneView.Bind(DataContextProperty, new Binding("ZoneViewModel"));
-        zoneViewPanel = new Panel { Name = "zoneViewPanel", Children = { zoneView } };
+        // Sized to the zone chart and centred in the row as the spray view's chart is: the PDF draws this panel as the pitch chart from its top.
+        zoneViewPanel = new Panel { Name = "zoneViewPanel", VerticalAlignment = VerticalAlignment.Center, Children = { zoneView } };
         (btnIncreaseSize, btnDecreaseSize) = (new Button { Content = "+" }, new Button { Content = "-" });
         zonePanel = new DockPanel { Children = { SizeButtons(btnIncreaseSize, btnDecreaseSize), zoneViewPanel } };
 

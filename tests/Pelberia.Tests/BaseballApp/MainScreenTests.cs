@@ -728,7 +728,8 @@ public class MainScreenTests(BaseballProgram program)
         window.Close();
     });
 
-    // The side-by-side view's opacity slider (0 to 100 %) sets its player's 0-1 video opacity, its
+    // The side-by-side view's opacity slider (0 to 100 %) sets its player's 0-1 video opacity, which
+    // reaches the overlay (the right player, drawn over the left; the overlay never followed), its
     // send-to-Editor button sends through the view's command, and the player's controls read the
     // controls' flag and the mode from the player (no way out of full screen in compare mode).
     [AvaloniaFact]
@@ -746,6 +747,7 @@ public class MainScreenTests(BaseballProgram program)
         viewModel.VideoPlayer.AreVideoControlsEnabled = false;
 
         Assert.Equal(0.4, viewModel.VideoPlayer.VideoOpacity, 3);
+        Assert.Equal(0.4, viewModel.VideoPlayer.VideoPlayers[1].OpacityOverlayVideo, 3);
         Assert.Same(viewModel.SendToNetEditorCommand, view.FindControl<Button>("SendToNetEditorButton")!.Command);
         Assert.False(controls.FindControl<Pelberia.Controls.SliderEx>("sliderEx")!.IsEnabled);
         Assert.False(controls.FindControl<Avalonia.Controls.Primitives.ToggleButton>("exitFullScreenButton")!.IsVisible);

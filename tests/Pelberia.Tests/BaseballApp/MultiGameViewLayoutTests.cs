@@ -300,6 +300,23 @@ public class MultiGameViewLayoutTests
         Assert.Equal(new[] { "Single chart", "Single chart images only", "All charts", "All charts images only" }, pdf.ItemsSource!.Cast<string>());
     }
 
+    // The PDF draws the zone panel and the spray chart side by side from one top: the strike zone stands at its
+    // panel's top as the spray chart at its own, and on the screen the two charts keep one height (the panel
+    // stretched down the chart row, so the PDF's strike zone stood lower than the spray chart).
+    [AvaloniaFact]
+    public void The_chart_zone_panel_holds_the_strike_zone_at_its_top_as_the_pdf_draws_it()
+    {
+        var view = Shown(new MGZoneSprayView());
+        var panel = view.GetVisualDescendants().OfType<Panel>().Single(p => p.Name == "zoneViewPanel");
+        var zone = panel.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.HeatMap.PitchHeatMapStrikeZoneControl>().Single();
+        var spray = view.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.HeatMap.SprayChartControl>().First(c => c.Name == "sprayChart");
+
+        double Top(Avalonia.Visual v, Avalonia.Visual to) => Avalonia.VisualExtensions.TranslatePoint(v, new Avalonia.Point(), to)!.Value.Y;
+
+        Assert.Equal(0, Top(zone, panel));
+        Assert.Equal(Top(spray, view), Top(zone, view));
+    }
+
     // A chart's legend button shows its legend (the spray chart's hit results) beside the filter criteria, and hides it.
     [AvaloniaFact]
     public void The_chart_legend_button_shows_and_hides_the_legend()

@@ -476,6 +476,9 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
             .Skip(1)
             .ThrottleOnUISmall()
             .Subscribe(TrackCompareOverlayOpacityFinal);
+
+        // The opacity sliders' value reaches the overlay (the right player, drawn over the left).
+        this.WhenAnyValue(vm => vm.VideoPlayer.VideoOpacity).Skip(1).Subscribe(AdjustOverlayOpacity).DisposeWith(this);
     }
 
     /// <summary>
