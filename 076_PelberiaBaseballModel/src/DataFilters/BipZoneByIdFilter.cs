@@ -44,11 +44,13 @@ public sealed class BipZoneByIdFilter : DataFilterValueFacetGroup<FieldZone>
         string.Join(", ", Selected.Select(s => EnumToString(s)));
 
     /// <summary>
-    /// Unknown is never offered as a facet, but it still has display text in EnumToString.
+    /// Unknown is never offered as a facet, but it still has display text in EnumToString. The facets
+    /// are the field's 24 zones (1 to 24, the zones FieldZonesControl draws); the names the enum holds
+    /// after them are the other filters' and reports'.
     /// </summary>
     protected override IEnumerable<FieldZone> BuildDistinctValues(IEnumerable<IMultiGameAtBatEvent> items)
     {
-        return Enum.GetValues(typeof(FieldZone)).Cast<FieldZone>().Except([FieldZone.Unknown]).ToArray();
+        return Enum.GetValues(typeof(FieldZone)).Cast<FieldZone>().Except([FieldZone.Unknown]).Where(z => z <= FieldZone.HomeRunRightFoulLine).ToArray();
     }
 
     protected override IValueFilterFacet<IMultiGameAtBatEvent, FieldZone> CreateFacet(FieldZone model,

@@ -5,7 +5,9 @@ using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Filtering;
 using Pelberia.Tests.Baseball;
@@ -61,6 +63,25 @@ public class FilterScreenOptionsTests
         var count = ((Panel)boxes[0].Parent!).Children.OfType<TextBlock>().Single();
         Assert.True(count.IsVisible);
         Assert.Equal("(2)", count.Text);
+        window.Close();
+    }
+
+    // The Bip zone screen's field chart takes the filter's field zones (the control's zone group was implemented by
+    // nothing): each zone's label shows its count.
+    [AvaloniaFact]
+    public void The_bip_zone_field_chart_shows_each_zones_count()
+    {
+        var zones = new BipZoneFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))) { Model = RangeDataFilterViewModelTests.NewFilter() };
+        ((ValueFilterFacet<IMultiGameAtBatEvent, FieldZone>)zones.Model.BipZoneFilter.BipZoneById.AllFacets.Single(f => ((IFieldZoneFacet)f).Model == FieldZone.InfieldCenter)).Count = 3;
+        var view = new BipZoneFilterView { DataContext = zones };
+        var window = new Window();
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var label = view.GetVisualDescendants().OfType<ContentControl>().Single(c => c.Classes.Contains("fzLabel") && Equals(c.Tag, "InfieldCenter"));
+        Assert.Equal("3", label.GetVisualDescendants().OfType<TextBlock>().Single().Text);
         window.Close();
     }
 }

@@ -4,13 +4,15 @@ using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Filtering;
 using Pelberia.Common;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.UIModel;
 
 namespace Pelberia.Baseball.Core.ViewModels.DataFilters;
 
 /// <summary>
 /// Menu entry for the model's BipZoneFilter; its facets are edited through the base class.
 /// </summary>
-public sealed class BipZoneFilterViewModel : DataFilterViewModelBase
+public sealed class BipZoneFilterViewModel : DataFilterViewModelBase, IFieldZoneFacetGroup
 {
     public BipZoneFilterViewModel(IDataFilterStateProvider stateProvider, IConfigurationProvider configurationProvider) : base(stateProvider)
     {
@@ -21,6 +23,9 @@ public sealed class BipZoneFilterViewModel : DataFilterViewModelBase
 
     /// <summary>The zone options' facets, in the options' order (InfieldLeftSide first), as the view's check boxes take them.</summary>
     public IReadOnlyList<IFilterFacet<IMultiGameAtBatEvent>> BipZoneByOptionFacets => ((BipZoneFilter)Filter!).BipZoneByOption.AllFacets;
+
+    /// <summary>The field zones' facets (the filter's BipZoneById), as the view's field chart, FieldZonesControl, takes them.</summary>
+    public IEnumerable<IFieldZoneFacet> AllFacets => ((BipZoneFilter)Filter!).BipZoneById.AllFacets.Cast<IFieldZoneFacet>();
 
     public bool InfieldLeftSideChoice { get => Choice(0); set => Choose(0, value); }
     public bool InfieldRightSideChoice { get => Choice(1); set => Choose(1, value); }
