@@ -619,7 +619,7 @@ public static partial class Converters
 	public static IValueConverter WidhtMaxTextFilterSummaryFlag { get; } = new FuncValueConverter<double, double?>(v => v / 3);
 
 	public static IValueConverter PlayerTypeToString { get; } = new FuncValueConverter<ConfigurablePlayerType, string>(t => t == ConfigurablePlayerType.Pitcher ? DataPanelShowPitcher : DataPanelShowHitter);
-	public static IValueConverter PlayerTypeToOpponentString { get; } = new FuncValueConverter<ConfigurablePlayerType, string>(t => t == ConfigurablePlayerType.Pitcher ? DataPanelAtBat : DataPanelPitches);
+	public static IValueConverter PlayerTypeToOpponentString { get; } = new FuncValueConverter<PlayerFilterType, string>(t => t == PlayerFilterType.Pitcher ? DataPanelAtBat : DataPanelPitches);
 
 	public static IValueConverter HitTrajectoryName { get; } = new FuncValueConverter<HitTrajectory, string>(t => Localization.Localize(t));
 	public static IValueConverter HitTrajectoryName2 { get; } = new FuncValueConverter<HitTrajectory, string>(t => Localization.Localize(t));
