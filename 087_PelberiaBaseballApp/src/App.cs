@@ -122,7 +122,7 @@ public partial class App : Application
     /// <summary>
     /// Readies what the markup and the first views rely on: the culture, the HTTP client over the
     /// in-memory cache handler, the main window's view cache, and the data panel's report view
-    /// models with their views.
+    /// models with their views, and the field zone charts' calculator.
     /// </summary>
     private static void InitializeInternal()
     {
@@ -130,6 +130,8 @@ public partial class App : Application
         Container.Register<HttpClient>(GetHttpClient);
         Container.Register<MainWindowViewCacheProvider>(new PerContainerLifetime());
         RegisterReportsViewModels();
+        // The field zone charts find the zone of a click through the calculator.
+        Pelberia.Baseball.Controls.HeatMap.Zones.FieldZonesControl.Initialize(new Lazy<Pelberia.Baseball.Model.IFieldZoneCalculator>(() => new Pelberia.Baseball.Controls.HeatMap.Zones.FieldZoneCalculator()));
     }
 
     public override void OnFrameworkInitializationCompleted()

@@ -1,14 +1,19 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
+using Pelberia.Baseball.Controls.HeatMap.Zones;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Common;
 using Pelberia.Filtering;
 using Pelberia.Tests.Baseball;
 using Pelberia.Tests.BaseballApp;
@@ -82,6 +87,28 @@ public class FilterScreenOptionsTests
 
         var label = view.GetVisualDescendants().OfType<ContentControl>().Single(c => c.Classes.Contains("fzLabel") && Equals(c.Tag, "InfieldCenter"));
         Assert.Equal("3", label.GetVisualDescendants().OfType<TextBlock>().Single().Text);
+        window.Close();
+    }
+
+    // A click on a zone of that chart picks the zone and fills it, through the calculator the app hands the chart (nothing made one,
+    // so a click ended the program).
+    [AvaloniaFact]
+    public void A_click_on_the_bip_zone_field_chart_picks_its_zone()
+    {
+        FieldZonesControl.Initialize(new Lazy<IFieldZoneCalculator>(() => new FieldZoneCalculator()));
+        var zones = new BipZoneFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))) { Model = RangeDataFilterViewModelTests.NewFilter() };
+        var view = new BipZoneFilterView { DataContext = zones };
+        var window = new Window { Width = 900, Height = 1400, Content = view };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var chart = view.GetVisualDescendants().OfType<FieldZonesControl>().Single();
+        window.MouseDown(chart.TranslatePoint(new Point(307, 388), window)!.Value, MouseButton.Left);
+        Assert.True(((ISelectableModel)zones.Model.BipZoneFilter.BipZoneById.AllFacets.Single(f => ((IFieldZoneFacet)f).Model == FieldZone.InfieldCenter)).IsSelected);
+        Dispatcher.UIThread.RunJobs();
+        var zone = chart.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().Single(p => p.Name == "InfieldCenter");
+        Assert.Equal(Avalonia.Media.Color.Parse("#FF1C3E6D"), ((Avalonia.Media.ISolidColorBrush)zone.Fill!).Color);
         window.Close();
     }
 }

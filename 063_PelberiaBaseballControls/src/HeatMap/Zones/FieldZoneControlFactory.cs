@@ -38,7 +38,7 @@ internal static class FieldZoneControlFactory
 		var canvas = new Canvas { Width = CanvasWidth, Height = CanvasHeight, ClipToBounds = true };
 
 		void Add(FieldZone zone, Geometry geometry) =>
-			canvas.Children.Add(new Path { Name = zone.ToString(), Data = geometry, Fill = Brushes.Transparent });
+			canvas.Children.Add(new Path { Name = zone.ToString(), Data = geometry });
 
 		Geometry Sector(double inner, double outer, double fromDegrees, double toDegrees) =>
 			BuildSector(homeX, homeY, inner, outer, fromDegrees, toDegrees);
