@@ -1,12 +1,19 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
+using Pelberia.Baseball.Controls.HeatMap.Zones;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Common;
 using Pelberia.Filtering;
 using Pelberia.Tests.Baseball;
 using Pelberia.Tests.BaseballApp;
@@ -61,6 +68,47 @@ public class FilterScreenOptionsTests
         var count = ((Panel)boxes[0].Parent!).Children.OfType<TextBlock>().Single();
         Assert.True(count.IsVisible);
         Assert.Equal("(2)", count.Text);
+        window.Close();
+    }
+
+    // The Bip zone screen's field chart takes the filter's field zones (the control's zone group was implemented by
+    // nothing): each zone's label shows its count.
+    [AvaloniaFact]
+    public void The_bip_zone_field_chart_shows_each_zones_count()
+    {
+        var zones = new BipZoneFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))) { Model = RangeDataFilterViewModelTests.NewFilter() };
+        ((ValueFilterFacet<IMultiGameAtBatEvent, FieldZone>)zones.Model.BipZoneFilter.BipZoneById.AllFacets.Single(f => ((IFieldZoneFacet)f).Model == FieldZone.InfieldCenter)).Count = 3;
+        var view = new BipZoneFilterView { DataContext = zones };
+        var window = new Window();
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var label = view.GetVisualDescendants().OfType<ContentControl>().Single(c => c.Classes.Contains("fzLabel") && Equals(c.Tag, "InfieldCenter"));
+        Assert.Equal("3", label.GetVisualDescendants().OfType<TextBlock>().Single().Text);
+        window.Close();
+    }
+
+    // A click on a zone of that chart picks the zone and fills it, through the calculator the app hands the chart (nothing made one,
+    // so a click ended the program).
+    [AvaloniaFact]
+    public void A_click_on_the_bip_zone_field_chart_picks_its_zone()
+    {
+        FieldZonesControl.Initialize(new Lazy<IFieldZoneCalculator>(() => new FieldZoneCalculator()));
+        var zones = new BipZoneFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))) { Model = RangeDataFilterViewModelTests.NewFilter() };
+        var view = new BipZoneFilterView { DataContext = zones };
+        var window = new Window { Width = 900, Height = 1400, Content = view };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var chart = view.GetVisualDescendants().OfType<FieldZonesControl>().Single();
+        window.MouseDown(chart.TranslatePoint(new Point(307, 388), window)!.Value, MouseButton.Left);
+        Assert.True(((ISelectableModel)zones.Model.BipZoneFilter.BipZoneById.AllFacets.Single(f => ((IFieldZoneFacet)f).Model == FieldZone.InfieldCenter)).IsSelected);
+        Dispatcher.UIThread.RunJobs();
+        var zone = chart.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().Single(p => p.Name == "InfieldCenter");
+        Assert.Equal(Avalonia.Media.Color.Parse("#FF1C3E6D"), ((Avalonia.Media.ISolidColorBrush)zone.Fill!).Color);
         window.Close();
     }
 }
