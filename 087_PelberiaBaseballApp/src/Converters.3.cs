@@ -74,10 +74,10 @@ public static partial class Converters
 	});
 
 	/// <summary>
-	/// The Pitcher Attributes views bind their rows' PitchDeliveryRow to the row toggle's ShowCheckMark: every
-	/// delivery row (Overall included) opens its pitch type rows, so each shows its check mark.
+	/// Any value that is not a PitchDeliverySectionViewModel is cast to PitchDeliveryRowViewModel,
+	/// so a binding that passes anything else throws InvalidCastException.
 	/// </summary>
-	public static readonly IValueConverter FlagExpanderOrTextPitchPitchDelivery = new FuncValueConverter<PitchDeliveryRow, bool>(_ => true);
+	public static readonly IValueConverter FlagExpanderOrTextPitchPitchDelivery = new FuncValueConverter<object, double>((object v) => (!(v is PitchDeliverySectionViewModel)) ? ((PitchDeliveryRowViewModel)v).SlideStepOrLegKickHeight : (0.0 - ((PitchDeliverySectionViewModel)v).FlegExpanderExpandedHeight));
 
 	/// <summary>
 	/// Returns the negated expander height so that the element is pulled upward by that amount.

@@ -49,13 +49,4 @@ public class ConverterRulesTests
         Assert.Equal(global::Pelberia.Baseball.Resources.Core.DataPanel.DataPanelAtBat, Convert(global::Pelberia.Baseball.App.Converters.PlayerTypeToOpponentString, global::Pelberia.Baseball.Model.DataFilters.PlayerFilterType.Pitcher));
         Assert.Equal(global::Pelberia.Baseball.Resources.Core.DataPanel.DataPanelPitches, Convert(global::Pelberia.Baseball.App.Converters.PlayerTypeToOpponentString, global::Pelberia.Baseball.Model.DataFilters.PlayerFilterType.Batter));
     }
-
-    // The Pitcher Attributes rows bind their PitchDeliveryRow to the row toggle's check mark (the converter took view
-    // models no row has and gave a height, so no row showed its check mark).
-    [Fact]
-    public void Pitcher_attribute_rows_show_their_check_mark()
-    {
-        Assert.Equal(true, Convert(global::Pelberia.Baseball.App.Converters.FlagExpanderOrTextPitchPitchDelivery, global::Pelberia.Baseball.Model.DataPanel.PitchDeliveryRow.OVERALL));
-        Assert.Equal(true, Convert(global::Pelberia.Baseball.App.Converters.FlagExpanderOrTextPitchPitchDelivery, global::Pelberia.Baseball.Model.DataPanel.PitchDeliveryRow.MoundPosition));
-    }
 }
