@@ -71,9 +71,9 @@ public partial class InfoBubbleProvider : DontShowOptionsSettingsManager<InfoBub
     /// <inheritdoc/>
     public InfoBubbleViewModel? TryGetInfoBubble(InfoBubbleKind kind)
     {
-        // A kind the user opted out of yields null before any view model is built, so a hidden
-        // bubble never allocates or logs.
-        if (!CanShow(kind))
+        // A kind the user opted out of, or a trial kind for a user not on the trial, yields null
+        // before any view model is built, so a hidden bubble never allocates or logs.
+        if (!CanShow(kind) || kind.IsForMaxTrialSubscription() && Subscription != SubscriptionLevel.MaxTrial)
             return null;
 
         // The opt-out callback captures this kind, so the bubble's "do not show again" action

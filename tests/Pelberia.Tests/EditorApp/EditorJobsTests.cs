@@ -339,6 +339,33 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A text slide added to an open edit's playlist (the A hot key) and played shows its title on the player: the
+    // slide's default layout draws its title for the whole slide.
+    [AvaloniaFact]
+    public void A_played_text_slide_shows_its_title_on_the_player()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.ContentTitle = "Zone press";
+        dialog.AcceptCommand.Execute(null);
+
+        panel.PlayItem(RunUntil(() => panel.ItemsProxy.FirstOrDefault(r => r.Title == "Zone press"))!);
+        var canvas = (Pelberia.Client.Controls.TextOverlay.ViewModels.TextOverlayCanvasViewModel)editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
+
+        Assert.NotNull(RunUntil(() => canvas.IsVisible ? canvas.Shapes.Items.FirstOrDefault(s => s.IsVisible
+            && s.Configuration is Pelberia.Client.Skia.Shapes.Interfaces.ITitleSlideTextBoxShapeConfiguration { Text: "Zone press" }) : null));
+        Assert.Empty(editor.Errors);
+    }
+
     // The control panel's Play/Pause pauses a playing text slide (the player's state reaches the panel), and plays it again.
     [AvaloniaFact]
     public void The_control_panels_play_pause_pauses_a_playing_slide_and_plays_it_again()

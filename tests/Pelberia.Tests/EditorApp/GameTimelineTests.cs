@@ -79,6 +79,25 @@ public class GameTimelineTests
         Assert.Empty(editor.Errors);
     }
 
+    // The servers' stored clips of the game timeline Harbor City vs Bayside are clips of its asset, so the timeline
+    // places them at their start in the asset (First basket at 0:20), not at 0:00.
+    [AvaloniaFact]
+    public void A_stored_game_timeline_clip_is_a_stream_clip_of_its_asset()
+    {
+        using var editor = SignedIn();
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "Servers", "Data", "editor.json"))) dir = dir.Parent!;
+        var stored = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "Servers", "Data", "editor.json")))["clips"]!
+            .Single(c => (string?)c["Id"] == "c-timeline-2");
+        var clip = new Pelberia.Data.CustomerClipState(new EditorClip { CustomerClip = stored.ToObject<CustomerClip>()!, Tags = [] });
+
+        var row = Assert.IsType<StreamClipRowViewModel>(DependencyResolver.Container.GetService<IPlaylistRowFactory>().Create(clip, null));
+
+        Assert.Equal("5b1d7c2e-9a34-4f6e-8c21-7d0e4a6b9f13", row.GetMediaSource().AssetRef.AssetID);
+        Assert.Equal(20000ul, row.GetPlaybackStartTime());
+        Assert.Empty(editor.Errors);
+    }
+
     // The game timeline's Matrix view shows the rows of its clips' tags (a clip tagged 3 Pts Attempt and 3 Pts Made),
     // not the notice that no clip holds tags.
     [AvaloniaFact]

@@ -18,6 +18,21 @@ namespace Pelberia.Tests.EditorApp;
 // The left column's toolbars: Video Assets' open (Enter) and delete, the edits' offline buttons and trash tooltip.
 public class LeftColumnToolbarTests
 {
+    // A signed-in user without the Max trial gets no trial tip bubble (the Timelines add button's).
+    [AvaloniaFact]
+    public void A_user_not_on_the_trial_gets_no_trial_tip_bubbles()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var bubbles = DependencyResolver.Get<IInfoBubbleProvider>();
+        // The harness hides the bubbles; Restore All (Help > Info Buttons) shows them again.
+        bubbles.RestoreAll();
+
+        Assert.Null(bubbles.TryGetInfoBubble(Pelberia.Editor.Model.Configuration.InfoBubbleKind.MaxTrialSourceEditsAddButton));
+        Assert.NotNull(bubbles.TryGetInfoBubble(Pelberia.Editor.Model.Configuration.InfoBubbleKind.EditsFoldersExpander));
+        Assert.Empty(editor.Errors);
+    }
+
     [AvaloniaFact]
     public void Enter_plays_the_picked_video_asset_and_the_trash_button_deletes_it()
     {

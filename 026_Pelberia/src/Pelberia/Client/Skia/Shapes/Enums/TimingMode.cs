@@ -35,9 +35,9 @@ public enum TimingMode
     Absolute = 4,
 
     /// <summary>
-    /// Timing picked by the slide layout template.
+    /// Timing picked by the slide layout template: its text shows for the whole slide.
     /// </summary>
-    Auto = 5,
+    Auto = DisplayForFullClip,
 
     /// <summary>
     /// Never shown: such shapes appear in no generated image.
