@@ -859,7 +859,8 @@ public static partial class Converters
 		};
 	}
 
-	public static IValueConverter PitchResultToCategory { get; } = new FuncValueConverter<Pitch, PitchCategory>(p => p?.PitchType.GetCategory() ?? Model.Games.PitchCategory.None);
+	// The result icons take the pitch's result category (Ball, StrikeLooking...), not its pitch type's category.
+	public static IValueConverter PitchResultToCategory { get; } = new FuncValueConverter<Pitch, PitchResultCategory>(p => p?.Result.GetCategory() ?? PitchResultCategory.None);
 
 	public static IValueConverter PickoffAndNullOrPitchResultModifierNotVisible { get; } = new FuncValueConverter<object, bool>(p => PickoffAndNullOrPitchResultModifierNotVisibleObject(p));
 
@@ -1089,12 +1090,13 @@ public static partial class Converters
 	public static IValueConverter ParentVelocityConverter { get; } = new FuncValueConverter<IEnumerable, double?>(o => o?.OfType<double>().Select(v => (double?)v).LastOrDefault());
 
 	public static IValueConverter TextWithColonStringConverter { get; } = new FuncValueConverter<string, string>(s => $"{s}:");
-	public static IMultiValueConverter SetFontFamilyOnMacOsOrDefault { get; } = new FuncMultiValueConverter<object, string>(l =>
+	// Gives the font family itself: the text boxes bind their FontFamily, which takes no font name.
+	public static IMultiValueConverter SetFontFamilyOnMacOsOrDefault { get; } = new FuncMultiValueConverter<object, FontFamily>(l =>
 																																   {
 																																	   var list = l.ToList();
 																																	   if (list.Count < 2) return null;
 
-																																	   return list.First() is bool b && b ? list.ElementAt(1) as string : "Arial";
+																																	   return list.First() is bool b && b ? list.ElementAt(1) as FontFamily : new FontFamily("Arial");
 																																   });
 
 	/// <remarks>
@@ -1216,7 +1218,9 @@ public static partial class Converters
 	/// </summary>
 	public static IValueConverter ShortTimeSpanBallTrackingDataConverter { get; } = new FuncValueConverter<object, string>(v => v != null ? (v.ToString() == "00:00:00" ? EmDash : v.ToString().Substring(6, 3)) : EmDash);
 
-	public static IValueConverter BlankColumnHeaderConverter { get; } = new FuncValueConverter<object, string>(v => string.Empty);
+	// Whether a column's header is left blank (the views bind it to their Empty class); no column of the at-bat lists
+	// has a blank header here (the blank ones of the other version, base situation and pitch attributes, are not among them).
+	public static IValueConverter BlankColumnHeaderConverter { get; } = new FuncValueConverter<object, bool>(v => false);
 
 	public static IValueConverter DashWhenNotPitchEventConverter { get; } = new FuncValueConverter<object, string>(v => v != null && v is IPitchEvent ? v.ToString() : EmDash);
 

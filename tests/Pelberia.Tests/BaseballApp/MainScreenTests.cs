@@ -428,6 +428,58 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal("Coach", Assert.Single(battingPractice.AtBatDetails.Pitches).Model.PitcherShift.Player.LastName);
     });
 
+    // The stored sim game opens on its screen; its pitch list (Pictures List) lists the first at-bat's pitches (Carter's
+    // six), each result icon taking its pitch's result category (the first a Ball), with no binding failing on the way.
+    [AvaloniaFact]
+    public Task A_stored_sim_games_pitch_list_shows_the_result_categories() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofSession = d => (string?)(d["Session"]?["Id"] ?? d["Id"]) == "ps-sim-1";
+        var dbSession = Stored<global::LanvaLix.Baseball.Practice.PracticeSession, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession>("baseball-practice.json", "practicesessions", ofSession).Single();
+        var session = Pelberia.Baseball.DataBuilders.ModelBuilder.BuildPracticeSession(dbSession, new Pelberia.Common.TimeZonesProvider());
+        Pelberia.Baseball.DataBuilders.PracticeSessionBuilder.BuildPracticeSessionDetails(session,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeSessionPlayer, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSessionPlayer>("baseball-practice.json", "practicesessionplayers", ofSession),
+            [], [], dbSession,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeEventEntity, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity>("baseball-practice.json", "baseballpracticeevents", ofSession));
+        var errors = new BindingErrors();
+        var sink = Avalonia.Logging.Logger.Sink;
+        Avalonia.Logging.Logger.Sink = errors;
+        try
+        {
+            practice.Model = session;
+            App.GetInstance<Pelberia.Baseball.Core.Services.IPracticeGameStateProvider>().Game.Send(session);
+            await Until(() => view.GetVisualDescendants().OfType<SimGameView>().Any());
+            var simGame = Assert.IsType<SimGameViewModel>(view.GetVisualDescendants().OfType<SimGameView>().Single().DataContext);
+            simGame.AtBatDetails.AtBatDetailsTabStripType = 1;
+            await Until(() => view.GetVisualDescendants().OfType<AtBatPitcherListViewControl>().Any(c => c.IsEffectivelyVisible
+                && c.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.PitchResultIcon>().Any(i => i.IsEffectivelyVisible)));
+            var list = view.GetVisualDescendants().OfType<AtBatPitcherListViewControl>().Single(c => c.IsEffectivelyVisible);
+
+            Assert.Equal(6, list.GetLogicalDescendants().OfType<Pelberia.Controls.DataGrid>().First().ItemCount);
+            Assert.Equal(Pelberia.Baseball.Model.Games.PitchResultCategory.Ball, list.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.PitchResultIcon>().First(i => i.IsEffectivelyVisible).PitchResult);
+            Assert.DoesNotContain(errors.Messages, m => m.Contains("PitchResultCategory") || m.Contains("System.Boolean"));
+        }
+        finally
+        {
+            Avalonia.Logging.Logger.Sink = sink;
+        }
+    });
+
+    // The multi-practice screen's filter summary dialog (Edit Display) gives its text boxes the font family its
+    // converter chooses for its name and summary (Arial off macOS): the converter gave a font name, which FontFamily refused.
+    [AvaloniaFact]
+    public Task The_multi_practice_filter_summary_boxes_take_their_font() => SignedIn(async (window, main, router) =>
+    {
+        var view = await Pick(window, router, "MultiPracticeButton");
+        var dialog = view.GetLogicalDescendants().OfType<FilterSummaryDialog>().Single();
+        await Until(() => dialog.GetLogicalDescendants().OfType<TextBox>().Any());
+
+        var boxes = dialog.GetLogicalDescendants().OfType<TextBox>().ToArray();
+
+        Assert.All(new[] { boxes[0], boxes[2] }, box => Assert.Equal("Arial", box.FontFamily.Name));
+    });
+
     // A label picked from the practice screen's Labels search (its list's pick is the box's selected item) is the
     // screen's label filter; its remove button clears it.
     [AvaloniaFact]
