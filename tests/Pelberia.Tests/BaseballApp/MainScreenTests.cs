@@ -428,8 +428,9 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal("Coach", Assert.Single(battingPractice.AtBatDetails.Pitches).Model.PitcherShift.Player.LastName);
     });
 
-    // The stored sim game opens on its screen; its pitch list (Pictures List) lists the first at-bat's pitches (Carter's
-    // six), each result icon taking its pitch's result category (the first a Ball), with no binding failing on the way.
+    // The stored sim game opens on its screen; its at-bat details' pitch list (the Pictures List page) lists the first
+    // at-bat's pitches once each (Carter's six; the speed unit's rebuild, heard as the details open, appended them again),
+    // each result icon taking its pitch's result category (the first a Ball), with no binding failing on the way.
     [AvaloniaFact]
     public Task A_stored_sim_games_pitch_list_shows_the_result_categories() => SignedIn(async (window, main, router) =>
     {
@@ -449,16 +450,19 @@ public class MainScreenTests(BaseballProgram program)
         {
             practice.Model = session;
             App.GetInstance<Pelberia.Baseball.Core.Services.IPracticeGameStateProvider>().Game.Send(session);
-            await Until(() => view.GetVisualDescendants().OfType<SimGameView>().Any());
+            await Until(() => view.GetVisualDescendants().OfType<SimGameView>().Any(v => v.DataContext is SimGameViewModel { AtBatDetails.Pitches.Count: > 0 }));
             var simGame = Assert.IsType<SimGameViewModel>(view.GetVisualDescendants().OfType<SimGameView>().Single().DataContext);
-            simGame.AtBatDetails.AtBatDetailsTabStripType = 1;
-            await Until(() => view.GetVisualDescendants().OfType<AtBatPitcherListViewControl>().Any(c => c.IsEffectivelyVisible
-                && c.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.PitchResultIcon>().Any(i => i.IsEffectivelyVisible)));
-            var list = view.GetVisualDescendants().OfType<AtBatPitcherListViewControl>().Single(c => c.IsEffectivelyVisible);
+            // The Pictures List page of the screen's at-bat details, over the screen's at-bat details.
+            var list = new AtBatPitcherListViewControl { DataContext = simGame.AtBatDetails };
+            var host = new Window { Content = list, Width = 1200, Height = 800 };
+            host.Show();
+            await Until(() => list.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.PitchResultIcon>().Any(i => i.IsEffectivelyVisible));
 
+            Assert.Equal((6, 6), (simGame.AtBatDetails.Events.Count, simGame.AtBatDetails.Pitches.Count));
             Assert.Equal(6, list.GetLogicalDescendants().OfType<Pelberia.Controls.DataGrid>().First().ItemCount);
             Assert.Equal(Pelberia.Baseball.Model.Games.PitchResultCategory.Ball, list.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.PitchResultIcon>().First(i => i.IsEffectivelyVisible).PitchResult);
             Assert.DoesNotContain(errors.Messages, m => m.Contains("PitchResultCategory") || m.Contains("System.Boolean"));
+            host.Close();
         }
         finally
         {

@@ -294,6 +294,9 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
                 {
                     await BuildSelectableColumns();
 
+                    // The at-bat may have been shown during the wait (OnModelChanged fills the lists): rebuild them, don't append.
+                    Events.Clear();
+                    Pitches.Clear();
                     Events.AddRange(Model.PitchEvents.Where(PitchEventViewModelFactory.IsViewModelRegistered).Select(PitchEventViewModelFactory.Create));
                     Pitches.AddRange(Events.OfType<PitchViewModel>());
                     UpdatePitchesState();
