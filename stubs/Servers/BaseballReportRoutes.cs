@@ -503,7 +503,8 @@ public static class BaseballReportRoutes
         var result = ByTrajectory(pitches.Where(e => e["Contact"] is JObject).ToList(), Grid);
         result["Overall"] = Grid(pitches);
         result["Ball"] = Grid(pitches.Where(e => Is(e, "Ball", "HitByPitch")));
-        result["Strike"] = Grid(pitches.Where(e => !Is(e, "Ball", "HitByPitch")));
+        // The taken strikes (the report's Take strike), beside the swings and balls.
+        result["Strike"] = Grid(pitches.Where(e => Is(e, "StrikeTaken", "Strike")));
         result["Swing"] = Grid(pitches.Where(e => Is(e, Swings)));
         result["SwingAndMiss"] = Grid(pitches.Where(e => Is(e, "StrikeSwinging", "SwingingStrike")));
         result["Foul"] = Grid(pitches.Where(e => Is(e, "Foul")));
