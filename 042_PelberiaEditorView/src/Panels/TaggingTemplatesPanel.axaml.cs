@@ -111,8 +111,8 @@ namespace Pelberia.Editor.View.Panels
       var splitFoldersAndContent = new HorizontalSplitPane { Name = "SplitFoldersAndContent" };
       busyIndicator.Content = splitFoldersAndContent;
       nameScope.Register("SplitFoldersAndContent", splitFoldersAndContent);
-      splitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("IsExpanded.IsVisible"));
-      splitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("IsExpanded.OnSplitDragCompletedCommand"));
+      splitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsTaggingTemplatesFoldersExpanded"));
+      splitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.TaggingTemplateFoldersPaneDragCompleted"));
       splitFoldersAndContent.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource(root, "P8"));
       splitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.VisibleWhenResizeAllowed;
 
@@ -124,8 +124,8 @@ namespace Pelberia.Editor.View.Panels
       };
       splitFoldersAndContent.FormerContent = foldersContent;
       nameScope.Register("SplitFoldersAndContentFormerContent", foldersContent);
-      foldersContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!IsExpanded.IsVisible") { Mode = BindingMode.TwoWay });
-      foldersContent.Bind(SplitPaneContent.LengthProperty, new Binding("IsExpanded.FoundationSplitterLength")
+      foldersContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!LayoutOptions.IsTaggingTemplatesFoldersExpanded") { Mode = BindingMode.TwoWay });
+      foldersContent.Bind(SplitPaneContent.LengthProperty, new Binding("LayoutOptions.TaggingTemplatesFoldersPaneWidth")
       {
         Mode = BindingMode.TwoWay,
         FallbackValue = CommonGridLength.OnePixelValue,
@@ -146,8 +146,8 @@ namespace Pelberia.Editor.View.Panels
       var splitGridAndPreview = new HorizontalSplitPane { Name = "SplitGridAndPreview" };
       contentArea.Content = splitGridAndPreview;
       nameScope.Register("SplitGridAndPreview", splitGridAndPreview);
-      splitGridAndPreview.Bind(SplitPane.AllowResizeProperty, new Binding("IsExpanded.IsVisible"));
-      splitGridAndPreview.Bind(SplitPane.DragCompletedCommandProperty, new Binding("IsExpanded.OnSplitDragCompletedCommand"));
+      splitGridAndPreview.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsTaggingTemplatesPreviewExpanded"));
+      splitGridAndPreview.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.TaggingTemplatePreviewPaneDragCompleted"));
       splitGridAndPreview.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource(root, "P8"));
       splitGridAndPreview.SplitterLineVisibility = SplitterLineVisibility.VisibleWhenResizeAllowed;
 
@@ -349,8 +349,8 @@ namespace Pelberia.Editor.View.Panels
       };
       splitGridAndPreview.LatterContent = previewContent;
       nameScope.Register("SplitGridAndPreviewLaterContent", previewContent);
-      previewContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!IsExpanded.IsVisible") { Mode = BindingMode.TwoWay });
-      previewContent.Bind(SplitPaneContent.LengthProperty, new Binding("IsExpanded.PreviewSplitterLength")
+      previewContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!LayoutOptions.IsTaggingTemplatesPreviewExpanded") { Mode = BindingMode.TwoWay });
+      previewContent.Bind(SplitPaneContent.LengthProperty, new Binding("LayoutOptions.TaggingTemplatesPreviewPaneWidth")
       {
         Mode = BindingMode.TwoWay,
         FallbackValue = CommonGridLength.OnePixelValue,

@@ -880,6 +880,12 @@ namespace Pelberia.Editor.ViewModel.Panels
                 // step succeeded.
                 IsInitialized = true;
 
+                // A stored edit goes to the top of File > Open Recents.
+                if (TryGetRecentlyOpenItem() is { HasValue: true } recentlyOpenItem)
+                {
+                    EventManager.Raise<AddRecentlyOpenedItemEvent, RecentlyOpenedItemEventArgs>(new RecentlyOpenedItemEventArgs(recentlyOpenItem.Value));
+                }
+
                 return true;
             }
             catch (Exception ex)

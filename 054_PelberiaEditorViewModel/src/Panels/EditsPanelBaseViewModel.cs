@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -108,6 +109,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
         OpenLowerRightCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.BottomRight), () => IsSingleSelectedItem);
         OpenNewWindowCommand = MvvmManager.CreateCommand(() => DoOpenEdit(PanelPlacement.Undocked), () => IsSingleSelectedItem);
         EditNameCommand = new AsyncCommand(DoEditName, () => IsSingleSelectedItem && !SelectedItem!.IsReadOnly(User.Current.UserId));
+        // The grid's in-place rename of a row goes as Rename does: not for an edit the user may not change.
+        RowBeginEditCommand = MvvmManager.CreateCommand<CancelEventArgs>(e => e!.Cancel = !EditNameCommand.CanExecute(null));
         DuplicateCommand = MvvmManager.CreateCommand(DoDuplicate, () => HasSelection);
         // The rows read their new state afterwards (and follow it from then on).
         DownloadCommand = new AsyncCommand(async () => { var rows = SelectedItems.ToArray(); await _editAvailableOfflineService.SetAvailableOffline(SelectedEditIds); rows.ForEach(x => x.RefreshEditAvailableOfflineState()); }, () => HasSelection);
@@ -187,6 +190,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     /// <summary>The grid's extended selection, as the grid's selection behaviour names it.</summary>
     public Utilities.ObservableCollectionEx<T> SelectedRows => SelectedItems;
     public IDelegateCommand EditNameCommand { get; }
+    public IDelegateCommand<CancelEventArgs> RowBeginEditCommand { get; }
     public IDelegateCommand DuplicateCommand { get; }
     public IDelegateCommand DownloadCommand { get; }
     public IDelegateCommand RemoveOfflineCommand { get; }

@@ -22,9 +22,11 @@ namespace Pelberia.Editor.ViewModel.Panels;
 public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplateRowViewModel>
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
-        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService)
+        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService,
+        LayoutOptionsViewModel layoutOptions)
         : base(placement, appBroker, infrastructureBroker)
     {
+        LayoutOptions = layoutOptions;
         Header.Title = "Tagging Templates";
         taggingTemplateRepository.Connect()
             .RemoveKey()
@@ -64,6 +66,9 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     }
 
     private readonly TaggingViewModel _tagging;
+
+    /// <summary>The folders' and the preview's split pane widths and expanded states.</summary>
+    public LayoutOptionsViewModel LayoutOptions { get; }
 
     /// <summary>
     /// The tool bar's placement buttons open the selected template in a tagging pane of that area

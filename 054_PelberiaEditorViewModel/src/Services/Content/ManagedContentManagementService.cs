@@ -98,6 +98,22 @@ public class ManagedContentManagementService : ContentManagementService
         _exportFolderProvider = exportFolderProvider;
         _settings = settings;
         infrastructureBroker.EventManager.GetEvent<ValidateAppDataFolderEvent>().Subscribe(ValidateAppDataFolderEventHandler).DisposeWith(Disposables);
+        infrastructureBroker.EventManager.GetEvent<ReopenRecentlyOpenedItemEvent>().SubscribeAsync(ReopenRecentlyOpenedItemHandler, ThreadOption.BackgroundThread).DisposeWith(Disposables);
+    }
+
+    /// <summary>
+    /// File > Open Recents: the edit opens (or comes to the front) where it was open; one that is
+    /// no longer here goes back as failed, and the list drops it.
+    /// </summary>
+    private async Task ReopenRecentlyOpenedItemHandler(RecentlyOpenedItemEventArgs args)
+    {
+        if (await DataProvider.Edits.Local.Get(args.Item.Id) is null)
+        {
+            EventsManager.Raise<RecentlyOpenedItemReopenFailedEvent, RecentlyOpenedItemEventArgs>(args);
+            return;
+        }
+
+        await OpenOrFocusEditHandler(new OpenOrFocusEditEventArgs(args.Item.Id, null, false, PlaylistOpeningModes.None, args.Item.Placement));
     }
 
     /// <summary>

@@ -1,0 +1,93 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Avalonia.Xaml.Interactions.Core;
+using Avalonia.Xaml.Interactivity;
+using Pelberia.Editor;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Themes.Avalonia.Controls;
+
+using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// What the left column's panels and the app menu bind: Open Recents, the edits grids' in-place rename, the tagging templates' split panes.
+public class LeftColumnBindingsTests
+{
+    [AvaloniaFact]
+    public void Open_recents_lists_an_opened_edit_and_reopens_it()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        RunUntil(() => editor.Text("Practice reel"));
+        viewModel.CustomEditsPanel.SelectedItem = viewModel.CustomEditsPanel.ItemsProxy.Single(r => r.Title == "Practice reel");
+        viewModel.CustomEditsPanel.OpenEditCommand.Execute(null);
+
+        var recents = editor.MenuItem("File", "Open Recents");
+        RunUntil(() => recents.ItemCount > 0 ? recents : null);
+        Assert.True(recents.IsEffectivelyEnabled);
+        ((MenuItem)recents.Parent!).Open();
+        Dispatcher.UIThread.RunJobs();
+        recents.Open();
+        var item = RunUntil(() => recents.ContainerFromIndex(0) as MenuItem)!;
+        Assert.Equal("Practice reel", item.Header);
+        string? focused = null;
+        using var focus = DependencyResolver.Get<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<Pelberia.Editor.Model.Events.EditFocusRequestEvent>().Subscribe(e => focused = e.EditRef.Edit.Data.Id);
+        item.Command!.Execute(item.CommandParameter);
+        // The edit is open already: it comes to the front.
+        Assert.Equal("edit1", RunUntil(() => focused));
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void The_timelines_and_custom_edits_grids_rename_in_place_an_edit_the_user_may_change()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var customGrid = RunUntil(() => editor.Text("Practice reel"))!.FindAncestorOfType<DataGrid>()!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.SourceEditsPanel;
+        var timelinesGrid = RunUntil(() => editor.Window.GetVisualDescendants().OfType<DataGrid>().FirstOrDefault(g => g.Name == "SourceEditsGridView" && g.IsEffectivelyVisible))!;
+
+        viewModel.CustomEditsPanel.SelectedItem = null;
+        viewModel.SourceEditsPanel.SelectedItem = null;
+        Dispatcher.UIThread.RunJobs();
+        foreach (var (grid, command) in new[] { (customGrid, viewModel.CustomEditsPanel.RowBeginEditCommand), (timelinesGrid, viewModel.SourceEditsPanel.RowBeginEditCommand) })
+        {
+            var action = Interaction.GetBehaviors(grid).OfType<EventTriggerBehavior>().Single(b => b.EventName == "BeginningEdit").Actions.OfType<InvokeCommandAction>().Single();
+            Assert.Same(command, action.Command);
+            var begin = new System.ComponentModel.CancelEventArgs();
+            command.Execute(begin);
+            // Nothing picked, nothing to rename.
+            Assert.True(begin.Cancel);
+        }
+        viewModel.SourceEditsPanel.SelectedItem = RunUntil(() => viewModel.SourceEditsPanel.ItemsProxy.FirstOrDefault(r => r.Title == "Practice reel"));
+        Dispatcher.UIThread.RunJobs();
+        var own = new System.ComponentModel.CancelEventArgs();
+        viewModel.SourceEditsPanel.RowBeginEditCommand.Execute(own);
+        Assert.False(own.Cancel);
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void The_tagging_templates_folders_and_preview_panes_follow_the_layout_options()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        RunUntil(() => editor.Text("Half court offense"));
+        var panes = editor.Window.GetVisualDescendants().OfType<SplitPaneContent>().Where(p => p.IsEffectivelyVisible && p.Name != null).ToDictionary(p => p.Name!);
+        var layout = viewModel.TaggingTemplatesPanel.LayoutOptions;
+
+        layout.IsTaggingTemplatesPreviewExpanded = false;
+        Dispatcher.UIThread.RunJobs();
+        Assert.True(panes["SplitGridAndPreviewLaterContent"].IsEmpty);
+        Assert.Equal(layout.TaggingTemplatesFoldersPaneWidth, panes["SplitFoldersAndContentFormerContent"].Length);
+        panes["SplitFoldersAndContentFormerContent"].IsEmpty = true;
+        Assert.False(layout.IsTaggingTemplatesFoldersExpanded);
+        Assert.Empty(editor.Errors);
+    }
+}
