@@ -176,7 +176,7 @@ namespace Pelberia.Editor.View.Panels
       infoButton.Margin = new Thickness(10, 0, 10, 0);
       infoButton.Bind(Button.CommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
       infoButton.CommandParameter = InfoDialogKind.TaggingTemplate;
-      infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoDialogs")
+      infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
       {
         Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
         ConverterParameter = InfoDialogKind.TaggingTemplate,

@@ -70,6 +70,10 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     /// <summary>The folders' and the preview's split pane widths and expanded states.</summary>
     public LayoutOptionsViewModel LayoutOptions { get; }
 
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoDialogProvider InfoDialogProvider => AppBroker.InfoDialogProvider;
+
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoBubbleProvider InfoBubbleProvider => AppBroker.InfoBubbleProvider;
+
     /// <summary>
     /// The tool bar's placement buttons open the selected template in a tagging pane of that area
     /// (the left column, the top right, bottom left or bottom right area) or in a window of its own;

@@ -88,6 +88,9 @@ public class LeftColumnBindingsTests
         Assert.Equal(layout.TaggingTemplatesFoldersPaneWidth, panes["SplitFoldersAndContentFormerContent"].Length);
         panes["SplitFoldersAndContentFormerContent"].IsEmpty = true;
         Assert.False(layout.IsTaggingTemplatesFoldersExpanded);
+        // The add button's tip bubble is the app's, as the edits panels' are.
+        Assert.Same(viewModel.CustomEditsPanel.InfoBubbleProvider, editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.InfoBubbleContainer>()
+            .Single(c => c.InfoBubbleKind == Pelberia.Editor.Model.Configuration.InfoBubbleKind.MaxTrialTaggingTemplateAddButton).InfoBubbleProvider);
         Assert.Empty(editor.Errors);
     }
 }
