@@ -166,8 +166,8 @@ namespace Pelberia.Editor.View.Panels
       headerGrid.Children.Add(searchBar);
       Grid.SetColumn(searchBar, 0);
       searchBar.Margin = new Thickness(0, 4, 0, 4);
-      searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("SearchCommand"));
-      searchBar.Bind(SearchBar.SearchTextProperty, new Binding("SearchText") { Mode = BindingMode.TwoWay });
+      searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("FilterCommand"));
+      searchBar.Bind(SearchBar.SearchTextProperty, new Binding("FilterText") { Mode = BindingMode.TwoWay });
 
       var infoButton = new ImageButton();
       headerGrid.Children.Add(infoButton);

@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using DynamicData;
 using ReactiveUI;
+using Pelberia.Client;
 using Pelberia.Controls;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;
@@ -40,6 +41,7 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
                 IsLoading = false;
             }, ThreadOption.UIThread, filter: args => args.EditType is null)
             .DisposeWith(Disposables);
+        FilterCommand = infrastructureBroker.MvvmManager.CreateCommand(DoFilter);
         OpenSelectedTemplateInEditor = ReactiveCommand.Create(() =>
         {
             if (SelectedTemplateTableRow is { } row)
@@ -73,6 +75,12 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     public Pelberia.Editor.ViewModel.Dialogs.IInfoDialogProvider InfoDialogProvider => AppBroker.InfoDialogProvider;
 
     public Pelberia.Editor.ViewModel.Dialogs.IInfoBubbleProvider InfoBubbleProvider => AppBroker.InfoBubbleProvider;
+
+    /// <summary>The search box keeps, as the edits lists' do, the templates with a word starting with its text.</summary>
+    public ICommand FilterCommand { get; }
+
+    protected override Func<TaggingTemplateRowViewModel, bool> GetFilter() =>
+        row => string.IsNullOrEmpty(FilterText) || (row.Title ?? string.Empty).AnyWordStartsWith(FilterText);
 
     /// <summary>
     /// The tool bar's placement buttons open the selected template in a tagging pane of that area

@@ -88,6 +88,14 @@ public class LeftColumnBindingsTests
         Assert.Equal(layout.TaggingTemplatesFoldersPaneWidth, panes["SplitFoldersAndContentFormerContent"].Length);
         panes["SplitFoldersAndContentFormerContent"].IsEmpty = true;
         Assert.False(layout.IsTaggingTemplatesFoldersExpanded);
+        // The search box keeps the templates with a word starting with its text.
+        var search = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.SearchBar>().Single(b => b.IsEffectivelyVisible);
+        search.SearchText = "cou";
+        search.SearchCommand!.Execute(search.SearchText);
+        Assert.Equal(["Half court offense"], viewModel.TaggingTemplatesPanel.ItemsProxy.Select(r => r.Title));
+        search.SearchText = "zone";
+        search.SearchCommand!.Execute(search.SearchText);
+        Assert.Empty(viewModel.TaggingTemplatesPanel.ItemsProxy);
         // The add button's tip bubble is the app's, as the edits panels' are.
         Assert.Same(viewModel.CustomEditsPanel.InfoBubbleProvider, editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.InfoBubbleContainer>()
             .Single(c => c.InfoBubbleKind == Pelberia.Editor.Model.Configuration.InfoBubbleKind.MaxTrialTaggingTemplateAddButton).InfoBubbleProvider);
