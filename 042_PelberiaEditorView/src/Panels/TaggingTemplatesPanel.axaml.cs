@@ -111,8 +111,8 @@ namespace Pelberia.Editor.View.Panels
       var splitFoldersAndContent = new HorizontalSplitPane { Name = "SplitFoldersAndContent" };
       busyIndicator.Content = splitFoldersAndContent;
       nameScope.Register("SplitFoldersAndContent", splitFoldersAndContent);
-      splitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("IsExpanded.IsVisible"));
-      splitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("IsExpanded.OnSplitDragCompletedCommand"));
+      splitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsTaggingTemplatesFoldersExpanded"));
+      splitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.TaggingTemplateFoldersPaneDragCompleted"));
       splitFoldersAndContent.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource(root, "P8"));
       splitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.VisibleWhenResizeAllowed;
 
@@ -124,8 +124,8 @@ namespace Pelberia.Editor.View.Panels
       };
       splitFoldersAndContent.FormerContent = foldersContent;
       nameScope.Register("SplitFoldersAndContentFormerContent", foldersContent);
-      foldersContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!IsExpanded.IsVisible") { Mode = BindingMode.TwoWay });
-      foldersContent.Bind(SplitPaneContent.LengthProperty, new Binding("IsExpanded.FoundationSplitterLength")
+      foldersContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!LayoutOptions.IsTaggingTemplatesFoldersExpanded") { Mode = BindingMode.TwoWay });
+      foldersContent.Bind(SplitPaneContent.LengthProperty, new Binding("LayoutOptions.TaggingTemplatesFoldersPaneWidth")
       {
         Mode = BindingMode.TwoWay,
         FallbackValue = CommonGridLength.OnePixelValue,
@@ -146,8 +146,8 @@ namespace Pelberia.Editor.View.Panels
       var splitGridAndPreview = new HorizontalSplitPane { Name = "SplitGridAndPreview" };
       contentArea.Content = splitGridAndPreview;
       nameScope.Register("SplitGridAndPreview", splitGridAndPreview);
-      splitGridAndPreview.Bind(SplitPane.AllowResizeProperty, new Binding("IsExpanded.IsVisible"));
-      splitGridAndPreview.Bind(SplitPane.DragCompletedCommandProperty, new Binding("IsExpanded.OnSplitDragCompletedCommand"));
+      splitGridAndPreview.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsTaggingTemplatesPreviewExpanded"));
+      splitGridAndPreview.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.TaggingTemplatePreviewPaneDragCompleted"));
       splitGridAndPreview.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource(root, "P8"));
       splitGridAndPreview.SplitterLineVisibility = SplitterLineVisibility.VisibleWhenResizeAllowed;
 
@@ -166,8 +166,8 @@ namespace Pelberia.Editor.View.Panels
       headerGrid.Children.Add(searchBar);
       Grid.SetColumn(searchBar, 0);
       searchBar.Margin = new Thickness(0, 4, 0, 4);
-      searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("SearchCommand"));
-      searchBar.Bind(SearchBar.SearchTextProperty, new Binding("SearchText") { Mode = BindingMode.TwoWay });
+      searchBar.Bind(SearchBar.SearchCommandProperty, new Binding("FilterCommand"));
+      searchBar.Bind(SearchBar.SearchTextProperty, new Binding("FilterText") { Mode = BindingMode.TwoWay });
 
       var infoButton = new ImageButton();
       headerGrid.Children.Add(infoButton);
@@ -176,7 +176,7 @@ namespace Pelberia.Editor.View.Panels
       infoButton.Margin = new Thickness(10, 0, 10, 0);
       infoButton.Bind(Button.CommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
       infoButton.CommandParameter = InfoDialogKind.TaggingTemplate;
-      infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoDialogs")
+      infoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
       {
         Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
         ConverterParameter = InfoDialogKind.TaggingTemplate,
@@ -349,8 +349,8 @@ namespace Pelberia.Editor.View.Panels
       };
       splitGridAndPreview.LatterContent = previewContent;
       nameScope.Register("SplitGridAndPreviewLaterContent", previewContent);
-      previewContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!IsExpanded.IsVisible") { Mode = BindingMode.TwoWay });
-      previewContent.Bind(SplitPaneContent.LengthProperty, new Binding("IsExpanded.PreviewSplitterLength")
+      previewContent.Bind(SplitPaneContent.IsEmptyProperty, new Binding("!LayoutOptions.IsTaggingTemplatesPreviewExpanded") { Mode = BindingMode.TwoWay });
+      previewContent.Bind(SplitPaneContent.LengthProperty, new Binding("LayoutOptions.TaggingTemplatesPreviewPaneWidth")
       {
         Mode = BindingMode.TwoWay,
         FallbackValue = CommonGridLength.OnePixelValue,

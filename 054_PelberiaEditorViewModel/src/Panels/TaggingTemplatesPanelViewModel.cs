@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using DynamicData;
 using ReactiveUI;
+using Pelberia.Client;
 using Pelberia.Controls;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;
@@ -22,9 +23,11 @@ namespace Pelberia.Editor.ViewModel.Panels;
 public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplateRowViewModel>
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
-        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService)
+        ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService,
+        LayoutOptionsViewModel layoutOptions)
         : base(placement, appBroker, infrastructureBroker)
     {
+        LayoutOptions = layoutOptions;
         Header.Title = "Tagging Templates";
         taggingTemplateRepository.Connect()
             .RemoveKey()
@@ -38,6 +41,7 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
                 IsLoading = false;
             }, ThreadOption.UIThread, filter: args => args.EditType is null)
             .DisposeWith(Disposables);
+        FilterCommand = infrastructureBroker.MvvmManager.CreateCommand(DoFilter);
         OpenSelectedTemplateInEditor = ReactiveCommand.Create(() =>
         {
             if (SelectedTemplateTableRow is { } row)
@@ -64,6 +68,19 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     }
 
     private readonly TaggingViewModel _tagging;
+
+    /// <summary>The folders' and the preview's split pane widths and expanded states.</summary>
+    public LayoutOptionsViewModel LayoutOptions { get; }
+
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoDialogProvider InfoDialogProvider => AppBroker.InfoDialogProvider;
+
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoBubbleProvider InfoBubbleProvider => AppBroker.InfoBubbleProvider;
+
+    /// <summary>The search box keeps, as the edits lists' do, the templates with a word starting with its text.</summary>
+    public ICommand FilterCommand { get; }
+
+    protected override Func<TaggingTemplateRowViewModel, bool> GetFilter() =>
+        row => string.IsNullOrEmpty(FilterText) || (row.Title ?? string.Empty).AnyWordStartsWith(FilterText);
 
     /// <summary>
     /// The tool bar's placement buttons open the selected template in a tagging pane of that area
