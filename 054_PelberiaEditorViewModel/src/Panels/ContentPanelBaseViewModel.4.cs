@@ -155,13 +155,9 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
             // A missing duration counts as 0. For a group slide, 0 cues the last row at its end.
             ulong duration = result.Duration.ValueOrDefault();
-            // One row per copy the dialog asked for (at least one), all at the same position and
-            // with the dialog's title and description.
-            CustomerClipRowBaseViewModel[] rows = Enumerable.Range(0, (int)Math.Max(1u, result.Copies))
-                .Select(_ => CreateRow(index, result.ContentTitle.ValueOrDefault(), result.Description.ValueOrDefault(), isGroup))
-                .ToArray();
-
-            await AddRows(index, select, rows);
+            // One row per copy the dialog asked for, all at the same position and with the
+            // dialog's title, description, slide layout template and duration.
+            var rows = await CreateRowsAsync(index, result, isGroup, select);
 
             // Scroll first so the last row is realised in the view before it is cued.
             if (isGroup && duration == 0)

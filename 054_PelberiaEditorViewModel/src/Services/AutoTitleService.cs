@@ -55,15 +55,18 @@ namespace Pelberia.Editor.ViewModel.Services
                 autoTitleParam.CanPickSlideLayoutTemplate,
                 autoTitleParam.PreselectSlideLayoutTemplate));
 
+            // The result is read first: marking the template as recent rebuilds the template list,
+            // which drops the dialog's selection.
+            var result = autoTitle.Accepted
+                ? AutoTitleEditResult.CreateFromAutoTitleDialog(autoTitle)
+                : null;
             // Only an accepted dialog with a chosen slide layout template records that template as
             // recently used.
             if (autoTitle.Accepted && autoTitle.SelectedSlideLayoutTemplate != null)
             {
                 await _slideLayoutTemplatesRepository.MarkAsRecent(autoTitle.SelectedSlideLayoutTemplate.SlideLayoutTemplateItem.SlideId);
             }
-            return autoTitle.Accepted
-                ? AutoTitleEditResult.CreateFromAutoTitleDialog(autoTitle)
-                : null;
+            return result;
         }
 
         /// <summary>

@@ -1079,6 +1079,77 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A user's slide layout template (its title moved low, as "Save slide as template..." keeps it), one title shape.
+    private const string LowTitleLayout = """{"version":"2.0","canvasMaxPoint":{"x":960.0,"y":540.0},"textOverlays":[{"data":{"type":"TitleSlideTextBox","bounds":{"bottom":485.0,"right":920.0,"top":245.0,"left":0.0},"shapeConfiguration":{"$type":"TitleSlideTextBoxShapeConfiguration","$value":{"role":"Title","horizontalAlignment":"Center","verticalAlignment":"Bottom","color":{"green":255,"red":255,"alpha":255,"blue":255},"text":"","fontSize":30,"familyName":"Arial","wrapText":true,"displayForFullClip":true}},"id":"3c196a7c-2e1d-4541-a0d1-4ffc80215802"}}]}""";
+
+    // Opens the Practice reel and adds a text slide by the A hot key, picking the named layout template in the Add text
+    // slide dialog when one is given; returns the playlist and the new slide's row.
+    private static (PlaylistPanelViewModel Panel, CustomerClipRowBaseViewModel Row) AddTextSlide(SignedInEditor editor, string title, string? template = null)
+    {
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        var panel = (PlaylistPanelViewModel)playlist.DataContext!;
+        Click(editor, playlist);
+        editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.ContentTitle = title;
+        if (template != null)
+        {
+            dialog.SelectedSlideLayoutTemplate = RunUntil(() => dialog.SlideLayoutTemplates.FirstOrDefault(t => t.SlideLayoutTemplateItem.Title == template));
+        }
+        dialog.AcceptCommand.Execute(null);
+        return (panel, RunUntil(() => panel.ItemsProxy.FirstOrDefault(r => r.Title == title))!);
+    }
+
+    private static Pelberia.Client.Skia.Shapes.Interfaces.IShape? ShownTitle(Pelberia.Client.Controls.TextOverlay.ViewModels.TextOverlayCanvasViewModel canvas, string title) =>
+        canvas.IsVisible ? canvas.Shapes.Items.FirstOrDefault(s => s.IsVisible
+            && s.Configuration is Pelberia.Client.Skia.Shapes.Interfaces.ITitleSlideTextBoxShapeConfiguration { Text: var text } && text == title) : null;
+
+    // A layout template picked in the Add text slide dialog becomes the new slide's layout: played, its title shows
+    // where the template puts it.
+    [AvaloniaFact]
+    public void A_text_slide_added_with_a_picked_layout_template_shows_the_templates_layout()
+    {
+        using var editor = SignedIn();
+        var added = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.ISlideLayoutTemplatesRepository>().Add(Guid.NewGuid(), "Low title", LowTitleLayout);
+        RunUntil(() => added.IsCompleted ? added : null);
+        var (panel, slide) = AddTextSlide(editor, "Fast break", "Low title");
+
+        panel.PlayItem(slide);
+        var canvas = (Pelberia.Client.Controls.TextOverlay.ViewModels.TextOverlayCanvasViewModel)editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
+
+        Assert.NotNull(RunUntil(() => ShownTitle(canvas, "Fast break") is { Bounds.Top: 245 } shape ? shape : null));
+        Assert.Empty(editor.Errors);
+    }
+
+    // The canvas's "Change slide template..." on a playing slide writes the picked layout into the slide, and the
+    // player shows it at once: the title moves where the template puts it.
+    [AvaloniaFact]
+    public void Change_slide_template_shows_the_picked_layout_on_the_player()
+    {
+        using var editor = SignedIn();
+        var added = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.ISlideLayoutTemplatesRepository>().Add(Guid.NewGuid(), "Low title", LowTitleLayout);
+        RunUntil(() => added.IsCompleted ? added : null);
+        var (panel, slide) = AddTextSlide(editor, "Zone press");
+        panel.PlayItem(slide);
+        var canvas = (Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx)editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
+        var before = RunUntil(() => ShownTitle(canvas, "Zone press"))!;
+        Assert.NotEqual(245, before.Bounds.Top);
+
+        canvas.ChangeSlideTemplateCommand.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!;
+        dialog.SelectedSlideLayoutTemplate = RunUntil(() => dialog.SlideLayoutTemplates.FirstOrDefault(t => t.SlideLayoutTemplateItem.Title == "Low title"));
+        dialog.AcceptCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => ShownTitle(canvas, "Zone press") is { Bounds.Top: 245 } shape ? shape : null));
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

@@ -32,6 +32,7 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
     private readonly InfrastructureBroker _infrastructureBroker;
     private readonly AppBroker _appBroker;
     private readonly IEventSubscription _contentChangedSubscription;
+    private readonly IEventSubscription _overlayUpdatedSubscription;
     private CustomerClipRowBaseViewModel? _content;
     private string? _toolbarSportId;
 
@@ -59,6 +60,9 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
             false);
         _contentChangedSubscription = infrastructureBroker.EventManager.GetEvent<MediaPlayerContentChangedEvent>()
             .Subscribe(args => _ = OnContentChanged(args.NewContent as CustomerClipRowBaseViewModel), ThreadOption.UIThread);
+        // A new layout written into the shown slide's stored text (its template changed) is read again.
+        _overlayUpdatedSubscription = infrastructureBroker.EventManager.GetEvent<TextOverlaySubtitleUpdatedEvent>()
+            .Subscribe(args => { if (ReferenceEquals(args.Content, _content)) _ = OnContentChanged(_content, reload: true); }, ThreadOption.UIThread);
         ChangeImageFromClipboardCommand = ReactiveCommand.CreateFromTask(DoChangeImageFromClipboard, this.WhenAnyValue(x => x.IsReadOnly, ro => !ro));
         var isSlide = this.WhenAnyValue(x => x.IsSlideMode);
         SaveSlideAsTemplateCommand = ReactiveCommand.CreateFromTask(DoSaveSlideAsTemplate, isSlide);
@@ -115,18 +119,23 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         }
     }
 
-    private async Task OnContentChanged(CustomerClipRowBaseViewModel? newContent)
+    private async Task OnContentChanged(CustomerClipRowBaseViewModel? newContent, bool reload = false)
     {
-        if (ReferenceEquals(newContent, _content))
+        if (ReferenceEquals(newContent, _content) && !reload)
         {
             return;
         }
 
-        // The leaving clip's overlays are saved before the canvas takes the next clip's.
-        await SaveTextOverlayIfDirty();
+        // The leaving clip's overlays are saved before the canvas takes the next clip's; a reload
+        // drops the shown shapes for the clip's newly stored ones.
+        if (!reload)
+        {
+            await SaveTextOverlayIfDirty();
+        }
         _content = newContent;
-        // A clip's stored overlays are read into the registry the first time the canvas shows it.
-        if (newContent is not null && _shapeController.GetOverlayInfo(newContent) is null &&
+        // A clip's stored overlays are read into the registry the first time the canvas shows it,
+        // and again on a reload.
+        if (newContent is not null && (reload || _shapeController.GetOverlayInfo(newContent) is null) &&
             (newContent.HasTextOverlayJson || newContent is SlideRowViewModel { HasImage: false }))
         {
             await _shapeController.Load(newContent.EditId, new Pelberia.Editor.Model.TextOverlay.TextOverlayWithClipId(newContent.GetModel()));
@@ -186,7 +195,8 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
             return;
         }
 
-        await _infrastructureBroker.Container.GetService<ISlideLayoutTemplatesRepository>().Add(slide.SlideId, name, slide.TextOverlayJson);
+        // A text slide has no image id (its SlideId is empty, which the repository refuses): its row's id names the template.
+        await _infrastructureBroker.Container.GetService<ISlideLayoutTemplatesRepository>().Add(slide.HasImage ? slide.SlideId : slide.GetModel().TransientId, name, slide.TextOverlayJson);
     }
 
     private async Task DoChangeSlideTemplate()
@@ -304,6 +314,7 @@ public class TextOverlayCanvasViewModelEx : TextOverlayCanvasViewModel, ITextOve
         if (disposing)
         {
             _contentChangedSubscription.Dispose();
+            _overlayUpdatedSubscription.Dispose();
             _shapeController.Dispose();
         }
 
