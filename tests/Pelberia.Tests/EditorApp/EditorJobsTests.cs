@@ -1150,6 +1150,24 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A saved layout template picked for two slides is stored once: the servers' id comes back to it, so the picks
+    // update it rather than store it again (and the dialog lists it once at the next start).
+    [AvaloniaFact]
+    public void A_template_picked_twice_is_stored_once()
+    {
+        using var editor = SignedIn();
+        var added = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.ISlideLayoutTemplatesRepository>().Add(Guid.NewGuid(), "Low title", LowTitleLayout);
+        RunUntil(() => added.IsCompleted ? added : null);
+        AddTextSlide(editor, "Fast break", "Low title");
+        AddTextSlide(editor, "Zone press", "Low title");
+
+        int Sent(string method) { lock (editor.Server.Calls) return editor.Server.Calls.Where(c => c.Method == method && c.Args[0] is IEnumerable<global::LanvaLix.Editor.GenericItem>)
+            .SelectMany(c => (IEnumerable<global::LanvaLix.Editor.GenericItem>)c.Args[0]).Count(g => g.Name == "Low title"); }
+        RunUntil(() => Sent("Update") >= 2 ? editor : null);
+        Assert.Equal(1, Sent("Create"));
+        Assert.Equal(2, Sent("Update"));
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();

@@ -616,8 +616,9 @@ public class MainWindowAfterSignInTests
                 else if (response.GetGenericTypeDefinition() == typeof(Response<>))
                 {
                     value = Activator.CreateInstance(response)!;
-                    // A created record gets a new id from the server.
-                    response.GetProperty("Result")!.SetValue(value, _records.GetValueOrDefault(item) ?? Empty(item) ?? (item == typeof(string) ? Guid.NewGuid().ToString("N") : null));
+                    // A created record gets a new id from the server (generic items created together, one each).
+                    response.GetProperty("Result")!.SetValue(value, args.FirstOrDefault() is IEnumerable<global::LanvaLix.Editor.GenericItem> created ? created.Select(_ => Guid.NewGuid().ToString("N")).ToList()
+                        : _records.GetValueOrDefault(item) ?? Empty(item) ?? (item == typeof(string) ? Guid.NewGuid().ToString("N") : null));
                 }
                 else return null;
                 return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(response).Invoke(null, [value]);

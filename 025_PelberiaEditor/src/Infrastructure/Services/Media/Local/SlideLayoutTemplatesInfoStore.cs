@@ -71,7 +71,7 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local
 		/// Swaps in the given set, then stores only what differs from the set before: new templates
 		/// created, changed ones updated, missing ones deleted.
 		/// </summary>
-		public Task SaveTemplates(SlideLayoutTemplateItem[] templates)
+		public async Task SaveTemplates(SlideLayoutTemplateItem[] templates)
 		{
 			templates ??= Array.Empty<SlideLayoutTemplateItem>();
 			SlideLayoutTemplateItem[] previous;
@@ -82,8 +82,11 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local
 			}
 
 			var (newTemplates, changedTemplates, removedTemplateIds) = BuildSaveChanges(previous, templates);
-			return SaveItemsAsync(newTemplates.Select(CreateTemplateItem), changedTemplates.Select(CreateTemplateItem),
-				removedTemplateIds);
+			var newItems = newTemplates.Select(CreateTemplateItem).ToArray();
+			await SaveItemsAsync(newItems, changedTemplates.Select(CreateTemplateItem), removedTemplateIds);
+			// The ids the servers gave the new items go back to their templates, so the next save updates them.
+			for (var i = 0; i < newItems.Length; i++)
+				newTemplates[i].Id = newItems[i].Id;
 		}
 
 		/// <summary>
