@@ -316,7 +316,12 @@ namespace Pelberia.Editor.ViewModel.Panels
                 _suspendFiltering = true;
                 try
                 {
-                    PopulateClips(Edit, clips);
+                    // As the other panels do: the proxy the bridge reads holds the new rows once
+                    // notifications resume here, not when the main thread rebuilds it later.
+                    using (ItemsProxy.SuspendNotifications())
+                    {
+                        PopulateClips(Edit, clips);
+                    }
                     FillTagsInfo(Items);
                     RefreshSegmentColumnData(notifyMatrixBridge: false);
                 }

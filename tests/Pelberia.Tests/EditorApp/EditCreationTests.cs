@@ -287,6 +287,16 @@ public class EditMatrixViewTests
         Directory.Delete(export.RootPath, true);
     }
 
+    // A matrix loaded while the main thread is busy still counts its clips' tags: it is built from the edit's rows,
+    // not from the list before the main thread gets to show them.
+    [AvaloniaFact]
+    public void A_matrix_loaded_while_the_main_thread_is_busy_counts_its_clips()
+    {
+        var (editor, _, _, cell, _) = MatrixOverTaggedClips(busy: true);
+        using var _ = editor;
+        Assert.Equal("1", Assert.IsAssignableFrom<Pelberia.Client.Controls.Timeline.MatrixCellViewModel>(cell).Title);
+    }
+
     // Clips opened in a new edit (as a matrix cell or a shot chart's zone opens its clips) are listed in its pane.
     [AvaloniaFact]
     public void Clips_opened_in_a_new_edit_are_listed_in_its_pane()
@@ -315,7 +325,7 @@ public class EditMatrixViewTests
 
     // The signed-in Editor (who may export playlist data) with the Practice reel's Matrix view over two clips of two
     // box score tags, and a cell holding one of them, as a right click at its place finds it.
-    private static (SignedInEditor, MatrixPanelViewModel, Pelberia.Client.Controls.Avalonia.ViewHosts.ISkiaContextMenuProvider, object, Pelberia.Client.Skia.Interfaces.MouseEventData) MatrixOverTaggedClips()
+    private static (SignedInEditor, MatrixPanelViewModel, Pelberia.Client.Controls.Avalonia.ViewHosts.ISkiaContextMenuProvider, object, Pelberia.Client.Skia.Interfaces.MouseEventData) MatrixOverTaggedClips(bool busy = false)
     {
         // The user's sport is basketball, whose tag hierarchy gives the matrix its box score rows and columns.
         var editor = new SignedInEditor(signIn: false);
@@ -344,6 +354,12 @@ public class EditMatrixViewTests
             .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
         var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
         pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Matrix);
+        // A busy main thread gets to its queued work only now and then while the matrix loads.
+        for (var i = 0; busy && i < 3; i++)
+        {
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            Thread.Sleep(1000);
+        }
         RunUntil(() => pane.View.IsInitialized ? pane.View : null);
         var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.MatrixPanel>().FirstOrDefault())!;
         var matrix = ((MatrixContentViewViewModel)view.DataContext!).MatrixPanel;
