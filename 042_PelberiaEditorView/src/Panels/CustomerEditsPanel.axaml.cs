@@ -128,6 +128,8 @@ public partial class CustomerEditsPanel : EditsPanelBase<CustomerEditRowViewMode
 		folders.Bind(DataContextProperty, new Binding("EditsFolders"));
 		folders.Name = "Folders";
 		nameScope.Register("Folders", folders);
+		// Custom edit rows dropped on a folder are filed into it.
+		folders.AddDragDropBehavior<TreeView, ItemsSelectionData<CustomerEditRowViewModel>>(new CustomerEditsFolderDropBehavior());
 		folders.Bind(FoldersPanel.IsAttentionProperty, new Binding("IsAttention"));
 		// Bound to the left pane rather than the view model, so the folder tree's expanded state
 		// and the pane's collapsed state always mirror each other in both directions.

@@ -1,4 +1,7 @@
+using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
+using Pelberia.Editor.Model.Events;
+using Pelberia.Editor.View.Behaviors;
 using Pelberia.Editor.ViewModel.Panels;
 
 namespace Pelberia.Editor.View.Panels;
@@ -11,6 +14,8 @@ public partial class SourceEditsPanel : EditsPanelBase<SourceEditRowViewModel>
     public SourceEditsPanel()
     {
         InitializeComponent();
+        // Timeline rows dropped on a folder are filed into it.
+        this.FindControl<FoldersPanel>("Folders")!.AddDragDropBehavior<TreeView, ItemsSelectionData<SourceEditRowViewModel>>(new SourceEditsFolderDropBehavior());
     }
 
     /// <summary>
