@@ -27,11 +27,17 @@ public class EditsFolderDropTests
         using var editor = new SignedInEditor();
         RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var layout = viewModel.CustomEditsPanel.LayoutOptions;
 
         Drop(viewModel.CustomEditsPanel, desktop => desktop.Folders.First(f => f.Name == "Scouting"));
         viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.SourceEditsPanel;
         Drop(viewModel.SourceEditsPanel, desktop => desktop);
         Assert.Empty(editor.Errors);
+        // The stored layout is shared by the next runs' tests, which list all edits with the folders pane closed.
+        layout.IsEditFoldersPaneExpanded = false;
+        Thread.Sleep(500);
+        layout.IsEditFoldersPaneExpanded = false;
+        layout.SaveToSettings();
 
         void Drop<TRow>(EditsPanelBaseViewModel<TRow> panel, Func<FolderViewModel, FolderViewModel> folderOf) where TRow : EditRowBaseViewModel
         {
