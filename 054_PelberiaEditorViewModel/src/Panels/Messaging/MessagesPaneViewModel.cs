@@ -329,6 +329,10 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
     private void DoUndockPanel()
     {
         this.AppBroker.PaneService.Undock(PanelId.ToString());
+        // The pane leaves its group for a window of its own (the common undocked panel window).
+        ParentGroup?.RemovePanel(this);
+        SetDocked(false);
+        DialogService.NavigateTo(() => DependencyResolver.CreateInstance<CommonUndockedPanelDialogViewModel>(PanelId.ToString(), this));
     }
 
     public override PanelDescriptor GetDescriptor()

@@ -7,6 +7,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using ReactiveUI;
+using Pelberia.Editor.Infrastructure.Composition;
 
 namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
 
@@ -29,6 +30,19 @@ public class TaggingTemplateViewModel : global::Pelberia.Editor.ViewModel.Abstra
         Header = new TaggingTemplateHeaderViewModel(templateName, taggingCanvas);
         // The canvas's save (Ctrl+S) stores its shapes as the template's data.
         taggingCanvas.SaveCommand = ReactiveCommand.CreateFromTask(() => tagging.SaveTemplateAsync(this));
+        // The header's Undock (the canvas's undock command, shown while the canvas is docked) moves the
+        // pane out of its group into a tagging template window, as an undocked template opens.
+        taggingCanvas.UndockPanelCommand = ReactiveCommand.Create(Undock);
+        Disposables.Add(this.WhenAnyValue(x => x.IsDocked).Subscribe(isDocked => taggingCanvas.IsDocked = isDocked));
+    }
+
+    private void Undock()
+    {
+        ParentGroup?.RemovePanel(this);
+        SetDocked(false);
+        var dialog = InfrastructureBroker.Container.CreateInstance<TaggingTemplateDialogViewModel>(PanelId.ToString(), this);
+        ParentDialogViewModel = dialog;
+        DialogService.NavigateTo(() => dialog);
     }
 
     public override TaggingTemplateHeaderViewModel Header { get; }

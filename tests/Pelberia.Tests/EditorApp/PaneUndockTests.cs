@@ -1,0 +1,60 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
+using Pelberia.Editor.View.Dialogs;
+using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
+using Pelberia.Editor.ViewModel.Panels.Messaging;
+using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
+using Pelberia.Themes.Avalonia.Controls;
+
+using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// The Undock buttons of the panes beside the player move the pane out of its area into a window of its own.
+public class PaneUndockTests
+{
+    [AvaloniaFact]
+    public void The_messages_panes_undock_button_moves_it_into_its_own_window()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        editor.MenuItem("View", "Messages").Command!.Execute(null);
+        var messages = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as MessagesPaneViewModel)!;
+        var undock = RunUntil(() => editor.Window.GetVisualDescendants().OfType<ImageButton>().FirstOrDefault(b => b.Command == messages.UndockPanelCommand && b.IsEffectivelyVisible))!;
+
+        undock.Command!.Execute(null);
+
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CommonUndockedPanelDialogViewModel>().FirstOrDefault())!;
+        Assert.Same(messages, dialog.ViewModel);
+        Assert.IsType<CommonUndockedDialog>(RunUntil(() => TopLevel.GetTopLevel(dialog.PaneControl)));
+        Assert.DoesNotContain(messages, viewModel.TopRightPanelGroup.Panels);
+        Assert.False(messages.IsDocked);
+        Assert.Empty(editor.Errors);
+    }
+
+    [AvaloniaFact]
+    public void The_tagging_panes_header_undock_moves_it_into_a_template_window()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        var undock = RunUntil(() => header.GetLogicalDescendants().OfType<ImageButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Undock" && b.IsVisible))!;
+
+        undock.Command!.Execute(null);
+
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<TaggingTemplateDialogViewModel>().FirstOrDefault())!;
+        Assert.Same(pane, dialog.ViewModel);
+        Assert.DoesNotContain(pane, viewModel.TopRightPanelGroup.Panels);
+        Assert.False(pane.TaggingCanvas.IsDocked);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+}
