@@ -122,8 +122,8 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         dockPanel.Children.Add(SplitFoldersAndContent);
         SplitFoldersAndContent.Name = "SplitFoldersAndContent";
         nameScope.Register("SplitFoldersAndContent", SplitFoldersAndContent);
-        SplitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("SidebarLayout.IsSidebarVisible"));
-        SplitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("SidebarLayout.DragCompletedCommand"));
+        SplitFoldersAndContent.Bind(SplitPane.AllowResizeProperty, new Binding("LayoutOptions.IsPaneExpanded"));
+        SplitFoldersAndContent.Bind(SplitPane.DragCompletedCommandProperty, new Binding("LayoutOptions.PaneDragCompleted"));
         SplitFoldersAndContent.SetValue(SplitPane.SplitterLineBrushProperty, FindStaticResource("P8"));
         SplitFoldersAndContent.SplitterLineVisibility = SplitterLineVisibility.Visible;
 
@@ -144,9 +144,9 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         SplitFoldersAndContentLaterContent.MinWidth = 15;
         SplitFoldersAndContentLaterContent.CollapsedLength = new GridLength(15, GridUnitType.Pixel);
         SplitFoldersAndContentLaterContent.Bind(SplitPaneContent.IsEmptyProperty,
-            new Binding("!SidebarLayout.IsSidebarVisible") { Mode = BindingMode.TwoWay });
+            new Binding("!LayoutOptions.IsPaneExpanded") { Mode = BindingMode.TwoWay });
         SplitFoldersAndContentLaterContent.Bind(SplitPaneContent.LengthProperty,
-            new Binding("SidebarLayout.SidebarLength")
+            new Binding("LayoutOptions.PaneWidth")
             {
                 FallbackValue = CommonGridLength.OnePixelValue,
                 Mode = BindingMode.TwoWay,
@@ -302,7 +302,7 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
     /// <summary>
     /// The expander's expanded state and the latter pane's empty state point the same way.
     /// Expanding the sidebar marks the pane non-empty, which then flows through the pane's two-way
-    /// binding into SidebarLayout.IsSidebarVisible. Collapsing it shrinks the pane back to its 15
+    /// binding into LayoutOptions.IsPaneExpanded. Collapsing it shrinks the pane back to its 15
     /// pixel collapsed length.
     /// </summary>
     private void InitializeShotChartSidebar(NameScope nameScope)
@@ -312,9 +312,9 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         ShotChartSidebar.HorizontalAlignment = HorizontalAlignment.Stretch;
         ShotChartSidebar.HorizontalContentAlignment = HorizontalAlignment.Stretch;
         ShotChartSidebar.Classes.Add("SideBarExpanderStyle");
-        ShotChartSidebar.BindClass("Attention", new Binding("ShotChart.HasAttention"), null);
+        ShotChartSidebar.BindClass("Attention", new Binding("ShotChart.IsAttention"), null);
         ShotChartSidebar.ExpandDirection = ExpandDirection.Left;
-        ShotChartSidebar.Bind(IsEnabledProperty, new Binding("ShotChart.IsEnabled"));
+        ShotChartSidebar.Bind(IsEnabledProperty, new Binding("ShotChart.IsSupportedSport"));
         // The source is the pane, not the data context, so this binding is set up after
         // SplitFoldersAndContentLaterContent exists. InitializeComponent creates that pane before
         // it calls this method.

@@ -211,7 +211,7 @@ namespace Pelberia.Editor.View.Panels
       deleteButton.Classes.Add("PaneHeaderImageButtonStyle");
       deleteButton.Bind(Button.CommandProperty, new Binding("DeleteEntryCommand"));
       deleteButton.SetValue(ImageButton.DataProperty, FindStaticResource(root, "TrashBin"));
-      deleteButton.Bind(ToolTip.TipProperty, new Binding("DeleteEntryCommand.CanExecuteChanged"));
+      ToolTip.SetTip(deleteButton, global::Pelberia.Editor.ViewModel.Resources.Strings.Delete);
 
       var separator = new Rectangle
       {
@@ -371,13 +371,14 @@ namespace Pelberia.Editor.View.Panels
 
       var previewDetails = new DockPanel();
       previewGrid.Children.Add(previewDetails);
-      previewDetails.Bind(Visual.IsVisibleProperty, new Binding("DataContext"));
+      previewDetails.Bind(StyledElement.DataContextProperty, new Binding("SelectedTemplateTableRow"));
+      previewDetails.Bind(Visual.IsVisibleProperty, new Binding { Converter = ObjectConverters.IsNotNull });
 
       var previewTitle = new TextBlock();
       previewDetails.Children.Add(previewTitle);
       previewTitle.Classes.Add("PreviewTitle");
       DockPanel.SetDock(previewTitle, Dock.Top);
-      previewTitle.Bind(TextBlock.TextProperty, new Binding("Text"));
+      previewTitle.Bind(TextBlock.TextProperty, new Binding("Title"));
 
       var previewDescription = new TextBlock();
       previewDetails.Children.Add(previewDescription);
@@ -421,7 +422,7 @@ namespace Pelberia.Editor.View.Panels
       previewGrid.Children.Add(noSelectionText);
       noSelectionText.Classes.Add("PreviewDetail");
       noSelectionText.HorizontalAlignment = HorizontalAlignment.Center;
-      noSelectionText.Bind(Visual.IsVisibleProperty, new Binding("!DataContext"));
+      noSelectionText.Bind(Visual.IsVisibleProperty, new Binding("SelectedTemplateTableRow") { Converter = ObjectConverters.IsNull });
       noSelectionText.Text = "Select a template to preview.";
 
       NameScope.SetNameScope(root, nameScope);

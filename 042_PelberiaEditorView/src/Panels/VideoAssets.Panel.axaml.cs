@@ -183,7 +183,7 @@ public partial class VideoAssetsPanel : PanelBase<VideoAssetsPanelViewModel, Ass
         deleteButton.Bind(Button.CommandProperty, new Binding("DeleteFromSynergyCommand"));
         deleteButton.SetValue(ImageButton.DataProperty, FindStaticResource("TrashBin"));
         deleteButton.Bind(IsEnabledProperty, new Binding("CanDelete"));
-        deleteButton.Bind(ToolTip.TipProperty, new Binding("Deletion.ToolTip"));
+        ToolTip.SetTip(deleteButton, Pelberia.Editor.ViewModel.Resources.Strings.Delete);
         toolBar.Items.Add(deleteButton);
 
         var videoGrid = new GridView
