@@ -745,6 +745,7 @@ public static class BaseballReportRoutes
             ["inning"] = e["Inning"],
             ["top"] = e["InningTop"],
             ["score"] = (int?)e["HomeTeamScore"] - (int?)e["AwayTeamScore"],
+            ["pitchercount"] = e["PitcherInfo"]?["PitchesCount"],
             ["lastpitch"] = e["LastEventInAtbat"] ?? false,
             ["pitchnumber"] = e["PitchNumInPlateAppearance"],
             ["atbat"] = e["EventId"],

@@ -10,7 +10,7 @@ namespace Pelberia.Baseball.Model.DataFilters;
 /// One range of a range filter group: an event passes when the group's value of it lies between
 /// <see cref="Minimum"/> and <see cref="Maximum"/>; a range as wide as the group's filters nothing.
 /// </summary>
-public class RangeFilterFacet<T> : SelectableModel, IFilterFacet<IMultiGameAtBatEvent>
+public class RangeFilterFacet<T> : SelectableModel, IFilterFacet<IMultiGameAtBatEvent>, IChildRange<T>
     where T : struct, IEquatable<T>, IComparable<T>
 {
     private T _minimum;
@@ -30,6 +30,8 @@ public class RangeFilterFacet<T> : SelectableModel, IFilterFacet<IMultiGameAtBat
     }
 
     public RangeFilterFacetGroup<T> Parent { get; }
+
+    IReadOnlyRange<T> IChildRange<T>.Parent => Parent;
 
     public T Minimum
     {

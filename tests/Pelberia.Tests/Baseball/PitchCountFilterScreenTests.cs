@@ -1,0 +1,55 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Pelberia.Baseball.App.DataFilters;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Controls;
+using Pelberia.Tests.BaseballApp;
+using ReactiveUI;
+using Res = Pelberia.Baseball.Resources.Core;
+
+namespace Pelberia.Tests.Baseball;
+
+// The Pitch count screen's range boxes narrow the filter (a minimum typed above the maximum is brought down to it), and
+// its range error names the screen's field instead of showing '{0}'.
+public class PitchCountFilterScreenTests
+{
+    [AvaloniaFact]
+    public void The_range_boxes_narrow_the_pitch_count_and_the_range_error_names_the_field()
+    {
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        var events = new[] { 10, 50, 120 }.Select(n => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("TotalPitcherPitchesAfter", n))).ToArray();
+        filter.PitchCountFilter.CreateFacets(events, false);
+        filter.PitchCountFilter.BeginEdit(); // as the menu does when it opens the screen
+        var vm = new PitchCountDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus())) { Model = filter };
+        var view = new PitchCountFilterView { DataContext = vm };
+        var window = new Window();
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var boxes = view.GetVisualDescendants().OfType<TextBoxRegex>().ToArray();
+        boxes[0].Text = "40";
+        boxes[1].Text = "100";
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.PitchCountFilter.IsFiltered).ToArray());
+
+        boxes[0].Text = "150";
+        boxes[0].RaiseEvent(new RoutedEventArgs(InputElement.LostFocusEvent));
+        Assert.Equal("100", boxes[0].Text);
+
+        vm.AddRangeCommand.Execute(null);
+        Dispatcher.UIThread.RunJobs();
+        var error = view.GetVisualDescendants().OfType<TextBlockFormatted>().Single(t => t.Classes.Contains("rangeValidationErrorText"));
+        Assert.True(error.IsVisible);
+        Assert.Equal(string.Format(Res.Master.RangeValidationError, Res.DataFilter.PitchCount), error.Text);
+        window.Close();
+    }
+}
