@@ -32,7 +32,7 @@ namespace Pelberia.Tests.BaseballViews;
 public class AtBatPitchListTests
 {
     // A pitch (a Ball) built as the game screen builds it, as a row of the at-bat's pitches.
-    static PitchViewModel BallRow()
+    internal static PitchViewModel BallRow()
     {
         var league = new League(new EntityId("l", 1), "League", "L");
         var game = new Game(new EntityId("g", 1), new DateTime(2025, 6, 13), new Team(new EntityId("a", 1), "Away", "Away", "AW"),
