@@ -133,7 +133,7 @@ namespace Pelberia.Editor.View.Panels
 
       var folders = new FoldersPanel();
       foldersContent.Content = folders;
-      folders.Bind(StyledElement.DataContextProperty, new Binding("DataContext"));
+      folders.Bind(StyledElement.DataContextProperty, new Binding("TaggingTemplatesFolders"));
       folders.Name = "Folders";
       nameScope.Register("Folders", folders);
       folders.Bind(FoldersPanel.IsAttentionProperty, new Binding("HasAttentionFolders"));
@@ -255,7 +255,7 @@ namespace Pelberia.Editor.View.Panels
       templatesGrid.CanUserReorderColumns = true;
       templatesGrid.CanUserResizeColumns = true;
       templatesGrid.SetValue(Control.ContextMenuProperty, FindStaticResource(root, "DataGridContextMenu"));
-      templatesGrid.Bind(GridView.FilterOptionsProperty, new Binding("OptionalFilters"));
+      templatesGrid.Bind(GridView.FilterOptionsProperty, new Binding("FilterOptionsProvider"));
       templatesGrid.Bind(GridView.FiltersProperty, new Binding("Filters"));
       templatesGrid.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
       templatesGrid.IsReadOnly = false;

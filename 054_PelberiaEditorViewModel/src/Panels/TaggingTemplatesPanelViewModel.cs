@@ -10,6 +10,8 @@ using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model.Events;
 using System.Reactive.Disposables;
 using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.ViewModel.Panels.Folders;
+using Pelberia.Editor.Services.Configuration;
 using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
@@ -24,10 +26,14 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
         ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService,
-        LayoutOptionsViewModel layoutOptions)
+        LayoutOptionsViewModel layoutOptions, DataBroker dataBroker, IFilterOptionsProviderFactory filterOptionsProviderFactory)
         : base(placement, appBroker, infrastructureBroker)
     {
         LayoutOptions = layoutOptions;
+        FilterOptionsProvider = filterOptionsProviderFactory.ForView(PresentationViewType.TaggingView);
+        var folderService = new TaggingTemplatesFolderService(dataBroker.DataProvider, dataBroker.DataAggregator);
+        TaggingTemplatesFolders = new TaggingTemplatesFoldersViewModel("Tagging Templates Folders", folderService,
+            new FolderViewModelFactory(null, null, null), [], new TaggingTemplateRowViewModelDropHandler<TaggingTemplateRowViewModel>());
         Header.Title = "Tagging Templates";
         taggingTemplateRepository.Connect()
             .RemoveKey()
@@ -38,6 +44,7 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
             {
                 IsLoading = true;
                 await tagging.LoadTemplatesAsync();
+                await folderService.LoadTaggingTemplatesFolders();
                 IsLoading = false;
             }, ThreadOption.UIThread, filter: args => args.EditType is null)
             .DisposeWith(Disposables);
@@ -68,6 +75,11 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     }
 
     private readonly TaggingViewModel _tagging;
+
+    /// <summary>The folders pane's tree of template folders and the grid's column filter options.</summary>
+    public TaggingTemplatesFoldersViewModel TaggingTemplatesFolders { get; }
+
+    public IFilterOptionsProvider FilterOptionsProvider { get; }
 
     /// <summary>The folders' and the preview's split pane widths and expanded states.</summary>
     public LayoutOptionsViewModel LayoutOptions { get; }

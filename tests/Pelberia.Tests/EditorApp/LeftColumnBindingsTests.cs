@@ -101,4 +101,22 @@ public class LeftColumnBindingsTests
             .Single(c => c.InfoBubbleKind == Pelberia.Editor.Model.Configuration.InfoBubbleKind.MaxTrialTaggingTemplateAddButton).InfoBubbleProvider);
         Assert.Empty(editor.Errors);
     }
+
+    [AvaloniaFact]
+    public void Tagging_templates_folders_pane_shows_the_template_folders()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorFolder { Id = "folder2", Title = "Offense", ContentType = global::LanvaLix.Editor.EditorFolderContentType.TaggingTemplate, Created = DateTime.UtcNow });
+        var login = editor.Dialogs.GetAllDialogs().OfType<IdentityServerLoginDialogViewModel>().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        RunUntil(() => editor.Text("Half court offense"));
+        var panel = viewModel.TaggingTemplatesPanel;
+        var folders = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.FoldersPanel>().Single(f => f.IsEffectivelyVisible);
+        Assert.Same(panel.TaggingTemplatesFolders, folders.DataContext);
+        Assert.Equal("Offense", RunUntil(() => panel.TaggingTemplatesFolders.RootFolders.FirstOrDefault())!.Name);
+        Assert.Same(panel.FilterOptionsProvider, editor.Window.GetVisualDescendants().OfType<GridView>().Single(g => g.IsEffectivelyVisible).FilterOptions);
+        Assert.Empty(editor.Errors);
+    }
 }
