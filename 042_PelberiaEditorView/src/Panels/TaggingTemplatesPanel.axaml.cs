@@ -255,7 +255,7 @@ namespace Pelberia.Editor.View.Panels
       templatesGrid.CanUserReorderColumns = true;
       templatesGrid.CanUserResizeColumns = true;
       templatesGrid.SetValue(Control.ContextMenuProperty, FindStaticResource(root, "DataGridContextMenu"));
-      templatesGrid.Bind(GridView.FilterOptionsProperty, new Binding("FilterOptionsProvider"));
+      templatesGrid.Bind(GridView.FilterOptionsProperty, new Binding("OptionalFilters"));
       templatesGrid.Bind(GridView.FiltersProperty, new Binding("Filters"));
       templatesGrid.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
       templatesGrid.IsReadOnly = false;

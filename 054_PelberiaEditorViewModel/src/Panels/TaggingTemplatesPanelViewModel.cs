@@ -11,7 +11,6 @@ using Pelberia.Editor.Model.Events;
 using System.Reactive.Disposables;
 using Pelberia.Editor.ViewModel.Brokers;
 using Pelberia.Editor.ViewModel.Panels.Folders;
-using Pelberia.Editor.Services.Configuration;
 using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
@@ -26,11 +25,10 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
         ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService,
-        LayoutOptionsViewModel layoutOptions, DataBroker dataBroker, IFilterOptionsProviderFactory filterOptionsProviderFactory)
+        LayoutOptionsViewModel layoutOptions, DataBroker dataBroker)
         : base(placement, appBroker, infrastructureBroker)
     {
         LayoutOptions = layoutOptions;
-        FilterOptionsProvider = filterOptionsProviderFactory.ForView(PresentationViewType.TaggingView);
         var folderService = new TaggingTemplatesFolderService(dataBroker.DataProvider, dataBroker.DataAggregator);
         TaggingTemplatesFolders = new TaggingTemplatesFoldersViewModel("Tagging Templates Folders", folderService,
             new FolderViewModelFactory(null, null, null), [], new TaggingTemplateRowViewModelDropHandler<TaggingTemplateRowViewModel>());
@@ -76,10 +74,8 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
 
     private readonly TaggingViewModel _tagging;
 
-    /// <summary>The folders pane's tree of template folders and the grid's column filter options.</summary>
+    /// <summary>The folders pane's tree of template folders.</summary>
     public TaggingTemplatesFoldersViewModel TaggingTemplatesFolders { get; }
-
-    public IFilterOptionsProvider FilterOptionsProvider { get; }
 
     /// <summary>The folders' and the preview's split pane widths and expanded states.</summary>
     public LayoutOptionsViewModel LayoutOptions { get; }

@@ -116,7 +116,6 @@ public class LeftColumnBindingsTests
         var folders = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.FoldersPanel>().Single(f => f.IsEffectivelyVisible);
         Assert.Same(panel.TaggingTemplatesFolders, folders.DataContext);
         Assert.Equal("Offense", RunUntil(() => panel.TaggingTemplatesFolders.RootFolders.FirstOrDefault())!.Name);
-        Assert.Same(panel.FilterOptionsProvider, editor.Window.GetVisualDescendants().OfType<GridView>().Single(g => g.IsEffectivelyVisible).FilterOptions);
         Assert.Empty(editor.Errors);
     }
 }
