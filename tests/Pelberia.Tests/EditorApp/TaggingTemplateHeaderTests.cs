@@ -2,6 +2,7 @@ using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.Threading;
 using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using Pelberia.Client.Skia.Primitives;
@@ -47,6 +48,35 @@ public class TaggingTemplateHeaderTests
         Assert.Empty(editor.Errors);
         pane.TaggingCanvas.Dispose();
         Directory.Delete(Path.GetDirectoryName(file)!, true);
+    }
+
+    // In a narrow window the tagging pane beside the player keeps its share of the row: the header's
+    // Edit (which turns edit mode on) and Undock stand inside the window.
+    [AvaloniaFact]
+    public void The_tagging_panes_header_stays_inside_a_narrow_window()
+    {
+        using var editor = new SignedInEditor();
+        editor.Window.Width = 1100;
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        var edit = RunUntil(() => header.GetLogicalDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().FirstOrDefault(b => (string?)b.Content == "Edit" && b.Bounds.Width > 0))!;
+        var undock = header.GetLogicalDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().Single(b => (string?)ToolTip.GetTip(b) == "Undock");
+
+        edit.Command!.Execute(edit.CommandParameter);
+        RunUntil(() => pane.TaggingCanvas.IsEditing ? "editing" : null);
+        Dispatcher.UIThread.RunJobs();
+
+        foreach (var button in new Control[] { edit, undock })
+        {
+            Assert.True(Avalonia.VisualExtensions.TranslatePoint(button, new Avalonia.Point(button.Bounds.Width, 0), editor.Window)!.Value.X <= editor.Window.ClientSize.Width);
+        }
+        Assert.True(pane.TaggingCanvas.IsEditing);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
     }
 
     // A label drawn with the header's L tool goes to a template file as the file form's text box shape

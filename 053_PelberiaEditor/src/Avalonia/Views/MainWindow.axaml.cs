@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
@@ -39,6 +40,16 @@ namespace Pelberia.Editor.Avalonia.Views
                     {
                         paneRows[0].Height = heights.Item1.ToAvGridLength();
                         paneRows[2].Height = heights.Item2.ToAvGridLength();
+                    });
+                // The layout options' widths split the top row between the player and the top right
+                // area, which takes no width while its group is hidden.
+                var topColumns = global::Avalonia.Controls.ControlExtensions.FindControl<Grid>(this, "TopColumns").ColumnDefinitions.ToArray();
+                DependencyResolver.Get<LayoutOptionsViewModel>().WhenAnyValue(x => x.TopLeftPaneWidth, x => x.TopRightPaneWidth)
+                    .CombineLatest(viewModel.WhenAnyValue(x => x.TopRightPanelGroup.IsVisible))
+                    .Subscribe(widths =>
+                    {
+                        topColumns[0].Width = widths.First.Item1.ToAvGridLength();
+                        topColumns[1].Width = widths.Second ? widths.First.Item2.ToAvGridLength() : new GridLength(0);
                     });
 
                 var topLeftBottomContent = global::Avalonia.Controls.ControlExtensions.FindControl<SplitPaneContent>(this, "TopLeftBottomContent");
