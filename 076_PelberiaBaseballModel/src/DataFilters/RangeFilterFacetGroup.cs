@@ -271,6 +271,16 @@ public abstract class RangeFilterFacetGroup<T>
 
 	internal void ClearFacets() => _allFacets.Clear();
 
+	/// <summary>
+	/// Invalid ranges never count as changed (so Apply stays off), and the base only restores a changed
+	/// group: Cancel puts the ranges saved at BeginEdit back itself while they are invalid.
+	/// </summary>
+	public override void CancelEdit()
+	{
+		if (_state != null && !IsValidRanges) _state.RestoreState(this);
+		base.CancelEdit();
+	}
+
 	#endregion
 
 	#region Interface Implementations

@@ -7,6 +7,7 @@ using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Controls;
@@ -51,5 +52,26 @@ public class PitchCountFilterScreenTests
         Assert.True(error.IsVisible);
         Assert.Equal(string.Format(Res.Master.RangeValidationError, Res.DataFilter.PitchCount), error.Text);
         window.Close();
+    }
+
+    // Cancel takes back a range added over the whole span, though such ranges never count as changed (they keep Apply off).
+    [Fact]
+    public void Cancel_takes_back_a_range_added_over_the_whole_pitch_count()
+    {
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        filter.PitchCountFilter.CreateFacets(new[] { 1, 20, 55 }.Select(n => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("TotalPitcherPitchesAfter", n))).ToArray(), false);
+        var range = (RangeFilterFacet<int>)filter.PitchCountFilter.AllFacets.Single();
+        (range.Minimum, range.Maximum) = (20, 20);
+        filter.BeginEdit();
+        var vm = new PitchCountDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus())) { Model = filter };
+
+        vm.AddRangeCommand.Execute(null);
+        Assert.Equal("20-20, 1-55", filter.PitchCountFilter.ShortSummary);
+        Assert.False(vm.IsValid);
+
+        vm.CancelCommand.Execute(null);
+        Assert.Equal("20-20", filter.PitchCountFilter.ShortSummary);
+        Assert.True(vm.IsValid);
     }
 }
