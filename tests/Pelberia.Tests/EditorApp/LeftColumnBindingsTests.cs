@@ -118,4 +118,16 @@ public class LeftColumnBindingsTests
         Assert.Equal("Offense", RunUntil(() => panel.TaggingTemplatesFolders.RootFolders.FirstOrDefault())!.Name);
         Assert.Empty(editor.Errors);
     }
+
+    // The left column's panels read one layout: a folders pane widened in Custom Edits is as wide in Timelines.
+    [AvaloniaFact]
+    public void The_left_columns_panels_share_the_folders_pane_width()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var width = viewModel.CustomEditsPanel.LayoutOptions.EditFoldersPaneWidth;
+        viewModel.CustomEditsPanel.LayoutOptions.EditFoldersPaneWidth = width with { Value = width.Value + 84 };
+        Assert.Equal(width.Value + 84, viewModel.SourceEditsPanel.LayoutOptions.EditFoldersPaneWidth.Value);
+        viewModel.CustomEditsPanel.LayoutOptions.EditFoldersPaneWidth = width;
+    }
 }

@@ -164,7 +164,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.OfflineIndicatorViewModel>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.FrameRateViewModel>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Tools.NotificationsViewModel>();
-        container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.ViewModel.Main.LayoutOptionsViewModel>();
         container.RegisterTransient<Pelberia.Editor.ViewModel.ViewModel.Panels.Content.PaneHeaderSharedActionsViewModel>();
         container.RegisterTransient<Pelberia.Client.Controls.ShotChart.ViewModels.ShotChartViewModel>();
 
