@@ -124,14 +124,19 @@ public abstract class CustomerClipRowBaseViewModel
             })
             .DisposeWith(Disposables);
 
-        // Opening the flyout lazily creates the message composer via ComposeNewMessageViewModel
-        // and lets it load; closing it does nothing.
+        // Opening the flyout lazily creates the message composer via ComposeNewMessageViewModel,
+        // announces it to the flyout's box (which read nothing if the row could not make it when the
+        // box was built, e.g. before the user's profile was complete) and lets it load; closing it
+        // does nothing.
         this.WhenAnyValue(x => x.IsMessageFlyoutOpenIndication)
             .Skip(1)
             .SubscribeAsync(async isOpen =>
             {
                 if (isOpen)
+                {
+                    RaisePropertyChanged(nameof(ComposeNewMessageViewModel));
                     await ComposeNewMessageViewModel.HandleOpen();
+                }
             })
             .DisposeWith(Disposables);
     }

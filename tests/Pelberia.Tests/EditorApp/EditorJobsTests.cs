@@ -904,17 +904,16 @@ public class EditorJobsTests
         playlist.ScrollIntoView(clip, playlist.Columns.Single(c => c.Header as string == "Chat"));
         var button = RunUntil(() => playlist.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>()
             .FirstOrDefault(b => b.Flyout != null && b.IsEffectivelyVisible && b.Bounds.Width > 0 && b.DataContext == clip))!;
-        // The row's message box needs the signed-in user's profile in place (its messages name their senders
-        // among the user's team members); until then the row cannot make it.
-        RunUntil(() => { try { return clip.ComposeNewMessageViewModel; } catch (InvalidOperationException) { return null; } });
-        // A press opens the row's message box (its content is the row's compose view model); on a row not yet picked
-        // the first press may only pick it.
+        // A press opens the row's message box, whose content is the row's compose view model; on a row not yet
+        // picked the first press may only pick it.
         var flyout = (Flyout)button.Flyout!;
         Click(editor, button);
         if (!flyout.IsOpen)
             Click(editor, button);
         Assert.True(flyout.IsOpen);
-        return clip.ComposeNewMessageViewModel;
+        var compose = RunUntil(() => ((Control)flyout.Content!).DataContext as Pelberia.Editor.ViewModel.Messages.ComposeNewMessageViewModel);
+        Assert.Same(clip.ComposeNewMessageViewModel, compose);
+        return compose!;
     }
 
     // The player's full screen fills the window with the docked player: the menu and the other panes hide

@@ -551,7 +551,9 @@ public class MainWindowAfterSignInTests
             };
             _records[typeof(global::LanvaLix.Editor.ChatMessage)] = new global::LanvaLix.Editor.ChatMessage
             {
-                Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, IsReadByCurrentUser = true
+                // Its owner, as the servers give every message (a message's view names its sender by it).
+                Id = "message1", Text = "Nice cut", EditId = "edit1", ClipId = "clip1", Created = DateTime.UtcNow, IsReadByCurrentUser = true,
+                Owner = new global::LanvaLix.OwnerRef { Id = "user" }
             };
             _records[typeof(global::LanvaLix.Editor.PracticeSession)] = new global::LanvaLix.Editor.PracticeSession
             {
