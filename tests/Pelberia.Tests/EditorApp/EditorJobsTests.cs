@@ -903,9 +903,10 @@ public class EditorJobsTests
         var clip = RunUntil(() => ((PlaylistPanelViewModel)playlist.DataContext!).ItemsProxy.OfType<CustomerClipRowBaseViewModel>().FirstOrDefault(c => c.Id == "clip1"))!;
         playlist.ScrollIntoView(clip, playlist.Columns.Single(c => c.Header as string == "Chat"));
         var button = RunUntil(() => playlist.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>()
-            .FirstOrDefault(b => b.Flyout != null && b.IsEffectivelyVisible && b.Bounds.Width > 0 && b.DataContext == clip))!;
+            .FirstOrDefault(b => b.Flyout != null && b.IsEffectivelyVisible && b.IsEffectivelyEnabled && b.Bounds.Width > 0 && b.DataContext == clip))!;
         // A press opens the row's message box, whose content is the row's compose view model; on a row not yet
-        // picked the first press may only pick it.
+        // picked the first press may only pick it. While the edit still loads the button is disabled and a press
+        // goes past it, so the presses wait for it to be enabled.
         var flyout = (Flyout)button.Flyout!;
         Click(editor, button);
         if (!flyout.IsOpen)
