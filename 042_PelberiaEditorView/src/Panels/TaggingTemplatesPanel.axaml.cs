@@ -136,6 +136,8 @@ namespace Pelberia.Editor.View.Panels
       folders.Bind(StyledElement.DataContextProperty, new Binding("TaggingTemplatesFolders"));
       folders.Name = "Folders";
       nameScope.Register("Folders", folders);
+      // Template rows dropped on a folder are filed into it.
+      folders.AddDragDropBehavior<TreeView, ItemsSelectionData<TaggingTemplateRowViewModel>>(new TaggingTemplatesFolderDropBehavior());
       folders.Bind(FoldersPanel.IsAttentionProperty, new Binding("HasAttentionFolders"));
       folders.Bind(FoldersPanel.IsExpandedProperty, new Binding("!IsEmpty") { Source = foldersContent, Mode = BindingMode.TwoWay });
 

@@ -4,13 +4,17 @@ using System.Windows.Input;
 using DynamicData;
 using ReactiveUI;
 using Pelberia.Client;
+using Pelberia.Client.Controls.Avalonia.DragDrop;
 using Pelberia.Controls;
 using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Interfaces;
 using Pelberia.Editor.Model.Events;
 using System.Reactive.Disposables;
 using Pelberia.Editor.ViewModel.Brokers;
+using Pelberia.Editor.Mvvm;
+using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels.Folders;
+using Pelberia.Editor.ViewModel.Resources;
 using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels.Content;
@@ -21,7 +25,7 @@ namespace Pelberia.Editor.ViewModel.Panels;
 /// The panel listing the user's tagging templates, a row per template of the repository; the
 /// team's templates load when the edits lists do (after sign-in, View > Refresh).
 /// </summary>
-public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplateRowViewModel>
+public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplateRowViewModel>, IDragDropTarget<ItemsSelectionData<TaggingTemplateRowViewModel>>
 {
     public TaggingTemplatesPanelViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker,
         ITaggingTemplateRepository taggingTemplateRepository, TaggingViewModel tagging, IOpenTaggingPaneService openTaggingPaneService,
@@ -30,8 +34,35 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     {
         LayoutOptions = layoutOptions;
         var folderService = new TaggingTemplatesFolderService(dataBroker.DataProvider, dataBroker.DataAggregator);
+        _folderService = folderService;
+        AddNewFolderCommand = new AsyncCommand(DoAddNewFolder);
+        DeleteFolderCommand = new AsyncCommand(DoDeleteFolder, () => TaggingTemplatesFolders?.SelectedFolder?.CanDelete ?? false);
+        // As in the edits panels: a folder's own add button adds under it, and a rename in the tree is saved.
         TaggingTemplatesFolders = new TaggingTemplatesFoldersViewModel("Tagging Templates Folders", folderService,
-            new FolderViewModelFactory(null, null, null), [], new TaggingTemplateRowViewModelDropHandler<TaggingTemplateRowViewModel>());
+            new FolderViewModelFactory(null, null, folderViewModel =>
+            {
+                folderViewModel.SelectAndExecuteAddNewFolderCommand = ReactiveCommand.Create(() =>
+                {
+                    TaggingTemplatesFolders.SelectedFolder = folderViewModel;
+                    AddNewFolderCommand.ExecuteIfCan();
+                });
+                folderViewModel.WhenAnyValue(x => x.Name).Skip(1).SubscribeAsync(async folderName =>
+                {
+                    await folderService.RenameFolder(folderViewModel.Id, folderName);
+                    TaggingTemplatesFolders.SelectedFolder = TaggingTemplatesFolders.GetFolder(folderViewModel.Id);
+                }).DisposeWith(Disposables);
+            }), [], new TaggingTemplateRowViewModelDropHandler<TaggingTemplateRowViewModel>())
+        {
+            AddNewFolderCommand = AddNewFolderCommand,
+            DeleteFolderCommand = DeleteFolderCommand,
+        };
+        // Picking a folder (or filing templates into one) narrows the grid to that folder's templates;
+        // the folders pane's trash button follows the picked folder.
+        TaggingTemplatesFolders.RefreshEditsRequested.Subscribe(_ =>
+        {
+            ItemsProxy.Filter.AddOrUpdate(ItemsProxy, GetFilter());
+            this.InvalidateCommand(DeleteFolderCommand);
+        }).DisposeWith(Disposables);
         Header.Title = "Tagging Templates";
         taggingTemplateRepository.Connect()
             .RemoveKey()
@@ -88,7 +119,46 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     public ICommand FilterCommand { get; }
 
     protected override Func<TaggingTemplateRowViewModel, bool> GetFilter() =>
-        row => string.IsNullOrEmpty(FilterText) || (row.Title ?? string.Empty).AnyWordStartsWith(FilterText);
+        row => IsTemplateInSelectedFolder(row) && (string.IsNullOrEmpty(FilterText) || (row.Title ?? string.Empty).AnyWordStartsWith(FilterText));
+
+    private readonly TaggingTemplatesFolderService _folderService;
+
+    /// <summary>No folder or the search folder lists every template; the root folder lists the templates no folder holds.</summary>
+    private bool IsTemplateInSelectedFolder(TaggingTemplateRowViewModel row) =>
+        TaggingTemplatesFolders?.SelectedFolder is not { IsSearch: false } folder
+        || (folder.IsRoot ? _folderService.IsTemplateInRootFolder(row.DocumentRef) : _folderService.IsTemplateInFolder(row.DocumentRef, folder.Id));
+
+    /// <summary>The folders pane's add and delete buttons.</summary>
+    public IDelegateCommand AddNewFolderCommand { get; }
+
+    public IDelegateCommand DeleteFolderCommand { get; }
+
+    private async Task DoAddNewFolder()
+    {
+        var name = await DialogService.OpenEnterFolderNameDialogAsync("Add Tagging Templates Folder", true);
+        if (name is not null)
+        {
+            var folderId = await _folderService.AddTaggingTemplatesFolder(name, TaggingTemplatesFolders.SelectedFolder?.Id);
+            TaggingTemplatesFolders.GetFolder(folderId)?.ExpandAllParents();
+        }
+    }
+
+    private async Task DoDeleteFolder()
+    {
+        var folderId = TaggingTemplatesFolders.GetSelectedFolderModelId();
+        if (folderId is null
+            || !await DialogService.ConfirmDialogAsync(Strings.DeleteFolderConfirmTitle, Strings.DeleteFolderConfirmMessage, null, true))
+        {
+            return;
+        }
+
+        // The selection moves to the parent once the folder is gone (a top folder's selection clears).
+        var parent = TaggingTemplatesFolders.SelectedFolder!.Parent;
+        if (await _folderService.DeleteTaggingTemplateFolder(folderId) && parent.HasValue)
+        {
+            TaggingTemplatesFolders.SelectedFolder = parent.Value;
+        }
+    }
 
     /// <summary>
     /// The tool bar's placement buttons open the selected template in a tagging pane of that area
@@ -180,4 +250,13 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     protected override void OnSelectedItemsChanged()
     {
     }
+
+    // The grid's rows drag behaviour starts its drags here, as the edits lists do: the picked rows go to the folders pane's drop handler.
+    public ItemsSelectionData<TaggingTemplateRowViewModel> GetDragData(DragData? data = null) => new(SelectedItems.ToArray(), GetDescriptor());
+
+    public bool CanInitiateDragging(InitiateDraggingData data) => SelectedItems.Any();
+
+    bool IDragDropTarget<ItemsSelectionData<TaggingTemplateRowViewModel>>.CanAcceptDrop(ItemsSelectionData<TaggingTemplateRowViewModel> draggedData, DropData? dropData) => false;
+
+    Task IDragDropTarget<ItemsSelectionData<TaggingTemplateRowViewModel>>.AcceptDrop(DropData dropData, ItemsSelectionData<TaggingTemplateRowViewModel> data) => Task.CompletedTask;
 }
