@@ -56,13 +56,8 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
             AddNewFolderCommand = AddNewFolderCommand,
             DeleteFolderCommand = DeleteFolderCommand,
         };
-        // Picking a folder (or filing templates into one) narrows the grid to that folder's templates;
-        // the folders pane's trash button follows the picked folder.
-        TaggingTemplatesFolders.RefreshEditsRequested.Subscribe(_ =>
-        {
-            ItemsProxy.Filter.AddOrUpdate(ItemsProxy, GetFilter());
-            this.InvalidateCommand(DeleteFolderCommand);
-        }).DisposeWith(Disposables);
+        // The folders pane's trash button follows the picked folder.
+        TaggingTemplatesFolders.RefreshEditsRequested.Subscribe(_ => this.InvalidateCommand(DeleteFolderCommand)).DisposeWith(Disposables);
         Header.Title = "Tagging Templates";
         taggingTemplateRepository.Connect()
             .RemoveKey()
@@ -119,14 +114,9 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
     public ICommand FilterCommand { get; }
 
     protected override Func<TaggingTemplateRowViewModel, bool> GetFilter() =>
-        row => IsTemplateInSelectedFolder(row) && (string.IsNullOrEmpty(FilterText) || (row.Title ?? string.Empty).AnyWordStartsWith(FilterText));
+        row => string.IsNullOrEmpty(FilterText) || (row.Title ?? string.Empty).AnyWordStartsWith(FilterText);
 
     private readonly TaggingTemplatesFolderService _folderService;
-
-    /// <summary>No folder or the search folder lists every template; the root folder lists the templates no folder holds.</summary>
-    private bool IsTemplateInSelectedFolder(TaggingTemplateRowViewModel row) =>
-        TaggingTemplatesFolders?.SelectedFolder is not { IsSearch: false } folder
-        || (folder.IsRoot ? _folderService.IsTemplateInRootFolder(row.DocumentRef) : _folderService.IsTemplateInFolder(row.DocumentRef, folder.Id));
 
     /// <summary>The folders pane's add and delete buttons.</summary>
     public IDelegateCommand AddNewFolderCommand { get; }

@@ -17,12 +17,12 @@ using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
 namespace Pelberia.Tests.EditorApp;
 
-// The Tagging Templates folders pane: a picked folder narrows the grid, + names a folder under it, a rename is stored,
+// The Tagging Templates folders pane: + names a folder under the picked one, a rename is stored,
 // and a template row dropped on a folder is filed into it (all of it stood unjoined).
 public class TaggingTemplatesFoldersTests
 {
     [AvaloniaFact]
-    public void Template_folders_narrow_the_grid_and_take_new_folders_renames_and_dropped_rows()
+    public void Template_folders_take_new_folders_renames_and_dropped_rows()
     {
         // The stored layout is put back as it was: the test opens and widens the folders pane.
         var storage = Pelberia.Editor.Infrastructure.Utilities.StorageSettings.Instance;
@@ -53,7 +53,6 @@ public class TaggingTemplatesFoldersTests
         panel.LayoutOptions.IsTaggingTemplatesFoldersExpanded = true;
         panel.LayoutOptions.TaggingTemplatesFoldersPaneWidth = new(300, false);
         folders.SelectedFolder = RunUntil(() => folders.GetFolder("folder2"));
-        Assert.Contains(row, panel.ItemsProxy);
 
         folders.AddNewFolderCommand!.Execute(null);
         var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<EnterFolderNameDialogViewModel>().FirstOrDefault())!;
@@ -62,8 +61,6 @@ public class TaggingTemplatesFoldersTests
         var added = RunUntil(() => folders.GetFolder("folder2")!.Folders.FirstOrDefault(f => f.Name == "Drills"))!;
         added.Name = "Set plays";
         Assert.NotNull(RunUntil(() => ((Pelberia.Data.EditorFolderState)added.Model.FolderState).Data.Title == "Set plays" ? added : null));
-        folders.SelectedFolder = added;
-        Assert.NotNull(RunUntil(() => panel.ItemsProxy.Any() ? null : "narrowed to the empty folder"));
 
         var item = RunUntil(() => editor.Window.GetVisualDescendants().OfType<TreeViewItem>().FirstOrDefault(i => i.DataContext == added && i.Bounds.Width > 0))!;
         AvaloniaHeadlessPlatform.ForceRenderTimerTick(3);
@@ -72,7 +69,7 @@ public class TaggingTemplatesFoldersTests
         foreach (var type in new[] { RawDragEventType.DragEnter, RawDragEventType.DragOver, RawDragEventType.Drop })
             editor.Window.DragDrop(point, type, data, DragDropEffects.Copy | DragDropEffects.Move);
 
-        Assert.NotNull(RunUntil(() => panel.ItemsProxy.FirstOrDefault(r => r.Title == "Half court offense")));
+        Assert.NotNull(RunUntil(() => ((Pelberia.Data.EditorFolderState)added.Model.FolderState).Data.Content?.Any(c => c.Id == "template1") == true ? added : null));
         Assert.Empty(editor.Errors);
     }
 }
