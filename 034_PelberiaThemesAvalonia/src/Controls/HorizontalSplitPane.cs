@@ -11,7 +11,7 @@ namespace Pelberia.Themes.Avalonia.Controls;
 
 /// <summary>
 /// A <see cref="SplitPane"/> laid out left to right: the former content, a splitter, then the
-/// latter content. Each column takes its content's length (or its collapsed length while the
+/// latter content. Each column takes its content's length and minimum width (or its collapsed length while the
 /// content is empty); a drag writes the new widths back before the pane reports them.
 /// </summary>
 public class HorizontalSplitPane : SplitPane
@@ -63,6 +63,7 @@ public class HorizontalSplitPane : SplitPane
             return;
 
         Grid.SetColumn(content, index);
+        column.MinWidth = content.MinWidth;
         content.GetObservable(SplitPaneContent.InternalLengthProperty)
             .CombineLatest(content.GetObservable(SplitPaneContent.IsEmptyProperty))
             .Subscribe(x => column.Width = x.Second && content.CollapsedLength != default

@@ -41,6 +41,15 @@ namespace Pelberia.Editor.Avalonia.Views
                         paneRows[0].Height = heights.Item1.ToAvGridLength();
                         paneRows[2].Height = heights.Item2.ToAvGridLength();
                     });
+                // A drag of the rows' splitter stores the rows' new heights in the layout options.
+                var layoutOptions = DependencyResolver.Get<LayoutOptionsViewModel>();
+                global::Avalonia.Controls.ControlExtensions.FindControl<GridSplitter>(this, "RowSplitter").DragCompleted += (_, _) =>
+                {
+                    var bottomPaneHeight = paneRows[2].Height.ToCommonGridLength();
+                    layoutOptions.TopPaneHeight = paneRows[0].Height.ToCommonGridLength();
+                    layoutOptions.BottomPaneHeight = bottomPaneHeight;
+                    layoutOptions.SaveToSettings();
+                };
                 // The layout options' widths split the top row between the player and the top right
                 // area, which takes no width while its group is hidden.
                 var topColumns = global::Avalonia.Controls.ControlExtensions.FindControl<Grid>(this, "TopColumns").ColumnDefinitions.ToArray();
