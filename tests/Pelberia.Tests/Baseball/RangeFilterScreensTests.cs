@@ -6,12 +6,14 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Controls;
 using Pelberia.Tests.BaseballApp;
 using ReactiveUI;
+using Splat;
 
 namespace Pelberia.Tests.Baseball;
 
@@ -37,6 +39,28 @@ public class RangeFilterScreensTests
         Assert.Equal(new[] { true, false, true }, events.Select(filter.CatcherPopTimeFilter.IsFiltered).ToArray());
     }
 
+    // The pitch-type Velocity and Extension screens list each pitch type's ranges with min and max boxes; a range typed
+    // in the All row's boxes narrows the filter.
+    [AvaloniaFact]
+    public void The_pitch_type_velocity_and_extension_boxes_narrow_their_filters()
+    {
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        var events = new[] { (80.0, 5.5), (88.0, 6.2), (95.0, 6.9) }.Select(v => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("PitchType", PitchType.FastballFourSeam), ("Speed", v.Item1), ("ExtensionFeet", v.Item2))).ToArray();
+        filter.PitchTypeVelocityFilter.CreateFacets(events, false);
+        filter.PitchTypeExtensionFeetFilter.CreateFacets(events, false);
+        filter.PitchTypeVelocityFilter.BeginEdit();
+        filter.PitchTypeExtensionFeetFilter.BeginEdit();
+        var states = new MessageBusDataFilterStateProvider(new MessageBus());
+
+        TypeRange(new PitchTypeVelocityFilterView { DataContext = new PitchTypeVelocityDataFilterViewModel(states, new MessageBusLocalizationStateProvider(new MessageBus()), new UsaLocalizationService()) { Model = filter } }, "85", "90");
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.PitchTypeVelocityFilter.IsFiltered).ToArray());
+
+        TypeRange(new PitchTypeExtensionFeetFilterView { DataContext = new PitchTypeExtensionFeetDataFilterViewModel(states) { Model = filter } }, "6", "6.5");
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.PitchTypeExtensionFeetFilter.IsFiltered).ToArray());
+    }
+
     static void TypeRange(Control view, string min, string max)
     {
         var window = new Window();
@@ -45,7 +69,7 @@ public class RangeFilterScreensTests
         window.Show();
         Dispatcher.UIThread.RunJobs();
         var boxes = view.GetVisualDescendants().OfType<TextBoxRegex>().ToArray();
-        Assert.Equal(2, boxes.Length);
+        Assert.Equal(view is PitchTypeVelocityFilterView or PitchTypeExtensionFeetFilterView ? 4 : 2, boxes.Length); // the pitch-type screens: the All and All (excluding unknown) rows
         foreach (var (box, text) in boxes.Zip(new[] { min, max }))
         {
             box.Text = text;
