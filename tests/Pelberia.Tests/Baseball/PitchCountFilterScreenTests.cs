@@ -55,7 +55,8 @@ public class PitchCountFilterScreenTests
     }
 
     // Cancel takes back a range added over the whole span, though such ranges never count as changed (they keep Apply off).
-    [Fact]
+    // On the UI thread: its commands post there, and a post from a test thread can make a stand-in UI dispatcher between two UI tests.
+    [AvaloniaFact]
     public void Cancel_takes_back_a_range_added_over_the_whole_pitch_count()
     {
         var filter = RangeDataFilterViewModelTests.NewFilter();
