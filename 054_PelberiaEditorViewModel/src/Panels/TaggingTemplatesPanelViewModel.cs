@@ -33,12 +33,11 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
         : base(placement, appBroker, infrastructureBroker)
     {
         LayoutOptions = layoutOptions;
-        var folderService = new TaggingTemplatesFolderService(dataBroker.DataProvider, dataBroker.DataAggregator);
-        _folderService = folderService;
+        _folderService = new TaggingTemplatesFolderService(dataBroker.DataProvider, dataBroker.DataAggregator);
         AddNewFolderCommand = new AsyncCommand(DoAddNewFolder);
         DeleteFolderCommand = new AsyncCommand(DoDeleteFolder, () => TaggingTemplatesFolders?.SelectedFolder?.CanDelete ?? false);
         // As in the edits panels: a folder's own add button adds under it, and a rename in the tree is saved.
-        TaggingTemplatesFolders = new TaggingTemplatesFoldersViewModel("Tagging Templates Folders", folderService,
+        TaggingTemplatesFolders = new TaggingTemplatesFoldersViewModel("Tagging Templates Folders", _folderService,
             new FolderViewModelFactory(null, null, folderViewModel =>
             {
                 folderViewModel.SelectAndExecuteAddNewFolderCommand = ReactiveCommand.Create(() =>
@@ -48,7 +47,7 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
                 });
                 folderViewModel.WhenAnyValue(x => x.Name).Skip(1).SubscribeAsync(async folderName =>
                 {
-                    await folderService.RenameFolder(folderViewModel.Id, folderName);
+                    await _folderService.RenameFolder(folderViewModel.Id, folderName);
                     TaggingTemplatesFolders.SelectedFolder = TaggingTemplatesFolders.GetFolder(folderViewModel.Id);
                 }).DisposeWith(Disposables);
             }), [], new TaggingTemplateRowViewModelDropHandler<TaggingTemplateRowViewModel>())
@@ -68,7 +67,7 @@ public class TaggingTemplatesPanelViewModel : PanelBaseViewModel<TaggingTemplate
             {
                 IsLoading = true;
                 await tagging.LoadTemplatesAsync();
-                await folderService.LoadTaggingTemplatesFolders();
+                await _folderService.LoadTaggingTemplatesFolders();
                 IsLoading = false;
             }, ThreadOption.UIThread, filter: args => args.EditType is null)
             .DisposeWith(Disposables);

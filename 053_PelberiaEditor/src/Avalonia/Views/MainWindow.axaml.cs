@@ -35,14 +35,14 @@ namespace Pelberia.Editor.Avalonia.Views
                 var contentScaleHost = global::Avalonia.Controls.ControlExtensions.FindControl<LayoutTransformControl>(this, "ContentScaleHost");
                 base.ContentScale.WhenAnyValue(x => x.Scale).Subscribe(scale => contentScaleHost.LayoutTransform = new ScaleTransform(scale, scale));
                 var paneRows = global::Avalonia.Controls.ControlExtensions.FindControl<Grid>(this, "PaneRows").RowDefinitions.ToArray();
-                DependencyResolver.Get<LayoutOptionsViewModel>().WhenAnyValue(x => x.TopPaneHeight, x => x.BottomPaneHeight)
+                var layoutOptions = DependencyResolver.Get<LayoutOptionsViewModel>();
+                layoutOptions.WhenAnyValue(x => x.TopPaneHeight, x => x.BottomPaneHeight)
                     .Subscribe(heights =>
                     {
                         paneRows[0].Height = heights.Item1.ToAvGridLength();
                         paneRows[2].Height = heights.Item2.ToAvGridLength();
                     });
                 // A drag of the rows' splitter stores the rows' new heights in the layout options.
-                var layoutOptions = DependencyResolver.Get<LayoutOptionsViewModel>();
                 global::Avalonia.Controls.ControlExtensions.FindControl<GridSplitter>(this, "RowSplitter").DragCompleted += (_, _) =>
                 {
                     var bottomPaneHeight = paneRows[2].Height.ToCommonGridLength();
@@ -53,7 +53,7 @@ namespace Pelberia.Editor.Avalonia.Views
                 // The layout options' widths split the top row between the player and the top right
                 // area, which takes no width while its group is hidden.
                 var topColumns = global::Avalonia.Controls.ControlExtensions.FindControl<Grid>(this, "TopColumns").ColumnDefinitions.ToArray();
-                DependencyResolver.Get<LayoutOptionsViewModel>().WhenAnyValue(x => x.TopLeftPaneWidth, x => x.TopRightPaneWidth)
+                layoutOptions.WhenAnyValue(x => x.TopLeftPaneWidth, x => x.TopRightPaneWidth)
                     .CombineLatest(viewModel.WhenAnyValue(x => x.TopRightPanelGroup.IsVisible))
                     .Subscribe(widths =>
                     {
