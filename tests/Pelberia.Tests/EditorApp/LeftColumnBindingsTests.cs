@@ -124,6 +124,8 @@ public class LeftColumnBindingsTests
     public void The_left_columns_panels_share_the_folders_pane_width()
     {
         using var editor = new SignedInEditor();
+        // Signed in first: the editor's end while the sign-in dialog still closes races its busy state.
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
         var width = viewModel.CustomEditsPanel.LayoutOptions.EditFoldersPaneWidth;
         viewModel.CustomEditsPanel.LayoutOptions.EditFoldersPaneWidth = width with { Value = width.Value + 84 };
