@@ -25,7 +25,7 @@ public sealed partial class DataFilterView : NavigationViewBase<DataFilterViewMo
     /// <summary>
     /// Width of the panel's column while a filter editor is open beside the menu.
     /// </summary>
-    private const double EditorColumnWidth = 560;
+    private const double EditorColumnWidth = 760;
 
     private IDisposable _ownerFilter;
     private IDisposable _shown;

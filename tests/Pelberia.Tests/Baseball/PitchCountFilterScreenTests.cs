@@ -1,7 +1,10 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Pelberia.Baseball.App.DataFilters;
@@ -51,6 +54,41 @@ public class PitchCountFilterScreenTests
         var error = view.GetVisualDescendants().OfType<TextBlockFormatted>().Single(t => t.Classes.Contains("rangeValidationErrorText"));
         Assert.True(error.IsVisible);
         Assert.Equal(string.Format(Res.Master.RangeValidationError, Res.DataFilter.PitchCount), error.Text);
+        window.Close();
+    }
+
+    // Under the app's theme the Pitch count screen's range slider draws its track and thumbs; dragging the max thumb
+    // halfway back narrows the range, and the max box shows it.
+    [AvaloniaFact]
+    public void Dragging_the_pitch_count_slider_narrows_the_range_and_its_box()
+    {
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        var events = new[] { 10, 50, 120 }.Select(n => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("TotalPitcherPitchesAfter", n))).ToArray();
+        filter.PitchCountFilter.CreateFacets(events, false);
+        filter.PitchCountFilter.BeginEdit();
+        var view = new PitchCountFilterView { DataContext = new PitchCountDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus())) { Model = filter } };
+        var window = new Window { Width = 800, Height = 600 };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Styles.Add(new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") });
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var track = view.GetVisualDescendants().OfType<DoubleTrack>().Single();
+        var thumb = track.MaxThumb!;
+        Assert.True(thumb.Bounds.Width > 0 && track.Bounds.Width > 100);
+        var from = thumb.TranslatePoint(new Point(thumb.Bounds.Width / 2, thumb.Bounds.Height / 2), window)!.Value;
+        var to = from - new Vector((track.Bounds.Width - thumb.Bounds.Width) / 2, 0);
+        window.MouseDown(from, MouseButton.Left);
+        window.MouseMove(to, RawInputModifiers.LeftMouseButton);
+        window.MouseUp(to, MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+
+        var range = (RangeFilterFacet<int>)filter.PitchCountFilter.AllFacets.Single();
+        Assert.InRange(range.Maximum, 60, 70);
+        Assert.Equal(range.Maximum.ToString(), view.GetVisualDescendants().OfType<TextBoxRegex>().ToArray()[1].Text);
+        Assert.Equal(new[] { false, false, true }, events.Select(filter.PitchCountFilter.IsFiltered).ToArray());
         window.Close();
     }
 
