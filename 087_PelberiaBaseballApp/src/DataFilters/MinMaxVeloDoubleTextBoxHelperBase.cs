@@ -11,6 +11,10 @@ namespace Pelberia.Baseball.App.DataFilters
 			return Math.Round(value);
 		}
 
+		// Bounds are kept in mph and shown (floored or ceiled) and typed in the settings' speed unit.
+		protected override string FormatDisplay(double value, Pelberia.Baseball.Model.IChildRange<double> facet)
+			=> ConvertValue(Converters.Localization.GetVelocityInCurrentUnit(value, true, 2));
+
 		protected override string ConvertValue(double value)
 		{
 			// Speed text goes through the same converter as the velocity filter view, using the
@@ -20,7 +24,7 @@ namespace Pelberia.Baseball.App.DataFilters
 
 		protected override double ConvertValueBack(string text)
 		{
-			return (double)PitchTypeVelocityFilterView.VelocityTextConverter.ConvertBack(text, typeof(double), null, CultureInfo.CurrentCulture);
+			return Converters.Localization.LocalizeVelocityReverse((double)PitchTypeVelocityFilterView.VelocityTextConverter.ConvertBack(text, typeof(double), null, CultureInfo.CurrentCulture));
 		}
 	}
 }

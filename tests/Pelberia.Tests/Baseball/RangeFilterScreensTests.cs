@@ -8,6 +8,7 @@ using Pelberia.Baseball.App.DataFilters;
 using Pelberia.Baseball.Core.Services;
 using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
 using Pelberia.Baseball.Model.MultiGame;
 using Pelberia.Controls;
@@ -61,6 +62,55 @@ public class RangeFilterScreensTests
         Assert.Equal(new[] { true, false, true }, events.Select(filter.PitchTypeExtensionFeetFilter.IsFiltered).ToArray());
     }
 
+    // The Release side screen (its markup is PitcherFilterView.axaml) lists each pitch type's ranges with min and max boxes.
+    [AvaloniaFact]
+    public void The_pitch_type_release_side_boxes_narrow_their_filter()
+    {
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        var events = new[] { -30.0, -20.0, -10.0 }.Select(v => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("PitchType", PitchType.FastballFourSeam), ("ReleasePositionInchesHorizontal", v))).ToArray();
+        filter.PitchTypeReleaseSideFilter.CreateFacets(events, false);
+        filter.PitchTypeReleaseSideFilter.BeginEdit();
+
+        TypeRange(new PitchTypeReleaseSideFilterView { DataContext = new PitchTypeReleaseSideDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus())) { Model = filter } }, "-25", "-15");
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.PitchTypeReleaseSideFilter.IsFiltered).ToArray());
+    }
+
+    // With the settings' speed unit at KPH the Velocity screen shows its bounds in km/h and takes typed km/h.
+    [AvaloniaFact]
+    public void The_pitch_type_velocity_boxes_show_and_take_the_settings_unit()
+    {
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        var localization = (ILocalizationService)typeof(Pelberia.Baseball.App.Converters).GetProperty("Localization", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!;
+        localization.MeasureVelocity = MeasureVelocity.KPH;
+        try
+        {
+            var filter = RangeDataFilterViewModelTests.NewFilter();
+            var events = new[] { 80.0, 88.0, 95.0 }.Select(v => FakeOf.Create<IMultiGameAtBatEvent>(
+                ("AtBatEventType", AtBatEventType.Pitch), ("PitchType", PitchType.FastballFourSeam), ("Speed", v))).ToArray();
+            filter.PitchTypeVelocityFilter.CreateFacets(events, false);
+            filter.PitchTypeVelocityFilter.BeginEdit();
+            var view = new PitchTypeVelocityFilterView { DataContext = new PitchTypeVelocityDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus()), new MessageBusLocalizationStateProvider(new MessageBus()), localization) { Model = filter } };
+
+            var window = new Window();
+            window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+            window.Content = view;
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            Assert.Equal(new[] { "129", "153" }, view.GetVisualDescendants().OfType<TextBoxRegex>().Take(2).Select(b => b.Text).ToArray());
+            window.Content = null;
+            window.Close();
+
+            TypeRange(view, "135", "145");
+            Assert.Equal(new[] { true, false, true }, events.Select(filter.PitchTypeVelocityFilter.IsFiltered).ToArray());
+        }
+        finally
+        {
+            localization.MeasureVelocity = MeasureVelocity.MPH;
+        }
+    }
+
     static void TypeRange(Control view, string min, string max)
     {
         var window = new Window();
@@ -69,7 +119,7 @@ public class RangeFilterScreensTests
         window.Show();
         Dispatcher.UIThread.RunJobs();
         var boxes = view.GetVisualDescendants().OfType<TextBoxRegex>().ToArray();
-        Assert.Equal(view is PitchTypeVelocityFilterView or PitchTypeExtensionFeetFilterView ? 4 : 2, boxes.Length); // the pitch-type screens: the All and All (excluding unknown) rows
+        Assert.Equal(view is PitchTypeVelocityFilterView or PitchTypeExtensionFeetFilterView or PitchTypeReleaseSideFilterView ? 4 : 2, boxes.Length); // the pitch-type screens: the All and All (excluding unknown) rows
         foreach (var (box, text) in boxes.Zip(new[] { min, max }))
         {
             box.Text = text;

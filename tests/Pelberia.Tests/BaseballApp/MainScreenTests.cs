@@ -844,6 +844,23 @@ public class MainScreenTests(BaseballProgram program)
         }
     });
 
+    // A play's video view shows its Edit in Editor buttons (an angle's header's and the controls bar's) with the Editor's name
+    // in the player bar's text colour (their classes had no style, so they drew blank on the dark bar).
+    [AvaloniaFact]
+    public Task The_video_views_edit_in_editor_buttons_show_the_editor() => program.Run(async desktop =>
+    {
+        var header = new Pelberia.Baseball.VideoPlayer.Avalonia.HeaderView();
+        var controls = new Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls();
+        var window = new Window { Content = new StackPanel { Children = { header, controls } }, Width = 1200, Height = 800 };
+        window.Show();
+        await Task.Yield();
+
+        Button[] buttons = [header.FindControl<Button>("SendToEditor")!, controls.FindControl<Button>("sendToNetEditor")!];
+        Assert.All(buttons, b => Assert.Equal((Pelberia.Baseball.Resources.Core.Master.Editor, Avalonia.Media.Colors.White),
+            (b.Content, ((Avalonia.Media.ISolidColorBrush)b.Foreground!).Color)));
+        window.Close();
+    });
+
     sealed class BindingErrors : Avalonia.Logging.ILogSink
     {
         public readonly System.Collections.Concurrent.ConcurrentQueue<string> Messages = new();
