@@ -119,6 +119,20 @@ public class LeftColumnBindingsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The folders pane's side bar template (Expander.SideBarExpanderStyle) leaves the folder tree the pane's width at its default width.
+    [AvaloniaFact]
+    public void The_folder_tree_is_laid_out_across_the_folders_pane_at_its_default_width()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var folders = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.FoldersPanel>().Single(f => f.IsEffectivelyVisible);
+        var tree = folders.GetVisualDescendants().OfType<TreeView>().Single();
+        Assert.True(tree.IsEffectivelyVisible);
+        Assert.InRange(tree.Bounds.Width, folders.Bounds.Width / 2, folders.Bounds.Width);
+        Assert.Empty(editor.Errors);
+    }
+
     // The left column's panels read one layout: a folders pane widened in Custom Edits is as wide in Timelines.
     [AvaloniaFact]
     public void The_left_columns_panels_share_the_folders_pane_width()
