@@ -119,6 +119,8 @@ internal static class BaseballServices
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeVisualizationViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameReportTabViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameSaveReportDialogViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeReportTabViewModel>();
+        container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeSaveReportDialogViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiGameFilterSummaryViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.MultiGame.MultiPracticeFilterSummaryViewModel>();
         container.Register<Pelberia.Baseball.Core.ViewModels.Persistence.ShareReportViewModel>();

@@ -48,6 +48,10 @@ public class MultiGameViewLayoutTests
         Locator.CurrentMutable.RegisterConstant<INavigationStateProvider>(new MessageBusNavigationStateProvider(Bus));
         Locator.CurrentMutable.Register(() => new MultiGameSaveReportDialogViewModel(new MessageBusMultiGameStateProvider(Bus), None<Pelberia.Baseball.App.IApplicationStateProvider>()),
             typeof(MultiGameSaveReportDialogViewModel));
+        Locator.CurrentMutable.Register(() => new MultiPracticeSaveReportDialogViewModel(new MessageBusMultiPracticeStateProvider(Bus), None<Pelberia.Baseball.App.IApplicationStateProvider>()),
+            typeof(MultiPracticeSaveReportDialogViewModel));
+        Locator.CurrentMutable.Register(() => new MultiPracticeReportTabViewModel(None<Pelberia.Baseball.App.IApplicationStateProvider>(), new MessageBusMultiPracticeStateProvider(Bus),
+            new MessageBusMultiPracticeDataFilterStateProvider(Bus), None<IDataService>(), None<INotificationService>(), None<IConfigurationProvider>()), typeof(MultiPracticeReportTabViewModel));
         Locator.CurrentMutable.Register(() => new MultiPracticeFilterSummaryViewModel(new MessageBusMultiPracticeStateProvider(Bus), None<Pelberia.Baseball.App.IApplicationStateProvider>()),
             typeof(MultiPracticeFilterSummaryViewModel));
     }
@@ -103,9 +107,8 @@ public class MultiGameViewLayoutTests
     }
 
     // The chart list beside the data filter panel.
-    // (The multi-game screen lays it over its save dialog.)
-    static ItemsControl ChartList(Control view) => (Panel)((UserControl)view).Content! is var root && root.Children.OfType<ItemsControl>().SingleOrDefault() is { } list
-        ? list : ((Panel)root.Children[0]).Children.OfType<ItemsControl>().Single();
+    // (The screens lay it under their report tabs, over their save dialog.)
+    static ItemsControl ChartList(Control view) => ((Panel)((UserControl)view).Content!).Children.OfType<Panel>().SelectMany(p => p.Children).OfType<ItemsControl>().Single();
 
     // The screen lists the charts of the selected report, and a chart added to it joins the list.
     [AvaloniaFact]
@@ -135,6 +138,21 @@ public class MultiGameViewLayoutTests
         vm.SelectedReport = ReportOfTwoCharts(DataFilterMode.MultiPractice);
 
         Assert.Equal(2, ChartList(Shown(new MultiPracticeView { ViewModel = vm })).ItemCount);
+    }
+
+    // The multi-practice screen shows its reports as tabs above the charts.
+    [AvaloniaFact]
+    public void The_multi_practice_screen_shows_its_report_tabs()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var vm = new MultiPracticeViewModel(None<IDataService>(), new MessageBusMultiPracticeDataFilterStateProvider(Bus), new MessageBusNavigationStateProvider(Bus),
+            new MessageBusMultiPracticeStateProvider(Bus), new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(), None<IScoutingContextBuilder>());
+        vm.Reports.Add(ReportOfTwoCharts(DataFilterMode.MultiPractice));
+
+        var view = Shown(new MultiPracticeView { ViewModel = vm });
+        var tabs = view.GetVisualDescendants().OfType<MultiPracticeReportTabsControl>().Single().GetVisualDescendants().OfType<ListBox>().Single();
+        Assert.Equal(vm.Reports, tabs.ItemsSource);
     }
 
     // The screen's data filter panel takes the filter panel of the screen's mode, which edits the screen's data filter
