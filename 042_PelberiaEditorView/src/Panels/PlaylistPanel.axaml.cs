@@ -14,6 +14,7 @@ using Avalonia.Xaml.Interactivity;
 using ReactiveUI;
 using Splat;
 using Pelberia.Client.Controls.Avalonia.DragDrop;
+using Pelberia.Client.Controls.ShotChart;
 using Pelberia.Client.Helper;
 using Pelberia.Editor.Infrastructure;
 using Pelberia.Editor.Infrastructure.Events;
@@ -331,6 +332,10 @@ public partial class PlaylistPanel : PanelBase<PlaylistPanelViewModel, CustomerC
         ShotChartPresenter.Bind(DataContextProperty, new Binding("ShotChart"));
         ShotChartPresenter.Name = "ShotChartPresenter";
         nameScope.Register("ShotChartPresenter", ShotChartPresenter);
+        // As in the Sequencer, a ShotChartView draws the chart, fed the view model's shot chart.
+        var shotChartView = new ShotChartView { ShowLegend = true, ShowDeleteIcon = false, ShowZonesIcon = false, ShowRotateIcon = false, ShowCourtTypeLabel = false };
+        ShotChartPresenter.SetView(shotChartView);
+        DataContextChanged += (_, _) => { if (ViewModel is { } vm) shotChartView.ViewModel = vm.ShotChart; };
 
         // Clips are dragged off the chart through the presenter's drag interaction.
         var shotChartDragDropBehavior = new ShotChartPresenterClipsDragDropBehavior();

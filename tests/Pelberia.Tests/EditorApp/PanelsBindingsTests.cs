@@ -11,7 +11,7 @@ using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 namespace Pelberia.Tests.EditorApp;
 
 // What the left column's panels and an open edit's playlist bind: the delete buttons' tips, the
-// tagging templates' preview of the picked template, the playlist's shot chart side bar.
+// tagging templates' preview of the picked template, the playlist's shot chart side bar and its chart.
 public class PanelsBindingsTests
 {
     private static ImageButton TrashButton(SignedInEditor editor) => RunUntil(() => editor.Window.GetVisualDescendants().OfType<ImageButton>()
@@ -84,6 +84,10 @@ public class PanelsBindingsTests
         Assert.True(expander.IsExpanded);
         Assert.Equal(playlist.ShotChart.IsSupportedSport, expander.IsEnabled);
         Assert.Equal(playlist.ShotChart.IsAttention, expander.Classes.Contains("Attention"));
+        // The side bar's presenter draws the playlist's shot chart through a ShotChartView, as the Sequencer's does.
+        var presenter = expander.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.ShotChartPresenter>().Single();
+        var chart = typeof(Pelberia.Client.Controls.Avalonia.BitmapViewPresenter).GetProperty("View", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(presenter);
+        Assert.Same(playlist.ShotChart, Assert.IsType<Pelberia.Client.Controls.ShotChart.ShotChartView>(chart).ViewModel);
         Assert.Empty(editor.Errors);
     }
 }
