@@ -71,6 +71,38 @@ public class EditReportsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A basketball edit whose clip holds box score tags and its team's tag (as the servers' Practice reel): its box score
+    // is the team's table (the Team and Total rows), not a page with the title alone.
+    [AvaloniaFact]
+    public void Print_box_score_of_an_open_edit_reports_its_teams_table()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        editor.Server.Keep(new global::LanvaLix.Editor.CustomerEdit { Id = "edit1", Title = "Practice reel", EditType = global::LanvaLix.Editor.EditType.Custom,
+            Created = DateTime.UtcNow, Updated = DateTime.UtcNow, Sport = basketball, Segments = [], Bookmarks = [] });
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "clip1", Title = "Corner three", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" } },
+            Tags = [new global::LanvaLix.Tagging.EventTag { Text = "Harbor City", TagHierarchyId = "5e456a2b663c6b5fc446a625", NodeId = "5e456a24cdfb44a81c4b2c60" },
+                new global::LanvaLix.Tagging.EventTag { Text = "3 Pts Attempt", TagHierarchyId = "5e456a29663c6b5fc446a61f", NodeId = "5e456a24cdfb44a81c4b2c40" },
+                new global::LanvaLix.Tagging.EventTag { Text = "3 Pts Made", TagHierarchyId = "5e456a29663c6b5fc446a61f", NodeId = "5e456a24cdfb44a81c4b2c42" }]
+        }], 1) });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        var pane = OpenPracticeReel(editor);
+        RunUntil(() => pane.PrintBoxScoreCommand.CanExecute(null) ? pane : null);
+
+        pane.PrintBoxScoreCommand.Execute(null);
+
+        var preview = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ReportPreviewDialogViewModel>().FirstOrDefault())!;
+        var table = Assert.Single(Assert.IsType<Pelberia.Client.Reporting.Generating.BoxScoreComposer>(preview.Preview.ReportComposer).EditStats.Single().Item2);
+        Assert.Equal(["Team", "Total"], Enumerable.Range(1, table.Cells.GetLength(1) - 1).Select(r => table.Cells[0, r].Content));
+        Assert.Equal("3", table.Cells[1, 2].Content);
+        Assert.Empty(editor.Errors);
+    }
+
     // The preview's OK (its window's button row) accepts the report, which then goes on to the PDF's save dialog.
     [AvaloniaFact]
     public void The_report_previews_ok_button_accepts_the_report()

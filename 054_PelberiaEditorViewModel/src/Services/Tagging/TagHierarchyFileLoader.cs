@@ -66,6 +66,7 @@ public static partial class TagHierarchyFileLoader
                     Convert.ToBoolean(x.Attribute("IsEditable")?.Value ?? "False"))
                 {
                     PluralName = x.Attribute("PluralName")?.Value!,
+                    SingleSelectGroup = x.Attribute("SingleSelectGroup")?.Value!,
                     IsVisible = Convert.ToBoolean(x.Attribute("IsVisible")?.Value ?? "True"),
                     ShowHeader = Convert.ToBoolean(x.Attribute("ShowHeader")?.Value ?? "True"),
                     Tags = GetSubTags(id, x, null!)
