@@ -105,7 +105,8 @@ public sealed class BaseballProgram : IDisposable
         var locator = Splat.Locator.GetLocator();
         var container = AppContainer.Current.Container;
         var scheduler = RxApp.MainThreadScheduler;
-        var styles = new Avalonia.Styling.IStyle[] { new FluentTheme(), new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") } };
+        var styles = new Avalonia.Styling.IStyle[] { new FluentTheme(), new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/047_Pelberia/src/Pelberia/Controls/DefaultStyles.xaml") },
+            new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") } };
         var lifetime = typeof(Application).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Single(f => f.FieldType == typeof(IApplicationLifetime));
         var bus = MessageBus.Current;
         AppContainer.Current.Container = Container;
@@ -858,6 +859,21 @@ public class MainScreenTests(BaseballProgram program)
         Button[] buttons = [header.FindControl<Button>("SendToEditor")!, controls.FindControl<Button>("sendToNetEditor")!];
         Assert.All(buttons, b => Assert.Equal((Pelberia.Baseball.Resources.Core.Master.Editor, Avalonia.Media.Colors.White),
             (b.Content, ((Avalonia.Media.ISolidColorBrush)b.Foreground!).Color)));
+        window.Close();
+    });
+
+    // The players' controls draw their position slider: the app's styles take in 047's shared controls'
+    // styles, which give the playback slider its template (without them it drew nothing).
+    [AvaloniaFact]
+    public Task The_video_controls_slider_gets_its_template() => program.Run(async desktop =>
+    {
+        var controls = new Pelberia.Baseball.VideoPlayer.Avalonia.FullScreenVideoControls();
+        var window = new Window { Content = controls, Width = 1200, Height = 200 };
+        window.Show();
+        await Task.Yield();
+
+        var slider = controls.FindControl<Pelberia.Controls.PlaybackTripleSlider>("syncVideoPositionSlider")!;
+        Assert.Contains(slider.GetVisualDescendants(), c => c is Pelberia.Controls.TripleTrack { Name: "PART_Track" });
         window.Close();
     });
 
