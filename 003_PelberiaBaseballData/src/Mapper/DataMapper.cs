@@ -182,8 +182,10 @@ namespace Pelberia.Baseball.Data.Mapper
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.PitcherInfo, DataContracts.Source.PitcherInfo>().ReverseMap();
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.CatcherInfo, DataContracts.Source.CatcherInfo>().ReverseMap();
             // These three contract members have no counterpart on the API Pitch, so they are
-            // ignored rather than filled. They stay at their defaults after mapping.
+            // ignored rather than filled. They stay at their defaults after mapping; a practice
+            // pitch held as a Pitch goes through its own map (below), which fills them.
             configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.Pitch, DataContracts.Source.Pitch>()
+                .Include<LanvaLix.Baseball.Consolidated.Source.PracticePitch, DataContracts.Source.Pitch>()
                 .ForMember(dest => dest.PitchExecution, opt => opt.Ignore())
                 .ForMember(dest => dest.IntendedPitchZone, opt => opt.Ignore())
                 .ForMember(dest => dest.SwingResult, opt => opt.Ignore())
@@ -284,7 +286,12 @@ namespace Pelberia.Baseball.Data.Mapper
             // DataContracts.Source.Pitch is the destination of two maps, from Pitch and from
             // PracticePitch. The runtime type of the source picks which map is used. In reverse,
             // the caller's T picks the API type.
-            configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.PracticePitch, DataContracts.Source.Pitch>().ReverseMap();
+            // Named here, as the base map's ignores reach this map through its Include.
+            configuration.CreateMap<LanvaLix.Baseball.Consolidated.Source.PracticePitch, DataContracts.Source.Pitch>()
+                .ForMember(dest => dest.PitchExecution, opt => opt.MapFrom(src => src.PitchExecution))
+                .ForMember(dest => dest.IntendedPitchZone, opt => opt.MapFrom(src => src.IntendedPitchZone))
+                .ForMember(dest => dest.SwingResult, opt => opt.MapFrom(src => src.SwingResult))
+                .ReverseMap();
 
             configuration.CreateMap<ASharedGame, DataContracts.Baseball.SharedGame>().ReverseMap();
             configuration.CreateMap<ASharedPracticeSession, DataContracts.Baseball.Practice.SharedPracticeSession>().ReverseMap();

@@ -22,6 +22,25 @@ namespace Pelberia.Baseball.DataBuilders
             _dbSession = dbSession;
         }
 
+        /// <summary>
+        ///     A session pitch also reads back its swing result and, in batting practice, its own hit
+        ///     (trajectory and landing point), as the session's pitches are stored.
+        /// </summary>
+        protected override Pitch BuildPitch(AtBat ab, PracticeEventEntity dbPitch)
+        {
+            var pitch = base.BuildPitch(ab, dbPitch);
+            if (dbPitch.Pitch != null)
+                pitch.SwingResult = (PracticeSwingResult)dbPitch.Pitch.SwingResult;
+            if (_game.PracticeType == Model.Practice.PracticeSessionType.BattingPractice && dbPitch.Contact != null)
+            {
+                pitch.SessionHitTrajectory = (HitTrajectory)dbPitch.Contact.ContactType;
+                GetLandingLocations(_game.IsBaseball(), dbPitch.Contact, out var x, out var y);
+                pitch.SessionHitFallPositionX = x;
+                pitch.SessionHitFallPositionY = y;
+            }
+            return pitch;
+        }
+
         protected override void TryToBuildLineScore()
         {
             try

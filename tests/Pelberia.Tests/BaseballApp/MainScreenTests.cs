@@ -428,6 +428,37 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal("Coach", Assert.Single(battingPractice.AtBatDetails.Pitches).Model.PitcherShift.Player.LastName);
     });
 
+    // The stored batting practice's Hit Location view draws its balls in play: the practice spray chart has its
+    // template (the field and the hits' presenter), and the presenter holds the stored hits with their landing points.
+    [AvaloniaFact]
+    public Task A_stored_batting_practices_hit_location_shows_its_balls_in_play() => SignedIn(async (window, main, router) =>
+    {
+        var view = Assert.IsType<PracticeView>(await Pick(window, router, "PracticeButton"));
+        var practice = Assert.IsType<PracticeViewModel>(main.CurrentViewModel);
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofSession = d => (string?)(d["Session"]?["Id"] ?? d["Id"]) == "ps-bp-1";
+        var dbSession = Stored<global::LanvaLix.Baseball.Practice.PracticeSession, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession>("baseball-practice.json", "practicesessions", ofSession).Single();
+        var session = Pelberia.Baseball.DataBuilders.ModelBuilder.BuildPracticeSession(dbSession, new Pelberia.Common.TimeZonesProvider());
+        Pelberia.Baseball.DataBuilders.PracticeSessionBuilder.BuildPracticeSessionDetails(session,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeSessionPlayer, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSessionPlayer>("baseball-practice.json", "practicesessionplayers", ofSession),
+            [], [], dbSession,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeEventEntity, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity>("baseball-practice.json", "baseballpracticeevents", ofSession));
+
+        practice.Model = session;
+        App.GetInstance<Pelberia.Baseball.Core.Services.IPracticeGameStateProvider>().Game.Send(session);
+        await Until(() => view.GetVisualDescendants().OfType<BattingPracticeView>().Any());
+        // The session's screen over its view model, in a window of its own (the screen's theme is the tests' own).
+        var page = new BattingPracticeView { DataContext = view.GetVisualDescendants().OfType<BattingPracticeView>().Single().DataContext };
+        var host = new Window { Content = page, Width = 1400, Height = 900 };
+        host.Show();
+        await Until(() => page.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.HeatMap.PracticeSprayChartPitchesPresenter>().Any(p => p.PitchGroups.Any()));
+        var hits = page.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.HeatMap.PracticeSprayChartPitchesPresenter>().Single().PitchGroups.SelectMany(g => g.Pitches).ToArray();
+
+        Assert.NotEmpty(hits);
+        Assert.All(hits, h => Assert.True(h.HasHitFallPosition));
+        Assert.Contains(hits, h => h.Pitch.SessionHitTrajectory == Pelberia.Baseball.Model.Games.HitTrajectory.GroundBall);
+        host.Close();
+    });
+
     // The stored sim game opens on its screen; its at-bat details' pitch list (the Pictures List page) lists the first
     // at-bat's pitches once each (Carter's six; the speed unit's rebuild, heard as the details open, appended them again),
     // each result icon taking its pitch's result category (the first a Ball), with no binding failing on the way.
