@@ -214,7 +214,7 @@ internal abstract partial class HierarchyTimelineBridgeAssistantBase
 
         // The team tags are removed so that a team does not also show up as a stat row under
         // itself.
-        var scopedTags = sportTags.Concat(nonSportTagsWithoutTeam).Except(teamTags).ToList();
+        var scopedTags = sportTags.Concat(nonSportTagsWithoutTeam).Except(teamTags, EventTagComparer.Instance).ToList();
         var nonPlayerClips = teamClips.Where(k => k.GetClipHasMissingPlayer(_playerHierarchies, _teamHierarchies) &&
                                                     k.GetIsClipIncluded(teamText, _teamHierarchies, null,
                                                         _playerHierarchies, true, offDefTagDefId: offDefTagDefId))

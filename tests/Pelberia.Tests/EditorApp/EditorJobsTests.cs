@@ -489,6 +489,35 @@ public class EditorJobsTests
         Assert.Single(timeline.Timeline.Rows, r => r.Title == "3 Pts Made");
     }
 
+    // Two clips tagged with their team (each its own team tag, as the servers' game events): the team is the row the
+    // clips' rows stand under, not also a row under itself.
+    [AvaloniaFact]
+    public void A_game_timelines_team_shows_as_its_row_only_once()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        EditorClip Clip(int n) => new()
+        {
+            CustomerClip = new CustomerClip { Id = $"clip{n}", Title = $"Clip {n}", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = n * 10000, StartOut = n * 10000 + 5000 } },
+            Tags = [new global::LanvaLix.Tagging.EventTag { Id = $"team{n}", Text = "Harbor City", TagHierarchyId = "5e456a2b663c6b5fc446a625", NodeId = "5e456a24cdfb44a81c4b2c60" },
+                new global::LanvaLix.Tagging.EventTag { Id = $"shot{n}", Text = "3 Pts Attempt", TagHierarchyId = "5e456a29663c6b5fc446a61f", NodeId = "5e456a24cdfb44a81c4b2c40" }]
+        };
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([Clip(1), Clip(2)], 2) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().Raise<CreateNewEditEvent, EditDataEventArgs>(
+            new EditDataEventArgs(EditType.TeamSourceEdit) { Title = "Harbor City vs Bayside" });
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        pane.View = RunUntil(() => pane.Views.FirstOrDefault(v => v.ViewType == PresentationViewType.Timeline))!;
+
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel: { IsLoading: false } t } && t.Timeline.Rows.Any(r => r.Title == "3 Pts Attempt") ? t : null)!;
+        Assert.Single(timeline.Timeline.Rows, r => r.Title == "Harbor City");
+    }
+
     // A practice edit (the kind Team Site publishes) opens on its Timeline view, the team's timeline over its video.
     [AvaloniaFact]
     public void A_practice_edit_opens_on_its_timeline_view()
