@@ -23,6 +23,16 @@ namespace Pelberia.Baseball.DataBuilders
         }
 
         /// <summary>
+        ///     A session event also reads back its workout group, as the writer stores it.
+        /// </summary>
+        protected override TEvent BuildEvent<TEvent>(AtBat ab, PracticeEventEntity dbEvent, Func<TEvent> createCallback)
+        {
+            var result = base.BuildEvent(ab, dbEvent, createCallback);
+            result.PracticeSessionGroupId = dbEvent.TrainingWorkoutGroupId;
+            return result;
+        }
+
+        /// <summary>
         ///     A session pitch also reads back its swing result and, in batting practice, its own hit
         ///     (trajectory and landing point), as the session's pitches are stored.
         /// </summary>

@@ -430,7 +430,8 @@ public class MainScreenTests(BaseballProgram program)
     });
 
     // The stored batting practice's Hit Location view draws its balls in play: the practice spray chart has its
-    // template (the field and the hits' presenter), and the presenter holds the stored hits with their landing points.
+    // template (the field and the hits' presenter), and the presenter holds the stored hits with their landing points;
+    // picking Group 1 and a player keeps that player's at-bats and balls in play.
     [AvaloniaFact]
     public Task A_stored_batting_practices_hit_location_shows_its_balls_in_play() => SignedIn(async (window, main, router) =>
     {
@@ -441,7 +442,7 @@ public class MainScreenTests(BaseballProgram program)
         var session = Pelberia.Baseball.DataBuilders.ModelBuilder.BuildPracticeSession(dbSession, new Pelberia.Common.TimeZonesProvider());
         Pelberia.Baseball.DataBuilders.PracticeSessionBuilder.BuildPracticeSessionDetails(session,
             Stored<global::LanvaLix.Baseball.Practice.PracticeSessionPlayer, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSessionPlayer>("baseball-practice.json", "practicesessionplayers", ofSession),
-            [], [], dbSession,
+            Stored<global::LanvaLix.Baseball.Practice.TrainingWorkoutGroup, Pelberia.Baseball.DataContracts.Baseball.Practice.TrainingWorkoutGroup>("baseball-practice.json", "trainingworkoutgroups", ofSession), [], dbSession,
             Stored<global::LanvaLix.Baseball.Practice.PracticeEventEntity, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity>("baseball-practice.json", "baseballpracticeevents", ofSession));
 
         practice.Model = session;
@@ -457,6 +458,15 @@ public class MainScreenTests(BaseballProgram program)
         Assert.NotEmpty(hits);
         Assert.All(hits, h => Assert.True(h.HasHitFallPosition));
         Assert.Contains(hits, h => h.Pitch.SessionHitTrajectory == Pelberia.Baseball.Model.Games.HitTrajectory.GroundBall);
+        // Group 1, then Diaz: the at-bats and the chart keep his (the events read their workout group back).
+        var vm = Assert.IsType<BattingPracticeViewModel>(page.DataContext);
+        vm.SelectedPracticeSessionGroup = session.Groups.Single();
+        vm.SelectedPlayerInGroup = vm.PlayersInSelectedGroup!.Single(p => p.LastName == "Diaz");
+        var atBats = App.GetInstance<Pelberia.Baseball.Core.Services.IPracticeGameStateProvider>().SelectedAtBats.GetCurrentOrDefault()!.ToArray();
+        Assert.NotEmpty(atBats);
+        Assert.All(atBats, ab => Assert.Equal("Diaz", ab.Model.FirstPitch.BatterShift.Player.LastName));
+        await Until(() => page.GetVisualDescendants().OfType<Pelberia.Baseball.Controls.HeatMap.PracticeSprayChartPitchesPresenter>().Single().PitchGroups
+            .SelectMany(g => g.Pitches).Any(h => h.HasHitFallPosition && h.Pitch.BatterShift.Player.LastName == "Diaz"));
         host.Close();
     });
 
