@@ -238,15 +238,16 @@ namespace ReactiveUI
         {
             _changed.OnNext(args);
             CollectionChanged?.Invoke(this, args);
+            // Count and IsEmpty go through ReactiveUI's RaisePropertyChanged, which WhenAnyValue observes on a reactive object.
             if (oldCount != Count)
             {
                 _countChanged.OnNext(Count);
-                RaisePropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+                this.RaisePropertyChanged(nameof(Count));
             }
             if ((oldCount == 0) != IsEmpty)
             {
                 _isEmptyChanged.OnNext(IsEmpty);
-                RaisePropertyChanged(new PropertyChangedEventArgs(nameof(IsEmpty)));
+                this.RaisePropertyChanged(nameof(IsEmpty));
             }
             RaisePropertyChanged(new PropertyChangedEventArgs("Item[]"));
         }

@@ -350,6 +350,21 @@ public class SignInTests
         Assert.Empty(program.Errors);
     }
 
+    // The report's Per 100 Poss. option shows the row's points and turnovers per 100 possessions.
+    [AvaloniaFact]
+    public void The_per_100_possessions_option_shows_the_rows_points_and_turnovers_per_100_possessions()
+    {
+        using var program = TeamApplied();
+        TagRow(program);
+
+        program.Window.GetVisualDescendants().OfType<ComboBox>().Single(c => c.SelectedItem is global::TelvaRia.Core.ViewModels.ReportGrid.ReportsViewOption)
+            .SelectedItem = global::TelvaRia.Core.ViewModels.ReportGrid.ReportsViewOption.PerPossessions100;
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal("Plays|Players|Dunk|All|12|116.7|1.17|16.7|60.0", string.Join("|", Texts(TagRow(program))));
+        Assert.Empty(program.Errors);
+    }
+
     // With the tagging settings linking to the leaderboards, a report cell's link opens the
     // leaderboards of the row's tag.
     [AvaloniaFact]
