@@ -8,6 +8,7 @@ namespace Pelberia.Servers;
 public sealed class Store
 {
     private readonly Dictionary<string, List<JObject>> collections = new(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, long> lastNumbers = new(StringComparer.OrdinalIgnoreCase);
 
     public object Gate { get; } = new();
 
@@ -46,8 +47,8 @@ public sealed class Store
             return Collection(name).FirstOrDefault(d => string.Equals((string)d[idField], key, StringComparison.OrdinalIgnoreCase));
     }
 
-    /// <summary>Stores a new document; one without an id gets the next number where the collection's ids are
-    /// numbers, else a new unique string.</summary>
+    /// <summary>Stores a new document; one without an id gets the next number above any the collection holds or was
+    /// given (so a deleted document's number is not given again) where its ids are numbers, else a new unique string.</summary>
     public JObject Add(string name, JObject document, string idField = "Id")
     {
         lock (Gate)
@@ -58,8 +59,10 @@ public sealed class Store
                 || (id.Type == JTokenType.Integer && (long)id == 0))
             {
                 var numbers = list.Select(d => d[idField]).Where(t => t?.Type == JTokenType.Integer).Select(t => (long)t).ToList();
+                if (lastNumbers.TryGetValue(name, out var last))
+                    numbers.Add(last);
                 document[idField] = numbers.Count > 0 || (list.Count == 0 && id?.Type == JTokenType.Integer)
-                    ? new JValue(numbers.DefaultIfEmpty(0).Max() + 1)
+                    ? new JValue(lastNumbers[name] = numbers.DefaultIfEmpty(0).Max() + 1)
                     : new JValue(Guid.NewGuid().ToString("N"));
             }
             list.Add(document);
