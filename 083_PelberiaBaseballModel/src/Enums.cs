@@ -81,9 +81,6 @@ namespace Pelberia.Baseball.Model
         /// Kilometer Per Hour
         /// </summary>
         KPH,
-
-        // Named by the data filters and reports of the baseball model.
-        Fps,
     }
 
     public enum TeamPlayerSearchError

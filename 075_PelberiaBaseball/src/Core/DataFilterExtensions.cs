@@ -26,15 +26,15 @@ namespace Pelberia.Baseball.Core
         static ILocalizationService Localization => Locator.Current.GetService<ILocalizationService>()!;
         public static string GetVelocitySummary(this DataFilter dataFilter)
         {
-            // Velocity filters are rewritten only when the user measures in feet per second;
-            // otherwise the filter's own summary is used.
-            return Localization.MeasureVelocity.Equals(MeasureVelocity.Fps) ? dataFilter.SummaryWithVelocityConverted() : dataFilter.Summary;
+            // Velocity filters are rewritten only when the user measures in km/h (the model names
+            // them in mph); otherwise the filter's own summary is used.
+            return Localization.MeasureVelocity.Equals(MeasureVelocity.KPH) ? dataFilter.SummaryWithVelocityConverted() : dataFilter.Summary;
         }
 
         // dev-14824
         public static string GetPdfFilterSummary(this DataFilter dataFilter)
         {
-            return Localization.MeasureVelocity.Equals(MeasureVelocity.Fps) ? dataFilter.PdfSummaryWithVelocityConverted() : dataFilter.GetPdfSummary();
+            return Localization.MeasureVelocity.Equals(MeasureVelocity.KPH) ? dataFilter.PdfSummaryWithVelocityConverted() : dataFilter.GetPdfSummary();
         }
 
         static string GetPdfSummary(this DataFilter dataFilter)
@@ -81,10 +81,14 @@ namespace Pelberia.Baseball.Core
         }
 
         /// <summary>
-        /// The filter's ranges ("min-max", as the model names them in mph) in the current velocity unit.
+        /// The filter's ranges ("min-max", as the model names them in mph) in the current velocity unit;
+        /// a pitch type filter's ranges in its groups' summaries (e.g. "All 140-150").
         /// </summary>
         public static string LocalizeVelocity(this IVelocityDataFilter velocityFilter)
         {
+            if (velocityFilter is ICompositeFilterFacetGroup<IMultiGameAtBatEvent> composite)
+                return string.Join(", ", composite.FacetGroups.Where(g => !g.IsEmpty).Select(g => g.AllFacets.OfType<RangeFilterFacet<double>>()
+                    .Aggregate(g.Summary, (s, f) => s.Replace(f.Name, $"{Localization.GetVelocityInCurrentUnit(f.Minimum, true)}-{Localization.GetVelocityInCurrentUnit(f.Maximum, true)}"))));
             var ranges = (velocityFilter as IFilterFacetGroup<IMultiGameAtBatEvent>)?.AllFacets
                 .OfType<RangeFilterFacet<double>>()
                 .Select(f => $"{Localization.GetVelocityInCurrentUnit(f.Minimum, true)}-{Localization.GetVelocityInCurrentUnit(f.Maximum, true)}")

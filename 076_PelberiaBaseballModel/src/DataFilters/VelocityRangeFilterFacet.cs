@@ -34,8 +34,8 @@ public class VelocityRangeFilterFacet : RangeFilterFacet<double> {
                 // rounded display.
                 minimum = minimum - 0.5m;
                 maximum = maximum + 0.49m;
-            }else if(CurrentMeasureVelocity == MeasureVelocity.Fps) {
-                // In feet per second the margins are smaller; other units get no widening.
+            }else if(CurrentMeasureVelocity == MeasureVelocity.KPH) {
+                // In km/h the margins are half a km/h (in mph); other units get no widening.
                 minimum = minimum - 0.310686m;
                 maximum = maximum + 0.3044719m;
             }

@@ -111,7 +111,7 @@ public class RangeFilterScreensTests
         }
     }
 
-    static void TypeRange(Control view, string min, string max)
+    internal static void TypeRange(Control view, string min, string max)
     {
         var window = new Window();
         window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());

@@ -470,6 +470,50 @@ public class MainScreenTests(BaseballProgram program)
         host.Close();
     });
 
+    // Each at-bat of the stored batting practice holds only its batter's pitches (Carter's last pitch ends his own
+    // at-bat, not Diaz's first).
+    [AvaloniaFact]
+    public Task Each_stored_batting_practice_at_bat_holds_its_batters_pitches() => SignedIn(async (window, main, router) =>
+    {
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofSession = d => (string?)(d["Session"]?["Id"] ?? d["Id"]) == "ps-bp-1";
+        var dbSession = Stored<global::LanvaLix.Baseball.Practice.PracticeSession, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSession>("baseball-practice.json", "practicesessions", ofSession).Single();
+        var session = Pelberia.Baseball.DataBuilders.ModelBuilder.BuildPracticeSession(dbSession, new Pelberia.Common.TimeZonesProvider());
+        Pelberia.Baseball.DataBuilders.PracticeSessionBuilder.BuildPracticeSessionDetails(session,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeSessionPlayer, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeSessionPlayer>("baseball-practice.json", "practicesessionplayers", ofSession),
+            [], [], dbSession,
+            Stored<global::LanvaLix.Baseball.Practice.PracticeEventEntity, Pelberia.Baseball.DataContracts.Baseball.Practice.PracticeEventEntity>("baseball-practice.json", "baseballpracticeevents", ofSession));
+
+        Assert.Equal(18, session.AtBats.Sum(ab => ab.Pitches.Count));
+        Assert.All(session.AtBats, ab => Assert.Single(ab.Pitches.Select(p => p.BatterShift.Player.LastName).Distinct()));
+        await Task.CompletedTask;
+    });
+
+    // With the settings' speed unit at KPH, a bound typed in the Velocity screen (140) reads in km/h in the chart's filter
+    // summary, as the boxes show it, not as the mph it is kept in (86.99...).
+    [AvaloniaFact]
+    public Task A_kph_speed_bound_reads_in_kph_in_the_filter_summary() => SignedIn(async (window, main, router) =>
+    {
+        var summaryUnit = App.GetInstance<Pelberia.Baseball.Core.Services.ILocalizationService>();
+        var boxesUnit = (Pelberia.Baseball.Core.Services.ILocalizationService)typeof(Converters).GetProperty("Localization", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+        summaryUnit.MeasureVelocity = boxesUnit.MeasureVelocity = Pelberia.Baseball.Model.MeasureVelocity.KPH;
+        try
+        {
+            var filter = RangeDataFilterViewModelTests.NewFilter();
+            filter.PitchTypeVelocityFilter.CreateFacets(new[] { 80.0, 88.0, 95.0 }.Select(v => Pelberia.Tests.Baseball.FakeOf.Create<Pelberia.Baseball.Model.MultiGame.IMultiGameAtBatEvent>(
+                ("AtBatEventType", Pelberia.Baseball.Model.Games.AtBatEventType.Pitch), ("PitchType", Pelberia.Baseball.Model.Games.PitchType.FastballFourSeam), ("Speed", v))).ToArray(), false);
+            filter.PitchTypeVelocityFilter.BeginEdit();
+            Pelberia.Tests.Baseball.RangeFilterScreensTests.TypeRange(new Pelberia.Baseball.App.DataFilters.PitchTypeVelocityFilterView { DataContext = new Pelberia.Baseball.Core.ViewModels.DataFilters.PitchTypeVelocityDataFilterViewModel(
+                new Pelberia.Baseball.Core.Services.MessageBusDataFilterStateProvider(new MessageBus()), App.GetInstance<Pelberia.Baseball.Core.Services.StateProvider.Localization.ILocalizationStateProvider>(), summaryUnit) { Model = filter } }, "140", "150");
+
+            Assert.Contains("All 140-150", Pelberia.Baseball.Core.DataFilterExtensions.GetPdfFilterSummary(filter));
+        }
+        finally
+        {
+            summaryUnit.MeasureVelocity = boxesUnit.MeasureVelocity = Pelberia.Baseball.Model.MeasureVelocity.MPH;
+        }
+        await Task.CompletedTask;
+    });
+
     // The stored sim game opens on its screen; its at-bat details' pitch list (the Pictures List page) lists the first
     // at-bat's pitches once each (Carter's six; the speed unit's rebuild, heard as the details open, appended them again),
     // each result icon taking its pitch's result category (the first a Ball), with no binding failing on the way.
