@@ -688,7 +688,8 @@ public static partial class Converters
 		return EmDash;
 	});
 
-	public static IValueConverter FloorDoubleToString { get; } = new FuncValueConverter<double, string>(d => Math.Floor(d).ToString());
+	// The at-bat views floor a pitch's speed (mph) beside the settings' unit, so it is floored in that unit.
+	public static IValueConverter FloorDoubleToString { get; } = new FuncValueConverter<double, string>(d => Math.Floor(Localization.GetVelocityInCurrentUnit(d)).ToString());
 
 	public static IValueConverter SpeedToStringWithModifierEmptyEmDash { get; } = new FuncValueConverter<object, string>(BuildSpeedString);
 
@@ -703,7 +704,7 @@ public static partial class Converters
 			if (pitch.Speed == 0)
 				return EmDash;
 
-			var speed = Localization.GetVelocityInCurrentUnit(pitch.Speed);
+			var speed = Localization.GetVelocityInCurrentUnit(pitch.Speed, true, 1);
 			return PitchResultMapper.ShouldIgnoreForCounts(pitch.Modifier) ? string.Empty : speed.ToString();
 		}
 
