@@ -57,6 +57,6 @@ namespace Pelberia.Baseball.App
         /// Loaded once for each closed generic type, because static fields are per type
         /// instantiation.
         /// </summary>
-        private static readonly Assembly AppAssembly = Assembly.Load(new AssemblyName("Pelberia.Baseball.App"));
+        private static readonly Assembly AppAssembly = Assembly.Load(new AssemblyName("Pelberia"));
     }
 }
