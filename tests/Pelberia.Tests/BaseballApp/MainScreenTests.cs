@@ -403,6 +403,24 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Matches(@"^\(.+\)$", (string)Converters.ShiftResult.Convert(scoring.BatterShift.GamePlayer, typeof(string), null, CultureInfo.InvariantCulture)!);
     });
 
+    // The stored Jun 6 game's pitches carry their pitcher's and batter's hands (Walsh throws left; the
+    // Left right filter counts its hitters by them), as its batters' stored sides say.
+    [AvaloniaFact]
+    public Task A_stored_games_pitches_carry_the_batters_hand() => SignedIn(async (window, main, router) =>
+    {
+        await Pick(window, router, "SingleGameButton");
+        Func<Newtonsoft.Json.Linq.JToken, bool> ofGame = d => (string?)(d["Game"]?["Id"] ?? d["Id"]) == "g-bb-1";
+        var game = Pelberia.Baseball.DataBuilders.GameBuilder.LoadGameDetailsEx(null, Pelberia.Baseball.Model.DataSourceType.Pelberia,
+            Stored<global::LanvaLix.Sport.Baseball.BaseballGame, Pelberia.Baseball.DataContracts.Baseball.BatballGame>("baseball.json", "games", ofGame).Single(), null,
+            Pelberia.Baseball.Model.Games.PitchCameraLocation.Left,
+            Stored<global::LanvaLix.Sport.BaseballGamePlayer, Pelberia.Baseball.DataContracts.Sport.BatballGamePlayer>("baseball.json", "baseballgameplayers", ofGame), [],
+            Stored<global::LanvaLix.Baseball.Consolidated.BaseballEventEntity, Pelberia.Baseball.DataContracts.BatballEventEntity>("baseball.json", "baseballevents", ofGame), null);
+        var walsh = game.InningHalves.Where(h => h.IsTop).SelectMany(h => h.PitchEvents).ToArray();
+
+        Assert.All(walsh, p => Assert.Equal(Pelberia.Baseball.Model.Games.Hand.Left, p.PitchHand));
+        Assert.Equal(new[] { Pelberia.Baseball.Model.Games.Hand.Left, Pelberia.Baseball.Model.Games.Hand.Right }, walsh.Select(p => p.BatHand).Distinct().OrderBy(h => h));
+    });
+
     // The stored batting practice, built as the practice data service builds it, opens on its screen
     // with the pitches of its first at-bat (thrown by the practice coach).
     [AvaloniaFact]
