@@ -962,7 +962,7 @@ namespace Pelberia.Baseball.Resources.Core {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Copy Report Name.
+        ///   Looks up a localized string similar to Copy of {0}.
         /// </summary>
         public static string CopyReportNameTitle {
             get {
@@ -971,7 +971,7 @@ namespace Pelberia.Baseball.Resources.Core {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Copy Report Name # .
+        ///   Looks up a localized string similar to Copy of {0} #{1}.
         /// </summary>
         public static string CopyReportNameWithNumberTitle {
             get {

@@ -155,6 +155,21 @@ public class MultiGameViewLayoutTests
         Assert.Equal(vm.Reports, tabs.ItemsSource);
     }
 
+    // A report tab's Duplicate tab adds a copy named after it ("Copy of Report"), not a fixed "Copy Report Name".
+    [AvaloniaFact]
+    public void A_duplicated_report_tab_is_named_after_its_report()
+    {
+        var appState = new ApplicationController(new Lazy<IBaseballDataProvider>(() => null!), None<IBaseballAuthenticationService>(), None<IOfflineConfiguration>());
+        var vm = new MultiPracticeViewModel(None<IDataService>(), new MessageBusMultiPracticeDataFilterStateProvider(Bus), new MessageBusNavigationStateProvider(Bus),
+            new MessageBusMultiPracticeStateProvider(Bus), new MessageBusMainMenuStateProvider(Bus), None<IZoneSprayChartNamingService>(), Charts,
+            new MessageBusSavedReportStateProvider(Bus), None<INotificationService>(), None<IDbConstantsService>(), appState, None<IConfigurationProvider>(), None<IScoutingContextBuilder>());
+        vm.Reports.Add(new ZoneSprayChartReport("Report", true, DataFilterMode.MultiPractice));
+
+        new MessageBusMultiPracticeStateProvider(Bus).DuplicateReportTab.Send(vm.Reports[0]);
+
+        Assert.Equal(new[] { "Report", "Copy of Report" }, vm.Reports.Select(r => r.Name));
+    }
+
     // The screen's data filter panel takes the filter panel of the screen's mode, which edits the screen's data filter
     // while the panel is on the screen.
     [AvaloniaFact]
