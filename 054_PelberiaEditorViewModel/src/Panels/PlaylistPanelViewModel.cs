@@ -133,6 +133,8 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
     public bool CacheOnly { get; set; }
 
     public ShotChartViewModel ShotChart { get; }
+    /// <summary>The app's info bubbles, shown next to the shot chart expander.</summary>
+    public Pelberia.Editor.ViewModel.Dialogs.IInfoBubbleProvider InfoBubbleProvider => AppBroker.InfoBubbleProvider;
     public LocalLayoutOptionsViewModel LayoutOptions { get; }
 
     /// <summary>

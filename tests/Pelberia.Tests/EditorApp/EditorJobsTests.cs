@@ -87,6 +87,24 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // An open edit's playlist view hands the app's info bubbles to the bubble beside its shot chart expander.
+    [AvaloniaFact]
+    public void The_playlists_shot_chart_bubble_has_the_apps_info_bubbles()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+        var bubble = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.InfoBubbleContainer>()
+            .FirstOrDefault(b => b.InfoBubbleKind == Pelberia.Editor.Model.Configuration.InfoBubbleKind.ShotChartExpander && b.DataContext is PlaylistPanelViewModel))!;
+
+        Assert.Same(DependencyResolver.Get<IInfoBubbleProvider>(), bubble.InfoBubbleProvider);
+        Assert.Empty(editor.Errors);
+    }
+
     // An image file dropped on an open edit's playlist opens the Add Image Slides dialog with it; Add puts the
     // image slide in the playlist, named after the file.
     [AvaloniaFact]
