@@ -285,7 +285,7 @@ namespace Pelberia.Editor.View.Panels
       multiSelectBehavior.Bind(MultiSelectDataGridBehavior.SelectedItemsProperty, new Binding("DataContext.SelectedItems") { Source = templatesGrid });
       behaviors.Add(multiSelectBehavior);
       var restoreScrollBehavior = new RestoreVerticalScrollDataGridBehavior();
-      restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.IsVisible.VerticalScrollValue") { Source = templatesGrid, Mode = BindingMode.TwoWay });
+      restoreScrollBehavior.Bind(RestoreVerticalScrollDataGridBehavior.VerticalScrollValueProperty, new Binding("DataContext.TaggingTemplatesFolders.SelectedFolder.VerticalScrollOffset") { Source = templatesGrid, Mode = BindingMode.TwoWay });
       behaviors.Add(restoreScrollBehavior);
       behaviors.Add(new ScrollToSelectedOnLoadDataGridBehavior());
 

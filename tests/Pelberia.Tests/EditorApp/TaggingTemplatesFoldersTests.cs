@@ -72,4 +72,27 @@ public class TaggingTemplatesFoldersTests
         Assert.NotNull(RunUntil(() => ((Pelberia.Data.EditorFolderState)added.Model.FolderState).Data.Content?.Any(c => c.Id == "template1") == true ? added : null));
         Assert.Empty(editor.Errors);
     }
+
+    // The templates list keeps its scroll position with the picked folder, as the edits' lists do.
+    [AvaloniaFact]
+    public void The_templates_list_scroll_follows_the_picked_folder()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorFolder { Id = "folder2", Title = "Offense", ContentType = global::LanvaLix.Editor.EditorFolderContentType.TaggingTemplate,
+            Created = DateTime.UtcNow, Content = [new global::LanvaLix.DocumentRef("template1")] });
+        var login = editor.Dialogs.GetAllDialogs().OfType<IdentityServerLoginDialogViewModel>().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        var folders = viewModel.TaggingTemplatesPanel.TaggingTemplatesFolders;
+        var folder = RunUntil(() => folders.GetFolder("folder2"))!;
+        folders.SelectedFolder = folder;
+        var grid = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>().FirstOrDefault(g => g.Name == "TemplatesGrid"))!;
+        var restore = Avalonia.Xaml.Interactivity.Interaction.GetBehaviors(grid).OfType<Pelberia.Editor.View.Behaviors.RestoreVerticalScrollDataGridBehavior>().Single();
+
+        folder.VerticalScrollOffset = 12;
+
+        Assert.Equal(12, restore.VerticalScrollValue);
+        Assert.Empty(editor.Errors);
+    }
 }
