@@ -97,6 +97,32 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // TelvaRia's report link (its App.config's editor scheme, as its launcher builds it) is one the Editor's settings accept.
+    [AvaloniaFact]
+    public void TelvaRias_open_edit_link_opens_in_the_editor()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir!.FullName, "apps", "TelvaRia", "App.config")))
+        {
+            dir = dir.Parent;
+        }
+        var scheme = (string)System.Xml.Linq.XDocument.Load(Path.Combine(dir.FullName, "apps", "TelvaRia", "App.config")).Descendants("add")
+            .Single(a => (string?)a.Attribute("key") == "SynergyDesktopEditorUriScheme").Attribute("value")!;
+        var container = DependencyResolver.Container;
+        var links = new UriHandler(container.GetService<IEventManager>(), container.GetService<ICommServiceDataDeserializer>(),
+            container.GetService<ActivePanelManager>(), new AppConfigurationService(), container.GetService<IUserContext>(), container.GetService<IFileSystemHelper>());
+
+        Assert.True(links.Handle(scheme + ":OpenEdit?playlistId=playlist1&maxclips=100&title=Dunks&bFullGame=0&profile=profile2"));
+
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel is DynamicPaneViewModel { IsInitialized: true } p ? p : null);
+        Assert.Equal("Dunks", pane!.Header.Title);
+        Assert.Empty(editor.Errors);
+    }
+
     // A team site playlist's clip whose video is a hyper asset in its clip angle opens as a stream clip of that
     // asset, so the player is handed the asset's stream rather than no media, and its media sync caches that stream.
     [AvaloniaFact]
