@@ -123,6 +123,47 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // A second start hands its link through the channel to the running Editor, which opens it; nothing is logged as failed.
+    [AvaloniaFact]
+    public void A_second_starts_link_reaches_the_running_editor()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        using var running = new Pelberia.Editor.App.Services.CustomAppSchemeService(new AppConfigurationService());
+        Assert.True(running.RegisterAsMainInstance());
+        var logged = new LoggedErrors();
+        var logger = Serilog.Log.Logger;
+        Serilog.Log.Logger = new Serilog.LoggerConfiguration().WriteTo.Sink(logged).CreateLogger();
+        try
+        {
+            new Pelberia.Editor.App.Services.CustomAppSchemeService(new AppConfigurationService()).ProcessInitArguments("pelberiaeditor:OpenEdit?playlistId=playlist1");
+        }
+        finally
+        {
+            Serilog.Log.Logger = logger;
+        }
+
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel is DynamicPaneViewModel { IsInitialized: true } p ? p : null);
+        Assert.Equal("Web Edit", pane!.Header.Title);
+        Assert.Empty(logged.Errors);
+        Assert.Empty(editor.Errors);
+    }
+
+    private sealed class LoggedErrors : Serilog.Core.ILogEventSink
+    {
+        public List<string> Errors { get; } = [];
+
+        public void Emit(Serilog.Events.LogEvent logEvent)
+        {
+            if (logEvent.Level >= Serilog.Events.LogEventLevel.Error)
+            {
+                Errors.Add(logEvent.RenderMessage() + " " + logEvent.Exception?.Message);
+            }
+        }
+    }
+
     // A team site playlist's clip whose video is a hyper asset in its clip angle opens as a stream clip of that
     // asset, so the player is handed the asset's stream rather than no media, and its media sync caches that stream.
     [AvaloniaFact]

@@ -156,8 +156,12 @@ namespace Pelberia.Editor.Communication.Services
                         sw.WriteLine(message);
                         sw.Flush();
                         // Blocks until the reader has taken the bytes, so disposing the pipe
-                        // cannot cut the message off before the main copy reads it.
-                        pipeClient.WaitForPipeDrain();
+                        // cannot cut the message off before the main copy reads it (Windows only:
+                        // elsewhere the pipe is a socket, which keeps the flushed bytes for the reader).
+                        if (OperatingSystem.IsWindows())
+                        {
+                            pipeClient.WaitForPipeDrain();
+                        }
                     }
                 }
             }
