@@ -97,6 +97,73 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // TelvaRia's report link (its App.config's editor scheme, as its launcher builds it) is one the Editor's settings accept.
+    [AvaloniaFact]
+    public void TelvaRias_open_edit_link_opens_in_the_editor()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir!.FullName, "apps", "TelvaRia", "App.config")))
+        {
+            dir = dir.Parent;
+        }
+        var scheme = (string)System.Xml.Linq.XDocument.Load(Path.Combine(dir.FullName, "apps", "TelvaRia", "App.config")).Descendants("add")
+            .Single(a => (string?)a.Attribute("key") == "SynergyDesktopEditorUriScheme").Attribute("value")!;
+        var container = DependencyResolver.Container;
+        var links = new UriHandler(container.GetService<IEventManager>(), container.GetService<ICommServiceDataDeserializer>(),
+            container.GetService<ActivePanelManager>(), new AppConfigurationService(), container.GetService<IUserContext>(), container.GetService<IFileSystemHelper>());
+
+        Assert.True(links.Handle(scheme + ":OpenEdit?playlistId=playlist1&maxclips=100&title=Dunks&bFullGame=0&profile=profile2"));
+
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel is DynamicPaneViewModel { IsInitialized: true } p ? p : null);
+        Assert.Equal("Dunks", pane!.Header.Title);
+        Assert.Empty(editor.Errors);
+    }
+
+    // A second start hands its link through the channel to the running Editor, which opens it; nothing is logged as failed.
+    [AvaloniaFact]
+    public void A_second_starts_link_reaches_the_running_editor()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        using var running = new Pelberia.Editor.App.Services.CustomAppSchemeService(new AppConfigurationService());
+        Assert.True(running.RegisterAsMainInstance());
+        var logged = new LoggedErrors();
+        var logger = Serilog.Log.Logger;
+        Serilog.Log.Logger = new Serilog.LoggerConfiguration().WriteTo.Sink(logged).CreateLogger();
+        try
+        {
+            new Pelberia.Editor.App.Services.CustomAppSchemeService(new AppConfigurationService()).ProcessInitArguments("pelberiaeditor:OpenEdit?playlistId=playlist1");
+        }
+        finally
+        {
+            Serilog.Log.Logger = logger;
+        }
+
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel is DynamicPaneViewModel { IsInitialized: true } p ? p : null);
+        Assert.Equal("Web Edit", pane!.Header.Title);
+        Assert.Empty(logged.Errors);
+        Assert.Empty(editor.Errors);
+    }
+
+    private sealed class LoggedErrors : Serilog.Core.ILogEventSink
+    {
+        public List<string> Errors { get; } = [];
+
+        public void Emit(Serilog.Events.LogEvent logEvent)
+        {
+            if (logEvent.Level >= Serilog.Events.LogEventLevel.Error)
+            {
+                Errors.Add(logEvent.RenderMessage() + " " + logEvent.Exception?.Message);
+            }
+        }
+    }
+
     // A team site playlist's clip whose video is a hyper asset in its clip angle opens as a stream clip of that
     // asset, so the player is handed the asset's stream rather than no media, and its media sync caches that stream.
     [AvaloniaFact]
