@@ -196,13 +196,15 @@ internal static class BaseballServices
 
     /// <summary>
     /// The app's views (Pelberia.Baseball.App), which the router's view locator finds through the
-    /// locator by the IViewFor&lt;T&gt; each implements (LoginControl for ILoginViewModel…).
+    /// locator by the IViewFor&lt;T&gt; each implements (LoginControl for ILoginViewModel…). The data panel
+    /// reports' tabs (DataPanel.Fielding…) name their report's view model too, so they stay out: the report's view holds them.
     /// </summary>
     private static void RegisterViews(ServiceContainer container)
     {
         var views = typeof(LightInjectDependencyResolver).Assembly.GetTypes()
             .Where(t => t is { IsClass: true, IsAbstract: false, IsGenericTypeDefinition: false }
                         && t.Namespace?.StartsWith("Pelberia.Baseball.App") == true
+                        && t.Namespace?.StartsWith("Pelberia.Baseball.App.DataPanel.") != true
                         && t.GetConstructor(Type.EmptyTypes) != null);
 
         foreach (var view in views)

@@ -39,3 +39,19 @@ public class StartTests(BaseballProgram program)
         }
     }
 }
+
+// The data panel shows a report through its view, tabs and all (Fielding: Overall, Ground ball…), not one of the tabs,
+// which name the report's view model too.
+[Collection(nameof(BaseballStart))]
+public class DataPanelReportViewTests(BaseballProgram program)
+{
+    [Fact]
+    public void A_report_is_shown_by_its_own_view()
+    {
+        Type Shown<TViewModel>() where TViewModel : class => program.Container.AvailableServices
+            .Single(s => s.ServiceType == typeof(ReactiveUI.IViewFor<TViewModel>) && s.ServiceName == "").ImplementingType!;
+
+        Assert.Equal(typeof(Pelberia.Baseball.App.DataPanel.FieldingReportView), Shown<Pelberia.Baseball.Core.ViewModels.DataPanel.FieldingReportViewModel>());
+        Assert.Equal(typeof(Pelberia.Baseball.App.DataPanel.BaserunningReportView), Shown<Pelberia.Baseball.Core.ViewModels.DataPanel.BaserunningReportViewModel>());
+    }
+}
