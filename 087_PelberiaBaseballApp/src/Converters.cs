@@ -998,20 +998,20 @@ public static partial class Converters
 	public static IValueConverter BasicStatsReportRowsPitchTypeName { get; } = new FuncValueConverter<Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchTypeBS, string>(v => Enum.TryParse(v.ToString(), out PitchType pt) ? Localization.Localize(pt, false) : v.ToString());
 	public static IValueConverter BasicStatsReportRowsPitchTypeNameTabul { get; } = new FuncValueConverter<PitchType, string>(v => Localization.Localize(v, false));
 
-	public static IValueConverter BasicStatsReportRowsPitchResultName { get; } = new FuncValueConverter<PitchResult, string>(v => Localization.Localize(v));
+	public static IValueConverter BasicStatsReportRowsPitchResultName { get; } = new FuncValueConverter<Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult, string>(v => ReportRowName(v));
 	public static IValueConverter BasicStatsReportRowsPitchResultNameTabul { get; } = new FuncValueConverter<PitchResult, string>(v => Localization.Localize(v));
 
-	public static IValueConverter BasicStatsReportRowsBipTypeName { get; } = new FuncValueConverter<HitTrajectory?, string>(v => v.HasValue ? (Localization.Localize(v.Value)) : Localization.Localize(HitTrajectory.Unknown));
+	public static IValueConverter BasicStatsReportRowsBipTypeName { get; } = new FuncValueConverter<Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType, string>(v => ReportRowName(v));
 	public static IValueConverter BasicStatsReportRowsBipTypeNameTabul { get; } = new FuncValueConverter<HitTrajectory, string>(v => v == HitTrajectory.Unknown ? "All batted balls" : Localization.Localize(v));
 	public static IValueConverter BasicStatsReportRowsBuntBipTypeName { get; } = new FuncValueConverter<HitTrajectory, string>(v => v == HitTrajectory.Unknown ? TransitionInSliding : Localization.Localize(v));
 
-	public static IValueConverter BasicStatsReportRowsBipResultName { get; } = new FuncValueConverter<AtBatResult, string>(v => Localization.Localize(v));
+	public static IValueConverter BasicStatsReportRowsBipResultName { get; } = new FuncValueConverter<Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult, string>(v => ReportRowName(v));
 	public static IValueConverter BasicStatsReportRowsBipResultNameTabul { get; } = new FuncValueConverter<AtBatResult, string>(v => Localization.Localize(v));
 
 	/// <summary>
-	/// Values are the at-bat result then the base; fewer than two values yield null.
+	/// Values are the row's non-BIP result then its grid; a value not yet bound yields null.
 	/// </summary>
-	public static IMultiValueConverter BasicStatsReportRowsNonBipResultName { get; } = new FuncMultiValueConverter<object, string>(l => l.ToList().Count < 2 ? null : Localization.Localize((AtBatResult)l.ToList()[0]) + " w/ runner on " + ((BaseIndex)l.ToList()[1]));
+	public static IMultiValueConverter BasicStatsReportRowsNonBipResultName { get; } = new FuncMultiValueConverter<object, string>(l => l.FirstOrDefault() is Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult v ? ReportRowName(v) : null);
 
 	/// <summary>
 	/// Needs three values: at-bat result, runner base option and outs base.

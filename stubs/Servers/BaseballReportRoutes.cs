@@ -241,9 +241,10 @@ public static class BaseballReportRoutes
         var events = store.All(collection).Select(e => (Event: e, View: View(store, e))).ToList();
         if (kind == "eventboxscore")
         {
-            // An event box score counts plate appearances: its "eventtype" is the plate appearance's result.
+            // An event box score counts plate appearances: its "eventtype" is the plate appearance's result, beside the
+            // event's own type, which the program's event type filter asks for (eventtype eq 1: Pitch) in the same expression.
             events = events.Where(e => e.View["atbattype"] != null).ToList();
-            events.ForEach(e => e.View["eventtype"] = e.View["atbattype"]);
+            events.ForEach(e => e.View["eventtype"] = new JArray(((JArray)e.View["atbattype"]).Concat((JArray)e.View["eventtype"] ?? new JArray())));
         }
         var texts = Texts(expressions);
         for (var i = 0; i < texts.Count; i++)

@@ -62,4 +62,19 @@ public class ConvertersTests
         Assert.Equal(FontWeight.Bold, Style(global::Pelberia.Baseball.App.Converters.TextBoldOrNormalThrowing, throwing));
         Assert.Equal(true, Style(global::Pelberia.Baseball.App.Converters.FlagSubExpanderOrTextThrowing, ThrowingRowGeneraL.BipType.AllBunts));
     }
+
+    // The Basic Stats report's Pitch result, Bip type, Bip result and Non bip result rows name their row (the rows carry the
+    // report's own row values; the non-BIP name's binding starts unset, then gets the row and its grid).
+    [Fact]
+    public void BasicStatsResultRowsAreNamed()
+    {
+        static object? Name(Avalonia.Data.Converters.IValueConverter c, object v) => c.Convert(v, typeof(object), null, CultureInfo.InvariantCulture);
+        var nonBip = global::Pelberia.Baseball.App.Converters.BasicStatsReportRowsNonBipResultName;
+
+        Assert.Equal("Strike taken", Name(global::Pelberia.Baseball.App.Converters.BasicStatsReportRowsPitchResultName, Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.PitchResult.StrikeTaken));
+        Assert.Equal("Ground ball", Name(global::Pelberia.Baseball.App.Converters.BasicStatsReportRowsBipTypeName, Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipType.GroundBall));
+        Assert.Equal("Single", Name(global::Pelberia.Baseball.App.Converters.BasicStatsReportRowsBipResultName, Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.BipResult.Single));
+        Assert.Null(nonBip.Convert(new List<object?> { Avalonia.AvaloniaProperty.UnsetValue, null }, typeof(string), null, CultureInfo.InvariantCulture));
+        Assert.Equal("Strikeout", nonBip.Convert(new List<object?> { Pelberia.Baseball.Model.DataPanel.BasicStats.BasicStatsReportRows.NonBipResult.Strikeout, null }, typeof(string), null, CultureInfo.InvariantCulture));
+    }
 }
