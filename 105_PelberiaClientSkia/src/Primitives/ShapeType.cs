@@ -61,7 +61,6 @@ public enum ShapeType
     Tds_replay,
     // Text overlay tools.
     Text,
-    Rectangle,
     Area,
     Freehand,
     FreeHandDraw,
@@ -80,6 +79,8 @@ public enum ShapeType
     // The tagging canvas's label (and its file form's name for it) is the text box shape.
     Label = TextBox,
     Unirect = TextBox,
+    // The text overlay bar's Rectangle tool draws the outlined rectangle shape.
+    Rectangle = OutlinedRectangle,
     // The tagging header's select tool draws nothing: it is the canvas's no-shape type.
     Selection = None
 }

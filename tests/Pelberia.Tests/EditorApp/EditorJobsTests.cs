@@ -1179,6 +1179,24 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The text overlay bar's Rectangle tool, armed over a playing slide, draws its shape: the canvas makes the outlined
+    // rectangle (the tool's type named Rectangle, which the shape factory refused).
+    [AvaloniaFact]
+    public void The_bars_rectangle_tool_draws_a_rectangle_over_a_slide()
+    {
+        using var editor = SignedIn();
+        var (panel, slide) = AddTextSlide(editor, "Zone press");
+        panel.PlayItem(slide);
+        var canvas = (Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx)editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
+        var rectangle = RunUntil(() => canvas.TextOverlayMenuTools.FirstOrDefault(t => t.Name == "Rectangle"))!;
+
+        canvas.ToggleMenuCommand.Execute(new Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers.ToggleTextOverlayMenuParameter(rectangle, false));
+
+        Assert.IsType<Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.OutlinedRectangleShape>(canvas.CreateNewShape());
+        Assert.Empty(editor.Errors);
+    }
+
     // A saved layout template picked for two slides is stored once: the servers' id comes back to it, so the picks
     // update it rather than store it again (and the dialog lists it once at the next start).
     [AvaloniaFact]
