@@ -60,7 +60,6 @@ public enum ShapeType
     LineBox,
     Tds_replay,
     // Text overlay tools.
-    Text,
     Area,
     Freehand,
     FreeHandDraw,
@@ -81,6 +80,8 @@ public enum ShapeType
     Unirect = TextBox,
     // The text overlay bar's Rectangle tool draws the outlined rectangle shape.
     Rectangle = OutlinedRectangle,
+    // Its Text tool draws the editable text box.
+    Text = EditableTextBox,
     // The tagging header's select tool draws nothing: it is the canvas's no-shape type.
     Selection = None
 }

@@ -1179,10 +1179,10 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // The text overlay bar's Rectangle tool, armed over a playing slide, draws its shape: the canvas makes the outlined
-    // rectangle (the tool's type named Rectangle, which the shape factory refused).
+    // The text overlay bar's Rectangle and Text tools, armed over a playing slide, draw their shapes (the outlined
+    // rectangle, the editable text box): the shape factory refused the tools' own names for them.
     [AvaloniaFact]
-    public void The_bars_rectangle_tool_draws_a_rectangle_over_a_slide()
+    public void The_bars_rectangle_and_text_tools_draw_over_a_slide()
     {
         using var editor = SignedIn();
         var (panel, slide) = AddTextSlide(editor, "Zone press");
@@ -1191,9 +1191,12 @@ public class EditorJobsTests
             .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
         var rectangle = RunUntil(() => canvas.TextOverlayMenuTools.FirstOrDefault(t => t.Name == "Rectangle"))!;
 
-        canvas.ToggleMenuCommand.Execute(new Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers.ToggleTextOverlayMenuParameter(rectangle, false));
-
-        Assert.IsType<Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.OutlinedRectangleShape>(canvas.CreateNewShape());
+        foreach (var (tool, shape) in new[] { (rectangle, typeof(Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.OutlinedRectangleShape)),
+                     (canvas.TextOverlayMenuTools.Single(t => t.Name == "Text"), typeof(Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.TextBoxEditableShape)) })
+        {
+            canvas.ToggleMenuCommand.Execute(new Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers.ToggleTextOverlayMenuParameter(tool, false));
+            Assert.IsType(shape, canvas.CreateNewShape());
+        }
         Assert.Empty(editor.Errors);
     }
 
