@@ -60,8 +60,6 @@ public enum ShapeType
     LineBox,
     Tds_replay,
     // Text overlay tools.
-    Text,
-    Rectangle,
     Area,
     Freehand,
     FreeHandDraw,
@@ -80,6 +78,10 @@ public enum ShapeType
     // The tagging canvas's label (and its file form's name for it) is the text box shape.
     Label = TextBox,
     Unirect = TextBox,
+    // The text overlay bar's Rectangle tool draws the outlined rectangle shape.
+    Rectangle = OutlinedRectangle,
+    // Its Text tool draws the editable text box.
+    Text = EditableTextBox,
     // The tagging header's select tool draws nothing: it is the canvas's no-shape type.
     Selection = None
 }

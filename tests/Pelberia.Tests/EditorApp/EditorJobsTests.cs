@@ -1197,6 +1197,27 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The text overlay bar's Rectangle and Text tools, armed over a playing slide, draw their shapes (the outlined
+    // rectangle, the editable text box): the shape factory refused the tools' own names for them.
+    [AvaloniaFact]
+    public void The_bars_rectangle_and_text_tools_draw_over_a_slide()
+    {
+        using var editor = SignedIn();
+        var (panel, slide) = AddTextSlide(editor, "Zone press");
+        panel.PlayItem(slide);
+        var canvas = (Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx)editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
+        var rectangle = RunUntil(() => canvas.TextOverlayMenuTools.FirstOrDefault(t => t.Name == "Rectangle"))!;
+
+        foreach (var (tool, shape) in new[] { (rectangle, typeof(Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.OutlinedRectangleShape)),
+                     (canvas.TextOverlayMenuTools.Single(t => t.Name == "Text"), typeof(Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.TextBoxEditableShape)) })
+        {
+            canvas.ToggleMenuCommand.Execute(new Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers.ToggleTextOverlayMenuParameter(tool, false));
+            Assert.IsType(shape, canvas.CreateNewShape());
+        }
+        Assert.Empty(editor.Errors);
+    }
+
     // A saved layout template picked for two slides is stored once: the servers' id comes back to it, so the picks
     // update it rather than store it again (and the dialog lists it once at the next start).
     [AvaloniaFact]
