@@ -40,6 +40,20 @@ public class RangeFilterScreensTests
         Assert.Equal(new[] { true, false, true }, events.Select(filter.CatcherPopTimeFilter.IsFiltered).ToArray());
     }
 
+    // The Batter bearing screen lists its range with min and max boxes (it showed the facet's type name), and a range typed in them narrows the filter.
+    [AvaloniaFact]
+    public void The_batter_bearing_boxes_narrow_its_filter()
+    {
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        var events = new[] { -30.0, 5.0, 30.0 }.Select(b => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("BearingFeetHorizontal", b))).ToArray();
+        filter.BatterBearingFilter.CreateFacets(events, false);
+        filter.BatterBearingFilter.BeginEdit();
+
+        TypeRange(new BatterBearingFilterView { DataContext = new BatterBearingDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus())) { Model = filter } }, "-10", "10");
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.BatterBearingFilter.IsFiltered).ToArray());
+    }
+
     // The pitch-type Velocity and Extension screens list each pitch type's ranges with min and max boxes; a range typed
     // in the All row's boxes narrows the filter.
     [AvaloniaFact]
