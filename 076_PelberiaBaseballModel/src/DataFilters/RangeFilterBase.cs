@@ -63,9 +63,9 @@ public abstract class RangeFilterBase<T> : RangeFilterFacetGroup<T>, IDataFilter
 
 /// <summary>
 /// A range filter over a metric that only tracked plays have (practice and tracking data): plays
-/// without the metric are left out of the bounds, and out of the data while a range is set.
+/// without the metric are left out of the bounds and the count, and out of the data while the filter is selected.
 /// </summary>
-public abstract class PracticeRangeFilterBase<T> : RangeFilterBase<T>
+public abstract class PracticeRangeFilterBase<T> : SelectableRangeFilterBase<T>
     where T : struct, IEquatable<T>, IComparable<T>
 {
     protected PracticeRangeFilterBase(DataFilter dataFilter)
@@ -81,6 +81,11 @@ public abstract class PracticeRangeFilterBase<T> : RangeFilterBase<T>
 
     protected override IEnumerable<IMultiGameAtBatEvent> GetItemsForMinMax(IEnumerable<IMultiGameAtBatEvent> items)
         => items.Where(e => !IsExcludedUntrackedMetric(e));
+
+    protected override bool ExcludeFromFilteredCount(IMultiGameAtBatEvent atBatEvent) => IsExcludedUntrackedMetric(atBatEvent);
+
+    // Some of these filters name themselves in Summary whenever they have a range, selected or not.
+    public override string ShortSummary => IsEmpty ? string.Empty : base.ShortSummary;
 
     public override bool IsFiltered(IMultiGameAtBatEvent item)
         => !IsEmpty && (IsExcludedUntrackedMetric(item) || base.IsFiltered(item));

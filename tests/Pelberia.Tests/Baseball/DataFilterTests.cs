@@ -169,7 +169,7 @@ public class DataFilterTests
 
         opened.BatterExitVelocityFilter.LoadFrom(saved);
 
-        Assert.Equal(string.Empty, opened.BatterExitVelocityFilter.Summary);
+        Assert.Equal(string.Empty, opened.BatterExitVelocityFilter.ShortSummary);
         Assert.True(opened.BatterExitVelocityFilter.IsEmpty);
     }
     // The multi-practice filter's Practice type menu offers the session types it names, and a ticked one

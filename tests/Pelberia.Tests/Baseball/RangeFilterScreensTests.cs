@@ -54,6 +54,27 @@ public class RangeFilterScreensTests
         Assert.Equal(new[] { true, false, true }, events.Select(filter.BatterBearingFilter.IsFiltered).ToArray());
     }
 
+    // The Hang time screen's Range box reaches its filter: ticking it selects the filter, which then narrows by its range.
+    [AvaloniaFact]
+    public void The_hang_time_range_box_selects_its_filter()
+    {
+        var filter = RangeDataFilterViewModelTests.NewFilter();
+        var events = new[] { 2.0, 4.0, 6.0 }.Select(s => FakeOf.Create<IMultiGameAtBatEvent>(
+            ("AtBatEventType", AtBatEventType.Pitch), ("BallHangTime", TimeSpan.FromSeconds(s)))).ToArray();
+        filter.BatterHangTimeFilter.CreateFacets(events, false);
+        var facet = (Pelberia.Baseball.Model.DataFilters.RangeFilterFacet<TimeSpan>)filter.BatterHangTimeFilter.AllFacets.Single();
+        (facet.Minimum, facet.Maximum) = (TimeSpan.FromSeconds(3), TimeSpan.FromSeconds(5));
+        var window = new Window { Content = new BatterHangTimeFilterView { DataContext = new BatterHangTimeDataFilterViewModel(new MessageBusDataFilterStateProvider(new MessageBus())) { Model = filter } } };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(filter.BatterHangTimeFilter.IsFiltered(events[0]));
+
+        window.GetVisualDescendants().OfType<CheckBox>().Single().IsChecked = true;
+        Assert.True(filter.BatterHangTimeFilter.IsSelected);
+        Assert.Equal(new[] { true, false, true }, events.Select(filter.BatterHangTimeFilter.IsFiltered).ToArray());
+        window.Close();
+    }
+
     // The pitch-type Velocity and Extension screens list each pitch type's ranges with min and max boxes; a range typed
     // in the All row's boxes narrows the filter.
     [AvaloniaFact]
