@@ -348,7 +348,7 @@ public static class BaseballReportRoutes
                     ["Strike"] = CountGrid(pitches.Where(e => !Result(e, "Ball", "HitByPitch"))),
                     ["Swing"] = CountGrid(swings),
                     ["Miss"] = CountGrid(pitches.Where(e => Result(e, "StrikeSwinging", "SwingingStrike"))),
-                    ["Chase"] = CountGrid(swings.Where(e => !InZone(e))),
+                    ["Chase"] = CountGrid(swings.Where(OutOfZone)),
                     ["Bip"] = CountGrid(pitches.Where(e => Result(e, "Bip", "BallInPlay"))),
                 };
             case "platediscipline":
@@ -370,7 +370,7 @@ public static class BaseballReportRoutes
                 return new JObject
                 {
                     ["Total"] = pitches.Count, ["Ball"] = pitches.Count(e => Is(e, "Ball", "HitByPitch")), ["Strike"] = pitches.Count(e => !Is(e, "Ball", "HitByPitch")),
-                    ["Swing"] = swung.Count, ["Miss"] = swung.Count(e => Is(e, "StrikeSwinging", "SwingingStrike")), ["Chase"] = swung.Count(e => !InZone(e)),
+                    ["Swing"] = swung.Count, ["Miss"] = swung.Count(e => Is(e, "StrikeSwinging", "SwingingStrike")), ["Chase"] = swung.Count(OutOfZone),
                     ["AverageSpeed"] = pitches.Select(e => (double?)e["Pitch"]?["PitchSpeedMph"]).Where(v => v != null).DefaultIfEmpty().Average(),
                 };
             case "bip":
@@ -662,15 +662,16 @@ public static class BaseballReportRoutes
             ["BIPOut"] = ends.Count(e => e["Contact"] is JObject && !Hits.Contains((string)e["PlateAppearanceResult"])),
             ["NonBIP"] = pa - bip, ["NonBIPSafe"] = walks + hbp, ["NonBIPOut"] = Count("Strikeout"),
             ["Swing"] = swings, ["SwingAndMiss"] = misses, ["Miss"] = misses, ["Contact"] = swings - misses,
-            ["Chase"] = pitches.Count(e => !InZone(e) && new[] { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" }.Contains(Result(e), StringComparer.OrdinalIgnoreCase)),
+            ["Chase"] = pitches.Count(e => OutOfZone(e) && new[] { "StrikeSwinging", "SwingingStrike", "Foul", "Bip", "BallInPlay" }.Contains(Result(e), StringComparer.OrdinalIgnoreCase)),
             ["Fouls"] = pitches.Count(e => string.Equals(Result(e), "Foul", StringComparison.OrdinalIgnoreCase)),
             ["FlyOuts"] = Count("Flyout"), ["GroundOut"] = Count("Groundout"), ["LineOut"] = Count("Lineout"), ["PopOut"] = Count("Popout"),
             ["AVG"] = Ratio(hits, ab), ["OBP"] = obp, ["SLG"] = slg, ["OPS"] = Math.Round(obp + slg, 3),
         };
     }
 
-    /// <summary>A pitch in the strike zone (zones 1 to 9).</summary>
-    private static bool InZone(JObject e) => (int?)e["Pitch"]?["PitchZone"] is >= 1 and <= 9;
+    /// <summary>A pitch out of the zone as the program's out-of-zone term counts it (zones 26 to 33; 10 to 25 are one ball off),
+    /// so a chase (a swing at one) is counted over the same pitches as the chase rate's divisor.</summary>
+    private static bool OutOfZone(JObject e) => (int?)e["Pitch"]?["PitchZone"] is >= 26 and <= 33;
 
     private static JToken Player(JObject e, string role) => role switch
     {

@@ -206,4 +206,18 @@ public class DataFilterTests
         Assert.Equal(global::LanvaLix.Source.Baseball, dataFilter.DataSourceType.ToSynergyClient());
         Assert.True(dataFilter.PitchCountFilter.IsEmpty);
     }
+
+    // The games filter's summary names a picked game as "away vs home".
+    [Fact]
+    public void GamesSummaryNamesAPickedGameAsAwayVsHome()
+    {
+        var game = FakeOf.Create<IMultiGameGame>(("AggregateRootType", AggregateRootType.Game), ("Date", new DateTime(2025, 6, 6)),
+            ("AwayTeam.Team", new Team(new EntityId("t-riverton", 503), "Riverton State", "Riverton", "RSU")),
+            ("HomeTeam.Team", new Team(new EntityId("t-northfield", 502), "Northfield College", "Northfield", "NFC")));
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        dataFilter.GamesFilter.CreateFacets([FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch), ("AtBat.InningHalf.Inning.Game", game))]);
+        dataFilter.GamesFilter.AllFacets[0].IsSelected = true;
+
+        Assert.EndsWith("Riverton State vs Northfield College", dataFilter.GamesFilter.Summary);
+    }
 }
