@@ -15,8 +15,8 @@ namespace Pelberia.Client.Controls.Tagging.Editors
         private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
         /// <summary>
-        /// Sets no DataContext; the bindings need one inherited or assigned, exposing Style,
-        /// TextColor and commands.
+        /// Sets no DataContext; the bindings need one inherited or assigned, exposing TextProperties,
+        /// TextColorProperties and the text commands (the tagging canvas view model).
         /// </summary>
         public TextStyle()
         {

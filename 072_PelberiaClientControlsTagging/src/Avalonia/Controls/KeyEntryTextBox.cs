@@ -26,6 +26,8 @@ public class KeyEntryTextBox : TextBox
             .Subscribe(x => IsHotkeyAssigned = Text is not null and not "None");
     }
 
+    protected override Type StyleKeyOverride => typeof(TextBox);
+
     protected virtual bool IsOsx => PlatformHelper.IsOsx;
 
     protected override void OnTextInput(TextInputEventArgs e)

@@ -1,0 +1,61 @@
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.VisualTree;
+using Pelberia.Client.Controls.Tagging.Avalonia.Controls;
+using Pelberia.Client.Controls.Tagging.ViewModels;
+using Pelberia.Client.Skia.Primitives;
+using Pelberia.Client.Skia.Shapes.Interfaces;
+using Pelberia.Editor.ViewModel;
+
+using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
+
+namespace Pelberia.Tests.EditorApp;
+
+// The side bar's shape editors (Properties, Position, Text style) bound names the canvas view model
+// holds under others (its ShapeTypeProperties, ActionConfiguration, ShapeProperties, TextProperties).
+public class TaggingShapeEditorsTests
+{
+    [AvaloniaFact]
+    public void The_side_bars_editors_show_and_change_the_selected_shape()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var canvas = pane.TaggingCanvas;
+        canvas.IsEditing = true;
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Control>()).FirstOrDefault(c => c.Name == "CanvasHost" && c.Bounds.Width > 0));
+        canvas.CreateNewShapeAtLocation(ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+        var shape = RunUntil(() => canvas.Shapes.LastOrDefault())!;
+        canvas.SelectShape(shape);
+        canvas.IsSideBarExpanded = true;
+        canvas.SelectedPropertiesTab = TaggingPropertiesTabEnum.Properties;
+        T Find<T>(Func<T, bool> match) where T : Control => RunUntil(() =>
+        {
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            return editor.Window.GetVisualDescendants().OfType<T>().FirstOrDefault(c => c.IsEffectivelyVisible && match(c));
+        })!;
+
+        var hotkey = Find<KeyEntryTextBox>(_ => true);
+        Assert.Equal("", hotkey.Text ?? "");
+        Assert.Equal("Manual Clip", (Find<ComboBox>(c => c.FindAncestorOfType<Pelberia.Client.Controls.Tagging.Editors.Properties>() != null).SelectedItem as TypesViewModel.TypeItem)?.Name);
+        hotkey.KeyEntry = "R";
+        Assert.Equal("R", ((IWithShapeConfiguration)shape).ActionConfiguration()!.Hotkey.ToString());
+        canvas.IsPositionGroupExpanded = true;
+        var boxes = Find<Pelberia.Client.Controls.Tagging.Editors.Position>(_ => true).GetVisualDescendants().OfType<TextBox>().ToList();
+        boxes[1].Text = "260";
+        Assert.Equal(260, shape.Bounds.Width);
+
+        canvas.SelectedPropertiesTab = TaggingPropertiesTabEnum.Style;
+        canvas.IsTextStyleGroupExpanded = true;
+        var size = Find<ComboBox>(c => c.FindAncestorOfType<Pelberia.Client.Controls.Tagging.Editors.TextStyle>() != null && c.SelectedItem is ushort);
+        size.SelectedItem = (ushort)24;
+        Assert.Equal(24, ((IWithShapeConfiguration)shape).TextConfiguration()!.FontSize);
+        Assert.Empty(editor.Errors);
+        canvas.Dispose();
+    }
+}
