@@ -53,6 +53,7 @@ namespace Pelberia.Editor.View.Panels
           new MdAv::ColorTextBlock.Avalonia.CTextBlock
           {
             [!MdAv::ColorTextBlock.Avalonia.CTextBlock.TextProperty] = new Binding("Title"),
+            IsHitTestVisible = false,
           },
           new NameScope())),
       };

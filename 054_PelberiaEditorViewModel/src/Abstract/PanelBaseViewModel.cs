@@ -46,8 +46,18 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
             activePanelManager.ActivePlaybackPanelChanged += OnActivePlaybackPanelChanged;
             Disposables.Add(System.Reactive.Disposables.Disposable.Create(() =>
                 activePanelManager.ActivePlaybackPanelChanged -= OnActivePlaybackPanelChanged));
+            // Another panel made active at this placement leaves this one inactive (one active panel per placement).
+            activePanelManager.ActivePanelChanged += OnActivePanelChanged;
+            Disposables.Add(System.Reactive.Disposables.Disposable.Create(() =>
+                activePanelManager.ActivePanelChanged -= OnActivePanelChanged));
         }
     }
+
+    private void OnActivePanelChanged(object? sender, PanelPlacementChangedEventArgs args) => Dispatcher?.BeginInvoke(() =>
+    {
+        if (IsActivePanel && args.Placement == Placement && args.PanelDescriptor?.Id != GetDescriptor()?.Id)
+            Deactivate();
+    });
 
     protected AppBroker AppBroker { get; }
 

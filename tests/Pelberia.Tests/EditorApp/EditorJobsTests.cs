@@ -1215,6 +1215,42 @@ public class EditorJobsTests
         Assert.Equal(2, Sent("Update"));
     }
 
+    // A click on a tagging template's Name cell selects its row, as a click on its Creator cell does.
+    [AvaloniaFact]
+    public void Clicking_a_tagging_templates_name_selects_its_row()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Tagging Templates")!);
+        var name = RunUntil(() => editor.Text("Half court offense"))!;
+
+        Click(editor, name);
+
+        Assert.Equal("Half court offense", viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow?.Title);
+        Assert.Empty(editor.Errors);
+    }
+
+    // The view shown in an open edit's pane is its active panel, the one left not: after a switch from the Playlist to the
+    // Sequencer, the playlist's actions (Add clip to edit, Delete...) no longer take its selected clips.
+    [AvaloniaFact]
+    public void The_view_switched_away_from_is_no_longer_the_active_panel()
+    {
+        using var editor = SignedIn();
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var grid = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+        // A click in the playlist makes it the active panel.
+        Click(editor, grid);
+        var playlist = RunUntil(() => grid.DataContext is PlaylistPanelViewModel { IsActivePanel: true } p ? p : null)!;
+
+        Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
+
+        Assert.NotNull(RunUntil(() => playlist.IsActivePanel ? null : playlist));
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();
