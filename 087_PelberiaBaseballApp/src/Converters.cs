@@ -626,7 +626,7 @@ public static partial class Converters
 
 	public static IValueConverter HitTrajectoryShortName { get; } = new FuncValueConverter<HitTrajectory, string>(t => Localization.LocalizeShort(t));
 	public static IValueConverter BoolToGamesFilterOptions { get; } = new FuncValueConverter<bool, GamesFilterOptions>(t => (bool)t ? GamesFilterOptions.ShowMyTeam : GamesFilterOptions.ShowOtherTeam);
-	public static IValueConverter GameFilterOptionsToString { get; } = new FuncValueConverter<GamesFilterOptions, string>(t => t.LocalizeByTemplate());
+	public static IValueConverter GameFilterOptionsToString { get; } = new FuncValueConverter<Model.DataFilters.GameFilterOptions, string>(t => t.LocalizeByTemplate());
 
 	public static IValueConverter FieldPositionToString { get; } = new FuncValueConverter<FieldPosition, string>(t => t.LocalizeByTemplate());
 

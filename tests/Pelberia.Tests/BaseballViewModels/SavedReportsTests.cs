@@ -73,6 +73,29 @@ public class SavedReportsTests
         Assert.Equal("r1", Assert.Single(state.LoadReports.GetCurrentOrDefault()).Id);
     }
 
+    // The saved reports list heads its name, source and date columns: their sort buttons (063's HeaderSortButton, in the
+    // app's theme) show their Header.
+    [AvaloniaFact]
+    public void The_saved_reports_list_heads_its_name_source_and_date_columns()
+    {
+        var vm = new SavedReportsViewModel(new MessageBusSavedReportStateProvider(new MessageBus()), new Stored(Saved("r1", "Walsh zone", "u1")),
+            DispatchProxy.Create<IDataService, Empty>(), DispatchProxy.Create<INotificationService, Empty>(), DispatchProxy.Create<IApplicationStateProvider, SignedIn>());
+        vm.OnNavigateFrom(null!);
+        var view = new Pelberia.Baseball.App.Persistence.SavedReportsDataGridView { DataContext = vm };
+        var window = new Window { Width = 1200, Height = 600 };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Styles.Add(new StyleInclude(new Uri("avares://Pelberia/")) { Source = new Uri("avares://Pelberia/087_PelberiaBaseballApp/src/Styles/DefaultTheme.axaml") });
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var headers = view.GetVisualDescendants().OfType<HeaderSortButton>().SelectMany(b => b.GetVisualDescendants().OfType<TextBlock>()).Select(t => t.Text).ToArray();
+        window.Close();
+        Assert.Contains("Name", headers);
+        Assert.Contains("Source", headers);
+        Assert.Contains("Modified On", headers);
+    }
+
     // The servers' saved reports service: the reports whose permissions the share dialog stores.
     public class Updates : DispatchProxy
     {

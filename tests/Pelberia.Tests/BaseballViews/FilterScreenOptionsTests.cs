@@ -49,6 +49,26 @@ public class FilterScreenOptionsTests
         Assert.Equal(24, CheckBoxes(new PickoffAttemptsFilterView(), pickoffs));
     }
 
+    // The Games screen names its Home, Away, Wins and Losses check boxes (their label converter read another enum) and
+    // keeps its Reset button, which shares the title's row, at the row's right, clear of the title.
+    [AvaloniaFact]
+    public void The_games_screen_names_its_options_and_keeps_reset_clear_of_its_title()
+    {
+        var games = new GamesDataFilterViewModel(FakeOf.Create<Pelberia.Baseball.Data.Service.IDataService>(), new MessageBusDataFilterStateProvider(new MessageBus())) { Model = RangeDataFilterViewModelTests.NewFilter() };
+        var view = new GamesFilterView { DataContext = games };
+        var window = new Window { Width = 900, Height = 600 };
+        window.Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+        window.Content = view;
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(["All", "Home", "Away", "Wins", "Losses"], view.GetVisualDescendants().OfType<CheckBox>().Take(5).Select(b => b.Content?.ToString()));
+        var title = view.GetVisualDescendants().OfType<TextBlock>().First(t => t.Classes.Contains("filterHeadline"));
+        var reset = view.GetVisualDescendants().OfType<Button>().First(b => b.Classes.Contains("filterReset"));
+        Assert.True(title.Bounds.X + title.DesiredSize.Width <= reset.Bounds.X);
+        window.Close();
+    }
+
     // Each pickoff option is named by its base under its kind's headline (they all read Unknown), and an option shows its
     // count (a count showed only where it was zero).
     [AvaloniaFact]
