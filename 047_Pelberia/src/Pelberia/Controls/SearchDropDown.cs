@@ -181,6 +181,9 @@ namespace Pelberia.Controls
 
         #region Overridden Methods
 
+        // Styled as itself, not as WatermarkDropDown's combo box: its template holds PART_Search.
+        protected override Type StyleKeyOverride => typeof(SearchDropDown);
+
         /// <summary>
         /// Invoked when the control template is applied.
         /// </summary>
