@@ -193,10 +193,11 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 .Select(o => !isSelectionEmpty && (o == ExportDestination.Editor || o == ExportDestination.Download))
                 .ToProperty(this, o => o.CanExportSelectedClips).DisposeWith(Disposables);
             // AvailableExportContents is rebuilt on every read. Raising its change makes the list
-            // pick up the new CanExportSelectedClips.
+            // pick up the new CanExportSelectedClips; ExportContent is raised after it so that the
+            // rebuilt list selects the current choice again.
             this.WhenAnyValue(x => x.CanExportSelectedClips, x => x.CanExportVideoSegments).Subscribe(_ =>
             {
-                this.RaisePropertyChanged(nameof(AvailableExportContents));
+                this.RaisePropertyChanged(nameof(AvailableExportContents), nameof(ExportContent));
             }).DisposeWith(Disposables);
             // When the selection is forced as default and HighlightReel is enabled, the
             // constructor returns early and skips the fallback check below.

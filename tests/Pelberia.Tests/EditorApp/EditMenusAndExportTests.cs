@@ -199,6 +199,31 @@ public class EditMenusAndExportTests
         Directory.Delete(root, true);
     }
 
+    // With a clip selected, the export dialog switched to a choice without selected clips (Copy of Edit here, CSV only where
+    // the user may export playlist data) and back to Clips (MP4) shows its content choice again (the list is rebuilt then).
+    [AvaloniaFact]
+    public void The_export_dialogs_content_choice_shows_again_after_a_switch_of_destination()
+    {
+        using var editor = SignedIn();
+        var pane = OpenMediaClip(editor);
+        var panel = (PlaylistPanelViewModel)RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+            .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!.DataContext!;
+        var row = RunUntil(() => panel.ItemsProxy.OfType<MediaClipRowViewModel>().FirstOrDefault())!;
+        panel.SelectedItems.Clear();
+        panel.SelectedItems.Add(row);
+        pane.ExportEditCommand.Execute(null);
+        var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;
+        var dialog = RunUntil(() => editor.Dialogs.GetCurrentNavigationItem()?.Dialog as Pelberia.Editor.View.Dialogs.ExportEditDialog)!;
+
+        foreach (var (choice, destination) in new[] { ("Copy of Edit", Pelberia.Editor.Model.Enums.ExportDestination.Library), ("Clips (MP4)", Pelberia.Editor.Model.Enums.ExportDestination.Editor) })
+        {
+            RunUntil(() => dialog.GetVisualDescendants().OfType<RadioButton>().FirstOrDefault(r => (string?)r.Content == choice))!.Command!.Execute(destination);
+        }
+
+        var box = dialog.GetVisualDescendants().OfType<ComboBox>().Single();
+        Assert.Equal(export.ExportContent, RunUntil(() => box.SelectedItem as Pelberia.Editor.ViewModel.Dialogs.ExportContentViewModel)?.ExportContent);
+    }
+
     // Edit... on a media clip of an open edit's playlist opens the clip's auto title dialog, and the text overlay
     // given there becomes the clip's.
     [AvaloniaFact]
