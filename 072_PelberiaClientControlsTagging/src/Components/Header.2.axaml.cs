@@ -321,9 +321,9 @@ namespace Pelberia.Client.Controls.Tagging.Components
                 [!DataContextProperty] = new Binding(stylePath),
                 HorizontalContentAlignment = HorizontalAlignment.Center,
                 VerticalContentAlignment = VerticalAlignment.Center,
-                [!TemplatedControl.BackgroundProperty] = new Binding("FillColor") { Converter = colorToBrush },
+                [!TemplatedControl.BackgroundProperty] = new Binding("Fill") { Converter = colorToBrush },
                 [!TemplatedControl.BorderBrushProperty] = new Binding("BorderColor") { Converter = colorToBrush },
-                [!ButtonShapePresenter.BorderOpacityProperty] = new Binding("BorderTransparency")
+                [!ButtonShapePresenter.BorderOpacityProperty] = new Binding("BorderColorTransparency")
                 {
                     Converter = (IValueConverter?)FindStaticResource("TransparencyPercentageToOpacityConverter")
                 },
@@ -332,7 +332,7 @@ namespace Pelberia.Client.Controls.Tagging.Components
                     Converter = (IValueConverter?)FindStaticResource("UInt16ToBorderThicknessPreviewConverter")
                 },
                 Content = content,
-                [!TemplatedControl.FontFamilyProperty] = new Binding("FontFamily")
+                [!TemplatedControl.FontFamilyProperty] = new Binding("FamilyName")
                 {
                     Converter = (IValueConverter?)FindStaticResource("StringToFontFamilyConverter")
                 },
@@ -344,7 +344,7 @@ namespace Pelberia.Client.Controls.Tagging.Components
                 {
                     Converter = (IValueConverter?)FindStaticResource("BoolToFontWeightConverter")
                 },
-                [!TemplatedControl.ForegroundProperty] = new Binding("FontColor") { Converter = colorToBrush },
+                [!TemplatedControl.ForegroundProperty] = new Binding("Color") { Converter = colorToBrush },
                 [!ButtonShapePresenter.IsUnderlineProperty] = new Binding("IsUnderline")
             };
         }

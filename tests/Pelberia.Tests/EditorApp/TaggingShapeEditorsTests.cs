@@ -7,6 +7,7 @@ using Pelberia.Client.Controls.Tagging.ViewModels;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes.Interfaces;
 using Pelberia.Editor.ViewModel;
+using Pelberia.Editor.ViewModel.Dialogs;
 
 using static Pelberia.Tests.EditorApp.MainWindowAfterSignInTests;
 
@@ -57,5 +58,61 @@ public class TaggingShapeEditorsTests
         Assert.Equal(24, ((IWithShapeConfiguration)shape).TextConfiguration()!.FontSize);
         Assert.Empty(editor.Errors);
         canvas.Dispose();
+    }
+
+    // The tool bar's shape previews (M, A, L, S) bound FillColor, BorderTransparency, FontFamily and FontColor, which their
+    // shape configurations (the tools' prototypes) hold as Fill, BorderColorTransparency, FamilyName and Color.
+    [AvaloniaFact]
+    public void The_tool_bars_preview_shows_the_tools_fill_and_text_colour()
+    {
+        using var editor = new SignedInEditor();
+        var canvas = OpenTemplate(editor);
+        var style = canvas.ManualClipPrototypeConfiguration;
+        var preview = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Avalonia.Components.ButtonShapePresenter>()
+            .FirstOrDefault(p => "M".Equals(p.Content) && p.Background is Avalonia.Media.ISolidColorBrush))!;
+        Assert.Equal((uint)style.Fill, ((Avalonia.Media.ISolidColorBrush)preview.Background!).Color.ToUInt32());
+        Assert.Equal((uint)style.Color, (preview.Foreground as Avalonia.Media.ISolidColorBrush)?.Color.ToUInt32());
+        Assert.Equal(style.FamilyName, preview.FontFamily.Name);
+        Assert.Empty(editor.Errors);
+        canvas.Dispose();
+    }
+
+    // The Style tab's Bold, Italic and Underline (ImageCheckBox) had no template and drew nothing: they now draw their
+    // geometry and are marked while checked, and checked they set the shape's text style.
+    [AvaloniaFact]
+    public void The_style_tabs_bold_box_shows_and_sets_bold()
+    {
+        using var editor = new SignedInEditor();
+        var canvas = OpenTemplate(editor);
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.TaggingCanvas>()
+            .SelectMany(t => t.GetVisualDescendants().OfType<Control>()).FirstOrDefault(c => c.Name == "CanvasHost" && c.Bounds.Width > 0));
+        canvas.CreateNewShapeAtLocation(ShapeType.ManualClip, new SkiaSharp.SKPoint(40, 40));
+        var shape = RunUntil(() => canvas.Shapes.LastOrDefault())!;
+        canvas.SelectShape(shape);
+        canvas.IsSideBarExpanded = true;
+        canvas.SelectedPropertiesTab = TaggingPropertiesTabEnum.Style;
+        canvas.IsTextStyleGroupExpanded = true;
+        var bold = RunUntil(() =>
+        {
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            return editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageCheckBox>()
+                .FirstOrDefault(c => c.IsEffectivelyVisible && "Bold".Equals(ToolTip.GetTip(c)) && c.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().Any());
+        })!;
+        var before = bold.Background;
+        bold.IsChecked = true;
+        Assert.NotNull(RunUntil(() => ((IWithShapeConfiguration)shape).TextConfiguration()!.IsBold && bold.Background != before ? bold : null));
+        Assert.Empty(editor.Errors);
+        canvas.Dispose();
+    }
+
+    private static SharedHotkeyTaggingCanvasViewModel OpenTemplate(SignedInEditor editor)
+    {
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var canvas = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!.TaggingCanvas;
+        canvas.IsEditing = true;
+        return canvas;
     }
 }
