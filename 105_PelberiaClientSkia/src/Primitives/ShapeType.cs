@@ -60,12 +60,6 @@ public enum ShapeType
     LineBox,
     Tds_replay,
     // Text overlay tools.
-    Area,
-    Freehand,
-    FreeHandDraw,
-    FreeHandDrawLive,
-    Scribble,
-    Telestrate,
     Crosshair,
     PointerToPoint,
     PointerTailed,
@@ -83,5 +77,13 @@ public enum ShapeType
     // Its Text tool draws the editable text box.
     Text = EditableTextBox,
     // The tagging header's select tool draws nothing: it is the canvas's no-shape type.
-    Selection = None
+    Selection = None,
+    // The bar's Area tool draws the region shape, its Scribble tool (and the import's FreeHandDraw) the freehand
+    // stroke, and its Telestrate tool (FreeHandDrawLive) the live freehand stroke.
+    Area = Region,
+    Freehand = FreeHand,
+    FreeHandDraw = FreeHand,
+    Scribble = FreeHand,
+    FreeHandDrawLive = FreeHandLive,
+    Telestrate = FreeHandLive
 }

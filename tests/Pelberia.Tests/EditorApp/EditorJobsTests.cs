@@ -1218,6 +1218,36 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The bar's Area tool draws a region click by click (the canvas never started the multi-point operation), and its
+    // Telestrate tool (as the Telestrate command arms it) a live freehand stroke that follows the pointer: the factory
+    // knew neither tool's name, and a new stroke had no path.
+    [AvaloniaFact]
+    public void The_bars_area_and_telestrate_tools_draw_over_a_slide()
+    {
+        using var editor = SignedIn();
+        var (panel, slide) = AddTextSlide(editor, "Zone press");
+        panel.PlayItem(slide);
+        var canvas = (Pelberia.Editor.ViewModel.Dialogs.TextOverlays.TextOverlayCanvasViewModelEx)editor.Window.GetVisualDescendants()
+            .OfType<Pelberia.Client.Controls.Avalonia.SkiaCanvasHost>().Single().DataContext!;
+        var area = RunUntil(() => canvas.TextOverlayMenuTools.FirstOrDefault(t => t.Name == "Area"))!;
+        canvas.ToggleMenuCommand.Execute(new Pelberia.Client.Controls.TextOverlay.ViewModels.Helpers.ToggleTextOverlayMenuParameter(area, false));
+        RunUntil(() => canvas.IsEditing ? canvas : null);
+        void Pointer(params (float X, float Y, Action<Pelberia.Client.Skia.Interfaces.MouseEventData> Handle)[] steps)
+        {
+            foreach (var (x, y, handle) in steps) handle(new Pelberia.Client.Skia.Interfaces.MouseEventData(new SkiaSharp.SKPoint(x, y), isDragging: true));
+        }
+        // A drag gives the first side, a click the third corner, and a click on the first corner closes the region.
+        Pointer((100, 100, canvas.HandleOnMouseDown), (200, 100, canvas.HandleOnMouseMove), (200, 100, canvas.HandleOnMouseUp), (150, 200, canvas.HandleOnMouseMove),
+            (150, 200, canvas.HandleOnMouseDown), (150, 200, canvas.HandleOnMouseUp), (101, 101, canvas.HandleOnMouseMove), (101, 101, canvas.HandleOnMouseDown), (101, 101, canvas.HandleOnMouseUp));
+        Assert.True(Assert.IsType<Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.TextOverlayRegionShape>(canvas.Shapes.Items.Last()).IsValidLine);
+
+        Assert.True(canvas.ChooseTool(Pelberia.Client.Skia.Primitives.ShapeType.Telestrate));
+        Pointer((100, 100, canvas.HandleOnMouseDown), (140, 140, canvas.HandleOnMouseMove), (180, 180, canvas.HandleOnMouseMove), (180, 180, canvas.HandleOnMouseUp));
+        var stroke = Assert.IsType<Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes.FreeHandDrawShape>(canvas.Shapes.Items.Last());
+        Assert.True(stroke.IsLive && stroke.Path.PointCount > 1);
+        Assert.Empty(editor.Errors);
+    }
+
     // A saved layout template picked for two slides is stored once: the servers' id comes back to it, so the picks
     // update it rather than store it again (and the dialog lists it once at the next start).
     [AvaloniaFact]

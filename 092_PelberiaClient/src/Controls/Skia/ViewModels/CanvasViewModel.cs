@@ -1648,6 +1648,13 @@ public class CanvasViewModel : ViewModelWithHistory, IScalable, IShapeClipboardC
                     }
                 });
         }
+        else if (newShape is IMultiLineShape multiLineShape)
+        {
+            // A multi-point line (or region) is built click by click from the press point.
+            ActiveOperation = new CreateMultiLineOperation(multiLineShape, Shapes, CanvasVisualControl, History, alignedLocation, eventData.ModifierKeys,
+                onFinish: () => OnShapeCreated(newShape),
+                undoOnFinish: () => UndoOnShapeCreated(newShape));
+        }
         else
         {
             // The snapping rulers cover every drawn shape. Null turns shape snapping off for this

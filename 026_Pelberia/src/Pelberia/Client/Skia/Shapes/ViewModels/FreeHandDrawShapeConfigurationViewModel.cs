@@ -14,7 +14,8 @@ namespace Pelberia.Client.Skia.Shapes.ViewModels;
 [TextOverlayTypeId("FreeHandDrawShapeConfiguration")]
 public class FreeHandDrawShapeConfigurationViewModel : TextOverlayShapeConfiguration, IFreeHandDrawConfiguration
 {
-    private SKPath? _path;
+    // A new drawing starts with an empty stroke, which the pointer's moves extend.
+    private SKPath? _path = new();
 
     public FreeHandDrawShapeConfigurationViewModel()
     {
