@@ -238,16 +238,19 @@ namespace ReactiveUI
         {
             _changed.OnNext(args);
             CollectionChanged?.Invoke(this, args);
-            // Count and IsEmpty go through ReactiveUI's RaisePropertyChanged, which WhenAnyValue observes on a reactive object.
+            // Count and IsEmpty go through ReactiveUI's RaisePropertyChanged, which WhenAnyValue observes on a reactive object,
+            // and through the PropertyChanged event, which ReactiveUI's raise does not reach on this list (bindings and relays listen there).
             if (oldCount != Count)
             {
                 _countChanged.OnNext(Count);
                 this.RaisePropertyChanged(nameof(Count));
+                RaisePropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
             }
             if ((oldCount == 0) != IsEmpty)
             {
                 _isEmptyChanged.OnNext(IsEmpty);
                 this.RaisePropertyChanged(nameof(IsEmpty));
+                RaisePropertyChanged(new PropertyChangedEventArgs(nameof(IsEmpty)));
             }
             RaisePropertyChanged(new PropertyChangedEventArgs("Item[]"));
         }
