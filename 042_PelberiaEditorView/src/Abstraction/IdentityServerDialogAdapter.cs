@@ -54,8 +54,10 @@ namespace Pelberia.Editor.View.Abstraction
 
         public void ShowDialog()
         {
-            _viewModel.Initialize();
+            // Shown before the sign-in starts: a sign-in that fails at once (offline) shows the window
+            // itself, which a later ShowDialog would find already shown.
             _loginDialog.ShowDialog();
+            _viewModel.Initialize();
             // The busy state starts after the dialog is shown and lasts until OnClosed disposes
             // Disposables.
             Disposables.Add(DependencyResolver.Get<BusyDispatcher>()
