@@ -86,12 +86,13 @@ namespace Pelberia.Baseball.Core
         /// </summary>
         public static string LocalizeVelocity(this IVelocityDataFilter velocityFilter)
         {
+            static string Range(RangeFilterFacet<double> f) => $"{Localization.GetVelocityInCurrentUnit(f.Minimum, true)}-{Localization.GetVelocityInCurrentUnit(f.Maximum, true)}";
             if (velocityFilter is ICompositeFilterFacetGroup<IMultiGameAtBatEvent> composite)
                 return string.Join(", ", composite.FacetGroups.Where(g => !g.IsEmpty).Select(g => g.AllFacets.OfType<RangeFilterFacet<double>>()
-                    .Aggregate(g.Summary, (s, f) => s.Replace(f.Name, $"{Localization.GetVelocityInCurrentUnit(f.Minimum, true)}-{Localization.GetVelocityInCurrentUnit(f.Maximum, true)}"))));
+                    .Aggregate(g.Summary, (s, f) => s.Replace(f.Name, Range(f)))));
             var ranges = (velocityFilter as IFilterFacetGroup<IMultiGameAtBatEvent>)?.AllFacets
                 .OfType<RangeFilterFacet<double>>()
-                .Select(f => $"{Localization.GetVelocityInCurrentUnit(f.Minimum, true)}-{Localization.GetVelocityInCurrentUnit(f.Maximum, true)}")
+                .Select(Range)
                 .ToArray();
             return ranges is null ? velocityFilter.ShortSummary : string.Join(", ", ranges);
         }
