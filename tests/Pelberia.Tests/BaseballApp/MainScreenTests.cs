@@ -17,6 +17,7 @@ using Pelberia.Client;
 using Pelberia.Common.Security;
 using Pelberia.Security.IdentityServer;
 using Pelberia.Tests.Client;
+using Model = Pelberia.Baseball.Model;
 using ReactiveUI;
 using Avalonia.ReactiveUI;
 using Splat;
@@ -504,6 +505,38 @@ public class MainScreenTests(BaseballProgram program)
         Assert.Equal(18, session.AtBats.Sum(ab => ab.Pitches.Count));
         Assert.All(session.AtBats, ab => Assert.Single(ab.Pitches.Select(p => p.BatterShift.Player.LastName).Distinct()));
         await Task.CompletedTask;
+    });
+
+    // In a new tab, reset all filters empties the tab's name; the next applied player names it again by his season ("2025 - Cole Walsh"),
+    // as the first one did, while a name the user typed is kept.
+    [AvaloniaFact]
+    public Task After_reset_all_filters_the_next_player_names_the_tab_again() => SignedIn(async (window, main, router) =>
+    {
+        var charts = Assert.IsType<MultiGameViewModel>(main.CurrentViewModel);
+        var walsh = new Model.Games.Player(new Model.EntityId("bp-nfc-9", 9), new Model.EntityId("570aaedc46c5d11de0f8c0bd", 2), "Cole", "Walsh", Model.Games.Hand.Right, Model.Games.Hand.Left, null, null, null);
+        walsh.History.Seasons.Add(new Model.Games.Season(new Model.EntityId("s-baseball-2025", 2025), "2025", new Model.Games.League(new Model.EntityId("lg-college", 90), "College", "NCAA")),
+            new Model.Games.Team(new Model.EntityId("t-northfield", 502), "Northfield College", "Northfield", "NFC"));
+        App.GetInstance<Pelberia.Baseball.Core.Services.IMultiGameStateProvider>().AddNewReportTab.Send();
+        var filter = charts.DataFilter;
+        filter.MainPlayerFilter.PlayerType = Model.DataFilters.PlayerFilterType.Pitcher;
+        filter.MainPlayerFilter.PlayerId = walsh.Id;
+        filter.MainPlayerFilter.Name = "Cole Walsh";
+        filter.MainPlayerFilter.Facet.IsSelected = true;
+        filter.PlayerSeasonsFilter.CreateFacets(walsh.History.Seasons.GetIds());
+        filter.PlayerSeasonsFilter.AllFacets.ToList().ForEach(f => f.IsSelected = true);
+        filter.EndEdit();
+        await charts.CompleteDataFilter(filter);
+        Assert.Equal("2025 - Cole Walsh", charts.SelectedReport.Name);
+
+        App.GetInstance<Pelberia.Baseball.Core.Services.IDataFilterStateProvider>().ResetFilter.Send();
+        Assert.Equal("", charts.SelectedReport.Name);
+        await charts.CompleteDataFilter(filter);
+        Assert.Equal("2025 - Cole Walsh", charts.SelectedReport.Name);
+
+        charts.SelectedReport.Rename("My Walsh", false);
+        await charts.CompleteDataFilter(filter);
+        Assert.Equal("My Walsh", charts.SelectedReport.Name);
+        charts.SelectedReport.IsDirty = false; // the sign-out after the check asks about unsaved tabs
     });
 
     // With the settings' speed unit at KPH, a bound typed in the Velocity screen (140) reads in km/h in the chart's filter

@@ -84,7 +84,7 @@ public abstract class FilterSummaryViewModel : ViewModelBase<ZoneSprayChart>
 
         if (!string.IsNullOrWhiteSpace(Name))
         {
-            Model.Rename(Name.Trim());
+            Model.Rename(Name.Trim(), false);
         }
         Model.LinkUrl = LinkUrl.Trim();
         Model.Summary = Summary;

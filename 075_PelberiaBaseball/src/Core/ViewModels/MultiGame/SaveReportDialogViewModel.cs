@@ -79,7 +79,7 @@ public abstract class SaveReportDialogViewModel : ViewModelBase<SaveAsReportData
         }
 
         var report = Model.Report;
-        report.Rename(Name.Trim());
+        report.Rename(Name.Trim(), false);
         report.Id = id;
         StateProvider.UpdateRequestToSaveReport.Send(report);
     }
