@@ -31,10 +31,11 @@ public abstract class SideBySideVideoPlayerBase : MultiAnglesVideoPlayerBase, IS
     /// </summary>
     internal int? ForceSetCameraAngleFilterAnglesPlayerIndex { get; set; }
 
-    // As in the multi-angle player, the two panes take no asset types, prerolls or start angle
-    // from the header; each pane keeps its own.
+    // The two panes' headers list the asset types and each pane's own prerolls by name (their
+    // Preroll and Video Asset Type lists, shown in side-by-side mode).
     public void LoadVideoAssets(ILoadableCollectionEx<NamedModel<VideoAssetType>> videoAssetTypes)
     {
+        State.PlayerStates?.DoNow(s => s.UpdateVideoAssetTypes(videoAssetTypes.Select(t => t.Name).ToArray(), videoAssetTypes.Selected?.Name));
     }
 
     public void LoadPrerolls(ILoadableCollectionEx<NamedModel<TimeSpan>> prerolls)
@@ -43,6 +44,7 @@ public abstract class SideBySideVideoPlayerBase : MultiAnglesVideoPlayerBase, IS
 
     public void LoadPrerollsPerPlayer(ILoadableCollectionEx<NamedModel<TimeSpan>> prerolls, int playerPos)
     {
+        State.PlayerStates?.ElementAtOrDefault(playerPos)?.UpdatePrerolls(prerolls.Select(p => p.Name).ToArray(), prerolls.Selected?.Name);
     }
 
     public void SetCurrentAngleAndStartVideoBeforeInPoint(string angleName, TimeSpan selectedStartVideoBeforeInPoint)

@@ -914,6 +914,23 @@ public class MainScreenTests(BaseballProgram program)
         window.Close();
     });
 
+    // The compare view's players' headers list the prerolls and the video asset types (the compare
+    // player handed its panes none, so both lists stood empty), and a preroll picked in a header
+    // reaches the view model as that side's preroll (nothing listened to the players' picks).
+    [AvaloniaFact]
+    public Task The_video_views_compare_headers_list_prerolls_and_asset_types() => program.Run(async desktop =>
+    {
+        using var viewModel = App.GetInstance<SideBySideVideoViewModel>();
+        var left = ((Pelberia.Baseball.VideoPlayer.Avalonia.SideBySideVideoPlayerBase)viewModel.VideoPlayer).State.PlayerStates[0];
+        await Until(() => left.Prerolls?.Any() == true);
+
+        Assert.Equal(13, left.Prerolls!.Count());
+        Assert.Equal(viewModel.VideoAssetTypes.Select(t => t.Name), left.VideoAssetTypes);
+        Assert.Contains(left.SelectedPreroll, left.Prerolls!);
+        left.SelectedPreroll = left.Prerolls!.ElementAt(1);
+        Assert.Equal(left.Prerolls!.ElementAt(1), viewModel.SelectedPrerollLeftPlayer);
+    });
+
     // The video views and their players' controls bind only what stands on their data contexts: the
     // compare view's position slider the player's progress, the view its model from its router (the
     // video view model holds none by name), and the players' own controls (under either view model)

@@ -479,6 +479,15 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
 
         // The opacity sliders' value reaches the overlay (the right player, drawn over the left).
         this.WhenAnyValue(vm => vm.VideoPlayer.VideoOpacity).Skip(1).Subscribe(AdjustOverlayOpacity).DisposeWith(this);
+
+        // A preroll or asset type picked in a player's header reloads that side's playlist.
+        VideoPlayer.VideoPlayers.DoNow((index, player) =>
+        {
+            player.WhenAnyValue(p => p.SelectedPreroll).Skip(1).Where(p => p != null)
+                .Subscribe(p => HandleSelectedPrerollChanged(p, index, player)).DisposeWith(this);
+            player.WhenAnyValue(p => p.SelectedVideoAssetType).Skip(1).Where(t => t != null)
+                .Subscribe(t => HandleSelectedAssetTypeChanged(t, index, player)).DisposeWith(this);
+        });
     }
 
     /// <summary>
