@@ -291,6 +291,11 @@ public partial class TaggingCanvasViewModel
         case ShapeType.ButtonText:
         case ShapeType.Line:
         case ShapeType.CurveOne:
+        // The header's drawing tools, whose starting styles the canvas keeps as prototypes.
+        case ShapeType.ManualClip:
+        case ShapeType.AutoClip:
+        case ShapeType.Label:
+        case ShapeType.Shell:
           return true;
 
         default:

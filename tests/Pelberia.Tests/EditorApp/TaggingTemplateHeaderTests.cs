@@ -110,6 +110,32 @@ public class TaggingTemplateHeaderTests
         Directory.Delete(Path.GetDirectoryName(file)!, true);
     }
 
+    // With no shape picked, the header's L tool makes the Style tab edit the tool's starting style:
+    // a fill chosen there is the label prototype's fill.
+    [AvaloniaFact]
+    public void The_style_tab_edits_the_picked_tools_starting_style()
+    {
+        using var editor = new SignedInEditor();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.TaggingTemplatesPanel;
+        viewModel.TaggingTemplatesPanel.SelectedTemplateTableRow = RunUntil(() => viewModel.TaggingTemplatesPanel.ItemsProxy.FirstOrDefault());
+        viewModel.TaggingTemplatesPanel.OpenSelectedTemplateInEditor.Execute(null);
+        var pane = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as Pelberia.Editor.ViewModel.ViewModel.Panels.Content.TaggingTemplateViewModel)!;
+        var header = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Client.Controls.Tagging.Components.Header>().FirstOrDefault())!;
+        pane.TaggingCanvas.IsEditing = true;
+        var label = RunUntil(() => header.GetLogicalDescendants().OfType<RadioButton>().FirstOrDefault(b => (string?)ToolTip.GetTip(b) == "Draw Label" && b.IsEffectivelyVisible))!;
+        label.Command!.Execute(label.CommandParameter);
+
+        var fill = RunUntil(() => pane.TaggingCanvas.FillProperties is { IsEditable: true } f ? f : null)!;
+        fill.Fill.Value = SkiaSharp.SKColors.Orange;
+
+        Assert.False(pane.TaggingCanvas.HasSelection);
+        RunUntil(() => pane.TaggingCanvas.LabelPrototypeConfiguration.Fill == SkiaSharp.SKColors.Orange ? "set" : null);
+        Assert.Equal(SkiaSharp.SKColors.Orange, pane.TaggingCanvas.LabelPrototypeConfiguration.Fill);
+        Assert.Empty(editor.Errors);
+        pane.TaggingCanvas.Dispose();
+    }
+
     // The header's select tool draws nothing: a press on the canvas's empty space in edit mode starts
     // a selection instead of a new shape.
     [AvaloniaFact]
