@@ -37,6 +37,10 @@ public abstract class ModelState<T> : IModelState where T : class
 
         var clone = (ModelState<T>)Activator.CreateInstance(GetType(), data);
         clone.Version = resetIds ? 0 : Version;
+        // A clip's copy keeps the event data its sports adapters cached (game date, period, clock).
+        if (this is CustomerClipState clip && clone is CustomerClipState copy)
+            foreach (var pair in clip.EventDataCache)
+                copy.EventDataCache[pair.Key] = pair.Value;
         return clone;
     }
 

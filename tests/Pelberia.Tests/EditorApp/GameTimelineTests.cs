@@ -98,6 +98,21 @@ public class GameTimelineTests
         Assert.Empty(editor.Errors);
     }
 
+    // A game clip's copy (the one an export writes) keeps the game date its sports data read, so the exported
+    // Date column shows what the playlist row shows.
+    [AvaloniaFact]
+    public void A_copied_game_clip_keeps_its_game_date()
+    {
+        using var editor = SignedIn();
+        var clip = new EditorClip { CustomerClip = new CustomerClip { Id = "clip1", Game = new global::LanvaLix.Sport.GameRef { Date = new DateTime(2026, 11, 20) } }, Tags = [] };
+        var row = DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Services.IContentHelper>().GetCustomerClipRowsFromClips([clip], null).Single();
+
+        var copy = row.Clone();
+
+        Assert.Equal(new DateTime(2026, 11, 20), ((Pelberia.Editor.Services.Sport.IBasketballSportsContent)copy.SportsData).Date);
+        Assert.Empty(editor.Errors);
+    }
+
     // The game timeline's Matrix view shows the rows of its clips' tags (a clip tagged 3 Pts Attempt and 3 Pts Made),
     // not the notice that no clip holds tags.
     [AvaloniaFact]
