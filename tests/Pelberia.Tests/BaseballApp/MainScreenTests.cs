@@ -1031,4 +1031,25 @@ public class MainScreenTests(BaseballProgram program)
             program.EditorInstalled = true;
         }
     });
+
+    // The Left/Right Splits report's All count tab lays out its grid: its columns stood as the grid's items, so the
+    // grid had none and the tab stopped the program on a negative column count.
+    [AvaloniaFact]
+    public Task The_left_right_splits_all_count_tab_shows_its_columns() => program.Run(async desktop =>
+    {
+        // What the program's UseReactiveUI registers at its start: the report views' activation.
+        Splat.Locator.CurrentMutable.RegisterConstant<IActivationForViewFetcher>(new AvaloniaActivationForViewFetcher());
+        var view = new PitchSummaryReportView();
+        var window = new Window { Content = view, Width = 1200, Height = 600 };
+        window.Show();
+        view.GetLogicalDescendants().OfType<TabControl>().Single().SelectedIndex = 1;
+        await Until(() => view.GetVisualDescendants().OfType<Pelberia.Baseball.App.DataPanel.PitchSummary.AllCountsOverallView>().Any());
+        window.UpdateLayout();
+
+        var grid = view.GetVisualDescendants().OfType<Pelberia.Baseball.App.DataPanel.PitchSummary.AllCountsOverallView>().Single()
+            .FindControl<Pelberia.Controls.DataGrid>("dataGridAllCounts")!;
+        Assert.Equal(16, grid.Columns.Count);
+        Assert.True(grid.IsEffectivelyVisible);
+        window.Close();
+    });
 }
