@@ -63,8 +63,8 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRow)
                          | (Model.MyResultType == MajorRowAndSubRow.MajorRowHidden)
                          | (Model.MyResultType == MajorRowAndSubRow.Total);
-    public bool IsFirstSubRow => (Model.MyResultType == MajorRowAndSubRow.FirstSubRow);
-    public bool IsSecondSubRow => (Model.MyResultType == MajorRowAndSubRow.SecondSubRow);
+    public bool IsFirstSubRow => (Model.MyResultType == MajorRowAndSubRow.Major_FirstRow);
+    public bool IsSecondSubRow => (Model.MyResultType == MajorRowAndSubRow.Major_SecondRow);
     public bool IsEmpty => Model.IsEmpty;
     public ICommand VideoCommand { get; }
     public bool IsExpanded
