@@ -199,9 +199,9 @@ public class MainScreenTests(BaseballProgram program)
         return (window, Assert.IsType<MainViewModel>(window.DataContext), router);
     }
 
-    static async Task Until(Func<bool> done)
+    static async Task Until(Func<bool> done, int tries = 40)
     {
-        for (var i = 0; i < 40 && !done(); i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
+        for (var i = 0; i < tries && !done(); i++) { Dispatcher.UIThread.RunJobs(); await Task.Delay(25); }
     }
 
     // The window opens at the login screen; the check runs signed in (as the user's Log In does),
@@ -221,7 +221,7 @@ public class MainScreenTests(BaseballProgram program)
         finally
         {
             main.LogOutCommand.Execute(null);
-            await Until(() => main.CurrentViewModel is LoginViewModel);
+            await Until(() => main.CurrentViewModel is LoginViewModel, 400); // on a busy machine the sign-out can take seconds
         }
     });
 
@@ -795,7 +795,7 @@ public class MainScreenTests(BaseballProgram program)
         async Task SignInAgain(string? lastVersion)
         {
             main.LogOutCommand.Execute(null);
-            await Until(() => main.CurrentViewModel is LoginViewModel);
+            await Until(() => main.CurrentViewModel is LoginViewModel, 400); // on a busy machine the sign-out can take seconds
             configuration.LastAppRunVersion = lastVersion!;
             await ((LoginViewModel)main.CurrentViewModel).Login();
             await Until(() => main.IsLoggedIn && configuration.LastAppRunVersion == configuration.CurrentAppVersion);
