@@ -129,6 +129,44 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void AStepsNameTypedIntoItsLineInTheEditorIsTakenWhenAnotherFieldIsPressedAndUndone()
+        {
+            OpenTrainingProcedureInTheEditor();
+            var steps = Object.FindObjectsOfType<ProcedureViewer>().Single().GetProcedure().StepGroups[0].Steps;
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback keep = (message, _, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += keep;
+            try
+            {
+                // The step group, its step list and its first step unfold (each pressed while it shows folded).
+                var group = Steps.Substring(0, Steps.Length - "Children/[List]/Children/[Step]/".Length);
+                bool Unfolded(string row)
+                {
+                    var fold = ScenePlayer.ListActiveUi().Split('\n').FirstOrDefault(line => line.StartsWith(row + "Expand: toggle "));
+                    if (fold == null || fold.StartsWith(row + "Expand: toggle on")) return fold != null;
+                    Press(row + "Expand");
+                    PlayerLoop.Run(null, 0.5f);
+                    return false;
+                }
+                Assert.True(PlayerLoop.Run(() => Unfolded(group) && Unfolded(group + "Children/[List]/") && Unfolded(Steps), 20f));
+                // The step's read-only UID shows as a text, its name in an input field.
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Steps + "Children/[Line]/ReadOnly: text \"" + steps[0].UID + "\""), 20f));
+                Assert.True(Press(Steps + "Children/[Line]/Value"));
+                ScenePlayer.Execute("type " + Steps + "Children/[Line]/Value Valve opened");
+                PlayerLoop.RunFrame();
+                // The step group's name pressed takes the focus, which ends the step name's edit.
+                Assert.True(Press(group + "Children/[Line]/Value"));
+                Assert.True(PlayerLoop.Run(() => steps[0].ID == "Valve opened", 20f));
+                Assert.True(PlayerLoop.Run(() => Press(Dock + "Undo") && steps[0].ID == "Valve question", 20f));
+                Assert.Empty(exceptions);
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
+        }
+
+        [Fact]
         public void PlayedFromItsSecondStepInTheEditorTheProcedurePlaysTheFirstByItselfAndAsksTheSecondsQuestion()
         {
             OpenTrainingProcedureInTheEditor();

@@ -294,7 +294,7 @@ namespace Pelberia.Common.Procedures
         }
 
         /// <summary>The transform of the viewer showing the procedure (the player itself before it has one).</summary>
-        public Transform GetViewerRootTransform() => Viewer != null ? Viewer.GetViewerRootTransform() : transform;
+        public Transform GetViewerRootTransform() => Viewer != null ? Viewer.GetViewerTransform() : transform;
 
         public bool IsLocked() => Viewer != null && Viewer.IsLocked;
 
