@@ -167,6 +167,15 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void TheHostsVersionTakesTheProceduresOfTheNewestFormatForItsOwn()
+        {
+            // The editor warns of a procedure whose format is of a newer version than the app's (a new one is in the newest).
+            var host = typeof(ScenePlayer).Assembly.GetName().Version;
+            var newest = ProcedureVersioningUtils.GetFirstVersionForInternalTarget(ProcedureVersioningUtils.GetCurrentInternalTarget());
+            Assert.True(BelvoTo.InternalBackend.ApplicationInformationUtility.VersionCompare(newest, new[] { host.Major, host.Minor, host.Build }) <= 0);
+        }
+
+        [Fact]
         public void PlayedFromItsSecondStepInTheEditorTheProcedurePlaysTheFirstByItselfAndAsksTheSecondsQuestion()
         {
             OpenTrainingProcedureInTheEditor();
