@@ -452,4 +452,27 @@ public class MultiGameViewLayoutTests
         Assert.Equal(0, chart.Stats.BasicStats.PlateAppearanceStats.Count);
         Assert.False(csv.IsEnabled);
     }
+    // A chart's Duplicate, picked from its chart type menu, asks for a copy of the chart, and the menu shows the chart's type
+    // again (so Duplicate can be picked again).
+    [AvaloniaFact]
+    public void A_charts_duplicate_leaves_its_chart_type_menu_on_the_chart_type()
+    {
+        var chartState = new MessageBusMultiGameStateProvider(new MessageBus());
+        var vm = new MultiGameVisualizationViewModel(new MessageBusMultiGameDataFilterStateProvider(new MessageBus()), chartState,
+            new MessageBusNavigationStateProvider(Bus), None<INotificationService>(), new MessageBusLocalizationStateProvider(Bus), Charts, None<ILocalizationService>(),
+            None<IConfigurationProvider>(), None<IDataService>(), None<ICsvExportHelper>(), new DispatcherWrapper(Dispatcher.UIThread));
+        Locator.CurrentMutable.RegisterConstant<ILocalizationService>(new UsaLocalizationService());
+        vm.Model = new ZoneSprayChart(new ZoneSprayChartReport("Walsh", true, DataFilterMode.MultiGame), DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(),
+            DataSourceType.Server, DataFilterMode.MultiGame), ZoneSprayChartReloadMode.LoadFromServerForMultiGame, Pelberia.Baseball.Model.DataPanel.DataPanelReports.HR, true, true);
+        ZoneSprayChart? copied = null;
+        chartState.DuplicateChart.Listen(vm, c => copied = c);
+        var menu = Shown(new MGZoneSprayView { DataContext = vm }).GetLogicalDescendants().OfType<ComboBox>().Single(c => c.Name == "chartTypesComboBox");
+        Assert.Equal(vm.Model.VisualSettings.ChartType, menu.SelectedItem);
+
+        menu.SelectedItem = Pelberia.Baseball.Resources.Core.Master.Duplicate;
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Same(vm.Model, copied);
+        Assert.Equal(vm.Model.VisualSettings.ChartType, menu.SelectedItem);
+    }
 }

@@ -307,8 +307,8 @@ public abstract partial class ZoneSprayVisualizationViewModelBase : ZoneSprayLeg
 					TrackChartAction("duplicateChart", "User duplicated chart");
 					_chartState.DuplicateChart.Send(Model);
 
-					// Because we can't bind if value is not type of ZoneSprayChartType
-					Pelberia.Common.ViewModelBase.InvokeOnUI(() =>
+					// Because we can't bind if value is not type of ZoneSprayChartType (posted: the menu ignores a change raised while it writes its pick)
+					Avalonia.Threading.Dispatcher.UIThread.Post(() =>
 					{
 						SelectedChartType = Model.VisualSettings.ChartType;
 						this.RaisePropertyChanged(nameof(SelectedChartType));
