@@ -710,6 +710,25 @@ public class MainScreenTests(BaseballProgram program)
         Assert.True(window.FindControl<RadioButton>("PitchSprayButton")!.IsChecked);
         Assert.False(button.IsChecked);
     });
+    // A saved report's tab opens again with its charts' filters in the multi-game screen's mode, so a filter then applied
+    // from the menu narrows them (the screen leaves a filter of another mode alone).
+    [AvaloniaFact]
+    public Task A_loaded_saved_reports_charts_filter_in_the_screens_mode() => SignedIn(async (window, main, router) =>
+    {
+        var state = new Pelberia.Baseball.Model.DataFilters.Persistance.DataFilterSelectionState();
+        Model.DataFilters.DataFilter.CreateNew(Pelberia.Tests.Baseball.DataFilterTests.DbConstants(), Model.DataSourceType.Server,
+            Model.DataFilters.DataFilterMode.MultiGame).SaveSelectionState(state);
+        await Pick(window, router, "SavedReportsButton");
+        var saved = App.GetInstance<Pelberia.Baseball.Core.Services.ISavedReportStateProvider>();
+        saved.IsMGLoadReportPending = true;
+        saved.LoadReports.Send([new Pelberia.Baseball.Model.Persistance.Report { Id = "r2", Name = "2025 - Reid Moss",
+            DataFilterMode = Model.DataFilters.DataFilterMode.MultiGame, Charts = [new Pelberia.Baseball.Model.Persistance.ChartData { Name = "Moss", DataFilter = state }] }]);
+        await Until(() => main.CurrentViewModel is MultiGameViewModel m && m.SelectedReport?.Id == "r2" && m.SelectedReport.Charts.Count == 1);
+        var charts = Assert.IsType<MultiGameViewModel>(main.CurrentViewModel);
+
+        Assert.Equal(Model.DataFilters.DataFilterMode.MultiGame, charts.SelectedReport.Charts.Cast<Pelberia.Baseball.Core.UIModel.ZoneSprayChart>().Single().DataFilter.Mode);
+        charts.SelectedReport.IsDirty = false;
+    });
     // The menu's Settings opens the settings panel over the main screen (laid out in the overlay),
     // loaded with the stored settings; its Cancel closes it.
     [AvaloniaFact]

@@ -347,7 +347,7 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
                 }
                 else
                 {
-                    dataFilter = new DataFilter(_dbConstantsService);
+                    dataFilter = new DataFilter(_dbConstantsService) { Mode = DataFilterMode };
                     // DataPanelReports.All is never used as a chart's report type; it is replaced
                     // with HR. _currentUser must already be set here, because
                     // CanExportDataFromMultiGame is called on it.
