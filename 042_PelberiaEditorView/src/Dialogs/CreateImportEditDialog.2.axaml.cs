@@ -49,12 +49,12 @@ public partial class CreateImportEditDialog : DialogBase
         Width = 900;
         Height = 485;
 
-        this.Bind(CustomWindow.IsInfoButtonVisibleProperty, new Binding("MainViewModel.InfoDialogs")
+        this.Bind(CustomWindow.IsInfoButtonVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
         {
             Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
             ConverterParameter = InfoDialogKind.ImportingVideo
         });
-        this.Bind(CustomWindow.ShowInfoDialogCommandProperty, new Binding("MainViewModel.ShowInfoDialogCommand"));
+        this.Bind(CustomWindow.ShowInfoDialogCommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
         this.ShowInfoDialogCommandParameter = InfoDialogKind.ImportingVideo;
 
         ActionButtonsTemplate = CreateTemplate(typeof(CreateImportEditDialogViewModel), CreateActionButtons);
@@ -370,9 +370,9 @@ public partial class CreateImportEditDialog : DialogBase
             CommandParameter = InfoDialogKind.ExpressImport
         };
         expressInfoButton.Classes.Add("InfoButtonStyle");
-        expressInfoButton.Bind(Button.CommandProperty, new Binding("MainViewModel.ShowInfoDialogCommand"));
+        expressInfoButton.Bind(Button.CommandProperty, new Binding("InfoDialogProvider.ShowInfoDialogCommand"));
         DockPanel.SetDock(expressInfoButton, Dock.Right);
-        expressInfoButton.Bind(Visual.IsVisibleProperty, new Binding("MainViewModel.InfoDialogs")
+        expressInfoButton.Bind(Visual.IsVisibleProperty, new Binding("InfoDialogProvider.InfoButtonVisibilities")
         {
             Converter = InfoDialogKindDictionaryToBoolConverter.Instance,
             ConverterParameter = InfoDialogKind.ExpressImport

@@ -286,6 +286,8 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
         await OnFilesItemsChanged();
     }
 
+    public IInfoDialogProvider InfoDialogProvider => AppBroker.InfoDialogProvider;
+
     public async Task InitializeAsync(IEnumerable<string>? presetFileNames) {
         // Any stored dialog values are fetched here; when there is no store or it has no values
         // the result is null. The event type starts at the stored one when it is offered, else the first.

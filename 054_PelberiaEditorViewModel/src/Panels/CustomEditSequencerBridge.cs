@@ -135,6 +135,8 @@ public sealed class CustomEditSequencerBridge : BridgeWithClips<TimelineViewMode
 	private void Build() {
 		var groupedClips = new Dictionary<GroupKey, List<CustomerClipRowBaseViewModel>>();
 		var currentList = new List<CustomerClipRowBaseViewModel>();
+		// A load queues its rebuild behind the one before it, so the rows of that rebuild go first.
+		Timeline.ClearRows();
 
 		// Added first so the ungrouped row becomes row 0 and collects every clip before the first
 		// group.

@@ -1302,6 +1302,43 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The Sequencer view of an edit without group slides draws one Ungrouped row, however many loads queued their
+    // rebuild while it opened (each load clears the rows and queues its rebuild behind the one before it).
+    [AvaloniaFact]
+    public async Task The_sequencer_draws_an_edits_ungrouped_row_once_after_two_queued_loads()
+    {
+        var tags = Pelberia.Tests.VideoExpress.LoginViewModelTests.Fake<Pelberia.Client.Controls.Tagging.Hierarchy.ITagHierarchyRepository>(out _,
+            (m, _) => m.Name == "Get" ? Array.Empty<Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy>() : null);
+        var bridge = new CustomEditSequencerBridge(new CustomerEdit(), tags, null!);
+        var timeline = new Pelberia.Client.Controls.Timeline.TimelineViewModel(new Pelberia.Tests.ImmediateSchedulers());
+        await bridge.Init(Array.Empty<CustomerClipRowBaseViewModel>(), timeline);
+
+        await Task.WhenAll(bridge.Arrange(), bridge.Arrange());
+
+        Assert.Equal(["Ungrouped"], timeline.Rows.Select(r => r.Title));
+    }
+
+    // File > Import > Import video: the dialog's info button (beside its title) and Express's open the app's info dialogs.
+    [AvaloniaFact]
+    public void The_import_video_dialogs_info_buttons_open_the_apps_info_dialogs()
+    {
+        using var editor = SignedIn();
+        var importVideo = editor.MenuItem("File", "Import").Items.OfType<MenuItem>()
+            .Single(m => (string?)m.Header == Pelberia.Editor.ViewModel.Resources.Strings.ImportVideoShortMenu);
+        RunUntil(() => importVideo.Command is { } command && command.CanExecute(importVideo.CommandParameter) ? command : null)!.Execute(importVideo.CommandParameter);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<CreateImportEditDialogViewModel>().FirstOrDefault());
+        var window = Assert.IsAssignableFrom<Pelberia.Themes.Avalonia.Controls.CustomWindow>(editor.Dialogs.GetCurrentNavigationItem().Dialog);
+        var infoDialogs = DependencyResolver.Get<IInfoDialogProvider>();
+
+        Assert.True(window.IsInfoButtonVisible);
+        Assert.Same(infoDialogs.ShowInfoDialogCommand, window.ShowInfoDialogCommand);
+        var express = RunUntil(() => window.GetVisualDescendants().OfType<Button>()
+            .FirstOrDefault(b => Equals(b.CommandParameter, Pelberia.Editor.Model.Configuration.InfoDialogKind.ExpressImport)))!;
+        Assert.True(express.IsVisible);
+        Assert.Same(infoDialogs.ShowInfoDialogCommand, express.Command);
+        Assert.Empty(editor.Errors);
+    }
+
     private static SignedInEditor SignedIn()
     {
         var editor = new SignedInEditor();
