@@ -376,6 +376,27 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // The renewal signs the user in again, whose profile then loads the session over the data client: those calls
+    // pass the refresher at once (they waited for the renewal they belong to until their time-out, then left the user
+    // without a profile).
+    [AvaloniaFact]
+    public async Task The_renewals_own_data_calls_do_not_wait_for_the_renewal()
+    {
+        using var identity = new LocalIdentityServer();
+        using var editor = new SignedInEditor(identity: identity);
+        RunUntil(() => editor.Text("Practice reel"));
+        ((LoginTokenSet)DependencyResolver.Get<IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddSeconds(10);
+        var refresher = DependencyResolver.Get<Pelberia.Editor.Services.Interfaces.IAccessTokenRefresher>();
+        var passed = new List<bool>();
+        var context = DependencyResolver.Get<Pelberia.Editor.Services.Security.IUserContextManager>();
+        context.Changed += () => passed.Add(refresher.RefreshAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(2)));
+
+        Assert.True(await refresher.RefreshAsync(CancellationToken.None));
+
+        Assert.NotEmpty(passed);
+        Assert.All(passed, Assert.True);
+    }
+
     /// <summary>
     /// The program started as its Main starts it (but the updater), with doubles of the identity
     /// server and the web client only, and the user signed in through the sign-in dialog (or, given
