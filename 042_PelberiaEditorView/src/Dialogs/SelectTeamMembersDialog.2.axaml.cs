@@ -63,7 +63,7 @@ public partial class SelectTeamMembersDialog : DialogBase
         rootInstance.Resources.Add("IsCheckedToForegroundConverter", new IsCheckedToPermissionForegroundConverter());
         rootInstance.Resources.Add("MatchingEnumToBoolConverter", new MatchingEnumToBoolConverter());
         rootInstance.Resources.Add("ContentTemplate", new FuncDataTemplate<ISelectionTabViewModel>(
-            (_, _) => new ContentControl { Content = new SelectionDialogContentView() },
+            (_, _) => new ContentControl { Content = new SelectionDialogContentView(rootInstance.BuildTeamMemberItem, rootInstance.BuildGroupsButton) },
             supportsRecycling: false));
 
         rootInstance.Styles.Add(new Style(x => x.OfType<TextBlock>().Class("Visible"))
@@ -256,7 +256,7 @@ public partial class SelectTeamMembersDialog : DialogBase
             [!ItemsControl.ItemsSourceProperty] = new Binding("Tabs"),
             [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedTab") { Mode = BindingMode.TwoWay }
         };
-        tabControl.DataTemplates.Add(new FuncDataTemplate<ISelectionTabViewModel>((_, _) => new SelectionDialogContentView()));
+        tabControl.DataTemplates.Add(new FuncDataTemplate<ISelectionTabViewModel>((_, _) => new SelectionDialogContentView(rootInstance.BuildTeamMemberItem, rootInstance.BuildGroupsButton)));
         Interaction.GetBehaviors(tabControl).Add(new ChangePaddingOnSingleTabBehavior());
         mainContentGrid.Children.Add(tabControl);
 

@@ -44,10 +44,6 @@ namespace Pelberia.Editor.View.Dialogs
 
             var pointerReleasedTrigger = new EventTriggerBehavior { EventName = "PointerReleased" };
             var toggleSelectionAction = new InvokeCommandAction();
-            toggleSelectionAction.Bind(InvokeCommandAction.CommandProperty, AncestorBinding<ListBox>("DataContext.ToggleSelectionCommand"));
-            // An empty Binding passes the row's own DataContext, so the command receives the
-            // member item itself.
-            toggleSelectionAction.Bind(InvokeCommandAction.CommandParameterProperty, new Binding());
             pointerReleasedTrigger.Actions.Add(toggleSelectionAction);
             Interaction.GetBehaviors(itemGrid).Add(pointerReleasedTrigger);
 
@@ -62,6 +58,9 @@ namespace Pelberia.Editor.View.Dialogs
             nameScope.Register("CheckBox", checkBox);
             checkBox.Bind(Button.CommandProperty, AncestorBinding<ListBox>("DataContext.ToggleSelectionCommand"));
             checkBox.Bind(Button.CommandParameterProperty, new Binding());
+            // The row's trigger (not in the visual tree) takes the check box's command and member item.
+            toggleSelectionAction.Bind(InvokeCommandAction.CommandProperty, new Binding("Command") { Source = checkBox });
+            toggleSelectionAction.Bind(InvokeCommandAction.CommandParameterProperty, new Binding("CommandParameter") { Source = checkBox });
             var isSelectedBinding = new MultiBinding
             {
                 Converter = (IMultiValueConverter)this.FindResource("SelectionDialogItemIsSelectedConverter")
@@ -134,6 +133,23 @@ namespace Pelberia.Editor.View.Dialogs
             ToolTip.SetTip(assignToGroupsButton, "Assign To Groups");
 
             return itemGrid;
+        }
+
+        /// <summary>
+        /// The selection header's Groups picker (the tab's TeamMemberLabelPick in its flyout).
+        /// </summary>
+        private Control BuildGroupsButton()
+        {
+            var groupsButton = new ImageToggleButton { Margin = new Thickness(2), HorizontalAlignment = HorizontalAlignment.Right, Content = "Groups" };
+            groupsButton.Classes.Add("PaneHeaderImageButtonStyle");
+            groupsButton.Classes.Add("PaneHeaderImageButtonWithPopupStyle");
+            groupsButton.BindClass("popupIsOpen", new Binding("TeamMemberLabelPick.IsOpen"), null);
+            groupsButton.SetValue(ImageButton.DataProperty, this.FindResource("UserList"));
+            ToolTip.SetTip(groupsButton, "Pick from Groups");
+            var labelSelection = new Pelberia.Editor.View.Controls.TeamMemberLabelSelection();
+            labelSelection.Bind(StyledElement.DataContextProperty, new Binding("TeamMemberLabelPick"));
+            groupsButton.Flyout = new Flyout { Placement = PlacementMode.BottomEdgeAlignedLeft, Content = labelSelection };
+            return groupsButton;
         }
 
         private static Binding AncestorBinding<TAncestor>(string path) => new Binding(path)

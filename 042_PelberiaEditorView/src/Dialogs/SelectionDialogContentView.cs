@@ -19,7 +19,15 @@ public class SelectionDialogContentView : UserControl
     private static readonly SelectionDialogItemIsSelectedConverter IsSelectedConverter = new();
     private static readonly SelectionDialogItemDisplayNameConverter DisplayNameConverter = new();
 
-    public SelectionDialogContentView()
+    public SelectionDialogContentView() : this(null, null)
+    {
+    }
+
+    /// <summary>
+    /// A dialog's own row and header button (the team members dialog's member rows with their groups, and its
+    /// Groups picker) in place of the plain ones.
+    /// </summary>
+    public SelectionDialogContentView(Func<Control>? buildItem, Func<Control>? buildHeaderButton)
     {
         var root = new Grid { RowDefinitions = new RowDefinitions("Auto,Auto,Auto,*") };
 
@@ -36,7 +44,7 @@ public class SelectionDialogContentView : UserControl
         Grid.SetRow(addButton, 1);
         root.Children.Add(addButton);
 
-        var header = new Grid { ColumnDefinitions = new ColumnDefinitions("Auto,*") };
+        var header = new Grid { ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto") };
         header.Bind(IsVisibleProperty, new Binding("IsSelectionHeaderVisible"));
         var selectAll = new CheckBox { Content = "Select All", Margin = new Thickness(12.5, 5, 5, 2) };
         selectAll.Bind(ToggleButton.IsCheckedProperty, new Binding("AreAllAvailableItemsChecked"));
@@ -49,10 +57,15 @@ public class SelectionDialogContentView : UserControl
         });
         Grid.SetColumn(count, 1);
         header.Children.Add(count);
+        if (buildHeaderButton?.Invoke() is { } headerButton)
+        {
+            Grid.SetColumn(headerButton, 2);
+            header.Children.Add(headerButton);
+        }
         Grid.SetRow(header, 2);
         root.Children.Add(header);
 
-        var list = new ListBox { Margin = new Thickness(2), ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildItem()) };
+        var list = new ListBox { Margin = new Thickness(2), ItemTemplate = new FuncDataTemplate<object>((_, _) => (buildItem ?? BuildItem)()) };
         list.Classes.Add("ItemsListBoxStyle");
         list.Classes.Add("ListBoxGridStyle");
         ScrollViewer.SetHorizontalScrollBarVisibility(list, ScrollBarVisibility.Disabled);

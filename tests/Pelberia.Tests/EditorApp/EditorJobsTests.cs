@@ -244,6 +244,39 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // The share dialog's team members tab has the Groups picker (team member labels) in its header and, on each member's
+    // row, the name with its groups and the Assign To Groups button.
+    [AvaloniaFact]
+    public void The_share_dialogs_members_have_their_groups_and_the_groups_picker()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        Click(editor, editor.Text("Timelines")!);
+        var panel = viewModel.SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
+        ((Pelberia.Editor.Services.Security.UserProfile)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current!).Setup(new[]
+        {
+            new global::LanvaLix.Security.UserRef { Id = "u2", First = "Dana", Last = "Reyes" }
+        });
+
+        panel.SendEditCommand.Execute(null);
+
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<SelectTeamMembersDialogViewModel>().FirstOrDefault());
+        var dialog = (Window)editor.Dialogs.GetCurrentNavigationItem().Dialog;
+        Assert.NotNull(RunUntil(() => dialog.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == "Dana Reyes")));
+        var groups = dialog.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().Single(b => (string?)b.Content == "Groups" && b.IsEffectivelyVisible);
+        Assert.Contains(dialog.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>(), b => (string?)ToolTip.GetTip(b) == "Assign To Groups");
+        // The picker's New Group... button is joined to its command.
+        var picker = (Control)((Flyout)groups.Flyout!).Content!;
+        picker.DataContext = ((Pelberia.Editor.ViewModel.Dialogs.NamedTeamMembersSelectionTabViewModel)groups.DataContext!).TeamMemberLabelPick;
+        var pickerWindow = new Window { Content = picker };
+        pickerWindow.Show();
+        Assert.NotNull(picker.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().Single(b => (string?)ToolTip.GetTip(b) == "New Group...").Command);
+        pickerWindow.Close();
+        dialog.Close();
+        Assert.Empty(editor.Errors);
+    }
+
     // A clip's tooltip in the Sequencer and Timeline views shows the clip, by the app's template for it.
     [AvaloniaFact]
     public void A_clips_tooltip_shows_its_title_and_comments()
