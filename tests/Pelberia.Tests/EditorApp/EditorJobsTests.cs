@@ -266,12 +266,13 @@ public class EditorJobsTests
         Assert.NotNull(RunUntil(() => dialog.GetVisualDescendants().OfType<TextBlock>().FirstOrDefault(t => t.Text == "Dana Reyes")));
         var groups = dialog.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().Single(b => (string?)b.Content == "Groups" && b.IsEffectivelyVisible);
         Assert.Contains(dialog.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>(), b => (string?)ToolTip.GetTip(b) == "Assign To Groups");
-        // The picker's New Group... button is joined to its command.
+        // The picker's New Group... button is joined to its command, its list to the groups.
         var picker = (Control)((Flyout)groups.Flyout!).Content!;
         picker.DataContext = ((Pelberia.Editor.ViewModel.Dialogs.NamedTeamMembersSelectionTabViewModel)groups.DataContext!).TeamMemberLabelPick;
         var pickerWindow = new Window { Content = picker };
         pickerWindow.Show();
         Assert.NotNull(picker.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageButton>().Single(b => (string?)ToolTip.GetTip(b) == "New Group...").Command);
+        Assert.NotNull(picker.GetVisualDescendants().OfType<ListBox>().Single().ItemsSource);
         pickerWindow.Close();
         dialog.Close();
         Assert.Empty(editor.Errors);
