@@ -17,6 +17,13 @@ public class CustomerClipState : ModelState<EditorClip>
     /// </summary>
     public IDictionary<string, object> EventDataCache { get; } = new Dictionary<string, object>();
 
+    /// <summary>A clip's copy keeps the event data its sports adapters cached (game date, period, clock).</summary>
+    protected override void CopyClientStateTo(ModelState<EditorClip> clone)
+    {
+        foreach (var pair in EventDataCache)
+            ((CustomerClipState)clone).EventDataCache[pair.Key] = pair.Value;
+    }
+
     /// <summary>
     /// True while the clip is still being cut, so its timings are left as they are.
     /// </summary>

@@ -37,11 +37,13 @@ public abstract class ModelState<T> : IModelState where T : class
 
         var clone = (ModelState<T>)Activator.CreateInstance(GetType(), data);
         clone.Version = resetIds ? 0 : Version;
-        // A clip's copy keeps the event data its sports adapters cached (game date, period, clock).
-        if (this is CustomerClipState clip && clone is CustomerClipState copy)
-            foreach (var pair in clip.EventDataCache)
-                copy.EventDataCache[pair.Key] = pair.Value;
+        CopyClientStateTo(clone);
         return clone;
+    }
+
+    /// <summary>What a state keeps beside its data (none here) goes to its copy.</summary>
+    protected virtual void CopyClientStateTo(ModelState<T> clone)
+    {
     }
 
     /// <summary>
