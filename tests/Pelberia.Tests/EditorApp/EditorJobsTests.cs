@@ -1138,8 +1138,7 @@ public class EditorJobsTests
         editor.Window.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.None);
         RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<AutoTitleDialogViewModel>().FirstOrDefault())!.AcceptCommand.Execute(null);
         var slide = RunUntil(() => playlist.GetVisualDescendants().OfType<DataGridRow>().FirstOrDefault(r => r.Bounds.Width > 0 && r.DataContext is CustomerClipRowBaseViewModel))!;
-        Click(editor, slide);
-        Click(editor, slide);
+        Click(editor, slide, clicks: 2);
         var rows = editor.Window.GetVisualDescendants().OfType<Grid>().Single(g => g.Name == "PaneRows").RowDefinitions;
         var standard = rows[0].Height;
         var theater = editor.MenuItem("View", "Theater Mode");
@@ -1381,12 +1380,16 @@ public class EditorJobsTests
         return editor;
     }
 
-    private static void Click(SignedInEditor editor, Visual target, MouseButton button = MouseButton.Left)
+    // Clicks twice make a double click, the second at once after the first (as a user's), whatever the dispatcher holds.
+    private static void Click(SignedInEditor editor, Visual target, MouseButton button = MouseButton.Left, int clicks = 1)
     {
         var point = target.TranslatePoint(new Point(target.Bounds.Width / 2, target.Bounds.Height / 2), editor.Window)!.Value;
         editor.Window.MouseMove(point);
-        editor.Window.MouseDown(point, button);
-        editor.Window.MouseUp(point, button);
+        for (var i = 0; i < clicks; i++)
+        {
+            editor.Window.MouseDown(point, button);
+            editor.Window.MouseUp(point, button);
+        }
         Avalonia.Threading.Dispatcher.UIThread.RunJobs();
     }
 }
