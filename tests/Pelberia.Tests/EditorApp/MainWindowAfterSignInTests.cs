@@ -47,7 +47,8 @@ public class MainWindowAfterSignInTests
         // Signed in, the dialog closes and the new user's hotkeys notice opens over the main window.
         var notice = Assert.IsType<MessageBoxViewModel>(RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault()));
         Assert.StartsWith("We've merged Single Key and Combo Key hotkey defaults", notice.Message);
-        Assert.IsType<MainWindowViewModel>(Assert.Single(editor.Dialogs.GetAllDialogs(), d => d != notice));
+        // The sign-in dialog's close may still be queued as the notice opens.
+        Assert.IsType<MainWindowViewModel>(Assert.Single(RunUntil(() => editor.Dialogs.GetAllDialogs().Where(d => d != notice).ToList() is { Count: 1 } left ? left : null) ?? editor.Dialogs.GetAllDialogs().Where(d => d != notice)));
         notice.GoBack();
 
         // The main window's left column holds its four panes and shows the user's custom edits.
