@@ -365,7 +365,7 @@ public class MainWindowAfterSignInTests
 
     // The renewal signs the user in again, whose profile then loads the session over the data client: those calls
     // pass the refresher at once (they waited for the renewal they belong to until their time-out, then left the user
-    // without a profile).
+    // without a profile), while the renewal runs.
     [AvaloniaFact]
     public async Task The_renewals_own_data_calls_do_not_wait_for_the_renewal()
     {
@@ -375,13 +375,25 @@ public class MainWindowAfterSignInTests
         ((LoginTokenSet)DependencyResolver.Get<IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddSeconds(10);
         var refresher = DependencyResolver.Get<Pelberia.Editor.Services.Interfaces.IAccessTokenRefresher>();
         var passed = new List<bool>();
+        ExecutionContext? started = null;
         var context = DependencyResolver.Get<Pelberia.Editor.Services.Security.IUserContextManager>();
-        context.Changed += () => passed.Add(refresher.RefreshAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(2)));
+        context.Changed += () =>
+        {
+            started ??= ExecutionContext.Capture();
+            passed.Add(refresher.RefreshAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(2)));
+        };
 
         Assert.True(await refresher.RefreshAsync(CancellationToken.None));
 
         Assert.NotEmpty(passed);
         Assert.All(passed, Assert.True);
+        // Work the renewal started that outlives it renews again as any other call once the renewal has ended.
+        var renewals = passed.Count;
+        ((LoginTokenSet)DependencyResolver.Get<IUserContext>().Current.Tokens).AccessTokenExpiresAt = DateTimeOffset.UtcNow.AddSeconds(10);
+        Task<bool>? later = null;
+        ExecutionContext.Run(started!, _ => later = refresher.RefreshAsync(CancellationToken.None), null);
+        Assert.True(await later!);
+        Assert.True(passed.Count > renewals);
     }
 
     /// <summary>
