@@ -65,6 +65,20 @@ public class MainWindowAfterSignInTests
         Assert.Empty(editor.Errors);
     }
 
+    // The hotkeys notice is Markdown: its message box shows it through the Markdown viewer, not as plain text with its asterisks.
+    [AvaloniaFact]
+    public void The_hotkeys_notice_shows_its_message_as_markdown()
+    {
+        using var editor = new SignedInEditor();
+        var notice = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!;
+        var box = RunUntil(() => editor.Window.OwnedWindows.OfType<Pelberia.Editor.View.Views.Dialogs.MessageBox>().FirstOrDefault())!;
+
+        Assert.True(box.GetVisualDescendants().OfType<Markdown.Avalonia.MarkdownScrollViewer>().Single().IsVisible);
+        Assert.DoesNotContain(box.GetVisualDescendants().OfType<TextBlock>(), t => t.IsEffectivelyVisible && t.Text?.Contains("**Reset**") == true);
+        notice.GoBack();
+        Assert.Empty(editor.Errors);
+    }
+
     [AvaloniaFact]
     public void A_message_raised_before_the_main_window_is_up_shows_once_it_is_and_one_raised_after_at_once()
     {
