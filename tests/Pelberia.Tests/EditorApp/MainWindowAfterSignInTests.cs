@@ -426,18 +426,6 @@ public class MainWindowAfterSignInTests
 
         public SignedInEditor(Action<IDependencyInjectionContainer>? beforeStart = null, bool signIn = true, LocalIdentityServer? identity = null)
         {
-            // A thread the last test left running (a sync run, a timer) can make the UI dispatcher between two tests, other than
-            // the headless platform's: seen taking every thread for the UI thread, so a dialog opened from a pool thread (the new
-            // user's hotkeys notice) was built there and failed, and the sign-in never showed it. The platform's (its compositor's)
-            // is made the UI one again.
-            const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-            var compositor = typeof(Avalonia.Headless.AvaloniaHeadlessPlatform).GetProperty("Compositor", any)!.GetValue(null)!;
-            var platformDispatcher = (Dispatcher)compositor.GetType().GetProperty("Dispatcher", any)!.GetValue(compositor)!;
-            if (platformDispatcher != Dispatcher.UIThread)
-            {
-                typeof(Dispatcher).GetField("s_uiThread", any)!.SetValue(null, platformDispatcher);
-                SynchronizationContext.SetSynchronizationContext(new AvaloniaSynchronizationContext());
-            }
             // As the program's start (UseReactiveUI) sets it.
             ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
             // The main window is the program's App's: its styles, resources and window.
