@@ -280,6 +280,7 @@ public static class TelvaRiaRoutes
             ["bBlocked"] = (bool?)p["Block"] == true,
             ["iHomeScore"] = (int?)p["HomeScore"] ?? 0,
             ["iAwayScore"] = (int?)p["AwayScore"] ?? 0,
+            ["iSpread"] = ((int?)p["HomeScore"] ?? 0) - ((int?)p["AwayScore"] ?? 0),
             ["strString1"] = "Offense > " + string.Concat(plays.Select(c => (codes.TryGetValue(c, out var code) ? (string)code["Name"] : c.ToString()) + " > ")).TrimEnd() ,
             ["arrString1"] = "," + (node > 0 ? node + "," : ""),
         };
