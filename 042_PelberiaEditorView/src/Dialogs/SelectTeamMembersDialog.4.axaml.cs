@@ -140,7 +140,7 @@ namespace Pelberia.Editor.View.Dialogs
         /// </summary>
         private Control BuildGroupsButton()
         {
-            var groupsButton = new ImageToggleButton { Margin = new Thickness(2), HorizontalAlignment = HorizontalAlignment.Right, Content = "Groups" };
+            var groupsButton = new ImageToggleButton { Margin = new Thickness(2), HorizontalAlignment = HorizontalAlignment.Right, Content = "Groups", ImageHeight = 16, ImageWidth = 20, ImageStretch = Stretch.Uniform };
             groupsButton.Classes.Add("PaneHeaderImageButtonStyle");
             groupsButton.Classes.Add("PaneHeaderImageButtonWithPopupStyle");
             groupsButton.BindClass("popupIsOpen", new Binding("TeamMemberLabelPick.IsOpen"), null);
@@ -148,7 +148,7 @@ namespace Pelberia.Editor.View.Dialogs
             ToolTip.SetTip(groupsButton, "Pick from Groups");
             var labelSelection = new Pelberia.Editor.View.Controls.TeamMemberLabelSelection();
             labelSelection.Bind(StyledElement.DataContextProperty, new Binding("TeamMemberLabelPick"));
-            groupsButton.Flyout = new Flyout { Placement = PlacementMode.BottomEdgeAlignedLeft, Content = labelSelection };
+            groupsButton.Flyout = new Flyout { Placement = PlacementMode.BottomEdgeAlignedLeft, Content = labelSelection, FlyoutPresenterClasses = { "NoPaddingFlyout" } };
             return groupsButton;
         }
 
