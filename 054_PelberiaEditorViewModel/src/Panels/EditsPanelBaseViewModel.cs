@@ -524,8 +524,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
     {
         var edit = SelectedItem!.GetModel();
         var clips = (await DataProvider.Clips.GetClips(edit.Data.Id)).OrderBy(x => x.Data.CustomerClip.Order).ToList();
-        var rowFactory = DependencyResolver.Get<IPlaylistRowFactory>();
-        var collector = new EditsPanelExportCollector(edit.Data, clips.Select(c => rowFactory.Create(c, edit)).OfType<IExportContent>().ToList(),
+        var rows = DependencyResolver.Get<IContentHelper>().GetCustomerClipRowsFromClips(clips.Select(c => c.Data), edit);
+        var collector = new EditsPanelExportCollector(edit.Data, rows.OfType<IExportContent>().ToList(),
             DependencyResolver.Get<IHyperManagerService>());
         EventManager.Raise<ExportEditEvent, ExportEditEventArgs>(new ExportEditEventArgs(edit, clips.Select(c => c.Data).ToList(), null,
             collector, new PlaylistType(), PlaylistViewsProvider.GetView(User, edit.Data.EditType), !collector.IsAnyClipSelected()));

@@ -218,6 +218,46 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Export on a Timelines row, with CSV only, writes each clip's game date, as the edit's own pane's export does: the
+    // list's rows take the sport's event data of their clips.
+    [AvaloniaFact]
+    public void A_timelines_rows_export_as_csv_only_writes_the_clips_game_date()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Grant("export_playlist_data");
+        var login = (Pelberia.Editor.ViewModel.Dialogs.IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 },
+                Game = new() { Id = "g1", Date = new DateTime(2026, 11, 20) } },
+            Tags = []
+        }], 1) });
+        Click(editor, RunUntil(() => editor.Text("Timelines"))!);
+        var panel = ((MainWindowViewModel)editor.Window.DataContext!).SourceEditsPanel;
+        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault(r => r.GetModel().Data.Title == "Practice reel"))!);
+        panel.ExportCommand.Execute(null);
+        var export = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportEditDialogViewModel>().FirstOrDefault())!;
+        var root = Directory.CreateTempSubdirectory("editor-csv-").FullName;
+        export.RootPath = root;
+        var dialog = RunUntil(() => editor.Dialogs.GetCurrentNavigationItem()?.Dialog as Pelberia.Editor.View.Dialogs.ExportEditDialog)!;
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.RadioButton>().FirstOrDefault(r => (string?)r.Content == "CSV only"))!
+            .Command!.Execute(Pelberia.Editor.Model.Enums.ExportDestination.Csv);
+        RunUntil(() => dialog.GetVisualDescendants().OfType<Avalonia.Controls.Button>().FirstOrDefault(b => (string?)b.Content == "OK" && b.Command?.CanExecute(null) == true))!.Command!.Execute(null);
+
+        var file = Path.Combine(root, export.EditFolder!, "Export.csv");
+        Assert.NotNull(RunUntil(() => File.Exists(file) && File.ReadAllLines(file).Length > 1 ? file : null));
+        using var csv = new CsvHelper.CsvReader(new StringReader(File.ReadAllText(file)), System.Globalization.CultureInfo.InvariantCulture);
+        csv.Read();
+        csv.ReadHeader();
+        Assert.True(csv.Read());
+        Assert.Equal("Drill", csv.GetField("Title"));
+        Assert.NotEqual("", csv.GetField("Date"));
+        Assert.Empty(editor.Errors);
+        Directory.Delete(root, true);
+    }
+
     // Send on a Timelines row opens the share dialog: its one tab lists the team's members once (no tab strip),
     // under the count of those picked of all of them.
     [AvaloniaFact]
