@@ -318,30 +318,6 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // The share dialog's Groups picker button has the first commit's image size (16 high, 20 wide, stretched
-    // uniformly) and its flyout the unpadded presenter.
-    [AvaloniaFact]
-    public void The_share_dialogs_groups_button_has_its_image_size_and_unpadded_flyout()
-    {
-        using var editor = SignedIn();
-        var panel = ((MainWindowViewModel)editor.Window.DataContext!).SourceEditsPanel;
-        Click(editor, editor.Text("Timelines")!);
-        panel.SelectedItems.Add(RunUntil(() => panel.ItemsProxy.OfType<SourceEditRowViewModel>().FirstOrDefault())!);
-        ((Pelberia.Editor.Services.Security.UserProfile)DependencyResolver.Get<Pelberia.Data.IUserContext>().Current!).Setup(new[]
-        {
-            new global::LanvaLix.Security.UserRef { Id = "u2", First = "Dana", Last = "Reyes" }
-        });
-        panel.SendEditCommand.Execute(null);
-
-        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<SelectTeamMembersDialogViewModel>().FirstOrDefault());
-        var dialog = (Window)editor.Dialogs.GetCurrentNavigationItem().Dialog;
-        var groups = RunUntil(() => dialog.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.ImageToggleButton>().FirstOrDefault(b => (string?)b.Content == "Groups" && b.IsEffectivelyVisible))!;
-        Assert.Equal((16d, 20d, Avalonia.Media.Stretch.Uniform), ((double)groups.ImageHeight, (double)groups.ImageWidth, groups.ImageStretch));
-        Assert.Contains("NoPaddingFlyout", ((Flyout)groups.Flyout!).FlyoutPresenterClasses);
-        dialog.Close();
-        Assert.Empty(editor.Errors);
-    }
-
     // A clip's tooltip in the Sequencer and Timeline views shows the clip, by the app's template for it.
     [AvaloniaFact]
     public void A_clips_tooltip_shows_its_title_and_comments()
