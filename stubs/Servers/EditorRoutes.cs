@@ -753,9 +753,16 @@ public static class EditorRoutes
             ["TextOverlay"] = store.Where("textOverlays", t => (string)t["Clip"]?["Id"] == (string)clip["Id"]).FirstOrDefault(),
             ["Tags"] = new JArray(store.Where("eventtags", t => !IsDeleted(t) && (eventId != null || eventIid != 0)
                 && (eventId != null ? (string)t["Event"]?["Id"] == eventId : (uint?)t["Event"]?["Iid"] == eventIid))),
-            ["Angles"] = clip["Angles"] ?? new JArray(),
+            ["Angles"] = clip["Angles"] ?? EventAngles(store, clip) ?? new JArray(),
         };
     }
+
+    // The client sends a clip without its angles; one that stores no media plays its event's video, the angles of that
+    // event (a possession) in the team site playlists.
+    private static JToken EventAngles(Store store, JObject clip) =>
+        (clip["MediaSources"] as JArray)?.Count > 0 || clip["Event"] is not JObject ev ? null
+            : store.Where("playlists", _ => true).SelectMany(p => p["Clips"] as JArray ?? new JArray())
+                .FirstOrDefault(c => (string)c["Id"] == (string)ev["Id"])?["Angles"];
 
     private static IResult Reorder(Store store, string collection, JObject orders)
     {
