@@ -138,6 +138,8 @@ namespace Pelberia.Editor.Infrastructure
                 controlView.RetrieveAuthenticationToken = GetRetrieveAuthenticationTokenFunc(container);
                 // Limits rendered video to 1080 rows.
                 videoPlayerControl.MaxVideoRenderedHeight = 1080;
+                // The snapshot menu items take their image from the player made last.
+                container.GetService<PlayerSnapshotService>().RegisterPlayerControl(() => System.Threading.Tasks.Task.FromResult(controlView.Snapshot(CaptureBitmapFormat.Png)?.RawImage));
 
                 return new VideoPlayerControlView<Control>(videoPlayerControl, (Control)controlView.Control);
             });
@@ -173,6 +175,7 @@ namespace Pelberia.Editor.Infrastructure
             container.GetService<ChatMessagesSyncService>().Start();
             container.GetService<SyncJobNotificationsService>().Start();
             container.GetService<MessagingNotificationsService>().Start();
+            container.GetService<PlayerSnapshotService>();
 
             // The HTTP client gets the same token callback as the video player.
             SynergyAuthenticatedHttpClient.RetrieveAuthenticationToken = GetRetrieveAuthenticationTokenFunc(container);

@@ -102,6 +102,19 @@ public class PlayerDockingTests : IDisposable
         Assert.DoesNotContain(_dialogs.GetAllDialogs(), d => d is PlayerDialogViewModel);
     }
 
+    // The player host menu's snapshot items go to the snapshot service, which takes its image from the player made last,
+    // the docked one (the stand-in engine's player holds no frame, so the service saves nothing).
+    [AvaloniaFact]
+    public async Task The_snapshot_service_takes_its_image_from_the_docked_player()
+    {
+        Assert.NotNull(Player);
+        var snapshot = (Func<Task<byte[]>>?)typeof(Pelberia.Editor.ViewModel.Services.PlayerSnapshotService)
+            .GetField("_snapshotFunc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
+            .GetValue(DependencyResolver.Get<Pelberia.Editor.ViewModel.Services.PlayerSnapshotService>());
+        Assert.NotNull(snapshot);
+        Assert.Null(await snapshot!());
+    }
+
     // The drawing canvas's menu shows the canvas's own keys for its edit commands.
     [AvaloniaFact]
     public void The_canvas_menu_shows_the_canvas_keys_of_its_commands()

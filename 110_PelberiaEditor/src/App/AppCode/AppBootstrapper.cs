@@ -124,6 +124,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<IReportingService, ReportingService>();
         container.RegisterSingleton<UnseenEditsHandlerService>();
         container.RegisterSingleton<Pelberia.Editor.Services.Messaging.MessagingNotificationsService>();
+        container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.PlayerSnapshotService>();
 
         // The panels' services (edits, panes and their docking by drag, content management, publishing, slide templates,
         // auto titles, the layout options, the condensed playback) and the panel view models
