@@ -106,9 +106,10 @@ public abstract class TeamSourceEditTimelineBridgeBase : SourceEditTimelineBridg
 
     private async Task Build()
     {
-        // Only video sources become timeline intervals. A null MediaSources gives an empty
+        // Only video sources become timeline intervals: the stored timelines' Video sources and the
+        // stream sources an edit made over its assets holds. A null MediaSources gives an empty
         // timeline.
-        var segments = Edit.MediaSources?.Where(ms => ms.SourceType is MediaSourceType.Video).ToList() ?? Array.Empty<MediaSource>().ToList();
+        var segments = Edit.MediaSources?.Where(ms => ms.SourceType is MediaSourceType.Video or MediaSourceType.Stream).ToList() ?? Array.Empty<MediaSource>().ToList();
         var mediaRefs = segments.Select(s => new HyperAssetLookup { AssetID = s.MediaIdentifier }).ToList();
         await _assetLocator.ProcessAsync(mediaRefs).ConfigureAwait(false);
         // The list is rebuilt only after the asset lookups have been processed. The Repository.Get

@@ -58,6 +58,23 @@ public class VideoEditTimelineTests
         Assert.Empty(editor.Errors);
     }
 
+    // A timeline made over video assets (an import's, a capture's, Video Assets' Create Edit) holds them as stream
+    // sources; its Timeline view lays them out as the stored timelines' Video sources.
+    [AvaloniaFact]
+    public async Task A_timeline_made_over_an_asset_lays_out_the_assets_video()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var edit = new CustomerEditState(new CustomerEdit { Id = "import", EditType = EditType.Video,
+            MediaSources = [new Pelberia.Editor.Data.StreamMediaSource(new Pelberia.Client.Media.Primitives.HyperAssetLookup { AssetID = "asset1" })] });
+        var bridge = await DependencyResolver.Container.GetService<ITimelineContentBridgeFactory>().Create<CustomerClipRowBaseViewModel>(edit, PresentationViewType.Timeline);
+        var timeline = new Pelberia.Client.Controls.Timeline.TimelineViewModel(new Pelberia.Tests.ImmediateSchedulers());
+        await ((TeamSourceEditTimelineBridge)bridge).Init(Array.Empty<CustomerClipRowBaseViewModel>(), timeline);
+
+        await ((TeamSourceEditTimelineBridge)bridge).Arrange();
+
+        Assert.Single(timeline.IntervalsLine.OfType<TeamSourceEditTimelineBridgeBase.StreamMediaIntervallineViewModel>());
+    }
+
     [AvaloniaFact]
     public void File_new_live_capture_opens_the_capture_dialog_with_the_sdk_devices_and_refuses_an_empty_video_name()
     {
