@@ -1402,11 +1402,11 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                     return;
 
                 // Clips already present by TransientId are skipped so a repeated Added
-                // notification does not create duplicate rows; the rest are cloned before their
-                // rows are created.
+                // notification does not create duplicate rows; the rest are cloned, keeping their
+                // saved ids, before their rows are created.
                 var newItems = clipOperation.Clips
                                             .Where(c => !Items.Any(r => r.GetModel().TransientId == c.TransientId))
-                                            .Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(true), this.Edit)
+                                            .Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(false), this.Edit)
                                                                       .SetIsWatchedPercentSupported(IsOwnedByCurrentUser)).ToList();
 
                 if (newItems.Any())

@@ -1399,6 +1399,36 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A group slide saved from another view of the edit (its Playlist) comes to the Sequencer as an added clip; its row
+    // keeps the clip's saved id, so a later reorder of the edit's clips (a reload's) finds every row.
+    [AvaloniaFact]
+    public void A_clip_added_elsewhere_keeps_its_id_in_the_sequencer()
+    {
+        using var editor = SignedIn();
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
+            Tags = []
+        }], 1) });
+        Click(editor, editor.Text("Practice reel")!, clicks: 2);
+        Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
+        var sequencer = RunUntil(() => editor.Window.GetVisualDescendants().Select(v => (v as StyledElement)?.DataContext)
+            .OfType<SequencerContentViewViewModel>().FirstOrDefault()?.TimelinePanel)!;
+        const System.Reflection.BindingFlags inner = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        IEnumerable<CustomerClipRowBaseViewModel> Rows() => (IEnumerable<CustomerClipRowBaseViewModel>)typeof(ContentPanelBaseViewModel).GetProperty("Items", inner)!.GetValue(sequencer)!;
+        RunUntil(() => Rows().FirstOrDefault());
+        var group = new Pelberia.Data.CustomerClipState(new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "group1", Title = "Shooting", IsGroup = true, Edit = new global::LanvaLix.DocumentRef { Id = "edit1" } },
+            Tags = []
+        });
+
+        typeof(SequencerPanelViewModel).GetMethod("OnClipArrangementChanged", inner)!.Invoke(sequencer, [Pelberia.Data.CustomerClipOperation.Add([group])]);
+
+        Assert.Equal("group1", Rows().Single(r => r.Title == "Shooting").GetModel().Data.CustomerClip.Id);
+        Assert.Empty(editor.Errors);
+    }
+
     // The Sequencer view of an edit without group slides draws one Ungrouped row, however many loads queued their
     // rebuild while it opened (each load clears the rows and queues its rebuild behind the one before it).
     [AvaloniaFact]
