@@ -582,6 +582,7 @@ namespace Pelberia.Editor.ViewModel.Panels
             // PublisherThread delivery lets the header update run in the same call that changed
             // the auto-save registration.
             Disposables.Add(EventManager.GetEvent<AutoSavedEditRegistrationChangedEvent>().Subscribe(AutoSavedEditRegistrationChangedEventHandler, ThreadOption.PublisherThread));
+            Disposables.Add(EventManager.GetEvent<EditViewChangedEvent>().Subscribe(EditIdChangedEventHandler, ThreadOption.PublisherThread));
 
             // These plain .NET events hold a reference to this pane until Unload unsubscribes
             // them; they are not part of Disposables.
@@ -912,6 +913,17 @@ namespace Pelberia.Editor.ViewModel.Panels
             Header.IsItalic = isTransient;
             UpdatePostTitle();
             this.RaisePropertyChanged(nameof(EditTitle));
+        }
+
+        private void EditIdChangedEventHandler(EditViewChangedEventArgs args)
+        {
+            // A view that saves the edit (a temp edit's Playlist auto-save) works on its own copy; the pane's edit,
+            // which its other views open from, takes the saved id as well.
+            if (args is EditIdChangedEventArgs && args.Placement == Placement && Edit?.Data.Id == null)
+            {
+                Edit.Data.Id = args.EditId;
+                this.RaisePropertyChanged(nameof(EditId));
+            }
         }
 
         private void AutoSavedEditRegistrationChangedEventHandler(AutoSavedEditRegistrationEventArgs args)

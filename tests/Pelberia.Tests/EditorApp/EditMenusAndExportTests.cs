@@ -199,6 +199,31 @@ public class EditMenusAndExportTests
         Directory.Delete(root, true);
     }
 
+    // Import edit of a Copy of Edit file opens a temp edit whose Playlist auto-saves it; its Sequencer then opens the
+    // saved edit (the pane takes the id the save gave) without the "Failed to Load Edit" message.
+    [AvaloniaFact]
+    public void An_imported_edit_opens_in_the_sequencer_after_its_auto_save()
+    {
+        using var editor = SignedIn();
+        var (export, root) = ExportMediaClip(editor, "Copy of Edit", Pelberia.Editor.Model.Enums.ExportDestination.Library);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<ExportMediaDialogViewModel>().FirstOrDefault(d => d.Completed));
+        Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<Pelberia.Editor.Model.Events.ImportEditEvent>()
+            .Publish(new Pelberia.Editor.Model.Events.ImportEditEventArgs(Path.Combine(root, export.EditFolder + ".sstedit")));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var pane = RunUntil(() => new[] { viewModel.BottomLeftPanelGroup, viewModel.BottomRightPanelGroup, viewModel.TopRightPanelGroup }
+            .SelectMany(g => g.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.Edit?.Data.Id != "edit1" && p.View?.IsInitialized == true))!;
+        RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistContentViewViewModel>().FirstOrDefault(c => c.EditId != null));
+
+        pane.View = pane.Views.Single(v => v.Content is SequencerContentViewViewModel);
+        _ = pane.View.Initialize(Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>(),
+            Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>(), false);
+
+        var shown = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message?.Contains("prevented this edit") == true) ?? (object?)(pane.View.IsInitialized ? pane : null));
+        Assert.Same(pane, shown);
+        Assert.Empty(editor.Errors);
+        Directory.Delete(root, true);
+    }
+
     // With a clip selected, the export dialog switched to a choice without selected clips (Copy of Edit here, CSV only where
     // the user may export playlist data) and back to Clips (MP4) shows its content choice again (the list is rebuilt then).
     [AvaloniaFact]
