@@ -1386,7 +1386,9 @@ public class EditorJobsTests
             CustomerClip = new CustomerClip { Id = "clip1", Title = "First basket", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new ClipTimings { StartIn = 1000, StartOut = 5000 } },
             Tags = []
         }], 1) });
-        Click(editor, editor.Text("Practice reel")!, clicks: 2);
+        var edits = ((MainWindowViewModel)editor.Window.DataContext!).CustomEditsPanel;
+        edits.SelectedItem = edits.ItemsProxy.Single(r => r.Title == "Practice reel");
+        edits.EditRowDoubleClickCommand.Execute(null);
         Click(editor, RunUntil(() => editor.Text("Sequencer"))!);
         var sequencer = RunUntil(() => editor.Window.GetVisualDescendants().Select(v => (v as StyledElement)?.DataContext)
             .OfType<SequencerContentViewViewModel>().FirstOrDefault()?.TimelinePanel)!;
