@@ -761,7 +761,7 @@ public static class EditorRoutes
     // event (a possession) in the team site playlists.
     private static JToken EventAngles(Store store, JObject clip) =>
         (clip["MediaSources"] as JArray)?.Count > 0 || clip["Event"] is not JObject ev ? null
-            : store.Where("playlists", _ => true).SelectMany(p => p["Clips"] as JArray ?? new JArray())
+            : store.All("playlists").SelectMany(p => p["Clips"] as JArray ?? new JArray())
                 .FirstOrDefault(c => (string)c["Id"] == (string)ev["Id"])?["Angles"];
 
     private static IResult Reorder(Store store, string collection, JObject orders)
