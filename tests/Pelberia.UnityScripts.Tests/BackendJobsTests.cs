@@ -45,6 +45,19 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void TheIntroEndsWithTheAvatarConfiguratorsSaveAndAUserWhoStaysLoggedInIsSignedInAtTheNextStart()
+        {
+            SignIn(stayLoggedIn: true);
+            Assert.NotEqual(SynergyUserState.FlowState.Intro, UserState().UserFlowState.Value);
+
+            // The next start: the saved login signs the user in and joins the last workspace, without the intro.
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => UserState()?.UserLoginState.Value == SynergyUserState.LoginState.WorkspaceJoined, 20f));
+            Assert.NotEqual(SynergyUserState.FlowState.Intro, UserState().UserFlowState.Value);
+        }
+
+        [Fact]
         public void ForgotPasswordAsksTheIdentityServerForAResetOfTheTypedEmailAndItsOkGivesTheLoginBack()
         {
             StartTests.ClearLeftovers();
@@ -242,6 +255,11 @@ namespace Pelberia.UnityScripts.Tests
                 Press(workspace);
             }
             Assert.True(PlayerLoop.Run(() => UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceJoined, 10f));
+            // The intro's last step, the avatar configurator, ends it once saved.
+            if (UserState().UserFlowState.Value == SynergyUserState.FlowState.Intro)
+            {
+                Press("UI2D/AvatarConfigurator/Background/Save");
+            }
             Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains(Browser + "SideBar/MainMenuButton(Clone): button \"LMS CODE\""), 10f));
         }
 
@@ -272,6 +290,7 @@ namespace Pelberia.UnityScripts.Tests
             StartTests.UnPublishStates();
             Application.absoluteURL = "";
             LoginHolder.SetRefreshToken(null);
+            PlayerPrefs.DeleteKey("SynergyHasRunIntro_xcyzdasdf247");
             if (!_backend.Store.Replace("users", (JObject)_user.DeepClone()))
             {
                 _backend.Store.Add("users", (JObject)_user.DeepClone());

@@ -164,7 +164,8 @@ namespace Synergy.SynergyAppState
             ControlExplanation,
             WorkspaceExplanation,
             AvatarSelection,
-            AvatarConfigurator,
+            // The intro's avatar selection is the avatar configurator, which opens for it.
+            AvatarConfigurator = AvatarSelection,
             AvatarCustomization,
         }
 
