@@ -35,6 +35,10 @@ namespace Pelberia.UnityHost
         /// <summary>The objects kept when the start scene is unloaded (PlatformSpecificSetup.ObjectsToKeepAfterLoad).</summary>
         private static readonly SceneRef[] Kept = { new("Setup"), new("Keyboard"), new("Managers"), new("UI2D"), new("Rig") };
 
+        /// <summary>An avatar configurator page's items: the workspace's avatar visuals tagged with the part, which the user's pick sets.</summary>
+        private static SceneAsset AvatarItems(string part, bool allowEmpty = true) => new(("Type", "Buttons"), ("SettingType", part), ("Headline", part),
+            ("Tag", "|sxr|avatarvisual:" + part.ToLowerInvariant()), ("AllowEmptySelection", allowEmpty), ("SortingBehavior", "Title"));
+
         public static readonly IReadOnlyList<SceneObject> Objects = new List<SceneObject>
         {
             // Unity activates the whole scene before the first Awake; the host activates it root by root,
@@ -159,19 +163,23 @@ namespace Pelberia.UnityHost
             new("UI2D/AvatarConfigurator/Background/Face", "CanvasGroup"),
             new("UI2D/AvatarConfigurator/Background/Face", "AvatarConfiguratorSubMenu", ("_menuType", "Face"),
                 ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Background/Face")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Background/Face")),
-                ("_menuCategories", new SceneRef[0])),
+                ("_menuCategories", new[] { AvatarItems("Face", allowEmpty: false) }), ("_subMenuButtonPrefab", new SceneRef("UI2D/Prefabs/AvatarItem")),
+                ("_headlinePrefab", new SceneRef("UI2D/Prefabs/AvatarHeadline")), ("_visualsContainerPrefab", new SceneRef("UI2D/Prefabs/AvatarItems"))),
             new("UI2D/AvatarConfigurator/Background/Hair", "CanvasGroup"),
             new("UI2D/AvatarConfigurator/Background/Hair", "AvatarConfiguratorSubMenu", ("_menuType", "Hair"),
                 ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Background/Hair")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Background/Hair")),
-                ("_menuCategories", new SceneRef[0])),
+                ("_menuCategories", new[] { AvatarItems("Hair") }), ("_subMenuButtonPrefab", new SceneRef("UI2D/Prefabs/AvatarItem")),
+                ("_headlinePrefab", new SceneRef("UI2D/Prefabs/AvatarHeadline")), ("_visualsContainerPrefab", new SceneRef("UI2D/Prefabs/AvatarItems"))),
             new("UI2D/AvatarConfigurator/Background/Clothes", "CanvasGroup"),
             new("UI2D/AvatarConfigurator/Background/Clothes", "AvatarConfiguratorSubMenu", ("_menuType", "Clothes"),
                 ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Background/Clothes")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Background/Clothes")),
-                ("_menuCategories", new SceneRef[0])),
+                ("_menuCategories", new[] { AvatarItems("Top") }), ("_subMenuButtonPrefab", new SceneRef("UI2D/Prefabs/AvatarItem")),
+                ("_headlinePrefab", new SceneRef("UI2D/Prefabs/AvatarHeadline")), ("_visualsContainerPrefab", new SceneRef("UI2D/Prefabs/AvatarItems"))),
             new("UI2D/AvatarConfigurator/Background/Accessories", "CanvasGroup"),
             new("UI2D/AvatarConfigurator/Background/Accessories", "AvatarConfiguratorSubMenu", ("_menuType", "Accessories"),
                 ("_canvasGroup", new SceneRef("UI2D/AvatarConfigurator/Background/Accessories")), ("_contentParent", new SceneRef("UI2D/AvatarConfigurator/Background/Accessories")),
-                ("_menuCategories", new SceneRef[0])),
+                ("_menuCategories", new[] { AvatarItems("Glasses") }), ("_subMenuButtonPrefab", new SceneRef("UI2D/Prefabs/AvatarItem")),
+                ("_headlinePrefab", new SceneRef("UI2D/Prefabs/AvatarHeadline")), ("_visualsContainerPrefab", new SceneRef("UI2D/Prefabs/AvatarItems"))),
             new("UI2D/AvatarConfigurator/Background/Side/Face", "Button"),
             new("UI2D/AvatarConfigurator/Background/Side/Face", "Image"),
             new("UI2D/AvatarConfigurator/Background/Side/Face", "AvatarSideMenuButton", ("_button", new SceneRef("UI2D/AvatarConfigurator/Background/Side/Face")),
@@ -276,6 +284,14 @@ namespace Pelberia.UnityHost
             new("UI2D/Prefabs/Workspace", "WorkspaceSelectionButton",
                 ("_workspace", new SceneRef("UI2D/Prefabs/Workspace/Label")), ("_button", new SceneRef("UI2D/Prefabs/Workspace"))),
             new("UI2D/Prefabs/Workspace/Label", "TextMeshProUGUI"),
+            // An avatar configurator page's parts: the headline, the row of items and an item (its thumbnail, and its mark when picked).
+            new("UI2D/Prefabs/AvatarHeadline", "TextMeshProUGUI"),
+            new("UI2D/Prefabs/AvatarItems", "RectTransform"),
+            new("UI2D/Prefabs/AvatarItem", "Button"),
+            new("UI2D/Prefabs/AvatarItem", "AvatarCharacteristicsButton", ("_button", new SceneRef("UI2D/Prefabs/AvatarItem")),
+                ("_icon", new SceneRef("UI2D/Prefabs/AvatarItem/Icon")), ("_backgroundImage", new SceneRef("UI2D/Prefabs/AvatarItem/Selected"))),
+            new("UI2D/Prefabs/AvatarItem/Icon", "Image"),
+            new("UI2D/Prefabs/AvatarItem/Selected", "TextMeshProUGUI", ("text", "Selected")) { Active = false },
             // The user's avatar SynergyAvatarManager spawns in a session through PhotonNetwork.Instantiate.
             new("UI2D/Prefabs/NetworkedAvatar", "PhotonView"),
             new("UI2D/Prefabs/NetworkedAvatar", "SynergyAvatar",

@@ -90,7 +90,6 @@ namespace Synergy.SynergyAppState
             ReLoginInProgress,
             RenewInProgress,
             AUTHENTICATED_WITH_IDENTITY,
-            PartialLoggedIn,
             LoggedIn,
             LoggedInWithUserName,
             CheckingIfUserHasSingleWorkspaceAndOrganization,
@@ -115,6 +114,8 @@ namespace Synergy.SynergyAppState
             LoggingOut,
             LOGGED_IN = LoggedIn,
             LoggedInAndConfirmedWorkspace = Ready,
+            // The avatar configurator lists the workspace's avatar visuals from here on: the workspace is picked and its settings read.
+            PartialLoggedIn = Ready,
             OnOrganizationSelect = DisconnectedWait,
             LoggedInOffline = OfflineLoggedIn,
             // The meeting lists refresh in this state: the user is in their workspace.

@@ -53,6 +53,9 @@ namespace Pelberia.Common.Multiplayer.Avatars
             _avatarState = new AvatarState();
             _avatarState.Manager.Set(this);
             _avatarState.Publish();
+            // The avatar wears the user's saved settings once they are read, and again each time they are saved.
+            SynergyStateManager.WaitForSingleton<SynergyBackendUserSettings>(this, () =>
+                this.Subscribe(RevertCurrentSettings, SynergyStateManager.GetSingleton<SynergyBackendUserSettings>().AvatarSettings));
         }
 
         /// <summary>The equipment category tag among a file's tags, or null.</summary>
@@ -136,6 +139,7 @@ namespace Pelberia.Common.Multiplayer.Avatars
 
         private void OnDestroy()
         {
+            SynergyStateManager.ClearAllSubscriptions(this);
             _avatarState?.UnPublish();
             if (_matchMaker != null)
             {
