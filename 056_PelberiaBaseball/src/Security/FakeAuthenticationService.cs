@@ -47,7 +47,7 @@ namespace Pelberia.Baseball.Security
         /// <summary>
         /// Explicit because both interfaces declare Login; this one always succeeds.
         /// </summary>
-        Task<bool> IAuthenticationService.Login(bool rememberMe) { return Task.FromResult(true); }
+        Task<bool> IAuthenticationService.Login(bool rememberMe, CancellationToken cancellationToken) { return Task.FromResult(true); }
 
         public Task<bool> Logout(bool forceLogout) { return Task.FromResult(true); }
 

@@ -86,7 +86,7 @@ public class AuthenticationService : IAuthenticationService
     {
         try
         {
-            var success = await _internalAuthService.Login(rememberMe);
+            var success = await _internalAuthService.Login(rememberMe, cancellationToken);
             if (success)
             {
                 // The token from the identity service is passed on so the data provider can

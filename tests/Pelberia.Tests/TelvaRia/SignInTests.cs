@@ -257,6 +257,29 @@ public class SignInTests
         Assert.Empty(program.Errors);
     }
 
+    // Signed out, a sign-in whose browser does not come back is cancelled on its "Logging in..."
+    // page: the login page shows again, and a later Sign in, the browser following, signs in.
+    [AvaloniaFact]
+    public void Cancelling_a_sign_in_the_browser_has_not_answered_returns_to_the_login_page()
+    {
+        using var identity = new LocalIdentityServer("/auth");
+        using var program = new Program(Array.Empty<object>(), null, identity, ScopesConstants.LegacyPclaAccess, ScopesConstants.PlayCallLineupAnalysisAccess);
+        Press(program.Window.GetVisualDescendants().OfType<Button>().Single(b => Equals(b.Content, "Log out")));
+        Button Shown(string content) => Program.Until(() => program.Window.GetVisualDescendants().OfType<LoginView>()
+            .SelectMany(v => v.GetVisualDescendants().OfType<Button>()).SingleOrDefault(b => Equals(b.Content, content) && b.IsEffectivelyVisible));
+        var browser = Pelberia.Helpers.OpenInBrowserOverride;
+        Pelberia.Helpers.OpenInBrowserOverride = _ => { };
+
+        Press(Shown("Sign in"));
+        Press(Shown("Cancel"));
+        var signIn = Shown("Sign in");
+
+        Pelberia.Helpers.OpenInBrowserOverride = browser;
+        Press(signIn);
+        Assert.IsType<AdvancedTaggingMainView>(Program.Until(() => program.Page as AdvancedTaggingMainView));
+        Assert.Empty(program.Errors);
+    }
+
     // A user with legacy access signs in to advanced tagging; the navigation bar then opens
     // multigame and advanced tagging again, each page shown by its view.
     [AvaloniaFact]

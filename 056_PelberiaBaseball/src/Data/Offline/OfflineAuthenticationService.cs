@@ -67,7 +67,7 @@ namespace Pelberia.Baseball.Data.Offline
         /// <summary>
         /// Login is not gated by Offline and always reaches the wrapped service.
         /// </summary>
-        public Task<bool> Login(bool rememberMe) => _webAuthentication.Login(rememberMe);
+        public Task<bool> Login(bool rememberMe, CancellationToken cancellationToken = default) => _webAuthentication.Login(rememberMe, cancellationToken);
 
         public Task<bool> Logout(bool forceLogout)
         {

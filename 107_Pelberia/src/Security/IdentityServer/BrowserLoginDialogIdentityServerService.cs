@@ -79,7 +79,7 @@ namespace Pelberia.Security.IdentityServer
             }
         }
 
-        protected override async Task<bool> DoLogin(bool rememberMe)
+        protected override async Task<bool> DoLogin(bool rememberMe, CancellationToken cancellationToken)
         {
             // Sends the current UI culture to the identity server's account pages before the
             // dialog opens.

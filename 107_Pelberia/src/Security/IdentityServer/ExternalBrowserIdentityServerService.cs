@@ -71,7 +71,7 @@ namespace Pelberia.Security.IdentityServer
             }
             else
             {
-                endUrl = await OidcClient.PrepareLogoutAsync();
+                endUrl = await OidcClient.PrepareLogoutAsync(new LogoutRequest());
             }
 
             // The logout page is opened in the system browser before waiting on the listener.
@@ -251,7 +251,7 @@ namespace Pelberia.Security.IdentityServer
                 });
         }
 
-        protected override async Task<bool> DoLogin(bool rememberMe)
+        protected override async Task<bool> DoLogin(bool rememberMe, CancellationToken cancellationToken)
         {           
             var authorizeState = await OidcClient.PrepareLoginAsync();
             // Records the state so the reply can be matched to this request; a repeated state
@@ -269,7 +269,7 @@ namespace Pelberia.Security.IdentityServer
             while (true)
             {
                 this.LogVerbose("Authentication", "Accepting login TCP client ...");
-                client = await _loginListener.AcceptTcpClientAsync();
+                client = await _loginListener.AcceptTcpClientAsync(cancellationToken);
                 this.LogVerbose("Authentication", "Login TCP client accepted. Reading response ...");
 
                 var response = await ReadString(client);

@@ -113,7 +113,7 @@ public abstract partial class IdentityServerServiceBase
     /// when that fails. On success the refresh timer starts and suspend/resume handling is
     /// (re)subscribed.
     /// </summary>
-    public async Task<bool> Login(bool rememberMe)
+    public async Task<bool> Login(bool rememberMe, CancellationToken cancellationToken = default)
     {
         _refreshToken = _tokenProvider.RefreshToken;
 
@@ -129,7 +129,7 @@ public abstract partial class IdentityServerServiceBase
             // A failed refresh leaves no usable access token, so it is cleared before the
             // interactive login.
             _accessToken = null;
-            loggedIn = await DoLogin(rememberMe);
+            loggedIn = await DoLogin(rememberMe, cancellationToken);
         }
 
         if (!loggedIn)
@@ -198,7 +198,7 @@ public abstract partial class IdentityServerServiceBase
 
     protected abstract Task LogoutRemotely(bool forceLogout);
 
-    protected abstract Task<bool> DoLogin(bool rememberMe);
+    protected abstract Task<bool> DoLogin(bool rememberMe, CancellationToken cancellationToken);
 
     async Task<bool> IAuthenticationService.Refresh()
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Pelberia.Common.Security
@@ -52,8 +53,9 @@ namespace Pelberia.Common.Security
         ///  implementations should return <c>true</c> in most cases without actually displaying the login form.
         /// </summary>
         /// <param name="rememberMe">Value indicating whether the login information should be cached so that subsearquent login attempts can be done by calling <see cref="IAuthenticationService.Refresh()"/></param>
+        /// <param name="cancellationToken">Ends a login still waiting for the user, e.g. for the browser to come back.</param>
         /// <returns><c>true</c> if the authentication was successful.</returns>
-        Task<bool> Login(bool rememberMe);
+        Task<bool> Login(bool rememberMe, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Destroys the current authentication token. If <paramref name="forceLogout"/> is <c>true</c>, the token is 
