@@ -346,7 +346,7 @@ public static class TelvaRiaRoutes
         public Refs(Store store)
         {
             games = ByIid(store.All("games"));
-            teams = ByIid(BasketballTeams(store, _ => true));
+            teams = ByIid(BasketballTeams(store, t => (uint?)t["Sport"]?["Iid"] == BasketballSport));
             players = ByIid(store.All("players"));
             users = ByIid(store.All("users"));
         }
