@@ -4,8 +4,9 @@
 // adds to a shared team of its id: conference, division), "competitions", "divisions", "conferences",
 // "tags" (the teams' customer tags on possessions), "possessions" (PossessionEntity documents, with their "Play" types,
 // "Result", jumper "Distance" and the box score flags "Steal", "Block", "OffReb", "DefReb", "Foul"), "playcodes" (each play
-// code's name and heat map node), "playlists" (what the program generates), "courtzonestats" and "reportevents". Reports
-// evaluate the program's expressions (PossessionQuery) over the possessions and count what each group holds.
+// code's name and heat map node) and "playlists" (what the program generates); the heat map's court zone figures and report
+// rows are counted from the possessions. Reports evaluate the program's expressions (PossessionQuery) over the possessions
+// and count what each group holds.
 using Newtonsoft.Json.Linq;
 
 namespace Pelberia.Servers;
@@ -153,8 +154,10 @@ public static class TelvaRiaRoutes
             var season = UInts(request.Query["seasonID"]);
             DateTime? from = DateTime.TryParse(request.Query["startDate"], out var s) ? s : null;
             DateTime? to = DateTime.TryParse(request.Query["endDate"], out var e) ? e : null;
-            var games = store.All("games").Where(g =>
-                (leagues.Count == 0 || leagues.Contains((uint)g["League"]["Iid"]))
+            // The heat map holds the games charted shot by shot: those with stored possessions.
+            var charted = store.All("possessions").Select(p => (uint)p["Game"]["Iid"]).ToHashSet();
+            var games = store.All("games").Where(g => charted.Contains((uint)g["Iid"])
+                && (leagues.Count == 0 || leagues.Contains((uint)g["League"]["Iid"]))
                 && (competitions.Count == 0 || competitions.Contains((uint?)g["Competition"]?["Iid"] ?? 0))
                 && (teams.Count == 0 || teams.Contains((uint)g["HomeTeam"]["Iid"]) || teams.Contains((uint)g["AwayTeam"]["Iid"]))
                 && (season.Count == 0 || season.Contains((uint)g["Season"]["Iid"]))
@@ -190,19 +193,94 @@ public static class TelvaRiaRoutes
             return HeatMapPayload(new JArray(store.Where("players", p => players.Contains((uint)p["Iid"])).Select(HeatMapPlayer)));
         });
 
+        // The court zones' figures of the league's season (and competition where given), from the stored shots: each zone is
+        // a shot value and a band of five feet of its distance, with its attempts, makes and points.
         heatMap.MapGet("/CourtZoneStats", (HttpRequest request) =>
         {
-            var league = UInts(request.Query["leagueID"]);
-            var season = UInts(request.Query["season"]);
-            return HeatMapPayload(new JArray(store.Where("courtzonestats", z =>
-                (league.Count == 0 || league.Contains((uint?)z["iLeagueID"] ?? 0)) && (season.Count == 0 || season.Contains((uint?)z["iSeason"] ?? 0)))));
+            var shots = HeatMapPossessions(store, request, null).Where(p => p["Shot"] != null);
+            return HeatMapPayload(new JArray(shots.GroupBy(p => (Value: (int?)p["Shot3Attempt"] > 0 ? 3 : 2, Band: ((int?)p["ShotDistance"] ?? 0) / 5))
+                .OrderBy(z => z.Key.Value).ThenBy(z => z.Key.Band).Select(z => new JObject
+                {
+                    ["strCourtName"] = request.Query["courtName"].ToString(),
+                    ["iLeagueID"] = UInts(request.Query["leagueID"]).FirstOrDefault(),
+                    ["iSeason"] = UInts(request.Query["season"]).FirstOrDefault(),
+                    ["iGameSubTypeID"] = UInts(request.Query["gameSubTypeID"]).FirstOrDefault(),
+                    ["iRangeType"] = 0,
+                    ["iShotValue"] = z.Key.Value,
+                    ["iMinDistance"] = z.Key.Band * 5,
+                    ["iMaxDistance"] = z.Key.Band * 5 + 4,
+                    ["FGA"] = z.Count(),
+                    ["FGM"] = z.Count(p => ((int?)p["Shot2Made"] ?? 0) + ((int?)p["Shot3Made"] ?? 0) > 0),
+                    ["iPoints"] = z.Sum(p => 2 * ((int?)p["Shot2Made"] ?? 0) + 3 * ((int?)p["Shot3Made"] ?? 0)),
+                })));
         });
 
+        // The team's report rows of the league's season (and competition where given), from its stored possessions on
+        // offense: the team overall and each of its shooting players.
         heatMap.MapGet("/ReportEvents", (HttpRequest request) =>
         {
-            var team = UInts(request.Query["teamID"]);
-            return HeatMapPayload(new JArray(store.Where("reportevents", r => team.Count == 0 || team.Contains((uint?)r["iTeamID"] ?? 0))));
+            var team = UInts(request.Query["teamID"]).FirstOrDefault();
+            var possessions = HeatMapPossessions(store, request, p => (uint)p["Offense"]["Iid"] == team).ToList();
+            var rows = new JArray { ReportEvent(possessions, possessions.Count, 1, team, 0, "Overall") };
+            foreach (var player in possessions.Where(p => p["Oplayer"] != null).GroupBy(p => (uint)p["Oplayer"]["Iid"]))
+            {
+                rows.Add(ReportEvent(player.ToList(), possessions.Count, 1, team, player.Key, "Overall"));
+            }
+            return HeatMapPayload(rows);
         });
+    }
+
+    // The possessions of the charted games of the request's league, season and competition (0 or none: all).
+    private static IEnumerable<JObject> HeatMapPossessions(Store store, HttpRequest request, Func<JObject, bool> predicate)
+    {
+        var league = UInts(request.Query["leagueID"]);
+        var season = UInts(request.Query["season"]);
+        var competition = UInts(request.Query["gameSubTypeID"]);
+        competition.Remove(0);
+        var games = store.All("games").Where(g => (league.Count == 0 || league.Contains((uint)g["League"]["Iid"]))
+            && (season.Count == 0 || season.Contains((uint)g["Season"]["Iid"]))
+            && (competition.Count == 0 || competition.Contains((uint?)g["Competition"]?["Iid"] ?? 0)))
+            .Select(g => (uint)g["Iid"]).ToHashSet();
+        return store.All("possessions").Where(p => games.Contains((uint)p["Game"]["Iid"]) && (predicate == null || predicate(p)));
+    }
+
+    // A report row over the given possessions (of all the team's possessions, the total).
+    private static JObject ReportEvent(List<JObject> possessions, int total, uint eventId, uint team, uint player, string title)
+    {
+        int Sum(string field) => possessions.Sum(p => (int?)p[field] ?? 0);
+        double Ratio(double part, double whole) => whole == 0 ? 0 : Math.Round(100 * part / whole, 1);
+        var fga = Sum("Shot2Attempt") + Sum("Shot3Attempt");
+        var fgm = Sum("Shot2Made") + Sum("Shot3Made");
+        var points = 2 * Sum("Shot2Made") + 3 * Sum("Shot3Made") + Sum("Ftmade");
+        var turnovers = possessions.Count(p => (int?)p["Turnover"] > 0);
+        var fouled = possessions.Count(p => (bool?)p["Foulshot"] == true);
+        var plusOne = possessions.Count(p => (bool?)p["Foulshot"] == true && ((int?)p["Shot2Made"] ?? 0) + ((int?)p["Shot3Made"] ?? 0) > 0);
+        var scored = possessions.Count(p => 2 * ((int?)p["Shot2Made"] ?? 0) + 3 * ((int?)p["Shot3Made"] ?? 0) + ((int?)p["Ftmade"] ?? 0) > 0);
+        return new JObject
+        {
+            ["iEventID"] = eventId,
+            ["iEventGroupID"] = eventId,
+            ["iPlayerID"] = player,
+            ["iTeamID"] = team,
+            ["iGames"] = possessions.Select(p => (uint)p["Game"]["Iid"]).Distinct().Count(),
+            ["strTitle"] = title,
+            ["iPossessions"] = possessions.Count,
+            ["dPercentTime"] = Ratio(possessions.Count, total),
+            ["iPoints"] = points,
+            ["FGA"] = fga,
+            ["FGM"] = fgm,
+            ["FGA3"] = Sum("Shot3Attempt"),
+            ["FGM3"] = Sum("Shot3Made"),
+            ["iPlusOne"] = plusOne,
+            ["dPercent"] = Ratio(fgm, fga),
+            ["dPPP"] = possessions.Count == 0 ? 0 : Math.Round((double)points / possessions.Count, 2),
+            ["daFGP"] = Ratio(fgm + 0.5 * Sum("Shot3Made"), fga),
+            ["dTOP"] = Ratio(turnovers, possessions.Count),
+            ["dFTP"] = Ratio(Sum("Ftmade"), Sum("Ftattempt")),
+            ["dSFP"] = Ratio(fouled, possessions.Count),
+            ["dScoreP"] = Ratio(scored, possessions.Count),
+            ["dPlusOneP"] = Ratio(plusOne, possessions.Count),
+        };
     }
 
     private static IResult HeatMapPayload(JToken payload) =>
