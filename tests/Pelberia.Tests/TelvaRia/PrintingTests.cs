@@ -114,6 +114,35 @@ public class PrintingTests
             Assert.Contains(players.Name, texts);
         }
     }
+
+    // Each ticked table prints its rows; one with no rows (a list not yet shown, or a filter that
+    // matches nothing) is left out instead of failing the printout.
+    [AvaloniaFact]
+    public async Task The_multigame_printout_prints_the_ticked_tables_that_have_rows()
+    {
+        var tables = new List<PagePrintPromise>();
+        var document = DispatchProxy.Create<IMultigamePdfDocumentBuilder, PrintMultigameViewTests.Fake>();
+        ((PrintMultigameViewTests.Fake)(object)document).Answer = (m, a) =>
+        {
+            if (m.Name == nameof(IMultigamePdfDocumentBuilder.AddDataTablePages))
+                tables.Add((PagePrintPromise)a![0]!);
+            return m.ReturnType.IsInstanceOfType(document) ? document : null;
+        };
+        var builders = DispatchProxy.Create<IMultigamePdfBuildersFactory, PrintMultigameViewTests.Fake>();
+        ((PrintMultigameViewTests.Fake)(object)builders).Answer = (_, _) => document;
+        var service = new MultigamePdfGenerationService(builders, Container().GetInstance<IMultigamePdfPageContentFactory>(),
+            DispatchProxy.Create<IMessageBoxService, PrintMultigameViewTests.Fake>());
+        var args = new MultigamePdfArgs
+        {
+            PrintOption = MultigamePrintOption.DefendersData | MultigamePrintOption.TypesData,
+            Defenders = Array.Empty<MGFGPStatInfoBase>(),
+            PlayTypes = new MGFGPStatInfoBase[] { new MGPlayTypeStatInfo("Spot Up") },
+            PlayersOrderedColumnKeys = Array.Empty<string>(),
+        };
+
+        Assert.True(await service.SaveToPdf("Shot chart", args, "chart.pdf"));
+        Assert.Contains(Texts(tables.Single().GetPagesContexts().Pages.Single().PageControl), t => t == "Spot Up");
+    }
 }
 
 // The multi-game "Save Shot Chart to Pdf" modal over its real view model.

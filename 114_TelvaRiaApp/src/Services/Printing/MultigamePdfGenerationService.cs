@@ -50,14 +50,14 @@ public class MultigamePdfGenerationService : PdfGenerationServiceBase, IPdfGener
             mapPages.Add((b, label) => b.AddShotsMapPage(args.HeatMap, pageSize, label));
 
         var tables = new List<PagePrintPromise>();
-        if (option.HasFlag(MultigamePrintOption.PlayersData) && args.Players != null)
+        if (option.HasFlag(MultigamePrintOption.PlayersData) && args.Players?.Any() == true)
             tables.Add(_contentFactory.GetPlayersDataPagesContentPromise(args.Players, args.PlayersOrderedColumnKeys, false));
-        if (option.HasFlag(MultigamePrintOption.DefendersData) && args.Defenders != null)
+        if (option.HasFlag(MultigamePrintOption.DefendersData) && args.Defenders?.Any() == true)
             tables.Add(_contentFactory.GetPlayersDataPagesContentPromise(args.Defenders, args.PlayersOrderedColumnKeys, true));
-        if (option.HasFlag(MultigamePrintOption.TypesData) && args.PlayTypes != null)
+        if (option.HasFlag(MultigamePrintOption.TypesData) && args.PlayTypes?.Any() == true)
             tables.Add(_contentFactory.GetPlayersDataPagesContentPromise(args.PlayTypes, args.PlayersOrderedColumnKeys, false));
         var shots = args.PrintSelectedShots ? args.SelectedShotsData : args.ShotsData;
-        if (option.HasFlag(MultigamePrintOption.ShotsData) && shots != null)
+        if (option.HasFlag(MultigamePrintOption.ShotsData) && shots?.Any() == true)
             tables.Add(_contentFactory.GetShotsDataPagesContentPromise(shots, args.ShotsOrderedColumnKeys));
         tables.RemoveAll(t => t.PagesCounter.IsEmpty);
 

@@ -125,7 +125,7 @@ namespace TelvaRia.App.Services.Printing
                 ? pageSize.Width - 2 * horizontalMargin
                 : HeatMapWidth;
 
-            var heatMapViewbox = heatMapRoot.FindVisualNodeOrThrow<Viewbox>();
+            var heatMapViewbox = heatMapRoot.FindVisualNodeOrThrow<Viewbox>("rootViewBox");
             Core.ViewModels.Filters.Team.TeamFilterSelection teamFilterSelection = _teamFilterSelectionProvider.GetFilterSelection();
             PdfRenderableItem teamFilterSelectionItem = _controlsFactory.GetTeamFilteringCompactSummary(teamFilterSelection)
                 .ToRenderableItem();
@@ -135,9 +135,8 @@ namespace TelvaRia.App.Services.Printing
                 PdfRenderableItem legendRenderableItem = heatMapRoot
                     .FindVisualNodeOrThrow<LegendLayer>("LegendLayer")
                     .ToRenderableItem();
-                // The legend is scaled to the same width as the map, so the two line up when both
-                // are centred.
-                SetStretchXScale(legendRenderableItem, heatMapMaxWidth);
+                // The legend keeps its own size (stretched to the map's width it would fill the
+                // page and push the map off it).
                 CenterRenderableItem(legendRenderableItem, heatMapOffset.Y, pageSize);
 
                 PdfRenderableItem heatMapRenderableItem = heatMapViewbox.ToRenderableItem();
