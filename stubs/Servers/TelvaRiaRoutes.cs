@@ -4,7 +4,7 @@
 // adds to a shared team of its id: conference, division), "competitions", "divisions", "conferences",
 // "tags" (the teams' customer tags on possessions), "possessions" (PossessionEntity documents, with their "Play" types,
 // "Result", jumper "Distance" and the box score flags "Steal", "Block", "OffReb", "DefReb", "Foul"), "playcodes" (each play
-// code's name and heat map node) and "playlists" (what the program generates); the heat map's court zone figures and report
+// code's name and heat map node), "playlists" (what the program generates) and "courtzonestats"; the heat map's report
 // rows are counted from the possessions. Reports evaluate the program's expressions (PossessionQuery) over the possessions
 // and count what each group holds.
 using Newtonsoft.Json.Linq;
@@ -193,26 +193,14 @@ public static class TelvaRiaRoutes
             return HeatMapPayload(new JArray(store.Where("players", p => players.Contains((uint)p["Iid"])).Select(HeatMapPlayer)));
         });
 
-        // The court zones' figures of the league's season (and competition where given), from the stored shots: each zone is
-        // a shot value and a band of five feet of its distance, with its attempts, makes and points.
+        // The court zones' records of the league and season as stored (the program's CourtZoneStat declares no member, so no
+        // figure of them is read).
         heatMap.MapGet("/CourtZoneStats", (HttpRequest request) =>
         {
-            var shots = HeatMapPossessions(store, request, null).Where(p => p["Shot"] != null);
-            return HeatMapPayload(new JArray(shots.GroupBy(p => (Value: (int?)p["Shot3Attempt"] > 0 ? 3 : 2, Band: ((int?)p["ShotDistance"] ?? 0) / 5))
-                .OrderBy(z => z.Key.Value).ThenBy(z => z.Key.Band).Select(z => new JObject
-                {
-                    ["strCourtName"] = request.Query["courtName"].ToString(),
-                    ["iLeagueID"] = UInts(request.Query["leagueID"]).FirstOrDefault(),
-                    ["iSeason"] = UInts(request.Query["season"]).FirstOrDefault(),
-                    ["iGameSubTypeID"] = UInts(request.Query["gameSubTypeID"]).FirstOrDefault(),
-                    ["iRangeType"] = 0,
-                    ["iShotValue"] = z.Key.Value,
-                    ["iMinDistance"] = z.Key.Band * 5,
-                    ["iMaxDistance"] = z.Key.Band * 5 + 4,
-                    ["FGA"] = z.Count(),
-                    ["FGM"] = z.Count(p => ((int?)p["Shot2Made"] ?? 0) + ((int?)p["Shot3Made"] ?? 0) > 0),
-                    ["iPoints"] = z.Sum(p => 2 * ((int?)p["Shot2Made"] ?? 0) + 3 * ((int?)p["Shot3Made"] ?? 0)),
-                })));
+            var league = UInts(request.Query["leagueID"]);
+            var season = UInts(request.Query["season"]);
+            return HeatMapPayload(new JArray(store.Where("courtzonestats", z =>
+                (league.Count == 0 || league.Contains((uint?)z["iLeagueID"] ?? 0)) && (season.Count == 0 || season.Contains((uint?)z["iSeason"] ?? 0)))));
         });
 
         // The team's report rows of the league's season (and competition where given), from its stored possessions on
