@@ -5,7 +5,8 @@
 // the last one as completed once a page answers, showing the address and the answer's status. It stops
 // where its owner takes a navigation in its handler: by sending it to another address, or by hiding or
 // closing its window (as a sign-in dialog does on reaching its redirect URI). Cookies are kept, as a
-// browser keeps them.
+// browser keeps them. Where LOGIN_HINT is set, a sign-in address gets it as its login_hint (which user
+// signs in).
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -62,6 +63,11 @@ namespace Avalonia.Controls
             if (change.Property == SourceProperty)
             {
                 var uri = Source;
+                // Where LOGIN_HINT is set (a user's id or e-mail), a sign-in address gets it as its login_hint, as the
+                // user would type their name there.
+                var hint = Environment.GetEnvironmentVariable("LOGIN_HINT");
+                if (uri != null && !string.IsNullOrEmpty(hint) && uri.AbsolutePath.EndsWith("/connect/authorize") && !uri.Query.Contains("login_hint="))
+                    uri = new Uri(uri + (uri.Query.Length > 0 ? "&" : "?") + "login_hint=" + Uri.EscapeDataString(hint));
                 var navigation = ++_navigation;
                 _address.Text = uri?.ToString() ?? string.Empty;
                 // A browser loads the page after the call that set the address has returned.

@@ -522,9 +522,15 @@ public static class VideoExpressRoutes
             if (store.Where(Customers, c => string.Equals((string)c["customerEMail"], (string)body["email"], StringComparison.OrdinalIgnoreCase)).Any())
                 return Problem("An account with this e-mail already exists");
             var from = store.Find(Customers, (long)invite["fromCustomerId"], "customerId");
+            // The account's user of the identity server, who signs in with the account's e-mail.
+            var user = store.Add("users", new JObject
+            {
+                ["Id"] = null, ["Username"] = body["email"], ["First"] = body["firstName"], ["Last"] = body["lastName"],
+                ["Type"] = "Standard", ["Admin"] = false, ["Created"] = DateTime.UtcNow, ["Scope"] = new JArray(),
+            });
             var account = store.Add(Customers, new JObject
             {
-                ["userId"] = null,
+                ["userId"] = user["Id"],
                 ["customerId"] = store.All(Customers).Max(c => (long)c["customerId"]) + 1,
                 ["customerTeamId"] = teamId,
                 ["customerLeagueId"] = league["leagueId"],
