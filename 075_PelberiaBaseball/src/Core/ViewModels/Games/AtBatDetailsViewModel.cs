@@ -566,6 +566,12 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
                 game.AwayTeam.Team.Id.Id,
                 teamOwnerIsEmpty);
         }
+        else
+        {
+            CanExportDataFromSingleGame = false;
+            IsExportHomePitchComVisible = false;
+            IsExportAwayPitchComVisible = false;
+        }
 
         return BuildSelectableColumns();
     }
@@ -945,9 +951,6 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
             Events.Clear();
             Pitches.Clear();
             PitchesWrappers.Clear();
-            CanExportDataFromSingleGame = false;
-            IsExportHomePitchComVisible = false;
-            IsExportAwayPitchComVisible = false;
         }
         else
         {
