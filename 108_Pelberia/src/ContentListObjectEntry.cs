@@ -187,7 +187,7 @@ public class ContentListObjectEntry : ContentListBaseEntry
     {
         if (_isProcedure)
         {
-            // Document viewers are locked through their network sync rather than the root toggle.
+            // Procedure viewers (DOCUMENT) are locked through their network sync rather than the root toggle.
             LockProcedure();
         }
         else

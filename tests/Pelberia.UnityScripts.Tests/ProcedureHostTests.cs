@@ -81,9 +81,12 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Contains("SpaceReport(Clone)/List/Organization(Clone)/Title: text \"Report overview\"", list);
             Assert.Contains(entries + "SpaceReportHeader(Clone)/Title: text \"Images\"", list);
             Assert.Contains(entries + "SpaceReportEntry(Clone)/Description: button \"Pressure gauge\"", list);
-            // The content's sizes come from its files: the valve's memory, and the download of the valve and gauge together.
+            // The PDF document is listed among the documents, with its memory.
+            Assert.Contains(entries + "SpaceReportHeader(Clone)/Title: text \"Documents\"\n" + entries + "SpaceReportEntry(Clone)/Description: button \"Pump manual\"\n" +
+                entries + "SpaceReportEntry(Clone)/Value: text \"128 KB\"", list.Replace("\r", ""));
+            // The content's sizes come from its files: the valve's memory, and the download of the valve, gauge and manual together.
             Assert.Contains(entries + "SpaceReportEntry(Clone)/Value: text \"24 KB\"", list);
-            Assert.Contains(entries + "SpaceReportEntry(Clone)/Value: text \"761 B\"", list);
+            Assert.Contains(entries + "SpaceReportEntry(Clone)/Value: text \"1008 B\"", list);
         }
 
         [Fact]

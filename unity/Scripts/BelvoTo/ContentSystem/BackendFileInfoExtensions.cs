@@ -35,7 +35,7 @@ namespace BelvoTo.ContentSystem
                 ContentType.Image => typeof(ImageMetadata),
                 ContentType.Video => typeof(VideoMetadata),
                 ContentType.Audio => typeof(AudioMetadata),
-                ContentType.Pdf or ContentType.Document => typeof(DocumentMetadata),
+                ContentType.Document => typeof(DocumentMetadata),
                 ContentType.Procedure => typeof(ProcedureMetadata),
                 _ => typeof(Metadata),
             };

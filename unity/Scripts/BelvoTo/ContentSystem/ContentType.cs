@@ -17,7 +17,6 @@ namespace BelvoTo.ContentSystem
         SHARED_VIDEO360,
         Audio,
         Document,
-        Pdf,
         Procedure,
         Environment,
         Scene,
@@ -53,8 +52,11 @@ namespace BelvoTo.ContentSystem
         PICTURE = Image,
         VIDEO = Video,
         AUDIO = Audio,
-        DOCUMENT = Document,
-        PDF = Pdf,
+        /// <summary>A PDF document: the viewers' and file types' spelling of Document, which the space report and metadata ask for.</summary>
+        Pdf = Document,
+        PDF = Document,
+        /// <summary>The procedure's document: the content list's entry locks a viewer of this kind as a procedure.</summary>
+        DOCUMENT = Procedure,
         ProcedureFile = Procedure,
         PORTAL = Portal,
         MEASUREMENT_HANDLE = Measurement,

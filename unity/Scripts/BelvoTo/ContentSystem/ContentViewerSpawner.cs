@@ -87,7 +87,6 @@ namespace BelvoTo.ContentSystem
                     return typeof(ModelViewer);
                 case ContentType.Image:
                     return typeof(Base2DViewer);
-                case ContentType.Pdf:
                 case ContentType.Document:
                     return typeof(DocumentViewer);
                 case ContentType.Video:

@@ -114,7 +114,6 @@ namespace Pelberia.Common.Network
                 case ContentType.Document:
                 case ContentType.Image:
                 case ContentType.Web:
-                case ContentType.Pdf:
                     // Orients the content from the anchor's forward direction instead of copying
                     // the anchor's full rotation.
                     var idealRot = WorldspacePlacer.CalculateIdealRotation(spawnAnchor.forward);
