@@ -73,10 +73,13 @@ namespace Pelberia.UnityHost
                 new SceneObject(Prefabs + "/ParticipantEntry/Mute", "SynergyTooltipTrigger"),
                 new SceneObject(Prefabs + "/ParticipantEntry/MuteSpinner", null) { Active = false },
             },
-            // The space's content list: a row per viewer (lock, unlock, delete), and the environment's audio settings.
+            // The space's content list: a row per viewer of the kinds it has headings for and of measurements (lock, unlock, delete), and the environment's audio settings.
             ListWindow("ContentList", "ContentListWindow", null,
                 ("_lockAllContentBtn", new SceneRef(Prefabs + "/ContentList/LockAll")), ("_unlockAllContentBtn", new SceneRef(Prefabs + "/ContentList/UnlockAll")),
-                ("AllowedTypes", new List<BelvoTo.ContentSystem.ContentType> { BelvoTo.ContentSystem.ContentType.WebBrowser, BelvoTo.ContentSystem.ContentType.Measurement }),
+                ("AllowedTypes", new List<BelvoTo.ContentSystem.ContentType> { BelvoTo.ContentSystem.ContentType.Model, BelvoTo.ContentSystem.ContentType.Pdf,
+                    BelvoTo.ContentSystem.ContentType.Video, BelvoTo.ContentSystem.ContentType.Image, BelvoTo.ContentSystem.ContentType.WebBrowser, BelvoTo.ContentSystem.ContentType.Note,
+                    BelvoTo.ContentSystem.ContentType.Sketch, BelvoTo.ContentSystem.ContentType.Procedure, BelvoTo.ContentSystem.ContentType.IoTDashboard,
+                    BelvoTo.ContentSystem.ContentType.Portal, BelvoTo.ContentSystem.ContentType.Whiteboard, BelvoTo.ContentSystem.ContentType.Measurement }),
                 ("_iconList", new SceneAsset[0]), ("_objectEntryPrefab", new SceneRef(Prefabs + "/ContentEntry")),
                 ("_environmentSpatialFalloffEntryPrefab", new SceneRef(Prefabs + "/FalloffEntry"))),
             new[]
