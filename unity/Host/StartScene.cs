@@ -752,28 +752,30 @@ namespace Pelberia.UnityHost
         /// The JSON editor's windows, which the procedure editor spawns in its window area: the main window (a frame for the
         /// procedure and for each editor mode, the report's last), the top hierarchy, the scene and the content hierarchies.
         /// Each frame lays out its rows from the display prefabs: objects and lists fold, simple values are a line with an
-        /// input field, flags a toggle, choices a dropdown, the procedure's languages a list with the Excel import and export
-        /// of their texts (the later in the list wins for a type).
+        /// input field, flags a toggle, choices a dropdown, colours and vectors a field per channel or axis, the procedure's
+        /// languages a list with the Excel import and export of their texts (the later in the list wins for a type).
         /// </summary>
         private static IEnumerable<SceneObject> JsonEditorWindows()
         {
             const string displays = JsonWindows + "/Displays";
             var row = ("sizeDelta", (object)new UnityEngine.Vector2(600, 20));
+            // A row's children hold below its label (the row's 20 units), from where the frame lays them out and shows those in view.
+            var children = new (string, object)[] { ("sizeDelta", UnityEngine.Vector2.zero), ("anchoredPosition", new UnityEngine.Vector2(0, -10)) };
             var objects = new List<SceneObject>
             {
                 new(displays, "DisplayTypeListHolder", ("Prefabs", new[] { new SceneRef(displays + "/Foldable"), new SceneRef(displays + "/List"),
                     new SceneRef(displays + "/Line"), new SceneRef(displays + "/Bool"), new SceneRef(displays + "/Enum"), new SceneRef(displays + "/Step"),
-                    new SceneRef(displays + "/Languages") })),
+                    new SceneRef(displays + "/Languages"), new SceneRef(displays + "/Color"), new SceneRef(displays + "/Vector") })),
                 new(displays + "/Foldable", "RectTransform", row),
                 new(displays + "/Foldable", "DisplayFoldable", ("_label", new SceneRef(displays + "/Foldable/Label")), ("_childParent", new SceneRef(displays + "/Foldable/Children")),
                     ("_expandToggle", new SceneRef(displays + "/Foldable/Expand"))),
                 new(displays + "/Foldable/Label", "TextMeshProUGUI"),
-                new(displays + "/Foldable/Children", "RectTransform"),
+                new(displays + "/Foldable/Children", "RectTransform", children),
                 new(displays + "/List", "RectTransform", row),
                 new(displays + "/List", "DisplayFoldableList", ("_label", new SceneRef(displays + "/List/Label")), ("_childParent", new SceneRef(displays + "/List/Children")),
                     ("_expandToggle", new SceneRef(displays + "/List/Expand"))),
                 new(displays + "/List/Label", "TextMeshProUGUI"),
-                new(displays + "/List/Children", "RectTransform"),
+                new(displays + "/List/Children", "RectTransform", children),
                 new(displays + "/Line", "RectTransform", row),
                 new(displays + "/Line", "DisplaySimpleLine", ("_label", new SceneRef(displays + "/Line/Label")), ("_valueInput", new SceneRef(displays + "/Line/Value")), ("_nullToggle", new SceneRef(displays + "/Line/Null")),
                     ("_readonlyDisplay", new SceneRef(displays + "/Line/ReadOnly"))),
@@ -801,7 +803,7 @@ namespace Pelberia.UnityHost
                     ("_addElementBeforeButton", new SceneRef(displays + "/Step/AddBefore")), ("_addElementAfterButton", new SceneRef(displays + "/Step/AddAfter")),
                     ("_deleteButton", new SceneRef(displays + "/Step/Delete")), ("_expandToggle", new SceneRef(displays + "/Step/Expand"))),
                 new(displays + "/Step/Label", "TextMeshProUGUI"),
-                new(displays + "/Step/Children", "RectTransform"),
+                new(displays + "/Step/Children", "RectTransform", children),
                 new(displays + "/Step/Icon", "Image"),
                 new(displays + "/Step/Icon/Count", "TextMeshProUGUI"),
                 // The procedure's languages: a list whose add dropdown offers the languages a procedure can have (with their flags),
@@ -812,13 +814,55 @@ namespace Pelberia.UnityHost
                     ("_chooseNewElementDropdown", new SceneRef(displays + "/Languages/Add")), ("_importButton", new SceneRef(displays + "/Languages/Import")),
                     ("_exportButton", new SceneRef(displays + "/Languages/Export"))),
                 new(displays + "/Languages/Label", "TextMeshProUGUI"),
-                new(displays + "/Languages/Children", "RectTransform"),
+                new(displays + "/Languages/Children", "RectTransform", children),
                 new(displays + "/Languages/Add/Button", "Image"),
                 new(displays + "/Languages/Add/Button", "Button"),
                 new(displays + "/Languages/Add/Button/Label", "TextMeshProUGUI", ("text", "Add language")),
                 new(displays + "/Languages/Add", "TMP_Dropdown", ("targetGraphic", new SceneRef(displays + "/Languages/Add/Button")),
                     ("placeholder", new SceneRef(displays + "/Languages/Add/Button/Label"))),
             };
+            // A colour is a line with a field per channel (0 to 255) and a swatch that opens the colour picker (a hue wheel with
+            // a brightness slider and the colour's hex code); a vector (a position, rotation or size) a line with a field per axis.
+            objects.AddRange(new SceneObject[]
+            {
+                new(displays + "/Color", "RectTransform", row),
+                new(displays + "/Color", "DisplayColor", ("_label", new SceneRef(displays + "/Color/Label")), ("_nullToggle", new SceneRef(displays + "/Color/Null")),
+                    ("_valueR", new SceneRef(displays + "/Color/R")), ("_valueG", new SceneRef(displays + "/Color/G")), ("_valueB", new SceneRef(displays + "/Color/B")),
+                    ("_valueA", new SceneRef(displays + "/Color/A")), ("_colorPicker", new SceneRef(displays + "/Color/Picker"))),
+                new(displays + "/Color/Null", "Toggle"),
+                new(displays + "/Color/Label", "TextMeshProUGUI"),
+                new(displays + "/Color/Picker", "DisplayColorPicker", ("_colorPreviewButton", new SceneRef(displays + "/Color/Picker/Preview")),
+                    ("_colorPreviewImage", new SceneRef(displays + "/Color/Picker/Preview")), ("_colorPickerPrefab", new SceneRef(JsonWindows + "/ColorPicker")), ("OnColorSelected", new SceneAsset())),
+                new(displays + "/Color/Picker/Preview", "Image"),
+                new(displays + "/Color/Picker/Preview", "Button"),
+                new(JsonWindows + "/ColorPicker/Window", "RectTransform", ("sizeDelta", new UnityEngine.Vector2(300, 360))),
+                new(JsonWindows + "/ColorPicker/Window", "AvatarColorPicker", ("_parentObject", new SceneRef(JsonWindows + "/ColorPicker/Window")),
+                    ("_arrowObject", new SceneRef(JsonWindows + "/ColorPicker/Window/Arrow")), ("_colorWheel", new SceneRef(JsonWindows + "/ColorPicker/Window/Wheel")),
+                    ("_dragHandle", new SceneRef(JsonWindows + "/ColorPicker/Window/Wheel/Handle")), ("_dragHandleImage", new SceneRef(JsonWindows + "/ColorPicker/Window/Wheel/Handle")),
+                    ("_valueSlider", new SceneRef(JsonWindows + "/ColorPicker/Window/Brightness")), ("_valueSliderBackground", new SceneRef(JsonWindows + "/ColorPicker/Window/Brightness/Background")),
+                    ("_valueSliderHandle", new SceneRef(JsonWindows + "/ColorPicker/Window/Brightness/Handle"))),
+                new(JsonWindows + "/ColorPicker/Window/Arrow", "RectTransform"),
+                new(JsonWindows + "/ColorPicker/Window/Wheel", "RectTransform", ("sizeDelta", new UnityEngine.Vector2(240, 240))),
+                new(JsonWindows + "/ColorPicker/Window/Wheel", "Image"),
+                new(JsonWindows + "/ColorPicker/Window/Wheel/Handle", "Image"),
+                new(JsonWindows + "/ColorPicker/Window/Brightness", "RectTransform", ("sizeDelta", new UnityEngine.Vector2(20, 240))),
+                new(JsonWindows + "/ColorPicker/Window/Brightness", "Slider"),
+                new(JsonWindows + "/ColorPicker/Window/Brightness/Background", "Image"),
+                new(JsonWindows + "/ColorPicker/Window/Brightness/Handle", "Image"),
+                new(JsonWindows + "/ColorPicker/Window/Hex", "TMP_InputField", ("textComponent", new SceneRef(JsonWindows + "/ColorPicker/Window/Hex/Text"))),
+                new(JsonWindows + "/ColorPicker/Window/Hex/Text", "TextMeshProUGUI"),
+                new(displays + "/Vector", "RectTransform", row),
+                new(displays + "/Vector", "DisplayVector", ("_label", new SceneRef(displays + "/Vector/Label")), ("_nullToggle", new SceneRef(displays + "/Vector/Null")),
+                    ("_valueX", new SceneRef(displays + "/Vector/X")), ("_valueY", new SceneRef(displays + "/Vector/Y")), ("_valueZ", new SceneRef(displays + "/Vector/Z")),
+                    ("_valueW", new SceneRef(displays + "/Vector/W"))),
+                new(displays + "/Vector/Null", "Toggle"),
+                new(displays + "/Vector/Label", "TextMeshProUGUI"),
+            });
+            foreach (var field in new[] { "Color/R", "Color/G", "Color/B", "Color/A", "Vector/X", "Vector/Y", "Vector/Z", "Vector/W" })
+            {
+                objects.Add(new(displays + "/" + field, "TMP_InputField", ("textComponent", new SceneRef(displays + "/" + field + "/Text"))));
+                objects.Add(new(displays + "/" + field + "/Text", "TextMeshProUGUI"));
+            }
             // Objects, lists and steps fold by their expand toggle.
             objects.AddRange(new[] { "Foldable", "List", "Step", "Languages" }.Select(kind => new SceneObject(displays + "/" + kind + "/Expand", "Toggle")));
             foreach (var (button, label) in new[] { ("Step/Play", "Play from here"), ("Step/AddBefore", "Add step before"), ("Step/AddAfter", "Add step after"), ("Step/Delete", "Delete"),

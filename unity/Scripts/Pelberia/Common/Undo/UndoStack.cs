@@ -323,6 +323,8 @@ namespace Pelberia.Common.Undo
         private static object GetChild(object parent, string id)
         {
             if (parent == null || id == null) return null;
+            // A group of fields folded under a heading is its owner's object.
+            if (id.StartsWith(TypeInstanceTracker.GroupInFoldableLocalIdPrefix)) return parent;
             FieldInfo field = parent.GetType().GetField(id);
             if (field != null) return field.GetValue(parent);
             PropertyInfo property = parent.GetType().GetProperty(id);
