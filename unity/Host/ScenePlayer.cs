@@ -182,6 +182,12 @@ namespace Pelberia.UnityHost
             {
                 return Deliver(line);
             }
+            catch (Exception e)
+            {
+                // As the player's event system does, a script's exception is logged and the app goes on.
+                Debug.LogException(e);
+                return $"{line.Trim()}: {e.GetType().Name}: {e.Message}";
+            }
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
