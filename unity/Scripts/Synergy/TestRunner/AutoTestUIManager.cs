@@ -5,8 +5,8 @@ namespace Synergy.TestRunner
 {
     /// <summary>
     /// Runs the build machine's automatic tests (started by a "runtest" argument): sets the test
-    /// resolution and plays a test sequence, writing its record to the output folder; from the
-    /// debug menu it opens the test menu.
+    /// resolution and starts the test's record in the output folder (the tree holds no test
+    /// sequences, so none is played); from the debug menu it opens the test menu.
     /// </summary>
     public class AutoTestUIManager : MonoBehaviour
     {
