@@ -21,7 +21,7 @@ namespace Pelberia.Editor.ViewModel.Panels
   /// <summary>
   /// Statische Bilder
   /// </summary>
-  public class SlideRowViewModel : CustomerClipRowBaseViewModel, ISlideResourceContent
+  public class SlideRowViewModel : CustomerClipRowBaseViewModel, ISlideResourceContent, ITextOverlayContent
   {
     /// <summary>
     /// Keeps its own reference so Clone can pass the same dispatcher to the copy.
@@ -43,7 +43,7 @@ namespace Pelberia.Editor.ViewModel.Panels
         {
           return MediaContentType.ImageSlide;
         }
-        return MediaContentType.None;
+        return MediaContentType.TextSlide;
       }
     }
 

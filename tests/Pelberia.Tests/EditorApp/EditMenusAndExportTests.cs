@@ -185,6 +185,24 @@ public class EditMenusAndExportTests
         Directory.Delete(root, true);
     }
 
+    // Clips (MP4) exports a text slide of the edit as its own video: the slide is the file after the media clip's.
+    [AvaloniaFact]
+    public void OK_on_the_export_dialog_exports_a_text_slide_as_its_video()
+    {
+        using var editor = SignedIn();
+        var slide = new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "slide1", Title = "Second half", Order = 2, Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 2000 }, MediaSources = [] },
+            Tags = []
+        };
+        var pane = OpenMediaClip(editor, slide);
+        var (export, root) = Export(editor, pane, "Clips (MP4)", Pelberia.Editor.Model.Enums.ExportDestination.Editor);
+
+        Assert.NotNull(RunUntil(() => File.Exists(Path.Combine(root, export.EditFolder!, "video", "2.mp4")) ? root : null));
+        Assert.Empty(editor.Errors);
+        Directory.Delete(root, true);
+    }
+
     // Copy of Edit writes the edit file with the media clip's file in it: its progress dialog reports the export available.
     [AvaloniaFact]
     public void Copy_of_edit_writes_the_edit_file_with_its_clips_media()
@@ -276,8 +294,8 @@ public class EditMenusAndExportTests
     private static (ExportEditDialogViewModel, string) ExportMediaClip(SignedInEditor editor, string choice, Pelberia.Editor.Model.Enums.ExportDestination destination) =>
         Export(editor, OpenMediaClip(editor), choice, destination);
 
-    // The Practice reel opened over a media clip whose file is in the video cache.
-    private static DynamicPaneViewModel OpenMediaClip(SignedInEditor editor)
+    // The Practice reel opened over a media clip whose file is in the video cache, and the clips given after it.
+    private static DynamicPaneViewModel OpenMediaClip(SignedInEditor editor, params global::LanvaLix.Editor.EditorClip[] more)
     {
         var cache = Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IStorageLocator>().LocalVideoCache;
         Directory.CreateDirectory(cache);
@@ -294,7 +312,7 @@ public class EditMenusAndExportTests
             },
             Tags = []
         };
-        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([clip], 1) });
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([clip, .. more], 1 + more.Length) });
         return OpenPracticeReel(editor);
     }
 

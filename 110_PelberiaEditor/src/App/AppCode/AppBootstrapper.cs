@@ -175,7 +175,7 @@ public static class AppBootstrapper
         // The services the panes and dialogs take that no set registers: the panels' rows, trims, copied clips,
         // text overlays, filters, tags, shot charts, timeline and matrix perspectives, the
         // sport context of a timeline (one per panel), the options' export folder and cache, the
-        // live preview, the slide import, the tagging canvas and the messages.
+        // live preview, the slide import, the tagging canvas, the messages and the export's text overlay images.
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IClipTrimService, Pelberia.Editor.ViewModel.Services.ClipTrimService>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard, Pelberia.Editor.ViewModel.Services.ClipRowsClipboard>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.SlideRowViewModelFactory>();
@@ -209,6 +209,7 @@ public static class AppBootstrapper
         container.RegisterSingleton<Pelberia.Client.Controls.TextOverlay.ViewModels.ITextOverlayMediaPlayer, Pelberia.Editor.ViewModel.Media.TextOverlayPlayerStateProvider>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.ITextOverlayRegistryService, Pelberia.Editor.ViewModel.Services.TextOverlayRegistryService>();
         container.RegisterSingleton<Pelberia.Editor.ViewModel.Services.IBulkTextOverlayPersistence, Pelberia.Editor.ViewModel.Services.BulkTextOverlayPersistence>();
+        container.RegisterSingleton<Pelberia.Editor.Infrastructure.Interfaces.ITextOverlayContentGenerator, Pelberia.Editor.ViewModel.Services.ClipTextOverlayContentGenerator>();
         container.RegisterSingleton<Pelberia.Editor.Services.Interfaces.ISelectedFolderService, Pelberia.Editor.Services.SelectedFolderService>();
         container.RegisterSingleton<Pelberia.Client.Controls.Tagging.ViewModels.ITaggingClickOperationsProvider, Pelberia.Client.Controls.Tagging.ViewModels.TaggingClickOperationsProvider>();
         container.RegisterSingleton<Pelberia.Client.IClipboardProvider>(() => new ClipboardProvider());

@@ -214,6 +214,7 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
         switch (item.ContentType)
         {
             case MediaContentType.Image:
+            case MediaContentType.TextSlide:
                 input = AddSlide(item, cleanup);
                 break;
 
@@ -245,7 +246,7 @@ internal abstract partial class ContentVideoGenerator : IContentGenerator
 
         // Slides always get their overlays. Other content gets them only when overlays were
         // requested for this export.
-        if (_includeTextOverlay || item.ContentType == MediaContentType.Image)
+        if (_includeTextOverlay || item.ContentType is MediaContentType.Image or MediaContentType.TextSlide)
         {
             foreach (var entity in await GenerateTextOverlayItems(order, item, itemStartOffset))
             {
