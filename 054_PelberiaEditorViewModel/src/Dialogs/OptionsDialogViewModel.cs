@@ -578,6 +578,9 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         public partial bool CowboyRemoteEnabledIsChanged { get; private set; }
 
         [Reactive]
+        public partial bool OptionsAutoPauseEnabledIsChanged { get; private set; }
+
+        [Reactive]
         public partial bool ForceOfflineEnabledIsChanged { get; private set; }
 
         [Reactive]
@@ -969,6 +972,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             {
                 x.AutoTitleEnabled = OptionsAutoTitleEnabled;
                 x.CowboyRemoteEnabled = CowboyRemoteEnabled;
+                x.AutoPauseEnabled = OptionsAutoPauseEnabled;
 
                 if (AllowEditingForceOffline)
                 {
@@ -1016,7 +1020,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             ForceOfflineEnabled = _options.Current.GeneralOptions.ForceOffline;
             SportIconEnabled = _options.Current.GeneralOptions.ShowSportIcon;
             DownloadReceivedEdits = _options.Current.GeneralOptions.DownloadReceivedEdits;
-            OptionsAutoPauseEnabled = _options.Current.AutoPauseEnabled;
+            OptionsAutoPauseEnabled = _options.Current.GeneralOptions.AutoPauseEnabled;
             SelectedClearCache = ClearCacheOptions.FirstOrDefault(o => o.Days == _options.Current.GeneralOptions.ClearCacheAfterDays);
             OptionsTextOverlayDisplayColumnHeader = _options.Current.GeneralOptions.TextOverlayDisplayColumnHeader;
             OptionsTextOverlayDefaultScreenLocationTop = _options.Current.GeneralOptions.TextOverlayDefaultScreenLocationTop;
@@ -1130,7 +1134,6 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             }
 
             UpdateGeneralOptions();
-            _options.Current.AutoPauseEnabled = OptionsAutoPauseEnabled;
             UpdatePlaybackOptions();
 
             // A null or empty _storageRoot means the user never picked a folder, so the stored
@@ -1218,6 +1221,10 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             _pendingChanges.Track(() => CowboyRemoteEnabled,
                     changed => CowboyRemoteEnabledIsChanged = changed,
                     this.WhenAnyValue(vm => vm.CowboyRemoteEnabled).Select(_ => Unit.Default));
+
+            _pendingChanges.Track(() => OptionsAutoPauseEnabled,
+                    changed => OptionsAutoPauseEnabledIsChanged = changed,
+                    this.WhenAnyValue(vm => vm.OptionsAutoPauseEnabled).Select(_ => Unit.Default));
 
             _pendingChanges.Track(() => ForceOfflineEnabled,
                     changed => ForceOfflineEnabledIsChanged = changed,

@@ -642,6 +642,22 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Tools > Options: Auto pause changed alone enables OK, which stores it with the user's general options.
+    [AvaloniaFact]
+    public void Auto_pause_changed_alone_is_stored_by_OK_on_the_options()
+    {
+        using var editor = SignedIn();
+        RunUntil(() => editor.MenuItem("Tools", "Options...").Command is { } command && command.CanExecute(null) ? command : null)!.Execute(null);
+        var dialog = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<OptionsDialogViewModel>().FirstOrDefault())!;
+        var autoPause = !dialog.OptionsAutoPauseEnabled;
+
+        dialog.OptionsAutoPauseEnabled = autoPause;
+
+        RunUntil(() => dialog.AcceptCommand.CanExecute(null) ? dialog : null)!.AcceptCommand.Execute(null);
+        Assert.Equal(autoPause, DependencyResolver.Container.GetService<Pelberia.Editor.Services.Interfaces.IUserConfigurationService>().Options.Current.GeneralOptions.AutoPauseEnabled);
+        Assert.Empty(editor.Errors);
+    }
+
     // The hot keys' section header folds its section by its arrow button, themed by the options dialog.
     [AvaloniaFact]
     public void A_hot_keys_section_header_of_the_options_folds_its_rows()

@@ -37,9 +37,8 @@ public partial class AppUserOptions : ReactiveObject
     [Reactive] public partial CustomColorsOptions CustomColorsOptions { get; set; } = OptionsBase<CustomColorsOptions>.NewWithDefaults();
     [Reactive] public partial SearchPanelFilterOptions SearchPanelFilterOptions { get; set; } = OptionsBase<SearchPanelFilterOptions>.NewWithDefaults();
     /// <summary>
-    /// These two flags are plain properties, so setting them raises no change notification.
+    /// This flag is a plain property, so setting it raises no change notification.
     /// </summary>
-    public bool AutoPauseEnabled { get; set; }
     public bool AutoRun { get; set; }
 
     /// <summary>

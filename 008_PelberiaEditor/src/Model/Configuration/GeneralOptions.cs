@@ -19,6 +19,8 @@ public partial class GeneralOptions : OptionsBase<GeneralOptions>, IEnableLogger
 
     public bool CowboyRemoteEnabled { get; set; }
 
+    public bool AutoPauseEnabled { get; set; }
+
     /// <summary>
     /// The getter always returns true and the private setter discards input, so any loaded value is
     /// ignored and true is always written.
