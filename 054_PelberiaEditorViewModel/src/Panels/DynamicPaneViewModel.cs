@@ -967,10 +967,11 @@ namespace Pelberia.Editor.ViewModel.Panels
 
             RaiseEditUnloaded(Edit?.TransientId.ToString());
 
-            // A view still initializing is cancelled before the contents are unloaded.
+            // A view still initializing is cancelled before the contents are unloaded; a view never
+            // initialized has no edit loaded, so only the initialized ones are unloaded.
             View?.CancelInitialization(true);
 
-            Views.ForEach(v => v.Content.Unload());
+            Views.Where(v => v.IsInitialized).ForEach(v => v.Content.Unload());
 
             // After disposal, ContextMenuItems yields only the Close item, so the menu is
             // refreshed once more.

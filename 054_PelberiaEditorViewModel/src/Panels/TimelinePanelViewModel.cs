@@ -478,7 +478,7 @@ public sealed partial class TimelinePanelViewModel
 
             // Get all local capture events with open end time
             (LocalCaptureEvent Event, EventTiming?)[] drawings = _bridge.GetDataItems(SortMode.None)
-                .Where(item => item.Data.CustomerEvent.VideoSource is HyperAsset)
+                .Where(item => item.Data.CustomerEvent?.VideoSource is HyperAsset)
                 .Select(item => (item.Data.CustomerEvent,
                     ((HyperAsset)item.Data.CustomerEvent.VideoSource!).EventTimings.FirstOrDefault(HasOpenEndTime)))
                 .ToArray();

@@ -44,14 +44,17 @@ namespace Pelberia.Data.Composition.OfflineSupport
     }
 
     /// <summary>
-    /// Refreshes the store with the single online session for this edit id.
+    /// Refreshes the store with the single online session for this edit id; an edit with no
+    /// session online (not published, or unpublished) has its stored ones removed.
     /// </summary>
     public Task<LanvaLix.Editor.PracticeSession> GetByEditId(string editId, CancellationToken cancellation = default)
     {
       return _flow.ProcessQuery(
        offlineTsk: async cancel => await _localPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
        onlineTsk: async cancel => await _webPracticeSessions.GetByEditId(editId, cancel).ConfigureAwait(false),
-       offlineUpdate: genericItem => _practiceSessionsStore.Refresh(genericItem.OnlineResult.Result, cancellation),
+       offlineUpdate: async genericItem => await (genericItem.OnlineResult.Result is { } session
+         ? _practiceSessionsStore.Refresh(session, cancellation)
+         : _practiceSessionsStore.Remove((await _practiceSessionsStore.QueryAsync(o => o.EditId == editId, cancellation)).Select(o => o.Id), cancellation)),
        publishChanges: null,
        cancellation: cancellation);
     }
