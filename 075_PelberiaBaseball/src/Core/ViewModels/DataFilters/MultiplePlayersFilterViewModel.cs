@@ -157,9 +157,13 @@ public partial class MultiplePlayersFilterViewModel : LoadableFacetDataFilterVie
     internal override void OnNavigated(DataFilterMenuItem menuItem)
     {
         PlayerType = menuItem.GetPlayerFilterType();
-        // The data filter holds a players filter per role once that role's editor first opens.
+        // The data filter holds a players filter per role once that role's editor first opens; its
+        // facets are the role's players in the events already loaded.
         if (Model.GetMultiplePlayersFilterByType(PlayerType) is null)
+        {
             ((IApplyableToPitcherOrBatter)Model.AddMultiplePlayersFilter()).ApplyToPlayerType = PlayerType;
+            PlayersFilter.CreateFacets(Model.Pitches.Source);
+        }
         MainPlayerName = Model.MainPlayerFilter.Name;
 
         base.OnNavigated(menuItem);

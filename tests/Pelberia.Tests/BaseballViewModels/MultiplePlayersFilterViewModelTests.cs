@@ -1,0 +1,46 @@
+using System.Reflection;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
+using Pelberia.Baseball.Core.ViewModels.DataFilters.Players;
+using Pelberia.Baseball.Data.Service;
+using Pelberia.Baseball.Model;
+using Pelberia.Baseball.Model.DataFilters;
+using Pelberia.Baseball.Model.Games;
+using Pelberia.Baseball.Model.MultiGame;
+using Pelberia.Common;
+using Pelberia.Common.Services;
+using Pelberia.Tests.Baseball;
+using ReactiveUI;
+
+namespace Pelberia.Tests.BaseballViewModels;
+
+// The Batters screen of a filter whose pitcher is applied lists the batters he faced in the loaded
+// events, to pick and search among.
+public class MultiplePlayersFilterViewModelTests
+{
+    [Fact]
+    public void Batters_opened_after_the_pitcher_is_applied_lists_the_batters_he_faced()
+    {
+        var season = new Season(new EntityId("s-baseball-2025", 2025), "2025", new League(new EntityId("lg-college", 90), "College", "NCAA"));
+        var walsh = new Player(new EntityId("bp-nfc-9", 9), new EntityId("sport"), "Cole", "Walsh", Hand.Right, Hand.Right);
+        var moss = new Player(new EntityId("bp-riv-7", 7), new EntityId("sport"), "Reid", "Moss", Hand.Right, Hand.Left);
+        var bus = new MessageBus();
+        var vm = new MultiplePlayersFilterViewModel(new MessageBusDataFilterStateProvider(bus),
+            FakeOf.Create<INotificationService>(), FakeOf.Create<IDataService>(), new MessageBusMultiGameStateProvider(bus));
+        // Walsh applied: the screen's events are loaded for him, one a pitch to Moss.
+        var filter = DataFilter.CreateNew(DataFilterTests.DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        filter.MainPlayerFilter.PlayerType = PlayerFilterType.Pitcher;
+        filter.MainPlayerFilter.PlayerId = walsh.Id;
+        filter.Pitches.Source.Add(FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch),
+            ("PitcherShift.Player", walsh), ("BatterShift.Player", moss), ("BatterShift.GamePlayer.Player", moss),
+            ("BatterShift.GamePlayer.GameTeam.Team", new Team(new EntityId("t-riverton", 503), "Riverton State", "Riverton", "RSU")),
+            ("BatterShift.GamePlayer.GameTeam.Game.Season", season), ("AtBat.InningHalf.Inning.Game.Season", season)));
+        filter.LoadedToken = filter.CreateLoadedToken();
+        vm.Model = filter;
+
+        typeof(MultiplePlayersFilterViewModel).GetMethod("OnNavigated", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(vm, new object[] { DataFilterMenuItem.Batters });
+
+        Assert.Equal(new[] { "Reid Moss" }, vm.MultiplePlayersSharedFilterControlViewModel.PlayerSeasons.OfType<PlayerSeasonLineViewModel>().Select(p => p.PlayerName).ToArray());
+    }
+}
