@@ -155,9 +155,13 @@ public class EditOpeningTests
     {
         public List<string> Errors { get; } = [];
 
+        // The second start sends its link on the caller's thread; errors other threads log meanwhile (work an earlier
+        // test's Editor left running) are not its own.
+        private readonly int _thread = Environment.CurrentManagedThreadId;
+
         public void Emit(Serilog.Events.LogEvent logEvent)
         {
-            if (logEvent.Level >= Serilog.Events.LogEventLevel.Error)
+            if (logEvent.Level >= Serilog.Events.LogEventLevel.Error && Environment.CurrentManagedThreadId == _thread)
             {
                 Errors.Add(logEvent.RenderMessage() + " " + logEvent.Exception?.Message);
             }
