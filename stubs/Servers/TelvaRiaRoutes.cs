@@ -208,18 +208,18 @@ public static class TelvaRiaRoutes
         heatMap.MapGet("/ReportEvents", (HttpRequest request) =>
         {
             var team = UInts(request.Query["teamID"]).FirstOrDefault();
-            var possessions = HeatMapPossessions(store, request, p => (uint)p["Offense"]["Iid"] == team).ToList();
-            var rows = new JArray { ReportEvent(possessions, possessions.Count, 1, team, 0, "Overall") };
+            var possessions = HeatMapPossessions(store, request).Where(p => (uint)p["Offense"]["Iid"] == team).ToList();
+            var rows = new JArray { ReportEvent(possessions, possessions.Count, team, 0) };
             foreach (var player in possessions.Where(p => p["Oplayer"] != null).GroupBy(p => (uint)p["Oplayer"]["Iid"]))
             {
-                rows.Add(ReportEvent(player.ToList(), possessions.Count, 1, team, player.Key, "Overall"));
+                rows.Add(ReportEvent(player.ToList(), possessions.Count, team, player.Key));
             }
             return HeatMapPayload(rows);
         });
     }
 
-    // The possessions of the charted games of the request's league, season and competition (0 or none: all).
-    private static IEnumerable<JObject> HeatMapPossessions(Store store, HttpRequest request, Func<JObject, bool> predicate)
+    // The possessions of the games of the request's league, season and competition (0 or none: all).
+    private static IEnumerable<JObject> HeatMapPossessions(Store store, HttpRequest request)
     {
         var league = UInts(request.Query["leagueID"]);
         var season = UInts(request.Query["season"]);
@@ -229,29 +229,30 @@ public static class TelvaRiaRoutes
             && (season.Count == 0 || season.Contains((uint)g["Season"]["Iid"]))
             && (competition.Count == 0 || competition.Contains((uint?)g["Competition"]?["Iid"] ?? 0)))
             .Select(g => (uint)g["Iid"]).ToHashSet();
-        return store.All("possessions").Where(p => games.Contains((uint)p["Game"]["Iid"]) && (predicate == null || predicate(p)));
+        return store.All("possessions").Where(p => games.Contains((uint)p["Game"]["Iid"]));
     }
 
-    // A report row over the given possessions (of all the team's possessions, the total).
-    private static JObject ReportEvent(List<JObject> possessions, int total, uint eventId, uint team, uint player, string title)
+    // An "Overall" report row over the given possessions (of all the team's possessions, the total).
+    private static JObject ReportEvent(List<JObject> possessions, int total, uint team, uint player)
     {
-        int Sum(string field) => possessions.Sum(p => (int?)p[field] ?? 0);
+        int Field(JObject p, string field) => (int?)p[field] ?? 0;
+        int Sum(string field) => possessions.Sum(p => Field(p, field));
         double Ratio(double part, double whole) => whole == 0 ? 0 : Math.Round(100 * part / whole, 1);
         var fga = Sum("Shot2Attempt") + Sum("Shot3Attempt");
         var fgm = Sum("Shot2Made") + Sum("Shot3Made");
         var points = 2 * Sum("Shot2Made") + 3 * Sum("Shot3Made") + Sum("Ftmade");
         var turnovers = possessions.Count(p => (int?)p["Turnover"] > 0);
         var fouled = possessions.Count(p => (bool?)p["Foulshot"] == true);
-        var plusOne = possessions.Count(p => (bool?)p["Foulshot"] == true && ((int?)p["Shot2Made"] ?? 0) + ((int?)p["Shot3Made"] ?? 0) > 0);
-        var scored = possessions.Count(p => 2 * ((int?)p["Shot2Made"] ?? 0) + 3 * ((int?)p["Shot3Made"] ?? 0) + ((int?)p["Ftmade"] ?? 0) > 0);
+        var plusOne = possessions.Count(p => (bool?)p["Foulshot"] == true && Field(p, "Shot2Made") + Field(p, "Shot3Made") > 0);
+        var scored = possessions.Count(p => 2 * Field(p, "Shot2Made") + 3 * Field(p, "Shot3Made") + Field(p, "Ftmade") > 0);
         return new JObject
         {
-            ["iEventID"] = eventId,
-            ["iEventGroupID"] = eventId,
+            ["iEventID"] = 1,
+            ["iEventGroupID"] = 1,
             ["iPlayerID"] = player,
             ["iTeamID"] = team,
             ["iGames"] = possessions.Select(p => (uint)p["Game"]["Iid"]).Distinct().Count(),
-            ["strTitle"] = title,
+            ["strTitle"] = "Overall",
             ["iPossessions"] = possessions.Count,
             ["dPercentTime"] = Ratio(possessions.Count, total),
             ["iPoints"] = points,
