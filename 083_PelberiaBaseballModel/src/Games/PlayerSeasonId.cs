@@ -55,5 +55,8 @@ namespace Pelberia.Baseball.Model.Games
         public override bool Equals(object obj) => Equals(obj as PlayerSeasonId);
 
         public override int GetHashCode() => HashCode.Combine(Player, Team, Season, League);
+
+        /// <summary>The name a filter facet over the id shows, as in the filter summary.</summary>
+        public override string ToString() => Name;
     }
 }

@@ -43,4 +43,28 @@ public class MultiplePlayersFilterViewModelTests
 
         Assert.Equal(new[] { "Reid Moss" }, vm.MultiplePlayersSharedFilterControlViewModel.PlayerSeasons.OfType<PlayerSeasonLineViewModel>().Select(p => p.PlayerName).ToArray());
     }
+
+    // The chart's filter summary names the batter picked on the Batters screen.
+    [Fact]
+    public void Batters_summary_names_the_picked_batter()
+    {
+        var season = new Season(new EntityId("s-baseball-2025", 2025), "2025", new League(new EntityId("lg-college", 90), "College", "NCAA"));
+        var moss = new Player(new EntityId("bp-riv-7", 7), new EntityId("sport"), "Reid", "Moss", Hand.Right, Hand.Left);
+        var bus = new MessageBus();
+        var vm = new MultiplePlayersFilterViewModel(new MessageBusDataFilterStateProvider(bus),
+            FakeOf.Create<INotificationService>(), FakeOf.Create<IDataService>(), new MessageBusMultiGameStateProvider(bus));
+        var filter = DataFilter.CreateNew(DataFilterTests.DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        filter.Pitches.Source.Add(FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch),
+            ("BatterShift.Player", moss), ("BatterShift.GamePlayer.Player", moss),
+            ("BatterShift.GamePlayer.GameTeam.Team", new Team(new EntityId("t-riverton", 503), "Riverton State", "Riverton", "RSU")),
+            ("BatterShift.GamePlayer.GameTeam.Game.Season", season), ("AtBat.InningHalf.Inning.Game.Season", season)));
+        filter.LoadedToken = filter.CreateLoadedToken();
+        vm.Model = filter;
+        typeof(MultiplePlayersFilterViewModel).GetMethod("OnNavigated", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(vm, new object[] { DataFilterMenuItem.Batters });
+
+        vm.MultiplePlayersSharedFilterControlViewModel.PlayerSeasons.OfType<PlayerSeasonLineViewModel>().Single().IsSelected = true;
+
+        Assert.Equal($"\n{Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.Batters}: Reid Moss", vm.PlayersFilter.PdfSummary);
+    }
 }
