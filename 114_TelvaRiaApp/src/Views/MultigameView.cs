@@ -73,9 +73,12 @@ public class MultigameView : NavigationViewBase<MultigameViewModel>
     private async Task OnSaveToPdf()
     {
         var heatMapStats = this.FindControl<HeatMapStatsView>("heatMapStats");
-        // Only the shown list is refreshed as the filters change; the others are brought up to date here.
+        // Only the shown list is refreshed and numbered as the filters change; the others are brought up to date here.
         foreach (var view in new[] { heatMapStats.PlayersView, heatMapStats.DefendersView, heatMapStats.PlayTypesView, heatMapStats.ShotsView, heatMapStats.SelectedShotsView })
+        {
             view.Refresh();
+            HeatMapStatsView.AssignOrderNo(view.Items);
+        }
 
         var printArgs = new MultigamePdfArgs
         {

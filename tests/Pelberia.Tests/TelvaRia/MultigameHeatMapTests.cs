@@ -255,4 +255,38 @@ public class MultigameHeatMapTests : IDisposable
             Avalonia.Application.Current!.Styles.Remove(fluent);
         }
     }
+
+    // Save to PDF hands over every list numbered as the shown one is, the lists never shown too.
+    [AvaloniaFact]
+    public async Task Save_to_pdf_numbers_the_lists_not_shown()
+    {
+        static T Fake<T>(Func<System.Reflection.MethodInfo, object?[]?, object?>? answer = null) where T : class
+        {
+            var fake = System.Reflection.DispatchProxy.Create<T, PrintMultigameViewTests.Fake>();
+            ((PrintMultigameViewTests.Fake)(object)fake).Answer = answer;
+            return fake;
+        }
+        var mg = await LoadTwoShots(Show(new MultiGameHeatMapControl()));
+        var bus = new MessageBus();
+        var app = new ApplicationStateProvider(bus);
+        var tags = new MessageBusTagReportsStateProvider(bus);
+        var applied = new MessageBusAppliedFiltersStateProvider(bus);
+        var resolver = new ModernDependencyResolver();
+        resolver.Register(() => new ComponentAwareFilteringMessageBroker(app, applied, tags, Fake<global::TelvaRia.Model.Services.IAuthenticationService>((_, _) => System.Reactive.Linq.Observable.Never<global::TelvaRia.Model.User>())), typeof(IComponentAwareFilteringMessageBroker));
+        resolver.Register(() => mg, typeof(IMGViewModel));
+        resolver.Register(() => new QVViewModel(), typeof(IQVViewModel));
+        resolver.Register(() => new FiltrationSummaryViewModel(tags, applied), typeof(IFiltrationSummaryViewModel));
+        var vm = new MultigameViewModel(applied, app, tags, Fake<IFilterFacetsServiceFactory>(), new ComponentAwareMessageBrokerFactory(resolver),
+            Fake<IMultiGameShotsLoader>(), new FiltersViewModelFactory(resolver), new GlobalProgressStateProvider(bus), new MultigameViewModelsFactory(resolver), Fake<ILinksNavigator>());
+        global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs? printed = null;
+        var modals = Fake<global::TelvaRia.Core.Services.Modals.IAppModalsService>((_, a) => { printed = (global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs)a![0]!; return Task.CompletedTask; });
+        Show(new MultigameView(app, tags, modals) { DataContext = vm });
+
+        app.CurrentView.Send("Multigame");
+        tags.SaveToPdf.Send();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(new[] { 1 }, printed!.Players.Select(p => p.Order));
+        Assert.Equal(new[] { 1, 2 }, printed.ShotsData.Select(s => s.Order));
+    }
 }

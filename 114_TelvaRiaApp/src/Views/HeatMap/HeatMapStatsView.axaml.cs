@@ -7,6 +7,7 @@ using TelvaRia.Core.ViewModels.HeatMap;
 using TelvaRia.Model.Services.DataGrid;
 using Pelberia.HeatMap.Model;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -173,11 +174,11 @@ namespace TelvaRia.App.Views.HeatMap
                     possColumn.IsVisible = showPoss;
                     // Numbering runs after the items are swapped so Order follows the refreshed
                     // order shown.
-                    AssignOrderNo(_playersDataGrid);
+                    AssignOrderNo(_playersDataGrid.ItemsSource);
                 }
                 if (!playersGrid)
                 {
-                    AssignOrderNo(_shotsDataGrid);
+                    AssignOrderNo(_shotsDataGrid.ItemsSource);
                 }
             };
 
@@ -248,11 +249,11 @@ namespace TelvaRia.App.Views.HeatMap
         /// Numbers rows from 1 in current item order, e.g. three rows get 1, 2, 3. Every item must
         /// be an MGStatInfo or the cast throws.
         /// </summary>
-        private static void AssignOrderNo(DataGrid dataGrid)
+        public static void AssignOrderNo(IEnumerable items)
         {
             var orderNo = 1;
 
-            foreach (MGStatInfo item in dataGrid.ItemsSource)
+            foreach (MGStatInfo item in items)
             {
                 item.Order = orderNo++;
             }
