@@ -1,5 +1,6 @@
 using System.Reflection;
 using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.Services.StateProvider.Localization;
 using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Core.ViewModels.DataFilters.Players;
 using Pelberia.Baseball.Data.Service;
@@ -66,5 +67,41 @@ public class MultiplePlayersFilterViewModelTests
         vm.MultiplePlayersSharedFilterControlViewModel.PlayerSeasons.OfType<PlayerSeasonLineViewModel>().Single().IsSelected = true;
 
         Assert.Equal($"\n{Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.Batters}: Reid Moss", vm.PlayersFilter.PdfSummary);
+    }
+
+    // After a pitcher is applied, the filter panel's Batters entry names the batter applied on the
+    // Batters screen, whose players filter is added only when that screen first opens.
+    [Fact]
+    public void Batters_entry_names_the_applied_batter()
+    {
+        var season = new Season(new EntityId("s-baseball-2025", 2025), "2025", new League(new EntityId("lg-college", 90), "College", "NCAA"));
+        var walsh = new Player(new EntityId("bp-nfc-9", 9), new EntityId("sport"), "Cole", "Walsh", Hand.Right, Hand.Right);
+        var moss = new Player(new EntityId("bp-riv-7", 7), new EntityId("sport"), "Reid", "Moss", Hand.Right, Hand.Left);
+        var bus = new MessageBus();
+        var state = new MessageBusDataFilterStateProvider(bus);
+        var vm = new MultiplePlayersFilterViewModel(state,
+            FakeOf.Create<INotificationService>(), FakeOf.Create<IDataService>(), new MessageBusMultiGameStateProvider(bus));
+        var filter = DataFilter.CreateNew(DataFilterTests.DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        filter.MainPlayerFilter.PlayerType = PlayerFilterType.Pitcher;
+        filter.MainPlayerFilter.PlayerId = walsh.Id;
+        filter.Pitches.Source.Add(FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch),
+            ("PitcherShift.Player", walsh), ("BatterShift.Player", moss), ("BatterShift.GamePlayer.Player", moss),
+            ("BatterShift.GamePlayer.GameTeam.Team", new Team(new EntityId("t-riverton", 503), "Riverton State", "Riverton", "RSU")),
+            ("BatterShift.GamePlayer.GameTeam.Game.Season", season), ("AtBat.InningHalf.Inning.Game.Season", season)));
+        filter.LoadedToken = filter.CreateLoadedToken();
+        vm.Model = filter;
+        var entry = (DataFilterMenuItemViewModel)Activator.CreateInstance(typeof(DataFilterMenuItemViewModel), BindingFlags.Instance | BindingFlags.NonPublic, null,
+            new object[] { state, DataFilterMenuItem.Batters, FakeOf.Create<ILocalizationService>(), new MessageBusLocalizationStateProvider(bus),
+                new MessageBusDataPanelStateProvider(bus), new MessageBusNavigationStateProvider(bus), false }, null)!;
+        typeof(DataFilterMenuItemViewModel).GetProperty("DataFilter", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(entry, filter);
+        string? shown = null;
+        entry.WhenAnyValue(e => e.ModifiedString).Subscribe(s => shown = s);
+
+        typeof(MultiplePlayersFilterViewModel).GetMethod("OnNavigated", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(vm, new object[] { DataFilterMenuItem.Batters });
+        vm.MultiplePlayersSharedFilterControlViewModel.PlayerSeasons.OfType<PlayerSeasonLineViewModel>().Single().IsSelected = true;
+        state.CompleteFilter.Send(DataFilterMenuItem.Batters, filter);
+
+        Assert.Equal(" Reid Moss", shown);
     }
 }

@@ -61,6 +61,9 @@ public partial class DataFilterMenuItemViewModel : SelectableViewModel
                 LastAppliedPlayerSeasons = filter.PlayerSeasonsFilter.Selected.ToArray();
                 if (item.IsPlayerMenu())
                 {
+                    // A role's players filter is added when its editor first opens, so the
+                    // entries find their filter again once a player editor is applied.
+                    this.RaisePropertyChanged(nameof(MenuFilter));
                     // An empty player id on a player entry re-raises the gate, as player entries
                     // depend on the filter's loading state.
                     if (filter.MainPlayerFilter.PlayerId.IsEmpty)
