@@ -1,5 +1,6 @@
 using System.Linq;
 using Avalonia;
+using Avalonia.Layout;
 using TelvaRia.App.Extensions;
 using TelvaRia.Core.ViewModels.Printing.Multigame;
 using Pelberia.Pdf;
@@ -82,7 +83,7 @@ public class MultigamePdfDocumentBuilder : PdfDocumentBuilder, IMultigamePdfDocu
         {
             var header = items.First();
             var footer = items.Last();
-            var headerBottom = header.MeasureUIStacked().Bottom;
+            var headerBottom = ((Layoutable)header.Visual).DesiredSize.Height;
             foreach (var item in items.Skip(1).Take(items.Length - 2).Where(i => i.StartOffset == default))
             {
                 item.StartOffset = new Point(0, headerBottom);
