@@ -140,6 +140,26 @@ public class MultigameHeatMapTests : IDisposable
         Assert.Null(zones["pg12"].FGPercentDescription);
     }
 
+    // A filter that narrows the shots narrows the zones view's figures too: made shots only leave
+    // the missed corner three's zone empty.
+    [AvaloniaFact]
+    public async Task A_filter_refigures_the_zones()
+    {
+        var heatMap = Show(new MultiGameHeatMapControl());
+        var vm = await LoadTwoShots(heatMap);
+        heatMap.ShowType = MultiGameShowType.ShootingZones;
+        heatMap.HeatMapShowType = HeatMapShowType.ShootingZones;
+        Dispatcher.UIThread.RunJobs();
+
+        vm.HeatMapZones.First().FiltersZone.AddFilter(s => s.bShotMade, "Made", false);
+        vm.UpdateFilters(vm.HeatMapZones);
+        Dispatcher.UIThread.RunJobs();
+
+        var zones = ((ShootingZonesLayer)heatMap.GetLayerByName("ShootingZonesLayer")!).ShootingZones.ToDictionary(z => z.Group);
+        Assert.Equal("100", zones["pg01"].FGPercentDescription);
+        Assert.Null(zones["pg10"].FGPercentDescription);
+    }
+
     [AvaloniaFact]
     public void Each_court_splits_the_surface_into_twos_and_threes_and_into_the_eleven_sixteen_and_forty_zones()
     {

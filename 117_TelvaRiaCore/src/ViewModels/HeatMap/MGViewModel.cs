@@ -158,6 +158,8 @@ public class MGViewModel : ReactiveObject, IMGViewModel
         }
 
         HeatMapInfo.FilterAppliedShots(true);
+        // The zones and shots layers refilter their own zones when the shared filters zone reports a pass.
+        HeatMapInfo.FiltersZone?.FilterAppliedShots(true);
 
         foreach (var item in ViewTypePlayers.Concat(ViewTypeDefenders).Concat(ViewTypePlayTypes))
         {
