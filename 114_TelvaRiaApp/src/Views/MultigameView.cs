@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml;
+using TelvaRia.App.Utilities;
 using TelvaRia.App.Views.HeatMap;
 using TelvaRia.Controls.HeatMap;
 using TelvaRia.Core.Extensions;
@@ -92,6 +93,8 @@ public class MultigameView : NavigationViewBase<MultigameViewModel>
             ShotsOrderedColumnKeys = heatMapStats.ShotsOrderedColumnKeys
         };
 
+        // Printing switches the map's view for each page; the user's view is put back once the dialog closes.
+        using var showType = MultiGameHeatMapControlsHelper.PreserveMultiGameShowType(this);
         await _modalsService.OpenPrintMultigameToPdf(printArgs);
     }
 

@@ -9,6 +9,7 @@ using Pelberia.Controls.HeatMap.Specialized.MultiGame.Model;
 using Pelberia.HeatMap.Model;
 using ReactiveUI;
 using Splat;
+using TelvaRia.App.Utilities;
 using TelvaRia.App.Views;
 using TelvaRia.App.Views.HeatMap;
 using TelvaRia.Controls.HeatMap;
@@ -280,6 +281,25 @@ public class MultigameHeatMapTests : IDisposable
     [AvaloniaFact]
     public async Task Save_to_pdf_numbers_the_lists_not_shown()
     {
+        var printed = await SaveToPdfFromThePage(_ => { });
+
+        Assert.Equal(new[] { 1 }, printed.Players.Select(p => p.Order));
+        Assert.Equal(new[] { 1, 2 }, printed.ShotsData.Select(s => s.Order));
+    }
+
+    // The printout switches the map's view for its pages; the view the page showed is put back.
+    [AvaloniaFact]
+    public async Task Save_to_pdf_puts_back_the_maps_view()
+    {
+        var printed = await SaveToPdfFromThePage(args => MultiGameHeatMapControlsHelper.SetMultiGameShowType(args.HeatMap, MultiGameShowType.Zones));
+
+        Assert.Equal(MultiGameShowType.HeatMap, ((MultiGameHeatMapControl)printed.HeatMap).ShowType);
+    }
+
+    // The page over two loaded shots, its Save to PDF asked for; the dialog (faked) gets the
+    // printout's arguments and does what is given.
+    private static async Task<global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs> SaveToPdfFromThePage(Action<global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs> print)
+    {
         static T Fake<T>(Func<System.Reflection.MethodInfo, object?[]?, object?>? answer = null) where T : class
         {
             var fake = System.Reflection.DispatchProxy.Create<T, PrintMultigameViewTests.Fake>();
@@ -299,14 +319,13 @@ public class MultigameHeatMapTests : IDisposable
         var vm = new MultigameViewModel(applied, app, tags, Fake<IFilterFacetsServiceFactory>(), new ComponentAwareMessageBrokerFactory(resolver),
             Fake<IMultiGameShotsLoader>(), new FiltersViewModelFactory(resolver), new GlobalProgressStateProvider(bus), new MultigameViewModelsFactory(resolver), Fake<ILinksNavigator>());
         global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs? printed = null;
-        var modals = Fake<global::TelvaRia.Core.Services.Modals.IAppModalsService>((_, a) => { printed = (global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs)a![0]!; return Task.CompletedTask; });
+        var modals = Fake<global::TelvaRia.Core.Services.Modals.IAppModalsService>((_, a) => { printed = (global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs)a![0]!; print(printed); return Task.CompletedTask; });
         Show(new MultigameView(app, tags, modals) { DataContext = vm });
 
         app.CurrentView.Send("Multigame");
         tags.SaveToPdf.Send();
         Dispatcher.UIThread.RunJobs();
 
-        Assert.Equal(new[] { 1 }, printed!.Players.Select(p => p.Order));
-        Assert.Equal(new[] { 1, 2 }, printed.ShotsData.Select(s => s.Order));
+        return printed!;
     }
 }
