@@ -10,7 +10,8 @@ namespace TelvaRia.App.Services.Printing;
 /// <summary>
 /// Writes the multi-game report: each page is framed by the page builder (title header, content,
 /// footer) and laid out at the page size before it is drawn. Content placed at the origin goes
-/// under the header, and the footer sits at the foot of the page.
+/// under the header; the footer, aligned to the bottom, is laid out at the foot of the page and
+/// drawn there with no further offset.
 /// </summary>
 public class MultigamePdfDocumentBuilder : PdfDocumentBuilder, IMultigamePdfDocumentBuilder
 {
@@ -82,13 +83,11 @@ public class MultigamePdfDocumentBuilder : PdfDocumentBuilder, IMultigamePdfDocu
         using (PdfRenderingServiceExtensions.SetLayout(pageSize, page))
         {
             var header = items.First();
-            var footer = items.Last();
             var headerBottom = ((Layoutable)header.Visual).DesiredSize.Height;
             foreach (var item in items.Skip(1).Take(items.Length - 2).Where(i => i.StartOffset == default))
             {
                 item.StartOffset = new Point(0, headerBottom);
             }
-            footer.StartOffset = new Point(0, pageSize.Height - footer.Visual.Bounds.Height);
 
             AddPage(page, new PdfDocumentSettings { PageSize = pageSize });
         }

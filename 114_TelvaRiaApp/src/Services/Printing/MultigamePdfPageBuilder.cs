@@ -5,7 +5,7 @@ namespace TelvaRia.App.Services.Printing;
 
 /// <summary>
 /// Frames a multi-game report page: the title header first, then the page's content, then the
-/// page-number footer last (the document builder puts it at the foot of the page).
+/// page-number footer last (bottom-aligned, so the page layout puts it at the foot of the page).
 /// </summary>
 public class MultigamePdfPageBuilder : IMultigamePdfPageBuilder
 {
