@@ -19,4 +19,14 @@ public class MessageBoxViewModelTests
         Assert.Equal(1, await answer);
         Assert.False(box.IsOpen);
     }
+
+    [Fact]
+    public void A_null_custom_caption_keeps_the_preset_caption()
+    {
+        var box = new MessageBoxViewModel();
+
+        _ = box.ShowMessage("Changes are not saved.", "Warning", MessageButtons.YesNo, MessageIcon.Warning, ["Exit", null!]);
+
+        Assert.Equal(["Exit", Pelberia.Baseball.Resources.Core.Master.MessageBoxNo], box.Buttons.Select(b => b.Title));
+    }
 }

@@ -62,7 +62,7 @@ public abstract class MessageBoxViewModelBase : ViewModelBase, INotificationServ
     {
         var presets = Localize(buttons);
         // Custom captions replace the preset ones position by position.
-        var captions = presets.Select((preset, i) => buttonCaptions != null && i < buttonCaptions.Count ? buttonCaptions[i] : preset).ToArray();
+        var captions = presets.Select((preset, i) => buttonCaptions != null && i < buttonCaptions.Count ? buttonCaptions[i] ?? preset : preset).ToArray();
         var index = await Show(text, caption, icon, captions, cancellation);
         return index switch
         {
