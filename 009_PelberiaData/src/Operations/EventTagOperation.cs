@@ -15,7 +15,7 @@ public class EventTagOperation
         Remove,
         Added = Add,
         Removed = Remove,
-        Updated = 2
+        Updated = Add
     }
 
     public OperationState Action { get; private init; }

@@ -59,10 +59,10 @@ namespace Pelberia.Editor.ViewModel.Panels
                     var comparer = EventTagComparer.Instance;
                     foreach (var tag in tagOp.Tags)
                     {
-                        // Only content that already carries an equal tag is updated: the equal
-                        // tag is replaced by the updated one. Tags are never added to other clips.
+                        // Content of the tag's event takes the tag: an equal tag it carries is
+                        // replaced by it, else it is added. Content of other events is left alone.
                         ITaggableContent[] contents = Items.OfType<ITaggableContent>()
-                                                           .Where(c => c.Tags.Any(t => comparer.Equals(t, tag)))
+                                                           .Where(c => SportEventRefEqualityComparer.Instance.Equals(c.EventRef, tag.Event))
                                                            .ToArray();
                         foreach (var content in contents)
                         {

@@ -141,6 +141,36 @@ public class GameTimelineTests
         Assert.Empty(editor.Errors);
     }
 
+    // A tag added to a game timeline's clip (the Timeline view's Add Tags stores it) shows at once on the clip's row
+    // in the edit's open playlist, as a removed one goes at once.
+    [AvaloniaFact]
+    public void A_tag_added_to_a_clip_shows_in_the_open_playlist()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
+        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
+        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var play = new global::LanvaLix.Sport.SportEventRef { Id = "ev-1", Iid = 9001, Type = "possession" };
+        editor.Server.Keep(new EditorPlaylist { Items = new global::LanvaLix.PagedResponse<EditorClip>([new EditorClip
+        {
+            CustomerClip = new CustomerClip { Id = "clip1", Title = "Opening tip", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Event = play, Timings = new ClipTimings { StartOut = 12000 },
+                MediaSources = [new MediaSource { MediaIdentifier = "asset1", SourceType = MediaSourceType.Video }] },
+            Tags = []
+        }], 1) });
+        var pane = OpenGameTimeline(editor, PresentationViewType.Playlist);
+        var row = RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistPanelViewModel>().FirstOrDefault()?.ItemsProxy
+            .OfType<Pelberia.Editor.Model.Content.Interfaces.ITaggableContent>().FirstOrDefault())!;
+
+        DependencyResolver.Get<Pelberia.Data.Commands.IDataAggregator>().EventTags
+            .Add(new global::LanvaLix.Tagging.EventTag { Text = "QA check", IsUserTag = true, Event = play }).GetAwaiter().GetResult();
+
+        Assert.NotNull(RunUntil(() => row.Tags.FirstOrDefault(t => t.Text == "QA check")));
+        Assert.Empty(editor.Errors);
+    }
+
     private sealed class Mark(double position) : Pelberia.Client.Controls.Timeline.ViewModels.BookmarkViewModel(position)
     {
         public override string Id => "mark";
