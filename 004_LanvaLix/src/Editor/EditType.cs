@@ -29,8 +29,8 @@ namespace LanvaLix.Editor
         Report = 2097152,
         Story = 4194304,
         Xml = 8388608,
-        // The game edit kinds the timeline's row perspectives are chosen by: the panel names them
-        // Live, Standard and Schedule.
+        // The edit kinds the timeline's row perspectives are chosen by: the panel names them Live,
+        // Standard and Schedule.
         Automatica = Live,
         Interactive = Standard,
         Quick = Schedule,
@@ -44,7 +44,7 @@ namespace LanvaLix.Editor
         // Edit kinds of another API version that the editor panels test; negative so that they
         // share no bit with the stored and query values above.
         Live = TeamSourceEdit,  // a team's game timeline (a live game's edit is one while the game runs)
-        Standard = -3,
+        Standard = CustomEdit,  // a custom edit, whose timeline takes the row perspectives too
         Schedule = -4,
         Practice = -5,
         Playlist = -6,

@@ -120,9 +120,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
     }
 
     /// <summary>
-    /// Whether the clip plays from one of the assets this edit holds.
+    /// Whether the clip plays from one of the assets this edit holds. A custom edit's clips come from
+    /// any asset (its timeline lays them end to end), so it takes every clip.
     /// </summary>
     private bool ContainsAsset(CustomerClipState clip) =>
+        Edit.Data.EditType == EditType.Custom ||
         clip.Data?.CustomerClip?.MediaSources?.Any(source =>
             Edit.Data.MediaSources?.Any(editSource => editSource.MediaIdentifier == source.MediaIdentifier) == true) == true;
 
