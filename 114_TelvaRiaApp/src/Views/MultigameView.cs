@@ -13,6 +13,7 @@ using TelvaRia.Core.StateProviders;
 using TelvaRia.Core.ViewModels;
 using TelvaRia.Core.ViewModels.Printing.Multigame;
 using TelvaRia.Model.Extensions;
+using TelvaRia.Model.HeatMap.Contracts;
 using Pelberia.Controls.HeatMap.Contracts;
 using Pelberia.HeatMap.Model;
 using Pelberia.Views;
@@ -93,7 +94,11 @@ public class MultigameView : NavigationViewBase<MultigameViewModel>
             ShotsOrderedColumnKeys = heatMapStats.ShotsOrderedColumnKeys
         };
 
-        // Printing switches the map's view for each page; the user's view is put back once the dialog closes.
+        // Printing switches the map's view and zone layout for each page; the user's are put back once the dialog closes,
+        // the view first, so the zones view shows and keeps the layout put back (the heat map view has no layout selected).
+        using var zoneDefinition = MultiGameHeatMapControlsHelper.GetMultiGameShowType(this) == MultiGameShowType.Zones
+            ? MultiGameHeatMapControlsHelper.PreserveSelectedZoneDefinition(this)
+            : null;
         using var showType = MultiGameHeatMapControlsHelper.PreserveMultiGameShowType(this);
         await _modalsService.OpenPrintMultigameToPdf(printArgs);
     }

@@ -296,9 +296,28 @@ public class MultigameHeatMapTests : IDisposable
         Assert.Equal(MultiGameShowType.HeatMap, ((MultiGameHeatMapControl)printed.HeatMap).ShowType);
     }
 
-    // The page over two loaded shots, its Save to PDF asked for; the dialog (faked) gets the
-    // printout's arguments and does what is given.
-    private static async Task<global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs> SaveToPdfFromThePage(Action<global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs> print)
+    // The printout switches the zone layout for its zones pages; the layout the zones view showed is
+    // put back, on screen and in the saved settings.
+    [AvaloniaFact]
+    public async Task Save_to_pdf_puts_back_the_zone_layout()
+    {
+        var printed = await SaveToPdfFromThePage(args =>
+        {
+            MultiGameHeatMapControlsHelper.SetSelectedZoneDefinition(args.HeatMap, "40");
+            MultiGameHeatMapControlsHelper.SetMultiGameShowType(args.HeatMap, MultiGameShowType.GameShots);
+        }, view =>
+        {
+            MultiGameHeatMapControlsHelper.SetMultiGameShowType(view, MultiGameShowType.Zones);
+            MultiGameHeatMapControlsHelper.SetSelectedZoneDefinition(view, "16");
+        });
+
+        Assert.Equal("16", MultiGameHeatMapControlsHelper.GetSelectedZoneDefinitionName(printed.HeatMap));
+        Assert.Equal(HeatMapShowType.HeatMapShootingZones, Locator.Current.GetService<IHeatMapSettingsProvider>()!.GetSettings().HeatMapShowType);
+    }
+
+    // The page over two loaded shots, set as given, its Save to PDF asked for; the dialog (faked)
+    // gets the printout's arguments and does what is given.
+    private static async Task<global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs> SaveToPdfFromThePage(Action<global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs> print, Action<Control>? set = null)
     {
         static T Fake<T>(Func<System.Reflection.MethodInfo, object?[]?, object?>? answer = null) where T : class
         {
@@ -320,9 +339,10 @@ public class MultigameHeatMapTests : IDisposable
             Fake<IMultiGameShotsLoader>(), new FiltersViewModelFactory(resolver), new GlobalProgressStateProvider(bus), new MultigameViewModelsFactory(resolver), Fake<ILinksNavigator>());
         global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs? printed = null;
         var modals = Fake<global::TelvaRia.Core.Services.Modals.IAppModalsService>((_, a) => { printed = (global::TelvaRia.Core.ViewModels.Printing.Multigame.MultigamePdfArgs)a![0]!; print(printed); return Task.CompletedTask; });
-        Show(new MultigameView(app, tags, modals) { DataContext = vm });
+        var view = Show(new MultigameView(app, tags, modals) { DataContext = vm });
 
         app.CurrentView.Send("Multigame");
+        set?.Invoke(view);
         tags.SaveToPdf.Send();
         Dispatcher.UIThread.RunJobs();
 

@@ -27,7 +27,7 @@ namespace Pelberia.Controls.HeatMap.Contracts
 		HeatMapShootingZones = ShootingZones,
 		HeatMapShootingSubZones = ShootingSubZones,
 		Heat = Objects,
-		Voronoi = 10,
+		Voronoi = ObjectDetails,
 		Shooting = 11,
 		ShootingZonesAttemptsPercentage = ShootingZones,
 		CellView_ZoneHeatmap_ShootingZone = 13,
