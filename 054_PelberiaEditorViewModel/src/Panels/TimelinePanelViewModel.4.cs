@@ -70,7 +70,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
             case CustomerClipOperation.OperationState.Remove:
                 // Remove matches rows by clip id only and never checks the edit id, so a removal
                 // raised for any edit also drops matching rows here.
-                List<CustomerClipRowBaseViewModel> outRows = Items.Where(item => clipOperation.Clips.Any(mrac => mrac.Data.CustomerClip.Id == item.Id)).ToList();
+                List<CustomerClipRowBaseViewModel> outRows = Items.Where(item => clipOperation.ClipIds.Contains(item.Id)).ToList();
 
                 if (outRows.Any())
                 {
