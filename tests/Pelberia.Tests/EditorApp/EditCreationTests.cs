@@ -181,9 +181,9 @@ public class EditTimelineViewTests
 
     // A custom edit's open Timeline view takes a clip pasted into the edit's playlist (a clip of any asset: the edit
     // holds none) into its clips row, and a user tag added from the clip's menu shows as the tag's row of its row
-    // perspective.
+    // perspective; the clip deleted from the edit leaves it.
     [AvaloniaFact]
-    public void A_custom_edits_timeline_view_takes_a_pasted_clip_and_its_added_tag()
+    public void A_custom_edits_timeline_view_takes_a_pasted_clip_and_its_added_tag_and_drops_it_when_deleted()
     {
         using var editor = new SignedInEditor(signIn: false);
         // The user's sport is basketball, whose tag hierarchies hold the user tags.
@@ -227,48 +227,10 @@ public class EditTimelineViewTests
 
         Assert.NotNull(RunUntil(() => timeline.Timeline.Rows.FirstOrDefault(r => r.Title == "QA check")));
         Assert.Empty(editor.Errors);
-    }
 
-    // A clip deleted from the edit (the playlist's Delete, whose clip operation names only the clip ids) leaves the open
-    // Timeline view too.
-    [AvaloniaFact]
-    public void A_clip_deleted_from_the_edit_leaves_its_open_timeline_view()
-    {
-        using var editor = new SignedInEditor(signIn: false);
-        // The user's sport is basketball, whose tag hierarchies hold the user tags.
-        var basketball = new global::LanvaLix.DocumentRef { Id = "570aaedc46c5d11de0f8c0bc" };
-        editor.Server.Keep(new global::LanvaLix.Sport.Sport { Id = basketball.Id, Name = "Basketball" });
-        editor.Server.Keep(new global::LanvaLix.Sport.League { Id = "league", Iid = 12, Name = "League", Sport = basketball });
-        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
-        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
-        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
-        RunUntil(() => editor.Text("Practice reel"));
-        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
-        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
-            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
-        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
-        var playlist = RunUntil(() => pane.View?.Content as PlaylistContentViewViewModel)!;
-        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Timeline);
-        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.IsLoading: false } t ? t.TimelinePanel : null)!;
-
-        // A clip copied from another edit, pasted into the playlist.
-        DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard>().SetClips([new Pelberia.Data.CustomerClipState(new global::LanvaLix.Editor.EditorClip
-        {
-            CustomerClip = new global::LanvaLix.Editor.CustomerClip
-            {
-                Title = "Corner three", Timings = new global::LanvaLix.Editor.ClipTimings { StartIn = 40000, StartOut = 45000 },
-                Event = new global::LanvaLix.Sport.SportEventRef { Id = "event1" },
-                MediaSources = [new global::LanvaLix.Editor.MediaSource { MediaIdentifier = "asset1", SourceType = global::LanvaLix.Editor.MediaSourceType.HyperAsset }]
-            },
-            Tags = []
-        })]);
-        playlist.PasteClipsCommand.Execute(null);
-
-        var clip = RunUntil(() => timeline.ItemsProxy.FirstOrDefault(c => c.Title == "Corner three"))!;
-        Assert.NotNull(clip);
+        // The clip deleted from the edit (the playlist's Delete, whose clip operation names only the clip ids) leaves it.
         var deleted = DependencyResolver.Container.GetService<Pelberia.Data.Commands.IDataAggregator>().Clips.Delete([clip.Id]);
         RunUntil(() => deleted.IsCompleted ? deleted : null);
-
         Assert.Equal("gone", RunUntil(() => timeline.ItemsProxy.Any(c => c.Title == "Corner three") ? null : "gone"));
     }
 }
