@@ -203,8 +203,21 @@ namespace Pelberia.UnityScripts.Tests
             try
             {
                 var log = System.IO.Path.Combine(output, "smoke.log");
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => System.IO.File.Exists(log), 90000));
-                Assert.StartsWith("Test smoke started at 1920x1080", System.IO.File.ReadAllText(log));
+                var record = "";
+                System.Threading.SpinWait.SpinUntil(() =>
+                {
+                    // The host creates the record before it writes its line: read until the line is there.
+                    try
+                    {
+                        record = System.IO.File.ReadAllText(log);
+                    }
+                    catch (System.IO.IOException)
+                    {
+                    }
+
+                    return record.EndsWith('\n');
+                }, 90000);
+                Assert.StartsWith("Test smoke started at 1920x1080", record);
             }
             finally
             {
