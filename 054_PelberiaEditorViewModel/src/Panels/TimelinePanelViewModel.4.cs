@@ -48,7 +48,7 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
                 {
                     // Clips whose asset is not present are skipped. If none remain, nothing is
                     // added and no media is loaded.
-                    List<CustomerClipRowBaseViewModel> newItems = clipOperation.Clips.Where(ContainsAsset).Select(clip => RowFactory.Create(clip, Edit)).ToList();
+                    List<CustomerClipRowBaseViewModel> newItems = clipOperation.Clips.Where(ContainsAsset).Select(clip => RowFactory.Create((CustomerClipState)clip.Clone(false), Edit)).ToList();
 
                     if (!newItems.Any())
                     {

@@ -181,7 +181,8 @@ public class EditTimelineViewTests
 
     // A custom edit's open Timeline view takes a clip pasted into the edit's playlist (a clip of any asset: the edit
     // holds none) into its clips row, and a user tag added from the clip's menu shows as the tag's row of its row
-    // perspective; the clip deleted from the edit leaves it.
+    // perspective and on the playlist's row, which drops it again when Remove Tags takes it off on the Timeline view;
+    // the clip deleted from the edit leaves it.
     [AvaloniaFact]
     public void A_custom_edits_timeline_view_takes_a_pasted_clip_and_its_added_tag_and_drops_it_when_deleted()
     {
@@ -227,6 +228,14 @@ public class EditTimelineViewTests
 
         Assert.NotNull(RunUntil(() => timeline.Timeline.Rows.FirstOrDefault(r => r.Title == "QA check")));
         Assert.Empty(editor.Errors);
+
+        // Remove Tags on the Timeline view takes the tag from the playlist's row (its User Tags text) too.
+        var row = playlist.ItemsProxy.First(c => c.Title == "Corner three");
+        Assert.Contains("QA check", RunUntil(() => row.NonSportTagsInfo?.Contains("QA check") == true ? row.NonSportTagsInfo : null));
+        menu = DependencyResolver.CreateInstance<ClipHierarchyContextMenuViewModel>(timeline, new[] { clip }, false);
+        RunUntil(() => menu.InitializationTask.IsCompleted ? menu : null);
+        menu.RemoveTagCommand.Execute(clip.Tags.First(t => t.Text == "QA check")).Subscribe();
+        Assert.Equal("gone", RunUntil(() => row.NonSportTagsInfo?.Contains("QA check") == false ? "gone" : null));
 
         // The clip deleted from the edit (the playlist's Delete, whose clip operation names only the clip ids) leaves it.
         var deleted = DependencyResolver.Container.GetService<Pelberia.Data.Commands.IDataAggregator>().Clips.Delete([clip.Id]);
