@@ -46,6 +46,8 @@ namespace Pelberia.Editor.ViewModel.Panels
             // Unload sends the current grid order, so any unsaved reordering reaches the server.
             IDictionary<string, uint> currentOrder = GetCurrentOrder();
             await clips.Reorder(data.Id, currentOrder);
+            // Then the panel's teardown, which takes it out of the active panels and the app actions.
+            await UnloadAsync();
         }
 
         protected override void OnEventTagsChanged(EventTagOperation tagOp)

@@ -47,6 +47,38 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // A closed edit's views leave the key routing: once Practice reel's pane is closed, its playlist is no longer the
+    // active panel of its place and Paste (Ctrl+V) with a copied clip reaches no view of it.
+    [AvaloniaFact]
+    public void A_closed_edits_playlist_no_longer_takes_the_paste_key()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().GetEvent<Pelberia.Editor.Model.Events.OpenOrFocusEditEvent>()
+            .Publish(new Pelberia.Editor.Model.Events.OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        var playlist = RunUntil(() => pane.View?.Content as PlaylistContentViewViewModel)!;
+        // A click in the pane activates it (its dock pane's Activate), and with it its playlist.
+        pane.Activate();
+        Assert.NotNull(RunUntil(() => playlist.IsActivePanel ? playlist : null));
+        DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard>().SetClips([new CustomerClipState(new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Title = "Corner three", Timings = new global::LanvaLix.Editor.ClipTimings { StartIn = 40000, StartOut = 45000 } },
+            Tags = []
+        })]);
+
+        var closing = pane.CloseByUserCommand.ExecuteAsync();
+        RunUntil(() => closing.IsCompleted ? closing : null);
+
+        var panels = DependencyResolver.Get<ActivePanelManager>();
+        Assert.Equal("left", RunUntil(() => panels.IsActivePanel(playlist.GetDescriptor()) ? null : "left"));
+        Assert.False(DependencyResolver.Get<Pelberia.Editor.Model.Interfaces.IAppActionService>()
+            .Execute(Pelberia.Editor.Model.Configuration.ActionKeys.Paste, Pelberia.Client.Skia.Services.HotKey.None));
+        Assert.Empty(editor.Errors);
+    }
+
     // The Custom Edits tab's tool bar opens the selected edit in the area each placement button names
     // (here the bottom right) and in a window of its own, and its toggles show where it is open.
     [AvaloniaFact]
