@@ -36,7 +36,7 @@ namespace LanvaLix.Editor
         Quick = Schedule,
         XmpMetadataInPlace = 134217728,
         Timeline = 268435456,
-        PlayerClip = 536870912,
+        PlayerClip = TeamSourceEdit,    // a team's timeline, as the Timelines list's Team type, its New Timeline and the team-source read scope name it
         Duration = 1073741824,  // an edit recorded over a duration (its playlists open with DurationalRecording)
         Shared = 8,             // an edit shared to the user: not editable
         None = -1,              // no edit kind: not handled by the edit panels
@@ -51,7 +51,7 @@ namespace LanvaLix.Editor
         ManualEdit = -7,
         Compilation = -8,
         Hls = Video,            // a video edit (live capture, imported video): its video is an HLS asset
-        CoverageTimeline = -10,
+        CoverageTimeline = CustomEdit,  // a custom edit, as the Timeline view's paste, duplicate and drop code names it
         AutomaticPlaylist = -11,
         Document = -12,
         Transient = -13,

@@ -267,8 +267,11 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         /// <summary>
         /// When the edit has no type, "n/a" is used as the context key for persisted grid column
-        /// settings.
+        /// settings. The type is named by its first declared name: a kind of several names prints
+        /// by any one of them, so the key would move whenever a name is added.
         /// </summary>
-        public override string ContextIdentifier => Edit.Data.EditType?.ToString() ?? "n/a";
+        public override string ContextIdentifier => Edit.Data.EditType is { } type
+            ? typeof(EditType).GetFields().First(f => f.IsLiteral && type.Equals(f.GetValue(null))).Name
+            : "n/a";
     }
 }

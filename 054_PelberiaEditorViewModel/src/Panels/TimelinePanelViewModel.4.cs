@@ -46,9 +46,11 @@ public sealed partial class TimelinePanelViewModel : TimelineContentViewModelWit
 
                 if (clipOperation.EditId == EditId)
                 {
-                    // Clips whose asset is not present are skipped. If none remain, nothing is
-                    // added and no media is loaded.
-                    List<CustomerClipRowBaseViewModel> newItems = clipOperation.Clips.Where(ContainsAsset).Select(clip => RowFactory.Create(clip, Edit)).ToList();
+                    // Clips whose asset is not present, and clips already drawn (a paste on this
+                    // view inserts its own rows), are skipped. If none remain, nothing is added and
+                    // no media is loaded.
+                    List<CustomerClipRowBaseViewModel> newItems = clipOperation.Clips.Where(clip => ContainsAsset(clip) && Items.All(row => row.Id != clip.Data.CustomerClip.Id))
+                        .Select(clip => RowFactory.Create(clip, Edit)).ToList();
 
                     if (!newItems.Any())
                     {

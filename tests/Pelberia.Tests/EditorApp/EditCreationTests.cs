@@ -233,6 +233,39 @@ public class EditTimelineViewTests
         RunUntil(() => deleted.IsCompleted ? deleted : null);
         Assert.Equal("gone", RunUntil(() => timeline.ItemsProxy.Any(c => c.Title == "Corner three") ? null : "gone"));
     }
+
+    // A clip copied from another edit is pasted on a custom edit's Timeline view (its clip menu's Paste, Ctrl+V there):
+    // the view offers the paste and the clip is added to the edit, on the servers too.
+    [AvaloniaFact]
+    public void A_custom_edits_timeline_view_pastes_a_copied_clip_into_the_edit()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Timeline);
+        var timeline = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel.IsLoading: false } t ? t.TimelinePanel : null)!;
+
+        DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Interfaces.IClipRowsClipboard>().SetClips([new Pelberia.Data.CustomerClipState(new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip
+            {
+                Title = "Corner three", Timings = new global::LanvaLix.Editor.ClipTimings { StartIn = 40000, StartOut = 45000 },
+                MediaSources = [new global::LanvaLix.Editor.MediaSource { MediaIdentifier = "asset1", SourceType = global::LanvaLix.Editor.MediaSourceType.HyperAsset }]
+            },
+            Tags = []
+        })]);
+        Assert.True(timeline.PasteClipsCommand.CanExecute(null));
+        timeline.PasteClipsCommand.Execute(null);
+
+        Assert.NotNull(RunUntil(() => timeline.ItemsProxy.FirstOrDefault(c => c.Title == "Corner three")));
+        Assert.NotNull(RunUntil(() => editor.Server.Calls.ToList().SelectMany(c => c.Args).OfType<System.Collections.IEnumerable>().SelectMany(a => a.OfType<global::LanvaLix.Editor.CustomerClip>())
+            .FirstOrDefault(c => c.Title == "Corner three" && c.Edit?.Id == "edit1")));
+        Assert.Empty(editor.Errors);
+    }
 }
 
 // An open edit's Matrix view and its CSV export.

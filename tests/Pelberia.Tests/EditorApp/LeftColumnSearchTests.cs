@@ -48,6 +48,30 @@ public class LeftColumnSearchTests
         Assert.Empty(editor.Errors);
     }
 
+    // Team lists the team's timelines (a team source edit of a game not live), as the servers' Harbor City vs Bayside.
+    [AvaloniaFact]
+    public void The_timelines_type_list_team_shows_the_teams_timeline()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Grant("teamsource_read");
+        editor.Server.Keep(new global::LanvaLix.Editor.CustomerEdit
+        {
+            Id = "timeline1", Title = "Harbor City vs Bayside", EditType = global::LanvaLix.Editor.EditType.TeamSourceEdit, Created = DateTime.UtcNow, Updated = DateTime.UtcNow,
+            Sport = new global::LanvaLix.DocumentRef { Id = "basketball" }, User = new global::LanvaLix.Security.UserRef { Id = "user" }, Segments = [], Bookmarks = []
+        });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        viewModel.TopLeftBottomPanelGroup.SelectedPanel = viewModel.SourceEditsPanel;
+        var panel = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.SourceEditsPanel>().FirstOrDefault(p => p.IsEffectivelyVisible))!;
+        Assert.True(Shows(panel, "Harbor City vs Bayside"));
+
+        panel.GetVisualDescendants().OfType<ComboBox>().Single().SelectedIndex = 1;
+
+        Assert.True(Shows(panel, "Harbor City vs Bayside"));
+        Assert.Empty(editor.Errors);
+    }
+
     [AvaloniaFact]
     public void Typing_in_the_deleted_edits_search_box_filters_the_list()
     {
