@@ -27,6 +27,7 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
     private bool _isActivePanel;
     private bool _isDocked = true;
     private bool _isPlaybackPanel;
+    private bool _isClosing;
     private Serilog.ILogger? _logger;
 
     protected PanelBaseViewModel(PanelPlacement placement, AppBroker appBroker, InfrastructureBroker infrastructureBroker)
@@ -223,16 +224,21 @@ public abstract class PanelBaseViewModel : ReactiveViewModel
         return Task.CompletedTask;
     }
 
-    /// <summary>Returns false to keep the panel open.</summary>
+    /// <summary>Returns false to keep the panel open, and while a close of this panel is already under way.</summary>
     protected virtual Task<bool> OnClosingAsync()
     {
-        return Task.FromResult(true);
+        var isFirstClose = !_isClosing;
+        _isClosing = true;
+        return Task.FromResult(isFirstClose);
     }
 
     private async Task CloseAsync()
     {
+        var wasClosing = _isClosing;
         if (!await OnClosingAsync())
         {
+            // A close kept open (a question cancelled) leaves the panel closable again.
+            _isClosing = wasClosing;
             return;
         }
 

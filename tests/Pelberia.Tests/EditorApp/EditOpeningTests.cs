@@ -79,6 +79,41 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // One Close of an edit's pane runs its close once: the edit's close event, which closes the edit's panes at that
+    // place, leaves the pane already closing alone, so its re-publish question is asked once; Cancel keeps it closable.
+    [AvaloniaFact]
+    public void Closing_an_edits_pane_runs_its_close_once()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        // Practice reel changed after its last Team Site publish.
+        editor.Server.Keep(new global::LanvaLix.Editor.PracticeSession { Id = "session1", Title = "Practice reel", EditId = "edit1", Date = DateTime.UtcNow, Updated = DateTime.UtcNow.AddDays(-1) });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().GetEvent<Pelberia.Editor.Model.Events.OpenOrFocusEditEvent>()
+            .Publish(new Pelberia.Editor.Model.Events.OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        var closes = 0;
+        pane.Closed += (_, _) => closes++;
+        MessageBoxViewModel? Question() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message == "Do you want to close without re-publishing this Timeline?");
+
+        var cancelled = pane.CloseByUserCommand.ExecuteAsync();
+        RunUntil(Question)!.AcceptWithDialogResult(1);
+        RunUntil(() => cancelled.IsCompleted ? cancelled : null);
+        Assert.Contains(pane, viewModel.BottomLeftPanelGroup.Panels);
+
+        var closing = pane.CloseByUserCommand.ExecuteAsync();
+        RunUntil(Question)!.AcceptWithDialogResult(0);
+        RunUntil(() => closing.IsCompleted ? closing : null);
+
+        Assert.Null(Question());
+        Assert.Equal(1, closes);
+        Assert.DoesNotContain(pane, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.Empty(editor.Errors);
+    }
+
     // The Custom Edits tab's tool bar opens the selected edit in the area each placement button names
     // (here the bottom right) and in a window of its own, and its toggles show where it is open.
     [AvaloniaFact]
