@@ -18,13 +18,16 @@ public abstract class ModelState<T> : IModelState where T : class
 
     public T Data { get; }
 
-    public Guid TransientId { get; } = Guid.NewGuid();
+    public Guid TransientId { get; private set; } = Guid.NewGuid();
 
     public uint Version { get; set; }
 
     /// <summary>
-    /// A copy of this state over a deep copy of its data, with its own transient id. With
-    /// resetIds the copy's model (a clip's customer clip) drops its server id, so it is saved as a new model.
+    /// A copy of this state over a deep copy of its data, with a transient id of its own, except that an
+    /// edit's copy without resetIds keeps it (each view of an edit's pane holds such a copy, and the
+    /// pane's close looks its temp edit up by that id; a clip's copy is registered for media sync by its
+    /// own). With resetIds the copy's model (a clip's customer clip) drops its server id, so it is saved
+    /// as a new model.
     /// </summary>
     public ModelState<T> Clone(bool resetIds)
     {
@@ -37,6 +40,11 @@ public abstract class ModelState<T> : IModelState where T : class
 
         var clone = (ModelState<T>)Activator.CreateInstance(GetType(), data);
         clone.Version = resetIds ? 0 : Version;
+        if (!resetIds && this is CustomerEditState)
+        {
+            clone.TransientId = TransientId;
+        }
+
         CopyClientStateTo(clone);
         return clone;
     }

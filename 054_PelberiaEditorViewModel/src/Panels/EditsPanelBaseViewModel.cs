@@ -573,6 +573,8 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
         var editIds = SelectedEditIds;
         await WithBusy(() => DataAggregator.Edits.Delete(editIds));
+        // Panes showing a deleted edit close it without its questions.
+        EventManager.Raise<EditDeletedEvent, EditDeletedEventArgs>(new EditDeletedEventArgs(editIds));
     }
 
     /// <summary>

@@ -420,6 +420,57 @@ public class EditMatrixViewTests
         Assert.Empty(editor.Errors);
     }
 
+    // A double click on a matrix cell opens its clips as a temp edit, which the auto-save stores. Closed unchanged it is
+    // deleted; changed, its close asks whether to keep it: Cancel keeps the pane, No deletes the edit and closes it.
+    [AvaloniaFact]
+    public void A_matrix_cells_temp_edit_is_deleted_on_close_unless_kept()
+    {
+        var (editor, matrix, provider, cell, click) = MatrixOverTaggedClips();
+        using var _ = editor;
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var calls = editor.Server.Calls;
+        DynamicPaneViewModel OpenCell()
+        {
+            var open = viewModel.BottomLeftPanelGroup.Panels.ToList();
+            provider.OnContextMenuOpening(click, cell);
+            matrix.Timeline.ActivatedIncident = (Pelberia.Client.Controls.Timeline.IncidentViewModel)cell;
+            return RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Except(open).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId != null))!;
+        }
+        bool Deleted(string editId)
+        {
+            lock (calls) return calls.Any(c => c.Method == "Delete" && c.Args[0] is IEnumerable<string> ids && ids.Contains(editId));
+        }
+
+        var unchanged = OpenCell();
+        var closing = unchanged.CloseByUserCommand.ExecuteAsync();
+        RunUntil(() => closing.IsCompleted ? closing : null);
+        Assert.True(Deleted(unchanged.EditId));
+        Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
+
+        var changed = OpenCell();
+        var playlist = RunUntil(() => changed.View?.Content as PlaylistContentViewViewModel is { } p && p.ItemsProxy.Any() ? p : null)!;
+        MessageBoxViewModel? Question() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault();
+        playlist.SetSelectedItem(playlist.ItemsProxy.First());
+        playlist.DeleteClipsCommand.Execute(null);
+        RunUntil(Question)!.AcceptWithDialogResult(0);
+        // The edit's clip count, written after its clip left, marks it changed.
+        var registry = DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>();
+        RunUntil(() => registry.GetDirtyEditTitles([changed.EditId]).Any() ? playlist : null);
+        var cancelled = changed.CloseByUserCommand.ExecuteAsync();
+        RunUntil(Question)!.AcceptWithDialogResult(2);
+        RunUntil(() => cancelled.IsCompleted ? cancelled : null);
+        Assert.Contains(changed, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.False(Deleted(changed.EditId));
+        closing = changed.CloseByUserCommand.ExecuteAsync();
+        RunUntil(Question)!.AcceptWithDialogResult(1);
+        RunUntil(() => closing.IsCompleted ? closing : null);
+
+        Assert.True(Deleted(changed.EditId));
+        Assert.DoesNotContain(changed, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.Null(Question());
+        Assert.Empty(editor.Errors);
+    }
+
     // The signed-in Editor (who may export playlist data) with the Practice reel's Matrix view over two clips of two
     // box score tags, and a cell holding one of them, as a right click at its place finds it.
     private static (SignedInEditor, MatrixPanelViewModel, Pelberia.Client.Controls.Avalonia.ViewHosts.ISkiaContextMenuProvider, object, Pelberia.Client.Skia.Interfaces.MouseEventData) MatrixOverTaggedClips(bool busy = false)

@@ -114,6 +114,33 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // An open edit deleted from the Custom Edits list is told to its pane, whose close then asks nothing (Practice reel
+    // changed after its last Team Site publish would ask whether to close without re-publishing).
+    [AvaloniaFact]
+    public void An_open_edit_deleted_from_the_list_closes_without_its_republish_question()
+    {
+        using var editor = new SignedInEditor(signIn: false);
+        editor.Server.Keep(new global::LanvaLix.Editor.PracticeSession { Id = "session1", Title = "Practice reel", EditId = "edit1", Date = DateTime.UtcNow, Updated = DateTime.UtcNow.AddDays(-1) });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var list = viewModel.CustomEditsPanel;
+        list.SetSelectedItem(RunUntil(() => list.ItemsProxy.FirstOrDefault(r => r.Title == "Practice reel"))!);
+        list.OpenLowerLeftCommand.Execute(null);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+
+        list.DeleteCommand.Execute(null);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.AcceptWithDialogResult(0);
+        RunUntil(() => list.ItemsProxy.Any(r => r.Title == "Practice reel") ? null : list);
+        var closing = pane.CloseByUserCommand.ExecuteAsync();
+        RunUntil(() => closing.IsCompleted ? closing : null);
+
+        Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
+        Assert.DoesNotContain(pane, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.Empty(editor.Errors);
+    }
+
     // The Custom Edits tab's tool bar opens the selected edit in the area each placement button names
     // (here the bottom right) and in a window of its own, and its toggles show where it is open.
     [AvaloniaFact]
