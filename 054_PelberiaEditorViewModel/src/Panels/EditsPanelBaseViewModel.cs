@@ -573,7 +573,7 @@ public abstract class EditsPanelBaseViewModel<T> : DataPanelBaseViewModel<T>, ID
 
         var editIds = SelectedEditIds;
         await WithBusy(() => DataAggregator.Edits.Delete(editIds));
-        // Panes showing a deleted edit close it without its questions.
+        // Panes showing a deleted edit stay open; their close then asks none of the edit's questions.
         EventManager.Raise<EditDeletedEvent, EditDeletedEventArgs>(new EditDeletedEventArgs(editIds));
     }
 

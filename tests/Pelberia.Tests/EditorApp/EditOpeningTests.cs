@@ -84,12 +84,7 @@ public class EditOpeningTests
     [AvaloniaFact]
     public void Closing_an_edits_pane_runs_its_close_once()
     {
-        using var editor = new SignedInEditor(signIn: false);
-        // Practice reel changed after its last Team Site publish.
-        editor.Server.Keep(new global::LanvaLix.Editor.PracticeSession { Id = "session1", Title = "Practice reel", EditId = "edit1", Date = DateTime.UtcNow, Updated = DateTime.UtcNow.AddDays(-1) });
-        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
-        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
-        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        using var editor = SignedInWithPracticeReelChangedSincePublished();
         RunUntil(() => editor.Text("Practice reel"));
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
         DependencyResolver.Container.GetService<IEventManager>().GetEvent<Pelberia.Editor.Model.Events.OpenOrFocusEditEvent>()
@@ -119,11 +114,7 @@ public class EditOpeningTests
     [AvaloniaFact]
     public void An_open_edit_deleted_from_the_list_closes_without_its_republish_question()
     {
-        using var editor = new SignedInEditor(signIn: false);
-        editor.Server.Keep(new global::LanvaLix.Editor.PracticeSession { Id = "session1", Title = "Practice reel", EditId = "edit1", Date = DateTime.UtcNow, Updated = DateTime.UtcNow.AddDays(-1) });
-        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
-        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
-        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        using var editor = SignedInWithPracticeReelChangedSincePublished();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
         var list = viewModel.CustomEditsPanel;
         list.SetSelectedItem(RunUntil(() => list.ItemsProxy.FirstOrDefault(r => r.Title == "Practice reel"))!);
@@ -139,6 +130,17 @@ public class EditOpeningTests
         Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
         Assert.DoesNotContain(pane, viewModel.BottomLeftPanelGroup.Panels);
         Assert.Empty(editor.Errors);
+    }
+
+    // The Editor signed in, its first notice closed, with Practice reel changed after its last Team Site publish.
+    private static SignedInEditor SignedInWithPracticeReelChangedSincePublished()
+    {
+        var editor = new SignedInEditor(signIn: false);
+        editor.Server.Keep(new global::LanvaLix.Editor.PracticeSession { Id = "session1", Title = "Practice reel", EditId = "edit1", Date = DateTime.UtcNow, Updated = DateTime.UtcNow.AddDays(-1) });
+        var login = (IdentityServerLoginDialogViewModel)editor.Dialogs.GetAllDialogs().Last();
+        login.OnBrowserNavigated(new Uri(login.RedirectUri + "?code=signed-in"));
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        return editor;
     }
 
     // The Custom Edits tab's tool bar opens the selected edit in the area each placement button names
