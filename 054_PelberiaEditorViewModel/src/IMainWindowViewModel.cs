@@ -15,4 +15,7 @@ public interface IMainWindowViewModel
     TaggingTemplatesPanelViewModel TaggingTemplatesPanel { get; }
     VideoAssetsPanelViewModel VideoAssetsPanel { get; }
     ContentScaleViewModel ContentScale { get; }
+
+    /// <summary>Closes the panes of every area as one batch; false when one of them stays open.</summary>
+    Task<bool> CloseAllPanes(Services.MediaUploadBatchClose.MediaUploadBatchCloseKind kind);
 }

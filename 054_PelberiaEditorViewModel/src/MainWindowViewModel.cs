@@ -9,6 +9,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Interfaces;
 using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.Editor.ViewModel.Panels.Messaging;
+using Pelberia.Editor.ViewModel.Services.MediaUploadBatchClose;
 using Pelberia.Editor.ViewModel.Services.Tagging;
 using Pelberia.Editor.ViewModel.ViewModel.Main;
 using Pelberia.Editor.ViewModel.ViewModel.Panels;
@@ -36,6 +37,7 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         : base(infrastructureBroker, appBroker)
     {
         Tagging = tagging;
+        Title = "Synergy Editor";
         var container = infrastructureBroker.Container;
 
         TopLeftBottomPanelGroup = CreatePanelGroup(container, PanelPlacement.TopLeftBottom, appMenuViewModel);
@@ -165,6 +167,24 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
     public PanelGroupViewModel? GetPanelGroup(PanelPlacement placement)
     {
         return _panelGroups.GetValueOrDefault(placement);
+    }
+
+    public Task<bool> CloseAllPanes(MediaUploadBatchCloseKind kind) =>
+        TopRightPanelGroup.TryToCloseAllUserClosableTabs(_panelGroups.Values.SelectMany(group => group.Panels).ToList(), kind);
+
+    /// <summary>
+    /// Quitting closes the panes first, as Close All Tabs does (a Cancel keeps the window open), then
+    /// tells the app it is closing.
+    /// </summary>
+    public override async Task<bool> GetClosingTask()
+    {
+        if (!await CloseAllPanes(MediaUploadBatchCloseKind.ApplicationShutdown))
+        {
+            return false;
+        }
+
+        InfrastructureBroker.EventManager.Raise<ApplicationClosingEvent>();
+        return true;
     }
 
     private void OpenPane<T>(Func<T> create) where T : Abstract.PanelBaseViewModel

@@ -132,6 +132,42 @@ public class EditOpeningTests
         Assert.Empty(editor.Errors);
     }
 
+    // File > Log Out closes the open edit while the user is still signed in: its re-publish question comes first (Cancel
+    // keeps the user signed in with the pane), then its playlist sends its clip order and the sign-out goes on.
+    [AvaloniaFact]
+    public void Log_out_closes_an_open_edit_before_the_sign_out()
+    {
+        using var editor = SignedInWithPracticeReelChangedSincePublished();
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([new global::LanvaLix.Editor.EditorClip
+        {
+            CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = "clip1", Title = "Drill", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" }, Timings = new global::LanvaLix.Editor.ClipTimings { StartOut = 1000 } },
+            Tags = []
+        }], 1) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<IEventManager>().GetEvent<Pelberia.Editor.Model.Events.OpenOrFocusEditEvent>()
+            .Publish(new Pelberia.Editor.Model.Events.OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        RunUntil(() => pane.View is { IsInitialized: true } view ? view : null);
+        var logOut = editor.MenuItem("File", "Log Out").Command!;
+        MessageBoxViewModel? Question() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message == "Do you want to close without re-publishing this Timeline?");
+        IdentityServerLoginDialogViewModel? SignIn() => editor.Dialogs.GetAllDialogs().OfType<IdentityServerLoginDialogViewModel>().FirstOrDefault();
+        var calls = editor.Server.Calls;
+
+        logOut.Execute(null);
+        RunUntil(Question)!.AcceptWithDialogResult(1);
+        RunUntil(() => logOut.CanExecute(null) ? logOut : null);
+        Assert.Contains(pane, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.Null(SignIn());
+
+        logOut.Execute(null);
+        RunUntil(Question)!.AcceptWithDialogResult(0);
+        RunUntil(SignIn);
+
+        Assert.DoesNotContain(pane, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.NotNull(RunUntil(() => { lock (calls) return calls.FirstOrDefault(c => c.Method == "Reorder" && Equals(c.Args[0], "edit1")).Method; }));
+        Assert.Empty(editor.Errors);
+    }
+
     // The Editor signed in, its first notice closed, with Practice reel changed after its last Team Site publish.
     private static SignedInEditor SignedInWithPracticeReelChangedSincePublished()
     {

@@ -107,7 +107,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract
             _tempEditBatchCloseConfirmation = tempEditBatchCloseConfirmation ?? throw new ArgumentNullException(nameof(tempEditBatchCloseConfirmation));
             _mediaUploadBatchCloseConfirmation = mediaUploadBatchCloseConfirmation ?? throw new ArgumentNullException(nameof(mediaUploadBatchCloseConfirmation));
             _schedulerProvider = schedulerProvider ?? throw new ArgumentNullException(nameof(schedulerProvider));
-            CloseAllTabsCommand = new AsyncCommand(TryToCloseAllUserClosableTabs, () => HasClosableTabs);
+            CloseAllTabsCommand = new AsyncCommand(() => TryToCloseAllUserClosableTabs(Panels, MediaUploadBatchCloseKind.ClosePanels), () => HasClosableTabs);
             MenuViewModel = new DockGroupMenuViewModel(appMenuViewModel, Placement, CloseAllTabsCommand);
 
             // Subscribe to collection changes first
@@ -298,11 +298,15 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract
             }
         }
 
-        private async Task TryToCloseAllUserClosableTabs()
+        /// <summary>
+        /// Closes the user-closable panels given (this group's, or every group's when the app quits or
+        /// logs out) as one batch; false when a confirmation was refused or a panel stayed open.
+        /// </summary>
+        public async Task<bool> TryToCloseAllUserClosableTabs(IEnumerable<PanelBaseViewModel> panels, MediaUploadBatchCloseKind kind)
         {
             // Snapshot taken before any await so the confirmations and the close loop see the same
             // panels.
-            var closablePanels = Panels
+            var closablePanels = panels
                 .Where(x => x.CanUserClose)
                 .ToList();
 
@@ -315,15 +319,15 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract
                 var shouldContinue = await _tempEditBatchCloseConfirmation.ConfirmDirtyEditsIfNeeded(candidateEditIds);
                 if (!shouldContinue)
                 {
-                    return;
+                    return false;
                 }
 
                 var mediaUploadOk = await _mediaUploadBatchCloseConfirmation.ConfirmIfNeededAsync(
                     closablePanels,
-                    MediaUploadBatchCloseKind.ClosePanels);
+                    kind);
                 if (!mediaUploadOk)
                 {
-                    return;
+                    return false;
                 }
 
                 foreach (var panel in closablePanels)
@@ -332,9 +336,11 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract
                     // Stops at the first panel that did not close, and the rest stay open.
                     if (!panel.ShouldClose)
                     {
-                        return;
+                        return false;
                     }
                 }
+
+                return true;
             }
             finally
             {
