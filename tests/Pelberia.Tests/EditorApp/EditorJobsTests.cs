@@ -66,6 +66,32 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // A right click of the empty tab strip of the area under the player opens the area's menu, whose Close All Tabs closes the open edit's pane.
+    [AvaloniaFact]
+    public void Right_clicking_the_empty_tab_strip_under_the_player_opens_the_areas_menu_whose_close_all_tabs_closes_the_pane()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var row = editor.Text("Practice reel")!;
+        Click(editor, row);
+        Click(editor, row);
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+        var group = editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Controls.DockPaneGroup>().Single(g => g.DataContext == viewModel.BottomLeftPanelGroup);
+        var tab = RunUntil(() => group.Panes.SingleOrDefault(p => p.Bounds.Width > 0))!;
+
+        var strip = tab.TranslatePoint(new Point(tab.Bounds.Width + 40, tab.Bounds.Height / 2), editor.Window)!.Value;
+        editor.Window.MouseMove(strip);
+        editor.Window.MouseDown(strip, MouseButton.Right);
+        editor.Window.MouseUp(strip, MouseButton.Right);
+
+        var menu = RunUntil(() => group.ContextMenu is { IsOpen: true, ItemCount: > 0 } open ? open : null)!;
+        Assert.Equal(viewModel.BottomLeftPanelGroup.MenuViewModel.MenuItems.Select(i => i.Text), menu.Items.Select(i => (i as MenuItem)?.Header as string));
+        Assert.IsType<Separator>(menu.Items[5]);
+        menu.Items.OfType<MenuItem>().Single(i => (string?)i.Header == "Close All Tabs").Command!.Execute(null);
+        Assert.NotNull(RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Contains(pane) ? null : pane));
+        Assert.Empty(editor.Errors);
+    }
+
     [AvaloniaFact]
     public void The_add_slide_hot_key_in_an_open_edits_playlist_asks_for_the_text_slide()
     {
