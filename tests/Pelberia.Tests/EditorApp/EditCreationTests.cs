@@ -429,46 +429,88 @@ public class EditMatrixViewTests
         using var _ = editor;
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
         var calls = editor.Server.Calls;
-        DynamicPaneViewModel OpenCell()
-        {
-            var open = viewModel.BottomLeftPanelGroup.Panels.ToList();
-            provider.OnContextMenuOpening(click, cell);
-            matrix.Timeline.ActivatedIncident = (Pelberia.Client.Controls.Timeline.IncidentViewModel)cell;
-            return RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Except(open).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId != null))!;
-        }
-        bool Deleted(string editId)
-        {
-            lock (calls) return calls.Any(c => c.Method == "Delete" && c.Args[0] is IEnumerable<string> ids && ids.Contains(editId));
-        }
 
-        var unchanged = OpenCell();
+        var unchanged = OpenTempEdit(viewModel, matrix, provider, cell, click);
         var closing = unchanged.CloseByUserCommand.ExecuteAsync();
         RunUntil(() => closing.IsCompleted ? closing : null);
-        Assert.True(Deleted(unchanged.EditId));
+        Assert.True(Deleted(calls, unchanged.EditId));
         Assert.Empty(editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>());
 
-        var changed = OpenCell();
-        var playlist = RunUntil(() => changed.View?.Content as PlaylistContentViewViewModel is { } p && p.ItemsProxy.Any() ? p : null)!;
+        var changed = Changed(editor, OpenTempEdit(viewModel, matrix, provider, cell, click));
         MessageBoxViewModel? Question() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault();
-        playlist.SetSelectedItem(playlist.ItemsProxy.First());
-        playlist.DeleteClipsCommand.Execute(null);
-        RunUntil(Question)!.AcceptWithDialogResult(0);
-        // The edit's clip count, written after its clip left, marks it changed.
-        var registry = DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>();
-        RunUntil(() => registry.GetDirtyEditTitles([changed.EditId]).Any() ? playlist : null);
         var cancelled = changed.CloseByUserCommand.ExecuteAsync();
         RunUntil(Question)!.AcceptWithDialogResult(2);
         RunUntil(() => cancelled.IsCompleted ? cancelled : null);
         Assert.Contains(changed, viewModel.BottomLeftPanelGroup.Panels);
-        Assert.False(Deleted(changed.EditId));
+        Assert.False(Deleted(calls, changed.EditId));
         closing = changed.CloseByUserCommand.ExecuteAsync();
         RunUntil(Question)!.AcceptWithDialogResult(1);
         RunUntil(() => closing.IsCompleted ? closing : null);
 
-        Assert.True(Deleted(changed.EditId));
+        Assert.True(Deleted(calls, changed.EditId));
         Assert.DoesNotContain(changed, viewModel.BottomLeftPanelGroup.Panels);
         Assert.Null(Question());
         Assert.Empty(editor.Errors);
+    }
+
+    // Closing the main window closes the panes first, as an area's Close All Tabs does: with a changed and an unchanged
+    // Matrix temp edit open beside Practice reel, the temp edit question is asked once; Cancel keeps the window open
+    // with the panes, No deletes both temp edits and, once Practice reel closed at its own question, the window closes.
+    [AvaloniaFact]
+    public void Closing_the_main_window_closes_the_temp_edits_first()
+    {
+        var (editor, matrix, provider, cell, click) = MatrixOverTaggedClips();
+        using var _ = editor;
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        var calls = editor.Server.Calls;
+        var unchanged = OpenTempEdit(viewModel, matrix, provider, cell, click);
+        var changed = Changed(editor, OpenTempEdit(viewModel, matrix, provider, cell, click));
+        MessageBoxViewModel? Question(string text) => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message.Contains(text));
+        var closed = false;
+        editor.Window.Closed += (_, _) => closed = true;
+
+        editor.Window.Close();
+        RunUntil(() => Question("temp edit"))!.AcceptWithDialogResult(2);
+        RunUntil(() => Question("temp edit") == null ? editor.Window : null);
+        Assert.False(closed);
+        Assert.Equal(3, viewModel.BottomLeftPanelGroup.Panels.Count);
+
+        editor.Window.Close();
+        RunUntil(() => Question("temp edit"))!.AcceptWithDialogResult(1);
+        RunUntil(() => Question("re-publishing"))!.AcceptWithDialogResult(0);
+        RunUntil(() => closed ? editor.Window : null);
+
+        Assert.True(Deleted(calls, unchanged.EditId));
+        Assert.True(Deleted(calls, changed.EditId));
+        Assert.Null(Question("temp edit"));
+        Assert.Empty(editor.Errors);
+    }
+
+    // A matrix cell activated, as a double click does, opens its clips as a temp edit.
+    private static DynamicPaneViewModel OpenTempEdit(MainWindowViewModel viewModel, MatrixPanelViewModel matrix,
+        Pelberia.Client.Controls.Avalonia.ViewHosts.ISkiaContextMenuProvider provider, object cell, Pelberia.Client.Skia.Interfaces.MouseEventData click)
+    {
+        var open = viewModel.BottomLeftPanelGroup.Panels.ToList();
+        provider.OnContextMenuOpening(click, cell);
+        matrix.Timeline.ActivatedIncident = (Pelberia.Client.Controls.Timeline.IncidentViewModel)cell;
+        return RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Except(open).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.EditId != null))!;
+    }
+
+    // The temp edit's clip deleted through its playlist's Delete; the edit's clip count, written after its clip left,
+    // marks it changed.
+    private static DynamicPaneViewModel Changed(SignedInEditor editor, DynamicPaneViewModel tempEdit)
+    {
+        var playlist = RunUntil(() => tempEdit.View?.Content as PlaylistContentViewViewModel is { } p && p.ItemsProxy.Any() ? p : null)!;
+        playlist.SetSelectedItem(playlist.ItemsProxy.First());
+        playlist.DeleteClipsCommand.Execute(null);
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.AcceptWithDialogResult(0);
+        var registry = DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>();
+        return RunUntil(() => registry.GetDirtyEditTitles([tempEdit.EditId]).Any() ? tempEdit : null)!;
+    }
+
+    private static bool Deleted(List<(string Method, object[] Args)> calls, string editId)
+    {
+        lock (calls) return calls.Any(c => c.Method == "Delete" && c.Args[0] is IEnumerable<string> ids && ids.Contains(editId));
     }
 
     // The signed-in Editor (who may export playlist data) with the Practice reel's Matrix view over two clips of two
