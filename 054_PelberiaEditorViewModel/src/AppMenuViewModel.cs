@@ -929,10 +929,10 @@ namespace Pelberia.Editor.ViewModel
         {
             IsEnabled = false;
 
-            // The panes close while the user is still signed in, so their views still store their
-            // changes; a pane kept open keeps the user signed in.
+            // The edit panes close while the user is still signed in, so their views still store
+            // their changes; a pane kept open keeps the user signed in.
             if (!await ResetAppBeforeLogout()
-                || _mainWindowViewModel != null && !await _mainWindowViewModel.CloseAllPanes(Services.MediaUploadBatchClose.MediaUploadBatchCloseKind.ClosePanels))
+                || _mainWindowViewModel != null && !await _mainWindowViewModel.CloseEditPanes(Services.MediaUploadBatchClose.MediaUploadBatchCloseKind.ClosePanels))
             {
                 IsEnabled = true;
                 return;

@@ -16,6 +16,6 @@ public interface IMainWindowViewModel
     VideoAssetsPanelViewModel VideoAssetsPanel { get; }
     ContentScaleViewModel ContentScale { get; }
 
-    /// <summary>Closes the panes of every area as one batch; false when one of them stays open.</summary>
-    Task<bool> CloseAllPanes(Services.MediaUploadBatchClose.MediaUploadBatchCloseKind kind);
+    /// <summary>Closes the edit panes of every area as one batch; false when one of them stays open.</summary>
+    Task<bool> CloseEditPanes(Services.MediaUploadBatchClose.MediaUploadBatchCloseKind kind);
 }

@@ -169,16 +169,16 @@ public class MainWindowViewModel : WindowViewModel, IMainWindowViewModel
         return _panelGroups.GetValueOrDefault(placement);
     }
 
-    public Task<bool> CloseAllPanes(MediaUploadBatchCloseKind kind) =>
-        TopRightPanelGroup.TryToCloseAllUserClosableTabs(_panelGroups.Values.SelectMany(group => group.Panels).ToList(), kind);
+    public Task<bool> CloseEditPanes(MediaUploadBatchCloseKind kind) =>
+        TopRightPanelGroup.TryToCloseAllUserClosableTabs(_panelGroups.Values.SelectMany(group => group.Panels).OfType<DynamicPaneViewModel>().ToList(), kind);
 
     /// <summary>
-    /// Quitting closes the panes first, as Close All Tabs does (a Cancel keeps the window open), then
+    /// Quitting closes the edit panes first, as Close All Tabs does (a Cancel keeps the window open), then
     /// tells the app it is closing.
     /// </summary>
     public override async Task<bool> GetClosingTask()
     {
-        if (!await CloseAllPanes(MediaUploadBatchCloseKind.ApplicationShutdown))
+        if (!await CloseEditPanes(MediaUploadBatchCloseKind.ApplicationShutdown))
         {
             return false;
         }

@@ -133,7 +133,8 @@ public class EditOpeningTests
     }
 
     // File > Log Out closes the open edit while the user is still signed in: its re-publish question comes first (Cancel
-    // keeps the user signed in with the pane), then its playlist sends its clip order and the sign-out goes on.
+    // keeps the user signed in with the pane and the edit lists), then its playlist sends its clip order and the sign-out
+    // goes on.
     [AvaloniaFact]
     public void Log_out_closes_an_open_edit_before_the_sign_out()
     {
@@ -157,6 +158,7 @@ public class EditOpeningTests
         RunUntil(Question)!.AcceptWithDialogResult(1);
         RunUntil(() => logOut.CanExecute(null) ? logOut : null);
         Assert.Contains(pane, viewModel.BottomLeftPanelGroup.Panels);
+        Assert.Contains(viewModel.CustomEditsPanel, viewModel.TopLeftBottomPanelGroup.Panels);
         Assert.Null(SignIn());
 
         logOut.Execute(null);
