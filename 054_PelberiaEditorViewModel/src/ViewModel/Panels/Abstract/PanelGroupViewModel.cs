@@ -299,8 +299,8 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Abstract
         }
 
         /// <summary>
-        /// Closes the user-closable panels given (this group's, or every group's when the app quits or
-        /// logs out) as one batch; false when a confirmation was refused or a panel stayed open.
+        /// Closes the user-closable panels given (this group's, or every group's edit panes when the app
+        /// quits or logs out) as one batch; false when a confirmation was refused or a panel stayed open.
         /// </summary>
         public async Task<bool> TryToCloseAllUserClosableTabs(IEnumerable<PanelBaseViewModel> panels, MediaUploadBatchCloseKind kind)
         {
