@@ -14,6 +14,7 @@ using Pelberia.Client;
 using Pelberia.Client.Skia.Services;
 using Pelberia.Controls.Interfaces;
 using Pelberia.Editor.Model.Configuration;
+using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Themes.Avalonia.Controls;
@@ -313,6 +314,9 @@ namespace Pelberia.Editor.View.Controls
         protected virtual void OnViewModelClosed()
         {
             _disposables.Dispose();
+            // A closed pane no longer takes app actions, so its Ctrl+W does not stop a later pane's.
+            if (this is IAppActionTarget target)
+                DependencyResolver.TryGet<IAppActionService>()?.Unregister(target);
         }
 
         protected override void OnInitialized()

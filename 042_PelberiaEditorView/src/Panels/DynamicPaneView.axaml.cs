@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Pelberia.Controls.Interfaces;
+using Pelberia.Editor.Model.Interfaces;
 using Pelberia.Editor.View.Controls;
 using Pelberia.Editor.ViewModel.Panels;
 
@@ -9,7 +10,7 @@ namespace Pelberia.Editor.View.Panels;
 /// <summary>
 /// The pane of an open edit: the edit's views to choose from and the content of the chosen one.
 /// </summary>
-public partial class DynamicPaneView : DockPane, IDockPaneSupportsActivation
+public partial class DynamicPaneView : DockPane, IAppActionTarget, IDockPaneSupportsActivation
 {
     private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
 
@@ -19,7 +20,7 @@ public partial class DynamicPaneView : DockPane, IDockPaneSupportsActivation
         DockPaneType = DockPaneType.DynamicEditPane;
     }
 
-    public DynamicPaneView(DynamicPaneViewModel viewModel) : this()
+    public DynamicPaneView(DynamicPaneViewModel viewModel, IAppActionService appActionService) : this()
     {
         if (Design.IsDesignMode)
         {
@@ -27,5 +28,6 @@ public partial class DynamicPaneView : DockPane, IDockPaneSupportsActivation
         }
 
         DataContext = viewModel;
+        appActionService.Register(this);
     }
 }

@@ -144,11 +144,11 @@ internal class PaneFactory : IPaneFactory
 	}
 
 	/// <summary>
-	/// This pane takes the view model in its constructor, so no DataContext is set here.
+	/// This pane takes the view model and the action service in its constructor, so no DataContext is set here.
 	/// </summary>
 	private DockPane CreateEditPane(DynamicPaneViewModel viewModel)
 	{
-		return new EditPane(viewModel);
+		return new EditPane(viewModel, _appActionService);
 	}
 
 	/// <summary>

@@ -391,6 +391,30 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
+    // Ctrl+W in an open edit's playlist closes the edit's pane as its pane menu's Close does, and a closed pane leaves
+    // the key to the panes after it: Practice reel opened again closes again.
+    [AvaloniaFact]
+    public void Ctrl_W_in_an_open_edits_playlist_closes_its_pane_each_time_it_is_opened()
+    {
+        using var editor = SignedIn();
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        for (var opening = 0; opening < 2; opening++)
+        {
+            var row = RunUntil(() => editor.Text("Practice reel"))!;
+            Click(editor, row);
+            Click(editor, row);
+            var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
+            RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
+            Click(editor, RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+                .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!);
+
+            editor.Window.KeyPressQwerty(PhysicalKey.W, RawInputModifiers.Control);
+
+            Assert.NotNull(RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Contains(pane) ? null : pane));
+        }
+        Assert.Empty(editor.Errors);
+    }
+
     // A double click on an open edit's playlist row plays its clip in the player (here a text slide the A hot key added).
     [AvaloniaFact]
     public void Double_clicking_a_playlist_row_plays_its_clip()
