@@ -15,6 +15,7 @@ using Pelberia.Client.Skia.Services;
 using Pelberia.Controls.Interfaces;
 using Pelberia.Editor.Model.Configuration;
 using Pelberia.Editor.Model.Interfaces;
+using Pelberia.Editor.Services;
 using Pelberia.Editor.View.Abstraction;
 using Pelberia.Editor.ViewModel.Abstract;
 using Pelberia.Themes.Avalonia.Controls;
@@ -338,11 +339,12 @@ namespace Pelberia.Editor.View.Controls
 
         /// <summary>
         /// Returns true only when the key was handled. Only the selected tab in the active panel
-        /// group reacts, so one Ctrl+W closes one panel rather than every open pane.
+        /// group reacts, so one Ctrl+W closes one panel rather than every open pane. Each area keeps
+        /// its active panel, so the group must also be the area last made active.
         /// </summary>
         public virtual bool Execute(ActionKeys action, HotKey key)
         {
-            if (!IsActivePanelGroup || !IsSelected)
+            if (!IsActivePanelGroup || !IsSelected || ViewModel.Placement != DependencyResolver.TryGet<ActivePanelManager>()?.LastActivePlacement)
             {
                 return false;
             }

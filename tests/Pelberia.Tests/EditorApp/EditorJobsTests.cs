@@ -391,13 +391,19 @@ public class EditorJobsTests
         Assert.Empty(editor.Errors);
     }
 
-    // Ctrl+W in an open edit's playlist closes the edit's pane as its pane menu's Close does, and a closed pane leaves
-    // the key to the panes after it: Practice reel opened again closes again.
+    // Ctrl+W closes the selected pane of the area last clicked in: Deleted Edits (top right) while Practice reel is open
+    // under the player; then, in Practice reel's playlist, the edit's pane as its pane menu's Close does, and a closed
+    // pane leaves the key to the panes after it: Practice reel opened again closes again.
     [AvaloniaFact]
-    public void Ctrl_W_in_an_open_edits_playlist_closes_its_pane_each_time_it_is_opened()
+    public void Ctrl_W_closes_the_selected_pane_of_the_area_clicked_in_each_time_it_is_opened()
     {
         using var editor = SignedIn();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        void CtrlW()
+        {
+            editor.Window.KeyPressQwerty(PhysicalKey.W, RawInputModifiers.Control);
+            editor.Window.KeyReleaseQwerty(PhysicalKey.W, RawInputModifiers.Control);
+        }
         for (var opening = 0; opening < 2; opening++)
         {
             var row = RunUntil(() => editor.Text("Practice reel"))!;
@@ -405,10 +411,22 @@ public class EditorJobsTests
             Click(editor, row);
             var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel)!;
             RunUntil(() => pane.View?.IsInitialized == true ? pane : null);
-            Click(editor, RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
-                .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!);
+            var playlist = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+                .FirstOrDefault(g => g.DataContext is PlaylistPanelViewModel))!;
+            Click(editor, playlist);
+            if (opening == 0)
+            {
+                editor.MenuItem("View", "Deleted Edits").Command!.Execute(null);
+                var deleted = RunUntil(() => viewModel.TopRightPanelGroup.SelectedPanel as DeletedEditsPaneViewModel)!;
+                Click(editor, RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Themes.Avalonia.Controls.GridView>()
+                    .FirstOrDefault(g => g.DataContext == deleted && g.IsVisible))!);
+                CtrlW();
+                Assert.NotNull(RunUntil(() => viewModel.TopRightPanelGroup.Panels.Contains(deleted) ? null : deleted));
+                Assert.Contains(pane, viewModel.BottomLeftPanelGroup.Panels);
+                Click(editor, playlist);
+            }
 
-            editor.Window.KeyPressQwerty(PhysicalKey.W, RawInputModifiers.Control);
+            CtrlW();
 
             Assert.NotNull(RunUntil(() => viewModel.BottomLeftPanelGroup.Panels.Contains(pane) ? null : pane));
         }

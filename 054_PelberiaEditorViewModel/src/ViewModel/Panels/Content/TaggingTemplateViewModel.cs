@@ -47,6 +47,13 @@ public class TaggingTemplateViewModel : global::Pelberia.Editor.ViewModel.Abstra
 
     public override TaggingTemplateHeaderViewModel Header { get; }
 
+    // Announced as the other panes do, so its area becomes the last active one (where Ctrl+W closes).
+    public override void Activate()
+    {
+        base.Activate();
+        RaiseActivePanelChangedEvent(false);
+    }
+
     public IPlaybackContent Content { get; }
 
     public PanelDescriptor ContentPanel { get; }
