@@ -55,13 +55,10 @@ public partial class TaggingPane : DockPane, IAppActionTarget, IDockPaneSupports
 
     protected override void OnViewModelClosed()
     {
+        // The base close unregisters the pane from the action service; the view is disposed and
+        // content cleared only after that, so no app-level action reaches a released view.
         base.OnViewModelClosed();
 
-        // Unregister from the action service
-        _appActionService.Unregister(this);
-
-        // The view is disposed and content cleared only after unregistering, so no app-level
-        // action reaches a released view.
         TaggingTemplateView?.Dispose();
 
         Content = null;
