@@ -56,7 +56,7 @@ internal class SqliteCollectionProxy<T> : ICollectionProxy<T>
             new CommandParam("$doc", d.Item2)
         }));
 
-        using var lease = await _connectionPool.AcquireAsync();
+        using var lease = await _connectionPool.AcquireAsync().ConfigureAwait(false);
         return await SqlCommandLauncher.ExecuteCommand(lease.Connection, commandText, commandParams);
     }
 
@@ -76,14 +76,14 @@ internal class SqliteCollectionProxy<T> : ICollectionProxy<T>
             new CommandParam("$id", id)
         }));
 
-        using var lease = await _connectionPool.AcquireAsync();
+        using var lease = await _connectionPool.AcquireAsync().ConfigureAwait(false);
         return await SqlCommandLauncher.ExecuteCommand(lease.Connection, commandText, commandParams);
     }
 
     public async Task<T?> FindById<TKey>(TKey id)
     {
         IList<Stream> result;
-        using (var lease = await _connectionPool.AcquireAsync())
+        using (var lease = await _connectionPool.AcquireAsync().ConfigureAwait(false))
         {
             result = await SqlCommandLauncher.ExecuteQuery(lease.Connection, _table,
                 "id = $id", new[] { new CommandParam("$id", id) });
@@ -98,7 +98,7 @@ internal class SqliteCollectionProxy<T> : ICollectionProxy<T>
     {
         var (sqlPredicate, parameters) = predicate.ParseIntoSql();
         IList<Stream> result;
-        using (var lease = await _connectionPool.AcquireAsync())
+        using (var lease = await _connectionPool.AcquireAsync().ConfigureAwait(false))
         {
             result = await SqlCommandLauncher.ExecuteQuery(lease.Connection, _table, sqlPredicate, parameters);
         }
@@ -116,13 +116,13 @@ internal class SqliteCollectionProxy<T> : ICollectionProxy<T>
             """;
 
         CommandParamsBatch commandParams = [];
-        using var lease = await _connectionPool.AcquireAsync();
+        using var lease = await _connectionPool.AcquireAsync().ConfigureAwait(false);
         await SqlCommandLauncher.ExecuteCommand(lease.Connection, commandText, commandParams);
     }
 
     public async Task<bool> EnsureIndex<TKey>(params Expression<Func<T, TKey>>[] indexDefinitions)
     {
-        using var lease = await _connectionPool.AcquireAsync();
+        using var lease = await _connectionPool.AcquireAsync().ConfigureAwait(false);
         var commandParams = new CommandParamsBatch();
         foreach (var indexDef in indexDefinitions)
         {

@@ -1,3 +1,4 @@
+using Avalonia.Headless.XUnit;
 using Pelberia.Data.Local;
 using Pelberia.Data.Local.Sqlite;
 
@@ -40,5 +41,30 @@ public class SqliteStoreTests
         {
             foreach (var file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path) + "*")) File.Delete(file);
         }
+    }
+
+    // Log Out disposes the user's databases on the UI thread. A write started there that had to wait
+    // for the connection goes on, and gives it back, without that thread.
+    [AvaloniaFact]
+    public void DisposingOnTheUiThreadWaitsForNoWriteThatNeedsThatThread()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"store-{Guid.NewGuid():N}.sqlite");
+        var db = new SqliteDatabaseProxyFactory().Create(path, null, ConnectionMode.Write);
+        db.EnsureCollection<Clip>("clips").Wait();
+        var clips = db.GetCollection<Clip>("clips");
+        // Another program's write lock keeps the first write, and the connection with it, busy.
+        using var other = new Microsoft.Data.Sqlite.SqliteConnection($"Data Source={path};Pooling=False");
+        other.Open();
+        using (var begin = other.CreateCommand()) { begin.CommandText = "BEGIN IMMEDIATE;"; begin.ExecuteNonQuery(); }
+        var first = Task.Run(() => clips.Upsert(new Clip { Id = "a" }));
+        Thread.Sleep(500);
+        var second = clips.Upsert(new Clip { Id = "b" });
+        using (var commit = other.CreateCommand()) { commit.CommandText = "COMMIT;"; commit.ExecuteNonQuery(); }
+        first.Wait();
+
+        Assert.True(Task.Run(db.Dispose).Wait(TimeSpan.FromSeconds(10)));
+        while (!second.IsCompleted) Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Assert.Equal(1, second.Result);
+        foreach (var file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path) + "*")) File.Delete(file);
     }
 }
