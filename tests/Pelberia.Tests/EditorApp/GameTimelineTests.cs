@@ -164,8 +164,10 @@ public class GameTimelineTests
         var row = RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistPanelViewModel>().FirstOrDefault()?.ItemsProxy
             .OfType<Pelberia.Editor.Model.Content.Interfaces.ITaggableContent>().FirstOrDefault())!;
 
-        DependencyResolver.Get<Pelberia.Data.Commands.IDataAggregator>().EventTags
-            .Add(new global::LanvaLix.Tagging.EventTag { Text = "QA check", IsUserTag = true, Event = play }).GetAwaiter().GetResult();
+        // The store's awaits may go on on the UI thread, so it runs on while the test waits.
+        var added = DependencyResolver.Get<Pelberia.Data.Commands.IDataAggregator>().EventTags
+            .Add(new global::LanvaLix.Tagging.EventTag { Text = "QA check", IsUserTag = true, Event = play });
+        RunUntil(() => added.IsCompleted ? added : null)!.GetAwaiter().GetResult();
 
         Assert.NotNull(RunUntil(() => row.Tags.FirstOrDefault(t => t.Text == "QA check")));
         Assert.Empty(editor.Errors);
