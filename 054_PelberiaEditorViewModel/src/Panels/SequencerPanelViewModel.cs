@@ -658,6 +658,8 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
                 _bridge.Clear();
             }
 
+            // The bridge builds its rows from the rows' view, which takes the new rows on the UI thread.
+            await Dispatcher.InvokeAsync(() => ItemsProxy.BuildList());
             await Bridge.Init(ItemsProxy, this.Timeline);
             await Bridge.Arrange(cancellation);
             this.SetDurationByRowDuration();

@@ -217,8 +217,9 @@ public class EditMenusAndExportTests
         Directory.Delete(root, true);
     }
 
-    // Import edit of a Copy of Edit file opens a temp edit whose Playlist auto-saves it; its Sequencer then opens the
-    // saved edit (the pane takes the id the save gave) without the "Failed to Load Edit" message.
+    // Import edit of a Copy of Edit file opens a temp edit whose Playlist auto-saves it; its Sequencer, chosen in the pane,
+    // then opens the saved edit (the pane takes the id the save gave) without the "Failed to Load Edit" message and shows
+    // the clip in its row, also when the clips come while the UI thread is busy (the rows' view takes them on that thread).
     [AvaloniaFact]
     public void An_imported_edit_opens_in_the_sequencer_after_its_auto_save()
     {
@@ -232,11 +233,19 @@ public class EditMenusAndExportTests
             .SelectMany(g => g.Panels).OfType<DynamicPaneViewModel>().FirstOrDefault(p => p.Edit?.Data.Id != "edit1" && p.View?.IsInitialized == true))!;
         RunUntil(() => pane.Views.Select(v => v.Content).OfType<PlaylistContentViewViewModel>().FirstOrDefault(c => c.EditId != null));
 
+        // The Sequencer's clips come while the UI thread is busy, as it is while the edit's first view still loads.
+        editor.Server.Answering = method =>
+        {
+            if (method != "GetPlaylist") return;
+            using var busy = new ManualResetEventSlim();
+            Avalonia.Threading.Dispatcher.UIThread.Post(() => { busy.Set(); Thread.Sleep(1000); });
+            busy.Wait();
+        };
         pane.View = pane.Views.Single(v => v.Content is SequencerContentViewViewModel);
-        _ = pane.View.Initialize(Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>(),
-            Pelberia.Editor.DependencyResolver.Container.GetService<Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.IAutoSavedEditRegistry>(), false);
+        var sequencer = (SequencerContentViewViewModel)pane.View.Content;
 
-        var shown = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message?.Contains("prevented this edit") == true) ?? (object?)(pane.View.IsInitialized ? pane : null));
+        var shown = RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault(m => m.Message?.Contains("prevented this edit") == true)
+            ?? (object?)(sequencer.TimelinePanel.Timeline.Rows.FirstOrDefault()?.Incidents.Count > 0 ? pane : null));
         Assert.Same(pane, shown);
         Assert.Empty(editor.Errors);
         Directory.Delete(root, true);

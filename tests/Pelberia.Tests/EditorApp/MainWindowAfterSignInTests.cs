@@ -426,7 +426,9 @@ public class MainWindowAfterSignInTests
 
         public SignedInEditor(Action<IDependencyInjectionContainer>? beforeStart = null, bool signIn = true, LocalIdentityServer? identity = null)
         {
-            // As the program's start (UseReactiveUI) sets it.
+            // As the program's start (UseReactiveUI) sets it, for every thread: under a test runner ReactiveUI would keep it
+            // for this thread alone, and work that other threads hand to the main thread would run on them.
+            Splat.ModeDetector.OverrideModeDetector(Splat.ModeDetection.Mode.Run);
             ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
             // The main window is the program's App's: its styles, resources and window.
             var app = new Pelberia.Editor.Avalonia.App();
@@ -538,6 +540,7 @@ public class MainWindowAfterSignInTests
             }
             DependencyResolver.Container = _previous;
             MakeCurrent(_headlessApp);
+            Splat.ModeDetector.OverrideModeDetector(Splat.ModeDetection.Mode.Test);
             ReactiveUI.RxApp.MainThreadScheduler = _mainThread;
         }
     }
@@ -621,6 +624,9 @@ public class MainWindowAfterSignInTests
 
         public ISynergyClient Client { get; }
 
+        // Runs at each call of a command group, with its name, before the answer.
+        public Action<string>? Answering { get; set; }
+
         // The external asset service (the SACS games and arenas): a list of the record kept for its type.
         public Pelberia.Asset.ExternalAssetService.Client.IExternalAssetApi ExternalAssets => Fake<Pelberia.Asset.ExternalAssetService.Client.IExternalAssetApi>(out _, (m, _) =>
         {
@@ -648,6 +654,7 @@ public class MainWindowAfterSignInTests
             ((Recorder)proxy).Answer = (m, args) =>
             {
                 lock (Calls) Calls.Add((m.Name, args));
+                Answering?.Invoke(m.Name);
                 var result = m.ReturnType;
                 if (result.IsInterface && !result.IsGenericType) return Group(result);
                 if (!result.IsGenericType || result.GetGenericTypeDefinition() != typeof(Task<>)) return null;
