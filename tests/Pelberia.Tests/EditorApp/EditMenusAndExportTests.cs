@@ -237,6 +237,7 @@ public class EditMenusAndExportTests
         editor.Server.Answering = method =>
         {
             if (method != "GetPlaylist") return;
+            editor.Server.Answering = null;
             using var busy = new ManualResetEventSlim();
             Avalonia.Threading.Dispatcher.UIThread.Post(() => { busy.Set(); Thread.Sleep(1000); });
             busy.Wait();
