@@ -124,6 +124,15 @@ public class BaseTimelineViewModel : ViewModelWithSubscriptions
 
     public TimingViewModel Timing { get; }
 
+    /// <summary>
+    /// Taken by the timing's Duration and Scale setters and by the scroll's scale limits update
+    /// before any of them notifies. Each notifies under its own lock, and the two notify into each
+    /// other (the scroll's limits follow the timing; the zoom slider writes the scale back inside
+    /// the limits' notification), so without one lock first a duration set off the UI thread could
+    /// wait for the scroll while the UI waits for the timing.
+    /// </summary>
+    internal System.Threading.Lock TimingLock { get; } = new();
+
     public RectangularSelectionViewModel RectangularSelection { get; }
 
     private bool _isActivePanel;

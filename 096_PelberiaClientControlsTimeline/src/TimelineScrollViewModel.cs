@@ -305,6 +305,7 @@ namespace Pelberia.Client.Controls.Timeline {
 		}
 
 		private void UpdateScaleMinMax() {
+			using var timingLock = _host.TimingLock.EnterScope();
 
 			// Detects whether the current scale sits at the minimum (fit to width) so it can be
 			// kept there after the limits move.

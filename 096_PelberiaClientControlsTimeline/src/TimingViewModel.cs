@@ -53,6 +53,7 @@ namespace Pelberia.Client.Controls.Timeline
             get { return _duration; }
             set
             {
+                using var timingLock = _host.TimingLock.EnterScope();
                 // A zero duration skips Rescale, so the scale is left as it was until content with
                 // length arrives.
                 if (this.TrySetAndRaiseIfChanged(ref _duration, value))
@@ -128,6 +129,7 @@ namespace Pelberia.Client.Controls.Timeline
             }
             set
             {
+                using var timingLock = _host.TimingLock.EnterScope();
                 // Enforce defined MIN/MAX scale when setting new value:
                 value = System.Math.Max(_host.Scroll.ScaleMin, value);
                 value = System.Math.Min(_host.Scroll.ScaleMax, value);

@@ -1,3 +1,4 @@
+using System.Reactive.Linq;
 using Pelberia.Editor;
 using Pelberia.Editor.Infrastructure.Composition;
 using Pelberia.Editor.Model.Events;
@@ -176,6 +177,68 @@ public class EditTimelineViewTests
         object? hit = null;
         Assert.NotNull(RunUntil(() => presenter.ContextMenuProvider.ShouldOpenMenuOnRightClick(rightClick, out hit) ? hit : null));
         Assert.Same(row, hit);
+        Assert.Empty(editor.Errors);
+    }
+
+    // An open edit's Timeline laid out while its bridge arranges the clips on its own thread: the layout's new size
+    // moves the scroll's scale limits, and the zoom slider writes the scale back inside their notification, while
+    // the bridge sets the timing's duration, whose notification moves the same limits. A thread of the test lays the
+    // timeline out, as the UI thread does (a UI thread held for good would hang the test run), and is held inside the
+    // limits' notification until the bridge sets the duration; both must go on, and the bridge lays out the clips.
+    [AvaloniaFact]
+    public void An_edits_timeline_laid_out_while_its_bridge_sets_the_duration_goes_on()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        // The edit's three clips, of 4, 6 and 9 seconds.
+        editor.Server.Keep(new global::LanvaLix.Editor.EditorPlaylist { Items = new global::LanvaLix.PagedResponse<global::LanvaLix.Editor.EditorClip>([.. new[] { 4000, 6000, 9000 }.Select((length, i) =>
+            new global::LanvaLix.Editor.EditorClip { CustomerClip = new global::LanvaLix.Editor.CustomerClip { Id = $"clip{i + 1}", Title = $"Clip {i + 1}", Edit = new global::LanvaLix.DocumentRef { Id = "edit1" },
+                Timings = new global::LanvaLix.Editor.ClipTimings { StartIn = 1000, StartOut = 1000 + length } }, Tags = [] })], 3) });
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Timeline);
+        var panel = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel: { IsLoading: false } t }
+            && t.Timeline.Rows.FirstOrDefault()?.Incidents.Count == 3 && t.Timeline.Scroll.ScaleMin > 0 ? t : null)!;
+        var timeline = panel.Timeline;
+        // The pane shows its Playlist again, so the UI lays the timeline out no more. The bridge lets the clips go and
+        // arranges the empty timeline (its duration 0), then takes them again, as the Timeline's load does.
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Playlist);
+        RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.TimelinePanel>().Any() ? null : pane);
+        var duration = timeline.Timing.Duration;
+        // A view tall enough for every row, so no scroll bar comes or goes (nor the limits with it) until the test's layout.
+        var width = timeline.Scroll.Size.Width;
+        timeline.Scroll.Size = SkiaSharp.SKRect.Create(width, 100000);
+        panel.Bridge.Clear();
+        var emptied = panel.Bridge.Arrange();
+        Assert.NotNull(RunUntil(() => emptied.IsCompleted && timeline.Timing.Duration == 0 ? emptied : null));
+        var taken = panel.Bridge.Init(panel.ItemsProxy, timeline);
+        Assert.NotNull(RunUntil(() => taken.IsCompleted ? taken : null));
+
+        var bridgeSetsDuration = new ManualResetEventSlim();
+        using var durationChanging = timeline.Timing.Changing.Where(c => c.PropertyName == nameof(timeline.Timing.Duration)).Subscribe(_ => bridgeSetsDuration.Set());
+        // A height that brings the vertical scroll bar, which changes the width the limits follow.
+        var layout = new Thread(() => timeline.Scroll.Size = SkiaSharp.SKRect.Create(width, 1)) { IsBackground = true };
+        var limitsNotifying = new ManualResetEventSlim();
+        using var limitsChanged = timeline.Scroll.Changed.Where(c => c.PropertyName == nameof(timeline.Scroll.ScaleMin) && Thread.CurrentThread == layout).Take(1).Subscribe(_ =>
+        {
+            limitsNotifying.Set();
+            bridgeSetsDuration.Wait(TimeSpan.FromSeconds(3));
+            Thread.Sleep(300);
+            // What the zoom slider does when the new limit moves its value.
+            timeline.Timing.Scale *= 2;
+        });
+        layout.Start();
+        Assert.True(limitsNotifying.Wait(TimeSpan.FromSeconds(20)));
+        var arranged = panel.Bridge.Arrange();
+
+        // The UI thread is left alone while the two threads run: a job of it touching the timing would wait for good too.
+        Assert.True(layout.Join(TimeSpan.FromSeconds(20)), "The layout waits for good for the timing the bridge holds.");
+        Assert.NotNull(RunUntil(() => arranged.IsCompleted ? arranged : null));
+        Assert.Equal(duration, timeline.Timing.Duration);
+        Assert.Equal(3, timeline.Rows.First().Incidents.Count);
         Assert.Empty(editor.Errors);
     }
 
