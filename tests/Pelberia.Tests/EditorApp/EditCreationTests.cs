@@ -203,17 +203,21 @@ public class EditTimelineViewTests
         var panel = RunUntil(() => pane.View.Content is TimelineContentViewViewModel { TimelinePanel: { IsLoading: false } t }
             && t.Timeline.Rows.FirstOrDefault()?.Incidents.Count == 3 && t.Timeline.Scroll.ScaleMin > 0 ? t : null)!;
         var timeline = panel.Timeline;
-        // The pane shows its Playlist again, so the UI lays the timeline out no more. The bridge lets the clips go and
-        // arranges the empty timeline (its duration 0), then takes them again, as the Timeline's load does.
+        // The pane shows its Playlist again, so only the timeline's view, hidden but kept, lays the timeline out: in its
+        // frame, on the task pool, after each load. The bridge lets the clips go and arranges the empty timeline (its
+        // duration 0), then takes them again, as the Timeline's load does.
         pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Playlist);
         RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.TimelinePanel>().Any() ? null : pane);
         var duration = timeline.Timing.Duration;
-        // A view tall enough for every row, so no scroll bar comes or goes (nor the limits with it) until the test's layout.
+        // A view tall enough for every row while the timeline empties, so no scroll bar comes or goes (nor the limits with it).
         var width = timeline.Scroll.Size.Width;
         timeline.Scroll.Size = SkiaSharp.SKRect.Create(width, 100000);
         panel.Bridge.Clear();
         var emptied = panel.Bridge.Arrange();
         Assert.NotNull(RunUntil(() => emptied.IsCompleted && timeline.Timing.Duration == 0 ? emptied : null));
+        // The view's layout after that load sizes the timeline to its frame again; the test's layout comes after, so its
+        // size is not taken back (the frame holds the empty timeline's rows, so the limits stay).
+        Assert.NotNull(RunUntil(() => timeline.Scroll.Size.Height < 100000 ? emptied : null));
         var taken = panel.Bridge.Init(panel.ItemsProxy, timeline);
         Assert.NotNull(RunUntil(() => taken.IsCompleted ? taken : null));
 
@@ -222,7 +226,9 @@ public class EditTimelineViewTests
         // A height that brings the vertical scroll bar, which changes the width the limits follow.
         var layout = new Thread(() => timeline.Scroll.Size = SkiaSharp.SKRect.Create(width, 1)) { IsBackground = true };
         var limitsNotifying = new ManualResetEventSlim();
-        using var limitsChanged = timeline.Scroll.Changed.Where(c => c.PropertyName == nameof(timeline.Scroll.ScaleMin) && Thread.CurrentThread == layout).Take(1).Subscribe(_ =>
+        // Held by the thread that changes the limits: the layout, or the view's layout if it was still working out the
+        // scroll bars when the test's size came.
+        using var limitsChanged = timeline.Scroll.Changed.Where(c => c.PropertyName == nameof(timeline.Scroll.ScaleMin)).Take(1).Subscribe(_ =>
         {
             limitsNotifying.Set();
             bridgeSetsDuration.Wait(TimeSpan.FromSeconds(3));
