@@ -183,8 +183,9 @@ public class EditTimelineViewTests
     // An open edit's Timeline laid out while its bridge arranges the clips on its own thread: the layout's new size
     // moves the scroll's scale limits, and the zoom slider writes the scale back inside their notification, while
     // the bridge sets the timing's duration, whose notification moves the same limits. A thread of the test lays the
-    // timeline out, as the UI thread does (a UI thread held for good would hang the test run), and is held inside the
-    // limits' notification until the bridge sets the duration; both must go on, and the bridge lays out the clips.
+    // timeline out, as the UI thread does (a UI thread held for good would hang the test run), and the thread that moves
+    // the limits is held inside their notification until the bridge sets the duration; all must go on, and the bridge
+    // lays out the clips.
     [AvaloniaFact]
     public void An_edits_timeline_laid_out_while_its_bridge_sets_the_duration_goes_on()
     {
