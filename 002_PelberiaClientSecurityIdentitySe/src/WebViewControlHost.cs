@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using Avalonia.Controls;
 using Avalonia.Controls.Platform;
 using Avalonia.Platform;
+using Avalonia.Threading;
 using Pelberia.Security.IdentityServer.Mac.Simple;
 using WebKit;
 using Foundation;
@@ -42,7 +43,7 @@ namespace Pelberia.Security.IdentityServer.Mac
                               h => _webEvents.DidStartProvisionalNavigationEvent -= h)
                       ).Select(_ => new Uri(_webBrowser.Url.ToString()))
                       .Throttle(TimeSpan.FromMilliseconds(500))
-                      .Subscribe(uri => NavigatedTo?.Invoke(uri));
+                      .Subscribe(uri => Dispatcher.UIThread.Post(() => NavigatedTo?.Invoke(uri)));
             // Starts and redirects are reported as they happen, before the throttled NavigatedTo.
             _webEvents.DidStartProvisionalNavigationEvent += (s, e) => NavigatingTo?.Invoke(new Uri(_webBrowser.Url.ToString()));
             _webEvents.DidReceiveServerRedirectForProvisionalNavigationEvent += (s, e) => NavigatingTo?.Invoke(new Uri(_webBrowser.Url.ToString()));
@@ -68,7 +69,7 @@ namespace Pelberia.Security.IdentityServer.Mac
     }
 
     /// <summary>
-    /// Passes an NSView to Avalonia and disposes it when Avalonia destroys the native control.
+    /// Passes an NSView to Avalonia and detaches it when Avalonia destroys the native control.
     /// </summary>
     class NSViewHandle : INativeControlHostDestroyableControlHandle
     {
@@ -88,7 +89,7 @@ namespace Pelberia.Security.IdentityServer.Mac
 
         public void Destroy()
         {
-            _view.Dispose();
+            _view.RemoveFromSuperview();
             _view = null;
         }
     }

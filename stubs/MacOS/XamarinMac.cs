@@ -455,6 +455,7 @@ namespace AppKit
         public bool WantsLayer { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public bool Hidden { get => throw MacOnly.Error(); set => throw MacOnly.Error(); }
         public void AddSubview(NSView view) => throw MacOnly.Error();
+        public void RemoveFromSuperview() { }
     }
 
     public class NSImageView : NSView
