@@ -84,10 +84,9 @@ namespace Pelberia.Baseball.Data.Fake
         private static T GetFromResourceCached<T>(string name, int index = 0)
         {
             // For example, a Response of Game named "game" at index 0 gives a key like
-            // "Response`1.game.0". Generic type names omit their argument, so Response of two
-            // different types with the same name and index share a key. The cast on a hit can then
-            // throw InvalidCastException.
-            string cacheKey = string.Join(".", typeof(T).Name, name, index);
+            // "...Response`1[...Game].game.0". The type string includes generic arguments, so
+            // Response of two different types with the same name and index get separate keys.
+            string cacheKey = string.Join(".", typeof(T).ToString(), name, index);
             // Lookup and store are not atomic, so two threads that miss at once may both read the
             // file. The last write wins.
             if (Cache.TryGetValue(cacheKey, out object cachedItem))
