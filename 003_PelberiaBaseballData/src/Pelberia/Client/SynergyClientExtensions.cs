@@ -78,18 +78,18 @@ namespace Pelberia.Client
 					taken = currResult.Result.Count;
 					// Offsets for later pages step by what the server returned, not by PageSize,
 					// so a server that caps pages below PageSize still gets every record. If the
-					// first page is empty this is 0 and the loop below never advances.
+					// first page is empty this is 0 and the loop below does not run.
 					int serverPageSize = taken;
 
 					ready = taken;
 					
 					statusCallback(new GetAllLoadProgress(total, ready, currResult.Result.Count));
-					while (taken < total && !cancellation.IsCancellationRequested)
+					while (taken < total && serverPageSize > 0 && !cancellation.IsCancellationRequested)
 					{
-						// Example: total 1000, taken 512, PageSize 512 gives 1024 > 1000, so the
+						// Example: total 1000, taken 512, server page 512 gives 1024 > 1000, so the
 						// final partial page is left for the sequential call after the parallel
 						// batch.
-						if (options.ExecLastRequestSequentially && taken + options.PageSize > total)
+						if (options.ExecLastRequestSequentially && taken + serverPageSize > total)
 						{
 							break;
 						}
@@ -99,8 +99,8 @@ namespace Pelberia.Client
 						taken += serverPageSize;
 					}
 
-					cancellation.ThrowIfCancellationRequested();
 					await Task.WhenAll(tasks).InternalConfigureAwait(options);
+					cancellation.ThrowIfCancellationRequested();
 					// Pages are appended in request order, not completion order, so the result
 					// keeps server order.
 					result.AddRange(tasks.SelectMany(t => t.Result.Result));
@@ -125,10 +125,11 @@ namespace Pelberia.Client
 					// The total is taken only from the first response; later changes on the server
 					// do not move the stop point.
 					if (total == -1) total = currResult.TotalRecords;
-					// An empty page while taken is still below total would repeat the same request
-					// forever.
+					// An empty page while taken is still below total ends the loop, since repeating
+					// the same request would not advance.
 					taken += currResult.Result.Count;
 					statusCallback(new GetAllLoadProgress(total, taken, currResult.Result.Count));
+					if (currResult.Result.Count == 0) break;
 				}
 				while (taken < total);
 			}

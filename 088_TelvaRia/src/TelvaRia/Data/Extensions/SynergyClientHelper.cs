@@ -182,8 +182,8 @@ namespace TelvaRia.Data.Extensions
                 else
                 {
                     // In sequential mode the offset advances by what each page actually returned;
-                    // a page returning nothing while below the total would make this loop spin
-                    // without end.
+                    // a page returning nothing while below the total ends the loop, since asking
+                    // again would not advance.
                     do
                     {
                         var currentResult = await apiCall(new GetAllLoadOptions(taken, options.PageSize))
@@ -200,6 +200,11 @@ namespace TelvaRia.Data.Extensions
                         taken += currentResult.Result.Count;
 
                         statusCallback(new GetAllLoadProgress(total, taken, currentResult.Result.Count));
+
+                        if (currentResult.Result.Count == 0)
+                        {
+                            break;
+                        }
                     }
                     while (taken < total);
                 }
