@@ -35,6 +35,7 @@ public sealed class RetryHttpHandler : DelegatingHandler {
             // and never when it is a timeout.
             PolicyResult<HttpResponseMessage> result = await Policy.HandleResult((HttpResponseMessage m) => anyBadResult = ShouldRetry(m.StatusCode)).Or((HttpRequestException ex) => ex.InnerException is ObjectDisposedException && anyBadResult).Or<Exception>((Exception ex) => ex.IsConnectionFailed(cancellationToken) && !ex.IsTimeout(cancellationToken) && !connectionFailedRetried)
                 .WaitAndRetryAsync(RetryAttempts, (int attempt) => TimeSpan.FromSeconds(attempt * RetryDelayBaseInSeconds), delegate(DelegateResult<HttpResponseMessage> res, TimeSpan attempt) {
+                    res.Result?.Dispose();
                     Exception? ex = res.Exception;
                     if (ex != null && ex.IsConnectionFailed(cancellationToken)) {
                         connectionFailedRetried = true;
