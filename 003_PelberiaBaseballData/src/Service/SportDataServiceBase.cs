@@ -80,7 +80,7 @@ public abstract class SportDataServiceBase : ISportDataServiceBase
 
         // Distinct depends on how League defines equality; without it, a league would appear once
         // per game.
-        return TeamGames
+        return (TeamGames ?? Array.Empty<Game>())
             .Select(g => g.Season.League)
             .Distinct()
             .OrderBy(l => l.Name);
