@@ -266,7 +266,7 @@ namespace LanvaLix.Basketball
         [Display(Name = "ISO > Right > Drives Right")]
         ISORightDrivesRight = 69,
 
-        [Display(Name = "ISO > Right > Drives Right > DribbleJumper")]
+        [Display(Name = "ISO > Right > Drives Right > Dribble Jumper")]
         ISORightDrivesRightDribbleJumper = 70,
 
         [Display(Name = "ISO > Right > Drives Right > To Basket")]
@@ -1036,19 +1036,19 @@ namespace LanvaLix.Basketball
         [Display(Name = "Post-Up > Left Block > Post Pin > No Dribble Move")]
         PostUpLeftBlockPostPinNoDribble = 304,
 
-        [Display(Name = "Post-Up > Left Block > Post Pin > Dribble Move > To Basket")]
+        [Display(Name = "Post-Up > Left Block > Post Pin > No Dribble Move > To Basket")]
         PostUpLeftBlockPostPinNoDribbleToBasket = 305,
 
-        [Display(Name = "Post-Up > Left Block > Post Pin > Dribble Move > To Drop Step")]
+        [Display(Name = "Post-Up > Left Block > Post Pin > No Dribble Move > To Drop Step")]
         PostUpLeftBlockPostPinNoDribbleToDropStep = 306,
 
-        [Display(Name = "Post-Up > Left Block > Post Pin > Dribble Move > To Hook")]
+        [Display(Name = "Post-Up > Left Block > Post Pin > No Dribble Move > To Hook")]
         PostUpLeftBlockPostPinNoDribbleToHook = 307,
 
-        [Display(Name = "Post-Up > Left Block > Post Pin > Dribble Move > To Jumper")]
+        [Display(Name = "Post-Up > Left Block > Post Pin > No Dribble Move > To Jumper")]
         PostUpLeftBlockPostPinNoDribbleToJumper = 308,
 
-        [Display(Name = "Post-Up > Left Block > Post Pin > Dribble Move > To Up and Under")]
+        [Display(Name = "Post-Up > Left Block > Post Pin > No Dribble Move > To Up and Under")]
         PostUpLeftBlockPostPinNoDribbleToUpandUnder = 309,
 
         /// <summary>
@@ -1172,19 +1172,19 @@ namespace LanvaLix.Basketball
         [Display(Name = "Post-Up > Right Block > Post Pin > No Dribble Move")]
         PostUpRightBlockPostPinNoDribble = 348,
 
-        [Display(Name = "Post-Up > Right Block > Post Pin > Dribble Move > To Basket")]
+        [Display(Name = "Post-Up > Right Block > Post Pin > No Dribble Move > To Basket")]
         PostUpRightBlockPostPinNoDribbleToBasket = 349,
 
-        [Display(Name = "Post-Up > Right Block > Post Pin > Dribble Move > To Drop Step")]
+        [Display(Name = "Post-Up > Right Block > Post Pin > No Dribble Move > To Drop Step")]
         PostUpRightBlockPostPinNoDribbleToDropStep = 350,
 
-        [Display(Name = "Post-Up > Right Block > Post Pin > Dribble Move > To Hook")]
+        [Display(Name = "Post-Up > Right Block > Post Pin > No Dribble Move > To Hook")]
         PostUpRightBlockPostPinNoDribbleToHook = 351,
 
-        [Display(Name = "Post-Up > Right Block > Post Pin > Dribble Move > To Jumper")]
+        [Display(Name = "Post-Up > Right Block > Post Pin > No Dribble Move > To Jumper")]
         PostUpRightBlockPostPinNoDribbleToJumper = 352,
 
-        [Display(Name = "Post-Up > Right Block > Post Pin > Dribble Move > To Up and Under")]
+        [Display(Name = "Post-Up > Right Block > Post Pin > No Dribble Move > To Up and Under")]
         PostUpRightBlockPostPinNoDribbleToUpandUnder = 353,
 
         /// <summary>
@@ -1300,13 +1300,13 @@ namespace LanvaLix.Basketball
         [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move > To Basket")]
         PostUpFlashMiddlePostPinDribbleToBasket = 389,
 
-        [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move/To Drop Step")]
+        [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move > To Drop Step")]
         PostUpFlashMiddlePostPinDribbleToDropStep = 390,
 
-        [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move/To Hook")]
+        [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move > To Hook")]
         PostUpFlashMiddlePostPinDribbleToHook = 391,
 
-        [Display(Name = "Post-Up > Flash Block > Post Pin > Dribble Move > To Jumper")]
+        [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move > To Jumper")]
         PostUpFlashMiddlePostPinDribbleToJumper = 392,
 
         [Display(Name = "Post-Up > Flash Middle > Post Pin > Dribble Move > To Up and Under")]
@@ -1318,7 +1318,7 @@ namespace LanvaLix.Basketball
         [Display(Name = "Post-Up > Flash Middle > Post Pin > No Dribble Move > To Basket")]
         PostUpFlashMiddlePostPinNoDribbleToBasket = 395,
 
-        [Display(Name = "Post-Up > Flash Middle > Post Pin > No Dribble Move/To Drop Step")]
+        [Display(Name = "Post-Up > Flash Middle > Post Pin > No Dribble Move > To Drop Step")]
         PostUpFlashMiddlePostPinNoDribbleToDropStep = 396,
 
         [Display(Name = "Post-Up > Flash Middle > Post Pin > No Dribble Move > To Hook")]
@@ -1362,7 +1362,7 @@ namespace LanvaLix.Basketball
         [Display(Name = "Spot-Up > Drives Straight > Dribble Jumper")]
         SpotUpDrivesStraightDribbleJumper = 408,
 
-        [Display(Name = "Spot-Up > Drives Straight > ToBasket")]
+        [Display(Name = "Spot-Up > Drives Straight > To Basket")]
         SpotUpDrivesStraightToBasket = 409,
 
         [Display(Name = "Spot-Up > No Dribble Jumper")]
