@@ -12,7 +12,7 @@ namespace LanvaLix.Helpers
     {
         /// <summary>
         /// Calls getPageFunc with skip, a take of 10000 and no cancellation until as many items as
-        /// TotalRecords are held.
+        /// TotalRecords are held or a page comes back empty.
         /// </summary>
         public static async Task<List<TApiModel>> GetData<TApiModel>(
             Func<int?, int?, CancellationToken, Task<PagedResponse<TApiModel>>> getPageFunc
@@ -35,13 +35,13 @@ namespace LanvaLix.Helpers
                 // once 25000 items are held.
                 var result = await getPageFunc(skip, 10000, CancellationToken.None);
 
-                // If a page comes back empty while fewer than TotalRecords items are held, skip
-                // stays the same and the same page is asked for again.
+                // If a page comes back empty while fewer than TotalRecords items are held, the
+                // loop stops with the items gathered so far.
                 retrievedItemCount = result.Result.Count;
                 expectedItemCount = result.TotalRecords;
                 resultList.AddRange(result.Result);
                 pageIndex++;
-            } while (expectedItemCount > resultList.Count);
+            } while (expectedItemCount > resultList.Count && retrievedItemCount > 0);
 
             return resultList;
         }
