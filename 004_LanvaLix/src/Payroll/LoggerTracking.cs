@@ -45,12 +45,13 @@ namespace LanvaLix.Payroll
         {
             var clone = CreateShallowCopy();
             // Sanitize shallow copies
-            clone.Job = Job.CreateShallowCopy();
-            clone.Job.Assignee = new UserRef()
-            {
-                Id = clone.Job.Assignee.Id,
-                Iid = clone.Job.Assignee.Iid
-            };
+            clone.Job = Job?.CreateShallowCopy();
+            if (clone.Job?.Assignee != null)
+                clone.Job.Assignee = new UserRef()
+                {
+                    Id = clone.Job.Assignee.Id,
+                    Iid = clone.Job.Assignee.Iid
+                };
             // Throws if Logger is null.
             clone.Logger = new UserRef()
             {
