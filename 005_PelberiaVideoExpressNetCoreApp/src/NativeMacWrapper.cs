@@ -79,13 +79,13 @@ internal static class NativeMacWrapper
         string[] args = Environment.GetCommandLineArgs();
 
         // Stops one short of the end because each match reads the following argument as its value;
-        // bool.Parse throws if that value is not "true" or "false".
+        // a value that is not "true" or "false" does not disable the check.
         for (int i = 0; i < args.Length - 1; i++)
         {
             // Any argument containing "Sparkle" counts, e.g. "--Sparkle false" or "-enableSparkle
             // False" both disable the check.
             if (args[i].Contains("Sparkle", StringComparison.InvariantCultureIgnoreCase)
-                && !bool.Parse(args[i + 1]))
+                && bool.TryParse(args[i + 1], out bool isEnabled) && !isEnabled)
             {
                 Console.WriteLine("Sparkle disabled from command line.");
                 return true;
