@@ -72,11 +72,10 @@ public class DictionaryConverter : CustomCreationConverter<IDictionary<string, o
         if (reader.TokenType == JsonToken.StartArray)
         {
             var list = new List<object>();
-            // Only object elements are kept; strings, numbers and nested arrays inside an array
-            // are skipped.
+            // Every element is read recursively, so objects, strings, numbers and nested arrays
+            // are all kept.
             while (reader.Read() && reader.TokenType != JsonToken.EndArray)
-                if (reader.TokenType == JsonToken.StartObject)
-                    list.Add(base.ReadJson(reader, objectType, existingValue, serializer));
+                list.Add(ReadJson(reader, objectType, existingValue, serializer));
             return list;
         }
         else
