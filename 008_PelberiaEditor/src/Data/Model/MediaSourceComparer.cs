@@ -36,8 +36,7 @@ public class MediaSourceComparer : IEqualityComparer<MediaSource>
             return -1;
         }
 
-        // Hashes the whole identifier with case, so sources this comparer calls equal can hash
-        // differently.
-        return obj.SourceType.GetHashCode() ^ obj.MediaIdentifier.GetHashCode();
+        // Hashes only the first ';'-separated segment, ignoring case, to agree with Equals.
+        return obj.SourceType.GetHashCode() ^ StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.MediaIdentifier.Split(';').FirstOrDefault());
     }
 }
