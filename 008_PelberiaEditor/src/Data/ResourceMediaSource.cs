@@ -31,7 +31,7 @@ namespace Pelberia.Editor.Data
         public ResourceMediaSource(MediaSource source)
         {
             SourceType = source.SourceType;
-            // A non-absolute identifier leaves Location null, and FileName and AsBase then throw.
+            // A non-absolute identifier leaves Location null, and FileName then throws.
             if (Uri.TryCreate(source.MediaIdentifier, UriKind.Absolute, out Uri uri))
             {
                 Location = uri;
@@ -52,14 +52,14 @@ namespace Pelberia.Editor.Data
 
         /// <summary>
         /// Only an "mp4" extension counts as File; any other extension, including a stored File
-        /// with another extension, is written back as Image.
+        /// with another extension, is written back as Image. A relative identifier keeps its type.
         /// </summary>
         public override MediaSourceBase AsBase()
         {
             return new MediaSourceBase()
             {
-                SourceType = FileExtension == "mp4" ? MediaSourceType.File : MediaSourceType.Image,
-                MediaIdentifier = Location.AbsoluteUri
+                SourceType = Location == null ? SourceType : FileExtension == "mp4" ? MediaSourceType.File : MediaSourceType.Image,
+                MediaIdentifier = Location?.AbsoluteUri ?? MediaIdentifier
             };
         }
     }
