@@ -53,8 +53,8 @@ namespace Pelberia.Editor.Data
             if (obj.GetType() == GetType())
                 return Equals(obj as DynamicCutVideoSource);
 
-            // Any other resource source counts as equal when its absolute URI hash matches, so
-            // types may differ.
+            // Any other resource source counts as equal when its absolute URI matches, so types
+            // may differ.
             return Equals(obj as IResourceMediaSource);
         }
 
@@ -63,7 +63,7 @@ namespace Pelberia.Editor.Data
             if (other == null)
                 return false;
 
-            return GetHashCode() == other.GetHashCode();
+            return Location.AbsoluteUri == other.Location.AbsoluteUri;
         }
 
         public bool Equals(IResourceMediaSource other)
@@ -71,9 +71,7 @@ namespace Pelberia.Editor.Data
             if (other == null)
                 return false;
 
-            // Compares hashes of absolute URIs; distinct URIs with colliding hashes are treated as
-            // equal.
-            return GetHashCode() == other.Location.AbsoluteUri.GetHashCode();
+            return Location.AbsoluteUri == other.Location.AbsoluteUri;
         }
 
         public bool Equals(IMediaSource other)

@@ -62,9 +62,8 @@ namespace Pelberia.Editor.Data
             if (other == null)
                 return false;
 
-            // Equality rests on the hash of the absolute URI; two different URIs with the same
-            // hash compare equal.
-            return GetHashCode() == other.GetHashCode();
+            // Equality rests on the absolute URI.
+            return Location.AbsoluteUri == other.Location.AbsoluteUri;
         }
 
         public override int GetHashCode()

@@ -115,10 +115,10 @@ public class StreamMediaPlaybackSource : StreamMediaSource, IStreamMediaContent
     }
 
     /// <summary>
-    /// Compares against the other source's identifier hash, so two sources with the same
+    /// Compares against the other source's identifier, so two sources with the same
     /// MediaIdentifier count as equal.
     /// </summary>
-    bool Equals(StreamMediaSource? other) => other != null && GetHashCode() == other.MediaIdentifier.GetHashCode();
+    bool Equals(StreamMediaSource? other) => other != null && MediaIdentifier == other.MediaIdentifier;
 
     public override int GetHashCode() => MediaIdentifier.GetHashCode();
 }

@@ -32,17 +32,17 @@ public class MediaFileSegment : ReactiveObject, ISegmentVideoSource
     }
 
     /// <summary>
-    /// Equality compares file-name hash codes, so a segment also equals the MediaFile it wraps.
+    /// Equality compares file names, so a segment also equals the MediaFile it wraps.
     /// </summary>
     public override bool Equals(object? obj)
     {
         if (obj is MediaFileSegment other)
         {
-            return GetHashCode() == other.GetHashCode();
+            return _source?.FileName == other._source?.FileName;
         }
 
         return obj is MediaFile mediaFile
-               && this.GetHashCode() == mediaFile.FileName.GetHashCode();
+               && _source?.FileName == mediaFile.FileName;
     }
 
     public override int GetHashCode()
