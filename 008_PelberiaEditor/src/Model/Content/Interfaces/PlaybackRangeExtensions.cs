@@ -67,9 +67,8 @@ namespace Pelberia.Editor.Model.Content.Interfaces
 
             if (content is IPlaybackTimings timings)
             {
-                // A missing cut start counts as 0, which makes this subtraction wrap when the
-                // range start is above 0.
-                return trimming.Start.GetValueOrDefault() - timings.GetPlaybackRangeStartTime();
+                // A missing cut start counts as the range start, so the offset is 0.
+                return trimming.Start.GetValueOrDefault(timings.GetPlaybackRangeStartTime()) - timings.GetPlaybackRangeStartTime();
             }
 
             return trimming.Start.GetValueOrDefault();
