@@ -168,7 +168,7 @@ namespace Pelberia.Editor.Model.Extensions
 
             // A RemoteServer that already contains the new host is left unchanged, which avoids
             // rewriting the address again on each call.
-            if (media.RemoteServer?.Contains(remoteServer) == true) return;
+            if (remoteServer != null && media.RemoteServer?.Contains(remoteServer) == true) return;
 
             if (!string.IsNullOrEmpty(remoteServer) && Uri.IsWellFormedUriString(remoteServer, UriKind.Absolute))
             {
