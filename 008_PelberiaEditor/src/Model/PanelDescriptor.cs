@@ -36,14 +36,14 @@ public class PanelDescriptor
     }
     
     /// <summary>
-    /// Compares only Id and PlaylistType; two null playlist types count as equal.
+    /// Compares only Id and EditType; two null edit types count as equal.
     /// </summary>
     public bool EditEquals(PanelDescriptor other)
     {
         if (other == null) return false;
 
-        var editTypeEquals = (PlaylistType == null && other.PlaylistType == null) ||
-                             (PlaylistType?.Equals(other.PlaylistType) ?? false);
+        var editTypeEquals = (EditType == null && other.EditType == null) ||
+                             (EditType?.Equals(other.EditType) ?? false);
 
         return this.Id == other.Id && editTypeEquals;
     }
