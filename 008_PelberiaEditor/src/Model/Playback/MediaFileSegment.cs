@@ -13,7 +13,7 @@ public class MediaFileSegment : ReactiveObject, ISegmentVideoSource
     /// <summary>
     /// For example, start 1000 ms and end 4500 ms give 3500. A missing time counts as 0.
     /// </summary>
-    public uint Duration => (uint) (SegmentEndTime - SegmentStartTime);
+    public uint Duration => SegmentEndTime > SegmentStartTime ? (uint) (SegmentEndTime - SegmentStartTime) : 0u;
 
     public ulong SegmentStartTime => (ulong) (_source.EventTiming.StartTime?.TotalMilliseconds ?? 0);
     public ulong SegmentEndTime => (ulong) (_source.EventTiming.EndTime?.TotalMilliseconds ?? 0);
