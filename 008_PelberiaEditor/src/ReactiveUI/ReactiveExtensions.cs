@@ -20,7 +20,7 @@ public static class ReactiveExtensions
 	                 var result = await confirmation(param);
 	            
 	                 if (result)
-		                 return command.Execute().Subscribe(observer);
+		                 return command.Execute(param).Subscribe(observer);
 	            
 	                 // A declined confirmation completes without emitting, so subscribers see no
 	                 // result.
