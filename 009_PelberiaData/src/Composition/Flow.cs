@@ -40,8 +40,8 @@ namespace Pelberia.Data.Composition
         public Task<T> ProcessQuery<T>(Func<CancellationToken, Task<T>> offlineTsk, Func<CancellationToken, Task<T>> onlineTsk, Func<QueryResults<T>, Task> offlineUpdate, Func<QueryContext<T>, Task<T>> mergeOfflineChanges = null, CancellationToken cancellation = default, bool ignoreNotAuthorizedExceptions = false, string callerName = "")
         {
             // mergeOfflineChanges is accepted but never used here. The description passed is the
-            // literal method name, not the caller.
-            return ProcessQuery(offlineTsk, onlineTsk, offlineUpdate, mergeOfflineChanges, null, cancellation, ignoreNotAuthorizedExceptions, nameof(ProcessQuery));
+            // caller name, or the method name when none is given.
+            return ProcessQuery(offlineTsk, onlineTsk, offlineUpdate, mergeOfflineChanges, null, cancellation, ignoreNotAuthorizedExceptions, string.IsNullOrEmpty(callerName) ? nameof(ProcessQuery) : callerName);
         }
 
         public async Task<T> ProcessQuery<T>(Func<CancellationToken, Task<T>> offlineTsk, Func<CancellationToken, Task<T>> onlineTsk, Func<QueryResults<T>, Task> offlineUpdate, Func<QueryContext<T>, Task<T>> mergeOfflineChanges = null, Action<QueryResults<T>> publishChanges = null, CancellationToken cancellation = default, bool ignoreNotAuthorizedExceptions = false, [CallerMemberName] string callerName = "")
