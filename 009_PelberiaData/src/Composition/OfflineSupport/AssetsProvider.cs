@@ -83,9 +83,12 @@ internal class AssetsProvider : IDataAssetsProvider
             // add back any events from the local copy to the merged set of events, we only have to do this for stale (i.e. a previously fully synced asset) assets
             foreach (var mergedAsset in merged.Values)
             {
-                // This indexer throws KeyNotFoundException for an asset that only exists as a
-                // pending insert, because such an asset is not in assetsDictionary.
-                mergedAsset.MergeEventHistory(assetsDictionary[mergedAsset.Id], changesResult.Result);
+                // An asset that only exists as a pending insert is not in assetsDictionary,
+                // so it has no local copy to merge events from and is skipped.
+                if (assetsDictionary.TryGetValue(mergedAsset.Id, out var localAsset))
+                {
+                    mergedAsset.MergeEventHistory(localAsset, changesResult.Result);
+                }
             }
 
             return merged.Values;
