@@ -63,12 +63,12 @@ namespace Pelberia.Data.Composition.OfflineSupport
             // already gone through the flow.
             await Create(clip);
 
-            // The stream is read into bytes once; the web call gets a fresh MemoryStream over
-            // those bytes, while the local call is handed the original stream object.
+            // The stream is read into bytes once; the web call and the local call each get a
+            // fresh MemoryStream over those bytes.
             var data = await imageData.ReadBytes();
             var slideDataEntity = new SlideDataEntity(clip.Data.CustomerClip.SlideID, data, clip.Data, fullName);
             var auditContext = new AuditContext<SlideDataEntity>(OperationMode.OnDemand, OperationType.Add, _slideDataAudit, slideDataEntity);
-            await _flow.ProcessCommand(_slideDataChanges, () => _slideDataChanges.RegisterAdd(slideDataEntity), () => _webCommands.CreateImageSlide(clip, fullName, new System.IO.MemoryStream(data)), () => _localCommands.CreateImageSlide(clip, fullName, imageData), auditContext);
+            await _flow.ProcessCommand(_slideDataChanges, () => _slideDataChanges.RegisterAdd(slideDataEntity), () => _webCommands.CreateImageSlide(clip, fullName, new System.IO.MemoryStream(data)), () => _localCommands.CreateImageSlide(clip, fullName, new System.IO.MemoryStream(data)), auditContext);
         }
 
         public async Task Update(System.Collections.Generic.IEnumerable<CustomerClipState> clips)
