@@ -54,6 +54,8 @@ public class DataSynchronizer: IDisposable
         if (!_online.IsConnected || !_offline.IsConnected)
         {
             Logger.Information($"Data synchronization skipped - data services not available");
+            _timer?.Change(_schedule, _schedule);
+            return;
         }
 
         _currentSyncContext = new SynchronizationContext(_comment, _userContext);
