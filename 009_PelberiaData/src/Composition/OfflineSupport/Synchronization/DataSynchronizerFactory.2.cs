@@ -63,7 +63,7 @@ internal static partial class DataSynchronizerFactory
                                                         new AuditContext<T>(OperationMode.Sync, OperationType.Update, StorageType.Transient, auditStore, [changedEntity]));
 
             //makes the online version permanent, but only if we found some online copy
-            if (onlineResult.Success)
+            if (onlineResult.Success && onlineSuccess.Success)
                 await offline.TryCommand(() =>
                                          {
                                              permanentStore.Refresh([changedEntity]);
@@ -226,11 +226,7 @@ internal static partial class DataSynchronizerFactory
             if (onlineSuccess.Success || onlineSuccess.DropLocalChanges)
             {
 
-                await offline.TryCommand(() =>
-                                         {
-                                             changesStore.DropChanges(changeGroup.Value);
-                                             return Task.CompletedTask;
-                                         },
+                await offline.TryCommand(() => changesStore.DropChanges(changeGroup.Value),
                                          new AuditContext<T>(OperationMode.Sync, OperationType.Delete, StorageType.Transient, auditStore, [changeGroup.Key]));
 
                 Logger.Information("Successfully synced single <{EntityType}> record, id: {id}",
