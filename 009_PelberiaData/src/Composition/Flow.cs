@@ -116,11 +116,7 @@ namespace Pelberia.Data.Composition
                 // are not retried.
                 if (onlineResult.Success || onlineResult.DropLocalChanges)
                 {
-                    await _offline.TryCommand(() =>
-                    {
-                        changeStore.DropChanges(changeIds);
-                        return Task.CompletedTask;
-                    }, auditContext?.UseFor(StorageType.Transient, operation: OperationType.Delete)).ConfigureAwait(false);
+                    await _offline.TryCommand(() => changeStore.DropChanges(changeIds), auditContext?.UseFor(StorageType.Transient, operation: OperationType.Delete)).ConfigureAwait(false);
                 }
             }
 

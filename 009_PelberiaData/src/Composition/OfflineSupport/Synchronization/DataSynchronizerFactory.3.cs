@@ -81,10 +81,9 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
                     // same group are left in the changes store.
                     var invalidChanges = changesGroups.Where(cg => invalidKeys.Contains(cg.Key))
                         .SelectMany(cg => cg.Value.Where(c => c.Type == ChangeType.Add)).ToList();
-                    await offline.TryCommand(() =>
+                    await offline.TryCommand(async () =>
                     {
-                        changesStore.DropChanges(invalidChanges);
-                        return Task.CompletedTask;
+                        await changesStore.DropChanges(invalidChanges).ConfigureAwait(false);
                     }, new AuditContext<T>(OperationMode.Sync, OperationType.Delete, StorageType.Transient, auditStore,
                         invalidChanges.Select(c => c.ChangedEntityId).ToArray())).ConfigureAwait(false);
 
@@ -163,10 +162,9 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
                     // Only Update changes are dropped for the keys that are missing online.
                     var invalidChanges = changesGroups.Where(cg => invalidKeys.Contains(cg.Key))
                         .SelectMany(cg => cg.Value.Where(c => c.Type == ChangeType.Update)).ToList();
-                    await offline.TryCommand(() =>
+                    await offline.TryCommand(async () =>
                     {
-                        changesStore.DropChanges(invalidChanges);
-                        return Task.CompletedTask;
+                        await changesStore.DropChanges(invalidChanges).ConfigureAwait(false);
                     }, new AuditContext<T>(OperationMode.Sync, OperationType.Delete, StorageType.Transient, auditStore,
                         invalidChanges.Select(c => c.ChangedEntityId).ToArray())).ConfigureAwait(false);
 
@@ -212,7 +210,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
                     new AuditContext<T>(OperationMode.Sync, OperationType.Delete, StorageType.Transient, auditStore,
                         entities.Values.ToArray())).ConfigureAwait(false);
 
-                    processedCounter += updates.Count();
+                    processedCounter += entities.Count;
                     Logger.Information("Successfully synced (updated) {EntityCount} <{EntityType}> records",
                         entities.Count(), typeof(T));
                 }
