@@ -197,9 +197,9 @@ internal static class DataSynchronizerFactory
         // The order is create, then edit, then delete. An item created and then edited offline
         // reaches the service before its update does, and deletes come last so they are not
         // followed by updates to the same key.
-        await SyncLocalCreated(changes, performCreate);
-        await SyncLocalEdits(changes, performUpdate);
-        await SyncLocalDeletes(changes, performDelete);
+        await SyncLocalCreated(syncChanges.ToDictionary(g => g.Key, g => g.Value), performCreate);
+        await SyncLocalEdits(syncChanges.ToDictionary(g => g.Key, g => g.Value), performUpdate);
+        await SyncLocalDeletes(syncChanges.ToDictionary(g => g.Key, g => g.Value), performDelete);
 
         // Purging runs only after creates, edits and deletes all succeed. If any web call throws,
         // nothing is purged, so the same changes are sent again on the next run. Only
@@ -225,9 +225,9 @@ internal static class DataSynchronizerFactory
 
         var onlineCounterparts = await getOnlineCounterparts(syncChanges);
 
-        await SyncLocalCreated(changes, performCreate);
-        await SyncLocalEdits(changes, performUpdate);
-        await SyncLocalDeletes(changes, performDelete);
+        await SyncLocalCreated(syncChanges.ToDictionary(g => g.Key, g => g.Value), performCreate);
+        await SyncLocalEdits(syncChanges.ToDictionary(g => g.Key, g => g.Value), performUpdate);
+        await SyncLocalDeletes(syncChanges.ToDictionary(g => g.Key, g => g.Value), performDelete);
 
         await PurgeSyncChges(changesStore, syncChanges);
     }
@@ -251,9 +251,9 @@ internal static class DataSynchronizerFactory
         var onlineCounterparts = await Task.WhenAll(
             syncChanges.Select(async change => await getOnlineCounterpart(change)));
 
-        await SyncLocalCreated(changes, performCreate);
-        await SyncLocalEdits(changes, performUpdate);
-        await SyncLocalDeletes(changes, performDelete);
+        await SyncLocalCreated(syncChanges.ToDictionary(g => g.Key, g => g.Value), performCreate);
+        await SyncLocalEdits(syncChanges.ToDictionary(g => g.Key, g => g.Value), performUpdate);
+        await SyncLocalDeletes(syncChanges.ToDictionary(g => g.Key, g => g.Value), performDelete);
 
         await PurgeSyncChges(changesStore, syncChanges);
     }
@@ -273,7 +273,7 @@ internal static class DataSynchronizerFactory
     private static async Task<GenericItem> GetGenericItemEntity(IDataGenericItemsProvider webProvider, KeyValuePair<string, ChangeSet<GenericItem>> changeGroup)
     {
         var genericItem = await webProvider.Get(changeGroup.Key);
-        var content = await webProvider.GetContent(changeGroup.Value.Edits.Select(e => changeGroup.Key).Single());
+        var content = await webProvider.GetContent(changeGroup.Key);
 
         return genericItem;
     }
