@@ -331,14 +331,14 @@ static partial class DataSynchronizerFactory
                         // change written at 10:00 and retried at 10:20 has a delta of 20 minutes.
                         var lastEntry = changeGroup.OrderByDescending(g => g.Timestamp).FirstOrDefault();
                         TimeSpan delta = timestamp.Subtract(lastEntry!.Timestamp);
-                        // Both branches rethrow, so any delete failure ends the whole step for
-                        // this run whatever the retry count or age.
+                        // Within the retry count and grace interval the failure ends the whole step
+                        // for this run. Past them, this group is skipped so the other clips still sync.
                         if (changeGroup.Count() < maxRetry && delta < graceInterval)
                         {
                             throw;
                         }
 
-                        throw;
+                        continue;
                     }
                 }
                 else if (changeActions.ChangesToLocal.HasFlag(LocalChanges.UpdateEntity))
@@ -674,15 +674,15 @@ static partial class DataSynchronizerFactory
                         await webCommands.Delete(editId, publicCode: ablStorage.DefaultPublicCode, Guid.Parse(item.Entity!.ApplicationId), cancellationToken);
                         var auditGroup = await auditStore.GetAndDelete(editId, cancellationToken);
                         await HasChangesProcessorFactory.GetCompletedChangesProcessor<bool>(authenticationData: null, dataProvider: webProvider, loggedInfo: auditGroup, editId: MasterStateKeys.PropertiesStateKey).ProcessChanges(cancellationToken);
-                        // `return` leaves the whole step, so after the first deletion no further
-                        // items or groups are processed in this run.
-                        return;
+                        // `break` ends only this group, whose items all get the same decision, so
+                        // the remaining groups are still processed in this run.
+                        break;
                     }
                     else if (changeActions.ChangesToServer.HasFlag(ServerChanges.Upsert))
                     {
                         var dataToSync = await permStore.Get(MasterStateKeys.PropertiesStateKey, cancellationToken);
-                        // `return` also ends the whole step when the stored data is missing.
-                        if (dataToSync == null) return; //shoudn't happen
+                        // `break` ends only this group when the stored data is missing.
+                        if (dataToSync == null) break; //shoudn't happen
 
                         // The metadata comes from the change record, and only the payload comes
                         // from the permanent store.
