@@ -7,15 +7,18 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
     /// Gives sync code a task that completes once the service reports a connection and is replaced
     /// after a disconnect.
     /// </summary>
-    public class ServiceConnectivityAwaiter : IObserver<bool>
+    public class ServiceConnectivityAwaiter : IObserver<bool>, IDisposable
     {
         private TaskCompletionSource<bool> _onlineAwaiter = new();
         private readonly object _lock = new();
+        private readonly IDisposable _subscription;
 
         public ServiceConnectivityAwaiter(IObservable<bool> serviceWatcher)
         {
-            serviceWatcher.Subscribe(this);
+            _subscription = serviceWatcher.Subscribe(this);
         }
+
+        public void Dispose() => _subscription.Dispose();
 
         public void OnNext(bool isConnected)
         {

@@ -39,6 +39,7 @@ namespace Pelberia.Data.Composition.OfflineSupport.Synchronization
             // Connection state comes from the service availability stream, so the first step can
             // wait until the service is reachable.
             var onlineAwaiter = new ServiceConnectivityAwaiter(online.WhenServiceBecomesAvailable);
+            _compositeDisposable.Add(onlineAwaiter);
             var firstStep = new SynchronizationChainStart(userContext, onlineAwaiter, online, offline);
 
             _first = firstStep;
