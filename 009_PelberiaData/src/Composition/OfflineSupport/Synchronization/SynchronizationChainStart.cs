@@ -39,7 +39,7 @@ public class SynchronizationChainStart : IObserver<SynchronizationContext>, IObs
         }
 
         // Only one run at a time: a second request is completed and dropped rather than queued.
-        if (Interlocked.Read(ref _runningCount) > 0)
+        if (Interlocked.CompareExchange(ref _runningCount, 1, 0) != 0)
         {
             Logger.Information($"#{context.Id}: another sync is already running, will stop this sync request");
             context.MarkAsCompleted();
@@ -50,6 +50,7 @@ public class SynchronizationChainStart : IObserver<SynchronizationContext>, IObs
         {
             Logger.Information($"#{context.Id}: can't run while offline data service is not available, will stop this sync request");
             context.MarkAsCompleted();
+            Interlocked.Decrement(ref _runningCount);
             return;
         }
 
@@ -62,8 +63,7 @@ public class SynchronizationChainStart : IObserver<SynchronizationContext>, IObs
             Logger.Information($"#{context.Id}: online data service became available");
         }
 
-        // Counted only after every gate passes, so rejected requests never hold the running slot.
-        Interlocked.Increment(ref _runningCount);
+        // The running slot is claimed at the single-run check and released by any gate that rejects the request.
         
         Logger.Verbose($"#{context.Id}: sync chain started");
         _subscriber.OnNext(context);
@@ -80,7 +80,7 @@ public class SynchronizationChainStart : IObserver<SynchronizationContext>, IObs
         }
         catch (Exception e)
         {
-            OnError(e);
+            Logger.Error(e, $"#{id}: sync failed");
         }
         
         Interlocked.Decrement(ref _runningCount);
