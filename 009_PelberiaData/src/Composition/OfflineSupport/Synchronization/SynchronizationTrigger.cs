@@ -80,7 +80,7 @@ public class SynchronizationTrigger : IObserver<bool>, IObservable<Synchronizati
     {
         var pulse = _pulseCancellation;
         // Only true values start a run, and none start once the pulse source has been cancelled.
-        if (value && pulse?.IsCancellationRequested != true)
+        if (value && pulse != null && !pulse.IsCancellationRequested)
         {
             PulseOnSeparateThread(pulse);
         }
