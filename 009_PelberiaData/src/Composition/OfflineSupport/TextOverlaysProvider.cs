@@ -137,7 +137,7 @@ namespace Pelberia.Data.Composition.OfflineSupport
 
       if (!imageChangeQuery.Success)
       {
-        Logger.Warning(imageChangeQuery.Error, "Failed to apply Overlay image changes for ImageId: {imageId}");
+        Logger.Warning(imageChangeQuery.Error, $"Failed to apply Overlay image changes for ImageId: {imageId}");
       }
 
       if (imageChangeQuery.Success && imageChangeQuery.Result != null && imageChangeQuery.Result.HasChanges)
