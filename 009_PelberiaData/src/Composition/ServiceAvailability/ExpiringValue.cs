@@ -28,18 +28,24 @@ internal class ExpiringValue<T> : IDisposable, IObservable<T>
         Value = initialValue;
         // Important! - Pushes default if no client pushes a value
         _valuesStream = new BehaviorSubject<T>(initialValue);
-        // Due time zero makes the timer fire at once, so a factory runs right after construction.
-        _timer = new Timer(ResetValue, null, TimeSpan.Zero, _nextTimeoutFunc(initialValue));
+        // Created disabled; Start makes the timer fire at once, so a factory runs right after construction.
+        _timer = new Timer(ResetValue, null, Timers.Disabled, _nextTimeoutFunc(initialValue));
     }
 
     public static ExpiringValue<T> CreateWithDefaultValue(Func<T, TimeSpan> nextTimeoutFunc, T defaultValue)
-        => new(nextTimeoutFunc, defaultValue);
+        => Start(new(nextTimeoutFunc, defaultValue));
 
     public static ExpiringValue<T> CreateWithDefaultValue(TimeSpan ts, T defaultValue)
         => CreateWithDefaultValue(_ => ts, defaultValue);
 
     public static ExpiringValue<T> CreateWithValueFactory(Func<T, TimeSpan> nextTimeoutFunc, T initialValue, Func<CancellationToken, Task<T>> valueFactory)
-        => new(nextTimeoutFunc, initialValue) { _valueFactory = valueFactory };
+        => Start(new(nextTimeoutFunc, initialValue) { _valueFactory = valueFactory });
+
+    private static ExpiringValue<T> Start(ExpiringValue<T> value)
+    {
+        value._timer?.Change(TimeSpan.Zero, value._nextTimeoutFunc(value._defaultValue));
+        return value;
+    }
 
     public static ExpiringValue<T> CreateWithValueFactory(TimeSpan ts, T initialValue, Func<CancellationToken, Task<T>> valueFactory)
         => CreateWithValueFactory(_ => ts, initialValue, valueFactory);
@@ -58,7 +64,14 @@ internal class ExpiringValue<T> : IDisposable, IObservable<T>
         if (_valueFactory is not null)
         {
             _factoryTokenSource = new();
-            newValue = await _valueFactory(_factoryTokenSource.Token);
+            try
+            {
+                newValue = await _valueFactory(_factoryTokenSource.Token);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             nextTimeStampIn = _nextTimeoutFunc(newValue);
         }
         else
