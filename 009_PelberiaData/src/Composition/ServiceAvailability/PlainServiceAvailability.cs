@@ -27,12 +27,17 @@ internal class PlainServiceAvailability : IServiceAvailability
 
     public Exception? LastError { get; private set; }
 
+    private DateTime _lastErrorTimeStamp = DateTime.MinValue;
+
     public void SetStatus(DateTime timeStamp, bool available, Exception? error = null)
     {
         _lastServiceStatus.Set(timeStamp, available);
-        // The error is stored even when Set dropped an older timestamp, so it can disagree with
-        // LastStatus.
-        LastError = error;
+        // The error is stored only for a timestamp that is not older than the last one stored.
+        if (timeStamp >= _lastErrorTimeStamp)
+        {
+            _lastErrorTimeStamp = timeStamp;
+            LastError = error;
+        }
     }
 
     public void Dispose() => _lastServiceStatus.Dispose();
