@@ -52,9 +52,10 @@ internal class TransformedServiceAvailability : IServiceAvailability
         // The set prevents storing the same observer twice, but each call still makes its own
         // subscription.
         _observers.Add(observer);
-        return _sourceServiceAvailability
+        var subscription = _sourceServiceAvailability
             .Select(_valueTransformer)
             .Subscribe(observer);
+        return new CompositeDisposable(subscription, Disposable.Create(() => _observers.Remove(observer)));
     }
 
     public async Task<bool> IsAvailable()
