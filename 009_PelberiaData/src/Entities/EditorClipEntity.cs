@@ -67,7 +67,7 @@ namespace Pelberia.Data.Entities
         #region Equals
 
         /// <summary>
-        /// Combines Id and Iid. A null or empty Id always hashes to -1.
+        /// Hashes Id only. A null or empty Id always hashes to -1.
         /// </summary>
         public override int GetHashCode()
         {
@@ -76,7 +76,7 @@ namespace Pelberia.Data.Entities
                 return -1;
             }
 
-            return (CustomerClip.Id?.GetHashCode() ?? 0) ^ CustomerClip.Iid.GetHashCode();
+            return CustomerClip.Id.GetHashCode();
         }
 
         #endregion
