@@ -10,9 +10,9 @@ namespace Pelberia.Data.Entities
 	public class GamesEntity : BaseDataEntity
 	{
 		/// <summary>
-		/// The Id is derived from TeamId and SeasonId through GetHashCode.
+		/// The Id is derived from TeamId and SeasonId, prefixed with the length of TeamId.
 		/// </summary>
-		public override string Id => GetHashCode().ToString();
+		public override string Id => $"{TeamId.Length}:{TeamId}:{SeasonId}";
 
 		public string TeamId { get; set; }
 		
