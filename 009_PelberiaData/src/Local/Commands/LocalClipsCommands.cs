@@ -26,18 +26,17 @@ public class LocalClipsCommands : IDataClipsCommands
     }
 
     /// <summary>
-    /// The clip write is started but not awaited. The returned task completes at once, so a failed
-    /// write never reaches the caller.
+    /// The returned task is the clip write itself, so it completes when the write does and a failed
+    /// write reaches the caller.
     /// </summary>
     public Task Create(CustomerClipState clip)
     {
-        _ = _clipsStore.Refresh(new EditorClipEntity(clip.Data));
-        return Task.CompletedTask;
+        return _clipsStore.Refresh(new EditorClipEntity(clip.Data));
     }
 
     /// <summary>
-    /// Clips are handled one at a time. Each Create returns at once, so this loop does not wait for
-    /// any write.
+    /// Clips are handled one at a time. Each Create is awaited, so this loop waits for every
+    /// write.
     /// </summary>
     public async Task Create(IEnumerable<CustomerClipState> clips)
     {
