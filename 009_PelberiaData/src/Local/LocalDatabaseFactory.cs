@@ -21,6 +21,7 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
     private readonly IUserContext _userContext;
     private readonly Func<IUserContext, string> _getStorageDirectory;
     private readonly object _dbsLock = new();
+    private readonly SemaphoreSlim _initGate = new(1, 1);
     /// <summary>
     /// Every access goes under _dbsLock, because rebuilding on user change runs concurrently with
     /// lookups.
@@ -63,6 +64,10 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
     private async Task InitializeDatabasesAsync()
     {
         Log.Information("Database initialization started");
+
+        // Rebuilds run one at a time, so each one sees and disposes the proxies of the previous one.
+        await _initGate.WaitAsync();
+        using var gateRelease = new GateRelease(_initGate);
 
         IDatabaseProxy dbSynced;
         IDatabaseProxy dbSyncedRead;
@@ -286,6 +291,7 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
                 _userContext.Changed -= OnUserContextChanged;
                 lock (_dbsLock)
                 {
+                    _isDisposed = true;
                     Log.Information("Disposing {DbCount} database proxies", _dbs.Count);
                     foreach (var db in _dbs.Values)
                     {
@@ -295,9 +301,18 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
                 }
             }
 
-            // Set after disposal; a rebuild already past its first lock sees it at registration
+            // Also set inside the lock above; a rebuild already past its first lock sees it at registration
             // and disposes its own proxies.
             _isDisposed = true;
         }
+    }
+
+    private sealed class GateRelease : IDisposable
+    {
+        private readonly SemaphoreSlim _gate;
+
+        public GateRelease(SemaphoreSlim gate) => _gate = gate;
+
+        public void Dispose() => _gate.Release();
     }
 }
