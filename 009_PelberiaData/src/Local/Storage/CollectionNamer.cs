@@ -136,9 +136,17 @@ public class CollectionNamer : ICollectionNamer
         }    
         
         _collectionNames.Add(key, name);
-        // The entry has already been added when Validate throws, so a duplicate name stays in the
-        // dictionary after the exception.
-        Validate();
+        // The entry has already been added when Validate throws, so it is removed again before the
+        // exception propagates.
+        try
+        {
+            Validate();
+        }
+        catch
+        {
+            _collectionNames.Remove(key);
+            throw;
+        }
     }
 
     /// <summary>
