@@ -36,25 +36,25 @@ public class PermanentStore<T, TKey> : IPermanentStore<T>
         // The selector is compiled on every call, so each keyless Refresh pays the compilation
         // cost.
         var key = _idSelector.Compile()(entity);
-        _database.Value.Store<T, TKey>(key, entity);
+        _database.Value.Store<T, TKey>(key, entity).GetAwaiter().GetResult();
     }
 
     public void Refresh<T0>(T0 id, T entity, CancellationToken cancellation = default)
     {
         cancellation.ThrowIfCancellationRequested();
-        _database.Value.Store(id, entity);
+        _database.Value.Store(id, entity).GetAwaiter().GetResult();
     }
 
     public void Refresh(IEnumerable<T> entities, CancellationToken cancellation = default)
     {
         cancellation.ThrowIfCancellationRequested();                
-        _database.Value.Store(entities);
+        _database.Value.Store(entities).GetAwaiter().GetResult();
     }
 
     public IEnumerable<T> Query(Expression<Func<T, bool>> predicate, CancellationToken cancellation = default)
     {
         cancellation.ThrowIfCancellationRequested();
-        return _database.Value.Query(predicate);            
+        return _database.Value.Query(predicate).GetAwaiter().GetResult();            
     }
 
     public Task<IEnumerable<T>> QueryAsync(Expression<Func<T, bool>>? predicate = null, CancellationToken cancellation = default)
@@ -69,7 +69,7 @@ public class PermanentStore<T, TKey> : IPermanentStore<T>
     public T? Get<T0>(T0 id, CancellationToken cancellation = default)
     {
         cancellation.ThrowIfCancellationRequested();
-        return _database.Value.Get<T, T0>(id);            
+        return _database.Value.Get<T, T0>(id).GetAwaiter().GetResult();            
     }        
 
     public Task<T?> GetAsync<T0>(T0 id, CancellationToken cancellation = default)
