@@ -49,7 +49,7 @@ namespace Pelberia.Data.OfflineSupport {
 
 				foreach (KeyValuePair<string, string> kvp in searchTextById) {
 					var doc = new Document() {
-						new StringField("Id", kvp.Key, Field.Store.NO),
+						new StringField("Id", kvp.Key, Field.Store.YES),
 						new TextField("Name", kvp.Value, Field.Store.YES)
 					};
 					// UpdateDocument first deletes documents with the same exact Id term, so
