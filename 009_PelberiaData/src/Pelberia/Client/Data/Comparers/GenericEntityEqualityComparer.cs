@@ -12,9 +12,14 @@ namespace Pelberia.Client.Data.Comparers
         public override bool Equals(T x, T y)
         {
             if (x == null || y == null) return false;
-            // Equality rests on hash values alone, and null on either side is never equal, not
-            // even two nulls.
-            return GetHashCode(x) == GetHashCode(y);
+            // Equality compares Id and Iid (or the entity's own Equals), and null on either side
+            // is never equal, not even two nulls.
+            if (GetHashCode(x) != GetHashCode(y)) return false;
+            if (x is IDocument dx && y is IDocument dy)
+                return dx.Id == dy.Id && object.Equals(dx.Iid, dy.Iid);
+            if (x is DocumentRef rx && y is DocumentRef ry)
+                return rx.Id == ry.Id && object.Equals(rx.Iid, ry.Iid);
+            return x.Equals(y);
         }
 
         public override int GetHashCode(T obj)
@@ -24,8 +29,8 @@ namespace Pelberia.Client.Data.Comparers
 
             if (obj is IDocument document)
             {
-                // Every document without an Id hashes to -1, so such documents all compare equal
-                // to one another.
+                // Every document without an Id hashes to -1; Equals still compares their Id and
+                // Iid.
                 if (string.IsNullOrEmpty(document.Id))
                     return -1;
 
