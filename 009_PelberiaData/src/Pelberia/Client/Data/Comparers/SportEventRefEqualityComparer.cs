@@ -15,9 +15,12 @@ namespace Pelberia.Client.Data.Comparers
 
         public override bool Equals(SportEventRef x, SportEventRef y)
         {
-            // Two nulls are unequal, and matching hashes are taken as equality.
+            // Two nulls are unequal, and references match when all hashed fields match.
             if (x == null || y == null) return false;
-            return GetHashCode(x) == GetHashCode(y);
+            return string.Equals(x.Id, y.Id, StringComparison.OrdinalIgnoreCase)
+                && object.Equals(x.Iid, y.Iid)
+                && object.Equals(x.Type, y.Type)
+                && object.Equals(x.Sport?.Id, y.Sport?.Id);
         }
 
         public override int GetHashCode(SportEventRef obj)
