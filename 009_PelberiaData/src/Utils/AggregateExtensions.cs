@@ -13,7 +13,7 @@ public static class AggregateExtensions
 	/// </summary>
 	public static IEnumerable<CustomerClipOperationsPartition> Partition(this IEnumerable<CustomerClipOperation> input)
 	{
-		using var enumerator = input.GetEnumerator();
+		using var enumerator = input.Append(null).GetEnumerator();
 
 		if (!enumerator.MoveNext())
 		{
