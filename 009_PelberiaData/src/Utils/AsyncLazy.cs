@@ -16,7 +16,7 @@ namespace Pelberia.Data.Utils
 
         public async void Dispose()
         {
-            if (Value.Id == 0)
+            if (!IsValueCreated)
             {
                 return;
             }
