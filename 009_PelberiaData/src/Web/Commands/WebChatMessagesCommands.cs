@@ -58,7 +58,7 @@ public class WebChatMessagesCommands(
         if (newChatMessages.Count <= serverResactivityIds.Count &&
             newChatMessages.Count <= serverResactivityIds.Count)
         {
-            for (var i = 0; i < response.Result!.Count(); i++)
+            for (var i = 0; i < newChatMessages.Count; i++)
             {
                 newChatMessages[i].Id = serverResactivityIds[i];
             }

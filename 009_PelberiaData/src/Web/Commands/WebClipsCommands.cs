@@ -52,7 +52,7 @@ public class WebClipsCommands : IDataClipsCommands
             // no clip gets an ID.
             if (newClips.Count <= ids.Count)
             {
-                for (int i = 0; i < result.Result.Count(); i++)
+                for (int i = 0; i < newClips.Count; i++)
                 {
                     newClips[i].Id = ids[i];
                 }

@@ -50,7 +50,7 @@ public class WebEditsCommands : IDataEditsCommands
             // returned per edit sent.
             if (newEdits.Count <= ids.Count)
             {
-                for (int i = 0; i < result.Result.Count(); i++)
+                for (int i = 0; i < newEdits.Count; i++)
                 {
                     newEdits[i].Id = ids[i];
                 }

@@ -68,7 +68,7 @@ public class WebEventTagsCommands : IEventTagsCommands
             // the service returns fewer IDs than tags were sent, no tag gets an ID.
             if (newTags.Count <= ids.Count)
             {
-                for (int i = 0; i < result.Result.Count(); i++)
+                for (int i = 0; i < newTags.Count; i++)
                 {
                     // tags is enumerated again here, so it must yield the same items in the same
                     // order as when it was cloned above; a lazily built sequence could hand IDs to

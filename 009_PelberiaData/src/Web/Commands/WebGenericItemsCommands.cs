@@ -63,7 +63,7 @@ public class WebGenericItemsCommands(
         // items were sent.
         if (newGenericItems.Count <= serverResactivityIds.Count)
         {
-            for (var i = 0; i < response.Result!.Count(); i++)
+            for (var i = 0; i < newGenericItems.Count; i++)
             {
                 newGenericItems[i].Id = serverResactivityIds[i];
             }

@@ -64,7 +64,7 @@ public class WebLocalCaptureEventsCommands(
             // per event.
             if (newEvents.Count <= serverEditEventIds.Count)
             {
-                for (var i = 0; i < response.Result!.Count(); i++)
+                for (var i = 0; i < newEvents.Count; i++)
                 {
                     newEvents[i].Id = serverEditEventIds[i];
                 }
