@@ -56,8 +56,8 @@ namespace Pelberia.Data.Web.Commands
         {
             Pelberia.Api.Commands.Editor.IEditorFoldersCommands c = GetEditorFoldersCommands();
             var cts = _ctsFactory(CancellationToken.None);
-            // Delete and SetParent do not check the response, so a failed result raises nothing
-            // here.
+            // Delete and SetParent return no response to check here; the client throws on an error
+            // status, but drops the body of a Bad Request.
             await c.Delete(folderIds, cts);
         }
 
