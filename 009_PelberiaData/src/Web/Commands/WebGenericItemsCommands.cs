@@ -118,7 +118,8 @@ public class WebGenericItemsCommands(
         }
 
         var cancellation = ctsFactory(default);
-        // The delete result is not checked, so a failure does not throw here.
+        // Delete returns no result to check here; the client throws on an error status, but drops
+        // the body of a Bad Request.
         await clientFactory(cancellation)
             .Editor
             .GenericItemCommands
