@@ -60,7 +60,7 @@ namespace Pelberia.Data.Web.Commands
                 // many ids as overlays were sent.
                 if (newTextOverlays.Count <= generatedIds.Count)
                 {
-                    for (int i = 0; i < response.Result.Count(); ++i)
+                    for (int i = 0; i < newTextOverlays.Count; ++i)
                     {
                         newTextOverlays[i].Id = generatedIds[i];
                     }
