@@ -62,14 +62,13 @@ internal static class PagedResponseExtensions
                 if (paged.Result is not null)
                 {
                     result = result.Concat(paged.Result);
-                    // A page with a null Result adds nothing; if TotalRecords stays above took,
-                    // the same offset is requested again with no end.
+                    // A page with a null or empty Result adds nothing and ends the reading below.
                     took += paged.Result.Count;
                 }
 
                 var count = paged.TotalRecords;
                 // Stops once took reaches TotalRecords, so a total of 0 means a single request.
-                readFurther = took < count;
+                readFurther = took < count && paged.Result?.Count > 0;
             }
         }
         while (readFurther);
