@@ -138,9 +138,9 @@ public class WebCommonProvider : IDataCommonProvider
 
 		var client = _clientFactory(cancellation);
 		var ctsFactory = _ctsFactory(cancellation);
-		// This call takes the raw caller token rather than the mapped one, and its response is not
-		// run through ServiceResponseChecker.
-		var gameEncodingInfos = await client.Operations.EncoderFiles.GetFullGameEncodingInfos(assetIds, cancellation);
+		// This call takes the mapped token, and its response is not run through
+		// ServiceResponseChecker.
+		var gameEncodingInfos = await client.Operations.EncoderFiles.GetFullGameEncodingInfos(assetIds, ctsFactory);
 		// Copies only asset id, title and date into a materialized list.
 		return gameEncodingInfos.Select(fgi => new FullGameEncodingInfo {
 			AssetId = fgi.AssetId,
