@@ -13,10 +13,9 @@ namespace Pelberia.Data.Web.ServiceAvailability
     internal class Ping
     {
         /// <summary>
-        /// The field is static, so each new Ping replaces the shared client factory for every
-        /// instance.
+        /// The field is per instance, so each Ping keeps its own client factory and timeout.
         /// </summary>
-        private static Lazy<HttpClient> _httpClient;
+        private readonly Lazy<HttpClient> _httpClient;
 
         private readonly string _serviceHost;
 
@@ -37,9 +36,11 @@ namespace Pelberia.Data.Web.ServiceAvailability
         {
             try
             {
-                var request = new HttpRequestMessage(HttpMethod.Options, _serviceHost);
-                var response = await _httpClient.Value.SendAsync(request, cancellation).ConfigureAwait(false);
-                response.EnsureSuccessStatusCode();
+                using (var request = new HttpRequestMessage(HttpMethod.Options, _serviceHost))
+                using (var response = await _httpClient.Value.SendAsync(request, cancellation).ConfigureAwait(false))
+                {
+                    response.EnsureSuccessStatusCode();
+                }
 
                 return true;
             }
