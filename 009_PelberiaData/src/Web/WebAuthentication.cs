@@ -267,7 +267,7 @@ namespace Pelberia.Data.Web
                     return new Authentication.AuthenticationResult(false);
                 }
 
-                var result = postResult.Result;
+                using var result = postResult.Result;
 
                 if (result.StatusCode != HttpStatusCode.OK)
                 {
