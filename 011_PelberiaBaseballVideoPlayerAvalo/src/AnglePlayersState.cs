@@ -52,12 +52,11 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 angles = angles.Except(new[] { asLoggedAngleName }).ToArray();
             }
 
-            // Keys are priority indexes, so every angle must map to a distinct index. All angles
-            // missing from AnglePriorities map to 100, so at most one such angle may be present or
-            // ToDictionary throws.
-            var anglesWithPriority = angles.ToDictionary(GetDataFilterAnglePriority, a => a);
+            // Keys are priority indexes. All angles missing from AnglePriorities map to 100, so
+            // several angles may share the same key.
+            var anglesWithPriority = angles.Select(a => new KeyValuePair<int, string>(GetDataFilterAnglePriority(a), a)).ToArray();
 
-            // Angles are scanned in dictionary order. The first one whose priority index is at or
+            // Angles are scanned in list order. The first one whose priority index is at or
             // after the filter angle's index, and which is also in the filter selection, wins: a
             // selected angle ranked before the filter angle is passed over for one ranked after it.
             var anglePositionSaved = anglesWithPriority.FirstOrDefault(a => a.Key >= selectedDataFilterAnglePriority && dataFilterSelectedAngles.Contains(a.Value)).Value;
