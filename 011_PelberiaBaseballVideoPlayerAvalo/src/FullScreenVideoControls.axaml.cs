@@ -73,16 +73,17 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
     {
       InitializeComponent();
       SetupSubscriptionMultiAngle(videoPositionSlider);
-      // _subscriptions now holds the set from this second call, so the sliderEx handlers added
-      // below join the side-by-side set rather than the multi-angle one.
+      // _subscriptions now holds both slider sets; the sliderEx handlers added below live in
+      // their own set for the lifetime of the control.
       SetupSubscriptionSideBySide(syncVideoPositionSlider);
-      _subscriptions.Add(
+      var sliderExSubscriptions = new CompositeDisposable();
+      sliderExSubscriptions.Add(
         Observable.FromEventPattern<double>(sliderEx, "ThumbDragStarted")
           .Subscribe(_ => VideoPlayer.BeginChangePlaybackProgress()));
-      _subscriptions.Add(
+      sliderExSubscriptions.Add(
         Observable.FromEventPattern<double>(sliderEx, "ThumbDragDelta")
           .Subscribe(a => VideoPlayer.SeekTo(a.EventArgs, false)));
-      _subscriptions.Add(
+      sliderExSubscriptions.Add(
         Observable.FromEventPattern<double>(sliderEx, "ThumbDragCompleted")
           .Subscribe(a =>
           {
@@ -91,7 +92,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             VideoPlayer.EndChangePlaybackProgress();
             VideoPlayer.SeekTo(a.EventArgs, false);
           }));
-      _subscriptions.Add(
+      sliderExSubscriptions.Add(
         Observable.FromEventPattern<double>(sliderEx, "PressedPointer")
           .Subscribe(a => VideoPlayer.SeekTo(a.EventArgs, true)));
     }
@@ -157,7 +158,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             a.EventArgs.Handled = true;
           }));
 
-      _subscriptions = s;
+      (_subscriptions ??= new CompositeDisposable()).Add(s);
     }
 
     private void SetupSubscriptionSideBySide(PlaybackTripleSlider videoPositionSlider)
@@ -203,17 +204,19 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             VideoPlayer.SetSyncPoint(a.EventArgs);
             VideoPlayer.SeekTo(a.EventArgs, false);
           }));
-      _subscriptions = s;
+      (_subscriptions ??= new CompositeDisposable()).Add(s);
     }
 
     /// <summary>
-    /// Runs both setups again in the opposite order, so after attaching, _subscriptions holds the
-    /// multi-angle set.
+    /// Replaces any current slider sets with fresh ones, so after attaching, _subscriptions holds
+    /// both sets once.
     /// </summary>
     protected override void OnAttachedToLogicalTree(LogicalTreeAttachmentEventArgs e)
     {
       base.OnAttachedToLogicalTree(e);
 
+      _subscriptions?.Dispose();
+      _subscriptions = null;
       SetupSubscriptionSideBySide(syncVideoPositionSlider);
       SetupSubscriptionMultiAngle(videoPositionSlider);
     }
