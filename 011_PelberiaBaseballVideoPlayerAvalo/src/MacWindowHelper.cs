@@ -29,6 +29,8 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         private bool? _isFullScreen;
         private ISubject<bool> _fullScreenChanged;
         private bool _activeFSChange = false;
+        private NSObject _enterFullScreenObserver;
+        private NSObject _exitFullScreenObserver;
 
         public MacWindowHelper(global::Avalonia.Controls.Window window)
         {
@@ -43,8 +45,13 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 {
                     _fullScreenChanged = new Subject<bool>();
                     // Observers are added only once, on the first read of this property.
-                    NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.DidEnterFullScreenNotification, SetFullScreen, null);
-                    NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.DidExitFullScreenNotification, UnsetFullScreen, null);
+                    _enterFullScreenObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.DidEnterFullScreenNotification, SetFullScreen, null);
+                    _exitFullScreenObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.DidExitFullScreenNotification, UnsetFullScreen, null);
+                    _window.Closed += (s, e) =>
+                    {
+                        NSNotificationCenter.DefaultCenter.RemoveObserver(_enterFullScreenObserver);
+                        NSNotificationCenter.DefaultCenter.RemoveObserver(_exitFullScreenObserver);
+                    };
                 }
                 return _fullScreenChanged;
             }
