@@ -1152,6 +1152,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
                 }));
                 _playerDisposables.Add(Disposable.Create(() => _player.StateChanged -= OnStateChanged));
                 _playerDisposables.Add(Disposable.Create(() => _player.MediaOpened -= OnMediaOpened));
+                _playerDisposables.Add(Disposable.Create(() => _player.MediaEnded -= OnMediaEnded));
 
                 _playerDisposables.Add(
                     _player.WhenAnyValue(@_ => @_.RequestedPosition)
@@ -2059,7 +2060,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia {
             if (!(selectedAssetIndex < _playList.Count)) selectedAssetIndex = 0;
 
             var selectedAsset = _playList[selectedAssetIndex];
-            if (!AssetComparator(_selectedAsset, SelectedAsset)) {
+            if (!AssetComparator(_selectedAsset, selectedAsset)) {
                 await SetSelectedAsset(selectedAsset).ConfigureAwait(true);
                 return;
             }
