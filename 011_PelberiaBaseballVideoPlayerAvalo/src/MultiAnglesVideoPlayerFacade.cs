@@ -101,6 +101,7 @@ public class MultiAnglesVideoPlayerFacade : MultiAnglesVideoPlayerBase, IUIMulti
         VideoHost.Child = null;
         Adorner.Child = null;
         _multiVideoPlayer?.Dispose();
+        _multiVideoPlayer = null;
     }
 
     private void RefreshMultiAngleChromeAfterVideoPlayerCreated()
@@ -109,6 +110,7 @@ public class MultiAnglesVideoPlayerFacade : MultiAnglesVideoPlayerBase, IUIMulti
         // itself.
         if (!_uiControlsInitialized) { return; }
 
+        _multiVideoPlayer ??= new MultiVideoPlayerControl();
         AttachMultiAngleChromeToHost();
         _multiVideoPlayer.Init(State);
     }
