@@ -61,6 +61,8 @@ public partial class MultiVideoPlayerControl : UserControl
         });
         private PlayerEvents _events;
         private PlayerContainer[] _playerContainers;
+        private IDisposable _layoutSubscription;
+        private IDisposable _fullScreenSubscription;
 
         public static Func<Control> TelemetryDebugOverlayFactory { get; set; }
 
@@ -112,6 +114,8 @@ public partial class MultiVideoPlayerControl : UserControl
 
         public void Dispose()
         {
+            _layoutSubscription?.Dispose();
+            _fullScreenSubscription?.Dispose();
             if (_playerContainers != null)
             {
                 foreach (PlayerContainer playerContainer in _playerContainers)
@@ -127,6 +131,7 @@ public partial class MultiVideoPlayerControl : UserControl
         internal void InitInternal(AnglePlayersState state)
         {
             this.State = state;
+            this.Dispose();
             // The container index follows the PlayerStates order, and UpdateLayout uses that index
             // to decide which grid cell each angle gets.
             _playerContainers = this.State.PlayerStates.Select(s =>
@@ -139,11 +144,11 @@ public partial class MultiVideoPlayerControl : UserControl
 
             // WhenAnyValue emits the current value at once, so the grid is laid out here during
             // Init and again on every later mode change.
-            state.ParentPlayer.WhenAnyValue(p => p.VideoScreenMode).Subscribe(x => this.UpdateLayout(x));
+            _layoutSubscription = state.ParentPlayer.WhenAnyValue(p => p.VideoScreenMode).Subscribe(x => this.UpdateLayout(x));
 
             // This filter tests the platform, not the value. On macOS, every IsFullScreen change
             // (entering, leaving and the initial value) releases mouse capture.
-            state.ParentPlayer.WhenAnyValue(p => p.IsFullScreen).Where(w => IsMac)
+            _fullScreenSubscription = state.ParentPlayer.WhenAnyValue(p => p.IsFullScreen).Where(w => IsMac)
                 .Subscribe(_ => MacWindowHelper.ReleaseMouseCapture(global::Avalonia.Application.Current.MainWindow()));
         }
 
