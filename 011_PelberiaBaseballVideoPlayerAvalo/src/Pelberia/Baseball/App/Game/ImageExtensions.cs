@@ -65,7 +65,11 @@ namespace Pelberia.Baseball.App.Game
             // the size changes or the source is not a WriteableBitmap.
             if (bitmap == null || bitmap.PixelSize != pixelSize)
             {
+                WriteableBitmap previous = bitmap;
+
                 image.Source = bitmap = new WriteableBitmap(pixelSize, new Vector(96, 96));
+
+                previous?.Dispose();
             }
 
             using (var bitmapLock = bitmap.Lock())
