@@ -171,6 +171,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
 
             // Throws InvalidCastException if the player is not a ChildVideoPlayer.
             var player = ((ChildVideoPlayer) state.Player);
+            var subs = new CompositeDisposable();
 
             if (state.IsSideBySideMode)
             {
@@ -190,17 +191,17 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                         .Where(w => State.IsSideBySideMode)
                         .Select(s => new BindingValue<ITransform>(
                             new TranslateTransform(0, -s.Item1)
-                        )));
+                        ))).DisposeWith(subs);
                 sbs.WhenAnyValue(vm => vm.IsOverlay)
                     .Where(w => State.IsSideBySideMode)
-                    .Subscribe(InitOverlayView);
+                    .Subscribe(InitOverlayView).DisposeWith(subs);
 
                 // Only false values pass, so on macOS leaving parent full screen tears the overlay
                 // bindings down through the same path.
                 sbs.WhenAnyValue(vm => vm.IsFullScreen)
                     .Where(w => !w && IsMac && State.IsSideBySideMode)
                     .ThrottleOnUIMiddle()
-                    .Subscribe(InitOverlayView);
+                    .Subscribe(InitOverlayView).DisposeWith(subs);
             }
             else
             {
@@ -222,7 +223,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             // The header follows the container's visibility but is hidden when the angle is both
             // full screen and in the popout window. It is rechecked whenever the state or the
             // parent layout changes.
-            _subs = fullScreenChange.Merge(layoutOfAngleChange)
+            fullScreenChange.Merge(layoutOfAngleChange)
                 .Subscribe(_ =>
                 {
                     var isVisible = State.IsPlayerContainerVisible;
@@ -231,7 +232,8 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                         isVisible = false;
                     }
                     headerView.IsVisible = isVisible;
-                });
+                }).DisposeWith(subs);
+            _subs = subs;
             videoControls.IsVisible = State.IsSideBySideMode;
 
             busySpinner.Bind(IsVisibleProperty,
