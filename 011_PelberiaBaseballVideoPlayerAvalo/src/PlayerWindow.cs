@@ -57,6 +57,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         private ChildPlayerEvents _eventsPlayer;
 
         private bool _openedViaMaximizeButton = false;
+        private bool _forceClose;
 
         public event EventHandler<EventArgs> Hidden;
         public PlayerWindow()
@@ -117,7 +118,11 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 if (!force && HideInsteadClose) 
                     w.Hide();
                 else 
+                {
+                    w._forceClose = true;
                     w.Close();
+                    w._forceClose = false;
+                }
 
                 var main = Application.Current.MainWindow();
 
@@ -205,7 +210,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 };
 
                 // Handle maximize button click (no state transition)
-                subscriptions.Add(_headerView.PopUpFullScreenButton.GetObservable(ToggleButton.IsCheckedProperty)
+                _headerView.PopUpFullScreenButton.GetObservable(ToggleButton.IsCheckedProperty)
                     .Skip(1)
                     .Subscribe(isChecked =>
                     {
@@ -223,7 +228,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                         {
                             _state.IsInPopoutWindow = true;
                         }
-                    }));
+                    });
                 
                 // Side-by-side mode requires ParentPlayer to be a SideBySideVideoPlayerBase, or
                 // this cast throws. The stopwatch is hidden in this mode.
@@ -269,7 +274,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             
             subscriptions.Add(new PlayerEvents(state.ParentPlayer, state.Player, this, true, true));
             
-            // With HideInsteadClose, OnClosing cancels every close, so Closed would not fire;
+            // With HideInsteadClose, OnClosing cancels every close but a forced one, so Closed would not fire;
             // Hidden is watched instead.
             var closeEvent = Observable.FromEventPattern(this, HideInsteadClose ? "Hidden" : "Closed");
 
@@ -393,7 +398,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         {
             // The close is cancelled and Close(_state) is queued to run after this handler
             // returns, which hides the window instead.
-            if (HideInsteadClose)
+            if (HideInsteadClose && !_forceClose)
             {
                 e.Cancel = true;
                 Dispatcher.UIThread.InvokeAsync(() => Close(_state));
