@@ -109,6 +109,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             VideoHost.Child = null;
             Adorner.Child = null;
             _fullScreenPlayerView?.Dispose();
+            _fullScreenPlayerView = null;
         }
 
         /// <summary>
@@ -119,6 +120,9 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             // Before InitUIControls there is no chrome to refresh.
             if (!_uiControlsInitialized)
                 return;
+
+            if (_fullScreenPlayerView == null)
+                _fullScreenPlayerView = new SideBySidePlayerControl();
 
             AttachSideBySideChromeToHost();
             _fullScreenPlayerView.Init(State);
