@@ -643,8 +643,8 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         {
             if (_playList.Count == 0)
             {
-                // An empty playlist leaves the index at 0, with no asset selected.
-                _selectedPlaylistIndex = 0;
+                // An empty playlist resets the index to -1, with no asset selected.
+                _selectedPlaylistIndex = -1;
                 return;
             }
 
@@ -707,14 +707,14 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
                 return;
             }
 
-            // If the opened item is the selected one, it is played. Otherwise selection moves one
-            // item forward.
+            // If the opened item is the selected one, it is played. Otherwise selection moves to
+            // the opened item.
             if (prevVideoIndex == currentItemIndex)
             {
                 PlaySelectedAsset();
             }
             else
-                SelectVideo(1);
+                SetSelectedAsset(_playList[currentItemIndex]);
         }
 
         private void ReapplyFullVideoMode()
@@ -1022,11 +1022,11 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
         public Task LoadPlaylistForEditMode(VideoAsset videoAsset, VideoQuality videoQuality)
         {
             if (_player == null)
-                return null;
+                return Task.CompletedTask;
 
             PlaybackRate = DefaultPlaybackRate;
 
-            if (videoAsset == null || videoAsset.AngleVideos.IsEmpty()) { return null; }
+            if (videoAsset == null || videoAsset.AngleVideos.IsEmpty()) { return Task.CompletedTask; }
 
             var videoAssets = new List<VideoAsset>() { videoAsset };
 
@@ -1038,9 +1038,7 @@ namespace Pelberia.Baseball.VideoPlayer.Avalonia
             item.InitialPlaybackRate = DefaultPlaybackRate;
             var playlist = new List<PlaylistItem> { item };
 
-            _player.LoadPlaylist(playlist, true);
-
-            return Task.CompletedTask;
+            return _player.LoadPlaylist(playlist, true);
 
         }
 
