@@ -70,6 +70,7 @@ public class VideoPlayerFacade : VideoPlayerBase, IUIVideoPlayerFacade
         if (_useAdorner)
         {
             Adorner.Child = playerImpl.Control as Control;
+            Adorner.PointerWheelChanged -= OnPlayerMouseWheel;
             Adorner.PointerWheelChanged += OnPlayerMouseWheel;
             // The picture lives in the overlay; VideoHost only keeps the spot it is pinned over.
             playerHost!.Child = new Panel();
