@@ -48,9 +48,8 @@ public class TextBoxGotFocusCommandBehavior : Behavior<TextBox>
 
     private void OnAssociatedObjectGotFocus(object? sender, GotFocusEventArgs e)
     {
-        // Command must be bound before the first focus, because it is dereferenced without a null
-        // check.
-        if (Command!.CanExecute(null))
+        // Focus while Command is not yet bound does nothing.
+        if (Command != null && Command.CanExecute(null))
         {
             Command.Execute(null); // NOSONAR
         }
