@@ -9,27 +9,38 @@ namespace Pelberia.Client.Controls.TextOverlay.Avalonia.Controls;
 
 public partial class TextOverlayBar : UserControl
 {
+    private IOpenEditTextOverlayFlyoutRequestor? _openEditTextOverlayFlyoutRequestor;
+
     public TextOverlayBar()
     {
         InitializeComponent();
+    }
+
+    private void OnOpenEditTextOverlayFlyoutRequested()
+    {
+        // Requests are ignored while the edit button is disabled.
+        if (EditTextOverlayButton.IsEnabled)
+        {
+            EditTextOverlayButton.Flyout?.ShowAt(EditTextOverlayButton);
+        }
     }
 
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
 
+        if (_openEditTextOverlayFlyoutRequestor != null)
+        {
+            _openEditTextOverlayFlyoutRequestor.OpenEditTextOverlayFlyoutRequested -= OnOpenEditTextOverlayFlyoutRequested;
+            _openEditTextOverlayFlyoutRequestor = null;
+        }
+
         // Only a requestor data context can open the edit flyout from code; any other leaves it to
         // button clicks.
         if (DataContext is IOpenEditTextOverlayFlyoutRequestor openEditTextOverlayFlyoutRequestor)
         {
-            openEditTextOverlayFlyoutRequestor.OpenEditTextOverlayFlyoutRequested += () =>
-            {
-                // Requests are ignored while the edit button is disabled.
-                if (EditTextOverlayButton.IsEnabled)
-                {
-                    EditTextOverlayButton.Flyout?.ShowAt(EditTextOverlayButton);
-                }
-            };
+            openEditTextOverlayFlyoutRequestor.OpenEditTextOverlayFlyoutRequested += OnOpenEditTextOverlayFlyoutRequested;
+            _openEditTextOverlayFlyoutRequestor = openEditTextOverlayFlyoutRequestor;
         }
     }
 }
