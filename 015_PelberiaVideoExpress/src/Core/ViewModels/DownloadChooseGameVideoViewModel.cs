@@ -136,9 +136,9 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
                 if (games != null)
                 {
-                    // Newest games come first. The sort is by the date string, so the order
-                    // follows how that string compares.
-                    GameVideos = new ObservableCollection<GameVideoModel>(games.OrderByDescending(g => g.GameDate));
+                    // Newest games come first. The sort is by the date parsed from the date
+                    // string.
+                    GameVideos = new ObservableCollection<GameVideoModel>(games.OrderByDescending(g => StringExtensions.TryParseDate(g.GameDate)));
                 }
             }
             else

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using ReactiveUI;
+using Pelberia.VideoExpress.Model.Extensions;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
 using Splat;
@@ -76,7 +77,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 if (games is not null)
                 {
                     ExcludedGames = new ObservableCollection<GameModel>(
-                        games.OrderByDescending(g => g.GameDate));
+                        games.OrderByDescending(g => StringExtensions.TryParseDate(g.GameDate)));
                 }
             }
             else
@@ -100,7 +101,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     // A fresh sorted collection replaces the old one, newest first, and raises a
                     // property change so the view rebinds.
                     ExcludedGames = new ObservableCollection<GameModel>(
-                        ExcludedGames.OrderByDescending(v => v.GameDate));
+                        ExcludedGames.OrderByDescending(v => StringExtensions.TryParseDate(v.GameDate)));
                 }
             }
 
@@ -119,7 +120,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     // Rebuilt instead of inserted in place so IncludedGames stays newest first,
                     // e.g. games dated the 3rd, 1st and 5th show as 5th, 3rd, 1st.
                     IncludedGames = new ObservableCollection<GameModel>(
-                        IncludedGames.OrderByDescending(v => v.GameDate));
+                        IncludedGames.OrderByDescending(v => StringExtensions.TryParseDate(v.GameDate)));
                 }
             }
 

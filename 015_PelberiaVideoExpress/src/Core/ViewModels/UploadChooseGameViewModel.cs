@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using ReactiveUI;
 using Pelberia.VideoExpress.Core.Resources;
+using Pelberia.VideoExpress.Model.Extensions;
 using Pelberia.VideoExpress.Model.Interfaces;
 using Pelberia.VideoExpress.Model.Models;
 using Pelberia.VideoExpress.Model.Services;
@@ -309,7 +310,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 if (games != null)
                 {
                     Games = new ObservableCollection<GameModel>(
-                        games.OrderByDescending(g => g.GameDate));
+                        games.OrderByDescending(g => StringExtensions.TryParseDate(g.GameDate)));
                 }
             }
             else
