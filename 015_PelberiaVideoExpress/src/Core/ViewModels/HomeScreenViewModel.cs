@@ -609,8 +609,13 @@ namespace Pelberia.VideoExpress.Core.ViewModels
         private async Task SwitchSport()
         {
             _userPrefs.Sport = await _windowManager.ShowSportSelectionDialog(_userService.Credential.Sports, _userPrefs.Sport);
+            this.RaisePropertyChanged(nameof(ShowUploads));
             this.RaisePropertyChanged(nameof(ShowDownloads));
             this.RaisePropertyChanged(nameof(ShowNonGameUploads));
+            // Not awaited, like the other direct reloads, so a failed load does not fail the
+            // command.
+            LoadUploads(false);
+            LoadDownloads();
         }
     }
 }
