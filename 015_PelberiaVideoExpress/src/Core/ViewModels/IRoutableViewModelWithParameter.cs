@@ -24,6 +24,6 @@ namespace Pelberia.VideoExpress.Core.ViewModels
     {
         TParam1 Parameter1 { get; set; }
         TParam2 Parameter2 { get; set; }
-        TParam2 Parameter3 { get; set; }
+        TParam3 Parameter3 { get; set; }
     }
 }
