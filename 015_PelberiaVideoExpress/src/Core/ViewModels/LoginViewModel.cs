@@ -115,6 +115,10 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                     await OnLoginSuccess();
                 }
             }
+            catch (Exception x)
+            {
+                this.Log().Error(x, "Login with saved credentials failed.");
+            }
             finally
             {
                 // The finally block always clears the progress message and re-enables the
