@@ -35,7 +35,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             TViewModel vm = Locator.Current.GetService<TViewModel>();
             await EnsureInvokeOnUI(() =>
             {
-                Router.Navigate.Execute(vm);
+                Router.Navigate.Execute(vm).Subscribe();
                 this.RaisePropertyChanged(nameof(CurrentRoutableViewModel));
             });
             return vm;
@@ -50,7 +50,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             vm.Parameter = parameter;
             await EnsureInvokeOnUI(() =>
             {
-                Router.Navigate.Execute(vm);
+                Router.Navigate.Execute(vm).Subscribe();
                 this.RaisePropertyChanged(nameof(CurrentRoutableViewModel));
             });
             return vm;
@@ -60,7 +60,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
         {
             return EnsureInvokeOnUI(() =>
             {
-                Router.NavigateBack.Execute();
+                Router.NavigateBack.Execute().Subscribe();
                 this.RaisePropertyChanged(nameof(CurrentRoutableViewModel));
             });
         }
@@ -73,7 +73,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             {
                 // NavigateAndReset clears the back stack, so NavigateBack cannot return past this
                 // screen.
-                Router.NavigateAndReset.Execute(vm);
+                Router.NavigateAndReset.Execute(vm).Subscribe();
                 this.RaisePropertyChanged(nameof(CurrentRoutableViewModel));
             });
         }
