@@ -65,19 +65,26 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             NavigateBackCommand = ReactiveCommand.Create<Task>(navigation.NavigateBack);
 
             // The load is not awaited. The list is filled when the call completes, and exceptions
-            // from that task go unobserved.
+            // from that task are logged.
             LoadVideos();
         }
 
         private async Task LoadVideos()
         {
-            List<VideoModel> videos = await _dataService.GetUploadedNonGameVideos(false);
-            if (videos != null)
+            try
             {
-                NonGameVideos = new ObservableCollection<VideoModel>(
-                    from v in videos
-                    orderby v.Date descending
-                    select v);
+                List<VideoModel> videos = await _dataService.GetUploadedNonGameVideos(false);
+                if (videos != null)
+                {
+                    NonGameVideos = new ObservableCollection<VideoModel>(
+                        from v in videos
+                        orderby v.Date descending
+                        select v);
+                }
+            }
+            catch (Exception ex)
+            {
+                this.Log().Error(ex.ToString());
             }
         }
 
@@ -106,10 +113,17 @@ namespace Pelberia.VideoExpress.Core.ViewModels
             // A null response, such as a closed dialog, counts as No.
             if (userResponse.GetValueOrDefault())
             {
-                // All removals run at once. If any one of them fails, the exception escapes this
-                // async void method and the list is not reloaded.
-                await Task.WhenAll(items.Select(item => _dataService.RemoveNonGameUpload(item.GameID, item.UploadJobID)));
-                LoadVideos();
+                // All removals run at once. If any one of them fails, the exception is logged and
+                // the list is reloaded.
+                try
+                {
+                    await Task.WhenAll(items.Select(item => _dataService.RemoveNonGameUpload(item.GameID, item.UploadJobID)));
+                }
+                catch (Exception ex)
+                {
+                    this.Log().Error(ex.ToString());
+                }
+                await LoadVideos();
             }
         }
 
