@@ -19,6 +19,8 @@ namespace Pelberia.VideoExpress.Core.ViewModels
     {
         private List<GameModel> _games;
 
+        private int _loadVersion;
+
         private ObservableCollection<GameModel> _IncludedGames = new ObservableCollection<GameModel>();
 
         private ObservableCollection<GameModel> _ExcludedGames = new ObservableCollection<GameModel>();
@@ -63,6 +65,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
         protected override async void OnTeamSelected(TeamModel team)
         {
+            var version = ++_loadVersion;
             if (SelectedSeason is not null && SelectedLeague is not null && SelectedTeam is not null)
             {
                 // Clearing first leaves the list empty while the fetch runs, so the old team's
@@ -70,6 +73,10 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 ExcludedGames = null;
 
                 var games = await _dataService.GetFilmExchangeGames(SelectedSeason.SeasonID, SelectedLeague.LeagueID, SelectedTeam.TeamID);
+                if (version != _loadVersion)
+                {
+                    return;
+                }
                 // Kept so Exclude can return to ExcludedGames only games that belong to the
                 // current team.
                 _games = games;
@@ -95,7 +102,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                
                 // The GameID check blocks a duplicate; the _games check keeps a game out of
                 // ExcludedGames unless the current team's fetch returned it.
-                if (!ExcludedGames.Any(x => x.GameID == video.GameID) && _games.Any(x => x.GameID == video.GameID))
+                if (ExcludedGames is not null && _games is not null && !ExcludedGames.Any(x => x.GameID == video.GameID) && _games.Any(x => x.GameID == video.GameID))
                 {
                     ExcludedGames.Add(video);
                     // A fresh sorted collection replaces the old one, newest first, and raises a
