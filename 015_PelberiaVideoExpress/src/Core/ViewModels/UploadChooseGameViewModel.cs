@@ -41,6 +41,8 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
         private GameModel _SelectedGame;
 
+        private int _gamesRequestVersion;
+
         public ViewModelActivator Activator { get; } = new ViewModelActivator();
 
         public UploadChooseGameViewModel(
@@ -295,6 +297,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
         protected override async void OnTeamSelected(TeamModel _)
         {
+            var request = ++_gamesRequestVersion;
             if (SelectedSeason != null && SelectedLeague != null && SelectedTeam != null 
                 && Parameter != UploadType.None)
             {
@@ -307,7 +310,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 var games = await _dataService.GetGames(
                     SelectedSeason.SeasonID, SelectedLeague.LeagueID, SelectedTeam.TeamID,
                     false, CameraAngleService.IsMultiAngle, Parameter == UploadType.Game);
-                if (games != null)
+                if (games != null && request == _gamesRequestVersion)
                 {
                     Games = new ObservableCollection<GameModel>(
                         games.OrderByDescending(g => StringExtensions.TryParseDate(g.GameDate)));
