@@ -106,12 +106,14 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 
 		/// <summary>
 		/// The sport preference can change while this view model is cached, so the sport-derived
-		/// values are re-raised on every activation; IsDefault and IsRoster are not re-raised here.
+		/// values are re-raised on every activation, including IsDefault and IsRoster.
 		/// </summary>
 		private void OnActivated(CompositeDisposable a)
 		{
 			this.RaisePropertyChanged(nameof(BoxScoreText));
 			this.RaisePropertyChanged(nameof(IsBaseball));
+			this.RaisePropertyChanged(nameof(IsDefault));
+			this.RaisePropertyChanged(nameof(IsRoster));
 		}
 
 		private async Task NavigateToNonGameUpload()
