@@ -53,7 +53,11 @@ namespace Pelberia.VideoExpress.Core.ViewModels
 		public GameModel GameDetails
 		{
 			get => _GameDetails;
-			set => this.RaiseAndSetIfChanged(ref _GameDetails, value);
+			set
+			{
+				this.RaiseAndSetIfChanged(ref _GameDetails, value);
+				this.RaisePropertyChanged(nameof(CanContinue));
+			}
 		}
 
 		/// <summary>
