@@ -69,7 +69,7 @@ namespace Pelberia.VideoExpress.Core.ViewModels
                 });
 
                 parent.ObservableForProperty(
-                    vm => vm.TotalCameraAngles).Subscribe(_ => OnTotalCameraAnglesChanged());
+                    vm => vm.TotalCameraAngles).TakeWhile(_ => Parent.Angles.Contains(this)).Subscribe(_ => OnTotalCameraAnglesChanged());
 
                 // Order is 1-based and taken from the count at construction time, so it is only
                 // correct while angles are appended in sequence; the parent adds them one at a
