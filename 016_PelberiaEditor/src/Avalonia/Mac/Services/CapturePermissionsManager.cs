@@ -56,6 +56,7 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
                 return microphoneCompleted;
             }
 
+            _runningCallbacks.Remove(microphoneCallback.Identifier);
             return false;
         }
 
