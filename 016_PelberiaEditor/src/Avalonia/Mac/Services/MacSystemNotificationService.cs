@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Foundation;
 using Serilog;
 using Pelberia.Editor.Infrastructure.Interfaces;
@@ -11,6 +12,7 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
     public class MacSystemNotificationService : SystemNotificationServiceBase
     {
         private bool _isPermissionRequested;
+        private readonly Dictionary<string, UNNotificationCategory> _categories = new();
 
         public MacSystemNotificationService()
         {
@@ -39,10 +41,11 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
                 actions.Add(yesAction);
             }
 
-            // The category set is replaced on every call, so only the latest category is
-            // registered with the system.
+            // The category set is replaced on every call, so every category shown so far is
+            // registered with the system again.
             var toastCategory = UNNotificationCategory.FromIdentifier(categoryIdentifier, actions.ToArray(), [], UNNotificationCategoryOptions.None);
-            UNUserNotificationCenter.Current.SetNotificationCategories(new NSSet<UNNotificationCategory>(toastCategory));
+            _categories[categoryIdentifier] = toastCategory;
+            UNUserNotificationCenter.Current.SetNotificationCategories(new NSSet<UNNotificationCategory>(_categories.Values.ToArray()));
 
             var arguments = new NSMutableDictionary();
 
@@ -55,8 +58,8 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
                 Sound = isSilent ? null : UNNotificationSound.Default
             };
 
-            // The dictionary is filled after it is assigned to UserInfo; these keys are read back
-            // in DidReceiveNotificationResponse.
+            // UserInfo keeps a copy, so the dictionary is assigned again once filled; these keys
+            // are read back in DidReceiveNotificationResponse.
             if (activityId != null)
             {
                 arguments["id"] = new NSString(activityId);
@@ -66,6 +69,8 @@ namespace Pelberia.Editor.Avalonia.Mac.Services
             {
                 arguments["foreground"] = new NSString("1");
             }
+
+            toastContent.UserInfo = arguments;
 
             var trigger = UNTimeIntervalNotificationTrigger.CreateTrigger(1, false); // Trigger after 1 second
             // A shared groupId replaces an earlier notification with the same id and lets Hide
