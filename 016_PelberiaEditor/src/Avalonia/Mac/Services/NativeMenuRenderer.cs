@@ -93,7 +93,7 @@ public class NativeMenuRenderer
 
 							// The Edit menu goes onto the application's main menu, not into the
 							// menu being built, so it sits outside the caller's menu order.
-							NSApplication.SharedApplication.Menu.AddItem(editMenu);
+							NSApplication.SharedApplication.MainMenu.AddItem(editMenu);
 
 							if (editMenuItem.Command != null)
 							{
@@ -203,7 +203,7 @@ public class NativeMenuRenderer
 			if (nsKey != null)
 			{
 				// Special keys use their NSKey code as a one-character string.
-				menuItem.KeyEquivalent = Convert.ToString((ushort) nsKey);
+				menuItem.KeyEquivalent = ((char)(ushort) nsKey).ToString();
 				menuItem.KeyEquivalentModifierMask = mask;
 				return;
 			}
@@ -277,11 +277,11 @@ public class NativeMenuRenderer
 			// Wire up header (title)
 			menuItem.WhenAnyValue(x => x.Header).Subscribe(header =>
 			{
-				nativeMenuItem.Title = header;
+				nativeMenuItem.Title = header ?? string.Empty;
 
 				if (nativeMenuItem.HasSubmenu)
 				{
-					nativeMenuItem.Submenu.Title = header;
+					nativeMenuItem.Submenu.Title = header ?? string.Empty;
 				}
 
 			}).DisposeWith(this.Subscriptions);
