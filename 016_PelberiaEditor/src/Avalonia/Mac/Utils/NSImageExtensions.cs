@@ -35,7 +35,7 @@ internal static class NSImageExtensions
                 pixelBytes.Length,
                 _ =>
                 {
-                    gcHandle.Free();
+                    if (gcHandle.IsAllocated) gcHandle.Free();
                 }
             );
             var colorSpace = CGColorSpace.CreateDeviceRGB();
@@ -50,7 +50,7 @@ internal static class NSImageExtensions
         }
         catch
         {
-            gcHandle.Free();
+            if (gcHandle.IsAllocated) gcHandle.Free();
             throw;
         }
     }
