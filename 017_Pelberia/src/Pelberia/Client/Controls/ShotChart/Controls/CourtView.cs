@@ -66,13 +66,15 @@ public class CourtView : ShotChartThemeView
             }
 
             // background
-            canvas.DrawRect(scaledRect, new SKPaint() { Color = ShotChartTheme.DefaultBackgroundColor });
+            using var backgroundPaint = new SKPaint() { Color = ShotChartTheme.DefaultBackgroundColor };
+            canvas.DrawRect(scaledRect, backgroundPaint);
 
             // outline
             scaledRect.Inflate(-1, 0);
             // Inflating by -1 horizontally keeps the 2 px stroke from spilling past the left and
             // right edges.
-            canvas.DrawRect(scaledRect, new SKPaint() { Color = ShotChartTheme.DefaultForegroundColor, Style = SKPaintStyle.Stroke, StrokeWidth = 2, IsAntialias = true });
+            using var outlinePaint = new SKPaint() { Color = ShotChartTheme.DefaultForegroundColor, Style = SKPaintStyle.Stroke, StrokeWidth = 2, IsAntialias = true };
+            canvas.DrawRect(scaledRect, outlinePaint);
 
             this.DrawCourtLines(canvas, picture, matrix);
             // The zones share the court's matrix and rotation, so the shading lines up with the
@@ -93,7 +95,9 @@ public class CourtView : ShotChartThemeView
         {
             // Scales with the court. At a scale of 0.5 the font is 15 px.
             var fontSize = 30f * uniformScale;
-            canvas.DrawText(this.CourtInfoViewModel.Court.ToAbbreviation(), this.AbsoluteFrame.Right - fontSize * 2, this.AbsoluteFrame.Bottom - (fontSize / 2f), new SKFont() { Size = fontSize }, new SKPaint { Color = this.ShotChartTheme.DefaultForegroundColor, TextAlign = SKTextAlign.Right });
+            using var labelFont = new SKFont() { Size = fontSize };
+            using var labelPaint = new SKPaint { Color = this.ShotChartTheme.DefaultForegroundColor, TextAlign = SKTextAlign.Right };
+            canvas.DrawText(this.CourtInfoViewModel.Court.ToAbbreviation(), this.AbsoluteFrame.Right - fontSize * 2, this.AbsoluteFrame.Bottom - (fontSize / 2f), labelFont, labelPaint);
         }
     }
 
