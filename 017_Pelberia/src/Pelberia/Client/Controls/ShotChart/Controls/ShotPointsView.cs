@@ -23,6 +23,8 @@ public class ShotPointsView : ShotChartThemeView
     /// </summary>
     public int CourtRotationQuarters { get; set; }
 
+    private float _fillRadius;
+
     /// <inheritdoc />
     protected override void RenderSelf(SKCanvas canvas, SKImageInfo info)
     {
@@ -65,12 +67,18 @@ public class ShotPointsView : ShotChartThemeView
 
     private void RenderShotPoints(SKCanvas canvas, IReadOnlyCollection<ShotPoint> shotPoints, HashSet<Guid> selectedPoints, float radius)
     {
+        // The fill gradients hold the radius they were built with, so a size change drops the
+        // cached paints and they are rebuilt for the new radius.
+        if (radius != _fillRadius)
+        {
+            RenderCache.Clear();
+            _fillRadius = radius;
+        }
+
         foreach (var shotPoint in shotPoints)
         {
             var isSelected = selectedPoints.Contains(shotPoint.Id);
 
-            // The cache key is the shot type alone, so the radius captured in the gradient comes
-            // from the first call; a later size change does not rebuild this paint.
             var fillPaint = RenderCache.GetOrCreateItem(
                 $"{shotPoint.ShotPointType}fill",
                 () =>
