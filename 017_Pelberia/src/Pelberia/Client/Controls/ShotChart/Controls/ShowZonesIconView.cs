@@ -71,12 +71,13 @@ public class ShowZonesIconView : ShotChartThemeView
         {
             // The path starts at local origin, so it is moved to the frame's top-left corner.
             canvas.Translate(AbsoluteFrame.Left, AbsoluteFrame.Top);
-            canvas.DrawPath(_showZonesIcon, new SKPaint
+            using var paint = new SKPaint
             {
                 Color = IsHovered ? ShotChartTheme.DefaultForegroundColor : SKColors.Gray,
                 Style = SKPaintStyle.Fill,
                 IsAntialias = true,
-            });
+            };
+            canvas.DrawPath(_showZonesIcon, paint);
         }
         finally
         {
