@@ -25,22 +25,24 @@ public static class ZonesRenderer
                 // fill.
                 if (courtInfoViewModel.HoveredZone == zone)
                 {
-                    canvas.DrawPath(zone.Path, new SKPaint
+                    using var selectionPaint = new SKPaint
                     {
                         Color = shotChartTheme.ZoneSelectionColor,
                         Style = SKPaintStyle.StrokeAndFill,
                         StrokeWidth = 3,
                         IsAntialias = true,
-                    });
+                    };
+                    canvas.DrawPath(zone.Path, selectionPaint);
                 }
 
-                canvas.DrawPath(zone.Path, new SKPaint
+                using var outlinePaint = new SKPaint
                 {
                     Color = shotChartTheme.DefaultForegroundColor,
                     Style = SKPaintStyle.Stroke,
                     StrokeWidth = 3,
                     IsAntialias = true,
-                });
+                };
+                canvas.DrawPath(zone.Path, outlinePaint);
             }
         }
         finally
@@ -87,7 +89,7 @@ public static class ZonesRenderer
                         zone.LabelPosition.X,
                         zone.LabelPosition.Y + 7.0f + 10.0f);
 
-                var valuePaint = new SKPaint
+                using var valuePaint = new SKPaint
                 {
                     IsAntialias = true,
                     Color = shotChartTheme.DefaultForegroundColor,
@@ -96,7 +98,7 @@ public static class ZonesRenderer
                     FakeBoldText = true,
                 };
 
-                var attemptsPaint = new SKPaint
+                using var attemptsPaint = new SKPaint
                 {
                     IsAntialias = true,
                     Color = shotChartTheme.DefaultForegroundColor,
@@ -104,7 +106,7 @@ public static class ZonesRenderer
                     TextSize = 14,
                 };
 
-                var backgroundTextPaint = new SKPaint
+                using var backgroundTextPaint = new SKPaint
                 {
                     IsAntialias = true,
                     Color = shotChartTheme.DefaultForegroundColor,
@@ -158,32 +160,38 @@ public static class ZonesRenderer
                         zone.LabelPosition.X + backgroundSize.Width / 2f,
                         zone.LabelPosition.Y + backgroundSize.Height / 2f);
 
+                using var shadowFilter =
+                    SKImageFilter.CreateDropShadow(5, 5, 10, 10, SKColors.Black.WithAlpha(128));
+
+                using var backgroundPaint = new SKPaint
+                {
+                    IsAntialias = true,
+                    Color = efficiencyBackgroundColor,
+                    Style = SKPaintStyle.StrokeAndFill,
+                    ImageFilter = shadowFilter,
+                };
+
                 // The background is centred on the label position and drawn before the text so the
                 // text stays on top.
                 canvas.DrawRoundRect(
                     backgroundRect,
                     new SKSize(5, 5),
-                    new SKPaint
-                    {
-                        IsAntialias = true,
-                        Color = efficiencyBackgroundColor,
-                        Style = SKPaintStyle.StrokeAndFill,
-                        ImageFilter = SKImageFilter.CreateDropShadow(5, 5, 10, 10, SKColors.Black.WithAlpha(128)),
-                    });
+                    backgroundPaint);
 
                 // Selection outlines are left out of print themes.
                 if (courtInfoViewModel.SelectedZones.Contains(zone) && !shotChartTheme.IsPrintTheme)
                 {
+                    using var selectionOutlinePaint = new SKPaint
+                    {
+                        IsAntialias = true,
+                        Color = shotChartTheme.PointSelectionColor,
+                        Style = SKPaintStyle.Stroke,
+                        StrokeWidth = 2,
+                    };
                     canvas.DrawRoundRect(
                         backgroundRect,
                         new SKSize(5, 5),
-                        new SKPaint
-                        {
-                            IsAntialias = true,
-                            Color = shotChartTheme.PointSelectionColor,
-                            Style = SKPaintStyle.Stroke,
-                            StrokeWidth = 2,
-                        });
+                        selectionOutlinePaint);
                 }
 
                 // Efficiency label
