@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using ReactiveUI;
 using Svg.Skia;
 using SkiaSharp;
@@ -41,6 +42,10 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
     private int _courtRotationQuarters = 0;
 
     private ShotChartViewModel _viewModel;
+
+    private CompositeDisposable _subscriptions = new();
+
+    private bool _showLegend = true;
 
     private ShotChartThemeBase _shotChartThemeBase = new ShotChartScreenTheme();
 
@@ -123,7 +128,7 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
 
             _deleteIconView.Hidden = !value;
             // The delete icon changes the toolbar row and so the court's top edge, which is why
-            // this setter relayouts while the other icon setters only hide.
+            // this setter relayouts.
             RelayoutIconsIfPossible();
         }
     }
@@ -131,13 +136,25 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
     public bool ShowZonesIcon
     {
         get => !_showZonesIconView.Hidden;
-        set => _showZonesIconView.Hidden = !value;
+        set
+        {
+            if (ShowZonesIcon == value) return;
+
+            _showZonesIconView.Hidden = !value;
+            RelayoutIconsIfPossible();
+        }
     }
 
     public bool ShowRotateIcon
     {
         get => !_rotateIconView.Hidden;
-        set => _rotateIconView.Hidden = !value;
+        set
+        {
+            if (ShowRotateIcon == value) return;
+
+            _rotateIconView.Hidden = !value;
+            RelayoutIconsIfPossible();
+        }
     }
 
     public bool ShowCourtTypeLabel
@@ -152,7 +169,15 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
         set => _courtView.ShowZonesLabels = value;
     }
 
-    public bool ShowLegend { get; init; } = true;
+    public bool ShowLegend
+    {
+        get => _showLegend;
+        init
+        {
+            _showLegend = value;
+            _courtLegendView.Hidden = !value;
+        }
+    }
 
     public int CourtRotationQuarters
     {
@@ -209,14 +234,16 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
 
     private void Initialize()
     {
-        // The legend view is written without a null check, so assigning a view model when
-        // ShowLegend is false will fail here.
+        // The legend view is written without a null check; it is created at construction and
+        // ShowLegend only hides it.
         _courtLegendView.CourtInfoViewModel = _viewModel.CourtInfo;
         _courtView.CourtInfoViewModel = _viewModel.CourtInfo;
 
-        // Each assignment adds further subscriptions that are never disposed, so earlier view
-        // models stay subscribed.
-        _viewModel
+        // Each assignment disposes the previous view model's subscriptions before adding new ones.
+        _subscriptions.Dispose();
+        _subscriptions = new CompositeDisposable();
+
+        _subscriptions.Add(_viewModel
             .WhenAnyValue(x => x.Zoning, x => x.ForceShowPoints)
             .Subscribe(t =>
             {
@@ -224,17 +251,17 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
                 // None they always show.
                 _shotPointsView.Hidden = t.Item1 != ShotChartZoning.None && !t.Item2;
                 Invalidate();
-            });
+            }));
 
-        _viewModel
+        _subscriptions.Add(_viewModel
             .WhenAnyValue(x => x.ShotPoints)
             .Subscribe(x =>
             {
                 _shotPointsView.ShotPoints = _viewModel.ShotPoints;
                 Invalidate();
-            });
+            }));
 
-        _viewModel
+        _subscriptions.Add(_viewModel
             .WhenAnyValue(x => x.SelectedPoints)
             .Subscribe(sel =>
             {
@@ -242,7 +269,7 @@ public class ShotChartView : Pelberia.Client.Skia.Layout.Container, IMeasurable,
                 // collection are not seen until it raises a new value.
                 _shotPointsView.SelectedPoints = new HashSet<Guid>(sel ?? Array.Empty<Guid>());
                 Invalidate();
-            });
+            }));
     }
 
     protected override void LayoutChildren(SKRect available)
