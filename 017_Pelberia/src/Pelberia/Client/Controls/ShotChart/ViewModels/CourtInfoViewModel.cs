@@ -28,9 +28,9 @@ public partial class CourtInfoViewModel : ReactiveObject
         Court = court;
         Zoning = zoning;
         CourtSvg = SvgCourtParser.GetCourtPicture(court);
-        // Zones can contain nulls when a path failed to parse, and loops over them do not check
-        // for that.
-        Zones = SvgCourtParser.GetZones(court, zoning);
+        // Paths that failed to parse come back as nulls and are dropped here, so loops over Zones
+        // do not need to check for that.
+        Zones = SvgCourtParser.GetZones(court, zoning).Where(zone => zone != null).ToArray();
 
         foreach (var zone in Zones)
         {
