@@ -100,12 +100,12 @@ public class ShotChartShapeState : BaseShapeState, IShotChartShapeState
         // The overlay is drawn after the chart so that it dims the rendered court.
         if (!IsEnabled)
         {
-            canvas.DrawRect(ShotChartView.LayoutFrame,
-                new SKPaint
+            using var overlayPaint = new SKPaint
                 {
                     Color = Controls.ShotChart.Controls.ShotChartThemeBase.DisabledOverlayColor,
                     Style = SKPaintStyle.Fill
-                });
+                };
+            canvas.DrawRect(ShotChartView.LayoutFrame, overlayPaint);
         }
     }
 
