@@ -82,10 +82,10 @@ namespace Pelberia.Client.Web.Assets
             webApiClient.Get<PagedResponse<Asset>>(uriBuilder.Create(UrlPath, new[] { "practice-session", practiceSessionId }, skip, take), cancellationToken);
 
         /// <summary>
-        /// The skip and take arguments are accepted but not placed in the address built here.
+        /// The skip and take arguments are placed in the address as paging parameters.
         /// </summary>
         public Task<PagedResponse<LinkedGameAsset>> GetByLinkedGamesForCurrentUserTeam(uint[] gameIids, int? skip = null, int? take = null, CancellationToken cancellationToken = default) =>
-            webApiClient.Post<uint[], PagedResponse<LinkedGameAsset>>(uriBuilder.Create(UrlPath, "linkedgames"), gameIids, cancellationToken);
+            webApiClient.Post<uint[], PagedResponse<LinkedGameAsset>>(uriBuilder.Create(UrlPath, new[] { "linkedgames" }, skip, take), gameIids, cancellationToken);
 
         /// <summary>
         /// A null or empty list is replaced by an empty sequence, so the body is always a JSON
