@@ -85,8 +85,8 @@ namespace Pelberia.Client.Web.Basketball
         /// <exception cref="Exceptions.ApiCommandsWebErrorException">API error code: 500 - The api unexpected error occurred, Synergy error code: 901</exception>
         public Task<List<int>> GetPossessionsAsync(PossessionReportTagsDescriptor descriptor, CancellationToken cancellationToken = default)
         {
-            // The descriptor is posted to the same "customertags" address that UrlPath points to.
-            var uri = uriBuilder.Create(settings.BasketballBaseAddress, "customertags");
+            // The descriptor is posted to the "customertags/possessions" query address.
+            var uri = uriBuilder.Create(settings.BasketballBaseAddress, "customertags", "possessions");
             return webApiClient.Post<PossessionReportTagsDescriptor, List<int>>(uri, descriptor, cancellationToken);
         }
 
