@@ -5,6 +5,7 @@ using LanvaLix.Encode;
 using LanvaLix.Operations;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading;
@@ -125,8 +126,7 @@ namespace Pelberia.Client.Web.Encode
         }
 
         /// <summary>
-        /// skip and take are accepted but never added to the URL, so this call always gets the
-        /// service's default page.
+        /// skip and take are appended as paging query parameters after the path is built.
         /// </summary>
         public Task<PagedResponse<EncodeJob>> GetJobsByGameIdAsync(string gameId, int? skip = null, int? take = null)
         {
@@ -134,7 +134,7 @@ namespace Pelberia.Client.Web.Encode
             {
                 throw new ArgumentNullException(nameof(gameId));
             }
-            Uri url = uriBuilder.Create(UrlPath, "games", gameId);
+            Uri url = uriBuilder.AppendPagingParameters(uriBuilder.Create(UrlPath, "games", gameId), skip, take);
             return webApiClient.Get<PagedResponse<EncodeJob>>(url);
         }
 
@@ -335,8 +335,8 @@ namespace Pelberia.Client.Web.Encode
         }
 
         /// <summary>
-        /// percent.ToString() uses the current culture, so the decimal separator depends on the
-        /// machine's locale settings.
+        /// percent is formatted with the invariant culture, so the decimal separator does not
+        /// depend on the machine's locale settings.
         /// </summary>
         public Task<Response> UpdateProcessedPercent(string jobId, double percent)
         {
@@ -346,7 +346,7 @@ namespace Pelberia.Client.Web.Encode
             }
             var queryParams = new Dictionary<string, string>()
             {
-                ["percent"]=percent.ToString(),
+                ["percent"]=percent.ToString(CultureInfo.InvariantCulture),
             };
 
             var url = uriBuilder.Create(UrlPath, "update-percent/"+jobId);
@@ -374,7 +374,7 @@ namespace Pelberia.Client.Web.Encode
         }
 
         /// <summary>
-        /// Like UpdateProcessedPercent, cpu is formatted with the current culture.
+        /// Like UpdateProcessedPercent, cpu is formatted with the invariant culture.
         /// </summary>
         public Task<Response> UpdateCurrentCpu(string jobId, double cpu)
         {
@@ -384,7 +384,7 @@ namespace Pelberia.Client.Web.Encode
             }
             var queryParams = new Dictionary<string, string>()
             {
-                ["cpu"]=cpu.ToString(),
+                ["cpu"]=cpu.ToString(CultureInfo.InvariantCulture),
             };
 
             var url = uriBuilder.Create(UrlPath, "update-cpu/"+jobId);
