@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -47,8 +48,8 @@ namespace Pelberia.Client.Web.Baseball
             var parameters = new Dictionary<string, string>
             {
                 {"playerId", playerId},
-                {"dateFrom", dateFrom.ToString("yyyy-MM-ddTHH:mm:ss")},
-                {"dateTo", dateTo.ToString("yyyy-MM-ddTHH:mm:ss")},
+                {"dateFrom", dateFrom.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)},
+                {"dateTo", dateTo.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)},
                 {"source", source.ToString()}
             };
 

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -43,8 +44,8 @@ namespace Pelberia.Client.Web.Operations.Baseball
             // playerId must not be null: calling ToString on it throws NullReferenceException
             // before any request.
             query[nameof(playerId)] = playerId.ToString();
-            query["dateFrom"] = dateFrom.ToString("yyyy-MM-ddTHH:mm:ss");
-            query["dateTo"] = dateTo.ToString("yyyy-MM-ddTHH:mm:ss");
+            query["dateFrom"] = dateFrom.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            query["dateTo"] = dateTo.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             // Source is sent by name here, while other clients send it as a number.
             query["source"] = source.ToString();
             if (!string.IsNullOrWhiteSpace(leagueId))
