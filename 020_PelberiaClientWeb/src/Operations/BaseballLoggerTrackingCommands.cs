@@ -38,9 +38,8 @@ namespace Pelberia.Client.Web.Operations
             }
 
             var url = uriBuilder.Create(UrlPath, "track");
-            // The caller's cancellation token is not passed on; the request always runs with
-            // CancellationToken.None.
-            return await webApiClient.Post<LoggerTracking, Response>(url, activity, CancellationToken.None);
+            // The caller's cancellation token is passed on to the request.
+            return await webApiClient.Post<LoggerTracking, Response>(url, activity, cancellationToken);
         }
 
         /// <summary>
@@ -91,7 +90,7 @@ namespace Pelberia.Client.Web.Operations
             url = uriBuilder.AppendQueryParameters(url, queryParams.ToArray());
             url = uriBuilder.AppendPagingParameters(url, skip, take);
 
-            return webApiClient.Get<PagedResponse<BaseballLoggerTracking>>(url, CancellationToken.None);
+            return webApiClient.Get<PagedResponse<BaseballLoggerTracking>>(url, cancellationToken);
         }
     }
 }
