@@ -26,11 +26,11 @@ public class BatballLoggerConfigurationsCommands : IBatballLoggerConfigurationsC
     protected string UrlPath => settings.OperationsBaseAddress + "/batball-logger-configurations";
 
     /// <summary>
-    /// The cancellation token is accepted but not passed on, so callers cannot cancel this request.
+    /// The cancellation token is passed on, so callers can cancel this request.
     /// </summary>
     public Task<BatballLoggerGameLoggingConfiguration> GetConfiguration(string gameId, CancellationToken cancellationToken = default)
     {
         var uri = uriBuilder.Create(UrlPath, "game-logging", gameId);
-        return webApiClient.Get<BatballLoggerGameLoggingConfiguration>(uri, CancellationToken.None);
+        return webApiClient.Get<BatballLoggerGameLoggingConfiguration>(uri, cancellationToken);
     }
 }
