@@ -81,9 +81,8 @@ namespace Pelberia.Client.Web.Operations
             if (game == null)
                 throw new ArgumentNullException(nameof(game));
 
-            // This builds the same "handler" path as GetByJobHandler, so a game id is sent where a
-            // job handler id is expected.
-            var uri = uriBuilder.Create(UrlPath, "handler", game.Id);
+            // This builds a "game" path, in the same shape as the "handler" path of GetByJobHandler.
+            var uri = uriBuilder.Create(UrlPath, "game", game.Id);
             uri = uriBuilder.AppendPagingParameters(uri, skip, take);
             return webApiClient.Get<PagedResponse<Job>>(uri);
         }
@@ -131,7 +130,7 @@ namespace Pelberia.Client.Web.Operations
         /// <inheritdoc />
         public Task<Response<IList<GameRef>>> GetByAssigneeGames(string id, JobType[] types = null)
         {
-            var uri = uriBuilder.Create(UrlPath, "assignee");
+            var uri = uriBuilder.Create(UrlPath, "assignee", "games");
             var queryParameters = new Dictionary<string, string>
             {
                 ["id"] = id
