@@ -4,6 +4,7 @@ using LanvaLix;
 using LanvaLix.Payroll;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -63,7 +64,7 @@ namespace Pelberia.Client.Web.Operations
                 ["loggerId"] = loggerId,
                 ["jobId"] = jobId,
                 ["gameId"] = gameId,
-                ["timestampFrom"] = timestampFrom.HasValue ? timestampFrom.Value.ToString("yyyy-MM-ddTHH:mm:ss") : null
+                ["timestampFrom"] = timestampFrom.HasValue ? timestampFrom.Value.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) : null
             };
 
             if (actionTypes != null && actionTypes.Length > 0)

@@ -3,6 +3,7 @@ using LanvaLix;
 using LanvaLix.Payroll;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -59,7 +60,7 @@ namespace Pelberia.Client.Web.Operations
                 ["loggerId"] = loggerId,
                 ["jobId"] = jobId,
                 ["gameId"] = gameId,
-                ["timestampFrom"] = timestampFrom?.ToString("yyyy-MM-ddTHH:mm:ss")
+                ["timestampFrom"] = timestampFrom?.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)
             };
 
             if (actionTypes != null && actionTypes.Length > 0)

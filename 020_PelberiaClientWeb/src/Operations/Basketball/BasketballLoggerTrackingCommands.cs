@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -66,7 +67,7 @@ namespace Pelberia.Client.Web.Operations.Basketball
                 ["loggerId"] = loggerId,
                 ["jobId"] = jobId,
                 ["gameId"] = gameId,
-                ["timestampFrom"] = timestampFrom?.ToString("yyyy-MM-ddTHH:mm:ss"),
+                ["timestampFrom"] = timestampFrom?.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture),
             };
 
             // Arrays go out as indexed keys, e.g. actionTypes[0]=3&actionTypes[1]=5, using the
