@@ -36,8 +36,16 @@ namespace Pelberia.Client.Web.Operations
 
             var queryParameters = new Dictionary<string, string>
             {
-                ["gameIid"] = gameId.ToString()
+                ["gameIid"] = gameId.ToString(),
+                ["uploadJobId"] = uploadJobId.ToString(),
+                ["uploadFileId"] = uploadFileId.ToString()
             };
+            if (uploadStatus != null && uploadStatus.Length > 0)
+            {
+                var i = 0;
+                foreach (var status in uploadStatus)
+                    queryParameters[$"uploadStatus[{i++}]"] = status.ToString();
+            }
 
             uri = uriBuilder.AppendQueryParameters(uri, queryParameters.ToArray());
 
