@@ -31,6 +31,10 @@ namespace Pelberia.Client.Web.Transport
             }
 
             var sb = new StringBuilder(uri.AbsoluteUri);
+            if (segments.Length > 0 && !uri.AbsoluteUri.EndsWith("/"))
+            {
+                sb.Append('/');
+            }
             sb.AppendFormat("{0}", string.Join("/", segments));
             return new Uri(sb.ToString());
         }
