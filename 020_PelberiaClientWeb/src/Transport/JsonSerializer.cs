@@ -1,4 +1,6 @@
+using System;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace Pelberia.Client.Web.Transport
 {
@@ -9,7 +11,7 @@ namespace Pelberia.Client.Web.Transport
 
         public JsonSerializer()
         {
-            this.deserializeSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+            this.deserializeSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new ModelTypesBinder() };
             this.serializeSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Objects };
         }
 
@@ -21,6 +23,19 @@ namespace Pelberia.Client.Web.Transport
         public T Deserialize<T>(string serializedData)
         {
             return JsonConvert.DeserializeObject<T>(serializedData, deserializeSettings);
+        }
+
+        // A "$type" in a reply may name only the model types (LanvaLix.*) of this assembly.
+        private sealed class ModelTypesBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (assemblyName != typeof(JsonSerializer).Assembly.GetName().Name || !typeName.StartsWith("LanvaLix.", StringComparison.Ordinal))
+                {
+                    throw new JsonSerializationException($"Type '{typeName}, {assemblyName}' is not allowed in a reply.");
+                }
+                return base.BindToType(assemblyName, typeName);
+            }
         }
     }
 }
