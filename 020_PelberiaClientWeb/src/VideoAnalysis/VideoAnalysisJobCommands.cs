@@ -85,7 +85,9 @@ public class VideoAnalysisJobCommands: ReadOnlyCommands<VideoAnalysisJob>, IVide
 	{
 		if (string.IsNullOrEmpty(jobId))
 			throw new System.ArgumentNullException(nameof (jobId));
-		var path = this.uriBuilder.Create(this.UrlPath, [jobId + "/fail?agentId=" + agentId]);
+		var path = this.uriBuilder.Create(this.UrlPath, [jobId + "/fail?agentId=" + agentId
+			+ (errorMessage == null ? string.Empty : "&errorMessage=" + System.Uri.EscapeDataString(errorMessage))
+			+ (errorStackTrace == null ? string.Empty : "&errorStackTrace=" + System.Uri.EscapeDataString(errorStackTrace))]);
 		return this.webApiClient.Put<string, Response>(path, string.Empty, CancellationToken.None);
 	}
 
