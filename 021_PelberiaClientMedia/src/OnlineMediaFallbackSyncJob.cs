@@ -11,7 +11,7 @@ public class OnlineMediaFallbackSyncJob : OnlineMediaSyncJob
 
     public override int GetJobIdentifier()
     {
-        // FallbackUri is dereferenced without a null check, unlike Uri in the base.
-        return HashCode.Combine(base.GetJobIdentifier(), FallbackUri.AbsoluteUri.GetHashCode());
+        // FallbackUri is checked for null, like Uri in the base.
+        return HashCode.Combine(base.GetJobIdentifier(), FallbackUri?.AbsoluteUri.GetHashCode() ?? 0);
     }
 }
