@@ -30,12 +30,12 @@ public abstract class FileSyncProvider<TJob> : MediaSyncProviderBase<TJob> where
     {
         var jobPath = GetPathForJob(job);
 
-        // Uses "> 0", so an invalid character at index 0 is not caught by this check.
-        if (jobPath.IndexOfAny(Path.GetInvalidPathChars()) > 0)
+        // Uses ">= 0", so an invalid character at any position, including index 0, is caught by this check.
+        if (jobPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
             throw new InvalidDataException("Path to file not valid");
 
         var filename = Path.GetFileName(jobPath);
-        if (string.IsNullOrEmpty(filename) || filename.IndexOfAny(Path.GetInvalidFileNameChars()) > 0)
+        if (string.IsNullOrEmpty(filename) || filename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             throw new InvalidDataException("Path to file not valid");
 
         // A rooted job path is used as it is and ignores RootPath; its folder is made as RootPath is below.
@@ -61,10 +61,10 @@ public abstract class FileSyncProvider<TJob> : MediaSyncProviderBase<TJob> where
 
         // since file is on remote place, it could come with weird name and simple random selection of temp file name could not work
 
-        if (filename.IndexOfAny(Path.GetInvalidPathChars()) > 0)
+        if (filename.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
             throw new InvalidDataException("Path to file not valid");
 
-        if (filename.IndexOfAny(Path.GetInvalidFileNameChars()) > 0)
+        if (filename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             throw new InvalidDataException("Path to file not valid");
 
         if (!string.IsNullOrEmpty(filename) && Path.IsPathRooted(filename)) return filename;
