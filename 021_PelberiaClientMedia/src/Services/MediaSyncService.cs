@@ -194,11 +194,11 @@ namespace Pelberia.Client.Media.Services
                 if (freeSlots <= 0)
                 {
                     // When there is no free slot, this group gets nothing if a high or critical
-                    // job is already running, or if the scheduler keeps no reserve. The break also
-                    // skips every type group after this one.
-                    if (inProgressHighPriority > 0) break;
+                    // job is already running, or if the scheduler keeps no reserve. The type
+                    // groups after this one are still examined.
+                    if (inProgressHighPriority > 0) continue;
                     
-                    if(!scheduler.ReserveSlotsForHighPriorityJobs) break;
+                    if(!scheduler.ReserveSlotsForHighPriorityJobs) continue;
                 }
 
                 // At least one job is asked for, so the reserved slot can still go to a
@@ -238,13 +238,13 @@ namespace Pelberia.Client.Media.Services
                 _registeredJobs.AsEnumerable()
                     .Where(j => j.ShouldRevert()).ToList().ForEach(j =>
                     {
-                        // The revert runs asynchronously, so startedAnyJob may not be set yet when
-                        // this method returns.
+                        // The revert runs asynchronously; startedAnyJob is set before it is
+                        // started.
+                        startedAnyJob = true;
                         Task.Factory.StartNew(async () =>
                             {
                                 try
                                 {
-                                    startedAnyJob = true;
                                     await JobRevert(j).ConfigureAwait(true);
                                 }
                                 catch (Exception e)
@@ -355,17 +355,22 @@ namespace Pelberia.Client.Media.Services
             }
             finally
             {
-                // Records the state at the moment of failure. A job that failed is still
-                // InProgress here, because SetError is called after this block.
-                OpenTelemetryClient.Instance.Meter
-                    .AddFinishedMediaSyncJob(job.Type, job.State);
+                // Records the state of jobs that finished without an error. A job that failed is
+                // recorded after SetError below.
+                if (jobEx == null)
+                    OpenTelemetryClient.Instance.Meter
+                        .AddFinishedMediaSyncJob(job.Type, job.State);
             }
 
             if (jobEx != null)
                 job.Progress = 0;
 
             if (jobEx is MediaSyncException mediaSyncEx)
+            {
                 job.SetError(mediaSyncEx.FriendlyMessage, jobEx);
+                OpenTelemetryClient.Instance.Meter
+                    .AddFinishedMediaSyncJob(job.Type, job.State);
+            }
             else if (jobEx != null)
             {
                 var message = new System.Text.StringBuilder()
@@ -374,6 +379,8 @@ namespace Pelberia.Client.Media.Services
                     .AppendIfNotEmpty(jobEx.GetErrorFriendlyMessageByExceptionType(true));
 
                 job.SetError(message.ToString(), jobEx);
+                OpenTelemetryClient.Instance.Meter
+                    .AddFinishedMediaSyncJob(job.Type, job.State);
             }           
         }
 
