@@ -281,7 +281,7 @@ namespace Pelberia.Asset.DownloadClient
                                 }
 
                                 var sw = fileStreams.Item1;
-                                var bytes = 0;
+                                var bytes = 0L;
 
                                 using (contentResponse)
                                 using (var contentStream = await finalResponse.Content.ReadAsStreamAsync())

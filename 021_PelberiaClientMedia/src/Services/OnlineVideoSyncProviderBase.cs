@@ -89,7 +89,10 @@ public abstract class OnlineVideoSyncProviderBase<TJob> : FileSyncProvider<TJob>
                         finalResponse = response;
                     }
 
-                    int downloadedBytes = 0;
+                    long downloadedBytes = 0;
+
+                    if (finalResponse == null)
+                        throw new HttpRequestException("Redirect response did not contain a location.");
 
                     using (finalResponse)
                     {
@@ -107,8 +110,7 @@ public abstract class OnlineVideoSyncProviderBase<TJob> : FileSyncProvider<TJob>
                                 token.ThrowIfCancellationRequested();
 
                                 read = await webStream.ReadAsync(buffer, 0, buffer.Length, token).ConfigureAwait(false);
-                                // This is an int counter, so it overflows for files over about 2
-                                // GB, while totalBytesRead is a long.
+                                // This is a long counter, like totalBytesRead.
                                 downloadedBytes += read;
 
                                 if (read > 0)
