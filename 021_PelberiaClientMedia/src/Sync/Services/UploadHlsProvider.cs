@@ -70,6 +70,7 @@ public class UploadHlsProvider : MediaSyncProviderBase<UploadHyperMediaSyncJob>
         void OnError(Exception e) => this.OnError(e, job);
 
         IAssetUpload? transfer = null;
+        IDisposable? encodingSubscription = null;
         try
         {
             // An existing upload for the asset is resumed rather than started again.
@@ -94,7 +95,7 @@ public class UploadHlsProvider : MediaSyncProviderBase<UploadHyperMediaSyncJob>
             if (job is UploadLiveAssetJob liveJob)
             {
                 // Encoding Done ends the live upload, and Failed cancels the job.
-                liveJob.EncodingStatus.Subscribe(status =>
+                encodingSubscription = liveJob.EncodingStatus.Subscribe(status =>
                 {
                     switch (status)
                     {
@@ -157,6 +158,7 @@ public class UploadHlsProvider : MediaSyncProviderBase<UploadHyperMediaSyncJob>
         finally
         {
             // Handlers are detached before Dispose so no callbacks reach the job afterwards.
+            encodingSubscription?.Dispose();
             if (transfer is not null)
             {
                 transfer.FileUploadCompleted -= OnFileUploaded;
