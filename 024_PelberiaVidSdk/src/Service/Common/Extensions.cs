@@ -50,9 +50,9 @@ namespace Pelberia.Vid.Sdk.Service.Common
 
             if (depth < MaxDepth)
             {
-                if (e.InnerException != null) str += FullDetails(e.InnerException, newline, depth + 1);
-                // An aggregate exception is walked through both its InnerException and its
-                // InnerExceptions, so its first inner exception appears twice.
+                if (e.InnerException != null && !(e is AggregateException)) str += FullDetails(e.InnerException, newline, depth + 1);
+                // An aggregate exception is walked through its InnerExceptions only, so its
+                // first inner exception appears once.
                 if (e is AggregateException aggregateException)
                     foreach (var ie in aggregateException.InnerExceptions)
                         str += FullDetails(ie, newline, depth + 1);
