@@ -66,12 +66,13 @@ namespace Pelberia.Vid.Sdk.Service.Concat
         /// </summary>
         public virtual async Task<Result> Start(SingleMp4Build mp4Build, string outputPath, int targetWidth, int targetHeight, bool videoOnly)
         {
+            string fn = null;
             try
             {
                 try
                 {
-                    // This creates a file that nothing here deletes afterwards.
-                    var fn = Path.GetTempFileName();
+                    // This creates a file that is deleted once the run ends.
+                    fn = Path.GetTempFileName();
                     File.WriteAllText(fn, JsonConvert.SerializeObject(mp4Build));
                     Options.Input = fn;
                 }
@@ -92,6 +93,13 @@ namespace Pelberia.Vid.Sdk.Service.Concat
             catch (Exception e)
             {
                 return e.ToError(ErrorType.Exception).ToResult();
+            }
+            finally
+            {
+                if (fn != null)
+                {
+                    try { File.Delete(fn); } catch (Exception) { }
+                }
             }
         }
 
