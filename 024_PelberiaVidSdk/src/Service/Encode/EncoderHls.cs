@@ -210,12 +210,14 @@ namespace Pelberia.Vid.Sdk.Service.Encode {
             EventTracedHandler handler = (o, k) => { _version = k.Trace.Line; };
             Traced += handler;
 
-            await ProcessStart("/c --version", Options.WorkingDirectory);
-            ProcessKill();
-
-            // The handler is removed so later runs' trace lines cannot overwrite the cached
-            // version.
-            Traced -= handler;
+            try {
+                await ProcessStart("/c --version", Options.WorkingDirectory);
+                ProcessKill();
+            } finally {
+                // The handler is removed so later runs' trace lines cannot overwrite the cached
+                // version.
+                Traced -= handler;
+            }
 
             if (String.IsNullOrEmpty(_version))
                 throw new Exception("Failed to get version");
@@ -235,10 +237,12 @@ namespace Pelberia.Vid.Sdk.Service.Encode {
             };
             Traced += handler;
 
-            await ProcessStart("/c --metrics", Options.WorkingDirectory);
-            ProcessKill();
-
-            Traced -= handler;
+            try {
+                await ProcessStart("/c --metrics", Options.WorkingDirectory);
+                ProcessKill();
+            } finally {
+                Traced -= handler;
+            }
 
             if (result == null)
                 throw new Exception("Failed to get metrics");
