@@ -63,7 +63,7 @@ namespace Pelberia.Vid.Sdk.Service.Vmp4
                 parameters.Add("--info");
             }
 
-            if (options.HasSequential)
+            if (options.HasSequential && options.Sequential)
             {
                 parameters.Add("--sequential");
             }
