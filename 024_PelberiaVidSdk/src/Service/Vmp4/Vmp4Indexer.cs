@@ -50,6 +50,7 @@ namespace Pelberia.Vid.Sdk.Service.Vmp4 {
         public virtual async Task<Vmp4Info> Info(string primaryM3u8Path) {
             // Embedded double quotes are backslash-escaped so the path stays one quoted argument.
             // A null path gives an empty quoted argument.
+            Vmp4Info = null;
             await ProcessStart("--info --input \"" + primaryM3u8Path?.Replace("\"", "\\\"") + "\"");
             // Called after the awaited run so that no child process is left behind, whatever way
             // the run ended.
