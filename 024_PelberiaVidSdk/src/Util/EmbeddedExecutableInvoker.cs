@@ -347,9 +347,10 @@ namespace Pelberia.Vid.Sdk.Util
                 {
                     if (!process.HasExited)
                     {
-                        // Kill returns before the exit is observed, so HasExited is checked again
-                        // below.
+                        // Kill returns before the exit is observed, so the exit is awaited up to
+                        // Timeout and HasExited is checked again below.
                         process.Kill();
+                        process.WaitForExit(Timeout);
                     }
 
                     if (!process.HasExited)
@@ -379,6 +380,7 @@ namespace Pelberia.Vid.Sdk.Util
                     // Cleared only when the process ends without an exception. Until then,
                     // ThrowIfRunning blocks any new start.
                     EmbeddedExecutableProcess = null;
+                    process.Dispose();
                 }
                 catch (Exception e)
                 {
