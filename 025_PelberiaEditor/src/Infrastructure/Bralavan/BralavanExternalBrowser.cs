@@ -19,11 +19,12 @@ public class BralavanExternalBrowser : IBrowser
     public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
     {
         _authRedirects?.TrySetCanceled(CancellationToken.None);
-        _authRedirects = new TaskCompletionSource<string>();
+        var authRedirects = new TaskCompletionSource<string>();
+        _authRedirects = authRedirects;
 
         cancellationToken.Register(() =>
         {
-            _authRedirects.TrySetCanceled(CancellationToken.None);
+            authRedirects.TrySetCanceled(CancellationToken.None);
         });
 
         _application.NavigateToUri(options.StartUrl.Replace("@@", "#"));
@@ -39,6 +40,6 @@ public class BralavanExternalBrowser : IBrowser
 
     private void HandleAuthRedirect(AuthRedirectEventArgs args)
     {
-        _authRedirects?.SetResult(args.RedirectUrl);
+        _authRedirects?.TrySetResult(args.RedirectUrl);
     }
 }
