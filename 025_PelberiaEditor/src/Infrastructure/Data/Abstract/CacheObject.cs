@@ -5,7 +5,7 @@ using System.Threading;
 namespace Pelberia.Editor.Infrastructure.Data.Abstract;
 
 /// <summary>
-/// Starts at one reference for the creator. Dispose drops one reference only once per instance, and
+/// Starts at one reference for the creator. Dispose drops one reference per call until the count reaches zero, and
 /// ChainedResources is released by the cache when the count reaches zero.
 /// </summary>
 public class CacheObject : IDisposable
@@ -22,7 +22,9 @@ public class CacheObject : IDisposable
             return;
         }
 
-        Interlocked.Decrement(ref RefCount);
-        _disposed = true;
+        if (Interlocked.Decrement(ref RefCount) <= 0)
+        {
+            _disposed = true;
+        }
     }
 }
