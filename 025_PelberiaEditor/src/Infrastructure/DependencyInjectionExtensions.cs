@@ -178,15 +178,15 @@ namespace Pelberia.Editor.Infrastructure
             container.RegisterSingleton<IClientFactory, EditorWebClientFactory>();
             // The token delegate runs on every call. It asks for a refresh first and then reads
             // whatever access token the current user context holds at that moment. TryRefresh is
-            // not awaited, so the token returned may be the one from before the refresh. If there
+            // awaited, so the token returned is the one after the refresh. If there
             // is no current user or no tokens, the delegate yields a null token.
             container.RegisterSingleton<IEditorExternalAssetClientFactory>(() => new EditorExternalAssetClientFactory(
-                                       () =>
+                                       async () =>
                                        {
-                                           container.GetService<IAccessTokenRefresher>().TryRefresh();
+                                           await container.GetService<IAccessTokenRefresher>().TryRefresh();
                                            return
-                                               Task.FromResult(container.GetService<IUserContext>().Current?.Tokens
-                                                                   ?.AccessToken);
+                                               container.GetService<IUserContext>().Current?.Tokens
+                                                                   ?.AccessToken;
                                        },
                                        container.GetService<IAppConfigurationService>().ExternalAssetEndpoint));
             container.RegisterSingleton<IExternalRefreshTokenCheckerService, ExternalRefreshTokenCheckerService>();

@@ -133,12 +133,12 @@ namespace Pelberia.Editor
                     UploadApi =
                     {
                         Url = config.Configuration.AssetUploadUrlNew,
-                        AuthTokenGetter = (msg, cancellation) =>
+                        AuthTokenGetter = async (msg, cancellation) =>
                         {
-                            // Runs on each token request: it tries a refresh first and then reads
+                            // Runs on each token request: it awaits a refresh first and then reads
                             // the current token, yielding null if no user or token is present.
-                            container.GetService<IAccessTokenRefresher>().TryRefresh();
-                            return Task.FromResult(container.GetService<IUserContext>().Current?.Tokens?.AccessToken);
+                            await container.GetService<IAccessTokenRefresher>().TryRefresh();
+                            return container.GetService<IUserContext>().Current?.Tokens?.AccessToken;
                         },
                     },
                     HlsUpload =
