@@ -30,8 +30,9 @@ public class DisposablesHolder : IDisposable
     /// </summary>
     public void Add(object key, IDisposable disposable)
     {
-        _disposables.Add(disposable);
-        _disposableDictionary.Add(key, disposable);
+        var holder = new MultipleAssignmentDisposable { Disposable = disposable };
+        _disposables.Add(holder);
+        _disposableDictionary.Add(key, holder);
     }
 
     public void RemoveAndDispose(object key)
@@ -42,9 +43,11 @@ public class DisposablesHolder : IDisposable
     public IDisposable Remove(object key)
     {
         // An unknown key throws KeyNotFoundException before anything is removed.
-        IDisposable disposable = _disposableDictionary[key];
+        var holder = (MultipleAssignmentDisposable)_disposableDictionary[key];
         _disposableDictionary.Remove(key);
-        _disposables.Remove(disposable);
+        IDisposable disposable = holder.Disposable;
+        holder.Disposable = null;
+        _disposables.Remove(holder);
         return disposable;
     }
     public void Dispose()
