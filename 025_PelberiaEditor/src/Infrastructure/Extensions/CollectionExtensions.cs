@@ -27,12 +27,12 @@ public static class CollectionExtensions
     public static bool TryRemove<TItem, TCompareValue>(this ICollection<TItem> collection, TItem item, Func<TItem, TCompareValue>? compareValueSelector = null)
     {
         var comparer = compareValueSelector is not null ? (IEqualityComparer<TItem>)new FuncValueEqualityComparer<TItem, TCompareValue>(compareValueSelector) : EqualityComparer<TItem>.Default;
-        var collectionItem = collection.FirstOrDefault(i => comparer.Equals(i, item));
+        var collectionItems = collection.Where(i => comparer.Equals(i, item)).Take(1).ToList();
         
-        if (Equals(collectionItem, default(TItem)))
+        if (collectionItems.Count == 0)
             return false;
 
-        collection.Remove(collectionItem);
+        collection.Remove(collectionItems[0]);
         return true;
     }
     
