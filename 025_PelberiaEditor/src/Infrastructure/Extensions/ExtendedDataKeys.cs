@@ -185,9 +185,15 @@ namespace Pelberia.Editor.Infrastructure.Extensions
 
 		private static IEnumerable<(string RowId, SKColor? FlaggedColor)> GetFlaggedRowColors(this CustomerEdit edit, string key)
 		{
-			// Not under _sync, unlike the other readers: the body runs lazily while the caller
-			// enumerates, so a lock taken here would not be held during the loop anyway.
-			if (edit.Extended?.TryGetValue(key, out var value) == true)
+			// The body runs lazily while the caller enumerates, so _sync is held only for the
+			// lookup; the loop then works on the stored string, which does not change.
+			object? value = null;
+			bool found;
+			lock (_sync)
+			{
+				found = edit.Extended?.TryGetValue(key, out value) == true;
+			}
+			if (found)
 			{
 				if (value is string flaggedRows)
 				{
@@ -199,10 +205,8 @@ namespace Pelberia.Editor.Infrastructure.Extensions
 						// is null and the entry is skipped below.
 						var el = it.Split(new[] { FlaggedRowsIdFromColorSeparator }, StringSplitOptions.RemoveEmptyEntries);
 						var rowId = el.ElementAtOrDefault(0);
-						// A missing or unparsable colour part leaves color at its default value,
-						// which is then yielded as a non-null SKColor; the row is still returned
-						// with a colour, not with null.
-						SKColor.TryParse(el.ElementAtOrDefault(1), out var color);
+						// A missing or unparsable colour part yields the row with a null colour.
+						SKColor? color = SKColor.TryParse(el.ElementAtOrDefault(1), out var parsed) ? parsed : null;
 
 						if (rowId != null)
 						{
@@ -221,7 +225,7 @@ namespace Pelberia.Editor.Infrastructure.Extensions
 		public static bool SetTimelineFlaggedRowColors(this CustomerEditState edit, string? perspective, IEnumerable<(string RowId, SKColor? color)> rowAndColorsTuples)
 		{
 			// A null colour formats as an empty string, giving "rowId#:#"; on reading this splits
-			// to one element and the row comes back with the default colour.
+			// to one element and the row comes back with a null colour.
 			var splitted = rowAndColorsTuples.Select(t => $"{t.RowId}{FlaggedRowsIdFromColorSeparator}{t.color}");
 			var key = GetTimelineFlaggedRowColorsKey(perspective);
 			var value = string.Join(HiddenAndFlaggedRowsWordsSeparator, splitted);
@@ -278,9 +282,9 @@ namespace Pelberia.Editor.Infrastructure.Extensions
 				// result is null only when Extended is null; then color stays null.
 				var result = edit.Extended?.TryGetValue(GetTeamColorKey(teamId), out value);
 				color = value as string;
-				// With no Extended dictionary this reports true with a null color, whereas a
-				// present dictionary without the key reports false.
-				return result ?? true;
+				// With no Extended dictionary this reports false, as does a present dictionary
+				// without the key.
+				return result ?? false;
 			}
 		}
 
