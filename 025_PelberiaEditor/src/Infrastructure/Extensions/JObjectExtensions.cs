@@ -28,10 +28,9 @@ public static class JObjectExtensions
 
         jArrayKeys.ForEach(key =>
         {
-            // Each array element is cast to JValue, so an array holding objects or arrays throws
-            // an InvalidCastException.
+            // Each array element is converted to a plain value, a dictionary or an object array.
             result[key] = result[key] is JArray innerArray
-                ? innerArray.Select(x => ((JValue)x).Value).ToArray()
+                ? innerArray.Select(ToPlainObject).ToArray()
                 : result[key];
         });
 
@@ -39,4 +38,12 @@ public static class JObjectExtensions
 
         return result;
     }
+
+    private static object ToPlainObject(JToken token) => token switch
+    {
+        JObject obj => (object)ToDictionary(obj),
+        JArray array => array.Select(ToPlainObject).ToArray(),
+        JValue value => value.Value,
+        _ => token
+    };
 }
