@@ -44,6 +44,11 @@ public static class PlaybackContentExtensions
         // Example: start 1000, end 3000, endPosition 2500 gives 1500 / 2000 * 100 = 75. A position
         // before start gives a negative value, and casting that to uint does not give a meaningful
         // percentage.
+        if (endPosition < startPlaybackTime)
+        {
+            return Optional<uint>.None;
+        }
+
         var percentWatched = (uint)((endPosition - startPlaybackTime) / duration * 100);
 
         return percentWatched;
