@@ -34,7 +34,7 @@ namespace Pelberia.Editor.Infrastructure
             // The system mapping is tried first. A None result, either from the lookup or from
             // handling, falls through to the user mapping.
             var action = _appActionService.GetSystemActionKey(hotkey);
-            if (action != ActionKeys.None)
+            if (action != ActionKeys.None || !_executingHotKey.IsNone)
             {
                 // Attempt to handle the system actions
                 var result = HandleAction(
