@@ -49,7 +49,10 @@ namespace Pelberia.Editor.Infrastructure
                 itemsToRemove.Add(items[index]);
             }
 
-            itemsToRemove.ForEach(r => items.Remove(r));
+            foreach (int index in fromIndexes.OrderByDescending(x => x))
+            {
+                items.RemoveAt(index);
+            }
 
             // if we remove more items than there is before our new item's location
             // then we will get out of bounds, this just fixes it.
