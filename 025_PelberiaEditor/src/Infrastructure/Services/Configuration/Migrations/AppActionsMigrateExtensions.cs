@@ -14,6 +14,9 @@ public static class AppActionsMigrateExtensions
         this StorageEntity<List<AppAction.OldV1>>? oldCfg,
         IReadOnlyCollection<AppAction> defaultAppActions)
     {
+        if (oldCfg is null)
+            return null;
+
         var data = oldCfg.Data is null
             ? defaultAppActions.ToList()
             : MigrateAppActionsToV2(oldCfg.Data, defaultAppActions);
