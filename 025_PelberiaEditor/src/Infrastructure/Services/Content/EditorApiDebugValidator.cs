@@ -99,9 +99,11 @@ internal static class EditorApiDebugValidator
                 }
                 else if (newEntry.Value is IDictionary<string, object?> nestedDictionary)
                 {
-                    // If the legacy value is not a dictionary, the cast gives null for the nested
-                    // call.
-                    CompareDictionary(report, nestedDictionary, legacyValue as IDictionary<string, object?>, $"{name}.{newEntry.Key}");
+                    // If the legacy value is not a dictionary, the difference is reported directly.
+                    if (legacyValue is IDictionary<string, object?> legacyNestedDictionary)
+                        CompareDictionary(report, nestedDictionary, legacyNestedDictionary, $"{name}.{newEntry.Key}");
+                    else
+                        report.AppendLine($"Values differ [{name}.{newEntry.Key}] {newEntry.Value} != {legacyValue}");
                 }
                 else
                 {
