@@ -28,8 +28,8 @@ public class BralavanXmlImportService : IBralavanXmlImportService
   }
 
   /// <summary>
-  /// Returns false only when the file yields no instances; otherwise returns true after all three
-  /// phases.
+  /// Returns false when the file yields no instances or the edit has no media segments; otherwise
+  /// returns true after all three phases.
   /// </summary>
   public async Task<bool> ImportXml(CustomerEditState edit, string pathToFile)
   {
@@ -50,6 +50,11 @@ public class BralavanXmlImportService : IBralavanXmlImportService
     await _assetLocator.ProcessAsync(lookups).ConfigureAwait(false);
 
     IAssetInfo[] segments = lookups.Select(l => _assetLocator.Repository.Get(l)).ToArray();
+    if (segments.Length == 0)
+    {
+      Log.Warning("No media segments to import Bralavan XML into");
+      return false;
+    }
 
     // Instances with identical Start and End share one pack. Order is 1-based after sorting by
     // Start, then End. Example: (10,20), (10,20), (5,8) gives two packs, with (5,8) as Order 1.
