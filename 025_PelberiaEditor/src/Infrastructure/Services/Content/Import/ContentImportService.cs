@@ -1,5 +1,6 @@
 namespace Pelberia.Editor.Infrastructure.Services.Content.Import;
 
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using Pelberia.Client.Media.Core.Lookup;
@@ -94,8 +95,16 @@ public class ContentImportService : IContentImportService
 
     private void ImportTextOverlayImage(Stream dataReader, TextOverlayImage asset)
     {
-        var destPath = Path.Combine(_storageLocator.ImageCache, asset.RelativePath);
+        var destPath = CombineWithin(_storageLocator.ImageCache, asset.RelativePath);
         ExtractAsset(dataReader, destPath);
+    }
+
+    private static string CombineWithin(string root, string relativePath)
+    {
+        var rootFull = Path.GetFullPath(root);
+        var full = Path.GetFullPath(Path.Combine(rootFull, relativePath));
+        var prefix = rootFull.EndsWith(Path.DirectorySeparatorChar) ? rootFull : rootFull + Path.DirectorySeparatorChar;
+        return full.StartsWith(prefix, StringComparison.Ordinal) ? full : null;
     }
 
     private async Task ImportMediaFile(Stream dataReader, MediaFile mf)
@@ -103,13 +112,13 @@ public class ContentImportService : IContentImportService
         switch((MediaContentType)mf.ContentType)
         {
             case MediaContentType.Thumbnail:
-                var destPath = Path.Combine(_storageLocator.ImageCache, mf.RelativePath);
+                var destPath = CombineWithin(_storageLocator.ImageCache, mf.RelativePath);
                 ExtractAsset(dataReader, destPath);
                 break;
 
             case MediaContentType.RawVideo:
             case MediaContentType.UnplayableVideo:
-                destPath = Path.Combine(_storageLocator.LocalVideoCache, mf.RelativePath);
+                destPath = CombineWithin(_storageLocator.LocalVideoCache, mf.RelativePath);
                 ExtractAsset(dataReader, destPath);
                 break;
 
@@ -135,7 +144,7 @@ public class ContentImportService : IContentImportService
 
     private async Task ImportHlsMedia(Stream dataReader, MediaFile mf, ILocalStoragePathBuilder permanentStorePathBuilder)
     {
-        var destPath = Path.Combine(permanentStorePathBuilder.GetRootPath(), mf.RelativePath);
+        var destPath = CombineWithin(permanentStorePathBuilder.GetRootPath(), mf.RelativePath);
         ExtractAsset(dataReader, destPath);
     }
 
@@ -143,14 +152,23 @@ public class ContentImportService : IContentImportService
     {
         try
         {
-            if (File.Exists(destPath))
+            if (destPath == null || File.Exists(destPath))
             {
                 return;
             }
             IOHelper.EnsureDirectoryExists(destPath);
-            using (var fileCopy = File.Create(destPath, 4096, FileOptions.RandomAccess))
+            try
             {
-                fileStream.CopyTo(fileCopy);
+                using (var fileCopy = File.Create(destPath, 4096, FileOptions.RandomAccess))
+                {
+                    fileStream.CopyTo(fileCopy);
+                }
+            }
+            catch
+            {
+                // A partly written file is removed so that a later import extracts it again.
+                File.Delete(destPath);
+                throw;
             }
         }
         finally
