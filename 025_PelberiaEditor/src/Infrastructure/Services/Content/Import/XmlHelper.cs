@@ -31,6 +31,12 @@ internal partial class XmlHelper
 
             if (m.Value.StartsWith("</", StringComparison.Ordinal))
             {
+                if (!stack.Contains(name))
+                {
+                    lastIndex = m.Index + m.Length;
+                    continue;
+                }
+
                 while (stack.Count > 0 && stack.Peek() != name)
                 {
                     result.Append($"</{stack.Pop()}>");
@@ -41,7 +47,7 @@ internal partial class XmlHelper
                     stack.Pop();
                 }
             }
-            else
+            else if (!m.Value.EndsWith("/>", StringComparison.Ordinal))
             {
                 stack.Push(name);
             }
