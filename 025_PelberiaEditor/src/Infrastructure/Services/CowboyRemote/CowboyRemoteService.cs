@@ -116,6 +116,8 @@ public class CowboyRemoteService : ServiceWithEvents
         {
             wrapper.SetEnabled(isEnabled);
         }
+
+        UpdateCutupListLedState();
     }
 
     private void UpdateCutupListLedState()
