@@ -178,6 +178,7 @@ public class EditAvailableOfflineService : ServiceWithEvents, IEditAvailableOffl
             Log.Information("EditAvailableOfflineService: Synchronizing {Count} edits sent to me", receivedEditIds.Length);
 
             _unseenEditsMarkerService.MarkAsUnseen(receivedEditIds);
+            receivedEditIds.ForEach(editId => { ReportAvailableOfflineState(editId, EditAvailableOfflineState.Pending); });
             EditsToSyncScheduler.ScheduleItems(true, receivedEditIds);
 
             // One notification covers the whole batch. Its button target and argument come from
