@@ -41,9 +41,9 @@ public abstract class EditsInfoStoreBase<T> where T:new()
             lock (LockObject)
             {
                 _fileName = $"{_userContext.Current.UserName}.{FileExtension}";
-                // Load runs without being awaited, so IsLoaded flips only when it completes. The
-                // continuation runs even if Load faults.
-                Load().ContinueWith(_ => IsLoaded = true).Forget((Exception e) => Log.Error(e, "Failed to load edits info"));
+                // Load runs without being awaited, so UserDataLoaded is raised only when it has
+                // finished; IsLoaded flips only when it completes without faulting.
+                Load().ContinueWith(t => { try { t.GetAwaiter().GetResult(); IsLoaded = true; } finally { UserDataLoaded?.Invoke(); } }).Forget((Exception e) => Log.Error(e, "Failed to load edits info"));
             }
         }
         else
@@ -52,11 +52,10 @@ public abstract class EditsInfoStoreBase<T> where T:new()
             {
                 _fileName = null;
             }
-        }
 
-        // Raised right away, before the asynchronous load has finished, and also when no user is
-        // signed in.
-        UserDataLoaded?.Invoke();
+            // Raised right away when no user is signed in.
+            UserDataLoaded?.Invoke();
+        }
     }
 
     protected internal void Save()
