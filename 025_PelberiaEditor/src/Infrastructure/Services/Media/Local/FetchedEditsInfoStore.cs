@@ -12,14 +12,18 @@ using LanvaLix.Editor;
 namespace Pelberia.Editor.Infrastructure.Services.Media.Local {
     public class FetchedEditsInfoStore : EditsInfoStoreBase<FetchedEditsInfo> {
         private readonly IDataProvider _dataProvider;
+        // Field initializers run before the base constructor, which already starts the load.
+        private readonly TaskCompletionSource _constructed = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
         public FetchedEditsInfoStore(IStorageManager storageManager, IUserContext userContext, IDataProvider dataProvider) : base(storageManager, userContext) {
             _dataProvider = dataProvider;
+            _constructed.SetResult();
         }
 
         protected override string FileExtension => "FetchedEdits";
 
         protected override async Task OnInit() {
+            await _constructed.Task;
             var edits = await _dataProvider.Edits.GetAll();
             
             // Replaces any saved list with every edit the data provider returns, rather than

@@ -13,6 +13,8 @@ using LanvaLix.Editor;
 namespace Pelberia.Editor.Infrastructure.Services.Media.Local {
     public class LocalAvailableOfflineInfoStore : EditsInfoStoreBase<LocalAvailableOfflineInfo> {
         private readonly IDataProvider _dataProvider;
+        // Field initializers run before the base constructor, which already starts the load.
+        private readonly TaskCompletionSource _constructed = new(TaskCreationOptions.RunContinuationsAsynchronously);
  
         public LocalAvailableOfflineInfoStore
         (
@@ -22,6 +24,7 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local {
             base(storageManager, userContext)
         {
             _dataProvider = dataProvider;
+            _constructed.SetResult();
         }
 
         protected override string FileExtension => "LocalAvailableOffline";
@@ -60,6 +63,7 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local {
         }
         
         protected override async Task PruneEdits() {
+            await _constructed.Task;
             var edits = await _dataProvider.Edits.Local.GetAll();
             var editIds = new HashSet<string>(edits.Select(e => e.Data.Id));
             
