@@ -69,10 +69,12 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Local {
             
             // With no local edits at all nothing is pruned, so an empty local store keeps every
             // entry.
-            if (editIds.Any() && EditsInfo.AvailableOffline != null) {
-                // Keeps only entries whose edit is still stored locally.
-                EditsInfo.AvailableOffline = EditsInfo.AvailableOffline.Where(e => editIds.Contains(e.EditId)).ToArray();
-                Save();
+            lock (LockObject) {
+                if (editIds.Any() && EditsInfo.AvailableOffline != null) {
+                    // Keeps only entries whose edit is still stored locally.
+                    EditsInfo.AvailableOffline = EditsInfo.AvailableOffline.Where(e => editIds.Contains(e.EditId)).ToArray();
+                    Save();
+                }
             }
         }
     }
