@@ -75,12 +75,14 @@ public class HyperManagerService : IHyperManagerService, IHyperAssetLocator, IDi
         if (IsDirty())
             await Initialize();
 
+        var localLocator = LocalLocator;
+        var remoteLocator = RemoteLocator;
         // A null local locator means no authenticated user, so nothing is processed.
-        if (LocalLocator == null)
+        if (localLocator == null || remoteLocator == null)
             return;
 
-        await Task.WhenAll(RemoteLocator.ProcessAsync(assetsInfo, cancellationToken),
-            LocalLocator.ProcessAsync(assetsInfo, cancellationToken));
+        await Task.WhenAll(remoteLocator.ProcessAsync(assetsInfo, cancellationToken),
+            localLocator.ProcessAsync(assetsInfo, cancellationToken));
     }
 
     public async Task<IReadOnlyList<HyperAssetMap>> ResolveAsync(
@@ -91,7 +93,9 @@ public class HyperManagerService : IHyperManagerService, IHyperAssetLocator, IDi
         if (IsDirty())
             await Initialize();
 
-        if (LocalLocator == null)
+        var localLocator = LocalLocator;
+        var remoteLocator = RemoteLocator;
+        if (localLocator == null || remoteLocator == null)
             return Array.Empty<HyperAssetMap>();
 
         var lookups = assetLocs?.Where(a => a != null).ToList() ?? new List<IAssetLookup>();
@@ -101,8 +105,8 @@ public class HyperManagerService : IHyperManagerService, IHyperAssetLocator, IDi
         // Both locators write into the shared asset storage; the maps are built from that storage
         // afterwards, not from the locators' own results.
         await Task.WhenAll(
-            LocalLocator.ResolveAsync(lookups, invalidate, token),
-            RemoteLocator.ResolveAsync(lookups, invalidate, token)).ConfigureAwait(false);
+            localLocator.ResolveAsync(lookups, invalidate, token),
+            remoteLocator.ResolveAsync(lookups, invalidate, token)).ConfigureAwait(false);
 
         // Assets with no stored entry are left out, so the result can be shorter than the input.
         return lookups
