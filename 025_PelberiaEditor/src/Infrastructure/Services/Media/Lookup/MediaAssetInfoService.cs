@@ -142,7 +142,7 @@ namespace Pelberia.Editor.Infrastructure.Services.Media.Lookup
                
                 var valueToPublish = _lastValue;
                 if (valueToPublish != null)
-                    _subject.OnNext(new MediaAssetInfoStateNotification()
+                    observer.OnNext(new MediaAssetInfoStateNotification()
                     {
                        State = valueToPublish,
                        SegmentsStateOnlyChanged = false
