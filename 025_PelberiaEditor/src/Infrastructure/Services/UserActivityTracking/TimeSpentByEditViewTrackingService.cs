@@ -62,13 +62,15 @@ public class TimeSpentByEditViewTrackingService : ServiceWithEvents, ITimeSpentB
         }
         
         var dataToReport = GetDataToReport();
-        // The flush leaves the buckets and countdown as they are, so a later Start continues
-        // counting on top of the reported values.
+        // The flush resets the buckets and countdown, so a later Start begins a fresh window.
         if (dataToReport.Any(kvp => kvp.Value > 0))
         {
             LastReportedData = dataToReport;
             UpdateTelemetryMetric(LastReportedData);
         }
+
+        _sendingCountdown = SendingInterval;
+        _deltaBuckets = CreateEmptyBuckets();
     }
 
     private void OnTimerTick(object? sender, EventArgs e)
