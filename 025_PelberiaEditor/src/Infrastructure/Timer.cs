@@ -46,10 +46,10 @@ namespace Pelberia.Editor.Infrastructure
 
         public void Stop()
         {
-            if (_timer != null)
+            var timer = Interlocked.Exchange(ref _timer, null);
+            if (timer != null)
             {
-                _timer.Dispose();
-                _timer = null;
+                timer.Dispose();
             }
         }
 
