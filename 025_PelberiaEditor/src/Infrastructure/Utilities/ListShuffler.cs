@@ -48,7 +48,7 @@ public class ListShuffler<TItem> where TItem : class, IShuffleItem
         while (shufflesCount > 1)
         {
             shufflesCount--;
-            var randomIndex = _shuffleRandom.Next(shufflesCount);
+            var randomIndex = _shuffleRandom.Next(shufflesCount + 1);
             (list[randomIndex], list[shufflesCount]) = (list[shufflesCount], list[randomIndex]);
         }
     }
