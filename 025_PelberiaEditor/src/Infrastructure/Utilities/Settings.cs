@@ -30,7 +30,7 @@ public class Settings : ISettings
         {
             if (storedValue != null)
             {
-                if (storedValue.GetType().IsAssignableFrom(typeof(T)))
+                if (typeof(T).IsAssignableFrom(storedValue.GetType()))
                 {
                     value = (T)storedValue;
                     return true;
