@@ -145,15 +145,21 @@ public class StorageSettings : IDictionary<string, object>
 
         set
         {
-            appDictionary[key] = value;
-            Save();
+            lock (_saveLock)
+            {
+                appDictionary[key] = value;
+                Save();
+            }
         }
     }
 
     public void Add(string key, object value)
     {
-        appDictionary.Add(key, value);
-        Save();
+        lock (_saveLock)
+        {
+            appDictionary.Add(key, value);
+            Save();
+        }
     }
 
     public bool ContainsKey(
@@ -210,8 +216,11 @@ public class StorageSettings : IDictionary<string, object>
 
         set
         {
-            appDictionary[key] = value;
-            Save();
+            lock (_saveLock)
+            {
+                appDictionary[key] = value;
+                Save();
+            }
         }
     }
 
