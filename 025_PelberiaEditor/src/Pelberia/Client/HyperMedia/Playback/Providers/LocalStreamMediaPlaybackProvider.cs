@@ -53,7 +53,7 @@ namespace Pelberia.Client.HyperMedia.Playback.Providers
             var resp = await AssetLocator.LocalLocator.ResolveOneAsync(assetRef);
 
             if (resp == null)
-                return false;
+                return !process && await HasInstance(assetRef, true);
 
             // An original video present locally is enough on its own.
             var original = (resp?.LocalPermanentValue?.IsOriginalVideoPresent ?? false);
