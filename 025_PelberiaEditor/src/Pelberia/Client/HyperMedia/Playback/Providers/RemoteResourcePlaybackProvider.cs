@@ -27,10 +27,10 @@ public class RemoteResourcePlaybackProvider : StaticMediaPlaybackProvider<UriPla
     }
 
     /// <summary>
-    /// A source with a null Location throws here instead of being reported invalid.
+    /// A source with a null or relative Location is reported invalid.
     /// </summary>
     protected bool IsValidUri(IResourceMediaSource mediaSource)
     {
-        return mediaSource != null && mediaSource.Location.IsAbsoluteUri;
+        return mediaSource != null && mediaSource.Location != null && mediaSource.Location.IsAbsoluteUri;
     }
 }
