@@ -339,11 +339,14 @@ public class ActivePanelManager : ServiceWithEvents
         var panel = args?.PanelDescriptor;
         if (panel == null) return;
 
-        // Replaces whatever panel held this placement; the last writer wins.
-        _activePanels[panel.Placement] = panel;
-        LastActivePlacement = panel.Placement;
+        lock (_activePanels)
+        {
+            // Replaces whatever panel held this placement; the last writer wins.
+            _activePanels[panel.Placement] = panel;
+            LastActivePlacement = panel.Placement;
 
-        ActivePanelChanged?.Invoke(this, new PanelPlacementChangedEventArgs(panel, panel.Placement));
+            ActivePanelChanged?.Invoke(this, new PanelPlacementChangedEventArgs(panel, panel.Placement));
+        }
     }
 
     /// <summary>
@@ -353,12 +356,15 @@ public class ActivePanelManager : ServiceWithEvents
     {
         // Only clears the slot if the unloaded panel is still the one recorded there, so a newer
         // panel at the same placement stays active.
-        if (_activePanels[args.PanelDescriptor.Placement].Id == args.PanelDescriptor.Id)
+        lock (_activePanels)
         {
-            _activePanels[args.PanelDescriptor.Placement] = PanelDescriptor.None;
+            if (_activePanels[args.PanelDescriptor.Placement].Id == args.PanelDescriptor.Id)
+            {
+                _activePanels[args.PanelDescriptor.Placement] = PanelDescriptor.None;
 
-            ActivePanelChanged?.Invoke(this, new PanelPlacementChangedEventArgs(
-                PanelDescriptor.None, args.PanelDescriptor.Placement));
+                ActivePanelChanged?.Invoke(this, new PanelPlacementChangedEventArgs(
+                    PanelDescriptor.None, args.PanelDescriptor.Placement));
+            }
         }
 
 
