@@ -147,8 +147,7 @@ namespace Pelberia.Editor.Services
         public void UpdateAllToolTips(EventArgs args)
         {
             // Must list every shortcut-bearing property; one left out keeps showing its old
-            // shortcut after a rebinding. SetRate and the NewMessage and Paste tooltips are not in
-            // this list.
+            // shortcut after a rebinding. SetRate is not in this list.
             var actionPropNames = new[] {
                 nameof(PlayPause),
                 nameof(Rewind),
@@ -177,6 +176,8 @@ namespace Pelberia.Editor.Services
                 nameof(AddTimelineSegment),
                 nameof(SimpleTextOverlay),
                 nameof(Stopwatch),
+                nameof(NewMessage),
+                nameof(Paste),
                 nameof(NewLiveCapture),
                 nameof(ImportVideo),
                 nameof(ZoomToFit),
