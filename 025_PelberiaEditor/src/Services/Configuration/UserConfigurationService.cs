@@ -417,7 +417,14 @@ namespace Pelberia.Editor.Services.Configuration
         /// </summary>
         private async void FilterOperatorOptionsOnFilterIsOrChanged(object sender, FilterOperatorOptionChangedEventArgs e)
         {
-            await SavePersistentFilterOperatorOptions().ConfigureAwait(false);
+            try
+            {
+                await SavePersistentFilterOperatorOptions().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                Log.Logger.Warning(ex, "Failed to save persistent filter operator options");
+            }
         }
 
         private async Task LoadImportOptions()
