@@ -895,6 +895,7 @@ public class ContentManagementService : DataServiceBase, IContentManagementServi
                     await _editRelatedDataHelper.SaveClonedLocalCaptureEvents(clips).ConfigureAwait(false);
                     await DataAggregator.Clips.Create(clips).ConfigureAwait(false);
                     await SaveClipsOverlay(clips).ConfigureAwait(false);
+                    editRef.Clips = clips;
                 }
 
                 EventsManager.Raise<OpenEditEvent, OpenEditEventArgs>(new OpenEditEventArgs(editRef, null, args.Placement, true, false));
