@@ -113,6 +113,12 @@ public class ContentExportService : IContentExportService
                         }
                     }
                 }
+                catch (OperationCanceledException) when (token.IsCancellationRequested)
+                {
+                    Cleanup(options.OutputPath);
+                    CancelPrepareExport(items, options);
+                    return ExportResult.Canceled;
+                }
                 catch (Exception ex)
                 {
                     Log.Error(ex, "Failed to prepare export '{OptionsTitle}'", options.Title);
