@@ -187,8 +187,20 @@ public class ContentImportService : IContentImportService
 
             // Creating the file replaces nothing here, because an existing file has already
             // returned above.
-            using var output = File.Create(destPath, 4096, FileOptions.RandomAccess);
-            fileStream.CopyTo(output);
+            var output = File.Create(destPath, 4096, FileOptions.RandomAccess);
+            try
+            {
+                using (output)
+                {
+                    fileStream.CopyTo(output);
+                }
+            }
+            catch
+            {
+                // A partly written file is removed so that a later import extracts it again.
+                File.Delete(destPath);
+                throw;
+            }
         }
         finally
         {
