@@ -20,4 +20,16 @@ public class AnglePlayersStateTests
 
         Assert.Equal(ranked[2], angle);
     }
+
+    [Fact]
+    public void Two_angles_missing_from_the_ranking_still_give_a_pick()
+    {
+        SharedResourcesManager.VideoAngles = Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.ResourceManager;
+        var first = VideoAngles.Order(new[] { VideoCameraAngle.Broadcast, VideoCameraAngle.CF }.Select(VideoAngles.Localize)).First();
+        var pick = typeof(AnglePlayersState).GetMethod("GetFirstAvailableDataFilterSelectedAngleOrDefault", BindingFlags.NonPublic | BindingFlags.Static)!;
+
+        var angle = pick.Invoke(null, new object[] { new[] { "Camera 7", "Camera 8" }, new[] { "Camera 8" }, first });
+
+        Assert.Equal("Camera 8", angle);
+    }
 }
