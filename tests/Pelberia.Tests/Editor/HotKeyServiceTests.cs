@@ -71,4 +71,22 @@ public class HotKeyServiceTests
 
         Assert.Equal(new HotKey(ModifierKeys.Alt, Key.T), actions.Single(a => a.ActionKey == ActionKeys.EditTextOverlay).Key);
     }
+
+    // A system press-and-hold key is held, then another key with no system binding is pressed:
+    // the held action gets its release, so fast forward stops.
+    [Fact]
+    public void A_held_system_fast_forward_key_ends_when_an_unbound_key_is_pressed()
+    {
+        HotKey.Init(new Pelberia.Client.Skia.Services.AvaloniaHotKeyConfig());
+        var actions = new AppActionService();
+        actions.SystemActions.AddOrUpdate(new AppAction(ActionKeys.FastForward2x, new HotKey(Key.L)));
+        var executor = new Pelberia.Editor.Infrastructure.HotKeyExecutor(actions);
+        var received = new List<(ActionKeys, bool)>();
+        bool Handle(ActionKeys action, HotKey key) { received.Add((action, key.IsKeyUp)); return true; }
+
+        Assert.Equal(Pelberia.Editor.Infrastructure.HotKeyExecutionResult.Started, executor.Execute(new HotKey(Key.L), Handle));
+        Assert.Equal(Pelberia.Editor.Infrastructure.HotKeyExecutionResult.Finished, executor.Execute(new HotKey(Key.K), Handle));
+
+        Assert.Equal(new[] { (ActionKeys.FastForward2x, false), (ActionKeys.FastForward2x, true) }, received);
+    }
 }
