@@ -35,4 +35,19 @@ public class WebPagingTests
 
         Assert.Equal(TeamsPages.All.Select(t => t.Id), read.Select(t => t.Id));
     }
+
+    // Records removed while paging: the second page comes back empty below the reported total,
+    // and the reading ends with the teams already read.
+    [Fact]
+    public async Task AnEmptyPageBelowTheTotalEndsTheReading()
+    {
+        var client = FakeOf.Create<ISynergyClient>();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+
+        var read = await client.GetAll(
+            o => Task.FromResult(new PagedResponse<Team>(TeamsPages.All.Take(2).Skip(o.Skip).ToList(), TeamsPages.All.Length)),
+            options: new GetAllOptions { MaxParallelCalls = 1 }, cancellation: stop.Token);
+
+        Assert.Equal(new[] { "t1", "t2" }, read.Select(t => t.Id));
+    }
 }
