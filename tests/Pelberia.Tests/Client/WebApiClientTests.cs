@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http;
 using Pelberia.Client;
 using Pelberia.Client.Web;
+using Pelberia.Client.Web.Sport;
 using Pelberia.Client.Web.Transport;
 using WebClient = Pelberia.Client.Web.Transport.WebClient;
 
@@ -75,5 +76,25 @@ public class WebApiClientTests
 
         var item = await Client(new Server(HttpStatusCode.BadRequest, "{\"Name\":\"invalid\"}")).Get<Item>(new Uri("http://api.test/x"), CancellationToken.None);
         Assert.Equal("invalid", item.Name);
+    }
+
+    // Hands out at most two bytes per read, as a network or decoding stream may.
+    private sealed class TrickleStream(byte[] data) : MemoryStream(data)
+    {
+        public override Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken) =>
+            base.ReadAsync(buffer, offset, Math.Min(count, 2), cancellationToken);
+    }
+
+    [Fact]
+    public async Task UploadImage_sends_the_whole_image_when_reads_return_part_of_it()
+    {
+        var server = new Server(HttpStatusCode.OK, "");
+        var image = new byte[] { 1, 2, 3, 4, 5, 6, 7 };
+        var settings = WebClientSettings.GetDefaultSettings("http://api.test");
+        var commands = new UploadCommands(Client(server), settings, new AbsoluteUriBuilder());
+
+        await commands.UploadImage<global::LanvaLix.Sport.Team>("t1", new TrickleStream(image));
+
+        Assert.Contains(Convert.ToBase64String(image), server.Body);
     }
 }
