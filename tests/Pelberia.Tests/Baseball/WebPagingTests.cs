@@ -50,4 +50,25 @@ public class WebPagingTests
 
         Assert.Equal(new[] { "t1", "t2" }, read.Select(t => t.Id));
     }
+
+    // A page that comes back empty while the reported total is still ahead ends the reading
+    // instead of asking for the same offset again.
+    [Fact]
+    public async Task AnEmptyPageBeforeTheTotalEndsTheReading()
+    {
+        var type = typeof(IdFactory).Assembly.GetType("Pelberia.Data.Web.PagedResponseExtensions")!;
+        var readAll = type.GetMethods(BindingFlags.Static | BindingFlags.Public)
+            .Single(m => m.Name == "ReadAll" && m.GetGenericArguments().Length == 1)
+            .MakeGenericMethod(typeof(Team));
+        var asked = 0;
+        Func<int, Task<PagedResponse<Team>>> pages = skip => ++asked > 5
+            ? throw new InvalidOperationException("the same page was asked again and again")
+            : Task.FromResult(skip == 0
+                ? new PagedResponse<Team>(TeamsPages.All.Take(2).ToList(), 3)
+                : new PagedResponse<Team>(new List<Team>(), 3));
+
+        var read = await (Task<IEnumerable<Team>>)readAll.Invoke(null, ["reading teams", pages, null])!;
+
+        Assert.Equal(["t1", "t2"], read.Select(t => t.Id));
+    }
 }
