@@ -49,6 +49,44 @@ public class LoginViewModelTests
         Assert.Equal(Master.LoginFailed, message.Args[1]);
     }
 
+    // A saved-credential sign-in that fails (here the network) leaves the form idle for a manual
+    // sign-in; the failure does not escape the fire-and-forget attempt.
+    [Fact]
+    public void A_failing_saved_credential_login_leaves_the_form_idle()
+    {
+        var userService = Fake<IUserService>(out _, (m, _) => m.Name == nameof(IUserService.LoginWithSavedCredentials)
+            ? Task.FromException<Pelberia.VideoExpress.Model.Models.LoginResult>(new HttpRequestException("No network"))
+            : null);
+        var login = new LoginViewModel(Fake<IScreen>(out _), userService, Fake<INavigationService>(out _),
+            Fake<INotificationService>(out _), Fake<IAppWindowManager>(out _), new ConfigurationService(), Fake<IUserPreferencesService>(out _));
+        var context = new ThrownCollector();
+        var previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(context);
+        try
+        {
+            typeof(LoginViewModel).GetMethod("TryLoginWithSavedCredentials", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(login, null);
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(previous);
+        }
+
+        Assert.Empty(context.Thrown);
+        Assert.True(login.IsIdle);
+    }
+
+    /// <summary>Runs what is posted to it at once and keeps what it throws.</summary>
+    private sealed class ThrownCollector : SynchronizationContext
+    {
+        public List<Exception> Thrown { get; } = new();
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            try { d(state); }
+            catch (Exception x) { Thrown.Add(x); }
+        }
+    }
+
     /// <summary>An interface fake that records its calls (the Editor's start tests use it too).</summary>
     internal static T Fake<T>(out List<(string Method, object[] Args)> calls, Func<MethodInfo, object[], object> answer = null)
     {
