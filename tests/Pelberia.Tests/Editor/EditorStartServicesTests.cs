@@ -88,4 +88,21 @@ public class EditorStartServicesTests
 
         Assert.Equal("a", Assert.Single(service.Messages.Items).Text);
     }
+
+    [Fact]
+    public async Task A_signed_in_user_without_a_fetched_edits_file_gets_the_stored_edits_listed()
+    {
+        var profile = Fake<Pelberia.Data.IUserProfile>(out _, (m, _) => m.Name == "get_UserName" ? "coach" : null);
+        var user = Fake<Pelberia.Data.IUserContext>(out _, (m, _) => m.Name == "get_Current" ? profile : null);
+        var edits = Fake<Pelberia.Data.Queries.IDataEditsProvider>(out _, (m, _) => m.Name == "GetAll"
+            ? Task.FromResult<IEnumerable<Pelberia.Data.CustomerEditState>>([new Pelberia.Data.CustomerEditState(new CustomerEdit { Id = "e1" })]) : null);
+        var data = Fake<Pelberia.Data.Queries.IDataProvider>(out _, (m, _) => m.Name == "get_Edits" ? edits : null);
+        var storage = Fake<Pelberia.Data.Storage.IStorageManager>(out _);
+
+        var store = new Pelberia.Editor.Infrastructure.Services.Media.Local.FetchedEditsInfoStore(storage, user, data);
+        for (var i = 0; i < 100 && !store.IsLoaded; i++) await Task.Delay(50);
+
+        Assert.True(store.IsLoaded);
+        Assert.Equal(["e1"], store.GetFetchedEdits());
+    }
 }
