@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using Serilog;
 using Pelberia.Data.OfflineSupport;
 
@@ -67,7 +68,7 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
 
         // Rebuilds run one at a time, so each one sees and disposes the proxies of the previous one.
         await _initGate.WaitAsync();
-        using var gateRelease = new GateRelease(_initGate);
+        using var gateRelease = Disposable.Create(() => _initGate.Release());
 
         IDatabaseProxy dbSynced;
         IDatabaseProxy dbSyncedRead;
@@ -305,14 +306,5 @@ public class LocalDatabaseFactory : ILocalDatabaseFactory, IDisposable
             // and disposes its own proxies.
             _isDisposed = true;
         }
-    }
-
-    private sealed class GateRelease : IDisposable
-    {
-        private readonly SemaphoreSlim _gate;
-
-        public GateRelease(SemaphoreSlim gate) => _gate = gate;
-
-        public void Dispose() => _gate.Release();
     }
 }

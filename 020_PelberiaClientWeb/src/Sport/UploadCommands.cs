@@ -63,18 +63,9 @@ namespace Pelberia.Client.Web.Sport {
             var fileBytes = new byte[stream.Length];
             // Rewinds first, so a stream the caller has already read from is still sent in full.
             stream.Seek(0, SeekOrigin.Begin);
-            // A single ReadAsync may return fewer bytes than asked for, so reading repeats until
-            // the buffer is full.
-            var offset = 0;
-            while (offset < fileBytes.Length)
-            {
-                var read = await stream.ReadAsync(fileBytes, offset, fileBytes.Length - offset, cancellationToken);
-                if (read == 0)
-                {
-                    throw new EndOfStreamException();
-                }
-                offset += read;
-            }
+            // A single ReadAsync may return fewer bytes than asked for, so the buffer is read
+            // until it is full.
+            await stream.ReadExactlyAsync(fileBytes, 0, fileBytes.Length, cancellationToken);
             // The image is sent as a Base64 string, which is about a third larger than the raw
             // bytes; for example, 3 bytes become 4 characters.
             var fileEncoded = Convert.ToBase64String(fileBytes);

@@ -366,11 +366,7 @@ namespace Pelberia.Client.Media.Services
                 job.Progress = 0;
 
             if (jobEx is MediaSyncException mediaSyncEx)
-            {
                 job.SetError(mediaSyncEx.FriendlyMessage, jobEx);
-                OpenTelemetryClient.Instance.Meter
-                    .AddFinishedMediaSyncJob(job.Type, job.State);
-            }
             else if (jobEx != null)
             {
                 var message = new System.Text.StringBuilder()
@@ -379,9 +375,11 @@ namespace Pelberia.Client.Media.Services
                     .AppendIfNotEmpty(jobEx.GetErrorFriendlyMessageByExceptionType(true));
 
                 job.SetError(message.ToString(), jobEx);
+            }           
+
+            if (jobEx != null)
                 OpenTelemetryClient.Instance.Meter
                     .AddFinishedMediaSyncJob(job.Type, job.State);
-            }           
         }
 
         private async Task JobRevert(MediaSyncJob job)

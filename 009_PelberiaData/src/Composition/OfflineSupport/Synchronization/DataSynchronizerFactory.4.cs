@@ -197,9 +197,10 @@ internal static class DataSynchronizerFactory
         // The order is create, then edit, then delete. An item created and then edited offline
         // reaches the service before its update does, and deletes come last so they are not
         // followed by updates to the same key.
-        await SyncLocalCreated(syncChanges.ToDictionary(g => g.Key, g => g.Value), performCreate);
-        await SyncLocalEdits(syncChanges.ToDictionary(g => g.Key, g => g.Value), performUpdate);
-        await SyncLocalDeletes(syncChanges.ToDictionary(g => g.Key, g => g.Value), performDelete);
+        var eligibleChanges = syncChanges.ToDictionary(g => g.Key, g => g.Value);
+        await SyncLocalCreated(eligibleChanges, performCreate);
+        await SyncLocalEdits(eligibleChanges, performUpdate);
+        await SyncLocalDeletes(eligibleChanges, performDelete);
 
         // Purging runs only after creates, edits and deletes all succeed. If any web call throws,
         // nothing is purged, so the same changes are sent again on the next run. Only
@@ -225,9 +226,10 @@ internal static class DataSynchronizerFactory
 
         var onlineCounterparts = await getOnlineCounterparts(syncChanges);
 
-        await SyncLocalCreated(syncChanges.ToDictionary(g => g.Key, g => g.Value), performCreate);
-        await SyncLocalEdits(syncChanges.ToDictionary(g => g.Key, g => g.Value), performUpdate);
-        await SyncLocalDeletes(syncChanges.ToDictionary(g => g.Key, g => g.Value), performDelete);
+        var eligibleChanges = syncChanges.ToDictionary(g => g.Key, g => g.Value);
+        await SyncLocalCreated(eligibleChanges, performCreate);
+        await SyncLocalEdits(eligibleChanges, performUpdate);
+        await SyncLocalDeletes(eligibleChanges, performDelete);
 
         await PurgeSyncChges(changesStore, syncChanges);
     }
@@ -251,9 +253,10 @@ internal static class DataSynchronizerFactory
         var onlineCounterparts = await Task.WhenAll(
             syncChanges.Select(async change => await getOnlineCounterpart(change)));
 
-        await SyncLocalCreated(syncChanges.ToDictionary(g => g.Key, g => g.Value), performCreate);
-        await SyncLocalEdits(syncChanges.ToDictionary(g => g.Key, g => g.Value), performUpdate);
-        await SyncLocalDeletes(syncChanges.ToDictionary(g => g.Key, g => g.Value), performDelete);
+        var eligibleChanges = syncChanges.ToDictionary(g => g.Key, g => g.Value);
+        await SyncLocalCreated(eligibleChanges, performCreate);
+        await SyncLocalEdits(eligibleChanges, performUpdate);
+        await SyncLocalDeletes(eligibleChanges, performDelete);
 
         await PurgeSyncChges(changesStore, syncChanges);
     }
