@@ -17,8 +17,8 @@ using Pelberia.Editor.Model.Extensions;
 namespace Pelberia.Editor.Services.Content.Export;
 
 /// <summary>
-/// Call Open, then Save and AddMedia, then Dispose; the index entry is written by Save, so assets
-/// added afterwards are not listed in it.
+/// Call Open, then Save and AddMedia, then Dispose; the index entry is written on Dispose, so assets
+/// added after Save are listed in it.
 /// </summary>
 public class EditFileWriter : IDisposable
 {
@@ -26,6 +26,7 @@ public class EditFileWriter : IDisposable
 	private readonly string _archiveFilePath;
 	private ZipArchive _archive;
 	private CancellationToken _token;
+	private bool _indexPending;
 
 	public EditFileWriter(string archiveFilePath, CancellationToken token, string version = "2.0")
 	{
@@ -65,6 +66,11 @@ public class EditFileWriter : IDisposable
 			.ToList();
 		_index.PlaylistType = playlistType;
 		
+		_indexPending = true;
+	}
+
+	private void WriteIndex()
+	{
 		var indexJson = _index.AsJson();
 		// Same double UTF-16/Base64 layering that EditFileReader.ReadIndex reverses.
 		var bytes = Encoding.Unicode.GetBytes(Convert.ToBase64String(Encoding.Unicode.GetBytes(indexJson)));
@@ -107,6 +113,9 @@ public class EditFileWriter : IDisposable
 
 	public void Dispose()
 	{
+		if (_archive != null && _indexPending)
+			WriteIndex();
+		_indexPending = false;
 		_archive?.Dispose();
 		_archive = null;
 
