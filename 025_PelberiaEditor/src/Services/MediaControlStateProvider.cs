@@ -160,6 +160,7 @@ public class MediaControlStateProvider : ReactiveObject, IMediaControlStateProvi
 
         _dispatcher.BeginInvoke(() => this.RaisePropertyChanged(
             nameof(CanTextOverlay),
+            nameof(PlayerMode),
             nameof(CanTrim),
             nameof(CanAddToDestination),
             nameof(CanUseBasicControls),
