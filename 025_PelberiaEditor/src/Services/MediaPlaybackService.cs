@@ -151,7 +151,11 @@ namespace Pelberia.Editor.Services
             }
             // Cancels a load still running on this player so that an older load cannot finish
             // after this newer one.
-            _playersLoadingCancellation.TryGetValue(_activePlayer!.Id, out var tokenSource);
+            CancellationTokenSource? tokenSource;
+            lock (_playersLoadingCancellation)
+            {
+                _playersLoadingCancellation.TryGetValue(_activePlayer!.Id, out tokenSource);
+            }
             tokenSource?.Cancel(false);
 
             // Set before the await so that trim and seek events arriving during the load apply to
@@ -213,14 +217,19 @@ namespace Pelberia.Editor.Services
         private Task MediaPlayerUnloadContentHandler(MediaPlayerContentEventArgs args)
         {
             var tasks = new List<Task>();
+            var anyClosed = false;
             foreach (var player in _players.Values)
             {
                 if (player.CanCloseWith(args.Content))
                 {
                     tasks.Add(ClosePlayer(player));
                     GetControlPanelForPlayer(player).UnloadContent(player.Id, args.Content);
-                    tasks.Add(ReportClipWatched(_activePlayer, _activeContent, _lastActiveEditType));
+                    anyClosed = true;
                 }
+            }
+            if (anyClosed)
+            {
+                tasks.Add(ReportClipWatched(_activePlayer, _activeContent, _lastActiveEditType));
             }
 
             return Task.WhenAll(tasks);
@@ -328,20 +337,25 @@ namespace Pelberia.Editor.Services
         }
         
         /// <summary>
-        /// Closes every player that belongs to the panel; the watch report is added once for each
-        /// matching player.
+        /// Closes every player that belongs to the panel; the watch report is added once when any
+        /// player matched.
         /// </summary>
         private Task ClosePlayerForPanel(PanelDescriptor panelDescriptor)
         { 
             var tasks = new List<Task>();
+            var anyClosed = false;
             foreach (var player in _players.Values)
             {
                 if (player.CanCloseWith(panelDescriptor))
                 {
                     tasks.Add(ClosePlayer(player));
                     GetControlPanelForPlayer(player).UnloadContent(player.Id);
-                    tasks.Add(ReportClipWatched(_activePlayer, _activeContent, _lastActiveEditType));
+                    anyClosed = true;
                 }
+            }
+            if (anyClosed)
+            {
+                tasks.Add(ReportClipWatched(_activePlayer, _activeContent, _lastActiveEditType));
             }
 
             return Task.WhenAll(tasks);
@@ -354,7 +368,10 @@ namespace Pelberia.Editor.Services
         private CancellationToken ResetLoadingToken(IMediaPlayer player)
         {
             var tokenSource = new CancellationTokenSource();
-            _playersLoadingCancellation[player.Id] = tokenSource;
+            lock (_playersLoadingCancellation)
+            {
+                _playersLoadingCancellation[player.Id] = tokenSource;
+            }
             return tokenSource.Token;
         }
 
@@ -362,7 +379,11 @@ namespace Pelberia.Editor.Services
         {
             // Cancels an unfinished load first, so closing does not race with content still
             // arriving.
-            _playersLoadingCancellation.TryGetValue(player.Id, out var tokenSource);
+            CancellationTokenSource? tokenSource;
+            lock (_playersLoadingCancellation)
+            {
+                _playersLoadingCancellation.TryGetValue(player.Id, out tokenSource);
+            }
             tokenSource?.Cancel(false);
             return player.Close();
         }
@@ -439,7 +460,7 @@ namespace Pelberia.Editor.Services
                     await _activePlayer.Pause().ConfigureAwait(false);
                     break;
                 case MediaPlayerActionType.Close:
-                    ClosePlayer(_activePlayer);
+                    await ClosePlayer(_activePlayer).ConfigureAwait(false);
                     break;
                 case MediaPlayerActionType.Replay:
                     ReplayPlayerActionEventHandler(args);
