@@ -141,6 +141,8 @@ namespace Pelberia.Editor.Services
             }
         }
 
+        private IMediaPlayerControlState _attachedPlayer;
+
         private void OnPlayerChanged(IMediaPlayerControlState player)
         {
             if (ActivePlayer == player)
@@ -152,15 +154,34 @@ namespace Pelberia.Editor.Services
 
             // Handlers are attached at once, but ActivePlayer is assigned later on the dispatcher,
             // so events may arrive before it is set.
+            if (_attachedPlayer != null && _attachedPlayer != player)
+                DetachEvents(_attachedPlayer);
             AttachEvents(player);
+            _attachedPlayer = player;
 
             _dispatcher.BeginInvoke(() => ActivePlayer = player);
+        }
+
+        private void DetachEvents(IMediaPlayerControlState player)
+        {
+            player.MediaOpened -= OnMediaOpened;
+            player.MediaEnded -= OnMediaEnded;
+            player.MediaEndedReverse -= OnMediaEndedReverse;
+            player.MediaFailed -= OnMediaFailed;
+            player.StateChanged -= OnStateChanged;
+            player.DurationChanged -= OnDurationChanged;
+
+            if (player is IMediaPlayerMarkerControl markerControl)
+                markerControl.MarkerHit -= OnMarkerHit;
+
+            if (player is IMediaPlayerRateControl rateControl)
+                rateControl.PlaybackRateChanged -= OnPlaybackRateChanged;
         }
 
         private void AttachEvents(IMediaPlayerControlState player)
         {
             // Removing before adding keeps a player seen twice from getting duplicate handlers;
-            // handlers on a previous player are never removed here.
+            // OnPlayerChanged detaches the previous player's.
             player.MediaOpened -= OnMediaOpened;
             player.MediaOpened += OnMediaOpened;
 
