@@ -34,7 +34,7 @@ public class ApiImageSyncProvider : FileSyncProvider<AssetMediaSyncJob>
 
   protected override async Task ProcessInternal(AssetMediaSyncJob job, CancellationToken token)
   {
-    var doneEvent = new ManualResetEvent(false);
+    using var doneEvent = new ManualResetEvent(false);
 
     // Progress moves 40, 70, then 100 so the view shows fetch and write stages.
     job.Progress = 40;
