@@ -91,6 +91,12 @@ internal class SyncJobsInternalRegistry(object synchronizationLock)
     {
         lock (SynchronizationLock)
         {
+            if (_syncJobRegistrations.ContainsKey(syncId))
+            {
+                ContentRegistration owner = _contentRegistrations.Values.FirstOrDefault(x => x.Items.Any(i => i.SyncId == syncId));
+                owner?.Items.RemoveAt(owner.Items.FindIndex(i => i.SyncId == syncId));
+            }
+
             SyncJobRegistration registration = RemoveJobRegistration(syncId);
             removedJobId = registration?.Job?.Id ?? Guid.Empty;
             return registration != null;
