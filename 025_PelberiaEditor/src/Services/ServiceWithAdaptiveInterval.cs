@@ -12,6 +12,7 @@ public abstract class ServiceWithAdaptiveInterval : ServiceBase
 
     private readonly TimeProvider _timeProvider;
     private CancellationTokenSource _waitTokenSource;
+    private readonly object _waitLock = new();
     private int _currentIntervalIndex;
     protected TimeSpan CurrentInterval;
     private bool _runImmediately;
@@ -62,12 +63,19 @@ public abstract class ServiceWithAdaptiveInterval : ServiceBase
     protected void CancelWait(bool runImmediately)
     {
         _runImmediately = runImmediately;
-        var prevTokenSource = _waitTokenSource;
-        // The source is swapped before cancelling, so the next wait links to a fresh token.
-        _waitTokenSource = new CancellationTokenSource();
+        CancellationTokenSource prevTokenSource;
+        lock (_waitLock)
+        {
+            prevTokenSource = _waitTokenSource;
+            // The source is swapped before cancelling, so the next wait links to a fresh token.
+            _waitTokenSource = new CancellationTokenSource();
+        }
 
         prevTokenSource?.Cancel();
-        prevTokenSource?.Dispose();
+        lock (_waitLock)
+        {
+            prevTokenSource?.Dispose();
+        }
     }
 
     #region Internal Methods
@@ -82,8 +90,14 @@ public abstract class ServiceWithAdaptiveInterval : ServiceBase
             Log.Debug("({ServiceName}) Next run in {Interval}", ServiceName, CurrentInterval);
             try
             {
-                using var token = CancellationTokenSource.CreateLinkedTokenSource(_waitTokenSource.Token, loopToken);
+                using var token = LinkWaitToken(loopToken);
                 await Task.Delay(CurrentInterval, _timeProvider, token.Token);
+            }
+            catch (ObjectDisposedException ex)
+            {
+                // The service was disposed, so the wait source can no longer be used.
+                Log.Error(ex, "({ServiceName}) Scheduled loop stopped", ServiceName);
+                break;
             }
             catch (TaskCanceledException)
             {
@@ -113,6 +127,14 @@ public abstract class ServiceWithAdaptiveInterval : ServiceBase
         CurrentInterval = Intervals[_currentIntervalIndex];
     }
 
+    private CancellationTokenSource LinkWaitToken(CancellationToken loopToken)
+    {
+        lock (_waitLock)
+        {
+            return CancellationTokenSource.CreateLinkedTokenSource(_waitTokenSource.Token, loopToken);
+        }
+    }
+
     #endregion
 
     protected abstract Task DoWorkAsync(CancellationToken stoppingToken);
@@ -121,7 +143,10 @@ public abstract class ServiceWithAdaptiveInterval : ServiceBase
     {
         if (disposing)
         {
-            _waitTokenSource?.Dispose();
+            lock (_waitLock)
+            {
+                _waitTokenSource?.Dispose();
+            }
         }
         base.Dispose(disposing);
     }
