@@ -55,11 +55,11 @@ public sealed class SessionPlaybackRateToggleService : Interfaces.ISessionPlayba
 
     // The current rate is stored as the toggle rate only while it is an engaged fast or rewind
     // rate, so the next toggle returns to the last speed the user used.
-    if (isForward && PlaybackRateStateManager.IsFastForwardSessionRateEngaged(current))
+    if (PlaybackRateStateManager.IsFastForwardSessionRateEngaged(current))
     {
       _sessionPlaybackRatePreference.SetSessionForwardToggleRate(current);
     }
-    else if (!isForward && PlaybackRateStateManager.IsRewindSessionRateEngaged(current))
+    else if (PlaybackRateStateManager.IsRewindSessionRateEngaged(current))
     {
       _sessionPlaybackRatePreference.SetSessionReverseToggleRate(current);
     }
