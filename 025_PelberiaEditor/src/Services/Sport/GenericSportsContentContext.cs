@@ -47,7 +47,7 @@ namespace Pelberia.Editor.Services.Sport
         private string GetNewRowId(string rowTitle)
         {
             //Titles are always the same, row ids change due to hash code
-            if (rowTitle == "Untagged")
+            if (rowTitle.Trim() == "Untagged")
             {
                 return $"<U>{rowTitle.Trim()};";
             }
