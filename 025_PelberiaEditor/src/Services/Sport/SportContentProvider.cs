@@ -106,7 +106,7 @@ namespace Pelberia.Editor.Services.Sport
             {
                 if (value != null)
                 {
-                    return Convert.ToDouble(value);
+                    return Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             catch
