@@ -67,7 +67,7 @@ namespace Pelberia.Editor.Services.Sport
 
             // Padding only lengthens; a number part longer than four characters is kept whole and
             // can sort out of order.
-            return inning.Substring(1).PadLeft(4, '0') + beginning;
+            return new string(inning.SkipWhile(c => char.IsLetter(c)).ToArray()).PadLeft(4, '0') + beginning;
         }
 
         /// <summary>
@@ -190,10 +190,9 @@ namespace Pelberia.Editor.Services.Sport
         public override string Sport { get { return "Hockey"; } }
         public GameRef Game => ((ModelState<EditorClip>)DataHost.GetModel())?.Data.CustomerClip?.Game;
         /// <summary>
-        /// Unlike basketball there is no null guard here, so a clip without a game makes Setup fail
-        /// at this line.
+        /// As with basketball, a clip without a game yields a null value here.
         /// </summary>
-        public string GameTeams => Game.GetGameTeams();
+        public string GameTeams => Game?.GetGameTeams();
         public DateTime? Date => SafeConvertToDateTime(DataHost.GetSportsData(Constants.ClipMetaDataKeys.Common.GameDate));        
         public string GameDescription => DataHost.GetSportsData(Constants.ClipMetaDataKeys.Common.GameDescription)?.ToString();        
         public string Team => DataHost.GetSportsData(Constants.ClipMetaDataKeys.Common.Team)?.ToString();        
