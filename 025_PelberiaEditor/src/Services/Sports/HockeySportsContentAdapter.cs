@@ -63,8 +63,8 @@ namespace Pelberia.Editor.Services.Sports
             BuildTeamPossessionField(cacheData, eventData, clip.Data.Tags);
             BuildPlayerNameField(cacheData, eventData, clip.Data.Tags);
 
-            // Result tags are added only when the clip has no SportEventTag yet, so repeated
-            // processing does not add duplicates.
+            // Result tags are added only when the clip has no SportEventTag yet, and a result tag
+            // already on the clip is not added again, so repeated processing does not add duplicates.
             if (clip.Data.Tags == null || !clip.Data.Tags.Any(t => t is SportEventTag))
             {
                 var tagsAndColor = GetTagsAndColor(cacheData, eventData, game);
@@ -74,10 +74,13 @@ namespace Pelberia.Editor.Services.Sports
                     {
                         clip.Data.Tags = new List<EventTag>();
                     }
-                    clip.Data.Tags.AddRange(tagsAndColor.Item1);
+                    clip.Data.Tags.AddRange(tagsAndColor.Item1.Where(n => !clip.Data.Tags.Any(t => t.IsUserTag && t.TagHierarchyId == n.TagHierarchyId && t.Text == n.Text)));
                     // The colour is overwritten even when the result has no mapped colour, in
                     // which case it becomes null.
-                    clip.Data.CustomerClip.Color = tagsAndColor.Item2;
+                    if (clip.Data.CustomerClip != null)
+                    {
+                        clip.Data.CustomerClip.Color = tagsAndColor.Item2;
+                    }
                 }
             }
         }
