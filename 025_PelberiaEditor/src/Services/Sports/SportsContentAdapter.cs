@@ -35,8 +35,8 @@ namespace Pelberia.Editor.Services.Sports
             foreach (var source in edit.Data.MediaSources)
             {
                 // Keeps only the text before the first ';', so "a;b;c" becomes "a". A null
-                // MediaIdentifier would throw here and is not caught, unlike in the clip overload.
-                source.MediaIdentifier= source.MediaIdentifier.Split(';').FirstOrDefault();
+                // MediaIdentifier is left as null.
+                source.MediaIdentifier= source.MediaIdentifier?.Split(';').FirstOrDefault();
             }
         }
 
