@@ -94,9 +94,9 @@ namespace Pelberia.Editor.Services.Tagging
                 c => new RequestCreateContentRow(c.ButtonShapeType)
                 {
                     ContentType = MediaContentType.Media,
-                    Title = content.Title,
+                    Title = content?.Title,
                     Color = c.Color,
-                    MediaSource = content.GetMediaSource(),
+                    MediaSource = content?.GetMediaSource(),
                     Lag = c.Lag,
                     Lead = c.Lead,
                     Tags = c.Tags,
@@ -119,9 +119,9 @@ namespace Pelberia.Editor.Services.Tagging
                 c => new RequestCreateContentRow(c.ButtonShapeType)
                 {
                     ContentType = MediaContentType.Clip,
-                    Title = content.Title,
+                    Title = content?.Title,
                     Color = c.Color,
-                    MediaSource = content.GetMediaSource(),
+                    MediaSource = content?.GetMediaSource(),
                     Lag = c.Lag,
                     Lead = c.Lead,
                     Tags = c.Tags,
