@@ -77,7 +77,7 @@ public class TextOverlayImageDownloader : ITextOverlayImageDownloader
         await using var t = cancellationToken.Register(() => tcs.TrySetResult(true));
         // After cancellation this returns while downloads may still be running. They can still set
         // ImageRuntimePath later.
-        await Task.WhenAny(Task.WhenAll(downloadImageTasks), tcs.Task);
+        await Task.WhenAny(Task.WhenAll(downloadImageTasks ?? Enumerable.Empty<Task>()), tcs.Task);
         
         // Throws on cancellation even if every download already finished.
         cancellationToken.ThrowIfCancellationRequested();
