@@ -321,7 +321,7 @@ namespace Pelberia.Editor.Services
 			int.TryParse(parameters[Constants.WebQuery.TeamSite.MaxClips], out var maxClips);
 			// Only the last character of the profile value is parsed, so "p3" → 3 and "12" → 2. A
 			// value with no trailing digit gives 0.
-			uint.TryParse(parameters[Constants.WebQuery.TeamSite.Profile]?.Last().ToString(), out var profile);
+			uint.TryParse(parameters[Constants.WebQuery.TeamSite.Profile]?.LastOrDefault().ToString(), out var profile);
 			var title = parameters[Constants.WebQuery.TeamSite.Title];
 			if (string.IsNullOrEmpty(title))
             {
