@@ -37,6 +37,8 @@ public class EditableTextBoxShapeConfiguration
 
     public EditableTextBoxShapeConfiguration()
     {
+        this.WhenAnyValue(x => x.Color)
+            .Subscribe(_ => ReactiveExtensions.RaisePropertyChanged(this, nameof(TextColorTransparency)));
     }
 
     public EditableTextBoxShapeConfiguration(IEditableTextBoxConfiguration other)
@@ -54,6 +56,7 @@ public class EditableTextBoxShapeConfiguration
         _familyName = other.FamilyName;
         _wrapText = other.WrapText;
         _autoShrinkText = other.AutoShrinkText;
+        _controlPoint = other.ControlPoint;
 
         // TextColorTransparency is derived from Color's alpha, so every Color change must also
         // announce a TextColorTransparency change for bindings.
