@@ -22,14 +22,14 @@ public static partial class StickersRepository
     private static partial Regex DecimalsRegex();
 
     /// <summary>
-    /// Builds a 40x40 sticker by cutting the number's glyph outline out of a ring, or out of an
-    /// empty path when not circled.
+    /// Builds a 40x40 sticker by cutting the number's glyph outline out of a ring, or from the
+    /// glyph outline alone when not circled.
     /// </summary>
     private static string GetPathForPlayer(string number, bool isCircled)
     {
         // Both shapes start with the 0,0 and 40,40 moves or span that box, so every sticker shares
         // the same 40x40 frame.
-        var path = SKPath.ParseSvgPathData(isCircled ? CirclePath : EmptyPath);
+        using var path = SKPath.ParseSvgPathData(isCircled ? CirclePath : EmptyPath);
         using var paint = new SKPaint
         {
             Typeface = SKTypeface.Default, TextSize = 30, Style = SKPaintStyle.Fill
@@ -39,9 +39,9 @@ public static partial class StickersRepository
         // = 30.
         var textWidth = paint.MeasureText(number) + 1;
         using var roundedText = paint.GetTextPath(number, 20 - textWidth / 2, 30);
-        // Difference subtracts the glyphs from the base path. With an empty base the result may be
-        // empty, so uncircled numbers rely on how Op treats that case.
-        var numberPath = path.Op(roundedText, SKPathOp.Difference);
+        // Difference subtracts the glyphs from the ring. With an empty base, Union keeps the glyphs
+        // themselves, so uncircled numbers are drawn as solid text.
+        using var numberPath = path.Op(roundedText, isCircled ? SKPathOp.Difference : SKPathOp.Union);
 
         // Rounds every number in the path data to at most two decimals using invariant culture,
         // for example 12.3456 becomes 12.35. The 0,0 and 40,40 moves are added back so the path
