@@ -35,9 +35,9 @@ public class MultiLineShapeConfiguration :
     public MultiLineShapeConfiguration(ITextOverlayMultiLineShapeConfiguration other) :
         base(other)
     {
-        // Shares the source's list instance rather than copying it, so later edits to its entries
-        // show in both configurations.
-        _points = other.Points;
+        // Copies the source's list rather than sharing its instance, so later edits to its entries
+        // stay within each configuration.
+        _points = other.Points == null ? null : new List<SKPoint?>(other.Points);
     }
 
     [DataMember]

@@ -28,13 +28,13 @@ public class RegionShapeConfiguration : TextOverlayShapeConfiguration, IRegionCo
     }
 
     /// <summary>
-    /// The points list is shared by reference with the source, so editing the items of one changes
-    /// the other; only replacing the list raises a notification.
+    /// The points list is copied from the source, so editing the items of one leaves the other
+    /// unchanged.
     /// </summary>
     public RegionShapeConfiguration(IRegionConfiguration other) : base(other)
     {
         _dashType = other.DashType;
-        _points = other.Points;
+        _points = other.Points == null ? null : new List<SKPoint?>(other.Points);
     }
 
     #endregion
