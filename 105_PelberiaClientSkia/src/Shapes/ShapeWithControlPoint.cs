@@ -77,7 +77,7 @@ namespace Pelberia.Client.Skia.Shapes
 
         public override void DrawContent(SKCanvas canvas, SKPaint paint, bool isEditing)
         {
-            var path = GetShapePath();
+            using var path = GetShapePath();
             
             canvas.DrawPath(path, paint);
             
@@ -131,7 +131,7 @@ namespace Pelberia.Client.Skia.Shapes
 
         protected override ShapePartHit ContentHitTest(SKPoint location)
         {
-            var region = GetShapeRegion();
+            using var region = GetShapeRegion();
 
             if (region.Contains((int)location.X, (int)location.Y))
             {
@@ -143,13 +143,13 @@ namespace Pelberia.Client.Skia.Shapes
         
         private SKRegion GetShapeRegion()
         {
-            var path = GetShapePath();
+            using var path = GetShapePath();
     
             // A null path yields an empty region, so nothing inside is hit.
             if (path == null)
                 return new SKRegion();
             
-            var fillPathStrock = new SKPath();
+            using var fillPathStrock = new SKPath();
 
             var borderPaint = BorderPaint;
             

@@ -162,17 +162,17 @@ public class MultiLineShape<TConfiguration> : ShapeWithBounds<TConfiguration>, I
 
     protected override ShapePartHit ContentHitTest(SKPoint location)
     {
-        var shapeRegion = GetShapeRegion();
+        using var shapeRegion = GetShapeRegion();
         return shapeRegion.Contains((int)location.X, (int)location.Y) ? ShapePartHit.Inside : ShapePartHit.None;
     }
 
     private SKRegion GetShapeRegion()
     {
-        var path = BuildPath();
+        using var path = BuildPath();
         if (path == null)
             return new SKRegion();
 
-        var clipPath = new SKPath();
+        using var clipPath = new SKPath();
         using var borderPaint = BorderPaint;
         // A closed shape is hit-tested by its filled area; an open line by a stroke widened by 24
         // so thin lines are easier to pick.

@@ -84,6 +84,7 @@ public class ArrowShape : RotatableRectangleShape<IArrowShapeConfiguration>
     {
         // The path is rebuilt on every draw and kept in the field, because hit testing uses the
         // last drawn outline.
+        _arrowPath?.Dispose();
         _arrowPath = new SKPath();
 
         var baseSize = ArrowBaseSize;
@@ -169,7 +170,8 @@ public class ArrowShape : RotatableRectangleShape<IArrowShapeConfiguration>
 
     protected override ShapePartHit ContentHitTest(SKPoint location)
     {
-        if (!GetArrowRegion().ContainsPoint(location))
+        using var region = GetArrowRegion();
+        if (!region.ContainsPoint(location))
             return ShapePartHit.None;
 
         return ShapePartHit.Inside;
@@ -182,7 +184,7 @@ public class ArrowShape : RotatableRectangleShape<IArrowShapeConfiguration>
         if (_arrowPath is null)
             return new SKRegion();
 
-        var inflatedPath = new SKPath();
+        using var inflatedPath = new SKPath();
 
         var paint = BorderPaint;
         // Changing StrokeWidth and IsStroke here affects the BorderPaint object that is returned.

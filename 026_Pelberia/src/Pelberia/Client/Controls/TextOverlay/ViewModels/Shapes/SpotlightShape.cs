@@ -113,17 +113,18 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
 
       protected override ShapePartHit ContentHitTest(SKPoint location)
       {
-         return GetShapeRegion().Contains((int)location.X, (int)location.Y)
+         using var region = GetShapeRegion();
+         return region.Contains((int)location.X, (int)location.Y)
             ? ShapePartHit.Inside
             : ShapePartHit.None;
       }
 
       private SKRegion GetShapeRegion()
       {
-         var simplyShapePath = GetShapePath();
+         using var simplyShapePath = GetShapePath();
          if (simplyShapePath == null) return new SKRegion();
 
-         var filledShapePath = new SKPath();
+         using var filledShapePath = new SKPath();
 
          //get the real shape - the one that was drawn
          var paint = BorderPaint;
