@@ -70,6 +70,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          canvas.ClipRect(Bounds, SKClipOperation.Intersect, false);
          DrawText(canvas, Configuration.Text, area, foregorundPaint);
          canvas.Restore();
+         foregorundPaint.Dispose();
       }
 
       protected SKPaint GetForegroundPaint()
@@ -135,7 +136,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
                   Configuration.WrapText,
                   false,
                   Configuration.HorizontalAlignment,
-                  Configuration.IsStroked,
+                  CanDrawStroke,
                   Configuration.IsUnderline,
                   Configuration.IsBold,
                   Configuration.IsItalic
