@@ -40,6 +40,7 @@ public class StickerShape : RectangleShape<IStickerConfiguration>
 		if (newConfiguration != null)
 		{
 			newConfiguration.PropertyChanged += Configuration_PropertyChanged;
+			RegenerateBitmap();
 		}
 	}
 	private void Configuration_PropertyChanged(object? sender, PropertyChangedEventArgs e)
@@ -60,7 +61,7 @@ public class StickerShape : RectangleShape<IStickerConfiguration>
 			// are 5.
 			float scaleX = dest.Width / _path.Bounds.Width;
 			float scaleY = dest.Height / _path.Bounds.Height;
-			SKMatrix transform = SKMatrix.CreateScaleTranslation(scaleX, scaleY, dest.Left, dest.Top);
+			SKMatrix transform = SKMatrix.CreateScaleTranslation(scaleX, scaleY, dest.Left - _path.Bounds.Left * scaleX, dest.Top - _path.Bounds.Top * scaleY);
 			image.Transform(ref transform);
 			SKPaint borderPaint = BorderPaint;
 			borderPaint.Style = SKPaintStyle.Fill;
