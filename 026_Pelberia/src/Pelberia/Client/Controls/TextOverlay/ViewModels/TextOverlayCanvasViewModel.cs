@@ -1219,8 +1219,9 @@ public abstract partial class TextOverlayCanvasViewModel : CanvasViewModel, IOpe
     /// other timing mode hides the item.
     /// </summary>
     private bool GetVisibilityAt(ITextOverlayShapeConfiguration? config, TimeSpan position) =>
-        config.TimingMode switch
+        config?.TimingMode switch
         {
+            null => true,
             TimingMode.DisplayForFullClip => true,
             TimingMode.DisplayForXSeconds => config.ShouldBeVisibleAt(position),
             TimingMode.Pause => config.IsNearDismissingPosition(position, MediaPlayer.FrameStepDuration.TotalMilliseconds / 2.0),
