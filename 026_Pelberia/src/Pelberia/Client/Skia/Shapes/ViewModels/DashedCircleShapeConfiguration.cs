@@ -27,12 +27,12 @@ public class DashedCircleShapeConfiguration : TextOverlayShapeConfiguration, ICi
     }
 
     /// <summary>
-    /// The control point is not copied, so a copy starts with no control point even if the source
-    /// had one.
+    /// The control point is copied along with the dash style, so a copy keeps the source geometry.
     /// </summary>
     public DashedCircleShapeConfiguration(ICircleConfiguration other) : base(other)
     {
         _dashType = other.DashType;
+        _controlPoint = other.ControlPoint;
     }
 
     #endregion
