@@ -29,12 +29,14 @@ public class DashedRectangleShapeConfiguration : TextOverlayShapeConfiguration,
     }
 
     /// <summary>
-    /// Only the dash type is copied; corner radius and control point are left at zero and null in
-    /// the copy.
+    /// The dash type, corner radius and control point are copied.
     /// </summary>
     public DashedRectangleShapeConfiguration(IOutlinedRectangleConfiguration other) : base(other)
     {
         _dashType = other.DashType;
+        if (other is DashedRectangleShapeConfiguration rectangle)
+            _cornerRadius = rectangle.CornerRadius;
+        _controlPoint = other.ControlPoint;
     }
 
     #endregion
