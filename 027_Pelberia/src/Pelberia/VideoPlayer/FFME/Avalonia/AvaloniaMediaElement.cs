@@ -22,6 +22,7 @@ public class AvaloniaMediaElement : Control, IMediaControl
 {
     int _fps_frames;
     Rect _previousRect = new Rect();
+    readonly object _frameLock = new object();
 
     DateTime _fps_startTime = DateTime.UtcNow;
     /// <summary>
@@ -44,8 +45,8 @@ public class AvaloniaMediaElement : Control, IMediaControl
         {
             if (SetAndRaise(UseCustomDrawOperationProperty, ref _useCustomDrawOperation, value))
             {
-                // The render path follows the global option at the time of the change.
-                if (AvaloniaPlatformOptions.UseCustomDrawOperationRendering == true)
+                // The render path follows the assigned value.
+                if (value)
                 {
                     this._renderVideo = (context, bitmap, mode) =>
                     {
@@ -112,10 +113,13 @@ public class AvaloniaMediaElement : Control, IMediaControl
                 // Frames are counted in the render methods and reset here after each sample.
                 if (now - _fps_startTime > _fps_interval)
                 {
-                    this._fps = this._fps_frames / (now - _fps_startTime).TotalSeconds;
+                    lock (_frameLock)
+                    {
+                        this._fps = this._fps_frames / (now - _fps_startTime).TotalSeconds;
+                        this._fps_frames = 0;
+                    }
                     Trace.WriteLine($"{nameof(AvaloniaVideoRenderer)}: FPS: {this._fps}");
                     this._fps_startTime = now;
-                    this._fps_frames = 0;
                 }
                 InvalidateVisual();
             }
@@ -209,13 +213,16 @@ public class AvaloniaMediaElement : Control, IMediaControl
         this.Bitmap?.Render(context, bounds);
 
         // The layout event fires only when the drawn rectangle changes, not on every frame.
-        if (this._previousRect != bounds)
+        lock (_frameLock)
         {
-            this._previousRect = bounds;
-            NotifyVideoLayoutChanged(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-        }
+            if (this._previousRect != bounds)
+            {
+                this._previousRect = bounds;
+                NotifyVideoLayoutChanged(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            }
 
-        this._fps_frames++;
+            this._fps_frames++;
+        }
     }
 
     private void RenderVideoStandard(DrawingContext context, VideoWritableBitmap bitmap, BitmapInterpolationMode mode)
@@ -223,13 +230,16 @@ public class AvaloniaMediaElement : Control, IMediaControl
         Rect bounds = GetRenderBounds(bitmap);
         this.Bitmap?.Render(context, bounds);
 
-        if (this._previousRect != bounds)
+        lock (_frameLock)
         {
-            this._previousRect = bounds;
-            NotifyVideoLayoutChanged(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-        }
+            if (this._previousRect != bounds)
+            {
+                this._previousRect = bounds;
+                NotifyVideoLayoutChanged(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            }
 
-        this._fps_frames++;
+            this._fps_frames++;
+        }
     }
 
     /// <summary>
