@@ -44,7 +44,7 @@ public class FFMEMultianglePlayerAvalonia : FFMEMultianglePlayer<AvaloniaMediaEl
         this.LowPriorityRendering = true;
         // Wraps each angle's element in its own Grid, in angle order, so Controls[i] matches
         // AnglePlayers[i].
-        for (int i = 0; i < controlsCount; i++)
+        for (int i = 0; i < Math.Max(1, controlsCount); i++)
         {
             Grid grid = new Grid();
             grid.Children.Add(this.AnglePlayers[i].MediaElement as AvaloniaMediaElement);

@@ -43,7 +43,7 @@ public class MediaTimelineVideoPlayerAvalonia : MediaTimelineVideoPlayer<Avaloni
     {
         this.LowPriorityRendering = true;
         // Wraps each track's element in its own Grid, so Controls[i] matches TrackPlayers[i].
-        for (int i = 0; i < controlsCount; i++)
+        for (int i = 0; i < Math.Max(1, controlsCount); i++)
         {
             Grid grid = new Grid() { };
             grid.Children.Add(this.TrackPlayers[i].MediaElement as AvaloniaMediaElement);
