@@ -112,10 +112,10 @@ namespace Pelberia.VideoPlayer.FFME.Avalonia
                     EnsureRawBuffers();
 
                     // Rotate through the raw buffers
-                    _currentRawBufferIndex = (_currentRawBufferIndex + 1) % _maxBufferLength;
+                    _currentRawBufferIndex = (_currentRawBufferIndex + 1) % _rawBuffers.Length;
                     // Each image wraps its raw buffer without copying, so the slot must not be
-                    // overwritten while that image is still queued; with the default length of 1
-                    // the same slot is reused every frame.
+                    // overwritten while that image is still queued; one slot more than the buffer
+                    // length keeps the slot being written out of the queue.
                     var targetBuffer = _rawBuffers[_currentRawBufferIndex];
 
                     // Run the scaler with safety check
@@ -179,14 +179,13 @@ namespace Pelberia.VideoPlayer.FFME.Avalonia
                 }
             }
 
-            _rawBuffers = new nint[_maxBufferLength];
-            for (int i = 0; i < _maxBufferLength; i++)
+            _rawBuffers = new nint[_maxBufferLength + 1];
+            for (int i = 0; i < _rawBuffers.Length; i++)
             {
                 _rawBuffers[i] = Marshal.AllocHGlobal(requiredSize);
             }
             _lastAllocatedSize = requiredSize;
-            // The next write advances before use, so slot 1 (or 0 when the length is 1) is filled
-            // first.
+            // The next write advances before use, so slot 1 is filled first.
             _currentRawBufferIndex = 0;
         }
 
