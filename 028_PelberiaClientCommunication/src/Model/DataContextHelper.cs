@@ -28,7 +28,7 @@ namespace Pelberia.Client.Communication.Model
 
             if (clips != null && clips.Any())
             {
-                Serialize(result, clips, KeyClipsModel);
+                Serialize(result, clips as ICollection<CustomerClip> ?? clips.ToList(), KeyClipsModel);
             }
             return result;
         }
