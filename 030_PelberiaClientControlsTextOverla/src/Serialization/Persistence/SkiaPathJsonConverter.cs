@@ -12,6 +12,8 @@ public class SkiaPathJsonConverter : SkiaJsonConverter<SKPath>
 {
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
+        if (reader.TokenType == JsonToken.Null)
+            return null;
         return (SKPath)serializer.Deserialize<Path>(reader);
     }
 
