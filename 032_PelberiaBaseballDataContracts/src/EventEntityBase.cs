@@ -615,86 +615,86 @@ namespace Pelberia.Baseball.DataContracts
         /// <summary>
         /// The computed firstname of the first fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder1NameFirst => this.Touches.Count >= 1 ? this.Touches[0].Fielder?.NameFirst : null;
+        public string FielderTouchOrder1NameFirst => this.Touches?.Count >= 1 ? this.Touches[0].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed lastname of the first fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder1NameLast => this.Touches.Count >= 1 ? this.Touches[0].Fielder?.NameLast : null;
+        public string FielderTouchOrder1NameLast => this.Touches?.Count >= 1 ? this.Touches[0].Fielder?.NameLast : null;
         /// <summary>
         /// The computed player_id of the first fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder1FielderId => this.Touches.Count >= 1 ? this.Touches[0].Fielder?.Id : null;
+        public string FielderTouchOrder1FielderId => this.Touches?.Count >= 1 ? this.Touches[0].Fielder?.Id : null;
         /// <summary>
         /// The computed owner_team_id, based on FielderTouchOrder1FielderId - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder1FielderIdOwnerTeamId => this.Touches.Count >= 1 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[0].Fielder?.Id) : null;
+        public string FielderTouchOrder1FielderIdOwnerTeamId => this.Touches?.Count >= 1 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[0].Fielder?.Id) : null;
         /// <summary>
         /// The computed position of the first fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder1Position => this.Touches.Count >= 1 ? this.Touches[0].Fielder?.Position.ToString() : null;
+        public string FielderTouchOrder1Position => this.Touches?.Count >= 1 ? this.Touches[0].Fielder?.Position.ToString() : null;
     
         /// <summary>
         /// The computed firstname of the second fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder2NameFirst => this.Touches.Count >= 2 ? this.Touches[1].Fielder?.NameFirst : null;
+        public string FielderTouchOrder2NameFirst => this.Touches?.Count >= 2 ? this.Touches[1].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed lastname of the second fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder2NameLast => this.Touches.Count >= 2 ? this.Touches[1].Fielder?.NameLast : null;
+        public string FielderTouchOrder2NameLast => this.Touches?.Count >= 2 ? this.Touches[1].Fielder?.NameLast : null;
         /// <summary>
         /// The computed player_id of the second fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder2FielderId => this.Touches.Count >= 2 ? this.Touches[1].Fielder?.Id : null;
+        public string FielderTouchOrder2FielderId => this.Touches?.Count >= 2 ? this.Touches[1].Fielder?.Id : null;
         /// <summary>
         /// The computed owner_team_id, based on FielderTouchOrder2FielderId - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder2FielderIdOwnerTeamId => this.Touches.Count >= 2 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[1].Fielder?.Id) : null;
+        public string FielderTouchOrder2FielderIdOwnerTeamId => this.Touches?.Count >= 2 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[1].Fielder?.Id) : null;
         /// <summary>
         /// The computed position of the second fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder2Position => this.Touches.Count >= 2 ? this.Touches[1].Fielder?.Position.ToString() : null;
+        public string FielderTouchOrder2Position => this.Touches?.Count >= 2 ? this.Touches[1].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed firstname of the third fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder3NameFirst => this.Touches.Count >= 3 ? this.Touches[2].Fielder?.NameFirst : null;
+        public string FielderTouchOrder3NameFirst => this.Touches?.Count >= 3 ? this.Touches[2].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed lastname of the third fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder3NameLast => this.Touches.Count >= 3 ? this.Touches[2].Fielder?.NameLast : null;
+        public string FielderTouchOrder3NameLast => this.Touches?.Count >= 3 ? this.Touches[2].Fielder?.NameLast : null;
         /// <summary>
         /// The computed player_id of the third fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder3FielderId => this.Touches.Count >= 3 ? this.Touches[2].Fielder?.Id : null;
+        public string FielderTouchOrder3FielderId => this.Touches?.Count >= 3 ? this.Touches[2].Fielder?.Id : null;
         /// <summary>
         /// The computed owner_team_id, based on FielderTouchOrder3FielderId - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder3FielderIdOwnerTeamId => this.Touches.Count >= 3 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[2].Fielder?.Id) : null;
+        public string FielderTouchOrder3FielderIdOwnerTeamId => this.Touches?.Count >= 3 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[2].Fielder?.Id) : null;
         /// <summary>
         /// The computed position of the third fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder3Position => this.Touches.Count >= 3 ? this.Touches[2].Fielder?.Position.ToString() : null;
+        public string FielderTouchOrder3Position => this.Touches?.Count >= 3 ? this.Touches[2].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed firstname of the fourth fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder4NameFirst => this.Touches.Count >= 4 ? this.Touches[3].Fielder?.NameFirst : null;
+        public string FielderTouchOrder4NameFirst => this.Touches?.Count >= 4 ? this.Touches[3].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed lastname of the fourth fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder4NameLast => this.Touches.Count >= 4 ? this.Touches[3].Fielder?.NameLast : null;
+        public string FielderTouchOrder4NameLast => this.Touches?.Count >= 4 ? this.Touches[3].Fielder?.NameLast : null;
         /// <summary>
         /// The computed player_id of the fourth fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder4FielderId => this.Touches.Count >= 4 ? this.Touches[3].Fielder?.Id : null;
+        public string FielderTouchOrder4FielderId => this.Touches?.Count >= 4 ? this.Touches[3].Fielder?.Id : null;
         /// <summary>
         /// The computed owner_team_id, based on FielderTouchOrder4FielderId - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder4FielderIdOwnerTeamId => this.Touches.Count >= 4 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[3].Fielder?.Id) : null;
+        public string FielderTouchOrder4FielderIdOwnerTeamId => this.Touches?.Count >= 4 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[3].Fielder?.Id) : null;
         /// <summary>
         /// The computed position of the fourth fielder in the fielding sequence - used mainly for visualizations.
         /// </summary>
-        public string FielderTouchOrder4Position => this.Touches.Count >= 4 ? this.Touches[3].Fielder?.Position.ToString() : null;
+        public string FielderTouchOrder4Position => this.Touches?.Count >= 4 ? this.Touches[3].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed Pitcher's owner_team_id - used mainly for visualizations.
@@ -911,44 +911,44 @@ namespace Pelberia.Baseball.DataContracts
         /// <summary>
         /// The computed pickoff attempt from player's firstname - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderNameFirst => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.NameFirst : null;
+        public string PickOffAttemptFromFielderNameFirst => EventType == EventType.Pickoff && Touches?.Count >= 1 ? Touches[0].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed pickoff attempt from player's lastname- used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderNameLast => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.NameLast : null;
+        public string PickOffAttemptFromFielderNameLast => EventType == EventType.Pickoff && Touches?.Count >= 1 ? Touches[0].Fielder?.NameLast : null;
         /// <summary>
         /// The computed pickoff attempt from player's player_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderPlayerId => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.Id : null;
+        public string PickOffAttemptFromFielderPlayerId => EventType == EventType.Pickoff && Touches?.Count >= 1 ? Touches[0].Fielder?.Id : null;
         /// <summary>
         /// The computed pickoff attempt from player's player_id's owner_team_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderPlayerIdOwnerTeamId => EventType == EventType.Pickoff && Touches.Count >= 1 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[0].Fielder?.Id) : null;
+        public string PickOffAttemptFromFielderPlayerIdOwnerTeamId => EventType == EventType.Pickoff && Touches?.Count >= 1 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[0].Fielder?.Id) : null;
         /// <summary>
         /// The computed pickoff attempt from player's position  - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptFromFielderPosition => EventType == EventType.Pickoff && Touches.Count >= 1 ? Touches[0].Fielder?.Position.ToString() : null;
+        public string PickOffAttemptFromFielderPosition => EventType == EventType.Pickoff && Touches?.Count >= 1 ? Touches[0].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed pickoff attempt to player's firstname - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderNameFirst => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.NameFirst : null;
+        public string PickOffAttemptToFielderNameFirst => EventType == EventType.Pickoff && Touches?.Count >= 2 ? Touches[1].Fielder?.NameFirst : null;
         /// <summary>
         /// The computed pickoff attempt to player's lastname- used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderNameLast => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.NameLast : null;
+        public string PickOffAttemptToFielderNameLast => EventType == EventType.Pickoff && Touches?.Count >= 2 ? Touches[1].Fielder?.NameLast : null;
         /// <summary>
         /// The computed pickoff attempt to player's player_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderPlayerId => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.Id : null;
+        public string PickOffAttemptToFielderPlayerId => EventType == EventType.Pickoff && Touches?.Count >= 2 ? Touches[1].Fielder?.Id : null;
         /// <summary>
         /// The computed pickoff attempt to player's player_id's owner_team_id - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderPlayerIdOwnerTeamId => EventType == EventType.Pickoff && Touches.Count >= 2 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[1].Fielder?.Id) : null;
+        public string PickOffAttemptToFielderPlayerIdOwnerTeamId => EventType == EventType.Pickoff && Touches?.Count >= 2 ? ExtendedExportData.Instance.GetOwnerTeamId(this.Touches[1].Fielder?.Id) : null;
         /// <summary>
         /// The computed pickoff attempt to player's position  - used mainly for visualizations.
         /// </summary>
-        public string PickOffAttemptToFielderPosition => EventType == EventType.Pickoff && Touches.Count >= 2 ? Touches[1].Fielder?.Position.ToString() : null;
+        public string PickOffAttemptToFielderPosition => EventType == EventType.Pickoff && Touches?.Count >= 2 ? Touches[1].Fielder?.Position.ToString() : null;
 
         /// <summary>
         /// The computed pickoff attempt to location - used mainly for visualizations.
