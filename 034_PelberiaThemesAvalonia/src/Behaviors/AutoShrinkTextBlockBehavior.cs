@@ -44,6 +44,7 @@ public class AutoShrinkTextBlockBehavior :  Behavior<TextBlock>
     private double? _nextFontSize;
     private double _originalFontSize = 12;
     private CompositeDisposable _disposables = new();
+    private readonly SerialDisposable _affectingSubscription = new();
     private bool _isAutoShrinkEnabled;
 
     public IObservable<Unit> AffectingPropertyChangedObservable
@@ -75,14 +76,13 @@ public class AutoShrinkTextBlockBehavior :  Behavior<TextBlock>
     }
 
     /// <summary>
-    /// Each new observable adds one more subscription to _disposables; it is not removed when the
+    /// Each new observable replaces the previous subscription, which is disposed when the
     /// observable is replaced.
     /// </summary>
     private void OnAffectingPropertyChangedObservableChanged(IObservable<Unit> a)
     {
-        AffectingPropertyChangedObservable?
-            .Subscribe(OnAffectingPropertyChanged)
-            .DisposeWith(_disposables);
+        _affectingSubscription.Disposable = AffectingPropertyChangedObservable?
+            .Subscribe(OnAffectingPropertyChanged);
     }
 
     protected override void OnAttached()
@@ -95,10 +95,11 @@ public class AutoShrinkTextBlockBehavior :  Behavior<TextBlock>
             return;
         }
 
-        // Replacing the container also drops subscriptions made before attach, such as to
-        // AffectingPropertyChangedObservable.
+        // The subscription to AffectingPropertyChangedObservable is kept separately and renewed here.
         _disposables?.Dispose();
         _disposables = new CompositeDisposable();
+        _affectingSubscription.Disposable = AffectingPropertyChangedObservable?
+            .Subscribe(OnAffectingPropertyChanged);
 
         // Each FontSize change triggers another layout pass, so this handler drives the loop one
         // step per pass.
@@ -115,6 +116,7 @@ public class AutoShrinkTextBlockBehavior :  Behavior<TextBlock>
     {
         base.OnDetaching();
         _disposables?.Dispose();
+        _affectingSubscription.Disposable = null;
     }
 
     private void OnOriginalFontSizeChanged(double originalFontSize)
