@@ -25,7 +25,7 @@ namespace Pelberia.Themes.Avalonia.Behaviors
         /// </summary>
         public static readonly StyledProperty<(double X, double Y)?> UserPreferredPositionProperty =
             AvaloniaProperty.Register<DraggableBehavior, (double X, double Y)?>(
-                nameof(UserPreferredPositionProperty), defaultBindingMode: BindingMode.TwoWay);
+                nameof(UserPreferredPosition), defaultBindingMode: BindingMode.TwoWay);
 
         public (double X, double Y)? UserPreferredPosition
         {
