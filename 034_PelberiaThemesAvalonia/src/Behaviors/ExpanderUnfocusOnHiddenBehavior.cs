@@ -58,11 +58,14 @@ public class ExpanderUnfocusOnHiddenBehavior : Behavior<Expander>
     {
         try
         {
-            var focusedElement = TopLevel.GetTopLevel(AssociatedObject)?.FocusManager?.GetFocusedElement();
+            var focusManager = TopLevel.GetTopLevel(AssociatedObject)?.FocusManager;
+            var focusedElement = focusManager?.GetFocusedElement();
             if (focusedElement is not Control focusedControl) return;
             // Focus held outside the expander is left alone.
             if (!((Visual)AssociatedObject).IsVisualAncestorOf(focusedControl)) return;
-            TargetFocusControl.Focus();
+            // Without a target the focus is cleared, so it is not left on the hidden control.
+            if (TargetFocusControl is null) focusManager!.ClearFocus();
+            else TargetFocusControl.Focus();
         }
         catch (Exception e)
         {
