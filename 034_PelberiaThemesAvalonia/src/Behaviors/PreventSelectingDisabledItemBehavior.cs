@@ -32,9 +32,9 @@ public class PreventSelectingDisabledItemBehavior : Behavior<SelectingItemsContr
         {
             // Only items implementing IWithIsEnabled are searched; index positions count only
             // those items.
-            var items = AssociatedObject.ItemsSource.OfType<IWithIsEnabled>().ToArray();
+            var items = AssociatedObject.Items.OfType<IWithIsEnabled>().ToArray();
 
-            var itemsBelowSelectedItem = items.Skip(AssociatedObject.SelectedIndex);
+            var itemsBelowSelectedItem = items.Skip(System.Array.IndexOf(items, AssociatedObject.SelectedItem));
 
             var itemToSelect = itemsBelowSelectedItem.FirstOrDefault(c => c.IsEnabled);
 
