@@ -19,6 +19,8 @@ public class TextBoxFocusAndMoveCursorToEndBehavior : Behavior<TextBox>
 
     private IDisposable? _subscribe;
 
+    private IDisposable? _requestSubscription;
+
     public IObservable<Unit>? Request
     {
         get => GetValue(RequestProperty);
@@ -36,7 +38,8 @@ public class TextBoxFocusAndMoveCursorToEndBehavior : Behavior<TextBox>
 
         // A new Request replaces the previous subscription, so only the latest observable drives
         // focusing.
-        this.WhenAnyValue(x => x.Request)
+        _requestSubscription?.Dispose();
+        _requestSubscription = this.WhenAnyValue(x => x.Request)
             .Subscribe(request =>
             {
                 _subscribe?.Dispose();
@@ -79,6 +82,8 @@ public class TextBoxFocusAndMoveCursorToEndBehavior : Behavior<TextBox>
     {
         base.OnDetaching();
 
+        _requestSubscription?.Dispose();
+        _requestSubscription = null;
         _subscribe?.Dispose();
         _subscribe = null;
     }
