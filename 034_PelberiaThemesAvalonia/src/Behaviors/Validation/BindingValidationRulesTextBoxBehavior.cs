@@ -121,14 +121,19 @@ public class BindingValidationRulesTextBoxBehavior : Behavior<TextBox>
         if (AssociatedObject != null)
         {
             AssociatedObject.Initialized -= AssociatedObject_Initialized;
+            AssociatedObject.DetachedFromVisualTree -= AssociatedObject_DetachedFromVisualTree;
+            AssociatedObject.RemoveHandler(InputElement.GotFocusEvent, OnGotFocus);
+            AssociatedObject.RemoveHandler(InputElement.KeyDownEvent, OnKeyDown);
+            AssociatedObject.RemoveHandler(InputElement.LostFocusEvent, OnLostFocus);
         }
 
         base.OnDetaching();
     }
 
     /// <summary>
-    /// The routed handlers are removed here, not in OnDetaching, and a detach with pending errors
-    /// reverts the box.
+    /// The routed handlers are removed here (and in OnDetaching); Interaction detaches the behaviour
+    /// with the box and attaches it again, so OnAttached adds them back. A detach with pending
+    /// errors reverts the box.
     /// </summary>
     private void AssociatedObject_DetachedFromVisualTree(object? sender, VisualTreeAttachmentEventArgs e)
     {

@@ -99,6 +99,8 @@ internal class SimpleBindingValidationRulesTextBoxBehavior : Behavior<TextBox>
     {
         _textChangedSubscription?.Dispose();
         AssociatedObject.Initialized -= OnTextBoxInitialized;
+        AssociatedObject.DetachedFromVisualTree -= OnTextBoxDetachedFromVisualTree;
+        AssociatedObject.RemoveHandler(InputElement.KeyDownEvent, OnKeyDown);
 
         base.OnDetaching();
     }
