@@ -322,6 +322,9 @@ namespace Pelberia.Themes.Avalonia.Controls
                     }
                     break;
             }
+
+            if (!e.Handled)
+                base.OnKeyDown(e);
         }
 
         /// <summary>
