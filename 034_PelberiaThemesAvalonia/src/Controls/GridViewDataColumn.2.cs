@@ -213,6 +213,8 @@ public class GridViewDataColumn<TFilter> : GridViewDataColumnBase, IGridViewData
             return;
 
         CreateFilterViewModel();
+        if (Filter is null)
+            return;
         FilterControl FilterControlInstance = new() { DataContext = Filter };
 
         var headerCell = _headerDecorator;
