@@ -28,14 +28,14 @@ public class GridViewFilterableSource : IFilterableSource
     {
         _grid = grid ?? throw new ArgumentNullException(nameof(grid));
 
-        // A new ItemsSource replaces the view, and the new view carries no filter until Filter
-        // changes again.
+        // A new ItemsSource replaces the view, and the current filter is applied to the new view.
         _grid.WhenAnyValue(p => p.ItemsSource).Subscribe(items =>
         {
             if (items is not null)
                 CollectionView = new DataGridCollectionView(items);
             else
                 CollectionView = null;
+            UpdateGridFilter();
         });
 
         Filter.Changed += (a, b) => UpdateGridFilter();
@@ -80,9 +80,8 @@ public class GridViewFilterableSource : IFilterableSource
 
         public void Reset()
         {
-            // Reset also advances to the first conforming item, so a later MoveNext moves past it.
+            // Reset returns to the position before the first item; MoveNext finds the first conforming item.
             _enumerator.Reset();
-            VerifyCurrent();
         }
 
         private bool VerifyCurrent()
