@@ -21,7 +21,7 @@ namespace Pelberia.Themes.Avalonia.Controls
         /// a width is given.
         /// </summary>
         public static readonly StyledProperty<double> ImageWidthProperty =
-            AvaloniaProperty.Register<ImageButton, double>(nameof(ImageWidth), double.NaN);
+            AvaloniaProperty.Register<ImageCheckBox, double>(nameof(ImageWidth), double.NaN);
 
         public double ImageWidth
         {
@@ -30,7 +30,7 @@ namespace Pelberia.Themes.Avalonia.Controls
         }
 
         public static readonly StyledProperty<double> ImageHeightProperty =
-            AvaloniaProperty.Register<ImageButton, double>(nameof(ImageHeight), double.NaN);
+            AvaloniaProperty.Register<ImageCheckBox, double>(nameof(ImageHeight), double.NaN);
 
         public double ImageHeight
         {
@@ -43,7 +43,7 @@ namespace Pelberia.Themes.Avalonia.Controls
         /// height.
         /// </summary>
         public static readonly StyledProperty<Stretch> ImageStretchProperty =
-            AvaloniaProperty.Register<ImageButton, Stretch>(nameof(ImageStretch), Stretch.None);
+            AvaloniaProperty.Register<ImageCheckBox, Stretch>(nameof(ImageStretch), Stretch.None);
 
         public Stretch ImageStretch
         {

@@ -15,10 +15,7 @@ namespace Pelberia.Editor.View.Controls
     /// </summary>
     public class DockingDragWindowBehavior : Behavior<CustomWindow>
     {
-        /// <summary>
-        /// Registered with DockingDragControlBehavior as owner, not this type.
-        /// </summary>
-        public static readonly StyledProperty<PanelBaseViewModel> PanelProperty = AvaloniaProperty.Register<DockingDragControlBehavior, PanelBaseViewModel>(
+        public static readonly StyledProperty<PanelBaseViewModel> PanelProperty = AvaloniaProperty.Register<DockingDragWindowBehavior, PanelBaseViewModel>(
             nameof(Panel), defaultBindingMode: global::Avalonia.Data.BindingMode.OneWay);
 
         public PanelBaseViewModel Panel

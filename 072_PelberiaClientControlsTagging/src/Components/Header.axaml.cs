@@ -15,7 +15,7 @@ public partial class Header : UserControl
   /// <summary>
   /// Registered without a default value, so the brush is null until set in markup, styles or code.
   /// </summary>
-  public static readonly StyledProperty<IBrush?> ToolButtonSelectionBrushProperty = AvaloniaProperty.Register<Control, IBrush?>(nameof(ToolButtonSelectionBrush));
+  public static readonly StyledProperty<IBrush?> ToolButtonSelectionBrushProperty = AvaloniaProperty.Register<Header, IBrush?>(nameof(ToolButtonSelectionBrush));
   public Header()
   {
     // Loads the layout from Header.axaml.

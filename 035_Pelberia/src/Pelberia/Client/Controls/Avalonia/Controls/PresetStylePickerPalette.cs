@@ -73,12 +73,8 @@ public class PresetStylePickerPalette : TemplatedControl
         set => SetValue(SelectedBorderThicknessProperty, value);
     }
 
-    /// <summary>
-    /// Registered with ColorPickerPalette as owner type, not this class; the property key therefore
-    /// belongs to that type even though this control reads and writes it.
-    /// </summary>
     public static readonly StyledProperty<SKColor?> SelectedColorProperty =
-        AvaloniaProperty.Register<ColorPickerPalette, SKColor?>(nameof(SelectedColor));
+        AvaloniaProperty.Register<PresetStylePickerPalette, SKColor?>(nameof(SelectedColor));
 
     public SKColor? SelectedColor
     {
