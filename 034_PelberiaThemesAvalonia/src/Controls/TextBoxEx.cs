@@ -26,7 +26,7 @@ public class TextBoxEx : TextBox
     public static readonly StyledProperty<string?> ValidTextProperty =
         AvaloniaProperty.Register<TextBoxEx, string?>(
             nameof(ValidText),
-            defaultBindingMode: BindingMode.OneWay,
+            defaultBindingMode: BindingMode.TwoWay,
             validate: null);
 
     public static readonly StyledProperty<bool> CommitWhenLostFocusProperty =
