@@ -116,12 +116,12 @@ public class BlurBorder : Decorator
         private static void RenderDesaturation(SKCanvas canvas, SKRect rect)
         {
             using var paint = new SKPaint();
-            // Color blend with black strips hue and saturation, then luminosity with gray evens
-            // out brightness.
+            // Color blend with black strips hue and saturation, then saturation with gray keeps
+            // the result gray while preserving brightness.
             paint.BlendMode = SKBlendMode.Color;
             paint.Color = SKColors.Black;
             canvas.DrawRect(rect, paint);
-            paint.BlendMode = SKBlendMode.Luminosity;
+            paint.BlendMode = SKBlendMode.Saturation;
             paint.Color = SKColors.Gray;
             canvas.DrawRect(rect, paint);
         }
