@@ -21,6 +21,11 @@ public class ResourceFileWriter : ResourceDictionary
         _styleFileName                  = styleFileName;
         // Each instance starts a fresh file, so entries from an earlier run are not mixed in.
         // File.Delete does not throw when the file is absent.
+        var styleDirectory = Path.GetDirectoryName(_styleFileName);
+        if (!string.IsNullOrEmpty(styleDirectory))
+        {
+            Directory.CreateDirectory(styleDirectory);
+        }
         File.Delete(_styleFileName);
         _resourceDictionaryImplementation = resourceDictionaryImplementation;
     }
@@ -123,7 +128,7 @@ public class ResourceFileWriter : ResourceDictionary
 
     public new IList<IResourceProvider> MergedDictionaries => _resourceDictionaryImplementation.MergedDictionaries;
 
-    public IDictionary<ThemeVariant, IThemeVariantProvider> ThemeDictionaries { get; }
+    public IDictionary<ThemeVariant, IThemeVariantProvider> ThemeDictionaries => _resourceDictionaryImplementation.ThemeDictionaries;
 
     public void AppendStyle(string key, string styleKey, object styleValue)
     {
