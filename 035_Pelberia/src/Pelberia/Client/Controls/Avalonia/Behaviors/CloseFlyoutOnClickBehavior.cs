@@ -57,6 +57,10 @@ public class CloseFlyoutOnClickBehavior : Behavior<Button>
     protected override void OnDetaching()
     {
         base.OnDetaching();
+        if (AssociatedObject != null)
+        {
+            AssociatedObject.Click -= OnButtonClick;
+        }
         _isFlyoutClosedSubscription?.Dispose();
     }
 }
