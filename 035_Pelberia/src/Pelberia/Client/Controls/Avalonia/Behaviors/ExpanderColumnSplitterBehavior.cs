@@ -39,8 +39,11 @@ public class ExpanderColumnSplitterBehavior : Behavior<Expander>
                 {
                     // Width and MinWidth are saved before being cleared; MinWidth must go to 0 as
                     // well, or Auto could not shrink the column below it.
-                    _savedColumnWidth = val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].Width;
-                    _savedMinWidth = val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].MinWidth;
+                    if (!_savedColumnWidth.HasValue)
+                    {
+                        _savedColumnWidth = val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].Width;
+                        _savedMinWidth = val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].MinWidth;
+                    }
                     val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].Width = GridLength.Auto;
                     val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].MinWidth = 0;
                 }
@@ -52,6 +55,7 @@ public class ExpanderColumnSplitterBehavior : Behavior<Expander>
                     {
                         val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].Width = _savedColumnWidth.Value;
                         val.ParentGrid!.ColumnDefinitions[val.ColumnIndex].MinWidth = _savedMinWidth;
+                        _savedColumnWidth = null;
                     }
                 }
             })
