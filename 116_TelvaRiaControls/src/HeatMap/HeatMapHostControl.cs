@@ -420,7 +420,7 @@ namespace TelvaRia.Controls.HeatMap
                     {
                         var control = (Control)layer;
 
-                        if (!control.Bounds.Contains(e.GetPosition(control)))
+                        if (!new Rect(control.Bounds.Size).Contains(e.GetPosition(control)))
                         {
                             continue;
                         }

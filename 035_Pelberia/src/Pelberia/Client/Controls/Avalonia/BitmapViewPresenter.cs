@@ -148,7 +148,7 @@ public class BitmapViewPresenter : SKElementCustom, INativeHost
     {
         // The window handler is registered with handledEventsToo, so it runs even for presses that
         // other controls have already handled.
-        if (!Bounds.Contains(e.GetPosition(this)))
+        if (!new Rect(Bounds.Size).Contains(e.GetPosition(this)))
             if (View is IOutOfBoundsMouseInteractive oobmi)
                 oobmi.MouseDown(ToMouseEventData(e));
     }
