@@ -31,7 +31,7 @@ namespace Pelberia.Client.Controls.Avalonia.Converters
             }
 
             // Default should never happen
-            return HorizontalAlignment.Stretch;
+            return global::Avalonia.Media.TextAlignment.Left;
         }
 
         /// <inheritdoc />
