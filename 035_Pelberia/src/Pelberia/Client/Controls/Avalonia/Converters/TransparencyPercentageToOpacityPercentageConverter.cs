@@ -19,8 +19,8 @@ namespace Pelberia.Client.Controls.Avalonia.Converters
                 case int i:
                     return 100.0 - i;
                 default:
-                    // Unsupported input shows 0 opacity, although 0 transparency would mean 100.
-                    return 0.0;
+                    // Unsupported input is treated as 0 transparency, which means 100 opacity.
+                    return 100.0;
             }
         }
 
