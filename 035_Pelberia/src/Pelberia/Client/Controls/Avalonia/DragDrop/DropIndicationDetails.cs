@@ -63,6 +63,7 @@ public class DropIndicationDetails : ReactiveObject
                 // CurrentDraggedItem is computed, so bindings learn of changes only through this
                 // notification.
                 this.RaisePropertyChanged("CurrentDraggedItem");
+                this.RaisePropertyChanged("ItemsDescription");
             });
         this.WhenAnyValue(x => x.CurrentDraggedOverItem)
             .Subscribe((_) =>
