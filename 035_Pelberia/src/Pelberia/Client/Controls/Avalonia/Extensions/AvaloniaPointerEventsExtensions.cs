@@ -37,17 +37,17 @@ public static class AvaloniaPointerEventsExtensions
 	/// </summary>
 	public static Pelberia.Client.Skia.Interfaces.MouseButton GetSkiaMouseButton(this PointerReleasedEventArgs args)
 	{
-		if (args.Properties.IsLeftButtonPressed || args.InitialPressMouseButton is MouseButton.Left)
+		if (args.InitialPressMouseButton is MouseButton.Left || (args.InitialPressMouseButton is MouseButton.None && args.Properties.IsLeftButtonPressed))
 		{
 			return Pelberia.Client.Skia.Interfaces.MouseButton.Left;
 		}
 	
-		if (args.Properties.IsRightButtonPressed || args.InitialPressMouseButton is MouseButton.Right)
+		if (args.InitialPressMouseButton is MouseButton.Right || (args.InitialPressMouseButton is MouseButton.None && args.Properties.IsRightButtonPressed))
 		{
 			return Pelberia.Client.Skia.Interfaces.MouseButton.Right;
 		}
 
-		if (args.Properties.IsMiddleButtonPressed || args.InitialPressMouseButton is MouseButton.Middle)
+		if (args.InitialPressMouseButton is MouseButton.Middle || (args.InitialPressMouseButton is MouseButton.None && args.Properties.IsMiddleButtonPressed))
 		{
 			return Pelberia.Client.Skia.Interfaces.MouseButton.Middle;
 		}
