@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 
 namespace Pelberia.Client.Controls.Avalonia.Interop;
@@ -75,7 +76,7 @@ public static class TextEditingChromeFocus
 	/// </summary>
 	private static bool IsWithinPopupOwnedByScope(Visual visual)
 	{
-		foreach (Popup popup in visual.GetVisualAncestors().OfType<Popup>())
+		foreach (Popup popup in visual.GetLogicalAncestors().OfType<Popup>())
 		{
 			Control? target = popup.PlacementTarget;
 			if (target is not null && IsWithinRegisteredScope(target)) { return true; }
