@@ -334,6 +334,14 @@ namespace Pelberia.Client.Controls.Avalonia
 
         public virtual void Dispose()
         {
+            foreach (var layer in Layers)
+            {
+                lock (layer.SyncRoot)
+                {
+                    layer.DisposePictures();
+                }
+            }
+            _recorder.Dispose();
         }
 
         protected abstract void OnPaintCanvas(SKPaintCanvasEventArgs e);
