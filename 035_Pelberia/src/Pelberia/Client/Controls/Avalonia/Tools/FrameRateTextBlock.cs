@@ -22,10 +22,8 @@ public class FrameRateTextBlock : TextBlock, IDisposable
     {
         _timer.Elapsed += (s, args) =>
         {
-            // The count is copied then reset in two steps, so a frame counted between them is
-            // lost.
-            Interlocked.Exchange(ref _frameRate, _frameCounter);
-            Interlocked.Exchange(ref _frameCounter, 0);
+            // The count is taken and reset in one atomic step, so no frame is lost between them.
+            Interlocked.Exchange(ref _frameRate, Interlocked.Exchange(ref _frameCounter, 0));
         };
         _timer.Start();
     }
