@@ -113,6 +113,7 @@ public class LocalHyperAssetLocator : HyperAssetLocatorBase<HyperAssetMapEx>
     private readonly IOriginalVideoLinkProvider _originalVideoLinkProvider;
     private readonly Func<int> _desiredBandwidthFunc;
     private readonly HyperAssetLocatorRefreshPolicy _refreshPolicy;
+    private readonly object _assetProcessedGate = new();
 
     public LocalHyperAssetLocator(ConcurrentDictionary<string, HyperAssetMapEx> hyperAssetsMap,
         ILocalStoragePathBuilder localStoragePathBuilder, IOriginalVideoLinkProvider originalVideoLinkProvider,
@@ -182,7 +183,10 @@ public class LocalHyperAssetLocator : HyperAssetLocatorBase<HyperAssetMapEx>
                     hyperAssetMap.SetLocal(newLocalState);
 
                     // Always emit on refresh, even if the snapshot compares equal to the previous one.
-                    AssetProcessedSubject.OnNext(hyperAssetMap);
+                    lock (_assetProcessedGate)
+                    {
+                        AssetProcessedSubject.OnNext(hyperAssetMap);
+                    }
                 }
             }
             catch (Exception ex)
@@ -225,6 +229,7 @@ public class LocalHyperAssetLocator : HyperAssetLocatorBase<HyperAssetMapEx>
         catch (Exception ex)
         {
             Log.Error(ex, "Failed to read master playlist");
+            throw;
         }
         #endregion
 
@@ -277,7 +282,8 @@ public class LocalHyperAssetLocator : HyperAssetLocatorBase<HyperAssetMapEx>
             Log.Error(ex, "Failed to get video presence");
         }
         #endregion
-        // Each section catches its own errors, so a failed step leaves its fields at their
+        // A failed master playlist read is rethrown so the stored state is kept. The other
+        // sections catch their own errors, so a failed step leaves its fields at their
         // defaults while the others still apply.
         return newValue;
     }
