@@ -441,6 +441,11 @@ internal static class ScHotkeyMapper
 
 	private static bool TryResolveKey(string? keyText, out Key key)
 	{
+		if (keyText is not null && TeltevelKeyAliases.TryGetValue(keyText, out key))
+		{
+			return true;
+		}
+
 		key = Key.None;
 		if (string.IsNullOrWhiteSpace(keyText))
 		{
