@@ -100,10 +100,10 @@ internal static class ShapeImporter
                 break;
         }
 
-        // Origins are made non-negative with Abs, so a stored (-5, 10) becomes (5, 10). Width and
+        // Origins keep their stored signs, so a stored (-5, 10) stays (-5, 10). Width and
         // height keep their signs.
-        var frameX = Math.Abs(nsDictionary.GetDoubleForKey("STObjectFrameOriginXCodingKey"));
-        var frameY = Math.Abs(nsDictionary.GetDoubleForKey("STObjectFrameOriginYCodingKey"));
+        var frameX = nsDictionary.GetDoubleForKey("STObjectFrameOriginXCodingKey");
+        var frameY = nsDictionary.GetDoubleForKey("STObjectFrameOriginYCodingKey");
         var frameWidth = nsDictionary.GetDoubleForKey("STObjectFrameSizeWidthCodingKey");
         var frameHeight = nsDictionary.GetDoubleForKey("STObjectFrameSizeHeightCodingKey");
         shape.Bounds = SKRect.Create(
