@@ -26,6 +26,7 @@ namespace Pelberia.VideoExpress.Services
         /// </summary>
         private readonly Dictionary<Sport, List<SeasonLeagueModel>> _seasonsCache = new Dictionary<Sport, List<SeasonLeagueModel>>();
         private readonly Dictionary<GetTeamsCacheKey, List<TeamModel>> _teamsCache = new Dictionary<GetTeamsCacheKey, List<TeamModel>>();
+        private int _cacheGeneration;
 
         public DataService(IVideoExpressApiService videoExpressApi, IAuthenticationService authenticationService, IConfigurationService configurationService, IUserService userService, IWebServiceClient webClient, IUserPreferencesService userPreferences, ITimeZoneService timeZoneService)
             : base(configurationService, userService, webClient, userPreferences)
@@ -41,10 +42,11 @@ namespace Pelberia.VideoExpress.Services
 
         /// <summary>
         /// Runs on the token-change event, possibly while a fetch is awaiting; a fetch that
-        /// completes after the clear still stores its result under the new token.
+        /// completes after the clear does not store its result.
         /// </summary>
         private void ClearCaches(object sender, AccessTokenChangeEventArgs e)
         {
+            _cacheGeneration++;
             _seasonsCache.Clear();
             _teamsCache.Clear();
         }
@@ -97,8 +99,9 @@ namespace Pelberia.VideoExpress.Services
             // refreshes what later cached calls see.
             if (!useCache || !_seasonsCache.TryGetValue(sport, out var seasonLeagueModels))
             {
+                var generation = _cacheGeneration;
                 seasonLeagueModels = (await _videoExpressApi.GetSeasons((uint)sport)).ToSeasonLeagueModels();
-                _seasonsCache[sport] = seasonLeagueModels;
+                if (generation == _cacheGeneration) _seasonsCache[sport] = seasonLeagueModels;
             }
 
             // Converts the cached league-level list through the base class helper on every call,
@@ -116,8 +119,9 @@ namespace Pelberia.VideoExpress.Services
             // replaced; with it, a hit returns the stored list instance itself.
             if (!useCache || !_teamsCache.TryGetValue(cacheKey, out var result))
             {
+                var generation = _cacheGeneration;
                 result = (await _videoExpressApi.GetTeams(leagueID, seasonID, forDownload)).ToTeamModels();
-                _teamsCache[cacheKey] = result;
+                if (generation == _cacheGeneration) _teamsCache[cacheKey] = result;
             }
 
             return result;
