@@ -443,9 +443,9 @@ namespace Pelberia.VideoExpress.Services
             }
             else
             {
-                // The error is read here without a null check, while the return below does check
-                // result.Error for null.
-                Log.Error(result.Error.Exception, result.Error.Exception.FullDetails());
+                // The error and its exception may be absent, so both are read null-safely here,
+                // as the return below also checks result.Error for null.
+                Log.Error(result.Error?.Exception, result.Error?.Exception?.FullDetails() ?? "CreateFilmExchangeAccount request failed.");
             }
             return result.Error != null ? result.Error.ErrorType.ToString() : string.Empty;
         }
