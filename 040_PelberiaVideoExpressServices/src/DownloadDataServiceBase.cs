@@ -109,7 +109,8 @@ namespace Pelberia.VideoExpress.Services
             // The first field of the response is either a status code (0, 1 or 2) or, for any
             // other number, an upload job ID. A missing or non-numeric value counts as 0, which
             // means not installed.
-            var id = status.Response.Split(';').FirstOrDefault().TryParseInt() ?? 0;
+            var response = status.Response ?? "";
+            var id = response.Split(';').FirstOrDefault().TryParseInt() ?? 0;
             // Not installed is no video yet, installed is a finished video, and an update on its
             // way is a video still in progress.
             if (id == 0) result.GameVideoStatus = GameVideoStatus.Unknown;
@@ -118,7 +119,7 @@ namespace Pelberia.VideoExpress.Services
             else result.UploadJobID = id;
             // The server is the last field; a response with no separator yields the same text as
             // the status field.
-            result.Server = status.Response.Split(';').LastOrDefault();
+            result.Server = response.Split(';').LastOrDefault();
             return result;
         }
 
