@@ -97,11 +97,11 @@ namespace Pelberia.VideoExpress.Services
             var buffer = await _fileService.ReadChunk(outputPath, 0, chunk.LocalBytes);
 
             string hash = "none";
-            if (_config.DownloadComputeHash && file.Hash.IsValidHash())
+            if (_config.DownloadComputeHash && chunk.Hash.IsValidHash())
             {
                 hash = ComputeHash(buffer.Item1);
-                // The chunk's hash is compared against the file-level hash, not the chunk's own.
-                if (hash.IsValidHash() && hash != file.Hash)
+                // The chunk's hash is compared against the chunk's own hash.
+                if (hash.IsValidHash() && hash != chunk.Hash)
                 {
                     throw new Exception("Hash did not match remote=" + chunk.Hash + " local=" + hash);
                 }
