@@ -77,14 +77,16 @@ namespace Pelberia.VideoExpress.Services
         public async Task<long> GetSize(string url, string fileName, int downloadJobID)
         {
             var handler = new AuthorizationBearerTokenHandler(() => _userService.Token, 1, false);
-            HttpClient client = new HttpClient(handler);
+            using (HttpClient client = new HttpClient(handler))
             using (var resp = await client.GetAsync(url))
             {
                 var location = resp.Headers.Location;
                 using (var hrq = new HttpRequestMessage(HttpMethod.Head, location))
                 {
-                    var hresp = await client.SendAsync(hrq);
-                    return hresp.Content.Headers.ContentLength.GetValueOrDefault();
+                    using (var hresp = await client.SendAsync(hrq))
+                    {
+                        return hresp.Content.Headers.ContentLength.GetValueOrDefault();
+                    }
                 }
             }
         }
