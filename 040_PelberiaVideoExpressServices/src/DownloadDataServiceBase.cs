@@ -73,7 +73,7 @@ namespace Pelberia.VideoExpress.Services
 
         public virtual async Task<bool> Update(int downloadJobID, int percent, bool complete, double mbps)
         {
-            var result = await CallMainAPI<Void>("UpdateDownload", "iDownloadJobID", downloadJobID, "iPercent", percent, "bComplete", complete, "dMBps", mbps);
+            var result = await CallMainAPI<Void>("UpdateDownload", "iDownloadJobID", downloadJobID, "iPercent", percent, "bComplete", complete, "dMBps", mbps.ToString(System.Globalization.CultureInfo.InvariantCulture));
             return result.Success;
         }
 

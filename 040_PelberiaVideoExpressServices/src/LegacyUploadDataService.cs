@@ -37,8 +37,8 @@ namespace Pelberia.VideoExpress.Services
         {
             string url = _configurationService.MainAPIUrl + "/CreateNonGame";
             url += "?token=" + HttpUtility.UrlEncode(_userService.Token);
-            // The upload name is appended without URL encoding, unlike the token.
-            url += "&uploadName=" + uploadName;
+            // The upload name is URL encoded, like the token.
+            url += "&uploadName=" + HttpUtility.UrlEncode(uploadName);
             var webRes = await _webClient.DoGetRequest(url, "PelberiaWebResultOfString", true);
             if (webRes.Success)
                 if (int.TryParse(webRes.Response, NumberStyles.Number, CultureInfo.InvariantCulture, out int res))
@@ -235,7 +235,7 @@ namespace Pelberia.VideoExpress.Services
             url += "&strFileName=" + HttpUtility.UrlEncode(Path.GetFileName(uploadFileJob.SafeFileName));
             url += "&iPercent=" + uploadFileJob.PercentUploaded.ToString();
             url += "&bComplete=" + uploadFileJob.UploadComplete.ToString();
-            url += "&dMBps=" + Math.Round(uploadFileJob.Mbps, 3).ToString();
+            url += "&dMBps=" + Math.Round(uploadFileJob.Mbps, 3).ToString(CultureInfo.InvariantCulture);
             var webRes = await _webClient.DoGetRequest(url, "PelberiaWebResult", true);
             if (webRes.Success)
                 return true;
@@ -249,7 +249,7 @@ namespace Pelberia.VideoExpress.Services
             url += "&iUploadJobID=" + uploadJob.UploadJobID.ToString();
             url += "&iPercent=" + uploadJob.PercentUploaded.ToString();
             url += "&bComplete=" + uploadJob.UploadComplete.ToString();
-            url += "&dMBps=" + Math.Round(uploadJob.Mbps, 3).ToString();
+            url += "&dMBps=" + Math.Round(uploadJob.Mbps, 3).ToString(CultureInfo.InvariantCulture);
             var webRes = await _webClient.DoGetRequest(url, "PelberiaWebResult", true);
             if (webRes.Success)
                 return true;
