@@ -208,7 +208,7 @@ namespace Pelberia.VideoExpress.Services
 
         private async Task<bool> UploadChunk(UploadFileJob file, UploadFilePart part, IUploadSpeedTracker tracker = null)
         {
-            var error = false;
+            var error = true;
             try
             {
                 Log.Information("UploadChunk: Start: (" + part.Index.ToString() + ")");
@@ -238,6 +238,7 @@ namespace Pelberia.VideoExpress.Services
                                 Log.Information("UploadChunk: Complete: (" + part.Index.ToString() + ")");
 
                                 await _legacyUploadDataService.UpdateProgress(file);
+                                error = false;
                                 return true;
                             }
                         }
