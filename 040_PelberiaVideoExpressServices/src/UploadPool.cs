@@ -56,7 +56,15 @@ namespace Pelberia.VideoExpress.Services
                 || !active.LockAndAdd(item))
                 return new Lock();
 
-            await readLock.WaitAsync(file.CancellationToken);
+            try
+            {
+                await readLock.WaitAsync(file.CancellationToken);
+            }
+            catch
+            {
+                active.LockAndRemove(item);
+                throw;
+            }
             // Disposing frees the reader slot and clears the part, so the same part can be read
             // again.
             return new Lock(() => { readLock.Release(); active.LockAndRemove(item); });
