@@ -244,13 +244,14 @@ public class UploadReporter : IDisposable
 
     private void RaiseUploadProgressUpdated()
     {
+        var jobData = _jobData;
         var data = new UploadProgressArgs
         {
             UploadJobID = _job.UploadJobID,
             GameID = _job.GameID,
-            Mbps = _jobData.Bitrate,
-            Percent = _jobData.Percent,
-            Complete = _jobData.Completed
+            Mbps = jobData.Bitrate,
+            Percent = jobData.Percent,
+            Complete = jobData.Completed
         };
         _onUploadProgressUpdated?.Invoke(data);
     }
