@@ -674,18 +674,19 @@ namespace Pelberia.VideoExpress.Services
         /// </summary>
         private async Task<bool> DoRip(UploadJob job)
         {
+            // The busy check and the flag change sit in one lock, so two timer ticks cannot
+            // both begin copying.
+            lock (_jobLock)
+            {
+                if (_isRipping)
+                {
+                    _queuedForRipping.Enqueue(job);
+                    return false;
+                }
+                _isRipping = true;
+            }
             try
             {
-                // The busy check and the flag change sit in one lock, so two timer ticks cannot
-                // both begin copying.
-                lock (_jobLock)
-                {
-                    if (_isRipping)
-                    {
-                        return false;
-                    }
-                    _isRipping = true;
-                }
 
                 Log(LogEventLevel.Information, job, $"Ripping.");
 
@@ -799,12 +800,16 @@ namespace Pelberia.VideoExpress.Services
         /// </summary>
         private async Task<bool> DoUpload(UploadJob job)
         {
+            if (!LockUpload())
+            {
+                lock (_jobLock)
+                {
+                    _queuedForUpload.Enqueue(job);
+                }
+                return false;
+            }
             try
             {
-                if (!LockUpload())
-                {
-                    return false;
-                }
 
                 var uploadProcess = job.UploadSystem == Video.Express.Models.UploadSystem.Legacy
                     ? _legacyUploadProcess
