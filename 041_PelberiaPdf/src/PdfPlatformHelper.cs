@@ -192,12 +192,13 @@ namespace Pelberia.Pdf
 				textLayout.TextAlignment == SharpDX.DirectWrite.TextAlignment.Center
 				? TextAlignment.Center : TextAlignment.Right;
 
-			var wrapping = textLayout.WordWrapping;
+			var wrapping = textLayout.WordWrapping == SharpDX.DirectWrite.WordWrapping.NoWrap
+				? TextWrapping.NoWrap : TextWrapping.Wrap;
 
 			var fmtText = AvaloniaLocator.Current.GetService<IPdfFactory>().CreateFormattedText(text.Text, typeface,
 				fontSize, align, wrapping, text.Constraint);
 
-			return fmtText;
+			return fmtText.PlatformImpl;
 		}
 	}
 }
