@@ -54,11 +54,33 @@ namespace Pelberia.Pdf
         void IDrawingContextImpl.DrawText(IBrush foreground, Point origin, IFormattedTextImpl text) =>
           DrawText(foreground, origin, ToSkiaImpl(text));
 
-        void IDrawingContextImpl.DrawBitmap(IRef<IBitmapImpl> source, double opacity, Rect sourceRect, Rect destRect, global::Avalonia.Visuals.Media.Imaging.BitmapInterpolationMode bitmapInterpolationMode) =>
-          DrawBitmap(ToSkiaImpl(source), opacity, sourceRect, destRect, bitmapInterpolationMode);
+        void IDrawingContextImpl.DrawBitmap(IRef<IBitmapImpl> source, double opacity, Rect sourceRect, Rect destRect, global::Avalonia.Visuals.Media.Imaging.BitmapInterpolationMode bitmapInterpolationMode)
+        {
+            var skiaSource = ToSkiaImpl(source);
+            try
+            {
+                DrawBitmap(skiaSource, opacity, sourceRect, destRect, bitmapInterpolationMode);
+            }
+            finally
+            {
+                if (!ReferenceEquals(skiaSource, source))
+                    skiaSource.Dispose();
+            }
+        }
 
-        void IDrawingContextImpl.DrawBitmap(IRef<IBitmapImpl> source, IBrush opacityMask, Rect opacityMaskRect, Rect destRect) =>
-        DrawBitmap(ToSkiaImpl(source), opacityMask, opacityMaskRect, destRect);
+        void IDrawingContextImpl.DrawBitmap(IRef<IBitmapImpl> source, IBrush opacityMask, Rect opacityMaskRect, Rect destRect)
+        {
+            var skiaSource = ToSkiaImpl(source);
+            try
+            {
+                DrawBitmap(skiaSource, opacityMask, opacityMaskRect, destRect);
+            }
+            finally
+            {
+                if (!ReferenceEquals(skiaSource, source))
+                    skiaSource.Dispose();
+            }
+        }
 
         void IDrawingContextImpl.DrawGeometry(IBrush brush, IPen pen, IGeometryImpl geometry)
         {
@@ -161,7 +183,12 @@ namespace Pelberia.Pdf
             {
                 var impl = ToSkiaImpl(renderable);
                 if (impl != null)
+                {
+                    if (renderable.Transform != null && renderable.Transform.Value != Matrix.Identity)
+                        impl = impl.WithTransform(renderable.Transform.Value);
+
                     return impl;
+                }
 
                 if (Context is Avalonia.Controls.Shapes.Path path)
                 {
@@ -391,7 +418,7 @@ namespace Pelberia.Pdf
                         }
                     }
 
-                    if (backgroundRect.Width != 0 && borderRect.Height != 0)
+                    if (backgroundRect.Width != 0 && backgroundRect.Height != 0)
                     {
                         var geometryKeypoints = new BorderGeometryKeypoints(backgroundRect, borderThickness, cornerRadius, false);
                         backgroundGeometry = factory.PRI.CreateStreamGeometry();
@@ -427,7 +454,7 @@ namespace Pelberia.Pdf
                         var dy = keypoints.RightTop.Y - boundRect.TopRight.Y;
                         if (dx != 0 || dy != 0)
                         {
-                            context.ArcTo(keypoints.RightTop, new Size(dy, dy), 0,
+                            context.ArcTo(keypoints.RightTop, new Size(dx, dy), 0,
                                 false, SweepDirection.Clockwise);
                         }
 
