@@ -264,7 +264,7 @@ public class AbstractWindow : CustomWindow, IDialogWindow, IWindowActivationTime
         {
             Show(owner);
         }
-        if (DesiredOwner != null)
+        else if (DesiredOwner != null)
         {
             Show(DesiredOwner);
         }
