@@ -121,6 +121,7 @@ namespace Pelberia.Editor.View.Abstraction
             catch (Exception ex)
             {
                 Log.Error(ex, "Could not Fetch Menu Items");
+                Close();
             }
         }
 
