@@ -33,6 +33,8 @@ namespace Pelberia.Editor.View.Abstraction
         public static readonly StyledProperty<IEnumerable<BasePlaylistViewColumn>?> PlaylistColumnsProperty = AvaloniaProperty.Register<PlaylistGridView, IEnumerable<BasePlaylistViewColumn>?>(nameof(PlaylistColumns));
         public static readonly StyledProperty<bool> IsGroupingEnabledProperty = AvaloniaProperty.Register<PlaylistGridView, bool>(nameof(IsGroupingEnabled), defaultValue: false);
 
+        private readonly List<Action> _visibilityUnsubscribers = new List<Action>();
+
         #endregion
 
         #region Constructor and destructor
@@ -151,6 +153,12 @@ namespace Pelberia.Editor.View.Abstraction
                 return;
             }
 
+            foreach (var unsubscribe in _visibilityUnsubscribers)
+            {
+                unsubscribe();
+            }
+
+            _visibilityUnsubscribers.Clear();
             Columns.Clear();
 
             foreach (var column in playlistColumnsNotNull)
@@ -386,9 +394,11 @@ namespace Pelberia.Editor.View.Abstraction
                 dataColumn.AutoSuggestMemberPath = model.DataPropertyName;
             }
 
-            // The handler captures this column and is never removed, so after a rebuild the
-            // setting still updates the column it replaced.
-            model.OnVisibilityChanged += isVisible => dataColumn.IsVisible = isVisible;
+            // The handler captures this column and is removed when the columns are rebuilt, so
+            // the setting only updates the column built from it.
+            void OnModelVisibilityChanged(bool isVisible) => dataColumn.IsVisible = isVisible;
+            model.OnVisibilityChanged += OnModelVisibilityChanged;
+            grid._visibilityUnsubscribers.Add(() => model.OnVisibilityChanged -= OnModelVisibilityChanged);
             // Set after subscribing so the column starts with the current visibility as well as
             // tracking later changes.
             dataColumn.IsVisible = model.IsVisible;
