@@ -18,6 +18,7 @@ namespace Pelberia.Editor.View.Behaviors;
 internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
 {
     private bool _delay;
+    private bool _scrollPending;
     private CancellationTokenSource? _cancellation;
 
     private CancellationTokenSource? _cancellationReset = new();
@@ -49,7 +50,7 @@ internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
     {
         _cancellationReset?.Dispose();
         _cancellationReset = new CancellationTokenSource();
-        _cancellationReset.Token.Register(ResetDelay);
+        _cancellationReset.Token.Register(() => Dispatcher.UIThread.Post(ResetDelay));
     }
 
     private void HandlePreviewDragMove(object? sender, global::Avalonia.Input.DragEventArgs e)
@@ -82,6 +83,12 @@ internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
             return;
         }
 
+        if (_scrollPending)
+        {
+            return;
+        }
+        _scrollPending = true;
+
         if (_cancellation is null)
         {
             _cancellation = new CancellationTokenSource();
@@ -108,7 +115,11 @@ internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
                     }
                     // The scroll bar must be touched on the UI thread, so the scroll is posted
                     // back.
-                    Dispatcher.UIThread.Post(() => Scroll(action));
+                    Dispatcher.UIThread.Post(() =>
+                    {
+                        _scrollPending = false;
+                        Scroll(action);
+                    });
                 },
                 cancellation.Token
             );
@@ -135,6 +146,7 @@ internal class AutoScrollWhenDraggingBehavior : Behavior<DataGrid>, IDisposable
         // A fresh source replaces the cancelled one so later delayed scrolls are not cancelled
         // already.
         _cancellation = new CancellationTokenSource();
+        _scrollPending = false;
         _delay = true;
     }
 
