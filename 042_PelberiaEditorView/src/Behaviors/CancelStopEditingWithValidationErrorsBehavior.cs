@@ -30,10 +30,10 @@ public class CancelStopEditingWithValidationErrorsBehavior : Behavior<GridView>
 
 	private void AssociatedObjectOnPreparingCellForEdit(object? sender, DataGridPreparingCellForEditEventArgs e)
 	{
-		// Tunnel routing lets this handler see focus loss before the TextBox does.
+		// Lost focus only bubbles, so this handler sees focus loss on the TextBox before the grid does.
 		if (e.EditingElement is TextBox textBox)
 			textBox.AddHandler(InputElement.LostFocusEvent,
-				new EventHandler<RoutedEventArgs>(TextBoxOnPreviewLostKeyboardFocus), RoutingStrategies.Tunnel);
+				new EventHandler<RoutedEventArgs>(TextBoxOnPreviewLostKeyboardFocus), RoutingStrategies.Bubble);
 	}
 
 	private void TextBoxOnPreviewLostKeyboardFocus(object? sender, RoutedEventArgs e)
