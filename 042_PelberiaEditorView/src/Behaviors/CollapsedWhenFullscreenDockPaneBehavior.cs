@@ -19,9 +19,9 @@ namespace Pelberia.Editor.View.Behaviors {
                 return;
             }
             
-            // Each fullscreen change overwrites the saved value, so a repeat change saves the
-            // already hidden state.
-            _visibilityBeforeFullscreen = AssociatedObject.ViewModel.IsVisibleAllowed;
+            // Only the first fullscreen change saves the value, so a repeat change keeps the
+            // original state.
+            if (!_visibilityBeforeFullscreen.HasValue) _visibilityBeforeFullscreen = AssociatedObject.ViewModel.IsVisibleAllowed;
             AssociatedObject.ViewModel.IsVisibleAllowed = false;
         }
 
