@@ -78,9 +78,9 @@ namespace Pelberia.Editor.View.Behaviors
 
             if (dragSource is not DataGridRow row) throw new Exception("Cannot determine item(s) to drag.");
 
-            // The row control itself is looked up in the items list; when it is not found the
+            // The row's data item is looked up in the items list; when it is not found the
             // index is -1.
-            var index = items.IndexOf(row);
+            var index = items.IndexOf(row.DataContext);
             return Target.GetDragData(new ItemsListDragData(new[] { index }));
         }
 
