@@ -30,12 +30,13 @@ namespace Pelberia.Editor.View.Behaviors
         {
             base.OnAttached();
 
-            // Skip(1) drops the value emitted on subscribe, so only real state changes adjust the
-            // border.
+            // Skip(1) drops the value emitted on subscribe; the initial state is applied directly
+            // below.
             _subscription = AssociatedObject
                 .WhenAnyValue(p => p.WindowState)
                 .Skip(1)
                 .Subscribe(OnStateChanged);
+            OnStateChanged(AssociatedObject.WindowState);
         }
 
         protected override void OnDetaching()
@@ -61,8 +62,7 @@ namespace Pelberia.Editor.View.Behaviors
         }
 
         /// <summary>
-        /// Records the value held before the first change, the zero default if nothing had set it,
-        /// and keeps it for later changes.
+        /// Records the first value set and keeps it for later changes.
         /// </summary>
         private static Thickness OnBorderThicknessChanged(AvaloniaObject obj, Thickness newValue)
         {
@@ -70,7 +70,7 @@ namespace Pelberia.Editor.View.Behaviors
             // Runs before the new value is stored, so BorderThickness still returns the previous
             // value.
             if (!beh._borderThickness.HasValue)
-                beh._borderThickness = beh.BorderThickness;
+                beh._borderThickness = newValue;
             
             return newValue;
         }
