@@ -89,10 +89,15 @@ namespace Pelberia.Editor.View.Behaviors
         protected override void OnDragLeave(object? sender, EventArgs e)
         {
             base.OnDragLeave(sender, e);
-            // Clears the highlight on the sender, while DragOver set it on the event source.
+            // Clears the highlight on the sender and on the event source, where DragOver set it.
             if (sender is Control targetFrameworkElement)
             {
                 DraggedOverElement.SetIsDraggedOver(targetFrameworkElement, false);
+            }
+
+            if (e is RoutedEventArgs { Source: Control source })
+            {
+                DraggedOverElement.SetIsDraggedOver(source, false);
             }
         }
 
