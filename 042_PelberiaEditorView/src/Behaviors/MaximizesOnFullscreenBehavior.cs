@@ -60,7 +60,8 @@ public class MaximizesOnFullscreenBehavior : BaseFullscreenBehavior<WindowBase>
 			AppViewMode viewMode = PlayerPlacement.ViewMode == AppViewMode.FullScreenTheater
 				? AppViewMode.Theater 
 				: AppViewMode.Default;
-			PlayerPlacement.SetViewMode(viewMode);
+			if (IsWindowFullscreenMode(PlayerPlacement.ViewMode))
+				PlayerPlacement.SetViewMode(viewMode);
 			return;
 		}
 
