@@ -25,6 +25,7 @@ public class MultiSelectDataGridBehavior : Behavior<GridView>
 			nameof(SelectedItems));
 
 	private IDisposable? _selectedItemsBinding;
+	private IDisposable? _selectedItemsPropertySubscription;
 
 	public IList? SelectedItems
 	{
@@ -39,7 +40,7 @@ public class MultiSelectDataGridBehavior : Behavior<GridView>
 
 		// Binds again each time the SelectedItems property changes; the previous subscription is
 		// disposed first.
-		this.WhenAnyValue(x => x.SelectedItems).Subscribe(BindToSelectedItems);
+		_selectedItemsPropertySubscription = this.WhenAnyValue(x => x.SelectedItems).Subscribe(BindToSelectedItems);
 	}
 
 	private void BindToSelectedItems(IList? selectedItems)
@@ -62,6 +63,10 @@ public class MultiSelectDataGridBehavior : Behavior<GridView>
 	protected override void OnDetaching()
 	{
 		this.AssociatedObject!.SelectionChanged -= AssociatedObjectOnSelectionChanged;
+		_selectedItemsPropertySubscription?.Dispose();
+		_selectedItemsPropertySubscription = null;
+		_selectedItemsBinding?.Dispose();
+		_selectedItemsBinding = null;
 		base.OnDetaching();
 	}
 
