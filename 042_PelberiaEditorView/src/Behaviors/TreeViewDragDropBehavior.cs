@@ -101,6 +101,8 @@ public class TreeViewDragDropBehavior<TItem> : ItemsControlDragDropBehavior<Tree
 		// Dropping an item onto itself is refused.
 		if (draggedOverItem is not null && itemsData.Items.Any(item => item.Equals(draggedOverItem)))
 		{
+			HideDropPositionFeedbackPresenter();
+
 			e.DragEffects = DragDropEffects.None;
 			e.Handled = true;
 
