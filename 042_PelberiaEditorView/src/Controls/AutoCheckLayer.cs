@@ -52,7 +52,7 @@ public class AutoCheckLayer : Border
         var target = (Child?.InputHitTest(position, false)) as Visual;
 
         var assoc = target?
-            .GetVisualAncestors()
+            .GetSelfAndVisualAncestors()
             .OfType<Control>()
             .FirstOrDefault(c => c.GetValue(AssociatedCheckBoxProperty) != null);
 
