@@ -73,7 +73,7 @@ namespace Pelberia.Editor.View.Controls
 
 		public double Position
 		{
-			get => _player!.Position.TotalMilliseconds;
+			get => _player?.Position.TotalMilliseconds ?? 0d;
 			set
 			{
 				var oldValue = _player!.Position.TotalMilliseconds;
@@ -86,7 +86,7 @@ namespace Pelberia.Editor.View.Controls
 
 		public double Duration
 		{
-			get => _player!.Duration.TotalMilliseconds;
+			get => _player?.Duration.TotalMilliseconds ?? 0d;
 			// Empty setter only satisfies the direct property registration; the value always comes
 			// from the player.
 			set { }
@@ -233,9 +233,20 @@ namespace Pelberia.Editor.View.Controls
 				return;
 			}
 
-			await _player.Close();
-			_player?.Dispose();
-			_player = null;
+			await _semaphore.WaitAsync();
+			try
+			{
+				if (_player != null)
+				{
+					await _player.Close();
+					_player.Dispose();
+					_player = null;
+				}
+			}
+			finally
+			{
+				_semaphore.Release();
+			}
 		}
 
 		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
@@ -333,9 +344,8 @@ namespace Pelberia.Editor.View.Controls
 
 		private async Task ClosePlayerIfNeeded()
 		{
-			// Closes only when both URLs are empty; while a source is still set, the player stays
-			// open behind the placeholder.
-			if (_player != null && string.IsNullOrEmpty(PreviewUrl) && string.IsNullOrEmpty(PreviewAudioUrl))
+			// Closes whenever a placeholder is shown; a later refresh with a URL reloads the playlist.
+			if (_player != null)
 			{
 				await _player.Close();
 			}
