@@ -477,7 +477,7 @@ public partial class CreateImportEditDialog : DialogBase
         var positionSlider = new Slider { VerticalAlignment = VerticalAlignment.Center };
         Grid.SetRow(positionSlider, 1);
         Grid.SetColumn(positionSlider, 3);
-        positionSlider.BindClass("HideTrack", new Binding("Position")
+        positionSlider.BindClass("HideTrack", new Binding("Duration")
         {
             Source = previewControl,
             Converter = (IValueConverter?)FindStaticResource("InverseDurationToBoolConverter")
