@@ -147,6 +147,7 @@ public partial class EditPaneDialog : WindowBase
             // doesn't make much sense to restore position if not specified
             WindowStartupLocation = WindowStartupLocation.Manual;
             Position = new PixelPoint((int)(paneState.X ?? 0), (int)(paneState.Y ?? 0));
+            LastPosition = Position;
         }
         else
         {
