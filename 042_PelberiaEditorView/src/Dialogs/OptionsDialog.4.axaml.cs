@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
@@ -32,7 +33,10 @@ namespace Pelberia.Editor.View.Dialogs
         IdHelper.SetId(this, ((dynamic)ViewModel!)._id);
         // Finds the tab by name among visual descendants, so it must run after activation when the
         // template exists; First throws if no TabItem named PART_OptionsTab is present.
-        this.Bind(ViewModel, model => model.Classification.IsClassificationAvailable, view => view.GetVisualDescendants().OfType<TabItem>().First(x => x.Name == "PART_OptionsTab").IsVisible).DisposeWith(d);
+        var optionsTab = this.GetVisualDescendants().OfType<TabItem>().First(x => x.Name == "PART_OptionsTab");
+        this.WhenAnyValue(view => view.ViewModel!.Classification.IsClassificationAvailable)
+          .Subscribe(isAvailable => optionsTab.IsVisible = isAvailable)
+          .DisposeWith(d);
       });
     }
 
