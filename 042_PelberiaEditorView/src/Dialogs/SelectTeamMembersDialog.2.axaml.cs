@@ -62,6 +62,7 @@ public partial class SelectTeamMembersDialog : DialogBase
         rootInstance.Resources.Add("IntOne", 1);
         rootInstance.Resources.Add("IsCheckedToForegroundConverter", new IsCheckedToPermissionForegroundConverter());
         rootInstance.Resources.Add("MatchingEnumToBoolConverter", new MatchingEnumToBoolConverter());
+        rootInstance.Resources.Add("ValueNotNullToBoolConverter", new Pelberia.Themes.Avalonia.ValueConverters.ValueNotNullToBoolConverter());
         rootInstance.Resources.Add("ContentTemplate", new FuncDataTemplate<ISelectionTabViewModel>(
             (_, _) => new ContentControl { Content = new SelectionDialogContentView(rootInstance.BuildTeamMemberItem, rootInstance.BuildGroupsButton) },
             supportsRecycling: false));
@@ -252,7 +253,8 @@ public partial class SelectTeamMembersDialog : DialogBase
         {
             Classes = { "CustomTabControl" },
             Padding = new Thickness(0, 0, 0, 0),
-            ItemTemplate = (IDataTemplate)StaticResource("ContentTemplate"),
+            ContentTemplate = (IDataTemplate)StaticResource("ContentTemplate"),
+            ItemTemplate = rootInstance.CreateTabHeaderTemplate(),
             [!ItemsControl.ItemsSourceProperty] = new Binding("Tabs"),
             [!SelectingItemsControl.SelectedItemProperty] = new Binding("SelectedTab") { Mode = BindingMode.TwoWay }
         };
