@@ -21,11 +21,15 @@ namespace Pelberia.Editor.View.Dialogs
             // the routed-event API for the whole dialog.
             this.AddHandler(TappedEvent, OnSelectedOnDialogTapped);
             this.TextInput += OnSelectionDialogTextInput;
-            var textBox = this.FindDescendantOfType<TextBox>();
-            if (textBox != null)
+            this.Loaded += (sender, e) =>
             {
-                textBox.TextChanged += OnTextBoxTextChanged;
-            }
+                var textBox = this.FindDescendantOfType<TextBox>();
+                if (textBox != null)
+                {
+                    textBox.TextChanged -= OnTextBoxTextChanged;
+                    textBox.TextChanged += OnTextBoxTextChanged;
+                }
+            };
             availableItemsListBox.PropertyChanged += OnAvailableItemsListBoxPropertyChanged;
         }
 
