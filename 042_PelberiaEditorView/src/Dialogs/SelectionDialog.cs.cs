@@ -9,6 +9,8 @@ namespace Pelberia.Editor.View.Dialogs;
 /// </summary>
 public class ChangePaddingOnSingleTabBehavior : Behavior<TabControl>
 {
+    private ViewModel.Dialogs.SelectionDialogViewModel? _subscribedViewModel;
+
     protected override void OnAttached()
     {
         base.OnAttached();
@@ -16,9 +18,22 @@ public class ChangePaddingOnSingleTabBehavior : Behavior<TabControl>
         // Subscribes only if the data context is already a SelectionDialogViewModel at attach
         // time.
         if (AssociatedObject?.DataContext is ViewModel.Dialogs.SelectionDialogViewModel vm)
+        {
+            Unsubscribe();
+            _subscribedViewModel = vm;
             vm.Tabs.CollectionChanged += Tabs_CollectionChanged;
+        }
 
         RefreshPadding();
+    }
+
+    private void Unsubscribe()
+    {
+        if (_subscribedViewModel is not null)
+        {
+            _subscribedViewModel.Tabs.CollectionChanged -= Tabs_CollectionChanged;
+            _subscribedViewModel = null;
+        }
     }
 
     private void Tabs_CollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
@@ -37,11 +52,16 @@ public class ChangePaddingOnSingleTabBehavior : Behavior<TabControl>
 
     protected override void OnDetachedFromVisualTree()
     {
-        // Unsubscribes from the view model currently in DataContext; if it changed since
-        // attaching, the original handler stays attached.
-        if (AssociatedObject?.DataContext is ViewModel.Dialogs.SelectionDialogViewModel vm)
-            vm.Tabs.CollectionChanged -= Tabs_CollectionChanged;
+        // Unsubscribes from the view model that was subscribed at attach time.
+        Unsubscribe();
 
         base.OnDetachedFromVisualTree();
+    }
+
+    protected override void OnDetaching()
+    {
+        Unsubscribe();
+
+        base.OnDetaching();
     }
 }
