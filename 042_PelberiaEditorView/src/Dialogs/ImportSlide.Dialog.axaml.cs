@@ -30,11 +30,12 @@ namespace Pelberia.Editor.View.Dialogs
     /// </summary>
     protected override void OnClosing(WindowClosingEventArgs e)
     {
-      base.OnClosing(e);
       if (ViewModel is ImportSlideDialogViewModel dialogViewModel && dialogViewModel.IsFilePickerOpen)
       {
         e.Cancel = true;
+        return;
       }
+      base.OnClosing(e);
     }
   }
 }

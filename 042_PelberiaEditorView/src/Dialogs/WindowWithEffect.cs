@@ -67,13 +67,13 @@ public class WindowWithEffect : AbstractWindow
 
     protected override void OnClosing(WindowClosingEventArgs e)
     {
+        base.OnClosing(e);
+
         // A cancelled close keeps the dialog open, so the owner stays dimmed and blocked.
         if (!e.Cancel)
         {
             RemoveBackgroundEffect();
         }
-
-        base.OnClosing(e);
     }
 
     private void IsHiddenPropertyChanged()
@@ -85,7 +85,7 @@ public class WindowWithEffect : AbstractWindow
             return;
         }
 
-        if (IsHidden)
+        if (!IsHidden)
         {
             ApplyBackgroundEffect();
             Show();
