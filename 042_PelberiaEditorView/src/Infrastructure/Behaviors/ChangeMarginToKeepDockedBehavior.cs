@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Xaml.Interactivity;
 using ReactiveUI;
 using Pelberia.Themes.Avalonia;
+using Avalonia.VisualTree;
 using System;
 using System.Reactive.Disposables;
 
@@ -54,13 +55,16 @@ namespace Pelberia.Editor.View.Infrastructure.Behaviors
             var top = KeepDockedTop && Math.Abs( bounds.Top ) > double.Epsilon
                 ? margin.Top - bounds.Top
                 : margin.Top;
-            // Right and Bottom are absolute coordinates, so any non-zero width or height also
-            // alters these margins.
-            var right = KeepDockedRight && Math.Abs( bounds.Right ) > double.Epsilon
-                ? margin.Right - bounds.Right
+            // Right and Bottom use the gap between the control and the parent's right and
+            // bottom edges.
+            var parent = associatedObject.GetVisualParent();
+            var gapRight = parent is null ? 0 : parent.Bounds.Width - bounds.Right;
+            var gapBottom = parent is null ? 0 : parent.Bounds.Height - bounds.Bottom;
+            var right = KeepDockedRight && Math.Abs( gapRight ) > double.Epsilon
+                ? margin.Right - gapRight
                 : margin.Right;
-            var bottom = KeepDockedBottom && Math.Abs( bounds.Bottom ) > double.Epsilon
-                ? margin.Bottom - bounds.Bottom
+            var bottom = KeepDockedBottom && Math.Abs( gapBottom ) > double.Epsilon
+                ? margin.Bottom - gapBottom
                 : margin.Bottom;
 
             // Set margin on changes only to avoid cycling through NotifyPropertyChanged
