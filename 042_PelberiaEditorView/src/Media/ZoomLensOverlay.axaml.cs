@@ -343,8 +343,8 @@ public sealed partial class ZoomLensOverlay : AvaloniaUserControl, IDisposable
                 var destinationRect = new SKRect(
                     destinationLeft,
                     destinationTop,
-                    (float)(lensDiameter + destinationLeft),
-                    (float)(lensDiameter + destinationTop));
+                    destinationLeft + sourceCaptureRect.Width / capturePixelPerHostX * ZoomLensScale,
+                    destinationTop + sourceCaptureRect.Height / capturePixelPerHostY * ZoomLensScale);
                 lensCanvas.DrawBitmap(
                     captureBitmap,
                     sourceCaptureRect,
