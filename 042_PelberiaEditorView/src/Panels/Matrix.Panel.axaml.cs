@@ -80,15 +80,20 @@ public partial class MatrixPanel : UserControl, IDisposable
 
             // Do not re-create the view if the same view model is bound to it
             if (this._vm == viewModel)
+            {
+                EditViewSearchBar.Connect(_vm.MatrixPanel, _vm.MatrixPanel.SearchPanelFilterColumnProvider);
                 return;
+            }
             _vm = viewModel; 
             EditViewSearchBar.Connect(_vm.MatrixPanel, _vm.MatrixPanel.SearchPanelFilterColumnProvider);
 
 
+            var oldView = _view;
             _view = new Pelberia.Client.Controls.Matrix.Matrix(this._vm.MatrixPanel.Timeline, skiaHost);
             skiaHost.SetView(this._view);
 
             skiaHost.ContextMenuProvider = diContainer.CreateInstance<MatrixContextMenuProvider>(this._view, pm, _vm.MatrixPanel);
+            oldView?.Dispose();
         };
 
         _disposables.Add(skiaHost);
