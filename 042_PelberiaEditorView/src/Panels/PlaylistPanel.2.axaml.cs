@@ -43,11 +43,11 @@ public partial class PlaylistPanel: PanelBase<PlaylistPanelViewModel, CustomerCl
 	{
 		foreach (var item in ContextMenus)
 		{
-			// Returns rather than continues, so the first menu without a clip row, or whose row is
-			// not in _items, stops the scan of all later menus.
-			if (item.DataContext is not CustomerClipRowViewModel row) return;
+			// A menu without a clip row, or whose row is not in _items, is skipped and the scan
+			// goes on with later menus.
+			if (item.DataContext is not CustomerClipRowViewModel row) continue;
 			var tableItem = _items.FirstOrDefault(x => row.Equals(x));
-			if (tableItem == null) return;
+			if (tableItem == null) continue;
 			// Only the first selected row's menu is shown and scrolled into view; later menus are
 			// left as they were.
 			if (tableItem.IsSelected)
@@ -64,7 +64,7 @@ public partial class PlaylistPanel: PanelBase<PlaylistPanelViewModel, CustomerCl
 		foreach (var menu in ContextMenus)
 		{
 			// Menus whose row is still selected stay visible; every other one is hidden.
-			if (menu.DataContext is not CustomerClipRowViewModel clipRow) return;
+			if (menu.DataContext is not CustomerClipRowViewModel clipRow) continue;
 			if (_items.Any(updateRow => clipRow.Equals(updateRow) && updateRow.IsSelected))
 			{
 				continue;
