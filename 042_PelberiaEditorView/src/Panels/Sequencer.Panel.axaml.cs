@@ -76,10 +76,12 @@ namespace Pelberia.Editor.View.Panels
                     EditViewSearchBar.Connect(vm.TimelinePanel, vm.TimelinePanel.SearchPanelFilterColumnProvider);
 
                     // Each new view model gets a fresh Timeline bound to the presenter; the
-                    // previous one is not disposed here, only the last one in Dispose.
+                    // previous one is disposed once it has been replaced.
+                    var previousTimelineView = _timelineView;
                     _timelineView = new Timeline(vm.TimelinePanel.Timeline, timelinePresenter);
                     timelinePresenter.SetView(_timelineView);
                     timelinePresenter.ContextMenuProvider = diContainer.CreateInstance<TimelineContextMenuProvider>(_timelineView, timelineFrame, vm.TimelinePanel);
+                    previousTimelineView?.Dispose();
 
                     var shotChart = vm.TimelinePanel.ShotChart;
                     _shotChartView.ViewModel = shotChart;
