@@ -88,24 +88,44 @@ internal class ContextMenuService : IContextMenuService
             {
                 if (e.Action is NotifyCollectionChangedAction.Remove)
                 {
-                    foreach (object item in e.OldItems)
+                    if (e.OldStartingIndex >= 0 && e.OldStartingIndex + e.OldItems.Count <= menuSource.Count)
                     {
-                        // Items are matched by Tag. Removing a splitter finds nothing, so its
-                        // separator stays, and the Remove call receives null.
-                        menuSource.Remove(menuSource.OfType<MenuItem>().FirstOrDefault(mi => mi.Tag == item));
+                        for (int i = 0; i < e.OldItems.Count; i++)
+                        {
+                            menuSource.RemoveAt(e.OldStartingIndex);
+                        }
+                    }
+                    else
+                    {
+                        foreach (object item in e.OldItems)
+                        {
+                            // Without a usable index, items are matched by Tag. Removing a splitter
+                            // finds nothing, so its separator stays, and the Remove call receives null.
+                            menuSource.Remove(menuSource.OfType<MenuItem>().FirstOrDefault(mi => mi.Tag == item));
+                        }
                     }
                 }
                 if (e.Action is NotifyCollectionChangedAction.Reset)
                 {
                     menuSource.Clear();
                 }
-                // Added items are always appended at the end, whatever index the source used.
+                // Added items are inserted at the index the source used, or appended when none is given.
                 // Replace and Move actions are not mirrored.
                 if (e.Action is NotifyCollectionChangedAction.Add)
                 {
+                    int index = e.NewStartingIndex;
                     foreach (ContextMenuItemViewModel newItemViewModel in e.NewItems.OfType<ContextMenuItemViewModel>())
                     {
-                        AddMenuItem(newItemViewModel, menuSource, diContainer);
+                        if (index < 0 || index >= menuSource.Count)
+                        {
+                            AddMenuItem(newItemViewModel, menuSource, diContainer);
+                        }
+                        else
+                        {
+                            ObservableCollection<object> created = [];
+                            AddMenuItem(newItemViewModel, created, diContainer);
+                            menuSource.Insert(index++, created[0]);
+                        }
                     }
                 }
             };
@@ -114,7 +134,7 @@ internal class ContextMenuService : IContextMenuService
 
     /// <summary>
     /// Splitters become separators. Every other item gets a MenuItem tagged with its view model;
-    /// the tag is what removal looks up.
+    /// removal looks up the tag when the source gives no index.
     /// </summary>
     private static void AddMenuItem(ContextMenuItemViewModel menuItemViewModel,
         ObservableCollection<object> parent, IDependencyInjectionContainer diContainer)
