@@ -29,6 +29,7 @@ internal class FilterPopupService : IFilterPopupService
         var targetControl = (Control)hostVisual;
         if (_filterPopup == null || _hostVisual != hostVisual)
         {
+            Dispose();
             _hostVisual = hostVisual;
             _filterPopup = new Popup()
             {
