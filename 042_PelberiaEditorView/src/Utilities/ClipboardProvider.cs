@@ -82,7 +82,7 @@ public class ClipboardProvider : IClipboardProvider
         if (!TryResolveClipboard(out var currentClipboard))
             return null;
 
-        var bitmap = await currentClipboard!.TryGetBitmapAsync();
+        using var bitmap = await currentClipboard!.TryGetBitmapAsync();
         if (bitmap == null)
             return null;
 
@@ -107,9 +107,9 @@ public class ClipboardProvider : IClipboardProvider
             return null;
 
         var storageItems = await currentClipboard!.TryGetFilesAsync();
-        // Uses the URI's AbsolutePath, which keeps percent-escapes such as %20 for spaces; null
+        // Uses the URI's LocalPath, which gives the unescaped local file path; null
         // when the clipboard holds no files.
-        return storageItems?.Select(f => f.Path.AbsolutePath).ToArray();
+        return storageItems?.Select(f => f.Path.LocalPath).ToArray();
     }
 
     public async Task<bool> HasClipboardFiles()
