@@ -16,10 +16,10 @@ public class CreatorFilterSuggestedValuesProvider : IFilterSuggestedValuesProvid
     public IEnumerable<CollectionFilterValue> GetSuggestedValue(IEnumerable<CollectionFilterValue> values)
     {
         var userContext = DependencyResolver.Get<IUserContext>();
-        // Null when there is no user context or nobody is authenticated; a value whose
-        // DisplayValue is also null would then match.
+        // Null when there is no user context or nobody is authenticated; nothing is
+        // suggested then.
         string? userName = userContext != null ? userContext.IsAuthenticated ? userContext.Current!.FullName : null : null;
-        var foundValue = values.FirstOrDefault(v => v.DisplayValue == userName);
+        var foundValue = userName == null ? null : values.FirstOrDefault(v => v.DisplayValue == userName);
         // Returns at most one value, the first match.
         if (foundValue != null) return new CollectionFilterValue[]{foundValue};
         return Enumerable.Empty<CollectionFilterValue>();
