@@ -10,6 +10,7 @@ using Pelberia.Editor.ViewModel.Dialogs;
 using Pelberia.Editor.ViewModel.Resources;
 using System;
 using System.Linq.Expressions;
+using System.Reactive;
 using System.Reactive.Linq;
 using Key = Avalonia.Input.Key;
 
@@ -178,7 +179,7 @@ public class NativeMenuBuilder : ReactiveObject
 
         // This subscription is not added to _subscriptions, so it stays alive as long as the
         // collection does.
-        _appMenu.RecentlyOpenItems.ObserveCollectionChanges().Subscribe(c =>
+        _appMenu.RecentlyOpenItems.ObserveCollectionChanges().Select(_ => Unit.Default).StartWith(Unit.Default).Subscribe(c =>
         {
             var recentsMenu = new NativeMenu();
             // Guards against the collection being set to null; the subscription above would
