@@ -35,10 +35,10 @@ namespace Pelberia.Editor.View.ValueConverters
             }
             catch (Exception ex)
             {
-                // The failure is logged and then rethrown to the binding, so no default image is
-                // loaded here.
+                // The failure is logged and the default image is loaded instead.
                 Log.Warning(ex, "Cannot load announcement image resource: {ImageName}. Falling back to default image", imageName);
-                throw;
+                using Stream defaultStream = AssetLoader.Open(new Uri(ResourcePrefix + DefaultImageName));
+                return new Bitmap(defaultStream);
             }
         }
 
