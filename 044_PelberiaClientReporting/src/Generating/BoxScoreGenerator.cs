@@ -73,13 +73,13 @@ public class BoxScoreGenerator : ReportGeneratorBase
                         .Text("Date Printed: " + now.ToShortDateString() + ", " + now.ToShortTimeString())
                         .FontSize(8);
 
-                    // Column indexes are 1-based in QuestPDF placement, so Column(0) here is
-                    // passed as it stands; the centred and right-aligned cells share Column 1 in
+                    // Column indexes are 1-based in QuestPDF placement, so this cell uses
+                    // Column(1); the centred and right-aligned cells also share Column 1 in
                     // Row 1.
                     table
                         .Cell()
                         .Row(1)
-                        .Column(0)
+                        .Column(1)
                         .AlignLeft()
                         .Text(_upperLeftHeader)
                         .FontSize(8);
