@@ -76,8 +76,8 @@ public abstract class ReportComposerBase : IReportComposerBase
     }
 
     /// <summary>
-    /// Single-column table, so only column 1 exists; the Column(0) cell for the upper left header
-    /// depends on how the library treats a zero index.
+    /// Single-column table, so only column 1 exists; the upper left header shares row 1, column 1
+    /// with the mini title and printed date, aligned left.
     /// </summary>
     protected virtual void AddPageHeader(
         PageDescriptor page,
@@ -118,7 +118,7 @@ public abstract class ReportComposerBase : IReportComposerBase
 
                     table.Cell()
                         .Row(1)
-                        .Column(0)
+                        .Column(1)
                         .AlignLeft()
                         .Text(upperLeftHeader)
                         .FontSize(8);
