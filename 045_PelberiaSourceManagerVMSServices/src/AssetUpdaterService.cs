@@ -63,10 +63,7 @@ public sealed class AssetUpdaterService : IAssetUpdaterService, IDisposable
         if (asset == null || _data.ContainsKey(asset.AssetId))
             return;
 
-        _data.AddOrUpdate(
-            asset.AssetId,
-            addValueFactory: _ => new AssetState(asset),
-            updateValueFactory: (_, _) => new AssetState(asset));
+        _data.TryAdd(asset.AssetId, new AssetState(asset));
     }
 
     public void Start()
@@ -82,7 +79,8 @@ public sealed class AssetUpdaterService : IAssetUpdaterService, IDisposable
     {
         // Each iteration handles one channel item; exceptions are swallowed inside ProcessorLoop
         // so the loop keeps running.
-        while (!_cts.Token.IsCancellationRequested)
+        var token = _cts.Token;
+        while (!token.IsCancellationRequested)
         {
             await ProcessorLoop();
         }
