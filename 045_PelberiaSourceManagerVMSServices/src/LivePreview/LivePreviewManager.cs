@@ -128,9 +128,8 @@ public class LivePreviewManager : ILivePreviewManager
     }
 
     /// <summary>
-    /// Assigning FailedState goes through the State setter, so the pair (current state,
-    /// FailedState) must be registered in _allowedTransitions or this assignment throws
-    /// InvalidOperationException.
+    /// Assigning FailedState goes through the State setter, which accepts FailedState from any
+    /// current state without an entry in _allowedTransitions.
     /// </summary>
     internal void Failed(Exception exception)
     {
@@ -292,8 +291,8 @@ public class LivePreviewManager : ILivePreviewManager
         oldState = oldState ?? throw new ArgumentNullException(nameof(oldState));
         newState = newState ?? throw new ArgumentNullException(nameof(newState));
 
-        // Any state may move to ShutdownState, whatever the table holds.
-        if(newState is ShutdownState)
+        // Any state may move to ShutdownState or FailedState, whatever the table holds.
+        if(newState is ShutdownState || newState is FailedState)
             return;
 
         var key = (oldState.GetType(), newState.GetType());
