@@ -174,8 +174,9 @@ internal class PreviewPausedState : LivePreviewStateBase
             }
             else
             {
-                // This uses the stored context.PreviewDevices, not the devices argument. The
-                // argument is only read for the network-stream check.
+                // The devices argument is stored first, and the server then starts on the stored
+                // context.PreviewDevices.
+                context.PreviewDevices = devices;
                 var notifier = new MonitorPreviewStartedNotifier(VidSdkEncoder.StartLFVServer(context.PreviewDevices.Video,
                     context.PreviewDevices.Audio, null, null, context.VidSdkLogLevel));
 
@@ -286,10 +287,13 @@ internal abstract class LivePreviewStateBase
     {
         var monitor = context.PreviewMonitor;
 
-        // With no preview monitor, this returns before the finally block, so the state is not
-        // changed to ShutdownState.
+        // With no preview monitor there is nothing to stop, so the state moves straight to
+        // ShutdownState.
         if (monitor == null)
+        {
+            context.State = new ShutdownState();
             return;
+        }
 
         try
         {
