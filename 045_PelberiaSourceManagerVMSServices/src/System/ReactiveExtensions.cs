@@ -21,9 +21,16 @@ public static class ReactiveExtensions
         var tcs = new TaskCompletionSource<T>();
         RxApp.MainThreadScheduler.Schedule(()=>
         {
-            update(source);
-            // If the update throws, this is never reached and the returned task never completes.
-            tcs.TrySetResult(source);
+            try
+            {
+                update(source);
+                // If the update throws, the returned task is faulted with that exception instead.
+                tcs.TrySetResult(source);
+            }
+            catch (Exception ex)
+            {
+                tcs.TrySetException(ex);
+            }
         });
         
         //Wait until update completes
