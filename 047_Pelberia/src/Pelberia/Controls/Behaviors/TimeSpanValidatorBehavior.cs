@@ -136,7 +136,7 @@ namespace Pelberia.Controls.Behaviors
                     break;
                 case Key.Delete:
                     if (tb.SelectionStart == tb.SelectionEnd &&
-                        tb.Text.Length > tb.CaretIndex &&
+                        tb.Text?.Length > tb.CaretIndex &&
                         (tb.Text[tb.CaretIndex] == ':' || tb.Text[tb.CaretIndex] == '.'))
                         e.Handled = true;
                     break;
