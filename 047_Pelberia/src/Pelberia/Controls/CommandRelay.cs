@@ -14,7 +14,7 @@ public class CommandRelay : Avalonia.AvaloniaObject, ICommand
     public static readonly Avalonia.DirectProperty<CommandRelay, ICommand> CommandProperty =
         Avalonia.AvaloniaProperty.RegisterDirect<CommandRelay, ICommand>(
             nameof(Command),
-            s => s,
+            s => s.Command,
             (s, c) => s.Command = c);
 
     private ICommand _command;
