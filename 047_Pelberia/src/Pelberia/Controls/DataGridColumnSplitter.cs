@@ -96,9 +96,9 @@ namespace Pelberia.Controls
         protected override void OnDragCompleted(VectorEventArgs e)
         {
             base.OnDragCompleted(e);
-            Column.State.IsResizing = false;
+            _prevDefinition.State.IsResizing = false;
             // Reports the final width with true once the drag ends.
-            _dataGrid?.ColumnWidthChanged(Column, true);
+            _dataGrid?.ColumnWidthChanged(_prevDefinition, true);
         }
 
         private static double GetActualLength(DataGridColumn definition) => definition.ActualWidth;
