@@ -36,8 +36,8 @@ namespace Pelberia.Controls
             // Example: with FrozenColumnCount 2, header column 1 stays 1 and header column 5
             // becomes 3. Indices restart at zero past the frozen columns.
             this[Grid.ColumnProperty] = col < Owner.FrozenColumnCount ? col : col - Owner.FrozenColumnCount;
-            this[Grid.ColumnSpanProperty] = Header.ColumnSpan;
-            this[Grid.RowSpanProperty] = Header.RowSpan;
+            this[Grid.ColumnSpanProperty] = Header.ColumnSpan > 0 ? Header.ColumnSpan : 1;
+            this[Grid.RowSpanProperty] = Header.RowSpan > 0 ? Header.RowSpan : 1;
             this[Grid.RowProperty] = Header.Row;
         }
 
