@@ -185,10 +185,10 @@ namespace Pelberia.Controls
                         desired = col.Width.Value;
                     }
 
-                    UpdateWidth(col, MathUtilities.Clamp(desired, col.MinWidth, col.MaxWidth), measure);
-                    // The leftover width is reduced by ActualWidth, which only the arrange pass
-                    // writes; during measure it still holds the width from the previous arrange.
-                    availableWidth -= col.ActualWidth;
+                    double width = MathUtilities.Clamp(desired, col.MinWidth, col.MaxWidth);
+                    UpdateWidth(col, width, measure);
+                    // The leftover width is reduced by the width just computed for this pass.
+                    availableWidth -= width;
                     // The leftover width is floored at zero so that oversized fixed columns cannot
                     // give star columns a negative width.
                     availableWidth = Math.Max(availableWidth, 0);
