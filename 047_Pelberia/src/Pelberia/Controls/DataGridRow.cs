@@ -88,6 +88,8 @@ namespace Pelberia.Controls
 
             _templateApplied = true;
 
+            LogicalChildren.RemoveAll(LogicalChildren.OfType<DataGridCell>().ToList());
+
             GenerateDataCells();
         }
 
