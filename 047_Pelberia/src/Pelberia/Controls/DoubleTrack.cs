@@ -125,9 +125,10 @@ namespace Pelberia.Controls
         {
             MinThumbProperty.Changed.AddClassHandler<DoubleTrack>((x, e) => x.MinThumbChanged(e));
             MaxThumbProperty.Changed.AddClassHandler<DoubleTrack>((x, e) => x.MaxThumbChanged(e));
-            // Each of these values changes where the thumbs sit, so a change triggers a new
-            // arrange but not a new measure.
+            // Each of these values changes where the thumbs sit or how long they are, so a change
+            // triggers a new arrange but not a new measure.
             AffectsArrange<DoubleTrack>(
+                ViewportSizeProperty,
                 MinimumProperty,
                 MaximumProperty,
                 MinValueProperty,
