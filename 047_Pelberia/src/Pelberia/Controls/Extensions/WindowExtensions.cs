@@ -20,12 +20,13 @@ namespace Pelberia.Controls.Extensions
                 prev = WindowState.Normal;
             }
 
+            var prevTopmost = window.Topmost;
             window.WindowState = WindowState.FullScreen;
             window.Topmost = true;
 
             return System.Reactive.Disposables.Disposable.Create(() =>
             {
-                window.Topmost = false;
+                window.Topmost = prevTopmost;
                 window.WindowState = prev;
             });
         }
