@@ -53,7 +53,7 @@ namespace Pelberia.Controls.Generators
         public bool ShouldCacheContainer(Control container)
         {
             // Only the current count decides. The container itself is not inspected.
-            return _cachedContainers.Count <= MaxCacheContainersCount;
+            return _cachedContainers.Count < MaxCacheContainersCount;
         }
     }
 }
