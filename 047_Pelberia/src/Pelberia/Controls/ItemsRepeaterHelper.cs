@@ -26,7 +26,7 @@ namespace Pelberia.Controls
 			//avalonia for some reason observable EffectiveViewportChanged parameter is buggy when UseLayoutRounding is set
 			//so we observe LayoutUpdated and force the viewport while it stays empty
 
-			HackFixEffectiveViewportProblemProperty.Changed.AddClassHandler<ItemsRepeater>((s, e) => HackFixEffectiveViewportProblem(s));
+			HackFixEffectiveViewportProblemProperty.Changed.AddClassHandler<ItemsRepeater>((s, e) => { if (e.NewValue is true) HackFixEffectiveViewportProblem(s); });
 		}
 
 		public static void SetHackFixEffectiveViewportProblem(ItemsRepeater repeater, bool value)
@@ -78,6 +78,13 @@ namespace Pelberia.Controls
 			// Detaching also ends it, so a repeater that never gets a viewport does not keep its
 			// subscriptions.
 			eventObservable.DetachedFromLogicalTree
+					.Take(1)
+					.Subscribe(a => cd.Dispose())
+					.DisposeWith(cd);
+
+			// Clearing the flag ends it as well.
+			repeater.GetObservable(HackFixEffectiveViewportProblemProperty)
+					.Where(v => !v)
 					.Take(1)
 					.Subscribe(a => cd.Dispose())
 					.DisposeWith(cd);
