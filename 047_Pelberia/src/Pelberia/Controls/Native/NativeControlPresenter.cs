@@ -265,13 +265,13 @@ namespace Pelberia.Controls.Native
             base.Render(context);
             if (_error is not null)
             {
-                context.FillRectangle(Brushes.WhiteSmoke, Bounds);
-                context.DrawRectangle(new Pen(Brushes.Red, 2), Bounds.Deflate(new Thickness(5, 5, 15, 15)), 5);
+                context.FillRectangle(Brushes.WhiteSmoke, new Rect(Bounds.Size));
+                context.DrawRectangle(new Pen(Brushes.Red, 2), new Rect(Bounds.Size).Deflate(new Thickness(5, 5, 15, 15)), 5);
                 var formatted = new FormattedText($"Native presenter {GetType().Name}:{ControlToken} produced a error:\n{_error.Message}", System.Globalization.CultureInfo.InvariantCulture, FlowDirection.LeftToRight, Typeface.Default, 12, Brushes.Red)
                 {
                     TextAlignment = TextAlignment.Center
                 };
-                context.DrawText(formatted, Bounds.TopLeft + new Point(10, 10));
+                context.DrawText(formatted, new Point(10, 10));
             }
         }
 
