@@ -112,7 +112,7 @@ namespace Pelberia.Controls
             _tripleTrack.GetObservable(BoundsProperty).Subscribe(bounds =>
             {
                 _dottedLine.StartPoint = new Point(bounds.Left + TailMargin, 0);
-                _dottedLine.EndPoint = new Point(bounds.Width - TailMargin, 0);
+                _dottedLine.EndPoint = new Point(bounds.Right - TailMargin, 0);
                 UpdateTrackBorder();
             }); 
         }
@@ -158,7 +158,7 @@ namespace Pelberia.Controls
             {
                 // Matches the dotted line's span when neither thumb is shown.
                 _backPlayerLine.StartPoint = new Point(_tripleTrack!.Bounds.Left + TailMargin, 0);
-                _backPlayerLine.EndPoint = new Point(_tripleTrack.Bounds.Width - TailMargin, 0);
+                _backPlayerLine.EndPoint = new Point(_tripleTrack.Bounds.Right - TailMargin, 0);
             }
         }
     }
