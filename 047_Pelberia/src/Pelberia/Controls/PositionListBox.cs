@@ -55,8 +55,8 @@ namespace Pelberia.Controls
 
             // Both parts are optional. When the template lacks either name, the field stays null
             // and that overlay is skipped.
-            _backgroundOverlay = nameScope.Get<Panel>("backgroundOverlay");
-            _foregroundOverlay = nameScope.Get<Panel>("foregroundOverlay");
+            _backgroundOverlay = nameScope.Find<Panel>("backgroundOverlay");
+            _foregroundOverlay = nameScope.Find<Panel>("foregroundOverlay");
 
             if (_backgroundOverlay != null && BackgroundTemplate != null)
             {
