@@ -28,6 +28,8 @@ namespace Pelberia.Controls
     {
         public static AttachedProperty<ICommand> ToggleSelectItemCommandProperty = AvaloniaProperty.RegisterAttached<SelectionHelper, Control, ICommand>("ToggleSelectItemCommand");
         private static AttachedProperty<IDisposable> _ToggleSelectItemCommandPropertyData_Property = AvaloniaProperty.RegisterAttached<SelectionHelper, Control, IDisposable>("_ToggleSelectItemCommandPropertyData_", null, false);
+        private static AttachedProperty<IDisposable> _BindSelectionToSelectableModelIsSelectedData_Property = AvaloniaProperty.RegisterAttached<SelectionHelper, Control, IDisposable>("_BindSelectionToSelectableModelIsSelectedData_", null, false);
+        private static AttachedProperty<bool> _AddToggleSelectionHandlerAdded_Property = AvaloniaProperty.RegisterAttached<SelectionHelper, DataGrid, bool>("_AddToggleSelectionHandlerAdded_");
         public static AttachedProperty<BindingMode> BindSelectionToSelectableModelIsSelectedProperty = 
             AvaloniaProperty.RegisterAttached<SelectionHelper, Control, BindingMode>("BindSelectionToSelectableModelIsSelected");
         public static AttachedProperty<bool> BindIsCheckedToContainerIsSelectedProperty = 
@@ -91,6 +93,7 @@ namespace Pelberia.Controls
             {
                 active = true;
                 var command = GetToggleSelectItemCommand(target);
+                if (command == null) { active = false; return; }
 
                 // This snapshot holds the current items, so a removed item counts only if it is
                 // still in the list. Items that left the collection do not run the command.
@@ -147,7 +150,9 @@ namespace Pelberia.Controls
 
         private static void BindSelectionToSelectableModelIsSelected(Control target, BindingMode mode)
         {
+            target.GetValue(_BindSelectionToSelectableModelIsSelectedData_Property)?.Dispose();
             CompositeDisposable cd = new CompositeDisposable();
+            target.SetValue(_BindSelectionToSelectableModelIsSelectedData_Property, cd);
             // Set while either direction is writing, so the other direction ignores the changes
             // that write causes and the two do not echo each other.
             bool active = false;
@@ -342,14 +347,19 @@ namespace Pelberia.Controls
         public static void SetAddToggleSelection(DataGrid grid, bool value)
         {
             grid.SetValue(AddToggleSelectionProperty, value);
-            // Each call adds another PointerPressed handler, whatever the value passed in.
-            AddToggleSelectionToDataGrid(grid);
+            // The PointerPressed handler is added once; the property value decides whether it acts.
+            if (value && !grid.GetValue(_AddToggleSelectionHandlerAdded_Property))
+            {
+                grid.SetValue(_AddToggleSelectionHandlerAdded_Property, true);
+                AddToggleSelectionToDataGrid(grid);
+            }
         }
 
         public static void AddToggleSelectionToDataGrid(DataGrid grid)
         {
             grid.AddHandler(InputElement.PointerPressedEvent, (s, e) =>
             {
+                if (grid.IsSet(AddToggleSelectionProperty) && !grid.GetValue(AddToggleSelectionProperty)) return;
                 // Only presses without Control are rewritten; the re-raised press carries Control,
                 // so it passes through here untouched instead of looping.
                 if (e.KeyModifiers.HasFlag(KeyModifiers.Control) == false)
