@@ -173,8 +173,22 @@ namespace Pelberia.Controls
                 .FromEventPattern<LogicalTreeAttachmentEventArgs>(_target, nameof(SelectingItemsControl.DetachedFromLogicalTree));
 
             // Detaching from the logical tree disposes everything, including this subscription, so
-            // it fires once.
-            _subscriptions.Add(detachments.Take(1).Subscribe(_ => Dispose()));
+            // it fires once; the next attach initializes again while this instance is still set.
+            _subscriptions.Add(detachments.Take(1).Subscribe(_ =>
+            {
+                Dispose();
+                var target = _target;
+                Observable
+                    .FromEventPattern<LogicalTreeAttachmentEventArgs>(target, nameof(SelectingItemsControl.AttachedToLogicalTree))
+                    .Take(1)
+                    .Subscribe(__ =>
+                    {
+                        if (ReferenceEquals(GetTextSearch(target), this) && _subscriptions == null)
+                        {
+                            Initialize(target);
+                        }
+                    });
+            }));
 
             IDisposable? colChanged = null;
 
@@ -210,10 +224,11 @@ namespace Pelberia.Controls
             // if there is no new key pressed in "long-time" first we want to clear current search
             // instead on every key press
             published.Throttle(TimeSpan.FromMilliseconds(1000), RxApp.MainThreadScheduler)
-                     .Subscribe(_ => _currentSearch = "");
+                     .Subscribe(_ => { _currentSearch = ""; _lastValidSearch = ""; });
             // Key-ups with no typed text and no search in progress are ignored, so arrow keys
             // alone do nothing here.
-            published.Where(_ => !string.IsNullOrEmpty(_currentSearch) || !string.IsNullOrEmpty(_lastText))
+            published.Where(_ => !string.IsNullOrEmpty(_currentSearch) || !string.IsNullOrEmpty(_lastText)
+                                 || (_applySelectionKeys.Contains(_.Key) && !string.IsNullOrEmpty(_lastValidSearch)))
                      .Subscribe(v =>
                      {
                          OnKeyPressed(v, _lastText!);
