@@ -8,6 +8,7 @@ using Avalonia.Controls;
 using ReactiveUI;
 using DynamicData;
 using DynamicData.Binding;
+using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Collections.ObjectModel;
@@ -71,7 +72,9 @@ namespace Pelberia.Controls
             }
             // Re-initialising drops the previous pipeline before building a new one.
             _sourceSubscriptions?.Dispose();
+            _sourceList?.Dispose();
             _sourceList = new SourceList<object>(changes);
+            var resort = new Subject<Unit>();
             // at first Sorted
             var sortKeys = new Dictionary<object, int>();
             IObservable<Func<object, bool>>? filters;
@@ -103,10 +106,18 @@ namespace Pelberia.Controls
                     case ListChangeReason.Clear:
                         sortKeys.Clear();
                         break;
+                    case ListChangeReason.Moved:
+                        var index = 0;
+                        foreach (var item in _sourceList!.Items)
+                        {
+                            sortKeys[item] = index++;
+                        }
+                        resort.OnNext(Unit.Default);
+                        break;
                 }
             })
                 .Filter(filters)
-                .Sort(SortExpressionComparer<object>.Ascending(o => sortKeys[o]))
+                .Sort(SortExpressionComparer<object>.Ascending(o => sortKeys[o]), resort: resort)
                 .Bind(out _resultItems)
                 .DisposeMany().Subscribe();
 
