@@ -28,13 +28,15 @@ namespace Pelberia.Controls
             RangeBase.MinimumProperty.AddOwner<TripleSlider>(new StyledPropertyMetadata<double>(0, BindingMode.OneWay));
 
         public static readonly StyledProperty<double> MaximumProperty =
-            RangeBase.MaximumProperty.AddOwner<TripleSlider>(new StyledPropertyMetadata<double>(100, BindingMode.OneWay));
+            RangeBase.MaximumProperty.AddOwner<TripleSlider>(new StyledPropertyMetadata<double>(100, BindingMode.OneWay,
+                coerce: (o, v) => Math.Max(v, o.GetValue(MinimumProperty))));
 
         public static readonly DirectProperty<TripleSlider, double> MinValueProperty =
             RangeSlider.MinValueProperty.AddOwner<TripleSlider>(o => o.MinValue, (o, v) => o.MinValue = v, 0, BindingMode.TwoWay);
 
         public static readonly StyledProperty<double> ValueProperty =
-            RangeBase.ValueProperty.AddOwner<TripleSlider>(new StyledPropertyMetadata<double>(50, BindingMode.TwoWay));
+            RangeBase.ValueProperty.AddOwner<TripleSlider>(new StyledPropertyMetadata<double>(50, BindingMode.TwoWay,
+                coerce: (o, v) => MathUtilities.Clamp(v, o.GetValue(MinimumProperty), o.GetValue(MaximumProperty))));
 
         public static readonly DirectProperty<TripleSlider, double> MaxValueProperty =
             RangeSlider.MaxValueProperty.AddOwner<TripleSlider>(o => o.MaxValue, (o, v) => o.MaxValue = v, 100, BindingMode.TwoWay);
@@ -198,6 +200,19 @@ namespace Pelberia.Controls
             LogicalChildren.Add(_track);
         }
 
+        protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+        {
+            base.OnPropertyChanged(change);
+            if (change.Property == MinimumProperty || change.Property == MaximumProperty)
+            {
+                if (change.Property == MinimumProperty)
+                    CoerceValue(MaximumProperty);
+                CoerceValue(ValueProperty);
+                MinValue = MinValue;
+                MaxValue = MaxValue;
+            }
+        }
+
         /// <summary>
         /// NaN and infinities are rejected with an ArgumentException before any clamping, because
         /// they cannot be compared into a range.
@@ -293,14 +308,17 @@ namespace Pelberia.Controls
             {
                 // Started and completed events carry the control's current property value for that
                 // thumb, not a value read from the track.
+                lastReportedMinValue = MinValue;
                 MinValueThumbDragStarted?.Invoke(thumb, MinValue);
             }
             else if (_track.ValueThumb == thumb)
             {
+                lastReportedValue = Value;
                 ValueThumbDragStarted?.Invoke(thumb, Value);
             }
             else if (_track.MaxThumb == thumb)
             {
+                lastReportedMaxValue = MaxValue;
                 MaxValueThumbDragStarted?.Invoke(thumb, MaxValue);
             }
         }

@@ -24,13 +24,15 @@ namespace Pelberia.Controls
             RangeBase.MinimumProperty.AddOwner<TripleSliderEx>(new StyledPropertyMetadata<double>(0, BindingMode.OneWay));
 
         public static readonly StyledProperty<double> MaximumProperty =
-            RangeBase.MaximumProperty.AddOwner<TripleSliderEx>(new StyledPropertyMetadata<double>(100, BindingMode.OneWay));
+            RangeBase.MaximumProperty.AddOwner<TripleSliderEx>(new StyledPropertyMetadata<double>(100, BindingMode.OneWay,
+                coerce: (o, v) => Math.Max(v, o.GetValue(MinimumProperty))));
 
         public static readonly DirectProperty<TripleSliderEx, double> MinValueProperty =
             RangeSlider.MinValueProperty.AddOwner<TripleSliderEx>(o => o.MinValue, (o, v) => o.MinValue = v, 0, BindingMode.TwoWay);
 
         public static readonly StyledProperty<double> ValueProperty =
-            RangeBase.ValueProperty.AddOwner<TripleSliderEx>(new StyledPropertyMetadata<double>(50, BindingMode.TwoWay));
+            RangeBase.ValueProperty.AddOwner<TripleSliderEx>(new StyledPropertyMetadata<double>(50, BindingMode.TwoWay,
+                coerce: (o, v) => MathUtilities.Clamp(v, o.GetValue(MinimumProperty), o.GetValue(MaximumProperty))));
 
         public static readonly DirectProperty<TripleSliderEx, double> MaxValueProperty =
             RangeSlider.MaxValueProperty.AddOwner<TripleSliderEx>(o => o.MaxValue, (o, v) => o.MaxValue = v, 100, BindingMode.TwoWay);
@@ -235,6 +237,21 @@ namespace Pelberia.Controls
             LogicalChildren.Add(_track);
         }
 
+        protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+        {
+            base.OnPropertyChanged(change);
+            if (change.Property == MinimumProperty || change.Property == MaximumProperty)
+            {
+                if (change.Property == MinimumProperty)
+                    CoerceValue(MaximumProperty);
+                CoerceValue(ValueProperty);
+                MinValue = MinValue;
+                MaxValue = MaxValue;
+                CustomMinValue = CustomMinValue;
+                CustomMaxValue = CustomMaxValue;
+            }
+        }
+
         /// <summary>
         /// NaN and infinities are rejected with an ArgumentException before any clamping, because
         /// they cannot be compared into a range.
@@ -341,22 +358,27 @@ namespace Pelberia.Controls
             {
                 // Started and completed events carry the control's current property value for that
                 // thumb, not a value read from the track.
+                lastReportedMinValue = MinValue;
                 MinValueThumbDragStarted?.Invoke(thumb, MinValue);
             }
             else if (_track.ValueThumb == thumb)
             {
+                lastReportedValue = Value;
                 ValueThumbDragStarted?.Invoke(thumb, Value);
             }
             else if (_track.MaxThumb == thumb)
             {
+                lastReportedMaxValue = MaxValue;
                 MaxValueThumbDragStarted?.Invoke(thumb, MaxValue);
             }
             else if (_track.CustomMinThumb == thumb)
             {
+                lastReportedCustomMinValue = CustomMinValue;
                 CustomMinValueThumbDragStarted?.Invoke(thumb, CustomMinValue);
             }
             else if (_track.CustomMaxThumb == thumb)
             {
+                lastReportedCustomMaxValue = CustomMaxValue;
                 CustomMaxValueThumbDragStarted?.Invoke(thumb, CustomMaxValue);
             }
         }
