@@ -101,7 +101,7 @@ namespace Pelberia.Controls
             }
         }
 
-        private double _value;
+        private double _value = 50;
         public double Value
         {
             get
@@ -174,6 +174,7 @@ namespace Pelberia.Controls
                 MinValueProperty,
                 ValueProperty,
                 MaxValueProperty,
+                ViewportSizeProperty,
                 OrientationProperty);
         }
 
