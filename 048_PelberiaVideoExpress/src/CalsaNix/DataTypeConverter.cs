@@ -30,7 +30,7 @@ namespace CalsaNix
 					{
 						return DateTime.MinValue;
 					}
-					return DateTime.Parse(data, CultureInfo.InvariantCulture);
+					return DateTime.Parse(data, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 				case "System.SByte":
 					return sbyte.Parse(data, CultureInfo.InvariantCulture);
 				case "System.Byte":
