@@ -322,9 +322,9 @@ namespace CalsaNix
 		/// <param name="defaultValue"></param>
 		public void _AddColumn(object defaultValue)
 		{
-			// Only the current list grows, so orig becomes one slot shorter. Reading the Original
-			// version of a column added later goes out of range until the row is rebuilt.
+			// Both lists grow together so they stay the same length as the columns.
 			items.Add(defaultValue);
+			orig.Add(defaultValue);
 		}
 
 		/// <summary>
@@ -332,9 +332,9 @@ namespace CalsaNix
 		/// <param name="defaultValue"></param>
 		public void _RemoveColumn(int i)
 		{
-			// As with _AddColumn, only the current list shrinks, so the two lists stop lining up
-			// by index.
+			// As with _AddColumn, both lists shrink together so they keep lining up by index.
 			items.RemoveAt(i);
+			orig.RemoveAt(i);
 		}
 
 		/// <summary>
@@ -625,7 +625,7 @@ namespace CalsaNix
 				if (this[strFieldName] == null || this[strFieldName].ToString().Trim() == String.Empty)
 					return 0;
 				else
-					return Double.Parse(this[strFieldName].ToString(), CultureInfo.InvariantCulture);
+					return Double.Parse(Convert.ToString(this[strFieldName], CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 			}
 
 			return 0;
@@ -640,7 +640,7 @@ namespace CalsaNix
 				// A value that cannot be parsed, or one equal to DateTime.MinValue (the zero-date
 				// marker), gives null instead of throwing.
 				if (this[strFieldName] == null || this[strFieldName].ToString().Trim() == String.Empty ||
-					!DateTime.TryParse(this[strFieldName].ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out value) ||
+					!DateTime.TryParse(Convert.ToString(this[strFieldName], CultureInfo.InvariantCulture), CultureInfo.InvariantCulture, DateTimeStyles.None, out value) ||
 					value == DateTime.MinValue)
 					return null;
 				else
@@ -1041,6 +1041,10 @@ namespace CalsaNix
 				throw new IndexOutOfRangeException();
 			}
 			columns.RemoveAt(i);
+			for (int j = i; j < columns.Count; j++)
+			{
+				columns[j].Ordinal = j;
+			}
 			// The table must already be set; the parameterless constructor leaves it null.
 			table.Rows._RemoveColumn(i);
 		}
@@ -1261,10 +1265,10 @@ namespace CalsaNix
 			List<MDataRow> ans = new List<MDataRow>();
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
-				// A null field throws NullReferenceException here, because Equals is called on it.
+				// A null field matches only a null param.
 				// Boxed values match only when their types are the same, so an int 5 is not equal
 				// to a long 5.
-				if (dt.Rows[i].Field<object>(columnName).Equals(param))
+				if (object.Equals(dt.Rows[i].Field<object>(columnName), param))
 					ans.Add(dt.Rows[i]);
 			}
 
