@@ -84,6 +84,13 @@ namespace CalsaNix.VideoExpress
             VEHighQualityUploads = false;
             SportID = 0;
             MaxCameraAngles = 0;
+            FilmExchangeAnyGameSelectionPermission = false;
+            NonGameUploads = false;
+            LiveDownloads = false;
+            CustomerLeagueID = 0;
+            IsExternalCustomer = false;
+            UserID = null;
+            Sports.Clear();
             Scopes.Clear();
         }
 
@@ -107,6 +114,13 @@ namespace CalsaNix.VideoExpress
             LiveDownloads = from.LiveDownloads;
             SportID = from.SportID;
 			MaxCameraAngles = from.MaxCameraAngles;
+            IsExternalCustomer = from.IsExternalCustomer;
+            UserID = from.UserID;
+            Sports.Clear();
+            foreach (Sport sport in from.Sports)
+            {
+                Sports.Add(sport);
+            }
             Scopes.Clear();
             foreach (string scope in from.Scopes)
             {
