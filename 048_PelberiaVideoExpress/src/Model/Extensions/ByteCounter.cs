@@ -9,7 +9,10 @@ namespace Pelberia.VideoExpress.Model.Extensions
         private long _DownloadedBytes;
         private long _LastReadBinary;
 
-        public DateTime LastRead { get; set; }
+        public DateTime LastRead {
+            get => DateTime.FromBinary(Interlocked.Read(ref _LastReadBinary));
+            set => Interlocked.Exchange(ref _LastReadBinary, value.ToBinary());
+        }
 
         public long LocalBytes {
             get => Interlocked.Read(ref _LocalBytes);
