@@ -51,7 +51,15 @@ namespace Pelberia.VideoExpress.Model.Extensions
 
         public void Set(int id, T value, int? pos = null)
         {
-            map[id] = value;
+            var isNew = false;
+            map.AddOrUpdate(id, k => { isNew = true; return value; }, (k, old) => { isNew = false; return value; });
+            if (isNew)
+            {
+                Interlocked.Increment(ref count);
+                order[id] = pos ?? (count + Interlocked.Increment(ref counter));
+            }
+            else if (pos.HasValue)
+                order[id] = pos.Value;
         }
 
         public bool TryAdd(int id, T value, int? pos = null)
