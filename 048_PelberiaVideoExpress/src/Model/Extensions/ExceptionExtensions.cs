@@ -23,7 +23,7 @@ namespace Pelberia.VideoExpress.Model.Extensions
 
             if (depth < MaxDepth)
             {
-                if (e.InnerException != null)
+                if (e.InnerException != null && !(e is AggregateException))
                     s += e.InnerException.FullDetails(newline, depth + 1);
 
                 if (e is AggregateException agg)
