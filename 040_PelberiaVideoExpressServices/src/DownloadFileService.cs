@@ -101,7 +101,7 @@ namespace Pelberia.VideoExpress.Services
             {
                 // Blocks while the file is paused, but wakes on cancellation so a paused file can
                 // still be cancelled.
-                await Task.WhenAny(file.Pause(), file.Job.CancellationToken.WhenCancelled());
+                await ((System.Threading.CancellationToken?)file.Job.CancellationToken).WhenAny(file.Pause());
                 if (file.Job.CancellationToken.IsCancellationRequested)
                 {
                     return;

@@ -90,7 +90,11 @@ namespace Pelberia.VideoExpress.Model.Extensions
 		public static async Task WhenAny(this CancellationToken? token, params Task[] tasks)
 		{
 			if (token.HasValue)
-				await Task.WhenAny(tasks.Concat(new Task[] { token.WhenCancelled() }));
+			{
+				var tcs = new TaskCompletionSource<bool>();
+				using (token.Value.Register(x => ((TaskCompletionSource<bool>)x).SetResult(true), tcs))
+					await Task.WhenAny(tasks.Concat(new Task[] { tcs.Task }));
+			}
 			else
 				await Task.WhenAny(tasks);
 		}
