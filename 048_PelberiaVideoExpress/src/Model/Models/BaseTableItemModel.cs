@@ -38,6 +38,7 @@ namespace Pelberia.VideoExpress.Model.Models
                 if(_Row != value)
                 {
                     _Row = value;
+                    OnPropertyChanged(nameof(Row));
                     OnPropertyChanged(nameof(RowKey));
                 }
             }
