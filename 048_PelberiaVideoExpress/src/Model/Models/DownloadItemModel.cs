@@ -334,7 +334,8 @@ namespace Pelberia.VideoExpress.Model.Models {
             bool before) {
             // Does nothing if either item is absent from the list.
             if (!list.Contains(item)
-                || !list.Contains(target)) {
+                || !list.Contains(target)
+                || item == target) {
                 return;
             }
             // Item is removed before target is looked up, so the target index reflects the
