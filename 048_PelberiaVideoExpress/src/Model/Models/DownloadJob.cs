@@ -85,6 +85,7 @@ namespace Pelberia.VideoExpress.Model.Models {
         /// <param name="f">A collection of <see cref="DownloadJobFile" />.</param>
         /// <returns>The newly added files.</returns>
         public IEnumerable<DownloadJobFile> AddFiles(IEnumerable<DownloadJobFile> f) {
+            var added = new List<DownloadJobFile>();
             foreach (var downloadJobFile in f) {
                 // Files are keyed by LocalName, so a second file with the same name is silently
                 // skipped and not counted.
@@ -93,10 +94,11 @@ namespace Pelberia.VideoExpress.Model.Models {
                 }
 
                 Interlocked.Increment(ref this.fileCount);
-                // Lazy iterator: nothing is added until the result is enumerated, and enumerating
-                // it twice tries the adds again.
-                yield return downloadJobFile;
+                // Adds run immediately; the returned list holds only the files added by this call.
+                added.Add(downloadJobFile);
             }
+
+            return added;
         }
 
         /// <summary>
