@@ -142,7 +142,7 @@ namespace Pelberia.VideoExpress.Model.Models {
                     Log.Verbose($"{this.JobID}/{this.LocalName}: {(value ? "Paused" : "UnPaused")}");
 
                     var tcs = this._PausedTask;
-                    var newTCS = new TaskCompletionSource<bool>();
+                    var newTCS = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                     // The swap only happens if no other thread replaced the source first.
                     var oldTCS = Interlocked.CompareExchange(ref this._PausedTask, newTCS, tcs);
                     if (!ReferenceEquals(tcs, oldTCS)) {
