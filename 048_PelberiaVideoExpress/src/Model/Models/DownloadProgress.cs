@@ -26,6 +26,6 @@ namespace Pelberia.VideoExpress.Model.Models {
         /// <summary>
         ///     Gets the PercentComplete based on <see cref="CompletedBytes" /> and <see cref="TotalBytes" />.
         /// </summary>
-        public double PercentComplete => 100.0 * ((double)this.CompletedBytes / this.TotalBytes);
+        public double PercentComplete => this.TotalBytes == 0 ? 0.0 : 100.0 * ((double)this.CompletedBytes / this.TotalBytes);
     }
 }
