@@ -77,9 +77,9 @@ namespace Pelberia.VideoExpress.Model.Models
             }
         }
         /// <summary>
-        /// A zero file size gives Infinity or NaN, which this int cast does not guard against.
+        /// A zero file size reports 0 percent.
         /// </summary>
-        public int PercentUploaded  => (int)((double)BytesUploadedTotal / (double)BytesFileSize * 100d);
+        public int PercentUploaded  => BytesFileSize == 0 ? 0 : (int)((double)BytesUploadedTotal / (double)BytesFileSize * 100d);
         public bool UploadComplete { get; set; }
         public string BaseURL { get; set; }
         public CancellationToken CancellationToken { get; set; }
