@@ -79,6 +79,7 @@ namespace Pelberia.VideoExpress.Model.Services
                     // never get the same inferred slot.
                     if(currentIndex > 0 && !fileAngleIndexes.Contains(currentIndex))
                     {
+                        fileAngleIndexes.Add(currentIndex);
                         return currentIndex;
                     }
                 }
