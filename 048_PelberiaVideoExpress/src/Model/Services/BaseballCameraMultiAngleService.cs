@@ -154,7 +154,7 @@ namespace Pelberia.VideoExpress.Model.Services
             if (order == 2 && allowedAngles.Contains(10))
                 return 10;
 
-            return allowedAngles.FirstOrDefault();
+            return allowedAngles.Cast<int?>().FirstOrDefault();
         }
 
         protected static int CompareAnglesByPriority(int angleId1, int angleId2)

@@ -53,7 +53,7 @@ namespace Pelberia.VideoExpress.Model.Services
 
         public virtual int? GetDefaultAngle(int order, IEnumerable<int> allowedAngles)
         {
-            return allowedAngles.FirstOrDefault();
+            return allowedAngles.Cast<int?>().FirstOrDefault();
         }
 
         public virtual bool CanViewAngle(int angleId, int teamId)
