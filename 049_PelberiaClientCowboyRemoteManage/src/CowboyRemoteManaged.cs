@@ -16,6 +16,7 @@ namespace Pelberia.Client.CowboyRemote.Managed
         public event EventHandler<CowboyRemoteLEDEventArgs> LEDStateChanged;
 
         private readonly object _sync = new object();
+        private readonly object _writeSync = new object();
         private readonly CancellationTokenSource _disposeCts;
         private readonly CowboyRemoteUsbConnection _connection;
         private readonly Task _worker;
@@ -66,21 +67,24 @@ namespace Pelberia.Client.CowboyRemote.Managed
             ushort ledOnMask;
             ushort ledFlashMask;
 
-            // Masks are snapshotted under the lock so the device write and the event run outside
-            // it and cannot deadlock with the worker.
-            lock (_sync)
+            lock (_writeSync)
             {
-                previousState = CowboyRemoteProtocol.GetLedState(_ledOnMask, _ledFlashMask, ledBit);
-                CowboyRemoteProtocol.ApplyLedState(ledState, ledBit, ref _ledOnMask, ref _ledFlashMask);
-                ledOnMask = _ledOnMask;
-                ledFlashMask = _ledFlashMask;
-            }
+                // Masks are snapshotted under the lock so the device write and the event run outside
+                // it and cannot deadlock with the worker.
+                lock (_sync)
+                {
+                    previousState = CowboyRemoteProtocol.GetLedState(_ledOnMask, _ledFlashMask, ledBit);
+                    CowboyRemoteProtocol.ApplyLedState(ledState, ledBit, ref _ledOnMask, ref _ledFlashMask);
+                    ledOnMask = _ledOnMask;
+                    ledFlashMask = _ledFlashMask;
+                }
 
-            // A failed write drops the connection and zeroes the cached masks, yet the event below
-            // still reports the requested state.
-            if (!_connection.TrySetLeds(ledOnMask, ledFlashMask))
-            {
-                OnConnectionLost();
+                // A failed write drops the connection and zeroes the cached masks, yet the event below
+                // still reports the requested state.
+                if (!_connection.TrySetLeds(ledOnMask, ledFlashMask))
+                {
+                    OnConnectionLost();
+                }
             }
 
             // Setting a light to the state it already has writes to the device again but raises no
