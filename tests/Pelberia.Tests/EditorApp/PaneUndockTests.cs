@@ -1,7 +1,11 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Data;
 using Avalonia.Headless.XUnit;
 using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
+using Avalonia.Xaml.Interactivity;
+using Pelberia.Editor.View.Behaviors;
 using Pelberia.Editor.View.Dialogs;
 using Pelberia.Editor.ViewModel;
 using Pelberia.Editor.ViewModel.Dialogs;
@@ -56,5 +60,23 @@ public class PaneUndockTests
         Assert.False(pane.TaggingCanvas.IsDocked);
         Assert.Empty(editor.Errors);
         pane.TaggingCanvas.Dispose();
+    }
+
+    // The edit pane window's border (bound to the behaviour, as its markup does) goes while it is maximized and is back when restored.
+    [AvaloniaFact]
+    public void A_pane_windows_border_comes_back_when_it_is_restored_from_maximized()
+    {
+        var border = new Border { BorderThickness = new Thickness(2, 0, 2, 2) };
+        var window = new Window { Content = border };
+        var hide = new HideBorderOnFullScreenBehavior();
+        hide.Bind(HideBorderOnFullScreenBehavior.BorderThicknessProperty, new Binding(nameof(Border.BorderThickness)) { Source = border });
+        Interaction.GetBehaviors(window).Add(hide);
+        window.Show();
+
+        window.WindowState = WindowState.Maximized;
+        Assert.Equal(new Thickness(0), border.BorderThickness);
+        window.WindowState = WindowState.Normal;
+        Assert.Equal(new Thickness(2, 0, 2, 2), border.BorderThickness);
+        window.Close();
     }
 }
