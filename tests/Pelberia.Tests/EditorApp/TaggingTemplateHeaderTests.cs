@@ -5,6 +5,7 @@ using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
+using Claunia.PropertyList;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Editor.ViewModel;
 
@@ -280,5 +281,30 @@ public class TaggingTemplateHeaderTests
         Assert.Single(editor.Dialogs.GetAllDialogs().OfType<Pelberia.Editor.ViewModel.Dialogs.TaggingTemplateDialogViewModel>());
         Assert.Empty(editor.Errors);
         dialog.ViewModel.TaggingCanvas.Dispose();
+    }
+
+    // An SC code window's button whose hotkey is Shift+Return (key stored as "\r") keeps it as Shift+Enter on import.
+    [Fact]
+    public void An_SC_code_window_button_with_a_Shift_Return_hotkey_is_imported_with_Shift_Enter()
+    {
+        static UID Ref(ulong i) => new(i);
+        var inner = new NSDictionary
+        {
+            { "$top", new NSDictionary { { "m_codeButtons", Ref(1) } } },
+            { "$objects", new NSArray(new NSString("$null"), new NSArray(Ref(2)),
+                new NSDictionary { { "m_hotkey", Ref(3) } }, new NSDictionary { { "m_keyEvent", Ref(4) } },
+                new NSDictionary { { "NSUnmodKeys", "\r" }, { "NSModifierFlags", 1 << 17 } }) },
+        };
+        var outer = new NSDictionary
+        {
+            { "$top", new NSDictionary { { "root", Ref(1) } } },
+            { "$objects", new NSArray(new NSString("$null"),
+                new NSDictionary { { "payload", new NSData(BinaryPropertyListWriter.WriteToArray(inner)) } }) },
+        };
+
+        var window = Pelberia.Client.Import.TelteVel.CodeWindow.ScCodeWindowImporter.Import(BinaryPropertyListWriter.WriteToArray(outer));
+
+        Assert.Equal((byte)Pelberia.Client.Skia.Services.Key.Enter, window.Buttons.Single().PelberiaHotkey?.Keys);
+        Assert.Empty(window.Warnings);
     }
 }
