@@ -44,6 +44,39 @@ public class TextOverlayToolsTests
         Assert.Equal(path.ToSvgPathData(), read.Path!.ToSvgPathData());
     }
 
+    // A free hand drawing saved with no path loads back, rather than failing the whole load.
+    [Fact]
+    public void FreeHandDrawingWithoutPathLoadsBack()
+    {
+        var model = new TextOverlayModelV2
+        {
+            TextOverlays =
+            [
+                new TextOverlayData
+                {
+                    Data = new KnownTextOverlayData { Type = ShapeType.FreeHand, ShapeConfiguration = new FreeHandDrawShapeConfigurationViewModel { Path = null }, Bounds = new SKRect(10, 10, 90, 80), Id = Guid.NewGuid().ToString() },
+                    AdditionalData = new Dictionary<string, JToken>(),
+                },
+            ],
+        };
+
+        var json = new TextOverlaySerializerV2().Serialize(model, compact: false);
+        var data = Assert.Single(new TextOverlayDeserializerV2().Deserialize(json).TextOverlays).Data;
+
+        Assert.Null(Assert.IsType<FreeHandDrawShapeConfigurationViewModel>(data.ShapeConfiguration).Path);
+    }
+
+    // Uncircled player stickers show their number, not just the empty 40x40 frame.
+    [Fact]
+    public void UncircledPlayerStickersDrawTheirNumber()
+    {
+        foreach (var type in new[] { StickerTypes.Player1, StickerTypes.PlayerDefense1 })
+        {
+            using var path = SKPath.ParseSvgPathData(StickersRepository.StickerPaths[type].SvgPath);
+            Assert.True(path.PointCount > 2, type.ToString());
+        }
+    }
+
     // The sticker picker offers every sticker type, so each one needs its drawing.
     [Fact]
     public void EveryStickerTypeHasADrawing()
