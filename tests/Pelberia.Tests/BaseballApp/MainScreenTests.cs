@@ -1049,6 +1049,33 @@ public class MainScreenTests(BaseballProgram program)
         window.Close();
     });
 
+    // Dragging the position thumb back to the spot of the last seek, after the video played on, seeks there again (the
+    // slider compared with the last drag's value and reported nothing).
+    [AvaloniaFact]
+    public Task Dragging_the_position_thumb_back_to_the_last_seek_seeks_again() => program.Run(async desktop =>
+    {
+        var slider = new Pelberia.Controls.PlaybackTripleSlider();
+        var window = new Window { Content = slider, Width = 600, Height = 100 };
+        window.Show();
+        await Task.Yield();
+        var track = slider.GetVisualDescendants().OfType<Pelberia.Controls.TripleTrack>().Single();
+        var seeks = new List<double>();
+        slider.ValueThumbDragDelta += (_, v) => seeks.Add(v);
+        void Drag(Avalonia.Interactivity.RoutedEvent e) => track.ValueThumb.RaiseEvent(new Avalonia.Input.VectorEventArgs { RoutedEvent = e });
+
+        foreach (var playedTo in new[] { 10d, 60d })
+        {
+            slider.Value = playedTo;
+            Drag(Avalonia.Controls.Primitives.Thumb.DragStartedEvent);
+            track.Value = 30;
+            Drag(Avalonia.Controls.Primitives.Thumb.DragDeltaEvent);
+            Drag(Avalonia.Controls.Primitives.Thumb.DragCompletedEvent);
+        }
+
+        Assert.Equal([30d, 30d], seeks);
+        window.Close();
+    });
+
     sealed class BindingErrors : Avalonia.Logging.ILogSink
     {
         public readonly System.Collections.Concurrent.ConcurrentQueue<string> Messages = new();
