@@ -113,6 +113,21 @@ public class GameTimelineTests
         Assert.Empty(editor.Errors);
     }
 
+    // A hockey game clip's result becomes one tag of it, however often the clip is processed (each load of its rows).
+    [Fact]
+    public void A_hockey_clip_processed_again_keeps_one_result_tag()
+    {
+        var hierarchies = Pelberia.Tests.VideoExpress.LoginViewModelTests.Fake<Pelberia.Client.Controls.Tagging.Hierarchy.ITagHierarchyRepository>(out _, (m, _) =>
+            m.Name == "Get" && m.GetParameters().Length == 0 ? new[] { new Pelberia.Client.Controls.Tagging.ViewModels.Hierarchy.TagHierarchy("h1", "User Tags", null, null) } : null);
+        var adapter = new Pelberia.Editor.Services.Sports.HockeySportsContentAdapter(Pelberia.Tests.VideoExpress.LoginViewModelTests.Fake<Pelberia.Data.OfflineSupport.IdFactory>(out _, (_, _) => "t1"), hierarchies);
+        var clip = new Pelberia.Data.CustomerClipState(new EditorClip { CustomerClip = new CustomerClip { Id = "clip1", EventData = new Dictionary<string, object> { ["result"] = "Goal" } } });
+
+        adapter.Process(clip);
+        adapter.Process(clip);
+
+        Assert.Equal("Goal", Assert.Single(clip.Data.Tags).Text);
+    }
+
     // The game timeline's Matrix view shows the rows of its clips' tags (a clip tagged 3 Pts Attempt and 3 Pts Made),
     // not the notice that no clip holds tags.
     [AvaloniaFact]
