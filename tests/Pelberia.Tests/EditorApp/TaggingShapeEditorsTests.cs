@@ -105,6 +105,26 @@ public class TaggingShapeEditorsTests
         canvas.Dispose();
     }
 
+    // The side bar collapsed, then hidden by leaving edit mode and shown again, gets its column's width back when it
+    // is expanded.
+    [AvaloniaFact]
+    public void The_side_bar_gets_its_width_back_after_hiding_while_collapsed()
+    {
+        using var editor = new SignedInEditor();
+        var canvas = OpenTemplate(editor);
+        canvas.IsSideBarExpanded = true;
+        var sidebar = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Expander>().FirstOrDefault(e => e.Name == "sidebar" && e.IsVisible))!;
+        var column = ((Grid)sidebar.Parent!).ColumnDefinitions[Grid.GetColumn(sidebar)];
+        var width = column.Width;
+        canvas.IsSideBarExpanded = false;
+        canvas.IsEditing = false;
+        canvas.IsEditing = true;
+        canvas.IsSideBarExpanded = true;
+        Assert.Equal(width, column.Width);
+        Assert.Empty(editor.Errors);
+        canvas.Dispose();
+    }
+
     private static SharedHotkeyTaggingCanvasViewModel OpenTemplate(SignedInEditor editor)
     {
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
