@@ -371,6 +371,29 @@ public class EditMatrixViewTests
         Assert.Empty(editor.Errors);
     }
 
+    // The matrix's search bar is joined to its panel again when the same view model comes back (as the pane's content
+    // is taken off and put back).
+    [AvaloniaFact]
+    public void The_matrix_search_bar_is_joined_again_when_its_view_model_comes_back()
+    {
+        using var editor = new SignedInEditor();
+        RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
+        RunUntil(() => editor.Text("Practice reel"));
+        var viewModel = (MainWindowViewModel)editor.Window.DataContext!;
+        DependencyResolver.Container.GetService<Pelberia.Editor.Infrastructure.Events.IEventManager>().GetEvent<OpenOrFocusEditEvent>()
+            .Publish(new OpenOrFocusEditEventArgs("edit1", null, false, Pelberia.Editor.Model.PlaylistOpeningModes.None));
+        var pane = RunUntil(() => viewModel.BottomLeftPanelGroup.SelectedPanel as DynamicPaneViewModel is { IsInitialized: true } p ? p : null)!;
+        pane.View = pane.Views.First(v => v.ViewType == PresentationViewType.Matrix);
+        var view = RunUntil(() => editor.Window.GetVisualDescendants().OfType<Pelberia.Editor.View.Panels.MatrixPanel>().FirstOrDefault())!;
+        var content = view.DataContext!;
+
+        view.DataContext = null;
+        view.DataContext = content;
+
+        Assert.NotNull(((MatrixContentViewViewModel)content).MatrixPanel.MaterializeSearchPanelColumnFilters);
+        Assert.Empty(editor.Errors);
+    }
+
     // The matrix's menu Export, with CSV only (the user may export playlist data), writes Export.csv: a row per clip
     // under the playlist's column headers, each cell the text the column shows (a clip without tags keeps its columns).
     [AvaloniaFact]
