@@ -276,6 +276,26 @@ public class SignedInTests
         }
     }
 
+    // Teams asked for before a sign-in changed and answered after it are not kept for the next
+    // sign-in: its cached lookup asks the server again.
+    [Fact]
+    public async Task Teams_answered_after_the_sign_in_changed_are_not_cached()
+    {
+        var old = new TaskCompletionSource<List<Team>>();
+        var answers = new Queue<Task<List<Team>>>(new[] { old.Task, Task.FromResult(new List<Team> { new() { Id = 5, Name = "New" } }) });
+        var api = Fake<IVideoExpressApiService>(out _, (m, _) => m.Name == nameof(IVideoExpressApiService.GetTeams) ? answers.Dequeue() : null);
+        var auth = Fake<Pelberia.Common.Security.IAuthenticationService>(out var authCalls);
+        var data = new DataService(api, auth, Fake<IConfigurationService>(out _), Fake<IUserService>(out _),
+            Fake<IWebServiceClient>(out _), Fake<IUserPreferencesService>(out _), Fake<ITimeZoneService>(out _));
+
+        var first = data.GetTeams(3, 2026, false, useCache: true);
+        ((EventHandler<Pelberia.Common.Security.AccessTokenChangeEventArgs>)authCalls.Single().Args[0])(auth, new(default));
+        old.SetResult(new List<Team> { new() { Id = 2, Name = "Old" } });
+        await first;
+
+        Assert.Equal("New", Assert.Single(await data.GetTeams(3, 2026, false, useCache: true)).TeamName);
+    }
+
     private static List<string> Shown(SignedIn program)
     {
         return ((Control)program.Page).GetVisualDescendants().Where(c => c.IsEffectivelyVisible)
