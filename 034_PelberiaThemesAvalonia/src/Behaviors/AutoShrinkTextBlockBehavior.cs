@@ -98,8 +98,7 @@ public class AutoShrinkTextBlockBehavior :  Behavior<TextBlock>
         // The subscription to AffectingPropertyChangedObservable is kept separately and renewed here.
         _disposables?.Dispose();
         _disposables = new CompositeDisposable();
-        _affectingSubscription.Disposable = AffectingPropertyChangedObservable?
-            .Subscribe(OnAffectingPropertyChanged);
+        OnAffectingPropertyChangedObservableChanged(AffectingPropertyChangedObservable);
 
         // Each FontSize change triggers another layout pass, so this handler drives the loop one
         // step per pass.

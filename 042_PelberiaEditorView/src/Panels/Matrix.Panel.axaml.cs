@@ -67,9 +67,9 @@ public partial class MatrixPanel : UserControl, IDisposable
 
         var pm = this.Find<Grid>("MatrixFrame");
 
-        // Switching to another view model rebuilds the matrix view, context menu provider and
-        // search bar connection. A null or non-matching DataContext leaves the search bar
-        // disconnected.
+        // Each view model set connects the search bar again; switching to another one also rebuilds
+        // the matrix view and context menu provider. A null or non-matching DataContext leaves the
+        // search bar disconnected.
         DataContextChanged += (s, e) =>
         {
             EditViewSearchBar.Disconnect();
@@ -78,14 +78,12 @@ public partial class MatrixPanel : UserControl, IDisposable
             if (viewModel == null)
                 return;
 
+            EditViewSearchBar.Connect(viewModel.MatrixPanel, viewModel.MatrixPanel.SearchPanelFilterColumnProvider);
+
             // Do not re-create the view if the same view model is bound to it
             if (this._vm == viewModel)
-            {
-                EditViewSearchBar.Connect(_vm.MatrixPanel, _vm.MatrixPanel.SearchPanelFilterColumnProvider);
                 return;
-            }
             _vm = viewModel; 
-            EditViewSearchBar.Connect(_vm.MatrixPanel, _vm.MatrixPanel.SearchPanelFilterColumnProvider);
 
 
             var oldView = _view;
