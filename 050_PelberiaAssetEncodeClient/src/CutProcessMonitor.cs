@@ -83,6 +83,7 @@ namespace Pelberia.Asset.EncodeClient
             _cutter.Completed -= HandleCompleted;
             _cutter.Traced -= HandleTraced;
             _cutter.Errored -= HandleErrored;
+            _cutter.FileCreated -= HandleFileCreated;
         }
     }
 }
