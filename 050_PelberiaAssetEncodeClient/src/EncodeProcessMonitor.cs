@@ -75,7 +75,7 @@ namespace Pelberia.Asset.EncodeClient
             var variant = e.Stats?.StatsOutput?.StatsVariants.FirstOrDefault();
             var percent = variant?.PercentComplete ?? 0;
             var elapsed = DateTime.UtcNow - EncodeStartedAt;
-            var remaining = percent > 0 ? TimeSpan.FromMilliseconds(elapsed.TotalMilliseconds * 100 / percent) : TimeSpan.MaxValue;
+            var remaining = percent > 0 ? TimeSpan.FromMilliseconds(elapsed.TotalMilliseconds * (100 - percent) / percent) : TimeSpan.MaxValue;
 
             // The cast truncates, so 99.9 reports as 99.
             OnProgressChanged(this, new EncodeProgressEventArgs((int) percent, remaining));
