@@ -19,8 +19,16 @@ namespace Pelberia.Asset.EncodeClient
 
         private Dictionary<IEncoder, int> _encoderNumbering = new Dictionary<IEncoder, int>();
 
+        private readonly EventStartedHandler _onStarted;
+        private readonly EventFileCreatedHandler _onFileCreated;
+        private readonly EventFileModifiedHandler _onFileModified;
+
         public EncoderMultiplex(IEnumerable<IEncoder> encoders)
         {
+            _onStarted = (sender, e) => Started?.Invoke(sender, e);
+            _onFileCreated = (sender, e) => FileCreated?.Invoke(sender, e);
+            _onFileModified = (sender, e) => FileModified?.Invoke(sender, e);
+
             // Duplicate encoders collapse here, so each one is subscribed and numbered once.
             InnerEncoders = new HashSet<IEncoder>(encoders);
 
@@ -40,6 +48,9 @@ namespace Pelberia.Asset.EncodeClient
                 encoder.Traced += OnTraced;
                 encoder.Errored += OnErrored;
                 encoder.PreviewCreated += OnPreviewCreated;
+                encoder.Started += _onStarted;
+                encoder.FileCreated += _onFileCreated;
+                encoder.FileModified += _onFileModified;
             }
         }
 
@@ -84,6 +95,9 @@ namespace Pelberia.Asset.EncodeClient
             encoder.Traced -= OnTraced;
             encoder.Errored -= OnErrored;
             encoder.PreviewCreated -= OnPreviewCreated;
+            encoder.Started -= _onStarted;
+            encoder.FileCreated -= _onFileCreated;
+            encoder.FileModified -= _onFileModified;
 
             InnerEncoders.Remove(encoder);
 
