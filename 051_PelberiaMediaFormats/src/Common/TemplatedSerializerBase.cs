@@ -51,7 +51,7 @@ namespace Pelberia.Media.Formats.Common
         // {^PropertyName}
         // {^PropertyName,templateName}
         // {^PropertyName,templateName,objectToStringFormat}
-        private static readonly Regex _parentPropertyRegex = new Regex(@"{\^([A-Za-z0-9_\.])(,([A-Za-z0-9_\.]*))?(,([A-Za-z0-9_\.]*))?}", RegexOptions.None, TimeSpan.FromMilliseconds(500));
+        private static readonly Regex _parentPropertyRegex = new Regex(@"{\^([A-Za-z0-9_\.]*)(,([A-Za-z0-9_\.]*))?(,([A-Za-z0-9_\.]*))?}", RegexOptions.None, TimeSpan.FromMilliseconds(500));
 
         // e.g.:
         // {%PropertyName}
@@ -203,7 +203,7 @@ namespace Pelberia.Media.Formats.Common
 
                     // An optional section resolves to an empty string (or null from a failed
                     // condition), so its whole text disappears instead of throwing.
-                    template = template.Replace(matchText, ApplyTemplate(obj, parent, innerTemplate, true, null, additionalProperties));
+                    template = template.Replace(matchText, ApplyTemplate(obj, parent, innerTemplate, true, indexInList, additionalProperties));
                 }
             }
 
@@ -330,7 +330,7 @@ namespace Pelberia.Media.Formats.Common
             // ex: {^SomeParentInstanceProperty}
             foreach (Match match in _parentPropertyRegex.Matches(template))
             {
-                if (match.Success && match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 6)
                 {
                     // {^PropertyName,namedTemplate,objectToStringFormat}
                     var matchText = match.Groups[0].Value;
