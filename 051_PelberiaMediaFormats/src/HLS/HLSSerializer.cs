@@ -272,7 +272,7 @@ namespace Pelberia.Media.Formats.HLS
 
 						media.IsFinal = true;
 					}
-					else if (line.StartsWith(HLSConstants.TAG_EXT_X_DISCONTINUITY, StringComparison.Ordinal))
+					else if (line.StartsWith(HLSConstants.TAG_EXT_X_DISCONTINUITY, StringComparison.Ordinal) && string.IsNullOrWhiteSpace(GetStringAfter(line, HLSConstants.TAG_EXT_X_DISCONTINUITY)))
 					{
 						if (playlistType == HLSPlaylistType.Master)
 						{
