@@ -51,6 +51,7 @@ namespace Pelberia.VideoPlayer.Caching
         {
             _logger = logger;
             Initialize(port, cache);
+            _started.WaitOne();
         }
 
         public void Start(IHLSCache cache, IVideoPlayerLogger logger = null)
@@ -204,7 +205,7 @@ namespace Pelberia.VideoPlayer.Caching
                 string mimeType;
                 context.Response.ContentType = _mimeTypeMappings.TryGetValue(Path.GetExtension(filePath), out mimeType) ? mimeType : "application/octet-stream";
                 context.Response.KeepAlive = true;
-                context.Response.AddHeader("Date", DateTime.Now.ToString("r"));
+                context.Response.AddHeader("Date", DateTime.UtcNow.ToString("r"));
                 context.Response.AddHeader("Access-Control-Allow-Origin", "*");
                 context.Response.AddHeader("Connection", "close");
                 context.Response.AddHeader("Accept-Ranges", "bytes");
@@ -235,7 +236,12 @@ namespace Pelberia.VideoPlayer.Caching
                     // Uses the HLS flag set by RewriteURLAsProxied for this component; if none was
                     // set, only .m3u8 or .ts requests are cached and everything else is passed
                     // straight through.
-                    if (!(_videoComponentIsHLS.ContainsKey(videoComponentIndex) ? _videoComponentIsHLS[videoComponentIndex] : pathExt == ".m3u8" || pathExt == ".ts"))
+                    bool isHLS;
+                    lock (_videoComponentIsHLS)
+                    {
+                        isHLS = _videoComponentIsHLS.ContainsKey(videoComponentIndex) ? _videoComponentIsHLS[videoComponentIndex] : pathExt == ".m3u8" || pathExt == ".ts";
+                    }
+                    if (!isHLS)
                     {
                         await _cache.GetWithoutCaching(path, sourceDescriptor, host, port, context, context.Request.Url.Query);
                         return;
@@ -255,7 +261,7 @@ namespace Pelberia.VideoPlayer.Caching
 
                 if (File.Exists(filePath))
                 {
-                    context.Response.AddHeader("Last-Modified", File.GetLastWriteTime(filePath).ToString("r"));
+                    context.Response.AddHeader("Last-Modified", File.GetLastWriteTimeUtc(filePath).ToString("r"));
                     context.Response.StatusCode = 200;
 
                     try
@@ -338,6 +344,7 @@ namespace Pelberia.VideoPlayer.Caching
                                         context.Response.ContentLength64 = input.Length;
                                         await input.CopyToAsync(context.Response.OutputStream, 65536);
                                     }
+                                    retry = false;
                                 }
                                 catch (IOException)
                                 {
@@ -359,8 +366,10 @@ namespace Pelberia.VideoPlayer.Caching
                         await context.Response.OutputStream.FlushAsync();
                         // IMPORTANT: the output stream must be closed, otherwise the file will stay open even when the cache has been cleared
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        _logger?.ErrorException(true, LogEvent_ProxyError, ex, LogMessage_ProxyError, "Process", "Proxy failed to send " + filePath + ".");
+                        context.Response.Abort();
                     }
                 }
                 else
@@ -381,6 +390,7 @@ namespace Pelberia.VideoPlayer.Caching
             }
             catch
             {
+                context.Response.Abort();
                 return;
             }
             finally
@@ -401,7 +411,7 @@ namespace Pelberia.VideoPlayer.Caching
                 string pathExtension = Path.GetExtension(originalUri.AbsolutePath);
                 // Recorded for every scheme, so a later non-HLS URL for the same index disables
                 // caching in Process.
-                _videoComponentIsHLS[videoComponentIndex] = _urlRewriteExtensions.Contains(pathExtension);
+                lock (_videoComponentIsHLS) _videoComponentIsHLS[videoComponentIndex] = _urlRewriteExtensions.Contains(pathExtension);
 
                 if (originalUri.Scheme.StartsWith("zmq"))
                 {
@@ -447,7 +457,7 @@ namespace Pelberia.VideoPlayer.Caching
         {
             // Forgets the per-component HLS flags, so Process falls back to guessing from the file
             // extension.
-            _videoComponentIsHLS.Clear();
+            lock (_videoComponentIsHLS) _videoComponentIsHLS.Clear();
         }
 
     }
