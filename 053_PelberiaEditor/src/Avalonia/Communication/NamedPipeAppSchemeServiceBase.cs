@@ -68,8 +68,9 @@ namespace Pelberia.Editor.Avalonia.Communication
         {
             try
             {
-                // Success is reported once the listener task is queued. Errors inside the loop
-                // never reach the catch below.
+                // Success is reported once the first listener exists and the task is queued. Errors
+                // inside the loop are logged there and never reach the catch below.
+                NamedPipeServerStream firstServer = new NamedPipeServerStream(IpcChannelName, PipeDirection.In);
                 Task.Run(async () =>
                 {
                     while (true)
@@ -79,7 +80,8 @@ namespace Pelberia.Editor.Avalonia.Communication
                         {
                             // A new server is made for each connection and disposed afterwards, so
                             // clients are served one at a time and each sends one line.
-                            server = new NamedPipeServerStream(IpcChannelName, PipeDirection.In);
+                            server = firstServer ?? new NamedPipeServerStream(IpcChannelName, PipeDirection.In);
+                            firstServer = null;
                             await server.WaitForConnectionAsync();
                             using var reader = new StreamReader(server);
                             // Null if the client closes without writing a line. That null is
@@ -89,7 +91,8 @@ namespace Pelberia.Editor.Avalonia.Communication
                         }
                         catch (Exception ex)
                         {
-                            // ignore
+                            Log.Logger.Error(ex, "IPC listener failed; retrying");
+                            await Task.Delay(TimeSpan.FromSeconds(2));
                         }
                         finally
                         {
