@@ -202,22 +202,22 @@ public class ContextEnrichProcessor : BaseProcessor<Activity>
 
         if (_userContext != null)
         {
-            // Unlike the activity enrichment, Current is dereferenced without a null check here;
-            // an exception is caught by the TryWithLog around the metric step and the metric is
+            // As in the activity enrichment, a null Current gives "unknown" values; any other
+            // exception is caught by the TryWithLog around the metric step and the metric is
             // not recorded.
-            tagObjects.Add(TagOf(Keys.Properties.UserId, _userContext.Current.UserId ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamId, _userContext.Current.TeamId ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamLeagueId, _userContext.Current.AssignedTeam?.League?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportLeague, _userContext.Current.AssignedTeam?.League?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamConferenceId, _userContext.Current.AssignedTeam?.Conference?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportConference, _userContext.Current.AssignedTeam?.Conference?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamDivisionId, _userContext.Current.AssignedTeam?.Division?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportDivision, _userContext.Current.AssignedTeam?.Division?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeam, _userContext.Current.AssignedTeam?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportId, _userContext.Current.DefaultSport?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserId, _userContext.Current?.UserId ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamId, _userContext.Current?.TeamId ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamLeagueId, _userContext.Current?.AssignedTeam?.League?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportLeague, _userContext.Current?.AssignedTeam?.League?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamConferenceId, _userContext.Current?.AssignedTeam?.Conference?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportConference, _userContext.Current?.AssignedTeam?.Conference?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamDivisionId, _userContext.Current?.AssignedTeam?.Division?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportDivision, _userContext.Current?.AssignedTeam?.Division?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeam, _userContext.Current?.AssignedTeam?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportId, _userContext.Current?.DefaultSport?.Id ?? Unknown));
             // No "unknown" fallback here, so a missing sport name gives a null tag value, unlike
             // the activity tag.
-            tagObjects.Add(TagOf(Keys.Properties.UserSportCurrent, FormatCurrentSport(_userContext.Current.DefaultSport?.Name)));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportCurrent, FormatCurrentSport(_userContext.Current?.DefaultSport?.Name)));
             tagObjects.Add(TagOf(Keys.Properties.UserBranding, GetBranding()));
         }
 
@@ -240,17 +240,17 @@ public class ContextEnrichProcessor : BaseProcessor<Activity>
 
         if (_userContext != null)
         {
-            tagObjects.Add(TagOf(Keys.Properties.UserId, _userContext.Current.UserId ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamId, _userContext.Current.TeamId ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamLeagueId, _userContext.Current.AssignedTeam?.League?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportLeague, _userContext.Current.AssignedTeam?.League?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamConferenceId, _userContext.Current.AssignedTeam?.Conference?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportConference, _userContext.Current.AssignedTeam?.Conference?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeamDivisionId, _userContext.Current.AssignedTeam?.Division?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportDivision, _userContext.Current.AssignedTeam?.Division?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserTeam, _userContext.Current.AssignedTeam?.Name ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportId, _userContext.Current.DefaultSport?.Id ?? Unknown));
-            tagObjects.Add(TagOf(Keys.Properties.UserSportCurrent, FormatCurrentSport(_userContext.Current.DefaultSport?.Name)));
+            tagObjects.Add(TagOf(Keys.Properties.UserId, _userContext.Current?.UserId ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamId, _userContext.Current?.TeamId ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamLeagueId, _userContext.Current?.AssignedTeam?.League?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportLeague, _userContext.Current?.AssignedTeam?.League?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamConferenceId, _userContext.Current?.AssignedTeam?.Conference?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportConference, _userContext.Current?.AssignedTeam?.Conference?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeamDivisionId, _userContext.Current?.AssignedTeam?.Division?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportDivision, _userContext.Current?.AssignedTeam?.Division?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserTeam, _userContext.Current?.AssignedTeam?.Name ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportId, _userContext.Current?.DefaultSport?.Id ?? Unknown));
+            tagObjects.Add(TagOf(Keys.Properties.UserSportCurrent, FormatCurrentSport(_userContext.Current?.DefaultSport?.Name)));
             tagObjects.Add(TagOf(Keys.Properties.UserBranding, GetBranding()));
         }
 
