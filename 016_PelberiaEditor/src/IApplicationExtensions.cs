@@ -269,14 +269,10 @@ namespace Pelberia.Editor
             });
         }
 
-        /// <summary>
-        /// The message argument is not written; every entry uses the same template with the app
-        /// version and OS.
-        /// </summary>
         private static void LogError(string message, Exception ex)
         {
             Log.Logger.Error(ex,
-                $"App {Constants.Application.Version} {RuntimeInformation.OSDescription} - unhandled exception");
+                $"App {Constants.Application.Version} {RuntimeInformation.OSDescription} - unhandled exception: {{ErrorMessage}}", message);
         }
 
         public static void SetupTelemetry(this IApplication application, IStorageLocator storageLocator)

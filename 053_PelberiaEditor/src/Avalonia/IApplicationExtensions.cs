@@ -261,7 +261,7 @@ public static class IApplicationExtensions
 
     static void LogError(string message, Exception ex)
     {
-        Log.Logger.Error(ex, $"App {Constants.Application.Version} {RuntimeInformation.OSDescription} - unhandled exception");
+        Log.Logger.Error(ex, $"App {Constants.Application.Version} {RuntimeInformation.OSDescription} - unhandled exception: {{ErrorMessage}}", message);
     }
 
     public static LogEventLevel GetLogLevel(this IApplication application)
