@@ -106,20 +106,39 @@ namespace Pelberia.Editor.Communication.Services
                     {
                         while (true)
                         {
-                            if (!_mainChannel.IsConnected)
+                            try
                             {
-                                _mainChannel.WaitForConnection();
+                                if (!_mainChannel.IsConnected)
+                                {
+                                    _mainChannel.WaitForConnection();
+                                }
+
+                                var message = sr.ReadLine();
+
+                                // Each connection carries one line; a client that closes without
+                                // writing gives a null message here, which is still handed on.
+                                DependencyResolver.Get<IUriHandler>().Handle(message);
                             }
-
-                            var message = sr.ReadLine();
-
-                            // Each connection carries one line; a client that closes without
-                            // writing gives a null message here, which is still handed on.
-                            DependencyResolver.Get<IUriHandler>().Handle(message);
+                            catch (ObjectDisposedException)
+                            {
+                                // The channel was disposed with the service; stop listening.
+                                return;
+                            }
+                            catch (Exception ex)
+                            {
+                                Log.Logger.Error(ex, "Couldn't process a message received on the IPC channel.");
+                            }
 
                             // Disconnecting frees the single server instance so the loop can wait
                             // for the next launch; without it later clients could never connect.
-                            _mainChannel.Disconnect();
+                            try
+                            {
+                                _mainChannel.Disconnect();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                                // Not connected (or already disposed); the next wait handles it.
+                            }
                         }
                     }
                 });
