@@ -14,7 +14,7 @@ namespace Pelberia.Client.Communication
         {
             if (Uri.IsWellFormedUriString(url, UriKind.Absolute))
             {
-                return Task.Run(() => Process.Start(new ProcessStartInfo(url) { UseShellExecute = true }));
+                return Task.Run(() => Process.Start(new ProcessStartInfo(url) { UseShellExecute = true })?.Dispose());
             }
             return Task.CompletedTask;
         }
