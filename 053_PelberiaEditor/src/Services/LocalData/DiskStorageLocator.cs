@@ -182,7 +182,7 @@ namespace Pelberia.Editor.Services.LocalData
                 }
                 // Once the backup write succeeds, success is reported even if the storage manager
                 // save failed.
-                result = true;
+                result |= file != null;
                 StoredRoot = root;
             }
             catch (Exception ex)
@@ -204,12 +204,12 @@ namespace Pelberia.Editor.Services.LocalData
             {
                 try
                 {
-                    var path = _storageManager.LoadData(setting);
+                    // Strips a file URI prefix so the stored value can be used as a plain
+                    // path.
+                    var path = _storageManager.LoadData(setting)?.Replace("file://", string.Empty);
                     if (ValidatePath(path))
                     {
-                        // Strips a file URI prefix so the stored value can be used as a plain
-                        // path.
-                        return path.Replace("file://", string.Empty);
+                        return path;
                     }
                 }
                 catch (Exception ex)
@@ -226,11 +226,11 @@ namespace Pelberia.Editor.Services.LocalData
                 {
                     var data = File.ReadAllBytes(file);
                     // The backup is read as UTF-16, the same encoding SetRootDirectory writes.
-                    var path = Encoding.Unicode.GetString(data, 0, data.Length);
+                    var path = Encoding.Unicode.GetString(data, 0, data.Length).Replace("file://", string.Empty);
 
                     if (ValidatePath(path))
                     {
-                        return path.Replace("file://", string.Empty);
+                        return path;
                     }
                 }
             }
