@@ -50,6 +50,8 @@ public partial class AssignHotKeyDialogViewModel : DialogViewModel
       // can restore any action touched here.
       _initialHotKeys = _actions.ToDictionary(a => a, a => a.Key);
       _initialAlternativeHotKeys = _actions.ToDictionary(a => a, a => a.AlternativeKey);
+      _initialHotKeys.TryAdd(Action, Action.Key);
+      _initialAlternativeHotKeys.TryAdd(Action, Action.AlternativeKey);
 
       this.WhenAnyValue(vm => vm.Action)
          .Subscribe(_ =>
