@@ -279,13 +279,15 @@ public class CreateEditWithSelectionDialogViewModel : DialogValidationViewModel,
 
         //If item is moved from the earlier to further position - 1 for insertIndex is required
         var itemIndex = Files.IndexOf(data.Items[0]);
-        // Removing the dragged items first shifts every later position down by one, so a forward
-        // move needs one less; e.g. an item at 1 dropped at position 3 ends up inserted at 2. Only
-        // the first dragged item's index is checked.
-        if (insertIndex > itemIndex)
+        // Removing the dragged items first shifts every later position down by one for each
+        // removed item before it, so a forward move needs that many less; e.g. an item at 1
+        // dropped at position 3 ends up inserted at 2. Every dragged item's index is checked.
+        var removedBefore = data.Items.Count(item =>
         {
-            insertIndex--;
-        }
+            var position = Files.IndexOf(item);
+            return position >= 0 && position < insertIndex;
+        });
+        insertIndex -= removedBefore;
 
         // Remove before insert so the moved items are not present twice; insertIndex is already
         // adjusted for this removal.
