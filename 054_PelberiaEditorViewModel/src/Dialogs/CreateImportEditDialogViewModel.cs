@@ -127,7 +127,7 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
             .DisposeWith(Disposables);
 
         Files = files;
-        PickFilesCommand = ReactiveCommand.Create(PickFiles).DisposeWith(Disposables);
+        PickFilesCommand = ReactiveCommand.Create(PickFilesAndLogErrors).DisposeWith(Disposables);
 
         // Removal is disabled while a grid cell is being edited, so the row being edited cannot
         // vanish.
@@ -270,9 +270,8 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
             return;
         }
 
-        // NameWithoutExtension is passed through GetFileNameWithoutExtension again, so a name like
-        // "clip.part" is compared as "clip".
-        var shortFileName = System.IO.Path.GetFileNameWithoutExtension(fileViewModel.NameWithoutExtension);
+        // NameWithoutExtension is compared as is, so a name like "clip.part" stays "clip.part".
+        var shortFileName = fileViewModel.NameWithoutExtension;
         FilesSource.Remove(fileViewModel);
         SelectedFile = Files.FirstOrDefault();
 
@@ -299,6 +298,15 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
         if (presetFileNames != null) {
             FileInfoWithPreferredName[] fileInfos = presetFileNames.Select(fileName => new FileInfoWithPreferredName(new FileInfo(fileName), null)).ToArray();
             await HandleChosenFiles(fileInfos);
+        }
+    }
+
+    private async Task PickFilesAndLogErrors() {
+        try {
+            await PickFiles();
+        }
+        catch (Exception ex) {
+            Logger.Error(ex, "Unable to import picked files");
         }
     }
 
@@ -502,6 +510,8 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
 
         FilesSource.InsertRange(orderedFiles, insertionIndex);
 
+        orderedFiles.ForEach(f => Disposables.Add(f));
+
         await OnFilesItemsChanged();
         // Unlike picking, a drop keeps an existing selection and selects the first file only when
         // nothing was selected.
@@ -545,13 +555,15 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
         }
 
         // The drop index is computed against the list before removal; when moving down, removing
-        // the dragged item shifts later positions by one. For example, moving index 1 to drop
+        // each dragged item above the drop index shifts later positions by one. For example, moving index 1 to drop
         // index 4 in five files inserts at 3.
         var indexOfClickedItem = Files.IndexOf(data!.Items[0]);
 
-        if (insertionIndex > indexOfClickedItem) {
-            insertionIndex--;
-        }
+        var originalInsertionIndex = insertionIndex;
+        insertionIndex -= data.Items.Count(item => {
+            var itemIndex = Files.IndexOf(item);
+            return itemIndex >= 0 && itemIndex < originalInsertionIndex;
+        });
 
         // Items are removed and reinserted, which makes a reorder; their per-file rename
         // subscriptions are disposed and recreated.
