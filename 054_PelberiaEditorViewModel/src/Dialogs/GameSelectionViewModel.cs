@@ -41,6 +41,8 @@ public class GameSelectionViewModel : DialogViewModel
     private const string OpponentTeamTextNone = "Opponent Team schedule";
     private const string GameSelectionNone = "No Game Selected";
     private Season? _selectedSeason;
+    private int _teamGamesLoadVersion;
+    private int _opponentGamesLoadVersion;
     private readonly ObservableAsPropertyHelper<bool> _hasLeaguesAvailable;
     private readonly ObservableAsPropertyHelper<bool> _hasSeasonsAvailable;
     private readonly ObservableAsPropertyHelper<bool> _hasTeamsAvailable;
@@ -233,6 +235,7 @@ public class GameSelectionViewModel : DialogViewModel
             .ObserveOnUI()
             .Subscribe(async oppTeam =>
                 {
+                    var loadVersion = ++_opponentGamesLoadVersion;
                     OpponentTeamGames.Clear();
                     var selectedSeason = SelectedSeason;
                     var selectedTeamGame = SelectedTeamGame;
@@ -240,6 +243,10 @@ public class GameSelectionViewModel : DialogViewModel
                     if (oppTeam != null && selectedSeason != null && selectedTeamGame != null)
                     {
                         var games = await GetGamesAsync(oppTeam, selectedSeason);
+                        if (loadVersion != _opponentGamesLoadVersion)
+                        {
+                            return;
+                        }
                         // The highlighted opponent game is its first game dated after the selected
                         // game. If there is none, the last game is used. For example, if the
                         // selected game is on the 10th and the opponent plays on the 3rd, 12th and
@@ -455,11 +462,16 @@ public class GameSelectionViewModel : DialogViewModel
 
     private async Task ReloadTeamGames()
     {
+        var loadVersion = ++_teamGamesLoadVersion;
         var team = SelectedTeam;
         var season = SelectedSeason;
         if (team != null && season != null)
         {
             var teamGames = await GetGamesAsync(team, season);
+            if (loadVersion != _teamGamesLoadVersion)
+            {
+                return;
+            }
             LoadTeamGames(teamGames);
         }
     }
