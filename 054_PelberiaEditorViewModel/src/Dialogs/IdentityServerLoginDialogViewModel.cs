@@ -157,7 +157,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 string error = null;
 
                 var collection = HttpUtility.ParseQueryString(uri.Query);
-                if (collection.Any())
+                if (collection.Count > 0)
                 {
                     error = collection["error"];
                     if (!string.IsNullOrEmpty(error))
