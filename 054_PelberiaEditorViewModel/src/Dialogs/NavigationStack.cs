@@ -118,7 +118,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
 
         private IEnumerable<KeyValuePair<WindowViewModel, NavigationList>> GetWindowItems()
         {
-            // Windows whose stacks are empty, for example after Clear, are skipped.
+            // Windows whose stacks are empty are skipped.
             return _navigationStackForWindows.Where(x => _navigationStackForWindows[x.Key].Any()).Select(x => new KeyValuePair<WindowViewModel, NavigationList>(x.Key, x.Value));
         }
 
@@ -145,13 +145,14 @@ namespace Pelberia.Editor.ViewModel.Dialogs
         }
 
         /// <summary>
-        /// Empties each stack but keeps the window keys, so a later Add of the same window view
-        /// model would throw on the duplicate key.
+        /// Empties each stack and removes the window keys, so the same window view model can be
+        /// added again.
         /// </summary>
         public void Clear()
         {
             foreach (var stack in NavigationStacks)
                 stack.Clear();
+            _navigationStackForWindows.Clear();
         }
 
         protected void AddToNavigationStack(NavigationStackItem navigationStackItem, DialogViewModel parent = null) => GetNavigationList(navigationStackItem, parent).Add(navigationStackItem);
