@@ -1086,6 +1086,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs
             LoadAppActions();
             LoadGeneralOptions();
             LoadPlaybackOptions();
+            StorageRoot = null;
             CaptureOpenedValuesBaseline();
         }
 
