@@ -96,15 +96,23 @@ public class NamedTeamMembersSelectionTabViewModel : TeamMembersSelectionTabView
     
     public ShareWithSelection GetShareWithSelection()
     {
-        // The result keeps the order of ResultItems; a member with no recorded permission appears
-        // in neither list.
+        // The result keeps the order of ResultItems, followed by users from the current selection
+        // that are not available here; a member with no recorded permission appears in neither list.
+        var availableIds = AllAvailableItems.Items.Select(member => member.User.Id).ToHashSet();
+        var unlistedEditors = _currentSelection.Editors.Where(x => !availableIds.Contains(x.Id)).ToList();
+        var unlistedEditorIds = unlistedEditors.Select(x => x.Id).ToHashSet();
+
         var viewers = ResultItems.Items.Where(member =>
             _permissions.TryGetValue(member.User.Id, out var permission) &&
-            permission == TeamMemberSharePermission.Viewer).Select(member => member.User).ToArray();
+            permission == TeamMemberSharePermission.Viewer).Select(member => member.User)
+            .Concat(_currentSelection.Viewers.Where(x => !availableIds.Contains(x.Id) && !unlistedEditorIds.Contains(x.Id)))
+            .ToArray();
 
         var editors = ResultItems.Items.Where(member =>
             _permissions.TryGetValue(member.User.Id, out var permission) &&
-            permission == TeamMemberSharePermission.Editor).Select(member => member.User).ToArray();
+            permission == TeamMemberSharePermission.Editor).Select(member => member.User)
+            .Concat(unlistedEditors)
+            .ToArray();
 
         return new ShareWithSelection(viewers, editors);
     }
@@ -114,8 +122,8 @@ public class NamedTeamMembersSelectionTabViewModel : TeamMembersSelectionTabView
         await base.Initialize();
         
         // Users in the current selection who are not in AllAvailableItems, for example team
-        // members missing a first or last name, are silently dropped and never come back in
-        // GetShareWithSelection.
+        // members missing a first or last name, are not shown here; GetShareWithSelection keeps
+        // their existing share.
         var editorIds = _currentSelection.Editors.Select(x => x.Id).ToHashSet();
         var viewerIds = _currentSelection.Viewers.Select(x => x.Id).ToHashSet();
         var toSelect = new List<TeamMemberViewModel>();
