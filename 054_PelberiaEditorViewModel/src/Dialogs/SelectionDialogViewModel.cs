@@ -84,16 +84,16 @@ public abstract partial class SelectionDialogViewModel : DialogViewModel
         await Task.WhenAll(
             tabs.Select(async (ISelectionTabViewModel tab) =>
             {
-                // StartNew with an async lambda yields a Task<Task>, so awaiting it waits only
-                // until the lambda reaches its first await, not for Initialize to finish;
-                // RefreshSelection below can run while tabs are still loading.
+                // StartNew with an async lambda yields a Task<Task>; unwrapping it makes the await
+                // wait for Initialize to finish, so RefreshSelection below runs after the tabs
+                // have loaded.
                 await Task.Factory.StartNew(async () =>
                 {
                     await tab.Initialize();
                     // Each tab leaves its initializing state only after its own Initialize
                     // completes; the flag is set on a thread-pool thread, not the UI thread.
                     tab.IsInitializing = false;
-                });
+                }).Unwrap();
             }));
 
         RefreshSelection();
