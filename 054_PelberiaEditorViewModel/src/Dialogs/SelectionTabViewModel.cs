@@ -356,10 +356,10 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
         ArchiveItemCommand = ReactiveCommand.CreateFromTask<TItem>(DoArchiveItem).DisposeWith(_disposables);
 
         // The command is enabled when the selection holds at least one item that can be archived
-        // and is not archived yet. The condition is reevaluated only when the SelectedItems
-        // reference changes, not when items are added to it.
+        // and is not archived yet. The condition is reevaluated whenever the selection changes.
         ArchiveItemsCommand = ReactiveCommand.CreateFromTask(DoArchiveSelectedItems,
-                this.WhenAnyValue(x => x.AllAvailableItems.SelectedItems)
+                Pelberia.Client.ObservableExtensions.ObserveCollectionChanged(AllAvailableItems.SelectedItems).Select(_ => AllAvailableItems.SelectedItems)
+                    .StartWith(AllAvailableItems.SelectedItems)
                     .Select(x => x.Any(i => GetCanArchiveItem(i) && !GetIsItemArchived(i)))).DisposeWith(_disposables);
 
         #endregion
@@ -660,6 +660,7 @@ public abstract partial class SelectionTabViewModel<TItem, TEditType> : Reactive
     }
 
     protected virtual void AddToResults(IEnumerable<TItem?> items) {
+        items = items.ToList();
         // Notifications are suspended so the result list raises one reset instead of one change
         // per item; the sorted proxy and the checked-items projection then recompute once.
         using (ResultItems.Items.SuspendNotifications()) {
