@@ -322,13 +322,14 @@ namespace Pelberia.Editor.ViewModel.Dialogs
                 _saveFormattingNeeded
             )
             .Throttle(TimeSpan.FromMilliseconds(2000))
+            .ObserveOn(RxApp.MainThreadScheduler)
             .SubscribeAsync(_ => SaveTaggingOptions())
             .DisposeWith(_disposables);
         }
 
         /// <summary>
-        /// Runs on the throttle's timer thread, not the UI thread, and reads view model state from
-        /// there. Every prototype's current formatting is written, so settings always mirror the
+        /// Runs on the UI thread after the throttle, and reads view model state from there. Every
+        /// prototype's current formatting is written, so settings always mirror the
         /// live prototypes.
         /// </summary>
         private async Task SaveTaggingOptions()
