@@ -289,7 +289,8 @@ public class TagsWithStorageSelectionTabViewModel : SelectionTabViewModel<TagDef
             return;
         }
 
-        await _dataAggregator.GenericItems.Delete(item.Model.Id);
+        TagDefinitionGenericModel savedGenericItem = _tagDefinitionToModelMappings.First(m => m.vm == item).model;
+        await _dataAggregator.GenericItems.Delete(savedGenericItem.Id);
     }
 
     protected override bool GetCanArchiveItem(TagDefinitionViewModel item)
