@@ -137,7 +137,7 @@ namespace Pelberia.Editor.ViewModel.Dialogs.TextOverlays
         {
             using (var image = surface.Snapshot())
             using (var data = image.Encode(SKEncodedImageFormat.Png, 80))
-            using (var stream = File.OpenWrite(path))
+            using (var stream = File.Create(path))
             {
                 data.SaveTo(stream);
             }
