@@ -99,6 +99,8 @@ public class DockGroupMenuViewModel : ViewModelWithSubscriptions
         var canExecuteObservable = Observable.FromEventPattern(
                 h => command.CanExecuteChanged += h,
                 h => command.CanExecuteChanged -= h)
+            .Select(_ => Unit.Default)
+            .StartWith(Unit.Default)
             .Select(p => command.CanExecute(_panelPlacement));
 
         return ReactiveCommand.Create(() => command.Execute(_panelPlacement), canExecuteObservable);
