@@ -75,7 +75,11 @@ public class DropIndicationDetails : ReactiveObject
         // CurrentDraggedItem and HasDraggedOverItem are computed, so their change notifications
         // are raised whenever the properties they depend on change.
         this.WhenAnyValue(x => x.CurrentDraggedItems)
-            .Subscribe(_ => this.RaisePropertyChanged(nameof (CurrentDraggedItem)));
+            .Subscribe(_ =>
+            {
+                this.RaisePropertyChanged(nameof (CurrentDraggedItem));
+                this.RaisePropertyChanged(nameof (ItemsDescription));
+            });
 
         this.WhenAnyValue(x => x.CurrentDraggedOverItem)
             .Subscribe(_ => this.RaisePropertyChanged(nameof (HasDraggedOverItem)));
