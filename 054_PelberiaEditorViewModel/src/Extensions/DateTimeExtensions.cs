@@ -25,11 +25,11 @@ namespace Pelberia.Editor.ViewModel.Extensions
 
             if (localTime.Year == DateTime.Now.Year)
             {
-                // Strips the year from the culture's short date pattern and trims trailing
+                // Strips the year from the culture's short date pattern and trims leading and trailing
                 // separators, so dates in the current year read like "3/14 14:05".
                 return localTime.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern
                                               .Replace("yyyy", "")
-                                              .Replace("yy", "").TrimEnd('/', '-', ' ') + " " +
+                                              .Replace("yy", "").Trim('/', '-', ' ') + " " +
                        CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern);
             }
 
