@@ -50,8 +50,8 @@ namespace Pelberia.Editor.ViewModel.Extensions
 
             // Null name parts add nothing. "john smith" gives "JS", and a null last name gives
             // "J".
-            var f = user.First?.FirstOrDefault().ToString() ?? string.Empty;
-            var l = user.Last?.FirstOrDefault().ToString() ?? string.Empty;
+            var f = user.First?.Length > 0 ? user.First[0].ToString() : string.Empty;
+            var l = user.Last?.Length > 0 ? user.Last[0].ToString() : string.Empty;
             return $"{f}{l}".Trim().ToUpper();
         }
 
