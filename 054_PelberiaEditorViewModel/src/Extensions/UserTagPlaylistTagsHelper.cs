@@ -68,8 +68,8 @@ namespace Pelberia.Editor.ViewModel.Extensions
             // with empty text are dropped.
             var tags = categoryTags.Select(GetLeafDisplayTag).Where(t => !string.IsNullOrEmpty(t.Text)).ToArray();
 
-            // A null provider gives an empty string.
-            return tagsInfoProvider?.GetInfo(tags) ?? string.Empty;
+            // A null provider joins the tag texts directly.
+            return tagsInfoProvider?.GetInfo(tags) ?? string.Join(", ", tags.Select(t => t.Text));
         }
 
         /// <summary>
