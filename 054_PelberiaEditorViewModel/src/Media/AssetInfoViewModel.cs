@@ -33,7 +33,7 @@ public class AssetInfoViewModel : ReactiveObject, IAssetLookup, IEquatable<IAsse
         {
             Game = "Exhibition";
         }
-        else if (assetModel.IsGame && assetModel.Game is not null)
+        else if (assetModel.IsGame)
         {
             Game = assetModel.Game == null ? "Game" : assetModel.Game.GetGameTeamsOrDefault("Unknown");
         }
@@ -134,7 +134,7 @@ public class AssetInfoViewModel : ReactiveObject, IAssetLookup, IEquatable<IAsse
         if (string.IsNullOrEmpty(this.Name) || this.Name == Resolving)
         {
             // A lookup that resolves without a name shows the invalid marker, not a blank.
-            this.Name = info.Name ?? Invalid;
+            this.Name = string.IsNullOrEmpty(info.Name) ? Invalid : info.Name;
         }
 
         // A modified date already taken from the model wins over the lookup's value.
