@@ -290,6 +290,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
     }
 
     private double _unMuteVolume;
+    private bool _isMutedForLivePreview;
 
     private void Unmute()
     {
@@ -1899,6 +1900,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         }
 
         bool isChangedFromLive = _oldIsLive != isLive;
+        _oldIsLive = isLive;
         if (isLive)
         {
             AllowToggleModeToClip = false;
@@ -2071,18 +2073,32 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
     }
 
     /// <summary>
-    /// Opening the live preview always mutes the player. Closing it unmutes only if the player is
-    /// still muted, so a volume the user set in the meantime is kept.
+    /// Opening the live preview always mutes the player. Closing it unmutes only if the preview
+    /// muted it and the player is still muted, so a volume the user set in the meantime is kept.
     /// </summary>
     private void ToggleLivePreviewEventHandler(ToggleLivePreviewWindowEventArgs args)
     {
         if (args.IsOpen)
         {
-            Mute();
+            if (IsMuted)
+            {
+                Volume = 0;
+            }
+            else
+            {
+                Mute();
+                _isMutedForLivePreview = true;
+            }
         }
-        else if (IsMuted)
+        else
         {
-            Unmute();
+            // A player the user had muted before the preview opened stays muted.
+            if (IsMuted && _isMutedForLivePreview)
+            {
+                Unmute();
+            }
+
+            _isMutedForLivePreview = false;
         }
     }
 
@@ -2152,9 +2168,13 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
 
     public void Dispose()
     {
+        _configuration.Loaded -= OnConfigurationLoaded;
+        _configuration.Options.Current.OnButtonOperationChanged -= OptionsOnButtonOperationChanged;
         _subscriptions.Dispose();
         _frameMarkersSubscriptions?.Dispose();
     }
+
+    private void OnConfigurationLoaded(object sender, EventArgs e) => LoadFromUserConfiguration();
 
     private void LoadFromUserConfiguration()
     {
@@ -2555,7 +2575,7 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         SetupViewModels();
         SetupSlider();
 
-        _configuration.Loaded += (s, e) => LoadFromUserConfiguration();
+        _configuration.Loaded += OnConfigurationLoaded;
         _configuration.Options.Current.OnButtonOperationChanged += OptionsOnButtonOperationChanged;
 
         // Any change to condensed flags, the measurement state or zoom redraws the markers.
@@ -2576,9 +2596,10 @@ public partial class ControlPanelViewModel : ReactiveObject, IMediaControlPanel,
         _subscriptions.Add(_eventManager.GetEvent<PlaybackFeaturesChangedEvent>().Subscribe(PlaybackFeaturesChangedEventHandler, ThreadOption.BackgroundThread));
         _subscriptions.Add(_eventManager.GetEvent<ComleteTagClippingEvent>().Subscribe(CompleteTagClippingEventHandler, ThreadOption.BackgroundThread));
         _subscriptions.Add(_eventManager.GetEvent<TextOverlayAutoPauseChangedEvent>().Subscribe(TextOverlayAutoPauseChangedEventHandler));
-        // Throttle passes on only the last player action event after one second of quiet. A burst
+        // Throttle passes on only the last volume event after one second of quiet. A burst
         // of volume changes is therefore written to the configuration once.
         _subscriptions.Add(_eventManager.GetEvent<MediaPlayerActionEvent>().AsObservable()
+            .Where(args => args is MediaPlayerVolumeActionEventArgs)
             .Throttle(TimeSpan.FromSeconds(1))
             .Subscribe(async args => await SaveVolumeToUserConfiguration(args)));
         _subscriptions.Add(_eventManager.GetEvent<ToggleLivePreviewWindowEvent>().Subscribe(ToggleLivePreviewEventHandler));
