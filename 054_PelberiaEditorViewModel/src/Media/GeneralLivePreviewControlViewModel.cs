@@ -58,6 +58,7 @@ public class GeneralLivePreviewControlViewModel : ReactiveObject, ILivePreviewCo
             .Subscribe(_ =>
             {
                 this.RaisePropertyChanged(nameof(CanToggleLivePreviewWindow));
+                this.RaisePropertyChanged(nameof(IsLivePreviewAvailable));
                 this.InvalidateCommands(ToggleLivePreviewWindowCommand);
             })
             .DisposeWith(_subscriptions);
