@@ -97,8 +97,9 @@ public class MediaPlayerHostViewModel : ReactiveObject
 
         PlayerActivated?.Invoke(playerId);
 
-        // Removing first in the loop keeps this from double-subscribing when the same player is
+        // Removing first keeps this from double-subscribing when the same player is
         // activated again.
+        _activePlayer.ActualSizeChanged -= OnActualSizeChanged;
         _activePlayer.ActualSizeChanged += OnActualSizeChanged;
 
         // Raised once right away so bindings pick up the new player's size without waiting for a
