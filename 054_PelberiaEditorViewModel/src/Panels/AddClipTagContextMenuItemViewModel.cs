@@ -53,13 +53,13 @@ public class AddClipTagContextMenuItemViewModel : ReactiveUI.ReactiveObject
             this.Parent.Children.Add(this);
         }
 
-        // Needs a non-null sourceTag; this dereferences it before any check.
-        DisplayText = sourceTag.GetTagFullPath(TagHierarchy, false);
+        // Without a source tag, the tag definition name is shown.
+        DisplayText = sourceTag != null ? sourceTag.GetTagFullPath(TagHierarchy, false) : TagDefinition?.Name;
         if (TagHierarchy.HasTagsWithMultipleEditableEntries)
         {
             // Hierarchies with multiple editable entries show only user tag text; other tags get a
             // null DisplayText.
-            DisplayText = SourceTag.IsUserTag ? SourceTag.Text : null;
+            DisplayText = SourceTag != null && SourceTag.IsUserTag ? SourceTag.Text : null;
         }
     }
 
