@@ -263,7 +263,7 @@ public partial class AddClipTagsGroupMenuItemViewModel : ReactiveViewModel
 
 		// Hierarchies with editable entries also get the plain definition name as a second tag
 		// when the typed text differs from it.
-		if (checkedItem.TagHierarchy.HasTagsWithMultipleEditableEntries && checkedItem.SourceTag.Text != checkedItem.TagDefinition.Name)
+		if (checkedItem.TagHierarchy.HasTagsWithMultipleEditableEntries && checkedItem.SourceTag != null && checkedItem.TagDefinition != null && checkedItem.SourceTag.Text != checkedItem.TagDefinition.Name)
 		{
 			result.Add(_parentMenuItem.CreateNewTag(clip, checkedItem.TagDefinition.Name, checkedItem.TagHierarchy.Id, checkedItem.TagDefinition?.Id ?? Guid.NewGuid().ToString(), false));
 		}
