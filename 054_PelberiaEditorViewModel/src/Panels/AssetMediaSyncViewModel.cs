@@ -273,9 +273,12 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
         _localCacheAssetInfo = hyperAssetMap.LocalCacheValue;
         _localPermanentAssetInfo = hyperAssetMap.LocalPermanentValue;
         _remoteAssetInfo = hyperAssetMap.RemoteValue;
-        UpdateSizeOnDisk( Math.Max(_localCacheAssetInfo.SizeOnDisk, _localPermanentAssetInfo.SizeOnDisk));
-
-        ResolveMediaState();
+        // The caller resolves off the UI thread, so the size and state update go to the dispatcher.
+        _dispatcher.BeginInvoke(() =>
+        {
+            UpdateSizeOnDisk( Math.Max(_localCacheAssetInfo.SizeOnDisk, _localPermanentAssetInfo.SizeOnDisk));
+            ResolveMediaState();
+        });
 
         // The field is stored on the notifying thread. The size and state update are marshalled to
         // the dispatcher because they raise property changes.
@@ -543,7 +546,10 @@ public class AssetMediaSyncViewModel : MediaSyncRowBaseViewModel<MediaSourceBase
 		{
 			var x = await _hyperManagerService
 				.ResolveOneAsync(GetAssetInfo(), true);
-			UpdateLocation(x.LocalCacheValue, x.RemoteValue);
+			if (x != null)
+			{
+				UpdateLocation(x.LocalCacheValue, x.RemoteValue);
+			}
 
 		} catch( Exception ex)
 		{
