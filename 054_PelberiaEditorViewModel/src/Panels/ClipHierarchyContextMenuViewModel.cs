@@ -403,9 +403,8 @@ public class ClipHierarchyContextMenuViewModel : ClipBaseContextMenuViewModel
                 }
             }
 
-            // This checks the list taken before removal, so it only drops the submenu when the
-            // clip had no non-sport tags to begin with.
-            if (!tags.GetNonSportEventTags().Any())
+            // The submenu is dropped once no removable tag entries remain in it.
+            if (!removeMenuItems.Any(mi => mi.CommandParameter is EventTag))
             {
                 RootMenuItems.Remove(_removeUserTagsMenuItem);
             }
