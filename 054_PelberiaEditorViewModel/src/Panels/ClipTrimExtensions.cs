@@ -85,7 +85,7 @@ internal static class ClipTrimExtensions
                 clip.TrimOutTime = null;
             }
 
-            if (ComputedTrimOutEnd() - ComputedTrimInStart() < MinimumCutLength)
+            if (ComputedTrimOutEnd() < ComputedTrimInStart() + MinimumCutLength)
             {
                 // Pulls the trim-in back to keep the minimum length, never before the cut-in; the
                 // long cast keeps a short clip from wrapping below zero.
@@ -116,7 +116,7 @@ internal static class ClipTrimExtensions
                 clip.TrimInTime = null;
             }
 
-            if (ComputedTrimOutEnd() - ComputedTrimInStart() < MinimumCutLength)
+            if (ComputedTrimOutEnd() < ComputedTrimInStart() + MinimumCutLength)
             {
                 // Pushes the trim-out forward to keep the minimum length, never past the cut-out.
                 clip.TrimOutTime = (ulong)Math.Min(ComputedTrimInStart() + MinimumCutLength, ComputedCutOut());
