@@ -108,13 +108,13 @@ namespace Pelberia.Editor.ViewModel.Panels
                         // position.
                         unfinishedManualClips.ForEach(c => c.SetEndPosition(currentPosition, true));
 
-                        // ConfigureAwait(false) lets the code after this await run off the UI
+                        // ConfigureAwait(true) keeps the code after this await on the UI
                         // thread.
                         await DataAggregator.Clips.Update(unfinishedManualClips
                                 .OfType<CustomerClipRowBaseViewModel>()
                                 .Select(c => c.GetModel())
                                 .ToArray())
-                            .ConfigureAwait(false);
+                            .ConfigureAwait(true);
                         EventManager.GetEvent<RefreshTaggingAnimationsEvent>()
                             .Publish(new RefreshTaggingAnimationsEventArgs
                             {
