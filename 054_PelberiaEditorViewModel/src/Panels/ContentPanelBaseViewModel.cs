@@ -356,7 +356,7 @@ public abstract partial class ContentPanelBaseViewModel : EditDataPanelBaseViewM
                 _ => persist(),
                 CancellationToken.None,
                 TaskContinuationOptions.None,
-                TaskScheduler.Default).Unwrap();
+                TaskScheduler.FromCurrentSynchronizationContext()).Unwrap();
 
         // Saves run one after another in call order, so quick pastes reach the edit in the order
         // their rows appeared.
