@@ -621,8 +621,10 @@ public sealed class CustomEditSequencerBridge : BridgeWithClips<TimelineViewMode
 		var groupRow = new SequencerRowViewModel(key) { Title = key.Title };
 
 		if (HasUngroupedRow && grpIndex == 0) {
-			groupRow.Incidents.AddRange(Timeline.Rows[0].Incidents
-				.ToListSynced());
+			var movedIncidents = Timeline.Rows[0].Incidents.ToListSynced();
+			foreach (var ci in movedIncidents.OfType<CustomerClipIncidentViewModel>())
+				ci.GroupRow = groupRow;
+			groupRow.Incidents.AddRange(movedIncidents);
 		}
 
 		Timeline.Rows.Insert(grpIndex, groupRow);
@@ -764,7 +766,7 @@ public sealed class CustomEditSequencerBridge : BridgeWithClips<TimelineViewMode
 					// the group's order. Example: group order 4, clip order 6 gives index 1.
 					var newIndex = clip.Data.CustomerClip.Order - (possibleGroupRow.Data.Order + 1 ?? 1);
                     rawCurrentRow.Incidents.Remove(incident);
-					possibleGroupRow.Incidents.Insert(newIndex, incident);
+					possibleGroupRow.Incidents.Insert(Math.Min(newIndex, possibleGroupRow.Incidents.Count), incident);
 					var cipIncident = incident as CustomerClipIncidentViewModel;
 					if(cipIncident != null) cipIncident.GroupRow = possibleGroupRow;
 					updateRows.AddRange(new[] { rawCurrentRow, possibleGroupRow });
@@ -823,7 +825,7 @@ public sealed class CustomEditSequencerBridge : BridgeWithClips<TimelineViewMode
 			rowIndex = validate.Invoke(rowIndex);
 
 			var row = Timeline.Rows.ElementAt(rowIndex) as SequencerRowViewModel;
-			if (row.Incidents.Any() || row.Data.Clip.CanPlayGroupSlide())
+			if (row.Incidents.Any() || row.Data.Clip?.CanPlayGroupSlide() == true)
 				break;
 		}
 
