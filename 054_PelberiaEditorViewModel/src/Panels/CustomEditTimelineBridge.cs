@@ -145,7 +145,7 @@ public sealed class CustomEditTimelineBridge(
     #region ITimelineBridgeWithPerspectives implementation
 
     public override IEnumerable<IExportContent> GetExportContent(bool selectedOnly = false, bool fullMedia = false) =>
-        base.GetExportContent(selectedOnly) ?? Enumerable.Empty<IExportContent>();
+        base.GetExportContent(selectedOnly, fullMedia) ?? Enumerable.Empty<IExportContent>();
 
     protected override async Task DoArrange(CancellationToken cancellation = default, bool rebuild = true) =>
         await Timeline.LoadingWhileAsync(() =>
