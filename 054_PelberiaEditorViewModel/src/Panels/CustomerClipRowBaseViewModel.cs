@@ -508,9 +508,17 @@ public abstract class CustomerClipRowBaseViewModel
 
         UpdateUserTagCategorySortValues(tagsInfoProvider, columns);
 
-        // Only NonSportTagsInfo raises a change; the other tag strings are plain auto-properties
-        // and show their new values only when they are read again.
-        RaisePropertyChanged(nameof(NonSportTagsInfo));
+        // Every tag summary string raises a change so bound columns show the new values.
+        RaisePropertyChanged(
+            nameof(TagsInfo),
+            nameof(SportTagsInfo),
+            nameof(NonSportTagsInfo),
+            nameof(PlayerTagsInfo),
+            nameof(ResultTagsInfo),
+            nameof(TeamTagsInfo),
+            nameof(PlayTypeInfo),
+            nameof(PlayCallInfo)
+        );
     }
 
     private void UpdateUserTagCategorySortValues(
@@ -813,6 +821,9 @@ public abstract class CustomerClipRowBaseViewModel
         {
             Model.Data.CustomerClip.Timings.StartIn = model.Data.CustomerClip.Timings.StartIn;
             positionsChanged = true;
+            Dispatcher.BeginInvoke(() =>
+                RaisePropertyChanged(nameof(StartTime), nameof(HasTrimming))
+            );
         }
 
         if (Model.Data.CustomerClip.Timings.StartOut != model.Data.CustomerClip.Timings.StartOut)
