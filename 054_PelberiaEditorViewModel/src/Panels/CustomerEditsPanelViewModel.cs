@@ -498,7 +498,7 @@ public sealed class CustomerEditsPanelViewModel : EditsPanelBaseViewModel<Custom
             return;
         }
 
-        var clone = customEdit.GetModel();
+        var clone = (CustomerEditState)customEdit.GetModel().Clone(false);
         // MediaSources may be null on an edit with no sources yet.
         clone.Data.MediaSources ??= new List<MediaSource>();
 
