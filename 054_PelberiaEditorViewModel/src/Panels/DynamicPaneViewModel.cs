@@ -574,10 +574,10 @@ namespace Pelberia.Editor.ViewModel.Panels
             Disposables.Add(EventManager.GetEvent<AddTagEvent>().SubscribeAsync(AddTagEventHandler, ThreadOption.UIThread));
             Disposables.Add(EventManager.GetEvent<RefreshEditContentsEvent>().SubscribeAsync(RefreshEditContentsEventHandler, ThreadOption.UIThread));
             Disposables.Add(EventManager.GetEvent<EditDeletedEvent>().Subscribe(EditDeletedEventHandler, ThreadOption.UIThread));
-            // Playback changes arrive off the UI thread and are moved to the task pool before the
+            // Playback changes arrive off the UI thread and are moved to the main thread before the
             // playing state is recomputed.
             Disposables.Add(_mediaPlayerCurrentItemService.MediaPlayerContent
-                .ObserveOn(schedulerProvider.TaskPool)
+                .ObserveOnMainThread(InfrastructureBroker.SchedulerProvider)
                 .Subscribe(_ => UpdateHasPlayingClip(View)));
             // PublisherThread delivery lets the header update run in the same call that changed
             // the auto-save registration.
@@ -1645,7 +1645,7 @@ namespace Pelberia.Editor.ViewModel.Panels
 
         private bool CanPrintShotChart(CustomerEdit edit)
         {
-            return CanPrintEdit(edit) && !PlaylistType.IsComposite && _boxScoreDataService.HasShotChartStats(edit);
+            return CanPrintEdit(edit) && !PlaylistType.IsComposite && _boxScoreDataService.HasShotChartStats(edit) && View?.Content is IShotChartPanel;
         }
 
         private bool CanDuplicateEdit(CustomerEdit edit)
