@@ -987,7 +987,7 @@ internal abstract partial class HierarchyTimelineBridgeAssistantBase
         }
 
         //if there are no saved order rows at all, then just put it at the end of its parent subtree
-        newIndex = GetIndexOfLastChildRow(parentRow);
+        newIndex = parentRow == null ? _timeline.Rows.Count : GetIndexOfLastChildRow(parentRow) + 1;
         return true;
     }
 
