@@ -74,7 +74,13 @@ public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResource
     protected override IPlaybackTimings InitTimings(CustomerClipState model)
     {
         // Reuses one timings instance so RealDuration can later update the same object.
-        return _timings ??= new MediaClipPlaybackTimings(model);
+        if (_timings == null)
+        {
+            _timings = new MediaClipPlaybackTimings(model);
+            if (_realDuration.HasValue) _timings.OverrideDuration(_realDuration);
+        }
+
+        return _timings;
     }
 
     protected override int GetAdjustedTimeForModel(ulong? time)
