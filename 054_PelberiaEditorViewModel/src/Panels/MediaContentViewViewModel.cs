@@ -563,6 +563,7 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
 
     private async Task AddAssetRows(IEnumerable<AssetMediaSyncViewModel> assets, int insertIndex = 0)
     {
+        assets = assets.ToArray();
         if (!assets.Any())
             return;
 
@@ -985,7 +986,8 @@ public partial class MediaContentViewViewModel : EditDataPanelBaseViewModel<Asse
         // Each dropped game is looked up for its asset, and a row is built from that asset id
         // alone. Its details are filled when the rows resolve.
         var gameAssets = (await Task.WhenAll(data.Items.Select(o => _sacsRepository.GetGameAsset(o.GameId))))
-            .Select(o => _container.CreateInstance<AssetMediaSyncViewModel>(new HyperAssetLookup() { AssetID = o.AssetId }));
+            .Select(o => _container.CreateInstance<AssetMediaSyncViewModel>(new HyperAssetLookup() { AssetID = o.AssetId }))
+            .ToArray();
 
         // The drop index is read after the asset lookups finish, so it uses the row count at that
         // moment.
