@@ -38,6 +38,7 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
     private IDisposable? _selectedMessagesEditMessageRequestedSubscription;
     private bool _selectFirstMessageOnLoad = true;
     private ThreadKey? _lastSelectedThreadKey;
+    private ThreadKey? _pendingFocusThreadKey;
 
     [Reactive]
     public partial ThreadViewModel? SelectedThread { get; set; }
@@ -129,7 +130,8 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
                 this
                     .WhenAnyValue(x => x.FilterText)
                     .ThrottleWhenNotImmediate(TimeSpan.FromMilliseconds(250),
-                        InfrastructureBroker.SchedulerProvider.TaskPool),
+                        InfrastructureBroker.SchedulerProvider.TaskPool)
+                    .ObserveOnMainThread(InfrastructureBroker.SchedulerProvider),
                 _forceRefilterSubject
             )
             .Do(_ =>
@@ -376,11 +378,14 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
         if (string.IsNullOrEmpty(FilterText) is false)
         {
             FilterText = string.Empty;
+            // The refiltered list may arrive at once or later on the main thread, so the key is
+            // kept for it before the refilter.
+            _pendingFocusThreadKey = key;
             _forceRefilterSubject.OnNext(FilterText);
         }
 
-        // This looks only at the currently bound list; if the thread isn't there yet, nothing is
-        // selected.
+        // This looks at the currently bound list; without a refilter, if the thread isn't there
+        // yet, nothing is selected.
         var model = AllThreads.FirstOrDefault(t => t.Key == key);
         if (model is not null)
         {
@@ -390,6 +395,18 @@ public sealed partial class MessagesPaneViewModel:PanelBaseViewModel
 
     private void TryRestoreThreadSelection()
     {
+        // A focus request waiting for a refiltered list is applied once, before anything else.
+        if (_pendingFocusThreadKey is not null)
+        {
+            var focused = AllThreads.FirstOrDefault(t => t.Key == _pendingFocusThreadKey);
+            _pendingFocusThreadKey = null;
+            _selectFirstMessageOnLoad = false;
+            if (focused is not null)
+            {
+                SelectedThread = focused;
+            }
+            return;
+        }
         // A remembered key wins over first-thread selection; if that thread is gone, nothing is
         // selected and the first-thread flag is left as it is.
         if (_lastSelectedThreadKey is not null)
