@@ -749,8 +749,8 @@ public abstract partial class PanelBaseViewModel<T> : Abstract.PanelBaseViewMode
         var selectedItems = SelectedItems.ToArray();
         ItemsProxy.Filter.AddOrUpdate(ItemsProxy, GetFilter());
 
-        var removedItems = SelectedItems.Except(selectedItems);
-        // If the selection now holds items that were not in the snapshot, the whole selection is
+        var removedItems = selectedItems.Except(SelectedItems);
+        // If items from the snapshot are no longer in the selection, the whole selection is
         // dropped and the view scrolls to the top.
         if(removedItems.Any())
         {
