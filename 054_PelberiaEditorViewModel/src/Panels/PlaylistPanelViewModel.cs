@@ -559,6 +559,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                     // list is cleared, while those rows are still reachable.
                     SyncJobsRegistry.CancelSyncJobs(list, reason: "Refresh");
                     UnregisterTextOverlayAndDisposeClips(list);
+                    _mediaSyncStateSubscriptions.Clear();
                     list.Clear();
                     // Rows are inserted by their stored Order. TryReorderItemsByTimeline may
                     // renumber them afterwards.
@@ -579,7 +580,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
 
                         if (CacheOnly)
                         {
-                            Disposables.Add(item.WhenAnyValue(x => x.MediaSyncState).Subscribe(OnMediaSyncStateChanged));
+                            _mediaSyncStateSubscriptions.Add(item.WhenAnyValue(x => x.MediaSyncState).Subscribe(OnMediaSyncStateChanged));
                         }
 
                         list.Add(item);
@@ -892,7 +893,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
         // Every command whose can-execute depends on CanEdit is re-evaluated here, because none of
         // them listen to CanEdit themselves.
         this.InvalidateCommands(new IDelegateCommand[] { ToggleFlagClipsCommand });
-        this.InvalidateCommands(new IDelegateCommand[] { ToggleShuffleCommand });
+        this.InvalidateCommands(new IDelegateCommand[] { ToggleShuffleCommand, SaveOrderCommand });
         this.InvalidateCommands(CopyClipsCommand, PasteClipsCommand, DuplicateClipsCommand);
         DeleteClipsCommand.Invalidate();
     }
@@ -1071,7 +1072,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                     // playback starts 7000 ms into the third clip. If a Duration is null, the
                     // lifted comparison is false and the loop stops.
                     durationFromPreviousClip = (ulong)Math.Abs(args.SeekTimeIntoNextClip.TotalMilliseconds);
-                    while (durationFromPreviousClip > nextItem.Duration)
+                    while (nextItem != null && durationFromPreviousClip > nextItem.Duration)
                     {
                         durationFromPreviousClip -= nextItem.Duration!.Value;
                         nextItem = getNextItem(nextItem);
@@ -1082,11 +1083,16 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
                     // Backward runs the same loop. getNextItem walks backwards here because it
                     // follows isForward, and it always applies the watched filter.
                     durationFromPreviousClip = (ulong)Math.Abs(args.SeekTimeIntoNextClip.TotalMilliseconds);
-                    while (durationFromPreviousClip > nextItem.Duration)
+                    while (nextItem != null && durationFromPreviousClip > nextItem.Duration)
                     {
                         durationFromPreviousClip -= nextItem.Duration!.Value;
                         nextItem = getNextItem(nextItem);
                     }
+                }
+
+                if (nextItem == null)
+                {
+                    return;
                 }
 
                 // Going forward, the leftover time is an offset from the clip start. Going
@@ -1552,6 +1558,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
     private readonly IDependencyInjectionContainer _container;
     private readonly PlaylistUserTagCategoryColumnCoordinator _userTagCategoryColumnCoordinator;
     private bool _cachedInfoSent;
+    private readonly CompositeDisposable _mediaSyncStateSubscriptions = new();
 
     public async Task<IEnumerable<ContextMenuItemViewModel>> GetMenuItems()
     {
@@ -1913,6 +1920,7 @@ public partial class PlaylistPanelViewModel : ContentPanelBaseViewModel, IAppAct
             {
                 _disposablesForContextMenu?.Dispose();
                 _disposablesForContextMenu = null;
+                _mediaSyncStateSubscriptions.Dispose();
             }
 
             _disposed = true;
