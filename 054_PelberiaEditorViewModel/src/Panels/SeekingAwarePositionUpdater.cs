@@ -48,12 +48,12 @@ public class SeekingAwarePositionUpdater : IDisposable
         bool IsWaiting (DateTime at) => at - Timestamp < WaitingTime && WaitingCounter != 0;
 
         /// <summary>
-        /// Only the content identity is compared; the position argument and PositionTolerance play
-        /// no part in the match, so an update from the content named in the seek always ends the
-        /// waiting.
+        /// The content identity must match and, when the seek gave a position, the update must lie
+        /// within PositionTolerance of it before the waiting ends.
         /// </summary>
         bool IsMatching (double position, IPlaybackContent? contentSyncId) =>
-            contentSyncId != null && contentSyncId.Equals (PlaybackContent);
+            contentSyncId != null && contentSyncId.Equals (PlaybackContent)
+            && (Position == null || Math.Abs (position - Position.Value) <= PositionTolerance);
     }
 
     private SeekInfo? _nextSeekInfo;
