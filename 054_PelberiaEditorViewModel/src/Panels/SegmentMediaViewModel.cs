@@ -61,7 +61,7 @@ public sealed partial class SegmentMediaViewModel : MediaFileSegment, IMediaCont
 			ulong? relativeStartTime = (((value ?? 0uL) > base.SequenceStartTime) ? (value - base.SequenceStartTime) : value);
 			// A trim at or beyond Duration means no trim. With Duration 300, 400 stores null. A
 			// null input also stays null.
-			_trimInTime = ((relativeStartTime >= base.Duration) ? null : relativeStartTime);
+			this.RaiseAndSetIfChanged(ref _trimInTime, (relativeStartTime >= base.Duration) ? null : relativeStartTime);
 		}
 	}
 
@@ -74,7 +74,7 @@ public sealed partial class SegmentMediaViewModel : MediaFileSegment, IMediaCont
 		set
 		{
 			ulong? relativeEndTime = (((value ?? 0uL) > base.SequenceStartTime) ? (value - base.SequenceStartTime) : value);
-			_trimOutTime = ((relativeEndTime >= base.Duration) ? null : relativeEndTime);
+			this.RaiseAndSetIfChanged(ref _trimOutTime, (relativeEndTime >= base.Duration) ? null : relativeEndTime);
 		}
 	}
 
