@@ -106,8 +106,13 @@ public class SegmentTypeSelectionTabViewModel : SelectionTabViewModel<TimelineSe
         {
             return;
         }
-        // The update task is not awaited, so a failed save is not reported here.
-        _dataAggregator.GenericItems.Update(item.Model.Data);
+        // The updated event is raised only after the save completes; failures are logged.
+        UpdateSegmentType(item).Forget(ex => Log.Error(ex, "Segment type update failed"));
+    }
+
+    private async Task UpdateSegmentType(TimelineSegmentTypeViewModel item)
+    {
+        await _dataAggregator.GenericItems.Update(item.Model.Data);
         TimelineSegmentTypeUpdated?.Invoke(item);
     }
 
