@@ -101,6 +101,8 @@ public class MediaClipRowViewModel : PlaylistTaggableRowBaseViewModel, IResource
     {
         var videoLocation = _storageLocator.LocalVideoCache;
         var videoSource = GetMediaSource();
+        if (videoSource == null)
+            return string.Empty;
 
         return Path.Combine(videoLocation, videoSource.FileName);
     }

@@ -166,6 +166,8 @@ public class SegmentedClipViewModel : PlaylistTaggableRowBaseViewModel,
     {
         var videoLocation = StorageLocator.LocalVideoCache;
         var videoSource = GetMediaSource() as IResourceMediaSource;
+        if (videoSource == null)
+            return string.Empty;
 
         return Path.Combine(videoLocation, videoSource.FileName);
     }
