@@ -864,7 +864,7 @@ public sealed class SequencerPanelViewModel : TimelineContentViewModelWithClips<
             .ToArray();
 
         return indexes.Length == 0
-            ? new ClipPasteTarget(InsertPosition.AfterAll, DefaultGroupTitle)
+            ? new ClipPasteTarget(InsertPosition.AfterAll, null)
             : new ClipPasteTarget(InsertPosition.After(indexes.Max()), null);
     }
 
