@@ -51,9 +51,8 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             if (_selectedRowPerspective?.Title == value?.Title) return;
             var oldValue = _selectedRowPerspective;
             _selectedRowPerspective = value;
-            // The setter passes value with the null-forgiving operator, yet the handler
-            // dereferences it, so assigning null after a non-null perspective throws there.
-            OnSelectedRowPerspectiveChanged(oldValue, value!);
+            // The handler dereferences the new perspective, so it is only called for a non-null value.
+            if (value is not null) OnSelectedRowPerspectiveChanged(oldValue, value);
         }
     }
 
@@ -299,9 +298,10 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
             var clips = new List<CustomerClipRowBaseViewModel> { GetItem(incident) };
 
             // Every tag of the incident maps to the same list instance, so a later AddRange on one
-            // tag's list shows under all its tags. A later incident with the same tag replaces the
-            // earlier entry rather than adding to it.
-            foreach (var tag in incident.GetTags()) clipPerTag[tag] = clips;
+            // tag's list shows under all its tags. A later incident with the same tag gets a new list
+            // holding the earlier clips and its own.
+            foreach (var tag in incident.GetTags())
+                clipPerTag[tag] = clipPerTag.TryGetValue(tag, out var existing) ? existing.Concat(clips).ToList() : clips;
         }
 
         return clipPerTag;
@@ -511,7 +511,8 @@ public abstract class SourceEditTimelineBridgeBase : BridgeWithClips<TimelineVie
         {
             // The team lookup gives up after 15 seconds; a timeout ends in the catch below and is
             // only logged.
-            var color = (await DataProvider!.Common.GetTeam(teamId, new CancellationTokenSource(TimeSpan.FromSeconds(15)).Token))?.Color;
+            using var timeoutCts = new CancellationTokenSource(TimeSpan.FromSeconds(15));
+            var color = (await DataProvider!.Common.GetTeam(teamId, timeoutCts.Token))?.Color;
             if (color is not null)
             {
                 row.SetSuggestedFlaggedColor(color);
