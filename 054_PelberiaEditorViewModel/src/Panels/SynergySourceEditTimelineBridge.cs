@@ -248,7 +248,7 @@ public sealed class SynergySourceEditTimelineBridge(CustomerEditState editState,
         var comparer = new ClockInfoComparer();
 
         var gamePeriodsCount = 
-            await GetGamePeriodsCount(Clips.Select(c => c.GetModel()), DataProvider).ConfigureAwait(false);
+            await GetGamePeriodsCount(Clips.Select(c => c.GetModel()), DataProvider).ConfigureAwait(true);
 
         List<ClockInfo> clockInfoCollection =
                         [.. Clips.OfType<ITimelineClipViewModel>().Where(c => c.SportsData is IGameClockSportsContent game &&
@@ -397,7 +397,7 @@ public sealed class SynergySourceEditTimelineBridge(CustomerEditState editState,
                 CreateSkipBlocks();
 
                 return gameClockTask;
-            }, CancellationToken.None, TaskCreationOptions.PreferFairness, ArrangeScheduler);
+            }, CancellationToken.None, TaskCreationOptions.PreferFairness, ArrangeScheduler).Unwrap();
         });
     }
 
