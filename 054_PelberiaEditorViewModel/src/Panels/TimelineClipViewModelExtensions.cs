@@ -5,7 +5,7 @@ using Pelberia.Editor.ViewModel.Interfaces;
 namespace Pelberia.Editor.ViewModel.Panels
 {
   /// <summary>
-  /// Both methods shift a clip's playback start by its segment offset into segment-relative time.
+  /// Both methods shift a clip's playback start or end by its segment offset into segment-relative time.
   /// </summary>
   internal static class TimelineClipViewModelExtensions
   {
@@ -16,9 +16,8 @@ namespace Pelberia.Editor.ViewModel.Panels
 
     public static ulong GetPlaybackEndTimeInSegment(this ITimelineClipViewModel clip)
     {
-      // The end version also starts from GetPlaybackStartTime, so both methods return the same
-      // value.
-      return ((IPlaybackRange)clip).GetPlaybackStartTime() + clip.GetSegmentOffsetTime();
+      // The end version starts from GetPlaybackEndTime.
+      return ((IPlaybackRange)clip).GetPlaybackEndTime() + clip.GetSegmentOffsetTime();
     }
   }
 }
