@@ -487,6 +487,11 @@ public sealed partial class TimelinePanelViewModel
 
             foreach (var (drawing, timing) in drawings)
             {
+                if (timing is null)
+                {
+                    continue;
+                }
+
                 // Set event timing's time properties
                 timing.EndTime = TimeSpan.FromMilliseconds(drawingPositionInMillis);
 
