@@ -118,8 +118,11 @@ namespace Pelberia.Editor.ViewModel.Panels
                 _allClips.SelectMany(c => c.Tags).ToList(), _game, edit);
             foreach (var perspective in perspectives)
             {
-                RowPerspectives.Add(perspective);
-                await perspective.Init();
+                if (!RowPerspectives.Any(t => t.Title == perspective.Title))
+                {
+                    RowPerspectives.Add(perspective);
+                    await perspective.Init();
+                }
             }
 
             var options = _configuration.Options.Current.TimelinePanelOptions;
