@@ -21,9 +21,9 @@ public class TimelineSegmentViewModel : SegmentViewModel
         set
         {
             base.EndPosition = value;
-            // Positions before the parent interval give a negative difference, and the unsigned
-            // cast does not clamp it to zero.
-            Model.EndTime = (ulong)(value - ParentInterval.Position);
+            // Positions before the parent interval give a negative difference, which is
+            // clamped to zero before the unsigned cast.
+            Model.EndTime = (ulong)System.Math.Max(0, value - ParentInterval.Position);
         }
     }
 
@@ -53,7 +53,7 @@ public class TimelineSegmentViewModel : SegmentViewModel
         set
         {
             base.Position = value;
-            Model.StartTime = (ulong)(value - ParentInterval.Position);
+            Model.StartTime = (ulong)System.Math.Max(0, value - ParentInterval.Position);
         }
     }
 
