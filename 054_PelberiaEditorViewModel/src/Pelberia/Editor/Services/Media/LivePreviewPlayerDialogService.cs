@@ -106,13 +106,28 @@ public class LivePreviewPlayerDialogService : ReactiveUI.ReactiveObject, ILivePr
 
     private async Task ShowLivePreviewWindow()
     {
-        var captures = await _liveCaptureCommunicationService.GetRunningLiveCaptures();
-
-        // If no capture is running, nothing is shown and IsActive stays false.
-        if (captures.Any())
+        // IsActive is held while the running captures are fetched, so another toggle cannot open
+        // a second dialog meanwhile.
+        IsActive = true;
+        var shown = false;
+        try
         {
-            var assetId = captures.Last().AssetId;
-            ShowLivePreviewWindow(assetId, seekToEnd: false);
+            var captures = await _liveCaptureCommunicationService.GetRunningLiveCaptures();
+
+            // If no capture is running, nothing is shown and IsActive returns to false.
+            if (captures.Any())
+            {
+                var assetId = captures.Last().AssetId;
+                ShowLivePreviewWindow(assetId, seekToEnd: false);
+                shown = true;
+            }
+        }
+        finally
+        {
+            if (!shown)
+            {
+                IsActive = false;
+            }
         }
     }
 
