@@ -28,6 +28,7 @@ namespace Pelberia.Editor.ViewModel.Services
         public void SetBulkTextOverlays(CustomerEdit edit, TextOverlayModelV2? model)
         {
             // Hidden columns are dropped before saving, so they are not stored with the edit.
+            if (model == null) { edit.BulkTextOverlayTemplate = null; return; }
             model = RemoveHiddenBulkTextOverlays(model);
             edit.BulkTextOverlayTemplate = _serializer.Serialize(model, true);
         }
