@@ -213,7 +213,8 @@ public class ManagedContentManagementService : ContentManagementService
                     {
                         await _dialogService.MessageBoxAsync(
                             /*title*/ ImportXmlErrorTitle,
-                            /*message*/ ImportXmlNoVideosMessage);
+                            /*message*/ ImportXmlNoVideosMessage,
+                            /*format*/ MessageContentFormat.Markdown);
                         return;
                     }
 
@@ -339,7 +340,7 @@ public class ManagedContentManagementService : ContentManagementService
     /// <summary>
     /// The text overlay provider for the edit is acquired before the export and released by edit id
     /// afterwards, so the two calls must stay paired. If one of the export methods throws,
-    /// TryReleaseProvider is not reached. The exception then surfaces through the Forget handler in
+    /// TryReleaseProvider still runs in the finally block. The exception then surfaces through the Forget handler in
     /// ExportEditEventHandler.
     /// </summary>
     private async Task Export(ExportEditEventArgs args, ExportEditDialogResultBase exportDialogBase)
@@ -351,15 +352,20 @@ public class ManagedContentManagementService : ContentManagementService
 
         // Any result type not matched here exports nothing and yields 0. The count is computed but
         // not used past this point.
-        var exportedItemsCount = exportDialogBase switch
+        try
         {
-            ExportEditDialogResultFolder exportFolderResult => await ExportToFolder(args, exportFolderResult),
-            ExportEditDialogResultDaltatoEdit exportDaltatoEditResult => await ExportToSynergyFile(args, exportDaltatoEditResult),
-            ExportEditDialogResultCsv exportCsvResult => await ExportToCsv(args, exportCsvResult),
-            _ => 0
-        };
-
-        _bulkTextOverlayService.TryReleaseProvider(args.CustomerEdit.Id);
+            var exportedItemsCount = exportDialogBase switch
+            {
+                ExportEditDialogResultFolder exportFolderResult => await ExportToFolder(args, exportFolderResult),
+                ExportEditDialogResultDaltatoEdit exportDaltatoEditResult => await ExportToSynergyFile(args, exportDaltatoEditResult),
+                ExportEditDialogResultCsv exportCsvResult => await ExportToCsv(args, exportCsvResult),
+                _ => 0
+            };
+        }
+        finally
+        {
+            _bulkTextOverlayService.TryReleaseProvider(args.CustomerEdit.Id);
+        }
     }
 
     /// <summary>
