@@ -268,7 +268,7 @@ public partial class FnHotKeyManager : ReactiveViewModel, IFnHotKeyManager, IFnH
         {
             foreach (var assignment in assignments)
             {
-                if (_cache.Items.All(x => x.Key != assignment.Key))
+                if (_cache.Items.All(x => x.Key != assignment.Key && x.CustomerEditId != assignment.CustomerEditId))
                 {
                     _cache.AddOrUpdate(assignment);
                 }
