@@ -57,8 +57,8 @@ public class MatrixPerspectiveProviderFactory : IMatrixPerspectiveProviderFactor
                 gameData);
         }
 
-        // Other sports support only Summary and Tag. Edit and Compare throw NotSupportedException.
-        if (edit == EditType.Summary || edit == EditType.Tag)
+        // Other sports support only Summary, Tag and Edit. Compare throws NotSupportedException.
+        if (edit == EditType.Summary || edit == EditType.Tag || edit == EditType.Edit)
             return new GenericTagHierarchyMatrixPerspectivesProvider(
                 tagHierarchy.ToArray(),
                 calculatedNodes,
