@@ -38,6 +38,7 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
     private readonly ConcurrentDictionary<string, BehaviorSubject<int?>> _editIdToEditLevelSyncProgressMapping = new();
     private readonly ConcurrentDictionary<string, BehaviorSubject<EditLevelSyncResult?>> _editIdToEditLevelSyncResultMapping = new();
     private readonly ConcurrentDictionary<Guid, IDisposable> _jobIdProgressSubscriptions = new();
+    private readonly ConcurrentDictionary<string, byte> _schedulingEditIds = new();
 
     public EditLevelSyncService(
         IDataProvider dataProvider,
@@ -70,7 +71,13 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
                 subscription.Dispose();
             }
 
-            foreach (var editId in editIds)
+            string[] editIdsSnapshot;
+            lock (editIds)
+            {
+                editIdsSnapshot = editIds.ToArray();
+            }
+
+            foreach (var editId in editIdsSnapshot)
             {
                 if (!_editIdToJobsMapping.TryGetValue(editId, out var jobs))
                 {
@@ -100,70 +107,83 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
 
     public async Task ScheduleEditSyncProcess(string editId)
     {
-        // An edit that already has jobs in flight is not scheduled twice.
-        if (_editIdToJobsMapping.ContainsKey(editId))
+        // An edit that is being scheduled, or already has jobs in flight, is not scheduled twice.
+        if (!_schedulingEditIds.TryAdd(editId, 0))
         {
             return;
         }
 
-        // The local copy is tried first, and the remote store only when the local copy has no
-        // data.
-        var cachedEdit = await _dataProvider.Edits.Local.Get(editId);
-        if (cachedEdit?.Data == null)
+        try
         {
-            cachedEdit = await _dataProvider.Edits.Get(editId);
-        }
-
-        if (cachedEdit?.Data == null)
-        {
-            return;
-        }
-
-        var syncRequests = cachedEdit.Data.EditType == EditType.Story
-            ? await SyncClips(cachedEdit)
-            : SyncMediaSources(cachedEdit);
-
-        var syncJobs = _syncJobsRegistry.ScheduleSyncJobs(syncRequests);
-        // When nothing is running, every job is already stopped or was never started, so the
-        // outcome is published at once and no tracking is kept.
-        if (!syncJobs.Any(x => x.State.IsJobRunning()))
-        {
-            ReportProgress(editId, null);
-            ReportResult(editId, GetJobsState(syncJobs));
-            return;
-        }
-
-        _editIdToSyncIdsMapping[editId] = new HashSet<string>(syncRequests.Select(j => j.SyncId));
-        _editIdToJobsMapping[editId] = new HashSet<MediaSyncJob>(syncJobs.Select(j => j));
-        syncJobs.ForEach(j =>
-        {
-            // Each job's progress change recomputes the average over all of the edit's jobs. After
-            // the edit's entry is removed, the lookup fails and nothing is reported.
-            var subscription = j.WhenAnyValue(x => x.Progress).Subscribe(_ =>
+            if (_editIdToJobsMapping.ContainsKey(editId))
             {
-                if (_editIdToJobsMapping.TryGetValue(editId, out var jobs))
+                return;
+            }
+
+            // The local copy is tried first, and the remote store only when the local copy has no
+            // data.
+            var cachedEdit = await _dataProvider.Edits.Local.Get(editId);
+            if (cachedEdit?.Data == null)
+            {
+                cachedEdit = await _dataProvider.Edits.Get(editId);
+            }
+
+            if (cachedEdit?.Data == null)
+            {
+                return;
+            }
+
+            var syncRequests = cachedEdit.Data.EditType == EditType.Story
+                ? await SyncClips(cachedEdit)
+                : SyncMediaSources(cachedEdit);
+
+            var syncJobs = _syncJobsRegistry.ScheduleSyncJobs(syncRequests);
+            // When nothing is running, every job is already stopped or was never started, so the
+            // outcome is published at once and no tracking is kept.
+            if (!syncJobs.Any(x => x.State.IsJobRunning()))
+            {
+                ReportProgress(editId, null);
+                ReportResult(editId, GetJobsState(syncJobs));
+                return;
+            }
+
+            _editIdToSyncIdsMapping[editId] = new HashSet<string>(syncRequests.Select(j => j.SyncId));
+            _editIdToJobsMapping[editId] = new HashSet<MediaSyncJob>(syncJobs.Select(j => j));
+            syncJobs.ForEach(j =>
+            {
+                // Each job's progress change recomputes the average over all of the edit's jobs. After
+                // the edit's entry is removed, the lookup fails and nothing is reported.
+                var subscription = j.WhenAnyValue(x => x.Progress).Subscribe(_ =>
                 {
-                    ReportProgress(editId, GetJobsProgressPercentage(jobs));
-                }
+                    if (_editIdToJobsMapping.TryGetValue(editId, out var jobs))
+                    {
+                        ReportProgress(editId, GetJobsProgressPercentage(jobs));
+                    }
+                });
+
+                _jobIdProgressSubscriptions.AddOrUpdate(j.Id, subscription, (_, existing) => new CompositeDisposable(existing, subscription));
+
+                // Another edit may already wait on the same job, so the edit id is added to the
+                // existing set instead of replacing it.
+                _jobIdToEditIdsMapping.AddOrUpdate(j.Id, _ => [editId], (_, editIds) =>
+                {
+                    lock (editIds)
+                    {
+                        editIds.Add(editId);
+                    }
+
+                    return editIds;
+                });
             });
 
-            _jobIdProgressSubscriptions[j.Id] = subscription;
-
-            // Another edit may already wait on the same job, so the edit id is added to the
-            // existing set instead of replacing it.
-            if (_jobIdToEditIdsMapping.TryGetValue(j.Id, out var editIds))
-            {
-                editIds.Add(editId);
-            }
-            else
-            {
-                _jobIdToEditIdsMapping.TryAdd(j.Id, [editId]);
-            }
-        });
-
-        // Resets progress and clears any previous result so listeners start from a fresh run.
-        ReportProgress(editId, 0);
-        ReportResult(editId, null);
+            // Resets progress and clears any previous result so listeners start from a fresh run.
+            ReportProgress(editId, 0);
+            ReportResult(editId, null);
+        }
+        finally
+        {
+            _schedulingEditIds.TryRemove(editId, out _);
+        }
     }
 
     private async Task<MediaSyncRequest[]> SyncClips(CustomerEditState editState)
@@ -212,7 +232,10 @@ public class EditLevelSyncService : ServiceBase, IEditLevelSyncService
                 // still get completion handling.
                 if (_jobIdToEditIdsMapping.TryGetValue(j.Id, out var editIds))
                 {
-                    editIds.Remove(editId);
+                    lock (editIds)
+                    {
+                        editIds.Remove(editId);
+                    }
                 }
             });
         }
