@@ -303,12 +303,14 @@ public class EditAndClipInfoCache : ServiceBase, IEditAndClipInfoCache
     }
 
     /// <summary>
-    /// A clip re-set under another edit stays in the old edit's bag. The bag does not drop
-    /// duplicates, so repeats add more entries.
+    /// A clip re-set under another edit stays in the old edit's bag. A clip already in the
+    /// edit's bag is not added again.
     /// </summary>
     internal void InternalSetClipInfo(string editId, string clipId, ClipInfo clipInfo)
     {
-        _clipsByEditDictionary.GetOrAdd(editId, _ => []).Add(clipId);
+        var clipsInEdit = _clipsByEditDictionary.GetOrAdd(editId, _ => []);
+        if (!clipsInEdit.Contains(clipId))
+            clipsInEdit.Add(clipId);
         _editByClipDictionary[clipId] = editId;
         _clipInfoDictionary[clipId] = clipInfo;
     }
