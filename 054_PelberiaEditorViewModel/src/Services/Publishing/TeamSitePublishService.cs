@@ -302,6 +302,11 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
         /// </summary>
         private async Task OnPracticeSessionChanged(PracticeSessionChangeRef change)
         {
+            if (_practiceSessions is null)
+            {
+                await Refresh();
+            }
+
             ThrowIfNotInitialized();
 
             if (change.IsDeleted)
@@ -323,8 +328,9 @@ namespace Pelberia.Editor.ViewModel.Services.Publishing
                 else
                 {
                     Serilog.Log.Warning($"PracticeSessionChangeRef created for {change.EditId}, but DataProvider's PracticeSessions has not record for it");
-                    // A non-delete change with no stored record is reported as unpublished, but
-                    // any existing cache entry is left in place.
+                    // A non-delete change with no stored record is reported as unpublished, and
+                    // any existing cache entry is removed.
+                    RemovePracticeSession(change.EditId);
                     NotifyPublishChange(change.EditId, isPublished: false);
                 }
             }
