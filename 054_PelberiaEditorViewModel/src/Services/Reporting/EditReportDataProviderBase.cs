@@ -62,7 +62,7 @@ public abstract class EditReportDataProviderBase : IReportDataProvider<PrintEdit
 
             // In the combined report, the footer lists each edit's own title and the file name
             // doubles as the upper-left header.
-            return CreateReportComposer(reportListData, fileName, fileName, printArgs.Edits.Select(e => GetPrintTitle(e.Edit)).ToArray(), fileName, paperLayout);
+            return CreateReportComposer(reportListData, title, fileName, printArgs.Edits.Select(e => GetPrintTitle(e.Edit)).ToArray(), fileName, paperLayout);
         }
         else
         {
@@ -76,7 +76,7 @@ public abstract class EditReportDataProviderBase : IReportDataProvider<PrintEdit
             }
 
             // Per-edit reports pass no footer and no upper-left header.
-            return CreateReportComposer(reportListData, fileName, fileName, null, null, paperLayout);
+            return CreateReportComposer(reportListData, title, fileName, null, null, paperLayout);
         }
     }
 
