@@ -64,7 +64,7 @@ public class ShotChartReportDataProvider : IReportDataProvider<PrintCustomDrawin
             return null;
         }
 
-        var title = customTitle ?? GetDefaultTitle(shotCharts, isComposite);
+        var title = string.IsNullOrWhiteSpace(customTitle) ? GetDefaultTitle(shotCharts, isComposite) : customTitle;
         var fileName = GetFileName(title, isComposite, shotCharts.Length, customTitle);
 
         IReportComposerBase composer;
@@ -266,7 +266,7 @@ public class ShotChartReportDataProvider : IReportDataProvider<PrintCustomDrawin
 
     private static SKPicture MergePictures(IEnumerable<SKPicture> pictures)
     {
-        var recorder = new SKPictureRecorder();
+        using var recorder = new SKPictureRecorder();
         // Every picture is drawn at the origin on a chart-sized canvas, so they overlap exactly.
         var canvas = recorder.BeginRecording(SKRect.Create(0, 0, ChartWidth, ChartHeight));
         foreach (var picture in pictures)
