@@ -60,6 +60,7 @@ public class SlideLayoutTemplatesRepository : ServiceBase, ISlideLayoutTemplates
             if (existing is not null)
             {
                 u.Remove(existing);
+                _thumbnailService.Delete(existing.SlideId);
             }
 
             // New or re-added items go to index 0; the list stays ordered newest first.
