@@ -66,13 +66,13 @@ internal sealed class EditWriteTracker : IDisposable
         // Matches either directly by edit id or through any clip already remembered. The second
         // path covers operations that omit the edit id.
         return IsOwnEdit(operation.EditId) ||
-               (operation.ClipIds?.Any(clipId => clipId is not null && _clips.ContainsKey(clipId)) ?? false);
+               (operation.ClipIds?.Any(clipId => clipId is not null && _clips.TryGetValue(clipId, out var cachedClip) && IsOwnClip(cachedClip)) ?? false);
     }
 
     private bool IsOnOwnClipEvent(LanvaLix.Tagging.EventTag tag)
     {
         return tag?.Event is { } tagEvent &&
-               _clips.Values.Any(clip => SportEventRefEqualityComparer.Instance.Equals(clip.Data.CustomerClip.Event, tagEvent));
+               _clips.Values.Any(clip => IsOwnClip(clip) && SportEventRefEqualityComparer.Instance.Equals(clip.Data.CustomerClip.Event, tagEvent));
     }
 
     private bool IsOwnClipOverlay(TextOverlayState overlay)
@@ -82,12 +82,12 @@ internal sealed class EditWriteTracker : IDisposable
         var clipId = overlay?.Data?.Clip?.Id;
         if (clipId is not null)
         {
-            return _clips.ContainsKey(clipId);
+            return _clips.TryGetValue(clipId, out var cachedClip) && IsOwnClip(cachedClip);
         }
 
         var overlayId = overlay?.Data?.Id;
         return overlayId is not null &&
-               _clips.Values.Any(clip => clip.Data.TextOverlay?.Id == overlayId);
+               _clips.Values.Any(clip => IsOwnClip(clip) && clip.Data.TextOverlay?.Id == overlayId);
     }
 
     private void RememberClips(CustomerClipOperation operation)
