@@ -15,11 +15,6 @@ namespace Pelberia.Editor.ViewModel.Services.TempEditAutoSaving
 	public class InMemoryAutoSavedEditRegistry : IAutoSavedEditRegistry, IRegistryQuery
 	{
 		private readonly IEventManager _eventManager;
-		/// <summary>
-		/// One completion source for the whole registry: after the first save finishes, Unregister
-		/// no longer waits for any later save.
-		/// </summary>
-		private readonly TaskCompletionSource<bool> _saved = new TaskCompletionSource<bool>();
 		private readonly List<RegEntry> _entries = [];
 
 		public InMemoryAutoSavedEditRegistry(IEventManager eventManager)
@@ -48,7 +43,16 @@ namespace Pelberia.Editor.ViewModel.Services.TempEditAutoSaving
 			entry = new RegEntry { TransientId = transientId, State = RegEntryState.Saving };
 			_entries.Add(entry);
 
-			entry.Id = await save();
+			try
+			{
+				entry.Id = await save();
+			}
+			catch
+			{
+				_entries.Remove(entry);
+				entry.Saved.TrySetResult(false);
+				throw;
+			}
 			// Only entries with a completed save can be marked dirty by SetDirty.
 			entry.IsSaveCompleted = true;
 
@@ -59,14 +63,14 @@ namespace Pelberia.Editor.ViewModel.Services.TempEditAutoSaving
 				case RegEntryState.Saving:
 					entry.State = RegEntryState.Registered;
 					NotifyRegistrationChanged(entry.Id, true);
-					_saved.TrySetResult(true);
+					entry.Saved.TrySetResult(true);
 					return true;
 				case RegEntryState.Registered:
-					_saved.TrySetResult(true);
+					entry.Saved.TrySetResult(true);
 					return true;
 				case RegEntryState.Unregistering:
 					// delete was called during saving
-					_saved.TrySetResult(true);
+					entry.Saved.TrySetResult(true);
 					return false;
 				// Final means Unregister already finished while saving, so the saved-signal is
 				// left alone.
@@ -105,8 +109,11 @@ namespace Pelberia.Editor.ViewModel.Services.TempEditAutoSaving
 					// Marking Unregistering first makes a Register still awaiting save return
 					// false instead of announcing the entry.
 					entry.State = RegEntryState.Unregistering;
-					// Waits for a save to finish so delete gets a real id.
-					await _saved.Task;
+					// Waits for this entry's save to finish so delete gets a real id.
+					if (!await entry.Saved.Task)
+					{
+						return false;
+					}
 					var result = await ProcessDeleteWithChecking(entry, confirm, delete);
 					entry.State = result == null ? RegEntryState.Registered : RegEntryState.Final;
 					return result;
@@ -322,5 +329,6 @@ namespace Pelberia.Editor.ViewModel.Services.TempEditAutoSaving
 		public bool IsDirty { get; set; }
 		public RegEntryState State { get; set; }
 		public bool IsSaveCompleted { get; set; }
+		public TaskCompletionSource<bool> Saved { get; } = new TaskCompletionSource<bool>();
 	}
 }
