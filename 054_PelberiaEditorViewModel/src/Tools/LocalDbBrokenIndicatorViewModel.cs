@@ -54,6 +54,7 @@ public class LocalDbBrokenIndicatorViewModel : ReactiveViewModel
         // means it is shown at most once per instance.
         this.WhenAnyValue(x => x.IsLocalDatabaseUnavailable)
             .Throttle(TimeSpan.FromSeconds(5))
+            .ObserveOn(RxApp.MainThreadScheduler)
             .Where(isUnavailable => isUnavailable)
             .Take(1)
             .Subscribe(_ => ShowMessageCommand.Execute(null))
