@@ -46,6 +46,7 @@ public class OfflineIndicatorViewModel : ReactiveViewModelWithEvents
             {
                 a(userOptions.GeneralOptions.ForceOffline);
             }, h => userOptions.OnForceOfflineChanged += h, h => userOptions.OnForceOfflineChanged -= h)
+            .StartWith(userOptions.GeneralOptions.ForceOffline)
             .Subscribe(f => ForceOffline = f).DisposeWith(Disposables);
 
         // Values pass through as they arrive; RaiseAndSetIfChanged drops repeats of the same
