@@ -46,11 +46,11 @@ namespace Pelberia.Editor.ViewModel.Validation
 
                                                                                          // The in point must leave at least
                                                                                          // TrimMinimumDuration (milliseconds) before the out
-                                                                                         // point, or before the end time when no out point is
+                                                                                         // point, or before the window length when no out point is
                                                                                          // set. For example, an out point of 10 000 ms and a
                                                                                          // minimum of 1 000 ms give a maximum in point of 9
                                                                                          // 000 ms.
-                                                                                         TimeSpan maximumInPoint = (timing.OutPointTime != null ? TimeSpan.FromMilliseconds(timing.OutPointTime.Value) : TimeSpan.FromMilliseconds(timing.EndTime.Value))
+                                                                                         TimeSpan maximumInPoint = (timing.OutPointTime != null ? TimeSpan.FromMilliseconds(timing.OutPointTime.Value) : TimeSpan.FromMilliseconds(timing.EndTime.Value - timing.StartTime.Value))
                                                                                             .Add(-1d * TimeSpan.FromMilliseconds(Constants.Playback.TrimMinimumDuration));
                                                                                          // A value exactly equal to the maximum is accepted.
                                                                                          if (parsedInPointValue > maximumInPoint)
