@@ -2,6 +2,7 @@ using Pelberia.Client.Reporting.ViewModels;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
 using Splat;
@@ -24,6 +25,7 @@ public class CustomDrawingReportPreviewViewModel : ReportPreviewViewModel
     private readonly PrintCustomDrawingEventArgs _printData;
     private readonly IReportDataProvider<PrintCustomDrawingEventArgs> _reportDataProvider;
     private string? _lastTitleUsed;
+    private int _reportVersion;
     /// <summary>
     /// Stays false until the user edits Title; until then the provider picks the title and it is
     /// copied back without marking it dirty.
@@ -116,9 +118,15 @@ public class CustomDrawingReportPreviewViewModel : ReportPreviewViewModel
         }
 
         IsBusy = true;
+        var version = Interlocked.Increment(ref _reportVersion);
 
         // A null title lets the provider choose a default.
         var reportComposer = await _reportDataProvider.GetReport(_printData, false, IsComposite, _isTitleDirty ? Title : null, SelectedPaperLayout);
+        if (version != Volatile.Read(ref _reportVersion))
+        {
+            return;
+        }
+
         ReportComposer = reportComposer;
 
         if (ReportComposer == null)
