@@ -2,6 +2,7 @@ using Pelberia.Client.Reporting.ViewModels;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
 using Splat;
@@ -28,6 +29,7 @@ public class EditStatsDefaultReportPreviewViewModel : ReportPreviewViewModel
     private string _title;
     private string? _lastTitleUsed;
     private bool _isTitleDirty;
+    private int _updateVersion;
 
     public bool UseSelectedClipsOnly
     {
@@ -101,26 +103,40 @@ public class EditStatsDefaultReportPreviewViewModel : ReportPreviewViewModel
         }
 
         IsBusy = true;
+        var version = Interlocked.Increment(ref _updateVersion);
 
-        // The selected-clips and composite flags are read at call time, so the latest values are
-        // used even when several rebuilds overlap.
-        var reportComposer =
-            await _reportDataProvider.GetReport(_printData, UseSelectedClipsOnly, IsComposite, _isTitleDirty ? Title : null, SelectedPaperLayout);
-        ReportComposer = reportComposer;
-
-        _lastTitleUsed = Title;
-
-        if (!_isTitleDirty)
+        try
         {
-            // While the user has not typed a title, the report's own title is adopted and shown.
-            _lastTitleUsed = ReportComposer.Title;
+            // The selected-clips and composite flags are read at call time, so the latest values are
+            // used even when several rebuilds overlap; only the newest rebuild is applied.
+            var reportComposer =
+                await _reportDataProvider.GetReport(_printData, UseSelectedClipsOnly, IsComposite, _isTitleDirty ? Title : null, SelectedPaperLayout);
+            if (version != Volatile.Read(ref _updateVersion))
+            {
+                return;
+            }
 
-            this.RaiseAndSetIfChanged(ref _title, ReportComposer.Title);
+            ReportComposer = reportComposer;
+
+            _lastTitleUsed = Title;
+
+            if (!_isTitleDirty)
+            {
+                // While the user has not typed a title, the report's own title is adopted and shown.
+                _lastTitleUsed = ReportComposer.Title;
+
+                this.RaiseAndSetIfChanged(ref _title, ReportComposer.Title);
+            }
+            // Unlike the custom drawing preview there is no null check on the composer before use.
+            ReportRendererPreview = new ReportRendererPreview(ReportComposer);
+            Refresh();
         }
-        // Unlike the custom drawing preview there is no null check on the composer before use.
-        ReportRendererPreview = new ReportRendererPreview(ReportComposer);
-        Refresh();
-
-        IsBusy = false;
+        finally
+        {
+            if (version == Volatile.Read(ref _updateVersion))
+            {
+                IsBusy = false;
+            }
+        }
     }
 }
