@@ -22,6 +22,8 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
 {
     private readonly Pelberia.Data.Queries.IDataProvider _dataProvider;
 
+    private long _seasonRequestId;
+
     public BusyIndicatorViewModel BusyIndicatorViewModel { get; }
 
     public SacsDateTimeRangeViewModel SacsDateTimeRangeViewModel { get; }
@@ -87,7 +89,14 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
             {
                 // Fires once with the initial null selection and again for each arena; a null id
                 // only clears the season and competition lists.
-                await GetSeasonsFromApi(arena?.ItemValue?.ArenaId);
+                try
+                {
+                    await GetSeasonsFromApi(arena?.ItemValue?.ArenaId);
+                }
+                catch (Exception)
+                {
+                    // A failed load leaves the season and competition lists empty, so their rules fail.
+                }
             })
             .DisposeWith(Disposables);
 
@@ -167,6 +176,7 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
 
     private async Task GetSeasonsFromApi(long? arenaId)
     {
+        var requestId = ++_seasonRequestId;
         SeasonsLookup.IsLoading = true;
         CompetitionLookup.IsLoading = true;
 
@@ -188,6 +198,8 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
             {
                 ArenaId = arenaId.Value
             });
+
+            if (requestId != _seasonRequestId) return;
             
             // Seasons keep only KubeDev or Ptz competitions and are grouped by name, so one season
             // entry can hold several competitions, each with its own SeasonId.
@@ -201,8 +213,11 @@ public sealed partial class SacsCaptureDialogViewModel : DialogValidationViewMod
         }
         finally
         {
-            SeasonsLookup.IsLoading = false;
-            CompetitionLookup.IsLoading = false;
+            if (requestId == _seasonRequestId)
+            {
+                SeasonsLookup.IsLoading = false;
+                CompetitionLookup.IsLoading = false;
+            }
         }
     }
 
