@@ -136,7 +136,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging
         /// </summary>
         private List<TagDefinitionViewModel> GetTagsToAddForEditedTagOfUneditableHierarchy()
         {
-            var parents = this.TagDefinition.GetAllParents().OfType<TagDefinitionViewModel>().Concat(new[] { Parent.TagDefinition });
+            var parents = this.TagDefinition.GetAllParents().OfType<TagDefinitionViewModel>().Reverse().Concat(new[] { Parent.TagDefinition });
             var myClone = new TagDefinitionViewModel(parents.First()); //clone also my children
             var clonedTagDefinitionsRelevantForRemoval = new List<TagDefinitionViewModel>();
             foreach (var clonedDefinition in myClone.GetAllChildren().Concat(new[] { myClone }))
