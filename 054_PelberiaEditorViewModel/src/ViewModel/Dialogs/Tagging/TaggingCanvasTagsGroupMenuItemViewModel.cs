@@ -75,7 +75,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Dialogs.Tagging
             // Editable hierarchies list only tags already used by canvas shapes.
             if (this._hierarchy.IsEditable)
             {
-                foreach (var editableTag in _existingTagDefinitions.Where(t=>t.Category.Model.Id == this._hierarchy.Id))
+                foreach (var editableTag in _existingTagDefinitions.Where(t=>t.Category.Model.Id == this._hierarchy.Id).Distinct(TagDefinitionOutputEqualityComparer.Instance))
                 {
                     allMenuItems.Add(new TaggingCanvasTagMenuItemViewModel(editableTag, null));
                 }
