@@ -182,10 +182,11 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
 
             // Skip(1) drops the value WhenAnyValue emits on subscribe, so loading the layout does
             // not save it straight back. Throttle waits until drags pause for 0.2 s before
-            // writing, and the save then runs on the task pool.
+            // writing, and the save then runs on the UI thread.
             this.WhenAnyValue(x => x.EditFoldersPaneWidth)
                 .Skip(1)
                 .Throttle(TimeSpan.FromSeconds(0.2), schedulerProvider.TaskPool)
+                .ObserveOnUI()
                 .Subscribe(_ => SaveToSettings())
                 .DisposeWith(Disposables);
 
@@ -214,6 +215,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
             this.WhenAnyValue(x => x.TaggingTemplatesPreviewPaneWidth)
                 .Skip(1)
                 .Throttle(TimeSpan.FromSeconds(0.2), schedulerProvider.TaskPool)
+                .ObserveOnUI()
                 .Subscribe(_ => SaveToSettings())
                 .DisposeWith(Disposables);
 
@@ -240,6 +242,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
             this.WhenAnyValue(x => x.TaggingTemplatesFoldersPaneWidth)
                 .Skip(1)
                 .Throttle(TimeSpan.FromSeconds(0.2), schedulerProvider.TaskPool)
+                .ObserveOnUI()
                 .Subscribe(_ => SaveToSettings())
                 .DisposeWith(Disposables);
 
@@ -266,6 +269,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
             this.WhenAnyValue(x => x.VideoAssetsFoldersPaneWidth)
                 .Skip(1)
                 .Throttle(TimeSpan.FromSeconds(0.2), schedulerProvider.TaskPool)
+                .ObserveOnUI()
                 .Subscribe(_ => SaveToSettings())
                 .DisposeWith(Disposables);
 
@@ -292,6 +296,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
             this.WhenAnyValue(x => x.SacsGamesFoldersPaneWidth)
                 .Skip(1)
                 .Throttle(TimeSpan.FromSeconds(0.2), schedulerProvider.TaskPool)
+                .ObserveOnUI()
                 .Subscribe(_ => SaveToSettings())
                 .DisposeWith(Disposables);
 
@@ -314,6 +319,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Main
             this.WhenAnyValue(x => x.MessagesSubjectsPaneWidth)
                 .Skip(1)
                 .Throttle(TimeSpan.FromSeconds(0.2), schedulerProvider.TaskPool)
+                .ObserveOnUI()
                 .Subscribe(_ => SaveToSettings())
                 .DisposeWith(Disposables);
 
