@@ -63,7 +63,7 @@ public partial class SacsLoginViewModel : ReactiveViewModel
             .DisposeWith(Disposables);
 
         // Cancel is enabled only while a login or reconnect is running.
-        CancelLoginSacsCommand = ReactiveCommand.Create(() => { }, Observable.CombineLatest(LoginToSacsCommand.IsExecuting, ReconnectToSacsCommand.IsExecuting, (a, b) => a || b))
+        CancelLoginSacsCommand = ReactiveCommand.Create(() => _reconnectCancellation?.Cancel(), Observable.CombineLatest(LoginToSacsCommand.IsExecuting, ReconnectToSacsCommand.IsExecuting, (a, b) => a || b))
             .DisposeWith(Disposables);
 
         _tokenStatus = climateService.ExternalTokenStatus.ObserveOnUI().ToProperty(this, nameof(TokenStatus))
@@ -97,9 +97,11 @@ public partial class SacsLoginViewModel : ReactiveViewModel
         // Any earlier reconnect is cancelled before a new token source replaces it, so only the
         // latest attempt can persist a token.
         await (_reconnectCancellation?.CancelAsync() ?? Task.CompletedTask);
+        if (_reconnectCancellation != null)
+            Disposables.Remove(_reconnectCancellation);
         _reconnectCancellation = new CancellationTokenSource();
-        // Each source is tied to Disposables, so replaced sources stay alive until the view model
-        // is disposed.
+        // The current source is tied to Disposables; a replaced source is removed and disposed
+        // above.
         _reconnectCancellation.DisposeWith(Disposables);
         await Task.Run(() => LoginToSacs(_reconnectCancellation.Token), _reconnectCancellation.Token);
     }
