@@ -51,6 +51,7 @@ public class TimelineContentFilterViewModel : ReactiveObject
         SpecificFilterViewModel = specificFilterViewModel;
         SpecificFilterViewModel.Applied += OnSpecificFilterViewModelOnApplied;
         SpecificFilterViewModel.PropertyChanged += OnSpecificFilterViewModelPropertyChanged;
+        IsFiltered = SpecificFilterViewModel.IsFilterApplied;
     }
 
     private void OnSpecificFilterViewModelOnApplied(object s, EventArgs args)
