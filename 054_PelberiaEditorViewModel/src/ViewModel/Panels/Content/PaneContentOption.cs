@@ -76,9 +76,10 @@ public class PaneContentOption : ReactiveObject, IWithIsEnabled
     {
         Serilog.Log.Verbose("Initializing {ViewType} panel, isBackground: {IsBackground}", ViewType, isBackgroundInitialization);
 
-        _initCancellationSource = new();
+        var initCancellationSource = new System.Threading.CancellationTokenSource();
+        _initCancellationSource = initCancellationSource;
 
-        var cancellationToken = _initCancellationSource.Token;
+        var cancellationToken = initCancellationSource.Token;
 
         try
         {
@@ -115,10 +116,13 @@ public class PaneContentOption : ReactiveObject, IWithIsEnabled
         {
         }
 
-        // dispose creation cancellation tokem
-        _initCancellationSource?.Dispose();
         // A cancelled call lands here as well; IsInitialized stays false, so the next call runs
         // Init again.
-        _initCancellationSource = null;
+        if (ReferenceEquals(_initCancellationSource, initCancellationSource))
+        {
+            _initCancellationSource = null;
+        }
+        // dispose creation cancellation tokem
+        initCancellationSource.Dispose();
     }
 }
