@@ -225,8 +225,8 @@ public partial class SacsGamesPanelViewModel : DataPanelBaseViewModel<SacsGameVi
             {
                 // Any filter load still running is cancelled before the new one starts, so only
                 // the latest query fills the list.
-                CancelFilterCommand.Execute();
-                FilterCommand.Execute(filter);
+                CancelFilterCommand.Execute().Subscribe();
+                FilterCommand.Execute(filter).Subscribe();
             })
             .DisposeWith(Disposables);
 
