@@ -238,7 +238,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.Basketb
             var tagList = tags as IList<EventTag> ?? tags.ToList();
 
             var distinctUsedEvents = tagList
-                .Select(t => t.Event?.Id ?? (t.Event?.Iid ?? 0).ToString(System.Globalization.CultureInfo.InvariantCulture))
+                .Select(t => t.Event?.Id ?? ((t.Event?.Iid ?? 0) is var iid && iid != 0 ? iid.ToString(System.Globalization.CultureInfo.InvariantCulture) : null))
                 .Where(k => !string.IsNullOrWhiteSpace(k))
                 .Distinct(StringComparer.Ordinal)
                 .ToList();
