@@ -34,7 +34,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Matrix.Perspectives.TagBase
             set
             {
                 // If we try and set to ourselves do nothing
-                if (ReferenceEquals(value, this) || value?.GetType() == GetType())
+                if (ReferenceEquals(value, this))
                 {
                     return;
                 }
