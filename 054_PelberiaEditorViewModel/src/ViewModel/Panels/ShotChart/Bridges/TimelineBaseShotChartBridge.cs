@@ -34,6 +34,10 @@ public class TimelineBaseShotChartBridge : BaseShotChartBridge
 	private void ShotChartViewModelOnSelectionChanged(object? sender,
 		SelectedPointsChangedEventArgs args)
 	{
+		if (_panel.Bridge == null)
+		{
+			return;
+		}
 		DoWithSuppressNotification(() =>
 		{
 			var currentSelectedItems =_panel.Bridge.GetSelectedItems().Select(i => i.TransientId).ToHashSet();
