@@ -226,9 +226,9 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.ContextMenu
         {
             OnCloseRequested();            
             
-            // This uses the timeline's current selection, not the rows captured in the
-            // constructor, and First throws if that selection is empty.
-            if (Timeline.SelectedRows.First() is SequencerRowViewModel row)
+            // This uses the rows captured in the constructor, not the timeline's current
+            // selection.
+            if (_selectedRows.FirstOrDefault() is SequencerRowViewModel row)
             {
                 var position = getPosition(row);
                 // The insert is not awaited, so the menu handler returns before the slide is
