@@ -528,7 +528,10 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
         public override void OnSortingChanged()
         {
             base.OnSortingChanged();
-            ReorderRowsAndColumns();
+            lock (_anyDataOperationLock)
+            {
+                ReorderRowsAndColumns();
+            }
         }
 
         private void ReorderRowsAndColumns()
@@ -812,7 +815,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline
                 // cell from every row before the column itself goes.
                 var columnIndex = Timeline.Columns.IndexOf(column);
 
-                foreach (var row in allRows)
+                foreach (var row in Timeline.Rows.OfType<MNodeRowViewModel>().ToList())
                 {
                     var count = ((MatrixCellViewModel<MatrixEditTagPerspectiveNode>)row.Incidents[
                         columnIndex]).Count;
