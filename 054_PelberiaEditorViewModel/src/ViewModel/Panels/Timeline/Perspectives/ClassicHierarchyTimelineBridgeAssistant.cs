@@ -514,7 +514,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives
             }
 
             // Rows under the team itself, or at root when there is no parent, go above the play
-            // type and offense category blocks. Each block counts as its own row plus all of its
+            // type, defense and offense category blocks. Each block counts as its own row plus all of its
             // descendants.
             var subtraction = 0;
 
@@ -534,6 +534,14 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives
                 }
             }
 
+            if (defenseRow != null)
+            {
+                if (parent is TeamTagDefinitionRowViewModel || parent == null)
+                {
+                    subtraction += 1 + _timeline.GetAllHierarchyChildRows(defenseRow).Count();
+                }
+            }
+
             if (parent == null)
             {
                 return GetIndexOfNewRowWithoutTeam() - subtraction;
@@ -542,7 +550,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives
             // With a team row of last child index 20, a play type row holding 3 descendants
             // (subtraction 4) and an offense category row holding 2 (subtraction 3), this returns
             // 21 - 7 = 14. The new row therefore lands above the play type and offense category
-            // blocks. The defense row's block is not part of the subtraction.
+            // blocks. A defense row's block is subtracted the same way.
             return GetIndexOfLastChildRow(parent) + 1 - subtraction;
         }
 
@@ -579,7 +587,7 @@ namespace Pelberia.Editor.ViewModel.ViewModel.Panels.Timeline.Perspectives
 
             // Second pass walks every clip incident regardless of selection. A clip is still only
             // added when its player or team tag matches a team collected in the first pass.
-            foreach (var clip in _timeline.Rows.SelectMany(r => r.Incidents.OfType<TimelineClipIncidentViewModel>()).Select(i => i.Clip))
+            foreach (var clip in _timeline.Rows.SelectMany(r => r.Incidents.OfType<TimelineClipIncidentViewModel>()).Select(i => i.Clip).Where(c => c?.GetModel() != null))
             {
                 foreach (var clipTag in clip.Tags)
                 {
