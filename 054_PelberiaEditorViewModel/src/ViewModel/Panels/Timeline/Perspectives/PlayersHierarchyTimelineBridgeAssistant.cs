@@ -492,11 +492,15 @@ internal partial class PlayersHierarchyTimelineBridgeAssistant : HierarchyTimeli
 		int num = 0;
 		if (playerPlayTypeRow != null && targetFolder is PlayerUserTagRowViewModel)
 		{
-			num = 1 + _timeline.GetAllHierarchyChildRows(playerPlayTypeRow).Count();
+			num += 1 + _timeline.GetAllHierarchyChildRows(playerPlayTypeRow).Count();
 		}
 		if (playerOffenseCategoryRow != null && targetFolder is PlayerUserTagRowViewModel)
 		{
-			num = 1 + _timeline.GetAllHierarchyChildRows(playerOffenseCategoryRow).Count();
+			num += 1 + _timeline.GetAllHierarchyChildRows(playerOffenseCategoryRow).Count();
+		}
+		if (playerDefenseRow != null && targetFolder is PlayerUserTagRowViewModel)
+		{
+			num += 1 + _timeline.GetAllHierarchyChildRows(playerDefenseRow).Count();
 		}
 		return GetIndexOfLastChildRow(targetFolder) + 1 - num;
 	}
