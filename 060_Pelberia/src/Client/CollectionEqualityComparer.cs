@@ -65,15 +65,29 @@ public sealed class CollectionEqualityComparer<T> : IEqualityComparer<IEnumerabl
             return true;
         }
 
-        // Every distinct first item must appear in the second; distinct counts may differ, so {a,
-        // a} and {a, b} compare unequal only because b is never checked as missing from the first.
-        return set.All((value) => second.Contains(value));
+        // The distinct items of both collections must match exactly, so {a, a} and {a, b} compare
+        // unequal in either order.
+        return set.SetEquals(second);
     }
 
     public int GetHashCode(IEnumerable<T> obj)
     {
-        // Returns the reference hash of the collection, so equal collections can produce different
-        // hash codes.
-        return obj.GetHashCode();
+        // Combines the total count with an order-independent hash of the distinct items, so equal
+        // collections produce equal hash codes.
+        var distinct = new HashSet<T>(_itemComparer);
+        var count = 0;
+        foreach (var value in obj)
+        {
+            count++;
+            distinct.Add(value);
+        }
+
+        var hash = count;
+        foreach (var value in distinct)
+        {
+            hash ^= value == null ? 0 : _itemComparer.GetHashCode(value);
+        }
+
+        return hash;
     }
 }

@@ -52,7 +52,7 @@ namespace Pelberia.Common
             if (xCount == 0)
                 return true;
 
-            return xHashSet.All(value => yHashSet.Contains(value));
+            return xHashSet.SetEquals(yHashSet);
         }
 
         /// <summary>
