@@ -66,13 +66,13 @@ public static class CommonDataRendererHelper
 
                                   // Zero and negative seconds render as nothing. Example: 75 gives
                                   // "1:15"; minutes are not wrapped at an hour, so 3725 gives
-                                  // "2:05".
+                                  // "62:05".
                                   if (intValue <= 0)
                                   {
                                       return null;
                                   }
 
-                                  return TimeSpan.FromSeconds(intValue).ToString("m\\:ss", culture);
+                                  return (intValue / 60).ToString(culture) + ":" + (intValue % 60).ToString("00", culture);
                               });
     }
 
