@@ -142,13 +142,6 @@ public class MultilevelHistory : ReactiveObject, IMultiLevelHistory, IDisposable
         // Any new entry discards the redo history.
         _redos.Clear();
 
-        // Trimming runs before the merge check, so a push that merges into the last entry still
-        // drops the oldest entry when the list is full.
-        if (_undos.Count >= MaxLevel)
-        {
-            _undos.RemoveAt(0);
-        }
-
         _undos.Edit(list =>
         {
             if (batchId != null)
@@ -172,6 +165,12 @@ public class MultilevelHistory : ReactiveObject, IMultiLevelHistory, IDisposable
 
                     return;
                 }
+            }
+
+            // Trimming runs only when a new entry is added, so a merging push keeps the oldest entry.
+            if (list.Count >= MaxLevel)
+            {
+                list.RemoveAt(0);
             }
 
             list.Add(new(undo, redo, batchId: batchId!));
