@@ -70,7 +70,7 @@ public static class ObjectExtensions
 
         // Select is lazy, so each lambda call sees objectInProperty as set by the previous
         // iteration. Materialising the sequence first would resolve every segment against obj.
-        foreach (var p in path.Split('.').Select(s => objectInProperty.GetType().GetProperty(s)))
+        foreach (var p in path.Split('.').Select(s => objectInProperty?.GetType().GetProperty(s)))
         {
             if (p == null)
             {
@@ -118,7 +118,7 @@ public static class ObjectExtensions
 
         // Lazy like the read path, so each segment is resolved on the value reached by the
         // previous one.
-        foreach (var p in pathParentArray.Select(s => targetObject.GetType().GetProperty(s)))
+        foreach (var p in pathParentArray.Select(s => targetObject?.GetType().GetProperty(s)))
         {
             if (p == null)
             {
@@ -134,7 +134,7 @@ public static class ObjectExtensions
         // Set the value into the last path
         if (succeedInPropertyPath)
         {
-            var valueSettableProperty = targetObject.GetType().GetProperty(pathArray.Last());
+            var valueSettableProperty = targetObject?.GetType().GetProperty(pathArray.Last());
             if (valueSettableProperty != null)
             {
                 valueSettableProperty.SetValue(targetObject, value);
@@ -281,9 +281,12 @@ public static class ObjectExtensions
 
     public static object? InvokeExtensionMethod<T>(this T obj, Type extensionClassType, string methodName, Type[] genericTypeArguments, params object[]? methodParams)
     {
-        // Matches a method with genericTypeArguments.Length type parameters and exactly one
-        // parameter of type T. obj is passed as the first argument, followed by methodParams.
-        var method = extensionClassType.GetMethod(methodName, genericTypeArguments.Length, [typeof(T)]);
+        // Matches a method with genericTypeArguments.Length type parameters, a first parameter of
+        // type T and one further parameter per methodParams entry. obj is passed as the first
+        // argument, followed by methodParams.
+        var parameterTypes = new[] { typeof(T) }
+            .Concat((methodParams ?? []).Select(p => p?.GetType() ?? typeof(object))).ToArray();
+        var method = extensionClassType.GetMethod(methodName, genericTypeArguments.Length, parameterTypes);
 
         if (method == null)
 
