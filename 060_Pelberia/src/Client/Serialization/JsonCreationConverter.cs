@@ -38,6 +38,8 @@ public abstract class JsonCreationConverter<T>(ITypeResolver<T> typeResolver, Js
 
     public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
+        if (reader.TokenType == JsonToken.Null)
+            return null;
         var jsonObject = JObject.Load(reader);
         var key = (string)jsonObject["$type"]!;
         var instance = TypeResolver.CreateInstance(key);
