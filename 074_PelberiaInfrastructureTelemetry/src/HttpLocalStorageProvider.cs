@@ -152,12 +152,21 @@ public sealed class HttpLocalStorageProvider : IHttpLocalStorageProvider
 				{
 					// A bookmark at or beyond the file size means every line has been resent, so
 					// the file and bookmark are deleted and the scan moves on.
-					if (_fileSystem.GetFileSize(bookmark.File) > bookmark.Position)
+					await _fileLock.WaitAsync();
+					try
 					{
-						return bookmark;
+						if (_fileSystem.GetFileSize(bookmark.File) > bookmark.Position)
+						{
+							return bookmark;
+						}
+
+						_fileSystem.FileDelete(bookmark.File);
+					}
+					finally
+					{
+						_fileLock.Release();
 					}
 
-					_fileSystem.FileDelete(bookmark.File);
 					_fileSystem.FileDelete(bookmarkFile);
 				}
 			}

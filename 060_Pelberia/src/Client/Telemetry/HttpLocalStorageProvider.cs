@@ -107,10 +107,15 @@ public class HttpLocalStorageProvider : IHttpLocalStorageProvider {
                 if (_fileSystemHelper.FileExists(bookmark.File)) {
                     // A position at or beyond the file size means every line has been consumed.
                     // The file and the bookmark are removed, and the next file is picked.
-                    if (_fileSystemHelper.GetFileSize(bookmark.File) > bookmark.Position) {
-                        return bookmark;
+                    await _fileLock.WaitAsync();
+                    try {
+                        if (_fileSystemHelper.GetFileSize(bookmark.File) > bookmark.Position) {
+                            return bookmark;
+                        }
+                        _fileSystemHelper.FileDelete(bookmark.File);
+                    } finally {
+                        _fileLock.Release();
                     }
-                    _fileSystemHelper.FileDelete(bookmark.File);
                     _fileSystemHelper.FileDelete(bookmarkFile);
                 }
             }
