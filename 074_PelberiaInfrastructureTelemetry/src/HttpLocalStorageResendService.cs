@@ -111,13 +111,25 @@ public sealed class HttpLocalStorageResendService : IHttpLocalStorageResendServi
 		}
 
 		var (httpRequestMessage, newBookmark) = request.Value;
+		using var requestToDispose = httpRequestMessage;
 
 		try
 		{
-			var responseMessage = await _sendAsyncCallbackTask!(httpRequestMessage, CancellationToken.None);
+			using var responseMessage = await _sendAsyncCallbackTask!(httpRequestMessage, CancellationToken.None);
+			var statusCode = (int)responseMessage.StatusCode;
 			if (responseMessage.IsSuccessStatusCode)
 			{
 				await _httpLocalStorageProvider.CommitBookmarkAsync(newBookmark);
+				MarkSuccessState(true);
+			}
+			else if (statusCode >= 400 && statusCode < 500
+				&& responseMessage.StatusCode != System.Net.HttpStatusCode.Unauthorized
+				&& responseMessage.StatusCode != System.Net.HttpStatusCode.RequestTimeout
+				&& responseMessage.StatusCode != System.Net.HttpStatusCode.TooManyRequests)
+			{
+				// The server rejected this request itself, so move past it to the next one.
+				await _httpLocalStorageProvider.CommitBookmarkAsync(newBookmark);
+				Serilog.Log.Warning("Discarded stored request rejected with status {StatusCode}", statusCode);
 				MarkSuccessState(true);
 			}
 			else

@@ -99,16 +99,31 @@ public sealed class HttpLocalStorageResendService(
         if (request is not null)
         {
             var (requestMessage, newBookmark) = request.Value;
+            using var requestToDispose = requestMessage;
 
             try
             {
-                // The bookmark is committed only on a success status, so a failed or throwing
-                // resend leaves the same request to be tried on the next tick.
-                var response = await _sendAsyncCallbackTask(requestMessage, CancellationToken.None);
+                // The bookmark is committed on a success status or on a client error that a retry
+                // cannot change (not a missing sign-in), so any other failed or throwing resend
+                // leaves the same request to be tried on the next tick.
+                using var response = await _sendAsyncCallbackTask(requestMessage, CancellationToken.None);
                 if (response.IsSuccessStatusCode)
                 {
                     // We can commit to the bookmark because this item was successfully processed
                     await _httpLocalStorageProvider.CommitBookmarkAsync(newBookmark);
+                    MarkSuccessState(true);
+                    return;
+                }
+
+                var statusCode = (int)response.StatusCode;
+                if (statusCode >= 400 && statusCode < 500
+                    && response.StatusCode != System.Net.HttpStatusCode.Unauthorized
+                    && response.StatusCode != System.Net.HttpStatusCode.RequestTimeout
+                    && response.StatusCode != System.Net.HttpStatusCode.TooManyRequests)
+                {
+                    // The server rejected this request itself, so move past it to the next one.
+                    await _httpLocalStorageProvider.CommitBookmarkAsync(newBookmark);
+                    Log.Warning("Discarded stored request rejected with status {StatusCode}", statusCode);
                     MarkSuccessState(true);
                     return;
                 }
