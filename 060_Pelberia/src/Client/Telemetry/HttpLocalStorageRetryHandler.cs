@@ -41,12 +41,12 @@ public class HttpLocalStorageRetryHandler : DelegatingHandler
             if (result.IsSuccessStatusCode)
                 _httpLocalStorageResendService.NotifySuccess();
             else
-                _httpLocalStorageResendService.StoreFailedRequest(request);
+                _httpLocalStorageResendService.StoreFailedRequest(request).GetAwaiter().GetResult();
             return result;
         }
         catch
         {
-            _httpLocalStorageResendService.StoreFailedRequest(request);
+            _httpLocalStorageResendService.StoreFailedRequest(request).GetAwaiter().GetResult();
             throw;
         }
     }
