@@ -42,7 +42,7 @@ public sealed class HttpRequestStorageData
 		return new HttpRequestStorageData
 		{
 			Method = request.Method.Method,
-			Path = request.RequestUri?.AbsolutePath ?? string.Empty,
+			Path = request.RequestUri?.PathAndQuery ?? string.Empty,
 			ContentType = request.Content?.Headers.ContentType?.MediaType ?? string.Empty,
 			Content = content,
 			Headers = string.Join(Environment.NewLine,
@@ -54,11 +54,11 @@ public sealed class HttpRequestStorageData
 
 	public HttpRequestMessage ToHttpRequestMessage(string baseUri)
 	{
-		// Method, Content and Headers come from CreateAsync; an entry missing them throws here and
-		// the loader discards its file.
+		// Method and Headers come from CreateAsync; an entry missing them throws here and the loader
+		// discards its file. A request stored without content is sent with an empty body.
 		var request = new HttpRequestMessage(new HttpMethod(Method!), baseUri + Path)
 		{
-			Content = new ByteArrayContent(Content!)
+			Content = new ByteArrayContent(Content ?? [])
 		};
 		foreach (var header in Headers!.Split([Environment.NewLine], StringSplitOptions.RemoveEmptyEntries))
 		{

@@ -17,7 +17,7 @@ class HttpRequestStorageData
     public HttpRequestStorageData(HttpRequestMessage request)
     {
         Method = request.Method.Method;
-        Path = request.RequestUri?.AbsolutePath ?? string.Empty;
+        Path = request.RequestUri?.PathAndQuery ?? string.Empty;
         // The Authorization header is stripped from the live request before headers are captured,
         // so it is never persisted.
         request.Headers.Remove("Authorization");
@@ -37,7 +37,7 @@ class HttpRequestStorageData
             new HttpMethod(Method),
             baseUri + Path)
         {
-            Content = new ByteArrayContent(Content),
+            Content = new ByteArrayContent(Content ?? Array.Empty<byte>()),
         };
 
         foreach (var header in Headers.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries))
