@@ -31,6 +31,6 @@ public static class DateTimeExtensions
             datetime.Year,
             datetime.Month,
             datetime.Day,
-            datetime.Hour, 0, 0).AddMinutes(roundMinutes);
+            datetime.Hour, 0, 0, datetime.Kind).AddMinutes(roundMinutes);
     }
 }
