@@ -114,14 +114,15 @@ public class AssetManager : IAssetManager
         Log.Logger.Information("Deleting asset record {ModelAssetId}", assetModel.Model.AssetId);
         try
         {
-            // Failures here and in the remote delete are only logged, so the model is removed from
-            // the cache whatever the outcome.
+            // Failures here and in the remote delete are logged and rethrown, so the model stays in
+            // the cache unless the delete succeeds.
             _updateService.DeleteAsset(assetModel.Model.AssetId);
             await _assetsSource.DeleteRemoteAsync(assetModel.Model.Id).ConfigureAwait(false);
         }
         catch (Exception ex)
         {
             Log.Warning(ex, "Deleting asset record {ModelAssetId} failed", assetModel.Model.AssetId);
+            throw;
         }
 
         _assets.Remove(assetModel);
