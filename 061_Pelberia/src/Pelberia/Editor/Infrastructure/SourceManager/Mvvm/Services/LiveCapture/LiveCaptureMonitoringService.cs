@@ -106,9 +106,26 @@ public sealed class LiveCaptureMonitoringService : ServiceWithEvents, ILiveCaptu
 
     private void OnEditViewChanged(EditViewChangedEventArgs args)
     {
-        // Unload events add nothing and remove nothing, so a placement stays recorded once seen.
+        // Unload events remove the closed placement so only open panes stay recorded.
         if (args.IsUnloaded)
+        {
+            PanelPlacement? placement = args.Placement;
+            if (string.IsNullOrEmpty(args.EditId) || placement == null)
+                return;
+
+            EditInformation editInformation;
+
+            lock (_openedLiveCaptureEdits)
+            {
+                if (!_openedLiveCaptureEdits.TryGetValue(args.EditId, out editInformation))
+                    return;
+            }
+
+            lock (editInformation.Placements)
+                editInformation.Placements.Remove(placement.Value);
+
             return;
+        }
 
         AddEditInfo(args.EditId, null, args.Placement);
     }
@@ -202,7 +219,11 @@ public sealed class LiveCaptureMonitoringService : ServiceWithEvents, ILiveCaptu
         // lost or stopped twice.
         lock (_openedLiveCaptureEdits)
         {
-            assetIds = _openedLiveCaptureEdits.Values.SelectMany(i => i.Assets).ToArray();
+            assetIds = _openedLiveCaptureEdits.Values.SelectMany(i =>
+            {
+                lock (i.Assets)
+                    return i.Assets.ToArray();
+            }).ToArray();
 
             _openedLiveCaptureEdits.Clear();
         }
