@@ -6,6 +6,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
 using Pelberia.Client;
@@ -30,6 +31,7 @@ public class LiveCaptureStateService : ReactiveObject, ILiveCaptureStateService
     private readonly Subject<List<LiveCaptureTask>> _stateChangedSubject = new Subject<List<LiveCaptureTask>>();
     private readonly Subject<List<LiveCaptureTask>> _pausedChangedSubject = new Subject<List<LiveCaptureTask>>();
     private readonly System.Reactive.Disposables.CompositeDisposable _disposables = new();
+    private readonly SemaphoreSlim _updateLock = new SemaphoreSlim(1, 1);
 
     public LiveCaptureStateService(
         ILiveCaptureService liveCaptureCommunicationService,
@@ -48,30 +50,48 @@ public class LiveCaptureStateService : ReactiveObject, ILiveCaptureStateService
             // Use the background scheduler provided by _schedulerProvider to ensure that the event
             // handling is performed on a thread suitable for background processing.
             .ObserveOn(_schedulerProvider.TaskPool)
-            .SubscribeSafe(async void (_) => await UpdateStatus())
+            .SubscribeSafe(async void (_) =>
+            {
+                try
+                {
+                    await UpdateStatus();
+                }
+                catch (Exception)
+                {
+                    // The next state-change event queries the service again.
+                }
+            })
             .DisposeWith(_disposables);
     }
 
     private async Task UpdateStatus()
     {
-        var runningLiveCaptures = (await _liveCaptureCommunicationService.GetRunningLiveCaptures()).ToList();
-        // Pushes and raises a change only when the list differs in order or content, so repeated
-        // identical reports stay silent.
-        if (_runningLiveCaptures is null || !_runningLiveCaptures.SequenceEqual(runningLiveCaptures))
+        await _updateLock.WaitAsync();
+        try
         {
-            _runningLiveCaptures = runningLiveCaptures;
-            _stateChangedSubject.OnNext(runningLiveCaptures);
-            this.RaisePropertyChanged(nameof(IsLiveCaptureRunning));
-        }
+            var runningLiveCaptures = (await _liveCaptureCommunicationService.GetRunningLiveCaptures()).ToList();
+            // Pushes and raises a change only when the list differs in order or content, so repeated
+            // identical reports stay silent.
+            if (_runningLiveCaptures is null || !_runningLiveCaptures.SequenceEqual(runningLiveCaptures))
+            {
+                _runningLiveCaptures = runningLiveCaptures;
+                _stateChangedSubject.OnNext(runningLiveCaptures);
+                this.RaisePropertyChanged(nameof(IsLiveCaptureRunning));
+            }
 
-        // Paused state is queried after running state; the two lists may briefly disagree between
-        // the two awaits.
-        var pausedLiveCaptures = (await _liveCaptureCommunicationService.GetPausedLiveCaptures()).ToList();
-        if (_pausedLiveCaptures is null || !_pausedLiveCaptures.SequenceEqual(pausedLiveCaptures))
+            // Paused state is queried after running state; the two lists may briefly disagree between
+            // the two awaits.
+            var pausedLiveCaptures = (await _liveCaptureCommunicationService.GetPausedLiveCaptures()).ToList();
+            if (_pausedLiveCaptures is null || !_pausedLiveCaptures.SequenceEqual(pausedLiveCaptures))
+            {
+                _pausedLiveCaptures = pausedLiveCaptures;
+                _pausedChangedSubject.OnNext(pausedLiveCaptures);
+                this.RaisePropertyChanged(nameof(IsLiveCapturePaused));
+            }
+        }
+        finally
         {
-            _pausedLiveCaptures = pausedLiveCaptures;
-            _pausedChangedSubject.OnNext(pausedLiveCaptures);
-            this.RaisePropertyChanged(nameof(IsLiveCapturePaused));
+            _updateLock.Release();
         }
     }
 
@@ -95,6 +115,7 @@ public class LiveCaptureStateService : ReactiveObject, ILiveCaptureStateService
     {
         _disposables.Dispose();
         _stateChangedSubject?.Dispose();
+        _pausedChangedSubject?.Dispose();
         _timer?.Dispose();
         _timer = null;
     }
