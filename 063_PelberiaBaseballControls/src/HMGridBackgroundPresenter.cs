@@ -66,6 +66,7 @@ namespace Pelberia.Baseball.Controls
             this.WhenAny(p => p.HMGrid.OutputSettings, v => v.Value)
             .Subscribe(v =>
             {
+                if (v == null) return;
                 foreach (var tb in _points)
                 {
                     // sp is the pixel point whose units are shown; op is the Canvas offset,
