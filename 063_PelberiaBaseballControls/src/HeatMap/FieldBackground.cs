@@ -51,7 +51,7 @@ namespace Pelberia.Baseball.Controls.HeatMap
             public bool IsBaseball
             {
                 get => _isBaseball;
-                set => SetAndRaise(IsBaseballProperty, ref _isBaseball, value);
+                set { if (SetAndRaise(IsBaseballProperty, ref _isBaseball, value)) UpdateIcon(); }
             }
 
 
