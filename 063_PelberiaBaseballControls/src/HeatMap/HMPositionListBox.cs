@@ -79,7 +79,7 @@ public class HMPositionListBox : PositionListBox
     {
       if (sender.HMGrid is { } hmGrid)
       {
-        var boundsInPixels = new Rect(0, 0, sender.Width, sender.Height);
+        var boundsInPixels = new Rect(0, 0, sender.Bounds.Width, sender.Bounds.Height);
 
         // Zero or unset sizes (NaN fails the comparison too) are ignored to keep the last valid
         // bounds.
@@ -116,8 +116,9 @@ public class HMPositionListBox : PositionListBox
       panel.ApplyTemplate();
     }
 
-    // Layers are added on each template application; HMGrid is captured as it is now, so it should
+    // Layers are rebuilt on each template application; HMGrid is captured as it is now, so it should
     // be set beforehand.
+    ZoneGroups.Clear();
     ZoneGroups.AddRange(
       backgroundOverlay.Children.OfType<ZonesLayerControl>().Select(
         v => new UIZoneLayer(v, HMGrid)));
