@@ -93,9 +93,9 @@ public class SprayChartPitchesPresenter : MultiGamePitchesPresenter
         // The control thickness sets both the pen width and the marker size. With a thickness of
         // 1, the radius is 4 and the marker box is 8 by 8.
         double time = this.Thickness;
-        // Pens are cached per trajectory, speed range, dash flag and width, so each distinct
+        // Pens are cached per trajectory, speed range, dash flag, width and brush, so each distinct
         // combination builds its pen only once.
-        string penKey = $"{bipType}:{currentRange}:{showDashed}:{time}";
+        string penKey = $"{bipType}:{currentRange}:{showDashed}:{time}:{colorBrush.GetHashCode()}";
         var radius = 4 * (float)time;
 
         var r = new Rect(endPoint - new Point(radius, radius), new Size(2 * radius, 2 * radius));
