@@ -71,6 +71,8 @@ public class UIZoneLayer
                 if (zone.Data.FromCellsData != null && Helpers.Any(zone.Data.FromCellsData))
                 {
                     var cell = HMGrid.GetCellForPoint(pointPixels, false);
+                    if (cell == null)
+                        return false;
                     var d = new Tuple<int, int>(cell.Row.Index, cell.Column.Index);
 
                     return zone.Data.FromCellsData.Contains(d);
