@@ -48,6 +48,8 @@ public partial class FieldZonesControl : Canvas
 
     private bool _isBaseball = true;
 
+    private IDisposable? _facetsSubscription;
+
     public static void Initialize(Lazy<IFieldZoneCalculator> fieldZoneCalculator)
     {
         _fieldZoneCalculator = fieldZoneCalculator;
@@ -124,6 +126,9 @@ public partial class FieldZonesControl : Canvas
     {
         base.OnDataContextChanged(e);
 
+        _facetsSubscription?.Dispose();
+        _facetsSubscription = null;
+
         if (DataContext is not IFieldZoneFacetGroup vm)
         {
             return;
@@ -131,7 +136,7 @@ public partial class FieldZonesControl : Canvas
 
         Update(vm);
 
-        vm.WhenAnyValue(vmm => vmm.AllFacets)
+        _facetsSubscription = vm.WhenAnyValue(vmm => vmm.AllFacets)
           .Where(w => w is not null)
           .Subscribe(_ => Update(vm));
     }
