@@ -200,8 +200,8 @@ public class MultiPracticeSprayChartPitchesPresenter : MultiGamePitchesPresenter
         if (isFoul)
         {
             // A foul is an outlined circle, filled as well when it counts as a hit.
-            context.DrawRectangle(finalStroke, r, radius);
             DrawPoint();
+            context.DrawRectangle(finalStroke, r, radius);
         }
         else if (isOut)
         {
@@ -218,8 +218,11 @@ public class MultiPracticeSprayChartPitchesPresenter : MultiGamePitchesPresenter
         {
             DrawLine();
         }
-        // This runs after every branch, so a foul that is a hit has its fill drawn a second time.
-        DrawPoint();
+        // Fouls draw their fill in their own branch, so this runs only for the other branches.
+        if (!isFoul)
+        {
+            DrawPoint();
+        }
     }
 
     private void DrawBattingPracticePitch(DrawingContext context, HMPitchGroup pitchGroup, IAtBatEventEx atBatEvent, bool hasSelection, bool isBaseball)
@@ -355,15 +358,15 @@ public class MultiPracticeSprayChartPitchesPresenter : MultiGamePitchesPresenter
         {
             if (c1 == null || c2 == null)
             {
-                return false;
+                return true;
             }
             if (c1 == c2)
             {
                 return true;
             }
-            if (c1.Index >= c2.Index)
+            if (c1.Index > c2.Index)
             {
-                return true;
+                return false;
             }
             return !(c1.Index > c2.Index);
         }
@@ -402,10 +405,10 @@ public class MultiPracticeSprayChartPitchesPresenter : MultiGamePitchesPresenter
 
                 return
                 PitchGroups
-                    .Where(pg =>
-                     CellByIndex(ctl?.Row, ctr?.Row) &&
+                    .Where(pg => pg.IsVisible &&
+                     CellByIndex(ctl?.Row, pg.Cell?.Row) && CellByIndex(pg.Cell?.Row, c?.Row) &&
 
-                     CellByIndex(ctl?.Column, ctr?.Column)).SelectMany(sm => sm.Pitches);
+                     CellByIndex(ctl?.Column, pg.Cell?.Column) && CellByIndex(pg.Cell?.Column, ctr?.Column)).SelectMany(sm => sm.VisiblePitches);
             }
         };
 

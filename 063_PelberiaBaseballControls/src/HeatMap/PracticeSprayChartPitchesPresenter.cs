@@ -226,7 +226,7 @@ namespace Pelberia.Baseball.Controls.HeatMap
                     HMCell? ctr = HMGrid.GetCellForPoint(r.TopRight, false);
                     HMCell? c = HMGrid.GetCellForPoint(r.BottomLeft, false);
                     HMCell? cb = HMGrid.GetCellForPoint(r.BottomRight, false);
-                    return PitchGroups.Where(pg => cellByIndex(ctl?.Row, ctr?.Row) && (cellByIndex(ctl?.Column, ctr?.Column))).SelectMany(sm => sm.Pitches);
+                    return PitchGroups.Where(pg => pg.IsVisible && cellByIndex(ctl?.Row, ctr?.Row) && (cellByIndex(ctl?.Column, ctr?.Column))).SelectMany(sm => sm.VisiblePitches);
                 }
             };
 

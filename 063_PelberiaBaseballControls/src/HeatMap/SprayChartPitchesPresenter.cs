@@ -159,12 +159,12 @@ public class SprayChartPitchesPresenter : MultiGamePitchesPresenter
 
         if (shouldDraw)
         {
-            // Grounders draw an outlined box instead of a line. The hit marker is then drawn again
-            // by the call below, so it is painted twice.
+            // Grounders draw an outlined box instead of a line, the hit marker first so the outline
+            // draws over it.
             if (showSolid)
             {
-                context.DrawRectangle(finalStroke, r, radius);
                 DrawMakeOut();
+                context.DrawRectangle(finalStroke, r, radius);
             }
             else if (isOut)
             {
@@ -182,7 +182,11 @@ public class SprayChartPitchesPresenter : MultiGamePitchesPresenter
                 DrawBinOutLine();
             }
 
-            DrawMakeOut();
+            // Grounders drew their hit marker in their own branch.
+            if (!showSolid)
+            {
+                DrawMakeOut();
+            }
         }
 
         void DrawMakeOut()
@@ -254,9 +258,10 @@ public class SprayChartPitchesPresenter : MultiGamePitchesPresenter
                 var cbl = HMGrid.GetCellForPoint(r.BottomLeft, false);
                 var cbr = HMGrid.GetCellForPoint(r.BottomRight, false);
                 // The filter does not look at each group's own cell. So whenever both top corners
-                // resolve, every group's pitches pass through to the exact containment test.
-                var data = PitchGroups.Where(pg => cellByIndex(ctl?.Row, ctr?.Row) && cellByIndex(ctl?.Column, ctr?.Column))
-                                      .SelectMany(sm => sm.Pitches);
+                // resolve, the shown pitches of every shown group pass through to the exact
+                // containment test.
+                var data = PitchGroups.Where(pg => pg.IsVisible && cellByIndex(ctl?.Row, ctr?.Row) && cellByIndex(ctl?.Column, ctr?.Column))
+                                      .SelectMany(sm => sm.VisiblePitches);
                 return data;
             }
         };
