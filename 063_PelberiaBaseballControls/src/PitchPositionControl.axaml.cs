@@ -22,7 +22,7 @@ public partial class PitchPositionControl : UserControl
     public static readonly DirectProperty<PitchPositionControl, bool> MirrorPositionProperty =
         AvaloniaProperty.RegisterDirect<PitchPositionControl, bool>(nameof(MirrorPosition),
         o => o._mirrorPosition,
-        (o, v) => o._mirrorPosition = v);
+        (o, v) => o.MirrorPosition = v);
 
     private bool _mirrorPosition = false;
 
