@@ -107,6 +107,13 @@ public partial class PitchResultControlEx : UserControl
                     OnEndPointsChanged();
                     OnPitchResultBasesStateChanged();
                 }
+                else
+                {
+                    CalculateEndPoints(null);
+                    CalculateBaseState();
+                    OnEndPointsChanged();
+                    OnPitchResultBasesStateChanged();
+                }
                 break;
             case PitchDisplayType.EndPlayersOnBase:
                 if (Pitch != null)
@@ -139,12 +146,14 @@ public partial class PitchResultControlEx : UserControl
                 if ((Pitch ?? PitchEvent) is { } pitchEvent)
                 {
                     UpdatePlayersOnBase(pitchEvent.StartRunnersOnBase);
-                    if (pitchEvent is IReadOnlyPitch rp)
-                    {
-                        CalculateEndPoints(rp);
-                        OnEndPointsChanged();
-                    }
                 }
+                else
+                {
+                    UpdatePlayersOnBase(null);
+                }
+                // An event that is not a pitch, or none, clears the previous pitch's spray line.
+                CalculateEndPoints(Pitch);
+                OnEndPointsChanged();
                 break;
             case PitchDisplayType.AtBatStartPlayersOnBaseAndEndPoints:
                 if (Pitch != null)
@@ -292,7 +301,7 @@ public partial class PitchResultControlEx : UserControl
     {
         if (overlayPoints == null) return;
         overlayPoints.Children.Clear();
-        if (EndPoints == null) return;
+        if (EndPoints == null || !EndPoints.Any()) return;
 
         var path = new Path
         {
@@ -309,8 +318,9 @@ public partial class PitchResultControlEx : UserControl
 
         // A plain Pitch is wrapped so that AtBatEventEx can read it. Any other event leaves the
         // overlay empty, because it was cleared above.
-        IMultiGameAtBatEvent pitch = Pitch as IMultiGameAtBatEvent ??
-            (Pitch is Pitch p ? new MultiGameAtBatEventBaseWrapper(p) : null);
+        object source = PitchDisplayType == PitchDisplayType.BaseRunning ? (object)BaseRunning?.PitchEvent : Pitch;
+        IMultiGameAtBatEvent pitch = source as IMultiGameAtBatEvent ??
+            (source is Pitch p ? new MultiGameAtBatEventBaseWrapper(p) : null);
         if (pitch == null) return;
 
         CalculateStartEndPoints(pitch, out Point start, out Point end);
