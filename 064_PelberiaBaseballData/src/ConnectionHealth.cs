@@ -101,8 +101,8 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
         {
             this.LogInformation("ConnectionCheck", $"Notify disconnect after ping {checkName} failed.");
 
-            _lastDisconnectNotificationCancellation = new();
-            _ = Task.Run(() => ConfirmRetry(checkName, _lastDisconnectNotificationCancellation.Token));
+            var notificationToken = (_lastDisconnectNotificationCancellation = new()).Token;
+            _ = Task.Run(() => ConfirmRetry(checkName, notificationToken));
         }
 
         // Cleared after the await so the next check starts a fresh ping.
@@ -140,13 +140,15 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
         var checkUri1 = serverUri.Replace("{0}", "sport") + "/api/health";
         var checkUri2 = serverUri.Replace("{0}", "baseball") + "/api/health";
 
-        var request1 = new HttpRequestMessage(HttpMethod.Head, checkUri1);
-        var request2 = new HttpRequestMessage(HttpMethod.Head, checkUri2);
+        using var request1 = new HttpRequestMessage(HttpMethod.Head, checkUri1);
+        using var request2 = new HttpRequestMessage(HttpMethod.Head, checkUri2);
+        Task<HttpResponseMessage>? task1 = null;
+        Task<HttpResponseMessage>? task2 = null;
 
         try
         {
-            var task1 = client.SendAsync(request1, cancellation);
-            var task2 = client.SendAsync(request2, cancellation);
+            task1 = client.SendAsync(request1, cancellation);
+            task2 = client.SendAsync(request2, cancellation);
 
             // WhenAll throws if either request throws, so one faulted request returns false even
             // if the other succeeded.
@@ -163,6 +165,11 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
         {
             return false;
         }
+        finally
+        {
+            if (task1?.IsCompletedSuccessfully == true) task1.Result.Dispose();
+            if (task2?.IsCompletedSuccessfully == true) task2.Result.Dispose();
+        }
     }
 
     public async Task<bool> Check(TimeSpan? timeout = null, bool returnTrueWhenOffline = true, [CallerMemberName] string caller = null!)
@@ -174,7 +181,7 @@ internal sealed partial class ConnectionHealth : IConnectionHealth
                 return true;
         }
 
-        var task = TryConnect(caller);
+        var task = _currentPingTask ?? TryConnect(caller);
 
         if (timeout == null)
         {
