@@ -8,7 +8,7 @@ namespace Pelberia.Data.Entities
         /// The key comes from type, season and player, so it always matches for the same trio and
         /// replaces the earlier row.
         /// </summary>
-        public override string? Id => GetHashCode().ToString();
+        public override string? Id => $"{PlayerType}:{Season}:{PlayerId}";
 
         public override string GetDescriptor() => ToString();
         public int Season { get; set; }
@@ -35,9 +35,8 @@ namespace Pelberia.Data.Entities
 
         /// <summary>
         /// Each part is multiplied by 31 and XORed into 17. Parts that hash equally cancel, so
-        /// distinct trios may collide. This throws if PlayerId is null, and string hashes can
-        /// differ between process runs, so a stored key may not match the one computed after a
-        /// restart.
+        /// distinct trios may collide. This throws if PlayerId is null; string hashes differ
+        /// between process runs, which is why the stored Id is not made from it.
         /// </summary>
         public override int GetHashCode()
         {
