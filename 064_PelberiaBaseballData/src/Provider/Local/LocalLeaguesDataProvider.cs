@@ -12,8 +12,7 @@ internal sealed class LocalLeaguesDataProvider(IPermanentStore<League> store) : 
     private readonly IPermanentStore<League> _store = store;
 
     public Task<IEnumerable<League>> GetBySport(string sportId, bool syncToOffline = false, CancellationToken cancellation = default) =>
-           _store.QueryAsync(l => l.Sport.Id == sportId 
-                                  && l.Id.Substring(0, 1) != null, cancellation);
+           _store.QueryAsync(l => l.Sport.Id == sportId, cancellation);
 
     public Task<IEnumerable<League>> GetScopedBySport(string sportId, CancellationToken cancellation)
     {
