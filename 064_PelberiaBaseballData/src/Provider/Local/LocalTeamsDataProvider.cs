@@ -57,7 +57,7 @@ internal sealed class LocalTeamsDataProvider: LocalDataProviderBase<Team>, ITeam
     public Task<IEnumerable<Team>> Search(string sportId, string searchTerm, string leagueId = null, CancellationToken cancellation = default)
     {
         // A null leagueId disables the league filter, so every league of the sport matches.
-        return _store.QueryAsync(t => t.Sport.Id == sportId && t.Name.Contains(searchTerm) && (t.League.Id == leagueId || leagueId == null), cancellation);
+        return _store.QueryAsync(t => t.Sport.Id == sportId && t.Name.Contains(searchTerm) && (leagueId == null || (t.League != null && t.League.Id == leagueId)), cancellation);
     }
 
     public async Task<Dictionary<string, IEnumerable<Team>>> GetByExternalIds(ExternalSourceType type, IEnumerable<string> ids, CancellationToken cancellation = default)
