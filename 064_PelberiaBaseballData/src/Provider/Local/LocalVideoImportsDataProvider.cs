@@ -345,7 +345,7 @@ internal class LocalVideoImportsDataProvider(Lazy<IPermanentStore<VideoImport>> 
             {
                 store.Value.Update(
                     dbImport => new VideoImport { UploadProgress = progress.Value },
-                    dbImport => dbImport.AssetId == progress.Key && dbImport.EncodeStatus == 1);
+                    dbImport => dbImport.AssetId == progress.Key && dbImport.UploadStatus == 1);
             }
         });
 
