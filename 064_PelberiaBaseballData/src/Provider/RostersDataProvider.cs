@@ -159,9 +159,15 @@ internal sealed class RostersDataProvider(
         await Task.WhenAll(
             Task.Run(async () =>
             {
-                await downloadTask;
-                //load buffer observable with pending notifications
-                nextBatchDownloaded.OnCompleted();
+                try
+                {
+                    await downloadTask;
+                }
+                finally
+                {
+                    //load buffer observable with pending notifications
+                    nextBatchDownloaded.OnCompleted();
+                }
             }, cancellation),
             saveToLocalDbObservable.ToTask(cancellation));
 
