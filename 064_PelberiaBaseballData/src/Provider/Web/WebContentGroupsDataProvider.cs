@@ -87,7 +87,7 @@ internal sealed class WebContentGroupsDataProvider : WebDataProviderBase<Content
         // Each group is created with its own request; the returned ids follow the input order.
         var tasks = groups.Select(group => _webClient.Asset.ContentGroups.Create(group)).ToArray();
         await Task.WhenAll(tasks);
-        return new Response<IEnumerable<string>>() { Result = tasks.Select(task=>task.Result.Result).ToList(), Errors = [] };
+        return new Response<IEnumerable<string>>() { Result = tasks.Select(task=>task.Result.Result).ToList(), Errors = [.. tasks.SelectMany(task => task.Result.Errors)] };
     }
 
     protected override async Task<Response> UpdateCore(IEnumerable<ContentGroup> groups)
