@@ -237,7 +237,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
             var onlineEventsByGameId = eventsToCreateByGameId
                 .Keys
                 .ToDictionary(
-                    x => x.Id,
+                    x => x,
                     x => GetByGame(x.Id, x.Datasource));
 
             // All game fetches start at once and run in parallel; they are awaited together before
@@ -249,7 +249,7 @@ namespace Pelberia.Baseball.Data.Provider.Web
                 // Online events come back through GetByGame, so their event numbers are already
                 // positive. Two online events with the same number and legacy index would make
                 // ToDictionary throw.
-                var onlineGameEventsByEventNum = onlineEventsByGameId[gameEventsToCreate.Key.Id]
+                var onlineGameEventsByEventNum = onlineEventsByGameId[gameEventsToCreate.Key]
                     .Result
                     .ToDictionary(e => (e.EventNumInGame, e.LegacyEntityIndexInGame));
 
