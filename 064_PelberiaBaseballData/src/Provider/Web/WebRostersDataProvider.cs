@@ -246,7 +246,8 @@ internal sealed class WebRostersDataProvider(
              timePeriodDate,
              sortOrders,
              skip: skip,
-             take: take
+             take: take,
+             cancellationToken: cancellation
          );
          return rosters.Result;
     }
