@@ -31,19 +31,20 @@ internal sealed class WebSecurityDataProvider : WebDataProviderBase, ISecurityDa
 	{
 		// Executable fingerprint
 		var executingAssembly = Assembly.GetExecutingAssembly();
-		// GetEntryAssembly can be null when hosted from unmanaged code, so an empty path is used
-		// instead.
+		// GetEntryAssembly can be null when hosted from unmanaged code, so no product name is read
+		// in that case.
 		var entryAssembly = Assembly.GetEntryAssembly();
 		// The version comes from this data assembly, while the product name below comes from the
 		// entry assembly.
 		var fileVersionInfo = FileVersionInfo.GetVersionInfo(executingAssembly.Location);
-		var rootFileVersionInfo = FileVersionInfo.GetVersionInfo(entryAssembly?.Location ?? string.Empty);
+		var entryLocation = entryAssembly?.Location;
+		var rootFileVersionInfo = string.IsNullOrEmpty(entryLocation) ? null : FileVersionInfo.GetVersionInfo(entryLocation);
 
 		var appVersion = fileVersionInfo.FileVersion;
-		var appName = rootFileVersionInfo.ProductName;
+		var appName = rootFileVersionInfo?.ProductName;
 
 		// User names fingerprint
-		var sha256 = SHA256.Create();
+		using var sha256 = SHA256.Create();
 		// The same SHA256 instance is reused for both hashes; ComputeHash over a whole buffer
 		// resets its state each time.
 		var usernameHash = HashString(sha256, Environment.UserName);
