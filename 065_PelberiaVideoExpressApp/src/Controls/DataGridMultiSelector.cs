@@ -6,6 +6,7 @@ namespace Pelberia.VideoExpress.App.Controls
     using System.Collections;
     using System.Collections.Specialized;
     using System.Linq;
+    using System.Runtime.CompilerServices;
 
     /// <summary>
     /// This class can be used to have support for multi-selection in a datagrid using the SelectedItems property.
@@ -19,6 +20,12 @@ namespace Pelberia.VideoExpress.App.Controls
         /// </summary>
         public static readonly AttachedProperty<INotifyCollectionChanged> SelectedItemsProperty =
             AvaloniaProperty.RegisterAttached<DataGridMultiSelector, DataGrid, INotifyCollectionChanged>("SelectedItems", default);
+
+        private static readonly ConditionalWeakTable<DataGrid, NotifyCollectionChangedEventHandler> SourceHandlers =
+            new ConditionalWeakTable<DataGrid, NotifyCollectionChangedEventHandler>();
+
+        private static readonly ConditionalWeakTable<DataGrid, EventHandler<SelectionChangedEventArgs>> GridHandlers =
+            new ConditionalWeakTable<DataGrid, EventHandler<SelectionChangedEventArgs>>();
 
         static DataGridMultiSelector()
         {
@@ -54,21 +61,29 @@ namespace Pelberia.VideoExpress.App.Controls
 
             var dg = (DataGrid)e.Sender;
 
-            // A new local function is created on every change, so the unsubscribe below removes
-            // nothing from the old collection and it stays attached.
+            // The first handler created for a grid is kept per grid, so the unsubscribe below
+            // detaches the old collection.
             void DataGridSelectedItems_CollectionChanged(object _, NotifyCollectionChangedEventArgs e2)
             {
                 ProcessSourceSelectionChanged(dg, e2);
             }
 
+            var sourceHandler = SourceHandlers.GetValue(dg, _ => DataGridSelectedItems_CollectionChanged);
+
             if (e.OldValue is INotifyCollectionChanged sourceObservable)
             {
-                sourceObservable.CollectionChanged -= DataGridSelectedItems_CollectionChanged;
+                sourceObservable.CollectionChanged -= sourceHandler;
             }
 
             if (e.NewValue is INotifyCollectionChanged newSource)
             {
-                newSource.CollectionChanged += DataGridSelectedItems_CollectionChanged;
+                newSource.CollectionChanged += sourceHandler;
+            }
+
+            if (GridHandlers.TryGetValue(dg, out var oldGridHandler))
+            {
+                dg.SelectionChanged -= oldGridHandler;
+                GridHandlers.Remove(dg);
             }
 
             var newList = (IList)e.NewValue;
@@ -78,9 +93,10 @@ namespace Pelberia.VideoExpress.App.Controls
             ProcessSourceSelectionChanged(dg, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             ProcessSourceSelectionChanged(dg, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newList));
 
-            // Another SelectionChanged handler is added on each assignment, and earlier handlers
-            // keep syncing into their old lists.
-            dg.SelectionChanged += (__, e3) => ProcessDataGridSelectionChanged(dg, newList);
+            // The previous SelectionChanged handler was removed above, so only the new list is synced.
+            EventHandler<SelectionChangedEventArgs> gridHandler = (__, e3) => ProcessDataGridSelectionChanged(dg, newList);
+            GridHandlers.Add(dg, gridHandler);
+            dg.SelectionChanged += gridHandler;
 
         }
 
