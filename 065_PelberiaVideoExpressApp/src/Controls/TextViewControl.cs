@@ -25,19 +25,22 @@ namespace Pelberia.VideoExpress.App.Controls
             set { SetValue(TextProperty, value); }
         }
 
+        static TextViewControl()
+        {
+            // This subscribes to the static property's change stream once for the type, so every
+            // text change rebuilds only the control that raised it.
+            TextProperty.Changed.Subscribe(TextChanged);
+        }
+
         public TextViewControl()
         {
-            // This subscribes to the static property's change stream once per instance, so each
-            // new control adds another handler and every text change rebuilds the control once per
-            // subscription.
-            TextProperty.Changed.Subscribe(TextChanged);
         }
 
         private static void TextChanged(AvaloniaPropertyChangedEventArgs e)
         {
             TextViewControl elem = e.Sender as TextViewControl;
-            // A null value is not checked, so setting Text to null throws on the Replace below.
-            string newText = e.NewValue as string;
+            // A null value is treated as empty text.
+            string newText = e.NewValue as string ?? string.Empty;
 
             if (elem == null)
                 return;
@@ -184,9 +187,9 @@ namespace Pelberia.VideoExpress.App.Controls
 
                             hyperLink.Click += (s, args) =>
                             {
-                                // Process.Start is called with the URL as the file name; whether
-                                // that opens a browser depends on the runtime and platform.
-                                Process.Start(parts[1]);
+                                // Process.Start is called with the URL through the shell so that
+                                // it opens in the default browser.
+                                Process.Start(new ProcessStartInfo(parts[1]) { UseShellExecute = true });
                             };
 
                             // On macOS links and text are given the Lucida Grande font family.
