@@ -24,6 +24,7 @@ namespace Pelberia.VideoExpress.App.Views
         private static HomeScreenView _lastHomeScreenViewHooked;
         private readonly DataGrid _dgUploads;
         private readonly DataGrid _dgDownloads;
+        private HomeScreenViewModel _hookedVm;
 
         public HomeScreenView()
         {
@@ -36,6 +37,10 @@ namespace Pelberia.VideoExpress.App.Views
             this.DataContextChanged += (v, c) =>
             {
                 var currentVm = (DataContext as HomeScreenViewModel);
+
+                if (_hookedVm != null)
+                    _hookedVm.PropertyChanged -= OnVMPropertyChanged;
+                _hookedVm = currentVm;
 
                 if(_lastHomeScreenViewHooked!=null)
                 {
