@@ -68,14 +68,21 @@ namespace Pelberia.Vid.Vmp4Net.Client.Internal
         private async Task WriteMoov(CancellationToken cancellationToken)
         {
             var moovBuffer = new SharedArrayOwner<byte>(_vmp4Context.MoovSize);
-            var moovSlice = moovBuffer.Array.Slice(0, _vmp4Context.MoovSize);
-            // The header is built completely in memory before the file lock is taken, so the lock
-            // is held only for the write.
-            _vmp4Context.WriteMoov(moovSlice);
-            using (await _fileWriteSemaphore.EnterAsync(cancellationToken))
+            try
             {
-                _stream.Seek(0, SeekOrigin.Begin);
-                await _stream.WriteAsync(moovSlice, cancellationToken);
+                var moovSlice = moovBuffer.Array.Slice(0, _vmp4Context.MoovSize);
+                // The header is built completely in memory before the file lock is taken, so the lock
+                // is held only for the write.
+                _vmp4Context.WriteMoov(moovSlice);
+                using (await _fileWriteSemaphore.EnterAsync(cancellationToken))
+                {
+                    _stream.Seek(0, SeekOrigin.Begin);
+                    await _stream.WriteAsync(moovSlice, cancellationToken);
+                }
+            }
+            finally
+            {
+                moovBuffer.Dispose();
             }
         }
 
