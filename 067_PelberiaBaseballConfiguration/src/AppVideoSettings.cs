@@ -36,8 +36,21 @@ namespace Pelberia.Baseball.Configuration
 
             // Retries forever, once a second, while the file is locked. A file that stays locked
             // blocks the calling thread for good.
-            string settingsJson = Policy.Handle<IOException>().WaitAndRetryForever(_ => TimeSpan.FromSeconds(1))
-                .Execute(() => File.ReadAllText(path));
+            string settingsJson;
+            try
+            {
+                settingsJson = Policy.Handle<IOException>(ex => !(ex is FileNotFoundException) && !(ex is DirectoryNotFoundException))
+                    .WaitAndRetryForever(_ => TimeSpan.FromSeconds(1))
+                    .Execute(() => File.ReadAllText(path));
+            }
+            catch (FileNotFoundException)
+            {
+                return null;
+            }
+            catch (DirectoryNotFoundException)
+            {
+                return null;
+            }
             return JsonConvert.DeserializeObject<AppVideoSettings>(settingsJson);
         }
 
