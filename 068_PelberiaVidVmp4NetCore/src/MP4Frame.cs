@@ -76,7 +76,7 @@ namespace Pelberia.Vid.Vmp4Net.Core
             // When timestamps are equal, audio sorts before video.
             if (TsMicros == other.TsMicros && IsVideo != other.IsVideo)
             {
-                return other.IsVideo ? 1 : -1;
+                return other.IsVideo ? -1 : 1;
             }
             return 0;
         }
