@@ -17,12 +17,17 @@ namespace Pelberia.Client.Security.Store.Internal
             // order it was written in.
             var jToken = JToken.ReadFrom(reader);
 
+            if (jToken.Type == JTokenType.Null)
+            {
+                return null;
+            }
+
             var loginTokens = new PersistedLoginTokenSet
             {
                 AccessToken = jToken[nameof(PersistedLoginTokenSet.AccessToken)].Value<string>(),
                 IdToken = jToken[nameof(PersistedLoginTokenSet.IdToken)].Value<string>(),
                 RefreshToken = jToken[nameof(PersistedLoginTokenSet.RefreshToken)].Value<string>(),
-                AccessTokenExpiresAt = jToken[nameof(PersistedLoginTokenSet.AccessTokenExpiresAt)].Value<DateTime>(),
+                AccessTokenExpiresAt = jToken[nameof(PersistedLoginTokenSet.AccessTokenExpiresAt)].Value<DateTime?>(),
             };
 
             // The refresh expiry is read as nullable, so a JSON null here gives no value instead
