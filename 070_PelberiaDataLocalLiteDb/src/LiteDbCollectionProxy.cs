@@ -121,14 +121,14 @@ namespace Pelberia.Data.Local.LiteDb
 			{
 				try
 				{
-					// The flag is combined with XOR, not AND, so the result flips with each true
-					// and does not by itself mean every index succeeded.
-					success ^= _collection.EnsureIndex(indexDefinition);
+					// The flag is combined with AND, so the result is true only if every index
+					// succeeded.
+					success &= _collection.EnsureIndex(indexDefinition);
 				}
 				catch (Exception ex)
 				{
 					Logger.Warning(ex, $"Failed to ensure index {indexDefinition} for type {typeof(T)}; drop and recreate index ...");
-					success ^= TryRecreateIndex(indexDefinition);
+					success &= TryRecreateIndex(indexDefinition);
 				}
 			}
 			return success;
@@ -141,12 +141,12 @@ namespace Pelberia.Data.Local.LiteDb
 			{
 				try
 				{
-					success ^= _collection.EnsureIndex(indexDef);
+					success &= _collection.EnsureIndex(indexDef);
 				}
 				catch (Exception ex)
 				{
 					Logger.Warning(ex, $"Failed to ensure index {indexDef} for type {typeof(T)}; drop and recreate index ...");
-					success ^= TryRecreateIndex(indexDef, c => c.EnsureIndex(indexDef));
+					success &= TryRecreateIndex(indexDef, c => c.EnsureIndex(indexDef));
 				}
 			}
 			return success;
