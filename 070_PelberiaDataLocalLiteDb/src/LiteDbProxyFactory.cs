@@ -62,6 +62,10 @@ namespace Pelberia.Data.Local.LiteDb
                         }
                     }
                 }
+                catch (DatabaseAlreadyInUseException)
+                {
+                    throw;
+                }
                 catch (Exception ex)
                 {
                     Log.Warning(ex, "Error using the legacy database");
