@@ -125,8 +125,9 @@ public static class SqlCommandLauncher
     {
         return e.SqliteErrorCode switch
         {
-            raw.SQLITE_ERROR
-                or raw.SQLITE_READONLY
+            raw.SQLITE_ERROR =>
+                new LocalDbException("Error during SQLite operation", e),
+            raw.SQLITE_READONLY
                 or raw.SQLITE_CANTOPEN
                 or raw.SQLITE_AUTH =>
                     new UnauthorizedAccessLocalDbException("Unauthorized access to local database", e),
