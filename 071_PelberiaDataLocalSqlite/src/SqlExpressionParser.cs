@@ -43,9 +43,9 @@ public static class SqlExpressionParser
                     var value = ProcessExpression(methodCallExpression.Arguments[0], parameters);
                     return methodCallExpression.Method.Name switch
                     {
-                        "Contains" => $"{member} LIKE '%' || {value} || '%'",
-                        "StartsWith" => $"{member} LIKE {value} || '%'",
-                        "EndsWith" => $"{member} LIKE '%' || {value}",
+                        "Contains" => $"instr({member}, {value}) > 0",
+                        "StartsWith" => $"substr({member}, 1, length({value})) = {value}",
+                        "EndsWith" => $"({value} = '' OR substr({member}, -length({value})) = {value})",
                         _ => throw new NotSupportedException($"Method {methodCallExpression.Method.Name} not supported")
                     };
                 }
@@ -96,7 +96,7 @@ public static class SqlExpressionParser
 
                     return binaryExpression.NodeType switch
                     {
-                        ExpressionType.Equal => $"{left} = {right}",
+                        ExpressionType.Equal => $"{left} IS {right}",
                         ExpressionType.GreaterThan => $"{left} > {right}",
                         ExpressionType.GreaterThanOrEqual => $"{left} >= {right}",
                         ExpressionType.LessThanOrEqual => $"{left} <= {right}",
@@ -134,7 +134,8 @@ public static class SqlExpressionParser
             value = dateTime.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
         }
 
-        parameters.Add(new CommandParam(paramName, value));
+        // SQLite's parameters take DBNull for NULL; a null value is "not set" and fails the command.
+        parameters.Add(new CommandParam(paramName, value ?? DBNull.Value));
     }
 
     private static string WrapDateTimeParameter(object? value, string paramName)
