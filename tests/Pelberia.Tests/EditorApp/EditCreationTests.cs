@@ -546,6 +546,27 @@ public class EditMatrixViewTests
         Assert.Empty(editor.Errors);
     }
 
+    // A temp edit closed while its auto-save still runs, after another temp edit was saved: its close waits for its
+    // own save and deletes the edit by the id that save gave.
+    [Fact]
+    public async Task A_temp_edit_closed_while_its_save_runs_is_deleted_by_its_saved_id()
+    {
+        var registry = new Pelberia.Editor.ViewModel.Services.TempEditAutoSaving.InMemoryAutoSavedEditRegistry(
+            new Pelberia.Editor.Infrastructure.Events.Reactive.ReactiveEventManager());
+        await registry.Register(Guid.NewGuid(), () => Task.FromResult("first"));
+        var second = Guid.NewGuid();
+        var saving = new TaskCompletionSource<string>();
+        var registering = registry.Register(second, () => saving.Task);
+        var deleted = new List<string>();
+
+        var closing = registry.Unregister(second, () => Task.FromResult<int?>(1), id => { deleted.Add(id); return Task.CompletedTask; });
+        saving.SetResult("second");
+
+        Assert.True(await closing);
+        Assert.False(await registering);
+        Assert.Equal(["second"], deleted);
+    }
+
     // Closing the main window closes the panes first, as an area's Close All Tabs does: with a changed and an unchanged
     // Matrix temp edit open beside Practice reel, the temp edit question is asked once; Cancel keeps the window open
     // with the panes, No deletes both temp edits and, once Practice reel closed at its own question, the window closes.
