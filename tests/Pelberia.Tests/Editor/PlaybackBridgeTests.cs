@@ -3,6 +3,7 @@ using Avalonia.Threading;
 using Pelberia.Data.Web;
 using Pelberia.Editor.App.Services;
 using Pelberia.Editor.Infrastructure;
+using Pelberia.Editor.Infrastructure.Events;
 using Pelberia.Editor.Infrastructure.Events.Reactive;
 using Pelberia.Editor.Infrastructure.Services.Media.Lookup;
 using Pelberia.Editor.Model;
@@ -13,6 +14,7 @@ using Pelberia.Editor.Model.Playback;
 using Pelberia.Editor.Service.Playback;
 using Pelberia.Editor.Services.Interfaces;
 using Pelberia.Editor.ViewModel.Media;
+using Pelberia.Editor.ViewModel.Panels;
 using Pelberia.VideoPlayer.FFME.Avalonia;
 
 using static Pelberia.Tests.Editor.MediaPlayerHostTests;
@@ -66,5 +68,24 @@ public class PlaybackBridgeTests
         {
             File.Delete(file);
         }
+    }
+
+    // After a seek into a clip, the edit's timeline skips the player's positions of that clip still far from the
+    // seek target (those of earlier queued seeks), so the playhead does not jump back, and follows once one near it comes.
+    [Fact]
+    public void A_position_far_from_a_pending_seek_is_skipped_and_one_near_it_is_applied()
+    {
+        var events = new ReactiveEventManager();
+        var clip = new LocalFile("clip.mp4");
+        var updates = 0;
+        using var updater = new SeekingAwarePositionUpdater(events, () => true, () => updates++);
+        updater.Subscribe();
+
+        events.Raise<MediaPlayerContentSeekingEvent, MediaPlayerContentSeekingEventArgs>(new(clip, new SeekToTime(true, 60000)));
+        updater.UpdatePosition(2000, clip);
+        Assert.Equal(0, updates);
+
+        updater.UpdatePosition(60200, clip);
+        Assert.Equal(1, updates);
     }
 }
