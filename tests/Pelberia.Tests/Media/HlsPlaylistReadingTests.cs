@@ -20,6 +20,17 @@ public class HlsPlaylistReadingTests
         Assert.Equal(TimeSpan.FromSeconds(13.5), playlist.TotalDuration);
     }
 
+    // A live playlist's discontinuity sequence counter is not itself a discontinuity.
+    [Fact]
+    public void DiscontinuitySequenceTagDoesNotMarkTheNextSegment()
+    {
+        var playlist = (HLSMediaPlaylist)new HLSSerializer().Deserialize(
+            "#EXTM3U\n#EXT-X-TARGETDURATION:10\n#EXT-X-MEDIA-SEQUENCE:7\n#EXT-X-DISCONTINUITY-SEQUENCE:2\n" +
+            "#EXTINF:4,\nseg7.ts\n#EXTINF:4,\nseg8.ts\n");
+
+        Assert.Equal(new[] { false, false }, playlist.Segments.Select(s => s.IsDiscontinuity));
+    }
+
     [Fact]
     public void MasterTagInAMediaPlaylistIsRefused()
     {
