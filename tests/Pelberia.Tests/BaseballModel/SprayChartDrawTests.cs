@@ -48,6 +48,29 @@ public class SprayChartDrawTests
         Assert.Equal(2, drawing.Children.Count);
     }
 
+    // An area selection on the spray chart takes the balls it shows, not those the filters hide.
+    [AvaloniaFact]
+    public void An_area_selection_takes_only_the_shown_balls_in_play()
+    {
+        var parent = (ZoneSprayVisualizationViewModelBase)RuntimeHelpers.GetUninitializedObject(typeof(MultiGameVisualizationViewModel));
+        GC.SuppressFinalize(parent);
+        using var spray = (SprayChartViewModel)typeof(SprayChartViewModel).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0]
+            .Invoke([parent, null, new ChartsSettingsService(_ => Brushes.Red, _ => Brushes.Blue), FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))]);
+        var shown = Hit(HitTrajectory.LineDrive, -101.8, 210.5);
+        var hidden = Hit(HitTrajectory.FlyBall, -95.0, 215.0);
+        hidden.IsVisible = false;
+        var chart = new ZoneSprayChart();
+        chart.AllPitches.AddRange([shown, hidden]);
+        spray.Model = chart;
+        var presenter = new SprayChartPitchesPresenter { PitchGroups = spray.Items, HMGrid = spray.HMGrid };
+        new Window { Content = new Panel { Width = 300, Height = 300, Children = { presenter } } }.Show();
+
+        var selected = (List<IAtBatEventEx>)typeof(SprayChartPitchesPresenter).GetMethod("GetPitchesFromSelection", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .Invoke(presenter, [new Avalonia.Rect(0, 0, 300, 300)])!;
+
+        Assert.Equal([shown], selected);
+    }
+
     // The multi-game and multi-practice spray view places each group of balls in play at its cell (its PositionBinding
     // named the balls' VisualHitFallPosition, which the groups don't have, and every group sat in the corner).
     [AvaloniaFact]
