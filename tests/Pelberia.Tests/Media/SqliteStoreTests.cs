@@ -43,6 +43,29 @@ public class SqliteStoreTests
         }
     }
 
+    // A query for a document whose member is not set finds it.
+    [Fact]
+    public async Task A_query_for_an_unset_member_finds_its_documents()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"store-{Guid.NewGuid():N}.sqlite");
+        try
+        {
+            using (var db = new SqliteDatabaseProxyFactory().Create(path, null, ConnectionMode.Write))
+            {
+                await db.EnsureCollection<Clip>("clips");
+                var clips = db.GetCollection<Clip>("clips");
+                await clips.Upsert(new[] { new Clip { Id = "a", Title = "First" }, new Clip { Id = "b" } });
+                string? title = null;
+
+                Assert.Equal(new[] { "b" }, (await clips.Query(c => c.Title == title)).Select(c => c.Id));
+            }
+        }
+        finally
+        {
+            foreach (var file in Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path) + "*")) File.Delete(file);
+        }
+    }
+
     // Log Out disposes the user's databases on the UI thread. A write started there that had to wait
     // for the connection goes on, and gives it back, without that thread.
     [AvaloniaFact]
