@@ -76,6 +76,26 @@ public class LiveCaptureDialogTests
         Assert.Equal(Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model.GameType.Practice, dialog.SelectedEventType);
     }
 
+    // Removing the file that named the edit moves the name to the new first file, also when the
+    // removed file's name has a dot in it.
+    [Fact]
+    public async Task Removing_the_import_file_that_named_the_edit_names_it_after_the_next_file()
+    {
+        var container = new SplatDependencyInjectionContainer();
+        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
+        var dialog = new CreateImportEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container), null,
+            Fake<IScopeAccessProvider>(out _), Fake<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>(out _),
+            Fake<Pelberia.Editor.Infrastructure.Interfaces.IDateTimeService>(out _), Fake<Pelberia.Client.IFileSystemHelper>(out _),
+            Fake<Pelberia.Editor.ViewModel.Interfaces.ILastUsedPathsService>(out _));
+        var folder = Path.Combine(Path.GetTempPath(), "import-names");
+        await dialog.InitializeAsync([Path.Combine(folder, "Game 03.14.mp4"), Path.Combine(folder, "Scrimmage.mp4")]);
+        Assert.Equal("Game 03.14", dialog.EditName);
+
+        await dialog.RemoveSelectedFileViewItem(dialog.Files[0]);
+
+        Assert.Equal("Scrimmage", dialog.EditName);
+    }
+
     private static IngestionSource Source(string display, string name) =>
         new VidSdkDeviceIngestionSource(new Device { NameDisplay = display, Name = name });
 }
