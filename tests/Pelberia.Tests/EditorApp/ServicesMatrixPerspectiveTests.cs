@@ -32,4 +32,19 @@ public class ServicesMatrixPerspectiveTests
 
         Assert.Equal(new[] { "Made", "Miss", "Total Clips" }, nodes.Select(n => n.Header));
     }
+
+    // A user play call nests under the play call row, which is a node of the same kind.
+    [Fact]
+    public void A_user_play_call_node_nests_under_the_play_call_node()
+    {
+        var playCall = new MatrixEditFilterByPlayCallNodeIdTagPerspectiveNode("Play Call", "5e456a24cdfb44a81c4b2c0c", "a", "Play Call", false, null, false);
+        var userPlayCall = new MatrixEditFilterByPlayCallNodeIdTagPerspectiveNode("Blitz", "5e456a24cdfb44a81c4b2c0c", "b", "Blitz", false, null, true);
+
+        userPlayCall.Parent = playCall;
+
+        Assert.Same(playCall, userPlayCall.Parent);
+        Assert.Equal(new[] { userPlayCall }, playCall.Children);
+        Assert.Equal(1, userPlayCall.Level);
+        Assert.Equal("ab", userPlayCall.TextIndex);
+    }
 }
