@@ -100,20 +100,11 @@ public partial class PitchResultControlEx : UserControl
         switch (PitchDisplayType)
         {
             case PitchDisplayType.RunsAndEndPlayersOnBase:
-                if (Pitch != null)
-                {
-                    CalculateEndPoints(Pitch);
-                    CalculateBaseState();
-                    OnEndPointsChanged();
-                    OnPitchResultBasesStateChanged();
-                }
-                else
-                {
-                    CalculateEndPoints(null);
-                    CalculateBaseState();
-                    OnEndPointsChanged();
-                    OnPitchResultBasesStateChanged();
-                }
+                // With no pitch this clears the previous pitch's spray line and runners.
+                CalculateEndPoints(Pitch);
+                CalculateBaseState();
+                OnEndPointsChanged();
+                OnPitchResultBasesStateChanged();
                 break;
             case PitchDisplayType.EndPlayersOnBase:
                 if (Pitch != null)

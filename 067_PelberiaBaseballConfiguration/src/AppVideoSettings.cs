@@ -39,15 +39,11 @@ namespace Pelberia.Baseball.Configuration
             string settingsJson;
             try
             {
-                settingsJson = Policy.Handle<IOException>(ex => !(ex is FileNotFoundException) && !(ex is DirectoryNotFoundException))
+                settingsJson = Policy.Handle<IOException>(ex => ex is not (FileNotFoundException or DirectoryNotFoundException))
                     .WaitAndRetryForever(_ => TimeSpan.FromSeconds(1))
                     .Execute(() => File.ReadAllText(path));
             }
-            catch (FileNotFoundException)
-            {
-                return null;
-            }
-            catch (DirectoryNotFoundException)
+            catch (IOException ex) when (ex is FileNotFoundException or DirectoryNotFoundException)
             {
                 return null;
             }

@@ -277,8 +277,6 @@ public class CreateEditWithSelectionDialogViewModel : DialogValidationViewModel,
             }
         }
 
-        //If item is moved from the earlier to further position - 1 for insertIndex is required
-        var itemIndex = Files.IndexOf(data.Items[0]);
         // Removing the dragged items first shifts every later position down by one for each
         // removed item before it, so a forward move needs that many less; e.g. an item at 1
         // dropped at position 3 ends up inserted at 2. Every dragged item's index is checked.

@@ -557,13 +557,11 @@ public partial class CreateImportEditDialogViewModel : CreateIngestionDialogView
         // The drop index is computed against the list before removal; when moving down, removing
         // each dragged item above the drop index shifts later positions by one. For example, moving index 1 to drop
         // index 4 in five files inserts at 3.
-        var indexOfClickedItem = Files.IndexOf(data!.Items[0]);
-
-        var originalInsertionIndex = insertionIndex;
-        insertionIndex -= data.Items.Count(item => {
+        var removedBefore = data!.Items.Count(item => {
             var itemIndex = Files.IndexOf(item);
-            return itemIndex >= 0 && itemIndex < originalInsertionIndex;
+            return itemIndex >= 0 && itemIndex < insertionIndex;
         });
+        insertionIndex -= removedBefore;
 
         // Items are removed and reinserted, which makes a reorder; their per-file rename
         // subscriptions are disposed and recreated.

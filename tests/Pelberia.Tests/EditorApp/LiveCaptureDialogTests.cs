@@ -65,12 +65,7 @@ public class LiveCaptureDialogTests
     [Fact]
     public async Task The_import_dialogs_event_type_starts_at_the_first_offered()
     {
-        var container = new SplatDependencyInjectionContainer();
-        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
-        var dialog = new CreateImportEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container), null,
-            Fake<IScopeAccessProvider>(out _), Fake<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>(out _),
-            Fake<Pelberia.Editor.Infrastructure.Interfaces.IDateTimeService>(out _), Fake<Pelberia.Client.IFileSystemHelper>(out _),
-            Fake<Pelberia.Editor.ViewModel.Interfaces.ILastUsedPathsService>(out _));
+        var dialog = ImportDialog();
         await dialog.InitializeAsync(null);
 
         Assert.Equal(Pelberia.Editor.Infrastructure.SourceManager.Mvvm.Model.GameType.Practice, dialog.SelectedEventType);
@@ -81,12 +76,7 @@ public class LiveCaptureDialogTests
     [Fact]
     public async Task Removing_the_import_file_that_named_the_edit_names_it_after_the_next_file()
     {
-        var container = new SplatDependencyInjectionContainer();
-        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
-        var dialog = new CreateImportEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container), null,
-            Fake<IScopeAccessProvider>(out _), Fake<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>(out _),
-            Fake<Pelberia.Editor.Infrastructure.Interfaces.IDateTimeService>(out _), Fake<Pelberia.Client.IFileSystemHelper>(out _),
-            Fake<Pelberia.Editor.ViewModel.Interfaces.ILastUsedPathsService>(out _));
+        var dialog = ImportDialog();
         var folder = Path.Combine(Path.GetTempPath(), "import-names");
         await dialog.InitializeAsync([Path.Combine(folder, "Game 03.14.mp4"), Path.Combine(folder, "Scrimmage.mp4")]);
         Assert.Equal("Game 03.14", dialog.EditName);
@@ -94,6 +84,16 @@ public class LiveCaptureDialogTests
         await dialog.RemoveSelectedFileViewItem(dialog.Files[0]);
 
         Assert.Equal("Scrimmage", dialog.EditName);
+    }
+
+    private static CreateImportEditDialogViewModel ImportDialog()
+    {
+        var container = new SplatDependencyInjectionContainer();
+        container.RegisterSingleton<IMvvmManager, ReactiveMvvmManager>();
+        return new CreateImportEditDialogViewModel(null, new InfrastructureBroker(container), new AppBroker(container), null,
+            Fake<IScopeAccessProvider>(out _), Fake<Pelberia.Client.Media.Core.Utilities.IMediaFileAnalyzer>(out _),
+            Fake<Pelberia.Editor.Infrastructure.Interfaces.IDateTimeService>(out _), Fake<Pelberia.Client.IFileSystemHelper>(out _),
+            Fake<Pelberia.Editor.ViewModel.Interfaces.ILastUsedPathsService>(out _));
     }
 
     private static IngestionSource Source(string display, string name) =>
