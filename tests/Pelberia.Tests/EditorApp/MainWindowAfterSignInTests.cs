@@ -429,6 +429,9 @@ public class MainWindowAfterSignInTests
             // As the program's start (UseReactiveUI) sets it, for every thread: under a test runner ReactiveUI would keep it
             // for this thread alone, and work that other threads hand to the main thread would run on them.
             Splat.ModeDetector.OverrideModeDetector(Splat.ModeDetection.Mode.Run);
+            // The main window opens on the default layout, as at a first start: the stored layout is shared by the
+            // process and the user's folder, and an earlier test's window may have saved its widened panes after its end.
+            Pelberia.Editor.Infrastructure.Utilities.StorageSettings.Instance.Remove(Pelberia.Editor.Model.Constants.Storage.ConfigurationLayout);
             ReactiveUI.RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
             // The main window is the program's App's: its styles, resources and window.
             var app = new Pelberia.Editor.Avalonia.App();
