@@ -24,22 +24,6 @@ public class EditsFolderDropTests
     [AvaloniaFact]
     public void An_edit_row_dropped_on_a_folder_moves_into_it()
     {
-        // The stored layout (one store for the whole test run and the next) is put back as it was: the drop widens the folders pane.
-        var storage = Pelberia.Editor.Infrastructure.Utilities.StorageSettings.Instance;
-        storage.TryGetValue("Configuration.Layout.v1", out var layout);
-        try
-        {
-            Run();
-        }
-        finally
-        {
-            Thread.Sleep(500);
-            if (layout is null) storage.Remove("Configuration.Layout.v1"); else storage["Configuration.Layout.v1"] = layout;
-        }
-    }
-
-    private static void Run()
-    {
         using var editor = new SignedInEditor();
         RunUntil(() => editor.Dialogs.GetAllDialogs().OfType<MessageBoxViewModel>().FirstOrDefault())!.GoBack();
         var viewModel = (MainWindowViewModel)editor.Window.DataContext!;

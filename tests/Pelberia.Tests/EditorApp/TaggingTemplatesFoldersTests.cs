@@ -24,22 +24,6 @@ public class TaggingTemplatesFoldersTests
     [AvaloniaFact]
     public void Template_folders_take_new_folders_renames_and_dropped_rows()
     {
-        // The stored layout is put back as it was: the test opens and widens the folders pane.
-        var storage = Pelberia.Editor.Infrastructure.Utilities.StorageSettings.Instance;
-        storage.TryGetValue("Configuration.Layout.v1", out var layout);
-        try
-        {
-            Run();
-        }
-        finally
-        {
-            Thread.Sleep(500);
-            if (layout is null) storage.Remove("Configuration.Layout.v1"); else storage["Configuration.Layout.v1"] = layout;
-        }
-    }
-
-    private static void Run()
-    {
         using var editor = new SignedInEditor(signIn: false);
         editor.Server.Keep(new global::LanvaLix.Editor.EditorFolder { Id = "folder2", Title = "Offense", ContentType = global::LanvaLix.Editor.EditorFolderContentType.TaggingTemplate,
             Created = DateTime.UtcNow, Content = [new global::LanvaLix.DocumentRef("template1")] });
