@@ -114,12 +114,15 @@ namespace Pelberia.Client.Skia.Layout
             get
             {
                 // Cached until ResetAbsoluteFrame; a move of the parent alone does not clear this
-                // cache.
-                if (_absoluteFrame == null)
+                // cache. The cache is read once: a throttled layout on a pool thread may clear it
+                // meanwhile.
+                var frame = _absoluteFrame;
+                if (frame == null)
                 {
-                    _absoluteFrame = GetAbsoluteFrame();
+                    frame = GetAbsoluteFrame();
+                    _absoluteFrame = frame;
                 }
-                return _absoluteFrame.Value;
+                return frame.Value;
             }
         }
 
