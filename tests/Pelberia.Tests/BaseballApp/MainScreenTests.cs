@@ -114,6 +114,8 @@ public sealed class BaseballProgram : IDisposable
         MessageBus.Current = Bus;
         Splat.Locator.SetLocator((IDependencyResolver)Locator);
         RxApp.MainThreadScheduler = AvaloniaScheduler.Instance;
+        // As at the program's start (not under a test runner), view models hand what other threads report to the UI thread.
+        Pelberia.Common.ViewModelBase.InitializeInvokeOnUI(Dispatcher.UIThread.CheckAccess, action => Dispatcher.UIThread.InvokeAsync(action).GetTask());
         Application.Current!.Styles.AddRange(styles);
         lifetime.SetValue(Application.Current, _desktop);
         try
@@ -125,6 +127,7 @@ public sealed class BaseballProgram : IDisposable
             lifetime.SetValue(Application.Current, null);
             Application.Current.Styles.RemoveAll(styles);
             RxApp.MainThreadScheduler = scheduler;
+            Pelberia.Common.ViewModelBase.InitializeInvokeOnUI(() => true, action => { action(); return Task.CompletedTask; });
             Splat.Locator.SetLocator(locator);
             MessageBus.Current = bus;
             AppContainer.Current.Container = container;
