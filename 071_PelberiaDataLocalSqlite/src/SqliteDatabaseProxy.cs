@@ -70,12 +70,12 @@ internal sealed class SqliteDatabaseProxy : IDatabaseProxy {
         using var lease = _connectionPool.Acquire();
         var connection = lease.Connection;
         using var command = connection.CreateCommand();
-        // A single row is returned. Any user_version other than 0 fails the check.
-        command.CommandText = "PRAGMA user_version;";
+        // A single "ok" row is returned when healthy. Any other result fails the check.
+        command.CommandText = "PRAGMA integrity_check;";
         using var reader = command.ExecuteReader();
         while (reader.Read()) {
             var userVersionResult = reader.GetString(0);
-            if (userVersionResult != "0") {
+            if (userVersionResult != "ok") {
                 throw new InvalidOperationException("Database integrity check failed: " + userVersionResult);
             }
         }
