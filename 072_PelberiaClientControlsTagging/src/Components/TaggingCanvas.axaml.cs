@@ -151,5 +151,6 @@ public partial class TaggingCanvas : UserControl, IDisposable
     public void Dispose()
     {
         _disposables.Dispose();
+        ViewModel = null;
     }
 }
