@@ -75,9 +75,9 @@ internal class SliderShape : IHitTestable
       float num = (float) ((double) sliderRect.MidY - (double) Styles.SliderPaintActive.StrokeWidth / 2.0 - (double) Styles.SliderPaintClip.StrokeWidth / 2.0);
       this.DrawLineCropped(canvas, this.GetInPosition(SliderMarkerType.TrimIn, true), num, this.GetOutPosition(SliderMarkerType.TrimOut, true), num, Styles.SliderPaintClip);
       this.DrawLineCropped(canvas, this.GetInPosition(SliderMarkerType.CutIn), sliderRect.MidY, this.CurrentPositionInPixels, sliderRect.MidY, Styles.SliderPaintActive);
-      // CutOut goes through GetInPosition, so when unused it falls back to the left edge rather
-      // than the right.
-      this.DrawLineCropped(canvas, this.CurrentPositionInPixels, sliderRect.MidY, this.GetInPosition(SliderMarkerType.CutOut), sliderRect.MidY, Styles.SliderPaintInactive);
+      // CutOut goes through GetOutPosition, so when unused it runs to the right edge rather
+      // than the left.
+      this.DrawLineCropped(canvas, this.CurrentPositionInPixels, sliderRect.MidY, this.GetOutPosition(SliderMarkerType.CutOut), sliderRect.MidY, Styles.SliderPaintInactive);
     }
     // Only Trim, Cut and Condense draw a coloured range; other range types leave just the dashed
     // base line.
