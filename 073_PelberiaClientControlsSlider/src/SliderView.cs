@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Reactive.Disposables;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
@@ -56,8 +57,14 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
         {
             if (_viewModel == value)
                 return;
+            if (_viewModel != null)
+            {
+                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                _viewModel.OnReset -= OnViewModelReset;
+            }
             _viewModel = value;
-            Initialize();
+            if (_viewModel != null)
+                Initialize();
         }
     }
 
@@ -74,10 +81,8 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
 
     public override bool HasBackground => false;
 
-    private void Initialize()
+    private void OnViewModelPropertyChanged(object s, PropertyChangedEventArgs args)
     {
-        _viewModel.PropertyChanged += (s, args) =>
-        {
             if (args.PropertyName is nameof(SliderViewModel.FrameMarkers))
             {
                 // Markers are rebuilt as new shapes on every change, so hover state from the
@@ -91,14 +96,20 @@ public class SliderView : SkiaCanvasViewBase<SliderViewModel>, IViewFor<SliderVi
             }
 
             InvalidateVisual();
-        };
+    }
 
-        // A reset cancels any drag in progress so no stale operation keeps handling mouse events.
-        _viewModel.OnReset += () =>
-        {
+    // A reset cancels any drag in progress so no stale operation keeps handling mouse events.
+    private void OnViewModelReset()
+    {
             if (OperationIsActive)
                 _currentOperation.Cancel();
-        };
+    }
+
+    private void Initialize()
+    {
+        _viewModel.PropertyChanged += OnViewModelPropertyChanged;
+
+        _viewModel.OnReset += OnViewModelReset;
 
         _trimInFlag = new FlagShape(_viewModel, SliderMarkerType.TrimIn, this) { Orientation = FlagOrientation.Left };
         _trimOutFlag = new FlagShape(_viewModel, SliderMarkerType.TrimOut, this);
