@@ -139,14 +139,14 @@ public class SliderMarkerViewModel : ReactiveObject
     }
 
     /// <summary>
-    /// Writes the backing fields directly, so the IsDragging subscription does not run. As a
-    /// result, no PositionChanged event fires and the dragged value is not committed. It also
-    /// raises no property notifications.
+    /// Clears the dragged value to NaN before ending the drag, so the IsDragging subscription runs
+    /// but no PositionChanged event fires and the dragged value is not committed. It raises a
+    /// property notification for IsDragging only.
     /// </summary>
     internal void CancelDragging()
     {
-        _isDragging = false;
-        _draggedPosition = 0;
+        _draggedPosition = double.NaN;
+        IsDragging = false;
     }
 
     internal void MouseClick(MouseEventData eventData)

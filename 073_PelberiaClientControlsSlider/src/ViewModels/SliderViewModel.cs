@@ -122,7 +122,7 @@ public sealed class SliderViewModel : ReactiveObject, IDisposable
                 DraggedPosition = _currentPosition;
                 DragStarted?.Invoke();
             }
-            else
+            else if (!double.IsNaN(_draggedPosition))
             {
                 CurrentPosition = _draggedPosition;
                 DragCompleted?.Invoke();
@@ -182,13 +182,13 @@ public sealed class SliderViewModel : ReactiveObject, IDisposable
     }
 
     /// <summary>
-    /// Writes the fields directly, so no change notification fires and the drag-end handler does
-    /// not copy the dragged value into CurrentPosition.
+    /// Clears the dragged value to NaN before ending the drag, so the drag-end handler runs but
+    /// does not copy the dragged value into CurrentPosition.
     /// </summary>
     internal void CancelDragging()
     {
-        _isDragging = false;
-        _draggedPosition = 0;
+        _draggedPosition = double.NaN;
+        IsDragging = false;
     }
 
     public double CurrentPosition
