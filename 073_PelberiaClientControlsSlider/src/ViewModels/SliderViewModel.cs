@@ -371,9 +371,13 @@ public sealed class SliderViewModel : ReactiveObject, IDisposable
             // length.
             CurrentPosition = Math.Min(_uncappedPosition, duration);
 
-            // Clamp visible positions to the new duration to prevent collapsed zoom
-            if (StartVisiblePosition.HasValue && duration > 0)
-                StartVisiblePosition = Math.Min(StartVisiblePosition.Value, duration);
+            // Clamp visible positions to the new duration, resetting the zoom when its start lies
+            // at or beyond it, to prevent collapsed zoom
+            if (StartVisiblePosition >= duration)
+            {
+                StartVisiblePosition = null;
+                EndVisiblePosition = null;
+            }
             if (EndVisiblePosition.HasValue && duration > 0)
                 EndVisiblePosition = Math.Min(EndVisiblePosition.Value, duration);
         }
