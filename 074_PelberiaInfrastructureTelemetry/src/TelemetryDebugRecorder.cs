@@ -160,9 +160,11 @@ public static class TelemetryDebugRecorder
 
     private static TelemetryDebugEntry FormatActivity(Activity activity)
     {
-        // Tag values are turned into strings once. ToDictionary throws if TagObjects holds the
-        // same key twice.
-        var tags = activity.TagObjects.ToDictionary(tag => tag.Key, tag => tag.Value?.ToString());
+        // Tag values are turned into strings once. If TagObjects holds the same key twice, the
+        // first one wins.
+        var tags = activity.TagObjects
+            .GroupBy(tag => tag.Key)
+            .ToDictionary(group => group.Key, group => group.First().Value?.ToString());
         var sourceScope = activity.Source?.Name ?? Get("app.environment");
         // DisplayName is preferred, and OperationName is used when it is empty.
         var activityName = string.IsNullOrEmpty(activity.DisplayName) ? activity.OperationName : activity.DisplayName;
