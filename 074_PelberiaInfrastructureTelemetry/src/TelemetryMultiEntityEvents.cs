@@ -17,8 +17,7 @@ public static class TelemetryMultiEntityEvents
     private static DateTimeOffset? _searchConfirmedAt;
     private static int? _sharedResultsCount;
     /// <summary>
-    /// Default until MarkReportViewStarted runs, so a duration read before that spans from
-    /// DateTimeOffset.MinValue.
+    /// Default until MarkReportViewStarted runs, so a duration read before that is null.
     /// </summary>
     private static DateTimeOffset _reportViewStartUtc;
     private static DateTimeOffset _reportTabViewStartUtc;
@@ -333,12 +332,18 @@ public static class TelemetryMultiEntityEvents
     }
 
     /// <summary>
-    /// Not gated by the enabled flag; always returns a value measured from the last stored start.
+    /// Not gated by the enabled flag; returns a value measured from the last stored start, or null
+    /// when no start has been stored.
     /// </summary>
     public static double? GetReportViewDurationMs()
     {
         lock (Sync)
         {
+            if (_reportViewStartUtc == default)
+            {
+                return null;
+            }
+
             return (DateTimeOffset.UtcNow - _reportViewStartUtc).TotalMilliseconds;
         }
     }
@@ -347,6 +352,11 @@ public static class TelemetryMultiEntityEvents
     {
         lock (Sync)
         {
+            if (_reportTabViewStartUtc == default)
+            {
+                return null;
+            }
+
             return (DateTimeOffset.UtcNow - _reportTabViewStartUtc).TotalMilliseconds;
         }
     }
