@@ -126,7 +126,7 @@ public static class TelemetryNaming
 
     /// <summary>
     /// Accepts "name(count)" with a non-blank name and an all-digit count, e.g. "Angle 2(3)"; the
-    /// count must fit in an int or int.Parse throws.
+    /// count must parse as an int.
     /// </summary>
     private static bool TryParseAngleNameWithCountSegment(string segment, out int deletedCount)
     {
@@ -144,7 +144,11 @@ public static class TelemetryNaming
             return false;
         }
 
-        deletedCount = int.Parse(countText);
+        if (!int.TryParse(countText, out deletedCount))
+        {
+            return false;
+        }
+
         return !string.IsNullOrWhiteSpace(segment[..openParen]);
     }
 
