@@ -175,9 +175,12 @@ namespace Pelberia.Baseball.Core
             selectedItems.Changed.Subscribe(a =>
             {
                 // Reset carries no items, so every item in the whole list is cleared; items still
-                // selected are not marked again here.
+                // selected are then marked again.
                 if (a.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+                {
                     list.DoNow(d => d.IsSelected = false);
+                    selectedItems.DoNow(d => d.IsSelected = true);
+                }
 
                 if (a.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
                     a.NewItems.Cast<T>().DoNow(d => d.IsSelected = true);
