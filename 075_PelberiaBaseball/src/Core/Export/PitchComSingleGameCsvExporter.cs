@@ -70,8 +70,7 @@ public class PitchComSingleGameCsvExporter : GameCsvExporterBase
             }
         }
 
-        // A doubleheader label already ends with "_", and the format adds another, so the name
-        // gets a double underscore there.
+        // A doubleheader label already ends with "_", so the format adds no separator after it.
         var doubleHeader = _game.DoubleHeader switch
         {
             DoubleHeader.None => string.Empty,
@@ -84,7 +83,7 @@ public class PitchComSingleGameCsvExporter : GameCsvExporterBase
 
         // The date uses a fixed yyyy-MM-dd format, so names sort in date order; the batting team's
         // name appears in brackets at the end.
-        FileName = $"PitchCom_{_game.Date:yyyy-MM-dd}_{awayBattingTeamTeam}_{Resources.Core.Master.At}_{homeBattingTeamTeam}_{doubleHeader}_{leagueName}_({battingTeam})";
+        FileName = $"PitchCom_{_game.Date:yyyy-MM-dd}_{awayBattingTeamTeam}_{Resources.Core.Master.At}_{homeBattingTeamTeam}_{doubleHeader}{leagueName}_({battingTeam})";
     }
 
     public override async Task ExportToCsvFile(string csvFilePath)
