@@ -330,11 +330,10 @@ namespace Pelberia.Baseball.Core.Services.CustomDataFilters
                 PlayerFilterExpressionConverter.GetExpressionUnderAdmin(playerFilter, isAdmin).Expression
             };
 
-            // The filters after the first are added unconditionally with Skip(1), whichever
-            // element the PlayerFilter was.
+            // The non-empty filters other than the PlayerFilter used above are added after it.
             return DataFilterStringExpression.And(expressions.Concat(
-                filters.Skip(1).Where(
-                    f => !f.IsEmpty
+                filters.Where(
+                    f => !f.IsEmpty && !ReferenceEquals(f, playerFilter)
                 ).Select(f => Pelberia.Baseball.Model.DataFilters.DataFilterExtensions.GetStringExpression(f))));
         }
 
