@@ -87,11 +87,11 @@ namespace Pelberia.Baseball.Core.Services.DataProvider
             if (opponents != null && opponents.Values().Any())
             {
                 // Opponents are typed as the reverse of the main player: hitters against a
-                // pitcher, pitchers otherwise. This reads state.Player, which must be set by now.
+                // pitcher, pitchers otherwise, including when no main player is set.
                 var opponentState = new MultiplePlayerSelectionState
                 {
                     Key = opponentsEntry,
-                    PlayerType = state.Player.PlayerType == PlayerFilterType.Pitcher ? PlayerFilterType.Hitter : PlayerFilterType.Pitcher,
+                    PlayerType = state.Player?.PlayerType == PlayerFilterType.Pitcher ? PlayerFilterType.Hitter : PlayerFilterType.Pitcher,
                     PlayerSeasons = [.. opponents.Select(token => GetPlayerSeasonId(token))],
                 };
                 state.MultiplePlayersStates.Add(opponentState);
