@@ -153,9 +153,9 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
             var lineValue = FillBallInPlayReportResult(line, r);
             item.Results.Add(lineValue);
 
-            // Only the first two ZoneAvg values are walked, so each kind gets breakdowns for those
-            // two zone slots; each call adds a count row plus rate, BABIP and slugging rows.
-            foreach (var zoneAvg in Enum.GetValues<ZoneAvg>().Cast<int>().Take(TakeZoneAvg))
+            // All three zone slots are walked, so each kind gets breakdowns for all, in-zone and
+            // out-of-zone pitches; each call adds a count row plus rate, BABIP and slugging rows.
+            foreach (var zoneAvg in Enumerable.Range(0, DivZoneAvg))
             {
                 var lines = reports.Where(x => x.Id.Kind == pitchType).ToList();
                 var itemResult = FillBallInPlayReportResultAll(lines, pitchType, zoneAvg);
@@ -221,7 +221,7 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
     private IEnumerable<BallInPlayReportResult> FillBallInPlayReportResultAll(List<BipReportResult> lines, int pitchType, int zoneAvg)
     {
         var result = new List<BallInPlayReportResult>();
-        // The slot equal to TakeZoneAvg never shows counts, even if it matches ZoneAvg.None.
+        // Slot 0 is the all-pitches slot; slots 1 and 2 mark their rows as in zone and out of zone.
         var isZoneAll = zoneAvg == (int)ZoneAvg.None;
         if (zoneAvg == TakeZoneAvg)
         {
@@ -270,7 +270,7 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
             }
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : (ZoneAvg)zoneAvg;
         result.Add(line);
 
         // The rate row reuses the unknown last row index as its zone marker so it can be told
@@ -315,7 +315,7 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
             psRx.ReportCellType = ReportCellType.Fraction;
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : (ZoneAvg)zoneAvg;
         line.SelectedAvgSlgBabip = (ZoneAvg)BipUnknownLastRowIndex;
         result.Add(line);
 
@@ -356,7 +356,7 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
             psRx.ReportCellType = ReportCellType.Fraction;
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : (ZoneAvg)zoneAvg;
         line.SelectedAvgSlgBabip = ZoneAvg.Babip;
         result.Add(line);
 
@@ -399,7 +399,7 @@ public class BallInPlayReporting : DataReport<BallInPlayReport, BipReportResult>
             psRx.ReportCellType = ReportCellType.Fraction;
         }
 
-        line.SelectedZone = isZoneAll ? ZoneAvg.None : ZoneAvg.InZone;
+        line.SelectedZone = isZoneAll ? ZoneAvg.None : (ZoneAvg)zoneAvg;
         line.SelectedAvgSlgBabip = ZoneAvg.Slg;
         result.Add(line);
 

@@ -105,10 +105,9 @@ public class PlateDisciplineReporting:DataReport<PlateDisciplineReport, ApiPlate
                 var fillLine = FillPlateDisciplineReportResult(line, reportPitch);
                 result.Results.Add(fillLine);
 
-                // Take(2) keeps only the first two ZoneAvg values, which are expected to be the
-                // in-zone and out-of-zone selectors, so the Avg, BaBip and Slg members never drive
-                // a loop pass.
-                foreach (var zoneAvg in Enum.GetValues(typeof(ZoneAvg)).Cast<int>().Take(TakeZoneAvg))
+                // Slots 1 and 2 are the in-zone and out-of-zone rows; slot 0, all pitches, is the
+                // summary row above.
+                foreach (var zoneAvg in Enumerable.Range(1, TakeZoneAvg))
                 {
                     var r = reports.Where(x => x.Id.Kind == pitchType).ToList();
                     var lines = FillPlateDisciplineReportResultAll(r, pitchType, zoneAvg);
