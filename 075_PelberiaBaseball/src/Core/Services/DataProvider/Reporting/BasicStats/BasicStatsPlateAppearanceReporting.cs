@@ -83,9 +83,9 @@ public class BasicStatsPlateAppearanceReporting(
             {
                 if (t.ReportCellType != ReportCellType.Fraction)
                 {
-                    // When there are zero pitches this divides by zero, which in floating point
-                    // gives NaN or infinity rather than throwing.
-                    t.Percentage = Math.Round(100.0 * t.Count / pitches);
+                    // When there are zero pitches every share is shown as zero, since the
+                    // division would give NaN or infinity rather than throwing.
+                    t.Percentage = pitches == 0 ? 0 : Math.Round(100.0 * t.Count / pitches);
                 }
             }
 
