@@ -607,7 +607,8 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.BuntAttempts
 
             // PitchReportId is null for rows with no data. Such a row has no index to look up and
             // cannot supply clips.
-            var id = (BuntsReportId)outResult.PitchReportId;
+            if (outResult.PitchReportId is not BuntsReportId id)
+                return Enumerable.Empty<VideoAsset>();
             // The expression list is rebuilt from the current Filter. The index is only valid
             // while the filter and the list order match those used when the report was generated.
             var expression = BuildExpression();
