@@ -104,18 +104,17 @@ public class FakeDesiPitchReporting : FakeDataReport<DesiPitchingReport>
             // 12/3=4, 6 and 12/1=12.
             column.Fastballs.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes) / (2 + seed);
             // Percentages are against all supplied pitches, not just even-count ones, so the
-            // bucket percentages need not sum to 100. With no pitches this is 0/0, which yields
-            // NaN.
-            column.Fastballs.Percentage = Math.Round(100d * column.Fastballs.Count / Helpers.Count(pitches));
+            // bucket percentages need not sum to 100. With no pitches the percentages are 0.
+            column.Fastballs.Percentage = Math.Round(100d * column.Fastballs.Count / Math.Max(1, Helpers.Count(pitches)));
 
             column.BreakingBalls.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes) / (3 + seed);
-            column.BreakingBalls.Percentage = Math.Round(100d * column.BreakingBalls.Count / Helpers.Count(pitches));
+            column.BreakingBalls.Percentage = Math.Round(100d * column.BreakingBalls.Count / Math.Max(1, Helpers.Count(pitches)));
 
             column.OffSpeed.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes) / (2 + seed);
-            column.OffSpeed.Percentage = Math.Round(100d * column.OffSpeed.Count / Helpers.Count(pitches));
+            column.OffSpeed.Percentage = Math.Round(100d * column.OffSpeed.Count / Math.Max(1, Helpers.Count(pitches)));
 
             column.Other.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes) / (1 + seed);
-            column.Other.Percentage = Math.Round(100d * column.Other.Count / Helpers.Count(pitches));
+            column.Other.Percentage = Math.Round(100d * column.Other.Count / Math.Max(1, Helpers.Count(pitches)));
 
             // This is the sum of the four buckets (28 in the example above), so it can exceed the
             // row's own AllPitches count.
