@@ -82,13 +82,9 @@ public class FieldingDirectionReporting(
         {
             fielders = DataReportBuilder.GetFieldersExpression(Filter);
 
-            // For a team the touch must match both fielder and direction. For a single player only
-            // the direction clause is added, on the assumption that the main filter already limits
-            // the player.
+            // For a team or a single player the touch must match both fielder and direction.
             var iteratorExpression = DataFilterStringExpression.And(mainFilter,
-                Filter.MainPlayerFilter.PlayerType == PlayerFilterType.Team ? 
-                    DataFilterStringExpression.Match("touches", fielders, _fieldingDirectionExp) :
-                    _fieldingDirectionExp);
+                DataFilterStringExpression.Match("touches", fielders, _fieldingDirectionExp));
 
             var exp = DataFilterStringExpression.Group(iteratorExpression, "fieldingdirections");
             var expHardSoft = DataFilterStringExpression.Group(iteratorExpression, string.Join(", ", "fieldingdirections", "hardsoft"));

@@ -134,28 +134,21 @@ public class FieldingOverallReporting : DataReport<FieldingReport, FieldingRepor
         {
             fielderExpression = DataReportBuilder.GetFieldersExpression(Filter);
 
-            // For a chosen non-team player the category test is applied without a touches match,
-            // while the type row below always uses the match.
+            // For a chosen player, too, the category test must match the fielder on the same touch.
             var e1 = DataFilterStringExpression.And(generalExpression,
-                Filter.MainPlayerFilter.PlayerType == PlayerFilterType.Team
-                    ? DataFilterStringExpression.Match("touches", fielderExpression, FieldingAllOverallExp)
-                    : FieldingAllOverallExp);
+                DataFilterStringExpression.Match("touches", fielderExpression, FieldingAllOverallExp));
             expressions.Add(e1);
             var e2 = DataFilterStringExpression.Group(e1, "hardsoft");
             expressions.Add(e2);
 
             var e3 = DataFilterStringExpression.And(generalExpression,
-                Filter.MainPlayerFilter.PlayerType == PlayerFilterType.Team
-                    ? DataFilterStringExpression.Match("touches", fielderExpression, FieldingDirectionOverallExp)
-                    : FieldingDirectionOverallExp);
+                DataFilterStringExpression.Match("touches", fielderExpression, FieldingDirectionOverallExp));
             expressions.Add(e3);
             var e4 = DataFilterStringExpression.And(generalExpression,
                 DataFilterStringExpression.Match("touches", fielderExpression, FieldingTypeOverallExp));
             expressions.Add(e4);
             var e5 = DataFilterStringExpression.And(generalExpression,
-                Filter.MainPlayerFilter.PlayerType == PlayerFilterType.Team
-                    ? DataFilterStringExpression.Match("touches", fielderExpression, FieldingExtraEffortOverallExp)
-                    : FieldingExtraEffortOverallExp);
+                DataFilterStringExpression.Match("touches", fielderExpression, FieldingExtraEffortOverallExp));
             expressions.Add(e5);
         }
 
