@@ -76,12 +76,9 @@ public class FieldingExtraEffortReporting(
         {
             fielders = DataReportBuilder.GetFieldersExpression(Filter);
 
-            // For a single player only the effort clause is added, without a touch match on
-            // fielder.
+            // For a single player, effort and fielder must match on the same touch.
             var iteratorExpression = DataFilterStringExpression.And(mainFilter,
-                Filter.MainPlayerFilter.PlayerType == PlayerFilterType.Team ? 
-                    DataFilterStringExpression.Match("touches", fielders, _fieldingExtraEffortExp) :
-                    _fieldingExtraEffortExp);
+                DataFilterStringExpression.Match("touches", fielders, _fieldingExtraEffortExp));
 
             var exp = DataFilterStringExpression.Group(iteratorExpression, "fieldingextraeffort");
             var expHardSoft = DataFilterStringExpression.Group(iteratorExpression, string.Join(", ", "fieldingextraeffort", "hardsoft"));
