@@ -65,9 +65,9 @@ public class FakePitchCountReport : FakeDataReport<CountReport>
         // 8 pitches (12.5) gives 12 and a result's percentages need not add to 100. If pitches is
         // empty, 0/0 gives NaN rather than throwing.
         result.LeadOptions.Even.Percentage = Math.Round(100d * result.LeadOptions.Even.Count / pitches.Count());
-        result.LeadOptions.HitterAhead.Count = pitches.Count(p => p.CountBefore.Balls < p.CountBefore.Strikes);
+        result.LeadOptions.HitterAhead.Count = pitches.Count(p => p.CountBefore.Balls > p.CountBefore.Strikes);
         result.LeadOptions.HitterAhead.Percentage = Math.Round(100d * result.LeadOptions.HitterAhead.Count / pitches.Count());
-        result.LeadOptions.PitcherAhead.Count = pitches.Count(p => p.CountBefore.Balls > p.CountBefore.Strikes);
+        result.LeadOptions.PitcherAhead.Count = pitches.Count(p => p.CountBefore.Balls < p.CountBefore.Strikes);
         result.LeadOptions.PitcherAhead.Percentage = Math.Round(100d * result.LeadOptions.PitcherAhead.Count / pitches.Count());
 
         // Count runs at once inside each iteration, so the lambdas capturing the loop variables
