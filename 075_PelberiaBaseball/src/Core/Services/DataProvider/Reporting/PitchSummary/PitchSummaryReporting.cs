@@ -33,16 +33,15 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchSummary
         private const int OutOfZonesFirstRow = 20; // index where ooz rows are added, due to the prev for loop added rows
 
         /// <summary>
-        /// These static fields carry state between calls and are shared by every instance, so
-        /// concurrent reports would overwrite each other's values.
+        /// These fields carry state between the row-filling calls of one report instance.
         /// </summary>
-        private static PitchSummaryReportResult _overallRow;
-        private static PitchSummaryReportResult _selectedOverallRow;
-        private static bool _flagOverall;
-        private static PitchSummaryReportResult _overallSubRow; // Baseballs, FastBalls, Off Speeds & Other/Unknows
-        private static PitchSummaryReportResult _overallSubSubRow; // Slider, Sinker, Cutter, Split, etc.
-        private static PitchSummaryReportResult _swingSubSubRow;
-        private static PitchSummaryReportResult _selectedSubSubOverall;
+        private PitchSummaryReportResult _overallRow;
+        private PitchSummaryReportResult _selectedOverallRow;
+        private bool _flagOverall;
+        private PitchSummaryReportResult _overallSubRow; // Baseballs, FastBalls, Off Speeds & Other/Unknows
+        private PitchSummaryReportResult _overallSubSubRow; // Slider, Sinker, Cutter, Split, etc.
+        private PitchSummaryReportResult _swingSubSubRow;
+        private PitchSummaryReportResult _selectedSubSubOverall;
         private readonly string _outOfZoneExp = DataReportBuilder.GetOutOfZonesExpression();
 
         /// <summary>
@@ -146,6 +145,7 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.PitchSummary
         {
             var pitchSummaryReportData = new PitchSummaryReport(Filter);
             var otherRoll = -1;
+            _selectedOverallRow = null;
 
             // Every OverallAndHand value except -1 produces one block of rows, in enum order.
             foreach (var itemId in Enum.GetValues(typeof(PitchSummaryReportRow.OverallAndHand)).Cast<int>().Except(new []{otherRoll}))
