@@ -63,19 +63,19 @@ public class FakePitchCountReport : FakeDataReport<CountReport>
         result.LeadOptions.Even.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
         // Percentages are rounded to whole numbers with Math.Round's default to-even rule, so 1 of
         // 8 pitches (12.5) gives 12 and a result's percentages need not add to 100. If pitches is
-        // empty, 0/0 gives NaN rather than throwing.
-        result.LeadOptions.Even.Percentage = Math.Round(100d * result.LeadOptions.Even.Count / pitches.Count());
+        // empty, the percentages are 0.
+        result.LeadOptions.Even.Percentage = Math.Round(100d * result.LeadOptions.Even.Count / Math.Max(1, pitches.Count()));
         result.LeadOptions.HitterAhead.Count = pitches.Count(p => p.CountBefore.Balls > p.CountBefore.Strikes);
-        result.LeadOptions.HitterAhead.Percentage = Math.Round(100d * result.LeadOptions.HitterAhead.Count / pitches.Count());
+        result.LeadOptions.HitterAhead.Percentage = Math.Round(100d * result.LeadOptions.HitterAhead.Count / Math.Max(1, pitches.Count()));
         result.LeadOptions.PitcherAhead.Count = pitches.Count(p => p.CountBefore.Balls < p.CountBefore.Strikes);
-        result.LeadOptions.PitcherAhead.Percentage = Math.Round(100d * result.LeadOptions.PitcherAhead.Count / pitches.Count());
+        result.LeadOptions.PitcherAhead.Percentage = Math.Round(100d * result.LeadOptions.PitcherAhead.Count / Math.Max(1, pitches.Count()));
 
         // Count runs at once inside each iteration, so the lambdas capturing the loop variables
         // read the current values.
         for (int strikes = 0; strikes < 3; strikes++)
         {
             result.Strikes[strikes].Count = pitches.Count(p => p.CountBefore.Strikes == strikes);
-            result.Strikes[strikes].Percentage = Math.Round(100d * result.Strikes[strikes].Count / pitches.Count());
+            result.Strikes[strikes].Percentage = Math.Round(100d * result.Strikes[strikes].Count / Math.Max(1, pitches.Count()));
         }
         // Fills every balls-strikes cell from 0-0 to 3-2; pitches whose count lies outside that
         // range are counted in Total only.
@@ -83,7 +83,7 @@ public class FakePitchCountReport : FakeDataReport<CountReport>
             for (int strikes = 0; strikes < 3; strikes++)
             {
                 result.Counts[balls,strikes].Count = pitches.Count(p => p.CountBefore.Balls == balls && p.CountBefore.Strikes == strikes);
-                result.Counts[balls, strikes].Percentage = Math.Round(100d * result.Counts[balls, strikes].Count / pitches.Count());
+                result.Counts[balls, strikes].Percentage = Math.Round(100d * result.Counts[balls, strikes].Count / Math.Max(1, pitches.Count()));
             }
     }
 

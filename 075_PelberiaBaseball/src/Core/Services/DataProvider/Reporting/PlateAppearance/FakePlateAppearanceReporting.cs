@@ -165,7 +165,7 @@ public class FakePlateAppearanceReporting: FakeDataReport<PlateAppearanceReport>
 		result.NonBIPSafeOther.Percentage = Math.Round(1d*result.NonBIPSafeOther.Count/Helpers.Count(pitches));
 		
 		// This sums the listed Non-BIP safe cells. It is not a separate filter over pitches.
-		result.NonBIPSafeTotal.Count = result.NonBIPSafeBB.Count + result.NonBIPSafeHBP.Count + result.NonBIPSafeHBP.Count;
+		result.NonBIPSafeTotal.Count = result.NonBIPSafeBB.Count + result.NonBIPSafeHBP.Count + result.NonBIPSafeOther.Count;
 		result.NonBIPSafeTotal.Percentage = Math.Round(1d*result.NonBIPSafeTotal.Count/Helpers.Count(pitches));
 		
 		//Non-BIP Out
@@ -267,8 +267,8 @@ public class FakePlateAppearanceReporting: FakeDataReport<PlateAppearanceReport>
 			// Every earlier Percentage other than the Text cells is overwritten here, so the
 			// Math.Round ratios above only last until this loop. Example: Count 3 of 12 plate
 			// appearances gives 100*3/12 = 25. With an AllPlateAppearances count of zero the
-			// double division yields NaN or Infinity instead of throwing.
-			value.Percentage = Math.Round(100d*value.Count/result.AllPlateAppearances.Count);
+			// percentages are 0.
+			value.Percentage = Math.Round(100d*value.Count/Math.Max(1, result.AllPlateAppearances.Count));
 			value.ReportCellType = ReportCellType.Regular;
 		}
 	}
