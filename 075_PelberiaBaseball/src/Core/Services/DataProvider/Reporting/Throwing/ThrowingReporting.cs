@@ -836,9 +836,50 @@ namespace Pelberia.Baseball.Core.Services.DataProvider.Reporting.Throwing
 
             #endregion ThrowTo
             
-            // Offset in Idd units. It is added to the off-target block bounds and advanced by
-            // shiftIndexExp after each direction.
+            // Offset in Idd units. It is added to the as-cutoff and off-target block bounds and
+            // advanced by shiftIndexExp after each block.
             int groupIndex = 0;
+
+            #region AsCutoff
+
+            //Filled Main AsCutoff Row Total Throws
+            var collectionTotalAsCutoffRow = reports
+                .SingleOrDefault(w => w.Id.Idd == ThrowingRowIndexAsCutoffIndex);
+
+            AddRow(ThrowingRow.ASCUTOFF, collectionTotalAsCutoffRow, result);
+
+            //Filled AsCutoff no total
+            var collectionAsCutoffNo = reports
+                .SingleOrDefault(w => w.Id.Idd == ThrowingRowIndexAsCutoffIndex + 1);
+
+            AddRowAsCutoff(ThrowingRow.ASCUTOFF, AsCutoffRow.No, collectionAsCutoffNo, result);
+
+            //Filled AsCutoff yes total
+            var collectionAsCutoffYes = reports
+                .SingleOrDefault(w => w.Id.Idd == ThrowingRowIndexAsCutoffIndex + 2);
+
+            AddRowAsCutoff(ThrowingRow.ASCUTOFF, AsCutoffRow.Yes, collectionAsCutoffYes, result);
+
+            // Blocks start at 25 (cannot identify) and then follow the fielding locations in
+            // BuildExpression order, five entries each.
+            foreach (var item in Helpers.Except(Enum.GetValues(typeof(AsCutoffYesRow))
+                .Cast<int>(), new[] { (int)AsCutoffYesRow.None }))
+            {
+                var reportsAsCutoff = reports.Where(w => w.Id.Idd >= ThrowingRowAsCutoffIndexFirst + groupIndex
+                   && w.Id.Idd <= ThrowingRowAsCutoffIndexLast + groupIndex).ToList();
+
+                FillInRowOneThrowingReportAsCutoff(ThrowingRow.ASCUTOFF,
+                                AsCutoffRow.Yes,
+                                (AsCutoffYesRow)item,
+                                reportsAsCutoff,
+                                ThrowingRowAsCutoffIndexFirst + groupIndex,
+                                ThrowingRowAsCutoffIndexLast + groupIndex,
+                                result);
+
+                groupIndex += shiftIndexExp;
+            }
+
+            #endregion AsCutoff
 
             #region Accuracy
 
