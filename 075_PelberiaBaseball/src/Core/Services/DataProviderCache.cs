@@ -20,7 +20,8 @@ public sealed class DataProviderCache
   /// </summary>
   internal T Get<T>(string key)
   {
-    _values.TryGetValue(key, out var value);
+    if (!_values.TryGetValue(key, out var value))
+      return default!;
     return (T) value!;
   }
 
