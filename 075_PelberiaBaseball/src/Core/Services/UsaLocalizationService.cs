@@ -146,7 +146,7 @@ namespace Pelberia.Baseball.Core.Services
 
         public string GetDate(System.DateTime value)
         {
-            return value.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.ShortDatePattern);
+            return value.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
         }
 
         public DateTime GetDate(string value)
@@ -749,12 +749,11 @@ namespace Pelberia.Baseball.Core.Services
                 str1 = ", " + str1;
 
             // A catcher pick-off on a pitch appends POAC to the result text. With no result text,
-            // POAC is used alone and has no leading comma. That differs from the other parts,
-            // which each carry their own ", ".
+            // POAC is used alone with a leading ", ", like the other parts.
             if (asset.Parent is Pitch pitch && pitch.IsCatcherPickOffEvent)
             {
                 if (string.IsNullOrEmpty(str1))
-                    str1 = Master.POAC ?? "";
+                    str1 = ", " + Master.POAC;
                 else
                     str1 += ", " + Master.POAC;
             }
