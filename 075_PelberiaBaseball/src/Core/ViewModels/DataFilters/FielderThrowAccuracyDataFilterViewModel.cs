@@ -57,7 +57,7 @@ public sealed class FielderThrowAccuracyDataFilterViewModel : DataFilterViewMode
         RaiseChanged();
 
         // The subscription is tied to the current model so it ends when the model changes.
-        Model?.BaserunnersFilter.AllFacets.Changed
+        Model?.FielderThrowAccuracyFilter.AllFacets.Changed
             .Subscribe(_ => RaiseChanged())
             .DisposeWithModel(this);
     }
