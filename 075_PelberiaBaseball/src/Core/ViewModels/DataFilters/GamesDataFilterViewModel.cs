@@ -171,6 +171,7 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
         Dispatcher.UIThread.InvokeAsync(() =>
         {
             if (SelectionModel.Source == null) return;
+            _ignoreNextSelection = true;
 
             using (var update = SelectionModel.BatchUpdate())
             {
@@ -180,6 +181,8 @@ public sealed class GamesDataFilterViewModel : LoadableFacetDataFilterViewModelB
                         SelectionModel.Select(i);
                 }
             }
+
+            _ignoreNextSelection = false;
         });
     }
 
