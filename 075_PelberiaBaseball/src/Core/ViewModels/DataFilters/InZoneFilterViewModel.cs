@@ -71,9 +71,13 @@ public sealed class InZoneFilterViewModel : DataFilterViewModelBase
     {
         // ToList snapshots the selection because clearing and setting facets changes Selected
         // during the loop.
-        foreach (var zone in Model.InZoneFilter.InZoneById.Selected.ToList())
+        var selectedZones = Model.InZoneFilter.InZoneById.Selected.ToList();
+        foreach (var zone in selectedZones)
         {
             ((IReadOnlyList<IFilterFacet<Model.MultiGame.IMultiGameAtBatEvent>>)(InZoneById).AllFacets)[(int)zone - 1].IsSelected = false;
+        }
+        foreach (var zone in selectedZones)
+        {
             ((IReadOnlyList<IFilterFacet<Model.MultiGame.IMultiGameAtBatEvent>>)(InZoneById).AllFacets)[(int)InZoneFilter.MapZones(zone) - 1].IsSelected = true;
         }
     }
