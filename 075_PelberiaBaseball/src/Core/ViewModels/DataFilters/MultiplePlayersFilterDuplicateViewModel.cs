@@ -97,7 +97,7 @@ public class MultiplePlayersFilterDuplicateViewModel : DataFilterViewModelBase
                 seasons.Add(new PlayerSeasonId
                 {
                     League = id.League,
-                    LeagueName = id.SeasonName,
+                    LeagueName = id.LeagueName,
                     Name = !id.Player.IsEmpty ? string.Join(Pelberia.Baseball.Resources.Model.MultiGame.DataFilter.NameTeamSeparator, id.Name, id.SeasonName) : 
                     id.SeasonName,
                     Player = id.Player,
