@@ -556,6 +556,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
                         // While the filter is written from the list, the PlayerId subscriber is
                         // muted so it does not call SelectPlayer and feed the selection back into
                         // the list.
+                        var searchedPlayerId = pf.PlayerId;
                         skipPlayerUpdate = true;
                         pf.TeamPlayersIds = GetValidTeamPlayersIds();
                         pf.PlayerId = player?.Id ?? EntityId.Empty;
@@ -563,7 +564,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
                         // A player picked from search is applied automatically once the list
                         // selection catches up to the id the search wrote into the filter; the
                         // flag is cleared first so it fires only once.
-                        if (_isSearchResultSelected && PlayerFilter.PlayerId == player?.Id)
+                        if (_isSearchResultSelected && searchedPlayerId == player?.Id)
                         {
                             _isSearchResultSelected = false;
                             ApplyCommand.Execute(null);
