@@ -167,6 +167,9 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
                 Model.MainPlayerFilter.ForceInvalid = false;
             }
 
+            if (Model == null)
+                return;
+
             // Leaving for any other item clears history mode.
             if (menuItem != DataFilterMenuItem.PlayerHistory)
             {
@@ -217,14 +220,6 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
                                        : _dataProvider.Sport.GetScopedTeamsBySeason(_configurationProvider.IsBaseball,
                                                                                          Model.MainPlayerFilter.SeasonId));
                 var selectedTeam = teams.FirstOrDefault(t => t.Id == Model.MainPlayerFilter.TeamId);
-                if (selectedTeam is null
-                    ||
-                    selectedLeague is null)
-                {
-                    // Returns true without loading, so the caller keeps the loaded token even
-                    // though History stays empty.
-                    return true; // ignore team and league
-                }
                 await _dataProvider.Historical.LoadPlayerHistory(mainPlayer,
                                                                 Model.MainPlayerFilter.PlayerType,
                                                                 Model.DataSourceType,
@@ -232,6 +227,14 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
                 if (mainPlayer.History.Seasons.Any())
                 {
                     return true;
+                }
+                if (selectedTeam is null
+                    ||
+                    selectedLeague is null)
+                {
+                    // No placeholder can be built without team and league, so true is returned
+                    // with History left empty.
+                    return true; // ignore team and league
                 }
 
                 // No history came back, so the filter's current season and team are added as the
@@ -336,7 +339,7 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
 
             if (loadData)
             {
-                Model.PlayerSeasonsFilter.BeginEdit();
+                Model.PlayerSeasonsFilter.EndEdit();
             }
 
             // Runs last so each SeasonViewModel starts from the final facet selection.
@@ -414,9 +417,9 @@ namespace Pelberia.Baseball.Core.ViewModels.DataFilters
             Name = name;
             Team = team;
 
-            // When the facet changes, only a notification is raised.
+            // When the facet changes, the view model's selection is updated to match.
             _facet.WhenAnyValue(f => f.IsSelected)
-                .Subscribe(b => { this.RaisePropertyChanged(nameof(IsSelected)); })
+                .Subscribe(b => { IsSelected = b; })
                 .DisposeWith(this);
 
             // Copied before the write-back subscription so the initial value is not pushed back to
