@@ -451,16 +451,17 @@ public abstract partial class DataPanelViewModel : ZoneSprayChartsViewModelBase
                         Master.Warning, MessageButtons.OK, MessageIcon.Warning);
 
                 // Return the previous Report.
-                reportData.DataFilter.BeginEdit();
-                reportData.DataFilter.Filters.DoNow(f =>
+                var revertFilter = reportData?.DataFilter ?? DataFilter;
+                revertFilter.BeginEdit();
+                revertFilter.Filters.DoNow(f =>
                 {
                     f.Reset();
                 });
-                reportData.DataFilter.LoadFrom(HistoryDataFilterState);
-                reportData.DataFilter.EndEdit();
+                revertFilter.LoadFrom(HistoryDataFilterState);
+                revertFilter.EndEdit();
 
                 // Restore previous data filter.
-                DataFilter = reportData.DataFilter;
+                DataFilter = revertFilter;
 
                 SelectedChart.ReportData = reportData;
 
