@@ -129,7 +129,7 @@ public sealed class HittingApproachReportViewModel : ReportViewModel<DesiHitting
             Results.InsertRange(index + 1, Model.Results
                 .Where(r => Equals(r.HittingApproachRow, viewModel.Model.HittingApproachRow) &&
                             r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
-                .OrderBy(r => viewModel.Model)
+                .OrderBy(r => r.PitchType)
                 .Select(r =>
                        new HittingApproachReportLineViewModel(this, r)));
         }
