@@ -41,7 +41,9 @@ public sealed class PitchSummaryReportViewModel : ReportViewModel<PitchSummaryRe
             {
                 // Either flag counts as expanded, so toggling one while the other stays set leaves
                 // the sub-rows in place.
-                OnExpanded(e.Sender, e.Sender.IsExpanded || e.Sender.IsSubExpanded);
+                var otherFlagSet = e.PropertyName == nameof(e.Sender.IsExpanded) ? e.Sender.IsSubExpanded : e.Sender.IsExpanded;
+                if (!otherFlagSet)
+                    OnExpanded(e.Sender, e.Sender.IsExpanded || e.Sender.IsSubExpanded);
                 // Runs after every expand or collapse so the saved list always mirrors the rows
                 // currently shown, in display order.
                 SaveResults();
