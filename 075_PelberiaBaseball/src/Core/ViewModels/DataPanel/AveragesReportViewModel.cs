@@ -83,12 +83,12 @@ namespace Pelberia.Baseball.Core.ViewModels.DataPanel
             {
                 var results = Model.Results
                     .Where(r => Equals(r.Player, viewModel.Model.Player) && r.ResultType.HasFlag(PlayerPitchTypeReportResult.PitchType))
-                    .OrderBy(r => r.PitchType)
-                    .ThenBy(t => t.PitchType.GetTypeSortIndex(_configurationProvider.IsBaseball))
+                    .OrderBy(r => r.PitchType.GetTypeSortIndex(_configurationProvider.IsBaseball))
+                    .ThenBy(t => t.PitchType)
                     .Select(r => new AveragesReportLineViewModel(this, r));
 
-                // Pitch-type rows go directly below their player row, ordered by pitch type, then
-                // by the sort index for the configured sport.
+                // Pitch-type rows go directly below their player row, ordered by the sort index for
+                // the configured sport, then by pitch type.
                 Results.InsertRange(index + 1, results);
             }
             else

@@ -70,8 +70,8 @@ public sealed class PlateAppearanceReportViewModel : ReportViewModel<PlateAppear
         if (viewModel.IsExpanded)
             Results.InsertRange(index + 1, Model.Results.Where(r => Equals(r.Player, viewModel.Model.Player) &&
                                                                     (r.ResultType & PlayerPitchTypeReportResult.PitchType) > 0)
-                .OrderBy(r => r.PitchType)
-                .ThenBy(t => t.PitchType.GetTypeSortIndex(_configurationProvider.IsBaseball)).Select(r => new PlateAppearanceReportLineViewModel(this, r)));
+                .OrderBy(r => r.PitchType.GetTypeSortIndex(_configurationProvider.IsBaseball))
+                .ThenBy(t => t.PitchType).Select(r => new PlateAppearanceReportLineViewModel(this, r)));
         else
         {
             // Assumes the player's pitch-type rows sit directly after the player row, because the
