@@ -113,7 +113,7 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
             {
                 PlaylistName = Report.Model.DataFilter.GetPlaylistName(),
                 ShowPickoff = curReport is DataPanelReports.PickoffAttempt or DataPanelReports.Baserunning,
-                IsPickoffOrBaserunnersReport = true,
+                IsPickoffOrBaserunnersReport = curReport is DataPanelReports.PickoffAttempt or DataPanelReports.Baserunning,
                 OpenedFromReports = true,
             };
             Report.NavigationService.GoToDataPanelVideo.Send(playList, null, showOptions);
