@@ -69,9 +69,8 @@ public abstract class ReportViewModel<TReport> : RoutableViewModelBase<TReport>
 
     private void UpdatePlayerName()
     {
-        // Unlike the other updates, this one needs DataFilter and MainPlayerFilter to be non-null
-        // whenever Model is set.
-        PlayerName = Model?.DataFilter.MainPlayerFilter.Name ?? string.Empty;
+        // Like the other updates, a null DataFilter or MainPlayerFilter leads to an empty name.
+        PlayerName = Model?.DataFilter?.MainPlayerFilter?.Name ?? string.Empty;
     }
 
     private void UpdateColumnsName()
