@@ -75,10 +75,11 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
     private Pitch? _highlightedPitch;
     private IPitchEventViewModelBase? _selectedPitchEvent;
     private User? _currentUser;
+    private IDisposable? _pickoffFilteredEvents;
 
     public bool IsVisibleDisplayPickoffAttempts => _configurationProvider.IsBaseball;
 
-    public bool IsDescriptionAvailable => Model?.Description?.IsEmpty() ?? false;
+    public bool IsDescriptionAvailable => Model?.Description?.IsEmpty() == false;
 
     public IObservable<Unit> RefreshDataTemplates => _refreshDataTemplates;
 
@@ -227,6 +228,9 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
             .ReportErrorAndRetry()
             .Subscribe(_ =>
             {
+                _pickoffFilteredEvents?.Dispose();
+                _pickoffFilteredEvents = null;
+
                 if (DisplayPickoffAttempts)
                 {
                     DataSource = Events;
@@ -235,9 +239,11 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
                 {
                     // The derived collection follows later changes to Events, so it stays current
                     // after Clear/AddRange.
-                    DataSource = Events.CreateDerivedCollection(
+                    var filteredEvents = Events.CreateDerivedCollection(
                         e => e,
                         e => !e.Model.AtBatEventType.IsPickOffEvent());
+                    _pickoffFilteredEvents = filteredEvents;
+                    DataSource = filteredEvents;
                 }
 
                 UpdatePitchesState();
@@ -297,7 +303,7 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
                     // The at-bat may have been shown during the wait (OnModelChanged fills the lists): rebuild them, don't append.
                     Events.Clear();
                     Pitches.Clear();
-                    Events.AddRange(Model.PitchEvents.Where(PitchEventViewModelFactory.IsViewModelRegistered).Select(PitchEventViewModelFactory.Create));
+                    Events.AddRange(Model.Events.Where(PitchEventViewModelFactory.IsViewModelRegistered).OrderBy(e => e.AtBatEventIndex).Select(PitchEventViewModelFactory.Create));
                     Pitches.AddRange(Events.OfType<PitchViewModel>());
                     UpdatePitchesState();
                     UpdatePitchesWrappers();
@@ -1087,7 +1093,23 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
         var displayPickoffAttempts = _stateProvider.DisplayPickoffAttempts.GetCurrentOrDefault();
         // Only events with a valid video add assets, and each contributes only the assets that
         // carry video.
-        var assets = atBatsVideos.Where(v => v.Assets is not null && v.Assets.IsValidVideo())
+        var assets = atBatsVideos.Where(v =>
+            {
+                if (v.Assets is null)
+                {
+                    return false;
+                }
+
+                try
+                {
+                    return v.Assets.IsValidVideo();
+                }
+                catch (InvalidVideoClipException ex)
+                {
+                    this.LogError("SynergyData", ex, "Invalid video component.");
+                    return false;
+                }
+            })
             .SelectMany(video => video.Assets.RemoveNoVideoAssets().Item1)
             .ToArray();
 
