@@ -215,6 +215,7 @@ public abstract partial class CommonGameViewModel<T> : RoutableViewModelBase<T> 
         // The filter passes every half, so this holds all halves sorted by InningHalf.CompareTo,
         // whatever order they were added in.
         _gameSelectedInningHalves = _gameInningHalves.CreateDerivedCollection(x => x, x => true, (x1, x2) => x1.Model.CompareTo(x2.Model));
+        ((IDisposable)_gameSelectedInningHalves).DisposeWithModel(this);
         StateProvider.InningViewModels.Send(_gameInnings);
         StateProvider.SelectedInningHalves.Send(_gameSelectedInningHalves);
     }
