@@ -120,9 +120,14 @@ public sealed partial class GameInningsViewModel<T> : ViewModelBase<IReactiveLis
                 // half.
                 if (allTopSelected.HasValue)
                 {
+                    // Innings already matching the box means the ItemChanged handler set it.
+                    var isTeamToggle = !Model.All(inning => inning.Top.IsSelected == allTopSelected.Value);
                     // do top inning selection
                     Model.DoNow(x => x.Top.IsSelected = allTopSelected.Value);
-                    TrackTeamAtBatsToggled(allTopSelected.Value);
+                    if (isTeamToggle)
+                    {
+                        TrackTeamAtBatsToggled(allTopSelected.Value);
+                    }
                 }
 
                 // With an empty inning list this sends null as the selected half.
@@ -138,9 +143,13 @@ public sealed partial class GameInningsViewModel<T> : ViewModelBase<IReactiveLis
             {
                 if (allBottomSelected.HasValue)
                 {
+                    var isTeamToggle = !Model.All(inning => inning.Bottom.IsSelected == allBottomSelected.Value);
                     // do bottom inning selection
                     Model.DoNow(x => x.Bottom.IsSelected = allBottomSelected.Value);
-                    TrackTeamAtBatsToggled(allBottomSelected.Value);
+                    if (isTeamToggle)
+                    {
+                        TrackTeamAtBatsToggled(allBottomSelected.Value);
+                    }
                 }
 
                 var selectedInningHalf = Model.FirstOrDefault()?.Bottom;
