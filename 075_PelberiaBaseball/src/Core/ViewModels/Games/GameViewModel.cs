@@ -188,7 +188,10 @@ public sealed class GameViewModel : CommonGameViewModel<Game>, IGameViewModel
             // Don't show errors when leaving game viewmodel before loaded. i.e., navigating to videoplayer.
         }
 
-        _currentLoadTokenSource = null;
+        if (ReferenceEquals(_currentLoadTokenSource, tokenSource))
+        {
+            _currentLoadTokenSource = null;
+        }
     }
 
     private async Task GameNotFound(Game game)
