@@ -143,6 +143,7 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
     private bool _showPickoffByDefault;
     private bool _showPickoff;
     private bool _showPickoffSwitch;
+    private IDisposable _dataFilterLoadingListener;
     #endregion
 
     #region Observables Collections
@@ -1330,7 +1331,8 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
 
         if (loadingState.Item1)
         {
-            entityStateProvider.DataFilterLoadingState.Listen(this, (isLoading, error) =>
+            _dataFilterLoadingListener?.Dispose();
+            _dataFilterLoadingListener = entityStateProvider.DataFilterLoadingState.Listen(this, (isLoading, error) =>
             {
                 if (error)
                 {
@@ -1338,7 +1340,8 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
                     return;
                 }
                 IsAtBatVideoEnabled = !isLoading;
-            }).DisposeWith(this);
+            });
+            _dataFilterLoadingListener.DisposeWith(this);
             return;
         }
 
@@ -1551,15 +1554,15 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
     }
 
     /// <summary>
-    /// SelectedEdits must be set by the apply command before this runs, because foreach over null
-    /// throws. ClipCount is raised before the save completes.
+    /// SelectedEdits is set by the apply command. Until then no clip is added. ClipCount is raised
+    /// before the save completes.
     /// </summary>
     private async Task<bool> AddClipToEditsAsync()
     {
         bool result = false;
         var tasks = new List<Task>();
 
-        foreach (var edit in SelectedEdits)
+        foreach (var edit in SelectedEdits ?? Enumerable.Empty<ISelectableModel<CustomerEdit>>())
         {
             if (!edit.IsSelected)
             {
@@ -1610,14 +1613,26 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
             editResultTuples.Add(new Tuple<CustomerEdit, Task<string>>(edit, _clipEditsProvider.CreateEdit(edit)));
         }
         // Cleared before the await, so edits added during creation stay pending for the next call.
-        // If any creation fails, the await throws and no ids are assigned.
+        // If any creation fails, the await throws, and the failed edits return to the pending list.
         _newEdits.Clear();
 
-        await Task.WhenAll(editResultTuples.Select(x => x.Item2).ToArray());
-
-        foreach (var editResult in editResultTuples)
+        try
         {
-            editResult.Item1.Id = editResult.Item2.Result;
+            await Task.WhenAll(editResultTuples.Select(x => x.Item2).ToArray());
+        }
+        finally
+        {
+            foreach (var editResult in editResultTuples)
+            {
+                if (editResult.Item2.IsCompletedSuccessfully)
+                {
+                    editResult.Item1.Id = editResult.Item2.Result;
+                }
+                else
+                {
+                    _newEdits.Add(editResult.Item1);
+                }
+            }
         }
     }
 
