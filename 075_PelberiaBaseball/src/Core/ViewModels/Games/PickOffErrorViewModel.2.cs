@@ -9,6 +9,6 @@ namespace Pelberia.Baseball.Core.ViewModels.Games;
 public sealed class PickOffErrorViewModel : PitchEventViewModelBase<IPickOffEvent>
 {
     public PickOffErrorViewModel(INavigationStateProvider navigationStateProvider, IGameStateProvider gameStateProvider)
-      : base(navigationStateProvider, gameStateProvider)
+      : base(navigationStateProvider)
     { }
 }
