@@ -58,8 +58,10 @@ namespace Pelberia.Baseball.Core.ViewModels.Games.QuickSelect
                 {
                     // Recreating disposes the previous at bat view models first, so their
                     // subscriptions never outlive a model change.
+                    var previousSelectedModel = _selectedAtBat?.Model;
                     RecreateAtBatViewModels();
                     this.RaisePropertyChanged(nameof(AtBatViewModels));
+                    SetSelectedAtBat(_atBatViewModels?.FirstOrDefault(x => x.Model == previousSelectedModel), notify: false);
                 })
                 .DisposeWith(this);
         }
