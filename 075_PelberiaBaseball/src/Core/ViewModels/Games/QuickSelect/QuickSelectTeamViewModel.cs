@@ -395,6 +395,7 @@ public sealed partial class QuickSelectTeamViewModel<T> : ViewModelBase<GameTeam
                 .Where(p => p.AtBat.InningHalf.DefenseTeam == Model)
                 .SelectMany(p => p.FielderActions)
                 .Select(p => p.FielderShift.GamePlayer)
+                .Where(p => p != null)
                 .Distinct()
                 .Select(p => CreateViewModel(p, QuickSelectFilterType.Fielder));
 
