@@ -261,9 +261,10 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
             {
                 CleanAndInitPlayList(assets, playerIndex2);
                 // Unlike the general path, the previous selection index of each side is reused. If
-                // it is out of range for the new playlist, the indexer in SetSelectedVideoIndex
-                // will throw.
+                // it is out of range for the new playlist, the first clip is selected instead.
                 var nextSelectVideoIndex = _selectedPlayListVideoIndexes[playerIndex2];
+                if (nextSelectVideoIndex >= _playlists[playerIndex2].Count)
+                    nextSelectVideoIndex = 0;
 
                 SetSelectedVideoIndex(playerIndex2, nextSelectVideoIndex, true);
                 playerIndex2++;
@@ -355,14 +356,14 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
                     break;
                 case AdjustVideo.Zoom:
                 {
-                    // The displayed percentage is read before the zoom command runs, so it shows
-                    // the zoom from before this step.
-                    VideoZoomPercentage = VideoPlayer.VideoPlayers[0].ZoomOverlayVideo;
-
+                    // The displayed percentage is read after the zoom command runs, so it shows
+                    // the zoom from this step.
                     if (step > 0)
                         VideoPlayer.VideoPlayers[0].IncreaseVideoZoomCommand.Execute(step);
                     else
                         VideoPlayer.VideoPlayers[0].DecreaseVideoZoomCommand.Execute(step);
+
+                    VideoZoomPercentage = VideoPlayer.VideoPlayers[0].ZoomOverlayVideo;
                     break;
                 }
             }
@@ -382,12 +383,12 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
                     break;
                 case AdjustVideo.Zoom:
                 {
-                    VideoZoomPercentage = VideoPlayer.VideoPlayers[1].ZoomOverlayVideo;
-
                     if (step > 0)
                         VideoPlayer.VideoPlayers[1].IncreaseVideoZoomCommand.Execute(step);
                     else
                         VideoPlayer.VideoPlayers[1].DecreaseVideoZoomCommand.Execute(step);
+
+                    VideoZoomPercentage = VideoPlayer.VideoPlayers[1].ZoomOverlayVideo;
                     break;
                 }
             }
