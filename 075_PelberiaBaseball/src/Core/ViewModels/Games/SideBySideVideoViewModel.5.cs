@@ -319,7 +319,7 @@ public sealed partial class SideBySideVideoViewModel : RoutableViewModelBase, IR
         // With a player, its chosen asset type is used, falling back to the first type; without
         // one, the globally selected type is used.
         var playerVideoAssetTypes = player is not null ?
-            VideoAssetTypes.FirstOrDefault(s => s.Name == player.SelectedVideoAssetType) ?? VideoAssetTypes.FirstOrDefault()
+            (VideoAssetTypes.FirstOrDefault(s => s.Name == player.SelectedVideoAssetType) ?? VideoAssetTypes.FirstOrDefault())?.Model
             : VideoAssetTypes.Selected.Model;
         var playerPlaylist = playlist.Where(x => x.AssetType == playerVideoAssetTypes).SortByGameAndOrderInGame().ToArray();
         // If no clip matches the chosen type, one asset per parent event is kept so the playlist
