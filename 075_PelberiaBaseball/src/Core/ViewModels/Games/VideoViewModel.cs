@@ -109,8 +109,8 @@ public sealed class VideoViewModel : RoutableViewModelBase, IRootViewModel
             if (showVideoAssetsOptions.IsAlreadyInitializedFromPlayer)
             {
                 // When the player already holds this content it is restarted instead of reloaded;
-                // the returned task is not awaited.
-                multiAngleViewModel.RestartPlayerAsync();
+                // the restart is awaited before navigating.
+                await multiAngleViewModel.RestartPlayerAsync();
             }
             else
             {
