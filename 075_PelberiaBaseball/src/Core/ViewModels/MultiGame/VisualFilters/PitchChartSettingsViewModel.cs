@@ -106,10 +106,10 @@ public abstract class PitchChartSettingsViewModel : ViewModelBase<ZoneSprayChart
             ZoneSprayDisplayMode = Model.StrikeZoneDisplayMode;
             RaiseZoneSprayDisplayModePropertiesChanged();
 
-            // Keeps a range set already chosen across model changes; on first load uses the
-            // model's, then the service default. This goes through the setter, so it may send a
+            // Uses the model's range set; if it has none, keeps the one already chosen, then the
+            // service default. This goes through the setter, so it may send a
             // change.
-            RangeSet ??= Model.RangeSet ?? _chartSettings.PitchChartRangeSet;
+            RangeSet = Model.RangeSet ?? RangeSet ?? _chartSettings.PitchChartRangeSet;
         }
     }
 
