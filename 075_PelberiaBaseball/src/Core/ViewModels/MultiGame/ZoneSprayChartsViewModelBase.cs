@@ -209,8 +209,11 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
                 .Subscribe(x =>
                 {
                     // The returned task is not awaited. Loading proceeds while further tab
-                    // switches can start overlapping loads.
-                    LoadReportChartsAndSelectChart(x.Value);
+                    // switches can start overlapping loads. A failure is passed to the default
+                    // exception handler.
+                    LoadReportChartsAndSelectChart(x.Value).ContinueWith(
+                        t => RxApp.DefaultExceptionHandler.OnNext(t.Exception),
+                        TaskContinuationOptions.OnlyOnFaulted);
                 })
                 .DisposeWith(this);
             // WhenAnyValue, unlike ObservableForProperty, also emits the current value on
@@ -1575,19 +1578,25 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
             IsLoadingTabs = true;
             IsLoadingDataFilter = true;
 
-            var savedReport = new Lazy<Report>(() => GetSavedReport(report));
-
-            // The other tabs that have no charts are listed before the selected tab loads, and are
-            // then loaded one after another. Tabs opened together from saved reports are all
-            // filled in this way.
-            var otherReports = Reports.Where(w => !w.Charts.Any()).Except(new[] { report }).ToList();
-            await LoadReportCharts(report, savedReport.Value);
-            foreach (var reportChartEmpty in otherReports)
+            try
             {
-                savedReport = new Lazy<Report>(() => GetSavedReport(reportChartEmpty));
-                await LoadReportCharts(reportChartEmpty, savedReport.Value);
+                var savedReport = new Lazy<Report>(() => GetSavedReport(report));
+
+                // The other tabs that have no charts are listed before the selected tab loads, and are
+                // then loaded one after another. Tabs opened together from saved reports are all
+                // filled in this way.
+                var otherReports = Reports.Where(w => !w.Charts.Any()).Except(new[] { report }).ToList();
+                await LoadReportCharts(report, savedReport.Value);
+                foreach (var reportChartEmpty in otherReports)
+                {
+                    savedReport = new Lazy<Report>(() => GetSavedReport(reportChartEmpty));
+                    await LoadReportCharts(reportChartEmpty, savedReport.Value);
+                }
             }
-            IsLoadingDataFilter = IsLoadingTabs = false;
+            finally
+            {
+                IsLoadingDataFilter = IsLoadingTabs = false;
+            }
         }
 
         /// <summary>
