@@ -103,9 +103,8 @@ namespace Pelberia.Baseball.Core.ViewModels.Persistence
 
         internal void AddPermission(User user)
         {
-            // Checks only the saved list, so a user added since the last save can be added again
-            // as a duplicate.
-            var original = _userPermissionsOriginal.Select(s => s.Model.Id);
+            // Checks the current list, so a user already present is not added twice.
+            var original = UserPermissions.Select(s => s.Model.Id);
 
             if (!original.Contains(user.Id))
             {
