@@ -34,6 +34,7 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 	private readonly IMultiPracticeStateProvider _multiPracticeStateProvider;
 	private readonly ISingleGameTelemetry _singleGameTelemetry;
 	private bool _hasChanged;
+	private bool _saveSucceeded;
 	private ReportPermissionViewModel? _selectedReport;
 
 	public ShareReportViewModel(
@@ -286,8 +287,13 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 			// lists.
 			changedReports.DoNow(report => report.Model.Permissions = report.GetPermissions());
 			await SavePermissionsOfSharedReportsAsync(changedReports.Select(r => r.Model).ToArray());
-			// SavePermissionsOfSharedReportsAsync catches its own exceptions, so this runs whether
-			// or not the upload succeeded.
+			// SavePermissionsOfSharedReportsAsync catches its own exceptions, so the outcome is
+			// read from _saveSucceeded and edits stay pending when the upload failed.
+			if (!_saveSucceeded)
+			{
+				return;
+			}
+
 			SavedReports.DoNow(sr => sr.SaveState());
 			if (changedReports.Length != 0)
 			{
@@ -301,31 +307,39 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 
 	private async Task SavePermissionsOfSharedReportsAsync(Report[] reports, CancellationToken cancellationToken = default)
 	{
+		_saveSucceeded = false;
 		try
 		{
 			await _dataProvider.Reports.UpdateReports(reports, cancellationToken);
+			_saveSucceeded = true;
 			reports.DoNow(report => this.LogInformation(LogAreaBaseballClient.SavedReports, "StateReport: {@StateReport}, Report Name: {@Report}, ReportId: {@reportId}, GroupId: {@groupId}",
 				"SavedReportPermission", report?.Name, report?.Id, report?.GroupId));
 		}
 		catch (UnauthorizedAccessException authException)
 		{
 			this.LogError("PelberiaData", authException, "Unauthorized access");
+			ReportSaveFailure(reports);
 		}
 		catch (Exception e)
 		{
-			_notificationService.ShowMessage(Resources.Core.MultiGame.SaveReportError);
 			this.LogError("PelberiaData", e, "Save permissions of shared reports failed.");
-			// Practice reports and game reports each have their own loading state, and each kind
-			// in the batch has its state cleared.
-			if (reports.Any(x => x.DataFilterMode == DataFilterMode.MultiPractice))
-			{
-				_multiPracticeStateProvider.LoadingAndSavingReport.Send(false, string.Empty);
-			}
+			ReportSaveFailure(reports);
+		}
+	}
 
-			if (reports.Any(x => x.DataFilterMode != DataFilterMode.MultiPractice))
-			{
-				_multiGameStateProvider.LoadingAndSavingReport.Send(false, string.Empty);
-			}
+	private void ReportSaveFailure(Report[] reports)
+	{
+		_notificationService.ShowMessage(Resources.Core.MultiGame.SaveReportError);
+		// Practice reports and game reports each have their own loading state, and each kind
+		// in the batch has its state cleared.
+		if (reports.Any(x => x.DataFilterMode == DataFilterMode.MultiPractice))
+		{
+			_multiPracticeStateProvider.LoadingAndSavingReport.Send(false, string.Empty);
+		}
+
+		if (reports.Any(x => x.DataFilterMode != DataFilterMode.MultiPractice))
+		{
+			_multiGameStateProvider.LoadingAndSavingReport.Send(false, string.Empty);
 		}
 	}
 
@@ -338,7 +352,7 @@ public partial class ShareReportViewModel : ViewModelBase<ShareReportModel>
 		// The current user and anyone already on the selected report are left out, so only new
 		// grantees can be picked.
 		Users = Model.Users
-			.Where(w => w.Id != Model.CurrentUser.Id.Id && !SelectedReport!.UserPermissions.Select(s => s.Model.Id).Contains(w.Id))
+			.Where(w => w.Id != Model.CurrentUser.Id.Id && (SelectedReport == null || !SelectedReport.UserPermissions.Select(s => s.Model.Id).Contains(w.Id)))
 			.OrderBy(o => o.FirstName)
 			.ThenBy(t => t.LastName);
 	}
