@@ -118,12 +118,18 @@ public sealed partial class BattingPracticeViewModel :
 
     public PracticeSprayChartViewModel PracticeSprayChart { get; }
 
+    private bool _isGroupChanging;
+
     protected override void OnModelChanged()
     {
         base.OnModelChanged();
 
         if (Model != null)
         {
+            // A new session starts with no group or player selected.
+            SelectedPlayerInGroup = null;
+            SelectedPracticeSessionGroup = null;
+
             // Skip(1) drops the current value WhenAnyValue emits on subscribe, so telemetry and
             // filtering run only on real selection changes. These subscriptions are tied to the
             // model and are rebuilt each time the model changes.
@@ -199,7 +205,7 @@ public sealed partial class BattingPracticeViewModel :
 
     private void SelectedGroupChanged(PracticeSessionGroup group)
     {
-        if (group != null)
+        if (group != null && !_isGroupChanging)
         {
             GameTelemetryHelper.Track(
                 _singleGameTelemetry,
@@ -232,7 +238,9 @@ public sealed partial class BattingPracticeViewModel :
         }
 
         // if the group changes, set the selected player to null
+        _isGroupChanging = true;
         SelectedPlayerInGroup = null;
+        _isGroupChanging = false;
 
         // the inning halves are still bound to the chart, so we
         // need to fire them to rebuild everything
@@ -257,11 +265,16 @@ public sealed partial class BattingPracticeViewModel :
         }
 
         // Clearing the player falls back to the group filter and restores the full at-bat list;
-        // this also runs when a group change itself clears the player.
+        // when a group change itself clears the player, only the at-bat list is restored.
         if (player == null)
         {
             // reset the selected group
-            SelectedGroupChanged(SelectedPracticeSessionGroup);
+            if (!_isGroupChanging)
+            {
+                _isGroupChanging = true;
+                SelectedGroupChanged(SelectedPracticeSessionGroup);
+                _isGroupChanging = false;
+            }
 
             // and at bats
             StateProvider.SelectedAtBats.Send(_gameSelectedAtBats);
