@@ -32,9 +32,9 @@ namespace Pelberia.Baseball.Core.ViewModels.Practice
 			{
 				OnSortSessions(f);
 			});
-			PlayVideoCommand = ReactiveCommand.Create<SelectablePracticeSessionViewModel>(async delegate(SelectablePracticeSessionViewModel vm)
+			PlayVideoCommand = ReactiveCommand.CreateFromTask<SelectablePracticeSessionViewModel>(delegate(SelectablePracticeSessionViewModel vm)
 			{
-				await OnPlayVideo(vm);
+				return OnPlayVideo(vm);
 			});
 		}
 
