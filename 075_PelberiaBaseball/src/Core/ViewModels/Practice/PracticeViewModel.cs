@@ -268,13 +268,13 @@ public partial class PracticeViewModel : AsyncViewModelBase<Model.Practice.Pract
         RefreshCommand = ReactiveCommand.CreateFromTask(OnRefreshSessionsAsync);
 
         // Reset is enabled when any cascading filter, a non-null search term, a label, or a
-        // selected data source other than BaseballReference is present.
+        // selected data source other than ProSportData is present.
         ResetAllCommand = ReactiveCommand.Create(OnResetAll,
                                                  Observable.CombineLatest(isQueryValidObservable,
                                                                           searchTermObservable,
                                                                           selectedLabelObservable,
                                                                           this.WhenAnyValue(vm => vm.DataSources.Selected).Select(v => v is not null &&
-                                                                                                                                       v.Model != DataSourceType.BaseballReference))
+                                                                                                                                       v.Model != DataSourceType.ProSportData))
                                                                    .Select(tuple => tuple[0] || tuple[1] || tuple[2] || tuple[3]));
 
         ClearSearchCommand = ReactiveCommand.Create(OnClearSearch,
