@@ -62,7 +62,7 @@ public class SelectablePracticeSessionViewModel(
         };
 
         var name = Model.GetSessionName(
-            Resources.Core.Master.DH,
+            Resources.Core.Master.DH1,
             Resources.Core.Master.DH2
         );
 
