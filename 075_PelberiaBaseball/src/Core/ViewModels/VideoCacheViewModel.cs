@@ -33,6 +33,7 @@ namespace Pelberia.Baseball.Core.ViewModels
         private bool _isVisible;
         private bool _isLowLimitCacheVisible;
         private bool _isOpenLowLimitDialog;
+        private bool _enableCheckLowLimitCache;
         private IDisposable _disposableUpdateCacheSize;
         private IDisposable _disposableCheckLowLimitCache;
         private IDisposable _restorePlayerState;
@@ -69,14 +70,17 @@ namespace Pelberia.Baseball.Core.ViewModels
             // The first selected asset starts the periodic checks; later selections keep the same
             // timers because DisposableUpdateCacheSize only creates missing ones.
             _multiAngleVideoPlayer.WhenAnyValue(_ => _.SelectedAsset).Where(a => a != null)
-                .Subscribe(videoAsset => enableCheckLowLimitCache = DisposableUpdateCacheSize(enableCheckLowLimitCache));
+                .Subscribe(videoAsset => enableCheckLowLimitCache = DisposableUpdateCacheSize(enableCheckLowLimitCache))
+                .DisposeWith(this);
             _sideBySideVideoPlayer.WhenAnyValue(_ => _.SelectedAsset).Where(a => a != null)
-                .Subscribe(videoAsset => enableCheckLowLimitCache = DisposableUpdateCacheSize(enableCheckLowLimitCache));
+                .Subscribe(videoAsset => enableCheckLowLimitCache = DisposableUpdateCacheSize(enableCheckLowLimitCache))
+                .DisposeWith(this);
 
             // Leaving the video view stops both timers; the next selected asset creates them
             // again.
-            navigationStateProvider.ReturnBackFromVideoView.Listen(this, DisposeCacheCheckers);
-            navigationStateProvider.ReturnToPreviousView.Listen(this, DisposeCacheCheckers);
+            navigationStateProvider.ReturnBackFromVideoView.Listen(this, DisposeCacheCheckers).DisposeWith(this);
+            navigationStateProvider.ReturnToPreviousView.Listen(this, DisposeCacheCheckers).DisposeWith(this);
+            Disposable.Create(DisposeCacheCheckers).DisposeWith(this);
 
             _jobCheckLowLimitCache = new Job<bool>(CheckLimit);
 
@@ -96,6 +100,7 @@ namespace Pelberia.Baseball.Core.ViewModels
                     if (!IsLowLimitCacheVisible && !_isOpenLowLimitDialog)
                         return;
                     enableCheckLowLimitCache = false;
+                    _enableCheckLowLimitCache = false;
                     _isOpenLowLimitDialog = false;
                     IsLowLimitCacheVisible = false;
                 });
@@ -182,10 +187,11 @@ namespace Pelberia.Baseball.Core.ViewModels
             if (_disposableCheckLowLimitCache == null)
             {
                 enableCheckLowLimitCache = true;
+                _enableCheckLowLimitCache = true;
                 // The first check runs after 3 seconds and then every 30 seconds, skipped while
                 // the dialog is open or a removal runs.
                 _disposableCheckLowLimitCache = Observable.Timer(TimeSpan.FromSeconds(3), TimeSpan.FromSeconds(30), RxApp.MainThreadScheduler)
-                    .Where(_ => !IsVisible && enableCheckLowLimitCache && !_isRemoving).SubscribeAsync(async u => await TryLowLimitCache());
+                    .Where(_ => !IsVisible && _enableCheckLowLimitCache && !_isRemoving).SubscribeAsync(async u => await TryLowLimitCache());
             }
             
             if (_disposableUpdateCacheSize == null)
@@ -279,7 +285,8 @@ namespace Pelberia.Baseball.Core.ViewModels
         private async Task PauseAndRestorePlayerState(IVideoPlayer videoPlayer)
         {
             // Playback resumes when this is disposed, which happens when IsVisible becomes false.
-            _restorePlayerState = Disposable.Create(() => { videoPlayer.Play(false); });
+            var previousRestore = _restorePlayerState;
+            _restorePlayerState = Disposable.Create(() => { previousRestore?.Dispose(); videoPlayer.Play(false); });
             await videoPlayer.Pause();
         }
 
@@ -297,10 +304,16 @@ namespace Pelberia.Baseball.Core.ViewModels
             {
                 // IsOverLimit is read again here, so it is the same value that the telemetry scope
                 // just recorded unless state changes between the two reads.
-                await _cache.DeleteVideoFilesAsync(IsOverLimit ? DeleteVideoCacheMode.UseLowLimit : DeleteVideoCacheMode.Full);
+                try
+                {
+                    await _cache.DeleteVideoFilesAsync(IsOverLimit ? DeleteVideoCacheMode.UseLowLimit : DeleteVideoCacheMode.Full);
+                }
+                finally
+                {
+                    _isRemoving = false;
+                }
             }
 
-            _isRemoving = false;
             UpdateSizeDirectories();
             if (IsLowLimitCacheVisible)
                 IsLowLimitCacheVisible = false;
@@ -323,7 +336,18 @@ namespace Pelberia.Baseball.Core.ViewModels
 
         private async Task<bool> TryLowLimitCache()
         {
-            var isLowLimitCache = await _jobCheckLowLimitCache.Run();
+            bool isLowLimitCache;
+            try
+            {
+                isLowLimitCache = await _jobCheckLowLimitCache.Run();
+            }
+            catch (Exception e)
+            {
+                // A failed check is logged and the timer goes on; the next tick checks again.
+                this.LogError(e, "Video cache low limit check failed.");
+                return false;
+            }
+
             _setIsLowLimitCache.OnNext(isLowLimitCache);
             return isLowLimitCache;
         }
@@ -359,8 +383,15 @@ namespace Pelberia.Baseball.Core.ViewModels
                 {
                     Task.Run(async () =>
                     {
-                        var result = await _func();
-                        _taskSource.SetResult(result);
+                        try
+                        {
+                            var result = await _func();
+                            _taskSource.SetResult(result);
+                        }
+                        catch (Exception e)
+                        {
+                            _taskSource.SetException(e);
+                        }
                     });
                 }
 
