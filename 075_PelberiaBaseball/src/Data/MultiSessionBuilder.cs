@@ -57,7 +57,7 @@ internal sealed class MultiSessionBuilder : GameBuilderBase
             dbSession.Type == PracticeSessionType.SimGame && dbSession.LineScore != null ? dbSession.LineScore.Runs.Home : 0,
             ModelBuilder.BuildTrainingWorkoutLabelsFlat(dbSession.Labels).ToList(),
             dbSession.PitchComAwayTeam,
-            dbSession.PitchComAwayTeam,
+            dbSession.PitchComHomeTeam,
             dbSession.Type.ToEnumByName<Model.Practice.PracticeSessionType>(),
             null)
         {
