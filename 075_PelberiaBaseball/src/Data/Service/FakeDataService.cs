@@ -239,7 +239,7 @@ namespace Pelberia.Baseball.Data.Service
         public Task<PracticeSession> LoadPracticeSessionWithDetails(string sessionId, 
             CancellationToken cancellation = default(CancellationToken))
         {
-            return null;
+            return LoadFullPracticeSession(cancellation: cancellation);
         }
 
         public async Task<PracticeSession> LoadFullPracticeSession(PracticeSessionType sessionType = PracticeSessionType.Baseball, 
@@ -562,18 +562,17 @@ namespace Pelberia.Baseball.Data.Service
 
         public async Task LoadPlayerHistory(Player player, PlayerFilterType playerType, DataSourceType datasource, CancellationToken cancellationToken = default(CancellationToken))
         {
-            // No token is passed to the delay, so the wait cannot be cancelled. Cancellation is
-            // only checked once the wait ends.
-            await Task.Delay(Delay);
+            // The token is passed to the delay, so a cancel also stops the wait.
+            await Task.Delay(Delay, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             LoadPlayerSeasonsInternal(player);
         }
 
         public async Task LoadPlayersHistory(IEnumerable<Player> players, PlayerFilterType playerType, DataSourceType datasource, CancellationToken cancellationToken = default(CancellationToken))
         {
-            // As above, the wait ignores the token, and all players are filled only after the
+            // As above, a cancel stops the wait, and all players are filled only after the
             // single check.
-            await Task.Delay(Delay);
+            await Task.Delay(Delay, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
 
             foreach (var player in players)
@@ -597,8 +596,8 @@ namespace Pelberia.Baseball.Data.Service
 
         /// <summary>
         /// Each Count call enumerates pitches again, so a lazy sequence is evaluated many times.
-        /// Each Percentage is count divided by total, rounded to a whole number. For example, 3 of
-        /// 8 gives 0.375, which rounds to 0. With no pitches, 0/0 in double gives NaN, and
+        /// Each Percentage is count divided by total times 100, rounded to a whole number. For
+        /// example, 3 of 8 gives 37.5, which rounds to 38. With no pitches, 0/0 in double gives NaN, and
         /// Math.Round keeps it NaN.
         /// </summary>
         private static void FillAveragesReportResult(AveragesReportResult result, IEnumerable<Pitch> pitches)
@@ -616,52 +615,52 @@ namespace Pelberia.Baseball.Data.Service
             // or 2-2.
             result.OnBasePercentage.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.OnBasePercentage.Percentage =
-                Math.Round(1.0 * result.OnBasePercentage.Count / pitches.Count());
+                Math.Round(100.0 * result.OnBasePercentage.Count / pitches.Count());
             result.OPS.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.OPS.Percentage =
-                Math.Round(1.0 * result.OPS.Count / pitches.Count());
+                Math.Round(100.0 * result.OPS.Count / pitches.Count());
             result.Walks.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.Walks.Percentage =
-                Math.Round(1.0 * result.Walks.Count / pitches.Count());
+                Math.Round(100.0 * result.Walks.Count / pitches.Count());
             result.HBP.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.HBP.Percentage =
-                Math.Round(1.0 * result.HBP.Count / pitches.Count());
+                Math.Round(100.0 * result.HBP.Count / pitches.Count());
             result.Sacrifice.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.Sacrifice.Percentage =
-                Math.Round(1.0 * result.Sacrifice.Count / pitches.Count());
+                Math.Round(100.0 * result.Sacrifice.Count / pitches.Count());
             result.AtBat.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.AtBat.Percentage =
-                Math.Round(1.0 * result.AtBat.Count / pitches.Count());
+                Math.Round(100.0 * result.AtBat.Count / pitches.Count());
             result.BattingAverage.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.BattingAverage.Percentage =
-                Math.Round(1.0 * result.BattingAverage.Count / pitches.Count());
+                Math.Round(100.0 * result.BattingAverage.Count / pitches.Count());
             result.StrikeOuts.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.StrikeOuts.Percentage =
-                Math.Round(1.0 * result.StrikeOuts.Count / pitches.Count());
+                Math.Round(100.0 * result.StrikeOuts.Count / pitches.Count());
             result.Hits.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.Hits.Percentage =
-                Math.Round(1.0 * result.Hits.Count / pitches.Count());
+                Math.Round(100.0 * result.Hits.Count / pitches.Count());
             result.FirstBase.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.FirstBase.Percentage =
-                Math.Round(1.0 * result.FirstBase.Count / pitches.Count());
+                Math.Round(100.0 * result.FirstBase.Count / pitches.Count());
             result.SecondBase.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.SecondBase.Percentage =
-                Math.Round(1.0 * result.SecondBase.Count / pitches.Count());
+                Math.Round(100.0 * result.SecondBase.Count / pitches.Count());
             result.ThirdBase.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.ThirdBase.Percentage =
-                Math.Round(1.0 * result.ThirdBase.Count / pitches.Count());
+                Math.Round(100.0 * result.ThirdBase.Count / pitches.Count());
             result.HomeRun.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.HomeRun.Percentage =
-                Math.Round(1.0 * result.HomeRun.Count / pitches.Count());
+                Math.Round(100.0 * result.HomeRun.Count / pitches.Count());
             result.SluggingAverage.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.SluggingAverage.Percentage =
-                Math.Round(1.0 * result.SluggingAverage.Count / pitches.Count());
+                Math.Round(100.0 * result.SluggingAverage.Count / pitches.Count());
             result.RBI.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.RBI.Percentage =
-                Math.Round(1.0 * result.RBI.Count / pitches.Count());
+                Math.Round(100.0 * result.RBI.Count / pitches.Count());
             result.DoublePlay.Count = pitches.Count(p => p.CountBefore.Balls == p.CountBefore.Strikes);
             result.DoublePlay.Percentage =
-                Math.Round(1.0 * result.DoublePlay.Count / pitches.Count());
+                Math.Round(100.0 * result.DoublePlay.Count / pitches.Count());
         }
 
         /// <summary>
