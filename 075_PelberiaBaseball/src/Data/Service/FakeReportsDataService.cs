@@ -196,10 +196,12 @@ namespace Pelberia.Baseball.Data.Service
             };
 
             // A blank id gets a new GUID, and the id is written back into the caller's report.
-            // That report is serialized before the id is assigned, so the stored JSON has no id.
+            // That report is serialized again after the id is assigned, so the stored JSON has the id.
             if (string.IsNullOrWhiteSpace(report.Id))
             {
                 report.Id = Guid.NewGuid().ToString();
+                storage.Id = report.Id;
+                storage.Data = _serializer.Serialize(report);
                 _savedReports.Add(report.Id, storage);
             }
             else
@@ -220,8 +222,7 @@ namespace Pelberia.Baseball.Data.Service
             foreach (var keyValuePair in _savedReports)
             {
                 var report = _serializer.Deserialize<Report>(keyValuePair.Value.Data);
-                // Restores the dictionary key as the id, because JSON stored for a newly created
-                // report has no id.
+                // Restores the dictionary key as the id.
                 report.Id = keyValuePair.Key;
                 reports.Add(report);
             }
@@ -232,8 +233,7 @@ namespace Pelberia.Baseball.Data.Service
         {
             await Task.Delay(3000, cancellationToken);
 
-            // Single throws when the id is unknown. The id is not restored, so a report saved with
-            // a generated id comes back without one.
+            // Single throws when the id is unknown. The id comes from the stored JSON.
             return _savedReports
                 .Where(savedReport => savedReport.Key == reportId)
                 .Select(savedReport => _serializer.Deserialize<Report>(savedReport.Value.Data))
