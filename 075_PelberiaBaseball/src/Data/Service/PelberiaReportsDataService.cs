@@ -52,9 +52,10 @@ namespace Pelberia.Baseball.Data.Service
         /// <inheritdoc />
         public Task<IEnumerable<ZoneSprayChartReport>> GetMultiGameReports(CancellationToken cancellationToken)
         {
-            // Returns the live key collection of the dictionary, so a report added before the
-            // caller enumerates will appear in the result.
-            return Task.FromResult(_reports.Keys.AsEnumerable());
+            // Returns a copy of the dictionary keys taken now, so a report added later will not
+            // appear in the result.
+            lock (_reports)
+                return Task.FromResult(_reports.Keys.ToList().AsEnumerable());
         }
 
         /// <inheritdoc />
@@ -62,7 +63,7 @@ namespace Pelberia.Baseball.Data.Service
         {
             // Adding a report that is already present throws from Dictionary.Add, and the
             // exception surfaces through the returned task.
-            return Task.Run(() => _reports.Add(report, new List<ZoneSprayChart>()));
+            return Task.Run(() => { lock (_reports) _reports.Add(report, new List<ZoneSprayChart>()); });
         }
 
         /// <inheritdoc />
