@@ -34,9 +34,9 @@ namespace Pelberia.Baseball.Data.Service
         /// <inheritdoc />
         public override async Task<IEnumerable<League>> GetLeagues(bool isBaseball, CancellationToken cancellationToken = default(CancellationToken))
         {
-            // The key does not include isBaseball, so the first call's result is returned for
-            // either value until the cache is cleared.
-            const string cacheKey = "Leagues";
+            // The key includes isBaseball, so each value keeps its own cached leagues until the
+            // cache is cleared.
+            var cacheKey = $"Leagues.{isBaseball}";
             var leagues = _cache.Get<IEnumerable<League>>(cacheKey);
             // Null means not cached yet; an empty list returned by the base call is cached and
             // reused as it is.
