@@ -205,7 +205,10 @@ namespace Pelberia.Baseball.Data.Service
 
             void rep(Pelberia.Client.GetAllLoadProgress status)
             {
-                allEventsTaken = ReportProgress(progressReporter, sync, allEventsTaken, status, ref allEventsTotal);
+                lock (sync)
+                {
+                    allEventsTaken = ReportProgress(progressReporter, sync, allEventsTaken, status, ref allEventsTotal);
+                }
             }
 
             var eventsTasksByGroup = filtersGroupedData
@@ -303,7 +306,9 @@ namespace Pelberia.Baseball.Data.Service
 
             // Reading Result is non-blocking here because every task was awaited with Task.WhenAll
             // before this method is called.
-            var gameIds = eventsTasksByGroup.SelectMany(t => t.Value.Result).Select(e => e.Item.Game.Id).Distinct().ToArray();
+            var gameIds = eventsTasksByGroup.SelectMany(t => t.Value.Result)
+                .Where(e => !string.IsNullOrEmpty(e.Item?.Id) && !string.IsNullOrEmpty(e.Item?.Game?.Id))
+                .Select(e => e.Item!.Game!.Id).Distinct().ToArray();
 
             var gamesData = (await GetMultiGameGames(gameIds, cancellationToken)).ToArray();
 
@@ -338,7 +343,7 @@ namespace Pelberia.Baseball.Data.Service
                                     }
 
                                     gameInfo = new MultiGameEventsInfo(game);
-                                    games.Add(game.Id, gameInfo);
+                                    games.Add(eventReportResult.Item.Game.Id, gameInfo);
                                 }
 
                                 var mapped = _dataMapper.Map<DataContracts.BatballEventEntity>(eventReportResult.Item);
