@@ -65,7 +65,7 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
     /// <summary>
     /// Taken from the first event; -1 when there are no events, so empty at-bats group together.
     /// </summary>
-    private int PitcherBatOrder => this._events.FirstOrDefault()?.PitcherShift.BatOrder ?? -1;
+    private int PitcherBatOrder => this._events.FirstOrDefault()?.PitcherShift?.BatOrder ?? -1;
 
     public int EventsCount => this._events.Count;
     public string PracticeSessionGroupId => 
@@ -90,7 +90,7 @@ internal sealed class MultiGameAtBat : IMultiGameAtBat, IReadOnlyAtBat, System.I
     }
 
     public Player Pitcher =>
-        this._events.FirstOrDefault()?.PitcherShift.Player;
+        this._events.FirstOrDefault()?.PitcherShift?.Player;
 
     /// <summary>
     /// Distinct pitchers across all pitch events of the inning half, not only this at-bat.
