@@ -69,6 +69,7 @@ namespace Pelberia.Baseball.Model.MultiGame
             if (dbPlayer != null  && !_playersById.TryGetValue(dbPlayer.Id, out player))
             {
                 player = new ReadOnlyGamePlayer(dbPlayer, this);
+                _playersById[dbPlayer.Id] = player;
             }
 
             return player;
