@@ -116,9 +116,9 @@ public sealed class BatterLegKickFilter : DataFilterValueFacetGroup<BatterLegKic
     {
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
-        // ViewAll mode returns true for every event and value.
+        // ViewAll mode returns false for every event and value.
         if (_dataFilter.Mode == DataFilterMode.ViewAll)
-            return true;
+            return false;
         // With no batters selected, only the leg kick is compared. Otherwise an event from a
         // batter outside the selection is always flagged, whatever its leg kick.
         return SelectedBatterIds.IsEmpty()
