@@ -110,9 +110,9 @@ public sealed class BatterStrideFilter : DataFilterValueFacetGroup<BatterStrideF
     {
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
-        // ViewAll mode returns true for every event and value.
+        // ViewAll mode returns false for every event and value.
         if (_dataFilter.Mode == DataFilterMode.ViewAll)
-            return true;
+            return false;
 
         // A null stride counts as NoStride, like false. Only an explicit true maps to Stride.
         var atBatEventBatterInfo = atBatEvent.BatterInfo.Stride is not true
