@@ -98,7 +98,7 @@ public sealed class BatterHandsFilter : DataFilterValueFacetGroup<BatterHandsPos
         {
             // With batters selected, an event passes only when its batter is selected and the hand
             // position matches; every other event is excluded.
-            if (SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift.Player.Id.Id)
+            if (SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift?.Player.Id.Id)
                 && atBatEvent.BatterInfo.BatterHandsPosition == value)
             {
                 return false;

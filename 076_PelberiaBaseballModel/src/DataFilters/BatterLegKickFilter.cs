@@ -123,6 +123,6 @@ public sealed class BatterLegKickFilter : DataFilterValueFacetGroup<BatterLegKic
         // batter outside the selection is always flagged, whatever its leg kick.
         return SelectedBatterIds.IsEmpty()
             ? (atBatEvent.BatterInfo.BatterLegKick != value)
-            : (!SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift.Player.Id.Id) || atBatEvent.BatterInfo.BatterLegKick != value);
+            : (!SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift?.Player.Id.Id) || atBatEvent.BatterInfo.BatterLegKick != value);
     }
 }

@@ -123,6 +123,6 @@ public sealed class BatterStrideFilter : DataFilterValueFacetGroup<BatterStrideF
         // stride.
         return SelectedBatterIds.IsEmpty()
             ? (atBatEventBatterInfo != value)
-            : (!SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift.Player.Id.Id) || atBatEventBatterInfo != value);
+            : (!SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift?.Player.Id.Id) || atBatEventBatterInfo != value);
     }
 }

@@ -105,6 +105,6 @@ public sealed class BatterSwingTypeFilter : DataFilterValueFacetGroup<SwingType>
 
         // With batters chosen, an event is kept only when its batter is among them and its swing
         // type matches.
-        return !SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift.Player.Id.Id) || atBatEvent.SwingType != value;
+        return atBatEvent.BatterShift == null || !SelectedBatterIds.Any(sp => sp.Id == atBatEvent.BatterShift.Player.Id.Id) || atBatEvent.SwingType != value;
     }
 }
