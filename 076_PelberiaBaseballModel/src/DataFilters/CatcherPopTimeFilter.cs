@@ -105,9 +105,9 @@ public sealed class CatcherPopTimeFilter : SelectableRangeFilterBase<TimeSpan>
     {
         if (value == TimeSpan.Zero)
             return "--";
-        // Rounds down at millisecond precision and then prints two decimals. For example, 1.9567 s
-        // becomes 1.956, which prints as "1.96". A zero value shows "--".
-        var lowestValue = Math.Floor(1000.0 * value.TotalSeconds) / 1000.0;
+        // Rounds down to two decimals. For example, 1.9567 s becomes 1.95, which prints as "1.95".
+        // A zero value shows "--".
+        var lowestValue = Math.Floor(value.TotalMilliseconds / 10.0) / 100.0;
         return lowestValue.ToString("F2");
     }
 
@@ -115,8 +115,8 @@ public sealed class CatcherPopTimeFilter : SelectableRangeFilterBase<TimeSpan>
     {
         if (value == TimeSpan.Zero)
             return "--";
-        // Rounds up at millisecond precision, so 1.9561 s becomes 1.957 and prints as "1.96".
-        var highestValue = Math.Ceiling(1000.0 * value.TotalSeconds) / 1000.0;
+        // Rounds up to two decimals, so 1.9511 s becomes 1.96 and prints as "1.96".
+        var highestValue = Math.Ceiling(value.TotalMilliseconds / 10.0) / 100.0;
         return highestValue.ToString("F2");
     }
 
