@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
 
 /// <summary>
@@ -9,6 +11,6 @@ internal sealed class BatterBearingExpressionConverter : RangeFilterExpressionCo
 
     protected override string FormatValue(double value)
     {
-        return Math.Round(value).ToString();
+        return Math.Round(value).ToString(CultureInfo.InvariantCulture);
     }
 }
