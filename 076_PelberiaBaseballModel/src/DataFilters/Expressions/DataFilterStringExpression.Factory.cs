@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 
 namespace Pelberia.Baseball.Model.DataFilters.Expressions;
@@ -16,10 +17,10 @@ public sealed class DataFilterStringExpression : IDataFilterExpression
     public static readonly DataFilterStringExpression Empty = new(string.Empty);
 
     /// <summary>
-    /// The text goes through string.Format even with no args, so a literal '{' or '}' in an
-    /// expression string throws FormatException.
+    /// The text goes through string.Format only when args are given, so a literal '{' or '}' in an
+    /// expression string without args is kept as is.
     /// </summary>
-    internal DataFilterStringExpression(string expression, params object[] args) => Expression = string.Format(expression, args);
+    internal DataFilterStringExpression(string expression, params object[] args) => Expression = args is { Length: > 0 } ? string.Format(expression, args) : expression;
 
     /// <summary>
     /// Gets the expression associated with the current instance.
@@ -234,12 +235,13 @@ public sealed class DataFilterStringExpression : IDataFilterExpression
         {
             // With one value, In maps to "eq" and Nin to "ne", matching what the array overload
             // gives for single-element arrays.
-            CompareOptions.Equal or CompareOptions.In => $"{keyword} eq {value}",
-            CompareOptions.NotEqual or CompareOptions.Nin => $"{keyword} ne {value}",
-            CompareOptions.Greater => $"{keyword} gt {value}",
-            CompareOptions.Less => $"{keyword} lt {value}",
-            CompareOptions.GreaterOrEqual => $"{keyword} gte {value}",
-            CompareOptions.LessOrEqual => $"{keyword} lte {value}",
+            CompareOptions.Equal or CompareOptions.In => string.Create(CultureInfo.InvariantCulture, $"{keyword} eq {value}"),
+            CompareOptions.NotEqual or CompareOptions.Nin => string.Create(CultureInfo.InvariantCulture, $"{keyword} ne {value}"),
+            CompareOptions.Greater => string.Create(CultureInfo.InvariantCulture, $"{keyword} gt {value}"),
+            CompareOptions.Less => string.Create(CultureInfo.InvariantCulture, $"{keyword} lt {value}"),
+            CompareOptions.GreaterOrEqual => string.Create(CultureInfo.InvariantCulture, $"{keyword} gte {value}"),
+            CompareOptions.LessOrEqual => string.Create(CultureInfo.InvariantCulture, $"{keyword} lte {value}"),
+            CompareOptions.All => string.Create(CultureInfo.InvariantCulture, $"{keyword} all [{value}]"),
             _ => throw new NotSupportedException<CompareOptions>(compareOption)
         };
 
@@ -258,17 +260,16 @@ public sealed class DataFilterStringExpression : IDataFilterExpression
     public static string Build<T>(string keyword, CompareOptions compareOption, params T[] values)
         where T : IEquatable<T>, IComparable<T>
     {
-        // A single value goes to the scalar overload, so All with one value throws there, because
-        // All is handled only for two or more values.
+        // A single value goes to the scalar overload, which gives an "all" expression for All too.
         return values.Length switch
         {
             0 => string.Empty,
             1 => Build(keyword, values[0], compareOption),
             _ => compareOption switch
             {
-                CompareOptions.Equal or CompareOptions.In => $"{keyword} in [{string.Join(",", values)}]",
-                CompareOptions.NotEqual or CompareOptions.Nin => $"{keyword} nin [{string.Join(",", values)}]",
-                CompareOptions.All => $"{keyword} all [{string.Join(",", values)}]",
+                CompareOptions.Equal or CompareOptions.In => $"{keyword} in [{JoinInvariant(values)}]",
+                CompareOptions.NotEqual or CompareOptions.Nin => $"{keyword} nin [{JoinInvariant(values)}]",
+                CompareOptions.All => $"{keyword} all [{JoinInvariant(values)}]",
                 _ => throw new NotSupportedException<CompareOptions>(compareOption)
             },
         };
@@ -285,6 +286,9 @@ public sealed class DataFilterStringExpression : IDataFilterExpression
     public static string Build<T>(string keyword, params T[] values)
         where T : IEquatable<T>, IComparable<T> =>
         Build(keyword, CompareOptions.Equal, values);
+
+    private static string JoinInvariant<T>(T[] values) =>
+        string.Join(",", values.Select(v => Convert.ToString(v, CultureInfo.InvariantCulture)));
 
     /// <summary>
     /// Builds a filter expression string that compares the specified keyword to null using the given operator.
