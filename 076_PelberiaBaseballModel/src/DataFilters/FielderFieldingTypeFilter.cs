@@ -88,10 +88,10 @@ public sealed class FielderFieldingTypeFilter : DataFilterValueFacetGroup<Fieldi
     {
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
-        // In advanced analytics mode every event is excluded by this facet.
+        // In advanced analytics mode this facet is ignored and no event is excluded by it.
         if (_dataFilter.Mode == DataFilterMode.AdvancedAnalytics)
         {
-            return true;
+            return false;
         }
 
         // Without chosen fielders, any fielder on the event with this type keeps it.
