@@ -28,10 +28,10 @@ public sealed class InZoneByIdFilter : DataFilterValueFacetGroup<PitchZone>
 	}
 
 	/// <summary>
-	/// This field is static, so every instance reads and writes the same value. The change
-	/// notification fires only on the instance whose setter ran.
+	/// Each instance holds its own value. The change notification fires on the instance whose
+	/// setter ran.
 	/// </summary>
-	private static PlayerFilterType _playerFilterType = PlayerFilterType.Pitcher;
+	private PlayerFilterType _playerFilterType = PlayerFilterType.Pitcher;
 	private readonly DataFilter _dataFilter;
 
 	public PlayerFilterType PlayerFilterType
@@ -75,7 +75,7 @@ public sealed class InZoneByIdFilter : DataFilterValueFacetGroup<PitchZone>
 		selectionState.ZonePitches = Selected.ToArray();
 	}
 
-	private static PitchZone ZoneReplace(IMultiGameAtBatEvent atBatEvent)
+	private PitchZone ZoneReplace(IMultiGameAtBatEvent atBatEvent)
 	{
 		// In the pitcher view, zones go through InZoneFilter.MapZones first. Otherwise the raw
 		// zone is used.
