@@ -53,6 +53,7 @@ namespace Pelberia.Baseball.Model.DataFilters
                 // unequal but share an id and name would produce duplicate facets. Facets are
                 // ordered by name for display.
                 return items
+                    .Where(g => g.AtBat.InningHalf.Inning.Game != null)
                     .SelectMany(g => g.AtBat.InningHalf.Inning.Game.Labels)
                     .Distinct()
                     .OrderBy(l => l.Name)
