@@ -35,7 +35,7 @@ public class DataFilterSerializationBinder : DefaultSerializationBinder
         // keys.
         if (type == typeof(Dictionary<PitchType, RangeData<int>[]>))
         {
-            type = typeof(Dictionary<FilterPitchTypeOptions, RangeData<int>[]>);
+            type = typeof(Dictionary<FilterPitchTypeOptions, RangeData<double>[]>);
         }
 
         return type;
