@@ -129,8 +129,8 @@ public sealed class PitchSequenceFilter : DataFilterValueFacetGroup<int>
 
     public override IValueFilterFacet<IMultiGameAtBatEvent, int> GetFacet(int model)
     {
-        if (model <= 0 || model > _allFacets.Count)
-            throw new ArgumentOutOfRangeException(nameof(model), model, $"Value must be between 0 and {_allFacets.Count}.");
+        if (model <= 0)
+            throw new ArgumentOutOfRangeException(nameof(model), model, "Value must be greater than 0.");
 
         return base.GetFacet(model);
     }
