@@ -81,8 +81,8 @@ public sealed class PitcherArmReleaseAngleFilter : DataFilterValueFacetGroup<Arm
     {
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
-        // In Assessment mode every event is excluded for every value.
-        if (_dataFilter.Mode == DataFilterMode.Assessment) return true;
+        // Assessment mode bypasses the predicate, so no event is excluded for any value.
+        if (_dataFilter.Mode == DataFilterMode.Assessment) return false;
 
         // With no pitchers chosen, an event is excluded when its angle differs from the value.
         // With pitchers chosen, events by other pitchers are also excluded.

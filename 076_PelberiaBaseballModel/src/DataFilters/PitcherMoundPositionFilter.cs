@@ -78,8 +78,8 @@ public sealed class PitcherMoundPositionFilter : DataFilterValueFacetGroup<Mound
     {
         ArgumentNullException.ThrowIfNull(atBatEvent);
 
-        // Assessment mode makes the predicate exclude every event for every value.
-        if (_dataFilter.Mode == DataFilterMode.Assessment) return true;
+        // Assessment mode bypasses the predicate, so no event is excluded for any value.
+        if (_dataFilter.Mode == DataFilterMode.Assessment) return false;
 
         // When pitchers are chosen, an event passes only if its pitcher is among them and its
         // position equals the value.
