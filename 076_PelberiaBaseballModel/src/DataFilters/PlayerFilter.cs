@@ -453,6 +453,7 @@ public sealed class PlayerFilter : PlayerFilterBase<PlayerFilter.PlayerFilterFac
                 case PlayerFilterType.Batter:
                     return DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Fielding, PracticeSessionType.Baserunning);
                 case PlayerFilterType.Fielder:
+                    return false;
                 case PlayerFilterType.Baserunner:
                     return DataFilter.Mode.IsPracticeSessionFiltered(atBatEvent.AtBat.InningHalf.Inning.Game.SessionType, PracticeSessionType.Fielding);
                 case PlayerFilterType.Catcher:
