@@ -73,14 +73,13 @@ public sealed class PlayerSeasonsFilter : PlayerSeasonsFilterBase, ILoadableData
             return;
         }
 
-        // Nulls are removed only to test whether anything real is left; the full array, nulls
-        // included, is used below.
+        // Nulls are removed first; only the remaining entries are used below.
         PlayerSeasonId[] psIds = source.State.PlayerSeasons.Where(id => id is not null).ToArray();
         if (!psIds.Any()) return;
 
-        CreateFacets(source.State.PlayerSeasons);
+        CreateFacets(psIds);
 
-        foreach (PlayerSeasonId psId in source.State.PlayerSeasons)
+        foreach (PlayerSeasonId psId in psIds)
         {
             // Selection is matched by player, season and team; the GetFacet indexer throws
             // ArgumentException when no facet matches.
