@@ -69,7 +69,7 @@ public sealed class PreviousAtBatsFilter : PreviousCountFilterBase {
 		selectionState.PreviousAtBats = IsEmpty ? null : [CustomFacet.MaxValue, CustomFacet.SelectedValue];
 
 		// Save current at-bat IDs
-		selectionState.PreviousAtBatIds = CustomFacet.IsSelected ? FilteredIds.Take(CustomFacet.SelectedValue).ToArray() : FilteredIds.ToArray();
+		selectionState.PreviousAtBatIds = CustomFacet.IsSelected ? FilteredIds?.Take(CustomFacet.SelectedValue).ToArray() : FilteredIds?.ToArray();
 	}
 
 	/// <summary>

@@ -49,8 +49,8 @@ public sealed class PreviousGamesFilter : PreviousCountFilterBase
         // When the facet is selected, only the first SelectedValue ids are kept, which are the
         // games IsFiltered lets through.
         selectionState.PreviousGameIds = CustomFacet.IsSelected
-            ? FilteredIds.Take(CustomFacet.SelectedValue).ToArray()
-            : FilteredIds.ToArray();
+            ? FilteredIds?.Take(CustomFacet.SelectedValue).ToArray()
+            : FilteredIds?.ToArray();
     }
 
     protected override void LoadSelection(IDataFilterSelectionSource source)
