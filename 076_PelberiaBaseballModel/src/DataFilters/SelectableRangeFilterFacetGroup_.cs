@@ -82,7 +82,7 @@ public abstract class SelectableRangeFilterFacetGroup<T> : RangeFilterFacetGroup
                 SuppressAutoSelectFromFacets(ResetFacetRangesToBounds);
             }
 
-            if(!this.RaiseAndSetIfChanged(ref _isSelected, value)) {
+            if(_isSelected == value) {
                 // IsEmpty is raised even when the value did not change, because the facet bounds
                 // may have just been reset.
                 if(!value) {
@@ -92,6 +92,7 @@ public abstract class SelectableRangeFilterFacetGroup<T> : RangeFilterFacetGroup
                 return;
             }
 
+            this.RaiseAndSetIfChanged(ref _isSelected, value);
             this.RaisePropertyChanged(nameof(IsEmpty));
             // IsChanged is only meaningful against a saved state.
             if(_state != null) {
