@@ -6,8 +6,8 @@ namespace Pelberia.Baseball.Model.DataPanel
     public sealed class BuntAttemptsReportResult : DataPanelReportResult
     {
         /// <summary>
-        /// AllPitches, then Overall (4 values), four sacrifice groups (5 each) and three hit groups
-        /// (5 each): 40 values in all.
+        /// AllPitches, then Overall (4 values), four sacrifice groups (5 each) and four hit groups
+        /// (5 each): 45 values in all.
         /// </summary>
         public IEnumerable<DataReportValue> AllValues => new[]
         {
@@ -18,6 +18,7 @@ namespace Pelberia.Baseball.Model.DataPanel
                 .Concat(SacrificeBuntAttemptNormal)
                 .Concat(SacrificeBuntAttemptSafety)
                 .Concat(SacrificeBuntAttemptSuicide)
+                .Concat(HitBuntAttemptAll)
                 .Concat(HitBuntAttemptStandard)
                 .Concat(HitBuntAttemptDrag)
                 .Concat(HitBuntAttemptPush);
@@ -29,7 +30,7 @@ namespace Pelberia.Baseball.Model.DataPanel
         public BuntAttemptsReportSacrificeClass SacrificeBuntAttemptSafety { get; } = new();
         public BuntAttemptsReportSacrificeClass SacrificeBuntAttemptSuicide { get; } = new();
         /// <summary>
-        /// HitBuntAttemptAll has no Concat in AllValues, so its values are never listed there.
+        /// HitBuntAttemptAll is listed in AllValues before the other hit groups.
         /// </summary>
         public BuntAttemptsReportHitClass HitBuntAttemptAll { get; } = new();
         public BuntAttemptsReportHitClass HitBuntAttemptStandard { get; } = new();
