@@ -10,6 +10,7 @@ public enum CountReportColumn
     Even,
     PitcherAhead,
     Strikes0,
+    Strikes1,
     Strikes2,
     Count00,
     Count01,

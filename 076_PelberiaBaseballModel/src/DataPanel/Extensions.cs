@@ -26,6 +26,7 @@ public static class Extensions
             CountReportColumn.PitcherAhead => result.LeadOptions.PitcherAhead,
             CountReportColumn.Even => result.LeadOptions.Even,
             CountReportColumn.Strikes0 => result.Strikes.Strikes0,
+            CountReportColumn.Strikes1 => result.Strikes.Strikes1,
             CountReportColumn.Strikes2 => result.Strikes.Strikes2,
             CountReportColumn.Count00 => result.Counts.Count00,
             CountReportColumn.Count01 => result.Counts.Count01,
