@@ -62,6 +62,7 @@ namespace Pelberia.Baseball.Model.MultiGame
                 source.Pitches, i => new MultiGameAtBatEventBaseWrapper(source[i + 1]), p => new MultiGameAtBatEventBaseWrapper(p));
             
             Id = source.Id;
+            IsBaseball = source.IsBaseball();
         }
 
         // indexer by source index
@@ -117,7 +118,7 @@ namespace Pelberia.Baseball.Model.MultiGame
         public EntityId Id { get; }
 
         /// <summary>
-        /// Never assigned in the constructor, so it stays false whatever the source holds.
+        /// Copied from the source in the constructor.
         /// </summary>
         public bool IsBaseball { get; }
 
