@@ -21,10 +21,9 @@ namespace Pelberia.Baseball.Model.MultiGame.VisualFilters
             PitchResultModifier pitchModifier,
             Practice.PracticeSessionType sessionType)
         {
-            // Bullpen planning and live at-bat sessions never contribute a result, so their
+            // Bullpen planning sessions never contribute a result, so their
             // pitches fall into None and match no offered facet.
-            if (sessionType == Practice.PracticeSessionType.BullpenPlanning ||
-                sessionType == Practice.PracticeSessionType.LiveAtBat)
+            if (sessionType == Practice.PracticeSessionType.BullpenPlanning)
                 return PitchResultFilterOption.None;
             if (atBatEventType != AtBatEventType.Pitch) return PitchResultFilterOption.None;
 
