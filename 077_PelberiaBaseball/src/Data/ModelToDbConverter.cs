@@ -1240,7 +1240,7 @@ namespace Pelberia.Baseball.Data
                 DoubleHeader = (int)game.DoubleHeader,
                 IsTrainingGame = game.IsTrainingGame,
                 IsPracticeGame = game.IsPracticeGame,
-                Name = $"{game.AwayTeam.Team.ShortName} @ {game.HomeTeam.Team.ShortName}",
+                Name = $"{game.AwayTeam.Team?.ShortName} @ {game.HomeTeam.Team?.ShortName}",
                 VideoSource = game.VideoSource,
                 Comment = game.Comment,
                 SourceInfo = CreateSourceInfo(game.SourceInfo)
