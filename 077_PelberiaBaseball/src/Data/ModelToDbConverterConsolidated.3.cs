@@ -286,17 +286,15 @@ namespace Pelberia.Baseball.Data
                         converted.AllMovements.Add(AggregateRun(running, atBatEvent, eventNumForRunType, ref eventNum, ref atBatEventIndex));
                 }
 
-                // Collapses runnings that share a destination base to one per ToBase; ordering
-                // inside a group by ToBase keeps the group's first element, so input order decides
-                // which running survives.
+                // Collapses runnings that share a starting base to one per FromBase, keeping the
+                // running with the furthest advance.
                 var orderedRunnings = atBatEvent.BaseRunnings
-                    .GroupBy(x => x.ToBase)
+                    .GroupBy(x => x.FromBase)
                     .Select(g => g.OrderByDescending(x => x.ToBase).First())
                     .ToList();
 
-                // Each kept running is filed by its starting base (0 is the batter). If two kept
-                // runnings start from the same base, the later one overwrites the earlier slot,
-                // and starting bases outside 0 to 3 are dropped.
+                // Each kept running is filed by its starting base (0 is the batter). Starting
+                // bases outside 0 to 3 are dropped.
                 foreach (var orderedRunning in orderedRunnings) 
                 {
                     switch (orderedRunning.FromBase)
