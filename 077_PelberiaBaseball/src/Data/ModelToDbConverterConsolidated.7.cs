@@ -180,7 +180,7 @@ namespace Pelberia.Baseball.Data
             return new LanvaLix.Baseball.Consolidated.Source.VideoVariant()
             {
                 EndpointRelativePath = videoVariant.EndpointRelativePath,
-                VideoQuality = videoVariant.VideoQuality,
+                VideoQuality = (VideoQuality)videoVariant.VideoQuality,
             };
         }
 
