@@ -151,7 +151,7 @@ namespace Pelberia.Baseball.Data
                 atBatsInRange.AddRange(startAtBat.NextAtBatsInGame.TakeWhile(ab => ab.CompareTo(endAtBat) <= 0));
             }
 
-            return callback(atBatsInRange, ref legacyEntityIndex, ref eventNum, ref pitchNumberInGame, ref pickOffNumberInGame);
+            return callback(atBatsInRange, ref eventNum, ref legacyEntityIndex, ref pitchNumberInGame, ref pickOffNumberInGame);
         }
 
         /// <summary>
