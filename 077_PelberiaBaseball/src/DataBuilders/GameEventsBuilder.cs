@@ -96,7 +96,7 @@ namespace Pelberia.Baseball.DataBuilders
             this._rEvents = rEvents;
             this._isBaseball = game.IsBaseball();
             this._includeTrackManFields = includeTrackManFields;
-            this._isPelberiaOrTeamDataSource = dataSource == DataSourceType.Mlb || dataSource.IsTeamDataSource();
+            this._isPelberiaOrTeamDataSource = dataSource == DataSourceType.Pelberia || dataSource.IsTeamDataSource();
             // Ordered by event number first, so TakeWhile can stop at the first substitution after
             // the event being built.
             this._rSubstitutionEvents = rEvents
@@ -788,7 +788,7 @@ namespace Pelberia.Baseball.DataBuilders
                     // When the event has no start configuration, it inherits the previous event's
                     // ending runners, but only inside the same half inning. A new half inning
                     // starts with empty bases.
-                    if (dbEvent.Runners.RunnerConfigurationStart != null)
+                    if (dbEvent.Runners?.RunnerConfigurationStart != null)
                     {
                         //Runner state AFTER "inserted" substitutes/lineup changes!
                         TryToBuildRunnersOnBase(pitchEvent.StartRunnersOnBase, dbEvent.Runners.RunnerConfigurationStart);
@@ -820,9 +820,9 @@ namespace Pelberia.Baseball.DataBuilders
             lastPitchEvent = _game.LastPitchEvent;
             if (lastPitchEvent != null && previousEvent != null)
             {
-                TryToBuildBaseRunnings(lastPitchEvent, previousEvent.Runners, previousEvent.Runners.RunnerConfigurationEnd);
+                TryToBuildBaseRunnings(lastPitchEvent, previousEvent.Runners, previousEvent.Runners?.RunnerConfigurationEnd);
 
-                TryToBuildRunnersOnBase(lastPitchEvent.EndRunnersOnBase, previousEvent.Runners.RunnerConfigurationEnd);
+                TryToBuildRunnersOnBase(lastPitchEvent.EndRunnersOnBase, previousEvent.Runners?.RunnerConfigurationEnd);
             }
 
             //Handles substitutes/lineup changes of the last at-bat.
@@ -1305,9 +1305,9 @@ namespace Pelberia.Baseball.DataBuilders
             var result = this.BuildPitchEvent(ab, dbEvent, (p, b) => ab.AddPickOffEvent(eventType, baseIndex.Value, p, b, true));
             result.IsCatcher = dbEvent.PickoffAttempt.IsCatcher;
 
-            // A catcher pickoff after an earlier event in the at-bat is not kept as its own event.
+            // A catcher pickoff after an earlier pitch in the at-bat is not kept as its own event.
             // It marks the previous pitch and removes itself, and then null is returned.
-            if (result.IsCatcher && result.PreviousEventInAtBat != null)
+            if (result.IsCatcher && result.PreviousPitchInAtBat != null)
             {
                 result.PreviousPitchInAtBat.IsCatcherPickOffEvent = true;
                 result.Remove();
@@ -1668,6 +1668,7 @@ namespace Pelberia.Baseball.DataBuilders
                     _game.DatabaseEventsToDelete.Add(dbEvent.ToDatabaseIdEvent(dbEvent.GetDatabaseEventType()));
                 }
 
+                _rSubstitutionEvents.RemoveRange(0, unprocessedDbSubstitutions.Length);
                 return;
             }
 
