@@ -34,7 +34,7 @@ namespace Pelberia.Asset.DownloadClient
         private readonly object _lock = new object();
         private readonly TimeSpan _liveHlsPollInterval;
         private readonly TimeSpan _cancelationTimeout;
-        private readonly CancellationTokenSource _cts;
+        private CancellationTokenSource _cts;
         private HttpClient _client;
         private Task _downloadTask;
         private ConcurrentQueue<(DownloadTaskBase task, DownloadTaskFile file)> _queueDownloadTaskFiles = new ConcurrentQueue<(DownloadTaskBase task, DownloadTaskFile file)>();
@@ -123,6 +123,7 @@ namespace Pelberia.Asset.DownloadClient
         {
             // One final signal is expected per variant and per media track.
             hlsFin.ExpectedFinalSegments = (masterPlaylist.Variants.Count + masterPlaylist.Medias.Count);
+            hlsFin.FinalizedSegmentsCount = 0;
             // Track URIs in the master playlist are resolved relative to the folder of
             // master.m3u8.
             var root = uri.OriginalString.Replace(_masterM3U8, string.Empty);
@@ -404,7 +405,7 @@ namespace Pelberia.Asset.DownloadClient
             // from.
             if (masterPlaylist.Variants.Count > 1)
             {
-                masterPlaylist.ApplyVideoQualityFilter(desiredBandwidth);
+                masterPlaylist = masterPlaylist.ApplyVideoQualityFilter(desiredBandwidth);
             }
             return masterPlaylist.Medias.Select(x => x.Uri).Union(masterPlaylist.Variants.Select(x => x.Uri)).ToList();
         }
@@ -439,12 +440,18 @@ namespace Pelberia.Asset.DownloadClient
                 _downloadTask.ContinueWith(_ =>
                 {
                     Log.Debug("Downloading stopped.");
-                    _downloadTask = null;
+                    lock (_lock)
+                    {
+                        _downloadTask = null;
+                        if (!_isPaused && _queueDownloadTaskFiles.Any())
+                            StartDownload();
+                    }
                 });
             }
 
             if (_livePollingTask == null)
             {
+                _cts = new CancellationTokenSource(_cancelationTimeout);
                 _livePollingTask = LiveDownloadPollingLoop();
                 _livePollingTask.ContinueWith(_ =>
                 {
@@ -557,15 +564,17 @@ namespace Pelberia.Asset.DownloadClient
         {
             try
             {
-                var response = await _client.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead);
-                // Status codes above 400 count as failure. Lower codes are written to disk.
-                if (response.StatusCode > HttpStatusCode.BadRequest)
-                    return false;
-                EnsureDirectory(Path.GetDirectoryName(path));
-                using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read, 16 * 1024, true))
+                using (var response = await _client.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead))
                 {
-                    await response.Content.CopyToAsync(stream);
-                    return true;
+                    // Status codes of 400 and above count as failure. Lower codes are written to disk.
+                    if (response.StatusCode >= HttpStatusCode.BadRequest)
+                        return false;
+                    EnsureDirectory(Path.GetDirectoryName(path));
+                    using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read, 16 * 1024, true))
+                    {
+                        await response.Content.CopyToAsync(stream);
+                        return true;
+                    }
                 }
             }
             catch (Exception ex)
@@ -688,7 +697,7 @@ namespace Pelberia.Asset.DownloadClient
                     }
                 }
 
-                // The token is created with a 5-minute timeout in the constructor. When it fires,
+                // The token gets a fresh 5-minute timeout each time polling starts. When it fires,
                 // all pending work is dropped and the loop ends on its next check.
                 if (_cts.Token.IsCancellationRequested)
                 {
