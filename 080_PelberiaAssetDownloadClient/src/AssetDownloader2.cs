@@ -119,14 +119,26 @@ namespace Pelberia.Asset.DownloadClient
             // The private source lets a failed or cancelled segment stop this task without
             // touching the caller's token.
             CancellationTokenSource cts = new CancellationTokenSource();
-            CancellationTokenSource linked = CancellationTokenSource.CreateLinkedTokenSource(ct, cts.Token);
+            CancellationTokenSource linked = CancellationTokenSource.CreateLinkedTokenSource(cts.Token);
+            // The caller's token is followed through a registration that is released when the
+            // task ends.
+            CancellationTokenRegistration ctRegistration = ct.Register(linked.Cancel);
             dldTask.Cancellation = linked;
 
             HlsDownloader hlsDownloader = new HlsDownloader(_client, _rateLimiter, source, OutputFolder, assetId, timeFrame, videoQuality);
             // Initialization runs before the task starts, so playlist errors surface to the caller
             // of DownloadAsset.
-            await hlsDownloader.Initalize(dldTask.Cancellation.Token);
+            try
+            {
+                await hlsDownloader.Initalize(dldTask.Cancellation.Token);
+            }
+            catch
+            {
+                ctRegistration.Dispose();
+                throw;
+            }
             dldTask.Files = new List<DownloadTaskFile>(hlsDownloader.Files);
+            _activeDownloads.TryAdd(dldTask.Id, dldTask);
             dldTask.DownloadTask = Task.Run(async () =>
             {
                 try
@@ -136,7 +148,7 @@ namespace Pelberia.Asset.DownloadClient
                     if (dldTask.Files.Count > 0)
                         this.Downloaded?.Invoke(dldTask, dldTask.Files[0]);
 
-                    hlsDownloader.DownloadStatusChanged += fe =>
+                    void OnStatusChanged(DownloadTaskFile fe)
                     {
                         // A failed or cancelled segment cancels the whole task, which ends the
                         // live polling loop.
@@ -144,7 +156,8 @@ namespace Pelberia.Asset.DownloadClient
                             cts.Cancel();
 
                         Downloaded?.Invoke(dldTask, fe);
-                    };
+                    }
+                    hlsDownloader.DownloadStatusChanged += OnStatusChanged;
 
                     await hlsDownloader.DownloadAsync(dldTask.Cancellation.Token);
                     // A bounded time frame is a one-shot download and is never polled as live.
@@ -160,6 +173,7 @@ namespace Pelberia.Asset.DownloadClient
                         await Task.Delay(_liveHlsPollInterval, dldTask.Cancellation.Token);
                         // re-initialize for live, because there might be new fragments which we don't yet pick-up
                         hlsDownloader = new HlsDownloader(_client, _rateLimiter, source, OutputFolder, assetId, timeFrame, videoQuality);
+                        hlsDownloader.DownloadStatusChanged += OnStatusChanged;
                         await hlsDownloader.Initalize(dldTask.Cancellation.Token);
                         await hlsDownloader.DownloadAsync(dldTask.Cancellation.Token);
                     }
@@ -183,9 +197,13 @@ namespace Pelberia.Asset.DownloadClient
                 }
             }, dldTask.Cancellation.Token);
 
-            // Registration happens after Task.Run; a task that ends first has already tried its
-            // removal and stays registered until cancelled.
-            _activeDownloads.TryAdd(dldTask.Id, dldTask);
+            // Registration happens before Task.Run; the continuation also removes a task whose
+            // delegate never ran and releases the link to the caller's token.
+            dldTask.DownloadTask.ContinueWith(t =>
+            {
+                _activeDownloads.TryRemove(dldTask.Id, out var item);
+                ctRegistration.Dispose();
+            }, TaskScheduler.Default);
             return dldTask;
         }
 
@@ -198,8 +216,10 @@ namespace Pelberia.Asset.DownloadClient
             FileDownloader fileDownloader = new FileDownloader(_client, _rateLimiter, source, OutputFolder);
 
             CancellationTokenSource cts = new CancellationTokenSource();
-            CancellationTokenSource linked = CancellationTokenSource.CreateLinkedTokenSource(ct, cts.Token);
+            CancellationTokenSource linked = CancellationTokenSource.CreateLinkedTokenSource(cts.Token);
+            CancellationTokenRegistration ctRegistration = ct.Register(linked.Cancel);
             dldTask.Cancellation = linked;
+            _activeDownloads.TryAdd(dldTask.Id, dldTask);
             dldTask.DownloadTask = Task.Run(async () =>
             {
                 try
@@ -225,7 +245,11 @@ namespace Pelberia.Asset.DownloadClient
                 }
             }, dldTask.Cancellation.Token);
 
-            _activeDownloads.TryAdd(dldTask.Id, dldTask);
+            dldTask.DownloadTask.ContinueWith(t =>
+            {
+                _activeDownloads.TryRemove(dldTask.Id, out var item);
+                ctRegistration.Dispose();
+            }, TaskScheduler.Default);
             return dldTask;
         }
 
