@@ -22,11 +22,13 @@ namespace Pelberia.Asset.DownloadClient
             if (result != null)
                 return result;
 
-            var res = await client.GetAsync(url);
-            // A non-redirect response leaves the url itself as the resolved value.
-            result = url;
-            if(HttpTools.IsRedirect(res))
-                result = HttpTools.GetRedirectLocation(res);
+            using (var res = await client.GetAsync(url))
+            {
+                // A non-redirect response leaves the url itself as the resolved value.
+                result = url;
+                if(HttpTools.IsRedirect(res))
+                    result = HttpTools.GetRedirectLocation(res);
+            }
 
             // Absolute expiry; entries are not refreshed by reads.
             _cache.Set(url, result, DateTimeOffset.Now.Add(_expiration));
