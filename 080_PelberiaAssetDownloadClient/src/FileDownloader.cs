@@ -112,7 +112,7 @@ namespace Pelberia.Asset.DownloadClient
             if (ct.IsCancellationRequested)
             {
                 _rateLimitter.Release();
-                return stat;
+                ct.ThrowIfCancellationRequested();
             }
 
             var tStart = DateTime.UtcNow;
@@ -287,7 +287,7 @@ namespace Pelberia.Asset.DownloadClient
                                 using (var contentStream = await finalResponse.Content.ReadAsStreamAsync())
                                 {
                                     var totalBytesDownloaded = 0L;
-                                    var toalFilesize = (long?)response.Content.Headers.ContentLength;
+                                    var toalFilesize = (long?)finalResponse.Content.Headers.ContentLength;
                                     // Chunk size for each read; MinChunkSizeInBytes is not used
                                     // here, so the 40960-byte buffer is the real read size.
                                     var buf = new byte[40960];
@@ -310,7 +310,7 @@ namespace Pelberia.Asset.DownloadClient
 
                                     // Only a body shorter than the announced Content-Length fails;
                                     // a longer body or a missing header passes. The length is
-                                    // taken from the first response, not from the redirect target.
+                                    // taken from the response whose body was read.
                                     if (toalFilesize != null && totalBytesDownloaded < toalFilesize)
                                     {
                                         throw new InvalidDataException("Media sync unsuccessful. Downloaded content less than actual");
@@ -418,7 +418,7 @@ namespace Pelberia.Asset.DownloadClient
                     // One byte is written so that holding the lock is confirmed by a write, not
                     // just by opening the file.
                     await fsLock.WriteAsync(test, 0, 1).ConfigureAwait(false);
-                    fs = new FileStream(tmpPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None, 4096, true);
+                    fs = new FileStream(tmpPath, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, true);
                     return new Tuple<FileStream, FileStream>(fs, fsLock);
                 }
                 catch (Exception ex)
