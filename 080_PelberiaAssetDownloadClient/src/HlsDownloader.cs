@@ -223,7 +223,7 @@ namespace Pelberia.Asset.DownloadClient
             // This is a temporary fix to overcome the newly introduced prefixes, once prefix removed this code will not be needed
             if (i < 0)
             {
-                path = _assetIdRegex.Replace(path, assetId);
+                path = _assetIdRegex.Replace(path, assetId, 1);
                 i = path.IndexOf(assetId, StringComparison.Ordinal);
                 if (i < 0)
                     throw new FormatException("Asset ID not found");
