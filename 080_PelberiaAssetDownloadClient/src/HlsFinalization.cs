@@ -38,7 +38,7 @@ namespace Pelberia.Asset.DownloadClient
 
         public static bool IsHlsFinalized(HlsFinalization hf)
         {
-            return hf.FinalizedSegmentsCount != 0 && hf.FinalizedSegmentsCount % hf.ExpectedFinalSegments == 0;
+            return hf.ExpectedFinalSegments != -1 && hf.FinalizedSegmentsCount != 0 && hf.FinalizedSegmentsCount % hf.ExpectedFinalSegments == 0;
         }
     }
 }
