@@ -24,16 +24,16 @@ namespace Pelberia.Asset.DownloadClient
 
         public static Task<T> IgnoreIfCancelled<T>(this Task<T> task, CancellationToken cancellationToken)
         {
-            // Because of OnlyOnFaulted, a successful task leaves the continuation cancelled. If
-            // the token is not cancelled, task.Result rethrows the fault wrapped in
+            // The continuation runs whatever the outcome, so a successful task passes its result
+            // through. If the token is not cancelled, task.Result rethrows the fault wrapped in
             // AggregateException.
             return task.ContinueWith(ignored =>
             {
-                if (cancellationToken.IsCancellationRequested)
+                if (!task.IsCompletedSuccessfully && cancellationToken.IsCancellationRequested)
                     return default(T);
                 
                 return task.Result;
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            }, TaskContinuationOptions.None);
         }
     }
 
