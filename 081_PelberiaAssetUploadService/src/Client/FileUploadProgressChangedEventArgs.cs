@@ -11,5 +11,5 @@ public record FileUploadProgressChangedEventArgs(IAssetUpload Upload, string Fil
     /// <summary>
     /// Floored, so 999 of 1000 bytes shows 99.
     /// </summary>
-    public int ProgressPercent => (int)Math.Floor(Progress * 100);
+    public int ProgressPercent => (Length <= 0) ? 0 : (int)Math.Floor(100m * TotalBytesUploaded / Length);
 }
