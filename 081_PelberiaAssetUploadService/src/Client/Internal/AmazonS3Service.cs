@@ -27,7 +27,7 @@ internal sealed class AmazonS3Service : IAmazonS3Service
         uint crc32C,
         CancellationToken cancellationToken)
     {
-        var request = new HttpRequestMessage(HttpMethod.Put, presignedUrl)
+        using var request = new HttpRequestMessage(HttpMethod.Put, presignedUrl)
         {
             Content = new ByteArrayContent(bytes.Array!, bytes.Offset, bytes.Count)
         };
@@ -36,7 +36,7 @@ internal sealed class AmazonS3Service : IAmazonS3Service
         // value returned in the response.
         request.Headers.Add(AmzChecksumCrc32CHeaderKey, Crc32Converter.ToBase64(crc32C));
 
-        var response = await _httpClient.SendAsync(request, cancellationToken);
+        using var response = await _httpClient.SendAsync(request, cancellationToken);
 
         if (!response.IsSuccessStatusCode)
         {
