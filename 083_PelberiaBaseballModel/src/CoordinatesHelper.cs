@@ -489,7 +489,7 @@ namespace Pelberia.Baseball.Model
 			public static bool FromMLB(bool isBaseball, double mx, double my, out double x, out double y)
 			{
 				// When found 0 then save 0
-				if (Math.Abs(mx) < FloatingPointPrecision && Math.Abs(my + MLBYLoggedOffset) < FloatingPointPrecision)
+				if (Math.Abs(mx) < FloatingPointPrecision && Math.Abs(my + YLoggedOffset(isBaseball)) < FloatingPointPrecision)
 				{
 					x = y = 0;
 					return true;
