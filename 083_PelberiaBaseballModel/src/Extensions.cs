@@ -26,7 +26,7 @@ namespace Pelberia.Baseball.Model {
 		public static string Humanize(this AggregateRootType value, LetterCasing casing) {
 			return value switch {
 				AggregateRootType.PracticeSession => "practice".Humanize(casing),
-				_ => value.Humanize(casing),
+				_ => EnumHumanizeExtensions.Humanize(value, casing),
 			};
 		}
 		/// <summary>
