@@ -116,7 +116,7 @@ namespace Pelberia.Baseball.Model.Games
 					: this._pitchEvent.OffenseLineupBefore.GameTeam.GetOrAddGamePlayer(EntityId.Empty, pair.Key.Player, pair.Key.Number, pair.Key.RosterPosition);
 				if (player == null)
 				{
-					return;
+					continue;
 				}
 
 				if (!this._tags.TryGetValue(player, out var playerTags))
