@@ -1447,7 +1447,7 @@ namespace Pelberia.Baseball.Model.Games
                     }
 
                     foreach (var pitch in eventToReplace.NextPitchesInGame.Where(p => Equals(p.PitcherShift.Player, resultPitch.PitcherShift.Player) &&
-                        !p.Modifier.ShouldIgnoreForCounts()))
+                        !resultPitch.Modifier.ShouldIgnoreForCounts()))
                     {
                         pitch.TotalPitcherPitchesAfter++;
                     }
