@@ -218,15 +218,15 @@ namespace Pelberia.Baseball.Model.Games
             }
 
             /// <summary>
-            /// Carries on while later events hold a non-default value and stops at the first unset
-            /// one. Example: following values A, B, unset, C get the new value on A and B only.
+            /// Carries on while later events are unset and stops at the first one that holds a
+            /// value. Example: following values unset, unset, C, unset get the new value on the first two only.
             /// </summary>
             internal override bool TakeWhile<TPitchEvent, TValue>(TValue oldValue, IAtBatEvent pitchEvent, System.Func<IAtBatEvent, TValue> selector)
             {
                 System.ModelContract.RequiresArgumentNotNull(pitchEvent != null, nameof(pitchEvent));
                 System.ModelContract.RequiresArgumentNotNull(selector != null, nameof(selector));
 
-                return !Equals(selector.Invoke(pitchEvent), default(TValue));
+                return Equals(selector.Invoke(pitchEvent), default(TValue));
             }
         }
 
