@@ -757,7 +757,7 @@ namespace Pelberia.Baseball.Model.Games
         public string GetFullName(string dh1, string dh2)
         {
             var result =
-                $"{Date:d} - {AwayTeam.Team?.Name ?? "-"} @ {HomeTeam.Team?.Name ?? "-"}";
+                $"{Date:d} - {AwayTeam?.Team?.Name ?? "-"} @ {HomeTeam.Team?.Name ?? "-"}";
             if (DoubleHeader == DoubleHeader.None)
                 return result;
 
