@@ -304,9 +304,10 @@ namespace Pelberia.Baseball.Model.Games
                         {
                             if (key is string stringKey)
                             {
-                                // GetValue<object> calls Single, so a string key holding several
-                                // values throws while this view is being built.
-                                items.Add(new GameExceptionDataPair(stringKey, _data.GetValue<object>(stringKey)));
+                                // A single value is shown as is, and several values are shown as a list.
+                                var stringValues = _data.GetValues<object>(stringKey).ToList();
+                                items.Add(new GameExceptionDataPair(stringKey,
+                                    stringValues.Count == 1 ? stringValues[0] : new GameExceptionDataDebugList(stringValues)));
                                 continue;
                             }
 
