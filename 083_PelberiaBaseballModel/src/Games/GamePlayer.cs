@@ -97,9 +97,9 @@ namespace Pelberia.Baseball.Model.Games
         /// </summary>
         public IGamePlayerShift GetShiftAfter(IAtBatEvent @event)
         {
-            // Finds the first shift that starts after the event; when none exists, the last shift
+            // Finds the first shift that starts at or after the event; when none exists, the last shift
             // is returned instead.
-            var shift = Shifts.OfType<GamePlayerShiftEx>().SkipWhile(sh => sh.Start == null || sh.Start.CompareTo(@event) <= 0).FirstOrDefault();
+            var shift = Shifts.OfType<GamePlayerShiftEx>().SkipWhile(sh => sh.Start == null || sh.Start.CompareTo(@event) < 0).FirstOrDefault();
 
             return shift ?? Shifts.LastOrDefault();
         }
