@@ -45,6 +45,11 @@ namespace Pelberia.Baseball.Model.Games
             return ModelExtensions.Equals(this, other);
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as IGamePlayerShiftInfo);
+        }
+
         /// <summary>
         /// Hashes on BatOrder alone, so slots with equal batting order share a hash bucket.
         /// </summary>
