@@ -117,7 +117,6 @@ namespace Pelberia.Baseball.Model.Games
 						}
 						else
 						{
-							oldPlayer = prevShift.GamePlayer;
 							prevShift.GamePlayer = player;
 							prevShift.Position = position;
 						}
@@ -334,7 +333,6 @@ namespace Pelberia.Baseball.Model.Games
 				// The new pitcher's running count continues from their last pitch before
 				// fromEvent, or 0.
 				var cnt = fromEvent?.PreviousPitchesInGameReversed.Where(p => Equals(p.PitcherShift.Player, newPlayerShift.Player)).Select(p => p.TotalPitcherPitchesAfter).FirstOrDefault() ?? 0;
-				var num = 0;
 				foreach (var pitch in pitches)
 				{
 					// Pitches ignored for counts keep their totals and take no number.
@@ -347,8 +345,8 @@ namespace Pelberia.Baseball.Model.Games
 					{
 						if (Equals(newPlayerShift.Player, oldPlayer.Player))
 						{
-							// The same player was kept, so the totals are renumbered from 1.
-							pitch.TotalPitcherPitchesAfter = ++num;
+							// The same player was kept, so the totals continue from their earlier count.
+							pitch.TotalPitcherPitchesAfter = ++cnt;
 						}
 						else
 						{
