@@ -1546,7 +1546,7 @@ public static class ModelExtensions
         var dhPart = GetExportFileNameDoubleHeaderPart(game.DoubleHeader, dh1Caption, dh2Caption);
         var leagueName = RemoveExportFileNameSpaces(game.Season.League.Name);
 
-        var fileName = $"{game.Date:yyyy-MM-dd}_{awayTeamName}_{atCaption}_{homeTeamName}_{dhPart}_{leagueName}";
+        var fileName = $"{game.Date:yyyy-MM-dd}_{awayTeamName}_{atCaption}_{homeTeamName}_{dhPart}{leagueName}";
         return AppendExportFileNamePracticeTypeSuffix(fileName, practiceTypeLocalizedName);
     }
 
