@@ -543,7 +543,7 @@ namespace Pelberia.Baseball.Model.Games
 				var fielder = DefenseLineupBefore[fielderShiftInfo.FielderShift.BatOrder];
 				if (fielder == null)
 				{
-					fielder = DefenseLineupBefore.FirstOrDefault(sh => sh.Player.Equals(fielderShiftInfo.FielderShift));
+					fielder = DefenseLineupBefore.FirstOrDefault(sh => sh.Player.Equals(fielderShiftInfo.FielderShift.Player));
 				}
 
 				if (fielder == null)
@@ -807,7 +807,7 @@ namespace Pelberia.Baseball.Model.Games
 				BaseRunnings.Where(br => br.IsScore || br.IsOut).Select(br => br.PlayerShift.GamePlayer));
 
 			// ReSharper disable once PossibleUnintendedReferenceComparison
-			if (prevEndRunnersOnBase.Values.Any(sh => sh.GamePlayer == _batterShift.GamePlayer) &&
+			if (prevEndRunnersOnBase.Values.Any(sh => sh != null && sh.GamePlayer == _batterShift.GamePlayer) &&
 			    !EndRunnersOnBase.HasRunner(_batterShift.GamePlayer))
 			{
 				runnersNoLongerOnBase.Add(_batterShift.GamePlayer);
