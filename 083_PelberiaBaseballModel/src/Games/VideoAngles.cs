@@ -690,10 +690,12 @@ namespace Pelberia.Baseball.Model.Games
           return GetAngleNameByKey(BaserunnersAngle);
         case Defense:
           return GetAngleNameByKey(Defense);
-        // These labels differ from the "Other 1B Side" names registered in table 0, so this case
-        // only fires on this exact spelling.
+        // Both the "Other 1B Side" names registered in table 0 and the older "Other 1 BSide"
+        // spelling resolve to the same key.
+        case "Other 1B Side":
         case "Other 1 BSide":
           return GetAngleNameByKey(Other1BSide);
+        case "Other 3B Side":
         case "Other 3 BSide":
           return GetAngleNameByKey(Other3BSide);
         case "Other 1":
@@ -1030,14 +1032,17 @@ namespace Pelberia.Baseball.Model.Games
       _extendedAsLoggedAngleName = _asLoggedAngleName + " (";
 
       // Earlier labels stay in the sets, so names stored under a previous language still resolve.
-      // Only table 0 sets grow. Tables 1 to 3 hold copies made at startup, so sorting and
-      // GetAngleName with presets 1 to 3 match only the names present then.
+      // Tables 1 to 3 hold copies made at startup, so the new label is added to every table's
+      // set, and sorting and GetAngleName match it with any preset.
       foreach (var angle in Enum.GetValues(typeof(VideoCameraAngle)).Cast<VideoCameraAngle>())
       {
-        if (Angles0.TryGetValue(angle, out var t))
+        for (var angleType = 0; angleType <= 3; angleType++)
         {
-          // The new label is added as-is, without the space-free form that AddAngle also stores.
-          t.Item2.Add(Localize(angle));
+          if (Angles(angleType).TryGetValue(angle, out var t))
+          {
+            // The new label is added as-is, without the space-free form that AddAngle also stores.
+            t.Item2.Add(Localize(angle));
+          }
         }
       }
     }
