@@ -66,10 +66,6 @@ namespace Pelberia.Baseball.Model.Practice {
                         SafeAddLabelIfNotAdded(session, label.Name);
                     }
                 }
-
-                // Equals ignores League and Season. Labels with the same team, label and session
-                // type from different seasons collapse into one entry here.
-                _labels = _labels.Distinct().ToList();
             }
         }
 
@@ -98,13 +94,19 @@ namespace Pelberia.Baseball.Model.Practice {
         }
 
         private void SafeAddLabelIfNotAdded(PracticeSession session, string label) {
-            if (!IsSearchItemAdded(session, session.HomeTeam.Team, null, label)) {
+            if (!IsLabelAdded(session, session.HomeTeam.Team, label)) {
                 _labels.Add(new PracticeSessionSearchItem(session.Season.League, session.Season, session.HomeTeam.Team, null, label, session.PracticeType));
             }
 
-            if (session.HasAwayTeam && !IsSearchItemAdded(session, session.AwayTeam.Team, null, label)) {
+            if (session.HasAwayTeam && !IsLabelAdded(session, session.AwayTeam.Team, label)) {
                 _labels.Add(new PracticeSessionSearchItem(session.Season.League, session.Season, session.AwayTeam.Team, null, label, session.PracticeType));
             }
+        }
+
+        private bool IsLabelAdded(PracticeSession session, Team team, string label) {
+            return _labels.Any(s => s.Season.Id == session.Season.Id && s.Team.Id == team.Id
+                                                                    && s.Label == label
+                                                                    && s.SessionType == session.PracticeType);
         }
 
         /// <summary>
@@ -218,8 +220,10 @@ namespace Pelberia.Baseball.Model.Practice {
         /// Returns the indexed list itself, not a copy. An unknown team id gives an empty array.
         /// </summary>
         public IEnumerable<PracticeSession> GetTeamSessions(string teamId) {
-            if (_teamReferences.TryGetValue(teamId, out var sessions)) {
-                return sessions;
+            lock (_lockObject) {
+                if (_teamReferences.TryGetValue(teamId, out var sessions)) {
+                    return sessions;
+                }
             }
 
             return Array.Empty<PracticeSession>();
