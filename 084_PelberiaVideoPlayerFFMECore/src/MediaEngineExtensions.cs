@@ -56,29 +56,35 @@ namespace Pelberia.VideoPlayer.FFME.Core
             var tcs = new TaskCompletionSource<bool>();
 
             Action<MediaEngine, Exception> failedHandler = null;
-            // Each handler detaches itself on its first call; the other two stay attached until
-            // their own event fires.
+            Action<MediaEngine> openedHandler = null;
+            Action<MediaEngine, Exception> cancelledHandler = null;
+            // Whichever handler runs first detaches all three, so none stay attached to the
+            // engine.
             failedHandler = new Action<MediaEngine, Exception>(
                 (o, e) =>
                 {
                     element.MediaFailed -= failedHandler;
+                    element.MediaOpened -= openedHandler;
+                    element.MediaCancelled -= cancelledHandler;
                     // TrySetResult lets the first event decide the result and later events do
                     // nothing.
                     tcs.TrySetResult(false);
                 });
 
-            Action<MediaEngine> openedHandler = null;
             openedHandler = new Action<MediaEngine>(
                 (o) =>
                 {
+                    element.MediaFailed -= failedHandler;
                     element.MediaOpened -= openedHandler;
+                    element.MediaCancelled -= cancelledHandler;
                     tcs.TrySetResult(true);
                 });
 
-            Action<MediaEngine, Exception> cancelledHandler = null;
             cancelledHandler = new Action<MediaEngine, Exception>(
                 (o, e) =>
                 {
+                    element.MediaFailed -= failedHandler;
+                    element.MediaOpened -= openedHandler;
                     element.MediaCancelled -= cancelledHandler;
                     tcs.TrySetResult(false);
                 });
