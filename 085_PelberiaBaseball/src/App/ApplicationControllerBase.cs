@@ -285,9 +285,9 @@ namespace Pelberia.Baseball.App
                 .WaitAndRetryAsync(1, _ => TimeSpan.FromSeconds(2))
                 .ExecuteAndCaptureAsync(() => _bbAuthService.Value.Login(true, forceOnline: true));
 
-            var error = authResult.FinalException;
+            var error = authResult.FinalException ?? (authResult.Result.user == null ? new LoginFailedException(_bbAuthService.Value.Error) : null);
             // Signing in under a different username signs that account out and fails the switch.
-            if (authResult.Outcome == OutcomeType.Successful && prevUser.Username != authResult.Result.user.Username)
+            if (error == null && authResult.Outcome == OutcomeType.Successful && prevUser.Username != authResult.Result.user.Username)
             {
                 await _bbAuthService.Value.Logout();
                 error = new AccountMismatchException("Cannot go online because user logged in with different account.");
