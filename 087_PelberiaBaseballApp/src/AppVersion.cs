@@ -64,7 +64,7 @@ public class AppVersion
     {
         get
         {
-            return Version.Parse($"{BaseVersion}.{Build}");
+            return Version.TryParse($"{BaseVersion}.{Build}", out var version) ? version : null;
         }
     }
 
