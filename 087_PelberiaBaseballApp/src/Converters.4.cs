@@ -186,16 +186,15 @@ public static class Converters
                 desc = Core.DataPanel.Unknown; break;
         }
 
-        // When the quality has no label, the suffix is dropped too. A BIPQuality.None row
-        // therefore renders as an empty string even when a suffix such as the overall or
-        // fielding-type label is passed. Callers that need a visible label for a None quality must
-        // supply it themselves.
-        return desc + (append == null || desc.Length == 0 ? string.Empty : $" {append}");
+        // When the quality has no label, the suffix alone is returned. A BIPQuality.None row
+        // therefore renders as the suffix, such as the overall or fielding-type label, or as an
+        // empty string when no suffix is passed.
+        return desc.Length == 0 ? (append ?? string.Empty) : desc + (append == null ? string.Empty : $" {append}");
     }
 
     /// <summary>
     /// The label is the quality text followed by the sub-row text, through BipQualityAsString. If
-    /// the quality is None, the whole label comes out empty.
+    /// the quality is None, the label is the sub-row text alone.
     /// </summary>
     public static FuncValueConverter<FieldingReportResult, string> FieldingRowToString { get; } =
         new(model => model.FieldingRow switch
