@@ -249,7 +249,7 @@ namespace Pelberia.Baseball.App
                         ));
                     }
 
-                    if (sb.Length > 0)
+                    if (!shiftEx.IsStartingLineupShift)
                     {
                         sb.Append(", ");
                     }
@@ -349,7 +349,8 @@ namespace Pelberia.Baseball.App
 
                 // The resource pattern is filled with the role text and the hand enum name to form
                 // the asset URI. Opening fails if no asset exists for that combination.
-                return new Bitmap(AssetLoader.Open(new Uri(string.Format(ApplicationIcons.StrikeZoneBkViewHand, role, handEnum))));
+                using var stream = AssetLoader.Open(new Uri(string.Format(ApplicationIcons.StrikeZoneBkViewHand, role, handEnum)));
+                return new Bitmap(stream);
             });
 
         public static readonly FuncValueConverter<VideoAsset, IReadOnlyGame> VideoAssetToGame =

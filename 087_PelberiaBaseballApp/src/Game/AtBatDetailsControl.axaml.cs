@@ -185,7 +185,8 @@ new FuncValueConverter<PitchViewModelWrapper, string>(modelWrapper => modelWrapp
 
                     // Player fills {0} and hand fills {1} of the URI pattern, for example
                     // ("Catcher", "Left").
-                    return new Bitmap(AssetLoader.Open(new Uri(string.Format(uri, player, handString))));
+                    using var stream = AssetLoader.Open(new Uri(string.Format(uri, player, handString)));
+                    return new Bitmap(stream);
                 }
             );
 
