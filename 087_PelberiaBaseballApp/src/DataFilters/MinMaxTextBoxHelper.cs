@@ -16,12 +16,13 @@ public sealed class MinMaxTextBoxHelper
 
     static MinMaxTextBoxHelper()
     {
-        // Each change of this property on a TextBox adds the LostFocus handler. Changes on any
+        // Each change of this property on a TextBox attaches the LostFocus handler once. Changes on any
         // other kind of sender are ignored.
         SetBackOnFocusLostProperty.Changed.Subscribe(v =>
         {
             if (v.Sender is TextBox textBox)
             {
+                textBox.LostFocus -= LostFocus;
                 textBox.LostFocus += LostFocus;
             }
         });
@@ -42,7 +43,7 @@ public sealed class MinMaxTextBoxHelper
     {
         var textBox = (TextBox)sender!;
         // The helper is read when focus is lost, so the one attached at that moment is applied.
-        GetSetBackOnFocusLost(textBox)!.SetValueBack(textBox);
+        GetSetBackOnFocusLost(textBox)?.SetValueBack(textBox);
     }
 }
 }
