@@ -44,7 +44,7 @@ public sealed partial class PitchTypeHomePlateSpeedFilterView : NavigationViewBa
                {
                    // A vertical maximum above zero means content is taller than the viewport; this
                    // re-runs as ranges are added or removed.
-                   scrollViewer.GetObservable(ScrollViewer.ScrollBarMaximumProperty)
+                   subs.Add(scrollViewer.GetObservable(ScrollViewer.ScrollBarMaximumProperty)
                                .Subscribe(barMaximum =>
                                {
                                    AVGTextBlock.Margin = new Thickness(
@@ -54,7 +54,7 @@ public sealed partial class PitchTypeHomePlateSpeedFilterView : NavigationViewBa
                                            ? _rightMarginWithVerticalScroll
                                            : _rightMarginWithoutVerticalScroll,
                                        _bottomMarginWithoutVerticalScroll);
-                               });
+                               }));
                });
 
         Observable.FromEventPattern(listBox, "DetachedFromLogicalTree")
