@@ -45,9 +45,9 @@ public sealed partial class PitchTypeHorizontalApproachAngleFilterView : Navigat
             .OfType<ScrollViewer>()
             .Take(1)
             .Subscribe(scrollViewer =>
-                scrollViewer.GetObservable(ScrollViewer.ScrollBarMaximumProperty)
+                subs.Add(scrollViewer.GetObservable(ScrollViewer.ScrollBarMaximumProperty)
                     .Subscribe(barMaximum =>
-                        AVGTextBlock.Margin = new Thickness(0, _bottomMarginWithoutVerticalScroll, barMaximum.Y > 0 ? _rightMarginWithVerticalScroll : _rightMarginWithoutVerticalScroll, _bottomMarginWithoutVerticalScroll)));
+                        AVGTextBlock.Margin = new Thickness(0, _bottomMarginWithoutVerticalScroll, barMaximum.Y > 0 ? _rightMarginWithVerticalScroll : _rightMarginWithoutVerticalScroll, _bottomMarginWithoutVerticalScroll))));
 
         Observable.FromEventPattern(listBox, "DetachedFromLogicalTree")
             .Take(1)
