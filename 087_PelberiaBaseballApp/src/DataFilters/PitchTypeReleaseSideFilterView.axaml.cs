@@ -20,7 +20,7 @@ using Pelberia.Views;
 
 namespace Pelberia.Baseball.App.DataFilters
 {
-    public sealed class PitchTypeReleaseSideFilterView : NavigationViewBase<PitchTypeReleaseSideDataFilterViewModel>
+    public sealed partial class PitchTypeReleaseSideFilterView : NavigationViewBase<PitchTypeReleaseSideDataFilterViewModel>
     {
         private global::Avalonia.Controls.TextBlock AVGTextBlock;
         private global::Avalonia.Controls.ListBox listBox;
