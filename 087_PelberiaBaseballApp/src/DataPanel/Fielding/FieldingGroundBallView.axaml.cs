@@ -29,7 +29,7 @@ namespace Pelberia.Baseball.App.DataPanel.Fielding
             foreach (var col in dataGridFieldingGroundBall.Columns.Skip(dataGridFieldingGroundBall.FrozenColumnCount))
             {
                 var name = col.Binding.GetBindingPath().Split('.').ToArray();
-                col.CellCommandBinding = new Avalonia.Data.Binding("VideoCommand", Avalonia.Data.BindingMode.Default);
+                col.CellCommandBinding = new global::Avalonia.Data.Binding("VideoCommand", global::Avalonia.Data.BindingMode.Default);
                 // Binding path "Model.GroundBall.Out" yields "GroundBallOut"; every data column's
                 // path must name a FieldingReportColumn member, or Enum.Parse throws.
                 col.CellCommandParameterBinding = Enum.Parse(typeof(FieldingReportColumn), name[1] + name[2]);
