@@ -26,7 +26,7 @@ public sealed partial class FieldingOverallView : ReportViewControl<FieldingRepo
     public FieldingOverallView()
     {
         InitializeComponent();
-        var videoClickThickness = new Avalonia.Thickness(0,0,1,0);
+        var videoClickThickness = new global::Avalonia.Thickness(0,0,1,0);
         // Frozen columns are skipped; the name column has no binding.
         foreach(Pelberia.Controls.DataGridColumn column in dataGridFieldingOverall.Columns.Skip(dataGridFieldingOverall.FrozenColumnCount))
         {
