@@ -203,7 +203,7 @@ new FuncValueConverter<PitchViewModelWrapper, string>(modelWrapper => modelWrapp
             // The right margin is half the width difference, which puts the buttons at the chart's
             // right edge. For example, an image 400 wide and a chart 300 wide give a right margin
             // of 50.
-            return new Thickness(0, 0, (pitchViewPoint.Width - pitchChart.Width) / 2, pitchViewPoint.Right - pitchChart.Right - itemSize.Height - extension);
+            return new Thickness(0, 0, (pitchViewPoint.Width - pitchChart.Width) / 2, pitchViewPoint.Bottom - pitchChart.Bottom - itemSize.Height - extension);
         });
 
     static IMultiValueConverter? _MoveTitleToLeftPitchChartBoundsConverter;
