@@ -173,6 +173,7 @@ namespace Pelberia.Baseball.App.Game
             if (repeater is not null)
             {
                 //save header cell objects so we can refer to them in event handlers...
+                _headerCells.Clear();
                 foreach (var header in repeater.GetVisualChildren())
                 {
                     _headerCells.Add(header);
