@@ -110,6 +110,7 @@ namespace Pelberia.Baseball.App.Game
         private bool _isPressingOKey;
 
         private CompositeDisposable _observers;
+        private CompositeDisposable _viewModelObservers = new CompositeDisposable();
         private IDisposable _subscriptionIncreaseVideoZoom;
         private IDisposable _subscriptionDecreaseVideoZoom;
         private double _totalDelta = 0;
@@ -148,6 +149,44 @@ namespace Pelberia.Baseball.App.Game
             this._rowMaxHeight = IsMac ? RowDefinitionDataGridsMaxHeightMacOs : RowDefinitionDataGridsMaxHeightWin;
 
             InitializeComponent();
+            SubscribeInput();
+
+            // Runs each time the view leaves the logical tree. The subscriptions added later for the
+            // view model and in OnAttachedToVisualTree are disposed here as well. Once disposed, a
+            // CompositeDisposable disposes anything added to it straight away.
+            Observable.FromEventPattern(this, nameof(DetachedFromLogicalTree)).Subscribe(p =>
+            {
+                this.RemoveHandler(PointerWheelChangedEvent, NativeVideoPresenterBorder_PointerWheelChanged);
+                this.increaseVideoZoomButton.RemoveHandler(PointerPressedEvent, IncreaseVideoZoomButton_PointerPressed);
+                this.increaseVideoZoomButton.RemoveHandler(PointerReleasedEvent, IncreaseVideoZoomButton_PointerReleased);
+                this.decreaseVideoZoomButton.RemoveHandler(PointerPressedEvent, DecreaseVideoZoomButton_PointerPressed);
+                this.decreaseVideoZoomButton.RemoveHandler(PointerReleasedEvent, DecreaseVideoZoomButton_PointerReleased);
+                // Cleared here so a held O does not carry over if the view is attached again.
+                _isPressingOKey = false;
+                _viewModelObservers.Dispose();
+                _observers?.Dispose();
+            });
+
+            // A view attached again after a detach makes its handlers and subscriptions anew.
+            Observable.FromEventPattern(this, nameof(AttachedToLogicalTree)).Subscribe(p =>
+            {
+                if (_observers.IsDisposed)
+                {
+                    SubscribeInput();
+                    if (ViewModel != null)
+                    {
+                        InitiateFullScreenMode();
+                        SubscribeViewModel();
+                    }
+                }
+            });
+
+            // The opacity slider's top offset is 1 px on macOS and 3 px elsewhere.
+            this.opacitySliderEx.Margin = new Thickness(0, IsMac ? 1 : 3, 0, 0);
+        }
+
+        private void SubscribeInput()
+        {
             // Tunnel routing lets the view see Ctrl+wheel before any child does. Marking it
             // handled there keeps the bubbling wheel handlers on the control grids from also
             // stepping frames.
@@ -314,25 +353,6 @@ namespace Pelberia.Baseball.App.Game
                         }
                     }),
             };
-
-            // Runs once, when the view leaves the logical tree. The subscriptions added later in
-            // OnViewModelChanged and OnAttachedToVisualTree also live in _observers, so they are
-            // all disposed here together. Once disposed, a CompositeDisposable disposes anything
-            // added to it straight away.
-            Observable.FromEventPattern(this, nameof(DetachedFromLogicalTree)).Take(1).Subscribe(p =>
-            {
-                this.RemoveHandler(PointerWheelChangedEvent, NativeVideoPresenterBorder_PointerWheelChanged);
-                this.increaseVideoZoomButton.RemoveHandler(PointerPressedEvent, IncreaseVideoZoomButton_PointerPressed);
-                this.increaseVideoZoomButton.RemoveHandler(PointerReleasedEvent, IncreaseVideoZoomButton_PointerReleased);
-                this.decreaseVideoZoomButton.RemoveHandler(PointerPressedEvent, DecreaseVideoZoomButton_PointerPressed);
-                this.decreaseVideoZoomButton.RemoveHandler(PointerReleasedEvent, DecreaseVideoZoomButton_PointerReleased);
-                // Cleared here so a held O does not carry over if the view is attached again.
-                _isPressingOKey = false;
-                _observers?.Dispose();
-            });
-
-            // The opacity slider's top offset is 1 px on macOS and 3 px elsewhere.
-            this.opacitySliderEx.Margin = new Thickness(0, IsMac ? 1 : 3, 0, 0);
         }
 
         private static IDisposable AttachRestoreSelectedIndexBehavior(
@@ -361,7 +381,7 @@ namespace Pelberia.Baseball.App.Game
                 {
                     ViewModel!.IncreaseVideoZoomCommand.Execute(null);
                 }
-                else
+                else if (e.Delta.Y < 0)
                 {
                     ViewModel!.DecreaseVideoZoomCommand.Execute(null);
                 }
@@ -456,11 +476,20 @@ namespace Pelberia.Baseball.App.Game
                 this._gridLengthHeightRow = this.dgRoot.RowDefinitions[PlayListsRowIndex]?.Height ?? GridLength.Auto;
             }
 
+            SubscribeViewModel();
+        }
+
+        private void SubscribeViewModel()
+        {
+            // Subscriptions on the previous view model are dropped before new ones are made.
+            _viewModelObservers.Dispose();
+            _viewModelObservers = new CompositeDisposable();
+
             // Hide and show are throttled separately, 500 ms and 200 ms, so a burst of toggles
             // collapses into one layout change per direction. ClickDataGridsModeToggleButton reads
             // the current mode rather than the emitted value, so a late timer still applies the
             // present state.
-            _observers.Add(
+            _viewModelObservers.Add(
                  ViewModel!.WhenAnyValue(vm => vm.IsBottomShowPlayListViewMode)
                     .Where(w => !w)
                     .Throttle(TimeSpan.FromMilliseconds(SliderHideTime))
@@ -471,7 +500,7 @@ namespace Pelberia.Baseball.App.Game
                     })
             );
 
-            _observers.Add(
+            _viewModelObservers.Add(
                  ViewModel!.WhenAnyValue(vm => vm.IsBottomShowPlayListViewMode)
                     .Where(w => w)
                     .Throttle(TimeSpan.FromMilliseconds(SliderShowTime))
@@ -482,7 +511,7 @@ namespace Pelberia.Baseball.App.Game
                     })
             );
 
-            _observers.Add(
+            _viewModelObservers.Add(
                  ViewModel!.WhenAnyValue(vm => vm.IsBottomShowPlayListViewMode)
                      .ObserveOnUI()
                      .Subscribe(a =>
@@ -498,7 +527,7 @@ namespace Pelberia.Baseball.App.Game
                      })
             );
 
-            _observers.Add(
+            _viewModelObservers.Add(
                 ViewModel!.VideoPlayer.WhenAnyValue(vm => vm.IsOverlay)
                     .Subscribe(isOverlay =>
                     {
