@@ -1,6 +1,7 @@
 using LightInject;
 using Splat;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
@@ -11,6 +12,7 @@ namespace Pelberia.Baseball.App
   {
     private IServiceContainer _container = default!;
     private IMutableDependencyResolver _inner = default!;
+    private readonly ConcurrentDictionary<(Type, string), string> _latestNames = new();
 
     public LightInjectDependencyResolver(IMutableDependencyResolver inner, ServiceContainer container)
     {
@@ -34,8 +36,9 @@ namespace Pelberia.Baseball.App
 
     public object? GetService(Type serviceType, string? contract = null)
     {
-      // A null contract maps to LightInject's empty default service name.
-      return _container.TryGetInstance(serviceType, contract ?? "");
+      // A null contract maps to LightInject's empty default service name. A type and contract
+      // registered here resolve to the name of their latest registration, as with Splat.
+      return _container.TryGetInstance(serviceType, _latestNames.TryGetValue((serviceType, contract ?? ""), out var name) ? name : contract ?? "");
     }
 
     public IEnumerable<object> GetServices(Type serviceType, string? contract = null)
@@ -54,10 +57,11 @@ namespace Pelberia.Baseball.App
       string serviceName = contract ?? "";
 
       // A new factory for a type that already has registrations gets the name "Type#count", for
-      // example "Foo#2" after two. This keeps the earlier ones from being replaced, but the
-      // contract is dropped.
+      // example "Foo#2" after two, as the container keeps its first registration of a name. The
+      // type and contract are looked up under the latest name.
       if (!existing.Any(r => r.OriginalFactory == factory) && existing.Any())
         serviceName = $"{serviceType.ToString()}#{existing.Count}";
+      _latestNames[(serviceType, contract ?? "")] = serviceName;
 
       _container.Register(new ExternalServiceRegistration
       {
@@ -76,11 +80,11 @@ namespace Pelberia.Baseball.App
     }
 
     /// <summary>
-    /// This checks the original locator, so registrations made through Register here are not seen.
+    /// This checks the registrations made here, the container and the original locator.
     /// </summary>
     public bool HasRegistration(Type serviceType, string? contract = null)
     {
-      return _inner.HasRegistration(serviceType, contract);
+      return _latestNames.ContainsKey((serviceType, contract ?? "")) || _container.CanGetInstance(serviceType, contract ?? "") || _inner.HasRegistration(serviceType, contract);
     }
 
     public void UnregisterCurrent(Type serviceType, string? contract = null)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
@@ -9,13 +10,14 @@ using TelvaRia.Core.Services;
 namespace TelvaRia.App;
 
 /// <summary>
-/// Bridges Splat to LightInject: lookups hit the LightInject container, while registration checks
-/// and unregistering go to the original Splat resolver.
+/// Bridges Splat to LightInject: lookups hit the LightInject container, registration checks ask it
+/// and the original Splat resolver, and unregistering goes to the original Splat resolver.
 /// </summary>
 public class LightInjectDependencyResolver : IDependencyResolver, IReadonlyDependencyResolverEx
 {
     private IServiceContainer _container;
     private IMutableDependencyResolver _inner;
+    private readonly ConcurrentDictionary<(Type, string), string> _latestNames = new();
 
     public LightInjectDependencyResolver(IMutableDependencyResolver inner, AppContainer container)
     {
@@ -43,8 +45,9 @@ public class LightInjectDependencyResolver : IDependencyResolver, IReadonlyDepen
     public object? GetService(Type serviceType, string? contract = null)
     {
         // Null contract maps to the empty name, which LightInject uses for the default
-        // registration.
-        return _container.GetInstance(serviceType, contract ?? "");
+        // registration. A type and contract registered here resolve to the name of their latest
+        // registration, as with Splat.
+        return _container.GetInstance(serviceType, _latestNames.TryGetValue((serviceType, contract ?? ""), out var name) ? name : contract ?? "");
     }
 
     public TService? GetService<TService, TParameter>(TParameter parameter)
@@ -68,13 +71,15 @@ public class LightInjectDependencyResolver : IDependencyResolver, IReadonlyDepen
 
         var serviceName = contract ?? "";
         // A different factory for an already-registered type gets a unique name, e.g. the third
-        // one becomes "Type#2", so earlier defaults are not replaced; re-registering the same
-        // factory keeps the requested contract.
+        // one becomes "Type#2", as the container keeps its first registration of a name; the type
+        // and contract are looked up under the latest name. Re-registering the same factory keeps
+        // the requested contract.
         if (!servicesOfSameType.Any(r => r.OriginalFactory == factory) && servicesOfSameType.Any())
         { //it is allowed to register the same factory with different contracts
             //this will keep the contract used by the developer but, if added, also keep the service resolvable when no contract is provided
             serviceName = $"{serviceType.ToString()}#{servicesOfSameType.Count}";
         }
+        _latestNames[(serviceType, contract ?? "")] = serviceName;
 
         _container.Register(new ExternalServiceRegistration
         {
@@ -101,9 +106,7 @@ public class LightInjectDependencyResolver : IDependencyResolver, IReadonlyDepen
 
     public bool HasRegistration(Type serviceType, string? contract = null)
     {
-        // Answers from the inner resolver only, so types registered directly in LightInject report
-        // false here.
-        return _inner.HasRegistration(serviceType, contract);
+        return _latestNames.ContainsKey((serviceType, contract ?? "")) || _container.CanGetInstance(serviceType, contract ?? "") || _inner.HasRegistration(serviceType, contract);
     }
 
     public void UnregisterCurrent(Type serviceType, string? contract = null)
