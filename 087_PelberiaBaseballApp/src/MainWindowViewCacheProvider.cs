@@ -44,7 +44,7 @@ public sealed class MainWindowViewCacheProvider : ReactiveObject, IRoutedViewHos
             if (view is PracticeView)
                 view.ViewModel = null;
 
-            _views.Remove(viewsToRemove);
+            _views.Remove(view);
         }
     }
 
