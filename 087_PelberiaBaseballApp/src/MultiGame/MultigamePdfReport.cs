@@ -448,6 +448,7 @@ namespace Pelberia.Baseball.App.MultiGame
           yield return _view;
           yield return Pitch;
           yield return Spray;
+          yield return InfieldSpray;
           yield return Legend;
           yield return FilterSelection;
           yield return PitchStats;
@@ -685,7 +686,7 @@ namespace Pelberia.Baseball.App.MultiGame
     /// </summary>
     public void Dispose()
     {
-      _logo.Dispose();
+      _logo?.Dispose();
       // Stops the finalizer from running after an explicit Dispose.
       GC.SuppressFinalize(this);
     }
