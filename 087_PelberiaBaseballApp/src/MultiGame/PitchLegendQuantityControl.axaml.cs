@@ -30,6 +30,6 @@ public partial class PitchLegendQuantityControl : UserControl
   /// <summary>
   /// Converts a <see cref="PitchLegendQuantityToRadius"/> value.
   /// </summary>
-  public static readonly IValueConverter PitchLegendQuantityToRadius = new FuncValueConverter<Int32, Double>(value => value / 10);
+  public static readonly IValueConverter PitchLegendQuantityToRadius = new FuncValueConverter<Int32, Double>(value => value / 10.0);
   #endregion
 }
