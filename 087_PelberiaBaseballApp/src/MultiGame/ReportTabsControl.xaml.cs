@@ -99,7 +99,8 @@ public sealed partial class ReportTabsControl : UserControl
                 // Dropping is switched off while tabs load. Only the first view model assigned as
                 // DataContext is observed.
                 s.WhenAnyValue(vm => vm.IsLoadingTabs)
-                    .Subscribe(isLoadingTabs => sprayChartReportListBox.SetValue(DragDrop.AllowDropProperty, !isLoadingTabs));
+                    .Subscribe(isLoadingTabs => sprayChartReportListBox.SetValue(DragDrop.AllowDropProperty, !isLoadingTabs))
+                    .DisposeWith(subs);
             })
             .DisposeWith(subs);
 
@@ -166,12 +167,15 @@ public sealed partial class ReportTabsControl : UserControl
     protected override void OnInitialized()
     {
         base.OnInitialized();
-        Window? window = this.GetWindow()!;
-        _prevWindowState = window.WindowState;
+        Window? window = this.GetWindow();
+        if (window != null)
+        {
+            _prevWindowState = window.WindowState;
+        }
     }
     private Window? GetWindow()
     {
-        return (Parent as Visual)!.GetVisualRoot() as Window;
+        return (Parent as Visual)?.GetVisualRoot() as Window;
     }
     private void _sprayChartReportListBox_TemplateApplied(object? sender, TemplateAppliedEventArgs e)
     {
