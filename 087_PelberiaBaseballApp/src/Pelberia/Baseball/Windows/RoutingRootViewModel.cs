@@ -12,6 +12,7 @@ public sealed class RoutingRootViewModel : ViewModelBase
 
     public RoutingRootViewModel()
     {
+        _toggleViewModelCommand = ReactiveCommandOld.Create();
         _toggleViewModelCommand.Subscribe(_ =>
         {
             // Starts with no screen shown, so the first toggle shows ChildViewModel1. Each toggle
