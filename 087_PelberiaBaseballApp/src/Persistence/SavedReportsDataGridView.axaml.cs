@@ -90,9 +90,9 @@ public sealed partial class SavedReportsDataGridView : UserControl
                // Only exactly one permission takes the singular label; three give "3 Users" plus
                // the suffix.
                bool isSingleUser = permissions.Count() == 1;
-               var userId = currentUser.Id;
+               var userId = currentUser?.Id;
 
-               if (userId.Id == reportOwner) // If the current user is the owner of the report, display also number of people it is shared with
+               if (userId?.Id is { } id && id == reportOwner) // If the current user is the owner of the report, display also number of people it is shared with
                {
                    // The owner sees the only-me label rather than a blank cell when nothing is
                    // shared.
