@@ -181,7 +181,8 @@ namespace Pelberia.Baseball.App.Practice
                 : Hand.Unknown;
 
             var side = viewPoint == PitchViewPoint.Pitcher ? "Pitcher" : "Catcher";
-            return new Bitmap(AssetLoader.Open(new Uri(string.Format(ApplicationIcons.BullpenStrikeZoneBkViewHand, side, hand))));
+            using var stream = AssetLoader.Open(new Uri(string.Format(ApplicationIcons.BullpenStrikeZoneBkViewHand, side, hand)));
+            return new Bitmap(stream);
         });
 
         public static IValueConverter PitchZoneBackground { get; } = new FuncValueConverter<bool, IBrush>(t =>

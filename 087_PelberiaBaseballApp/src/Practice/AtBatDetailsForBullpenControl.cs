@@ -66,7 +66,10 @@ namespace Pelberia.Baseball.App.Practice
 				var side = viewPoint == PitchViewPoint.Pitcher ? "Pitcher" : "Catcher";
 				// Every viewpoint and hand combination, Unknown included, needs a matching asset,
 				// or opening it fails.
-				return new Bitmap(AssetLoader.Open(new Uri(string.Format(ApplicationIcons.BullpenStrikeZoneBkViewHand, side, hand)), null));
+				using (var stream = AssetLoader.Open(new Uri(string.Format(ApplicationIcons.BullpenStrikeZoneBkViewHand, side, hand)), null))
+				{
+					return new Bitmap(stream);
+				}
 			});
 
 		public static readonly FuncValueConverter<bool, IBrush> ZoneHighlightBrushConverter =
