@@ -72,9 +72,8 @@ public sealed class HttpRequestStorageData
 			request.Headers.Add(headerValues[0], headerValues[1].Split(","));
 		}
 
-		// Defaults to protobuf only when ContentType is null; a stored empty string is passed
-		// through unchanged.
-		request.Content.Headers.ContentType = new MediaTypeHeaderValue(ContentType ?? "application/x-protobuf");
+		// Requests stored without a content type, null or empty, are replayed as protobuf.
+		request.Content.Headers.ContentType = new MediaTypeHeaderValue(string.IsNullOrEmpty(ContentType) ? "application/x-protobuf" : ContentType);
 		return request;
 	}
 
