@@ -18,6 +18,7 @@ public sealed class HttpLocalStorageResendService : IHttpLocalStorageResendServi
 	private readonly object _lastSuccessStateLock = new();
 	private readonly object _timerLock = new();
 	private bool _disposed;
+	private int _processing;
 	private TimeSpan _period = TimeSpan.FromMinutes(1);
 	private Timer? _timer;
 	private Func<HttpRequestMessage, CancellationToken, Task<HttpResponseMessage>>? _sendAsyncCallbackTask;
@@ -56,6 +57,10 @@ public sealed class HttpLocalStorageResendService : IHttpLocalStorageResendServi
 
 	internal async Task ProcessorLoop()
 	{
+		// A tick that comes while a pass is still running is skipped, so no stored request is sent twice.
+		if (Interlocked.Exchange(ref _processing, 1) == 1)
+			return;
+
 		try
 		{
 			// Before the retry handler registers its callback there is nothing to send with, so
@@ -71,6 +76,10 @@ public sealed class HttpLocalStorageResendService : IHttpLocalStorageResendServi
 		catch (Exception e)
 		{
 			Serilog.Log.Error(e, "Failed to process failed request");
+		}
+		finally
+		{
+			Interlocked.Exchange(ref _processing, 0);
 		}
 	}
 
