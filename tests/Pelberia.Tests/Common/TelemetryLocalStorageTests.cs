@@ -33,4 +33,28 @@ public class TelemetryLocalStorageTests
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public async Task A_stored_request_without_body_is_resent_and_keeps_the_rest_of_the_queue()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "tele-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            var storage = new HttpLocalStorageProvider(dir, "https://telemetry.example", new TelemetryFileSystem());
+            await storage.StoreRequestAsync(await HttpRequestStorageData.CreateAsync(
+                new HttpRequestMessage(HttpMethod.Get, "https://telemetry.example/v1/ping")));
+            await storage.StoreRequestAsync(await HttpRequestStorageData.CreateAsync(
+                new HttpRequestMessage(HttpMethod.Post, "https://telemetry.example/v1/logs") { Content = new StringContent("{}") }));
+
+            var first = await storage.LoadRequestAsync();
+            Assert.Equal("/v1/ping", first!.Value.request.RequestUri!.AbsolutePath);
+
+            await storage.CommitBookmarkAsync(first.Value.newBookmark);
+            Assert.Equal("/v1/logs", (await storage.LoadRequestAsync())!.Value.request.RequestUri!.AbsolutePath);
+        }
+        finally
+        {
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+    }
 }

@@ -42,4 +42,44 @@ public class FileDownloadTests
             Directory.Delete(fullFolder, true);
         }
     }
+
+    [Fact]
+    public async Task ALeftOverLongerTempFileDoesNotTrailTheNewDownload()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), $"download-{Guid.NewGuid():N}");
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(Path.Combine(folder, "seg1.ts.tmp"), new byte[] { 9, 9, 9, 9, 9, 9, 9, 9 });
+        try
+        {
+            var downloader = new FileDownloader(new HttpClient(new Server(new byte[] { 1, 2, 3, 4 }, 4)), new SemaphoreSlim(1), "http://cdn.test/media/seg1.ts", folder);
+            await downloader.DownloadAsync();
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(Path.Combine(folder, "seg1.ts")));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    private sealed class Refusing : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            => Task.FromResult(new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("bad request") });
+    }
+
+    [Fact]
+    public async Task AnAssetAnsweredWithBadRequestIsNotSavedAsDownloaded()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), $"download-{Guid.NewGuid():N}");
+        try
+        {
+            var downloader = new AssetDownloader(folder, default, new HttpClient(new Refusing()));
+            Assert.Null(await downloader.DownloadAsset("http://cdn.test/media/clip.mp4"));
+            Assert.False(File.Exists(Path.Combine(folder, "clip.mp4")));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
 }
