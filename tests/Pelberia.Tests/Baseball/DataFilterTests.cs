@@ -1,3 +1,6 @@
+using System.Windows.Input;
+using Pelberia.Baseball.Core.Services;
+using Pelberia.Baseball.Core.ViewModels.DataFilters;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataFilters.Persistance;
@@ -219,5 +222,22 @@ public class DataFilterTests
         dataFilter.GamesFilter.AllFacets[0].IsSelected = true;
 
         Assert.EndsWith("Riverton State vs Northfield College", dataFilter.GamesFilter.Summary);
+    }
+
+    // Switching the zone screen to the catcher's view mirrors each picked zone, so a picked zone
+    // and its mirror both stay picked.
+    [Fact]
+    public void CatchersViewKeepsBothZonesOfAMirroredPairPicked()
+    {
+        var dataFilter = DataFilter.CreateNew(DbConstants(), DataSourceType.Server, DataFilterMode.MultiGame);
+        var vm = new InZoneFilterViewModel(new MessageBusDataFilterStateProvider(new ReactiveUI.MessageBus()),
+            FakeOf.Create<IConfigurationProvider>(("IsBaseball", true))) { Model = dataFilter };
+        var zones = dataFilter.InZoneFilter.InZoneById.AllFacets;
+        zones[(int)PitchZone.Zone1 - 1].IsSelected = true;
+        zones[(int)PitchZone.Zone3 - 1].IsSelected = true;
+
+        ((ICommand)vm.SwitchToCatchersViewCommandInZone).Execute(null);
+
+        Assert.Equal(new[] { PitchZone.Zone1, PitchZone.Zone3 }, dataFilter.InZoneFilter.InZoneById.Selected.OrderBy(z => z));
     }
 }

@@ -1,7 +1,11 @@
+using LanvaLix.Baseball;
+using LanvaLix.Baseball.Consolidated.Reports;
+using Pelberia.Baseball.Core.Services.DataProvider.Reporting.BallInPlay;
 using Pelberia.Baseball.Core.Services.DataProvider.Reporting.DesiHitting;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
+using Pelberia.Baseball.Model.DatePanel;
 using Pelberia.Baseball.Model.Games;
 
 namespace Pelberia.Tests.Baseball;
@@ -26,5 +30,25 @@ public class DataPanelReportTests
         Assert.Equal(Enum.GetValues<HittingApproachHands>().Skip(1),
             rows.Where(r => r.HittingApproachRow == HittingApproachRow.Hands).Skip(1).Select(r => r.HandPosition));
         Assert.Equal(1 + (1 + 4) + (1 + 2) + (1 + 6) + (1 + 7), rows.Count);
+    }
+
+    // The ball-in-play table's zone choice swaps a kind's rows for those of the chosen zone, so the
+    // in-zone and the out-of-zone results each give their own rows.
+    [Fact]
+    public void BallInPlayTableHasInZoneAndOutOfZoneRowsFromTheirOwnResults()
+    {
+        static BipReportResult Row(uint idd, int total)
+        {
+            var row = new BipReportResult { Id = new PitchReportId { Idd = idd }, TotalPitches = total };
+            foreach (var count in typeof(BipReportData).GetProperties().Where(p => p.PropertyType == typeof(ReportCount)))
+                count.SetValue(row, new ReportCount());
+            return row;
+        }
+
+        var report = new BallInPlayReporting(new DataFilter(DataFilterTests.DbConstants()), null!, null!, null!)
+            .FillReportModel([Row(0, 30), Row(1, 20), Row(2, 10)]);
+
+        Assert.Equal(20, report.Results.Single(r => r.SelectedZone == ZoneAvg.InZone && r.SelectedAvgSlgBabip == ZoneAvg.Avg).AllPitches.Percentage);
+        Assert.Equal(10, report.Results.Single(r => r.SelectedZone == ZoneAvg.OutOfZone && r.SelectedAvgSlgBabip == ZoneAvg.Avg).AllPitches.Percentage);
     }
 }
