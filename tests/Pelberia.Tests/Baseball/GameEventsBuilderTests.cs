@@ -4,6 +4,7 @@ using Pelberia.Baseball.DataContracts;
 using Pelberia.Baseball.DataContracts.Source;
 using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.Games;
+using Contact = Pelberia.Baseball.DataContracts.Source.Contact;
 using DbPitch = Pelberia.Baseball.DataContracts.Source.Pitch;
 using Defense = Pelberia.Baseball.DataContracts.Source.Defense;
 using DefensiveLineup = Pelberia.Baseball.DataContracts.Source.DefensiveLineup;
@@ -77,5 +78,37 @@ public class GameEventsBuilderTests
         var atBat = game.AtBats.ToArray()[1];
         Assert.Equal(1, atBat.OutsCountBefore);
         Assert.Equal((1, 2), (atBat.ScoreBefore.Away, atBat.ScoreBefore.Home));
+    }
+
+    // Events stored without runners are built like the others: the game keeps all its pitches
+    // and reports no error.
+    [Fact]
+    public void EventsStoredWithoutRunnersAreStillBuilt()
+    {
+        var game = NewGame();
+        var second = PitchEvent(2, "ab1", 1, Batter1, StoredPitchResult.Ball);
+        var third = PitchEvent(3, "ab1", 1, Batter1, StoredPitchResult.Ball);
+        (second.Runners, third.Runners) = (null, null);
+
+        new GameEventsBuilder(DataSourceType.Pelberia, game, null, new[] { PitchEvent(1, "ab1", 1, Batter1, StoredPitchResult.Ball), second, third }).BuildEvents();
+
+        Assert.Empty(game.Errors);
+        Assert.Equal(3, game.AtBats.Single().Pitches.Count);
+    }
+
+    // A softball ball in play stored with the logger's empty fielding location (0 across, the
+    // softball offset deep) gets no field position.
+    [Fact]
+    public void ASoftballBallInPlayWithoutAFieldingLocationHasNoFieldPosition()
+    {
+        var game = NewGame();
+        game.SportId = "5e1fac20b57e1521c892accb";
+        var bip = PitchEvent(1, "ab1", 1, Batter1, StoredPitchResult.Bip);
+        bip.Contact = new Contact { FieldingLocationY = -17.5, LandingLocationY = -17.5 };
+
+        new GameEventsBuilder(DataSourceType.Pelberia, game, null, new[] { bip }).BuildEvents();
+
+        var atBat = game.AtBats.Single();
+        Assert.Equal((0d, 0d), (atBat.FieldPositionX, atBat.FieldPositionY));
     }
 }

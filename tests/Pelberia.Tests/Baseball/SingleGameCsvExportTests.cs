@@ -13,6 +13,7 @@ using Pelberia.Baseball.Model;
 using Pelberia.Baseball.Model.DataFilters;
 using Pelberia.Baseball.Model.DataPanel;
 using Pelberia.Baseball.Model.Games;
+using Master = Pelberia.Baseball.Resources.Core.Master;
 using Pelberia.Common.Services;
 using Pelberia.Controls.Wrappers;
 using DbPitch = Pelberia.Baseball.DataContracts.Source.Pitch;
@@ -96,6 +97,21 @@ public class SingleGameCsvExportTests
         {
             File.Delete(path);
         }
+    }
+
+    // The export of a game that is no double header is named by its date, teams and league,
+    // each joined by one underscore.
+    [Fact]
+    public void AGameThatIsNoDoubleHeaderIsExportedUnderItsDateTeamsAndLeague()
+    {
+        var league = new League(new EntityId("l", 1), "League", "L");
+        var game = new Game(new EntityId("g", 1), new DateTime(2024, 5, 1), new Team(new EntityId("a", 1), "Away", "Away", "AW"),
+            new Team(new EntityId("h", 1), "Home", "Home", "HO"), new Season(new EntityId("s", 1), "2024", league), new Competition(new EntityId("c", 1), "Season"));
+
+        var exporter = new SingleGameCsvExporter(FakeOf.Create<IWindowWrapper>(), FakeOf.Create<IDataService>(), game, false,
+            new CsvExportHelper(), FakeOf.Create<IConfigurationProvider>(), DispatchProxy.Create<INotificationService, Answered>(), FakeOf.Create<ILocalizationService>());
+
+        Assert.Equal($"2024-05-01_Away_{Master.At}_Home_League", exporter.FileName);
     }
 
     // The events of two games as the servers give them by id: each event's game reference names its date, league and teams.
