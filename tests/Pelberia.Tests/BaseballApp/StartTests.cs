@@ -38,6 +38,24 @@ public class StartTests(BaseballProgram program)
             AppContainer.Current.Container = container;
         }
     }
+
+    // The start makes the container the locator: as with Splat's own, a service registered again
+    // replaces the earlier one, and one registered under a contract is found by it.
+    [Fact]
+    public void The_locator_returns_the_latest_registration_and_keeps_its_contract()
+    {
+        var locator = (IMutableDependencyResolver)program.Locator;
+        Zone first = new(), second = new(), named = new();
+
+        locator.Register(() => first, typeof(Zone));
+        locator.Register(() => second, typeof(Zone));
+        locator.Register(() => named, typeof(Zone), "Named");
+
+        Assert.Same(second, program.Locator.GetService(typeof(Zone)));
+        Assert.Same(named, program.Locator.GetService(typeof(Zone), "Named"));
+    }
+
+    sealed class Zone;
 }
 
 // The data panel shows a report through its view, tabs and all (Fielding: Overall, Ground ball…), not one of the tabs,

@@ -1,4 +1,5 @@
 using System.Globalization;
+using Avalonia;
 using Avalonia.Media.Imaging;
 using Pelberia.Baseball.App.Game;
 using Pelberia.Baseball.Core.ViewModels;
@@ -16,5 +17,16 @@ public class StrikeZoneBackgroundTests
         var image = AtBatDetailsControl.PitchViewPointToBkImage.Convert([PitchViewPoint.Batter, Hand.Left], typeof(object), null, CultureInfo.InvariantCulture);
 
         Assert.IsType<Bitmap>(image);
+    }
+
+    // The Pitchers/Batters view buttons sit under the pitch chart: their bottom margin is the
+    // height between the chart's and the background's bottom edges, less their own height.
+    [Fact]
+    public void TheViewButtonsSitUnderThePitchChart()
+    {
+        var margin = AtBatDetailsControl.MoveToBottomUnderPitchViewPointToBkImageConverter.Convert(
+            [new Rect(0, 0, 400, 500), new Rect(50, 100, 300, 300), new Rect(0, 0, 120, 30)], typeof(Thickness), null, CultureInfo.InvariantCulture);
+
+        Assert.Equal(new Thickness(0, 0, 50, 70), margin);
     }
 }
