@@ -39,13 +39,14 @@ public class MultiGameModelTests
 {
     private static readonly Assembly Library = typeof(EntityId).Assembly;
 
-    private static IMultiGameGame Build(DbSessionType type) => (IMultiGameGame)
+    private static IMultiGameGame Build(DbSessionType type, string[]? awayPitchCom = null, string[]? homePitchCom = null) => (IMultiGameGame)
         Library.GetType("Pelberia.Baseball.Data.MultiSessionBuilder")!.GetMethod("BuildPracticeSession", BindingFlags.Static | BindingFlags.NonPublic)!
             .Invoke(null, [new DbSession
             {
                 Id = "s1", Type = type, Date = new DateTime(2024, 5, 1), League = new MonikerRef { Id = "l1", Name = "League" },
                 Season = new BasicMonikerRef { Id = "y1", Name = "2024" }, AwayTeam = new TeamRef { Id = "a1", Name = "Away" },
                 HomeTeam = new TeamRef { Id = "h1", Name = "Home" }, Labels = [], LineScore = new LineScore { Runs = new LineScoreItem { Away = 3, Home = 5 } },
+                PitchComAwayTeam = awayPitchCom ?? [], PitchComHomeTeam = homePitchCom ?? [],
             }, null])!;
 
     // A practice session joins the multi-game view under the model's session type of the same name,
@@ -60,6 +61,16 @@ public class MultiGameModelTests
         Assert.Equal((3, 5), (simGame.Score.Away, simGame.Score.Home));
         Assert.Equal(PracticeSessionType.PitchVelocity, velocity.SessionType);
         Assert.Equal((0, 0), (velocity.Score.Away, velocity.Score.Home));
+    }
+
+    // Each team of a practice session keeps its own PitchCom codes.
+    [Fact]
+    public void PracticeSessionKeepsEachTeamsPitchCom()
+    {
+        var session = Build(DbSessionType.SimGame, ["away"], ["home"]);
+
+        Assert.Equal(["away"], session.PitchComAwayTeam);
+        Assert.Equal(["home"], session.PitchComHomeTeam);
     }
 
     // A practice session's ball in play lands on the multi-practice spray chart at its at-bat's landing point.

@@ -53,4 +53,18 @@ public class PlayerHistoryTests
         Assert.Equal(new[] { "2021", "2022" }, player.History.Seasons.Select(s => s.Season.Name).OrderBy(n => n));
         Assert.All(player.History.Seasons, s => Assert.Equal("t1", s.Team.Id.Id));
     }
+
+    // Baseball and softball leagues are asked for one after the other, and each sport gets its own.
+    [Fact]
+    public async Task EachSportGetsItsOwnLeagues()
+    {
+        var leagues = Answers.Of<ILeagueDataProvider>(("GetBySport", args => Task.FromResult<IEnumerable<League>>(
+            new[] { new League { Id = "L" + args[0], Name = "League of " + args[0] } })));
+        var service = new PelberiaSportDataService(Answers.Of<IBaseballDataProvider>(("get_Leagues", _ => leagues)), null!);
+
+        var baseball = await service.GetLeagues(true);
+        var softball = await service.GetLeagues(false);
+
+        Assert.NotEqual(baseball.Single().Name, softball.Single().Name);
+    }
 }
