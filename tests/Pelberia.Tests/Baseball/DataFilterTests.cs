@@ -240,4 +240,22 @@ public class DataFilterTests
 
         Assert.Equal(new[] { PitchZone.Zone1, PitchZone.Zone3 }, dataFilter.InZoneFilter.InZoneById.Selected.OrderBy(z => z));
     }
+
+    // With a batter chosen, the swing type menu leaves out a pitch with no batter on record instead of failing.
+    [Fact]
+    public void SwingTypeWithAChosenBatterLeavesOutAPitchWithNoBatter()
+    {
+        var sam = NewPlayer("64e700000000000000000001", 1);
+        var dataFilter = new DataFilter(DbConstants());
+        dataFilter.MainPlayerFilter.PlayerType = PlayerFilterType.Batter;
+        dataFilter.MainPlayerFilter.PlayerId = sam.Id;
+        dataFilter.BatterSwingTypeFilter[SwingType.Full] = true;
+        var events = new[]
+        {
+            FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch), ("SwingType", SwingType.Full), ("BatterShift.Player", sam)),
+            FakeOf.Create<IMultiGameAtBatEvent>(("AtBatEventType", AtBatEventType.Pitch), ("SwingType", SwingType.Full), ("BatterShift", null)),
+        };
+
+        Assert.Equal(new[] { false, true }, events.Select(dataFilter.BatterSwingTypeFilter.IsFiltered).ToArray());
+    }
 }

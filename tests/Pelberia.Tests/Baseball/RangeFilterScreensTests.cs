@@ -40,6 +40,15 @@ public class RangeFilterScreensTests
         Assert.Equal(new[] { true, false, true }, events.Select(filter.CatcherPopTimeFilter.IsFiltered).ToArray());
     }
 
+    // The pop time screen's min box shows a bound at or below the shortest pop time, so that throw stays in the range.
+    [AvaloniaFact]
+    public void The_pop_time_min_box_shows_a_bound_at_or_below_the_shortest_pop_time()
+    {
+        var text = CatcherPopTimeFilterView.TimeSpanToSecondsTextConverter.Convert(TimeSpan.FromSeconds(1.9567), typeof(string), "Min", null);
+
+        Assert.Equal("1.95", text);
+    }
+
     // The Batter bearing screen lists its range with min and max boxes (it showed the facet's type name), and a range typed in them narrows the filter.
     [AvaloniaFact]
     public void The_batter_bearing_boxes_narrow_its_filter()
