@@ -145,8 +145,8 @@ namespace Pelberia.Baseball.Core.ViewModels
         [Reactive] public partial bool IsLoggedIn { get; set; }
 
         /// <summary>
-        /// Returns false when signed out. Otherwise the value is the external-access check for the
-        /// sport other than the configured one, so it is true only when that check is true.
+        /// Returns false when signed out. Otherwise it is the external-access check for the
+        /// configured sport.
         /// </summary>
         public bool HasPracticeAccess
         {
