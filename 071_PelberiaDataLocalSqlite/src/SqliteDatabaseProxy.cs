@@ -70,8 +70,9 @@ internal sealed class SqliteDatabaseProxy : IDatabaseProxy {
         using var lease = _connectionPool.Acquire();
         var connection = lease.Connection;
         using var command = connection.CreateCommand();
-        // A single "ok" row is returned when healthy. Any other result fails the check.
-        command.CommandText = "PRAGMA integrity_check;";
+        // A single "ok" row is returned when healthy. Any other result fails the check. The check
+        // runs on every availability refresh, so it is the quick form of integrity_check.
+        command.CommandText = "PRAGMA quick_check;";
         using var reader = command.ExecuteReader();
         while (reader.Read()) {
             var userVersionResult = reader.GetString(0);

@@ -167,7 +167,7 @@ public static class Converters
 
     /// <summary>
     /// The optional suffix is appended after a single space. Unlisted values, including None,
-    /// produce no label.
+    /// produce no quality text, so the suffix alone is returned.
     /// </summary>
     public static string BipQualityAsString(BIPQuality enumValue, string? append=null)
     {

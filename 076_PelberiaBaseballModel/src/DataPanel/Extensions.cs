@@ -15,8 +15,7 @@ public static class Extensions
 {
     /// <summary>
     /// The count columns read from three nested groups: LeadOptions, Strikes and Counts. All three
-    /// must be populated before any non-Total column is requested. Only Strikes0 and Strikes2 have
-    /// columns; there is no one-strike column.
+    /// must be populated before any non-Total column is requested.
     /// </summary>
     public static DataReportValue GetByColumn(this CountReportResult result, CountReportColumn column) =>
         column switch

@@ -98,6 +98,9 @@ public sealed class InZoneFilterViewModel : DataFilterViewModelBase
             return;
         }
 
+        // Each filter keeps its own viewpoint, so a new filter's viewpoint is shown.
+        PlayerFilterType = Model.InZoneFilter.InZoneById.PlayerFilterType == PlayerFilterType.Catchers ? PlayerFilterType.Catchers : PlayerFilterType.Pitchers;
+
         // Subscriptions made here are tied to the current model and disposed with it, so switching
         // models doesn't leave handlers on the old one.
         this.WhenAnyValue(vm => vm.Model).Where(w => (w != null)).Subscribe(_ => SetBatHand()).DisposeWithModel(this);

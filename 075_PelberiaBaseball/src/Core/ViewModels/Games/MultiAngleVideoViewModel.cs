@@ -1308,7 +1308,9 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
     private void SetDisableAtBatFromDataFilter(GameType gameType)
     {
         // Starts disabled. Only multi-game or multi-practice can enable it. While that filter is
-        // still loading, it is enabled when loading ends without error.
+        // still loading, it is enabled when loading ends without error. The previous content's
+        // listener stops here.
+        _dataFilterLoadingListener?.Dispose();
         IsAtBatVideoEnabled = false;
 
         IMultiEntityStateProvider entityStateProvider = gameType switch
@@ -1331,7 +1333,6 @@ public sealed partial class MultiAngleVideoViewModel : RoutableViewModelBase, IM
 
         if (loadingState.Item1)
         {
-            _dataFilterLoadingListener?.Dispose();
             _dataFilterLoadingListener = entityStateProvider.DataFilterLoadingState.Listen(this, (isLoading, error) =>
             {
                 if (error)

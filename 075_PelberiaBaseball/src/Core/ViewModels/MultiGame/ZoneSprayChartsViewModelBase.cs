@@ -38,6 +38,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -210,9 +211,9 @@ namespace Pelberia.Baseball.Core.ViewModels.MultiGame
                 {
                     // The returned task is not awaited. Loading proceeds while further tab
                     // switches can start overlapping loads. A failure is passed to the default
-                    // exception handler.
+                    // exception handler on the main thread, as its message box needs.
                     LoadReportChartsAndSelectChart(x.Value).ContinueWith(
-                        t => RxApp.DefaultExceptionHandler.OnNext(t.Exception),
+                        t => RxApp.MainThreadScheduler.Schedule(() => RxApp.DefaultExceptionHandler.OnNext(t.Exception)),
                         TaskContinuationOptions.OnlyOnFaulted);
                 })
                 .DisposeWith(this);
