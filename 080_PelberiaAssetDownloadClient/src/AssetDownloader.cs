@@ -64,7 +64,6 @@ namespace Pelberia.Asset.DownloadClient
             // When no interval is given, live playlists are polled every 30 seconds.
             _liveHlsPollInterval = segmentsPollSleep != default(TimeSpan) ? segmentsPollSleep : TimeSpan.FromSeconds(30);
             _cancelationTimeout = TimeSpan.FromMinutes(5);
-            _cts = new CancellationTokenSource(_cancelationTimeout);
             OutputFolder = outputFolder;
             Directory.CreateDirectory(outputFolder);
         }
@@ -451,6 +450,8 @@ namespace Pelberia.Asset.DownloadClient
 
             if (_livePollingTask == null)
             {
+                // The previous polling loop has ended, so its source is released.
+                _cts?.Dispose();
                 _cts = new CancellationTokenSource(_cancelationTimeout);
                 _livePollingTask = LiveDownloadPollingLoop();
                 _livePollingTask.ContinueWith(_ =>

@@ -58,36 +58,19 @@ namespace Pelberia.VideoPlayer.FFME.Core
             Action<MediaEngine, Exception> failedHandler = null;
             Action<MediaEngine> openedHandler = null;
             Action<MediaEngine, Exception> cancelledHandler = null;
-            // Whichever handler runs first detaches all three, so none stay attached to the
-            // engine.
-            failedHandler = new Action<MediaEngine, Exception>(
-                (o, e) =>
-                {
-                    element.MediaFailed -= failedHandler;
-                    element.MediaOpened -= openedHandler;
-                    element.MediaCancelled -= cancelledHandler;
-                    // TrySetResult lets the first event decide the result and later events do
-                    // nothing.
-                    tcs.TrySetResult(false);
-                });
+            // Whichever event comes first detaches all three handlers, so none stay attached to
+            // the engine, and decides the result; TrySetResult makes later events do nothing.
+            void Complete(bool opened)
+            {
+                element.MediaFailed -= failedHandler;
+                element.MediaOpened -= openedHandler;
+                element.MediaCancelled -= cancelledHandler;
+                tcs.TrySetResult(opened);
+            }
 
-            openedHandler = new Action<MediaEngine>(
-                (o) =>
-                {
-                    element.MediaFailed -= failedHandler;
-                    element.MediaOpened -= openedHandler;
-                    element.MediaCancelled -= cancelledHandler;
-                    tcs.TrySetResult(true);
-                });
-
-            cancelledHandler = new Action<MediaEngine, Exception>(
-                (o, e) =>
-                {
-                    element.MediaFailed -= failedHandler;
-                    element.MediaOpened -= openedHandler;
-                    element.MediaCancelled -= cancelledHandler;
-                    tcs.TrySetResult(false);
-                });
+            failedHandler = (o, e) => Complete(false);
+            openedHandler = o => Complete(true);
+            cancelledHandler = (o, e) => Complete(false);
 
             element.MediaFailed += failedHandler;
             element.MediaOpened += openedHandler;
@@ -97,10 +80,7 @@ namespace Pelberia.VideoPlayer.FFME.Core
             // event; check again and detach so the task still completes, with false.
             if (element.IsOpening == false)
             {
-                element.MediaFailed -= failedHandler;
-                element.MediaOpened -= openedHandler;
-                element.MediaCancelled -= cancelledHandler;
-                tcs.TrySetResult(false);
+                Complete(false);
             }
 
             return tcs.Task;

@@ -94,28 +94,23 @@ namespace Pelberia.Baseball.Model.Practice {
         }
 
         private void SafeAddLabelIfNotAdded(PracticeSession session, string label) {
-            if (!IsLabelAdded(session, session.HomeTeam.Team, label)) {
+            if (!IsSearchItemAdded(session, session.HomeTeam.Team, null, label)) {
                 _labels.Add(new PracticeSessionSearchItem(session.Season.League, session.Season, session.HomeTeam.Team, null, label, session.PracticeType));
             }
 
-            if (session.HasAwayTeam && !IsLabelAdded(session, session.AwayTeam.Team, label)) {
+            if (session.HasAwayTeam && !IsSearchItemAdded(session, session.AwayTeam.Team, null, label)) {
                 _labels.Add(new PracticeSessionSearchItem(session.Season.League, session.Season, session.AwayTeam.Team, null, label, session.PracticeType));
             }
-        }
-
-        private bool IsLabelAdded(PracticeSession session, Team team, string label) {
-            return _labels.Any(s => s.Season.Id == session.Season.Id && s.Team.Id == team.Id
-                                                                    && s.Label == label
-                                                                    && s.SessionType == session.PracticeType);
         }
 
         /// <summary>
         /// A match needs the same season id, team id, label and session type. The player ids are
         /// compared through ?. so two null players count as equal. Team-only entries match only
-        /// team-only entries.
+        /// team-only entries. A label is looked up among the labels, anything else among the search
+        /// items.
         /// </summary>
         private bool IsSearchItemAdded(PracticeSession session, Team team, Player player, string label = null) {
-            return _searchItems.Any(s => s.Season.Id == session.Season.Id && s.Team.Id == team.Id
+            return (label == null ? _searchItems : _labels).Any(s => s.Season.Id == session.Season.Id && s.Team.Id == team.Id
                                                                           && s.Player?.Id == player?.Id && s.Label == label
                                                                           && s.SessionType == session.PracticeType);
         }

@@ -79,9 +79,8 @@ internal class PelberiaPracticeSessionsDataService : PracticeSessionsDataService
         {
             // The shared counters are updated through the helper under the sync lock, because
             // report callbacks from several groups can arrive at once.
-            allEventsTaken =
-                SynergyGamesDataService.ReportProgress(progressReporter, sync, allEventsTaken, status,
-                    ref allEventsTotal);
+            SynergyGamesDataService.ReportProgress(progressReporter, sync, ref allEventsTaken, status,
+                ref allEventsTotal);
         }
 
         //Execute event report

@@ -205,10 +205,7 @@ namespace Pelberia.Baseball.Data.Service
 
             void rep(Pelberia.Client.GetAllLoadProgress status)
             {
-                lock (sync)
-                {
-                    allEventsTaken = ReportProgress(progressReporter, sync, allEventsTaken, status, ref allEventsTotal);
-                }
+                ReportProgress(progressReporter, sync, ref allEventsTaken, status, ref allEventsTotal);
             }
 
             var eventsTasksByGroup = filtersGroupedData
@@ -272,11 +269,10 @@ namespace Pelberia.Baseball.Data.Service
 
         /// <summary>
         /// Several group loads call back concurrently, so the running taken count and the largest
-        /// total seen are updated under the shared lock. The caller stores the returned taken
-        /// count; the total is kept in place through ref. Example: taken 30 then 20 with totals 200
-        /// and 150 gives 50 of 200, reported as 25.
+        /// total seen are updated in place through ref, under the shared lock. Example: taken 30
+        /// then 20 with totals 200 and 150 gives 50 of 200, reported as 25.
         /// </summary>
-        internal static int ReportProgress(IProgress<string>? progressReporter, object sync, int allEventsTaken, Pelberia.Client.GetAllLoadProgress status, ref int allEventsTotal)
+        internal static void ReportProgress(IProgress<string>? progressReporter, object sync, ref int allEventsTaken, Pelberia.Client.GetAllLoadProgress status, ref int allEventsTotal)
         {
             lock (sync)
             {
@@ -296,8 +292,6 @@ namespace Pelberia.Baseball.Data.Service
                     BusyIndicator.EventsLoadingProgress,
                     total));
             }
-
-            return allEventsTaken;
         }
 
         private async Task<Dictionary<string, MultiGameEventsInfo>> GetMultiGameDataFromEventReport(Dictionary<GroupedFilterInfo, Task<IEnumerable<EventReportResult>>> eventsTasksByGroup, CancellationToken cancellationToken)

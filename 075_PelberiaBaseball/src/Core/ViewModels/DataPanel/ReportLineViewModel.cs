@@ -109,11 +109,12 @@ public abstract class ReportLineViewModel<TReport,TModel> : ViewModelBase<TModel
         {
             // Pickoff display is enabled only when the current report type is pickoff attempts or baserunning.
             var curReport = Report.DataPanelState.SelectedReportType.GetCurrentOrDefault();
+            var isPickoffOrBaserunnersReport = curReport is DataPanelReports.PickoffAttempt or DataPanelReports.Baserunning;
             ShowVideoOptions showOptions = new()
             {
                 PlaylistName = Report.Model.DataFilter.GetPlaylistName(),
-                ShowPickoff = curReport is DataPanelReports.PickoffAttempt or DataPanelReports.Baserunning,
-                IsPickoffOrBaserunnersReport = curReport is DataPanelReports.PickoffAttempt or DataPanelReports.Baserunning,
+                ShowPickoff = isPickoffOrBaserunnersReport,
+                IsPickoffOrBaserunnersReport = isPickoffOrBaserunnersReport,
                 OpenedFromReports = true,
             };
             Report.NavigationService.GoToDataPanelVideo.Send(playList, null, showOptions);

@@ -440,8 +440,6 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
         this.RaisePropertyChanged(nameof(IsLegendVisible));
     }
 
-    private IDisposable _selectedStatsSubscription;
-
     protected override void OnModelChanged()
     {
         // Child charts get the model before base.OnModelChanged runs, so anything the base raises
@@ -466,10 +464,9 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
         IsFilterSummaryVisible = Model.Report.IsFilterSelectionVisible;
 
 
-        // A new subscription is added on every non-null model change, replacing the previous one.
-        // The throttle groups rapid SelectedStats changes before the click state is recorded.
-        _selectedStatsSubscription?.Dispose();
-        _selectedStatsSubscription = StatsViewModel.WhenAnyValue(vm => vm.SelectedStats)
+        // A new subscription is added on every non-null model change and is disposed with that
+        // model. The throttle groups rapid SelectedStats changes before the click state is recorded.
+        StatsViewModel.WhenAnyValue(vm => vm.SelectedStats)
             .ThrottleOnUIMiddle()
             .Where(_ => Model != null)
             .ReportErrorAndRetry()
@@ -491,7 +488,8 @@ public abstract partial class MultiVisualizationViewModel : ZoneSprayVisualizati
                 }
                 ClickRowStateStruct.Table = table;
                 ClickRowStateStruct.Row = row;
-            });
+            })
+            .DisposeWithModel(this);
         SetBatHand();
     }
     #endregion
