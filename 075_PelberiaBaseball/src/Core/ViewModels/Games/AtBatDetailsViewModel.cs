@@ -740,23 +740,25 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
         // Invalid video data on one event is logged and treated as having no video, so it doesn't
         // stop the search over the rest of the game.
         return game != null &&
-               game.PitchEvents.Any(p =>
-               {
-                   if (p.Assets is null)
-                   {
-                       return false;
-                   }
+               game.PitchEvents.Any(HasValidVideo);
+    }
 
-                   try
-                   {
-                       return p.Assets.IsValidVideo();
-                   }
-                   catch (InvalidVideoClipException ex)
-                   {
-                       this.LogError("SynergyData", ex, "Invalid video component.");
-                       return false;
-                   }
-               });
+    private bool HasValidVideo(IVideoEvent videoEvent)
+    {
+        if (videoEvent.Assets is null)
+        {
+            return false;
+        }
+
+        try
+        {
+            return videoEvent.Assets.IsValidVideo();
+        }
+        catch (InvalidVideoClipException ex)
+        {
+            this.LogError("SynergyData", ex, "Invalid video component.");
+            return false;
+        }
     }
 
     public IReactiveCommand SwitchToPitchersViewCommand { get; }
@@ -1093,23 +1095,7 @@ public sealed partial class AtBatDetailsViewModel<T> : ViewModelBase<AtBat> wher
         var displayPickoffAttempts = _stateProvider.DisplayPickoffAttempts.GetCurrentOrDefault();
         // Only events with a valid video add assets, and each contributes only the assets that
         // carry video.
-        var assets = atBatsVideos.Where(v =>
-            {
-                if (v.Assets is null)
-                {
-                    return false;
-                }
-
-                try
-                {
-                    return v.Assets.IsValidVideo();
-                }
-                catch (InvalidVideoClipException ex)
-                {
-                    this.LogError("SynergyData", ex, "Invalid video component.");
-                    return false;
-                }
-            })
+        var assets = atBatsVideos.Where(HasValidVideo)
             .SelectMany(video => video.Assets.RemoveNoVideoAssets().Item1)
             .ToArray();
 
