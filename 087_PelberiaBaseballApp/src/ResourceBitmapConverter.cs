@@ -40,7 +40,7 @@ namespace Pelberia.Baseball.App
 
                 // Manifest resource names are case-sensitive and dot-separated, so the getter must
                 // return the file name exactly, without its extension.
-                var manifestResourceStream = AppAssembly.GetManifestResourceStream("Pelberia.Baseball.App.Resources.Images." + imageName + ".png");
+                using var manifestResourceStream = AppAssembly.GetManifestResourceStream("Pelberia.Baseball.App.Resources.Images." + imageName + ".png");
 
                 // A missing resource yields a null image instead of an exception.
                 if (manifestResourceStream is null || manifestResourceStream == Stream.Null)
