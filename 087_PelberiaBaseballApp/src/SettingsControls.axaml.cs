@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Controls;
@@ -159,9 +160,14 @@ public sealed partial class SettingsControl : UserControl
         SetTabTitle(videoTabItem, Master.Video);
     }
 
+    private CompositeDisposable _vmSubscriptions;
+
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
+
+        _vmSubscriptions?.Dispose();
+        _vmSubscriptions = new CompositeDisposable();
 
         // The designer has no view model commands to subscribe to.
         if (Design.IsDesignMode)
@@ -171,7 +177,7 @@ public sealed partial class SettingsControl : UserControl
 
         if (DataContext is SettingsViewModel vm)
         {
-            vm.ChooseVideoCachePathCommand.SubscribeAsync(async _ =>
+            _vmSubscriptions.Add(vm.ChooseVideoCachePathCommand.SubscribeAsync(async _ =>
             {
                 // The subscription outlives this call, so the current DataContext is read again on
                 // each run; if it is no longer a SettingsViewModel, nothing happens.
@@ -195,11 +201,11 @@ public sealed partial class SettingsControl : UserControl
                 {
                     vm.TrySetVideoCacheFolder(selectedFolder);
                 }
-            });
+            }));
 
             // Each time the panel closes, the tab control goes back to the first tab, so the panel
             // reopens on General.
-            vm.WhenAnyValue(vm => vm.IsOpened).Where(w => !w).Subscribe(_ => { settingsTabControl.SelectedIndex = 0; });
+            _vmSubscriptions.Add(vm.WhenAnyValue(vm => vm.IsOpened).Where(w => !w).Subscribe(_ => { settingsTabControl.SelectedIndex = 0; }));
         }
     }
 
