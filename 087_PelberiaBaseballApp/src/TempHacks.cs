@@ -13,9 +13,9 @@ public static class TempHacks
     {
         // Seasons is not looked up here, so only leagues, teams and players get the max-height
         // default.
-        var leagues = control.Get<Pelberia.Controls.WatermarkDropDown>("leaguesDropDown");
-        var teams = control.Get<Pelberia.Controls.SearchDropDown>("teamsDropDown");
-        var players = control.Get<Pelberia.Controls.SearchDropDown>("playersDropDown");
+        var leagues = control.Find<Pelberia.Controls.WatermarkDropDown>("leaguesDropDown");
+        var teams = control.Find<Pelberia.Controls.SearchDropDown>("teamsDropDown");
+        var players = control.Find<Pelberia.Controls.SearchDropDown>("playersDropDown");
 
         // Each picker gets its own DropDownHelper instance rather than a shared one.
         if (leagues != null)
@@ -36,9 +36,9 @@ public static class TempHacks
 
     public static void InitTabKeyHack(Control control)
     {
-        var leagues = control.Get<Pelberia.Controls.WatermarkDropDown>("leaguesDropDown");
+        var leagues = control.Find<Pelberia.Controls.WatermarkDropDown>("leaguesDropDown");
         // Only the league and season pickers get the Tab key handling; teams and players do not.
-        var seasons = control.Get<Pelberia.Controls.WatermarkDropDown>("seasonsDropDown");
+        var seasons = control.Find<Pelberia.Controls.WatermarkDropDown>("seasonsDropDown");
 
         if (leagues != null)
         {
