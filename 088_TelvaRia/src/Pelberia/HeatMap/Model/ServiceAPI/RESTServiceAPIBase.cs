@@ -20,8 +20,8 @@ namespace Pelberia.HeatMap.Model.ServiceAPI
 		}
 
 		/// <summary>
-		/// The cancellation token is not passed to GetStringAsync; it is checked only after the
-		/// body has arrived, so a cancelled request still runs to completion first.
+		/// The cancellation token is passed to GetStringAsync, so a cancelled request is aborted
+		/// while in flight.
 		/// </summary>
 		protected internal async Task<string> WebClientGet(Uri uri, CancellationToken token)
 		{
@@ -31,7 +31,7 @@ namespace Pelberia.HeatMap.Model.ServiceAPI
 			var startRequest = DateTime.Now;
 			try
 			{
-				var result = await httpClient.GetStringAsync(uri);
+				var result = await httpClient.GetStringAsync(uri, token);
 				token.ThrowIfCancellationRequested();
 
 				TraceRequestEnd("Get", uri, startRequest, null, token.IsCancellationRequested);
@@ -46,11 +46,11 @@ namespace Pelberia.HeatMap.Model.ServiceAPI
 		}
 
 		/// <summary>
-		/// The status code is not checked here, so PUT and POST return error bodies as if they were
-		/// results.
+		/// The status code is checked here, so PUT and POST throw on an error status, as GET does.
 		/// </summary>
 		private async Task<string> HandleReponse(HttpResponseMessage completedEvent)
 		{
+			completedEvent.EnsureSuccessStatusCode();
 			return await completedEvent.Content.ReadAsStringAsync();
 		}
 
