@@ -49,9 +49,9 @@ namespace Pelberia.HeatMap.Model.ServiceAPI.Services
 
         public async Task<CourtZoneStat[]> GetCourtZoneStats(string courtName, uint leagueID, uint gameSubTypeID, uint season, CancellationToken token = default)
         {
-            // courtName is interpolated without URL encoding, so spaces or "&" in it alter the
+            // courtName is URL encoded, so spaces or "&" in it do not alter the
             // query.
-            return await WebClientGetSRPayload<CourtZoneStat[]>(GetFullUri(RESTServiceAPIBase.GetDefaultResourceName<CourtZoneStat>(), $"courtName={courtName}&leagueID={leagueID}&gameSubTypeID={gameSubTypeID}&season={season}"), token);
+            return await WebClientGetSRPayload<CourtZoneStat[]>(GetFullUri(RESTServiceAPIBase.GetDefaultResourceName<CourtZoneStat>(), $"courtName={Uri.EscapeDataString(courtName ?? string.Empty)}&leagueID={leagueID}&gameSubTypeID={gameSubTypeID}&season={season}"), token);
         }
 
         /// <summary>
