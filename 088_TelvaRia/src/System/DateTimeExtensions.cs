@@ -25,7 +25,7 @@ namespace System
 
 		public static string ToDateStringISO8610(this  DateTime datetime)
 		{
-			return datetime.ToString("yyyy-MM-dd");
+			return datetime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static string ToDateTimeStringISO8610(this DateTime? datetime)
@@ -37,7 +37,7 @@ namespace System
 		{
 			// Only Utc kind gets an offset suffix; Local and Unspecified values are written
 			// without one, so the receiver cannot tell them apart.
-			return datetime.Kind == DateTimeKind.Utc ? datetime.ToString("yyyy-MM-ddTHH:mm:ss+0:00") : datetime.ToString("yyyy-MM-ddTHH:mm:ss");
+			return datetime.Kind == DateTimeKind.Utc ? datetime.ToString("yyyy-MM-ddTHH:mm:ss'+00:00'", System.Globalization.CultureInfo.InvariantCulture) : datetime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static string ToStringForUI(this TimeSpan? ts)
