@@ -3,7 +3,7 @@ namespace TelvaRia.Data.DataSources
     /// <summary>
     /// Declares no members beyond an explicit parameterless constructor.
     /// </summary>
-    public class PlayDescriptors
+    public partial class PlayDescriptors
     {
         public PlayDescriptors()
         {
