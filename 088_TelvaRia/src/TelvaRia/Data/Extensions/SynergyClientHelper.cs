@@ -163,8 +163,8 @@ namespace TelvaRia.Data.Extensions
                                           {
                                               if (r.Status == TaskStatus.RanToCompletion)
                                               {
-                                                  ready += r.Result.Result.Count;
-                                                  statusCallback(new GetAllLoadProgress(total, ready, r.Result.Result.Count));
+                                                  var readyNow = Interlocked.Add(ref ready, r.Result.Result.Count);
+                                                  statusCallback(new GetAllLoadProgress(total, readyNow, r.Result.Result.Count));
                                               }
                                           },
                                           cancellationToken);
