@@ -30,11 +30,11 @@ namespace TelvaRia.Data.Services.Facets.DefenseHalfCourt {
                 return Task.CompletedTask;
             }
 
-            // The returned tasks are not awaited, so the result completes before these calls may
-            // finish and their exceptions are not observed here. Team selection is passed as null.
-            _defenseFacetsService.PopulateFilter(defenseHalfCourtFilter.DefenseFilter, null, cancellationToken);
-            _doubleTrapFacetsService.PopulateFilter(defenseHalfCourtFilter.DoubleTrapFilter, null, cancellationToken);
-            return Task.CompletedTask;
+            // The returned tasks are combined, so the result completes when both calls
+            // finish and their exceptions are observed by the caller. Team selection is passed as null.
+            Task defenseTask = _defenseFacetsService.PopulateFilter(defenseHalfCourtFilter.DefenseFilter, null, cancellationToken);
+            Task doubleTrapTask = _doubleTrapFacetsService.PopulateFilter(defenseHalfCourtFilter.DoubleTrapFilter, null, cancellationToken);
+            return Task.WhenAll(defenseTask, doubleTrapTask);
         }
 
     }
