@@ -84,6 +84,7 @@ namespace TelvaRia.Data.Services.HeatMap
                 // Defensive players are looked up only after both shot details and team players
                 // exist, because ids already in the team list are skipped and the new players are
                 // appended to that same list.
+                global::HeatMap.Model.Entities.Player[] teamPlayers = null;
                 Task defensivePlayersTask = Task.WhenAll(gamesDetailsTask, playersTask).ContinueWith(task =>
                     {
                         if (task.Status != TaskStatus.RanToCompletion || gamesDetailsTask.Result == null)
@@ -93,6 +94,7 @@ namespace TelvaRia.Data.Services.HeatMap
                             return task;
                         }
 
+                        teamPlayers = playersTask.Result.ToArray();
                         return AddDefensivePlayers(gameApi, inputSettings, gamesDetailsTask.Result, playersTask.Result,
                             p => loadState.DefensivePlayersPercentage = p,
                             token);
@@ -124,7 +126,7 @@ namespace TelvaRia.Data.Services.HeatMap
                 result.Players = players;
                 // The first entry is the blank player inserted by GetTeamPlayers, so skipping one
                 // leaves the team's real players.
-                result.TeamPlayers = players.Skip(1).ToArray();
+                result.TeamPlayers = teamPlayers.Skip(1).ToArray();
 
                 return result;
             }
@@ -240,10 +242,10 @@ namespace TelvaRia.Data.Services.HeatMap
                 int localCount = group.Length;
                 Task progressTask = task.ContinueWith(v =>
                 {
-                    progressCount += localCount;
+                    int doneCount = Interlocked.Add(ref progressCount, localCount);
                     // Percent is taken against all distinct defender ids, including those already
                     // known, so it can end below 100 before the final value is set by the caller.
-                    progress(progressCount / (double)defPlayerIDs.Length * 100);
+                    progress(doneCount / (double)defPlayerIDs.Length * 100);
                 }, token);
                 continueTasks.Add(progressTask);
             }
@@ -295,10 +297,10 @@ namespace TelvaRia.Data.Services.HeatMap
                     Convert.ToInt32(inputSettings.iPlayersTeamID), inputSettings.iOffense, includeType, token);
                 Task progressTask = task.ContinueWith(previousTask =>
                 {
-                    progressCount += localCount;
+                    int doneCount = Interlocked.Add(ref progressCount, localCount);
                     // Percent is games finished over all games; e.g. after pages of 10 and 10 out
                     // of 25, progress reports 80.
-                    progress(progressCount / (double)gamesDictionary.Count * 100);
+                    progress(doneCount / (double)gamesDictionary.Count * 100);
                 }, token);
                 
                 gdTasks.Add(task);
