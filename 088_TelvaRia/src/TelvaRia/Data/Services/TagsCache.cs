@@ -21,6 +21,7 @@ namespace TelvaRia.Data.Services
 
         private readonly SemaphoreSlim _globalSemaphore = new SemaphoreSlim(1, 1);
         private readonly HashSet<string> _refreshingConsumersCollection = new HashSet<string>();
+        private readonly Dictionary<string, int> _refreshingConsumersCounts = new Dictionary<string, int>();
         private readonly Dictionary<EntityId, Games.CustomerTag[]> _teamTags = new Dictionary<EntityId, Games.CustomerTag[]>();
 
         public TagsCache(IDataProvider dataProvider)
@@ -37,7 +38,12 @@ namespace TelvaRia.Data.Services
         /// </summary>
         public async Task EnsureCustomerTagsCached(Type consumerType, EntityId teamId, CancellationToken cancellationToken = default)
         {
-            if (_teamTags.ContainsKey(teamId) && !_refreshingConsumersCollection.Contains(consumerType.ToString()))
+            bool isRefreshing;
+            lock (_refreshingConsumersCollection)
+            {
+                isRefreshing = _refreshingConsumersCollection.Contains(consumerType.ToString());
+            }
+            if (_teamTags.ContainsKey(teamId) && !isRefreshing)
             {
                 return;
             }
@@ -89,7 +95,13 @@ namespace TelvaRia.Data.Services
             var releaseGlobalSemaphore = false;
             try
             {
-                _refreshingConsumersCollection.Add(consumerType.ToString());
+                lock (_refreshingConsumersCollection)
+                {
+                    var key = consumerType.ToString();
+                    _refreshingConsumersCounts.TryGetValue(key, out var count);
+                    _refreshingConsumersCounts[key] = count + 1;
+                    _refreshingConsumersCollection.Add(key);
+                }
                 await _globalSemaphore.WaitAsync(cancellationToken);
                 releaseGlobalSemaphore = true;
                 
@@ -104,7 +116,19 @@ namespace TelvaRia.Data.Services
                 }
                 // Removed in finally, so a failed or cancelled fetch does not leave the consumer
                 // marked as refreshing forever.
-                _refreshingConsumersCollection.Remove(consumerType.ToString());
+                lock (_refreshingConsumersCollection)
+                {
+                    var key = consumerType.ToString();
+                    if (_refreshingConsumersCounts.TryGetValue(key, out var count) && count > 1)
+                    {
+                        _refreshingConsumersCounts[key] = count - 1;
+                    }
+                    else
+                    {
+                        _refreshingConsumersCounts.Remove(key);
+                        _refreshingConsumersCollection.Remove(key);
+                    }
+                }
             }
 
             return GetTags(teamId);
