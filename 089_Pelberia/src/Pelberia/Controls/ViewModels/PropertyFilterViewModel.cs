@@ -288,14 +288,15 @@ public abstract partial class PropertyFilterViewModel : ReactiveObject
     {
         if (IsAnySelected)
         {
+            // The list and operator are read once when Apply is called, so selections changed
+            // later do not affect this filter.
+            var valuesIncluded = _allValues
+                .Where(x => x.IsEnabled && x.State != FilterSelectionState.None)
+                .ToList();
+            var operatorOption = FilterOperatorOption;
             SetFilter(obj =>
             {
-                // The list is read each time the delegate runs, not when Apply is called, so
-                // selections changed later affect this filter on its next call.
-                var valuesIncluded = _allValues
-                    .Where(x => x.IsEnabled && x.State != FilterSelectionState.None)
-                    .ToList();
-                return ItemConforms(obj, valuesIncluded, FilterOperatorOption);
+                return ItemConforms(obj, valuesIncluded, operatorOption);
             });
         }
         else
