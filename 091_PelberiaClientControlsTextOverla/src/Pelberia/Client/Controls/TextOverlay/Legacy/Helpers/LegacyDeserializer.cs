@@ -53,7 +53,7 @@ namespace Pelberia.Client.Controls.TextOverlay.Legacy.Helpers
                 // A supplied record replaces the saved image data only when the ids match and the
                 // file names differ. Elements without ImageData are kept unchanged. With a null
                 // list nothing is replaced.
-                ImageElementData imageElementData = imageElementDatasList?.FirstOrDefault(x => shape.ImageData != null && x.ImageDataId == shape.ImageData.ImageDataId);
+                ImageElementData imageElementData = imageElementDatasList?.FirstOrDefault(x => x != null && shape.ImageData != null && x.ImageDataId == shape.ImageData.ImageDataId);
                 if (imageElementData != null && shape.ImageData != null && !imageElementData.ImageDataFileName.Equals(shape.ImageData.ImageDataFileName))
                 {
                     shape.ImageData = imageElementData;
