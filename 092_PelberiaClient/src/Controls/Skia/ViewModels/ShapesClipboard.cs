@@ -80,6 +80,7 @@ public sealed class ShapesClipboard : ReactiveObject, IShapesClipboard, ITagging
                 {
                     // A link left out is detached from both end shapes' Links and from its
                     // configuration ids, so pasted nodes hold no reference to it.
+                    shapeIdsToPaste.Remove(linkShape.Id);
                     var tempLinkShape = (ILinkShape)p.NodeShape;
                     tempLinkShape.LinkConfiguration().RemoveIdsFromShapeConfigs();
                     tempLinkShape.FromShape.Links.Remove(tempLinkShape);
