@@ -24,6 +24,9 @@ public class BorderedShapeConfigurationViewModel : ShapeConfigurationViewModel, 
 
     public BorderedShapeConfigurationViewModel()
     {
+        // Notify FillTransparency when Fill changes
+        this.WhenAnyValue(vm => vm.Fill)
+            .Subscribe(_ => this.RaisePropertyChanged(nameof(FillTransparency)));
     }
 
     /// <inheritdoc />
