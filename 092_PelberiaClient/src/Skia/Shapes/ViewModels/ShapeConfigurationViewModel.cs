@@ -20,6 +20,9 @@ public class ShapeConfigurationViewModel : ReactiveObject, IShapeConfiguration
 
     public ShapeConfigurationViewModel()
     {
+        // Notify BorderColorTransparency when BorderColor changes
+        this.WhenAnyValue(vm => vm.BorderColor)
+            .Subscribe(_ => this.RaisePropertyChanged(nameof(BorderColorTransparency)));
     }
 
     /// <inheritdoc />
