@@ -232,17 +232,17 @@ public class InteractiveCanvasView(
             // layout 800 wide, offset 300, viewport 600 gives 900.
             var renderImageInfo =
                 new SKImageInfo(
-                    (int)Math.Max(Math.Ceiling(ViewModel.LayoutSize.Width), scrollXValue + info.Width),
-                    (int)Math.Max(Math.Ceiling(_viewModel.LayoutSize.Height), scrollYValue + info.Height),
+                    (int)Math.Max(Math.Ceiling(ViewModel?.LayoutSize.Width ?? 0), scrollXValue + info.Width),
+                    (int)Math.Max(Math.Ceiling(_viewModel?.LayoutSize.Height ?? 0), scrollYValue + info.Height),
                     info.ColorType, info.AlphaType, info.ColorSpace);
 
             // The base render gets the enlarged info while shape drawing below uses the viewport
             // size.
             base.RenderSelf(canvas, renderImageInfo);
-            ViewModel.ScaleToSize(info.Size);
+            ViewModel?.ScaleToSize(info.Size);
             // A custom scale is applied only when both axes are non-zero, which also keeps the
             // divisions below from dividing by zero.
-            if (ViewModel.HasCustomScale)
+            if (ViewModel?.HasCustomScale == true)
                 if (!ViewModel.Scale.X.NearEqualTo(0, float.Epsilon))
                     if (!ViewModel.Scale.Y.NearEqualTo(0, float.Epsilon))
                     {
