@@ -101,8 +101,6 @@ namespace Pelberia.VideoPlayer.Audio.OpenAL
                     if (_disposed)
                         return;
 
-                    _initialized = true;
-
                     AudioDevice = OpenTK.Audio.OpenAL.Alc.OpenDevice(null);
                     AudioContext = OpenTK.Audio.OpenAL.Alc.CreateContext(AudioDevice, (int[])null);
                     OpenTK.Audio.OpenAL.Alc.MakeContextCurrent(AudioContext);
@@ -127,6 +125,7 @@ namespace Pelberia.VideoPlayer.Audio.OpenAL
                     // The timer starts only after OpenAL is ready; it refills the queue every 15
                     // ms on a thread-pool thread, so all shared state is guarded by _lock.
                     _renderTimer = new Timer(renderTimer_Tick, null, 15, 15);
+                    _initialized = true;
                 }
             }
         }
@@ -394,6 +393,7 @@ namespace Pelberia.VideoPlayer.Audio.OpenAL
                         // If speed-up cannot produce a chunk, the buffered data is cleared so the
                         // next block starts fresh.
                         Seek();
+                        return;
                     }
                 }
                 else
@@ -542,6 +542,15 @@ namespace Pelberia.VideoPlayer.Audio.OpenAL
                     if (AudioBuffers != null)
                     {
                         AL.DeleteBuffers(AudioBuffers);
+                    }
+                    if (AudioContext != ContextHandle.Zero)
+                    {
+                        OpenTK.Audio.OpenAL.Alc.MakeContextCurrent(ContextHandle.Zero);
+                        OpenTK.Audio.OpenAL.Alc.DestroyContext(AudioContext);
+                    }
+                    if (AudioDevice != IntPtr.Zero)
+                    {
+                        OpenTK.Audio.OpenAL.Alc.CloseDevice(AudioDevice);
                     }
                     _audioBuffer?.Dispose();
                 }
