@@ -10,6 +10,7 @@ public class AutoScroller : IDisposable
     private readonly IDisposable _timer;
     private bool _scrollEnabled;
     private SKPoint _lastKnownLocation;
+    private readonly object _sync = new object();
 
     public SKRect Area { get; }
     public IScrollableContext ScrollableContext { get; }
@@ -42,18 +43,25 @@ public class AutoScroller : IDisposable
 
     public void TryScrollTowards(SKPoint location)
     {
-        _lastKnownLocation = location;
-        // Scrolling is enabled only while the pointer lies outside Area.
-        _scrollEnabled = !Area.Contains(_lastKnownLocation);
+        lock (_sync)
+        {
+            _lastKnownLocation = location;
+            // Scrolling is enabled only while the pointer lies outside Area.
+            _scrollEnabled = !Area.Contains(_lastKnownLocation);
+        }
     }
 
     private void TryScrollTowardsLastKnowLocation()
     {
-        if (_scrollEnabled == false || Area.Contains(_lastKnownLocation))
-            return;
+        double horizontalStep, verticalStep;
+        lock (_sync)
+        {
+            if (_scrollEnabled == false || Area.Contains(_lastKnownLocation))
+                return;
 
-        var horizontalStep = GetHorizontalStep();
-        var verticalStep = GetVerticalStep();
+            horizontalStep = GetHorizontalStep();
+            verticalStep = GetVerticalStep();
+        }
 
         // The step grows with distance past the edge: a pointer 15 units left of Area gives 15 *
         // 10 = 150 added to the horizontal offset per tick.
@@ -90,7 +98,8 @@ public class AutoScroller : IDisposable
     /// </summary>
     public void Finish()
     {
-        _scrollEnabled = false;
+        lock (_sync)
+            _scrollEnabled = false;
         _timer.Dispose();
     }
 }
