@@ -93,6 +93,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 			if (Children.Contains(bind.AssociatedView)) RemoveView(bind.AssociatedView);
 			bind.AssociatedView.Dispose();
 			bind.Dispose();
+			_allViewsBindings.Remove(bind);
 		}
 	}
 
@@ -121,7 +122,7 @@ public class BookmarksBand : PlaybackAwareBand, IHScrollable, IViewWithContextMe
 	{
 		base.Dispose(disposing);
 
-		if (disposing) _allViewsBindings.Select(vb => vb.AssociatedView).ForEach(a => a.Dispose());
+		if (disposing) _allViewsBindings.ForEach(vb => { vb.AssociatedView.Dispose(); vb.Dispose(); });
 	}
 
 	public override void MouseMove(MouseEventData eventData)
