@@ -134,6 +134,7 @@ namespace Pelberia.Client.Controls.Timeline.Bands
 
                 vb.AssociatedView.Dispose();
                 vb.Dispose();
+                _allViewsBindings.Remove(vb);
             }
         }
 
