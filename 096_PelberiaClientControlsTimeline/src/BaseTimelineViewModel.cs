@@ -431,6 +431,7 @@ public class BaseTimelineViewModel : ViewModelWithSubscriptions
             RowsMoved -= BaseTimelineViewModel_RowsMoved;
 
             _selectedIncidentsSubscription?.Dispose();
+            _selectedRowsSubscription?.Dispose();
             Scroll.Dispose();
         }
     }
