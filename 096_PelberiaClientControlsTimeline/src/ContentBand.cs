@@ -247,12 +247,11 @@ internal partial class ContentBand : Grid, IHScrollable, IVScrollable, IMeasurab
 
 	private void AddRowView(RowView view, RowViewModel viewModel, int column, int row, int columnSpan = 1, int rowSpan = 1)
 	{
-		// The visibility subscription lives as long as the view model's disposables rather than
-		// this band's.
+		// The visibility subscription lives as long as this band's disposables.
 		viewModel
 			.WhenAnyValue(x => x.IsVisible)
 			.Subscribe(visible => view.Hidden = !visible)
-			.DisposeWith(DataContext.Disposables);
+			.DisposeWith(Disposables);
 
 		AddView(view, column, row, columnSpan, rowSpan);
 	}
