@@ -23,9 +23,9 @@ public class Header : Grid, IHitTestable, IMouseInteractive
             }),
             new(SKPath.ParseSvgPathData(Icons.StepBackwards), () =>
             {
-                // Moves the view back by a third of the header width; no clamp, so repeated
-                // presses can push the offset above zero.
-                _dataContext.Scroll.HorizontalOffset += AbsoluteFrame.Width / 3f;
+                // Moves the view back by a third of the header width, clamped at zero so the start
+                // never scrolls right of the edge.
+                _dataContext.Scroll.HorizontalOffset = Math.Min(0, _dataContext.Scroll.HorizontalOffset + AbsoluteFrame.Width / 3f);
             }),
             new(SKPath.ParseSvgPathData(Icons.Target), () =>
             {
@@ -39,7 +39,11 @@ public class Header : Grid, IHitTestable, IMouseInteractive
             }),
             new(SKPath.ParseSvgPathData(Icons.SkipForward), () =>
             {
-                // Centres the last incident. Max throws when there are no incidents.
+                // Centres the last incident; does nothing when there are no incidents.
+                if (!_dataContext.Incidents.Any())
+                {
+                    return;
+                }
                 _dataContext.Scroll.HorizontalOffset = -_dataContext.Incidents.Max(ev => ev.ScaledPosition) + AbsoluteFrame.Width / 2f;
             }),
         ];
