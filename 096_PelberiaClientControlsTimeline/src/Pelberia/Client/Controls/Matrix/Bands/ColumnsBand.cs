@@ -142,8 +142,9 @@ internal partial class ColumnsBand : Grid, IHScrollable, IHitTestable, IMouseInt
             ZIndex = 1
         };
 
-        // A box created after scrolling starts at the current offset instead of at zero.
-        styleBox.ScrollHorizontallyByOffset(_dataContext.Scroll.HorizontalOffset);
+        // A box created after scrolling starts at the current offset instead of at zero, one unit
+        // left as ScrollHorizontallyByOffset places the style boxes.
+        styleBox.ScrollHorizontallyByOffset(_dataContext.Scroll.HorizontalOffset - 1);
         return styleBox;
     }
 
