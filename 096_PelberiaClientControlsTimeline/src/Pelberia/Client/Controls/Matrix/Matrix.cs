@@ -57,7 +57,7 @@ public class Matrix : BaseTimeline<MatrixViewModel>
                     .Select(_ => true)
                     .Throttle(TimeSpan.FromMilliseconds(200)),
                 DataContext.WhenAnyValue(x => x.IsLoading).Select(_ => true))
-            .ObserveOn(ImmediateScheduler.Instance)
+            .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(_ => OnDataChanged())
             .DisposeWith(Disposables);
 
