@@ -68,13 +68,12 @@ internal class MatrixColumnsView : View, IHScrollable, IHitTestable, IMouseInter
         canvas.DrawLine(offset + new SKPoint(0, AbsoluteFrame.Height), offset, gridLinesPaint);
         foreach (var column in _dataContext.Columns)
         {
-            var foregroundPaint = GetForegroundPaint(column);
-            var backgroundPaint = GetBackgroundPaint(column);
-            // The cache key is built from the title alone. Two columns with the same title but
-            // different widths share one fitted string, and a width change is not picked up while
-            // the cached entry lives.
+            using var foregroundPaint = GetForegroundPaint(column);
+            using var backgroundPaint = GetBackgroundPaint(column);
+            // The cache key is built from the title, the fit bounds and the boldness, so each
+            // distinct combination gets its own fitted string.
             string fittingText = RenderCache.GetOrCreateItem(
-                $"fittingText-{column.Title}",
+                $"fittingText-{column.Title}-{column.Width}-{AbsoluteFrame.Height}-{column.IsTitleBold}",
                 () => SkiaTextUtils.FitTextToBounds(column.Title, foregroundPaint, SKRect.Create(0, 0, AbsoluteFrame.Height, column.Width), new Thickness(4, 0)));
             if (string.IsNullOrEmpty(fittingText) == false)
             {
@@ -367,6 +366,7 @@ internal class MatrixColumnsView : View, IHScrollable, IHitTestable, IMouseInter
     {
         _dataContext.Columns.ForEach(x => x.ResetIsMouseOver());
         _host.SetToolTip(this, null);
+        Invalidate();
     }
 
     public virtual bool HitTest(SKPoint location, out ShapePartHit partHit)
