@@ -42,13 +42,14 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
     {
         var frame = base.GetAbsoluteFrame();
 
+        ReclinedFrame?.Dispose();
         ReclinedFrame = new SKPath();
         float projection = GetReclinedProjection(frame, frame.Location);
         SKPoint location = frame.Location + new SKPoint(projection, 0);
 
         ReclinedFrame.MoveTo(location);
         ReclinedFrame.RLineTo(new(frame.Width, 0));
-        ReclinedFrame.LineTo(new(frame.Right, frame.Height));
+        ReclinedFrame.LineTo(new(frame.Right, frame.Bottom));
         ReclinedFrame.RLineTo(new(-frame.Width, 0));
         ReclinedFrame.LineTo(location);
 
@@ -94,8 +95,8 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
         float bottomPadding = Sizing.Content.ColumnTitleTopPadding;
         foreach (var column in _dataContext.Columns)
         {
-            var foregroundPaint = GetForegroundPaint(column);
-            var backgroundPaint = GetBackgroundPaint(column);
+            using var foregroundPaint = GetForegroundPaint(column);
+            using var backgroundPaint = GetBackgroundPaint(column);
             using var path = new SKPath();
 
             // Each background is inset by BorderMargin on every side so it does not paint over the
@@ -108,7 +109,7 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
             canvas.DrawPath(path, backgroundPaint);
 
             string fittingText = RenderCache.GetOrCreateItem(
-                $"fittingText-{column.Title}",
+                $"fittingText-{column.Title}-{column.Width}-{height}-{headerTiltAngleInDegrees}-{column.IsTitleBold}",
                 () => SkiaTextUtils.FitTextToBounds(column.Title, foregroundPaint,
                           SKRect.Create(0, 0, (float)hypotenuse - topPadding - bottomPadding, sin * column.Width), new Thickness(0)));
             if (string.IsNullOrEmpty(fittingText) == false)
@@ -148,6 +149,7 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
                     path1.RLineTo(new SKPoint(9, 0));
                     path1.RLineTo(new(-tiltedArrowHeadCosinus * 9, -tiltedArrowHeadSinus * 9));
                     canvas.DrawPath(path1, firstPaint);
+                    firstPaint.Dispose();
                 }
 
                 if (secondPaint != null)
@@ -157,6 +159,7 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
                     path2.RLineTo(new(-tiltedArrowHeadCosinus * 9, -tiltedArrowHeadSinus * 9));
                     path2.RLineTo(new SKPoint(9, 0));
                     canvas.DrawPath(path2, secondPaint);
+                    secondPaint.Dispose();
                 }
             }
 
@@ -195,9 +198,9 @@ internal class ReclinedMatrixColumnsView : MatrixColumnsView, IHScrollable
 
     private float GetReclinedProjection(SKRect frame, SKPoint point)
     {
-        // Horizontal shift at height y is (Height − y)/tan(angle). At 45° and 30px above the
+        // Horizontal shift at height y is (Bottom − y)/tan(angle). At 45° and 30px above the
         // bottom, the shift is 30.
-        return (frame.Height - point.Y) / (float)Math.Tan(MathHelpers.DegreesToRadians(_dataContext.HeaderTiltAngleInDegrees));
+        return (frame.Bottom - point.Y) / (float)Math.Tan(MathHelpers.DegreesToRadians(_dataContext.HeaderTiltAngleInDegrees));
     }
 
     private static readonly float BorderThichness = 0.4f;
