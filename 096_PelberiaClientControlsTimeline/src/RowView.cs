@@ -196,7 +196,7 @@ internal class RowView : Grid, IVScrollable
 			{
 				if (incident is null)
 				{
-					return;
+					continue;
 				}
 
 				// Each incident picks up the current scale, and live ones grow to the playhead,
