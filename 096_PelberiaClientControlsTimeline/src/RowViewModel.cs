@@ -18,6 +18,7 @@ namespace Pelberia.Client.Controls.Timeline;
 public class RowViewModel : TimelineItemViewModel
 {
     private readonly Subject<IncidentViewModel> _selectionChanged = new();
+    private readonly Dictionary<IncidentViewModel, IDisposable> _incidentSubscriptions = new();
     private uint _index;
     private string _incidentsTypeName;
     private string _title;
@@ -228,21 +229,32 @@ public class RowViewModel : TimelineItemViewModel
         switch (e.Action)
         {
             case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+            case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
                 foreach (IncidentViewModel incident in e.NewItems)
                 {
+                    if (_incidentSubscriptions.ContainsKey(incident))
+                    {
+                        continue;
+                    }
+
                     // WhenAnyValue fires immediately, so every added incident also reports once on
-                    // insertion. The subscription lives in the row's Disposables, so it outlasts
-                    // the incident's removal until the row is disposed.
-                    incident.WhenAnyValue(x => x.IsSelected).Subscribe(_ =>
+                    // insertion. The subscription lives in the row's Disposables until the incident
+                    // leaves the row or the row is disposed.
+                    _incidentSubscriptions[incident] = incident.WhenAnyValue(x => x.IsSelected).Subscribe(_ =>
                     {
                         _selectionChanged.OnNext(incident);
                     })
                     .DisposeWith(Disposables);
                 }
+                if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+                {
+                    ReleaseRemovedIncidentSubscriptions();
+                    _selectionChanged.OnNext(null);
+                }
                 break;
             case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-            case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
             case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
+                ReleaseRemovedIncidentSubscriptions();
                 // Removals and resets carry no single incident, so null signals a general change.
                 _selectionChanged.OnNext(null);
                 break;
@@ -263,6 +275,16 @@ public class RowViewModel : TimelineItemViewModel
         foreach (var incident in Incidents.ToArraySynced().OrderBy(x => x.Position))
         {
             incident.Index = (uint)i++;
+        }
+    }
+
+    private void ReleaseRemovedIncidentSubscriptions()
+    {
+        var current = Incidents.ToArraySynced();
+        foreach (var incident in _incidentSubscriptions.Keys.Where(k => !current.Contains(k)).ToList())
+        {
+            Disposables.Remove(_incidentSubscriptions[incident]);
+            _incidentSubscriptions.Remove(incident);
         }
     }
 
