@@ -191,7 +191,7 @@ public class SelectionManager : IDisposable
         {
             if (modifiers.HasFlag(ModifierKeys.Alt))
             {
-                foreach (var item in dataContextRows.Where(x => x.ScaledPosition.NearEqualTo(selectable!.ScaledPosition, double.Epsilon) && x.ScaledDuration.NearEqualTo(selectable.ScaledDuration, double.Epsilon)))
+                foreach (var item in dataContextRows.Where(x => x.ScaledPosition.NearEqualTo(selectable!.ScaledPosition) && x.ScaledDuration.NearEqualTo(selectable.ScaledDuration)))
                 {
                     base.SetSelected(modifiers, item, dataContextRows);
                 }
@@ -212,9 +212,9 @@ public class SelectionManager : IDisposable
         {
             if (!eventData.ModifierKeys.HasFlag(ModifierKeys.Shift))
             {
-                // IndexOf gives -1 when the item is absent, which later widens the range to start
-                // at -1.
-                _shiftSelectionStartIndex = dataContextRows.IndexOf(selectable!);
+                // IndexOf gives -1 when the item is absent, which leaves no start for a range.
+                var startIndex = dataContextRows.IndexOf(selectable!);
+                _shiftSelectionStartIndex = startIndex >= 0 ? startIndex : null;
             }
             base.MakeSelection(eventData, selectable, dataContextRows);
         }
