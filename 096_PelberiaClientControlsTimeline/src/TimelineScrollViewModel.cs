@@ -260,6 +260,7 @@ namespace Pelberia.Client.Controls.Timeline {
 			_host.Rows
 				.AggregateBuffer()
 				.Throttle(TimeSpan.FromMilliseconds(33), schedulerProvider.TaskPool)
+				.ObserveOn(schedulerProvider.MainThread)
 				.Select(args => Unit.Default)
 				.Merge(Observable.FromEvent<RowCollapsedOrHiddenChangedEventArgs>(
 							h => _host.RowCollapsedOrHiddenChanged += h,
@@ -336,9 +337,9 @@ namespace Pelberia.Client.Controls.Timeline {
 				return 1;
 			}
 
-			// A zero Duration would divide by zero, so the minimum is 0. Only AutoScale gets a
-			// fit-to-width minimum.
-			if (_host.Timing.Duration.NearEqualTo(0) || _host.Timing.ScaleMode != ScaleMode.AutoScale) {
+			// A zero Duration would divide by zero, so the minimum is 0. Otherwise the minimum
+			// is the fit-to-width scale.
+			if (_host.Timing.Duration.NearEqualTo(0)) {
 				return 0;
 			}
 
