@@ -86,7 +86,10 @@ namespace Pelberia.Client.Controls.Timeline {
 		}
 
 		public void SkipForward() {
-			// Throws InvalidOperationException when there are no incidents.
+			// Does nothing when there are no incidents.
+			if (!Incidents.Any()) {
+				return;
+			}
 			Scroll.HorizontalOffset = -Incidents.Max(ev => ev.ScaledPosition) + Scroll.Size.Width / 2;
 		}
 
