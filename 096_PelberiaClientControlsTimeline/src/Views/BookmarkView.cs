@@ -143,7 +143,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
                 color = color.Lighten(80);
             }
 
-            SKPath path = new();
+            using SKPath path = new();
 
             // Points are local to the 5 by 7 marker: a flag whose bottom edge notches up to a
             // point at 2.5, 4.9.
@@ -160,13 +160,14 @@ namespace Pelberia.Client.Controls.Timeline.Views
             // Moves the local shape to the marker's on-screen position.
             path.Transform(SKMatrix.CreateTranslation(AbsoluteFrame.Left, AbsoluteFrame.Top));
 
-            canvas.DrawPath(path, new SKPaint
+            using SKPaint paint = new SKPaint
             {
                 Color = color,
                 Style = SKPaintStyle.Stroke,
                 StrokeWidth = 1,
                 IsAntialias = true,
-            });
+            };
+            canvas.DrawPath(path, paint);
         }
 
         public bool HitTest(SKPoint location, out ShapePartHit partHit)
