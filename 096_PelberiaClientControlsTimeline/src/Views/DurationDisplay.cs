@@ -111,15 +111,17 @@ internal class DurationDisplay : Grid, IHitTestable, IMouseInteractive
                         break;
                 }
             }
+
+            OnIntervalMediaStateChanged(MediaPresenceState.None);
         }
     }
 
     void SubscribeToInterval(IntervallineViewModel interval)
     {
         // WhenAnyValue emits the current value on subscription, so every new subscription also
-        // recomputes the indicator. With SubscribeOn, the handler may run on a pool thread.
+        // recomputes the indicator. The subscription is made on the calling thread.
         var set = interval.WhenAnyValue(x => x.MediaState)
-            .SubscribeOn(TaskPoolScheduler.Default)
+            .SubscribeOn(ImmediateScheduler.Instance)
             .Subscribe(OnIntervalMediaStateChanged);
 
         _sets.Add(interval, set);
