@@ -62,7 +62,7 @@ internal class IncidentDropFeedbackView : ContentFillViewBase
 
             Fill.Fill(canvas, lineAndTriangles);
 
-            var bottomTriangle = new SKPath();
+            using var bottomTriangle = new SKPath();
             // This mirrors the top triangle, pointing up from the bottom edge.
             bottomTriangle.MoveTo(new SKPoint(lineX - 4, hovered.Bottom));
             bottomTriangle.LineTo(new SKPoint(lineX + 7, hovered.Bottom));
@@ -82,11 +82,13 @@ internal class IncidentDropFeedbackView : ContentFillViewBase
                 var textBounds = new SKRect();
                 SkiaTextUtils.MeasureTextSafe(paint, _dragData.OriginatorInfo, ref textBounds);
                 var padding = SKRect.Create(location, new SKSize(textBounds.Width + 12, Style.Sizing.Content.RowHeight));
-                canvas.DrawRect(padding, new SKPaint() { Color = SKColors.LightBlue });
+                using var borderPaint = new SKPaint() { Color = SKColors.LightBlue };
+                canvas.DrawRect(padding, borderPaint);
                 // The light-blue outer rectangle shows only as a 1-point border around the inner
                 // fill.
                 padding.Inflate(-1,-1);
-                canvas.DrawRect(padding, new SKPaint() { Color = TimelineStyles.ActiveRowPaint.FillColor });
+                using var fillPaint = new SKPaint() { Color = TimelineStyles.ActiveRowPaint.FillColor };
+                canvas.DrawRect(padding, fillPaint);
                 padding.Inflate(-5, -5);
                 // The text starts 6 in from the left edge. Subtracting textBounds.MidY centres the
                 // glyphs vertically rather than the baseline.
