@@ -34,6 +34,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
         private static readonly SKPaint NotStartedPaint = new() { Color = SKColor.Parse("#495057") };
 
         private readonly IntervallineSegmentedViewModel _dataContext;
+        private INotifyCollectionChanged? _hookedSegments;
         private const float VerticalMargin = 6f;
 
         private float ScrollOffset { get; set; }
@@ -72,6 +73,9 @@ namespace Pelberia.Client.Controls.Timeline.Views
             _dataContext.WhenPropertyChanged(_ => _.Segments)
                 .Subscribe(p =>
                 {
+                    if (_hookedSegments != null)
+                        _hookedSegments.CollectionChanged -= Segments_CollectionChanged;
+                    _hookedSegments = p.Value;
                     if (p.Value != null)
                     {
                         // Detach before attaching so a repeated notification for the same
@@ -97,10 +101,14 @@ namespace Pelberia.Client.Controls.Timeline.Views
                 .Subscribe(_ => Invalidate())
                 .DisposeWith(Disposables);
 
-            // Hooks the collection present at construction time, since property-change
-            // notifications fire only when Segments changes later.
+            // Hooks the collection present at construction time; detaching first keeps a single
+            // handler when the property-change stream has already hooked it.
             if (_dataContext.Segments != null)
+            {
+                _dataContext.Segments.CollectionChanged -= Segments_CollectionChanged;
                 _dataContext.Segments.CollectionChanged += Segments_CollectionChanged;
+                _hookedSegments = _dataContext.Segments;
+            }
         }
 
         private void Segments_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
@@ -181,7 +189,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
                         (float)(availableSpace.Location.X + (totalDurationBefore * scale)),
                         AbsoluteFrame.Location.Y + VerticalMargin,
                         (float)durationInMs_s,
-                        1);
+                        AbsoluteFrame.Height - VerticalMargin * 2);
 
                     if (!canvas.QuickReject(rect))
                     {
