@@ -52,7 +52,8 @@ internal class MediaStatusIndicatorView : View, IHitTestable
 
         // Only the brush's FillColor is used. The centre is Radius past the margin: margins (3, 4)
         // with radius 5 put it at (left+8, top+9).
-        canvas.DrawCircle(new SKPoint(AbsoluteFrame.Left + Margin.Left + Radius, AbsoluteFrame.Top + Margin.Top + Radius), Radius, new SKPaint() { Color = Fill.FillColor, IsAntialias = true });
+        using var paint = new SKPaint() { Color = Fill.FillColor, IsAntialias = true };
+        canvas.DrawCircle(new SKPoint(AbsoluteFrame.Left + Margin.Left + Radius, AbsoluteFrame.Top + Margin.Top + Radius), Radius, paint);
     }
 
     public bool HitTest(SKPoint location, out ShapePartHit partHit)
