@@ -49,10 +49,12 @@ internal class RowDropFeedbackView:ContentFillViewBase
         SkiaTextUtils.MeasureTextSafe(infoTextPaint,_dragData.OriginatorInfo,ref textRect);
         var boxWidth = textRect.Width+12;
         var canvasRect = SKRect.Create(location,new SKSize(boxWidth,(float)Style.Sizing.Content.RowHeight));
-       canvas.DrawRect(canvasRect,new SKPaint() { Color=SKColors.LightBlue});
+       using var borderPaint = new SKPaint() { Color=SKColors.LightBlue};
+       canvas.DrawRect(canvasRect,borderPaint);
         // The 1-pixel shrink leaves a light blue border; the later 5 pads the text.
         canvasRect.Inflate(-1,-1);
-        canvas.DrawRect(canvasRect,new SKPaint() { Color=TimelineStyles.ActiveRowPaint.FillColor});
+        using var boxPaint = new SKPaint() { Color=TimelineStyles.ActiveRowPaint.FillColor};
+        canvas.DrawRect(canvasRect,boxPaint);
         canvasRect.Inflate(-5,-5);
         // Measured bounds are relative to the baseline, so subtracting their MidY centres the text
         // vertically.
