@@ -156,7 +156,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
 
         private void DrawPin(SKCanvas canvas)
         {
-            var line = new SKPath();
+            using var line = new SKPath();
 
             var color = Segment.Color;
 
@@ -182,10 +182,11 @@ namespace Pelberia.Client.Controls.Timeline.Views
             var xEnd = AbsoluteFrame.Left + (IsStart ? 2 : -0.5f);
 
             line.AddRect(new SKRect(xStart, top, xEnd, AbsoluteFrame.Bottom));
-            canvas.DrawPath(line, new SKPaint { Color = color, Style = SKPaintStyle.Stroke, StrokeWidth = 1, IsAntialias = true});
+            using var strokePaint = new SKPaint { Color = color, Style = SKPaintStyle.Stroke, StrokeWidth = 1, IsAntialias = true};
+            canvas.DrawPath(line, strokePaint);
 
-            var header = new SKPath();
-            var arrow = new SKPath();
+            using var header = new SKPath();
+            using var arrow = new SKPath();
 
             // The header and arrow point into the segment: right of a start pin, left of an end
             // pin.
@@ -206,8 +207,9 @@ namespace Pelberia.Client.Controls.Timeline.Views
                 arrow.Close();
             }
 
-            canvas.DrawPath(header, new SKPaint { Color = color, Style = SKPaintStyle.Stroke, StrokeWidth = 1, IsAntialias = true });
-            canvas.DrawPath(arrow, new SKPaint { Color = color, Style = SKPaintStyle.Fill, StrokeWidth = 1, IsAntialias = true });
+            canvas.DrawPath(header, strokePaint);
+            using var fillPaint = new SKPaint { Color = color, Style = SKPaintStyle.Fill, StrokeWidth = 1, IsAntialias = true };
+            canvas.DrawPath(arrow, fillPaint);
         }
         
         public void ScrollHorizontallyByOffset(double offset)
