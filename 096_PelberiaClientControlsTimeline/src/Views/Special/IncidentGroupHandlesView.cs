@@ -110,10 +110,11 @@ internal partial class IncidentGroupHandlesView : View, IHScrollable, IVScrollab
         if (Hidden)
             return;
 
-        // Handles are drawn and hit-tested in the same descending ZIndex order. The first handle
-        // found under the pointer is the one hit.
+        // Handles are drawn in ascending ZIndex order, so the highest is painted last, on top.
+        // Hit testing checks descending order, so the first handle found under the pointer is the
+        // one hit.
         var incidentViews = GetGroupIncidentViews()
-            .OrderByDescending(static v => v.ZIndex)
+            .OrderBy(static v => v.ZIndex)
             .ToArray();
 
         if (incidentViews.Length == 0)
