@@ -26,7 +26,8 @@ public class MousePositionView : View, IMouseInteractive
         {
             // One pixel wide, spanning the full frame height at the pointer's X.
             var rect = SKRect.Create(new SKPoint(_lastMousePosInside.X, AbsoluteFrame.Top), new SKSize(1, AbsoluteFrame.Height));
-            canvas.DrawRect(rect, new SKPaint {Color = SKColors.Gray});    
+            using var paint = new SKPaint {Color = SKColors.Gray};
+            canvas.DrawRect(rect, paint);    
         }
     }
 
