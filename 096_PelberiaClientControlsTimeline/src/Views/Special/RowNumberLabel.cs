@@ -78,7 +78,8 @@ internal class RowNumberLabel : Padding
 		if (flaggedOrSuggestedColor.HasValue)
 		{
 			var flaggedRowBox = this.RenderCache.GetOrCreateItem(RowNumberLabel.FlaggedRowBoxKey, this.ComposeFlaggedRowBox);
-			canvas.DrawRect(flaggedRowBox, new SKPaint { Color = flaggedOrSuggestedColor.Value});
+			using var flaggedRowPaint = new SKPaint { Color = flaggedOrSuggestedColor.Value};
+			canvas.DrawRect(flaggedRowBox, flaggedRowPaint);
 		}
 
 	}
