@@ -191,7 +191,7 @@ internal sealed class RowTitleLabel : Padding
 		    && this._viewModel.IsActivated)
 		{
 			// Copied from the template so the translation below doesn't move the shared path.
-			var icon = new SKPath(Style.Icons.PlayingIconPathTemplate);
+			using var icon = new SKPath(Style.Icons.PlayingIconPathTemplate);
 			var frame = this._innerTitleLabel.AbsoluteFrame;
 
 			// Centres the icon on the title: e.g. a title MidY of 30 and an icon MidY of 5 shift
