@@ -126,6 +126,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
                     parentSegment = GetParentSegment(secondMs, parentSegment);
                     var paint = parentSegment != null ? new SKPaint() { Color = parentSegment.Color } : _defaultPaint;
                     canvas.DrawRect(scrollAdjustedI - width / 2, LayoutFrame.MidY - height / 2, width, height, paint);
+                    if (paint != _defaultPaint) { paint.Dispose(); }
                 }
 
                 // Time advances even for ticks scrolled out of view so colours match their real
@@ -155,6 +156,7 @@ namespace Pelberia.Client.Controls.Timeline.Views
                             ? new SKPaint() { Color = parentSegment.Color }
                             : _defaultPaint;
                         canvas.DrawCircle(new SKPoint(scrollAdjustedI, LayoutFrame.MidY), .51f, paint);
+                        if (paint != _defaultPaint) { paint.Dispose(); }
                     }
 
                     secondsCounter++;
