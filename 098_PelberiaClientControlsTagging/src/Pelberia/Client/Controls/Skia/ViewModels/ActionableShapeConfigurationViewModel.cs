@@ -329,6 +329,8 @@ public class ActionableShapeConfigurationViewModel : BorderedShapeConfigurationV
         _hotkey = other.Hotkey;
         _showHotkey = other.ShowHotkey;
         _isSustained = other.IsSustained;
+        _enforceLabelBehavior = other.EnforceLabelBehavior;
+        _enforceDisabled = other.EnforceDisabled;
         _isPlaying = other.IsPlaying;
         _activationLinkIds = other.ActivationLinkIds;
         _deactivationLinkIds = other.DeactivationLinkIds;
@@ -365,9 +367,9 @@ public class ActionableShapeConfigurationViewModel : BorderedShapeConfigurationV
             throw new InvalidOperationException("Cannot swap with non ActionableShapeConfigurationViewModel");
         }
 
+        (Text, otherViewModel.Text) = (otherViewModel.Text, Text);
         (CustomTextApplied, otherViewModel.CustomTextApplied) = (otherViewModel.CustomTextApplied, CustomTextApplied);
         (Tags, otherViewModel.Tags) = (otherViewModel.Tags?.ToArray(), Tags?.ToArray());
-        (Text, otherViewModel.Text) = (otherViewModel.Text, Text);
     }
 
     public bool HasTags => Tags?.Any() == true;
