@@ -25,12 +25,13 @@ public class ExtendedShapeConfigurationViewModel :
 
     public ExtendedShapeConfigurationViewModel()
     {
+        this.WhenAnyValue(x => x.Fill).Subscribe(_ => this.RaisePropertyChanged(nameof(FillIsCustomColor)));
     }
 
     public ExtendedShapeConfigurationViewModel(ExtendedShapeConfigurationViewModel other) : base(other)
     {
         // FillIsCustomColor is computed from Fill, so bindings are told it changed whenever Fill
-        // changes. Only the copy constructor sets this up.
+        // changes. Both constructors set this up.
         this.WhenAnyValue(x => x.Fill).Subscribe(_ => this.RaisePropertyChanged(nameof(FillIsCustomColor)));
     }
 
