@@ -169,12 +169,12 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             base.RefreshValue();
             // Works on copies, so the Edit batch does not enumerate the live collections.
             var localAllShapes = _allShapes.ToList();
-            var localSelectedShapes = SelectedShapes.OfType<ILinkableShape>().ToArray();
+            var localSelectedShapes = SelectedShapes?.OfType<ILinkableShape>().ToArray();
             AvailableShapes.Edit(a =>
             {
                 a.Clear();
                 a.AddRange(localAllShapes
-                    .Where(k => CanShapeBeLinked(k) && !localSelectedShapes.Contains(k))
+                    .Where(k => CanShapeBeLinked(k) && localSelectedShapes != null && !localSelectedShapes.Contains(k))
                     .OrderBy(k => k.TextConfiguration().Text)
                     .Select(k => new ShapeLinkItemViewModel(localSelectedShapes, (ILinkableShape)k, localSelectedShapes.All(ss => GetAreShapesLinked(ss, k)))));
             });
@@ -284,11 +284,12 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             }
             else
             {
-                // Deferred query; it is materialised by RemoveAll below, after the Value
-                // assignment and TryRemoveIdFromOtherEndOfLink have run.
+                // Materialised here, before the Value assignment and
+                // TryRemoveIdFromOtherEndOfLink have run.
                 var shapesToRemove = e.Sender.FromShapes
                     .Select(k => TryGetLinkBetweenShapes(_allShapes, k.Id.ToString(), e.Sender.ToShape.Id.ToString()))
-                    .Where(k => k is not null);
+                    .Where(k => k is not null)
+                    .ToList();
 
                 // Value is set before the other-end ids are removed and before the link shapes
                 // leave _allShapes. The links to remove are found before the Value assignment,
