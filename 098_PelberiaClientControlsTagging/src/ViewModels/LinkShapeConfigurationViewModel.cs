@@ -49,7 +49,7 @@ public class LinkShapeConfigurationViewModel : BorderedShapeConfigurationViewMod
         FromShape = fromShape;
         ToShape   = toShape;
         // The begin arrow is derived from LinkType, so its change is raised whenever LinkType
-        // changes. Only this constructor sets this up.
+        // changes. This constructor also subscribes to it here.
         this.WhenAnyValue(x => x.LinkType)
             .Subscribe(_ => this.RaisePropertyChanged(nameof(BeginArrowShape)));
     }
@@ -57,7 +57,13 @@ public class LinkShapeConfigurationViewModel : BorderedShapeConfigurationViewMod
     public LinkType LinkType
     {
         get => _linkType;
-        set => this.RaiseAndSetIfChanged(ref _linkType, value);
+        set
+        {
+            var changed = _linkType != value;
+            this.RaiseAndSetIfChanged(ref _linkType, value);
+            if (changed)
+                this.RaisePropertyChanged(nameof(BeginArrowShape));
+        }
     }
 
     /// <summary>
