@@ -70,7 +70,7 @@ public static class SKConvert
 		{
 			// Any parse failure, such as fewer than four parts, is caught and gives null bounds,
 			// which callers receive in the Rect slot.
-			int[] bytes = text.Split('-').Select(ParseLegacyFloat).ToArray();
+			int[] bytes = SplitSignedParts(text).Select(ParseLegacyFloat).ToArray();
 			SKRect rect = new SKRect(bytes[0], bytes[1], bytes[2], bytes[3]);
 			return rect;
 		}
@@ -97,8 +97,28 @@ public static class SKConvert
 			return null;
 		}
 		
-		string[] bytes = text.Split('-');
+		string[] bytes = SplitSignedParts(text);
 		return new SKPoint(ParseLegacyFloat(bytes[0]), ParseLegacyFloat(bytes[1]));
+	}
+
+	private static string[] SplitSignedParts(string text)
+	{
+		// An empty part comes from a minus sign, so it joins the next part as a negative value.
+		List<string> parts = new();
+		string[] raw = text.Split('-');
+		for (int i = 0; i < raw.Length; i++)
+		{
+			if (raw[i].Length == 0 && i + 1 < raw.Length)
+			{
+				parts.Add("-" + raw[++i]);
+			}
+			else
+			{
+				parts.Add(raw[i]);
+			}
+		}
+
+		return parts.ToArray();
 	}
 
 	/// <summary>
@@ -664,7 +684,7 @@ public static class SKConvert
 			return intResult;
 		}
 
-		if (float.TryParse(s, out float floatResult))
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out float floatResult))
 		{
 			return Round(floatResult);
 		}
