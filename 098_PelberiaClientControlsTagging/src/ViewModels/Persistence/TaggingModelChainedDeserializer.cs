@@ -222,7 +222,7 @@ public class TaggingModelChainedDeserializerV1 : TaggingModelChainedDeserializer
         while (check)
         {
             yield return (XElement)XElement.ReadFrom(reader);
-            check = reader.ReadToNextSibling(name);
+            check = (reader.NodeType == XmlNodeType.Element && reader.LocalName.Equals(name)) || reader.ReadToNextSibling(name);
         }
     }
 }
