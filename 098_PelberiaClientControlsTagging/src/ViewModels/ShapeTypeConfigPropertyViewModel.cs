@@ -87,7 +87,7 @@ public class ShapeTypeConfigPropertyViewModel : ConfigPropertyViewModel<ShapeTyp
     }
 
     /// <summary>
-    /// A null value and shells are left as they are. Any other shape must be a ButtonShape.
+    /// A null value, shells and any shape that is not a ButtonShape are left as they are.
     /// </summary>
     private void UpdateShape(IShape shape, ShapeType? value)
     {
@@ -99,7 +99,10 @@ public class ShapeTypeConfigPropertyViewModel : ConfigPropertyViewModel<ShapeTyp
         {
             return;
         }
-        var buttonShape = shape as ButtonShape;
+        if (shape is not ButtonShape buttonShape)
+        {
+            return;
+        }
         // The configuration is copied while ShapeType still holds the old type, so this must run
         // before the assignment below.
         var newConfiguration = _shapeFactory.CopyConfiguration(buttonShape.ShapeType, buttonShape.Configuration, value.Value) as IExtendedShapeConfiguration;
