@@ -25,14 +25,18 @@ public class TagDefinitionViewModel : ReactiveObject, ITagParentSelectableViewMo
     
     /// <summary>
     /// This copy constructor copies the whole subtree and its selection state. The copy keeps the
-    /// same Parent, and each child copy keeps its original's parent.
+    /// same Parent, and each child copy has its copied parent as Parent.
     /// </summary>
-    public TagDefinitionViewModel(TagDefinitionViewModel other)
+    public TagDefinitionViewModel(TagDefinitionViewModel other) : this(other, other.Parent)
+    {
+    }
+
+    private TagDefinitionViewModel(TagDefinitionViewModel other, ITagParentViewModel parent)
     {
         Model = new TagDefinition(other.Model);
-        Parent = other.Parent;
+        Parent = parent;
         Tags = new ObservableCollection<TagDefinitionViewModel>(other.Tags
-            ?.Select(x => new TagDefinitionViewModel(x)).ToList()
+            ?.Select(x => new TagDefinitionViewModel(x, this)).ToList()
             ?? Enumerable.Empty<TagDefinitionViewModel>());
         _isSelected = other.IsSelected;
     }
