@@ -79,7 +79,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             Tags.Clear();
             // Each definition is copied before wrapping, so the view models do not share instances
             // with the list passed in.
-            var tagDefinitions = Model.Tags?.Select(x => new TagDefinitionViewModel(new TagDefinition(x), this));
+            var tagDefinitions = Model.Tags?.Where(td => td.Level == 0).Select(x => new TagDefinitionViewModel(new TagDefinition(x), this));
             foreach (var tagDefinition in tagDefinitions ?? Enumerable.Empty<TagDefinitionViewModel>()) Tags.Add(tagDefinition);
             
             this.RaisePropertyChanged(nameof(Tags));
