@@ -409,9 +409,9 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
                 CanvasVisualControl.PlatformService,
                 History,
                 AllowCanvasOverflow,
-                clickAllowed =>
+                wasDragged =>
                 {
-                    if (wasClickAllowed && actionableShape != null)
+                    if (!wasDragged && wasClickAllowed && actionableShape != null)
                     {
                         TryInvokeClick(actionableShape, CanvasVisualControl, ExecuteShapeCommandArgs.GetUserClickArgs(location));
                     }
