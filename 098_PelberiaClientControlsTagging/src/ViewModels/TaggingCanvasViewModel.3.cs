@@ -383,7 +383,7 @@ public partial class TaggingCanvasViewModel : CanvasViewModel, ITaggingElement, 
 
             // The link is cloned only when the original pair had an exclusive link drawn between
             // them. Without one, nothing is copied.
-            if (Shapes.TryGetExclusiveLinkBetweenShapes(originalToShape!.Id.ToString(), originalShape.Id.ToString()) is not { } exclusiveLink || duplicateToShape == null)
+            if (originalToShape == null || Shapes.TryGetExclusiveLinkBetweenShapes(originalToShape.Id.ToString(), originalShape.Id.ToString()) is not { } exclusiveLink || duplicateToShape == null)
             {
                 continue;
             }
