@@ -77,11 +77,15 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             var activationLinkShapeIds = originalShape.ActivationLinkableShapeConfiguration().ActivationLinkIds;
             foreach (var activationLinkShapeId in activationLinkShapeIds)
             {
-                // Excluding the originals that are already in newShapes keeps the search to shapes
+                // Excluding the duplicates that are already in newShapes keeps the search to shapes
                 // that existed before the copy. If no shape matches the id, originalToShape is
-                // null, and the ".Id" access on the next line throws.
-                var originalToShape = Shapes.Except(newShapes.Select(s => s.original)).OfType<ILinkableShape>()
+                // null and the id is skipped.
+                var originalToShape = Shapes.Except(newShapes.Select(s => s.duplicate)).OfType<ILinkableShape>()
                     .FirstOrDefault(s => s.Id.ToString() == activationLinkShapeId);
+                if (originalToShape == null)
+                {
+                    continue;
+                }
                 ILinkableShape toShape = originalToShape;
                 // When the target was copied in the same operation, the duplicate is pointed at
                 // that target's copy instead of the original target. For example, copying A and B
@@ -95,7 +99,7 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
 
                     // The match is found by the target's id, so this relies on the target having
                     // been copied before this shape. If it is copied later, the original target is
-                    // already in newShapes and the lookup above does not find it.
+                    // not yet in newShapes and the duplicate keeps pointing at it.
                     toShape = (newShapes.First(s => s.original.Id.ToString() == originalToShape.Id.ToString()).duplicate as ILinkableShape);
                     if (toShape != null)
                     {
@@ -171,10 +175,13 @@ namespace Pelberia.Client.Controls.Tagging.ViewModels
             var deactivationLinkShapeIds = originalShape.DeactivationLinkableShapeConfiguration().DeactivationLinkIds;
             foreach (var deactivationLinkShapeId in deactivationLinkShapeIds)
             {
-                // If no shape matches the id, originalToShape is null, and the ".Id" access on the
-                // next line throws.
-                var originalToShape = Shapes.Except(newShapes.Select(s => s.original)).OfType<ILinkableShape>()
+                // If no shape matches the id, originalToShape is null and the id is skipped.
+                var originalToShape = Shapes.Except(newShapes.Select(s => s.duplicate)).OfType<ILinkableShape>()
                     .FirstOrDefault(s => s.Id.ToString() == deactivationLinkShapeId);
+                if (originalToShape == null)
+                {
+                    continue;
+                }
                 ILinkableShape toShape = originalToShape;
                 if (newShapes.Any(s => s.original.Id.ToString() == originalToShape.Id.ToString()))
                 {
