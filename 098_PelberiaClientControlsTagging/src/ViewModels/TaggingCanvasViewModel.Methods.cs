@@ -328,6 +328,7 @@ public partial class TaggingCanvasViewModel
     // Buttons must be finished before the shapes are cleared, otherwise their commands and
     // animations would run against shapes already removed.
     FinishButtonsInProgress();
+    DisarmAllSustainedLabels();
 
     Shapes.Clear();
     BackgroundColor = DefaultBackgroundColor;
