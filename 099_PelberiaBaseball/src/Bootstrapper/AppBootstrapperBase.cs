@@ -66,7 +66,7 @@ public abstract class AppBootstrapperBase
     {
         string exec(string exe, string arguments)
         {
-            var process = Process.Start(new ProcessStartInfo(exe, arguments) { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true });
+            using var process = Process.Start(new ProcessStartInfo(exe, arguments) { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true });
             // The exit wait comes before reading the output, which is fine for the short output
             // these commands produce.
             process.WaitForExit();
@@ -98,6 +98,7 @@ public abstract class AppBootstrapperBase
                     }
                     break;
                 case PlatformID.MacOSX:
+                case PlatformID.Unix when RuntimeInformation.IsOSPlatform(OSPlatform.OSX):
                     os.OSVer = exec("sw_vers", "-productVersion").Trim();
                     os.OSName = exec("sw_vers", "-productName").Trim();
                     break;
