@@ -149,7 +149,7 @@ namespace TelvaRia.DevApp
                     var webAddress =
                         $"https://www.sylaro.com/Apps/Basketball/{releaseType}/macOS/default.htm";
 
-                    var httpClient = new System.Net.Http.HttpClient();
+                    using var httpClient = new System.Net.Http.HttpClient();
 
                     try
                     {
@@ -169,7 +169,7 @@ namespace TelvaRia.DevApp
 
                     var lastVersion = releaseTest.Groups["version"].Value;
 
-                    if (lastVersion != currentVersion)
+                    if (Version.TryParse(lastVersion, out var latest) && latest > Version.Parse(currentVersion))
                     {
                         await Dispatcher.UIThread.InvokeAsync(async () =>
                         {
