@@ -95,7 +95,7 @@ public static class EventManagerExtensions
     public static bool WaitForEvent<TEvent, TArgs>(this IEventManager eventManager, Action action, int timeoutMilliseconds) where TEvent : Event<TArgs>, new()
     {
 
-        var sync = new AutoResetEvent(false);
+        using var sync = new AutoResetEvent(false);
         using (eventManager.SubscribeSync<TEvent, TArgs>(_ => sync.Set()))
         {
             action();
@@ -117,7 +117,7 @@ public static class EventManagerExtensions
     {
         TArgs args = default(TArgs);
 
-        var sync = new AutoResetEvent(false);
+        using var sync = new AutoResetEvent(false);
         // Handled on a background thread, so the waiting thread blocking in WaitOne does not stop
         // the handler running.
         using (eventManager.SubscribeSync<TEvent, TArgs>(ai =>
