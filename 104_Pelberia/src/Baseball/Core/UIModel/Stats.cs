@@ -253,19 +253,19 @@ namespace Pelberia.Baseball.Core.UIModel
 			base.BeginStats(token);
 
 			PlateAppearanceStats.BeginStats(token);
-			// This enumerates the filtered collections, not Source, so hidden entries skip
-			// BeginStats, while UpdateState and EndStats touch every Source entry.
-			foreach (var stats in PitchTypeStats)
+			// This enumerates Source, so hidden entries also get BeginStats, matching UpdateState
+			// and EndStats, which touch every Source entry.
+			foreach (var stats in PitchTypeStats.Source)
 				stats.BeginStats(token);
-			foreach (var stats in PitchResultStats)
+			foreach (var stats in PitchResultStats.Source)
 				stats.BeginStats(token);
-			foreach (var stats in BipTypeStats)
+			foreach (var stats in BipTypeStats.Source)
 				stats.BeginStats(token);
-			foreach (var stats in BuntBipTypeStats)
+			foreach (var stats in BuntBipTypeStats.Source)
 				stats.BeginStats(token);
-			foreach (var stats in BipResultStats)
+			foreach (var stats in BipResultStats.Source)
 				stats.BeginStats(token);
-			foreach (var stats in NonBipResultStats)
+			foreach (var stats in NonBipResultStats.Source)
 				stats.BeginStats(token);
 		}
 
