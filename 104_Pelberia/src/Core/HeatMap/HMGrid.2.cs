@@ -378,7 +378,7 @@ public abstract class HMGrid<TCell> : ReactiveObject, IHMGrid<TCell> where TCell
         var points = new List<TCell>();
         var cellSide = OutputSettings.ColWidth[0];
 
-        if (!OutputSettings.ColWidth.All(w => w == cellSide) && !OutputSettings.RowHeight.All(H => H == cellSide))
+        if (!OutputSettings.ColWidth.All(w => w == cellSide) || !OutputSettings.RowHeight.All(H => H == cellSide))
             return points;
 
         // if the distance of the points is less than the cell size the output would be just point1
@@ -391,7 +391,8 @@ public abstract class HMGrid<TCell> : ReactiveObject, IHMGrid<TCell> where TCell
         // A vertical segment (xD of zero) gives an infinite slope, so the walk steps along y only.
         var slope = Math.Abs(yD / xD);
 
-        var pivot = slope - cellSide / 2;
+        var step = (slope < 1 ? slope : 1 / slope) * cellSide;
+        var pivot = 0.0;
 
         var yCurrentPos = point1.Y;
         var xCurrentPos = point1.X;
@@ -401,7 +402,7 @@ public abstract class HMGrid<TCell> : ReactiveObject, IHMGrid<TCell> where TCell
         while (Math.Abs(xCurrentPos - point2.X) > cellSide && Math.Abs(yCurrentPos - point2.Y) > cellSide)
         {
             points.Add(GetCellForPoint(new Point(xCurrentPos, yCurrentPos), onlyInBounds));
-            pivot += slope;
+            pivot += step;
             if (slope < 1)
             {
                 xCurrentPos += xAdvance * cellSide;
