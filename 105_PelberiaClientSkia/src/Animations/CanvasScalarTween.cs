@@ -18,6 +18,7 @@ namespace Pelberia.Client.Skia.Animations
         private readonly Action<float> _onProgressChanged;
         private readonly float _step;
         private readonly int _frameDelayMilliseconds;
+        private readonly object _sync = new object();
 
         private float _value;
         private float _target;
@@ -38,26 +39,32 @@ namespace Pelberia.Client.Skia.Animations
         /// </summary>
         public void SnapTo(float value)
         {
-            _target = value;
-            SetValue(value);
-            _animationCts?.Cancel();
+            lock (_sync)
+            {
+                _target = value;
+                SetValue(value);
+                _animationCts?.Cancel();
+            }
         }
 
         public void SetTarget(float target)
         {
-            // Skips the restart when the tween is already at the target or heading to it.
-            if (FrameworkExtensions.NearEqualTo(_target, target, TargetTolerance)
-                && FrameworkExtensions.NearEqualTo(_value, target, TargetTolerance))
+            lock (_sync)
             {
-                return;
-            }
+                // Skips the restart when the tween is already at the target or heading to it.
+                if (FrameworkExtensions.NearEqualTo(_target, target, TargetTolerance)
+                    && FrameworkExtensions.NearEqualTo(_value, target, TargetTolerance))
+                {
+                    return;
+                }
 
-            _target = target;
-            _animationCts?.Cancel();
-            _animationCts = new CancellationTokenSource();
-            // Runs without being awaited. Callbacks then run off the caller's context because of
-            // ConfigureAwait(false).
-            _ = RunAnimationAsync(_animationCts.Token);
+                _target = target;
+                _animationCts?.Cancel();
+                _animationCts = new CancellationTokenSource();
+                // Runs without being awaited. Callbacks then run off the caller's context because of
+                // ConfigureAwait(false).
+                _ = RunAnimationAsync(_animationCts.Token);
+            }
         }
 
         public void Dispose()
@@ -72,21 +79,29 @@ namespace Pelberia.Client.Skia.Animations
             {
                 while (!token.IsCancellationRequested)
                 {
-                    var delta = _target - _value;
-
-                    // Within 0.01 of the target the value snaps to it, which stops the loop.
-                    if (FrameworkExtensions.NearEqualTo(delta, 0f, CompletionTolerance))
+                    lock (_sync)
                     {
-                        SetValue(_target);
-                        _invalidateVisual();
-                        return;
-                    }
+                        if (token.IsCancellationRequested)
+                        {
+                            return;
+                        }
 
-                    // Advances by at most one step, for example 0 toward 0.4 with step 0.15 goes
-                    // 0.15, 0.3 and then 0.4.
-                    var next = _value + Math.Sign(delta) * Math.Min(_step, Math.Abs(delta));
-                    SetValue(next);
-                    _invalidateVisual();
+                        var delta = _target - _value;
+
+                        // Within 0.01 of the target the value snaps to it, which stops the loop.
+                        if (FrameworkExtensions.NearEqualTo(delta, 0f, CompletionTolerance))
+                        {
+                            SetValue(_target);
+                            _invalidateVisual();
+                            return;
+                        }
+
+                        // Advances by at most one step, for example 0 toward 0.4 with step 0.15 goes
+                        // 0.15, 0.3 and then 0.4.
+                        var next = _value + Math.Sign(delta) * Math.Min(_step, Math.Abs(delta));
+                        SetValue(next);
+                        _invalidateVisual();
+                    }
 
                     await Task.Delay(_frameDelayMilliseconds, token).ConfigureAwait(false);
                 }
