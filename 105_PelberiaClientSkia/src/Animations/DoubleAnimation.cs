@@ -51,6 +51,10 @@ namespace Pelberia.Client.Skia.Animations
                     _step *= -1;
                     IsReverting = !IsReverting;
                 }
+                else if (IsRepeat)
+                {
+                    Target = From;
+                }
             }
         }
     }
