@@ -21,6 +21,7 @@ public static class BaseContainerExtensions
     {
         partHit = ShapePartHit.None;
         T? inflatedMatch = default;
+        var inflatedFound = false;
 
         foreach (var child in container.GetChildren<T>())
         {
@@ -34,7 +35,13 @@ public static class BaseContainerExtensions
                 }
 
                 inflatedMatch ??= child;
+                inflatedFound = true;
             }
+        }
+
+        if (inflatedFound)
+        {
+            partHit = ShapePartHit.InflatedHitArea;
         }
 
         return inflatedMatch;
