@@ -82,9 +82,10 @@ public class Box : View
 
         if (Shadow != null)
         {
-            using var shadowPaint = new SKPaint();
-            shadowPaint.ImageFilter =
+            using var shadowFilter =
                 SKImageFilter.CreateDropShadowOnly(Shadow.Offset.X, Shadow.Offset.Y, Shadow.Blur.X, Shadow.Blur.Y, Shadow.Color);
+            using var shadowPaint = new SKPaint();
+            shadowPaint.ImageFilter = shadowFilter;
             canvas.DrawPath(fillPath, shadowPaint);
         }
 
