@@ -81,6 +81,7 @@ namespace Pelberia.Client.Skia.Layout.Brushes
             _strokePaint.Color = FillColor;
             _strokePaint.StrokeCap = cap;
             _strokePaint.StrokeJoin = join;
+            var previousEffect = _strokePaint.PathEffect;
 
             if (style == StrokeStyle.Dotted)
             {
@@ -103,6 +104,7 @@ namespace Pelberia.Client.Skia.Layout.Brushes
             {
                 _strokePaint.PathEffect = null;
             }
+            previousEffect?.Dispose();
 
             // A path made only of one straight line is drawn with DrawLine instead of DrawPath.
             if (path.SegmentMasks == SKPathSegmentMask.Line &&
