@@ -25,6 +25,8 @@ public class Label : View, ILabel, IMeasurable
     };
 
     private SKPaint _foregroundPaint;
+    private SKPoint _fadeOutShaderLocation;
+    private string _fadeOutShaderText;
 
     public float HorizontalPadding { get; set; } = 2;
     public IBrush ForegroundBrush
@@ -41,9 +43,13 @@ public class Label : View, ILabel, IMeasurable
     public SKTypeface Typeface
     {
         get => _style.Typeface;
-        set => SetAndInvalidate(
-            () => Typeface,
-            v => _style.Typeface = v, value);
+        set
+        {
+            RenderCache.Clear();
+            SetAndInvalidate(
+                () => Typeface,
+                v => _style.Typeface = v, value);
+        }
     }
 
     // ReSharper disable once UnusedAutoPropertyAccessor.Global
@@ -61,6 +67,7 @@ public class Label : View, ILabel, IMeasurable
         get => _style.TextSize;
         set
         {
+            RenderCache.Clear();
             if (IsSizeInPoints)
             {
                 value *= PointsConversionFactor;
@@ -204,7 +211,7 @@ public class Label : View, ILabel, IMeasurable
                 Location = new SKPoint(AbsoluteFrame.Location.X, AbsoluteFrame.Location.Y),
                 Size = new SKSize(Measure(), bounds.Height + 3)
             };
-            var rectPaint = new SKPaint
+            using var rectPaint = new SKPaint
             {
                 Color = Background.Value,
                 Style = SKPaintStyle.StrokeAndFill,
@@ -217,7 +224,14 @@ public class Label : View, ILabel, IMeasurable
         if (IsTextTruncated)
         {
             // The fade-out shader is cached once for the current position and the fitted text.
-            // Only the color check above invalidates it.
+            // It is invalidated when the color, the position or the fitted text changes.
+            var shaderLocation = new SKPoint(xLoc, yLoc);
+            if (shaderLocation != _fadeOutShaderLocation || fittingText != _fadeOutShaderText)
+            {
+                RenderCache.InvalidateItem("fadeOutShader");
+                _fadeOutShaderLocation = shaderLocation;
+                _fadeOutShaderText = fittingText;
+            }
             var fadeOutShader = RenderCache.GetOrCreateItem("fadeOutShader",
                 () => SkiaTextUtils.GetFadeOutShader(foregroundPaint.Color, new SKPoint(xLoc, yLoc),
                     SkiaTextUtils.MeasureTextSafeToRect(foregroundPaint, fittingText)));
