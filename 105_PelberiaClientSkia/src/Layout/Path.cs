@@ -67,6 +67,11 @@ namespace Pelberia.Client.Skia.Layout
 
         protected override void RenderSelf(SKCanvas canvas, SKImageInfo info)
         {
+            if (Source == null)
+            {
+                return;
+            }
+
             var frame = AbsoluteFrame;
             // A null or empty ViewBox falls back to the source path's own bounds, so the whole
             // shape fills the frame.
@@ -82,11 +87,13 @@ namespace Pelberia.Client.Skia.Layout
             matrix.TransY = frame.Top - (viewBox.Top * yScale);
             // Transforms a copy so the shared Source path keeps its original coordinates across
             // renders.
-            var path = new SKPath(Source);
-            path.Transform(ref matrix);
-            // Fill runs before the stroke so the outline is drawn on top.
-            Fill?.Fill(canvas, path);
-            Stroke?.Brush.Stroke(canvas, path, Stroke.Size, Stroke.Style, Stroke.Cap, Stroke.Join);
+            using (var path = new SKPath(Source))
+            {
+                path.Transform(ref matrix);
+                // Fill runs before the stroke so the outline is drawn on top.
+                Fill?.Fill(canvas, path);
+                Stroke?.Brush.Stroke(canvas, path, Stroke.Size, Stroke.Style, Stroke.Cap, Stroke.Join);
+            }
         }
     }
 }
