@@ -294,7 +294,8 @@ namespace Pelberia.Client.Skia.Layout
                 catch (Exception e)
                 {
                     // Leaves a visible marker on the canvas in place of the failed view.
-                    canvas.DrawText("Internal render error", new SKPoint(20, 40), new SKPaint() { Color = SKColors.Red, TextSize = 30 });
+                    using var errorPaint = new SKPaint() { Color = SKColors.Red, TextSize = 30 };
+                    canvas.DrawText("Internal render error", new SKPoint(20, 40), errorPaint);
                     if (_logError)
                     {
                         Log.Error(e, "Error during OnPaintCanvas");
@@ -312,11 +313,12 @@ namespace Pelberia.Client.Skia.Layout
         #region Invalidate
         public void ForceInvalidate()
         {
-            lock (_invalidatedLayersSync)
+            var root = GetRootParent() ?? this;
+            lock (root._invalidatedLayersSync)
             {
                 // Clears the pending bit for this layer so the following Invalidate is not
                 // swallowed by an earlier request still waiting.
-                _invalidatedLayers &= ~RenderLayerType;
+                root._invalidatedLayers &= ~RenderLayerType;
             }
             Invalidate();
         }
@@ -362,10 +364,20 @@ namespace Pelberia.Client.Skia.Layout
 
             // Runs before the bit is cleared, so requests made during the handler are still merged
             // into this one.
-            OnInvalidated(layerType);
-            lock (_invalidatedLayersSync)
+            try
             {
-                _invalidatedLayers &= ~layerType;
+                OnInvalidated(layerType);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "Invalidated handler failed");
+            }
+            finally
+            {
+                lock (_invalidatedLayersSync)
+                {
+                    _invalidatedLayers &= ~layerType;
+                }
             }
         }
 
