@@ -176,9 +176,9 @@ public class DragDropOperation : ShapeOperation<IDraggableShape>, IMultiSelectSh
     {
         SKPoint location2;
 
-        if (!_mouseMoved)
+        if (!_mouseMoved && !isWithinClickRange)
         {
-            // Runs only on the first move. The shape is snapped to the aligned bounds once, and
+            // Runs only on the first move that leaves the click range. The shape is snapped to the aligned bounds once, and
             // the bounds and offset before and after are kept for undo and redo.
             if (_alignedBoundsOnMove is { } alignedBoundsOnMove)
             {
