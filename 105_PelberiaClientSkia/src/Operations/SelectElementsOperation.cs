@@ -40,11 +40,12 @@ public class SelectElementsOperation : ShapeOperation<IResizableShape>
     {
         base.Draw(canvas, info);
 
-        var paint = new SKPaint
+        using var pathEffect = SKPathEffect.CreateDash(new float[] { 2, 2 }, 0);
+        using var paint = new SKPaint
         {
             Color = SKColors.Gray,
             Style = SKPaintStyle.Stroke,
-            PathEffect = SKPathEffect.CreateDash(new float[] { 2, 2 }, 0)
+            PathEffect = pathEffect
         };
 
         // Drawn after base.Draw so the dashed outline lies on top; dash intervals {2, 2} give 2
