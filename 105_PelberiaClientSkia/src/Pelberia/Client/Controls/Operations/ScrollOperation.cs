@@ -78,10 +78,11 @@ public class ScrollOperation<TViewModel>(
     public bool IsFinished { get; private set; }
 
     /// <summary>
-    /// Only marks the operation finished and leaves the cursor as it is.
+    /// Restores the arrow cursor and marks the operation finished.
     /// </summary>
     public void Cancel()
     {
+        RestoreCursor();
         IsFinished = true;
     }
 }
