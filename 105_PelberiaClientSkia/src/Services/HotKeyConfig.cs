@@ -302,7 +302,14 @@ namespace Pelberia.Client.Skia.Services
 			if (string.IsNullOrEmpty(hotKey) || hotKey == HotKey.None.ToString())
 				return HotKey.None;
 
-			var keyNames = hotKey.Split(_defaultSeparatorChar).Select(s => s.Trim()).ToList();
+			var keyNames = hotKey.Split(_defaultSeparatorChar).ToList();
+			// A key name that ends with the separator (e.g. "NumPad +") leaves an empty last token.
+			if (keyNames.Count > 1 && string.IsNullOrWhiteSpace(keyNames[keyNames.Count - 1]))
+			{
+				keyNames.RemoveAt(keyNames.Count - 1);
+				keyNames[keyNames.Count - 1] += DefaultSeparator;
+			}
+			keyNames = keyNames.Select(s => s.Trim()).ToList();
 			if (keyNames.Any() == false)
 				return HotKey.None;
 
