@@ -226,19 +226,21 @@ public class ButtonShapeState : LabelShapeState, IAnimatableShapeState
     private void DrawTextWithOutline(SKCanvas canvas, string text, float x, float y, SKFont font, SKColor fillColor, SKColor outlineColor)
     {
         // Draw outline first
-        canvas.DrawText(text, x, y, font, new SKPaint
+        using SKPaint outlinePaint = new SKPaint
         {
             Color = outlineColor,
             StrokeWidth = 1,
             Style = SKPaintStyle.Stroke
-        });
+        };
+        canvas.DrawText(text, x, y, font, outlinePaint);
 
         // Draw fill text
-        canvas.DrawText(text, x, y, font, new SKPaint
+        using SKPaint fillPaint = new SKPaint
         {
             Color = fillColor,
             Style = SKPaintStyle.Fill
-        });
+        };
+        canvas.DrawText(text, x, y, font, fillPaint);
     }
 
     private void DrawLabelIndicatorShadow(SKCanvas canvas)
@@ -281,6 +283,8 @@ public class ButtonShapeState : LabelShapeState, IAnimatableShapeState
             else
             {
                 base.ExecuteCommand(executionArgs);
+                if (IsPlaying)
+                    return;
             }
 
             // A sustained label that is now stopped records the time and returns before any action
