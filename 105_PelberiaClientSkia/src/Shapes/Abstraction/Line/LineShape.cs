@@ -162,7 +162,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
             {
                 // The start marker sits at StartPoint, turned along the line's direction there.
                 LineShapeHelper.PositionAndTangent point = LineShapeHelper.GetStartPointAndTangent(StartPoint, ControlPoint, EndPoint, Configuration.IsStraight);
-                SKPath? endingPath = LineShapeHelper.GetEndingPath(Configuration.BeginArrowShape, point, borderPaint);
+                using SKPath? endingPath = LineShapeHelper.GetEndingPath(Configuration.BeginArrowShape, point, borderPaint);
                 if (endingPath != null)
                 {
                     canvas.DrawPath(endingPath, borderPaint);
@@ -171,7 +171,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
 
             {
                 LineShapeHelper.PositionAndTangent point = LineShapeHelper.GetEndPointAndTangent(StartPoint, ControlPoint, EndPoint, Configuration.IsStraight);
-                SKPath? endingPath = LineShapeHelper.GetEndingPath(Configuration.EndArrowShape, point, borderPaint);
+                using SKPath? endingPath = LineShapeHelper.GetEndingPath(Configuration.EndArrowShape, point, borderPaint);
                 if (endingPath != null)
                 {
                     canvas.DrawPath(endingPath, borderPaint);
@@ -189,7 +189,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
 
         protected override ShapePartHit ContentHitTest(SKPoint location)
         {
-            SKPath mainPath = BuildPath();
+            using SKPath mainPath = BuildPath();
             using SKPath path = new SKPath();
             using SKPaint paint = BorderPaint;
             // Stroke widened by 24 so clicks up to about 12 units either side of the line still
@@ -202,7 +202,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
 
         private static bool IsLocationInsidePath(SKPoint location, SKPath shapeDisplayPath)
         {
-            SKRegion region = new SKRegion();
+            using SKRegion region = new SKRegion();
             region.SetPath(shapeDisplayPath);
             // Region tests work on whole pixels, so the location is rounded to integers first.
             return region.Contains(Convert.ToInt32(location.X), Convert.ToInt32(location.Y));

@@ -84,7 +84,7 @@ public class TextOverlayMultiLineShape : MultiLineShape<ITextOverlayMultiLineSha
         LineShapeHelper.PositionAndTangent endPointData = LineShapeHelper.GetEndPointAndTangent(p1, p2, p3, override180);
 
         // A null path means no arrow shape for this end, so nothing extra is drawn.
-        SKPath? endingPath = LineShapeHelper.GetEndingPath(Configuration.EndArrowShape, endPointData, borderPaint);
+        using SKPath? endingPath = LineShapeHelper.GetEndingPath(Configuration.EndArrowShape, endPointData, borderPaint);
 
         if (endingPath != null)
         {
@@ -106,7 +106,7 @@ public class TextOverlayMultiLineShape : MultiLineShape<ITextOverlayMultiLineSha
 
         LineShapeHelper.PositionAndTangent startPointData = LineShapeHelper.GetStartPointAndTangent(p1, p2, p3, override180);
 
-        SKPath? startingPath = LineShapeHelper.GetEndingPath(Configuration.BeginArrowShape, startPointData, borderPaint);
+        using SKPath? startingPath = LineShapeHelper.GetEndingPath(Configuration.BeginArrowShape, startPointData, borderPaint);
 
         if (startingPath != null)
         {
