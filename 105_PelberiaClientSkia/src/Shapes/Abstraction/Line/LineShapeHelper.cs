@@ -27,7 +27,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
         {
             // The wave is built on top of the same base path a plain line would use, so it follows
             // the bend.
-            var basePath = isStraight
+            using var basePath = isStraight
                 ? GetStraightTwoSegmentsPath(startPoint, controlPoint, endPoint)
                 : GetBezierCurvePath(startPoint, controlPoint, endPoint);
             // Samples the base path at spacing close to 15 units. The ends are included.
@@ -100,7 +100,7 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
                 var length = metrics.Length;
                 // Floors the segment count, then spreads the samples evenly over the full length.
                 // Example: length 100 gives 6 segments of about 16.7 each.
-                var segments = (int)Math.Floor(length / segmentLength);
+                var segments = Math.Max(1, (int)Math.Floor(length / segmentLength));
 
                 for (var i = 0; i <= segments; ++i)
                 {
@@ -198,22 +198,20 @@ namespace Pelberia.Client.Skia.Shapes.Abstraction.Line
         public static PositionAndTangent GetStartPointAndTangent(SKPoint startPoint, SKPoint controlPoint, SKPoint endPoint, bool isStraight)
         {
             // In two-segment mode only the first leg decides the start direction.
-            using var measure = new SKPathMeasure(
-                isStraight
+            using var path = isStraight
                     ? GetStraightTwoSegmentsPath(startPoint, controlPoint, controlPoint)
-                    : GetBezierCurvePath(startPoint, controlPoint, endPoint),
-                forceClosed: false, resScale: 1f);
+                    : GetBezierCurvePath(startPoint, controlPoint, endPoint);
+            using var measure = new SKPathMeasure(path, forceClosed: false, resScale: 1f);
             var point = measure.GetTangent(0);
             return new PositionAndTangent(startPoint, point);
         }
 
         public static PositionAndTangent GetEndPointAndTangent(SKPoint startPoint, SKPoint controlPoint, SKPoint endPoint, bool isStraight)
         {
-            using var measure = new SKPathMeasure(
-                isStraight
+            using var path = isStraight
                     ? GetStraightTwoSegmentsPath(controlPoint, controlPoint, endPoint)
-                    : GetBezierCurvePath(startPoint, controlPoint, endPoint),
-                forceClosed: false, resScale: 1f);
+                    : GetBezierCurvePath(startPoint, controlPoint, endPoint);
+            using var measure = new SKPathMeasure(path, forceClosed: false, resScale: 1f);
             // The end tangent is reversed so it points back into the line. Both end markers then
             // share one orientation rule.
             var point = measure.GetTangent(measure.Length);
