@@ -29,9 +29,9 @@ namespace Pelberia.Client.Skia.Shapes
             get => _shapeType;
             set
             {
-                // SetState runs only when the type changes, so setting the same type keeps the
-                // existing state.
-                if (_shapeType != value)
+                // SetState runs when the type changes or no state exists yet, so setting the same
+                // type keeps the existing state.
+                if (_shapeType != value || State == null)
                 {
                     _shapeType = value;
                     SetState(_shapeType);
