@@ -63,7 +63,7 @@ public abstract class RectangleShape<TConfiguration> : ShapeWithBounds<TConfigur
             rounding += borderThickness / 2f;
 
 
-        var backgroundPath = new SKPath();
+        using var backgroundPath = new SKPath();
 
         // draw background
         backgroundPath.AddRoundRect(new SKRoundRect(Bounds, rounding, rounding));
@@ -77,7 +77,7 @@ public abstract class RectangleShape<TConfiguration> : ShapeWithBounds<TConfigur
         // draw outline
         if (borderThickness > 0)
         {
-            var borderPaint = BorderPaint;
+            using var borderPaint = BorderPaint;
             DrawOutline(canvas, borderPaint, Bounds);
         }
     }

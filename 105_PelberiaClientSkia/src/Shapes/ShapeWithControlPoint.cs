@@ -81,7 +81,7 @@ namespace Pelberia.Client.Skia.Shapes
             
             canvas.DrawPath(path, paint);
             
-            var borderPaint = BorderPaint;
+            using var borderPaint = BorderPaint;
             
             // The border is only stroked when it has width; a zero width would still draw a
             // hairline in Skia.
@@ -151,7 +151,7 @@ namespace Pelberia.Client.Skia.Shapes
             
             using var fillPathStrock = new SKPath();
 
-            var borderPaint = BorderPaint;
+            using var borderPaint = BorderPaint;
             
             // The border paint is switched to fill with width 1 so the region covers the path
             // interior for hit testing.
