@@ -41,6 +41,7 @@ public abstract class ShapeBase<TConfiguration> : ReactiveObject, IShape, IWithS
 			// previous and the new configuration.
 			var oldConfiguration = Configuration;
 			_configuration = value;
+			this.RaisePropertyChanged();
 			OnConfigurationChanged(oldConfiguration, Configuration);
 		}
 	}
