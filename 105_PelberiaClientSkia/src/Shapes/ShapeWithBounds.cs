@@ -301,7 +301,7 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
             bounds.Inflate(SelectedBorderWidth, SelectedBorderWidth);
         }
 
-        var paint = new SKPaint
+        using var paint = new SKPaint
         {
             Color = SelectorColorBorder,
             IsAntialias = true,
@@ -330,7 +330,7 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
             _ => default
         };
 
-        var paint = new SKPaint
+        using var paint = new SKPaint
         {
             Color = borderColor,
             IsAntialias = true,
@@ -342,7 +342,7 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
 
     private void DrawTransparentBackgroundSubstituteOutline(SKCanvas canvas)
     {
-        var paint = new SKPaint
+        using var paint = new SKPaint
         {
             Color = TransparentBorderColor,
             IsAntialias = true,
@@ -383,18 +383,20 @@ public abstract class ShapeWithBounds<TConfiguration> : ShapeBase<TConfiguration
     {
         var borderColor = partHit == ShapePartHit.ControlPoint ? SelectorControlPointColorBorder : SelectorColorBorder;
         var fillColor = partHit == ShapePartHit.ControlPoint ? SelectorControlPointColorFill : SelectorColorFill;
-        canvas.DrawCircle(location.X, location.Y, 4, new SKPaint
+        using var fillPaint = new SKPaint
         {
             Color = fillColor,
             IsAntialias = true
-        });
-        canvas.DrawCircle(location.X, location.Y, 4, new SKPaint
+        };
+        canvas.DrawCircle(location.X, location.Y, 4, fillPaint);
+        using var borderPaint = new SKPaint
         {
             Color = borderColor,
             IsAntialias = true,
             IsStroke = true,
             StrokeWidth = 1
-        });
+        };
+        canvas.DrawCircle(location.X, location.Y, 4, borderPaint);
     }
 
     /// <summary>
