@@ -44,6 +44,7 @@ public abstract class ShapeWithImage<TViewModel> : ActionableShape<TViewModel, I
         if (newConfiguration is not null)
         {
             newConfiguration.PropertyChanged += Configuration_PropertyChanged;
+            RegenerateBitmap();
         }
     }
 

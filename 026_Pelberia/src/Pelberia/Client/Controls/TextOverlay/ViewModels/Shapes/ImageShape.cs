@@ -54,6 +54,7 @@ namespace Pelberia.Client.Controls.TextOverlay.ViewModels.Shapes
          if (newConfiguration != null)
          {
             ((INotifyPropertyChanged)newConfiguration).PropertyChanged += Configuration_PropertyChanged;
+            RegenerateBitmap();
          }
       }
 
