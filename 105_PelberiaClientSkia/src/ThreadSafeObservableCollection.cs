@@ -43,12 +43,14 @@ public class ThreadSafeObservableCollection<T> : ReactiveObject, IObservableColl
 
     private void SetItem(T item, int index)
     {
+        T oldItem;
         lock (_lock)
         {
+            oldItem = _allItems[index];
             _allItems[index] = item;
         }
         OnCountChanged();
-        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, index));
+        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, oldItem, index));
     }
 
     public void Add(T item)
@@ -102,7 +104,7 @@ public class ThreadSafeObservableCollection<T> : ReactiveObject, IObservableColl
     void ICollection<T>.CopyTo(T[] array, int arrayIndex)
     {
         List<T> listCopy;
-        lock (_allItems)
+        lock (_lock)
         {
             listCopy = _allItems.ToList();
         }
