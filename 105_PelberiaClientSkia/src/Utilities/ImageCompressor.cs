@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using SkiaSharp;
 
@@ -23,6 +24,11 @@ public static class ImageCompressor
     public static byte[] Compress(byte[] imageContent, int maxWidth, int maxHeight, int jpegQuality = DefaultJpegQuality)
     {
         using SKBitmap image = ImageOrientationHelper.DecodeUpright(imageContent);
+
+        if (image == null)
+        {
+            return null;
+        }
 
         return Compress(image, maxWidth, maxHeight, jpegQuality);
     }
@@ -50,27 +56,18 @@ public static class ImageCompressor
         // Images that already fit are kept at their size but still re-encoded as JPEG.
         if (newWidth > maxWidth || newHeight > maxHeight)
         {
-            // Scales by the longer side only. Example: 4000×3000 with a maximum of 1000×1000 gives
-            // 1000×750.
-            if (newWidth >= newHeight)
-            {
-                float diff = (float)newWidth / maxWidth;
-                newWidth = maxWidth;
-                newHeight = (int)(newHeight / diff);
-            }
-            else
-            {
-                float diff = (float)newHeight / maxHeight;
-                newHeight = maxHeight;
-                newWidth = (int)(newWidth / diff);
-            }
+            // Scales by the side that exceeds its limit the most. Example: 4000×3000 with a maximum of
+            // 1000×1000 gives 1000×750.
+            float diff = Math.Max((float)newWidth / maxWidth, (float)newHeight / maxHeight);
+            newWidth = (int)(newWidth / diff);
+            newHeight = (int)(newHeight / diff);
         }
 
         using var stream = new MemoryStream();
 
-        image
-            .Resize(new SKSizeI(newWidth, newHeight), ResizeSampling)
-            .Encode(stream, SKEncodedImageFormat.Jpeg, jpegQuality);
+        using SKBitmap resized = image.Resize(new SKSizeI(newWidth, newHeight), ResizeSampling);
+
+        resized.Encode(stream, SKEncodedImageFormat.Jpeg, jpegQuality);
 
         return stream.ToArray();
     }
