@@ -38,6 +38,10 @@ namespace Pelberia.Client.Skia.Utilities
             "\\n{3,}",
             RegexOptions.Compiled,
             TimeSpan.FromSeconds(30));
+        private static readonly Regex FencedCodeLineRegex = new Regex(
+            "^ {0,3}(`{3,}|~{3,})(.*)$",
+            RegexOptions.Compiled,
+            TimeSpan.FromSeconds(30));
         private static readonly ContainerInline EmptyCellInlines = new ContainerInline();
 
         // =================================================================
@@ -113,6 +117,10 @@ namespace Pelberia.Client.Skia.Utilities
         {
             return ExtraBlankLinesRegex.Replace(markdown, match =>
             {
+                if (IsInsideFencedCode(markdown, match.Index))
+                {
+                    return match.Value;
+                }
                 // A run of n newlines keeps the first two as the paragraph break and turns each
                 // remaining one into a spacer paragraph; five newlines give three extra lines, so
                 // three spacers follow the break.
@@ -124,11 +132,40 @@ namespace Pelberia.Client.Skia.Utilities
                     // Markdig parses it as a paragraph of its own that holds only the marker.
                     builder.Append('\n')
                         .Append(BlankLineSpacerMarker)
-                        .Append('\n');
+                        .Append("\n\n");
                 }
 
                 return builder.ToString();
             });
+        }
+
+        private static bool IsInsideFencedCode(string markdown, int index)
+        {
+            string? openFence = null;
+            foreach (string line in markdown.Substring(0, index).Split('\n'))
+            {
+                Match fence = FencedCodeLineRegex.Match(line);
+                if (!fence.Success)
+                {
+                    continue;
+                }
+
+                string marker = fence.Groups[1].Value;
+                string rest = fence.Groups[2].Value;
+                if (openFence == null)
+                {
+                    if (marker[0] != '`' || !rest.Contains('`'))
+                    {
+                        openFence = marker;
+                    }
+                }
+                else if (marker[0] == openFence[0] && marker.Length >= openFence.Length && rest.Trim().Length == 0)
+                {
+                    openFence = null;
+                }
+            }
+
+            return openFence != null;
         }
 
         // =================================================================
@@ -348,12 +385,15 @@ namespace Pelberia.Client.Skia.Utilities
             }
 
             var sb = new StringBuilder();
+            bool isFirstLine = true;
             foreach (StringLine line in codeBlock.Lines.Lines)
             {
-                if (sb.Length > 0)
+                if (!isFirstLine)
                 {
                     sb.Append('\n');
                 }
+
+                isFirstLine = false;
 
                 sb.Append(line.ToString());
             }
@@ -683,6 +723,9 @@ namespace Pelberia.Client.Skia.Utilities
                         MarkdownStyle codeStyle = style with { FontFamily = MonospaceFontFamily };
                         ApplyStyle(richText, codeStyle, underline: false);
                         richText.Add(code.Content.ToString());
+                        break;
+                    case HtmlEntityInline entity:
+                        AppendLiteralText(richText, entity.Transcoded.ToString(), style);
                         break;
                     default:
                         break;
