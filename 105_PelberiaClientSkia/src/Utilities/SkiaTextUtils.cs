@@ -379,9 +379,9 @@ public static class SkiaTextUtils
 
         foreach (var rune in text.EnumerateRunes())
         {
-            // ASCII runes never trigger a fallback. Casting to char means runes beyond U+FFFF are
-            // compared by truncated value against the excluded set.
-            if (rune.Value > 127 && !ExcludedFallbackChars.Contains((char)rune.Value))
+            // ASCII runes never trigger a fallback. Only BMP runes are compared against the
+            // excluded set, so runes beyond U+FFFF are never mistaken for whitespace.
+            if (rune.Value > 127 && !(rune.IsBmp && ExcludedFallbackChars.Contains((char)rune.Value)))
             {
                 var key = new FontMatchKey(typeface.FamilyName, typeface.FontStyle.Weight, typeface.FontStyle.Width, typeface.FontStyle.Slant, rune.Value);
                 if (!FallbackTypefaceCache.TryGetValue(key, out var fallbackTypeface))
