@@ -227,7 +227,7 @@ public static class SnapToGridUtilities
             {
                 // Snapping points are filtered by straight-line distance, so one close on only one
                 // axis cannot pull the other axis.
-                if (snappingPoint.GetDistance(resizePoint) < SnapThreshold)
+                if (snappingPoint.GetDistance(resizePoint) <= SnapThreshold)
                 {
                     var diffX = snappingPoint.X - resizePoint.X;
                     if (Math.Abs(diffX) < Math.Abs(minVerticalOffset))
