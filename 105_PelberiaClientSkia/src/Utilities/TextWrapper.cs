@@ -88,6 +88,7 @@ public static class TextWrapper
         }
 
         int indexOfWhiteSpace = -1;
+        float lengthAfterWhiteSpaceInPx = 0.0f;
         List<string> txtLinesList = new List<string>();
         int glyphMapIdx = 0;
         TextWrappingAction txtWrapAction = TextWrappingAction.None;
@@ -103,6 +104,11 @@ public static class TextWrapper
             if (char.IsWhiteSpace(txtSpan[i]))
             {
                 indexOfWhiteSpace = i;
+                lengthAfterWhiteSpaceInPx = 0.0f;
+            }
+            else
+            {
+                lengthAfterWhiteSpaceInPx += glyphWidths[glyphMapIdx];
             }
 
             if (IsBreakLineCharacterCrLf(txtSpan, i))
@@ -184,10 +190,9 @@ public static class TextWrapper
                         
                     }
 
-                    // Carries width into the new line: i - indexOfWhiteSpace widths starting at
-                    // the whitespace index. Example: whitespace at 5, i at 8 sums widths 5, 6 and
-                    // 7.
-                    lengthOfCurrentLineInPx = glyphWidths.Skip(indexOfWhiteSpace).Take(i - indexOfWhiteSpace).Sum();
+                    // Carries width into the new line: the widths of the characters after the
+                    // whitespace up to and including character i.
+                    lengthOfCurrentLineInPx = lengthAfterWhiteSpaceInPx;
                     startIndexOfCurrentLine = indexOfWhiteSpace +1;
                     indexOfWhiteSpace = -1;
                     break;
