@@ -47,8 +47,8 @@ public class ShapeActionData : BaseShapeActionData
 
     public override string ToString()
     {
-        // Tags has no default value, so it must be set before calling ToString.
-        return $"State:{State} and Tags:{string.Join(",", Tags.Select(t=> t.Tag))}";
+        // Tags has no default value; an unset Tags is shown as empty.
+        return $"State:{State} and Tags:{string.Join(",", (Tags ?? Enumerable.Empty<TagData>()).Select(t=> t.Tag))}";
     }
 
     public enum ActionState
