@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -27,7 +28,14 @@ public class AutoRefreshCanvasView<T> : SkiaCanvasViewBase<T>
 
     public AutoRefreshCanvasView()
     {
-        _timer.Elapsed += (o, args) => InvalidateVisual();
+        var view = new WeakReference<AutoRefreshCanvasView<T>>(this);
+        _timer.Elapsed += (o, args) =>
+        {
+            if (view.TryGetTarget(out var target))
+                target.InvalidateVisual();
+            else
+                ((Timer)o).Dispose();
+        };
         _timer.Interval = 1000 / (double)FPS;
         _timer.Start();
     }
