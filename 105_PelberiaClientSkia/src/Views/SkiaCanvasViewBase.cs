@@ -26,6 +26,7 @@ public abstract class SkiaCanvasViewBase : View, ISkiaCanvas
             // The paint is created once under this key and reused from the cache on later renders.
             var bkg = RenderCache.GetOrCreateItem<SKPaint>(nameof(BackgroundColor),
                 () => { return new SKPaint { Color = BackgroundColor }; });
+            bkg.Color = BackgroundColor;
             SKMatrix totalMatrix = canvas.TotalMatrix;
             totalMatrix = totalMatrix.Invert();
             // Inverting the total matrix maps the device clip into local coordinates, so the fill
@@ -55,6 +56,7 @@ public abstract class SkiaCanvasViewBase : View, ISkiaCanvas
             // In an async void method an escaping exception cannot be observed by the caller, so
             // it is logged here.
             Log.Error(ex, "Error during InvalidateVisual");
+            _isInvalidated = false;
         }
     }
 
