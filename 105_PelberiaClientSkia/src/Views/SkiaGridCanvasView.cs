@@ -71,9 +71,9 @@ public abstract class SkiaGridCanvasView<T> : SkiaCanvasViewBase<T>
             LinesStyleMajor.Color = GetLineColor().WithAlpha(MajorGridAlpha);
             LinesStyleMinor.Color = GetLineColor().WithAlpha(MinorGridAlpha);
 
-            // Both sizes at zero would make the division below throw, so they are reset to 100 and
-            // 20.
-            if (MajorGridSize == 0 && MinorGridSize == 0)
+            // A minor size of zero would make the division below throw, so both sizes are reset to
+            // 100 and 20.
+            if (MinorGridSize == 0)
             {
                 MajorGridSize = 100;
                 MinorGridSize = 20;
@@ -81,7 +81,7 @@ public abstract class SkiaGridCanvasView<T> : SkiaCanvasViewBase<T>
 
             // Integer division: with 100 and 20 the ratio is 5, so every fifth line is a major
             // line, starting with the line at 0.
-            var ratio = MajorGridSize / MinorGridSize;
+            var ratio = System.Math.Max(1, MajorGridSize / MinorGridSize);
             var step = 0;
 
             // The step follows the scaled minor size, so at scale 2 the lines are 40 pixels apart.
