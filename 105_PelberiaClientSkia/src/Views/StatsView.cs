@@ -55,10 +55,19 @@ public class StatsView
     {
         // Every second the live counters are copied to the snapshots and reset to zero, so the
         // snapshot FPS is the number of frames painted in the last second.
-        _timer = Observable.Timer(TimeSpan.Zero, TimeSpan.FromMilliseconds(Interval), TaskPoolScheduler.Default)
+        var weakSelf = new WeakReference<StatsView>(this);
+        var subscription = new SingleAssignmentDisposable();
+        _timer = subscription;
+        subscription.Disposable = Observable.Timer(TimeSpan.Zero, TimeSpan.FromMilliseconds(Interval), TaskPoolScheduler.Default)
             .Subscribe(_ =>
             {
-                foreach (LayerStatsInfo info in _statsLayers)
+                if (!weakSelf.TryGetTarget(out StatsView self))
+                {
+                    subscription.Dispose();
+                    return;
+                }
+
+                foreach (LayerStatsInfo info in self._statsLayers)
                 {
                     Interlocked.Exchange(ref info.FramesCounterSnapshot, info.FramesCounter);
                     Interlocked.Exchange(ref info.FrameRequestsCounterSnapshot, info.FrameRequestsCounter);
