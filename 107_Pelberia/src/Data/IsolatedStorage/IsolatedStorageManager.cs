@@ -162,6 +162,10 @@ namespace Pelberia.Data.IsolatedStorage
             {
                 Logger.Warning(e, "Failed to increase IsolatedStorage quota to {Size}", newSize);
             }
+            catch (ArgumentException e)
+            {
+                Logger.Warning(e, "Failed to increase IsolatedStorage quota to {Size}", newSize);
+            }
 
             return false;
         }
