@@ -36,7 +36,15 @@ namespace Pelberia.Security.IdentityServer
             // Binding both listeners here means construction throws a WebException if no
             // configured port is free.
             StartLoginTcpListener(_configuration.RedirectUri);
-            StartLogoutTcpListener(_configuration.RedirectUri);
+            try
+            {
+                StartLogoutTcpListener(_configuration.RedirectUri);
+            }
+            catch
+            {
+                _loginListener.Stop();
+                throw;
+            }
         }
 
         /// <summary>
@@ -214,19 +222,29 @@ namespace Pelberia.Security.IdentityServer
 
             using (var inStream = new MemoryStream())
             {
-                // Stops as soon as the socket buffer is empty, so a request that arrives in
-                // several TCP segments may be cut short.
-                while (stream.DataAvailable)
+                // Keeps polling until the request headers are complete or the timeout passes, so a
+                // request that arrives in several TCP segments is read whole.
+                while (true)
                 {
-                    var numberOfBytesRead = stream.Read(readBuffer, 0, readBuffer.Length);
+                    while (stream.DataAvailable)
+                    {
+                        var numberOfBytesRead = stream.Read(readBuffer, 0, readBuffer.Length);
 
-                    if (numberOfBytesRead <= 0)
-                        break;
+                        if (numberOfBytesRead <= 0)
+                            break;
 
-                    inStream.Write(readBuffer, 0, numberOfBytesRead);
+                        inStream.Write(readBuffer, 0, numberOfBytesRead);
+                    }
+
+                    var text = Encoding.UTF8.GetString(inStream.ToArray());
+
+                    if (text.Contains("\r\n\r\n") || timeout < TimeSpan.Zero)
+                        return text;
+
+                    await Task.Delay(ReadStringRetryInterval);
+
+                    timeout = timeout - ReadStringRetryInterval;
                 }
-
-                return Encoding.UTF8.GetString(inStream.ToArray());
             }
         }
 
@@ -281,7 +299,10 @@ namespace Pelberia.Security.IdentityServer
                 try
                 {
                     if (responseParams == null)
+                    {
+                        client.Close();
                         continue;
+                    }
 
                     // An error parameter ends the login with AccessDenied before the state is
                     // checked.
@@ -294,6 +315,7 @@ namespace Pelberia.Security.IdentityServer
 
                     if (!_validStates.TryGetValue(responseParams["state"], out authorizeState))
                     {
+                        client.Close();
                         continue;
                     }
 
