@@ -124,6 +124,12 @@ public class ActiveObjectMenu : MonoBehaviour {
 		}
 
 		_activeObject = (GameObject) _objectInteractionState.ActiveObject;
+
+		// On iPhone, every new selection starts collapsed, showing only the open-menu button.
+		if (_platformState.IsIphone) {
+			_isCollapsedIphone = true;
+		}
+
 		if (_activeObject != null) {
 			ClearObjectName();
 			
@@ -143,6 +149,9 @@ public class ActiveObjectMenu : MonoBehaviour {
 			_isMeasurement = _activeViewerRoot.MediaType == ContentType.Measurement;
 			_isEmptyViewer = _activeViewerRoot.MediaType == ContentType.EmptyViewer;
 			
+			if (_activeWebViewer != null) {
+				_activeWebViewer.WebBrowserRoleChanged -= WebviewerRoleChange;
+			}
 			_activeWebViewer = _activeViewerRoot.Viewer as WebBrowserViewer;
 			if (_activeWebViewer != null) {
 				_activeWebViewer.WebBrowserRoleChanged += WebviewerRoleChange;
@@ -187,11 +196,6 @@ public class ActiveObjectMenu : MonoBehaviour {
 		else {
 			SetMenuActive(false);
 			DeconstructMenu();
-		}
-
-		// On iPhone, every new selection starts collapsed, showing only the open-menu button.
-		if (_platformState.IsIphone) {
-			_isCollapsedIphone = true;
 		}
 	}
 
@@ -604,8 +608,8 @@ public class ActiveObjectMenu : MonoBehaviour {
 		}
 		else {
 			// Leaving the loading box shows the menu again, but only if an object is still
-			// selected.
-			if(_activeObject != null) {
+			// selected and no other state keeps the menu hidden.
+			if(_activeObject != null && !_isActiveProcedure && !_isEnvironmentLocked && !_triggeredFromVR) {
 				SetMenuActive(true);
 			}
 		}
