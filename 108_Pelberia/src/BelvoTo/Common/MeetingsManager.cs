@@ -178,9 +178,9 @@ namespace BelvoTo.Common
 
             try
             {
-                // If the token fires between delays the loop exits without throwing, so a timeout
-                // can also return normally with the condition still false.
-                while (!condition() && !cts.IsCancellationRequested)
+                // If the token fires between delays the next delay starts already cancelled and
+                // throws, so a timeout never returns normally with the condition still false.
+                while (!condition())
                 {
                     // The delay argument is milliseconds, so the condition is polled about every
                     // 10 ms while the 10-second token bounds the whole wait.
@@ -193,6 +193,10 @@ namespace BelvoTo.Common
                 // rethrows it as a plain Exception, which the caller catches and logs before
                 // returning without setting ShouldNotifyUser.
                 throw new Exception("[Meetings] - Condition was not met within specified timespan");
+            }
+            finally
+            {
+                cts.Dispose();
             }
         }
 
