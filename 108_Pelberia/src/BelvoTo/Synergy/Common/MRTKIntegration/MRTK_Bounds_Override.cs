@@ -186,7 +186,10 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
             // Re-applies the permission rules after each alignment change, because
             // SetInteractionEnabledState turns interaction off while aligning.
-            SetInteractionEnabledState(PermissionManager.HasPermission(_boundingBoxPermission), _viewerRoot.ContentShown);
+            if (_viewerRoot != null)
+            {
+                SetInteractionEnabledState(PermissionManager.HasPermission(_boundingBoxPermission), _viewerRoot.ContentShown);
+            }
         }
         /// <summary>
         /// Event to check the glass is toggled or not
@@ -298,7 +301,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         {
             if (_viewerRoot != null)
             {
-                // OnLockChanged is not removed here, unlike the other ViewerRoot events.
+                _viewerRoot.OnLockChanged -= OnViewerLocked;
                 _viewerRoot.OnMediaLoadingStarting -= MediaContentLoaded;
                 _viewerRoot.OnMediaContentLoaded -= MediaContentLoaded;
                 _viewerRoot.OnContentShow -= ViewerRoot_OnContentShow;
@@ -528,6 +531,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
             if (_loadedViewer.Is3DViewer())
             {
+                _normalizeZ = false;
                 if (isProcedureViewer)
                 {
                     FixBoundsProcedure(_loadedViewer);
@@ -567,7 +571,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         private void LateUpdate()
         {
             // Runs every frame after 2D or text bounds are set up, so the depth stays right while
-            // the object is scaled. Nothing shown clears this flag once it is set.
+            // the object is scaled. Setting up 3D bounds clears this flag.
             if (_normalizeZ)
             {
                 var size = _boxCollider.size;
