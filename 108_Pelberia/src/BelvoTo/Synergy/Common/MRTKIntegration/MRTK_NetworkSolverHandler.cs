@@ -120,6 +120,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
                 {
                     // Sent only to others and only by the owner; it has to go before
                     // ActivateSolverHandler so the hand is known when the attach RPC runs.
+                    _toolInLeftHand = isLeft;
                     PhotonMessageManager.SendMessage(_photonView, new System.Action<bool>(RPCSetToolHandedness), RpcTarget.OthersBuffered, isLeft);
                 }
             }
@@ -133,9 +134,9 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             }
             if (_photonView != null)
             {
-                // Not buffered and not limited to the owner; late joiners still replay the
+                // Buffered and not limited to the owner; late joiners replay it after the
                 // buffered activate.
-                PhotonMessageManager.SendMessage(_photonView, RPCDeactivateSolverHandler, RpcTarget.Others);
+                PhotonMessageManager.SendMessage(_photonView, RPCDeactivateSolverHandler, RpcTarget.OthersBuffered);
             }
         }
 
