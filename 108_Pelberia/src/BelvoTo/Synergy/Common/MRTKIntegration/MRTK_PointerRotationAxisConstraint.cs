@@ -40,7 +40,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         {
             // Rotation relative to the start rotation; on Oculus it is replaced by an angle
             // gathered along one axis and clamped.
-            var deltaRotation = mixedRealityTransform.Rotation * Quaternion.Inverse(_startRotation);
+            var deltaRotation = Quaternion.Inverse(_startRotation) * mixedRealityTransform.Rotation;
             if (PlatformSpecificSetup.Instance.PlatformType == PlatformState.Type.Oculus)
             {
                 if (_rotateMode == TransformRotateMode.Controller)
@@ -69,19 +69,21 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
                 deltaRotation = SetEulerAxis(_currentAngle, _localRotationAxis);
                 _previousPointerRotation = _pointer.Rotation;
             }
+            else
+            {
+                deltaRotation = SetEulerAxis(GetEulerAxis(deltaRotation, _localRotationAxis), _localRotationAxis);
+            }
             transform.localRotation = _startRotation * deltaRotation;
             mixedRealityTransform.Rotation = transform.rotation;
         }
 
         private float GetEulerAxis(Quaternion deltaRotation, Vector3 axis)
         {
-            // The result does not depend on the random tangent because only the twist about the
-            // axis is measured; a random one avoids a fixed direction that could line up with the
-            // axis.
-            var tangent = RandomTangent(axis);
-            var rotated = deltaRotation * tangent;
-            var projected = Vector3.ProjectOnPlane(rotated, axis);
-            return Vector3.SignedAngle(tangent, projected, axis);
+            // Only the twist about the axis is measured, taken from the quaternion's components
+            // along the axis, so any tilt off the axis is ignored.
+            var vectorPart = new Vector3(deltaRotation.x, deltaRotation.y, deltaRotation.z);
+            var twistAngle = 2f * Mathf.Atan2(Vector3.Dot(vectorPart, axis.normalized), deltaRotation.w) * Mathf.Rad2Deg;
+            return Mathf.DeltaAngle(0f, twistAngle);
         }
 
         private Vector3 RandomTangent(Vector3 vector)
