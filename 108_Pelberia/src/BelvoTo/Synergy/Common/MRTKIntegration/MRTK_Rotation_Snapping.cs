@@ -48,10 +48,10 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
             Quaternion newRotation = CalculateRotateAround(point, axis, angle, out Vector3 newPosition);
 
             // Any collider on the mask counts, including the object's own colliders.
-            var hasCollidedWithOtherObject = Physics.CheckBox(newPosition + boxCenter, boxSize, newRotation, _collisionMask);
+            var hasCollidedWithOtherObject = Physics.CheckBox(newPosition + newRotation * boxCenter, boxSize, newRotation, _collisionMask);
             if (Application.isEditor)
             {
-                DebugBoxCast.DrawBox(newPosition + boxCenter, boxSize, newRotation, Color.magenta);
+                DebugBoxCast.DrawBox(newPosition + newRotation * boxCenter, boxSize, newRotation, Color.magenta);
             }
             if (hasCollidedWithOtherObject)
             {
