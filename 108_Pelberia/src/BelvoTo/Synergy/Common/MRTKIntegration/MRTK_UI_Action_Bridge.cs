@@ -26,6 +26,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
         private void OnDestroy()
         {
+	        _editMenu.OnSetupDone -= SetupReady;
 	        // Null when setup never finished, in which case nothing was subscribed.
 	        if (_boundsControlOverride != null)
 	        {
