@@ -338,8 +338,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 			if (_joystickState == null)
 				return false;
 
-			return _joystickState.IsMoving && _joystickState.WasMoving &&
-				(_joystickState.IsMoving || _joystickState.WasMoving);
+			return _joystickState.IsMoving || _joystickState.WasMoving;
 		}
 
 		private bool IsObjectSameAsOnPointerDown(MixedRealityPointerEventData eventData)
