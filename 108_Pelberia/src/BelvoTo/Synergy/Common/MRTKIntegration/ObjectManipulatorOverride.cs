@@ -48,7 +48,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
         /// <summary>
         /// When false, every pointer and manipulation handler below returns before calling the
-        /// base, so no grab can start, update or end.
+        /// base, so no grab can start or update; only the release of an ongoing drag is passed on.
         /// </summary>
         public bool AllowInteractions = true;
         public bool AllowTwoHandInteractions { get; set; } = true;
@@ -187,7 +187,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
 
         public override void OnPointerUp(MixedRealityPointerEventData eventData)
         {
-            if (!AllowInteractions)
+            if (!AllowInteractions && !_isDragged)
                 return;
 
             // This is cleared before the base call and even for events that CannotUsePointerEvent
