@@ -18,16 +18,22 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         [SerializeField] private GameObject _rightFingerTipLocation;
 
         /// <summary>
-        /// This list is static and shared by all instances. It is filled once and cleared by
-        /// whichever instance is destroyed first.
+        /// This list is static and shared by all instances. It is filled once and cleared when
+        /// the last instance is destroyed.
         /// </summary>
         private static List<SynergyFingerCursor> _fingers = new List<SynergyFingerCursor>();
+        private static int _instanceCount;
 
         private PlatformState _platformState;
         private SynergyPokePointer _pointer;
         private Handedness _currentHandedness;
         private GameObject _currentFingerTipLocation;
         private static bool _foundFingers;
+
+        private void Awake()
+        {
+            _instanceCount++;
+        }
 
         private async void Start()
         {
@@ -52,6 +58,7 @@ namespace BelvoTo.Synergy.Common.MRTKIntegration
         {
             ToolWrapperBase.OnToolGrabbed -= DeactivatePokePointerVisuals;
             ToolWrapperBase.OnToolReleased -= ActivatePokePointerVisuals;
+            if (--_instanceCount > 0) return;
             // Resetting here lets the next instance to start search for finger cursors again.
             _foundFingers = false;
             _fingers.Clear();
