@@ -103,7 +103,7 @@ namespace BelvoTo.Synergy.Shared.DeepLink
         /// </summary>
         private async Task ActivateDeepLinkFlow()
         {
-            if (CheckForDeepLink() == false)
+            if (Application.isEditor ? string.IsNullOrEmpty(_editorQrCodeUrl) : CheckForDeepLink() == false)
                 return;
 
             if (IsOfflineMode())
@@ -369,8 +369,15 @@ namespace BelvoTo.Synergy.Shared.DeepLink
         /// </summary>
         private async Task DoPerformOfflineModeAutolaunch(List<BackendFileInfo> offlineSpaces)
         {
+            var requestedUrl = _autolaunchUrl;
             var useCmdLine = CheckForCommandLineParams();
             var useDeepLink = CheckForDeepLink();
+            if (!useDeepLink && !string.IsNullOrEmpty(requestedUrl) && (!useCmdLine || requestedUrl != _autolaunchUrl))
+            {
+                _autolaunchUrl = requestedUrl;
+                useCmdLine = false;
+                useDeepLink = true;
+            }
 
             LaunchArguments launchArgs = null;
             if (useCmdLine)
