@@ -100,7 +100,7 @@ namespace BelvoTo.Synergy.Shared.PinManager
             }
         }
 
-        public void JoinSpaceFromPinResponse()
+        public async void JoinSpaceFromPinResponse()
         {
             // Any status other than Valid, including Pending, resets the PIN state instead of
             // joining.
@@ -110,7 +110,15 @@ namespace BelvoTo.Synergy.Shared.PinManager
                 return;
             }
 
-            TryJoinSpaceFromPinResponse(_pinState.PinResponse.Value);
+            try
+            {
+                await TryJoinSpaceFromPinResponse(_pinState.PinResponse.Value);
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+                ResetPinResponseAndStatus();
+            }
         }
 
         private async Task TryJoinSpaceFromPinResponse(PinResponse pinResponse)
