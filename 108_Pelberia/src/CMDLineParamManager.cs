@@ -185,9 +185,9 @@ public class CMDLineParamManager : MonoBehaviour
         }
 
         // add the other parameters to the launch arguments
-        paramsDict.TryGetValue("workspaceid", out arguments.WorkspaceId);
-        paramsDict.TryGetValue("spaceid", out arguments.SpaceId);
-        paramsDict.TryGetValue("sid", out arguments.DeepLinkMultiuserSessionId);
+        if (paramsDict.TryGetValue("workspaceid", out string workspaceId)) arguments.WorkspaceId = workspaceId;
+        if (paramsDict.TryGetValue("spaceid", out string spaceId)) arguments.SpaceId = spaceId;
+        if (paramsDict.TryGetValue("sid", out string sid)) arguments.DeepLinkMultiuserSessionId = sid;
 
         // Type=Marker
         paramsDict.TryGetValue("type", out string type);
@@ -576,7 +576,8 @@ public class CMDLineParamManager : MonoBehaviour
                 // need to create multiplayer session with the correct deepLinkMultiuserSessionId
                 if (!string.IsNullOrEmpty(deepLinkMultiuserSessionId))
                 {
-                    properties = new Dictionary<string, string>() { { "DeepLinkMultiuserId", deepLinkMultiuserSessionId } };
+                    properties = properties ?? new Dictionary<string, string>();
+                    properties["DeepLinkMultiuserId"] = deepLinkMultiuserSessionId;
                 }
 
                 string sessionName = MatchMakerReference.Implementation.UserDisplayName + "'s session";
