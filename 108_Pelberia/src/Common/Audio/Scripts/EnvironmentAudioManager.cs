@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Common.Setup.Scripts;
 using Photon.Pun;
@@ -65,6 +66,7 @@ namespace Common.Audio.Scripts
 
         private readonly List<AudioSourceState> _audioSourceStates = new List<AudioSourceState>();
         private EnvironmentAudioNetworkSync _environmentAudioNetworkSync;
+        private Coroutine _waitForSyncCoroutine;
 
         public float Volume
         {
@@ -137,8 +139,27 @@ namespace Common.Audio.Scripts
 
             if (!PhotonNetwork.IsMasterClient)
             {
-                _environmentAudioNetworkSync?.RequestVolume();
+                if (_environmentAudioNetworkSync != null)
+                {
+                    _environmentAudioNetworkSync.RequestVolume();
+                }
+                else
+                {
+                    _waitForSyncCoroutine = StartCoroutine(WaitForSyncAndRequestVolume());
+                }
             }
+        }
+
+        private IEnumerator WaitForSyncAndRequestVolume()
+        {
+            while (_environmentAudioNetworkSync == null)
+            {
+                yield return null;
+                _environmentAudioNetworkSync = FindObjectOfType<EnvironmentAudioNetworkSync>();
+            }
+
+            _waitForSyncCoroutine = null;
+            _environmentAudioNetworkSync.RequestVolume();
         }
 
         private void OnContentSpaceDeactivated()
@@ -154,6 +175,12 @@ namespace Common.Audio.Scripts
         {
             _volume = _defaultVolume;
             _muted = false;
+
+            if (_waitForSyncCoroutine != null)
+            {
+                StopCoroutine(_waitForSyncCoroutine);
+                _waitForSyncCoroutine = null;
+            }
 
             if (_environmentAudioNetworkSync != null)
             {
@@ -189,7 +216,7 @@ namespace Common.Audio.Scripts
             else
             {
                 // Other clients look up the master's instance; this is null if it has not arrived
-                // yet, and the request below is then skipped.
+                // yet, and the request below then waits until it appears.
                 _environmentAudioNetworkSync = FindObjectOfType<EnvironmentAudioNetworkSync>();
             }
         }
