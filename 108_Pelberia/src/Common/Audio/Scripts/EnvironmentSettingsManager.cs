@@ -29,6 +29,8 @@ namespace Common.Audio.Scripts
         
         private EnvironmentSettingsNetworkSync _environmentSettingsNetworkSync;
 
+        private bool _settingsRequestPending;
+
         
         private SynergySessionState _sessionState;
 
@@ -201,6 +203,7 @@ namespace Common.Audio.Scripts
             }
 
             _audioSourceStates.Clear();
+            _settingsRequestPending = false;
         }
 
         private void FindAllAudioSources()
@@ -220,7 +223,10 @@ namespace Common.Audio.Scripts
         {
             if (!PhotonNetwork.IsMasterClient)
             {
-                _environmentSettingsNetworkSync.RequestSettings();
+                if (_environmentSettingsNetworkSync != null)
+                    _environmentSettingsNetworkSync.RequestSettings();
+                else
+                    _settingsRequestPending = true;
                 return;
             }
             
@@ -286,6 +292,12 @@ namespace Common.Audio.Scripts
                 return;
 
             _environmentSettingsNetworkSync = environmentSettingsNetworkSync;
+
+            if (_settingsRequestPending)
+            {
+                _settingsRequestPending = false;
+                _environmentSettingsNetworkSync.RequestSettings();
+            }
         }
 
         /// <summary>
