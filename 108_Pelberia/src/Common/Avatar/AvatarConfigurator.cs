@@ -195,6 +195,9 @@ namespace Common.Avatar
             {
                 return;
             }
+
+            Debug.LogError("AvatarConfigurator: Could not list avatar content. " + errorMessage);
+            _visualsRequestValid = false;
         }
 
         private void InitPreviewAvatars()
@@ -390,6 +393,7 @@ namespace Common.Avatar
             // Every open starts on the face sub menu. Setting the type with notification routes
             // through OnMenuTypeChanged, which opens the canvas and highlights the button.
             SetAvatarMenuType(AvatarMenuType.Face);
+            _renamedAvatarName = null;
             SetAvatarName();
             SetButtonInteractableStates();
         }
@@ -594,6 +598,7 @@ namespace Common.Avatar
         void HideVrPreviewAvatar()
         {
             _avatarScroller.gameObject.SetActive(false);
+            _previewAvatar = null;
         }
 
         private void SetActiveMenuButton(AvatarSideMenuButton button)
