@@ -85,6 +85,11 @@ namespace Common.Avatar.Scripts
             // hidden.
             if (!thumbnailBytes.IsNullOrEmpty() && error == null)
             {
+                if (_previewSprite != null)
+                {
+                    Destroy(_previewSprite.texture);
+                    Destroy(_previewSprite);
+                }
                 _previewSprite = CreatePreviewSprite(thumbnailBytes);
                 
                 _icon.sprite = _previewSprite;
