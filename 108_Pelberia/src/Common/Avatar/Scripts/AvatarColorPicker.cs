@@ -85,6 +85,7 @@ namespace Common.Avatar.Scripts
             
             _userState = SynergyStateManager.GetSingleton<SynergyUserState>(false);
             SynergyStateManager.Subscribe(this, OnUserFlowStateChanged, _userState.UserFlowState);
+            SynergyStateManager.Subscribe(this, OnUserFlowStateChanged, _userState.UserIntroSubState);
             
             _platformState = SynergyStateManager.GetSingleton<PlatformState>(false);
             
