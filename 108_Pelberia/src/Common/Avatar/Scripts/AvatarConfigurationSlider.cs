@@ -25,6 +25,9 @@ namespace Common.Avatar.Scripts
         private const int TEXTURE_WIDTH = 775;
         private const int TEXTURE_HEIGHT = 350;
 
+        private Texture2D _backgroundTexture;
+        private Sprite _backgroundSprite;
+
         public void Initialize(Color leftColor, Color rightColor)
         {
             _leftColor = leftColor;
@@ -37,6 +40,15 @@ namespace Common.Avatar.Scripts
         private void OnDestroy()
         {
             if (_slider != null) _slider.onValueChanged.RemoveAllListeners();
+            ReleaseBackground();
+        }
+
+        private void ReleaseBackground()
+        {
+            if (_backgroundSprite != null) Destroy(_backgroundSprite);
+            if (_backgroundTexture != null) Destroy(_backgroundTexture);
+            _backgroundSprite = null;
+            _backgroundTexture = null;
         }
         
         /// <summary>
@@ -105,6 +117,7 @@ namespace Common.Avatar.Scripts
         {
             var width = TEXTURE_WIDTH;
             var height = TEXTURE_HEIGHT;
+            ReleaseBackground();
             var colorTexture = new Texture2D(width, height, TextureFormat.ARGB32, false);
 
             for (var x = 0; x < width; x++)
@@ -123,6 +136,8 @@ namespace Common.Avatar.Scripts
             colorTexture.Apply();
             var circleSprite = Sprite.Create(colorTexture, new Rect(0, 0, width, height), Vector2.one * 0.5f, 100);
             _sliderBackground.sprite = circleSprite;
+            _backgroundTexture = colorTexture;
+            _backgroundSprite = circleSprite;
         }
     }
 }
