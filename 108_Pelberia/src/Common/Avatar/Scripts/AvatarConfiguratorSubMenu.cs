@@ -49,6 +49,9 @@ namespace Common.Avatar.Scripts
         private AvatarCharacteristicsButton _colorPickerButton;
         private AvatarConfigurationSlider _avatarConfigurationSlider;
         private AvatarColorPicker _colorPicker;
+        private readonly Dictionary<SubMenuEntry, AvatarCharacteristicsButton> _colorPickerButtons = new Dictionary<SubMenuEntry, AvatarCharacteristicsButton>();
+        private readonly Dictionary<AvatarSetting, AvatarConfigurationSlider> _sliders = new Dictionary<AvatarSetting, AvatarConfigurationSlider>();
+        private readonly List<GameObject> _colorPickerContainers = new List<GameObject>();
 
         public CanvasGroup SubMenuCanvas => _canvasGroup;
         
@@ -96,6 +99,17 @@ namespace Common.Avatar.Scripts
             {
                 CleanMenuCategory(menuCategory);
             }
+
+            foreach (GameObject container in _colorPickerContainers)
+            {
+                if (container != null)
+                {
+                    Destroy(container);
+                }
+            }
+            _colorPickerContainers.Clear();
+            _colorPickerButtons.Clear();
+            _sliders.Clear();
             
             // Children are copied to a list first because detaching a child while enumerating the
             // transform itself would change the collection being walked.
@@ -165,6 +179,8 @@ namespace Common.Avatar.Scripts
             GameObject visualsContainer = menuCategory.VisualsContainer = Instantiate(visualsContainerParent, _contentParent);
             
             Transform buttonParent = visualsContainer.transform;
+            AvatarCharacteristicsButton categoryPickerButton = null;
+            AvatarColorPicker categoryPicker = null;
             
             foreach (Color color in menuCategory.ColorPickerColors)
             {
@@ -176,24 +192,29 @@ namespace Common.Avatar.Scripts
                     {
                         newButton.SetCustomIcon(menuCategory.CustomSprite);
                     }
-                    newButton.SetColor(color);
-
-                    // A set BackgroundColor overrides the swatch colour just applied; IconColor is
-                    // then compared against the saved colour when marking selection.
+                    // A set BackgroundColor is applied first and replaced by the swatch colour; IconColor
+                    // is then compared against the saved colour when marking selection.
                     if (menuCategory.BackgroundColor != default)
                     {
                         newButton.SetColor(menuCategory.BackgroundColor);
                     }
+                    newButton.SetColor(color);
 
                     newButton.Initialize(() =>
                     {
                         Debug.Log("Pressed Color " + color);
                         _avatarManager.CurrentSettings.SetColor(color, menuCategory.SettingType);
-                        // _colorPickerButton and _colorPicker are assigned only after this loop,
+                        // categoryPickerButton and categoryPicker are assigned only after this loop,
                         // and can be null if no AvatarConfigurator is a parent or the picker
                         // prefab lacks the component.
-                        _colorPickerButton.SetColor(color);
-                        _colorPicker.SetColor(color);
+                        if (categoryPickerButton != null)
+                        {
+                            categoryPickerButton.SetColor(color);
+                        }
+                        if (categoryPicker != null)
+                        {
+                            categoryPicker.SetColor(color);
+                        }
                         
                         RefreshColorPickSelection(menuCategory);
                     });
@@ -202,9 +223,11 @@ namespace Common.Avatar.Scripts
                 }
             }
             
-            // These fields hold only the last colour-picker category built; with several such
-            // categories, every swatch updates the same picker.
-            _colorPickerButton = AddColorPickerButton(buttonParent, menuCategory, out _colorPicker);
+            // These fields hold only the last colour-picker category built; each category's
+            // swatches use their own picker.
+            _colorPickerButton = categoryPickerButton = AddColorPickerButton(buttonParent, menuCategory, out _colorPicker);
+            categoryPicker = _colorPicker;
+            _colorPickerButtons[menuCategory] = categoryPickerButton;
 
             RefreshColorPickSelection(menuCategory);
         }
@@ -226,9 +249,10 @@ namespace Common.Avatar.Scripts
                 customButton.SetSelectIconState(isSelected);
             }
 
-            if (_colorPickerButton != null)
+            _colorPickerButtons.TryGetValue(menuCategory, out AvatarCharacteristicsButton pickerButton);
+            if (pickerButton != null)
             {
-                _colorPickerButton.SetSelectIconState(_colorPickerButton.IconColor == selectedColor && !allEntriesSelected);
+                pickerButton.SetSelectIconState(pickerButton.IconColor == selectedColor && !allEntriesSelected);
             }
         }
 
@@ -255,6 +279,7 @@ namespace Common.Avatar.Scripts
                 }
 
                 var colorpickerContainer = Instantiate(_colorPickerPrefab, colorPickerParent);
+                _colorPickerContainers.Add(colorpickerContainer);
                 colorPicker = colorpickerContainer.GetComponentInChildren<AvatarColorPicker>();
                 if (colorPicker == null)
                 {
@@ -302,10 +327,11 @@ namespace Common.Avatar.Scripts
             var visualsContainer = Instantiate(visualsContainerParent, _contentParent);
             var sliderParent = _platformState.IsIphone ? _iPhonesliderSubMenuPrefab : _sliderSubMenuPrefab;
             var sliderContainer = Instantiate(sliderParent, visualsContainer.transform);
-            // _avatarConfigurationSlider holds only the last slider category, so
-            // RefreshSliderState always drives that one slider regardless of settingType.
+            // _avatarConfigurationSlider holds only the last slider category; each slider is also
+            // kept per setting type for RefreshSliderState.
             if (sliderContainer.TryGetComponent(out _avatarConfigurationSlider))
             {
+                _sliders[menuCategory.SettingType] = _avatarConfigurationSlider;
                 _avatarConfigurationSlider.Initialize(menuCategory.LeftSliderColor, menuCategory.RightSliderColor);
                 _avatarConfigurationSlider.OnConfigurationSliderColorChanged += (color) =>
                 {
@@ -320,7 +346,8 @@ namespace Common.Avatar.Scripts
         public void RefreshSliderState(AvatarSetting settingType)
         {
             // Throws if no slider category was built, since _avatarConfigurationSlider stays null.
-            _avatarConfigurationSlider.SetSliderToClosestColor(_avatarManager.CurrentSettings.GetColor(settingType));
+            AvatarConfigurationSlider slider = _sliders.TryGetValue(settingType, out AvatarConfigurationSlider found) ? found : _avatarConfigurationSlider;
+            slider.SetSliderToClosestColor(_avatarManager.CurrentSettings.GetColor(settingType));
         }
 
         /// <summary>
