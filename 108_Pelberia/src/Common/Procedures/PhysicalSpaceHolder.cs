@@ -38,6 +38,7 @@ namespace Common.Procedures
             {
                 SynergyStateManager.Subscribe(this, OnProcedureModeChanged, _managerState.ProcedureEditMode);
             }
+            SetupQrCode();
         }
 
         private void OnDestroy()
@@ -125,6 +126,7 @@ namespace Common.Procedures
                     if (!Physics.Raycast(ray)) return false;
 
                     float qrMaxDist = float.MaxValue;
+                    float closestOtherDist = float.MaxValue;
                     bool didHitQr = false;
                     RaycastHit[] raycastResults = Physics.RaycastAll(ray);
                     foreach (RaycastHit raycastResult in raycastResults)
@@ -138,12 +140,12 @@ namespace Common.Procedures
                             // Our QR code does not block raycasts
                             continue;
                         }
-                        // A hit ahead of the code only blocks when it comes after the code's hit
-                        // in the array, since RaycastAll gives no order.
-                        if (didHitQr && raycastResult.distance < qrMaxDist) // another object closer than QR code was hit
-                        {
-                            return false;
-                        }
+                        // The closest other hit is kept, since RaycastAll gives no order.
+                        closestOtherDist = Mathf.Min(closestOtherDist, raycastResult.distance);
+                    }
+                    if (didHitQr && closestOtherDist < qrMaxDist) // another object closer than QR code was hit
+                    {
+                        return false;
                     }
 
                     // A press only arms the click; the popup opens on release over the code.
@@ -199,7 +201,7 @@ namespace Common.Procedures
             {
                 // The TestPlay check here is always false because this branch handles every other
                 // edit mode, so the code is shown fully white.
-                _qrCodeSpriteRenderer.color = _managerState.ProcedureEditMode.Value == ProcedureManagerState.EditMode.TestPlay ? new Color(1, 1, 1, 0.1f) : Color.white;
+                _qrCodeSpriteRenderer.color = _qrCodeBackFaceRenderer.color = _managerState.ProcedureEditMode.Value == ProcedureManagerState.EditMode.TestPlay ? new Color(1, 1, 1, 0.1f) : Color.white;
             }
         }
     }
