@@ -101,6 +101,7 @@ namespace Common.Setup.Scripts
             // The status is updated before this check so the final call still shows 100%.
             if (currentIndex >= contentList.Count)
             {
+                File.Delete(GetCurrentIndexFilePath());
                 return;
             }
 
@@ -162,7 +163,7 @@ namespace Common.Setup.Scripts
                     string contentMessage = $"Failed to measure content: {displayTitle}";
                     Debug.Log($"[MemoryAnalyser] {contentMessage}");
                     _contentTextField.text = $"{contentMessage}\n" + _contentTextField.text;
-                    AppendLineToOutputFile($"{currentIndex+1},{FileUtilities.GetContentTypeFromFileExtension(backendFile.fileExtension).ToString()},-,-,-,{estimatedUsage:0.0},-,{displayTitle},{backendFile.id}");
+                    AppendLineToOutputFile($"{currentIndex+1},{FileUtilities.GetContentTypeFromFileExtension(backendFile.fileExtension).ToString()},-,-,-,{estimatedUsage:0.0},-,{QuoteCsvField(displayTitle)},{backendFile.id}");
                 }
                 else
                 {
@@ -175,7 +176,7 @@ namespace Common.Setup.Scripts
                     Debug.Log($"[MemoryAnalyser] {contentMessage}");
 
                     _contentTextField.text = $"{contentMessage}\n" + _contentTextField.text;
-                    AppendLineToOutputFile($"{currentIndex+1},{FileUtilities.GetContentTypeFromFileExtension(backendFile.fileExtension).ToString()},{difference.ToString("0.0")},{Mathf.Abs(difference).ToString("0.0")},{factor.ToString("0.00")},{estimatedUsage.ToString("0.0")},{closestMeasurement.ToString("0.0")},{displayTitle},{backendFile.id}");
+                    AppendLineToOutputFile($"{currentIndex+1},{FileUtilities.GetContentTypeFromFileExtension(backendFile.fileExtension).ToString()},{difference.ToString("0.0")},{Mathf.Abs(difference).ToString("0.0")},{factor.ToString("0.00")},{estimatedUsage.ToString("0.0")},{closestMeasurement.ToString("0.0")},{QuoteCsvField(displayTitle)},{backendFile.id}");
                 }
                 
                 StartCoroutine(DestroyContent(() =>
@@ -269,6 +270,11 @@ namespace Common.Setup.Scripts
             StreamWriter writer = new StreamWriter(GetOutputPath() + "/memory_analysis.csv", append);
             writer.Write(outputString + "\n");
             writer.Close();
+        }
+
+        private static string QuoteCsvField(string value)
+        {
+            return "\"" + (value ?? "").Replace("\"", "\"\"") + "\"";
         }
 
         private string GetCurrentIndexFilePath()
