@@ -57,10 +57,22 @@ namespace Common.Setup.Scripts
             }
         }
 
+        private void OnEnable()
+        {
+            // The first enable may run before Awake has fetched the state; Awake subscribes then.
+            if (_platformState == null)
+            {
+                return;
+            }
+
+            SynergyStateManager.ClearAllSubscriptions(this);
+            ManageStateHolderSubscriptions();
+            ManageObjectsActiveState();
+        }
+
         private void OnDisable()
         {
-            // Subscriptions are dropped on disable but only set up in Awake, so re-enabling does
-            // not resubscribe.
+            // Subscriptions are dropped on disable and set up again in OnEnable.
             SynergyStateManager.ClearAllSubscriptions(this);
         }
     }
