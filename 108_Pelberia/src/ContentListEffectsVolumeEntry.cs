@@ -114,7 +114,7 @@ public class ContentListEffectsVolumeEntry : ContentListBaseEntry
             return;
         }
 
-        SwitchVolumeMode(Mode.VolumeSlider);
+        SwitchVolumeMode(_mode == Mode.VolumeSlider ? Mode.Normal : Mode.VolumeSlider);
     }
 
     public void OnHoverEnter()
