@@ -260,6 +260,11 @@ public class ContentListObjectEntry : ContentListBaseEntry
         _makeNormalBtn.onClick.RemoveListener(BtnUnlockFromEnvironment);
         _deleteBtn.onClick.RemoveListener(DeleteViewer);
 
+        if (_activeViewerRoot != null)
+        {
+            _activeViewerRoot.OnLockChanged -= SetLockState;
+        }
+
         this.ClearAllSubscriptions();
 
         base.DeleteListEntry();
