@@ -40,6 +40,7 @@ public class KioskMode : MonoBehaviour
     private SynergySessionState _sessionState;
 
     private BackendFileInfo _spaceInfo;
+    private Texture2D _thumbnailTexture;
     private Action _onCancelKioskMode;
     private Action _onAcceptKioskMode;
 
@@ -58,6 +59,7 @@ public class KioskMode : MonoBehaviour
         SetHeader();
         ShowUI(false);
         
+        _spaceInfo = null;
         _onCancelKioskMode = onCancelKioskMode;
         _onAcceptKioskMode = onAcceptKioskMode;
         _userBackendState = SynergyStateManager.GetSingleton<SynergyBackendUserSettings>();
@@ -109,6 +111,9 @@ public class KioskMode : MonoBehaviour
                 Texture2D texture = new Texture2D(2, 2);
                 texture.LoadImage(bytes);
 
+                if (_thumbnailTexture != null)
+                    Destroy(_thumbnailTexture);
+                _thumbnailTexture = texture;
                 _thumbnailImage.texture = texture;
 
                 _thumbnailHolder.SetActive(true);
@@ -123,6 +128,9 @@ public class KioskMode : MonoBehaviour
     /// </summary>
     private void BtnGoToKioskSpace()
     {
+        if (_spaceInfo == null)
+            return;
+
         RunWaitUI();
         _onAcceptKioskMode?.Invoke();
 
