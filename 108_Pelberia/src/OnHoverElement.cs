@@ -75,7 +75,7 @@ public class OnHoverElement : MonoBehaviour, ISelectHandler, IPointerEnterHandle
             _onHoverObject = _tempOnHoverObject;
         }
 
-        if(_tempOnHoverObjects != null)
+        if(!_tempOnHoverObjects.IsNullOrEmpty())
         {
             _onHoverObjects = _tempOnHoverObjects;
         }
@@ -182,10 +182,10 @@ public class OnHoverElement : MonoBehaviour, ISelectHandler, IPointerEnterHandle
 
         OnHoverElementSet?.Invoke(_currentHoverFocus);
         SetHoverObjectsActive(true);
-        if (resize)
+        if (resize && _onHoverObject != null)
         {
             // Needs _onHoverObject to be set when resize is true. After DeactivateHoverElement it
-            // is null, and this line would throw.
+            // is null, and resizing is skipped.
             _onHoverObject.GetComponent<RectTransform>().sizeDelta = this.GetComponent<RectTransform>().sizeDelta;
         }
 
