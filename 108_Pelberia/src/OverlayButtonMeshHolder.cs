@@ -30,9 +30,13 @@ public class OverlayButtonMeshHolder : MonoBehaviour
     public GameObject HighlightGameObject
     {
         get => GetOrBuildMeshRenderer();
-        // Setting a new object does not clear the cached renderer, so the getter keeps returning
-        // the old one until the cache is cleaned up.
-        set => _highlightGameObject = value;
+        // Setting a new object clears the cached renderer, so the getter resolves again from the
+        // new object.
+        set
+        {
+            CleanUpBuiltMeshRenderer();
+            _highlightGameObject = value;
+        }
     }
 
     private void CleanUpBuiltMeshRenderer()
@@ -145,12 +149,12 @@ public class OverlayButtonMeshHolder : MonoBehaviour
             {
                 highlightGameObject = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 highlightGameObject.name = "ContentList 3D Viewer Highlight Element";
-                // Parented beside the collider so that the collider's center and size, which are
-                // local to that parent, carry over as local position and scale.
-                highlightGameObject.transform.SetParent(viewerCollider.transform.parent);
+                // Parented under the collider so that the collider's center and size, which are
+                // local to the collider's transform, carry over as local position and scale.
+                highlightGameObject.transform.SetParent(viewerCollider.transform);
                 highlightGameObject.transform.localPosition = viewerCollider.center;
                 highlightGameObject.transform.localScale = viewerCollider.size;
-                highlightGameObject.transform.localRotation = viewerCollider.transform.localRotation;
+                highlightGameObject.transform.localRotation = Quaternion.identity;
                 // The cube's own collider is disabled so the highlight does not catch raycasts or
                 // block the viewer.
                 highlightGameObject.GetComponent<BoxCollider>().enabled = false;
