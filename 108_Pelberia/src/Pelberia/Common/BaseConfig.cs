@@ -93,11 +93,12 @@ namespace Pelberia.Common
 					// Load the settings
 					//
 					string path = HttpContext.Current.Server.MapPath(GetSettingsFile());
-					// The stream is closed only when deserialisation succeeds; a parse error
-					// leaves it open until finalisation.
-					FileStream fs = new FileStream(path, FileMode.Open);  
-					settings = (BaseConfigSettings)xmlSer.Deserialize(fs);
-					fs.Close();
+					// The stream is closed whether or not deserialisation succeeds.
+					using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						settings = (BaseConfigSettings)xmlSer.Deserialize(fs);
+						fs.Close();
+					}
 					context.Cache.Insert("BaseConfigValue", settings, new CacheDependency(path));
 				}
 				catch (FileNotFoundException)
@@ -158,9 +159,11 @@ namespace Pelberia.Common
 					// Load the settings
 					//
 					string path = HttpContext.Current.Server.MapPath(GetSettingsFile());
-					FileStream fs = new FileStream(path, FileMode.Open);  
-					settings = (BaseConfigSettings)xmlSer.Deserialize(fs);
-					fs.Close();
+					using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						settings = (BaseConfigSettings)xmlSer.Deserialize(fs);
+						fs.Close();
+					}
 
 					if(context.Cache["BaseConfigValue"]!=null)
 					{
@@ -186,7 +189,8 @@ namespace Pelberia.Common
 				// The path from appSettings is cached with no dependency, so a change to it needs
 				// an application restart; a null value is never cached and is read again each
 				// time.
-				context.Cache["BaseConfigFile"] = path;
+				if (path != null)
+					context.Cache["BaseConfigFile"] = path;
 			}
 			return path;
 		}
@@ -195,9 +199,11 @@ namespace Pelberia.Common
 			string path = HttpContext.Current.Server.MapPath(GetSettingsFile());
 			XmlSerializer xmlSer=new XmlSerializer(typeof(BaseConfigSettings));
 			// FileMode.Create truncates any existing file before it is written.
-			FileStream fs = new FileStream(path, FileMode.Create);
-			xmlSer.Serialize(fs,data);
-			fs.Close();
+			using (FileStream fs = new FileStream(path, FileMode.Create))
+			{
+				xmlSer.Serialize(fs,data);
+				fs.Close();
+			}
 		}
     }
 }
