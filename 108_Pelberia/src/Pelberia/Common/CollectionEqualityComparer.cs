@@ -4,8 +4,8 @@ using System.Linq;
 namespace Pelberia.Common
 {
     /// <summary>
-    /// Order-insensitive comparison: counts must match, and every distinct item of x must occur in
-    /// y. Duplicates aren't counted per item, so [1, 1, 2] equals [1, 2, 2].
+    /// Order-insensitive comparison: counts must match, and x and y must hold the same distinct
+    /// items. Duplicates aren't counted per item, so [1, 1, 2] equals [1, 2, 2].
     /// </summary>
     public sealed class CollectionEqualityComparer<T> : IEqualityComparer<IEnumerable<T>>
     {
