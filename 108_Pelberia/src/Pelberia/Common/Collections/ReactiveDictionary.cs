@@ -322,8 +322,7 @@ public sealed class ReactiveDictionary<TKey, TValue> : IReactiveDictionary<TKey,
     }
     
     /// <summary>
-    /// Adds straight into the inner dictionary, so a value created here raises no notifications of
-    /// any kind.
+    /// Adds through Add, so a value created here raises the same notifications as Add.
     /// </summary>
     public TValue GetOrAdd(TKey key, Func<TValue> valueCallback)
     {
@@ -334,7 +333,7 @@ public sealed class ReactiveDictionary<TKey, TValue> : IReactiveDictionary<TKey,
 
         // The callback runs only when the key is missing.
         var newValue = valueCallback();
-        _dictionary.Add(key, newValue);
+        Add(key, newValue);
 
         return newValue;
     }
