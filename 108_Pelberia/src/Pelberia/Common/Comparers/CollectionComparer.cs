@@ -42,7 +42,12 @@ namespace Pelberia.Common.Comparers
             }
             else
             {
-                // A null a fails this cast and throws, even if b is also null.
+                // A null a sorts before any non-null b and equals a null b.
+                if (a == null)
+                {
+                    return b == null ? 0 : -1;
+                }
+
                 var comparable = a as IComparable<T>;
 
                 if (comparable != null)
@@ -60,20 +65,21 @@ namespace Pelberia.Common.Comparers
         /// </summary>
         public int Compare(IEnumerable<T> collection1, IEnumerable<T> collection2)
         {
-            var enum1 = collection1.GetEnumerator();
-            var enum2 = collection2.GetEnumerator();
-
-            while (enum1.MoveNext())
+            using (var enum1 = collection1.GetEnumerator())
+            using (var enum2 = collection2.GetEnumerator())
             {
-                if (!enum2.MoveNext()) return 1;
+                while (enum1.MoveNext())
+                {
+                    if (!enum2.MoveNext()) return 1;
 
-                int comp = Compare(enum1.Current, enum2.Current);
-                if (comp != 0) return comp;
+                    int comp = Compare(enum1.Current, enum2.Current);
+                    if (comp != 0) return comp;
+                }
+
+                if (enum2.MoveNext()) return -1;
+
+                return 0;
             }
-
-            if (enum2.MoveNext()) return -1;
-
-            return 0;
         }
     }
 }
