@@ -59,11 +59,11 @@ namespace Pelberia.Common
             _onClickCallback = onClickCallback;
             _validateCallback = validateCallback;
             _title.text = data.FileInfo.GetDisplayTitle();
-            if (data.FileInfo.MetaData != null && _contentSize != null)
+            if (_contentSize != null)
             {
-                // Example: a MemoryUsage value that converts to 12.345 shows as "12.3 MB". Left
-                // unchanged when there is no metadata.
-                _contentSize.text = MemoryUtil.ConvertBytesToMegabytes(data.FileInfo.MetaData.MemoryUsage).ToString("F1") + " MB";
+                // Example: a MemoryUsage value that converts to 12.345 shows as "12.3 MB". Empty
+                // when there is no metadata.
+                _contentSize.text = data.FileInfo.MetaData != null ? MemoryUtil.ConvertBytesToMegabytes(data.FileInfo.MetaData.MemoryUsage).ToString("F1") + " MB" : string.Empty;
             }
 
             if (_dateModified != null)
@@ -127,15 +127,14 @@ namespace Pelberia.Common
             switch (sortMode)
             {
                 case ThumbnailSortMode.Date:
-                    // Reads _dateModified and _contentSize without null checks, even though
-                    // AssignValues treats them as optional. It also shows whatever text they held
-                    // before this card was assigned.
-                    _sortTextValue.text = _dateModified.text;
+                    // _dateModified and _contentSize are optional, as in AssignValues. A missing
+                    // field shows an empty value.
+                    _sortTextValue.text = _dateModified != null ? _dateModified.text : string.Empty;
                     _sortTextTitle.text = "Modified";
                     activeSort = true;
                     break;
                 case ThumbnailSortMode.Size:
-                    _sortTextValue.text = _contentSize.text;
+                    _sortTextValue.text = _contentSize != null ? _contentSize.text : string.Empty;
                     _sortTextTitle.text = "Size";
                     activeSort = true;
                     break;
@@ -159,10 +158,9 @@ namespace Pelberia.Common
                 {
                     foreach (string tag in entryTags)
                     {
-                        // Case-sensitive Contains on the raw tag, while SearchString is
-                        // lower-cased, so a tag with capitals may match the search but not be
-                        // highlighted.
-                        if (searchWords.Any(word => tag.Contains(word)))
+                        // Case-insensitive match on the raw tag, since SearchString is
+                        // lower-cased, so a tag with capitals is still highlighted.
+                        if (searchWords.Any(word => tag.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0))
                             highlightedTags.Add(tag);
                     }
                 }
