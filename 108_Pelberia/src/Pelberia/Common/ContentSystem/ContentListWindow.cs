@@ -108,9 +108,11 @@ namespace Pelberia.Common.ContentSystem
             _activeContentSpace.OnContentViewerDestroyed -= ContentViewerDestroyed;
             _activeContentSpace.OnContentViewerDestroyed += ContentViewerDestroyed;
             
-            // These listeners are added again on every setup after a shutdown, so after two spaces
-            // one click fires the lock handler twice.
+            // These listeners are removed before being added, so a setup after a shutdown leaves
+            // one handler per button.
+            _lockAllContentBtn.onClick.RemoveListener(LockAllViewers);
             _lockAllContentBtn.onClick.AddListener(LockAllViewers);
+            _unlockAllContentBtn.onClick.RemoveListener(UnlockAllViewers);
             _unlockAllContentBtn.onClick.AddListener(UnlockAllViewers);
 
             ClearList();
