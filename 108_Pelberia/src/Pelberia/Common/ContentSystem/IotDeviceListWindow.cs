@@ -3,6 +3,7 @@ using UnityEngine;
 using BelvoTo.ContentSystem;
 using BelvoTo.InternalBackend;
 using BelvoTo.Utilities;
+using Synergy.Modules.PopupSystem;
 
 // ReSharper disable AccessToDisposedClosure
 
@@ -58,7 +59,13 @@ namespace Pelberia.Common.ContentSystem {
 
                 base.PopulateList();
             }, MonoSingleton<BelvoTo.ContentSystem.ContentSpaceManager>.Instance.ContentSystemManager.TagCollection.IncludedTags,
-                error => { }, null, true, false);
+                error => {
+                    Debug.LogError("Listing IoT content failed: " + error);
+                    MonoSingleton<PopupManager>.Instance.CallFadePopup(new PopupSettings() {
+                        Message = "Error loading IoT devices. Please try again.",
+                        MessageType = PopupManager.MessageType.ERROR
+                    });
+                }, null, true, false);
         }
 
         protected override void ClearList() {
