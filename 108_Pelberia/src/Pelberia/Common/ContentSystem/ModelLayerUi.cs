@@ -171,9 +171,8 @@ namespace Pelberia.Common.ContentSystem
             var transform1 = transform;
             transform1.SetParent(contentEditMenuParent);
             transform1.localPosition = _localPositionOffset;
-            // Copies the anchor's local rotation onto this transform's local rotation, which is
-            // now relative to that anchor.
-            transform1.localRotation = contentEditMenuParent.localRotation;
+            // Matches the anchor's rotation; the local rotation is now relative to that anchor.
+            transform1.localRotation = Quaternion.identity;
             transform1.localScale = Vector3.one;
         }
 
@@ -221,8 +220,8 @@ namespace Pelberia.Common.ContentSystem
             _panelActive = active;
             gameObject.SetActive(_panelActive);
             // A panel being hidden is re-attached to the menu anchor. This needs _anchorSwitch,
-            // which Setup only sets when the UI root has a MenuAnchorSwitch.
-            if (!_panelActive)
+            // which Setup only sets when the UI root has a MenuAnchorSwitch; otherwise it is skipped.
+            if (!_panelActive && _anchorSwitch != null)
             {
                 AlignModelLayerPanel(_anchorSwitch.HorizontalAlignPosition);
             }
@@ -667,9 +666,10 @@ namespace Pelberia.Common.ContentSystem
             {
                 _anchorSwitch.OnAlignPositionChanged -= AlignModelLayerPanel;
             }
-            // OnLockChanged is not unsubscribed here.
+            // OnLockChanged is unsubscribed here along with the other viewer root events.
             if (_viewerRoot != null)
             {
+                _viewerRoot.OnLockChanged -= OnLockStateChanged;
                 _viewerRoot.OnShowModelLayerUi -= ShowOrHideModelLayerUi;
                 _viewerRoot.OnMediaContentLoaded -= OnMediaContentLoaded;
                 _viewerRoot.OnDestroyed -= OnViewerDestroyed;
