@@ -150,11 +150,11 @@ namespace Pelberia.Common.ContentSystem
                 },
                 errorCallback: () =>
                 {
-                    // The list is not rebuilt here, so the entry's busy state stays until the next
-                    // rebuild.
+                    // The list is rebuilt here so the entry's busy state is cleared.
                     _deletingBackendFile = null;
                     
                     progressPopup.ClosePopup();
+                    SetupList();
 
                     MonoSingleton<PopupManager>.Instance.CallFadePopup(new PopupSettings() {
                         Message = "Error deleting scenario. Please try again.",
