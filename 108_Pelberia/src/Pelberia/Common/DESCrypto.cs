@@ -22,12 +22,16 @@ namespace Pelberia.Common
 		{
 			DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
 			descsp.Key = Encoding.UTF8.GetBytes(sKey);
-			descsp.IV = Encoding.UTF8.GetBytes(sKey);
+			descsp.IV = Encoding.UTF8.GetBytes(sIV);
 			MemoryStream ms = new MemoryStream();
-			CryptoStream cs = new CryptoStream(ms, descsp.CreateEncryptor(), CryptoStreamMode.Write);
+			ICryptoTransform encryptor = descsp.CreateEncryptor();
+			CryptoStream cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write);
 			cs.Write(inputByteArray, 0, inputByteArray.Length);
 			cs.FlushFinalBlock();
 			string result = Convert.ToBase64String(ms.ToArray());
+			cs.Close();
+			encryptor.Dispose();
+			descsp.Clear();
 			return result;
 		}
 
@@ -86,7 +90,7 @@ namespace Pelberia.Common
 		{
 			DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
 			descsp.Key = Encoding.UTF8.GetBytes(sKey);
-			descsp.IV = Encoding.UTF8.GetBytes(sKey);
+			descsp.IV = Encoding.UTF8.GetBytes(sIV);
 			MemoryStream ms = new MemoryStream();
 			CryptoStream cs = new CryptoStream(ms, descsp.CreateEncryptor(), CryptoStreamMode.Write);
 			cs.Write(inputByteArray, 0, inputByteArray.Length);
@@ -175,7 +179,7 @@ namespace Pelberia.Common
 		{
 			DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
 		    
-			byte[] inputByteArray =Encoding.UTF8.GetBytes(pToDecrypt);
+			byte[] inputByteArray =Convert.FromBase64String(pToDecrypt);
 			descsp.Key = Encoding.UTF8.GetBytes( sKey );
 			descsp.IV = Encoding.UTF8.GetBytes(  sKey );
 			MemoryStream ms = new MemoryStream();
@@ -254,7 +258,7 @@ namespace Pelberia.Common
 			cs.FlushFinalBlock();
 			ms.Close();
 			cs.Close();
-			return Encoding.GetEncoding("GB2312").GetString(ms.ToArray());
+			return Encoding.UTF8.GetString(ms.ToArray());
 		}
 	}
 }
