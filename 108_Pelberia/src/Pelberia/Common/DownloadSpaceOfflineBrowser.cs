@@ -114,7 +114,7 @@ namespace Pelberia.Common
             _spaceListState.CallbackHandler.UserRequestReloadOfSpaceList();
 
             // One-time setup runs only once a connection at Normal or better exists;
-            // _browserFrameState stays null until it runs, and the code below reads it.
+            // _browserFrameState stays null until it runs, so the code below is skipped until then.
             if (!_initialized && _userState is not null && _userState.ConnectionState >= Synergy.SynergyAppState.SynergyUserState.NetworkState.Normal)
             {
                 _initialized = true;
@@ -134,6 +134,9 @@ namespace Pelberia.Common
 
                 _browserFrame.NoContentMessage = "No spaces are marked as training spaces.\nTraining spaces can be set in the SynergyXR Manager.";
             }
+
+            if (!_initialized)
+                return;
 
             _sortDropdown.Setup(_browserFrameState);
 
@@ -199,10 +202,13 @@ namespace Pelberia.Common
 
         void OnDestroy()
         {
-            // Listeners and subscriptions are removed only when setup ran; the close buttons and
-            // the state subscription made in Start stay in place otherwise.
+            // Listeners are removed only when setup ran; the close buttons stay in place
+            // otherwise, while subscriptions are always cleared.
             if (!_initialized)
+            {
+                SynergyStateManager.ClearAllSubscriptions(this);
                 return;
+            }
 
             _initialized = false;
 
