@@ -212,7 +212,7 @@ namespace Pelberia.Common
             {
                 Header = header,
                 Message = msg,
-                MessageType = (hasRunAnyway) ? PopupManager.MessageType.Error : PopupManager.MessageType.Warning,
+                MessageType = (hasRunAnyway) ? PopupManager.MessageType.Warning : PopupManager.MessageType.Error,
                 Buttons = buttons
             };
 
