@@ -463,6 +463,8 @@ namespace Pelberia.Common
 
         protected virtual void OnDestroy()
         {
+            EquipmentButtonSetup.OnEquipmentButtonDeactivated -= OnEquipmentButtonDeactivated;
+
             if (!_initialized)
             {
                 return;
