@@ -42,8 +42,17 @@ namespace Pelberia.Common
 			excelFileName = fileName;
 
 			Object obj = Missing.Value;
-			excelApp.Workbooks.Open(excelFileName,obj,obj,obj,
-				obj,obj,obj,obj,obj,obj,obj,obj,obj,obj,obj);
+			try
+			{
+				excelApp.Workbooks.Open(excelFileName,obj,obj,obj,
+					obj,obj,obj,obj,obj,obj,obj,obj,obj,obj,obj);
+			}
+			catch
+			{
+				excelApp.Quit();
+				Kill(excelApp);
+				throw;
+			}
 			
 			workbooks = excelApp.Workbooks;
 			// Workbooks is 1-based in Excel interop, so index 1 is the workbook opened just above.
@@ -126,6 +135,7 @@ namespace Pelberia.Common
 			if (!workbook.Saved)
 			{
 				this.workbook.Close(true, this.excelFileName, true);
+				this.workbook = null;
 			}
 		}
 
@@ -162,7 +172,8 @@ namespace Pelberia.Common
 		public void KillExcel()
 		{
 			//如果为打开状态则关闭
-			this.workbook.Close(true, this.excelFileName, true);
+			if (this.workbook != null)
+				this.workbook.Close(true, this.excelFileName, true);
 			excelApp.Quit();
 			//关闭Excel
 			Kill(excelApp);
