@@ -239,16 +239,23 @@ namespace Pelberia.Common
             // the popup. Otherwise, closing the popup would call CloseUI again from inside the
             // frame's own close.
             PopupCloseDelegate closeDelegate = () => sessionBrowser._browserFrame.CloseUI();
-            popup.OnPopupClose += (_) => closeDelegate?.Invoke();
-
-            sessionBrowser._browserFrame.OnUiClosed += () =>
+            Action onFrameClosed = null;
+            popup.OnPopupClose += (_) =>
             {
+                closeDelegate?.Invoke();
+                sessionBrowser._browserFrame.OnUiClosed -= onFrameClosed;
+            };
+
+            onFrameClosed = () =>
+            {
+                sessionBrowser._browserFrame.OnUiClosed -= onFrameClosed;
                 if (popup != null)
                 {
                     closeDelegate = null;
                     popup.ClosePopup();
                 }
             };
+            sessionBrowser._browserFrame.OnUiClosed += onFrameClosed;
         }
         
         /// <summary>
@@ -280,16 +287,23 @@ namespace Pelberia.Common
             SynergyPopup popup = PopupManager.Instance.CallRequestPopup(settings);
 
             PopupCloseDelegate closeDelegate = () => sessionBrowser._browserFrame.CloseUI();
-            popup.OnPopupClose += (_) => closeDelegate?.Invoke();
-
-            sessionBrowser._browserFrame.OnUiClosed += () =>
+            Action onFrameClosed = null;
+            popup.OnPopupClose += (_) =>
             {
+                closeDelegate?.Invoke();
+                sessionBrowser._browserFrame.OnUiClosed -= onFrameClosed;
+            };
+
+            onFrameClosed = () =>
+            {
+                sessionBrowser._browserFrame.OnUiClosed -= onFrameClosed;
                 if (popup != null)
                 {
                     closeDelegate = null;
                     popup.ClosePopup();
                 }
             };
+            sessionBrowser._browserFrame.OnUiClosed += onFrameClosed;
         }
 
         /// <summary>
