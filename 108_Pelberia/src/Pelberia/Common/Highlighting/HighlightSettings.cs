@@ -7,10 +7,10 @@ namespace Pelberia.Common.Highlighting
     public class HighlightSetting
     {
         /// <summary>
-        /// Color takes 0 to 1 components, so these values above 1 are not byte levels.
+        /// Color takes 0 to 1 components, so these byte levels are given through Color32.
         /// </summary>
-        public Color MainColor = new Color(0, 210, 20, 170);
-        public Color SecondaryColor = new Color(0, 210, 20, 70);
+        public Color MainColor = new Color32(0, 210, 20, 170);
+        public Color SecondaryColor = new Color32(0, 210, 20, 70);
         public bool AnimateColor = true;
         public AnimationCurve ColorTransitionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
         public float AnimationDuration = 1;
