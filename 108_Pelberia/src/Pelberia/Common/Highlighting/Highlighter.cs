@@ -268,6 +268,7 @@ namespace Pelberia.Common.Highlighting {
             // The line is created only when allowed at setup time. ObjectInteractionUpdated still
             // runs so an existing line and the socket state track the interaction flag.
             if (_showHighlightLine && !ProcedurePlayer.IsGuidanceBlocked()) {
+                if (_highlightLineRenderer != null) Destroy(_highlightLineRenderer.gameObject);
                 _highlightLineRenderer = Instantiate(highlightSettings.HighlightLineRendererPrefab, fromTransform);
                 _highlightLineRenderer.SetColor(highlightSettings.SelectColor);
                 _highlightLineRenderer.Setup(fromTransform, toTransform, _offset, interacting);
