@@ -141,8 +141,8 @@ namespace Pelberia.Common.Highlighting
             // Start scale comes from the X axis only and is applied uniformly.
             _startScaleAmount = _circleObject.transform.localScale.x;
             _startTransparency = _circleMaterial.GetFloat("_InnerVisibility");
-            UpdateFromProgress(0f);
             _complete = false;
+            UpdateFromProgress(0f);
         }
 
         /// <summary>
@@ -182,9 +182,10 @@ namespace Pelberia.Common.Highlighting
             _rotateArrowParent.gameObject.SetActive(false);
             _dragArrowParent.gameObject.SetActive(false);
             StopAllCoroutines();
-            // Forces the end colour and transparency so a cut-off hover does not leave a midway
+            // Forces the base colour and transparency so a cut-off hover does not leave a midway
             // look.
-            UpdateFromProgress(1f);
+            _hoverScale = 1f;
+            UpdateFromProgress(0f);
         }
 
         public void SetPosition(Bounds bounds, Transform objectTransform)
