@@ -373,6 +373,8 @@ namespace Pelberia.Common.JsonEditor
             }
             _lastCopiedJson = null;
             _copiedType = null;
+            _listCopy = false;
+            _copyTag = null;
             _targetReferenceHandler.Clear();
         }
 
