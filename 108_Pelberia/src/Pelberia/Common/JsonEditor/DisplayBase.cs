@@ -147,7 +147,7 @@ namespace Pelberia.Common.JsonEditor
         protected ProcedureViewer _viewer;
         protected ProcedurePlayer _player;
         
-        private TMP_InputField[] _inputFields;
+        private TMP_InputField[] _inputFields = new TMP_InputField[0];
         private bool _initDone;
 
         protected RectTransform _rect;
