@@ -43,4 +43,30 @@ public class TimelineIncidentSelectionTests
         Assert.True(inside.IsSelected);
         Assert.False(outside.IsSelected);
     }
+
+    [Fact]
+    public void AnIncidentTakenOffItsRowNoLongerReportsItsSelectionToTheRow()
+    {
+        var row = new RowViewModel();
+        row.SetupSelectionChangedNotification(new ImmediateSchedulers());
+        var incident = new IncidentViewModel();
+        row.Incidents.Add(incident);
+        row.Incidents.Remove(incident);
+        var changes = 0;
+        row.SelectionChanged += (_, _) => changes++;
+
+        incident.IsSelected = true;
+
+        Assert.Equal(0, changes);
+    }
+
+    [Fact]
+    public void SkipForwardOnATimelineWithNoIncidentsDoesNothing()
+    {
+        var timeline = new TimelineViewModel(new ImmediateSchedulers());
+
+        timeline.SkipForward();
+
+        Assert.Equal(0, timeline.Scroll.HorizontalOffset);
+    }
 }
