@@ -1,4 +1,5 @@
 using Pelberia.Client.Controls.Tagging.ViewModels;
+using Pelberia.Client.Controls.Tagging.ViewModels.Persistence;
 using Pelberia.Client.Skia.Primitives;
 using Pelberia.Client.Skia.Shapes;
 using Pelberia.Client.Skia.Shapes.Abstraction.Link;
@@ -25,5 +26,17 @@ public class TaggingLinkLayoutTests
         to.MoveLocationBy(new SKPoint(0, 60), true);
 
         Assert.Equal(new SKRect(50, 20, 250, 180), link.Bounds);
+    }
+
+    // A link bent above the board, or a button dragged past its left edge, is saved with negative
+    // coordinates ("-10--5-40-25"); loading the board gives them back as they were.
+    [Fact]
+    public void NegativeBoundsAndCurvePointsLoadAsSaved()
+    {
+        var bounds = new SKRect(-10, -5, 40, 25);
+        SKPoint? curvePoint = new SKPoint(-30, 15);
+
+        Assert.Equal(bounds, SKConvert.CreateRectFromXmlString(bounds.ToXmlString()));
+        Assert.Equal(curvePoint, SKConvert.CreatePointFromXmlString(curvePoint.ToXmlString()));
     }
 }
