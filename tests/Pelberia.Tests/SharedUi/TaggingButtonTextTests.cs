@@ -38,4 +38,20 @@ public class TaggingButtonTextTests
         Assert.True(configuration.CustomTextApplied);
         Assert.Equal(true, text.CustomTextApplied.Value);
     }
+
+    // Dragging a button onto another swaps their tags and text: the text the user typed on one
+    // button moves to the other, which keeps showing it instead of its tag name.
+    [Fact]
+    public void SwappingButtonsMovesTheTypedTextAcross()
+    {
+        var typed = new ExtendedShapeConfigurationViewModel { Text = "Press break", CustomTextApplied = true };
+        var untyped = new ExtendedShapeConfigurationViewModel();
+
+        typed.SwapTaggingContentWith(untyped);
+
+        Assert.Equal("Press break", untyped.Text);
+        Assert.True(untyped.CustomTextApplied);
+        Assert.False(typed.CustomTextApplied);
+        Assert.Equal("Untagged", typed.Text);
+    }
 }
