@@ -21,8 +21,8 @@ public abstract class PlayerFacetsServiceBase : IFilterFacetsService
     public async Task PopulateFilter(IDataFilter filter, ITeamSelection teamSelection = null,
         CancellationToken cancellationToken = default)
     {
-        // A defensive selection flips the side. For example, IsOffensive true with Defensive true
-        // passes true as defensive, and with Defensive false it passes false.
+        // A defensive selection flips the side; the value goes in as the offense flag. For example,
+        // IsOffensive true with Defensive true passes false, and with Defensive false it passes true.
         var defensive = teamSelection.Defensive ? !IsOffensive : IsOffensive;
 
         var players = await _dataProvider.GetPlayersWithStats(
