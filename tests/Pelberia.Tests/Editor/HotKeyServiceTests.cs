@@ -89,4 +89,18 @@ public class HotKeyServiceTests
 
         Assert.Equal(new[] { (ActionKeys.FastForward2x, false), (ActionKeys.FastForward2x, true) }, received);
     }
+
+    // A tagging shape's key entry shows its hot key as text and reads the text back: Ctrl with
+    // NumPad + stays that key, though the key's own name holds the separator.
+    [Fact]
+    public void A_shape_hot_key_on_numpad_plus_reads_back_from_the_text_its_key_entry_shows()
+    {
+        HotKey.Init(new Pelberia.Client.Skia.Services.AvaloniaHotKeyConfig());
+        var converter = new Pelberia.Client.Controls.Tagging.Converters.HotKeyToStringConverter();
+        var hotKey = new HotKey(ModifierKeys.Ctrl, Key.NumPadPlus);
+
+        var text = converter.Convert(hotKey, typeof(string), null, System.Globalization.CultureInfo.InvariantCulture);
+
+        Assert.Equal(hotKey, converter.ConvertBack(text, typeof(HotKey), null, System.Globalization.CultureInfo.InvariantCulture));
+    }
 }
