@@ -61,6 +61,25 @@ public class TimelineIncidentSelectionTests
     }
 
     [Fact]
+    public void AnIncidentPutInPlaceOfAnotherReportsItsSelectionToTheRow()
+    {
+        var row = new RowViewModel();
+        row.SetupSelectionChangedNotification(new ImmediateSchedulers());
+        var replaced = new IncidentViewModel();
+        var replacement = new IncidentViewModel();
+        row.Incidents.Add(replaced);
+
+        row.Incidents[0] = replacement;
+        var changes = 0;
+        row.SelectionChanged += (_, _) => changes++;
+        replacement.IsSelected = true;
+        replaced.IsSelected = true;
+
+        Assert.Same(replacement, row.Incidents[0]);
+        Assert.Equal(1, changes);
+    }
+
+    [Fact]
     public void SkipForwardOnATimelineWithNoIncidentsDoesNothing()
     {
         var timeline = new TimelineViewModel(new ImmediateSchedulers());
