@@ -74,6 +74,49 @@ namespace Pelberia.UnityScripts.Tests
         }
 
         [Fact]
+        public void JoiningFromTheCloseQuestionBeforeTheSuggestedSpaceIsKnownStartsNoSessionAndTheSpaceIsStillOffered()
+        {
+            var backend = XrBackend.Start();
+            Newtonsoft.Json.Linq.JObject Settings() => backend.Store.Find("xrusersettings", "u-xr-trainer");
+            var latestWorkspace = (string)Settings()["LatestWorkspaceId"];
+            try
+            {
+                StartTests.ClearLeftovers();
+                ScenePlayer.LoadStartScene();
+                SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                    UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+                ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+                ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
+                Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
+                    UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceSelection, 10f));
+                ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
+                const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)[2]";
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(maintenance) != null, 5f));
+                ScenePlayer.Execute("press " + maintenance);
+
+                // While the offer still waits for its space, the close question's Join starts nothing.
+                Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/KioskMode/Main/SpaceName: text \"Please wait...\""), 10f));
+                ScenePlayer.Execute("press UI2D/KioskMode/Main/Close");
+                ScenePlayer.Execute("press UI2D/KioskMode/ConfirmClose/Join");
+                var session = SynergyStateManager.GetSingleton<SynergySessionState>();
+                Assert.False(PlayerLoop.Run(() => session.AuthorInSession.Value, 1f));
+                Assert.Contains("UI2D/KioskMode/Main/SpaceName: text \"Workshop\"", ScenePlayer.ListActiveUi());
+            }
+            finally
+            {
+                Settings()["LatestWorkspaceId"] = latestWorkspace;
+                if (Photon.Pun.PhotonNetwork.IsConnected)
+                {
+                    Photon.Pun.PhotonNetwork.Disconnect();
+                }
+            }
+        }
+
+        [Fact]
         public void TheVoiceGuidanceExportedToExcelIsReadBackByItsImportWithoutWarnings()
         {
             var procedure = Procedure.DeserializeProcedure(@"{ ""Title"": ""Pump check"", ""ID"": ""pump-check"", ""Languages"": [ { ""Locale"": ""en_us"" } ],
