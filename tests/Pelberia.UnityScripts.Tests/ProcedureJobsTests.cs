@@ -129,6 +129,38 @@ namespace Pelberia.UnityScripts.Tests
             Assert.Equal(30f, wait.Duration);
         }
 
+        [Fact]
+        public void CutWhileTypingInAFieldAfterAStepWasCopiedLeavesTheProcedureAsItIs()
+        {
+            var (editor, viewer) = EditedProcedure();
+            editor.ManagerState.ProcedureEditMode.Set(ProcedureManagerState.EditMode.EditOnly);
+            JsonEditorManager.UpdateAllowedFunc = null;
+            _ = editor.ShowProcedureWindows();
+            var windows = ScenePlayer.Find("UI2D/ProcedureEditor").GetComponent<JsonEditorManager>();
+            JsonWindow main = null;
+            Assert.True(PlayerLoop.Run(() => (main = windows.GetWindowFromId("MAIN")) != null && main.ActiveFrame?.Tracker != null));
+
+            // The second step is copied.
+            var step = new List<string> { "StepGroups", "0", "Steps", "1" };
+            Assert.True(main.ActiveFrame.TryGetTrackerFromAddress(step, out var stepTracker, out _, true));
+            main.CopyCutPaste.Copy(stepTracker);
+
+            // Then the first wait's duration field is typed in, and cut is pressed there.
+            var duration = new List<string> { "StepGroups", "0", "Steps", "0", "Operations", "0", "Duration" };
+            Assert.True(main.ActiveFrame.TryGetTrackerFromAddress(duration, out var tracker, out var above, true));
+            main.ActiveFrame.SetScrollHeight(above, tracker.Height);
+            main.RequestLayout();
+            DisplaySimpleLine line = null;
+            Assert.True(PlayerLoop.Run(() => (line = UnityEngine.Object.FindObjectsOfType<DisplaySimpleLine>().FirstOrDefault(l => l.Tracker == tracker)) != null));
+            line.GetComponentInChildren<TMPro.TMP_InputField>(true).OnSelect(new UnityEngine.EventSystems.BaseEventData(null));
+            main.CopyCutPaste.Cut(windows.CurrentlySelectedItem);
+
+            var procedure = viewer.GetProcedure();
+            Assert.Equal(2, procedure.StepGroups[0].Steps.Count);
+            Assert.Single(procedure.StepGroups[0].Steps[0].Operations);
+            Assert.Equal(30f, ((WaitOperation)procedure.StepGroups[0].Steps[0].Operations[0]).Duration);
+        }
+
         /// <summary>The start scene's procedure editor with the procedure file opened in a space in edit mode.</summary>
         private (ProcedureEditor, ProcedureViewer) EditedProcedure()
         {
