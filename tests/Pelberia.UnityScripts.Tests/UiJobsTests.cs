@@ -35,24 +35,8 @@ namespace Pelberia.UnityScripts.Tests
             var latestWorkspace = (string)Settings()["LatestWorkspaceId"];
             try
             {
-                StartTests.ClearLeftovers();
-                ScenePlayer.LoadStartScene();
-                SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
-                    UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
-                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
-                ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
-                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
-                ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
-                Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
-                    UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceSelection, 10f));
-                ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
-
                 // Maintenance names its workshop as the space to join.
-                const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)[2]";
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(maintenance) != null, 5f));
-                ScenePlayer.Execute("press " + maintenance);
+                SignInAndPickTheMaintenanceWorkspace();
                 Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/KioskMode/Main/SpaceName: text \"Workshop\""), 10f));
                 Assert.Contains("UI2D/KioskMode/Main/Header: text \"Suggested space\"", ScenePlayer.ListActiveUi());
 
@@ -81,22 +65,7 @@ namespace Pelberia.UnityScripts.Tests
             var latestWorkspace = (string)Settings()["LatestWorkspaceId"];
             try
             {
-                StartTests.ClearLeftovers();
-                ScenePlayer.LoadStartScene();
-                SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
-                    UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
-                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
-                ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
-                ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
-                ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
-                Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
-                    UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceSelection, 10f));
-                ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
-                const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)[2]";
-                Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(maintenance) != null, 5f));
-                ScenePlayer.Execute("press " + maintenance);
+                SignInAndPickTheMaintenanceWorkspace();
 
                 // While the offer still waits for its space, the close question's Join starts nothing.
                 Assert.True(PlayerLoop.Run(() => ScenePlayer.ListActiveUi().Contains("UI2D/KioskMode/Main/SpaceName: text \"Please wait...\""), 10f));
@@ -114,6 +83,28 @@ namespace Pelberia.UnityScripts.Tests
                     Photon.Pun.PhotonNetwork.Disconnect();
                 }
             }
+        }
+
+        private static SynergyUserState UserState() => SynergyStateManager.GetSingleton<SynergyUserState>(expectedToExist: false);
+
+        /// <summary>The trainer signs in from the start scene and picks the maintenance workspace.</summary>
+        private static void SignInAndPickTheMaintenanceWorkspace()
+        {
+            StartTests.ClearLeftovers();
+            ScenePlayer.LoadStartScene();
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/Fields/Continue") != null &&
+                UserState()?.UserLoginState.Value == SynergyUserState.LoginState.PromptForUsernameAndPassword, 20f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Email trainer@xr.example");
+            ScenePlayer.Execute("press UI2D/LoginPanel/Fields/Continue");
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find("UI2D/LoginPanel/LogIn") != null, 10f));
+            ScenePlayer.Execute("type UI2D/LoginPanel/Fields/Password Trainer-2025");
+            ScenePlayer.Execute("press UI2D/LoginPanel/LogIn");
+            Assert.True(PlayerLoop.Run(() => UserState().UserIntroSubState.Value == SynergyUserState.IntroSubState.ControlExplanation ||
+                UserState().UserLoginState.Value == SynergyUserState.LoginState.WorkspaceSelection, 10f));
+            ScenePlayer.Execute("press UI2D/ControlExplanation/Continue");
+            const string maintenance = "UI2D/WorkspaceSelection/List/Organization(Clone)/Workspaces/Workspace(Clone)[2]";
+            Assert.True(PlayerLoop.Run(() => ScenePlayer.Find(maintenance) != null, 5f));
+            ScenePlayer.Execute("press " + maintenance);
         }
 
         [Fact]
