@@ -247,10 +247,10 @@ namespace Pelberia.Common.JsonEditor
 				Debug.LogError("Unknown color type "+tracker.Value.GetType());
 				return;
 			}
-			searchBuilder.Append(" " + val.r);
-			searchBuilder.Append(" " + val.g);
-			searchBuilder.Append(" " + val.b);
-			searchBuilder.Append(" " + val.a);
+			searchBuilder.Append(" " + Mathf.RoundToInt(val.r * 255).ToString(CultureInfo.InvariantCulture));
+			searchBuilder.Append(" " + Mathf.RoundToInt(val.g * 255).ToString(CultureInfo.InvariantCulture));
+			searchBuilder.Append(" " + Mathf.RoundToInt(val.b * 255).ToString(CultureInfo.InvariantCulture));
+			searchBuilder.Append(" " + Mathf.RoundToInt(val.a * 255).ToString(CultureInfo.InvariantCulture));
 		}
 	}
 }
