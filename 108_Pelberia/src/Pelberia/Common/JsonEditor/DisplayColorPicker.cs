@@ -79,7 +79,8 @@ namespace Pelberia.Common.JsonEditor
 
         private void OnDestroy()
         {
-            _colorPicker.OnWindowClosed -= OnWindowClosed;
+            if (_colorPicker != null)
+                _colorPicker.OnWindowClosed -= OnWindowClosed;
             
             if (_colorPickerObj == null)
                 return;
@@ -90,14 +91,15 @@ namespace Pelberia.Common.JsonEditor
                 _hexadecimalInputField.onDeselect.RemoveListener(OnHexadecimalInputFieldSubmitted);
             }
             
-            _colorPicker.ColorModified -= ColorPickerOnColorModified;
+            if (_colorPicker != null)
+                _colorPicker.ColorModified -= ColorPickerOnColorModified;
             Destroy(_colorPickerObj);
             _colorPickerObj = null;
         }
 
         private void Update()
         {
-            if (_colorPickerObj == null || !_colorPicker.gameObject.activeInHierarchy)
+            if (_colorPickerObj == null || _colorPicker == null || !_colorPicker.gameObject.activeInHierarchy)
                 return;
 
             // A left click outside the picker rectangle closes it.
