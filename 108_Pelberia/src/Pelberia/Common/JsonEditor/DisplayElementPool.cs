@@ -41,7 +41,7 @@ namespace Pelberia.Common.JsonEditor
                 if (sEntry == null)
                 {
                     // This is a serious error
-                    Debug.LogError("Returning destroyed DisplayBase " + sEntry.Counter);
+                    Debug.LogError("Returning destroyed DisplayBase " + entry.Counter);
                 }
                 return false;
             }
@@ -108,8 +108,8 @@ namespace Pelberia.Common.JsonEditor
             _unused.Clear();
             foreach (var used in _used)
             {
-                // This destroys the component, not its GameObject, unlike the unused branch above.
-                UnityEngine.Object.Destroy(used.Value);
+                // This destroys the GameObject, like the unused branch above.
+                UnityEngine.Object.Destroy(used.Value.gameObject);
             }
             _used.Clear();
         }
