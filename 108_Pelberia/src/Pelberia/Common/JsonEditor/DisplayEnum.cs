@@ -84,8 +84,9 @@ namespace Pelberia.Common.JsonEditor
             // A nullable field with no value hides the drop-down. A non-nullable one shows it even
             // when the value is null.
             _dropdown.gameObject.SetActive(!_nullable || _tracker.Value != null);
-            // Only turns interactable off, never back on. A reused widget keeps whatever state it
-            // had before.
+            // Interactable follows the read-only attribute, so a reused widget does not keep the
+            // state it had before.
+            _dropdown.interactable = !_tracker.CustomAttributes.ReadOnly;
             if (_dropdown.gameObject.activeInHierarchy && _tracker.CustomAttributes.ReadOnly)
             {
                 _dropdown.interactable = false;
