@@ -184,11 +184,11 @@ namespace Pelberia.Common.JsonEditor
                 bool isSearching = _tracker.Window.Search.ReadyToSearch;
                 if (_dropDownMode)
                 {
-                    _chooseNewElementDropdown?.gameObject.SetActive(!isSearching);
+                    _chooseNewElementDropdown?.gameObject.SetActive(!isSearching && _tracker.Value != null);
                 }
                 else
                 {
-                    _addNewElementButton?.gameObject.SetActive(!isSearching);
+                    _addNewElementButton?.gameObject.SetActive(!isSearching && _tracker.Value != null && !_tracker.HidePlusButton);
                 }
             }
         }
