@@ -289,9 +289,9 @@ namespace Pelberia.Common.JsonEditor
                 _currentFloatValue = _currentValue;
             }
 
-            // The int cast overflows for magnitudes past the int range, for example with long
-            // fields. Float text is shown to 5 digits of precision.
-            _numberInputField.text = applyWholeNumber ? ((int)_currentValue).ToString(CultureInfo.InvariantCulture) : 
+            // The long cast covers the range of long fields. Float text is shown to 5 digits of
+            // precision.
+            _numberInputField.text = applyWholeNumber ? ((long)_currentValue).ToString(CultureInfo.InvariantCulture) : 
                 InputLimiter.FloatToPrecision(_currentValue, 5);
 
             OnValueUpdateEvent?.Invoke(_currentValue);
