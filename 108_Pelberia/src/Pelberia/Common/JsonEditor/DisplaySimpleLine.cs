@@ -310,9 +310,13 @@ namespace Pelberia.Common.JsonEditor
 				// Use invariant culture if the method is available
 				string valueStr = null;
 
-				if (_toStringMethod != null)
+				MethodInfo toStringMethod = tracker == _tracker ? _toStringMethod : tracker.DisplayType.GetMethod("ToString", 0, BindingFlags.Public | 
+					BindingFlags.Instance, null, CallingConventions.HasThis, new []
+						{typeof(IFormatProvider)}, null);
+
+				if (toStringMethod != null)
 				{
-					valueStr = (string)_toStringMethod.Invoke(tracker.Value, new object[] {CultureInfo.InvariantCulture});
+					valueStr = (string)toStringMethod.Invoke(tracker.Value, new object[] {CultureInfo.InvariantCulture});
 				}
 				else
 				{
