@@ -65,9 +65,9 @@ namespace Pelberia.Common.JsonEditor
 
             if (IsList)
             {
-                // This uses generic arguments, so an array type has no child type here and this
-                // indexing throws. Lists return before any fields are read.
-                ChildType = GetChildTypeFromListType(ValueType);
+                // Arrays use their element type, and lists their first generic argument. Lists
+                // return before any fields are read.
+                ChildType = DisplayType.IsArray ? DisplayType.GetElementType() : GetChildTypeFromListType(ValueType);
 
                 return;
             }
@@ -84,8 +84,13 @@ namespace Pelberia.Common.JsonEditor
                     continue;
                 }
 
+                // A base field hidden by a derived field of the same name is skipped.
+                if (allFields.Any(other => other.Name == field.Name && other.DeclaringType.IsSubclassOf(field.DeclaringType)))
+                {
+                    continue;
+                }
+
                 CustomAttributes customFieldAttributes = new CustomAttributes(field);
-                // Add throws if a derived class hides a base field with the same name.
                 _nestedFieldsCustomAttributes.Add(field.Name, customFieldAttributes);
 
                 // Ignore fields with the Ignore custom attribute
@@ -264,7 +269,7 @@ namespace Pelberia.Common.JsonEditor
             List<FieldInfo> output = new List<FieldInfo>();
             // Walks from the type up toward object, putting each ancestor's fields in front, so
             // the most basic class comes first.
-            while (type != typeof(object))
+            while (type != null && type != typeof(object))
             {
                 if (fieldsByType.TryGetValue(type, out List<FieldInfo> newFieldsList))
                 {
