@@ -207,8 +207,8 @@ namespace Pelberia.Common.JsonEditor
             if (type == typeof(string))
                 return "";
 
-            // Primitives are created through Activator and get their zero value.
-            if (type.IsPrimitive)
+            // Value types are created through Activator and get their default value.
+            if (type.IsValueType)
             {
                 return System.Activator.CreateInstance(type);
             }
