@@ -90,10 +90,10 @@ namespace Pelberia.Common.JsonEditor
         {
             base.UpdateWindowLayout();
 
-            if (_undoButton != null)
+            if (_undoButton != null && _undoStack != null)
                 _undoButton.interactable = _undoStack.CanUndo;
             
-            if (_redoButton != null)
+            if (_redoButton != null && _undoStack != null)
                 _redoButton.interactable = _undoStack.CanRedo;
         }
 
@@ -118,7 +118,10 @@ namespace Pelberia.Common.JsonEditor
         protected override void UnsubscribeWindow()
         {
             if (_undoStack == null)
+            {
+                base.UnsubscribeWindow();
                 return;
+            }
             
             if (_undoButton != null)
                 _undoButton.onClick.RemoveListener(_undoStack.UserUndo);
