@@ -386,7 +386,7 @@ namespace Pelberia.Common.JsonEditor
         #region JsonWidget Properties
 
         public ProcedureEditor Editor { get; private set; }
-        public List<string> InspectorPath => Editor.CurrentWindowSetup.InspectorRoot ?? DummyInspectorRoot;
+        public List<string> InspectorPath => Editor.CurrentWindowSetup?.InspectorRoot ?? DummyInspectorRoot;
         static List<string> DummyInspectorRoot = new List<string>(){"----------NOTHING SELECTED------------"};
 
         /// <summary>
