@@ -551,7 +551,7 @@ namespace Pelberia.Common.JsonEditor
             var address = undoAction.ElementAddress;
             var window = undoAction.Window;
 
-            if (undoAction is InsertActionRecord)
+            if (undoAction is InsertActionRecord && address != null)
             {
                 address.RemoveAt(address.Count - 1);
             }
@@ -605,7 +605,7 @@ namespace Pelberia.Common.JsonEditor
             if (frame == null)
                 return;
 
-            frame.Tracker.CalcDisplayHeight(); // aswell as here because Calc Display Height should be called first to set the ifo for Scroll Height & Scroll Depth which is used in the try get tracker from address function
+            frame.Tracker?.CalcDisplayHeight(); // aswell as here because Calc Display Height should be called first to set the ifo for Scroll Height & Scroll Depth which is used in the try get tracker from address function
 
             CommonSetupScript.StaticReference.ProcedureEditor.SetFromWindowSetup(record.PreviousWindowSetup);
            
