@@ -100,7 +100,7 @@ namespace Pelberia.Common.JsonEditor
         public void Deinitialize()
         {
             _dataTracker = null;
-            _editor.OnWindowModeChanged -= RefreshOnWindowModeChange;
+            if (_editor != null) _editor.OnWindowModeChanged -= RefreshOnWindowModeChange;
         }
 
         void OnDestroy()
