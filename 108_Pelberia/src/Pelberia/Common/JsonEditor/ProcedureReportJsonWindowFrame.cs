@@ -48,9 +48,10 @@ namespace Pelberia.Common.JsonEditor
                 return;
             }
 
-            // This call is not awaited, so exceptions thrown in CreateAndUpdateReport are not
-            // observed here.
-            CreateAndUpdateReport();
+            // This call is not awaited; exceptions thrown in CreateAndUpdateReport are logged by
+            // the continuation.
+            CreateAndUpdateReport().ContinueWith(t => Debug.LogException(t.Exception),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
 
         
