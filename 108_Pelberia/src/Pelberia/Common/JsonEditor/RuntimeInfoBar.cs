@@ -123,6 +123,9 @@ namespace Pelberia.Common.JsonEditor
         private Coroutine _contentViewUpdateCoroutine;
         private Coroutine _stepsViewUpdateCoroutine;
 
+        private ProcedurePlayer _subscribedPlayer;
+        private HierarchyChangedNotifier _subscribedNotifier;
+
         private void Awake()
         {
             _previousStepButton.onClick.AddListener(OnPreviousStepButtonPressed);
@@ -148,6 +151,18 @@ namespace Pelberia.Common.JsonEditor
         private void OnDestroy()
         {
             SynergyStateManager.ClearAllSubscriptions(this);
+
+            if (_subscribedPlayer != null)
+            {
+                _subscribedPlayer.OnElementsParentChanged -= OnProcedureParentChanged;
+                _subscribedPlayer = null;
+            }
+
+            if (_subscribedNotifier != null)
+            {
+                _subscribedNotifier.OnChildHierarchyChanged -= OnHierarchyChanged;
+                _subscribedNotifier = null;
+            }
         }
 
         private void OnEnable()
@@ -850,12 +865,18 @@ namespace Pelberia.Common.JsonEditor
 
         /// <summary>
         /// Unsubscribing before subscribing keeps a single handler on the player even when this
-        /// runs many times for the same player. A handler left on a previous player is not removed
+        /// runs many times for the same player. A handler left on a previous player is removed
         /// here.
         /// </summary>
         private void OnProcedureViewerChanged()
         {
             ProcedurePlayer player = _procedureEditor.CurrentLivePlayer;
+            if (_subscribedPlayer != null && _subscribedPlayer != player)
+            {
+                _subscribedPlayer.OnElementsParentChanged -= OnProcedureParentChanged;
+            }
+
+            _subscribedPlayer = player;
             if (player != null)
             {
                 player.OnElementsParentChanged -= OnProcedureParentChanged;
@@ -899,6 +920,12 @@ namespace Pelberia.Common.JsonEditor
                 notifier = elementsParent.gameObject.AddComponent<HierarchyChangedNotifier>();
             }
 
+            if (_subscribedNotifier != null && _subscribedNotifier != notifier)
+            {
+                _subscribedNotifier.OnChildHierarchyChanged -= OnHierarchyChanged;
+            }
+
+            _subscribedNotifier = notifier;
             notifier.OnChildHierarchyChanged -= OnHierarchyChanged;
             notifier.OnChildHierarchyChanged += OnHierarchyChanged;
 
