@@ -570,6 +570,20 @@ namespace Pelberia.Common.JsonEditor
             var remappedJson = CopyInfo.PrepareForPaste(_copiedCollidersJson, collidersList.Count, player.IDSet, out var allCopiedColliders, collidersRootTracker);
             if (remappedJson == null) return;
 
+            // Colliders on descendants that carry their own reference are pasted with those
+            // references, so they are skipped here.
+            var childRefTargets = new HashSet<string>();
+            if (_copiedChildTargetRefsJson != null)
+            {
+                foreach (object childObj in CopyInfo.UnpackInfo(_copiedChildTargetRefsJson).Objects)
+                {
+                    if (childObj is TargetReference childTr && childTr.Target != null)
+                    {
+                        childRefTargets.Add(childTr.Target);
+                    }
+                }
+            }
+
             var collidersToPaste = new List<object>();
             var newIndices = new List<int>();
             // New items are appended. With 4 existing colliders and 2 kept, the indices become 4
@@ -578,17 +592,30 @@ namespace Pelberia.Common.JsonEditor
 
             foreach (object copiedCollider in allCopiedColliders.Objects)
             {
-                // Only colliders that target the renamed main item are pasted here. Colliders on
-                // unrenamed targets are dropped.
+                // Colliders that target the renamed main item, or a descendant without its own
+                // reference, are pasted here.
                 if (copiedCollider is ColliderDescription colliderDesc && 
-                    colliderDesc.Target != null &&
-                    targetReferenceNames.Contains(colliderDesc.Target))
+                    colliderDesc.Target != null)
                 {
-                    if (targetMapping.TryGetValue(colliderDesc.Target, out string newTargetName))
+                    if (targetReferenceNames.Contains(colliderDesc.Target) &&
+                        targetMapping.TryGetValue(colliderDesc.Target, out string newTargetName))
                     {
                         colliderDesc.Target = newTargetName;
                         collidersToPaste.Add(colliderDesc);
                         newIndices.Add(writeIdx++);
+                    }
+                    else if (!childRefTargets.Contains(colliderDesc.Target))
+                    {
+                        foreach (var kvp in targetMapping)
+                        {
+                            if (colliderDesc.Target.StartsWith(kvp.Key + "/"))
+                            {
+                                colliderDesc.Target = kvp.Value + colliderDesc.Target.Substring(kvp.Key.Length);
+                                collidersToPaste.Add(colliderDesc);
+                                newIndices.Add(writeIdx++);
+                                break;
+                            }
+                        }
                     }
                 }
             }
