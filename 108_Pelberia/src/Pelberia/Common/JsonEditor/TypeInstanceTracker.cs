@@ -662,10 +662,9 @@ namespace Pelberia.Common.JsonEditor
                 foreach (var tracker in NestedTrackers) {
                     tracker.Prefab?.ApplyExtraExpandRules(tracker);
                     tracker.UpdateStructureAndSearchState();
-                    // Only the first matching child adds ChildMatched; once set, SearchState is at
-                    // least ChildMatched and the check is skipped. Advanced fields are therefore
-                    // opened temporarily only for that first match.
-                    if (tracker.SearchState > SearchMatchState.None && SearchState < SearchMatchState.ChildMatched) {
+                    // Any matching child adds ChildMatched, and every hidden advanced match opens
+                    // the advanced fields temporarily.
+                    if (tracker.SearchState > SearchMatchState.None) {
                         SearchState |= SearchMatchState.ChildMatched;
                         if (tracker._advanced && tracker._hidden && ShowAdvanced == ExpansionState.Collapsed) {
                             ShowAdvanced = ExpansionState.TemporarilyExpanded;
@@ -892,9 +891,8 @@ namespace Pelberia.Common.JsonEditor
                         if (t.Prefab == null)
                         {
                             Debug.Log("No prefab found for list type " + type);
-                            // Stops at the first item with no prefab; later items are not shown
-                            // either.
-                            break;
+                            // Skips an item with no prefab; later items are still shown.
+                            continue;
                         }
 
                         if (NeverDisplayed) {
