@@ -85,6 +85,7 @@ namespace Pelberia.Common.Localization
                 };
 
                 converter = Process.Start(processInfo);
+                var errorTask = converter?.StandardError.ReadToEndAsync();
 
                 // Polls without blocking the main thread, one yield per loop, until FFmpeg exits.
                 while (converter != null && !converter.HasExited)
@@ -94,7 +95,7 @@ namespace Pelberia.Common.Localization
 
                 if (converter != null && converter.ExitCode != 0)
                 {
-                    var error = await converter.StandardError.ReadToEndAsync();
+                    var error = await errorTask;
                     return "Failed to convert to ogg: " + error;
                 }
 
