@@ -10,8 +10,8 @@ namespace Pelberia.Common.Localization
     public static class TextToSpeechWrapper
     {
         /// <summary>
-        /// Returns the audio bytes and null, or the error text; the text is placed unescaped into
-        /// SSML, so characters like &lt; or &amp; change the markup.
+        /// Returns the audio bytes and null, or the error text; the text is escaped before it is
+        /// placed into SSML, so characters like &lt; or &amp; are read as text.
         /// </summary>
         public static async Task<(byte[], string)> TextToSpeech(string text, string languageCode, string voiceShortName = null)
         {
@@ -21,7 +21,7 @@ namespace Pelberia.Common.Localization
             var ssmlText = "<speak version='1.0' xml:lang='" + languageCode + "'>" +
                                     "<voice name='" + voiceShortName + "'>" +
                                     "<lang xml:lang=\"" + languageCode + "\">" +
-                                    text +
+                                    System.Security.SecurityElement.Escape(text) +
                                     "</lang>" +
                                     "</voice>" +
                                     "</speak>";
