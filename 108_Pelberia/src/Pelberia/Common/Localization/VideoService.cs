@@ -78,7 +78,7 @@ namespace Pelberia.Common.Localization
                 videoController.Prepare();
                 videoController.SetPrepareCompleted(() =>
                 {
-                    taskCompletionSource.SetResult(null);
+                    taskCompletionSource.TrySetResult(null);
                 });
             }
             catch (Exception e)
@@ -86,7 +86,10 @@ namespace Pelberia.Common.Localization
                 taskCompletionSource.SetResult(e.ToString());
             }
 
-            return await taskCompletionSource.Task;
+            using (cancellationToken.Register(() => taskCompletionSource.TrySetCanceled()))
+            {
+                return await taskCompletionSource.Task;
+            }
         }
     }
 }
