@@ -38,6 +38,7 @@ namespace Pelberia.Common
         [SerializeField] private TMP_Text _sessionCount;
 
         private SessionProvider _sessionProvider;
+        private MainMenuButtonData _data;
         
         public override void AssignValues(MainMenuButtonData data, bool first = true)
         {
@@ -54,12 +55,15 @@ namespace Pelberia.Common
                 _handheldOnly.GetComponent<HandheldOnlyInfo>().Setup(data.UserHasPermissions);
             }
             _subtitle.text = data.Subtitle;
-            data.InteractableChanged += () =>
+            if (_data != null)
             {
-                _button.interactable = data.Interactable;
-            };
+                _data.InteractableChanged -= OnInteractableChanged;
+            }
+            _data = data;
+            data.InteractableChanged += OnInteractableChanged;
             _buttonEffect.InitializeEffect(_button, data);
 
+            SessionBrowser.OnLiveSessionCountUpdated -= UpdateLiveEntryCount;
             if (data.SessionProvider != null)
             {
                 SessionBrowser.OnLiveSessionCountUpdated += UpdateLiveEntryCount;
@@ -68,6 +72,20 @@ namespace Pelberia.Common
             else
             {
                 _sessionCount.gameObject.SetActive(false);
+            }
+        }
+
+        private void OnInteractableChanged()
+        {
+            _button.interactable = _data.Interactable;
+        }
+
+        private void OnDestroy()
+        {
+            SessionBrowser.OnLiveSessionCountUpdated -= UpdateLiveEntryCount;
+            if (_data != null)
+            {
+                _data.InteractableChanged -= OnInteractableChanged;
             }
         }
 
