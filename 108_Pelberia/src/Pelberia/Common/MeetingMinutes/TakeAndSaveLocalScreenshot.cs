@@ -37,13 +37,9 @@ namespace Pelberia.Common.MeetingMinutes
             if (camera == null)
                 camera = Camera.main;
 
-            // A new request stops the running capture, so rapid calls yield one screenshot, not
-            // overlapping ones sharing the same fields.
-            if (_screenshotRoutine != null)
-            {
-                _coroutineOwner.StopCoroutine(_screenshotRoutine);
-                _screenshotRoutine = null;
-            }
+            // A new request stops the running capture and frees its textures, so rapid calls yield
+            // one screenshot, not overlapping ones sharing the same fields.
+            Cleanup();
             
             _screenshotRoutine = _coroutineOwner.StartCoroutine(EndOfFrame(width, height, camera));
         }
