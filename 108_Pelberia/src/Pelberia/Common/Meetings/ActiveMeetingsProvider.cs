@@ -99,6 +99,10 @@ namespace Pelberia.Common.Meetings
         private void OnRoomListUpdated(RoomEntry[] liveRooms)
         {
             _liveRooms = liveRooms;
+            if (_meetingsState == null)
+            {
+                return;
+            }
             RefreshAllMeetings();
         }
 
@@ -197,7 +201,8 @@ namespace Pelberia.Common.Meetings
         /// </summary>
         async Task WaitForScheduledUpdate(TimeSpan delay, CancellationToken cancellationToken)
         {
-            await Task.Delay(delay, cancellationToken);
+            TimeSpan maxDelay = TimeSpan.FromMilliseconds(int.MaxValue);
+            await Task.Delay(delay > maxDelay ? maxDelay : delay, cancellationToken);
             RefreshAllMeetings();
         }
 
@@ -211,7 +216,7 @@ namespace Pelberia.Common.Meetings
             _meetingEntries.Clear();
 
             var meetingIds = meetings.Select(meeting => meeting.spaceId).ToHashSet();
-            if (_spaceListState.SpaceAvailable.Value == Availability.Available)
+            if (_spaceListState != null && _spaceListState.SpaceAvailable.Value == Availability.Available)
             {
                 _backendFileInfos = _spaceListState.SpaceList.Value
                     .Where(space => meetingIds.Contains(space.id))
@@ -346,11 +351,15 @@ namespace Pelberia.Common.Meetings
         protected override List<MeetingsDataEntry> GetTypedEntries(ref string errorMessage) => _meetingEntries;
 
         /// <summary>
-        /// Only the refresh timer is released; event and state subscriptions remain registered.
+        /// The refresh timer and the room list handler are released; state subscriptions remain registered.
         /// </summary>
         public void Dispose()
         {
             _scheduledUpdateCancelToken?.Dispose();
+            if (_matchMaker != null)
+            {
+                _matchMaker.EventRoomListUpdated -= OnRoomListUpdated;
+            }
         }
     }
 }
