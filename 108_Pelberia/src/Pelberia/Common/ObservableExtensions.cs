@@ -102,8 +102,11 @@ namespace Pelberia.Common
         {
             var completion = new TaskCompletionSource<T>();
             // Only the first item completes the task; if the source completes or errors before any
-            // item, the task never finishes.
-            source.Take(1).Subscribe(completion.SetResult);
+            // item, the task fails.
+            source.Take(1).Subscribe(
+                x => completion.TrySetResult(x),
+                ex => completion.TrySetException(ex),
+                () => completion.TrySetException(new InvalidOperationException("Sequence contains no elements.")));
             return completion.Task;
         }
 

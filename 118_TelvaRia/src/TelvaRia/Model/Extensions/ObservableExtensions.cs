@@ -155,9 +155,11 @@ namespace TelvaRia.Model.Extensions
 
             try
             {
-                // If the sequence completes or errors without a value, the task never completes;
-                // errors are not forwarded to the task.
-                subscription = observable.Subscribe(result => tcs.TrySetResult(result));
+                // If the sequence completes or errors without a value, the task fails.
+                subscription = observable.Subscribe(
+                    result => tcs.TrySetResult(result),
+                    ex => tcs.TrySetException(ex),
+                    () => tcs.TrySetException(new InvalidOperationException("Sequence contains no elements.")));
 
                 return await tcs.Task;
             }
