@@ -88,8 +88,11 @@ namespace Pelberia.Common.PerformanceReport
                 _extendRect.gameObject.SetActive(true);
                 AdditiveScaleWithExtension(_extendRect.rect.height);
 
+                _advancedButton.onClick.RemoveListener(OnAdvancedButtonClicked);
                 _advancedButton.onClick.AddListener(OnAdvancedButtonClicked);
+                _confirmToggle.onValueChanged.RemoveListener(OnConfirmChanged);
                 _confirmToggle.onValueChanged.AddListener(OnConfirmChanged);
+                _forceButton.onClick.RemoveListener(OnForceButtonClicked);
                 _forceButton.onClick.AddListener(OnForceButtonClicked);
             }
             else
