@@ -141,9 +141,12 @@ namespace Pelberia.Common.PerformanceReport
         /// </summary>
         public static async Task<ValidationConstants> GetValidationConstants()
         {
+            var lockTaken = false;
             try
             {
-                await _fetchingSettingsLock.WaitAsync(30000);
+                lockTaken = await _fetchingSettingsLock.WaitAsync(30000);
+                if (!lockTaken)
+                    return _validationConstants;
 
                 if (_settingsLastReadTime > 0 && Time.time < _settingsLastReadTime + 300) // Don't fetch settings again, if we already have valid constants (or if another instance of this method invocation already got the loned)
                     return _validationConstants;
@@ -159,7 +162,8 @@ namespace Pelberia.Common.PerformanceReport
                 // Safe release of the lock
                 try
                 {
-                    _fetchingSettingsLock.Release();
+                    if (lockTaken)
+                        _fetchingSettingsLock.Release();
                 }
                 catch (Exception)
                 {
