@@ -79,9 +79,10 @@ namespace Pelberia.Common.PerformanceReport
             _warningImage.SetActive(GetAggregatedSeverity() == IssueSeverity.Warning);
             _errorImage.SetActive(GetAggregatedSeverity() == IssueSeverity.Error);
 
-            // GetComponentsInChildren also returns triggers on nested child rows, so those get
-            // this row's combined text. An inactive container hides its rows from this search.
-            var tooltipTrigger = GetComponentsInChildren<SynergyTooltipTrigger>();
+            // Only triggers of this row get its combined text; triggers inside the child
+            // container belong to nested rows. Inactive objects are included in the search.
+            var tooltipTrigger = GetComponentsInChildren<SynergyTooltipTrigger>(true)
+                .Where(t => !t.transform.IsChildOf(_childContainer.transform));
             foreach (var trigger in tooltipTrigger)
             {
                 trigger.enabled = GetAllIssues().Any();
