@@ -34,7 +34,11 @@ namespace Pelberia.Common.PerformanceReport
         /// </summary>
         public async Task<SpaceReport> GenerateReport(ContentSpace contentSpace)
         {
-            await _generateReportLock.WaitAsync(30000);
+            if (!await _generateReportLock.WaitAsync(30000))
+            {
+                Debug.LogWarning("Timed out waiting for another report to finish");
+                return null;
+            }
             IsGeneratingReport = true;
 
             try
