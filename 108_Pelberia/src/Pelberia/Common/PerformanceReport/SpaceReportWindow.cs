@@ -159,6 +159,7 @@ namespace Pelberia.Common.PerformanceReport
 
             _activeContentSpace = null;
             _currentSpaceReport = null;
+            _generatingReportPopup?.ClosePopup();
             _generatingReportPopup = null;
             _reportIssuesPopup = null;
             _fpsEntryView = null;
@@ -226,7 +227,7 @@ namespace Pelberia.Common.PerformanceReport
             WaitForReportGeneration(() =>
             {
                 // The space may have been deactivated while waiting.
-                if (_activeContentSpace != null)
+                if (_activeContentSpace != null && _currentSpaceReport != null)
                 {
                     base.ShowWindow();
                 }
@@ -496,7 +497,7 @@ namespace Pelberia.Common.PerformanceReport
                 // The best of the last three readings is tested, so a single slow second does not
                 // raise an issue; only three slow seconds in a row do.
                 _fpsEntryView.Entry.AddIssue(_fpsCounter.FpsHistory.Max(),
-                    !_platformState.IsIOS ? validationConstants?.SpaceValidation?.DefaultLimits.Fps : new WarningErrorValues<int?>(20, null),
+                    !_platformState.IsIOS ? validationConstants?.SpaceValidation?.DefaultLimits?.Fps : new WarningErrorValues<int?>(20, null),
                     ContentReport.CompareFunc.LTOEQ_Critical,
                     "FPS below recommended value ({1}). This is impacting overall performance.");
             }
