@@ -48,6 +48,7 @@ namespace Pelberia.Common
         private VrKeyboardState _keyboardState;
         private List<Sequence> _tweenSequences;
         private SynergyPopup _wrongWorkspacePopup;
+        private Task _initTask;
         
         protected override async void Awake()
         {
@@ -57,7 +58,8 @@ namespace Pelberia.Common
             // SendPinForm. That call needs _pinState to be set.
             _inputFieldHandler.OnLastCharEntered += SendPinForm;
 
-            await InitializeStateHolders();
+            _initTask = InitializeStateHolders();
+            await _initTask;
             ApplyVerticalOffset();
             SetButtonCallbacks();
             SetLoadingSpinnerActive(false);
@@ -132,7 +134,7 @@ namespace Pelberia.Common
             _closePreviewImmediateButton.onClick.AddListener(() =>
             {
                 OnCloseButtonPressed();
-                EmmitCloseButtonAnalytics("Portal");
+                EmmitCloseButtonAnalytics("User");
             });
         }
 
@@ -331,6 +333,10 @@ namespace Pelberia.Common
             // The awaited lookup may finish after the prompt closes. A null result means the space
             // could not be resolved in the current workspace.
             SpacePreviewInfo previewInfo = await GetSpacePreviewInfo(_pinState.PinResponse.Value.SpaceId);
+            if (_pinState.PinResponse.Value == null)
+            {
+                return;
+            }
             if (previewInfo == null)
             {
                 CallWrongWorkspacePopup();
@@ -394,9 +400,10 @@ namespace Pelberia.Common
             _pinState.PinResponseStatus.Set(PinResponseStatus.Default);
         }
 
-        private void SendPinForm()
+        private async void SendPinForm()
         {
             string pin = _inputFieldHandler.GetPin();
+            await _initTask;
             _pinState.CallbackHandler.SendPin(pin);
         }
 
