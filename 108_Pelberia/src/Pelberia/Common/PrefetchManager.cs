@@ -143,8 +143,11 @@ namespace Pelberia.Common
                     Debug.Log("[PrefetchManager] Room list request error: " + errorMsg);
                     if (roomCounter == _roomRequestCounter)
                     {
-                        _spaceListState.RoomList.Set(new List<BackendFileInfo>());
-                        _spaceListState.RoomAvailable.Set(Availability.Error);
+                        SynergyStateManager.CallbackAsOne(() =>
+                        {
+                            _spaceListState.RoomList.Set(new List<BackendFileInfo>());
+                            _spaceListState.RoomAvailable.Set(Availability.Error);
+                        });
                     }
                 });
             }
