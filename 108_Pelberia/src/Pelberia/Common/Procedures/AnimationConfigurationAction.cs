@@ -118,7 +118,7 @@ namespace Pelberia.Common.Procedures
             // used instead.
             if (!string.IsNullOrEmpty(Configuration.AnimationName))
             {
-                var checkClip = animationReference.Animation[Configuration.AnimationName];
+                var checkClip = animationReference.Animation == null ? null : animationReference.Animation[Configuration.AnimationName];
                 if (checkClip == null)
                 {
                     Debug.LogError("[AnimationConfigurationHandler] Failed to find AnimationName");
@@ -213,7 +213,7 @@ namespace Pelberia.Common.Procedures
             
             // At full progress the animation is stopped so it no longer holds the clip on later
             // frames.
-            if (progress == 1) animation.Stop();
+            if ((Configuration.PlayBackwards == true ? 1f - progress : progress) == 1) animation.Stop();
             
             return null;
         }
