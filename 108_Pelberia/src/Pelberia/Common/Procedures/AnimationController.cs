@@ -73,10 +73,16 @@ namespace Pelberia.Common.Procedures
             var errorMessage = PrepareAnimationAndClip(_animation, configuration, out _animationState);
             if (errorMessage == null) errorMessage = GetValidStartAndEndFrame(_animationState, configuration, out _lastFrame, out _startFrame, out _endFrame);
 
-            // Errors are logged but playback continues with the clamped frames.
+            // Frame errors are logged but playback continues with the clamped frames; a missing
+            // clip ends the run.
             if (errorMessage != null)
             {
                 Debug.LogError(errorMessage);
+            }
+            if (_animationState == null)
+            {
+                End(true);
+                return;
             }
 
             // The ending action snaps to the final pose of the range, samples it, then stops the
@@ -248,7 +254,7 @@ namespace Pelberia.Common.Procedures
             if (_wasLerping)
             {
                 // Play is called again because deactivating the object stops the animation state.
-                _animation.Play();
+                _animation.Play(_animationState.name);
                 CoroutineRunner.StartCoroutine(Lerp(_duration, _time), this);
                 _wasLerping = false;
             }
@@ -258,6 +264,7 @@ namespace Pelberia.Common.Procedures
         {
             // checkBackwards false lets loop wrapping pass an absolute end point that is not
             // mirrored again.
+            if (_animationState == null) return;
             if (_playBackwards & checkBackwards)
             {
                 progress = 1f - progress;
