@@ -66,6 +66,7 @@ namespace Pelberia.Common.Procedures
             if (_platformState.IsIOS)
             {
                 _singleToggle.interactable = false;
+                _multiToggle.interactable = false;
                 _playAudioButton.gameObject.SetActive(true);
             }
         }
