@@ -20,6 +20,7 @@ namespace Pelberia.Common.Procedures
         private AudioSource _audioSource;
         private int _playCount;
         private Coroutine _fadeCoroutine;
+        private float _fadeOutDuration;
         private Coroutine _handleBackgroundMusicCoroutine;
         private CancellationTokenSource _loadingCancellationTokenSource;
 
@@ -31,8 +32,6 @@ namespace Pelberia.Common.Procedures
         private string _interruptLockKey;
         protected override async Task InvokeAction(ProcedurePlayer procedurePlayer)
         {
-            procedurePlayer.QuickPlayingCompleted += OnQuickPlayingCompleted;
-
             _procedurePlayer = procedurePlayer;
             _id = Configuration.Target + "/" + Configuration.ClipName;
 
@@ -148,6 +147,8 @@ namespace Pelberia.Common.Procedures
 
             _loadingCancellationTokenSource = null;
 
+            procedurePlayer.QuickPlayingCompleted += OnQuickPlayingCompleted;
+
             var audioObject = new GameObject($"AudioClip_{Configuration.ClipName}");
 
             if (!string.IsNullOrEmpty(Configuration.Target))
@@ -237,6 +238,7 @@ namespace Pelberia.Common.Procedures
 
         private void Pause()
         {
+            if (_audioSource == null) return;
             if (_handleBackgroundMusicCoroutine != null) CoroutineRunner.StopCoroutine(_handleBackgroundMusicCoroutine);
             _handleBackgroundMusicCoroutine = null;
             _audioSource.Pause();
@@ -244,6 +246,7 @@ namespace Pelberia.Common.Procedures
 
         private void Resume()
         {
+            if (_audioSource == null) return;
             if (_handleBackgroundMusicCoroutine != null) CoroutineRunner.StopCoroutine(_handleBackgroundMusicCoroutine);
             _handleBackgroundMusicCoroutine = CoroutineRunner.StartCoroutine(Update());
             _audioSource.UnPause();
@@ -260,6 +263,7 @@ namespace Pelberia.Common.Procedures
             // A null duration compares false, so Stop() with no argument cleans up at once.
             if (duration > 0)
             {
+                _fadeOutDuration = duration.Value;
                 _fadeCoroutine = CoroutineRunner.StartCoroutine(FadeOut());
             }
             else
@@ -320,7 +324,7 @@ namespace Pelberia.Common.Procedures
             float startVolume = _audioSource.volume;
 
             var t = 0f;
-            var fadeDuration = Configuration.FadeDuration ?? 0.25f;
+            var fadeDuration = _fadeOutDuration;
             while (t < fadeDuration && !FinishQuickly.IsCancellationRequested)
             {
                 t += Time.deltaTime;
