@@ -526,7 +526,7 @@ namespace Pelberia.Common.Highlighting {
                 }
                 // Highlight
                 if (renderer is SkinnedMeshRenderer skinnedMeshRenderer) {
-                    skinnedMeshRenderer.BakeMesh(mesh, true);
+                    skinnedMeshRenderer.BakeMesh(mesh, false);
                 }
                 for (var i = 0; i < mesh.subMeshCount; i++) {
                     // One draw per submesh with the same material, so every part of a
@@ -579,7 +579,7 @@ namespace Pelberia.Common.Highlighting {
                         // as they need different skinning per bone
                         var customMesh = new Mesh();
 
-                        skinnedMeshRenderer.BakeMesh(customMesh, true);
+                        skinnedMeshRenderer.BakeMesh(customMesh, false);
 
                         foundRenderData.Add((renderer, skinnedMeshRenderer.transform, customMesh,
                             skinnedMeshRenderer.gameObject.GetComponentInParent<IHighlightPlacementIndicator>()));

@@ -302,9 +302,9 @@ namespace Pelberia.Common.Procedures
                 }
 
                 var temp = new Mesh();
-                // Baking with the second argument true makes the baked vertices ignore the
+                // Baking with the second argument false makes the baked vertices ignore the
                 // renderer's scale, so TransformPoint below applies it once.
-                smr.BakeMesh(temp, true);
+                smr.BakeMesh(temp, false);
                 var localVertices = temp.vertices;
                 var t = smr.transform;
 
