@@ -62,14 +62,17 @@ namespace Pelberia.Common.Procedures
             positions = new Vector3[xDivisionCount * yDivisionCount * zDivisionCount];
 
             var index = 0;
-            // Float stepping here must land on the same count as the while loops above for the
-            // array to be filled exactly.
-            for (float x = left; x <= right; x += edgeLength)
+            // Stepping by index keeps the count equal to the while loops above so the array is
+            // filled exactly.
+            for (int xi = 0; xi < xDivisionCount; xi++)
             {
-                for (float y = bottom; y <= top; y += edgeLength)
+                var x = left + xi * edgeLength;
+                for (int yi = 0; yi < yDivisionCount; yi++)
                 {
-                    for (float z = back; z <= front; z += edgeLength)
+                    var y = bottom + yi * edgeLength;
+                    for (int zi = 0; zi < zDivisionCount; zi++)
                     {
+                        var z = back + zi * edgeLength;
                        positions[index] = new Vector3(x, y, z);
                        index++;
                     }
