@@ -62,6 +62,11 @@ namespace Pelberia.Common.Procedures
             RemoveOldColliders(gameObject, colliderObjectName);
 
             var meshFilters = gameObject.GetComponentsInChildren<MeshFilter>();
+            if (meshFilters.Length == 0)
+            {
+                return;
+            }
+
             var meshColliders = new MeshCollider[meshFilters.Length];
 
             // Temporary MeshColliders let the physics overlap test see the meshes; the first one
@@ -94,9 +99,9 @@ namespace Pelberia.Common.Procedures
 
                 for (int j = 0; j < count; j++)
                 {
-                    // Only hits whose object name matches one of this model's mesh objects count,
+                    // Only hits on one of this model's mesh objects count,
                     // so other colliders in the scene are ignored.
-                    if (meshColliders.Any(c => c.gameObject.name == _preAllocColliders[j].gameObject.name) is false)
+                    if (meshColliders.Any(c => c.gameObject == _preAllocColliders[j].gameObject) is false)
                     {
                         continue;
                     }
@@ -140,12 +145,12 @@ namespace Pelberia.Common.Procedures
                     var xEdgeCount = 0;
                     var index = i;
                     // The runs below count consecutive occupied cells along each axis from cell i;
-                    // a modulo test stops a run where it would wrap into the next row.
+                    // a test stops a run where it would wrap into the next row or leave the grid.
                     while (index >= 0 && index < cellNumber && hasColliders[index])
                     {
                         index += yDivisionCount * zDivisionCount; // Move one Cell to positive X
                         xEdgeCount += 1;
-                        if (index % (yDivisionCount * zDivisionCount) == 0) // Next Index has negative x
+                        if (index / (yDivisionCount * zDivisionCount) >= xDivisionCount) // Next Index is past the last x
                         {
                             break;
                         }
