@@ -115,6 +115,8 @@ namespace Pelberia.Common.Procedures
                     if (childObj != null)
                     {
                         var anim = childObj.GetComponent<Animation>();
+                        if (anim == null && _contentConfiguration.EquipmentCategories != null && _contentConfiguration.EquipmentCategories.Count > 0 && childObj.childCount > 0)
+                            anim = childObj.GetChild(0).GetComponent<Animation>();
                         if (anim != null)
                         {
                             // Stop and clear playAutomatically so the model stays still until a
