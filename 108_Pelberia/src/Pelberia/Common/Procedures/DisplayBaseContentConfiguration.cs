@@ -164,7 +164,7 @@ namespace Pelberia.Common.Procedures
                 _skipOneLanguageChange = false;
                 return;
             }
-            _locale = _player.State.ActiveLanguage;
+            _locale = _player.State.ActiveLanguage.Value;
             // _locale is updated even while the panel is hidden, so the next refresh uses the new
             // language. Only the visible text and image wait until it is shown again.
             if (!isActiveAndEnabled)
