@@ -107,12 +107,13 @@ namespace Pelberia.Common.Procedures
         /// <summary>
         /// Returns the target path with its last segment replaced by a name that is unique among
         /// its siblings, ignoring case. For example, "Pump" next to "pump" and "Pump1" becomes
-        /// "Pump2". After 1000 tries it returns the old target. A null target returns "".
+        /// "Pump2". After 1000 tries it returns the old target. A null target or an empty title
+        /// returns the old target.
         /// </summary>
         private string UpdateTarget(TargetReference tRef, string newTitle)
         {
             string oldTarget = tRef?.Target;
-            if (oldTarget == null) return "";
+            if (oldTarget == null || string.IsNullOrEmpty(newTitle)) return oldTarget;
             string[] segments = oldTarget.Split('/');
             Transform targetTransform = (HierarchyTransformTarget.FindTransformInHierarchyWindow(_tracker.Window.Manager, tRef).Value as HierarchyTransformTarget).TargetTransform;
 
@@ -198,7 +199,7 @@ namespace Pelberia.Common.Procedures
 
         private bool DetermineIsNonModel(bool interactable, TargetReference tRef)
         {
-            if (!interactable) return false; // includes the case for "empty" target operation-status references 
+            if (!interactable || tRef == null) return false; // includes the case for "empty" target operation-status references 
 
             // Remove model prefix and transform path prefix
             string normalizedTarget = ProcedureContentObjectUtility.NormalizeTargetValue(tRef.Target);
