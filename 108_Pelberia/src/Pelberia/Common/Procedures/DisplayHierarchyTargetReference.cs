@@ -330,9 +330,11 @@ namespace Pelberia.Common.Procedures
                     colliderDescriptions.Remove(collider.TargetColliderDesc);
                     ++numOfRemovedColliders;
                 }
+            }
 
-                // Children are visited only when Colliders is not null, so a target with a null
-                // collider list hides its children's colliders.
+            // Children are visited whether or not this target has a collider list.
+            if (target.Children != null)
+            {
                 foreach (var child in target.Children)
                 {
                     numOfRemovedColliders += RecursiveRemoveColliders(colliderDescriptions, child);
