@@ -178,14 +178,14 @@ namespace Pelberia.Common.Procedures
             for (int i = 0; i < _posFields.Length; ++i)
             {
                 // Position shows up to five decimals, so 1.234567 appears as "1.23457".
-                _posFields[i].text = _procedureTransform.position[i].ToString("0.#####");
+                _posFields[i].text = _procedureTransform.position[i].ToString("0.#####", CultureInfo.InvariantCulture);
             }
 
             for (int i = 0; i < _rotFields.Length; ++i)
             {
                 // Rotation is read back as eulerAngles, in the 0..360 range; typing -90 reads back
                 // as "270".
-                _rotFields[i].text = _procedureTransform.eulerAngles[i].ToString("0.##");
+                _rotFields[i].text = _procedureTransform.eulerAngles[i].ToString("0.##", CultureInfo.InvariantCulture);
             }
         }
 
@@ -333,13 +333,12 @@ namespace Pelberia.Common.Procedures
                 _newestSavedPos = _procedureTransform.position;
                 _newestSavedRot = _procedureTransform.rotation;
                 _newestFloorOffset = MonoSingleton<ContentSpaceManager>.Instance.ActiveContentSpace.FloorOffset;
+                MonoSingleton<PopupManager>.Instance.CallFadePopup(new PopupSettings
+                {
+                    Message = "Saved space with procedure placement",
+                    MessageType = PopupManager.MessageType.Confirm,
+                });
             }
-
-            MonoSingleton<PopupManager>.Instance.CallFadePopup(new PopupSettings
-            {
-                Message = "Saved space with procedure placement",
-                MessageType = PopupManager.MessageType.Confirm,
-            });
         }
     }
 }
