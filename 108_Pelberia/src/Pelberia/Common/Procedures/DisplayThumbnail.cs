@@ -23,6 +23,8 @@ namespace Pelberia.Common.Procedures
         
         private ProcedureEditor _editor;
         private bool _hasThumbnail = false;
+        private Texture2D _previewTexture;
+        private Sprite _previewSprite;
         
         /// <summary>
         /// Marker type only; it carries no data and exists so the editor can route a field to this
@@ -194,13 +196,22 @@ namespace Pelberia.Common.Procedures
                 if (texture.LoadImage(bytes))
                 {
                     var newPreview = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                    if (_previewSprite != null)
+                        Destroy(_previewSprite);
+                    if (_previewTexture != null)
+                        Destroy(_previewTexture);
+                    _previewSprite = newPreview;
+                    _previewTexture = texture;
                     _thumbnailImage.sprite = newPreview;
                     // Keeps the preview at the image's own aspect, e.g. 667x375 gives about 1.78.
                     _thumbnailAspectRatioFitter.aspectRatio = (float)texture.width / texture.height;
                     _hasThumbnail = true;
                 }
                 else
+                {
+                    Destroy(texture);
                     Debug.LogError("DisplayThumbnail: Failed to load thumbnail from byte array",this);
+                }
             }
             else
                 _hasThumbnail = false;
