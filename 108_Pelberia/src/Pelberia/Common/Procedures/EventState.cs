@@ -276,6 +276,7 @@ namespace Pelberia.Common.Procedures
             if(useCancellationToken && _cancellationTokenSource != null)
             {
                 _cancellationTokenSource.Cancel();
+                _cancellationTokenSource.Dispose();
                 _cancellationTokenSource = null;
             }
 
