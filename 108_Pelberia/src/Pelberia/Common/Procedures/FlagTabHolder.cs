@@ -131,6 +131,10 @@ namespace Pelberia.Common.Procedures
 		private void OnDestroy()
 		{
 			SynergyStateManager.ClearAllSubscriptions<FlagTabHolder>(this);
+			if (_player != null)
+			{
+				_player.SupportedLanguagesSetup -= OnSupportedLanguagesSetup;
+			}
 		}
 
 		/// <summary>
