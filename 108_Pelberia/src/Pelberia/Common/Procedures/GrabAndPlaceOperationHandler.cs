@@ -28,6 +28,7 @@ namespace Pelberia.Common.Procedures
 
         private Highlighter _highlighter;
         private Rigidbody _rigidbody;
+        private bool _addedRigidbody;
         private Socket _socket;
         private HighlightSettings _highlightSettings;
         private bool _hoveringSocket;
@@ -164,11 +165,11 @@ namespace Pelberia.Common.Procedures
             }
 
             _rigidbody = _objectToGrab.GetComponent<Rigidbody>();
+            _addedRigidbody = _rigidbody == null;
             if (_rigidbody == null)
             {
                 // Added bodies start kinematic so the object doesn't fall before it is grabbed;
-                // Finish destroys whatever body is held here, including one that was already
-                // present.
+                // Finish destroys only a body added here, keeping one that was already present.
                 _rigidbody = _objectToGrab.AddComponent<Rigidbody>();
                 _rigidbody.useGravity = true;
                 _rigidbody.isKinematic = true;
@@ -212,7 +213,7 @@ namespace Pelberia.Common.Procedures
                 Debug.Log(" Operation Target Grab " + Operation.Target);
                 NetworkRegistry.Instance.RequestTracking(Player.ProcedureId, Operation.Target);
                 _offsetTransformConstraint.SetActivePointer(interactor);
-                if (_socket.IsAlreadyInsideCollider())
+                if (_socket != null && _socket.IsAlreadyInsideCollider())
                 {
                     ActionOnHoverStart();
                 }
@@ -385,7 +386,7 @@ namespace Pelberia.Common.Procedures
             {
                 // Covers releases when no hover event arrived but the object already overlaps the
                 // socket.
-                if (_socket.IsAlreadyInsideCollider() && !wasForceEnded)
+                if (_socket != null && _socket.IsAlreadyInsideCollider() && !wasForceEnded)
                 {
                     RequestReadyToFinish(true);
                     return;
@@ -428,7 +429,10 @@ namespace Pelberia.Common.Procedures
 
             if (_rigidbody != null)
             {
-                Destroy(_rigidbody);
+                if (_addedRigidbody)
+                {
+                    Destroy(_rigidbody);
+                }
                 _rigidbody = null;
             }
 
