@@ -264,9 +264,11 @@ namespace Pelberia.Common.Procedures.HandEmulation
 
         public GrabPointData GetGrabPointData(HandEmulatorGrabPoint handEmulatorGrabPoint)
         {
-            // Offset from hand to object in the hand's local frame, unscaled. With scaling on, a
-            // round trip through GetGrabPointTransform multiplies it by lossyScale.
+            // Offset from hand to object in the hand's local frame. With scaling on, it is divided
+            // by lossyScale, so a round trip through GetGrabPointTransform restores it.
             Vector3 pos = Quaternion.Inverse(handEmulatorGrabPoint.transform.rotation) * (_activeObject.position - handEmulatorGrabPoint.transform.position);
+            Vector3 scale = _scaleGrabPointPositionsWithObject ? _activeObject.lossyScale : Vector3.one;
+            pos = new Vector3(pos.x / scale.x, pos.y / scale.y, pos.z / scale.z);
             Vector3 rot = ((Quaternion.Inverse(handEmulatorGrabPoint.transform.rotation) * _activeObject.rotation).eulerAngles);
             
             return new GrabPointData
