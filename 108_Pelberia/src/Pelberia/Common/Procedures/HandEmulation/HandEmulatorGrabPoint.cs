@@ -51,6 +51,8 @@ namespace Pelberia.Common.Procedures.HandEmulation
             if (_grabPointData == null || _latestTransform.position != transform.localPosition || _latestTransform.rotation != transform.localRotation)
             {
                 _grabPointData = _handEmulator.GetGrabPointData(this);
+                _latestTransform.position = transform.localPosition;
+                _latestTransform.rotation = transform.localRotation;
             }
             else
             {
