@@ -104,9 +104,10 @@ namespace Pelberia.Common.Procedures
 			{
 				_imageLastWriteTime = lastWriteTime;
 				StartLoadAndShow(_imagePath);
+				return;
 			}
 
-			// A reload started just above turns the spinner on again, and its completion turns it
+			// With no reload needed the spinner is turned off; a started reload's completion turns it
 			// off.
 			_loadingSpinner.SetActive(false);
 		}
