@@ -176,6 +176,8 @@ namespace Pelberia.Common.Procedures
 
             // Cloud actual zip language files
             var (loadedModuleLanguage, error) = await LoadFolderBundleFromBackend(_currentLanguage, tempZipFolder, cancellationToken);
+            var languageLoaded = loadedModuleLanguage != null;
+            var languageError = error;
             if (loadedModuleLanguage != null)
                 _currentBundles.Add(loadedModuleLanguage);
             else
@@ -192,7 +194,7 @@ namespace Pelberia.Common.Procedures
             _allBundles = new(_currentBundles);
             FileDictionaryChanged?.Invoke();
 
-            return (loadedModuleLanguage != null, error);
+            return (languageLoaded && loadedModuleLanguage != null, languageError ?? error);
         }
 
         private async Task<LocalizedBundle> IndexFolderIntoBundle(string folder, CancellationToken cancellationToken)
@@ -517,6 +519,7 @@ namespace Pelberia.Common.Procedures
 
             // List to hold all upload tasks
             var uploadTasks = new List<Task<bool>>();
+            var zipTempFolders = new List<string>();
 
             // First, register all files with the aggregator
             var uploadFileIds = new List<string>();
@@ -539,6 +542,7 @@ namespace Pelberia.Common.Procedures
                 // Need to build zip file
                 var zipTempFilePath = Path.GetTempPath() + Guid.NewGuid().ToString();
                 Directory.CreateDirectory(zipTempFilePath);
+                zipTempFolders.Add(zipTempFilePath);
                 var tempZipFilePath = Path.Combine(zipTempFilePath, langZip);
 
                 // Zips are built one after another, but the uploads they start run concurrently
@@ -553,7 +557,25 @@ namespace Pelberia.Common.Procedures
             }
 
             // Wait for all upload tasks to complete
-            bool[] results = await Task.WhenAll(uploadTasks);
+            bool[] results;
+            try
+            {
+                results = await Task.WhenAll(uploadTasks);
+            }
+            finally
+            {
+                foreach (var zipTempFolder in zipTempFolders)
+                {
+                    try
+                    {
+                        Directory.Delete(zipTempFolder, true);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
 
             // Check if all uploads were successful
             if (allBundlePaths.Length == 0 || !results.All(result => result))
