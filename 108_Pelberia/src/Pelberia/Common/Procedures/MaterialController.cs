@@ -328,6 +328,7 @@ namespace Pelberia.Common.Procedures
             // null.
             End(false); //Cleans up the previous controller if it's still running, then sets up a blank slate
             _materialController = this;
+            _playBackwards = false;
             _finishQuickly = finishQuickly;
             _complete = complete;
             
