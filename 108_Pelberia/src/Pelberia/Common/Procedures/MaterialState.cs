@@ -180,7 +180,11 @@ namespace Pelberia.Common.Procedures
         }
 
         if (localTokenSource.IsCancellationRequested)
+        {
+          if (texture != null)
+            Object.Destroy(texture);
           return;
+        }
 
         if (!success || texture == null)
         {
