@@ -152,6 +152,12 @@ namespace Pelberia.Common.Procedures
                 {
                     var oldM = oldMat[i];
                     var newM = newMat[i];
+                    if (oldM == null || newM == null)
+                    {
+                        if (oldM != newM)
+                            AddReportLine(ReportKey.Change, parentPath, name, $"Material {i} from {(oldM != null ? oldM.name : "none")} to {(newM != null ? newM.name : "none")}");
+                        continue;
+                    }
                     if (oldM.name != newM.name)
                         AddReportLine(ReportKey.Change, parentPath, name, $"Material {i} name from {oldM.name} to {newM.name}");
                     else // Check for textures that are different
