@@ -151,7 +151,7 @@ namespace Pelberia.Common.Procedures {
             SetMoveInsideAreaState(state);
             // The count is compared with the live room size. For example, with 3 players in the
             // room and 2 marked true, "all players" is not yet met, but "one player" is.
-            int playersInTarget = state.PlayersInsideArea.Values.Count(insideArea => insideArea);
+            int playersInTarget = state.PlayersInsideArea.Count(entry => entry.Value && PhotonNetwork.CurrentRoom.Players.ContainsKey(entry.Key));
             bool isFinished = (Operation.OperationCompletionTrigger == MoveInsideAreaOperation.CompletionTrigger.WhenOnePlayerHasCompleted && playersInTarget >= 1)
                               ||
                               (Operation.OperationCompletionTrigger == MoveInsideAreaOperation.CompletionTrigger.WhenAllPlayersHaveCompleted && playersInTarget >= PhotonNetwork.CurrentRoom.PlayerCount);
