@@ -53,6 +53,7 @@ namespace Pelberia.Common.Procedures
 		public void OnDestroy()
 		{	
 			Debug.Log($@"OnDestroy {_key}");
+			PhotonNetwork.RemoveCallbackTarget(this);
 			NetworkRegistry.UnRegisterTracker(_key);
 			// Unsubscribes so a later destroy of the handled object does not call back into this
 			// destroyed tracker.
