@@ -70,7 +70,8 @@ namespace Pelberia.Common.Procedures
 
         private const string _PREF_PROCEDUREMENUNEW_ADVANCEDON = "ProcedureMenuNew_AdvancedOn";
 
-        private bool _useTemplate => _useTemplateCheckbox.isOn;
+        // Taken when Create is clicked, before the menu (and so the advanced section) is hidden.
+        private bool _useTemplate;
         private bool _templateUseBackend => _fromBackendRadioButton.isOn;
 
         private List<BackendFileInfo> _filteredSpaceList;
@@ -186,7 +187,8 @@ namespace Pelberia.Common.Procedures
 
             /* Init static data */
 
-            _setLocalPathInput.text = DefaultLocalPath;
+            if (string.IsNullOrEmpty(_setLocalPathInput.text))
+                _setLocalPathInput.text = DefaultLocalPath;
 
             _setEnvironmentDropdown.ClearOptions();
             _fromBackendDropdown.ClearOptions();
@@ -408,6 +410,10 @@ namespace Pelberia.Common.Procedures
                                 if (dropdown is UpdatableDropdown ud)
                                     ud.UpdateItem(optionFile.Index);
                             }
+                            else
+                            {
+                                Destroy(tex);
+                            }
                         }, (error) => Debug.LogWarning($"NewProcedureMenuController: Error retrieving space thumbnail '{error.ErrorText}'", this));
                     }
                 }
@@ -457,6 +463,7 @@ namespace Pelberia.Common.Procedures
         private async void OnCreateButtonClicked()
         {
             string result = null;
+            _useTemplate = _isAdvancedExpanded && _useTemplateCheckbox.isOn;
             ((Component) this).gameObject.SetActive(false);
 
             try
@@ -902,7 +909,7 @@ namespace Pelberia.Common.Procedures
             {
                 _createProcedureButton.interactable = false;
             }
-            else if (_isAdvancedExpanded && _useTemplate)
+            else if (_isAdvancedExpanded && _useTemplateCheckbox.isOn)
             {
                 if (_templateUseBackend)
                 {
@@ -975,7 +982,7 @@ namespace Pelberia.Common.Procedures
         // Procedure space setup
         private async Task SpawnProcedure(BackendFileInfo procedureFileInfo)
         {
-            var isQR = GetQrModeChoice() == ContentSpaceSetup.EQrCodeType.QrCodeWallMounted;
+            var isQR = IsPhysicalSpaceSelected() && GetQrModeChoice() == ContentSpaceSetup.EQrCodeType.QrCodeWallMounted;
             var yOffset = isQR ? 1.5f : 0;
             var startPos = IsPhysicalSpaceSelected()
                 ? Vector3.up * yOffset
@@ -1044,7 +1051,7 @@ namespace Pelberia.Common.Procedures
 
             // Setup space
             contentSpaceManager.ActiveContentSpace.IsARSpace = IsPhysicalSpaceSelected();
-            contentSpaceManager.ActiveContentSpace.IsQrSpace = GetQrModeChoice() != ContentSpaceSetup.EQrCodeType.NoMercTracking;
+            contentSpaceManager.ActiveContentSpace.IsQrSpace = IsPhysicalSpaceSelected() && GetQrModeChoice() != ContentSpaceSetup.EQrCodeType.NoMercTracking;
 
             // Set new space name
             var spaceName = _spaceNameInput.text.Trim();
