@@ -289,8 +289,8 @@ namespace Pelberia.Common.Procedures
         }
 
         /// <summary>
-        /// Each end pairs with a start only if the start counted. When a start was blocked, a later
-        /// end can drive the count below zero.
+        /// Each end pairs with a start only if the start counted. An end with no counted toucher
+        /// left is ignored, so the count never drops below zero.
         /// </summary>
         private void OnTouchEnded(MRTK_SpherePointer_SynergySubclass ssc)
         {
@@ -301,6 +301,11 @@ namespace Pelberia.Common.Procedures
             }
 
             // avoid ending if one toucher is still touching the object
+            if (_toucherCount <= 0)
+            {
+                return;
+            }
+
             _toucherCount--;
             if (_toucherCount == 0)
             {
@@ -437,6 +442,14 @@ namespace Pelberia.Common.Procedures
 
         private void SetupNearGrabbables(GameObject target)
         {
+            foreach (var c in _nearInteractionGrabbables)
+            {
+                if (c.Key != null)
+                {
+                    c.Key.gameObject.layer = c.Value;
+                }
+            }
+
             _nearInteractionGrabbables.Clear();
             var desiredLayer = LayerMask.NameToLayer(ColliderLayer);
             foreach (var collider in target.GetComponentsInChildren<Collider>())
