@@ -236,6 +236,7 @@ namespace Pelberia.Common.Procedures
 
             _selectRoomDropdown.ClearAll();
             _dropdownRoomIndex.Clear();
+            _noProceduresLabel.SetActive(false);
 
             if (validPublishedRooms.Count == 0)
             {
@@ -283,9 +284,13 @@ namespace Pelberia.Common.Procedures
                 MonoSingleton<ContentSpaceManager>.Instance.StorageManager.GetThumbnail(option.RoomFileInfo, imageBytes =>
                 {
                     // Another callback may already have cached this room's thumbnail. In that case
-                    // the new bytes are dropped and this option is not refreshed.
-                    if (_thumbnailCache.ContainsKey(option.RoomFileInfo.id))
+                    // the new bytes are dropped and this option uses the cached sprite.
+                    if (_thumbnailCache.TryGetValue(option.RoomFileInfo.id, out var cachedSprite))
+                    {
+                        option.image = cachedSprite;
+                        RefreshOption();
                         return;
+                    }
 
                     // This 2x2 texture is only a starting size. LoadImage resizes it to fit the
                     // decoded image.
@@ -299,6 +304,7 @@ namespace Pelberia.Common.Procedures
                         return;
                     }
 
+                    Destroy(tex);
                     RefreshOption();
                     Debug.LogWarning("OpenProcedureMenuController: Failed to load thumbnail from byte array", this);
                 }, error =>
@@ -720,6 +726,9 @@ namespace Pelberia.Common.Procedures
             catch (Exception e)
             {
                 Debug.LogException(e);
+                _selectedProcedureInternalId = null;
+                _workFolderPath = null;
+                UpdateLaunchButtonState();
             }
             finally
             {
