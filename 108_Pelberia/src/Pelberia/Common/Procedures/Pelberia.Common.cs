@@ -688,10 +688,9 @@ namespace Pelberia.Common.Procedures
             {
                 foreach (var step in stepGroup?.Steps ?? new List<Step>())
                 {
-                    // Throws on a step whose Operations is null, even though the line below guards
-                    // for null.
-                    allActions.AddRange(step.Operations.SelectMany(operation => operation.OnEnterActions ?? new List<ConfigurationAction>()));
-                    allActions.AddRange(step.Operations.SelectMany(operation => operation.OnExitActions ?? new List<ConfigurationAction>()));
+                    // A step whose Operations is null contributes no actions.
+                    allActions.AddRange((step.Operations ?? new List<Operation>()).SelectMany(operation => operation.OnEnterActions ?? new List<ConfigurationAction>()));
+                    allActions.AddRange((step.Operations ?? new List<Operation>()).SelectMany(operation => operation.OnExitActions ?? new List<ConfigurationAction>()));
                     newEventGroupOperations.AddRange(step.Operations ?? new List<Operation>());
                 }
             }
@@ -703,8 +702,8 @@ namespace Pelberia.Common.Procedures
                 {
                     allActions.AddRange(eventConfiguration.OnEnterActions ?? new List<ConfigurationAction>());
                     allActions.AddRange(eventConfiguration.OnExitActions ?? new List<ConfigurationAction>());
-                    allActions.AddRange(eventConfiguration.Steps.SelectMany(step => step.AfterActions ?? new List<ConfigurationAction>()));
-                    newEventGroupOperations.AddRange(eventConfiguration.Steps.SelectMany(step => step.Operations ?? new List<Operation>()));
+                    allActions.AddRange((eventConfiguration.Steps ?? new List<EventStep>()).SelectMany(step => step.AfterActions ?? new List<ConfigurationAction>()));
+                    newEventGroupOperations.AddRange((eventConfiguration.Steps ?? new List<EventStep>()).SelectMany(step => step.Operations ?? new List<Operation>()));
                 }
             }
 
