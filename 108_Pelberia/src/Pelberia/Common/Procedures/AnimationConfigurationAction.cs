@@ -53,7 +53,6 @@ namespace Pelberia.Common.Procedures
         [Tooltip("Adjust to match frame numbers with modelling software that use a different frame rate than the default 24 frames per second.\n\n" + "<b>Note:</b> To make the animation play faster or slower, adjust speed instead.")]
         public float? FrameRate;
 
-        [Tooltip("Play the animation, or stop the animation if already playing from a previous step")]
         public enum ActionType
         {
             Play,

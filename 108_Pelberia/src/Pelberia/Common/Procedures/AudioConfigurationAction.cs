@@ -56,7 +56,6 @@ namespace Pelberia.Common.Procedures
 
         public override ConfigurationActionType Type => ConfigurationActionType.Audio;
         
-        [Tooltip("What should happen to the audio clip")]
         public enum ActionType
         {
             Play,

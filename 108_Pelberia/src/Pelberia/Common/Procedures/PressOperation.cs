@@ -30,7 +30,6 @@ namespace Pelberia.Common.Procedures {
         /// <summary>
         /// General kind of interaction learners must perform
         /// </summary>
-        [Tooltip("The type of interaction that will be performed")]
         public enum PressInteractionType
         {
             /// <summary>

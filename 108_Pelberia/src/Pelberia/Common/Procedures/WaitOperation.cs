@@ -12,7 +12,6 @@ namespace Pelberia.Common.Procedures
     [DisplayTitle("Wait", "Wait")]
     public class WaitOperation : Operation
     {
-        [Tooltip("Type of event to wait for; Voice guidance to finish, or a set time.")]
         public enum WaitType
         {
             VoiceGuidance,
