@@ -159,6 +159,8 @@ namespace Pelberia.Common.Procedures
 			_progressBar.maxValue = _currentAnimationClip.length * 1000f;
 
 			_currentAnimationState.time = 0f;
+			if (_isLooping)
+				_currentAnimationState.wrapMode = WrapMode.Loop;
 			// Selecting a clip keeps the current paused state rather than forcing playback.
 			_currentAnimationState.speed = _isPaused ? 0f : 1f;
 
@@ -203,6 +205,8 @@ namespace Pelberia.Common.Procedures
 		private void OnLoopBtn()
 		{
 			_isLooping = true;
+			if (_currentAnimationState != null)
+				_currentAnimationState.wrapMode = WrapMode.Loop;
 		}
 
 		private void OnPlayOnceBtn()
