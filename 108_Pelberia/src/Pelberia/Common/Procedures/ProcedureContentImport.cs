@@ -324,7 +324,7 @@ namespace Pelberia.Common.Procedures
                 // On replace, the existing name and extension are kept, so references by file name
                 // keep resolving even if the new file's extension differs.
                 contentName = oldContentName;
-                var outputFile = Path.Combine(outputFolder, contentName + oldExtension);
+                var outputFile = Path.Combine(outputFolder, contentName + (string.IsNullOrEmpty(oldExtension) ? newExtension : oldExtension));
                 action = new ReplaceFileActionRecord(tracker, processedTempPath, outputFile, locale, ReplaceRefreshFunction);
             }
             else
@@ -554,8 +554,9 @@ namespace Pelberia.Common.Procedures
                     {
                         File.Copy(source, tempTargetPath);
                     }
-                    catch (System.Exception)
+                    catch (System.Exception ex)
                     {
+                        error = "Could not copy " + source + " to " + tempTargetPath + ": " + ex;
                     }
                 }
             }
