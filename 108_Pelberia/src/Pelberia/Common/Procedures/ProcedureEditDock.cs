@@ -244,6 +244,7 @@ namespace Pelberia.Common.Procedures
             // Clear earlier subscriptions first so that repeated Init calls do not stack duplicate
             // callbacks on the state manager.
             SynergyStateManager.ClearAllSubscriptions(this);
+            _lastSubscribedViewer = null;
             _managerState = managerState;
             _managerState.BlockMenuUI.Set(false, false);
 
@@ -279,6 +280,7 @@ namespace Pelberia.Common.Procedures
             _editor.OnEditorLoaded -= OnEditorLoaded;
 
             SynergyStateManager.ClearAllSubscriptions(this);
+            _lastSubscribedViewer = null;
             this.WindowBar.gameObject.SetActive(false);
             this.PlayStopGroup?.gameObject.SetActive(false);
             CloseMenus();
