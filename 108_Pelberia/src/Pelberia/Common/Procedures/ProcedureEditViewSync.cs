@@ -68,6 +68,7 @@ namespace Pelberia.Common.Procedures
         private string _currentManipulationId;
         private GameObject _currentManipulatedObject;
         private bool _rememberToDestroyObject;
+        private GameObject _replacedTempObject;
 
         private GameObject _currentChildObject;
         private Highlighter _highlighter;
@@ -810,6 +811,11 @@ namespace Pelberia.Common.Procedures
                 Destroy(_currentManipulatedObject);
             }
             _currentManipulatedObject = null;
+            if (_replacedTempObject != null)
+            {
+                Destroy(_replacedTempObject);
+                _replacedTempObject = null;
+            }
 
             if (_currentChildObject != null)
             {
@@ -881,6 +887,11 @@ namespace Pelberia.Common.Procedures
             {
                 _rememberToDestroyObject = false;
                 GameObject.Destroy(_currentManipulatedObject);
+            }
+            if (_replacedTempObject != null)
+            {
+                GameObject.Destroy(_replacedTempObject);
+                _replacedTempObject = null;
             }
             if (_trackerInfo.CustomTarget != null)
             {
@@ -982,10 +993,12 @@ namespace Pelberia.Common.Procedures
                     _handEmulatorInstance.gameObject.SetActive(true);
                     _handEmulatorInstance.transform.SetParent(parentL, false);
                     _handEmulatorInstance.InNewEditorMode = true;
-                    _handEmulatorInstance.ShowGrabPointDirect((HandPose)childInfo.HandPoseTracker.Value, childInfo.HandPoseRight);
+                    _handEmulatorInstance.ShowGrabPointDirect((HandPose)(childInfo.HandPoseTracker.Value ?? HandPose.Ready), childInfo.HandPoseRight);
 
                     // From here on the hand emulator is the manipulated object. It is pooled, not
                     // destroyed, so the destroy flag stays off.
+                    if (_rememberToDestroyObject)
+                        _replacedTempObject = _currentManipulatedObject;
                     _currentManipulatedObject = _handEmulatorInstance.gameObject;
                     _rememberToDestroyObject = false;
 
@@ -1165,7 +1178,7 @@ namespace Pelberia.Common.Procedures
         public object GetDefaultValue(TypeInstanceTracker tracker)
         {
             // Check critical trackers that are only found on the child tracking object
-            object result = GetDefaultValue(tracker, _trackerInfo.ChildInfo, _currentChildObject);
+            object result = GetDefaultValue(tracker, _trackerInfo?.ChildInfo, _currentChildObject);
             if (result != null) return result;
 
             // Check trackers that are only found on the main tracking object
@@ -1405,8 +1418,6 @@ namespace Pelberia.Common.Procedures
                 var progressIndicator = _highlighter?.GetHighlightProgressIndicator();
                 if (progressIndicator != null)
                 {
-                    childInfo.ProgressHeightOffsetTracker.RefreshValue();
-                    progressIndicator.SetHeightOffset(childInfo.ProgressHeightOffsetTracker.Value as float? ?? 0.2f);
                     if (!_draggingProgressIndicator)
                     {
                         childInfo.ProgressHeightOffsetTracker.RefreshValue();
