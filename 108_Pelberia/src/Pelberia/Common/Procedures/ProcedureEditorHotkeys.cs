@@ -37,8 +37,7 @@ namespace Pelberia.Common.Procedures
         {
             if (Input.GetKeyDown(key))
             {
-                // This reset must happen on key-down, because the GetKey branch below indexes both
-                // dictionaries and would throw for a key that had never been pressed.
+                // This reset happens on key-down, so each new press starts its timing afresh.
                 _keyHoldTime[key] = 0f;
                 _nextRepeatTime[key] = RepeatDelay;
                 return true;
@@ -46,6 +45,11 @@ namespace Pelberia.Common.Procedures
 
             if (Input.GetKey(key))
             {
+                if (!_keyHoldTime.ContainsKey(key) || !_nextRepeatTime.ContainsKey(key))
+                {
+                    _keyHoldTime[key] = 0f;
+                    _nextRepeatTime[key] = RepeatDelay;
+                }
                 // Hold time builds up only on frames where this method is actually called for the
                 // key. If an earlier branch in CheckInput handles the frame, a held key stops
                 // accumulating time.
