@@ -379,6 +379,10 @@ namespace Pelberia.Common.Procedures
             // The audio goes through a temp copy, so the old key's file is left untouched.
             GetAllInfoForKey(oldId, out var guidance, out var cache, out var tmpAudioFilePath);
             UpdateAllInfoForKey(newId, guidance, cache, tmpAudioFilePath);
+            if (tmpAudioFilePath != null && File.Exists(tmpAudioFilePath))
+            {
+                File.Delete(tmpAudioFilePath);
+            }
         }
 
         public void SaveDictionaries()
@@ -749,13 +753,13 @@ namespace Pelberia.Common.Procedures
 
         public async Task GenerateAndSaveChangedText(List<string> files, Dictionary<string, string> missing, Dictionary<string, string> unused, Action<float> progressCallback = null)
         {
+            if (files == null)
+            {
+                return;
+            }
+            await _semaphore.WaitAsync();
             try
             {
-                if (files == null)
-                {
-                    return;
-                }
-                await _semaphore.WaitAsync();
 
                 // The voice texts are written before generation, so the saved texts match the
                 // audio being produced.
