@@ -192,7 +192,7 @@ namespace Pelberia.Common.Procedures
                 variantInfo = VariantInfo.FromLocal(locale, shortFileName);
             }
 
-            await ImportFile(contentFile, oldContentName, locale, oldConfiguration,
+            await ImportFile(contentFile, contentName, locale, oldConfiguration,
                 variantInfo);
         }
 
@@ -232,6 +232,7 @@ namespace Pelberia.Common.Procedures
                     tmpFilePath, (_, _) => { }))
             {
                 Debug.LogError("Failed to export empty model");
+                Object.Destroy(modelObject);
                 ClearEmptyImport();
                 return;
             }
@@ -787,9 +788,11 @@ namespace Pelberia.Common.Procedures
             }
 
             _procedureEditor.CurrentLivePlayer.DebugContentCache("ContentCache start close");
-            // The window object is dereferenced without a null check here, so End assumes a window
-            // is open.
-            _configurationWindowObject.OnCloseButtonClicked -= OnContentWindowCloseClicked;
+            // The close handler is only unsubscribed when a window is open.
+            if (_configurationWindowObject != null)
+            {
+                _configurationWindowObject.OnCloseButtonClicked -= OnContentWindowCloseClicked;
+            }
             var editedTracker = _configurationWindowObject?.ActiveFrame?.Tracker;
             var editedObject = editedTracker?.Value as ContentConfiguration;
             if (!saveChanges)
