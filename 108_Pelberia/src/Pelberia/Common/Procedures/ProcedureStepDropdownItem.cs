@@ -47,10 +47,10 @@ namespace Pelberia.Common.Procedures
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            // Always resets to the normal color, even on a selected item that uses a selected
-            // color.
+            // Resets to the normal color, or to the selected color on a selected item that uses
+            // one.
             if (_changeColorOnHover)
-                _text.color = _textNormalColor;
+                _text.color = _toggle.isOn && _changeColorOnSelect ? _textSelectedColor : _textNormalColor;
             _hoverUI.SetActive(false);
         }
     }
