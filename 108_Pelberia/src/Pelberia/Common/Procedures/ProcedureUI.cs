@@ -254,7 +254,10 @@ public class ProcedureUI : MonoBehaviour
    
 		//State listeners
 		SynergyStateManager.Subscribe<ProcedureUI>(this, OnGuidanceUpdated, _procedurePlayer.State.GuidanceEnabled);
-		SynergyStateManager.Subscribe<ProcedureUI>(this, OnJumpUpdated, _procedurePlayer.State.JumpEnabled, _managerState.ProcedureEditMode); //Also when editorJump changes
+		SynergyStateManager.WaitForSingleton<ProcedureManagerState>(this, () =>
+		{
+			SynergyStateManager.Subscribe<ProcedureUI>(this, OnJumpUpdated, _procedurePlayer.State.JumpEnabled, SynergyStateManager.GetSingleton<ProcedureManagerState>(expectedToExist: false).ProcedureEditMode); //Also when editorJump changes
+		});
 		SynergyStateManager.Subscribe<ProcedureUI>(this, UpdateDropdownValue, _playerState.ActiveLanguage);
 		SynergyStateManager.Subscribe<ProcedureUI>(this, UpdatePanelState, _playerState.PanelVisible);
 		SynergyStateManager.Subscribe<ProcedureUI>(this, OnGroupedOperationIndexUpdated, _playerState.StepGroupIndex, _playerState.StepIndex, _playerState.IsCompleted);
@@ -342,7 +345,7 @@ public class ProcedureUI : MonoBehaviour
 	/// </summary>
 	private void OnStepGroupDropdownSelected(int index)
 	{
-		if (index == 0)
+		if (index < 0)
 		{
 			//Means "keep playing"
 			CloseMenuPanels();
