@@ -371,11 +371,13 @@ namespace Pelberia.Common.Procedures
                 catch (Exception ex)
                 {
                     Debug.LogException(ex);
+                    success = false;
+                    err = new BelvoTo.InternalBackend.SynergyHttpError(System.Net.HttpStatusCode.PartialContent, ex.Message, true);
                 }
                 finally
                 {
-                    // The lock is always freed, even when setup throws. An exception is only
-                    // logged, and success stays true in that case.
+                    // The lock is always freed, even when setup throws. An exception is logged
+                    // and reported as a failure.
                     await _procedurePlayer.FreeLock(finishQuicklySource);
                     Debug.Log("ProcedureViewer Freed lock");
                 }
@@ -653,6 +655,7 @@ namespace Pelberia.Common.Procedures
                 catch (Exception ex)
                 {
                     Debug.LogException(ex);
+                    err = new BelvoTo.InternalBackend.SynergyHttpError(System.Net.HttpStatusCode.PartialContent, ex.Message, true);
                 }
                 finally
                 {
@@ -827,7 +830,6 @@ namespace Pelberia.Common.Procedures
                         {
                             procedure.MemoryUsageInitial = procedure.MemoryUsagePeak = procedureMetadata.MemoryUsage;
                             procedure.HasIndividualMemoryEstimates = true;
-                            _procedureManagerState.ProcedureMetadata.Set(procedureMetadata);
                         }
                     }
 
