@@ -124,7 +124,7 @@ namespace Pelberia.Common.Procedures
         }
       }
 
-      if (_state != null)
+      if (_state != null && _state.Phase <= QuizPhase.Asking)
       {
         _answerGroup.alpha = 0;
         _answerGroup.interactable = false;
@@ -139,6 +139,8 @@ namespace Pelberia.Common.Procedures
       }
       else
       {
+        _answerGroup.alpha = 1;
+        _answerGroup.interactable = true;
         ReflectState(_state, _state);
       }
       Debug.Log("QuizWindow Setup");
@@ -339,10 +341,14 @@ namespace Pelberia.Common.Procedures
       {
         _feedbackOverlay.gameObject.SetActive(true);
         _ghostBackOverlay.gameObject.SetActive(true);
-        _yourCorrectSelectionParent.gameObject.SetActive(true);
         if (yourRightAnswers.Count > 0)
         {
+          _yourCorrectSelectionParent.gameObject.SetActive(true);
           UpdateTexts(_yourCorrectAnswers, yourRightAnswers, _yourCorrectSelectionParent, AnswerUI.AnswerMode.Correct, 1);
+        }
+        else
+        {
+          _yourCorrectSelectionParent.gameObject.SetActive(false);
         }
 
         if (yourWrongAnswers.Count > 0)
