@@ -263,7 +263,6 @@ namespace Pelberia.Common.Procedures
             // Once Completed, the window gets the final state and is then destroyed.
             switch (_state.Phase)
             {
-                case QuizPhase.Undefined:
                 case QuizPhase.Completed:
                     DestroyQuizWindow(Operation);
                     break;
