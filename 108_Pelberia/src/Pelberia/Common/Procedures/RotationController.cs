@@ -55,6 +55,7 @@ namespace Pelberia.Common.Procedures
             End(false);
 
             _transform = transform;
+            _playBackwards = false;
             _finishQuickly = finishQuickly;
             _onRotationCompleted = onTransformCompleted;
             _rotationInfo = new RotationInfo(procedurePlayer, configuration, desiredRotation, lerpAxis, totalDegrees, parent, _transform);
