@@ -52,7 +52,7 @@ namespace Pelberia.Common.Procedures
             // same world size regardless of the socket's scale.
             if (ProcedureVersioningUtils.SupportsBehaviour(ProcedureVersioningUtils.ProcedureBehaviourType.UseSocketSizeBugFix, procedurePlayer))
             {
-                _size = socketSize ?? transform.InverseTransformVector(Vector3.one * DefaultSocketColliderSize);
+                _size = socketSize ?? new Vector3(DefaultSocketColliderSize / transform.lossyScale.x, DefaultSocketColliderSize / transform.lossyScale.y, DefaultSocketColliderSize / transform.lossyScale.z);
             }
             else
             {
