@@ -321,7 +321,7 @@ namespace Pelberia.Common.Procedures
 		{
 			var locale = GetLocale();
 			var langData = _player.Viewer.State.GetLanguageDataFromLocale(locale);
-			var path = langData.GetVoicePathForKey(_speechKey);
+			var path = langData?.GetVoicePathForKey(_speechKey);
 			if (!File.Exists(path))
 			{
 				return null;
@@ -345,7 +345,7 @@ namespace Pelberia.Common.Procedures
 			if (langData != null)
 			{
 				var myTokenSource = _lastPlayTokenSource = new CancellationTokenSource();
-				var visualText = _voiceText.text;
+				var visualText = InputLimiter.UnescapeBackslashes(_voiceText.text);
 				// Uses the text currently in the field, including unsubmitted edits, not the
 				// stored text.
 				var xml = langData.VisualTextToXML(visualText);
