@@ -42,8 +42,16 @@ namespace Pelberia.Common.Procedures
                 return;
             }
 
-            // Destroys only the first collider's GameObject; the array is kept.
-            DestroyImmediate(_colliders[0].gameObject);
+            // Destroys every collider's GameObject and clears the array.
+            foreach (BoxCollider boxCollider in _colliders)
+            {
+                if (boxCollider != null)
+                {
+                    DestroyImmediate(boxCollider.gameObject);
+                }
+            }
+
+            _colliders = null;
         }
     }
 }
