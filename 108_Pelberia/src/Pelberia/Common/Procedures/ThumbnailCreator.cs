@@ -52,13 +52,22 @@ namespace Pelberia.Common.Procedures
             _thumbnailCaptureScreen.CancelClicked += OnCancelClicked;
         }
 
-        private void ThumbnailCaptureHandler()
+        private async void ThumbnailCaptureHandler()
         {
             // The overlay must be destroyed before the screenshot so it is not in the image; its
-            // sizes are still read in CaptureThumbnail, which needs the screen object before
-            // Destroy takes effect at frame end.
+            // sizes are read here first, because Cleanup clears the screen reference.
+            _canvasSize = _thumbnailCaptureScreen.GetCanvasSize();
+            _previewSize = _thumbnailCaptureScreen.GetPreviewSize();
             Cleanup();
-            CaptureThumbnail();
+            try
+            {
+                await CaptureThumbnail();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                _onCancelCallback?.Invoke();
+            }
         }
 
         private void OnCancelClicked()
@@ -73,8 +82,6 @@ namespace Pelberia.Common.Procedures
         /// </summary>
         private async Task CaptureThumbnail()
         {
-            _canvasSize = _thumbnailCaptureScreen.GetCanvasSize();
-            _previewSize = _thumbnailCaptureScreen.GetPreviewSize();
             float canvasAspect = (float)_canvasSize.x / _canvasSize.y;
             float targetAspect = (float)_thumbnailTargetSize.x / _thumbnailTargetSize.y;
             if (targetAspect > canvasAspect)
