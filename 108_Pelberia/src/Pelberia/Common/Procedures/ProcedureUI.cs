@@ -429,6 +429,8 @@ public class ProcedureUI : MonoBehaviour
         if (languageDictionary.Count == 0)
         {
             _languageSelectDropdown.interactable = false;
+            _languageSelectDropdown.ClearOptions();
+            _languageCodes.Clear();
 
             Sprite flagSprite = _procedurePlayer.LocalizedFlagLibrary.TryGetFlag("us");
 

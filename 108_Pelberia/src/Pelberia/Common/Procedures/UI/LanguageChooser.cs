@@ -17,9 +17,13 @@ namespace Pelberia.Common.Procedures.UI
 
         public void Init(ProcedurePlayer player)
         {
+            // Removed from the previous player before adding, so a repeated Init keeps exactly one
+            // handler.
+            if (_player != null)
+            {
+                _player.SupportedLanguagesSetup -= OnSupportedLanguagesSetup;
+            }
             _player = player;
-            // Each call adds another handler, so calling Init twice means the setup runs twice per
-            // event.
             _player.SupportedLanguagesSetup += OnSupportedLanguagesSetup;
 
             // Removed before subscribing so that a repeated Init does not stack state callbacks.
@@ -40,6 +44,10 @@ namespace Pelberia.Common.Procedures.UI
 
         private void OnDestroy()
         {
+            if (_player != null)
+            {
+                _player.SupportedLanguagesSetup -= OnSupportedLanguagesSetup;
+            }
             SynergyStateManager.ClearAllSubscriptions(this);
         }
 
@@ -49,11 +57,13 @@ namespace Pelberia.Common.Procedures.UI
             
             _languageSelectDropdown.interactable = true;
             Sprite flag;
-            // With no languages, a disabled English entry is shown. The options are not cleared
-            // and _languageCodes is left as is, so repeated calls add duplicate entries.
+            // With no languages, a disabled English entry is shown. Old options and codes are
+            // cleared first.
             if (languageDictionary.Count == 0)
             {
                 _languageSelectDropdown.interactable = false;
+                _languageSelectDropdown.ClearOptions();
+                _languageCodes = null;
                 flag = _player.LocalizedFlagLibrary.TryGetFlag("us");
                 _languageSelectDropdown.AddOptions(new List<TMP_Dropdown.OptionData>()
                 {
