@@ -101,10 +101,10 @@ namespace Pelberia.Common.Procedures
             {
                 // Duration is in seconds; 2.5 gives 2500 ms, a missing Duration gives 1000 ms, and
                 // anything under 1 ms is raised to 1.
-                int delay = (int)Mathf.Max(
+                int delay = (int)Math.Min((double)int.MaxValue, (double)Mathf.Max(
                     1f,
                     1000*(Operation.Duration??1f)
-                );
+                ));
                 Debug.Log("Id "+ Operation.ID +" Waiting for duration "+delay+"early cancel? "+ finishQuickly.IsCancellationRequested+", "+_cancellationTokenSource.IsCancellationRequested);
                 await Task.Delay(delay, _cancellationTokenSource.Token);
                 Debug.Log("Id "+ Operation.ID +" full wait");
@@ -114,6 +114,7 @@ namespace Pelberia.Common.Procedures
             {
                 Debug.Log("Id "+ Operation.ID +" early cancel ");
             }
+            _cancellationTokenSource.Dispose();
             _cancellationTokenSource = null;
             MarkComplete();
             // Outside legacy mode the step itself asks to move on once the wait ends.
