@@ -42,20 +42,21 @@ namespace Pelberia.Common
         private void ApplySafeArea()
         {
             Rect safeArea = Screen.safeArea;
-            _rectTransform.offsetMin = new Vector2(safeArea.x, _rectTransform.offsetMin.y) * _multiplier * (float)(_left ? 1 : 0);
+            _rectTransform.offsetMin = new Vector2(safeArea.x * _multiplier * (float)(_left ? 1 : 0), _rectTransform.offsetMin.y);
             // The right inset is the width minus the safe width minus x. Example: 2400 − 2220 − 90
             // = 90, giving offsetMax.x = −90 × multiplier.
-            _rectTransform.offsetMax = new Vector2(-((float)Screen.width - safeArea.width - safeArea.x), _rectTransform.offsetMax.y) * _multiplier * (float)(_right ? 1 : 0);
+            _rectTransform.offsetMax = new Vector2(-((float)Screen.width - safeArea.width - safeArea.x) * _multiplier * (float)(_right ? 1 : 0), _rectTransform.offsetMax.y);
         }
 
         private void ApplyInverseSafeArea()
         {
             Rect safeArea = Screen.safeArea;
-            Vector2 vector = new Vector2(safeArea.x, _rectTransform.offsetMin.y) * _multiplier * (float)(_left ? 1 : 0);
-            Vector2 vector2 = new Vector2(-((float)Screen.width - safeArea.width - safeArea.x), _rectTransform.offsetMax.y) * _multiplier * (float)(_right ? 1 : 0);
-            // Negating the offsets pushes the edges outward by the insets instead of inward.
-            _rectTransform.offsetMin = -vector;
-            _rectTransform.offsetMax = -vector2;
+            Vector2 vector = new Vector2(safeArea.x * _multiplier * (float)(_left ? 1 : 0), _rectTransform.offsetMin.y);
+            Vector2 vector2 = new Vector2(-((float)Screen.width - safeArea.width - safeArea.x) * _multiplier * (float)(_right ? 1 : 0), _rectTransform.offsetMax.y);
+            // Negating the horizontal offsets pushes the edges outward by the insets instead of
+            // inward; the vertical offsets stay as they are.
+            _rectTransform.offsetMin = new Vector2(-vector.x, vector.y);
+            _rectTransform.offsetMax = new Vector2(-vector2.x, vector2.y);
         }
     }
 }
