@@ -1061,12 +1061,25 @@ namespace Pelberia.Common
             
             if (_activeMeetingsProvider != null)
             {
+                _activeMeetingsProvider.OnEntriesUpdated -= RefreshViewSession;
                 _activeMeetingsProvider.SessionListEmptyStateUpdated -= UpdateLiveSessionCount;
+                _activeMeetingsProvider.Dispose();
+                _activeMeetingsProvider = null;
             }
 			
             if(_plannedMeetingsProvider != null)
             {
+                _plannedMeetingsProvider.OnEntriesUpdated -= RefreshViewPlanned;
                 _plannedMeetingsProvider.SessionListEmptyStateUpdated -= RefreshNoPlannedMeetingsHeaderState;
+                _plannedMeetingsProvider.Dispose();
+                _plannedMeetingsProvider = null;
+            }
+
+            if (_activeMeetingsProviderTraining != null)
+            {
+                _activeMeetingsProviderTraining.OnEntriesUpdated -= RefreshViewTraining;
+                _activeMeetingsProviderTraining.Dispose();
+                _activeMeetingsProviderTraining = null;
             }
             
             if (_sessionProvider != null)
@@ -1130,7 +1143,7 @@ namespace Pelberia.Common
 						continue;
 					}
 					
-					space.OnEntriesUpdated -= RefreshViewExisting;
+					space.OnEntriesUpdated -= RefreshViewNewSpace;
 					space.Dispose();
 				}
 				
