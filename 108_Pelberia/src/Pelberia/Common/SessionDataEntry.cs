@@ -26,12 +26,12 @@ namespace Pelberia.Common
             base.Init(size);
             _roomEntry = roomEntry;
 
-            _roomEntry.LobbyProperties.TryGetValue("DisplayName", out Title);
-            _roomEntry.LobbyProperties.TryGetValue("ContentSpaceName", out Space);
-            _roomEntry.LobbyProperties.TryGetValue("CreatorName", out Creator);
+            _roomEntry.LobbyProperties?.TryGetValue("DisplayName", out Title);
+            _roomEntry.LobbyProperties?.TryGetValue("ContentSpaceName", out Space);
+            _roomEntry.LobbyProperties?.TryGetValue("CreatorName", out Creator);
 
-            string createdString;
-            _roomEntry.LobbyProperties.TryGetValue("CreatedUTC", out createdString);
+            string createdString = null;
+            _roomEntry.LobbyProperties?.TryGetValue("CreatedUTC", out createdString);
             if (string.IsNullOrEmpty(createdString) || !DateTime.TryParse(createdString, out CreatedUTC))
             {
                 CreatedUTC = DateTime.UtcNow;
@@ -49,7 +49,7 @@ namespace Pelberia.Common
             foreach (var key in _propKeys)
             {
                 string value;
-                if (_roomEntry.LobbyProperties.TryGetValue(key, out value))
+                if (_roomEntry.LobbyProperties?.TryGetValue(key, out value) == true)
                 {
                     _sb.Append(" ");
                     _sb.Append(value);

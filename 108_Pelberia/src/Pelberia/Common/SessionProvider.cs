@@ -87,7 +87,6 @@ namespace Pelberia.Common
 
         private void OnExistingSpaceUpdated()
         {
-            _spaceIdToFileInfo.Clear();
             List<BackendFileInfo> combinedRawList = new List<BackendFileInfo>();
             foreach (ExistingSpaceProvider provider in _existingSpaceProviders)
             {
@@ -102,6 +101,7 @@ namespace Pelberia.Common
                 return; // only use valid results
             }
             
+            _spaceIdToFileInfo.Clear();
             foreach (BackendFileInfo fileInfo in combinedRawList)
             {
                 _spaceIdToFileInfo[fileInfo.id] = fileInfo;
@@ -112,7 +112,6 @@ namespace Pelberia.Common
 
         private void OnNewSpaceUpdated()
         {
-            _roomIdToFileInfo.Clear();
             List<BackendFileInfo> combinedRawList = new List<BackendFileInfo>();
             foreach (NewSpaceProvider provider in _newSpaceProviders)
             {
@@ -127,6 +126,7 @@ namespace Pelberia.Common
                 return; // only use valid results
             }
             
+            _roomIdToFileInfo.Clear();
             foreach (BackendFileInfo fileInfo in combinedRawList)
             {
                 _roomIdToFileInfo[fileInfo.id] = fileInfo;
@@ -158,6 +158,24 @@ namespace Pelberia.Common
         {
             if (!disposedValue)
             {
+                if (disposing)
+                {
+                    Synergy.StateManager.SynergyStateManager.ClearAllSubscriptions(this);
+                    if (_matchMaker != null)
+                    {
+                        _matchMaker.EventRoomListUpdated -= OnRoomListUpdated;
+                    }
+
+                    foreach (NewSpaceProvider provider in _newSpaceProviders)
+                    {
+                        provider.OnEntriesUpdated -= OnNewSpaceUpdated;
+                    }
+
+                    foreach (ExistingSpaceProvider provider in _existingSpaceProviders)
+                    {
+                        provider.OnEntriesUpdated -= OnExistingSpaceUpdated;
+                    }
+                }
                 disposedValue = true;
             }
         }
@@ -213,7 +231,7 @@ namespace Pelberia.Common
         private bool ShouldIgnoreRoomEntry(RoomEntry roomEntry)
         {
             if (roomEntry.LobbyProperties == null || roomEntry.LobbyProperties.Count == 0)
-                return false;
+                return _userState.InTrainingMode.Value;
             
             if(roomEntry.LobbyProperties.ContainsKey("5") && roomEntry.LobbyProperties["5"] != "main")
                 return true;
@@ -250,7 +268,7 @@ namespace Pelberia.Common
             bool isPassthrough = false, isAR = false;
             if (thumbnailHoldingFile == null)
             {
-                if (entry.RoomEntry.LobbyProperties.ContainsKey("Space_Physical") && entry.RoomEntry.LobbyProperties["Space_Physical"] == "1")
+                if (entry.RoomEntry.LobbyProperties != null && entry.RoomEntry.LobbyProperties.ContainsKey("Space_Physical") && entry.RoomEntry.LobbyProperties["Space_Physical"] == "1")
                 {
                     isAR = true;
                 }
