@@ -268,7 +268,7 @@ namespace Pelberia.Common.Setup
             wristFunctions.OnSaveEvent += FunctionsOnSaveEvent;
             wristFunctions.OnContentEvent += FunctionsOnContentEvent;
             wristFunctions.OnEquipmentEvent += FunctionsOnEquipmentEvent;
-            // The participant, environment list and space report handlers are not removed in
+            // The participant, environment list and space report handlers are removed in
             // DestroyWristMenu.
             wristFunctions.OnParticipantListEvent += FunctionsOnParticipantEvent;
             wristFunctions.OnEnvironmentListEvent += FunctionsOnEnvironmentListEvent;
@@ -319,6 +319,9 @@ namespace Pelberia.Common.Setup
             wristFunctions.OnSaveEvent -= FunctionsOnSaveEvent;
             wristFunctions.OnContentEvent -= FunctionsOnContentEvent;
             wristFunctions.OnEquipmentEvent -= FunctionsOnEquipmentEvent;
+            wristFunctions.OnParticipantListEvent -= FunctionsOnParticipantEvent;
+            wristFunctions.OnEnvironmentListEvent -= FunctionsOnEnvironmentListEvent;
+            wristFunctions.OnSpaceReportEvent -= FunctionsOnSpaceReportEvent;
 
             if (_commonSetup.AttentionPingManager != null)
             {
