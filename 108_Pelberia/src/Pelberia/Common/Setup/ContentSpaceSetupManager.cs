@@ -41,6 +41,7 @@ namespace Pelberia.Common.Setup
             {
                 MonoSingleton<ContentSpaceManager>.SafeInstance.OnContentSpaceActivatedEvent -= OnContentSpaceActivated;
                 MonoSingleton<ContentSpaceManager>.SafeInstance.OnContentSpaceDeactivatedEvent -= OnContentSpaceDeactivated;
+                MonoSingleton<ContentSpaceManager>.SafeInstance.ContentSpaceLoadFailed -= ContentSpaceLoadFailed;
             }
         }
 
