@@ -93,7 +93,7 @@ namespace Pelberia.Common.Setup
 
             DontDestroyOnLoad(gameObject);
 
-            // Null entries are skipped here, but GetSetupObjectWithComponent does not skip them.
+            // Null entries are skipped here.
             foreach (GameObject go in ObjectsToKeepAfterLoad)
             {
                 if (go != null)
@@ -146,6 +146,10 @@ namespace Pelberia.Common.Setup
             T result = default(T);
             foreach (var go in ObjectsToKeepAfterLoad)
             {
+                if (go == null)
+                {
+                    continue;
+                }
                 result = go.GetComponent<T>();
                 if (result != null)
                 {
