@@ -12,19 +12,30 @@ namespace Pelberia.Common
         [SerializeField]
         private Button _button;
 
+        private SingleButtonData _data;
+
         /// <summary>
         /// A display can be reused for other entries. The click listener is replaced on every call,
-        /// but the interactable handler is added again each time and never removed.
+        /// and the interactable handler is removed from the previous entry before it is added again.
         /// </summary>
         public override void AssignValues(SingleButtonData data, bool first = true)
         {
             base.AssignValues(data);
 
+            if (_data != null)
+                _data.InteractableChanged -= OnInteractableChanged;
+            _data = data;
+
             _button.onClick.RemoveAllListeners();
             _button.onClick.AddListener(data.Callback);
 
             _button.interactable = data.Interactable;
-            data.InteractableChanged += () => _button.interactable = data.Interactable;
+            data.InteractableChanged += OnInteractableChanged;
+        }
+
+        private void OnInteractableChanged()
+        {
+            _button.interactable = _data.Interactable;
         }
     }
 }
