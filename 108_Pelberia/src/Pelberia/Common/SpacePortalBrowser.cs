@@ -101,10 +101,11 @@ namespace Pelberia.Common
             _userBackendState = SynergyStateManager.GetSingleton<SynergyBackendUserSettings>(true);
             _userState = SynergyStateManager.GetSingleton<SynergyUserState>(true);
             _platformState = SynergyStateManager.GetSingleton<PlatformState>(true);
+            _spaceListState = SynergyStateManager.GetSingleton<SpaceListState>(true);
 
             // The browser only runs once the user's connection state has reached COMPLETED; on any
             // earlier state, or when the object is inactive, it is torn down instead.
-            if (gameObject.activeInHierarchy && _userBackendState != null && _userState != null && _userState.ConnectionState >= SynergyUserState.NetworkState.COMPLETED)
+            if (gameObject.activeInHierarchy && _userBackendState != null && _userState != null && _spaceListState != null && _userState.ConnectionState >= SynergyUserState.NetworkState.COMPLETED)
             {
                 Activate();
             }
