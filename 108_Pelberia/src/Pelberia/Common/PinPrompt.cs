@@ -60,6 +60,7 @@ namespace Pelberia.Common
 
             _initTask = InitializeStateHolders();
             await _initTask;
+            if (this == null) return;
             ApplyVerticalOffset();
             SetButtonCallbacks();
             SetLoadingSpinnerActive(false);
@@ -73,6 +74,7 @@ namespace Pelberia.Common
         private async Task InitializeStateHolders()
         {
             _pinState = await SynergyStateManager.GetSingletonAsync<PinStateHolder>(this);
+            if (this == null) return;
             SynergyStateManager.Subscribe<PinPrompt>(this, OnPinResponseStatusChanged, _pinState.PinResponseStatus);
             SynergyStateManager.Subscribe<PinPrompt>(this, OnPinResponseChanged, _pinState.PinResponse);
 

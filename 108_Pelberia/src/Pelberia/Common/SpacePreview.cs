@@ -42,11 +42,16 @@ namespace Pelberia.Common
         {
             _previewInfoState = await SynergyStateManager.GetSingletonAsync<SpacePreviewInfoState>(this);
             _userState = await SynergyStateManager.GetSingletonAsync<SynergyUserState>(this);
+            if (this == null) return;
             SynergyStateManager.Subscribe(this, OnConnectionStateChanged, _userState.ConnectionState);
             SynergyStateManager.Subscribe(this, OnPhotonConnectionStateChanged, _userState.PhotonState);
         }
 
-        protected virtual void OnDestroy() => SynergyStateManager.ClearAllSubscriptions(this);
+        protected virtual void OnDestroy()
+        {
+            _joinButtonCancelToken?.Cancel();
+            SynergyStateManager.ClearAllSubscriptions(this);
+        }
 
         protected virtual void SetButtonCallbacks()
         {
