@@ -32,10 +32,11 @@ namespace Pelberia.Common
             
             Debug.Log("path is " + _languageToLoad);
             
-            if (string.IsNullOrEmpty(_languageToLoad) || string.IsNullOrEmpty(_languageToLoad)) {
+            if (string.IsNullOrEmpty(LanguageFile) || string.IsNullOrEmpty(_languageToLoad)) {
                 Debug.LogError("For the Example you must manually set the path to the example .json files " +
                                "located at \n Your project Directory\\Assets\\TorvoLia\\BelvoTo_GenericMonoBehaviours" +
                                "\\LocalizationSystem\\Example");
+                return;
             }
 
             // Only English is loaded here.
