@@ -24,9 +24,13 @@ namespace Pelberia.Common.UI
         private async void Awake()
         {
             // Resolved once for all instances. Until it arrives, the ?. calls below skip locking
-            // and unlocking.
+            // and unlocking; if blockers are active when it arrives, the lock is taken then.
             if (_navigationInputState == null)
+            {
                 _navigationInputState = await SynergyStateManager.GetSingletonAsync<NavigationInputState>(this);
+                if (_activeBlockers.Count > 0)
+                    ActivateBlock();
+            }
         }
 
         private void OnEnable()
