@@ -92,6 +92,7 @@ namespace Pelberia.Common.UI
 
         protected virtual void OnDestroy()
         {
+            ReleaseVrKeyboardFocus();
             UnregisterCallbacks();
             SynergyStateManager.ClearAllSubscriptions<CreateCustomWebBrowser>(this);
         }
@@ -492,9 +493,10 @@ namespace Pelberia.Common.UI
         private void ReleaseVrKeyboardFocus()
         {
             // Release VRKeyboardFocus
-            if (_platformState != null && _platformState.IsVR && !_platformState.IsVisionOS)
+            if (_vrKeyboardUserState != null && _platformState != null && _platformState.IsVR && !_platformState.IsVisionOS)
             {
                 _vrKeyboardState.CallbackHandler.ReleaseFocus();
+                _vrKeyboardUserState = null;
             }
         }
         
