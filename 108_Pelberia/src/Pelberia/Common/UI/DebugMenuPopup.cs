@@ -256,9 +256,11 @@ namespace Pelberia.Common.UI
             SynergyStateManager.ClearAllSubscriptions(this);
         }
 
-        private void Start()
+        private async void Start()
         {
             RefreshContent();
+            if (_platformState == null)
+                _platformState = await SynergyStateManager.GetSingletonAsync<PlatformState>(this);
             CallSRDebugger();
             
             this.LogQualitySettings();
@@ -271,7 +273,7 @@ namespace Pelberia.Common.UI
 
         private void Update()
         {
-            if (_platformState.IsVR && srDebugCanvas != null)
+            if (srDebugCanvas != null && _platformState.IsVR)
             {
                 srDebugCanvas.transform.position = Camera.main.transform.position + Camera.main.transform.forward;
            }
