@@ -15,12 +15,16 @@ namespace Pelberia.Common.UI
 
         /// <summary>
         /// The key is created asynchronously, so an OnEnable that runs before this finishes locks
-        /// nothing.
+        /// nothing; the lock is then taken here once the key exists.
         /// </summary>
         private async void Awake()
         {
             _navigationInputState = await SynergyStateManager.GetSingletonAsync<NavigationInputState>(this);
             _lockKey = _navigationInputState.MovementLock.CreateKey();
+            if (this != null && isActiveAndEnabled)
+            {
+                _navigationInputState.MovementLock.LockForKey(_lockKey);
+            }
         }
 
         private void OnEnable()
