@@ -126,7 +126,7 @@ namespace Pelberia.Common.UI
                     }
                 }
 
-                // Going down, the highlight counts from -Count to -1, so with 5 visible items,
+                // Going down, the highlight counts from 1-Count to 0, so with 5 visible items,
                 // item 2 gives -3.
                 _highlightIndex = _layoutDown ? _itemIndex - _visibleItems.Count : _itemIndex;
                 Debug.Log("Value " + value + " of " + _allItems.Length + " itemIndex " + _itemIndex + " of " + _visibleItems.Count + " highlight index " + _highlightIndex);
@@ -137,8 +137,8 @@ namespace Pelberia.Common.UI
             if (_layoutDown)
             {
                 // Clamped so the highlight never leaves the visible list; with 5 items the range
-                // is -5..-1 and item index = 5 + highlight.
-                _highlightIndex = Mathf.Clamp(_highlightIndex, -1 * _visibleItems.Count, -1);
+                // is -4..0 and item index = 5 + highlight.
+                _highlightIndex = Mathf.Clamp(_highlightIndex, 1 - _visibleItems.Count, 0);
                 _itemIndex = _visibleItems.Count + _highlightIndex;
             }
             else
