@@ -146,8 +146,8 @@ namespace Pelberia.Common.UI
             }
 
             // Centres the item in the viewport where possible; for example with content 400,
-            // viewport 100 and item y -250, the target is (250 - 50) / 300 ≈ 0.67.
-            float normalizedScrollTarget = Mathf.Clamp01((Mathf.Abs(selectedItem.anchoredPosition.y) - viewportHeight / 2f) / (contentHeight - viewportHeight));
+            // viewport 100 and item y -250, the target is 1 - (250 - 50) / 300 ≈ 0.33, as 0 is the bottom.
+            float normalizedScrollTarget = 1f - Mathf.Clamp01((Mathf.Abs(selectedItem.anchoredPosition.y) - viewportHeight / 2f) / (contentHeight - viewportHeight));
             scrollRect.verticalNormalizedPosition = normalizedScrollTarget;
         }
     }
