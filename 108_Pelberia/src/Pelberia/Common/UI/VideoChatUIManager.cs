@@ -215,7 +215,7 @@ namespace Pelberia.Common.UI
                 return;
             }
             
-            _videoChatScreenController.SetScreenCaptureLayout(VideoChatHeader.ScreenCaptureLayout.Disabled);
+            _videoChatScreenController.SetScreenCaptureLayout(VideoChatHeader.ScreenCaptureLayout.TakeCapture);
         }
 
         private void VideoScreen_IosSnapshotLinkReceivedEvent(Texture2D texture)
