@@ -230,6 +230,10 @@ namespace Pelberia.Common.UserManagement
                     _userState.UserLoginState.Set(SynergyUserState.LoginState.ShowForgotPasswordError, false);
                     SetError(SynergyUserState.LoginError.TechnicalIssues, "Server not responding");
                     break;
+                default:
+                    _userState.UserLoginState.Set(SynergyUserState.LoginState.ShowForgotPasswordError, false);
+                    SetError(SynergyUserState.LoginError.TechnicalIssues, "Server not responding");
+                    break;
             }
         }
 
