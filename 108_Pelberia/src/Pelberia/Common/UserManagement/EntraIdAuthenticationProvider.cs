@@ -62,6 +62,12 @@ namespace Pelberia.Common.UserManagement
 
             SynergyStateManager.ClearAllSubscriptions(this);
 
+            if (disposing)
+            {
+                _httpClient?.Dispose();
+                _httpClient = null;
+            }
+
             _hasBeenDisposed = true;
         }
 
@@ -151,12 +157,9 @@ namespace Pelberia.Common.UserManagement
                 // An empty string is stored when the user opts out, so TryLoginWithRefreshToken
                 // returns RefreshTokenError on the next start.
                 LoginHolder.SetRefreshToken(loginInfo.StayLoggedIn ? refreshToken : "");
-                // The expiry is set only when none is stored, so later renewals never push it
+                // A fresh sign-in always sets the expiry, while later renewals never push it
                 // forward. For a sign-in at 08:00 UTC the stored expiry is 08:00 UTC the next day.
-                if (LoginHolder.GetRefreshTokenExpirationDate() == null)
-                {
-                    LoginHolder.SetRefreshTokenExpirationDate(DateTime.UtcNow.AddHours(RefreshTokenExpirationDurationHours));
-                }
+                LoginHolder.SetRefreshTokenExpirationDate(DateTime.UtcNow.AddHours(RefreshTokenExpirationDurationHours));
                 return SynergyUserState.LoginError.NoError;
             }
             catch (Exception ex)
