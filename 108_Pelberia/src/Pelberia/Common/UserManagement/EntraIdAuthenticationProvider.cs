@@ -214,10 +214,8 @@ namespace Pelberia.Common.UserManagement
 
             if (error == SynergyUserState.LoginError.RefreshTokenError)
             {
-                // The caller still receives whatever access token is held, which is null if no
-                // sign-in ever succeeded.
                 _authentication.SetError(SynergyUserState.LoginError.RefreshTokenError, "Session expired.");
-                return _loginResponse?.AccessToken;
+                return null;
             }
             return null;
         }
@@ -315,6 +313,7 @@ namespace Pelberia.Common.UserManagement
             //NOTE: For now, we don't invalidate refresh token and/or log out from MS account
             //Since we're using MS account as a login source more user friendly UX would be less insistent confirmation and being able to log in using the same MS account into different Apps
             //There is still just one MS account per domain (<domain>.microsoftonline.com)
+            _loginResponse = null;
             await Task.CompletedTask;
         }
 

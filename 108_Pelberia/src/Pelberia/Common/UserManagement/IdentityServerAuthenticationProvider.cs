@@ -70,6 +70,11 @@ namespace Pelberia.Common.UserManagement
 
             SynergyStateManager.ClearAllSubscriptions(this);
 
+            if (disposing)
+            {
+                _httpClient?.Dispose();
+            }
+
             _hasBeenDisposed = true;
         }
 
@@ -226,7 +231,7 @@ namespace Pelberia.Common.UserManagement
                 case SynergyUserState.LoginError.UnauthenticatedError:
                     // let's just log out the user, need to log in again
                     _authentication.SetError(SynergyUserState.LoginError.UnauthenticatedError, "Session expired.");
-                    return _loginResponse?.AccessToken;
+                    return null;
 
 
                 // Cancellation, TLS, client and generic failures return null without setting an
@@ -276,6 +281,8 @@ namespace Pelberia.Common.UserManagement
                 {"token_type_hint", "refresh_token"},
                 {"token", _loginResponse.RefreshToken}
             };
+
+            _loginResponse = null;
 
             var content = new FormUrlEncodedContent(bodyContent);
             await _httpClient.PostAsync(LogoutEndpoint, content);
@@ -381,7 +388,7 @@ namespace Pelberia.Common.UserManagement
             {
                 response = await _httpClient.PostAsync(GetTokenEndpoint, formUrlEncodedContent, cancellationToken);
             }
-            catch (OperationCanceledException e)
+            catch (OperationCanceledException e) when (cancellationToken.IsCancellationRequested)
             {
                 Debug.LogError("Cancelled");
                 return SynergyUserState.LoginError.RequestCancelled;
@@ -393,7 +400,7 @@ namespace Pelberia.Common.UserManagement
                 // A TLS trust failure is recognised only by "TRUSTFAILURE" in the inner
                 // exception's message, matched case-insensitively. It maps to TlsError, which is
                 // not retried.
-                if (e.InnerException != null && e.InnerException.Message.ToUpper().Contains("TRUSTFAILURE"))
+                if (e.InnerException != null && e.InnerException.Message.ToUpperInvariant().Contains("TRUSTFAILURE"))
                 {
                     Debug.Log("TlsException caught");
                     
@@ -442,12 +449,27 @@ namespace Pelberia.Common.UserManagement
             {
                 case HttpStatusCode.BadRequest:
                 {                    
-                    var deserializedErrorResponse = JsonConvert.DeserializeObject<Authentication.BadRequestResponse>(
-                        contentString,
-                        new JsonSerializerSettings
-                        {
-                            TypeNameHandling = TypeNameHandling.None
-                        });
+                    Authentication.BadRequestResponse deserializedErrorResponse;
+                    try
+                    {
+                        deserializedErrorResponse = JsonConvert.DeserializeObject<Authentication.BadRequestResponse>(
+                            contentString,
+                            new JsonSerializerSettings
+                            {
+                                TypeNameHandling = TypeNameHandling.None
+                            });
+                    }
+                    catch (JsonException e)
+                    {
+                        Debug.LogError(string.Format("Failed to parse login error response: {0}", e));
+                        return SynergyUserState.LoginError.GenericError;
+                    }
+
+                    if (deserializedErrorResponse == null)
+                    {
+                        Debug.LogError("Login failed with an empty error response");
+                        return SynergyUserState.LoginError.GenericError;
+                    }
 
                     Debug.LogError("Login failed: " + deserializedErrorResponse.Error + " - " +
                                    deserializedErrorResponse.ErrorDescription);
