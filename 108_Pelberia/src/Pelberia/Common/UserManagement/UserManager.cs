@@ -275,7 +275,7 @@ namespace Pelberia.Common.UserManagement
 
         public void UserSetCreateArSubState(SynergyUserState.CreateArSpaceSubState subState)
         {
-            _userState.CallbackHandler?.UserSetCreateArSubState(_userState.UserCreateArSpaceSubState);
+            _userState.UserCreateArSpaceSubState.Set(subState);
         }
 
         void SynergyUserState.ICallbackHandler.UserSetUserLoginName(string username)
@@ -687,11 +687,15 @@ namespace Pelberia.Common.UserManagement
 
             foreach (var organizationAccess in _userState.UserOrganizationInfo.Value.UserAccessResponse.organizationAccess)
             {
-                // Unlike the selection loop, null organizations or workspaces are not skipped
-                // here.
+                // As in the selection loop, null organizations or workspaces are skipped here.
+                if (organizationAccess == null)
+                {
+                    continue;
+                }
+
                 foreach (var workspaceAccess in organizationAccess.Workspaces)
                 {
-                    if (workspaceAccess.WorkspaceId == workspaceId)
+                    if (workspaceAccess != null && workspaceAccess.WorkspaceId == workspaceId)
                     {
                         return workspaceAccess;
                     }
