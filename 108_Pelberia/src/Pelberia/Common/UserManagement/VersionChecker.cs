@@ -357,8 +357,8 @@ namespace Pelberia.Common.UserManagement
         /// </summary>
         private async Task<bool> IsWssPortOpenAsync(WssOrTcpEndpointCheckItem checkItem)
         {
-            // First try direct connection (with sys proxy if not explicitly disabled)
-            var isConnected = await IsWssPortOpenAsync(checkItem, proxyAddress: null);
+            // First try direct connection (an empty proxy address disables the sys proxy)
+            var isConnected = await IsWssPortOpenAsync(checkItem, proxyAddress: string.Empty);
 
             // If direct connection fails, try with sys proxy
             if (!isConnected)
@@ -375,7 +375,7 @@ namespace Pelberia.Common.UserManagement
         /// Optionally uses a specified proxy address for the connection attempt.
         /// </summary>
         /// <param name="checkItem">An object containing the WebSocket URL and associated data to check connectivity for.</param>
-        /// <param name="proxyAddress">The address of the proxy server to use for the WebSocket connection. Can be null or empty if no proxy is to be used.</param>
+        /// <param name="proxyAddress">The address of the proxy server to use for the WebSocket connection. Null uses the system proxy if one is active; empty means no proxy is to be used.</param>
         /// <returns>
         /// A task that represents the asynchronous operation. The result is true if the WebSocket port is open; otherwise, false.
         /// </returns>
@@ -393,7 +393,7 @@ namespace Pelberia.Common.UserManagement
                     Debug.Log($"[Host Check WSS] Using manually extracted proxy: {proxyAddress}");
                     client.SetProxy(proxyAddress, null, null);
                 }
-                else if (SXRHTTP.IsUsingProxy)
+                else if (proxyAddress == null && SXRHTTP.IsUsingProxy)
                 {
                     Debug.Log("[Host Check WSS] Using proxy");
                     proxyAddress = SXRHTTP.GetProxyAddress();
