@@ -61,18 +61,29 @@ namespace Pelberia.Common
                 var cs = new TaskCompletionSource<T>();
                 RxApp.MainThreadScheduler.Schedule("ui", (s, state) =>
                 {
-                    action.Invoke()
-                        .ContinueWith(v =>
-                        {
-                            if (v.IsFaulted)
+                    try
+                    {
+                        action.Invoke()
+                            .ContinueWith(v =>
                             {
-                                cs.TrySetException(v.Exception);
-                            }
-                            else
-                            {
-                                cs.TrySetResult(v.Result);
-                            }
-                        });
+                                if (v.IsFaulted)
+                                {
+                                    cs.TrySetException(v.Exception);
+                                }
+                                else if (v.IsCanceled)
+                                {
+                                    cs.TrySetCanceled();
+                                }
+                                else
+                                {
+                                    cs.TrySetResult(v.Result);
+                                }
+                            });
+                    }
+                    catch (Exception e)
+                    {
+                        cs.TrySetException(e);
+                    }
 
 #pragma warning disable RCS1163 // Unused parameter.
                     return Disposable.Empty;
