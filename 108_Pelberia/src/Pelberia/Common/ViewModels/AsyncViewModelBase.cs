@@ -13,8 +13,8 @@ namespace Pelberia.Common.ViewModels
         private System.Func<System.Threading.Tasks.Task> _task;
 
         /// <summary>
-        /// True only after the flag has been set and cleared. Nothing in this class sets it, so a
-        /// subclass must do so or this stays false.
+        /// True only after the flag has been set and cleared. InitializeAsync sets it before
+        /// OnInitializeAsync runs and clears it once that completes.
         /// </summary>
         public bool IsInitialized => _isInitializing.HasValue && !_isInitializing.Value;
 
@@ -25,7 +25,9 @@ namespace Pelberia.Common.ViewModels
         /// </summary>
         public async Task InitializeAsync(CancellationToken cancellation = default)
         {
+            _isInitializing = true;
             await OnInitializeAsync(cancellation);
+            _isInitializing = false;
         }
     }
 }
