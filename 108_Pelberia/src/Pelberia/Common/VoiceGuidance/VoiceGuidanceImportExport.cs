@@ -157,9 +157,9 @@ namespace Pelberia.Common.VoiceGuidance
         private static Dictionary<string, object> ExportSheets(Procedure procedure, List<LocalizedBundle> languageBundles)
         {
             var stepGuidanceSheet = new List<Dictionary<string, string>>();
-            foreach (StepGroup stepGroup in procedure.StepGroups)
+            foreach (StepGroup stepGroup in procedure.StepGroups ?? new List<StepGroup>())
             {
-                foreach (Step step in stepGroup.Steps)
+                foreach (Step step in stepGroup.Steps ?? new List<Step>())
                 {
                     AddRow(stepGuidanceSheet, step.ID, step.UID, languageBundles, addEmptyRow: false);
                 }
