@@ -362,7 +362,7 @@ namespace Pelberia.Common.VoiceGuidance
 
         private void OnProcedureVolumeChanged()
         {
-            _audioSource.volume = _playerState.Volume.Value;
+            ResetVolume();
         }
         
         private void OnGuidanceInterruptedChanged()
@@ -407,8 +407,8 @@ namespace Pelberia.Common.VoiceGuidance
 
             while (Time.time - startTime <= fadeOutSeconds)
             {
-                // Stop coroutine if voiceguidance is disabled
-                if (!_playerState.GuidanceEnabled.Value || _voiceGuidanceState != VoiceGuidanceState.Playing)
+                // Stop coroutine if voiceguidance is disabled or no longer interrupted
+                if (!_playerState.GuidanceEnabled.Value || _voiceGuidanceState != VoiceGuidanceState.Playing || !_playerState.GuidanceInterrupted.Value)
                 {
                     yield break;
                 }
