@@ -19,7 +19,7 @@ namespace Pelberia.Filtering
             _state = GetState();
 
             _editDisposables = new CompositeDisposable {
-                _allFacets.Changed.Where(_ => !IsEmpty).Subscribe(_ => this.RaisePropertyChanged("IsChanged")),
+                _allFacets.Changed.Subscribe(_ => this.RaisePropertyChanged("IsChanged")),
                 _allFacets.ItemChanged.Subscribe(_ => this.RaisePropertyChanged("IsChanged"))
             };
         }
@@ -52,7 +52,7 @@ namespace Pelberia.Filtering
 
             _state = null;
 
-            if (!IsEmpty) this.RaisePropertyChanged("IsChanged");
+            this.RaisePropertyChanged("IsChanged");
         }
 
         public bool IsChanged
