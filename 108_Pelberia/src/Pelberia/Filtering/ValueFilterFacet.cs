@@ -46,6 +46,7 @@ namespace Pelberia.Filtering
                 this.RaisePropertyChanged(nameof(Count));
                 // DisplayName embeds Count, so both notify together.
                 this.RaisePropertyChanged(nameof(DisplayName));
+                this.RaisePropertyChanged(nameof(Enabled));
             }
         }
 
