@@ -72,7 +72,7 @@ namespace Pelberia.Filtering
 
         protected virtual IValueFilterFacet<T, TValue> CreateFacet(TValue model, Func<string> getName = null, bool selected = false)
         {
-            return new ValueFilterFacet<T, TValue>(this, model, getName ?? model.ToString, ValuePredicate, selected);
+            return new ValueFilterFacet<T, TValue>(this, model, getName ?? (() => model?.ToString()), ValuePredicate, selected);
         }
 
         public override void CreateFacets(IEnumerable<T> items, bool preserveSelection = false)
