@@ -56,12 +56,12 @@ public class PortalJumpTrigger : MonoBehaviour
     }
 
     /// <summary>
-    /// The popup shows only when the failed room differs from the last clicked destination; a
-    /// failure for that destination shows nothing here.
+    /// The popup shows only when the failed room is the last clicked destination; a
+    /// failure for any other destination shows nothing here.
     /// </summary>
     private void JumpFailed(BackendFileInfo roomID)
     {
-        if (roomID != _roomDestination)
+        if (roomID == _roomDestination)
         {
             RequestPopupSettings settings = new RequestPopupSettings
             {
