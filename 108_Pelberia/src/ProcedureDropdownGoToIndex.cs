@@ -58,7 +58,7 @@ public class ProcedureDropdownGoToIndex : MonoBehaviour
         float targetPositionY = Mathf.Abs(targetChild.anchoredPosition.y);
 
         // Calculate the normalized position (0 to 1) for verticalNormalizedPosition
-        float normalizedPosition = Mathf.Clamp01((targetPositionY - (viewportHeight / 2)) / (contentHeight - viewportHeight));
+        float normalizedPosition = 1f - Mathf.Clamp01((targetPositionY - (viewportHeight / 2)) / (contentHeight - viewportHeight));
 
         // Set the vertical normalized position of the ScrollRect
         _scrollRect.verticalNormalizedPosition = normalizedPosition;
