@@ -53,7 +53,7 @@ public class ProcedureStepDropdownList : MonoBehaviour
         if (IsExpanded())
         {
             // Items exist only while the list is open, so highlighting is skipped otherwise.
-            UpdateVisualIndex(_currentIndex);
+            UpdateVisualIndex(_currentIndex - 1);
         }
     }
 
