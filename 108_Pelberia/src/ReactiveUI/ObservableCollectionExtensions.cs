@@ -189,8 +189,11 @@ namespace ReactiveUI
         /// <param name="items">The items.</param>
         public static void Replace<T>(this IReactiveList<T> list, IEnumerable<T> items, bool suppressChangeNotifications = false)
         {
-            list.Clear();
-            list.AddRange(items);
+            using (suppressChangeNotifications ? list.SuppressChangeNotifications() : Disposable.Empty)
+            {
+                list.Clear();
+                list.AddRange(items);
+            }
         }
 
         /// <summary>
