@@ -238,6 +238,7 @@ public class RecordingTools : MonoBehaviour
     private void DisableAllOnScreenRecordingTools()
     {
         _customWalkSpeedSlider.SetActive(false);
+        _customSpeedSliderActive = false;
     }
 
     //Slider
@@ -271,7 +272,7 @@ public class RecordingTools : MonoBehaviour
 
                 _vrHead = _coreMovementController.gameObject;
                 // The rig's current parent is stored here so ReturnPerspective can restore it.
-                _vrHeadParent = _vrHead.transform.parent.gameObject;
+                if (_vrHeadParent == null) _vrHeadParent = _vrHead.transform.parent.gameObject;
 
                 // The false argument keeps local values, so the position and rotation below are
                 // relative to the followed head. The -0.17 offset sits the camera just behind it.
@@ -291,7 +292,9 @@ public class RecordingTools : MonoBehaviour
     {
         // Restores the parent stored by JumpPlayer and zeroes the local pose. The next Ctrl+J
         // starts again from the first player.
+        if (_vrHead == null || _vrHeadParent == null) return;
         _vrHead.transform.SetParent(_vrHeadParent.transform);
+        _vrHeadParent = null;
         _vrHead.transform.localPosition = Vector3.zero;
         _vrHead.transform.localEulerAngles = Vector3.zero;
         _currentCamPlayer = -1;
@@ -341,7 +344,7 @@ public class RecordingTools : MonoBehaviour
             }
             // CaptureScreenshot writes the file later, not inside this call. The wait after it
             // delays the confirmation popup.
-            ScreenCapture.CaptureScreenshot(Path.Combine(screenshotDir.FullName, "SXR_Screenshot_" + System.DateTime.Now.ToString("yyyyMMdd_hhmmss") + ".png"));
+            ScreenCapture.CaptureScreenshot(Path.Combine(screenshotDir.FullName, "SXR_Screenshot_" + System.DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png"));
         }
         catch (Exception e)
         {
