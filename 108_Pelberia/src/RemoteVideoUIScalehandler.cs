@@ -70,10 +70,9 @@ public class RemoteVideoUIScalehandler : MonoBehaviour, IPointerDownHandler, IDr
         Vector2 direction = _startPointerPosition - pointerPosition;
         Vector2 vector2 = _startSizeDelta + new Vector2(direction.x / windowRectTransform.lossyScale.x, direction.y / windowRectTransform.lossyScale.y);
 
-        // Width and height are clamped separately, so the ratio only holds while both stay inside
-        // their limits.
+        // The width is clamped and the height follows from it, so the ratio always holds.
         vector2.x = Mathf.Clamp(vector2.x, _minSize.x, _maxSize.x);
-        vector2.y = Mathf.Clamp(vector2.y, _minSize.y, _maxSize.y);
+        vector2.y = vector2.x / _aspectRatio;
 
         windowRectTransform.sizeDelta = vector2;
     }
