@@ -252,6 +252,7 @@ public class StartNewSessionMenu : MonoBehaviour
         catch 
         {
             Debug.LogError("[StartNewSessionMenu] Failed to start session");
+            _pleaseWaitUi.SetActive(false);
         }
         finally
         {
@@ -330,10 +331,15 @@ public class StartNewSessionMenu : MonoBehaviour
         {
             // Reading the new space's file and finding no versioned platform ID means no build
             // exists for this platform. Read errors are ignored, so no warning is shown.
+            NewSpaceDataEntry requestedSpace = _newSpaceData;
             ContentSpaceManager.Instance.StorageManager.ReadFileAsAsciiString(_newSpaceData.FileInfo,
                 OperationPriority.High,
                 newSpace =>
                 {
+                    if (!_isNewSpace || _newSpaceData != requestedSpace)
+                    {
+                        return;
+                    }
                     FilePlatformWrapper platformHelper = JsonConvert.DeserializeObject<FilePlatformWrapper>(newSpace);
                     string versionedPlatformId = platformHelper.GetVersionedPlatformID();
                     HandleNoAddressable(string.IsNullOrEmpty(versionedPlatformId));
@@ -344,6 +350,7 @@ public class StartNewSessionMenu : MonoBehaviour
         }
         else
         {
+            ExistingSpaceDataEntry requestedSpace = _existingSpaceData;
             ContentSpaceManager.Instance.StorageManager.ReadFileAsAsciiString(_existingSpaceData.FileInfo, OperationPriority.High, loadedSpace =>
             {
                 var contentSpaceSetup = ContentSpaceSetup.DecodeFromJson(loadedSpace);
@@ -355,6 +362,10 @@ public class StartNewSessionMenu : MonoBehaviour
                     {
                         ContentSpaceManager.Instance.StorageManager.ReadFileAsAsciiString(environmentInfo, OperationPriority.High, environment =>
                         {
+                            if (_isNewSpace || _existingSpaceData != requestedSpace)
+                            {
+                                return;
+                            }
                             FilePlatformWrapper platformHelper = JsonConvert.DeserializeObject<FilePlatformWrapper>(environment);
                             string versionedPlatformId = platformHelper.GetVersionedPlatformID();
                             HandleNoAddressable(string.IsNullOrEmpty(versionedPlatformId));
