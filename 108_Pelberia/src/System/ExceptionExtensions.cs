@@ -45,9 +45,9 @@ namespace System
                 if (innerException is TException exception && condition(exception))
                     return exception;
 
-                // The recursive call passes no condition, so deeper candidates are tested against
-                // condition only here; a deeper match that fails it ends that branch.
-                exception = innerException.FindInnerException<TException>();
+                // The recursive call passes condition on, so a deeper candidate that fails it
+                // does not end that branch.
+                exception = innerException.FindInnerException(condition);
 
                 if (exception != null && condition(exception))
                     return exception;
