@@ -150,6 +150,8 @@ namespace System.Reactive.Linq
             public IDisposable Subscribe(IObserver<IList<T>> observer)
             {
                 var s = new Subject<IList<T>>();
+                var gate = new object();
+                var observerSub = s.Subscribe(observer);
                 List<T> current = null;
                 IDisposable timeout = null;
 
@@ -157,49 +159,59 @@ namespace System.Reactive.Linq
                 // any pending timer so a batch is never emitted twice.
                 Action setTimeout = () =>
                 {
-                    timeout?.Dispose();
-                    timeout = null;
-                    if (current != null)
+                    lock (gate)
                     {
-                        // The list is detached before OnNext, so values raised during delivery
-                        // start a fresh batch.
-                        var newItems = current;
-                        current = null;
-                        s.OnNext(newItems);
+                        timeout?.Dispose();
+                        timeout = null;
+                        if (current != null)
+                        {
+                            // The list is detached before OnNext, so values raised during delivery
+                            // start a fresh batch.
+                            var newItems = current;
+                            current = null;
+                            s.OnNext(newItems);
+                        }
                     }
                 };
 
                 var sub = _source.Subscribe(
                     v =>
                     {
-                        if (current == null)
+                        lock (gate)
                         {
-                            current = new List<T>();
-
-                            // A zero timeout starts no timer, so batches are flushed only by the
-                            // condition. Without a condition, such a batch is never emitted.
-                            if (_timeout != TimeSpan.Zero)
+                            if (current == null)
                             {
-                                timeout =
-                                    Observable.Timer(_timeout, RxApp.MainThreadScheduler)
-                                        .Subscribe(_ => setTimeout());
+                                current = new List<T>();
+
+                                // A zero timeout starts no timer, so batches are flushed only by the
+                                // condition. Without a condition, such a batch is never emitted.
+                                if (_timeout != TimeSpan.Zero)
+                                {
+                                    timeout =
+                                        Observable.Timer(_timeout, RxApp.MainThreadScheduler)
+                                            .Subscribe(_ => setTimeout());
+                                }
                             }
-                        }
 
-                        current.Add(v);
+                            current.Add(v);
 
-                        // A null condition counts as false, so only the timer flushes.
-                        if (_condition?.Invoke(current) ?? false)
-                        {
-                            setTimeout();
+                            // A null condition counts as false, so only the timer flushes.
+                            if (_condition?.Invoke(current) ?? false)
+                            {
+                                setTimeout();
+                            }
                         }
                     },
                     e => s.OnError(e),
-                    () => s.OnCompleted());
+                    () =>
+                    {
+                        setTimeout();
+                        s.OnCompleted();
+                    });
 
                 // The extra disposable cancels a pending timer, so no flush runs after
                 // unsubscribe.
-                return new CompositeDisposable(sub, s.Subscribe(observer), Disposable.Create(() =>
+                return new CompositeDisposable(sub, observerSub, Disposable.Create(() =>
                 {
                     timeout?.Dispose();
                 }));
