@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reactive.Disposables;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -8,14 +9,17 @@ namespace System.Reactive.Linq
     public static class Extensions
     {
         /// <summary>
-        /// Subscribes before running trigger, so a value raised by trigger itself is not missed. A
-        /// second value makes SetResult throw.
+        /// Subscribes before running trigger, so a value raised by trigger itself is not missed. Later
+        /// values are ignored; completion or error without a value faults the task.
         /// </summary>
         public static async Task<T> FirstAsync<T>(this IObservable<T> source, Action trigger)
         {
             var taskAwaiter = new TaskCompletionSource<T>();
 
-            using (source.Subscribe(a => taskAwaiter.SetResult(a)))
+            using (source.Subscribe(
+                a => taskAwaiter.TrySetResult(a),
+                e => taskAwaiter.TrySetException(e),
+                () => taskAwaiter.TrySetException(new InvalidOperationException("Sequence contains no elements."))))
             {
                 trigger();
                 return await taskAwaiter.Task;
@@ -38,8 +42,11 @@ namespace System
             IDisposable subscription = null;
             var reference = new WeakReference(target);
             // A closure or instance method would keep a reference to its owner, which could keep
-            // target alive, so only static methods are accepted.
-            if (onNext.Target != null)
+            // target alive, so only static methods and lambdas that capture nothing are accepted.
+            var owner = onNext.Target;
+            if (owner != null
+                && !(owner.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false)
+                     && owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Length == 0))
             {
                 throw new ArgumentException("onNext must refer to a static method, or else the subscription can still hold a strong reference to target");
             }
@@ -101,7 +108,7 @@ namespace System
                     var weakObserver = new WeakObserver<T>(target, observer);
                     var subscription = _source.Subscribe(weakObserver);
                     weakObserver.Subscription = subscription;
-                    return subscription;
+                    return weakObserver;
                 }
             }
         }
@@ -118,6 +125,8 @@ namespace System
 
             private WeakReference _observer;
 
+            private WeakReference _target;
+
             public IDisposable Subscription;
 
             public WeakObserver(object target, IObserver<T> observer)
@@ -130,6 +139,7 @@ namespace System
                 referencesHash.Add(observer);
 
                 _observer = new WeakReference(observer);
+                _target = new WeakReference(target);
                 Subscription = null;
             }
 
@@ -166,6 +176,12 @@ namespace System
             {
                 Subscription?.Dispose();
                 Subscription = null;
+                var target = _target.Target;
+                var observer = _observer.Target as IObserver<T>;
+                if (target != null && observer != null && _references.TryGetValue(target, out var referencesHash))
+                {
+                    referencesHash.Remove(observer);
+                }
             }
         }
     }
