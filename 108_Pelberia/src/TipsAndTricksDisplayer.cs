@@ -46,6 +46,8 @@ public class TipsAndTricksDisplayer : MonoBehaviour
 
     Tip _currentTip;
 
+    private Texture2D _loadedTipTexture;
+
     /// <summary>
     /// Awaits the three state singletons before wiring anything, so every handler below can assume
     /// _platformState, _tipState and _userState are set.
@@ -94,7 +96,8 @@ public class TipsAndTricksDisplayer : MonoBehaviour
             {
                 // SortListForPlatformSpecificTips calls SortCategories again without a callback,
                 // which keeps this from recursing.
-                SortListForPlatformSpecificTips();
+                if (_platformSpecificTogglebutton.isOn)
+                    SortListForPlatformSpecificTips();
                 ClickFirstTip();
             }
         });
@@ -219,6 +222,8 @@ public class TipsAndTricksDisplayer : MonoBehaviour
                     Texture2D imageTexture = new Texture2D(2, 2);
                     imageTexture.LoadImage(imageData);
 
+                    if (_loadedTipTexture != null) Destroy(_loadedTipTexture);
+                    _loadedTipTexture = imageTexture;
                     _tipImage.texture = imageTexture;
                     _tipImage.enabled = true;
                 }
@@ -281,6 +286,8 @@ public class TipsAndTricksDisplayer : MonoBehaviour
         }
 
         SynergyStateManager.ClearAllSubscriptions(this);
+
+        if (_loadedTipTexture != null) Destroy(_loadedTipTexture);
     }
 
     void Button_Close() { HideWindow(); }
@@ -319,6 +326,9 @@ public class TipsAndTricksDisplayer : MonoBehaviour
 
     public void PlatformSpecificTipsToggleChanged()
     {
+        if (_tipState?.Tips.Value == null || _allTipsList == null)
+            return;
+
         if (!_platformSpecificTogglebutton.isOn)
         {
             _tipState.Tips.Value.tips = _allTipsList;
