@@ -30,6 +30,7 @@ namespace Pelberia.VideoPlayer.FFME.Commands
                 return;
 
             core.IsClosing = false;
+            core.IsOpening = true;
 
             try
             {
