@@ -106,7 +106,10 @@ namespace Pelberia.VideoPlayer.FFME.Decoding.BinaryIOCache
                     // own offset zero.
                     int toRead = Math.Min(_chunkSize, chunkRemaining);
 
-                    int bytesRead = stream.Read(tempBuffer, 0, toRead);
+                    int bytesRead = 0;
+                    int read;
+                    while (bytesRead < toRead && (read = stream.Read(tempBuffer, bytesRead, toRead - bytesRead)) > 0)
+                        bytesRead += read;
 
                     if (bytesRead == 0)
                         break;
@@ -118,8 +121,7 @@ namespace Pelberia.VideoPlayer.FFME.Decoding.BinaryIOCache
 
                     totalCopied += bytesRead;
 
-                    // A short read is treated as end of stream and loading stops, even if the
-                    // stream could give more later.
+                    // A partly filled chunk means the stream has ended, so loading stops.
                     if (bytesRead < toRead)
                         break;
                 }
