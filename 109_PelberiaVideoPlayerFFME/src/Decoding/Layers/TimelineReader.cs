@@ -126,8 +126,11 @@ internal class TimelineReader : IFrameReader
     /// </summary>
     public (SeekResult, TimeSpan?) ChangePlaybackDirection(PlaybackDirection direction, TimeSpan position)
     {
-        this.PlaybackDirection = direction;
-        return Seek(position);
+        lock (_lock)
+        {
+            this.PlaybackDirection = direction;
+            return Seek(position);
+        }
     }
 
     public void UpdateTimeline(InternalTimeline timeline)
@@ -300,6 +303,8 @@ internal class TimelineReader : IFrameReader
 
     public (SeekResult, TimeSpan?) Seek(TimeSpan targetPosition)
     {
+        lock (_lock)
+        {
         // Seek resets all per-type progress so the next read starts from the target time.
         internalAtTheEnd[MediaType.Video] = false;
         internalAtTheEnd[MediaType.Audio] = false;
@@ -358,6 +363,7 @@ internal class TimelineReader : IFrameReader
             return (results[0].Item1, null);
 
         return (SeekResult.Failed, null);
+        }
     }
 
     public (SeekResult, TimeSpan?) SeekToIframeBefore(TimeSpan targetPosition, TimeSpan? timeCacheLimit = null)
