@@ -153,7 +153,7 @@ public class ApplicationMac : IApplication, IDisposable
             // Passing the URI as one argument keeps spaces or shell characters from splitting it.
             startInfo.ArgumentList.Add(uri);
             // Opening through the system handler; failures are logged, never thrown to the caller.
-            Process.Start(startInfo);
+            Process.Start(startInfo)?.Dispose();
         }
         catch (Exception e)
         {
@@ -173,7 +173,7 @@ public class ApplicationMac : IApplication, IDisposable
             // "-R" makes open select the file in Finder instead of opening it.
             startInfo.ArgumentList.Add("-R");
             startInfo.ArgumentList.Add(filePath);
-            Process.Start(startInfo);
+            Process.Start(startInfo)?.Dispose();
         }
         catch (Exception e)
         {

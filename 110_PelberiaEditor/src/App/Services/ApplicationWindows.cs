@@ -165,7 +165,7 @@ public class ApplicationWindows : IApplication, IDisposable
     {
         try
         {
-            var process = new Process
+            using var process = new Process
                           {
                               StartInfo = new ProcessStartInfo
                                           {
@@ -185,7 +185,7 @@ public class ApplicationWindows : IApplication, IDisposable
     {
         try
         {
-            var process = new Process
+            using var process = new Process
                           {
                               StartInfo = new ProcessStartInfo
                                           {
