@@ -50,7 +50,7 @@ public class TaskbarBadgeServiceWin : ITaskbarBadgeService
             return;
         }
 
-        var fileStream = GetRecordingBadgeStream();
+        using var fileStream = GetRecordingBadgeStream();
 
         if (fileStream is null)
         {
