@@ -138,9 +138,9 @@ namespace Pelberia.Client.Editor.Api.Data
                 _iTrimInTime = value;
                 OniTrimInTimeChanged();
                 RaisePropertyChanged("iTrimInTime");
-                // The value must parse as a double under the current culture. If it does not, this
+                // The value must parse as a double under the invariant culture. If it does not, this
                 // throws after the string has already been stored and announced.
-                TrimInTime = double.Parse(_iTrimInTime);
+                TrimInTime = double.Parse(_iTrimInTime, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -181,12 +181,13 @@ namespace Pelberia.Client.Editor.Api.Data
             get { return _iTrimOutTime; }
             set
             {
+                OniTrimOutTimeChanging(value);
                 _iTrimOutTime = value;
                 OniTrimOutTimeChanged();
                 RaisePropertyChanged("iTrimOutTime");
                 // Same parse rule as iTrimInTime: a non-numeric value throws after the string is
                 // stored.
-                TrimOutTime = double.Parse(_iTrimOutTime);
+                TrimOutTime = double.Parse(_iTrimOutTime, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
