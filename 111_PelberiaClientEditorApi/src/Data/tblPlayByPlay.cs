@@ -681,8 +681,10 @@ namespace Pelberia.Client.Editor.Api.Data
 		{
 			get
 			{
+				var fName = strPrimaryPlayerFName ?? string.Empty;
+				var lName = strPrimaryPlayerLName ?? string.Empty;
 				// Without either name the result is empty, even when a player number is set.
-				if (strPrimaryPlayerFName.Length == 0 && strPrimaryPlayerLName.Length == 0)
+				if (fName.Length == 0 && lName.Length == 0)
 				{
 				    return string.Empty;
 				}
@@ -691,12 +693,12 @@ namespace Pelberia.Client.Editor.Api.Data
 				var shortName = "#" + iPrimaryPlayerNumber + " ";
 				// Both names must be longer than one character before trimming. For example,
 				// number "5", first "Ab", last "Cd " gives "#5 A. Cd".
-				if (strPrimaryPlayerFName.Length > 1 &&
-				    strPrimaryPlayerLName.Length > 1)
-				    shortName += strPrimaryPlayerFName.Substring(0, 1) + ". " + strPrimaryPlayerLName.Trim();
-				else if (strPrimaryPlayerLName.Length > 1)
-				    shortName += strPrimaryPlayerLName.Trim();
-				else shortName += strPrimaryPlayerFName.Trim();
+				if (fName.Length > 1 &&
+				    lName.Length > 1)
+				    shortName += fName.Substring(0, 1) + ". " + lName.Trim();
+				else if (lName.Length > 1)
+				    shortName += lName.Trim();
+				else shortName += fName.Trim();
 				return shortName;
 			}
 		}
