@@ -176,10 +176,11 @@ namespace Pelberia.Client.Editor.Api.Data
 
         
         /// <summary>
-        /// IgnoreDataMember only keeps this out of data-contract serialization; XmlSerializer and
-        /// [Serializable] serialization do not honour it.
+        /// IgnoreDataMember and XmlIgnore keep this out of data-contract and XML serialization;
+        /// [Serializable] serialization does not honour them.
         /// </summary>
         [IgnoreDataMember]
+        [XmlIgnore]
         public object Owner
         {
             get;
