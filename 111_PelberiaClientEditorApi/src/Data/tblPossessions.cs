@@ -1093,6 +1093,7 @@ namespace Pelberia.Client.Editor.Api.Data
             clone.strClipHyperMedia = this.strClipHyperMedia;
             clone.strSlowMotionOptions = this.strSlowMotionOptions;
             clone.strUrl = this.strUrl;
+            clone.iEncodingVersion = this.iEncodingVersion;
 
             return clone;
         }
