@@ -103,7 +103,7 @@ namespace Pelberia.Client.Editor.Api
             var wc = new WebClient();
             wc.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded; charset=utf-8";
             wc.UploadStringAsync(new Uri($"{siteUrl}{servicePath}/ReportVideoWatched", UriKind.Absolute), "POST",
-                $"token={UrlEncode(token)}&possessionEventID={possessionEventID}&customerID={customerID}&awareAssetID={awareAssetID}&hyperAssetID={hyperAssetID}&source={appName}");
+                $"token={UrlEncode(token)}&possessionEventID={possessionEventID}&customerID={customerID}&awareAssetID={awareAssetID}&hyperAssetID={UrlEncode(hyperAssetID)}&source={UrlEncode(appName)}");
         }
 
         /// <summary>
@@ -126,12 +126,14 @@ namespace Pelberia.Client.Editor.Api
                 {
                     response = webReq.EndGetResponse(ar);
                 }
-                catch (WebException)
+                catch (WebException ex)
                 {
+                    response = ex.Response;
                 }
 
                 var httpResponse = response as HttpWebResponse;
                 tcs.TrySetResult(httpResponse != null ? httpResponse.StatusCode : HttpStatusCode.ServiceUnavailable);
+                response?.Close();
             }, webReq);
 
             tcs.Task.Wait();
